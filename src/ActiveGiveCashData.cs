@@ -1,0 +1,11 @@
+using fogs.proto.msg;
+using FMiniJSON;
+using CodeStage.AntiCheat.ObscuredTypes;
+
+public class ActiveGiveCashData:IActivity
+{
+	public string id;
+	public int currentGiveCount;
+	public int allGiveCount;
+	public int everyCount;
+}

@@ -1,0 +1,17 @@
+//this file auto generate by tool. do not modify!
+using UnityEngine;
+
+/// <summary>
+/// ranks gives the rank range this daily reward covers.
+/// </summary>
+public class ArenaDailyRankConfig : GameConfigData
+{    
+    ///~1 ID	
+	public string id;
+    
+    ///~4 排名	
+	public int[] ranks;
+    
+    ///~8 每日排名奖励	
+	public int[][] rwardArr;
+}

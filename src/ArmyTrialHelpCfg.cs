@@ -1,0 +1,18 @@
+public class ArmyTrialHelpCfg : GameConfigData
+{
+    public string id;    
+    public string desc; 
+
+    /// <summary>
+    /// Only "desc" is looked up by key; any other key returns null.
+    /// </summary>
+    public override string Get(string key)
+    {
+        switch (key)
+        {
+            case "desc": return desc;
+        }
+        return null;
+    }
+
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class RoleDataFighting : GameConfigData 
+{
+	public string id;
+	public float v;
+}

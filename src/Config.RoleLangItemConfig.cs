@@ -1,0 +1,5 @@
+public class RoleLangItemConfig : GameConfigData
+{
+    public string id;
+    public string msg;
+}

@@ -1,0 +1,6 @@
+public class RolePosSayTimeConfig : GameConfigData
+{
+    public string id;
+    public int beginTime;
+    public int sayTime;
+}

@@ -1,0 +1,7 @@
+using System.Collections.Generic;
+
+public class ElimGradeAwardsCfg
+{
+    public int grade;
+    public List<AwardData> awards;
+}

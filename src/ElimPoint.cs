@@ -1,0 +1,6 @@
+public class ElimPoint
+{
+    public int x;
+    public int y;
+    public int type;
+}

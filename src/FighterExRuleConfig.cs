@@ -1,0 +1,31 @@
+//this file auto generate by tool. do not modify!
+using UnityEngine;
+
+/// <summary>
+/// Rule text row.
+/// </summary>
+public class FighterExRuleConfig : GameConfigData
+{    
+    ///~1 标识	
+	public string id;
+
+    ///~1 规则描述	
+	public string desc;
+	
+	/// <summary>
+	/// Only "desc" is mapped.
+	/// </summary>
+	public override string Get(string key)
+	{
+		switch(key)
+		{
+			case "desc" :
+				return desc;
+				
+			default :
+				break;
+		}
+		
+		return null;
+	}
+}

@@ -1,0 +1,17 @@
+using Lorbebex;
+
+/// <summary>
+/// Hurt award row for one rank band, with a title icon.
+/// </summary>
+public class GFHurtAwardConfig : GameConfigData
+{
+	public string id;
+
+	public int rankMin;
+
+	public int rankMax;
+
+	public int[][] rwardArr;
+
+	public string titleIcon;
+}

@@ -1,0 +1,654 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// Shop screen for Athena gift cards: lists each card for the current gift stage, pages through
+/// them four at a time, and buys or levels them through GuardAthenaNet. IsBuying blocks a second
+/// purchase until the server replies.
+/// </summary>
+public class GoddessGiftView : BaseViewWidgets
+{
+	private FUIButton g_close;
+
+	private FUILabel g_star;
+
+	private Transform g_skill;
+
+	private UITable g_cards;
+
+	private FUIButton g_Lbtn;
+
+	private FUIButton g_Rbtn;
+
+	private GameObject v_cardTemp;
+
+	private Transform v_SkillView;
+
+	private Dictionary<string, int> NotBuyGiftDic = new Dictionary<string, int>();
+
+	private AthenaSkillView m_skillView;
+
+	private bool IsBuying;
+
+	private int MaxPage = 0;
+
+	private int CurPage = 1;
+
+	private float StartX = 0f;
+
+	/// <summary>
+	/// Width of one page of cards. Paging code writes the literal 1035f instead of this constant,
+	/// so a width change must be made in every place.
+	/// </summary>
+	private const float MOVE_X = 1035f;
+
+	private ShowHurtRoleView m_ShowHurt;
+
+	private List<AthenaGiftConfig> mConfigList;
+
+	private CallBack m_CloseCall;
+
+	private bool IsMoveing;
+
+	public override void Init()
+	{
+		base.Init();
+		g_close = find<FUIButton>(((Component)this).transform, "Content/close");
+		g_star = find<FUILabel>(((Component)this).transform, "Content/star/val");
+		g_skill = find<Transform>(((Component)this).transform, "Content/SkillPanel/Skill");
+		g_cards = find<UITable>(((Component)this).transform, "Content/cards/Table");
+		g_Lbtn = find<FUIButton>(((Component)this).transform, "Content/L");
+		g_Rbtn = find<FUIButton>(((Component)this).transform, "Content/R");
+		v_cardTemp = ((Component)((Component)this).transform.Find("Content/cardTemp")).gameObject;
+		v_cardTemp.SetActive(false);
+		// The skill view prefab is taken from the root view's inspector dictionary, so the
+		// "SkillView" key must be set there.
+		v_SkillView = ((InspectorDictionary)RootView.ViewInfo).TransfDic["SkillView"];
+	}
+
+	protected override void Start()
+	{
+		base.Start();
+		g_close.OnClickCallback = (CallBack<GameObject>)delegate
+		{
+			Close();
+		};
+		g_Lbtn.OnClickCallback = new CallBack<GameObject>(OnClickPageBtn);
+		g_Rbtn.OnClickCallback = new CallBack<GameObject>(OnClickPageBtn);
+		g_star.setText(GuardAthenaModel.inst.TotalStar.ToString());
+		UIEventListener.Get(((Component)g_cards).gameObject).onDrag = new UIEventListener.VectorDelegate(onDrag);
+		UIEventListener.Get(((Component)g_cards).gameObject).onDragEnd = new UIEventListener.VoidDelegate(onDragEnd);
+		UIEventListener.Get(((Component)g_cards).gameObject).onDragStart = new UIEventListener.VoidDelegate(onDragStart);
+	}
+
+	/// <summary>
+	/// Called after outside changes to stars or skills. It rebuilds every card and the open hero
+	/// picker, if there is one.
+	/// </summary>
+	public void Refresh()
+	{
+		g_star.setText(GuardAthenaModel.inst.TotalStar.ToString());
+		if ((UnityEngine.Object)(object)m_skillView != (UnityEngine.Object)null)
+		{
+			m_skillView.Refresh(1);
+		}
+		InitCards();
+		if ((UnityEngine.Object)(object)m_ShowHurt != (UnityEngine.Object)null)
+		{
+			m_ShowHurt.Refresh();
+		}
+	}
+
+	private void onDragStart(GameObject go)
+	{
+		StartX = ((Component)g_cards).transform.localPosition.x;
+	}
+
+	private void onDrag(GameObject go, Vector2 delta)
+	{
+		((Component)g_cards).transform.localPosition += new Vector3(delta.x, 0f, 0f);
+	}
+
+	/// <summary>
+	/// A drag of more than 100 units moves to the next or previous page. A shorter drag snaps back
+	/// to StartX. Only pages 1 and 2 are handled here, so a swipe never goes past page 2, even when
+	/// MaxPage is larger.
+	/// </summary>
+	private void onDragEnd(GameObject go)
+	{
+		float num = ((Component)g_cards).transform.localPosition.x - StartX;
+		float x = StartX;
+		if (Mathf.Abs(num) > 100f)
+		{
+			if (num < 0f)
+			{
+				if (CurPage == 1)
+				{
+					CurPage++;
+					x = StartX - 1035f;
+				}
+			}
+			else if (CurPage == 2)
+			{
+				CurPage--;
+				x = StartX + 1035f;
+			}
+		}
+		// Move skips an x of exactly 0. A snap back to a StartX of 0 therefore leaves the table
+		// where the drag left it.
+		Move(x);
+	}
+
+	private void OnClickPageBtn(GameObject obj)
+	{
+		// Clicks are ignored while a tween runs. Otherwise the target would be computed from a
+		// position in mid-flight, and the table would stop between pages.
+		if (!IsMoveing)
+		{
+			// An x of 0 means no page change. Move treats it as "do nothing", so clicking past the
+			// first or last page is a no-op.
+			float x = 0f;
+			if (obj.name.Equals("R"))
+			{
+				if (CurPage < MaxPage)
+				{
+					CurPage++;
+					x = ((Component)g_cards).transform.localPosition.x - 1035f;
+				}
+			}
+			else if (obj.name.Equals("L") && CurPage > 1)
+			{
+				CurPage--;
+				x = ((Component)g_cards).transform.localPosition.x + 1035f;
+			}
+			Move(x);
+		}
+	}
+
+	/// <summary>
+	/// Tweens the card table to local x over 0.5 s. IsMoveing is cleared by a delay of the same
+	/// length, so both durations must change together.
+	/// </summary>
+	private void Move(float x)
+	{
+		if (x != 0f)
+		{
+			IsMoveing = true;
+			iTween.MoveTo(((Component)g_cards).gameObject, iTween.Hash("islocal", true, "x", x, "time", 0.5));
+			DelayRun(0.5f, (CallBack)delegate
+			{
+				IsMoveing = false;
+			});
+			OnPageCheck();
+		}
+	}
+
+	/// <summary>
+	/// Shows a page button only where there is a page to go to. With one page or none, both buttons
+	/// are hidden.
+	/// </summary>
+	private void OnPageCheck()
+	{
+		if (MaxPage <= 1)
+		{
+			((Component)g_Rbtn).gameObject.SetActive(false);
+			((Component)g_Lbtn).gameObject.SetActive(false);
+		}
+		else if (CurPage <= 1)
+		{
+			((Component)g_Rbtn).gameObject.SetActive(true);
+			((Component)g_Lbtn).gameObject.SetActive(false);
+		}
+		else if (CurPage >= MaxPage)
+		{
+			((Component)g_Rbtn).gameObject.SetActive(false);
+			((Component)g_Lbtn).gameObject.SetActive(true);
+		}
+		else
+		{
+			((Component)g_Rbtn).gameObject.SetActive(true);
+			((Component)g_Lbtn).gameObject.SetActive(true);
+		}
+	}
+
+	protected override void OnShow()
+	{
+		base.OnShow();
+		m_skillView = this.GetWidgets<AthenaSkillView>(v_SkillView, g_skill);
+		m_skillView.ShowSkill(1, 180);
+		InitCards();
+	}
+
+	public void SetCloseCall(CallBack call)
+	{
+		m_CloseCall = call;
+	}
+
+	protected override void OnClose()
+	{
+		base.OnClose();
+		if (m_CloseCall != null)
+		{
+			m_CloseCall();
+		}
+	}
+
+	/// <summary>
+	/// Rebuilds all cards in three groups, each sorted by id. Buyable cards come first, then cards
+	/// still locked by CurrentBount, then maxed cards. Cards with no openLimit for the current
+	/// stage are left out.
+	/// </summary>
+	private void InitCards()
+	{
+		Dictionary<string, ConfigData> config = GameConfig.getConfig<AthenaGiftConfig>();
+		List<AthenaGiftConfig> list = new List<AthenaGiftConfig>();
+		List<AthenaGiftConfig> list2 = new List<AthenaGiftConfig>();
+		List<AthenaGiftConfig> list3 = new List<AthenaGiftConfig>();
+		foreach (KeyValuePair<string, ConfigData> item in config)
+		{
+			AthenaGiftConfig athenaGiftConfig = item.Value as AthenaGiftConfig;
+			// openLimit[stage][lv] is the CurrentBount that must be passed to buy level lv+1. The
+			// array length is the maximum level.
+			int[] array = athenaGiftConfig.openLimit[GuardAthenaModel.inst.GiftStageCfg];
+			AthenaSkillData value = null;
+			GuardAthenaModel.inst.GetSkills().TryGetValue(athenaGiftConfig.id, out value);
+			if (value == null)
+			{
+				// A card not owned yet is treated as level 0. For count-type cards, prop[0] is the
+				// starting count.
+				int num = (athenaGiftConfig.isCount == 1 && athenaGiftConfig.prop != null && athenaGiftConfig.prop.Length > 0) ? int.Parse(athenaGiftConfig.prop[0]) : 0;
+				value = new AthenaSkillData(athenaGiftConfig.id, 0, num);
+			}
+			if (array.Length == 0)
+			{
+				continue;
+			}
+			if (value.Lv < array.Length && array[value.Lv] <= GuardAthenaModel.inst.CurrentBount)
+			{
+				list.Add(athenaGiftConfig);
+			}
+			else if (value.Lv < array.Length)
+			{
+				if (array[value.Lv] > GuardAthenaModel.inst.CurrentBount)
+				{
+					list2.Add(athenaGiftConfig);
+				}
+				else
+				{
+					Log.error("have error");
+				}
+			}
+			else
+			{
+				list3.Add(athenaGiftConfig);
+			}
+		}
+		// The ids are strings, so the sort is ordinal: with ids "2" and "10", "10" comes first.
+		list = list.OrderBy(delegate(AthenaGiftConfig c)
+		{
+			return c.id;
+		}).ToList();
+		list2 = list2.OrderBy(delegate(AthenaGiftConfig c)
+		{
+			return c.id;
+		}).ToList();
+		list3 = list3.OrderBy(delegate(AthenaGiftConfig c)
+		{
+			return c.id;
+		}).ToList();
+		for (int i = 0; i < list2.Count; i++)
+		{
+			list.Add(list2[i]);
+		}
+		for (int j = 0; j < list3.Count; j++)
+		{
+			list.Add(list3[j]);
+		}
+		mConfigList = list;
+		NotBuyGiftDic.Clear();
+		// Old cards are cleared before the new ones are added. RefreshAllCardBuyBtn matches
+		// children to mConfigList by index, so the two must stay in the same order.
+		Utils.clearChild(((Component)g_cards).transform);
+		for (int k = 0; k < list.Count; k++)
+		{
+			GameObject gameObject = NGUITools.AddChild(((Component)g_cards).gameObject, v_cardTemp);
+			gameObject.SetActive(true);
+			AthenaGiftConfig config2 = list[k];
+			LoadCard(config2, gameObject.transform);
+		}
+		g_cards.repositionNow = true;
+		// Four cards per page, rounded up: 9 cards give 9/4 = 2, plus 1 for the remainder, so 3
+		// pages.
+		MaxPage = list.Count / 4;
+		if (list.Count % 4 > 0)
+		{
+			MaxPage++;
+		}
+		OnPageCheck();
+	}
+
+	private void LoadCard(AthenaGiftConfig config, Transform card)
+	{
+		card.name = config.id;
+		AthenaSkillData value = null;
+		GuardAthenaModel.inst.GetSkills().TryGetValue(config.id, out value);
+		int num = (!GuardAthenaModel.inst.GetSkills().ContainsKey(config.id)) ? 0 : GuardAthenaModel.inst.GetSkills()[config.id].Lv;
+		FUITexture fUITexture = find<FUITexture>(card, "cardInfo/icon");
+		fUITexture.load(config.icon);
+		if (!GameConfig.contains<SkillConfig>(config.id))
+		{
+			Debug.LogError((object)("SkillConfig not find id:" + config.id));
+			return;
+		}
+		SkillConfig skillConfig = GameConfig.get<SkillConfig>(config.id);
+		// A null cost entry for the current stage falls back to the stage-0 cost. Index 2 of a
+		// consume row holds the star price.
+		string text = ((config.consume[GuardAthenaModel.inst.GiftStageCfg][2] != null) ? config.consume[GuardAthenaModel.inst.GiftStageCfg][2] : config.consume[0][2]);
+		find<FUILabel>(card, "cardInfo/cost/val").setText(text);
+		find<FUILabel>(card, "cardInfo/name").setText(skillConfig.name);
+		ResetCardInfo(config, card, value);
+		int giftStageCfg = GuardAthenaModel.inst.GiftStageCfg;
+		if (num >= config.openLimit[giftStageCfg].Length)
+		{
+			((UILabel)((Component)card.Find("cardInfo/lv")).GetComponent<FUILabel>()).text = Lang.get("hasMaxLv");
+		}
+		else if (config.isCount == 1)
+		{
+			((UILabel)((Component)card.Find("cardInfo/lv")).GetComponent<FUILabel>()).text = "Lv.1";
+		}
+		else
+		{
+			((UILabel)((Component)card.Find("cardInfo/lv")).GetComponent<FUILabel>()).text = "Lv." + (num + 1);
+		}
+		// Locked or maxed cards get a blacked-out icon and no buy handler. The test is >=, while
+		// the buyable group in InitCards uses <=, so a card whose limit equals CurrentBount sorts
+		// as buyable but shows as locked.
+		if (num >= config.openLimit[giftStageCfg].Length || config.openLimit[giftStageCfg][num] >= GuardAthenaModel.inst.CurrentBount)
+		{
+			((UIWidget)fUITexture).color = new Color(0f, 0f, 0f);
+			return;
+		}
+		FUIButton fUIButton = find<FUIButton>(card, "cardInfo/buy");
+		fUIButton.OnClickCallback = new CallBack<GameObject>(delegate(GameObject g)
+		{
+			BuyCard(g, config);
+		});
+	}
+
+	/// <summary>
+	/// Sets level, description, limit text and buy-button state from the skill's current level.
+	/// With up set, the level label shows one above the stored level, for the moment after an
+	/// upgrade. It also pushes the card's info to the skill view.
+	/// </summary>
+	private void ResetCardInfo(AthenaGiftConfig cfg, Transform trans, AthenaSkillData skill, bool up = false)
+	{
+		int num = GuardAthenaModel.inst.GiftStageCfg;
+		int num2 = skill?.Lv ?? 0;
+		FUILabel fUILabel = find<FUILabel>(trans, "limit");
+		UISprite uISprite = find<UISprite>(trans, "bg");
+		FUIButton fUIButton = find<FUIButton>(trans, "cardInfo/buy");
+		FUILabel fUILabel2 = find<FUILabel>(trans, "cardInfo/maxLv");
+		FUITexture fUITexture = find<FUITexture>(trans, "cardInfo/icon");
+		FUILabel fUILabel3 = find<FUILabel>(trans, "cardInfo/lv");
+		if (cfg.isCount == 0)
+		{
+			fUILabel3.setText((num2 > 0) ? ("Lv." + ((!up || num2 >= cfg.openLimit[num].Length) ? num2 : (num2 + 1))) : string.Empty);
+		}
+		else if (cfg.isCount == 1)
+		{
+			fUILabel3.setText("Lv.1");
+		}
+		FUILabel fUILabel4 = find<FUILabel>(trans, "cardInfo/desc");
+		FUILabel obj = find<FUILabel>(trans, "cardInfo/buy/label");
+		GiftSkillInfo info = default(GiftSkillInfo);
+		info.Sid = cfg.id;
+		info.Lv = ((UILabel)fUILabel3).text;
+		info.Name = GameConfig.get<SkillConfig>(cfg.id).name;
+		if (cfg.prop.Length != 0)
+		{
+			((UILabel)fUILabel4).text = cfg.desc.Replace("$0", cfg.prop[Mathf.Min(num2, cfg.prop.Length - 1)]);
+			info.Desc = cfg.desc.Replace("$0", cfg.prop[Mathf.Max(num2 - 1, 0)]);
+		}
+		else
+		{
+			((UILabel)fUILabel4).text = cfg.desc;
+			info.Desc = cfg.desc;
+		}
+		if (num2 >= cfg.openLimit[num].Length)
+		{
+			((Component)fUIButton).gameObject.SetActive(false);
+			((Component)fUILabel2).gameObject.SetActive(true);
+			fUILabel2.setText(Lang.get("hasMaxLv"));
+			fUILabel3.setText(Lang.get("hasMaxLv"));
+			((UILabel)fUILabel).text = "";
+		}
+		else if (cfg.openLimit[num][num2] >= GuardAthenaModel.inst.CurrentBount)
+		{
+			((UILabel)fUILabel).text = Lang.get("GuardAthenaView_ExchangeTips", cfg.openLimit[num][num2].ToString());
+			fUIButton.OnClickCallback = new CallBack<GameObject>(delegate(GameObject g)
+			{
+				BuyCard(g, cfg);
+			});
+			((UIButtonColor)fUIButton).enabled = false;
+			((Component)fUILabel2).gameObject.SetActive(false);
+			((UILabel)fUILabel2).text = "";
+			uISprite.spriteName = "boder_gray";
+			fUILabel4.ClearBBCode();
+			GameUtils.SetChildDisable(trans.Find("cardInfo"), UIButtonColor.State.Disabled);
+			((UIWidget)fUITexture).color = new Color(0f, 0f, 0f);
+			((UIWidget)fUILabel4).color = new Color(0.8f, 0.8f, 0.8f);
+			((UIWidget)obj).color = new Color(0.8f, 0.8f, 0.8f);
+		}
+		else
+		{
+			// Too few stars only darkens the button. BuyCard checks TotalStar again and shows a
+			// tip.
+			int num3 = ((cfg.consume[GuardAthenaModel.inst.GiftStageCfg][2] != null) ? int.Parse(cfg.consume[GuardAthenaModel.inst.GiftStageCfg][2]) : int.Parse(cfg.consume[0][2]));
+			if (GuardAthenaModel.inst.TotalStar < num3)
+			{
+				((UIButtonColor)fUIButton).enabled = false;
+				((UIButtonColor)fUIButton).defaultColor = Color.black;
+				((UIWidget)((Component)fUIButton).GetComponent<UISprite>()).color = Color.black;
+				GameUtils.SetChildDisable(((Component)fUIButton).transform, UIButtonColor.State.Disabled);
+			}
+			((UILabel)fUILabel2).text = "";
+			((UILabel)fUILabel).text = "";
+		}
+		m_skillView.UpdateSkill(info);
+	}
+
+	/// <summary>
+	/// Darkens the buy buttons of buyable cards that the star balance no longer covers after a
+	/// purchase. Buttons are never enabled again here; that needs InitCards.
+	/// </summary>
+	private void RefreshAllCardBuyBtn()
+	{
+		if (mConfigList == null)
+		{
+			return;
+		}
+		int childCount = ((Component)g_cards).transform.childCount;
+		for (int i = 0; i < mConfigList.Count; i++)
+		{
+			AthenaGiftConfig config = mConfigList[i];
+			if (i >= childCount)
+			{
+				break;
+			}
+			Transform child = ((Component)g_cards).transform.GetChild(i);
+			FUIButton component = ((Component)child.Find("cardInfo/buy")).GetComponent<FUIButton>();
+			AthenaSkillData value = null;
+			GuardAthenaModel.inst.GetSkills().TryGetValue(config.id, out value);
+			int num = ((value != null) ? value.Lv : 0);
+			if (num < config.openLimit[GuardAthenaModel.inst.GiftStageCfg].Length && config.openLimit[GuardAthenaModel.inst.GiftStageCfg][num] < GuardAthenaModel.inst.CurrentBount)
+			{
+				int num2 = ((config.consume[GuardAthenaModel.inst.GiftStageCfg][2] != null) ? int.Parse(config.consume[GuardAthenaModel.inst.GiftStageCfg][2]) : int.Parse(config.consume[0][2]));
+				if (GuardAthenaModel.inst.TotalStar < num2)
+				{
+					((UIButtonColor)component).enabled = false;
+					((UIButtonColor)component).defaultColor = Color.black;
+					((UIWidget)((Component)component).GetComponent<UISprite>()).color = Color.black;
+					GameUtils.SetChildDisable(((Component)component).transform, UIButtonColor.State.Disabled);
+				}
+			}
+		}
+	}
+
+	/// <summary>
+	/// Buys or levels one card. Types 1 and 3 first open the hero picker, and the hero chosen there
+	/// is sent along. Other types are sent with hero "0".
+	/// </summary>
+	private void BuyCard(GameObject go, AthenaGiftConfig cfg)
+	{
+		if (IsBuying)
+		{
+			return;
+		}
+		AthenaSkillData skill = null;
+		FUIButton butBtn = go.GetComponent<FUIButton>();
+		// The card's root is two levels above the buy button, which sits at cardInfo/buy.
+		Transform card = go.transform.parent.parent;
+		GuardAthenaModel.inst.GetSkills().TryGetValue(cfg.id, out skill);
+		int num = ((cfg.consume[GuardAthenaModel.inst.GiftStageCfg][2] != null) ? int.Parse(cfg.consume[GuardAthenaModel.inst.GiftStageCfg][2]) : int.Parse(cfg.consume[0][2]));
+		int num2 = ((skill == null) ? 0 : skill.Lv);
+		if (num2 >= cfg.openLimit[GuardAthenaModel.inst.GiftStageCfg].Length)
+		{
+			return;
+		}
+		if (cfg.openLimit[GuardAthenaModel.inst.GiftStageCfg][num2] < GuardAthenaModel.inst.CurrentBount)
+		{
+			if (GuardAthenaModel.inst.TotalStar < num)
+			{
+				GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("tips_notEnoughStar"));
+				return;
+			}
+			string herosid = "0";
+			CallBack<ErlKVMessage> buyResult = (CallBack<ErlKVMessage>)delegate(ErlKVMessage msg)
+			{
+				if (msg.Cmd.Equals("r_ok"))
+				{
+					ErlType erlType = msg.getValue("msg") as ErlType;
+					if (erlType.getValueString().Equals("ok"))
+					{
+						// Stars are taken from the model only after the server confirms, so a
+						// failed reply leaves the balance unchanged.
+						GuardAthenaModel.inst.UseStar(num);
+						g_star.setText(GuardAthenaModel.inst.TotalStar.ToString());
+						if (cfg.type != 1 && cfg.type != 3)
+						{
+							// Only the movie's callback clears IsBuying on this path. If the view
+							// or button has been destroyed, IsBuying stays set.
+							if ((UnityEngine.Object)(object)((Component)this).gameObject != (UnityEngine.Object)null && (UnityEngine.Object)(object)go != (UnityEngine.Object)null)
+							{
+								PlaySkillUpMovie(cfg.id, card, (CallBack)delegate
+								{
+									IsBuying = false;
+								});
+							}
+							// The skill is read again because the model now has the new level. The
+							// card can then show the upgraded state.
+							GuardAthenaModel.inst.GetSkills().TryGetValue(cfg.id, out skill);
+							ResetCardInfo(cfg, card, skill, true);
+							RefreshAllCardBuyBtn();
+							int num3 = ((skill != null) ? skill.Lv : 0);
+							if (num3 <= cfg.openLimit[GuardAthenaModel.inst.GiftStageCfg].Length && skill != null && skill.Lv >= cfg.openLimit[GuardAthenaModel.inst.GiftStageCfg].Length)
+							{
+								((UIButtonColor)butBtn).enabled = false;
+								((UIWidget)find<FUITexture>(card, "cardInfo/icon")).color = new Color(0.3f, 0.3f, 0.3f);
+							}
+						}
+						else
+						{
+							IsBuying = false;
+							if (cfg.type != 1)
+							{
+								if (cfg.type == 3)
+								{
+									// herosid is captured by reference, so it holds the hero
+									// picked in ShowHurtRoleView, not the "0" it starts with.
+									if (!"0".Equals(herosid))
+									{
+										GuardAthenaModel.inst.Rebirth(herosid);
+									}
+									GuardAthenaView _GuardAthenaView = BaseView.getView<GuardAthenaView>();
+									DelayRun((CallBack)delegate
+									{
+										_GuardAthenaView.LoadAthenaHP();
+									});
+								}
+							}
+						}
+					}
+					else if ("no_enough".Equals(erlType.getValueString()))
+					{
+						IsBuying = false;
+						GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("tips_notEnoughStar"));
+					}
+					else if ("no_ability".Equals(erlType.getValueString()))
+					{
+						IsBuying = false;
+						GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("tips_SerCantFindCardData"));
+					}
+					else
+					{
+						IsBuying = false;
+					}
+				}
+			};
+			if (cfg.type == 1 || cfg.type == 3)
+			{
+				// Each click adds one more ShowHurtRoleClose listener and sends one request per
+				// close event. IsBuying is set only after the hero is picked.
+				m_ShowHurt = this.GetWidgets<ShowHurtRoleView>(((InspectorDictionary)RootView.ViewInfo).TransfDic["ShowHurt"], ((Component)RootView).transform);
+				m_ShowHurt.InitHero(cfg);
+				m_ShowHurt.AddEventListenerTarget(GlobalEvent.inst, eGuardAthenaEvent.ShowHurtRoleClose, (GameEventHandler)delegate(object[] args)
+				{
+					herosid = args[0].ToString();
+					GameNetBase.getNet<GuardAthenaNet>().BuyAbility(int.Parse(cfg.id), herosid, buyResult);
+					IsBuying = true;
+				});
+			}
+			else
+			{
+				GameNetBase.getNet<GuardAthenaNet>().BuyAbility(int.Parse(cfg.id), herosid, buyResult);
+				IsBuying = true;
+			}
+		}
+		else
+		{
+			GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("GuardAthenaView_JinNangNotBay"));
+		}
+	}
+
+	private void PlaySkillUpMovie(string sid, Transform card, CallBack call)
+	{
+		AthenaGiftConfig athenaGiftConfig = GameConfig.get<AthenaGiftConfig>(sid);
+		if (GuardAthenaModel.inst.GetSkills().ContainsKey(sid))
+		{
+			if (athenaGiftConfig.isCount == 1)
+			{
+				m_skillView.SkillUp(1, sid, 0);
+			}
+			else
+			{
+				m_skillView.SkillUp(1, sid, 1);
+			}
+			m_skillView.SkillAnim(sid, true, card.position, call);
+			return;
+		}
+		// A first purchase starts at level 1. Count-type cards take prop[1] as the count, so their
+		// prop array needs at least two entries.
+		int num = 1;
+		int num2 = ((athenaGiftConfig.isCount == 1) ? int.Parse(athenaGiftConfig.prop[num]) : 0);
+		AthenaSkillData skill = new AthenaSkillData(sid, num, num2);
+		m_skillView.AddSkillAnim(sid, false, card.position, call);
+		m_skillView.AddSkill(1, skill);
+	}
+
+	private void ResetBuyingState()
+	{
+		IsBuying = false;
+	}
+}

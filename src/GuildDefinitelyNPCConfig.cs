@@ -1,0 +1,11 @@
+using Lorbebex;
+
+/// <summary>
+/// NPC row whose heroInfo is a nested string table of hero entries.
+/// </summary>
+public class GuildDefinitelyNPCConfig : GameConfigData
+{
+	public string id;
+
+	public string[][] heroInfo;
+}

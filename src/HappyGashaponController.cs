@@ -1,0 +1,20 @@
+public class HappyGashaponController : BaseController
+{
+	/// <summary>
+	/// Registers the draw view with its show and close events.
+	/// </summary>
+	public HappyGashaponController() : base(typeof(HappyGashaponView),
+                EventName.HappyGashaponShow,
+                EventName.HappyGashaponClose
+        )
+	{
+        SetModel<HappyGashaponModel>();
+        // Any info reply simply triggers a refresh event; the payload is ignored.
+        GlobalEvent.add(EventName.HappyGashaponGetInfo, OnReceiveGetInfo);
+    }
+
+    void OnReceiveGetInfo(object[] args)
+    {
+        GlobalEvent.dispatch(EventName.HappyRefresh);
+    }
+}

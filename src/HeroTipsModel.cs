@@ -1,0 +1,6 @@
+/// <summary>
+/// Holds no state of its own.
+/// </summary>
+public class HeroTipsModel : BaseModel
+{
+}

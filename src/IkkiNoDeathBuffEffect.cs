@@ -1,0 +1,10 @@
+using BattleSystem;
+using UnityEngine;
+
+/// <summary>
+/// 特效脚本 - IkkiNoDeathBuffEffect
+/// </summary>
+public class IkkiNoDeathBuffEffect : EffectScript
+{
+    
+}

@@ -1,0 +1,347 @@
+using UnityEngine;
+using System;
+
+/// <summary>
+/// Guild requests share one msgType field, so Read parses each reply as the latest request kind.
+/// </summary>
+public class JoinSociatyNet : GameNetBase {
+	JoinSociatyNetType msgType;
+	CallBack mCallBack;
+	CallBack<object> mCallBack1;
+
+    public void GetSociatyInfo(CallBack callback = null)
+	{
+		msgType = JoinSociatyNetType.GET_SOCIATY_INFO;
+		ErlKVMessage kv = new ErlKVMessage("/sgame/army/get_army_info");
+		
+		Access(kv);
+		// The callback is stored after Access; if the reply is handled synchronously inside
+		// Access, the previous callback would run instead.
+		mCallBack = callback;
+	}
+	
+	public void CreateSociaty(string name,string declaration,string badgeid, CallBack<object> callback = null)
+	{
+		mCallBack1 = callback;
+		msgType = JoinSociatyNetType.CREATE_SOCIATY;
+		ErlKVMessage kv = new ErlKVMessage("/sgame/army/create_army");
+		kv.addValue("armyname", new ErlString(name));
+		kv.addValue("describle", new ErlString(declaration));
+		kv.addValue("style", new ErlString(badgeid));
+		
+		Access(kv);
+	}
+	
+	public void ApplyJoinSociaty(string uid, CallBack<object> callback = null)
+	{
+		// The client stops at 10 pending applications and shows a tip without contacting the
+		// server.
+		if(JoinSociatyModel.inst.HadApplySociatyDic.Count >= 10)
+		{
+			GlobalEvent.dispatch(eEventName.SmallTipsShow,Lang.get("ScriptLang_702"));
+			return;
+		}
+		mCallBack1 = callback;
+		msgType = JoinSociatyNetType.APPLY_JOIN_SOCIATY;
+		ErlKVMessage kv = new ErlKVMessage("/sgame/army/apply_army");
+		kv.addValue("armyuid", new ErlString(uid));
+
+		Access(kv);
+	}
+
+	public void CancelApplySociaty(string uid, CallBack callback = null)
+	{
+		mCallBack = callback;
+		msgType = JoinSociatyNetType.CANCEL_APPLY_SOCIATY;
+		ErlKVMessage kv = new ErlKVMessage("/sgame/army/cancel_army_apply");
+		kv.addValue("armyuid", new ErlString(uid));
+
+		Access(kv);
+	}
+
+	public void GetAllApplyInfo(CallBack callback = null)
+	{
+		mCallBack = callback;
+		msgType = JoinSociatyNetType.GET_ALL_APPLY_INFO;
+		ErlKVMessage kv = new ErlKVMessage("/sgame/army/get_all_apply_info");
+
+		Access(kv);
+	}
+
+	public void FindSociaty(string name,CallBack<object> callback)
+	{
+		mCallBack1 = callback;
+		msgType = JoinSociatyNetType.FIND_SOCIATY;
+		ErlKVMessage kv = new ErlKVMessage("/sgame/army/search_army_info");
+		kv.addValue("armyname", new ErlString(name));
+		
+		Access(kv);
+	}
+
+    public override void Read(ErlKVMessage msg)
+    {
+        base.Read(msg);
+        switch(msgType)
+        {
+            case JoinSociatyNetType.CREATE_SOCIATY:
+                ParseCreateSociaty(msg);
+                break;
+            case JoinSociatyNetType.GET_SOCIATY_INFO:
+                InitSociatyInfo(msg);
+                break;
+            case JoinSociatyNetType.APPLY_JOIN_SOCIATY:
+                ParseApplyInfo(msg);
+                break;
+            case JoinSociatyNetType.CANCEL_APPLY_SOCIATY:
+                ParseCancelApplySociaty(msg);
+                break;
+            case JoinSociatyNetType.GET_ALL_APPLY_INFO:
+                ParseAllApplyInfo(msg);
+                break;
+            case JoinSociatyNetType.FIND_SOCIATY:
+                ParseFindSociaty(msg);
+                break;
+        }
+    }
+
+    void ParseCreateSociaty(ErlKVMessage message)
+    {
+        var array = message.getValue("msg") as ErlArray;
+        if(array!=null)
+        {
+            // A success reply needs at least two elements, and a short array returns with no
+            // callback or tip.
+            if (array.Value.Length < 2)
+                return;
+            if (array.Value[0].getValueString().Equals("ok"))
+            {
+                if (mCallBack1 != null)
+                    mCallBack1(array.Value[1].getValueString());
+                return;
+            }
+        }
+        if(array!=null)
+        {
+            if (array.Value.Length > 1)
+            {
+                if (array.Value[0].getValueString().Equals("army_create_cd"))
+                {                    
+					long startTime = Utils.StrToLong(array.Value [1].getValueString ());
+					// The cooldown runs 24 hours (86400 s) from the start time the server sends;
+					// for example, a start 3600 s ago leaves 82800 s.
+					long time = startTime + 24*3600 - STime.getNowUnixTime();
+					// If the cooldown has already passed, no tip is shown.
+					if(time < 0)
+						return;                     
+					string t = Utils.SecondFormat(time,Lang.get("deltatime"));         
+                   GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Army_tips15",t)); 
+                }
+            }
+        }
+    }
+
+    void InitSociatyInfo(ErlKVMessage message)
+    {
+        var array = message.getValue("msg") as ErlArray;
+        // The status "0" marks a valid list; the callback still fires for any other status.
+        if (array.Value[0].getValueString().Equals("0"))
+        {
+            var array1 = array.Value[1] as ErlArray;
+            int length = array1.Value.Length;
+            for(int i=0;i<length;i++)
+            {
+                var array2 = array1.Value[i] as ErlArray;
+                
+                var data = new SociatyItemData();
+                data.ID = array2.Value[0].getValueString();
+                data.Name = array2.Value[1].getValueString();
+                data.BadgeID = array2.Value[2].getValueString();
+                data.Exp = Utils.StrToInt(array2.Value[3].getValueString());
+                data.Count = Utils.StrToInt(array2.Value[4].getValueString());
+                data.Advertisement = array2.Value[5].getValueString();
+                data.NeedLevel = Utils.StrToInt(array2.Value[6].getValueString());
+                // State 1 marks guilds already applied to, based on the applied list loaded by
+                // GetAllApplyInfo.
+                if(JoinSociatyModel.inst.HadApplySociatyDic.ContainsKey(data.ID))
+                    data.State = 1;
+                else
+                    data.State = 0;
+                // An existing entry is overwritten, so the newest server data wins and duplicate
+                // ids never throw.
+                if (!JoinSociatyModel.inst.SociatyItemDic.ContainsKey(data.ID))
+                    JoinSociatyModel.inst.SociatyItemDic.Add(data.ID, data);
+                else
+                    JoinSociatyModel.inst.SociatyItemDic[data.ID] = data;
+            }
+        }  
+        if (mCallBack != null)
+            mCallBack();
+    }
+
+    void ParseApplyInfo(ErlKVMessage message)
+    {
+        // Replies other than r_ok are ignored and no callback runs.
+        if (message.Cmd != "r_ok")
+            return;
+        var erro_ret = message.getValue("msg") as ErlString;
+        var ret = message.getValue("msg") as ErlType;
+        ErlArray array;
+        if (ret is ErlArray) // 申请公会
+        {
+            // This test can never pass inside the array branch, because msg was just found to be
+            // an array.
+            if (message.getValue("msg") is ErlString)
+            {
+                if (erro_ret.getValueString().Equals("army_already_apply"))
+                {
+                    return;
+                }
+            }
+            var array1 = message.getValue("msg") as ErlArray;
+            var result = array1.Value[0].getValueString();
+            if (result.Equals("ok"))
+            {
+                if (mCallBack1 != null)
+                {
+                    mCallBack1(array1.Value[1] as ErlArray);
+                }
+                return;
+            }
+        }
+        // Both "army_add_ok" and "add_ok" are reported to the caller as "add_ok".
+        if (erro_ret != null && (erro_ret.getValueString().Equals("army_add_ok") || erro_ret.getValueString().Equals("add_ok")))
+        {
+            if (mCallBack1 != null)
+                mCallBack1("add_ok");
+        }
+        else if (erro_ret != null && erro_ret.getValueString().Equals("apply_err"))
+        {
+            if (mCallBack1 != null)
+                mCallBack1("apply_err");
+        }
+        else if (erro_ret != null && erro_ret.getValueString().Equals("apply_level_err"))
+        {
+            if (mCallBack1 != null)
+                mCallBack1("apply_level_err");
+        }
+        else if (erro_ret != null && erro_ret.getValueString().Equals("apply_dissolve_err"))
+        {
+            if (mCallBack1 != null)
+                mCallBack1("apply_dissolve_err");
+        }
+        else if (erro_ret != null && erro_ret.getValueString().Equals("apply_limit")) //你已经申请了10个工会
+        {
+            if (mCallBack1 != null)
+                mCallBack1("apply_limit");
+        }
+        else if (erro_ret != null && erro_ret.getValueString().Equals("army_number_limit")) //该工会成员人数已达上限
+        {
+            if (mCallBack1 != null)
+                mCallBack1("army_number_limit");
+        }
+        else if (erro_ret != null && erro_ret.getValueString().Equals("operate_err"))
+        {
+            if (mCallBack1 != null)
+                mCallBack1("operate_err");
+        }
+        else
+        {
+            array = message.getValue("msg") as ErlArray;
+            if(array!=null)
+            {
+                if (array.Value.Length > 1)
+                {
+                    if (array.Value[0].getValueString().Equals("apply_cd"))
+                    {
+                        long startTime = Utils.StrToLong(array.Value [1].getValueString ());
+						// Same 24-hour cooldown calculation as in guild creation; an expired
+						// cooldown shows nothing.
+						long time = startTime + 24*3600 - STime.getNowUnixTime();
+                        if(time < 0)
+                            return;
+                        string t = Utils.SecondFormat(time, Lang.get("deltatime"));
+                        GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Army_tips18", t));                                
+                    }
+                }
+            }
+        }
+    }
+
+    void ParseCancelApplySociaty(ErlKVMessage message)
+    {
+        var errorMessage = message.getValue("msg") as ErlString;
+        if(errorMessage!=null && errorMessage.getValueString().Equals("cancel_err"))
+        {
+            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("ScriptLang_703"));
+        }
+        else if(errorMessage!=null && errorMessage.getValueString().Equals("ok"))
+        {
+            if (mCallBack != null)
+                mCallBack();
+        }
+    }
+
+    void ParseAllApplyInfo(ErlKVMessage message)
+    {
+        var array1 = message.getValue("msg") as ErlArray;
+        int length = array1.Value.Length;
+        // The applied list is rebuilt from scratch, so any application the server does not return
+        // is dropped.
+        JoinSociatyModel.inst.HadApplySociatyDic.Clear();
+        for(int i=0;i<length;i++)
+        {
+            
+            var array2 = array1.Value[i] as ErlArray;
+            var data = new SociatyItemData();
+            data.ID = array2.Value[0].getValueString();
+            data.Name = array2.Value[1].getValueString();
+            data.BadgeID = array2.Value[2].getValueString();
+            data.Exp = Utils.StrToInt(array2.Value[3].getValueString());
+            data.Count = Utils.StrToInt(array2.Value[4].getValueString());
+            data.Advertisement = array2.Value[5].getValueString();
+            data.NeedLevel = Utils.StrToInt(array2.Value[6].getValueString());
+            // Every entry in this reply is a guild already applied to, so its state is always 1.
+            data.State = 1;
+            if(!JoinSociatyModel.inst.HadApplySociatyDic.ContainsKey(data.ID))
+                JoinSociatyModel.inst.HadApplySociatyDic.Add(data.ID, data);
+        }
+        if (mCallBack != null)
+            mCallBack();
+    }
+
+    public void ParseFindSociaty(ErlKVMessage message)
+    {
+        var erro_ret = message.getValue("msg") as ErlString;
+        // "not_find" passes null to the callback, so callers must handle a null result.
+        if(erro_ret!=null && erro_ret.getValueString().Equals("not_find"))
+        {
+            if (mCallBack1 != null)
+                mCallBack1(null);
+        }
+        else
+        {
+            var array = message.getValue("msg") as ErlArray;
+            if(array!=null && array.Value.Length!=0)
+            {
+                // The search reply is a single guild record with the same seven-field layout as
+                // the list entries.
+                var array1 = message.getValue("msg") as ErlArray;
+                var array2 = message.getValue("msg") as ErlArray;
+                var data = new SociatyItemData();
+                data.ID = array2.Value[0].getValueString();
+                data.Name = array2.Value[1].getValueString();
+                data.BadgeID = array2.Value[2].getValueString();
+                data.Exp = Utils.StrToInt(array2.Value[3].getValueString());
+                data.Count = Utils.StrToInt(array2.Value[4].getValueString());
+                data.Advertisement = array2.Value[5].getValueString();
+                data.NeedLevel = Utils.StrToInt(array2.Value[6].getValueString());
+                if(!JoinSociatyModel.inst.HadApplySociatyDic.ContainsKey(data.ID))
+                    data.State = 0;
+                else
+                    data.State = 1;
+                if (mCallBack1 != null)
+                    mCallBack1(data);
+            }
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using FastBuf;
+using FastBuf.Common;
+
+
+/// <summary>
+/// Binds RankArenaInfoView to its show and close events.
+/// </summary>
+public class RankArenaInfoController : BaseController
+{
+
+    public RankArenaInfoController()
+        : base(typeof(RankArenaInfoView), eEventName.RankArenaInfoShow, eEventName.RankArenaInfoClose)
+    {
+    }
+}

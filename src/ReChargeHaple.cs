@@ -1,0 +1,10 @@
+using UnityEngine;
+using Exceed;
+/// <summary>
+/// 充值
+/// </summary>
+public class ReChargeHaple : GameConfigData
+{
+    public string mType;
+    public string[] mDesc;
+}

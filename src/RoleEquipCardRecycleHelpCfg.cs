@@ -1,0 +1,19 @@
+public class RoleEquipCardRecycleHelpCfg : GameConfigData
+{
+	public string   id;
+	public string   desc;
+
+    /// <summary>
+    /// Only "desc" is looked up; any other key returns null.
+    /// </summary>
+    public override string Get(string key)
+    {
+        switch (key)
+        {
+            case "desc": return desc;
+        }
+        return null;
+
+    }
+
+}

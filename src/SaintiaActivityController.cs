@@ -1,0 +1,12 @@
+using Cross;
+using Qarth;
+
+public class SaintiaActivityController : BaseController
+{
+    public SaintiaActivityController()
+        : base(typeof(SaintiaActivityView), eEventName.SaintiaActivityViewShow, eEventName.SaintiaActivityViewClose)
+    {
+        SetModel<SaintiaActivityModel>();
+    }
+
+}

@@ -1,0 +1,42 @@
+using FFramework;
+using Game;
+
+public class SevenDayLoginController : BaseController
+{
+    public SevenDayLoginController()
+        : base(typeof (SevenDayLoginView), eEventName.SevendayLoginShow, eEventName.SevendayLoginClose)
+    {
+        SetModel<SevenDayLoginModel>();
+    }
+
+    /// <summary>
+    /// At the 5 o'clock hour the login data is fetched once before showing; the flag resets after
+    /// that hour ends so the next day's refresh can happen.
+    /// </summary>
+    protected override void onPreShow(params object[] args)
+    {
+        if (!SevenDayLoginModel.inst.FiveClockRefresh)
+        {
+            if (STime.getNowDateTime(0).Hour == 5)
+            {
+                GameNetBase.getNet<SevenDayLoginNet>().GetInfo(() =>
+                {
+                    SevenDayLoginModel.inst.FiveClockRefresh = true;
+                    base.onPreShow(args);
+                });
+            }
+            else
+            {
+                base.onPreShow(args);
+            }
+        }
+        else
+        {
+            // Clears the flag only after 5, so repeated opens during the 5 o'clock hour do not
+            // fetch again.
+            if (STime.getNowDateTime(0).Hour > 5)
+                SevenDayLoginModel.inst.FiveClockRefresh = false;
+            base.onPreShow(args);
+        }
+    }
+}

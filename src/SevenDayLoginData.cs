@@ -1,0 +1,16 @@
+using fogs.proto.config;
+
+
+public class SevenDayLoginData
+{
+
+    public bool enable = false;
+    public bool isGet = false;
+    public SevenDayLoginConfig baseData;
+
+    public SevenDayLoginData(SevenDayLoginConfig cfg)
+    {
+        this.baseData = cfg;
+    }
+
+}

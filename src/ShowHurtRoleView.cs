@@ -1,0 +1,118 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Hero picker for healing (type 1) and revive (type 3) cards. On a pick it closes and sends
+/// ShowHurtRoleClose with the hero's Sid.
+/// </summary>
+public class ShowHurtRoleView : BaseViewWidgets
+{
+	private UITable s_table;
+
+	private Transform s_hero;
+
+	private Transform s_heroCommon;
+
+	private AthenaGiftConfig s_config;
+
+	private GameObject heroPrefab;
+
+	public override void Init()
+	{
+		base.Init();
+		M_mask = ((Component)((Component)this).transform.Find("Mask")).gameObject;
+		s_table = find<UITable>(((Component)this).transform, "Content/ScrollView/heros");
+		s_hero = ((Component)this).transform.Find("Content/Hero");
+		s_heroCommon = ((InspectorDictionary)ViewInfo).TransfDic["Hero"];
+		heroPrefab = ((Component)((Component)this).transform.Find("Content/Hero/hero/HeroItemCommon")).gameObject;
+		UIEventListener.Get(M_mask).onClick = (UIEventListener.VoidDelegate)delegate
+		{
+			Close();
+		};
+	}
+
+	public void Refresh()
+	{
+		InitHero(s_config);
+	}
+
+	public void InitHero(AthenaGiftConfig config)
+	{
+		s_config = config;
+		Utils.clearChild(((Component)s_table).transform);
+		for (int i = 0; i < GuardAthenaModel.inst.GuardAthenaRoles.Count; i++)
+		{
+			RoleData roleData = GuardAthenaModel.inst.GuardAthenaRoles[i];
+			if (config.type == 1)
+			{
+				// Type 1 lists heroes that are missing HP or have Xp below 1000, which is also the
+				// full-power scale used for the bars below.
+				if (roleData.Hp < roleData.BaseMaxHp || roleData.Xp < 1000)
+				{
+					LoadSigleHero(roleData);
+				}
+			}
+			else if (config.type == 3 && roleData.Hp <= 0)
+			{
+				LoadSigleHero(roleData);
+			}
+		}
+		s_table.repositionNow = true;
+	}
+
+	private void LoadSigleHero(RoleData role)
+	{
+		GameObject obj = NGUITools.AddChild(((Component)s_table).gameObject, ((Component)s_hero).gameObject);
+		obj.name = role.Sid;
+		obj.SetActive(true);
+		Transform parent = obj.transform.Find("hero");
+		GameObject obj2 = NGUITools.AddChild(((Component)parent).gameObject, heroPrefab);
+		obj2.SetActive(true);
+		HeroItemCommon heroItem = obj2.AddComponent<HeroItemCommon>();
+		// A heal pick first shows the hero's current bars, then closes 0.5 s later. A revive pick
+		// closes at once.
+		heroItem.OnRefresh(role.baseData, role.Stage, true, role.Star, true, true, (CallBack<GameObject>)delegate
+		{
+			if (s_config.type == 3)
+			{
+				OnClose();
+				GlobalEvent.dispatch(eGuardAthenaEvent.ShowHurtRoleClose, role.Sid);
+			}
+			else
+			{
+				heroItem.OnSetBloodAndPower((float)role.Hp / (float)role.BaseMaxHp, (float)role.Xp / 1000f);
+				SetTimeout.add(0.5f, (CallBack)delegate
+				{
+					OnClose();
+					GlobalEvent.dispatch(eGuardAthenaEvent.ShowHurtRoleClose, role.Sid);
+				});
+			}
+		});
+		heroItem.OnSetLevel(role.Lv);
+		UISprite component = find<UISprite>(obj.transform, "position");
+		// types[3] holds the hero's row: 1 front, 2 middle, 3 back. Any other value keeps the
+		// template sprite.
+		int num = role.baseData.types[3];
+		if (num.Equals(1))
+		{
+			component.spriteName = "tip_front";
+		}
+		else if (num.Equals(2))
+		{
+			component.spriteName = "tip_middle";
+		}
+		else if (num.Equals(3))
+		{
+			component.spriteName = "tip_back";
+		}
+		if (role.Hp <= 0)
+		{
+			((Component)obj.transform.Find("die")).gameObject.SetActive(true);
+			heroItem.OnSetBloodAndPower(0f, 0f);
+		}
+		else
+		{
+			heroItem.OnSetBloodAndPower((float)role.Hp / (float)role.BaseMaxHp, (float)role.Xp / 1000f);
+		}
+	}
+}

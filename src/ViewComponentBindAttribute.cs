@@ -1,0 +1,6 @@
+using System;
+public class ViewComponentBindAttribute : Attribute
+{
+    public string ParentPath;
+    public string AbsolutePath;
+}

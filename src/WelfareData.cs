@@ -1,0 +1,16 @@
+using System.Collections.Generic;
+using fogs.proto.msg;
+using FMiniJSON;
+using CodeStage.AntiCheat.ObscuredTypes;
+
+public class WelfareData
+{
+	public int id;	//编号
+	public bool isGet;	//true已领取
+	public int condition;
+	public List<AwardData> awars;
+	public void SetStage()
+	{
+		isGet = true;
+	}
+}
