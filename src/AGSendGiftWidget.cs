@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using BattleSystem;
-using Game;
 
     /// <summary>
     /// Dialog for sending envelopes to one friend or to the guild. ShowArgs[0] must carry the

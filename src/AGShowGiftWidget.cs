@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using BattleSystem;
-using Game;
 
     /// <summary>
     /// Plays the opening animation for a claimed envelope, then passes the result to the parent

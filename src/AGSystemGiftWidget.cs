@@ -2,7 +2,6 @@ using System;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using BattleSystem;
-using Game;
 
 /// <summary>
 /// Shows the system envelope window and its countdown. While a window is open, shaking the phone

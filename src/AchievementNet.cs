@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FFramework;
 using UnityEngine;
 
 /// <summary>

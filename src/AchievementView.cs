@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SDraw.Collab;
 
 public class AchieveTypeData
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FeedBackSystem;
 using BattleSystem;
 
 /// <summary>

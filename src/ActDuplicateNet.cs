@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using FFramework;
 
 public class ActDuplicateNet : GameNetBase
 {

@@ -1,6 +1,3 @@
-using fogs.proto.msg;
-using FMiniJSON;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 public class ActiveGiveCashData:IActivity
 {

@@ -1,4 +1,3 @@
-using FFramework;
 
 public class ActivityAllServerNet : GameNetBase
 {	

@@ -17,7 +17,7 @@ public class ActivityController : BaseController
 
         // Change listeners are attached only inside InitData, so currency, item and level events
         // before that point trigger no refresh; each InitData dispatch adds them again.
-        z.GlobalEvent.add(eEventName.InitData, new GameEventHandler(InitData));
+        GlobalEvent.add(eEventName.InitData, new GameEventHandler(InitData));
 
         OnRecieveUserCost();
         OnRecieveSververSendAddActive();
@@ -38,19 +38,19 @@ public class ActivityController : BaseController
 
     private void AddListener()
     {
-        z.GlobalEvent.add(eEventName.AddDiamond, new GameEventHandler(RefreshOnChange));//钻石
-        z.GlobalEvent.add(eEventName.AddGlod, new GameEventHandler(RefreshOnChange));//金币
-        z.GlobalEvent.add(eEventName.BagUpdateItem, new GameEventHandler(RefreshOnChange));//道具
-        z.GlobalEvent.add(eEventName.UserRmbChange, new GameEventHandler(RefreshOnChange));
-        z.GlobalEvent.add(eEventName.UserGoldCoinChange, new GameEventHandler(RefreshOnChange));
-        z.GlobalEvent.add(eEventName.UserInfoLvChange, new GameEventHandler(RefreshOnChange));
-        z.GlobalEvent.add(eEventName.MicrocosmDataRefresh, new GameEventHandler(RefreshOnChange));
-        z.GlobalEvent.add(eEventName.ClothTrialClose, new GameEventHandler(RefreshOnChange));
-        z.GlobalEvent.add(eEventName.GuardAthenaClose, new GameEventHandler(RefreshOnChange));
-        z.GlobalEvent.add(eEventName.ActivitySendShareToServer, new GameEventHandler(SendShareToServer));
-        z.GlobalEvent.add(eEventName.TimeToTwelveClock, new GameEventHandler(OnRefreshData));
-        z.GlobalEvent.add(eEventName.TimeToFiveClock, new GameEventHandler(OnRefreshData));
-        z.GlobalEvent.add(eRoleDataEvent.RoleFightingUpdate, new GameEventHandler(RefreshOnChange));
+        GlobalEvent.add(eEventName.AddDiamond, new GameEventHandler(RefreshOnChange));//钻石
+        GlobalEvent.add(eEventName.AddGlod, new GameEventHandler(RefreshOnChange));//金币
+        GlobalEvent.add(eEventName.BagUpdateItem, new GameEventHandler(RefreshOnChange));//道具
+        GlobalEvent.add(eEventName.UserRmbChange, new GameEventHandler(RefreshOnChange));
+        GlobalEvent.add(eEventName.UserGoldCoinChange, new GameEventHandler(RefreshOnChange));
+        GlobalEvent.add(eEventName.UserInfoLvChange, new GameEventHandler(RefreshOnChange));
+        GlobalEvent.add(eEventName.MicrocosmDataRefresh, new GameEventHandler(RefreshOnChange));
+        GlobalEvent.add(eEventName.ClothTrialClose, new GameEventHandler(RefreshOnChange));
+        GlobalEvent.add(eEventName.GuardAthenaClose, new GameEventHandler(RefreshOnChange));
+        GlobalEvent.add(eEventName.ActivitySendShareToServer, new GameEventHandler(SendShareToServer));
+        GlobalEvent.add(eEventName.TimeToTwelveClock, new GameEventHandler(OnRefreshData));
+        GlobalEvent.add(eEventName.TimeToFiveClock, new GameEventHandler(OnRefreshData));
+        GlobalEvent.add(eRoleDataEvent.RoleFightingUpdate, new GameEventHandler(RefreshOnChange));
     }
 
     /// <summary>
@@ -67,12 +67,12 @@ public class ActivityController : BaseController
                   (list) =>
                   {
                       ActivityModel.inst.RefreshActDataById(1004.ToString(), list);
-                      z.GlobalEvent.dispatch(eEventName.ActivityRefresh);
+                      GlobalEvent.dispatch(eEventName.ActivityRefresh);
                   });
             }
             // Dispatched as soon as the list reload completes, without waiting for the month card
             // reply, so the main view may redraw before activity 1004 is refreshed.
-            z.GlobalEvent.dispatch(eEventName.ActivityMainRefresh);
+            GlobalEvent.dispatch(eEventName.ActivityMainRefresh);
         });
     }
 
@@ -128,7 +128,7 @@ public class ActivityController : BaseController
                                     Condata[i].state = 1;
                             }
                         }
-                        z.GlobalEvent.dispatch(eEventName.ConsumeBuyRefresh, data);
+                        GlobalEvent.dispatch(eEventName.ConsumeBuyRefresh, data);
                         break;
                     case "active_collect":
                         // First element is the collect type id; later elements are either single
@@ -179,7 +179,7 @@ public class ActivityController : BaseController
                                 }
                             }
                         }
-                        z.GlobalEvent.dispatch(eEventName.CollectRefresh, data);
+                        GlobalEvent.dispatch(eEventName.CollectRefresh, data);
                         break;
                     case "active_super_draw":
                         ErlArray erl = (ErlArray)arr.Value[1];
@@ -188,7 +188,7 @@ public class ActivityController : BaseController
                         lotteryData.lotteryNum = Utils.StrToInt(erl.Value[0].getValueString());
                         lotteryData.myIntegral = Utils.StrToInt(erl.Value[1].getValueString());
                         lotteryData.MyTicket = Utils.StrToInt(erl.Value[2].getValueString());
-                        z.GlobalEvent.dispatch(eEventName.LotteryActInfoRefresh, lotteryData, ActId);
+                        GlobalEvent.dispatch(eEventName.LotteryActInfoRefresh, lotteryData, ActId);
                         break;
                     case "active_total_cash"://累计充值
                         int CashNum = Utils.StrToInt(arr.Value[1].getValueString());
@@ -199,7 +199,7 @@ public class ActivityController : BaseController
                             // figure rather than adding to it.
                             cashList[i].currentCash = CashNum;
                         }
-                        z.GlobalEvent.dispatch(eEventName.TotalCashRefresh, data);
+                        GlobalEvent.dispatch(eEventName.TotalCashRefresh, data);
                         //开服累计充值刷新数据
                         ActivityModel.inst.RefreshData(data.id);
                         break;
@@ -210,7 +210,7 @@ public class ActivityController : BaseController
                         {
                             RateList[i].currentCash = TimesNum;
                         }
-                        z.GlobalEvent.dispatch(eEventName.TotalCashRateRefresh, data);
+                        GlobalEvent.dispatch(eEventName.TotalCashRateRefresh, data);
                         //开服单笔充值刷新数据
                         ActivityModel.inst.RefreshData(data.id);
                         break;
@@ -221,18 +221,18 @@ public class ActivityController : BaseController
                         {
                             ConsumeList[i].currentConsume = ConsumeNum;
                         }
-                        z.GlobalEvent.dispatch(eEventName.TotalConsumeRefresh, data);
+                        GlobalEvent.dispatch(eEventName.TotalConsumeRefresh, data);
                         break;
                     case "active_collect_rank":
                         int rankScore = Utils.StrToInt(arr.Value[1].getValueString());
                         ActRankDataInfo rankActData = data.obj as ActRankDataInfo;
                         rankActData.MyRankData.points = rankScore;
-                        z.GlobalEvent.dispatch(eEventName.ActRankRefresh);
+                        GlobalEvent.dispatch(eEventName.ActRankRefresh);
                         break;
                     case "active_happy_buy":
                         // Replaces the BuyCoin balance with the pushed value instead of adding it.
                         UserInfoModel.inst.SetMoneyByType(Def.GoodsResType.BuyCoin, ClassStaticEx.ToLong(arr.Value[1].getValueString()));
-                        z.GlobalEvent.dispatch(eEventName.HappyBuyPush, data);
+                        GlobalEvent.dispatch(eEventName.HappyBuyPush, data);
                         break;
                     default:
                         break;

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using LitJson;
 
 /// <summary>
 /// 活动数据

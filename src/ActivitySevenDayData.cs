@@ -1,5 +1,4 @@
 using UnityEngine;
-using LitJson;
 
 /// <summary>
 /// 活动数据

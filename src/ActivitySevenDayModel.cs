@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using game.main;
 using UnityEngine;
 
 public class ActivitySevenDayModel : BaseModel,IIconTips

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using UnityEngine;
-using ProtocolRecord;
-using FFramework;
 
 public class ActivitySevenDayNet : GameNetBase
 {

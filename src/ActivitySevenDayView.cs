@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Games.GlobeDefine;
 using System.Linq;
 
 /// <summary>

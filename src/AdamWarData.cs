@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using LitJson;
 
 /// <summary>
 /// 伊甸之战技能数据

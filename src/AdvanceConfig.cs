@@ -1,4 +1,3 @@
-using FFramework.Common;
 
 public class AdvanceConfig : GameConfigData
 {

@@ -1,4 +1,3 @@
-using Talritec.UI;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using Game;
 
 /// <summary>
 /// Opens and closes the vote view on its show and close events, and owns the vote model.

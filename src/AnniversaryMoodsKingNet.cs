@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 
-using Cross;
 
 /// <summary>
 /// Network handler for the hero vote event; parses the activity payload into

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Assets.Script.Common;
-using FFData;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,3 @@
-using Assets.Script.Common;
-using FFData;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Sery;
 
 /// <summary>
 /// Rank list popup; it shows the player's own rank and a recycled scroll list of ranked users,

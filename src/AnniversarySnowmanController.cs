@@ -1,6 +1,4 @@
 using UnityEngine;
-using SDK.Lib;
-using proto;
 
 public class AnniversarySnowmanController : BaseController{
 	/// <summary>

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SDK.Common;
-using sg;
-using proto;
 using System.Linq;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using sg;
 
 public class ArcheryAddArrowBuff : ArcheryBuff
 {

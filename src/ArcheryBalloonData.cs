@@ -1,6 +1,3 @@
-using DG.Tweening;
-using SDK.Lib;
-using sg;
 using UnityEngine;
 
 /// <summary>

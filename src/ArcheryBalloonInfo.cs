@@ -1,7 +1,3 @@
-using battleSkill;
-using com.game.module.core;
-using com.game.vo;
-using s2c_huoshuiqiu;
 
 /// <summary>
 /// Pairs a balloon config id with a count.

@@ -1,5 +1,3 @@
-using battleSkill;
-using Game;
 
 public class ArcheryController : BaseController
 {

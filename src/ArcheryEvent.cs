@@ -1,10 +1,9 @@
-using FFramework.Kit;
 using UnityEngine;
 
 /// <summary>
 /// 弓箭事件类型
 /// </summary>
-public enum eEventName
+public enum eArcheryEventName
 {
     /// <summary> 此处添加事件名 </summary>
     ArcheryViewShow,

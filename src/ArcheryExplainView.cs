@@ -1,4 +1,3 @@
-using UILib;
 using UnityEngine;
 
 /// <summary>

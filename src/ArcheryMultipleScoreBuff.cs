@@ -1,5 +1,4 @@
 using UnityEngine;
-using FFramework;
 
 // 接收参数： 分数倍数 index 0
 public class ArcheryMultipleScoreBuff :ArcheryBuff {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SQProtocol;
 
 /// <summary>
 /// One row in the score-reward list: shows the score threshold, its rewards and a claim button or a

@@ -1,4 +1,3 @@
-using UILib;
 using UnityEngine;
 using System.Collections.Generic;
 

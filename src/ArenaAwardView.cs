@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Game;
 using UnityEngine;
 using Random = System.Random;
 

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using StoryPlayFrame;
-using Games.ArenaMore;
 
 /// <summary>
 /// Popup listing battle reports; closing it shows the arena main UI again.

@@ -1,8 +1,4 @@
 using UnityEngine;
-using FUI;
-using SQProtocol;
-using DG.Tweening;
-using ProtoObject;
 
 /// <summary>
 /// Opens and closes ArenaChooseView on the ArenaChooseShow and ArenaChooseClose events.

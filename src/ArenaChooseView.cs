@@ -1,9 +1,4 @@
 using UnityEngine;
-using FUI;
-using FFramework.Kit;
-using Assets.Script.Common;
-using SQProtocol;
-using DG.Tweening;
 
 
 /// <summary>

@@ -1,6 +1,4 @@
 using UnityEngine;
-using StoryPlayFrame;
-using Games.ArenaMore;
 
 /// <summary>
 /// Points reward popup; lists the rewards of one ArenaPointsRewardConfig and grants them locally

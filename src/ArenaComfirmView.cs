@@ -1,6 +1,4 @@
 using UnityEngine;
-using StoryPlayFrame;
-using Games.ArenaMore;
 
 /// <summary>
 /// Generic confirm dialog with a cost line; cancel and close both run the cancel callback.

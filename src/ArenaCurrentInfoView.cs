@@ -2,11 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Games.RolesDataSetting;
-using Games.PlayerDatasSetting;
-using Netease.AccountSDK;
 using Lorbebex;
-using Utility;
 
 /// <summary>
 /// Info panel for the current arena period: own rank, points, record, challenge cooldown and

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Games.UI.Contest;
 
 /// <summary>
 /// Daily points leaderboard tab; rows are built from ArenaMoreModel.Inst.DailyRankDataList and

@@ -1,8 +1,5 @@
 using UnityEngine;
-using Games.RolesDataSetting;
-using Games.PlayerDatasSetting;
 using Lorbebex;
-using Utility;
 
 /// <summary>
 /// Intro screen for players who have not joined: shows a showcase hero and opens defence team

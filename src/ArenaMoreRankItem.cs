@@ -1,16 +1,4 @@
 using UnityEngine;
-using Games.ArenaMore;
-using Games.RoleHelp;
-using SG;
-using StoryPlayFrame;
-using Games.GlobeDefine;
-using Protocol;
-using SGNetWork;
-using Performance;
-using Games.Arena;
-using Games;
-using com.game.module.ArenaBattle;
-using com.game.vo;
 
 /// <summary>
 /// One leaderboard row; the same prefab serves daily, current-week and last-week ranks, chosen by

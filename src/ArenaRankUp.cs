@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using Game.UI;
 
 /// <summary>
 /// Popup shown after an arena rank rise; it credits the premium-currency reward itself when its

@@ -1,16 +1,4 @@
 using UnityEngine;
-using Games.ArenaMore;
-using Games.Arena;
-using Games.Matrix;
-using Snake.Unity;
-using Performance;
-using Games.GlobeDefine;
-using Cross;
-using SG;
-using StoryPlayFrame;
-using Games.RoleHelp;
-using Protocol;
-using SGNetWork;
 
 /// <summary>
 /// One entry in the player's fight record list; shows opponent, time, power, points gained and a

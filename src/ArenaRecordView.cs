@@ -1,5 +1,4 @@
 using UnityEngine;
-using Games.ArenaMore;
 
 /// <summary>
 /// Fight record tab; one ArenaRecordItem per entry of ArenaMoreModel.Inst.RecordList.

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Mosframe;
 public class ArenaReportItem : BaseViewWidgets
 {
     private UISprite WinLose;//胜利

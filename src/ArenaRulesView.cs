@@ -1,7 +1,7 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using Game.UI;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using FPSDemo.Manager;
 using UnityEngine;
 
 public class ArmtTrialItemTipsView : BaseViewWidgets

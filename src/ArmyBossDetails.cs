@@ -1,4 +1,3 @@
-using com.proto;
 using System;
 using System.Collections.Generic;
 using System.Text;

@@ -17,8 +17,8 @@ public class ArmyBossRankItemWidgets : BaseViewWidgets
     {
         base.Awake();
         mFUIScroll = transform.Find("Content").GetComponent<FUIScrollView>();
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.Init, new Lorbebex.GameEventHandler(this.InitItem));
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, new Lorbebex.GameEventHandler(this.UpdateItem));
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.Init, new GameEventHandler(this.InitItem));
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, new GameEventHandler(this.UpdateItem));
         mPanel = find<UIPanel>(base.transform, "Content");
     }
 

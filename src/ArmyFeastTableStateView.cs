@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using FrameWork;
 
 /// <summary>
 /// Popup for one banquet table: seat slots, call button with cooldown, table countdown and join

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using GalvaZo;
 using UnityEngine;
 
 public class ArmyFeastView : BaseView

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Net.Connection;
 using System.Collections.Generic;
 
 /// <summary>

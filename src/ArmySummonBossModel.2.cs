@@ -11,6 +11,7 @@ public class ArmySummonBossInfo
         Defeat,
         Failure,
     }
+    public enum AwardState { Free = 0, NotComplete = 1, Completed = 2 }
     public string id;
     public bool alreadySummon;
     public string sceneId;

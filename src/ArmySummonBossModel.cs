@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using FrameWork;
 
 /// <summary>
 /// Boss summon data. The instance is borrowed from the trial model, and Dispose clears the cache so

@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using Lorbebex;
 using UnityEngine;
-using UI.Frame;
-using UIComponent;
-using Def;
+using static Def;
 
 /// <summary>
 /// Screen for buying trial boosts. A progress bar shows the current boost value, with one thumb per

@@ -1,5 +1,3 @@
-using Game.UI;
-using SanGuo.Module.DetBattle;
 using UnityEngine;
 
 public class ArmyTrialController : BaseController

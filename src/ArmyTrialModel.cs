@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SanGuo.Module.DetBattle;
 using UnityEngine;
 
 public class ArmyTrialModel : BaseModel, IIconTips

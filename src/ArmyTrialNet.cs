@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using SanGuo.Module.Pvp;
 using UnityEngine;
 
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UI.Frame;
-using UIComponent;
 
 /// <summary>
 /// Damage ranking list, with the player's own place shown in the header label.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Games.ArenaMore;
 
 /// <summary>
 /// Last-week leaderboard tab; the one-second timer starts only after the first InitItem, then

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Games.ArenaMore;
 
 /// <summary>
 /// Current-week leaderboard tab with a live countdown in the header.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Valteren.Game;
 
 /// <summary>
 /// 神器主入口逻辑控制器

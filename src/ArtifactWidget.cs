@@ -1,5 +1,4 @@
 using UnityEngine;
-using SLua;
 using System.Collections.Generic;
 using System.Text;
 

@@ -2,13 +2,8 @@ using System;
 using System.Collections.Generic;
 using Object = UnityEngine.Object;
 using UnityEngine;
-using LuaInterface;
 using Lorbebex;
-using Utility;
-using SSpace;
-using BattleSystem.Cut;
-using BattleSystem.Cut.Editor;
-using Def;
+using static Def;
 using System.Linq;
 
 /// <summary>

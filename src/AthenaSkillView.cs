@@ -1,4 +1,3 @@
-using ConfigData;
 using BattleSystem;
 using UnityEngine;
 using System;
@@ -127,10 +126,10 @@ public class AthenaSkillView:BaseViewWidgets
     {
         UseSkill.Clear();
         Utils.clearChild(s_battleTable.transform);
-        Dictionary<string, ConfigData.ConfigData> a_Skills = GameConfig.getConfig<AthenaGiftConfig>();
+        Dictionary<string, ConfigData> a_Skills = GameConfig.getConfig<AthenaGiftConfig>();
         // The battle bar lists every type-2 gift from config, owned or not; unowned ones get a
         // level-0 placeholder and load greyed.
-        foreach (ConfigData.ConfigData data in a_Skills.Values)
+        foreach (ConfigData data in a_Skills.Values)
         {
             AthenaGiftConfig config = data as AthenaGiftConfig;
             if (config == null) continue;

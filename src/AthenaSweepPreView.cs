@@ -1,5 +1,4 @@
 using System;
-using ConfigData;
 using UnityEngine;
 
 /// <summary>

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ccU3DEngine;
 using UnityEngine;
-using HelpLib;
-using Protocol;
 
 /// <summary>
 /// One reward entry, built from a server array or locally from a config id, an item or a resource

@@ -3,7 +3,6 @@ using System;
 using System.Linq;
 using BattleSystem;
 using Lorbebex;
-using Lorbebex.BattleSystem;
 
 /// <summary>
 /// 奖励预览

@@ -1,4 +1,4 @@
-using Def;
+using static Def;
 
 /// <summary>
 /// One floating reward pop-up. It rises 70 units and disposes itself when the move finishes.

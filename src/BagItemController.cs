@@ -1,6 +1,4 @@
-using com.QH.QPPS.Model;
 using UnityEngine;
-using com.obnorio.Xys;
 
 /// <summary>
 /// Opens and closes BagItemView on its open and close events and binds BagModel as its model.

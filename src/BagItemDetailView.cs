@@ -1,4 +1,3 @@
-using com.obnorio.Xys;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Collections;

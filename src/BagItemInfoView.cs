@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Def;
+using static Def;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Def;
+using static Def;
 using UnityEngine;
 /// <summary>
 /// Quantity picker and sell confirmation for one item. The buttons, the slider and the text labels

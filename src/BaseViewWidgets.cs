@@ -3,6 +3,7 @@ public class BaseViewWidgets : BaseView
 {
     public BaseView ParentView;
     public BaseView RootView;
+    protected UnityEngine.Transform mTransform { get { return CacheTransf; } }
 
     protected override void Awake()
     {

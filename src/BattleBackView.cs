@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BattleSystem;
-using BattleSystem.BattleDef;
+using static BattleSystem.BattleDef;
 
 /// <summary>
 /// 战斗回放界面

@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using Def;
-using FFramework;
-using Game.UI;
+using static Def;
 using System.Collections.Generic;
 using System;
 using BattleSystem;

@@ -1,6 +1,5 @@
 using System.Collections;
 using BattleSystem;
-using FFramework.AssetsSystem;
 using UnityEngine;
 
 public class BattleItemView : SceneObject

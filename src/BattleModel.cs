@@ -1,5 +1,4 @@
-using Def;
-using SDK;
+using static Def;
 using BattleSystem;
 using System.Collections.Generic;
 using Lorbebex;

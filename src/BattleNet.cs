@@ -1,9 +1,6 @@
-using Core.GameNet;
 using System.Collections.Generic;
 using System.IO;
 using BattleSystem;
-using BattleModule;
-using Module.Log;
 
 /// <summary>
 /// Network facade for battle entry and settlement. Most settlement calls store their callback in a

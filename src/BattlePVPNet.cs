@@ -1,4 +1,4 @@
-using BattleSystem.BattleDef;
+using static BattleSystem.BattleDef;
 
 /// <summary>
 /// Handles the live PVP match: the server's match-start and per-frame command pushes, and sending

@@ -2,9 +2,8 @@ using System.Collections.Generic;
 using System;
 using System.Linq;
 using UnityEngine;
-using Def;
+using static Def;
 using Lorbebex;
-using Skill;
 using BattleSystem;
 
 public partial class BattleView : BaseView

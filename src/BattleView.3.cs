@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BattleSystem;
-using Def;
+using static Def;
 using UnityEngine;
 
 public partial class BattleView : BaseView

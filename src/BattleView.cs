@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using BattleSystem;
 using System;
-using FFasync;
 using Object = UnityEngine.Object;
 
 public partial class BattleView : BaseView

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Game;
 
 public class BindingFaceBookWidget : BaseViewWidgets
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FastBuf;
 
 /// <summary>
 /// Opens the boss fight main view only after the server returns the challenge count and the list of

@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Config;
-using Logic;
-using Def;
+using static Def;
 using UnityEngine;
-using Hotfix_LT.UI;
 
 /// <summary>
 /// Weekly boss overview: one boss and one day marker per day 1..7, the best clear per boss, and a

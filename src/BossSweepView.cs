@@ -1,10 +1,6 @@
 using System.Collections.Generic;
-using Config;
-using Def;
-using Logic;
+using static Def;
 using UnityEngine;
-using Hotfix_LT.EventSys.NET;
-using Hotfix_LT.EventSys;
 using System.Collections;
 
 /// <summary>

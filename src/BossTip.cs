@@ -1,6 +1,5 @@
 using System;
-using Config;
-using Def;
+using static Def;
 using UnityEngine;
 
 /// <summary>

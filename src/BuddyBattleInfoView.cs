@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Net;
 
 /// <summary>
 /// Popup showing another player's profile, heroes and guard heroes, with challenge, private-message

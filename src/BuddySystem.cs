@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SPacketEnum;
 /// <summary>
 /// 我要送体力界面
 /// </summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Classify_Data;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,5 @@
-using HeroSystem;
 using UnityEngine;
 using Lorbebex;
-using Def = Lorbebex.Def;
 using Nego=Lorbebex;
 
 /// <summary>
@@ -206,9 +204,9 @@ public class BuyExpItemPanle : BaseViewWidgets
     {
         switch (type)
         {
-            case Lorbebex.Def.GoodsResType.money:
+            case Def.GoodsResType.money:
                 return UserInfoModel.inst.Gold;
-            case Lorbebex.Def.GoodsResType.rmb:
+            case Def.GoodsResType.rmb:
                 return UserInfoModel.inst.RMB;
             default:
                 break;
@@ -226,10 +224,10 @@ public class BuyExpItemPanle : BaseViewWidgets
     {
         switch (mMoneyType)
         {
-            case Lorbebex.Def.GoodsResType.money:
+            case Def.GoodsResType.money:
                 UserInfoModel.inst.UseMoneyByType(mMoneyType, num);
                 break;
-            case Lorbebex.Def.GoodsResType.rmb:
+            case Def.GoodsResType.rmb:
                 UserInfoModel.inst.UseMoneyByType(mMoneyType, num);
                 break;
             default:
@@ -314,7 +312,7 @@ public class BuyExpItemPanle : BaseViewWidgets
                     // recharge feature is open.
                     if (type == 1)
                     {
-                        if (!FunOpenManager.GetInstance().CheckFunOpen(Nego.eFunOpenType.Recharge, null, null))
+                        if (!FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.Recharge, null, null))
                         {
                             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("openCharge"), Vector3.zero);
                             return ;

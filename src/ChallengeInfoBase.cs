@@ -2,9 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using ObnoRio;
-using UnityEngine.UI;
-using DataCenter;
 /// <summary>
 /// 竞技挑战对方详细
 /// </summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Logic;
 
 public abstract class ChangeTeamBase : BaseViewWidgets
 {

@@ -1,6 +1,5 @@
 using System.Text.RegularExpressions;
 using UnityEngine;
-using Assets.Script.Common;
 
 /// <summary>
 /// 聊天，世界聊天，私聊，团队聊天，公告

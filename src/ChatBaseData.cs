@@ -1,5 +1,4 @@
 using System;
-using ccU3DEngine;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,3 @@
-using Obnotro.GameEvent;
-using Obnotro.Util;
 using UnityEngine;
 using UnityEngine.Events;
 

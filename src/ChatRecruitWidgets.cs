@@ -1,8 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Obnotro.GameEvent;
-using Obnotro.Util;
-using ProtoBuf;
 
 /// <summary>
 /// Scrolling list of recruitment messages; messages carrying a team id can be clicked to open the

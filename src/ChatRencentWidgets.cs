@@ -1,7 +1,4 @@
 using UnityEngine;
-using Obnotro.GameEvent;
-using Obnotro.Util;
-using ProtoBuf;
 
 /// <summary>
 /// Recent private-contact panel; when no contact is picked, it shows a prompt and blocks sending.

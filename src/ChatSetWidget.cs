@@ -1,6 +1,4 @@
 using UnityEngine;
-using Obnotro.GameEvent;
-using Obnotro.Util;
 
 /// <summary>
 /// Dialog setting the lowest player level, from 0 to maxFilterLv, shown in world chat.

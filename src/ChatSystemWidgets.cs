@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Obnotro.GameEvent;
-using Obnotro.Util;
 using System.Linq;
-using ProtoBuf;
 using System;
 
 /// <summary>

@@ -1,10 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using ObnoRio;
-using UnityEngine.UI;
-using GameDefine;
-using DataCenter;
 
 /// <summary>
 /// Picker that places one hero in each of the three arena teams. Picks live in CacheChooseDic (team

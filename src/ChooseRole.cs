@@ -1,8 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using CustomLitJson;
-using DG.Tweening;
 using UnityEngine;
 
 public class ChooseRole : BaseViewWidgets

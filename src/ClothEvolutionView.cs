@@ -2,11 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
-using FastBuf;
-using BehaviorFusion;
 using Lorbebex;
 using BattleSystem;
-using CCMath;
 
 /// <summary>
 /// Upgrade screen for one outfit piece: shows cost, level gate and stat preview for raising the

@@ -1,10 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Def;
-using Config;
-using GCGame;
-using GCGame.Table;
+using static Def;
 
 public class ClothModel : BaseModel, IIconTips
 {

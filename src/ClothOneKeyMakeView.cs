@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Cross;
 
 // 套装一键制作界面
 public class ClothOneKeyMakeView : BaseViewWidgets

@@ -1,5 +1,5 @@
 using System;
-using Def;
+using static Def;
 using UnityEngine;
 
 public class ClothStrengthItem : BaseViewWidgets

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Def;
+using static Def;
 /// <summary>
 /// Difficulty list for the current chapter. Each row is unlocked by record and level, and offers an
 /// instant clear once passed.

@@ -1,4 +1,3 @@
-using SoyEngine;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Text;
 using UnityEngine;
-using Def;
+using static Def;
 using System.Collections.Generic;
 
 public class ClothView : BaseViewWidgets {

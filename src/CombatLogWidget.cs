@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using Lorbebex;
 using UnityEngine;
-using com.lorbebex;
 
 
 

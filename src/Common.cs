@@ -3,6 +3,7 @@ public class Common : BaseController
 {
     // 反向加密密钥
     public static int ENCRYPT_KEY = 0;
+    public enum RMB_TYPE { TOTAL = 5 }
 
     // 反向加密
     public static int decryptValue(int v)

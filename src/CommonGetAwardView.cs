@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using Engine.Utility;
 
 /// <summary>
 /// Reward popup. The panel stays invisible until the content is ready, and whatever is in Awards is

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using FMetaData;
-using FMetaIO;
 
 public class CommonHeroShowAnim : BaseViewWidgets
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Msg.ClientMessage;
 
 /// <summary>
 /// Team member card showing head, level, stage, stars, position and a team index badge.

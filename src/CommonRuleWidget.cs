@@ -1,5 +1,3 @@
-using Carriage;
-using Msg.ClientMessage;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

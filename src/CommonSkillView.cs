@@ -1,6 +1,4 @@
 using UnityEngine;
-using BattleSystem.Common;
-using BattleSystem.Core;
 
 /// <summary>
 /// 技能通用对象

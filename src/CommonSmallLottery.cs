@@ -1,4 +1,3 @@
-using ConfigData_combine;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Def;
+using static Def;
 
 /// <summary>
 /// Icon widget for a soul circle item: the picture comes from the role config named by the item

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game;
 
 /// <summary>
 /// 用来显示金币和钻石数量

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using Def;
+using static Def;
 
 /// <summary>
 /// Purchase popup for one store item: shows stock, price and remaining time, and sends the buy

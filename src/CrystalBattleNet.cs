@@ -1,10 +1,6 @@
 using UnityEngine;
-using ProtoBuf;
 using System;
 using System.Collections.Generic;
-using ProtocolBuffer;
-using Battle;
-using ProtocolBuffer.command_4001_pb;
 
 public class CrystalBattleNet : GameNetBase
 {
@@ -1487,10 +1483,10 @@ public class CrystalBattleNet : GameNetBase
                         temp.teamFightList = new List<TeamFightRole>();
                         temp.teamGuardList = new List<TeamFightRole>();
                         var teamRoles = sub.Value[2] as ErlArray;
-                        var teamFightData = teamRoles.Value[0] as ErlArray;
-                        ErlArray teamGuardData = teamRoles.Value[1] as ErlArray;
-                        ParseTeam(teamFightData, temp.teamFightList);
-                        ParseTeam(teamGuardData, temp.teamGuardList);
+                        var teamFightArr = teamRoles.Value[0] as ErlArray;
+                        ErlArray teamGuardArr = teamRoles.Value[1] as ErlArray;
+                        ParseTeam(teamFightArr, temp.teamFightList);
+                        ParseTeam(teamGuardArr, temp.teamGuardList);
                         model.EventGarrisonDic.Add(tempInt, temp);
                     }
                     break;
@@ -1777,9 +1773,9 @@ public class CrystalBattleNet : GameNetBase
                 CsMark tempMark1 = new CsMark();
                 tempMark1.markId = ClassStaticEx.ToInt(contentArray.Value[1].getValueString());
                 var valString = contentArray.Value[2].getValueString();
-                int temp = 0;
-                if (int.TryParse(valString, out temp))
-                    tempMark1.eventId = temp;
+                int tempId = 0;
+                if (int.TryParse(valString, out tempId))
+                    tempMark1.eventId = tempId;
                 else
                 {
                     // A position mark arrives as "x+y" because CsMakeMark swaps ',' for '+' before

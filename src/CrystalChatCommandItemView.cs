@@ -1,8 +1,6 @@
 using System;
 using System.Text;
-using Assets.Scripts.Model;
 using UnityEngine;
-using Assets.Scripts.Common.Utils;
 
 /// <summary>
 ///     聊天中指令显示控件

@@ -1,9 +1,6 @@
 using System;
 using System.Text;
 using System.Text.RegularExpressions;
-using Assets.Scripts.Common.Utils;
-using Assets.Scripts.Common.Widgets;
-using Assets.Scripts.Model;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

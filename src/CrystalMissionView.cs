@@ -1,7 +1,5 @@
-using SG;
 using System.Collections.Generic;
 using UnityEngine;
-using Game;
 
 //水晶之城任务面板
 

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using GameFramework;
 
 /// <summary>
 /// 水晶战选帅

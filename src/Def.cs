@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BattleSystem;
-using ProtoCfg;
-using PVPAPIModel;
 using UnityEngine;
 using Lorbebex;
 
@@ -429,6 +427,7 @@ public static class Def
             small = 0,
             large = 1,
             boss = 2,
+            none = -1,
         }
         ///<summary>
         /// 关卡条件类型
@@ -1658,14 +1657,6 @@ public enum RoleType
         Copy, //圣夏副本
         Title, //称号兑换
         Vote, //投票领礼
-    }
-    //圣夏活动 上色游戏类型
-    enum SaintiaCopyColorType
-    {
-        pink,
-        red,
-        blue,
-        purple
     }
     /// <summary>
     /// The times are in seconds. Both callbacks default to null in an unset struct, so invoke them

@@ -1,27 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Games.Story;
-using Games.LogicObj;
-using Games.GlobeDefine;
-using Games.Events;
-using com.u3d.bases.display;
-using com.game.Public.Message;
-using Games.ArenaModule;
-using com.net.interfaces;
-using com.game.module.test;
-using com.game.module.RMB;
-using com.game.module.Effect;
-using com.game.data;
-using com.game.manager;
-using com.game.Public.Confirm;
-using com.game.module.Alert;
-using com.game.Public.Misc;
-using com.game.sound;
-using com.game.module.core;
-using Games.Item;
-using Mogo.Util;
-using Utils = Mogo.Util.Utils;
 using Object = UnityEngine.Object;
 
 public class DiscountSevenDayActView : BaseViewWidgets
@@ -153,7 +132,7 @@ public class DiscountSevenDayActView : BaseViewWidgets
     {
         if(!FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.Recharge))
         {
-            GlobalEvent.dispatch(com.game.module.test.eEventName.SmallTipsShow, Lang.get("openCharge"), Vector3.zero);
+            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("openCharge"), Vector3.zero);
             return;
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Lorbebex;
-using FFSDK;
 
 public class DiscountSevenDayNet : GameNetBase
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Obnorio;
 
 /// <summary>
 /// 游戏剧情中的特效相关动作

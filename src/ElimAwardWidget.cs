@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using FastBuilder;
 using System;
 
 public class ElimAwardWidget : BaseViewWidgets

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FastBuilder;
 
 public class ElimBuyDiceWidget : BaseViewWidgets
 {

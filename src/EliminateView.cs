@@ -1,5 +1,4 @@
 using UnityEngine;
-using FFramework.ExPlugin;
 using System.Collections.Generic;
 
 public class EliminateView : BaseView

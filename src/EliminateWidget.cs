@@ -1,4 +1,3 @@
-using FFramework.GameActors;
 using System.Collections.Generic;
 using UnityEngine;
 using Lorbebex;

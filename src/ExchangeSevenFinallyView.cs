@@ -1,4 +1,3 @@
-using Games.GlobeDefine;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Client;
 
 /// <summary>
 /// Lists the seven-day exchange offers sorted by state and id, plus a button for the day's

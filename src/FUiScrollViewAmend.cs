@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using BattleSystem.Controller;
 using UnityEngine;
 using Debug = UnityEngine.Debug;
 

@@ -1,4 +1,3 @@
-using fogs.proto.config;
 using System;
 using System.Collections.Generic;
 

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using FMiniJSON;
-using CodeStage.AntiCheat.ObscuredTypes;
 /// <summary>
 /// Holds one exchange activity's entries plus three separate item-id lists, whose names are used as
 /// they stand.

@@ -1,20 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Text;
-public enum StatueType
-{
-    None = 0,
-    Buy = 1,
-    LevelUp = 2,
-    GoStageUp = 3,
-    NotGold = 4,
-    NotRmb = 5,
-    NotRole = 6,
-    Max = 7,
-    NotPalyerLv = 8,
-    GoLevelUp = 9,
-    GoStarUp = 10
-}
 public class StatueAttribut
 {
     public string sid;

@@ -1,8 +1,6 @@
 using UnityEngine;
-using FMiniJSON;
 using System.Collections;
 using System.Collections.Generic;
-using Utils = FFramework.Utils;
 
 public class FeteTempleWidgetsView : BaseViewWidgets
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using MileZo;
 
 /// <summary>
 /// Client side of the chapter challenge mode's server port. Each request checks the reply's "msg"

@@ -1,7 +1,5 @@
-using FairyGUI;
 using System.Collections.Generic;
 using UnityEngine;
-using MileZo;
 
 /// <summary>
 /// Main screen of the mode. It pages through chapters, shows the remaining fight count, and opens a

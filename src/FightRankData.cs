@@ -1,8 +1,5 @@
 using System;
 using System.Collections.Generic;
-using fogs.proto.msg;
-using FMiniJSON;
-using CodeStage.AntiCheat.ObscuredTypes;
 using UnityEngine;
 
 public class FightRankData : IActivity

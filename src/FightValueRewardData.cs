@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using FMiniJSON;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 /// <summary>
 /// One fight-power threshold reward. get marks whether it has been claimed.

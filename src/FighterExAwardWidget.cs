@@ -1,11 +1,6 @@
 using System.Collections.Generic;
-using Attr;
-using DefNewPVE;
-using DefRole;
-using Game.UI;
+using static DefRole;
 using UnityEngine;
-using UI;
-using NewPVE;
 
 /// <summary>
 /// Panel listing the rewards for clearing the mode, with a claim button that becomes a done mark

@@ -1,11 +1,6 @@
 using System.Collections.Generic;
-using Attr;
-using DefNewPVE;
-using DefRole;
-using Game.UI;
+using static DefRole;
 using UnityEngine;
-using UI;
-using NewPVE;
 
 /// <summary>
 /// Team picker: candidate cards are dragged onto the five team slots, and the panel also handles

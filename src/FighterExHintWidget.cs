@@ -1,7 +1,5 @@
-using DefRole;
-using Game.UI;
+using static DefRole;
 using UnityEngine;
-using UI;
 
 /// <summary>
 /// Hint popup whose confirm button opens recharge; subclasses override text, image and actions.

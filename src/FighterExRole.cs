@@ -1,10 +1,6 @@
 using System;
-using Attr;
-using DefNewPVE;
-using DefRole;
-using Game.UI;
+using static DefRole;
 using UnityEngine;
-using UI;
 
 /// <summary>
 /// One card used for monsters, team slots and candidates; "none" as the sid marks an empty slot.

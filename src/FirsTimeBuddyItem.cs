@@ -1,5 +1,4 @@
 using UnityEngine;
-using FObject;
 
 public class FirsTimeBuddyItem : MonoBehaviour
 {

@@ -2,8 +2,6 @@
  * 海钓
  */
 using System.Collections.Generic;
-using Nightingale.Tweens;
-using UI.GameHelp;
 using UnityEngine;
 public partial class FishingView : BaseView
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using fogs.proto.config;
 
 
 public class FoundationData 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Lorbebex;
-using com.lorbebex;
 public class FunOpenModel : BaseModel
 {
 

@@ -1,6 +1,5 @@
 using System;
 using Lorbebex;
-using com.lorbebex;
 using System.Linq;
 using UnityEngine;
 public class FunOpenView : BaseView

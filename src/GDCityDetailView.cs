@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DG.Tweening;
-using BattleSystem.Utils;
 using Lorbebex;
-using Game;
 public class GDCityDetailView : BaseViewWidgets
 {
     private Transform mContent;

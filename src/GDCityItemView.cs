@@ -1,6 +1,4 @@
 using System;
-using FUI;
-using FUIFramework;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,3 @@
-using FUI;
-using FUIFramework;
 using UnityEngine;
 
 /// <summary>

@@ -1,7 +1,4 @@
 using System;
-using FUI;
-using FUIFramework;
-using SG;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,4 @@
-using Game;
 using System.Collections.Generic;
-using Plugin.Debug;
 using UnityEngine;
 /// <summary>
 ///  军团战排行榜

@@ -1,4 +1,3 @@
-using Game;
 using BattleSystem;
 using UnityEngine;
 using Lorbebex;

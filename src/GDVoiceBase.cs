@@ -1,6 +1,4 @@
 using UnityEngine;
-using GuildDefinitelyData.Proto;
-using SDK;
 
 /// <summary>
 /// Voice-input widget for the guild battle chats: toggles text or voice mode, records while the

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game;
 
 /// <summary>
 /// A list row with one guild's details. It relies on the order of its children: name, level, joined

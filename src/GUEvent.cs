@@ -1,6 +1,5 @@
 using UnityEngine;
 using BattleSystem;
-using FFramework;
 using MiniJSON;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using Lorbebex;
-using com.lorbebex;
 
 public class GalaxyBattleController : BaseController
 {

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Break.Galaxy;
-using Break.Influence;
 using System;
 
 public class GalaxyLoadingView : BaseView

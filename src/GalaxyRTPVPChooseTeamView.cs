@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using Galaxy;
-using Engibox.Server;
 
 /// <summary>
 /// 银河竞赛阵容选择

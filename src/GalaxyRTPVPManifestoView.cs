@@ -1,8 +1,5 @@
-using Json;
-using Forge;
 using UnityEngine;
 using System;
-using Translate;
 
 /// <summary>
 /// Lets a player record a short voice declaration, upload it and play it back. Recording is driven

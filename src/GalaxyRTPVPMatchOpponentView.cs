@@ -1,7 +1,5 @@
 using System;
 using System.Text.RegularExpressions;
-using Json;
-using Nashorn.Debugging;
 using UnityEngine;
 
 /// <summary>

@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Proto;
 using Lorbebex;
 using UnityEngine;
 using BattleSystem;
-using BattleSystem.BattleDef;
-using BattleSystem.BattleRoleDef;
+using static BattleSystem.BattleDef;
+using static BattleSystem.BattleRoleDef;
 
 /// <summary>
 /// 标记:银河之战 实时pvp信息接收

@@ -1,5 +1,4 @@
 using System.Linq;
-using Forge;
 using UnityEngine;
 using System;
 using System.Collections.Generic;

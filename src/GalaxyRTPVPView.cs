@@ -1,4 +1,3 @@
-using Galaxy;
 using System.Collections.Generic;
 using UnityEngine;
 

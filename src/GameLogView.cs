@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using FFramework;
 using System.Collections.Generic;
 using BattleSystem;
 using System.Linq;

@@ -1,5 +1,4 @@
 using System;
-using FFramework;
 using UnityEngine;
 using Lorbebex;
 using BattleSystem;

@@ -1,8 +1,6 @@
 using System;
 
 using UnityEngine;
-using ProtocolRecord;
-using FFramework;
 
 public static class GameOverHandler
 {

@@ -1,4 +1,3 @@
-using FFramework;
 using Lorbebex;
 
 public class GameOverModel : BaseModel {

@@ -1,5 +1,5 @@
 using System;
-using Battle;
+using static Def;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -67,7 +67,7 @@ public class GameOverView : BaseView
             GameLogView logView = GetWidgets<GameLogView>(G_LogView, G_Content);
             logView.ShowView(gameOver);
         }
-        else if (G_levelDb.type == Battle.Def.eSceneType.ARMYBOSS || G_levelDb.type == Battle.Def.eSceneType.HadesInvasion || G_levelDb.type == eSceneType.ArmyTrialLevel || G_levelDb.type == Battle.Def.eSceneType.ArmySummonBoss)
+        else if (G_levelDb.type == Def.eSceneType.ARMYBOSS || G_levelDb.type == Def.eSceneType.HadesInvasion || G_levelDb.type == eSceneType.ArmyTrialLevel || G_levelDb.type == Def.eSceneType.ArmySummonBoss)
         {
             GameWinView gameWinView = GetWidgets<GameWinView>(G_winView, G_Content);
             gameWinView.ShowView(gameOver);
@@ -89,12 +89,12 @@ public class GameOverView : BaseView
                 fail.ShowView(gameOver);
             }
         }
-        else if (G_levelDb.type == Battle.Def.eSceneType.HonourWar_Finals)
+        else if (G_levelDb.type == Def.eSceneType.HonourWar_Finals)
         {
             GameLogView logView = GetWidgets<GameLogView>(G_LogView, G_Content);
             logView.ShowView(gameOver);
-        }else if(G_levelDb.type == Battle.Def.eSceneType.TeamServerWarGroup || 
-                 G_levelDb.type == Battle.Def.eSceneType.TeamServerWarFinal)
+        }else if(G_levelDb.type == Def.eSceneType.TeamServerWarGroup || 
+                 G_levelDb.type == Def.eSceneType.TeamServerWarFinal)
         {
             GameLogView logView = GetWidgets<GameLogView>(G_LogView, G_Content);
             logView.ShowView(gameOver);
@@ -228,7 +228,7 @@ public class GameOverView : BaseView
                                 // win. Galaxy and honour war sifting are left out. When the level
                                 // went up, the unlock check waits until the level-up popup's
                                 // callback.
-                                if (G_gameOver.Result == 1 && G_levelDb.type != Battle.Def.eSceneType.Galaxy && G_levelDb.type != Battle.Def.eSceneType.HonourWar_Sifting)
+                                if (G_gameOver.Result == 1 && G_levelDb.type != Def.eSceneType.Galaxy && G_levelDb.type != Def.eSceneType.HonourWar_Sifting)
                                 {
                                     if (UserInfoModel.inst.OldLv < UserInfoModel.inst.Lv)
                                         GlobalEvent.dispatch(eEventName.UserInfoLvChange, UserInfoModel.inst.OldLv, UserInfoModel.inst.Lv,
@@ -257,7 +257,7 @@ public class GameOverView : BaseView
                             NoticeModel.inst.m_GameFailHelper = true;
                             BattleSceneManager.inst.ExitScene(true);
                             // Arena more data is refreshed before the helper is shown.
-                            if (G_levelDb.type == Battle.Def.eSceneType.ArenaMore)
+                            if (G_levelDb.type == Def.eSceneType.ArenaMore)
                             {
                                 GameNetBase.getNet<ArenaMoreNet>().GetArenaMoreInfo(null);
                             }
@@ -385,7 +385,7 @@ public class GameOverView : BaseView
                         () =>
                         {
                             BattleSceneManager.inst.ExitScene(true);
-                            if (G_gameOver.Result == 1 && G_levelDb.type != Battle.Def.eSceneType.Galaxy && G_levelDb.type != Battle.Def.eSceneType.HonourWar_Sifting)
+                            if (G_gameOver.Result == 1 && G_levelDb.type != Def.eSceneType.Galaxy && G_levelDb.type != Def.eSceneType.HonourWar_Sifting)
                             {
                                 if (UserInfoModel.inst.OldLv < UserInfoModel.inst.Lv)
                                     GlobalEvent.dispatch(eEventName.UserInfoLvChange, UserInfoModel.inst.OldLv, UserInfoModel.inst.Lv,
@@ -409,7 +409,7 @@ public class GameOverView : BaseView
                     {
                         NoticeModel.inst.m_GameFailHelper = true;
                         BattleSceneManager.inst.ExitScene(true);
-                        if (G_levelDb.type == Battle.Def.eSceneType.ArenaMore)
+                        if (G_levelDb.type == Def.eSceneType.ArenaMore)
                         {
                             GameNetBase.getNet<ArenaMoreNet>().GetArenaMoreInfo(null);
                         }
@@ -697,7 +697,7 @@ public class GameOverView : BaseView
                 // Returns early because GameOverClose is raised from the callback once the guild
                 // state has been fetched.
                 return;
-            case Battle.Def.eSceneType.ACT_FB:
+            case Def.eSceneType.ACT_FB:
                 MainUIController.onShowedDispatchEvent = eEventName.ActDuplicateShow;
                 MainUIController.onDispatchEventNoShowMainUI = true;
                 MainUIController.onShowedDispatchEventArgs = new object[] { eEventName.ActDuplicateDiffShow, ActDuplicateModel.inst.currActId, ActDuplicateModel.inst.currDifficulty };
@@ -936,7 +936,7 @@ public class GameOverView : BaseView
                                                                            HeroRoleModel.inst.mRoleList };
                 MainUIController.onDispatchEventNoShowMainUI = true;
                 break;
-            case Battle.Def.eSceneType.CLOTHTRIAL:
+            case Def.eSceneType.CLOTHTRIAL:
                 {
                     ClothTrialModel.s_instance.showDiffcultPanel = true;
                     MainUIController.onShowedDispatchEvent = eEventName.ClothTrialShow;
@@ -1005,7 +1005,7 @@ public class GameOverView : BaseView
                 MainUIController.onShowedDispatchEvent = eEventName.SummitPVPNetShow;
                 MainUIController.onDispatchEventNoShowMainUI = true;
                 break;
-            case Battle.Def.eSceneType.ThreeWorldPVP:
+            case Def.eSceneType.ThreeWorldPVP:
                 // ThreeWorld checks its own end time. After it ends, the player goes to the main
                 // UI with the real-time PvP "over" tip text.
                 if(STime.getNowDateTime(0) >= ThreeWorldModel.inst.endTime)
@@ -1039,7 +1039,7 @@ public class GameOverView : BaseView
             case eSceneType.GuildDefinitely:
                 GuildDefinitelyCall(new CallBack(() => GlobalEvent.dispatch(eEventName.GameOverClose)));
                 return;
-            case Battle.Def.eSceneType.ACT_FB:
+            case Def.eSceneType.ACT_FB:
                 SceneLoadingModel.inst.DelayClose = true;
                 MainUIController.onShowedDispatchEvent = eEventName.ActDuplicateShow;
                 MainUIController.onDispatchEventNoShowMainUI = true;
@@ -1119,8 +1119,8 @@ public class GameOverView : BaseView
                 }));
                 return;
 
-            case Battle.Def.eSceneType.TeamServerWarGroup:
-            case Battle.Def.eSceneType.TeamServerWarFinal:
+            case Def.eSceneType.TeamServerWarGroup:
+            case Def.eSceneType.TeamServerWarFinal:
                 GameNetBase.getNet<TeamServerWarNet>().getInfo(new CallBack(() =>
                 {
                     MainUIController.onShowedDispatchEvent = eEventName.TeamServerWarShow;

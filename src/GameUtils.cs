@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using System.IO;
 using UnityEngine;
 using BattleSystem;
-using FFramework;
 using MiniJSON;
 
 /// <summary>
@@ -4301,7 +4300,7 @@ public static class GameUtils
 	/// </summary>
 	/// <param name="skin">Skin.</param>
 	/// <param name="tex">Tex.</param>
-	public static void SetSkinIconTex(Skin skin, FFramework.Behaviours.FUITexture tex, CallBack callBack = null)
+	public static void SetSkinIconTex(Skin skin, FUITexture tex, CallBack callBack = null)
 	{
         RoleSkinModel model = RoleSkinModel.inst;
 	    if (model.skinSwitch)
@@ -4327,7 +4326,7 @@ public static class GameUtils
 	/// <summary>
 	/// isMy resolves hero sids through the player's own equipped skin.
 	/// </summary>
-	public static void SetSkinIconTex (string str, bool isMy, FFramework.Behaviours.FUITexture tex, CallBack callBack = null)
+	public static void SetSkinIconTex (string str, bool isMy, FUITexture tex, CallBack callBack = null)
 	{
 		if (!string.IsNullOrEmpty (str))
 		{
@@ -4430,7 +4429,7 @@ public static class GameUtils
 	/// With setOffset, after loading the image is sized to its pixels and the role or skin offset
 	/// is applied.
 	/// </summary>
-	public static void SetSkinShowTex (string str, bool isMy, bool setOffset, FFramework.Behaviours.FUITexture tex, CallBack callBack = null, bool setMainTextureNull = true)
+	public static void SetSkinShowTex (string str, bool isMy, bool setOffset, FUITexture tex, CallBack callBack = null, bool setMainTextureNull = true)
 	{
 		if (string.IsNullOrEmpty (str)) return;
 		string url = string.Empty;

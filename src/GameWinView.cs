@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Code;
 
 public class GameWinView : BaseViewWidgets
 {

@@ -38,12 +38,6 @@ public class GetWayController : BaseController
         }
     }
 }
-public enum GetWayItemType
-{
-    stoneStar,
-    stone,
-    item
-}
 /// <summary>
 /// 获得途径对应的UI数据
 /// </summary>

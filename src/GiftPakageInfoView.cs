@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Exceed;
 
 /// <summary>
 /// Detail popup for one gift pack: icon, price, purchase limit, countdown, condition and a

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Exceed;
 
 /// <summary>
 /// One row in the gift pack list; tapping it opens the detail view for that pack.

@@ -1,9 +1,7 @@
 using UnityEngine;
-using UI.Guard;
 using System;
 using System.Collections.Generic;
-using Def;
-using Maths;
+using static Def;
 
 /// <summary>
 /// Popup for one bount's goddess box. It shows the guaranteed rewards for the next open, the

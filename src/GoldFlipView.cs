@@ -1,9 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections;
-using FastBuf;
 using System.Collections.Generic;
-using SG.MiniLang;
 public class GoldFlipView : BaseView
 {
 	#region 组件绑定

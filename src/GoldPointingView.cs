@@ -2,8 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using lith.liw.msg.vo.dto;
-using msg.vo.user;
 
 /// <summary>
 /// 点金模块管控类（各种点金模式转换以及对应GUI控制类）

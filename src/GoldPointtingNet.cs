@@ -1,5 +1,4 @@
 using UnityEngine;
-using Games.GlobeDefine;
 
 /// <summary>
 /// Network handler for the gold alchemy endpoints; only one request type is remembered at a time,

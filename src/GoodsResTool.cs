@@ -1,4 +1,3 @@
-using LitJson;
 /// <summary>
 /// 物品工具(该工具类尽量属于公共方法)
 /// </summary>

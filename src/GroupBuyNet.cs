@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Games.GlobeDefine;
 
 /// <summary>
 /// Parses and buys group-buy activity data; BuyGift and CheckTime hand the raw reply array to the

@@ -1,7 +1,4 @@
 using UnityEngine;
-using Games.BattleSystem;
-using Games.GlobeDefine;
-using BattleSystem = Games.BattleSystem.BattleSystem;
 
 /// <summary>
 /// Handler for the boss-defence mode; each callback field holds one pending request, so a second

@@ -1,5 +1,4 @@
 using UnityEngine;
-using FFramework;
 
 public class GuideCGView : BaseViewWidgets
 {

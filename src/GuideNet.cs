@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Games.GlobeDefine;
 
 /// <summary>
 /// Tutorial progress handler; only finish_guide is re-sent after a reconnect.

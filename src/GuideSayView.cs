@@ -1,4 +1,3 @@
-using FFramework;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

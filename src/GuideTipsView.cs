@@ -1,5 +1,3 @@
-using FFramework;
-using FFramework.Utility;
 using UnityEngine;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using FFramework;
 using UnityEngine.SceneManagement;
 
 /// <summary>
@@ -82,7 +81,7 @@ public class GuideView : BaseView {
         });
     }
     
-    public void ShowGuide(FFramework.GuideStageData stage, GuideData guide) {
+    public void ShowGuide(GuideStageData stage, GuideData guide) {
 
         // Start events run before the box state and the instance are set up, but through a 0.3
         // second timeout, so they actually fire after LoadGuide.
@@ -170,8 +169,8 @@ public class GuideView : BaseView {
         if (args.Length == 0)
             return;
         bool finish = bool.Parse (args [0].ToString ());
-        var stage = (FFramework.GuideStageData)args [1];
-        var guide = (FFramework.GuideData)args [2];
+        var stage = (GuideStageData)args [1];
+        var guide = (GuideData)args [2];
         // The trigger cache entry is cleared whether the step finished or was aborted.
         GuideModel.inst.RemoveTriggerCache (stage.stageId, guide.id);
         if (finish) {

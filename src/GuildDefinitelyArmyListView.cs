@@ -1,5 +1,4 @@
 using UnityEngine;
-using GuildDefinitelyData.Proto;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using LitJson;
-using GuildDefinitelyData.Proto;
 using Lorbebex;
 
 /// <summary>

@@ -1,6 +1,4 @@
 using UnityEngine;
-using Proto;
-using GuildDefinitelyData.Proto;
 
 public class GuildDefinitelyController : BaseController
 {

@@ -1,8 +1,4 @@
-using FFramework.Kernel;
-using FFramework.Utility;
-using Plugin.Debug;
 using UnityEngine;
-using Game;
 
 public class GuildDefinitelyFightController : BaseController
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using BattleSystem.Logic;
-using SimpleJson;
 using Lorbebex;
 
 public class GuildDefinitelyFightView : BaseView

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using LuaInterface;
 
 /// <summary>
 /// Detail panel for one guild war city: owner, defenders, point yield, bonus countdown and one

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LuaInterface;
 
 /// <summary>
 /// Map tile for one city: texture, owner flag, garrison count, the player's teams in it and the

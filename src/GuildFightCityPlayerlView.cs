@@ -1,5 +1,4 @@
 using UnityEngine;
-using FastBuf;
 
 /// <summary>
 /// Popup showing one opposing player's details, defending heroes and guard hero; it reads

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game;
 
 /// <summary>
 /// Team picker for a city. It runs in attack mode, or in guard mode, which offers revive for a team

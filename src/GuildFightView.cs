@@ -1,5 +1,4 @@
 using UnityEngine;
-using Game;
 
 /// <summary>
 /// The screen itself has nothing extra. Its behaviour comes from BaseView and its widgets.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Debug = FDebug;
 
 /// <summary>
 /// Chat input widget for guild-fight channels that toggles between text and voice and records clips

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FFramework;
 using UnityEngine;
 
 /// <summary>

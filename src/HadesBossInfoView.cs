@@ -1,5 +1,4 @@
 using UnityEngine;
-using BattleLib.BattleView;
 
 /// <summary>
 /// Panel that follows a boss on screen, shows its health and recommended heroes, and applies damage

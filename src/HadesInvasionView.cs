@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using BattleSystem;
-using Def;
-using KBEngine;
+using static Def;
 using UnityEngine;
 using Lorbebex;
 

@@ -1,5 +1,4 @@
 using System;
-using Framework.EventSys;
 using UnityEngine;
 
 /// <summary>

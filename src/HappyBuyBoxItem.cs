@@ -1,4 +1,3 @@
-using Framework.EventSys;
 using UnityEngine;
 /// <summary>
 /// 购票弹窗

@@ -1,5 +1,4 @@
 using System.Collections;
-using Framework.EventSys;
 using RoleEquipCard;
 using UnityEngine;
 

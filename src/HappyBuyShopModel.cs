@@ -1,5 +1,4 @@
-using Def;
-using AppDto;
+using static Def;
 
 /// <summary>
 /// A help text row; Get exposes only "desc" and returns null for any other key.

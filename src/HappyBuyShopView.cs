@@ -1,4 +1,4 @@
-using Def;
+using static Def;
 using System.Collections.Generic;
 using UnityEngine;
 /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Framework.EventSys;
 using UnityEngine;
 /// <summary>
 /// 满花岛购活动界面

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Def;
-using AppDto;
+using static Def;
 
 /// <summary>
 /// Holds the draw costs, reward tiers and the result of the last draw, which the view reads and

@@ -1,13 +1,5 @@
 using System;
-using FFramework.Kit;
-using FFramework.Module.Menu;
-using FFramework.View;
-using Game.Ctr;
-using Game.Data;
-using Game.Model;
 using Lorbebex;
-using Game.BattleSys;
-using Game.Act;
 public class HeroBgController : BaseController
 {
     public HeroBgController() : base(typeof(HeroBgView), (System.Enum)eEventName.HeroBgShow, (System.Enum)eEventName.HeroBgClose)

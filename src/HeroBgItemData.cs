@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using Facebook.MiniJSON;
-using FFramework.Kit;
-using Game.Data;
 
 public class HeroBgItemData
 {

@@ -1,4 +1,3 @@
-using HeroSystem;
 using UnityEngine;
 using System.Collections.Generic;
 
@@ -116,7 +115,7 @@ public class HeroComposeAddEquip : BaseViewWidgets
     {
         if (isPress)
         {
-            ToolTipsManager.Instance.ShowGoodsResTipsByType(Lorbebex.Def.GoodsResType.item, obj, obj.transform.parent.name); 
+            ToolTipsManager.Instance.ShowGoodsResTipsByType(Def.GoodsResType.item, obj, obj.transform.parent.name); 
         }
         else
         {

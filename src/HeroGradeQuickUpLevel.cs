@@ -1,7 +1,5 @@
 using Lorbebex;
 using UnityEngine;
-using Def = Lorbebex.Def;
-using HeroSystem;
 
 public class HeroGradeQuickUpLevel : BaseViewWidgets
 {

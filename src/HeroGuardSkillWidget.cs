@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Games.CsBinaryProto;
 
 public class HeroGuardSkillWidget : BaseViewWidgets
 {

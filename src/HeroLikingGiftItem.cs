@@ -1,4 +1,3 @@
-using ProtoObject;
 using UnityEngine;
 
 public class HeroLikingGiftItem : BaseViewWidgets

@@ -1,5 +1,3 @@
-using Kainy;
-using QuavaVan;
 using UnityEngine;
 
 /// <summary>
@@ -106,7 +104,7 @@ public class HeroLikingQuickUpLevel : BaseViewWidgets
             }
             else
             {
-                GlobalEvent.dispatch(QuavaVan.eEventName.SmallTipsShow, new object[]
+                GlobalEvent.dispatch(eEventName.SmallTipsShow, new object[]
                 {
                     Lang.get("UseCountZeroHint")
                 });

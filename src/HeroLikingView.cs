@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using FLib;
 
 /// <summary>
 /// 好感度模块

@@ -1,4 +1,3 @@
-using BattleSSRPVP4v4_Msg;
 using UnityEngine;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using BattleSSRPVP4v4_Msg;
 using UnityEngine;
 
 /// <summary>

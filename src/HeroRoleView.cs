@@ -1,12 +1,7 @@
 using UnityEngine;
-using FPSTool.SimpleJson;
 using System.Collections.Generic;
 using System.Collections;
-using FFramework.Manager;
-using FFramework;
-using FCSV;
-using DG.Tweening;
-using Def;
+using static Def;
 
 public class HeroRoleView: BaseView
 {

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System;
-using Def;
-using NetLib;
-using DG.Tweening;
-using BehaviorDesigner.Runtime.Tasks;
+using static Def;
 public class HeroSkillItem : BaseViewWidgets
 {
     #region field

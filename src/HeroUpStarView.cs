@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using com.DravaNix.CFAccess;
 
 /// <summary>
 /// Star-up panel: shows stone progress toward the next star, owned stones, gold cost and ways to

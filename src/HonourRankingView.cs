@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using mcl;
 
 
 public class HonourRankingView:BaseViewWidgets 

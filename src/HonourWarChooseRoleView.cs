@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Text;
 using System.Collections.Generic;
-using SoyEngine;
 
 public class HonourWarChooseRoleView : BaseViewWidgets
 {

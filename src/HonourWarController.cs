@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FFramework;
 using Lorbebex;
 using UnityEngine;
 using BattleSystem;

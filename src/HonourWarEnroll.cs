@@ -1,4 +1,3 @@
-using FFramework;
 using Lorbebex;
 using UnityEngine;
 

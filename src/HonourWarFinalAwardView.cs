@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using FFramework;
 using Lorbebex;
 
 public class HonourWarFinalAwardView : BaseViewWidgets

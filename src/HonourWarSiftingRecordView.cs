@@ -1,4 +1,3 @@
-using BattleLib;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Game;
-using SimpleJson;
 
 /// <summary>
 /// Record list for the player's tournament bets: one row per bet, with a claim button while the

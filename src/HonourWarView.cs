@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
-using DG.Tweening;
-using FFramework;
-using FFramework.Kit;
 using UnityEngine;
-using Assets.Script.Common;
 using BattleSystem;
-using SpaceEnum;
 using Lorbebex;
 
 /// <summary>

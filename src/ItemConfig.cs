@@ -1,4 +1,3 @@
-using FFramework.Utils;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,10 +1,5 @@
 using UnityEngine;
-using FUI;
-using FFramework.Kit;
-using SQProtocol;
 using System;
-using UnityEngine.UI;
-using GalaxyBattleProto;
 
 /// <summary>
 /// One mode entry in the arena menu: attempts left, cooldown countdown, unlock text and red point.

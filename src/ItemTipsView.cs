@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Text;
 using System;
-using Def;
-using UI.AthenaStore;
+using static Def;
 
 /// <summary>
 /// Tooltip view for items, currencies, roles and cards. Set goodsResType before calling SetData,

@@ -1,6 +1,4 @@
 using UnityEngine;
-using FLib;
-using FLib.Utils;
 
 /// <summary>
 /// Main event screen. Opening is held back until the background, rule-tips texture and, when

@@ -1,6 +1,5 @@
 #region using
 
-using com.game.module.test.BaseFrameWork;
 using UnityEngine;
 
 #endregion

@@ -1,9 +1,7 @@
 #region using
 
-using UIFunction;
 using UnityEngine;
 using System;
-using Obnorio.Debug;
 
 #endregion
 

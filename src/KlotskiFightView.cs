@@ -1,6 +1,5 @@
 #region using
 
-using UIFunction;
 using UnityEngine;
 
 #endregion

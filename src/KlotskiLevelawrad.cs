@@ -1,8 +1,6 @@
 #region using
 
-using BaseFrameWork;
 using UnityEngine;
-using UIFunction;
 
 #endregion
 

@@ -2,7 +2,6 @@
 
 using System.Collections.Generic;
 using UnityEngine;
-using Obnorio.Debug;
 
 #endregion
 

@@ -1,4 +1,3 @@
-using FastBuf;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,14 +1,11 @@
 using UnityEngine;
-using UI.Frame;
 using System.Collections.Generic;
 using System.Linq;
 using System;
 using Lorbebex;
 using System.Text;
 using BattleSystem;
-using Def;
-using Cfg.LuaExport;
-using Cfg.LuaExport.ExportObject;
+using static Def;
 
 /// <summary>
 /// Boss detail screen: portrait, health, traits and fight rewards. The attack button leads to hero

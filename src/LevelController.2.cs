@@ -1,12 +1,3 @@
-//显示的情况
-public enum ShowModel
-{
-    LevelMain,
-    LevelDesc,
-    LevelTeam,
-    LevelGoToNext
-}
-
 //显示出来的功能状态
 public enum ShowPanel
 {

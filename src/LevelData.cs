@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Def;
+using static Def;
 
 [Serializable]
 public class LevelData

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FT.Protocol;
 using System;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ProtoBuf;
 
 public class LimitorceSummonConfig : GameConfigData
 {

@@ -1,4 +1,3 @@
-using BrireFen;
 using UnityEngine;
 
 

@@ -1,5 +1,4 @@
-using SprotoType;
-using Def;
+using static Def;
 //登录协议
 public class LoginActivityController : BaseController
 {

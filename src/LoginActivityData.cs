@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using FMiniJSON;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 public class LoginActivityData
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
-using UI.Armie_Win;
-using Def;
+using static Def;
 public class LoginActivityDay : MonoBehaviour
 {
 

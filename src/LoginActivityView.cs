@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UI.Armie_Win;
-using SprotoType;
 
 /// <summary>
 /// 登录活动界面

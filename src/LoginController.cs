@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using ChatDataType;
-using DataType;
 using System.Collections.Generic;
 
 /// <summary>

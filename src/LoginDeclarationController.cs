@@ -1,4 +1,3 @@
-using SprotoType;
 
 /// <summary>
 /// 维护公告

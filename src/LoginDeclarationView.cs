@@ -1,6 +1,4 @@
 using UnityEngine;
-using UI.Armie_Win;
-using SprotoType;
 
 /// <summary>
 /// 登录公告

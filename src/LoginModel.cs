@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DataType;
 
 
 public class LoginModel : BaseModel {

@@ -36,7 +36,7 @@ public class LoginNet : GameNetBase
     /// <summary>
     /// Login without an SDK. The username is kept so the one-argument overload can resend it later.
     /// </summary>
-    public void Access(string username, CallBack<bool> callback, int loginType)
+    public void Access(string username, CallBack<bool> callback, int loginType = 0)
     {
         mUsername = username;
 
@@ -63,7 +63,7 @@ public class LoginNet : GameNetBase
     /// SDK login. All four values are kept so Access(callback, loginType) can repeat this call,
     /// though dns is never sent in the message.
     /// </summary>
-    public void Access(string url, int sid, string deviceId, string dns, CallBack<bool> callback, int loginType)
+    public void Access(string url, int sid, string deviceId, string dns, CallBack<bool> callback, int loginType = 0)
     {
         mUrl = url;
         mSid = sid;

@@ -1,8 +1,4 @@
 using System.Collections.Generic;
-using fogs.proto.msg;
-using fogs.proto.config;
-using FMiniJSON;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 public class LotteryActivityData
 {

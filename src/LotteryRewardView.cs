@@ -1,5 +1,3 @@
-using Ixlarel.Assets;
-using Ixlarel.Assets.SubAssetsInfo;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using SPacket;
 
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using SPacket;
 
 /// <summary>
 /// Banner picker; when only one banner is configured it opens that banner directly and hides the

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Script.Model;
 using System.Collections.Generic;
 using System.Linq;
 

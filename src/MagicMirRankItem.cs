@@ -1,5 +1,4 @@
 using UnityEngine;
-using Script.Model;
 
 /// <summary>
 /// One ranking row. Ranks 1 to 3 show a medal and right-align the number beside it.

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Script.Model;
 
 /// <summary>
 /// Singleton view helper for the mirror grid: holds the tile array, the computed beam points in

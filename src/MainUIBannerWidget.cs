@@ -1,4 +1,3 @@
-using com.tencent.pandora;
 using System.Collections.Generic;
 using UnityEngine;
 

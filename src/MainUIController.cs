@@ -1,8 +1,5 @@
 using System;
-using FNet;
-using Game;
 using UnityEngine;
-using MyCompany.Common;
 using BattleSystem;
 
 //主界面控制器

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using MyCompany.Common;
-using Game;
 using UnityEngine;
 
 //主界面模型

@@ -1,10 +1,7 @@
-using SoyEngine;
 using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using BestHTTP.JSON;
-using PCustomDataType;
 
 public partial class MainUIView : BaseView
 {

@@ -1,12 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ccU3DEngine;
-using LitJson;
-using SDKManager;
-using BleachGameSDK.Setup;
 using System.IO;
-using SDK;
 using UnityEngine;
 using System.Linq;
 

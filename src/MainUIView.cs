@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using FFramework.UI;
 using UnityEngine;
-using FFramework.Net;
-using FFramework.Utils;
 
 public partial class MainUIView : BaseView
 {

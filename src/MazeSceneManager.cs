@@ -1,5 +1,4 @@
 using UnityEngine;
-using Config=Utils.ConfigUtil;
 
 using System.Collections.Generic;
 using System.Collections;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Maze;
 using UnityEngine;
 using System;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using FFramework;
 
 /// <summary>
 /// Network handler for the dice-board event. Each request stores its callback in a field, and the

@@ -1,5 +1,3 @@
-using fogs.proto.msg;
-using fogs.proto.config;
 using UnityEngine;
 
 public class MoodsKingRankInfo  

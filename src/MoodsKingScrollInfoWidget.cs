@@ -1,8 +1,6 @@
 using UnityEngine;
-using Game;
 using System.Collections.Generic;
 using System;
-using ZenteNo.Common;
 
 /// <summary>
 /// One widget serves two lists: the voter ranking and the vote-count award tiers. Whichever

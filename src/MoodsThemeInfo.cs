@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using fogs.proto.msg;
-using fogs.proto.config;
 using UnityEngine;
 
 

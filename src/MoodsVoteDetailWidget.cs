@@ -1,6 +1,3 @@
-using BehaviorDesigner.Runtime;
-using Game;
-using ZenteNoSDK;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
-using Game;
-using ZenteNoSDK;
 
 /// <summary>
 /// Lists the vote themes that are open now, with paging buttons and the end time of the whole

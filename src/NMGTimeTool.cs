@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using LitJson;
 
 /// <summary>
 /// Counts down by default or up once per second, calling back with the whole seconds.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using _ActivityConfigData;
 
 /// <summary>
 /// Hub view with one tab per sub-event of the types listed in SetView; each tab object is named by

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Linq;
-using FFramework;
 /// <summary>
 /// Loads system notices. The reply arrives through the Read override rather than a callback passed
 /// to Access.

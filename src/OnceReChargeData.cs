@@ -1,4 +1,3 @@
-using CodeStage.AntiCheat.ObscuredTypes;
 
 public class OnceReChargeData:IActivity
 {

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Client;
 
 /// <summary>
 /// Popup to buy the day's box with premium currency; the caller sets data before it is shown.

@@ -1,13 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Lorbebex;
-using FFSDK;
 
-public enum PandoraBoxNetType{
-	getInfo,
-	openBox,
-	getAward
-}
 public class PandoraBoxNet : GameNetBase
 {
 

@@ -1,10 +1,6 @@
 using UnityEngine;
-using Obnorio.UI;
 using System.Collections.Generic;
 using System;
-using Net;
-using Obnorio.Services;
-using Message;
 
 /// <summary>
 /// Board panel for the 12-cell puzzle; slot positions stay fixed while cellItemList is reordered as

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Obnorio.UI;
 
 public class PuzzleGetItem :BaseViewWidgets {
 
@@ -21,7 +20,7 @@ public class PuzzleGetItem :BaseViewWidgets {
         mGetBtn = find<FUIButton>(mTrans, "getBtn");
         getBtnNo = mTrans.Find("getBtn/getBtnNo").gameObject;
 		mGeted  = mTrans.Find("geted").gameObject;
-		mItemPre   = (BaseView.getView<PuzzleView>().ViewInfo as Obnorio.UI.InspectorDictionary).TransfDic["item"];
+		mItemPre   = (BaseView.getView<PuzzleView>().ViewInfo as InspectorDictionary).TransfDic["item"];
 	}
 	
 	protected override void Start ()

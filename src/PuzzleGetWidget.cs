@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Obnorio.UI;
 using System.Linq;
 
 public class PuzzleGetWidget : BaseViewWidgets {

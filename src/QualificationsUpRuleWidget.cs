@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Def;
+using static Def;
 
 /// <summary>
 /// Preview popup that lists the upgrade rewards and performs the upgrade when confirmed.

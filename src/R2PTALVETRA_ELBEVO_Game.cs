@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using com.QH.QPGame.ObmeRaGameUnitySDKSupport;
-using FFramework;
 using UnityEngine;
-using ProtoTable;
 
 /// <summary>
 /// 游戏方面实体数据类

@@ -1,5 +1,3 @@
-using FastBuf;
-using FastBuf.Common;
 
 /// <summary>
 /// Binds RankAddFriendView to the show and close events; all screen logic lives in the view.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FastBuf;
 
 using UnityEngine;
 using FastBuf.Common;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Lorbebex;
-using DG.Tweening;
 
 /// <summary>
 /// Per-row view for one arena ranking entry; Init must run before OnClickIcon, which reads the

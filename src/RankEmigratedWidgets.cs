@@ -5,7 +5,6 @@ using UnityEngine;
 
  using Lorbebex;
 
- using DG.Tweening;
 
 /// <summary>
 /// Per-row view for one migration star ranking entry; clicking goes through the player state path

@@ -1,9 +1,6 @@
 using System;
-using ProtoBuf;
 using System.Collections.Generic;
-using SGame;
-using Def;
-using PureMVC.Interfaces;
+using static Def;
 using System.Linq;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Lorbebex;
-using DG.Tweening;
 /// <summary>
 /// Per-row view for one peak ranking entry; it shows the power value and requests details with
 /// Rank.peak.

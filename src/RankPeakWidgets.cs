@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using Lorbebex;
-using Sentinel;
 
 /// <summary>
 /// Peak ranking list. The widget stays scaled to almost zero until the list can be shown, then

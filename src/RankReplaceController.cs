@@ -1,5 +1,3 @@
-using FastBuf;
-using FastBuf.Common;
 
 
 /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 
 using Lorbebex;
-using Sentinel;
 
 /// <summary>
 /// One row in the team-power ranking.

@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using Lorbebex;
-using Sentinel;
 
 /// <summary>
 /// Team-power ranking list. It works the same way as the peak list, but its rows carry

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Lorbebex;
-using Sentinel;
 
 //排名--军团详细信息
 public class RankUnionDetailInfo :BaseViewWidgets
@@ -81,10 +80,10 @@ public class RankUnionDetailInfo :BaseViewWidgets
             Log.error("RankUnionData is null");
             return;
         }
-        BadgeConfig config = GameConfig.get<BadgeConfig>(m_data.icon.ToString());
-        if (config != null)
+        BadgeConfig badgeConfig = GameConfig.get<BadgeConfig>(m_data.icon.ToString());
+        if (badgeConfig != null)
         {
-            m_icon.load(config.icon);   
+            m_icon.load(badgeConfig.icon);   
         }
         m_name.setText(m_data.name);
         // The level comes from the activeness value passed through SociatyExpConfig. The same

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using Lorbebex;
-using Sentinel;
 
 /// <summary>
 /// One row in the legion ranking. Tapping it loads and opens the detail panel.

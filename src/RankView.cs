@@ -1,6 +1,4 @@
 using UnityEngine;
-using FastBuf;
-using UMNet;
 using System.Linq;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Exceed;
 /// <summary>
 /// 充值
 /// </summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Exceed;
 using System.Linq;
 
 /// <summary>

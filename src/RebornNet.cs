@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using PureMVC.Interfaces;
-using SGame;
-using Def;
+using static Def;
 
 
 public class RebornNet : GameNetBase

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Exceed;
 
 /// <summary>
 /// Confirmation popup: shows a hint and runs the callback only when Confirm is pressed, then

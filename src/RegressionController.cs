@@ -1,5 +1,3 @@
-using GameEvents;
-using SPacket;
 
 /// <summary>
 /// Listens for regression server notices and the five o'clock daily reset, turning them into view

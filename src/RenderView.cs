@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FT.Protocol;
 using UnityEngine;
 /// <summary>
 /// Camera that renders one 3D role into a RenderTexture shown by an NGUI texture, through the role

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Def;
-using SG;
+using static Def;
 using UnityEngine;
 
 /// <summary>

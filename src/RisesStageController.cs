@@ -1,6 +1,6 @@
-using Def;
+using static Def;
 using UnityEngine;
-public class RisesStageController : SG.BaseController
+public class RisesStageController : BaseController
 {
     public RisesStageController() : base(typeof(RisesStageView), eEventName.RisesStageViewShow, eEventName.RisesStarViewClose)
     {

@@ -1,9 +1,9 @@
 using UnityEngine;
-using Def;
+using static Def;
 /// <summary>
 /// Holds rank-up data from the RoleStageChange event for RisesStageView to read.
 /// </summary>
-public class RisesStageModel : SG.BaseModel
+public class RisesStageModel : BaseModel
 {
     public static RisesStageModel s_instance { get { return Facade.getModuleModel<RisesStageController, RisesStageModel>(); } }
     public RoleData m_RoleData;

@@ -1,6 +1,5 @@
 using UnityEngine;
-using Def;
-using SG;
+using static Def;
 
 public class RisesStageView : BaseView
 {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Def;
+using static Def;
 
 /// <summary>
 /// Data shown by the star rise screen: levels before and after, per-attribute names, current values
@@ -51,7 +51,7 @@ public class RisesStarInfo
 
     public RisesStarCallBack callBack;
 }
-public class RisesStarController : SG.BaseController
+public class RisesStarController : BaseController
 {
     public RisesStarController() : base(typeof(RisesStarView), eEventName.RisesStarViewShow, eEventName.RisesStarViewClose)
     {

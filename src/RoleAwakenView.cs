@@ -1,5 +1,4 @@
 using System;
-using FastBuf;
 using UnityEngine;
 /// <summary>
 /// Preview of the awakened skill for a role that is not sealed. It shows the skill description and

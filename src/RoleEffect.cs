@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Lorbebex;
-using PigeonCoopToolkit.Effects.Trails;
 
 /// <summary>
 /// 挂载在角色模型上，用来播放动作事件的脚本

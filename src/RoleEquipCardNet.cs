@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using FFramework;
 
 /// <summary>
 /// Network calls for hero equipment cards. Each handler acts only when Cmd is "r_ok"; a plain

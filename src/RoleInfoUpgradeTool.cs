@@ -1,6 +1,5 @@
-using u = YKUnityLibForNGUI;
 using UnityEngine;
-using Def;
+using static Def;
 
 /// <summary>
 /// Experience item slot. A tap feeds one item, and a hold longer than 0.5 s opens the bulk feed

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using FFramework;
 /// <summary>
 /// Moves a transform along a list of local-space points, one node at a time each frame, and charges
 /// one maze move per node reached.

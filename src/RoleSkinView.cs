@@ -1,6 +1,6 @@
 using UnityEngine;
 using System;
-using Def;
+using static Def;
 
 /// <summary>
 /// Skin screen for RoleSkinModel.Current: lists every configured skin, shows the chosen one's head

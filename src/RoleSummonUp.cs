@@ -1,5 +1,4 @@
 using UnityEngine;
-using YKUnityLibForNGUI;
 
 /// <summary>
 /// Two stages: RoleShow shows the art, and a tap switches to RoleGet, which shows the loaded model

@@ -1,6 +1,3 @@
-using Cross;
-using Qarth;
-using SPacket;
 
 
 public class RollingTipData

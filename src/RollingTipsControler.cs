@@ -1,5 +1,3 @@
-using Cross;
-using Qarth;
 
 public class RollingTipsControler : BaseController
 {

@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Cross;
-using Qarth;
 
 public class RollingTipsModel:BaseModel
 {

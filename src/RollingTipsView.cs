@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using Cross;
-using Qarth;
 
 /// <summary>
 /// 滚动通知条

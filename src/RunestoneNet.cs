@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using Qarth;
-using SPacket;
 
 public class RunestoneNet : GameNetBase
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using Def;
+using static Def;
 
 /// <summary>
 /// 圣域管理列表项脚本

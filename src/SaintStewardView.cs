@@ -5,10 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Object = UnityEngine.Object;
 using UnityEngine;
-using Game.UI;
-using Game;
-using Game.UI.UIColor;
-using GameFramework;
 
 public class SaintStewardView : BaseView
 {
@@ -544,7 +540,7 @@ public class SaintStewardView : BaseView
                             // exp.
                             int left = Utils.StrToInt(array.Value[1].getValueString());
                             long exp = Utils.StrToLong(array.Value[2].getValueString());
-                            GameFramework.UserInfoModel.inst.SetInitPveTime(exp, left);
+                            UserInfoModel.inst.SetInitPveTime(exp, left);
                             List<AwardData> awards = new List<AwardData>();
                             for (int i = 0; i < awardArray.Value.Length; i++)
                             {
@@ -621,7 +617,7 @@ public class SaintStewardView : BaseView
                             RoleData role = BagModel.inst.GetRoleDataBySid(explist[i].mRoleInfo.Sid);
                             if (role != null)
                             {
-                                if (role.Lv < GameFramework.UserInfoModel.inst.Lv - config.LvLimit)
+                                if (role.Lv < UserInfoModel.inst.Lv - config.LvLimit)
                                 {
                                     role.Exp += explist[i].mCount;
                                 }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Game;
 
 public class SaintiaActivityNet : GameNetBase
 {

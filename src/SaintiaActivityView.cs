@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using Lorbebex;
-using Game;
 
 public class SaintiaActivityView : BaseView {
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Def;
+using static Def;
 
 /// <summary>
 /// 圣域探索转换机界面

@@ -1,7 +1,5 @@
 using System;
-using FPSHotfixSample;
-using Def;
-using Skyunion;
+using static Def;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 

@@ -1,4 +1,3 @@
-using FPSHotfixSample;
 using UnityEngine;
 
 public class SceneLoadingModel : BaseModel

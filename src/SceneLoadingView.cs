@@ -1,10 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using FPSHotfixSample;
-using Battle;
-using Def;
-using Hotfix_LT.UI;
+using static Def;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -37,9 +34,9 @@ public class SceneLoadingView : BaseView
         m_LoadingEffect.SetActive(true);
         var tmp = mTransform.Find("Content/LoadingHeroInfo").gameObject;
         tmp.SetActive(true);
-        GetWidgets<FPSHotfixSample.LoadingHeroShow>("HeroShow/LoadingHeroInfo", (heroshow) => {
+        GetWidgets<LoadingHeroShow>("HeroShow/LoadingHeroInfo", (heroshow) => {
             mHeroInfo = heroshow;
-            mHeroInfo.SetInfo(FPSHotfixSample.sceneLodingType.typeLoding, mPanel.depth + 1);
+            mHeroInfo.SetInfo(sceneLodingType.typeLoding, mPanel.depth + 1);
             UIPanel panel = base.gameObject.GetComponent<UIPanel>();
             panel.AlphaVisible = false;
         }, tmp.transform, false);
@@ -64,7 +61,7 @@ public class SceneLoadingView : BaseView
         // For login loading only the panel is made visible; no scene work starts.
         if (args != null && args.Length != 0)
         {
-            FPSHotfixSample.sceneLodingType type = (FPSHotfixSample.sceneLodingType)(args[0]);
+            sceneLodingType type = (sceneLodingType)(args[0]);
             if (type == sceneLodingType.typeLogin)
                 return;
         }

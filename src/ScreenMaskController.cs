@@ -1,6 +1,5 @@
 using System.ComponentModel.Design;
-using FPSHotfixSample;
-using Skyunion;
+using static Def;
 using UnityEngine;
 
 public class ScreenMaskController : BaseController

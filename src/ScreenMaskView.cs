@@ -1,5 +1,4 @@
 using System.Runtime.CompilerServices;
-using FPSHotfixSample;
 using UnityEngine;
 
 public class ScreenMaskView : BaseView

@@ -1,4 +1,3 @@
-using SoyEngine;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,3 @@
-using msg;
-using Net;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using FFramework;
 using BattleSystem;
 
 public class GameObjInfo

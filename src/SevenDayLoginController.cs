@@ -1,5 +1,3 @@
-using FFramework;
-using Game;
 
 public class SevenDayLoginController : BaseController
 {

@@ -1,4 +1,3 @@
-using fogs.proto.config;
 
 
 public class SevenDayLoginData

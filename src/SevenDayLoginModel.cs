@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Client;
 
 public class SevenDayLoginModel : BaseModel, IIconTips
 {

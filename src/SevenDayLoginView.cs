@@ -1,4 +1,3 @@
-using Cross;
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
@@ -524,7 +523,7 @@ public class SevenDayLoginView : BaseView
                         // number of SevenDayLoginConfig rows and that day's awards contain a type
                         // "2" entry. With seven rows, that is day 7 or later. The 2 s delay lets
                         // the award popup appear first.
-                        if (CurrentDay.baseData.index >= (Config.getCount<Cross.SevenDayLoginConfig>()) && isFlag && !string.IsNullOrEmpty(awardID))
+                        if (CurrentDay.baseData.index >= (Config.getCount<SevenDayLoginConfig>()) && isFlag && !string.IsNullOrEmpty(awardID))
                         {
                             DelayRun(2f, () =>
                             {

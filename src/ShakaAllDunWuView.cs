@@ -2,9 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using Game;
-using Net;
-using Game.UI;
 
 public class ShakaAllDunWuView : BaseViewWidgets
 {

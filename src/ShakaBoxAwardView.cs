@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using Game;
 
 /// <summary>
 /// Lists milestone boxes unlocked by the total number of paid changes; each box can be claimed

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using ZyUI;
 using Lorbebex;
 
     //复仇界面（所有的道具生产点）

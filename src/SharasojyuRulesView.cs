@@ -1,16 +1,9 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ProtoBuf;
 
-using ZyGames;
-using ZyGames.Framework.Common.Log;
-using AppDynamicsSDK;
-using ZyGamesModule;
 
 using Lorbebex;
-using ZyUI;
 using BattleSystem;
-using BattleSystemLogic;
 
 
     /// <summary>

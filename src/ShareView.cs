@@ -1,5 +1,4 @@
 using UnityEngine;
-using FastBuf;
 using System.Collections.Generic;
 using System.IO;
 using System;

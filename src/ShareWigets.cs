@@ -1,5 +1,4 @@
 using UnityEngine;
-using ObnoRio;
 using BattleSystem;
 /// <summary>
 /// Shown after a new hero is won; the Facebook button's behaviour depends on the share style passed

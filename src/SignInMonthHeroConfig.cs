@@ -1,4 +1,3 @@
-using FFramework.Utils;
 
 /// <summary>
 /// Replaces the month id with the given sid through IVariableCfg.

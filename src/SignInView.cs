@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Hospital;
 
 /// <summary>
 /// 签到 和 补签界面。

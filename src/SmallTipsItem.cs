@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Ralvonor.Animations;
 
 /// <summary>
 /// 小提示控件

@@ -1,7 +1,4 @@
-using Game.UI.UIPage;
 using UnityEngine;
-using ZyGames.Framework.Game.Lang;
-using ZyGames.Framework.Game.Service;
 
 /// <summary>
 /// 改变职位

@@ -2,9 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using OnePiece.GameMsg;
-using Game.UI.UIPage;
-using ZyGames.Framework.Game.Lang;
 
 public class SociatyChooseActivity : BaseViewWidgets {
     Transform m_transform;

@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 商会宴会-战力奖励表

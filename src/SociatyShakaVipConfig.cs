@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 每日摇奖配置

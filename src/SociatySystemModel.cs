@@ -613,7 +613,7 @@ public class SociatySystemModel : BaseModel, IIconTips
         int maxNum = _list.Count;
         for (int i = 0; i < maxNum; i++)
         {
-            MOD.TechEffectConfig _config = _list[i];
+            TechEffectConfig _config = _list[i];
             // Existing entries keep their state; only missing tech ids are added, locked.
             if (!m_sociatyEffecDataDic.ContainsKey(_config.id))
             {
@@ -686,7 +686,7 @@ public class SociatySystemModel : BaseModel, IIconTips
     //科技进度信息界面显示不同等级信息
     public string GetValueEffectStr(string id,int lv)
     {
-        MOD.TechEffectConfig config = GameConfig.get<TechEffectConfig>(id);        
+        TechEffectConfig config = GameConfig.get<TechEffectConfig>(id);        
         if (config == null)
             return "";
         string _value = "";

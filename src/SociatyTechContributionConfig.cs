@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 商会科技贡献表

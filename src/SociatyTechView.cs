@@ -1,6 +1,4 @@
 using UnityEngine;
-using Config;
-using DataCenter;
 using System.Collections.Generic;
 using System;
 

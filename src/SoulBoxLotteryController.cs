@@ -1,5 +1,4 @@
 using UnityEngine;
-using Protocol;
 
 /// <summary>
 /// Binds the draw view to its show and close events and refreshes the main screen entry icon on

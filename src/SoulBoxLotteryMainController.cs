@@ -1,10 +1,4 @@
 using System;
-using Config;
-using DataCenter;
-using Game.Cache;
-using Game.Net;
-using Main.Model;
-using Main.View;
 using Object = System.Object;
 
 /// <summary>

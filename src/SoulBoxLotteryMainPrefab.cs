@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using Protocol;
 
 //英灵寻访cell
 public class SoulBoxLotteryMainPrefab : BaseViewWidgets {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Protocol;
 
 //英灵寻访主界面
 public class SoulBoxLotteryMainView : BaseView

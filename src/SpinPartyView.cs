@@ -2,8 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Lorbebex;
 using BattleSystem;
-using Def;
-using DG.Tweening;
+using static Def;
 
 /// <summary>
 /// Event screen for a 4×4 flip-to-match board. Tiles are numbered 1..16 (the child name), while

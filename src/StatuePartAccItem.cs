@@ -1,5 +1,4 @@
 using System.Text;
-using game.main;
 using UnityEngine;
 
 /// <summary>

@@ -1,4 +1,3 @@
-using FPSHotfixSample;
 using System.Collections.Generic;
 using UnityEngine;
 using RoleEquipCard;

@@ -1,6 +1,5 @@
-using Def;
+using static Def;
 using UnityEngine;
-using UnityEngine.UI;
 /// <summary>
 /// 圣域管家摄子界面
 /// </summary>

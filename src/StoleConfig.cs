@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 盗贼基础表

@@ -1,5 +1,4 @@
 using System;
-using LitJson;
 
 /// <summary>
 /// 盗贼开启条件

@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 碎片开启条件表

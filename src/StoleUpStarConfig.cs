@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 盗贼升星表

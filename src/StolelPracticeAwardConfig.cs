@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 盗贼陪练奖励表

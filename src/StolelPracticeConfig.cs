@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 陪练时间和时间暂停时间设定

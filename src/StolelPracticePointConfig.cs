@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 陪练按钮移动范围

@@ -1,5 +1,4 @@
 using UnityEngine;
-using LitJson;
 
 /// <summary>
 /// Holds a held stone item: its sid, item id, count and item config.

@@ -1,4 +1,3 @@
-using FFramework.Utils;
 
 /// <summary>
 /// time and spend stay string arrays; buySpend holds integer prices.

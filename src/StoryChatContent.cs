@@ -1,4 +1,3 @@
-using btu.db.story_chapt_tb;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using btu.db;
 
 public class StoryChatController : BaseController
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BattleSystem;
-using FFramework.AssetsSystem;
-using FFramework.SceneManager;
 using UnityEngine;
 
 public class StorySceneManager : SceneManager

@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 巅峰对决--角色随机表

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Game.UI;
 
 /// <summary>
 /// One row of the tier list: a single dan group with up to three sub-levels, each showing its

@@ -1,4 +1,3 @@
-using Game.UI;
 
 public class SummitPVPDanPrefab : BaseViewWidgets
 {

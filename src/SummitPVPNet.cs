@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Cross;
 using BattleSystem;
-using ProtoBuf;
 using eBattleCmdHead = BattleSystem.BattleDef.eBattleCmdHead;
 using eBattleCmdBody = BattleSystem.BattleDef.eBattleCmdBody;
 using BattleCmdDataItem = BattleSystem.BattleDef.BattleCmdDataItem;

@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 巅峰对决排行奖励表

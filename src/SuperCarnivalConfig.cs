@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 超级狂欢配置

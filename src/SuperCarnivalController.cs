@@ -1,5 +1,4 @@
 using UnityEngine;
-using Carnival;
 
 public class SuperCarnivalController : BaseController
 {

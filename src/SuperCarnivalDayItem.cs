@@ -1,5 +1,4 @@
 using UnityEngine;
-using Carnival;
 
 /// <summary>
 /// 单个天数按钮

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System.Linq;
-using FMessageFramework;
-using FMessage;
 
 /// <summary>
 /// Main event window. The days list fills the categories list, which fills the task grid; the gift

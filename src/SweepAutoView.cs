@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using FFramework.Common;
 
 /// <summary>
 /// Screen that sweeps cleared stages until every listed item's needNum reaches zero, stamina runs

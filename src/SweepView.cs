@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
-using SDrop;
+using static SDrop;
 
 public class SweepView : BaseViewWidgets
 {

@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using Utils = Game.Utility.Utils;
-using PalaceFuben;
 using Lorbebex;
 
 public class TaskItem : BaseViewWidgets

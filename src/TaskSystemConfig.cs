@@ -1,4 +1,3 @@
-using FFramework.Utils;
 
 
 public class TaskSystemConfig : GameConfigData, IVariableCfg

@@ -1,9 +1,6 @@
 using UnityEngine;
 using Lorbebex;
 using System;
-using Game;
-using Game.Utility;
-using PalaceFuben;
 
 public class TaskSystemController:BaseController
 {

@@ -1,4 +1,3 @@
-using GameCmd;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using CYDELIX;
 using UnityEngine;
 using BattleSystem;
-using Main;
 
 /// <summary>
 /// Data handed to TeamFightLoadingView as ShowArgs[0] and also stored as

@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 跨服战-系统表

@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 跨服战决赛奖励表

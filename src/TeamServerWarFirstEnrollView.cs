@@ -1,6 +1,5 @@
 using System;
 using System.Runtime.CompilerServices;
-using Froyo;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

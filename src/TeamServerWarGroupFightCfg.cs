@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 跨服战分组战规则表

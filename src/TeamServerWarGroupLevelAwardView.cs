@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using Games;
 
 /// <summary>
 /// Shows point rewards one tier at a time; the left and right buttons cycle through the tier

@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using System.Collections;
 using System.IO;
 using BattleSystem;
-using BattleSystem.BattleDef;
+using static BattleSystem.BattleDef;
 
 #region 数据结构
 /// <summary>

@@ -1,9 +1,6 @@
 using System;
 using System.Linq;
-using CYDELIX;
 using UnityEngine;
-using Game.UI;
-using UI.Guild;
 
 public class TeamServerWarController : BaseController
 {

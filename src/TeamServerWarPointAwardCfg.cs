@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 跨服战基础积分奖励表

@@ -1,7 +1,3 @@
-using FairyGUI;
-using GameCmd;
-using UI;
-using UI.AviaryStore;
 using UnityEngine;
 /// <summary>
 /// Description://跨服军团

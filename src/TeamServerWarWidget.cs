@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BattleSystem.Define;
-using FairyGUI;
-using GameCmd;
-using UI.AviaryStore;
 using UnityEngine;
-using Font = Rule.Font;
 
 public class EnrollServerListItemView : BaseViewWidgets
 {

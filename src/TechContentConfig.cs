@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 科技内容表

@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 科技效果表

@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 三界战-段位表

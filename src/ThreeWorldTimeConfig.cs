@@ -1,5 +1,4 @@
 using System;
-using LitJson;
 
 /// <summary>
 /// 三界战时间表

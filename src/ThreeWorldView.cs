@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Text;
-using ProtoBuf;
-using ZyGames;
 public class ThreeWorldView : BaseView
 {
     private Transform mContent;

@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 限时招募奖励表

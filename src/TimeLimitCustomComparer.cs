@@ -8,7 +8,7 @@ using UnityEngine;
 /// </summary>
 public class TimeLimitCustomComparer : IComparer
 {
-    public int Compare(Object x, Object y)
+    public int Compare(object x, object y)
     {
         AwardData xx = x as AwardData;
         AwardData yy = y as AwardData;

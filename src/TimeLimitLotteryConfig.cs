@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 限时抽奖配置表

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Def;
+using static Def;
 using UnityEngine;
 
 public class TimeLimitLotteryReward : BaseViewWidgets

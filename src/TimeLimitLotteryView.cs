@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using ProtoBuf;
 
 /// <summary>
 /// Root view of the time-limited draw event. Tab buttons switch one widget at a time under the

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ProtoBuf;
 
 /// <summary>
 /// Popup for one point milestone, showing its rewards and a claim button when the milestone is

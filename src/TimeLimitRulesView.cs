@@ -1,10 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Utils = GameUtils.Utils;
-using Entry = SevenDays.INChild.Entry;
-using Me = GameUtils.MessageExpand;
-using StrDictionary = IGGSDKSimple.StrDictionary;
-using IGGSDKSimple;
 
 /// <summary>
 /// 限时炼金规则

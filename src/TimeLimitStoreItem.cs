@@ -1,9 +1,4 @@
 using UnityEngine;
-using Utils = GameUtils.Utils;
-using Entry = SevenDays.INChild.Entry;
-using Me = GameUtils.MessageExpand;
-using StrDictionary = IGGSDKSimple.StrDictionary;
-using IGGSDKSimple;
 
 /// <summary>
 /// 兑换条目

@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 限时特惠规则表

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using fogs.proto.msg;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 public class TotalCashData:IActivity
 {

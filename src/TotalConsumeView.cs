@@ -1,10 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Games.GlobeDefine;
 using System.Linq;
-using Games.GmCommand;
-using Games.Global;
-using Games.Item;
 
 public class TotalConsumeView : BaseViewWidgets
 {

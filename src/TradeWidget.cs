@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using _ActivityConfigData;
 using System;
 using System.Linq;
 

@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 更新预下载

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using LinqTools;
 using System;
 using UnityEngine;
 using System.Linq;

@@ -1,29 +1,5 @@
 using System.Collections.Generic;
 
-public enum VipPrivilege
-{
-    sweepOne=0,
-    levelReset=1,
-    emLevelReset=2,
-    pveAuto=3,
-    powerBuyLimit=4,
-    arenaBuyLimit=5,
-    resetArenaCD=6,
-    pointGoldLimt=7,
-    pointGoldCrit=8,
-    mysticalMan=9,
-    signVipAward=10,
-    retroactive=11,
-    mysticalBoxShow=12,
-    mysticalBoxUse=13,
-    mazeResetLimit=14,
-    athenaResetLimit=15,
-    athenaGold=16,
-    stoleSweepOpen=17,
-    stoleBuyLimt=18,
-    garrisonResources=19,
-    rewardLimit=20
-}
 /// <summary>
 /// Holds the VIP gift packs bought this session and reads privilege values from the VIP config.
 /// </summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using PVP;
 
 public class GalaxyRTPVPBattleController : BaseController
 {

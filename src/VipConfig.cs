@@ -1,5 +1,4 @@
 using UnityEngine;
-using FFramework.Utils;
 
 public class VipConfig : GameConfigData ,IVariableCfg
 {

@@ -1,10 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Assets.Scripts.Common.Components;
 using UnityEngine;
 using System.Linq;
-using Assets.Scripts.Model;
 
 /// <summary>
 /// Lists membership-level exchange offers for one activity. Each row is built from the activity's

@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using fogs.proto.msg;
-using FMiniJSON;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 public class WelfareData
 {

@@ -1,25 +1,13 @@
 using System;
-using Game.UI;
-using Config;
-using Game;
 using UnityEngine;
-using FFramework;
 
 
 
-using BehaviorDesigner.Runtime.Tactical;
-using BattleSystem.Managed;
 
-using Config.Define;
 using Lorbebex;
-using Manager;
-using Msg;
 
-using Msg.ClientMessage;
-using Msg.ServerMessage;
 
 using Object = System.Object;
-using KnightUI;
 
 /// <summary>
 /// One milestone box in the row. Its state comes from WishTreeModel.GlobalAwardDic by boxID.

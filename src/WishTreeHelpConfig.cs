@@ -1,4 +1,3 @@
-using Regulus.Utility;
 
 /// <summary>
 /// Help text row; only the "desc" key is exposed, any other key yields null.

@@ -1,6 +1,4 @@
-using Game;
 using System.Collections.Generic;
-using Ffus.Node;
 
 public class WishTreeNet : GameNetBase
 {

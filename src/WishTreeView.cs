@@ -1,26 +1,14 @@
 using System;
 using System.Collections.Generic;
-using Game.UI;
-using Config;
-using Game;
 using UnityEngine;
-using FFramework;
 
 
 
-using BehaviorDesigner.Runtime.Tactical;
-using BattleSystem.Managed;
 
-using Config.Define;
 using Lorbebex;
-using Manager;
-using Msg;
 
-using Msg.ClientMessage;
-using Msg.ServerMessage;
 
 using Object = System.Object;
-using KnightUI;
 
 /// <summary>
 /// Main wish-tree screen: five wish slots, the personal reward button, the helper entry and the

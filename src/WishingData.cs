@@ -1,9 +1,5 @@
 using System;
 using System.Collections.Generic;
-using fogs.proto.msg;
-using fogs.proto.config;
-using FMiniJSON;
-using CodeStage.AntiCheat.ObscuredTypes;
 
 public class WishingData
 {

@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 年关有礼公告图文混排配置表

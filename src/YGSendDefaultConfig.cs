@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 年关有礼发送配置

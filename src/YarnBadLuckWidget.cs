@@ -4,7 +4,6 @@
  */
 
 using UnityEngine;
-using DG.Tweening;
 using System;
 using System.Collections.Generic;
 using System.Linq;

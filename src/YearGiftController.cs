@@ -1,4 +1,3 @@
-using Regulus.Utility;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,4 +1,3 @@
-using LitJson;
 
 /// <summary>
 /// 年末有礼规则配置表

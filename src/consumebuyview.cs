@@ -1,7 +1,5 @@
 using System;
-using Game;
 using System.Linq;
-using Kutie;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -1,6 +1,7 @@
 // Staged build: compiles src/ in memory against the stand-ins and leaves out, one round at a time, every file
 // that has an error, until the rest compiles. Entries whose reason starts with "repeat:" (a class that stands
-// twice; one copy is built) are kept as they are. Usage: dotnet run --project build/Stage -- <repo> <refs file>
+// twice; one copy is built) are kept as they are. Usage: dotnet run --project build/Stage -- <repo> <refs file> [report]
+// With a report file, it writes every error of the whole src/ there instead, and leaves the list alone.
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
 using Microsoft.CodeAnalysis;
@@ -26,6 +27,11 @@ for (int round = 1; ; round++)
     var errs = comp.GetDiagnostics().Where(d => d.Severity == DiagnosticSeverity.Error && d.Location.SourceTree != null).ToList();
     var byFile = errs.GroupBy(d => d.Location.SourceTree.FilePath).ToList();
     Console.WriteLine($"round {round}: {trees.Count} files, {errs.Count} errors in {byFile.Count} files");
+    if (args.Length > 2)
+    {
+        File.WriteAllLines(args[2], errs.Select(d => $"{d.Location.SourceTree.FilePath}:{d.Location.GetLineSpan().StartLinePosition.Line + 1}: {d.Id} {d.GetMessage()}"));
+        return;
+    }
     if (byFile.Count == 0) break;
     foreach (var g in byFile)
     {

@@ -1,5 +1,3 @@
-using AssetPipeline;
-using Client;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

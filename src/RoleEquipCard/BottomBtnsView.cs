@@ -1,4 +1,3 @@
-using Client;
 using UnityEngine;
 
 namespace RoleEquipCard

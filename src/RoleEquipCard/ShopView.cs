@@ -1,8 +1,5 @@
 using BattleSystem;
-using FFramework;
-using FFramework.Kit;
 using UnityEngine;
-using UnityEngine.UI;
 using Lorbebex;
 
 namespace RoleEquipCard

@@ -1,12 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using FFGame.PB;
-using Framework;
-using SaveData;
 using UnityEngine;
 using BattleSystem;
-using iTween = FFGame.NGUI_Ext.iTween;
 
 namespace SpaceTimeBattle
 {

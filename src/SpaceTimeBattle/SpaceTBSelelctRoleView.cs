@@ -1,7 +1,3 @@
-using FireCode;
-using FireNetData;
-using FUIFramework;
-using PureMVC.interfaces;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,0 +1,336 @@
+using System;
+using System.Collections.Generic;
+
+namespace BattleSystem
+{
+	public class BattleEventArgs
+	{
+		public BattleScene Scene;
+		public BattleRole Role;
+		public object[] OtherArgs;
+		public bool IsCancelDefaultAction;
+	}
+
+	/// <summary>
+	/// A fight between camp 0 (MyRoles) and camp 1 (EnemyRoles, one group per wave), stepped in fixed
+	/// frames of 1/30 s. It ends when one camp is wiped out or the time runs out (camp 0 loses on time);
+	/// GameOver carries the defeated camp and the stars.
+	/// </summary>
+	public class BattleScene : GameEvent
+	{
+		public const double FRAME_TIME = 1.0 / 30;
+
+		public BattleSceneConfig DB;
+		public RandomEx Random;
+		public BattleDef.eBattleSceneType SceneType;
+		public BattleSceneScript SceneScript;
+		public BattleRoleData[][][] MyRoles;         // [wave][group][role]
+		public BattleRoleData[][][] EnemyRoles;      // [wave][group][role]
+		public List<BattleRoleData> GuardRoles = new List<BattleRoleData>();
+		public List<BattleRoleData> EnemyGuardRoles = new List<BattleRoleData>();
+		public Dictionary<string, BattleRole>[] RolesDic = { new Dictionary<string, BattleRole>(), new Dictionary<string, BattleRole>() };
+		public List<BattleRole> AllRoles = new List<BattleRole>();
+		public List<Buff> SceneBuff = new List<Buff>();
+		public List<BattleDef.BattleRecordCmdData> CmdRecordsList = new List<BattleDef.BattleRecordCmdData>();
+		public uint[] AIAutoBattleTypes = new uint[2];       // per camp, bit (1 << eAIAutoBattle)
+		public int[] RoleHitBatterCount = new int[2];          // current hit combo per camp
+		public BattleScene SuperSkillScene;
+		public BattleScene CooperationSkillScene;
+		public int[] MyLikingValue = new int[1];
+		public int[] EnemyLikingValue = new int[1];
+		public int Frame;
+		public double Time;
+		public double TimeLimit;
+		public int GameOverDefeatCamp = -1;
+		public int AllDeadCamp = -1;
+		public int Stars;
+		public bool IsPauseWaitNextUpdate;
+		public ErlArray InitData;
+		private bool mInited;
+		private bool mSkip;
+		private double mAccTime;
+		private double mNextWaveTime = -1;
+		private System.IO.StreamWriter mLog;
+
+		public BattleScene() { SceneScript = new BattleSceneScript(this); }
+
+		/// <summary>Puts my team and the first enemy wave on the field (AddRole for each).</summary>
+		public void Init()
+		{
+			if (mInited) return;
+			mInited = true;
+			for (int w = 0; w < MyRoles.Length && w < 1; w++) Spawn(MyRoles[w], 0);
+			if (EnemyRoles.Length > 0) Spawn(EnemyRoles[0], 1);
+			SceneScript.RemainingTime = (float)TimeLimit;
+			DispatchEvent(BattleDef.eEvent.BattleBuilded, new BattleEventArgs { Scene = this, OtherArgs = new object[0] });
+			WriteLog("init " + DB.id + " seed " + Random.InitSeed);
+		}
+
+		private void Spawn(BattleRoleData[][] groups, int camp)
+		{
+			int n = 0;
+			foreach (BattleRoleData[] g in groups)
+				foreach (BattleRoleData d in g)
+				{
+					if (d == null) continue;
+					BattleRole role = new BattleRole(this, d, camp);
+					int row = Math.Max(0, Math.Min(4, d.DB.RolePosType));
+					double x = 2 + row * 1.5 + (n % 3) * 0.3;
+					role.Pos = new SimpleVector2((float)(camp == 0 ? -x : x), DB.height != null && DB.height.Length > 0 ? DB.height[0] : 0);
+					d.NowProps[(int)BattleRoleDef.eRoleProp.Z] = n;
+					AddRole(role);
+					n++;
+				}
+		}
+
+		public void AddRole(BattleRole role)
+		{
+			RolesDic[role.BirthCamp][role.Data.Uid] = role;
+			AllRoles.Add(role);
+			DispatchRoleEvent(BattleDef.eEvent.AddRole, role);
+		}
+
+		public List<BattleRole> GetRoleBySid(string sid)
+		{
+			List<BattleRole> list = new List<BattleRole>();
+			foreach (BattleRole r in AllRoles) if (r.Data.Sid == sid && !r.IsDispose) list.Add(r);
+			return list;
+		}
+
+		public BattleRole GetRoleByUid(string uid)
+		{
+			foreach (BattleRole r in AllRoles) if (r.Data.Uid == uid) return r;
+			return null;
+		}
+
+		public bool IsAutoSuperSkill(int camp)
+		{
+			return camp != 0 || BattleUtils.HexState(AIAutoBattleTypes[camp], 1u << (int)BattleRoleDef.eAIAutoBattle.Auto);
+		}
+
+		public void Update(double dt)
+		{
+			if (!mInited) Init();
+			if (GameOverDefeatCamp != -1 || IsDispose) return;
+			if (mSkip)
+			{
+				while (GameOverDefeatCamp == -1 && !IsDispose) Step();
+				return;
+			}
+			mAccTime += dt;
+			while (mAccTime >= FRAME_TIME - 1e-9 && GameOverDefeatCamp == -1)
+			{
+				mAccTime -= FRAME_TIME;
+				Step();
+			}
+		}
+
+		/// <summary>One frame: every role acts in field order, then waves, deaths and the clock are checked.</summary>
+		private void Step()
+		{
+			Frame++;
+			Time = Frame * FRAME_TIME;
+			if (mNextWaveTime >= 0)
+			{
+				if (Time >= mNextWaveTime)
+				{
+					mNextWaveTime = -1;
+					SceneScript.CompanyIndex++;
+					Spawn(EnemyRoles[SceneScript.CompanyIndex], 1);
+				}
+			}
+			else
+			{
+				BattleRole[] roles = AllRoles.ToArray();
+				for (int i = 0; i < roles.Length && GameOverDefeatCamp == -1; i++) roles[i].Step(FRAME_TIME);
+			}
+			// Dead roles leave the field one second after death.
+			BattleRole[] all = AllRoles.ToArray();
+			foreach (BattleRole r in all)
+				if (r.IsDeath && r.DeathTime >= 0 && Time - r.DeathTime >= 1) RemoveRole(r);
+			if (GameOverDefeatCamp != -1) return;
+
+			SceneScript.RemainingTime = (float)Math.Max(0, TimeLimit - Time);
+			if (TimeLimit > 0 && Time >= TimeLimit)
+			{
+				DispatchEvent(BattleDef.eEvent.GameOverOnTimeShow, new BattleEventArgs { Scene = this, OtherArgs = new object[0] });
+				GameOver(0);
+			}
+		}
+
+		public void RemoveRole(BattleRole r)
+		{
+			AllRoles.Remove(r);
+			RolesDic[r.BirthCamp].Remove(r.Data.Uid);
+			DispatchRoleEvent(BattleDef.eEvent.RoleDispose, r);
+			r.Dispose();
+		}
+
+		/// <summary>Called after a role lost HP: marks its death and ends the wave or the fight when a side is gone.</summary>
+		public void CheckDeath(BattleRole role, BattleRole killer)
+		{
+			if (!role.IsDeath || role.DeathTime >= 0) return;
+			role.DeathTime = Time;
+			role.Buff.Clear();
+			WriteLog(Frame + " dead " + role.Data.Uid + " by " + (killer != null ? killer.Data.Uid : ""));
+			role.DispatchSelfEvent(BattleDef.eEvent.BeKilled, killer);
+			DispatchRoleEvent(BattleDef.eEvent.RoleDeath, role, killer);
+			if (GameOverDefeatCamp != -1) return;
+			if (!HasAlive(0)) { GameOver(0); return; }
+			if (HasAlive(1)) return;
+			DispatchEvent(BattleDef.eEvent.CompanyEnd, new BattleEventArgs { Scene = this, OtherArgs = new object[] { SceneScript.CompanyIndex } });
+			if (SceneScript.CompanyIndex + 1 < EnemyRoles.Length) mNextWaveTime = Time + 1.5;
+			else GameOver(1);
+		}
+
+		private bool HasAlive(int camp)
+		{
+			foreach (BattleRole r in RolesDic[camp].Values) if (!r.IsDeath) return true;
+			return false;
+		}
+
+		private void GameOver(int defeatCamp)
+		{
+			GameOverDefeatCamp = defeatCamp;
+			AllDeadCamp = defeatCamp;
+			int dead = 0;
+			foreach (BattleRoleData[][] wave in MyRoles)
+				foreach (BattleRoleData[] g in wave)
+					foreach (BattleRoleData d in g)
+						if (d != null && d[BattleRoleDef.eRoleProp.HP] <= 0) dead++;
+			Stars = defeatCamp == 1 ? Math.Max(1, 3 - dead) : 0;
+			WriteLog(Frame + " gameover defeat " + defeatCamp + " stars " + Stars);
+			CloseLog();
+			DispatchEvent(BattleDef.eEvent.GameOver, new BattleEventArgs { Scene = this, OtherArgs = new object[] { defeatCamp, Stars } });
+		}
+
+		/// <summary>Runs and records a command (player input, auto switch, story directive) on the current frame.</summary>
+		public void ExecuteCmd(BattleDef.BattleCmdDataItem cmd)
+		{
+			if (cmd == null || GameOverDefeatCamp != -1) return;
+			CmdRecordsList.Add(new BattleDef.BattleRecordCmdData { ExecuteFrame = Frame, CmdDataItem = cmd });
+			WriteLog(Frame + " cmd " + cmd.RoleUid + " " + (int)cmd.CmdHead + " " + (int)cmd.CmdBody + " " + cmd.Args);
+			string[] args = (cmd.Args ?? "").Split(',');
+			BattleRole role = GetRoleByUid(cmd.RoleUid);
+			switch (cmd.CmdBody)
+			{
+				case BattleDef.eBattleCmdBody.AutoBattle:
+				case BattleDef.eBattleCmdBody.CloseAutoBattle:
+				{
+					// Args "1,<eAIAutoBattle>" switches a mode on, "0,<eAIAutoBattle>" off.
+					bool on = cmd.CmdBody == BattleDef.eBattleCmdBody.AutoBattle && args[0] != "0";
+					BattleRoleDef.eAIAutoBattle type = BattleRoleDef.eAIAutoBattle.Auto;
+					if (args.Length > 1) Enum.TryParse(args[1], out type);
+					if (type == BattleRoleDef.eAIAutoBattle.SkipBattle) { mSkip = true; break; }
+					int camp = role != null ? role.BirthCamp : 0;
+					if (on) AIAutoBattleTypes[camp] |= 1u << (int)type;
+					else AIAutoBattleTypes[camp] &= ~(1u << (int)type);
+					break;
+				}
+				case BattleDef.eBattleCmdBody.Skip:
+				case BattleDef.eBattleCmdBody.EndBattle:
+					mSkip = true;
+					break;
+				case BattleDef.eBattleCmdBody.RoleUseSkill:
+				case BattleDef.eBattleCmdBody.RoleUseRage:
+				case BattleDef.eBattleCmdBody.SKILL_EXECUTE:
+				case BattleDef.eBattleCmdBody.SKILL_EXECUTE_REQ:
+				case BattleDef.eBattleCmdBody.ROLE_ACC_USE_SKILL:
+				{
+					if (role == null || role.IsDeath) break;
+					BattleSkillData skill = args[0].Length > 0 ? role.Data.GetSkillData(args[0]) : null;
+					if (skill == null) skill = role.Skill.SuperSkill;
+					if (role.Target == null) role.Target = BattleUtils.getNearestEnemy(role);
+					role.Skill.UseSkill(skill, true, false, null);
+					break;
+				}
+				case BattleDef.eBattleCmdBody.Unity_Story_RemoveRole:
+					if (role != null) RemoveRole(role);
+					break;
+				case BattleDef.eBattleCmdBody.Unity_Story_ClearCD:
+					if (role != null) role.Skill.CDClear();
+					break;
+				case BattleDef.eBattleCmdBody.Unity_Story_ChangeAI:
+					if (role != null) role.AI.PauseAI(args[0] == "0");
+					break;
+				case BattleDef.eBattleCmdBody.Unity_Story_ChangeRoleProp:
+				{
+					BattleRoleDef.eRoleProp prop;
+					if (role != null && args.Length > 1 && Enum.TryParse(args[0], out prop))
+						role.Data.SetProp(prop, long.Parse(args[1]), null);
+					break;
+				}
+			}
+		}
+
+		/// <summary>The command log for the server: short count, then per command frame, head, body, uid, args.</summary>
+		public ErlByteArray GetFormatExecuteCmd()
+		{
+			ByteBuffer buf = new ByteBuffer();
+			buf.writeShort(CmdRecordsList.Count);
+			foreach (BattleDef.BattleRecordCmdData r in CmdRecordsList)
+			{
+				buf.writeInt(r.ExecuteFrame);
+				buf.writeInt((int)r.CmdDataItem.CmdHead);
+				buf.writeInt((int)r.CmdDataItem.CmdBody);
+				buf.writeString(r.CmdDataItem.RoleUid);
+				buf.writeString(r.CmdDataItem.Args);
+			}
+			return new ErlByteArray(buf);
+		}
+
+		public void DispatchRoleEvent(BattleDef.eEvent ev, BattleRole role, params object[] other)
+		{
+			DispatchEvent(ev, new BattleEventArgs { Scene = this, Role = role, OtherArgs = other });
+		}
+
+		/// <summary>A copy of this fight (same data and seed) that has not started.</summary>
+		public BattleScene Clone(bool withEvents)
+		{
+			return Battle.createBattleScene(InitData);
+		}
+
+		public void CreateDebugLogStream(string fileName)
+		{
+			CloseLog();
+			mLog = new System.IO.StreamWriter(fileName, false);
+		}
+
+		private void WriteLog(string line) { if (mLog != null) mLog.WriteLine(line); }
+		private void CloseLog() { if (mLog != null) { mLog.Flush(); mLog.Dispose(); mLog = null; } }
+
+		public override void Dispose()
+		{
+			if (IsDispose) return;
+			CloseLog();
+			foreach (BattleRole r in AllRoles.ToArray()) r.Dispose();
+			AllRoles.Clear();
+			RolesDic[0].Clear();
+			RolesDic[1].Clear();
+			base.Dispose();
+		}
+	}
+
+	/// <summary>Wave and clock state of a scene.</summary>
+	public class BattleSceneScript
+	{
+		public BattleScene Scene;
+		public int CompanyIndex;        // current enemy wave
+		public int TeamIndex;
+		public float RemainingTime;
+		public BattleSceneScript(BattleScene scene) { Scene = scene; }
+	}
+
+	public class GalaxySceneScript : BattleSceneScript
+	{
+		public int CurrentMyLikingValue;
+		public int CurrentEnemyLikingValue;
+		public int[] GameOverCamps = new int[0];
+		public GalaxySceneScript(BattleScene scene) : base(scene) { }
+	}
+
+	public class PVPNetGalaxySceneScript : GalaxySceneScript
+	{
+		public PVPNetGalaxySceneScript(BattleScene scene) : base(scene) { }
+	}
+}

@@ -1,0 +1,195 @@
+// Stand-in for the game server (no game rules). Listens on 127.0.0.1, decodes each request frame
+// (4-byte big-endian length + KV message in the external term format, see src/Framework/Net) and
+// answers its route with the reply written for it in ReplyDir: <route>.txt holds Erlang term text
+// that becomes the reply's "msg" under Cmd "r_ok"; a route without a file gets Cmd "r_err".
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+
+public class GameServer
+{
+    public const int DefaultPort = 18801;
+
+    /// <summary> Folder of reply files: ReplyDir/sgame/user_login.txt answers "/sgame/user_login". </summary>
+    public string ReplyDir = FindDefaultReplyDir();
+    /// <summary> The port listened on (the real one when Start was given 0). </summary>
+    public int Port { get; private set; }
+    /// <summary> Every request received, as ErlKVMessage.getLogStr() text, in arrival order. </summary>
+    public readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();
+    public bool Verbose;
+
+    private TcpListener mListener;
+    private readonly List<Stream> mClients = new List<Stream>();
+
+    public void Start(int port)
+    {
+        mListener = new TcpListener(IPAddress.Loopback, port);
+        mListener.Start();
+        Port = ((IPEndPoint)mListener.LocalEndpoint).Port;
+        Thread t = new Thread(acceptLoop) { IsBackground = true, Name = "GameServer accept" };
+        t.Start();
+    }
+
+    public void Stop()
+    {
+        if (mListener != null) mListener.Stop();
+        mListener = null;
+        lock (mClients)
+        {
+            foreach (Stream s in mClients) s.Close();
+            mClients.Clear();
+        }
+    }
+
+    /// <summary>
+    /// Sends a push to every connected client: Cmd = cmd, "msg" = the term, then any extra
+    /// key/term-text pairs.
+    /// </summary>
+    public void Push(string cmd, string termText, params string[] extraKeyTermPairs)
+    {
+        ErlKVMessage msg = new ErlKVMessage(cmd);
+        msg.addValue("msg", ErlTermText.Parse(termText));
+        for (int i = 0; i + 1 < extraKeyTermPairs.Length; i += 2)
+            msg.addValue(extraKeyTermPairs[i], ErlTermText.Parse(extraKeyTermPairs[i + 1]));
+        Stream[] clients;
+        lock (mClients) clients = mClients.ToArray();
+        foreach (Stream s in clients) send(s, msg);
+    }
+
+    /// <summary> The reply for one request (also usable without a socket). </summary>
+    public ErlKVMessage Answer(ErlKVMessage request)
+    {
+        string file = Path.Combine(ReplyDir, request.Cmd.TrimStart('/') + ".txt");
+        ErlKVMessage reply;
+        if (File.Exists(file))
+        {
+            reply = new ErlKVMessage("r_ok");
+            reply.addValue("sendMsgCmd", new ErlString(request.Cmd));
+            reply.addValue("msg", ErlTermText.Parse(File.ReadAllText(file)));
+        }
+        else
+        {
+            reply = new ErlKVMessage("r_err");
+            reply.addValue("sendMsgCmd", new ErlString(request.Cmd));
+            reply.addValue("msg", new ErlString("no_reply"));
+        }
+        reply.Id = request.Id;
+        return reply;
+    }
+
+    private void acceptLoop()
+    {
+        TcpListener l = mListener;
+        try
+        {
+            while (true)
+            {
+                TcpClient c = l.AcceptTcpClient();
+                c.NoDelay = true;
+                Stream s = c.GetStream();
+                lock (mClients) mClients.Add(s);
+                Thread t = new Thread(() => serve(s)) { IsBackground = true, Name = "GameServer client" };
+                t.Start();
+            }
+        }
+        catch (Exception) { }
+    }
+
+    private void serve(Stream s)
+    {
+        try
+        {
+            byte[] head = new byte[4];
+            while (true)
+            {
+                readFully(s, head);
+                byte[] body = new byte[(head[0] << 24) | (head[1] << 16) | (head[2] << 8) | head[3]];
+                readFully(s, body);
+                ErlKVMessage req = ErlKVMessage.fromBytes(body);
+                Requests.Enqueue(req.getLogStr());
+                ErlKVMessage reply = Answer(req);
+                if (Verbose) Console.WriteLine("<< " + req.getLogStr() + "\n>> " + reply.getLogStr());
+                send(s, reply);
+            }
+        }
+        catch (Exception e)
+        {
+            if (Verbose) Console.WriteLine("client gone: " + e.Message);
+        }
+        lock (mClients) mClients.Remove(s);
+        s.Close();
+    }
+
+    private static void readFully(Stream s, byte[] buf)
+    {
+        int got = 0;
+        while (got < buf.Length)
+        {
+            int n = s.Read(buf, got, buf.Length - got);
+            if (n <= 0) throw new EndOfStreamException("closed");
+            got += n;
+        }
+    }
+
+    private static void send(Stream s, ErlKVMessage msg)
+    {
+        byte[] body = msg.toBytes();
+        byte[] frame = new byte[body.Length + 4];
+        frame[0] = (byte)(body.Length >> 24);
+        frame[1] = (byte)(body.Length >> 16);
+        frame[2] = (byte)(body.Length >> 8);
+        frame[3] = (byte)body.Length;
+        Buffer.BlockCopy(body, 0, frame, 4, body.Length);
+        lock (s) s.Write(frame, 0, frame.Length);
+    }
+
+    /// <summary> GAME_SERVER_REPLIES, else stubs/GameServer/replies above the current or program folder, else ./replies next to the program. </summary>
+    public static string FindDefaultReplyDir()
+    {
+        string env = Environment.GetEnvironmentVariable("GAME_SERVER_REPLIES");
+        if (!string.IsNullOrEmpty(env)) return env;
+        foreach (string start in new[] { Directory.GetCurrentDirectory(), AppContext.BaseDirectory })
+        {
+            for (DirectoryInfo d = new DirectoryInfo(start); d != null; d = d.Parent)
+            {
+                string p = Path.Combine(d.FullName, "stubs", "GameServer", "replies");
+                if (Directory.Exists(p)) return p;
+            }
+        }
+        return Path.Combine(AppContext.BaseDirectory, "replies");
+    }
+
+    /// <summary>
+    /// Usage: GameServer [port] [replyDir]. Port defaults to env GAME_SERVER_PORT, else 18801.
+    /// Stdin lines "push &lt;cmd&gt; &lt;term text&gt;" send a push; "quit" stops.
+    /// </summary>
+    public static int Main(string[] args)
+    {
+        int port = DefaultPort;
+        string env = Environment.GetEnvironmentVariable("GAME_SERVER_PORT");
+        if (args.Length > 0) port = int.Parse(args[0]);
+        else if (!string.IsNullOrEmpty(env)) port = int.Parse(env);
+        GameServer server = new GameServer { Verbose = true };
+        if (args.Length > 1) server.ReplyDir = args[1];
+        server.Start(port);
+        Console.WriteLine("GameServer on 127.0.0.1:" + server.Port + ", replies in " + server.ReplyDir);
+        string line;
+        while ((line = Console.ReadLine()) != null)
+        {
+            line = line.Trim();
+            if (line == "quit") { server.Stop(); return 0; }
+            string[] parts = line.Split(new[] { ' ' }, 3);
+            if (parts.Length == 3 && parts[0] == "push")
+            {
+                try { server.Push(parts[1], parts[2]); }
+                catch (Exception e) { Console.WriteLine("push failed: " + e.Message); }
+            }
+        }
+        Thread.Sleep(Timeout.Infinite);
+        return 0;
+    }
+}
