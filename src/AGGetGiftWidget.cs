@@ -24,7 +24,7 @@ public class AGGetGiftWidget : BaseViewWidgets
     protected override void Start()
     {
         base.Start();
-        fGiftsList.AddEvent(eFUIScrollViewEvent.InitItem, InitItem);
+        fGiftsList.AddEvent(eFUIScrollViewEvent.Init, InitItem);
         fGiftsList.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
 
         AddEventListenerTarget(GlobalEvent.inst, eEventName.AnniversaryGiftSendGiftSuc, OnSendGiftSuc);
@@ -45,7 +45,7 @@ public class AGGetGiftWidget : BaseViewWidgets
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        fGiftsList.RemoveEvent(eFUIScrollViewEvent.InitItem, InitItem);
+        fGiftsList.RemoveEvent(eFUIScrollViewEvent.Init, InitItem);
         fGiftsList.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
     }
 

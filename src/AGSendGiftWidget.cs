@@ -173,7 +173,7 @@ using BattleSystem;
             iBlessContent.text = defaultBlessCfg.defContent;
             // English, Indonesian and Thai get the configured count as the character limit. All
             // other languages get twice that count.
-            if (Main.inst.LangType == Lang.EType.EN || Main.inst.LangType == Lang.EType.ID || Main.inst.LangType == Lang.EType.TH)
+            if (Main.inst.LangType == Lang.EType.EN || Main.inst.LangType == Lang.EType.ID || Main.inst.LangType == Lang.EType.THAI)
                 iBless.characterLimit = defaultBlessCfg.count;
             else
                 iBless.characterLimit = defaultBlessCfg.count * 2;

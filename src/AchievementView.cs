@@ -129,11 +129,11 @@ public class AchievementView : BaseView
         mAchieveBtn.OnClickCallback = new CallBack<GameObject>(OnAchieveClick);
         mTitleBtn.OnClickCallback = new CallBack<GameObject>(OnTitleClick);
 
-        mAchieveTypeScroll.AddEvent(eFUIScrollViewEvent.EVENT_INIT_ITEM, OnInitAchieveType);
-        mAchieveTypeScroll.AddEvent(eFUIScrollViewEvent.EVENT_UPDATE_ITEM, OnUpdateAchieveType);
-        mAchieveScroll.AddEvent(eFUIScrollViewEvent.EVENT_INIT_ITEM, OnInitAchieve);
-        mAchieveScroll.AddEvent(eFUIScrollViewEvent.EVENT_UPDATE_ITEM, OnUpdateAchieve);
-        mAchieveScroll.AddEvent(eFUIScrollViewEvent.EVENT_COMPLETE_ALL_ITEM, OnInitAchieveComplete);
+        mAchieveTypeScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitAchieveType);
+        mAchieveTypeScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateAchieveType);
+        mAchieveScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitAchieve);
+        mAchieveScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateAchieve);
+        mAchieveScroll.AddEvent(eFUIScrollViewEvent.InitComplete, OnInitAchieveComplete);
 
         AddEventListenerTarget(GlobalEvent.inst, eEventName.TitleChange, OnTitleClose);
 

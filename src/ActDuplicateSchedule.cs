@@ -51,7 +51,7 @@ public class ActDuplicateSchedule : BaseViewWidgets
 
         SortScheduleData();
 
-        fuisv.AddEvent(eFUIScrollViewEvent.InitItem, OnInitItem);
+        fuisv.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
         fuisv.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
         fuisv.reLoad(list.size);
     }

@@ -44,8 +44,8 @@ public class ActRankWidget : BaseViewWidgets
 
         // Rows are virtualised: initItem creates a new row and updateItem reuses an existing one,
         // both keyed by row index.
-        fScroll.AddEvent(eFUIScrollViewEvent.initItem, InitItem);
-        fScroll.AddEvent(eFUIScrollViewEvent.updateItem, UpdateItem);
+        fScroll.AddEvent(eFUIScrollViewEvent.Init, InitItem);
+        fScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
     }
 
     protected override void Start()
@@ -95,8 +95,8 @@ public class ActRankWidget : BaseViewWidgets
     {
         base.OnDestroy();
         // Unhooks the handlers so the scroll view keeps no references to a destroyed widget.
-        fScroll.RemoveEvent(eFUIScrollViewEvent.initItem, InitItem);
-        fScroll.RemoveEvent(eFUIScrollViewEvent.updateItem, UpdateItem);
+        fScroll.RemoveEvent(eFUIScrollViewEvent.Init, InitItem);
+        fScroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
     }
     #endregion
 

@@ -1757,11 +1757,11 @@ public class ActivityModel : BaseModel,IIconTips
                 // one replaces an earlier one.
                 for (int k = 0; k < args.Length; k++)
                 {
-                    if (args[k].Equals(Def.LevelStyle.PT.ToString()))
+                    if (args[k].Equals(LevelStyle.PT.ToString()))
                     {
                         info.style = LevelStyle.PT;
                     }
-                    else if (args[k].Equals(Def.LevelStyle.JY.ToString()))
+                    else if (args[k].Equals(LevelStyle.JY.ToString()))
                     {
                         info.style = LevelStyle.JY;
                     }
@@ -1943,7 +1943,7 @@ public class ActivityModel : BaseModel,IIconTips
     {
         // Opens only when the function is unlocked and the battle is running; otherwise the tip
         // shows the unlock level.
-        if (FunOpenManager.GetInstance().CheckFunOpen(Def.eFunOpenType.GalaxyBattle)
+        if (FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.GalaxyBattle)
             && GalaxyBattleModel.inst.GalaxyBattleOpen)
         {
             var evt = new SyncUiEvent(args);
@@ -1956,7 +1956,7 @@ public class ActivityModel : BaseModel,IIconTips
         }
         else
         {
-            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("openNeedLevelDesc", FunOpenManager.GetInstance().GetFunCfg(Def.eFunOpenType.GalaxyBattle).userLv.ToString()));
+            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("openNeedLevelDesc", FunOpenManager.GetInstance().GetFunCfg(eFunOpenType.GalaxyBattle).userLv.ToString()));
         }
     }
 
@@ -2031,7 +2031,7 @@ public class ActivityModel : BaseModel,IIconTips
     }
     private static bool CheckVipLotteryOpen()
     {
-        FunOpenData newdata = FunOpenManager.GetInstance().GetFunOpenData(Def.eFunOpenType.VipLottery);
+        FunOpenData newdata = FunOpenManager.GetInstance().GetFunOpenData(eFunOpenType.VipLottery);
         // Missing open data counts as open.
         if (newdata != null && !newdata.Flag)
         {

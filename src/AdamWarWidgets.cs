@@ -339,7 +339,7 @@ public class AdamWarWidgets : BaseViewWidgets
                     title = Lang.get("storeNotEnoughRMB"),
                     callback = (type, arg) =>
                     {
-                        if (type == (int)MessageBox.eCommand.OK)
+                        if (type == (int)MessageBoxType.OK)
                         {
                             if (!FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.Recharge))
                             {

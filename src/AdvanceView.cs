@@ -85,7 +85,7 @@ public class AdvanceView : BaseView
 
 
         FUI_ScrollView.AddEvent(eFUIScrollViewEvent.Init, onInitScrollView);
-        FUI_ScrollView.AddEvent(eFUIScrollViewEvent.Update, onUpdateScrollView);
+        FUI_ScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, onUpdateScrollView);
         FUI_ScrollView.reLoad(AdvanList.Count);
 
         UserTittle = GetWidgets<CommonUserTittle>(ViewInfo.TransfDic["UserTitle"], UI_Title);

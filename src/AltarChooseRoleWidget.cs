@@ -116,8 +116,8 @@ public class AltarChooseRoleWidget : BaseViewWidgets
             ExchangeRole(false);
         };
 
-        FuiScroll.AddEvent(eFUIScrollViewEvent.onInitializeItem, InitItem);
-        FuiScroll.AddEvent(eFUIScrollViewEvent.onUpdateItem, UpdateItem);
+        FuiScroll.AddEvent(eFUIScrollViewEvent.Init, InitItem);
+        FuiScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
 
         //先判断槽位,然后再判断小人
         if (!GodsAltarModel.inst.CheckSlotIndex())
@@ -133,8 +133,8 @@ public class AltarChooseRoleWidget : BaseViewWidgets
     {
         base.OnDestroy();
 
-        FuiScroll.RemoveEvent(eFUIScrollViewEvent.onInitializeItem, InitItem);
-        FuiScroll.RemoveEvent(eFUIScrollViewEvent.onUpdateItem, UpdateItem);
+        FuiScroll.RemoveEvent(eFUIScrollViewEvent.Init, InitItem);
+        FuiScroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
 
         // This pairs with GetTemporary in Awake. Without it, the render texture stays in Unity's
         // temporary pool.

@@ -185,7 +185,7 @@ public class AltarUpgradeWidget : BaseViewWidgets {
 			ItemUtils.LoadConsumeItem(item, propcost[i], new GeneralCommonInfo() { C_Scroll = true, C_IsClick = true, C_Size = 0.9f, C_ShowNum = true }, (go, info) => {
 				if (info is CommonItemInfo) {
 					CommonItemInfo itemInfo = (CommonItemInfo)info;
-					FUIButton button = item.comp.GetComponentInChildren<FUIButton>();
+					FUIButton button = item.GetComponentInChildren<FUIButton>();
 					// Clicking a material opens the composite view with a fixed role config id.
 					button.OnClickCallback = qu => {
 						RoleConfig mRoleSid = Config.get<RoleConfig>("1002");

@@ -34,8 +34,8 @@ public class AnniversaryGiftAwardWidget : BaseViewWidgets
         };
         // m_data must be filled before reLoad, which uses its count to create rows.
         AwardSort();
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.OnItemInit, itemShow);
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.OnItemUpdate, Updatitem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.Init, itemShow);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, Updatitem);
         // Old rows are cleared so a reload never mixes stale nodes with new ones.
         mFUIScroll.cleanAll();
         mFUIScroll.reLoad(m_data.Count);
@@ -43,8 +43,8 @@ public class AnniversaryGiftAwardWidget : BaseViewWidgets
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        mFUIScroll.RemoveEvent(eFUIScrollViewEvent.OnItemInit, itemShow);
-        mFUIScroll.RemoveEvent(eFUIScrollViewEvent.OnItemUpdate, Updatitem);
+        mFUIScroll.RemoveEvent(eFUIScrollViewEvent.Init, itemShow);
+        mFUIScroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, Updatitem);
         // Closing the list asks listeners to refresh the milestone red dot.
         GlobalEvent.dispatch(eEventName.AnniversaryGiftRefreshAwardRed);
     }

@@ -27,7 +27,7 @@ public class AnniversaryGiftLogWidget : BaseViewWidgets
 			Close ();
 		};
 		title.setText (Lang.get ("YearGift2"));
-		m_Scroll.AddEvent (eFUIScrollViewEvent.InitItem, itemShow, false, false);
+		m_Scroll.AddEvent (eFUIScrollViewEvent.Init, itemShow, false, false);
 		m_Scroll.AddEvent (eFUIScrollViewEvent.UpdateItem, Updatitem, false, false);
 		// The log is fetched each time the widget starts; rows are built only after the reply, and
 		// the old rows are cleared first.
@@ -41,7 +41,7 @@ public class AnniversaryGiftLogWidget : BaseViewWidgets
 	protected override void OnDestroy ()
 	{
 		base.OnDestroy ();
-		m_Scroll.RemoveEvent (eFUIScrollViewEvent.InitItem, itemShow);
+		m_Scroll.RemoveEvent (eFUIScrollViewEvent.Init, itemShow);
 		m_Scroll.RemoveEvent (eFUIScrollViewEvent.UpdateItem, Updatitem);
 	}
 

@@ -26,7 +26,7 @@ public class AnniversaryGiftRankWidget : BaseViewWidgets
 			Close ();
 		};
 		title.setText (Lang.get ("YearGift0"));
-		mFUIScroll.AddEvent (eFUIScrollViewEvent.InitItem, OnintRankAward, false, false);
+		mFUIScroll.AddEvent (eFUIScrollViewEvent.Init, OnintRankAward, false, false);
 		mFUIScroll.AddEvent (eFUIScrollViewEvent.UpdateItem, UpdatRankAward, false, false);
 		// The rank is fetched each time the widget starts; the list is rebuilt from the reply with
 		// its index as the rank.
@@ -40,7 +40,7 @@ public class AnniversaryGiftRankWidget : BaseViewWidgets
 	protected override void OnDestroy ()
 	{
 		base.OnDestroy ();
-		mFUIScroll.RemoveEvent (eFUIScrollViewEvent.InitItem, OnintRankAward);
+		mFUIScroll.RemoveEvent (eFUIScrollViewEvent.Init, OnintRankAward);
 		mFUIScroll.RemoveEvent (eFUIScrollViewEvent.UpdateItem, UpdatRankAward);
 	}
 

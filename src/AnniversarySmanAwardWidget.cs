@@ -38,7 +38,7 @@ public class AnniversarySmanAwardWidget : BaseViewWidgets
 	protected override void Start()
 	{
 		base.Start();
-		this.mF.AddEvent(eFUIScrollViewEvent.InitItem, this.onInitItem);
+		this.mF.AddEvent(eFUIScrollViewEvent.Init, this.onInitItem);
 		this.mF.AddEvent(eFUIScrollViewEvent.UpdateItem, this.onUpdateItem);
 		GlobalEvent.add(eEventName.AnniversarySnowmanChildUpdateParent, this.onChangeAwardMessage);
 		this.mBuBtn.OnClickCallback = this.OnClickAward;
@@ -54,7 +54,7 @@ public class AnniversarySmanAwardWidget : BaseViewWidgets
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
-		this.mF.RemoveEvent(eFUIScrollViewEvent.InitItem, this.onInitItem);
+		this.mF.RemoveEvent(eFUIScrollViewEvent.Init, this.onInitItem);
 		this.mF.RemoveEvent(eFUIScrollViewEvent.UpdateItem, this.onUpdateItem);
 		GlobalEvent.remove(eEventName.AnniversarySnowmanChildUpdateParent, this.onChangeAwardMessage);
 	}

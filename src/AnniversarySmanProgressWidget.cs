@@ -23,7 +23,7 @@ public class AnniversarySmanProgressWidget : BaseViewWidgets
 	protected override void Start()
 	{
 		base.Start();
-		this.mF.AddEvent(eFUIScrollViewEvent.InitItem, this.InitItem);
+		this.mF.AddEvent(eFUIScrollViewEvent.Init, this.InitItem);
 		this.mF.AddEvent(eFUIScrollViewEvent.UpdateItem, this.UpdateItem);
 		GlobalEvent.add(eEventName.AnniversarySnowmanChildUpdateParent, this.onUpdateMessage);
 		this.find<FUIButton>(base.transform, "exitBtn").OnClickCallback = this.OnClickClose;

@@ -24,7 +24,7 @@ public class AnniversarySmanRankWidget : BaseViewWidgets {
 	protected override void Start(){
 		base.Start ();
 		mF.AddEvent (eFUIScrollViewEvent.Init, onInitItem);
-		mF.AddEvent (eFUIScrollViewEvent.Update, onUpdateItem);
+		mF.AddEvent (eFUIScrollViewEvent.UpdateItem, onUpdateItem);
 		// The model's list is held by reference, so a refetch that refills that same list shows up
 		// on reload; a refetch that swaps in a new list would not.
 		mList = AnniversarySnowmanModel.inst.rankUsers;
@@ -37,7 +37,7 @@ public class AnniversarySmanRankWidget : BaseViewWidgets {
 	protected override void OnDestroy(){
 		base.OnDestroy ();
 		mF.RemoveEvent (eFUIScrollViewEvent.Init, onInitItem);
-		mF.RemoveEvent (eFUIScrollViewEvent.Update, onUpdateItem);
+		mF.RemoveEvent (eFUIScrollViewEvent.UpdateItem, onUpdateItem);
 	}
 
 	private void SetRank(){

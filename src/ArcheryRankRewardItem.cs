@@ -69,7 +69,7 @@ public class ArcheryRankRewardItem : BaseViewWidgets
     {
         // These removals match the handlers added in InitRewardItem.
         UI_FScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
-        UI_FScrollView.RemoveEvent(eFUIScrollViewEvent.UpDate, UpdateFuiScrollView);
+        UI_FScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
         base.OnDestroy();
     }
 
@@ -115,7 +115,7 @@ public class ArcheryRankRewardItem : BaseViewWidgets
         // Handlers are added on every InitRewardItem call, including when the parent list reuses
         // this item for another row.
         UI_FScrollView.AddEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
-        UI_FScrollView.AddEvent(eFUIScrollViewEvent.UpDate, UpdateFuiScrollView);
+        UI_FScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
         RefreshView();
     }
 

@@ -156,10 +156,10 @@ public class ArcheryRankView : BaseViewWidgets
         UI_RankRewardBtn.OnClickCallback = OnClickRankReward;
 
         UI_RankScroll.AddEvent(eFUIScrollViewEvent.Init, RankScrollInit);
-        UI_RankScroll.AddEvent(eFUIScrollViewEvent.UpDate, RankScrollUpdate);
+        UI_RankScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, RankScrollUpdate);
 
         UI_RankRewardScroll.AddEvent(eFUIScrollViewEvent.Init, RankRewardScrollInit);
-        UI_RankRewardScroll.AddEvent(eFUIScrollViewEvent.UpDate, RankRewardScrollUpdate);
+        UI_RankRewardScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, RankRewardScrollUpdate);
 
         // m_CurrentTabs starts as None, so this first call always gets past the same-tab guard and
         // fills the Rank tab.
@@ -171,10 +171,10 @@ public class ArcheryRankView : BaseViewWidgets
         // Each handler added in Init is removed here, so the scroll views stop calling into a
         // destroyed view.
         UI_RankScroll.RemoveEvent(eFUIScrollViewEvent.Init, RankScrollInit);
-        UI_RankScroll.RemoveEvent(eFUIScrollViewEvent.UpDate, RankScrollUpdate);
+        UI_RankScroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, RankScrollUpdate);
 
         UI_RankRewardScroll.RemoveEvent(eFUIScrollViewEvent.Init, RankRewardScrollInit);
-        UI_RankRewardScroll.RemoveEvent(eFUIScrollViewEvent.UpDate, RankRewardScrollUpdate);
+        UI_RankRewardScroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, RankRewardScrollUpdate);
         base.OnDestroy();
     }
 

@@ -45,8 +45,8 @@ public class ArcheryScoreRewardItem : BaseViewWidgets
 
     protected override void OnDestroy()
     {
-        UI_FScrollView.RemoveEvent(eFUIScrollViewEvent.INIT, InitFuiScrollView);
-        UI_FScrollView.RemoveEvent(eFUIScrollViewEvent.UPDATE, UpdateFuiScrollView);
+        UI_FScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
+        UI_FScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
         base.OnDestroy();
     }
 
@@ -69,8 +69,8 @@ public class ArcheryScoreRewardItem : BaseViewWidgets
         UI_Score.setText(Lang.get("GuildFight_Apply_Hint12", currentInfo.score));
 
         //初始化奖励
-        UI_FScrollView.AddEvent(eFUIScrollViewEvent.INIT, InitFuiScrollView, false);
-        UI_FScrollView.AddEvent(eFUIScrollViewEvent.UPDATE, UpdateFuiScrollView, false);
+        UI_FScrollView.AddEvent(eFUIScrollViewEvent.Init, InitFuiScrollView, false);
+        UI_FScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView, false);
 
         RefreshView();
     }

@@ -66,7 +66,7 @@ public class ArcheryScoreRewardView : BaseViewWidgets
         m_RewardList = new List<ArcheryScoreRewardData>();
         UI_CloseBtn.OnClickCallback = OnClickClose;
         UI_RewardScroll.AddEvent(eFUIScrollViewEvent.Init, RewardScrollInit);
-        UI_RewardScroll.AddEvent(eFUIScrollViewEvent.UpDate, RewardScrollUpdate);
+        UI_RewardScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, RewardScrollUpdate);
 
         RefreshView();
         // The reward list also reloads every 600 seconds. The timer is removed in OnDestroy, so it
@@ -79,7 +79,7 @@ public class ArcheryScoreRewardView : BaseViewWidgets
         // The handlers are removed before base.OnDestroy, matching the order they were added in
         // Init.
         UI_RewardScroll.RemoveEvent(eFUIScrollViewEvent.Init, RewardScrollInit);
-        UI_RewardScroll.RemoveEvent(eFUIScrollViewEvent.UpDate, RewardScrollUpdate);
+        UI_RewardScroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, RewardScrollUpdate);
         SetTimeout.remove(RefreshView, false);
         base.OnDestroy();
     }

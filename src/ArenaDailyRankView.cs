@@ -29,7 +29,7 @@ public class ArenaDailyRankView : BaseViewWidgets
         {
             timer = TimerManager.Instance.getTimer(1000);
             timer.start();
-            timer.addOnTimer(new TimerManager.TimerHandle(() =>
+            timer.addOnTimer(new TimerHandle(() =>
             {
                 Refresh();
             }));

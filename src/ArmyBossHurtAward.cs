@@ -43,8 +43,8 @@ public class ArmyBossHurtAward : BaseViewWidgets
         fuisv.lineCount = 8;
         fuisv.nodeHeight = 137;
         fuisv.nodeWidth = 0;
-        fuisv.AddEvent(eFUIScrollViewEvent.DynamicInitItem,DynamicInitItem);
-        fuisv.AddEvent(eFUIScrollViewEvent.DynamicUpdateItem, DynamicUpdateItem);
+        fuisv.AddEvent(eFUIScrollViewEvent.Init,DynamicInitItem);
+        fuisv.AddEvent(eFUIScrollViewEvent.UpdateItem, DynamicUpdateItem);
     }
 
     /// <summary>

@@ -125,8 +125,8 @@ public class ArmyBossHurtRankView : BaseViewWidgets
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
-		UI_Sv.RemoveEvent(eFUIScrollViewEvent.InitScrollView, InitFUIScrollView);
-		UI_Sv.RemoveEvent(eFUIScrollViewEvent.UpdateScrollView, UpdateFUIScrollView);
+		UI_Sv.RemoveEvent(eFUIScrollViewEvent.Init, InitFUIScrollView);
+		UI_Sv.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFUIScrollView);
 	}
 
 	public void InitData(ArmySummonBossInfo bossInfo)
@@ -154,8 +154,8 @@ public class ArmyBossHurtRankView : BaseViewWidgets
 		};
 		// The row count is set before the init/update handlers are attached.
 		UI_Sv.reLoad(data.Count);
-		UI_Sv.AddEvent(eFUIScrollViewEvent.InitScrollView, InitFUIScrollView);
-		UI_Sv.AddEvent(eFUIScrollViewEvent.UpdateScrollView, UpdateFUIScrollView);
+		UI_Sv.AddEvent(eFUIScrollViewEvent.Init, InitFUIScrollView);
+		UI_Sv.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFUIScrollView);
 	}
 
 	public void RefresView(ArmySummonBossInfo bossInfo, ArmySummonBossInfoView rootView)

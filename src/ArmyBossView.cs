@@ -518,11 +518,11 @@ public class ArmyBossView : BaseView
     {
         if (recordChaper && target.tag.Equals("UIMask"))
         {
-            if (direction == SlipDirection.LEFT && velocity >= 41f)
+            if (direction == SlipDirection.Left && velocity >= 41f)
             {
                 OnClickLeft(null);
             }
-            if (direction == SlipDirection.RIGHT && velocity >= 41f)
+            if (direction == SlipDirection.Right && velocity >= 41f)
             {
                 OnClickRight(null);
             }

@@ -116,8 +116,8 @@ public class ArmySummonBossInfoView : BaseViewWidgets
 
 	protected override void OnDestroy()
 	{
-		UI_FScrollView.RemoveEvent(eFUIScrollViewEvent.InitScrollView, InitFuiScrollView);
-		UI_FScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateScrollView, UpdateFuiScrollView);
+		UI_FScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
+		UI_FScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
 		GlobalEvent.remove(eEventName.ArmyBossStatusChange, RefreshBossStatus);
 
 		isFighting = false;
@@ -145,8 +145,8 @@ public class ArmySummonBossInfoView : BaseViewWidgets
 			return;
 		this.rootView = rootView;
 		RefreshView();
-		UI_FScrollView.AddEvent(eFUIScrollViewEvent.InitScrollView, InitFuiScrollView);
-		UI_FScrollView.AddEvent(eFUIScrollViewEvent.UpdateScrollView, UpdateFuiScrollView);
+		UI_FScrollView.AddEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
+		UI_FScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
 		// Status changes from elsewhere trigger a delayed refetch and redraw of this panel.
 		GlobalEvent.add(eEventName.ArmyBossStatusChange, RefreshBossStatus);
 	}

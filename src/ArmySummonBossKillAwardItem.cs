@@ -31,7 +31,7 @@ public class ArmySummonBossKillAwardItem : BaseViewWidgets
 
     protected override void OnDestroy()
     {
-        UI_ScrollView.RemoveEvent(eFUIScrollViewEvent.InitItem, InitScrolLView);
+        UI_ScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitScrolLView);
         UI_ScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateScorllView);
 
         base.OnDestroy();
@@ -42,7 +42,7 @@ public class ArmySummonBossKillAwardItem : BaseViewWidgets
         this.rootView = rootView;
         // Scroll events are added each time the row is filled, and recycled rows are filled again
         // in UpdateFUIScrollView.
-        UI_ScrollView.AddEvent(eFUIScrollViewEvent.InitItem, InitScrolLView);
+        UI_ScrollView.AddEvent(eFUIScrollViewEvent.Init, InitScrolLView);
         UI_ScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateScorllView);
        
         currentBossInfo = bossInfo;

@@ -35,7 +35,7 @@ public class ArmySummonBossKillAwardView : BaseViewWidgets
     {
         base.OnDestroy();
 
-        UI_Sv.RemoveEvent(eFUIScrollViewEvent.InitItem, InitFUIScrollView);
+        UI_Sv.RemoveEvent(eFUIScrollViewEvent.Init, InitFUIScrollView);
         UI_Sv.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFUIScrollView);
     }
 
@@ -61,7 +61,7 @@ public class ArmySummonBossKillAwardView : BaseViewWidgets
 
         RefresView();
 
-        UI_Sv.AddEvent(eFUIScrollViewEvent.InitItem, InitFUIScrollView);
+        UI_Sv.AddEvent(eFUIScrollViewEvent.Init, InitFUIScrollView);
         UI_Sv.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFUIScrollView);
     }
 

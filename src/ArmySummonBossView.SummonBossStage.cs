@@ -43,7 +43,7 @@ public class ArmySummonBossStage : BaseViewWidgets
     protected override void OnDestroy()
     {
         UI_FScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
-        UI_FScrollView.RemoveEvent(eFUIScrollViewEvent.Update, UpdateFuiScrollView);
+        UI_FScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
         base.OnDestroy();
     }
 
@@ -72,7 +72,7 @@ public class ArmySummonBossStage : BaseViewWidgets
 
             RefreshView();
             UI_FScrollView.AddEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
-            UI_FScrollView.AddEvent(eFUIScrollViewEvent.Update, UpdateFuiScrollView);
+            UI_FScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
         }
     }
 

@@ -90,10 +90,10 @@ public class ArmySummonBossSummonView : BaseViewWidgets
     protected override void OnDestroy()
     {
         UI_FStageScroll.RemoveEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
-        UI_FStageScroll.RemoveEvent(eFUIScrollViewEvent.Update, UpdateFuiScrollView);
+        UI_FStageScroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
 
         UI_FConsumeScroll.RemoveEvent(eFUIScrollViewEvent.Init, InitConsumeScrollView);
-        UI_FConsumeScroll.RemoveEvent(eFUIScrollViewEvent.Update, UpdateConsumeScrollView);
+        UI_FConsumeScroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateConsumeScrollView);
 
         GlobalEvent.remove(eEventName.ArmyOnSummonBoss, OnSummonBoss);
         base.OnDestroy();
@@ -126,9 +126,9 @@ public class ArmySummonBossSummonView : BaseViewWidgets
         RefreshView();
 
         UI_FStageScroll.AddEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
-        UI_FStageScroll.AddEvent(eFUIScrollViewEvent.Update, UpdateFuiScrollView);
+        UI_FStageScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
         UI_FConsumeScroll.AddEvent(eFUIScrollViewEvent.Init, InitConsumeScrollView);
-        UI_FConsumeScroll.AddEvent(eFUIScrollViewEvent.Update, UpdateConsumeScrollView);
+        UI_FConsumeScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateConsumeScrollView);
         // OnSummonBoss is registered here and removed in OnDestroy, so it is only heard while this
         // view exists.
         GlobalEvent.add(eEventName.ArmyOnSummonBoss, OnSummonBoss);

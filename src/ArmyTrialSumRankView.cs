@@ -49,8 +49,8 @@ public class ArmyTrialSumRankView : BaseViewWidgets
             Close();
         };
         UI_Sv.reLoad(data.Count);
-        UI_Sv.AddEvent(eFUIScrollViewEvent.OnInit, InitFUIScrollView);
-        UI_Sv.AddEvent(eFUIScrollViewEvent.OnUpdate, UpdateFUIScrollView);
+        UI_Sv.AddEvent(eFUIScrollViewEvent.Init, InitFUIScrollView);
+        UI_Sv.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFUIScrollView);
     }
     /// <summary>
     /// Creates a row the first time a scroll slot is used and records it in nodeList. Later
@@ -141,7 +141,7 @@ public class ArmyTrialSumRankView : BaseViewWidgets
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        UI_Sv.RemoveEvent(eFUIScrollViewEvent.OnInit, InitFUIScrollView);
-        UI_Sv.RemoveEvent(eFUIScrollViewEvent.OnUpdate, UpdateFUIScrollView);
+        UI_Sv.RemoveEvent(eFUIScrollViewEvent.Init, InitFUIScrollView);
+        UI_Sv.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFUIScrollView);
     }
 }

@@ -74,7 +74,7 @@ public class ArrenaOldRankView : BaseViewWidgets
         {
             timer =TimerManager.Instance.getTimer(1000);
             timer.start();
-            timer.addOnTimer(new TimerManager.TimerHandle(() =>
+            timer.addOnTimer(new TimerHandle(() =>
            {
                Refresh();
            }));

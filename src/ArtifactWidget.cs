@@ -540,7 +540,7 @@ public class ArtifactWidget:BaseViewWidgets {
                                 content = Lang.get("HeroRoleView_HasHeroNotInTeam"),
                                 title = "",
                                 callback = (type, args) => {
-                                    if (type == MessageBoxType.sure) {
+                                    if (type == MessageBoxType.OK) {
                                         StringBuilder sb = new StringBuilder();
                                         foreach (var pair in chooseRole.GetChooseRole()) {
                                             if (!_helperSidList.Contains(pair.Value.baseData.Sid)) {

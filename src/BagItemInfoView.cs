@@ -57,14 +57,14 @@ public class BagItemInfoView : BaseViewWidgets {
 		// Each case replaces the button callback. A show type with no case keeps the callback from
 		// the previously selected item.
 		switch (ItemData.baseData.showType) {
-		case Def.ItemShowType.Chips:
+		case ItemShowType.Chips:
 			ItemButton.UI_Label.text = Lang.get("BagItem_CompositeBtn");
 			ItemButton.OnClickCallback = (GameObject Go) => {
 				Log.l("show comp");
 				ParentView.GetComponent<BagItemView>().ShowCompositeChildView(ItemData);
 			};
 			break;
-		case Def.ItemShowType.SoulStone:
+		case ItemShowType.SoulStone:
 			ItemButton.UI_Label.text = Lang.get("BagItem_DetailBtn");
 			ItemButton.OnClickCallback = (GameObject Go) => {
 				// The role config key is the item sid minus 3000, so sid "3105" looks up role
@@ -74,7 +74,7 @@ public class BagItemInfoView : BaseViewWidgets {
 				GlobalEvent.dispatch(eEventName.CompositeAndEquipmentViewShow);
 			};
 			break;
-		case Def.ItemShowType.Stuff:
+		case ItemShowType.Stuff:
 			ItemButton.UI_Label.text = Lang.get("BagItem_DetailBtn");
 			ItemButton.OnClickCallback = (GameObject Go) => {
 				ParentView.GetComponent<BagItemView>().ShowItemDetailView(ItemData);
@@ -82,7 +82,7 @@ public class BagItemInfoView : BaseViewWidgets {
 			itemDes.gameObject.SetActive(true);
 			mProp.SetActive(false);
 			break;
-		case Def.ItemShowType.Equip:
+		case ItemShowType.Equip:
 			ItemButton.UI_Label.text = Lang.get("BagItem_DetailBtn");
 			ItemButton.OnClickCallback = (GameObject Go) => {
 				ParentView.GetComponent<BagItemView>().ShowItemDetailView(ItemData);
@@ -111,7 +111,7 @@ public class BagItemInfoView : BaseViewWidgets {
             this.mPropGrid.repositionNow = true;
             this.mPropDesc.text = ItemData.baseData.desc;
 			break;
-		case Def.ItemShowType.Consume:
+		case ItemShowType.Consume:
 			if (ItemData.baseData.childType == ItemChildType.ExpLiquid) {
 				ItemButton.UI_Label.text = Lang.get("BagItem_UseBtn");
 				ItemButton.OnClickCallback = Go => {

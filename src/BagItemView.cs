@@ -92,9 +92,9 @@ public class BagItemView : BaseView
         // Finish is deferred to a later run, after the setup below has been registered.
         DelayRun(() => { Finish(); });
 
-        m_FUIScrollView.AddEvent(eFUIScrollViewEvent.InitItem, InitItem);
+        m_FUIScrollView.AddEvent(eFUIScrollViewEvent.Init, InitItem);
         m_FUIScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
-        m_FUIScrollView.AddEvent(eFUIScrollViewEvent.CompleteInitItem, InitItemComplete);
+        m_FUIScrollView.AddEvent(eFUIScrollViewEvent.InitComplete, InitItemComplete);
 
         var res_temple = NGUITools.AddChild(res.gameObject, resTemple);
         res_temple.AddComponent<CommonUserTittle>();
@@ -106,9 +106,9 @@ public class BagItemView : BaseView
     {
         base.OnDestroy();
         // Unsubscribe the scroll callbacks added in Start so a destroyed view is not called back.
-        m_FUIScrollView.RemoveEvent(eFUIScrollViewEvent.InitItem, InitItem);
+        m_FUIScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitItem);
         m_FUIScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
-        m_FUIScrollView.RemoveEvent(eFUIScrollViewEvent.CompleteInitItem, InitItemComplete);
+        m_FUIScrollView.RemoveEvent(eFUIScrollViewEvent.InitComplete, InitItemComplete);
     }
 
     private void InitItem(params object[] args)

@@ -278,7 +278,7 @@ public partial class BattleView : BaseView
             GodDepth = true,
             callback = (type, args) =>
             {
-                if (type == MessageBoxType.btn1)
+                if (type == MessageBoxType.OK)
                 {
                     // The view may have been destroyed while the box was open.
                     if (!this) return;

@@ -329,7 +329,7 @@ public class BattleViewSummitPVPNetSolo : BaseViewWidgets
             {
                 // Surrender is sent only for the second button, the confirm half of the
                 // cancel/sure pair.
-                if (t == (int)MessageBoxCallbackType.Click2)
+                if (t == (int)MessageBoxType.OK)
                     SummitPVPNet.Inst.GiveUp();
             }
         });

@@ -89,8 +89,8 @@ public class BonusWidgets : BaseViewWidgets
 		mValueTitleLab.text = Lang.get ("Fishing_WeightCount" , mModel.integralCount);
 		// The scroll view only calls back with an index. InitItem builds new nodes and UpdateItem
 		// reuses existing nodes, so both must choose the list the same way from type.
-		mViewScroll.AddEvent (eFUIScrollViewEvent.OnItemInit, InitItem);
-		mViewScroll.AddEvent (eFUIScrollViewEvent.OnItemUpdate, UpdateItem);
+		mViewScroll.AddEvent (eFUIScrollViewEvent.Init, InitItem);
+		mViewScroll.AddEvent (eFUIScrollViewEvent.UpdateItem, UpdateItem);
 		// Builds the score tab first, matching the tab selected in Awake.
 		InitView ();
 		GetRemainTimes ();

@@ -30,7 +30,7 @@ public class BossFightController : BaseController
     {
         BaseView baseView = SyncUiEvent.GetArgs(args)[0] as BaseView;
         // Only popups toggle the main view effects, so they do not draw over the popup.
-        if (baseView.ViewInfo.ViewType == eViewType.ePopup)
+        if (baseView.ViewInfo.ViewType == eViewType.Window)
         {
             BossFightMainView tBossFightMainView = GetView<BossFightMainView>();
             if (null != tBossFightMainView)
@@ -43,7 +43,7 @@ public class BossFightController : BaseController
     private void ShowEffect(params object[] args)
     {
         BaseView baseView = SyncUiEvent.GetArgs(args)[0] as BaseView;
-        if (baseView.ViewInfo.ViewType == eViewType.ePopup)
+        if (baseView.ViewInfo.ViewType == eViewType.Window)
         {
             BossFightMainView tBossFightMainView = GetView<BossFightMainView>();
             if (null != tBossFightMainView)

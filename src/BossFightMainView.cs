@@ -572,12 +572,12 @@ public class BossFightMainView : BaseView
         if (!mBossLoadedFlag) return;
         // A right swipe moves to the previous boss and a left swipe to the next; swipes slower
         // than 80 are ignored.
-        if (direction == SlipDirection.right && velocity >= 80f)
+        if (direction == SlipDirection.Right && velocity >= 80f)
         {
             mStandPosIndex--;
             SortBosses(mStandPosIndex, true);
         }
-        if (direction == SlipDirection.left && velocity >= 80f)
+        if (direction == SlipDirection.Left && velocity >= 80f)
         {
             mStandPosIndex++;
             SortBosses(mStandPosIndex, true);

@@ -483,7 +483,7 @@ public class BuddyListWidget : BaseViewWidgets
         base.Start();
         AddEventListenerTarget(GlobalEvent.inst, eEventName.BuddyAgree, OnBuddyAgree);
         AddEventListenerTarget(GlobalEvent.inst, eEventName.BuddyRelation, OnBuddyRelation);
-        mScroll.AddEvent(eFUIScrollViewEvent.InitItem, OnInitItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
         mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
         allDeleteBtnbtn.OnClickCallback = OnAllDeleteClick;
         m_BuddySystemView = Facade.getModuleView<BuddySystemController, BuddySystemView>();

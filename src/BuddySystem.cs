@@ -54,7 +54,7 @@ public class GiveAwayPowerWidget : BaseViewWidgets
         base.Start();
         m_leftButton.OnClickCallback = OnekeyGiveAwayPower;
         m_rightButton.OnClickCallback = OneKeyGetPower;
-        mScroll.AddEvent(eFUIScrollViewEvent.InitItem, OnInitItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
         mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
     }
 

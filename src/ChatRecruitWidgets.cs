@@ -30,7 +30,7 @@ class ChatRecruitWidgets : BaseViewWidgets
         mScrollView = Utils.FindObj<UIScrollView>(transform, "Down/Content");
         mContent = mScrollView.transform;
         mFUIScroll = transform.Find("Down/Content").GetComponent<FUIScrollView>();
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.InitItem, InitItem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.Init, InitItem);
         mFUIScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
         mModel = ChatModel.inst;
     }
@@ -61,7 +61,7 @@ class ChatRecruitWidgets : BaseViewWidgets
     {
         base.OnDestroy();
 
-        mFUIScroll.RemoveEvent(eFUIScrollViewEvent.InitItem, InitItem);
+        mFUIScroll.RemoveEvent(eFUIScrollViewEvent.Init, InitItem);
         mFUIScroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
         GlobalEvent.remove(eEventName.GodTrialFiveRefresh, OnFiveRefresh);
     }

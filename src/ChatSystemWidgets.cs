@@ -22,7 +22,7 @@ class ChatSystemWidgets : BaseViewWidgets
         mScrollView = Utils.FindObj<UIScrollView>(transform, "Down/Content");
         mContent = mScrollView.transform;
         mFUIScroll = transform.Find("Down/Content").GetComponent<FUIScrollView>();
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.InitItem, InitItem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.Init, InitItem);
         mFUIScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
         mModel = ChatModel.inst;
     }

@@ -64,8 +64,8 @@ public class ChatTeamWidgets : VoiceBaseWidget
         mFUIScroll.nodeHeight = 135;
         mFUIScroll.IsAsyncLoad = false;
         AddEventListenerTarget(GlobalEvent.inst, eEventName.ChatFaceOnClick, SetInputValue, false);
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.GameEventFScrollViewNodeInit, InitItem);
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.GameEventFScrollViewUpdItem, UpdateItem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.Init, InitItem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
         mDefLab.text = Lang.get("inputText");
         mModel = ChatModel.inst;
 

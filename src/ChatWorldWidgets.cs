@@ -51,8 +51,8 @@ public class ChatWorldWidgets : VoiceBaseWidget
         mFUIScroll.nodeWidth = 100;
         mFUIScroll.nodeHeight = 135;
 
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.init_one_item, InitItem);
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.update_one_item, UpdateItem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.Init, InitItem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
 
         mDefLab.text = Lang.get("inputText");
 

@@ -24,8 +24,8 @@ public class ChooseChaperView : BaseViewWidgets {
         mChaperItem = mContent.Find("ChaperItem").gameObject;
         mMask = transform.Find("Mask").gameObject;
         mLevelView = (LevelView)ParentView;
-        mFuiScrollView.AddEvent(eFUIScrollViewEvent.InitElement, InitFuiScrollView);
-        mFuiScrollView.AddEvent(eFUIScrollViewEvent.UpdateElement, UpdateFuiScrollView);
+        mFuiScrollView.AddEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
+        mFuiScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
     }
 
     protected override void Start()
@@ -48,8 +48,8 @@ public class ChooseChaperView : BaseViewWidgets {
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        mFuiScrollView.RemoveEvent(eFUIScrollViewEvent.InitElement, InitFuiScrollView);
-        mFuiScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateElement, UpdateFuiScrollView);
+        mFuiScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
+        mFuiScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
     }
 
     /// <summary>

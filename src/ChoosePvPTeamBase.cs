@@ -99,18 +99,18 @@ public abstract class ChoosePvPTeamBase : BaseViewWidgets
 
         TabChange();
 
-        mFScrollView.AddEvent(eFUIScrollViewEvent.InitItem, InitFuiScrollView);
+        mFScrollView.AddEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
         mFScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
-        mFScrollView.AddEvent(eFUIScrollViewEvent.InitItemComplete, InitItemComplete);
+        mFScrollView.AddEvent(eFUIScrollViewEvent.InitComplete, InitItemComplete);
     }
 
     protected override void OnDestroy()
     {
         base.OnDestroy();
 
-        mFScrollView.RemoveEvent(eFUIScrollViewEvent.InitItem, InitFuiScrollView);
+        mFScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
         mFScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
-        mFScrollView.RemoveEvent(eFUIScrollViewEvent.InitItemComplete, InitItemComplete);
+        mFScrollView.RemoveEvent(eFUIScrollViewEvent.InitComplete, InitItemComplete);
     }
 
     /// <summary>

@@ -104,9 +104,9 @@ public class ChooseRole : BaseViewWidgets
         TabChange();
         InitHeroList();
 		
-        fuiScrollView.AddEvent(eFUIScrollViewEvent.InitFuiScrollViewNodeCall, InitFuiScrollView);
-        fuiScrollView.AddEvent(eFUIScrollViewEvent.UpdateFuiScrollViewNodeCall, UpdateFuiScrollView);
-        fuiScrollView.AddEvent (eFUIScrollViewEvent.InitItemComplete, InitItemComplete);
+        fuiScrollView.AddEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
+        fuiScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
+        fuiScrollView.AddEvent (eFUIScrollViewEvent.InitComplete, InitItemComplete);
     }
     
 
@@ -117,9 +117,9 @@ public class ChooseRole : BaseViewWidgets
     
     protected override void OnDestroy()
     {
-        fuiScrollView.RemoveEvent(eFUIScrollViewEvent.InitFuiScrollViewNodeCall, InitFuiScrollView);
-        fuiScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateFuiScrollViewNodeCall, UpdateFuiScrollView);
-        fuiScrollView.RemoveEvent(eFUIScrollViewEvent.InitItemComplete, InitItemComplete);
+        fuiScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
+        fuiScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
+        fuiScrollView.RemoveEvent(eFUIScrollViewEvent.InitComplete, InitItemComplete);
         RenderTexture.ReleaseTemporary(cCamera.targetTexture);
         base.OnDestroy();
     }

@@ -74,7 +74,7 @@ public class ChooseRoleView : BaseViewWidgets {
 		mCenter.reLoad(ChooseRoleModel.inst.m_allRoleConfigList.Count);
 		
 		mCenter.AddEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
-		mCenter.AddEvent(eFUIScrollViewEvent.Update, UpdateFuiScrollView);
+		mCenter.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
 	}
 
 	void ClickForward (GameObject arg0)
@@ -137,7 +137,7 @@ public class ChooseRoleView : BaseViewWidgets {
 		base.OnDestroy();
 		
 		mCenter.RemoveEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
-		mCenter.RemoveEvent(eFUIScrollViewEvent.Update, UpdateFuiScrollView);
+		mCenter.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
 	}
 
 	List<RoleConfig> GetList(eChooseType type1, eChooseType type2)

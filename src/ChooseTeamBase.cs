@@ -212,7 +212,7 @@ public abstract class ChooseTeamBase : BaseViewWidgets
         base.OnShow();
         InitHeroList();
         TabChange();
-        fuiScrollView.AddEvent(eFUIScrollViewEvent.InitItem, InitFuiScrollView);
+        fuiScrollView.AddEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
         fuiScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
         fuiScrollView.AddEvent(eFUIScrollViewEvent.InitComplete, InitItemComplete);
     }
@@ -220,7 +220,7 @@ public abstract class ChooseTeamBase : BaseViewWidgets
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        fuiScrollView.RemoveEvent(eFUIScrollViewEvent.InitItem, InitFuiScrollView);
+        fuiScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
         fuiScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
         fuiScrollView.RemoveEvent(eFUIScrollViewEvent.InitComplete, InitItemComplete);
         RenderTexture.ReleaseTemporary(cCamera.targetTexture);

@@ -25,8 +25,8 @@ public class ClimbTowerRankView : BaseViewWidgets
 		UI_MyRank.text = Lang.get("TimeLimit_curNotInRank");
 		// Scroll items are pooled: init creates a node for a slot, and update refills a recycled
 		// node with another row's data.
-		UI_ScrollView.AddEvent (eFUIScrollViewEvent.OnInitScrollView, onInitScrollView, false);
-		UI_ScrollView.AddEvent (eFUIScrollViewEvent.OnUpdateScrollView, onUpdateScrollView, false);
+		UI_ScrollView.AddEvent (eFUIScrollViewEvent.Init, onInitScrollView, false);
+		UI_ScrollView.AddEvent (eFUIScrollViewEvent.UpdateItem, onUpdateScrollView, false);
 		UI_Close.OnClickCallback = onClickClose;
 		ClimbTowerNet.Inst.GetRank(list => {
 			mRanks = list;

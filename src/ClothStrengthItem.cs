@@ -104,14 +104,14 @@ public class ClothStrengthItem : BaseViewWidgets
     {
         if (!ClothModel.Inst.MStoleData().IsMakeUp)
         {
-            GlobalEvent.dispatch(Def.eEventName.SmallTipsShow, Lang.get("StolePiececStrength"), Vector3.zero);
+            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("StolePiececStrength"), Vector3.zero);
         }
         else
         {
             int MAXstolePlaceLevel = ClothModel.Inst.GetStolePieceStrengthenMaxLvByRoleId(this.mClothStrengthView.GetStolePiece.roleId, this.mClothStrengthView.GetStolePiece.stolePieceId);
             if (this.mClothStrengthView.GetStolePiece.currentLevel >= MAXstolePlaceLevel)
             {
-                GlobalEvent.dispatch(Def.eEventName.SmallTipsShow, Lang.get("tips_cantLvUpForLvMax"), Vector3.zero);
+                GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("tips_cantLvUpForLvMax"), Vector3.zero);
             }
             else
             {
@@ -149,7 +149,7 @@ public class ClothStrengthItem : BaseViewWidgets
                     if (temlv < this.mClothStrengthView.GetStolePiece.currentLevel)
                     {
                         roleDataInfo.OnUpdateProp(Def.ePropType.Stole);
-                        GlobalEvent.dispatch(Def.eEventName.FightTipsShow, roleDataInfo.ChangeFighting);
+                        GlobalEvent.dispatch(eEventName.FightTipsShow, roleDataInfo.ChangeFighting);
 
                         // The view may have been destroyed while the request was pending; Unity's
                         // object check skips the effect then.
@@ -216,7 +216,7 @@ public class ClothStrengthItem : BaseViewWidgets
     {
         RoleConfig roleConfig = Config.get<RoleConfig>(HeroRoleModel.inst.mRoleData.Sid);
         HeroRoleModel.inst.SetMRoleEquipInfo(itemSid, 0, roleConfig, false, -1, new object[] { (int)HeroExpItem.eEnterViewType.StoleView, mClothStrengthView.GetStolePiece }, true);
-        GlobalEvent.dispatch(Def.eEventName.CompositeAndEquipmentViewShow);
+        GlobalEvent.dispatch(eEventName.CompositeAndEquipmentViewShow);
     }
 
 }

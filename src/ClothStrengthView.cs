@@ -602,7 +602,7 @@ public class ClothStrengthView : BaseViewWidgets
             return false;
         else if (mStolePiece.currentLevel >= mMaxLv)
         {
-            GlobalEvent.dispatch(GlobalDefine.eEventName.SmallTipsShow, Lang.get("tips_cantLvUpForLvMax"), new Vector3(0, 0, 0));
+            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("tips_cantLvUpForLvMax"), new Vector3(0, 0, 0));
             return false;
         }
         else
@@ -611,7 +611,7 @@ public class ClothStrengthView : BaseViewWidgets
 
             if (!funOpenData.Flag)
             {
-                GlobalEvent.dispatch(GlobalDefine.eEventName.SmallTipsShow, funOpenData.FunOpenConfig.opendescribe, new Vector3(0, 0, 0));
+                GlobalEvent.dispatch(eEventName.SmallTipsShow, funOpenData.FunOpenConfig.opendescribe, new Vector3(0, 0, 0));
                 return false;
             }
         }
@@ -644,14 +644,14 @@ public class ClothStrengthView : BaseViewWidgets
 
         if (strengthCfg == null)
         {
-            GlobalEvent.dispatch(GlobalDefine.eEventName.SmallTipsShow, Lang.get("tips_cantLvUpForLvMax"), Vector3.zero);
+            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("tips_cantLvUpForLvMax"), Vector3.zero);
 
 
         }
         else
         {
             if (string.IsNullOrEmpty(matInfo))
-                GlobalEvent.dispatch(GlobalDefine.eEventName.SmallTipsShow, Lang.get("StoleTip8"), Vector3.zero);
+                GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("StoleTip8"), Vector3.zero);
             else if (UserInfoModel.inst.Gold >= upLevelNeedGold)
             {
                
@@ -675,12 +675,12 @@ public class ClothStrengthView : BaseViewWidgets
                     if (beforLv < mStolePiece.currentLevel)
                     {
                         RoleData tempNewData = tempRoleData.OnUpdateProp(Def.ePropType.Stole);
-                        GlobalEvent.dispatch(GlobalDefine.eEventName.FightTipsShow, tempNewData.ChangeFighting);
+                        GlobalEvent.dispatch(eEventName.FightTipsShow, tempNewData.ChangeFighting);
 
                         StolePieceLvUpEffect();
                     }
 
-                    GlobalEvent.dispatch(GlobalDefine.eEventName.ClothViewPieceChange, mStolePiece);
+                    GlobalEvent.dispatch(eEventName.ClothViewPieceChange, mStolePiece);
                     // The piece view is refreshed first, then the materials are rebuilt from the
                     // reduced bag and replanned.
                     OnRefreshStength(mStolePiece, true);
@@ -689,7 +689,7 @@ public class ClothStrengthView : BaseViewWidgets
 
                     RefreshAllStengthTools();
                     Audio.PlaySound("EffectUI/common_stole_up", Def.AudioSoundType.UI.GetHashCode());
-                    GlobalEvent.dispatch(GlobalDefine.eEventName.RefreshHeroRoleViewRedPoint);
+                    GlobalEvent.dispatch(eEventName.RefreshHeroRoleViewRedPoint);
                 }
                 );
             }
@@ -699,7 +699,7 @@ public class ClothStrengthView : BaseViewWidgets
 
                 // Not enough gold opens the coin source. When it closes, the cost colours here and
                 // on each row are rechecked.
-                GlobalEvent.add(GlobalDefine.eEventName.GoldPointingClose, (msg) =>
+                GlobalEvent.add(eEventName.GoldPointingClose, (msg) =>
                 {
                     CheckGoldColor();
                     ClothStrengthItem temp;
@@ -723,7 +723,7 @@ public class ClothStrengthView : BaseViewWidgets
             return;
         if (!mModel.CheckCanOneKeyUpLevel(mStolePiece.stolePieceId, mStolePiece.roleId, stoleData))
         {
-            GlobalEvent.dispatch(GlobalDefine.eEventName.SmallTipsShow, Lang.get("tips_consumeNotEnough"));
+            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("tips_consumeNotEnough"));
             return;
         }
 
@@ -731,7 +731,7 @@ public class ClothStrengthView : BaseViewWidgets
 
         if (strengthCfg == null)
         {
-            GlobalEvent.dispatch(GlobalDefine.eEventName.SmallTipsShow, Lang.get("tips_cantLvUpForLvMax"), Vector3.zero);
+            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("tips_cantLvUpForLvMax"), Vector3.zero);
         }
         else
         {
@@ -749,7 +749,7 @@ public class ClothStrengthView : BaseViewWidgets
             }
             if (string.IsNullOrEmpty(matInfo))
             {
-                GlobalEvent.dispatch(GlobalDefine.eEventName.SmallTipsShow, Lang.get("StoleTip8"), Vector3.zero);
+                GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("StoleTip8"), Vector3.zero);
                 return;
             }
         }

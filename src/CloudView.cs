@@ -61,7 +61,7 @@ public class CloudView : BaseView
     {
         BaseView _view = (BaseView)args[0];
         // Only full-screen views count as the ready signal; smaller popups are ignored.
-        if (_view.ViewInfo.ViewType == eViewType.Full)
+        if (_view.ViewInfo.ViewType == eViewType.FullView)
         {
             IsReceived = true;
             if (IsClosed)

@@ -110,15 +110,15 @@ public class CrystalApplyWidgets : BaseViewWidgets
 		// Handlers are registered after reLoad, so rows built during reLoad itself would not get
 		// InitItem.
 		UI_ScrollView.reLoad(GFList.Count);
-		UI_ScrollView.AddEvent(eFUIScrollViewEvent.INIT_ITEM, InitItem);
-		UI_ScrollView.AddEvent(eFUIScrollViewEvent.UPDATE_ITEM, UpdateItem);
+		UI_ScrollView.AddEvent(eFUIScrollViewEvent.Init, InitItem);
+		UI_ScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
 	}
 
 	protected override void OnDestroy ()
 	{
 		base.OnDestroy ();
-		UI_ScrollView.RemoveEvent(eFUIScrollViewEvent.INIT_ITEM, InitItem);
-		UI_ScrollView.RemoveEvent(eFUIScrollViewEvent.UPDATE_ITEM, UpdateItem);
+		UI_ScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitItem);
+		UI_ScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
 	}
 
 	public void InitItem( params object[] args )

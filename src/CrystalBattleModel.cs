@@ -584,5 +584,6 @@ public enum CrystalChatType
 {
     BattleGround,
     Army,
+    Command,
     MaxVal,
 }

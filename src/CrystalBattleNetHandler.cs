@@ -9,7 +9,7 @@ public class CrystalBattleNetHandler : GameNetHandler
 		int port = (int)args[2];
 		// A live link to a different ip or port is dropped and re-established; the same address
 		// keeps the current link.
-		if (ConnectStatus != ConnectState.ENone && (mIp != ip || mPort != port)) {
+		if (ConnectStatus != ConnectManager.STATUS_OPEN && (mIp != ip || mPort != port)) {
 			closeAndReconnect();
 		}
 	}
@@ -23,7 +23,7 @@ public class CrystalBattleNetHandler : GameNetHandler
 		mView.PauseBattle( false );
 
 		GameNetHandler gameNetHandle = BaseView.getView<GameNetTipsView>().NetHandler;//收到断线后连接成功
-		if(gameNetHandle.ConnectStatus != ConnectState.ENone )
+		if(gameNetHandle.ConnectStatus != ConnectManager.STATUS_OPEN )
 			gameNetHandle.closeAndReconnect();
 
 		Log.l("onConnectSuccess[" + conn.LocalAddress + ":" + conn.LocalPort + "]", ReconnectCount,

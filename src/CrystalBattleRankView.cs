@@ -304,15 +304,15 @@ public class CrystalBattleRankView : BaseViewWidgets
         // reLoad is called before the events are added, so any init callbacks raised during reLoad
         // are not handled.
         UI_Sv.reLoad(armyRankData.Count);
-        UI_Sv.AddEvent(eFUIScrollViewEvent.InitFUIScrollView, InitFUIScrollView);
-        UI_Sv.AddEvent(eFUIScrollViewEvent.UpdateFUIScrollView, UpdateFUIScrollView);
+        UI_Sv.AddEvent(eFUIScrollViewEvent.Init, InitFUIScrollView);
+        UI_Sv.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFUIScrollView);
         RefreshView();
     }
     protected override void OnDestroy()
     {
         base.OnDestroy();
         CrystalBattleModel.Inst.OpenChildView = false;
-        UI_Sv.RemoveEvent(eFUIScrollViewEvent.InitFUIScrollView, InitFUIScrollView);
-        UI_Sv.RemoveEvent(eFUIScrollViewEvent.UpdateFUIScrollView, UpdateFUIScrollView);
+        UI_Sv.RemoveEvent(eFUIScrollViewEvent.Init, InitFUIScrollView);
+        UI_Sv.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFUIScrollView);
     }
 }

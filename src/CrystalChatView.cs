@@ -110,8 +110,8 @@ public class CrystalChatView : CrystalChatVoiceBase
 
         for (int i = 0; i < mFScrollView.Length; i++)
         {
-            mFScrollView[i].AddEvent(eFUIScrollViewEvent.ItemInitHandle, InitItem);
-            mFScrollView[i].AddEvent(eFUIScrollViewEvent.ItemUpdateHandle, UpdateItem); 
+            mFScrollView[i].AddEvent(eFUIScrollViewEvent.Init, InitItem);
+            mFScrollView[i].AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem); 
         }
     }
 
@@ -820,8 +820,8 @@ public class CrystalChatView : CrystalChatVoiceBase
         {
             // Scroll callbacks are removed before closing, so no row is built after the view
             // starts to go.
-            mFScrollView[i].RemoveEvent(eFUIScrollViewEvent.ItemInitHandle, InitItem);
-            mFScrollView[i].RemoveEvent(eFUIScrollViewEvent.ItemUpdateHandle, UpdateItem);
+            mFScrollView[i].RemoveEvent(eFUIScrollViewEvent.Init, InitItem);
+            mFScrollView[i].RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
         }
 
         // Plays the slide-in tween back to its start position. The view closes only after that

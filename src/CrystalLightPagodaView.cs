@@ -60,13 +60,13 @@ public class CrystalLightPagodaView : BaseViewWidgets
         CrystalBattleModel.Inst.OpenChildView = true;
 
         UI_ScrollView.AddEvent (eFUIScrollViewEvent.Init, InitScrollView);
-        UI_ScrollView.AddEvent (eFUIScrollViewEvent.Update, UpdateScrollView);
+        UI_ScrollView.AddEvent (eFUIScrollViewEvent.UpdateItem, UpdateScrollView);
     }
 
     protected override void OnDestroy()
     {
         UI_ScrollView.RemoveEvent (eFUIScrollViewEvent.Init, InitScrollView);
-        UI_ScrollView.RemoveEvent (eFUIScrollViewEvent.Update, UpdateScrollView);
+        UI_ScrollView.RemoveEvent (eFUIScrollViewEvent.UpdateItem, UpdateScrollView);
         CrystalBattleModel.Inst.OpenChildView = false;
         base.OnDestroy();
     }

@@ -43,7 +43,7 @@ public class CrystalMissionView : BaseViewWidgets
         });
         //滚动视窗添加事件
         UI_ScrollView.AddEvent(eFUIScrollViewEvent.Init, InitItem);
-        UI_ScrollView.AddEvent(eFUIScrollViewEvent.Update, UpdateItem);
+        UI_ScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
     }
 
 

@@ -54,7 +54,7 @@ public class CrystalRankLevelExplainView : BaseViewWidgets
         UI_RightBtn.OnClickCallback = OnClickRightBtn;
 
         this.UI_RankRewardScroll.AddEvent(eFUIScrollViewEvent.Init, RankRewardScrollInit);
-        this.UI_RankRewardScroll.AddEvent(eFUIScrollViewEvent.AutoLoad, RankRewardScrollUpdate);
+        this.UI_RankRewardScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, RankRewardScrollUpdate);
     }
 
 
@@ -65,7 +65,7 @@ public class CrystalRankLevelExplainView : BaseViewWidgets
     protected override void OnDestroy()
     {
         this.UI_RankRewardScroll.RemoveEvent(eFUIScrollViewEvent.Init, RankRewardScrollInit);
-        this.UI_RankRewardScroll.RemoveEvent(eFUIScrollViewEvent.AutoLoad, RankRewardScrollUpdate);
+        this.UI_RankRewardScroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, RankRewardScrollUpdate);
         base.OnDestroy();
     }
 

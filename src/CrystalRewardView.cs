@@ -114,11 +114,11 @@ public class CrystalRewardView : BaseViewWidgets
         // Scroll events are attached before ChangeTabs so that the reLoad inside it raises Init
         // and Update events that already have handlers.
         UI_RankRewardScroll.AddEvent(eFUIScrollViewEvent.Init, RankRewardScrollInit);
-        UI_RankRewardScroll.AddEvent(eFUIScrollViewEvent.Update, RankRewardScrollUpdate);
+        UI_RankRewardScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, RankRewardScrollUpdate);
         UI_HurtRewardScroll.AddEvent(eFUIScrollViewEvent.Init, HurtRewardScrollInit);
-        UI_HurtRewardScroll.AddEvent(eFUIScrollViewEvent.Update, HurtRewardScrollUpdate);
+        UI_HurtRewardScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, HurtRewardScrollUpdate);
         UI_SeasonRewardScroll.AddEvent(eFUIScrollViewEvent.Init, SeasonRewardScrollInit);
-        UI_SeasonRewardScroll.AddEvent(eFUIScrollViewEvent.Update, SeasonRewardScrollUpdate);
+        UI_SeasonRewardScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, SeasonRewardScrollUpdate);
 
         // Called last so that the data, the buttons and the scroll handlers all exist when the
         // first tab loads.
@@ -133,11 +133,11 @@ public class CrystalRewardView : BaseViewWidgets
         // Removes every handler added in Init, so a destroyed view is not called back by the
         // scroll views.
         UI_RankRewardScroll.RemoveEvent(eFUIScrollViewEvent.Init, RankRewardScrollInit);
-        UI_RankRewardScroll.RemoveEvent(eFUIScrollViewEvent.Update, RankRewardScrollUpdate);
+        UI_RankRewardScroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, RankRewardScrollUpdate);
         UI_HurtRewardScroll.RemoveEvent(eFUIScrollViewEvent.Init, HurtRewardScrollInit);
-        UI_HurtRewardScroll.RemoveEvent(eFUIScrollViewEvent.Update, HurtRewardScrollUpdate);
+        UI_HurtRewardScroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, HurtRewardScrollUpdate);
         UI_SeasonRewardScroll.RemoveEvent(eFUIScrollViewEvent.Init, SeasonRewardScrollInit);
-        UI_SeasonRewardScroll.RemoveEvent(eFUIScrollViewEvent.Update, SeasonRewardScrollUpdate);
+        UI_SeasonRewardScroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, SeasonRewardScrollUpdate);
         base.OnDestroy();
     }
 

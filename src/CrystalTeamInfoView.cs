@@ -33,8 +33,8 @@ public class CrystalTeamInfoView : BaseViewWidgets
         };
         RefreshView();
         GlobalEvent.add(eEventName.CsRefreshHp, RefreshHp);
-        UI_ScrollView.AddEvent(eFUIScrollViewEvent.InitNode, InitScrollView);
-        UI_ScrollView.AddEvent(eFUIScrollViewEvent.UpdateNode, UpdateScrollView);
+        UI_ScrollView.AddEvent(eFUIScrollViewEvent.Init, InitScrollView);
+        UI_ScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateScrollView);
     }
 
     /// <summary>
@@ -43,8 +43,8 @@ public class CrystalTeamInfoView : BaseViewWidgets
     protected override void OnDestroy()
     {
         GlobalEvent.remove(eEventName.CsRefreshHp, RefreshHp);
-        UI_ScrollView.RemoveEvent(eFUIScrollViewEvent.InitNode, InitScrollView);
-        UI_ScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateNode, UpdateScrollView);
+        UI_ScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitScrollView);
+        UI_ScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateScrollView);
         CrystalBattleModel.Inst.OpenChildView = false;
         base.OnDestroy();
     }

@@ -237,7 +237,21 @@ public static class Def
             ScoreCoin = 3500,
             BuyCoin = 3501,
             CrystalFlyTicket = 3502,
+            Refnish = 9,
+            Plunder = 14,
+            DeamondSandCoin = 17,
+            ReinforcementCurrency = 18,
+            OrganizePower = 19,
+            EndlessTower = 35,
+            GolemOil = 36,
         }
+        public enum AwardType { prop = 1, card = 2, money = 3, rmb = 4, exp = 5, socialCoin = 6, arena = 7, athena = 8, starSoul = 10, vipExp = 16, zawu = 33, ScoreCoin = 3500, BuyCoin = 3501 }
+        public enum GoodsType { ITEM = 1, GOLD = 3, RMB = 4 }
+        public enum PROPERTY_AWARD { KEY = 0, NUM = 2 }
+        public enum ArtifactPos { near = 1, middle = 2, far = 3, all = 4 }
+        public enum ArtifactType { physics = 1, magic = 2, all = 3 }
+        public enum HeroEquipType { None = 0, OneKyeEquip = 1, Compose = 4 }
+        public enum eCampType { ATK = 0, DEF = 1 }
         /// <summary>
         /// Each value must equal the layer index set in the Unity project. Unity allows layers
         /// 0–31, and a mask for one layer is 1 &lt;&lt; (int)layer, e.g. role = 10 gives 1024.
@@ -738,6 +752,8 @@ public static class FeedbackCmd
         BattlefieldReport,
         Battleground,
         Guild,
+        Capture,
+        BufferCapture,
     }
 
 
@@ -746,6 +762,7 @@ public static class FeedbackCmd
         saintWarrior = 1, //圣殿勇士
         oceanWarrior = 2,//深海战士
         hadesWarrior = 3,//地狱战士
+        constellation_4 = 4,
     }
 
     /// <summary>
@@ -1290,6 +1307,7 @@ public enum GalaxyRankAwardType
     public enum LoadingSrc
     {
         ActivityView,
+        Room,
     }
     public enum LoadingType
     {

@@ -6,6 +6,7 @@ using System.Linq;
 /// Mailbox state keyed by emailId, and the source of the menu red-dot count.
 /// </summary>
 public class EmailModel : BaseModel,IIconTips {
+    public enum EamilReadFlag { NotRead = 0, NotGet = 1, HadRead = 2 }
 
     public static EmailModel inst{
 		get{

@@ -71,18 +71,18 @@ public class EmailView : BaseView
         // Sort before building the list, so the row order follows unread, read, then claimed.
         EmailModel.inst.Sort();
         EmailViewInit();
-        mFuiScrollView.AddEvent(eFUIScrollViewEvent.InitItem, InitFuiScrollView);
+        mFuiScrollView.AddEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
         mFuiScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
-        mFuiScrollView.AddEvent(eFUIScrollViewEvent.Finish, InitItemComplete);
+        mFuiScrollView.AddEvent(eFUIScrollViewEvent.InitComplete, InitItemComplete);
 
     }
 
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        mFuiScrollView.RemoveEvent(eFUIScrollViewEvent.InitItem, InitFuiScrollView);
+        mFuiScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
         mFuiScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
-        mFuiScrollView.RemoveEvent(eFUIScrollViewEvent.Finish, InitItemComplete);
+        mFuiScrollView.RemoveEvent(eFUIScrollViewEvent.InitComplete, InitItemComplete);
     }
 
     /// <summary>

@@ -725,9 +725,9 @@ public partial class FBTeamWidget : BaseViewWidgets
 
         // Events are added each time the picker opens and removed in CloseChooseHero; opening
         // twice without a close may add a handler twice, depending on AddEvent.
-        mFuiScrollView.AddEvent(eFUIScrollViewEvent.INITITEM, OnInitFuiScrollView);
-        mFuiScrollView.AddEvent(eFUIScrollViewEvent.UPDATEITEM, OnUpdateFuiScrollView);
-        mFuiScrollView.AddEvent(eFUIScrollViewEvent.INITITEM_COMPLETE, OnInitItemComplete);
+        mFuiScrollView.AddEvent(eFUIScrollViewEvent.Init, OnInitFuiScrollView);
+        mFuiScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateFuiScrollView);
+        mFuiScrollView.AddEvent(eFUIScrollViewEvent.InitComplete, OnInitItemComplete);
         mFuiScrollView.cleanAll();
         // The scroll view is reset to its start x before reloading with the current pick list
         // count.
@@ -739,9 +739,9 @@ public partial class FBTeamWidget : BaseViewWidgets
     {
         mChooseHero.gameObject.SetActive(false);
 
-        mFuiScrollView.RemoveEvent(eFUIScrollViewEvent.INITITEM, OnInitFuiScrollView);
-        mFuiScrollView.RemoveEvent(eFUIScrollViewEvent.UPDATEITEM, OnUpdateFuiScrollView);
-        mFuiScrollView.RemoveEvent(eFUIScrollViewEvent.INITITEM_COMPLETE, OnInitItemComplete);
+        mFuiScrollView.RemoveEvent(eFUIScrollViewEvent.Init, OnInitFuiScrollView);
+        mFuiScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateFuiScrollView);
+        mFuiScrollView.RemoveEvent(eFUIScrollViewEvent.InitComplete, OnInitItemComplete);
     }
 
     private string[] GetUserTwoHeroSid()

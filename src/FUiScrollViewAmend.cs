@@ -172,7 +172,7 @@ public class FUIScrollViewAmend : GameEventUnity {
             }
             this.mIsInitOver = true;
 
-            this.DispatchEvent(eFUIScrollViewEvent.LoadComplete);
+            this.DispatchEvent(eFUIScrollViewEvent.InitComplete);
         }
 
         Vector3 mV;
@@ -434,6 +434,6 @@ public class FUIScrollViewAmend : GameEventUnity {
     }
 
     public virtual void initButton(int i) {
-        DispatchEvent(eFUIScrollViewEvent.InitButton, i);
+        DispatchEvent(eFUIScrollViewEvent.Init, i);
     }
 }

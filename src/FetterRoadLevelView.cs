@@ -316,7 +316,7 @@ public class FetterRoadLevelView : BaseViewWidgets
         // destroyed view.
         UI_LevelSv.AddEvent(eFUIScrollViewEvent.Init, InitItem);
         UI_LevelSv.AddEvent(eFUIScrollViewEvent.InitComplete, InitItemComplete);
-        UI_LevelSv.AddEvent(eFUIScrollViewEvent.Update, UpdateItem);
+        UI_LevelSv.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
     }
 
     private void InitItemComplete(params object[] args)
@@ -335,6 +335,6 @@ public class FetterRoadLevelView : BaseViewWidgets
 
         UI_LevelSv.RemoveEvent(eFUIScrollViewEvent.Init, InitItem);
         UI_LevelSv.RemoveEvent(eFUIScrollViewEvent.InitComplete, InitItemComplete);
-        UI_LevelSv.RemoveEvent(eFUIScrollViewEvent.Update, UpdateItem);
+        UI_LevelSv.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
     }
 }

@@ -497,7 +497,7 @@ public class FetterRoadRankAwardView : BaseViewWidgets
 		base.OnDestroy();
 		// New delegates over the same method compare equal, so removal matches the handlers added
 		// in InitData.
-		this.UI_Sv.RemoveEvent(eFUIScrollViewEvent.InitItem, new GameEventHandler(this.InitItem));
+		this.UI_Sv.RemoveEvent(eFUIScrollViewEvent.Init, new GameEventHandler(this.InitItem));
 		this.UI_Sv.RemoveEvent(eFUIScrollViewEvent.UpdateItem, new GameEventHandler(this.UpdateItem));
 	}
 
@@ -565,7 +565,7 @@ public class FetterRoadRankAwardView : BaseViewWidgets
 		this.otherData = data1;
 		this.B_RankData = data2;
 		this.Q_RankData = data3;
-		this.UI_Sv.AddEvent(eFUIScrollViewEvent.InitItem, new GameEventHandler(this.InitItem), false, false);
+		this.UI_Sv.AddEvent(eFUIScrollViewEvent.Init, new GameEventHandler(this.InitItem), false, false);
 		this.UI_Sv.AddEvent(eFUIScrollViewEvent.UpdateItem, new GameEventHandler(this.UpdateItem), false, false);
 		this.ChangeRightBtn(this.UI_0.name);
 		this.SetSurplusTime();

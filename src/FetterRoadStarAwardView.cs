@@ -45,7 +45,7 @@ public class FetterRoadStarAwardView : BaseViewWidgets
 			this.starAwardList.Add(current);
 		}
 		this.SortCfg();
-		this.UI_Sv.AddEvent(eFUIScrollViewEvent.InitItem, new GameEventHandler(this.InitItem), false, false);
+		this.UI_Sv.AddEvent(eFUIScrollViewEvent.Init, new GameEventHandler(this.InitItem), false, false);
 		this.UI_Sv.AddEvent(eFUIScrollViewEvent.UpdateItem, new GameEventHandler(this.UpdateItem), false, false);
 		this.UI_Sv.reLoad(this.starAwardList.Count);
 	}
@@ -156,7 +156,7 @@ public class FetterRoadStarAwardView : BaseViewWidgets
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
-		this.UI_Sv.RemoveEvent(eFUIScrollViewEvent.InitItem, new GameEventHandler(this.InitItem));
+		this.UI_Sv.RemoveEvent(eFUIScrollViewEvent.Init, new GameEventHandler(this.InitItem));
 		this.UI_Sv.RemoveEvent(eFUIScrollViewEvent.UpdateItem, new GameEventHandler(this.UpdateItem));
 	}
 }

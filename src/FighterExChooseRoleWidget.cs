@@ -341,7 +341,7 @@ public class FighterExChooseRoleWidget : BaseViewWidgets
         // loading ends.
         if (_guideTarget.transform.childCount <= 0)
         {
-            effectPlay.AddEvent(InspectorPlayUIEffect.eEventName.LoadFinish, args =>
+            effectPlay.AddEvent(InspectorPlayUIEffect.eEventName.LoadEnd, args =>
             {
                 _guideAni                    = _guideTarget.GetComponentInChildren<Animator>();
                 _gLight                      = _guideAni.transform.Find("quan").gameObject;

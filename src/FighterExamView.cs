@@ -184,7 +184,7 @@ public class FighterExamView : BaseView
         if (tf.childCount <= 0)
         {
             InspectorPlayUIEffect effect = tf.GetComponent<InspectorPlayUIEffect>();
-            effect.AddEvent(InspectorPlayUIEffect.eEventName.OnComplete, (args)=> 
+            effect.AddEvent(InspectorPlayUIEffect.eEventName.LoadEnd, (args)=> 
             {
                 if (this)
                 {
@@ -206,7 +206,7 @@ public class FighterExamView : BaseView
         if (_overHint.transform.childCount <= 0)
         {
             InspectorPlayUIEffect effect = _overHint.GetComponent<InspectorPlayUIEffect>();
-            effect.AddEvent(InspectorPlayUIEffect.eEventName.OnComplete, (args) =>
+            effect.AddEvent(InspectorPlayUIEffect.eEventName.LoadEnd, (args) =>
             {
                 if (this)
                 {

@@ -52,7 +52,7 @@ public class FishingRankView : BaseViewWidgets
         GlobalEvent.dispatch(eEventName.EliminateHidePointEffect);
         // The scroll view builds rows lazily: ReLoadItem makes a row for a new index, UpdateItem
         // refills a row it reuses.
-        mFScrollView.AddEvent(eFUIScrollViewEvent.ReLoadItem, InitItem);
+        mFScrollView.AddEvent(eFUIScrollViewEvent.Init, InitItem);
         mFScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
     }
 

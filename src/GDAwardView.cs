@@ -85,9 +85,9 @@ public class GDAwardView : BaseViewWidgets
 	{
 		base.Start();
 		mRankScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitArmyRank);
-		mRankScroll.AddEvent(eFUIScrollViewEvent.Update, OnUpdateArmyRank);
+		mRankScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateArmyRank);
 		mHurtScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitHurtRank);
-		mHurtScroll.AddEvent(eFUIScrollViewEvent.Update, OnUpdateHurtRank);
+		mHurtScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateHurtRank);
 		mHurtRoot.gameObject.SetActive(false);
 		mRankAwardBtn.OnClickCallback = OnArmyRankBtnClick;
 		mHurtAwardBtn.OnClickCallback = OnHurtRankBtnClick;

@@ -98,7 +98,7 @@ public class GDCityDetailView : BaseViewWidgets
         this.mBuffBtn.onPressCallBack = OnBuffPress;
 
         this.mScroll.AddEvent(eFUIScrollViewEvent.Init, this.OnInitItem);
-        this.mScroll.AddEvent(eFUIScrollViewEvent.Update, this.OnUpdateItem);
+        this.mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, this.OnUpdateItem);
 
         this.AddEventListenerTarget(GlobalEvent.inst, eEventName.GDCityOccupy, OnCityOccupy);
     }

@@ -45,8 +45,8 @@ public class GDPointAwardView : BaseViewWidgets
             Close();
         };
 
-        mScroll.AddEvent(eFUIScrollViewEvent.CREATE_SCROLL_ITEM, OnInitItem);
-        mScroll.AddEvent(eFUIScrollViewEvent.REFRESH_SCROLL_ITEM, OnUpdateItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
 
         InitData();
     }

@@ -56,8 +56,8 @@ public class GDRankAwardView : BaseViewWidgets
     {
         base.Start();
 
-        mScroll.AddEvent(eFUIScrollViewEvent.CREATE_SCROLL_ITEM, OnInitItem);
-        mScroll.AddEvent(eFUIScrollViewEvent.REFRESH_SCROLL_ITEM, OnUpdateItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
 
         mCloseBtn.OnClickCallback = OnCloseBtnClick;
         mLeftBtn.OnClickCallback = OnLeftBtnClick;

@@ -72,9 +72,9 @@ public class GDRankView : BaseViewWidgets
     protected override void Start()
     {
         base.Start();
-        mArmyScroll.AddEvent(eFUIScrollViewEvent.InitItem, OnInitArmyRank, false, false);
+        mArmyScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitArmyRank, false, false);
         mArmyScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateArmyRank, false, false);
-        mHurtScroll.AddEvent(eFUIScrollViewEvent.InitItem, OnInitHurtRank, false, false);
+        mHurtScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitHurtRank, false, false);
         mHurtScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateHurtRank, false, false);
         mArmyRankBtn.OnClickCallback = OnArmyRankBtnClick;
         mHurtRankBtn.OnClickCallback = OnHurtRankBtnClick;

@@ -96,9 +96,9 @@ public class GalaxyBattleRankView : BaseViewWidgets
         mWeekRankBtn.OnClickCallback = OnWeekClick;
         mRankAwardBtn.OnClickCallback = OnRankAwardClick;
         mCloseBtn.OnClickCallback = OnCloseClick;
-        mReakScroll.AddEvent(eFUIScrollViewEvent.InitItem, OnRealInitItem);
+        mReakScroll.AddEvent(eFUIScrollViewEvent.Init, OnRealInitItem);
         mReakScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnRealUpdateItem);
-        mWeekScroll.AddEvent(eFUIScrollViewEvent.InitItem, OnWeekInitItem);
+        mWeekScroll.AddEvent(eFUIScrollViewEvent.Init, OnWeekInitItem);
         mWeekScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnWeekUpdateItem);
 
         // The week scroll starts hidden so that only the live list shows until the weekly tab is

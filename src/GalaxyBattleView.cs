@@ -220,7 +220,7 @@ public class GalaxyBattleView : BaseView
                         conditionNum = "x" + cost,
                         conditionLabel = Lang.get("spend"),
                         callback = delegate(int type, object[] args1) {
-                            if (type == (int)MsgBoxType.MBT_YES)
+                            if (type == (int)MessageBoxType.OK)
                             {
                                 // The balance is read when the player confirms, not when the box
                                 // opens, because it may have changed in between.
@@ -256,7 +256,7 @@ public class GalaxyBattleView : BaseView
             btns = Lang.get("checkPrivilegBtn"),
             content = Lang.get(str),
             callback = delegate(int type, object[] arg) {
-                if (type == (int)MsgBoxType.MBT_YES)
+                if (type == (int)MessageBoxType.OK)
                     ReChargeController.DispatchRecharge(eEventName.ReChargeShow, DonateType.ShanTao);
             }
         });
@@ -269,7 +269,7 @@ public class GalaxyBattleView : BaseView
             btns = Lang.get("cancelOrSure"),
             content = Lang.get("RMBNotEnough"),
             callback = delegate (int type, object[] arg) {
-                if(type == (int)MsgBoxType.MBT_YES)
+                if(type == (int)MessageBoxType.OK)
                 ReChargeController.DispatchRecharge(eEventName.ReChargeShow);
             }
         });
@@ -285,7 +285,7 @@ public class GalaxyBattleView : BaseView
             conditionNum = "x" + GalaxyBattleModel.inst.ResetWaitTimeCost,
             conditionLabel = Lang.get("spend"),
             callback = delegate (int type, object[] args1) {
-                if (type == (int)MsgBoxType.MBT_YES)
+                if (type == (int)MessageBoxType.OK)
                 {
                     if (GalaxyBattleModel.inst.ResetWaitTimeCost <= UserInfoModel.inst.RMB)
                     {
@@ -333,7 +333,7 @@ public class GalaxyBattleView : BaseView
             conditionNum = "x" + cost,
             conditionLabel = Lang.get("spend"),
             callback = delegate (int type, object[] args1) {
-                if (type == (int)MsgBoxType.MBT_YES)
+                if (type == (int)MessageBoxType.OK)
                 {
                     if (cost <= UserInfoModel.inst.RMB)
                     {

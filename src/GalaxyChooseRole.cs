@@ -294,8 +294,8 @@ public class GalaxyChooseRole : BaseViewWidgets
         TabChange();
         // Scroll view events are added on every show and removed only in OnDestroy.
         fuiScrollView.AddEvent(eFUIScrollViewEvent.Init, InitFuiScrollView, false, false);
-        fuiScrollView.AddEvent(eFUIScrollViewEvent.Update, UpdateFuiScrollView, false, false);
-        fuiScrollView.AddEvent(eFUIScrollViewEvent.Complete, InitItemComplete, false, false);
+        fuiScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView, false, false);
+        fuiScrollView.AddEvent(eFUIScrollViewEvent.InitComplete, InitItemComplete, false, false);
     }
 
     /// <summary>
@@ -314,8 +314,8 @@ public class GalaxyChooseRole : BaseViewWidgets
     {
         base.OnDestroy();
         fuiScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
-        fuiScrollView.RemoveEvent(eFUIScrollViewEvent.Update, UpdateFuiScrollView);
-        fuiScrollView.RemoveEvent(eFUIScrollViewEvent.Complete, InitItemComplete);
+        fuiScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
+        fuiScrollView.RemoveEvent(eFUIScrollViewEvent.InitComplete, InitItemComplete);
         RenderTexture.ReleaseTemporary(cCamera.targetTexture);
     }
 

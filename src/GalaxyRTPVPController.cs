@@ -21,7 +21,7 @@ public class GalaxyRTPVPController : BaseController
         {
             BattleSceneManager.inst.Pause(true);
             //设置进入战斗相关
-            GameNetBase.getNet<GalaxyRTPVPNet>().GetBattleCmd(EMessageBoxType.eMessageBoxType_OK);
+            GameNetBase.getNet<GalaxyRTPVPNet>().GetBattleCmd(0);
         }
         else
         {

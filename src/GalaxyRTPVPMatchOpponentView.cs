@@ -157,7 +157,7 @@ public class GalaxyRTPVPMatchOpponentView : BaseViewWidgets
         if (Time.frameCount % 10 == 0)
         {
             // 如果大厅链接不是正常状态 退出战斗
-            if (GalaxyRTPVPModel.Inst.mPvPConnectHandler != null && GalaxyRTPVPModel.Inst.mPvPConnectHandler.ConnectStatus != ConnectStatus.Connected )
+            if (GalaxyRTPVPModel.Inst.mPvPConnectHandler != null && GalaxyRTPVPModel.Inst.mPvPConnectHandler.ConnectStatus != ConnectManager.STATUS_OPEN )
             {
                 GlobalEvent.dispatch(eEventName.GalaxyRTPVPOnExitMatch, 1);
                 return;
@@ -274,7 +274,7 @@ public class GalaxyRTPVPMatchOpponentView : BaseViewWidgets
     {
         // When the PvP server is already disconnected the view closes here. The teardown request
         // below is still sent, and its callback closes again.
-        if (ConnectManager.manager().getConnectStatus(GalaxyRTPVPModel.Inst.PvpServerData.ip, GalaxyRTPVPModel.Inst.PvpServerData.port) != ConnectStatus.Connected) 
+        if (ConnectManager.manager().getConnectStatus(GalaxyRTPVPModel.Inst.PvpServerData.ip, GalaxyRTPVPModel.Inst.PvpServerData.port) != ConnectManager.STATUS_OPEN) 
         {
             if (!string.IsNullOrEmpty(msg))
                 GlobalEvent.dispatch(eEventName.SmallTipsShow, msg);

@@ -49,14 +49,14 @@ public class GalaxyRTPVPRankView : BaseViewWidgets
         mClose.OnClickCallback = g => Close();
         
         mFScrollView.AddEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
-        mFScrollView.AddEvent(eFUIScrollViewEvent.Update, UpdateFuiScrollView);
+        mFScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
     }
     
     protected override void OnDestroy()
     {
         base.OnDestroy();
         mFScrollView.RemoveEvent (eFUIScrollViewEvent.Init, InitFuiScrollView);
-        mFScrollView.RemoveEvent (eFUIScrollViewEvent.Update, UpdateFuiScrollView);
+        mFScrollView.RemoveEvent (eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
     }
     
     protected override void OnShow()

@@ -171,7 +171,7 @@ public class GalaxyWeekRankAwardView : BaseViewWidgets
         base.Start();
         mCommonItem = (Transform)RootView.ViewInfo.DicGet("Item");
         mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
-        mScroll.AddEvent(eFUIScrollViewEvent.Update, OnUpdateItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
 
         InitData();
     }

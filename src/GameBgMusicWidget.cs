@@ -47,7 +47,7 @@ public class GameBgMusicWidget : BaseViewWidgets
         GameConfig.getConfig<GameBgMusicConfig>().Values.CopyTo(mData, 0);
         mSelectIndex = GameSetModel.inst.mCurMainBgMusic.ToString();
 
-        mScroll.AddEvent(eFUIScrollViewEvent.InitItem, OnInitItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
         mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
         mScroll.reLoad(count);
     }

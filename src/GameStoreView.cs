@@ -2456,7 +2456,7 @@ public class GameStoreView : BaseView
     {
         if (isShow<GuardAthenaView>() || isShow<LotteryView>())
         {
-            ViewInfo.ViewType = eViewType.normal;
+            ViewInfo.ViewType = eViewType.Window;
             Close();
 
         }

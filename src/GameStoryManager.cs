@@ -264,19 +264,19 @@ public class GameStoryManager
         // initialised.
         if (currentStoryItemList != null) throw new Exception("game story manager already init");
 
-        GlobalEvent.AddEvent(eEventName.BattleUIShowComplete, OnEnterBattle);
+        GlobalEvent.add(eEventName.BattleUIShowComplete, OnEnterBattle);
         BattleSceneManager.inst.AddEvent(eBattleSceneManagerEvent.LoadScene, delegate(object[] args)
         {
             m_GameStoryNet.OnGetProgress(null);
         });
         BattleSceneManager.inst.AddEvent(eBattleSceneManagerEvent.ExitScene, OnExitBattle);
-        GlobalEvent.AddEvent(eEventName.GameOverForStoryCanShow,OnGameOver);
+        GlobalEvent.add(eEventName.GameOverForStoryCanShow,OnGameOver);
         BattleSceneManager.inst.AddEvent(eEventName.ContinueStory, ContinueNextStoryItem);
         BattleSceneManager.inst.AddEvent(eEventName.ChangeRoleAttribute, OnRoleAttributeChange);
-        GlobalEvent.AddEvent(eEventName.LevelShowComplete, StartChpaterBeforeInstance);
-        GlobalEvent.AddEvent(eEventName.LevelDescShowComplete, LevelDescription);
-        GlobalEvent.AddEvent(eEventName.LevelShowComplete, ExitBattleAndEnterChooseLevel);
-        GlobalEvent.AddEvent(eEventName.StoryOver, EndGameStory);
+        GlobalEvent.add(eEventName.LevelShowComplete, StartChpaterBeforeInstance);
+        GlobalEvent.add(eEventName.LevelDescShowComplete, LevelDescription);
+        GlobalEvent.add(eEventName.LevelShowComplete, ExitBattleAndEnterChooseLevel);
+        GlobalEvent.add(eEventName.StoryOver, EndGameStory);
         currentStoryItemList = new List<string>();
     }
 
@@ -789,7 +789,7 @@ public class GameStoryManager
                         // The previous listener is removed before a new one might be added, so a
                         // single StoryObjectCreated event cannot fire more than one scheduled
                         // step.
-                        GlobalEvent.RemoveEvent(eEventName.StoryObjectCreated, onStorySceneCreated);
+                        GlobalEvent.remove(eEventName.StoryObjectCreated, onStorySceneCreated);
                         m_delayTime = m_storyItem.NextEventDelayTime;
                         // This one delegate is either run by StoryObjectCreated or scheduled by
                         // SetTimeout after NextEventDelayTime. onStorySceneCreated nulls it after
@@ -820,7 +820,7 @@ public class GameStoryManager
 
                                 GlobalEvent.dispatch(eEventName.StoryOver, m_CurrentGameStoryConfig.StoryId);
                                 SetTimeout.RemoveUpdate(GameStoryTimeLineUpdate);
-                                GlobalEvent.RemoveEvent(eEventName.StoryFastForward, onStoryFastForward);
+                                GlobalEvent.remove(eEventName.StoryFastForward, onStoryFastForward);
                                 m_GameStoryItemBaseInfoList.Clear();
                                 //是否要强制播放剧情
                                 if (!IsCompelPlayStory)
@@ -841,7 +841,7 @@ public class GameStoryManager
                         //如果是事件触发
                         if (m_storyItem.EventTrigger.Equals(1))
                         {
-                            GlobalEvent.AddEvent(eEventName.StoryObjectCreated, onStorySceneCreated);
+                            GlobalEvent.add(eEventName.StoryObjectCreated, onStorySceneCreated);
                         }
                         else //如果是时间触发
                         {
@@ -1101,7 +1101,7 @@ public class GameStoryManager
 
             SetTimeout.AddUpdate(GameStoryTimeLineUpdate);
 
-            GlobalEvent.AddEvent(eEventName.StoryFastForward, onStoryFastForward);
+            GlobalEvent.add(eEventName.StoryFastForward, onStoryFastForward);
             
             for (int index = 0; index < BattleSceneManager.inst.RolesDic.Length; index++)
             {
@@ -1255,7 +1255,7 @@ public class GameStoryManager
         }
         m_GameStoryObjectList.Clear();
         SetTimeout.RemoveUpdate(GameStoryTimeLineUpdate);
-        GlobalEvent.RemoveEvent(eEventName.StoryFastForward, onStoryFastForward);
+        GlobalEvent.remove(eEventName.StoryFastForward, onStoryFastForward);
         m_GameStoryItemBaseInfoList.Clear();
     }
 

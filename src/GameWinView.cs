@@ -404,7 +404,7 @@ public class GameWinView : BaseViewWidgets
             BtnController();
             AddAwardProp();
             var effe = transform.Find("win/title/winEffect").GetComponent<InspectorPlayUIEffect>();
-            AddEventListenerTarget(effe, InspectorPlayUIEffect.eEventName.OnDied, LoadEffectTitle);
+            AddEventListenerTarget(effe, InspectorPlayUIEffect.eEventName.LoadEnd, LoadEffectTitle);
 
             ShowSharasojyuAwardProp();
         }else if(LevelDB.type == Def.eSceneType.GuardAthena) {
@@ -481,7 +481,7 @@ public class GameWinView : BaseViewWidgets
             var effe = transform.Find("win/title/winEffect").GetComponent<InspectorPlayUIEffect>();
             // If the effect has not spawned its children yet, the title waits for the effect's
             // OnDied event. Otherwise it is loaded at once with the effect itself as the argument.
-            if (effe.transform.childCount == 0) AddEventListenerTarget(effe, InspectorPlayUIEffect.eEventName.OnDied, LoadEffectTitle);
+            if (effe.transform.childCount == 0) AddEventListenerTarget(effe, InspectorPlayUIEffect.eEventName.LoadEnd, LoadEffectTitle);
             else LoadEffectTitle(effe);
             W_heroPanel.gameObject.SetActive(false);
             W_infoPanel.gameObject.SetActive(true);
@@ -1164,7 +1164,7 @@ public class GameWinView : BaseViewWidgets
                 LevelData _data = LevelModel.inst.GetLevelDataByLevelId(LevelDB.id);
                 // A CType of 0 counts as a normal PVE path; any other value counts as the Npve
                 // path.
-                SDrop.PathType pathType = _data.CType == ((sbyte)0) ? SDrop.PathType.Pve : SDrop.PathType.Npve;
+                SDrop.PathType pathType = _data.CType == ((sbyte)0) ? SDrop.PathType.CommonFuben : SDrop.PathType.EliteFuben;
                 return ActivityModel.inst.DoubleDropCheckItem(cfg,pathType);
             }
             case Def.eSceneType.GuardAthena:

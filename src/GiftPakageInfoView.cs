@@ -42,8 +42,8 @@ public class GiftPakageInfoView : BaseViewWidgets
         InvokeRepeating("UpdateTime", 0, 1);
         UI_CloseBtn.OnClickCallback = OnClickClose;
         UI_BuyBtn.OnClickCallback = OnClickBuy;
-        UI_ScrollView.AddEvent(eFUIScrollViewEvent.InitData, InitItem);
-        UI_ScrollView.AddEvent(eFUIScrollViewEvent.UpdateData, UpdateItem);
+        UI_ScrollView.AddEvent(eFUIScrollViewEvent.Init, InitItem);
+        UI_ScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
         // A successful purchase closes the popup, and so does a reconnect, so the view never shows
         // pack state that may be stale.
         GlobalEvent.add(eEventName.BuyPakageSuccess, OnBuyPakageSuccess);

@@ -8,6 +8,7 @@ using System;
 /// </summary>
 public class GodTrialModel : BaseModel
 {
+    public enum eTeamBmType { team = 1 }
     public const float refreshTime = 10f;
 
     /// <summary>

@@ -56,7 +56,7 @@ public class GoldFlipView : BaseView
 		UI_helpbtn.OnClickCallback = HealpRule;
 		UI_buybut.OnClickCallback = BuyProp;
 		UI_rewardpoints.OnClickCallback = IntegralView;
-		UI_ScrollView.AddEvent(eFUIScrollViewEvent.eDynamicInitItem, InitBrand);
+		UI_ScrollView.AddEvent(eFUIScrollViewEvent.Init, InitBrand);
 		UI_ScrollView.reLoad(_Modle.allBanData.Count);
         // The activity ends at startTime plus operationTime, converted from the server's long time
         // value.
@@ -542,8 +542,8 @@ public class CommonPointReward : BaseViewWidgets {
 		mFSV.lineCount = 6;
 		mFSV.nodeHeight = 137;
 		mFSV.nodeWidth = 0;
-		mFSV.AddEvent (eFUIScrollViewEvent.eDynamicInitItem, DynamicInitItem);
-		mFSV.AddEvent (eFUIScrollViewEvent.eDynamicUpdateItem, DynamicUpdateItem);
+		mFSV.AddEvent (eFUIScrollViewEvent.Init, DynamicInitItem);
+		mFSV.AddEvent (eFUIScrollViewEvent.UpdateItem, DynamicUpdateItem);
 	}
 
 	public void Init(string _TileName, string _mScoreDes, string _desTips, bool _isSort, CallBack getBack = null){

@@ -262,7 +262,7 @@ public class GroupBuyDetailWidget : BaseViewWidgets
                 string perStr = GroupBuyActivityData.getFloatToString(per) + "%";
                 ZheX.transform.Find("NumberLabel").GetComponent<FUILabel>().setText(perStr);
                 ZheX.transform.Find("ZheXLabel").GetComponent<FUILabel>().setText(
-                    (Main.inst != null && Main.inst.LangType == Lang.EType.japanese) ? (100f - actData.stageDatas[i].discount * 10f).ToString() : ((int)actData.stageDatas[i].discount).ToString());
+                    (Main.inst != null && Main.inst.LangType == Lang.EType.jp) ? (100f - actData.stageDatas[i].discount * 10f).ToString() : ((int)actData.stageDatas[i].discount).ToString());
             }
         }
         TitleLabel.text = actData.detailTitle;
@@ -338,7 +338,7 @@ public class GroupBuyDetailWidget : BaseViewWidgets
         }
         FUILabel widget2 = find<FUILabel>(obj.transform, "ZheLabel1");
         FUILabel widget3 = find<FUILabel>(obj.transform, "ZheLabel2");
-        widget2.text = (Main.inst != null && Main.inst.LangType == Lang.EType.japanese) ? 
+        widget2.text = (Main.inst != null && Main.inst.LangType == Lang.EType.jp) ? 
             (100f - actData.stageDatas[i].discount * 10f).ToString() : actData.stageDatas[i].discount.ToString();
         widget3.text = Lang.get("SuperGroup_2");
         // Stages already reached show in full colour; those not yet reached are tinted black.
@@ -364,7 +364,7 @@ public class GroupBuyDetailWidget : BaseViewWidgets
         // The remaining count is limitBuyTime minus haveBuyTime, the purchases this client
         // counted, not serverBuyTime.
         BuyNumberLabel.text = Lang.get("SuperGroup_5", actData.limitBuyTime, actData.limitBuyTime - actData.haveBuyTime, actData.limitBuyTime);
-        ShowZheLabel.text = (Main.inst != null && Main.inst.LangType == Lang.EType.japanese) ? 
+        ShowZheLabel.text = (Main.inst != null && Main.inst.LangType == Lang.EType.jp) ? 
             (100f - actData.curDiscount * 10f).ToString() + Lang.get("SuperGroup_2") : actData.curDiscount + Lang.get("SuperGroup_2");
         // The refund is the total paid minus what the player's purchases would cost at today's
         // price. For example, paying 100 and 90 (190 total) with the price now 80 gives 190 - 2*80

@@ -31,8 +31,8 @@ public class GuildDefinitelyArmyListView : BaseViewWidgets
             Close();
         };
 
-        mScroll.AddEvent(eFUIScrollViewEvent.CreateNode, OnInitItem);
-        mScroll.AddEvent(eFUIScrollViewEvent.UpdateNode, OnUpdateItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
         InitData();
     }
 

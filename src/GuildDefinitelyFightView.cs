@@ -179,8 +179,8 @@ public class GuildDefinitelyFightView : BaseView
 
         mShowBtn.OnClickCallback = OnScheduleClick;
         mBattleChangeBtn.OnClickCallback = OnClickBattleChange;
-        mBattleF.AddEvent(eFUIScrollViewEvent.initItem, onInitBattleItem, false, false);
-        mBattleF.AddEvent(eFUIScrollViewEvent.updateItem, onUpdateBattleItem, false, false);
+        mBattleF.AddEvent(eFUIScrollViewEvent.Init, onInitBattleItem, false, false);
+        mBattleF.AddEvent(eFUIScrollViewEvent.UpdateItem, onUpdateBattleItem, false, false);
 
     }
 

@@ -46,9 +46,9 @@ public class GuildDefinitelyRankView : BaseViewWidgets
         mHurtRankBtn.OnClickCallback = OnHurtRankClick;
         mCloseBtn.OnClickCallback = OnCloseClick;
         mAwardScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitAwardScroll);
-        mAwardScroll.AddEvent(eFUIScrollViewEvent.Update, UpdateAwardScroll);
+        mAwardScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateAwardScroll);
         mHurtScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitHurtRank);
-        mHurtScroll.AddEvent(eFUIScrollViewEvent.Update, OnUpdateHurtRank);
+        mHurtScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateHurtRank);
         // Must be read before InitData, since building reward rows spawns CommonItem widgets from
         // this template.
         mCommonItem = RootView.ViewInfo.DicGet("CommonItem");

@@ -28,7 +28,7 @@ public class GuildDefinitelyServerView : BaseViewWidgets
             Close();
         };
         mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
-        mScroll.AddEvent(eFUIScrollViewEvent.Update, OnUpdateItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
         mScroll.reLoad(mData.Count);
     }
 

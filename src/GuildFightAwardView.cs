@@ -97,9 +97,9 @@ public class GuildFightAwardView : BaseViewWidgets
     protected override void Start()
     {
         base.Start();
-        mRankScroll.AddEvent(eFUIScrollViewEvent.InitItem, OnInitArmyRank, false);
+        mRankScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitArmyRank, false);
         mRankScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateArmyRank, false);
-        mHurtScroll.AddEvent(eFUIScrollViewEvent.InitItem, OnInitHurtRank, false);
+        mHurtScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitHurtRank, false);
         mHurtScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateHurtRank, false);
         // The damage panel starts hidden. ChangeBtnState shows it when its tab is selected.
         mHurtRoot.gameObject.SetActive(false);

@@ -100,8 +100,8 @@ public class GuildFightCityDetailView:BaseViewWidgets
 		mCloseBtn.OnClickCallback = OnCloseClick;
 		mBuffBtn.onPressCallBack = OnBuffPress;
 
-		mScroll.AddEvent (eFUIScrollViewEvent.ini, OnInitItem);
-		mScroll.AddEvent (eFUIScrollViewEvent.upd, OnUpdateItem);
+		mScroll.AddEvent (eFUIScrollViewEvent.Init, OnInitItem);
+		mScroll.AddEvent (eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
 		AddEventListenerTarget(GlobalEvent.inst,eEventName.GuildFightCityOccupy,OnCityOccupy);
 	}
 

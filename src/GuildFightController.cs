@@ -62,7 +62,7 @@ public class GuildFightController : BaseController {
 
         // A war that has not opened and whose sign-up end time has passed shows a tip instead of
         // the sign-up screen.
-        if (data.state == GFStateType.notOpen && STime.getNowDateTime() > data.endDateTime)
+        if (data.state == GFStateType.none && STime.getNowDateTime() > data.endDateTime)
         {
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("GuildFight_Apply_Hint20"), Vector3.zero);
             return;

@@ -52,8 +52,8 @@ public class GuildFightPointAwardView : BaseViewWidgets
         mCloseBtn.OnClickCallback = go => { this.Close(); };
         // RequestRefreshInDistance builds a new row and RefreshInContinuousDrag refills a recycled
         // one. Both go through InitOneItem, so row state is rebuilt from the model each time.
-        mScroll.AddEvent(eFUIScrollViewEvent.RequestRefreshInDistance, OnInitItem);
-        mScroll.AddEvent(eFUIScrollViewEvent.RefreshInContinuousDrag, OnUpdateItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
 
         InitData();
 	}

@@ -64,8 +64,8 @@ public class GuildFightRankAwardView : BaseViewWidgets
     protected override void Start()
     {
         base.Start();
-        mScroll.AddEvent(eFUIScrollViewEvent.RequestRefreshInDistance, OnInitItem);
-        mScroll.AddEvent(eFUIScrollViewEvent.RefreshInContinuousDrag, OnUpdateItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
         mCloseBtn.OnClickCallback = OnCloseBtnClick;
         mLeftBtn.OnClickCallback = OnLeftBtnClick;
         mRightBtn.OnClickCallback = OnRightBtnClick;

@@ -78,10 +78,10 @@ public class GuildFightRankView : BaseViewWidgets
     {
         base.Start();
 
-        mArmyScroll.AddEvent(eFUIScrollViewEvent.InitItem, OnInitArmyRank);
+        mArmyScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitArmyRank);
         mArmyScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateArmyRank);
     
-        mHurtScroll.AddEvent(eFUIScrollViewEvent.InitItem, OnInitHurtRank);
+        mHurtScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitHurtRank);
         mHurtScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateHurtRank);
         
         mArmyRankBtn.OnClickCallback = OnArmyRankBtnClick;

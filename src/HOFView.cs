@@ -223,8 +223,8 @@ public class HOFView : BaseView
 
             // The handlers are added inside the reply callback, and they are only removed in
             // OnDestroy.
-            bottom.AddEvent(eFUIScrollViewEvent.initFUIScrollView, initFUIScrollView, false, false);
-            bottom.AddEvent(eFUIScrollViewEvent.UpdateFUIScrollView, UpdateFUIScrollView, false, false);
+            bottom.AddEvent(eFUIScrollViewEvent.Init, initFUIScrollView, false, false);
+            bottom.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFUIScrollView, false, false);
 
         }), id);
     }
@@ -596,8 +596,8 @@ public class HOFView : BaseView
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        bottom.RemoveEvent(eFUIScrollViewEvent.initFUIScrollView, initFUIScrollView);
-        bottom.RemoveEvent(eFUIScrollViewEvent.UpdateFUIScrollView, UpdateFUIScrollView);
+        bottom.RemoveEvent(eFUIScrollViewEvent.Init, initFUIScrollView);
+        bottom.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFUIScrollView);
         // Resets the shared model back to the default sid so the next opening starts there.
         HOFModel.inst.sid = sid;
         HOFModel.inst.isOther = false;

@@ -169,7 +169,7 @@ public class HadesBossDescView : BaseViewWidgets
                             title = "",
                             callback = (type, args) =>
                             {
-                                if (type == MessageBoxType.CLICK_OK)
+                                if (type == MessageBoxType.OK)
                                 {
                                     StringBuilder str = new StringBuilder();
                                     foreach (var item in chooseRole.GetChooseRole())

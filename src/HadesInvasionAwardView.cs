@@ -55,9 +55,9 @@ public class HadesInvasionAwardView : BaseViewWidgets
         mHurtItemPre = ViewInfo.TransfDic["Hurt"];
         mBossItemPre = ViewInfo.TransfDic["Boss"];
         mPropPre = ViewInfo.TransfDic["Item"];
-        mFuiScroll.AddEvent(eFUIScrollViewEvent.OnDynamicInitItem, OnDynamicInitItem);
-        mFuiScroll.AddEvent(eFUIScrollViewEvent.OnDynamicUpdateItem, OnDynamicUpdateItem);
-        mFuiScroll.AddEvent(eFUIScrollViewEvent.OnComplete, OnDynamicComplete);
+        mFuiScroll.AddEvent(eFUIScrollViewEvent.Init, OnDynamicInitItem);
+        mFuiScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnDynamicUpdateItem);
+        mFuiScroll.AddEvent(eFUIScrollViewEvent.InitComplete, OnDynamicComplete);
     }
 
     /// <summary>
@@ -131,9 +131,9 @@ public class HadesInvasionAwardView : BaseViewWidgets
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        mFuiScroll.RemoveEvent(eFUIScrollViewEvent.OnDynamicInitItem, OnDynamicInitItem);
-        mFuiScroll.RemoveEvent(eFUIScrollViewEvent.OnDynamicUpdateItem, OnDynamicUpdateItem);
-        mFuiScroll.RemoveEvent(eFUIScrollViewEvent.OnComplete, OnDynamicComplete);
+        mFuiScroll.RemoveEvent(eFUIScrollViewEvent.Init, OnDynamicInitItem);
+        mFuiScroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, OnDynamicUpdateItem);
+        mFuiScroll.RemoveEvent(eFUIScrollViewEvent.InitComplete, OnDynamicComplete);
     }
 
     protected override void Start()

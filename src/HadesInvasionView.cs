@@ -559,7 +559,7 @@ public class HadesInvasionView : BaseView
 
         // Only a combined direction flag with velocity of at least 41 counts as a swipe. UP|RIGHT
         // steps back one row and DOWN|LEFT steps forward one, clamped at First and Five.
-        if (direction == (SlipDirection.UP | SlipDirection.RIGHT) && velocity >= 41f)
+        if (direction == (SlipDirection.Up | SlipDirection.Right) && velocity >= 41f)
         {
             if (mCurrentLevel != LevelRowIndex.First)
             {
@@ -569,7 +569,7 @@ public class HadesInvasionView : BaseView
             }
         }
 
-        if (direction == (SlipDirection.DOWN | SlipDirection.LEFT) && velocity >= 41f)
+        if (direction == (SlipDirection.Down | SlipDirection.Left) && velocity >= 41f)
         {
             if (mCurrentLevel != LevelRowIndex.Five)
             {

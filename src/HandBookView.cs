@@ -1565,8 +1565,8 @@ public class HandBookView : BaseView
         {
             InstTanentManage();
             UI_TalentPanel.gameObject.SetActive(true);
-            UI_ScrollView.AddEvent(eFUIScrollViewEvent.InitFUIUserInfo, InstManages);
-            UI_ScrollView.AddEvent(eFUIScrollViewEvent.UpdateFUIUserInfo, UpdateManage);
+            UI_ScrollView.AddEvent(eFUIScrollViewEvent.Init, InstManages);
+            UI_ScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateManage);
             UI_ScrollView.cleanAll();
             UI_ScrollView.reLoad(talentList.Count);
         }

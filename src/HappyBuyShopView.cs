@@ -61,7 +61,7 @@ public class HappyBuyShopView : BaseViewWidgets
 
         // Removed again in OnDisable, so integral changes only update the label while the view is
         // active.
-        GlobalEvent.add(EventName.HappyBuyIntegralChange, InterGralChange);
+        GlobalEvent.add(eEventName.HappyBuyIntegralChange, InterGralChange);
     }
     protected override void OnDisable()
     {
@@ -72,7 +72,7 @@ public class HappyBuyShopView : BaseViewWidgets
         // stacking duplicate handlers on the grid.
         UI_Grid.RemoveEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
         UI_Grid.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
-        GlobalEvent.remove(EventName.HappyBuyIntegralChange);
+        GlobalEvent.remove(eEventName.HappyBuyIntegralChange);
     }
 
     /** 设置数据 */
@@ -113,7 +113,7 @@ public class HappyBuyShopView : BaseViewWidgets
         {
             if (shopData[index].buyNum >= shopData[index].maxNum)
             {
-                GlobalEvent.dispatch(EventName.SmallTipsShow, Lang.Get("SpinParty_Tips33", shopData[index].maxNum));
+                GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SpinParty_Tips33", shopData[index].maxNum));
             }
             else
             {

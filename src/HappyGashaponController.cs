@@ -4,17 +4,17 @@ public class HappyGashaponController : BaseController
 	/// Registers the draw view with its show and close events.
 	/// </summary>
 	public HappyGashaponController() : base(typeof(HappyGashaponView),
-                EventName.HappyGashaponShow,
-                EventName.HappyGashaponClose
+                eEventName.HappyGashaponShow,
+                eEventName.HappyGashaponClose
         )
 	{
         SetModel<HappyGashaponModel>();
         // Any info reply simply triggers a refresh event; the payload is ignored.
-        GlobalEvent.add(EventName.HappyGashaponGetInfo, OnReceiveGetInfo);
+        GlobalEvent.add(eEventName.HappyGashaponGetInfo, OnReceiveGetInfo);
     }
 
     void OnReceiveGetInfo(object[] args)
     {
-        GlobalEvent.dispatch(EventName.HappyRefresh);
+        GlobalEvent.dispatch(eEventName.HappyRefresh);
     }
 }

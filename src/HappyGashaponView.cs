@@ -141,8 +141,8 @@ public class HappyGashaponView : BaseView
         }
         mGahsaponCoin.spriteName = "coin_45";
 		mDescription.text = happyGashaponModel.description;
-        mGahsaponCoinNum.text = Lang.Get("ScriptLang_6144", happyGashaponModel.gashaponCoinConsume);
-		mDiamondNum.text = Lang.Get("ScriptLang_6144", happyGashaponModel.diamondConsume);
+        mGahsaponCoinNum.text = Lang.get("ScriptLang_6144", happyGashaponModel.gashaponCoinConsume);
+		mDiamondNum.text = Lang.get("ScriptLang_6144", happyGashaponModel.diamondConsume);
       
       	closeBtn.OnClickCallback = ClickCloseBtn; 
         startBtn.OnClickCallback = ClickStartBtn;
@@ -216,8 +216,8 @@ public class HappyGashaponView : BaseView
             if (i < infos.Count)
             {
                 mes[i].gameObject.SetActive(true);
-                mes[i].text = Lang.Get("ScriptLang_6122", infos[i].name);
-                getLabel[i].text = Lang.Get("ScriptLang_6133", infos[i].arg2);
+                mes[i].text = Lang.get("ScriptLang_6122", infos[i].name);
+                getLabel[i].text = Lang.get("ScriptLang_6133", infos[i].arg2);
                 eggLabel[i].text = infos[i].eggs;
                 // Log types 3 and 4 are bronze and silver; any other type is coloured gold.
                 if (infos[i].type == 3)
@@ -246,21 +246,21 @@ public class HappyGashaponView : BaseView
         switch (obj.name)
         {
             case "egg1":
-                rangeLabel.text = Lang.Get("ScriptLang_6099", happyGashaponModel.range[0]);
+                rangeLabel.text = Lang.get("ScriptLang_6099", happyGashaponModel.range[0]);
                 eggSprite.spriteName = "tongdanxiao";
-                nameLabel.text = Lang.Get("Gashapon1");
+                nameLabel.text = Lang.get("Gashapon1");
                 ColorTong(nameLabel);
                 break;
             case "egg2":
-                rangeLabel.text = Lang.Get("ScriptLang_6099", happyGashaponModel.range[1]);
+                rangeLabel.text = Lang.get("ScriptLang_6099", happyGashaponModel.range[1]);
                 eggSprite.spriteName = "yindanxiao";
-                nameLabel.text = Lang.Get("Gashapon2");
+                nameLabel.text = Lang.get("Gashapon2");
                 ColorYin(nameLabel);
                 break;
             case "egg3":
-                rangeLabel.text = Lang.Get("ScriptLang_6099", happyGashaponModel.range[2]);
+                rangeLabel.text = Lang.get("ScriptLang_6099", happyGashaponModel.range[2]);
                 eggSprite.spriteName = "jindanxiao";
-                nameLabel.text = Lang.Get("Gashapon3");
+                nameLabel.text = Lang.get("Gashapon3");
                 ColorJin(nameLabel);
                 break;
         }
@@ -307,18 +307,18 @@ public class HappyGashaponView : BaseView
         {
             if (UserInfoModel.inst.RMB < happyGashaponModel.diamondConsume)
             {
-                GlobalEvent.dispatch(EventName.SmallTipsShow,Lang.Get("storeNotEnoughRMB"));
+                GlobalEvent.dispatch(eEventName.SmallTipsShow,Lang.get("storeNotEnoughRMB"));
             }
             else if (happyGashaponModel.count < happyGashaponModel.gashaponCoinConsume)
             {
-                GlobalEvent.dispatch(EventName.SmallTipsShow, Lang.Get("ScriptLang_6088"));
+                GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("ScriptLang_6088"));
             }
             else
             {
                 // With the consume prompt enabled, only the message box is shown and no draw
                 // starts from this click.
                 if (GameSetModel.inst.IsTipsRmbConsume)
-                    GlobalEvent.dispatch(EventName.MessageBoxDiamondShow);
+                    GlobalEvent.dispatch(eEventName.MessageBoxDiamondShow);
                 else
                 {
                     isCool = true;
@@ -388,7 +388,7 @@ public class HappyGashaponView : BaseView
     void SurplusTimeCallBack(long time)
     {
         // Shows the fixed end time and ignores the remaining seconds passed in.
-        timeBG.text = Lang.Get("Event_end_time") + STime.TimeFormatConversion(happyGashaponModel.overTime, "yyyy-MM-dd HH:mm");
+        timeBG.text = Lang.get("Event_end_time") + STime.TimeFormatConversion(happyGashaponModel.overTime, "yyyy-MM-dd HH:mm");
     }
    
     string GetFormat(long v)

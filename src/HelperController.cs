@@ -3,8 +3,8 @@ public class HelperController : BaseController
 	public HelperController()
 		: base(
                 typeof(HelperView),
-                EventName.HelperShow,
-                EventName.HelperClose
+                eEventName.HelperShow,
+                eEventName.HelperClose
         )
 	{
         SetModel<HelperModel>();

@@ -64,11 +64,11 @@ public class HeroBgView : BaseView
 
     void InitFuiEvent()
     {
-        _bigCardFScroll.AddEvent(eFUIScrollViewEvent.INIT_ITEM, OnInitItem);
-        _bigCardFScroll.AddEvent(eFUIScrollViewEvent.UPDATE_ITEM, OnUpdateItem);
+        _bigCardFScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
+        _bigCardFScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
 
-        _smallCardFScroll.AddEvent(eFUIScrollViewEvent.INIT_ITEM, OnInitItem);
-        _smallCardFScroll.AddEvent(eFUIScrollViewEvent.UPDATE_ITEM, OnUpdateItem);
+        _smallCardFScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
+        _smallCardFScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
     }
 
     void SetHide()

@@ -69,8 +69,8 @@ public class HeroGuardArtificeDetail : BaseViewWidgets {
         // names must run from 1 to 4.
         mAllConData = new List<HeroGuardArtificeConfig>[4];
 
-        mScroll.AddEvent(eFUIScrollViewEvent.OnInitItem, OnInitItem, false, false);
-        mScroll.AddEvent(eFUIScrollViewEvent.OnUpdateItem, OnUpdateItem, false, false);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem, false, false);
+        mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem, false, false);
 
         mModel = HeroGuardModel.Inst;
     }

@@ -101,7 +101,7 @@ public class HeroGuardChooseRoleFight : BaseViewWidgets
         // Handlers are registered before reLoad so the first batch of nodes is built through
         // InitFuiScrollView.
         UI_IconScroll.AddEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
-        UI_IconScroll.AddEvent(eFUIScrollViewEvent.Update, UpdateFuiScrollView);
+        UI_IconScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
         UI_IconScroll.reLoad(RoleIcons.Length);
         // Fills the three slots, the bonus text and the fight value, and also fires SelectRoleCall
         // once with the initial list.

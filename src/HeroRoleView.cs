@@ -1035,7 +1035,7 @@ public class HeroRoleView: BaseView
 
     // After 0.1s the selected tab is forced into the pressed state and its collider is turned off,
     // overriding NGUI's own hover and press updates.
-    SetTimeout.Add(.1f, delegate()
+    SetTimeout.add(.1f, delegate()
     {
       if (null != mCuBtn)
       {

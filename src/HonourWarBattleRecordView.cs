@@ -67,7 +67,7 @@ public class HonourWarBattleRecordView : BaseViewWidgets
 		mScroll = mContent.Find ("scrollRoot/scroll").GetComponent<FUIScrollView> ();
 		mModel = HonourWarModel.inst;
 
-		mScroll.AddEvent (eFUIScrollViewEvent.CreateItem, OnInitItem);
+		mScroll.AddEvent (eFUIScrollViewEvent.Init, OnInitItem);
 		mScroll.AddEvent (eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
 	}
 

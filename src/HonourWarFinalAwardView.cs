@@ -31,7 +31,7 @@ public class HonourWarFinalAwardView : BaseViewWidgets
         mCloseBtn.OnClickCallback = (o) => { 
             Close();
         };
-        mScroll.AddEvent(eFUIScrollViewEvent.InitItem, OnInitItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
         mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
         InitData();
     }

@@ -27,8 +27,8 @@ public class HonourWarGuestAwardView : BaseViewWidgets
         mCloseBtn = mContent.Find("closeBtn").GetComponent<FUIButton>();
         mScroll = mContent.Find("scrollRoot/scroll").GetComponent<FUIScrollView>();
         mItem = mContent.Find("item").gameObject;
-        mScroll.AddEvent(eFUIScrollViewEvent.InitNode, OnInitItem);
-        mScroll.AddEvent(eFUIScrollViewEvent.UpdateNode, OnUpdateItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
     }
 
     protected override void Start()

@@ -32,8 +32,8 @@ public class HonourWarGuestSelectView : BaseViewWidgets
         mScroll = mContent.Find("scrollRoot/scroll").GetComponent<FUIScrollView>();
         mItem = mContent.Find("item").gameObject;
         mTips = mContent.Find("tips").GetComponent<FUILabel>();
-        mScroll.AddEvent(eFUIScrollViewEvent.InitNode, OnInitItem);
-        mScroll.AddEvent(eFUIScrollViewEvent.UpdateNode, OnUpdateItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
 
         mModel = HonourWarModel.inst;
     }

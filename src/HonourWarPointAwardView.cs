@@ -110,12 +110,12 @@ public class HonourWarPointAwardView : BaseViewWidgets
 
         mModel = HonourWarModel.inst;
 
-        mAwardScroll.AddEvent(eFUIScrollViewEvent.UpdateData, OnInitAward);
-        mAwardScroll.AddEvent(eFUIScrollViewEvent.UpdateView, OnUpdateAward);
-        mRankScroll.AddEvent(eFUIScrollViewEvent.UpdateData, OnInitRank);
-        mRankScroll.AddEvent(eFUIScrollViewEvent.UpdateView, OnUpdateRank);
-        mFinalScroll.AddEvent(eFUIScrollViewEvent.UpdateData, OnInitFinal);
-        mFinalScroll.AddEvent(eFUIScrollViewEvent.UpdateView, OnUpdateFinal);
+        mAwardScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitAward);
+        mAwardScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateAward);
+        mRankScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitRank);
+        mRankScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateRank);
+        mFinalScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitFinal);
+        mFinalScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateFinal);
     }
 
     protected override void Start()

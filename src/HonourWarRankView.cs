@@ -92,10 +92,10 @@ public class HonourWarRankView : BaseViewWidgets
         mGroupItem = mContent.Find("tips/pointGroup/groupItem").gameObject;
 
         mPointScroll.AddEvent(eFUIScrollViewEvent.Init, OnPointInit);
-        mPointScroll.AddEvent(eFUIScrollViewEvent.Update, OnPointUpdate);
+        mPointScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnPointUpdate);
 
         mDailyScroll.AddEvent(eFUIScrollViewEvent.Init, OnDailyInit);
-        mDailyScroll.AddEvent(eFUIScrollViewEvent.Update, OnDailyUpdate);
+        mDailyScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnDailyUpdate);
 
         mModel = HonourWarModel.inst;
     }

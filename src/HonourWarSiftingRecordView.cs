@@ -31,8 +31,8 @@ public class HonourWarSiftingRecordView : BaseViewWidgets {
         mCloseBtn.OnClickCallback = (go) => {
             Close();
         };
-        mScroll.AddEvent(eFUIScrollViewEvent.OnUpdate, OnInitItem);
-        mScroll.AddEvent(eFUIScrollViewEvent.OnUpdateItem, OnUpdateItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
         mCommonHead = RootView.ViewInfo.DicGet("CommonUserHead");
         InitData();
     }

@@ -33,8 +33,8 @@ public class HonourWarSupportRecordView : BaseViewWidgets
 		mAwardLabel = mContent.Find("contentBg/award").GetComponent<FUILabel>();
 		mItem = mContent.Find("item").gameObject;
 		mScroll = mContent.Find("scrollRoot/scroll").GetComponent<FUIScrollView>();
-		mScroll.AddEvent(eFUIScrollViewEvent.initItems, OnInitItem);
-		mScroll.AddEvent(eFUIScrollViewEvent.OnUpdateItem, OnUpdateItem);
+		mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
+		mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
 
 		mModel = HonourWarModel.inst;
 

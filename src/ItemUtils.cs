@@ -11,14 +11,14 @@ using Lorbebex;
 /// </summary>
 public static class ItemUtils
 {
-    public static void LoadAwardItem(CommonItem itemScript, int[] award, GeneralCommonInfo coninfo, CallBack<GameObject,CommonInfo> loadCall)
+    public static void LoadAwardItem(this CommonItem itemScript, int[] award, GeneralCommonInfo coninfo, CallBack<GameObject,CommonInfo> loadCall = null)
     {	
 		LoadAwardItem(itemScript, Convert(award), coninfo, loadCall);
 		
     }
 	
 
-	public static void LoadAwardItem(CommonItem itemScript, object[] award, GeneralCommonInfo coninfo, CallBack<GameObject,CommonInfo> loadCall)
+	public static void LoadAwardItem(this CommonItem itemScript, object[] award, GeneralCommonInfo coninfo, CallBack<GameObject,CommonInfo> loadCall = null)
     {
 		LoadAwardItem(itemScript, Convert(award), coninfo, loadCall);		
 	}
@@ -29,7 +29,7 @@ public static class ItemUtils
 	/// The award is stored on coninfo first so the widget can read it back. Unknown award types
 	/// leave itemScript untouched, and loadCall is never invoked for them.
 	/// </summary>
-	public static void LoadAwardItem(CommonItem itemScript, AwardData award, GeneralCommonInfo coninfo, CallBack<GameObject,CommonInfo> loadCall)
+	public static void LoadAwardItem(this CommonItem itemScript, AwardData award, GeneralCommonInfo coninfo, CallBack<GameObject,CommonInfo> loadCall = null)
 	{
 		GoodsResType type = GoodsResType.None;
 		coninfo.C_Award = award;
@@ -498,12 +498,12 @@ public static class ItemUtils
 		
 	//********************************End********************************
 	//*****************************LoadCircleAwardItem*******************************
-	public static void LoadCircleAwardItem(CommonItem itemScript, object[] award, GeneralCommonInfo coninfo, CallBack<GameObject,CommonInfo> loadCall)
+	public static void LoadCircleAwardItem(CommonItem itemScript, object[] award, GeneralCommonInfo coninfo, CallBack<GameObject,CommonInfo> loadCall = null)
     {	
 		LoadCircleAwardItem(itemScript, Convert(award), coninfo, loadCall);
 	}
 	
-	public static void LoadCircleAwardItem(CommonItem itemScript, int[] award, GeneralCommonInfo coninfo, CallBack<GameObject,CommonInfo> loadCall)
+	public static void LoadCircleAwardItem(CommonItem itemScript, int[] award, GeneralCommonInfo coninfo, CallBack<GameObject,CommonInfo> loadCall = null)
     {	
 		LoadCircleAwardItem(itemScript, Convert(award), coninfo, loadCall);		
     }
@@ -513,7 +513,7 @@ public static class ItemUtils
 	/// plain CARD type. coninfo.C_Award is not set here, and pve, exp-based special types and
 	/// several relic types fall through to no widget.
 	/// </summary>
-	public static void LoadCircleAwardItem(CommonItem itemScript, AwardData award, GeneralCommonInfo coninfo, CallBack<GameObject,CommonInfo> loadCall)
+	public static void LoadCircleAwardItem(CommonItem itemScript, AwardData award, GeneralCommonInfo coninfo, CallBack<GameObject,CommonInfo> loadCall = null)
 	{
 		GoodsResType type = GoodsResType.None;
 		switch (award.mAwardType)

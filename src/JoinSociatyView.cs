@@ -116,7 +116,7 @@ public class JoinSociatyView : BaseView
 		// guild system view appears.
 		AddEventListenerTarget(GlobalEvent.inst, eEventName.ViewShow, onStartDestory);
 		
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.InitItem, InitArmyItem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.Init, InitArmyItem);
         mFUIScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
         // Seeds the list from the recommended guilds cached in the model, which matches the
         // recommended tab OnShow selects. With an empty cache the list stays empty.

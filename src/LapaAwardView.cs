@@ -38,7 +38,7 @@ public class LapaAwardView : BaseViewWidgets
         configs.Values.CopyTo(mData, 0);
 
         mTips.setText(Lang.get("Lapa_pointTips3"));
-        mScroll.AddEvent(eFUIScrollViewEvent.InitItem, OnInitItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
         mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
         mScroll.reLoad(mData.Length);
     }

@@ -84,7 +84,7 @@ public class LapaLotteryView : BaseViewWidgets
             {
                 var comp=effect.GetComponent<InspectorPlayUIEffect>();
                 if (comp != null)
-                    comp.AddEvent(InspectorPlayUIEffect.eEventName.LoadEffectEnd, CallLoadEffect, true);
+                    comp.AddEvent(InspectorPlayUIEffect.eEventName.LoadEnd, CallLoadEffect, true);
             }
             else
             {
@@ -107,7 +107,7 @@ public class LapaLotteryView : BaseViewWidgets
         {
             var comp = GetComponent<InspectorPlayUIEffect>();
             if(comp!=null && !comp.IsDispose)
-                comp.RemoveEvent(InspectorPlayUIEffect.eEventName.LoadEffectEnd, CallLoadEffect);
+                comp.RemoveEvent(InspectorPlayUIEffect.eEventName.LoadEnd, CallLoadEffect);
         }
     }
 

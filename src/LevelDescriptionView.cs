@@ -284,7 +284,7 @@ public class LevelDescriptionView : BaseViewWidgets
             // Double-drop markers are never checked for EM chapters. For others, CType 0 counts as
             // the normal path and anything else as big/small levels.
             if(LevelModel.inst.GetChapterById(_level.ChapterId).Style != LevelStyle.EM)
-                isSalesPromotion = ActivityModel.inst.DoubleDropCheckItem(itemconfig, _level.CType == 0 ? SDrop.PathType.Normal : SDrop.PathType.BigSmallLevel);
+                isSalesPromotion = ActivityModel.inst.DoubleDropCheckItem(itemconfig, _level.CType == 0 ? SDrop.PathType.CommonFuben : SDrop.PathType.EliteFuben);
             item.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo(itemconfig) { C_IsClick = true, C_Scroll = true, C_Size = 0.8f, I_Drop = isSalesPromotion });
         }
         // The table repositions once after all items are added, not per item.

@@ -56,10 +56,10 @@ public class LimitorceAwardsPreView : BaseViewWidgets
 		// could run against the closing view.
 		UI_Close.OnClickCallback = (go) =>
 		{
-			UI_CardView.RemoveEvent(eFUIScrollViewEvent.OnItemCreate, InitCard);
-			UI_CardView.RemoveEvent(eFUIScrollViewEvent.OnItemUpdate, UpdateCard);
-			UI_PropView.RemoveEvent(eFUIScrollViewEvent.OnItemCreate, InitProp);
-			UI_PropView.RemoveEvent(eFUIScrollViewEvent.OnItemUpdate, UpdateProp);
+			UI_CardView.RemoveEvent(eFUIScrollViewEvent.Init, InitCard);
+			UI_CardView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateCard);
+			UI_PropView.RemoveEvent(eFUIScrollViewEvent.Init, InitProp);
+			UI_PropView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateProp);
 			// nodeList stays null until a view has been loaded. The prop view only loads the first
 			// time its tab opens.
 			if (UI_CardView.nodeList != null)UI_CardView.cleanAll();
@@ -166,8 +166,8 @@ public class LimitorceAwardsPreView : BaseViewWidgets
 		cardList = cardList.OrderBy(c => c.DB.Quality).ToList();
 		// Sets the tab state first, so the card view is active when it loads.
 		ShowCard(null);
-		UI_CardView.AddEvent(eFUIScrollViewEvent.OnItemCreate, InitCard);
-		UI_CardView.AddEvent(eFUIScrollViewEvent.OnItemUpdate, UpdateCard);
+		UI_CardView.AddEvent(eFUIScrollViewEvent.Init, InitCard);
+		UI_CardView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateCard);
 		UI_CardView.reLoad(cardList.Count);
 		// Fixed offset for this layout, applied after reLoad.
 		UI_CardView.transform.localPosition = new UnityEngine.Vector3(-420, 133, 0);
@@ -194,8 +194,8 @@ public class LimitorceAwardsPreView : BaseViewWidgets
 		// Loads the item list only once. Later visits to the tab keep the nodes already built.
 		if (UI_PropView.nodeList == null || UI_PropView.nodeList.Count == 0)
 		{
-			UI_PropView.AddEvent(eFUIScrollViewEvent.OnItemCreate, InitProp);
-			UI_PropView.AddEvent(eFUIScrollViewEvent.OnItemUpdate, UpdateProp);
+			UI_PropView.AddEvent(eFUIScrollViewEvent.Init, InitProp);
+			UI_PropView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateProp);
 			UI_PropView.reLoad(model.allGoods.Count);
 			UI_PropView.transform.localPosition = new UnityEngine.Vector3(-382, 136, 0);
 		}

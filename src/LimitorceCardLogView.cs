@@ -39,8 +39,8 @@ public class LimitorceCardLogView : BaseViewWidgets
 			Close();
 		};
 		
-		m_Scroll.AddEvent(eFUIScrollViewEvent.OnItemCreate, itemShow);
-		m_Scroll.AddEvent(eFUIScrollViewEvent.OnItemUpdate, Updatitem);
+		m_Scroll.AddEvent(eFUIScrollViewEvent.Init, itemShow);
+		m_Scroll.AddEvent(eFUIScrollViewEvent.UpdateItem, Updatitem);
 		UI_MToggle.OnClickCallback = MLogBtn;
 		UI_AToggle.OnClickCallback = AllLogBtn;
 	}
@@ -48,8 +48,8 @@ public class LimitorceCardLogView : BaseViewWidgets
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
-		m_Scroll.RemoveEvent(eFUIScrollViewEvent.OnItemCreate, itemShow);
-		m_Scroll.RemoveEvent(eFUIScrollViewEvent.OnItemUpdate, Updatitem);
+		m_Scroll.RemoveEvent(eFUIScrollViewEvent.Init, itemShow);
+		m_Scroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, Updatitem);
 	}
 
 	/// <summary>

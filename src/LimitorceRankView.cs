@@ -66,8 +66,8 @@ public class LimitorceRankView : BaseViewWidgets
         ShowView();
         // Handlers are added after ShowView has already called reLoad, so any init or update
         // raised during that first load has no listener yet.
-        UI_Grid.AddEvent(eFUIScrollViewEvent.InitNode, new GameEventHandler(onInitScrollView));
-        UI_Grid.AddEvent(eFUIScrollViewEvent.UpdateNode, new GameEventHandler(onUpdateScrollView));
+        UI_Grid.AddEvent(eFUIScrollViewEvent.Init, new GameEventHandler(onInitScrollView));
+        UI_Grid.AddEvent(eFUIScrollViewEvent.UpdateItem, new GameEventHandler(onUpdateScrollView));
     }
 
     protected override void Update()

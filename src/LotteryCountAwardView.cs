@@ -43,8 +43,8 @@ public class LotteryCountAwardView : BaseViewWidgets {
         fuisv.lineCount = 8;
         fuisv.nodeHeight = 137;
         fuisv.nodeWidth = 0;
-        fuisv.AddEvent(eFUIScrollViewEvent.INT_INITITEM, DynamicInitItem);
-        fuisv.AddEvent(eFUIScrollViewEvent.INT_UPDATEITEM, DynamicUpdateItem);
+        fuisv.AddEvent(eFUIScrollViewEvent.Init, DynamicInitItem);
+        fuisv.AddEvent(eFUIScrollViewEvent.UpdateItem, DynamicUpdateItem);
     }
 
     protected override void Start() {

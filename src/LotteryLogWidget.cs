@@ -28,15 +28,15 @@ public class LotteryLogWidget : BaseViewWidgets
         {
             Close();
         };
-        m_Scroll.AddEvent(eFUIScrollViewEvent.ItemShow, itemShow);
-        m_Scroll.AddEvent(eFUIScrollViewEvent.ItemUpdate, Updatitem);
+        m_Scroll.AddEvent(eFUIScrollViewEvent.Init, itemShow);
+        m_Scroll.AddEvent(eFUIScrollViewEvent.UpdateItem, Updatitem);
 
     }
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        m_Scroll.RemoveEvent(eFUIScrollViewEvent.ItemShow, itemShow);
-        m_Scroll.RemoveEvent(eFUIScrollViewEvent.ItemUpdate, Updatitem);
+        m_Scroll.RemoveEvent(eFUIScrollViewEvent.Init, itemShow);
+        m_Scroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, Updatitem);
     }
     private List<AwardLogInfo> infos;
     /// <summary>

@@ -130,10 +130,10 @@ public class LotteryRolePreview : BaseViewWidgets {
 
 		// The scroll views create rows lazily through INIT and recycle them through UPDATE;
 		// args[0] is the data index, args[1] the reused row.
-		mRoleScroll.AddEvent (eFUIScrollViewEvent.INIT, InitRoleItem);
-		mRoleScroll.AddEvent (eFUIScrollViewEvent.UPDATE, UpdateRoleItem);
-		mPropScroll.AddEvent (eFUIScrollViewEvent.INIT, InitPropItem);
-		mPropScroll.AddEvent (eFUIScrollViewEvent.UPDATE, UpdatePropItem);
+		mRoleScroll.AddEvent (eFUIScrollViewEvent.Init, InitRoleItem);
+		mRoleScroll.AddEvent (eFUIScrollViewEvent.UpdateItem, UpdateRoleItem);
+		mPropScroll.AddEvent (eFUIScrollViewEvent.Init, InitPropItem);
+		mPropScroll.AddEvent (eFUIScrollViewEvent.UpdateItem, UpdatePropItem);
 	}
 
 	protected override void Start()

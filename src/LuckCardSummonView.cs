@@ -40,8 +40,8 @@ public class LuckCardLogView : BaseViewWidgets
             this.Close();
         };
 
-        m_Scroll.AddEvent(eFUIScrollViewEvent.ItemShow, itemShow);
-        m_Scroll.AddEvent(eFUIScrollViewEvent.ItemUpdateUI, Updatitem);
+        m_Scroll.AddEvent(eFUIScrollViewEvent.Init, itemShow);
+        m_Scroll.AddEvent(eFUIScrollViewEvent.UpdateItem, Updatitem);
         UI_MToggle.gameObject.SetActive(false);
         UI_AToggle.gameObject.SetActive(false);
     }
@@ -52,8 +52,8 @@ public class LuckCardLogView : BaseViewWidgets
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        m_Scroll.RemoveEvent(eFUIScrollViewEvent.ItemShow, itemShow);
-        m_Scroll.RemoveEvent(eFUIScrollViewEvent.ItemUpdateUI, Updatitem);
+        m_Scroll.RemoveEvent(eFUIScrollViewEvent.Init, itemShow);
+        m_Scroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, Updatitem);
    }
     /// <summary>
     /// An empty or null title falls back to the default award title. The list is rebuilt from

@@ -86,7 +86,7 @@ public class LuckSummonNet : GameNetBase
                     RoleConStarData conStar = new RoleConStarData();
                     // The config lookup result is stored as is; a missing RoleConfig leaves a null
                     // con in the list.
-                    RoleConfig con = GameConfig.Get<RoleConfig>(temp.Value[1].getValueString());
+                    RoleConfig con = GameConfig.get<RoleConfig>(temp.Value[1].getValueString());
                     conStar.con = con;
                     conStar.star = temp.Value[2].getValueString().ToInt();
                     model.RoleallCards.Add(conStar);

@@ -98,7 +98,7 @@ public class LuckSummonView : BaseView
             int month = STime.ConvertLongDateTime(model.RoleEndTime).Month;
             int day = STime.ConvertLongDateTime(model.RoleEndTime).Day;
             int hour = STime.ConvertLongDateTime(model.RoleEndTime).Hour;
-            UI_Roletime.text = Lang.Get("LuckSummon_Tips_4", month2, day2, hour2, month, day, hour);
+            UI_Roletime.text = Lang.get("LuckSummon_Tips_4", month2, day2, hour2, month, day, hour);
 
             // The marker shows only while free draws remain.
             if (model.RoleFree > 0)
@@ -135,7 +135,7 @@ public class LuckSummonView : BaseView
             int month = STime.ConvertLongDateTime(model.CardEndTime).Month;
             int day = STime.ConvertLongDateTime(model.CardEndTime).Day;
             int hour = STime.ConvertLongDateTime(model.CardEndTime).Hour;
-            UI_Cardtime.text = Lang.Get("LuckSummon_Tips_4", month2, day2, hour2, month, day, hour);
+            UI_Cardtime.text = Lang.get("LuckSummon_Tips_4", month2, day2, hour2, month, day, hour);
 
             if (model.CardFree > 0)
             {

@@ -39,8 +39,8 @@ public class MagicMirAwardWidget : BaseViewWidgets
     protected override void Start()
     {
         base.Start();
-        mF.AddEvent(eFUIScrollViewEvent.e_InitItem, onInitItem);
-        mF.AddEvent(eFUIScrollViewEvent.e_UpdateItem, onUpdateItem);
+        mF.AddEvent(eFUIScrollViewEvent.Init, onInitItem);
+        mF.AddEvent(eFUIScrollViewEvent.UpdateItem, onUpdateItem);
 
         mBuBtn.OnClickCallback = OnClickRank;
         mExitBtn.OnClickCallback = OnClickClose;
@@ -53,8 +53,8 @@ public class MagicMirAwardWidget : BaseViewWidgets
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        mF.RemoveEvent(eFUIScrollViewEvent.e_InitItem, onInitItem);
-        mF.RemoveEvent(eFUIScrollViewEvent.e_UpdateItem, onUpdateItem);
+        mF.RemoveEvent(eFUIScrollViewEvent.Init, onInitItem);
+        mF.RemoveEvent(eFUIScrollViewEvent.UpdateItem, onUpdateItem);
     }
 
     private void BtnChnageBtn(FUIButton btn, bool click)

@@ -24,8 +24,8 @@ public class MagicMirGetWidget : BaseViewWidgets
     protected override void Start()
     {
         base.Start();
-        mF.AddEvent(eFUIScrollViewEvent.e_InitItem, onInitItem);
-        mF.AddEvent(eFUIScrollViewEvent.e_UpdateItem, onUpdateItem);
+        mF.AddEvent(eFUIScrollViewEvent.Init, onInitItem);
+        mF.AddEvent(eFUIScrollViewEvent.UpdateItem, onUpdateItem);
 
         mList = MagicMirrorModel.inst.progressAwards;
 
@@ -35,8 +35,8 @@ public class MagicMirGetWidget : BaseViewWidgets
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        mF.RemoveEvent(eFUIScrollViewEvent.e_InitItem, onInitItem);
-        mF.RemoveEvent(eFUIScrollViewEvent.e_UpdateItem, onUpdateItem);
+        mF.RemoveEvent(eFUIScrollViewEvent.Init, onInitItem);
+        mF.RemoveEvent(eFUIScrollViewEvent.UpdateItem, onUpdateItem);
     }
 
     /// <summary>

@@ -194,7 +194,7 @@ public class MainUIBannerWidget : BaseViewWidgets
         }
 
         TaskInfoFromServer m_AwardPreViewInfo = TaskSystemModel.s_instance.m_AwardPreViewInfo;
-        if (TargetAwardViewModel.inst.CheckTargetAwardType() != TargetAwardType.Default)
+        if (TargetAwardViewModel.inst.CheckTargetAwardType() != TargetAwardType.None)
         {
             CenterWidget.SetActive(value: false);
         }

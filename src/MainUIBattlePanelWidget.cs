@@ -1200,7 +1200,7 @@ public class MainUIBattlePanelWidget : BaseViewWidgets
             honourState.gameObject.SetActive(true);
             honourState.spriteName = GetStateSpriteNameBy(3);
         }
-        else if ((int)stage >= (int)HonourWarStage.LastSixteen && (int)stage <= (int)HonourWarStage.Final)   //决赛
+        else if ((int)stage >= (int)HonourWarStage.Finals64To32 && (int)stage <= (int)HonourWarStage.Finals2To1)   //决赛
         {
             honourState.gameObject.SetActive(true);
             honourState.spriteName = GetStateSpriteNameBy(4);

@@ -76,7 +76,7 @@ public class MainUIController:BaseController {
     /// </summary>
     void HideEffect(params object[] args) {
         BaseView view = args[0] as BaseView;
-        if (view.ViewInfo.ViewType == eViewType.FullScreen) {
+        if (view.ViewInfo.ViewType == eViewType.FullView) {
             MainUIView mainView = GetView<MainUIView>();
             if (null != mainView) {
                 mainView.HideEffect();
@@ -86,7 +86,7 @@ public class MainUIController:BaseController {
 
     void ShowEffect(params object[] args) {
         BaseView view = args[0] as BaseView;
-        if (view.ViewInfo.ViewType == eViewType.FullScreen) {
+        if (view.ViewInfo.ViewType == eViewType.FullView) {
             MainUIView mainView = GetView<MainUIView>();
             if (null != mainView) {
                 mainView.ShowEffect();

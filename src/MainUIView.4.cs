@@ -80,7 +80,7 @@ public partial class MainUIView : BaseView
         {
             mTimeLimitLottery.gameObject.SetActive(true);
             mTimeLimietLotteryTime.gameObject.SetActive(true);
-            mTimeLimietLotteryTime.text = Utils.SecondFormatTohhmmss(TimeLimitLotteryModel.inst.PreCDTime, "h:m:s") + Lang.Get("ScriptLang_338");
+            mTimeLimietLotteryTime.text = Utils.SecondFormatTohhmmss(TimeLimitLotteryModel.inst.PreCDTime, "h:m:s") + Lang.get("ScriptLang_338");
         }
         if (TimeLimitLotteryModel.inst.IsInActiveTime)
         {
@@ -187,7 +187,7 @@ public partial class MainUIView : BaseView
         {
             mTimeSpeciaLottery.gameObject.SetActive(true);
             mTimeSpeciaLotteryTime.gameObject.SetActive(true);
-            mTimeSpeciaLotteryTime.text = Lang.Get("TimeSpecial_openTip", Utils.SecondFormatTohhmmss(TimeLimitSpeciaModel.inst.PreCDTime, "h:m:s"));
+            mTimeSpeciaLotteryTime.text = Lang.get("TimeSpecial_openTip", Utils.SecondFormatTohhmmss(TimeLimitSpeciaModel.inst.PreCDTime, "h:m:s"));
         }
         if (TimeLimitSpeciaModel.inst.IsInActiveTime)
         {
@@ -207,7 +207,7 @@ public partial class MainUIView : BaseView
                 mTimeLimietLotteryTime.gameObject.SetActive(true);
                 mFirst.Reposition();
             }
-            mTimeLimietLotteryTime.text = Utils.SecondFormatTohhmmss(TimeLimitLotteryModel.inst.PreCDTime, "h:m:s") + Lang.Get("ScriptLang_338");
+            mTimeLimietLotteryTime.text = Utils.SecondFormatTohhmmss(TimeLimitLotteryModel.inst.PreCDTime, "h:m:s") + Lang.get("ScriptLang_338");
         }
         else if (TimeLimitLotteryModel.inst.IsInActiveTime)
         {
@@ -250,7 +250,7 @@ public partial class MainUIView : BaseView
             }
             // This tick text differs from the text SetTimeSpeciaLotteryShow sets, so the label can
             // change format on the first tick.
-            mTimeSpeciaLotteryTime.text = Utils.SecondFormatTohhmmss(TimeLimitSpeciaModel.inst.PreCDTime, "h:m:s") + Lang.Get("ScriptLang_338");
+            mTimeSpeciaLotteryTime.text = Utils.SecondFormatTohhmmss(TimeLimitSpeciaModel.inst.PreCDTime, "h:m:s") + Lang.get("ScriptLang_338");
         }
         else if (TimeLimitSpeciaModel.inst.IsInActiveTime)
         {
@@ -576,7 +576,7 @@ public partial class MainUIView : BaseView
             // the notice is shown, so no gap is left behind.
             mGroupBuyBtn.transform.gameObject.SetActive(false);
             mFirst.Reposition();
-            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.Get("SuperLottery_New_ActOver"));
+            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SuperLottery_New_ActOver"));
         }
     }
     void OnClickAnniversaryCake(GameObject arg)
@@ -589,7 +589,7 @@ public partial class MainUIView : BaseView
         {
             mAnniversaryCake.transform.gameObject.SetActive(false);
             mFirst.Reposition();
-            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.Get("SuperLottery_New_ActOver"));
+            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SuperLottery_New_ActOver"));
         }
     }
     private void OnClickHappyBuy(GameObject arg0)
@@ -657,7 +657,7 @@ public partial class MainUIView : BaseView
             // Unlike the other closed-event paths, this one hides the button without repositioning
             // the grid.
             mYearGift.gameObject.SetActive(false);
-            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.Get("SuperLottery_New_ActOver"));
+            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SuperLottery_New_ActOver"));
         }
     }
 
@@ -709,7 +709,7 @@ public partial class MainUIView : BaseView
         }
         else
         {
-            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.Get("openArena"), Vector3.zero);
+            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("openArena"), Vector3.zero);
         }
     }
     void OnClickRegression(GameObject g)

@@ -315,7 +315,7 @@ public partial class MainUIView : BaseView
             mRolesTexture.transform.GetChild(i).gameObject.SetActive(false);
         }
         var listHeroDatasInUser = UserInfoModel.inst.GetMainBattleRoles();
-        listHeroDatasInUser = listHeroDatasInUser.OrderByDescending(x => x.Lv).ThenBy(x => x.StarSid).ToList();
+        listHeroDatasInUser = listHeroDatasInUser.OrderByDescending(x => x.Lv).ThenBy(x => x.Sid).ToList();
         // With no heroes, Finish is called when allowed. The loop below then does nothing.
         if (listHeroDatasInUser.Count <= 0)
         {
@@ -487,7 +487,7 @@ public partial class MainUIView : BaseView
         string name = role.GetName();
         // These two language types use the Name1 label, and for it the label width sets the
         // layout. For example, width 80 puts lv at y + 97 and makes bg 105 high.
-        if (Main.inst.LangType == Lang.EType.zh_Hant || Main.inst.LangType == Lang.EType.amnjl)
+        if (Main.inst.LangType == Lang.EType.TW || Main.inst.LangType == Lang.EType.amnjl)
         {
             nameCHS.gameObject.SetActive(false);
             nameCHT.gameObject.SetActive(true);

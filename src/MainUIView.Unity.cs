@@ -526,7 +526,7 @@ public partial class MainUIView
         }
         else
         {
-            AddEventListenerTarget(mUIEffect, InspectorPlayUIEffect.eEventName.LoadComplete, onInspectorLoadComplete);
+            AddEventListenerTarget(mUIEffect, InspectorPlayUIEffect.eEventName.LoadEnd, onInspectorLoadComplete);
         }
     }
 

@@ -6,6 +6,7 @@ using Lorbebex;
 /// </summary>
 public class MazeEventConfig : GameConfigData
 {
+	public enum eEvent { MonsterBOSS = 1, Monster = 2, Item = 3, Treasure = 4, BossMonster = 7 }
 	public string SID;
 
 	public int Type;

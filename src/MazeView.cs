@@ -416,7 +416,7 @@ public class MazeView : BaseView
 		// then), so it passes.
 		if (0 == MazeModel.s_instance.m_CurrentMazeBaseInfo.RemainMoveCount)
 		{
-			GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.Get("ScriptLang_390"),Vector3.zero);
+			GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("ScriptLang_390"),Vector3.zero);
 			return;
 		}
 
@@ -1135,9 +1135,9 @@ public class MazeView : BaseView
 		m_mazeDifficulty.setText("- " + MazeModel.s_instance.m_CurrentMazeBaseInfo.m_currentDifficulty);
 		// Layer is zero-based in the model but shown one-based, e.g. layer 0 of 3 shows "1/3".
 		m_mazeLayer.setText(MazeModel.s_instance.m_CurrentMazeBaseInfo.m_currentMazeLayer + 1 + "/" + MazeModel.s_instance.m_CurrentMazeBaseInfo.m_currentMazeConfig.AllLayer);
-		m_boxCount.setText(Lang.Get("ScriptLang_391") + (MazeModel.s_instance.m_CurrentMazeBaseInfo.m_AllBoxProgress - MazeModel.s_instance.m_CurrentMazeBaseInfo.m_BoxProgress).ToString());
-		m_monsterCount.setText(Lang.Get("ScriptLang_392") + (MazeModel.s_instance.m_CurrentMazeBaseInfo.m_AllMonsterProgress - MazeModel.s_instance.m_CurrentMazeBaseInfo.m_MonsterProgress).ToString());
-		m_moveCount.setText(Lang.Get("ScriptLang_393") + MazeModel.s_instance.m_CurrentMazeBaseInfo.RemainMoveCount.ToString());
+		m_boxCount.setText(Lang.get("ScriptLang_391") + (MazeModel.s_instance.m_CurrentMazeBaseInfo.m_AllBoxProgress - MazeModel.s_instance.m_CurrentMazeBaseInfo.m_BoxProgress).ToString());
+		m_monsterCount.setText(Lang.get("ScriptLang_392") + (MazeModel.s_instance.m_CurrentMazeBaseInfo.m_AllMonsterProgress - MazeModel.s_instance.m_CurrentMazeBaseInfo.m_MonsterProgress).ToString());
+		m_moveCount.setText(Lang.get("ScriptLang_393") + MazeModel.s_instance.m_CurrentMazeBaseInfo.RemainMoveCount.ToString());
 		// -1 marks an unlimited move count, so the counter row is hidden.
 		if (-1 == MazeModel.s_instance.m_CurrentMazeBaseInfo.RemainMoveCount)
 		{
@@ -1539,8 +1539,8 @@ public class MazeView : BaseView
             }
 			else GlobalEvent.dispatch(eEventName.MessageBoxShow, new MessageBoxInfo()
 			{
-				btns = Lang.Get("cancelOrSure"),
-				content = Lang.Get("Maze_confirmResetMaze", MazeModel.s_instance.m_CurrentMazeBaseInfo.m_remainResetCount.ToString()),
+				btns = Lang.get("cancelOrSure"),
+				content = Lang.get("Maze_confirmResetMaze", MazeModel.s_instance.m_CurrentMazeBaseInfo.m_remainResetCount.ToString()),
 				callback = (_type, _arg) =>
 				{
 					if (_type == 1)
@@ -1557,9 +1557,9 @@ public class MazeView : BaseView
 			{
 				GlobalEvent.dispatch(eEventName.MessageBoxShow, new MessageBoxInfo()
 				{
-					btns = Lang.Get("cancelOrSureSpace"),
-					title = Lang.Get("ScriptLang_394"),
-					content = Lang.Get("ScriptLang_395") + MazeModel.s_instance.m_CurrentMazeBaseInfo.m_remainBuyCount + Lang.Get("ScriptLang_396"),
+					btns = Lang.get("cancelOrSureSpace"),
+					title = Lang.get("ScriptLang_394"),
+					content = Lang.get("ScriptLang_395") + MazeModel.s_instance.m_CurrentMazeBaseInfo.m_remainBuyCount + Lang.get("ScriptLang_396"),
 					conditionLabel = "",
 					conditionNum = "X" + MazeModel.s_instance.BuyResetCost,
 					conditionIconType = Def.GoodsResType.rmb,
@@ -1576,15 +1576,15 @@ public class MazeView : BaseView
 							{
 								GlobalEvent.dispatch(eEventName.MessageBoxShow, new MessageBoxInfo()
 								{
-									btns = Lang.Get("cancelOrRecharge"),
-									content = Lang.Get("RMBNotEnough"),
+									btns = Lang.get("cancelOrRecharge"),
+									content = Lang.get("RMBNotEnough"),
 									callback = (type, arg) =>
 									{
 										if (type == 1)
 										{
 											if (!FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.Recharge, null, null))
 											{
-												GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.Get("openCharge"),Vector3.zero);
+												GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("openCharge"),Vector3.zero);
 												return;
 											}
 											ReChargeController.DispatchRecharge(eEventName.ReChargeShow);
@@ -1608,7 +1608,7 @@ public class MazeView : BaseView
 			}
 			else
 			{
-				GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.Get("Maze_ResetTimeRunOut"));
+				GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Maze_ResetTimeRunOut"));
 			}
 		}
 	}
@@ -1638,7 +1638,7 @@ public class MazeView : BaseView
 		// The local reset count is lowered only after the server reply, in step with it.
 		MazeModel.s_instance.m_CurrentMazeBaseInfo.m_remainResetCount--;
 		m_remainResetCount = MazeModel.s_instance.m_CurrentMazeBaseInfo.m_remainResetCount;
-		GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.Get("ScriptLang_397"),Vector3.zero);
+		GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("ScriptLang_397"),Vector3.zero);
         string _SID2 = MazeModel.s_instance.m_CurrentMazeBaseInfo.m_currentMazeConfig.MapSid[MazeModel.s_instance.m_CurrentMazeBaseInfo.m_currentMazeLayer];
         MazeMapConfig config1 = Config.getConfig("MazeMapConfig")[_SID2] as MazeMapConfig;
 		AddWidget();

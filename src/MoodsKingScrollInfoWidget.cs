@@ -39,8 +39,8 @@ public class MoodsKingScrollInfoWidget : BaseViewWidgets
     {
         // Both overloads register handlers on the same scroll view, so a widget should get only
         // one of them. OnDestroy removes all four handlers.
-        scrollView.AddEvent(eFUIScrollViewEvent.AddItem, OnInitItem);
-        scrollView.AddEvent(eFUIScrollViewEvent.Reset, OnUpdateItem);
+        scrollView.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
+        scrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
 
         dataInfos = list;
         item = transform.Find("Prefab/Item").gameObject;
@@ -149,8 +149,8 @@ public class MoodsKingScrollInfoWidget : BaseViewWidgets
     /// Award tiers: info.grade is the total vote count needed to claim that tier.
     /// </summary>
     public void InitView(List<ElimGradeAwardsCfg> list) {
-        scrollView.AddEvent(eFUIScrollViewEvent.AddItem, OnInitAwardItem);
-        scrollView.AddEvent(eFUIScrollViewEvent.Reset, OnUpdateAwardItem);
+        scrollView.AddEvent(eFUIScrollViewEvent.Init, OnInitAwardItem);
+        scrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateAwardItem);
 
         awardCfgs = list;
         item = transform.Find("Prefab/Award").gameObject;
@@ -260,9 +260,9 @@ public class MoodsKingScrollInfoWidget : BaseViewWidgets
 
     protected override void OnDestroy() {
         base.OnDestroy();
-        scrollView.RemoveEvent(eFUIScrollViewEvent.AddItem, OnInitItem);
-        scrollView.RemoveEvent(eFUIScrollViewEvent.Reset, OnUpdateItem);
-        scrollView.RemoveEvent(eFUIScrollViewEvent.AddItem, OnInitAwardItem);
-        scrollView.RemoveEvent(eFUIScrollViewEvent.Reset, OnUpdateAwardItem);
+        scrollView.RemoveEvent(eFUIScrollViewEvent.Init, OnInitItem);
+        scrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
+        scrollView.RemoveEvent(eFUIScrollViewEvent.Init, OnInitAwardItem);
+        scrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateAwardItem);
     }
 }

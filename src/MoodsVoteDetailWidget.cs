@@ -76,15 +76,15 @@ public class MoodsVoteDetailWidget : BaseViewWidgets
             Close();
             ((AnniversaryMoodsKingView)RootView).ShowVoteThemeWidget();
         };
-        mRolesScroll.AddEvent(eFUIScrollViewEvent.AddItem, OnInitItem);
-        mRolesScroll.AddEvent(eFUIScrollViewEvent.Reset, OnUpdateItem);
+        mRolesScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
+        mRolesScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
     }
 
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        mRolesScroll.RemoveEvent(eFUIScrollViewEvent.AddItem, OnInitItem);
-        mRolesScroll.RemoveEvent(eFUIScrollViewEvent.Reset, OnUpdateItem);
+        mRolesScroll.RemoveEvent(eFUIScrollViewEvent.Init, OnInitItem);
+        mRolesScroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
         ((AnniversaryMoodsKingView)ParentView).AdjustTitle(null);
     }
 

@@ -124,15 +124,15 @@ public class MyBagView:BaseViewWidgets{
             {
             btns[i]  .OnClickCallback=OnClick;
             }
-        ((GameEventUnity)cardView).AddEvent(eFUIScrollViewEvent.InitCell,InitCard);
-        ((GameEventUnity)cardView).AddEvent(eFUIScrollViewEvent.UpdateCell,UpdateCard);
+        ((GameEventUnity)cardView).AddEvent(eFUIScrollViewEvent.Init,InitCard);
+        ((GameEventUnity)cardView).AddEvent(eFUIScrollViewEvent.UpdateItem,UpdateCard);
         RefreshCard();
     }
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        ((GameEventUnity)cardView).RemoveEvent(eFUIScrollViewEvent.InitCell, InitCard);
-        ((GameEventUnity)cardView).RemoveEvent(eFUIScrollViewEvent.UpdateCell, UpdateCard);
+        ((GameEventUnity)cardView).RemoveEvent(eFUIScrollViewEvent.Init, InitCard);
+        ((GameEventUnity)cardView).RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateCard);
     }
     void UpdateCard(object[] args){
         int index= (int)args[0];

@@ -82,9 +82,9 @@ public class OceanColumnsAwardView : BaseViewWidgets
 		mClickAwardBtn.OnClickCallback = OnClickAwardClick;
 		mRankAwardBtn.OnClickCallback = OnRankAwardClick;
 		mClickScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitClickAward);
-		mClickScroll.AddEvent(eFUIScrollViewEvent.Update, OnUpdateClickAward);
+		mClickScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateClickAward);
 		mRankScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitRankAward);
-		mRankScroll.AddEvent(eFUIScrollViewEvent.Update, OnUpdateRankAward);
+		mRankScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateRankAward);
 		mCommonItem = RootView.ViewInfo.DicGet("CommonItem");
 		// These point at the model's own lists; ClickAwardSort later swaps mClickData for a new
 		// list, after which the model's list stays in its original order.

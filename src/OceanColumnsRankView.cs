@@ -39,7 +39,7 @@ public class OceanColumnsRankView : BaseViewWidgets
 		base.Start();
 		mCloseBtn.OnClickCallback = OnCloseClick;
 		mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitRank);
-		mScroll.AddEvent(eFUIScrollViewEvent.Update, OnUpdateRank);
+		mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateRank);
 		InitLabel();
 		mData = mModel.PointRankData;
 		mScroll.reLoad(mData.Count);

@@ -311,7 +311,7 @@ public class OtherStoreBuyView : BaseViewWidgets
                             zPos = -500,
                             callback = delegate(int type, object[] args)
                             {
-                                if (type == MessageBoxType.Right)
+                                if (type == MessageBoxType.OK)
                                 {
                                     if (call != null)
                                         call();

@@ -31,7 +31,7 @@ public class PacketmessageView : BaseViewWidgets
         };
         title.setText(Lang.get("YearGift2"));
         m_Scroll.AddEvent(eFUIScrollViewEvent.Init, itemShow);
-        m_Scroll.AddEvent(eFUIScrollViewEvent.Update, Updatitem);
+        m_Scroll.AddEvent(eFUIScrollViewEvent.UpdateItem, Updatitem);
         
 
 
@@ -48,7 +48,7 @@ public class PacketmessageView : BaseViewWidgets
     {
         base.OnDestroy();
         m_Scroll.RemoveEvent(eFUIScrollViewEvent.Init,itemShow);
-        m_Scroll.RemoveEvent(eFUIScrollViewEvent.Update, Updatitem);
+        m_Scroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, Updatitem);
     }
 
     void itemShow(params object[] obj)

@@ -22,7 +22,7 @@ public class ParticleScale : MonoBehaviour, IInitialization
         var em = GetComponent<InspectorPlayUIEffect>() as GameEventUnity;
         if (em != null)
         {
-            em.AddEvent(InspectorPlayUIEffect.eEventName.OnLoad, LoadEffectDone);
+            em.AddEvent(InspectorPlayUIEffect.eEventName.LoadEnd, LoadEffectDone);
         }
 	}
 

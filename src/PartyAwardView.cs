@@ -58,14 +58,14 @@ public class PartyAwardView : BaseViewWidgets
         base.OnShow();
         // Asks for a reload on show through the event that Start subscribed to.
         GlobalEvent.dispatch(eEventName.ArmyFeastViewRefreshAward);
-        fPartyScrollView.AddEvent(eFUIScrollViewEvent.INIT, InitFuiScrollView);
-        fPartyScrollView.AddEvent(eFUIScrollViewEvent.UPDATE, UpdateFuiScrollView);
+        fPartyScrollView.AddEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
+        fPartyScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
     }
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        fPartyScrollView.RemoveEvent(eFUIScrollViewEvent.INIT, InitFuiScrollView);
-        fPartyScrollView.RemoveEvent(eFUIScrollViewEvent.UPDATE, UpdateFuiScrollView);
+        fPartyScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
+        fPartyScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
     }
 
     /// <summary>

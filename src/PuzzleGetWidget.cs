@@ -17,8 +17,8 @@ public class PuzzleGetWidget : BaseViewWidgets {
 	protected override void Start ()
 	{
 		base.Start ();
-		mF.AddEvent (eFUIScrollViewEvent.INIT,onInitItem);
-		mF.AddEvent (eFUIScrollViewEvent.UPDATE,onUpdateItem);
+		mF.AddEvent (eFUIScrollViewEvent.Init,onInitItem);
+		mF.AddEvent (eFUIScrollViewEvent.UpdateItem,onUpdateItem);
 		mList = PuzzleModel.inst.progressAwards;
 		InitView();
 	}
@@ -36,8 +36,8 @@ public class PuzzleGetWidget : BaseViewWidgets {
 	protected override void OnDestroy ()
 	{
 		base.OnDestroy ();
-		mF.RemoveEvent (eFUIScrollViewEvent.INIT,onInitItem);
-		mF.RemoveEvent(eFUIScrollViewEvent.UPDATE,onUpdateItem);
+		mF.RemoveEvent (eFUIScrollViewEvent.Init,onInitItem);
+		mF.RemoveEvent(eFUIScrollViewEvent.UpdateItem,onUpdateItem);
 	}
 
 	public void InitView()

@@ -49,7 +49,7 @@ public class QualificationsUpRuleWidget : BaseViewWidgets
 
         InitStaticLabel();
 
-        mScroll.AddEvent(eFUIScrollViewEvent.InitItem, new GameEventHandler(OnInitItem));
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, new GameEventHandler(OnInitItem));
         mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, new GameEventHandler(OnUpdateItem));
 
         // The reward list is read after GetResourceInfo has returned, since the parent opens this

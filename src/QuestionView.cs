@@ -265,12 +265,12 @@ public class QuestionView : BaseView
         },true);
         // Scroll view handlers are added before InitView so any reLoad call triggered from here
         // already has item builders attached.
-        rankSrollView.AddEvent(eFUIScrollViewEvent.eInit, InitRankPanelItem);
-        rankSrollView.AddEvent(eFUIScrollViewEvent.eUpdate, UpdateRankPanelItem);
-        scoreAwardView.AddEvent(eFUIScrollViewEvent.eInit, InitAwardPanelScoreItem);
-        scoreAwardView.AddEvent(eFUIScrollViewEvent.eUpdate, UpdateAwardPanelScoreItem);
-        rankAwardView.AddEvent(eFUIScrollViewEvent.eInit, InitAwardPanelRankItem);
-        rankAwardView.AddEvent(eFUIScrollViewEvent.eUpdate, UpdateAwardPanelRankItem);
+        rankSrollView.AddEvent(eFUIScrollViewEvent.Init, InitRankPanelItem);
+        rankSrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateRankPanelItem);
+        scoreAwardView.AddEvent(eFUIScrollViewEvent.Init, InitAwardPanelScoreItem);
+        scoreAwardView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateAwardPanelScoreItem);
+        rankAwardView.AddEvent(eFUIScrollViewEvent.Init, InitAwardPanelRankItem);
+        rankAwardView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateAwardPanelRankItem);
         InitView();
         // Ticks once a second. It stops itself when the activity ends and is also removed in
         // OnDestroy.

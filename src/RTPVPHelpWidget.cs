@@ -42,10 +42,10 @@ public class RTPVPHelpWidget : BaseViewWidgets
         mOverBtn.OnClickCallback = OnClickOverEvent;
         // The INIT handlers build row widgets and the UPDATE handlers refill reused rows with
         // another index.
-        mWFScrollView.AddEvent(eFUIScrollViewEvent.INIT, InitWeeks);
-        mWFScrollView.AddEvent(eFUIScrollViewEvent.UPDATE, UpdateWeeks);
-        mOFScrollView.AddEvent(eFUIScrollViewEvent.INIT, InitOvers);
-        mOFScrollView.AddEvent(eFUIScrollViewEvent.UPDATE, UpdateOvers);
+        mWFScrollView.AddEvent(eFUIScrollViewEvent.Init, InitWeeks);
+        mWFScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateWeeks);
+        mOFScrollView.AddEvent(eFUIScrollViewEvent.Init, InitOvers);
+        mOFScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateOvers);
         // Runs after the scroll events are registered, so the first reLoad on the weekly tab
         // reaches InitWeeks.
         InitView();
@@ -54,10 +54,10 @@ public class RTPVPHelpWidget : BaseViewWidgets
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        mWFScrollView.RemoveEvent(eFUIScrollViewEvent.INIT, InitWeeks);
-        mWFScrollView.RemoveEvent(eFUIScrollViewEvent.UPDATE, UpdateWeeks);
-        mOFScrollView.RemoveEvent(eFUIScrollViewEvent.INIT, InitOvers);
-        mOFScrollView.RemoveEvent(eFUIScrollViewEvent.UPDATE, UpdateOvers);
+        mWFScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitWeeks);
+        mWFScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateWeeks);
+        mOFScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitOvers);
+        mOFScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateOvers);
     }
 
     private void InitComponents()

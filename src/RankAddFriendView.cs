@@ -1,5 +1,4 @@
 using UnityEngine;
-using FastBuf.Common;
 using BattleSystem;
 
 public class RankAddFriendView : BaseView

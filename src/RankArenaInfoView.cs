@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using UnityEngine;
-using FastBuf.Common;
 
 public class RankArenaInfoView : BaseView
 {

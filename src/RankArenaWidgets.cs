@@ -94,8 +94,8 @@ public class RankArenaWidgets : BaseViewWidgets
         mFUIScroll = transform.Find("Other/Scroll").GetComponent<FUIScrollView>();
         // Init creates a new row for an index, while change reuses an existing row object passed
         // in args[1].
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.init, InitItem);
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.change, UpdateItem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.Init, InitItem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
     }
     public override void Init()
     {

@@ -20,8 +20,8 @@ public class RankArmyLevelWidgets : BaseViewWidgets
     {
         base.Awake();
         mFUIScroll = transform.Find("Content").GetComponent<FUIScrollView>();
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.init, InitItem);
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.change, UpdateItem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.Init, InitItem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
     }
 
     void InstObject()

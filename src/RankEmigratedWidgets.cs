@@ -80,8 +80,8 @@ public class RankEmigratedWidgets : BaseViewWidgets {
     {
         base.Awake();
         mFUIScroll = transform.Find("Content").GetComponent<FUIScrollView>();
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.init, InitItem);
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.change, UpdateItem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.Init, InitItem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
         // With a manual finish, the view waits for the Finish calls below before it counts as
         // done.
         SetManuallyFinish();

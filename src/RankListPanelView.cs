@@ -73,8 +73,8 @@ public class RankListPanelView : BaseView {
 	/// </summary>
 	private void Start()
 	{
-		(mScroll as GameEventUnity).AddEvent ((eFUIScrollViewEvent)eFUIScrollViewEvent.eFUIScrollViewEvent_InitUIItemNode, OnInitItem);
-		(mScroll as GameEventUnity).AddEvent ((eFUIScrollViewEvent)eFUIScrollViewEvent.eFUIScrollViewEvent_UpdateUIItemNode, OnUpdateItem);
+		(mScroll as GameEventUnity).AddEvent ((eFUIScrollViewEvent)eFUIScrollViewEvent.Init, OnInitItem);
+		(mScroll as GameEventUnity).AddEvent ((eFUIScrollViewEvent)eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
 
 		isGetInfo = new bool[3];
 		this.m_ReturnButton.OnClickCallback = delegate (GameObject _go) {

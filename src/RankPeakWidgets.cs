@@ -24,8 +24,8 @@ public class RankPeakWidgets : BaseViewWidgets
     {
         base.Awake ();
         mFUIScroll = transform.Find("Content").GetComponent<FUIScrollView>();
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.INIT_ITEM, InitItem);
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.UPDATE_ITEM, UpdateItem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.Init, InitItem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
 
         // Completion is reported by hand, so RankView waits for the Finish() calls below and not
         // for the base class.

@@ -1,6 +1,5 @@
 
 using UnityEngine;
-using FastBuf.Common;
 
 public class RankReplaceView : BaseView
 {

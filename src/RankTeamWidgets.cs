@@ -24,8 +24,8 @@ public class RankTeamWidgets : BaseViewWidgets
     {
         base.Awake ();
         mFUIScroll = transform.Find("Content").GetComponent<FUIScrollView>();
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.INIT_ITEM, InitItem);
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.UPDATE_ITEM, UpdateItem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.Init, InitItem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
 
         // Completion is reported by hand. RankView waits until the widget is rescaled and Finish()
         // is called.

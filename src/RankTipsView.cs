@@ -115,8 +115,8 @@ public class RankTipsView : BaseViewWidgets
         award_ItemList = new List<GameObject>() { };
         // One scroll view serves both tabs, so the init and update handlers branch on rankOrAward
         // at call time rather than at registration.
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.OnInitScrollNode, OnInitAwardScroll);
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.OnUpdateScrollNode, UpdateAwardScroll);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitAwardScroll);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateAwardScroll);
     }
 
 

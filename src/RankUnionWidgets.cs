@@ -20,8 +20,8 @@ public class RankUnionWidgets : BaseViewWidgets
     {
         base.Awake();
         mFUIScroll = transform.Find("Content").GetComponent<FUIScrollView>();
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.InitItem, InitItem);
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.UpDateItem, UpdateItem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.Init, InitItem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
     }
 
     private void InstObject()

@@ -81,7 +81,7 @@ public class ReBornPreView : BaseViewWidgets {
     {
         base.Start();
         mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
-        mScroll.AddEvent(eFUIScrollViewEvent.Update, OnUpdateItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
         mCLoseBtn.OnClickCallback = (GameObject go) => { Close(); };
         mIsPerfectBtn.OnClickCallback = OnIsPerfectClick;
         mRebornBtn.OnClickCallback = OnSureReBorn;

@@ -75,15 +75,15 @@ public class RegressionPreferential : BaseViewWidgets
             btns[i].OnClickCallback = OnBtnClick;
         }
 
-        fScroll.AddEvent(eFUIScrollViewEvent.INIT_ITEM, InitItem);
-        fScroll.AddEvent(eFUIScrollViewEvent.UPDATE_ITEM, UpdateItem);
+        fScroll.AddEvent(eFUIScrollViewEvent.Init, InitItem);
+        fScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
     }
 
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        fScroll.RemoveEvent(eFUIScrollViewEvent.INIT_ITEM, InitItem);
-        fScroll.RemoveEvent(eFUIScrollViewEvent.UPDATE_ITEM, UpdateItem);
+        fScroll.RemoveEvent(eFUIScrollViewEvent.Init, InitItem);
+        fScroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
     }
 
     protected override void Start()

@@ -31,7 +31,7 @@ public class RelicBattleLogView : BaseViewWidgets
 
         for (int i = 0; i < 2; ++i)
         {
-            UI_Scrolls[i].AddEvent(eFUIScrollViewEvent.InitItem, OnInitItem);
+            UI_Scrolls[i].AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
             UI_Scrolls[i].AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
         }
 

@@ -40,8 +40,8 @@ public class RelicServersView : BaseViewWidgets
         }
 
         UI_Close.OnClickCallback = (go) => Close ();
-        UI_Scrolls.AddEvent (eFUIScrollViewEvent.OnInit, onInitScrollView);
-        UI_Scrolls.AddEvent (eFUIScrollViewEvent.OnUpdate, onUpdateScrollView);
+        UI_Scrolls.AddEvent (eFUIScrollViewEvent.Init, onInitScrollView);
+        UI_Scrolls.AddEvent (eFUIScrollViewEvent.UpdateItem, onUpdateScrollView);
     }
 
     /// <summary>

@@ -150,8 +150,8 @@ public class RetrieveResourceView : BaseView
 
         UI_Close.OnClickCallback = OnClickClose;
         UI_Help.OnClickCallback = OnClickFailHelp;
-        Fsv.AddEvent(eFUIScrollViewEvent.NodeCreated, FindResourceInitTtem);
-        Fsv.AddEvent(eFUIScrollViewEvent.NodeUpdate, FindResourcesUpdate);
+        Fsv.AddEvent(eFUIScrollViewEvent.Init, FindResourceInitTtem);
+        Fsv.AddEvent(eFUIScrollViewEvent.UpdateItem, FindResourcesUpdate);
         UI_Label.text = Lang.get("Find_Resources_tips");
         UI_FindWay.text = Lang.get("Find_Resources_find_way");
         circulation(Model.usergrade);

@@ -72,9 +72,9 @@ public class RoleSummonReward : BaseViewWidgets
             AwardData data = LuckSummonModel.Inst.extraAwardList[0];
             if (data.mItemData != null)
             {
-                mOtherAwardTips.text = Lang.Get("ScriptLang_531");
+                mOtherAwardTips.text = Lang.get("ScriptLang_531");
                 mOtherAwardObj.SetActive(true);
-                ItemConfig config = GameConfig.Get<ItemConfig>(data.mItemData.sid);
+                ItemConfig config = GameConfig.get<ItemConfig>(data.mItemData.sid);
                 if (config != null)
                 {
                     mPropIcon.load(config.icon);
@@ -96,10 +96,10 @@ public class RoleSummonReward : BaseViewWidgets
 
         if (type == TimeLimitLotteryType.one)
         {
-            mAgainLabel.text = Lang.Get("ScriptLang_532");
+            mAgainLabel.text = Lang.get("ScriptLang_532");
                 if (mModel.CheckTicketEnough(TimeLimitLotteryType.one))
                 {
-                    string iconName = GameConfig.Get<ItemConfig>(mModel.RoleRoll.ToString()).icon; ;
+                    string iconName = GameConfig.get<ItemConfig>(mModel.RoleRoll.ToString()).icon; ;
                     mRexourceIcon.load(iconName);
                     SetAgainCost(mCostCount, 1);
                 }
@@ -114,10 +114,10 @@ public class RoleSummonReward : BaseViewWidgets
         }
         else
         {
-            mAgainLabel.text =  Lang.Get("LotteryView_tips10");
+            mAgainLabel.text =  Lang.get("LotteryView_tips10");
                 if (mModel.CheckTicketEnough(TimeLimitLotteryType.ten))
                 {
-                    string iconName = GameConfig.Get<ItemConfig>(mModel.RoleRoll.ToString()).icon; ;
+                    string iconName = GameConfig.get<ItemConfig>(mModel.RoleRoll.ToString()).icon; ;
                     mRexourceIcon.load(iconName);
                     SetAgainCost(mCostCount, mModel.RoleRollNum);
                 }
@@ -150,7 +150,7 @@ public class RoleSummonReward : BaseViewWidgets
         }
         else
         {
-            mAgainLabel.text = Lang.Get("LotteryView_tips10");
+            mAgainLabel.text = Lang.get("LotteryView_tips10");
             SetTextColor(mCostCount, LuckSummonModel.Inst.RoleTenrmb, UserInfoModel.inst.RMB);
         }
     }

@@ -172,7 +172,7 @@ public class RoleTitleItem : BaseView
     {
         UI_Say.text = string.Empty;
         TypewriterEffect a = UI_Say.GetComponent<TypewriterEffect>();
-        if (Main.inst.LangType == Lang.EType.ko || Main.inst.LangType == Lang.EType.th)
+        if (Main.inst.LangType == Lang.EType.Korean || Main.inst.LangType == Lang.EType.THAI)
         {
             a.charsPerSecond = 100;
         }

@@ -102,7 +102,7 @@ public class SaintStewardView : BaseView
         UI_Help.OnClickCallback = HelpClick;
         UI_Btn.OnClickCallback = BtnOnClick;
         UI_Close.OnClickCallback = OnClickClose;
-        FScrollView.AddEvent(eFUIScrollViewEvent.InitItem, OnInitScroll);
+        FScrollView.AddEvent(eFUIScrollViewEvent.Init, OnInitScroll);
         FScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateScroll);
         ShowView();
         setTypeActive(0);
@@ -1097,7 +1097,7 @@ public class SaintStewardView : BaseView
 
     protected override void OnDestroy()
     {
-        FScrollView.RemoveEvent(eFUIScrollViewEvent.InitItem, OnInitScroll);
+        FScrollView.RemoveEvent(eFUIScrollViewEvent.Init, OnInitScroll);
         FScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateScroll);
         // Event handlers are removed so that callbacks do not reach a destroyed view.
         StopCoroutine(waitCallNet());

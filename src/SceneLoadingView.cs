@@ -183,7 +183,7 @@ public class SceneLoadingView : BaseView
     private void OnFullViewAwake(object[] args)
     {
         var view = (BaseView)args[0];
-        if (view.ViewInfo.ViewType == eViewType.eFullScreenUI)
+        if (view.ViewInfo.ViewType == eViewType.FullView)
         {
             UI_Prog.SetValue(100);
         }
@@ -196,7 +196,7 @@ public class SceneLoadingView : BaseView
     private void OnFullViewShow(object[] args)
     {
         var view = (BaseView)args[0];
-        if (view.ViewInfo.ViewType == eViewType.eFullScreenUI)
+        if (view.ViewInfo.ViewType == eViewType.FullView)
         {
             UI_Prog.SetValue(100);
             if (SceneLoadingModel.inst.DelayClose)

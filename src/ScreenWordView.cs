@@ -44,7 +44,7 @@ public class ScreenWordView : BaseView
                 TypewriterEffect typeWriter = wordContent.GetComponent<TypewriterEffect>();
                 // French and Russian text is typed at 80 characters per second; other languages
                 // keep the component's own speed.
-                if (Main.inst.LangType == Lang.EType.FR|| Main.inst.LangType== Lang.EType.RU)
+                if (Main.inst.LangType == Lang.EType.FR|| Main.inst.LangType== Lang.EType.Russia)
                 {
                     typeWriter.charsPerSecond = 80;
                 }

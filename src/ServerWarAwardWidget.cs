@@ -38,8 +38,8 @@ public class ServerWarAwardWidget : BaseViewWidgets
 		mRankBtn.OnClickCallback = OnClickRankShow;
 		mOneKeyBtn.OnClickCallback = OnClickOneKeyGetAward;
 		mIntegralBtn.OnClickCallback = OnClickIntegralShow;
-		mFuiScroll.AddEvent (eFUIScrollViewEvent.initItem, onInitItem);
-		mFuiScroll.AddEvent (eFUIScrollViewEvent.updateItem, onUpdateItem);
+		mFuiScroll.AddEvent (eFUIScrollViewEvent.Init, onInitItem);
+		mFuiScroll.AddEvent (eFUIScrollViewEvent.UpdateItem, onUpdateItem);
 		// Both lists are read once here; later tab switches reuse these references instead of
 		// fetching them again from the model.
 		mRank = mModel.GetRankAwards ();

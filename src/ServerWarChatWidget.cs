@@ -76,7 +76,7 @@ public class ServerWarChatWidget : ServerWarVoiceBase  {
 
 		//FUISrollView初始化
 		for (int i = 0; i < mFScrollView.Length; i++) {
-			mFScrollView[i].AddEvent(eFUIScrollViewEvent.InitItem,InitItem);
+			mFScrollView[i].AddEvent(eFUIScrollViewEvent.Init,InitItem);
 			mFScrollView[i].AddEvent(eFUIScrollViewEvent.UpdateItem,UpdateItem);
 		}
 	}
@@ -403,7 +403,7 @@ public class ServerWarChatWidget : ServerWarVoiceBase  {
 	private void ExitThisUiEvent (GameObject go) {
 		CloseEmojChooseWidgets ();
 		for (int i = 0; i < mFScrollView.Length; i++) {
-			mFScrollView[i].RemoveEvent(eFUIScrollViewEvent.InitItem,InitItem);
+			mFScrollView[i].RemoveEvent(eFUIScrollViewEvent.Init,InitItem);
 			mFScrollView[i].RemoveEvent(eFUIScrollViewEvent.UpdateItem,UpdateItem);
 		}
 		TweenPosition tp = mTrans.GetChild(0).GetComponent<TweenPosition>();

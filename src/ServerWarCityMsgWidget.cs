@@ -79,7 +79,7 @@ public class ServerWarCityMsgWidget : BaseViewWidgets
         mAttackBtn.OnClickCallback = OnClickAttack;
         mHelpBtn.OnClickCallback = OnHelpClick;
         mCloseBtn.OnClickCallback = OnCloseClick;
-        mScroll.AddEvent(eFUIScrollViewEvent.InitItem, onInitItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, onInitItem);
         mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, onUpdateItem);
 
         GlobalEvent.add(eEventName.ServerWarCityTeamChange, onCityTeamChange);

@@ -75,6 +75,7 @@ public class ServerWarModel : BaseModel
         Report = 0,
         Battleground = 1,
         School = 2,
+        Private = 3,
     }
 
     /// <summary>

@@ -34,8 +34,8 @@ public class ServerWarRankWidget : BaseViewWidgets
 		base.Start ();
 		mRankBtn.OnClickCallback = OnClickRankShow;
 		mHurtBtn.OnClickCallback = OnClickHurtShow;
-		mFuiScroll.AddEvent (eFUIScrollViewEvent.initItem, onInitItem);
-		mFuiScroll.AddEvent (eFUIScrollViewEvent.updateItem, onUpdateItem);
+		mFuiScroll.AddEvent (eFUIScrollViewEvent.Init, onInitItem);
+		mFuiScroll.AddEvent (eFUIScrollViewEvent.UpdateItem, onUpdateItem);
 		
 		// These list references are taken once and are not refreshed while the panel stays open.
 		mHurt = mModel.hurtRanks;

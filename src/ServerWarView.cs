@@ -680,7 +680,7 @@ public class ServerWarView : BaseView
             string test = args[0].ToString();
             int num = (int)args[1];
             // 不知道世界还是帮派同理
-            if (mModel.chatType != ServerWarModel.CliqueType.none)
+            if (mModel.chatType != ServerWarModel.ChatType.Report)
             {
                 // 发消息给服务端 然后接受返回信息告知ui 
                 // view再进行发送

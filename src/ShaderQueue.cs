@@ -30,7 +30,7 @@ public class ShaderQueue : MonoBehaviour , IInitialization
     {
         UpdateQueue();
 		var em = GetComponent<InspectorPlayUIEffect>();
-		if (em != null) em.AddEvent(InspectorPlayUIEffect.eEventName.OnLoad, onLoadUIEffectComplete);
+		if (em != null) em.AddEvent(InspectorPlayUIEffect.eEventName.LoadEnd, onLoadUIEffectComplete);
     }
 
 	void onLoadUIEffectComplete(object[] args)
@@ -53,7 +53,7 @@ public class ShaderQueue : MonoBehaviour , IInitialization
 	void OnDestory()
 	{
 		var em = GetComponent<InspectorPlayUIEffect>();
-		if (em != null && !em.IsDispose) em.RemoveEvent(InspectorPlayUIEffect.eEventName.OnLoad, onLoadUIEffectComplete);
+		if (em != null && !em.IsDispose) em.RemoveEvent(InspectorPlayUIEffect.eEventName.LoadEnd, onLoadUIEffectComplete);
 	}
 
 	[ContextMenu("SetQueue")]

@@ -42,7 +42,7 @@ public class SmanAwardWidget : BaseViewWidgets
 	protected override void Start ()
 	{
 		base.Start ();
-		mF.AddEvent (eFUIScrollViewEvent.InitItem, this.onInitItem);
+		mF.AddEvent (eFUIScrollViewEvent.Init, this.onInitItem);
 		mF.AddEvent (eFUIScrollViewEvent.UpdateItem, this.onUpdateItem);
 		GlobalEvent.add (eEventName.SnowmanChildUpdateParent, this.onChangeAwardMessage);
 
@@ -61,7 +61,7 @@ public class SmanAwardWidget : BaseViewWidgets
 	protected override void OnDestroy ()
 	{
 		base.OnDestroy ();
-		mF.RemoveEvent (eFUIScrollViewEvent.InitItem, this.onInitItem);
+		mF.RemoveEvent (eFUIScrollViewEvent.Init, this.onInitItem);
 		mF.RemoveEvent (eFUIScrollViewEvent.UpdateItem, this.onUpdateItem);
 		GlobalEvent.remove (eEventName.SnowmanChildUpdateParent, this.onChangeAwardMessage);
 	}

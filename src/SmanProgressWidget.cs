@@ -18,7 +18,7 @@ public class SmanProgressWidget : BaseViewWidgets
 	protected override void Start ()
 	{
 		base.Start ();
-		mF.AddEvent (eFUIScrollViewEvent.InitItem, this.InitItem);
+		mF.AddEvent (eFUIScrollViewEvent.Init, this.InitItem);
 		mF.AddEvent (eFUIScrollViewEvent.UpdateItem, this.UpdateItem);
 
 		GlobalEvent.add (eEventName.SnowmanChildUpdateParent, this.onUpdateMessage);

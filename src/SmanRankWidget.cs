@@ -38,7 +38,7 @@ public class SmanRankWidget : BaseViewWidgets
 		// Handlers must be registered before reLoad, since reLoad raises Init for each visible
 		// row.
 		mF.AddEvent (eFUIScrollViewEvent.Init, onInitItem);
-		mF.AddEvent (eFUIScrollViewEvent.Update, onUpdateItem);
+		mF.AddEvent (eFUIScrollViewEvent.UpdateItem, onUpdateItem);
 		// Holds the model's list by reference, so a later GetRank that refills rankUsers in place
 		// is picked up by the reload without reassigning.
 		mList = SnowmanModel.inst.rankUsers;
@@ -53,7 +53,7 @@ public class SmanRankWidget : BaseViewWidgets
 		base.OnDestroy ();
 
 		mF.RemoveEvent (eFUIScrollViewEvent.Init, onInitItem);
-		mF.RemoveEvent (eFUIScrollViewEvent.Update, onUpdateItem);
+		mF.RemoveEvent (eFUIScrollViewEvent.UpdateItem, onUpdateItem);
 	}
 
 	void SetRank ()

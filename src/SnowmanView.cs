@@ -56,7 +56,7 @@ public class SnowmanView : BaseView
         // built and the handle can finish now.
         if (effect.childCount == 0) {
             InspectorPlayUIEffect p = effect.GetComponent<InspectorPlayUIEffect> ();
-            p.AddEvent (InspectorPlayUIEffect.eEventName.InitComplete, (args) => AsyncHandleTryFinish(mEffectHandle), true);
+            p.AddEvent (InspectorPlayUIEffect.eEventName.LoadEnd, (args) => AsyncHandleTryFinish(mEffectHandle), true);
         }else
         {
             AsyncHandleTryFinish(mEffectHandle);

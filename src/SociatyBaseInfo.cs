@@ -181,7 +181,7 @@ internal class SociatyBaseInfo : BaseViewWidgets
                 // Japanese, Simplified and Traditional Chinese get half the character limit of
                 // other languages: 4 instead of 8 for titles, and 50 instead of 100 for the name
                 // and manifesto inputs.
-                if (Main.inst.LangType == Lang.EType.jp || Main.inst.LangType == Lang.EType.zh || Main.inst.LangType == Lang.EType.tc)
+                if (Main.inst.LangType == Lang.EType.jp || Main.inst.LangType == Lang.EType.zh || Main.inst.LangType == Lang.EType.TW)
                     _UIInput.characterLimit = 4;
                 else
                     _UIInput.characterLimit = 8;
@@ -199,7 +199,7 @@ internal class SociatyBaseInfo : BaseViewWidgets
 				// When rows are reused, onChange is added again on every open. The Close handler
 				// removes the delegate before the rows are cleared.
 				EventDelegate.Add(_UIInput.onChange, ChangeSociatyInput);
-                if (Main.inst.LangType == Lang.EType.jp || Main.inst.LangType == Lang.EType.zh || Main.inst.LangType == Lang.EType.tc)
+                if (Main.inst.LangType == Lang.EType.jp || Main.inst.LangType == Lang.EType.zh || Main.inst.LangType == Lang.EType.TW)
                     _UIInput.characterLimit = 4;
                 else
                     _UIInput.characterLimit = 8;
@@ -348,7 +348,7 @@ internal class SociatyBaseInfo : BaseViewWidgets
     {
         ((UILabel)_go.transform.Find("Content/tittle").GetComponent<FUILabel>()).text = Lang.get("Army_changeArmyName");
         UIInput _input = _go.transform.Find("Content/content").GetComponent<UIInput>();
-        if (Main.inst.LangType == Lang.EType.jp || Main.inst.LangType == Lang.EType.zh || Main.inst.LangType == Lang.EType.tc)
+        if (Main.inst.LangType == Lang.EType.jp || Main.inst.LangType == Lang.EType.zh || Main.inst.LangType == Lang.EType.TW)
             _input.characterLimit = 50;
         else
             _input.characterLimit = 100;
@@ -517,7 +517,7 @@ internal class SociatyBaseInfo : BaseViewWidgets
         _go.SetActive(true);
         ((UILabel)_go.transform.Find("Content/tittle").GetComponent<FUILabel>()).text = Lang.get("Army_changeArmySensitive");
         UIInput _input = _go.transform.Find("Content/content").GetComponent<UIInput>();
-        if (Main.inst.LangType == Lang.EType.jp || Main.inst.LangType == Lang.EType.zh || Main.inst.LangType == Lang.EType.tc)
+        if (Main.inst.LangType == Lang.EType.jp || Main.inst.LangType == Lang.EType.zh || Main.inst.LangType == Lang.EType.TW)
             _input.characterLimit = 50;
         else
             _input.characterLimit = 100;

@@ -8,6 +8,7 @@ using Lorbebex;
 /// </summary>
 public class SociatySystemModel : BaseModel, IIconTips
 {
+    public enum SociatyState { NoJoin = 0, Releasing = 1, Join = 2 }
     public string m_sociatyID = "";
     public int m_AllContribution;
 

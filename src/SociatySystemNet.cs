@@ -721,8 +721,7 @@ public class SociatySystemNet : GameNetBase {
                         title = "NetError",
                         content = _reason.getValueString(),
                         btns = "Ok",
-                        other = null,
-                        Callback = null
+                        callback = null
                     });
                     break;
                 }

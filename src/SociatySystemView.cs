@@ -246,10 +246,10 @@ public class SociatySystemView : BaseView {
         m_sociatyLv.setText(SociatySystemModel.s_instance.SociatyLv.ToString());
         m_closeButton.OnClickCallback = OnCloseClick;
         m_Party.OnClickCallback = (GO) => {
-            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.Get("ScriptLang_495"), Vector3.zero);
+            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("ScriptLang_495"), Vector3.zero);
         };
         m_MercenaryCamp.OnClickCallback = (GO) => {
-            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.Get("ScriptLang_496"), Vector3.zero);
+            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("ScriptLang_496"), Vector3.zero);
         };
         m_Hall.OnClickCallback = OpenHall;
         // A member in state 1 gets the hall opened right away on entering.
@@ -268,7 +268,7 @@ public class SociatySystemView : BaseView {
             GlobalEvent.dispatch(eEventName.StoreNormalShow, e);
             e.TryFinish();
         };
-        mDeclarationTittle.setText(Lang.Get("Army_notice"));
+        mDeclarationTittle.setText(Lang.get("Army_notice"));
         m_Chat.OnClickCallback = (GO) => {
             SyncUiEvent e = new SyncUiEvent(ChatModel.ChatChannel.CHAT_CHANNEL_TEAM);
             // The guild screen closes only after chat has opened. Every view except chat is
@@ -468,10 +468,10 @@ public class SociatySystemView : BaseView {
     void CreateSuccessAnim(int _type) {
         m_createSuccessObj.SetActive(true);
         if (_type == 1) {
-            m_createSuccessTips.text = Lang.Get("ScriptLang_622");
+            m_createSuccessTips.text = Lang.get("ScriptLang_622");
         }
         else {
-            m_createSuccessTips.text = Lang.Get("ScriptLang_623");
+            m_createSuccessTips.text = Lang.get("ScriptLang_623");
         }
         // Moves the tip to local y 250 and fades it to 0.5 over one second. The timeout below
         // hides it when that second ends.
@@ -555,7 +555,7 @@ public class SociatySystemView : BaseView {
 
     RoleConfig GetRoleConfig(string id) {
         string _id = RoleSkinModel.inst.DataAnalysisBy(id);
-        return GameConfig.Get<RoleConfig>(_id);
+        return GameConfig.get<RoleConfig>(_id);
     }
 
     /// <summary>
@@ -592,19 +592,19 @@ public class SociatySystemView : BaseView {
     void ChangeDeclaration() {
         GameObject _go = NGUITools.AddChild(mDeclarationRoot, mChangeDeclarationObj);
         _go.SetActive(true);
-        _go.transform.Find("Content/tittle").GetComponent<FUILabel>().text = Lang.Get("Army_changeArmySensitive");
+        _go.transform.Find("Content/tittle").GetComponent<FUILabel>().text = Lang.get("Army_changeArmySensitive");
         UIInput _input = _go.transform.Find("Content/content").GetComponent<UIInput>();
         // Taiwan, Chinese and Vietnamese texts are limited to 50 characters and others to 100. The
         // counter and the OK check below always use 50.
-        if (Main.inst.LangType == Lang.EType.TW || Main.inst.LangType == Lang.EType.CN || Main.inst.LangType == Lang.EType.VN)
+        if (Main.inst.LangType == Lang.EType.TW || Main.inst.LangType == Lang.EType.zh || Main.inst.LangType == Lang.EType.VN)
             _input.characterLimit = 50;
         else _input.characterLimit = 100;
         FUILabel _inputLabel = _go.transform.Find("Content/content/inputLabel").GetComponent<FUILabel>();
-        _input.defaultText = SociatySystemModel.s_instance.m_sociatyDeclaration + Lang.Get("ScriptLang_471");
+        _input.defaultText = SociatySystemModel.s_instance.m_sociatyDeclaration + Lang.get("ScriptLang_471");
 
         UILabel _Label = _go.transform.Find("Content/Label").GetComponent<UILabel>();
         _input.m_TextChangeCallBack = delegate () {
-            _Label.text = Lang.Get("Army_inputTips", (50 - _input.value.Length).ToString());
+            _Label.text = Lang.get("Army_inputTips", (50 - _input.value.Length).ToString());
             _inputLabel.supportEncoding = true;
         };
         // Called once at setup so the counter shows before the first keystroke.
@@ -613,17 +613,17 @@ public class SociatySystemView : BaseView {
             // Over 50 characters is rejected, then empty text, then texts with denied words; only
             // what passes all three is sent.
             if (_input.value.Length > 50) {
-                GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.Get("Army_tips12"), Vector3.zero);
+                GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Army_tips12"), Vector3.zero);
                 return;
             }
             string _targetDeclaration = _input.value;
             if (string.IsNullOrEmpty(_targetDeclaration)) {
-                GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.Get("Army_tips26"), Vector3.zero);
+                GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Army_tips26"), Vector3.zero);
             }
             else {
                 Log.l("军团宣言：", _targetDeclaration);
                 if (GameUtils.HasDenyWord(_targetDeclaration)) {
-                    GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.Get("Army_tips13"), Vector3.zero);
+                    GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Army_tips13"), Vector3.zero);
                 }
                 else
                 GameNetBase.getNet<SociatySystemNet>().OnChangeSociayInfo(SociatySystemModel.s_instance.m_sociatyID,

@@ -49,7 +49,7 @@ public class SpaceTimeBattleHapplyQuizView : BaseViewWidgets
 		UI_SV.lineCount = 3;
 		UI_SV.nodeHeight = 145;
 		UI_SV.nodeWidth = 0;
-		UI_SV.AddEvent (eFUIScrollViewEvent.InitItem, InitItem);
+		UI_SV.AddEvent (eFUIScrollViewEvent.Init, InitItem);
 		UI_SV.AddEvent (eFUIScrollViewEvent.UpdateItem, UPdateItem);
 		// Switching the match type closes this view, and OnDestroy removes the handler again.
 		GlobalEvent.add (eEventName.SpaceTimeBattleTypeChage, ChangMatchType);

@@ -168,7 +168,7 @@ public class SpaceTimeBattleWeetOutGameRankingView : BaseViewWidgets
 				}
 				// Handlers are added inside the callback, so a second knockout fetch would
 				// register them twice.
-				UI_sv.AddEvent (eFUIScrollViewEvent.InitItem, DynamicInitItem);
+				UI_sv.AddEvent (eFUIScrollViewEvent.Init, DynamicInitItem);
 				UI_sv.AddEvent (eFUIScrollViewEvent.UpdateItem, DynamicUpdateItem);
 				UI_sv.reLoad (RankingModel.Count);
 			});

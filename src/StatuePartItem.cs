@@ -76,7 +76,7 @@ public class StatuePartItem : MonoBehaviour
         if (mLevelLaben != null)
         {
             // Japanese text goes to a separate label when the prefab has one.
-            if (Main.inst.LangType == Lang.EType.Japanese)
+            if (Main.inst.LangType == Lang.EType.jp)
                 mLevelLaben.text = GetPartLevelStr();
             else
                 mLevelLab.text = GetPartLevelStr();
@@ -105,7 +105,7 @@ public class StatuePartItem : MonoBehaviour
 
         if (mLevelLaben != null)
         {
-            if (Main.inst.LangType == Lang.EType.Japanese)
+            if (Main.inst.LangType == Lang.EType.jp)
                 mLevelLaben.text = GetPartLevelStr();
             else
                 mLevelLab.text = GetPartLevelStr();

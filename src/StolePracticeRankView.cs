@@ -107,7 +107,7 @@ public class StolePracticeRankView : BaseViewWidgets {
     protected override void Start() {
         base.Start();
         mExitBtn.OnClickCallback = (GameObject go) => { Close(null); };
-        mFScrollView.AddEvent(eFUIScrollViewEvent.InitItme, InitItem);
+        mFScrollView.AddEvent(eFUIScrollViewEvent.Init, InitItem);
         mFScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
     }
 

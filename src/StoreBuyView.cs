@@ -103,7 +103,7 @@ public class StoreBuyView : BaseViewWidgets
                         btns = Lang.get("cancelOrRecharge"),
                         callback = delegate(int type, object[] args1)
                         {
-                            if (type == MessageBoxType.Right)
+                            if (type == MessageBoxType.OK)
                             {
                                 if (!FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.Recharge))
                                 {

@@ -276,7 +276,7 @@ public class StoryChatView : BaseView
             var _change = m_textField.GetComponent<TypewriterEffect>();
             // Chinese text types at 100 characters per second; other languages keep the effect's
             // own speed.
-            if(Main.inst.LangType == Lang.EType.TW || Main.inst.LangType==Lang.EType.ZH)
+            if(Main.inst.LangType == Lang.EType.TW || Main.inst.LangType==Lang.EType.zh)
                 _change.charsPerSecond = 100;
             _change.ResetToBeginning();
             Transform _rootObject = null;

@@ -90,17 +90,17 @@ public class StoryRePlayView : BaseView
         
         // Item rows are created and refreshed through these callbacks; they are removed in
         // OnDestroy to match.
-        mFuiScrollView.AddEvent(eFUIScrollViewEvent.ItemCreate, InitFuiScrollView);   //初始化滑动列表的回调
-        mFuiScrollView.AddEvent(eFUIScrollViewEvent.ItemRender, UpdateFuiScrollView); //更新滑动列表的回调
-        mFuiScrollView.AddEvent(eFUIScrollViewEvent.Complete,CompleteFuiScrollView); //加载完成的回调
+        mFuiScrollView.AddEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);   //初始化滑动列表的回调
+        mFuiScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView); //更新滑动列表的回调
+        mFuiScrollView.AddEvent(eFUIScrollViewEvent.InitComplete,CompleteFuiScrollView); //加载完成的回调
     }
 
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        mFuiScrollView.RemoveEvent(eFUIScrollViewEvent.ItemCreate, InitFuiScrollView);
-        mFuiScrollView.RemoveEvent(eFUIScrollViewEvent.ItemRender, UpdateFuiScrollView);
-        mFuiScrollView.RemoveEvent(eFUIScrollViewEvent.Complete, CompleteFuiScrollView);
+        mFuiScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
+        mFuiScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
+        mFuiScrollView.RemoveEvent(eFUIScrollViewEvent.InitComplete, CompleteFuiScrollView);
     }
     
     protected override void OnShow()

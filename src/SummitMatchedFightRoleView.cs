@@ -73,7 +73,7 @@ public class SummitMatchedFightRoleView : BaseViewWidgets
         // server and returns to the parent's child view.
         if (Time.frameCount % 10 == 0)
         {
-            if (SummitPVPNet.Inst.NetHandler != null && SummitPVPNet.Inst.NetHandler.ConnectStatus != eConnect.Yes)
+            if (SummitPVPNet.Inst.NetHandler != null && SummitPVPNet.Inst.NetHandler.ConnectStatus != ConnectManager.STATUS_OPEN)
             {
                 GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("FailReconnect"));
                 SummitPVPNet.Inst.CloseCenterServer();

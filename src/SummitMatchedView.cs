@@ -91,7 +91,7 @@ public class SummitMatchedView : BaseViewWidgets
 		// closes the center server and lets the root view pick its child view.
 		if (Time.frameCount % 10 == 0)
 		{
-            if (SummitPVPNet.Inst.NetHandler != null && SummitPVPNet.Inst.NetHandler.ConnectStatus != BaseNetWork.ConnectStatu.Connected)
+            if (SummitPVPNet.Inst.NetHandler != null && SummitPVPNet.Inst.NetHandler.ConnectStatus != ConnectManager.STATUS_OPEN)
             {
                 // 弹出tips, 提示玩家！连接断开。
                 GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("FailReconnect"));

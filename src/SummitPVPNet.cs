@@ -773,7 +773,7 @@ public class SummitPVPNet : GameNetBase
 		CallBackHandle callBackHandle = new CallBackHandle(delegate { LoginCenterServer(call, failCall, connType); });
 		if (NetHandler == null)
 			NetHandler = new SummitNetHandler();
-		if (ConnectManager.manager().getConnectStatus(CenterIp, CenterPort) != GlobalNet.ConnectStatus.Open)
+		if (ConnectManager.manager().getConnectStatus(CenterIp, CenterPort) != ConnectManager.STATUS_OPEN)
 		{
 			// A fresh connection has no login session, so the flag is reset before reconnecting.
 			IsLogined = false;

@@ -58,7 +58,7 @@ public class SummitPVPRankView : BaseViewWidgets
     {
         base.Start();
         BackButtonSprite.OnClickCallback = OnCloseClick;
-        ScrollView.AddEvent(eFUIScrollViewEvent.InitItem, OnInitItem);
+        ScrollView.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
         ScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
         // Holds the model's list itself, so a refresh that fills that same list is seen here on
         // reload.

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 /// </summary>
 public class SuperCarnivalModel : BaseModel, IIconTips
 {
+    public const int STATE_DO = 0, STATE_CAN_GET = 1, STATE_GETTED = 2;
     /// <summary>
     /// 活动数据
     /// </summary>

@@ -92,8 +92,8 @@ public class TaskSystemView : BaseView {
         AddEventListenerTarget(GlobalEvent.inst, eEventName.UserInfoExpChange, OnExpChange);
         AddEventListenerTarget(GlobalEvent.inst, eEventName.TimeToFiveClock, onTimeToFiveClock);
 
-        mScroll.AddEvent(eFUIScrollViewEvent.INIT_ITEM, InitItem);
-        mScroll.AddEvent(eFUIScrollViewEvent.UPDATE_ITEM, UpdateItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, InitItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
 
         SetManuallyFinish();
         var panelComp = gameObject.GetComponent<UIPanel>();
@@ -333,8 +333,8 @@ public class TaskSystemView : BaseView {
 
     protected override void OnDestroy() {
         base.OnDestroy();
-        mScroll.RemoveEvent(eFUIScrollViewEvent.INIT_ITEM, InitItem);
-        mScroll.RemoveEvent(eFUIScrollViewEvent.UPDATE_ITEM, UpdateItem);
+        mScroll.RemoveEvent(eFUIScrollViewEvent.Init, InitItem);
+        mScroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
         // 因为没有管理，放在这里释放下
         if (mTaskDoneIcon != null) {
             Resources.UnloadAsset(mTaskDoneIcon);

@@ -71,7 +71,7 @@ public class TeamChatView : VoiceBaseWidget
         mSendBtn.OnClickCallback = OnClickSend;
         UIEventListener.Get(mInput.gameObject).onClick = OnClickInput;
 
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.InitItem, InitItem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.Init, InitItem);
         mFUIScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
         AddEventListenerTarget(GlobalEvent.inst, eEventName.ChatFaceOnClick, SetInputValue);
         AddEventListenerTarget(GlobalEvent.inst, eEventName.ChatFaceViewClose, OnChatFaceViewClose);

@@ -33,7 +33,7 @@ public class TeamLobbyBeInviteView : BaseViewWidgets
             if (UI_ItemRoot != null)
                 UI_ItemRoot.reLoad(TeamServerWarModel.Inst.BeInviteList.Count);
         }, 0);
-        UI_ItemRoot.AddEvent(eFUIScrollViewEvent.InitItem, onScrollInitItem);
+        UI_ItemRoot.AddEvent(eFUIScrollViewEvent.Init, onScrollInitItem);
         UI_ItemRoot.AddEvent(eFUIScrollViewEvent.InitComplete, onScrollInitComplete);
         UI_ItemRoot.AddEvent(eFUIScrollViewEvent.UpdateItem, onScrollUpdateItem);
 

@@ -57,9 +57,9 @@ public class TeamLobbyView : BaseViewWidgets
         UI_ShopBtn.OnClickCallback = onClickShop;
         UI_MyTeamBtn.OnClickCallback = onClickMyTeam;
 
-        UI_TeamContainer.AddEvent(eFUIScrollViewEvent.InitScrollNodeItem, onScrollInitItem);
-        UI_TeamContainer.AddEvent(eFUIScrollViewEvent.InitScrollViewComplete, onScrollInitComplete);
-        UI_TeamContainer.AddEvent(eFUIScrollViewEvent.UpdateScrollNodeItem, onScrollUpdateItem);
+        UI_TeamContainer.AddEvent(eFUIScrollViewEvent.Init, onScrollInitItem);
+        UI_TeamContainer.AddEvent(eFUIScrollViewEvent.InitComplete, onScrollInitComplete);
+        UI_TeamContainer.AddEvent(eFUIScrollViewEvent.UpdateItem, onScrollUpdateItem);
         // The list is built from whatever lobby data the model already holds; the tip label below
         // covers the empty case.
         UI_TeamContainer.reLoad(TeamServerWarModel.Inst.TeamLobbyList.Length);

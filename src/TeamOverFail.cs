@@ -35,7 +35,7 @@ public class TeamOverFail : BaseViewWidgets
         // When the effect has no child yet, wait for it to be instantiated before enabling its
         // first child; otherwise enable it now.
         if (ipl.transform.childCount == 0)
-            ipl.AddEvent(InspectorPlayUIEffect.eEventName.InstantiateComplete, OnEffectLoadEnd);
+            ipl.AddEvent(InspectorPlayUIEffect.eEventName.LoadEnd, OnEffectLoadEnd);
         else
             OnEffectLoadEnd(ipl);
     }

@@ -32,7 +32,7 @@ public class TeamServerWarFinalAwardView : BaseViewWidgets
     {
         base.Start();
         mCloseBtn.OnClickCallback = go => Close();
-        mScroll.AddEvent(eFUIScrollViewEvent.InitItem, OnInitItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
         mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
         InitData();
     }

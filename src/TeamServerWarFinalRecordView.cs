@@ -77,8 +77,8 @@ public class TeamServerWarFinalRecordView : BaseViewWidgets
         mMatch1Btn.OnClickCallback = OnMatch1Click;
         mMatch2Btn.OnClickCallback = OnMatch2Click;
         mCloseBtn.OnClickCallback = OnCloseClick;
-        mScroll.AddEvent(eFUIScrollViewEvent.OnInitItem, OnInitItem);
-        mScroll.AddEvent(eFUIScrollViewEvent.OnUpdateItem, OnUpdateItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
 
         InitData();
     }

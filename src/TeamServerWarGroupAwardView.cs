@@ -67,10 +67,10 @@ public class TeamServerWarGroupAwardView : BaseViewWidgets
 	protected override void Start()
 	{
 		base.Start();
-		this.mPointScroll.AddEvent(eFUIScrollViewEvent.OnInitializeItem , new GameEventHandler(this.OnInitPointAward));
-		this.mPointScroll.AddEvent(eFUIScrollViewEvent.OnUpdateItem , new GameEventHandler(this.OnUpdatePointAward));
-		this.mLevelScroll.AddEvent(eFUIScrollViewEvent.OnInitializeItem , new GameEventHandler(this.OnInitLevelAward));
-		this.mLevelScroll.AddEvent(eFUIScrollViewEvent.OnUpdateItem , new GameEventHandler(this.OnUpdateLevelAward));
+		this.mPointScroll.AddEvent(eFUIScrollViewEvent.Init , new GameEventHandler(this.OnInitPointAward));
+		this.mPointScroll.AddEvent(eFUIScrollViewEvent.UpdateItem , new GameEventHandler(this.OnUpdatePointAward));
+		this.mLevelScroll.AddEvent(eFUIScrollViewEvent.Init , new GameEventHandler(this.OnInitLevelAward));
+		this.mLevelScroll.AddEvent(eFUIScrollViewEvent.UpdateItem , new GameEventHandler(this.OnUpdateLevelAward));
 		// Hides the tier tab before the first tab switch, so only the point panel is visible at
 		// first.
 		this.mLevelRoot.gameObject.SetActive(false);

@@ -54,7 +54,7 @@ public class TeamServerWarGroupLevelAwardView : BaseViewWidgets
     protected override void Start()
     {
         base.Start();
-        mScroll.AddEvent(eFUIScrollViewEvent.InitItem, OnInitItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
         mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
         mCloseBtn.OnClickCallback = OnCloseBtnClick;
         mLeftBtn.OnClickCallback = OnLeftBtnClick;

@@ -68,7 +68,7 @@ public class TeamServerWarGroupRecordView : BaseViewWidgets
 
         mCloseBtn.OnClickCallback = OnCloseClick;
 
-        mScroll.AddEvent(eFUIScrollViewEvent.InitItem, OnInitItem, false, false);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem, false, false);
         mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem, false, false);
 
         InitData();

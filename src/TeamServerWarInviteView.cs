@@ -8,9 +8,9 @@ public class MyTeamInviteFriendView : BaseViewWidgets
         base.Awake();
         UI_ItemsRoot = find<FUIScrollView>("Root");
         UI_ItemTemplate = find("Item");
-        UI_ItemsRoot.AddEvent(eFUIScrollViewEvent.InitItem, onInitFuiScrollView, false, false);
+        UI_ItemsRoot.AddEvent(eFUIScrollViewEvent.Init, onInitFuiScrollView, false, false);
         UI_ItemsRoot.AddEvent(eFUIScrollViewEvent.UpdateItem, onUpdateFuiScrollView, false, false);
-        UI_ItemsRoot.AddEvent(eFUIScrollViewEvent.InitItemComplete, onInitItemComplete, false, false);
+        UI_ItemsRoot.AddEvent(eFUIScrollViewEvent.InitComplete, onInitItemComplete, false, false);
     }
 
     protected override void Start()

@@ -44,8 +44,8 @@ public class TeamServerWarHistoryRankView : BaseViewWidgets
         {
             Close();
         };
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.ON_INIT_ITEM, OnintRankAward);
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.ON_UPDATE_ITEM, UpdatRankAward);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.Init, OnintRankAward);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdatRankAward);
         TitleLabel.setText(Lang.get("TeamServerWar_HistoryRankTitle"));
         // Cached because the period label is derived from the total count.
         allPeriod = TeamServerWarModel.Inst.ChampionShowTeams.Length;
@@ -56,8 +56,8 @@ public class TeamServerWarHistoryRankView : BaseViewWidgets
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        mFUIScroll.RemoveEvent(eFUIScrollViewEvent.ON_INIT_ITEM, OnintRankAward);
-        mFUIScroll.RemoveEvent(eFUIScrollViewEvent.ON_UPDATE_ITEM, UpdatRankAward);
+        mFUIScroll.RemoveEvent(eFUIScrollViewEvent.Init, OnintRankAward);
+        mFUIScroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdatRankAward);
     }
     private void OnClose(GameObject arg0)
     {

@@ -57,7 +57,7 @@ public class TeamServerWarRankView : BaseViewWidgets
     {
         base.Start();
 
-        mScroll.AddEvent(eFUIScrollViewEvent.InitItem, OnInitItem, false, false);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem, false, false);
         mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem, false, false);
 
         mLevelBtn1.OnClickCallback = OnLevelBtn1Click;

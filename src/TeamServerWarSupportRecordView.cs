@@ -28,8 +28,8 @@ public class TeamServerWarSupportRecordView : BaseViewWidgets
 		mAwardLabel = mContent.Find("contentBg/award").GetComponent<FUILabel>();
 		mItem = mContent.Find("item").gameObject;
 		mScroll = mContent.Find("scrollRoot/scroll").GetComponent<FUIScrollView>();
-		mScroll.AddEvent(eFUIScrollViewEvent.OnInitializeItem , new GameEventHandler(OnInitItem));
-		mScroll.AddEvent(eFUIScrollViewEvent.OnUpdateItem , new GameEventHandler(OnUpdateItem));
+		mScroll.AddEvent(eFUIScrollViewEvent.Init , new GameEventHandler(OnInitItem));
+		mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem , new GameEventHandler(OnUpdateItem));
 		mModel = TeamServerWarModel.Inst;
 	}
 

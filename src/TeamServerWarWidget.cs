@@ -209,9 +209,9 @@ public class EnrollChooseRolesView : BaseViewWidgets
 
         //角色列表
         InitCanChooseRoleListData();
-        UI_FScrollView.AddEvent(eFUIScrollViewEvent.初始化显示节点, onInitFuiScrollView);
-        UI_FScrollView.AddEvent(eFUIScrollViewEvent.滚动时刷新节点数据, onUpdateFuiScrollView);
-        UI_FScrollView.AddEvent(eFUIScrollViewEvent.节点数据刷新完毕, onInitItemComplete);
+        UI_FScrollView.AddEvent(eFUIScrollViewEvent.Init, onInitFuiScrollView);
+        UI_FScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, onUpdateFuiScrollView);
+        UI_FScrollView.AddEvent(eFUIScrollViewEvent.InitComplete, onInitItemComplete);
         UI_FScrollView.reLoad(mRoleChooseList.Count);
     }
 
@@ -279,7 +279,7 @@ public class EnrollChooseRolesView : BaseViewWidgets
                 btns = Lang.get("tips_canel_ok_btn"),
                 callback = (state, args)=>
                 {
-                    if (state == (int)MessageBoxAction.OK)
+                    if (state == (int)MessageBoxType.OK)
                     {
                         // Only the confirmed copy goes back to the model; the SaveTeam listeners
                         // read it from there.

@@ -43,10 +43,10 @@ public class ThreeWroldTipsAwardView : BaseViewWidgets
         mOverBtn.OnClickCallback = OnClickOverEvent;
         // Scroll view callbacks are registered here and removed in OnDestroy, so both methods must
         // keep naming the same handlers.
-        mWFScrollView.AddEvent(eFUIScrollViewEvent.InitCallBack, InitWeeks);
-        mWFScrollView.AddEvent(eFUIScrollViewEvent.UpateCallBack, UpdateWeeks);
-        mOFScrollView.AddEvent(eFUIScrollViewEvent.InitCallBack, InitOvers);
-        mOFScrollView.AddEvent(eFUIScrollViewEvent.UpateCallBack, UpdateOvers);
+        mWFScrollView.AddEvent(eFUIScrollViewEvent.Init, InitWeeks);
+        mWFScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateWeeks);
+        mOFScrollView.AddEvent(eFUIScrollViewEvent.Init, InitOvers);
+        mOFScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateOvers);
 
         InitView();
     }
@@ -54,10 +54,10 @@ public class ThreeWroldTipsAwardView : BaseViewWidgets
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        mWFScrollView.RemoveEvent(eFUIScrollViewEvent.InitCallBack, InitWeeks);
-        mWFScrollView.RemoveEvent(eFUIScrollViewEvent.UpateCallBack, UpdateWeeks);
-        mOFScrollView.RemoveEvent(eFUIScrollViewEvent.InitCallBack, InitOvers);
-        mOFScrollView.RemoveEvent(eFUIScrollViewEvent.UpateCallBack, UpdateOvers);
+        mWFScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitWeeks);
+        mWFScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateWeeks);
+        mOFScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitOvers);
+        mOFScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateOvers);
     }
 
     void InitComponents()

@@ -125,10 +125,10 @@ public partial class TimeLimitRaffleView : BaseViewWidgets
 
         AddEventListenerTarget(GlobalEvent.inst, eEventName.UserRmbChange, OnRefreshRmb);
 
-        mRankAwardScroll.AddEvent(eFUIScrollViewEvent.ITEM_INIT, OnRankAwardInit);
-        mRankAwardScroll.AddEvent(eFUIScrollViewEvent.ITEM_UPDATE, OnRankAwardUpdate);
-        mPointRankScroll.AddEvent(eFUIScrollViewEvent.ITEM_INIT, OnPointRankInit);
-        mPointRankScroll.AddEvent(eFUIScrollViewEvent.ITEM_UPDATE, OnPointRankUpdate);
+        mRankAwardScroll.AddEvent(eFUIScrollViewEvent.Init, OnRankAwardInit);
+        mRankAwardScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnRankAwardUpdate);
+        mPointRankScroll.AddEvent(eFUIScrollViewEvent.Init, OnPointRankInit);
+        mPointRankScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnPointRankUpdate);
 
         AddEventListenerTarget(GlobalEvent.inst, eEventName.TimeLimitRefreshPointAward, RefreshPointAward);
 

@@ -46,7 +46,7 @@ public class TimeLimitRankAwardview : BaseViewWidgets
         InitData();
 
         mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
-        mScroll.AddEvent(eFUIScrollViewEvent.Update, OnUpdateItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
         // The CommonItem template is looked up before reLoad because building rows through
         // InitCommonItem uses it as the prefab source.
         mCommonItem = RootView.ViewInfo.DicGet("CommonItem");

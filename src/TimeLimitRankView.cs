@@ -47,7 +47,7 @@ public class TimeLimitRankView : BaseViewWidgets
         mRankInTips.setText(Lang.get("TimeLimit_rankInTips",TimeLimitLotteryModel.inst.PointInRank.ToString()));
 
         mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
-        mScroll.AddEvent(eFUIScrollViewEvent.Update, OnUpdateItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
         // The list is taken from the model in Start, after both events are registered and before
         // reLoad sizes the scroll from its Count.
         mRankList = TimeLimitLotteryModel.inst.RankInfos;

@@ -33,8 +33,8 @@ public class TimeSpeciaPointAwardView : BaseViewWidgets
         base.Start();
         // The handlers are hooked before InitData calls reLoad, so the first batch of rows is
         // built by OnInitItem.
-        mScroll.AddEvent(eFUIScrollViewEvent.OnInitItem, OnInitItem);
-        mScroll.AddEvent(eFUIScrollViewEvent.OnUpdateItem, OnUpdateItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
         mMyPoint.text = Lang.get("TimeSpecial_pointAwardMyPoint", TimeLimitSpeciaModel.inst.MyPoint.ToString());
         mTips.text = Lang.get("TimeSpecial_pointAwardGetPoint");
         // The cell template has to be fetched before InitData, because reLoad can already build

@@ -29,8 +29,8 @@ public class TimeSpeciaPreView : BaseViewWidgets
         mPropScroll = mTransform.Find("Content/propPanel/scroll").GetComponent<FUIScrollView>();
         mCloseBtn = mTransform.Find("Content/closeBtn").GetComponent<FUIButton>();
         mPropItem = mTransform.Find("Content/propItem").gameObject;
-        mPropScroll.AddEvent(eFUIScrollViewEvent.OnInitItem, InitPropItem);
-        mPropScroll.AddEvent(eFUIScrollViewEvent.OnUpdateItem, UpdatePropItem);
+        mPropScroll.AddEvent(eFUIScrollViewEvent.Init, InitPropItem);
+        mPropScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdatePropItem);
     }
 
     protected override void Start()

@@ -117,9 +117,9 @@ public class TimeSpeciaRaffleView : BaseViewWidgets
 		AddEventListenerTarget (GlobalEvent.inst, eEventName.UserRmbChange, OnRefreshRmb);
 
 		mPointRankScroll.AddEvent (eFUIScrollViewEvent.Init, OnPointRankInit);
-		mPointRankScroll.AddEvent (eFUIScrollViewEvent.Update, OnPointRankUpdate);
+		mPointRankScroll.AddEvent (eFUIScrollViewEvent.UpdateItem, OnPointRankUpdate);
 		mCanGetAwardScroll.AddEvent (eFUIScrollViewEvent.Init, OnCanGetAwardInit);
-		mCanGetAwardScroll.AddEvent (eFUIScrollViewEvent.Update, OnCanGetAwardUpdate);
+		mCanGetAwardScroll.AddEvent (eFUIScrollViewEvent.UpdateItem, OnCanGetAwardUpdate);
 		InitData();
 
 		// A single rank request is scheduled 600 seconds after start; OnDisable removes it if the

@@ -36,8 +36,8 @@ public class TimeSpeciaRankAwardview : BaseViewWidgets
     {
         base.Start();
         InitData();
-        mScroll.AddEvent(eFUIScrollViewEvent.ON_INIT_ITEM, OnInitItem);
-        mScroll.AddEvent(eFUIScrollViewEvent.ON_UPDATE_ITEM, OnUpdateItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
 
         // The CommonItem prefab is looked up here and not in Awake, and it must be set before
         // reLoad, because building rows spawns reward widgets from it.

@@ -26,8 +26,8 @@ public class TimeSpeciaRankView : BaseViewWidgets
     {
         base.Start();
 
-        mScroll.AddEvent(eFUIScrollViewEvent.ON_INIT_ITEM, OnInitItem);
-        mScroll.AddEvent(eFUIScrollViewEvent.ON_UPDATE_ITEM, OnUpdateItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
+        mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
         // Ranks above 50, and a rank of exactly 0, show the unranked text. Unlike the reward
         // screen, a negative rank is not caught here and would print after the label.
         if (TimeLimitSpeciaModel.inst.MyRank > 50 || TimeLimitSpeciaModel.inst.MyRank == 0)

@@ -59,7 +59,7 @@ public class TitleView: BaseView
         base.Start();
         mCloseBtn.OnClickCallback = OnCloseClick;
         mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitTitle);
-        mScroll.AddEvent(eFUIScrollViewEvent.Update, OnUpdateTitle);
+        mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateTitle);
         InitData();
 
     }

@@ -15,9 +15,9 @@ public class Translater : MonoBehaviour
     public static Translater Inst;
     public Dictionary<Lang.EType, string> LanguageBaiduKey = new Dictionary<Lang.EType, string>()
     {
-        { Lang.EType.English,"en"},
-        { Lang.EType.ChineseSimple,"zh"},
-        { Lang.EType.ChineseTraditional,"cht"},
+        { Lang.EType.EN,"en"},
+        { Lang.EType.zh,"zh"},
+        { Lang.EType.TW,"cht"},
         { Lang.EType.Korean,"kor"},
     };
 

@@ -69,7 +69,7 @@ public class TwMatchingWidget : BaseViewWidgets {
             //net连接判断
             if (mModel.mPvPConnectHandler != null)
             {
-                if (mModel.mPvPConnectHandler.ConnectStatus != CONNECT_STATUS.CONNECTED)
+                if (mModel.mPvPConnectHandler.ConnectStatus != ConnectManager.STATUS_OPEN)
                 {    //断开连接
                     onDisconnect();
                     return;

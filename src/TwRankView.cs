@@ -34,15 +34,15 @@ public class TwRankView : BaseViewWidgets
     {
         base.Start();
         mClose.OnClickCallback = g=> Close();
-        mFScrollView.AddEvent(eFUIScrollViewEvent.InitCallBack, InitFuiScrollView);
-        mFScrollView.AddEvent(eFUIScrollViewEvent.UpateCallBack, UpdateFuiScrollView);
+        mFScrollView.AddEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
+        mFScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
     }
 
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        mFScrollView.RemoveEvent(eFUIScrollViewEvent.InitCallBack, InitFuiScrollView);
-        mFScrollView.RemoveEvent(eFUIScrollViewEvent.UpateCallBack, UpdateFuiScrollView);
+        mFScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
+        mFScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
     }
 
     protected override void OnShow()

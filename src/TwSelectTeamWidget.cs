@@ -66,7 +66,7 @@ public class TwSelectTeamWidget : BaseViewWidgets
         //判断链接
         if(Time.frameCount % 10 == 0)
         {
-            if (mModel.mPvPConnectHandler != null && mModel.mPvPConnectHandler.ConnectStatus != PvpConnectStatus.ePCS_Connected)
+            if (mModel.mPvPConnectHandler != null && mModel.mPvPConnectHandler.ConnectStatus != ConnectManager.STATUS_OPEN)
             {
                 onDisconnect();
             }

@@ -47,7 +47,7 @@ public class UIPanelRendererClip : MonoBehaviour , IInitialization
         // Waits one frame before subscribing to OnLoad and clipping again.
         yield return 0;
         var loadEffect = GetComponent<InspectorPlayUIEffect>();
-        if (loadEffect != null) loadEffect.AddEvent(InspectorPlayUIEffect.eEventName.OnLoad, UpdateClip);
+        if (loadEffect != null) loadEffect.AddEvent(InspectorPlayUIEffect.eEventName.LoadEnd, UpdateClip);
         UpdateClip();
     }
 

@@ -37,7 +37,7 @@ public class UserInfoHeadIconWidgets : BaseViewWidgets
         AddEventListenerTarget(GlobalEvent.inst, eEventName.UserInfoChangeIconDef, OnChangeUserIconDef);
         AddEventListenerTarget(GlobalEvent.inst, eEventName.UserInfoChangeIconSuc, OnChangeUserIconSuc);
         UI_Container.AddEvent(eFUIScrollViewEvent.Init, onInitItem);
-        UI_Container.AddEvent(eFUIScrollViewEvent.Update, onUpdateItem);
+        UI_Container.AddEvent(eFUIScrollViewEvent.UpdateItem, onUpdateItem);
         // Loads one cell per portrait; the scroll view recycles cells through onInitItem and
         // onUpdateItem.
         UI_Container.reLoad(mSkinHeads.Count);

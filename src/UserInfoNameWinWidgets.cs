@@ -83,7 +83,7 @@ public class UserInfoNameWinWidgets : BaseViewWidgets
     {
         base.Start();
         // These three languages get half the character limit of the others, 8 against 16.
-        if (Main.inst.LangType == Lang.EType.Kr || Main.inst.LangType == Lang.EType.Vi || Main.inst.LangType == Lang.EType.Th)
+        if (Main.inst.LangType == Lang.EType.Korean || Main.inst.LangType == Lang.EType.VN || Main.inst.LangType == Lang.EType.THAI)
             changeNameInput.characterLimit = 8;
         else
             changeNameInput.characterLimit = 16;

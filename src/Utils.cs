@@ -201,7 +201,7 @@ public static class Utils
                 case Lang.EType.EnZh:
 
                     break;
-                case Lang.EType.EnGB:
+                case Lang.EType.EN:
 
                     break;
                 case Lang.EType.TW:
@@ -209,9 +209,9 @@ public static class Utils
                 case Lang.EType.NN:
 
                     break;
-                case Lang.EType.JP:
+                case Lang.EType.jp:
                     return true;
-                case Lang.EType.VT:
+                case Lang.EType.VN:
                     return true;
                 case Lang.EType.THAI:
 

@@ -48,7 +48,7 @@ public class VoteRank : BaseViewWidgets
             UI_myRank.setText(Lang.get("SaintiaActivity_Vote_tips3"));
         else UI_myRank.setText(SaintiaActivityModel.Inst.m_VoteMyRank.ToString());
 
-        UI_Sv.AddEvent(eFUIScrollViewEvent.InitItem, InitItem);
+        UI_Sv.AddEvent(eFUIScrollViewEvent.Init, InitItem);
 
         UI_Sv.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
     }
@@ -257,7 +257,7 @@ public class VoteRank : BaseViewWidgets
     {
         base.OnDestroy();
         // The handlers are removed so the scroll view does not call back into this destroyed view.
-        UI_Sv.RemoveEvent(eFUIScrollViewEvent.InitItem, InitItem);
+        UI_Sv.RemoveEvent(eFUIScrollViewEvent.Init, InitItem);
         UI_Sv.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
     }
 }

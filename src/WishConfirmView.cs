@@ -61,15 +61,15 @@ public class WishConfirmView : BaseViewWidgets
             Close();
         };
 
-        UI_FScrollView.AddEvent(eFUIScrollViewEvent.SyncUi, InitFuiScrollView);
-        UI_FScrollView.AddEvent(eFUIScrollViewEvent.SyncList, UpdateFuiScrollView);
+        UI_FScrollView.AddEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
+        UI_FScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
     }
 
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        UI_FScrollView.RemoveEvent(eFUIScrollViewEvent.SyncUi, InitFuiScrollView);
-        UI_FScrollView.RemoveEvent(eFUIScrollViewEvent.SyncList, UpdateFuiScrollView);
+        UI_FScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
+        UI_FScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
     }
 
     /// <summary>

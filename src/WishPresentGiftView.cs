@@ -112,8 +112,8 @@ public class WishPresentGiftView : BaseViewWidgets
         // Picks the first tab and asks for its data during Init, before the scroll events below
         // are registered.
         OnClickWraithstone(null);
-        UI_ScrollView.AddEvent(eFUIScrollViewEvent.SyncUi, InitFuiScrollView);
-        UI_ScrollView.AddEvent(eFUIScrollViewEvent.SyncList, UpdateFuiScrollView);
+        UI_ScrollView.AddEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
+        UI_ScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
     }
 
     protected override void OnShow()
@@ -167,8 +167,8 @@ public class WishPresentGiftView : BaseViewWidgets
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        UI_ScrollView.RemoveEvent(eFUIScrollViewEvent.SyncUi, InitFuiScrollView);
-        UI_ScrollView.RemoveEvent(eFUIScrollViewEvent.SyncList, UpdateFuiScrollView);
+        UI_ScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
+        UI_ScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
     }
 
     private void InitFuiScrollView(params object[] args)

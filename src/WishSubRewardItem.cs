@@ -50,7 +50,7 @@ public class WishSubRewardItem : BaseViewWidgets
     {
         base.OnDestroy();
         UI_ScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitCommonItemList);
-        UI_ScrollView.RemoveEvent(eFUIScrollViewEvent.Update, UpdateCommonItemList);
+        UI_ScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateCommonItemList);
     }
 
     /// <summary>
@@ -73,7 +73,7 @@ public class WishSubRewardItem : BaseViewWidgets
         // Runs on every call, including each time the parent list recycles this row, so handlers
         // are added again each time.
         UI_ScrollView.AddEvent(eFUIScrollViewEvent.Init, InitCommonItemList);
-        UI_ScrollView.AddEvent(eFUIScrollViewEvent.Update, UpdateCommonItemList);
+        UI_ScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateCommonItemList);
     }
 
     /// <summary>

@@ -31,7 +31,7 @@ public class WishSubRewardView : BaseViewWidgets
 
         RefreshScrollContent();
         UI_ScrollView.AddEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
-        UI_ScrollView.AddEvent(eFUIScrollViewEvent.Update, UpdateFuiScrollView);
+        UI_ScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
     }
     
 
@@ -55,7 +55,7 @@ public class WishSubRewardView : BaseViewWidgets
     {
         base.OnDestroy();
         UI_ScrollView.RemoveEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
-        UI_ScrollView.RemoveEvent(eFUIScrollViewEvent.Update, UpdateFuiScrollView);
+        UI_ScrollView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
     }
 
     #region scrollview

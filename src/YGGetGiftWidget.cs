@@ -65,9 +65,9 @@ public class YGGetGiftWidget : BaseViewWidgets
 
 		base.Start ();
 
-		fGiftsList.AddEvent (eFUIScrollViewEvent.onInitEvent, InitItem, false, false);
+		fGiftsList.AddEvent (eFUIScrollViewEvent.Init, InitItem, false, false);
 
-		fGiftsList.AddEvent (eFUIScrollViewEvent.onUpdateEvent, UpdateItem, false, false);
+		fGiftsList.AddEvent (eFUIScrollViewEvent.UpdateItem, UpdateItem, false, false);
 
 
 
@@ -105,9 +105,9 @@ public class YGGetGiftWidget : BaseViewWidgets
 
 		base.OnDestroy ();
 
-		fGiftsList.RemoveEvent (eFUIScrollViewEvent.onInitEvent, InitItem);
+		fGiftsList.RemoveEvent (eFUIScrollViewEvent.Init, InitItem);
 
-		fGiftsList.RemoveEvent (eFUIScrollViewEvent.onUpdateEvent, UpdateItem);
+		fGiftsList.RemoveEvent (eFUIScrollViewEvent.UpdateItem, UpdateItem);
 
 	}
 

@@ -143,7 +143,7 @@ public class YGSendGiftWidget : BaseViewWidgets
         ((UILabel)iBlessContent).text = defaultBlessCfg.defContent;
         // For zh_TW, zh_CN and pt the limit is count characters, and for other languages it is
         // count*2. For example, count 20 allows 20 or 40 characters.
-        if(Main.inst.LangType == Lang.EType.zh_TW || Main.inst.LangType == Lang.EType.zh_CN || Main.inst.LangType == Lang.EType.pt)
+        if(Main.inst.LangType == Lang.EType.TW || Main.inst.LangType == Lang.EType.zh || Main.inst.LangType == Lang.EType.pt)
         {
             iBless.characterLimit = defaultBlessCfg.count;
         }else

@@ -86,10 +86,10 @@ public class YarnAwardWidget : BaseViewWidgets
         mExitBtn.OnClickCallback = OnClickClose;
 
         mMoveF.AddEvent(eFUIScrollViewEvent.Init, InitMove);
-        mMoveF.AddEvent(eFUIScrollViewEvent.updateData, UpdateMove);
+        mMoveF.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateMove);
 
         mRankF.AddEvent(eFUIScrollViewEvent.Init, InitRank);
-        mRankF.AddEvent(eFUIScrollViewEvent.updateData, UpdateRank);
+        mRankF.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateRank);
 
         InitView();
     }
@@ -102,9 +102,9 @@ public class YarnAwardWidget : BaseViewWidgets
         base.OnDestroy();
 
         mMoveF.RemoveEvent(eFUIScrollViewEvent.Init, InitMove);
-        mMoveF.RemoveEvent(eFUIScrollViewEvent.updateData, UpdateMove);
+        mMoveF.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateMove);
         mRankF.RemoveEvent(eFUIScrollViewEvent.Init, InitRank);
-        mRankF.RemoveEvent(eFUIScrollViewEvent.updateData, UpdateRank);
+        mRankF.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateRank);
     }
 
     /// <summary>

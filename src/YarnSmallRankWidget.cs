@@ -29,8 +29,8 @@ public class YarnSmallRankWidget : BaseViewWidgets
     protected override void Start()
     {
         base.Start();
-        mF.AddEvent(eFUIScrollViewEvent.INIT, InitItem);
-        mF.AddEvent(eFUIScrollViewEvent.REFRESH, UpdateItem);
+        mF.AddEvent(eFUIScrollViewEvent.Init, InitItem);
+        mF.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
         mExitBtn.OnClickCallback = OnClickClose;
         UIEventListener.Get(transform.Find("Mask").gameObject).onClick = OnClickClose;
         InitView();
@@ -43,8 +43,8 @@ public class YarnSmallRankWidget : BaseViewWidgets
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        mF.RemoveEvent(eFUIScrollViewEvent.INIT, InitItem);
-        mF.RemoveEvent(eFUIScrollViewEvent.REFRESH, UpdateItem);
+        mF.RemoveEvent(eFUIScrollViewEvent.Init, InitItem);
+        mF.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
     }
 
     private void InitView()

@@ -33,8 +33,8 @@ public class YearGiftRankView : BaseViewWidgets
         };
         title.setText(Lang.get("YearGift0"));
 
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.DrawItem, OnintRankAward);
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.RepeatDrawItem, UpdatRankAward);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.Init, OnintRankAward);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdatRankAward);
 
         // mYGrankinfo stays unset until this reply arrives. The scroll is reloaded only after
         // assigning it, so the draw callbacks always index a filled list.
@@ -53,8 +53,8 @@ public class YearGiftRankView : BaseViewWidgets
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        mFUIScroll.RemoveEvent(eFUIScrollViewEvent.DrawItem, OnintRankAward);
-        mFUIScroll.RemoveEvent(eFUIScrollViewEvent.RepeatDrawItem, UpdatRankAward);
+        mFUIScroll.RemoveEvent(eFUIScrollViewEvent.Init, OnintRankAward);
+        mFUIScroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdatRankAward);
     }
 
     void OnintRankAward(params object[] obj)

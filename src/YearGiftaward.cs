@@ -34,7 +34,7 @@ public class YearGiftaward : BaseViewWidgets
         };
         AwardSort();
         mFUIScroll.AddEvent(eFUIScrollViewEvent.Init, itemShow);
-        mFUIScroll.AddEvent(eFUIScrollViewEvent.Update, Updatitem);
+        mFUIScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, Updatitem);
         mFUIScroll.cleanAll();
         mFUIScroll.reLoad(m_data.Count);
     }
@@ -43,7 +43,7 @@ public class YearGiftaward : BaseViewWidgets
     {
         base.OnDestroy();
         mFUIScroll.RemoveEvent(eFUIScrollViewEvent.Init, itemShow);
-        mFUIScroll.RemoveEvent(eFUIScrollViewEvent.Update, Updatitem);
+        mFUIScroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, Updatitem);
         // Tells listeners to refresh the award red dot when this view closes.
         GlobalEvent.dispatch(eEventName.YearGiftRefreshAwardRed);
     }

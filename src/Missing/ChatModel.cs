@@ -6,7 +6,7 @@ using UnityEngine;
 /// Chat state shared by the chat screens: one ChatData per channel, the send cooldowns, the unread
 /// flags the main UI flashes, and the requests ChatNet sends. Reached through the static inst accessor.
 /// </summary>
-public class ChatModel : BaseModel, Def.IIconTips
+public class ChatModel : BaseModel, IIconTips
 {
     /// <summary>World, team and private are the server's channel codes 1, 2 and 3; 0 means none chosen.</summary>
     public enum ChatChannel

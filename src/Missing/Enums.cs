@@ -291,12 +291,6 @@ public enum eSociatyActivity
 	armyBoss,
 }
 
-public enum LevelType
-{
-	NORMAL,
-	ACT,
-}
-
 public enum eLevelEvent
 {
 	RestNumClose,
@@ -336,11 +330,6 @@ public enum ArcheryTipsType
 	Number,
 }
 
-public enum AwardLogType
-{
-	NormalAward,
-}
-
 public enum BIGuideStep
 {
 	_3rdEditBibleVerse,
@@ -366,19 +355,13 @@ public enum BuddySystemType
 
 public enum ChooseRoleType
 {
-	SubCamp,
 	FirstCamp,
+	SubCamp,
 }
 
 public enum DonateType
 {
 	ShanTao,
-}
-
-public enum FinishType
-{
-	ClickGuideLayer,
-	Auto,
 }
 
 public enum GetWayType
@@ -403,24 +386,6 @@ public enum LotteryViewBtnType
 	LeftBtn = 1,
 	MidBtn,
 	RightBtn,
-}
-
-public enum MatchType
-{
-	Active,
-	Effective,
-	Start,
-	Cancel,
-}
-
-public enum RaceStateEnum
-{
-	Open,
-}
-
-public enum SharasojyuGetTargetType
-{
-	GETREPORTLIST,
 }
 
 public enum TCenterLoginType
@@ -686,16 +651,18 @@ public enum CampPosType
 	SELF_POS,
 }
 
-public enum eAIAutoBattleSet
+/// <summary>Extra bit of a camp's AIAutoBattleTypes mask, after those of BattleRoleDef.eAIAutoBattle.</summary>
+public enum eAIAutoBattleSet : uint
 {
-	游戏结束延时,
+	游戏结束延时 = 1024,
 }
 
+/// <summary>Friend request state of a rank entry: 0 means a request was already sent (see RankModel).</summary>
 public enum FriendState
 {
-	ADD,
-	APPLY,
-	FULL,
+	APPLY = 0,
+	ADD = 1,
+	FULL = 2,
 }
 
 public enum CommonItemType
@@ -850,7 +817,6 @@ public enum E_RegressionState
 {
 	UnReach = 0,
 	CanGet = 1,
-	Got = 2,
 }
 
 public enum eTaskReward
@@ -858,12 +824,6 @@ public enum eTaskReward
 	reward_kind,
 	reward_id,
 	reward_num,
-}
-
-public enum TaskActiveType
-{
-	Daily = 1,
-	Achievement,
 }
 
 public enum ActivitySevenDayType
@@ -919,3 +879,92 @@ public enum eOpenLv
 	ARMY_SYSTEM = eFunOpenType.Sociaty,
 }
 
+/// <summary>The single and ten-times draw buttons of the card lottery.</summary>
+public enum BtnType
+{
+    btnOne,
+    btnTen,
+}
+
+/// <summary>Achievement child kind parsed from the achievement config; no code names a member.</summary>
+public enum AcheieveChildType
+{
+}
+
+/// <summary>Prop keys of role star-up prop arrays (the name is the key).</summary>
+public enum PropName
+{
+    MaxHp,
+    Attack,
+    PArmor,
+    MArmor,
+}
+
+/// <summary>Button results of the message box callback (the confirming button is 1).</summary>
+public enum MesBtn
+{
+    MBYES = 1,
+}
+
+public enum MessageBoxAction
+{
+    OK = 1,
+}
+
+/// <summary>How many roles a reward show lays out.</summary>
+public enum ROLE_ARRANGEMENT_TYPE
+{
+    ONEROLE = 1,
+    TWOROLE = 2,
+    THREEROLE = 3,
+}
+
+// Names the code compares with ints (or with another enum's values), so they are constants.
+
+/// <summary>How a guide step ends (GuideData.finishType): by itself, or by a click on the guide layer.</summary>
+public static class FinishType
+{
+    public const int Auto = 1;
+    public const int ClickGuideLayer = 2;
+}
+
+/// <summary>Level kinds as LevelData.CType holds them: normal levels are the small ones.</summary>
+public static class LevelType
+{
+    public const Def.eSceneChildType NORMAL = Def.eSceneChildType.small;
+    public const Def.eSceneChildType ACT = Def.eSceneChildType.large;
+}
+
+/// <summary>Guild fight race state: Open is the application stage.</summary>
+public static class RaceStateEnum
+{
+    public const GFStateType Open = GFStateType.apply;
+}
+
+/// <summary>Second argument of the Sharasojyu target request (2 = player targets only, the default).</summary>
+public static class SharasojyuGetTargetType
+{
+    public const int GETREPORTLIST = 1;
+}
+
+/// <summary>Lottery log entry kinds (the lottery_log_N texts).</summary>
+public static class AwardLogType
+{
+    public const int NormalAward = 1;
+}
+
+/// <summary>Activity reward kinds of the task system request.</summary>
+public static class TaskActiveType
+{
+    public const int Daily = 1;
+    public const int Achievement = 2;
+}
+
+/// <summary>ThreeWorldModel.NowTimeFightState results: 0 fight time, 1 no fight day, 2 past the week's end, 3 fight day outside the hours.</summary>
+public static class MatchType
+{
+    public const int Active = 0;
+    public const int Cancel = 1;
+    public const int Effective = 2;
+    public const int Start = 3;
+}

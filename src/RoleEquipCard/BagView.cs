@@ -87,19 +87,19 @@ namespace RoleEquipCard
             // reLoad before AddEvent would not reach InitCards.
             ShowFuiScrollViewList();
 
-            sCards.AddEvent(eFUIScrollViewEvent.InitData, InitCards);
-            sCards.AddEvent(eFUIScrollViewEvent.UpdateData, UpdateCards);
-            bCards.AddEvent(eFUIScrollViewEvent.InitData, InitCards);
-            bCards.AddEvent(eFUIScrollViewEvent.UpdateData, UpdateCards);
+            sCards.AddEvent(eFUIScrollViewEvent.Init, InitCards);
+            sCards.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateCards);
+            bCards.AddEvent(eFUIScrollViewEvent.Init, InitCards);
+            bCards.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateCards);
         }
 
         protected override void OnDestroy()
         {
             base.OnDestroy();
-            sCards.RemoveEvent(eFUIScrollViewEvent.InitData, InitCards);
-            sCards.RemoveEvent(eFUIScrollViewEvent.UpdateData, UpdateCards);
-            bCards.RemoveEvent(eFUIScrollViewEvent.InitData, InitCards);
-            bCards.RemoveEvent(eFUIScrollViewEvent.UpdateData, UpdateCards);
+            sCards.RemoveEvent(eFUIScrollViewEvent.Init, InitCards);
+            sCards.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateCards);
+            bCards.RemoveEvent(eFUIScrollViewEvent.Init, InitCards);
+            bCards.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateCards);
         }
 
         /// <summary>

@@ -49,7 +49,7 @@ namespace RoleEquipCard
         {
             // The assignment sets the handbook type to Card and also passes Card as the event
             // argument.
-            GlobalEvent.dispatch(eEventName.HandBookShow, HandBookModel.Inst.CurrentType = eHandBookType.Card);
+            GlobalEvent.dispatch(eEventName.HandBookShow, HandBookModel.s_instance.CurrentType = eHandBookType.Card);
             Close();
         }
         void OnClickBag(GameObject go)

@@ -165,9 +165,9 @@ namespace RoleEquipCard
             // opening.
             awardShowExit.OnClickCallback = go =>
             {
-                cardView.RemoveEvent(eFUIScrollViewEvent.InitPool, InitCard);
+                cardView.RemoveEvent(eFUIScrollViewEvent.Init, InitCard);
                 cardView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateCard);
-                propView.RemoveEvent(eFUIScrollViewEvent.InitPool, InitProp);
+                propView.RemoveEvent(eFUIScrollViewEvent.Init, InitProp);
                 propView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateProp);
                 if (cardView.nodeList != null) cardView.cleanAll();
                 if (propView.nodeList != null) propView.cleanAll();
@@ -550,7 +550,7 @@ namespace RoleEquipCard
             ShowCard(null);
             awardShow.gameObject.SetActive(true);
 
-            cardView.AddEvent(eFUIScrollViewEvent.InitPool, InitCard);
+            cardView.AddEvent(eFUIScrollViewEvent.Init, InitCard);
             cardView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateCard);
 
             cardView.reLoad(cardList.Count);
@@ -606,7 +606,7 @@ namespace RoleEquipCard
             // cleared it, so its handlers are registered only once.
             if (propView.nodeList == null || propView.nodeList.Count == 0)
             {
-                propView.AddEvent(eFUIScrollViewEvent.InitPool, InitProp);
+                propView.AddEvent(eFUIScrollViewEvent.Init, InitProp);
                 propView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateProp);
                 propView.reLoad(configId.itemId.Length);
                 propView.transform.localPosition = new Vector3(-382, 136, 0);

@@ -839,9 +839,9 @@ namespace RoleEquipCard
             };
 
             getShow.AddEvent(eFUIScrollViewEvent.Init, InitGetShow);
-            getShow.AddEvent(eFUIScrollViewEvent.ShowOnUpdateItem, UpdateGetShow);
+            getShow.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateGetShow);
             bottomView.AddEvent(eFUIScrollViewEvent.Init, InitBottomView);
-            bottomView.AddEvent(eFUIScrollViewEvent.ShowOnUpdateItem, UpdateBottomView);
+            bottomView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateBottomView);
 
             // The screen always opens in resolve mode.
             ShowResolve(null);
@@ -878,10 +878,10 @@ namespace RoleEquipCard
             if (getShow.nodeList != null)
             {
                 getShow.RemoveEvent(eFUIScrollViewEvent.Init, InitGetShow);
-                getShow.RemoveEvent(eFUIScrollViewEvent.ShowOnUpdateItem, UpdateGetShow);
+                getShow.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateGetShow);
             }
             bottomView.RemoveEvent(eFUIScrollViewEvent.Init, InitBottomView);
-            bottomView.RemoveEvent(eFUIScrollViewEvent.ShowOnUpdateItem, UpdateBottomView);
+            bottomView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateBottomView);
         }
         public void InitData(Type src)
         {

@@ -122,13 +122,13 @@ namespace SpaceTimeBattle
             UI_CloseBtn.OnClickCallback=CloseUI;
 
             UI_MyBattleFieldS.AddEvent(eFUIScrollViewEvent.Init, InitField, false, false);
-            UI_MyBattleFieldS.AddEvent(eFUIScrollViewEvent.Updata, UpdateField, false, false);
+            UI_MyBattleFieldS.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateField, false, false);
 
             UI_KFBattleFieldS.AddEvent(eFUIScrollViewEvent.Init, InitField, false, false);
-            UI_KFBattleFieldS.AddEvent(eFUIScrollViewEvent.Updata, UpdateField, false, false);
+            UI_KFBattleFieldS.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateField, false, false);
 
             UI_FBattleFieldS.AddEvent(eFUIScrollViewEvent.Init, InitField, false, false);
-            UI_FBattleFieldS.AddEvent(eFUIScrollViewEvent.Updata, UpdateField, false, false);
+            UI_FBattleFieldS.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateField, false, false);
 
             GlobalEvent.add(eEventName.SpaceTimeBattleTypeChage, ChangMatchType, false);
         }

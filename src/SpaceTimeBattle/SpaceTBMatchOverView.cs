@@ -79,8 +79,8 @@ namespace SpaceTimeBattle
                 UI_WinnerRoot.SetActive(false);
                 UI_RiseRoot.SetActive(true);
                 int count = model.PromotionList.Count;
-                UI_ScrollView.AddEvent(eFUIScrollViewEvent.INIT, OnInitAward);
-                UI_ScrollView.AddEvent(eFUIScrollViewEvent.UPDATE, OnUpdateAward);
+                UI_ScrollView.AddEvent(eFUIScrollViewEvent.Init, OnInitAward);
+                UI_ScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateAward);
                 // reLoad creates one row per promoted player through OnInitAward and fills reused
                 // rows through OnUpdateAward. A count of zero leaves the list empty.
                 UI_ScrollView.reLoad(count);

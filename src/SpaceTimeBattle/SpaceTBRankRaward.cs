@@ -50,8 +50,8 @@ namespace SpaceTimeBattle
         }
 		void AddListener()
 		{
-			commonScrollview.AddEvent(eFUIScrollViewEvent.INIT, OnInitAward);
-			commonScrollview.AddEvent(eFUIScrollViewEvent.UPDATE, OnUpdateAward);
+			commonScrollview.AddEvent(eFUIScrollViewEvent.Init, OnInitAward);
+			commonScrollview.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateAward);
 			closeBtn.OnClickCallback = CloseView;
 			GlobalEvent.add(eEventName.SpaceTimeBattleTypeChage, ChangMatchType);
             UI_PreliminariesBtn.OnClickCallback = Select;

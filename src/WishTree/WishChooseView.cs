@@ -59,8 +59,8 @@ namespace WishTree
             else
                 UI_TitleLab.text = Lang.get("WishTree_Tips6");//请选择以下物品中的一样进行许愿
 
-            UI_AwardView.AddEvent(eFUIScrollViewEvent.Inited, InitAward, false, false);
-            UI_AwardView.AddEvent(eFUIScrollViewEvent.Update, UpdateAward, false, false);
+            UI_AwardView.AddEvent(eFUIScrollViewEvent.Init, InitAward, false, false);
+            UI_AwardView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateAward, false, false);
         }
 
         private void UpdateAward(object[] args)
@@ -130,8 +130,8 @@ namespace WishTree
         {
             base.OnDestroy();
             // Unregister so the scroll view stops calling back into this destroyed widget.
-            UI_AwardView.RemoveEvent(eFUIScrollViewEvent.Inited, InitAward);
-            UI_AwardView.RemoveEvent(eFUIScrollViewEvent.Update, UpdateAward);
+            UI_AwardView.RemoveEvent(eFUIScrollViewEvent.Init, InitAward);
+            UI_AwardView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateAward);
         }
         /// <summary>
         /// 不开界面 点击确定直接关闭界面

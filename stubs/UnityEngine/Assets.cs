@@ -262,16 +262,8 @@ namespace UnityEngine
                 return Encoding.UTF8.GetString(data, skip, data.Length - skip);
             }
         }
-        public Texture2D texture => new Texture2D(2, 2);
-        public AssetBundle assetBundle => null;
         public void Dispose() { }
         public static string EscapeURL(string s) => Uri.EscapeDataString(s ?? "").Replace("%20", "+");
         public static string UnEscapeURL(string s) => s == null ? null : Uri.UnescapeDataString(s.Replace('+', ' '));
-    }
-    public class AssetBundle : Object
-    {
-        public Object LoadAsset(string name) => Resources.Placeholder(name);
-        public T LoadAsset<T>(string name) where T : Object => (T)Resources.Load(name, typeof(T));
-        public void Unload(bool unloadAllLoadedObjects) { }
     }
 }

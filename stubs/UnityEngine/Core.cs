@@ -129,6 +129,11 @@ namespace UnityEngine
         {
             if (destroyed || type == null) return null;
             if (type == typeof(Transform)) return tr;
+            if (type.IsAbstract || type.IsInterface || !typeof(Component).IsAssignableFrom(type))
+            {
+                Debug.LogError("AddComponent: '" + type.Name + "' is not a concrete component type");
+                return null;
+            }
             var c = Engine.Construct(type, this);
             components.Add(c);
             if (InScene && activeInHierarchy) Engine.Awaken(c, true);

@@ -91,6 +91,7 @@ namespace UnityEngine
             PlayerPrefs.Forget();
             Resources.ClearCache();
             QuitRequested = false;
+            SceneLoaded = null;
         }
 
         // Scenes are missing art: loading one makes a blank placeholder root named after it when the operation is done.
@@ -365,8 +366,12 @@ namespace UnityEngine
         }
         static void Finish(Coroutine co)
         {
+            if (co.done) return;
             co.done = true;
             co.owner.coroutines.Remove(co);
+            // a coroutine waiting on this one resumes in the same frame
+            foreach (var w in coroutines.ToArray())
+                if (!w.done && w.wait == co && w.yieldedFrame < Time.frameCount) { w.wait = null; Step(w); }
         }
         static void Step(Coroutine co)
         {

@@ -492,6 +492,13 @@ namespace UnityEngine
 
     // ---- immediate-mode GUI (only drawn from OnGUI, which nothing calls) ----
     public class GUIContent { public string text; public GUIContent() { } public GUIContent(string text) { this.text = text; } }
+    public class TextEditor
+    {
+        public GUIContent content = new GUIContent();
+        public void OnFocus() { }
+        public void Copy() { GUIUtility.systemCopyBuffer = content.text; }
+    }
+    public static class GUIUtility { public static string systemCopyBuffer = ""; }
     public sealed class GUILayoutOption { }
     public static class GUILayout
     {

@@ -2,9 +2,12 @@ namespace BattleSystem
 {
 	public static class BattleRoleDef
 	{
-		public enum eAIAutoBattle
+		// Bits of BattleScene.AIAutoBattleTypes[camp]: who drives the camp's skills.
+		[System.Flags]
+		public enum eAIAutoBattle : uint
 		{
-			Role, Auto, Boss, BattleOpen, SkipBattle, Reconnect, PVPOverTime, PVPOverTimeX3, PVP_LEAVE, TW_NET_LOSS,
+			Role = 1, Auto = 2, Boss = 4, BattleOpen = 8, SkipBattle = 16, Reconnect = 32, PVPOverTime = 64, PVPOverTimeX3 = 128,
+			PVP_LEAVE = 256, TW_NET_LOSS = 512,
 			Battle_Skip = SkipBattle
 		}
 

@@ -102,6 +102,8 @@ namespace BattleSystem
 				Move(DirForward ? step : -step);
 				return;
 			}
+			BattleSkillData active = Skill.ActiveSkill;
+			if (active != null && (LimitUseSkill & 2) == 0 && Scene.IsAutoSuperSkill(BirthCamp) && Skill.UseSkill(active, true, false, null)) return;
 			if (normal == null || (LimitUseSkill & 1) != 0 || Scene.Time < mAttackTime) return;
 			Skill.UseSkill(normal, true, false, null);
 			double interval = Math.Max(0.2, Data.DB.atkInterval) * 100.0 / Math.Max(10, Data[BattleRoleDef.eRoleProp.SPEED]);
@@ -146,6 +148,12 @@ namespace BattleSystem
 		{
 			mHandlers.RemoveAll(kv => kv.Key.Equals(type) && kv.Value == handler);
 			base.RemoveEvent(type, handler);
+		}
+
+		public new void RemoveEvent(Enum type)
+		{
+			mHandlers.RemoveAll(kv => kv.Key.Equals(type));
+			base.RemoveEvent(type);
 		}
 
 		/// <summary>An event on this object itself (views of the role/bullet listen here).</summary>

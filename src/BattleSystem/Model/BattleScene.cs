@@ -32,7 +32,7 @@ namespace BattleSystem
 		public List<BattleRole> AllRoles = new List<BattleRole>();
 		public List<Buff> SceneBuff = new List<Buff>();
 		public List<BattleDef.BattleRecordCmdData> CmdRecordsList = new List<BattleDef.BattleRecordCmdData>();
-		public uint[] AIAutoBattleTypes = new uint[2];       // per camp, bit (1 << eAIAutoBattle)
+		public uint[] AIAutoBattleTypes = { (uint)BattleRoleDef.eAIAutoBattle.Role, (uint)BattleRoleDef.eAIAutoBattle.Auto };   // per camp, eAIAutoBattle bits
 		public int[] RoleHitBatterCount = new int[2];          // current hit combo per camp
 		public BattleScene SuperSkillScene;
 		public BattleScene CooperationSkillScene;
@@ -105,7 +105,7 @@ namespace BattleSystem
 
 		public bool IsAutoSuperSkill(int camp)
 		{
-			return camp != 0 || BattleUtils.HexState(AIAutoBattleTypes[camp], 1u << (int)BattleRoleDef.eAIAutoBattle.Auto);
+			return BattleUtils.HexState(AIAutoBattleTypes[camp], (uint)BattleRoleDef.eAIAutoBattle.Auto);
 		}
 
 		public void Update(double dt)
@@ -217,14 +217,12 @@ namespace BattleSystem
 				case BattleDef.eBattleCmdBody.AutoBattle:
 				case BattleDef.eBattleCmdBody.CloseAutoBattle:
 				{
-					// Args "1,<eAIAutoBattle>" switches a mode on, "0,<eAIAutoBattle>" off.
-					bool on = cmd.CmdBody == BattleDef.eBattleCmdBody.AutoBattle && args[0] != "0";
-					BattleRoleDef.eAIAutoBattle type = BattleRoleDef.eAIAutoBattle.Auto;
-					if (args.Length > 1) Enum.TryParse(args[1], out type);
-					if (type == BattleRoleDef.eAIAutoBattle.SkipBattle) { mSkip = true; break; }
-					int camp = role != null ? role.BirthCamp : 0;
-					if (on) AIAutoBattleTypes[camp] |= 1u << (int)type;
-					else AIAutoBattleTypes[camp] &= ~(1u << (int)type);
+					// Args "<camp>,<eAIAutoBattle bits as a number or a name>" sets the camp's mode.
+					BattleRoleDef.eAIAutoBattle mode;
+					int camp;
+					if (args.Length < 2 || !int.TryParse(args[0], out camp) || camp < 0 || camp > 1 || !Enum.TryParse(args[1], out mode)) break;
+					if ((mode & BattleRoleDef.eAIAutoBattle.SkipBattle) != 0) { mSkip = true; break; }
+					AIAutoBattleTypes[camp] = cmd.CmdBody == BattleDef.eBattleCmdBody.CloseAutoBattle ? AIAutoBattleTypes[camp] & ~(uint)mode : (uint)mode;
 					break;
 				}
 				case BattleDef.eBattleCmdBody.Skip:
@@ -240,6 +238,7 @@ namespace BattleSystem
 					if (role == null || role.IsDeath) break;
 					BattleSkillData skill = args[0].Length > 0 ? role.Data.GetSkillData(args[0]) : null;
 					if (skill == null) skill = role.Skill.SuperSkill;
+					if (skill == null || skill.DB == null || skill.DB.useType == eBattleSkillUseType.NormalAttack) break;
 					if (role.Target == null) role.Target = BattleUtils.getNearestEnemy(role);
 					role.Skill.UseSkill(skill, true, false, null);
 					break;

@@ -28,15 +28,25 @@ namespace BattleSystem
 
 		public BattleSkillSys(BattleRole role) { Role = role; }
 
-		public BattleSkillData NormalSkill { get { return Find(eBattleSkillUseType.NormalAttack, 0); } }
-		public BattleSkillData SuperSkill { get { return Find(eBattleSkillUseType.SuperSkill, 1); } }
-
-		private BattleSkillData Find(eBattleSkillUseType type, int index)
+		// Skills[0] normal attack, Skills[1] active skill (cooldown), Skills[2] super skill (full XP).
+		public BattleSkillData NormalSkill { get { return Find(eBattleSkillUseType.NormalAttack); } }
+		public BattleSkillData SuperSkill { get { return Find(eBattleSkillUseType.SuperSkill); } }
+		public BattleSkillData ActiveSkill
 		{
-			BattleSkillData[] skills = Role.Data.Skills;
-			for (int i = 0; i < skills.Length; i++)
-				if (skills[i] != null && skills[i].DB != null && skills[i].DB.useType == type) return skills[i];
-			return index < skills.Length && skills[index] != null && skills[index].DB != null ? skills[index] : null;
+			get
+			{
+				foreach (BattleSkillData s in Role.Data.Skills)
+					if (s != null && s.DB != null && s.DB.cd > 0 && s.DB.useType != eBattleSkillUseType.NormalAttack
+						&& s.DB.useType != eBattleSkillUseType.SuperSkill && s.DB.useType != eBattleSkillUseType.PASSIVE) return s;
+				return null;
+			}
+		}
+
+		private BattleSkillData Find(eBattleSkillUseType type)
+		{
+			foreach (BattleSkillData s in Role.Data.Skills)
+				if (s != null && s.DB != null && s.DB.useType == type) return s;
+			return null;
 		}
 
 		public CDInfo CDGetByPool(string skillId)

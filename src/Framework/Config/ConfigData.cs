@@ -71,7 +71,10 @@ public class ConfigData
 			if (f == null) continue;
 			try
 			{
-				f.SetValue(this, fit(converField(head.FieldTypes[i], data[i].Trim(), f.FieldType), f.FieldType));
+				string v = data[i].Trim();
+				// A stage variant id ("5#2") fills a number id with its plain part; the row keeps its key.
+				if (i == 0 && f.FieldType != typeof(string) && v.IndexOf('#') > 0) v = v.Substring(0, v.IndexOf('#'));
+				f.SetValue(this, fit(converField(head.FieldTypes[i], v, f.FieldType), f.FieldType));
 			}
 			catch (Exception err)
 			{

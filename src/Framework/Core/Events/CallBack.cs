@@ -5,6 +5,9 @@ public delegate void CallBack<T>(T arg);
 public delegate void CallBack<T1, T2>(T1 arg1, T2 arg2);
 public delegate void CallBack<T1, T2, T3>(T1 arg1, T2 arg2, T3 arg3);
 
+/// <summary>A callback that answers; e.g. a message box stays open when its callbackRt returns false.</summary>
+public delegate bool CallbackBool<T1, T2>(T1 arg1, T2 arg2);
+
 /// <summary>A parameterless handle, e.g. the "connection is open" call of ConnectManager.getInstance.</summary>
 public delegate void CallBackHandle();
 

@@ -203,6 +203,23 @@ public class GlobalEvent : GameEvent
 	}
 }
 
+/// <summary>Typed form of GlobalEvent.dispatch: GlobalEvent&lt;string&gt;.dispatch(type, text).</summary>
+public static class GlobalEvent<T>
+{
+	public static void dispatch(Enum type, T arg)
+	{
+		GlobalEvent.dispatch(type, arg);
+	}
+}
+
+public static class GlobalEvent<T1, T2>
+{
+	public static void dispatch(Enum type, T1 arg1, T2 arg2)
+	{
+		GlobalEvent.dispatch(type, arg1, arg2);
+	}
+}
+
 /// <summary>
 /// A MonoBehaviour with its own events; the async ones are delivered in Update, so subclasses that
 /// override Update call base.Update().

@@ -62,6 +62,11 @@ public static class ClassStaticEx
 		return ToInt(value);
 	}
 
+	public static long StrToLong(this string value)
+	{
+		return ToLong(value);
+	}
+
 	public static float StrToFloat(this string value)
 	{
 		return ToFloat(value);

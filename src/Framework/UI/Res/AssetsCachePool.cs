@@ -47,6 +47,11 @@ public class AssetsCachePool
 		load(owner, path, onComplete, args, false);
 	}
 
+	/// <summary>Loads the asset into the cache ahead of use.</summary>
+	public static void Load(GameObject owner, string path) {
+		load(owner, path, null, new object[0], false);
+	}
+
 	/// <summary>Like Load, but the asset is released as soon as nothing refers to it.</summary>
 	public static void LoadCanUnloadAsset(GameObject owner, string path, CallBack<CacheInfoData, object[]> onComplete, params object[] args) {
 		load(owner, path, onComplete, args, true);

@@ -62,3 +62,12 @@ public class Paths
 	public static string getScenePath(string name) { return getFinalPath(SCENE_ROOT, name); }
 	public static string getConfigPath(string prefix, string name) { return getFinalPath(prefix ?? CONFIG_ROOT, name); }
 }
+
+public static class PathsExtension
+{
+	/// <summary>"name".getTexPath() is Paths.getTexPath("name").</summary>
+	public static string getTexPath(this string name)
+	{
+		return Paths.getTexPath(name);
+	}
+}

@@ -65,6 +65,15 @@ public class InspectorDictionary : MonoBehaviour
 	public Transform DicGet(string name) {
 		return TransfDic[name];
 	}
+
+	/// <summary>The named Transform as T: the Transform, its GameObject or its T component.</summary>
+	public T DicGet<T>(string name) where T : UnityEngine.Object {
+		Transform tf = TransfDic[name];
+		if (tf == null) return null;
+		if (typeof(T) == typeof(GameObject)) return tf.gameObject as T;
+		if (typeof(Transform).IsAssignableFrom(typeof(T))) return tf as T;
+		return tf.GetComponent(typeof(T)) as T;
+	}
 }
 
 /// <summary>Prefab root of a view. A blank one (no prefab data) is a Window that Escape does not close.</summary>

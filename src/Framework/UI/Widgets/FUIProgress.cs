@@ -38,6 +38,7 @@ public class FUIProgress : GameEventUnity
 	private double mMinValue;
 	private double mShowValue;
 	private double mTweenSpeed;
+	private int mLoops;
 	private float mLastRealTime;
 
 	public double Value { get { return mValue; } }
@@ -67,13 +68,29 @@ public class FUIProgress : GameEventUnity
 	}
 
 	public void SetValue(double v) {
+		SetValue(v, 0);
+	}
+
+	/// <summary>
+	/// Fills the bar loops times first (each full bar dispatches OnFinsh and starts again from
+	/// MinValue), then moves to v: e.g. exp that crosses two level-ups.
+	/// </summary>
+	public void SetValue(double v, int loops) {
 		mValue = v < mMinValue ? mMinValue : (v > mMaxValue ? mMaxValue : v);
+		mLoops = loops > 0 ? loops : 0;
 		if (TweenTime <= 0 || !gameObject.activeInHierarchy) {
+			for (; mLoops > 0; mLoops--) {
+				showValue(mMaxValue);
+				mShowValue = mMinValue;
+			}
 			showValue(mValue);
 			DispatchEvent(eFUIProgressEvent.OnAnimationEnd, this);
 			return;
 		}
-		mTweenSpeed = System.Math.Abs(mValue - mShowValue) / TweenTime;
+		double distance = mLoops > 0
+			? (mMaxValue - mShowValue) + (mLoops - 1) * (mMaxValue - mMinValue) + (mValue - mMinValue)
+			: System.Math.Abs(mValue - mShowValue);
+		mTweenSpeed = distance / TweenTime;
 		mLastRealTime = Time.realtimeSinceStartup;
 	}
 
@@ -81,9 +98,20 @@ public class FUIProgress : GameEventUnity
 		base.Update();
 		float realDelta = Time.realtimeSinceStartup - mLastRealTime;
 		mLastRealTime = Time.realtimeSinceStartup;
-		if (mShowValue == mValue) return;
+		if (mShowValue == mValue && mLoops == 0) return;
 		double step = mTweenSpeed * (TweenIgnoreTimeScale ? realDelta : Time.deltaTime);
-		double v = mValue > mShowValue ? System.Math.Min(mValue, mShowValue + step) : System.Math.Max(mValue, mShowValue - step);
+		while (mLoops > 0) {
+			if (mShowValue + step < mMaxValue) {
+				showValue(mShowValue + step);
+				return;
+			}
+			step -= mMaxValue - mShowValue;
+			showValue(mMaxValue);
+			mShowValue = mMinValue;
+			mLoops--;
+		}
+		double target = mValue;
+		double v = target > mShowValue ? System.Math.Min(target, mShowValue + step) : System.Math.Max(target, mShowValue - step);
 		showValue(v);
 		if (mShowValue == mValue) DispatchEvent(eFUIProgressEvent.OnAnimationEnd, this);
 	}

@@ -122,7 +122,7 @@ public class FUIScrollView : GameEventUnity
 				continue;
 			}
 			if (i >= nodeList.Count) nodeList.Add(null);
-			DispatchEvent(eFUIScrollViewEvent.Init, i);
+			DispatchEvent(eFUIScrollViewEvent.Init, i, mStartIndex + i);
 			placeNode(i);
 			if (IsAsyncLoad && i < showCount - 1) yield return null;
 		}

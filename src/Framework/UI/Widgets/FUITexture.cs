@@ -32,6 +32,11 @@ public class FUITexture : UITexture
 		});
 	}
 
+	/// <summary>Shows no texture (a later load of the old name is dropped too).</summary>
+	public void load() {
+		load(null, null, true);
+	}
+
 	private void onLoaded(string name, Texture tex, CallBack done) {
 		// A later load wins over one still on its way.
 		if (name != mLoadingName) return;

@@ -1,5 +1,3 @@
-namespace BattleSystem.Model.Managers.BattleSceneManager
-{
 	/// <summary>
 	/// Values follow declaration order, from InitSceneProgress = 0 to GameOverTimeOut = 6.
 	/// </summary>
@@ -13,4 +11,3 @@ namespace BattleSystem.Model.Managers.BattleSceneManager
 		GameOver,
 		GameOverTimeOut
 	}
-}

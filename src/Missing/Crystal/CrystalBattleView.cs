@@ -1,0 +1,176 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Main screen of the crystal battle: the map (mapCol x mapRow cells) seen through a map camera,
+/// commander marks placed on cells, the crystal count, the chat red points per channel, and the
+/// child widgets (chat, mission, collect...) opened under UI_Widgets.
+/// </summary>
+public class CrystalBattleView : BaseView
+{
+    // Size of one map cell in map-root units.
+    const float CellWidth = 1f;
+    const float CellHeight = 1f;
+
+    [ViewComponentBind(ParentPath = "Content/")]
+    public Transform UI_Widgets;
+
+    [ViewComponentBind(ParentPath = "Content/")]
+    public FUILabel UI_CrystalNumber;
+
+    /// <summary>Chat channels with unread messages, in the order they came in.</summary>
+    public List<CrystalChatType> m_ChatTypeList = new List<CrystalChatType>();
+
+    CrystalBattleModel mModel;
+    Transform mMapRoot;
+    Camera mMapCamera;
+    Transform mChatRedPoint;
+    Transform mMissionRedPoint;
+    readonly Dictionary<string, GameObject> mInspireMarks = new Dictionary<string, GameObject>();
+    int mNavX = -1, mNavY = -1;
+
+    protected override void Awake()
+    {
+        base.Awake();
+        mModel = CrystalBattleModel.Inst;
+        mMapRoot = transform.Find("Map");
+        if (mMapRoot != null)
+        {
+            Transform cam = mMapRoot.Find("Camera");
+            if (cam != null) mMapCamera = cam.GetComponent<Camera>();
+        }
+        mChatRedPoint = transform.Find("Content/ChatBtn/red");
+        mMissionRedPoint = transform.Find("Content/MissionBtn/red");
+    }
+
+    protected override void OnShow()
+    {
+        base.OnShow();
+        RefreshMissionRed();
+        if (mModel.currentMyTeamId > 0) LocaltionRole(mModel.currentMyTeamId);
+    }
+
+    public bool CheckPosLegal(int x, int y)
+    {
+        return x >= 0 && y >= 0 && x < mModel.mapCol && y < mModel.mapRow;
+    }
+
+    Vector3 CellPosition(int x, int y)
+    {
+        return new Vector3(x * CellWidth, y * CellHeight, 0f);
+    }
+
+    /// <summary>Points the map camera at cell (x, y); smooth moves it there over a short tween.</summary>
+    public void InitCamera(int x, int y, bool smooth)
+    {
+        if (mMapCamera == null || !CheckPosLegal(x, y)) return;
+        Vector3 target = CellPosition(x, y);
+        target.z = mMapCamera.transform.localPosition.z;
+        if (smooth)
+            iTween.MoveTo(mMapCamera.gameObject, iTween.Hash("position", target, "islocal", true, "time", 0.3f));
+        else
+            mMapCamera.transform.localPosition = target;
+    }
+
+    /// <summary>Centres the map on one of the player's teams (1-based team id).</summary>
+    public void LocaltionRole(int teamId)
+    {
+        if (teamId < 1 || teamId > mModel.MyTeam.Length || mModel.MyTeam[teamId - 1] == null) return;
+        MyCsTeam team = mModel.MyTeam[teamId - 1];
+        InitCamera(team.x, team.y, false);
+    }
+
+    /// <summary>Makes a team the selected one and centres on it.</summary>
+    public void AsyncLocaltion(int teamId)
+    {
+        mModel.currentMyTeamId = teamId;
+        LocaltionRole(teamId);
+    }
+
+    /// <summary>The selected team now stands guard on (x, y): the map follows it there.</summary>
+    public void MyTeamGarrison(int x, int y)
+    {
+        InitCamera(x, y, true);
+    }
+
+    /// <summary>Asks to move the selected team to (x, y); CsNavigetingView confirms through OnClickNSure.</summary>
+    public void Navigate(int x, int y, int walkValue)
+    {
+        if (!CheckPosLegal(x, y)) return;
+        mNavX = x;
+        mNavY = y;
+        mModel.aStartMoving = true;
+        ChildView<CsNavigetingView>(v => v.ShowNavigateView(x, y, walkValue));
+    }
+
+    public void OnClickNSure()
+    {
+        if (!mModel.aStartMoving || mNavX < 0) return;
+        mModel.aStartMoving = false;
+        int x = mNavX, y = mNavY;
+        mNavX = mNavY = -1;
+        GameNetBase.getNet<CrystalBattleNet>().Move(mModel.currentMyTeamId, x, y, arr =>
+        {
+            if (this != null) MyTeamGarrison(x, y);
+        });
+    }
+
+    public void RefreshMissionRed()
+    {
+        bool red = mModel.RefreshMissionRed();
+        if (mMissionRedPoint != null) mMissionRedPoint.gameObject.SetActive(red);
+    }
+
+    /// <summary>Marks a channel read or unread; the chat button's red point shows while any is unread.</summary>
+    public void SetChatRedPoint(CrystalChatType type, bool show)
+    {
+        if (show)
+        {
+            if (!m_ChatTypeList.Contains(type)) m_ChatTypeList.Add(type);
+        }
+        else
+        {
+            m_ChatTypeList.Remove(type);
+        }
+        if (mChatRedPoint != null) mChatRedPoint.gameObject.SetActive(m_ChatTypeList.Count > 0);
+    }
+
+    /// <summary>Shows the titled commander mark on cell (x, y), moving it if it is already shown.</summary>
+    public void SetInspirePos(int x, int y, string title)
+    {
+        if (mMapRoot == null || !CheckPosLegal(x, y)) return;
+        GameObject mark;
+        if (!mInspireMarks.TryGetValue(title, out mark) || mark == null)
+        {
+            Transform prefab = ViewInfo.DicGet("InspireMark");
+            if (prefab == null) return;
+            mark = NGUITools.AddChild(mMapRoot.gameObject, prefab.gameObject);
+            mInspireMarks[title] = mark;
+        }
+        mark.SetActive(true);
+        mark.transform.localPosition = CellPosition(x, y);
+        FUILabel label = mark.GetComponentInChildren<FUILabel>();
+        if (label != null) label.text = Lang.get(title);
+    }
+
+    public void ClearInspirePos(string title)
+    {
+        GameObject mark;
+        if (!mInspireMarks.TryGetValue(title, out mark)) return;
+        mInspireMarks.Remove(title);
+        if (mark != null) Destroy(mark);
+    }
+
+    /// <summary>Hands over the child widget T under UI_Widgets, opening it from its prefab if needed.</summary>
+    public void ChildView<T>(CallBack<T> call) where T : BaseViewWidgets
+    {
+        T view = UI_Widgets.GetComponentInChildren<T>();
+        if (view == null)
+        {
+            Transform prefab = ViewInfo.DicGet(typeof(T).Name);
+            if (prefab == null) return;
+            view = GetWidgets<T>(prefab, UI_Widgets);
+        }
+        if (view != null && call != null) call(view);
+    }
+}
