@@ -130,7 +130,7 @@ using BattleSystem;
             GetWidgets<PropuScrollList>("YearGift/PropuScrollList", delegate(PropuScrollList view)
             {
                 tChoose = view;
-                var xx = BuddySystemModel.s_instance.OnSortBuddyListByRule(eBuddySystemType.eBuddyList);
+                BuddySystemModel.s_instance.OnSortBuddyListByRule(eBuddySystemType.eBuddyList);
                 tChoose.InitShow(BuddySystemModel.s_instance.BuddyInfoSortedList, "");
                 
                 InitBlessInput(tBuddy.Find("Bless"));

@@ -16,7 +16,7 @@ public class AchievementNet : GameNetBase
     /// <summary>
     /// 获取成就
     /// </summary>
-    public void OnGetAchieveDada(CallBack call)
+    public void OnGetAchieveDada(CallBack call = null)
     {
         var kv = new ErlKVMessage("/sgame/achievement/get_achievement");
         this.mGetAchieveDataCall = call;

@@ -17,7 +17,7 @@ public class ActDuplicateNet : GameNetBase
 
     private MyType myType;
 
-    public void GetAllInfo(CallBack<object> _call)
+    public void GetAllInfo(CallBack<object> _call = null)
     {
         ErlKVMessage kv = new ErlKVMessage("/sgame/fb_active/all");
         callback = _call;

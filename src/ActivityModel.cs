@@ -2041,7 +2041,7 @@ public class ActivityModel : BaseModel,IIconTips
         return true;
     }
 
-    public int GetExchangeCanExchangeCount(ActivityExChangeData data, LotteryActivityData lottery)
+    public int GetExchangeCanExchangeCount(ActivityExChangeData data, LotteryActivityData lottery = null)
     {
         // How many times the exchange can be done now: the smallest count any single need allows,
         // capped by surplusCount. Example: needs of 100 gold and 2 of a prop, with 550 gold and 7

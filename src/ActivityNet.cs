@@ -71,7 +71,7 @@ public class ActivityNet : GameNetBase
     /**
      * 获得一个限时活动数据
      **/
-    public void GetActivityMessage(int activitySid, CallBack call)
+    public void GetActivityMessage(int activitySid, CallBack call = null)
     {
         mType = mesType.GetOneActivity;
         mCallback = call;

@@ -899,7 +899,7 @@ public class ActivitySevenDayModel : BaseModel,IIconTips
 					GlobalEvent.dispatch (eventName);	
 				} else {
 					GlobalEvent.dispatch (eventName, new LevelShowInfo {
-						style = award.baseData.goTo [1].Equals ("JY") ? LevelStyle.JYChaper : LevelStyle.Level,
+						style = award.baseData.goTo [1].Equals ("JY") ? LevelStyle.JY : LevelStyle.PT,
 						levelId = obj.ToString()
 					});
 				}

@@ -60,7 +60,7 @@ public class AltarChooseRoleWidget : BaseViewWidgets
 
         Transform content = transform.Find("Content");
         Transform headGroup = content.Find("UserTitle");
-        GetWidgets<CommonUserTittle>((string) ViewInfo.TransfDic["userTitle"], headGroup, null);
+        GetWidgets<CommonUserTittle>(ViewInfo.TransfDic["userTitle"], headGroup, null);
 
         mCloseBtn = find<FUIButton>(content, "back");
         find<FUIButton>(content, "ConfirmBtn").OnClickCallback = OnConfirm;
@@ -100,7 +100,7 @@ public class AltarChooseRoleWidget : BaseViewWidgets
 
         find<FUIButton>(transform, "Content/help").OnClickCallback = (GameObject arg0) =>
         {
-            var rule = GetWidgets<CommonRuleWidget>((string)(ViewInfo.TransfDic["item"]), transform, null);
+            var rule = GetWidgets<CommonRuleWidget>(ViewInfo.TransfDic["item"], transform, null);
 
             var config = GameConfig.get<AltarConfig>("1");
 
@@ -178,7 +178,7 @@ public class AltarChooseRoleWidget : BaseViewWidgets
         // These zero-valued lists are built from the tier-1 property set and act as the "after"
         // values when the choice is cleared, so every stat shows a drop down to nothing.
         var property0 = GameConfig.get<AltarPropertyLib>(slotConfig.property[0]);
-        GodsAltarModel.CleanUpPropertyToShow(ref zeroFixProps, property0);
+        GodsAltarModel.CleanUpPropertyToShow(ref zeroFixProps, property0, false);
         GodsAltarModel.CleanUpPropertyToShow(ref zeroPerProps, property0, true);
         ResetPropsValueZero(ref zeroFixProps);
         ResetPropsValueZero(ref zeroPerProps);
@@ -373,7 +373,7 @@ public class AltarChooseRoleWidget : BaseViewWidgets
         {
             // With no hero chosen, confirming clears the slot. The player is warned differently
             // depending on whether this would disable other slots.
-            if (GodsAltarModel.inst.IsChangeRoleSlotDisable(GodsAltarModel.inst.slotIndex))
+            if (GodsAltarModel.inst.IsChangeRoleSlotDisable(GodsAltarModel.inst.slotIndex, null))
             {
                 GlobalEvent.dispatch(eEventName.MessageBoxShow, new MessageBoxInfo()
                 {
@@ -585,7 +585,7 @@ public class AltarChooseRoleWidget : BaseViewWidgets
         // view update after the server accepts.
         GameNetBase.getNet<GodsAltarNet>().UpdateAltarHero(dirHeroId, 0, () =>
         {
-            GodsAltarModel.inst.UpdateGodsFightData();
+            GodsAltarModel.inst.UpdateGodsFightData(true);
             ((GodsAltarView)ParentView).RefreshAltar();
             Close();
         });
@@ -773,7 +773,7 @@ public class AltarChooseRoleWidget : BaseViewWidgets
                 // The property set is chosen by the hero's star count on the server, with star 1
                 // mapping to property[0].
                 var property = GameConfig.get<AltarPropertyLib>(slotConfig.property[starCount - 1]);
-                GodsAltarModel.CleanUpPropertyToShow(ref fixProps, property);
+                GodsAltarModel.CleanUpPropertyToShow(ref fixProps, property, false);
                 GodsAltarModel.CleanUpPropertyToShow(ref perProps, property, true);
                 ShowProps(fixProps, null, false, false, true);
                 ShowProps(perProps, null, true, false, false);
@@ -781,7 +781,7 @@ public class AltarChooseRoleWidget : BaseViewWidgets
             }
         }
         var property0 = GameConfig.get<AltarPropertyLib>(slotConfig.property[0]);
-        GodsAltarModel.CleanUpPropertyToShow(ref fixProps, property0);
+        GodsAltarModel.CleanUpPropertyToShow(ref fixProps, property0, false);
         GodsAltarModel.CleanUpPropertyToShow(ref perProps, property0, true);
 
         ResetPropsValueZero(ref fixProps);
@@ -810,7 +810,7 @@ public class AltarChooseRoleWidget : BaseViewWidgets
             var property = GameConfig.get<AltarPropertyLib>(slotConfig.property[starCount - 1]);
             List<PropItem> afterFixProps = new List<PropItem>();
             List<PropItem> afterPerProps = new List<PropItem>();
-            GodsAltarModel.CleanUpPropertyToShow(ref afterFixProps, property);
+            GodsAltarModel.CleanUpPropertyToShow(ref afterFixProps, property, false);
             GodsAltarModel.CleanUpPropertyToShow(ref afterPerProps, property, true);
 
             ShowProps(fixProps, afterFixProps, false, true, false);
@@ -821,7 +821,7 @@ public class AltarChooseRoleWidget : BaseViewWidgets
             var property0 = GameConfig.get<AltarPropertyLib>(slotConfig.property[0]);
             List<PropItem> afterFixProps = new List<PropItem>();
             List<PropItem> afterPerProps = new List<PropItem>();
-            GodsAltarModel.CleanUpPropertyToShow(ref afterFixProps, property0);
+            GodsAltarModel.CleanUpPropertyToShow(ref afterFixProps, property0, false);
             GodsAltarModel.CleanUpPropertyToShow(ref afterPerProps, property0, true);
 
             ResetPropsValueZero(ref afterFixProps);

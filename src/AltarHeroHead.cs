@@ -56,6 +56,22 @@ public class AltarHeroHead:BaseViewWidgets {
 
 
 	/// <summary>
+	/// Shows the role's portrait, all stars of the slot (unmet ones dark) and, when the role sits in
+	/// an altar slot, that slot's number; a click on the portrait hands back the role's Sid.
+	/// </summary>
+	public void ShowHeroHead(RoleData data, int slotIndex, CallBack<GameObject, string> onClick = null) {
+		mRoleData = data;
+		heroHead.enabled = true;
+		GameUtils.SetSkinIconTex(data, heroHead);
+		if (isShowStars) ShowStars(GameConfig.get<AltarSlotConfig>(slotIndex + "").fightRq.Length);
+		AltarPerSlot inSlot = GodsAltarModel.inst.CheckIsInAltar(data.Sid);
+		if (inSlot != null) tHeroIndex.text = inSlot.posId.ToString();
+		ShowHeroIndex(inSlot != null);
+		AdjustShow();
+		roleBtn.OnClickCallback = (go) => { if (onClick != null) onClick(go, data.Sid); };
+	}
+
+	/// <summary>
 	/// Hides background, stars and portrait for an empty slot; it forces the flags so a later
 	/// AdjustShow keeps them hidden.
 	/// </summary>

@@ -208,7 +208,7 @@ public class AltarUpgradeWidget : BaseViewWidgets {
 		slotConfig = GameConfig.get<AltarSlotConfig>(GodsAltarModel.inst.slotIndex + "");
 		perProps = new List<PropItem>();
 		AltarPropertyLib altarProperty = GameConfig.get<AltarPropertyLib>(slotConfig.property[_index - 1]);
-		GodsAltarModel.CleanUpPropertyToShow(ref perProps, altarProperty);
+		GodsAltarModel.CleanUpPropertyToShow(ref perProps, altarProperty, false);
 		List<PropItem> gainProps = model.GetPropItemMerge(perProps);
 		Utils.clearChild(PropsGrid.transform);
 		for (int i = 0; i < gainProps.Count; i++) {
@@ -251,11 +251,11 @@ public class AltarUpgradeWidget : BaseViewWidgets {
 		AltarPropertyLib altarPropertyBefore = GameConfig.get<AltarPropertyLib>(altarBefore.property);
 		AltarPropertyLib altarPropertyAfter = GameConfig.get<AltarPropertyLib>(altarAfter.property);
 		List<PropItem> propsBefore = new List<PropItem>();
-		GodsAltarModel.CleanUpPropertyToShow(ref propsBefore, altarPropertyBefore);
+		GodsAltarModel.CleanUpPropertyToShow(ref propsBefore, altarPropertyBefore, false);
 		List<PropItem> percentPropsBefore = new List<PropItem>();
 		GodsAltarModel.CleanUpPropertyToShow(ref percentPropsBefore, altarPropertyBefore, true);
 		List<PropItem> propsAfter = new List<PropItem>();
-		GodsAltarModel.CleanUpPropertyToShow(ref propsAfter, altarPropertyAfter);
+		GodsAltarModel.CleanUpPropertyToShow(ref propsAfter, altarPropertyAfter, false);
 		List<PropItem> percentPropsAfter = new List<PropItem>();
 		GodsAltarModel.CleanUpPropertyToShow(ref percentPropsAfter, altarPropertyAfter, true);
 

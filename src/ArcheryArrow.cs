@@ -211,7 +211,7 @@ public class ArcheryArrow : ArcheryObj
 		DesctroyThis ();
 	}
 
-    public virtual void DesctroyThis()
+    public override void DesctroyThis()
     {
 		// DB is cleared at the end, so a second call returns here and the arrow is never pooled
 		// twice.

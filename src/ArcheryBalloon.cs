@@ -128,7 +128,7 @@ public class ArcheryBalloon : ArcheryObj
     /// <summary>
     /// 销毁实例
     /// </summary>
-    public void DesctroyThis()
+    public override void DesctroyThis()
     {
         // DB is null once the balloon has been pooled, so a second call, such as the delayed one
         // after a border hit, does nothing.

@@ -155,7 +155,7 @@ public class ArcheryScoreRewardItem : BaseViewWidgets
         int index = (int)args[0];
         CommonItem comItem = RootView.GetWidgets<CommonItem>(RootView.ViewInfo.TransfDic["CommonItem"], UI_FScrollView.transform);
         var info = rewardList[index];
-        CommonInfo commonInfo = new GeneralCommonInfo()
+        GeneralCommonInfo commonInfo = new GeneralCommonInfo()
         {
             C_IsClick = true,
             C_Scroll = true
@@ -189,7 +189,7 @@ public class ArcheryScoreRewardItem : BaseViewWidgets
             var showInfo = rewardList[index];
 
             //更新数据
-            CommonInfo commonInfo = new GeneralCommonInfo()
+            GeneralCommonInfo commonInfo = new GeneralCommonInfo()
             {
                 C_IsClick = true,
                 C_Scroll = true

@@ -76,7 +76,7 @@ public class ArenaMoreNet : GameNetBase
     /// 获取竞技场信息
     /// </summary>
     /// <param name="_callBack"></param>
-    public void GetArenaMoreInfo(CallBack _callBack)
+    public void GetArenaMoreInfo(CallBack _callBack = null)
     {
         mType = netType.GetArenaMoreInfo;
         mCallback = _callBack;

@@ -88,7 +88,7 @@ public class ArenaNet : GameNetBase
     /// 解析竞技场信息返回包
     /// </summary>
     /// <param name="mess"></param>
-    public void PraseArenaInfo(ErlType mess, CallBack<object> call)
+    public void PraseArenaInfo(ErlType mess, CallBack<object> call = null)
     {
         if (mess.GetType() == typeof(ErlArray))
         {

@@ -28,7 +28,7 @@ public class ArmyFeastModel : BaseModel, IIconTips
 
     public void InitFeastCfg() {
         FeastDataCfg.Clear();
-        foreach (var element in Config.getConfig<ArmyFeastTableAwardCfg>().Values) {
+        foreach (ArmyFeastTableAwardCfg element in Config.getConfig<ArmyFeastTableAwardCfg>().Values) {
             FeastDataCfg.Add(element);
         }
     }

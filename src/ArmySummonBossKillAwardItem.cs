@@ -105,7 +105,7 @@ public class ArmySummonBossKillAwardItem : BaseViewWidgets
         int index = (int)args[0];
         var commonItem = rootView.GetWidgets<CommonItem>(rootView.ViewInfo.TransfDic["CommonItem"], UI_ScrollView.transform);
         ItemUtils.LoadAwardItem(commonItem, awardList[index],
-            new GeneralCommonInfo { C_IsClick = true, C_Scroll = true }, (go, info) =>
+            new GeneralCommonInfo { C_IsClick = true, C_Scroll = true }, (_go, info) =>
             {
             });
         GameObject go = commonItem.gameObject;
@@ -121,7 +121,7 @@ public class ArmySummonBossKillAwardItem : BaseViewWidgets
         // CommonItem.
         var commonItem = rootView.GetWidgets<CommonItem>(rootView.ViewInfo.TransfDic["RewardItem"], UI_ScrollView.transform);
         ItemUtils.LoadAwardItem(commonItem, awardList[index],
-            new GeneralCommonInfo { C_IsClick = true, C_Scroll = true }, (go, info) =>
+            new GeneralCommonInfo { C_IsClick = true, C_Scroll = true }, (_go, info) =>
             {
             });
         GameObject go = commonItem.gameObject;

@@ -124,25 +124,25 @@ public class ArmySummonBossInfo
     }
 
     /// <summary>
-    /// Each list is cleared before it is filled, so repeated calls do not duplicate entries. Every
-    /// config entry is cast to string before parsing.
+    /// Each list is cleared before it is filled, so repeated calls do not duplicate entries.
+    /// Each config entry is an int array.
     /// </summary>
     public void InitList()
     {
         consumeList.Clear();
         for (int i = 0; i < baseData.consume.Length; i++)
         {
-            consumeList.Add(Utils.FormatCfgAward((string)baseData.consume[i]));
+            consumeList.Add(Utils.FormatCfgAward(baseData.consume[i]));
         }
         killAwardList.Clear();
         for (int i = 0; i < baseData.killAwards.Length; i++)
         {
-            killAwardList.Add(Utils.FormatCfgAward((string)baseData.killAwards[i]));
+            killAwardList.Add(Utils.FormatCfgAward(baseData.killAwards[i]));
         }
         fightAwardList.Clear();
         for (int i = 0; i < baseData.fightAwards.Length; i++)
         {
-            fightAwardList.Add(Utils.FormatCfgAward((string)baseData.fightAwards[i]));
+            fightAwardList.Add(Utils.FormatCfgAward(baseData.fightAwards[i]));
         }
         // Battle and hurt info are created only when missing, so calling InitList again reloads
         // the award lists without wiping fetched hp, times or ranks.

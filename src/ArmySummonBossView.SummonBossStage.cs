@@ -203,7 +203,7 @@ public class ArmySummonBossStage : BaseViewWidgets
                         {
                             ArmySummonBossModel.Instance.GetBossInfo(currentBossInfo.id, currentBossInfo.baseData.index, currentBossInfo.baseData.stage, () =>
                             {
-                                ArmySummonBossInfoView bossDetailView = rootView.GetWidgets(bossDetailGameObj.transform, rootView.UI_WidgetRoot) as ArmySummonBossInfoView;
+                                ArmySummonBossInfoView bossDetailView = rootView.GetWidgets<ArmySummonBossInfoView>(bossDetailGameObj.transform, rootView.UI_WidgetRoot);
                                 bossDetailView.InitSummonBossInfo(currentBossInfo.id, rootView);
                                 bossDetailView.gameObject.SetActive(true);
                                 rootView.InitView();
@@ -231,7 +231,7 @@ public class ArmySummonBossStage : BaseViewWidgets
     private void InitFuiScrollView(params object[] args)
     {
         int index = (int)args[0];
-        var commonItem = rootView.GetWidgets(rootView.ViewInfo.TransfDic["CommonItem"], UI_FScrollView.transform) as CommonItem;
+        var commonItem = rootView.GetWidgets<CommonItem>(rootView.ViewInfo.TransfDic["CommonItem"], UI_FScrollView.transform);
         // The required count turns red when the boss needs more distinct items than the player
         // owns entries for, when the item is not owned at all, or when the owned count is below
         // the requirement. For example, owning 3 of an item that needs 5 shows red.
@@ -308,7 +308,7 @@ public class ArmySummonBossStage : BaseViewWidgets
     private void UpdateFuiScrollView(params object[] args)
     {
         int index = (int)args[0];
-        var commonItem = rootView.GetWidgets(rootView.ViewInfo.TransfDic["CommonItem"], UI_FScrollView.transform) as CommonItem;
+        var commonItem = rootView.GetWidgets<CommonItem>(rootView.ViewInfo.TransfDic["CommonItem"], UI_FScrollView.transform);
         bool isLack = false;
         if (currentBossInfo.consumeList.Count > ArmySummonBossModel.Instance.m_HaveConsumeList.Count)
         {

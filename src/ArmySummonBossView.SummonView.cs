@@ -148,7 +148,7 @@ public class ArmySummonBossSummonView : BaseViewWidgets
             //击杀奖励点击
             UI_KillAwardBtn.OnClickCallback = (go) =>
              {
-                 ArmySummonBossKillAwardView view = this.GetWidgets(killAwardObj.transform, UI_WidgetsRoot) as ArmySummonBossKillAwardView;
+                 ArmySummonBossKillAwardView view = this.GetWidgets<ArmySummonBossKillAwardView>(killAwardObj.transform, UI_WidgetsRoot);
                  view.gameObject.SetActive(true);
                  view.InitKillAwardView(currentBossInfo.baseData.index, rootView);
              };
@@ -160,7 +160,7 @@ public class ArmySummonBossSummonView : BaseViewWidgets
 
                 GameNetBase.getNet<ArmyTrialNet>().SumRank((list) =>
                 {
-                    (aTrialView.GetWidgets(trs, UI_WidgetsRoot) as ArmyTrialSumRankView).InitData(list);
+                    (aTrialView.GetWidgets<ArmyTrialSumRankView>(trs, UI_WidgetsRoot)).InitData(list);
                 });
             };
 
@@ -202,7 +202,7 @@ public class ArmySummonBossSummonView : BaseViewWidgets
     private void InitFuiScrollView(params object[] args)
     {
         int index = (int)args[0];
-        ArmySummonBossStage view = this.GetWidgets(bossStageGameObj.transform, UI_FStageScroll.transform) as ArmySummonBossStage;
+        ArmySummonBossStage view = this.GetWidgets<ArmySummonBossStage>(bossStageGameObj.transform, UI_FStageScroll.transform);
         view.gameObject.SetActive(true);
         view.InitBossStageItem(bossInfoList[index].id, rootView, this);
         GameObject go = view.gameObject;
@@ -289,7 +289,7 @@ public class ArmySummonBossSummonView : BaseViewWidgets
     private void InitConsumeScrollView(params object[] args)
     {
         int index = (int)args[0];
-        var commonItem = rootView.GetWidgets(rootView.ViewInfo.TransfDic["CommonItem"], UI_FConsumeScroll.transform) as CommonItem;
+        var commonItem = rootView.GetWidgets<CommonItem>(rootView.ViewInfo.TransfDic["CommonItem"], UI_FConsumeScroll.transform);
         // The tooltip uses the owned count captured here, not a live value.
         var award = new AwardData(consumeList[index].mItemData.sid, (int)consumeList[index].mCount, AwardType.prop);
         ItemUtils.LoadAwardItem(commonItem, consumeList[index], new GeneralCommonInfo() { C_Scroll = true, C_Size = 0.8f }, (go, info) =>
@@ -342,7 +342,7 @@ public class ArmySummonBossSummonView : BaseViewWidgets
     private void UpdateConsumeScrollView(params object[] args)
     {
         int index = (int)args[0];
-        var commonItem = rootView.GetWidgets(rootView.ViewInfo.TransfDic["RewardItem"], UI_FConsumeScroll.transform) as CommonItem;
+        var commonItem = rootView.GetWidgets<CommonItem>(rootView.ViewInfo.TransfDic["RewardItem"], UI_FConsumeScroll.transform);
         var award = new AwardData(consumeList[index].mItemData.sid, (int)consumeList[index].mCount, AwardType.prop);
         ItemUtils.LoadAwardItem(commonItem, consumeList[index], new GeneralCommonInfo() { C_Scroll = true, C_Size = 0.8f }, (go, info) =>
         {

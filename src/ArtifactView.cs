@@ -71,18 +71,16 @@ public class ArtifactView : BaseView
 			}
 		}
 		CommonUserTittle widgets = base.GetWidgets<CommonUserTittle>(this.UserTitleItem, this.UserTitleRoot, null);
-		widgets.OnSetLabelType(new Def.GoodsResType[]
-		{
+		widgets.OnSetLabelType(
 			Def.GoodsResType.rmb,
 			Def.GoodsResType.money,
 			Def.GoodsResType.coinSociaty
-		});
-		widgets.OnSetItemPosition(new Vector3[]
-		{
+		);
+		widgets.OnSetItemPosition(
 			new Vector3(-309.6f, 0f, 0f),
 			new Vector3(-35.2f, 0f, 0f),
 			new Vector3(240f, 0f, 0f)
-		});
+		);
 		// Keeps a grid cell in sync after the confirmation dialog changes that artifact's data.
 		this.AddEventListenerTarget(GlobalEvent.inst, eEventName.ArtifactDataChange, new GameEventHandler(this.RefreshData), false, false);
 	}

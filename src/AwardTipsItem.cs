@@ -83,7 +83,7 @@ public class AwardTipsItem : BaseViewWidgets
         {
             // Resource amounts are shown without the "x " prefix that items and roles get.
             var count = Utils.StrToInt(args[0].ToString());
-            item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(type) { C_Size = 0.6f });
+            item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(type, 0) { C_Size = 0.6f });
             UI_Val.text = count.ToString();
         }
         // pos is a copy, so this changes only the tween target, 70 units above the start.

@@ -161,7 +161,7 @@ public class BagItemDetailView : BaseViewWidgets
                     C_Scroll = true,
                     C_Size = 0.8f,
                     I_NumColor = "[63320E]",
-                }, call: (go) =>
+                }, call: (go, info) =>
                 {
                     ComposeTable.repositionNow = true;
                     go.transform.Find("icon/num").localPosition = new Vector3(0, -70, 0);

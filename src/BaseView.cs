@@ -360,7 +360,7 @@ public class BaseView : MonoBehaviour,IGameEvent {
 	/// <summary>
 	///   Override Event
 	/// </summary>
-	protected virtual void tweenShow(CallBack callback) {
+	protected virtual void tweenShow(CallBack callback = null) {
 		if(callback != null){
 			DelayRun(callback);
 		}
@@ -589,7 +589,7 @@ public class BaseView : MonoBehaviour,IGameEvent {
 		});
 	}
 
-	public virtual void GetWidgets<T>(string name, CallBack<T> onLoadComplete, Transform parent = null, bool autoLockUI = false) where T : BaseViewWidgets {
+	public virtual void GetWidgets<T>(string name, CallBack<T> onLoadComplete = null, Transform parent = null, bool autoLockUI = false) where T : BaseViewWidgets {
 		if(autoLockUI) LockUI(this, true, "GetWidgets Auto Lock", 2.0f);
 		Loader.getOtherRes(name, delegate(GameObject go, CacheInfoData info){
 			if(autoLockUI) LockUI(this, false, "GetWidgets Auto Lock", 0f);
@@ -783,7 +783,7 @@ public class BaseView : MonoBehaviour,IGameEvent {
 			DelayLockUI(false, flag, autoUnlockTime);
 		}
 	}
-	public static void LockUI(object target, bool isLock, string flag = "", float autoUnlockTime = 0) {
+	public static void LockUI(object target, bool isLock = true, string flag = "", float autoUnlockTime = 0) {
 		LockUI(isLock, flag, autoUnlockTime);
 	}
 	public static void DelayLockUI(bool isLock, string flag = "", float delay = 0) {

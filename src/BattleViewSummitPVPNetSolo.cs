@@ -87,7 +87,7 @@ public class BattleViewSummitPVPNetSolo : BaseViewWidgets
         if (SummitPVPNetModel.Inst.IsReconnectEnter)
         {
             BattleSceneManager.inst.Pause(true, true);
-            SummitPVPNet.Inst.GetBattleCmd();
+            SummitPVPNet.Inst.GetBattleCmd(0);
         }
 
         

@@ -69,7 +69,7 @@ public class BuddySystemNet : GameNetBase
     }
 
     //请求好友
-    public void OnBuddyApply(string _uids, CallBack<ErlArray> _callBack)
+    public void OnBuddyApply(string _uids, CallBack<ErlArray> _callBack = null)
     {
         m_type = BuddySystemType.Apply;
         ErlKVMessage msg = new ErlKVMessage("/sgame/relations/apply");

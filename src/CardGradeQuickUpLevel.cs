@@ -97,7 +97,7 @@ public class CardGradeQuickUpLevel : BaseViewWidgets
                     cardData.Exp += Config.@get<ItemConfig>(mItemCfg.id).exp * current;
                     cardData.SetLv();
                     prentView.LoginStrongData(cardData);
-                    prentView.ShowCard(cardData);
+                    prentView.ShowCard(cardData, null, null);
                 }));
                 Close();
             }

@@ -83,7 +83,7 @@ class ChatRecruitWidgets : BaseViewWidgets
         }
     }
 
-    public void UpdateData(AsyncCombiner.AsyncHandle handle)
+    public void UpdateData(AsyncCombiner.AsyncHandle handle = null)
     {
         InitRecruitChat(handle);
         OnCode();

@@ -760,10 +760,10 @@ public class ChatView : BaseView {
 
     void OnClickSetBtn(GameObject obj)
     {
-        this.GetWidgets<ChatSetWidget>("ChatView/ChatSetWidget", widgets: transform, hadinit: (widget) =>
+        this.GetWidgets<ChatSetWidget>("ChatView/ChatSetWidget", parent: transform, onLoadComplete: (widget) =>
         {
             widget.InitView();
-        }, isLoadingEffect: false);
+        });
     }
 
     

@@ -113,7 +113,7 @@ public class ClothActiveView : BaseViewWidgets
 
         // Passes -1 and 0 together with the piece; the same pair is used in
         // CompositeAndEquipmentViewShow.
-        HeroRoleModel.inst.SetMRoleCoinInfo(-1, 0, this.stolePiece);
+        HeroRoleModel.inst.SetMRoleCoinInfo(-1, new object[] { 0, this.stolePiece });
 
         //显示需要的道具
         var item = GameConfig.get<ItemConfig>(stolePiece.itemId);
@@ -283,7 +283,7 @@ public class ClothActiveView : BaseViewWidgets
         {
             var roleConfig = Config.get<RoleConfig>(mModel.mRoleID);
             HeroRoleModel.inst.SetMRoleEquipInfo(item.id, this.stolePiece.itemCount, roleConfig, false
-                , -1, 0, this.stolePiece);
+                , -1, new object[] { 0, this.stolePiece });
             //装备详情界面显示
             GlobalEvent.dispatch(eEventName.CompositeAndEquipmentViewShow);
         }

@@ -331,7 +331,7 @@ public class ClothModel : BaseModel, IIconTips
             ConfigData tempStoleSkillConfig = null;
             if (tempSkillDic.TryGetValue(tempStoleData.StoleId + tempStoleData.CurrentStar, out tempStoleSkillConfig))
             {
-                int tempValue = (int)GameUtils.getArrPropValue((tempStoleSkillConfig as StoleSkillConfig).addPro, _propName);
+                int tempValue = (int)GameUtils.getArrPropValue((tempStoleSkillConfig as StoleSkillConfig).addPro, _propName, 1);
                 result += tempValue;
             }
         }
@@ -339,7 +339,7 @@ public class ClothModel : BaseModel, IIconTips
         {
             if (tempConfig.addPro.Length > 0)
             {
-                int tempValue = (int)GameUtils.getArrPropValue(tempConfig.addPro, _propName);
+                int tempValue = (int)GameUtils.getArrPropValue(tempConfig.addPro, _propName, 1);
                 result += tempValue;
             }
         }

@@ -28,7 +28,7 @@ public class ClothTrialNet : GameNetBase
         ReconnectAutoAccessList.Add("/sgame/cloth_challenge/fight");
     }
 
-    public void OnGetChallengeInfo(CallBack _callBack)
+    public void OnGetChallengeInfo(CallBack _callBack = null)
     {
         m_type = MessageType.GetChallengeInfo;
 

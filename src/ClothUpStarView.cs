@@ -98,7 +98,7 @@ public class ClothUpStarView : BaseViewWidgets
             mCurrentStar = 0;
             mCount = 0;
         }
-        HeroRoleModel.inst.SetMRoleCoinInfo(-1, 3);
+        HeroRoleModel.inst.SetMRoleCoinInfo(-1, new object[] { 3 });
         // Row length is pieces plus conditions plus one final node, e.g. 6 pieces and 2 conditions
         // give 9 nodes, indexes 1..9.
         mLen = mModel.MStoleConfig().GetUpStarConditionId(mCurrentStar).Length + ClothUpStarView.mSmallLen + 1;

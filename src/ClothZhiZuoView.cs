@@ -165,7 +165,7 @@ public class ClothZhiZuoView:BaseViewWidgets
 
 
         // Grid repositioning is delayed 0.1s so it runs after the new clones are parented.
-        SetTimeout.add(0.1f, CallBack.make(()=>
+        SetTimeout.add(0.1f, new CallBack(()=>
             {
                 //为避免冲突, 使它们之间错开0.1s
 
@@ -381,7 +381,7 @@ public class ClothZhiZuoView:BaseViewWidgets
             //得用stole类型指定Ｉd来进阶 
             mModel.ReqStoleMakeUp(ClothModel.Inst.MStoleID
                 , ClothModel.Inst.mRoleID, 
-                CallBack.make(() =>
+                new CallBack(() =>
             {
                 // Marked locally before refreshing so recomputed fight and views see the made-up
                 // state.
@@ -391,7 +391,7 @@ public class ClothZhiZuoView:BaseViewWidgets
 
                 GlobalEvent.dispatch(eEventName.FightTipsShow, newFightValue);
 
-                mClothView.ShowTX(CallBack.make(mClothView.RefreshData));
+                mClothView.ShowTX(new CallBack(mClothView.RefreshData));
                 Audio.PlaySound("EffectUI/common_stole_get", (int)Def.AudioSoundType.UI, null);
 
 

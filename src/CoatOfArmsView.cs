@@ -691,8 +691,8 @@ public class CoatOfArmsView : BaseView {
         } else {
             mProgress.curShowModel = FUIProgress.CurShowModel.Percentile;
             mProgress.TextTemplate = "{V}%/{MaxV}%";
-            mProgress.SetMaxValue((property.maxValue*100).Round(2));
-            double x = (property.value * 100).Round(2);
+            mProgress.SetMaxValue(FMath.Round(property.maxValue*100, 2));
+            double x = FMath.Round(property.value * 100, 2);
             mProgress.SetValue(x);
         }
     }
@@ -711,7 +711,7 @@ public class CoatOfArmsView : BaseView {
             // The positive or negative text is chosen by the sign; a zero change hides the label.
             string template = value > 0 ? "WZ_wait_add_p" : "WZ_wait_add_n";
             string temp = "";
-            if (waitAddProperty.type == 0) temp = Lang.get(template, value.ToString()); else temp = Lang.get(template, (value*100).Round(2) + "%");
+            if (waitAddProperty.type == 0) temp = Lang.get(template, value.ToString()); else temp = Lang.get(template, FMath.Round(value*100, 2) + "%");
             if (value != 0) {
                 chiFightLabel.gameObject.SetActive(true);
                 chiFightLabel.text = temp;

@@ -57,14 +57,14 @@ public class ColorEffect : EffectScript
     {
         Vector3 temp = Vector3.zero;
 
-        TryDicGet<Vector3>("Col", ref temp);
+        TryDicGet("Col", ref temp);
         Col = new Color(temp.x, temp.y, temp.z, 0);
 
         ShaderName = "Saint/SpriteShaderBase - alphaTwoPic";
-        TryDicGet<string>("ShaderName", ref ShaderName);
+        TryDicGet("ShaderName", ref ShaderName);
 
         IsStopAnim = true;
-        TryDicGet<bool>("IsStopAnim", ref IsStopAnim);
+        TryDicGet("IsStopAnim", ref IsStopAnim);
     }
 
     protected override void Update()

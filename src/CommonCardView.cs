@@ -129,7 +129,7 @@ public class CommonCardView : ItemWidgets
 				rIconBtn.OnClickCallback =  delegate(GameObject arg0) {
 				GetWidgets<CardDetailView>("RoleEquipCard/CardDetailView",(v)=>{
 						// The star count follows the same fallback as the star row.
-						v.InitData(new CardData(cardInfo.R_CardCfg.id,cardInfo.R_CardCfg.id, 0, cardInfo.R_StarNum <= 0 ? cardInfo.R_CardCfg.Star : cardInfo.R_StarNum));
+						v.InitData(new CardData(cardInfo.R_CardCfg.id,cardInfo.R_CardCfg.id, 0, cardInfo.R_StarNum <= 0 ? cardInfo.R_CardCfg.Star : cardInfo.R_StarNum), new string[0]);
 					},RootView.transform.parent,true);
 				};
 			}else{

@@ -112,7 +112,7 @@ public class CommonItemInfo : CommonInfo
     public string I_NumColor = string.Empty;    // 数量颜色 
 
     public CommonItemInfo(){ }
-    public CommonItemInfo(ItemConfig cfg, int num, string eq = "", bool equiped = false)
+    public CommonItemInfo(ItemConfig cfg, int num = 0, string eq = "", bool equiped = false)
     {
         this.I_ItemCfg = cfg;
         this.I_Num = num;

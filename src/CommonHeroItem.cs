@@ -101,6 +101,62 @@ public class CommonHeroItem : BaseViewWidgets
     }
 
 
+    /// <summary>
+    /// Fills the card from info. Without a RoleCfg the card is an empty slot that can only show
+    /// the wait-to-add mark. Stage and star fall back to the config's originals when not shown.
+    /// </summary>
+    public void OnRefresh(HeroItemInfo info)
+    {
+        bool hasRole = info.RoleCfg != null;
+        WaitAdd.gameObject.SetActive(info.IsShowWaitAdd);
+        UI_Icon.gameObject.SetActive(hasRole);
+        UI_inside.gameObject.SetActive(hasRole);
+        UI_outside.gameObject.SetActive(hasRole && info.Outside);
+        mStagePlus.gameObject.SetActive(hasRole && info.ShowStage);
+        UI_Lv_Root.gameObject.SetActive(hasRole && info.ShowLv);
+        m_starBack.SetActive(hasRole && info.ShowStar);
+        mPos.gameObject.SetActive(hasRole && info.IsPos);
+        m_BoxCollider.enabled = hasRole && info.IsClick;
+        UI_Icon_Btn.OnClickCallback = info.ClickCall;
+        if (info.PressCall != null)
+            SetPressCallBack(info.PressCall, info.PressCalldata);
+        if (!hasRole)
+            return;
+
+        m_sid = info.RoleCfg.Sid;
+        // A skin sid picks the skin's head; without one the hero's own head is shown.
+        UI_Icon.load(string.IsNullOrEmpty(info.SkinSid) ? info.RoleCfg.icon : RoleSkinModel.inst.GetSkinIconPathBy(info.SkinSid, false));
+
+        int stage = info.ShowStage ? info.Stage : info.RoleCfg.originalStage;
+        int star = info.ShowStar ? info.Star : info.RoleCfg.originalStar;
+        UI_inside.spriteName = GameUtils.GetRoleStage2SpriteName(stage);
+        UI_outside.spriteName = GameUtils.GetRoleStage3SpriteName(stage);
+        GameUtils.SetPieceStageShow(mStagePlus, GameUtils.GetStagePlusByQuality(stage, false), GameUtils.GetStagePlusByQuality(stage, true));
+
+        if (info.IsPos)
+            mPos.spriteName = GameUtils.GetRolePosSpriteName(info.RoleCfg);
+
+        if (info.ShowLv)
+        {
+            UI_lv.text = info.Lv.ToString();
+            if (info.LvPos != Vector3.zero)
+                UI_Lv_Root.localPosition = info.LvPos;
+        }
+
+        // Old stars are cleared first so a reused card does not stack them.
+        Utils.clearChild(m_uiGrid.transform);
+        if (info.ShowStar)
+        {
+            for (int i = 0; i < star; i++)
+            {
+                GameObject starObj = NGUITools.AddChild(m_uiGrid.gameObject, m_starPrefab);
+                starObj.SetActive(true);
+                starObj.transform.localScale = Vector3.one * 0.55f;
+            }
+            m_uiGrid.repositionNow = true;
+        }
+    }
+
     public void SetPressCallBack(CallBack<GameObject, bool> call, object data)
     {
         UI_Icon_Btn.onPressCallBack = call;

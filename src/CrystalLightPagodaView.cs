@@ -160,7 +160,7 @@ public class CrystalLightPagodaView : BaseViewWidgets
         {
             if (RootView is CrystalBattleView)
             {
-                GameNetBase.getNet<CrystalBattleNet>().GetChatInfo(CrystalBattleModel.Inst.m_CurrentChatType, delegate ()
+                GameNetBase.getNet<CrystalBattleNet>().GetChatInfo((int)CrystalBattleModel.Inst.m_CurrentChatType, delegate ()
                 {
                     (RootView as CrystalBattleView).ChildView<CrystalChatView>((chat) => { chat.SharePosition(x, y); });
                     Close();

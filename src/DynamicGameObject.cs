@@ -7,7 +7,7 @@ public class DynamicGameObject : MonoBehaviour
 
     public GameObject LoadedAssets { get; protected set; }
 
-    public static DynamicGameObject Create(string assetsPath, CallBack<DynamicGameObject> callback)
+    public static DynamicGameObject Create(string assetsPath, CallBack<DynamicGameObject> callback = null)
     {
         var go = new GameObject("Dynamic Game Object");
         var dgo = go.AddComponent<DynamicGameObject>();

@@ -248,7 +248,7 @@ public class ExchangeCommView : BaseViewWidgets
     /// Builds one cost cell and one reward cell per entry. It is meant to run once per popup,
     /// because the rows are added and never cleared.
     /// </summary>
-    public void InitBuyView(ActivityExChangeData data, ActivityData actData, int canExNum, ExchangeType type, LotteryActivityData lotteryData = null, CallBack call = null)
+    public void InitBuyView(ActivityExChangeData data, ActivityData actData, int canExNum, ExchangeType type = ExchangeType.normal, LotteryActivityData lotteryData = null, CallBack call = null)
     {
         myLotteryActivityData = lotteryData;
 

@@ -984,6 +984,40 @@ public partial class FBTeamWidget : BaseViewWidgets
 
     }
 
+    /// <summary>
+    /// Fills the Introduce panel for the current FB the way FBChooseWidget fills an FB row: title,
+    /// background, remaining attempts and first-kill awards.
+    /// </summary>
+    private void InitFBIntroduce()
+    {
+        GodTrialFBConfig config = GameConfig.get<GodTrialFBConfig>(GodTrialModel.inst.TeamCurFBId.ToString());
+        mTitle.load(config.icon, () => { mTitle.MakePixelPerfect(); }, true);
+        mItemBG.load(config.BG, () => { mItemBG.MakePixelPerfect(); }, true);
+
+        int remainCount = GodTrialModel.inst.GetFBRemainCount(config.id);
+        if (remainCount > 0)
+        {
+            mHint.text = Lang.get("god_trial_count_limit", remainCount);
+            mHint.color = DefColor.ROLE_NAME_WHITE;
+            mHint.effectColor = DefColor.FUILABEL_BORDER_NORMAL_WHITE;
+        }
+        else
+        {
+            mHint.text = Lang.get("god_trial_time_is_over");
+            mHint.color = DefColor.FUILABEL_NORMAL_RED;
+            mHint.effectColor = DefColor.FUILABEL_BORDER_NORMAL_RED;
+        }
+
+        Utils.clearChild(mAwardsTable.transform);
+        for (int i = 0; i < config.awards.Length; i++)
+        {
+            CommonItem tempItem = GetWidgets<CommonItem>(mCommonItemPre, mAwardsTable.transform);
+            ItemUtils.LoadAwardItem(tempItem, config.awards[i] as object[],
+                new GeneralCommonInfo() { C_Scroll = true, C_IsClick = true, C_Size = 0.8f, C_ShowNum = false },
+                OnAwardItemLoaded);
+        }
+    }
+
     private void OnAwardItemLoaded(GameObject go, CommonInfo info)
     {
         mAwardsTable.repositionNow = true;

@@ -471,9 +471,9 @@ using System;
                           
                             if (consumes != null)
                             {
-                                foreach (var consume in consumes)
+                                foreach (var consumeItem in consumes)
                                 {
-                                    BagModel.inst.RemoveItem(consume.Key, consume.Value.count);
+                                    BagModel.inst.RemoveItem(consumeItem.Key, consumeItem.Value.count);
                                 }
                             }
 
@@ -554,7 +554,7 @@ using System;
                             if (current[i][0].Equals(next[j][0]))
                             {
                                 float upPropValue =
-                                    MicrocosmModel.inst.GetFeelUpStageProp(eFdata, next[j][0], Percent);
+                                    (float)MicrocosmModel.inst.GetFeelUpStageProp(eFdata, next[j][0], Percent);
                                 if (Percent)
                                 {
                                     // Percent strings are parsed as percents, turned into a
@@ -584,7 +584,7 @@ using System;
                     else
                     {
                         float upPropValue =
-                            MicrocosmModel.inst.GetFeelUpStageProp(eFdata, current[i][0], Percent);
+                            (float)MicrocosmModel.inst.GetFeelUpStageProp(eFdata, current[i][0], Percent);
                         float value = 0;
                         if (Percent)
                         {
@@ -622,7 +622,7 @@ using System;
                         {
                             float value = 0;
                             float upPropValue =
-                                MicrocosmModel.inst.GetFeelUpStageProp(eFdata, next[i][0], Percent);
+                                (float)MicrocosmModel.inst.GetFeelUpStageProp(eFdata, next[i][0], Percent);
                             if (Percent)
                             {
                                 value = Utils.StrToFloat(next[i][1].Split('%')[0]) / 100f;
@@ -643,7 +643,7 @@ using System;
                         else
                         {
                             float upPropValue =
-                                MicrocosmModel.inst.GetFeelUpStageProp(eFdata, next[i][0], Percent);
+                                (float)MicrocosmModel.inst.GetFeelUpStageProp(eFdata, next[i][0], Percent);
                             float cureValue = 0;
                             if (Percent)
                                 cureValue = (float) Math.Round(upPropValue, 4);
@@ -857,7 +857,7 @@ using System;
                         {
                             // Fixed rows read the bonus from the new data on both sides, while
                             // percent rows use lastData for the current side.
-                            float upStageVlaue = MicrocosmModel.inst.GetFeelEvoProp(eFdata, key2);
+                            float upStageVlaue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, key2, false);
                             UpInfo u = new UpInfo();
                             u.propName = Lang.get(key) + ":";
                             u.currentVal = "+" + (Utils.StrToFloat(value2) + upStageVlaue);
@@ -870,7 +870,7 @@ using System;
 
                     if (!isExist && GameUtils.IsShowProp(key))
                     {
-                        float upStageVlaue = MicrocosmModel.inst.GetFeelEvoProp(eFdata, key);
+                        float upStageVlaue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, key, false);
                         UpInfo u = new UpInfo();
                         u.propName = Lang.get(key) + ":";
                         u.currentVal = "+" + upStageVlaue;
@@ -896,13 +896,13 @@ using System;
                         string value2 = datt[1];
                         if (key.Equals(key2) && GameUtils.IsShowProp(key2))
                         {
-                            float upStageVlaue = MicrocosmModel.inst.GetFeelEvoProp(lastData, key2, true);
+                            float upStageVlaue = (float)MicrocosmModel.inst.GetFeelEvoProp(lastData, key2, true);
                             // The same fraction arithmetic as GetAddProp: percent string divided
                             // by 100, plus the fractional bonus, rounded to four places, then
                             // shown multiplied by 100.
                             float current2 = (Utils.StrToFloat(value2.Split('%')[0]) / 100f) + upStageVlaue;
                             current2 = (float) Math.Round(current2, 4);
-                            upStageVlaue = MicrocosmModel.inst.GetFeelEvoProp(eFdata, key2, true);
+                            upStageVlaue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, key2, true);
                             float next2 = (Utils.StrToFloat(value.Split('%')[0]) / 100f) + upStageVlaue;
                             next2 = (float) Math.Round(next2, 4);
                             UpInfo u = new UpInfo();
@@ -917,9 +917,9 @@ using System;
 
                     if (!isExist && GameUtils.IsShowProp(key))
                     {
-                        float upStageVlaue = MicrocosmModel.inst.GetFeelEvoProp(lastData, key, true);
+                        float upStageVlaue = (float)MicrocosmModel.inst.GetFeelEvoProp(lastData, key, true);
                         float current2 = (float) Math.Round(upStageVlaue, 4);
-                        upStageVlaue = MicrocosmModel.inst.GetFeelEvoProp(eFdata, key, true);
+                        upStageVlaue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, key, true);
                         float next2 = (Utils.StrToFloat(value.Split('%')[0]) / 100f) + upStageVlaue;
                         next2 = (float) Math.Round(next2, 4);
                         UpInfo u = new UpInfo();

@@ -581,7 +581,7 @@ public class FeelRegionUpStageView : BaseViewWidgets
                         var currentFixValStr = currentFix[1];
                         if (nextFixKey.Equals(currentFixKey) && GameUtils.IsShowProp(currentFixKey))
                         {
-                            float addValue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, currentFixKey);
+                            float addValue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, currentFixKey, false);
                             UpInfo upInfo2 = new UpInfo();
                             upInfo2.propName = Lang.get(nextFixKey) + ":";
                             // Fixed values are joined as text, not added: the config string and
@@ -598,7 +598,7 @@ public class FeelRegionUpStageView : BaseViewWidgets
                     // value.
                     if (!next2Val && GameUtils.IsShowProp(nextFixKey))
                     {
-                        float addValue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, nextFixKey);
+                        float addValue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, nextFixKey, false);
                         UpInfo upInfo2 = new UpInfo();
                         upInfo2.propName = Lang.get(nextFixKey) + ":";
                         upInfo2.currentVal = "+" + addValue;
@@ -627,7 +627,7 @@ public class FeelRegionUpStageView : BaseViewWidgets
                         var currentFixValStr = currentFix[1];
                         if (nextFixKey.Equals(currentFixKey) && GameUtils.IsShowProp(currentFixKey))
                         {
-                            float addValue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, currentFixKey);
+                            float addValue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, currentFixKey, false);
                             UpInfo upInfo2 = new UpInfo();
                             upInfo2.propName = Lang.get(nextFixKey) + ":";
                             upInfo2.currentVal = "+" + currentFixValStr + addValue;
@@ -640,7 +640,7 @@ public class FeelRegionUpStageView : BaseViewWidgets
 
                     if (!next2Val && GameUtils.IsShowProp(nextFixKey))
                     {
-                        float addValue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, nextFixKey);
+                        float addValue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, nextFixKey, false);
                         UpInfo upInfo2 = new UpInfo();
                         upInfo2.propName = Lang.get(nextFixKey) + ":";
                         upInfo2.currentVal = "+" + addValue;

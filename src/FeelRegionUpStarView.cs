@@ -237,7 +237,7 @@ public class FeelRegionUpStarView : BaseViewWidgets
         LoadInfo();
         // The mode value is 1 when hosted by FeelRegionEvolutionView and 3 otherwise. The same
         // choice is made again in the consume item click handler.
-        HeroRoleModel.inst.SetMRoleCoinInfo(-1, (ParentView is FeelRegionEvolutionView) ? 1 : 3, eSid, eFdata);
+        HeroRoleModel.inst.SetMRoleCoinInfo(-1, new object[] { (ParentView is FeelRegionEvolutionView) ? 1 : 3, eSid, eFdata });
     }
  
     void LoadInfo()

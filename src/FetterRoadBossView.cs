@@ -224,7 +224,7 @@ public class FetterRoadBossView : BaseViewWidgets
                         boxInfo.content = Lang.get("HeroRoleView_HasHeroNotInTeam");
                         boxInfo.title = "";
                         boxInfo.callback = delegate(int type, object[] argg) {
-                            if (type == (int)MessageBoxCallback.Type.RIGHT)
+                            if (type == (int)MessageBoxCallbackType.Click2)
                             {
                                 StringBuilder s = new StringBuilder();
                                 foreach (var d in chooseRole.GetChooseRole())

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Lorbebex;
 
 /*
  * 积分鱼

@@ -2,6 +2,7 @@
  *   钓鱼排行榜奖励
 */
 using UnityEngine;
+using Lorbebex;
 
 /// <summary>
 /// One row of the ranking reward list: a medal, the rank or rank range, and the items given for

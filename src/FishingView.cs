@@ -381,7 +381,29 @@ public partial class FishingView : BaseView
 
     void GameSucceed(int type)
     {
-        GameNetBase.getNet<FishingNet>().FishingFish((int)mModel.ActivityUID,eid, type, getFishingTime());
+        GameNetBase.getNet<FishingNet>().FishingFish((int)mModel.ActivityUID,OnFishFinish, type, getFishingTime());
+    }
+
+    /// <summary>
+    /// Server result of a cast: type 1 shows the caught fish (its FishingConfig keyed by fish
+    /// type, as in the rank list), type 0 the failed panel. The score may have changed, so the
+    /// award red point is refreshed.
+    /// </summary>
+    void OnFishFinish(int type, FishFinishInfo info)
+    {
+        if (type == 1)
+        {
+            FishingConfig cfg = GameConfig.get<FishingConfig>(info.mFishtype.ToString());
+            mFSuccessPanal.SetActive(true);
+            mGetFishHead.load(cfg.icon);
+            mGetFishType.text = cfg.name;
+            mGetFishWeight.text = info.mFishWeight.ToString();
+        }
+        else if (type == 0)
+        {
+            mFFaildPanel.SetActive(true);
+        }
+        UpdateRedPoint();
     }
 
     private void BeginGameEvent(GameObject go)

@@ -262,7 +262,7 @@ public class GalaxyRTPVPModel : BaseModel
     /// <summary>
     /// 根据积分获取段位信息
     /// </summary>
-    public GalaxyRTPVPGradeConfig GetGradeByIntegral(int integral, bool isGetMainGrade)
+    public GalaxyRTPVPGradeConfig GetGradeByIntegral(int integral, bool isGetMainGrade = false)
     {
         Dictionary<string, ConfigData> cfg = Config.getConfig<GalaxyRTPVPGradeConfig>();
         List<GalaxyRTPVPGradeConfig> list = new List<GalaxyRTPVPGradeConfig>();

@@ -228,6 +228,142 @@ public partial class GameFailView : BaseViewWidgets
         }
     }
 
+    /// <summary>
+    /// Shows the panel of the level type with its result and awards (crediting them once), or the
+    /// condition hint for artifact, fighter exam and em levels, then lays out the buttons.
+    /// </summary>
+    void LoadContent()
+    {
+        Def.eSceneType type = LevelDB.type;
+        bool hasPanel = true;
+        if (type == Def.eSceneType.PVP)
+            mArena.gameObject.SetActive(true);
+        else if (type == Def.eSceneType.ArenaMore)
+        {
+            mArenaMorePoint.SetActive(true);
+            ShowAward();
+        }
+        else if (type == Def.eSceneType.Galaxy)
+        {
+            mGalaxyPanel.gameObject.SetActive(true);
+            mGalaxyScore.setText(Lang.get("galaxyOverWinNum", (OverData.WinNum + ":" + (3 - OverData.WinNum))));
+            ShowGalaxyPropAward();
+        }
+        else if (type == Def.eSceneType.GalaxyRTPVP)
+        {
+            W_GalaxyRTPVP.gameObject.SetActive(true);
+            GalaxyRTPVPGradeConfig grade = GalaxyRTPVPModel.Inst.GetGradeByIntegral(OverData.Integral);
+            mRTPVPGradeIcon.load(grade.icon);
+            mRTPVPGradeName.setText(grade.name);
+            // The loss shows as a signed change, for example 1150 after 1200 gives "-50".
+            mRTPVPIntegral.setText(Lang.get("galaxyRTPVP_game_win", (OverData.Integral - GalaxyRTPVPModel.Inst.UserInfoData.MyOldIntegral).ToString()));
+            mGalaxyRTPVPScore.setText(Lang.get("galaxyOverWinNum", (GalaxyRTPVPModel.Inst.CurrentPlayer.WinNum + ":" + GalaxyRTPVPModel.Inst.CurrentOpponen.WinNum)));
+            ShowGalaxyRTPVPPropAward();
+        }
+        else if (type == Def.eSceneType.SummitPVPNetMult || type == Def.eSceneType.SummitPVPNetSolo)
+        {
+            W_GalaxyRTPVP.gameObject.SetActive(true);
+            mRTPVPGradeIcon.gameObject.SetActive(false);
+            mRTPVPIntegral.text = "";
+            mGalaxyRTPVPScore.setText(Lang.get("galaxyOverWinNum", (OverData.WinNum + ":" + OverData.DefeatNum)));
+            SetPorpAwards(mRTPVPAwardProp);
+        }
+        else if (type == Def.eSceneType.HonourWar_Sifting)
+        {
+            mHWSiftingPanel.gameObject.SetActive(true);
+            mHWSiftingScore.setText(Lang.get("HonourWar_getScore") + OverData.Integral);
+            mHWSiftingWinScore.setText(Lang.get("galaxyOverWinNum", (OverData.WinNum + ":" + (3 - OverData.WinNum))));
+            ShowHonourWarAward();
+        }
+        else if (type == Def.eSceneType.GuildFight || type == Def.eSceneType.GuildDefinitely
+            || type == Def.eSceneType.Relic || type == Def.eSceneType.RelicExplore)
+        {
+            Gf_root.gameObject.SetActive(true);
+            ShowGuildFightAward();
+            if (type == Def.eSceneType.GuildFight) Gf_hurt.setText(Lang.get("GuildFight_rankHurt") + GuildFightModel.inst.FightHurt);
+            else if (type == Def.eSceneType.GuildDefinitely) Gf_hurt.setText(Lang.get("GuildFight_rankHurt") + GuildDefinitelyModel.inst.FightHurt);
+            else Gf_hurt.text = "";
+        }
+        else if (type == Def.eSceneType.ServerWar)
+        {
+            Gf_root.gameObject.SetActive(true);
+            ShowServerWarAward();
+            Gf_hurt.setText(Lang.get("GuildFight_rankHurt") + ServerWarModel.inst.tempHurt);
+        }
+        else if (type == Def.eSceneType.TeamServerWarGroup || type == Def.eSceneType.TeamServerWarFinal || type == Def.eSceneType.SpaceTimeBattle2)
+        {
+            mTeamServerWarPanel.SetActive(true);
+            mTeamServerWarScore.setText(Lang.get("galaxyOverWinNum", (OverData.WinNum + ":" + (3 - OverData.WinNum))));
+            if (type == Def.eSceneType.SpaceTimeBattle2) SpaceTimeBattleModel.Inst.WinNum = OverData.WinNum;
+        }
+        else if (type == Def.eSceneType.FetterRoad)
+        {
+            FetterRoadPanel.SetActive(true);
+            FetterRoadLab.setText(Lang.get("FetterRoad_Tips48", OverData.mPassTime));
+        }
+        else if (type == Def.eSceneType.MissYarn)
+            mMissYarn.SetActive(true);
+        else if (type == Def.eSceneType.ARTIFACT_FIGHT || type == Def.eSceneType.FighterEx || type == Def.eSceneType.EmFuBen)
+        {
+            mArtifact.gameObject.SetActive(true);
+            if (type == Def.eSceneType.ARTIFACT_FIGHT) mArtifactWinCon.setText(GetArtifactFinalInfo(GameConfig.get<LevelConditionConfig>(LevelDB.id)));
+            else if (type == Def.eSceneType.FighterEx) mArtifactWinCon.setText(GetFighterExFailHint());
+            else mArtifactWinCon.setText(GetEmFuBenFailHint());
+        }
+        else hasPanel = false;
+        // The help picture is shorter when a result panel shares the screen.
+        if (hasPanel) SetHelpTexSmall();
+        else SetHelpTexLarge();
+        BtnController();
+    }
+
+    /// <summary>
+    /// Same button rules as the win screen: retry only where the level allows it again (story and
+    /// em levels while daily times are left), no replay for the levels that have none. Hidden
+    /// buttons are destroyed so the table lays out only the rest.
+    /// </summary>
+    static readonly Def.eSceneType[] NoAgainTypes = {
+        Def.eSceneType.QualificationUp, Def.eSceneType.PVP, Def.eSceneType.ARTIFACT_FIGHT, Def.eSceneType.ArenaMore,
+        Def.eSceneType.GuardAthena, Def.eSceneType.GUIDE, Def.eSceneType.MAZE, Def.eSceneType.CLOTHTRIAL, Def.eSceneType.CLOTHFIGHT,
+        Def.eSceneType.Galaxy, Def.eSceneType.GalaxyRTPVP, Def.eSceneType.SummitPVPNetSolo, Def.eSceneType.SummitPVPNetMult,
+        Def.eSceneType.HonourWar_Sifting, Def.eSceneType.ThreeWorldPVP, Def.eSceneType.GodTrial, Def.eSceneType.TeamServerWarGroup,
+        Def.eSceneType.TeamServerWarFinal, Def.eSceneType.ServerWar, Def.eSceneType.FighterEx, Def.eSceneType.ClimbTower,
+        Def.eSceneType.SpaceTimeBattle2, Def.eSceneType.FetterRoad };
+
+    void BtnController()
+    {
+        Def.eSceneType type = LevelDB.type;
+        FUIButton report = Utils.FindObj<FUIButton>(F_btns.transform, "report");
+        FUIButton data = Utils.FindObj<FUIButton>(F_btns.transform, "data");
+        FUIButton video = Utils.FindObj<FUIButton>(F_btns.transform, "video");
+        FUIButton next = Utils.FindObj<FUIButton>(F_btns.transform, "next");
+        FUIButton again = Utils.FindObj<FUIButton>(F_btns.transform, "again");
+        FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.BugReport, report.gameObject);
+        bool canAgain = Array.IndexOf(NoAgainTypes, type) < 0;
+        if ((type == Def.eSceneType.PVE || type == Def.eSceneType.EmFuBen) && !FightTestModel.IsTest)
+        {
+            LevelData levelData = LevelModel.inst.GetLevelDataByLevelId(LevelDB.id);
+            canAgain = levelData.Times < levelData.MaxTimes;
+        }
+        bool noVideo = type == Def.eSceneType.ARTIFACT_FIGHT || type == Def.eSceneType.GUIDE || type == Def.eSceneType.MAZE
+            || type == Def.eSceneType.CLOTHTRIAL || type == Def.eSceneType.CLOTHFIGHT || type == Def.eSceneType.GalaxyRTPVP
+            || type == Def.eSceneType.SummitPVPNetSolo || type == Def.eSceneType.SummitPVPNetMult || type == Def.eSceneType.ThreeWorldPVP;
+        again.gameObject.SetActive(canAgain);
+        video.gameObject.SetActive(!noVideo);
+        data.gameObject.SetActive(type != Def.eSceneType.GUIDE);
+        next.gameObject.SetActive(true);
+
+        report.OnClickCallback = OnReportClick;
+        if (video.gameObject.activeSelf) video.OnClickCallback = OnVideo;
+        else DestroyImmediate(video.gameObject);
+        if (data.gameObject.activeSelf) data.OnClickCallback = OnFightData;
+        else DestroyImmediate(data.gameObject);
+        if (again.gameObject.activeSelf) again.OnClickCallback = OnAgain;
+        else DestroyImmediate(again.gameObject);
+        next.OnClickCallback = OnNext;
+        F_btns.repositionNow = true;
+    }
+
     private void OnReportClick(GameObject go) { if (BaseView.getView<GameOverView>()) BaseView.getView<GameOverView>().ReportClick(); }
     private void OnAgain(GameObject go) { if (BaseView.getView<GameOverView>()) BaseView.getView<GameOverView>().AgainClick(); }
     /// <summary>

@@ -100,7 +100,7 @@ public class GoddessBoxView : BaseViewWidgets {
     /// <summary>
     /// Entry point. closeCall runs from OnClose. isAthenaBox makes closing reopen AthenaBoxView.
     /// </summary>
-    public void OpenBox(GuardAthenBountData bount, CallBack closeCall, bool isAthenaBox = false) {
+    public void OpenBox(GuardAthenBountData bount, CallBack closeCall = null, bool isAthenaBox = false) {
         CloseCall = closeCall;
         bountData = bount;
         cost.text = "x " + bountData.AthenaBox.Cost;

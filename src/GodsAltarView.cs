@@ -703,7 +703,7 @@ public class GodsAltarView : BaseView
     {
         GodsAltarModel gm = GodsAltarModel.inst;
         mAllFight.setText(gm.mAllFight.ToString());
-        Dictionary<string, double> dic = GodsAltarModel.inst.GetGodsAllAddProp();
+        Dictionary<string, double> dic = GodsAltarModel.inst.GetGodsAllAddProp(false);
         Dictionary<string, string> strDic = gm.GetMergeProp((dic));
 
         var sb = new StringBuilder();

@@ -70,7 +70,7 @@ public class GoldPointingModel:BaseModel
     /// 后台请求已点金次数
     /// </summary>
     /// <param name="_callBack"></param>
-    public void OnInitData(CallBack _callBack)
+    public void OnInitData(CallBack _callBack = null)
     {
         //0.从后台获取点金次数
         m_critNArray = new int[m_maxGPCountEachTime];

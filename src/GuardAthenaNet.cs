@@ -35,7 +35,7 @@ public class GuardAthenaNet : GameNetBase
     /**
      * 获取阵营战信息
      */
-    public void GetGuardInfo(CallBack callBack, int diff = 0)
+    public void GetGuardInfo(CallBack callBack = null, int diff = 0)
     {
         ErlKVMessage msg = new ErlKVMessage("/sgame/guard/get_guard_info");
         // diff is sent as the quality field; the default of zero is passed unchanged.

@@ -617,7 +617,7 @@ public class GuardAthenaView : BaseView
                             attackBtn.isEnabled = false;
                             var arr = (ErlArray)((ErlArray)msg.getValue("msg")).Value[0];
                             SceneLoadingController.dispatch(eEventName.SceneLoading, eSceneLoadingType.CacheProg, true);
-                            BattleSceneManager.inst.InitBattleScene(arr);
+                            BattleSceneManager.inst.InitBattleScene(arr, true);
                             BattleSceneManager.inst.AddEvent(eBattleSceneManagerEvent.EnterScene, (args) => {
                                 GlobalEvent.dispatchAsync(eEventName.BattleUIShow);
                                 // The goddess screen is closed only after the battle scene has
@@ -824,7 +824,7 @@ public class GuardAthenaView : BaseView
                         attackBtn.isEnabled = false;
                         var arr = (ErlArray)((ErlArray)msg.getValue("msg")).Value[0];
                         SceneLoadingController.dispatch(eEventName.SceneLoading, eSceneLoadingType.CacheProg, true);
-                        BattleSceneManager.inst.InitBattleScene(arr);
+                        BattleSceneManager.inst.InitBattleScene(arr, true);
                         BattleSceneManager.inst.AddEvent(eBattleSceneManagerEvent.EnterScene, (args) => {
                             GlobalEvent.dispatchAsync(eEventName.BattleUIShow);
                             GlobalEvent.dispatchAsync(eEventName.GuardAthenaClose);

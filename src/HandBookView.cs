@@ -678,22 +678,22 @@ public class HandBookView : BaseView
 		{
 			RoleData data = BagModel.inst.GetRoleDataBySid(_config.Sid);
 			ItemConfig itemConfig;
-			int itemCount = 0;
+			int needCount = 0;
 			if (data != null)
 			{
 				// The next star's requirement key is the role Sid joined as a string with its
 				// current star.
 				RoleStarConfig nextRoleStarConfig = Config.getConfig("RoleStarConfig")[data.Sid + data.Star] as RoleStarConfig;
 				itemConfig = Config.get<ItemConfig>(nextRoleStarConfig.tId);
-				itemCount = nextRoleStarConfig.count;
+				needCount = nextRoleStarConfig.count;
 			}
 			else
 			{
 				RoleSummonConfig roleSummonConfig = Config.get<RoleSummonConfig>(_config.Sid);
 				itemConfig = Config.get<ItemConfig>(roleSummonConfig.stoneId);
-				itemCount = roleSummonConfig.needChips;
+				needCount = roleSummonConfig.needChips;
 			}
-			HeroRoleModel.inst.SetMRoleEquipInfo(itemConfig.id, itemCount, _config);
+			HeroRoleModel.inst.SetMRoleEquipInfo(itemConfig.id, needCount, _config);
 			GlobalEvent.dispatch(eEventName.CompositeAndEquipmentViewShow);
 		};
 		initial_name.text = _config.name;

@@ -289,7 +289,7 @@ public class HappyGashaponView : BaseView
         LotteryLogWidget _LotteryLogWidget = (LotteryLogWidget)GetShowedWidgets(typeof(LotteryLogWidget).Name,false);
         if (_LotteryLogWidget == null)
         {
-            var item = GetWidgets<LotteryLogWidget>( "YearGift/PacketmessageView",  (widget) =>
+            GetWidgets<LotteryLogWidget>( "YearGift/PacketmessageView",  (widget) =>
             {
                 widget.InitView(infos);
             }, transform, false);

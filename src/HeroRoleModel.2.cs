@@ -2130,7 +2130,7 @@ public class HeroRoleModel : BaseModel, IIconTips
             for (int i = 0; i < idArr.Length; i++) {
                 var waRoleHas = role.adamWarList.Find(k => k.id.Equals(idArr[i]));
                 if (null == waRoleHas) {
-                    var waroleNew = new AdamWarData(idArr[i]);
+                    var waroleNew = new AdamWarData(idArr[i], 0);
                     waroleNew.level = waroleNew.baseConfig.minLv;
                     role.adamWarList.Add(waroleNew);
                 }

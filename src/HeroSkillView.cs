@@ -128,6 +128,22 @@ public class HeroSkillView : BaseViewWidgets
     }
 
     /// <summary>
+    /// Fills the description panel and pins it beside the pressed skill item (see SetSkillDescPos).
+    /// </summary>
+    public void ShowSkillDesc(Transform target, string name, int lv, string desc, string descExtra, string awakeDesc, string talentDesc)
+    {
+        mSkillSecName.setText(name);
+        mSkillSecLv.setText("Lv." + lv);
+        mSkillDes.setText(desc);
+        mSkillDesExtra.setText(descExtra);
+        AwakeSkillDesc.setText(awakeDesc);
+        mTalentDesc.setText(talentDesc);
+        SkillTarget = target;
+        mSkillDescTrans.gameObject.SetActive(true);
+        SetSkillDescPos();
+    }
+
+    /// <summary>
     /// 初始化技能点数
     /// </summary>
     private void InitSkillPoint()

@@ -475,8 +475,8 @@ public class HeroUpStarView : BaseViewWidgets
                 }
                 if (!owned)
                 {
-                    temp.Add(new SkillData(skills[i]));
-                    temp1.Add(new SkillData(skills[i]));
+                    temp.Add(new SkillData(skills[i], 1));
+                    temp1.Add(new SkillData(skills[i], 1));
                 }
             }
 

@@ -112,7 +112,7 @@ public class HonourWarController : BaseController
     /// 海选战
     /// </summary>
     /// <param name="call"></param>
-    public void SiftingFight(CallBack<TeamFightLoadingInfo> call)
+    public void SiftingFight(CallBack<TeamFightLoadingInfo> call = null)
     {
         var model = HonourWarModel.inst;
         GameNetBase.getNet<HonourWarNet>().SiftingFight(model.siftingRival, model.attackTeam,
@@ -145,7 +145,7 @@ public class HonourWarController : BaseController
     /// 终极对决战斗回放
     /// </summary>
     /// <param name="battleId"></param>
-    public void GetFinalsBattleLog(string battleId, CallBack _call)
+    public void GetFinalsBattleLog(string battleId, CallBack _call = null)
     {
         GameNetBase.getNet<HonourWarNet>().OnGetBattleLog(battleId, result =>
         {

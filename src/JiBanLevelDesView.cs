@@ -186,7 +186,7 @@ public class JiBanLevelDesView : BaseViewWidgets
 				{
 					if (state)
 					{
-						ToolTipsManager.Instance.ShowRoleTips(enemyObj.gameObject, null, roleInfo);
+						ToolTipsManager.Instance.ShowRoleTips(enemyObj.gameObject, null, roleInfo, false);
 					}
 					else
 					{

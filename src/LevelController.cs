@@ -97,8 +97,8 @@ public class LevelController : BaseController
         // The change in reset allowances between the old and new VIP level, for example 3 resets
         // before and 5 after gives add = 2. It is applied once, and then currVipLevel is moved to
         // the new VIP level so the same gain is not applied twice.
-        int add = newVipConfig.levelReset - currVipConfig.levelReset;
-        int add2 = newVipConfig.emLevelReset - currVipConfig.emLevelReset;
+        int add = (int)(newVipConfig.levelReset - currVipConfig.levelReset);
+        int add2 = (int)(newVipConfig.emLevelReset - currVipConfig.emLevelReset);
         LevelModel.inst.currVipLevel = (byte)UserInfoModel.inst.vip;
         LevelModel.inst.UpdateLevelDataBuyNum(add, add2);
     }

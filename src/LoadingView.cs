@@ -1,6 +1,3 @@
-using
-
-  SprotoType;
 using UnityEngine;
 
 public class LoadingView : BaseView

@@ -646,7 +646,7 @@ public class LuckCardSummonView : BaseViewWidgets
 
     void OnForceBtn(GameObject go)
     {
-        SyncUiEvent sync = new SyncUiEvent(NormalStoreWidget.StoreType.CardStore);
+        SyncUiEvent sync = new SyncUiEvent(StoreType.CardStore);
         sync.Combiner.AddCompletionCall(() =>
         {
         });

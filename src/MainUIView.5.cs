@@ -541,7 +541,7 @@ public partial class MainUIView : BaseView
 
             // The notice icon also refreshes its second state on every red-dot pass.
             if (IconsList[i].Btn == mNotice)
-                SecendOpenOrClose();
+                SecendOpenOrClose(true);
         }
     }
     void UpdateIconsEffect()
@@ -603,7 +603,7 @@ public partial class MainUIView : BaseView
         mHelper.gameObject.SetActive(false);
         if (FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.SmallAssistant))
         {
-            HelperModel.inst.CheckAllVisible();
+            HelperModel.inst.CheckAllVisible(true);
             mHelper.gameObject.SetActive(HelperModel.inst.GetIconShowTips()>0);
             GetRedPoint(mHelper.gameObject).gameObject.SetActive(HelperModel.inst.GetIconShowTips() > 0);
         }

@@ -423,7 +423,7 @@ public partial class MainUIView : BaseView
              if (CheckHero(ddd, true, tempList)) return;
              if (ddd != null)
              {
-                 BaseView.LockUI();
+                 BaseView.LockUI(true);
                  SyncUiEvent heroEvent = new SyncUiEvent(ddd.Sid, true, 0, HeroRoleModel.inst.GetIndexInHasCalledHerosByRoleSid(ddd.Sid,tempList), tempList);
                  GlobalEvent.dispatch(eEventName.HeroRoleShow, heroEvent);
                  heroEvent.TryFinish();
@@ -530,7 +530,7 @@ public partial class MainUIView : BaseView
             result = true;
             if (isDispatch)
             {
-                BaseView.LockUI();
+                BaseView.LockUI(true);
                 SyncUiEvent heroEvent = new SyncUiEvent(role.Sid, true, 0, HeroRoleModel.inst.GetIndexInHasCalledHerosByRoleSid(role.Sid,tempList), tempList);
                 GlobalEvent.dispatch(eEventName.HeroRoleShow, heroEvent);
                 heroEvent.TryFinish();
@@ -541,7 +541,7 @@ public partial class MainUIView : BaseView
             result = true;
             if (isDispatch)
             {
-                BaseView.LockUI();
+                BaseView.LockUI(true);
                 SyncUiEvent heroEvent = new SyncUiEvent(role.Sid, true, 0, HeroRoleModel.inst.GetIndexInHasCalledHerosByRoleSid(role.Sid, tempList), tempList);
                 GlobalEvent.dispatch(eEventName.HeroRoleShow, heroEvent);
                 heroEvent.TryFinish();
@@ -552,7 +552,7 @@ public partial class MainUIView : BaseView
             result = true;
             if (isDispatch)
             {
-                BaseView.LockUI();
+                BaseView.LockUI(true);
                 SyncUiEvent heroEvent = new SyncUiEvent(role.Sid, true, 0, HeroRoleModel.inst.GetIndexInHasCalledHerosByRoleSid(role.Sid, tempList), tempList);
                 GlobalEvent.dispatch(eEventName.HeroRoleShow, heroEvent);
                 heroEvent.TryFinish();
@@ -563,7 +563,7 @@ public partial class MainUIView : BaseView
             result = true;
             if (isDispatch)
             {
-                BaseView.LockUI();
+                BaseView.LockUI(true);
                 SyncUiEvent heroEvent = new SyncUiEvent(role.Sid, true, 3, HeroRoleModel.inst.GetIndexInHasCalledHerosByRoleSid(role.Sid, tempList), tempList);
                 GlobalEvent.dispatch(eEventName.HeroRoleShow, heroEvent);
                 heroEvent.TryFinish();
@@ -574,7 +574,7 @@ public partial class MainUIView : BaseView
             result = true;
             if (isDispatch)
             {
-                BaseView.LockUI();
+                BaseView.LockUI(true);
                 SyncUiEvent heroEvent = new SyncUiEvent(role.Sid, true, 2, HeroRoleModel.inst.GetIndexInHasCalledHerosByRoleSid(role.Sid, tempList), tempList);
                 GlobalEvent.dispatch(eEventName.HeroRoleShow, heroEvent);
                 heroEvent.TryFinish();
@@ -585,7 +585,7 @@ public partial class MainUIView : BaseView
             result = true;
             if (isDispatch)
             {
-                BaseView.LockUI();
+                BaseView.LockUI(true);
                 SyncUiEvent heroEvent = new SyncUiEvent(role.Sid, true, 1, HeroRoleModel.inst.GetIndexInHasCalledHerosByRoleSid(role.Sid, tempList), tempList);
                 GlobalEvent.dispatch(eEventName.HeroRoleShow, heroEvent);
                 heroEvent.TryFinish();

@@ -821,7 +821,7 @@ public class MicrocosmView : BaseViewWidgets {
     private void LoadAppProp() {
         FUILabel appProp = CurrentHeroNebulaTrans.Find("Left/addProp/content/AddProp/prop").GetComponent<FUILabel>();
 
-        Dictionary<string, double> attrDict = MicrocosmModel.inst.GetMicrocosmAddProp(mSid);
+        Dictionary<string, double> attrDict = MicrocosmModel.inst.GetMicrocosmAddProp(mSid, false);
         StringBuilder addtag = new StringBuilder();
 
         int i = 0;

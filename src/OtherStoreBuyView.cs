@@ -128,7 +128,7 @@ public class OtherStoreBuyView : BaseViewWidgets
                 // mStoreType is only assigned in the card branch, so later checks on it hold only
                 // after a card-store init.
                 mStoreType = storeType;
-                onlyItem.InitCommonItem(CommonItemType.CARD, new CommonCardInfo(new RoleEquipCard.CardData(itemData.id).DB)
+                onlyItem.InitCommonItem(CommonItemType.CARD, new CommonCardInfo(new RoleEquipCard.CardData(itemData.id, itemData.id, 0, 1).DB)
                 {
                     C_IsClick = true
                 }, 
@@ -274,7 +274,7 @@ public class OtherStoreBuyView : BaseViewWidgets
                                         // CardData entry.
                                         for (int i = 0; i < sellCountValue; i++)
                                         {
-                                            RoleEquipCardModel.Inst.AddCard(new RoleEquipCard.CardData(goodsData.baseData.tId, goodsData.baseData.tId));
+                                            RoleEquipCardModel.Inst.AddCard(new RoleEquipCard.CardData(goodsData.baseData.tId, goodsData.baseData.tId, 0, 1));
                                         }
                                         BagModel.inst.RemoveItem(goodsData.baseData.priceType.ToString(), sellCountValue * goodsData.baseData.price);
                                         Facade.getModuleView<GameStoreController, GameStoreView>().RereshPanel(goodsData);

@@ -10,7 +10,7 @@ public class PlayerCallNet : GameNetBase
     /// <summary>
     /// 召回活动信息
     /// </summary>
-    public void Info(CallBack call)
+    public void Info(CallBack call = null)
     {
         // Sends nothing while the model reports the event as closed, so the callback never runs
         // then.

@@ -1213,7 +1213,7 @@ public class QuestionView : BaseView
         {
             case AwardType.role_money:
                 rType = Def.GoodsResType.money;
-                com.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(rType, award.m_gold, groupIndex: 1) { C_IsClick = true, C_Size = size, C_Scroll = true }, (GameObject go) =>
+                com.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(rType, award.m_gold, stage: 1) { C_IsClick = true, C_Size = size, C_Scroll = true }, (GameObject go) =>
                 {
                     temp.name = "common";
                     Finish();
@@ -1221,7 +1221,7 @@ public class QuestionView : BaseView
                 break;
             case AwardType.rmb:
                 rType = Def.GoodsResType.rmb;
-                com.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(rType, award.m_money, groupIndex: 1) { C_IsClick = true, C_Size = size, C_Scroll = true }, (GameObject go) =>
+                com.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(rType, award.m_money, stage: 1) { C_IsClick = true, C_Size = size, C_Scroll = true }, (GameObject go) =>
                 {
                     temp.name = "common";
                     Finish();
@@ -1229,7 +1229,7 @@ public class QuestionView : BaseView
                 break;
             case AwardType.guard_money:
                 rType = Def.GoodsResType.coinAthena;
-                com.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(rType, award.m_guard_money, groupIndex: 1) { C_IsClick = true, C_Size = size, C_Scroll = true }, (GameObject go) =>
+                com.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(rType, award.m_guard_money, stage: 1) { C_IsClick = true, C_Size = size, C_Scroll = true }, (GameObject go) =>
                 {
                     temp.name = "common";
                     Finish();
@@ -1237,7 +1237,7 @@ public class QuestionView : BaseView
                 break;
             case AwardType.arena_some_money:
                 rType = Def.GoodsResType.CoinArenaMore;
-                com.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(rType, award.m_arenaMore_money, groupIndex: 1) { C_IsClick = true, C_Size = size, C_Scroll = true }, (GameObject go) =>
+                com.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(rType, award.m_arenaMore_money, stage: 1) { C_IsClick = true, C_Size = size, C_Scroll = true }, (GameObject go) =>
                 {
                     temp.name = "common";
                     Finish();
@@ -1245,7 +1245,7 @@ public class QuestionView : BaseView
                 break;
             case AwardType.arena_money:
                 rType = Def.GoodsResType.coinArena;
-                com.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(rType, award.m_arena_money, groupIndex: 1) { C_IsClick = true, C_Size = size, C_Scroll = true }, (GameObject go) =>
+                com.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(rType, award.m_arena_money, stage: 1) { C_IsClick = true, C_Size = size, C_Scroll = true }, (GameObject go) =>
                 {
                     temp.name = "common";
                     Finish();
@@ -1253,7 +1253,7 @@ public class QuestionView : BaseView
                 break;
             case AwardType.nebula:
                 rType = Def.GoodsResType.starSoul;
-                com.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(rType, award.mRoleInfo.starSoul, groupIndex: 1) { C_IsClick = true, C_Size = size, C_Scroll = true }, (GameObject go) =>
+                com.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(rType, award.mRoleInfo.starSoul, stage: 1) { C_IsClick = true, C_Size = size, C_Scroll = true }, (GameObject go) =>
                 {
                     temp.name = "common";
                     Finish();
@@ -1261,7 +1261,7 @@ public class QuestionView : BaseView
                 break;
             case AwardType.securities:
                 rType = Def.GoodsResType.Ticket;
-                com.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(rType, award.m_ticket, groupIndex: 1) { C_IsClick = true, C_Size = size, C_Scroll = true }, (GameObject go) =>
+                com.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(rType, award.m_ticket, stage: 1) { C_IsClick = true, C_Size = size, C_Scroll = true }, (GameObject go) =>
                 {
                     temp.name = "common";
                     Finish();
@@ -1269,7 +1269,7 @@ public class QuestionView : BaseView
                 break;
             case AwardType.role_exp:
                 rType = Def.GoodsResType.exp;
-                com.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(rType, Utils.StrToInt(award.mRoleInfo.exp), groupIndex: 1) { C_IsClick = true, C_Size = size, C_Scroll = true }, (GameObject go) =>
+                com.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(rType, Utils.StrToInt(award.mRoleInfo.exp), stage: 1) { C_IsClick = true, C_Size = size, C_Scroll = true }, (GameObject go) =>
                 {
                     temp.name = "common";
                     Finish();
@@ -1291,7 +1291,7 @@ public class QuestionView : BaseView
                 break;
             case AwardType.army_money:
                 rType = Def.GoodsResType.coinSociaty;
-                com.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(rType, award.m_armyMoney, groupIndex: 1) { C_IsClick = true, C_Size = size, C_Scroll = true }, (GameObject go) =>
+                com.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(rType, award.m_armyMoney, stage: 1) { C_IsClick = true, C_Size = size, C_Scroll = true }, (GameObject go) =>
                 {
                     temp.name = "common";
                     Finish();

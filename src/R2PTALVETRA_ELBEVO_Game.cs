@@ -572,7 +572,7 @@ public class RoleData : Skin
             return 0;
     }
 
-    public string GetName(bool hasPrefixName, bool hasStage)
+    public string GetName(bool hasPrefixName = true, bool hasStage = true)
     {
         // The " +n" suffix is only shown when the stage count is not 0.
         string name = (hasPrefixName && !string.IsNullOrEmpty(baseData.xzName) ? baseData.xzName + "." : "")
@@ -679,14 +679,14 @@ public class RoleData : Skin
         // 10 flat skin gives 130.
         double fixAttr = GetFixPropVal(propName, Def.ePropType.end);
 
-        double microcosmPer = MicrocosmModel.inst.GetMicrocosmAddProp(Sid, propName);
+        double microcosmPer = MicrocosmModel.inst.GetMicrocosmAddProp(Sid, propName, true);
         double clothPer = ClothModel.Inst.AddPercentFight(Sid, propName);
-        double jiBanPer = HeroRoleModel.inst.GetRoleJiBanAddProp(Sid, propName);
+        double jiBanPer = HeroRoleModel.inst.GetRoleJiBanAddProp(Sid, propName, true);
         double likingPer = HeroLikingModel.Inst.AddPercentFight(this, propName);
         double artifactPer = ArtifactModel.inst.AddPerProp(this, propName);
         double warPer = HeroRoleModel.inst.AdamWarFloatValueToRole(this, propName);
         double talentPer = RoleTalentModel.inst.TalentFloatValueToRole(this, propName);
-        double titlePer = TitleModel.inst.GetTitleAddProp(propName);
+        double titlePer = TitleModel.inst.GetTitleAddProp(propName, true);
         double coatOfArmsPer = CoatOfArmsModel.Inst.GetPercentProp(propName);
         double totalPer = microcosmPer + clothPer + jiBanPer + likingPer + artifactPer + warPer + talentPer + titlePer + coatOfArmsPer;
         fixAttr *= (1 + totalPer);
@@ -827,15 +827,15 @@ public class RoleData : Skin
             var propData = item as RoleDataFighting;
             float fixAttr = GetFixPropVal(propData.id, type);
             fixAttr += (float)RoleSkinModel.inst.GetFixProp(Sid, propData.id);
-            double microcosmPer = MicrocosmModel.inst.GetMicrocosmAddProp(Sid, propData.id);
-            double clothPer = ClothModel.Inst.GetStoleAddProp(Sid, propData.id);
-            double clothPer2 = ClothModel.Inst.GetStoleResponseAddProp(Sid, propData.id);
-            double jiBanPer = HeroRoleModel.inst.GetRoleJiBanAddProp(Sid, propData.id);
+            double microcosmPer = MicrocosmModel.inst.GetMicrocosmAddProp(Sid, propData.id, true);
+            double clothPer = ClothModel.Inst.GetStoleAddProp(Sid, propData.id, true);
+            double clothPer2 = ClothModel.Inst.GetStoleResponseAddProp(Sid, propData.id, true);
+            double jiBanPer = HeroRoleModel.inst.GetRoleJiBanAddProp(Sid, propData.id, true);
             double likingPer = HeroLikingModel.Inst.AddPercentFight(this, propData.id);
             double artifactPer = ArtifactModel.inst.AddPerProp(this, propData.id);
             double warPre = HeroRoleModel.inst.AdamWarFloatValueToRole(this, propData.id);
             double talentPer = RoleTalentModel.inst.TalentFloatValueToRole(this, propData.id);
-            double titlePer = TitleModel.inst.GetTitleAddProp(propData.id);
+            double titlePer = TitleModel.inst.GetTitleAddProp(propData.id, true);
             double coatOfArmsPer = CoatOfArmsModel.Inst.GetPercentProp(propData.id);
             double totalPer = microcosmPer + clothPer + clothPer2 + jiBanPer + likingPer + artifactPer + warPre + talentPer + titlePer + coatOfArmsPer;
             double fightValue = fixAttr * (1 + totalPer);
@@ -925,18 +925,18 @@ public class RoleData : Skin
             switch (type)
             {
                 case (int)EPropType.Upgrade1:
-                    microcosmPer = ClothModel.Inst.GetStoleAddProp(Sid, propData.id);
-                    double ClothPer2 = ClothModel.Inst.GetStoleResponseAddProp(Sid, propData.id);
+                    microcosmPer = ClothModel.Inst.GetStoleAddProp(Sid, propData.id, true);
+                    double ClothPer2 = ClothModel.Inst.GetStoleResponseAddProp(Sid, propData.id, true);
                     microcosmPer += ClothPer2;
                     break;
                 case (int)EPropType.Upgrade2:
-                    microcosmPer = MicrocosmModel.inst.GetMicrocosmAddProp(Sid, propData.id);
+                    microcosmPer = MicrocosmModel.inst.GetMicrocosmAddProp(Sid, propData.id, true);
                     break;
                 case (int)EPropType.Upgrade3:
                     microcosmPer = HeroLikingModel.Inst.AddPercentFight(this, propData.id);
                     break;
                 case (int)EPropType.Upgrade4:
-                    microcosmPer = HeroRoleModel.inst.GetRoleJiBanAddProp(Sid, propData.id);
+                    microcosmPer = HeroRoleModel.inst.GetRoleJiBanAddProp(Sid, propData.id, true);
                     break;
                 case (int)EPropType.Upgrade6:
                     microcosmPer = ArtifactModel.inst.AddPerProp(this, propData.id);
@@ -948,7 +948,7 @@ public class RoleData : Skin
                     microcosmPer = RoleTalentModel.inst.TalentFloatValueToRole(this, propData.id);
                     break;
                 case (int)EPropType.Upgrade9:
-                    microcosmPer = TitleModel.inst.GetTitleAddProp(propData.id);
+                    microcosmPer = TitleModel.inst.GetTitleAddProp(propData.id, true);
                     break;
                 case (int)EPropType.Upgrade12:
                     microcosmPer = CoatOfArmsModel.Inst.GetPercentProp(propData.id);

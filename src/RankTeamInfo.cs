@@ -35,7 +35,7 @@ public class RankTeamInfo :MonoBehaviour
         // Tapping your own row does nothing; only other players' state is requested.
         if (!m_RankData.userId.Equals(UserInfoModel.inst.Uid))
         {
-            RankModel.inst.GetRankPlayerState(m_RankData, m_Index, PublicConsts.Rank.team, m_RankData.userId);
+            RankModel.inst.GetRankPlayerState(m_RankData, m_Index, Rank.team, m_RankData.userId);
         }
     }
 

@@ -500,7 +500,7 @@ public class RegressionSevenDayActView : BaseViewWidgets
                 return;
             }
         }
-        var goods = disCountData.list[currDayIndex + Utils.StrToInt(obj.transform.parent.name)];
+        var goods = disCountData.list[currDayIndex + obj.transform.parent.name];
         // VIP is checked again at click time because the level may have changed since the row was
         // drawn.
         if (UserInfoModel.inst.vip < goods.vipLvLimt)
@@ -609,7 +609,7 @@ public class RegressionSevenDayActView : BaseViewWidgets
             RegressionDisSevenGoodsData data;
             // The dictionary copy is updated in place, so the view and the model stay in step
             // without a refetch. The model is then told the new count.
-            disCountData.list.TryGetValue(goods.dayIndex + goods.index, out data);
+            disCountData.list.TryGetValue(goods.dayIndex + "" + goods.index, out data);
             data.purchasedCount += 1;
             DoSetItemInfo(goods, obj.transform.parent);
             // The local balance is deducted only after the server reply, matching the currency
@@ -630,7 +630,7 @@ public class RegressionSevenDayActView : BaseViewWidgets
                 UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.coinSociaty, goods.nowPrice);
             var view = this.GetWidgets<CommonGetAwardView>(ParentView.ViewInfo.TransfDic["GetAwardView"], transform);
             view.ShowAwards(goods.awardDatas);
-            RegressionModel.inst.RefreshRegressionData(regressionData.TypeKey, goods.dayIndex + goods.index, data.purchasedCount);
+            RegressionModel.inst.RefreshRegressionData(regressionData.TypeKey, goods.dayIndex + "" + goods.index, data.purchasedCount);
 
         };
         // Only this type key sends a buy request. For any other type the click does nothing after

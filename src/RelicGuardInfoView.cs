@@ -164,7 +164,7 @@ public class RelicGuardInfoView : BaseViewWidgets
             var heroControl = GetWidgets<CommonHeroTeamItem>(ViewInfo.DicGet("Hero"), root);
             heroControl.transform.localScale = new Vector3(0.85f, 0.85f, 1);
             heroControl.HideBg(true);
-            heroControl.InitData(role);
+            heroControl.InitData(role, -1);
         }
         root.GetComponent<UIGrid>().repositionNow = true;
     }

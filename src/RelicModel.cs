@@ -109,7 +109,7 @@ public class RelicModel : BaseModel, IIconTips
         for (int i = 0; i < db.roles.Length; ++i)
         {
             var role = db.roles[i];
-            data.Roles.Add(new RoleData(role[0], role[1].ToInt(), role[2].ToInt(), role[3].ToInt(), role[4].ToInt(), new string[0], new int[0]));
+            data.Roles.Add(new RoleData(role[0], role[1].ToInt(), role[2].ToInt(), role[3].ToInt(), role[4].ToInt(), new string[0], new int[0], new string[0], 0));
         }
         return data;
     }

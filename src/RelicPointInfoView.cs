@@ -128,7 +128,7 @@ public class RelicPointInfoView : BaseViewWidgets
             CommonHeroTeamItem item = GetWidgets<CommonHeroTeamItem> (ViewInfo.DicGet ("Hero"), UI_RolesRoot);
             item.transform.localScale = new Vector3 (0.85f, 0.85f, 1);
             item.HideBg (true);
-            item.InitData (role);
+            item.InitData (role, -1);
         }
         UI_RolesRoot.GetComponent<UIGrid>().repositionNow = true;
     }

@@ -24,7 +24,7 @@ public class RelicView : BaseView
         if (RelicModel.Inst.TeamData == null)
             AutoChildView();
         else
-            RelicNet.Inst.ConnectCenterServer(AutoChildView);
+            RelicNet.Inst.ConnectCenterServer(AutoChildView, 0);
 
         UI_Close.OnClickCallback = OnClickClose;
         UI_Help.OnClickCallback = OnClickHelp;

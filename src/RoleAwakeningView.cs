@@ -74,7 +74,7 @@ public class RoleAwakeningView:BaseViewWidgets
     /// </summary>
     private void RefreshPanel(params object[] _objs)
     {
-        if (!HeroRoleModel.inst.CheckRoleCanAwakening(roleId))
+        if (!HeroRoleModel.inst.CheckRoleCanAwakening(roleId, false))
         {
             AwakeBtn.GetComponent<UISprite>().color = Color.black;
             AwakeBtn.defaultColor = Color.black;
@@ -126,7 +126,7 @@ public class RoleAwakeningView:BaseViewWidgets
         // This repeats the colouring in RefreshPanel. The button is drawn black when the role
         // cannot awaken, but it stays clickable; OnAwakeClick checks again before sending
         // anything.
-        if (!HeroRoleModel.inst.CheckRoleCanAwakening(roleId))
+        if (!HeroRoleModel.inst.CheckRoleCanAwakening(roleId, false))
         {
             AwakeBtn.GetComponent<UISprite>().color = Color.black;
             AwakeBtn.defaultColor = Color.black;

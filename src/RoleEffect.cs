@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 using Lorbebex;
+using PigeonCoopToolkit.Effects.Trails;
 
 /// <summary>
 /// 挂载在角色模型上，用来播放动作事件的脚本
@@ -123,7 +124,7 @@ public class RoleEffect : MonoBehaviour
     }
 
     //播放多个特效
-    public void PlayEffects(string[] effectPaths, bool isSkillEffect, bool isOtherSkill = false,object args = null)
+    public void PlayEffects(string[] effectPaths, bool isSkillEffect = false, bool isOtherSkill = false,object args = null)
     {
         for (int i = 0; i < effectPaths.Length; i++)
         {
@@ -139,7 +140,7 @@ public class RoleEffect : MonoBehaviour
     /// <param name="isOtherSkill">是否为特殊技能特效</param>
     /// <param name="args">传给特效脚本的逻辑参数</param>
     /// 返回创建完成的GameObject
-    public GameObject PlayEffect(string effectPath, bool isSkillEffect, bool isOtherSkill = false,object args = null)
+    public GameObject PlayEffect(string effectPath, bool isSkillEffect = false, bool isOtherSkill = false,object args = null)
     {
         if (String.IsNullOrEmpty(effectPath) || RoleView == null || RoleView.BattleRole == null)
             return null;

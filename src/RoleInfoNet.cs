@@ -108,7 +108,7 @@ public class RoleInfoNet : GameNetBase
     /// <param name="num">重铸等级</param>
     /// <param name="compositeEquipSid">要重铸装备的sid</param>
     /// <param name="callback"></param>
-    public void RoleEquipComposite(int num, string compositeEquipSid, CallBack callback, CallBack<object> OnGetData)
+    public void RoleEquipComposite(int num, string compositeEquipSid, CallBack callback, CallBack<object> OnGetData = null)
     {
         this.type = 4;
         this.mCallBack = callback;

@@ -172,10 +172,10 @@ public class SceneLoadingView : BaseView
         {
             Close();
         }
-        if (Hotfix_LT.UI.PauseView.ExitFrom)
+        if (PauseView.ExitFrom)
         {
             Close();
-            Hotfix_LT.UI.PauseView.ExitFrom = false;
+            PauseView.ExitFrom = false;
         }
             
     }

@@ -598,8 +598,8 @@ public class ServerWarNet : GameNetBase
                         user.teamId = t.Value[1].getValueString();
                         user.nameStr = t.Value[2].getValueString();
                         user.serverStr = t.Value[3].getValueString();
-                        user.level = GameUtils.expToLv<UserConfig>(Config.getConfig<UserConfig>(), t.Value[4].getValueString().ToLong());
-                        user.vip = GameUtils.expToLv<VipConfig>(Config.getConfig<VipConfig>(), t.Value[5].getValueString().ToLong());
+                        user.level = GameUtils.expToLv(Config.getConfig<UserConfig>(), t.Value[4].getValueString().ToLong());
+                        user.vip = GameUtils.expToLv(Config.getConfig<VipConfig>(), t.Value[5].getValueString().ToLong());
                         //称号
                         user.iconStr = t.Value[7].getValueString();
                         user.fightValue = t.Value[8].getValueString().ToLong();
@@ -773,7 +773,7 @@ public class ServerWarNet : GameNetBase
                         user.Icon = GameUtils.GetUserIcon(f.Value[2].getValueString());
                         //战斗用户Level
                         long userExp = Utils.StrToLong(f.Value[3].getValueString());
-                        user.Lv = GameUtils.expToLv<UserConfig>(Config.getConfig<UserConfig>(), userExp);
+                        user.Lv = GameUtils.expToLv(Config.getConfig<UserConfig>(), userExp);
                         //战斗 对手设置
                         model.Opponent = user;
 
@@ -918,7 +918,7 @@ public class ServerWarNet : GameNetBase
                         model.hurtRankCount = rd.rank;
                     rd.name = t0.Value[1].getValueString();
                     rd.icon = t0.Value[2].getValueString();
-                    rd.lv = GameUtils.expToLv<UserConfig>(Config.getConfig<UserConfig>(), t0.Value[4].getValueString().ToLong());
+                    rd.lv = GameUtils.expToLv(Config.getConfig<UserConfig>(), t0.Value[4].getValueString().ToLong());
                     // The vip experience is parsed with ToInt here, but with ToLong in
                     // GetCityInfoCallBack.
                     rd.vip = GameUtils.expToLv<VipConfig>(Config.getConfig<VipConfig>(), t0.Value[5].getValueString().ToInt());
@@ -999,7 +999,7 @@ public class ServerWarNet : GameNetBase
         //战报敌人称号
         index++;
         //战报敌人等级
-        log.lv = GameUtils.expToLv<UserConfig>(Config.getConfig<UserConfig>(), temp.Value[index++].getValueString().ToLong());
+        log.lv = GameUtils.expToLv(Config.getConfig<UserConfig>(), temp.Value[index++].getValueString().ToLong());
         //战报敌人服务器
         log.serverStr = temp.Value[index++].getValueString();
         //战报双方队伍integer stage, integer level, integer star, integer skin}]]
@@ -1343,7 +1343,7 @@ public class ServerWarNet : GameNetBase
         // type the server sends.
         chatData.chatType = (ServerWarModel.ChatType)temp.Value[2].getValueString().ToInt();
         chatData.name = temp.Value[3].getValueString();
-        chatData.lv = GameUtils.expToLv<UserConfig>(Config.getConfig<UserConfig>(), temp.Value[4].getValueString().ToLong());
+        chatData.lv = GameUtils.expToLv(Config.getConfig<UserConfig>(), temp.Value[4].getValueString().ToLong());
         chatData.sendTime = temp.Value[5].getValueString().ToLong();
         // The send time is kept raw and also formatted for display.
         chatData.time = Utils.FormatDateTime(Utils.UnixTimeToDateTime(chatData.sendTime));

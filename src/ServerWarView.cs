@@ -416,8 +416,8 @@ public class ServerWarView : BaseView
     void LoadMyTeamMessage(ServerWarTeamData team, Transform tran)
     {
         tran.name = team.teamId.ToString();
-        var icon = ((UITexture)tran.Find("icon").GetComponent<FUITexture>());
-        var btn = ((UIButton)tran.GetComponent<FUIButton>());
+        var icon = tran.Find("icon").GetComponent<FUITexture>();
+        var btn = tran.GetComponent<FUIButton>();
         if (team.heroDatas.Count > 0)
             GameUtils.SetSkinIconTex(team.heroDatas[0], icon);
         if (team.AllHeroIsDead())

@@ -233,7 +233,7 @@ public class SharasojyuModel : BaseModel, IIconTips
 
 	public Def.eFightType m_fightType = Def.eFightType.SharasojyuLootFight;
 
-	public void OnInitHeroData(CallBack _callBack) //初始化所有的武将数据
+	public void OnInitHeroData(CallBack _callBack = null) //初始化所有的武将数据
 	{
 		List<RoleData> listAll = BagModel.inst.GetAllRoleDataInBag(0);
 		m_allRoleList.Clear();

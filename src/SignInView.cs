@@ -368,7 +368,7 @@ public class SignInView : BaseView {
             return;
         m_heroIcon.load(rolecon.iconShow, delegate {
             m_heroIcon.MakePixelPerfect();
-            rolecon.OnMakeTransformPerfect((UIWidget)m_heroIcon, true);
+            rolecon.OnMakeTransformPerfect(m_heroIcon, true);
         });
         m_heroName.text = rolecon.name;
         m_heroConstellation.text = rolecon.xzName;

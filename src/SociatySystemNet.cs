@@ -160,7 +160,7 @@ public class SociatySystemNet : GameNetBase {
     /// Fills the model from a guild info array that was already received, with no request sent.
     /// m_type is left untouched.
     /// </summary>
-    public void OnGetSociatyInfo(ErlArray arr,CallBack _callback)
+    public void OnGetSociatyInfo(ErlArray arr,CallBack _callback = null)
     {       
         this.m_callBack = _callback;
         this.ParesSociatyInfo(arr);
@@ -198,7 +198,7 @@ public class SociatySystemNet : GameNetBase {
     /// Parses role info from an array that was already received. It does not send a request and
     /// does not run the callback.
     /// </summary>
-    public void OnGetRoleInfo(ErlArray arr,CallBack<ErlArray> _callBack)
+    public void OnGetRoleInfo(ErlArray arr,CallBack<ErlArray> _callBack = null)
     {
         this.m_callBackWithErlArray = _callBack;
         this.ParseGetRoleInfo(arr);
@@ -330,7 +330,7 @@ public class SociatySystemNet : GameNetBase {
     /// <summary>
     /// Applies a skills array that was already received, then runs the callback.
     /// </summary>
-    public void OnGetArmySkill(ErlArray arr,CallBack callback)
+    public void OnGetArmySkill(ErlArray arr,CallBack callback = null)
     {
         this.m_callBack = callback;
         this.ParseGetArmySkills(arr);

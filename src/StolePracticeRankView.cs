@@ -106,7 +106,7 @@ public class StolePracticeRankView : BaseViewWidgets {
 
     protected override void Start() {
         base.Start();
-        mExitBtn.OnClickCallback = (GameObject go) => { Close(null); };
+        mExitBtn.OnClickCallback = (GameObject go) => { Close(); };
         mFScrollView.AddEvent(eFUIScrollViewEvent.Init, InitItem);
         mFScrollView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
     }

@@ -49,6 +49,6 @@ public class StoreOutView : BaseView
     private void OnClickClose(GameObject arg0)
     {
         mKnown.OnClickCallback = null;
-        Close(null);
+        Close();
     }
 }

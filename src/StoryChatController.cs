@@ -57,7 +57,7 @@ public class StoryChatController : BaseController
     {
         // If the view is already open, the new line goes straight to it instead of opening the
         // view again.
-        if (!isShow(viewName))
+        if (!BaseView.isShow(viewName))
         {
             base.onPreShow(args);
         }

@@ -268,7 +268,7 @@ public class StoryRePlayView : BaseView
                     string result = string.Empty;
                     // A next chapter is offered only when it is usable; otherwise the reason in
                     // result is shown as a tip and nothing loads.
-                    ChapterConfig nextChapter = LevelModel.inst.GetUsableNextChapter(cid, out result);
+                    ChapterData nextChapter = LevelModel.inst.GetUsableNextChapter(cid, out result);
                    
                     if (nextChapter != null)
                         return cid;
@@ -299,7 +299,7 @@ public class StoryRePlayView : BaseView
                
                 // The right arrow is greyed out rather than hidden when the next chapter is not
                 // usable, so a tap can still show why.
-                ChapterConfig nextChapter = LevelModel.inst.GetUsableNextChapter(cid);
+                ChapterData nextChapter = LevelModel.inst.GetUsableNextChapter(cid);
               
                 if (nextChapter != null)
                 {

@@ -146,7 +146,7 @@ public class SummitHomeView : BaseViewWidgets
 					conditionIconType = Def.GoodsResType.rmb,
 					conditionLabel = Lang.get("cost"),
 					conditionNum = "x" + consumeNum,
-					PositionForCondition = new []{0,-20,0},
+					PositionForCondition = new float[]{0,-20,0},
 					callback = (t, args) => { if (t == 1) { SummitPVPNet.Inst.Restart(()=> {mModel.BattleDefeatCount = 0; mModel.CurFightRoles = new SummitChooseRoleData[Config.get<SummitSysCfg>("ChooseFightRoleNum").Num]; OnClickChooseSkill(null);});	} },
 			});
 		}
@@ -159,7 +159,7 @@ public class SummitHomeView : BaseViewWidgets
 				conditionLabel = Lang.get("cost"),
 				conditionIconType = Def.GoodsResType.item,
 				conditionItemSid = item.sid,
-				PositionForCondition = new []{0,-15,0},
+				PositionForCondition = new float[]{0,-15,0},
 				conditionNum = "x1",
 				callback = (t, args) => { if (t == 1) 
 						{ 

@@ -585,7 +585,7 @@ public class SummitPVPNet : GameNetBase
 		}, CenterIp, CenterPort);
 	}
 
-	public void MatchedBanRoles(string[] roles, CallBack call)
+	public void MatchedBanRoles(string[] roles, CallBack call = null)
 	{
 		ErlKVMessage pack = new ErlKVMessage("/sgame_center/center_cross_arena_port/select_npc");
 		pack.addValue("array", new ErlString(string.Join(",", roles)));
@@ -596,7 +596,7 @@ public class SummitPVPNet : GameNetBase
 		}, CenterIp, CenterPort);
 	}
 
-	public void MatchedFightRoles(string roles, CallBack call)
+	public void MatchedFightRoles(string roles, CallBack call = null)
 	{
 		ErlKVMessage pack = new ErlKVMessage("/sgame_center/center_cross_arena_port/select_npc");
 		pack.addValue("array", new ErlString(roles));

@@ -57,7 +57,7 @@ public class SummitWelcomeView : BaseViewWidgets
                     btns = Lang.get("sureSpace"),
                     conditionLabel = Lang.get("Get"),
         			conditionNum = "x1",
-        			PositionForCondition = new []{0,-15,0},
+        			PositionForCondition = new float[]{0,-15,0},
         			conditionIconType = Def.GoodsResType.item,
                     conditionItemSid = Config.get<SummitSysCfg>("EnterConsumeItem").Str,
                 });
@@ -131,7 +131,7 @@ public class SummitWelcomeView : BaseViewWidgets
                         conditionLabel = Lang.get("cost"),
                         conditionIconType = Def.GoodsResType.rmb,
                         conditionNum = Config.get<SummitSysCfg>("EnterConsumeRmb").Num.ToString(),
-                        PositionForCondition = new[]{0,-15,0},
+                        PositionForCondition = new float[]{0,-15,0},
                         callback = (type, o) => { if(type == 1) SummitPVPNet.Inst.SignUp(SignUpSure);}
                     });
             }
@@ -145,7 +145,7 @@ public class SummitWelcomeView : BaseViewWidgets
                         conditionLabel = Lang.get("cost"),
                         conditionIconType = Def.GoodsResType.item,
                         conditionItemSid = item.sid,
-                        PositionForCondition = new[]{0,-15,0},
+                        PositionForCondition = new float[]{0,-15,0},
                         conditionNum = "x1",
                         callback = (type, o) => { if(type == 1) SummitPVPNet.Inst.SignUp(SignUpSure);}
                     });

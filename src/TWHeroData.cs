@@ -14,7 +14,7 @@ public class TWHeroData
 	/// <summary>
 	/// The role config is looked up once here, so sid must exist in RoleConfig.
 	/// </summary>
-	public TWHeroData (string sid, int lv, int star, int stage, bool random)
+	public TWHeroData (string sid, int lv, int star, int stage, bool random = false)
 	{
 		this.sid = sid;
 		this.lv = lv;

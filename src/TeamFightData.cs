@@ -85,7 +85,7 @@ public class TeamFightUser
 			// A configured rank overrides the server level with the config level; an unknown rank
 			// falls back to a random name and icon and keeps the server level.
 			if (GalaxyBattleModel.inst.NpcRankConfig.ContainsKey (Rank)) {
-				GalaxyNpcRankConfig cfg = GalaxyBattleModel.inst.NpcRankConfig [Rank];
+				GalaxyNpcRankConfig cfg = GalaxyBattleModel.inst.NpcRankConfig [Rank] as GalaxyNpcRankConfig;
 				Name = cfg.name;
 				Icon = cfg.icon;
 				WinNum = Utils.StrToInt (cfg.winNum);

@@ -597,7 +597,7 @@ public class TeamFightLoadingView : BaseView
         Transform iconTrans = roleTrans.Find("hero");
         FUITexture iconTex = iconTrans.GetComponent<FUITexture>();
         GameUtils.SetSkinIconTex(role,iconTex,null);
-        find<FUILabel>(iconTrans, "lv").setText((int)role.level);
+        find<FUILabel>(iconTrans, "lv").setText(role.level);
         find<UISprite>(iconTrans, "stage").spriteName = GameUtils.GetRoleStage2SpriteName(role.stage);
         GameUtils.SetPieceStageShow(iconTrans.Find("StagePlus"), GameUtils.GetStagePlusByQuality(role.stage), GameUtils.GetStagePlusByQuality(role.stage,true), false);
         GameObject starPrefab = iconTrans.Find("starPrefab").gameObject;

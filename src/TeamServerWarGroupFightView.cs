@@ -245,7 +245,7 @@ public class TeamServerWarGroupFightView : BaseViewWidgets
             for (int i = 0; i < data.TeamPlayer.Count; i++)
             {
                 name[i].setText(data.TeamPlayer[i].Name);
-                GameUtils.SetSkinRoleModel(data.TeamPlayer[i].Icon, modelPos[i]);
+                GameUtils.SetSkinRoleModel(data.TeamPlayer[i].Icon, modelPos[i], UserInfoModel.inst.Uid.Equals(data.TeamPlayer[i].Uid));
             }
         }
 

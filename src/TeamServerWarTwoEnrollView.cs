@@ -143,7 +143,7 @@ public class TeamServerWarTwoEnrollView : BaseViewWidgets
         for (var i = 0; i < data[0].TeamPlayer.Count; i++)
         {
             var cell = UI_LastChampionUI.GetChild(i);
-            GameUtils.SetSkinRoleModel(data[0].TeamPlayer[i].Icon, UI_LastChampionModels.GetChild(i));
+            GameUtils.SetSkinRoleModel(data[0].TeamPlayer[i].Icon, UI_LastChampionModels.GetChild(i), UserInfoModel.inst.Uid.Equals(data[0].TeamPlayer[i].Uid));
             this.find<FUILabel>(cell, "Nickname").text = data[0].TeamPlayer[i].Name;
             // Every player gets the team's server name, because the server is stored per team, not
             // per player.

@@ -118,7 +118,7 @@ public class TeamServerWarFinalFightView : BaseViewWidgets
 
         mRound.Set_LoadedAutoPixel = true;
 
-        var commonTittle = GetWidgets<CommonUserTittle>(RootView.ViewInfo.DicGet<string, string>("UserTittle"), mUserTittleRoot);
+        var commonTittle = GetWidgets<CommonUserTittle>(RootView.ViewInfo.DicGet("UserTittle"), mUserTittleRoot);
         commonTittle.OnSetLabelType(Def.GoodsResType.rmb, Def.GoodsResType.money, Def.GoodsResType.TeamServerWar);
 
         //拖拽
@@ -559,7 +559,7 @@ public class TeamServerWarFinalFightView : BaseViewWidgets
 
     private void OnHelpBtnClick(GameObject go)
     {
-        var helpView = GetWidgets<CommonRuleWidget>(RootView.ViewInfo.DicGet<string, string>("HelpView"), mContent);
+        var helpView = GetWidgets<CommonRuleWidget>(RootView.ViewInfo.DicGet("HelpView"), mContent);
         helpView.SetData(Config.getConfig<TeamServerWarGroupFightCfg>());
     }
 

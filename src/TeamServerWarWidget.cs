@@ -415,7 +415,7 @@ public class EnrollChooseRolesView : BaseViewWidgets
     {
         GameObject chooseGameObj = find(transf, "Choose");
         // A role already placed in any slot is drawn marked and greyed.
-        chooseGameObj.SetActive(TeamServerWarUtils.TeamCheckSelected(EnrollTeamRoles, roleData) == null ? false : true);
+        chooseGameObj.SetActive(TeamServerWarUtils.TeamCheckSelected(EnrollTeamRoles, roleData).IsNull() ? false : true);
 
         Transform roleRoot = transf.Find("Root");
         CommonHeroItem itemIcon = roleRoot.GetComponentInChildren<CommonHeroItem>();
@@ -442,7 +442,7 @@ public class EnrollChooseRolesView : BaseViewWidgets
             if (chooseGameObj.activeSelf)
             {
                 TeamServerWarTeamLocalInfo info = TeamServerWarUtils.TeamCheckSelected(EnrollTeamRoles, roleData);
-                if (info == null) return;
+                if (info.IsNull()) return;
                 EnrollSetSelectedRole(null, info);
             }
             else

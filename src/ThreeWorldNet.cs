@@ -759,7 +759,7 @@ public class ThreeWorldNet : GameNetBase
     }
 
     /// <summary> NPC ； 作为训练赛的对手 </summary>
-    public void GetTryPlayNpc(CallBack call)
+    public void GetTryPlayNpc(CallBack call = null)
     {
         mCallBack = call;
         ErlKVMessage message = new ErlKVMessage("/sgame_center/center_single_cross_choice_fight_port/exercise_npc");
@@ -773,7 +773,7 @@ public class ThreeWorldNet : GameNetBase
 
 
     /// <summary> 关闭PVP 战斗环节-其中有 退出连接 </summary>
-    public void DestoryPvPScene(CallBack call)
+    public void DestoryPvPScene(CallBack call = null)
     {
         Log.l("断开PVP 服务器成功");
         ThreeWorldModel model = ThreeWorldModel.inst;
@@ -1277,7 +1277,7 @@ public class ThreeWorldNet : GameNetBase
             }
         }
         // An empty campStr, from an unknown result shape, counts as an enemy win.
-        BattleSceneManager.inst.GameOverCamp = (campStr.Equals(UserInfoModel.inst.Uid)? (int)eTeam.Self : (int)eTeam.Enemy);
+        BattleSceneManager.inst.GameOverCamp = (campStr.Equals(UserInfoModel.inst.Uid)? (int)BattleSystem.BattleDef.eTeam.MyTeam : (int)BattleSystem.BattleDef.eTeam.EnemyTeam);
         GlobalEvent.dispatch(eEventName.SkillBannerViewClose);
         model.IsGameOver = true;
         GlobalEvent.dispatch(eEventName.TwBattleOver);

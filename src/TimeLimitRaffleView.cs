@@ -375,6 +375,15 @@ public partial class TimeLimitRaffleView : BaseViewWidgets
         }
     }
 
+    // The awards the hero info panel says a draw can give.
+    private void InitAward()
+    {
+        Utils.clearChild(mAwardGrid.transform);
+        for (int i = 0; i < mModel.GetAwardList.Count; i++)
+            InitOneAward(mModel.GetAwardList[i], mAwardGrid.transform, true, false, false, 0.55f);
+        mAwardGrid.Reposition();
+    }
+
     private void InitOneAward(AwardData awardData, Transform root, bool isClick, bool isScroll, bool isNum, float size)
     {
         Transform item = mCommonItem;

@@ -126,7 +126,7 @@ public class TradeWidget : BaseViewWidgets
         if (maxCount > 1)
         {
             ExchangeCommView commView = GetWidgets<ExchangeCommView>(ViewInfo.TransfDic["exchangeCommView"], transform);
-            commView.InitBuyView(data, m_actData, maxCount);
+            commView.InitBuyView(data, m_actData, maxCount, ExchangeType.normal);
         }
         else
         {

@@ -116,7 +116,7 @@ public class UserInfoNet : GameNetBase
 	/// <summary>
 	/// 获取副本挑战次数等信息
 	/// </summary>
-	public void GetFunChallengeCount(CallBack callback)
+	public void GetFunChallengeCount(CallBack callback = null)
 	{
 		type = UserInfoNetEnum.getFunCount;
 		ErlKVMessage message = new ErlKVMessage("/sgame/role/get_fun_times");

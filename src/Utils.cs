@@ -242,7 +242,7 @@ public static class Utils
     /// <param name="time"></param>
     /// <param name="format"></param>
     /// <returns></returns>
-    public static string SecondFormatTohhmmss(double time, string format)
+    public static string SecondFormatTohhmmss(double time, string format = "h:m:s")
     {
         if (time < 0)
             time = 0;
@@ -527,7 +527,7 @@ public static class Utils
     /// <summary>
     /// 数字前面补0
     /// </summary>
-    public static string getNumZeroFill(float v, int count)
+    public static string getNumZeroFill(float v, int count = 2)
     {
         string str = v.ToString();
         for (int i = 0; i < count - str.Length; i++)

@@ -41,7 +41,7 @@ public class ViewHistory
         mFullViewList = stack;
     }
 
-    public void Push(System.Enum e, HistoryHandler historyHandler)
+    public void Push(System.Enum e, HistoryHandler historyHandler = null)
     {
         if (historyHandler != null) historyHandler.ShowEvent = e;
         mFullViewList.Push(new HistoryInfo()

@@ -110,7 +110,7 @@ public class YGSendGiftWidget : BaseViewWidgets
         tChoose = GetWidgets<PropuScrollList>(((InspectorDictionary)ViewInfo).TransfDic["ScrollList"], tBuddy);
         // Sorts the list first so the scroll list shows BuddyInfoSortedList in rule order.
         BuddySystemModel.s_instance.OnSortBuddyListByRule(eBuddySystemType.eBuddyList);
-        tChoose.InitShow(BuddySystemModel.s_instance.BuddyInfoSortedList);
+        tChoose.InitShow(BuddySystemModel.s_instance.BuddyInfoSortedList, "");
 
         InitBlessInput(tBuddy.Find("Bless"));
     }

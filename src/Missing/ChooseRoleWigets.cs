@@ -122,6 +122,13 @@ public class ChooseRoleWigets : BaseViewWidgets
         if (call != null) call(transform);
     }
 
+    /// <summary>As above, with the panel placed at (x, y).</summary>
+    public void InitData(Def.SrcType srcType, string[] chosenSids, int maxCount, CallBack<Transform> call, float x, float y)
+    {
+        InitData(srcType, chosenSids, maxCount, call);
+        transform.localPosition = new Vector3(x, y, 0);
+    }
+
     public void InitData(Def.SrcType srcType, ChooseRoleType type, int maxCount, CallBack<Transform> call)
     {
         mSourceData = type;

@@ -56,7 +56,7 @@ public class GDChatView : GDVoiceBase
         for (int i = 0; i < mFScrollView.Length; i++)
         {
             if (mFScrollView[i] == null) continue;
-            mFScrollView[i].AddEvent(eFUIScrollViewEvent.InitItem, InitItem);
+            mFScrollView[i].AddEvent(eFUIScrollViewEvent.Init, InitItem);
             mFScrollView[i].AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
         }
     }
@@ -277,7 +277,7 @@ public class GDChatView : GDVoiceBase
         for (int i = 0; i < mFScrollView.Length; i++)
         {
             if (mFScrollView[i] == null) continue;
-            mFScrollView[i].RemoveEvent(eFUIScrollViewEvent.InitItem, InitItem);
+            mFScrollView[i].RemoveEvent(eFUIScrollViewEvent.Init, InitItem);
             mFScrollView[i].RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateItem);
         }
         TweenPosition tp = mTrans.GetChild(0).GetComponent<TweenPosition>();

@@ -557,7 +557,7 @@ public class SharasojyuNet : GameNetBase
     /// <summary> 排行榜 (Def.Rank shatch/revenge/reward); RankNet fills the model's rank lists. </summary>
     public void OnGetRankInfo(int type, CallBack callBack)
     {
-        GameNetBase.getNet<RankNet>().GetRankData((Def.Rank)type, callBack);
+        GameNetBase.getNet<RankNet>().GetRankData((Rank)type, callBack);
     }
 
     /// <summary>

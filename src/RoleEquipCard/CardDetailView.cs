@@ -50,7 +50,7 @@ namespace RoleEquipCard
             UI_Btns[0].OnClickCallback = OnClickBtn;
             UI_Btns[1].OnClickCallback = OnClickBtn;
         }
-        public void InitData(CardData data, string[] btns)
+        public void InitData(CardData data, params string[] btns)
         {
             Data = data;
             UI_Name.text = data.DB.Name;

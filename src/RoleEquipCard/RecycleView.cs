@@ -819,12 +819,12 @@ namespace RoleEquipCard
                 chooseCard.gameObject.SetActive(false);
                 if (cardType.Count != 0)
                 {
-                    string str = "";
+                    string typeStr = "";
                     for (int i = 0; i < cardType.Count; i++)
                     {
-                        str = str + cardType[i] + ",";
+                        typeStr = typeStr + cardType[i] + ",";
                     }
-                    PlayerPrefs.SetString("cardType", str);
+                    PlayerPrefs.SetString("cardType", typeStr);
                 }
                 
             };

@@ -249,8 +249,8 @@ namespace RoleEquipCard
             // them.
             if (cardView.nodeList == null)
             {
-                cardView.AddEvent(FUIScrollViewEvent.INIT_ITEM, InitCard);
-                cardView.AddEvent(FUIScrollViewEvent.UPDATE_ITEM, UpdateCard);
+                cardView.AddEvent(eFUIScrollViewEvent.Init, InitCard);
+                cardView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateCard);
             }
 
             // Reloads the duplicate-card slots and the star stats.
@@ -979,11 +979,11 @@ namespace RoleEquipCard
         {
             RoleEquipCardModel.Inst.UpdateCardAddProp(RoleEquipCardModel.Inst.roleSid);
             if (openSrc == typeof(MyBagView))
-                BaseView.getView<RoleEquipCardView>().ChildView<MyBagView>((v) => v.ShowCard(RoleEquipCardModel.Inst.showCard));
+                BaseView.getView<RoleEquipCardView>().ChildView<MyBagView>((v) => v.ShowCard(RoleEquipCardModel.Inst.showCard, v.OpenSrc));
             if (openSrc == typeof(HomeView))
                 BaseView.getView<RoleEquipCardView>().ChildView<HomeView>(null);
             if (openSrc == typeof(BagView))
-                BaseView.getView<RoleEquipCardView>().ChildView<BagView>((v) => v.InitData(RoleEquipCardModel.Inst.CardList));
+                BaseView.getView<RoleEquipCardView>().ChildView<BagView>((v) => v.InitData(RoleEquipCardModel.Inst.CardList, v.OpenSrc));
 
 
         }
@@ -1100,8 +1100,8 @@ namespace RoleEquipCard
             // Mirrors the registration condition in ShowStarBag.
             if (cardView.nodeList != null)
             {
-                cardView.RemoveEvent(FUIScrollViewEvent.INIT_ITEM, InitCard);
-                cardView.RemoveEvent(FUIScrollViewEvent.UPDATE_ITEM, UpdateCard);
+                cardView.RemoveEvent(eFUIScrollViewEvent.Init, InitCard);
+                cardView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateCard);
             }
         }
 

@@ -31,7 +31,7 @@ namespace WishTree
         {
             base.Start();
 
-            WTView = base.BaseView.getView<WishTreeView>();
+            WTView = BaseView.getView<WishTreeView>();
             if (WishTreeModel.inst != null && WTView != null)
             {
                 currentAwardDataList = WishTreeModel.inst.GetCanWishData(WTView.wishType);

@@ -9,7 +9,6 @@ namespace Rules
 {
     public enum TColor { Red, Green, Blue }
 
-#if !STAGED_GAMECONFIG
     public class T1TypesConfig : GameConfigData
     {
         public string id;
@@ -19,7 +18,6 @@ namespace Rules
         public Vector3 pos; public object json;
         public string noColumn; public int[] noColumnArr;
     }
-#endif
 
     // A stage-variant table as the ChangeByStage tables are (string id, IVariableCfg).
     public class T1StageConfig : ConfigData, IVariableCfg
@@ -43,10 +41,6 @@ namespace Rules
             "1002\t3\n" +
             "1003\tbad\n";
 
-#if STAGED_GAMECONFIG
-        [Fact(Skip = "waits for GameConfig.cs and GameConfigData.cs in the build")]
-        public void A_row_fills_every_field_type_and_a_missing_id_gives_null() { }
-#else
         [Fact]
         public void A_row_fills_every_field_type_and_a_missing_id_gives_null()
         {
@@ -85,7 +79,6 @@ namespace Rules
             Assert.Null(GameConfig.get<T1TypesConfig>("a9"));
             Assert.Equal(2, GameConfig.getCount<T1TypesConfig>());
         }
-#endif
 
         [Fact]
         public void A_malformed_row_is_reported_and_left_out_of_the_table()

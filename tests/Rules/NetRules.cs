@@ -49,13 +49,6 @@ namespace Rules
             Assert.Equal("{ok,1099511627776}", ((ErlType)back.Value[1]).toTermText());
         }
 
-#if STAGED_NET
-        [Fact(Skip = "waits for Framework/Net/Connect.cs, ConnectManager.cs, DataAccess.cs, GameNetBase.cs in the build")]
-        public void Frames_are_a_big_endian_length_then_the_message_both_ways() { }
-
-        [Fact(Skip = "waits for Framework/Net/Connect.cs, ConnectManager.cs, DataAccess.cs, GameNetBase.cs in the build")]
-        public void Server_stand_in_answers_from_reply_files_errs_without_one_and_pushes() { }
-#else
         public class T1Net : GameNetBase { }
 
         static bool Pump(Func<bool> done)
@@ -171,6 +164,5 @@ namespace Rules
                 Directory.Delete(dir, true);
             }
         }
-#endif
     }
 }

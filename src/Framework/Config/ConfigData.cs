@@ -16,6 +16,9 @@ public class ConfigData
 	// Position of the row in its file(s), so a table parsed row by row can be put back in order.
 	internal long cfgIndex;
 
+	/// <summary>One field by name, as text: row["needExp"].</summary>
+	public string this[string key] { get { return Get(key); } }
+
 	/// <summary>One field by name, as text; null when there is no such public field.</summary>
 	public virtual string Get(string key)
 	{

@@ -1,0 +1,38 @@
+// The start. Unity loads the first scene, whose root object carries Main, beside the NGUI root; this host
+// makes both in code, then runs the engine stand-in's frame loop until it is stopped (Ctrl+C) or, with
+// --frames N, for N frames. It prints each view that opens.
+using System;
+using UnityEngine;
+
+public static class Host
+{
+	public static Main Boot()
+	{
+		GameObject uiRoot = new GameObject("UI Root");
+		uiRoot.AddComponent<UIRoot>();
+		UIPanel panel = uiRoot.AddComponent<UIPanel>();
+		GameObject camera = new GameObject("Camera");
+		camera.transform.parent = uiRoot.transform;
+		camera.AddComponent<Camera>();
+		camera.AddComponent<UICamera>();
+		GameObject root = new GameObject("Main");
+		Main main = root.AddComponent<Main>();
+		main.UI_NGUIRoot = panel;
+		GlobalEvent.add(eEventName.ViewShow, args => Console.WriteLine("view shown: " + args[0].GetType().Name));
+		return main;
+	}
+
+	public static int Main(string[] args)
+	{
+		int frames = args.Length > 1 && args[0] == "--frames" ? int.Parse(args[1]) : int.MaxValue;
+		bool stop = false;
+		Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop = true; };
+		Boot();
+		for (int i = 0; i < frames && !stop && !Engine.QuitRequested; i++)
+		{
+			Engine.Frame();
+			if (frames == int.MaxValue) System.Threading.Thread.Sleep(33);
+		}
+		return 0;
+	}
+}
