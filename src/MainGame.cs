@@ -530,7 +530,7 @@ public class MainGame : GameEventUnity
 			Log.error (e); 
 		}
 		
-		SetTimeout.add (0, initAllModule, true);
+		SetTimeout.add (0, initAllModule);
 	}
 
 	private void initAllModule(){
@@ -770,7 +770,7 @@ public class MainGame : GameEventUnity
 			} catch (Exception err) {
 				Log.error ( err);
 			}
-			SetTimeout.add (3, initAllModule, true); 
+			SetTimeout.add (3, initAllModule); 
 		} else {
 			string mutiFlag = "$LANG=" + Main.inst.LangType;
 

@@ -187,7 +187,7 @@ public class UIBasicSprite : UIWidget
 public class UISprite : UIBasicSprite
 {
     UIAtlas mAtlas;
-    string mSpriteName;
+    string mSpriteName = "";
     public virtual UIAtlas atlas { get => mAtlas; set => mAtlas = value; }
     public virtual string spriteName { get => mSpriteName; set => mSpriteName = value; }
     public UISpriteData GetAtlasSprite() => mAtlas != null ? mAtlas.GetSprite(mSpriteName) : null;

@@ -112,8 +112,8 @@ namespace Rules
         public void Clear_flag_drops_only_that_flags_timers()
         {
             int a = 0, b = 0;
-            SetTimeout.add("a", 1f, () => a++);
-            SetTimeout.add("b", 1f, () => b++);
+            SetTimeout.add("a", 1f, () => a++, false, true);
+            SetTimeout.add("b", 1f, () => b++, false, true);
             SetTimeout.Clear("a");
             RunSeconds(2f);
             Assert.Equal(0, a);

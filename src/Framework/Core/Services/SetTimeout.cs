@@ -3,8 +3,9 @@ using UnityEngine;
 
 /// <summary>
 /// Timed callbacks on unscaled (real) time, run by GlobalEvent.updateEvent once a frame.
-/// add(sec, cb) calls cb every sec seconds until it is removed. autoRemove makes it a one-shot
-/// (removed after its first call), and so does repeat = false. The same callback may be added
+/// add(sec, cb) calls cb once, sec seconds later; add(sec, cb, false, true) calls it every sec seconds
+/// until it is removed (callers ask for repeats that way). autoRemove makes it a one-shot whatever
+/// repeat says. The same callback may be added
 /// more than once; each entry then runs. A flag groups entries for Clear(flag).
 /// AddUpdate callbacks run every frame.
 /// </summary>
@@ -23,12 +24,12 @@ public static class SetTimeout
 	static readonly List<Entry> mEntries = new List<Entry>();
 	static readonly List<CallBack> mUpdates = new List<CallBack>();
 
-	public static void add(float sec, CallBack cb, bool autoRemove = false, bool repeat = true)
+	public static void add(float sec, CallBack cb, bool autoRemove = false, bool repeat = false)
 	{
 		add(null, sec, cb, autoRemove, repeat);
 	}
 
-	public static void add(string flag, float sec, CallBack cb, bool autoRemove = false, bool repeat = true)
+	public static void add(string flag, float sec, CallBack cb, bool autoRemove = false, bool repeat = false)
 	{
 		if (cb == null) return;
 		mEntries.Add(new Entry
