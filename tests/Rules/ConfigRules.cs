@@ -1,3 +1,5 @@
+using System.Runtime.CompilerServices;
+using System.Reflection;
 // Rules of the config tables (src/Framework/Config, src/GameConfig.cs, src/GameConfigData.cs).
 using System.Collections.Generic;
 using System.IO;
@@ -95,41 +97,30 @@ namespace Rules
             Assert.Null(Config.get<T1StageConfig>("1003"));
         }
 
-        // What LoginView.ServerSwitchConfig does for stage 2 (LoginView can't be made here):
-        // the variant row's content loses its "#2" and takes the plain id's place; head ids follow.
-        [Fact]
-        public void A_variant_read_raw_takes_the_plain_ids_place_after_its_content_is_rewritten()
+        // LoginView.ServerSwitchConfig, as the login runs it: server 10001 is in stage 2, so "1001#2" replaces "1001"
+        // whether the table is still raw or already parsed; a plain key with no allowed variant stays.
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void ServerSwitchConfig_puts_the_stage_variant_in_the_plain_ids_place(bool parsedFirst)
         {
             Config.PushPreparseExcel("T1StageConfig#", StageTable, typeof(T1StageConfig));
-            var raw = Config.PreparseDic["T1StageConfig"];
-            Assert.Contains("1001#2", raw.Keys);
-            var variant = raw["1001#2"];
-            variant.Content = variant.Content.Remove(variant.Content.IndexOf('#'), 2);
-            Config.PreparseDic["T1StageConfig"] = new Dictionary<string, Config.PreparseInfo> { { "1001", variant }, { "1002", raw["1002"] } };
-            var head = Config.getHeadInfo<T1StageConfig>();
-            head.FirstId = "1001";
-            head.LastId = "1002";
+            if (parsedFirst) Config.getConfig<T1StageConfig>();
+            MainGame.inst = (MainGame)RuntimeHelpers.GetUninitializedObject(typeof(MainGame));
+            MainGame.inst.ServerConfig = Config.parseFConfig("ChangeByStage=T1StageConfig\n#1=10000\n#2=10001", false);
+            Facade.registerModule<UserInfoController>();
+            UserInfoModel.inst.ServerSid = "10001";
+            typeof(LoginView).GetMethod("ServerSwitchConfig", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(RuntimeHelpers.GetUninitializedObject(typeof(LoginView)), null);
 
             var row = Config.get<T1StageConfig>("1001");
             Assert.Equal("1001", row.id);
             Assert.Equal(2, row.v);
+            Assert.Equal(3, Config.get<T1StageConfig>("1002").v);
             Assert.False(Config.contains<T1StageConfig>("1001#2"));
-            Assert.Equal("1002", Config.getHeadInfo<T1StageConfig>().LastId);
-        }
-
-        [Fact]
-        public void A_variant_already_parsed_moves_to_the_plain_id_through_ChangeId()
-        {
-            Config.PushPreparseExcel("T1StageConfig#", StageTable, typeof(T1StageConfig));
-            var parsed = Config.getConfig<T1StageConfig>();
-            ConfigData cd = parsed["1001#2"];
-            (cd as IVariableCfg).ChangeId("1001");
-            Config.ParsedDic["T1StageConfig"] = new Dictionary<string, ConfigData> { { "1001", cd }, { "1002", parsed["1002"] } };
-
-            var row = Config.get<T1StageConfig>("1001");
-            Assert.Equal("1001", row.id);
-            Assert.Equal(2, row.v);
-            Assert.Equal(2, Config.getCount<T1StageConfig>());
+            Assert.Equal("1001", Config.getHeadInfo<T1StageConfig>().FirstId);
+            MainGame.inst = null;
+            Facade.clearModule();
         }
 
         [Theory]

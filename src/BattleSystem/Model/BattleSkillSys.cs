@@ -91,6 +91,7 @@ namespace BattleSystem
 			{
 				Role.Data.SetProp(BattleRoleDef.eRoleProp.XP, 0, null);
 				CurrentReadySkillData = null;
+				scene.SuperSkillScene = CreateSuperSkillScene(scene, targets);
 				scene.DispatchRoleEvent(BattleDef.eEvent.RoleSuperSkillBegin, Role, skill);
 			}
 			scene.DispatchRoleEvent(BattleDef.eEvent.RoleUseSkill, Role, skill);
@@ -99,11 +100,29 @@ namespace BattleSystem
 			if (!super && skill.DB.xpGain > 0)
 				Role.Data.SetProp(BattleRoleDef.eRoleProp.XP, Role.Data[BattleRoleDef.eRoleProp.XP] + skill.DB.xpGain, null);
 			scene.DispatchRoleEvent(BattleDef.eEvent.RoleRandomNormalSkillActionEnd, Role, skill);
-			if (super) scene.DispatchRoleEvent(BattleDef.eEvent.RoleSuperSkillEnd, Role, skill);
+			if (super)
+			{
+				scene.DispatchRoleEvent(BattleDef.eEvent.RoleSuperSkillEnd, Role, skill);
+				scene.SuperSkillScene = null;
+				scene.DispatchRoleEvent(BattleDef.eEvent.SuperSkillComplete, Role, skill);
+			}
 			Role.DispatchSelfEvent(BattleDef.eEvent.UseSkillEnd, skill);
 			CurrentData = null;
 			CurrentScript = null;
 			return true;
+		}
+
+		/// <summary>
+		/// The close-up stage of a super skill: the caster and its targets (the same role objects), kept in
+		/// scene.SuperSkillScene from RoleSuperSkillBegin to RoleSuperSkillEnd. It only groups them for the
+		/// views; the fight itself goes on in the main scene.
+		/// </summary>
+		private BattleScene CreateSuperSkillScene(BattleScene scene, List<BattleRole> targets)
+		{
+			BattleScene close = new BattleScene { DB = scene.DB, Random = scene.Random, SceneType = scene.SceneType, Frame = scene.Frame, Time = scene.Time };
+			close.RolesDic[Role.BirthCamp][Role.Data.Uid] = Role;
+			for (int i = 0; i < targets.Count; i++) close.RolesDic[targets[i].BirthCamp][targets[i].Data.Uid] = targets[i];
+			return close;
 		}
 
 		private void Hit(BattleRole target, BattleSkillData skill)
