@@ -172,7 +172,13 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T), false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
+        // On missing art the blank placeholder stands for what the prefab held: with no match in the subtree, it
+        // gets a blank one itself, as GetComponent does (GetComponentsInChildren finds only what exists).
         public Component GetComponentInChildren(Type type, bool includeInactive)
+        {
+            return FindInChildren(type, includeInactive) ?? (placeholder ? GetComponent(type) : null);
+        }
+        Component FindInChildren(Type type, bool includeInactive)
         {
             if (!includeInactive && !activeInHierarchy && !isAsset) return null;
             if (includeInactive || activeSelfFlag)
@@ -183,7 +189,7 @@ namespace UnityEngine
             foreach (var ch in tr.children)
             {
                 if (!includeInactive && !ch.gameObject.activeSelfFlag) continue;
-                var c = ch.gameObject.GetComponentInChildren(type, includeInactive);
+                var c = ch.gameObject.FindInChildren(type, includeInactive);
                 if (c != null) return c;
             }
             return null;

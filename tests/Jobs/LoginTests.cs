@@ -9,8 +9,7 @@ public class LoginTests
 		TestGame.Start(replies);
 		PlayerPrefs.SetString("F_TempServer", "[0]Local_Int");
 		PlayerPrefs.SetString("F_TempUserName", "tester");
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LoginView") && TestGame.Find<FUIButton>("LoginView", "Play").isEnabled));
-		UICamera.Click(TestGame.Find<FUIButton>("LoginView", "Play").gameObject);
+		TestGame.Click("LoginView", "Play");
 	}
 
 	[Fact]

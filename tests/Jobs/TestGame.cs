@@ -29,6 +29,9 @@ static class TestGame
 		BaseView.showViewList.Clear();
 		Facade.clearModule();
 		Config.Clear();
+		// A new process in Unity: the scenes loaded before are gone.
+		SceneManager.s_SceneDic.Clear();
+		SceneManager.s_SceneCameraDic.Clear();
 	}
 
 	public static bool RunUntil(Func<bool> done, int maxFrames = 1800) => Engine.RunUntil(done, maxFrames);
@@ -49,7 +52,21 @@ static class TestGame
 		return dir;
 	}
 
-	public static void Reply(string dir, string route, string term) => File.WriteAllText(Path.Combine(dir, route.TrimStart('/') + ".txt"), term);
+	public static void Reply(string dir, string route, string term)
+	{
+		string file = Path.Combine(dir, route.TrimStart('/') + ".txt");
+		Directory.CreateDirectory(Path.GetDirectoryName(file));
+		File.WriteAllText(file, term);
+	}
+
+	/// <summary>Presses a button of a shown view once the player could: the view is up and input is unlocked.</summary>
+	public static void Click(string view, string button)
+	{
+		FUIButton b = null;
+		Xunit.Assert.True(RunUntil(() => Shown(view) && (b = Find<FUIButton>(view, button)) != null && b.isEnabled
+			&& b.OnClickCallback != null && !FUIButton.isDisabledBtn, 900), "no " + view + "/" + button + " to press");
+		UICamera.Click(b.gameObject);
+	}
 
 	/// <summary>The child of a shown view, found by name, as the player sees it.</summary>
 	public static T Find<T>(string view, string name) where T : Component

@@ -1,0 +1,70 @@
+extern alias gs;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class BattleTests
+{
+	const string Hero = ",100,0,0,0,0,[],0,[],[],[],[],0,[],[]}";
+
+	// Missing art: chapter 1's map, with a node per stage under "levels" as the map prefab has.
+	static void StandInArt()
+	{
+		var map = (GameObject)Resources.Load("UI/Level/1");
+		for (int i = 0; i < 4; i++) map.transform.Find("levels/" + i);
+	}
+
+	static void Fight(string[] team, string result)
+	{
+		string replies = TestGame.Replies();
+		TestGame.Reply(replies, "/sgame/hero/get_hero_info", "{hero,{" + string.Join(",", team.Select(s => "{\"" + s + "\"" + Hero)) + "}}");
+		TestGame.Reply(replies, "/sgame/duplicate/fight", "{{1001,7,[" + string.Join(",", team.Select(s => "{\"h" + s + "\",\"" + s + "\",1,0,0,\"\"}")) + "]},[],54,1765600000}");
+		TestGame.Reply(replies, "/sgame/fight/result", result);
+		TestGame.Start(replies);
+		StandInArt();
+		PlayerPrefs.SetString("F_TempServer", "[0]Local_Int");
+		PlayerPrefs.SetString("F_TempUserName", "tester");
+		TestGame.Click("LoginView", "Play");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+
+		TestGame.Click("MainUIView", "Level");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 600));
+		TestGame.Click("LevelView", "GoNextLevel");
+		TestGame.Click("LevelView", "next");
+		Assert.True(TestGame.RunUntil(() => Heroes().Length >= team.Length, 300));
+		foreach (RecordRole r in Heroes())
+			if (team.Contains(r.Role.Sid)) UICamera.Click(r.transform.Find("hero").gameObject);
+		TestGame.Click("LevelView", "attack");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/fight") && q.Contains("array: \"" + string.Join(",", team) + "\"") && q.Contains("sid: 1001"));
+	}
+
+	static RecordRole[] Heroes() => BaseView.showViewDic["LevelView"].GetComponentsInChildren<RecordRole>(true).Where(r => r.Role != null).ToArray();
+
+	static string Upload() => TestGame.Server.Requests.Single(q => q.StartsWith("/sgame/fight/result"));
+
+	[Fact]
+	public void A_team_of_two_wins_stage_1_1_and_the_result_is_uploaded()
+	{
+		Fight(new[] { "101", "102" }, "{1,[],3}");
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		Assert.NotEmpty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true));
+		Assert.Empty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameFailView>(true));
+		Assert.Contains("fight_over: \"1\"", Upload());
+		Assert.Contains("sid: 1001", Upload());
+		Assert.Contains("fight_cmd: <<", Upload());
+		Assert.Contains("battle_version: 109", Upload());
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_single_level_1_hero_is_too_weak_and_loses()
+	{
+		Fight(new[] { "101" }, "{0,[]}");
+		Assert.Equal(0, BattleSceneManager.inst.GameOverCamp);
+		Assert.NotEmpty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameFailView>(true));
+		Assert.Empty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true));
+		Assert.Contains("fight_over: \"0\"", Upload());
+		TestGame.Stop();
+	}
+}
