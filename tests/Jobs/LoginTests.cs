@@ -16,10 +16,22 @@ public class LoginTests
 	public void Login_reaches_the_main_city_with_the_player_from_the_replies()
 	{
 		StartAsReturningPlayer();
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
-		Assert.Equal("Tester", UserInfoModel.inst.Nickname);
-		Assert.Equal(5, UserInfoModel.inst.Lv);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && TestGame.Shown("UserTitleView")));
+		// The main city's title bar: the player's head with name and level (level 5 from exp 1200 through UserConfig).
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("UserTitleView", "name")?.text == "Tester"));
+		Assert.Equal("5", TestGame.Find<FUILabel>("UserTitleView", "lv").text);
 		Assert.Contains("/sgame/get_time", string.Join(" ", TestGame.Server.Requests));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_new_account_creates_its_role_with_a_name_from_the_word_table_then_enters()
+	{
+		string replies = TestGame.Replies();
+		TestGame.Reply(replies, "/sgame/user_login", "{no_role,1765600000,0,1}");
+		StartAsReturningPlayer(replies);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/create_role"));
 		TestGame.Stop();
 	}
 
@@ -30,6 +42,7 @@ public class LoginTests
 		TestGame.Reply(replies, "/sgame/user_login", "\"user_disable\"");
 		StartAsReturningPlayer(replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("This account is disabled.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
 		TestGame.RunUntil(() => false, 60);
 		Assert.False(TestGame.Shown("MainUIView"));
 		Assert.True(TestGame.Shown("LoginView"));

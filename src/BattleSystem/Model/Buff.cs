@@ -192,7 +192,7 @@ namespace BattleSystem
 			for (int i = 0; i < AllBuffs.Count; i++)
 			{
 				Buff b = AllBuffs[i];
-				if (!b.Step()) { Remove(b); i--; }
+				if (!b.Step()) { if (AllBuffs.Contains(b)) Remove(b); i--; }
 			}
 		}
 
