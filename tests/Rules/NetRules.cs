@@ -127,7 +127,7 @@ namespace Rules
         }
 
         [Fact]
-        public void Server_stand_in_answers_from_reply_files_errs_without_one_and_pushes()
+        public void The_client_connects_and_matches_its_reply_an_r_err_and_a_push_to_DataAccess()
         {
             string dir = Path.Combine(Path.GetTempPath(), "t1-replies-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(dir, "t1"));
