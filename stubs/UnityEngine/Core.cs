@@ -172,11 +172,26 @@ namespace UnityEngine
         public T GetComponentInChildren<T>() => (T)(object)GetComponentInChildren(typeof(T), false);
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
-        // On missing art the blank placeholder stands for what the prefab held: with no match in the subtree, it
-        // gets a blank one itself, as GetComponent does (GetComponentsInChildren finds only what exists).
+        // On missing art the blank placeholder stands for what the prefab held: with no match in the subtree, the
+        // first placeholder in it (itself, then depth first) gets a blank one, as GetComponent does on it
+        // (GetComponentsInChildren finds only what exists).
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
-            return FindInChildren(type, includeInactive) ?? (placeholder ? GetComponent(type) : null);
+            var found = FindInChildren(type, includeInactive);
+            if (found != null) return found;
+            var ph = FirstPlaceholder(includeInactive);
+            return ph != null ? ph.GetComponent(type) : null;
+        }
+        GameObject FirstPlaceholder(bool includeInactive)
+        {
+            if (placeholder) return this;
+            foreach (var ch in tr.children)
+            {
+                if (!includeInactive && !ch.gameObject.activeSelfFlag) continue;
+                var ph = ch.gameObject.FirstPlaceholder(includeInactive);
+                if (ph != null) return ph;
+            }
+            return null;
         }
         Component FindInChildren(Type type, bool includeInactive)
         {
