@@ -20,11 +20,8 @@ public class BattleTests
 		TestGame.Reply(replies, "/sgame/hero/get_hero_info", "{hero,{" + string.Join(",", team.Select(s => "{\"" + s + "\"" + Hero)) + "}}");
 		TestGame.Reply(replies, "/sgame/duplicate/fight", "{{1001,7,[" + string.Join(",", team.Select(s => "{\"h" + s + "\",\"" + s + "\",1,0,0,\"\"}")) + "]},[],54,1765600000}");
 		TestGame.Reply(replies, "/sgame/fight/result", result);
-		TestGame.Start(replies);
+		TestGame.StartAsReturningPlayer(replies);
 		StandInArt();
-		PlayerPrefs.SetString("F_TempServer", "[0]Local_Int");
-		PlayerPrefs.SetString("F_TempUserName", "tester");
-		TestGame.Click("LoginView", "Play");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
 
 		TestGame.Click("MainUIView", "Level");

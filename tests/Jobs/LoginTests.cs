@@ -1,21 +1,11 @@
-using UnityEngine;
 using Xunit;
 
 public class LoginTests
 {
-	// A returning player: the last server and account are saved, so the player only presses Play.
-	static void StartAsReturningPlayer(string replies = null)
-	{
-		TestGame.Start(replies);
-		PlayerPrefs.SetString("F_TempServer", "[0]Local_Int");
-		PlayerPrefs.SetString("F_TempUserName", "tester");
-		TestGame.Click("LoginView", "Play");
-	}
-
 	[Fact]
 	public void Login_reaches_the_main_city_with_the_player_from_the_replies()
 	{
-		StartAsReturningPlayer();
+		TestGame.StartAsReturningPlayer();
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && TestGame.Shown("UserTitleView")));
 		// The main city's title bar: the player's head with name and level (level 5 from exp 1200 through UserConfig).
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("UserTitleView", "name")?.text == "Tester"));
@@ -29,7 +19,7 @@ public class LoginTests
 	{
 		string replies = TestGame.Replies();
 		TestGame.Reply(replies, "/sgame/user_login", "{no_role,1765600000,0,1}");
-		StartAsReturningPlayer(replies);
+		TestGame.StartAsReturningPlayer(replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/create_role"));
 		TestGame.Stop();
@@ -40,7 +30,7 @@ public class LoginTests
 	{
 		string replies = TestGame.Replies();
 		TestGame.Reply(replies, "/sgame/user_login", "\"user_disable\"");
-		StartAsReturningPlayer(replies);
+		TestGame.StartAsReturningPlayer(replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
 		Assert.Equal("This account is disabled.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
 		TestGame.RunUntil(() => false, 60);

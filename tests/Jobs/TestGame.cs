@@ -18,6 +18,15 @@ static class TestGame
 		return Host.Boot();
 	}
 
+	/// <summary>A returning player: the last server and account are saved, so the player only presses Play.</summary>
+	public static void StartAsReturningPlayer(string replyDir = null)
+	{
+		Start(replyDir);
+		PlayerPrefs.SetString("F_TempServer", "[0]Local_Int");
+		PlayerPrefs.SetString("F_TempUserName", "tester");
+		Click("LoginView", "Play");
+	}
+
 	public static void Stop()
 	{
 		if (Server != null) { Server.Stop(); Server = null; }
