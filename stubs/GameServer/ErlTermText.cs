@@ -84,7 +84,7 @@ public static class ErlTermText
         if (char.IsLetter(c))
         {
             int start = p;
-            while (p < s.Length && (char.IsLetterOrDigit(s[p]) || s[p] == '_' || s[p] == '@')) p++;
+            while (p < s.Length && ErlType.IsAtomChar(s[p])) p++;
             return new ErlAtom(s.Substring(start, p - start));
         }
         throw error(s, p, "unexpected '" + c + "'");

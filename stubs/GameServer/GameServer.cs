@@ -103,16 +103,13 @@ public class GameServer
     {
         try
         {
-            byte[] head = new byte[4];
             while (true)
             {
-                readFully(s, head);
-                byte[] body = new byte[(head[0] << 24) | (head[1] << 16) | (head[2] << 8) | head[3]];
-                readFully(s, body);
-                ErlKVMessage req = ErlKVMessage.fromBytes(body);
-                Requests.Enqueue(req.getLogStr());
+                ErlKVMessage req = ErlKVMessage.readFrame(s);
+                string log = req.getLogStr();
+                Requests.Enqueue(log);
                 ErlKVMessage reply = Answer(req);
-                if (Verbose) Console.WriteLine("<< " + req.getLogStr() + "\n>> " + reply.getLogStr());
+                if (Verbose) Console.WriteLine("<< " + log + "\n>> " + reply.getLogStr());
                 send(s, reply);
             }
         }
@@ -124,26 +121,9 @@ public class GameServer
         s.Close();
     }
 
-    private static void readFully(Stream s, byte[] buf)
-    {
-        int got = 0;
-        while (got < buf.Length)
-        {
-            int n = s.Read(buf, got, buf.Length - got);
-            if (n <= 0) throw new EndOfStreamException("closed");
-            got += n;
-        }
-    }
-
     private static void send(Stream s, ErlKVMessage msg)
     {
-        byte[] body = msg.toBytes();
-        byte[] frame = new byte[body.Length + 4];
-        frame[0] = (byte)(body.Length >> 24);
-        frame[1] = (byte)(body.Length >> 16);
-        frame[2] = (byte)(body.Length >> 8);
-        frame[3] = (byte)body.Length;
-        Buffer.BlockCopy(body, 0, frame, 4, body.Length);
+        byte[] frame = msg.toFrame();
         lock (s) s.Write(frame, 0, frame.Length);
     }
 

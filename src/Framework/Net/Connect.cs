@@ -98,14 +98,9 @@ public class ErlConnect : Connect
         mng.post(() => mng.onConnectOpen(this));
         try
         {
-            byte[] head = new byte[4];
             while (true)
             {
-                readFully(head);
-                int len = (head[0] << 24) | (head[1] << 16) | (head[2] << 8) | head[3];
-                byte[] body = new byte[len];
-                readFully(body);
-                ErlKVMessage msg = ErlKVMessage.fromBytes(body);
+                ErlKVMessage msg = ErlKVMessage.readFrame(mStream);
                 mng.post(() => mng.onMessage(this, msg));
             }
         }
@@ -115,26 +110,9 @@ public class ErlConnect : Connect
         }
     }
 
-    private void readFully(byte[] buf)
-    {
-        int got = 0;
-        while (got < buf.Length)
-        {
-            int n = mStream.Read(buf, got, buf.Length - got);
-            if (n <= 0) throw new EndOfStreamException("connection closed by server");
-            got += n;
-        }
-    }
-
     internal void send(ErlKVMessage msg)
     {
-        byte[] body = msg.toBytes();
-        byte[] frame = new byte[body.Length + 4];
-        frame[0] = (byte)(body.Length >> 24);
-        frame[1] = (byte)(body.Length >> 16);
-        frame[2] = (byte)(body.Length >> 8);
-        frame[3] = (byte)body.Length;
-        Buffer.BlockCopy(body, 0, frame, 4, body.Length);
+        byte[] frame = msg.toFrame();
         lock (mSendLock)
         {
             mStream.Write(frame, 0, frame.Length);

@@ -1,24 +1,10 @@
 using System.Text;
 
 /// <summary>
-/// Binary (BINARY_EXT). On the client its content is a battle ByteBuffer (battle commands,
-/// packed battle logs); the server stand-in builds it with GAME_SERVER and keeps raw bytes.
+/// Binary (BINARY_EXT). Its content is a battle ByteBuffer (battle commands, packed battle logs).
 /// </summary>
 public class ErlByteArray : ErlType
 {
-#if GAME_SERVER
-    private byte[] mBytes;
-
-    public ErlByteArray(byte[] bytes)
-    {
-        mBytes = bytes ?? new byte[0];
-    }
-
-    public byte[] getBytes()
-    {
-        return mBytes;
-    }
-#else
     public BattleSystem.ByteBuffer Value;
 
     public ErlByteArray(BattleSystem.ByteBuffer value)
@@ -35,7 +21,6 @@ public class ErlByteArray : ErlType
     {
         return Value == null ? new byte[0] : Value.toArray();
     }
-#endif
 
     public override string getValueString()
     {

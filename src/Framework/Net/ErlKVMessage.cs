@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Text;
 
 /// <summary>
@@ -71,6 +72,37 @@ public class ErlKVMessage
     public static ErlKVMessage fromBytes(byte[] data)
     {
         return fromErlType(ErlCodec.decode(data));
+    }
+
+    /// <summary>The message as it goes on the wire: a 4-byte big-endian length, then its bytes.</summary>
+    public byte[] toFrame()
+    {
+        byte[] body = toBytes();
+        byte[] frame = new byte[body.Length + 4];
+        frame[0] = (byte)(body.Length >> 24);
+        frame[1] = (byte)(body.Length >> 16);
+        frame[2] = (byte)(body.Length >> 8);
+        frame[3] = (byte)body.Length;
+        Buffer.BlockCopy(body, 0, frame, 4, body.Length);
+        return frame;
+    }
+
+    /// <summary>Reads one framed message; EndOfStreamException once the other end has closed.</summary>
+    public static ErlKVMessage readFrame(Stream s)
+    {
+        byte[] head = readFully(s, new byte[4]);
+        return fromBytes(readFully(s, new byte[(head[0] << 24) | (head[1] << 16) | (head[2] << 8) | head[3]]));
+    }
+
+    static byte[] readFully(Stream s, byte[] buf)
+    {
+        for (int got = 0; got < buf.Length;)
+        {
+            int n = s.Read(buf, got, buf.Length - got);
+            if (n <= 0) throw new EndOfStreamException("connection closed");
+            got += n;
+        }
+        return buf;
     }
 
     public string getLogStr()

@@ -25,9 +25,15 @@ public abstract class ErlType
         return toTermText();
     }
 
-    internal static string Quote(string s)
+    internal static string Quote(string s, char q = '"')
     {
-        return "\"" + s.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
+        return q + s.Replace("\\", "\\\\").Replace(q.ToString(), "\\" + q) + q;
+    }
+
+    /// <summary>A character of an atom written without quotes (the term text parser reads the same ones).</summary>
+    internal static bool IsAtomChar(char c)
+    {
+        return char.IsLetterOrDigit(c) || c == '_' || c == '@';
     }
 }
 
@@ -128,8 +134,8 @@ public class ErlAtom : ErlString
     public override string toTermText()
     {
         bool plain = Value.Length > 0 && char.IsLower(Value[0]);
-        foreach (char c in Value) if (!char.IsLetterOrDigit(c) && c != '_' && c != '@') plain = false;
-        return plain ? Value : "'" + Value.Replace("\\", "\\\\").Replace("'", "\\'") + "'";
+        foreach (char c in Value) if (!IsAtomChar(c)) plain = false;
+        return plain ? Value : Quote(Value, '\'');
     }
 }
 
