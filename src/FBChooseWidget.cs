@@ -143,20 +143,7 @@ public class FBChooseWidget : BaseViewWidgets
         FUILabel level = find<FUILabel>(item.transform, "RecLv");
         int remainCount = GodTrialModel.inst.GetFBRemainCount(config.id);
 
-        var hint = find<FUILabel>(item.transform, "hint");
-        // Zero or negative remaining attempts both show the red "time is over" hint.
-        if (remainCount > 0)
-        {
-            hint.text = Lang.get("god_trial_count_limit", remainCount);
-            hint.color = DefColor.ROLE_NAME_WHITE;
-            hint.effectColor = DefColor.FUILABEL_BORDER_NORMAL_WHITE;
-        }
-        else
-        {
-            hint.text = Lang.get("god_trial_time_is_over");
-            hint.color = DefColor.FUILABEL_NORMAL_RED;
-            hint.effectColor = DefColor.FUILABEL_BORDER_NORMAL_RED;
-        }
+        ShowRemainHint(find<FUILabel>(item.transform, "hint"), remainCount);
 
         //判断是否通过
         if (UserInfoModel.inst.Lv < config.RecLv)
@@ -336,4 +323,21 @@ public class FBChooseWidget : BaseViewWidgets
         });        
     }
 
+
+    /// <summary>The remaining-attempts hint of a copy; zero or negative attempts both show the red "time is over".</summary>
+    internal static void ShowRemainHint(FUILabel hint, int remainCount)
+    {
+        if (remainCount > 0)
+        {
+            hint.text = Lang.get("god_trial_count_limit", remainCount);
+            hint.color = DefColor.ROLE_NAME_WHITE;
+            hint.effectColor = DefColor.FUILABEL_BORDER_NORMAL_WHITE;
+        }
+        else
+        {
+            hint.text = Lang.get("god_trial_time_is_over");
+            hint.color = DefColor.FUILABEL_NORMAL_RED;
+            hint.effectColor = DefColor.FUILABEL_BORDER_NORMAL_RED;
+        }
+    }
 }

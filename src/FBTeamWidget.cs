@@ -994,19 +994,7 @@ public partial class FBTeamWidget : BaseViewWidgets
         mTitle.load(config.icon, () => { mTitle.MakePixelPerfect(); }, true);
         mItemBG.load(config.BG, () => { mItemBG.MakePixelPerfect(); }, true);
 
-        int remainCount = GodTrialModel.inst.GetFBRemainCount(config.id);
-        if (remainCount > 0)
-        {
-            mHint.text = Lang.get("god_trial_count_limit", remainCount);
-            mHint.color = DefColor.ROLE_NAME_WHITE;
-            mHint.effectColor = DefColor.FUILABEL_BORDER_NORMAL_WHITE;
-        }
-        else
-        {
-            mHint.text = Lang.get("god_trial_time_is_over");
-            mHint.color = DefColor.FUILABEL_NORMAL_RED;
-            mHint.effectColor = DefColor.FUILABEL_BORDER_NORMAL_RED;
-        }
+        FBChooseWidget.ShowRemainHint(mHint, GodTrialModel.inst.GetFBRemainCount(config.id));
 
         Utils.clearChild(mAwardsTable.transform);
         for (int i = 0; i < config.awards.Length; i++)
