@@ -109,6 +109,19 @@ namespace Rules
         }
 
         [Fact]
+        public void A_TimerManager_timer_ticks_every_interval_until_stopped()
+        {
+            int n = 0;
+            YKTimer t = TimerManager.Instance.getTimer(1000);
+            t.addOnTimer(() => n++);
+            t.start();
+            RunSeconds(3f);
+            t.stop();
+            RunSeconds(2f);
+            Assert.Equal(3, n);
+        }
+
+        [Fact]
         public void Clear_flag_drops_only_that_flags_timers()
         {
             int a = 0, b = 0;

@@ -156,7 +156,7 @@ public class YKTimer
 	{
 		if (mRunning) return;
 		mRunning = true;
-		SetTimeout.add(mInterval, onTimer);
+		SetTimeout.add(mInterval, onTimer, false, true);
 	}
 
 	public void stop()

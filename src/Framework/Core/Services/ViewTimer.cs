@@ -23,7 +23,7 @@ public class ViewTimer : GameEvent
 	public ViewTimer(MonoBehaviour target)
 	{
 		Target = target;
-		SetTimeout.add(1f, onSecond);
+		SetTimeout.add(1f, onSecond, false, true);
 	}
 
 	void onSecond()
