@@ -71,7 +71,7 @@ public static class TimeKit
 	/// <summary>The date of a unix time in seconds, on the FUtils.UnifyTimestampZero clock.</summary>
 	public static DateTime getDateTime(long unixSeconds)
 	{
-		return FUtils.UnifyTimestampZero.AddSeconds(unixSeconds);
+		return Utils.UnixTimeToDateTime(unixSeconds);
 	}
 }
 

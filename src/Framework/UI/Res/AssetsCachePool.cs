@@ -14,7 +14,6 @@ public class CacheInfoData
 	public List<GameObject> GameObjRefList = new List<GameObject>();
 	public float CacheTime = DEFAULT_CACHE_TIME;
 	public float LastActionTime;
-	public bool CanUnload;
 
 	public bool IsInUse() {
 		GameObjRefList.RemoveAll(go => go == null);
@@ -80,7 +79,7 @@ public class AssetsCachePool
 					if (waiting[i].OnComplete != null) waiting[i].OnComplete(null, waiting[i].Args);
 				return;
 			}
-			var cache = new CacheInfoData { Path = path, assetsData = data, CanUnload = canUnload };
+			var cache = new CacheInfoData { Path = path, assetsData = data };
 			if (canUnload) cache.CacheTime = 0;
 			cacheDic[path] = cache;
 			for (int i = 0; i < waiting.Count; i++) answer(cache, waiting[i]);

@@ -10,12 +10,6 @@ public class GameLoading : MonoBehaviour
 	public const float CLOSE_DELAY_TIME = 0.5f;
 
 	public FUIProgress UI_Progress;
-	public int TotalCount = 1;
-	public int CurCount = 0;
-
-	public float Percent {
-		get { return TotalCount <= 0 ? 1f : Mathf.Clamp01((float)CurCount / TotalCount); }
-	}
 
 	void Awake() {
 		if (UI_Progress == null) UI_Progress = GetComponentInChildren<FUIProgress>();
@@ -29,16 +23,13 @@ public class GameLoading : MonoBehaviour
 	}
 
 	private void onInitLoadComplete(params object[] args) {
-		TotalCount = (int)args[0];
-		CurCount = 0;
 		if (UI_Progress != null) {
-			UI_Progress.SetMaxValue(TotalCount);
+			UI_Progress.SetMaxValue((int)args[0]);
 			UI_Progress.SetValue(0);
 		}
 	}
 
 	private void onProgress(params object[] args) {
-		CurCount = (int)args[0];
-		if (UI_Progress != null) UI_Progress.SetValue(CurCount);
+		if (UI_Progress != null) UI_Progress.SetValue((int)args[0]);
 	}
 }

@@ -48,7 +48,7 @@ public class Paths
 	}
 
 	public static string GetMultiLangConfigPath() {
-		return "file://" + Application.dataPath + "/Resources/InitRes/" + MULTI_LANG_CONFIG + ".txt";
+		return getFinalPath("InitRes/", MULTI_LANG_CONFIG, false);
 	}
 
 	/// <summary>A view prefab has its class's name.</summary>
