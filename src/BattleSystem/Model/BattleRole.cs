@@ -136,35 +136,11 @@ namespace BattleSystem
 		public BattleScene Scene;
 		public SimpleVector2 Pos = new SimpleVector2();
 		public bool DirForward;                 // true = facing +x (camp 0)
-		private readonly List<KeyValuePair<Enum, GameEventHandler>> mHandlers = new List<KeyValuePair<Enum, GameEventHandler>>();
-
-		public new void AddEvent(Enum type, GameEventHandler handler, bool isUseOnce = false, bool isFirst = false)
-		{
-			mHandlers.Add(new KeyValuePair<Enum, GameEventHandler>(type, handler));
-			base.AddEvent(type, handler, isUseOnce, isFirst);
-		}
-
-		public new void RemoveEvent(Enum type, GameEventHandler handler)
-		{
-			mHandlers.RemoveAll(kv => kv.Key.Equals(type) && kv.Value == handler);
-			base.RemoveEvent(type, handler);
-		}
-
-		public new void RemoveEvent(Enum type)
-		{
-			mHandlers.RemoveAll(kv => kv.Key.Equals(type));
-			base.RemoveEvent(type);
-		}
 
 		/// <summary>An event on this object itself (views of the role/bullet listen here).</summary>
 		public void DispatchSelfEvent(BattleDef.eEvent ev, params object[] other)
 		{
 			DispatchEvent(ev, new BattleEventArgs { Scene = Scene, Role = this as BattleRole, OtherArgs = other });
-		}
-
-		public bool HasEvent(Enum type, GameEventHandler handler)
-		{
-			return mHandlers.Exists(kv => kv.Key.Equals(type) && kv.Value == handler);
 		}
 	}
 

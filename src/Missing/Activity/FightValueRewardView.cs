@@ -102,8 +102,7 @@ public class FightValueRewardView : BaseViewWidgets
                 row.get = true;
                 ActivityModel.inst.RefreshActivityDataGet(true);
                 if (this == null) return;
-                List<AwardData> awards = new List<AwardData>();
-                for (int i = 0; i < array.Value.Length; i++) awards.Add(new AwardData(array.Value[i] as ErlArray));
+                List<AwardData> awards = AwardData.ParseServerAwards(array);
                 CommonGetAwardView view = GetWidgets<CommonGetAwardView>((ParentView.ViewInfo as InspectorDictionary).TransfDic["GetAwardView"], transform);
                 view.ShowAwards(awards, InitTable);
             });

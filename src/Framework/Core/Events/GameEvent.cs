@@ -100,6 +100,12 @@ public class GameEvent : IGameEvent
 		return mEvents.ContainsKey(type);
 	}
 
+	public bool HasEvent(Enum type, GameEventHandler handler)
+	{
+		List<Listener> list;
+		return mEvents.TryGetValue(type, out list) && list.Exists(l => !l.removed && l.handler == handler);
+	}
+
 	public void DispatchEvent(Enum type, params object[] args)
 	{
 		List<Listener> list;
