@@ -189,9 +189,8 @@ public static class NGUITools
     // Component lookup that never creates anything (a placeholder's GetComponent may add a blank one).
     internal static T Find<T>(GameObject go) where T : Component
     {
-        if (go == null) return null;
-        var arr = go.GetComponents<T>();
-        return arr != null && arr.Length > 0 ? arr[0] : null;
+        T c;
+        return go != null && go.TryGetComponent(out c) ? c : null;
     }
 
     public static bool GetActive(GameObject go) => go != null && go.activeInHierarchy;

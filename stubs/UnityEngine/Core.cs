@@ -326,7 +326,7 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        internal bool awoken, started, startQueued;
+        internal bool awoken, started;
         internal readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal readonly List<Engine.InvokeTimer> invokes = new List<Engine.InvokeTimer>();
 

@@ -60,16 +60,19 @@ namespace UnityEngine
         {
             Time.Advance(deltaTime);
             foreach (var p in atFrame.FindAll(p => p.Key <= Time.frameCount)) { atFrame.Remove(p); p.Value(); }
-            foreach (var mb in behaviours.ToArray())
+            // One list for the frame's passes: a behaviour added during the frame has not started, so the later
+            // passes would skip it anyway; it starts next frame.
+            var frameBehaviours = behaviours.ToArray();
+            foreach (var mb in frameBehaviours)
                 if (!mb.destroyed && !mb.started && mb.isActiveAndEnabled) RunStart(mb);
-            foreach (var mb in behaviours.ToArray())
+            foreach (var mb in frameBehaviours)
                 if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) Call(mb, "FixedUpdate");
-            foreach (var mb in behaviours.ToArray())
+            foreach (var mb in frameBehaviours)
                 if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) Call(mb, "Update");
             RunInvokes();
             foreach (var co in coroutines.ToArray())
                 if (!co.done && !co.endOfFrame && Ready(co)) Step(co);
-            foreach (var mb in behaviours.ToArray())
+            foreach (var mb in frameBehaviours)
                 if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
             foreach (var co in coroutines.ToArray())
                 if (!co.done && co.endOfFrame && co.yieldedFrame <= Time.frameCount) { co.endOfFrame = false; Step(co); }
@@ -360,7 +363,6 @@ namespace UnityEngine
                 case Coroutine n: return n.done;
                 case AsyncOperation a: return a.isDone;
                 case WWW w: return w.isDone;
-                case CustomYieldInstruction c: return !c.keepWaiting;
                 default: return true;
             }
         }
@@ -417,13 +419,6 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current => null;
-        public bool MoveNext() => keepWaiting;
-        public void Reset() { }
-    }
     public class AsyncOperation : YieldInstruction
     {
         internal readonly int doneFrame = Time.frameCount + 1;
