@@ -238,12 +238,15 @@ public class iTween : MonoBehaviour
             m.Invoke(mb, ps.Length == 0 ? null : new[] { ConvertTo(arg, ps[0].ParameterType) });
         }
     }
-    static MethodInfo FindMethod(Type t, string name)
+    // Looked up once per type and name: "onupdate" callbacks are sent every frame.
+    static readonly Dictionary<(Type, string), MethodInfo> methodCache = new Dictionary<(Type, string), MethodInfo>();
+    static MethodInfo FindMethod(Type type, string name)
     {
-        for (; t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+        if (methodCache.TryGetValue((type, name), out var found)) return found;
+        for (var t = type; t != null && t != typeof(MonoBehaviour) && found == null; t = t.BaseType)
             foreach (var m in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                if (m.Name == name && m.GetParameters().Length <= 1) return m;
-        return null;
+                if (m.Name == name && m.GetParameters().Length <= 1) { found = m; break; }
+        return methodCache[(type, name)] = found;
     }
     static object ConvertTo(object v, Type t)
     {
