@@ -545,16 +545,27 @@ namespace UnityEngine
         static void CopyFields(object src, object dst, Dictionary<Object, Object> map, int depth)
         {
             if (src is Behaviour sb) ((Behaviour)dst).enabledFlag = sb.enabledFlag;
-            for (var t = src.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
+            foreach (var f in CopiedFields(src.GetType()))
+                if (CopyValue(f.GetValue(src), map, depth, out var v)) f.SetValue(dst, v);
+        }
+
+        // The fields Instantiate copies, worked out once per type (clones of one prefab are made many times).
+        static readonly Dictionary<Type, List<FieldInfo>> copiedFields = new Dictionary<Type, List<FieldInfo>>();
+        static List<FieldInfo> CopiedFields(Type type)
+        {
+            if (copiedFields.TryGetValue(type, out var fields)) return fields;
+            fields = new List<FieldInfo>();
+            for (var t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != typeof(Object) && t != typeof(object); t = t.BaseType)
             {
                 bool standIn = standIns.Contains(t.Assembly.GetName().Name);
                 foreach (var f in t.GetFields(BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
                 {
                     if (f.IsNotSerialized || f.IsInitOnly) continue;
                     if (!standIn && !((f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && Serializable(f.FieldType, 0))) continue;
-                    if (CopyValue(f.GetValue(src), map, depth, out var v)) f.SetValue(dst, v);
+                    fields.Add(f);
                 }
             }
+            return copiedFields[type] = fields;
         }
 
         // Unity's rule for which declared field types it serializes.
