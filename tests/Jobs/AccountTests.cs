@@ -1,0 +1,118 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class AccountTests
+{
+	static void MainCity(string replies = null)
+	{
+		TestGame.StartAsReturningPlayer(replies);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("UserTitleView") && TestGame.Find<FUILabel>("UserTitleView", "name")?.text == "Tester"));
+	}
+
+	static void Press(Component c)
+	{
+		var b = c as FUIButton;
+		Assert.True(TestGame.RunUntil(() => !FUIButton.isDisabledBtn && c.gameObject.activeInHierarchy && (b == null || b.isEnabled && b.OnClickCallback != null)));
+		UICamera.Click(c.gameObject);
+	}
+
+	// The player's head in the title bar opens the profile window; its tabs open the profile and the settings.
+	static void Tab(string tab, string view, string other)
+	{
+		TestGame.RunUntil(() => false, 30);
+		Press(TestGame.Find<UIToggle>("GameMessageView", tab));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view) && !TestGame.Shown(other)));
+	}
+
+	static void Profile(string replies = null)
+	{
+		MainCity(replies);
+		TestGame.Click("UserTitleView", "icon");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameMessageView")));
+		Tab("role", "UserInfoView", "GameSetView");
+	}
+
+	static string Tip() => TestGame.Shown("SmallTipsView") ? ((SmallTipsView)BaseView.showViewDic["SmallTipsView"]).mLastStr : null;
+
+	static UIInput NameInput() => BaseView.showViewDic["UserInfoView"].GetComponentsInChildren<UIInput>(true).FirstOrDefault();
+
+	static void Rename(string name)
+	{
+		Profile();
+		TestGame.Click("UserInfoView", "ChangeName");
+		Assert.True(TestGame.RunUntil(() => NameInput() != null));
+		NameInput().value = name;
+		TestGame.Click("UserInfoView", "Sure");
+	}
+
+	[Fact]
+	public void Top_bar_shows_the_currencies_and_the_stamina_cap_of_the_level_and_asks_for_stamina_buys()
+	{
+		string replies = TestGame.Replies();
+		TestGame.Reply(replies, "/sgame/storage/get_buy_pve", "{8,5}");
+		MainCity(replies);
+		var bar = (UserTitleView)BaseView.showViewDic["UserTitleView"];
+		Assert.Equal("10000", bar.goldCount.text);
+		Assert.Equal("500", bar.diamondCount.text);
+		Assert.Equal("60/65", bar.energyCount.text); // UserConfig level 5: pvePointMax 65
+		Press(bar.addEnergyBtn);
+		Assert.True(TestGame.RunUntil(() => BuyPveModel.inst.totalNum == 8 && BuyPveModel.inst.buyNum == 5));
+		Assert.Contains("/sgame/storage/get_buy_pve {}", TestGame.Server.Requests);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Profile_shows_the_player_and_a_new_name_reaches_the_server_and_the_title_bar()
+	{
+		Rename("Hero");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("UserTitleView", "name").text == "Hero"));
+		Assert.Equal("Hero", TestGame.Find<FUILabel>("UserInfoView", "Name").text);
+		Assert.Equal("Team level: 5", TestGame.Find<FUILabel>("UserInfoView", "TeamLevel").text);
+		Assert.Equal("200/500", TestGame.Find<FUILabel>("UserInfoView", "ExpProgress").text);
+		Assert.Contains("/sgame/role/update_name {name: \"Hero\"}", TestGame.Server.Requests);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void An_empty_name_is_refused_before_the_server()
+	{
+		Rename("");
+		Assert.True(TestGame.RunUntil(() => Tip() == "The name cannot be empty."));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/role/update_name"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_name_with_a_denied_word_is_refused_before_the_server()
+	{
+		Rename("bigfool");
+		Assert.True(TestGame.RunUntil(() => Tip() == "The name contains a word that is not allowed."));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/role/update_name"));
+		Assert.Equal("Tester", UserInfoModel.inst.Nickname);
+		TestGame.Stop();
+	}
+
+	static FUIButton MusicButton() => TestGame.Find<FUIButton>("GameSetView", "BgMusic");
+
+	static void Settings()
+	{
+		Profile();
+		Tab("set", "GameSetView", "UserInfoView");
+	}
+
+	[Fact]
+	public void Settings_turn_the_music_off_and_on_and_keep_the_choice()
+	{
+		Settings();
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("GameSetView", "Name").text == "Music"));
+		Assert.Equal("fun_open", MusicButton().normalSprite);
+		TestGame.Click("GameSetView", "BgMusic");
+		Assert.Equal("fun_close", MusicButton().normalSprite);
+		Assert.Equal(0f, Audio.getMusicVolume(0));
+		Assert.Equal("0", PlayerPrefs.GetString(GameSetController.m_BgMusic_Key));
+		TestGame.Click("GameSetView", "BgMusic");
+		Assert.Equal(0.5f, Audio.getMusicVolume(0));
+		TestGame.Stop();
+	}
+}
