@@ -1,3 +1,4 @@
+extern alias gs;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -113,6 +114,45 @@ public class AccountTests
 		Assert.Equal("0", PlayerPrefs.GetString(GameSetController.m_BgMusic_Key));
 		TestGame.Click("GameSetView", "BgMusic");
 		Assert.Equal(0.5f, Audio.getMusicVolume(0));
+		TestGame.Stop();
+	}
+
+	static FUILabel NetBox()
+	{
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("GameNetTipsView", "Text") is FUILabel t && t.gameObject.activeInHierarchy && t.text != "", 900));
+		return TestGame.Find<FUILabel>("GameNetTipsView", "Btn");
+	}
+
+	[Fact]
+	public void A_lost_server_shows_the_reconnect_box_and_the_server_back_logs_the_player_in_again()
+	{
+		MainCity();
+		var server = TestGame.Server;
+		server.Stop();
+		Assert.Equal("Reconnect", NetBox().text);
+		Assert.Equal("The network is not responding.", TestGame.Find<FUILabel>("GameNetTipsView", "Text").text);
+		TestGame.Server = new gs::GameServer { ReplyDir = server.ReplyDir };
+		TestGame.Server.Start(TestGame.Port);
+		TestGame.Click("GameNetTipsView", "Btn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Contains("/sgame/user_login {userid: \"tester\", login_type: 1, Languageid: \"EN\"}")));
+		Assert.True(TestGame.RunUntil(() => !TestGame.Find<FUILabel>("GameNetTipsView", "Text").gameObject.activeInHierarchy));
+		Assert.True(TestGame.Shown("MainUIView"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void After_three_failed_retries_the_player_goes_back_to_the_login_screen()
+	{
+		MainCity();
+		TestGame.Server.Stop();
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.Equal("Reconnect", NetBox().text);
+			TestGame.Click("GameNetTipsView", "Btn");
+		}
+		Assert.Equal("Log in again", NetBox().text);
+		TestGame.Click("GameNetTipsView", "Btn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LoginView") && !TestGame.Shown("MainUIView")));
 		TestGame.Stop();
 	}
 }
