@@ -155,4 +155,16 @@ public class AccountTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LoginView") && !TestGame.Shown("MainUIView")));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Logging_in_shows_the_loading_screen_with_a_hero_and_a_tip_from_its_table_then_the_main_city()
+	{
+		TestGame.StartAsReturningPlayer();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LoginView") && TestGame.Find<FUILabel>("LoginView", "TipsLabel")?.text is string t && t != ""));
+		Assert.Equal("Level up your heroes to raise their power.", TestGame.Find<FUILabel>("LoginView", "TipsLabel").text); // LoadingShowConfig tipsArr
+		Assert.Contains(TestGame.Find<FUILabel>("LoginView", "Name").text, new[] { "Arlen", "Brisa", "Corvin" }); // one of its showHeroArr (101,102,103)
+		Assert.Equal("Loading", TestGame.Find<FUILabel>("LoginView", "TipsFlow").text);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("LoginView")));
+		TestGame.Stop();
+	}
 }
