@@ -1,0 +1,47 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The main city's own parts and the common windows, each reached from the main city.</summary>
+public class MainCityTests
+{
+	static void Enter(string replies = null)
+	{
+		TestGame.StartAsReturningPlayer(replies);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && TestGame.Shown("UserTitleView")));
+	}
+
+	static string[] Texts(string view, string label) =>
+		BaseView.showViewDic[view].GetComponentsInChildren<FUILabel>(true).Where(l => l.name == label).Select(l => l.text).ToArray();
+
+	[Fact]
+	public void The_notice_button_lists_the_server_notices_and_a_notice_button_jumps_to_its_screen()
+	{
+		Enter();
+		TestGame.Click("MainUIView", "secend");
+		TestGame.Click("MainUIView", "Notice");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("NoticeView") && Texts("NoticeView", "name").Length == 2));
+		Assert.Contains("/sgame/sys_notice {}", TestGame.Server.Requests);
+		// Higher sort first: the activity notice is selected and shows its text and its button.
+		Assert.Equal(new[] { "Double drop", "Server maintenance" }, Texts("NoticeView", "name"));
+		Assert.Equal("Stages drop twice as much this week.", TestGame.Find<FUILabel>("NoticeView", "NoticeText").text);
+		Assert.Equal("Go", Texts("NoticeView", "label").Single());
+		TestGame.Click("NoticeView", "Btn0");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LotteryView") && !TestGame.Shown("NoticeView")));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_helper_lists_what_the_player_can_do_and_its_button_opens_it()
+	{
+		Enter();
+		// 10000 gold pays a gold draw: the lottery tip is up, so the helper icon shows.
+		TestGame.Click("MainUIView", "Helper");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HelperView") && TestGame.Find<FUILabel>("HelperView", "title") != null));
+		Assert.Equal("Lottery", TestGame.Find<FUILabel>("HelperView", "title").text);
+		Assert.Equal("Lottery is ready.", TestGame.Find<FUILabel>("HelperView", "desc").text);
+		TestGame.Click("HelperView", "btn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LotteryView") && !TestGame.Shown("HelperView")));
+		TestGame.Stop();
+	}
+}
