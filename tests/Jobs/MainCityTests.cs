@@ -44,4 +44,23 @@ public class MainCityTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LotteryView") && !TestGame.Shown("HelperView")));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void The_events_panel_opens_with_the_phases_of_the_red_point_reply()
+	{
+		Enter();
+		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Contains("/sgame/role/get_red_point {index: \"1,2\"}")));
+		TestGame.Click("MainUIView", "Battle");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUIButton>("MainUIView", "GuildFight").gameObject.activeInHierarchy));
+		// Guild fight in its sign-up phase, guild melee fighting.
+		Assert.Equal("fight_type_1", State("GuildFight"));
+		Assert.Equal("fight_type_2", State("GuildDefinitely"));
+		TestGame.Stop();
+	}
+
+	static string State(string button)
+	{
+		UISprite s = TestGame.Find<FUIButton>("MainUIView", button).transform.Find("panel/state").GetComponent<UISprite>();
+		return s.gameObject.activeSelf ? s.spriteName : null;
+	}
 }
