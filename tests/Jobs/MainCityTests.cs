@@ -58,6 +58,19 @@ public class MainCityTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void The_marquee_rolls_a_tip_of_the_table_then_a_broadcast_from_the_server()
+	{
+		Enter();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RollingTipsView") && Marquee().StartsWith("Tip: ")));
+		TestGame.Server.Push("broadcast", "[{1,1765600000,\"Server restarts in 10 minutes.\"}]");
+		// The GM line comes before the teaching tips once the current one has rolled by.
+		Assert.True(TestGame.RunUntil(() => Marquee() == "Server restarts in 10 minutes.", 30 * 30));
+		TestGame.Stop();
+	}
+
+	static string Marquee() => BaseView.showViewDic["RollingTipsView"].GetComponentsInChildren<RollingTip>().Select(t => t.messege.text).LastOrDefault() ?? "";
+
 	static string State(string button)
 	{
 		UISprite s = TestGame.Find<FUIButton>("MainUIView", button).transform.Find("panel/state").GetComponent<UISprite>();
