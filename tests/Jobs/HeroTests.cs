@@ -1,0 +1,137 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Area 3, heroes: the hero bag and the hero screens it opens, from the main city.</summary>
+public class HeroTests
+{
+	const string Hero = ",0,0,0,[],0,[],[],[],[],0,[],[]}";
+
+	/// <summary>The default replies, with these goods in role/get_user's bag (field 18) and only these heroes {Sid, Lv, Exp}.</summary>
+	static string Player(string goods, params string[] heroes)
+	{
+		string replies = TestGame.Replies(), file = Path.Combine(replies, "sgame/role/get_user.txt");
+		var lines = File.ReadAllLines(file);
+		lines[Array.FindIndex(lines, l => l.Contains("% 18"))] = " [{goods,{" + goods + "}}], % 18 bag";
+		File.WriteAllLines(file, lines);
+		if (heroes.Length > 0)
+			TestGame.Reply(replies, "/sgame/hero/get_hero_info", "{hero,{" + string.Join(",", heroes.Select(h => "{" + h + Hero)) + "}}");
+		return replies;
+	}
+
+	static void OpenHeroBag(string replies = null)
+	{
+		TestGame.StartAsReturningPlayer(replies);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		TestGame.Click("MainUIView", "RoleInfo");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroBgView") && Cards().Length == 5, 600));
+	}
+
+	static HeroBgCardInfoItemView[] Cards() => BaseView.showViewDic["HeroBgView"].GetComponentsInChildren<HeroBgCardInfoItemView>(true);
+
+	static HeroBgCardInfoItemView Card(string name) => Cards().First(c => Label(c, "Name") == name);
+
+	static string Label(Component c, string name) => c.GetComponentsInChildren<UILabel>(true).First(l => l.name == name).text;
+
+	/// <summary>The hero screen of a hero, from its card in the hero bag.</summary>
+	static void OpenHero(string name, string replies = null)
+	{
+		OpenHeroBag(replies);
+		UICamera.Click(Card(name).transform.Find("HeroBgCardItemView").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroRoleView") && BaseView.showViewDic["HeroRoleView"].GetComponentInChildren<HeroRoleInfo>(true) != null, 300));
+	}
+
+	/// <summary>The level-up panel's row of an EXP potion, opened with the hero screen's level-up button.</summary>
+	static RoleInfoUpgradeTool Potion(string exp)
+	{
+		TestGame.Click("HeroRoleView", "JyBtn");
+		RoleInfoUpgradeTool potion = null;
+		Assert.True(TestGame.RunUntil(() => (potion = BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<RoleInfoUpgradeTool>(true)
+			.FirstOrDefault(t => Label(t, "Des") == exp)) != null, 120));
+		return potion;
+	}
+
+	/// <summary>The small tips shown now, joined.</summary>
+	static string Tip()
+	{
+		Func<string> tips = () => !TestGame.Shown("SmallTipsView") ? "" : string.Join("|", BaseView.showViewDic["SmallTipsView"]
+			.GetComponentsInChildren<SmallTipsItem>(true).Select(t => t.UI_Label.text).Where(t => !string.IsNullOrEmpty(t)));
+		TestGame.RunUntil(() => tips() != "", 60);
+		return tips();
+	}
+
+	static string Sent(string route) => TestGame.Server.Requests.LastOrDefault(q => q.StartsWith(route));
+
+	[Fact]
+	public void Hero_bag_lists_owned_heroes_first_and_summonable_ones_with_their_shards()
+	{
+		OpenHeroBag(Player("{\"2103\",7}", "\"101\",5,1500", "\"102\",3,300"));
+		Assert.Equal(5, Cards().Length);
+		Assert.Equal("Lv:5", Label(Card("Arlen"), "Lv"));
+		Assert.Equal("Lv:3", Label(Card("Brisa"), "Lv"));
+		Assert.False(Card("Arlen").transform.Find("Exp").gameObject.activeSelf);
+		Assert.Equal("7/20", Label(Card("Corvin").transform.Find("Exp"), "Label"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Hero_screen_feeds_exp_potions_and_sends_them_on_leaving()
+	{
+		OpenHero("Arlen", Player("{\"3101\",5},{\"3102\",2}", "\"101\",1,0"));
+		Assert.Equal("101", HeroRoleModel.inst.mRoleData.Sid);
+		var potion = Potion("EXP:+100");
+		UICamera.Click(potion.gameObject);
+		UICamera.Click(potion.gameObject);
+		Assert.Equal("3", Label(potion, "Label"));
+		Assert.Equal(3, BagModel.inst.GetItemBySid("3101").count);
+		Assert.Equal(200, BagModel.inst.GetRoleDataBySid("101").Exp);
+		Assert.Equal(2, BagModel.inst.GetRoleDataBySid("101").Lv);
+		TestGame.Click("HeroRoleView", "BackBtn");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/storage/use") != null, 120));
+		Assert.Equal("/sgame/storage/use {sid: 3101, num: 2, info: \"101,3101,2\"}", Sent("/sgame/storage/use"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_hero_at_the_players_level_gets_no_level_up_panel()
+	{
+		OpenHero("Arlen", Player("{\"3101\",5}", "\"101\",5,1500"));
+		TestGame.Click("HeroRoleView", "JyBtn");
+		Assert.Contains("The hero has reached your level.", Tip());
+		Assert.Empty(BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<RoleInfoUpgrade>(true));
+		Assert.Equal(5, BagModel.inst.GetItemBySid("3101").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_hero_with_enough_shards_is_summoned_from_its_card()
+	{
+		OpenHeroBag(Player("{\"2102\",25}", "\"101\",5,1500"));
+		UICamera.Click(Card("Brisa").transform.Find("HeroBgCardItemView").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("X5000", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_ConditionNum.text);
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("102") != null, 120));
+		Assert.Equal("/sgame/equipment/equip_compound {num: 1, sid: 102}", Sent("/sgame/equipment/equip_compound"));
+		Assert.Equal(5, BagModel.inst.GetItemBySid("2102").count);
+		Assert.Equal(5000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Summoning_without_the_gold_sends_nothing()
+	{
+		OpenHeroBag(Player("{\"2105\",20}", "\"101\",5,1500"));
+		UICamera.Click(Card("Eldric").transform.Find("HeroBgCardItemView").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("X50000", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_ConditionNum.text);
+		TestGame.Click("MessageBoxView", "Btn2");
+		TestGame.RunUntil(() => false, 60);
+		Assert.Null(Sent("/sgame/equipment/equip_compound"));
+		Assert.Null(BagModel.inst.GetRoleDataBySid("105"));
+		Assert.Equal(10000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+}
