@@ -134,4 +134,91 @@ public class HeroTests
 		Assert.Equal(10000, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}
+
+	/// <summary>The compose-and-equip panel of the hero screen's first equipment slot (RoleStageConfig 10100: 3001 Sword).</summary>
+	static void OpenFirstSlot(string goods, string composed = "{ok,\"102\"}")
+	{
+		string replies = Player(goods, "\"101\",5,1500");
+		// An equipment compose is answered a plain ok (RoleInfoNet type 4 calls back only then); the default reply is a hero summon's.
+		TestGame.Reply(replies, "/sgame/equipment/equip_compound", composed);
+		OpenHero("Arlen", replies);
+		HeroEquip[] slots = null;
+		Assert.True(TestGame.RunUntil(() => (slots = BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<HeroEquip>(true)).Length == 6, 120));
+		UICamera.Click(slots[0].gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CompositeAndEquipmentView"), 120));
+		Assert.True(TestGame.RunUntil(() => Label(BaseView.showViewDic["CompositeAndEquipmentView"].transform.Find("Content/Title"), "Name") == "Sword", 60));
+	}
+
+	[Fact]
+	public void A_sword_in_the_bag_is_worn_in_its_slot()
+	{
+		OpenFirstSlot("{\"3001\",1}");
+		TestGame.Click("CompositeAndEquipmentView", "BtnEquip");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").equips[0] == "3001", 120));
+		Assert.Equal("/sgame/storage/use {sid: 3001, herosid: 101, position: 1}", Sent("/sgame/storage/use"));
+		Assert.Null(BagModel.inst.GetItemBySid("3001"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Without_thread_enough_no_sword_is_composed()
+	{
+		OpenFirstSlot("{\"2001\",3}");
+		TestGame.Click("CompositeAndEquipmentView", "BtnComp");
+		Assert.Contains("Not enough materials.", Tip());
+		Assert.Null(Sent("/sgame/equipment/equip_compound"));
+		Assert.Equal(3, BagModel.inst.GetItemBySid("2001").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_sword_is_composed_from_thread_and_gold()
+	{
+		OpenFirstSlot("{\"2001\",6}", "ok");
+		TestGame.Click("CompositeAndEquipmentView", "BtnComp");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("3001") != null, 120));
+		Assert.Equal("/sgame/equipment/equip_compound {num: 1, sid: 3001}", Sent("/sgame/equipment/equip_compound"));
+		Assert.Equal(1, BagModel.inst.GetItemBySid("2001").count);
+		Assert.Equal(9000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	static T Widget<T>(string view = "HeroRoleView") where T : Component
+	{
+		T w = null;
+		Assert.True(TestGame.RunUntil(() => (w = BaseView.showViewDic[view].GetComponentInChildren<T>(true)) != null, 120), "no " + typeof(T).Name);
+		return w;
+	}
+
+	/// <summary>The awakening panel of Arlen (RoleAwakeningSkillConfig 101: hero level 5, 10 shards and 1000 gold).</summary>
+	static void OpenAwakening(string goods)
+	{
+		OpenHero("Arlen", Player(goods, "\"101\",5,1500"));
+		TestGame.Click("HeroRoleView", "AwakenBtn");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<RoleAwakeningView>(true)
+			.Any(p => Label(p, "SkillDesc") == "A stronger strike, learnt on awakening."), 300));
+	}
+
+	[Fact]
+	public void Arlen_awakens_for_ten_shards_and_gold()
+	{
+		OpenAwakening("{\"2101\",12}");
+		TestGame.Click("HeroRoleView", "btn_awake");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").RoleAwakenOrNot, 120));
+		Assert.Equal("/sgame/hero/awaken {sid: 101}", Sent("/sgame/hero/awaken"));
+		Assert.Equal(2, BagModel.inst.GetItemBySid("2101").count);
+		Assert.Equal(9000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Awakening_without_the_shards_sends_nothing()
+	{
+		OpenAwakening("{\"2101\",5}");
+		TestGame.Click("HeroRoleView", "btn_awake");
+		Assert.Contains("Not enough Arlen Shard.", Tip());
+		Assert.Null(Sent("/sgame/hero/awaken"));
+		Assert.False(BagModel.inst.GetRoleDataBySid("101").RoleAwakenOrNot);
+		TestGame.Stop();
+	}
 }
