@@ -35,7 +35,7 @@ public class BattleTests
 		TestGame.Click("LevelView", "attack");
 	}
 
-	static void Fight(string[] team, string result)
+	internal static void Fight(string[] team, string result)
 	{
 		EnterStage(team, result);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
