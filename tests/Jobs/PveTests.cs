@@ -44,4 +44,18 @@ public class PveTests
 		Assert.Equal("Damage taken (my team)", TestGame.Find<FUILabel>("FightDataView", "myTitle").text);
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void A_won_fight_replays_from_its_command_log_to_the_same_result_without_a_second_upload()
+	{
+		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}");
+		TestGame.Click("GameOverView", "Jump");
+		TestGame.Click("GameOverView", "video");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleBackView") && !TestGame.Shown("GameOverView"), 600));
+		Assert.True(BattleBackModel.inst.IsLogBattle);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		Assert.Single(TestGame.Server.Requests, q => q.StartsWith("/sgame/fight/result"));
+		TestGame.Stop();
+	}
 }
