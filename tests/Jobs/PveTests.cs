@@ -58,4 +58,32 @@ public class PveTests
 		Assert.Single(TestGame.Server.Requests, q => q.StartsWith("/sgame/fight/result"));
 		TestGame.Stop();
 	}
+
+	/// <summary>The challenge hub from the main city, turned until the mode is centred, then its icon tapped.</summary>
+	static void OpenTrial(int mode)
+	{
+		TestGame.Click("MainUIView", "ClothTrial");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TrialView")));
+		while ((TrialModel.s_instance.mCurrentNum + 7) % 8 != mode) TestGame.Click("TrialView", "LeftBtn");
+		GameObject icon = null;
+		Assert.True(TestGame.RunUntil(() => (icon = BaseView.showViewDic["TrialView"].transform.Find("Content/Trial00" + (mode + 1) + "/icon").gameObject).GetComponent<BoxCollider>().enabled));
+		UICamera.Click(icon);
+	}
+
+	[Fact]
+	public void The_challenge_hub_turns_its_modes_and_goes_back_to_the_main_city()
+	{
+		TestGame.StartAsReturningPlayer();
+		TestGame.Click("MainUIView", "ClothTrial");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TrialView") && !TestGame.Shown("MainUIView")));
+		Assert.Equal(8, TrialModel.s_instance.mCurrentNum);
+		TestGame.Click("TrialView", "LeftBtn");
+		Assert.Equal(9, TrialModel.s_instance.mCurrentNum);
+		TestGame.Click("TrialView", "RightBtn");
+		TestGame.Click("TrialView", "RightBtn");
+		Assert.Equal(7, TrialModel.s_instance.mCurrentNum);
+		TestGame.Click("TrialView", "BackBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("TrialView")));
+		TestGame.Stop();
+	}
 }
