@@ -86,4 +86,15 @@ public class PveTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("TrialView")));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void A_heros_kill_skill_in_stage_1_1_plays_its_story_and_saves_it_as_seen()
+	{
+		BattleTests.EnterStage(new[] { "101", "102" }, "{1,[],3}");
+		TestGame.Click("BattleView", "autoFightButton");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("StoryChatView"), 30 * 60));
+		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Any(q => q.StartsWith("/sgame/role/set_theatre_port") && q.Contains("id: \"9001\"")), 600));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		TestGame.Stop();
+	}
 }

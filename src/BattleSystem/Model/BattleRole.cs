@@ -160,6 +160,7 @@ namespace BattleSystem
 
 	public static class BattleRoleDB
 	{
-		public enum eSkillUseType { NormalSkill, SuperSkill, KillSkill, PassiveSkill }
+		// Numbered as eBattleSkillUseType, which GameStoryManager compares it with: the kill skill is the super skill (full XP).
+		public enum eSkillUseType { NormalSkill = eBattleSkillUseType.NormalAttack, KillSkill = eBattleSkillUseType.SuperSkill, PassiveSkill = eBattleSkillUseType.PASSIVE, SuperSkill = KillSkill }
 	}
 }

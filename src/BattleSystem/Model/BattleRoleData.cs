@@ -86,13 +86,13 @@ namespace BattleSystem
 			return null;
 		}
 
+		/// <summary>A copy of the props and skills that still names the same role: GameStoryManager reads the role's current skill through Clone(false).</summary>
 		public BattleRoleData Clone(bool withRole)
 		{
 			BattleRoleData c = (BattleRoleData)MemberwiseClone();
 			c.NowProps = (long[])NowProps.Clone();
 			c.Skills = new BattleSkillData[Skills.Length];
 			for (int i = 0; i < Skills.Length; i++) c.Skills[i] = Skills[i] == null ? null : new BattleSkillData(Skills[i].DB.id, Skills[i].Lv, c);
-			if (!withRole) c.Role = null;
 			return c;
 		}
 

@@ -107,6 +107,7 @@ namespace BattleSystem
 				scene.DispatchRoleEvent(BattleDef.eEvent.SuperSkillComplete, Role, skill);
 			}
 			Role.DispatchSelfEvent(BattleDef.eEvent.UseSkillEnd, skill);
+			scene.DispatchRoleEvent(BattleDef.eEvent.RoleSkillingEnd, Role, skill);
 			CurrentData = null;
 			CurrentScript = null;
 			return true;
