@@ -1,0 +1,128 @@
+extern alias gs;
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+/// <summary>PVP, arena and cross-server jobs, each opened from the main city as the player does.</summary>
+public class PvpTests
+{
+	/// <summary>A returning player of the given exp (1200 is level 5, 5500 level 11, where the arena opens) in the main city, with the test's replies.</summary>
+	static string City(int exp, params string[] routeAndTerm)
+	{
+		string replies = TestGame.Replies();
+		string user = Path.Combine(replies, "sgame/role/get_user.txt");
+		File.WriteAllText(user, File.ReadAllText(user).Replace(" 1200,", " " + exp + ",").Replace("\"1\",            % 2 style", "\"101\", % 2 style: a hero's look"));
+		if (exp >= 5500) // the arena opens at level 10: the second login step carries its data
+		{
+			string info = Path.Combine(replies, "sgame/role/get_user_info.txt"), arena = File.ReadAllText(Path.Combine(replies, "sgame/arena/get_arena_info.txt"));
+			File.WriteAllText(info, File.ReadAllText(info).Replace("none,          % 2 arena", Regex.Replace(arena, "%[^\n]*", "") + ", % 2 arena"));
+		}
+		for (int i = 0; i < routeAndTerm.Length; i += 2) TestGame.Reply(replies, routeAndTerm[i], routeAndTerm[i + 1]);
+		TestGame.StartAsReturningPlayer(replies);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && TestGame.Shown("UserTitleView")));
+		TestGame.RunUntil(() => false, 30);
+		return replies;
+	}
+
+	static string Tip() => TestGame.Shown("SmallTipsView") ? ((SmallTipsView)BaseView.showViewDic["SmallTipsView"]).mLastStr : "";
+
+	static string Sent(string route) => TestGame.Server.Requests.LastOrDefault(q => q.StartsWith(route));
+
+	/// <summary>A part of a shown view at a path below it, once the view has made it (null before); no placeholder is made.</summary>
+	static T At<T>(string view, string path) where T : Component
+	{
+		if (!TestGame.Shown(view)) return null;
+		Transform root = BaseView.showViewDic[view].transform;
+		foreach (T c in root.GetComponentsInChildren<T>(true))
+		{
+			string p = c.name;
+			for (Transform t = c.transform.parent; t != null && t != root; t = t.parent) p = t.name + "/" + p;
+			if (p == path) return c;
+		}
+		return null;
+	}
+
+	static string Label(string view, string path) => At<UILabel>(view, path)?.text;
+
+	[Fact]
+	public void Arena_menu_lists_the_three_modes_with_the_attempts_left()
+	{
+		City(5500);
+		TestGame.Click("MainUIView", "ArenaSystem");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArenaChooseView")));
+		Assert.NotNull(Sent("/sgame/arena/get_cool_time"));
+		Assert.NotNull(Sent("/sgame/arena_some/get_info"));
+		Assert.True(TestGame.RunUntil(() => Label("ArenaChooseView", "Content/Grid/0/challengeTimes/value") == "5", 120));
+		Assert.Equal("4", Label("ArenaChooseView", "Content/Grid/1/challengeTimes/value"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Arena_below_its_level_gives_the_tip_and_opens_nothing()
+	{
+		City(1200);
+		TestGame.Click("MainUIView", "ArenaSystem");
+		Assert.True(TestGame.RunUntil(() => Tip() != "", 60));
+		Assert.Equal("Arena opens at level 10.", Tip());
+		Assert.False(TestGame.Shown("ArenaChooseView"));
+		Assert.Null(Sent("/sgame/arena/get_cool_time"));
+		TestGame.Stop();
+	}
+
+	/// <summary>Presses the button at a path below a shown view once the player could, as TestGame.Click does by name.</summary>
+	static void Press(string view, string path)
+	{
+		FUIButton b = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view) && (b = At<FUIButton>(view, path)) != null
+			&& b.isEnabled && b.OnClickCallback != null && !FUIButton.isDisabledBtn, 900), "no " + view + "/" + path + " to press " + (b == null ? "null" : b.isEnabled + " " + (b.OnClickCallback != null) + FUIButton.isDisabledBtn));
+		UICamera.Click(b.gameObject);
+	}
+
+	static void ArenaMenu(int exp, params string[] routeAndTerm)
+	{
+		City(exp, routeAndTerm);
+		TestGame.Click("MainUIView", "ArenaSystem");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArenaChooseView")));
+	}
+
+	static void Arena(params string[] routeAndTerm)
+	{
+		ArenaMenu(5500, routeAndTerm);
+		Press("ArenaChooseView", "Content/Grid/0/icon");
+		Assert.True(TestGame.RunUntil(() => Label("ArenaUIView", "CenterRoot/StandPosRoot/StandPos1/InfoRoot/Name") != null, 300));
+	}
+
+	const string Opponent1 = "CenterRoot/StandPosRoot/StandPos1/InfoRoot/";
+
+	[Fact]
+	public void Arena_shows_the_opponents_and_changes_them_for_the_free_change()
+	{
+		Arena();
+		Assert.Equal("Rival One", Label("ArenaUIView", Opponent1 + "Name"));
+		Assert.Equal("38", Label("ArenaUIView", Opponent1 + "Rank/RankValue"));
+		Assert.Equal("Rival Three", Label("ArenaUIView", "CenterRoot/StandPosRoot/StandPos3/InfoRoot/Name"));
+		Assert.Equal("40", Label("ArenaUIView", "CenterRoot/StandPosRoot/StandPosMy/InfoRoot/Rank/RankValue"));
+		Assert.Equal("5/5", Label("ArenaUIView", "DownRightRoot/LeftChallengeTimes"));
+		Press("ArenaUIView", "DownRightRoot/BtnChangeChallenger");
+		Assert.True(TestGame.RunUntil(() => Label("ArenaUIView", Opponent1 + "Name") == "Rival Four", 300));
+		Assert.NotNull(Sent("/sgame/arena/change_targets"));
+		Assert.Equal(0, ArenaModel.Inst.ArenaInfoData.FreeChangeTimes);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Arena_with_no_challenges_left_and_too_few_diamonds_to_buy_one_gives_the_tip()
+	{
+		string info = File.ReadAllText(Path.Combine(gs::GameServer.FindDefaultReplyDir(), "sgame/arena/get_arena_info.txt"));
+		Arena("/sgame/arena/get_arena_info", info.Replace(" 5,             % 5", " 0, % 5").Replace(" 0,             % 8", " 2, % 8"));
+		Press("ArenaUIView", "DownRightRoot/BtnChangeChallenger");
+		Assert.True(TestGame.RunUntil(() => Tip() != "", 60));
+		Assert.Equal("Not enough diamonds.", Tip());
+		Assert.Null(Sent("/sgame/arena/buy_pk_times"));
+		Assert.Null(Sent("/sgame/arena/change_targets"));
+		TestGame.Stop();
+	}
+}
