@@ -27,11 +27,17 @@ public class PvpTests
 		return replies;
 	}
 
-	static string Tip() => TestGame.Shown("SmallTipsView") ? ((SmallTipsView)BaseView.showViewDic["SmallTipsView"]).mLastStr : "";
+	/// <summary>The small tip shown last, waited for a few frames.</summary>
+	static string Tip()
+	{
+		Func<string> last = () => TestGame.Shown("SmallTipsView") ? ((SmallTipsView)BaseView.showViewDic["SmallTipsView"]).mLastStr : "";
+		TestGame.RunUntil(() => last() != "", 60);
+		return last();
+	}
 
 	static string Sent(string route) => TestGame.Server.Requests.LastOrDefault(q => q.StartsWith(route));
 
-	/// <summary>A part of a shown view at a path below it, once the view has made it (null before); no placeholder is made.</summary>
+	/// <summary>A part of a shown view at a path below it (or the end of one), once the view has made it (null before); no placeholder is made.</summary>
 	static T At<T>(string view, string path) where T : Component
 	{
 		if (!TestGame.Shown(view)) return null;
@@ -40,7 +46,7 @@ public class PvpTests
 		{
 			string p = c.name;
 			for (Transform t = c.transform.parent; t != null && t != root; t = t.parent) p = t.name + "/" + p;
-			if (p == path) return c;
+			if (p == path || p.EndsWith("/" + path)) return c;
 		}
 		return null;
 	}
@@ -65,7 +71,6 @@ public class PvpTests
 	{
 		City(1200);
 		TestGame.Click("MainUIView", "ArenaSystem");
-		Assert.True(TestGame.RunUntil(() => Tip() != "", 60));
 		Assert.Equal("Arena opens at level 10.", Tip());
 		Assert.False(TestGame.Shown("ArenaChooseView"));
 		Assert.Null(Sent("/sgame/arena/get_cool_time"));
@@ -119,10 +124,25 @@ public class PvpTests
 		string info = File.ReadAllText(Path.Combine(gs::GameServer.FindDefaultReplyDir(), "sgame/arena/get_arena_info.txt"));
 		Arena("/sgame/arena/get_arena_info", info.Replace(" 5,             % 5", " 0, % 5").Replace(" 0,             % 8", " 2, % 8"));
 		Press("ArenaUIView", "DownRightRoot/BtnChangeChallenger");
-		Assert.True(TestGame.RunUntil(() => Tip() != "", 60));
 		Assert.Equal("Not enough diamonds.", Tip());
 		Assert.Null(Sent("/sgame/arena/buy_pk_times"));
 		Assert.Null(Sent("/sgame/arena/change_targets"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Multi_arena_joins_with_the_one_key_lineup_after_the_empty_one_is_refused()
+	{
+		ArenaMenu(5500);
+		Press("ArenaChooseView", "Content/Grid/1/icon");
+		Press("ArenaMoreView", "ArenaJoin(Clone)/Content/viewContent/BtnJoin");
+		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/BtnSure");
+		Assert.Equal("Set a defence lineup first.", Tip());
+		Assert.Null(Sent("/sgame/arena_some/enrollment"));
+		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/oneKeyBtn");
+		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/BtnSure");
+		Assert.True(TestGame.RunUntil(() => ArenaMoreModel.Inst.ArenaStart, 120));
+		Assert.Contains("first: \"", Sent("/sgame/arena_some/enrollment"));
 		TestGame.Stop();
 	}
 }
