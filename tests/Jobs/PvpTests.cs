@@ -9,23 +9,25 @@ using Xunit;
 /// <summary>PVP, arena and cross-server jobs, each opened from the main city as the player does.</summary>
 public class PvpTests
 {
-	/// <summary>A returning player of the given exp (1200 is level 5, 5500 level 11, where the arena opens) in the main city, with the test's replies.</summary>
+	/// <summary>A returning player of the given exp (1200 is level 5, 5500 level 11, where the arena opens) in the main city,
+	/// with the test's replies; a route "% N" puts that reply's term in slot N of role/get_user_info, the second login step.</summary>
 	static string City(int exp, params string[] routeAndTerm)
 	{
 		string replies = TestGame.Replies();
-		string user = Path.Combine(replies, "sgame/role/get_user.txt");
+		string user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
 		File.WriteAllText(user, File.ReadAllText(user).Replace(" 1200,", " " + exp + ",").Replace("\"1\",            % 2 style", "\"101\", % 2 style: a hero's look"));
-		if (exp >= 5500) // the arena opens at level 10: the second login step carries its data
-		{
-			string info = Path.Combine(replies, "sgame/role/get_user_info.txt"), arena = File.ReadAllText(Path.Combine(replies, "sgame/arena/get_arena_info.txt"));
-			File.WriteAllText(info, File.ReadAllText(info).Replace("none,          % 2 arena", Regex.Replace(arena, "%[^\n]*", "") + ", % 2 arena"));
-		}
-		for (int i = 0; i < routeAndTerm.Length; i += 2) TestGame.Reply(replies, routeAndTerm[i], routeAndTerm[i + 1]);
+		if (exp >= 5500) routeAndTerm = new[] { "% 2 arena", Term(replies, "sgame/arena/get_arena_info") }.Concat(routeAndTerm).ToArray();
+		for (int i = 0; i < routeAndTerm.Length; i += 2)
+			if (routeAndTerm[i].StartsWith("%")) File.WriteAllText(info, File.ReadAllText(info).Replace("none,          " + routeAndTerm[i], routeAndTerm[i + 1] + ", " + routeAndTerm[i]));
+			else TestGame.Reply(replies, routeAndTerm[i], routeAndTerm[i + 1]);
 		TestGame.StartAsReturningPlayer(replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && TestGame.Shown("UserTitleView")));
 		TestGame.RunUntil(() => false, 30);
 		return replies;
 	}
+
+	/// <summary>A reply's term without its comments.</summary>
+	static string Term(string replies, string route) => Regex.Replace(File.ReadAllText(Path.Combine(replies ?? gs::GameServer.FindDefaultReplyDir(), route + ".txt")), "%[^\n]*", "");
 
 	/// <summary>The small tip shown last, waited for a few frames.</summary>
 	static string Tip()
@@ -143,6 +145,25 @@ public class PvpTests
 		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/BtnSure");
 		Assert.True(TestGame.RunUntil(() => ArenaMoreModel.Inst.ArenaStart, 120));
 		Assert.Contains("first: \"", Sent("/sgame/arena_some/enrollment"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Galaxy_battle_from_the_arena_menu_shows_the_enemies_and_refreshes_them()
+	{
+		ArenaMenu(5500, "% 10 galaxy", Term(null, "sgame/astrogeddon/get_info"));
+		// Missing art: the rank award widget's tip label and box bubble, children its prefab holds.
+		var award = ((GameObject)Resources.Load("UI/GalaxyBattleView/RankTimeAward")).transform;
+		award.Find("tips/label"); award.Find("Box/talk");
+		Assert.True(TestGame.RunUntil(() => Label("ArenaChooseView", "Content/Grid/2/challengeTimes/value") == "4", 120));
+		Press("ArenaChooseView", "Content/Grid/2/icon");
+		Assert.True(TestGame.RunUntil(() => Label("GalaxyBattleView", "Roles/30001/Name") == "Nova", 300));
+		Assert.Equal("12", Label("GalaxyBattleView", "Roles/30003/LvBg/Lv"));
+		Assert.Equal("2/5", Label("GalaxyBattleView", "Content/Refresh/Num"));
+		Press("GalaxyBattleView", "Content/Refresh");
+		Assert.True(TestGame.RunUntil(() => Label("GalaxyBattleView", "Roles/30001/Name") == "Lyra", 300));
+		Assert.Equal("1/5", Label("GalaxyBattleView", "Content/Refresh/Num"));
+		Assert.NotNull(Sent("/sgame/astrogeddon/refresh_enemy"));
 		TestGame.Stop();
 	}
 }
