@@ -7,9 +7,10 @@ using Xunit;
 public class ActivityTests
 {
 	/// <summary>Logs in and opens the activity centre from the main city's Activity button.</summary>
-	public static void OpenCentre(string replies = null)
+	public static void OpenCentre(string replies = null, System.Action art = null)
 	{
 		TestGame.StartAsReturningPlayer(replies);
+		art?.Invoke();
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
 		TestGame.Click("MainUIView", "Activity");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ActivityView"), 600));
@@ -17,12 +18,16 @@ public class ActivityTests
 	}
 
 	/// <summary>Opens the centre and presses the tab of activity <paramref name="id"/>.</summary>
-	public static void OpenTab(string id, string replies = null)
+	public static void OpenTab(string id, string replies = null, System.Action art = null)
 	{
-		OpenCentre(replies);
+		OpenCentre(replies, art);
 		TestGame.Click("ActivityView", id);
 		TestGame.RunUntil(() => false, 30);
 	}
+
+	/// <summary>Missing art: a child that only the prefab holds (a row's award table), with its component.</summary>
+	public static void Art<T>(string prefab, string path) where T : Component
+		=> ((GameObject)Resources.Load("UI/" + prefab)).transform.Find(path).gameObject.AddComponent<T>();
 
 	/// <summary>The default replies with some routes answered otherwise: route, term, route, term, ...</summary>
 	public static string Replies(params string[] routeTerms)
@@ -133,4 +138,99 @@ public class ActivityTests
 		Assert.Empty(Sent("/sgame/active_growth_port/buy"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Consume_buy_buys_an_unlocked_offer_at_its_price()
+	{
+		OpenTab("2001");
+		Assert.Equal("300/100", Text("1", "buy/jindu"));
+		Assert.Equal("Go", Text("2", "buy/Label"));
+		Press("1", "buy");
+		Assert.Contains("active_sid: 2001, sid: 1", Sent("/sgame/active_port/buy").Single());
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 400));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Consume_buy_without_the_diamonds_opens_recharge_and_buys_nothing()
+	{
+		OpenTab("2001", Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", " 500,  ", " 50,")));
+		Press("1", "buy");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReChargeView")));
+		Assert.Empty(Sent("/sgame/active_port/buy"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Exchange_trades_gold_once_and_a_trade_beyond_the_gold_is_refused()
+	{
+		OpenTab("2002", null, () => Art<UITable>("ActivityView/ExchangeView", "item/src"));
+		Assert.Equal("( Left: 1/2 )", Plain(Text("1", "count")));
+		Press("1", "get");
+		Assert.Contains("active_sid: 2002, sid: 1, num: 1", Sent("/sgame/active_port/exchange").Single());
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 9000));
+		Press("2", "get");
+		Assert.True(Tip("Not enough gold."));
+		Assert.Single(Sent("/sgame/active_port/exchange"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Collect_claims_a_met_tier_and_an_unmet_one_says_so()
+	{
+		OpenTab("2004", null, () => Art<UIGrid>("ActivityView/CollectView", "item/src"));
+		Assert.Equal("5/10", Plain(Text("2", "get/get/jindu")));
+		Press("1", "get/get");
+		Assert.Contains("active_sid: 2004, sid: 1", Sent("/sgame/active_port/get").Single());
+		Press("2", "get/get");
+		Assert.True(Tip("The condition is not met."));
+		Assert.Single(Sent("/sgame/active_port/get"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Welfare_of_the_growth_fund_claims_a_tier_the_server_buy_count_reached()
+	{
+		OpenTab("1003");
+		Press("Foundation");
+		Press("Welfare");
+		Assert.Equal("Claim", Text("1", "get/Label"));
+		Press("1", "get");
+		Assert.Contains("active_sid: 2011, sid: 1", Sent("/sgame/active_port/get").Single());
+		Assert.True(TestGame.RunUntil(() => ((System.Collections.Generic.List<WelfareData>)ActivityModel.inst.auxiliaryActHash["active_welfare_growth"].obj)[0].isGet));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Share_claims_the_tier_the_shares_reached()
+	{
+		OpenTab("2008");
+		Press("getBtn");
+		Assert.Contains("active_sid: 2008, sid: 1", Sent("/sgame/active_port/get_share").Single());
+		Assert.True(TestGame.RunUntil(() => Text("getBtn", "label") == "Claimed"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Notice_shows_its_title_and_text()
+	{
+		OpenTab("2009");
+		Assert.Equal("Winter Festival", Text("contentRoot", "titleDesc"));
+		Assert.Equal("Log in every day this week.", Plain(Text("scroll", "fallDescLabel")));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Power_rewards_claim_a_reached_tier_and_not_an_unreached_one()
+	{
+		OpenTab("2007");
+		Assert.False(Under("2", "get/get").GetComponent<FUIButton>().isEnabled);
+		Press("1", "get/get");
+		Assert.Contains("active_sid: 2007, sid: 1", Sent("/sgame/active_port/get_choose").Single());
+		Assert.True(TestGame.RunUntil(() => ((System.Collections.Generic.List<FightValueRewardData>)ActivityModel.inst.activityHash[2007].obj)[0].get));
+		TestGame.Stop();
+	}
+
+	/// <summary>A label's text without NGUI colour tags.</summary>
+	public static string Plain(string text) => System.Text.RegularExpressions.Regex.Replace(text, @"\[[0-9A-Fa-f]{6}\]|\[-\]", "");
 }
