@@ -1,0 +1,83 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Areas 4 and 5 of JOBS.md: equipment (cloth, artifacts, altar, temple, emblems, runestones) and the bag.</summary>
+public class EquipmentTests
+{
+	/// <summary>Presses a button of a widget (a part of a shown view that is no view of its own) once it can be pressed.</summary>
+	static void Tap<T>(string view, string button) where T : Component
+	{
+		FUIButton b = null;
+		Assert.True(TestGame.RunUntil(() => (b = BaseView.showViewDic[view].GetComponentsInChildren<T>().SelectMany(w => w.GetComponentsInChildren<FUIButton>())
+			.FirstOrDefault(x => x.name == button && x.OnClickCallback != null && x.isEnabled)) != null, 300), "no " + typeof(T).Name + "/" + button);
+		UICamera.Click(b.gameObject);
+	}
+
+	/// <summary>The small tip the code shows, as the player reads it.</summary>
+	static bool Tip(string text) => TestGame.RunUntil(() => TestGame.Shown("SmallTipsView")
+		&& BaseView.showViewDic["SmallTipsView"].GetComponentsInChildren<SmallTipsItem>().Any(i => i.UI_Label.text == text), 120);
+
+	static void OpenBag()
+	{
+		TestGame.StartAsReturningPlayer();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		TestGame.Click("MainUIView", "Bag");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BagItemView") && Rows().Length == 3, 600));
+	}
+
+	static BagEquipItem[] Rows() => BaseView.showViewDic["BagItemView"].GetComponentsInChildren<BagEquipItem>(true);
+
+	/// <summary>Selects an item's row: the info panel shows it.</summary>
+	static BagItemInfoView Pick(string sid)
+	{
+		UICamera.Click(Rows().First(r => r.Data.sid == sid).GetComponentInChildren<FUIButton>().gameObject);
+		var info = ((BagItemView)BaseView.showViewDic["BagItemView"]).bagItemInfoView;
+		Assert.True(TestGame.RunUntil(() => info.ItemData?.sid == sid));
+		return info;
+	}
+
+	[Fact]
+	public void Bag_lists_the_items_and_opens_all_three_chests()
+	{
+		OpenBag();
+		Pick("15001");
+		Assert.Equal("Silver Chest", TestGame.Find<UILabel>("BagItemView", "Name").text);
+		TestGame.Click("BagItemView", "BtnEquipInfo");
+		Tap<BagTreasureUseView>("BagItemView", "BtnSell");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("15001") == null));
+		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/use") && q.Contains("sid: 15001") && q.Contains("num: 3"));
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentInChildren<CommonGetAwardView>() != null));
+		Assert.True(TestGame.RunUntil(() => Rows().Length == 2));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void An_item_with_no_price_is_not_sold()
+	{
+		OpenBag();
+		Pick("1001");
+		TestGame.Click("BagItemView", "BtnSell");
+		Assert.True(Tip("This item cannot be sold."));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/sell_prop"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_choice_chest_asks_for_a_pick_then_sends_it()
+	{
+		OpenBag();
+		Pick("15002");
+		TestGame.Click("BagItemView", "BtnEquipInfo");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentsInChildren<SelectRewardsItem>().Length == 2, 300));
+		Tap<CommonGetSelectRewardsView>("BagItemView", "PleaseSelectReward");
+		Assert.True(Tip("Please select a reward"));
+		UICamera.Click(BaseView.showViewDic["BagItemView"].GetComponentsInChildren<SelectRewardsItem>()[1].gameObject);
+		Tap<CommonGetSelectRewardsView>("BagItemView", "Btn_min");
+		Assert.Equal("Open 1 of 2 (at most 2)", TestGame.Find<UILabel>("BagItemView", "tips2").text);
+		Tap<CommonGetSelectRewardsView>("BagItemView", "PleaseSelectReward");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("15002").count == 1));
+		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/use") && q.Contains("select_index: \"2\"") && q.Contains("num: 1"));
+		TestGame.Stop();
+	}
+}
