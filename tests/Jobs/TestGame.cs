@@ -15,8 +15,16 @@ static class TestGame
 		Server = new gs::GameServer();
 		if (replyDir != null) Server.ReplyDir = replyDir;
 		Server.Start(Port);
-		return Host.Boot();
+		Main main = Host.Boot();
+		awaiting = 0;
+		GlobalEvent.add(eYKNetEvent.SendMsg, args => awaiting++);
+		GlobalEvent.add(eYKNetEvent.ReceiveMsg, args => awaiting--);
+		return main;
 	}
+
+	// Requests sent and not yet answered. A frame here takes no time, where Unity's takes some: frames that wait on
+	// a reply don't count against a RunUntil's budget (for up to 30 s), so a busy machine doesn't end it early.
+	static int awaiting;
 
 	/// <summary>A returning player: the last server and account are saved, so the player only presses Play.</summary>
 	public static void StartAsReturningPlayer(string replyDir = null)
@@ -43,7 +51,17 @@ static class TestGame
 		SceneManager.s_SceneCameraDic.Clear();
 	}
 
-	public static bool RunUntil(Func<bool> done, int maxFrames = 1800) => Engine.RunUntil(done, maxFrames);
+	public static bool RunUntil(Func<bool> done, int maxFrames = 1800)
+	{
+		DateTime until = DateTime.UtcNow.AddSeconds(30);
+		for (int i = 0; i < maxFrames; )
+		{
+			if (done()) return true;
+			Engine.Frame();
+			if (awaiting > 0 && GlobalEvent.hasEvent(eYKNetEvent.ReceiveMsg) && DateTime.UtcNow < until) System.Threading.Thread.Sleep(1); else i++;
+		}
+		return done();
+	}
 
 	public static bool Shown(string view) => BaseView.showViewDic.ContainsKey(view);
 
