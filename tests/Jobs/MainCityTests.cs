@@ -53,7 +53,7 @@ public class MainCityTests
 		TestGame.Click("MainUIView", "Battle");
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUIButton>("MainUIView", "GuildFight").gameObject.activeInHierarchy));
 		// Guild fight in its sign-up phase, guild melee fighting.
-		Assert.Equal("fight_type_1", State("GuildFight"));
+		Assert.True(TestGame.RunUntil(() => State("GuildFight") == "fight_type_1"));
 		Assert.Equal("fight_type_2", State("GuildDefinitely"));
 		TestGame.Stop();
 	}
