@@ -167,4 +167,21 @@ public class AccountTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("LoginView")));
 		TestGame.Stop();
 	}
+
+	static MoviesView Movie() => TestGame.Shown("MoviesView") ? (MoviesView)BaseView.showViewDic["MoviesView"] : null;
+
+	[Fact]
+	public void A_new_player_sees_the_intro_movie_after_creating_the_role_then_the_main_city()
+	{
+		string replies = TestGame.Replies();
+		TestGame.Reply(replies, "/sgame/user_login", "{no_role,1765600000,0,1}");
+		string user = System.IO.File.ReadAllText(System.IO.Path.Combine(replies, "sgame/role/get_user.txt"));
+		TestGame.Reply(replies, "/sgame/role/get_user", user.Replace(" [1,2], ", " [], ")); // no story seen yet
+		TestGame.StartAsReturningPlayer(replies);
+		Assert.True(TestGame.RunUntil(() => Movie()?.m_callBack != null));
+		Assert.False(TestGame.Shown("MainUIView"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("LoginView")));
+		Assert.Null(Movie()?.m_callBack);
+		TestGame.Stop();
+	}
 }
