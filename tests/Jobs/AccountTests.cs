@@ -184,4 +184,43 @@ public class AccountTests
 		Assert.Null(Movie()?.m_callBack);
 		TestGame.Stop();
 	}
+
+	// The platform as a player's device has it: the account signs in, the server list comes, then the maintenance notice.
+	static void PlatformLogin(string notice)
+	{
+		TestGame.Start().IsUseSDK = true;
+		PlatformSDK.PlatformService.AnswerOverride = (msg, args) =>
+			msg == "loginEx" ? ("login_success", "") :
+			msg == "getServerList" ? ("get_server_list_success", "{\"servers\":[[1,\"Local\",0,0,0]],\"serverUserinfo\":\"\",\"currLoginServers\":\"\"}") :
+			msg == "getMaintainNotice" ? ("get_maintainnotice", notice) : ((string, string)?)null;
+	}
+
+	[Fact]
+	public void The_maintenance_notice_of_the_platform_shows_on_the_login_screen_until_confirmed()
+	{
+		try
+		{
+			PlatformLogin("1#The servers are closed for maintenance until 10:00.");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("LoginDeclarationView") && TestGame.Find<FUILabel>("LoginDeclarationView", "tex").text != ""));
+			Assert.Equal("The servers are closed for maintenance until 10:00.", TestGame.Find<FUILabel>("LoginDeclarationView", "tex").text);
+			TestGame.Click("LoginDeclarationView", "sureBtn");
+			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("LoginDeclarationView")));
+			Assert.Equal("", LoginModel.inst.MaintainNoticeStr);
+			Assert.True(TestGame.Shown("LoginView"));
+		}
+		finally { PlatformSDK.PlatformService.AnswerOverride = null; TestGame.Stop(); }
+	}
+
+	[Fact]
+	public void A_notice_flagged_0_is_not_shown()
+	{
+		try
+		{
+			PlatformLogin("0#Old notice");
+			Assert.True(TestGame.RunUntil(() => LoginModel.inst?.MaintainNoticeStr == "0#Old notice"));
+			TestGame.RunUntil(() => false, 60);
+			Assert.False(TestGame.Shown("LoginDeclarationView"));
+		}
+		finally { PlatformSDK.PlatformService.AnswerOverride = null; TestGame.Stop(); }
+	}
 }
