@@ -223,4 +223,38 @@ public class AccountTests
 		}
 		finally { PlatformSDK.PlatformService.AnswerOverride = null; TestGame.Stop(); }
 	}
+
+	// After a won stage the result screen's report button opens the bug report.
+	static BugReportWidget BugReport()
+	{
+		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}");
+		TestGame.Click("GameOverView", "Jump");
+		TestGame.Click("GameOverView", "report");
+		BugReportWidget w = null;
+		Assert.True(TestGame.RunUntil(() => (w = BaseView.showViewDic["GameOverView"].GetComponentInChildren<BugReportWidget>(true)) != null && w.UI_times.text != ""));
+		return w;
+	}
+
+	[Fact]
+	public void A_bug_report_after_a_battle_sends_the_summary_and_the_battle_log()
+	{
+		var report = BugReport();
+		Assert.Equal("Reports left today: 3", report.UI_times.text);
+		report.UI_sbg.value = "Hero stuck";
+		report.UI_dbg.value = "The hero did not move";
+		Press(report.UI_submitBtn);
+		Assert.True(TestGame.RunUntil(() => Tip() == "Thank you, your report was sent."));
+		string sent = TestGame.Server.Requests.Single(q => q.StartsWith("/sgame/fight_feedback/feedback_uploading"));
+		Assert.Contains("abstract: \"Hero stuck\", describe: \"The hero did not move\", fight_log: \"[1001,7,[[h101,101,1,0,0,],[h102,102,1,0,0,]]]<br>", sent);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_bug_report_without_a_summary_is_not_sent()
+	{
+		Press(BugReport().UI_submitBtn);
+		Assert.True(TestGame.RunUntil(() => Tip() == "Please describe the problem in a few words."));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/fight_feedback/feedback_uploading"));
+		TestGame.Stop();
+	}
 }

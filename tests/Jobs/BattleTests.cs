@@ -14,7 +14,7 @@ public class BattleTests
 		for (int i = 0; i < 4; i++) map.transform.Find("levels/" + i);
 	}
 
-	static void Fight(string[] team, string result)
+	internal static void Fight(string[] team, string result)
 	{
 		string replies = TestGame.Replies();
 		TestGame.Reply(replies, "/sgame/hero/get_hero_info", "{hero,{" + string.Join(",", team.Select(s => "{\"" + s + "\"" + Hero)) + "}}");
