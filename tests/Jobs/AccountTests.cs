@@ -257,4 +257,32 @@ public class AccountTests
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/fight_feedback/feedback_uploading"));
 		TestGame.Stop();
 	}
+
+	// The gift code page of the activity centre (a config-only activity, ActivityConfig 1002).
+	static void GiftCode(string code)
+	{
+		ActivityTests.OpenTab("1002");
+		BaseView.showViewDic["ActivityView"].GetComponentInChildren<CDKEYView>(true).GetComponentInChildren<UIInput>(true).value = code;
+		ActivityTests.Press("get");
+	}
+
+	[Fact]
+	public void A_gift_code_sent_from_the_activity_centre_shows_its_awards()
+	{
+		GiftCode("WINTER2026");
+		CommonGetAwardView awards = null;
+		Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["ActivityView"].GetComponentInChildren<CommonGetAwardView>(true)) != null));
+		Assert.Equal(new[] { "100", "5000" }, awards.GetComponentsInChildren<UILabel>(true).Where(l => l.name == "num").Select(l => l.text));
+		Assert.Contains("/sgame/gift_code/award_gift_code {giftcode: \"WINTER2026\"}", TestGame.Server.Requests);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void An_empty_gift_code_is_not_sent()
+	{
+		GiftCode("");
+		Assert.True(ActivityTests.Tip("Please enter a gift code."));
+		Assert.Empty(ActivityTests.Sent("/sgame/gift_code/award_gift_code"));
+		TestGame.Stop();
+	}
 }
