@@ -14,7 +14,8 @@ public class BattleTests
 		for (int i = 0; i < 4; i++) map.transform.Find("levels/" + i);
 	}
 
-	static void Fight(string[] team, string result)
+	/// <summary>Stage 1-1 from the main city up to the attack button; the fight then runs.</summary>
+	internal static void EnterStage(string[] team, string result)
 	{
 		string replies = TestGame.Replies();
 		TestGame.Reply(replies, "/sgame/hero/get_hero_info", "{hero,{" + string.Join(",", team.Select(s => "{\"" + s + "\"" + Hero)) + "}}");
@@ -32,6 +33,11 @@ public class BattleTests
 		foreach (RecordRole r in Heroes())
 			if (team.Contains(r.Role.Sid)) UICamera.Click(r.transform.Find("hero").gameObject);
 		TestGame.Click("LevelView", "attack");
+	}
+
+	internal static void Fight(string[] team, string result)
+	{
+		EnterStage(team, result);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/fight") && q.Contains("array: \"" + string.Join(",", team) + "\"") && q.Contains("sid: 1001"));
 	}

@@ -71,6 +71,27 @@ public class MainCityTests
 
 	static string Marquee() => BaseView.showViewDic["RollingTipsView"].GetComponentsInChildren<RollingTip>().Select(t => t.messege.text).LastOrDefault() ?? "";
 
+	[Fact]
+	public void A_won_stage_that_brings_the_player_to_level_6_shows_the_level_up_popup()
+	{
+		// 400 exp in the result's awards: 1200 becomes 1600, level 5 becomes level 6 through UserConfig.
+		BattleTests.Fight(new[] { "101", "102" }, "{1,[{role_exp,400}],3}");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelUpView") && TestGame.Find<FUILabel>("LevelUpView", "2") != null, 30 * 20));
+		Assert.Equal(new[] { "Team level", "5", "6" }, Row("0"));
+		Assert.Equal(new[] { "Stamina limit", "65", "66" }, Row("2"));
+		Assert.Contains("/sgame/role/get_fun_times {}", TestGame.Server.Requests);
+		TestGame.Click("LevelUpView", "Btn");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("LevelUpView")));
+		Assert.Equal(6, UserInfoModel.inst.Lv);
+		TestGame.Stop();
+	}
+
+	static string[] Row(string name)
+	{
+		FUILabel row = TestGame.Find<FUILabel>("LevelUpView", name);
+		return new[] { row.text, row.transform.Find("AttrUp/AttrInfo/CurrentNum").GetComponent<FUILabel>().text, row.transform.Find("AttrUp/AttrInfo/NextNum").GetComponent<FUILabel>().text };
+	}
+
 	static string State(string button)
 	{
 		UISprite s = TestGame.Find<FUIButton>("MainUIView", button).transform.Find("panel/state").GetComponent<UISprite>();
