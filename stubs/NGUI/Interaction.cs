@@ -79,6 +79,7 @@ public class UICamera : MonoBehaviour
     {
         if (go == null) return;
         Begin(go);
+        Engine.TouchHeld = pressed;
         Notify(go, "OnPress", pressed);
         End();
     }

@@ -24,6 +24,8 @@ namespace UnityEngine
         static readonly Dictionary<string, List<GameObject>> scenes = new Dictionary<string, List<GameObject>>();
 
         public static bool QuitRequested { get; internal set; }
+        /// <summary>A touch is held down (NGUI's UICamera.Press sets it): Input.anyKey reads it.</summary>
+        public static bool TouchHeld { get; set; }
         /// <summary>Raised when a (blank placeholder) scene finishes loading: its name and its root object. Lets a host put content in it.</summary>
         public static event Action<string, GameObject> SceneLoaded;
 
@@ -94,6 +96,7 @@ namespace UnityEngine
             PlayerPrefs.Forget();
             Resources.ClearCache();
             QuitRequested = false;
+            TouchHeld = false;
             SceneLoaded = null;
         }
 

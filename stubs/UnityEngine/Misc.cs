@@ -127,7 +127,7 @@ namespace UnityEngine
         public static Vector3 mousePosition => Vector3.zero;
         public static Vector3 acceleration => Vector3.zero;
         public static Gyroscope gyro => gyroscope;
-        public static bool anyKey => false;
+        public static bool anyKey => Engine.TouchHeld;
         public static bool anyKeyDown => false;
         public static int touchCount => 0;
         public static bool multiTouchEnabled { get; set; }

@@ -86,6 +86,28 @@ public class MainCityTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void Holding_an_award_of_a_won_stage_shows_its_item_tips_until_released()
+	{
+		// The awards of the result screen (gameover) open the item tips in their own code.
+		BattleTests.Fight(new[] { "101", "102" }, "{1,[{prop,1001,2},{prop,2001,3}],3}");
+		TestGame.Click("GameOverView", "Jump");
+		FUIButton[] items = null;
+		Assert.True(TestGame.RunUntil(() => (items = BaseView.showViewDic["GameOverView"].GetComponentsInChildren<CommonItemView>()
+			.Select(v => v.transform.Find("icon").GetComponent<FUIButton>()).Where(b => b.onPressCallBack != null).ToArray()).Length == 2));
+		UICamera.Press(items[0].gameObject, true);
+		TestGame.RunUntil(() => false, 5);
+		ItemTipsView tips = Object.FindObjectOfType<ItemTipsView>();
+		Assert.Equal("Stamina Potion", Label(tips, "NameLabel"));
+		Assert.Equal("Restores 60 stamina.", Label(tips, "DesLabel"));
+		Assert.Equal("Owned: 2", Label(tips, "have"));
+		UICamera.Press(items[0].gameObject, false);
+		Assert.False(tips.gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	static string Label(Component view, string name) => view.GetComponentsInChildren<FUILabel>(true).First(l => l.name == name).text;
+
 	static string[] Row(string name)
 	{
 		FUILabel row = TestGame.Find<FUILabel>("LevelUpView", name);
