@@ -9,7 +9,7 @@ public class HeroTests
 {
 	const string Hero = ",0,0,0,[],0,[],[],[],[],0,[],[]}";
 
-	/// <summary>The default replies, with these goods in role/get_user's bag (field 18) and only these heroes {Sid, Lv, Exp}.</summary>
+	/// <summary>The default replies, with these goods in role/get_user's bag (field 18) and only these heroes {Sid, Lv, Exp} (or whole hero terms).</summary>
 	static string Player(string goods, params string[] heroes)
 	{
 		string replies = TestGame.Replies(), file = Path.Combine(replies, "sgame/role/get_user.txt");
@@ -17,7 +17,7 @@ public class HeroTests
 		lines[Array.FindIndex(lines, l => l.Contains("% 18"))] = " [{goods,{" + goods + "}}], % 18 bag";
 		File.WriteAllLines(file, lines);
 		if (heroes.Length > 0)
-			TestGame.Reply(replies, "/sgame/hero/get_hero_info", "{hero,{" + string.Join(",", heroes.Select(h => "{" + h + Hero)) + "}}");
+			TestGame.Reply(replies, "/sgame/hero/get_hero_info", "{hero,{" + string.Join(",", heroes.Select(h => h.StartsWith("{") ? h : "{" + h + Hero)) + "}}");
 		return replies;
 	}
 
@@ -128,7 +128,7 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
 		Assert.Equal("X50000", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_ConditionNum.text);
 		TestGame.Click("MessageBoxView", "Btn2");
-		TestGame.RunUntil(() => false, 60);
+		Assert.Contains("Not enough gold.", Tip());
 		Assert.Null(Sent("/sgame/equipment/equip_compound"));
 		Assert.Null(BagModel.inst.GetRoleDataBySid("105"));
 		Assert.Equal(10000, UserInfoModel.inst.Gold);
@@ -186,7 +186,7 @@ public class HeroTests
 	static T Widget<T>(string view = "HeroRoleView") where T : Component
 	{
 		T w = null;
-		Assert.True(TestGame.RunUntil(() => (w = BaseView.showViewDic[view].GetComponentInChildren<T>(true)) != null, 120), "no " + typeof(T).Name);
+		Assert.True(TestGame.RunUntil(() => (w = BaseView.showViewDic[view].GetComponentsInChildren<T>().FirstOrDefault()) != null, 120), "no " + typeof(T).Name);
 		return w;
 	}
 
@@ -219,6 +219,66 @@ public class HeroTests
 		Assert.Contains("Not enough Arlen Shard.", Tip());
 		Assert.Null(Sent("/sgame/hero/awaken"));
 		Assert.False(BagModel.inst.GetRoleDataBySid("101").RoleAwakenOrNot);
+		TestGame.Stop();
+	}
+
+	/// <summary>Presses the raise button of Arlen's star-up panel (RoleStarConfig 1010: 10 shards and 5000 gold).</summary>
+	static void RaiseArlensStar(string goods)
+	{
+		OpenHero("Arlen", Player(goods, "\"101\",5,1500"));
+		TestGame.Click("HeroRoleView", "SxBtn");
+		var raise = Widget<HeroUpStarView>().transform.Find("Content/Btn").GetComponent<FUIButton>();
+		Assert.True(TestGame.RunUntil(() => raise.OnClickCallback != null, 60));
+		UICamera.Click(raise.gameObject);
+	}
+
+	[Fact]
+	public void Arlens_star_is_raised_for_ten_shards_and_gold()
+	{
+		RaiseArlensStar("{\"2101\",12}");
+		TestGame.Click("MessageBoxIconView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").Star == 1, 120));
+		Assert.Equal("/sgame/hero/up_star {sid: \"101\"}", Sent("/sgame/hero/up_star"));
+		Assert.Equal(2, BagModel.inst.GetItemBySid("2101").count);
+		Assert.Equal(5000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Too_few_shards_for_a_star_leave_the_raise_button_locked()
+	{
+		RaiseArlensStar("{\"2101\",3}");
+		Assert.Contains("Not enough shards.", Tip());
+		Assert.False(TestGame.Shown("MessageBoxIconView"));
+		Assert.Null(Sent("/sgame/hero/up_star"));
+		Assert.Equal(0, BagModel.inst.GetRoleDataBySid("101").Star);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_fully_equipped_hero_rises_a_stage_for_gold()
+	{
+		string equips = string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"300" + i + "\"," + i + "}"));
+		OpenHero("Arlen", Player("", "{\"101\",5,1500,0,0,0,[],0,[" + equips + "],[],[],[],0,[],[]}"));
+		TestGame.Click("HeroRoleView", "Btn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("X2000", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_ConditionNum.text);
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RisesStageView"), 300));
+		Assert.Equal("/sgame/hero/up_quality {sid: \"101\"}", Sent("/sgame/hero/up_quality"));
+		Assert.Equal(1, BagModel.inst.GetRoleDataBySid("101").Stage);
+		Assert.Equal(8000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void With_no_equipment_to_wear_the_stage_button_only_says_so()
+	{
+		OpenHero("Arlen", Player("", "\"101\",5,1500"));
+		TestGame.Click("HeroRoleView", "Btn");
+		Assert.Contains("No equipment to wear or compose.", Tip());
+		Assert.Null(Sent("/sgame/equipment/equipment_all"));
+		Assert.Null(Sent("/sgame/hero/up_quality"));
 		TestGame.Stop();
 	}
 }
