@@ -281,4 +281,47 @@ public class HeroTests
 		Assert.Null(Sent("/sgame/hero/up_quality"));
 		TestGame.Stop();
 	}
+
+	/// <summary>The skill tab of Arlen (level 5): Strike at level 1, Burst at level 5 (SkillUpConfig: level 5 needs hero level 6).</summary>
+	static HeroSkillItem[] OpenSkills()
+	{
+		OpenHero("Arlen", Player("", "{\"101\",5,1500,0,0,0,[{\"101001\",1},{\"101002\",5}],0,[],[],[],[],0,[],[]}"));
+		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
+		TestGame.Click("HeroRoleView", "BtnSkill");
+		HeroSkillItem[] rows = null;
+		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<HeroSkillItem>().Where(r => r.name.StartsWith("1010")).ToArray()).Length == 2
+			&& rows.All(r => r.transform.Find("BtnUp").GetComponent<FUIButton>().OnClickCallback != null), 120));
+		return rows;
+	}
+
+	[Fact]
+	public void A_skill_levels_up_for_gold_and_a_point_and_is_sent_on_leaving()
+	{
+		var strike = OpenSkills().Single(r => r.name == "101001");
+		Assert.Equal("Strike", Label(strike, "Name"));
+		Assert.Equal("100", Label(strike, "GoldLabel"));
+		UICamera.Click(strike.transform.Find("BtnUp").gameObject);
+		UICamera.Click(strike.transform.Find("BtnUp").gameObject);
+		Assert.Equal("Lv.3", Label(strike, "Lv"));
+		Assert.Equal(9700, UserInfoModel.inst.Gold);
+		Assert.Equal(8, UserInfoModel.inst.SkillPoint);
+		TestGame.Click("HeroRoleView", "BackBtn");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/hero/skills_up") != null, 120));
+		Assert.Equal("/sgame/hero/skills_up {sid: \"101\", skills: \"101001,common,2\"}", Sent("/sgame/hero/skills_up"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_skill_at_its_heros_level_cannot_rise()
+	{
+		var burst = OpenSkills().Single(r => r.name == "101002");
+		UICamera.Click(burst.transform.Find("BtnUp").gameObject);
+		Assert.Contains("Raise the hero's level first.", Tip());
+		Assert.Equal("Lv.5", Label(burst, "Lv"));
+		Assert.Equal(10000, UserInfoModel.inst.Gold);
+		TestGame.Click("HeroRoleView", "BackBtn");
+		TestGame.RunUntil(() => false, 30);
+		Assert.Null(Sent("/sgame/hero/skills_up"));
+		TestGame.Stop();
+	}
 }
