@@ -1,0 +1,236 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The activity centre and the events it shows as tabs (area 9). The helpers are shared by all activity tests.</summary>
+public class ActivityTests
+{
+	/// <summary>Logs in and opens the activity centre from the main city's Activity button.</summary>
+	public static void OpenCentre(string replies = null, System.Action art = null)
+	{
+		TestGame.StartAsReturningPlayer(replies);
+		art?.Invoke();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		TestGame.Click("MainUIView", "Activity");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ActivityView"), 600));
+		TestGame.RunUntil(() => false, 30);
+	}
+
+	/// <summary>Opens the centre and presses the tab of activity <paramref name="id"/>.</summary>
+	public static void OpenTab(string id, string replies = null, System.Action art = null)
+	{
+		OpenCentre(replies, art);
+		TestGame.Click("ActivityView", id);
+		TestGame.RunUntil(() => false, 30);
+	}
+
+	/// <summary>Missing art: a child that only the prefab holds (a row's award table), with its component.</summary>
+	public static void Art<T>(string prefab, string path) where T : Component
+		=> ((GameObject)Resources.Load("UI/" + prefab)).transform.Find(path).gameObject.AddComponent<T>();
+
+	/// <summary>The default replies with some routes answered otherwise: route, term, route, term, ...</summary>
+	public static string Replies(params string[] routeTerms)
+	{
+		string dir = TestGame.Replies();
+		for (int i = 0; i < routeTerms.Length; i += 2) TestGame.Reply(dir, routeTerms[i], routeTerms[i + 1]);
+		return dir;
+	}
+
+	/// <summary>The default reply of a route with one piece of text replaced.</summary>
+	public static string Changed(string route, string from, string to)
+	{
+		string text = File.ReadAllText(Path.Combine(TestGame.Replies(), route.TrimStart('/') + ".txt"));
+		Assert.Contains(from, text);
+		return text.Replace(from, to);
+	}
+
+	/// <summary>A child of the activity centre by name, then by path under it.</summary>
+	public static Transform Under(string name, string path = null)
+	{
+		Transform t = BaseView.showViewDic["ActivityView"].GetComponentsInChildren<Transform>(true).First(c => c.name == name);
+		return path == null ? t : t.Find(path);
+	}
+
+	public static string Text(string name, string path = null) => Under(name, path).GetComponent<UILabel>().text;
+
+	public static void Press(string name, string path = null)
+	{
+		UICamera.Click(Under(name, path).gameObject);
+		TestGame.RunUntil(() => false, 30);
+	}
+
+	/// <summary>Confirms the message box shown.</summary>
+	public static void Confirm() => TestGame.Click("MessageBoxView", "Btn2");
+
+	/// <summary>Waits for a floating tip with this text, then for it to float away (the next tip shows only then).</summary>
+	public static bool Tip(string text)
+	{
+		SmallTipsView v = null;
+		return TestGame.RunUntil(() => TestGame.Shown("SmallTipsView") && (v = (SmallTipsView)BaseView.showViewDic["SmallTipsView"]).mLastStr == text, 300)
+			&& TestGame.RunUntil(() => v.mLastStr == "", 300);
+	}
+
+	public static string[] Sent(string route) => TestGame.Server.Requests.Where(q => q.StartsWith(route + " {")).ToArray();
+
+	[Fact]
+	public void The_centre_opens_from_the_main_city_with_a_tab_per_running_activity()
+	{
+		OpenCentre();
+		Assert.Equal("Stamina Blessing", Text("1001"));
+		Assert.Equal("Growth Fund", Text("1003"));
+		Assert.Single(Sent("/sgame/active_port/get_actives"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Blessing_claims_the_open_slot_once()
+	{
+		OpenTab("1001");
+		Assert.Equal("All day: 00:00~24:00\nMidnight: 23:59~24:00", Text("time", "val"));
+		Assert.Equal("X50", Text("pwoer", "val"));
+		Press("get");
+		Assert.True(Tip("Stamina +50"));
+		Assert.Contains("sid: \"1\"", Sent("/sgame/active_pve_port/get_active_pve").Single());
+		Assert.Equal(110, UserInfoModel.inst.PvePoint);
+		Press("get");
+		Assert.True(Tip("You have claimed this blessing."));
+		Assert.Single(Sent("/sgame/active_pve_port/get_active_pve"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Blessing_with_full_stamina_sends_nothing()
+	{
+		OpenTab("1001", Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", " 60,  ", " 4990,")));
+		Press("get");
+		Assert.True(Tip("Your stamina is full."));
+		Assert.Empty(Sent("/sgame/active_pve_port/get_active_pve"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Growth_fund_is_bought_then_a_reached_level_is_claimed()
+	{
+		OpenTab("1003");
+		Press("Foundation");
+		Assert.Equal("Level 5 reached", Text("2", "lv"));
+		Assert.Equal("Reach level 20 to claim", Text("3", "lv"));
+		Press("buy");
+		Confirm();
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 200));
+		Assert.Single(Sent("/sgame/active_growth_port/buy"));
+		Assert.Equal("58", Text("HadBuy", "count/val"));
+		Press("2", "get");
+		Assert.Contains("sid: 2", Sent("/sgame/active_growth_port/active_growth_award").Single());
+		Assert.True(TestGame.RunUntil(() => ((FoundationData)ActivityModel.inst.activityHash[1003].obj).ItemList["2"].isGet));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Growth_fund_without_the_diamonds_asks_to_recharge_and_buys_nothing()
+	{
+		OpenTab("1003", Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", " 500,  ", " 100,")));
+		Press("Foundation");
+		Press("buy");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough diamonds. Recharge now?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Empty(Sent("/sgame/active_growth_port/buy"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Consume_buy_buys_an_unlocked_offer_at_its_price()
+	{
+		OpenTab("2001");
+		Assert.Equal("300/100", Text("1", "buy/jindu"));
+		Assert.Equal("Go", Text("2", "buy/Label"));
+		Press("1", "buy");
+		Assert.Contains("active_sid: 2001, sid: 1", Sent("/sgame/active_port/buy").Single());
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 400));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Consume_buy_without_the_diamonds_opens_recharge_and_buys_nothing()
+	{
+		OpenTab("2001", Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", " 500,  ", " 50,")));
+		Press("1", "buy");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReChargeView")));
+		Assert.Empty(Sent("/sgame/active_port/buy"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Exchange_trades_gold_once_and_a_trade_beyond_the_gold_is_refused()
+	{
+		OpenTab("2002", null, () => Art<UITable>("ActivityView/ExchangeView", "item/src"));
+		Assert.Equal("( Left: 1/2 )", Plain(Text("1", "count")));
+		Press("1", "get");
+		Assert.Contains("active_sid: 2002, sid: 1, num: 1", Sent("/sgame/active_port/exchange").Single());
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 9000));
+		Press("2", "get");
+		Assert.True(Tip("Not enough gold."));
+		Assert.Single(Sent("/sgame/active_port/exchange"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Collect_claims_a_met_tier_and_an_unmet_one_says_so()
+	{
+		OpenTab("2004", null, () => Art<UIGrid>("ActivityView/CollectView", "item/src"));
+		Assert.Equal("5/10", Plain(Text("2", "get/get/jindu")));
+		Press("1", "get/get");
+		Assert.Contains("active_sid: 2004, sid: 1", Sent("/sgame/active_port/get").Single());
+		Press("2", "get/get");
+		Assert.True(Tip("The condition is not met."));
+		Assert.Single(Sent("/sgame/active_port/get"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Welfare_of_the_growth_fund_claims_a_tier_the_server_buy_count_reached()
+	{
+		OpenTab("1003");
+		Press("Foundation");
+		Press("Welfare");
+		Assert.Equal("Claim", Text("1", "get/Label"));
+		Press("1", "get");
+		Assert.Contains("active_sid: 2011, sid: 1", Sent("/sgame/active_port/get").Single());
+		Assert.True(TestGame.RunUntil(() => ((System.Collections.Generic.List<WelfareData>)ActivityModel.inst.auxiliaryActHash["active_welfare_growth"].obj)[0].isGet));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Share_claims_the_tier_the_shares_reached()
+	{
+		OpenTab("2008");
+		Press("getBtn");
+		Assert.Contains("active_sid: 2008, sid: 1", Sent("/sgame/active_port/get_share").Single());
+		Assert.True(TestGame.RunUntil(() => Text("getBtn", "label") == "Claimed"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Notice_shows_its_title_and_text()
+	{
+		OpenTab("2009");
+		Assert.Equal("Winter Festival", Text("contentRoot", "titleDesc"));
+		Assert.Equal("Log in every day this week.", Plain(Text("scroll", "fallDescLabel")));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Power_rewards_claim_a_reached_tier_and_not_an_unreached_one()
+	{
+		OpenTab("2007");
+		Assert.False(Under("2", "get/get").GetComponent<FUIButton>().isEnabled);
+		Press("1", "get/get");
+		Assert.Contains("active_sid: 2007, sid: 1", Sent("/sgame/active_port/get_choose").Single());
+		Assert.True(TestGame.RunUntil(() => ((System.Collections.Generic.List<FightValueRewardData>)ActivityModel.inst.activityHash[2007].obj)[0].get));
+		TestGame.Stop();
+	}
+
+	/// <summary>A label's text without NGUI colour tags.</summary>
+	public static string Plain(string text) => System.Text.RegularExpressions.Regex.Replace(text, @"\[[0-9A-Fa-f]{6}\]|\[-\]", "");
+}

@@ -1,0 +1,100 @@
+extern alias gs;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PveTests
+{
+	[Fact]
+	public void Pause_in_a_stage_fight_stops_the_battle_and_continue_resumes_it()
+	{
+		BattleTests.EnterStage(new[] { "101", "102" }, "{1,[],3}");
+		TestGame.Click("BattleView", "PauseBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("PauseView")));
+		Assert.Equal(99, BattleSceneManager.inst.PauseCount);
+		TestGame.Click("PauseView", "continueButton");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("PauseView")));
+		Assert.Equal(0, BattleSceneManager.inst.PauseCount);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Leaving_a_stage_fight_from_the_pause_menu_returns_to_the_stage_screen()
+	{
+		BattleTests.EnterStage(new[] { "101", "102" }, "{1,[],3}");
+		TestGame.Click("BattleView", "PauseBtn");
+		TestGame.Click("PauseView", "exitButton");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && !TestGame.Shown("BattleView") && !TestGame.Shown("PauseView"), 600));
+		Assert.False(TestGame.Shown("GameOverView"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_statistics_of_a_won_fight_list_each_hero_with_the_damage_dealt_then_taken()
+	{
+		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}");
+		TestGame.Click("GameOverView", "Jump");
+		TestGame.Click("GameOverView", "data");
+		Transform[] mine = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FightDataView") && (mine = TestGame.Find<UIGrid>("FightDataView", "my").transform.Cast<Transform>().ToArray()).Length > 0));
+		Assert.Equal(new[] { "h101", "h102" }, mine.Select(t => t.name).OrderBy(n => n));
+		Assert.Equal("Damage dealt (my team)", TestGame.Find<FUILabel>("FightDataView", "myTitle").text);
+		Assert.True(mine.Sum(t => t.Find("harm").GetComponent<FUIProgress>().Value) > 0);
+		TestGame.Click("FightDataView", "RightButtonSprite");
+		Assert.Equal("Damage taken (my team)", TestGame.Find<FUILabel>("FightDataView", "myTitle").text);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_won_fight_replays_from_its_command_log_to_the_same_result_without_a_second_upload()
+	{
+		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}");
+		TestGame.Click("GameOverView", "Jump");
+		TestGame.Click("GameOverView", "video");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleBackView") && !TestGame.Shown("GameOverView"), 600));
+		Assert.True(BattleBackModel.inst.IsLogBattle);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		Assert.Single(TestGame.Server.Requests, q => q.StartsWith("/sgame/fight/result"));
+		TestGame.Stop();
+	}
+
+	/// <summary>The challenge hub from the main city, turned until the mode is centred, then its icon tapped.</summary>
+	static void OpenTrial(int mode)
+	{
+		TestGame.Click("MainUIView", "ClothTrial");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TrialView")));
+		while ((TrialModel.s_instance.mCurrentNum + 7) % 8 != mode) TestGame.Click("TrialView", "LeftBtn");
+		GameObject icon = null;
+		Assert.True(TestGame.RunUntil(() => (icon = BaseView.showViewDic["TrialView"].transform.Find("Content/Trial00" + (mode + 1) + "/icon").gameObject).GetComponent<BoxCollider>().enabled));
+		UICamera.Click(icon);
+	}
+
+	[Fact]
+	public void The_challenge_hub_turns_its_modes_and_goes_back_to_the_main_city()
+	{
+		TestGame.StartAsReturningPlayer();
+		TestGame.Click("MainUIView", "ClothTrial");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TrialView") && !TestGame.Shown("MainUIView")));
+		Assert.Equal(8, TrialModel.s_instance.mCurrentNum);
+		TestGame.Click("TrialView", "LeftBtn");
+		Assert.Equal(9, TrialModel.s_instance.mCurrentNum);
+		TestGame.Click("TrialView", "RightBtn");
+		TestGame.Click("TrialView", "RightBtn");
+		Assert.Equal(7, TrialModel.s_instance.mCurrentNum);
+		TestGame.Click("TrialView", "BackBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("TrialView")));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_heros_kill_skill_in_stage_1_1_plays_its_story_and_saves_it_as_seen()
+	{
+		BattleTests.EnterStage(new[] { "101", "102" }, "{1,[],3}");
+		TestGame.Click("BattleView", "autoFightButton");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("StoryChatView"), 30 * 60));
+		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Any(q => q.StartsWith("/sgame/role/set_theatre_port") && q.Contains("id: \"9001\"")), 600));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		TestGame.Stop();
+	}
+}

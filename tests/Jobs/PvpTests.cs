@@ -1,0 +1,169 @@
+extern alias gs;
+using System;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using Xunit;
+
+/// <summary>PVP, arena and cross-server jobs, each opened from the main city as the player does.</summary>
+public class PvpTests
+{
+	/// <summary>A returning player of the given exp (1200 is level 5, 5500 level 11, where the arena opens) in the main city,
+	/// with the test's replies; a route "% N" puts that reply's term in slot N of role/get_user_info, the second login step.</summary>
+	static string City(int exp, params string[] routeAndTerm)
+	{
+		string replies = TestGame.Replies();
+		string user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
+		File.WriteAllText(user, File.ReadAllText(user).Replace(" 1200,", " " + exp + ",").Replace("\"1\",            % 2 style", "\"101\", % 2 style: a hero's look"));
+		if (exp >= 5500) routeAndTerm = new[] { "% 2 arena", Term(replies, "sgame/arena/get_arena_info") }.Concat(routeAndTerm).ToArray();
+		for (int i = 0; i < routeAndTerm.Length; i += 2)
+			if (routeAndTerm[i].StartsWith("%")) File.WriteAllText(info, File.ReadAllText(info).Replace("none,          " + routeAndTerm[i], routeAndTerm[i + 1] + ", " + routeAndTerm[i]));
+			else TestGame.Reply(replies, routeAndTerm[i], routeAndTerm[i + 1]);
+		TestGame.StartAsReturningPlayer(replies);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && TestGame.Shown("UserTitleView")));
+		TestGame.RunUntil(() => false, 30);
+		return replies;
+	}
+
+	/// <summary>A reply's term without its comments.</summary>
+	static string Term(string replies, string route) => Regex.Replace(File.ReadAllText(Path.Combine(replies ?? gs::GameServer.FindDefaultReplyDir(), route + ".txt")), "%[^\n]*", "");
+
+	/// <summary>The small tip shown last, waited for a few frames.</summary>
+	static string Tip()
+	{
+		Func<string> last = () => TestGame.Shown("SmallTipsView") ? ((SmallTipsView)BaseView.showViewDic["SmallTipsView"]).mLastStr : "";
+		TestGame.RunUntil(() => last() != "", 60);
+		return last();
+	}
+
+	static string Sent(string route) => TestGame.Server.Requests.LastOrDefault(q => q.StartsWith(route));
+
+	/// <summary>A part of a shown view at a path below it (or the end of one), once the view has made it (null before); no placeholder is made.</summary>
+	static T At<T>(string view, string path) where T : Component
+	{
+		if (!TestGame.Shown(view)) return null;
+		Transform root = BaseView.showViewDic[view].transform;
+		foreach (T c in root.GetComponentsInChildren<T>(true))
+		{
+			string p = c.name;
+			for (Transform t = c.transform.parent; t != null && t != root; t = t.parent) p = t.name + "/" + p;
+			if (p == path || p.EndsWith("/" + path)) return c;
+		}
+		return null;
+	}
+
+	static string Label(string view, string path) => At<UILabel>(view, path)?.text;
+
+	[Fact]
+	public void Arena_menu_lists_the_three_modes_with_the_attempts_left()
+	{
+		City(5500);
+		TestGame.Click("MainUIView", "ArenaSystem");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArenaChooseView")));
+		Assert.NotNull(Sent("/sgame/arena/get_cool_time"));
+		Assert.NotNull(Sent("/sgame/arena_some/get_info"));
+		Assert.True(TestGame.RunUntil(() => Label("ArenaChooseView", "Content/Grid/0/challengeTimes/value") == "5", 120));
+		Assert.Equal("4", Label("ArenaChooseView", "Content/Grid/1/challengeTimes/value"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Arena_below_its_level_gives_the_tip_and_opens_nothing()
+	{
+		City(1200);
+		TestGame.Click("MainUIView", "ArenaSystem");
+		Assert.Equal("Arena opens at level 10.", Tip());
+		Assert.False(TestGame.Shown("ArenaChooseView"));
+		Assert.Null(Sent("/sgame/arena/get_cool_time"));
+		TestGame.Stop();
+	}
+
+	/// <summary>Presses the button at a path below a shown view once the player could, as TestGame.Click does by name.</summary>
+	static void Press(string view, string path)
+	{
+		FUIButton b = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view) && (b = At<FUIButton>(view, path)) != null
+			&& b.isEnabled && b.OnClickCallback != null && !FUIButton.isDisabledBtn, 900), "no " + view + "/" + path + " to press " + (b == null ? "null" : b.isEnabled + " " + (b.OnClickCallback != null) + FUIButton.isDisabledBtn));
+		UICamera.Click(b.gameObject);
+	}
+
+	static void ArenaMenu(int exp, params string[] routeAndTerm)
+	{
+		City(exp, routeAndTerm);
+		TestGame.Click("MainUIView", "ArenaSystem");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArenaChooseView")));
+	}
+
+	static void Arena(params string[] routeAndTerm)
+	{
+		ArenaMenu(5500, routeAndTerm);
+		Press("ArenaChooseView", "Content/Grid/0/icon");
+		Assert.True(TestGame.RunUntil(() => Label("ArenaUIView", "CenterRoot/StandPosRoot/StandPos1/InfoRoot/Name") != null, 300));
+	}
+
+	const string Opponent1 = "CenterRoot/StandPosRoot/StandPos1/InfoRoot/";
+
+	[Fact]
+	public void Arena_shows_the_opponents_and_changes_them_for_the_free_change()
+	{
+		Arena();
+		Assert.Equal("Rival One", Label("ArenaUIView", Opponent1 + "Name"));
+		Assert.Equal("38", Label("ArenaUIView", Opponent1 + "Rank/RankValue"));
+		Assert.Equal("Rival Three", Label("ArenaUIView", "CenterRoot/StandPosRoot/StandPos3/InfoRoot/Name"));
+		Assert.Equal("40", Label("ArenaUIView", "CenterRoot/StandPosRoot/StandPosMy/InfoRoot/Rank/RankValue"));
+		Assert.Equal("5/5", Label("ArenaUIView", "DownRightRoot/LeftChallengeTimes"));
+		Press("ArenaUIView", "DownRightRoot/BtnChangeChallenger");
+		Assert.True(TestGame.RunUntil(() => Label("ArenaUIView", Opponent1 + "Name") == "Rival Four", 300));
+		Assert.NotNull(Sent("/sgame/arena/change_targets"));
+		Assert.Equal(0, ArenaModel.Inst.ArenaInfoData.FreeChangeTimes);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Arena_with_no_challenges_left_and_too_few_diamonds_to_buy_one_gives_the_tip()
+	{
+		string info = File.ReadAllText(Path.Combine(gs::GameServer.FindDefaultReplyDir(), "sgame/arena/get_arena_info.txt"));
+		Arena("/sgame/arena/get_arena_info", info.Replace(" 5,             % 5", " 0, % 5").Replace(" 0,             % 8", " 2, % 8"));
+		Press("ArenaUIView", "DownRightRoot/BtnChangeChallenger");
+		Assert.Equal("Not enough diamonds.", Tip());
+		Assert.Null(Sent("/sgame/arena/buy_pk_times"));
+		Assert.Null(Sent("/sgame/arena/change_targets"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Multi_arena_joins_with_the_one_key_lineup_after_the_empty_one_is_refused()
+	{
+		ArenaMenu(5500);
+		Press("ArenaChooseView", "Content/Grid/1/icon");
+		Press("ArenaMoreView", "ArenaJoin(Clone)/Content/viewContent/BtnJoin");
+		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/BtnSure");
+		Assert.Equal("Set a defence lineup first.", Tip());
+		Assert.Null(Sent("/sgame/arena_some/enrollment"));
+		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/oneKeyBtn");
+		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/BtnSure");
+		Assert.True(TestGame.RunUntil(() => ArenaMoreModel.Inst.ArenaStart, 120));
+		Assert.Contains("first: \"", Sent("/sgame/arena_some/enrollment"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Galaxy_battle_from_the_arena_menu_shows_the_enemies_and_refreshes_them()
+	{
+		ArenaMenu(5500, "% 10 galaxy", Term(null, "sgame/astrogeddon/get_info"));
+		// Missing art: the rank award widget's tip label and box bubble, children its prefab holds.
+		var award = ((GameObject)Resources.Load("UI/GalaxyBattleView/RankTimeAward")).transform;
+		award.Find("tips/label"); award.Find("Box/talk");
+		Assert.True(TestGame.RunUntil(() => Label("ArenaChooseView", "Content/Grid/2/challengeTimes/value") == "4", 120));
+		Press("ArenaChooseView", "Content/Grid/2/icon");
+		Assert.True(TestGame.RunUntil(() => Label("GalaxyBattleView", "Roles/30001/Name") == "Nova", 300));
+		Assert.Equal("12", Label("GalaxyBattleView", "Roles/30003/LvBg/Lv"));
+		Assert.Equal("2/5", Label("GalaxyBattleView", "Content/Refresh/Num"));
+		Press("GalaxyBattleView", "Content/Refresh");
+		Assert.True(TestGame.RunUntil(() => Label("GalaxyBattleView", "Roles/30001/Name") == "Lyra", 300));
+		Assert.Equal("1/5", Label("GalaxyBattleView", "Content/Refresh/Num"));
+		Assert.NotNull(Sent("/sgame/astrogeddon/refresh_enemy"));
+		TestGame.Stop();
+	}
+}
