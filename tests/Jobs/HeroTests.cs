@@ -324,4 +324,31 @@ public class HeroTests
 		Assert.Null(Sent("/sgame/hero/skills_up"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Advance_composes_what_the_stage_needs_and_rises_in_one_go()
+	{
+		OpenHero("Arlen", Player("{\"3001\",1},{\"2001\",40}", "\"101\",5,1500"));
+		TestGame.Click("HeroRoleView", "advancedBtn");
+		TestGame.Click("AdvanceView", "Advance");
+		Widget<AdvanceAutoView>("AdvanceView");
+		TestGame.Click("AdvanceView", "OnClick");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/hero/up_quality_all") != null, 120));
+		Assert.Equal("/sgame/hero/up_quality_all {sid: \"101\"}", Sent("/sgame/hero/up_quality_all"));
+		Widget<AdvanceSuccess>("AdvanceView");
+		Assert.Equal(8000, UserInfoModel.inst.Gold);
+		Assert.Equal(15, BagModel.inst.GetItemBySid("2001").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Advance_without_the_materials_says_so_and_sends_nothing()
+	{
+		OpenHero("Arlen", Player("{\"2001\",4}", "\"101\",5,1500"));
+		TestGame.Click("HeroRoleView", "advancedBtn");
+		TestGame.Click("AdvanceView", "Advance");
+		Assert.Contains("Not enough materials for the next stage.", Tip());
+		Assert.Null(Sent("/sgame/hero/up_quality_all"));
+		TestGame.Stop();
+	}
 }
