@@ -351,4 +351,17 @@ public class HeroTests
 		Assert.Null(Sent("/sgame/hero/up_quality_all"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Hall_of_fame_lists_a_heros_best_players_and_pages_to_the_next_hero()
+	{
+		OpenHero("Arlen", Player("", "\"101\",5,1500", "\"102\",5,1500"));
+		TestGame.Click("HeroRoleView", "HOF");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HOFView") && TestGame.Find<FUILabel>("HOFView", "name")?.text == "Orion", 120));
+		Assert.Equal("/sgame/cross_hero_rank/get_rank {type: 0, hero_sid: 101}", Sent("/sgame/cross_hero_rank/get_rank"));
+		Assert.Equal(2, HOFModel.inst.roleName.Count);
+		TestGame.Click("HOFView", "right");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_hero_rank/get_rank").EndsWith("hero_sid: 102}"), 120));
+		TestGame.Stop();
+	}
 }
