@@ -206,13 +206,14 @@ public enum eGuardAthenaEvent
 	GuardGameOver,
 }
 
+/// <summary>The order indexes GoldPointingView's panels: GP, ContinuousGP, ContinuousGPEffect, Charge, VIP.</summary>
 public enum eGPType
 {
 	GP,
-	Charge,
-	VIP,
 	ContinuousGP,
 	ContinuousGPEffect,
+	Charge,
+	VIP,
 	end,
 }
 

@@ -80,4 +80,79 @@ public class EquipmentTests
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/use") && q.Contains("select_index: \"2\"") && q.Contains("num: 1"));
 		TestGame.Stop();
 	}
+
+	/// <summary>Presses the button at a path of a shown view (where several buttons share a name).</summary>
+	static void PressAt(string view, string path)
+	{
+		FUIButton b = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view) && (b = BaseView.showViewDic[view].transform.Find(path).GetComponent<FUIButton>()).OnClickCallback != null
+			&& !FUIButton.isDisabledBtn, 600), "no " + view + "/" + path);
+		UICamera.Click(b.gameObject);
+	}
+
+	static string Label(string view, string path) => BaseView.showViewDic[view].transform.Find(path).GetComponent<UILabel>().text;
+
+	// Missing art: the label that is the first child of a button, which the prefab holds.
+	static void ButtonLabels(string view, params string[] buttons)
+	{
+		foreach (string b in buttons) ((GameObject)Resources.Load("UI/" + view)).transform.Find(b + "/Label");
+	}
+
+	static void MainCity(string replies = null)
+	{
+		TestGame.StartAsReturningPlayer(replies);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && TestGame.Shown("UserTitleView")));
+	}
+
+	[Fact]
+	public void Gold_pointing_shows_cost_and_gold_and_VIP_0_has_no_tries()
+	{
+		MainCity();
+		ButtonLabels("GoldPointingView", "Content/GP/Btn_right");
+		PressAt("UserTitleView", "Content/Gold/LabelCount/AddBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GoldPointingView") && TestGame.Server.Requests.Any(q => q.StartsWith("/sgame/alchemy/get_alchemy_times")), 300));
+		Assert.Equal("X10", Label("GoldPointingView", "Content/GP/diamondIcon/Label"));
+		Assert.Equal("X5000", Label("GoldPointingView", "Content/GP/goldIcon/Label"));
+		Assert.Equal("(No tries left today)", Label("GoldPointingView", "Content/GP/count"));
+		PressAt("GoldPointingView", "Content/GP/Btn_left");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GoldPointingView"].transform.Find("Content/VIP").gameObject.activeSelf, 60));
+		Assert.Equal("No more conversions today. A higher VIP level gives more.", Label("GoldPointingView", "Content/VIP/tip"));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/alchemy/alchemys"));
+		TestGame.Stop();
+	}
+
+	static void OpenBuyPve(string replies = null)
+	{
+		MainCity(replies);
+		ButtonLabels("BuyPveView", "Content/buyBtn", "Content/closeBtn");
+		PressAt("UserTitleView", "Content/Energy/LabelCount/AddBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BuyPveView"), 300));
+	}
+
+	[Fact]
+	public void Buying_stamina_costs_the_first_price_and_counts_down_the_purchases()
+	{
+		OpenBuyPve();
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("BuyPveView", "numHint").text == "Purchases left today: 3"));
+		Assert.Equal("50", TestGame.Find<UILabel>("BuyPveView", "num").text);
+		TestGame.Click("BuyPveView", "buyBtn");
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.PvePoint == 180));
+		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/buy_pve"));
+		Assert.Equal(450, UserInfoModel.inst.RMB);
+		Assert.Equal("Purchases left today: 2", TestGame.Find<UILabel>("BuyPveView", "numHint").text);
+		Assert.Equal("100", TestGame.Find<UILabel>("BuyPveView", "num").text);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void No_stamina_is_bought_when_the_day_s_purchases_are_used()
+	{
+		string replies = TestGame.Replies();
+		TestGame.Reply(replies, "/sgame/storage/get_buy_pve", "{3,3}");
+		OpenBuyPve(replies);
+		TestGame.Click("BuyPveView", "buyBtn");
+		Assert.True(Tip("No purchases left today."));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/buy_pve"));
+		TestGame.Stop();
+	}
 }
