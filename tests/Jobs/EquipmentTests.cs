@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -153,6 +154,31 @@ public class EquipmentTests
 		TestGame.Click("BuyPveView", "buyBtn");
 		Assert.True(Tip("No purchases left today."));
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/buy_pve"));
+		TestGame.Stop();
+	}
+
+	/// <summary>The artifact hub from the main city's Fete button; a player of level 45 (exp 100000) if high.</summary>
+	static void OpenHub(bool high)
+	{
+		string replies = TestGame.Replies();
+		if (high) TestGame.Reply(replies, "/sgame/role/get_user", File.ReadAllText(Path.Combine(replies, "sgame/role/get_user.txt")).Replace(" 1200,", " 100000,"));
+		MainCity(replies);
+		TestGame.Click("MainUIView", "Fete");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArtifactMainEntryView"), 600));
+	}
+
+	[Fact]
+	public void The_artifact_hub_shows_its_entries_locked_below_their_levels()
+	{
+		OpenHub(false);
+		Assert.True(TestGame.RunUntil(() => Label("ArtifactMainEntryView", "Content/grid/Altar/ConLv") == "Lv 35"));
+		Assert.Equal("Gods Altar", Label("ArtifactMainEntryView", "Content/grid/Altar/Name"));
+		Assert.Equal("Lv 25", Label("ArtifactMainEntryView", "Content/grid/Artifact/ConLv"));
+		Assert.Equal("Lv 38", Label("ArtifactMainEntryView", "Content/grid/Coat/ConLv"));
+		Assert.Equal("Lv 22", Label("ArtifactMainEntryView", "Content/grid/Temple/ConLv"));
+		PressAt("ArtifactMainEntryView", "Content/grid/Coat");
+		Assert.True(Tip("This feature is not open yet."));
+		Assert.False(TestGame.Shown("CoatOfArmsView"));
 		TestGame.Stop();
 	}
 }
