@@ -158,9 +158,10 @@ public class EquipmentTests
 	}
 
 	/// <summary>The artifact hub from the main city's Fete button; a player of level 45 (exp 100000) if high.</summary>
-	static void OpenHub(bool high)
+	static void OpenHub(bool high, System.Action<string> data = null)
 	{
 		string replies = TestGame.Replies();
+		data?.Invoke(replies);
 		if (high) TestGame.Reply(replies, "/sgame/role/get_user", File.ReadAllText(Path.Combine(replies, "sgame/role/get_user.txt")).Replace(" 1200,", " 100000,"));
 		MainCity(replies);
 		TestGame.Click("MainUIView", "Fete");
@@ -179,6 +180,36 @@ public class EquipmentTests
 		PressAt("ArtifactMainEntryView", "Content/grid/Coat");
 		Assert.True(Tip("This feature is not open yet."));
 		Assert.False(TestGame.Shown("CoatOfArmsView"));
+		TestGame.Stop();
+	}
+
+	static void OpenAltar(string slots = null)
+	{
+		OpenHub(true, slots == null ? null : (string r) => TestGame.Reply(r, "/sgame/altar/get_altar_info", "{1,[" + slots + "],[{\"101\",3},{\"102\",2}]}"));
+		PressAt("ArtifactMainEntryView", "Content/grid/Altar");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodsAltarView") && GodsAltarModel.inst.altarInfo != null, 600));
+		PressAt("GodsAltarView", "Content/BG/Btn");
+		Tap<AltarUpgradeWidget>("GodsAltarView", "Btn");
+	}
+
+	[Fact]
+	public void The_altar_shows_its_level_props_and_upgrades_for_gold()
+	{
+		OpenAltar();
+		Assert.Equal(new[] { "HP +500", "ATK +50" }, BaseView.showViewDic["GodsAltarView"].transform.Find("Content/BG/name/ScrollView/Table").GetComponentsInChildren<UILabel>().Select(l => l.text));
+		Assert.True(TestGame.RunUntil(() => GodsAltarModel.inst.altarInfo.AltarLv == 2));
+		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/altar/up_level"));
+		Assert.Equal(5000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_altar_does_not_upgrade_with_too_few_stars()
+	{
+		OpenAltar("{1,\"101\",2,1}");
+		Assert.True(Tip("The altar needs 3 stars."));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/altar/up_level"));
+		Assert.Equal(1, GodsAltarModel.inst.altarInfo.AltarLv);
 		TestGame.Stop();
 	}
 }
