@@ -21,7 +21,10 @@ public class EquipmentTests
 
 	static void OpenBag()
 	{
-		TestGame.StartAsReturningPlayer();
+		// The bag's chests: /sgame/storage/use answers with their awards (the default reply is an item used on a hero).
+		string replies = TestGame.Replies();
+		TestGame.Reply(replies, "/sgame/storage/use", "[{role_money,500},{rmb,20}]");
+		TestGame.StartAsReturningPlayer(replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
 		TestGame.Click("MainUIView", "Bag");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BagItemView") && Rows().Length == 3, 600));
