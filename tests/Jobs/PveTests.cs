@@ -97,4 +97,31 @@ public class PveTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		TestGame.Stop();
 	}
+
+	static string Tip() => TestGame.RunUntil(() => TestGame.Shown("SmallTipsView")) ? ((SmallTipsView)BaseView.showViewDic["SmallTipsView"]).mLastStr : null;
+
+	[Fact]
+	public void Yesterdays_missed_exp_is_claimed_free_and_the_claimed_money_row_has_no_button()
+	{
+		string replies = TestGame.Replies();
+		TestGame.Reply(replies, "/sgame/resource_recovery/get_resource_recovery_info", "{1765590000,{5,2},[\"money\"]}");
+		TestGame.StartAsReturningPlayer(replies);
+		TestGame.Click("MainUIView", "FindResource");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RetrieveResourceView") && Rows().Length == 2));
+		UICamera.Click(TestGame.Find<UIToggle>("RetrieveResourceView", "ExperienceTag").gameObject);
+		// 100 exp x2, the reply's multiple
+		Assert.True(TestGame.RunUntil(() => Rows().Length == 2 && Rows()[0].GetComponentsInChildren<FUILabel>().Single(l => l.name == "num").text == "200"));
+		Transform free = Rows()[0];
+		Assert.Equal(new[] { "Free", "Full" }, Rows().Select(r => r.Find("FindLabel").GetComponent<FUILabel>().text));
+		UICamera.Click(free.Find("btn").gameObject);
+		Assert.True(TestGame.RunUntil(() => free.Find("GotAwards").gameObject.activeSelf && !free.Find("btn").gameObject.activeSelf));
+		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/resource_recovery/get_resource_recovery_award") && q.Contains("type: \"exp\""));
+		UICamera.Click(TestGame.Find<UIToggle>("RetrieveResourceView", "MoneyTag").gameObject);
+		Assert.True(TestGame.RunUntil(() => Rows().Length == 2 && Rows()[0].Find("GotAwards").gameObject.activeSelf));
+		Assert.False(Rows()[0].Find("btn").gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	static Transform[] Rows() => TestGame.Find<FUIScrollView>("RetrieveResourceView", "sv").transform.Cast<Transform>()
+		.Where(t => t.Find("FindLabel").GetComponent<FUILabel>().text != "").OrderBy(t => t.name).ToArray();
 }
