@@ -8,7 +8,7 @@ public class BattleTests
 	const string Hero = ",100,0,0,0,0,[],0,[],[],[],[],0,[],[]}";
 
 	// Missing art: chapter 1's map, with a node per stage under "levels" as the map prefab has.
-	static void StandInArt()
+	internal static void StandInArt()
 	{
 		var map = (GameObject)Resources.Load("UI/Level/1");
 		for (int i = 0; i < 4; i++) map.transform.Find("levels/" + i);

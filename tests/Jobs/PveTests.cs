@@ -98,7 +98,12 @@ public class PveTests
 		TestGame.Stop();
 	}
 
-	static string Tip() => TestGame.RunUntil(() => TestGame.Shown("SmallTipsView")) ? ((SmallTipsView)BaseView.showViewDic["SmallTipsView"]).mLastStr : null;
+	static string Tip()
+	{
+		string tip = null;
+		TestGame.RunUntil(() => TestGame.Shown("SmallTipsView") && (tip = ((SmallTipsView)BaseView.showViewDic["SmallTipsView"]).mLastStr) != "");
+		return tip;
+	}
 
 	[Fact]
 	public void Yesterdays_missed_exp_is_claimed_free_and_the_claimed_money_row_has_no_button()
@@ -124,4 +129,50 @@ public class PveTests
 
 	static Transform[] Rows() => TestGame.Find<FUIScrollView>("RetrieveResourceView", "sv").transform.Cast<Transform>()
 		.Where(t => t.Find("FindLabel").GetComponent<FUILabel>().text != "").OrderBy(t => t.name).ToArray();
+
+	[Fact]
+	public void Story_replay_lists_chapter_ones_stories_and_an_unpassed_stage_cannot_be_replayed()
+	{
+		TestGame.StartAsReturningPlayer();
+		BattleTests.StandInArt();
+		TestGame.Click("MainUIView", "Level");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 600));
+		TestGame.Click("LevelView", "Story");
+		FUIButton[] rows = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("StoryRePlayView") && (rows = TestGame.Find<FUIScrollView>("StoryRePlayView", "Scroll")
+			.GetComponentsInChildren<FUIButton>().Where(b => b.transform.parent.name == "Scroll").ToArray()).Length == 2));
+		Assert.Equal(new[] { "After the battle", "The gate of the sanctuary" }, rows.Select(r => r.transform.Find("Name").GetComponent<FUILabel>().text).OrderBy(t => t));
+		Assert.Equal("Chapter 1", TestGame.Find<FUILabel>("StoryRePlayView", "Name").text);
+		UICamera.Click(rows[0].gameObject);
+		Assert.Equal("Pass this stage first.", Tip());
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/role/get_theatre_play"));
+		TestGame.Stop();
+	}
+
+	/// <summary>A player who has passed stages 1-1 and 1-2 with three stars: the chapters field of role/get_user.</summary>
+	static string StagesPassed()
+	{
+		string replies = TestGame.Replies(), file = System.IO.Path.Combine(replies, "sgame/role/get_user.txt");
+		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace("{[],0},", "{[{\"1001\",0,0,0,3,0,0},{\"1002\",0,0,0,3,0,0}],0},"));
+		return replies;
+	}
+
+	[Fact]
+	public void A_passed_stages_story_is_replayed_in_its_fight_and_the_list_comes_back()
+	{
+		TestGame.StartAsReturningPlayer(StagesPassed());
+		BattleTests.StandInArt();
+		TestGame.Click("MainUIView", "Level");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 600));
+		TestGame.Click("LevelView", "Story");
+		FUIButton row = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("StoryRePlayView") && (row = TestGame.Find<FUIScrollView>("StoryRePlayView", "Scroll")
+			.GetComponentsInChildren<FUIButton>().FirstOrDefault(b => b.transform.Find("Name").GetComponent<FUILabel>().text == "The gate of the sanctuary")) != null));
+		UICamera.Click(row.gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("StoryChatView"), 30 * 30));
+		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/role/get_theatre_play") && q.Contains("sid: 1002"));
+		Assert.True(StoryRePlayModel.Inst.IsRePlay);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("StoryRePlayView") && !StoryRePlayModel.Inst.IsRePlay, 30 * 60));
+		TestGame.Stop();
+	}
 }
