@@ -175,4 +175,18 @@ public class PveTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("StoryRePlayView") && !StoryRePlayModel.Inst.IsRePlay, 30 * 60));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void The_boss_challenge_opens_from_the_hub_with_the_challenges_left_and_the_bosses_passed()
+	{
+		TestGame.StartAsReturningPlayer();
+		OpenTrial(0);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BossFightMainView") && !TestGame.Shown("TrialView")));
+		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/challenge_boss/get_challenge_boss_info"));
+		Assert.Equal("Challenges left: 2", TestGame.Find<UILabel>("BossFightMainView", "LeftTimes").text);
+		Assert.Equal(1, BossFightModel.inst.HasFightBossMostDifDic["1"]);
+		TestGame.Click("BossFightMainView", "ReturnBtn");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("BossFightMainView")));
+		TestGame.Stop();
+	}
 }
