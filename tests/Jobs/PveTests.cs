@@ -189,4 +189,16 @@ public class PveTests
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("BossFightMainView")));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void The_cloth_trial_refuses_a_player_below_level_20_with_its_message()
+	{
+		TestGame.StartAsReturningPlayer();
+		OpenTrial(2);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("The cloth trial opens at level 20.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.False(TestGame.Shown("ClothTrialView"));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/cloth_challenge/"));
+		TestGame.Stop();
+	}
 }
