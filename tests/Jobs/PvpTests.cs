@@ -84,7 +84,7 @@ public class PvpTests
 	{
 		FUIButton b = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view) && (b = At<FUIButton>(view, path)) != null
-			&& b.isEnabled && b.OnClickCallback != null && !FUIButton.isDisabledBtn, 900), "no " + view + "/" + path + " to press " + (b == null ? "null" : b.isEnabled + " " + (b.OnClickCallback != null) + FUIButton.isDisabledBtn));
+			&& b.isEnabled && (b.OnClickCallback ?? b.OnClickCallbackEnabledBtn) != null && !FUIButton.isDisabledBtn, 900), "no " + view + "/" + path + " to press " + (b == null ? "null" : b.isEnabled + " " + (b.OnClickCallback != null) + FUIButton.isDisabledBtn));
 		UICamera.Click(b.gameObject);
 	}
 
@@ -164,6 +164,40 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label("GalaxyBattleView", "Roles/30001/Name") == "Lyra", 300));
 		Assert.Equal("1/5", Label("GalaxyBattleView", "Content/Refresh/Num"));
 		Assert.NotNull(Sent("/sgame/astrogeddon/refresh_enemy"));
+		TestGame.Stop();
+	}
+
+	/// <summary>Opens the main city's battle panel and presses one of its entries.</summary>
+	static void Panel(string entry)
+	{
+		Press("MainUIView", "battle(Clone)/Battle");
+		Press("MainUIView", "battle(Clone)/Content/Grid/" + entry);
+	}
+
+	[Fact]
+	public void Honour_war_enrols_three_teams_after_an_empty_lineup_is_refused()
+	{
+		City(5500);
+		Panel("HonourWar");
+		Assert.True(TestGame.RunUntil(() => Label("HonourWarView", "HonourWarEnroll(Clone)/btn_enroll/lab") == "Enrol", 300));
+		Assert.Equal("1", Label("HonourWarView", "HonourWarEnroll(Clone)/Server/sv/labPre(Clone)"));
+		Press("HonourWarView", "HonourWarEnroll(Clone)/btn_enroll");
+		const string team = "CommonChooseTeam(Clone)/Content/";
+		Press("HonourWarView", team + "Save");
+		Assert.Equal("Every team needs at least one hero.", Tip());
+		Assert.Null(Sent("/sgame/single_cross_fight_port/enrollment"));
+		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
+		foreach (string pick in new[] { "One/1", "One/2", "Two/3", "Two/4", "Three/5" }) // all five heroes: no "not full" question
+		{
+			Press("HonourWarView", team + "TeamTab/Team" + pick.Split('/')[0]);
+			TestGame.RunUntil(() => false, 30);
+			Press("HonourWarView", team + "role_content/Container/list/" + pick.Split('/')[1] + "/hero");
+			TestGame.RunUntil(() => false, 30);
+		}
+		Assert.Equal("(1/5)", Label("HonourWarView", team + "TeamTab/TeamThree/Count"));
+		Press("HonourWarView", team + "Save");
+		Assert.True(TestGame.RunUntil(() => Tip() == "You have enrolled.", 120));
+		Assert.Contains("array: \"101,102;103,104;105\"", Sent("/sgame/single_cross_fight_port/enrollment"));
 		TestGame.Stop();
 	}
 }
