@@ -200,4 +200,18 @@ public class PvpTests
 		Assert.Contains("array: \"101,102;103,104;105\"", Sent("/sgame/single_cross_fight_port/enrollment"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Three_worlds_shows_my_player_and_play_and_refuses_a_match_while_matching_is_closed()
+	{
+		City(5500);
+		Panel("ThreeWorld");
+		Assert.True(TestGame.RunUntil(() => Label("ThreeWorldView", "Content/Play/Name") == "Pick and fight", 300));
+		Assert.Equal("Tester", Label("ThreeWorldView", "Content/Owner/Info/Name"));
+		Assert.Equal("Resting: matches open at the set hours.", Label("ThreeWorldView", "Content/Num"));
+		Press("ThreeWorldView", "Content/MatchBtn");
+		Assert.Equal("Matching is closed for this season.", Tip());
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame_center/"));
+		TestGame.Stop();
+	}
 }
