@@ -282,7 +282,7 @@ public class UserInfoNet : GameNetBase
 										GlobalEvent.dispatch(eEventName.EmailRefresh);
 										//竞技场数据
 										if( FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.Arena))									
-												GameNetBase.getNet<ArenaNet>().PraseArenaInfo(infoMsg.Value[index++] as ErlArray);
+												GameNetBase.getNet<ArenaNet>().PraseArenaInfo(infoMsg.Value[index++]);
 										else 
 												index++;
 										//子夜之神数据

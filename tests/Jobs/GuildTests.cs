@@ -7,8 +7,8 @@ public class GuildTests
 {
 	// A legion member's reply to get_army_info: {1, {id, name, badge, exp, declaration, state, members,
 	// position names, rank, skill points, [{position, [member]}], renames, applications}}.
-	const string MyLegion = "{1,{\"a1\",\"Knights\",\"1\",1500,\"Hold the line\",0,2,\"Chief,Vice,Elder,Elite,Member\",3,40,"
-		+ "[{1,[{\"10001\",\"Tester\",12000,\"1\",50,0,0}]},{5,[{\"10002\",\"Ayla\",3000,\"2\",10,0,1}]}],0,0}}";
+	const string MyLegion = "{1,{\"a1\",\"Knights\",\"1\",1500,\"Hold the line\",0,2,\"Chief,Vice,Elder,Elite,Member\",3,0,"
+		+ "[{1,[{\"10001\",\"Tester\",12000,\"101\",50,0,0}]},{5,[{\"10002\",\"Ayla\",3000,\"102\",10,0,1}]}],0,0}}";
 
 	static bool Tip(string text) => TestGame.RunUntil(() => TestGame.Shown("SmallTipsView")
 		&& BaseView.showViewDic["SmallTipsView"].GetComponentsInChildren<UILabel>(true).Any(l => l.text == text), 120);
@@ -26,6 +26,8 @@ public class GuildTests
 	static SociatyJionItem[] Rows() => BaseView.showViewDic["JoinSociatyView"].GetComponentsInChildren<SociatyJionItem>(true);
 
 	static FUILabel Label(Component c, string path) => c.transform.Find(path).GetComponent<FUILabel>();
+
+	static FUILabel Label(string view, string path) => Label(BaseView.showViewDic[view], path);
 
 	[Fact]
 	public void The_join_screen_lists_the_legions_and_an_application_is_sent()
@@ -74,6 +76,64 @@ public class GuildTests
 		Assert.Equal("a9", SociatySystemModel.s_instance.m_sociatyID);
 		Assert.Equal("Falcons", SociatySystemModel.s_instance.m_sociatyName);
 		Assert.Equal(200, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	// A level 15 player (the legion opens at 15) in legion a1: the login's legion slots and get_army_info say so.
+	static string Member()
+	{
+		string replies = TestGame.Replies(), army = Path.Combine(replies, "sgame/army/");
+		string user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
+		File.WriteAllText(user, File.ReadAllText(user).Replace("1200,  ", "12000,"));
+		File.WriteAllText(info, File.ReadAllText(info).Replace("none,none,none,", File.ReadAllText(army + "get_role_army_info.txt")
+			+ "\n," + MyLegion + ",\n" + File.ReadAllText(army + "get_army_skills.txt") + "\n,"));
+		TestGame.Reply(replies, "/sgame/army/get_army_info", MyLegion);
+		return replies;
+	}
+
+	static void OpenGuild()
+	{
+		TestGame.StartAsReturningPlayer(Member());
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		TestGame.Click("MainUIView", "Army");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SociatySystemView"), 300));
+	}
+
+	[Fact]
+	public void The_hall_shows_the_legion_and_its_members_and_the_chief_puts_one_out()
+	{
+		OpenGuild();
+		Assert.True(TestGame.RunUntil(() => Label("SociatySystemView", "Content/sociatyName/name").text == "Knights"));
+		TestGame.Click("SociatySystemView", "Hall");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<Transform>("SociatySystemView", "10002") != null));
+		Hall hall = BaseView.showViewDic["SociatySystemView"].GetComponentInChildren<Hall>();
+		const string info = "Content/content/sociatyInfo/";
+		Assert.Equal("2/25", Label(hall, info + "sociatyMemberCount/count").text);
+		Assert.Equal("1500/3000", Label(hall, info + "sociatyLevel/progress/count").text);
+		Assert.Equal("Hold the line", Label(hall, info + "back/sociatyDeclaration").text);
+		Assert.Equal("Ayla", Label(TestGame.Find<Transform>("SociatySystemView", "10002"), "playerName").text);
+		Assert.False(TestGame.Find<Transform>("SociatySystemView", "10001").Find("button").gameObject.activeSelf);
+		UICamera.Click(TestGame.Find<Transform>("SociatySystemView", "10002").Find("button").gameObject);
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => Label(hall, info + "sociatyMemberCount/count").text == "1/25"));
+		Assert.Single(Sent("/sgame/army/bequit_army {target: \"10002\"}"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_chief_rewrites_the_declaration_but_not_to_an_empty_one()
+	{
+		OpenGuild();
+		TestGame.Click("SociatySystemView", "notice");
+		TestGame.Click("SociatySystemView", "bg");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<UIInput>("SociatySystemView", "content") != null));
+		TestGame.Click("SociatySystemView", "OK");
+		Assert.True(Tip("The declaration cannot be empty."));
+		TestGame.Find<UIInput>("SociatySystemView", "content").value = "Onward";
+		TestGame.Click("SociatySystemView", "OK");
+		Assert.True(TestGame.RunUntil(() => Label("SociatySystemView", "Content/declaration/Content/declaration").text == "Onward"));
+		Assert.Single(Sent("/sgame/army/modify_army_info"));
+		Assert.Contains("Onward", Sent("/sgame/army/modify_army_info")[0]);
 		TestGame.Stop();
 	}
 }
