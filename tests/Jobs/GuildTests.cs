@@ -136,4 +136,29 @@ public class GuildTests
 		Assert.Contains("Onward", Sent("/sgame/army/modify_army_info")[0]);
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void A_tech_takes_a_gold_donation_and_refuses_diamonds_the_player_lacks()
+	{
+		OpenGuild();
+		TestGame.Click("SociatySystemView", "TechnicalCollege");
+		Transform tech = null;
+		Assert.True(TestGame.RunUntil(() => (tech = TestGame.Find<TechEffectItem>("SociatySystemView", "10000")?.transform) != null));
+		Assert.Equal("Shop discount", Label(tech, "name").text);
+		Assert.Equal("150/300", Label(tech, "expProgress/label").text);
+		Assert.Equal("Locked", Label(TestGame.Find<TechEffectItem>("SociatySystemView", "10001"), "lv").text);
+		UICamera.Click(tech.Find("donateBtn").gameObject);
+		Transform grid = null;
+		Assert.True(TestGame.RunUntil(() => (grid = TestGame.Find<UIGrid>("SociatySystemView", "UIGrid")?.transform)?.childCount == 2));
+		UICamera.Click(grid.GetChild(1).Find("back").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough diamonds to donate.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		TestGame.Click("MessageBoxView", "Btn1");
+		UICamera.Click(grid.GetChild(0).Find("back").gameObject);
+		Assert.True(TestGame.RunUntil(() => Label(tech, "expProgress/label").text == "160/300"));
+		Assert.Equal(new[] { "/sgame/army/donate_skill {armyuid: \"a1\", skill: 10000, type: 3, sid: \"9527\"}" }, Sent("/sgame/army/donate_skill"));
+		Assert.Equal(9000, UserInfoModel.inst.Gold);
+		Assert.Equal(60, SociatySystemModel.s_instance.m_AllContribution);
+		TestGame.Stop();
+	}
 }
