@@ -91,9 +91,11 @@ public class GuildTests
 		return replies;
 	}
 
-	static void OpenGuild()
+	static void OpenGuild(params (string route, string term)[] variants)
 	{
-		TestGame.StartAsReturningPlayer(Member());
+		string replies = Member();
+		foreach (var v in variants) TestGame.Reply(replies, v.route, v.term);
+		TestGame.StartAsReturningPlayer(replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
 		TestGame.Click("MainUIView", "Army");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SociatySystemView"), 300));
@@ -159,6 +161,42 @@ public class GuildTests
 		Assert.Equal(new[] { "/sgame/army/donate_skill {armyuid: \"a1\", skill: 10000, type: 3, sid: \"9527\"}" }, Sent("/sgame/army/donate_skill"));
 		Assert.Equal(9000, UserInfoModel.inst.Gold);
 		Assert.Equal(60, SociatySystemModel.s_instance.m_AllContribution);
+		TestGame.Stop();
+	}
+
+	// The legion's activities: the list under the guild screen's Activity button, then one of them.
+	static T OpenActivity<T>(string id, params (string, string)[] variants) where T : Component
+	{
+		OpenGuild(variants);
+		TestGame.Click("SociatySystemView", "Activity");
+		Transform item = null;
+		Assert.True(TestGame.RunUntil(() => (item = TestGame.Find<SociatyChooseActivity>("SociatySystemView", "SociatyActivity(Clone)")?.transform.Find("Content/scrollView/Grid/" + id)) != null));
+		UICamera.Click(item.Find("icon").gameObject);
+		T view = null;
+		TestGame.RunUntil(() => (view = BaseView.showViewDic.Values.SelectMany(v => v.GetComponentsInChildren<T>(true)).FirstOrDefault()) != null, 300);
+		return view;
+	}
+
+	[Fact]
+	public void A_shaka_worship_draws_its_beads_and_shows_their_awards()
+	{
+		var shaka = OpenActivity<ShakaEpiphanyView>("1");
+		Assert.True(TestGame.RunUntil(() => Label(shaka, "Content/Main/Desc/PlayedCount/Label").text == "2"));
+		TestGame.Click("SociatySystemView", "StartBtn");
+		Assert.True(TestGame.RunUntil(() => shaka.transform.Find("Content/Main/Buttons/SureBtn").gameObject.activeSelf, 600));
+		Assert.Single(Sent("/sgame/shaka_insight_port/create_beads"));
+		Assert.Equal(new[] { 1, 0, 1, 1, 0 }, SociatySystemModel.s_instance.CurrentDeads);
+		Assert.True(TestGame.RunUntil(() => shaka.transform.Find("Content/Main/CanGetAward/Grid").GetComponentsInChildren<CommonItem>().Length == 2, 600));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_shaka_worship_with_no_tries_left_is_refused()
+	{
+		OpenActivity<ShakaEpiphanyView>("1", ("/sgame/shaka_insight_port/play", "{3,3,3,0,0,[],[],[]}"));
+		TestGame.Click("SociatySystemView", "StartBtn");
+		Assert.True(Tip("No tries left today."));
+		Assert.Empty(Sent("/sgame/shaka_insight_port/create_beads"));
 		TestGame.Stop();
 	}
 }
