@@ -231,6 +231,40 @@ public class ActivityTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void Festival_drops_trade_once_and_a_trade_beyond_the_gold_is_refused()
+	{
+		OpenTab("2003", null, () => Art<UITable>("ActivityView/FestivalActView", "exchangeRoot/item/src"));
+		Assert.Equal("( Left: 1/1 )", Plain(Text("1", "count")));
+		Press("1", "get");
+		Assert.Contains("active_sid: 2003, sid: 1, num: 1", Sent("/sgame/active_port/exchange").Single());
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 9500));
+		Press("2", "get");
+		Assert.True(Tip("Not enough gold."));
+		Assert.Single(Sent("/sgame/active_port/exchange"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Power_rank_shows_the_reward_tiers_and_my_rank()
+	{
+		OpenTab("2005");
+		Assert.Equal(new[] { "1", "2~10" }, Under("Content", "Panel").GetComponentsInChildren<UILabel>(true).Where(l => l.name == "rank" && l.transform.parent.name != "RankInfo").Select(l => l.text));
+		Assert.True(TestGame.RunUntil(() => Text("RankInfo", "rank") == "My rank: 3"));
+		Assert.Contains("type: 5", Sent("/sgame/rank/get_role_rank").Single());
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Collect_rank_shows_my_place_in_the_rank_list()
+	{
+		OpenTab("2006");
+		Assert.True(TestGame.RunUntil(() => Text("RankInfo", "rank") == "My rank: 2"));
+		Assert.Contains("active_sid: 2006", Sent("/sgame/active_port/get_rank").Single());
+		Assert.Equal(120, ((ActRankDataInfo)ActivityModel.inst.activityHash[2006].obj).MyRankData.points);
+		TestGame.Stop();
+	}
+
 	/// <summary>A label's text without NGUI colour tags.</summary>
 	public static string Plain(string text) => System.Text.RegularExpressions.Regex.Replace(text, @"\[[0-9A-Fa-f]{6}\]|\[-\]", "");
 }
