@@ -265,6 +265,22 @@ public class ActivityTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void Seven_day_discount_buys_a_pack_and_a_vip_pack_sends_to_recharge()
+	{
+		OpenTab("2013");
+		Assert.Equal("50", Text("1", "nowPrice/value"));
+		Assert.Equal("400", Text("2", "oldPrice/value"));
+		Press("1", "btn");
+		Confirm();
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 450));
+		Assert.Contains("active_sid: 2013, sid: 1, day: 1", Sent("/sgame/active_port/seven_day_discount_buy").Single());
+		Press("2", "btn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReChargeView")));
+		Assert.Single(Sent("/sgame/active_port/seven_day_discount_buy"));
+		TestGame.Stop();
+	}
+
 	/// <summary>A label's text without NGUI colour tags.</summary>
 	public static string Plain(string text) => System.Text.RegularExpressions.Regex.Replace(text, @"\[[0-9A-Fa-f]{6}\]|\[-\]", "");
 }
