@@ -281,6 +281,36 @@ public class ActivityTests
 		TestGame.Stop();
 	}
 
+	static void Wish(string index)
+	{
+		Transform item = Under("center", "sv/grid/" + index);
+		UICamera.Click(item.GetComponentsInChildren<FUIButton>(true).First(b => b.OnClickCallback != null).gameObject);
+		TestGame.RunUntil(() => false, 30);
+	}
+
+	[Fact]
+	public void Wishing_spends_points_on_a_wish()
+	{
+		OpenTab("2012");
+		Assert.Equal("My points: 25", Text("integral", "lab"));
+		Wish("2");
+		Assert.Contains("active_sid: 2012, index: 2", Sent("/sgame/active_port/wishing").Single());
+		Assert.True(Tip("Wish made!"));
+		Assert.Equal("My points: 15", Text("integral", "lab"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Wishing_without_the_points_offers_the_daily_tasks_and_sends_nothing()
+	{
+		OpenTab("2012", Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{{false,[]},25,[],5}", "{{false,[]},5,[],5}")));
+		Wish("1");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough wish points. Do daily tasks for more?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Empty(Sent("/sgame/active_port/wishing"));
+		TestGame.Stop();
+	}
+
 	/// <summary>A label's text without NGUI colour tags.</summary>
 	public static string Plain(string text) => System.Text.RegularExpressions.Regex.Replace(text, @"\[[0-9A-Fa-f]{6}\]|\[-\]", "");
 }
