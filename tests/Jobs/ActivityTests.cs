@@ -311,6 +311,32 @@ public class ActivityTests
 		TestGame.Stop();
 	}
 
+	static ItemConfig Item(string id) => GameConfig.get<ItemConfig>(id);
+
+	[Fact]
+	public void Double_drop_marks_its_items_in_story_stages_only_while_it_runs()
+	{
+		OpenCentre();
+		Assert.False(TestGame.Find<Transform>("ActivityView", "2014"));
+		Assert.True(ActivityModel.inst.DoubleDropCheckItem(Item("2"), SDrop.PathType.CommonFuben));
+		Assert.True(ActivityModel.inst.DoubleDropCheckItem(Item("3"), SDrop.PathType.CommonFuben));
+		Assert.False(ActivityModel.inst.DoubleDropCheckItem(Item("1"), SDrop.PathType.CommonFuben));
+		Assert.False(ActivityModel.inst.DoubleDropCheckItem(Item("2"), SDrop.PathType.EliteFuben));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void More_times_gets_no_tab_and_gives_the_stamina_and_alchemy_buy_prices()
+	{
+		OpenCentre();
+		Assert.False(TestGame.Find<Transform>("ActivityView", "2010"));
+		DoubleActivityData more = (DoubleActivityData)ActivityModel.inst.OnGetActivityDataByType("active_more_times").obj;
+		Assert.Equal(new[] { 10, 20, 30 }, more.buyPveDoubles.Values);
+		Assert.Equal(3, more.pveCount);
+		Assert.Equal(2, more.goldPointCount);
+		TestGame.Stop();
+	}
+
 	/// <summary>A label's text without NGUI colour tags.</summary>
 	public static string Plain(string text) => System.Text.RegularExpressions.Regex.Replace(text, @"\[[0-9A-Fa-f]{6}\]|\[-\]", "");
 }
