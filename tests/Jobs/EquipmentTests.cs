@@ -155,7 +155,7 @@ public class EquipmentTests
 		TestGame.Reply(replies, "/sgame/storage/get_buy_pve", "{3,3}");
 		OpenBuyPve(replies);
 		TestGame.Click("BuyPveView", "buyBtn");
-		Assert.True(Tip("No purchases left today."));
+		Assert.True(Tip("None left for today."));
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/buy_pve"));
 		TestGame.Stop();
 	}

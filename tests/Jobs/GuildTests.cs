@@ -195,7 +195,7 @@ public class GuildTests
 	{
 		OpenActivity<ShakaEpiphanyView>("1", ("/sgame/shaka_insight_port/play", "{3,3,3,0,0,[],[],[]}"));
 		TestGame.Click("SociatySystemView", "StartBtn");
-		Assert.True(Tip("No tries left today."));
+		Assert.True(Tip("None left for today."));
 		Assert.Empty(Sent("/sgame/shaka_insight_port/create_beads"));
 		TestGame.Stop();
 	}
