@@ -100,7 +100,7 @@ public class MainCityTests
 		ItemTipsView tips = Object.FindObjectOfType<ItemTipsView>();
 		Assert.Equal("Stamina Potion", Label(tips, "NameLabel"));
 		Assert.Equal("Restores 60 stamina.", Label(tips, "DesLabel"));
-		Assert.Equal("Owned: 2", Label(tips, "have"));
+		Assert.Equal("Owned: 7", Label(tips, "have")); // the 5 of the bag (role/get_user) and the 2 won
 		UICamera.Press(items[0].gameObject, false);
 		Assert.False(tips.gameObject.activeSelf);
 		TestGame.Stop();
