@@ -96,9 +96,9 @@ public class MainCityTests
 		Assert.True(TestGame.RunUntil(() => (items = BaseView.showViewDic["GameOverView"].GetComponentsInChildren<CommonItemView>()
 			.Select(v => v.transform.Find("icon").GetComponent<FUIButton>()).Where(b => b.onPressCallBack != null).ToArray()).Length == 2));
 		UICamera.Press(items[0].gameObject, true);
-		TestGame.RunUntil(() => false, 5);
-		ItemTipsView tips = Object.FindObjectOfType<ItemTipsView>();
-		Assert.Equal("Stamina Potion", Label(tips, "NameLabel"));
+		ItemTipsView tips = null;
+		Assert.True(TestGame.RunUntil(() => (tips = Object.FindObjectOfType<ItemTipsView>()) != null && tips.gameObject.activeSelf, 30));
+		Assert.True(TestGame.RunUntil(() => Label(tips, "NameLabel") == "Stamina Potion", 30));
 		Assert.Equal("Restores 60 stamina.", Label(tips, "DesLabel"));
 		Assert.Equal("Owned: 7", Label(tips, "have")); // the 5 of the bag (role/get_user) and the 2 won
 		UICamera.Press(items[0].gameObject, false);

@@ -40,15 +40,21 @@ static class TestGame
 		if (Server != null) { Server.Stop(); Server = null; }
 		ConnectManager.manager().closeAllConnects();
 		Engine.Reset();
+		// A fresh install: nothing saved by an earlier run.
+		File.Delete(Path.Combine(Engine.PersistentDataPath, "PlayerPrefs.txt"));
 		GlobalEvent.remove();
 		SetTimeout.Clear();
 		BaseView.showViewDic.Clear();
 		BaseView.showViewList.Clear();
 		Facade.clearModule();
 		Config.Clear();
+		GameNetBase.Dispose();
 		// A new process in Unity: the scenes loaded before are gone.
 		SceneManager.s_SceneDic.Clear();
 		SceneManager.s_SceneCameraDic.Clear();
+		AssetsCachePool.cacheDic.Clear();
+		AssetsCachePool.sameLoadDic.Clear();
+		ToolTipsManager.Instance = new ToolTipsManager();
 	}
 
 	public static bool RunUntil(Func<bool> done, int maxFrames = 1800)
