@@ -891,6 +891,8 @@ public class UserInfoNet : GameNetBase
 		InitFoundationInfo();
 		//月卡初始化数据
 		InitMonthCardInfo();
+		// Facebook binding activity
+		GameNetBase.getNet<FaceBookNet>().GetFaceBookInfo();
 
 		//七日活动数据
 		GameNetBase.getNet<ActivitySevenDayNet>().GetSevenDayData();

@@ -285,4 +285,21 @@ public class AccountTests
 		Assert.Empty(ActivityTests.Sent("/sgame/gift_code/award_gift_code"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void The_binding_activity_from_its_reply_binds_the_account_then_claims_the_gift()
+	{
+		ActivityTests.OpenTab("3001"); // get_sns_info: not bound, activity 3001 of type sns_port
+		var bind = BaseView.showViewDic["ActivityView"].GetComponentInChildren<BindingFaceBookWidget>(true);
+		Assert.Equal("Bind your account to Facebook for a gift.", bind.transform.Find("tips/Label").GetComponent<UILabel>().text);
+		Assert.Equal(new[] { "100", "2000" }, bind.GetComponentsInChildren<UILabel>(true).Where(l => l.name == "num").Select(l => l.text));
+		Assert.Equal("Bind", ActivityTests.Text("Btn"));
+		ActivityTests.Press("Btn");
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("Btn") == "Claim"));
+		Assert.Single(ActivityTests.Sent("/sgame/sns/bind"));
+		ActivityTests.Press("Btn");
+		Assert.True(TestGame.RunUntil(() => bind.GetComponentInChildren<CommonGetAwardView>(true) != null));
+		Assert.Equal("/sgame/sns/get_bind_award {type: \"facebook\"}", ActivityTests.Sent("/sgame/sns/get_bind_award").Single());
+		TestGame.Stop();
+	}
 }
