@@ -302,4 +302,18 @@ public class AccountTests
 		Assert.Equal("/sgame/sns/get_bind_award {type: \"facebook\"}", ActivityTests.Sent("/sgame/sns/get_bind_award").Single());
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Winning_the_stage_that_opens_a_feature_shows_its_unlock_notice_back_on_the_stage_map()
+	{
+		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}");
+		TestGame.Click("GameOverView", "Jump");
+		TestGame.Click("GameOverView", "next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FunOpenView"), 900)); // FunOpenConfig 900: pveID 1001, appearType 1
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("FunOpenView", "Name").text == "Trials"));
+		Assert.Equal("Clear stage 1-1 to open the Trials.", TestGame.Find<FUILabel>("FunOpenView", "Info").text);
+		UICamera.Click(TestGame.Find<UISprite>("FunOpenView", "Mask").gameObject);
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("FunOpenView")));
+		TestGame.Stop();
+	}
 }
