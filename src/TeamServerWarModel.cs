@@ -633,7 +633,7 @@ public class PlayRecordBattle : MonoBehaviour
         WWWForm form = new WWWForm();
         form.AddField("iptType", "bt");
         form.AddField("iptValue", str);
-        WWW w = new WWW("http://203.0.113.41:8082/Action.aspx?a=Post&Service=1", form);
+        WWW w = new WWW(MainGame.inst.ServerConfig["DebugResultUrl"], form);
         yield return w; 
 
         yield return 0;
