@@ -117,6 +117,25 @@ public class AccountTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void The_music_tab_lists_the_tracks_of_its_table_and_keeps_the_one_chosen()
+	{
+		Profile();
+		Tab("bgMusic", "GameMessageView", "UserInfoView");
+		GameBgMusicWidget music = null;
+		Assert.True(TestGame.RunUntil(() => (music = BaseView.showViewDic["GameMessageView"].GetComponentInChildren<GameBgMusicWidget>(true)) != null
+			&& music.GetComponentsInChildren<FUILabel>(true).Count(l => l.name == "desc" && l.text != "") == 2));
+		var rows = music.GetComponentsInChildren<FUILabel>(true).Where(l => l.name == "desc" && l.text != "").ToArray();
+		Assert.Equal(new[] { "Main Theme", "Starry Night" }, rows.Select(l => l.text));
+		Press(rows[1].transform.parent.Find("btn").GetComponent<FUIButton>());
+		Assert.True(rows[1].transform.parent.Find("Choose").gameObject.activeSelf);
+		Press(music.transform.Find("Content/sureBtn").GetComponent<FUIButton>());
+		Assert.Equal(2, GameSetModel.inst.mCurMainBgMusic);
+		Assert.Equal(2, PlayerPrefs.GetInt("GameMainMusic"));
+		PlayerPrefs.DeleteKey("GameMainMusic");
+		TestGame.Stop();
+	}
+
 	static FUILabel NetBox()
 	{
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("GameNetTipsView", "Text") is FUILabel t && t.gameObject.activeInHierarchy && t.text != "", 900));
