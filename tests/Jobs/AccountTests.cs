@@ -117,6 +117,25 @@ public class AccountTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void The_music_tab_lists_the_tracks_of_its_table_and_keeps_the_one_chosen()
+	{
+		Profile();
+		Tab("bgMusic", "GameMessageView", "UserInfoView");
+		GameBgMusicWidget music = null;
+		Assert.True(TestGame.RunUntil(() => (music = BaseView.showViewDic["GameMessageView"].GetComponentInChildren<GameBgMusicWidget>(true)) != null
+			&& music.GetComponentsInChildren<FUILabel>(true).Count(l => l.name == "desc" && l.text != "") == 2));
+		var rows = music.GetComponentsInChildren<FUILabel>(true).Where(l => l.name == "desc" && l.text != "").ToArray();
+		Assert.Equal(new[] { "Main Theme", "Starry Night" }, rows.Select(l => l.text));
+		Press(rows[1].transform.parent.Find("btn").GetComponent<FUIButton>());
+		Assert.True(rows[1].transform.parent.Find("Choose").gameObject.activeSelf);
+		Press(music.transform.Find("Content/sureBtn").GetComponent<FUIButton>());
+		Assert.Equal(2, GameSetModel.inst.mCurMainBgMusic);
+		Assert.Equal(2, PlayerPrefs.GetInt("GameMainMusic"));
+		PlayerPrefs.DeleteKey("GameMainMusic");
+		TestGame.Stop();
+	}
+
 	static FUILabel NetBox()
 	{
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("GameNetTipsView", "Text") is FUILabel t && t.gameObject.activeInHierarchy && t.text != "", 900));
@@ -283,6 +302,37 @@ public class AccountTests
 		GiftCode("");
 		Assert.True(ActivityTests.Tip("Please enter a gift code."));
 		Assert.Empty(ActivityTests.Sent("/sgame/gift_code/award_gift_code"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_binding_activity_from_its_reply_binds_the_account_then_claims_the_gift()
+	{
+		ActivityTests.OpenTab("3001"); // get_sns_info: not bound, activity 3001 of type sns_port
+		var bind = BaseView.showViewDic["ActivityView"].GetComponentInChildren<BindingFaceBookWidget>(true);
+		Assert.Equal("Bind your account to Facebook for a gift.", bind.transform.Find("tips/Label").GetComponent<UILabel>().text);
+		Assert.Equal(new[] { "100", "2000" }, bind.GetComponentsInChildren<UILabel>(true).Where(l => l.name == "num").Select(l => l.text));
+		Assert.Equal("Bind", ActivityTests.Text("Btn"));
+		ActivityTests.Press("Btn");
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("Btn") == "Claim"));
+		Assert.Single(ActivityTests.Sent("/sgame/sns/bind"));
+		ActivityTests.Press("Btn");
+		Assert.True(TestGame.RunUntil(() => bind.GetComponentInChildren<CommonGetAwardView>(true) != null));
+		Assert.Equal("/sgame/sns/get_bind_award {type: \"facebook\"}", ActivityTests.Sent("/sgame/sns/get_bind_award").Single());
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Winning_the_stage_that_opens_a_feature_shows_its_unlock_notice_back_on_the_stage_map()
+	{
+		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}");
+		TestGame.Click("GameOverView", "Jump");
+		TestGame.Click("GameOverView", "next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FunOpenView"), 900)); // FunOpenConfig 900: pveID 1001, appearType 1
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("FunOpenView", "Name").text == "Trials"));
+		Assert.Equal("Clear stage 1-1 to open the Trials.", TestGame.Find<FUILabel>("FunOpenView", "Info").text);
+		UICamera.Click(TestGame.Find<UISprite>("FunOpenView", "Mask").gameObject);
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("FunOpenView")));
 		TestGame.Stop();
 	}
 }
