@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -51,7 +52,7 @@ public class MainCityTests
 		Enter();
 		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Contains("/sgame/role/get_red_point {index: \"1,2\"}")));
 		TestGame.Click("MainUIView", "Battle");
-		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUIButton>("MainUIView", "GuildFight").gameObject.activeInHierarchy));
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUIButton>("MainUIView", "GuildFight").gameObject.activeInHierarchy && State("GuildDefinitely") != null));
 		// Guild fight in its sign-up phase, guild melee fighting.
 		Assert.Equal("fight_type_1", State("GuildFight"));
 		Assert.Equal("fight_type_2", State("GuildDefinitely"));
@@ -103,6 +104,49 @@ public class MainCityTests
 		Assert.Equal("Owned: 2", Label(tips, "have"));
 		UICamera.Press(items[0].gameObject, false);
 		Assert.False(tips.gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	// Chapter 1 all won: its last stage's description from the main city, with that stage's "attempts,stars".
+	static void OpenLastStage(string record)
+	{
+		record = "{1001,0,0,1,3,0,0},{1002,0,0,1,3,0,0},{1003,0,0,1,3,0,0},{30012,0,0," + record + ",0,0}";
+		string replies = TestGame.Replies(), user = Path.Combine(replies, "sgame/role/get_user.txt");
+		TestGame.Reply(replies, "/sgame/role/get_user", File.ReadAllText(user).Replace("{[],0},", "{[" + record + "],0},"));
+		Enter(replies);
+		var map = (GameObject)Resources.Load("UI/Level/1");
+		for (int i = 0; i < 4; i++) map.transform.Find("levels/" + i);
+		TestGame.Click("MainUIView", "Level");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 600));
+		TestGame.Click("LevelView", "GoNextLevel");
+	}
+
+	[Fact]
+	public void A_stage_with_no_attempts_left_asks_in_a_message_box_and_cancel_closes_it()
+	{
+		// The stage screen (stages) opens the message box in its own code: 10 of 10 attempts used, no resets.
+		OpenLastStage("10,3");
+		TestGame.Click("LevelView", "next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("No attempts left today. Higher VIP levels can reset more stages.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Equal("View privileges", TestGame.Find<FUILabel>("MessageBoxView", "Btn2").text);
+		TestGame.Click("MessageBoxView", "Btn1");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("MessageBoxView")));
+		TestGame.RunUntil(() => false, 30);
+		Assert.False(TestGame.Shown("ReChargeView"));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/fight"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Fighting_a_won_story_stage_again_gives_the_stage_screens_toast()
+	{
+		// The stage screen (stages) shows the small tip in its own code: a small stage is fought until won.
+		OpenLastStage("1,3");
+		TestGame.Click("LevelView", "next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SmallTipsView") && TestGame.Find<FUILabel>("SmallTipsView", "Label") != null));
+		Assert.Equal("This stage cannot be challenged again.", TestGame.Find<FUILabel>("SmallTipsView", "Label").text);
+		Assert.True(TestGame.Shown("LevelView"));
 		TestGame.Stop();
 	}
 
