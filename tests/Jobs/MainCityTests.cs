@@ -16,6 +16,20 @@ public class MainCityTests
 		BaseView.showViewDic[view].GetComponentsInChildren<FUILabel>(true).Where(l => l.name == label).Select(l => l.text).ToArray();
 
 	[Fact]
+	public void The_main_city_folds_its_second_row_and_lights_the_helper_icon()
+	{
+		Enter();
+		GameObject notice = TestGame.Find<FUIButton>("MainUIView", "Notice").gameObject, helper = TestGame.Find<FUIButton>("MainUIView", "Helper").gameObject;
+		Assert.True(TestGame.RunUntil(() => helper.activeInHierarchy && helper.transform.Find("point").gameObject.activeSelf));
+		Assert.False(notice.activeSelf);
+		TestGame.Click("MainUIView", "secend");
+		Assert.True(TestGame.RunUntil(() => notice.activeSelf && TestGame.Find<FUIButton>("MainUIView", "Rank").gameObject.activeSelf));
+		TestGame.Click("MainUIView", "secend");
+		Assert.True(TestGame.RunUntil(() => !notice.activeSelf));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void The_notice_button_lists_the_server_notices_and_a_notice_button_jumps_to_its_screen()
 	{
 		Enter();
