@@ -124,15 +124,26 @@ public class MainCityTests
 	// Chapter 1 all won: its last stage's description from the main city, with that stage's "attempts,stars".
 	static void OpenLastStage(string record)
 	{
-		record = "{1001,0,0,1,3,0,0},{1002,0,0,1,3,0,0},{1003,0,0,1,3,0,0},{30012,0,0," + record + ",0,0}";
+		OpenStages(Won("{1001,0,0,1,3,0,0},{1002,0,0,1,3,0,0},{1003,0,0,1,3,0,0},{30012,0,0," + record + ",0,0}"));
+		TestGame.Click("LevelView", "GoNextLevel");
+	}
+
+	// The player with these stage records {level, _, day, attempts, stars, resets, reset index} in get_user's chapter list.
+	static string Won(string records)
+	{
 		string replies = TestGame.Replies(), user = Path.Combine(replies, "sgame/role/get_user.txt");
-		TestGame.Reply(replies, "/sgame/role/get_user", File.ReadAllText(user).Replace("{[],0},", "{[" + record + "],0},"));
+		TestGame.Reply(replies, "/sgame/role/get_user", File.ReadAllText(user).Replace("{[],0},", "{[" + records + "],0},"));
+		return replies;
+	}
+
+	// The stage screen from the main city; missing art: chapter 1's map with its stage nodes, as BattleTests makes it.
+	static void OpenStages(string replies = null)
+	{
 		Enter(replies);
 		var map = (GameObject)Resources.Load("UI/Level/1");
 		for (int i = 0; i < 4; i++) map.transform.Find("levels/" + i);
 		TestGame.Click("MainUIView", "Level");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 600));
-		TestGame.Click("LevelView", "GoNextLevel");
 	}
 
 	[Fact]
@@ -161,6 +172,33 @@ public class MainCityTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SmallTipsView") && TestGame.Find<FUILabel>("SmallTipsView", "Label") != null));
 		Assert.Equal("This stage cannot be challenged again.", TestGame.Find<FUILabel>("SmallTipsView", "Label").text);
 		Assert.True(TestGame.Shown("LevelView"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_stage_screens_target_shows_the_next_target_and_its_reward_not_yet_won()
+	{
+		OpenStages();
+		TestGame.Click("LevelView", "btn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TargetAwardView") && TestGame.Find<FUILabel>("TargetAwardView", "name") != null, 300));
+		Assert.Equal("Stage 1-3", TestGame.Find<FUILabel>("TargetAwardView", "des2").text);
+		Assert.Equal("Stamina Potion", TestGame.Find<FUILabel>("TargetAwardView", "name").text);
+		Assert.True(TestGame.Find<FUILabel>("TargetAwardView", "notComplete").gameObject.activeInHierarchy);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_won_target_is_claimed_from_its_popup()
+	{
+		OpenStages(Won("{1001,0,0,1,3,0,0},{1002,0,0,1,3,0,0},{1003,0,0,1,3,0,0}"));
+		TestGame.Click("LevelView", "btn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TargetAwardView") && TestGame.Find<FUILabel>("TargetAwardView", "name") != null, 300));
+		Assert.False(TestGame.Find<FUILabel>("TargetAwardView", "notComplete").gameObject.activeInHierarchy);
+		TestGame.Click("TargetAwardView", "goAndGetBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Contains("/sgame/achieve/complete_achieve {sid: 9001}")));
+		// The award popup shows the target's reward: 5 stamina potions; no next target follows 9001.
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["TargetAwardView"].GetComponentsInChildren<FUILabel>().Any(l => l.name == "num" && l.text == "5")));
+		Assert.Null(TaskSystemModel.s_instance.m_AwardPreViewInfo);
 		TestGame.Stop();
 	}
 
