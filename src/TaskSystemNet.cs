@@ -303,7 +303,8 @@ public class TaskSystemNet : GameNetBase
     {
        
             // The list must be read before StartCD so the countdown starts on the fresh task
-            // state.
+            // state. The login's list answers no request, so a callback left by an earlier one is dropped.
+            m_callBack = null;
             ReadGetTaskList(msg);
 
           TaskSystemModel.s_instance.StartCD();
