@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -13,6 +14,20 @@ public class MainCityTests
 
 	static string[] Texts(string view, string label) =>
 		BaseView.showViewDic[view].GetComponentsInChildren<FUILabel>(true).Where(l => l.name == label).Select(l => l.text).ToArray();
+
+	[Fact]
+	public void The_main_city_folds_its_second_row_and_lights_the_helper_icon()
+	{
+		Enter();
+		GameObject notice = TestGame.Find<FUIButton>("MainUIView", "Notice").gameObject, helper = TestGame.Find<FUIButton>("MainUIView", "Helper").gameObject;
+		Assert.True(TestGame.RunUntil(() => helper.activeInHierarchy && helper.transform.Find("point").gameObject.activeSelf));
+		Assert.False(notice.activeSelf);
+		TestGame.Click("MainUIView", "secend");
+		Assert.True(TestGame.RunUntil(() => notice.activeSelf && TestGame.Find<FUIButton>("MainUIView", "Rank").gameObject.activeSelf));
+		TestGame.Click("MainUIView", "secend");
+		Assert.True(TestGame.RunUntil(() => !notice.activeSelf));
+		TestGame.Stop();
+	}
 
 	[Fact]
 	public void The_notice_button_lists_the_server_notices_and_a_notice_button_jumps_to_its_screen()
@@ -51,7 +66,7 @@ public class MainCityTests
 		Enter();
 		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Contains("/sgame/role/get_red_point {index: \"1,2\"}")));
 		TestGame.Click("MainUIView", "Battle");
-		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUIButton>("MainUIView", "GuildFight").gameObject.activeInHierarchy));
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUIButton>("MainUIView", "GuildFight").gameObject.activeInHierarchy && State("GuildDefinitely") != null));
 		// Guild fight in its sign-up phase, guild melee fighting.
 		Assert.True(TestGame.RunUntil(() => State("GuildFight") == "fight_type_1"));
 		Assert.Equal("fight_type_2", State("GuildDefinitely"));
@@ -103,6 +118,87 @@ public class MainCityTests
 		Assert.Equal("Owned: 7", Label(tips, "have")); // the 5 of the bag (role/get_user) and the 2 won
 		UICamera.Press(items[0].gameObject, false);
 		Assert.False(tips.gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	// Chapter 1 all won: its last stage's description from the main city, with that stage's "attempts,stars".
+	static void OpenLastStage(string record)
+	{
+		OpenStages(Won("{1001,0,0,1,3,0,0},{1002,0,0,1,3,0,0},{1003,0,0,1,3,0,0},{30012,0,0," + record + ",0,0}"));
+		TestGame.Click("LevelView", "GoNextLevel");
+	}
+
+	// The player with these stage records {level, _, day, attempts, stars, resets, reset index} in get_user's chapter list.
+	static string Won(string records)
+	{
+		string replies = TestGame.Replies(), user = Path.Combine(replies, "sgame/role/get_user.txt");
+		TestGame.Reply(replies, "/sgame/role/get_user", File.ReadAllText(user).Replace("{[],0},", "{[" + records + "],0},"));
+		return replies;
+	}
+
+	// The stage screen from the main city; missing art: chapter 1's map with its stage nodes, as BattleTests makes it.
+	static void OpenStages(string replies = null)
+	{
+		Enter(replies);
+		var map = (GameObject)Resources.Load("UI/Level/1");
+		for (int i = 0; i < 4; i++) map.transform.Find("levels/" + i);
+		TestGame.Click("MainUIView", "Level");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 600));
+	}
+
+	[Fact]
+	public void A_stage_with_no_attempts_left_asks_in_a_message_box_and_cancel_closes_it()
+	{
+		// The stage screen (stages) opens the message box in its own code: 10 of 10 attempts used, no resets.
+		OpenLastStage("10,3");
+		TestGame.Click("LevelView", "next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("No attempts left today. Higher VIP levels can reset more stages.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Equal("View privileges", TestGame.Find<FUILabel>("MessageBoxView", "Btn2").text);
+		TestGame.Click("MessageBoxView", "Btn1");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("MessageBoxView")));
+		TestGame.RunUntil(() => false, 30);
+		Assert.False(TestGame.Shown("ReChargeView"));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/fight"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Fighting_a_won_story_stage_again_gives_the_stage_screens_toast()
+	{
+		// The stage screen (stages) shows the small tip in its own code: a small stage is fought until won.
+		OpenLastStage("1,3");
+		TestGame.Click("LevelView", "next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SmallTipsView") && TestGame.Find<FUILabel>("SmallTipsView", "Label") != null));
+		Assert.Equal("This stage cannot be challenged again.", TestGame.Find<FUILabel>("SmallTipsView", "Label").text);
+		Assert.True(TestGame.Shown("LevelView"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_stage_screens_target_shows_the_next_target_and_its_reward_not_yet_won()
+	{
+		OpenStages();
+		TestGame.Click("LevelView", "btn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TargetAwardView") && TestGame.Find<FUILabel>("TargetAwardView", "name") != null, 300));
+		Assert.Equal("Stage 1-3", TestGame.Find<FUILabel>("TargetAwardView", "des2").text);
+		Assert.Equal("Stamina Potion", TestGame.Find<FUILabel>("TargetAwardView", "name").text);
+		Assert.True(TestGame.Find<FUILabel>("TargetAwardView", "notComplete").gameObject.activeInHierarchy);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_won_target_is_claimed_from_its_popup()
+	{
+		OpenStages(Won("{1001,0,0,1,3,0,0},{1002,0,0,1,3,0,0},{1003,0,0,1,3,0,0}"));
+		TestGame.Click("LevelView", "btn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TargetAwardView") && TestGame.Find<FUILabel>("TargetAwardView", "name") != null, 300));
+		Assert.False(TestGame.Find<FUILabel>("TargetAwardView", "notComplete").gameObject.activeInHierarchy);
+		TestGame.Click("TargetAwardView", "goAndGetBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Contains("/sgame/achieve/complete_achieve {sid: 9001}")));
+		// The award popup shows the target's reward: 5 stamina potions; no next target follows 9001.
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["TargetAwardView"].GetComponentsInChildren<FUILabel>().Any(l => l.name == "num" && l.text == "5")));
+		Assert.Null(TaskSystemModel.s_instance.m_AwardPreViewInfo);
 		TestGame.Stop();
 	}
 
