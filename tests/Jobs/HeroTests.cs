@@ -105,8 +105,8 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void A_hero_with_enough_shards_is_summoned_from_its_card()
+	/// <summary>Brisa summoned from her card with 25 shards (RoleSummonConfig 102: 20 shards, 5000 gold) beside Arlen.</summary>
+	static void SummonBrisa()
 	{
 		OpenHeroBag(Player("{\"2102\",25}", "\"101\",5,1500"));
 		UICamera.Click(Card("Brisa").transform.Find("HeroBgCardItemView").gameObject);
@@ -114,9 +114,25 @@ public class HeroTests
 		Assert.Equal("X5000", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_ConditionNum.text);
 		TestGame.Click("MessageBoxView", "Btn2");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("102") != null, 120));
+	}
+
+	[Fact]
+	public void A_hero_with_enough_shards_is_summoned_from_its_card()
+	{
+		SummonBrisa();
 		Assert.Equal("/sgame/equipment/equip_compound {num: 1, sid: 102}", Sent("/sgame/equipment/equip_compound"));
 		Assert.Equal(5, BagModel.inst.GetItemBySid("2102").count);
 		Assert.Equal(5000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_summoned_hero_shows_the_bond_it_completes()
+	{
+		SummonBrisa();
+		// Brisa joins Arlen: their bond (RoleJiBanItemConfig 1: HP +100) is shown.
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JibanTipsView") && TestGame.Find<FUILabel>("JibanTipsView", "jibanEffect")?.text.Length > 0, 300));
+		Assert.Equal("[F7EFD8]HP[-][38C03E]+100[-]", TestGame.Find<FUILabel>("JibanTipsView", "jibanEffect").text);
 		TestGame.Stop();
 	}
 
