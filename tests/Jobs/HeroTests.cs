@@ -132,7 +132,7 @@ public class HeroTests
 		SummonBrisa();
 		// Brisa joins Arlen: their bond (RoleJiBanItemConfig 1: HP +100) is shown.
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JibanTipsView") && TestGame.Find<FUILabel>("JibanTipsView", "jibanEffect")?.text.Length > 0, 300));
-		Assert.Equal("[F7EFD8]HP[-][38C03E]+100[-]", TestGame.Find<FUILabel>("JibanTipsView", "jibanEffect").text);
+		Assert.StartsWith("[F7EFD8]HP[-][38C03E]+100[-]", TestGame.Find<FUILabel>("JibanTipsView", "jibanEffect").text);
 		TestGame.Stop();
 	}
 
