@@ -380,4 +380,25 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_hero_rank/get_rank").EndsWith("hero_sid: 102}"), 120));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Equipment_cards_wait_for_the_first_card_slots_hero_level()
+	{
+		OpenHero("Arlen", Player("", "\"101\",5,1500"));
+		TestGame.Click("HeroRoleView", "RoleEquipCard");
+		Assert.Contains("The hero's level is too low for equipment cards.", Tip());
+		Assert.False(TestGame.Shown("RoleEquipCardView"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_hero_without_a_guardian_keeps_its_tab()
+	{
+		OpenHero("Arlen", Player("", "\"101\",5,1500"));
+		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
+		TestGame.Click("HeroRoleView", "BtnGuard");
+		Assert.Contains("This hero has no guardian.", Tip());
+		Assert.Equal(HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_JINJIE_0, HeroRoleModel.inst.MHeroRoleIndex);
+		TestGame.Stop();
+	}
 }
