@@ -33,7 +33,7 @@ public class HeroTests
 
 	static HeroBgCardInfoItemView Card(string name) => Cards().First(c => Label(c, "Name") == name);
 
-	static string Label(Component c, string name) => c.GetComponentsInChildren<UILabel>(true).First(l => l.name == name).text;
+	static string Label(Component c, string name) => c.GetComponentsInChildren<UILabel>(true).FirstOrDefault(l => l.name == name)?.text;
 
 	/// <summary>The hero screen of a hero, from its card in the hero bag.</summary>
 	static void OpenHero(string name, string replies = null)
@@ -399,6 +399,23 @@ public class HeroTests
 		TestGame.Click("HeroRoleView", "BtnGuard");
 		Assert.Contains("This hero has no guardian.", Tip());
 		Assert.Equal(HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_JINJIE_0, HeroRoleModel.inst.MHeroRoleIndex);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Level_rebirth_waits_for_its_hero_level()
+	{
+		OpenHero("Arlen", Player("{\"3201\",1}", "\"101\",5,1500"));
+		// Missing art: the breakthrough screen's row for the one ReBornConfig kind (level rebirth), as its prefab has.
+		((GameObject)Resources.Load("UI/ReBornView")).transform.Find("Content/reBornRoot/0");
+		TestGame.Click("HeroRoleView", "RebornBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReBornView"), 120));
+		var row = BaseView.showViewDic["ReBornView"].transform.Find("Content/reBornRoot/0");
+		Assert.True(TestGame.RunUntil(() => Label(row, "name") == "Level rebirth", 60));
+		Assert.Equal("Cost: 1", Label(row, "cost"));
+		UICamera.Click(row.gameObject);
+		Assert.Contains("Level rebirth needs hero level 10.", Tip());
+		Assert.Null(Sent("/sgame/reborn/hero_reborn"));
 		TestGame.Stop();
 	}
 }
