@@ -167,4 +167,122 @@ public class AccountTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("LoginView")));
 		TestGame.Stop();
 	}
+
+	static MoviesView Movie() => TestGame.Shown("MoviesView") ? (MoviesView)BaseView.showViewDic["MoviesView"] : null;
+
+	[Fact]
+	public void A_new_player_sees_the_intro_movie_after_creating_the_role_then_the_main_city()
+	{
+		string replies = TestGame.Replies();
+		TestGame.Reply(replies, "/sgame/user_login", "{no_role,1765600000,0,1}");
+		string user = System.IO.File.ReadAllText(System.IO.Path.Combine(replies, "sgame/role/get_user.txt"));
+		TestGame.Reply(replies, "/sgame/role/get_user", user.Replace(" [1,2], ", " [], ")); // no story seen yet
+		TestGame.StartAsReturningPlayer(replies);
+		Assert.True(TestGame.RunUntil(() => Movie()?.m_callBack != null));
+		Assert.False(TestGame.Shown("MainUIView"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("LoginView")));
+		Assert.Null(Movie()?.m_callBack);
+		TestGame.Stop();
+	}
+
+	// The platform as a player's device has it: the account signs in, the server list comes, then the maintenance notice.
+	static void PlatformLogin(string notice)
+	{
+		TestGame.Start().IsUseSDK = true;
+		PlatformSDK.PlatformService.AnswerOverride = (msg, args) =>
+			msg == "loginEx" ? ("login_success", "") :
+			msg == "getServerList" ? ("get_server_list_success", "{\"servers\":[[1,\"Local\",0,0,0]],\"serverUserinfo\":\"\",\"currLoginServers\":\"\"}") :
+			msg == "getMaintainNotice" ? ("get_maintainnotice", notice) : ((string, string)?)null;
+	}
+
+	[Fact]
+	public void The_maintenance_notice_of_the_platform_shows_on_the_login_screen_until_confirmed()
+	{
+		try
+		{
+			PlatformLogin("1#The servers are closed for maintenance until 10:00.");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("LoginDeclarationView") && TestGame.Find<FUILabel>("LoginDeclarationView", "tex").text != ""));
+			Assert.Equal("The servers are closed for maintenance until 10:00.", TestGame.Find<FUILabel>("LoginDeclarationView", "tex").text);
+			TestGame.Click("LoginDeclarationView", "sureBtn");
+			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("LoginDeclarationView")));
+			Assert.Equal("", LoginModel.inst.MaintainNoticeStr);
+			Assert.True(TestGame.Shown("LoginView"));
+		}
+		finally { PlatformSDK.PlatformService.AnswerOverride = null; TestGame.Stop(); }
+	}
+
+	[Fact]
+	public void A_notice_flagged_0_is_not_shown()
+	{
+		try
+		{
+			PlatformLogin("0#Old notice");
+			Assert.True(TestGame.RunUntil(() => LoginModel.inst?.MaintainNoticeStr == "0#Old notice"));
+			TestGame.RunUntil(() => false, 60);
+			Assert.False(TestGame.Shown("LoginDeclarationView"));
+		}
+		finally { PlatformSDK.PlatformService.AnswerOverride = null; TestGame.Stop(); }
+	}
+
+	// After a won stage the result screen's report button opens the bug report.
+	static BugReportWidget BugReport()
+	{
+		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}");
+		TestGame.Click("GameOverView", "Jump");
+		TestGame.Click("GameOverView", "report");
+		BugReportWidget w = null;
+		Assert.True(TestGame.RunUntil(() => (w = BaseView.showViewDic["GameOverView"].GetComponentInChildren<BugReportWidget>(true)) != null && w.UI_times.text != ""));
+		return w;
+	}
+
+	[Fact]
+	public void A_bug_report_after_a_battle_sends_the_summary_and_the_battle_log()
+	{
+		var report = BugReport();
+		Assert.Equal("Reports left today: 3", report.UI_times.text);
+		report.UI_sbg.value = "Hero stuck";
+		report.UI_dbg.value = "The hero did not move";
+		Press(report.UI_submitBtn);
+		Assert.True(TestGame.RunUntil(() => Tip() == "Thank you, your report was sent."));
+		string sent = TestGame.Server.Requests.Single(q => q.StartsWith("/sgame/fight_feedback/feedback_uploading"));
+		Assert.Contains("abstract: \"Hero stuck\", describe: \"The hero did not move\", fight_log: \"[1001,7,[[h101,101,1,0,0,],[h102,102,1,0,0,]]]<br>", sent);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_bug_report_without_a_summary_is_not_sent()
+	{
+		Press(BugReport().UI_submitBtn);
+		Assert.True(TestGame.RunUntil(() => Tip() == "Please describe the problem in a few words."));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/fight_feedback/feedback_uploading"));
+		TestGame.Stop();
+	}
+
+	// The gift code page of the activity centre (a config-only activity, ActivityConfig 1002).
+	static void GiftCode(string code)
+	{
+		ActivityTests.OpenTab("1002");
+		BaseView.showViewDic["ActivityView"].GetComponentInChildren<CDKEYView>(true).GetComponentInChildren<UIInput>(true).value = code;
+		ActivityTests.Press("get");
+	}
+
+	[Fact]
+	public void A_gift_code_sent_from_the_activity_centre_shows_its_awards()
+	{
+		GiftCode("WINTER2026");
+		CommonGetAwardView awards = null;
+		Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["ActivityView"].GetComponentInChildren<CommonGetAwardView>(true)) != null));
+		Assert.Equal(new[] { "100", "5000" }, awards.GetComponentsInChildren<UILabel>(true).Where(l => l.name == "num").Select(l => l.text));
+		Assert.Contains("/sgame/gift_code/award_gift_code {giftcode: \"WINTER2026\"}", TestGame.Server.Requests);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void An_empty_gift_code_is_not_sent()
+	{
+		GiftCode("");
+		Assert.True(ActivityTests.Tip("Please enter a gift code."));
+		Assert.Empty(ActivityTests.Sent("/sgame/gift_code/award_gift_code"));
+		TestGame.Stop();
+	}
 }

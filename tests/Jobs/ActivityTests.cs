@@ -231,6 +231,112 @@ public class ActivityTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void Festival_drops_trade_once_and_a_trade_beyond_the_gold_is_refused()
+	{
+		OpenTab("2003", null, () => Art<UITable>("ActivityView/FestivalActView", "exchangeRoot/item/src"));
+		Assert.Equal("( Left: 1/1 )", Plain(Text("1", "count")));
+		Press("1", "get");
+		Assert.Contains("active_sid: 2003, sid: 1, num: 1", Sent("/sgame/active_port/exchange").Single());
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 9500));
+		Press("2", "get");
+		Assert.True(Tip("Not enough gold."));
+		Assert.Single(Sent("/sgame/active_port/exchange"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Power_rank_shows_the_reward_tiers_and_my_rank()
+	{
+		OpenTab("2005");
+		Assert.Equal(new[] { "1", "2~10" }, Under("Content", "Panel").GetComponentsInChildren<UILabel>(true).Where(l => l.name == "rank" && l.transform.parent.name != "RankInfo").Select(l => l.text));
+		Assert.True(TestGame.RunUntil(() => Text("RankInfo", "rank") == "My rank: 3"));
+		Assert.Contains("type: 5", Sent("/sgame/rank/get_role_rank").Single());
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Collect_rank_shows_my_place_in_the_rank_list()
+	{
+		OpenTab("2006");
+		Assert.True(TestGame.RunUntil(() => Text("RankInfo", "rank") == "My rank: 2"));
+		Assert.Contains("active_sid: 2006", Sent("/sgame/active_port/get_rank").Single());
+		Assert.Equal(120, ((ActRankDataInfo)ActivityModel.inst.activityHash[2006].obj).MyRankData.points);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Seven_day_discount_buys_a_pack_and_a_vip_pack_sends_to_recharge()
+	{
+		OpenTab("2013");
+		Assert.Equal("50", Text("1", "nowPrice/value"));
+		Assert.Equal("400", Text("2", "oldPrice/value"));
+		Press("1", "btn");
+		Confirm();
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 450));
+		Assert.Contains("active_sid: 2013, sid: 1, day: 1", Sent("/sgame/active_port/seven_day_discount_buy").Single());
+		Press("2", "btn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReChargeView")));
+		Assert.Single(Sent("/sgame/active_port/seven_day_discount_buy"));
+		TestGame.Stop();
+	}
+
+	static void Wish(string index)
+	{
+		Transform item = Under("center", "sv/grid/" + index);
+		UICamera.Click(item.GetComponentsInChildren<FUIButton>(true).First(b => b.OnClickCallback != null).gameObject);
+		TestGame.RunUntil(() => false, 30);
+	}
+
+	[Fact]
+	public void Wishing_spends_points_on_a_wish()
+	{
+		OpenTab("2012");
+		Assert.Equal("My points: 25", Text("integral", "lab"));
+		Wish("2");
+		Assert.Contains("active_sid: 2012, index: 2", Sent("/sgame/active_port/wishing").Single());
+		Assert.True(Tip("Wish made!"));
+		Assert.Equal("My points: 15", Text("integral", "lab"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Wishing_without_the_points_offers_the_daily_tasks_and_sends_nothing()
+	{
+		OpenTab("2012", Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{{false,[]},25,[],5}", "{{false,[]},5,[],5}")));
+		Wish("1");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough wish points. Do daily tasks for more?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Empty(Sent("/sgame/active_port/wishing"));
+		TestGame.Stop();
+	}
+
+	static ItemConfig Item(string id) => GameConfig.get<ItemConfig>(id);
+
+	[Fact]
+	public void Double_drop_marks_its_items_in_story_stages_only_while_it_runs()
+	{
+		OpenCentre();
+		Assert.False(TestGame.Find<Transform>("ActivityView", "2014"));
+		Assert.True(ActivityModel.inst.DoubleDropCheckItem(Item("2"), SDrop.PathType.CommonFuben));
+		Assert.True(ActivityModel.inst.DoubleDropCheckItem(Item("3"), SDrop.PathType.CommonFuben));
+		Assert.False(ActivityModel.inst.DoubleDropCheckItem(Item("1"), SDrop.PathType.CommonFuben));
+		Assert.False(ActivityModel.inst.DoubleDropCheckItem(Item("2"), SDrop.PathType.EliteFuben));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void More_times_gets_no_tab_and_gives_the_stamina_and_alchemy_buy_prices()
+	{
+		OpenCentre();
+		Assert.False(TestGame.Find<Transform>("ActivityView", "2010"));
+		DoubleActivityData more = (DoubleActivityData)ActivityModel.inst.OnGetActivityDataByType("active_more_times").obj;
+		Assert.Equal(new[] { 10, 20, 30 }, more.buyPveDoubles.Values);
+		Assert.Equal(3, more.pveCount);
+		Assert.Equal(2, more.goldPointCount);
+		TestGame.Stop();
+	}
+
 	/// <summary>A label's text without NGUI colour tags.</summary>
 	public static string Plain(string text) => System.Text.RegularExpressions.Regex.Replace(text, @"\[[0-9A-Fa-f]{6}\]|\[-\]", "");
 }

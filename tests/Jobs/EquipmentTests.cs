@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -81,6 +82,137 @@ public class EquipmentTests
 		Tap<CommonGetSelectRewardsView>("BagItemView", "PleaseSelectReward");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("15002").count == 1));
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/use") && q.Contains("select_index: \"2\"") && q.Contains("num: 1"));
+		TestGame.Stop();
+	}
+
+	/// <summary>Presses the button at a path of a shown view (where several buttons share a name).</summary>
+	static void PressAt(string view, string path)
+	{
+		FUIButton b = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view) && (b = BaseView.showViewDic[view].transform.Find(path).GetComponent<FUIButton>()).OnClickCallback != null
+			&& !FUIButton.isDisabledBtn, 600), "no " + view + "/" + path);
+		UICamera.Click(b.gameObject);
+	}
+
+	static string Label(string view, string path) => BaseView.showViewDic[view].transform.Find(path).GetComponent<UILabel>().text;
+
+	// Missing art: the label that is the first child of a button, which the prefab holds.
+	static void ButtonLabels(string view, params string[] buttons)
+	{
+		foreach (string b in buttons) ((GameObject)Resources.Load("UI/" + view)).transform.Find(b + "/Label");
+	}
+
+	static void MainCity(string replies = null)
+	{
+		TestGame.StartAsReturningPlayer(replies);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && TestGame.Shown("UserTitleView")));
+	}
+
+	[Fact]
+	public void Gold_pointing_shows_cost_and_gold_and_VIP_0_has_no_tries()
+	{
+		MainCity();
+		ButtonLabels("GoldPointingView", "Content/GP/Btn_right");
+		PressAt("UserTitleView", "Content/Gold/LabelCount/AddBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GoldPointingView") && TestGame.Server.Requests.Any(q => q.StartsWith("/sgame/alchemy/get_alchemy_times")), 300));
+		Assert.Equal("X10", Label("GoldPointingView", "Content/GP/diamondIcon/Label"));
+		Assert.Equal("X5000", Label("GoldPointingView", "Content/GP/goldIcon/Label"));
+		Assert.Equal("(No tries left today)", Label("GoldPointingView", "Content/GP/count"));
+		PressAt("GoldPointingView", "Content/GP/Btn_left");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GoldPointingView"].transform.Find("Content/VIP").gameObject.activeSelf, 60));
+		Assert.Equal("No more conversions today. A higher VIP level gives more.", Label("GoldPointingView", "Content/VIP/tip"));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/alchemy/alchemys"));
+		TestGame.Stop();
+	}
+
+	static void OpenBuyPve(string replies = null)
+	{
+		MainCity(replies);
+		ButtonLabels("BuyPveView", "Content/buyBtn", "Content/closeBtn");
+		PressAt("UserTitleView", "Content/Energy/LabelCount/AddBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BuyPveView"), 300));
+	}
+
+	[Fact]
+	public void Buying_stamina_costs_the_first_price_and_counts_down_the_purchases()
+	{
+		OpenBuyPve();
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("BuyPveView", "numHint").text == "Purchases left today: 3"));
+		Assert.Equal("50", TestGame.Find<UILabel>("BuyPveView", "num").text);
+		TestGame.Click("BuyPveView", "buyBtn");
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.PvePoint == 180));
+		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/buy_pve"));
+		Assert.Equal(450, UserInfoModel.inst.RMB);
+		Assert.Equal("Purchases left today: 2", TestGame.Find<UILabel>("BuyPveView", "numHint").text);
+		Assert.Equal("100", TestGame.Find<UILabel>("BuyPveView", "num").text);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void No_stamina_is_bought_when_the_day_s_purchases_are_used()
+	{
+		string replies = TestGame.Replies();
+		TestGame.Reply(replies, "/sgame/storage/get_buy_pve", "{3,3}");
+		OpenBuyPve(replies);
+		TestGame.Click("BuyPveView", "buyBtn");
+		Assert.True(Tip("None left for today."));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/buy_pve"));
+		TestGame.Stop();
+	}
+
+	/// <summary>The artifact hub from the main city's Fete button; a player of level 45 (exp 100000) if high.</summary>
+	static void OpenHub(bool high, System.Action<string> data = null)
+	{
+		string replies = TestGame.Replies();
+		data?.Invoke(replies);
+		if (high) TestGame.Reply(replies, "/sgame/role/get_user", File.ReadAllText(Path.Combine(replies, "sgame/role/get_user.txt")).Replace(" 1200,", " 100000,"));
+		MainCity(replies);
+		TestGame.Click("MainUIView", "Fete");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArtifactMainEntryView"), 600));
+	}
+
+	[Fact]
+	public void The_artifact_hub_shows_its_entries_locked_below_their_levels()
+	{
+		OpenHub(false);
+		Assert.True(TestGame.RunUntil(() => Label("ArtifactMainEntryView", "Content/grid/Altar/ConLv") == "Lv 35"));
+		Assert.Equal("Gods Altar", Label("ArtifactMainEntryView", "Content/grid/Altar/Name"));
+		Assert.Equal("Lv 25", Label("ArtifactMainEntryView", "Content/grid/Artifact/ConLv"));
+		Assert.Equal("Lv 38", Label("ArtifactMainEntryView", "Content/grid/Coat/ConLv"));
+		Assert.Equal("Lv 22", Label("ArtifactMainEntryView", "Content/grid/Temple/ConLv"));
+		PressAt("ArtifactMainEntryView", "Content/grid/Coat");
+		Assert.True(Tip("This feature is not open yet."));
+		Assert.False(TestGame.Shown("CoatOfArmsView"));
+		TestGame.Stop();
+	}
+
+	static void OpenAltar(string slots = null)
+	{
+		OpenHub(true, slots == null ? null : (string r) => TestGame.Reply(r, "/sgame/altar/get_altar_info", "{1,[" + slots + "],[{\"101\",3},{\"102\",2}]}"));
+		PressAt("ArtifactMainEntryView", "Content/grid/Altar");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodsAltarView") && GodsAltarModel.inst.altarInfo != null, 600));
+		PressAt("GodsAltarView", "Content/BG/Btn");
+		Tap<AltarUpgradeWidget>("GodsAltarView", "Btn");
+	}
+
+	[Fact]
+	public void The_altar_shows_its_level_props_and_upgrades_for_gold()
+	{
+		OpenAltar();
+		Assert.Equal(new[] { "HP +500", "ATK +50" }, BaseView.showViewDic["GodsAltarView"].transform.Find("Content/BG/name/ScrollView/Table").GetComponentsInChildren<UILabel>().Select(l => l.text));
+		Assert.True(TestGame.RunUntil(() => GodsAltarModel.inst.altarInfo.AltarLv == 2));
+		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/altar/up_level"));
+		Assert.Equal(5000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_altar_does_not_upgrade_with_too_few_stars()
+	{
+		OpenAltar("{1,\"101\",2,1}");
+		Assert.True(Tip("The altar needs 3 stars."));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/altar/up_level"));
+		Assert.Equal(1, GodsAltarModel.inst.altarInfo.AltarLv);
 		TestGame.Stop();
 	}
 }
