@@ -392,6 +392,17 @@ public class HeroTests
 	}
 
 	[Fact]
+	public void A_hero_without_talent_tiers_gets_no_talent_screen()
+	{
+		OpenHero("Arlen", Player("", "\"101\",5,1500"));
+		TestGame.Click("HeroRoleView", "talentBtn");
+		Assert.Contains("This hero has no talents.", Tip());
+		Assert.False(TestGame.Shown("RoleTalentView"));
+		Assert.True(TestGame.Shown("HeroRoleView"));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void A_hero_without_a_guardian_keeps_its_tab()
 	{
 		OpenHero("Arlen", Player("", "\"101\",5,1500"));
