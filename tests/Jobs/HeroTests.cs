@@ -33,7 +33,7 @@ public class HeroTests
 
 	static HeroBgCardInfoItemView Card(string name) => Cards().First(c => Label(c, "Name") == name);
 
-	static string Label(Component c, string name) => c.GetComponentsInChildren<UILabel>(true).First(l => l.name == name).text;
+	static string Label(Component c, string name) => c.GetComponentsInChildren<UILabel>(true).FirstOrDefault(l => l.name == name)?.text;
 
 	/// <summary>The hero screen of a hero, from its card in the hero bag.</summary>
 	static void OpenHero(string name, string replies = null)
@@ -105,8 +105,8 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void A_hero_with_enough_shards_is_summoned_from_its_card()
+	/// <summary>Brisa summoned from her card with 25 shards (RoleSummonConfig 102: 20 shards, 5000 gold) beside Arlen.</summary>
+	static void SummonBrisa()
 	{
 		OpenHeroBag(Player("{\"2102\",25}", "\"101\",5,1500"));
 		UICamera.Click(Card("Brisa").transform.Find("HeroBgCardItemView").gameObject);
@@ -114,9 +114,25 @@ public class HeroTests
 		Assert.Equal("X5000", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_ConditionNum.text);
 		TestGame.Click("MessageBoxView", "Btn2");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("102") != null, 120));
+	}
+
+	[Fact]
+	public void A_hero_with_enough_shards_is_summoned_from_its_card()
+	{
+		SummonBrisa();
 		Assert.Equal("/sgame/equipment/equip_compound {num: 1, sid: 102}", Sent("/sgame/equipment/equip_compound"));
 		Assert.Equal(5, BagModel.inst.GetItemBySid("2102").count);
 		Assert.Equal(5000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_summoned_hero_shows_the_bond_it_completes()
+	{
+		SummonBrisa();
+		// Brisa joins Arlen: their bond (RoleJiBanItemConfig 1: HP +100) is shown.
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JibanTipsView") && TestGame.Find<FUILabel>("JibanTipsView", "jibanEffect")?.text.Length > 0, 300));
+		Assert.StartsWith("[F7EFD8]HP[-][38C03E]+100[-]", TestGame.Find<FUILabel>("JibanTipsView", "jibanEffect").text);
 		TestGame.Stop();
 	}
 
@@ -362,6 +378,71 @@ public class HeroTests
 		Assert.Equal(2, HOFModel.inst.roleName.Count);
 		TestGame.Click("HOFView", "right");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_hero_rank/get_rank").EndsWith("hero_sid: 102}"), 120));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Equipment_cards_wait_for_the_first_card_slots_hero_level()
+	{
+		OpenHero("Arlen", Player("", "\"101\",5,1500"));
+		TestGame.Click("HeroRoleView", "RoleEquipCard");
+		Assert.Contains("The hero's level is too low for equipment cards.", Tip());
+		Assert.False(TestGame.Shown("RoleEquipCardView"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_hero_without_talent_tiers_gets_no_talent_screen()
+	{
+		OpenHero("Arlen", Player("", "\"101\",5,1500"));
+		TestGame.Click("HeroRoleView", "talentBtn");
+		Assert.Contains("This hero has no talents.", Tip());
+		Assert.False(TestGame.Shown("RoleTalentView"));
+		Assert.True(TestGame.Shown("HeroRoleView"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_hero_without_a_guardian_keeps_its_tab()
+	{
+		OpenHero("Arlen", Player("", "\"101\",5,1500"));
+		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
+		TestGame.Click("HeroRoleView", "BtnGuard");
+		Assert.Contains("This hero has no guardian.", Tip());
+		Assert.Equal(HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_JINJIE_0, HeroRoleModel.inst.MHeroRoleIndex);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Level_rebirth_waits_for_its_hero_level()
+	{
+		OpenHero("Arlen", Player("{\"3201\",1}", "\"101\",5,1500"));
+		// Missing art: the breakthrough screen's row for the one ReBornConfig kind (level rebirth), as its prefab has.
+		((GameObject)Resources.Load("UI/ReBornView")).transform.Find("Content/reBornRoot/0");
+		TestGame.Click("HeroRoleView", "RebornBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReBornView"), 120));
+		var row = BaseView.showViewDic["ReBornView"].transform.Find("Content/reBornRoot/0");
+		Assert.True(TestGame.RunUntil(() => Label(row, "name") == "Level rebirth", 60));
+		Assert.Equal("Cost: 1", Label(row, "cost"));
+		UICamera.Click(row.gameObject);
+		Assert.Contains("Level rebirth needs hero level 10.", Tip());
+		Assert.Null(Sent("/sgame/reborn/hero_reborn"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_microcosm_tab_shows_the_heros_nebula_and_the_players_stardust()
+	{
+		string replies = Player("", "\"101\",5,1500"), file = Path.Combine(replies, "sgame/role/get_user.txt");
+		File.WriteAllText(file, File.ReadAllText(file).Replace(" 0,0,0,0,0,0,    % 9-14", " 0,350,0,0,0,0,  % 9-14"));
+		OpenHero("Arlen", replies);
+		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
+		TestGame.Click("HeroRoleView", "BtnUniverse");
+		var nebula = Widget<MicrocosmView>();
+		Assert.True(TestGame.RunUntil(() => Label(nebula.transform.Find("Content/stardust/LabelCount"), "Label") == "350", 120));
+		Assert.Equal("Arlen", Label(nebula, "heroName"));
+		UICamera.Click(nebula.transform.Find("Content/stardust/LabelCount/AddBtn").gameObject);
+		Widget<GetStardustView>();
 		TestGame.Stop();
 	}
 }
