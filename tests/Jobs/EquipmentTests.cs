@@ -215,4 +215,22 @@ public class EquipmentTests
 		Assert.Equal(1, GodsAltarModel.inst.altarInfo.AltarLv);
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void A_hero_below_its_garb_level_sees_the_garb_locked()
+	{
+		MainCity();
+		TestGame.Click("MainUIView", "RoleInfo");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroBgView") && BaseView.showViewDic["HeroBgView"].GetComponentsInChildren<HeroBgCardInfoItemView>(true).Length == 5, 600));
+		UICamera.Click(BaseView.showViewDic["HeroBgView"].GetComponentsInChildren<HeroBgCardInfoItemView>(true)
+			.First(c => c.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "Name" && l.text == "Arlen")).transform.Find("HeroBgCardItemView").gameObject);
+		TestGame.RunUntil(() => false, 30); // the hero screen's tabs take clicks 0.4 s after it opens
+		TestGame.Click("HeroRoleView", "BtnCloth");
+		ClothView cloth = null;
+		Assert.True(TestGame.RunUntil(() => (cloth = BaseView.showViewDic["HeroRoleView"].GetComponentInChildren<ClothView>()) != null, 300));
+		Assert.True(TestGame.RunUntil(() => cloth.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "Info" && l.text == "Opens at hero level 10")));
+		Assert.Contains(cloth.GetComponentsInChildren<UILabel>(true), l => l.name == "Name" && l.text == "Arlen Garb");
+		Assert.Empty(cloth.GetComponentsInChildren<ClothZhiZuoView>(true));
+		TestGame.Stop();
+	}
 }
