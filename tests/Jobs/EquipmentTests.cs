@@ -216,10 +216,10 @@ public class EquipmentTests
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void A_hero_below_its_garb_level_sees_the_garb_locked()
+	/// <summary>The cloth tab of Arlen's hero screen, from the hero bag of the main city.</summary>
+	static ClothView OpenCloth(string replies = null)
 	{
-		MainCity();
+		MainCity(replies);
 		TestGame.Click("MainUIView", "RoleInfo");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroBgView") && BaseView.showViewDic["HeroBgView"].GetComponentsInChildren<HeroBgCardInfoItemView>(true).Length == 5, 600));
 		UICamera.Click(BaseView.showViewDic["HeroBgView"].GetComponentsInChildren<HeroBgCardInfoItemView>(true)
@@ -227,10 +227,37 @@ public class EquipmentTests
 		TestGame.RunUntil(() => false, 30); // the hero screen's tabs take clicks 0.4 s after it opens
 		TestGame.Click("HeroRoleView", "BtnCloth");
 		ClothView cloth = null;
-		Assert.True(TestGame.RunUntil(() => (cloth = BaseView.showViewDic["HeroRoleView"].GetComponentInChildren<ClothView>()) != null, 300));
-		Assert.True(TestGame.RunUntil(() => cloth.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "Info" && l.text == "Opens at hero level 10")));
+		Assert.True(TestGame.RunUntil(() => (cloth = BaseView.showViewDic["HeroRoleView"].GetComponentInChildren<ClothView>()) != null
+			&& cloth.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "Info" && l.text == "Opens at hero level 10"), 300));
 		Assert.Contains(cloth.GetComponentsInChildren<UILabel>(true), l => l.name == "Name" && l.text == "Arlen Garb");
-		Assert.Empty(cloth.GetComponentsInChildren<ClothZhiZuoView>(true));
+		return cloth;
+	}
+
+	[Fact]
+	public void A_hero_below_its_garb_level_sees_the_garb_locked()
+	{
+		Assert.Empty(OpenCloth().GetComponentsInChildren<ClothZhiZuoView>(true));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_level_10_hero_makes_the_garb_pieces_the_server_grants()
+	{
+		// A level 11 player (the arena opens at 10, so the second login step carries the arena reply) with 20 garb threads,
+		// and Arlen at level 10 (exp 5000): a hero's level is capped by the player's.
+		string replies = TestGame.Replies(), user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
+		File.WriteAllText(user, File.ReadAllText(user).Replace("{1001,5}", "{1001,5},{2001,20}").Replace(" 1200,", " 5500,"));
+		string arena = System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(Path.Combine(replies, "sgame/arena/get_arena_info.txt")), "%[^\n]*", "");
+		File.WriteAllText(info, File.ReadAllText(info).Replace("none,          % 2 arena", arena + ", % 2 arena"));
+		TestGame.Reply(replies, "/sgame/hero/get_hero_info", File.ReadAllText(Path.Combine(replies, "sgame/hero/get_hero_info.txt")).Replace("{\"101\",5,0,", "{\"101\",5,5000,"));
+		ClothView cloth = OpenCloth(replies);
+		Tap<ClothZhiZuoView>("HeroRoleView", "Btn");
+		Tap<ClothOneKeyMakeView>("HeroRoleView", "BtnCompse");
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(Tip("Made!"));
+		// Each piece is checked alone against the 20 threads, so all six are asked for; the reply makes two, which use up the threads.
+		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/cloth/activate_cloth") && q.Contains("clothsid: 1101") && q.Contains("sid: \"110101,110102,110103,110104,110105,110106\""));
+		Assert.Null(BagModel.inst.GetItemBySid("2001"));
 		TestGame.Stop();
 	}
 }
