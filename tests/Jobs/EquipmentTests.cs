@@ -106,6 +106,7 @@ public class EquipmentTests
 	{
 		TestGame.StartAsReturningPlayer(replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && TestGame.Shown("UserTitleView")));
+		TestGame.RunUntil(() => false, 30); // the city's panels finish loading
 	}
 
 	[Fact]
