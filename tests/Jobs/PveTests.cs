@@ -201,4 +201,18 @@ public class PveTests
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/cloth_challenge/"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void A_level_20_player_opens_the_cloth_trial_with_the_trials_left_today()
+	{
+		string replies = TestGame.Replies(), file = System.IO.Path.Combine(replies, "sgame/role/get_user.txt");
+		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace(" 1200,", " 20000,"));
+		TestGame.StartAsReturningPlayer(replies);
+		OpenTrial(2);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ClothTrialView") && TestGame.Find<FUILabel>("ClothTrialView", "remainTrialtCount").text != ""));
+		Assert.Equal(20, UserInfoModel.inst.Lv);
+		Assert.Equal("3/5", TestGame.Find<FUILabel>("ClothTrialView", "remainTrialtCount").text);
+		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/cloth_challenge/get_challenge_info"));
+		TestGame.Stop();
+	}
 }
