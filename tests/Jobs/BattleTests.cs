@@ -15,9 +15,9 @@ public class BattleTests
 	}
 
 	/// <summary>Stage 1-1 from the main city up to the attack button; the fight then runs.</summary>
-	internal static void EnterStage(string[] team, string result)
+	internal static void EnterStage(string[] team, string result, string replies = null)
 	{
-		string replies = TestGame.Replies();
+		replies = replies ?? TestGame.Replies();
 		TestGame.Reply(replies, "/sgame/hero/get_hero_info", "{hero,{" + string.Join(",", team.Select(s => "{\"" + s + "\"" + Hero)) + "}}");
 		TestGame.Reply(replies, "/sgame/duplicate/fight", "{{1001,7,[" + string.Join(",", team.Select(s => "{\"h" + s + "\",\"" + s + "\",1,0,0,\"\"}")) + "]},[],54,1765600000}");
 		TestGame.Reply(replies, "/sgame/fight/result", result);

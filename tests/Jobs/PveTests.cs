@@ -90,11 +90,43 @@ public class PveTests
 	[Fact]
 	public void A_heros_kill_skill_in_stage_1_1_plays_its_story_and_saves_it_as_seen()
 	{
-		BattleTests.EnterStage(new[] { "101", "102" }, "{1,[],3}");
-		TestGame.Click("BattleView", "autoFightButton");
+		AutoFight(null);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("StoryChatView"), 30 * 60));
 		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Any(q => q.StartsWith("/sgame/role/set_theatre_port") && q.Contains("id: \"9001\"")), 600));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_story_the_player_has_seen_does_not_play_again()
+	{
+		string replies = TestGame.Replies();
+		TestGame.Reply(replies, "/sgame/role/get_theatre_port", "[\"9001\"]");
+		AutoFight(replies);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.False(TestGame.Shown("StoryChatView"));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/role/set_theatre_port"));
+		TestGame.Stop();
+	}
+
+	/// <summary>Stage 1-1 with auto fight on, so the heroes use their kill skills when their XP is full.</summary>
+	static void AutoFight(string replies)
+	{
+		BattleTests.EnterStage(new[] { "101", "102" }, "{1,[],3}", replies);
+		TestGame.Click("BattleView", "autoFightButton");
+	}
+
+	[Fact]
+	public void The_pause_menus_audio_button_mutes_the_battle_then_turns_it_back_on()
+	{
+		BattleTests.EnterStage(new[] { "101", "102" }, "{1,[],3}");
+		TestGame.Click("BattleView", "PauseBtn");
+		TestGame.Click("PauseView", "audioButton");
+		Assert.Equal("0", PlayerPrefs.GetString("m_FightSound_State"));
+		Assert.Equal("Sound off", TestGame.Find<FUILabel>("PauseView", "Label").text);
+		TestGame.Click("PauseView", "audioButton");
+		Assert.Equal((0.5f).ToString(), PlayerPrefs.GetString("m_FightMusic_State"));
+		Assert.Equal("Sound on", TestGame.Find<FUILabel>("PauseView", "Label").text);
 		TestGame.Stop();
 	}
 
