@@ -247,4 +247,24 @@ public class PveTests
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/cloth_challenge/get_challenge_info"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Six_stars_in_chapter_1_claim_its_three_star_award_but_not_the_nine_star_one()
+	{
+		TestGame.StartAsReturningPlayer(StagesPassed());
+		BattleTests.StandInArt();
+		TestGame.Click("MainUIView", "Level");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 600));
+		TestGame.Click("LevelView", "bx");
+		Transform[] gears = null;
+		Assert.True(TestGame.RunUntil(() => (gears = BaseView.showViewDic["LevelView"].GetComponentsInChildren<ChapterAwardsView>()
+			.SelectMany(v => v.transform.Find("Content/gears/Table").Cast<Transform>()).Where(t => t.Find("tip/val").GetComponent<UILabel>().text != "").OrderBy(t => t.name).ToArray()).Length == 2));
+		Assert.Equal(new[] { "3", "9" }, gears.Select(g => g.Find("tip/val").GetComponent<UILabel>().text));
+		Assert.False(gears[1].Find("get").gameObject.activeSelf);
+		UICamera.Click(gears[0].Find("get").gameObject);
+		Assert.True(TestGame.RunUntil(() => gears[0].Find("getted").gameObject.activeSelf && !gears[0].Find("get").gameObject.activeSelf));
+		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/star_award") && q.Contains("chapter: \"1\"") && q.Contains("index: \"1\""));
+		Assert.True(LevelModel.inst.ChapterDatas["1"].Awards[0].IsGet);
+		TestGame.Stop();
+	}
 }
