@@ -267,4 +267,18 @@ public class PveTests
 		Assert.True(LevelModel.inst.ChapterDatas["1"].Awards[0].IsGet);
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Again_returns_to_stage_1_1_which_as_a_small_stage_is_not_fought_again_once_passed()
+	{
+		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}");
+		TestGame.Click("GameOverView", "Jump");
+		TestGame.Click("GameOverView", "again");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 900));
+		Assert.Equal("1001", LevelModel.inst.CurrentLevelData.Id);
+		TestGame.Click("LevelView", "next");
+		Assert.Equal("No attempts left for this stage.", Tip());
+		Assert.Single(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/fight"));
+		TestGame.Stop();
+	}
 }
