@@ -281,4 +281,18 @@ public class PveTests
 		Assert.Single(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/fight"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Hades_invasion_locked_until_level_45_shows_its_condition_and_does_not_open()
+	{
+		TestGame.StartAsReturningPlayer();
+		OpenTrial(7);
+		TestGame.RunUntil(() => false, 60);
+		Transform condition = BaseView.showViewDic["TrialView"].transform.Find("Content/Trial008/Condition");
+		Assert.True(condition.gameObject.activeSelf);
+		Assert.Equal("This feature is not open yet.", condition.Find("Con").GetComponent<UILabel>().text);
+		Assert.False(TestGame.Shown("HadesInvasionView"));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/hades_invasion/"));
+		TestGame.Stop();
+	}
 }
