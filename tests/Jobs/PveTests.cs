@@ -90,11 +90,43 @@ public class PveTests
 	[Fact]
 	public void A_heros_kill_skill_in_stage_1_1_plays_its_story_and_saves_it_as_seen()
 	{
-		BattleTests.EnterStage(new[] { "101", "102" }, "{1,[],3}");
-		TestGame.Click("BattleView", "autoFightButton");
+		AutoFight(null);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("StoryChatView"), 30 * 60));
 		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Any(q => q.StartsWith("/sgame/role/set_theatre_port") && q.Contains("id: \"9001\"")), 600));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_story_the_player_has_seen_does_not_play_again()
+	{
+		string replies = TestGame.Replies();
+		TestGame.Reply(replies, "/sgame/role/get_theatre_port", "[\"9001\"]");
+		AutoFight(replies);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.False(TestGame.Shown("StoryChatView"));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/role/set_theatre_port"));
+		TestGame.Stop();
+	}
+
+	/// <summary>Stage 1-1 with auto fight on, so the heroes use their kill skills when their XP is full.</summary>
+	static void AutoFight(string replies)
+	{
+		BattleTests.EnterStage(new[] { "101", "102" }, "{1,[],3}", replies);
+		TestGame.Click("BattleView", "autoFightButton");
+	}
+
+	[Fact]
+	public void The_pause_menus_audio_button_mutes_the_battle_then_turns_it_back_on()
+	{
+		BattleTests.EnterStage(new[] { "101", "102" }, "{1,[],3}");
+		TestGame.Click("BattleView", "PauseBtn");
+		TestGame.Click("PauseView", "audioButton");
+		Assert.Equal("0", PlayerPrefs.GetString("m_FightSound_State"));
+		Assert.Equal("Sound off", TestGame.Find<FUILabel>("PauseView", "Label").text);
+		TestGame.Click("PauseView", "audioButton");
+		Assert.Equal((0.5f).ToString(), PlayerPrefs.GetString("m_FightMusic_State"));
+		Assert.Equal("Sound on", TestGame.Find<FUILabel>("PauseView", "Label").text);
 		TestGame.Stop();
 	}
 
@@ -199,6 +231,68 @@ public class PveTests
 		Assert.Equal("The cloth trial opens at level 20.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
 		Assert.False(TestGame.Shown("ClothTrialView"));
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/cloth_challenge/"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_level_20_player_opens_the_cloth_trial_with_the_trials_left_today()
+	{
+		string replies = TestGame.Replies(), file = System.IO.Path.Combine(replies, "sgame/role/get_user.txt");
+		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace(" 1200,", " 20000,"));
+		TestGame.StartAsReturningPlayer(replies);
+		OpenTrial(2);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ClothTrialView") && TestGame.Find<FUILabel>("ClothTrialView", "remainTrialtCount").text != ""));
+		Assert.Equal(20, UserInfoModel.inst.Lv);
+		Assert.Equal("3/5", TestGame.Find<FUILabel>("ClothTrialView", "remainTrialtCount").text);
+		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/cloth_challenge/get_challenge_info"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Six_stars_in_chapter_1_claim_its_three_star_award_but_not_the_nine_star_one()
+	{
+		TestGame.StartAsReturningPlayer(StagesPassed());
+		BattleTests.StandInArt();
+		TestGame.Click("MainUIView", "Level");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 600));
+		TestGame.Click("LevelView", "bx");
+		Transform[] gears = null;
+		Assert.True(TestGame.RunUntil(() => (gears = BaseView.showViewDic["LevelView"].GetComponentsInChildren<ChapterAwardsView>()
+			.SelectMany(v => v.transform.Find("Content/gears/Table").Cast<Transform>()).Where(t => t.Find("tip/val").GetComponent<UILabel>().text != "").OrderBy(t => t.name).ToArray()).Length == 2));
+		Assert.Equal(new[] { "3", "9" }, gears.Select(g => g.Find("tip/val").GetComponent<UILabel>().text));
+		Assert.False(gears[1].Find("get").gameObject.activeSelf);
+		UICamera.Click(gears[0].Find("get").gameObject);
+		Assert.True(TestGame.RunUntil(() => gears[0].Find("getted").gameObject.activeSelf && !gears[0].Find("get").gameObject.activeSelf));
+		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/star_award") && q.Contains("chapter: \"1\"") && q.Contains("index: \"1\""));
+		Assert.True(LevelModel.inst.ChapterDatas["1"].Awards[0].IsGet);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Again_returns_to_stage_1_1_which_as_a_small_stage_is_not_fought_again_once_passed()
+	{
+		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}");
+		TestGame.Click("GameOverView", "Jump");
+		TestGame.Click("GameOverView", "again");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 900));
+		Assert.Equal("1001", LevelModel.inst.CurrentLevelData.Id);
+		TestGame.Click("LevelView", "next");
+		Assert.Equal("No attempts left for this stage.", Tip());
+		Assert.Single(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/fight"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Hades_invasion_locked_until_level_45_shows_its_condition_and_does_not_open()
+	{
+		TestGame.StartAsReturningPlayer();
+		OpenTrial(7);
+		TestGame.RunUntil(() => false, 60);
+		Transform condition = BaseView.showViewDic["TrialView"].transform.Find("Content/Trial008/Condition");
+		Assert.True(condition.gameObject.activeSelf);
+		Assert.Equal("This feature is not open yet.", condition.Find("Con").GetComponent<UILabel>().text);
+		Assert.False(TestGame.Shown("HadesInvasionView"));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/hades_invasion/"));
 		TestGame.Stop();
 	}
 }
