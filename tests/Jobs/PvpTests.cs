@@ -214,4 +214,22 @@ public class PvpTests
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame_center/"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Team_server_war_shows_the_servers_and_last_champion_and_refuses_an_empty_team()
+	{
+		City(5500);
+		Panel("TeamServerWar");
+		const string enroll = "TwoEnrollView(Clone)/Content/";
+		Assert.True(TestGame.RunUntil(() => Label("TeamServerWarView", enroll + "LastChampion/TeamName") == "Starlight", 300));
+		Assert.Equal("S1", Label("TeamServerWarView", enroll + "ServerInfo/ServerListContainer/ServerListItem(Clone)"));
+		// Missing art: the enrolment chooser's three teams of two slots, children its prefab holds.
+		Transform chooser = BaseView.showViewDic["TeamServerWarView"].ViewInfo.DicGet("SelectRolesView");
+		for (int t = 0; t < 3; t++) for (int i = 0; i < 2; i++) chooser.Find("Content/Teams/" + t + "/" + i);
+		Press("TeamServerWarView", enroll + "Enroll");
+		Press("TeamServerWarView", "SelectRolesView(Clone)/Content/Save");
+		Assert.Equal("Place heroes in the team first.", Tip());
+		Assert.Null(Sent("/sgame/cross_team_fight_port/enrollment"));
+		TestGame.Stop();
+	}
 }
