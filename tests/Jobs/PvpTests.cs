@@ -232,4 +232,17 @@ public class PvpTests
 		Assert.Null(Sent("/sgame/cross_team_fight_port/enrollment"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Galaxy_real_time_pvp_shows_the_fights_left_and_refuses_a_match_out_of_hours()
+	{
+		City(5500);
+		Panel("GalaxyRTPVP");
+		Assert.True(TestGame.RunUntil(() => Label("GalaxyRTPVPView", "Content/Play/Name") == "One on one", 300));
+		Assert.Equal("Fights left: 2/5", Label("GalaxyRTPVPView", "Content/Num"));
+		Press("GalaxyRTPVPView", "Content/Match");
+		Assert.Equal("Live fights run only at the set hours.", Tip());
+		Assert.Null(Sent("/sgame/single_cross_pvp/join_queue"));
+		TestGame.Stop();
+	}
 }
