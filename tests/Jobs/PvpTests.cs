@@ -245,4 +245,19 @@ public class PvpTests
 		Assert.Null(Sent("/sgame/single_cross_pvp/join_queue"));
 		TestGame.Stop();
 	}
+
+	/// <summary>Cross-server events the server has not opened (no season data came) or that need a guild: each entry gives its code's tip and opens nothing.</summary>
+	[Theory]
+	[InlineData("SummitPVPNet", "The summit season has not begun.", "SummitPVPNetView")]
+	[InlineData("Relic", "The relic exploration is closed now (level 0 and up).", "RelicView")]
+	[InlineData("SpaceTimeBattle", "This feature is not open yet.", "SpaceTimeBattleView")]
+	[InlineData("CrystalBattle", "Join a guild to fight for the crystal.", "CrystalSignView")]
+	public void A_closed_cross_server_event_gives_its_tip_and_opens_nothing(string entry, string tip, string view)
+	{
+		City(5500);
+		Panel(entry);
+		Assert.Equal(tip, Tip());
+		Assert.False(TestGame.Shown(view));
+		TestGame.Stop();
+	}
 }
