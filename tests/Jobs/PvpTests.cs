@@ -248,16 +248,31 @@ public class PvpTests
 
 	/// <summary>Cross-server events the server has not opened (no season data came) or that need a guild: each entry gives its code's tip and opens nothing.</summary>
 	[Theory]
-	[InlineData("SummitPVPNet", "The summit season has not begun.", "SummitPVPNetView")]
-	[InlineData("Relic", "The relic exploration is closed now (level 0 and up).", "RelicView")]
-	[InlineData("SpaceTimeBattle", "This feature is not open yet.", "SpaceTimeBattleView")]
-	[InlineData("CrystalBattle", "Join a guild to fight for the crystal.", "CrystalSignView")]
-	public void A_closed_cross_server_event_gives_its_tip_and_opens_nothing(string entry, string tip, string view)
+	[InlineData("SummitPVPNet", "The summit season has not begun.", "SummitPVPNetView", "/sgame/cross_arena_port/get_info", "{cross_arena_close,{0}}")]
+	[InlineData("Relic", "The relic exploration is closed now (level 0 and up).", "RelicView", null, null)]
+	[InlineData("SpaceTimeBattle", "This feature is not open yet.", "SpaceTimeBattleView", null, null)]
+	[InlineData("CrystalBattle", "Join a guild to fight for the crystal.", "CrystalSignView", null, null)]
+	public void A_closed_cross_server_event_gives_its_tip_and_opens_nothing(string entry, string tip, string view, string route, string term)
 	{
-		City(5500);
+		City(5500, route == null ? new string[0] : new[] { route, term });
 		Panel(entry);
 		Assert.Equal(tip, Tip());
 		Assert.False(TestGame.Shown(view));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Summit_signs_up_for_the_season_from_its_welcome_page()
+	{
+		City(5500);
+		Panel("SummitPVPNet");
+		Assert.True(TestGame.RunUntil(() => Label("SummitPVPNetView", "WelcomeView(Clone)/PlayMode/Title") == "Classic", 300));
+		Assert.Equal("100", Label("SummitPVPNetView", "WelcomeView(Clone)/Enter/Consume/Num"));
+		Press("SummitPVPNetView", "WelcomeView(Clone)/Enter");
+		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Sign up for this summit season?", 120));
+		Press("MessageBoxView", "Content/Btn2");
+		Assert.True(TestGame.RunUntil(() => SummitPVPNetModel.Inst.CurFightChooseRoles.Length == 3, 120));
+		Assert.NotNull(Sent("/sgame/cross_arena_port/add_cross_arena"));
 		TestGame.Stop();
 	}
 }
