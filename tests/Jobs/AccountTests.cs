@@ -1,0 +1,288 @@
+extern alias gs;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class AccountTests
+{
+	static void MainCity(string replies = null)
+	{
+		TestGame.StartAsReturningPlayer(replies);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("UserTitleView") && TestGame.Find<FUILabel>("UserTitleView", "name")?.text == "Tester"));
+	}
+
+	static void Press(Component c)
+	{
+		var b = c as FUIButton;
+		Assert.True(TestGame.RunUntil(() => !FUIButton.isDisabledBtn && c.gameObject.activeInHierarchy && (b == null || b.isEnabled && b.OnClickCallback != null)));
+		UICamera.Click(c.gameObject);
+	}
+
+	// The player's head in the title bar opens the profile window; its tabs open the profile and the settings.
+	static void Tab(string tab, string view, string other)
+	{
+		TestGame.RunUntil(() => false, 30);
+		Press(TestGame.Find<UIToggle>("GameMessageView", tab));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view) && !TestGame.Shown(other)));
+	}
+
+	static void Profile(string replies = null)
+	{
+		MainCity(replies);
+		TestGame.Click("UserTitleView", "icon");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameMessageView")));
+		Tab("role", "UserInfoView", "GameSetView");
+	}
+
+	static string Tip() => TestGame.Shown("SmallTipsView") ? ((SmallTipsView)BaseView.showViewDic["SmallTipsView"]).mLastStr : null;
+
+	static UIInput NameInput() => BaseView.showViewDic["UserInfoView"].GetComponentsInChildren<UIInput>(true).FirstOrDefault();
+
+	static void Rename(string name)
+	{
+		Profile();
+		TestGame.Click("UserInfoView", "ChangeName");
+		Assert.True(TestGame.RunUntil(() => NameInput() != null));
+		NameInput().value = name;
+		TestGame.Click("UserInfoView", "Sure");
+	}
+
+	[Fact]
+	public void Top_bar_shows_the_currencies_and_the_stamina_cap_of_the_level_and_asks_for_stamina_buys()
+	{
+		string replies = TestGame.Replies();
+		TestGame.Reply(replies, "/sgame/storage/get_buy_pve", "{8,5}");
+		MainCity(replies);
+		var bar = (UserTitleView)BaseView.showViewDic["UserTitleView"];
+		Assert.Equal("10000", bar.goldCount.text);
+		Assert.Equal("500", bar.diamondCount.text);
+		Assert.Equal("60/65", bar.energyCount.text); // UserConfig level 5: pvePointMax 65
+		Press(bar.addEnergyBtn);
+		Assert.True(TestGame.RunUntil(() => BuyPveModel.inst.totalNum == 8 && BuyPveModel.inst.buyNum == 5));
+		Assert.Contains("/sgame/storage/get_buy_pve {}", TestGame.Server.Requests);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Profile_shows_the_player_and_a_new_name_reaches_the_server_and_the_title_bar()
+	{
+		Rename("Hero");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("UserTitleView", "name").text == "Hero"));
+		Assert.Equal("Hero", TestGame.Find<FUILabel>("UserInfoView", "Name").text);
+		Assert.Equal("Team level: 5", TestGame.Find<FUILabel>("UserInfoView", "TeamLevel").text);
+		Assert.Equal("200/500", TestGame.Find<FUILabel>("UserInfoView", "ExpProgress").text);
+		Assert.Contains("/sgame/role/update_name {name: \"Hero\"}", TestGame.Server.Requests);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void An_empty_name_is_refused_before_the_server()
+	{
+		Rename("");
+		Assert.True(TestGame.RunUntil(() => Tip() == "The name cannot be empty."));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/role/update_name"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_name_with_a_denied_word_is_refused_before_the_server()
+	{
+		Rename("bigfool");
+		Assert.True(TestGame.RunUntil(() => Tip() == "The name contains a word that is not allowed."));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/role/update_name"));
+		Assert.Equal("Tester", UserInfoModel.inst.Nickname);
+		TestGame.Stop();
+	}
+
+	static FUIButton MusicButton() => TestGame.Find<FUIButton>("GameSetView", "BgMusic");
+
+	static void Settings()
+	{
+		Profile();
+		Tab("set", "GameSetView", "UserInfoView");
+	}
+
+	[Fact]
+	public void Settings_turn_the_music_off_and_on_and_keep_the_choice()
+	{
+		Settings();
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("GameSetView", "Name").text == "Music"));
+		Assert.Equal("fun_open", MusicButton().normalSprite);
+		TestGame.Click("GameSetView", "BgMusic");
+		Assert.Equal("fun_close", MusicButton().normalSprite);
+		Assert.Equal(0f, Audio.getMusicVolume(0));
+		Assert.Equal("0", PlayerPrefs.GetString(GameSetController.m_BgMusic_Key));
+		TestGame.Click("GameSetView", "BgMusic");
+		Assert.Equal(0.5f, Audio.getMusicVolume(0));
+		TestGame.Stop();
+	}
+
+	static FUILabel NetBox()
+	{
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("GameNetTipsView", "Text") is FUILabel t && t.gameObject.activeInHierarchy && t.text != "", 900));
+		return TestGame.Find<FUILabel>("GameNetTipsView", "Btn");
+	}
+
+	[Fact]
+	public void A_lost_server_shows_the_reconnect_box_and_the_server_back_logs_the_player_in_again()
+	{
+		MainCity();
+		var server = TestGame.Server;
+		server.Stop();
+		Assert.Equal("Reconnect", NetBox().text);
+		Assert.Equal("The network is not responding.", TestGame.Find<FUILabel>("GameNetTipsView", "Text").text);
+		TestGame.Server = new gs::GameServer { ReplyDir = server.ReplyDir };
+		TestGame.Server.Start(TestGame.Port);
+		TestGame.Click("GameNetTipsView", "Btn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Contains("/sgame/user_login {userid: \"tester\", login_type: 1, Languageid: \"EN\"}")));
+		Assert.True(TestGame.RunUntil(() => !TestGame.Find<FUILabel>("GameNetTipsView", "Text").gameObject.activeInHierarchy));
+		Assert.True(TestGame.Shown("MainUIView"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void After_three_failed_retries_the_player_goes_back_to_the_login_screen()
+	{
+		MainCity();
+		TestGame.Server.Stop();
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.Equal("Reconnect", NetBox().text);
+			TestGame.Click("GameNetTipsView", "Btn");
+		}
+		Assert.Equal("Log in again", NetBox().text);
+		TestGame.Click("GameNetTipsView", "Btn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LoginView") && !TestGame.Shown("MainUIView")));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Logging_in_shows_the_loading_screen_with_a_hero_and_a_tip_from_its_table_then_the_main_city()
+	{
+		TestGame.StartAsReturningPlayer();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LoginView") && TestGame.Find<FUILabel>("LoginView", "TipsLabel")?.text is string t && t != ""));
+		Assert.Equal("Level up your heroes to raise their power.", TestGame.Find<FUILabel>("LoginView", "TipsLabel").text); // LoadingShowConfig tipsArr
+		Assert.Contains(TestGame.Find<FUILabel>("LoginView", "Name").text, new[] { "Arlen", "Brisa", "Corvin" }); // one of its showHeroArr (101,102,103)
+		Assert.Equal("Loading", TestGame.Find<FUILabel>("LoginView", "TipsFlow").text);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("LoginView")));
+		TestGame.Stop();
+	}
+
+	static MoviesView Movie() => TestGame.Shown("MoviesView") ? (MoviesView)BaseView.showViewDic["MoviesView"] : null;
+
+	[Fact]
+	public void A_new_player_sees_the_intro_movie_after_creating_the_role_then_the_main_city()
+	{
+		string replies = TestGame.Replies();
+		TestGame.Reply(replies, "/sgame/user_login", "{no_role,1765600000,0,1}");
+		string user = System.IO.File.ReadAllText(System.IO.Path.Combine(replies, "sgame/role/get_user.txt"));
+		TestGame.Reply(replies, "/sgame/role/get_user", user.Replace(" [1,2], ", " [], ")); // no story seen yet
+		TestGame.StartAsReturningPlayer(replies);
+		Assert.True(TestGame.RunUntil(() => Movie()?.m_callBack != null));
+		Assert.False(TestGame.Shown("MainUIView"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("LoginView")));
+		Assert.Null(Movie()?.m_callBack);
+		TestGame.Stop();
+	}
+
+	// The platform as a player's device has it: the account signs in, the server list comes, then the maintenance notice.
+	static void PlatformLogin(string notice)
+	{
+		TestGame.Start().IsUseSDK = true;
+		PlatformSDK.PlatformService.AnswerOverride = (msg, args) =>
+			msg == "loginEx" ? ("login_success", "") :
+			msg == "getServerList" ? ("get_server_list_success", "{\"servers\":[[1,\"Local\",0,0,0]],\"serverUserinfo\":\"\",\"currLoginServers\":\"\"}") :
+			msg == "getMaintainNotice" ? ("get_maintainnotice", notice) : ((string, string)?)null;
+	}
+
+	[Fact]
+	public void The_maintenance_notice_of_the_platform_shows_on_the_login_screen_until_confirmed()
+	{
+		try
+		{
+			PlatformLogin("1#The servers are closed for maintenance until 10:00.");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("LoginDeclarationView") && TestGame.Find<FUILabel>("LoginDeclarationView", "tex").text != ""));
+			Assert.Equal("The servers are closed for maintenance until 10:00.", TestGame.Find<FUILabel>("LoginDeclarationView", "tex").text);
+			TestGame.Click("LoginDeclarationView", "sureBtn");
+			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("LoginDeclarationView")));
+			Assert.Equal("", LoginModel.inst.MaintainNoticeStr);
+			Assert.True(TestGame.Shown("LoginView"));
+		}
+		finally { PlatformSDK.PlatformService.AnswerOverride = null; TestGame.Stop(); }
+	}
+
+	[Fact]
+	public void A_notice_flagged_0_is_not_shown()
+	{
+		try
+		{
+			PlatformLogin("0#Old notice");
+			Assert.True(TestGame.RunUntil(() => LoginModel.inst?.MaintainNoticeStr == "0#Old notice"));
+			TestGame.RunUntil(() => false, 60);
+			Assert.False(TestGame.Shown("LoginDeclarationView"));
+		}
+		finally { PlatformSDK.PlatformService.AnswerOverride = null; TestGame.Stop(); }
+	}
+
+	// After a won stage the result screen's report button opens the bug report.
+	static BugReportWidget BugReport()
+	{
+		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}");
+		TestGame.Click("GameOverView", "Jump");
+		TestGame.Click("GameOverView", "report");
+		BugReportWidget w = null;
+		Assert.True(TestGame.RunUntil(() => (w = BaseView.showViewDic["GameOverView"].GetComponentInChildren<BugReportWidget>(true)) != null && w.UI_times.text != ""));
+		return w;
+	}
+
+	[Fact]
+	public void A_bug_report_after_a_battle_sends_the_summary_and_the_battle_log()
+	{
+		var report = BugReport();
+		Assert.Equal("Reports left today: 3", report.UI_times.text);
+		report.UI_sbg.value = "Hero stuck";
+		report.UI_dbg.value = "The hero did not move";
+		Press(report.UI_submitBtn);
+		Assert.True(TestGame.RunUntil(() => Tip() == "Thank you, your report was sent."));
+		string sent = TestGame.Server.Requests.Single(q => q.StartsWith("/sgame/fight_feedback/feedback_uploading"));
+		Assert.Contains("abstract: \"Hero stuck\", describe: \"The hero did not move\", fight_log: \"[1001,7,[[h101,101,1,0,0,],[h102,102,1,0,0,]]]<br>", sent);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_bug_report_without_a_summary_is_not_sent()
+	{
+		Press(BugReport().UI_submitBtn);
+		Assert.True(TestGame.RunUntil(() => Tip() == "Please describe the problem in a few words."));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/fight_feedback/feedback_uploading"));
+		TestGame.Stop();
+	}
+
+	// The gift code page of the activity centre (a config-only activity, ActivityConfig 1002).
+	static void GiftCode(string code)
+	{
+		ActivityTests.OpenTab("1002");
+		BaseView.showViewDic["ActivityView"].GetComponentInChildren<CDKEYView>(true).GetComponentInChildren<UIInput>(true).value = code;
+		ActivityTests.Press("get");
+	}
+
+	[Fact]
+	public void A_gift_code_sent_from_the_activity_centre_shows_its_awards()
+	{
+		GiftCode("WINTER2026");
+		CommonGetAwardView awards = null;
+		Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["ActivityView"].GetComponentInChildren<CommonGetAwardView>(true)) != null));
+		Assert.Equal(new[] { "100", "5000" }, awards.GetComponentsInChildren<UILabel>(true).Where(l => l.name == "num").Select(l => l.text));
+		Assert.Contains("/sgame/gift_code/award_gift_code {giftcode: \"WINTER2026\"}", TestGame.Server.Requests);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void An_empty_gift_code_is_not_sent()
+	{
+		GiftCode("");
+		Assert.True(ActivityTests.Tip("Please enter a gift code."));
+		Assert.Empty(ActivityTests.Sent("/sgame/gift_code/award_gift_code"));
+		TestGame.Stop();
+	}
+}

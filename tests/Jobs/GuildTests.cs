@@ -1,0 +1,202 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class GuildTests
+{
+	// A legion member's reply to get_army_info: {1, {id, name, badge, exp, declaration, state, members,
+	// position names, rank, skill points, [{position, [member]}], renames, applications}}.
+	const string MyLegion = "{1,{\"a1\",\"Knights\",\"1\",1500,\"Hold the line\",0,2,\"Chief,Vice,Elder,Elite,Member\",3,0,"
+		+ "[{1,[{\"10001\",\"Tester\",12000,\"101\",50,0,0}]},{5,[{\"10002\",\"Ayla\",3000,\"102\",10,0,1}]}],0,0}}";
+
+	static bool Tip(string text) => TestGame.RunUntil(() => TestGame.Shown("SmallTipsView")
+		&& BaseView.showViewDic["SmallTipsView"].GetComponentsInChildren<UILabel>(true).Any(l => l.text == text), 120);
+
+	static string[] Sent(string route) => TestGame.Server.Requests.Where(q => q.StartsWith(route)).ToArray();
+
+	static void OpenJoin(string replies = null)
+	{
+		TestGame.StartAsReturningPlayer(replies);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		TestGame.Click("MainUIView", "Army");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JoinSociatyView") && Rows().Length == 2, 300));
+	}
+
+	static SociatyJionItem[] Rows() => BaseView.showViewDic["JoinSociatyView"].GetComponentsInChildren<SociatyJionItem>(true);
+
+	static FUILabel Label(Component c, string path) => c.transform.Find(path).GetComponent<FUILabel>();
+
+	static FUILabel Label(string view, string path) => Label(BaseView.showViewDic[view], path);
+
+	[Fact]
+	public void The_join_screen_lists_the_legions_and_an_application_is_sent()
+	{
+		OpenJoin();
+		SociatyJionItem knights = Rows().Single(r => Label(r, "name").text == "Knights");
+		Assert.Equal("Lv.1", Label(knights, "icon/lv").text);
+		Assert.Equal("(Members 12/20)", Label(knights, "membersCount").text);
+		Assert.Equal("0/10", TestGame.Find<FUILabel>("JoinSociatyView", "count").text);
+		UICamera.Click(knights.transform.Find("joinOrCancel").gameObject);
+		Assert.True(Tip("Application sent"));
+		Assert.Single(Sent("/sgame/army/apply_army {armyuid: \"a1\"}"));
+		Assert.Equal("1/10", TestGame.Find<FUILabel>("JoinSociatyView", "count").text);
+		Assert.Equal("Cancel", Label(knights, "joinOrCancel/label").text);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_legion_above_the_players_level_refuses_the_application_without_a_request()
+	{
+		OpenJoin();
+		SociatyJionItem dragons = Rows().Single(r => Label(r, "name").text == "Dragons");
+		Assert.Equal("10", Label(dragons, "needLevel/count").text);
+		UICamera.Click(dragons.transform.Find("joinOrCancel").gameObject);
+		Assert.True(Tip("Your level is too low for this legion."));
+		Assert.Empty(Sent("/sgame/army/apply_army"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_legion_needs_a_name_then_is_created_for_its_diamonds()
+	{
+		OpenJoin();
+		TestGame.Click("JoinSociatyView", "createBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<CreateSociatyView>("JoinSociatyView", "CreateSociatyView(Clone)") != null
+			&& TestGame.Find<FUIButton>("JoinSociatyView", "btnCreate")?.OnClickCallback != null));
+		var form = TestGame.Find<CreateSociatyView>("JoinSociatyView", "CreateSociatyView(Clone)");
+		Assert.Equal("300", Label(form, "Content/consumption/count").text);
+		TestGame.Click("JoinSociatyView", "btnCreate");
+		Assert.True(Tip("The legion name cannot be empty."));
+		form.transform.Find("Content/name/Input").GetComponent<UIInput>().value = "Falcons";
+		TestGame.Click("JoinSociatyView", "btnCreate");
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/army/get_army_info").Length == 2));
+		Assert.Single(Sent("/sgame/army/create_army {armyname: \"Falcons\", describle: \"Welcome to our legion!\", style: \"1\"}"));
+		Assert.Equal("a9", SociatySystemModel.s_instance.m_sociatyID);
+		Assert.Equal("Falcons", SociatySystemModel.s_instance.m_sociatyName);
+		Assert.Equal(200, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	// A level 15 player (the legion opens at 15) in legion a1: the login's legion slots and get_army_info say so.
+	static string Member()
+	{
+		string replies = TestGame.Replies(), army = Path.Combine(replies, "sgame/army/");
+		string user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
+		File.WriteAllText(user, File.ReadAllText(user).Replace("1200,  ", "12000,"));
+		File.WriteAllText(info, File.ReadAllText(info).Replace("none,none,none,", File.ReadAllText(army + "get_role_army_info.txt")
+			+ "\n," + MyLegion + ",\n" + File.ReadAllText(army + "get_army_skills.txt") + "\n,"));
+		TestGame.Reply(replies, "/sgame/army/get_army_info", MyLegion);
+		return replies;
+	}
+
+	static void OpenGuild(params (string route, string term)[] variants)
+	{
+		string replies = Member();
+		foreach (var v in variants) TestGame.Reply(replies, v.route, v.term);
+		TestGame.StartAsReturningPlayer(replies);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		TestGame.Click("MainUIView", "Army");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SociatySystemView"), 300));
+	}
+
+	[Fact]
+	public void The_hall_shows_the_legion_and_its_members_and_the_chief_puts_one_out()
+	{
+		OpenGuild();
+		Assert.True(TestGame.RunUntil(() => Label("SociatySystemView", "Content/sociatyName/name").text == "Knights"));
+		TestGame.Click("SociatySystemView", "Hall");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<Transform>("SociatySystemView", "10002") != null));
+		Hall hall = BaseView.showViewDic["SociatySystemView"].GetComponentInChildren<Hall>();
+		const string info = "Content/content/sociatyInfo/";
+		Assert.Equal("2/25", Label(hall, info + "sociatyMemberCount/count").text);
+		Assert.Equal("1500/3000", Label(hall, info + "sociatyLevel/progress/count").text);
+		Assert.Equal("Hold the line", Label(hall, info + "back/sociatyDeclaration").text);
+		Assert.Equal("Ayla", Label(TestGame.Find<Transform>("SociatySystemView", "10002"), "playerName").text);
+		Assert.False(TestGame.Find<Transform>("SociatySystemView", "10001").Find("button").gameObject.activeSelf);
+		UICamera.Click(TestGame.Find<Transform>("SociatySystemView", "10002").Find("button").gameObject);
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => Label(hall, info + "sociatyMemberCount/count").text == "1/25"));
+		Assert.Single(Sent("/sgame/army/bequit_army {target: \"10002\"}"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_chief_rewrites_the_declaration_but_not_to_an_empty_one()
+	{
+		OpenGuild();
+		TestGame.Click("SociatySystemView", "notice");
+		TestGame.Click("SociatySystemView", "bg");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<UIInput>("SociatySystemView", "content") != null));
+		TestGame.Click("SociatySystemView", "OK");
+		Assert.True(Tip("The declaration cannot be empty."));
+		TestGame.Find<UIInput>("SociatySystemView", "content").value = "Onward";
+		TestGame.Click("SociatySystemView", "OK");
+		Assert.True(TestGame.RunUntil(() => Label("SociatySystemView", "Content/declaration/Content/declaration").text == "Onward"));
+		Assert.Single(Sent("/sgame/army/modify_army_info"));
+		Assert.Contains("Onward", Sent("/sgame/army/modify_army_info")[0]);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_tech_takes_a_gold_donation_and_refuses_diamonds_the_player_lacks()
+	{
+		OpenGuild();
+		TestGame.Click("SociatySystemView", "TechnicalCollege");
+		Transform tech = null;
+		Assert.True(TestGame.RunUntil(() => (tech = TestGame.Find<TechEffectItem>("SociatySystemView", "10000")?.transform) != null));
+		Assert.Equal("Shop discount", Label(tech, "name").text);
+		Assert.Equal("150/300", Label(tech, "expProgress/label").text);
+		Assert.Equal("Locked", Label(TestGame.Find<TechEffectItem>("SociatySystemView", "10001"), "lv").text);
+		UICamera.Click(tech.Find("donateBtn").gameObject);
+		Transform grid = null;
+		Assert.True(TestGame.RunUntil(() => (grid = TestGame.Find<UIGrid>("SociatySystemView", "UIGrid")?.transform)?.childCount == 2));
+		UICamera.Click(grid.GetChild(1).Find("back").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough diamonds to donate.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		TestGame.Click("MessageBoxView", "Btn1");
+		UICamera.Click(grid.GetChild(0).Find("back").gameObject);
+		Assert.True(TestGame.RunUntil(() => Label(tech, "expProgress/label").text == "160/300"));
+		Assert.Equal(new[] { "/sgame/army/donate_skill {armyuid: \"a1\", skill: 10000, type: 3, sid: \"9527\"}" }, Sent("/sgame/army/donate_skill"));
+		Assert.Equal(9000, UserInfoModel.inst.Gold);
+		Assert.Equal(60, SociatySystemModel.s_instance.m_AllContribution);
+		TestGame.Stop();
+	}
+
+	// The legion's activities: the list under the guild screen's Activity button, then one of them.
+	static T OpenActivity<T>(string id, params (string, string)[] variants) where T : Component
+	{
+		OpenGuild(variants);
+		TestGame.Click("SociatySystemView", "Activity");
+		Transform item = null;
+		Assert.True(TestGame.RunUntil(() => (item = TestGame.Find<SociatyChooseActivity>("SociatySystemView", "SociatyActivity(Clone)")?.transform.Find("Content/scrollView/Grid/" + id)) != null));
+		UICamera.Click(item.Find("icon").gameObject);
+		T view = null;
+		TestGame.RunUntil(() => (view = BaseView.showViewDic.Values.SelectMany(v => v.GetComponentsInChildren<T>(true)).FirstOrDefault()) != null, 300);
+		return view;
+	}
+
+	[Fact]
+	public void A_shaka_worship_draws_its_beads_and_shows_their_awards()
+	{
+		var shaka = OpenActivity<ShakaEpiphanyView>("1");
+		Assert.True(TestGame.RunUntil(() => Label(shaka, "Content/Main/Desc/PlayedCount/Label").text == "2"));
+		TestGame.Click("SociatySystemView", "StartBtn");
+		Assert.True(TestGame.RunUntil(() => shaka.transform.Find("Content/Main/Buttons/SureBtn").gameObject.activeSelf, 600));
+		Assert.Single(Sent("/sgame/shaka_insight_port/create_beads"));
+		Assert.Equal(new[] { 1, 0, 1, 1, 0 }, SociatySystemModel.s_instance.CurrentDeads);
+		Assert.True(TestGame.RunUntil(() => shaka.transform.Find("Content/Main/CanGetAward/Grid").GetComponentsInChildren<CommonItem>().Length == 2, 600));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_shaka_worship_with_no_tries_left_is_refused()
+	{
+		OpenActivity<ShakaEpiphanyView>("1", ("/sgame/shaka_insight_port/play", "{3,3,3,0,0,[],[],[]}"));
+		TestGame.Click("SociatySystemView", "StartBtn");
+		Assert.True(Tip("None left for today."));
+		Assert.Empty(Sent("/sgame/shaka_insight_port/create_beads"));
+		TestGame.Stop();
+	}
+}

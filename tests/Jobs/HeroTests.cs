@@ -1,0 +1,367 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Area 3, heroes: the hero bag and the hero screens it opens, from the main city.</summary>
+public class HeroTests
+{
+	const string Hero = ",0,0,0,[],0,[],[],[],[],0,[],[]}";
+
+	/// <summary>The default replies, with these goods in role/get_user's bag (field 18) and only these heroes {Sid, Lv, Exp} (or whole hero terms).</summary>
+	static string Player(string goods, params string[] heroes)
+	{
+		string replies = TestGame.Replies(), file = Path.Combine(replies, "sgame/role/get_user.txt");
+		var lines = File.ReadAllLines(file);
+		lines[Array.FindIndex(lines, l => l.Contains("% 18"))] = " [{goods,{" + goods + "}}], % 18 bag";
+		File.WriteAllLines(file, lines);
+		if (heroes.Length > 0)
+			TestGame.Reply(replies, "/sgame/hero/get_hero_info", "{hero,{" + string.Join(",", heroes.Select(h => h.StartsWith("{") ? h : "{" + h + Hero)) + "}}");
+		return replies;
+	}
+
+	static void OpenHeroBag(string replies = null)
+	{
+		TestGame.StartAsReturningPlayer(replies);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		TestGame.Click("MainUIView", "RoleInfo");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroBgView") && Cards().Length == 5, 600));
+	}
+
+	static HeroBgCardInfoItemView[] Cards() => BaseView.showViewDic["HeroBgView"].GetComponentsInChildren<HeroBgCardInfoItemView>(true);
+
+	static HeroBgCardInfoItemView Card(string name) => Cards().First(c => Label(c, "Name") == name);
+
+	static string Label(Component c, string name) => c.GetComponentsInChildren<UILabel>(true).First(l => l.name == name).text;
+
+	/// <summary>The hero screen of a hero, from its card in the hero bag.</summary>
+	static void OpenHero(string name, string replies = null)
+	{
+		OpenHeroBag(replies);
+		UICamera.Click(Card(name).transform.Find("HeroBgCardItemView").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroRoleView") && BaseView.showViewDic["HeroRoleView"].GetComponentInChildren<HeroRoleInfo>(true) != null, 300));
+	}
+
+	/// <summary>The level-up panel's row of an EXP potion, opened with the hero screen's level-up button.</summary>
+	static RoleInfoUpgradeTool Potion(string exp)
+	{
+		TestGame.Click("HeroRoleView", "JyBtn");
+		RoleInfoUpgradeTool potion = null;
+		Assert.True(TestGame.RunUntil(() => (potion = BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<RoleInfoUpgradeTool>(true)
+			.FirstOrDefault(t => Label(t, "Des") == exp)) != null, 120));
+		return potion;
+	}
+
+	/// <summary>The small tips shown now, joined.</summary>
+	static string Tip()
+	{
+		Func<string> tips = () => !TestGame.Shown("SmallTipsView") ? "" : string.Join("|", BaseView.showViewDic["SmallTipsView"]
+			.GetComponentsInChildren<SmallTipsItem>(true).Select(t => t.UI_Label.text).Where(t => !string.IsNullOrEmpty(t)));
+		TestGame.RunUntil(() => tips() != "", 60);
+		return tips();
+	}
+
+	static string Sent(string route) => TestGame.Server.Requests.LastOrDefault(q => q.StartsWith(route));
+
+	[Fact]
+	public void Hero_bag_lists_owned_heroes_first_and_summonable_ones_with_their_shards()
+	{
+		OpenHeroBag(Player("{\"2103\",7}", "\"101\",5,1500", "\"102\",3,300"));
+		Assert.Equal(5, Cards().Length);
+		Assert.Equal("Lv:5", Label(Card("Arlen"), "Lv"));
+		Assert.Equal("Lv:3", Label(Card("Brisa"), "Lv"));
+		Assert.False(Card("Arlen").transform.Find("Exp").gameObject.activeSelf);
+		Assert.Equal("7/20", Label(Card("Corvin").transform.Find("Exp"), "Label"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Hero_screen_feeds_exp_potions_and_sends_them_on_leaving()
+	{
+		OpenHero("Arlen", Player("{\"3101\",5},{\"3102\",2}", "\"101\",1,0"));
+		Assert.Equal("101", HeroRoleModel.inst.mRoleData.Sid);
+		var potion = Potion("EXP:+100");
+		UICamera.Click(potion.gameObject);
+		UICamera.Click(potion.gameObject);
+		Assert.Equal("3", Label(potion, "Label"));
+		Assert.Equal(3, BagModel.inst.GetItemBySid("3101").count);
+		Assert.Equal(200, BagModel.inst.GetRoleDataBySid("101").Exp);
+		Assert.Equal(2, BagModel.inst.GetRoleDataBySid("101").Lv);
+		TestGame.Click("HeroRoleView", "BackBtn");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/storage/use") != null, 120));
+		Assert.Equal("/sgame/storage/use {sid: 3101, num: 2, info: \"101,3101,2\"}", Sent("/sgame/storage/use"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_hero_at_the_players_level_gets_no_level_up_panel()
+	{
+		OpenHero("Arlen", Player("{\"3101\",5}", "\"101\",5,1500"));
+		TestGame.Click("HeroRoleView", "JyBtn");
+		Assert.Contains("The hero has reached your level.", Tip());
+		Assert.Empty(BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<RoleInfoUpgrade>(true));
+		Assert.Equal(5, BagModel.inst.GetItemBySid("3101").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_hero_with_enough_shards_is_summoned_from_its_card()
+	{
+		OpenHeroBag(Player("{\"2102\",25}", "\"101\",5,1500"));
+		UICamera.Click(Card("Brisa").transform.Find("HeroBgCardItemView").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("X5000", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_ConditionNum.text);
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("102") != null, 120));
+		Assert.Equal("/sgame/equipment/equip_compound {num: 1, sid: 102}", Sent("/sgame/equipment/equip_compound"));
+		Assert.Equal(5, BagModel.inst.GetItemBySid("2102").count);
+		Assert.Equal(5000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Summoning_without_the_gold_sends_nothing()
+	{
+		OpenHeroBag(Player("{\"2105\",20}", "\"101\",5,1500"));
+		UICamera.Click(Card("Eldric").transform.Find("HeroBgCardItemView").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("X50000", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_ConditionNum.text);
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.Contains("Not enough gold.", Tip());
+		Assert.Null(Sent("/sgame/equipment/equip_compound"));
+		Assert.Null(BagModel.inst.GetRoleDataBySid("105"));
+		Assert.Equal(10000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	/// <summary>The compose-and-equip panel of the hero screen's first equipment slot (RoleStageConfig 10100: 3001 Sword).</summary>
+	static void OpenFirstSlot(string goods, string composed = "{ok,\"102\"}")
+	{
+		string replies = Player(goods, "\"101\",5,1500");
+		// An equipment compose is answered a plain ok (RoleInfoNet type 4 calls back only then); the default reply is a hero summon's.
+		TestGame.Reply(replies, "/sgame/equipment/equip_compound", composed);
+		OpenHero("Arlen", replies);
+		HeroEquip[] slots = null;
+		Assert.True(TestGame.RunUntil(() => (slots = BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<HeroEquip>(true)).Length == 6, 120));
+		UICamera.Click(slots[0].gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CompositeAndEquipmentView"), 120));
+		Assert.True(TestGame.RunUntil(() => Label(BaseView.showViewDic["CompositeAndEquipmentView"].transform.Find("Content/Title"), "Name") == "Sword", 60));
+	}
+
+	[Fact]
+	public void A_sword_in_the_bag_is_worn_in_its_slot()
+	{
+		OpenFirstSlot("{\"3001\",1}");
+		TestGame.Click("CompositeAndEquipmentView", "BtnEquip");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").equips[0] == "3001", 120));
+		Assert.Equal("/sgame/storage/use {sid: 3001, herosid: 101, position: 1}", Sent("/sgame/storage/use"));
+		Assert.Null(BagModel.inst.GetItemBySid("3001"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Without_thread_enough_no_sword_is_composed()
+	{
+		OpenFirstSlot("{\"2001\",3}");
+		TestGame.Click("CompositeAndEquipmentView", "BtnComp");
+		Assert.Contains("Not enough materials.", Tip());
+		Assert.Null(Sent("/sgame/equipment/equip_compound"));
+		Assert.Equal(3, BagModel.inst.GetItemBySid("2001").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_sword_is_composed_from_thread_and_gold()
+	{
+		OpenFirstSlot("{\"2001\",6}", "ok");
+		TestGame.Click("CompositeAndEquipmentView", "BtnComp");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("3001") != null, 120));
+		Assert.Equal("/sgame/equipment/equip_compound {num: 1, sid: 3001}", Sent("/sgame/equipment/equip_compound"));
+		Assert.Equal(1, BagModel.inst.GetItemBySid("2001").count);
+		Assert.Equal(9000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	static T Widget<T>(string view = "HeroRoleView") where T : Component
+	{
+		T w = null;
+		Assert.True(TestGame.RunUntil(() => (w = BaseView.showViewDic[view].GetComponentsInChildren<T>().FirstOrDefault()) != null, 120), "no " + typeof(T).Name);
+		return w;
+	}
+
+	/// <summary>The awakening panel of Arlen (RoleAwakeningSkillConfig 101: hero level 5, 10 shards and 1000 gold).</summary>
+	static void OpenAwakening(string goods)
+	{
+		OpenHero("Arlen", Player(goods, "\"101\",5,1500"));
+		TestGame.Click("HeroRoleView", "AwakenBtn");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<RoleAwakeningView>(true)
+			.Any(p => Label(p, "SkillDesc") == "A stronger strike, learnt on awakening."), 300));
+	}
+
+	[Fact]
+	public void Arlen_awakens_for_ten_shards_and_gold()
+	{
+		OpenAwakening("{\"2101\",12}");
+		TestGame.Click("HeroRoleView", "btn_awake");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").RoleAwakenOrNot, 120));
+		Assert.Equal("/sgame/hero/awaken {sid: 101}", Sent("/sgame/hero/awaken"));
+		Assert.Equal(2, BagModel.inst.GetItemBySid("2101").count);
+		Assert.Equal(9000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Awakening_without_the_shards_sends_nothing()
+	{
+		OpenAwakening("{\"2101\",5}");
+		TestGame.Click("HeroRoleView", "btn_awake");
+		Assert.Contains("Not enough Arlen Shard.", Tip());
+		Assert.Null(Sent("/sgame/hero/awaken"));
+		Assert.False(BagModel.inst.GetRoleDataBySid("101").RoleAwakenOrNot);
+		TestGame.Stop();
+	}
+
+	/// <summary>Presses the raise button of Arlen's star-up panel (RoleStarConfig 1010: 10 shards and 5000 gold).</summary>
+	static void RaiseArlensStar(string goods)
+	{
+		OpenHero("Arlen", Player(goods, "\"101\",5,1500"));
+		TestGame.Click("HeroRoleView", "SxBtn");
+		var raise = Widget<HeroUpStarView>().transform.Find("Content/Btn").GetComponent<FUIButton>();
+		Assert.True(TestGame.RunUntil(() => raise.OnClickCallback != null, 60));
+		UICamera.Click(raise.gameObject);
+	}
+
+	[Fact]
+	public void Arlens_star_is_raised_for_ten_shards_and_gold()
+	{
+		RaiseArlensStar("{\"2101\",12}");
+		TestGame.Click("MessageBoxIconView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").Star == 1, 120));
+		Assert.Equal("/sgame/hero/up_star {sid: \"101\"}", Sent("/sgame/hero/up_star"));
+		Assert.Equal(2, BagModel.inst.GetItemBySid("2101").count);
+		Assert.Equal(5000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Too_few_shards_for_a_star_leave_the_raise_button_locked()
+	{
+		RaiseArlensStar("{\"2101\",3}");
+		Assert.Contains("Not enough shards.", Tip());
+		Assert.False(TestGame.Shown("MessageBoxIconView"));
+		Assert.Null(Sent("/sgame/hero/up_star"));
+		Assert.Equal(0, BagModel.inst.GetRoleDataBySid("101").Star);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_fully_equipped_hero_rises_a_stage_for_gold()
+	{
+		string equips = string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"300" + i + "\"," + i + "}"));
+		OpenHero("Arlen", Player("", "{\"101\",5,1500,0,0,0,[],0,[" + equips + "],[],[],[],0,[],[]}"));
+		TestGame.Click("HeroRoleView", "Btn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("X2000", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_ConditionNum.text);
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RisesStageView"), 300));
+		Assert.Equal("/sgame/hero/up_quality {sid: \"101\"}", Sent("/sgame/hero/up_quality"));
+		Assert.Equal(1, BagModel.inst.GetRoleDataBySid("101").Stage);
+		Assert.Equal(8000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void With_no_equipment_to_wear_the_stage_button_only_says_so()
+	{
+		OpenHero("Arlen", Player("", "\"101\",5,1500"));
+		TestGame.Click("HeroRoleView", "Btn");
+		Assert.Contains("No equipment to wear or compose.", Tip());
+		Assert.Null(Sent("/sgame/equipment/equipment_all"));
+		Assert.Null(Sent("/sgame/hero/up_quality"));
+		TestGame.Stop();
+	}
+
+	/// <summary>The skill tab of Arlen (level 5): Strike at level 1, Burst at level 5 (SkillUpConfig: level 5 needs hero level 6).</summary>
+	static HeroSkillItem[] OpenSkills()
+	{
+		OpenHero("Arlen", Player("", "{\"101\",5,1500,0,0,0,[{\"101001\",1},{\"101002\",5}],0,[],[],[],[],0,[],[]}"));
+		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
+		TestGame.Click("HeroRoleView", "BtnSkill");
+		HeroSkillItem[] rows = null;
+		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<HeroSkillItem>().Where(r => r.name.StartsWith("1010")).ToArray()).Length == 2
+			&& rows.All(r => r.transform.Find("BtnUp").GetComponent<FUIButton>().OnClickCallback != null), 120));
+		return rows;
+	}
+
+	[Fact]
+	public void A_skill_levels_up_for_gold_and_a_point_and_is_sent_on_leaving()
+	{
+		var strike = OpenSkills().Single(r => r.name == "101001");
+		Assert.Equal("Strike", Label(strike, "Name"));
+		Assert.Equal("100", Label(strike, "GoldLabel"));
+		UICamera.Click(strike.transform.Find("BtnUp").gameObject);
+		UICamera.Click(strike.transform.Find("BtnUp").gameObject);
+		Assert.Equal("Lv.3", Label(strike, "Lv"));
+		Assert.Equal(9700, UserInfoModel.inst.Gold);
+		Assert.Equal(8, UserInfoModel.inst.SkillPoint);
+		TestGame.Click("HeroRoleView", "BackBtn");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/hero/skills_up") != null, 120));
+		Assert.Equal("/sgame/hero/skills_up {sid: \"101\", skills: \"101001,common,2\"}", Sent("/sgame/hero/skills_up"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_skill_at_its_heros_level_cannot_rise()
+	{
+		var burst = OpenSkills().Single(r => r.name == "101002");
+		UICamera.Click(burst.transform.Find("BtnUp").gameObject);
+		Assert.Contains("Raise the hero's level first.", Tip());
+		Assert.Equal("Lv.5", Label(burst, "Lv"));
+		Assert.Equal(10000, UserInfoModel.inst.Gold);
+		TestGame.Click("HeroRoleView", "BackBtn");
+		TestGame.RunUntil(() => false, 30);
+		Assert.Null(Sent("/sgame/hero/skills_up"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Advance_composes_what_the_stage_needs_and_rises_in_one_go()
+	{
+		OpenHero("Arlen", Player("{\"3001\",1},{\"2001\",40}", "\"101\",5,1500"));
+		TestGame.Click("HeroRoleView", "advancedBtn");
+		TestGame.Click("AdvanceView", "Advance");
+		Widget<AdvanceAutoView>("AdvanceView");
+		TestGame.Click("AdvanceView", "OnClick");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/hero/up_quality_all") != null, 120));
+		Assert.Equal("/sgame/hero/up_quality_all {sid: \"101\"}", Sent("/sgame/hero/up_quality_all"));
+		Widget<AdvanceSuccess>("AdvanceView");
+		Assert.Equal(8000, UserInfoModel.inst.Gold);
+		Assert.Equal(15, BagModel.inst.GetItemBySid("2001").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Advance_without_the_materials_says_so_and_sends_nothing()
+	{
+		OpenHero("Arlen", Player("{\"2001\",4}", "\"101\",5,1500"));
+		TestGame.Click("HeroRoleView", "advancedBtn");
+		TestGame.Click("AdvanceView", "Advance");
+		Assert.Contains("Not enough materials for the next stage.", Tip());
+		Assert.Null(Sent("/sgame/hero/up_quality_all"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Hall_of_fame_lists_a_heros_best_players_and_pages_to_the_next_hero()
+	{
+		OpenHero("Arlen", Player("", "\"101\",5,1500", "\"102\",5,1500"));
+		TestGame.Click("HeroRoleView", "HOF");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HOFView") && TestGame.Find<FUILabel>("HOFView", "name")?.text == "Orion", 120));
+		Assert.Equal("/sgame/cross_hero_rank/get_rank {type: 0, hero_sid: 101}", Sent("/sgame/cross_hero_rank/get_rank"));
+		Assert.Equal(2, HOFModel.inst.roleName.Count);
+		TestGame.Click("HOFView", "right");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_hero_rank/get_rank").EndsWith("hero_sid: 102}"), 120));
+		TestGame.Stop();
+	}
+}
