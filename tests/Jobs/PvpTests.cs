@@ -148,14 +148,21 @@ public class PvpTests
 		TestGame.Stop();
 	}
 
+	/// <summary>The arena menu with the galaxy battle running (its info in the second login step and its get_info reply).</summary>
+	static void Galaxy(string info)
+	{
+		ArenaMenu(5500, "% 10 galaxy", info, "/sgame/astrogeddon/get_info", info);
+		// Missing art: the rank award widget's tip label and box bubble, children its prefab holds.
+		Transform award = ((GameObject)Resources.Load("UI/GalaxyBattleView/RankTimeAward")).transform;
+		award.Find("tips/label"); award.Find("Box/talk");
+		Assert.True(TestGame.RunUntil(() => Label("ArenaChooseView", "Content/Grid/2/challengeTimes/value") != null, 120));
+	}
+
 	[Fact]
 	public void Galaxy_battle_from_the_arena_menu_shows_the_enemies_and_refreshes_them()
 	{
-		ArenaMenu(5500, "% 10 galaxy", Term(null, "sgame/astrogeddon/get_info"));
-		// Missing art: the rank award widget's tip label and box bubble, children its prefab holds.
-		var award = ((GameObject)Resources.Load("UI/GalaxyBattleView/RankTimeAward")).transform;
-		award.Find("tips/label"); award.Find("Box/talk");
-		Assert.True(TestGame.RunUntil(() => Label("ArenaChooseView", "Content/Grid/2/challengeTimes/value") == "4", 120));
+		Galaxy(Term(null, "sgame/astrogeddon/get_info"));
+		Assert.Equal("4", Label("ArenaChooseView", "Content/Grid/2/challengeTimes/value"));
 		Press("ArenaChooseView", "Content/Grid/2/icon");
 		Assert.True(TestGame.RunUntil(() => Label("GalaxyBattleView", "Roles/30001/Name") == "Nova", 300));
 		Assert.Equal("12", Label("GalaxyBattleView", "Roles/30003/LvBg/Lv"));
@@ -164,6 +171,19 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label("GalaxyBattleView", "Roles/30001/Name") == "Lyra", 300));
 		Assert.Equal("1/5", Label("GalaxyBattleView", "Content/Refresh/Num"));
 		Assert.NotNull(Sent("/sgame/astrogeddon/refresh_enemy"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Galaxy_battle_with_no_refreshes_left_and_none_to_buy_points_to_the_vip_privileges()
+	{
+		string info = Term(null, "sgame/astrogeddon/get_info").Replace(" 2,  ", " 0,  ");
+		Galaxy(info);
+		Press("ArenaChooseView", "Content/Grid/2/icon");
+		Assert.True(TestGame.RunUntil(() => Label("GalaxyBattleView", "Content/Refresh/Num") == "0/5", 300));
+		Press("GalaxyBattleView", "Content/Refresh");
+		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "No refreshes left today. A higher VIP level gives more.", 120));
+		Assert.Null(Sent("/sgame/astrogeddon/refresh_enemy"));
 		TestGame.Stop();
 	}
 
