@@ -148,14 +148,21 @@ public class PvpTests
 		TestGame.Stop();
 	}
 
+	/// <summary>The arena menu with the galaxy battle running (its info in the second login step and its get_info reply).</summary>
+	static void Galaxy(string info)
+	{
+		ArenaMenu(5500, "% 10 galaxy", info, "/sgame/astrogeddon/get_info", info);
+		// Missing art: the rank award widget's tip label and box bubble, children its prefab holds.
+		Transform award = ((GameObject)Resources.Load("UI/GalaxyBattleView/RankTimeAward")).transform;
+		award.Find("tips/label"); award.Find("Box/talk");
+		Assert.True(TestGame.RunUntil(() => Label("ArenaChooseView", "Content/Grid/2/challengeTimes/value") != null, 120));
+	}
+
 	[Fact]
 	public void Galaxy_battle_from_the_arena_menu_shows_the_enemies_and_refreshes_them()
 	{
-		ArenaMenu(5500, "% 10 galaxy", Term(null, "sgame/astrogeddon/get_info"));
-		// Missing art: the rank award widget's tip label and box bubble, children its prefab holds.
-		var award = ((GameObject)Resources.Load("UI/GalaxyBattleView/RankTimeAward")).transform;
-		award.Find("tips/label"); award.Find("Box/talk");
-		Assert.True(TestGame.RunUntil(() => Label("ArenaChooseView", "Content/Grid/2/challengeTimes/value") == "4", 120));
+		Galaxy(Term(null, "sgame/astrogeddon/get_info"));
+		Assert.Equal("4", Label("ArenaChooseView", "Content/Grid/2/challengeTimes/value"));
 		Press("ArenaChooseView", "Content/Grid/2/icon");
 		Assert.True(TestGame.RunUntil(() => Label("GalaxyBattleView", "Roles/30001/Name") == "Nova", 300));
 		Assert.Equal("12", Label("GalaxyBattleView", "Roles/30003/LvBg/Lv"));
@@ -164,6 +171,19 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label("GalaxyBattleView", "Roles/30001/Name") == "Lyra", 300));
 		Assert.Equal("1/5", Label("GalaxyBattleView", "Content/Refresh/Num"));
 		Assert.NotNull(Sent("/sgame/astrogeddon/refresh_enemy"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Galaxy_battle_with_no_refreshes_left_and_none_to_buy_points_to_the_vip_privileges()
+	{
+		string info = Term(null, "sgame/astrogeddon/get_info").Replace(" 2,  ", " 0,  ");
+		Galaxy(info);
+		Press("ArenaChooseView", "Content/Grid/2/icon");
+		Assert.True(TestGame.RunUntil(() => Label("GalaxyBattleView", "Content/Refresh/Num") == "0/5", 300));
+		Press("GalaxyBattleView", "Content/Refresh");
+		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "No refreshes left today. A higher VIP level gives more.", 120));
+		Assert.Null(Sent("/sgame/astrogeddon/refresh_enemy"));
 		TestGame.Stop();
 	}
 
@@ -212,6 +232,67 @@ public class PvpTests
 		Press("ThreeWorldView", "Content/MatchBtn");
 		Assert.Equal("Matching is closed for this season.", Tip());
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame_center/"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Team_server_war_shows_the_servers_and_last_champion_and_refuses_an_empty_team()
+	{
+		City(5500);
+		Panel("TeamServerWar");
+		const string enroll = "TwoEnrollView(Clone)/Content/";
+		Assert.True(TestGame.RunUntil(() => Label("TeamServerWarView", enroll + "LastChampion/TeamName") == "Starlight", 300));
+		Assert.Equal("S1", Label("TeamServerWarView", enroll + "ServerInfo/ServerListContainer/ServerListItem(Clone)"));
+		// Missing art: the enrolment chooser's three teams of two slots, children its prefab holds.
+		Transform chooser = BaseView.showViewDic["TeamServerWarView"].ViewInfo.DicGet("SelectRolesView");
+		for (int t = 0; t < 3; t++) for (int i = 0; i < 2; i++) chooser.Find("Content/Teams/" + t + "/" + i);
+		Press("TeamServerWarView", enroll + "Enroll");
+		Press("TeamServerWarView", "SelectRolesView(Clone)/Content/Save");
+		Assert.Equal("Place heroes in the team first.", Tip());
+		Assert.Null(Sent("/sgame/cross_team_fight_port/enrollment"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Galaxy_real_time_pvp_shows_the_fights_left_and_refuses_a_match_out_of_hours()
+	{
+		City(5500);
+		Panel("GalaxyRTPVP");
+		Assert.True(TestGame.RunUntil(() => Label("GalaxyRTPVPView", "Content/Play/Name") == "One on one", 300));
+		Assert.Equal("Fights left: 2/5", Label("GalaxyRTPVPView", "Content/Num"));
+		Press("GalaxyRTPVPView", "Content/Match");
+		Assert.Equal("Live fights run only at the set hours.", Tip());
+		Assert.Null(Sent("/sgame/single_cross_pvp/join_queue"));
+		TestGame.Stop();
+	}
+
+	/// <summary>Cross-server events the server has not opened (no season data came) or that need a guild: each entry gives its code's tip and opens nothing.</summary>
+	[Theory]
+	[InlineData("SummitPVPNet", "The summit season has not begun.", "SummitPVPNetView", "/sgame/cross_arena_port/get_info", "{cross_arena_close,{0}}")]
+	[InlineData("Relic", "The relic exploration is closed now (level 0 and up).", "RelicView", null, null)]
+	[InlineData("SpaceTimeBattle", "This feature is not open yet.", "SpaceTimeBattleView", null, null)]
+	[InlineData("CrystalBattle", "Join a guild to fight for the crystal.", "CrystalSignView", null, null)]
+	public void A_closed_cross_server_event_gives_its_tip_and_opens_nothing(string entry, string tip, string view, string route, string term)
+	{
+		City(5500, route == null ? new string[0] : new[] { route, term });
+		Panel(entry);
+		Assert.Equal(tip, Tip());
+		Assert.False(TestGame.Shown(view));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Summit_signs_up_for_the_season_from_its_welcome_page()
+	{
+		City(5500);
+		Panel("SummitPVPNet");
+		Assert.True(TestGame.RunUntil(() => Label("SummitPVPNetView", "WelcomeView(Clone)/PlayMode/Title") == "Classic", 300));
+		Assert.Equal("100", Label("SummitPVPNetView", "WelcomeView(Clone)/Enter/Consume/Num"));
+		Press("SummitPVPNetView", "WelcomeView(Clone)/Enter");
+		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Sign up for this summit season?", 120));
+		Press("MessageBoxView", "Content/Btn2");
+		Assert.True(TestGame.RunUntil(() => SummitPVPNetModel.Inst.CurFightChooseRoles.Length == 3, 120));
+		Assert.NotNull(Sent("/sgame/cross_arena_port/add_cross_arena"));
 		TestGame.Stop();
 	}
 }
