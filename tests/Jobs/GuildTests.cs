@@ -199,4 +199,26 @@ public class GuildTests
 		Assert.Empty(Sent("/sgame/shaka_insight_port/create_beads"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void The_trial_blessing_is_bought_with_gold_and_refused_for_lacking_diamonds()
+	{
+		OpenActivity<ArmyTrialView>("3");
+		Assert.True(TestGame.RunUntil(() => Label("ArmyTrialView", "Content/LevelTrial/TrialNum").text == "Tries left: 2"));
+		Assert.Equal("Summons left: 2", Label("ArmyTrialView", "Content/BossSum/SumNum").text);
+		TestGame.Click("ArmyTrialView", "FightAdd");
+		ArmyTrialBuffView buff = null;
+		Assert.True(TestGame.RunUntil(() => (buff = BaseView.showViewDic["ArmyTrialView"].GetComponentsInChildren<ArmyTrialBuffView>().FirstOrDefault())?.UI_Table.transform.childCount == 2));
+		Transform gold = buff.UI_Table.transform.GetChild(0), diamonds = buff.UI_Table.transform.GetChild(1);
+		Assert.Equal("Left today: 3/3", Label(gold, "Times").text);
+		UICamera.Click(diamonds.Find("BuyBtn").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough diamonds.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		UICamera.Click(gold.Find("BuyBtn").gameObject);
+		Assert.True(TestGame.RunUntil(() => buff.UI_CurrentVal.text == "Blessing: 30"));
+		Assert.Equal(new[] { "/sgame/army_call_port/add_buff {type: 1}" }, Sent("/sgame/army_call_port/add_buff"));
+		Assert.Equal("Left today: 2/3", Label(gold, "Times").text);
+		Assert.Equal(8000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
 }
