@@ -37,6 +37,7 @@ static class TestGame
 		BaseView.showViewDic.Clear();
 		BaseView.showViewList.Clear();
 		Facade.clearModule();
+		GameNetBase.Dispose();
 		Config.Clear();
 		// A new process in Unity: the scenes loaded before are gone.
 		SceneManager.s_SceneDic.Clear();
