@@ -79,12 +79,12 @@ public class GuildTests
 		TestGame.Stop();
 	}
 
-	// A level 15 player (the legion opens at 15) in legion a1: the login's legion slots and get_army_info say so.
+	// A level 15 player (the legion opens at 15) in legion a1, with a feast scroll: the login's legion slots and get_army_info say so.
 	static string Member()
 	{
 		string replies = TestGame.Replies(), army = Path.Combine(replies, "sgame/army/");
 		string user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
-		File.WriteAllText(user, File.ReadAllText(user).Replace("1200,  ", "12000,"));
+		File.WriteAllText(user, File.ReadAllText(user).Replace("1200,  ", "12000,").Replace("[],             % 18", "[{goods,[{\"3101\",1}]}], % 18"));
 		File.WriteAllText(info, File.ReadAllText(info).Replace("none,none,none,", File.ReadAllText(army + "get_role_army_info.txt")
 			+ "\n," + MyLegion + ",\n" + File.ReadAllText(army + "get_army_skills.txt") + "\n,"));
 		TestGame.Reply(replies, "/sgame/army/get_army_info", MyLegion);
@@ -219,6 +219,25 @@ public class GuildTests
 		Assert.Equal(new[] { "/sgame/army_call_port/add_buff {type: 1}" }, Sent("/sgame/army_call_port/add_buff"));
 		Assert.Equal("Left today: 2/3", Label(gold, "Times").text);
 		Assert.Equal(8000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_feast_is_held_with_its_scroll_and_not_without_one()
+	{
+		OpenActivity<ArmyFeastView>("4");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ArmyFeastView", "JoinNum")?.text == "2"));
+		Assert.Single(BaseView.showViewDic["ArmyFeastView"].GetComponentsInChildren<ArmyFeastTableItem>());
+		TestGame.Click("ArmyFeastView", "HoldFeast");
+		Transform feasts = null;
+		Assert.True(TestGame.RunUntil(() => (feasts = TestGame.Find<Transform>("ArmyFeastView", "FeastRoot"))?.childCount == 2));
+		Assert.Equal("X1", Label(feasts.GetChild(0), "Roll/Lab").text);
+		UICamera.Click(feasts.GetChild(1).Find("HoldBtn").gameObject);
+		Assert.True(Tip("You have no feast scroll."));
+		UICamera.Click(feasts.GetChild(0).Find("HoldBtn").gameObject);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["ArmyFeastView"].GetComponentsInChildren<ArmyFeastTableItem>().Length == 2));
+		Assert.Equal(new[] { "/sgame/army_banquet_port/open {type: 1}" }, Sent("/sgame/army_banquet_port/open"));
+		Assert.Null(BagModel.inst.GetItemBySid("3101"));
 		TestGame.Stop();
 	}
 }
