@@ -168,6 +168,11 @@ public class GuildTests
 	static T OpenActivity<T>(string id, params (string, string)[] variants) where T : Component
 	{
 		OpenGuild(variants);
+		// Missing art: the boss map with a place per boss under "roles" and "levels" and its cameras, as its prefab has.
+		var map = (GameObject)Resources.Load("UI/ArmyBoss/map");
+		map.transform.Find("roles/0"); map.transform.Find("back");
+		map.transform.Find("move/Main Camera").GetComponent<Camera>(); map.transform.Find("move/role").GetComponent<Camera>();
+		map.transform.Find("levels/0");
 		TestGame.Click("SociatySystemView", "Activity");
 		Transform item = null;
 		Assert.True(TestGame.RunUntil(() => (item = TestGame.Find<SociatyChooseActivity>("SociatySystemView", "SociatyActivity(Clone)")?.transform.Find("Content/scrollView/Grid/" + id)) != null));
@@ -238,6 +243,27 @@ public class GuildTests
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["ArmyFeastView"].GetComponentsInChildren<ArmyFeastTableItem>().Length == 2));
 		Assert.Equal(new[] { "/sgame/army_banquet_port/open {type: 1}" }, Sent("/sgame/army_banquet_port/open"));
 		Assert.Null(BagModel.inst.GetItemBySid("3101"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_legion_boss_waits_for_legion_level_3()
+	{
+		OpenActivity<ArmyBossView>("2");
+		Assert.Equal("Opens at legion level 3", TestGame.Find<SociatyChooseActivity>("SociatySystemView", "SociatyActivity(Clone)").transform.Find("Content/scrollView/Grid/2/desc").GetComponent<FUILabel>().text);
+		Assert.Empty(Sent("/sgame/army_boss_port/get_time_info"));
+		Assert.False(TestGame.Shown("ArmyBossView"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_legion_boss_opens_at_legion_level_3_with_its_fights_and_damage_ranking()
+	{
+		OpenActivity<ArmyBossView>("2", ("/sgame/army/get_army_info", MyLegion.Replace(",1500,", ",3500,")));
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ArmyBossView", "remainCount")?.text == "Fights left: 2"));
+		TestGame.Click("ArmyBossView", "rank");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ArmyBossView", "mRank")?.text == "My rank: 2"));
+		Assert.Single(Sent("/sgame/army_boss_port/rank {id: 0}"));
 		TestGame.Stop();
 	}
 }
