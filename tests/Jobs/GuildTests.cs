@@ -266,4 +266,25 @@ public class GuildTests
 		Assert.Single(Sent("/sgame/army_boss_port/rank {id: 0}"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void A_boss_is_summoned_from_the_trial_but_not_one_above_the_legion_level()
+	{
+		OpenActivity<ArmyTrialView>("3");
+		TestGame.Click("ArmyTrialView", "BossSum");
+		ArmySummonBossView bosses = null;
+		Assert.True(TestGame.RunUntil(() => (bosses = BaseView.showViewDic["ArmyTrialView"].GetComponentsInChildren<ArmySummonBossView>().FirstOrDefault()) != null && bosses.UI_BossList.Count == 2));
+		Assert.Equal("Fire Drake", bosses.UI_BossName.text);
+		Assert.Equal("Summons left: 2", bosses.UI_SurplusNumber.text);
+		UICamera.Click(bosses.UI_SummonBtn.gameObject);
+		ArmySummonBossStage[] stages = null;
+		Assert.True(TestGame.RunUntil(() => (stages = bosses.GetComponentsInChildren<ArmySummonBossStage>()).Length == 2));
+		UICamera.Click(stages[1].UI_SummonBtn.gameObject);
+		Assert.True(Tip("The legion's level is too low for this boss."));
+		UICamera.Click(stages[0].UI_SummonBtn.gameObject);
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => ArmySummonBossModel.Instance.UsedSummonCount == 2));
+		Assert.Equal(new[] { "/sgame/army_call_port/call_boss {id: \"2\", level: 1}" }, Sent("/sgame/army_call_port/call_boss"));
+		TestGame.Stop();
+	}
 }
