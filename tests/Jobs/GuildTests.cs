@@ -15,9 +15,9 @@ public class GuildTests
 
 	static string[] Sent(string route) => TestGame.Server.Requests.Where(q => q.StartsWith(route)).ToArray();
 
-	static void OpenJoin(string replies = null)
+	static void OpenJoin()
 	{
-		TestGame.StartAsReturningPlayer(replies);
+		TestGame.StartAsReturningPlayer();
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
 		TestGame.Click("MainUIView", "Army");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JoinSociatyView") && Rows().Length == 2, 300));
