@@ -15,9 +15,9 @@ public class GuildTests
 
 	static string[] Sent(string route) => TestGame.Server.Requests.Where(q => q.StartsWith(route)).ToArray();
 
-	static void OpenJoin(string replies = null)
+	static void OpenJoin()
 	{
-		TestGame.StartAsReturningPlayer(replies);
+		TestGame.StartAsReturningPlayer();
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
 		TestGame.Click("MainUIView", "Army");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JoinSociatyView") && Rows().Length == 2, 300));
@@ -79,12 +79,12 @@ public class GuildTests
 		TestGame.Stop();
 	}
 
-	// A level 15 player (the legion opens at 15) in legion a1: the login's legion slots and get_army_info say so.
+	// A level 15 player (the legion opens at 15) in legion a1, with a feast scroll: the login's legion slots and get_army_info say so.
 	static string Member()
 	{
 		string replies = TestGame.Replies(), army = Path.Combine(replies, "sgame/army/");
 		string user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
-		File.WriteAllText(user, File.ReadAllText(user).Replace("1200,  ", "12000,"));
+		File.WriteAllText(user, File.ReadAllText(user).Replace("1200,  ", "12000,").Replace("[],             % 18", "[{goods,[{\"3101\",1}]}], % 18"));
 		File.WriteAllText(info, File.ReadAllText(info).Replace("none,none,none,", File.ReadAllText(army + "get_role_army_info.txt")
 			+ "\n," + MyLegion + ",\n" + File.ReadAllText(army + "get_army_skills.txt") + "\n,"));
 		TestGame.Reply(replies, "/sgame/army/get_army_info", MyLegion);
@@ -168,6 +168,11 @@ public class GuildTests
 	static T OpenActivity<T>(string id, params (string, string)[] variants) where T : Component
 	{
 		OpenGuild(variants);
+		// Missing art: the boss map with a place per boss under "roles" and "levels" and its cameras, as its prefab has.
+		var map = (GameObject)Resources.Load("UI/ArmyBoss/map");
+		map.transform.Find("roles/0"); map.transform.Find("back");
+		map.transform.Find("move/Main Camera").GetComponent<Camera>(); map.transform.Find("move/role").GetComponent<Camera>();
+		map.transform.Find("levels/0");
 		TestGame.Click("SociatySystemView", "Activity");
 		Transform item = null;
 		Assert.True(TestGame.RunUntil(() => (item = TestGame.Find<SociatyChooseActivity>("SociatySystemView", "SociatyActivity(Clone)")?.transform.Find("Content/scrollView/Grid/" + id)) != null));
@@ -197,6 +202,89 @@ public class GuildTests
 		TestGame.Click("SociatySystemView", "StartBtn");
 		Assert.True(Tip("None left for today."));
 		Assert.Empty(Sent("/sgame/shaka_insight_port/create_beads"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_trial_blessing_is_bought_with_gold_and_refused_for_lacking_diamonds()
+	{
+		OpenActivity<ArmyTrialView>("3");
+		Assert.True(TestGame.RunUntil(() => Label("ArmyTrialView", "Content/LevelTrial/TrialNum").text == "Tries left: 2"));
+		Assert.Equal("Summons left: 2", Label("ArmyTrialView", "Content/BossSum/SumNum").text);
+		TestGame.Click("ArmyTrialView", "FightAdd");
+		ArmyTrialBuffView buff = null;
+		Assert.True(TestGame.RunUntil(() => (buff = BaseView.showViewDic["ArmyTrialView"].GetComponentsInChildren<ArmyTrialBuffView>().FirstOrDefault())?.UI_Table.transform.childCount == 2));
+		Transform gold = buff.UI_Table.transform.GetChild(0), diamonds = buff.UI_Table.transform.GetChild(1);
+		Assert.Equal("Left today: 3/3", Label(gold, "Times").text);
+		UICamera.Click(diamonds.Find("BuyBtn").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough diamonds.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		UICamera.Click(gold.Find("BuyBtn").gameObject);
+		Assert.True(TestGame.RunUntil(() => buff.UI_CurrentVal.text == "Blessing: 30"));
+		Assert.Equal(new[] { "/sgame/army_call_port/add_buff {type: 1}" }, Sent("/sgame/army_call_port/add_buff"));
+		Assert.Equal("Left today: 2/3", Label(gold, "Times").text);
+		Assert.Equal(8000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_feast_is_held_with_its_scroll_and_not_without_one()
+	{
+		OpenActivity<ArmyFeastView>("4");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ArmyFeastView", "JoinNum")?.text == "2"));
+		Assert.Single(BaseView.showViewDic["ArmyFeastView"].GetComponentsInChildren<ArmyFeastTableItem>());
+		TestGame.Click("ArmyFeastView", "HoldFeast");
+		Transform feasts = null;
+		Assert.True(TestGame.RunUntil(() => (feasts = TestGame.Find<Transform>("ArmyFeastView", "FeastRoot"))?.childCount == 2));
+		Assert.Equal("X1", Label(feasts.GetChild(0), "Roll/Lab").text);
+		UICamera.Click(feasts.GetChild(1).Find("HoldBtn").gameObject);
+		Assert.True(Tip("You have no feast scroll."));
+		UICamera.Click(feasts.GetChild(0).Find("HoldBtn").gameObject);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["ArmyFeastView"].GetComponentsInChildren<ArmyFeastTableItem>().Length == 2));
+		Assert.Equal(new[] { "/sgame/army_banquet_port/open {type: 1}" }, Sent("/sgame/army_banquet_port/open"));
+		Assert.Null(BagModel.inst.GetItemBySid("3101"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_legion_boss_waits_for_legion_level_3()
+	{
+		OpenActivity<ArmyBossView>("2");
+		Assert.Equal("Opens at legion level 3", TestGame.Find<SociatyChooseActivity>("SociatySystemView", "SociatyActivity(Clone)").transform.Find("Content/scrollView/Grid/2/desc").GetComponent<FUILabel>().text);
+		Assert.Empty(Sent("/sgame/army_boss_port/get_time_info"));
+		Assert.False(TestGame.Shown("ArmyBossView"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_legion_boss_opens_at_legion_level_3_with_its_fights_and_damage_ranking()
+	{
+		OpenActivity<ArmyBossView>("2", ("/sgame/army/get_army_info", MyLegion.Replace(",1500,", ",3500,")));
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ArmyBossView", "remainCount")?.text == "Fights left: 2"));
+		TestGame.Click("ArmyBossView", "rank");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ArmyBossView", "mRank")?.text == "My rank: 2"));
+		Assert.Single(Sent("/sgame/army_boss_port/rank {id: 0}"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_boss_is_summoned_from_the_trial_but_not_one_above_the_legion_level()
+	{
+		OpenActivity<ArmyTrialView>("3");
+		TestGame.Click("ArmyTrialView", "BossSum");
+		ArmySummonBossView bosses = null;
+		Assert.True(TestGame.RunUntil(() => (bosses = BaseView.showViewDic["ArmyTrialView"].GetComponentsInChildren<ArmySummonBossView>().FirstOrDefault()) != null && bosses.UI_BossList.Count == 2));
+		Assert.Equal("Fire Drake", bosses.UI_BossName.text);
+		Assert.Equal("Summons left: 2", bosses.UI_SurplusNumber.text);
+		UICamera.Click(bosses.UI_SummonBtn.gameObject);
+		ArmySummonBossStage[] stages = null;
+		Assert.True(TestGame.RunUntil(() => (stages = bosses.GetComponentsInChildren<ArmySummonBossStage>()).Length == 2));
+		UICamera.Click(stages[1].UI_SummonBtn.gameObject);
+		Assert.True(Tip("The legion's level is too low for this boss."));
+		UICamera.Click(stages[0].UI_SummonBtn.gameObject);
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => ArmySummonBossModel.Instance.UsedSummonCount == 2));
+		Assert.Equal(new[] { "/sgame/army_call_port/call_boss {id: \"2\", level: 1}" }, Sent("/sgame/army_call_port/call_boss"));
 		TestGame.Stop();
 	}
 }

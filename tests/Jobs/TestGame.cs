@@ -47,6 +47,7 @@ static class TestGame
 		BaseView.showViewDic.Clear();
 		BaseView.showViewList.Clear();
 		Facade.clearModule();
+		GameNetBase.Dispose();
 		Config.Clear();
 		GameNetBase.Dispose();
 		// A new process in Unity: the scenes loaded before are gone.
