@@ -828,7 +828,7 @@ public enum eTaskReward
 
 public enum ActivitySevenDayType
 {
-	Type1,
+	Type1 = 1,
 	Type2,
 	Type3,
 	Type4,

@@ -46,17 +46,17 @@ public class ActivityTests
 	}
 
 	/// <summary>A child of the activity centre by name, then by path under it.</summary>
-	public static Transform Under(string name, string path = null)
+	public static Transform Under(string name, string path = null, string view = "ActivityView")
 	{
-		Transform t = BaseView.showViewDic["ActivityView"].GetComponentsInChildren<Transform>(true).First(c => c.name == name);
+		Transform t = BaseView.showViewDic[view].GetComponentsInChildren<Transform>(true).First(c => c.name == name);
 		return path == null ? t : t.Find(path);
 	}
 
-	public static string Text(string name, string path = null) => Under(name, path).GetComponent<UILabel>().text;
+	public static string Text(string name, string path = null, string view = "ActivityView") => Under(name, path, view).GetComponent<UILabel>().text;
 
-	public static void Press(string name, string path = null)
+	public static void Press(string name, string path = null, string view = "ActivityView")
 	{
-		UICamera.Click(Under(name, path).gameObject);
+		UICamera.Click(Under(name, path, view).gameObject);
 		TestGame.RunUntil(() => false, 30);
 	}
 
@@ -334,6 +334,34 @@ public class ActivityTests
 		Assert.Equal(new[] { 10, 20, 30 }, more.buyPveDoubles.Values);
 		Assert.Equal(3, more.pveCount);
 		Assert.Equal(2, more.goldPointCount);
+		TestGame.Stop();
+	}
+
+	/// <summary>Logs in and presses a main-city button that opens <paramref name="view"/>.</summary>
+	public static void OpenFromCity(string button, string view, string replies = null, System.Action art = null)
+	{
+		TestGame.StartAsReturningPlayer(replies);
+		art?.Invoke();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		TestGame.Click("MainUIView", button);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view), 600));
+		TestGame.RunUntil(() => false, 30);
+	}
+
+	[Fact]
+	public void Seven_day_event_claims_a_done_task_and_keeps_later_days_locked()
+	{
+		const string V = "ActivitySevenDayView";
+		OpenFromCity("SevenDay", V, null, () => Art<UITable>(V, "ExchangeSevenView/item/src"));
+		Assert.Equal("Trials", Text("1", "Name", V));
+		Assert.Equal("Win 3 fights", Plain(Text("101", "count", V)));
+		Assert.Equal("5/3", Plain(Text("101", "num", V)));
+		Assert.Equal("5/10", Plain(Text("102", "num", V)));
+		Press("101", "get", V);
+		Assert.Contains("sid: 101", Sent("/sgame/task/complete").Single());
+		Assert.True(TestGame.RunUntil(() => ActivitySevenDayModel.inst.GetAcitivitySevenDayDataBySid("101").state == 2));
+		Press("Right", "Tabs/3", V);
+		Assert.True(Tip("Day 3 has not begun."));
 		TestGame.Stop();
 	}
 
