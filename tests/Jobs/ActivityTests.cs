@@ -365,6 +365,23 @@ public class ActivityTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void Seven_day_login_claims_today_and_a_later_day_waits()
+	{
+		const string V = "SevenDayLoginView";
+		OpenFromCity("SevenDayLogin", V);
+		Assert.Equal("Day 2", Text("2", "name", V));
+		Assert.True(SevenDayLoginModel.inst.sLoginDic["1"].isGet);
+		Press("Content", "get", V);
+		Assert.Single(Sent("/sgame/active_open_checkin_port/checkin"));
+		Assert.True(TestGame.RunUntil(() => SevenDayLoginModel.inst.sLoginDic["2"].isGet));
+		Press("3", null, V);
+		Press("Content", "get", V);
+		Assert.True(Tip("Day 3 can be claimed later."));
+		Assert.Single(Sent("/sgame/active_open_checkin_port/checkin"));
+		TestGame.Stop();
+	}
+
 	/// <summary>A label's text without NGUI colour tags.</summary>
 	public static string Plain(string text) => System.Text.RegularExpressions.Regex.Replace(text, @"\[[0-9A-Fa-f]{6}\]|\[-\]", "");
 }
