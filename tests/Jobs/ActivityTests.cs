@@ -382,6 +382,22 @@ public class ActivityTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void Super_carnival_claims_a_done_task_and_an_open_one_goes_to_the_stages()
+	{
+		const string V = "SuperCarnivalView";
+		OpenFromCity("SuperCarnival", V);
+		Assert.Equal("Battles", Text("MainTaskPrefab(Clone)", "name", V));
+		Assert.Equal("5/3", Plain(Text("5001", "num", V)));
+		Press("5001", "get", V);
+		Assert.Contains("sid: 5001", Sent("/sgame/active_task/complete").Single());
+		Assert.True(TestGame.RunUntil(() => SuperCarnivalModel.inst.dayList[0].mainTaskList[0].taskList.Single(t => t.id == "5001").state == SuperCarnivalModel.STATE_GETTED));
+		Press("5002", "get", V);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView")));
+		Assert.Single(Sent("/sgame/active_task/complete"));
+		TestGame.Stop();
+	}
+
 	/// <summary>A label's text without NGUI colour tags.</summary>
 	public static string Plain(string text) => System.Text.RegularExpressions.Regex.Replace(text, @"\[[0-9A-Fa-f]{6}\]|\[-\]", "");
 }
