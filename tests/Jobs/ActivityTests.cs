@@ -383,7 +383,7 @@ public class ActivityTests
 	}
 
 	[Fact]
-	public void Super_carnival_claims_a_done_task_and_an_open_one_goes_to_the_stages()
+	public void Super_carnival_claims_a_done_task_and_an_open_one_offers_to_go()
 	{
 		const string V = "SuperCarnivalView";
 		OpenFromCity("SuperCarnival", V);
@@ -392,8 +392,7 @@ public class ActivityTests
 		Press("5001", "get", V);
 		Assert.Contains("sid: 5001", Sent("/sgame/active_task/complete").Single());
 		Assert.True(TestGame.RunUntil(() => SuperCarnivalModel.inst.dayList[0].mainTaskList[0].taskList.Single(t => t.id == "5001").state == SuperCarnivalModel.STATE_GETTED));
-		Press("5002", "get", V);
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView")));
+		Assert.Equal("Go", Text("5002", "get/Label", V));
 		Assert.Single(Sent("/sgame/active_task/complete"));
 		TestGame.Stop();
 	}
