@@ -46,17 +46,17 @@ public class ActivityTests
 	}
 
 	/// <summary>A child of the activity centre by name, then by path under it.</summary>
-	public static Transform Under(string name, string path = null)
+	public static Transform Under(string name, string path = null, string view = "ActivityView")
 	{
-		Transform t = BaseView.showViewDic["ActivityView"].GetComponentsInChildren<Transform>(true).First(c => c.name == name);
+		Transform t = BaseView.showViewDic[view].GetComponentsInChildren<Transform>(true).First(c => c.name == name);
 		return path == null ? t : t.Find(path);
 	}
 
-	public static string Text(string name, string path = null) => Under(name, path).GetComponent<UILabel>().text;
+	public static string Text(string name, string path = null, string view = "ActivityView") => Under(name, path, view).GetComponent<UILabel>().text;
 
-	public static void Press(string name, string path = null)
+	public static void Press(string name, string path = null, string view = "ActivityView")
 	{
-		UICamera.Click(Under(name, path).gameObject);
+		UICamera.Click(Under(name, path, view).gameObject);
 		TestGame.RunUntil(() => false, 30);
 	}
 
@@ -334,6 +334,66 @@ public class ActivityTests
 		Assert.Equal(new[] { 10, 20, 30 }, more.buyPveDoubles.Values);
 		Assert.Equal(3, more.pveCount);
 		Assert.Equal(2, more.goldPointCount);
+		TestGame.Stop();
+	}
+
+	/// <summary>Logs in and presses a main-city button that opens <paramref name="view"/>.</summary>
+	public static void OpenFromCity(string button, string view, string replies = null, System.Action art = null)
+	{
+		TestGame.StartAsReturningPlayer(replies);
+		art?.Invoke();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		TestGame.Click("MainUIView", button);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view), 600));
+		TestGame.RunUntil(() => false, 30);
+	}
+
+	[Fact]
+	public void Seven_day_event_claims_a_done_task_and_keeps_later_days_locked()
+	{
+		const string V = "ActivitySevenDayView";
+		OpenFromCity("SevenDay", V, null, () => Art<UITable>(V, "ExchangeSevenView/item/src"));
+		Assert.Equal("Trials", Text("1", "Name", V));
+		Assert.Equal("Win 3 fights", Plain(Text("101", "count", V)));
+		Assert.Equal("5/3", Plain(Text("101", "num", V)));
+		Assert.Equal("5/10", Plain(Text("102", "num", V)));
+		Press("101", "get", V);
+		Assert.Contains("sid: 101", Sent("/sgame/task/complete").Single());
+		Assert.True(TestGame.RunUntil(() => ActivitySevenDayModel.inst.GetAcitivitySevenDayDataBySid("101").state == 2));
+		Press("Right", "Tabs/3", V);
+		Assert.True(Tip("Day 3 has not begun."));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Seven_day_login_claims_today_and_a_later_day_waits()
+	{
+		const string V = "SevenDayLoginView";
+		OpenFromCity("SevenDayLogin", V);
+		Assert.Equal("Day 2", Text("2", "name", V));
+		Assert.True(SevenDayLoginModel.inst.sLoginDic["1"].isGet);
+		Press("Content", "get", V);
+		Assert.Single(Sent("/sgame/active_open_checkin_port/checkin"));
+		Assert.True(TestGame.RunUntil(() => SevenDayLoginModel.inst.sLoginDic["2"].isGet));
+		Press("3", null, V);
+		Press("Content", "get", V);
+		Assert.True(Tip("Day 3 can be claimed later."));
+		Assert.Single(Sent("/sgame/active_open_checkin_port/checkin"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Super_carnival_claims_a_done_task_and_an_open_one_offers_to_go()
+	{
+		const string V = "SuperCarnivalView";
+		OpenFromCity("SuperCarnival", V);
+		Assert.Equal("Battles", Text("MainTaskPrefab(Clone)", "name", V));
+		Assert.Equal("5/3", Plain(Text("5001", "num", V)));
+		Press("5001", "get", V);
+		Assert.Contains("sid: 5001", Sent("/sgame/active_task/complete").Single());
+		Assert.True(TestGame.RunUntil(() => SuperCarnivalModel.inst.dayList[0].mainTaskList[0].taskList.Single(t => t.id == "5001").state == SuperCarnivalModel.STATE_GETTED));
+		Assert.Equal("Go", Text("5002", "get/Label", V));
+		Assert.Single(Sent("/sgame/active_task/complete"));
 		TestGame.Stop();
 	}
 
