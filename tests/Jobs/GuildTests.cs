@@ -84,7 +84,7 @@ public class GuildTests
 	{
 		string replies = TestGame.Replies(), army = Path.Combine(replies, "sgame/army/");
 		string user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
-		File.WriteAllText(user, File.ReadAllText(user).Replace("1200,  ", "12000,").Replace("[],             % 18", "[{goods,[{\"3101\",1}]}], % 18"));
+		File.WriteAllText(user, File.ReadAllText(user).Replace("1200,  ", "12000,").Replace("{1001,5}]}], % 18", "{1001,5},{3301,1}]}], % 18"));
 		File.WriteAllText(info, File.ReadAllText(info).Replace("none,none,none,", File.ReadAllText(army + "get_role_army_info.txt")
 			+ "\n," + MyLegion + ",\n" + File.ReadAllText(army + "get_army_skills.txt") + "\n,"));
 		TestGame.Reply(replies, "/sgame/army/get_army_info", MyLegion);
@@ -209,7 +209,7 @@ public class GuildTests
 	public void The_trial_blessing_is_bought_with_gold_and_refused_for_lacking_diamonds()
 	{
 		OpenActivity<ArmyTrialView>("3");
-		Assert.True(TestGame.RunUntil(() => Label("ArmyTrialView", "Content/LevelTrial/TrialNum").text == "Tries left: 2"));
+		Assert.True(TestGame.RunUntil(() => Label("ArmyTrialView", "Content/LevelTrial/TrialNum").text == "Fights left: 2"));
 		Assert.Equal("Summons left: 2", Label("ArmyTrialView", "Content/BossSum/SumNum").text);
 		TestGame.Click("ArmyTrialView", "FightAdd");
 		ArmyTrialBuffView buff = null;
@@ -242,7 +242,7 @@ public class GuildTests
 		UICamera.Click(feasts.GetChild(0).Find("HoldBtn").gameObject);
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["ArmyFeastView"].GetComponentsInChildren<ArmyFeastTableItem>().Length == 2));
 		Assert.Equal(new[] { "/sgame/army_banquet_port/open {type: 1}" }, Sent("/sgame/army_banquet_port/open"));
-		Assert.Null(BagModel.inst.GetItemBySid("3101"));
+		Assert.Null(BagModel.inst.GetItemBySid("3301"));
 		TestGame.Stop();
 	}
 

@@ -277,7 +277,7 @@ public class PveTests
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 900));
 		Assert.Equal("1001", LevelModel.inst.CurrentLevelData.Id);
 		TestGame.Click("LevelView", "next");
-		Assert.Equal("No attempts left for this stage.", Tip());
+		Assert.Equal("This stage cannot be challenged again.", Tip());
 		Assert.Single(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/fight"));
 		TestGame.Stop();
 	}

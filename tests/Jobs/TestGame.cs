@@ -49,7 +49,6 @@ static class TestGame
 		Facade.clearModule();
 		GameNetBase.Dispose();
 		Config.Clear();
-		GameNetBase.Dispose();
 		// A new process in Unity: the scenes loaded before are gone.
 		SceneManager.s_SceneDic.Clear();
 		SceneManager.s_SceneCameraDic.Clear();
