@@ -48,6 +48,10 @@ static class TestGame
 		BaseView.showViewList.Clear();
 		Facade.clearModule();
 		GameNetBase.Dispose();
+		// What the game's own restart resets (GameNetTipsView).
+		GlobalNet.Clear();
+		BaseView.History.Clear();
+		FunOpenManager.GetInstance().Reset();
 		Config.Clear();
 		// A new process in Unity: the scenes loaded before are gone.
 		SceneManager.s_SceneDic.Clear();
@@ -55,6 +59,8 @@ static class TestGame
 		AssetsCachePool.cacheDic.Clear();
 		AssetsCachePool.sameLoadDic.Clear();
 		ToolTipsManager.Instance = new ToolTipsManager();
+		// Nor the input locks whose timed unlock Clear() dropped.
+		((System.Collections.IDictionary)typeof(BaseView).GetField("LockUIFlagDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
 	}
 
 	public static bool RunUntil(Func<bool> done, int maxFrames = 1800)
