@@ -137,9 +137,10 @@ public class MainCityTests
 	}
 
 	// The stage screen from the main city; missing art: chapter 1's map with its stage nodes, as BattleTests makes it.
-	static void OpenStages(string replies = null)
+	static void OpenStages(string replies = null, System.Action inMainCity = null)
 	{
 		Enter(replies);
+		inMainCity?.Invoke();
 		var map = (GameObject)Resources.Load("UI/Level/1");
 		for (int i = 0; i < 4; i++) map.transform.Find("levels/" + i);
 		TestGame.Click("MainUIView", "Level");
@@ -199,6 +200,18 @@ public class MainCityTests
 		// The award popup shows the target's reward: 5 stamina potions; no next target follows 9001.
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["TargetAwardView"].GetComponentsInChildren<FUILabel>().Any(l => l.name == "num" && l.text == "5")));
 		Assert.Null(TaskSystemModel.s_instance.m_AwardPreViewInfo);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Leaving_the_stage_screen_goes_back_to_the_main_city_it_came_from()
+	{
+		// Missing art: the main city's prefab carries a ViewInfo of type Select, whose close the history keeps.
+		OpenStages(null, () => BaseView.showViewDic["MainUIView"].ViewInfo.ViewType = eViewType.Select);
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("MainUIView") && BaseView.History.Contains(eEventName.MainUIShow)));
+		TestGame.Click("LevelView", "quit");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("LevelView")));
+		Assert.False(BaseView.History.Contains(eEventName.MainUIShow));
 		TestGame.Stop();
 	}
 
