@@ -788,10 +788,10 @@ public enum ArmorType
 public enum eHandBookType
 {
 	Hero,
-	Card,
 	Cloth,
-	Compose,
 	Story,
+	Compose,
+	Card,
 	end,
 }
 

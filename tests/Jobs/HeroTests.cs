@@ -445,4 +445,19 @@ public class HeroTests
 		Widget<GetStardustView>();
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Handbook_opens_on_the_heros_page_from_its_details()
+	{
+		OpenHero("Arlen", Player("", "\"101\",5,1500"));
+		TestGame.Click("HeroRoleView", "BtnXq");
+		Widget<RoleInfoDetail>();
+		TestGame.Click("HeroRoleView", "BtnTj");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HandBookView") && HandBookModel.s_instance.m_allRoleConfigList.Count == 5, 300));
+		Assert.Equal(eHandBookType.Hero, HandBookModel.s_instance.CurrentType);
+		TestGame.RunUntil(() => false, 30);
+		Assert.True(BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel").gameObject.activeSelf);
+		Assert.Contains(BaseView.showViewDic["HandBookView"].GetComponentsInChildren<UILabel>(true), l => l.text == "Fights better beside Brisa.");
+		TestGame.Stop();
+	}
 }
