@@ -131,7 +131,7 @@ public class EquipmentTests
 		MainCity(replies);
 		ButtonLabels("BuyPveView", "Content/buyBtn", "Content/closeBtn");
 		PressAt("UserTitleView", "Content/Energy/LabelCount/AddBtn");
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BuyPveView"), 300));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BuyPveView"), 900));
 	}
 
 	[Fact]

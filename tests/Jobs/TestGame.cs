@@ -46,6 +46,7 @@ static class TestGame
 		BaseView.showViewList.Clear();
 		Facade.clearModule();
 		Config.Clear();
+		AssetsCachePool.sameLoadDic.Clear(); // no load of the last run is still in flight
 		// A new process in Unity: the scenes loaded before are gone.
 		SceneManager.s_SceneDic.Clear();
 		SceneManager.s_SceneCameraDic.Clear();
