@@ -53,6 +53,7 @@ static class TestGame
 		BaseView.History.Clear();
 		FunOpenManager.GetInstance().Reset();
 		Config.Clear();
+		AssetsCachePool.sameLoadDic.Clear(); // no load of the last run is still in flight
 		// A new process in Unity: the scenes loaded before are gone.
 		SceneManager.s_SceneDic.Clear();
 		SceneManager.s_SceneCameraDic.Clear();
