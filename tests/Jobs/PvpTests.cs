@@ -58,9 +58,7 @@ public class PvpTests
 	[Fact]
 	public void Arena_menu_lists_the_three_modes_with_the_attempts_left()
 	{
-		City(5500);
-		TestGame.Click("MainUIView", "ArenaSystem");
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArenaChooseView")));
+		ArenaMenu(5500);
 		Assert.NotNull(Sent("/sgame/arena/get_cool_time"));
 		Assert.NotNull(Sent("/sgame/arena_some/get_info"));
 		Assert.True(TestGame.RunUntil(() => Label("ArenaChooseView", "Content/Grid/0/challengeTimes/value") == "5", 120));
@@ -84,7 +82,7 @@ public class PvpTests
 	{
 		FUIButton b = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view) && (b = At<FUIButton>(view, path)) != null
-			&& b.isEnabled && (b.OnClickCallback ?? b.OnClickCallbackEnabledBtn) != null && !FUIButton.isDisabledBtn, 900), "no " + view + "/" + path + " to press " + (b == null ? "null" : b.isEnabled + " " + (b.OnClickCallback != null) + FUIButton.isDisabledBtn));
+			&& b.isEnabled && (b.OnClickCallback ?? b.OnClickCallbackEnabledBtn) != null && !FUIButton.isDisabledBtn, 900), "no " + view + "/" + path + " to press");
 		UICamera.Click(b.gameObject);
 	}
 
