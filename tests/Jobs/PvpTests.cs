@@ -37,6 +37,13 @@ public class PvpTests
 		return last();
 	}
 
+	/// <summary>Stops once the screen's input lock has timed out, so no lock is left for the next start.</summary>
+	static void Done()
+	{
+		TestGame.RunUntil(() => UICamera.list.size == 0 || UICamera.list[0].useMouse, 300);
+		TestGame.Stop();
+	}
+
 	static string Sent(string route) => TestGame.Server.Requests.LastOrDefault(q => q.StartsWith(route));
 
 	/// <summary>A part of a shown view at a path below it (or the end of one), once the view has made it (null before); no placeholder is made.</summary>
@@ -63,7 +70,7 @@ public class PvpTests
 		Assert.NotNull(Sent("/sgame/arena_some/get_info"));
 		Assert.True(TestGame.RunUntil(() => Label("ArenaChooseView", "Content/Grid/0/challengeTimes/value") == "5", 120));
 		Assert.Equal("4", Label("ArenaChooseView", "Content/Grid/1/challengeTimes/value"));
-		TestGame.Stop();
+		Done();
 	}
 
 	[Fact]
@@ -74,7 +81,7 @@ public class PvpTests
 		Assert.Equal("Arena opens at level 10.", Tip());
 		Assert.False(TestGame.Shown("ArenaChooseView"));
 		Assert.Null(Sent("/sgame/arena/get_cool_time"));
-		TestGame.Stop();
+		Done();
 	}
 
 	/// <summary>Presses the button at a path below a shown view once the player could, as TestGame.Click does by name.</summary>
@@ -115,7 +122,7 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label("ArenaUIView", Opponent1 + "Name") == "Rival Four", 300));
 		Assert.NotNull(Sent("/sgame/arena/change_targets"));
 		Assert.Equal(0, ArenaModel.Inst.ArenaInfoData.FreeChangeTimes);
-		TestGame.Stop();
+		Done();
 	}
 
 	[Fact]
@@ -127,7 +134,7 @@ public class PvpTests
 		Assert.Equal("Not enough diamonds.", Tip());
 		Assert.Null(Sent("/sgame/arena/buy_pk_times"));
 		Assert.Null(Sent("/sgame/arena/change_targets"));
-		TestGame.Stop();
+		Done();
 	}
 
 	[Fact]
@@ -143,7 +150,7 @@ public class PvpTests
 		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/BtnSure");
 		Assert.True(TestGame.RunUntil(() => ArenaMoreModel.Inst.ArenaStart, 120));
 		Assert.Contains("first: \"", Sent("/sgame/arena_some/enrollment"));
-		TestGame.Stop();
+		Done();
 	}
 
 	/// <summary>The arena menu with the galaxy battle running (its info in the second login step and its get_info reply).</summary>
@@ -169,7 +176,7 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label("GalaxyBattleView", "Roles/30001/Name") == "Lyra", 300));
 		Assert.Equal("1/5", Label("GalaxyBattleView", "Content/Refresh/Num"));
 		Assert.NotNull(Sent("/sgame/astrogeddon/refresh_enemy"));
-		TestGame.Stop();
+		Done();
 	}
 
 	[Fact]
@@ -182,7 +189,7 @@ public class PvpTests
 		Press("GalaxyBattleView", "Content/Refresh");
 		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "No refreshes left today. A higher VIP level gives more.", 120));
 		Assert.Null(Sent("/sgame/astrogeddon/refresh_enemy"));
-		TestGame.Stop();
+		Done();
 	}
 
 	/// <summary>Opens the main city's battle panel and presses one of its entries.</summary>
@@ -216,7 +223,7 @@ public class PvpTests
 		Press("HonourWarView", team + "Save");
 		Assert.True(TestGame.RunUntil(() => Tip() == "You have enrolled.", 120));
 		Assert.Contains("array: \"101,102;103,104;105\"", Sent("/sgame/single_cross_fight_port/enrollment"));
-		TestGame.Stop();
+		Done();
 	}
 
 	[Fact]
@@ -230,7 +237,7 @@ public class PvpTests
 		Press("ThreeWorldView", "Content/MatchBtn");
 		Assert.Equal("Matching is closed for this season.", Tip());
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame_center/"));
-		TestGame.Stop();
+		Done();
 	}
 
 	[Fact]
@@ -248,7 +255,7 @@ public class PvpTests
 		Press("TeamServerWarView", "SelectRolesView(Clone)/Content/Save");
 		Assert.Equal("Place heroes in the team first.", Tip());
 		Assert.Null(Sent("/sgame/cross_team_fight_port/enrollment"));
-		TestGame.Stop();
+		Done();
 	}
 
 	[Fact]
@@ -261,7 +268,7 @@ public class PvpTests
 		Press("GalaxyRTPVPView", "Content/Match");
 		Assert.Equal("Live fights run only at the set hours.", Tip());
 		Assert.Null(Sent("/sgame/single_cross_pvp/join_queue"));
-		TestGame.Stop();
+		Done();
 	}
 
 	/// <summary>Cross-server events the server has not opened (no season data came) or that need a guild: each entry gives its code's tip and opens nothing.</summary>
@@ -276,7 +283,7 @@ public class PvpTests
 		Panel(entry);
 		Assert.Equal(tip, Tip());
 		Assert.False(TestGame.Shown(view));
-		TestGame.Stop();
+		Done();
 	}
 
 	[Fact]
@@ -291,6 +298,6 @@ public class PvpTests
 		Press("MessageBoxView", "Content/Btn2");
 		Assert.True(TestGame.RunUntil(() => SummitPVPNetModel.Inst.CurFightChooseRoles.Length == 3, 120));
 		Assert.NotNull(Sent("/sgame/cross_arena_port/add_cross_arena"));
-		TestGame.Stop();
+		Done();
 	}
 }
