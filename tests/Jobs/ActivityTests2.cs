@@ -47,4 +47,22 @@ public class ActivityTests2
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void Wishing_well_spends_the_tier_s_diamonds_and_a_tier_beyond_them_asks_to_recharge()
+	{
+		OpenFromCity("WishingWell", "WishingWellView");
+		Assert.Equal("200", Label("NeedDiaLab", "NeedNumLab"));
+		Assert.Equal("Wishes left today: 2", Label("BackGround", "NumLabel"));
+		Hit("Fire", "ClickBtn");
+		TestGame.RunUntil(() => false, 30);
+		Confirm();
+		Assert.Contains("active_sid: 2016, sid: 2", Sent("/sgame/active_port/active_wish").Single());
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 400));
+		Assert.Equal("1000", Label("NeedDiaLab", "NeedNumLab"));
+		Hit("Fire", "ClickBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough diamonds to wish. Recharge now?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Single(Sent("/sgame/active_port/active_wish"));
+		TestGame.Stop();
+	}
 }
