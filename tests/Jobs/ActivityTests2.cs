@@ -33,13 +33,20 @@ public class ActivityTests2
 		TestGame.RunUntil(() => false, 30);
 	}
 
+	/// <summary>The one request of a route, once the server stand-in has it.</summary>
+	static string SentOnce(string route)
+	{
+		Assert.True(TestGame.RunUntil(() => Sent(route).Length > 0, 300));
+		return Sent(route).Single();
+	}
+
 	[Fact]
 	public void Login_gifts_claim_the_next_day_once_and_a_later_day_waits()
 	{
 		OpenFromCity("Login", "LoginActivityView");
 		Assert.Equal("·Arlen", Label("nameRoot", "name2"));
 		Hit("Content", "get");
-		Assert.Contains("active_sid: 2015, sid: 2", Sent("/sgame/active_port/checkin").Single());
+		Assert.Contains("active_sid: 2015, sid: 2", SentOnce("/sgame/active_port/checkin"));
 		Assert.True(TestGame.RunUntil(() => LoginActivityModel.inst.NOW == 2));
 		Hit("Content", "get");
 		Assert.True(Tip("Come back on day 3 to claim."));
@@ -54,9 +61,8 @@ public class ActivityTests2
 		Assert.Equal("200", Label("NeedDiaLab", "NeedNumLab"));
 		Assert.Equal("Wishes left today: 2", Label("BackGround", "NumLabel"));
 		Hit("Fire", "ClickBtn");
-		TestGame.RunUntil(() => false, 30);
 		Confirm();
-		Assert.Contains("active_sid: 2016, sid: 2", Sent("/sgame/active_port/active_wish").Single());
+		Assert.Contains("active_sid: 2016, sid: 2", SentOnce("/sgame/active_port/active_wish"));
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 400));
 		Assert.Equal("1000", Label("NeedDiaLab", "NeedNumLab"));
 		Hit("Fire", "ClickBtn");
