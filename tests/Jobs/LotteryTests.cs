@@ -1,0 +1,49 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Summon and lottery events (area 10).</summary>
+public class LotteryTests
+{
+	/// <summary>Logs in and opens the hero summon from the main city's Lottery button.</summary>
+	static void OpenLottery(string replies = null)
+	{
+		TestGame.StartAsReturningPlayer(replies);
+		TestGame.Click("MainUIView", "Lottery");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LotteryView") && Item(2)?.GetComponent<LotteryItemView>() != null, 600));
+	}
+
+	static Transform Item(int n) => TestGame.Find<Transform>("LotteryView", "item" + n);
+
+	static void Press(Transform t, string path)
+	{
+		UICamera.Click(t.Find(path).gameObject);
+		TestGame.RunUntil(() => false, 30);
+	}
+
+	[Fact]
+	public void Gold_summon_draws_free_and_shows_the_free_draws_left()
+	{
+		OpenLottery();
+		Assert.Equal("Free today: 3/5", Item(1).Find("frontContent/desLabel").GetComponent<UILabel>().text);
+		Press(Item(1), "frontContent/btn");
+		Press(Item(1), "backContent/oneInfo/onebtn");
+		Assert.Contains("id: 22000", ActivityTests.Sent("/sgame/lucky_draw/execute").Single());
+		Assert.True(TestGame.RunUntil(() => LotteryModel.Inst.lotteryRewardList.Count == 2));
+		Assert.Equal(3, LotteryModel.Inst.coinFreeUseCount);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Diamond_ten_summon_without_the_diamonds_sends_nothing()
+	{
+		OpenLottery();
+		Press(Item(2), "frontContent/btn");
+		Press(Item(2), "backContent/tenInfo/tenbtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough diamonds. Recharge now?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Empty(ActivityTests.Sent("/sgame/lucky_draw/execute"));
+		Assert.Equal(500, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+}
