@@ -46,4 +46,15 @@ public class LotteryTests
 		Assert.Equal(500, UserInfoModel.inst.RMB);
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Summon_privilege_lists_its_lines_and_opens_the_summon()
+	{
+		ActivityTests.OpenTab("2101");
+		Assert.Equal("Summon Privilege", ActivityTests.Text("titledes"));
+		Assert.Equal("2、1 extra free diamond summon a day", ActivityTests.Under("contgrid").GetChild(1).GetComponent<UILabel>().text);
+		ActivityTests.Press("getbtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LotteryView") && !TestGame.Shown("ActivityView"), 600));
+		TestGame.Stop();
+	}
 }
