@@ -1,0 +1,31 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Chat, friends, mail, leaderboards, tasks, achievements and titles (area 23).</summary>
+public class SocialTests
+{
+	/// <summary>Logs in and presses a main-city button; waits for its screen.</summary>
+	static void Open(string button, string view, string replies = null)
+	{
+		TestGame.StartAsReturningPlayer(replies);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		TestGame.RunUntil(() => false, 30);
+		TestGame.Click("MainUIView", button);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view), 600), view + " not shown");
+		TestGame.RunUntil(() => false, 30);
+	}
+
+	[Fact]
+	public void Chat_opens_on_the_world_channel_with_its_history()
+	{
+		Open("Chat", "ChatView");
+		Assert.Equal(new[] { "Hello world", "Anyone for the arena?" }, ChatModel.inst.ChatWorld.ChatList.Select(c => c.chatContent));
+		ChatWorldWidgets world = BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatWorldWidgets>();
+		Assert.Equal("Send (5)", world.transform.Find("Center/SendBtn/Label").GetComponent<UILabel>().text);
+		UICamera.Click(world.transform.Find("Center/SendBtn").gameObject);
+		Assert.True(ActivityTests.Tip("Reach level 10 to chat in the world channel."));
+		Assert.Empty(ActivityTests.Sent("/sgame/chat"));
+		TestGame.Stop();
+	}
+}
