@@ -86,7 +86,7 @@ public class EquipmentTests
 	}
 
 	/// <summary>Presses the button at a path of a shown view (where several buttons share a name).</summary>
-	static void PressAt(string view, string path)
+	internal static void PressAt(string view, string path)
 	{
 		FUIButton b = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view) && (b = BaseView.showViewDic[view].transform.Find(path).GetComponent<FUIButton>()).OnClickCallback != null
@@ -94,7 +94,7 @@ public class EquipmentTests
 		UICamera.Click(b.gameObject);
 	}
 
-	static string Label(string view, string path) => BaseView.showViewDic[view].transform.Find(path).GetComponent<UILabel>().text;
+	internal static string Label(string view, string path) => BaseView.showViewDic[view].transform.Find(path).GetComponent<UILabel>().text;
 
 	// Missing art: the label that is the first child of a button, which the prefab holds.
 	static void ButtonLabels(string view, params string[] buttons)

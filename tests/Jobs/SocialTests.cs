@@ -28,4 +28,23 @@ public class SocialTests
 		Assert.Empty(ActivityTests.Sent("/sgame/chat"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Chat_user_card_shows_the_player_and_blacklists_them()
+	{
+		Open("Chat", "ChatView");
+		EquipmentTests.PressAt("ChatView", "Content/Top/3");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatRecent>() != null));
+		UICamera.Click(BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatRecent>().transform.Find("Head").GetComponentsInChildren<FUIButton>().First(b => b.OnClickCallback != null).gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ChatUserInfoView") && EquipmentTests.Label("ChatUserInfoView", "Content/Name") != ""));
+		Assert.Contains("uid: \"10002\"", ActivityTests.Sent("/sgame/chat/get_role_info").Single());
+		Assert.Equal("Alice", EquipmentTests.Label("ChatUserInfoView", "Content/Name"));
+		Assert.Equal("Guild: Dawn", EquipmentTests.Label("ChatUserInfoView", "Content/Team"));
+		Assert.Equal("Power: 4200", EquipmentTests.Label("ChatUserInfoView", "Content/Power"));
+		TestGame.Click("ChatUserInfoView", "Black");
+		ActivityTests.Confirm();
+		Assert.True(TestGame.RunUntil(() => ChatModel.inst.blackList.Any(u => u.Uid == "10002")));
+		Assert.Contains("uid: \"10002\"", ActivityTests.Sent("/sgame/chat/add_to_blacklist").Single());
+		TestGame.Stop();
+	}
 }
