@@ -40,7 +40,7 @@ public class CountdownStoreNet : GameNetBase
                     }
                     else
                     {
-                        if ((((List<object>)msg.Value)[1] as ErlString).Value.Equals("ok"))
+                        if ((msg.getValue("msg") as ErlString).Value.Equals("ok"))
                         {
                             if (mCallBack != null)
                             {
@@ -84,7 +84,7 @@ public class CountdownStoreNet : GameNetBase
 
     void ReadGalaxyBattle(ErlKVMessage msg)
     {
-        ErlList countdownList = ((List<object>)msg.Value)[1] as ErlList;
+        ErlList countdownList = msg.getValue("msg") as ErlList;
         CountdownStoreModel.instance.ClearList();
 
         // An empty or missing list means the shop is closed; the list has already been cleared, so

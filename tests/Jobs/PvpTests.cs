@@ -27,7 +27,7 @@ public class PvpTests
 	}
 
 	/// <summary>A reply's term without its comments.</summary>
-	static string Term(string replies, string route) => Regex.Replace(File.ReadAllText(Path.Combine(replies ?? gs::GameServer.FindDefaultReplyDir(), route + ".txt")), "%[^\n]*", "");
+	internal static string Term(string replies, string route) => Regex.Replace(File.ReadAllText(Path.Combine(replies ?? gs::GameServer.FindDefaultReplyDir(), route + ".txt")), "%[^\n]*", "");
 
 	/// <summary>The small tip shown last, waited for a few frames.</summary>
 	static string Tip()
@@ -53,7 +53,7 @@ public class PvpTests
 		return null;
 	}
 
-	static string Label(string view, string path) => At<UILabel>(view, path)?.text;
+	internal static string Label(string view, string path) => At<UILabel>(view, path)?.text;
 
 	[Fact]
 	public void Arena_menu_lists_the_three_modes_with_the_attempts_left()
@@ -80,7 +80,7 @@ public class PvpTests
 	}
 
 	/// <summary>Presses the button at a path below a shown view once the player could, as TestGame.Click does by name.</summary>
-	static void Press(string view, string path)
+	internal static void Press(string view, string path)
 	{
 		FUIButton b = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view) && (b = At<FUIButton>(view, path)) != null
@@ -149,7 +149,7 @@ public class PvpTests
 	}
 
 	/// <summary>The arena menu with the galaxy battle running (its info in the second login step and its get_info reply).</summary>
-	static void Galaxy(string info)
+	internal static void Galaxy(string info)
 	{
 		ArenaMenu(5500, "% 10 galaxy", info, "/sgame/astrogeddon/get_info", info);
 		// Missing art: the rank award widget's tip label and box bubble, children its prefab holds.

@@ -38,4 +38,45 @@ public class ShopTests
 		Assert.Equal(500, UserInfoModel.inst.RMB);
 		TestGame.Stop();
 	}
+
+	/// <summary>The galaxy battle's countdown store, from the arena menu.</summary>
+	static CountdownItem[] CountdownStore()
+	{
+		PvpTests.Galaxy(PvpTests.Term(null, "sgame/astrogeddon/get_info"));
+		PvpTests.Press("ArenaChooseView", "Content/Grid/2/icon");
+		PvpTests.Press("GalaxyBattleView", "Content/GalaxyStore");
+		CountdownItem[] items = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CountdownStoreView")
+			&& (items = BaseView.showViewDic["CountdownStoreView"].GetComponentsInChildren<CountdownItem>()).Length == 2
+			&& items[1].GetComponent<FUIButton>().OnClickCallback != null, 300));
+		return items;
+	}
+
+	[Fact]
+	public void Countdown_store_lists_the_goods_on_sale()
+	{
+		CountdownItem[] items = CountdownStore();
+		Assert.Equal("Garb Thread", items[0].transform.Find("nameLab").GetComponent<UILabel>().text);
+		Assert.Equal("Stamina Potion", items[1].transform.Find("nameLab").GetComponent<UILabel>().text);
+		Assert.Single(Sent("/sgame/shop_honor_medal/get"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Countdown_store_buys_one_and_refuses_goods_dearer_than_the_diamonds_held()
+	{
+		CountdownItem[] items = CountdownStore();
+		UICamera.Click(items[1].gameObject);
+		TestGame.Click("CountdownStoreView", "BuyBtn");
+		Assert.True(Tip("Not enough currency."));
+		Assert.Empty(Sent("/sgame/shop_honor_medal/buy"));
+		TestGame.Click("CountdownStoreView", "exitBtn");
+		UICamera.Click(items[0].gameObject);
+		TestGame.Click("CountdownStoreView", "BuyBtn");
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 490, 300));
+		Assert.Contains("goods_id: 1,", Sent("/sgame/shop_honor_medal/buy").Single());
+		Assert.Equal(2, BagModel.inst.GetItemBySid("2001").count);
+		Assert.Equal(1, CountdownStoreModel.instance.GetCountdownItemWithIndex(0).buyNum);
+		TestGame.Stop();
+	}
 }
