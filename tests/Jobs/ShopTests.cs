@@ -8,13 +8,15 @@ public class ShopTests
 {
 	const string Store = "GameStoreView";
 
+	static bool Has(string view, string name) => TestGame.Shown(view) && BaseView.showViewDic[view].GetComponentsInChildren<Transform>(true).Any(c => c.name == name);
+
 	static string Box() => ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text;
 
 	[Fact]
 	public void Store_lists_its_goods_and_buys_one_for_gold()
 	{
 		OpenFromCity("Store", Store);
-		Assert.True(TestGame.RunUntil(() => Under("102", null, Store) != null && Under("101", null, Store) != null));
+		Assert.True(TestGame.RunUntil(() => Has(Store, "102") && Has(Store, "101")));
 		Assert.Equal("Garb Thread", Text("101", "name", Store));
 		Assert.Equal("Stamina Potion", Text("102", "name", Store));
 		Press("101", "bg", Store);
@@ -29,7 +31,7 @@ public class ShopTests
 	public void Store_goods_dearer_than_the_diamonds_held_are_not_bought()
 	{
 		OpenFromCity("Store", Store);
-		Assert.True(TestGame.RunUntil(() => Under("102", null, Store) != null));
+		Assert.True(TestGame.RunUntil(() => Has(Store, "102")));
 		Press("102", "bg", Store);
 		TestGame.Click(Store, "BuyBtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
@@ -78,5 +80,24 @@ public class ShopTests
 		Assert.Equal(2, BagModel.inst.GetItemBySid("2001").count);
 		Assert.Equal(1, CountdownStoreModel.instance.GetCountdownItemWithIndex(0).buyNum);
 		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Recharge_lists_its_products_and_a_purchase_the_billing_does_not_pay_grants_nothing()
+	{
+		var asked = new System.Collections.Generic.List<string>();
+		PlatformSDK.PlatformService.AnswerOverride = (msg, args) => { asked.Add(msg + " " + string.Join(",", args)); return null; };
+		try
+		{
+			OpenFromCity("ReCharge", "ReChargeView");
+			Assert.True(TestGame.RunUntil(() => Has("ReChargeView", "3"), 300));
+			Assert.Equal("300", Text("3", "PriceLabel", "ReChargeView"));
+			Press("3", null, "ReChargeView");
+			Assert.Contains("buy 3", asked);
+			TestGame.RunUntil(() => false, 60);
+			Assert.Equal(500, UserInfoModel.inst.RMB);
+			Assert.Empty(Sent("/sgame/cash/add_cash_order"));
+		}
+		finally { PlatformSDK.PlatformService.AnswerOverride = null; TestGame.Stop(); }
 	}
 }
