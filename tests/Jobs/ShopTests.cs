@@ -100,4 +100,16 @@ public class ShopTests
 		}
 		finally { PlatformSDK.PlatformService.AnswerOverride = null; TestGame.Stop(); }
 	}
+
+	[Fact]
+	public void First_charge_shows_its_rewards_and_leads_to_the_recharge_screen()
+	{
+		OpenFromCity("FirstCharge", "FirstChargeView");
+		Assert.True(TestGame.RunUntil(() => Has("FirstChargeView", "2001/1"), 120));
+		Assert.Equal("X100", Text("2/4", "Count", "FirstChargeView"));
+		Assert.Equal("X10", Text("2001/1", "Count", "FirstChargeView"));
+		TestGame.Click("FirstChargeView", "ChargeBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReChargeView") && !TestGame.Shown("FirstChargeView"), 300));
+		TestGame.Stop();
+	}
 }
