@@ -112,4 +112,13 @@ public class ShopTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReChargeView") && !TestGame.Shown("FirstChargeView"), 300));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Vip_gift_guide_opens_from_the_main_city_with_its_row()
+	{
+		OpenFromCity("1", "VIPGiftGuideView");
+		Assert.Equal("Reach VIP 1 to claim Arlen.", Text("tittle4", null, "VIPGiftGuideView"));
+		Assert.Equal("A sword fighter with a VIP look.", Text("des2", null, "VIPGiftGuideView"));
+		TestGame.Stop();
+	}
 }
