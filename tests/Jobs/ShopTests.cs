@@ -1,0 +1,124 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static ActivityTests;
+
+/// <summary>Shop, recharge and VIP (area 11).</summary>
+public class ShopTests
+{
+	const string Store = "GameStoreView";
+
+	static bool Has(string view, string name) => TestGame.Shown(view) && BaseView.showViewDic[view].GetComponentsInChildren<Transform>(true).Any(c => c.name == name);
+
+	static string Box() => ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text;
+
+	[Fact]
+	public void Store_lists_its_goods_and_buys_one_for_gold()
+	{
+		OpenFromCity("Store", Store);
+		Assert.True(TestGame.RunUntil(() => Has(Store, "102") && Has(Store, "101")));
+		Assert.Equal("Garb Thread", Text("101", "name", Store));
+		Assert.Equal("Stamina Potion", Text("102", "name", Store));
+		Press("101", "bg", Store);
+		TestGame.Click(Store, "BuyBtn");
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 8000));
+		Assert.Contains("goods_id: 101", Sent("/sgame/shop/buy").Single());
+		Assert.Equal(5, BagModel.inst.GetItemBySid("2001").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Store_goods_dearer_than_the_diamonds_held_are_not_bought()
+	{
+		OpenFromCity("Store", Store);
+		Assert.True(TestGame.RunUntil(() => Has(Store, "102")));
+		Press("102", "bg", Store);
+		TestGame.Click(Store, "BuyBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough diamonds. Recharge now?", Box());
+		Assert.Empty(Sent("/sgame/shop/buy"));
+		Assert.Equal(500, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	/// <summary>The galaxy battle's countdown store, from the arena menu.</summary>
+	static CountdownItem[] CountdownStore()
+	{
+		PvpTests.Galaxy(PvpTests.Term(null, "sgame/astrogeddon/get_info"));
+		PvpTests.Press("ArenaChooseView", "Content/Grid/2/icon");
+		PvpTests.Press("GalaxyBattleView", "Content/GalaxyStore");
+		CountdownItem[] items = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CountdownStoreView")
+			&& (items = BaseView.showViewDic["CountdownStoreView"].GetComponentsInChildren<CountdownItem>()).Length == 2
+			&& items[1].GetComponent<FUIButton>().OnClickCallback != null, 300));
+		return items;
+	}
+
+	[Fact]
+	public void Countdown_store_lists_the_goods_on_sale()
+	{
+		CountdownItem[] items = CountdownStore();
+		Assert.Equal("Garb Thread", items[0].transform.Find("nameLab").GetComponent<UILabel>().text);
+		Assert.Equal("Stamina Potion", items[1].transform.Find("nameLab").GetComponent<UILabel>().text);
+		Assert.Single(Sent("/sgame/shop_honor_medal/get"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Countdown_store_buys_one_and_refuses_goods_dearer_than_the_diamonds_held()
+	{
+		CountdownItem[] items = CountdownStore();
+		UICamera.Click(items[1].gameObject);
+		TestGame.Click("CountdownStoreView", "BuyBtn");
+		Assert.True(Tip("Not enough currency."));
+		Assert.Empty(Sent("/sgame/shop_honor_medal/buy"));
+		TestGame.Click("CountdownStoreView", "exitBtn");
+		UICamera.Click(items[0].gameObject);
+		TestGame.Click("CountdownStoreView", "BuyBtn");
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 490, 300));
+		Assert.Contains("goods_id: 1,", Sent("/sgame/shop_honor_medal/buy").Single());
+		Assert.Equal(2, BagModel.inst.GetItemBySid("2001").count);
+		Assert.Equal(1, CountdownStoreModel.instance.GetCountdownItemWithIndex(0).buyNum);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Recharge_lists_its_products_and_a_purchase_the_billing_does_not_pay_grants_nothing()
+	{
+		var asked = new System.Collections.Generic.List<string>();
+		PlatformSDK.PlatformService.AnswerOverride = (msg, args) => { asked.Add(msg + " " + string.Join(",", args)); return null; };
+		try
+		{
+			OpenFromCity("ReCharge", "ReChargeView");
+			Assert.True(TestGame.RunUntil(() => Has("ReChargeView", "3"), 300));
+			Assert.Equal("300", Text("3", "PriceLabel", "ReChargeView"));
+			Press("3", null, "ReChargeView");
+			Assert.Contains("buy 3", asked);
+			TestGame.RunUntil(() => false, 60);
+			Assert.Equal(500, UserInfoModel.inst.RMB);
+			Assert.Empty(Sent("/sgame/cash/add_cash_order"));
+		}
+		finally { PlatformSDK.PlatformService.AnswerOverride = null; TestGame.Stop(); }
+	}
+
+	[Fact]
+	public void First_charge_shows_its_rewards_and_leads_to_the_recharge_screen()
+	{
+		OpenFromCity("FirstCharge", "FirstChargeView");
+		Assert.True(TestGame.RunUntil(() => Has("FirstChargeView", "2001/1"), 120));
+		Assert.Equal("X100", Text("2/4", "Count", "FirstChargeView"));
+		Assert.Equal("X10", Text("2001/1", "Count", "FirstChargeView"));
+		TestGame.Click("FirstChargeView", "ChargeBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReChargeView") && !TestGame.Shown("FirstChargeView"), 300));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Vip_gift_guide_opens_from_the_main_city_with_its_row()
+	{
+		OpenFromCity("1", "VIPGiftGuideView");
+		Assert.Equal("Reach VIP 1 to claim Arlen.", Text("tittle4", null, "VIPGiftGuideView"));
+		Assert.Equal("A sword fighter with a VIP look.", Text("des2", null, "VIPGiftGuideView"));
+		TestGame.Stop();
+	}
+}
