@@ -102,7 +102,7 @@ public class EquipmentTests
 		foreach (string b in buttons) ((GameObject)Resources.Load("UI/" + view)).transform.Find(b + "/Label");
 	}
 
-	static void MainCity(string replies = null)
+	internal static void MainCity(string replies = null)
 	{
 		TestGame.StartAsReturningPlayer(replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && TestGame.Shown("UserTitleView")));

@@ -20,9 +20,7 @@ public class PvpTests
 		for (int i = 0; i < routeAndTerm.Length; i += 2)
 			if (routeAndTerm[i].StartsWith("%")) File.WriteAllText(info, File.ReadAllText(info).Replace("none,          " + routeAndTerm[i], routeAndTerm[i + 1] + ", " + routeAndTerm[i]));
 			else TestGame.Reply(replies, routeAndTerm[i], routeAndTerm[i + 1]);
-		TestGame.StartAsReturningPlayer(replies);
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && TestGame.Shown("UserTitleView")));
-		TestGame.RunUntil(() => false, 30);
+		EquipmentTests.MainCity(replies);
 		return replies;
 	}
 

@@ -5,21 +5,10 @@ using Xunit;
 /// <summary>Chat, friends, mail, leaderboards, tasks, achievements and titles (area 23).</summary>
 public class SocialTests
 {
-	/// <summary>Logs in and presses a main-city button; waits for its screen.</summary>
-	static void Open(string button, string view, string replies = null)
-	{
-		TestGame.StartAsReturningPlayer(replies);
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
-		TestGame.RunUntil(() => false, 30);
-		TestGame.Click("MainUIView", button);
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view), 600), view + " not shown");
-		TestGame.RunUntil(() => false, 30);
-	}
-
 	[Fact]
 	public void Chat_opens_on_the_world_channel_with_its_history()
 	{
-		Open("Chat", "ChatView");
+		ActivityTests.OpenFromCity("Chat", "ChatView");
 		Assert.Equal(new[] { "Hello world", "Anyone for the arena?" }, ChatModel.inst.ChatWorld.ChatList.Select(c => c.chatContent));
 		ChatWorldWidgets world = BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatWorldWidgets>();
 		Assert.Equal("Send (5)", world.transform.Find("Center/SendBtn/Label").GetComponent<UILabel>().text);
@@ -32,7 +21,7 @@ public class SocialTests
 	[Fact]
 	public void Chat_user_card_shows_the_player_and_blacklists_them()
 	{
-		Open("Chat", "ChatView");
+		ActivityTests.OpenFromCity("Chat", "ChatView");
 		EquipmentTests.PressAt("ChatView", "Content/Top/3");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatRecent>() != null));
 		UICamera.Click(BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatRecent>().transform.Find("Head").GetComponentsInChildren<FUIButton>().First(b => b.OnClickCallback != null).gameObject);
