@@ -335,4 +335,35 @@ public class AccountTests
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("FunOpenView")));
 		TestGame.Stop();
 	}
+
+	// A player with no guide done: the main city's guide step (GuideConfig 10101) says its line and points at the legion button.
+	static string GuideSay(string finished)
+	{
+		MainCity(ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "[\"99999\"]", finished)));
+		GuideSayView say = null;
+		TestGame.RunUntil(() => (say = TestGame.Find<GuideSayView>("GuideView", "GuideSayView_102")) != null
+			&& say.transform.Find("Center/L/msg").GetComponent<FUILabel>().text != "", 300);
+		return say?.transform.Find("Center/L/msg").GetComponent<FUILabel>().text;
+	}
+
+	[Fact]
+	public void The_guide_of_a_new_player_points_at_the_legion_button_and_its_press_finishes_the_stage()
+	{
+		Assert.Equal("Tap the Legion button to find a legion.", GuideSay("[]"));
+		Assert.Equal("1010", GuideModel.inst.CurStageData.stageId);
+		TestGame.Click("MainUIView", "Army");
+		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Contains("/sgame/guide/finish_guide {sid: \"1010\"}")));
+		Assert.True(GuideModel.inst.CheckGuideStageFinish("1010"));
+		Assert.Null(GuideModel.inst.CurStageData);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JoinSociatyView")));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_stage_the_server_lists_as_finished_is_not_guided_again()
+	{
+		Assert.Null(GuideSay("[\"1010\"]"));
+		Assert.Null(GuideModel.inst.CurStageData);
+		TestGame.Stop();
+	}
 }

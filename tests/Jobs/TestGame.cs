@@ -52,6 +52,7 @@ static class TestGame
 		GlobalNet.Clear();
 		BaseView.History.Clear();
 		FunOpenManager.GetInstance().Reset();
+		GuideModel.RUN_GUIDE = true; // a new process: the guide runs until the player's finished guides say otherwise
 		Config.Clear();
 		AssetsCachePool.sameLoadDic.Clear(); // no load of the last run is still in flight
 		// A new process in Unity: the scenes loaded before are gone.
