@@ -287,4 +287,40 @@ public class GuildTests
 		Assert.Equal(new[] { "/sgame/army_call_port/call_boss {id: \"2\", level: 1}" }, Sent("/sgame/army_call_port/call_boss"));
 		TestGame.Stop();
 	}
+
+	// The legion war's sign-up from the guild screen's war button (army_fight_port/get_info: sign-up open).
+	static GuildFightApplyWidgets OpenGuildFight(params (string, string)[] variants)
+	{
+		OpenGuild(variants);
+		TestGame.Click("SociatySystemView", "GuildFight");
+		GuildFightApplyWidgets w = null;
+		Assert.True(TestGame.RunUntil(() => (w = BaseView.showViewDic["SociatySystemView"].GetComponentsInChildren<GuildFightApplyWidgets>().FirstOrDefault()) != null
+			&& Label(w, "Content/applyBtn/Label").text != ""));
+		return w;
+	}
+
+	[Fact]
+	public void The_chief_signs_the_legion_up_for_the_war_and_the_screen_turns_to_matching()
+	{
+		var w = OpenGuildFight();
+		Assert.Equal("Knights", Label(w, "Content/guildName/Label").text);
+		Assert.Equal("Sign-up by: Vice Chief or above", Label(w, "Content/needJob/Label").text); // GFApplyConfig 0: job 2
+		Assert.Equal("Sign-up ends in", Label(w, "Content/title/time").text);
+		TestGame.Reply(TestGame.Server.ReplyDir, "/sgame/army_fight_port/get_info", "{matching,1765650000,0,\"3\"}");
+		UICamera.Click(w.transform.Find("Content/applyBtn").gameObject);
+		Assert.True(TestGame.RunUntil(() => Label(w, "Content/applyBtn/Label").text == "Matching"));
+		Assert.Single(Sent("/sgame/army_fight_port/enrollment {}"));
+		Assert.Equal("Wed 20:00:05", Label(w, "Content/matchingMsg/matTime").text); // GFApplyConfig 0: resultTime
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_plain_member_cannot_sign_the_legion_up()
+	{
+		var w = OpenGuildFight(("/sgame/army_fight_port/get_info", "{not_enrollment,1,1765500000,1765700000,5,\"3\"}"));
+		UICamera.Click(w.transform.Find("Content/applyBtn").gameObject);
+		Assert.True(Tip("Sign-up by: Vice Chief or above"));
+		Assert.Empty(Sent("/sgame/army_fight_port/enrollment"));
+		TestGame.Stop();
+	}
 }
