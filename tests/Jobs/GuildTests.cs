@@ -323,4 +323,36 @@ public class GuildTests
 		Assert.Empty(Sent("/sgame/army_fight_port/enrollment"));
 		TestGame.Stop();
 	}
+
+	// The territory war from the main city's events panel.
+	static void PressTerritoryWar(string replies = null)
+	{
+		TestGame.StartAsReturningPlayer(replies);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		TestGame.Click("MainUIView", "Battle");
+		TestGame.Click("MainUIView", "GuildDefinitely");
+	}
+
+	[Fact]
+	public void The_territory_war_in_its_qualifying_time_shows_when_the_next_draw_is()
+	{
+		PressTerritoryWar(Member());
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuildDefinitelyView") && !TestGame.Shown("MainUIView")));
+		Assert.Single(Sent("/sgame/cross_army_fight_port/get_info {}"));
+		Assert.True(TestGame.RunUntil(() => Label("GuildDefinitelyView", "Content/fightTimeTips/tips").text != ""));
+		Assert.Equal("Next draw: 14/12/2025 9:13", Label("GuildDefinitelyView", "Content/fightTimeTips/tips").text); // phase end + GuildDefinitelyConfig times[1]
+		Assert.Equal("Legions gather war points until the draw on 14/12/2025 9:13.", Label("GuildDefinitelyView", "Content/tipsBg/scroll/tips").text);
+		Assert.False(TestGame.Find<FUIButton>("GuildDefinitelyView", "fightBtn").gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_territory_war_waits_for_the_legion_level()
+	{
+		PressTerritoryWar();
+		Assert.True(Tip("The territory war is not open to you yet."));
+		Assert.Empty(Sent("/sgame/cross_army_fight_port/get_info"));
+		Assert.False(TestGame.Shown("GuildDefinitelyView"));
+		TestGame.Stop();
+	}
 }
