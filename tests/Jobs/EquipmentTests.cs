@@ -97,7 +97,7 @@ public class EquipmentTests
 	internal static string Label(string view, string path) => BaseView.showViewDic[view].transform.Find(path).GetComponent<UILabel>().text;
 
 	// Missing art: the label that is the first child of a button, which the prefab holds.
-	static void ButtonLabels(string view, params string[] buttons)
+	internal static void ButtonLabels(string view, params string[] buttons)
 	{
 		foreach (string b in buttons) ((GameObject)Resources.Load("UI/" + view)).transform.Find(b + "/Label");
 	}

@@ -239,9 +239,11 @@ public class HeroTests
 	}
 
 	/// <summary>Presses the raise button of Arlen's star-up panel (RoleStarConfig 1010: 10 shards and 5000 gold).</summary>
-	static void RaiseArlensStar(string goods)
+	internal static void RaiseArlensStar(string goods, string gold = "10000")
 	{
-		OpenHero("Arlen", Player(goods, "\"101\",5,1500"));
+		string replies = Player(goods, "\"101\",5,1500"), user = Path.Combine(replies, "sgame/role/get_user.txt");
+		File.WriteAllText(user, File.ReadAllText(user).Replace(" 10000, ", " " + gold + ", "));
+		OpenHero("Arlen", replies);
 		TestGame.Click("HeroRoleView", "SxBtn");
 		var raise = Widget<HeroUpStarView>().transform.Find("Content/Btn").GetComponent<FUIButton>();
 		Assert.True(TestGame.RunUntil(() => raise.OnClickCallback != null, 60));

@@ -228,4 +228,40 @@ public class MainCityTests
 		UISprite s = TestGame.Find<FUIButton>("MainUIView", button).transform.Find("panel/state").GetComponent<UISprite>();
 		return s.gameObject.activeSelf ? s.spriteName : null;
 	}
+
+	// Too little gold for a hero's star (HeroTests: 5000 gold) opens the gold's sources (ResourceGetPathConfig 3).
+	static Transform[] GoldSources()
+	{
+		EquipmentTests.ButtonLabels("GoldPointingView", "Content/GP/Btn_right");
+		HeroTests.RaiseArlensStar("{\"2101\",12}", "1000");
+		Assert.True(ActivityTests.Tip("Not enough gold."));
+		UIGrid grid = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CoinGetPathView") && (grid = TestGame.Find<UIGrid>("CoinGetPathView", "Grid"))?.transform.childCount == 2));
+		return new[] { grid.transform.GetChild(0), grid.transform.GetChild(1) };
+	}
+
+	[Fact]
+	public void Too_little_gold_for_a_star_lists_where_gold_comes_from_and_goes_there()
+	{
+		var rows = GoldSources();
+		Assert.Equal("Owned: 1000", EquipmentTests.Label("CoinGetPathView", "Content/Title/Have"));
+		Assert.Equal(new[] { "Turn diamonds into gold", "Win gold in the arena" }, rows.Select(r => r.Find("Desc").GetComponent<UILabel>().text));
+		Assert.False(rows[0].Find("Lock").gameObject.activeSelf);
+		UICamera.Click(rows[0].gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GoldPointingView"), 300));
+		Assert.Null(TestGame.Server.Requests.FirstOrDefault(q => q.StartsWith("/sgame/hero/up_star")));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_locked_source_of_gold_only_says_when_it_opens()
+	{
+		var rows = GoldSources();
+		Assert.True(rows[1].Find("Lock").gameObject.activeSelf); // the arena: FunOpenConfig 4, level 10
+		UICamera.Click(rows[1].gameObject);
+		Assert.True(ActivityTests.Tip("Opens at level 10."));
+		Assert.False(TestGame.Shown("ArenaUIView"));
+		Assert.True(TestGame.Shown("CoinGetPathView"));
+		TestGame.Stop();
+	}
 }
