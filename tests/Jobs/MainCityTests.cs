@@ -264,4 +264,24 @@ public class MainCityTests
 		Assert.True(TestGame.Shown("CoinGetPathView"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void A_raised_star_is_shared_as_a_picture_with_its_message()
+	{
+		var shared = new System.Collections.Generic.List<object[]>();
+		try
+		{
+			PlatformSDK.PlatformService.AnswerOverride = (msg, args) => { if (msg == "sharePlatform") shared.Add(args); return null; };
+			HeroTests.RaiseArlensStar("{\"2101\",12}");
+			TestGame.Click("MessageBoxIconView", "Btn2");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("RisesStarView") && TestGame.Find<Transform>("RisesStarView", "Tips")?.gameObject.activeSelf == true, 600)); // the reveal is over
+			TestGame.Click("RisesStarView", "shareBtn");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("ShareView") && BaseView.showViewDic["ShareView"].transform.Find("Content/HeroUpStarPanel/endStar/starTable").childCount == 1, 300)); // the new star
+			TestGame.Click("ShareView", "btnFriend");
+			Assert.True(TestGame.RunUntil(() => shared.Count == 1 && !TestGame.Shown("ShareView"), 300));
+			Assert.Equal("Tester (10001, [0]Local_Int) raised Arlen to 1 star!", shared[0][2]);
+			Assert.True(File.Exists((string)shared[0][3]));
+		}
+		finally { PlatformSDK.PlatformService.AnswerOverride = null; TestGame.Stop(); }
+	}
 }
