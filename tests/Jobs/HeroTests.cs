@@ -460,4 +460,46 @@ public class HeroTests
 		Assert.Contains(BaseView.showViewDic["HandBookView"].GetComponentsInChildren<UILabel>(true), l => l.text == "Fights better beside Brisa.");
 		TestGame.Stop();
 	}
+
+	/// <summary>Arlen's skin screen (RoleConfig 101: skins 10101, worn, and 10102 for 5 shards and 3000 gold), the second skin picked and its unlock pressed.</summary>
+	static RoleSkinActiveWidget UnlockCrimsonArlen(string goods)
+	{
+		OpenHero("Arlen", Player(goods, "\"101\",5,1500"));
+		TestGame.Click("HeroRoleView", "Skin");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RoleSkinView") && BaseView.showViewDic["RoleSkinView"].GetComponentsInChildren<RoleSkinMessageWidget>().Length == 2, 300));
+		var crimson = BaseView.showViewDic["RoleSkinView"].GetComponentsInChildren<RoleSkinMessageWidget>().Single(w => w.name == "1");
+		Assert.Equal("Crimson Arlen", crimson.transform.Find("name/Label").GetComponent<UILabel>().text);
+		var pick = crimson.transform.Find("bg/bg2").GetComponent<FUIButton>();
+		Assert.True(TestGame.RunUntil(() => pick.OnClickCallback != null, 60));
+		UICamera.Click(pick.gameObject);
+		Assert.Equal("Crimson armour forged for the front line.", BaseView.showViewDic["RoleSkinView"].transform.Find("Content/Introduce/Text").GetComponent<UILabel>().text);
+		TestGame.Click("RoleSkinView", "CommitBtn");
+		var unlock = Widget<RoleSkinActiveWidget>("RoleSkinView");
+		Assert.Equal("Unlock the skin Crimson Arlen?", Label(unlock, "Label"));
+		UICamera.Click(unlock.transform.Find("commitBtn").gameObject);
+		return unlock;
+	}
+
+	[Fact]
+	public void A_skin_is_unlocked_for_shards_and_gold_and_worn()
+	{
+		UnlockCrimsonArlen("{\"2101\",7}");
+		Assert.True(TestGame.RunUntil(() => RoleSkinModel.inst.GetSkinWithSid("101").currentSkinSid == "10102", 120));
+		Assert.Equal("/sgame/hero/hero_skin {type: 1, sid: 101, skin_sid: 10102}", Sent("/sgame/hero/hero_skin"));
+		Assert.Equal(2, BagModel.inst.GetItemBySid("2101").count);
+		Assert.Equal(7000, UserInfoModel.inst.Gold);
+		Assert.Equal("Worn", Label(TestGame.Find<FUIButton>("RoleSkinView", "CommitBtn"), "Label"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Without_the_shards_a_skin_stays_locked()
+	{
+		UnlockCrimsonArlen("{\"2101\",4}");
+		Assert.Contains("Not enough to pay for it.", Tip());
+		Assert.Null(Sent("/sgame/hero/hero_skin"));
+		Assert.Equal("10101", RoleSkinModel.inst.GetSkinWithSid("101").currentSkinSid);
+		Assert.Equal(4, BagModel.inst.GetItemBySid("2101").count);
+		TestGame.Stop();
+	}
 }
