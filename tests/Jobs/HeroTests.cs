@@ -299,9 +299,12 @@ public class HeroTests
 	}
 
 	/// <summary>The skill tab of Arlen (level 5): Strike at level 1, Burst at level 5 (SkillUpConfig: level 5 needs hero level 6).</summary>
-	static HeroSkillItem[] OpenSkills()
+	static HeroSkillItem[] OpenSkills(string points = "10", string bought = "0")
 	{
-		OpenHero("Arlen", Player("", "{\"101\",5,1500,0,0,0,[{\"101001\",1},{\"101002\",5}],0,[],[],[],[],0,[],[]}"));
+		string replies = Player("", "{\"101\",5,1500,0,0,0,[{\"101001\",1},{\"101002\",5}],0,[],[],[],[],0,[],[]}"), file = Path.Combine(replies, "sgame/role/get_user.txt");
+		File.WriteAllText(file, File.ReadAllText(file).Replace(" 10,             % 16", " " + points + ",             % 16"));
+		TestGame.Reply(replies, "/sgame/storage/get_buy_skill_point", bought);
+		OpenHero("Arlen", replies);
 		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
 		TestGame.Click("HeroRoleView", "BtnSkill");
 		HeroSkillItem[] rows = null;
@@ -338,6 +341,38 @@ public class HeroTests
 		TestGame.Click("HeroRoleView", "BackBtn");
 		TestGame.RunUntil(() => false, 30);
 		Assert.Null(Sent("/sgame/hero/skills_up"));
+		TestGame.Stop();
+	}
+
+	/// <summary>Presses Strike's level-up with no skill point left (VipConfig 0: 5 buys a day, 10 points for 50 diamonds).</summary>
+	static void UpWithoutPoints(string bought)
+	{
+		var strike = OpenSkills("0", bought).Single(r => r.name == "101001");
+		UICamera.Click(strike.transform.Find("BtnUp").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView"), 120));
+		Assert.Equal("/sgame/storage/get_buy_skill_point {}", Sent("/sgame/storage/get_buy_skill_point"));
+	}
+
+	[Fact]
+	public void Out_of_skill_points_ten_are_bought_for_diamonds()
+	{
+		UpWithoutPoints("0");
+		Assert.Equal("You get 10 skill points.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_tip.text);
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.Contains("Got 10 skill points.", Tip());
+		Assert.Equal("/sgame/storage/buy_skill_point {}", Sent("/sgame/storage/buy_skill_point"));
+		Assert.Equal(10, UserInfoModel.inst.SkillPoint);
+		Assert.Equal(450, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void With_the_days_skill_point_buys_used_none_is_offered()
+	{
+		UpWithoutPoints("5");
+		Assert.Equal("No skill point buys left today. A higher VIP level buys more.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Null(Sent("/sgame/storage/buy_skill_point"));
+		Assert.Equal(0, UserInfoModel.inst.SkillPoint);
 		TestGame.Stop();
 	}
 
@@ -405,7 +440,7 @@ public class HeroTests
 	[Fact]
 	public void A_hero_without_a_guardian_keeps_its_tab()
 	{
-		OpenHero("Arlen", Player("", "\"101\",5,1500"));
+		OpenHero("Brisa", Player("", "\"102\",5,1500"));
 		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
 		TestGame.Click("HeroRoleView", "BtnGuard");
 		Assert.Contains("This hero has no guardian.", Tip());
@@ -500,6 +535,47 @@ public class HeroTests
 		Assert.Null(Sent("/sgame/hero/hero_skin"));
 		Assert.Equal("10101", RoleSkinModel.inst.GetSkinWithSid("101").currentSkinSid);
 		Assert.Equal(4, BagModel.inst.GetItemBySid("2101").count);
+		TestGame.Stop();
+	}
+
+	/// <summary>Arlen's guardian tab (HeroGuardSkillConfig 101: hero level 5, 5 shards and 2000 gold to unlock), its unlock pressed.</summary>
+	static void UnlockArlensGuardian(string goods)
+	{
+		OpenHero("Arlen", Player(goods, "\"101\",5,1500"));
+		// Missing art: the charm panel's four slots and its description row's label, as its prefab has.
+		var charms = ((GameObject)Resources.Load("UI/HeroGuardView/HeroGuardArtifice")).transform;
+		for (int i = 0; i < 4; i++) charms.Find("Content/artificeRoot/" + i);
+		charms.Find("Content/descItem/Label");
+		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
+		TestGame.Click("HeroRoleView", "BtnGuard");
+		var guard = Widget<HeroGuardSkillWidget>();
+		Assert.Equal("Guardian of Arlen", guard.transform.Find("Content/leftTittle/pic").GetComponent<UILabel>().text);
+		Assert.Equal("[B3B3B3]Not unlocked[-]", guard.transform.Find("Content/skillDescRoot/skillRoot/lv").GetComponent<UILabel>().text);
+		var up = guard.transform.Find("Content/skillConsumeRoot/upBtn").GetComponent<FUIButton>();
+		Assert.True(TestGame.RunUntil(() => up.OnClickCallback != null, 60));
+		UICamera.Click(up.gameObject);
+	}
+
+	[Fact]
+	public void Arlens_guardian_is_unlocked_for_shards_and_gold()
+	{
+		UnlockArlensGuardian("{\"2101\",7}");
+		Assert.True(TestGame.RunUntil(() => HeroGuardModel.Inst.HeroGuardSkillDic["101"].isActived, 120));
+		Assert.Equal("/sgame/altar_guard_port/up_altar_guard_quality {heroid: 101}", Sent("/sgame/altar_guard_port/up_altar_guard_quality"));
+		Assert.Equal(1, HeroGuardModel.Inst.HeroGuardSkillDic["101"].stage);
+		Assert.Equal("[ffffff]Lv.0[-]", Widget<HeroGuardSkillWidget>().transform.Find("Content/skillDescRoot/skillRoot/lv").GetComponent<UILabel>().text);
+		Assert.Equal(2, BagModel.inst.GetItemBySid("2101").count);
+		Assert.Equal(8000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Without_the_shards_a_guardian_stays_locked()
+	{
+		UnlockArlensGuardian("{\"2101\",4}");
+		Assert.Contains("Not enough to pay for it.", Tip());
+		Assert.Null(Sent("/sgame/altar_guard_port/up_altar_guard_quality"));
+		Assert.False(HeroGuardModel.Inst.HeroGuardSkillDic["101"].isActived);
 		TestGame.Stop();
 	}
 }
