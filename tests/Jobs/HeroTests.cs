@@ -448,10 +448,10 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void Level_rebirth_waits_for_its_hero_level()
+	/// <summary>The level rebirth row (ReBornConfig 5: hero level 10, one stone, 80% of the EXP back) of Arlen's breakthrough screen, pressed.</summary>
+	static Transform PressLevelRebirth(string goods, string hero)
 	{
-		OpenHero("Arlen", Player("{\"3201\",1}", "\"101\",5,1500"));
+		OpenHero("Arlen", Level11(Player(goods, hero)));
 		// Missing art: the breakthrough screen's row for the one ReBornConfig kind (level rebirth), as its prefab has.
 		((GameObject)Resources.Load("UI/ReBornView")).transform.Find("Content/reBornRoot/0");
 		TestGame.Click("HeroRoleView", "RebornBtn");
@@ -460,6 +460,57 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => Label(row, "name") == "Level rebirth", 60));
 		Assert.Equal("Cost: 1", Label(row, "cost"));
 		UICamera.Click(row.gameObject);
+		return row;
+	}
+
+	/// <summary>A level 11 player (exp 5500; the arena opens at 10, so the second login step carries the arena reply).</summary>
+	static string Level11(string replies)
+	{
+		string user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
+		File.WriteAllText(user, File.ReadAllText(user).Replace(" 1200,", " 5500,"));
+		File.WriteAllText(info, File.ReadAllText(info).Replace("none,          % 2 arena", PvpTests.Term(replies, "sgame/arena/get_arena_info") + ", % 2 arena"));
+		return replies;
+	}
+
+	/// <summary>Level rebirth of a level-10 Arlen (5000 EXP) confirmed on its preview.</summary>
+	static void RebirthArlen(string goods)
+	{
+		PressLevelRebirth(goods, "\"101\",10,5000");
+		var preview = Widget<ReBornPreView>("ReBornView");
+		Assert.Equal(goods == "" ? "Rebirth Stone: [E63831]1[-] (you have 0)" : "Rebirth Stone: 1 (you have 1)",
+			preview.transform.Find("Content/needResource/notPerfectLabel").GetComponent<UILabel>().text);
+		var sure = preview.transform.Find("Content/sureBtn").GetComponent<FUIButton>();
+		Assert.True(TestGame.RunUntil(() => sure.OnClickCallback != null, 60));
+		UICamera.Click(sure.gameObject);
+		TestGame.Click("MessageBoxReBornView", "Btn2");
+	}
+
+	[Fact]
+	public void Level_rebirth_takes_a_stone_and_gives_back_the_heros_exp()
+	{
+		RebirthArlen("{\"3201\",1}");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").Exp == 0, 120));
+		Assert.Equal("/sgame/reborn/hero_reborn {sid: \"101\", reborn: \"level\", type: 1}", Sent("/sgame/reborn/hero_reborn"));
+		Assert.Contains("Rebirth done.", Tip());
+		Assert.Equal(new[] { "3102:8" }, ReBornModel.inst.mRecoveryItemList.Select(a => a.mItemData.sid + ":" + a.mCount));
+		Assert.Null(BagModel.inst.GetItemBySid("3201"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Level_rebirth_without_a_stone_sends_nothing()
+	{
+		RebirthArlen("");
+		Assert.Contains("Not enough rebirth stones.", Tip());
+		Assert.Null(Sent("/sgame/reborn/hero_reborn"));
+		Assert.Equal(5000, BagModel.inst.GetRoleDataBySid("101").Exp);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Level_rebirth_waits_for_its_hero_level()
+	{
+		var row = PressLevelRebirth("{\"3201\",1}", "\"101\",5,1500");
 		Assert.Contains("Level rebirth needs hero level 10.", Tip());
 		Assert.Null(Sent("/sgame/reborn/hero_reborn"));
 		TestGame.Stop();
