@@ -479,9 +479,7 @@ public class HeroTests
 		var preview = Widget<ReBornPreView>("ReBornView");
 		Assert.Equal(goods == "" ? "Rebirth Stone: [E63831]1[-] (you have 0)" : "Rebirth Stone: 1 (you have 1)",
 			preview.transform.Find("Content/needResource/notPerfectLabel").GetComponent<UILabel>().text);
-		var sure = preview.transform.Find("Content/sureBtn").GetComponent<FUIButton>();
-		Assert.True(TestGame.RunUntil(() => sure.OnClickCallback != null, 60));
-		UICamera.Click(sure.gameObject);
+		PressIn(preview, "Content/sureBtn");
 		TestGame.Click("MessageBoxReBornView", "Btn2");
 	}
 
@@ -547,6 +545,14 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
+	/// <summary>Presses a button under a widget once its Start has given it its action.</summary>
+	static void PressIn(Component root, string path)
+	{
+		var b = root.transform.Find(path).GetComponent<FUIButton>();
+		Assert.True(TestGame.RunUntil(() => b.OnClickCallback != null, 60), "no " + path);
+		UICamera.Click(b.gameObject);
+	}
+
 	/// <summary>Arlen's skin screen (RoleConfig 101: skins 10101, worn, and 10102 for 5 shards and 3000 gold), the second skin picked and its unlock pressed.</summary>
 	static RoleSkinActiveWidget UnlockCrimsonArlen(string goods)
 	{
@@ -555,14 +561,12 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RoleSkinView") && BaseView.showViewDic["RoleSkinView"].GetComponentsInChildren<RoleSkinMessageWidget>().Length == 2, 300));
 		var crimson = BaseView.showViewDic["RoleSkinView"].GetComponentsInChildren<RoleSkinMessageWidget>().Single(w => w.name == "1");
 		Assert.Equal("Crimson Arlen", crimson.transform.Find("name/Label").GetComponent<UILabel>().text);
-		var pick = crimson.transform.Find("bg/bg2").GetComponent<FUIButton>();
-		Assert.True(TestGame.RunUntil(() => pick.OnClickCallback != null, 60));
-		UICamera.Click(pick.gameObject);
+		PressIn(crimson, "bg/bg2");
 		Assert.Equal("Crimson armour forged for the front line.", BaseView.showViewDic["RoleSkinView"].transform.Find("Content/Introduce/Text").GetComponent<UILabel>().text);
 		TestGame.Click("RoleSkinView", "CommitBtn");
 		var unlock = Widget<RoleSkinActiveWidget>("RoleSkinView");
 		Assert.Equal("Unlock the skin Crimson Arlen?", Label(unlock, "Label"));
-		UICamera.Click(unlock.transform.Find("commitBtn").gameObject);
+		PressIn(unlock, "commitBtn");
 		return unlock;
 	}
 
@@ -602,9 +606,7 @@ public class HeroTests
 		var guard = Widget<HeroGuardSkillWidget>();
 		Assert.Equal("Guardian of Arlen", guard.transform.Find("Content/leftTittle/pic").GetComponent<UILabel>().text);
 		Assert.Equal("[B3B3B3]Not unlocked[-]", guard.transform.Find("Content/skillDescRoot/skillRoot/lv").GetComponent<UILabel>().text);
-		var up = guard.transform.Find("Content/skillConsumeRoot/upBtn").GetComponent<FUIButton>();
-		Assert.True(TestGame.RunUntil(() => up.OnClickCallback != null, 60));
-		UICamera.Click(up.gameObject);
+		PressIn(guard, "Content/skillConsumeRoot/upBtn");
 	}
 
 	[Fact]
@@ -627,6 +629,49 @@ public class HeroTests
 		Assert.Contains("Not enough to pay for it.", Tip());
 		Assert.Null(Sent("/sgame/altar_guard_port/up_altar_guard_quality"));
 		Assert.False(HeroGuardModel.Inst.HeroGuardSkillDic["101"].isActived);
+		TestGame.Stop();
+	}
+
+	/// <summary>Arlen at 2 stars (RoleConfig aptitude 12; QualificationsUpConfig 101: 5 shards and 1000 gold a raise), his aptitude panel opened.</summary>
+	static QualificationsUpWidget OpenAptitude(string goods)
+	{
+		OpenHero("Arlen", Player(goods, "{\"101\",5,1500,2,0,0,[],0,[],[],[],[],0,[],[],{[],0}}"));
+		TestGame.Click("HeroRoleView", "upAptitudeBtn");
+		var panel = Widget<QualificationsUpWidget>();
+		Assert.True(TestGame.RunUntil(() => panel.transform.Find("Content/qualifications/now").GetComponent<UILabel>().text == "12", 60));
+		Assert.Equal("13", panel.transform.Find("Content/qualifications/next").GetComponent<UILabel>().text);
+		Assert.Equal("Challenges won: 0/2", panel.transform.Find("Content/conditions/progress").GetComponent<UILabel>().text);
+		return panel;
+	}
+
+	[Fact]
+	public void Arlens_aptitude_is_raised_with_shards_and_gold()
+	{
+		var panel = OpenAptitude("{\"2101\",7}");
+		Assert.Equal("Raise", panel.transform.Find("Content/conditions/fightBtn/label").GetComponent<UILabel>().text);
+		PressIn(panel, "Content/conditions/fightBtn");
+		var preview = Widget<QualificationsUpRuleWidget>();
+		// The server's hero list after the raise: one aptitude step.
+		TestGame.Reply(TestGame.Server.ReplyDir, "/sgame/hero/get_hero_info",
+			"{hero,{{\"101\",5,1500,2,0,0,[],0,[],[],[],[],0,[],[],{[],1}}}}");
+		PressIn(preview, "Content/upBtn");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").AddQualifications == 1, 120));
+		Assert.Equal("/sgame/hero_aptitude_port/up_aptitude {hero_sid: 101}", Sent("/sgame/hero_aptitude_port/up_aptitude"));
+		Widget<RisesAptitudView>();
+		Assert.Equal(2, BagModel.inst.GetItemBySid("2101").count);
+		Assert.Equal(11000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Without_the_shards_the_aptitude_panel_offers_its_challenges()
+	{
+		var panel = OpenAptitude("{\"2101\",4}");
+		Assert.Equal("Challenge", panel.transform.Find("Content/conditions/fightBtn/label").GetComponent<UILabel>().text);
+		PressIn(panel, "Content/conditions/fightBtn");
+		Widget<QualificationsUpChallengesWidget>();
+		Assert.Null(Sent("/sgame/hero_aptitude_port/show_return_resource"));
+		Assert.Equal(0, BagModel.inst.GetRoleDataBySid("101").AddQualifications);
 		TestGame.Stop();
 	}
 }
