@@ -301,9 +301,12 @@ public class HeroTests
 	}
 
 	/// <summary>The skill tab of Arlen (level 5): Strike at level 1, Burst at level 5 (SkillUpConfig: level 5 needs hero level 6).</summary>
-	static HeroSkillItem[] OpenSkills()
+	static HeroSkillItem[] OpenSkills(string points = "10", string bought = "0")
 	{
-		OpenHero("Arlen", Player("", "{\"101\",5,1500,0,0,0,[{\"101001\",1},{\"101002\",5}],0,[],[],[],[],0,[],[]}"));
+		string replies = Player("", "{\"101\",5,1500,0,0,0,[{\"101001\",1},{\"101002\",5}],0,[],[],[],[],0,[],[]}"), file = Path.Combine(replies, "sgame/role/get_user.txt");
+		File.WriteAllText(file, File.ReadAllText(file).Replace(" 10,             % 16", " " + points + ",             % 16"));
+		TestGame.Reply(replies, "/sgame/storage/get_buy_skill_point", bought);
+		OpenHero("Arlen", replies);
 		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
 		TestGame.Click("HeroRoleView", "BtnSkill");
 		HeroSkillItem[] rows = null;
@@ -340,6 +343,38 @@ public class HeroTests
 		TestGame.Click("HeroRoleView", "BackBtn");
 		TestGame.RunUntil(() => false, 30);
 		Assert.Null(Sent("/sgame/hero/skills_up"));
+		TestGame.Stop();
+	}
+
+	/// <summary>Presses Strike's level-up with no skill point left (VipConfig 0: 5 buys a day, 10 points for 50 diamonds).</summary>
+	static void UpWithoutPoints(string bought)
+	{
+		var strike = OpenSkills("0", bought).Single(r => r.name == "101001");
+		UICamera.Click(strike.transform.Find("BtnUp").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView"), 120));
+		Assert.Equal("/sgame/storage/get_buy_skill_point {}", Sent("/sgame/storage/get_buy_skill_point"));
+	}
+
+	[Fact]
+	public void Out_of_skill_points_ten_are_bought_for_diamonds()
+	{
+		UpWithoutPoints("0");
+		Assert.Equal("You get 10 skill points.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_tip.text);
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.Contains("Got 10 skill points.", Tip());
+		Assert.Equal("/sgame/storage/buy_skill_point {}", Sent("/sgame/storage/buy_skill_point"));
+		Assert.Equal(10, UserInfoModel.inst.SkillPoint);
+		Assert.Equal(450, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void With_the_days_skill_point_buys_used_none_is_offered()
+	{
+		UpWithoutPoints("5");
+		Assert.Equal("No skill point buys left today. A higher VIP level buys more.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Null(Sent("/sgame/storage/buy_skill_point"));
+		Assert.Equal(0, UserInfoModel.inst.SkillPoint);
 		TestGame.Stop();
 	}
 
@@ -407,7 +442,7 @@ public class HeroTests
 	[Fact]
 	public void A_hero_without_a_guardian_keeps_its_tab()
 	{
-		OpenHero("Arlen", Player("", "\"101\",5,1500"));
+		OpenHero("Brisa", Player("", "\"102\",5,1500"));
 		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
 		TestGame.Click("HeroRoleView", "BtnGuard");
 		Assert.Contains("This hero has no guardian.", Tip());
@@ -415,10 +450,10 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void Level_rebirth_waits_for_its_hero_level()
+	/// <summary>The level rebirth row (ReBornConfig 5: hero level 10, one stone, 80% of the EXP back) of Arlen's breakthrough screen, pressed.</summary>
+	static Transform PressLevelRebirth(string goods, string hero)
 	{
-		OpenHero("Arlen", Player("{\"3201\",1}", "\"101\",5,1500"));
+		OpenHero("Arlen", Level11(Player(goods, hero)));
 		// Missing art: the breakthrough screen's row for the one ReBornConfig kind (level rebirth), as its prefab has.
 		((GameObject)Resources.Load("UI/ReBornView")).transform.Find("Content/reBornRoot/0");
 		TestGame.Click("HeroRoleView", "RebornBtn");
@@ -427,6 +462,55 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => Label(row, "name") == "Level rebirth", 60));
 		Assert.Equal("Cost: 1", Label(row, "cost"));
 		UICamera.Click(row.gameObject);
+		return row;
+	}
+
+	/// <summary>A level 11 player (exp 5500; the arena opens at 10, so the second login step carries the arena reply).</summary>
+	static string Level11(string replies)
+	{
+		string user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
+		File.WriteAllText(user, File.ReadAllText(user).Replace(" 1200,", " 5500,"));
+		File.WriteAllText(info, File.ReadAllText(info).Replace("none,          % 2 arena", PvpTests.Term(replies, "sgame/arena/get_arena_info") + ", % 2 arena"));
+		return replies;
+	}
+
+	/// <summary>Level rebirth of a level-10 Arlen (5000 EXP) confirmed on its preview.</summary>
+	static void RebirthArlen(string goods)
+	{
+		PressLevelRebirth(goods, "\"101\",10,5000");
+		var preview = Widget<ReBornPreView>("ReBornView");
+		Assert.Equal(goods == "" ? "Rebirth Stone: [E63831]1[-] (you have 0)" : "Rebirth Stone: 1 (you have 1)",
+			preview.transform.Find("Content/needResource/notPerfectLabel").GetComponent<UILabel>().text);
+		PressIn(preview, "Content/sureBtn");
+		TestGame.Click("MessageBoxReBornView", "Btn2");
+	}
+
+	[Fact]
+	public void Level_rebirth_takes_a_stone_and_gives_back_the_heros_exp()
+	{
+		RebirthArlen("{\"3201\",1}");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").Exp == 0, 120));
+		Assert.Equal("/sgame/reborn/hero_reborn {sid: \"101\", reborn: \"level\", type: 1}", Sent("/sgame/reborn/hero_reborn"));
+		Assert.Contains("Rebirth done.", Tip());
+		Assert.Equal(new[] { "3102:8" }, ReBornModel.inst.mRecoveryItemList.Select(a => a.mItemData.sid + ":" + a.mCount));
+		Assert.Null(BagModel.inst.GetItemBySid("3201"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Level_rebirth_without_a_stone_sends_nothing()
+	{
+		RebirthArlen("");
+		Assert.Contains("Not enough rebirth stones.", Tip());
+		Assert.Null(Sent("/sgame/reborn/hero_reborn"));
+		Assert.Equal(5000, BagModel.inst.GetRoleDataBySid("101").Exp);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Level_rebirth_waits_for_its_hero_level()
+	{
+		var row = PressLevelRebirth("{\"3201\",1}", "\"101\",5,1500");
 		Assert.Contains("Level rebirth needs hero level 10.", Tip());
 		Assert.Null(Sent("/sgame/reborn/hero_reborn"));
 		TestGame.Stop();
@@ -460,6 +544,136 @@ public class HeroTests
 		TestGame.RunUntil(() => false, 30);
 		Assert.True(BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel").gameObject.activeSelf);
 		Assert.Contains(BaseView.showViewDic["HandBookView"].GetComponentsInChildren<UILabel>(true), l => l.text == "Fights better beside Brisa.");
+		TestGame.Stop();
+	}
+
+	/// <summary>Presses a button under a widget once its Start has given it its action.</summary>
+	static void PressIn(Component root, string path)
+	{
+		var b = root.transform.Find(path).GetComponent<FUIButton>();
+		Assert.True(TestGame.RunUntil(() => b.OnClickCallback != null, 60), "no " + path);
+		UICamera.Click(b.gameObject);
+	}
+
+	/// <summary>Arlen's skin screen (RoleConfig 101: skins 10101, worn, and 10102 for 5 shards and 3000 gold), the second skin picked and its unlock pressed.</summary>
+	static RoleSkinActiveWidget UnlockCrimsonArlen(string goods)
+	{
+		OpenHero("Arlen", Player(goods, "\"101\",5,1500"));
+		TestGame.Click("HeroRoleView", "Skin");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RoleSkinView") && BaseView.showViewDic["RoleSkinView"].GetComponentsInChildren<RoleSkinMessageWidget>().Length == 2, 300));
+		var crimson = BaseView.showViewDic["RoleSkinView"].GetComponentsInChildren<RoleSkinMessageWidget>().Single(w => w.name == "1");
+		Assert.Equal("Crimson Arlen", crimson.transform.Find("name/Label").GetComponent<UILabel>().text);
+		PressIn(crimson, "bg/bg2");
+		Assert.Equal("Crimson armour forged for the front line.", BaseView.showViewDic["RoleSkinView"].transform.Find("Content/Introduce/Text").GetComponent<UILabel>().text);
+		TestGame.Click("RoleSkinView", "CommitBtn");
+		var unlock = Widget<RoleSkinActiveWidget>("RoleSkinView");
+		Assert.Equal("Unlock the skin Crimson Arlen?", Label(unlock, "Label"));
+		PressIn(unlock, "commitBtn");
+		return unlock;
+	}
+
+	[Fact]
+	public void A_skin_is_unlocked_for_shards_and_gold_and_worn()
+	{
+		UnlockCrimsonArlen("{\"2101\",7}");
+		Assert.True(TestGame.RunUntil(() => RoleSkinModel.inst.GetSkinWithSid("101").currentSkinSid == "10102", 120));
+		Assert.Equal("/sgame/hero/hero_skin {type: 1, sid: 101, skin_sid: 10102}", Sent("/sgame/hero/hero_skin"));
+		Assert.Equal(2, BagModel.inst.GetItemBySid("2101").count);
+		Assert.Equal(7000, UserInfoModel.inst.Gold);
+		Assert.Equal("Worn", Label(TestGame.Find<FUIButton>("RoleSkinView", "CommitBtn"), "Label"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Without_the_shards_a_skin_stays_locked()
+	{
+		UnlockCrimsonArlen("{\"2101\",4}");
+		Assert.Contains("Not enough to pay for it.", Tip());
+		Assert.Null(Sent("/sgame/hero/hero_skin"));
+		Assert.Equal("10101", RoleSkinModel.inst.GetSkinWithSid("101").currentSkinSid);
+		Assert.Equal(4, BagModel.inst.GetItemBySid("2101").count);
+		TestGame.Stop();
+	}
+
+	/// <summary>Arlen's guardian tab (HeroGuardSkillConfig 101: hero level 5, 5 shards and 2000 gold to unlock), its unlock pressed.</summary>
+	static void UnlockArlensGuardian(string goods)
+	{
+		OpenHero("Arlen", Player(goods, "\"101\",5,1500"));
+		// Missing art: the charm panel's four slots and its description row's label, as its prefab has.
+		var charms = ((GameObject)Resources.Load("UI/HeroGuardView/HeroGuardArtifice")).transform;
+		for (int i = 0; i < 4; i++) charms.Find("Content/artificeRoot/" + i);
+		charms.Find("Content/descItem/Label");
+		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
+		TestGame.Click("HeroRoleView", "BtnGuard");
+		var guard = Widget<HeroGuardSkillWidget>();
+		Assert.Equal("Guardian of Arlen", guard.transform.Find("Content/leftTittle/pic").GetComponent<UILabel>().text);
+		Assert.Equal("[B3B3B3]Not unlocked[-]", guard.transform.Find("Content/skillDescRoot/skillRoot/lv").GetComponent<UILabel>().text);
+		PressIn(guard, "Content/skillConsumeRoot/upBtn");
+	}
+
+	[Fact]
+	public void Arlens_guardian_is_unlocked_for_shards_and_gold()
+	{
+		UnlockArlensGuardian("{\"2101\",7}");
+		Assert.True(TestGame.RunUntil(() => HeroGuardModel.Inst.HeroGuardSkillDic["101"].isActived, 120));
+		Assert.Equal("/sgame/altar_guard_port/up_altar_guard_quality {heroid: 101}", Sent("/sgame/altar_guard_port/up_altar_guard_quality"));
+		Assert.Equal(1, HeroGuardModel.Inst.HeroGuardSkillDic["101"].stage);
+		Assert.Equal("[ffffff]Lv.0[-]", Widget<HeroGuardSkillWidget>().transform.Find("Content/skillDescRoot/skillRoot/lv").GetComponent<UILabel>().text);
+		Assert.Equal(2, BagModel.inst.GetItemBySid("2101").count);
+		Assert.Equal(8000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Without_the_shards_a_guardian_stays_locked()
+	{
+		UnlockArlensGuardian("{\"2101\",4}");
+		Assert.Contains("Not enough to pay for it.", Tip());
+		Assert.Null(Sent("/sgame/altar_guard_port/up_altar_guard_quality"));
+		Assert.False(HeroGuardModel.Inst.HeroGuardSkillDic["101"].isActived);
+		TestGame.Stop();
+	}
+
+	/// <summary>Arlen at 2 stars (RoleConfig aptitude 12; QualificationsUpConfig 101: 5 shards and 1000 gold a raise), his aptitude panel opened.</summary>
+	static QualificationsUpWidget OpenAptitude(string goods)
+	{
+		OpenHero("Arlen", Player(goods, "{\"101\",5,1500,2,0,0,[],0,[],[],[],[],0,[],[],{[],0}}"));
+		TestGame.Click("HeroRoleView", "upAptitudeBtn");
+		var panel = Widget<QualificationsUpWidget>();
+		Assert.True(TestGame.RunUntil(() => panel.transform.Find("Content/qualifications/now").GetComponent<UILabel>().text == "12", 60));
+		Assert.Equal("13", panel.transform.Find("Content/qualifications/next").GetComponent<UILabel>().text);
+		Assert.Equal("Challenges won: 0/2", panel.transform.Find("Content/conditions/progress").GetComponent<UILabel>().text);
+		return panel;
+	}
+
+	[Fact]
+	public void Arlens_aptitude_is_raised_with_shards_and_gold()
+	{
+		var panel = OpenAptitude("{\"2101\",7}");
+		Assert.Equal("Raise", panel.transform.Find("Content/conditions/fightBtn/label").GetComponent<UILabel>().text);
+		PressIn(panel, "Content/conditions/fightBtn");
+		var preview = Widget<QualificationsUpRuleWidget>();
+		// The server's hero list after the raise: one aptitude step.
+		TestGame.Reply(TestGame.Server.ReplyDir, "/sgame/hero/get_hero_info",
+			"{hero,{{\"101\",5,1500,2,0,0,[],0,[],[],[],[],0,[],[],{[],1}}}}");
+		PressIn(preview, "Content/upBtn");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").AddQualifications == 1, 120));
+		Assert.Equal("/sgame/hero_aptitude_port/up_aptitude {hero_sid: 101}", Sent("/sgame/hero_aptitude_port/up_aptitude"));
+		Widget<RisesAptitudView>();
+		Assert.Equal(2, BagModel.inst.GetItemBySid("2101").count);
+		Assert.Equal(11000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Without_the_shards_the_aptitude_panel_offers_its_challenges()
+	{
+		var panel = OpenAptitude("{\"2101\",4}");
+		Assert.Equal("Challenge", panel.transform.Find("Content/conditions/fightBtn/label").GetComponent<UILabel>().text);
+		PressIn(panel, "Content/conditions/fightBtn");
+		Widget<QualificationsUpChallengesWidget>();
+		Assert.Null(Sent("/sgame/hero_aptitude_port/show_return_resource"));
+		Assert.Equal(0, BagModel.inst.GetRoleDataBySid("101").AddQualifications);
 		TestGame.Stop();
 	}
 }
