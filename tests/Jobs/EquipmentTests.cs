@@ -109,13 +109,18 @@ public class EquipmentTests
 		TestGame.RunUntil(() => false, 30); // the city's panels finish loading
 	}
 
-	[Fact]
-	public void Gold_pointing_shows_cost_and_gold_and_VIP_0_has_no_tries()
+	static void OpenGoldPointing(string replies = null)
 	{
-		MainCity();
+		MainCity(replies);
 		ButtonLabels("GoldPointingView", "Content/GP/Btn_right");
 		PressAt("UserTitleView", "Content/Gold/LabelCount/AddBtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GoldPointingView") && TestGame.Server.Requests.Any(q => q.StartsWith("/sgame/alchemy/get_alchemy_times")), 300));
+	}
+
+	[Fact]
+	public void Gold_pointing_shows_cost_and_gold_and_VIP_0_has_no_tries()
+	{
+		OpenGoldPointing();
 		Assert.Equal("X10", Label("GoldPointingView", "Content/GP/diamondIcon/Label"));
 		Assert.Equal("X5000", Label("GoldPointingView", "Content/GP/goldIcon/Label"));
 		Assert.Equal("(No tries left today)", Label("GoldPointingView", "Content/GP/count"));
@@ -123,6 +128,20 @@ public class EquipmentTests
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GoldPointingView"].transform.Find("Content/VIP").gameObject.activeSelf, 60));
 		Assert.Equal("No more conversions today. A higher VIP level gives more.", Label("GoldPointingView", "Content/VIP/tip"));
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/alchemy/alchemys"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Gold_pointing_at_VIP_2_spends_the_diamonds_and_adds_the_gold_times_the_crit()
+	{
+		OpenGoldPointing(ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", " 0,              % 6", " 300,  % 6")));
+		Assert.Equal("Tries left: 10 / 10", Label("GoldPointingView", "Content/GP/count"));
+		PressAt("GoldPointingView", "Content/GP/Btn_left");
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 20000), "gold " + UserInfoModel.inst.Gold);
+		Assert.Contains("times: 1", ActivityTests.Sent("/sgame/alchemy/alchemys").Single());
+		Assert.Equal(490, UserInfoModel.inst.RMB);
+		Assert.Equal("Tries left: 9 / 10", Label("GoldPointingView", "Content/GP/count"));
 		TestGame.Stop();
 	}
 

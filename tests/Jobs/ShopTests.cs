@@ -121,4 +121,40 @@ public class ShopTests
 		Assert.Equal("A sword fighter with a VIP look.", Text("des2", null, "VIPGiftGuideView"));
 		TestGame.Stop();
 	}
+
+	/// <summary>A tier list of the activity centre: the reached tier is claimed once, an unreached one jumps to <paramref name="view"/>.</summary>
+	static void ClaimThenJump(int act, string met, string unmet, string view)
+	{
+		Press(met, "get/get");
+		Assert.Contains("active_sid: " + act + ", sid: " + met, Sent("/sgame/active_port/get_choose").Single());
+		CommonGetAwardView awards = null;
+		Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["ActivityView"].GetComponentInChildren<CommonGetAwardView>()) != null));
+		UICamera.Click(awards.transform.Find("Content/ok").gameObject);
+		Assert.True(TestGame.RunUntil(() => Under(met, "get/getted").gameObject.activeSelf && !Under(met, "get/get").gameObject.activeSelf));
+		Press(unmet, "get/get");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view), 300));
+		Assert.Single(Sent("/sgame/active_port/get_choose"));
+	}
+
+	[Fact]
+	public void Total_top_up_claims_a_reached_tier_and_an_unreached_one_leads_to_recharge()
+	{
+		OpenTab("2201", null, () => Art<UIGrid>("ActivityView/TotalCashView", "item/grid"));
+		Assert.Equal("Top up 100 diamonds", Text("100", "count"));
+		Assert.Equal("300/100", Plain(Text("100", "get/get/jindu")));
+		Assert.Equal("Recharge", Text("1000", "get/get/Label"));
+		ClaimThenJump(2201, "100", "1000", "ReChargeView");
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Total_spending_claims_a_reached_tier_and_an_unreached_one_leads_to_the_store()
+	{
+		OpenTab("2202", null, () => Art<UIGrid>("ActivityView/TotalConsumeView", "item/grid"));
+		Assert.Equal("Spend 200 diamonds", Text("200", "count"));
+		Assert.Equal("250/2000", Plain(Text("2000", "get/get/jindu")));
+		Assert.Equal("Go", Text("2000", "get/get/Label"));
+		ClaimThenJump(2202, "200", "2000", "GameStoreView");
+		TestGame.Stop();
+	}
 }
