@@ -122,14 +122,20 @@ public class ShopTests
 		TestGame.Stop();
 	}
 
+	/// <summary>Closes the awards a claim shows with their OK.</summary>
+	static void TakeAwards()
+	{
+		CommonGetAwardView awards = null;
+		Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["ActivityView"].GetComponentInChildren<CommonGetAwardView>()) != null));
+		UICamera.Click(awards.transform.Find("Content/ok").gameObject);
+	}
+
 	/// <summary>A tier list of the activity centre: the reached tier is claimed once, an unreached one jumps to <paramref name="view"/>.</summary>
 	static void ClaimThenJump(int act, string met, string unmet, string view)
 	{
 		Press(met, "get/get");
 		Assert.Contains("active_sid: " + act + ", sid: " + met, Sent("/sgame/active_port/get_choose").Single());
-		CommonGetAwardView awards = null;
-		Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["ActivityView"].GetComponentInChildren<CommonGetAwardView>()) != null));
-		UICamera.Click(awards.transform.Find("Content/ok").gameObject);
+		TakeAwards();
 		Assert.True(TestGame.RunUntil(() => Under(met, "get/getted").gameObject.activeSelf && !Under(met, "get/get").gameObject.activeSelf));
 		Press(unmet, "get/get");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view), 300));
@@ -155,6 +161,24 @@ public class ShopTests
 		Assert.Equal("250/2000", Plain(Text("2000", "get/get/jindu")));
 		Assert.Equal("Go", Text("2000", "get/get/Label"));
 		ClaimThenJump(2202, "200", "2000", "GameStoreView");
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Single_top_up_claims_a_tier_once_per_top_up_and_a_tier_not_topped_up_leads_to_recharge()
+	{
+		OpenTab("2203", null, () => Art<UIGrid>("ActivityView/OnceRechargeView", "item/grid"));
+		Assert.Equal("Top up 60 diamonds at once", Text("1", "count"));
+		Assert.Equal("Claimed 0/2", Text("1", "get/get/jindu"));
+		Assert.Equal("Claim", Text("1", "get/get/Label"));
+		Press("1", "get/get");
+		Assert.Contains("active_sid: 2203, sid: 1", Sent("/sgame/active_port/get_choose").Single());
+		TakeAwards();
+		Assert.True(TestGame.RunUntil(() => Text("1", "get/get/jindu") == "Claimed 1/2"));
+		Assert.Equal("Recharge", Text("1", "get/get/Label"));
+		Press("2", "get/get");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReChargeView"), 300));
+		Assert.Single(Sent("/sgame/active_port/get_choose"));
 		TestGame.Stop();
 	}
 }
