@@ -181,4 +181,21 @@ public class ShopTests
 		Assert.Single(Sent("/sgame/active_port/get_choose"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Vip_exchange_buys_an_offer_of_the_player_s_vip_level_and_refuses_a_higher_one()
+	{
+		OpenTab("2204");
+		Assert.Equal("VIP3 and above can buy", Text("2", "con"));
+		Assert.Equal("2000", Text("1", "cost/val"));
+		Press("1", "buy");
+		Assert.Contains("active_sid: 2204, sid: 1, num: 1", Sent("/sgame/active_port/exchange").Single());
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 8000));
+		TakeAwards();
+		Assert.True(TestGame.RunUntil(() => Under("1", "hasBuy").gameObject.activeSelf));
+		Press("2", "buy");
+		Assert.True(Tip("Your VIP level is too low."));
+		Assert.Single(Sent("/sgame/active_port/exchange"));
+		TestGame.Stop();
+	}
 }
