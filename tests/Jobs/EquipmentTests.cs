@@ -180,6 +180,23 @@ public class EquipmentTests
 		TestGame.Stop();
 	}
 
+	/// <summary>Replies of a level 38 player (exp 74100): the second login step carries the slots of the features open
+	/// by then, each empty (arena as its reply, out of a legion, no temples or artifacts), and the emblems <paramref name="coats"/>.</summary>
+	internal static string Veteran(string coats = "[]")
+	{
+		string replies = TestGame.Replies(), user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
+		File.WriteAllText(user, File.ReadAllText(user).Replace(" 1200,", " 74100,"));
+		File.WriteAllText(info, File.ReadAllText(info)
+			.Replace("none,          % 2 arena", PvpTests.Term(replies, "sgame/arena/get_arena_info") + ", % 2 arena")
+			.Replace("none,          % 3 ", "{},            % 3 ")
+			.Replace("none,none,none, % 4-6", "{\"\",0,0,0,[],0,0,[],0,[]},{0,[]},[], % 4-6")
+			.Replace("none,[],       % 7-8", "[],[],         % 7-8")
+			.Replace("none,          % 9 ", "[],            % 9 ")
+			.Replace("none,          % 11 ", "[],            % 11 ")
+			.Replace("none,none,none,none,none, % 18-22", "none,none," + coats + ",none,none, % 18-22"));
+		return replies;
+	}
+
 	/// <summary>The artifact hub from the main city's Fete button; a player of level 45 (exp 100000) if high.</summary>
 	static void OpenHub(bool high, System.Action<string> data = null)
 	{
@@ -278,6 +295,53 @@ public class EquipmentTests
 		// Each piece is checked alone against the 20 threads, so all six are asked for; the reply makes two, which use up the threads.
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/cloth/activate_cloth") && q.Contains("clothsid: 1101") && q.Contains("sid: \"110101,110102,110103,110104,110105,110106\""));
 		Assert.Null(BagModel.inst.GetItemBySid("2001"));
+		TestGame.Stop();
+	}
+
+	/// <summary>The emblem screen from the artifact hub, for a level 38 player with the given emblems.</summary>
+	static void OpenCoat(string replies)
+	{
+		MainCity(replies);
+		TestGame.Click("MainUIView", "Fete");
+		PressAt("ArtifactMainEntryView", "Content/grid/Coat");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CoatOfArmsView"), 600));
+	}
+
+	static string[] Lines(string view, string path) => BaseView.showViewDic[view].transform.Find(path).GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
+
+	[Fact]
+	public void An_emblem_whose_conditions_are_met_is_unlocked_for_gold_and_one_whose_are_not_stays_locked()
+	{
+		OpenCoat(Veteran());
+		Assert.True(TestGame.RunUntil(() => Lines("CoatOfArmsView", "Container/Box/Lock/ScollView/Grid").SequenceEqual(new[] { "Player level 38 reached" })));
+		PressAt("CoatOfArmsView", "Container/Box/Lock/active");
+		Tap<ConsumePropsHintWidget>("CoatOfArmsView", "SureBtn");
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 5000));
+		Assert.Contains("id: 1", ActivityTests.Sent("/sgame/brand/open_brand").Single());
+		Assert.True(CoatOfArmsModel.Inst.CoatInfos["1"].IsUnLock);
+		PressAt("CoatOfArmsView", "Container/Marks/ArmsPanel/Scroll/Grid/1");
+		Assert.Equal(new[] { "Reach player level 40", "Emblem of Valor unlocked" }, Lines("CoatOfArmsView", "Container/Box/Lock/ScollView/Grid"));
+		PressAt("CoatOfArmsView", "Container/Box/Lock/active");
+		Assert.True(Tip("The conditions are not met."));
+		Assert.Single(ActivityTests.Sent("/sgame/brand/open_brand"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Strengthening_an_emblem_shows_the_rolled_values_and_keeping_them_raises_its_power()
+	{
+		string replies = Veteran("[{1,[],[]}]"), user = Path.Combine(replies, "sgame/role/get_user.txt");
+		File.WriteAllText(user, File.ReadAllText(user).Replace("{1001,5}", "{1001,5},{2001,5}").Replace("0,0,0,0,0,0,    % 9-14", "0,50,0,0,0,0,   % 9-14"));
+		OpenCoat(replies);
+		PressAt("CoatOfArmsView", "Container/Box/UnLock/Btns/MarkBtn");
+		Assert.True(TestGame.RunUntil(() => Lines("CoatOfArmsView", "Container/Box/UnLock/ScollView/Grid").Contains("+120")));
+		Assert.Contains("id: 1, num: 1, type: 1", ActivityTests.Sent("/sgame/brand/up_brand").Single());
+		Assert.Equal(3, BagModel.inst.GetItemBySid("2001").count);
+		Assert.Equal(40, UserInfoModel.inst.StarSoul);
+		PressAt("CoatOfArmsView", "Container/Box/UnLock/Btns/ok");
+		Assert.True(TestGame.RunUntil(() => Label("CoatOfArmsView", "Container/ShowMark/Fight/Label") == "60"));
+		Assert.Single(ActivityTests.Sent("/sgame/brand/add_up_brand"));
+		Assert.Equal(120, CoatOfArmsModel.Inst.CoatInfos["1"].mProps["hp"].value);
 		TestGame.Stop();
 	}
 }
