@@ -22,6 +22,15 @@ public class MonthCardView : BaseViewWidgets
 
 
 
+    public override void Init()
+    {
+        base.Init();
+        desc = Utils.FindObj<FUILabel>(transform, "desc/Label");
+        CardOne = transform.Find("CardOne");
+        CardTwo = transform.Find("CardTwo");
+        mAwardItem = transform.Find("awardItem");
+    }
+
     /// <summary>
     /// This reloads activity 1004, the key this view uses for its own data.
     /// </summary>

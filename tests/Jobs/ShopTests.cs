@@ -198,4 +198,24 @@ public class ShopTests
 		Assert.Single(Sent("/sgame/active_port/exchange"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Month_card_claims_today_s_diamonds_once_and_a_card_not_bought_leads_to_recharge()
+	{
+		const string V = "ActivityView/MonthCardView";
+		// Missing art: the award template's button and the claim buttons' labels.
+		OpenTab("1004", null, () => { Art<FUIButton>(V, "awardItem"); Art<FUILabel>(V, "CardOne/get/Label"); Art<FUILabel>(V, "CardTwo/get/Label"); });
+		Assert.Equal("Claim", Text("101", "get/Label"));
+		Assert.Equal("980", Text("102", "award/val"));
+		Press("101", "get");
+		Assert.Contains("item: \"101\"", Sent("/sgame/month_card_port/get_daily_award").Single());
+		TakeAwards();
+		Assert.True(TestGame.RunUntil(() => Text("101", "get/Label") == "Claimed"));
+		Press("101", "get");
+		Assert.True(Tip("Claimed today. Come back tomorrow."));
+		Assert.Single(Sent("/sgame/month_card_port/get_daily_award"));
+		Press("102", "get");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReChargeView"), 300));
+		TestGame.Stop();
+	}
 }
