@@ -60,7 +60,7 @@ public class PveTests
 	}
 
 	/// <summary>The challenge hub from the main city, turned until the mode is centred, then its icon tapped.</summary>
-	static void OpenTrial(int mode)
+	internal static void OpenTrial(int mode)
 	{
 		TestGame.Click("MainUIView", "ClothTrial");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TrialView")));
@@ -130,7 +130,7 @@ public class PveTests
 		TestGame.Stop();
 	}
 
-	static string Tip()
+	internal static string Tip()
 	{
 		string tip = null;
 		TestGame.RunUntil(() => TestGame.Shown("SmallTipsView") && (tip = ((SmallTipsView)BaseView.showViewDic["SmallTipsView"]).mLastStr) != "");
