@@ -67,4 +67,56 @@ public class PveTests2
 		Assert.Equal("0", EquipmentTests.Label("ClimbTowerView", "ChooseRole(Clone)/Content/fighting/val"));
 		TestGame.Stop();
 	}
+
+	// Missing art: the god trial's team cards and team slots, each with its heads (a player, then two heroes).
+	static void GodTrialArt()
+	{
+		var w = ((GameObject)Resources.Load("UI/GodTrial/FBTeamWidget")).transform;
+		for (int i = 0; i < 4; i++) foreach (string s in new[] { "0", "1", "2" }) w.Find("Content/Recomend/Teams/" + i + "/BG/TouXiang/" + s);
+		for (int i = 0; i < 3; i++) foreach (string s in new[] { "0", "Hero1", "Hero2" }) w.Find("Content/Create/TeamPanel/Grid/" + i + "/BG/TouXiang/" + s);
+	}
+
+	static Transform GodTrial(string path) => BaseView.showViewDic["GodTrialView"].transform.Find(path);
+
+	/// <summary>Picks a hero from the god trial's hero list (its rows are the model's heroes in order).</summary>
+	static void PickGodTrialHero(string sid)
+	{
+		Transform row = null;
+		Assert.True(TestGame.RunUntil(() => (row = GodTrial("Content/FBTeamWidgetRoot").GetComponentsInChildren<FUIScrollView>(true)[0].transform
+			.Find((GodTrialModel.inst.mRoleDatas.FindIndex(r => r.Sid == sid) + 1) + "/Content/Icon")) != null && row.gameObject.activeInHierarchy, 120));
+		UICamera.Click(row.gameObject);
+		TestGame.RunUntil(() => false, 10); // the slots it empties go at the frame's end
+	}
+
+	[Fact]
+	public void The_god_trial_lists_todays_stages_and_a_team_made_with_two_heroes_is_created()
+	{
+		PvpTests.City(38000); // level 28, where the god trial opens
+		GodTrialArt();
+		PveTests.OpenTrial(5);
+		Transform stage = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodTrialView") && (stage = GodTrial("Content/FBChooseWidgetRoot").GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == "1")) != null));
+		Assert.Equal("Entries left today: 2", stage.Find("hint").GetComponent<UILabel>().text);
+		Transform locked = stage.parent.Find("2");
+		Assert.True(locked.Find("lock").gameObject.activeSelf);
+		UICamera.Click(locked.Find("itemBG").gameObject);
+		Assert.True(ActivityTests.Tip("Your level is too low for this trial."));
+		Assert.Empty(ActivityTests.Sent("/sgame/divine_test_port/get_suggest_team"));
+		UICamera.Click(stage.Find("itemBG").gameObject);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GodTrialView"].GetComponentsInChildren<Transform>(true).Any(t => t.name == "70001"), 300));
+		Assert.Equal("Seiya's team", ActivityTests.Text("70001", "BG/Title", "GodTrialView"));
+		Assert.Contains("fb_id: 1", ActivityTests.Sent("/sgame/divine_test_port/get_suggest_team")[0]);
+		ActivityTests.Press("Btns", "3", "GodTrialView");
+		ActivityTests.Press("Create", "UnitBtn", "GodTrialView");
+		Assert.True(ActivityTests.Tip("Choose two heroes first."));
+		PickGodTrialHero("101");
+		PickGodTrialHero("103");
+		Assert.True(ActivityTests.Tip("Your second hero must be of another kind."));
+		PickGodTrialHero("102");
+		ActivityTests.Press("Create", "UnitBtn", "GodTrialView");
+		Assert.True(TestGame.RunUntil(() => GodTrialModel.inst.IsReallyJoinTeam(1), 300));
+		Assert.Contains("array: \"101,102\"", ActivityTests.Sent("/sgame/divine_test_port/create_team").Single());
+		Assert.Equal("Fight", ActivityTests.Text("Create", "UnitBtn/Label", "GodTrialView"));
+		TestGame.Stop();
+	}
 }

@@ -11,7 +11,7 @@ public class PvpTests
 {
 	/// <summary>A returning player of the given exp (1200 is level 5, 5500 level 11, where the arena opens) in the main city,
 	/// with the test's replies; a route "% N" puts that reply's term in slot N of role/get_user_info, the second login step.</summary>
-	static string City(int exp, params string[] routeAndTerm)
+	internal static string City(int exp, params string[] routeAndTerm)
 	{
 		string replies = TestGame.Replies();
 		string user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
