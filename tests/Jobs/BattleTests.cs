@@ -14,15 +14,16 @@ public class BattleTests
 		for (int i = 0; i < 4; i++) map.transform.Find("levels/" + i);
 	}
 
-	/// <summary>Stage 1-1 from the main city up to the attack button; the fight then runs.</summary>
-	internal static void EnterStage(string[] team, string result, string replies = null)
+	/// <summary>Stage 1-1 (or the newest stage) from the main city up to the attack button; the fight then runs.</summary>
+	internal static void EnterStage(string[] team, string result, string replies = null, string stage = "1001", System.Action art = null)
 	{
 		replies = replies ?? TestGame.Replies();
 		TestGame.Reply(replies, "/sgame/hero/get_hero_info", "{hero,{" + string.Join(",", team.Select(s => "{\"" + s + "\"" + Hero)) + "}}");
-		TestGame.Reply(replies, "/sgame/duplicate/fight", "{{1001,7,[" + string.Join(",", team.Select(s => "{\"h" + s + "\",\"" + s + "\",1,0,0,\"\"}")) + "]},[],54,1765600000}");
+		TestGame.Reply(replies, "/sgame/duplicate/fight", "{{" + stage + ",7,[" + string.Join(",", team.Select(s => "{\"h" + s + "\",\"" + s + "\",1,0,0,\"\"}")) + "]},[],54,1765600000}");
 		TestGame.Reply(replies, "/sgame/fight/result", result);
 		TestGame.StartAsReturningPlayer(replies);
 		StandInArt();
+		art?.Invoke();
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
 
 		TestGame.Click("MainUIView", "Level");

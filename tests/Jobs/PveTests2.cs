@@ -119,4 +119,49 @@ public class PveTests2
 		Assert.Equal("Fight", ActivityTests.Text("Create", "UnitBtn/Label", "GodTrialView"));
 		TestGame.Stop();
 	}
+
+	/// <summary>A player (of this VIP exp) who has won stage 1-1 wins stage 1-2, a large stage, and presses "again":
+	/// its description, now won with three stars, offers the sweeps.</summary>
+	static void WonStage1_2(int vipExp)
+	{
+		string replies = TestGame.Replies(), file = System.IO.Path.Combine(replies, "sgame/role/get_user.txt");
+		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace("{[],0},", "{[{\"1001\",0,0,0,3,0,0}],0},").Replace(" 0,              % 6 vip exp", " " + vipExp + ", % 6 vip exp"));
+		BattleTests.EnterStage(new[] { "101", "102", "103", "104", "105" }, "{1,[],3}", replies, "1002", LargeStageArt);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		TestGame.Click("GameOverView", "Jump");
+		TestGame.Click("GameOverView", "again");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData?.Id == "1002", 900));
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["LevelView"].GetComponentsInChildren<Transform>().Any(t => t.name == "sd_1"), 300));
+	}
+
+	// Missing art: where the chapter map's camera goes for its large stage (1-2), on the map's node of that stage.
+	class StageCamera : InspectorDictionaryEx
+	{
+		public StageCamera() { foreach (string xyz in new[] { "x", "y", "z" }) InspectorDic[xyz] = new DicValue { Str = "0" }; }
+	}
+
+	static void LargeStageArt() => ((GameObject)Resources.Load("UI/Level/1")).transform.Find("levels/1").gameObject.AddComponent<StageCamera>();
+
+	[Fact]
+	public void A_won_large_stage_is_swept_once_by_a_VIP_and_the_sweep_shows_its_awards()
+	{
+		WonStage1_2(300);
+		ActivityTests.Press("bottomBox", "sd_1", "LevelView");
+		Assert.Contains("number: \"1\"", ActivityTests.Sent("/sgame/duplicate/sweep").Single());
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["LevelView"].GetComponentsInChildren<SweepView>().Length > 0, 120));
+		Assert.Equal(42, UserInfoModel.inst.PvePoint);
+		Assert.Equal(2, LevelModel.inst.GetLevelDataByLevelId("1002").Times);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Without_VIP_a_single_sweep_is_refused_with_the_VIP_it_needs()
+	{
+		WonStage1_2(0);
+		ActivityTests.Press("bottomBox", "sd_1", "LevelView");
+		Assert.True(ActivityTests.Tip("Single sweeps open at VIP1."));
+		Assert.Empty(ActivityTests.Sent("/sgame/duplicate/sweep"));
+		TestGame.Stop();
+	}
 }
