@@ -1,0 +1,167 @@
+extern alias gs;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PveTests2
+{
+	// Missing art: the tower's enemy stands, one layout per enemy count with a slot per enemy.
+	static void TowerArt()
+	{
+		var models = ((GameObject)Resources.Load("UI/ClimbTowerView")).transform.Find("Content/Roles/Models");
+		models.Find("1/0"); models.Find("2/0"); models.Find("2/1");
+	}
+
+	static void OpenTower(string replies = null)
+	{
+		ActivityTests.OpenFromCity("ClimbTower", "ClimbTowerView", replies, TowerArt);
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ClimbTowerView", "Name").text != "", 300));
+	}
+
+	/// <summary>Taps heroes in the team picker a screen opened.</summary>
+	static void Pick(string view, params string[] sids)
+	{
+		RecordRole[] roles = null;
+		Assert.True(TestGame.RunUntil(() => (roles = BaseView.showViewDic[view].GetComponentsInChildren<RecordRole>(true).Where(r => r.Role != null).ToArray()).Length >= 5, 300));
+		foreach (RecordRole r in roles) if (sids.Contains(r.Role.Sid)) UICamera.Click(r.transform.Find("hero").gameObject);
+	}
+
+	[Fact]
+	public void The_tower_shows_its_floor_and_round_and_a_fight_sends_the_chosen_heroes()
+	{
+		OpenTower();
+		Assert.Equal("Floor of Aries", EquipmentTests.Label("ClimbTowerView", "Content/Top/FloorInfo/Name"));
+		Assert.Equal("4", EquipmentTests.Label("ClimbTowerView", "Content/Bottom/Fight/Num"));
+		Assert.Equal("Round 1", EquipmentTests.Label("ClimbTowerView", "Content/RoundInfo/Number"));
+		Assert.Equal("800", EquipmentTests.Label("ClimbTowerView", "Content/RoundInfo/FightValue"));
+		TestGame.Click("ClimbTowerView", "Fight");
+		Pick("ClimbTowerView", "102", "103");
+		EquipmentTests.PressAt("ClimbTowerView", "ChooseRole(Clone)/Content/attack");
+		ActivityTests.Confirm();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView") && !TestGame.Shown("ClimbTowerView"), 900));
+		Assert.Contains("array: \"10", ActivityTests.Sent("/sgame/bloody_palace/fight").Single());
+		Assert.Equal(2, ClimbTowerModel.Inst.FightCount);
+		Assert.Equal(1, ClimbTowerModel.Inst.GetRoleRemainingFightCount("102"));
+		Assert.Equal("Defeat every enemy.", EquipmentTests.Label("BattleView", "Content/Tittle/FighterEx/show/Label"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void With_the_days_fights_used_the_tower_refuses_a_fight_with_its_message()
+	{
+		OpenTower(ActivityTests.Replies("/sgame/bloody_palace/get_info", ActivityTests.Changed("/sgame/bloody_palace/get_info", " 1,            % fights used", " 5, % fights used")));
+		Assert.Equal("0", EquipmentTests.Label("ClimbTowerView", "Content/Bottom/Fight/Num"));
+		EquipmentTests.PressAt("ClimbTowerView", "Content/Bottom/Fight");
+		Assert.True(ActivityTests.Tip("No fights left today."));
+		Assert.Empty(ActivityTests.Sent("/sgame/bloody_palace/fight"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_hero_with_no_tower_fights_left_stays_out_of_the_team()
+	{
+		OpenTower(ActivityTests.Replies("/sgame/bloody_palace/get_info", ActivityTests.Changed("/sgame/bloody_palace/get_info", "[{\"101\",1}]", "[{\"101\",2}]")));
+		TestGame.Click("ClimbTowerView", "Fight");
+		Pick("ClimbTowerView", "101");
+		Assert.True(ActivityTests.Tip("This hero has no fights left today."));
+		Assert.Equal("0", EquipmentTests.Label("ClimbTowerView", "ChooseRole(Clone)/Content/fighting/val"));
+		TestGame.Stop();
+	}
+
+	// Missing art: the god trial's team cards and team slots, each with its heads (a player, then two heroes).
+	static void GodTrialArt()
+	{
+		var w = ((GameObject)Resources.Load("UI/GodTrial/FBTeamWidget")).transform;
+		for (int i = 0; i < 4; i++) foreach (string s in new[] { "0", "1", "2" }) w.Find("Content/Recomend/Teams/" + i + "/BG/TouXiang/" + s);
+		for (int i = 0; i < 3; i++) foreach (string s in new[] { "0", "Hero1", "Hero2" }) w.Find("Content/Create/TeamPanel/Grid/" + i + "/BG/TouXiang/" + s);
+	}
+
+	static Transform GodTrial(string path) => BaseView.showViewDic["GodTrialView"].transform.Find(path);
+
+	/// <summary>Picks a hero from the god trial's hero list (its rows are the model's heroes in order).</summary>
+	static void PickGodTrialHero(string sid)
+	{
+		Transform row = null;
+		Assert.True(TestGame.RunUntil(() => (row = GodTrial("Content/FBTeamWidgetRoot").GetComponentsInChildren<FUIScrollView>(true)[0].transform
+			.Find((GodTrialModel.inst.mRoleDatas.FindIndex(r => r.Sid == sid) + 1) + "/Content/Icon")) != null && row.gameObject.activeInHierarchy, 120));
+		UICamera.Click(row.gameObject);
+		TestGame.RunUntil(() => false, 10); // the slots it empties go at the frame's end
+	}
+
+	[Fact]
+	public void The_god_trial_lists_todays_stages_and_a_team_made_with_two_heroes_is_created()
+	{
+		PvpTests.City(38000); // level 28, where the god trial opens
+		GodTrialArt();
+		PveTests.OpenTrial(5);
+		Transform stage = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodTrialView") && (stage = GodTrial("Content/FBChooseWidgetRoot").GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == "1")) != null));
+		Assert.Equal("Entries left today: 2", stage.Find("hint").GetComponent<UILabel>().text);
+		Transform locked = stage.parent.Find("2");
+		Assert.True(locked.Find("lock").gameObject.activeSelf);
+		UICamera.Click(locked.Find("itemBG").gameObject);
+		Assert.True(ActivityTests.Tip("Your level is too low for this trial."));
+		Assert.Empty(ActivityTests.Sent("/sgame/divine_test_port/get_suggest_team"));
+		UICamera.Click(stage.Find("itemBG").gameObject);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GodTrialView"].GetComponentsInChildren<Transform>(true).Any(t => t.name == "70001"), 300));
+		Assert.Equal("Seiya's team", ActivityTests.Text("70001", "BG/Title", "GodTrialView"));
+		Assert.Contains("fb_id: 1", ActivityTests.Sent("/sgame/divine_test_port/get_suggest_team")[0]);
+		ActivityTests.Press("Btns", "3", "GodTrialView");
+		ActivityTests.Press("Create", "UnitBtn", "GodTrialView");
+		Assert.True(ActivityTests.Tip("Choose two heroes first."));
+		PickGodTrialHero("101");
+		PickGodTrialHero("103");
+		Assert.True(ActivityTests.Tip("Your second hero must be of another kind."));
+		PickGodTrialHero("102");
+		ActivityTests.Press("Create", "UnitBtn", "GodTrialView");
+		Assert.True(TestGame.RunUntil(() => GodTrialModel.inst.IsReallyJoinTeam(1), 300));
+		Assert.Contains("array: \"101,102\"", ActivityTests.Sent("/sgame/divine_test_port/create_team").Single());
+		Assert.Equal("Fight", ActivityTests.Text("Create", "UnitBtn/Label", "GodTrialView"));
+		TestGame.Stop();
+	}
+
+	/// <summary>A player (of this VIP exp) who has won stage 1-1 wins stage 1-2, a large stage, and presses "again":
+	/// its description, now won with three stars, offers the sweeps.</summary>
+	static void WonStage1_2(int vipExp)
+	{
+		string replies = TestGame.Replies(), file = System.IO.Path.Combine(replies, "sgame/role/get_user.txt");
+		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace("{[],0},", "{[{\"1001\",0,0,0,3,0,0}],0},").Replace(" 0,              % 6 vip exp", " " + vipExp + ", % 6 vip exp"));
+		BattleTests.EnterStage(new[] { "101", "102", "103", "104", "105" }, "{1,[],3}", replies, "1002", LargeStageArt);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		TestGame.Click("GameOverView", "Jump");
+		TestGame.Click("GameOverView", "again");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData?.Id == "1002", 900));
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["LevelView"].GetComponentsInChildren<Transform>().Any(t => t.name == "sd_1"), 300));
+	}
+
+	// Missing art: where the chapter map's camera goes for its large stage (1-2), on the map's node of that stage.
+	class StageCamera : InspectorDictionaryEx
+	{
+		public StageCamera() { foreach (string xyz in new[] { "x", "y", "z" }) InspectorDic[xyz] = new DicValue { Str = "0" }; }
+	}
+
+	static void LargeStageArt() => ((GameObject)Resources.Load("UI/Level/1")).transform.Find("levels/1").gameObject.AddComponent<StageCamera>();
+
+	[Fact]
+	public void A_won_large_stage_is_swept_once_by_a_VIP_and_the_sweep_shows_its_awards()
+	{
+		WonStage1_2(300);
+		ActivityTests.Press("bottomBox", "sd_1", "LevelView");
+		Assert.Contains("number: \"1\"", ActivityTests.Sent("/sgame/duplicate/sweep").Single());
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["LevelView"].GetComponentsInChildren<SweepView>().Length > 0, 120));
+		Assert.Equal(42, UserInfoModel.inst.PvePoint);
+		Assert.Equal(2, LevelModel.inst.GetLevelDataByLevelId("1002").Times);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Without_VIP_a_single_sweep_is_refused_with_the_VIP_it_needs()
+	{
+		WonStage1_2(0);
+		ActivityTests.Press("bottomBox", "sd_1", "LevelView");
+		Assert.True(ActivityTests.Tip("Single sweeps open at VIP1."));
+		Assert.Empty(ActivityTests.Sent("/sgame/duplicate/sweep"));
+		TestGame.Stop();
+	}
+}
