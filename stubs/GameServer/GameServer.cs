@@ -16,28 +16,38 @@ public class GameServer
 
     /// <summary> Folder of reply files: ReplyDir/sgame/user_login.txt answers "/sgame/user_login". </summary>
     public string ReplyDir = FindDefaultReplyDir();
-    /// <summary> The port listened on (the real one when Start was given 0). </summary>
+    /// <summary> The port listened on (the real one when Start was given 0): the first Start's. </summary>
     public int Port { get; private set; }
+    /// <summary> The port of the battle server that the cross-server replies name (127.0.0.1 too): Start it beside Port. </summary>
+    public const int BattlePort = 18802;
     /// <summary> Every request received, as ErlKVMessage.getLogStr() text, in arrival order. </summary>
     public readonly ConcurrentQueue<string> Requests = new ConcurrentQueue<string>();
     public bool Verbose;
 
-    private TcpListener mListener;
+    private readonly List<TcpListener> mListeners = new List<TcpListener>();
     private readonly List<Stream> mClients = new List<Stream>();
 
+    /// <summary> Listens on port; a second call listens on another port too, with the same replies and requests. </summary>
     public void Start(int port)
     {
-        mListener = new TcpListener(IPAddress.Loopback, port);
-        mListener.Start();
-        Port = ((IPEndPoint)mListener.LocalEndpoint).Port;
-        Thread t = new Thread(acceptLoop) { IsBackground = true, Name = "GameServer accept" };
+        TcpListener l = new TcpListener(IPAddress.Loopback, port);
+        l.Start();
+        lock (mListeners)
+        {
+            if (mListeners.Count == 0) Port = ((IPEndPoint)l.LocalEndpoint).Port;
+            mListeners.Add(l);
+        }
+        Thread t = new Thread(() => acceptLoop(l)) { IsBackground = true, Name = "GameServer accept" };
         t.Start();
     }
 
     public void Stop()
     {
-        if (mListener != null) mListener.Stop();
-        mListener = null;
+        lock (mListeners)
+        {
+            foreach (TcpListener l in mListeners) l.Stop();
+            mListeners.Clear();
+        }
         lock (mClients)
         {
             foreach (Stream s in mClients) s.Close();
@@ -81,9 +91,8 @@ public class GameServer
         return reply;
     }
 
-    private void acceptLoop()
+    private void acceptLoop(TcpListener l)
     {
-        TcpListener l = mListener;
         try
         {
             while (true)
@@ -144,19 +153,19 @@ public class GameServer
     }
 
     /// <summary>
-    /// Usage: GameServer [port] [replyDir]. Port defaults to env GAME_SERVER_PORT, else 18801.
+    /// Usage: GameServer [port[,port...]] [replyDir]. Port defaults to env GAME_SERVER_PORT, else 18801.
     /// Stdin lines "push &lt;cmd&gt; &lt;term text&gt;" send a push; "quit" stops.
     /// </summary>
     public static int Main(string[] args)
     {
-        int port = DefaultPort;
+        string ports = DefaultPort.ToString();
         string env = Environment.GetEnvironmentVariable("GAME_SERVER_PORT");
-        if (args.Length > 0) port = int.Parse(args[0]);
-        else if (!string.IsNullOrEmpty(env)) port = int.Parse(env);
+        if (args.Length > 0) ports = args[0];
+        else if (!string.IsNullOrEmpty(env)) ports = env;
         GameServer server = new GameServer { Verbose = true };
         if (args.Length > 1) server.ReplyDir = args[1];
-        server.Start(port);
-        Console.WriteLine("GameServer on 127.0.0.1:" + server.Port + ", replies in " + server.ReplyDir);
+        foreach (string port in ports.Split(',')) server.Start(int.Parse(port));
+        Console.WriteLine("GameServer on 127.0.0.1:" + ports + ", replies in " + server.ReplyDir);
         string line;
         while ((line = Console.ReadLine()) != null)
         {

@@ -21,6 +21,7 @@ public class PvpTests
 			if (routeAndTerm[i].StartsWith("%")) File.WriteAllText(info, File.ReadAllText(info).Replace("none,          " + routeAndTerm[i], routeAndTerm[i + 1] + ", " + routeAndTerm[i]));
 			else TestGame.Reply(replies, routeAndTerm[i], routeAndTerm[i + 1]);
 		EquipmentTests.MainCity(replies);
+		TestGame.Server.Start(gs::GameServer.BattlePort); // the battle server the cross-server replies name
 		return replies;
 	}
 
@@ -45,10 +46,11 @@ public class PvpTests
 	static string Sent(string route) => TestGame.Server.Requests.LastOrDefault(q => q.StartsWith(route));
 
 	/// <summary>A part of a shown view at a path below it (or the end of one), once the view has made it (null before); no placeholder is made.</summary>
-	static T At<T>(string view, string path) where T : Component
+	static T At<T>(string view, string path) where T : Component => TestGame.Shown(view) ? At<T>(BaseView.showViewDic[view].transform, path) : null;
+
+	static T At<T>(Transform root, string path) where T : Component
 	{
-		if (!TestGame.Shown(view)) return null;
-		Transform root = BaseView.showViewDic[view].transform;
+		if (root == null) return null;
 		foreach (T c in root.GetComponentsInChildren<T>(true))
 		{
 			string p = c.name;
@@ -59,6 +61,9 @@ public class PvpTests
 	}
 
 	internal static string Label(string view, string path) => At<UILabel>(view, path)?.text;
+
+	/// <summary>A label of a widget its view made on its own (no parent), as the player sees it.</summary>
+	static string Label<W>(string path) where W : Component => At<UILabel>(UnityEngine.Object.FindObjectOfType<W>()?.transform, path)?.text;
 
 	[Fact]
 	public void Arena_menu_lists_the_three_modes_with_the_attempts_left()
@@ -224,16 +229,37 @@ public class PvpTests
 		Done();
 	}
 
-	[Fact]
-	public void Three_worlds_shows_my_player_and_play_and_refuses_a_match_while_matching_is_closed()
+	static void ThreeWorld(params string[] routeAndTerm)
 	{
-		City(5500);
+		City(5500, routeAndTerm);
 		Panel("ThreeWorld");
 		Assert.True(TestGame.RunUntil(() => Label("ThreeWorldView", "Content/Play/Name") == "Pick and fight", 300));
+	}
+
+	[Fact]
+	public void Three_worlds_matches_in_its_hours_and_shows_the_opponent_found()
+	{
+		ThreeWorld();
 		Assert.Equal("Tester", Label("ThreeWorldView", "Content/Owner/Info/Name"));
-		Assert.Equal("Resting: matches open at the set hours.", Label("ThreeWorldView", "Content/Num"));
+		Assert.Equal("Fights left: 2", Label("ThreeWorldView", "Content/Num"));
 		Press("ThreeWorldView", "Content/MatchBtn");
-		Assert.Equal("Matching is closed for this season.", Tip());
+		const string pvp = "Content/PVP/";
+		Assert.True(TestGame.RunUntil(() => Label<TwMatchingWidget>(pvp + "Owner/Info/Name") == "Tester", 300));
+		Assert.Contains("type: 1", Sent("/sgame_center/center_login/login"));
+		Assert.NotNull(Sent("/sgame/single_cross_choice_fight/join_queue"));
+		TestGame.Server.Push("single_cross_choice_fight_msg_match", "{{\"9001\",\"Rival\",\"101\",5500,150,\"S2\",\"none\"},\"1\"}");
+		Assert.True(TestGame.RunUntil(() => Label<TwMatchingWidget>(pvp + "Opponent/Info/Name") == "Rival", 300));
+		Assert.Equal("S2", Label<TwMatchingWidget>(pvp + "Opponent/Info/Server"));
+		Done();
+	}
+
+	[Fact]
+	public void Three_worlds_with_its_plays_used_up_gives_the_tip_and_joins_no_queue()
+	{
+		ThreeWorld("/sgame/single_cross_choice_fight/get_info", Term(null, "sgame/single_cross_choice_fight/get_info").Replace(" 3,", " 5,"));
+		Assert.Equal("Fights left: 0", Label("ThreeWorldView", "Content/Num"));
+		Press("ThreeWorldView", "Content/MatchBtn");
+		Assert.Equal("No fights left today.", Tip());
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame_center/"));
 		Done();
 	}
