@@ -282,15 +282,36 @@ public class PvpTests
 		Done();
 	}
 
-	[Fact]
-	public void Galaxy_real_time_pvp_shows_the_fights_left_and_refuses_a_match_out_of_hours()
+	static void RealTimePvp(params string[] routeAndTerm)
 	{
-		City(5500);
+		City(5500, routeAndTerm);
 		Panel("GalaxyRTPVP");
 		Assert.True(TestGame.RunUntil(() => Label("GalaxyRTPVPView", "Content/Play/Name") == "One on one", 300));
+	}
+
+	[Fact]
+	public void Galaxy_real_time_pvp_matches_with_the_last_team_and_shows_the_opponent_found()
+	{
+		RealTimePvp();
 		Assert.Equal("Fights left: 2/5", Label("GalaxyRTPVPView", "Content/Num"));
 		Press("GalaxyRTPVPView", "Content/Match");
-		Assert.Equal("Live fights run only at the set hours.", Tip());
+		const string pvp = "Content/PVP/";
+		Assert.True(TestGame.RunUntil(() => Label<GalaxyRTPVPMatchOpponentView>(pvp + "Owner/Info/Name") == "Tester", 300));
+		Assert.NotNull(Sent("/sgame/single_cross_pvp/fight_return"));
+		Assert.Contains("type: 2", Sent("/sgame_center/center_login/login"));
+		Assert.NotNull(Sent("/sgame/single_cross_pvp/join_queue"));
+		TestGame.Server.Push("single_cross_pvp_msg_match", "{\"2\",{\"9002\",\"Duelist\",\"101\",5500,120,\"S3\",[],\"\"}}");
+		Assert.True(TestGame.RunUntil(() => Label<GalaxyRTPVPMatchOpponentView>(pvp + "Opponent/Info/Name") == "Duelist", 300));
+		Assert.Equal("S3", Label<GalaxyRTPVPMatchOpponentView>(pvp + "Opponent/Info/Server"));
+		Done();
+	}
+
+	[Fact]
+	public void Galaxy_real_time_pvp_without_a_team_asks_for_one_and_joins_no_queue()
+	{
+		RealTimePvp("/sgame/single_cross_pvp/get_info", Term(null, "sgame/single_cross_pvp/get_info").Replace("[\"101\",\"102\",\"103\"]", "[]"));
+		Press("GalaxyRTPVPView", "Content/Match");
+		Assert.Equal("Set your team first.", Tip());
 		Assert.Null(Sent("/sgame/single_cross_pvp/join_queue"));
 		Done();
 	}
