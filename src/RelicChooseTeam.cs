@@ -125,7 +125,7 @@ public class RelicChooseTeam : ChooseTeamBase
 		
 		CallBack call=()=>{
 			GlobalEvent.dispatch (eEventName.SmallTipsShow, Lang.get("galaxyTeamSaveOk")); 
-			DispatchEvent (eEventName.Success,  CacheTeam);
+			DispatchEvent (eEventName.Success, (object)CacheTeam); // one argument: the array would stand for the params array itself
 			
 			//关闭
 			Close ();

@@ -202,6 +202,19 @@ public class PvpTests
 		Press("MainUIView", "battle(Clone)/Content/Grid/" + entry);
 	}
 
+	/// <summary>In a common team chooser: each pick "Tab/N" opens team tab Tab and presses the N-th hero of the list.</summary>
+	static void PickHeroes(string view, string chooser, params string[] picks)
+	{
+		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
+		foreach (string pick in picks)
+		{
+			Press(view, chooser + "TeamTab/Team" + pick.Split('/')[0]);
+			TestGame.RunUntil(() => false, 30);
+			Press(view, chooser + "role_content/Container/list/" + pick.Split('/')[1] + "/hero");
+			TestGame.RunUntil(() => false, 30);
+		}
+	}
+
 	[Fact]
 	public void Honour_war_enrols_three_teams_after_an_empty_lineup_is_refused()
 	{
@@ -214,14 +227,7 @@ public class PvpTests
 		Press("HonourWarView", team + "Save");
 		Assert.Equal("Every team needs at least one hero.", Tip());
 		Assert.Null(Sent("/sgame/single_cross_fight_port/enrollment"));
-		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
-		foreach (string pick in new[] { "One/1", "One/2", "Two/3", "Two/4", "Three/5" }) // all five heroes: no "not full" question
-		{
-			Press("HonourWarView", team + "TeamTab/Team" + pick.Split('/')[0]);
-			TestGame.RunUntil(() => false, 30);
-			Press("HonourWarView", team + "role_content/Container/list/" + pick.Split('/')[1] + "/hero");
-			TestGame.RunUntil(() => false, 30);
-		}
+		PickHeroes("HonourWarView", team, "One/1", "One/2", "Two/3", "Two/4", "Three/5"); // all five heroes: no "not full" question
 		Assert.Equal("(1/5)", Label("HonourWarView", team + "TeamTab/TeamThree/Count"));
 		Press("HonourWarView", team + "Save");
 		Assert.True(TestGame.RunUntil(() => Tip() == "You have enrolled.", 120));
@@ -316,10 +322,32 @@ public class PvpTests
 		Done();
 	}
 
+	[Fact]
+	public void Relic_sets_its_two_teams_after_an_empty_one_is_refused_and_logs_in_to_its_center()
+	{
+		City(5500);
+		Panel("Relic");
+		const string signUp = "SignUpView(Clone)/", team = signUp + "CommonChooseTeam(Clone)/Content/";
+		Assert.True(TestGame.RunUntil(() => Label("RelicView", signUp + "PlayModeTitle") == "Two guards", 300));
+		Press("RelicView", signUp + "Btn");
+		Press("RelicView", team + "Save");
+		Assert.Equal("Every team needs at least one hero.", Tip());
+		PickHeroes("RelicView", team, "One/1", "One/2", "Two/3");
+		Press("RelicView", team + "Save");
+		Press("RelicView", "RechargeConfirmWidget(Clone)/Content/Btn");
+		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Some teams are not full. Save them anyway?", 120));
+		Press("MessageBoxView", "Content/Btn2");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/center_cross_battle/get_player_info") != null, 300));
+		Assert.Matches("array_one: \"\\d+,\\d+\", array_two: \"\\d+\"", Sent("/sgame/cross_battle_port/create_team"));
+		Assert.Contains("type: 8", Sent("/sgame_center/center_login/login"));
+		Assert.True(TestGame.RunUntil(() => RelicModel.Inst.TeamData[1]?.Roles[0].HeroSid == "102", 120));
+		Done();
+	}
+
 	/// <summary>Cross-server events the server has not opened (no season data came) or that need a guild: each entry gives its code's tip and opens nothing.</summary>
 	[Theory]
 	[InlineData("SummitPVPNet", "The summit season has not begun.", "SummitPVPNetView", "/sgame/cross_arena_port/get_info", "{cross_arena_close,{0}}")]
-	[InlineData("Relic", "The relic exploration is closed now (level 0 and up).", "RelicView", null, null)]
+	[InlineData("Relic", "The relic exploration is closed now (level 0 and up).", "RelicView", "/sgame/cross_battle_port/get_info", "{{\"1\",1765500000,1765599000,\"127.0.0.1\",18802},0}")]
 	[InlineData("SpaceTimeBattle", "This feature is not open yet.", "SpaceTimeBattleView", null, null)]
 	[InlineData("CrystalBattle", "Join a guild to fight for the crystal.", "CrystalSignView", null, null)]
 	public void A_closed_cross_server_event_gives_its_tip_and_opens_nothing(string entry, string tip, string view, string route, string term)
