@@ -21,6 +21,7 @@ public class PvpTests
 			if (routeAndTerm[i].StartsWith("%")) File.WriteAllText(info, File.ReadAllText(info).Replace("none,          " + routeAndTerm[i], routeAndTerm[i + 1] + ", " + routeAndTerm[i]));
 			else TestGame.Reply(replies, routeAndTerm[i], routeAndTerm[i + 1]);
 		EquipmentTests.MainCity(replies);
+		TestGame.Server.Start(gs::GameServer.BattlePort); // the battle server the cross-server replies name
 		return replies;
 	}
 
@@ -45,10 +46,11 @@ public class PvpTests
 	static string Sent(string route) => TestGame.Server.Requests.LastOrDefault(q => q.StartsWith(route));
 
 	/// <summary>A part of a shown view at a path below it (or the end of one), once the view has made it (null before); no placeholder is made.</summary>
-	static T At<T>(string view, string path) where T : Component
+	static T At<T>(string view, string path) where T : Component => TestGame.Shown(view) ? At<T>(BaseView.showViewDic[view].transform, path) : null;
+
+	static T At<T>(Transform root, string path) where T : Component
 	{
-		if (!TestGame.Shown(view)) return null;
-		Transform root = BaseView.showViewDic[view].transform;
+		if (root == null) return null;
 		foreach (T c in root.GetComponentsInChildren<T>(true))
 		{
 			string p = c.name;
@@ -59,6 +61,9 @@ public class PvpTests
 	}
 
 	internal static string Label(string view, string path) => At<UILabel>(view, path)?.text;
+
+	/// <summary>A label of a widget its view made on its own (no parent), as the player sees it.</summary>
+	static string Label<W>(string path) where W : Component => At<UILabel>(UnityEngine.Object.FindObjectOfType<W>()?.transform, path)?.text;
 
 	[Fact]
 	public void Arena_menu_lists_the_three_modes_with_the_attempts_left()
@@ -197,6 +202,19 @@ public class PvpTests
 		Press("MainUIView", "battle(Clone)/Content/Grid/" + entry);
 	}
 
+	/// <summary>In a common team chooser: each pick "Tab/N" opens team tab Tab and presses the N-th hero of the list.</summary>
+	static void PickHeroes(string view, string chooser, params string[] picks)
+	{
+		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
+		foreach (string pick in picks)
+		{
+			Press(view, chooser + "TeamTab/Team" + pick.Split('/')[0]);
+			TestGame.RunUntil(() => false, 30);
+			Press(view, chooser + "role_content/Container/list/" + pick.Split('/')[1] + "/hero");
+			TestGame.RunUntil(() => false, 30);
+		}
+	}
+
 	[Fact]
 	public void Honour_war_enrols_three_teams_after_an_empty_lineup_is_refused()
 	{
@@ -209,14 +227,7 @@ public class PvpTests
 		Press("HonourWarView", team + "Save");
 		Assert.Equal("Every team needs at least one hero.", Tip());
 		Assert.Null(Sent("/sgame/single_cross_fight_port/enrollment"));
-		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
-		foreach (string pick in new[] { "One/1", "One/2", "Two/3", "Two/4", "Three/5" }) // all five heroes: no "not full" question
-		{
-			Press("HonourWarView", team + "TeamTab/Team" + pick.Split('/')[0]);
-			TestGame.RunUntil(() => false, 30);
-			Press("HonourWarView", team + "role_content/Container/list/" + pick.Split('/')[1] + "/hero");
-			TestGame.RunUntil(() => false, 30);
-		}
+		PickHeroes("HonourWarView", team, "One/1", "One/2", "Two/3", "Two/4", "Three/5"); // all five heroes: no "not full" question
 		Assert.Equal("(1/5)", Label("HonourWarView", team + "TeamTab/TeamThree/Count"));
 		Press("HonourWarView", team + "Save");
 		Assert.True(TestGame.RunUntil(() => Tip() == "You have enrolled.", 120));
@@ -224,16 +235,37 @@ public class PvpTests
 		Done();
 	}
 
-	[Fact]
-	public void Three_worlds_shows_my_player_and_play_and_refuses_a_match_while_matching_is_closed()
+	static void ThreeWorld(params string[] routeAndTerm)
 	{
-		City(5500);
+		City(5500, routeAndTerm);
 		Panel("ThreeWorld");
 		Assert.True(TestGame.RunUntil(() => Label("ThreeWorldView", "Content/Play/Name") == "Pick and fight", 300));
+	}
+
+	[Fact]
+	public void Three_worlds_matches_in_its_hours_and_shows_the_opponent_found()
+	{
+		ThreeWorld();
 		Assert.Equal("Tester", Label("ThreeWorldView", "Content/Owner/Info/Name"));
-		Assert.Equal("Resting: matches open at the set hours.", Label("ThreeWorldView", "Content/Num"));
+		Assert.Equal("Fights left: 2", Label("ThreeWorldView", "Content/Num"));
 		Press("ThreeWorldView", "Content/MatchBtn");
-		Assert.Equal("Matching is closed for this season.", Tip());
+		const string pvp = "Content/PVP/";
+		Assert.True(TestGame.RunUntil(() => Label<TwMatchingWidget>(pvp + "Owner/Info/Name") == "Tester", 300));
+		Assert.Contains("type: 1", Sent("/sgame_center/center_login/login"));
+		Assert.NotNull(Sent("/sgame/single_cross_choice_fight/join_queue"));
+		TestGame.Server.Push("single_cross_choice_fight_msg_match", "{{\"9001\",\"Rival\",\"101\",5500,150,\"S2\",\"none\"},\"1\"}");
+		Assert.True(TestGame.RunUntil(() => Label<TwMatchingWidget>(pvp + "Opponent/Info/Name") == "Rival", 300));
+		Assert.Equal("S2", Label<TwMatchingWidget>(pvp + "Opponent/Info/Server"));
+		Done();
+	}
+
+	[Fact]
+	public void Three_worlds_with_its_plays_used_up_gives_the_tip_and_joins_no_queue()
+	{
+		ThreeWorld("/sgame/single_cross_choice_fight/get_info", Term(null, "sgame/single_cross_choice_fight/get_info").Replace(" 3,", " 5,"));
+		Assert.Equal("Fights left: 0", Label("ThreeWorldView", "Content/Num"));
+		Press("ThreeWorldView", "Content/MatchBtn");
+		Assert.Equal("No fights left today.", Tip());
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame_center/"));
 		Done();
 	}
@@ -256,23 +288,66 @@ public class PvpTests
 		Done();
 	}
 
-	[Fact]
-	public void Galaxy_real_time_pvp_shows_the_fights_left_and_refuses_a_match_out_of_hours()
+	static void RealTimePvp(params string[] routeAndTerm)
 	{
-		City(5500);
+		City(5500, routeAndTerm);
 		Panel("GalaxyRTPVP");
 		Assert.True(TestGame.RunUntil(() => Label("GalaxyRTPVPView", "Content/Play/Name") == "One on one", 300));
+	}
+
+	[Fact]
+	public void Galaxy_real_time_pvp_matches_with_the_last_team_and_shows_the_opponent_found()
+	{
+		RealTimePvp();
 		Assert.Equal("Fights left: 2/5", Label("GalaxyRTPVPView", "Content/Num"));
 		Press("GalaxyRTPVPView", "Content/Match");
-		Assert.Equal("Live fights run only at the set hours.", Tip());
+		const string pvp = "Content/PVP/";
+		Assert.True(TestGame.RunUntil(() => Label<GalaxyRTPVPMatchOpponentView>(pvp + "Owner/Info/Name") == "Tester", 300));
+		Assert.NotNull(Sent("/sgame/single_cross_pvp/fight_return"));
+		Assert.Contains("type: 2", Sent("/sgame_center/center_login/login"));
+		Assert.NotNull(Sent("/sgame/single_cross_pvp/join_queue"));
+		TestGame.Server.Push("single_cross_pvp_msg_match", "{\"2\",{\"9002\",\"Duelist\",\"101\",5500,120,\"S3\",[],\"\"}}");
+		Assert.True(TestGame.RunUntil(() => Label<GalaxyRTPVPMatchOpponentView>(pvp + "Opponent/Info/Name") == "Duelist", 300));
+		Assert.Equal("S3", Label<GalaxyRTPVPMatchOpponentView>(pvp + "Opponent/Info/Server"));
+		Done();
+	}
+
+	[Fact]
+	public void Galaxy_real_time_pvp_without_a_team_asks_for_one_and_joins_no_queue()
+	{
+		RealTimePvp("/sgame/single_cross_pvp/get_info", Term(null, "sgame/single_cross_pvp/get_info").Replace("[\"101\",\"102\",\"103\"]", "[]"));
+		Press("GalaxyRTPVPView", "Content/Match");
+		Assert.Equal("Set your team first.", Tip());
 		Assert.Null(Sent("/sgame/single_cross_pvp/join_queue"));
+		Done();
+	}
+
+	[Fact]
+	public void Relic_sets_its_two_teams_after_an_empty_one_is_refused_and_logs_in_to_its_center()
+	{
+		City(5500);
+		Panel("Relic");
+		const string signUp = "SignUpView(Clone)/", team = signUp + "CommonChooseTeam(Clone)/Content/";
+		Assert.True(TestGame.RunUntil(() => Label("RelicView", signUp + "PlayModeTitle") == "Two guards", 300));
+		Press("RelicView", signUp + "Btn");
+		Press("RelicView", team + "Save");
+		Assert.Equal("Every team needs at least one hero.", Tip());
+		PickHeroes("RelicView", team, "One/1", "One/2", "Two/3");
+		Press("RelicView", team + "Save");
+		Press("RelicView", "RechargeConfirmWidget(Clone)/Content/Btn");
+		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Some teams are not full. Save them anyway?", 120));
+		Press("MessageBoxView", "Content/Btn2");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/center_cross_battle/get_player_info") != null, 300));
+		Assert.Matches("array_one: \"\\d+,\\d+\", array_two: \"\\d+\"", Sent("/sgame/cross_battle_port/create_team"));
+		Assert.Contains("type: 8", Sent("/sgame_center/center_login/login"));
+		Assert.True(TestGame.RunUntil(() => RelicModel.Inst.TeamData[1]?.Roles[0].HeroSid == "102", 120));
 		Done();
 	}
 
 	/// <summary>Cross-server events the server has not opened (no season data came) or that need a guild: each entry gives its code's tip and opens nothing.</summary>
 	[Theory]
 	[InlineData("SummitPVPNet", "The summit season has not begun.", "SummitPVPNetView", "/sgame/cross_arena_port/get_info", "{cross_arena_close,{0}}")]
-	[InlineData("Relic", "The relic exploration is closed now (level 0 and up).", "RelicView", null, null)]
+	[InlineData("Relic", "The relic exploration is closed now (level 0 and up).", "RelicView", "/sgame/cross_battle_port/get_info", "{{\"1\",1765500000,1765599000,\"127.0.0.1\",18802},0}")]
 	[InlineData("SpaceTimeBattle", "This feature is not open yet.", "SpaceTimeBattleView", null, null)]
 	[InlineData("CrystalBattle", "Join a guild to fight for the crystal.", "CrystalSignView", null, null)]
 	public void A_closed_cross_server_event_gives_its_tip_and_opens_nothing(string entry, string tip, string view, string route, string term)
