@@ -518,9 +518,8 @@ public class SignInModel : BaseModel, IIconTips
 
     int OnSortSignInRewardConfig(SignInRewardConfig a, SignInRewardConfig b)
     {
-        // This comparer never returns 0, so entries with the same month are placed in no fixed
-        // order.
-        return a.month > b.month ? 1 : -1;
+        // The list holds one month's rows; they go in day order, the order monthRewardList is indexed by.
+        return a.times.CompareTo(b.times);
     }
 
     /// <summary>

@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine;
 using Xunit;
 using static ActivityTests;
 
@@ -43,6 +44,79 @@ public class ActivityTests2
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
 		Assert.Equal("Not enough diamonds to wish. Recharge now?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
 		Assert.Single(Sent("/sgame/active_port/active_wish"));
+		TestGame.Stop();
+	}
+
+	/// <summary>Opens the main city's second row and presses one of its buttons.</summary>
+	static void OpenFromSecondRow(string button, string view, string replies = null)
+	{
+		TestGame.StartAsReturningPlayer(replies);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		TestGame.Click("MainUIView", "secend");
+		TestGame.Click("MainUIView", button);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view), 600));
+		TestGame.RunUntil(() => false, 30);
+	}
+
+	static Transform Day(int day) => Under("MonthRewardPanel", "Container", "SignInView").GetChild(day - 1);
+
+	[Fact]
+	public void Sign_in_signs_today_once_and_a_later_day_waits()
+	{
+		const string V = "SignInView";
+		OpenFromSecondRow("SignIn", V);
+		Assert.Equal("Not signed in today", Text("Title", "Label", V));
+		Assert.Equal("0/5", Text("TotalSignReward", "CountLabel", V));
+		Assert.Equal(31, Day(1).parent.childCount);
+		Assert.Equal("5000", Day(2).Find("CountLabel").GetComponent<UILabel>().text);
+		UICamera.Click(Day(1).gameObject);
+		SentOnce("/sgame/checkin/checkin");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("1001").count == 7));
+		Assert.Equal("Signed in today", Text("Title", "Label", V));
+		Assert.Equal("1/5", Text("TotalSignReward", "CountLabel", V));
+		Assert.True(Day(1).Find("Finished").gameObject.activeSelf);
+		UICamera.Click(Day(3).gameObject);
+		Assert.True(Tip("Keep signing in to reach this day."));
+		Assert.Single(Sent("/sgame/checkin/checkin"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_notice_s_back_opens_the_sign_in_and_signs_today()
+	{
+		OpenFromSecondRow("Notice", "NoticeView");
+		TestGame.Click("NoticeView", "Back");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SignInView") && Sent("/sgame/checkin/checkin").Length == 1));
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("NoticeView") && BagModel.inst.GetItemBySid("1001").count == 7));
+		TestGame.Stop();
+	}
+
+	/// <summary>A VIP 3 player who signed in today (day 1 of December) and has missed days to make up.</summary>
+	static string MissedDays(string rmb) => Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "{{[],0,0,{0,0}},0}", "{{[{12,346,1,1,1}],1,0,{0,0}},31}")
+		.Replace(" 0,              %", " 700, %").Replace(" 500,  ", " " + rmb + ","));
+
+	[Fact]
+	public void Sign_in_makes_up_the_next_missed_day_for_its_diamonds()
+	{
+		OpenFromSecondRow("SignIn", "SignInView", MissedDays("500"));
+		Assert.Equal("Signed in today", Text("Title", "Label", "SignInView"));
+		Assert.True(Day(2).Find("RepairSignIn").gameObject.activeSelf);
+		UICamera.Click(Day(2).gameObject);
+		Confirm();
+		SentOnce("/sgame/checkin/fill_checkin");
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 480 && UserInfoModel.inst.Gold == 15000));
+		Assert.True(Day(2).Find("Finished").gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Sign_in_make_up_without_the_diamonds_asks_to_recharge()
+	{
+		OpenFromSecondRow("SignIn", "SignInView", MissedDays("10"));
+		UICamera.Click(Day(2).gameObject);
+		Confirm();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView") && ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text == "Not enough diamonds. Recharge now?"));
+		Assert.Empty(Sent("/sgame/checkin/fill_checkin"));
 		TestGame.Stop();
 	}
 }
