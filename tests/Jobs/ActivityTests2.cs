@@ -119,4 +119,28 @@ public class ActivityTests2
 		Assert.Empty(Sent("/sgame/checkin/fill_checkin"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Wish_tree_sets_a_wish_in_an_empty_slot_and_a_claimed_one_says_so()
+	{
+		const string V = "WishTreeView";
+		OpenFromCity("WishingTree", V);
+		Assert.Equal("30", Text("HelpOther", "MyWishVal", V));
+		Assert.Equal("Server goal: 100", Text("AllWishAward", "WishTargetVal", V));
+		Press("Wishs", "0", V);
+		Assert.Equal("Pick one item to wish for.", Text("WishChooseView(Clone)", "Content/ChooseAward/Title/TitleLab", V));
+		Press("AwardView", "1", V);
+		Press("ChooseAward", "Sure", V);
+		Assert.Contains("active_sid: 2017, type: 1, sid: 1001", SentOnce("/sgame/active_port/set_want"));
+		Assert.True(TestGame.RunUntil(() => WishTreeModel.inst.WishState[0] == eWishState.wishing && Text("Wishs", "0/item/num", V) == "5"));
+		Press("Wishs", "1", V);
+		Assert.Equal("Brisa granted your wish.", Text("WishConfirmView(Clone)", "Content/TopDesc", V));
+		Press("WishConfirmView(Clone)", "Content/ConfirmBtn", V);
+		Assert.Contains("active_sid: 2017, type: 2", SentOnce("/sgame/active_port/want_award"));
+		Assert.True(TestGame.RunUntil(() => Under("Wishs", "1/item/getted", V).gameObject.activeSelf));
+		Press("Wishs", "1", V);
+		Assert.True(Tip("You have already claimed this reward."));
+		Assert.Single(Sent("/sgame/active_port/want_award"));
+		TestGame.Stop();
+	}
 }
