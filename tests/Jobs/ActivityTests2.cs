@@ -143,4 +143,20 @@ public class ActivityTests2
 		Assert.Single(Sent("/sgame/active_port/want_award"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Snowman_takes_the_snowballs_chosen_and_the_totals_grow()
+	{
+		const string V = "SnowmanView";
+		OpenFromCity("Snowman", V, Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{3704,30}")));
+		Assert.Equal("12", Text("devote", "Label", V));
+		Assert.True(Under("Snowman", "body", V).gameObject.activeSelf);
+		Press("Btn", "giveBtn", V);
+		Assert.Equal("Owned: 30", Text("dev(Clone)", "haveLab", V));
+		Press("dev(Clone)", "addBtn", V);
+		Press("dev(Clone)", "okBtn", V);
+		Assert.Contains("active_sid: 2018, num: 2", SentOnce("/sgame/active_port/consume_snowman_prop"));
+		Assert.True(TestGame.RunUntil(() => Text("devote", "Label", V) == "14" && BagModel.inst.GetItemBySid("3704").count == 28));
+		TestGame.Stop();
+	}
 }
