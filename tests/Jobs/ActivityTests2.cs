@@ -144,19 +144,24 @@ public class ActivityTests2
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void Snowman_takes_the_snowballs_chosen_and_the_totals_grow()
+	/// <summary>A player with 30 of the event's item gives two of them; the totals the screen shows grow by two.</summary>
+	static void GiveTwo(string button, string view, string item, string route, string activity)
 	{
-		const string V = "SnowmanView";
-		OpenFromCity("Snowman", V, Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{3704,30}")));
-		Assert.Equal("12", Text("devote", "Label", V));
-		Assert.True(Under("Snowman", "body", V).gameObject.activeSelf);
-		Press("Btn", "giveBtn", V);
-		Assert.Equal("Owned: 30", Text("dev(Clone)", "haveLab", V));
-		Press("dev(Clone)", "addBtn", V);
-		Press("dev(Clone)", "okBtn", V);
-		Assert.Contains("active_sid: 2018, num: 2", SentOnce("/sgame/active_port/consume_snowman_prop"));
-		Assert.True(TestGame.RunUntil(() => Text("devote", "Label", V) == "14" && BagModel.inst.GetItemBySid("3704").count == 28));
+		OpenFromCity(button, view, Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{" + item + ",30}")));
+		Assert.Equal("12", Text("devote", "Label", view));
+		Assert.True(Under("Snowman", "body", view).gameObject.activeSelf);
+		Press("Btn", "giveBtn", view);
+		Assert.Equal("Owned: 30", Text("dev(Clone)", "haveLab", view));
+		Press("dev(Clone)", "addBtn", view);
+		Press("dev(Clone)", "okBtn", view);
+		Assert.Contains("active_sid: " + activity + ", num: 2", SentOnce(route));
+		Assert.True(TestGame.RunUntil(() => Text("devote", "Label", view) == "14" && BagModel.inst.GetItemBySid(item).count == 28));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Snowman_takes_the_snowballs_chosen_and_the_totals_grow() => GiveTwo("Snowman", "SnowmanView", "3704", "/sgame/active_port/consume_snowman_prop", "2018");
+
+	[Fact]
+	public void Anniversary_cake_takes_the_slices_chosen_and_the_totals_grow() => GiveTwo("AnniversaryCake", "AnniversarySnowmanView", "3705", "/sgame/active_port/anniversary_cake", "2019");
 }
