@@ -57,4 +57,35 @@ public class LotteryTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LotteryView") && !TestGame.Shown("ActivityView"), 600));
 		TestGame.Stop();
 	}
+
+	const string Cards = "ActLotteryCardsView";
+
+	static string CardsLabel(string path) => ActivityTests.Text("cardEffectRootNon", path, Cards);
+
+	[Fact]
+	public void Daily_card_draw_draws_free_once_and_then_shows_the_price()
+	{
+		ActivityTests.OpenFromCity("ActLotteryCards", Cards);
+		long gold = UserInfoModel.inst.Gold;
+		Assert.Equal("X900", CardsLabel("btnTen/costSome/num"));
+		Assert.True(ActivityTests.Under("btnOne", "costFree", Cards).gameObject.activeSelf);
+		ActivityTests.Press("btnOne", null, Cards);
+		Assert.Contains("active_sid: 2102, number: 1", ActivityTests.Sent("/sgame/active_port/active_day_draw").Single());
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == gold + 5000, 1200));
+		Assert.Equal(2, ActivityTests.Under("RewardItemContainer", null, Cards).childCount);
+		Assert.Equal("X100", CardsLabel("btnOne/costSome/num"));
+		Assert.Equal(500, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Daily_card_draw_of_ten_without_the_diamonds_offers_to_recharge()
+	{
+		ActivityTests.OpenFromCity("ActLotteryCards", Cards);
+		ActivityTests.Press("btnTen", null, Cards);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough diamonds. Recharge now?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/active_day_draw"));
+		TestGame.Stop();
+	}
 }
