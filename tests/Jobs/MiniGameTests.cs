@@ -1,0 +1,46 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static ActivityTests;
+
+/// <summary>The mini-games opened from their main-city buttons while their activity runs (area 14).</summary>
+public class MiniGameTests
+{
+	/// <summary>The row of a list one of whose labels says <paramref name="key"/>.</summary>
+	static Transform Row(string view, string key) => BaseView.showViewDic[view].GetComponentsInChildren<UILabel>(true)
+		.FirstOrDefault(l => l.text == key)?.transform.parent;
+
+	static bool Says(string view, string name, string text) => TestGame.RunUntil(() => Text(name, null, view) == text, 300);
+
+	const string AR = "ArcheryView";
+	const string ArcheryRank = "{3,350,[{\"20001\",\"Rival\",1,10,900},{\"10001\",\"Tester\",1,5,350}]}";
+
+	[Fact]
+	public void Archery_buys_a_play_at_the_first_price()
+	{
+		OpenFromCity("ArcheryBtn", AR, Replies("/sgame/active_port/get_rank", ArcheryRank));
+		Assert.Equal("Best score: 350", Text("HighestScore", null, AR));
+		Assert.True(Says(AR, "RankLevel", "Rank: 3"));
+		Press("SurplusTimes", null, AR);
+		Assert.Equal("x20", Text("Cost", "Cost", AR));
+		Press("BuyBtn", null, AR);
+		Assert.Contains("active_sid: 2201, times: 1", Sent("/sgame/active_port/buy_archery_times").Single());
+		Assert.True(Says(AR, "SurplusDesc", "Plays left: 3"));
+		Assert.Equal(480, UserInfoModel.inst.RMB);
+		Assert.Equal("x50", Text("Cost", "Cost", AR));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Archery_claims_a_reached_score_tier_and_not_one_beyond_the_score()
+	{
+		OpenFromCity("ArcheryBtn", AR, Replies("/sgame/active_port/get_rank", ArcheryRank));
+		Press("RewardBtn", null, AR);
+		Assert.False(Row(AR, "2000 points").Find("GetRewardBtn").gameObject.activeSelf);
+		UICamera.Click(Row(AR, "500 points").Find("GetRewardBtn").gameObject);
+		Assert.True(TestGame.RunUntil(() => ArcheryModel.Inst.m_AlreadyGetList.Contains(500)));
+		Assert.Contains("active_sid: 2201, score: 500", Sent("/sgame/active_port/get_archery_score_award").Single());
+		Assert.True(TestGame.RunUntil(() => Row(AR, "500 points")?.Find("AlreadyGetBtn").gameObject.activeSelf == true, 60));
+		TestGame.Stop();
+	}
+}
