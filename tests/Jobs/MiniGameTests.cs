@@ -10,7 +10,7 @@ public class MiniGameTests
 	static Transform Row(string view, string key) => BaseView.showViewDic[view].GetComponentsInChildren<UILabel>(true)
 		.FirstOrDefault(l => l.text == key)?.transform.parent;
 
-	static bool Says(string view, string name, string text) => TestGame.RunUntil(() => Text(name, null, view) == text, 300);
+	static bool Says(string view, string text, string name, string path = null) => TestGame.RunUntil(() => Text(name, path, view) == text, 300);
 
 	const string AR = "ArcheryView";
 	const string ArcheryRank = "{3,350,[{\"20001\",\"Rival\",1,10,900},{\"10001\",\"Tester\",1,5,350}]}";
@@ -20,12 +20,12 @@ public class MiniGameTests
 	{
 		OpenFromCity("ArcheryBtn", AR, Replies("/sgame/active_port/get_rank", ArcheryRank));
 		Assert.Equal("Best score: 350", Text("HighestScore", null, AR));
-		Assert.True(Says(AR, "RankLevel", "Rank: 3"));
+		Assert.True(Says(AR, "Rank: 3", "RankLevel"));
 		Press("SurplusTimes", null, AR);
 		Assert.Equal("x20", Text("Cost", "Cost", AR));
 		Press("BuyBtn", null, AR);
 		Assert.Contains("active_sid: 2201, times: 1", Sent("/sgame/active_port/buy_archery_times").Single());
-		Assert.True(Says(AR, "SurplusDesc", "Plays left: 3"));
+		Assert.True(Says(AR, "Plays left: 3", "SurplusDesc"));
 		Assert.Equal(480, UserInfoModel.inst.RMB);
 		Assert.Equal("x50", Text("Cost", "Cost", AR));
 		TestGame.Stop();
@@ -41,6 +41,34 @@ public class MiniGameTests
 		Assert.True(TestGame.RunUntil(() => ArcheryModel.Inst.m_AlreadyGetList.Contains(500)));
 		Assert.Contains("active_sid: 2201, score: 500", Sent("/sgame/active_port/get_archery_score_award").Single());
 		Assert.True(TestGame.RunUntil(() => Row(AR, "500 points")?.Find("AlreadyGetBtn").gameObject.activeSelf == true, 60));
+		TestGame.Stop();
+	}
+
+	const string FI = "FishingView";
+
+	[Fact]
+	public void Fishing_reeled_in_at_the_bite_catches_the_fish_of_the_reply()
+	{
+		OpenFromCity("FishingBtn", FI);
+		Assert.True(Says(FI, "Casts left: 2", "remaincount", "Label"));
+		Press("beginBtn", null, FI);
+		Assert.Contains("active_sid: 2202", Sent("/sgame/active_port/active_fishing_start").Single());
+		Assert.True(TestGame.RunUntil(() => Under("Beffect", null, FI).gameObject.activeSelf, 120));
+		Press("leaveBtn", null, FI);
+		Assert.Contains("active_sid: 2202, type: 1", Sent("/sgame/active_port/active_fishing_result").Single());
+		Assert.True(Says(FI, "Tuna", "jieguo", "type"));
+		Assert.Equal("3.5", Text("jieguo", "desc", FI));
+		Assert.Equal(75, FishingModel.inst.integralCount);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Fishing_without_a_cast_left_says_so_and_sends_nothing()
+	{
+		OpenFromCity("FishingBtn", FI, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "40,1,0,0,0,20,3", "40,3,0,0,0,20,3")));
+		Press("beginBtn", null, FI);
+		Assert.True(Tip("No casts left today."));
+		Assert.Empty(Sent("/sgame/active_port/active_fishing_start"));
 		TestGame.Stop();
 	}
 }
