@@ -96,7 +96,7 @@ namespace UnityEngine
             PlayerPrefs.Forget();
             Resources.ClearCache();
             QuitRequested = false;
-            TouchHeld = false;
+            TouchHeld = false; Input.mousePosition = Vector3.zero;
             SceneLoaded = null;
         }
 

@@ -124,7 +124,7 @@ namespace UnityEngine
     public static class Input
     {
         static readonly Gyroscope gyroscope = new Gyroscope();
-        public static Vector3 mousePosition => Vector3.zero;
+        public static Vector3 mousePosition { get; set; }   // stand-in: where a test holds the pointer
         public static Vector3 acceleration => Vector3.zero;
         public static Gyroscope gyro => gyroscope;
         public static bool anyKey => Engine.TouchHeld;

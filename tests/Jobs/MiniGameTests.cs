@@ -71,4 +71,64 @@ public class MiniGameTests
 		Assert.Empty(Sent("/sgame/active_port/active_fishing_start"));
 		TestGame.Stop();
 	}
+
+	const string KL = "KlotskiView";
+
+	/// <summary>Logs in, opens the sliding blocks and starts the map of the reply.</summary>
+	static void KlotskiMap(string replies = null)
+	{
+		OpenFromCity("Klotski", KL, replies);
+		Press("playbtn", null, KL);
+		Assert.Equal("Map 1", Text("levelDesc", "step", KL));
+	}
+
+	/// <summary>Drags a block (the <paramref name="index"/>th of the map) by whole cells.</summary>
+	static void Slide(int index, int dx, int dy)
+	{
+		GameObject icon = Under("KlotskiFightView(Clone)", "Content/root", KL).GetChild(index).Find("icon").gameObject;
+		UICamera.Press(icon, true);
+		Input.mousePosition += new Vector3(dx * 100, dy * 100);
+		TestGame.RunUntil(() => false, 2);
+		UICamera.Press(icon, false);
+		TestGame.RunUntil(() => false, 30);
+	}
+
+	[Fact]
+	public void Klotski_slides_a_block_away_then_the_red_block_out()
+	{
+		KlotskiMap();
+		Slide(1, 0, 2);
+		Assert.Contains("map_id: 1, type: \"move\", sid: 2, move_info: \"3,3\"", Sent("/sgame/active_port/klotski").Single());
+		Assert.Equal("4", Text("stepsDesc", "step", KL));
+		Slide(0, 4, 0);
+		Assert.Contains("type: \"win\", sid: 1, move_info: \"4,2\"", Sent("/sgame/active_port/klotski").Last());
+		Assert.True(TestGame.RunUntil(() => Under("KlotskiWinView(Clone)", "Content/steps", KL)?.GetComponent<UILabel>().text == "5"));
+		Assert.Equal(1, KlotskiModel.inst.CurLevel);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Klotski_passes_a_map_at_once_for_its_diamonds()
+	{
+		KlotskiMap();
+		Press("oneKeyPassBtn", null, KL);
+		Assert.Equal("50", Text("KlotskiOneKeyPassView(Clone)", "Content/count", KL));
+		Press("KlotskiOneKeyPassView(Clone)", "Content/sureBtn", KL);
+		Assert.Contains("map_id: 1, type: \"buy_win\"", Sent("/sgame/active_port/klotski").Single());
+		Assert.True(TestGame.RunUntil(() => KlotskiModel.inst.CurLevel == 1));
+		Assert.Equal(450 + 30, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Klotski_pass_without_the_diamonds_asks_to_recharge_and_sends_nothing()
+	{
+		KlotskiMap(Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", " 500,  ", " 10,")));
+		Press("oneKeyPassBtn", null, KL);
+		Press("KlotskiOneKeyPassView(Clone)", "Content/sureBtn", KL);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough diamonds. Recharge now?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Empty(Sent("/sgame/active_port/klotski"));
+		TestGame.Stop();
+	}
 }
