@@ -131,4 +131,28 @@ public class MiniGameTests
 		Assert.Empty(Sent("/sgame/active_port/klotski"));
 		TestGame.Stop();
 	}
+
+	const string PZ = "PuzzleView";
+
+	static void Touch(int cell) => Press("Touch_" + cell, null, PZ);
+
+	[Fact]
+	public void Puzzle_swaps_two_neighbour_pieces_into_place_and_not_two_apart()
+	{
+		OpenFromCity("PuzzleButton", PZ);
+		Assert.Equal("Games left: 3", Text("ResetCountLabel", null, PZ));
+		Press("BeginButtonSprite", null, PZ);
+		Assert.Contains("type: \"start\", active_sid: 2204", Sent("/sgame/active_port/active_puzzle").Single());
+		Assert.True(Says(PZ, "1/3", "JDLabel"));
+		Touch(4);
+		Touch(0);
+		Assert.True(Under("CellWidget_0", "SelectNode", PZ).gameObject.activeSelf);
+		Assert.False(Under("CellWidget_4", "SelectNode", PZ).gameObject.activeSelf);
+		Assert.Single(Sent("/sgame/active_port/active_puzzle"));
+		Touch(1);
+		Assert.Contains("type: \"move\", active_sid: 2204, move_info: \"2,1\"", Sent("/sgame/active_port/active_puzzle").Last());
+		Assert.True(Says(PZ, "2/3", "JDLabel"));
+		Assert.Equal(2, PuzzleModel.inst.maxPassLevelCount);
+		TestGame.Stop();
+	}
 }
