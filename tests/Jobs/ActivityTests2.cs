@@ -6,7 +6,7 @@ using static ActivityTests;
 public class ActivityTests2
 {
 	/// <summary>The one request of a route, once the server stand-in has it.</summary>
-	static string SentOnce(string route)
+	internal static string SentOnce(string route)
 	{
 		Assert.True(TestGame.RunUntil(() => Sent(route).Length > 0, 300));
 		return Sent(route).Single();

@@ -155,4 +155,57 @@ public class MiniGameTests
 		Assert.Equal(2, PuzzleModel.inst.maxPassLevelCount);
 		TestGame.Stop();
 	}
+
+	const string EL = "EliminateView";
+
+	/// <summary>Taps the tile at (x, y) of the board.</summary>
+	static void Tile(int x, int y)
+	{
+		EliminatePointWidget tile = BaseView.showViewDic[EL].GetComponentsInChildren<EliminatePointWidget>(true).First(w => w.elimPoint.x == x && w.elimPoint.y == y);
+		UICamera.Click(tile.transform.Find("Sprite").gameObject);
+		TestGame.RunUntil(() => false, 30);
+	}
+
+	[Fact]
+	public void Eliminate_swaps_two_neighbour_tiles_and_refuses_two_apart()
+	{
+		OpenFromCity("Eliminate", EL);
+		Assert.Equal("Score: 20", Text("CurGrade", null, EL));
+		Tile(0, 0);
+		Tile(2, 0);
+		Assert.True(Tip("Pick a tile next to the chosen one."));
+		Tile(1, 0);
+		Assert.Contains("type: \"exchange\", exchange_info: \"0+0+1|1+0+2\"", Sent("/sgame/active_port/active_eliminate").Single());
+		Assert.True(Says(EL, "2", "LeftStep", "Num"));
+		Assert.Equal("8", Text("CurStep", "Num", EL));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Eliminate_buys_steps_once_and_not_beyond_the_purchases_left()
+	{
+		OpenFromCity("Eliminate", EL, Replies("/sgame/active_port/active_eliminate", "{8}"));
+		Press("CountCard", "Add", EL);
+		Press("buyBtn5", null, EL);
+		Assert.True(Tip("Not that many purchases left today."));
+		Assert.Equal("40", Text("buyBtn1", "need/num", EL));
+		Press("buyBtn1", null, EL);
+		Confirm();
+		Assert.Contains("type: \"buy_steps\", times: 1", ActivityTests2.SentOnce("/sgame/active_port/active_eliminate"));
+		Assert.True(Says(EL, "8", "LeftStep", "Num"));
+		Assert.Equal(460, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Eliminate_claims_a_reached_score_award()
+	{
+		OpenFromCity("Eliminate", EL);
+		Press("Grades", "0", EL);
+		Assert.Contains("active_sid: 2205, score: 10", Sent("/sgame/active_port/get_kiki_score_award").Single());
+		Assert.True(TestGame.RunUntil(() => EliminateModel.inst.haveGetGradeList.Contains(10)));
+		Press("Grades", "1", EL);
+		Assert.Single(Sent("/sgame/active_port/get_kiki_score_award"));
+		TestGame.Stop();
+	}
 }
