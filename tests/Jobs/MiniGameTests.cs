@@ -1,0 +1,211 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static ActivityTests;
+
+/// <summary>The mini-games opened from their main-city buttons while their activity runs (area 14).</summary>
+public class MiniGameTests
+{
+	/// <summary>The row of a list one of whose labels says <paramref name="key"/>.</summary>
+	static Transform Row(string view, string key) => BaseView.showViewDic[view].GetComponentsInChildren<UILabel>(true)
+		.FirstOrDefault(l => l.text == key)?.transform.parent;
+
+	static bool Says(string view, string text, string name, string path = null) => TestGame.RunUntil(() => Text(name, path, view) == text, 300);
+
+	const string AR = "ArcheryView";
+	const string ArcheryRank = "{3,350,[{\"20001\",\"Rival\",1,10,900},{\"10001\",\"Tester\",1,5,350}]}";
+
+	[Fact]
+	public void Archery_buys_a_play_at_the_first_price()
+	{
+		OpenFromCity("ArcheryBtn", AR, Replies("/sgame/active_port/get_rank", ArcheryRank));
+		Assert.Equal("Best score: 350", Text("HighestScore", null, AR));
+		Assert.True(Says(AR, "Rank: 3", "RankLevel"));
+		Press("SurplusTimes", null, AR);
+		Assert.Equal("x20", Text("Cost", "Cost", AR));
+		Press("BuyBtn", null, AR);
+		Assert.Contains("active_sid: 2401, times: 1", Sent("/sgame/active_port/buy_archery_times").Single());
+		Assert.True(Says(AR, "Plays left: 3", "SurplusDesc"));
+		Assert.Equal(480, UserInfoModel.inst.RMB);
+		Assert.Equal("x50", Text("Cost", "Cost", AR));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Archery_claims_a_reached_score_tier_and_not_one_beyond_the_score()
+	{
+		OpenFromCity("ArcheryBtn", AR, Replies("/sgame/active_port/get_rank", ArcheryRank));
+		Press("RewardBtn", null, AR);
+		Assert.False(Row(AR, "2000 points").Find("GetRewardBtn").gameObject.activeSelf);
+		UICamera.Click(Row(AR, "500 points").Find("GetRewardBtn").gameObject);
+		Assert.True(TestGame.RunUntil(() => ArcheryModel.Inst.m_AlreadyGetList.Contains(500)));
+		Assert.Contains("active_sid: 2401, score: 500", Sent("/sgame/active_port/get_archery_score_award").Single());
+		Assert.True(TestGame.RunUntil(() => Row(AR, "500 points")?.Find("AlreadyGetBtn").gameObject.activeSelf == true, 60));
+		TestGame.Stop();
+	}
+
+	const string FI = "FishingView";
+
+	[Fact]
+	public void Fishing_reeled_in_at_the_bite_catches_the_fish_of_the_reply()
+	{
+		OpenFromCity("FishingBtn", FI);
+		Assert.True(Says(FI, "Casts left: 2", "remaincount", "Label"));
+		Press("beginBtn", null, FI);
+		Assert.Contains("active_sid: 2402", Sent("/sgame/active_port/active_fishing_start").Single());
+		Assert.True(TestGame.RunUntil(() => Under("Beffect", null, FI).gameObject.activeSelf, 120));
+		Press("leaveBtn", null, FI);
+		Assert.Contains("active_sid: 2402, type: 1", Sent("/sgame/active_port/active_fishing_result").Single());
+		Assert.True(Says(FI, "Tuna", "jieguo", "type"));
+		Assert.Equal("3.5", Text("jieguo", "desc", FI));
+		Assert.Equal(75, FishingModel.inst.integralCount);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Fishing_without_a_cast_left_says_so_and_sends_nothing()
+	{
+		OpenFromCity("FishingBtn", FI, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "40,1,0,0,0,20,3", "40,3,0,0,0,20,3")));
+		Press("beginBtn", null, FI);
+		Assert.True(Tip("No casts left today."));
+		Assert.Empty(Sent("/sgame/active_port/active_fishing_start"));
+		TestGame.Stop();
+	}
+
+	const string KL = "KlotskiView";
+
+	/// <summary>Logs in, opens the sliding blocks and starts the map of the reply.</summary>
+	static void KlotskiMap(string replies = null)
+	{
+		OpenFromCity("Klotski", KL, replies);
+		Press("playbtn", null, KL);
+		Assert.Equal("Map 1", Text("levelDesc", "step", KL));
+	}
+
+	/// <summary>Drags a block (the <paramref name="index"/>th of the map) by whole cells.</summary>
+	static void Slide(int index, int dx, int dy)
+	{
+		GameObject icon = Under("KlotskiFightView(Clone)", "Content/root", KL).GetChild(index).Find("icon").gameObject;
+		UICamera.Press(icon, true);
+		Input.mousePosition += new Vector3(dx * 100, dy * 100);
+		TestGame.RunUntil(() => false, 2);
+		UICamera.Press(icon, false);
+		TestGame.RunUntil(() => false, 30);
+	}
+
+	[Fact]
+	public void Klotski_slides_a_block_away_then_the_red_block_out()
+	{
+		KlotskiMap();
+		Slide(1, 0, 2);
+		Assert.Contains("map_id: 1, type: \"move\", sid: 2, move_info: \"3,3\"", Sent("/sgame/active_port/klotski").Single());
+		Assert.Equal("4", Text("stepsDesc", "step", KL));
+		Slide(0, 4, 0);
+		Assert.Contains("type: \"win\", sid: 1, move_info: \"4,2\"", Sent("/sgame/active_port/klotski").Last());
+		Assert.True(TestGame.RunUntil(() => Under("KlotskiWinView(Clone)", "Content/steps", KL)?.GetComponent<UILabel>().text == "5"));
+		Assert.Equal(1, KlotskiModel.inst.CurLevel);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Klotski_passes_a_map_at_once_for_its_diamonds()
+	{
+		KlotskiMap();
+		Press("oneKeyPassBtn", null, KL);
+		Assert.Equal("50", Text("KlotskiOneKeyPassView(Clone)", "Content/count", KL));
+		Press("KlotskiOneKeyPassView(Clone)", "Content/sureBtn", KL);
+		Assert.Contains("map_id: 1, type: \"buy_win\"", Sent("/sgame/active_port/klotski").Single());
+		Assert.True(TestGame.RunUntil(() => KlotskiModel.inst.CurLevel == 1));
+		Assert.Equal(450 + 30, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Klotski_pass_without_the_diamonds_asks_to_recharge_and_sends_nothing()
+	{
+		KlotskiMap(Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", " 500,  ", " 10,")));
+		Press("oneKeyPassBtn", null, KL);
+		Press("KlotskiOneKeyPassView(Clone)", "Content/sureBtn", KL);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough diamonds. Recharge now?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Empty(Sent("/sgame/active_port/klotski"));
+		TestGame.Stop();
+	}
+
+	const string PZ = "PuzzleView";
+
+	static void Touch(int cell) => Press("Touch_" + cell, null, PZ);
+
+	[Fact]
+	public void Puzzle_swaps_two_neighbour_pieces_into_place_and_not_two_apart()
+	{
+		OpenFromCity("PuzzleButton", PZ);
+		Assert.Equal("Games left: 3", Text("ResetCountLabel", null, PZ));
+		Press("BeginButtonSprite", null, PZ);
+		Assert.Contains("type: \"start\", active_sid: 2404", Sent("/sgame/active_port/active_puzzle").Single());
+		Assert.True(Says(PZ, "1/3", "JDLabel"));
+		Touch(4);
+		Touch(0);
+		Assert.True(Under("CellWidget_0", "SelectNode", PZ).gameObject.activeSelf);
+		Assert.False(Under("CellWidget_4", "SelectNode", PZ).gameObject.activeSelf);
+		Assert.Single(Sent("/sgame/active_port/active_puzzle"));
+		Touch(1);
+		Assert.Contains("type: \"move\", active_sid: 2404, move_info: \"2,1\"", Sent("/sgame/active_port/active_puzzle").Last());
+		Assert.True(Says(PZ, "2/3", "JDLabel"));
+		Assert.Equal(2, PuzzleModel.inst.maxPassLevelCount);
+		TestGame.Stop();
+	}
+
+	const string EL = "EliminateView";
+
+	/// <summary>Taps the tile at (x, y) of the board.</summary>
+	static void Tile(int x, int y)
+	{
+		EliminatePointWidget tile = BaseView.showViewDic[EL].GetComponentsInChildren<EliminatePointWidget>(true).First(w => w.elimPoint.x == x && w.elimPoint.y == y);
+		UICamera.Click(tile.transform.Find("Sprite").gameObject);
+		TestGame.RunUntil(() => false, 30);
+	}
+
+	[Fact]
+	public void Eliminate_swaps_two_neighbour_tiles_and_refuses_two_apart()
+	{
+		OpenFromCity("Eliminate", EL);
+		Assert.Equal("Score: 20", Text("CurGrade", null, EL));
+		Tile(0, 0);
+		Tile(2, 0);
+		Assert.True(Tip("Pick a tile next to the chosen one."));
+		Tile(1, 0);
+		Assert.Contains("type: \"exchange\", exchange_info: \"0+0+1|1+0+2\"", Sent("/sgame/active_port/active_eliminate").Single());
+		Assert.True(Says(EL, "2", "LeftStep", "Num"));
+		Assert.Equal("8", Text("CurStep", "Num", EL));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Eliminate_buys_steps_once_and_not_beyond_the_purchases_left()
+	{
+		OpenFromCity("Eliminate", EL, Replies("/sgame/active_port/active_eliminate", "{8}"));
+		Press("CountCard", "Add", EL);
+		Press("buyBtn5", null, EL);
+		Assert.True(Tip("Not that many purchases left today."));
+		Assert.Equal("40", Text("buyBtn1", "need/num", EL));
+		Press("buyBtn1", null, EL);
+		Confirm();
+		Assert.Contains("type: \"buy_steps\", times: 1", ActivityTests2.SentOnce("/sgame/active_port/active_eliminate"));
+		Assert.True(Says(EL, "8", "LeftStep", "Num"));
+		Assert.Equal(460, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Eliminate_claims_a_reached_score_award()
+	{
+		OpenFromCity("Eliminate", EL);
+		Press("Grades", "0", EL);
+		Assert.Contains("active_sid: 2405, score: 10", Sent("/sgame/active_port/get_kiki_score_award").Single());
+		Assert.True(TestGame.RunUntil(() => EliminateModel.inst.haveGetGradeList.Contains(10)));
+		Press("Grades", "1", EL);
+		Assert.Single(Sent("/sgame/active_port/get_kiki_score_award"));
+		TestGame.Stop();
+	}
+}
