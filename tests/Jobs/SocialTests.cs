@@ -36,4 +36,45 @@ public class SocialTests
 		Assert.Contains("uid: \"10002\"", ActivityTests.Sent("/sgame/chat/add_to_blacklist").Single());
 		TestGame.Stop();
 	}
+
+	// The friends screen from the main city's second row (folded behind its arrow), on its friend list.
+	static BuddyItem[] OpenFriends()
+	{
+		EquipmentTests.MainCity();
+		TestGame.Click("MainUIView", "secend");
+		TestGame.Click("MainUIView", "BuddySystem");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BuddySystemView") && Friends().Length == 2, 600));
+		return Friends();
+	}
+
+	static BuddyItem[] Friends() => BaseView.showViewDic["BuddySystemView"].GetComponentsInChildren<BuddyItem>().Where(i => i.m_playerInfo != null).ToArray();
+
+	[Fact]
+	public void Friends_list_the_players_friends_and_one_is_removed()
+	{
+		var rows = OpenFriends();
+		Assert.Single(ActivityTests.Sent("/sgame/relations/get_relations"));
+		Assert.Equal(new[] { "Alice", "Bob" }, rows.Select(r => r.m_playerName.text).OrderBy(n => n));
+		Assert.Equal("Friends: 2/50", TestGame.Find<FUILabel>("BuddySystemView", "count").text);
+		UICamera.Click(rows.Single(r => r.m_playerName.text == "Bob").m_button1.gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Remove Bob from your friends?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		ActivityTests.Confirm();
+		Assert.True(TestGame.RunUntil(() => Friends().Length == 1));
+		Assert.Equal("Alice", Friends()[0].m_playerName.text);
+		Assert.Equal("/sgame/relations/delete {uid: \"10003\"}", ActivityTests.Sent("/sgame/relations/delete").Single());
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Removing_the_long_absent_friends_when_none_is_away_5_days_sends_nothing()
+	{
+		OpenFriends();
+		UICamera.Click(TestGame.Find<FUIButton>("BuddySystemView", "AllDeleteBtn").gameObject);
+		ActivityTests.Confirm();
+		Assert.True(ActivityTests.Tip("No friend has been away for 5 days or more."));
+		Assert.Empty(ActivityTests.Sent("/sgame/relations/delete_all"));
+		Assert.Equal(2, Friends().Length);
+		TestGame.Stop();
+	}
 }
