@@ -77,4 +77,42 @@ public class SocialTests
 		Assert.Equal(2, Friends().Length);
 		TestGame.Stop();
 	}
+
+	// The mailbox from the main city's second row; it opens on its first mail.
+	static Email[] OpenMail(string replies = null)
+	{
+		EquipmentTests.MainCity(replies);
+		TestGame.Click("MainUIView", "secend");
+		TestGame.Click("MainUIView", "Email");
+		Email[] mails = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("EmailView") && (mails = BaseView.showViewDic["EmailView"].GetComponentsInChildren<Email>()).Length == EmailModel.inst.emailDic.Count
+			&& mails.All(m => m.titleName.text != ""), 600));
+		return mails;
+	}
+
+	[Fact]
+	public void Mail_shows_the_mails_reads_the_first_and_claims_the_attachments()
+	{
+		var mails = OpenMail();
+		Assert.Equal(new[] { "Welcome gift", "Server news" }, mails.Select(m => m.titleName.text));
+		Assert.Equal("From: Game Master", mails[0].addresser.text);
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("EmailView", "EmailWord")?.text == "Thank you for joining us. Here is a gift."));
+		Assert.Equal("/sgame/mail/read {uid: \"m1\"}", ActivityTests.Sent("/sgame/mail/read").Single());
+		TestGame.Click("EmailView", "GetOneBtn");
+		CommonGetAwardView awards = null;
+		Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["EmailView"].GetComponentInChildren<CommonGetAwardView>(true)) != null));
+		Assert.Contains("50", awards.GetComponentsInChildren<UILabel>(true).Where(l => l.name == "num").Select(l => l.text));
+		Assert.Single(ActivityTests.Sent("/sgame/mail/take_all"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Claiming_all_with_nothing_attached_sends_nothing()
+	{
+		OpenMail(ActivityTests.Replies("/sgame/mail/get_mails", "{[\"m2\",\"Game Master\",0,1765550000,0,\"Server news\",[],0]}"));
+		TestGame.Click("EmailView", "GetOneBtn");
+		Assert.True(ActivityTests.Tip("No mail has anything to claim."));
+		Assert.Empty(ActivityTests.Sent("/sgame/mail/take_all"));
+		TestGame.Stop();
+	}
 }
