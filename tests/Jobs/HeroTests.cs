@@ -403,12 +403,17 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void Hall_of_fame_lists_a_heros_best_players_and_pages_to_the_next_hero()
+	static void OpenHallOfFame()
 	{
 		OpenHero("Arlen", Player("", "\"101\",5,1500", "\"102\",5,1500"));
 		TestGame.Click("HeroRoleView", "HOF");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HOFView") && TestGame.Find<FUILabel>("HOFView", "name")?.text == "Orion", 120));
+	}
+
+	[Fact]
+	public void Hall_of_fame_lists_a_heros_best_players_and_pages_to_the_next_hero()
+	{
+		OpenHallOfFame();
 		Assert.Equal("/sgame/cross_hero_rank/get_rank {type: 0, hero_sid: 101}", Sent("/sgame/cross_hero_rank/get_rank"));
 		Assert.Equal(2, HOFModel.inst.roleName.Count);
 		TestGame.Click("HOFView", "right");
@@ -672,6 +677,26 @@ public class HeroTests
 		Widget<QualificationsUpChallengesWidget>();
 		Assert.Null(Sent("/sgame/hero_aptitude_port/show_return_resource"));
 		Assert.Equal(0, BagModel.inst.GetRoleDataBySid("101").AddQualifications);
+		TestGame.Stop();
+	}
+
+	static string[] Picks(ChooseRoleView picker) => picker.GetComponentsInChildren<UILabel>().Where(l => l.name == "heroName").Select(l => l.text).ToArray();
+
+	[Fact]
+	public void The_hero_picker_of_the_hall_of_fame_filters_by_row_and_shows_the_picked_heros_rank()
+	{
+		OpenHallOfFame();
+		// Missing art: the row filter is a toggle under its button, as the prefab has it (it flips before the button reads it).
+		ActivityTests.Art<UIToggle>("ChooseRoleView/ChooseRoleView", "top/forward");
+		TestGame.Click("HOFView", "roleDirectory");
+		var picker = Widget<ChooseRoleView>("HOFView");
+		Assert.True(TestGame.RunUntil(() => Picks(picker).Length == 5, 60));
+		PressIn(picker, "top/forward");
+		Assert.True(TestGame.RunUntil(() => Picks(picker).Length == 2, 60));
+		Assert.Equal(new[] { "Arlen", "Corvin" }, Picks(picker));
+		UICamera.Click(picker.GetComponentsInChildren<UILabel>().First(l => l.text == "Corvin").transform.parent.parent.gameObject);
+		Assert.True(TestGame.RunUntil(() => HOFModel.inst.sid == "103", 120));
+		Assert.EndsWith("hero_sid: 103}", Sent("/sgame/cross_hero_rank/get_rank"));
 		TestGame.Stop();
 	}
 }
