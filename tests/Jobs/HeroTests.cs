@@ -551,9 +551,9 @@ public class HeroTests
 	}
 
 	/// <summary>Presses a button under a widget once its Start has given it its action.</summary>
-	static void PressIn(Component root, string path)
+	static void PressIn(Component root, string path = null)
 	{
-		var b = root.transform.Find(path).GetComponent<FUIButton>();
+		var b = (path == null ? root.transform : root.transform.Find(path)).GetComponent<FUIButton>();
 		Assert.True(TestGame.RunUntil(() => b.OnClickCallback != null, 60), "no " + path);
 		UICamera.Click(b.gameObject);
 	}
@@ -697,6 +697,27 @@ public class HeroTests
 		UICamera.Click(picker.GetComponentsInChildren<UILabel>().First(l => l.text == "Corvin").transform.parent.parent.gameObject);
 		Assert.True(TestGame.RunUntil(() => HOFModel.inst.sid == "103", 120));
 		Assert.EndsWith("hero_sid: 103}", Sent("/sgame/cross_hero_rank/get_rank"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_rose_raises_arlens_affinity_and_is_sent_on_leaving()
+	{
+		OpenHero("Arlen", Player("{\"3401\",3}", "\"101\",5,1500"));
+		// Missing art: the affinity panel's two effect materials, named on its prefab.
+		var named = ((GameObject)Resources.Load("UI/HeroRoleWidgets/HeroLikingView")).AddComponent<InspectorDictionaryEx>();
+		named.Keys.AddRange(new[] { "Liking", "LikingClose" });
+		named.Values.AddRange(named.Keys.Select(k => new InspectorDictionaryEx.DicValue { Obj = new Material((Shader)null) }));
+		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
+		TestGame.Click("HeroRoleView", "BtnLiking");
+		var rose = Widget<HeroLikingGiftItem>();
+		Assert.True(TestGame.RunUntil(() => Label(rose, "Label") == "3", 60));
+		PressIn(rose);
+		Assert.Equal(50, BagModel.inst.GetRoleDataBySid("101").LikingData.Exp);
+		Assert.Equal(2, BagModel.inst.GetItemBySid("3401").count);
+		TestGame.Click("HeroRoleView", "BackBtn");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/storage/use") != null, 120));
+		Assert.Equal("/sgame/storage/use {sid: 3401, num: 1, info: \"101,3401,1\"}", Sent("/sgame/storage/use"));
 		TestGame.Stop();
 	}
 }

@@ -10,6 +10,7 @@ public interface IInitialization
 /// <summary>Named values set on a prefab in the editor (strings, Transforms, vectors, assets).</summary>
 public class InspectorDictionaryEx : MonoBehaviour
 {
+	[System.Serializable]
 	public class DicValue
 	{
 		public string Str;
@@ -18,7 +19,20 @@ public class InspectorDictionaryEx : MonoBehaviour
 		public Object Obj;
 	}
 
-	public Dictionary<string, DicValue> InspectorDic = new Dictionary<string, DicValue>();
+	/// <summary>The entries as the prefab holds them: Unity serializes lists, so a copy made by Instantiate carries these.</summary>
+	public List<string> Keys = new List<string>();
+	public List<DicValue> Values = new List<DicValue>();
+	private Dictionary<string, DicValue> mInspectorDic;
+
+	public Dictionary<string, DicValue> InspectorDic {
+		get {
+			if (mInspectorDic == null) {
+				mInspectorDic = new Dictionary<string, DicValue>();
+				for (int i = 0; i < Keys.Count && i < Values.Count; i++) mInspectorDic[Keys[i]] = Values[i];
+			}
+			return mInspectorDic;
+		}
+	}
 
 	/// <summary>The entry, or null when the prefab has none under this key.</summary>
 	public DicValue DicGet(string key) {
