@@ -588,6 +588,22 @@ public class HeroTests
 	}
 
 	[Fact]
+	public void An_owned_skin_is_worn_again_from_the_skin_screen()
+	{
+		// Arlen owns both skins and wears the crimson one (hero field 14: {skin, worn}).
+		OpenHero("Arlen", Player("", "{\"101\",5,1500,0,0,0,[],0,[],[],[],[],0,[],[{\"10101\",0},{\"10102\",1}]}"));
+		TestGame.Click("HeroRoleView", "Skin");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RoleSkinView") && BaseView.showViewDic["RoleSkinView"].GetComponentsInChildren<RoleSkinMessageWidget>().Length == 2, 300));
+		PressIn(BaseView.showViewDic["RoleSkinView"].GetComponentsInChildren<RoleSkinMessageWidget>().Single(w => w.name == "0"), "bg/bg2");
+		Assert.Equal("Wear", Label(TestGame.Find<FUIButton>("RoleSkinView", "CommitBtn"), "Label"));
+		TestGame.Click("RoleSkinView", "CommitBtn");
+		Assert.True(TestGame.RunUntil(() => RoleSkinModel.inst.GetSkinWithSid("101").currentSkinSid == "10101", 120));
+		Assert.Equal("/sgame/hero/hero_skin {type: 2, sid: 101, skin_sid: 10101}", Sent("/sgame/hero/hero_skin"));
+		Assert.Equal("Worn", Label(TestGame.Find<FUIButton>("RoleSkinView", "CommitBtn"), "Label"));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Without_the_shards_a_skin_stays_locked()
 	{
 		UnlockCrimsonArlen("{\"2101\",4}");
