@@ -405,12 +405,17 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void Hall_of_fame_lists_a_heros_best_players_and_pages_to_the_next_hero()
+	static void OpenHallOfFame()
 	{
 		OpenHero("Arlen", Player("", "\"101\",5,1500", "\"102\",5,1500"));
 		TestGame.Click("HeroRoleView", "HOF");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HOFView") && TestGame.Find<FUILabel>("HOFView", "name")?.text == "Orion", 120));
+	}
+
+	[Fact]
+	public void Hall_of_fame_lists_a_heros_best_players_and_pages_to_the_next_hero()
+	{
+		OpenHallOfFame();
 		Assert.Equal("/sgame/cross_hero_rank/get_rank {type: 0, hero_sid: 101}", Sent("/sgame/cross_hero_rank/get_rank"));
 		Assert.Equal(2, HOFModel.inst.roleName.Count);
 		TestGame.Click("HOFView", "right");
@@ -548,9 +553,9 @@ public class HeroTests
 	}
 
 	/// <summary>Presses a button under a widget once its Start has given it its action.</summary>
-	static void PressIn(Component root, string path)
+	static void PressIn(Component root, string path = null)
 	{
-		var b = root.transform.Find(path).GetComponent<FUIButton>();
+		var b = (path == null ? root.transform : root.transform.Find(path)).GetComponent<FUIButton>();
 		Assert.True(TestGame.RunUntil(() => b.OnClickCallback != null, 60), "no " + path);
 		UICamera.Click(b.gameObject);
 	}
@@ -580,6 +585,22 @@ public class HeroTests
 		Assert.Equal("/sgame/hero/hero_skin {type: 1, sid: 101, skin_sid: 10102}", Sent("/sgame/hero/hero_skin"));
 		Assert.Equal(2, BagModel.inst.GetItemBySid("2101").count);
 		Assert.Equal(7000, UserInfoModel.inst.Gold);
+		Assert.Equal("Worn", Label(TestGame.Find<FUIButton>("RoleSkinView", "CommitBtn"), "Label"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void An_owned_skin_is_worn_again_from_the_skin_screen()
+	{
+		// Arlen owns both skins and wears the crimson one (hero field 14: {skin, worn}).
+		OpenHero("Arlen", Player("", "{\"101\",5,1500,0,0,0,[],0,[],[],[],[],0,[],[{\"10101\",0},{\"10102\",1}]}"));
+		TestGame.Click("HeroRoleView", "Skin");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RoleSkinView") && BaseView.showViewDic["RoleSkinView"].GetComponentsInChildren<RoleSkinMessageWidget>().Length == 2, 300));
+		PressIn(BaseView.showViewDic["RoleSkinView"].GetComponentsInChildren<RoleSkinMessageWidget>().Single(w => w.name == "0"), "bg/bg2");
+		Assert.Equal("Wear", Label(TestGame.Find<FUIButton>("RoleSkinView", "CommitBtn"), "Label"));
+		TestGame.Click("RoleSkinView", "CommitBtn");
+		Assert.True(TestGame.RunUntil(() => RoleSkinModel.inst.GetSkinWithSid("101").currentSkinSid == "10101", 120));
+		Assert.Equal("/sgame/hero/hero_skin {type: 2, sid: 101, skin_sid: 10101}", Sent("/sgame/hero/hero_skin"));
 		Assert.Equal("Worn", Label(TestGame.Find<FUIButton>("RoleSkinView", "CommitBtn"), "Label"));
 		TestGame.Stop();
 	}
@@ -674,6 +695,47 @@ public class HeroTests
 		Widget<QualificationsUpChallengesWidget>();
 		Assert.Null(Sent("/sgame/hero_aptitude_port/show_return_resource"));
 		Assert.Equal(0, BagModel.inst.GetRoleDataBySid("101").AddQualifications);
+		TestGame.Stop();
+	}
+
+	static string[] Picks(ChooseRoleView picker) => picker.GetComponentsInChildren<UILabel>().Where(l => l.name == "heroName").Select(l => l.text).ToArray();
+
+	[Fact]
+	public void The_hero_picker_of_the_hall_of_fame_filters_by_row_and_shows_the_picked_heros_rank()
+	{
+		OpenHallOfFame();
+		// Missing art: the row filter is a toggle under its button, as the prefab has it (it flips before the button reads it).
+		ActivityTests.Art<UIToggle>("ChooseRoleView/ChooseRoleView", "top/forward");
+		TestGame.Click("HOFView", "roleDirectory");
+		var picker = Widget<ChooseRoleView>("HOFView");
+		Assert.True(TestGame.RunUntil(() => Picks(picker).Length == 5, 60));
+		PressIn(picker, "top/forward");
+		Assert.True(TestGame.RunUntil(() => Picks(picker).Length == 2, 60));
+		Assert.Equal(new[] { "Arlen", "Corvin" }, Picks(picker));
+		UICamera.Click(picker.GetComponentsInChildren<UILabel>().First(l => l.text == "Corvin").transform.parent.parent.gameObject);
+		Assert.True(TestGame.RunUntil(() => HOFModel.inst.sid == "103", 120));
+		Assert.EndsWith("hero_sid: 103}", Sent("/sgame/cross_hero_rank/get_rank"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_rose_raises_arlens_affinity_and_is_sent_on_leaving()
+	{
+		OpenHero("Arlen", Player("{\"3401\",3}", "\"101\",5,1500"));
+		// Missing art: the affinity panel's two effect materials, named on its prefab.
+		var named = ((GameObject)Resources.Load("UI/HeroRoleWidgets/HeroLikingView")).AddComponent<InspectorDictionaryEx>();
+		named.Keys.AddRange(new[] { "Liking", "LikingClose" });
+		named.Values.AddRange(named.Keys.Select(k => new InspectorDictionaryEx.DicValue { Obj = new Material((Shader)null) }));
+		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
+		TestGame.Click("HeroRoleView", "BtnLiking");
+		var rose = Widget<HeroLikingGiftItem>();
+		Assert.True(TestGame.RunUntil(() => Label(rose, "Label") == "3", 60));
+		PressIn(rose);
+		Assert.Equal(50, BagModel.inst.GetRoleDataBySid("101").LikingData.Exp);
+		Assert.Equal(2, BagModel.inst.GetItemBySid("3401").count);
+		TestGame.Click("HeroRoleView", "BackBtn");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/storage/use") != null, 120));
+		Assert.Equal("/sgame/storage/use {sid: 3401, num: 1, info: \"101,3401,1\"}", Sent("/sgame/storage/use"));
 		TestGame.Stop();
 	}
 }
