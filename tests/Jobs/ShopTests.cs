@@ -218,4 +218,27 @@ public class ShopTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReChargeView"), 300));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Group_buy_pays_the_discounted_price_and_refuses_beyond_the_buys_allowed()
+	{
+		const string V = "GroupBuyView";
+		OpenFromCity("GroupBuy", V);
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/group_buy").Length == 1 && Text("NewWidget", "MoneyValue", V) == "x240"));
+		Assert.Equal("Buys left: 2/2", Text("BuyNumberLabel", null, V));
+		for (int i = 0; i < 2; i++)
+		{
+			Press("BuyButtonSprite", null, V);
+			Press("YesButtonSprite", null, V);
+		}
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 50000));
+		Assert.Equal(260, UserInfoModel.inst.RMB);
+		Assert.Equal(new[] { "type: 2", "type: 1", "type: 1" }, Sent("/sgame/active_port/group_buy").Select(q => q.Substring(q.IndexOf("type"), 7)));
+		Assert.Equal("Buys left: 0/2", Text("BuyNumberLabel", null, V));
+		Assert.True(Tip("Bought! The price falls as the server reaches 100 buys."));
+		Press("BuyButtonSprite", null, V);
+		Assert.True(Tip("No buys left."));
+		Assert.Equal(3, Sent("/sgame/active_port/group_buy").Length);
+		TestGame.Stop();
+	}
 }
