@@ -241,4 +241,25 @@ public class ShopTests
 		Assert.Equal(3, Sent("/sgame/active_port/group_buy").Length);
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Happy_buy_puts_diamonds_into_the_pack_once()
+	{
+		const string V = "HappyBuyView";
+		OpenFromCity("HappyBuy", V);
+		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label(V, "Content/Buying/Tips") == "300/1000 put in (10 shares)"));
+		Assert.Equal("Lucky Pack", Text("Name", null, V));
+		Press("BuyBtn", null, V);
+		Press("Max", null, V);
+		Assert.Equal("100/100", Text("Percent", null, V));
+		Press("Btn2", null, V);
+		Assert.Contains("active_sid: 2206, gift_id: 1, rmb: 100", Sent("/sgame/active_port/active_happy_buy_gift_buy").Single());
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 400));
+		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label(V, "Content/Buying/Tips") == "400/1000 put in (10 shares)"));
+		Assert.True(Tip("Diamonds put in!"));
+		Press("BuyBtn", null, V);
+		Assert.True(Tip("You have put diamonds in this pack already."));
+		Assert.Single(Sent("/sgame/active_port/active_happy_buy_gift_buy"));
+		TestGame.Stop();
+	}
 }
