@@ -164,4 +164,34 @@ public class PveTests2
 		Assert.Empty(ActivityTests.Sent("/sgame/duplicate/sweep"));
 		TestGame.Stop();
 	}
+
+	/// <summary>fb_active/all with one event running all day: {sid, name, descriptions, state, role shown, level row, award row,
+	/// options (3 attempts), {absolute, shown before, {begin, end}, [{from, to} seconds of the day], shown after opening},
+	/// {[{difficulty, wins}], [difficulties won]}}.</summary>
+	const string NightHunt = "{\"act_fb_night\",[{\"1\",\"Night Hunt\",\"Hunt in the dark.\",\"Two difficulties.\",\"hot\",\"101\",\"1\",\"1\","
+		+ "[{times,own,3}],{1,0,{1765500000,1765900000},[{0,86400}],0},{[{1,1}],[1]}}]}";
+
+	[Fact]
+	public void An_event_dungeon_from_the_main_city_fights_its_first_difficulty_with_the_chosen_heroes()
+	{
+		ActivityTests.OpenFromCity("ActFbBtn", "ActDuplicateView", ActivityTests.Replies("/sgame/fb_active/all", NightHunt,
+			"/sgame/fb_active/fight", "{{50001,7,[{\"h101\",\"101\",1,0,0,\"\"},{\"h102\",\"102\",1,0,0,\"\"}]},[],52,1765600000}",
+			"/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "\"1\",            % 2 style", "\"101\", % 2 style: a hero's look, which the battle title shows")));
+		Assert.Equal("Night Hunt", ActivityTests.Text("1", "name", "ActDuplicateView"));
+		Assert.Equal("Attempts left: 2", ActivityTests.Text("1", "count", "ActDuplicateView"));
+		ActivityTests.Press("1", null, "ActDuplicateView");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["ActDuplicateView"].GetComponentsInChildren<Transform>(true).Any(t => t.name == "2_50002"), 120));
+		Assert.Equal("Opens at level 15", ActivityTests.Text("2_50002", "suggestLv", "ActDuplicateView"));
+		ActivityTests.Press("2_50002", null, "ActDuplicateView");
+		Assert.True(ActivityTests.Tip("Your level is too low for this difficulty."));
+		ActivityTests.Press("1_50001", null, "ActDuplicateView");
+		Pick("ActDuplicateView", "101", "102");
+		ActivityTests.Press("ChooseRoleWigets(Clone)", "Content/attack", "ActDuplicateView");
+		ActivityTests.Confirm();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 900));
+		Assert.Contains("{array: \"101,102\", sid: 1, lv: 1}", ActivityTests.Sent("/sgame/fb_active/fight").Single());
+		Assert.Equal(52, UserInfoModel.inst.PvePoint);
+		Assert.Equal("Tester", EquipmentTests.Label("BattleView", "Content/Tittle/Artifact/Current/name"));
+		TestGame.Stop();
+	}
 }
