@@ -162,7 +162,7 @@ public class EquipmentTests
 	}
 
 	/// <summary>The artifact hub from the main city's Fete button; a player of level 45 (exp 100000) if high.</summary>
-	static void OpenHub(bool high, System.Action<string> data = null)
+	internal static void OpenHub(bool high, System.Action<string> data = null)
 	{
 		string replies = TestGame.Replies();
 		data?.Invoke(replies);

@@ -178,7 +178,7 @@ public class PveTests2
 			"/sgame/fb_active/fight", "{{50001,7,[{\"h101\",\"101\",1,0,0,\"\"},{\"h102\",\"102\",1,0,0,\"\"}]},[],52,1765600000}",
 			"/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "\"1\",            % 2 style", "\"101\", % 2 style: a hero's look, which the battle title shows")));
 		Assert.Equal("Night Hunt", ActivityTests.Text("1", "name", "ActDuplicateView"));
-		Assert.Equal("Attempts left: 2", ActivityTests.Text("1", "count", "ActDuplicateView"));
+		Assert.Equal("Fights left: 2", ActivityTests.Text("1", "count", "ActDuplicateView"));
 		ActivityTests.Press("1", null, "ActDuplicateView");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["ActDuplicateView"].GetComponentsInChildren<Transform>(true).Any(t => t.name == "2_50002"), 120));
 		Assert.Equal("Opens at level 15", ActivityTests.Text("2_50002", "suggestLv", "ActDuplicateView"));
@@ -192,6 +192,23 @@ public class PveTests2
 		Assert.Contains("{array: \"101,102\", sid: 1, lv: 1}", ActivityTests.Sent("/sgame/fb_active/fight").Single());
 		Assert.Equal(52, UserInfoModel.inst.PvePoint);
 		Assert.Equal("Tester", EquipmentTests.Label("BattleView", "Content/Tittle/Artifact/Current/name"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_bond_battlefield_from_the_artifact_hub_lists_the_open_chapters_roads_with_my_best_times()
+	{
+		EquipmentTests.OpenHub(false);
+		EquipmentTests.PressAt("ArtifactMainEntryView", "Content/grid/Fetter");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FetterRoadView") && EquipmentTests.Label("FetterRoadView", "Content/Num") == "Fights left today: 4", 300));
+		EquipmentTests.PressAt("FetterRoadView", "Content/RightBtn");
+		Assert.True(BaseView.showViewDic["FetterRoadView"].transform.Find("Content/NoOpen").gameObject.activeSelf);
+		EquipmentTests.PressAt("FetterRoadView", "Content/LeftBtn");
+		Assert.False(BaseView.showViewDic["FetterRoadView"].transform.Find("Content/NoOpen").gameObject.activeSelf);
+		EquipmentTests.PressAt("FetterRoadView", "Content/Tex");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Count(l => l.name == "Name" && l.text.EndsWith("Road")) == 2, 120));
+		Assert.Equal(new[] { "My best: 35s", "My best: none" }, BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Where(l => l.name == "Wo").Select(l => l.text).OrderBy(t => t));
+		Assert.Contains("Stars: 1", BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Select(l => l.text));
 		TestGame.Stop();
 	}
 }
