@@ -195,10 +195,19 @@ public class PveTests2
 		TestGame.Stop();
 	}
 
+	/// <summary>Taps the shown child of this name under a parent of that name (where several share a name).</summary>
+	static void Tap(string view, string parent, string name)
+	{
+		UICamera.Click(BaseView.showViewDic[view].GetComponentsInChildren<Transform>().First(t => t.name == name && t.parent.name == parent).gameObject);
+		TestGame.RunUntil(() => false, 30);
+	}
+
 	[Fact]
-	public void The_bond_battlefield_from_the_artifact_hub_lists_the_open_chapters_roads_with_my_best_times()
+	public void The_bond_battlefield_from_the_artifact_hub_lists_its_roads_and_fights_an_unlocked_boss()
 	{
 		EquipmentTests.OpenHub(false);
+		// Missing art: the boss panel's star, which the panel copies for each star of a boss.
+		((GameObject)Resources.Load("UI/FetterRoadView")).transform.Find("Level/BossView/Content/Main/GetStar/0");
 		EquipmentTests.PressAt("ArtifactMainEntryView", "Content/grid/Fetter");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FetterRoadView") && EquipmentTests.Label("FetterRoadView", "Content/Num") == "Fights left today: 4", 300));
 		EquipmentTests.PressAt("FetterRoadView", "Content/RightBtn");
@@ -209,6 +218,20 @@ public class PveTests2
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Count(l => l.name == "Name" && l.text.EndsWith("Road")) == 2, 120));
 		Assert.Equal(new[] { "My best: 35s", "My best: none" }, BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Where(l => l.name == "Wo").Select(l => l.text).OrderBy(t => t));
 		Assert.Contains("Stars: 1", BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Select(l => l.text));
+		UICamera.Click(BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().First(l => l.text == "The Ram Road").transform.parent.Find("Bg").gameObject);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Any(l => l.name == "BossName" && l.text != ""), 120));
+		Tap("FetterRoadView", "LeftBtn", "1");
+		Assert.Equal("Ram knight", ActivityTests.Text("BossName", null, "FetterRoadView"));
+		Tap("FetterRoadView", "Main", "FightBtn");
+		Assert.True(ActivityTests.Tip("This boss is still locked."));
+		Tap("FetterRoadView", "LeftBtn", "0");
+		Assert.Equal("Ram guard", ActivityTests.Text("BossName", null, "FetterRoadView"));
+		Tap("FetterRoadView", "Main", "FightBtn");
+		Pick("FetterRoadView", "101", "102");
+		ActivityTests.Press("ChooseRoleWigets(Clone)", "Content/attack", "FetterRoadView");
+		ActivityTests.Confirm();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 900));
+		Assert.Contains("sid_zhang: 1, sid_kai: 101, sid: 1001, array: \"10", ActivityTests.Sent("/sgame/practice_port/fight").Single());
 		TestGame.Stop();
 	}
 }
