@@ -234,4 +234,26 @@ public class PveTests2
 		Assert.Contains("sid_zhang: 1, sid_kai: 101, sid: 1001, array: \"10", ActivityTests.Sent("/sgame/practice_port/fight").Single());
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void The_fighter_exam_shows_todays_level_refuses_a_sweep_before_its_levels_are_passed_and_offers_its_fighters()
+	{
+		PvpTests.City(50000); // level 32, where the fighter exam opens
+		// Missing art: the progress bar's background, whose width places the levels' points.
+		var bar = ((GameObject)Resources.Load("UI/FighterExamView")).transform.Find("Content/progress");
+		bar.GetComponent<UIProgressBar>().backgroundWidget = bar.Find("bg").GetComponent<UISprite>();
+		PveTests.OpenTrial(6);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FighterExamView") && EquipmentTests.Label("FighterExamView", "Content/condition/Label") != "", 300));
+		Assert.Equal("Losses allowed today: 3 (lost 0/3)", EquipmentTests.Label("FighterExamView", "Content/condition/Label"));
+		Assert.Equal("Sweep 2 levels", EquipmentTests.Label("FighterExamView", "Content/sweepBtn/Label"));
+		Assert.Equal(4, BaseView.showViewDic["FighterExamView"].transform.Find("Content/progress/pointRoot").childCount); // the 4 levels of today's map
+		EquipmentTests.PressAt("FighterExamView", "Content/sweepBtn");
+		Assert.True(ActivityTests.Tip("Pass more levels first to sweep them."));
+		Assert.Empty(ActivityTests.Sent("/sgame/fighter_trial_port/sweep"));
+		EquipmentTests.PressAt("FighterExamView", "Content/fightBtn");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FighterExamView"].GetComponentsInChildren<FighterExChooseRoleWidget>().Length > 0, 300));
+		Assert.Single(ActivityTests.Sent("/sgame/fighter_trial_port/get_character"));
+		Assert.Equal(new[] { "101", "102" }, FighterExamModel.inst.fighters);
+		TestGame.Stop();
+	}
 }
