@@ -164,4 +164,96 @@ public class PveTests2
 		Assert.Empty(ActivityTests.Sent("/sgame/duplicate/sweep"));
 		TestGame.Stop();
 	}
+
+	/// <summary>fb_active/all with one event running all day: {sid, name, descriptions, state, role shown, level row, award row,
+	/// options (3 attempts), {absolute, shown before, {begin, end}, [{from, to} seconds of the day], shown after opening},
+	/// {[{difficulty, wins}], [difficulties won]}}.</summary>
+	const string NightHunt = "{\"act_fb_night\",[{\"1\",\"Night Hunt\",\"Hunt in the dark.\",\"Two difficulties.\",\"hot\",\"101\",\"1\",\"1\","
+		+ "[{times,own,3}],{1,0,{1765500000,1765900000},[{0,86400}],0},{[{1,1}],[1]}}]}";
+
+	[Fact]
+	public void An_event_dungeon_from_the_main_city_fights_its_first_difficulty_with_the_chosen_heroes()
+	{
+		ActivityTests.OpenFromCity("ActFbBtn", "ActDuplicateView", ActivityTests.Replies("/sgame/fb_active/all", NightHunt,
+			"/sgame/fb_active/fight", "{{50001,7,[{\"h101\",\"101\",1,0,0,\"\"},{\"h102\",\"102\",1,0,0,\"\"}]},[],52,1765600000}",
+			"/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "\"1\",            % 2 style", "\"101\", % 2 style: a hero's look, which the battle title shows")));
+		Assert.Equal("Night Hunt", ActivityTests.Text("1", "name", "ActDuplicateView"));
+		Assert.Equal("Fights left: 2", ActivityTests.Text("1", "count", "ActDuplicateView"));
+		ActivityTests.Press("1", null, "ActDuplicateView");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["ActDuplicateView"].GetComponentsInChildren<Transform>(true).Any(t => t.name == "2_50002"), 120));
+		Assert.Equal("Opens at level 15", ActivityTests.Text("2_50002", "suggestLv", "ActDuplicateView"));
+		ActivityTests.Press("2_50002", null, "ActDuplicateView");
+		Assert.True(ActivityTests.Tip("Your level is too low for this difficulty."));
+		ActivityTests.Press("1_50001", null, "ActDuplicateView");
+		Pick("ActDuplicateView", "101", "102");
+		ActivityTests.Press("ChooseRoleWigets(Clone)", "Content/attack", "ActDuplicateView");
+		ActivityTests.Confirm();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 900));
+		Assert.Contains("{array: \"101,102\", sid: 1, lv: 1}", ActivityTests.Sent("/sgame/fb_active/fight").Single());
+		Assert.Equal(52, UserInfoModel.inst.PvePoint);
+		Assert.Equal("Tester", EquipmentTests.Label("BattleView", "Content/Tittle/Artifact/Current/name"));
+		TestGame.Stop();
+	}
+
+	/// <summary>Taps the shown child of this name under a parent of that name (where several share a name).</summary>
+	static void Tap(string view, string parent, string name)
+	{
+		UICamera.Click(BaseView.showViewDic[view].GetComponentsInChildren<Transform>().First(t => t.name == name && t.parent.name == parent).gameObject);
+		TestGame.RunUntil(() => false, 30);
+	}
+
+	[Fact]
+	public void The_bond_battlefield_from_the_artifact_hub_lists_its_roads_and_fights_an_unlocked_boss()
+	{
+		EquipmentTests.OpenHub(false);
+		// Missing art: the boss panel's star, which the panel copies for each star of a boss.
+		((GameObject)Resources.Load("UI/FetterRoadView")).transform.Find("Level/BossView/Content/Main/GetStar/0");
+		EquipmentTests.PressAt("ArtifactMainEntryView", "Content/grid/Fetter");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FetterRoadView") && EquipmentTests.Label("FetterRoadView", "Content/Num") == "Fights left today: 4", 300));
+		EquipmentTests.PressAt("FetterRoadView", "Content/RightBtn");
+		Assert.True(BaseView.showViewDic["FetterRoadView"].transform.Find("Content/NoOpen").gameObject.activeSelf);
+		EquipmentTests.PressAt("FetterRoadView", "Content/LeftBtn");
+		Assert.False(BaseView.showViewDic["FetterRoadView"].transform.Find("Content/NoOpen").gameObject.activeSelf);
+		EquipmentTests.PressAt("FetterRoadView", "Content/Tex");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Count(l => l.name == "Name" && l.text.EndsWith("Road")) == 2, 120));
+		Assert.Equal(new[] { "My best: 35s", "My best: none" }, BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Where(l => l.name == "Wo").Select(l => l.text).OrderBy(t => t));
+		Assert.Contains("Stars: 1", BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Select(l => l.text));
+		UICamera.Click(BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().First(l => l.text == "The Ram Road").transform.parent.Find("Bg").gameObject);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Any(l => l.name == "BossName" && l.text != ""), 120));
+		Tap("FetterRoadView", "LeftBtn", "1");
+		Assert.Equal("Ram knight", ActivityTests.Text("BossName", null, "FetterRoadView"));
+		Tap("FetterRoadView", "Main", "FightBtn");
+		Assert.True(ActivityTests.Tip("This boss is still locked."));
+		Tap("FetterRoadView", "LeftBtn", "0");
+		Assert.Equal("Ram guard", ActivityTests.Text("BossName", null, "FetterRoadView"));
+		Tap("FetterRoadView", "Main", "FightBtn");
+		Pick("FetterRoadView", "101", "102");
+		ActivityTests.Press("ChooseRoleWigets(Clone)", "Content/attack", "FetterRoadView");
+		ActivityTests.Confirm();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 900));
+		Assert.Contains("sid_zhang: 1, sid_kai: 101, sid: 1001, array: \"10", ActivityTests.Sent("/sgame/practice_port/fight").Single());
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_fighter_exam_shows_todays_level_refuses_a_sweep_before_its_levels_are_passed_and_offers_its_fighters()
+	{
+		PvpTests.City(50000); // level 32, where the fighter exam opens
+		// Missing art: the progress bar's background, whose width places the levels' points.
+		var bar = ((GameObject)Resources.Load("UI/FighterExamView")).transform.Find("Content/progress");
+		bar.GetComponent<UIProgressBar>().backgroundWidget = bar.Find("bg").GetComponent<UISprite>();
+		PveTests.OpenTrial(6);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FighterExamView") && EquipmentTests.Label("FighterExamView", "Content/condition/Label") != "", 300));
+		Assert.Equal("Losses allowed today: 3 (lost 0/3)", EquipmentTests.Label("FighterExamView", "Content/condition/Label"));
+		Assert.Equal("Sweep 2 levels", EquipmentTests.Label("FighterExamView", "Content/sweepBtn/Label"));
+		Assert.Equal(4, BaseView.showViewDic["FighterExamView"].transform.Find("Content/progress/pointRoot").childCount); // the 4 levels of today's map
+		EquipmentTests.PressAt("FighterExamView", "Content/sweepBtn");
+		Assert.True(ActivityTests.Tip("Pass more levels first to sweep them."));
+		Assert.Empty(ActivityTests.Sent("/sgame/fighter_trial_port/sweep"));
+		EquipmentTests.PressAt("FighterExamView", "Content/fightBtn");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FighterExamView"].GetComponentsInChildren<FighterExChooseRoleWidget>().Length > 0, 300));
+		Assert.Single(ActivityTests.Sent("/sgame/fighter_trial_port/get_character"));
+		Assert.Equal(new[] { "101", "102" }, FighterExamModel.inst.fighters);
+		TestGame.Stop();
+	}
 }
