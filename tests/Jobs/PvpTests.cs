@@ -344,6 +344,35 @@ public class PvpTests
 		Done();
 	}
 
+	[Fact]
+	public void Crystal_battle_enters_with_three_teams_after_an_empty_one_is_refused()
+	{
+		City(5500, "/sgame/cross_crystal_battle_port/get_info", "{\"notinto\",1,4,1765500000,1766100000,[\"S1\",\"S2\"],120,\"35\","
+			+ "[{\"g1\",2,\"Knights\",1,1500,12,300,\"S1\"},{\"g2\",3,\"Ravens\",2,2500,15,420,\"S2\"}]}");
+		Panel("CrystalBattle");
+		Assert.True(TestGame.RunUntil(() => Label("CrystalSignView", "Content/Time") == "The crystal battle is on: enter with your teams.", 300));
+		Assert.Equal(new[] { "Knights", "Ravens" }, BaseView.showViewDic["CrystalSignView"].GetComponentsInChildren<UILabel>(true)
+			.Where(l => l.name == "ArmyName" && l.transform.parent.name == "ResultItem(Clone)").Select(l => l.text));
+		Press("CrystalSignView", "Content/JoinBtn");
+		const string team = "CommonChooseTeam(Clone)/Content/";
+		Press("CrystalSignView", team + "Save");
+		Assert.Equal("Every team needs at least one hero.", Tip());
+		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
+		foreach (string hero in new[] { "1", "2", "3" })
+		{
+			Press("CrystalSignView", team + "role_content/Container/list/" + hero + "/hero");
+			TestGame.RunUntil(() => false, 30);
+			Press("CrystalSignView", team + "Save");
+			TestGame.RunUntil(() => false, 30);
+		}
+		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Enter the crystal battle with these teams?", 120));
+		Press("MessageBoxView", "Content/Btn2");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/center_login/login") != null, 300));
+		Assert.Matches("array: \"\\d+;\\d+;\\d+;\"", Sent("/sgame/cross_crystal_battle_port/into_battle"));
+		Assert.Contains("type: 14", Sent("/sgame_center/center_login/login"));
+		Done();
+	}
+
 	/// <summary>Cross-server events the server has not opened (no season data came) or that need a guild: each entry gives its code's tip and opens nothing.</summary>
 	[Theory]
 	[InlineData("SummitPVPNet", "The summit season has not begun.", "SummitPVPNetView", "/sgame/cross_arena_port/get_info", "{cross_arena_close,{0}}")]
