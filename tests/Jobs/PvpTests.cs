@@ -373,11 +373,37 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>The space-time battle's sign-up page, its lineup opened with the one-key lineup and confirmed.</summary>
+	static void SpaceTimeLineup(params string[] routeAndTerm)
+	{
+		City(5500, routeAndTerm);
+		Panel("SpaceTimeBattle");
+		const string signUp = "SignUpView(Clone)/Content/";
+		Assert.True(TestGame.RunUntil(() => Label("SpaceTimeBattleView", signUp + "Time") == "Sign-up ends 12/18 23:20.", 300));
+		// Missing art: the lineup's twelve slots (six teams of two), children its prefab holds.
+		Transform lineup = BaseView.showViewDic["SpaceTimeBattleView"].ViewInfo.DicGet("SpaceTBSelelctRoleView");
+		for (int i = 0; i < 12; i++) lineup.Find("Content/TeamBtnRoot/PreliminariesTeam/" + i);
+		Press("SpaceTimeBattleView", signUp + "SiginUp");
+		Assert.True(TestGame.RunUntil(() => SpaceTimeBattleModel.Inst.CanInBattleRoleCount == 2, 60)); // the lineup has started: six teams of two
+		Press("SpaceTimeBattleView", "SpaceTBSelelctRoleView(Clone)/Content/oneKeyBtn");
+		Press("SpaceTimeBattleView", "SpaceTBSelelctRoleView(Clone)/Content/BtnSure");
+	}
+
+	[Fact]
+	public void Space_time_battle_with_five_heroes_for_six_teams_gives_the_tip_and_signs_nothing()
+	{
+		SpaceTimeLineup();
+		Assert.Equal("Set all 6 teams first.", Tip());
+		Assert.Equal(5, SpaceTimeBattleModel.Inst.AllTeamLocalData.Count); // one hero a team
+		Assert.Null(Sent("/sgame/cross_time_fight_port/enrollment"));
+		Done();
+	}
+
 	/// <summary>Cross-server events the server has not opened (no season data came) or that need a guild: each entry gives its code's tip and opens nothing.</summary>
 	[Theory]
 	[InlineData("SummitPVPNet", "The summit season has not begun.", "SummitPVPNetView", "/sgame/cross_arena_port/get_info", "{cross_arena_close,{0}}")]
 	[InlineData("Relic", "The relic exploration is closed now (level 0 and up).", "RelicView", "/sgame/cross_battle_port/get_info", "{{\"1\",1765500000,1765599000,\"127.0.0.1\",18802},0}")]
-	[InlineData("SpaceTimeBattle", "This feature is not open yet.", "SpaceTimeBattleView", null, null)]
+	[InlineData("SpaceTimeBattle", "This feature is not open yet.", "SpaceTimeBattleView", "/sgame/cross_time_fight_port/get_info", "cross_time_fight_not_open")]
 	[InlineData("CrystalBattle", "Join a guild to fight for the crystal.", "CrystalSignView", null, null)]
 	public void A_closed_cross_server_event_gives_its_tip_and_opens_nothing(string entry, string tip, string view, string route, string term)
 	{
