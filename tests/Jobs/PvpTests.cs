@@ -16,6 +16,9 @@ public class PvpTests
 		string replies = TestGame.Replies();
 		string user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
 		File.WriteAllText(user, File.ReadAllText(user).Replace(" 1200,", " " + exp + ",").Replace("\"1\",            % 2 style", "\"101\", % 2 style: a hero's look"));
+		if (exp >= 12000) // from level 15 the legion slots are read: no legion
+			File.WriteAllText(info, File.ReadAllText(info).Replace("none,none,none,", string.Join(",", new[] { "get_role_army_info", "get_army_info", "get_army_skills" }
+				.Select(r => Term(replies, "sgame/army/" + r))) + ","));
 		if (exp >= 5500) routeAndTerm = new[] { "% 2 arena", Term(replies, "sgame/arena/get_arena_info") }.Concat(routeAndTerm).ToArray();
 		for (int i = 0; i < routeAndTerm.Length; i += 2)
 			if (routeAndTerm[i].StartsWith("%")) File.WriteAllText(info, File.ReadAllText(info).Replace("none,          " + routeAndTerm[i], routeAndTerm[i + 1] + ", " + routeAndTerm[i]));
@@ -396,6 +399,30 @@ public class PvpTests
 		Assert.Equal("Set all 6 teams first.", Tip());
 		Assert.Equal(5, SpaceTimeBattleModel.Inst.AllTeamLocalData.Count); // one hero a team
 		Assert.Null(Sent("/sgame/cross_time_fight_port/enrollment"));
+		Done();
+	}
+
+	[Fact]
+	public void Server_war_signs_up_two_teams_after_an_empty_one_is_refused()
+	{
+		City(82000); // level 40, where the server war opens
+		// Missing art: the server list's scroll view, a part its prefab holds.
+		((GameObject)Resources.Load("UI/ServerWarMatchView")).transform.Find("Content/EnterFor/ScrollRect").gameObject.AddComponent<UIScrollView>();
+		Panel("ServerWar");
+		Assert.True(TestGame.RunUntil(() => Label("ServerWarMatchView", "Content/LabelGroup/desc") == "Sign-up until 2025-12-18.", 300));
+		Assert.Equal("S1", Label("ServerWarMatchView", "Table/server(Clone)"));
+		Press("ServerWarMatchView", "Content/EnterFor/matchBtn");
+		const string team = "lineup(Clone)/Content/";
+		Press("ServerWarMatchView", team + "Save"); // on to the second, last team
+		TestGame.RunUntil(() => false, 30);
+		Press("ServerWarMatchView", team + "Save");
+		Assert.Equal("Every team needs at least one hero.", Tip());
+		PickHeroes("ServerWarMatchView", team, "One/1", "Two/2");
+		Press("ServerWarMatchView", team + "Save");
+		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Some teams are not full. Sign up anyway?", 120));
+		Press("MessageBoxView", "Content/Btn2");
+		Assert.True(TestGame.RunUntil(() => ServerWarModel.inst.isMatchOk, 120));
+		Assert.Matches("array: \"10[1-5][^;]*;10[1-5]", Sent("/sgame/cross_honor_fight_port/enrollment"));
 		Done();
 	}
 
