@@ -16,6 +16,9 @@ public class PvpTests
 		string replies = TestGame.Replies();
 		string user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
 		File.WriteAllText(user, File.ReadAllText(user).Replace(" 1200,", " " + exp + ",").Replace("\"1\",            % 2 style", "\"101\", % 2 style: a hero's look"));
+		if (exp >= 12000) // from level 15 the legion slots are read: no legion
+			File.WriteAllText(info, File.ReadAllText(info).Replace("none,none,none,", string.Join(",", new[] { "get_role_army_info", "get_army_info", "get_army_skills" }
+				.Select(r => Term(replies, "sgame/army/" + r))) + ","));
 		if (exp >= 5500) routeAndTerm = new[] { "% 2 arena", Term(replies, "sgame/arena/get_arena_info") }.Concat(routeAndTerm).ToArray();
 		for (int i = 0; i < routeAndTerm.Length; i += 2)
 			if (routeAndTerm[i].StartsWith("%")) File.WriteAllText(info, File.ReadAllText(info).Replace("none,          " + routeAndTerm[i], routeAndTerm[i + 1] + ", " + routeAndTerm[i]));
@@ -344,11 +347,90 @@ public class PvpTests
 		Done();
 	}
 
+	[Fact]
+	public void Crystal_battle_enters_with_three_teams_after_an_empty_one_is_refused()
+	{
+		City(5500, "/sgame/cross_crystal_battle_port/get_info", "{\"notinto\",1,4,1765500000,1766100000,[\"S1\",\"S2\"],120,\"35\","
+			+ "[{\"g1\",2,\"Knights\",1,1500,12,300,\"S1\"},{\"g2\",3,\"Ravens\",2,2500,15,420,\"S2\"}]}");
+		Panel("CrystalBattle");
+		Assert.True(TestGame.RunUntil(() => Label("CrystalSignView", "Content/Time") == "The crystal battle is on: enter with your teams.", 300));
+		Assert.Equal(new[] { "Knights", "Ravens" }, BaseView.showViewDic["CrystalSignView"].GetComponentsInChildren<UILabel>(true)
+			.Where(l => l.name == "ArmyName" && l.transform.parent.name == "ResultItem(Clone)").Select(l => l.text));
+		Press("CrystalSignView", "Content/JoinBtn");
+		const string team = "CommonChooseTeam(Clone)/Content/";
+		Press("CrystalSignView", team + "Save");
+		Assert.Equal("Every team needs at least one hero.", Tip());
+		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
+		foreach (string hero in new[] { "1", "2", "3" })
+		{
+			Press("CrystalSignView", team + "role_content/Container/list/" + hero + "/hero");
+			TestGame.RunUntil(() => false, 30);
+			Press("CrystalSignView", team + "Save");
+			TestGame.RunUntil(() => false, 30);
+		}
+		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Enter the crystal battle with these teams?", 120));
+		Press("MessageBoxView", "Content/Btn2");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/center_login/login") != null, 300));
+		Assert.Matches("array: \"\\d+;\\d+;\\d+;\"", Sent("/sgame/cross_crystal_battle_port/into_battle"));
+		Assert.Contains("type: 14", Sent("/sgame_center/center_login/login"));
+		Done();
+	}
+
+	/// <summary>The space-time battle's sign-up page, its lineup opened with the one-key lineup and confirmed.</summary>
+	static void SpaceTimeLineup(params string[] routeAndTerm)
+	{
+		City(5500, routeAndTerm);
+		Panel("SpaceTimeBattle");
+		const string signUp = "SignUpView(Clone)/Content/";
+		Assert.True(TestGame.RunUntil(() => Label("SpaceTimeBattleView", signUp + "Time") == "Sign-up ends 12/18 23:20.", 300));
+		// Missing art: the lineup's twelve slots (six teams of two), children its prefab holds.
+		Transform lineup = BaseView.showViewDic["SpaceTimeBattleView"].ViewInfo.DicGet("SpaceTBSelelctRoleView");
+		for (int i = 0; i < 12; i++) lineup.Find("Content/TeamBtnRoot/PreliminariesTeam/" + i);
+		Press("SpaceTimeBattleView", signUp + "SiginUp");
+		Assert.True(TestGame.RunUntil(() => SpaceTimeBattleModel.Inst.CanInBattleRoleCount == 2, 60)); // the lineup has started: six teams of two
+		Press("SpaceTimeBattleView", "SpaceTBSelelctRoleView(Clone)/Content/oneKeyBtn");
+		Press("SpaceTimeBattleView", "SpaceTBSelelctRoleView(Clone)/Content/BtnSure");
+	}
+
+	[Fact]
+	public void Space_time_battle_with_five_heroes_for_six_teams_gives_the_tip_and_signs_nothing()
+	{
+		SpaceTimeLineup();
+		Assert.Equal("Set all 6 teams first.", Tip());
+		Assert.Equal(5, SpaceTimeBattleModel.Inst.AllTeamLocalData.Count); // one hero a team
+		Assert.Null(Sent("/sgame/cross_time_fight_port/enrollment"));
+		Done();
+	}
+
+	[Fact]
+	public void Server_war_signs_up_two_teams_after_an_empty_one_is_refused()
+	{
+		City(82000); // level 40, where the server war opens
+		// Missing art: the server list's scroll view, a part its prefab holds.
+		((GameObject)Resources.Load("UI/ServerWarMatchView")).transform.Find("Content/EnterFor/ScrollRect").gameObject.AddComponent<UIScrollView>();
+		Panel("ServerWar");
+		Assert.True(TestGame.RunUntil(() => Label("ServerWarMatchView", "Content/LabelGroup/desc") == "Sign-up until 2025-12-18.", 300));
+		Assert.Equal("S1", Label("ServerWarMatchView", "Table/server(Clone)"));
+		Press("ServerWarMatchView", "Content/EnterFor/matchBtn");
+		const string team = "lineup(Clone)/Content/";
+		Press("ServerWarMatchView", team + "Save"); // on to the second, last team
+		TestGame.RunUntil(() => false, 30);
+		Press("ServerWarMatchView", team + "Save");
+		Assert.Equal("Every team needs at least one hero.", Tip());
+		PickHeroes("ServerWarMatchView", team, "One/1", "Two/2");
+		Press("ServerWarMatchView", team + "Save");
+		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Some teams are not full. Sign up anyway?", 120));
+		Press("MessageBoxView", "Content/Btn2");
+		Assert.True(TestGame.RunUntil(() => ServerWarModel.inst.isMatchOk, 120));
+		Assert.Matches("array: \"10[1-5][^;]*;10[1-5]", Sent("/sgame/cross_honor_fight_port/enrollment"));
+		Done();
+	}
+
 	/// <summary>Cross-server events the server has not opened (no season data came) or that need a guild: each entry gives its code's tip and opens nothing.</summary>
 	[Theory]
 	[InlineData("SummitPVPNet", "The summit season has not begun.", "SummitPVPNetView", "/sgame/cross_arena_port/get_info", "{cross_arena_close,{0}}")]
 	[InlineData("Relic", "The relic exploration is closed now (level 0 and up).", "RelicView", "/sgame/cross_battle_port/get_info", "{{\"1\",1765500000,1765599000,\"127.0.0.1\",18802},0}")]
-	[InlineData("SpaceTimeBattle", "This feature is not open yet.", "SpaceTimeBattleView", null, null)]
+	[InlineData("SpaceTimeBattle", "This feature is not open yet.", "SpaceTimeBattleView", "/sgame/cross_time_fight_port/get_info", "cross_time_fight_not_open")]
 	[InlineData("CrystalBattle", "Join a guild to fight for the crystal.", "CrystalSignView", null, null)]
 	public void A_closed_cross_server_event_gives_its_tip_and_opens_nothing(string entry, string tip, string view, string route, string term)
 	{
