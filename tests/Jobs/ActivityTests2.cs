@@ -164,4 +164,23 @@ public class ActivityTests2
 
 	[Fact]
 	public void Anniversary_cake_takes_the_slices_chosen_and_the_totals_grow() => GiveTwo("AnniversaryCake", "AnniversarySnowmanView", "3705", "/sgame/active_port/anniversary_cake", "2019");
+
+	[Fact]
+	public void Pandora_box_opens_a_free_box_and_the_next_beyond_the_diamonds_asks_to_recharge()
+	{
+		const string V = "PandoraBoxView";
+		// The main city asks for the boxes as it opens; the box button's own request waits until that one is answered.
+		TestGame.StartAsReturningPlayer();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		TestGame.RunUntil(() => false, 100);
+		TestGame.Click("MainUIView", "PandoraBox");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(V), 600));
+		Press("boxes", "1/boxClose", V);
+		Assert.Contains("active_sid: 2020, index: 1", SentOnce("/sgame/active_port/open_pandora"));
+		Assert.True(TestGame.RunUntil(() => Text("cost", "value", V) == "1000" && Under("boxes", "1/boxOpen", V).gameObject.activeSelf));
+		Press("boxes", "2/boxClose", V);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView") && ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text == "Not enough diamonds."));
+		Assert.Single(Sent("/sgame/active_port/open_pandora"));
+		TestGame.Stop();
+	}
 }
