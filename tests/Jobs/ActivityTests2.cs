@@ -183,4 +183,20 @@ public class ActivityTests2
 		Assert.Single(Sent("/sgame/active_port/open_pandora"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Kiki_prank_opens_a_reached_points_box_and_an_open_one_says_so()
+	{
+		const string V = "KikiPrankView";
+		// The three cups only the prefab holds.
+		OpenFromCity("KikiPrankBtn", V, null, () => { foreach (string cup in new[] { "0", "1", "2" }) Art<FUIButton>(V, "Content/stoneRoot/" + cup); });
+		Assert.Equal("My points: 120", Plain(Text("myPoints", null, V)));
+		Press("grid", "100", V);
+		Assert.Contains("active_sid: 2021, score: 100", SentOnce("/sgame/active_port/get_kiki_score_award"));
+		Assert.True(TestGame.RunUntil(() => KikiPrankModel.inst.KikiPointsInfos.Single(k => k.id == "100").get));
+		Press("grid", "50", V);
+		Assert.True(Tip("This box is already open."));
+		Assert.Single(Sent("/sgame/active_port/get_kiki_score_award"));
+		TestGame.Stop();
+	}
 }
