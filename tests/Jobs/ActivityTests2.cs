@@ -199,4 +199,18 @@ public class ActivityTests2
 		Assert.Single(Sent("/sgame/active_port/get_kiki_score_award"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Player_recall_claims_a_reached_tier_and_hides_the_claim_of_an_unreached_one()
+	{
+		const string V = "PlayerCallView";
+		OpenFromCity("PlayerCall", V);
+		Assert.Equal("Points: 15", Text("Sprite", "JFLabel", V));
+		FUIButton[] claims = BaseView.showViewDic[V].GetComponentsInChildren<FUIButton>(true).Where(b => b.name == "GetButtonSprite").ToArray();
+		Assert.False(claims[1].gameObject.activeSelf);
+		UICamera.Click(claims[0].gameObject);
+		Assert.Contains("score: 10, type: \"call\"", SentOnce("/sgame/call_back/get_award"));
+		Assert.True(TestGame.RunUntil(() => PlayerCallModel.inst.playerCall.award[0].isGet && !claims[0].gameObject.activeSelf));
+		TestGame.Stop();
+	}
 }
