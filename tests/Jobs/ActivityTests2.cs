@@ -213,4 +213,19 @@ public class ActivityTests2
 		Assert.True(TestGame.RunUntil(() => PlayerCallModel.inst.playerCall.award[0].isGet && !claims[0].gameObject.activeSelf));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Quiz_answers_the_question_shown_once_and_the_score_grows()
+	{
+		const string V = "QuestionView";
+		OpenFromCity("SingleQuestion", V);
+		Assert.Equal("1. Which hero fights with a sword? (+10 points)", Text("singleModePanel", "questionPanel/question", V));
+		Assert.Equal("Arlen", Text("singleModePanel", "questionPanel/selections/B/des", V));
+		Press("singleModePanel", "questionPanel/selections/B", V);
+		Assert.Contains("active_sid: 2022, id: 1, answer: 2", SentOnce("/sgame/active_port/active_answer"));
+		Assert.True(TestGame.RunUntil(() => Text("singleModePanel", "answerInfo/tottalScore/value", V) == "10" && Text("singleModePanel", "answerInfo/right/value", V) == "1"));
+		Press("singleModePanel", "questionPanel/selections/C", V);
+		Assert.Single(Sent("/sgame/active_port/active_answer"));
+		TestGame.Stop();
+	}
 }
