@@ -164,4 +164,68 @@ public class ActivityTests2
 
 	[Fact]
 	public void Anniversary_cake_takes_the_slices_chosen_and_the_totals_grow() => GiveTwo("AnniversaryCake", "AnniversarySnowmanView", "3705", "/sgame/active_port/anniversary_cake", "2019");
+
+	[Fact]
+	public void Pandora_box_opens_a_free_box_and_the_next_beyond_the_diamonds_asks_to_recharge()
+	{
+		const string V = "PandoraBoxView";
+		// The main city asks for the boxes as it opens; the box button's own request waits until that one is answered.
+		TestGame.StartAsReturningPlayer();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		TestGame.RunUntil(() => false, 100);
+		TestGame.Click("MainUIView", "PandoraBox");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(V), 600));
+		Press("boxes", "1/boxClose", V);
+		Assert.Contains("active_sid: 2020, index: 1", SentOnce("/sgame/active_port/open_pandora"));
+		Assert.True(TestGame.RunUntil(() => Text("cost", "value", V) == "1000" && Under("boxes", "1/boxOpen", V).gameObject.activeSelf));
+		Press("boxes", "2/boxClose", V);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView") && ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text == "Not enough diamonds."));
+		Assert.Single(Sent("/sgame/active_port/open_pandora"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Kiki_prank_opens_a_reached_points_box_and_an_open_one_says_so()
+	{
+		const string V = "KikiPrankView";
+		// The three cups only the prefab holds.
+		OpenFromCity("KikiPrankBtn", V, null, () => { foreach (string cup in new[] { "0", "1", "2" }) Art<FUIButton>(V, "Content/stoneRoot/" + cup); });
+		Assert.Equal("My points: 120", Plain(Text("myPoints", null, V)));
+		Press("grid", "100", V);
+		Assert.Contains("active_sid: 2021, score: 100", SentOnce("/sgame/active_port/get_kiki_score_award"));
+		Assert.True(TestGame.RunUntil(() => KikiPrankModel.inst.KikiPointsInfos.Single(k => k.id == "100").get));
+		Press("grid", "50", V);
+		Assert.True(Tip("This box is already open."));
+		Assert.Single(Sent("/sgame/active_port/get_kiki_score_award"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Player_recall_claims_a_reached_tier_and_hides_the_claim_of_an_unreached_one()
+	{
+		const string V = "PlayerCallView";
+		OpenFromCity("PlayerCall", V);
+		Assert.Equal("Points: 15", Text("Sprite", "JFLabel", V));
+		FUIButton[] claims = BaseView.showViewDic[V].GetComponentsInChildren<FUIButton>(true).Where(b => b.name == "GetButtonSprite").ToArray();
+		Assert.False(claims[1].gameObject.activeSelf);
+		UICamera.Click(claims[0].gameObject);
+		Assert.Contains("score: 10, type: \"call\"", SentOnce("/sgame/call_back/get_award"));
+		Assert.True(TestGame.RunUntil(() => PlayerCallModel.inst.playerCall.award[0].isGet && !claims[0].gameObject.activeSelf));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Quiz_answers_the_question_shown_once_and_the_score_grows()
+	{
+		const string V = "QuestionView";
+		OpenFromCity("SingleQuestion", V);
+		Assert.Equal("1. Which hero fights with a sword? (+10 points)", Text("singleModePanel", "questionPanel/question", V));
+		Assert.Equal("Arlen", Text("singleModePanel", "questionPanel/selections/B/des", V));
+		Press("singleModePanel", "questionPanel/selections/B", V);
+		Assert.Contains("active_sid: 2022, id: 1, answer: 2", SentOnce("/sgame/active_port/active_answer"));
+		Assert.True(TestGame.RunUntil(() => Text("singleModePanel", "answerInfo/tottalScore/value", V) == "10" && Text("singleModePanel", "answerInfo/right/value", V) == "1"));
+		Press("singleModePanel", "questionPanel/selections/C", V);
+		Assert.Single(Sent("/sgame/active_port/active_answer"));
+		TestGame.Stop();
+	}
 }
