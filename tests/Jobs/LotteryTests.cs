@@ -88,4 +88,103 @@ public class LotteryTests
 		Assert.Empty(ActivityTests.Sent("/sgame/active_port/active_day_draw"));
 		TestGame.Stop();
 	}
+
+	/// <summary>Presses OK on the awards a draw in the activity centre shows.</summary>
+	static void CloseAwards()
+	{
+		FUIButton ok = null;
+		Assert.True(TestGame.RunUntil(() => (ok = BaseView.showViewDic["ActivityView"].GetComponentsInChildren<CommonGetAwardView>(true).FirstOrDefault()?.transform.Find("Content/ok").GetComponent<FUIButton>())?.OnClickCallback != null, 1200));
+		UICamera.Click(ok.gameObject);
+	}
+
+	[Fact]
+	public void Super_draw_spins_the_free_draw_and_then_shows_the_diamond_price()
+	{
+		ActivityTests.OpenTab("2103");
+		Assert.Equal("Free draws: 1", ActivityTests.Text("costInfo", "lotterNum"));
+		ActivityTests.Press("Lottery");
+		Assert.Contains("active_sid: 2103, times: 1", ActivityTests.Sent("/sgame/active_port/super_draw").Single());
+		CloseAwards();
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("costInfo", "cost/Num") == "300"));
+		Assert.Equal("", ActivityTests.Text("costInfo", "lotterNum"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Super_draw_of_ten_without_the_diamonds_offers_to_recharge()
+	{
+		ActivityTests.OpenTab("2103");
+		ActivityTests.Press("lotteryTenBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough diamonds. Recharge now?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/super_draw"));
+		TestGame.Stop();
+	}
+
+	const string Rank = "[{\"20001\",\"Rival\",\"\",20,300},{\"10001\",\"Tester\",\"\",5,30}]";
+
+	/// <summary>Logs in and opens the time-limited summon from the main city; its rank reply in that summon's layout.</summary>
+	static void OpenTimeLimit()
+	{
+		ActivityTests.OpenFromCity("TimeLimit", "TimeLimitLotteryView", ActivityTests.Replies("/sgame/active_port/get_rank", Rank));
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitLotteryView", "curRank")?.text == "My rank: 2", 600));
+	}
+
+	[Fact]
+	public void Time_limited_summon_draws_free_and_shows_the_new_points()
+	{
+		OpenTimeLimit();
+		Assert.Equal("My points: 30", TestGame.Find<UILabel>("TimeLimitLotteryView", "curPoint").text);
+		Assert.Equal("Free", ActivityTests.Text("oneLottery", "costResouce/cost", "TimeLimitLotteryView"));
+		UICamera.Click(ActivityTests.Under("oneLottery", "lotteryBtn", "TimeLimitLotteryView").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitLotteryView", "curPoint").text == "My points: 40"));
+		Assert.Contains("active_sid: 2104, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
+		Assert.Equal(0, TimeLimitLotteryModel.inst.LeftFreeLotteryTimes);
+		Assert.Equal(500, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Time_limited_summon_of_ten_without_the_diamonds_offers_to_recharge()
+	{
+		OpenTimeLimit();
+		UICamera.Click(ActivityTests.Under("tenLottery", "lotteryBtn", "TimeLimitLotteryView").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough diamonds. Recharge now?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/lucky_draw"));
+		TestGame.Stop();
+	}
+
+	/// <summary>Logs in and opens the time-limited treasure summon from the main city; rank and draw replies in its layout.</summary>
+	static void OpenTimeSpecia()
+	{
+		ActivityTests.OpenFromCity("TimeSpeciaLottery", "TimeLimitSpeciaView", ActivityTests.Replies("/sgame/active_port/get_rank", Rank,
+			"/sgame/active_port/lucky_draw", "{40,0,[{role_money,5000}],[]}"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitSpeciaView", "rank")?.text == "2", 600));
+	}
+
+	[Fact]
+	public void Time_limited_treasure_draws_free_and_shows_the_new_points()
+	{
+		OpenTimeSpecia();
+		Assert.Equal("30", TestGame.Find<UILabel>("TimeLimitSpeciaView", "point").text);
+		Assert.Equal("Free draws: 1", ActivityTests.Text("oneLottery", "freeCount", "TimeLimitSpeciaView"));
+		UICamera.Click(ActivityTests.Under("oneLottery", "lotteryBtn", "TimeLimitSpeciaView").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitSpeciaView", "point").text == "40"));
+		Assert.Contains("active_sid: 2105, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
+		Assert.Equal("Free draws: 0", ActivityTests.Text("oneLottery", "freeCount", "TimeLimitSpeciaView"));
+		Assert.Equal(500, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Time_limited_treasure_of_ten_without_the_diamonds_offers_to_recharge()
+	{
+		OpenTimeSpecia();
+		UICamera.Click(ActivityTests.Under("tenLottery", "lotteryBtn", "TimeLimitSpeciaView").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough diamonds. Recharge now?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/lucky_draw"));
+		TestGame.Stop();
+	}
 }
