@@ -187,4 +187,35 @@ public class LotteryTests
 		Assert.Empty(ActivityTests.Sent("/sgame/active_port/lucky_draw"));
 		TestGame.Stop();
 	}
+
+	const string Egg = "HappyGashaponView";
+
+	[Fact]
+	public void Happy_gashapon_turns_for_diamonds_and_coins_and_opens_the_egg()
+	{
+		ActivityTests.OpenFromCity("HappyGashapon", Egg, ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{22201,3}")));
+		Assert.Equal("Rival opened", ActivityTests.Text("mes1", null, Egg));
+		Assert.Equal("x100", ActivityTests.Text("Diamond", "Label", Egg));
+		TestGame.Click(Egg, "startBtn");
+		TestGame.Click("MessageBoxDiamondView", "sureBtn");
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/active_port/active_happy_egg").Length == 1));
+		Assert.Contains("active_sid: 2106", ActivityTests.Sent("/sgame/active_port/active_happy_egg")[0]);
+		Assert.Equal(400, UserInfoModel.inst.RMB);
+		Assert.Equal(2, BagModel.inst.GetItemCountBySid("22201"));
+		TestGame.Click(Egg, "open");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[Egg].GetComponentsInChildren<CommonGetAwardView>(true).Length == 1, 600));
+		Assert.Equal(2, HappyGashaponModel.inst.awardTypes);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Happy_gashapon_without_egg_coins_turns_nothing()
+	{
+		ActivityTests.OpenFromCity("HappyGashapon", Egg);
+		TestGame.Click(Egg, "startBtn");
+		Assert.True(ActivityTests.Tip("Not enough egg coins."));
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/active_happy_egg"));
+		Assert.Equal(500, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
 }
