@@ -218,4 +218,30 @@ public class LotteryTests
 		Assert.Equal(500, UserInfoModel.inst.RMB);
 		TestGame.Stop();
 	}
+
+	const string Topic = "TopicLotteryView";
+
+	[Fact]
+	public void Theme_summon_draws_free_and_shows_the_cards()
+	{
+		ActivityTests.OpenFromCity("TopicLottery", Topic, ActivityTests.Replies("/sgame/active_port/lucky_draw", "{6,0,[{prop,15001,1},{rmb,50}],[{prop,3501,1}]}"));
+		Assert.Equal("Free", ActivityTests.Text("One", "PriceOne", Topic));
+		Assert.Equal("X2000", ActivityTests.Text("Ten", "PriceTen", Topic));
+		TestGame.Click(Topic, "One");
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Under("RewardItemContainer", null, Topic).childCount == 2, 600));
+		Assert.Contains("active_sid: 2107, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
+		Assert.Equal(550, UserInfoModel.inst.RMB);
+		Assert.Equal(6, TopicLotteryModel.inst.LotteryCount);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Theme_summon_of_ten_without_the_diamonds_sends_nothing()
+	{
+		ActivityTests.OpenFromCity("TopicLottery", Topic);
+		TestGame.Click(Topic, "Ten");
+		Assert.True(ActivityTests.Tip("Not enough currency."));
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/lucky_draw"));
+		TestGame.Stop();
+	}
 }
