@@ -244,4 +244,31 @@ public class LotteryTests
 		Assert.Empty(ActivityTests.Sent("/sgame/active_port/lucky_draw"));
 		TestGame.Stop();
 	}
+
+	const string Wheel = "SaintiaLotteryView";
+
+	[Fact]
+	public void Lucky_wheel_spins_free_and_counts_the_spins_down()
+	{
+		ActivityTests.OpenFromCity("SaintiaLottery", Wheel, ActivityTests.Replies("/sgame/active_port/super_draw", "[3]"));
+		Assert.Equal("Saintia", ActivityTests.Text("RoleInfo", "Name", Wheel));
+		Assert.Equal("Spins left today: 18", ActivityTests.Text("RemainTime", null, Wheel));
+		Assert.True(ActivityTests.Under("OneBtn", "Free", Wheel).gameObject.activeSelf);
+		TestGame.Click(Wheel, "OneBtn");
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("RemainTime", null, Wheel) == "Spins left today: 17"));
+		Assert.Contains("active_sid: 2108, times: 1", ActivityTests.Sent("/sgame/active_port/super_draw").Single());
+		Assert.Equal(4, BagModel.inst.GetItemCountBySid("15001"));
+		Assert.Equal(500, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Lucky_wheel_of_ten_without_the_diamonds_sends_nothing()
+	{
+		ActivityTests.OpenFromCity("SaintiaLottery", Wheel);
+		TestGame.Click(Wheel, "TenBtn");
+		Assert.True(ActivityTests.Tip("Not enough diamonds."));
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/super_draw"));
+		TestGame.Stop();
+	}
 }
