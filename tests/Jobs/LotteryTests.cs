@@ -271,4 +271,30 @@ public class LotteryTests
 		Assert.Empty(ActivityTests.Sent("/sgame/active_port/super_draw"));
 		TestGame.Stop();
 	}
+
+	const string Soul = "SoulBoxLotteryView";
+
+	[Fact]
+	public void Soul_box_opens_free_and_shows_what_it_held()
+	{
+		ActivityTests.OpenFromCity("SoulBoxLotteryBtn", Soul, ActivityTests.Replies("/sgame/active_port/lucky_draw", "{ok,[{goods,15001,1},{goods,1001,2}]}"));
+		Assert.Equal("Free draws: 1", ActivityTests.Text("consumTips", "freeTips", Soul));
+		TestGame.Click(Soul, "openBtn");
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Under("RewardItemContainer", null, Soul).childCount == 2, 600));
+		Assert.Contains("active_sid: 2109, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
+		Assert.Equal(0, SoulBoxLotteryModel.inst.soulBoxData.freeTimes);
+		Assert.Equal(4, SoulBoxLotteryModel.inst.soulBoxData.todayTotalCount);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Soul_box_refuses_a_draw_past_the_VIP_level_s_daily_count()
+	{
+		ActivityTests.OpenFromCity("SoulBoxLotteryBtn", Soul, ActivityTests.Replies("/sgame/active_port/get_actives",
+			ActivityTests.Changed("/sgame/active_port/get_actives", "{2,0,[],0,900}]}},3}", "{2,0,[],0,900}]}},10}")));
+		TestGame.Click(Soul, "openBtn");
+		Assert.True(ActivityTests.Tip("No soul box draws left today for your VIP level."));
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/lucky_draw"));
+		TestGame.Stop();
+	}
 }
