@@ -240,4 +240,31 @@ public class MiniGameTests
 		Assert.Empty(Sent("/sgame/active_port/active_lucky_fruit"));
 		TestGame.Stop();
 	}
+
+	const string SP = "SpinPartyView";
+
+	[Fact]
+	public void Spin_party_turns_up_a_pair_and_wins_its_points()
+	{
+		OpenFromCity("SpinParty", SP);
+		Assert.Equal("Steps left: 3", Text("RemainStep", "Steps", SP));
+		Press("BoardGrid", "1", SP);
+		Assert.Contains("active_sid: 2207, id: 1", Sent("/sgame/active_port/active_rotate_party_open_chech").Single());
+		Press("BoardGrid", "2", SP);
+		Assert.Contains("active_sid: 2207, id: 2", Sent("/sgame/active_port/active_rotate_party_open_chech").Last());
+		Assert.Equal("Steps left: 1", Text("RemainStep", "Steps", SP));
+		Assert.Equal(50, UserInfoModel.inst.ScoreCoin);
+		Assert.Null(SpinPartyModel.inst.ChooseOne);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Spin_party_without_a_step_says_so_and_sends_nothing()
+	{
+		OpenFromCity("SpinParty", SP, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{3,{0,[]},0,40}", "{0,{0,[]},0,40}")));
+		Press("BoardGrid", "1", SP);
+		Assert.True(Tip("No steps left."));
+		Assert.Empty(Sent("/sgame/active_port/active_rotate_party_open_chech"));
+		TestGame.Stop();
+	}
 }
