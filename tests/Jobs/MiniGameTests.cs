@@ -267,4 +267,32 @@ public class MiniGameTests
 		Assert.Empty(Sent("/sgame/active_port/active_rotate_party_open_chech"));
 		TestGame.Stop();
 	}
+
+	const string GF = "GoldFlipView";
+
+	[Fact]
+	public void Gold_flip_starts_a_game_with_a_key_and_opens_a_box()
+	{
+		OpenFromCity("GoldFlip", GF);
+		Assert.Equal("Keys: 2", Text("costtips", "shengyunum", GF));
+		Press("beginbtn", null, GF);
+		Assert.Contains("active_sid: 2208", Sent("/sgame/active_port/active_get_money_box_info").Single());
+		Assert.True(Says(GF, "Pick three boxes!", "speaktips", "chat"));
+		Assert.Equal(1, GoldFlipModel.Inst._castProp.Remainingnum);
+		BandData box = GoldFlipModel.Inst.allBanData[5];
+		UICamera.Click(box.backbg);
+		Assert.Contains("seats: \"5\", active_sid: 2208", ActivityTests2.SentOnce("/sgame/active_port/active_open_money_box"));
+		Assert.True(TestGame.RunUntil(() => box.goldenum.text == "1500" && box.positivebg.activeSelf));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Gold_flip_without_a_key_says_so_and_sends_nothing()
+	{
+		OpenFromCity("GoldFlip", GF, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{prop,\"16001\",1,2,", "{prop,\"16001\",1,0,")));
+		Press("beginbtn", null, GF);
+		Assert.True(Tip("You have no key."));
+		Assert.Empty(Sent("/sgame/active_port/active_get_money_box_info"));
+		TestGame.Stop();
+	}
 }
