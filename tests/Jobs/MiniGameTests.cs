@@ -295,4 +295,34 @@ public class MiniGameTests
 		Assert.Empty(Sent("/sgame/active_port/active_get_money_box_info"));
 		TestGame.Stop();
 	}
+
+	const string MM = "MagicMirrorView";
+
+	[Fact]
+	public void Magic_mirror_resets_today_s_maps_and_hides_the_reset_once_they_are_used()
+	{
+		OpenFromCity("MagicMirror", MM);
+		Press("rest", "btn", MM);
+		Assert.Equal("Resets left: 2", Text("rest", "Label", MM));
+		Press("rest", "btn", MM);
+		Assert.Contains("active_sid: 2209, type: \"refresh\"", ActivityTests2.SentOnce("/sgame/active_port/magic_mirror"));
+		Assert.True(Says(MM, "Resets left: 1", "rest", "Label"));
+		Assert.Equal(new[] { "2", "3", "1" }, MagicMirrorModel.inst.nowMaps);
+		Press("rest", "btn", MM);
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/magic_mirror").Length == 2 && Under("restHint", null, MM).gameObject.activeSelf));
+		Assert.False(Under("rest", null, MM).gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Magic_mirror_claims_the_award_of_the_maps_passed()
+	{
+		OpenFromCity("MagicMirror", MM);
+		Press("awardBtn", null, MM);
+		Assert.False(Row(MM, "Pass 5 maps").Find("getBtn").gameObject.activeSelf);
+		UICamera.Click(Row(MM, "Pass 1 maps").Find("getBtn").gameObject);
+		Assert.Contains("active_sid: 2209, score: 1", ActivityTests2.SentOnce("/sgame/active_port/get_kiki_score_award"));
+		Assert.True(TestGame.RunUntil(() => MagicMirrorModel.inst.progressAwards[0].isGet));
+		TestGame.Stop();
+	}
 }
