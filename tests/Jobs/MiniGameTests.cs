@@ -208,4 +208,121 @@ public class MiniGameTests
 		Assert.Single(Sent("/sgame/active_port/get_kiki_score_award"));
 		TestGame.Stop();
 	}
+
+	const string LA = "LapaActivityView";
+
+	/// <summary>Missing art: the slot machine's three reels and its fruit's sprite, which only its prefab holds.</summary>
+	static void Reels()
+	{
+		for (int i = 0; i < 3; i++) Art<UIWidget>(LA, "LapaLotteryView/panel/" + i);
+		Art<UISprite>(LA, "LapaLotteryView/item/fruit");
+	}
+
+	[Fact]
+	public void Lapa_spins_with_a_coin_and_shows_the_points_of_the_reply()
+	{
+		OpenFromCity("LapaGame", LA, Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{16001,2}")), Reels);
+		Assert.Equal("My points: 120", Text("myPoint", null, LA));
+		Assert.Equal("Owned:   2", Text("LapaLotteryView(Clone)", "count", LA));
+		Press("playBtn", null, LA);
+		Assert.Contains("active_sid: 2406", Sent("/sgame/active_port/active_lucky_fruit").Single());
+		Assert.True(Says(LA, "My points: 150", "myPoint"));
+		Assert.Equal(1, BagModel.inst.GetItemBySid("16001").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Lapa_without_a_coin_says_so_and_sends_nothing()
+	{
+		OpenFromCity("LapaGame", LA, null, Reels);
+		Press("playBtn", null, LA);
+		Assert.True(Tip("You have no Lucky Coin."));
+		Assert.Empty(Sent("/sgame/active_port/active_lucky_fruit"));
+		TestGame.Stop();
+	}
+
+	const string SP = "SpinPartyView";
+
+	[Fact]
+	public void Spin_party_turns_up_a_pair_and_wins_its_points()
+	{
+		OpenFromCity("SpinParty", SP);
+		Assert.Equal("Steps left: 3", Text("RemainStep", "Steps", SP));
+		Press("BoardGrid", "1", SP);
+		Assert.Contains("active_sid: 2407, id: 1", Sent("/sgame/active_port/active_rotate_party_open_chech").Single());
+		Press("BoardGrid", "2", SP);
+		Assert.Contains("active_sid: 2407, id: 2", Sent("/sgame/active_port/active_rotate_party_open_chech").Last());
+		Assert.Equal("Steps left: 1", Text("RemainStep", "Steps", SP));
+		Assert.Equal(50, UserInfoModel.inst.ScoreCoin);
+		Assert.Null(SpinPartyModel.inst.ChooseOne);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Spin_party_without_a_step_says_so_and_sends_nothing()
+	{
+		OpenFromCity("SpinParty", SP, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{3,{0,[]},0,40}", "{0,{0,[]},0,40}")));
+		Press("BoardGrid", "1", SP);
+		Assert.True(Tip("No steps left."));
+		Assert.Empty(Sent("/sgame/active_port/active_rotate_party_open_chech"));
+		TestGame.Stop();
+	}
+
+	const string GF = "GoldFlipView";
+
+	[Fact]
+	public void Gold_flip_starts_a_game_with_a_key_and_opens_a_box()
+	{
+		OpenFromCity("GoldFlip", GF);
+		Assert.Equal("Keys: 2", Text("costtips", "shengyunum", GF));
+		Press("beginbtn", null, GF);
+		Assert.Contains("active_sid: 2408", Sent("/sgame/active_port/active_get_money_box_info").Single());
+		Assert.True(Says(GF, "Pick three boxes!", "speaktips", "chat"));
+		Assert.Equal(1, GoldFlipModel.Inst._castProp.Remainingnum);
+		BandData box = GoldFlipModel.Inst.allBanData[5];
+		UICamera.Click(box.backbg);
+		Assert.Contains("seats: \"5\", active_sid: 2408", ActivityTests2.SentOnce("/sgame/active_port/active_open_money_box"));
+		Assert.True(TestGame.RunUntil(() => box.goldenum.text == "1500" && box.positivebg.activeSelf));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Gold_flip_without_a_key_says_so_and_sends_nothing()
+	{
+		OpenFromCity("GoldFlip", GF, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{prop,\"16001\",1,2,", "{prop,\"16001\",1,0,")));
+		Press("beginbtn", null, GF);
+		Assert.True(Tip("You have no key."));
+		Assert.Empty(Sent("/sgame/active_port/active_get_money_box_info"));
+		TestGame.Stop();
+	}
+
+	const string MM = "MagicMirrorView";
+
+	[Fact]
+	public void Magic_mirror_resets_today_s_maps_and_hides_the_reset_once_they_are_used()
+	{
+		OpenFromCity("MagicMirror", MM);
+		Press("rest", "btn", MM);
+		Assert.Equal("Resets left: 2", Text("rest", "Label", MM));
+		Press("rest", "btn", MM);
+		Assert.Contains("active_sid: 2409, type: \"refresh\"", ActivityTests2.SentOnce("/sgame/active_port/magic_mirror"));
+		Assert.True(Says(MM, "Resets left: 1", "rest", "Label"));
+		Assert.Equal(new[] { "2", "3", "1" }, MagicMirrorModel.inst.nowMaps);
+		Press("rest", "btn", MM);
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/magic_mirror").Length == 2 && Under("restHint", null, MM).gameObject.activeSelf));
+		Assert.False(Under("rest", null, MM).gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Magic_mirror_claims_the_award_of_the_maps_passed()
+	{
+		OpenFromCity("MagicMirror", MM);
+		Press("awardBtn", null, MM);
+		Assert.False(Row(MM, "Pass 5 maps").Find("getBtn").gameObject.activeSelf);
+		UICamera.Click(Row(MM, "Pass 1 maps").Find("getBtn").gameObject);
+		Assert.Contains("active_sid: 2409, score: 1", ActivityTests2.SentOnce("/sgame/active_port/get_kiki_score_award"));
+		Assert.True(TestGame.RunUntil(() => MagicMirrorModel.inst.progressAwards[0].isGet));
+		TestGame.Stop();
+	}
 }
