@@ -544,7 +544,7 @@ public class HeroTests
 		TestGame.Click("HeroRoleView", "BtnXq");
 		Widget<RoleInfoDetail>();
 		TestGame.Click("HeroRoleView", "BtnTj");
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HandBookView") && HandBookModel.s_instance.m_allRoleConfigList.Count == 5, 300));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HandBookView") && HandBookModel.s_instance.m_allRoleConfigList.Count == 6, 300));
 		Assert.Equal(eHandBookType.Hero, HandBookModel.s_instance.CurrentType);
 		TestGame.RunUntil(() => false, 30);
 		Assert.True(BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel").gameObject.activeSelf);

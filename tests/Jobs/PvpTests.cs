@@ -402,6 +402,20 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>The player's heroes with a sixth one, 106, as the six-team lineups need.</summary>
+	internal static string[] SixHeroes() => new[] { "/sgame/hero/get_hero_info",
+		Term(null, "sgame/hero/get_hero_info").Replace("}}}", "},\n{\"106\",5,0,0,0,0,[],0,[],[],[],[],0,[],[]}}}") };
+
+	[Fact]
+	public void Space_time_battle_signs_up_six_teams_with_six_heroes()
+	{
+		SpaceTimeLineup(SixHeroes());
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_time_fight_port/enrollment") != null, 120));
+		Assert.Matches("array: \"10\\d;10\\d;10\\d;10\\d;10\\d;10\\d\"", Sent("/sgame/cross_time_fight_port/enrollment"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/cross_time_fight_port/get_info")) == 2, 120));
+		Done();
+	}
+
 	[Fact]
 	public void Server_war_signs_up_two_teams_after_an_empty_one_is_refused()
 	{
