@@ -273,21 +273,45 @@ public class PvpTests
 		Done();
 	}
 
-	[Fact]
-	public void Team_server_war_shows_the_servers_and_last_champion_and_refuses_an_empty_team()
+	const string TeamWarEnroll = "TwoEnrollView(Clone)/Content/";
+
+	/// <summary>The team server war's enrolment page (last season's champions shown) from the battle panel.</summary>
+	static void TeamWar(params string[] routeAndTerm)
 	{
-		City(5500);
+		City(5500, routeAndTerm);
 		Panel("TeamServerWar");
-		const string enroll = "TwoEnrollView(Clone)/Content/";
-		Assert.True(TestGame.RunUntil(() => Label("TeamServerWarView", enroll + "LastChampion/TeamName") == "Starlight", 300));
-		Assert.Equal("S1", Label("TeamServerWarView", enroll + "ServerInfo/ServerListContainer/ServerListItem(Clone)"));
+		Assert.True(TestGame.RunUntil(() => Label("TeamServerWarView", TeamWarEnroll + "LastChampion/TeamName") == "Starlight", 300));
 		// Missing art: the enrolment chooser's three teams of two slots, children its prefab holds.
 		Transform chooser = BaseView.showViewDic["TeamServerWarView"].ViewInfo.DicGet("SelectRolesView");
 		for (int t = 0; t < 3; t++) for (int i = 0; i < 2; i++) chooser.Find("Content/Teams/" + t + "/" + i);
-		Press("TeamServerWarView", enroll + "Enroll");
+	}
+
+	[Fact]
+	public void Team_server_war_shows_the_servers_and_last_champion_and_refuses_an_empty_team()
+	{
+		TeamWar();
+		Assert.Equal("S1", Label("TeamServerWarView", TeamWarEnroll + "ServerInfo/ServerListContainer/ServerListItem(Clone)"));
+		Press("TeamServerWarView", TeamWarEnroll + "Enroll");
 		Press("TeamServerWarView", "SelectRolesView(Clone)/Content/Save");
 		Assert.Equal("Place heroes in the team first.", Tip());
 		Assert.Null(Sent("/sgame/cross_team_fight_port/enrollment"));
+		Done();
+	}
+
+	[Fact]
+	public void Team_server_war_chooser_fills_three_teams_of_two_and_keeps_them_once_confirmed()
+	{
+		TeamWar(SixHeroes());
+		Press("TeamServerWarView", TeamWarEnroll + "Enroll");
+		Transform list = null;
+		Assert.True(TestGame.RunUntil(() => (list = At<Transform>("TeamServerWarView", "SelectRolesView(Clone)/Content/Roles/Scroll")) != null && list.childCount == 6, 120));
+		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
+		foreach (Transform hero in list) { UICamera.Click(hero.gameObject); TestGame.RunUntil(() => false, 10); }
+		Press("TeamServerWarView", "SelectRolesView(Clone)/Content/Save");
+		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Enrol with these three teams?", 120));
+		Press("MessageBoxView", "Content/Btn2");
+		Assert.True(TestGame.RunUntil(() => TeamServerWarModel.Inst.EnrollTeamRoles != null, 120));
+		Assert.Equal(6, TeamServerWarModel.Inst.EnrollTeamRoles.Cast<RoleData>().Select(r => r.Sid).Distinct().Count());
 		Done();
 	}
 
