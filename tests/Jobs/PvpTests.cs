@@ -263,6 +263,22 @@ public class PvpTests
 	}
 
 	[Fact]
+	public void Team_fight_loading_shows_both_players_when_the_three_worlds_fight_starts()
+	{
+		ThreeWorld();
+		Press("ThreeWorldView", "Content/MatchBtn");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/single_cross_choice_fight/join_queue") != null, 300));
+		TestGame.Server.Push("single_cross_choice_fight_msg_match", "{{\"9001\",\"Rival\",\"101\",5500,150,\"S2\",\"none\"},\"1\"}");
+		TestGame.RunUntil(() => false, 60);
+		TestGame.Server.Push("single_cross_choice_fight_msg_fight", "{\"10001\",{\"10119\",1,[],[]}}");
+		const string info = "Content/LoadingInfo/";
+		Assert.True(TestGame.RunUntil(() => Label("TeamFightLoadingView", info + "Enemy/Name") == "Rival", 300));
+		Assert.Equal("Tester", Label("TeamFightLoadingView", info + "Owner/Name"));
+		Assert.Equal("Pick well: the fight begins.", Label("TeamFightLoadingView", "Content/BgBorder/TipsLabel"));
+		Done();
+	}
+
+	[Fact]
 	public void Three_worlds_with_its_plays_used_up_gives_the_tip_and_joins_no_queue()
 	{
 		ThreeWorld("/sgame/single_cross_choice_fight/get_info", Term(null, "sgame/single_cross_choice_fight/get_info").Replace(" 3,", " 5,"));
