@@ -26,7 +26,7 @@ public class AccountTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view) && !TestGame.Shown(other)));
 	}
 
-	static void Profile(string replies = null)
+	internal static void Profile(string replies = null)
 	{
 		MainCity(replies);
 		TestGame.Click("UserTitleView", "icon");

@@ -115,4 +115,41 @@ public class SocialTests
 		Assert.Empty(ActivityTests.Sent("/sgame/mail/take_all"));
 		TestGame.Stop();
 	}
+
+	// The titles from the profile's title button, for a player showing title 1 and owning 1 and 2 (slot 15 of role/get_user_info).
+	static Transform[] OpenTitles()
+	{
+		AccountTests.Profile(ActivityTests.Replies("/sgame/role/get_user_info", ActivityTests.Changed("/sgame/role/get_user_info", "none,          % 15", "{\"1\",[\"1\",\"2\"]}, % 15")));
+		TestGame.Click("UserInfoView", "titleBtn");
+		Transform scroll = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TitleView") && (scroll = BaseView.showViewDic["TitleView"].transform.Find("Content/scrollRoot/scroll")).Cast<Transform>().Count(t => t.gameObject.activeSelf) == 3, 300));
+		return scroll.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
+	}
+
+	static string Text(Transform row, string path) => row.Find(path).GetComponent<UILabel>().text;
+
+	[Fact]
+	public void Titles_list_the_owned_and_the_missing_and_another_owned_one_is_shown()
+	{
+		var rows = OpenTitles();
+		Assert.Equal(new[] { "Newcomer", "Stage Hunter", "Legend" }, rows.Select(r => Text(r, "titleBg/title")));
+		Assert.True(rows[0].Find("hadShow").gameObject.activeSelf);
+		Assert.Equal("+200", Text(rows[1].Find("grid").GetChild(0), "value")); // TitleConfig 2: HP,200
+		Assert.True(TestGame.RunUntil(() => !FUIButton.isDisabledBtn, 600));
+		UICamera.Click(rows[1].Find("showBtn").gameObject);
+		Assert.True(ActivityTests.Tip("Your title is changed."));
+		Assert.Equal("/sgame/achievement/set_title {id: 2}", ActivityTests.Sent("/sgame/achievement/set_title").Single());
+		Assert.Equal("2", TitleModel.inst.CurShowTitle);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_title_not_owned_says_where_it_comes_from_and_cannot_be_shown()
+	{
+		var legend = OpenTitles()[2];
+		Assert.True(legend.Find("notGet").gameObject.activeSelf);
+		Assert.Equal("From: Reaching level 60", Text(legend, "notGet/tips"));
+		Assert.False(legend.Find("showBtn").gameObject.activeSelf);
+		TestGame.Stop();
+	}
 }
