@@ -152,4 +152,26 @@ public class SocialTests
 		Assert.False(legend.Find("showBtn").gameObject.activeSelf);
 		TestGame.Stop();
 	}
+
+	static RankTeamInfo[] Ranks() => BaseView.showViewDic["RankView"].GetComponentsInChildren<RankTeamInfo>().Where(r => Text(r.transform, "Name") != "").ToArray();
+
+	[Fact]
+	public void Leaderboards_open_on_the_power_ranking_with_the_players_rank_and_turn_to_the_peak_ranking()
+	{
+		EquipmentTests.MainCity();
+		// Missing art: the tabs' sprites, which the prefab names and the tab switch reads.
+		foreach (string tab in new[] { "Team", "Peak", "Arena", "Emigrated", "Union", "ArmyLevel" })
+			((GameObject)Resources.Load("UI/RankView")).transform.Find("Content/Tabs/" + tab).gameObject.AddComponent<UISprite>().spriteName = "tab_blue";
+		TestGame.Click("MainUIView", "secend");
+		TestGame.Click("MainUIView", "Rank");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RankView") && Ranks().Length == 2, 600));
+		Assert.Equal(new[] { "Alice", "Tester" }, Ranks().Select(r => Text(r.transform, "Name")));
+		Assert.Equal("9000", Text(Ranks()[0].transform, "Power/Value"));
+		Assert.Equal("My rank: 2", TestGame.Find<FUILabel>("RankView", "mRank").text);
+		Assert.Equal("/sgame/rank/get_rank {type: 5}", ActivityTests.Sent("/sgame/rank/get_rank").Single());
+		TestGame.Click("RankView", "Peak");
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/rank/get_rank").Length == 2 && RankModel.inst.PeakRankData.Count == 2));
+		Assert.Equal("/sgame/rank/get_rank {type: 4}", ActivityTests.Sent("/sgame/rank/get_rank")[1]);
+		TestGame.Stop();
+	}
 }
