@@ -100,8 +100,8 @@ public class SocialTests
 		Assert.Equal("/sgame/mail/read {uid: \"m1\"}", ActivityTests.Sent("/sgame/mail/read").Single());
 		TestGame.Click("EmailView", "GetOneBtn");
 		CommonGetAwardView awards = null;
-		Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["EmailView"].GetComponentInChildren<CommonGetAwardView>(true)) != null));
-		Assert.Contains("50", awards.GetComponentsInChildren<UILabel>(true).Where(l => l.name == "num").Select(l => l.text));
+		Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["EmailView"].GetComponentsInChildren<CommonGetAwardView>(true).FirstOrDefault()) != null
+			&& awards.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "num" && l.text == "50")));
 		Assert.Single(ActivityTests.Sent("/sgame/mail/take_all"));
 		TestGame.Stop();
 	}
