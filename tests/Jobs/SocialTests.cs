@@ -100,8 +100,8 @@ public class SocialTests
 		Assert.Equal("/sgame/mail/read {uid: \"m1\"}", ActivityTests.Sent("/sgame/mail/read").Single());
 		TestGame.Click("EmailView", "GetOneBtn");
 		CommonGetAwardView awards = null;
-		Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["EmailView"].GetComponentInChildren<CommonGetAwardView>(true)) != null));
-		Assert.Contains("50", awards.GetComponentsInChildren<UILabel>(true).Where(l => l.name == "num").Select(l => l.text));
+		Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["EmailView"].GetComponentsInChildren<CommonGetAwardView>(true).FirstOrDefault()) != null
+			&& awards.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "num" && l.text == "50")));
 		Assert.Single(ActivityTests.Sent("/sgame/mail/take_all"));
 		TestGame.Stop();
 	}
@@ -113,6 +113,65 @@ public class SocialTests
 		TestGame.Click("EmailView", "GetOneBtn");
 		Assert.True(ActivityTests.Tip("No mail has anything to claim."));
 		Assert.Empty(ActivityTests.Sent("/sgame/mail/take_all"));
+		TestGame.Stop();
+	}
+
+	// The titles from the profile's title button, for a player showing title 1 and owning 1 and 2 (slot 15 of role/get_user_info).
+	static Transform[] OpenTitles()
+	{
+		AccountTests.Profile(ActivityTests.Replies("/sgame/role/get_user_info", ActivityTests.Changed("/sgame/role/get_user_info", "none,          % 15", "{\"1\",[\"1\",\"2\"]}, % 15")));
+		TestGame.Click("UserInfoView", "titleBtn");
+		Transform scroll = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TitleView") && (scroll = BaseView.showViewDic["TitleView"].transform.Find("Content/scrollRoot/scroll")).Cast<Transform>().Count(t => t.gameObject.activeSelf) == 3, 300));
+		return scroll.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
+	}
+
+	static string Text(Transform row, string path) => row.Find(path).GetComponent<UILabel>().text;
+
+	[Fact]
+	public void Titles_list_the_owned_and_the_missing_and_another_owned_one_is_shown()
+	{
+		var rows = OpenTitles();
+		Assert.Equal(new[] { "Newcomer", "Stage Hunter", "Legend" }, rows.Select(r => Text(r, "titleBg/title")));
+		Assert.True(rows[0].Find("hadShow").gameObject.activeSelf);
+		Assert.Equal("+200", Text(rows[1].Find("grid").GetChild(0), "value")); // TitleConfig 2: HP,200
+		Assert.True(TestGame.RunUntil(() => !FUIButton.isDisabledBtn, 600));
+		UICamera.Click(rows[1].Find("showBtn").gameObject);
+		Assert.True(ActivityTests.Tip("Your title is changed."));
+		Assert.Equal("/sgame/achievement/set_title {id: 2}", ActivityTests.Sent("/sgame/achievement/set_title").Single());
+		Assert.Equal("2", TitleModel.inst.CurShowTitle);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_title_not_owned_says_where_it_comes_from_and_cannot_be_shown()
+	{
+		var legend = OpenTitles()[2];
+		Assert.True(legend.Find("notGet").gameObject.activeSelf);
+		Assert.Equal("From: Reaching level 60", Text(legend, "notGet/tips"));
+		Assert.False(legend.Find("showBtn").gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	static RankTeamInfo[] Ranks() => BaseView.showViewDic["RankView"].GetComponentsInChildren<RankTeamInfo>().Where(r => Text(r.transform, "Name") != "").ToArray();
+
+	[Fact]
+	public void Leaderboards_open_on_the_power_ranking_with_the_players_rank_and_turn_to_the_peak_ranking()
+	{
+		EquipmentTests.MainCity();
+		// Missing art: the tabs' sprites, which the prefab names and the tab switch reads.
+		foreach (string tab in new[] { "Team", "Peak", "Arena", "Emigrated", "Union", "ArmyLevel" })
+			((GameObject)Resources.Load("UI/RankView")).transform.Find("Content/Tabs/" + tab).gameObject.AddComponent<UISprite>().spriteName = "tab_blue";
+		TestGame.Click("MainUIView", "secend");
+		TestGame.Click("MainUIView", "Rank");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RankView") && Ranks().Length == 2, 600));
+		Assert.Equal(new[] { "Alice", "Tester" }, Ranks().Select(r => Text(r.transform, "Name")));
+		Assert.Equal("9000", Text(Ranks()[0].transform, "Power/Value"));
+		Assert.Equal("My rank: 2", TestGame.Find<FUILabel>("RankView", "mRank").text);
+		Assert.Equal("/sgame/rank/get_rank {type: 5}", ActivityTests.Sent("/sgame/rank/get_rank").Single());
+		TestGame.Click("RankView", "Peak");
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/rank/get_rank").Length == 2 && RankModel.inst.PeakRankData.Count == 2));
+		Assert.Equal("/sgame/rank/get_rank {type: 4}", ActivityTests.Sent("/sgame/rank/get_rank")[1]);
 		TestGame.Stop();
 	}
 }
