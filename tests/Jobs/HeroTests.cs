@@ -434,7 +434,7 @@ public class HeroTests
 	[Fact]
 	public void A_hero_without_talent_tiers_gets_no_talent_screen()
 	{
-		OpenHero("Arlen", Player("", "\"101\",5,1500"));
+		OpenHero("Brisa", Player("", "\"102\",5,1500"));
 		TestGame.Click("HeroRoleView", "talentBtn");
 		Assert.Contains("This hero has no talents.", Tip());
 		Assert.False(TestGame.Shown("RoleTalentView"));
@@ -734,6 +734,28 @@ public class HeroTests
 		TestGame.Click("HeroRoleView", "BackBtn");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/storage/use") != null, 120));
 		Assert.Equal("/sgame/storage/use {sid: 3401, num: 1, info: \"101,3401,1\"}", Sent("/sgame/storage/use"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_talent_screen_shows_what_a_locked_tier_waits_for()
+	{
+		OpenHero("Arlen", Player("", "\"101\",5,1500"));
+		// Missing art: a tier button's normal and selected looks, the frame of a two-point tier (its point slots, then its
+		// skill) and the tips label of the style panel, and the condition row's label, as the prefab has them.
+		var talent = ((GameObject)Resources.Load("UI/RoleTalentView")).transform;
+		foreach (string path in new[] { "Content/Prefabs/buttonPrefab/normal/Label", "Content/Prefabs/buttonPrefab/select/Label",
+			"Style/Content/ShowRoot/0/0", "Style/Content/ShowRoot/0/1", "Style/Content/ShowRoot/0/skill", "Style/Content/Tips/Label",
+			"Condition/descaPrefab/Label" })
+			talent.Find(path);
+		TestGame.Click("HeroRoleView", "talentBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RoleTalentView"), 300));
+		// RoleTalentTierConfig 1011: hero level 5 (met), star 1 and realm 1 (not yet).
+		var conditions = Widget<TalentConditionWidget>("RoleTalentView").GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
+		Assert.Contains("[1f8b09]Hero level 5[-]", conditions);
+		Assert.Contains("[9b1212]Hero star 1[-]", conditions);
+		Assert.Contains(BaseView.showViewDic["RoleTalentView"].GetComponentsInChildren<UILabel>(), l => l.text == "Tier One");
+		Assert.Equal(2, RoleTalentModel.inst.GetTalentTierBy("101")[0].talentPointList.Count);
 		TestGame.Stop();
 	}
 }
