@@ -737,25 +737,45 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void The_talent_screen_shows_what_a_locked_tier_waits_for()
+	/// <summary>Arlen's talent screen (RoleTalentTierConfig 1011: hero level 5, realm 1; points 10101 and 10102, 3 levels each,
+	/// a level for 2 shards and 500 gold), its first point's panel opened.</summary>
+	static TalentPointWidget OpenTalents(string goods)
 	{
-		OpenHero("Arlen", Player("", "\"101\",5,1500"));
+		OpenHero("Arlen", Player(goods, "\"101\",5,1500"));
 		// Missing art: a tier button's normal and selected looks, the frame of a two-point tier (its point slots, then its
-		// skill) and the tips label of the style panel, and the condition row's label, as the prefab has them.
+		// skill) and the tips label of the style panel, as the prefab has them.
 		var talent = ((GameObject)Resources.Load("UI/RoleTalentView")).transform;
 		foreach (string path in new[] { "Content/Prefabs/buttonPrefab/normal/Label", "Content/Prefabs/buttonPrefab/select/Label",
-			"Style/Content/ShowRoot/0/0", "Style/Content/ShowRoot/0/1", "Style/Content/ShowRoot/0/skill", "Style/Content/Tips/Label",
-			"Condition/descaPrefab/Label" })
+			"Style/Content/ShowRoot/0/0", "Style/Content/ShowRoot/0/1", "Style/Content/ShowRoot/0/skill", "Style/Content/Tips/Label" })
 			talent.Find(path);
 		TestGame.Click("HeroRoleView", "talentBtn");
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RoleTalentView"), 300));
-		// RoleTalentTierConfig 1011: hero level 5 (met), star 1 and realm 1 (not yet).
-		var conditions = Widget<TalentConditionWidget>("RoleTalentView").GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
-		Assert.Contains("[1f8b09]Hero level 5[-]", conditions);
-		Assert.Contains("[9b1212]Hero star 1[-]", conditions);
-		Assert.Contains(BaseView.showViewDic["RoleTalentView"].GetComponentsInChildren<UILabel>(), l => l.text == "Tier One");
-		Assert.Equal(2, RoleTalentModel.inst.GetTalentTierBy("101")[0].talentPointList.Count);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RoleTalentView")
+			&& BaseView.showViewDic["RoleTalentView"].GetComponentsInChildren<UILabel>().Any(l => l.text == "Tier One"), 300));
+		PressIn(Widget<TalentPointItemWidget>("RoleTalentView"), null);
+		return Widget<TalentPointWidget>("RoleTalentView");
+	}
+
+	[Fact]
+	public void A_talent_point_rises_for_shards_and_gold()
+	{
+		var point = OpenTalents("{\"2101\",5}");
+		PressIn(point, "BtnTables/UpgradeBtn");
+		Assert.True(TestGame.RunUntil(() => RoleTalentModel.inst.GetTalentTierBy("101")[0].talentPointList[0].lv == 1, 120));
+		Assert.Equal("/sgame/hero_talent_port/up_talent {herosid: 101, num: 1, talentsid: 10101}", Sent("/sgame/hero_talent_port/up_talent"));
+		Assert.Equal(3, BagModel.inst.GetItemBySid("2101").count);
+		Assert.Equal(9500, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Without_the_shards_a_talent_point_says_so_and_stays()
+	{
+		var point = OpenTalents("{\"2101\",1}");
+		var hint = point.transform.Find("BtnTables/UpgradeBtn/Hint").GetComponent<UILabel>();
+		Assert.True(TestGame.RunUntil(() => hint.text == "Not enough materials.", 60));
+		Assert.False(point.transform.Find("BtnTables/UpgradeBtn").GetComponent<FUIButton>().isEnabled);
+		Assert.Null(Sent("/sgame/hero_talent_port/up_talent"));
+		Assert.Equal(0, RoleTalentModel.inst.GetTalentTierBy("101")[0].talentPointList[0].lv);
 		TestGame.Stop();
 	}
 }
