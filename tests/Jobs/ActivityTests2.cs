@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine;
 using Xunit;
 using static ActivityTests;
 
@@ -6,7 +7,7 @@ using static ActivityTests;
 public class ActivityTests2
 {
 	/// <summary>The one request of a route, once the server stand-in has it.</summary>
-	static string SentOnce(string route)
+	internal static string SentOnce(string route)
 	{
 		Assert.True(TestGame.RunUntil(() => Sent(route).Length > 0, 300));
 		return Sent(route).Single();
@@ -43,6 +44,188 @@ public class ActivityTests2
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
 		Assert.Equal("Not enough diamonds to wish. Recharge now?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
 		Assert.Single(Sent("/sgame/active_port/active_wish"));
+		TestGame.Stop();
+	}
+
+	/// <summary>Opens the main city's second row and presses one of its buttons.</summary>
+	static void OpenFromSecondRow(string button, string view, string replies = null)
+	{
+		TestGame.StartAsReturningPlayer(replies);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		TestGame.Click("MainUIView", "secend");
+		TestGame.Click("MainUIView", button);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view), 600));
+		TestGame.RunUntil(() => false, 30);
+	}
+
+	static Transform Day(int day) => Under("MonthRewardPanel", "Container", "SignInView").GetChild(day - 1);
+
+	[Fact]
+	public void Sign_in_signs_today_once_and_a_later_day_waits()
+	{
+		const string V = "SignInView";
+		OpenFromSecondRow("SignIn", V);
+		Assert.Equal("Not signed in today", Text("Title", "Label", V));
+		Assert.Equal("0/5", Text("TotalSignReward", "CountLabel", V));
+		Assert.Equal(31, Day(1).parent.childCount);
+		Assert.Equal("5000", Day(2).Find("CountLabel").GetComponent<UILabel>().text);
+		UICamera.Click(Day(1).gameObject);
+		SentOnce("/sgame/checkin/checkin");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("1001").count == 7));
+		Assert.Equal("Signed in today", Text("Title", "Label", V));
+		Assert.Equal("1/5", Text("TotalSignReward", "CountLabel", V));
+		Assert.True(Day(1).Find("Finished").gameObject.activeSelf);
+		UICamera.Click(Day(3).gameObject);
+		Assert.True(Tip("Keep signing in to reach this day."));
+		Assert.Single(Sent("/sgame/checkin/checkin"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_notice_s_back_opens_the_sign_in_and_signs_today()
+	{
+		OpenFromSecondRow("Notice", "NoticeView");
+		TestGame.Click("NoticeView", "Back");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SignInView") && Sent("/sgame/checkin/checkin").Length == 1));
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("NoticeView") && BagModel.inst.GetItemBySid("1001").count == 7));
+		TestGame.Stop();
+	}
+
+	/// <summary>A VIP 3 player who signed in today (day 1 of December) and has missed days to make up.</summary>
+	static string MissedDays(string rmb) => Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "{{[],0,0,{0,0}},0}", "{{[{12,346,1,1,1}],1,0,{0,0}},31}")
+		.Replace(" 0,              %", " 700, %").Replace(" 500,  ", " " + rmb + ","));
+
+	[Fact]
+	public void Sign_in_makes_up_the_next_missed_day_for_its_diamonds()
+	{
+		OpenFromSecondRow("SignIn", "SignInView", MissedDays("500"));
+		Assert.Equal("Signed in today", Text("Title", "Label", "SignInView"));
+		Assert.True(Day(2).Find("RepairSignIn").gameObject.activeSelf);
+		UICamera.Click(Day(2).gameObject);
+		Confirm();
+		SentOnce("/sgame/checkin/fill_checkin");
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 480 && UserInfoModel.inst.Gold == 15000));
+		Assert.True(Day(2).Find("Finished").gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Sign_in_make_up_without_the_diamonds_asks_to_recharge()
+	{
+		OpenFromSecondRow("SignIn", "SignInView", MissedDays("10"));
+		UICamera.Click(Day(2).gameObject);
+		Confirm();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView") && ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text == "Not enough diamonds. Recharge now?"));
+		Assert.Empty(Sent("/sgame/checkin/fill_checkin"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Wish_tree_sets_a_wish_in_an_empty_slot_and_a_claimed_one_says_so()
+	{
+		const string V = "WishTreeView";
+		OpenFromCity("WishingTree", V);
+		Assert.Equal("30", Text("HelpOther", "MyWishVal", V));
+		Assert.Equal("Server goal: 100", Text("AllWishAward", "WishTargetVal", V));
+		Press("Wishs", "0", V);
+		Assert.Equal("Pick one item to wish for.", Text("WishChooseView(Clone)", "Content/ChooseAward/Title/TitleLab", V));
+		Press("AwardView", "1", V);
+		Press("ChooseAward", "Sure", V);
+		Assert.Contains("active_sid: 2017, type: 1, sid: 1001", SentOnce("/sgame/active_port/set_want"));
+		Assert.True(TestGame.RunUntil(() => WishTreeModel.inst.WishState[0] == eWishState.wishing && Text("Wishs", "0/item/num", V) == "5"));
+		Press("Wishs", "1", V);
+		Assert.Equal("Brisa granted your wish.", Text("WishConfirmView(Clone)", "Content/TopDesc", V));
+		Press("WishConfirmView(Clone)", "Content/ConfirmBtn", V);
+		Assert.Contains("active_sid: 2017, type: 2", SentOnce("/sgame/active_port/want_award"));
+		Assert.True(TestGame.RunUntil(() => Under("Wishs", "1/item/getted", V).gameObject.activeSelf));
+		Press("Wishs", "1", V);
+		Assert.True(Tip("You have already claimed this reward."));
+		Assert.Single(Sent("/sgame/active_port/want_award"));
+		TestGame.Stop();
+	}
+
+	/// <summary>A player with 30 of the event's item gives two of them; the totals the screen shows grow by two.</summary>
+	static void GiveTwo(string button, string view, string item, string route, string activity)
+	{
+		OpenFromCity(button, view, Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{" + item + ",30}")));
+		Assert.Equal("12", Text("devote", "Label", view));
+		Assert.True(Under("Snowman", "body", view).gameObject.activeSelf);
+		Press("Btn", "giveBtn", view);
+		Assert.Equal("Owned: 30", Text("dev(Clone)", "haveLab", view));
+		Press("dev(Clone)", "addBtn", view);
+		Press("dev(Clone)", "okBtn", view);
+		Assert.Contains("active_sid: " + activity + ", num: 2", SentOnce(route));
+		Assert.True(TestGame.RunUntil(() => Text("devote", "Label", view) == "14" && BagModel.inst.GetItemBySid(item).count == 28));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Snowman_takes_the_snowballs_chosen_and_the_totals_grow() => GiveTwo("Snowman", "SnowmanView", "3704", "/sgame/active_port/consume_snowman_prop", "2018");
+
+	[Fact]
+	public void Anniversary_cake_takes_the_slices_chosen_and_the_totals_grow() => GiveTwo("AnniversaryCake", "AnniversarySnowmanView", "3705", "/sgame/active_port/anniversary_cake", "2019");
+
+	[Fact]
+	public void Pandora_box_opens_a_free_box_and_the_next_beyond_the_diamonds_asks_to_recharge()
+	{
+		const string V = "PandoraBoxView";
+		// The main city asks for the boxes as it opens; the box button's own request waits until that one is answered.
+		TestGame.StartAsReturningPlayer();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		TestGame.RunUntil(() => false, 100);
+		TestGame.Click("MainUIView", "PandoraBox");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(V), 600));
+		Press("boxes", "1/boxClose", V);
+		Assert.Contains("active_sid: 2020, index: 1", SentOnce("/sgame/active_port/open_pandora"));
+		Assert.True(TestGame.RunUntil(() => Text("cost", "value", V) == "1000" && Under("boxes", "1/boxOpen", V).gameObject.activeSelf));
+		Press("boxes", "2/boxClose", V);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView") && ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text == "Not enough diamonds."));
+		Assert.Single(Sent("/sgame/active_port/open_pandora"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Kiki_prank_opens_a_reached_points_box_and_an_open_one_says_so()
+	{
+		const string V = "KikiPrankView";
+		// The three cups only the prefab holds.
+		OpenFromCity("KikiPrankBtn", V, null, () => { foreach (string cup in new[] { "0", "1", "2" }) Art<FUIButton>(V, "Content/stoneRoot/" + cup); });
+		Assert.Equal("My points: 120", Plain(Text("myPoints", null, V)));
+		Press("grid", "100", V);
+		Assert.Contains("active_sid: 2021, score: 100", SentOnce("/sgame/active_port/get_kiki_score_award"));
+		Assert.True(TestGame.RunUntil(() => KikiPrankModel.inst.KikiPointsInfos.Single(k => k.id == "100").get));
+		Press("grid", "50", V);
+		Assert.True(Tip("This box is already open."));
+		Assert.Single(Sent("/sgame/active_port/get_kiki_score_award"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Player_recall_claims_a_reached_tier_and_hides_the_claim_of_an_unreached_one()
+	{
+		const string V = "PlayerCallView";
+		OpenFromCity("PlayerCall", V);
+		Assert.Equal("Points: 15", Text("Sprite", "JFLabel", V));
+		FUIButton[] claims = BaseView.showViewDic[V].GetComponentsInChildren<FUIButton>(true).Where(b => b.name == "GetButtonSprite").ToArray();
+		Assert.False(claims[1].gameObject.activeSelf);
+		UICamera.Click(claims[0].gameObject);
+		Assert.Contains("score: 10, type: \"call\"", SentOnce("/sgame/call_back/get_award"));
+		Assert.True(TestGame.RunUntil(() => PlayerCallModel.inst.playerCall.award[0].isGet && !claims[0].gameObject.activeSelf));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Quiz_answers_the_question_shown_once_and_the_score_grows()
+	{
+		const string V = "QuestionView";
+		OpenFromCity("SingleQuestion", V);
+		Assert.Equal("1. Which hero fights with a sword? (+10 points)", Text("singleModePanel", "questionPanel/question", V));
+		Assert.Equal("Arlen", Text("singleModePanel", "questionPanel/selections/B/des", V));
+		Press("singleModePanel", "questionPanel/selections/B", V);
+		Assert.Contains("active_sid: 2022, id: 1, answer: 2", SentOnce("/sgame/active_port/active_answer"));
+		Assert.True(TestGame.RunUntil(() => Text("singleModePanel", "answerInfo/tottalScore/value", V) == "10" && Text("singleModePanel", "answerInfo/right/value", V) == "1"));
+		Press("singleModePanel", "questionPanel/selections/C", V);
+		Assert.Single(Sent("/sgame/active_port/active_answer"));
 		TestGame.Stop();
 	}
 }

@@ -97,7 +97,7 @@ public class EquipmentTests
 	internal static string Label(string view, string path) => BaseView.showViewDic[view].transform.Find(path).GetComponent<UILabel>().text;
 
 	// Missing art: the label that is the first child of a button, which the prefab holds.
-	static void ButtonLabels(string view, params string[] buttons)
+	internal static void ButtonLabels(string view, params string[] buttons)
 	{
 		foreach (string b in buttons) ((GameObject)Resources.Load("UI/" + view)).transform.Find(b + "/Label");
 	}
@@ -109,13 +109,18 @@ public class EquipmentTests
 		TestGame.RunUntil(() => false, 30); // the city's panels finish loading
 	}
 
-	[Fact]
-	public void Gold_pointing_shows_cost_and_gold_and_VIP_0_has_no_tries()
+	static void OpenGoldPointing(string replies = null)
 	{
-		MainCity();
+		MainCity(replies);
 		ButtonLabels("GoldPointingView", "Content/GP/Btn_right");
 		PressAt("UserTitleView", "Content/Gold/LabelCount/AddBtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GoldPointingView") && TestGame.Server.Requests.Any(q => q.StartsWith("/sgame/alchemy/get_alchemy_times")), 300));
+	}
+
+	[Fact]
+	public void Gold_pointing_shows_cost_and_gold_and_VIP_0_has_no_tries()
+	{
+		OpenGoldPointing();
 		Assert.Equal("X10", Label("GoldPointingView", "Content/GP/diamondIcon/Label"));
 		Assert.Equal("X5000", Label("GoldPointingView", "Content/GP/goldIcon/Label"));
 		Assert.Equal("(No tries left today)", Label("GoldPointingView", "Content/GP/count"));
@@ -123,6 +128,20 @@ public class EquipmentTests
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GoldPointingView"].transform.Find("Content/VIP").gameObject.activeSelf, 60));
 		Assert.Equal("No more conversions today. A higher VIP level gives more.", Label("GoldPointingView", "Content/VIP/tip"));
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/alchemy/alchemys"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Gold_pointing_at_VIP_2_spends_the_diamonds_and_adds_the_gold_times_the_crit()
+	{
+		OpenGoldPointing(ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", " 0,              % 6", " 300,  % 6")));
+		Assert.Equal("Tries left: 10 / 10", Label("GoldPointingView", "Content/GP/count"));
+		PressAt("GoldPointingView", "Content/GP/Btn_left");
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 20000), "gold " + UserInfoModel.inst.Gold);
+		Assert.Contains("times: 1", ActivityTests.Sent("/sgame/alchemy/alchemys").Single());
+		Assert.Equal(490, UserInfoModel.inst.RMB);
+		Assert.Equal("Tries left: 9 / 10", Label("GoldPointingView", "Content/GP/count"));
 		TestGame.Stop();
 	}
 
@@ -161,8 +180,25 @@ public class EquipmentTests
 		TestGame.Stop();
 	}
 
+	/// <summary>Replies of a level 38 player (exp 74100): the second login step carries the slots of the features open
+	/// by then, each empty (arena as its reply, out of a legion, no temples or artifacts), and the emblems <paramref name="coats"/>.</summary>
+	internal static string Veteran(string coats = "[]")
+	{
+		string replies = TestGame.Replies(), user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
+		File.WriteAllText(user, File.ReadAllText(user).Replace(" 1200,", " 74100,"));
+		File.WriteAllText(info, File.ReadAllText(info)
+			.Replace("none,          % 2 arena", PvpTests.Term(replies, "sgame/arena/get_arena_info") + ", % 2 arena")
+			.Replace("none,          % 3 ", "{},            % 3 ")
+			.Replace("none,none,none, % 4-6", "{\"\",0,0,0,[],0,0,[],0,[]},{0,[]},[], % 4-6")
+			.Replace("none,[],       % 7-8", "[],[],         % 7-8")
+			.Replace("none,          % 9 ", "[],            % 9 ")
+			.Replace("none,          % 11 ", "[],            % 11 ")
+			.Replace("none,none,none,none,none, % 18-22", "none,none," + coats + ",none,none, % 18-22"));
+		return replies;
+	}
+
 	/// <summary>The artifact hub from the main city's Fete button; a player of level 45 (exp 100000) if high.</summary>
-	static void OpenHub(bool high, System.Action<string> data = null)
+	internal static void OpenHub(bool high, System.Action<string> data = null)
 	{
 		string replies = TestGame.Replies();
 		data?.Invoke(replies);
@@ -259,6 +295,53 @@ public class EquipmentTests
 		// Each piece is checked alone against the 20 threads, so all six are asked for; the reply makes two, which use up the threads.
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/cloth/activate_cloth") && q.Contains("clothsid: 1101") && q.Contains("sid: \"110101,110102,110103,110104,110105,110106\""));
 		Assert.Null(BagModel.inst.GetItemBySid("2001"));
+		TestGame.Stop();
+	}
+
+	/// <summary>The emblem screen from the artifact hub, for a level 38 player with the given emblems.</summary>
+	static void OpenCoat(string replies)
+	{
+		MainCity(replies);
+		TestGame.Click("MainUIView", "Fete");
+		PressAt("ArtifactMainEntryView", "Content/grid/Coat");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CoatOfArmsView"), 600));
+	}
+
+	static string[] Lines(string view, string path) => BaseView.showViewDic[view].transform.Find(path).GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
+
+	[Fact]
+	public void An_emblem_whose_conditions_are_met_is_unlocked_for_gold_and_one_whose_are_not_stays_locked()
+	{
+		OpenCoat(Veteran());
+		Assert.True(TestGame.RunUntil(() => Lines("CoatOfArmsView", "Container/Box/Lock/ScollView/Grid").SequenceEqual(new[] { "Player level 38 reached" })));
+		PressAt("CoatOfArmsView", "Container/Box/Lock/active");
+		Tap<ConsumePropsHintWidget>("CoatOfArmsView", "SureBtn");
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 5000));
+		Assert.Contains("id: 1", ActivityTests.Sent("/sgame/brand/open_brand").Single());
+		Assert.True(CoatOfArmsModel.Inst.CoatInfos["1"].IsUnLock);
+		PressAt("CoatOfArmsView", "Container/Marks/ArmsPanel/Scroll/Grid/1");
+		Assert.Equal(new[] { "Reach player level 40", "Emblem of Valor unlocked" }, Lines("CoatOfArmsView", "Container/Box/Lock/ScollView/Grid"));
+		PressAt("CoatOfArmsView", "Container/Box/Lock/active");
+		Assert.True(Tip("The conditions are not met."));
+		Assert.Single(ActivityTests.Sent("/sgame/brand/open_brand"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Strengthening_an_emblem_shows_the_rolled_values_and_keeping_them_raises_its_power()
+	{
+		string replies = Veteran("[{1,[],[]}]"), user = Path.Combine(replies, "sgame/role/get_user.txt");
+		File.WriteAllText(user, File.ReadAllText(user).Replace("{1001,5}", "{1001,5},{2001,5}").Replace("0,0,0,0,0,0,    % 9-14", "0,50,0,0,0,0,   % 9-14"));
+		OpenCoat(replies);
+		PressAt("CoatOfArmsView", "Container/Box/UnLock/Btns/MarkBtn");
+		Assert.True(TestGame.RunUntil(() => Lines("CoatOfArmsView", "Container/Box/UnLock/ScollView/Grid").Contains("+120")));
+		Assert.Contains("id: 1, num: 1, type: 1", ActivityTests.Sent("/sgame/brand/up_brand").Single());
+		Assert.Equal(3, BagModel.inst.GetItemBySid("2001").count);
+		Assert.Equal(40, UserInfoModel.inst.StarSoul);
+		PressAt("CoatOfArmsView", "Container/Box/UnLock/Btns/ok");
+		Assert.True(TestGame.RunUntil(() => Label("CoatOfArmsView", "Container/ShowMark/Fight/Label") == "60"));
+		Assert.Single(ActivityTests.Sent("/sgame/brand/add_up_brand"));
+		Assert.Equal(120, CoatOfArmsModel.Inst.CoatInfos["1"].mProps["hp"].value);
 		TestGame.Stop();
 	}
 }

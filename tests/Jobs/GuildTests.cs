@@ -287,4 +287,72 @@ public class GuildTests
 		Assert.Equal(new[] { "/sgame/army_call_port/call_boss {id: \"2\", level: 1}" }, Sent("/sgame/army_call_port/call_boss"));
 		TestGame.Stop();
 	}
+
+	// The legion war's sign-up from the guild screen's war button (army_fight_port/get_info: sign-up open).
+	static GuildFightApplyWidgets OpenGuildFight(params (string, string)[] variants)
+	{
+		OpenGuild(variants);
+		TestGame.Click("SociatySystemView", "GuildFight");
+		GuildFightApplyWidgets w = null;
+		Assert.True(TestGame.RunUntil(() => (w = BaseView.showViewDic["SociatySystemView"].GetComponentsInChildren<GuildFightApplyWidgets>().FirstOrDefault()) != null
+			&& Label(w, "Content/applyBtn/Label").text != ""));
+		return w;
+	}
+
+	[Fact]
+	public void The_chief_signs_the_legion_up_for_the_war_and_the_screen_turns_to_matching()
+	{
+		var w = OpenGuildFight();
+		Assert.Equal("Knights", Label(w, "Content/guildName/Label").text);
+		Assert.Equal("Sign-up by: Vice Chief or above", Label(w, "Content/needJob/Label").text); // GFApplyConfig 0: job 2
+		Assert.Equal("Sign-up ends in", Label(w, "Content/title/time").text);
+		TestGame.Reply(TestGame.Server.ReplyDir, "/sgame/army_fight_port/get_info", "{matching,1765650000,0,\"3\"}");
+		UICamera.Click(w.transform.Find("Content/applyBtn").gameObject);
+		Assert.True(TestGame.RunUntil(() => Label(w, "Content/applyBtn/Label").text == "Matching"));
+		Assert.Single(Sent("/sgame/army_fight_port/enrollment {}"));
+		Assert.Equal("Wed 20:00:05", Label(w, "Content/matchingMsg/matTime").text); // GFApplyConfig 0: resultTime
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_plain_member_cannot_sign_the_legion_up()
+	{
+		var w = OpenGuildFight(("/sgame/army_fight_port/get_info", "{not_enrollment,1,1765500000,1765700000,5,\"3\"}"));
+		UICamera.Click(w.transform.Find("Content/applyBtn").gameObject);
+		Assert.True(Tip("Sign-up by: Vice Chief or above"));
+		Assert.Empty(Sent("/sgame/army_fight_port/enrollment"));
+		TestGame.Stop();
+	}
+
+	// The territory war from the main city's events panel.
+	static void PressTerritoryWar(string replies = null)
+	{
+		TestGame.StartAsReturningPlayer(replies);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		TestGame.Click("MainUIView", "Battle");
+		TestGame.Click("MainUIView", "GuildDefinitely");
+	}
+
+	[Fact]
+	public void The_territory_war_in_its_qualifying_time_shows_when_the_next_draw_is()
+	{
+		PressTerritoryWar(Member());
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuildDefinitelyView") && !TestGame.Shown("MainUIView")));
+		Assert.Single(Sent("/sgame/cross_army_fight_port/get_info {}"));
+		Assert.True(TestGame.RunUntil(() => Label("GuildDefinitelyView", "Content/fightTimeTips/tips").text != ""));
+		Assert.Equal("Next draw: 14/12/2025 9:13", Label("GuildDefinitelyView", "Content/fightTimeTips/tips").text); // phase end + GuildDefinitelyConfig times[1]
+		Assert.Equal("Legions gather war points until the draw on 14/12/2025 9:13.", Label("GuildDefinitelyView", "Content/tipsBg/scroll/tips").text);
+		Assert.False(TestGame.Find<FUIButton>("GuildDefinitelyView", "fightBtn").gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_territory_war_waits_for_the_legion_level()
+	{
+		PressTerritoryWar();
+		Assert.True(Tip("The territory war is not open to you yet."));
+		Assert.Empty(Sent("/sgame/cross_army_fight_port/get_info"));
+		Assert.False(TestGame.Shown("GuildDefinitelyView"));
+		TestGame.Stop();
+	}
 }

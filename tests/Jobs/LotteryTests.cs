@@ -57,4 +57,244 @@ public class LotteryTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LotteryView") && !TestGame.Shown("ActivityView"), 600));
 		TestGame.Stop();
 	}
+
+	const string Cards = "ActLotteryCardsView";
+
+	static string CardsLabel(string path) => ActivityTests.Text("cardEffectRootNon", path, Cards);
+
+	[Fact]
+	public void Daily_card_draw_draws_free_once_and_then_shows_the_price()
+	{
+		ActivityTests.OpenFromCity("ActLotteryCards", Cards);
+		long gold = UserInfoModel.inst.Gold;
+		Assert.Equal("X900", CardsLabel("btnTen/costSome/num"));
+		Assert.True(ActivityTests.Under("btnOne", "costFree", Cards).gameObject.activeSelf);
+		ActivityTests.Press("btnOne", null, Cards);
+		Assert.Contains("active_sid: 2102, number: 1", ActivityTests.Sent("/sgame/active_port/active_day_draw").Single());
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == gold + 5000, 1200));
+		Assert.Equal(2, ActivityTests.Under("RewardItemContainer", null, Cards).childCount);
+		Assert.Equal("X100", CardsLabel("btnOne/costSome/num"));
+		Assert.Equal(500, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Daily_card_draw_of_ten_without_the_diamonds_offers_to_recharge()
+	{
+		ActivityTests.OpenFromCity("ActLotteryCards", Cards);
+		ActivityTests.Press("btnTen", null, Cards);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough diamonds. Recharge now?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/active_day_draw"));
+		TestGame.Stop();
+	}
+
+	/// <summary>Presses OK on the awards a draw in the activity centre shows.</summary>
+	static void CloseAwards()
+	{
+		FUIButton ok = null;
+		Assert.True(TestGame.RunUntil(() => (ok = BaseView.showViewDic["ActivityView"].GetComponentsInChildren<CommonGetAwardView>(true).FirstOrDefault()?.transform.Find("Content/ok").GetComponent<FUIButton>())?.OnClickCallback != null, 1200));
+		UICamera.Click(ok.gameObject);
+	}
+
+	[Fact]
+	public void Super_draw_spins_the_free_draw_and_then_shows_the_diamond_price()
+	{
+		ActivityTests.OpenTab("2103");
+		Assert.Equal("Free draws: 1", ActivityTests.Text("costInfo", "lotterNum"));
+		ActivityTests.Press("Lottery");
+		Assert.Contains("active_sid: 2103, times: 1", ActivityTests.Sent("/sgame/active_port/super_draw").Single());
+		CloseAwards();
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("costInfo", "cost/Num") == "300"));
+		Assert.Equal("", ActivityTests.Text("costInfo", "lotterNum"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Super_draw_of_ten_without_the_diamonds_offers_to_recharge()
+	{
+		ActivityTests.OpenTab("2103");
+		ActivityTests.Press("lotteryTenBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough diamonds. Recharge now?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/super_draw"));
+		TestGame.Stop();
+	}
+
+	const string Rank = "[{\"20001\",\"Rival\",\"\",20,300},{\"10001\",\"Tester\",\"\",5,30}]";
+
+	/// <summary>Logs in and opens the time-limited summon from the main city; its rank reply in that summon's layout.</summary>
+	static void OpenTimeLimit()
+	{
+		ActivityTests.OpenFromCity("TimeLimit", "TimeLimitLotteryView", ActivityTests.Replies("/sgame/active_port/get_rank", Rank));
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitLotteryView", "curRank")?.text == "My rank: 2", 600));
+	}
+
+	[Fact]
+	public void Time_limited_summon_draws_free_and_shows_the_new_points()
+	{
+		OpenTimeLimit();
+		Assert.Equal("My points: 30", TestGame.Find<UILabel>("TimeLimitLotteryView", "curPoint").text);
+		Assert.Equal("Free", ActivityTests.Text("oneLottery", "costResouce/cost", "TimeLimitLotteryView"));
+		UICamera.Click(ActivityTests.Under("oneLottery", "lotteryBtn", "TimeLimitLotteryView").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitLotteryView", "curPoint").text == "My points: 40"));
+		Assert.Contains("active_sid: 2104, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
+		Assert.Equal(0, TimeLimitLotteryModel.inst.LeftFreeLotteryTimes);
+		Assert.Equal(500, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Time_limited_summon_of_ten_without_the_diamonds_offers_to_recharge()
+	{
+		OpenTimeLimit();
+		UICamera.Click(ActivityTests.Under("tenLottery", "lotteryBtn", "TimeLimitLotteryView").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough diamonds. Recharge now?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/lucky_draw"));
+		TestGame.Stop();
+	}
+
+	/// <summary>Logs in and opens the time-limited treasure summon from the main city; rank and draw replies in its layout.</summary>
+	static void OpenTimeSpecia()
+	{
+		ActivityTests.OpenFromCity("TimeSpeciaLottery", "TimeLimitSpeciaView", ActivityTests.Replies("/sgame/active_port/get_rank", Rank,
+			"/sgame/active_port/lucky_draw", "{40,0,[{role_money,5000}],[]}"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitSpeciaView", "rank")?.text == "2", 600));
+	}
+
+	[Fact]
+	public void Time_limited_treasure_draws_free_and_shows_the_new_points()
+	{
+		OpenTimeSpecia();
+		Assert.Equal("30", TestGame.Find<UILabel>("TimeLimitSpeciaView", "point").text);
+		Assert.Equal("Free draws: 1", ActivityTests.Text("oneLottery", "freeCount", "TimeLimitSpeciaView"));
+		UICamera.Click(ActivityTests.Under("oneLottery", "lotteryBtn", "TimeLimitSpeciaView").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitSpeciaView", "point").text == "40"));
+		Assert.Contains("active_sid: 2105, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
+		Assert.Equal("Free draws: 0", ActivityTests.Text("oneLottery", "freeCount", "TimeLimitSpeciaView"));
+		Assert.Equal(500, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Time_limited_treasure_of_ten_without_the_diamonds_offers_to_recharge()
+	{
+		OpenTimeSpecia();
+		UICamera.Click(ActivityTests.Under("tenLottery", "lotteryBtn", "TimeLimitSpeciaView").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough diamonds. Recharge now?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/lucky_draw"));
+		TestGame.Stop();
+	}
+
+	const string Egg = "HappyGashaponView";
+
+	[Fact]
+	public void Happy_gashapon_turns_for_diamonds_and_coins_and_opens_the_egg()
+	{
+		ActivityTests.OpenFromCity("HappyGashapon", Egg, ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{22201,3}")));
+		Assert.Equal("Rival opened", ActivityTests.Text("mes1", null, Egg));
+		Assert.Equal("x100", ActivityTests.Text("Diamond", "Label", Egg));
+		TestGame.Click(Egg, "startBtn");
+		TestGame.Click("MessageBoxDiamondView", "sureBtn");
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/active_port/active_happy_egg").Length == 1));
+		Assert.Contains("active_sid: 2106", ActivityTests.Sent("/sgame/active_port/active_happy_egg")[0]);
+		Assert.Equal(400, UserInfoModel.inst.RMB);
+		Assert.Equal(2, BagModel.inst.GetItemCountBySid("22201"));
+		TestGame.Click(Egg, "open");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[Egg].GetComponentsInChildren<CommonGetAwardView>(true).Length == 1, 600));
+		Assert.Equal(2, HappyGashaponModel.inst.awardTypes);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Happy_gashapon_without_egg_coins_turns_nothing()
+	{
+		ActivityTests.OpenFromCity("HappyGashapon", Egg);
+		TestGame.Click(Egg, "startBtn");
+		Assert.True(ActivityTests.Tip("Not enough egg coins."));
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/active_happy_egg"));
+		Assert.Equal(500, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	const string Topic = "TopicLotteryView";
+
+	[Fact]
+	public void Theme_summon_draws_free_and_shows_the_cards()
+	{
+		ActivityTests.OpenFromCity("TopicLottery", Topic, ActivityTests.Replies("/sgame/active_port/lucky_draw", "{6,0,[{prop,15001,1},{rmb,50}],[{prop,3501,1}]}"));
+		Assert.Equal("Free", ActivityTests.Text("One", "PriceOne", Topic));
+		Assert.Equal("X2000", ActivityTests.Text("Ten", "PriceTen", Topic));
+		TestGame.Click(Topic, "One");
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Under("RewardItemContainer", null, Topic).childCount == 2, 600));
+		Assert.Contains("active_sid: 2107, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
+		Assert.Equal(550, UserInfoModel.inst.RMB);
+		Assert.Equal(6, TopicLotteryModel.inst.LotteryCount);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Theme_summon_of_ten_without_the_diamonds_sends_nothing()
+	{
+		ActivityTests.OpenFromCity("TopicLottery", Topic);
+		TestGame.Click(Topic, "Ten");
+		Assert.True(ActivityTests.Tip("Not enough currency."));
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/lucky_draw"));
+		TestGame.Stop();
+	}
+
+	const string Wheel = "SaintiaLotteryView";
+
+	[Fact]
+	public void Lucky_wheel_spins_free_and_counts_the_spins_down()
+	{
+		ActivityTests.OpenFromCity("SaintiaLottery", Wheel, ActivityTests.Replies("/sgame/active_port/super_draw", "[3]"));
+		Assert.Equal("Saintia", ActivityTests.Text("RoleInfo", "Name", Wheel));
+		Assert.Equal("Spins left today: 18", ActivityTests.Text("RemainTime", null, Wheel));
+		Assert.True(ActivityTests.Under("OneBtn", "Free", Wheel).gameObject.activeSelf);
+		TestGame.Click(Wheel, "OneBtn");
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("RemainTime", null, Wheel) == "Spins left today: 17"));
+		Assert.Contains("active_sid: 2108, times: 1", ActivityTests.Sent("/sgame/active_port/super_draw").Single());
+		Assert.Equal(4, BagModel.inst.GetItemCountBySid("15001"));
+		Assert.Equal(500, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Lucky_wheel_of_ten_without_the_diamonds_sends_nothing()
+	{
+		ActivityTests.OpenFromCity("SaintiaLottery", Wheel);
+		TestGame.Click(Wheel, "TenBtn");
+		Assert.True(ActivityTests.Tip("Not enough diamonds."));
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/super_draw"));
+		TestGame.Stop();
+	}
+
+	const string Soul = "SoulBoxLotteryView";
+
+	[Fact]
+	public void Soul_box_opens_free_and_shows_what_it_held()
+	{
+		ActivityTests.OpenFromCity("SoulBoxLotteryBtn", Soul, ActivityTests.Replies("/sgame/active_port/lucky_draw", "{ok,[{goods,15001,1},{goods,1001,2}]}"));
+		Assert.Equal("Free draws: 1", ActivityTests.Text("consumTips", "freeTips", Soul));
+		TestGame.Click(Soul, "openBtn");
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Under("RewardItemContainer", null, Soul).childCount == 2, 600));
+		Assert.Contains("active_sid: 2109, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
+		Assert.Equal(0, SoulBoxLotteryModel.inst.soulBoxData.freeTimes);
+		Assert.Equal(4, SoulBoxLotteryModel.inst.soulBoxData.todayTotalCount);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Soul_box_refuses_a_draw_past_the_VIP_level_s_daily_count()
+	{
+		ActivityTests.OpenFromCity("SoulBoxLotteryBtn", Soul, ActivityTests.Replies("/sgame/active_port/get_actives",
+			ActivityTests.Changed("/sgame/active_port/get_actives", "{2,0,[],0,900}]}},3}", "{2,0,[],0,900}]}},10}")));
+		TestGame.Click(Soul, "openBtn");
+		Assert.True(ActivityTests.Tip("No soul box draws left today for your VIP level."));
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/lucky_draw"));
+		TestGame.Stop();
+	}
 }

@@ -11,16 +11,20 @@ public class PvpTests
 {
 	/// <summary>A returning player of the given exp (1200 is level 5, 5500 level 11, where the arena opens) in the main city,
 	/// with the test's replies; a route "% N" puts that reply's term in slot N of role/get_user_info, the second login step.</summary>
-	static string City(int exp, params string[] routeAndTerm)
+	internal static string City(int exp, params string[] routeAndTerm)
 	{
 		string replies = TestGame.Replies();
 		string user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
 		File.WriteAllText(user, File.ReadAllText(user).Replace(" 1200,", " " + exp + ",").Replace("\"1\",            % 2 style", "\"101\", % 2 style: a hero's look"));
+		if (exp >= 12000) // from level 15 the legion slots are read: no legion
+			File.WriteAllText(info, File.ReadAllText(info).Replace("none,none,none,", string.Join(",", new[] { "get_role_army_info", "get_army_info", "get_army_skills" }
+				.Select(r => Term(replies, "sgame/army/" + r))) + ","));
 		if (exp >= 5500) routeAndTerm = new[] { "% 2 arena", Term(replies, "sgame/arena/get_arena_info") }.Concat(routeAndTerm).ToArray();
 		for (int i = 0; i < routeAndTerm.Length; i += 2)
 			if (routeAndTerm[i].StartsWith("%")) File.WriteAllText(info, File.ReadAllText(info).Replace("none,          " + routeAndTerm[i], routeAndTerm[i + 1] + ", " + routeAndTerm[i]));
 			else TestGame.Reply(replies, routeAndTerm[i], routeAndTerm[i + 1]);
 		EquipmentTests.MainCity(replies);
+		TestGame.Server.Start(gs::GameServer.BattlePort); // the battle server the cross-server replies name
 		return replies;
 	}
 
@@ -45,10 +49,11 @@ public class PvpTests
 	static string Sent(string route) => TestGame.Server.Requests.LastOrDefault(q => q.StartsWith(route));
 
 	/// <summary>A part of a shown view at a path below it (or the end of one), once the view has made it (null before); no placeholder is made.</summary>
-	static T At<T>(string view, string path) where T : Component
+	static T At<T>(string view, string path) where T : Component => TestGame.Shown(view) ? At<T>(BaseView.showViewDic[view].transform, path) : null;
+
+	static T At<T>(Transform root, string path) where T : Component
 	{
-		if (!TestGame.Shown(view)) return null;
-		Transform root = BaseView.showViewDic[view].transform;
+		if (root == null) return null;
 		foreach (T c in root.GetComponentsInChildren<T>(true))
 		{
 			string p = c.name;
@@ -59,6 +64,9 @@ public class PvpTests
 	}
 
 	internal static string Label(string view, string path) => At<UILabel>(view, path)?.text;
+
+	/// <summary>A label of a widget its view made on its own (no parent), as the player sees it.</summary>
+	static string Label<W>(string path) where W : Component => At<UILabel>(UnityEngine.Object.FindObjectOfType<W>()?.transform, path)?.text;
 
 	[Fact]
 	public void Arena_menu_lists_the_three_modes_with_the_attempts_left()
@@ -197,6 +205,19 @@ public class PvpTests
 		Press("MainUIView", "battle(Clone)/Content/Grid/" + entry);
 	}
 
+	/// <summary>In a common team chooser: each pick "Tab/N" opens team tab Tab and presses the N-th hero of the list.</summary>
+	static void PickHeroes(string view, string chooser, params string[] picks)
+	{
+		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
+		foreach (string pick in picks)
+		{
+			Press(view, chooser + "TeamTab/Team" + pick.Split('/')[0]);
+			TestGame.RunUntil(() => false, 30);
+			Press(view, chooser + "role_content/Container/list/" + pick.Split('/')[1] + "/hero");
+			TestGame.RunUntil(() => false, 30);
+		}
+	}
+
 	[Fact]
 	public void Honour_war_enrols_three_teams_after_an_empty_lineup_is_refused()
 	{
@@ -209,14 +230,7 @@ public class PvpTests
 		Press("HonourWarView", team + "Save");
 		Assert.Equal("Every team needs at least one hero.", Tip());
 		Assert.Null(Sent("/sgame/single_cross_fight_port/enrollment"));
-		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
-		foreach (string pick in new[] { "One/1", "One/2", "Two/3", "Two/4", "Three/5" }) // all five heroes: no "not full" question
-		{
-			Press("HonourWarView", team + "TeamTab/Team" + pick.Split('/')[0]);
-			TestGame.RunUntil(() => false, 30);
-			Press("HonourWarView", team + "role_content/Container/list/" + pick.Split('/')[1] + "/hero");
-			TestGame.RunUntil(() => false, 30);
-		}
+		PickHeroes("HonourWarView", team, "One/1", "One/2", "Two/3", "Two/4", "Three/5"); // all five heroes: no "not full" question
 		Assert.Equal("(1/5)", Label("HonourWarView", team + "TeamTab/TeamThree/Count"));
 		Press("HonourWarView", team + "Save");
 		Assert.True(TestGame.RunUntil(() => Tip() == "You have enrolled.", 120));
@@ -224,16 +238,37 @@ public class PvpTests
 		Done();
 	}
 
-	[Fact]
-	public void Three_worlds_shows_my_player_and_play_and_refuses_a_match_while_matching_is_closed()
+	static void ThreeWorld(params string[] routeAndTerm)
 	{
-		City(5500);
+		City(5500, routeAndTerm);
 		Panel("ThreeWorld");
 		Assert.True(TestGame.RunUntil(() => Label("ThreeWorldView", "Content/Play/Name") == "Pick and fight", 300));
+	}
+
+	[Fact]
+	public void Three_worlds_matches_in_its_hours_and_shows_the_opponent_found()
+	{
+		ThreeWorld();
 		Assert.Equal("Tester", Label("ThreeWorldView", "Content/Owner/Info/Name"));
-		Assert.Equal("Resting: matches open at the set hours.", Label("ThreeWorldView", "Content/Num"));
+		Assert.Equal("Fights left: 2", Label("ThreeWorldView", "Content/Num"));
 		Press("ThreeWorldView", "Content/MatchBtn");
-		Assert.Equal("Matching is closed for this season.", Tip());
+		const string pvp = "Content/PVP/";
+		Assert.True(TestGame.RunUntil(() => Label<TwMatchingWidget>(pvp + "Owner/Info/Name") == "Tester", 300));
+		Assert.Contains("type: 1", Sent("/sgame_center/center_login/login"));
+		Assert.NotNull(Sent("/sgame/single_cross_choice_fight/join_queue"));
+		TestGame.Server.Push("single_cross_choice_fight_msg_match", "{{\"9001\",\"Rival\",\"101\",5500,150,\"S2\",\"none\"},\"1\"}");
+		Assert.True(TestGame.RunUntil(() => Label<TwMatchingWidget>(pvp + "Opponent/Info/Name") == "Rival", 300));
+		Assert.Equal("S2", Label<TwMatchingWidget>(pvp + "Opponent/Info/Server"));
+		Done();
+	}
+
+	[Fact]
+	public void Three_worlds_with_its_plays_used_up_gives_the_tip_and_joins_no_queue()
+	{
+		ThreeWorld("/sgame/single_cross_choice_fight/get_info", Term(null, "sgame/single_cross_choice_fight/get_info").Replace(" 3,", " 5,"));
+		Assert.Equal("Fights left: 0", Label("ThreeWorldView", "Content/Num"));
+		Press("ThreeWorldView", "Content/MatchBtn");
+		Assert.Equal("No fights left today.", Tip());
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame_center/"));
 		Done();
 	}
@@ -256,24 +291,146 @@ public class PvpTests
 		Done();
 	}
 
-	[Fact]
-	public void Galaxy_real_time_pvp_shows_the_fights_left_and_refuses_a_match_out_of_hours()
+	static void RealTimePvp(params string[] routeAndTerm)
 	{
-		City(5500);
+		City(5500, routeAndTerm);
 		Panel("GalaxyRTPVP");
 		Assert.True(TestGame.RunUntil(() => Label("GalaxyRTPVPView", "Content/Play/Name") == "One on one", 300));
+	}
+
+	[Fact]
+	public void Galaxy_real_time_pvp_matches_with_the_last_team_and_shows_the_opponent_found()
+	{
+		RealTimePvp();
 		Assert.Equal("Fights left: 2/5", Label("GalaxyRTPVPView", "Content/Num"));
 		Press("GalaxyRTPVPView", "Content/Match");
-		Assert.Equal("Live fights run only at the set hours.", Tip());
+		const string pvp = "Content/PVP/";
+		Assert.True(TestGame.RunUntil(() => Label<GalaxyRTPVPMatchOpponentView>(pvp + "Owner/Info/Name") == "Tester", 300));
+		Assert.NotNull(Sent("/sgame/single_cross_pvp/fight_return"));
+		Assert.Contains("type: 2", Sent("/sgame_center/center_login/login"));
+		Assert.NotNull(Sent("/sgame/single_cross_pvp/join_queue"));
+		TestGame.Server.Push("single_cross_pvp_msg_match", "{\"2\",{\"9002\",\"Duelist\",\"101\",5500,120,\"S3\",[],\"\"}}");
+		Assert.True(TestGame.RunUntil(() => Label<GalaxyRTPVPMatchOpponentView>(pvp + "Opponent/Info/Name") == "Duelist", 300));
+		Assert.Equal("S3", Label<GalaxyRTPVPMatchOpponentView>(pvp + "Opponent/Info/Server"));
+		Done();
+	}
+
+	[Fact]
+	public void Galaxy_real_time_pvp_without_a_team_asks_for_one_and_joins_no_queue()
+	{
+		RealTimePvp("/sgame/single_cross_pvp/get_info", Term(null, "sgame/single_cross_pvp/get_info").Replace("[\"101\",\"102\",\"103\"]", "[]"));
+		Press("GalaxyRTPVPView", "Content/Match");
+		Assert.Equal("Set your team first.", Tip());
 		Assert.Null(Sent("/sgame/single_cross_pvp/join_queue"));
+		Done();
+	}
+
+	[Fact]
+	public void Relic_sets_its_two_teams_after_an_empty_one_is_refused_and_logs_in_to_its_center()
+	{
+		City(5500);
+		Panel("Relic");
+		const string signUp = "SignUpView(Clone)/", team = signUp + "CommonChooseTeam(Clone)/Content/";
+		Assert.True(TestGame.RunUntil(() => Label("RelicView", signUp + "PlayModeTitle") == "Two guards", 300));
+		Press("RelicView", signUp + "Btn");
+		Press("RelicView", team + "Save");
+		Assert.Equal("Every team needs at least one hero.", Tip());
+		PickHeroes("RelicView", team, "One/1", "One/2", "Two/3");
+		Press("RelicView", team + "Save");
+		Press("RelicView", "RechargeConfirmWidget(Clone)/Content/Btn");
+		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Some teams are not full. Save them anyway?", 120));
+		Press("MessageBoxView", "Content/Btn2");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/center_cross_battle/get_player_info") != null, 300));
+		Assert.Matches("array_one: \"\\d+,\\d+\", array_two: \"\\d+\"", Sent("/sgame/cross_battle_port/create_team"));
+		Assert.Contains("type: 8", Sent("/sgame_center/center_login/login"));
+		Assert.True(TestGame.RunUntil(() => RelicModel.Inst.TeamData[1]?.Roles[0].HeroSid == "102", 120));
+		Done();
+	}
+
+	[Fact]
+	public void Crystal_battle_enters_with_three_teams_after_an_empty_one_is_refused()
+	{
+		City(5500, "/sgame/cross_crystal_battle_port/get_info", "{\"notinto\",1,4,1765500000,1766100000,[\"S1\",\"S2\"],120,\"35\","
+			+ "[{\"g1\",2,\"Knights\",1,1500,12,300,\"S1\"},{\"g2\",3,\"Ravens\",2,2500,15,420,\"S2\"}]}");
+		Panel("CrystalBattle");
+		Assert.True(TestGame.RunUntil(() => Label("CrystalSignView", "Content/Time") == "The crystal battle is on: enter with your teams.", 300));
+		Assert.Equal(new[] { "Knights", "Ravens" }, BaseView.showViewDic["CrystalSignView"].GetComponentsInChildren<UILabel>(true)
+			.Where(l => l.name == "ArmyName" && l.transform.parent.name == "ResultItem(Clone)").Select(l => l.text));
+		Press("CrystalSignView", "Content/JoinBtn");
+		const string team = "CommonChooseTeam(Clone)/Content/";
+		Press("CrystalSignView", team + "Save");
+		Assert.Equal("Every team needs at least one hero.", Tip());
+		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
+		foreach (string hero in new[] { "1", "2", "3" })
+		{
+			Press("CrystalSignView", team + "role_content/Container/list/" + hero + "/hero");
+			TestGame.RunUntil(() => false, 30);
+			Press("CrystalSignView", team + "Save");
+			TestGame.RunUntil(() => false, 30);
+		}
+		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Enter the crystal battle with these teams?", 120));
+		Press("MessageBoxView", "Content/Btn2");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/center_login/login") != null, 300));
+		Assert.Matches("array: \"\\d+;\\d+;\\d+;\"", Sent("/sgame/cross_crystal_battle_port/into_battle"));
+		Assert.Contains("type: 14", Sent("/sgame_center/center_login/login"));
+		Done();
+	}
+
+	/// <summary>The space-time battle's sign-up page, its lineup opened with the one-key lineup and confirmed.</summary>
+	static void SpaceTimeLineup(params string[] routeAndTerm)
+	{
+		City(5500, routeAndTerm);
+		Panel("SpaceTimeBattle");
+		const string signUp = "SignUpView(Clone)/Content/";
+		Assert.True(TestGame.RunUntil(() => Label("SpaceTimeBattleView", signUp + "Time") == "Sign-up ends 12/18 23:20.", 300));
+		// Missing art: the lineup's twelve slots (six teams of two), children its prefab holds.
+		Transform lineup = BaseView.showViewDic["SpaceTimeBattleView"].ViewInfo.DicGet("SpaceTBSelelctRoleView");
+		for (int i = 0; i < 12; i++) lineup.Find("Content/TeamBtnRoot/PreliminariesTeam/" + i);
+		Press("SpaceTimeBattleView", signUp + "SiginUp");
+		Assert.True(TestGame.RunUntil(() => SpaceTimeBattleModel.Inst.CanInBattleRoleCount == 2, 60)); // the lineup has started: six teams of two
+		Press("SpaceTimeBattleView", "SpaceTBSelelctRoleView(Clone)/Content/oneKeyBtn");
+		Press("SpaceTimeBattleView", "SpaceTBSelelctRoleView(Clone)/Content/BtnSure");
+	}
+
+	[Fact]
+	public void Space_time_battle_with_five_heroes_for_six_teams_gives_the_tip_and_signs_nothing()
+	{
+		SpaceTimeLineup();
+		Assert.Equal("Set all 6 teams first.", Tip());
+		Assert.Equal(5, SpaceTimeBattleModel.Inst.AllTeamLocalData.Count); // one hero a team
+		Assert.Null(Sent("/sgame/cross_time_fight_port/enrollment"));
+		Done();
+	}
+
+	[Fact]
+	public void Server_war_signs_up_two_teams_after_an_empty_one_is_refused()
+	{
+		City(82000); // level 40, where the server war opens
+		// Missing art: the server list's scroll view, a part its prefab holds.
+		((GameObject)Resources.Load("UI/ServerWarMatchView")).transform.Find("Content/EnterFor/ScrollRect").gameObject.AddComponent<UIScrollView>();
+		Panel("ServerWar");
+		Assert.True(TestGame.RunUntil(() => Label("ServerWarMatchView", "Content/LabelGroup/desc") == "Sign-up until 2025-12-18.", 300));
+		Assert.Equal("S1", Label("ServerWarMatchView", "Table/server(Clone)"));
+		Press("ServerWarMatchView", "Content/EnterFor/matchBtn");
+		const string team = "lineup(Clone)/Content/";
+		Press("ServerWarMatchView", team + "Save"); // on to the second, last team
+		TestGame.RunUntil(() => false, 30);
+		Press("ServerWarMatchView", team + "Save");
+		Assert.Equal("Every team needs at least one hero.", Tip());
+		PickHeroes("ServerWarMatchView", team, "One/1", "Two/2");
+		Press("ServerWarMatchView", team + "Save");
+		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Some teams are not full. Sign up anyway?", 120));
+		Press("MessageBoxView", "Content/Btn2");
+		Assert.True(TestGame.RunUntil(() => ServerWarModel.inst.isMatchOk, 120));
+		Assert.Matches("array: \"10[1-5][^;]*;10[1-5]", Sent("/sgame/cross_honor_fight_port/enrollment"));
 		Done();
 	}
 
 	/// <summary>Cross-server events the server has not opened (no season data came) or that need a guild: each entry gives its code's tip and opens nothing.</summary>
 	[Theory]
 	[InlineData("SummitPVPNet", "The summit season has not begun.", "SummitPVPNetView", "/sgame/cross_arena_port/get_info", "{cross_arena_close,{0}}")]
-	[InlineData("Relic", "The relic exploration is closed now (level 0 and up).", "RelicView", null, null)]
-	[InlineData("SpaceTimeBattle", "This feature is not open yet.", "SpaceTimeBattleView", null, null)]
+	[InlineData("Relic", "The relic exploration is closed now (level 0 and up).", "RelicView", "/sgame/cross_battle_port/get_info", "{{\"1\",1765500000,1765599000,\"127.0.0.1\",18802},0}")]
+	[InlineData("SpaceTimeBattle", "This feature is not open yet.", "SpaceTimeBattleView", "/sgame/cross_time_fight_port/get_info", "cross_time_fight_not_open")]
 	[InlineData("CrystalBattle", "Join a guild to fight for the crystal.", "CrystalSignView", null, null)]
 	public void A_closed_cross_server_event_gives_its_tip_and_opens_nothing(string entry, string tip, string view, string route, string term)
 	{

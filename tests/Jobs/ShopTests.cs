@@ -121,4 +121,145 @@ public class ShopTests
 		Assert.Equal("A sword fighter with a VIP look.", Text("des2", null, "VIPGiftGuideView"));
 		TestGame.Stop();
 	}
+
+	/// <summary>Closes the awards a claim shows with their OK.</summary>
+	static void TakeAwards()
+	{
+		CommonGetAwardView awards = null;
+		Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["ActivityView"].GetComponentInChildren<CommonGetAwardView>()) != null));
+		UICamera.Click(awards.transform.Find("Content/ok").gameObject);
+	}
+
+	/// <summary>A tier list of the activity centre: the reached tier is claimed once, an unreached one jumps to <paramref name="view"/>.</summary>
+	static void ClaimThenJump(int act, string met, string unmet, string view)
+	{
+		Press(met, "get/get");
+		Assert.Contains("active_sid: " + act + ", sid: " + met, Sent("/sgame/active_port/get_choose").Single());
+		TakeAwards();
+		Assert.True(TestGame.RunUntil(() => Under(met, "get/getted").gameObject.activeSelf && !Under(met, "get/get").gameObject.activeSelf));
+		Press(unmet, "get/get");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view), 300));
+		Assert.Single(Sent("/sgame/active_port/get_choose"));
+	}
+
+	[Fact]
+	public void Total_top_up_claims_a_reached_tier_and_an_unreached_one_leads_to_recharge()
+	{
+		OpenTab("2201", null, () => Art<UIGrid>("ActivityView/TotalCashView", "item/grid"));
+		Assert.Equal("Top up 100 diamonds", Text("100", "count"));
+		Assert.Equal("300/100", Plain(Text("100", "get/get/jindu")));
+		Assert.Equal("Recharge", Text("1000", "get/get/Label"));
+		ClaimThenJump(2201, "100", "1000", "ReChargeView");
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Total_spending_claims_a_reached_tier_and_an_unreached_one_leads_to_the_store()
+	{
+		OpenTab("2202", null, () => Art<UIGrid>("ActivityView/TotalConsumeView", "item/grid"));
+		Assert.Equal("Spend 200 diamonds", Text("200", "count"));
+		Assert.Equal("250/2000", Plain(Text("2000", "get/get/jindu")));
+		Assert.Equal("Go", Text("2000", "get/get/Label"));
+		ClaimThenJump(2202, "200", "2000", "GameStoreView");
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Single_top_up_claims_a_tier_once_per_top_up_and_a_tier_not_topped_up_leads_to_recharge()
+	{
+		OpenTab("2203", null, () => Art<UIGrid>("ActivityView/OnceRechargeView", "item/grid"));
+		Assert.Equal("Top up 60 diamonds at once", Text("1", "count"));
+		Assert.Equal("Claimed 0/2", Text("1", "get/get/jindu"));
+		Assert.Equal("Claim", Text("1", "get/get/Label"));
+		Press("1", "get/get");
+		Assert.Contains("active_sid: 2203, sid: 1", Sent("/sgame/active_port/get_choose").Single());
+		TakeAwards();
+		Assert.True(TestGame.RunUntil(() => Text("1", "get/get/jindu") == "Claimed 1/2"));
+		Assert.Equal("Recharge", Text("1", "get/get/Label"));
+		Press("2", "get/get");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReChargeView"), 300));
+		Assert.Single(Sent("/sgame/active_port/get_choose"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Vip_exchange_buys_an_offer_of_the_player_s_vip_level_and_refuses_a_higher_one()
+	{
+		OpenTab("2204");
+		Assert.Equal("VIP3 and above can buy", Text("2", "con"));
+		Assert.Equal("2000", Text("1", "cost/val"));
+		Press("1", "buy");
+		Assert.Contains("active_sid: 2204, sid: 1, num: 1", Sent("/sgame/active_port/exchange").Single());
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 8000));
+		TakeAwards();
+		Assert.True(TestGame.RunUntil(() => Under("1", "hasBuy").gameObject.activeSelf));
+		Press("2", "buy");
+		Assert.True(Tip("Your VIP level is too low."));
+		Assert.Single(Sent("/sgame/active_port/exchange"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Month_card_claims_today_s_diamonds_once_and_a_card_not_bought_leads_to_recharge()
+	{
+		const string V = "ActivityView/MonthCardView";
+		// Missing art: the award template's button and the claim buttons' labels.
+		OpenTab("1004", null, () => { Art<FUIButton>(V, "awardItem"); Art<FUILabel>(V, "CardOne/get/Label"); Art<FUILabel>(V, "CardTwo/get/Label"); });
+		Assert.Equal("Claim", Text("101", "get/Label"));
+		Assert.Equal("980", Text("102", "award/val"));
+		Press("101", "get");
+		Assert.Contains("item: \"101\"", Sent("/sgame/month_card_port/get_daily_award").Single());
+		TakeAwards();
+		Assert.True(TestGame.RunUntil(() => Text("101", "get/Label") == "Claimed"));
+		Press("101", "get");
+		Assert.True(Tip("Claimed today. Come back tomorrow."));
+		Assert.Single(Sent("/sgame/month_card_port/get_daily_award"));
+		Press("102", "get");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReChargeView"), 300));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Group_buy_pays_the_discounted_price_and_refuses_beyond_the_buys_allowed()
+	{
+		const string V = "GroupBuyView";
+		OpenFromCity("GroupBuy", V);
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/group_buy").Length == 1 && Text("NewWidget", "MoneyValue", V) == "x240"));
+		Assert.Equal("Buys left: 2/2", Text("BuyNumberLabel", null, V));
+		for (int i = 0; i < 2; i++)
+		{
+			Press("BuyButtonSprite", null, V);
+			Press("YesButtonSprite", null, V);
+		}
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 50000));
+		Assert.Equal(260, UserInfoModel.inst.RMB);
+		Assert.Equal(new[] { "type: 2", "type: 1", "type: 1" }, Sent("/sgame/active_port/group_buy").Select(q => q.Substring(q.IndexOf("type"), 7)));
+		Assert.Equal("Buys left: 0/2", Text("BuyNumberLabel", null, V));
+		Assert.True(Tip("Bought! The price falls as the server reaches 100 buys."));
+		Press("BuyButtonSprite", null, V);
+		Assert.True(Tip("No buys left."));
+		Assert.Equal(3, Sent("/sgame/active_port/group_buy").Length);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Happy_buy_puts_diamonds_into_the_pack_once()
+	{
+		const string V = "HappyBuyView";
+		OpenFromCity("HappyBuy", V);
+		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label(V, "Content/Buying/Tips") == "300/1000 put in (10 shares)"));
+		Assert.Equal("Lucky Pack", Text("Name", null, V));
+		Press("BuyBtn", null, V);
+		Press("Max", null, V);
+		Assert.Equal("100/100", Text("Percent", null, V));
+		Press("Btn2", null, V);
+		Assert.Contains("active_sid: 2206, gift_id: 1, rmb: 100", Sent("/sgame/active_port/active_happy_buy_gift_buy").Single());
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 400));
+		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label(V, "Content/Buying/Tips") == "400/1000 put in (10 shares)"));
+		Assert.True(Tip("Diamonds put in!"));
+		Press("BuyBtn", null, V);
+		Assert.True(Tip("You have put diamonds in this pack already."));
+		Assert.Single(Sent("/sgame/active_port/active_happy_buy_gift_buy"));
+		TestGame.Stop();
+	}
 }

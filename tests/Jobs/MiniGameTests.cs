@@ -1,0 +1,328 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static ActivityTests;
+
+/// <summary>The mini-games opened from their main-city buttons while their activity runs (area 14).</summary>
+public class MiniGameTests
+{
+	/// <summary>The row of a list one of whose labels says <paramref name="key"/>.</summary>
+	static Transform Row(string view, string key) => BaseView.showViewDic[view].GetComponentsInChildren<UILabel>(true)
+		.FirstOrDefault(l => l.text == key)?.transform.parent;
+
+	static bool Says(string view, string text, string name, string path = null) => TestGame.RunUntil(() => Text(name, path, view) == text, 300);
+
+	const string AR = "ArcheryView";
+	const string ArcheryRank = "{3,350,[{\"20001\",\"Rival\",1,10,900},{\"10001\",\"Tester\",1,5,350}]}";
+
+	[Fact]
+	public void Archery_buys_a_play_at_the_first_price()
+	{
+		OpenFromCity("ArcheryBtn", AR, Replies("/sgame/active_port/get_rank", ArcheryRank));
+		Assert.Equal("Best score: 350", Text("HighestScore", null, AR));
+		Assert.True(Says(AR, "Rank: 3", "RankLevel"));
+		Press("SurplusTimes", null, AR);
+		Assert.Equal("x20", Text("Cost", "Cost", AR));
+		Press("BuyBtn", null, AR);
+		Assert.Contains("active_sid: 2401, times: 1", Sent("/sgame/active_port/buy_archery_times").Single());
+		Assert.True(Says(AR, "Plays left: 3", "SurplusDesc"));
+		Assert.Equal(480, UserInfoModel.inst.RMB);
+		Assert.Equal("x50", Text("Cost", "Cost", AR));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Archery_claims_a_reached_score_tier_and_not_one_beyond_the_score()
+	{
+		OpenFromCity("ArcheryBtn", AR, Replies("/sgame/active_port/get_rank", ArcheryRank));
+		Press("RewardBtn", null, AR);
+		Assert.False(Row(AR, "2000 points").Find("GetRewardBtn").gameObject.activeSelf);
+		UICamera.Click(Row(AR, "500 points").Find("GetRewardBtn").gameObject);
+		Assert.True(TestGame.RunUntil(() => ArcheryModel.Inst.m_AlreadyGetList.Contains(500)));
+		Assert.Contains("active_sid: 2401, score: 500", Sent("/sgame/active_port/get_archery_score_award").Single());
+		Assert.True(TestGame.RunUntil(() => Row(AR, "500 points")?.Find("AlreadyGetBtn").gameObject.activeSelf == true, 60));
+		TestGame.Stop();
+	}
+
+	const string FI = "FishingView";
+
+	[Fact]
+	public void Fishing_reeled_in_at_the_bite_catches_the_fish_of_the_reply()
+	{
+		OpenFromCity("FishingBtn", FI);
+		Assert.True(Says(FI, "Casts left: 2", "remaincount", "Label"));
+		Press("beginBtn", null, FI);
+		Assert.Contains("active_sid: 2402", Sent("/sgame/active_port/active_fishing_start").Single());
+		Assert.True(TestGame.RunUntil(() => Under("Beffect", null, FI).gameObject.activeSelf, 120));
+		Press("leaveBtn", null, FI);
+		Assert.Contains("active_sid: 2402, type: 1", Sent("/sgame/active_port/active_fishing_result").Single());
+		Assert.True(Says(FI, "Tuna", "jieguo", "type"));
+		Assert.Equal("3.5", Text("jieguo", "desc", FI));
+		Assert.Equal(75, FishingModel.inst.integralCount);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Fishing_without_a_cast_left_says_so_and_sends_nothing()
+	{
+		OpenFromCity("FishingBtn", FI, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "40,1,0,0,0,20,3", "40,3,0,0,0,20,3")));
+		Press("beginBtn", null, FI);
+		Assert.True(Tip("No casts left today."));
+		Assert.Empty(Sent("/sgame/active_port/active_fishing_start"));
+		TestGame.Stop();
+	}
+
+	const string KL = "KlotskiView";
+
+	/// <summary>Logs in, opens the sliding blocks and starts the map of the reply.</summary>
+	static void KlotskiMap(string replies = null)
+	{
+		OpenFromCity("Klotski", KL, replies);
+		Press("playbtn", null, KL);
+		Assert.Equal("Map 1", Text("levelDesc", "step", KL));
+	}
+
+	/// <summary>Drags a block (the <paramref name="index"/>th of the map) by whole cells.</summary>
+	static void Slide(int index, int dx, int dy)
+	{
+		GameObject icon = Under("KlotskiFightView(Clone)", "Content/root", KL).GetChild(index).Find("icon").gameObject;
+		UICamera.Press(icon, true);
+		Input.mousePosition += new Vector3(dx * 100, dy * 100);
+		TestGame.RunUntil(() => false, 2);
+		UICamera.Press(icon, false);
+		TestGame.RunUntil(() => false, 30);
+	}
+
+	[Fact]
+	public void Klotski_slides_a_block_away_then_the_red_block_out()
+	{
+		KlotskiMap();
+		Slide(1, 0, 2);
+		Assert.Contains("map_id: 1, type: \"move\", sid: 2, move_info: \"3,3\"", Sent("/sgame/active_port/klotski").Single());
+		Assert.Equal("4", Text("stepsDesc", "step", KL));
+		Slide(0, 4, 0);
+		Assert.Contains("type: \"win\", sid: 1, move_info: \"4,2\"", Sent("/sgame/active_port/klotski").Last());
+		Assert.True(TestGame.RunUntil(() => Under("KlotskiWinView(Clone)", "Content/steps", KL)?.GetComponent<UILabel>().text == "5"));
+		Assert.Equal(1, KlotskiModel.inst.CurLevel);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Klotski_passes_a_map_at_once_for_its_diamonds()
+	{
+		KlotskiMap();
+		Press("oneKeyPassBtn", null, KL);
+		Assert.Equal("50", Text("KlotskiOneKeyPassView(Clone)", "Content/count", KL));
+		Press("KlotskiOneKeyPassView(Clone)", "Content/sureBtn", KL);
+		Assert.Contains("map_id: 1, type: \"buy_win\"", Sent("/sgame/active_port/klotski").Single());
+		Assert.True(TestGame.RunUntil(() => KlotskiModel.inst.CurLevel == 1));
+		Assert.Equal(450 + 30, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Klotski_pass_without_the_diamonds_asks_to_recharge_and_sends_nothing()
+	{
+		KlotskiMap(Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", " 500,  ", " 10,")));
+		Press("oneKeyPassBtn", null, KL);
+		Press("KlotskiOneKeyPassView(Clone)", "Content/sureBtn", KL);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough diamonds. Recharge now?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Empty(Sent("/sgame/active_port/klotski"));
+		TestGame.Stop();
+	}
+
+	const string PZ = "PuzzleView";
+
+	static void Touch(int cell) => Press("Touch_" + cell, null, PZ);
+
+	[Fact]
+	public void Puzzle_swaps_two_neighbour_pieces_into_place_and_not_two_apart()
+	{
+		OpenFromCity("PuzzleButton", PZ);
+		Assert.Equal("Games left: 3", Text("ResetCountLabel", null, PZ));
+		Press("BeginButtonSprite", null, PZ);
+		Assert.Contains("type: \"start\", active_sid: 2404", Sent("/sgame/active_port/active_puzzle").Single());
+		Assert.True(Says(PZ, "1/3", "JDLabel"));
+		Touch(4);
+		Touch(0);
+		Assert.True(Under("CellWidget_0", "SelectNode", PZ).gameObject.activeSelf);
+		Assert.False(Under("CellWidget_4", "SelectNode", PZ).gameObject.activeSelf);
+		Assert.Single(Sent("/sgame/active_port/active_puzzle"));
+		Touch(1);
+		Assert.Contains("type: \"move\", active_sid: 2404, move_info: \"2,1\"", Sent("/sgame/active_port/active_puzzle").Last());
+		Assert.True(Says(PZ, "2/3", "JDLabel"));
+		Assert.Equal(2, PuzzleModel.inst.maxPassLevelCount);
+		TestGame.Stop();
+	}
+
+	const string EL = "EliminateView";
+
+	/// <summary>Taps the tile at (x, y) of the board.</summary>
+	static void Tile(int x, int y)
+	{
+		EliminatePointWidget tile = BaseView.showViewDic[EL].GetComponentsInChildren<EliminatePointWidget>(true).First(w => w.elimPoint.x == x && w.elimPoint.y == y);
+		UICamera.Click(tile.transform.Find("Sprite").gameObject);
+		TestGame.RunUntil(() => false, 30);
+	}
+
+	[Fact]
+	public void Eliminate_swaps_two_neighbour_tiles_and_refuses_two_apart()
+	{
+		OpenFromCity("Eliminate", EL);
+		Assert.Equal("Score: 20", Text("CurGrade", null, EL));
+		Tile(0, 0);
+		Tile(2, 0);
+		Assert.True(Tip("Pick a tile next to the chosen one."));
+		Tile(1, 0);
+		Assert.Contains("type: \"exchange\", exchange_info: \"0+0+1|1+0+2\"", Sent("/sgame/active_port/active_eliminate").Single());
+		Assert.True(Says(EL, "2", "LeftStep", "Num"));
+		Assert.Equal("8", Text("CurStep", "Num", EL));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Eliminate_buys_steps_once_and_not_beyond_the_purchases_left()
+	{
+		OpenFromCity("Eliminate", EL, Replies("/sgame/active_port/active_eliminate", "{8}"));
+		Press("CountCard", "Add", EL);
+		Press("buyBtn5", null, EL);
+		Assert.True(Tip("Not that many purchases left today."));
+		Assert.Equal("40", Text("buyBtn1", "need/num", EL));
+		Press("buyBtn1", null, EL);
+		Confirm();
+		Assert.Contains("type: \"buy_steps\", times: 1", ActivityTests2.SentOnce("/sgame/active_port/active_eliminate"));
+		Assert.True(Says(EL, "8", "LeftStep", "Num"));
+		Assert.Equal(460, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Eliminate_claims_a_reached_score_award()
+	{
+		OpenFromCity("Eliminate", EL);
+		Press("Grades", "0", EL);
+		Assert.Contains("active_sid: 2405, score: 10", Sent("/sgame/active_port/get_kiki_score_award").Single());
+		Assert.True(TestGame.RunUntil(() => EliminateModel.inst.haveGetGradeList.Contains(10)));
+		Press("Grades", "1", EL);
+		Assert.Single(Sent("/sgame/active_port/get_kiki_score_award"));
+		TestGame.Stop();
+	}
+
+	const string LA = "LapaActivityView";
+
+	/// <summary>Missing art: the slot machine's three reels and its fruit's sprite, which only its prefab holds.</summary>
+	static void Reels()
+	{
+		for (int i = 0; i < 3; i++) Art<UIWidget>(LA, "LapaLotteryView/panel/" + i);
+		Art<UISprite>(LA, "LapaLotteryView/item/fruit");
+	}
+
+	[Fact]
+	public void Lapa_spins_with_a_coin_and_shows_the_points_of_the_reply()
+	{
+		OpenFromCity("LapaGame", LA, Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{16001,2}")), Reels);
+		Assert.Equal("My points: 120", Text("myPoint", null, LA));
+		Assert.Equal("Owned:   2", Text("LapaLotteryView(Clone)", "count", LA));
+		Press("playBtn", null, LA);
+		Assert.Contains("active_sid: 2406", Sent("/sgame/active_port/active_lucky_fruit").Single());
+		Assert.True(Says(LA, "My points: 150", "myPoint"));
+		Assert.Equal(1, BagModel.inst.GetItemBySid("16001").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Lapa_without_a_coin_says_so_and_sends_nothing()
+	{
+		OpenFromCity("LapaGame", LA, null, Reels);
+		Press("playBtn", null, LA);
+		Assert.True(Tip("You have no Lucky Coin."));
+		Assert.Empty(Sent("/sgame/active_port/active_lucky_fruit"));
+		TestGame.Stop();
+	}
+
+	const string SP = "SpinPartyView";
+
+	[Fact]
+	public void Spin_party_turns_up_a_pair_and_wins_its_points()
+	{
+		OpenFromCity("SpinParty", SP);
+		Assert.Equal("Steps left: 3", Text("RemainStep", "Steps", SP));
+		Press("BoardGrid", "1", SP);
+		Assert.Contains("active_sid: 2407, id: 1", Sent("/sgame/active_port/active_rotate_party_open_chech").Single());
+		Press("BoardGrid", "2", SP);
+		Assert.Contains("active_sid: 2407, id: 2", Sent("/sgame/active_port/active_rotate_party_open_chech").Last());
+		Assert.Equal("Steps left: 1", Text("RemainStep", "Steps", SP));
+		Assert.Equal(50, UserInfoModel.inst.ScoreCoin);
+		Assert.Null(SpinPartyModel.inst.ChooseOne);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Spin_party_without_a_step_says_so_and_sends_nothing()
+	{
+		OpenFromCity("SpinParty", SP, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{3,{0,[]},0,40}", "{0,{0,[]},0,40}")));
+		Press("BoardGrid", "1", SP);
+		Assert.True(Tip("No steps left."));
+		Assert.Empty(Sent("/sgame/active_port/active_rotate_party_open_chech"));
+		TestGame.Stop();
+	}
+
+	const string GF = "GoldFlipView";
+
+	[Fact]
+	public void Gold_flip_starts_a_game_with_a_key_and_opens_a_box()
+	{
+		OpenFromCity("GoldFlip", GF);
+		Assert.Equal("Keys: 2", Text("costtips", "shengyunum", GF));
+		Press("beginbtn", null, GF);
+		Assert.Contains("active_sid: 2408", Sent("/sgame/active_port/active_get_money_box_info").Single());
+		Assert.True(Says(GF, "Pick three boxes!", "speaktips", "chat"));
+		Assert.Equal(1, GoldFlipModel.Inst._castProp.Remainingnum);
+		BandData box = GoldFlipModel.Inst.allBanData[5];
+		UICamera.Click(box.backbg);
+		Assert.Contains("seats: \"5\", active_sid: 2408", ActivityTests2.SentOnce("/sgame/active_port/active_open_money_box"));
+		Assert.True(TestGame.RunUntil(() => box.goldenum.text == "1500" && box.positivebg.activeSelf));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Gold_flip_without_a_key_says_so_and_sends_nothing()
+	{
+		OpenFromCity("GoldFlip", GF, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{prop,\"16001\",1,2,", "{prop,\"16001\",1,0,")));
+		Press("beginbtn", null, GF);
+		Assert.True(Tip("You have no key."));
+		Assert.Empty(Sent("/sgame/active_port/active_get_money_box_info"));
+		TestGame.Stop();
+	}
+
+	const string MM = "MagicMirrorView";
+
+	[Fact]
+	public void Magic_mirror_resets_today_s_maps_and_hides_the_reset_once_they_are_used()
+	{
+		OpenFromCity("MagicMirror", MM);
+		Press("rest", "btn", MM);
+		Assert.Equal("Resets left: 2", Text("rest", "Label", MM));
+		Press("rest", "btn", MM);
+		Assert.Contains("active_sid: 2409, type: \"refresh\"", ActivityTests2.SentOnce("/sgame/active_port/magic_mirror"));
+		Assert.True(Says(MM, "Resets left: 1", "rest", "Label"));
+		Assert.Equal(new[] { "2", "3", "1" }, MagicMirrorModel.inst.nowMaps);
+		Press("rest", "btn", MM);
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/magic_mirror").Length == 2 && Under("restHint", null, MM).gameObject.activeSelf));
+		Assert.False(Under("rest", null, MM).gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Magic_mirror_claims_the_award_of_the_maps_passed()
+	{
+		OpenFromCity("MagicMirror", MM);
+		Press("awardBtn", null, MM);
+		Assert.False(Row(MM, "Pass 5 maps").Find("getBtn").gameObject.activeSelf);
+		UICamera.Click(Row(MM, "Pass 1 maps").Find("getBtn").gameObject);
+		Assert.Contains("active_sid: 2409, score: 1", ActivityTests2.SentOnce("/sgame/active_port/get_kiki_score_award"));
+		Assert.True(TestGame.RunUntil(() => MagicMirrorModel.inst.progressAwards[0].isGet));
+		TestGame.Stop();
+	}
+}

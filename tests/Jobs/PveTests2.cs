@@ -1,0 +1,259 @@
+extern alias gs;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PveTests2
+{
+	// Missing art: the tower's enemy stands, one layout per enemy count with a slot per enemy.
+	static void TowerArt()
+	{
+		var models = ((GameObject)Resources.Load("UI/ClimbTowerView")).transform.Find("Content/Roles/Models");
+		models.Find("1/0"); models.Find("2/0"); models.Find("2/1");
+	}
+
+	static void OpenTower(string replies = null)
+	{
+		ActivityTests.OpenFromCity("ClimbTower", "ClimbTowerView", replies, TowerArt);
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ClimbTowerView", "Name").text != "", 300));
+	}
+
+	/// <summary>Taps heroes in the team picker a screen opened.</summary>
+	static void Pick(string view, params string[] sids)
+	{
+		RecordRole[] roles = null;
+		Assert.True(TestGame.RunUntil(() => (roles = BaseView.showViewDic[view].GetComponentsInChildren<RecordRole>(true).Where(r => r.Role != null).ToArray()).Length >= 5, 300));
+		foreach (RecordRole r in roles) if (sids.Contains(r.Role.Sid)) UICamera.Click(r.transform.Find("hero").gameObject);
+	}
+
+	[Fact]
+	public void The_tower_shows_its_floor_and_round_and_a_fight_sends_the_chosen_heroes()
+	{
+		OpenTower();
+		Assert.Equal("Floor of Aries", EquipmentTests.Label("ClimbTowerView", "Content/Top/FloorInfo/Name"));
+		Assert.Equal("4", EquipmentTests.Label("ClimbTowerView", "Content/Bottom/Fight/Num"));
+		Assert.Equal("Round 1", EquipmentTests.Label("ClimbTowerView", "Content/RoundInfo/Number"));
+		Assert.Equal("800", EquipmentTests.Label("ClimbTowerView", "Content/RoundInfo/FightValue"));
+		TestGame.Click("ClimbTowerView", "Fight");
+		Pick("ClimbTowerView", "102", "103");
+		EquipmentTests.PressAt("ClimbTowerView", "ChooseRole(Clone)/Content/attack");
+		ActivityTests.Confirm();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView") && !TestGame.Shown("ClimbTowerView"), 900));
+		Assert.Contains("array: \"10", ActivityTests.Sent("/sgame/bloody_palace/fight").Single());
+		Assert.Equal(2, ClimbTowerModel.Inst.FightCount);
+		Assert.Equal(1, ClimbTowerModel.Inst.GetRoleRemainingFightCount("102"));
+		Assert.Equal("Defeat every enemy.", EquipmentTests.Label("BattleView", "Content/Tittle/FighterEx/show/Label"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void With_the_days_fights_used_the_tower_refuses_a_fight_with_its_message()
+	{
+		OpenTower(ActivityTests.Replies("/sgame/bloody_palace/get_info", ActivityTests.Changed("/sgame/bloody_palace/get_info", " 1,            % fights used", " 5, % fights used")));
+		Assert.Equal("0", EquipmentTests.Label("ClimbTowerView", "Content/Bottom/Fight/Num"));
+		EquipmentTests.PressAt("ClimbTowerView", "Content/Bottom/Fight");
+		Assert.True(ActivityTests.Tip("No fights left today."));
+		Assert.Empty(ActivityTests.Sent("/sgame/bloody_palace/fight"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_hero_with_no_tower_fights_left_stays_out_of_the_team()
+	{
+		OpenTower(ActivityTests.Replies("/sgame/bloody_palace/get_info", ActivityTests.Changed("/sgame/bloody_palace/get_info", "[{\"101\",1}]", "[{\"101\",2}]")));
+		TestGame.Click("ClimbTowerView", "Fight");
+		Pick("ClimbTowerView", "101");
+		Assert.True(ActivityTests.Tip("This hero has no fights left today."));
+		Assert.Equal("0", EquipmentTests.Label("ClimbTowerView", "ChooseRole(Clone)/Content/fighting/val"));
+		TestGame.Stop();
+	}
+
+	// Missing art: the god trial's team cards and team slots, each with its heads (a player, then two heroes).
+	static void GodTrialArt()
+	{
+		var w = ((GameObject)Resources.Load("UI/GodTrial/FBTeamWidget")).transform;
+		for (int i = 0; i < 4; i++) foreach (string s in new[] { "0", "1", "2" }) w.Find("Content/Recomend/Teams/" + i + "/BG/TouXiang/" + s);
+		for (int i = 0; i < 3; i++) foreach (string s in new[] { "0", "Hero1", "Hero2" }) w.Find("Content/Create/TeamPanel/Grid/" + i + "/BG/TouXiang/" + s);
+	}
+
+	static Transform GodTrial(string path) => BaseView.showViewDic["GodTrialView"].transform.Find(path);
+
+	/// <summary>Picks a hero from the god trial's hero list (its rows are the model's heroes in order).</summary>
+	static void PickGodTrialHero(string sid)
+	{
+		Transform row = null;
+		Assert.True(TestGame.RunUntil(() => (row = GodTrial("Content/FBTeamWidgetRoot").GetComponentsInChildren<FUIScrollView>(true)[0].transform
+			.Find((GodTrialModel.inst.mRoleDatas.FindIndex(r => r.Sid == sid) + 1) + "/Content/Icon")) != null && row.gameObject.activeInHierarchy, 120));
+		UICamera.Click(row.gameObject);
+		TestGame.RunUntil(() => false, 10); // the slots it empties go at the frame's end
+	}
+
+	[Fact]
+	public void The_god_trial_lists_todays_stages_and_a_team_made_with_two_heroes_is_created()
+	{
+		PvpTests.City(38000); // level 28, where the god trial opens
+		GodTrialArt();
+		PveTests.OpenTrial(5);
+		Transform stage = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodTrialView") && (stage = GodTrial("Content/FBChooseWidgetRoot").GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == "1")) != null));
+		Assert.Equal("Entries left today: 2", stage.Find("hint").GetComponent<UILabel>().text);
+		Transform locked = stage.parent.Find("2");
+		Assert.True(locked.Find("lock").gameObject.activeSelf);
+		UICamera.Click(locked.Find("itemBG").gameObject);
+		Assert.True(ActivityTests.Tip("Your level is too low for this trial."));
+		Assert.Empty(ActivityTests.Sent("/sgame/divine_test_port/get_suggest_team"));
+		UICamera.Click(stage.Find("itemBG").gameObject);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GodTrialView"].GetComponentsInChildren<Transform>(true).Any(t => t.name == "70001"), 300));
+		Assert.Equal("Seiya's team", ActivityTests.Text("70001", "BG/Title", "GodTrialView"));
+		Assert.Contains("fb_id: 1", ActivityTests.Sent("/sgame/divine_test_port/get_suggest_team")[0]);
+		ActivityTests.Press("Btns", "3", "GodTrialView");
+		ActivityTests.Press("Create", "UnitBtn", "GodTrialView");
+		Assert.True(ActivityTests.Tip("Choose two heroes first."));
+		PickGodTrialHero("101");
+		PickGodTrialHero("103");
+		Assert.True(ActivityTests.Tip("Your second hero must be of another kind."));
+		PickGodTrialHero("102");
+		ActivityTests.Press("Create", "UnitBtn", "GodTrialView");
+		Assert.True(TestGame.RunUntil(() => GodTrialModel.inst.IsReallyJoinTeam(1), 300));
+		Assert.Contains("array: \"101,102\"", ActivityTests.Sent("/sgame/divine_test_port/create_team").Single());
+		Assert.Equal("Fight", ActivityTests.Text("Create", "UnitBtn/Label", "GodTrialView"));
+		TestGame.Stop();
+	}
+
+	/// <summary>A player (of this VIP exp) who has won stage 1-1 wins stage 1-2, a large stage, and presses "again":
+	/// its description, now won with three stars, offers the sweeps.</summary>
+	static void WonStage1_2(int vipExp)
+	{
+		string replies = TestGame.Replies(), file = System.IO.Path.Combine(replies, "sgame/role/get_user.txt");
+		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace("{[],0},", "{[{\"1001\",0,0,0,3,0,0}],0},").Replace(" 0,              % 6 vip exp", " " + vipExp + ", % 6 vip exp"));
+		BattleTests.EnterStage(new[] { "101", "102", "103", "104", "105" }, "{1,[],3}", replies, "1002", LargeStageArt);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		TestGame.Click("GameOverView", "Jump");
+		TestGame.Click("GameOverView", "again");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData?.Id == "1002", 900));
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["LevelView"].GetComponentsInChildren<Transform>().Any(t => t.name == "sd_1"), 300));
+	}
+
+	// Missing art: where the chapter map's camera goes for its large stage (1-2), on the map's node of that stage.
+	class StageCamera : InspectorDictionaryEx
+	{
+		public StageCamera() { foreach (string xyz in new[] { "x", "y", "z" }) InspectorDic[xyz] = new DicValue { Str = "0" }; }
+	}
+
+	static void LargeStageArt() => ((GameObject)Resources.Load("UI/Level/1")).transform.Find("levels/1").gameObject.AddComponent<StageCamera>();
+
+	[Fact]
+	public void A_won_large_stage_is_swept_once_by_a_VIP_and_the_sweep_shows_its_awards()
+	{
+		WonStage1_2(300);
+		ActivityTests.Press("bottomBox", "sd_1", "LevelView");
+		Assert.Contains("number: \"1\"", ActivityTests.Sent("/sgame/duplicate/sweep").Single());
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["LevelView"].GetComponentsInChildren<SweepView>().Length > 0, 120));
+		Assert.Equal(42, UserInfoModel.inst.PvePoint);
+		Assert.Equal(2, LevelModel.inst.GetLevelDataByLevelId("1002").Times);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Without_VIP_a_single_sweep_is_refused_with_the_VIP_it_needs()
+	{
+		WonStage1_2(0);
+		ActivityTests.Press("bottomBox", "sd_1", "LevelView");
+		Assert.True(ActivityTests.Tip("Single sweeps open at VIP1."));
+		Assert.Empty(ActivityTests.Sent("/sgame/duplicate/sweep"));
+		TestGame.Stop();
+	}
+
+	/// <summary>fb_active/all with one event running all day: {sid, name, descriptions, state, role shown, level row, award row,
+	/// options (3 attempts), {absolute, shown before, {begin, end}, [{from, to} seconds of the day], shown after opening},
+	/// {[{difficulty, wins}], [difficulties won]}}.</summary>
+	const string NightHunt = "{\"act_fb_night\",[{\"1\",\"Night Hunt\",\"Hunt in the dark.\",\"Two difficulties.\",\"hot\",\"101\",\"1\",\"1\","
+		+ "[{times,own,3}],{1,0,{1765500000,1765900000},[{0,86400}],0},{[{1,1}],[1]}}]}";
+
+	[Fact]
+	public void An_event_dungeon_from_the_main_city_fights_its_first_difficulty_with_the_chosen_heroes()
+	{
+		ActivityTests.OpenFromCity("ActFbBtn", "ActDuplicateView", ActivityTests.Replies("/sgame/fb_active/all", NightHunt,
+			"/sgame/fb_active/fight", "{{50001,7,[{\"h101\",\"101\",1,0,0,\"\"},{\"h102\",\"102\",1,0,0,\"\"}]},[],52,1765600000}",
+			"/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "\"1\",            % 2 style", "\"101\", % 2 style: a hero's look, which the battle title shows")));
+		Assert.Equal("Night Hunt", ActivityTests.Text("1", "name", "ActDuplicateView"));
+		Assert.Equal("Fights left: 2", ActivityTests.Text("1", "count", "ActDuplicateView"));
+		ActivityTests.Press("1", null, "ActDuplicateView");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["ActDuplicateView"].GetComponentsInChildren<Transform>(true).Any(t => t.name == "2_50002"), 120));
+		Assert.Equal("Opens at level 15", ActivityTests.Text("2_50002", "suggestLv", "ActDuplicateView"));
+		ActivityTests.Press("2_50002", null, "ActDuplicateView");
+		Assert.True(ActivityTests.Tip("Your level is too low for this difficulty."));
+		ActivityTests.Press("1_50001", null, "ActDuplicateView");
+		Pick("ActDuplicateView", "101", "102");
+		ActivityTests.Press("ChooseRoleWigets(Clone)", "Content/attack", "ActDuplicateView");
+		ActivityTests.Confirm();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 900));
+		Assert.Contains("{array: \"101,102\", sid: 1, lv: 1}", ActivityTests.Sent("/sgame/fb_active/fight").Single());
+		Assert.Equal(52, UserInfoModel.inst.PvePoint);
+		Assert.Equal("Tester", EquipmentTests.Label("BattleView", "Content/Tittle/Artifact/Current/name"));
+		TestGame.Stop();
+	}
+
+	/// <summary>Taps the shown child of this name under a parent of that name (where several share a name).</summary>
+	static void Tap(string view, string parent, string name)
+	{
+		UICamera.Click(BaseView.showViewDic[view].GetComponentsInChildren<Transform>().First(t => t.name == name && t.parent.name == parent).gameObject);
+		TestGame.RunUntil(() => false, 30);
+	}
+
+	[Fact]
+	public void The_bond_battlefield_from_the_artifact_hub_lists_its_roads_and_fights_an_unlocked_boss()
+	{
+		EquipmentTests.OpenHub(false);
+		// Missing art: the boss panel's star, which the panel copies for each star of a boss.
+		((GameObject)Resources.Load("UI/FetterRoadView")).transform.Find("Level/BossView/Content/Main/GetStar/0");
+		EquipmentTests.PressAt("ArtifactMainEntryView", "Content/grid/Fetter");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FetterRoadView") && EquipmentTests.Label("FetterRoadView", "Content/Num") == "Fights left today: 4", 300));
+		EquipmentTests.PressAt("FetterRoadView", "Content/RightBtn");
+		Assert.True(BaseView.showViewDic["FetterRoadView"].transform.Find("Content/NoOpen").gameObject.activeSelf);
+		EquipmentTests.PressAt("FetterRoadView", "Content/LeftBtn");
+		Assert.False(BaseView.showViewDic["FetterRoadView"].transform.Find("Content/NoOpen").gameObject.activeSelf);
+		EquipmentTests.PressAt("FetterRoadView", "Content/Tex");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Count(l => l.name == "Name" && l.text.EndsWith("Road")) == 2, 120));
+		Assert.Equal(new[] { "My best: 35s", "My best: none" }, BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Where(l => l.name == "Wo").Select(l => l.text).OrderBy(t => t));
+		Assert.Contains("Stars: 1", BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Select(l => l.text));
+		UICamera.Click(BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().First(l => l.text == "The Ram Road").transform.parent.Find("Bg").gameObject);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Any(l => l.name == "BossName" && l.text != ""), 120));
+		Tap("FetterRoadView", "LeftBtn", "1");
+		Assert.Equal("Ram knight", ActivityTests.Text("BossName", null, "FetterRoadView"));
+		Tap("FetterRoadView", "Main", "FightBtn");
+		Assert.True(ActivityTests.Tip("This boss is still locked."));
+		Tap("FetterRoadView", "LeftBtn", "0");
+		Assert.Equal("Ram guard", ActivityTests.Text("BossName", null, "FetterRoadView"));
+		Tap("FetterRoadView", "Main", "FightBtn");
+		Pick("FetterRoadView", "101", "102");
+		ActivityTests.Press("ChooseRoleWigets(Clone)", "Content/attack", "FetterRoadView");
+		ActivityTests.Confirm();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 900));
+		Assert.Contains("sid_zhang: 1, sid_kai: 101, sid: 1001, array: \"10", ActivityTests.Sent("/sgame/practice_port/fight").Single());
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_fighter_exam_shows_todays_level_refuses_a_sweep_before_its_levels_are_passed_and_offers_its_fighters()
+	{
+		PvpTests.City(50000); // level 32, where the fighter exam opens
+		// Missing art: the progress bar's background, whose width places the levels' points.
+		var bar = ((GameObject)Resources.Load("UI/FighterExamView")).transform.Find("Content/progress");
+		bar.GetComponent<UIProgressBar>().backgroundWidget = bar.Find("bg").GetComponent<UISprite>();
+		PveTests.OpenTrial(6);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FighterExamView") && EquipmentTests.Label("FighterExamView", "Content/condition/Label") != "", 300));
+		Assert.Equal("Losses allowed today: 3 (lost 0/3)", EquipmentTests.Label("FighterExamView", "Content/condition/Label"));
+		Assert.Equal("Sweep 2 levels", EquipmentTests.Label("FighterExamView", "Content/sweepBtn/Label"));
+		Assert.Equal(4, BaseView.showViewDic["FighterExamView"].transform.Find("Content/progress/pointRoot").childCount); // the 4 levels of today's map
+		EquipmentTests.PressAt("FighterExamView", "Content/sweepBtn");
+		Assert.True(ActivityTests.Tip("Pass more levels first to sweep them."));
+		Assert.Empty(ActivityTests.Sent("/sgame/fighter_trial_port/sweep"));
+		EquipmentTests.PressAt("FighterExamView", "Content/fightBtn");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FighterExamView"].GetComponentsInChildren<FighterExChooseRoleWidget>().Length > 0, 300));
+		Assert.Single(ActivityTests.Sent("/sgame/fighter_trial_port/get_character"));
+		Assert.Equal(new[] { "101", "102" }, FighterExamModel.inst.fighters);
+		TestGame.Stop();
+	}
+}
