@@ -262,4 +262,21 @@ public class ShopTests
 		Assert.Single(Sent("/sgame/active_port/active_happy_buy_gift_buy"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Daily_top_up_claims_the_day_topped_up_and_a_later_day_waits_for_its_top_up()
+	{
+		OpenTab("2207");
+		Assert.Equal("Day 1", Text("DayTilteLab"));
+		Press("GiveBtn");
+		Assert.Contains("active_sid: 2207, sid: 1", Sent("/sgame/active_port/get_choose").Single());
+		Assert.True(TestGame.RunUntil(() => Text("GiveBtn", "Label") == "Claimed"));
+		UICamera.Click(Under("Slider").GetComponentsInChildren<UILabel>().First(l => l.text == "Day 2").transform.parent.gameObject);
+		Assert.True(TestGame.RunUntil(() => Text("DayTilteLab") == "Day 2"));
+		Assert.Equal("Day 2: top up 60 diamonds", Text("NeedRmb", "HintLab"));
+		Assert.False(Under("GiveBtn").GetComponent<FUIButton>().isEnabled);
+		Press("GiveBtn");
+		Assert.Single(Sent("/sgame/active_port/get_choose"));
+		TestGame.Stop();
+	}
 }
