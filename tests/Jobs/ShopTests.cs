@@ -279,4 +279,21 @@ public class ShopTests
 		Assert.Single(Sent("/sgame/active_port/get_choose"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Repeated_top_up_claims_a_tier_once_per_time_reached_and_an_unreached_one_leads_to_recharge()
+	{
+		OpenTab("2208", null, () => Art<UIGrid>("ActivityView/TotalCashView", "item/grid"));
+		Assert.Equal("Claimed 1/3", Text("100", "get/get/jindu"));
+		Assert.Equal("Every 100 diamonds topped up (done 2 times, 50 toward the next; 100 a time)", Plain(Text("100", "count")));
+		Press("100", "get/get");
+		Assert.Contains("active_sid: 2208, sid: 100", Sent("/sgame/active_port/get_choose").Single());
+		TakeAwards();
+		Assert.True(TestGame.RunUntil(() => Text("100", "get/get/jindu") == "Claimed 2/3"));
+		Assert.Equal("Recharge", Text("100", "get/get/Label"));
+		Press("500", "get/get");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReChargeView"), 300));
+		Assert.Single(Sent("/sgame/active_port/get_choose"));
+		TestGame.Stop();
+	}
 }
