@@ -344,4 +344,20 @@ public class EquipmentTests
 		Assert.Equal(120, CoatOfArmsModel.Inst.CoatInfos["1"].mProps["hp"].value);
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void The_artifacts_of_the_first_age_show_their_levels_and_one_above_the_player_s_level_stays_shut()
+	{
+		MainCity(Veteran());
+		TestGame.Click("MainUIView", "Fete");
+		PressAt("ArtifactMainEntryView", "Content/grid/Artifact");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArtifactView") && TestGame.Find<Transform>("ArtifactView", "1002") != null, 600));
+		Assert.Equal("First Age opens at player level 25", Label("ArtifactView", "Content/Right/artifactDesc"));
+		Assert.Equal("0/5", Label("ArtifactView", "Content/Right/scrollView/grid/1001/lv"));
+		Assert.True(BaseView.showViewDic["ArtifactView"].transform.Find("Content/Right/scrollView/grid/1002/Lock").gameObject.activeSelf);
+		PressAt("ArtifactView", "Content/Right/scrollView/grid/1002");
+		Assert.True(Tip("Opens at player level 40."));
+		Assert.Null(ArtifactModel.inst.CurArtifactData);
+		TestGame.Stop();
+	}
 }
