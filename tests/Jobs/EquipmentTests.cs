@@ -346,7 +346,7 @@ public class EquipmentTests
 	}
 
 	[Fact]
-	public void The_artifacts_of_the_first_age_show_their_levels_and_one_above_the_player_s_level_stays_shut()
+	public void The_artifacts_of_the_first_age_show_their_levels_one_above_the_player_s_level_stays_shut_and_an_open_one_shows_its_next_level()
 	{
 		MainCity(Veteran());
 		TestGame.Click("MainUIView", "Fete");
@@ -358,6 +358,11 @@ public class EquipmentTests
 		PressAt("ArtifactView", "Content/Right/scrollView/grid/1002");
 		Assert.True(Tip("Opens at player level 40."));
 		Assert.Null(ArtifactModel.inst.CurArtifactData);
+		PressAt("ArtifactView", "Content/Right/scrollView/grid/1001");
+		Assert.True(TestGame.RunUntil(() => Lines("ArtifactView", "Content/widgetRoot").Contains("Lv 0/5")));
+		Assert.Equal("1001", ArtifactModel.inst.CurArtifactData.sid);
+		Assert.Contains("Next: level 1", Lines("ArtifactView", "Content/widgetRoot"));
+		Assert.Contains("Attack", Lines("ArtifactView", "Content/widgetRoot"));
 		TestGame.Stop();
 	}
 }
