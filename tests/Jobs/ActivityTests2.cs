@@ -228,4 +228,27 @@ public class ActivityTests2
 		Assert.Single(Sent("/sgame/active_port/active_answer"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Saintia_hub_opens_its_sign_in_and_claims_the_next_day()
+	{
+		const string V = "SaintiaActivityView";
+		// The event buttons and the sign-in's day slots only the prefab holds.
+		OpenFromCity("SaintiaActivity", V, Replies("/sgame/active_port/checkin", "[{role_money,3000}]"), () =>
+		{
+			Art<FUIButton>(V, "Content/ActivityRoot/Activity_1");
+			foreach (string day in new[] { "1", "2", "3" }) Art<FUIButton>(V, "SaintiaLoginView/Days/" + day);
+		});
+		Press("AdvInfo", "SwitchBtn", V);
+		Assert.Equal("Saintia Sign-in", Text("Activity_1", "Name", V));
+		Press("ActivityRoot", "Activity_1", V);
+		Assert.Contains("active_sid: 2024", SentOnce("/sgame/active_port/get_actives_designted"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<SaintiaLoginView>(V, "SaintiaLoginView(Clone)") != null));
+		Assert.True(Under("SaintiaLoginView(Clone)", "Days/1/claim", V).gameObject.activeSelf);
+		Assert.False(Under("SaintiaLoginView(Clone)", "Days/2/claim", V).gameObject.activeSelf);
+		Press("SaintiaLoginView(Clone)", "Days/2", V);
+		Assert.Contains("active_sid: 2024, sid: 2", SentOnce("/sgame/active_port/checkin"));
+		Assert.True(TestGame.RunUntil(() => Under("SaintiaLoginView(Clone)", "Days/2/claim", V).gameObject.activeSelf && SaintiaActivityModel.Inst.m_LoginLastId == 2));
+		TestGame.Stop();
+	}
 }
