@@ -251,4 +251,17 @@ public class ActivityTests2
 		Assert.True(TestGame.RunUntil(() => Under("SaintiaLoginView(Clone)", "Days/2/claim", V).gameObject.activeSelf && SaintiaActivityModel.Inst.m_LoginLastId == 2));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Celebration_hub_lists_its_events_and_a_tab_shows_the_event_s_hero()
+	{
+		const string V = "NewYearActsView";
+		OpenFromCity("NewYearActs", V);
+		Assert.Equal("Coming soon", Text("2026", "actName", V));
+		Assert.Equal("12/14", Text("Lanterns(Clone)", "head/time", V));
+		Press("2027", null, V);
+		Assert.True(TestGame.RunUntil(() => Text("HeroShow(Clone)", "HeroDes", V) == "A sword fighter of the front line."));
+		Assert.True(Under("2027", "select", V).gameObject.activeSelf);
+		TestGame.Stop();
+	}
 }
