@@ -242,7 +242,8 @@ public class ActivityTests2
 		Press("AdvInfo", "SwitchBtn", V);
 		Assert.Equal("Saintia Sign-in", Text("Activity_1", "Name", V));
 		Press("ActivityRoot", "Activity_1", V);
-		Assert.Contains("active_sid: 2024", SentOnce("/sgame/active_port/get_actives_designted"));
+		// The celebration hub's login event was asked for at login; the hub asks for its sign-in.
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/get_actives_designted").Any(q => q.Contains("active_sid: 2024")), 300));
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<SaintiaLoginView>(V, "SaintiaLoginView(Clone)") != null));
 		Assert.True(Under("SaintiaLoginView(Clone)", "Days/1/claim", V).gameObject.activeSelf);
 		Assert.False(Under("SaintiaLoginView(Clone)", "Days/2/claim", V).gameObject.activeSelf);
