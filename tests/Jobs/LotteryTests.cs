@@ -297,4 +297,35 @@ public class LotteryTests
 		Assert.Empty(ActivityTests.Sent("/sgame/active_port/lucky_draw"));
 		TestGame.Stop();
 	}
+
+	const string Luck = "LuckSummonView";
+
+	/// <summary>A child of the lucky summon's hero page, which opens inside it.</summary>
+	static Transform Role(string path) => BaseView.showViewDic[Luck].GetComponentsInChildren<LuckRoleSummonView>(true).Single().transform.Find(path);
+
+	[Fact]
+	public void Lucky_summon_draws_free_without_buying_scrolls()
+	{
+		ActivityTests.OpenFromCity("LuckSummonBtn", Luck, ActivityTests.Replies("/sgame/active_port/lucky_draw", "{[{prop,15001,1}],[]}"));
+		Assert.Equal("Featured rate x2", Role("Content/roleShow/Label").GetComponent<UILabel>().text);
+		Assert.True(Role("Content/one/freeLabel").gameObject.activeSelf);
+		UICamera.Click(Role("Content/one").gameObject);
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/active_port/lucky_draw").Length == 1));
+		Assert.Contains("sid: 3791, num: 0", ActivityTests.Sent("/sgame/appoint_buy/appoint_buy").Single());
+		Assert.Contains("num: 1, active_sid: 2110", ActivityTests.Sent("/sgame/active_port/lucky_draw")[0]);
+		Assert.True(TestGame.RunUntil(() => LuckSummonModel.Inst.AwardList?.Count == 1));
+		Assert.Equal(0, LuckSummonModel.Inst.RoleFree);
+		Assert.Equal(500, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Lucky_summon_of_ten_without_the_diamonds_for_the_scrolls_sends_nothing()
+	{
+		ActivityTests.OpenFromCity("LuckSummonBtn", Luck);
+		UICamera.Click(Role("Content/ten").gameObject);
+		Assert.True(ActivityTests.Tip("Not enough diamonds."));
+		Assert.Empty(ActivityTests.Sent("/sgame/appoint_buy/appoint_buy"));
+		TestGame.Stop();
+	}
 }
