@@ -328,4 +328,30 @@ public class LotteryTests
 		Assert.Empty(ActivityTests.Sent("/sgame/appoint_buy/appoint_buy"));
 		TestGame.Stop();
 	}
+
+	const string Cards2 = "LimitorceSummonView";
+
+	[Fact]
+	public void Limited_card_summon_draws_free_and_shows_the_new_points()
+	{
+		ActivityTests.OpenFromCity("LimitorceSummon", Cards2);
+		Assert.True(TestGame.RunUntil(() => LimitorceSummonModel.Inst.mRank == 2));
+		TestGame.Click(Cards2, "OneBtn");
+		Assert.True(TestGame.RunUntil(() => LimitorceSummonModel.Inst.mIntegral == 40));
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("LotteryRewardContent", "tips", Cards2) == "Bonus item x1 added to your bag"));
+		Assert.Contains("active_sid: 2111", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
+		Assert.Equal(0, LimitorceSummonModel.Inst.isFree);
+		Assert.Equal(500, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Limited_card_summon_with_a_full_card_bag_sends_nothing()
+	{
+		ActivityTests.OpenFromCity("LimitorceSummon", Cards2, ActivityTests.Replies("/sgame/force_card_port/get_force_card_num", "100"));
+		TestGame.Click(Cards2, "OneBtn");
+		Assert.True(ActivityTests.Tip("The card bag is full."));
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/lucky_draw"));
+		TestGame.Stop();
+	}
 }
