@@ -297,4 +297,61 @@ public class LotteryTests
 		Assert.Empty(ActivityTests.Sent("/sgame/active_port/lucky_draw"));
 		TestGame.Stop();
 	}
+
+	const string Luck = "LuckSummonView";
+
+	/// <summary>A child of the lucky summon's hero page, which opens inside it.</summary>
+	static Transform Role(string path) => BaseView.showViewDic[Luck].GetComponentsInChildren<LuckRoleSummonView>(true).Single().transform.Find(path);
+
+	[Fact]
+	public void Lucky_summon_draws_free_without_buying_scrolls()
+	{
+		ActivityTests.OpenFromCity("LuckSummonBtn", Luck, ActivityTests.Replies("/sgame/active_port/lucky_draw", "{[{prop,15001,1}],[]}"));
+		Assert.Equal("Featured rate x2", Role("Content/roleShow/Label").GetComponent<UILabel>().text);
+		Assert.True(Role("Content/one/freeLabel").gameObject.activeSelf);
+		UICamera.Click(Role("Content/one").gameObject);
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/active_port/lucky_draw").Length == 1));
+		Assert.Contains("sid: 3791, num: 0", ActivityTests.Sent("/sgame/appoint_buy/appoint_buy").Single());
+		Assert.Contains("num: 1, active_sid: 2110", ActivityTests.Sent("/sgame/active_port/lucky_draw")[0]);
+		Assert.True(TestGame.RunUntil(() => LuckSummonModel.Inst.AwardList?.Count == 1));
+		Assert.Equal(0, LuckSummonModel.Inst.RoleFree);
+		Assert.Equal(500, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Lucky_summon_of_ten_without_the_diamonds_for_the_scrolls_sends_nothing()
+	{
+		ActivityTests.OpenFromCity("LuckSummonBtn", Luck);
+		UICamera.Click(Role("Content/ten").gameObject);
+		Assert.True(ActivityTests.Tip("Not enough diamonds."));
+		Assert.Empty(ActivityTests.Sent("/sgame/appoint_buy/appoint_buy"));
+		TestGame.Stop();
+	}
+
+	const string Cards2 = "LimitorceSummonView";
+
+	[Fact]
+	public void Limited_card_summon_draws_free_and_shows_the_new_points()
+	{
+		ActivityTests.OpenFromCity("LimitorceSummon", Cards2);
+		Assert.True(TestGame.RunUntil(() => LimitorceSummonModel.Inst.mRank == 2));
+		TestGame.Click(Cards2, "OneBtn");
+		Assert.True(TestGame.RunUntil(() => LimitorceSummonModel.Inst.mIntegral == 40));
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("LotteryRewardContent", "tips", Cards2) == "Bonus item x1 added to your bag"));
+		Assert.Contains("active_sid: 2111", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
+		Assert.Equal(0, LimitorceSummonModel.Inst.isFree);
+		Assert.Equal(500, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Limited_card_summon_with_a_full_card_bag_sends_nothing()
+	{
+		ActivityTests.OpenFromCity("LimitorceSummon", Cards2, ActivityTests.Replies("/sgame/force_card_port/get_force_card_num", "100"));
+		TestGame.Click(Cards2, "OneBtn");
+		Assert.True(ActivityTests.Tip("The card bag is full."));
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/lucky_draw"));
+		TestGame.Stop();
+	}
 }
