@@ -303,10 +303,10 @@ public class MiniGameTests
 	{
 		OpenFromCity("MagicMirror", MM);
 		Press("rest", "btn", MM);
-		Assert.Equal("Resets left: 2", Text("rest", "Label", MM));
+		Assert.Equal("Left today: 2", Text("rest", "Label", MM));
 		Press("rest", "btn", MM);
 		Assert.Contains("active_sid: 2209, type: \"refresh\"", ActivityTests2.SentOnce("/sgame/active_port/magic_mirror"));
-		Assert.True(Says(MM, "Resets left: 1", "rest", "Label"));
+		Assert.True(Says(MM, "Left today: 1", "rest", "Label"));
 		Assert.Equal(new[] { "2", "3", "1" }, MagicMirrorModel.inst.nowMaps);
 		Press("rest", "btn", MM);
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/magic_mirror").Length == 2 && Under("restHint", null, MM).gameObject.activeSelf));
@@ -323,6 +323,34 @@ public class MiniGameTests
 		UICamera.Click(Row(MM, "Pass 1 maps").Find("getBtn").gameObject);
 		Assert.Contains("active_sid: 2209, score: 1", ActivityTests2.SentOnce("/sgame/active_port/get_kiki_score_award"));
 		Assert.True(TestGame.RunUntil(() => MagicMirrorModel.inst.progressAwards[0].isGet));
+		TestGame.Stop();
+	}
+
+	const string OC = "OceanColumnsView";
+
+	[Fact]
+	public void Sea_pillar_fights_the_pillar_and_sends_the_taps_when_the_time_runs_out()
+	{
+		OpenFromCity("OceanColumns", OC);
+		Assert.Equal("Left today: 2", Text("gameTimes", null, OC));
+		Assert.Equal("00:25", Text("fastest", "label", OC));
+		Press("startBtn", null, OC);
+		Assert.Contains("active_sid: 2210", ActivityTests2.SentOnce("/sgame/active_port/get_could_jion"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("OceanColumnsFightView") && !Under("beginPanel", null, "OceanColumnsFightView").gameObject.activeSelf, 900));
+		for (int i = 0; i < 3; i++) Press("tower", null, "OceanColumnsFightView");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/sea_pillar").Length > 0, 1500));
+		Assert.Contains("active_sid: 2210, common_skill: 3", Sent("/sgame/active_port/sea_pillar").Single());
+		Assert.True(TestGame.RunUntil(() => OceanColumnsModel.inst.MyLeftPlayTimes == 1));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Sea_pillar_without_a_try_says_so_and_sends_nothing()
+	{
+		OpenFromCity("OceanColumns", OC, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{120,25,2,300,[]}", "{120,25,0,300,[]}")));
+		Press("startBtn", null, OC);
+		Assert.True(Tip("No tries left today."));
+		Assert.Empty(Sent("/sgame/active_port/get_could_jion"));
 		TestGame.Stop();
 	}
 }
