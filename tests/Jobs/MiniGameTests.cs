@@ -13,12 +13,14 @@ public class MiniGameTests
 	static bool Says(string view, string text, string name, string path = null) => TestGame.RunUntil(() => Text(name, path, view) == text, 300);
 
 	const string AR = "ArcheryView";
-	const string ArcheryRank = "{3,350,[{\"20001\",\"Rival\",1,10,900},{\"10001\",\"Tester\",1,5,350}]}";
+
+	/// <summary>Logs in and opens archery, whose rank reply (my rank, best score, the list) differs from the default get_rank.</summary>
+	static void OpenArchery() => OpenFromCity("ArcheryBtn", AR, Replies("/sgame/active_port/get_rank", "{3,350,[{\"20001\",\"Rival\",1,10,900},{\"10001\",\"Tester\",1,5,350}]}"));
 
 	[Fact]
 	public void Archery_buys_a_play_at_the_first_price()
 	{
-		OpenFromCity("ArcheryBtn", AR, Replies("/sgame/active_port/get_rank", ArcheryRank));
+		OpenArchery();
 		Assert.Equal("Best score: 350", Text("HighestScore", null, AR));
 		Assert.True(Says(AR, "Rank: 3", "RankLevel"));
 		Press("SurplusTimes", null, AR);
@@ -34,7 +36,7 @@ public class MiniGameTests
 	[Fact]
 	public void Archery_claims_a_reached_score_tier_and_not_one_beyond_the_score()
 	{
-		OpenFromCity("ArcheryBtn", AR, Replies("/sgame/active_port/get_rank", ArcheryRank));
+		OpenArchery();
 		Press("RewardBtn", null, AR);
 		Assert.False(Row(AR, "2000 points").Find("GetRewardBtn").gameObject.activeSelf);
 		UICamera.Click(Row(AR, "500 points").Find("GetRewardBtn").gameObject);
