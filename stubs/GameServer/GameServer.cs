@@ -1,7 +1,8 @@
 // Stand-in for the game server (no game rules). Listens on 127.0.0.1, decodes each request frame
 // (4-byte big-endian length + KV message in the external term format, see src/Framework/Net) and
-// answers its route with the reply written for it in ReplyDir: <route>.txt holds Erlang term text
-// that becomes the reply's "msg" under Cmd "r_ok"; a route without a file gets Cmd "r_err".
+// answers its route with the reply written for it in ReplyDir: <route>.txt (or <route>.<field>=<value>.txt
+// for the requests with that field value) holds Erlang term text that becomes the reply's "msg" under
+// Cmd "r_ok"; a route without a file gets Cmd "r_err".
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -73,7 +74,16 @@ public class GameServer
     /// <summary> The reply for one request (also usable without a socket). </summary>
     public ErlKVMessage Answer(ErlKVMessage request)
     {
-        string file = Path.Combine(ReplyDir, request.Cmd.TrimStart('/') + ".txt");
+        string route = Path.Combine(ReplyDir, request.Cmd.TrimStart('/'));
+        string file = route + ".txt";
+        // A route that several screens read in other layouts: <route>.<field>=<value>.txt answers the requests
+        // whose field has that value (the first such file of the request's fields), before <route>.txt.
+        for (int i = 0; i < request.Key.Count; i++)
+        {
+            ErlType v = request.Value[i] as ErlType;
+            string keyed = v == null ? null : route + "." + request.Key[i] + "=" + v.getValueString() + ".txt";
+            if (keyed != null && keyed.IndexOfAny(new[] { '"', '[', '{', '\n' }) < 0 && File.Exists(keyed)) { file = keyed; break; }
+        }
         ErlKVMessage reply;
         if (File.Exists(file))
         {

@@ -121,12 +121,10 @@ public class LotteryTests
 		TestGame.Stop();
 	}
 
-	const string Rank = "[{\"20001\",\"Rival\",\"\",20,300},{\"10001\",\"Tester\",\"\",5,30}]";
-
-	/// <summary>Logs in and opens the time-limited summon from the main city; its rank reply in that summon's layout.</summary>
+	/// <summary>Logs in and opens the time-limited summon from the main city.</summary>
 	static void OpenTimeLimit()
 	{
-		ActivityTests.OpenFromCity("TimeLimit", "TimeLimitLotteryView", ActivityTests.Replies("/sgame/active_port/get_rank", Rank));
+		ActivityTests.OpenFromCity("TimeLimit", "TimeLimitLotteryView");
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitLotteryView", "curRank")?.text == "My rank: 2", 600));
 	}
 
@@ -155,11 +153,10 @@ public class LotteryTests
 		TestGame.Stop();
 	}
 
-	/// <summary>Logs in and opens the time-limited treasure summon from the main city; rank and draw replies in its layout.</summary>
+	/// <summary>Logs in and opens the time-limited treasure summon from the main city; its draw reply.</summary>
 	static void OpenTimeSpecia()
 	{
-		ActivityTests.OpenFromCity("TimeSpeciaLottery", "TimeLimitSpeciaView", ActivityTests.Replies("/sgame/active_port/get_rank", Rank,
-			"/sgame/active_port/lucky_draw", "{40,0,[{role_money,5000}],[]}"));
+		ActivityTests.OpenFromCity("TimeSpeciaLottery", "TimeLimitSpeciaView", ActivityTests.Replies("/sgame/active_port/lucky_draw", "{40,0,[{role_money,5000}],[]}"));
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitSpeciaView", "rank")?.text == "2", 600));
 	}
 
@@ -250,7 +247,7 @@ public class LotteryTests
 	[Fact]
 	public void Lucky_wheel_spins_free_and_counts_the_spins_down()
 	{
-		ActivityTests.OpenFromCity("SaintiaLottery", Wheel, ActivityTests.Replies("/sgame/active_port/super_draw", "[3]"));
+		ActivityTests.OpenFromCity("SaintiaLottery", Wheel);
 		Assert.Equal("Saintia", ActivityTests.Text("RoleInfo", "Name", Wheel));
 		Assert.Equal("Spins left today: 18", ActivityTests.Text("RemainTime", null, Wheel));
 		Assert.True(ActivityTests.Under("OneBtn", "Free", Wheel).gameObject.activeSelf);
@@ -277,7 +274,7 @@ public class LotteryTests
 	[Fact]
 	public void Soul_box_opens_free_and_shows_what_it_held()
 	{
-		ActivityTests.OpenFromCity("SoulBoxLotteryBtn", Soul, ActivityTests.Replies("/sgame/active_port/lucky_draw", "{ok,[{goods,15001,1},{goods,1001,2}]}"));
+		ActivityTests.OpenFromCity("SoulBoxLotteryBtn", Soul);
 		Assert.Equal("Free draws: 1", ActivityTests.Text("consumTips", "freeTips", Soul));
 		TestGame.Click(Soul, "openBtn");
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Under("RewardItemContainer", null, Soul).childCount == 2, 600));
@@ -306,7 +303,7 @@ public class LotteryTests
 	[Fact]
 	public void Lucky_summon_draws_free_without_buying_scrolls()
 	{
-		ActivityTests.OpenFromCity("LuckSummonBtn", Luck, ActivityTests.Replies("/sgame/active_port/lucky_draw", "{[{prop,15001,1}],[]}"));
+		ActivityTests.OpenFromCity("LuckSummonBtn", Luck);
 		Assert.Equal("Featured rate x2", Role("Content/roleShow/Label").GetComponent<UILabel>().text);
 		Assert.True(Role("Content/one/freeLabel").gameObject.activeSelf);
 		UICamera.Click(Role("Content/one").gameObject);

@@ -14,8 +14,8 @@ public class MiniGameTests
 
 	const string AR = "ArcheryView";
 
-	/// <summary>Logs in and opens archery, whose rank reply (my rank, best score, the list) differs from the default get_rank.</summary>
-	static void OpenArchery() => OpenFromCity("ArcheryBtn", AR, Replies("/sgame/active_port/get_rank", "{3,350,[{\"20001\",\"Rival\",1,10,900},{\"10001\",\"Tester\",1,5,350}]}"));
+	/// <summary>Logs in and opens archery.</summary>
+	static void OpenArchery() => OpenFromCity("ArcheryBtn", AR);
 
 	[Fact]
 	public void Archery_buys_a_play_at_the_first_price()
