@@ -121,12 +121,10 @@ public class LotteryTests
 		TestGame.Stop();
 	}
 
-	const string Rank = "[{\"20001\",\"Rival\",\"\",20,300},{\"10001\",\"Tester\",\"\",5,30}]";
-
-	/// <summary>Logs in and opens the time-limited summon from the main city; its rank reply in that summon's layout.</summary>
+	/// <summary>Logs in and opens the time-limited summon from the main city.</summary>
 	static void OpenTimeLimit()
 	{
-		ActivityTests.OpenFromCity("TimeLimit", "TimeLimitLotteryView", ActivityTests.Replies("/sgame/active_port/get_rank", Rank));
+		ActivityTests.OpenFromCity("TimeLimit", "TimeLimitLotteryView");
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitLotteryView", "curRank")?.text == "My rank: 2", 600));
 	}
 
@@ -155,11 +153,10 @@ public class LotteryTests
 		TestGame.Stop();
 	}
 
-	/// <summary>Logs in and opens the time-limited treasure summon from the main city; rank and draw replies in its layout.</summary>
+	/// <summary>Logs in and opens the time-limited treasure summon from the main city; its draw reply.</summary>
 	static void OpenTimeSpecia()
 	{
-		ActivityTests.OpenFromCity("TimeSpeciaLottery", "TimeLimitSpeciaView", ActivityTests.Replies("/sgame/active_port/get_rank", Rank,
-			"/sgame/active_port/lucky_draw", "{40,0,[{role_money,5000}],[]}"));
+		ActivityTests.OpenFromCity("TimeSpeciaLottery", "TimeLimitSpeciaView", ActivityTests.Replies("/sgame/active_port/lucky_draw", "{40,0,[{role_money,5000}],[]}"));
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitSpeciaView", "rank")?.text == "2", 600));
 	}
 
@@ -250,7 +247,7 @@ public class LotteryTests
 	[Fact]
 	public void Lucky_wheel_spins_free_and_counts_the_spins_down()
 	{
-		ActivityTests.OpenFromCity("SaintiaLottery", Wheel, ActivityTests.Replies("/sgame/active_port/super_draw", "[3]"));
+		ActivityTests.OpenFromCity("SaintiaLottery", Wheel);
 		Assert.Equal("Saintia", ActivityTests.Text("RoleInfo", "Name", Wheel));
 		Assert.Equal("Spins left today: 18", ActivityTests.Text("RemainTime", null, Wheel));
 		Assert.True(ActivityTests.Under("OneBtn", "Free", Wheel).gameObject.activeSelf);
@@ -277,7 +274,7 @@ public class LotteryTests
 	[Fact]
 	public void Soul_box_opens_free_and_shows_what_it_held()
 	{
-		ActivityTests.OpenFromCity("SoulBoxLotteryBtn", Soul, ActivityTests.Replies("/sgame/active_port/lucky_draw", "{ok,[{goods,15001,1},{goods,1001,2}]}"));
+		ActivityTests.OpenFromCity("SoulBoxLotteryBtn", Soul);
 		Assert.Equal("Free draws: 1", ActivityTests.Text("consumTips", "freeTips", Soul));
 		TestGame.Click(Soul, "openBtn");
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Under("RewardItemContainer", null, Soul).childCount == 2, 600));
@@ -294,6 +291,63 @@ public class LotteryTests
 			ActivityTests.Changed("/sgame/active_port/get_actives", "{2,0,[],0,900}]}},3}", "{2,0,[],0,900}]}},10}")));
 		TestGame.Click(Soul, "openBtn");
 		Assert.True(ActivityTests.Tip("No soul box draws left today for your VIP level."));
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/lucky_draw"));
+		TestGame.Stop();
+	}
+
+	const string Luck = "LuckSummonView";
+
+	/// <summary>A child of the lucky summon's hero page, which opens inside it.</summary>
+	static Transform Role(string path) => BaseView.showViewDic[Luck].GetComponentsInChildren<LuckRoleSummonView>(true).Single().transform.Find(path);
+
+	[Fact]
+	public void Lucky_summon_draws_free_without_buying_scrolls()
+	{
+		ActivityTests.OpenFromCity("LuckSummonBtn", Luck);
+		Assert.Equal("Featured rate x2", Role("Content/roleShow/Label").GetComponent<UILabel>().text);
+		Assert.True(Role("Content/one/freeLabel").gameObject.activeSelf);
+		UICamera.Click(Role("Content/one").gameObject);
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/active_port/lucky_draw").Length == 1));
+		Assert.Contains("sid: 3791, num: 0", ActivityTests.Sent("/sgame/appoint_buy/appoint_buy").Single());
+		Assert.Contains("num: 1, active_sid: 2110", ActivityTests.Sent("/sgame/active_port/lucky_draw")[0]);
+		Assert.True(TestGame.RunUntil(() => LuckSummonModel.Inst.AwardList?.Count == 1));
+		Assert.Equal(0, LuckSummonModel.Inst.RoleFree);
+		Assert.Equal(500, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Lucky_summon_of_ten_without_the_diamonds_for_the_scrolls_sends_nothing()
+	{
+		ActivityTests.OpenFromCity("LuckSummonBtn", Luck);
+		UICamera.Click(Role("Content/ten").gameObject);
+		Assert.True(ActivityTests.Tip("Not enough diamonds."));
+		Assert.Empty(ActivityTests.Sent("/sgame/appoint_buy/appoint_buy"));
+		TestGame.Stop();
+	}
+
+	const string Cards2 = "LimitorceSummonView";
+
+	[Fact]
+	public void Limited_card_summon_draws_free_and_shows_the_new_points()
+	{
+		ActivityTests.OpenFromCity("LimitorceSummon", Cards2);
+		Assert.True(TestGame.RunUntil(() => LimitorceSummonModel.Inst.mRank == 2));
+		TestGame.Click(Cards2, "OneBtn");
+		Assert.True(TestGame.RunUntil(() => LimitorceSummonModel.Inst.mIntegral == 40));
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("LotteryRewardContent", "tips", Cards2) == "Bonus item x1 added to your bag"));
+		Assert.Contains("active_sid: 2111", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
+		Assert.Equal(0, LimitorceSummonModel.Inst.isFree);
+		Assert.Equal(500, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Limited_card_summon_with_a_full_card_bag_sends_nothing()
+	{
+		ActivityTests.OpenFromCity("LimitorceSummon", Cards2, ActivityTests.Replies("/sgame/force_card_port/get_force_card_num", "100"));
+		TestGame.Click(Cards2, "OneBtn");
+		Assert.True(ActivityTests.Tip("The card bag is full."));
 		Assert.Empty(ActivityTests.Sent("/sgame/active_port/lucky_draw"));
 		TestGame.Stop();
 	}
