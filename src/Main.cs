@@ -32,6 +32,13 @@ public class Main : MonoBehaviour
 		Go();
 	}
 
+	void Update()
+	{
+		// The debug path's way into the debug console (F1) and the test battle screen (F2).
+		if (FGame.isDebug && Input.GetKeyDown(KeyCode.F1)) GlobalEvent.dispatch(eEventName.TestDebugShow);
+		if (FGame.isDebug && Input.GetKeyDown(KeyCode.F2)) GlobalEvent.dispatch(eEventName.FightTestViewShow);
+	}
+
 	public void Go()
 	{
 		GameObject go = new GameObject("MainGame");

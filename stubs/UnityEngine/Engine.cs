@@ -26,6 +26,11 @@ namespace UnityEngine
         public static bool QuitRequested { get; internal set; }
         /// <summary>A touch is held down (NGUI's UICamera.Press sets it): Input.anyKey reads it.</summary>
         public static bool TouchHeld { get; set; }
+        /// <summary>A key pressed for one frame (Input.GetKeyDown reads it; the frame clears it).</summary>
+        public static KeyCode KeyDown { get; set; }
+        /// <summary>Text a test types into an OnGUI text field, and the label of the OnGUI button it clicks once.</summary>
+        public static string GuiText { get; set; }
+        public static string GuiPress { get; set; }
         /// <summary>Raised when a (blank placeholder) scene finishes loading: its name and its root object. Lets a host put content in it.</summary>
         public static event Action<string, GameObject> SceneLoaded;
 
@@ -76,6 +81,9 @@ namespace UnityEngine
                 if (!co.done && !co.endOfFrame && Ready(co)) Step(co);
             foreach (var mb in frameBehaviours)
                 if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
+            KeyDown = KeyCode.None;
+            foreach (var mb in frameBehaviours)
+                if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) Call(mb, "OnGUI");
             foreach (var co in coroutines.ToArray())
                 if (!co.done && co.endOfFrame && co.yieldedFrame <= Time.frameCount) { co.endOfFrame = false; Step(co); }
             coroutines.RemoveAll(c => c.done);
@@ -96,7 +104,7 @@ namespace UnityEngine
             PlayerPrefs.Forget();
             Resources.ClearCache();
             QuitRequested = false;
-            TouchHeld = false; Input.mousePosition = Vector3.zero;
+            TouchHeld = false; Input.mousePosition = Vector3.zero; KeyDown = KeyCode.None; GuiText = GuiPress = null;
             SceneLoaded = null;
         }
 

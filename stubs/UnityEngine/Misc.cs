@@ -111,6 +111,7 @@ namespace UnityEngine
         None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
         Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
         A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        F1 = 282, F2,
         Mouse0 = 323, Mouse1, Mouse2
     }
 
@@ -132,7 +133,7 @@ namespace UnityEngine
         public static int touchCount => 0;
         public static bool multiTouchEnabled { get; set; }
         public static bool GetKey(KeyCode key) => false;
-        public static bool GetKeyDown(KeyCode key) => false;
+        public static bool GetKeyDown(KeyCode key) => key == Engine.KeyDown;
         public static bool GetKeyUp(KeyCode key) => false;
         public static bool GetMouseButton(int button) => false;
         public static bool GetMouseButtonDown(int button) => false;
@@ -490,7 +491,7 @@ namespace UnityEngine
         public void Stop() => playing = false;
     }
 
-    // ---- immediate-mode GUI (only drawn from OnGUI, which nothing calls) ----
+    // ---- immediate-mode GUI (drawn from OnGUI each frame; a test types with Engine.GuiText, clicks with Engine.GuiPress) ----
     public class GUIContent { public string text; public GUIContent() { } public GUIContent(string text) { this.text = text; } }
     public class TextEditor
     {
@@ -502,9 +503,9 @@ namespace UnityEngine
     public sealed class GUILayoutOption { }
     public static class GUILayout
     {
-        public static bool Button(string text, params GUILayoutOption[] options) => false;
+        public static bool Button(string text, params GUILayoutOption[] options) { if (text != Engine.GuiPress) return false; Engine.GuiPress = null; return true; }
         public static void Label(string text, params GUILayoutOption[] options) { }
-        public static string TextField(string text, params GUILayoutOption[] options) => text;
+        public static string TextField(string text, params GUILayoutOption[] options) => Engine.GuiText ?? text;
         public static GUILayoutOption Width(float width) => new GUILayoutOption();
         public static GUILayoutOption Height(float height) => new GUILayoutOption();
     }
