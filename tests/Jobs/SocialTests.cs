@@ -174,4 +174,41 @@ public class SocialTests
 		Assert.Equal("/sgame/rank/get_rank {type: 4}", ActivityTests.Sent("/sgame/rank/get_rank")[1]);
 		TestGame.Stop();
 	}
+
+	// The daily tasks from the main city's task button, for a player on daily tasks 2301 (2/3, or 3/3 if done) and 2302 (1/2) (role/get_user slot 20).
+	static TaskItem[] OpenTasks(bool done = false)
+	{
+		string tasks = "{\"9001\",[],0},{\"2301\",[" + (done ? 3 : 2) + "],0},{\"2302\",[1],0}";
+		ActivityTests.OpenFromCity("TaskSystem", "TaskSystemView", ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "{\"9001\",[],0}", tasks)));
+		TaskItem[] rows = null;
+		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<TaskItem>().Where(r => r.gameObject.activeSelf).ToArray()).Length == 2, 300));
+		return rows;
+	}
+
+	[Fact]
+	public void Daily_tasks_list_the_days_tasks_and_the_done_one_is_claimed()
+	{
+		var rows = OpenTasks(true);
+		Assert.Equal(new[] { "Daily fights", "Daily summons" }, rows.Select(r => Text(r.transform, "taskName")));
+		Assert.Equal("1/2", Text(rows[1].transform, "go/progress"));
+		Assert.Equal("Daily activity: 0", EquipmentTests.Label("TaskSystemView", "Content/active/title"));
+		UICamera.Click(rows[0].transform.Find("getReward").gameObject);
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/achieve/complete_achieve").Length == 1, 300));
+		Assert.Equal("/sgame/achieve/complete_achieve {sid: 2301}", ActivityTests.Sent("/sgame/achieve/complete_achieve").Single());
+		FUIButton ok = null;
+		Assert.True(TestGame.RunUntil(() => (ok = BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<CommonGetAwardView>(true).FirstOrDefault()?.transform.Find("Content/ok").GetComponent<FUIButton>())?.OnClickCallback != null
+			&& ok.transform.parent.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "num" && l.text == "500"), 600));
+		UICamera.Click(ok.gameObject);
+		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("TaskSystemView", "Content/active/title") == "Daily activity: 10", 300)); // + ActiveCount 10
+		Assert.Equal(new[] { "Daily summons" }, BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<TaskItem>().Where(r => r.gameObject.activeSelf).Select(r => Text(r.transform, "taskName")));
+		TestGame.Stop();
+	}
+	[Fact]
+	public void A_daily_task_not_done_is_not_claimed()
+	{
+		UICamera.Click(OpenTasks()[0].gameObject);
+		Assert.True(ActivityTests.Tip("This task is not done yet."));
+		Assert.Empty(ActivityTests.Sent("/sgame/achieve/complete_achieve"));
+		TestGame.Stop();
+	}
 }
