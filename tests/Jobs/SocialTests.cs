@@ -211,4 +211,13 @@ public class SocialTests
 		Assert.Empty(ActivityTests.Sent("/sgame/achieve/complete_achieve"));
 		TestGame.Stop();
 	}
+	[Fact]
+	public void Claiming_all_daily_awards_with_nothing_done_sends_nothing()
+	{
+		OpenTasks();
+		UICamera.Click(BaseView.showViewDic["TaskSystemView"].transform.Find("Content/active/GetOneBtn").gameObject);
+		Assert.True(ActivityTests.Tip("No daily task or chest is ready to claim."));
+		Assert.Empty(ActivityTests.Sent("/sgame/achieve/complete_all_achieve"));
+		TestGame.Stop();
+	}
 }
