@@ -43,4 +43,25 @@ public class PveTests3
 		Assert.Equal(2, GuardAthenaModel.inst.CurrentBount);
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Hades_invasion_at_level_45_lists_its_boss_rows_with_their_days_and_the_buffs_won()
+	{
+		string info = System.IO.File.ReadAllText(System.IO.Path.Combine(gs::GameServer.FindDefaultReplyDir(), "sgame/role/get_user_info.txt"))
+			.Replace("none,none,none, % 4-6", string.Join(",", new[] { "get_role_army_info", "get_army_info", "get_army_skills" }.Select(r => PvpTests.Term(null, "sgame/army/" + r))) + ", % 4-6")
+			.Replace("none,[],       % 7-8", "[],[],         % 7-8") // from level 20 the maze slots are read
+			.Replace("none,none,none,none,none, % 18-22", "none,none,none,none," + PvpTests.Term(null, "sgame/hades_invasion/get_info") + ", % 18-22");
+		PvpTests.City(100000, "/sgame/role/get_user_info", info); // level 45, where the invasion opens
+		TestGame.Click("MainUIView", "ClothTrial");
+		FUIButton icon = null; // the hub opens centred on the invasion: its icon answers once the hub has laid out its buttons
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TrialView") && (icon = BaseView.showViewDic["TrialView"].transform.Find("Content/Trial008/icon").GetComponent<FUIButton>()).OnClickCallback != null, 600));
+		UICamera.Click(icon.gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HadesInvasionView") && !TestGame.Shown("TrialView") && EquipmentTests.Label("HadesInvasionView", "Content/Days/2/Day") != "", 600));
+		Assert.Equal("Mon, Tue, Wed, Thu, Fri, Sat, Sun", EquipmentTests.Label("HadesInvasionView", "Content/Days/1/Day"));
+		Assert.Equal("Sat, Sun", EquipmentTests.Label("HadesInvasionView", "Content/Days/2/Day"));
+		Assert.Equal("1", ActivityTests.Text("Count", null, "HadesInvasionView")); // the buff of the one boss beaten
+		Assert.Equal(4, HadesInvasionModel.Inst.GetUseableNum());
+		Assert.Single(ActivityTests.Sent("/sgame/hades_invasion/get_info"));
+		TestGame.Stop();
+	}
 }
