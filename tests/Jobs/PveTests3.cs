@@ -45,7 +45,7 @@ public class PveTests3
 	}
 
 	[Fact]
-	public void Hades_invasion_at_level_45_lists_its_boss_rows_with_their_days_and_the_buffs_won()
+	public void Hades_invasion_at_level_45_lists_its_boss_rows_with_their_days_and_a_later_row_stays_shut()
 	{
 		string info = System.IO.File.ReadAllText(System.IO.Path.Combine(gs::GameServer.FindDefaultReplyDir(), "sgame/role/get_user_info.txt"))
 			.Replace("none,none,none, % 4-6", string.Join(",", new[] { "get_role_army_info", "get_army_info", "get_army_skills" }.Select(r => PvpTests.Term(null, "sgame/army/" + r))) + ", % 4-6")
@@ -62,6 +62,9 @@ public class PveTests3
 		Assert.Equal("1", ActivityTests.Text("Count", null, "HadesInvasionView")); // the buff of the one boss beaten
 		Assert.Equal(4, HadesInvasionModel.Inst.GetUseableNum());
 		Assert.Single(ActivityTests.Sent("/sgame/hades_invasion/get_info"));
+		TestGame.Click("HadesInvasionView", "2"); // the second row; row 1 is open every day, so row 2 stays shut
+		Assert.True(ActivityTests.Tip("This boss comes on Sat, Sun."));
+		Assert.Empty(ActivityTests.Sent("/sgame/hades_invasion/fight"));
 		TestGame.Stop();
 	}
 }
