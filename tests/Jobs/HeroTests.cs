@@ -436,7 +436,7 @@ public class HeroTests
 	[Fact]
 	public void A_hero_without_talent_tiers_gets_no_talent_screen()
 	{
-		OpenHero("Arlen", Player("", "\"101\",5,1500"));
+		OpenHero("Brisa", Player("", "\"102\",5,1500"));
 		TestGame.Click("HeroRoleView", "talentBtn");
 		Assert.Contains("This hero has no talents.", Tip());
 		Assert.False(TestGame.Shown("RoleTalentView"));
@@ -544,7 +544,7 @@ public class HeroTests
 		TestGame.Click("HeroRoleView", "BtnXq");
 		Widget<RoleInfoDetail>();
 		TestGame.Click("HeroRoleView", "BtnTj");
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HandBookView") && HandBookModel.s_instance.m_allRoleConfigList.Count == 5, 300));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HandBookView") && HandBookModel.s_instance.m_allRoleConfigList.Count == 6, 300));
 		Assert.Equal(eHandBookType.Hero, HandBookModel.s_instance.CurrentType);
 		TestGame.RunUntil(() => false, 30);
 		Assert.True(BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel").gameObject.activeSelf);
@@ -736,6 +736,48 @@ public class HeroTests
 		TestGame.Click("HeroRoleView", "BackBtn");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/storage/use") != null, 120));
 		Assert.Equal("/sgame/storage/use {sid: 3401, num: 1, info: \"101,3401,1\"}", Sent("/sgame/storage/use"));
+		TestGame.Stop();
+	}
+
+	/// <summary>Arlen's talent screen (RoleTalentTierConfig 1011: hero level 5, realm 1; points 10101 and 10102, 3 levels each,
+	/// a level for 2 shards and 500 gold), its first point's panel opened.</summary>
+	static TalentPointWidget OpenTalents(string goods)
+	{
+		OpenHero("Arlen", Player(goods, "\"101\",5,1500"));
+		// Missing art: a tier button's normal and selected looks, the frame of a two-point tier (its point slots, then its
+		// skill) and the tips label of the style panel, as the prefab has them.
+		var talent = ((GameObject)Resources.Load("UI/RoleTalentView")).transform;
+		foreach (string path in new[] { "Content/Prefabs/buttonPrefab/normal/Label", "Content/Prefabs/buttonPrefab/select/Label",
+			"Style/Content/ShowRoot/0/0", "Style/Content/ShowRoot/0/1", "Style/Content/ShowRoot/0/skill", "Style/Content/Tips/Label" })
+			talent.Find(path);
+		TestGame.Click("HeroRoleView", "talentBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RoleTalentView")
+			&& BaseView.showViewDic["RoleTalentView"].GetComponentsInChildren<UILabel>().Any(l => l.text == "Tier 1"), 300));
+		PressIn(Widget<TalentPointItemWidget>("RoleTalentView"), null);
+		return Widget<TalentPointWidget>("RoleTalentView");
+	}
+
+	[Fact]
+	public void A_talent_point_rises_for_shards_and_gold()
+	{
+		var point = OpenTalents("{\"2101\",5}");
+		PressIn(point, "BtnTables/UpgradeBtn");
+		Assert.True(TestGame.RunUntil(() => RoleTalentModel.inst.GetTalentTierBy("101")[0].talentPointList[0].lv == 1, 120));
+		Assert.Equal("/sgame/hero_talent_port/up_talent {herosid: 101, num: 1, talentsid: 10101}", Sent("/sgame/hero_talent_port/up_talent"));
+		Assert.Equal(3, BagModel.inst.GetItemBySid("2101").count);
+		Assert.Equal(9500, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Without_the_shards_a_talent_point_says_so_and_stays()
+	{
+		var point = OpenTalents("{\"2101\",1}");
+		var hint = point.transform.Find("BtnTables/UpgradeBtn/Hint").GetComponent<UILabel>();
+		Assert.True(TestGame.RunUntil(() => hint.text == "Not enough materials.", 60));
+		Assert.False(point.transform.Find("BtnTables/UpgradeBtn").GetComponent<FUIButton>().isEnabled);
+		Assert.Null(Sent("/sgame/hero_talent_port/up_talent"));
+		Assert.Equal(0, RoleTalentModel.inst.GetTalentTierBy("101")[0].talentPointList[0].lv);
 		TestGame.Stop();
 	}
 }

@@ -263,6 +263,22 @@ public class PvpTests
 	}
 
 	[Fact]
+	public void Team_fight_loading_shows_both_players_when_the_three_worlds_fight_starts()
+	{
+		ThreeWorld();
+		Press("ThreeWorldView", "Content/MatchBtn");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/single_cross_choice_fight/join_queue") != null, 300));
+		TestGame.Server.Push("single_cross_choice_fight_msg_match", "{{\"9001\",\"Rival\",\"101\",5500,150,\"S2\",\"none\"},\"1\"}");
+		TestGame.RunUntil(() => false, 60);
+		TestGame.Server.Push("single_cross_choice_fight_msg_fight", "{\"10001\",{\"10119\",1,[],[]}}");
+		const string info = "Content/LoadingInfo/";
+		Assert.True(TestGame.RunUntil(() => Label("TeamFightLoadingView", info + "Enemy/Name") == "Rival", 300));
+		Assert.Equal("Tester", Label("TeamFightLoadingView", info + "Owner/Name"));
+		Assert.Equal("Pick well: the fight begins.", Label("TeamFightLoadingView", "Content/BgBorder/TipsLabel"));
+		Done();
+	}
+
+	[Fact]
 	public void Three_worlds_with_its_plays_used_up_gives_the_tip_and_joins_no_queue()
 	{
 		ThreeWorld("/sgame/single_cross_choice_fight/get_info", Term(null, "sgame/single_cross_choice_fight/get_info").Replace(" 3,", " 5,"));
@@ -273,21 +289,45 @@ public class PvpTests
 		Done();
 	}
 
-	[Fact]
-	public void Team_server_war_shows_the_servers_and_last_champion_and_refuses_an_empty_team()
+	const string TeamWarEnroll = "TwoEnrollView(Clone)/Content/";
+
+	/// <summary>The team server war's enrolment page (last season's champions shown) from the battle panel.</summary>
+	static void TeamWar(params string[] routeAndTerm)
 	{
-		City(5500);
+		City(5500, routeAndTerm);
 		Panel("TeamServerWar");
-		const string enroll = "TwoEnrollView(Clone)/Content/";
-		Assert.True(TestGame.RunUntil(() => Label("TeamServerWarView", enroll + "LastChampion/TeamName") == "Starlight", 300));
-		Assert.Equal("S1", Label("TeamServerWarView", enroll + "ServerInfo/ServerListContainer/ServerListItem(Clone)"));
+		Assert.True(TestGame.RunUntil(() => Label("TeamServerWarView", TeamWarEnroll + "LastChampion/TeamName") == "Starlight", 300));
 		// Missing art: the enrolment chooser's three teams of two slots, children its prefab holds.
 		Transform chooser = BaseView.showViewDic["TeamServerWarView"].ViewInfo.DicGet("SelectRolesView");
 		for (int t = 0; t < 3; t++) for (int i = 0; i < 2; i++) chooser.Find("Content/Teams/" + t + "/" + i);
-		Press("TeamServerWarView", enroll + "Enroll");
+	}
+
+	[Fact]
+	public void Team_server_war_shows_the_servers_and_last_champion_and_refuses_an_empty_team()
+	{
+		TeamWar();
+		Assert.Equal("S1", Label("TeamServerWarView", TeamWarEnroll + "ServerInfo/ServerListContainer/ServerListItem(Clone)"));
+		Press("TeamServerWarView", TeamWarEnroll + "Enroll");
 		Press("TeamServerWarView", "SelectRolesView(Clone)/Content/Save");
 		Assert.Equal("Place heroes in the team first.", Tip());
 		Assert.Null(Sent("/sgame/cross_team_fight_port/enrollment"));
+		Done();
+	}
+
+	[Fact]
+	public void Team_server_war_chooser_fills_three_teams_of_two_and_keeps_them_once_confirmed()
+	{
+		TeamWar(SixHeroes());
+		Press("TeamServerWarView", TeamWarEnroll + "Enroll");
+		Transform list = null;
+		Assert.True(TestGame.RunUntil(() => (list = At<Transform>("TeamServerWarView", "SelectRolesView(Clone)/Content/Roles/Scroll")) != null && list.childCount == 6, 120));
+		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
+		foreach (Transform hero in list) { UICamera.Click(hero.gameObject); TestGame.RunUntil(() => false, 10); }
+		Press("TeamServerWarView", "SelectRolesView(Clone)/Content/Save");
+		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Enrol with these three teams?", 120));
+		Press("MessageBoxView", "Content/Btn2");
+		Assert.True(TestGame.RunUntil(() => TeamServerWarModel.Inst.EnrollTeamRoles != null, 120));
+		Assert.Equal(6, TeamServerWarModel.Inst.EnrollTeamRoles.Cast<RoleData>().Select(r => r.Sid).Distinct().Count());
 		Done();
 	}
 
@@ -399,6 +439,20 @@ public class PvpTests
 		Assert.Equal("Set all 6 teams first.", Tip());
 		Assert.Equal(5, SpaceTimeBattleModel.Inst.AllTeamLocalData.Count); // one hero a team
 		Assert.Null(Sent("/sgame/cross_time_fight_port/enrollment"));
+		Done();
+	}
+
+	/// <summary>The player's heroes with a sixth one, 106, as the six-team lineups need.</summary>
+	internal static string[] SixHeroes() => new[] { "/sgame/hero/get_hero_info",
+		Term(null, "sgame/hero/get_hero_info").Replace("}}}", "},\n{\"106\",5,0,0,0,0,[],0,[],[],[],[],0,[],[]}}}") };
+
+	[Fact]
+	public void Space_time_battle_signs_up_six_teams_with_six_heroes()
+	{
+		SpaceTimeLineup(SixHeroes());
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_time_fight_port/enrollment") != null, 120));
+		Assert.Matches("array: \"10\\d;10\\d;10\\d;10\\d;10\\d;10\\d\"", Sent("/sgame/cross_time_fight_port/enrollment"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/cross_time_fight_port/get_info")) == 2, 120));
 		Done();
 	}
 

@@ -262,4 +262,38 @@ public class ShopTests
 		Assert.Single(Sent("/sgame/active_port/active_happy_buy_gift_buy"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Daily_top_up_claims_the_day_topped_up_and_a_later_day_waits_for_its_top_up()
+	{
+		OpenTab("2207");
+		Assert.Equal("Day 1", Text("DayTilteLab"));
+		Press("GiveBtn");
+		Assert.Contains("active_sid: 2207, sid: 1", Sent("/sgame/active_port/get_choose").Single());
+		Assert.True(TestGame.RunUntil(() => Text("GiveBtn", "Label") == "Claimed"));
+		UICamera.Click(Under("Slider").GetComponentsInChildren<UILabel>().First(l => l.text == "Day 2").transform.parent.gameObject);
+		Assert.True(TestGame.RunUntil(() => Text("DayTilteLab") == "Day 2"));
+		Assert.Equal("Day 2: top up 60 diamonds", Text("NeedRmb", "HintLab"));
+		Assert.False(Under("GiveBtn").GetComponent<FUIButton>().isEnabled);
+		Press("GiveBtn");
+		Assert.Single(Sent("/sgame/active_port/get_choose"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Repeated_top_up_claims_a_tier_once_per_time_reached_and_an_unreached_one_leads_to_recharge()
+	{
+		OpenTab("2208", null, () => Art<UIGrid>("ActivityView/TotalCashView", "item/grid"));
+		Assert.Equal("Claimed 1/3", Text("100", "get/get/jindu"));
+		Assert.Equal("Every 100 diamonds topped up (done 2 times, 50 toward the next; 100 a time)", Plain(Text("100", "count")));
+		Press("100", "get/get");
+		Assert.Contains("active_sid: 2208, sid: 100", Sent("/sgame/active_port/get_choose").Single());
+		TakeAwards();
+		Assert.True(TestGame.RunUntil(() => Text("100", "get/get/jindu") == "Claimed 2/3"));
+		Assert.Equal("Recharge", Text("100", "get/get/Label"));
+		Press("500", "get/get");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReChargeView"), 300));
+		Assert.Single(Sent("/sgame/active_port/get_choose"));
+		TestGame.Stop();
+	}
 }
