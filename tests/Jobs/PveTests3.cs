@@ -1,0 +1,70 @@
+extern alias gs;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PveTests3
+{
+	/// <summary>Guard Athena from the challenge hub: its info, then its own scene (level 99999) and screen.</summary>
+	static void OpenAthena(string replies = null)
+	{
+		if (replies == null) TestGame.StartAsReturningPlayer(); else EquipmentTests.MainCity(replies);
+		var herald = ((GameObject)Resources.Load("UI/GuardAthenaView")).transform.Find("Herald/herald/childs");
+		for (int i = 1; i <= 4; i++) herald.Find(i.ToString()); // stand-in art: the herald's four round slots
+		PveTests.OpenTrial(1);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuardAthenaView") && !TestGame.Shown("SceneLoadingView"), 600));
+	}
+
+	const string Athena = "Content/AthenaUIContent/";
+
+	[Fact]
+	public void Guard_athena_shows_the_round_under_way_and_a_reset_starts_again_from_round_1()
+	{
+		OpenAthena();
+		Assert.Equal("2", EquipmentTests.Label("GuardAthenaView", Athena + "enemyInfo/Bount"));
+		Assert.Equal("12345", EquipmentTests.Label("GuardAthenaView", Athena + "enemyInfo/fight/val"));
+		Assert.Equal("Resets left: 2", EquipmentTests.Label("GuardAthenaView", Athena + "guardAgain/count"));
+		TestGame.Click("GuardAthenaView", "guardAgain");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView") && EquipmentTests.Label("MessageBoxView", "Content/Content") == "Start the defence again from round 1?", 120));
+		ActivityTests.Confirm();
+		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("GuardAthenaView", Athena + "guardAgain/count") == "Resets left: 1", 300));
+		Assert.Single(ActivityTests.Sent("/sgame/guard/clear"));
+		Assert.Equal(1, GuardAthenaModel.inst.CurrentBount);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void With_no_resets_left_guard_athena_offers_the_vip_privileges_and_sends_no_reset()
+	{
+		OpenAthena(ActivityTests.Replies("/sgame/guard/get_guard_info", ActivityTests.Changed("/sgame/guard/get_guard_info", " 2}", " 0}")));
+		TestGame.Click("GuardAthenaView", "guardAgain");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView") && EquipmentTests.Label("MessageBoxView", "Content/Content") == "No resets left today. A higher VIP level gives more.", 120));
+		Assert.Empty(ActivityTests.Sent("/sgame/guard/clear"));
+		Assert.Equal(2, GuardAthenaModel.inst.CurrentBount);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Hades_invasion_at_level_45_lists_its_boss_rows_with_their_days_and_a_later_row_stays_shut()
+	{
+		string info = System.IO.File.ReadAllText(System.IO.Path.Combine(gs::GameServer.FindDefaultReplyDir(), "sgame/role/get_user_info.txt"))
+			.Replace("none,none,none, % 4-6", string.Join(",", new[] { "get_role_army_info", "get_army_info", "get_army_skills" }.Select(r => PvpTests.Term(null, "sgame/army/" + r))) + ", % 4-6")
+			.Replace("none,[],       % 7-8", "[],[],         % 7-8") // from level 20 the maze slots are read
+			.Replace("none,none,none,none,none, % 18-22", "none,none,none,none," + PvpTests.Term(null, "sgame/hades_invasion/get_info") + ", % 18-22");
+		PvpTests.City(100000, "/sgame/role/get_user_info", info); // level 45, where the invasion opens
+		TestGame.Click("MainUIView", "ClothTrial");
+		FUIButton icon = null; // the hub opens centred on the invasion: its icon answers once the hub has laid out its buttons
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TrialView") && (icon = BaseView.showViewDic["TrialView"].transform.Find("Content/Trial008/icon").GetComponent<FUIButton>()).OnClickCallback != null, 600));
+		UICamera.Click(icon.gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HadesInvasionView") && !TestGame.Shown("TrialView") && EquipmentTests.Label("HadesInvasionView", "Content/Days/2/Day") != "", 600));
+		Assert.Equal("Mon, Tue, Wed, Thu, Fri, Sat, Sun", EquipmentTests.Label("HadesInvasionView", "Content/Days/1/Day"));
+		Assert.Equal("Sat, Sun", EquipmentTests.Label("HadesInvasionView", "Content/Days/2/Day"));
+		Assert.Equal("1", ActivityTests.Text("Count", null, "HadesInvasionView")); // the buff of the one boss beaten
+		Assert.Equal(4, HadesInvasionModel.Inst.GetUseableNum());
+		Assert.Single(ActivityTests.Sent("/sgame/hades_invasion/get_info"));
+		TestGame.Click("HadesInvasionView", "2"); // the second row; row 1 is open every day, so row 2 stays shut
+		Assert.True(ActivityTests.Tip("This boss comes on Sat, Sun."));
+		Assert.Empty(ActivityTests.Sent("/sgame/hades_invasion/fight"));
+		TestGame.Stop();
+	}
+}
