@@ -366,24 +366,41 @@ public class EquipmentTests
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void The_temple_shows_its_temples_and_one_above_the_player_s_level_stays_locked()
+	static TempleItem[] OpenTemple()
 	{
+		OpenHub(true);
 		// Missing art: the six statue-quality materials named on the temple's prefab.
 		var named = ((GameObject)Resources.Load("UI/FeteGodView")).AddComponent<InspectorDictionaryEx>();
 		named.Keys.AddRange(new[] { "0", "1", "2", "3", "4", "5" });
 		named.Values.AddRange(named.Keys.Select(k => new InspectorDictionaryEx.DicValue { Obj = new Material((Shader)null) }));
-		OpenHub(true);
 		PressAt("ArtifactMainEntryView", "Content/grid/Temple");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FeteGodView") && BaseView.showViewDic["FeteGodView"].GetComponentsInChildren<TempleItem>().Length == 2, 600));
 		var temples = BaseView.showViewDic["FeteGodView"].GetComponentsInChildren<TempleItem>();
+		foreach (var t in temples) Assert.True(TestGame.RunUntil(() => t.transform.Find("Icon").GetComponent<FUIButton>().OnClickCallback != null));
+		return temples;
+	}
+
+	[Fact]
+	public void The_temple_shows_its_temples_and_one_above_the_player_s_level_stays_locked()
+	{
+		var temples = OpenTemple();
 		Assert.Equal(new[] { "Temple of Dawn", "Temple of Dusk" }, temples.Select(t => t.transform.Find("Name").GetComponent<UILabel>().text));
 		Assert.False(temples[0].transform.Find("Lock").gameObject.activeSelf);
 		Assert.Equal("Opens at level 50", temples[1].transform.Find("Lock/LockName").GetComponent<UILabel>().text);
-		var locked = temples[1].transform.Find("Icon").GetComponent<FUIButton>();
-		Assert.True(TestGame.RunUntil(() => locked.OnClickCallback != null));
-		UICamera.Click(locked.gameObject);
+		UICamera.Click(temples[1].transform.Find("Icon").gameObject);
 		Assert.True(Tip("This temple is not open yet."));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void An_open_temple_shows_its_statue_unbuilt()
+	{
+		UICamera.Click(OpenTemple()[0].transform.Find("Icon").gameObject);
+		StatueItem statue = null;
+		Assert.True(TestGame.RunUntil(() => (statue = BaseView.showViewDic["FeteGodView"].GetComponentInChildren<StatueItem>()) != null, 120));
+		Assert.Equal("Temple of Dawn", BaseView.showViewDic["FeteGodView"].GetComponentInChildren<FeteTempleWidgetsView>().transform.Find("Content/Name").GetComponent<UILabel>().text);
+		Assert.Equal("Statue of Seiya", statue.transform.Find("Name").GetComponent<UILabel>().text);
+		Assert.True(statue.transform.Find("Lock").gameObject.activeSelf);
 		TestGame.Stop();
 	}
 }
