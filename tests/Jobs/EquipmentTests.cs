@@ -392,15 +392,35 @@ public class EquipmentTests
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void An_open_temple_shows_its_statue_unbuilt()
+	static StatueItem EnterTemple()
 	{
 		UICamera.Click(OpenTemple()[0].transform.Find("Icon").gameObject);
 		StatueItem statue = null;
 		Assert.True(TestGame.RunUntil(() => (statue = BaseView.showViewDic["FeteGodView"].GetComponentInChildren<StatueItem>()) != null, 120));
+		return statue;
+	}
+
+	[Fact]
+	public void An_open_temple_shows_its_statue_unbuilt()
+	{
+		var statue = EnterTemple();
 		Assert.Equal("Temple of Dawn", BaseView.showViewDic["FeteGodView"].GetComponentInChildren<FeteTempleWidgetsView>().transform.Find("Content/Name").GetComponent<UILabel>().text);
 		Assert.Equal("Statue of Seiya", statue.transform.Find("Name").GetComponent<UILabel>().text);
 		Assert.True(statue.transform.Find("Lock").gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Buying_an_unbuilt_statue_s_first_part_spends_its_gold_and_builds_it()
+	{
+		var statue = EnterTemple();
+		long gold = UserInfoModel.inst.Gold;
+		Tap<StatueItem>("FeteGodView", "Tex");
+		Tap<BuyStatueWidget>("FeteGodView", "BuyBtn");
+		Assert.True(TestGame.RunUntil(() => statue.transform.Find("Lock").gameObject.activeSelf == false, 120));
+		Assert.Equal(new[] { "/sgame/sacrifice/buy_statue_parts {temple_id: 1, statue_id: 101, parts_id: 1011, type: 0}" }, ActivityTests.Sent("/sgame/sacrifice/buy_statue_parts"));
+		Assert.Equal(gold - 2000, UserInfoModel.inst.Gold);
+		Assert.Equal(1, FeteGodModel.inst.GetStatueWithId("101").GetPartData("1011").Quality);
 		TestGame.Stop();
 	}
 }
