@@ -277,17 +277,23 @@ public class EquipmentTests
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void A_level_10_hero_makes_the_garb_pieces_the_server_grants()
+	/// <summary>A level 11 player (the arena opens at 10, so the second login step carries the arena reply) with 20 garb threads,
+	/// and Arlen at level 10 (exp 5000; a hero's level is capped by the player's) with the given garb.</summary>
+	static string ArlenAt10(string stole = "[]")
 	{
-		// A level 11 player (the arena opens at 10, so the second login step carries the arena reply) with 20 garb threads,
-		// and Arlen at level 10 (exp 5000): a hero's level is capped by the player's.
 		string replies = TestGame.Replies(), user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
 		File.WriteAllText(user, File.ReadAllText(user).Replace("{1001,5}", "{1001,5},{2001,20}").Replace(" 1200,", " 5500,"));
 		string arena = System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(Path.Combine(replies, "sgame/arena/get_arena_info.txt")), "%[^\n]*", "");
 		File.WriteAllText(info, File.ReadAllText(info).Replace("none,          % 2 arena", arena + ", % 2 arena"));
-		TestGame.Reply(replies, "/sgame/hero/get_hero_info", File.ReadAllText(Path.Combine(replies, "sgame/hero/get_hero_info.txt")).Replace("{\"101\",5,0,", "{\"101\",5,5000,"));
-		ClothView cloth = OpenCloth(replies);
+		TestGame.Reply(replies, "/sgame/hero/get_hero_info", File.ReadAllText(Path.Combine(replies, "sgame/hero/get_hero_info.txt"))
+			.Replace("{\"101\",5,0,0,0,0,[],0,[],[],[],[],", "{\"101\",5,5000,0,0,0,[],0,[],[],[]," + stole + ","));
+		return replies;
+	}
+
+	[Fact]
+	public void A_level_10_hero_makes_the_garb_pieces_the_server_grants()
+	{
+		ClothView cloth = OpenCloth(ArlenAt10());
 		Tap<ClothZhiZuoView>("HeroRoleView", "Btn");
 		Tap<ClothOneKeyMakeView>("HeroRoleView", "BtnCompse");
 		TestGame.Click("MessageBoxView", "Btn2");
@@ -295,6 +301,19 @@ public class EquipmentTests
 		// Each piece is checked alone against the 20 threads, so all six are asked for; the reply makes two, which use up the threads.
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/cloth/activate_cloth") && q.Contains("clothsid: 1101") && q.Contains("sid: \"110101,110102,110103,110104,110105,110106\""));
 		Assert.Null(BagModel.inst.GetItemBySid("2001"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_garb_with_all_six_pieces_is_made()
+	{
+		// The garb unmade (level -1) with its six pieces; no challenge stages stand before the making.
+		string replies = ArlenAt10("{-1,[" + string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"11010" + i + "\",1,0,1}")) + "]}");
+		TestGame.Reply(replies, "/sgame/cloth/get_make_cloth_task", "{\"1101\",[]}");
+		OpenCloth(replies);
+		Tap<ClothZhiZuoView>("HeroRoleView", "Btn");
+		Assert.True(TestGame.RunUntil(() => ClothModel.Inst.GetRoleStoleData("101").IsMakeUp, 300));
+		Assert.Equal(new[] { "/sgame/cloth/make_cloth {sid: 1101, herosid: 101}" }, ActivityTests.Sent("/sgame/cloth/make_cloth"));
 		TestGame.Stop();
 	}
 
