@@ -277,17 +277,23 @@ public class EquipmentTests
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void A_level_10_hero_makes_the_garb_pieces_the_server_grants()
+	/// <summary>A level 11 player (the arena opens at 10, so the second login step carries the arena reply) with 20 garb threads,
+	/// and Arlen at level 10 (exp 5000; a hero's level is capped by the player's) with the given garb.</summary>
+	static string ArlenAt10(string stole = "[]")
 	{
-		// A level 11 player (the arena opens at 10, so the second login step carries the arena reply) with 20 garb threads,
-		// and Arlen at level 10 (exp 5000): a hero's level is capped by the player's.
 		string replies = TestGame.Replies(), user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
 		File.WriteAllText(user, File.ReadAllText(user).Replace("{1001,5}", "{1001,5},{2001,20}").Replace(" 1200,", " 5500,"));
 		string arena = System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(Path.Combine(replies, "sgame/arena/get_arena_info.txt")), "%[^\n]*", "");
 		File.WriteAllText(info, File.ReadAllText(info).Replace("none,          % 2 arena", arena + ", % 2 arena"));
-		TestGame.Reply(replies, "/sgame/hero/get_hero_info", File.ReadAllText(Path.Combine(replies, "sgame/hero/get_hero_info.txt")).Replace("{\"101\",5,0,", "{\"101\",5,5000,"));
-		ClothView cloth = OpenCloth(replies);
+		TestGame.Reply(replies, "/sgame/hero/get_hero_info", File.ReadAllText(Path.Combine(replies, "sgame/hero/get_hero_info.txt"))
+			.Replace("{\"101\",5,0,0,0,0,[],0,[],[],[],[],", "{\"101\",5,5000,0,0,0,[],0,[],[],[]," + stole + ","));
+		return replies;
+	}
+
+	[Fact]
+	public void A_level_10_hero_makes_the_garb_pieces_the_server_grants()
+	{
+		ClothView cloth = OpenCloth(ArlenAt10());
 		Tap<ClothZhiZuoView>("HeroRoleView", "Btn");
 		Tap<ClothOneKeyMakeView>("HeroRoleView", "BtnCompse");
 		TestGame.Click("MessageBoxView", "Btn2");
@@ -295,6 +301,19 @@ public class EquipmentTests
 		// Each piece is checked alone against the 20 threads, so all six are asked for; the reply makes two, which use up the threads.
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/cloth/activate_cloth") && q.Contains("clothsid: 1101") && q.Contains("sid: \"110101,110102,110103,110104,110105,110106\""));
 		Assert.Null(BagModel.inst.GetItemBySid("2001"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_garb_with_all_six_pieces_is_made()
+	{
+		// The garb unmade (level -1) with its six pieces; no challenge stages stand before the making.
+		string replies = ArlenAt10("{-1,[" + string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"11010" + i + "\",1,0,1}")) + "]}");
+		TestGame.Reply(replies, "/sgame/cloth/get_make_cloth_task", "{\"1101\",[]}");
+		OpenCloth(replies);
+		Tap<ClothZhiZuoView>("HeroRoleView", "Btn");
+		Assert.True(TestGame.RunUntil(() => ClothModel.Inst.GetRoleStoleData("101").IsMakeUp, 300));
+		Assert.Equal(new[] { "/sgame/cloth/make_cloth {sid: 1101, herosid: 101}" }, ActivityTests.Sent("/sgame/cloth/make_cloth"));
 		TestGame.Stop();
 	}
 
@@ -363,6 +382,64 @@ public class EquipmentTests
 		Assert.Equal("1001", ArtifactModel.inst.CurArtifactData.sid);
 		Assert.Contains("Next: level 1", Lines("ArtifactView", "Content/widgetRoot"));
 		Assert.Contains("Attack", Lines("ArtifactView", "Content/widgetRoot"));
+		TestGame.Stop();
+	}
+
+	static TempleItem[] OpenTemple()
+	{
+		OpenHub(true);
+		// Missing art: the six statue-quality materials named on the temple's prefab.
+		var named = ((GameObject)Resources.Load("UI/FeteGodView")).AddComponent<InspectorDictionaryEx>();
+		named.Keys.AddRange(new[] { "0", "1", "2", "3", "4", "5" });
+		named.Values.AddRange(named.Keys.Select(k => new InspectorDictionaryEx.DicValue { Obj = new Material((Shader)null) }));
+		PressAt("ArtifactMainEntryView", "Content/grid/Temple");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FeteGodView") && BaseView.showViewDic["FeteGodView"].GetComponentsInChildren<TempleItem>().Length == 2, 600));
+		var temples = BaseView.showViewDic["FeteGodView"].GetComponentsInChildren<TempleItem>();
+		foreach (var t in temples) Assert.True(TestGame.RunUntil(() => t.transform.Find("Icon").GetComponent<FUIButton>().OnClickCallback != null));
+		return temples;
+	}
+
+	[Fact]
+	public void The_temple_shows_its_temples_and_one_above_the_player_s_level_stays_locked()
+	{
+		var temples = OpenTemple();
+		Assert.Equal(new[] { "Temple of Dawn", "Temple of Dusk" }, temples.Select(t => t.transform.Find("Name").GetComponent<UILabel>().text));
+		Assert.False(temples[0].transform.Find("Lock").gameObject.activeSelf);
+		Assert.Equal("Opens at level 50", temples[1].transform.Find("Lock/LockName").GetComponent<UILabel>().text);
+		UICamera.Click(temples[1].transform.Find("Icon").gameObject);
+		Assert.True(Tip("This temple is not open yet."));
+		TestGame.Stop();
+	}
+
+	static StatueItem EnterTemple()
+	{
+		UICamera.Click(OpenTemple()[0].transform.Find("Icon").gameObject);
+		StatueItem statue = null;
+		Assert.True(TestGame.RunUntil(() => (statue = BaseView.showViewDic["FeteGodView"].GetComponentInChildren<StatueItem>()) != null, 120));
+		return statue;
+	}
+
+	[Fact]
+	public void An_open_temple_shows_its_statue_unbuilt()
+	{
+		var statue = EnterTemple();
+		Assert.Equal("Temple of Dawn", BaseView.showViewDic["FeteGodView"].GetComponentInChildren<FeteTempleWidgetsView>().transform.Find("Content/Name").GetComponent<UILabel>().text);
+		Assert.Equal("Statue of Seiya", statue.transform.Find("Name").GetComponent<UILabel>().text);
+		Assert.True(statue.transform.Find("Lock").gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Buying_an_unbuilt_statue_s_first_part_spends_its_gold_and_builds_it()
+	{
+		var statue = EnterTemple();
+		long gold = UserInfoModel.inst.Gold;
+		Tap<StatueItem>("FeteGodView", "Tex");
+		Tap<BuyStatueWidget>("FeteGodView", "BuyBtn");
+		Assert.True(TestGame.RunUntil(() => statue.transform.Find("Lock").gameObject.activeSelf == false, 120));
+		Assert.Equal(new[] { "/sgame/sacrifice/buy_statue_parts {temple_id: 1, statue_id: 101, parts_id: 1011, type: 0}" }, ActivityTests.Sent("/sgame/sacrifice/buy_statue_parts"));
+		Assert.Equal(gold - 2000, UserInfoModel.inst.Gold);
+		Assert.Equal(1, FeteGodModel.inst.GetStatueWithId("101").GetPartData("1011").Quality);
 		TestGame.Stop();
 	}
 }
