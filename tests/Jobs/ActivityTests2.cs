@@ -265,4 +265,24 @@ public class ActivityTests2
 		Assert.True(Under("2027", "select", V).gameObject.activeSelf);
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Hero_vote_gives_a_theme_s_hero_the_tickets_chosen()
+	{
+		const string V = "AnniversaryMoodsKingView";
+		OpenFromCity("AnniversaryMoodsKing", V, Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{3707,10}")));
+		Assert.Equal("The bravest sword of the year.", Text("1", "Box/Scroll/Introduce", V));
+		Press("1", "GoToBtn", V);
+		Assert.Contains("type: \"1\", operation: 2", SentOnce("/sgame/active_port/popular_king"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<MoodsVoteDetailWidget>(V, "MoodsVoteDetailWidget(Clone)") != null && Text("RolesRoot", "Scroll/1/Name", V) == "Arlen"));
+		Assert.Equal("3", Text("RolesRoot", "Scroll/1/Add/ItemCount", V));
+		Assert.Equal("x10", Text("Voter", "VoteIcon/Num", V));
+		Press("RolesRoot", "Scroll/1/VoteBtn", V);
+		Press("MoodsVoteDetailWidget(Clone)", "Dev(Clone)/addBtn", V);
+		Press("MoodsVoteDetailWidget(Clone)", "Dev(Clone)/okBtn", V);
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/popular_king").Any(q => q.Contains("operation: 1, herosid: \"101\", num: 2"))));
+		Assert.True(TestGame.RunUntil(() => AnniversaryMoodsKingModel.inst.totalVoteNum == 2 && BagModel.inst.GetItemBySid("3707").count == 8));
+		Assert.True(Tip("Thank you for voting!"));
+		TestGame.Stop();
+	}
 }
