@@ -285,4 +285,27 @@ public class ActivityTests2
 		Assert.True(Tip("Thank you for voting!"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Saintia_dungeon_fights_its_first_difficulty_with_the_chosen_hero_and_a_locked_one_says_so()
+	{
+		const string V = "SaintiaCopyView";
+		OpenFromCity("SaintiaCopy", V, Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "\"1\",            % 2 style", "\"101\", % 2 style: a hero's look, which the battle title shows")));
+		Transform dungeon = Under("Grid", null, V).GetChild(0);
+		Assert.Equal("Summer Shore", dungeon.Find("name").GetComponent<UILabel>().text);
+		Assert.Equal("Tries left today: 2", dungeon.Find("Label").GetComponent<UILabel>().text);
+		UICamera.Click(dungeon.gameObject);
+		TestGame.RunUntil(() => false, 30);
+		Transform hard = Under("DifficultyView", "Scroll View/Grid", V).GetChild(1);
+		Assert.Equal("Storm Crab", hard.Find("name").GetComponent<UILabel>().text);
+		UICamera.Click(hard.gameObject);
+		Assert.True(Tip("Clear the difficulty before it first."));
+		UICamera.Click(hard.parent.GetChild(0).gameObject);
+		PveTests2.Pick(V, "102");
+		EquipmentTests.PressAt(V, "ChooseRoleWigets(Clone)/Content/attack");
+		Confirm();
+		Assert.Contains("active_sid: 2029, sid: 1, lv: 1, array: \"102\"", SentOnce("/sgame/active_port/active_fb_fight"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView") && !TestGame.Shown(V), 900));
+		TestGame.Stop();
+	}
 }

@@ -19,7 +19,7 @@ public class PveTests2
 	}
 
 	/// <summary>Taps heroes in the team picker a screen opened.</summary>
-	static void Pick(string view, params string[] sids)
+	internal static void Pick(string view, params string[] sids)
 	{
 		RecordRole[] roles = null;
 		Assert.True(TestGame.RunUntil(() => (roles = BaseView.showViewDic[view].GetComponentsInChildren<RecordRole>(true).Where(r => r.Role != null).ToArray()).Length >= 5, 300));
