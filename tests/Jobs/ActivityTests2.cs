@@ -290,7 +290,7 @@ public class ActivityTests2
 	public void Saintia_dungeon_fights_its_first_difficulty_with_the_chosen_hero_and_a_locked_one_says_so()
 	{
 		const string V = "SaintiaCopyView";
-		OpenFromCity("SaintiaCopy", V, Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "\"1\",            % 2 style", "\"101\", % 2 style: a hero's look, which the battle title shows")));
+		OpenFromCity("SaintiaCopy", V);
 		Transform dungeon = Under("Grid", null, V).GetChild(0);
 		Assert.Equal("Summer Shore", dungeon.Find("name").GetComponent<UILabel>().text);
 		Assert.Equal("Tries left today: 2", dungeon.Find("Label").GetComponent<UILabel>().text);

@@ -175,8 +175,7 @@ public class PveTests2
 	public void An_event_dungeon_from_the_main_city_fights_its_first_difficulty_with_the_chosen_heroes()
 	{
 		ActivityTests.OpenFromCity("ActFbBtn", "ActDuplicateView", ActivityTests.Replies("/sgame/fb_active/all", NightHunt,
-			"/sgame/fb_active/fight", "{{50001,7,[{\"h101\",\"101\",1,0,0,\"\"},{\"h102\",\"102\",1,0,0,\"\"}]},[],52,1765600000}",
-			"/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "\"1\",            % 2 style", "\"101\", % 2 style: a hero's look, which the battle title shows")));
+			"/sgame/fb_active/fight", "{{50001,7,[{\"h101\",\"101\",1,0,0,\"\"},{\"h102\",\"102\",1,0,0,\"\"}]},[],52,1765600000}"));
 		Assert.Equal("Night Hunt", ActivityTests.Text("1", "name", "ActDuplicateView"));
 		Assert.Equal("Fights left: 2", ActivityTests.Text("1", "count", "ActDuplicateView"));
 		ActivityTests.Press("1", null, "ActDuplicateView");

@@ -15,7 +15,7 @@ public class PvpTests
 	{
 		string replies = TestGame.Replies();
 		string user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
-		File.WriteAllText(user, File.ReadAllText(user).Replace(" 1200,", " " + exp + ",").Replace("\"1\",            % 2 style", "\"101\", % 2 style: a hero's look"));
+		File.WriteAllText(user, File.ReadAllText(user).Replace(" 1200,", " " + exp + ","));
 		if (exp >= 12000) // from level 15 the legion slots are read: no legion
 			File.WriteAllText(info, File.ReadAllText(info).Replace("none,none,none,", string.Join(",", new[] { "get_role_army_info", "get_army_info", "get_army_skills" }
 				.Select(r => Term(replies, "sgame/army/" + r))) + ","));
