@@ -7,7 +7,7 @@ using Xunit;
 public class EquipmentTests
 {
 	/// <summary>Presses a button of a widget (a part of a shown view that is no view of its own) once it can be pressed.</summary>
-	static void Tap<T>(string view, string button) where T : Component
+	internal static void Tap<T>(string view, string button) where T : Component
 	{
 		FUIButton b = null;
 		Assert.True(TestGame.RunUntil(() => (b = BaseView.showViewDic[view].GetComponentsInChildren<T>().SelectMany(w => w.GetComponentsInChildren<FUIButton>())
@@ -326,7 +326,7 @@ public class EquipmentTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CoatOfArmsView"), 600));
 	}
 
-	static string[] Lines(string view, string path) => BaseView.showViewDic[view].transform.Find(path).GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
+	internal static string[] Lines(string view, string path) => BaseView.showViewDic[view].transform.Find(path).GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
 
 	[Fact]
 	public void An_emblem_whose_conditions_are_met_is_unlocked_for_gold_and_one_whose_are_not_stays_locked()

@@ -284,4 +284,28 @@ public class MainCityTests
 		}
 		finally { PlatformSDK.PlatformService.AnswerOverride = null; TestGame.Stop(); }
 	}
+
+	[Fact]
+	public void An_artifact_s_awakening_stone_lists_where_it_comes_from_and_goes_to_the_shop()
+	{
+		EquipmentTests.MainCity(EquipmentTests.Veteran());
+		// Missing art: a source row's button, a child of the row (the view reads the row's index from its parent's name).
+		((GameObject)Resources.Load("UI/GetWayView")).transform.Find("Content/GetWays/GetWaysContent/GetWay/Btn").gameObject.AddComponent<FUIButton>();
+		TestGame.Click("MainUIView", "Fete");
+		EquipmentTests.PressAt("ArtifactMainEntryView", "Content/grid/Artifact");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArtifactView") && TestGame.Find<Transform>("ArtifactView", "1001") != null, 600));
+		EquipmentTests.PressAt("ArtifactView", "Content/Right/scrollView/grid/1001");
+		EquipmentTests.Tap<ArtifactWidget>("ArtifactView", "awake");
+		FUIButton stone = null; // the awakening's cost: 2 Awakening Stones (ArtifactCostConfig 1)
+		Assert.True(TestGame.RunUntil(() => (stone = BaseView.showViewDic["ArtifactView"].GetComponentInChildren<ArtifactWidget>().transform
+			.Find("Content/handleRoot/CostScroll/grid").GetComponentsInChildren<FUIButton>().FirstOrDefault(b => b.OnClickCallback != null)) != null, 300));
+		UICamera.Click(stone.gameObject);
+		Transform grid = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GetWayView") && (grid = TestGame.Find<UIGrid>("GetWayView", "Grid")?.transform)?.childCount == 2, 300));
+		Assert.Equal("Awakening Stone", EquipmentTests.Label("GetWayView", "Content/name"));
+		Assert.Equal(new[] { "Shop", "Gold summon" }, new[] { 0, 1 }.Select(i => grid.GetChild(i).Find("Desc").GetComponent<UILabel>().text));
+		UICamera.Click(grid.GetChild(0).GetComponentInChildren<FUIButton>().gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameStoreView"), 600));
+		TestGame.Stop();
+	}
 }
