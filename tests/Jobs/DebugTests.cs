@@ -47,6 +47,9 @@ public class DebugTests
 		string sent = null;
 		Assert.True(TestGame.RunUntil(() => (sent = TestGame.Server.Requests.FirstOrDefault(q => q.StartsWith("/sgame/fight/test_fight"))) != null, 60));
 		Assert.Contains("101,102", sent);
+		Assert.True(TestGame.RunUntil(() => BattleSceneManager.inst.LevelDB?.id == "30000" && !TestGame.Shown("SceneLoadingView"), 600));
+		Assert.True(FightTestModel.IsTest);
+		Assert.Equal(new[] { "101", "102" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
 		TestGame.Stop();
 	}
 
