@@ -355,4 +355,22 @@ public class GuildTests
 		Assert.False(TestGame.Shown("GuildDefinitelyView"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void The_last_season_rank_shows_the_nine_legions_in_their_groups_and_the_winner()
+	{
+		PressTerritoryWar(Member());
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuildDefinitelyView") && !TestGame.Shown("MainUIView")));
+		TestGame.Click("GuildDefinitelyView", "rankBtn");
+		GuildDefinitelyLastRankView v = null;
+		Assert.True(TestGame.RunUntil(() => (v = BaseView.showViewDic["GuildDefinitelyView"].GetComponentsInChildren<GuildDefinitelyLastRankView>(true).FirstOrDefault()) != null
+			&& v.transform.Find("Content/winner").childCount == 1));
+		Assert.Single(Sent("/sgame/cross_army_fight_port/get_old_info {}"));
+		string Name(string slot) => Label(v.transform.Find("Content/" + slot).GetChild(0), "name").text;
+		Assert.Equal(new[] { "Wolves", "Bears", "Hawks", "Lions", "Foxes", "Owls", "Stags", "Boars", "Crows" },
+			new[] { 1, 2, 3 }.SelectMany(g => new[] { 1, 2, 3 }.Select(p => Name($"pos{g}/battleItem/pos{p}"))));
+		Assert.Equal(new[] { "Wolves", "Foxes", "Stags" }, new[] { 1, 2, 3 }.Select(g => Name($"pos{g}/battleItem/pos4")));
+		Assert.Equal("Stags", Name("winner"));
+		TestGame.Stop();
+	}
 }
