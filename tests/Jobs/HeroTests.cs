@@ -471,13 +471,7 @@ public class HeroTests
 	}
 
 	/// <summary>A level 11 player (exp 5500; the arena opens at 10, so the second login step carries the arena reply).</summary>
-	static string Level11(string replies)
-	{
-		string user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
-		File.WriteAllText(user, File.ReadAllText(user).Replace(" 1200,", " 5500,"));
-		File.WriteAllText(info, File.ReadAllText(info).Replace("none,          % 2 arena", PvpTests.Term(replies, "sgame/arena/get_arena_info") + ", % 2 arena"));
-		return replies;
-	}
+	static string Level11(string replies) => PvpTests.Player(5500, replies);
 
 	/// <summary>Level rebirth of a level-10 Arlen (5000 EXP) confirmed on its preview.</summary>
 	static void RebirthArlen(string goods)

@@ -13,7 +13,15 @@ public class PvpTests
 	/// with the test's replies; a route "% N" puts that reply's term in slot N of role/get_user_info, the second login step.</summary>
 	internal static string City(int exp, params string[] routeAndTerm)
 	{
-		string replies = TestGame.Replies();
+		string replies = Player(exp, TestGame.Replies(), routeAndTerm);
+		EquipmentTests.MainCity(replies);
+		TestGame.Server.Start(gs::GameServer.BattlePort); // the battle server the cross-server replies name
+		return replies;
+	}
+
+	/// <summary>City's replies alone, written into <paramref name="replies"/>.</summary>
+	internal static string Player(int exp, string replies, params string[] routeAndTerm)
+	{
 		string user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
 		File.WriteAllText(user, File.ReadAllText(user).Replace(" 1200,", " " + exp + ","));
 		if (exp >= 12000) // from level 15 the legion slots are read: no legion
@@ -23,8 +31,6 @@ public class PvpTests
 		for (int i = 0; i < routeAndTerm.Length; i += 2)
 			if (routeAndTerm[i].StartsWith("%")) File.WriteAllText(info, File.ReadAllText(info).Replace("none,          " + routeAndTerm[i], routeAndTerm[i + 1] + ", " + routeAndTerm[i]));
 			else TestGame.Reply(replies, routeAndTerm[i], routeAndTerm[i + 1]);
-		EquipmentTests.MainCity(replies);
-		TestGame.Server.Start(gs::GameServer.BattlePort); // the battle server the cross-server replies name
 		return replies;
 	}
 
