@@ -1,0 +1,153 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The saint steward (area 6) and the runestone summon it runs (area 4), from the main city's steward button.</summary>
+public class StewardTests
+{
+	const string V = "SaintStewardView";
+
+	/// <summary>A level 38 player (the steward opens at 30) with today's daily tasks <paramref name="tasks"/> (slot 20 of
+	/// role/get_user) and stage 1-2 passed with three stars, and the test's replies: route, term, ...</summary>
+	static string Player(string tasks, params string[] routeTerms)
+	{
+		string replies = EquipmentTests.Veteran(), user = Path.Combine(replies, "sgame/role/get_user.txt");
+		File.WriteAllText(user, File.ReadAllText(user).Replace("{[],0},", "{[{\"1002\",0,0,0,3,0,0}],0},").Replace("[{\"9001\",[],0}]", "[" + tasks + "]"));
+		for (int i = 0; i < routeTerms.Length; i += 2) TestGame.Reply(replies, routeTerms[i], routeTerms[i + 1]);
+		return replies;
+	}
+
+	/// <summary>Logs in and presses the main city's steward button, then the tab <paramref name="tab"/>.</summary>
+	static void Open(string replies, string tab = "CallButton")
+	{
+		EquipmentTests.MainCity(replies);
+		TestGame.Click("MainUIView", "SaintSteward");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(V), 600));
+		Tab(tab);
+	}
+
+	static void Tab(string tab)
+	{
+		TestGame.Click(V, tab);
+		TestGame.RunUntil(() => false, 30);
+	}
+
+	static SaintStewardItem Row(string name) => BaseView.showViewDic[V].GetComponentsInChildren<SaintStewardItem>().Single(r => r.UI_Label.text == name);
+
+	static string State(string name)
+	{
+		SaintStewardItem r = Row(name);
+		return r.UI_type1.gameObject.activeSelf ? r.Type1Label.text : r.UI_type3.gameObject.activeSelf ? r.Type3Label.text : r.type4Label.text;
+	}
+
+	/// <summary>Ticks the rows and presses the one-key button.</summary>
+	static void Run(params string[] rows)
+	{
+		foreach (string r in rows) UICamera.Click(Row(r).oneTypeBtn.gameObject);
+		TestGame.Click(V, "Btn");
+	}
+
+	/// <summary>The awards shown when the run is over.</summary>
+	static string[] Awards()
+	{
+		StewardAwardView view = null;
+		Assert.True(TestGame.RunUntil(() => (view = BaseView.showViewDic[V].GetComponentsInChildren<StewardAwardView>().FirstOrDefault()) != null, 600));
+		TestGame.RunUntil(() => false, 10);
+		return view.GetComponentsInChildren<UILabel>().Where(l => l.name == "num").Select(l => l.text).ToArray();
+	}
+
+	[Fact]
+	public void The_steward_opens_from_the_city_at_level_30_with_the_summon_rows()
+	{
+		Open(Player(""));
+		Assert.Equal("Free 5/5", State("Gold Summon"));
+		Assert.Equal("Free 1/1", State("Diamond Summon"));
+		Assert.Equal("Done today", State("VIP Summon"));
+		Assert.Equal("Opens at level 60", State("Card Summon"));
+		Assert.Contains("/sgame/guard/get_guard_info {quality: 1}", TestGame.Server.Requests);
+		Assert.Contains("/sgame/army/get_role_army_info {target: \"10001\"}", TestGame.Server.Requests);
+		Tab("ChallengeButton");
+		Assert.Equal("Left 2/3", State("Boss Challenge"));
+		Assert.Equal("Sweeps Eldric, today's boss", Row("Boss Challenge").UI_tips.text);
+		// Out of a legion: the legion tab is greyed.
+		Assert.True(BaseView.showViewDic[V].transform.Find("Content/kuang/GroupButton/hui").gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Below_level_30_the_city_has_no_steward_button()
+	{
+		EquipmentTests.MainCity();
+		Assert.False(BaseView.showViewDic["MainUIView"].transform.Find("Qpanel/SaintSteward").gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Runestone_summon_uses_the_free_gold_summons_and_shows_the_awards()
+	{
+		Open(Player(""));
+		Run("Gold Summon");
+		Assert.Equal(new[] { "2", "3000", "1" }, Awards());
+		Assert.Contains("/sgame/lucky_draw/execute {id: 22000, choose: 5}", TestGame.Server.Requests);
+		Assert.Equal(5, BagModel.inst.GetItemBySid("15001").count);
+		Assert.Equal(13000, UserInfoModel.inst.Gold);
+		Assert.Equal("Done today", State("Gold Summon"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Runestones_full_give_the_summons_tip_and_no_awards()
+	{
+		Open(Player("", "/sgame/lucky_draw/execute.choose=5", "rune_stone_num_max"));
+		Run("Gold Summon");
+		Assert.True(ActivityTests.Tip("The rune stones are full."));
+		Assert.Equal(3, BagModel.inst.GetItemBySid("15001").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Nothing_ticked_gives_the_steward_tip_and_sends_nothing()
+	{
+		Open(Player(""));
+		TestGame.Click(V, "Btn");
+		Assert.True(ActivityTests.Tip("Tick a task first."));
+		Assert.Empty(ActivityTests.Sent("/sgame/lucky_draw/execute"));
+		TestGame.Stop();
+	}
+
+	const string DayTasks = "{\"41000\",[1],0},{\"41003\",[0],0},{\"41007\",[5],0}";
+
+	[Fact]
+	public void Day_tasks_sweep_the_story_stages_and_raise_a_skill_once_the_cost_is_confirmed()
+	{
+		Open(Player(DayTasks), "DayButton");
+		Assert.Equal("Done 1/3", State("Story Stages"));
+		Assert.Equal("Done 0/1", State("Skill Up"));
+		Assert.Equal("Done today", State("Cosmos Burst"));
+		Run("Story Stages", "Skill Up");
+		// Stamina: 6 a sweep of stage 1-2, two sweeps left; gold: the skill up's 5000.
+		Assert.Equal("12", EquipmentTests.Label(V, "Content/tip(Clone)/bg/kuang/Scroll View/icon2/Label"));
+		Assert.Equal("5000", EquipmentTests.Label(V, "Content/tip(Clone)/bg/kuang/Scroll View/icon3/Label"));
+		EquipmentTests.Tap<StewardTipsView>(V, "rightBtn");
+		Assert.Equal(new[] { "600", "1200", "1" }, Awards());
+		Assert.Equal(new[] { "/sgame/duplicate/house_keeper_sweep {sid: 1002, times: 2}" }, ActivityTests.Sent("/sgame/duplicate/house_keeper_sweep"));
+		Assert.Single(ActivityTests.Sent("/sgame/hero/house_keeper_skill_up"));
+		Assert.Equal(48, UserInfoModel.inst.PvePoint);
+		Assert.Equal(10000 - 5000 + 1200, UserInfoModel.inst.Gold);
+		Assert.Equal("Done today", State("Story Stages"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Sweeps_needing_more_stamina_than_the_player_has_are_refused()
+	{
+		string replies = Player(DayTasks), user = Path.Combine(replies, "sgame/role/get_user.txt");
+		File.WriteAllText(user, File.ReadAllText(user).Replace(" 60, ", " 10, "));
+		Open(replies, "DayButton");
+		Run("Story Stages");
+		Assert.True(ActivityTests.Tip("Not enough stamina for the ticked sweeps."));
+		Assert.Empty(ActivityTests.Sent("/sgame/duplicate/house_keeper_sweep"));
+		TestGame.Stop();
+	}
+}
