@@ -116,7 +116,7 @@ public class StewardTests
 		TestGame.Stop();
 	}
 
-	const string DayTasks = "{\"41000\",[1],0},{\"41003\",[0],0},{\"41007\",[5],0}";
+	const string DayTasks = "{\"41000\",[1],0},{\"41003\",[0],0},{\"41007\",[5],0},{\"41002\",[2],0}";
 
 	[Fact]
 	public void Day_tasks_sweep_the_story_stages_and_raise_a_skill_once_the_cost_is_confirmed()
@@ -125,7 +125,8 @@ public class StewardTests
 		Assert.Equal("Done 1/3", State("Story Stages"));
 		Assert.Equal("Done 0/1", State("Skill Up"));
 		Assert.Equal("Done today", State("Cosmos Burst"));
-		Run("Story Stages", "Skill Up");
+		Assert.Equal("Done 2/5", State("Arena"));
+		Run("Story Stages", "Skill Up", "Arena");
 		// Stamina: 6 a sweep of stage 1-2, two sweeps left; gold: the skill up's 5000.
 		Assert.Equal("12", EquipmentTests.Label(V, "Content/tip(Clone)/bg/kuang/Scroll View/icon2/Label"));
 		Assert.Equal("5000", EquipmentTests.Label(V, "Content/tip(Clone)/bg/kuang/Scroll View/icon3/Label"));
@@ -133,6 +134,7 @@ public class StewardTests
 		Assert.Equal(new[] { "600", "1200", "1" }, Awards());
 		Assert.Equal(new[] { "/sgame/duplicate/house_keeper_sweep {sid: 1002, times: 2}" }, ActivityTests.Sent("/sgame/duplicate/house_keeper_sweep"));
 		Assert.Single(ActivityTests.Sent("/sgame/hero/house_keeper_skill_up"));
+		Assert.Equal(new[] { "/sgame/arena/house_keeper_sweep {times: 3}" }, ActivityTests.Sent("/sgame/arena/house_keeper_sweep"));
 		Assert.Equal(48, UserInfoModel.inst.PvePoint);
 		Assert.Equal(10000 - 5000 + 1200, UserInfoModel.inst.Gold);
 		Assert.Equal("Done today", State("Story Stages"));
@@ -148,6 +150,46 @@ public class StewardTests
 		Run("Story Stages");
 		Assert.True(ActivityTests.Tip("Not enough stamina for the ticked sweeps."));
 		Assert.Empty(ActivityTests.Sent("/sgame/duplicate/house_keeper_sweep"));
+		TestGame.Stop();
+	}
+
+	/// <summary>Guard Athena's info with its last guarded wave 10 and no sweep under way (slots 12 and 13).</summary>
+	static string Guarded() => PvpTests.Term(null, "sgame/guard/get_guard_info").TrimEnd().TrimEnd('}') + ",10,0}";
+
+	[Fact]
+	public void Challenges_sweep_guard_athena_and_todays_boss_at_its_highest_passed_difficulty()
+	{
+		Open(Player("", "/sgame/guard/get_guard_info", Guarded(),
+			"/sgame/challenge_boss/get_challenge_boss_info", "{2,{0,[]},[{1,1},{5,1},{5,2}]}"), "ChallengeButton");
+		Assert.Equal("Round 2/15", State("Guard Athena"));
+		Run("Guard Athena", "Boss Challenge");
+		Assert.Equal("16", EquipmentTests.Label(V, "Content/tip(Clone)/bg/kuang/Scroll View/icon2/Label"));
+		EquipmentTests.Tap<StewardTipsView>(V, "rightBtn");
+		Assert.Equal(new[] { "300", "2800", "1" }, Awards());
+		Assert.Single(ActivityTests.Sent("/sgame/guard/house_keeper_sweep"));
+		Assert.Equal(new[] { "/sgame/challenge_boss/house_keeper_sweep {bosssid: 5, difficulty: 2, times: 2}" }, ActivityTests.Sent("/sgame/challenge_boss/house_keeper_sweep"));
+		Assert.Equal("Done today", State("Guard Athena"));
+		Assert.Equal("Done today", State("Boss Challenge"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Todays_boss_never_passed_is_not_swept()
+	{
+		Open(Player(""), "ChallengeButton");
+		Run("Boss Challenge");
+		Assert.True(ActivityTests.Tip("Pass a difficulty of today's boss first."));
+		Assert.Empty(ActivityTests.Sent("/sgame/challenge_boss/house_keeper_sweep"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_cloth_trial_sweep_needs_a_chosen_trial()
+	{
+		Open(Player(""), "ChallengeButton");
+		Run("Cloth Trial");
+		Assert.True(ActivityTests.Tip("Choose a cloth trial first."));
+		Assert.Empty(ActivityTests.Sent("/sgame/cloth_challenge/sweep"));
 		TestGame.Stop();
 	}
 }
