@@ -7,7 +7,7 @@ public class GuildTests
 {
 	// A legion member's reply to get_army_info: {1, {id, name, badge, exp, declaration, state, members,
 	// position names, rank, skill points, [{position, [member]}], renames, applications}}.
-	const string MyLegion = "{1,{\"a1\",\"Knights\",\"1\",1500,\"Hold the line\",0,2,\"Chief,Vice,Elder,Elite,Member\",3,0,"
+	internal const string MyLegion = "{1,{\"a1\",\"Knights\",\"1\",1500,\"Hold the line\",0,2,\"Chief,Vice,Elder,Elite,Member\",3,0,"
 		+ "[{1,[{\"10001\",\"Tester\",12000,\"101\",50,0,0}]},{5,[{\"10002\",\"Ayla\",3000,\"102\",10,0,1}]}],0,0}}";
 
 	static bool Tip(string text) => TestGame.RunUntil(() => TestGame.Shown("SmallTipsView")

@@ -192,4 +192,24 @@ public class StewardTests
 		Assert.Empty(ActivityTests.Sent("/sgame/cloth_challenge/sweep"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void A_legion_member_donates_the_days_gold_to_the_legions_skill()
+	{
+		// In legion a1, whose chosen skill (slot 9) is tech 10000: the login's legion slots.
+		string replies = Player(""), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
+		File.WriteAllText(info, File.ReadAllText(info).Replace("{\"\",0,0,0,[],0,0,[],0,[]},{0,[]},[]", PvpTests.Term(replies, "sgame/army/get_role_army_info")
+			+ "," + GuildTests.MyLegion.Replace(",3,0,[", ",3,10000,[") + "," + PvpTests.Term(replies, "sgame/army/get_army_skills")));
+		Open(replies, "GroupButton");
+		Assert.Equal("Donated 0/3", State("Legion Donation"));
+		Assert.Equal("Opens at legion level 3", State("Legion Boss")); // the legion is level 2
+		Run("Legion Donation");
+		Assert.Equal("3000", EquipmentTests.Label(V, "Content/tip(Clone)/bg/kuang/Scroll View/icon3/Label"));
+		EquipmentTests.Tap<StewardTipsView>(V, "rightBtn");
+		Assert.Equal(new[] { "60" }, Awards());
+		Assert.Equal(new[] { "/sgame/army/house_keeper_donate_skill {armyuid: \"a1\", skill: 10000, type: 3, times: 3}" }, ActivityTests.Sent("/sgame/army/house_keeper_donate_skill"));
+		Assert.Equal(7000, UserInfoModel.inst.Gold);
+		Assert.Equal("Done today", State("Legion Donation"));
+		TestGame.Stop();
+	}
 }
