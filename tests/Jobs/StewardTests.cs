@@ -212,4 +212,29 @@ public class StewardTests
 		Assert.Equal("Done today", State("Legion Donation"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Gold_pointing_spends_its_diamonds_and_adds_the_crit_gold()
+	{
+		Open(Player(""), "DayButton");
+		Run("Gold Pointing");
+		EquipmentTests.Tap<StewardTipsView>(V, "rightBtn");
+		// The day's first pointing gives 5000 gold, doubled by the reply's crit 1.
+		Assert.Equal(new[] { "10000" }, Awards());
+		Assert.Equal(20000, UserInfoModel.inst.Gold);
+		Assert.Equal(490, UserInfoModel.inst.RMB);
+		Assert.Equal(new[] { "/sgame/alchemy/alchemys {times: 1}" }, ActivityTests.Sent("/sgame/alchemy/alchemys"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Cosmos_bursts_need_the_star_soul_of_the_bursts_left()
+	{
+		Open(Player("{\"41007\",[2],0}"), "DayButton");
+		Assert.Equal("Done 2/5", State("Cosmos Burst"));
+		Run("Cosmos Burst");
+		Assert.True(ActivityTests.Tip("Not enough star soul for the ticked tasks."));
+		Assert.Empty(ActivityTests.Sent("/sgame/universe/house_keeper_universe_up"));
+		TestGame.Stop();
+	}
 }
