@@ -65,12 +65,13 @@ public class MazeChooseLevelWidget : BaseViewWidgets
             return;
         }
         int type = Utils.StrToInt(cfg.SID);
-        // GetTypeMaze calls the listener registered under "MazeItem" + sid once the state arrives.
+        // GetTypeMaze calls the listener registered under "MazeItem" + sid once the state arrives;
+        // the join waits a frame, as MazeNet.Read would call and clear its callback on return.
         MazeModel.s_instance.MazeBaseInfoDic["MazeItem" + cfg.SID] = info =>
         {
             MazeModel.s_instance.m_CurrentMazeBaseInfo = info;
             if (info.m_firstTimeToday)
-                GameNetBase.getNet<MazeNet>().OnJoinMaze(type, 0, EnterMaze);
+                mMazeView.DelayRun(() => GameNetBase.getNet<MazeNet>().OnJoinMaze(type, 0, EnterMaze));
             else
                 EnterMaze();
         };

@@ -1,0 +1,109 @@
+extern alias gs;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The maze, Guard Athena's fight and the Hades invasion's boss fights, from the challenge hub.</summary>
+public class PveTests4
+{
+	/// <summary>The maze's type chooser from the challenge hub, for a level-38 player with today's maze in the second login step;
+	/// <paramref name="type"/> is the forest maze's get_type_maze reply (resets, purchases, bought, progress).</summary>
+	static void OpenMaze(string type = null)
+	{
+		string replies = EquipmentTests.Veteran(), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
+		File.WriteAllText(info, File.ReadAllText(info).Replace("[],[],         % 7-8", PvpTests.Term(replies, "sgame/maze/get_today_maze") + ",[], % 7-8"));
+		if (type != null) TestGame.Reply(replies, "/sgame/maze/get_type_maze", type);
+		EquipmentTests.MainCity(replies);
+		PveTests.OpenTrial(3);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MazeView") && !TestGame.Shown("TrialView") && Choosing(), 600));
+	}
+
+	/// <summary>The forest maze chosen and its floor laid out.</summary>
+	static void EnterForest(string type = null)
+	{
+		OpenMaze(type);
+		TestGame.Click("MazeView", "1");
+		Assert.True(TestGame.RunUntil(() => Maze("name") == "Forest Maze" && Maze("MoveCount/Label") != "", 300));
+	}
+
+	static bool Choosing() => BaseView.showViewDic["MazeView"].GetComponentsInChildren<MazeChooseLevelWidget>().Any();
+
+	static string Maze(string label) => EquipmentTests.Label("MazeView", "Content/Tittle/" + label);
+
+	[Fact]
+	public void The_forest_maze_joins_its_first_floor_and_leaving_keeps_the_players_cell()
+	{
+		OpenMaze();
+		Assert.Equal(new[] { "Forest Maze", "Temple Maze" }, EquipmentTests.Lines("MazeView", "Content/root/MazeChooseLevelWidget").Where(t => t.EndsWith("Maze")));
+		TestGame.Click("MazeView", "1");
+		Assert.True(TestGame.RunUntil(() => Maze("MoveCount/Label") == "Moves left: 30", 300));
+		Assert.Equal("1/2", Maze("layer"));
+		Assert.Equal("Chests left: 1", Maze("BoxCount/Label"));
+		Assert.Equal("Monsters left: 1", Maze("MonsterCount/Label"));
+		Assert.Equal(5, BaseView.showViewDic["MazeView"].transform.Find("Content/root/Scene/1001/Root/blockRoot").childCount);
+		Assert.Contains("index: 0", ActivityTests.Sent("/sgame/maze/join_maze").Single());
+		TestGame.Click("MazeView", "closeButton");
+		Assert.True(TestGame.RunUntil(() => Choosing(), 300));
+		Assert.Contains("point: \"0,0\"", ActivityTests.Sent("/sgame/maze/move").Single());
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_maze_entered_earlier_today_goes_on_from_its_floor_without_joining_again()
+	{
+		EnterForest("{1,2,1,0,{1,1,28,30,2,\"1,0\",{1102,[{\"3,0\",101,1}]},[]}}"); // its progress in the join_maze layout: floor 2, cell 1,0
+		Assert.Equal("2/2", Maze("layer"));
+		Assert.Equal(new Vector2(1, 0), MazeModel.s_instance.m_CurrentMazeBaseInfo.CurrentAtIndex);
+		Assert.Empty(ActivityTests.Sent("/sgame/maze/join_maze"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_maze_not_open_today_names_its_days_and_is_not_asked_for()
+	{
+		OpenMaze();
+		TestGame.Click("MazeView", "2");
+		Assert.True(ActivityTests.Tip("This maze opens on Mon, Wed."));
+		Assert.Empty(ActivityTests.Sent("/sgame/maze/get_type_maze"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Resetting_the_maze_after_confirming_starts_it_over_with_one_reset_less()
+	{
+		EnterForest();
+		TestGame.Click("MazeView", "resetBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView") && EquipmentTests.Label("MessageBoxView", "Content/Content") == "Start this maze over? Resets left: 2", 120));
+		ActivityTests.Confirm();
+		Assert.True(ActivityTests.Tip("The maze starts over."));
+		Assert.Contains("type: 1", ActivityTests.Sent("/sgame/maze/reset_maze").Single());
+		Assert.Equal(1, MazeModel.s_instance.m_CurrentMazeBaseInfo.m_remainResetCount);
+		Assert.True(Choosing());
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void With_no_resets_left_a_reset_is_bought_for_its_diamonds_first()
+	{
+		EnterForest("{1,0,1,0,[]}");
+		TestGame.Click("MazeView", "resetBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView") && EquipmentTests.Label("MessageBoxView", "Content/Content") == "Buy a maze reset? Purchases: 1 left today.", 120));
+		ActivityTests.Confirm();
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/maze/reset_maze").Length == 1, 300));
+		Assert.Single(ActivityTests.Sent("/sgame/maze/buy_reset"));
+		Assert.Equal(450, UserInfoModel.inst.RMB); // 500 less the first price of BuyResetCost
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void With_no_resets_and_no_purchases_left_the_maze_says_so_and_stays()
+	{
+		EnterForest("{1,0,0,2,[]}");
+		TestGame.Click("MazeView", "resetBtn");
+		Assert.True(ActivityTests.Tip("No resets left today."));
+		Assert.Empty(ActivityTests.Sent("/sgame/maze/reset_maze"));
+		Assert.Empty(ActivityTests.Sent("/sgame/maze/buy_reset"));
+		TestGame.Stop();
+	}
+}
