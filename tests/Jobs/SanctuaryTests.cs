@@ -1,0 +1,49 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class SanctuaryTests
+{
+	// A level-15 player whose login carries the sanctuary's production points (slot 3 of get_user_info),
+	// in the sanctuary from the challenge hub's fifth mode.
+	static void OpenSanctuary()
+	{
+		PvpTests.City(12000, "% 3 sharasojyu", PvpTests.Term(null, "sgame/shara/get_shara_all_info"));
+		PveTests.OpenTrial(4);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SharasojyuView") && !TestGame.Shown("TrialView") && Point(2) != null, 300));
+		Assert.Single(ActivityTests.Sent("/sgame/shara/get_shara_all_info"));
+	}
+
+	static ProductionItem Point(int i) => BaseView.showViewDic["SharasojyuView"].transform.Find("Content/Main/Content/productionPosition/" + i)
+		.GetComponentsInChildren<ProductionItem>(true).FirstOrDefault();
+
+	static string Label(ProductionItem p) => p.m_Label.text;
+
+	[Fact]
+	public void The_sanctuary_shows_its_points_and_a_ready_point_is_harvested()
+	{
+		OpenSanctuary();
+		Assert.Equal("Raids left: 5", EquipmentTests.Label("SharasojyuView", "Content/Main/Content/lootEntranceButton/remainLootCount"));
+		Assert.Equal("Garrisons left: 0/2", EquipmentTests.Label("SharasojyuView", "Content/Main/Content/GarrisonContent/Top/Label"));
+		Assert.Equal(new[] { "Producing", "Producing", "Idle", "Locked" }, Enumerable.Range(0, 4).Select(i => Label(Point(i))));
+		Assert.Equal("120", Point(0).m_getCountLabel.text);
+		long exp = BagModel.inst.GetRoleDataBySid("101").Exp;
+		UICamera.Click(Point(0).gameObject);
+		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("SharasojyuView", "Content/Main/tittleView/nebula/count") == "120"));
+		Assert.Equal(new[] { "/sgame/shara/resource_gain {sid: 1}" }, ActivityTests.Sent("/sgame/shara/resource_gain"));
+		Assert.Equal(120, UserInfoModel.inst.StarSoul);
+		Assert.Equal(exp + 40, BagModel.inst.GetRoleDataBySid("101").Exp); // below the player's level: the hero takes the exp
+		Assert.False(Point(0).m_getWhat.activeSelf);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void An_idle_point_with_no_garrisons_left_refuses_with_its_message()
+	{
+		OpenSanctuary();
+		UICamera.Click(Point(2).gameObject);
+		Assert.True(ActivityTests.Tip("No garrisons left today."));
+		Assert.Empty(ActivityTests.Sent("/sgame/shara/modify_heros"));
+		TestGame.Stop();
+	}
+}
