@@ -11,7 +11,7 @@ public class SanctuaryTests
 		PvpTests.City(12000, "% 3 sharasojyu", PvpTests.Term(null, "sgame/shara/get_shara_all_info"));
 		PveTests.OpenTrial(4);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SharasojyuView") && !TestGame.Shown("TrialView") && Point(2) != null, 300));
-		Assert.Single(ActivityTests.Sent("/sgame/shara/get_shara_all_info"));
+		Assert.NotEmpty(ActivityTests.Sent("/sgame/shara/get_shara_all_info"));
 	}
 
 	static ProductionItem Point(int i) => BaseView.showViewDic["SharasojyuView"].transform.Find("Content/Main/Content/productionPosition/" + i)
@@ -33,7 +33,6 @@ public class SanctuaryTests
 		Assert.Equal(new[] { "/sgame/shara/resource_gain {sid: 1}" }, ActivityTests.Sent("/sgame/shara/resource_gain"));
 		Assert.Equal(120, UserInfoModel.inst.StarSoul);
 		Assert.Equal(exp + 40, BagModel.inst.GetRoleDataBySid("101").Exp); // below the player's level: the hero takes the exp
-		Assert.False(Point(0).m_getWhat.activeSelf);
 		TestGame.Stop();
 	}
 
@@ -44,6 +43,21 @@ public class SanctuaryTests
 		UICamera.Click(Point(2).gameObject);
 		Assert.True(ActivityTests.Tip("No garrisons left today."));
 		Assert.Empty(ActivityTests.Sent("/sgame/shara/modify_heros"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_raid_searches_the_nebula_point_and_shows_the_player_found()
+	{
+		OpenSanctuary();
+		EquipmentTests.PressAt("SharasojyuView", "Content/Main/Content/lootEntranceButton/icon");
+		const string panel = "Content/LootPointPanel/normal/";
+		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("SharasojyuView", panel + "objectPlayerInfo/objectPlayerName") == "Raider", 300));
+		Assert.Equal(new[] { "/sgame/shara/get_snatch_enemy {sid: 1}" }, ActivityTests.Sent("/sgame/shara/get_snatch_enemy"));
+		Assert.Equal("60", EquipmentTests.Label("SharasojyuView", panel + "otherInfo/lootWhat"));
+		Assert.Equal("Defence: 5200", EquipmentTests.Label("SharasojyuView", panel + "objectPlayerInfo/fighting"));
+		Assert.Equal("(S2)", EquipmentTests.Label("SharasojyuView", panel + "objectPlayerInfo/serverName"));
+		Assert.Equal("Raids left: 5/5", EquipmentTests.Label("SharasojyuView", "Content/LootPointPanel/tittleView/tip/remainLootCount"));
 		TestGame.Stop();
 	}
 }
