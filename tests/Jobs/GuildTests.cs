@@ -91,7 +91,7 @@ public class GuildTests
 		return replies;
 	}
 
-	static void OpenGuild(params (string route, string term)[] variants)
+	internal static void OpenGuild(params (string route, string term)[] variants)
 	{
 		string replies = Member();
 		foreach (var v in variants) TestGame.Reply(replies, v.route, v.term);
