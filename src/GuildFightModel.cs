@@ -238,8 +238,9 @@ public class GuildFightModel : BaseModel,IIconTips {
 
     private void InitBattleList() {
         int lineup = Config.get<GFApplyConfig>("0").lineup;
-        // The team count comes from the apply config's lineup value.
+        // The team count comes from the apply config's lineup value; each team has one guard slot.
         BattleRoles = new List<string>[lineup];
+        GuardHeros = new string[lineup];
         for (int i = 0; i < lineup; i++) {
             BattleRoles[i] = new List<string>();
         }

@@ -78,7 +78,7 @@ public class GuildFightMyTeamView : BaseViewWidgets
 
         InitHeros(data,grid.gameObject);
         
-        // GuardHeros has two slots, so a third team would index past its end.
+        // GuardHeros has one slot per team (the apply config's lineup).
         if (!string.IsNullOrEmpty(mModel.GuardHeros[index]) && !mModel.GuardHeros[index].Equals("0")) {
             GameObject heroGo = NGUITools.AddChild(grid.gameObject, mGuardHero);
             heroGo.SetActive(true);

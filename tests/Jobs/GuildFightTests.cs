@@ -1,3 +1,4 @@
+extern alias gs;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -20,7 +21,7 @@ public class GuildFightTests
 	static GuildFightCityItemView City(int slot) => BaseView.showViewDic["GuildFightMainView"].transform.Find("cityRoot/" + slot)
 		.GetComponentsInChildren<GuildFightCityItemView>(true).FirstOrDefault();
 
-	static string Text(Component c, string path) => c.transform.Find(path).GetComponent<UILabel>().text;
+	static string Text(Component c, string path) => c.transform.Find(path).GetComponent<FUILabel>().text;
 
 	static T Widget<T>() where T : Component => BaseView.showViewDic["GuildFightMainView"].GetComponentsInChildren<T>(true).FirstOrDefault();
 
@@ -57,6 +58,50 @@ public class GuildFightTests
 		UICamera.Click(City(1).gameObject);
 		Assert.True(ActivityTests.Tip("Another legion's home city can't be entered."));
 		Assert.Empty(ActivityTests.Sent("/sgame/army_fight_port/get_city_info"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Once_the_rivals_are_drawn_the_legion_enters_the_war_map()
+	{
+		GuildTests.OpenGuild(("/sgame/army_fight_port/get_info", "{notsetarray,1765590000," // drawn: the rivals by lineup, my three teams
+			+ "[{\"Knights\",\"1\",1},{\"Ravens\",\"2\",2},{\"Wolves\",\"3\",3}],"
+			+ "[{1,{[\"101\",\"102\"],[\"0\"]}},{2,{[\"103\",\"104\"],[\"0\"]}},{3,{[\"105\"],[\"0\"]}}],\"3\",0,1765620000}"));
+		Transform art = ((GameObject)Resources.Load("UI/GuildFightView/GuildFightApplyWidgets")).transform; // the buttons' labels, the rival slots
+		foreach (string button in new[] { "goBtn", "lineupBtn", "awardBtn", "descBtn" }) art.Find("Content/" + button + "/Label");
+		for (int i = 0; i < 3; i++) art.Find("Content/matchResultShow/" + i);
+		for (int i = 0; i < 3; i++) { art.Find("Content/matchResultShow/2/" + i + "/icon"); art.Find("Content/matchResultShow/2/" + i + "/name"); }
+		TestGame.Click("SociatySystemView", "GuildFight");
+		Transform rivals = null;
+		Assert.True(TestGame.RunUntil(() => (rivals = BaseView.showViewDic["SociatySystemView"].GetComponentsInChildren<GuildFightApplyWidgets>().FirstOrDefault()?
+			.transform.Find("Content/matchResultShow/2")) != null && Text(rivals, "0") != ""));
+		Assert.Equal(new[] { "Saint warriors Knights", "Ocean warriors Ravens", "Hades warriors Wolves" },
+			Enumerable.Range(0, 3).Select(i => Text(rivals, i.ToString()) + " " + Text(rivals, i + "/name")));
+		TestGame.Click("SociatySystemView", "goBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuildFightMainView") && !TestGame.Shown("SociatySystemView"), 300));
+		Assert.Single(ActivityTests.Sent("/sgame/army_fight_port/go_into_fight"));
+		Assert.Equal(GFStateType.makeWar, GuildFightModel.inst.applyData.state);
+		Assert.Equal("1200", Text(BaseView.showViewDic["GuildFightMainView"], "tittle/left/pointDes/point"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void After_the_draw_the_territory_war_logs_in_to_its_center_and_shows_the_legions_of_my_battle()
+	{
+		string replies = GuildTests.Member(); // the war is on (ok) in phase 3 (the first draw made), its center on the battle port
+		TestGame.Reply(replies, "/sgame/cross_army_fight_port/get_info", "{ok,1765700000,3,1765500000,[\"S1\",\"S2\",\"S3\"],[],{\"127.0.0.1\",\""
+			+ gs::GameServer.BattlePort + "\"},{1,1},[]}");
+		GuildTests.PressTerritoryWar(replies);
+		TestGame.Server.Start(gs::GameServer.BattlePort);
+		Transform rows = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuildDefinitelyView") && (rows = BaseView.showViewDic["GuildDefinitelyView"].transform
+			.Find("Content/matchResultShow/root")).childCount == 3, 300));
+		Assert.Contains("type: 4", ActivityTests.Sent("/sgame_center/center_login/login").Single());
+		Assert.Single(ActivityTests.Sent("/sgame_center/center_cross_army_fight_port/get_info"));
+		Assert.Equal(new[] { "Saint warriors Knights S1", "Ocean warriors Wolves S2", "Hades warriors Bears S3" },
+			rows.Cast<Transform>().Select(r => r.GetComponent<FUILabel>().text + " " + Text(r, "name") + " " + Text(r, "server")));
+		Assert.Equal("First round", Text(BaseView.showViewDic["GuildDefinitelyView"], "Content/matchResultShow/tittle"));
+		Assert.False(TestGame.Find<FUIButton>("GuildDefinitelyView", "fightBtn").gameObject.activeSelf); // the fight opens in phase 4
 		TestGame.Stop();
 	}
 }

@@ -80,7 +80,7 @@ public class GuildTests
 	}
 
 	// A level 15 player (the legion opens at 15) in legion a1, with a feast scroll: the login's legion slots and get_army_info say so.
-	static string Member()
+	internal static string Member()
 	{
 		string replies = TestGame.Replies(), army = Path.Combine(replies, "sgame/army/");
 		string user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
@@ -325,7 +325,7 @@ public class GuildTests
 	}
 
 	// The territory war from the main city's events panel.
-	static void PressTerritoryWar(string replies = null)
+	internal static void PressTerritoryWar(string replies = null)
 	{
 		TestGame.StartAsReturningPlayer(replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
