@@ -1,0 +1,107 @@
+extern alias gs;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class GuildFightTests
+{
+	// The war map from the guild screen's war button while the war is on (get_info: {ok, the map of go_into_fight}),
+	// its four city slots made as stand-in art.
+	static Transform OpenMap()
+	{
+		GuildTests.OpenGuild(("/sgame/army_fight_port/get_info", "{ok," + PvpTests.Term(null, "sgame/army_fight_port/go_into_fight") + "}"));
+		var art = (GameObject)Resources.Load("UI/GuildFightMainView");
+		for (int i = 0; i < 4; i++) art.transform.Find("cityRoot/" + i);
+		TestGame.Click("SociatySystemView", "GuildFight");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuildFightMainView") && !TestGame.Shown("SociatySystemView")
+			&& City(3)?.GetComponent<FUIButton>().OnClickCallback != null, 300));
+		return BaseView.showViewDic["GuildFightMainView"].transform;
+	}
+
+	static GuildFightCityItemView City(int slot) => BaseView.showViewDic["GuildFightMainView"].transform.Find("cityRoot/" + slot)
+		.GetComponentsInChildren<GuildFightCityItemView>(true).FirstOrDefault();
+
+	static string Text(Component c, string path) => c.transform.Find(path).GetComponent<FUILabel>().text;
+
+	static T Widget<T>() where T : Component => BaseView.showViewDic["GuildFightMainView"].GetComponentsInChildren<T>(true).FirstOrDefault();
+
+	[Fact]
+	public void The_war_map_shows_the_cities_and_an_attack_on_an_unheld_neighbour_takes_it()
+	{
+		Transform map = OpenMap();
+		Assert.Equal("1200", Text(map, "tittle/left/pointDes/point"));
+		Assert.Equal("1", Text(map, "tittle/left/armyRank/rank"));
+		Assert.Equal(new[] { "Knights", "Ravens", "Iron Pass", "Sky Citadel" }, Enumerable.Range(0, 4).Select(i => Text(City(i), "name")));
+		Assert.Equal("2", Text(City(0), "teamCount/count")); // my legion's home shows its garrison, another's hides it
+		Assert.False(City(1).transform.Find("teamCount").gameObject.activeSelf);
+		UICamera.Click(City(3).gameObject);
+		GuildFightCityDetailView detail = null;
+		Assert.True(TestGame.RunUntil(() => (detail = Widget<GuildFightCityDetailView>()) != null && Text(detail, "Content/tittleBg/tittle") == "Sky Citadel"));
+		Assert.Equal(new[] { "/sgame/army_fight_port/get_city_info {cityid: 4}" }, ActivityTests.Sent("/sgame/army_fight_port/get_city_info"));
+		Assert.Equal("None", Text(detail, "Content/tittle/army/name"));
+		Assert.Equal("50 every 10 min", Text(detail, "Content/tittle/pointDes/pointRate"));
+		EquipmentTests.PressAt("GuildFightMainView", "GuildFightCityDetailView(Clone)/Content/attackBtn");
+		GuildFightSelectTeamView teams = null;
+		Assert.True(TestGame.RunUntil(() => (teams = Widget<GuildFightSelectTeamView>()) != null && teams.transform.Find("Content/scroll/grid").childCount == 2));
+		Transform first = teams.transform.Find("Content/scroll/grid").GetChild(0);
+		Assert.Equal("Attacks 3/3", Text(first, "attackTime"));
+		UICamera.Click(first.Find("attackBtn").gameObject);
+		Assert.True(ActivityTests.Tip("The city is taken."));
+		Assert.Equal(new[] { "/sgame/army_fight_port/fight {cityid: 4, arrayid: 1}" }, ActivityTests.Sent("/sgame/army_fight_port/fight"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Another_legions_home_city_stays_closed()
+	{
+		OpenMap();
+		UICamera.Click(City(1).gameObject);
+		Assert.True(ActivityTests.Tip("Another legion's home city can't be entered."));
+		Assert.Empty(ActivityTests.Sent("/sgame/army_fight_port/get_city_info"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Once_the_rivals_are_drawn_the_legion_enters_the_war_map()
+	{
+		GuildTests.OpenGuild(("/sgame/army_fight_port/get_info", "{notsetarray,1765590000," // drawn: the rivals by lineup, my three teams
+			+ "[{\"Knights\",\"1\",1},{\"Ravens\",\"2\",2},{\"Wolves\",\"3\",3}],"
+			+ "[{1,{[\"101\",\"102\"],[\"0\"]}},{2,{[\"103\",\"104\"],[\"0\"]}},{3,{[\"105\"],[\"0\"]}}],\"3\",0,1765620000}"));
+		Transform art = ((GameObject)Resources.Load("UI/GuildFightView/GuildFightApplyWidgets")).transform; // the buttons' labels, the rival slots
+		foreach (string button in new[] { "goBtn", "lineupBtn", "awardBtn", "descBtn" }) art.Find("Content/" + button + "/Label");
+		for (int i = 0; i < 3; i++) art.Find("Content/matchResultShow/" + i);
+		for (int i = 0; i < 3; i++) { art.Find("Content/matchResultShow/2/" + i + "/icon"); art.Find("Content/matchResultShow/2/" + i + "/name"); }
+		TestGame.Click("SociatySystemView", "GuildFight");
+		Transform rivals = null;
+		Assert.True(TestGame.RunUntil(() => (rivals = BaseView.showViewDic["SociatySystemView"].GetComponentsInChildren<GuildFightApplyWidgets>().FirstOrDefault()?
+			.transform.Find("Content/matchResultShow/2")) != null && Text(rivals, "0") != ""));
+		Assert.Equal(new[] { "Saint warriors Knights", "Ocean warriors Ravens", "Hades warriors Wolves" },
+			Enumerable.Range(0, 3).Select(i => Text(rivals, i.ToString()) + " " + Text(rivals, i + "/name")));
+		TestGame.Click("SociatySystemView", "goBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuildFightMainView") && !TestGame.Shown("SociatySystemView"), 300));
+		Assert.Single(ActivityTests.Sent("/sgame/army_fight_port/go_into_fight"));
+		Assert.Equal(GFStateType.makeWar, GuildFightModel.inst.applyData.state);
+		Assert.Equal("1200", Text(BaseView.showViewDic["GuildFightMainView"], "tittle/left/pointDes/point"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void After_the_draw_the_territory_war_logs_in_to_its_center_and_shows_the_legions_of_my_battle()
+	{
+		string replies = GuildTests.Member(); // the war is on (ok) in phase 3 (the first draw made), its center on the battle port
+		TestGame.Reply(replies, "/sgame/cross_army_fight_port/get_info", "{ok,1765700000,3,1765500000,[\"S1\",\"S2\",\"S3\"],[],{\"127.0.0.1\",\""
+			+ gs::GameServer.BattlePort + "\"},{1,1},[]}");
+		GuildTests.PressTerritoryWar(replies);
+		TestGame.Server.Start(gs::GameServer.BattlePort);
+		Transform rows = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuildDefinitelyView") && (rows = BaseView.showViewDic["GuildDefinitelyView"].transform
+			.Find("Content/matchResultShow/root")).childCount == 3, 300));
+		Assert.Contains("type: 4", ActivityTests.Sent("/sgame_center/center_login/login").Single());
+		Assert.Single(ActivityTests.Sent("/sgame_center/center_cross_army_fight_port/get_info"));
+		Assert.Equal(new[] { "Saint warriors Knights S1", "Ocean warriors Wolves S2", "Hades warriors Bears S3" },
+			rows.Cast<Transform>().Select(r => r.GetComponent<FUILabel>().text + " " + Text(r, "name") + " " + Text(r, "server")));
+		Assert.Equal("First round", Text(BaseView.showViewDic["GuildDefinitelyView"], "Content/matchResultShow/tittle"));
+		Assert.False(TestGame.Find<FUIButton>("GuildDefinitelyView", "fightBtn").gameObject.activeSelf); // the fight opens in phase 4
+		TestGame.Stop();
+	}
+}
