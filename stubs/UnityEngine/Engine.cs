@@ -104,7 +104,7 @@ namespace UnityEngine
             PlayerPrefs.Forget();
             Resources.ClearCache();
             QuitRequested = false;
-            TouchHeld = false; Input.mousePosition = Vector3.zero; KeyDown = KeyCode.None; GuiText = GuiPress = null;
+            TouchHeld = false; Input.mousePosition = Vector3.zero; Input.acceleration = Vector3.zero; KeyDown = KeyCode.None; GuiText = GuiPress = null;
             SceneLoaded = null;
         }
 

@@ -126,7 +126,7 @@ namespace UnityEngine
     {
         static readonly Gyroscope gyroscope = new Gyroscope();
         public static Vector3 mousePosition { get; set; }   // stand-in: where a test holds the pointer
-        public static Vector3 acceleration => Vector3.zero;
+        public static Vector3 acceleration { get; set; }   // stand-in: a test shakes the device
         public static Gyroscope gyro => gyroscope;
         public static bool anyKey => Engine.TouchHeld;
         public static bool anyKeyDown => false;
