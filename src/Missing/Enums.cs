@@ -816,8 +816,8 @@ public enum EPropType
 
 public enum E_RegressionState
 {
-	UnReach = 0,
-	CanGet = 1,
+	UnReach = 1,
+	CanGet = 2,
 }
 
 public enum eTaskReward
