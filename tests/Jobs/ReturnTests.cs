@@ -28,11 +28,11 @@ public class ReturnTests
 		for (int i = 1; i <= 2; i++) w.Find("btn_" + i).gameObject.AddComponent<FUIButton>();
 	}
 
-	/// <summary>Presses OK on the awards shown over the regression screen.</summary>
-	static void CloseAwards()
+	/// <summary>Presses OK on the awards shown over a screen.</summary>
+	static void CloseAwards(string view = V)
 	{
 		FUIButton ok = null;
-		Assert.True(TestGame.RunUntil(() => (ok = BaseView.showViewDic[V].GetComponentsInChildren<CommonGetAwardView>(true).FirstOrDefault()?.transform.Find("Content/ok").GetComponent<FUIButton>())?.OnClickCallback != null, 600));
+		Assert.True(TestGame.RunUntil(() => (ok = BaseView.showViewDic[view].GetComponentsInChildren<CommonGetAwardView>(true).FirstOrDefault()?.transform.Find("Content/ok").GetComponent<FUIButton>())?.OnClickCallback != null, 600));
 		UICamera.Click(ok.gameObject);
 		TestGame.RunUntil(() => false, 10);
 	}
@@ -96,6 +96,81 @@ public class ReturnTests
 		Assert.False(Under("2", "get", V).GetComponent<FUIButton>().isEnabled);
 		Press("2", "get", V);
 		Assert.Single(Sent("/sgame/reback/buy"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Welcome_back_gift_shows_on_arrival_and_is_claimed_once()
+	{
+		const string G = "BackGiftView";
+		TestGame.StartAsReturningPlayer(Returning(Back.Replace(",1,7,", ",0,7,")));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(G), 600));
+		Assert.True(TestGame.RunUntil(() => Under("RewardGrid", null, G).childCount == 2));
+		Assert.Equal(new[] { "0/3", "1001/1" }, Under("RewardGrid", null, G).Cast<Transform>().Select(t => t.name));
+		TestGame.Click(G, "OkBtn");
+		ActivityTests2.SentOnce("/sgame/reback/box");
+		CloseAwards(G);
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown(G)));
+		Assert.True(RegressionModel.inst.GetBackGift);
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("1001").count == 8));
+		Assert.Equal(30000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	const string F = "StolelPracticeView";
+
+	/// <summary>Opens the fist practice from its main-city button; missing art: the size of the board the marks appear on.</summary>
+	static void OpenFist(string replies = null) => OpenFromCity("StolelPractice", F, replies, () =>
+	{
+		UIWidget board = ((GameObject)Resources.Load("UI/" + F)).transform.Find("Content/PlayPanel/touchSize").gameObject.AddComponent<UIWidget>();
+		board.width = 1000;
+		board.height = 500;
+	});
+
+	[Fact]
+	public void Fist_practice_plays_a_round_hits_a_mark_and_sends_the_round()
+	{
+		OpenFist();
+		Assert.Equal("Plays left: 2/3", Text("Common", "num", F));
+		Assert.Equal("Best before today: 300", Text("history", null, F));
+		Press("Common", "beginBtn", F);
+		StolePracticePoint mark = null;
+		Assert.True(TestGame.RunUntil(() => (mark = Under("touchSize", null, F).GetComponentsInChildren<StolePracticePoint>().FirstOrDefault()) != null, 300));
+		Transform ring = mark.transform.Find("hight");
+		Assert.True(TestGame.RunUntil(() => ring.localScale.x <= 0.55f, 120));
+		UICamera.Click(mark.transform.Find("blue").gameObject);
+		Assert.Equal("Points: 8", Text("integral", null, F));
+		Assert.True(TestGame.RunUntil(() => Under("OverRoot", null, F).gameObject.activeSelf, 1200));
+		Assert.Equal("Points this round: 8", Text("OverRoot", "get1", F));
+		Press("OverRoot", "overBtn", F);
+		Assert.Contains("active_sid: 2060, combo: 1, point: 8", ActivityTests2.SentOnce("/sgame/active_port/seiya_fist_record"));
+		Assert.True(TestGame.RunUntil(() => Text("Common", "num", F) == "Plays left: 1/3"));
+		Assert.Equal(208, StolelPracticeModel.inst.integralCount);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Fist_practice_with_no_plays_left_does_not_begin()
+	{
+		OpenFist(Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{2,300,150,12,200,[]}", "{0,300,150,12,200,[]}")));
+		Press("Common", "beginBtn", F);
+		Assert.True(Tip("No plays left today."));
+		Assert.True(Under("Common", null, F).gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Fist_practice_claims_a_reached_point_reward_and_not_one_beyond_the_points()
+	{
+		OpenFist();
+		Press("awardBtn", null, F);
+		Transform[] rows = Under("Offset", null, F).Cast<Transform>().ToArray();
+		Assert.Equal(new[] { "100", "500" }, rows.Select(r => r.Find("PointsValue/Num").GetComponent<UILabel>().text));
+		Assert.False(rows[1].Find("GetReward/BtnGetReward").gameObject.activeSelf);
+		UICamera.Click(rows[0].Find("GetReward/BtnGetReward").gameObject);
+		Assert.Contains("active_sid: 2060, score: 100", ActivityTests2.SentOnce("/sgame/active_port/get_kiki_score_award"));
+		Assert.True(TestGame.RunUntil(() => StolelPracticeModel.inst.IsGet(100)));
+		Assert.True(rows[0].Find("hasGet").gameObject.activeSelf);
 		TestGame.Stop();
 	}
 }
