@@ -887,9 +887,14 @@ public enum BtnType
     btnTen,
 }
 
-/// <summary>Achievement child kind parsed from the achievement config; no code names a member.</summary>
+/// <summary>An achievement's child type (AchievementConfig.childType, "子类成就id"): the id of the
+/// AchievementChildTypeConfig row that lists it; no code names a member.</summary>
 public enum AcheieveChildType
 {
+    stages = 1,
+    arena,
+    levels,
+    milestones,
 }
 
 /// <summary>Prop keys of role star-up prop arrays (the name is the key).</summary>

@@ -1,0 +1,62 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Area 13 of JOBS.md, continued: achievements.</summary>
+public class SocialTests2
+{
+	/// <summary>Achievements from the artifact hub of a level-45 player: the adventure kind, its stage rows shown.</summary>
+	static Transform[] OpenAchievements(string replies = null)
+	{
+		EquipmentTests.OpenHub(true, replies == null ? null : (string r) => TestGame.Reply(r, "/sgame/achievement/complete_achievement", replies));
+		EquipmentTests.PressAt("ArtifactMainEntryView", "Content/grid/Achieve");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("AchievementView") && Rows().Length == 3, 600));
+		return Rows();
+	}
+
+	static Transform[] Rows() => BaseView.showViewDic["AchievementView"].transform.Find("Content/aRoot/achieveRoot").Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
+
+	static string Text(Transform row, string path) => row.Find(path).GetComponent<UILabel>().text;
+
+	[Fact]
+	public void Achievements_list_the_stage_rows_claimable_first_and_one_is_claimed()
+	{
+		var rows = OpenAchievements();
+		Assert.Equal(new[] { "Stage Hunter I", "Stage Hunter II", "First Steps" }, rows.Select(r => Text(r, "name")));
+		Assert.Equal(new[] { "3/3", "3/20", "Claimed" }, rows.Select(r => ActivityTests.Plain(Text(r, "progress"))));
+		Assert.Equal("Not done", Text(rows[1], "getBtn/label"));
+		UICamera.Click(rows[0].Find("getBtn").gameObject);
+		Assert.True(TestGame.RunUntil(() => AchievementModel.inst.HadCompleteAchieveDic.ContainsKey("1001")));
+		Assert.Equal("/sgame/achievement/complete_achievement {sid: 1001}", ActivityTests.Sent("/sgame/achievement/complete_achievement").Single());
+		Assert.True(TitleModel.inst.HadGetTitle.ContainsKey("2"));
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["AchievementView"].GetComponentInChildren<CommonGetAwardView>() != null));
+		Assert.True(TestGame.RunUntil(() => Rows().Length == 3 && Text(Rows()[0], "name") == "Stage Hunter II"), string.Join(",", Rows().Select(r => Text(r, "name") + ":" + Text(r, "progress"))));
+		Assert.Equal(new[] { "3/20", "Claimed", "Claimed" }, Rows().Select(r => ActivityTests.Plain(Text(r, "progress"))));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void An_unfinished_achievement_is_not_claimed_and_a_claim_the_server_refuses_changes_nothing()
+	{
+		var rows = OpenAchievements("achivement_complete_condition_error");
+		UICamera.Click(rows[1].Find("getBtn").gameObject);
+		UICamera.Click(rows[0].Find("getBtn").gameObject);
+		Assert.True(ActivityTests.Tip("This achievement is not done yet."));
+		Assert.Equal("/sgame/achievement/complete_achievement {sid: 1001}", ActivityTests.Sent("/sgame/achievement/complete_achievement").Single());
+		Assert.False(AchievementModel.inst.HadCompleteAchieveDic.ContainsKey("1001"));
+		Assert.Equal("3/3", ActivityTests.Plain(Text(Rows()[0], "progress")));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_growth_achievements_count_the_player_s_level()
+	{
+		OpenAchievements();
+		EquipmentTests.PressAt("AchievementView", "Content/leftBg/developedBtn");
+		Assert.True(TestGame.RunUntil(() => Rows().Length == 2 && Text(Rows()[0], "name") == "Rising Star"));
+		Assert.Equal(new[] { "45/10", "45/60" }, Rows().Select(r => ActivityTests.Plain(Text(r, "progress"))));
+		Assert.Equal("Claim", Text(Rows()[0], "getBtn/label"));
+		Assert.True(BaseView.showViewDic["AchievementView"].transform.Find("Content/leftBg/developedBtn/redPoint").gameObject.activeSelf);
+		TestGame.Stop();
+	}
+}
