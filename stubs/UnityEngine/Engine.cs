@@ -28,6 +28,8 @@ namespace UnityEngine
         public static bool TouchHeld { get; set; }
         /// <summary>A key pressed for one frame (Input.GetKeyDown reads it; the frame clears it).</summary>
         public static KeyCode KeyDown { get; set; }
+        /// <summary>A key (or mouse button, KeyCode.Mouse0..) let go for one frame (Input.GetKeyUp, GetMouseButtonUp read it).</summary>
+        public static KeyCode KeyUp { get; set; }
         /// <summary>Text a test types into an OnGUI text field, and the label of the OnGUI button it clicks once.</summary>
         public static string GuiText { get; set; }
         public static string GuiPress { get; set; }
@@ -76,12 +78,13 @@ namespace UnityEngine
                 if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) Call(mb, "FixedUpdate");
             foreach (var mb in frameBehaviours)
                 if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) Call(mb, "Update");
+            Triggers();
             RunInvokes();
             foreach (var co in coroutines.ToArray())
                 if (!co.done && !co.endOfFrame && Ready(co)) Step(co);
             foreach (var mb in frameBehaviours)
                 if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
-            KeyDown = KeyCode.None;
+            KeyDown = KeyUp = KeyCode.None;
             foreach (var mb in frameBehaviours)
                 if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) Call(mb, "OnGUI");
             foreach (var co in coroutines.ToArray())
@@ -99,12 +102,12 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in objects.ToArray()) if (!go.destroyed && go.transform.parentT == null) DestroyNow(go);
-            objects.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear(); atFrame.Clear(); scenes.Clear();
+            objects.Clear(); behaviours.Clear(); colliders.Clear(); touching.Clear(); coroutines.Clear(); destroyQueue.Clear(); atFrame.Clear(); scenes.Clear();
             Time.Reset();
             PlayerPrefs.Forget();
             Resources.ClearCache();
             QuitRequested = false;
-            TouchHeld = false; Input.mousePosition = Vector3.zero; KeyDown = KeyCode.None; GuiText = GuiPress = null;
+            TouchHeld = false; Input.mousePosition = Vector3.zero; KeyDown = KeyUp = KeyCode.None; GuiText = GuiPress = null;
             SceneLoaded = null;
         }
 
@@ -200,10 +203,31 @@ namespace UnityEngine
             {
                 var c = (Component)Activator.CreateInstance(type, true);
                 c.go = owner;
+                if (c is Collider col) colliders.Add(col);
                 return c;
             }
             catch (TargetInvocationException e) { throw e.InnerException ?? e; }
             finally { constructingOwner = prev; }
+        }
+
+        // ---- triggers: two colliders of the scene, one a trigger and one of them with a Rigidbody, start to
+        // overlap (their bounds): OnTriggerEnter(the other) goes to the behaviours of both ----
+        static readonly List<Collider> colliders = new List<Collider>();
+        static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+        static void Triggers()
+        {
+            colliders.RemoveAll(c => c.destroyed || c.gameObject.destroyed);
+            var live = colliders.FindAll(c => c.enabled && c.gameObject.InScene && c.gameObject.activeInHierarchy);
+            for (int i = 0; i < live.Count; i++)
+                for (int j = i + 1; j < live.Count; j++)
+                {
+                    Collider a = live[i], b = live[j];
+                    if (!a.isTrigger && !b.isTrigger || a.gameObject.FindComponent(typeof(Rigidbody)) == null && b.gameObject.FindComponent(typeof(Rigidbody)) == null) continue;
+                    if (!a.bounds.Intersects(b.bounds)) { touching.Remove((a, b)); continue; }
+                    if (!touching.Add((a, b))) continue;
+                    SendMessageTo(a.gameObject, "OnTriggerEnter", b);
+                    SendMessageTo(b.gameObject, "OnTriggerEnter", a);
+                }
         }
 
         // ---- lifecycle ----

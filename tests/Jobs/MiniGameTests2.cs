@@ -1,0 +1,54 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+using static ActivityTests;
+
+/// <summary>Area 14 of JOBS.md, continued: archery's shooting range.</summary>
+public class MiniGameTests2
+{
+	const string AR = "ArcheryView";
+
+	/// <summary>Missing art: the range's first balloon place (right of the archer), and the arrow and balloon with their trigger colliders.</summary>
+	static void RangeArt()
+	{
+		((GameObject)Resources.Load("UI/ArcheryView")).transform.Find("ArcheryBattleView/Content/ArcheryRoot/BalloonRoot/Balloon_1").localPosition = new Vector3(400, 0, 0);
+		foreach (string prefab in new[] { "Arrow", "Balloon" })
+		{
+			var go = (GameObject)Resources.Load("UI/ArcheryView/" + prefab);
+			go.AddComponent<BoxCollider>().size = new Vector3(60, 60, 1);
+			go.GetComponent<BoxCollider>().isTrigger = true;
+			go.AddComponent<Rigidbody>();
+		}
+	}
+
+	/// <summary>The mouse pressed at a point of the screen, held <paramref name="frames"/> frames and let go.</summary>
+	static void Shoot(Vector3 at, int frames)
+	{
+		Input.mousePosition = at;
+		Engine.KeyDown = KeyCode.Mouse0;
+		TestGame.RunUntil(() => false, frames);
+		Engine.KeyUp = KeyCode.Mouse0;
+		Engine.Frame();
+	}
+
+	[Fact]
+	public void Archery_a_shot_at_a_balloon_scores_one_behind_the_bow_is_none_and_the_game_s_end_sends_the_score()
+	{
+		OpenFromCity("ArcheryBtn", AR, null, RangeArt);
+		Press("StartBtn", null, AR);
+		ArcheryBalloon balloon = null;
+		Assert.True(TestGame.RunUntil(() => (balloon = ArcheryManager.Inst?.m_CurBalloonList.FirstOrDefault()) != null, 300));
+		Shoot(UICamera.mainCamera.WorldToScreenPoint(ArcheryManager.Inst.arrowRoot.position) - new Vector3(100, 0, 0), 3); // behind the bow: no shot
+		Assert.Equal("10", Text("ArrowCount", null, AR));
+		Shoot(UICamera.mainCamera.WorldToScreenPoint(balloon.m_Root.position), 3);
+		Assert.True(TestGame.RunUntil(() => ArcheryModel.Inst.m_CurScore == 10, 60));
+		Assert.Equal("9", Text("ArrowCount", null, AR));
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/archery").Any(), 2400));
+		Assert.Matches("consume_balls: 1, consume_time: 6[34], score: 10}", Sent("/sgame/active_port/archery").Single()); // 60 s and the count-down
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[AR].GetComponentsInChildren<ArcheryStatisticView>().Any(), 60));
+		Assert.Equal("Score: 10", Text("CurScore", null, AR));
+		Assert.Equal("Plays left: 1", Text("SurplusCount", null, AR));
+		Assert.Equal("Time is up!", Text("Desc", null, AR));
+		TestGame.Stop();
+	}
+}
