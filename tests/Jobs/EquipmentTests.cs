@@ -311,6 +311,7 @@ public class EquipmentTests
 		string replies = ArlenAt10("{-1,[" + string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"11010" + i + "\",1,0,1}")) + "]}");
 		TestGame.Reply(replies, "/sgame/cloth/get_make_cloth_task", "{\"1101\",[]}");
 		OpenCloth(replies);
+		Assert.True(TestGame.RunUntil(() => ClothModel.Inst.CurrentStoleCondition != null, 300)); // the make button reads the task reply
 		Tap<ClothZhiZuoView>("HeroRoleView", "Btn");
 		Assert.True(TestGame.RunUntil(() => ClothModel.Inst.GetRoleStoleData("101").IsMakeUp, 300));
 		Assert.Equal(new[] { "/sgame/cloth/make_cloth {sid: 1101, herosid: 101}" }, ActivityTests.Sent("/sgame/cloth/make_cloth"));
