@@ -10,7 +10,7 @@ public class HeroTests
 	const string Hero = ",0,0,0,[],0,[],[],[],[],0,[],[]}";
 
 	/// <summary>The default replies, with these goods in role/get_user's bag (field 18) and only these heroes {Sid, Lv, Exp} (or whole hero terms).</summary>
-	static string Player(string goods, params string[] heroes)
+	internal static string Player(string goods, params string[] heroes)
 	{
 		string replies = TestGame.Replies(), file = Path.Combine(replies, "sgame/role/get_user.txt");
 		var lines = File.ReadAllLines(file);
@@ -36,7 +36,7 @@ public class HeroTests
 	static string Label(Component c, string name) => c.GetComponentsInChildren<UILabel>(true).FirstOrDefault(l => l.name == name)?.text;
 
 	/// <summary>The hero screen of a hero, from its card in the hero bag.</summary>
-	static void OpenHero(string name, string replies = null)
+	internal static void OpenHero(string name, string replies = null)
 	{
 		OpenHeroBag(replies);
 		UICamera.Click(Card(name).transform.Find("HeroBgCardItemView").gameObject);

@@ -157,6 +157,16 @@ public class ConfigData
 	{
 		if (o == null || t.IsInstanceOfType(o)) return o;
 		if (t.IsEnum) return Enum.ToObject(t, o);
+		// A JSON cell ({"HP":["10","20"]}) fills a dictionary field: each value converted to the field's value type.
+		var json = o as Dictionary<string, object>;
+		if (json != null && typeof(System.Collections.IDictionary).IsAssignableFrom(t))
+		{
+			var dic = (System.Collections.IDictionary)Activator.CreateInstance(t);
+			Type vt = t.GetGenericArguments()[1];
+			foreach (var kv in json)
+				dic[kv.Key] = vt.IsArray ? converArray(vt.GetElementType(), string.Join(",", (List<object>)kv.Value), 1) : converValue(vt, Convert.ToString(kv.Value, CultureInfo.InvariantCulture));
+			return dic;
+		}
 		if (t.IsPrimitive && o is IConvertible) return Convert.ChangeType(o, t, CultureInfo.InvariantCulture);
 		return o;
 	}
