@@ -8,13 +8,13 @@ public class CardTests
 	const string View = "RoleEquipCardView";
 
 	/// <summary>Arlen's card home from his hero screen; Arlen and Brisa are level 10, the player 11. Missing art: the home's
-	/// five card slots, named by their index as the view's prefab holds them, each with its star template.</summary>
+	/// five card slots, named by their index as the view's prefab holds them, and the card faces' star templates.</summary>
 	static void OpenCards(string replies = null)
 	{
 		HeroTests.OpenHero("Arlen", PvpTests.Player(5500, replies ?? HeroTests.Player("", "\"101\",10,5500", "\"102\",10,5500")));
 		var view = ((GameObject)Resources.Load("UI/" + View)).transform;
 		for (int i = 0; i < 5; i++) view.Find("HomeView/Cards/" + i + "/Enabled/Stars/0");
-		foreach (string stars in new[] { "MyBagView/Content/CardBag/CardItem", "MyBagView/Content/CardShow/Card" }) view.Find(stars + "/Enabled/Stars/0");
+		foreach (string stars in new[] { "MyBagView/Content/CardBag/CardItem", "MyBagView/Content/CardShow/Card", "StrongStarView/Content/CardShow/Card" }) view.Find(stars + "/Enabled/Stars/0");
 		((GameObject)Resources.Load("UI/RoleEquipCard/CardDetailView")).transform.Find("Stars/0");
 		TestGame.Click("HeroRoleView", "RoleEquipCard");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(View) && BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.BottomBtnsView>(true).SingleOrDefault()?.UI_Lottery != null, 300));
@@ -46,24 +46,67 @@ public class CardTests
 		TestGame.Stop();
 	}
 
-	static T[] Under<T>(string widget) where T : Component => BaseView.showViewDic[View].GetComponentsInChildren<T>(true).Where(c => c.transform.parent.parent.name.StartsWith(widget)).ToArray();
+	/// <summary>The card bag from Brisa's first slot, open at level 10: reached with the home's next-hero arrow.</summary>
+	static FUIButton[] BrisasBag(string goods = "")
+	{
+		OpenCards(HeroTests.Player(goods, "\"101\",10,5500", "\"102\",10,5500"));
+		TestGame.Click(View, "Nexts");
+		Assert.True(TestGame.RunUntil(() => Label(Home(), "Name").Contains("Brisa"), 60));
+		UICamera.Click(Slots()[0].gameObject);
+		FUIButton[] bag = null;
+		Assert.True(TestGame.RunUntil(() => (bag = BaseView.showViewDic[View].GetComponentsInChildren<MyBagView>(true).SelectMany(v => v.transform.Find("Content/CardBag/CardView").GetComponentsInChildren<FUIButton>(true)).ToArray()).Length == 4, 120));
+		return bag;
+	}
 
 	[Fact]
 	public void A_card_from_the_bag_is_equipped_in_the_next_heros_open_slot()
 	{
-		OpenCards();
-		TestGame.Click(View, "Nexts");
-		Assert.True(TestGame.RunUntil(() => Label(Home(), "Name").Contains("Brisa"), 60), Label(Home(), "Name"));
-		UICamera.Click(Slots()[0].gameObject);
-		FUIButton[] bag = null;
-		Assert.True(TestGame.RunUntil(() => (bag = BaseView.showViewDic[View].GetComponentsInChildren<MyBagView>(true).SelectMany(v => v.transform.Find("Content/CardBag/CardView").GetComponentsInChildren<FUIButton>(true)).ToArray()).Length == 4, 120));
+		FUIButton[] bag = BrisasBag();
 		Assert.Equal("Frost Card", Label(bag[0], "Enabled/Name")); // Brisa's own card first, then by quality
 		UICamera.Click(bag[0].gameObject);
 		Detail(0, "Equip");
 		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.RoleCardDic["102"][0]?.Uid == "c10", 120));
 		Assert.Equal("/sgame/force_card_port/add {hero_id: 102, card_id: \"c2\", slot: 1}", TestGame.Server.Requests.Last(q => q.Contains("force_card_port/add")));
 		Assert.Equal(3, RoleEquipCardModel.Inst.CardList.Count);
-		Assert.Equal("Frost Card", TestGame.Find<FUILabel>(View, "Name").text);
+		Assert.Equal("Frost Card", Label(BaseView.showViewDic[View].GetComponentsInChildren<MyBagView>(true).Single(), "Content/CardShow/Card/Enabled/Name"));
+		TestGame.Stop();
+	}
+
+	/// <summary>The upgrade screen of the Frost Card in Brisa's bag, from its detail popup; its EXP scroll's button.</summary>
+	static FUIButton Upgrade(string goods)
+	{
+		UICamera.Click(BrisasBag(goods)[0].gameObject);
+		Detail(1, "Upgrade");
+		Transform grid = null;
+		Assert.True(TestGame.RunUntil(() => (grid = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.StrongStarView>(true).SingleOrDefault()?
+			.transform.Find("Content/StrongBag/ItemInfo/ScrollView/Grid"))?.childCount == 1, 120));
+		FUIButton scroll = grid.GetChild(0).GetComponent<FUIButton>();
+		Assert.Equal("EXP+150", Label(scroll, "desc"));
+		return scroll;
+	}
+
+	static string Strong(string path) => BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.StrongStarView>(true).Single().transform.Find("Content/StrongBag/" + path).GetComponent<UILabel>().text;
+
+	[Fact]
+	public void An_EXP_scroll_raises_a_cards_level()
+	{
+		FUIButton scroll = Upgrade("{\"3911\",2}");
+		Assert.Equal("Lv.2/5", Strong("Result/Lv"));
+		Assert.Equal("2", Label(scroll, "ItemCount"));
+		UICamera.Click(scroll.gameObject);
+		Assert.True(TestGame.RunUntil(() => Strong("Result/Lv") == "Lv.3/5", 120));
+		Assert.Equal("/sgame/force_card_port/add_exp {card_id: \"c2\", consume: \"3911,1\"}", TestGame.Server.Requests.Last(q => q.Contains("add_exp")));
+		Assert.Equal(300, RoleEquipCardModel.Inst.CardList.Single(c => c.Uid == "c2").Exp);
+		Assert.Equal(1, BagModel.inst.GetItemBySid("3911").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Without_an_EXP_scroll_a_card_is_not_upgraded()
+	{
+		UICamera.Click(Upgrade("").gameObject);
+		Assert.True(ActivityTests.Tip("Not enough materials."));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.Contains("add_exp"));
 		TestGame.Stop();
 	}
 }
