@@ -109,4 +109,27 @@ public class CardTests
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.Contains("add_exp"));
 		TestGame.Stop();
 	}
+
+	const string Limited = "LimitorceSummonView";
+
+	[Fact]
+	public void The_limited_card_summon_shows_its_featured_card_and_draws_a_card_into_the_card_bag()
+	{
+		string replies = ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives",
+			"{[],{[],[\"15001\"]},604800", "{[{\"3003\",2}],{[{\"3001\",1}],[\"15001\"]},604800"),
+			"/sgame/active_port/lucky_draw.active_sid=2111", "{40,0,[],[{force_card,\"3003\",\"c20\",1,1}]}");
+		// Missing art: the featured card's face and the drawn card's, each with its star template.
+		ActivityTests.OpenFromCity("LimitorceSummon", Limited, replies, () =>
+		{
+			var view = ((GameObject)Resources.Load("UI/" + Limited)).transform;
+			view.Find("Content/Card/0/cardItem/Enabled/Stars/0");
+			view.Find("AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0");
+		});
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("Card", "0/cardItem/Enabled/Name", Limited) == "Storm Card", 120));
+		TestGame.Click(Limited, "OneBtn");
+		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == "c20" && c.Sid == "3003"), 120));
+		Assert.Equal("Storm Card", ActivityTests.Text("kapai01", "Name", Limited));
+		Assert.Equal(5, RoleEquipCardModel.Inst.CardList.Count);
+		TestGame.Stop();
+	}
 }
