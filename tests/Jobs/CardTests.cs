@@ -33,7 +33,7 @@ public class CardTests
 		UICamera.Click(detail.UI_Btns[button].gameObject);
 	}
 
-	static string Label(Component c, string path) => c.transform.Find(path).GetComponent<UILabel>().text;
+	static string Label(Component c, string path) => c.transform.Find(path).GetComponent<FUILabel>().text;
 
 	[Fact]
 	public void The_card_home_shows_a_heros_equipped_card_and_the_slots_its_level_has_not_opened()
@@ -130,6 +130,32 @@ public class CardTests
 		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == "c20" && c.Sid == "3003"), 120));
 		Assert.Equal("Storm Card", ActivityTests.Text("kapai01", "Name", Limited));
 		Assert.Equal(5, RoleEquipCardModel.Inst.CardList.Count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_lucky_summons_card_banner_shows_its_featured_card_and_draws_a_card_free()
+	{
+		const string Luck = "LuckSummonView", Banner = "{2110,\"\",\"act_lucksummon\"";
+		string replies = ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives", Banner,
+			"{1401,\"\",\"act_lucksummon\",29,\"active_lucky_call\",\"Lucky Cards\",{1765500000,604800,0,0},\"Summon the featured cards.\",{2,\"luck_bg\",{\"Winter Cards\",\"2\",\"Storm cards up\"},[3003],1,[{1,3791,0,100},{2,0,10,0}],[{force_card,3003,1},{prop,15001}],20}},\n" + Banner),
+			"/sgame/active_port/lucky_draw.active_sid=1401", "{[{force_card,\"3003\",\"c21\",1,1}],[]}");
+		// Missing art: the card banner's featured card face and the drawn card's, each with its star template.
+		ActivityTests.OpenFromCity("LuckSummonBtn", Luck, replies, () =>
+		{
+			var view = ((GameObject)Resources.Load("UI/" + Luck)).transform;
+			view.Find("card/Content/Card/0/cardItem/Enabled/Stars/0");
+			view.Find("card/AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0");
+		});
+		TestGame.Click(Luck, "Card"); // both banners run: the card one from the picker
+		Transform banner = null;
+		Assert.True(TestGame.RunUntil(() => (banner = BaseView.showViewDic[Luck].GetComponentsInChildren<LuckCardSummonView>(true).SingleOrDefault()?.transform) != null, 120));
+		Assert.True(TestGame.RunUntil(() => Label(banner, "Content/Card/0/cardItem/Enabled/Name") == "Storm Card", 120));
+		UICamera.Click(banner.Find("Content/one").gameObject);
+		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == "c21"), 120));
+		Assert.Contains("num: 1, active_sid: 1401", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
+		Assert.Equal("Storm Card", Label(banner, "AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Name"));
+		Assert.Equal(0, LuckSummonModel.Inst.CardFree);
 		TestGame.Stop();
 	}
 }
