@@ -1,0 +1,161 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Area 3, heroes: the equipment cards of a level-10 hero, from its hero screen.</summary>
+public class CardTests
+{
+	const string View = "RoleEquipCardView";
+
+	/// <summary>Arlen's card home from his hero screen; Arlen and Brisa are level 10, the player 11. Missing art: the home's
+	/// five card slots, named by their index as the view's prefab holds them, and the card faces' star templates.</summary>
+	static void OpenCards(string replies = null)
+	{
+		HeroTests.OpenHero("Arlen", PvpTests.Player(5500, replies ?? HeroTests.Player("", "\"101\",10,5500", "\"102\",10,5500")));
+		var view = ((GameObject)Resources.Load("UI/" + View)).transform;
+		for (int i = 0; i < 5; i++) view.Find("HomeView/Cards/" + i + "/Enabled/Stars/0");
+		foreach (string stars in new[] { "MyBagView/Content/CardBag/CardItem", "MyBagView/Content/CardShow/Card", "StrongStarView/Content/CardShow/Card" }) view.Find(stars + "/Enabled/Stars/0");
+		((GameObject)Resources.Load("UI/RoleEquipCard/CardDetailView")).transform.Find("Stars/0");
+		TestGame.Click("HeroRoleView", "RoleEquipCard");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(View) && BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.BottomBtnsView>(true).SingleOrDefault()?.UI_Lottery != null, 300));
+	}
+
+	static HomeCardItemView[] Slots() => BaseView.showViewDic[View].GetComponentsInChildren<HomeCardItemView>(true);
+
+	static HomeView Home() => BaseView.showViewDic[View].GetComponentsInChildren<HomeView>(true).Single();
+
+	/// <summary>Presses a button of the card detail popup, named as expected.</summary>
+	static void Detail(int button, string name)
+	{
+		RoleEquipCard.CardDetailView detail = null;
+		Assert.True(TestGame.RunUntil(() => (detail = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.CardDetailView>(true).SingleOrDefault())?.UI_Btns[button].OnClickCallback != null, 120));
+		Assert.Equal(name, detail.UI_Btns[button].UI_Label.text);
+		UICamera.Click(detail.UI_Btns[button].gameObject);
+	}
+
+	static string Label(Component c, string path) => c.transform.Find(path).GetComponent<FUILabel>().text;
+
+	[Fact]
+	public void The_card_home_shows_a_heros_equipped_card_and_the_slots_its_level_has_not_opened()
+	{
+		OpenCards();
+		Assert.Equal("Flame Card", Label(Slots()[0], "Enabled/Name"));
+		Assert.Equal("2", Label(Slots()[0], "Enabled/Lv"));
+		Assert.Equal("Opens at hero Lv. 20, 1 stars ", Label(Slots()[1], "Disabled/Label"));
+		Assert.Equal("440", TestGame.Find<FUILabel>(View, "FightValue").text);
+		TestGame.Stop();
+	}
+
+	/// <summary>The card bag from Brisa's first slot, open at level 10: reached with the home's next-hero arrow.</summary>
+	static FUIButton[] BrisasBag(string goods = "")
+	{
+		OpenCards(HeroTests.Player(goods, "\"101\",10,5500", "\"102\",10,5500"));
+		TestGame.Click(View, "Nexts");
+		Assert.True(TestGame.RunUntil(() => Label(Home(), "Name").Contains("Brisa"), 60));
+		UICamera.Click(Slots()[0].gameObject);
+		FUIButton[] bag = null;
+		Assert.True(TestGame.RunUntil(() => (bag = BaseView.showViewDic[View].GetComponentsInChildren<MyBagView>(true).SelectMany(v => v.transform.Find("Content/CardBag/CardView").GetComponentsInChildren<FUIButton>(true)).ToArray()).Length == 4, 120));
+		return bag;
+	}
+
+	[Fact]
+	public void A_card_from_the_bag_is_equipped_in_the_next_heros_open_slot()
+	{
+		FUIButton[] bag = BrisasBag();
+		Assert.Equal("Frost Card", Label(bag[0], "Enabled/Name")); // Brisa's own card first, then by quality
+		UICamera.Click(bag[0].gameObject);
+		Detail(0, "Equip");
+		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.RoleCardDic["102"][0]?.Uid == "c10", 120));
+		Assert.Equal("/sgame/force_card_port/add {hero_id: 102, card_id: \"c2\", slot: 1}", TestGame.Server.Requests.Last(q => q.Contains("force_card_port/add")));
+		Assert.Equal(3, RoleEquipCardModel.Inst.CardList.Count);
+		Assert.Equal("Frost Card", Label(BaseView.showViewDic[View].GetComponentsInChildren<MyBagView>(true).Single(), "Content/CardShow/Card/Enabled/Name"));
+		TestGame.Stop();
+	}
+
+	/// <summary>The upgrade screen of the Frost Card in Brisa's bag, from its detail popup; its EXP scroll's button.</summary>
+	static FUIButton Upgrade(string goods)
+	{
+		UICamera.Click(BrisasBag(goods)[0].gameObject);
+		Detail(1, "Upgrade");
+		Transform grid = null;
+		Assert.True(TestGame.RunUntil(() => (grid = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.StrongStarView>(true).SingleOrDefault()?
+			.transform.Find("Content/StrongBag/ItemInfo/ScrollView/Grid"))?.childCount == 1, 120));
+		FUIButton scroll = grid.GetChild(0).GetComponent<FUIButton>();
+		Assert.Equal("EXP+150", Label(scroll, "desc"));
+		return scroll;
+	}
+
+	static string Strong(string path) => BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.StrongStarView>(true).Single().transform.Find("Content/StrongBag/" + path).GetComponent<UILabel>().text;
+
+	[Fact]
+	public void An_EXP_scroll_raises_a_cards_level()
+	{
+		FUIButton scroll = Upgrade("{\"3911\",2}");
+		Assert.Equal("Lv.2/5", Strong("Result/Lv"));
+		Assert.Equal("2", Label(scroll, "ItemCount"));
+		UICamera.Click(scroll.gameObject);
+		Assert.True(TestGame.RunUntil(() => Strong("Result/Lv") == "Lv.3/5", 120));
+		Assert.Equal("/sgame/force_card_port/add_exp {card_id: \"c2\", consume: \"3911,1\"}", TestGame.Server.Requests.Last(q => q.Contains("add_exp")));
+		Assert.Equal(300, RoleEquipCardModel.Inst.CardList.Single(c => c.Uid == "c2").Exp);
+		Assert.Equal(1, BagModel.inst.GetItemBySid("3911").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Without_an_EXP_scroll_a_card_is_not_upgraded()
+	{
+		UICamera.Click(Upgrade("").gameObject);
+		Assert.True(ActivityTests.Tip("Not enough materials."));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.Contains("add_exp"));
+		TestGame.Stop();
+	}
+
+	const string Limited = "LimitorceSummonView";
+
+	[Fact]
+	public void The_limited_card_summon_shows_its_featured_card_and_draws_a_card_into_the_card_bag()
+	{
+		string replies = ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives",
+			"{[],{[],[\"15001\"]},604800", "{[{\"3003\",2}],{[{\"3001\",1}],[\"15001\"]},604800"),
+			"/sgame/active_port/lucky_draw.active_sid=2111", "{40,0,[],[{force_card,\"3003\",\"c20\",1,1}]}");
+		// Missing art: the featured card's face and the drawn card's, each with its star template.
+		ActivityTests.OpenFromCity("LimitorceSummon", Limited, replies, () =>
+		{
+			var view = ((GameObject)Resources.Load("UI/" + Limited)).transform;
+			view.Find("Content/Card/0/cardItem/Enabled/Stars/0");
+			view.Find("AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0");
+		});
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("Card", "0/cardItem/Enabled/Name", Limited) == "Storm Card", 120));
+		TestGame.Click(Limited, "OneBtn");
+		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == "c20" && c.Sid == "3003"), 120));
+		Assert.Equal("Storm Card", ActivityTests.Text("kapai01", "Name", Limited));
+		Assert.Equal(5, RoleEquipCardModel.Inst.CardList.Count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_lucky_summons_card_banner_shows_its_featured_card_and_draws_a_card_free()
+	{
+		const string Luck = "LuckSummonView", Banner = "{2110,\"\",\"act_lucksummon\"";
+		string replies = ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives", Banner,
+			"{1401,\"\",\"act_lucksummon\",29,\"active_lucky_call\",\"Lucky Cards\",{1765500000,604800,0,0},\"Summon the featured cards.\",{2,\"luck_bg\",{\"Winter Cards\",\"2\",\"Storm cards up\"},[3003],1,[{1,3791,0,100},{2,0,10,0}],[{force_card,3003,1},{prop,15001}],20}},\n" + Banner),
+			"/sgame/active_port/lucky_draw.active_sid=1401", "{[{force_card,\"3003\",\"c21\",1,1}],[]}");
+		// Missing art: the card banner's featured card face and the drawn card's, each with its star template.
+		ActivityTests.OpenFromCity("LuckSummonBtn", Luck, replies, () =>
+		{
+			var view = ((GameObject)Resources.Load("UI/" + Luck)).transform;
+			view.Find("card/Content/Card/0/cardItem/Enabled/Stars/0");
+			view.Find("card/AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0");
+		});
+		TestGame.Click(Luck, "Card"); // both banners run: the card one from the picker
+		Transform banner = null;
+		Assert.True(TestGame.RunUntil(() => (banner = BaseView.showViewDic[Luck].GetComponentsInChildren<LuckCardSummonView>(true).SingleOrDefault()?.transform) != null, 120));
+		Assert.True(TestGame.RunUntil(() => Label(banner, "Content/Card/0/cardItem/Enabled/Name") == "Storm Card", 120));
+		UICamera.Click(banner.Find("Content/one").gameObject);
+		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == "c21"), 120));
+		Assert.Contains("num: 1, active_sid: 1401", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
+		Assert.Equal("Storm Card", Label(banner, "AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Name"));
+		Assert.Equal(0, LuckSummonModel.Inst.CardFree);
+		TestGame.Stop();
+	}
+}
