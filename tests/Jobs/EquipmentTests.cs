@@ -254,7 +254,7 @@ public class EquipmentTests
 	}
 
 	/// <summary>The cloth tab of Arlen's hero screen, from the hero bag of the main city.</summary>
-	static ClothView OpenCloth(string replies = null)
+	internal static ClothView OpenCloth(string replies = null)
 	{
 		MainCity(replies);
 		TestGame.Click("MainUIView", "RoleInfo");
@@ -279,7 +279,7 @@ public class EquipmentTests
 
 	/// <summary>A level 11 player (the arena opens at 10, so the second login step carries the arena reply) with 20 garb threads,
 	/// and Arlen at level 10 (exp 5000; a hero's level is capped by the player's) with the given garb.</summary>
-	static string ArlenAt10(string stole = "[]")
+	internal static string ArlenAt10(string stole = "[]")
 	{
 		string replies = TestGame.Replies(), user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
 		File.WriteAllText(user, File.ReadAllText(user).Replace("{1001,5}", "{1001,5},{2001,20}").Replace(" 1200,", " 5500,"));

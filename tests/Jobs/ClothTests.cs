@@ -1,0 +1,99 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>The garb (cloth) jobs past its making: a part's strengthening, evolution and star, and the resonance.</summary>
+public class ClothTests
+{
+	/// <summary>Arlen's made garb (star 0) with its six parts at the given exp, quality and star, the bag holding
+	/// <paramref name="bag"/> besides; the cloth tab opened from the hero bag.</summary>
+	static ClothView Garb(int exp, int quality, int star, string bag = "")
+	{
+		string replies = EquipmentTests.ArlenAt10("{0,[" + string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"11010" + i + "\"," + exp + "," + quality + "," + star + "}")) + "]}");
+		string user = Path.Combine(replies, "sgame/role/get_user.txt");
+		File.WriteAllText(user, File.ReadAllText(user).Replace("{2001,20}", "{2001,20}" + bag));
+		return EquipmentTests.OpenCloth(replies);
+	}
+
+	/// <summary>Presses a part of the garb (slots 1-6 of the garb's picture).</summary>
+	static void Part(ClothView cloth, int slot)
+	{
+		FUIButton b = null;
+		Assert.True(TestGame.RunUntil(() => (b = cloth.GetComponentsInChildren<FUIButton>(true)
+			.FirstOrDefault(x => x.name == "Equip" && x.transform.parent.name == slot.ToString() && x.OnClickCallback != null)) != null, 300));
+		UICamera.Click(b.gameObject);
+	}
+
+	static StolePiece Piece(string sid) => ClothModel.Inst.GetRoleStoleData("101").GetStolePiece(sid);
+
+	[Fact]
+	public void Strengthening_a_part_feeds_it_the_ores_of_the_bag_for_their_gold()
+	{
+		var cloth = Garb(0, 0, 0, ",{2201,3}");
+		Part(cloth, 1);
+		EquipmentTests.Tap<ClothStrengthView>("HeroRoleView", "StrengthBtn");
+		Assert.True(TestGame.RunUntil(() => Piece("110101").currentLevel == 3, 300));
+		Assert.Equal(new[] { "/sgame/cloth/intensify_cloth_part {clothsid: 1101, sid: 110101, propsid: \"2201,3\"}" }, ActivityTests.Sent("/sgame/cloth/intensify_cloth_part"));
+		Assert.Equal(10000 - 300, UserInfoModel.inst.Gold);
+		Assert.Null(BagModel.inst.GetItemBySid("2201"));
+		Assert.Equal("lv.3/ lv.10", TestGame.Find<UILabel>("HeroRoleView", "Level").text);
+		Assert.Equal("HP+200", TestGame.Find<UILabel>("HeroRoleView", "AddProperty3").text); // 100 and 50 a level above the first
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_part_at_its_quality_s_top_level_evolves_for_threads_and_gold()
+	{
+		Part(Garb(6600, 1, 0), 1); // level 12, where quality 1 evolves
+		EquipmentTests.Tap<ClothEvolutionView>("HeroRoleView", "EvolutionBtn");
+		Assert.True(TestGame.RunUntil(() => Piece("110101").quality == 2, 300));
+		Assert.Equal(new[] { "/sgame/cloth/up_cloth_part {clothsid: 1101, sid: 110101}" }, ActivityTests.Sent("/sgame/cloth/up_cloth_part"));
+		Assert.Equal(10000 - 2000, UserInfoModel.inst.Gold);
+		Assert.Equal(15, BagModel.inst.GetItemBySid("2001").count);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ClothUpSucessView"), 120));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_part_does_not_evolve_below_its_hero_level()
+	{
+		Part(Garb(5000, 0, 0), 1); // level 10 of quality 0, whose evolution needs hero level 20
+		Assert.Equal("Wearer level [eb4b4b]20[-] (now 10)", TestGame.Find<UILabel>("HeroRoleView", "DuiYin").text);
+		EquipmentTests.Tap<ClothEvolutionView>("HeroRoleView", "EvolutionBtn");
+		Assert.True(ActivityTests.Tip("The part cannot evolve yet."));
+		Assert.Empty(ActivityTests.Sent("/sgame/cloth/up_cloth_part"));
+		Assert.Equal(0, Piece("110101").quality);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_part_s_star_rises_for_threads_and_gold_from_the_star_tab()
+	{
+		Part(Garb(0, 0, 0), 1);
+		EquipmentTests.Tap<ClothStrengthAnUpView>("HeroRoleView", "starBtn");
+		EquipmentTests.Tap<ClothPieceUpStarView>("HeroRoleView", "EvolutionBtn");
+		Assert.True(TestGame.RunUntil(() => Piece("110101").star == 1, 300));
+		Assert.Equal(new[] { "/sgame/cloth/up_cloth_part_star {clothsid: 1101, sid: 110101}" }, ActivityTests.Sent("/sgame/cloth/up_cloth_part_star"));
+		Assert.Equal(10000 - 1500, UserInfoModel.inst.Gold);
+		Assert.Equal(15, BagModel.inst.GetItemBySid("2001").count);
+		Assert.Equal(160, (int)Piece("110101").GetAddProperty()["hp"]); // 100, 10% more, then 50
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_resonance_lists_its_tiers_with_the_one_the_made_garbs_reach_active()
+	{
+		var cloth = Garb(0, 0, 0);
+		var icon = cloth.transform.Find("Content/LeftContent/ClothGongM/Icon").GetComponent<FUIButton>();
+		Assert.True(TestGame.RunUntil(() => icon.OnClickCallback != null && icon.gameObject.activeInHierarchy));
+		UICamera.Click(icon.gameObject);
+		ClothGongMingView gm = null;
+		Assert.True(TestGame.RunUntil(() => (gm = cloth.GetComponentInChildren<ClothGongMingView>()) != null && gm.GetComponentsInChildren<UILabel>().Any(l => l.name == "Info" && l.text.StartsWith("[")), 120));
+		Assert.Equal("Resonance: Bronze Garb", gm.transform.Find("Content/Inner/Title2/Name").GetComponent<UILabel>().text);
+		Assert.Equal("Garbs made: 1/3", gm.transform.Find("Content/Inner/Title2/Info").GetComponent<UILabel>().text);
+		Assert.Equal(new[] { "Garbs made: 1 pcs", "[Active] One garb made: HP +100", "Garbs made: 3 pcs", "[Inactive] Three garbs made: HP +300" },
+			gm.transform.Find("Content/Inner/ScrollContent/Scroll View/Grid").GetComponentsInChildren<UILabel>().Select(l => l.text));
+		TestGame.Stop();
+	}
+}
