@@ -1,0 +1,89 @@
+using System.Linq;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>An artifact's trial (its attack), breakthrough (quality) and awakening, from the artifact hub.</summary>
+public class ArtifactTests
+{
+	const string V = "ArtifactView";
+
+	/// <summary>The Bow of Noon (2001, of the second age) at this level, unbroken and unawakened, for a level 38 player with four awakening stones.</summary>
+	static ArtifactWidget OpenBow(int level)
+	{
+		string replies = EquipmentTests.Veteran(), info = Path.Combine(replies, "sgame/role/get_user_info.txt"), user = Path.Combine(replies, "sgame/role/get_user.txt");
+		File.WriteAllText(info, File.ReadAllText(info).Replace("[],            % 11 ", "[{\"2001\"," + level + ",0,0}], % 11 "));
+		File.WriteAllText(user, File.ReadAllText(user).Replace("{1001,5}", "{1001,5},{3901,4}"));
+		EquipmentTests.MainCity(replies);
+		TestGame.Click("MainUIView", "Fete");
+		EquipmentTests.PressAt("ArtifactMainEntryView", "Content/grid/Artifact");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(V) && TestGame.Find<Transform>(V, "1001") != null, 600));
+		EquipmentTests.PressAt(V, "Content/LeftBtns/JD_2");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<Transform>(V, "2001") != null, 60));
+		EquipmentTests.PressAt(V, "Content/Right/scrollView/grid/2001");
+		ArtifactWidget w = null;
+		Assert.True(TestGame.RunUntil(() => (w = BaseView.showViewDic[V].GetComponentInChildren<ArtifactWidget>()) != null
+			&& w.transform.Find("Content/artifactInfo/lv").GetComponent<UILabel>().text != "", 120));
+		return w;
+	}
+
+	static string Text(ArtifactWidget w, string path) => w.transform.Find("Content/" + path).GetComponent<UILabel>().text;
+
+	[Fact]
+	public void A_new_artifact_s_trial_fights_its_level_with_the_chosen_heroes()
+	{
+		OpenBow(0);
+		EquipmentTests.Tap<ArtifactWidget>(V, "Btn");
+		ArtifactFightDescView desc = null;
+		Assert.True(TestGame.RunUntil(() => (desc = BaseView.showViewDic[V].GetComponentInChildren<ArtifactFightDescView>()) != null, 60));
+		Assert.Equal("Trial of the Bow", desc.transform.Find("Content/title").GetComponent<UILabel>().text);
+		Assert.Equal("1/3", desc.transform.Find("Content/title/value").GetComponent<UILabel>().text); // the next level of the three before the breakthrough
+		EquipmentTests.Tap<ArtifactFightDescView>(V, "next");
+		PveTests2.Pick(V, "101", "102");
+		EquipmentTests.Tap<ChooseRoleWigets>(V, "attack");
+		ActivityTests.Confirm();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 900));
+		Assert.Equal(new[] { "/sgame/artifact_port/fight {sid: 2001, array: \"101,102\"}" }, ActivityTests.Sent("/sgame/artifact_port/fight"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void An_artifact_at_its_level_cap_breaks_through_for_gold()
+	{
+		var w = OpenBow(3);
+		Assert.Equal("Lv 3/3", Text(w, "artifactInfo/lv"));
+		EquipmentTests.Tap<ArtifactWidget>(V, "Btn");
+		EquipmentTests.Tap<ArtifactSureWidget>(V, "Btn");
+		Assert.True(TestGame.RunUntil(() => ArtifactModel.inst.CurArtifactData.breakTimes == 1, 300));
+		Assert.Equal(new[] { "/sgame/artifact_port/up_quality {sid: 2001}" }, ActivityTests.Sent("/sgame/artifact_port/up_quality"));
+		Assert.Equal(5000, UserInfoModel.inst.Gold);
+		Assert.Equal("Lv 3/5", Text(w, "artifactInfo/lv"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void An_artifact_of_the_awakening_level_awakens_for_two_stones()
+	{
+		var w = OpenBow(3);
+		EquipmentTests.Tap<ArtifactWidget>(V, "awake");
+		EquipmentTests.Tap<ArtifactWidget>(V, "Btn");
+		EquipmentTests.Tap<ArtifactSureWidget>(V, "Btn");
+		Assert.True(TestGame.RunUntil(() => ArtifactModel.inst.CurArtifactData.awakenTimes == 1, 300));
+		Assert.Equal(new[] { "/sgame/artifact_port/awaken {sid: 2001}" }, ActivityTests.Sent("/sgame/artifact_port/awaken"));
+		Assert.Equal(2, BagModel.inst.GetItemBySid("3901").count);
+		Assert.Equal("Awakened 1 times", Text(w, "artifactInfo/awakeLv"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void An_artifact_below_the_awakening_level_is_not_awakened()
+	{
+		OpenBow(2);
+		EquipmentTests.Tap<ArtifactWidget>(V, "awake");
+		EquipmentTests.Tap<ArtifactWidget>(V, "Btn");
+		Assert.True(ActivityTests.Tip("Awakening needs artifact level 3."));
+		Assert.Empty(ActivityTests.Sent("/sgame/artifact_port/awaken"));
+		Assert.Equal(0, ArtifactModel.inst.CurArtifactData.awakenTimes);
+		TestGame.Stop();
+	}
+}
