@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>An artifact's trial (its attack), breakthrough (quality) and awakening, from the artifact hub.</summary>
+/// <summary>From the artifact hub: an artifact's trial (its attack), breakthrough (quality) and awakening; a temple statue's part upgraded.</summary>
 public class ArtifactTests
 {
 	const string V = "ArtifactView";
@@ -84,6 +84,31 @@ public class ArtifactTests
 		Assert.True(ActivityTests.Tip("Awakening needs artifact level 3."));
 		Assert.Empty(ActivityTests.Sent("/sgame/artifact_port/awaken"));
 		Assert.Equal(0, ArtifactModel.inst.CurArtifactData.awakenTimes);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_built_statue_s_part_is_upgraded_to_its_next_quality_for_gold()
+	{
+		// A level 38 player whose Statue of Seiya has its helmet bought (quality 1 of 2).
+		EquipmentTests.EnterTemple(false, r =>
+		{
+			string v = EquipmentTests.Veteran(), info = "sgame/role/get_user_info.txt";
+			File.Copy(Path.Combine(v, "sgame/role/get_user.txt"), Path.Combine(r, "sgame/role/get_user.txt"), true);
+			File.WriteAllText(Path.Combine(r, info), File.ReadAllText(Path.Combine(v, info)).Replace("[],            % 9 ", "[{1,[{101,[{1011,1}]}]}], % 9 "));
+		});
+		// Missing art: the statue panel's tab of the helmet, which its prefab holds (selected at the start).
+		BaseView.showViewDic["FeteGodView"].transform.Find("StatueAttributeWidget/Content/TopShow/ToggleGroup/0").gameObject.AddComponent<UIToggle>().startsActive = true;
+		EquipmentTests.Tap<StatueItem>("FeteGodView", "Tex");
+		StatueAttributeWidget w = null;
+		Assert.True(TestGame.RunUntil(() => (w = BaseView.showViewDic["FeteGodView"].GetComponentInChildren<StatueAttributeWidget>()) != null, 60));
+		Assert.Equal("Upgrade", w.transform.Find("Content/TopShow/ChangeBtn/Label").GetComponent<UILabel>().text);
+		Assert.Equal("[efdf9e]4000[-]", w.transform.Find("Content/TopShow/Money/Label").GetComponent<UILabel>().text);
+		EquipmentTests.Tap<StatueAttributeWidget>("FeteGodView", "ChangeBtn");
+		ActivityTests.Confirm();
+		Assert.True(TestGame.RunUntil(() => FeteGodModel.inst.GetStatueWithId("101").GetPartData("1011").Quality == 2, 300));
+		Assert.Equal(new[] { "/sgame/sacrifice/buy_statue_parts {temple_id: 1, statue_id: 101, parts_id: 1011, type: 1}" }, ActivityTests.Sent("/sgame/sacrifice/buy_statue_parts"));
+		Assert.Equal(10000 - 4000, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}
 }

@@ -311,6 +311,9 @@ public class EquipmentTests
 		string replies = ArlenAt10("{-1,[" + string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"11010" + i + "\",1,0,1}")) + "]}");
 		TestGame.Reply(replies, "/sgame/cloth/get_make_cloth_task", "{\"1101\",[]}");
 		OpenCloth(replies);
+		// The button makes the garb once the stages' reply says none stands before it.
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/cloth/get_make_cloth_task").Length > 0, 300));
+		TestGame.RunUntil(() => false, 10);
 		Tap<ClothZhiZuoView>("HeroRoleView", "Btn");
 		Assert.True(TestGame.RunUntil(() => ClothModel.Inst.GetRoleStoleData("101").IsMakeUp, 300));
 		Assert.Equal(new[] { "/sgame/cloth/make_cloth {sid: 1101, herosid: 101}" }, ActivityTests.Sent("/sgame/cloth/make_cloth"));
@@ -385,9 +388,9 @@ public class EquipmentTests
 		TestGame.Stop();
 	}
 
-	static TempleItem[] OpenTemple()
+	static TempleItem[] OpenTemple(bool high = true, System.Action<string> data = null)
 	{
-		OpenHub(true);
+		OpenHub(high, data);
 		// Missing art: the six statue-quality materials named on the temple's prefab.
 		var named = ((GameObject)Resources.Load("UI/FeteGodView")).AddComponent<InspectorDictionaryEx>();
 		named.Keys.AddRange(new[] { "0", "1", "2", "3", "4", "5" });
@@ -411,9 +414,9 @@ public class EquipmentTests
 		TestGame.Stop();
 	}
 
-	static StatueItem EnterTemple()
+	internal static StatueItem EnterTemple(bool high = true, System.Action<string> data = null)
 	{
-		UICamera.Click(OpenTemple()[0].transform.Find("Icon").gameObject);
+		UICamera.Click(OpenTemple(high, data)[0].transform.Find("Icon").gameObject);
 		StatueItem statue = null;
 		Assert.True(TestGame.RunUntil(() => (statue = BaseView.showViewDic["FeteGodView"].GetComponentInChildren<StatueItem>()) != null, 120));
 		return statue;
