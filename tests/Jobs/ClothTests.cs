@@ -43,6 +43,17 @@ public class ClothTests
 	}
 
 	[Fact]
+	public void A_part_is_not_strengthened_without_ore()
+	{
+		Part(Garb(0, 0, 0), 1);
+		EquipmentTests.Tap<ClothStrengthView>("HeroRoleView", "StrengthBtn");
+		Assert.True(ActivityTests.Tip("No strengthening ore."));
+		Assert.Empty(ActivityTests.Sent("/sgame/cloth/intensify_cloth_part"));
+		Assert.Equal(1, Piece("110101").currentLevel);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void A_part_at_its_quality_s_top_level_evolves_for_threads_and_gold()
 	{
 		Part(Garb(6600, 1, 0), 1); // level 12, where quality 1 evolves
