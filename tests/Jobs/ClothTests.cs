@@ -13,6 +13,7 @@ public class ClothTests
 		string replies = EquipmentTests.ArlenAt10("{0,[" + string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"11010" + i + "\"," + exp + "," + quality + "," + star + "}")) + "]}");
 		string user = Path.Combine(replies, "sgame/role/get_user.txt");
 		File.WriteAllText(user, File.ReadAllText(user).Replace("{2001,20}", "{2001,20}" + bag));
+		TestGame.Reply(replies, "/sgame/cloth/get_make_cloth_task", "{\"1101\",[]}"); // no challenge stages before a star
 		return EquipmentTests.OpenCloth(replies);
 	}
 
@@ -105,6 +106,22 @@ public class ClothTests
 		Assert.Equal("Garbs made: 1/3", gm.transform.Find("Content/Inner/Title2/Info").GetComponent<UILabel>().text);
 		Assert.Equal(new[] { "Garbs made: 1 pcs", "[Active] One garb made: HP +100", "Garbs made: 3 pcs", "[Inactive] Three garbs made: HP +300" },
 			gm.transform.Find("Content/Inner/ScrollContent/Scroll View/Grid").GetComponentsInChildren<UILabel>().Select(l => l.text));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_garb_whose_parts_all_reached_the_next_star_rises_a_star_for_gold()
+	{
+		var cloth = Garb(0, 0, 1);
+		ClothUpStarView star = null;
+		Assert.True(TestGame.RunUntil(() => (star = cloth.GetComponentInChildren<ClothUpStarView>()) != null, 60));
+		Assert.True(TestGame.RunUntil(() => star.transform.Find("Btn/Label").GetComponent<UILabel>().text == "Raise Star", 120)); // once the stages' reply says none stands before
+		Assert.Equal("[efdf9e]10000/5000[-]", star.transform.Find("IconContent/Num").GetComponent<UILabel>().text);
+		UICamera.Click(star.transform.Find("Btn").gameObject);
+		TestGame.Click("MessageBoxIconView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => ClothModel.Inst.GetRoleStoleData("101").CurrentStar == 1, 300));
+		Assert.Equal(new[] { "/sgame/cloth/up_cloth_star {clothsid: 1101}" }, ActivityTests.Sent("/sgame/cloth/up_cloth_star"));
+		Assert.Equal(10000 - 5000, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}
 }
