@@ -124,4 +124,18 @@ public class ClothTests
 		Assert.Equal(10000 - 5000, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void A_part_s_star_is_lowered_for_diamonds_and_gives_its_threads_back()
+	{
+		Part(Garb(0, 0, 1), 1);
+		EquipmentTests.Tap<ClothStrengthAnUpView>("HeroRoleView", "starBtn");
+		EquipmentTests.Tap<ClothPieceUpStarView>("HeroRoleView", "downBtn");
+		EquipmentTests.Tap<ClothPieceDownStarView>("HeroRoleView", "OkBtn");
+		Assert.True(TestGame.RunUntil(() => Piece("110101").star == 0, 300));
+		Assert.Equal(new[] { "/sgame/cloth/down_part_star {herosid: 101, sid: 110101}" }, ActivityTests.Sent("/sgame/cloth/down_part_star"));
+		Assert.Equal(500 - 20, UserInfoModel.inst.RMB);
+		Assert.Equal(25, BagModel.inst.GetItemBySid("2001").count);
+		TestGame.Stop();
+	}
 }
