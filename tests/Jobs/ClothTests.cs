@@ -44,6 +44,18 @@ public class ClothTests
 	}
 
 	[Fact]
+	public void Strengthening_takes_only_the_ores_that_reach_the_part_s_level_cap()
+	{
+		Part(Garb(0, 0, 0, ",{2201,50}"), 1);
+		EquipmentTests.Tap<ClothStrengthView>("HeroRoleView", "StrengthBtn");
+		Assert.True(TestGame.RunUntil(() => Piece("110101").currentLevel == 10, 300)); // quality 0 stops at level 10 (4500 exp)
+		Assert.Contains("propsid: \"2201,45\"", ActivityTests.Sent("/sgame/cloth/intensify_cloth_part").Single());
+		Assert.Equal(5, BagModel.inst.GetItemBySid("2201").count);
+		Assert.Equal(10000 - 4500, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void A_part_is_not_strengthened_without_ore()
 	{
 		Part(Garb(0, 0, 0), 1);
