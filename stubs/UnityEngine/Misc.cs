@@ -73,7 +73,8 @@ namespace UnityEngine
         public static void SetFloat(string key, float value) => Data[key] = value;
         public static void SetString(string key, string value) => Data[key] = value ?? "";
         public static int GetInt(string key) => GetInt(key, 0);
-        public static int GetInt(string key, int defaultValue) => Data.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
+        // A null key reads as an unset one, as in Unity.
+        public static int GetInt(string key, int defaultValue) => Data.TryGetValue(key ?? "", out var v) && v is int i ? i : defaultValue;
         public static float GetFloat(string key) => GetFloat(key, 0f);
         public static float GetFloat(string key, float defaultValue) => Data.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
         public static string GetString(string key) => GetString(key, "");
@@ -126,7 +127,7 @@ namespace UnityEngine
     {
         static readonly Gyroscope gyroscope = new Gyroscope();
         public static Vector3 mousePosition { get; set; }   // stand-in: where a test holds the pointer
-        public static Vector3 acceleration => Vector3.zero;
+        public static Vector3 acceleration { get; set; }   // stand-in: a test shakes the device
         public static Gyroscope gyro => gyroscope;
         public static bool anyKey => Engine.TouchHeld;
         public static bool anyKeyDown => false;
@@ -136,8 +137,8 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) => key == Engine.KeyDown;
         public static bool GetKeyUp(KeyCode key) => false;
         public static bool GetMouseButton(int button) => false;
-        public static bool GetMouseButtonDown(int button) => false;
-        public static bool GetMouseButtonUp(int button) => false;
+        public static bool GetMouseButtonDown(int button) => Engine.KeyDown == KeyCode.Mouse0 + button;   // stand-in: a test presses with Engine.KeyDown
+        public static bool GetMouseButtonUp(int button) => Engine.KeyUp == KeyCode.Mouse0 + button;
         public static float GetAxis(string axisName) => 0f;
     }
 
