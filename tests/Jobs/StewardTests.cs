@@ -72,6 +72,8 @@ public class StewardTests
 		Assert.Equal("Sweeps Eldric, today's boss", Row("Boss Challenge").UI_tips.text);
 		// Out of a legion: the legion tab is greyed.
 		Assert.True(BaseView.showViewDic[V].transform.Find("Content/kuang/GroupButton/hui").gameObject.activeSelf);
+		TestGame.Click(V, "Help");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[V].GetComponentsInChildren<UILabel>().Count(l => l.name == "rule") == 2));
 		TestGame.Stop();
 	}
 
@@ -235,6 +237,32 @@ public class StewardTests
 		Run("Cosmos Burst");
 		Assert.True(ActivityTests.Tip("Not enough star soul for the ticked tasks."));
 		Assert.Empty(ActivityTests.Sent("/sgame/universe/house_keeper_universe_up"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_galaxy_fights_left_are_swept_in_one_go()
+	{
+		// The galaxy battle running: its info in slot 10 of the second login step.
+		string replies = Player("{\"41017\",[2],0}"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
+		File.WriteAllText(info, File.ReadAllText(info).Replace("none,          % 10 ", PvpTests.Term(replies, "sgame/astrogeddon/get_info") + ", % 10 "));
+		Open(replies, "DayButton");
+		Assert.Equal(4, GalaxyBattleModel.inst.GetGalaxyInfo().SurplusBattleNum);
+		Run("Galaxy Battle");
+		Assert.Equal(new[] { "1500", "1" }, Awards());
+		Assert.Equal(new[] { "/sgame/astrogeddon/sweep {times: 3}" }, ActivityTests.Sent("/sgame/astrogeddon/sweep"));
+		Assert.Equal(1, GalaxyBattleModel.inst.GetGalaxyInfo().SurplusBattleNum);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Elite_sweeps_need_an_elite_stage_passed_with_three_stars()
+	{
+		Open(Player("{\"41001\",[0],0}"), "DayButton");
+		Assert.Equal("Done 0/3", State("Elite Stages"));
+		Run("Elite Stages");
+		Assert.True(ActivityTests.Tip("Clear a stage with three stars first."));
+		Assert.Empty(ActivityTests.Sent("/sgame/duplicate/sweep"));
 		TestGame.Stop();
 	}
 }
