@@ -265,4 +265,19 @@ public class StewardTests
 		Assert.Empty(ActivityTests.Sent("/sgame/duplicate/sweep"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void The_chosen_cloth_trial_is_swept_at_the_difficulty_below_the_open_one()
+	{
+		// Cloth trial 3002 (the cuirass) passed on difficulty 2: difficulty 3 is open, 2 is swept.
+		Open(Player("", "/sgame/cloth_challenge/get_challenge_info", "{2,5,0,3,[{3002,2}]}"), "ChallengeButton");
+		UICamera.Click(Row("Cloth Trial").SheZi.gameObject);
+		EquipmentTests.Tap<StewardSheZiView>(V, "toggle3");
+		EquipmentTests.Tap<StewardSheZiView>(V, "save");
+		Run("Cloth Trial");
+		Assert.Equal(new[] { "2", "1" }, Awards());
+		Assert.Equal(new[] { "/sgame/cloth_challenge/sweep {sceneid: 3002, difficulty: 2, number: 3}" }, ActivityTests.Sent("/sgame/cloth_challenge/sweep"));
+		Assert.Equal("Done today", State("Cloth Trial"));
+		TestGame.Stop();
+	}
 }
