@@ -280,4 +280,28 @@ public class StewardTests
 		Assert.Equal("Done today", State("Cloth Trial"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void With_the_arena_award_set_the_points_award_is_claimed_after_the_fights()
+	{
+		Open(Player("{\"41002\",[2],0}"), "DayButton");
+		UICamera.Click(Row("Arena").SheZi.gameObject);
+		EquipmentTests.Tap<StewardSheZiView>(V, "Off");
+		Assert.Equal(1, PlayerPrefs.GetInt("StewardArenaAward"));
+		Run("Arena");
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/arena/all_integral_award").Length == 1, 300));
+		Assert.Equal("/sgame/arena/all_integral_award {index: \"1\"}", ActivityTests.Sent("/sgame/arena/all_integral_award")[0]);
+		Assert.Single(ActivityTests.Sent("/sgame/arena/house_keeper_sweep"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Garrisons_are_collected_only_once_one_is_placed()
+	{
+		Open(Player(""), "ChallengeButton");
+		Run("Garrisons");
+		Assert.True(ActivityTests.Tip("Place a garrison first."));
+		Assert.Empty(ActivityTests.Sent("/sgame/shara/house_keeper_resource_gain"));
+		TestGame.Stop();
+	}
 }
