@@ -48,6 +48,9 @@ public class StewardTests
 		TestGame.Click(V, "Btn");
 	}
 
+	/// <summary>A cost the confirmation shows: 1 diamonds, 2 stamina, 3 gold, 4 star soul.</summary>
+	static string Cost(int icon) => EquipmentTests.Label(V, "Content/tip(Clone)/bg/kuang/Scroll View/icon" + icon + "/Label");
+
 	/// <summary>The awards shown when the run is over.</summary>
 	static string[] Awards()
 	{
@@ -130,8 +133,8 @@ public class StewardTests
 		Assert.Equal("Done 2/5", State("Arena"));
 		Run("Story Stages", "Skill Up", "Arena");
 		// Stamina: 6 a sweep of stage 1-2, two sweeps left; gold: the skill up's 5000.
-		Assert.Equal("12", EquipmentTests.Label(V, "Content/tip(Clone)/bg/kuang/Scroll View/icon2/Label"));
-		Assert.Equal("5000", EquipmentTests.Label(V, "Content/tip(Clone)/bg/kuang/Scroll View/icon3/Label"));
+		Assert.Equal("12", Cost(2));
+		Assert.Equal("5000", Cost(3));
 		EquipmentTests.Tap<StewardTipsView>(V, "rightBtn");
 		Assert.Equal(new[] { "600", "1200", "1" }, Awards());
 		Assert.Equal(new[] { "/sgame/duplicate/house_keeper_sweep {sid: 1002, times: 2}" }, ActivityTests.Sent("/sgame/duplicate/house_keeper_sweep"));
@@ -165,7 +168,7 @@ public class StewardTests
 			"/sgame/challenge_boss/get_challenge_boss_info", "{2,{0,[]},[{1,1},{5,1},{5,2}]}"), "ChallengeButton");
 		Assert.Equal("Round 2/15", State("Guard Athena"));
 		Run("Guard Athena", "Boss Challenge");
-		Assert.Equal("16", EquipmentTests.Label(V, "Content/tip(Clone)/bg/kuang/Scroll View/icon2/Label"));
+		Assert.Equal("16", Cost(2));
 		EquipmentTests.Tap<StewardTipsView>(V, "rightBtn");
 		Assert.Equal(new[] { "300", "2800", "1" }, Awards());
 		Assert.Single(ActivityTests.Sent("/sgame/guard/house_keeper_sweep"));
@@ -206,7 +209,7 @@ public class StewardTests
 		Assert.Equal("Donated 0/3", State("Legion Donation"));
 		Assert.Equal("Opens at legion level 3", State("Legion Boss")); // the legion is level 2
 		Run("Legion Donation");
-		Assert.Equal("3000", EquipmentTests.Label(V, "Content/tip(Clone)/bg/kuang/Scroll View/icon3/Label"));
+		Assert.Equal("3000", Cost(3));
 		EquipmentTests.Tap<StewardTipsView>(V, "rightBtn");
 		Assert.Equal(new[] { "60" }, Awards());
 		Assert.Equal(new[] { "/sgame/army/house_keeper_donate_skill {armyuid: \"a1\", skill: 10000, type: 3, times: 3}" }, ActivityTests.Sent("/sgame/army/house_keeper_donate_skill"));
