@@ -816,8 +816,8 @@ public enum EPropType
 
 public enum E_RegressionState
 {
-	UnReach = 0,
-	CanGet = 1,
+	UnReach = 1,
+	CanGet = 2,
 }
 
 public enum eTaskReward
@@ -887,9 +887,14 @@ public enum BtnType
     btnTen,
 }
 
-/// <summary>Achievement child kind parsed from the achievement config; no code names a member.</summary>
+/// <summary>An achievement's child type (AchievementConfig.childType, "子类成就id"): the id of the
+/// AchievementChildTypeConfig row that lists it; no code names a member.</summary>
 public enum AcheieveChildType
 {
+    stages = 1,
+    arena,
+    levels,
+    milestones,
 }
 
 /// <summary>Prop keys of role star-up prop arrays (the name is the key).</summary>
