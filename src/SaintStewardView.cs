@@ -614,7 +614,7 @@ public class SaintStewardView : BaseView
                     {
                         if (explist[i].mAwardType == AwardType.hero_exp)
                         {
-                            RoleData role = BagModel.inst.GetRoleDataBySid(explist[i].mRoleInfo.Sid);
+                            RoleData role = BagModel.inst.GetRoleDataBySid(explist[i].m_heroExpInfo.id);
                             if (role != null)
                             {
                                 if (role.Lv < UserInfoModel.inst.Lv - config.LvLimit)

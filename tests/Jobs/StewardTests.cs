@@ -299,9 +299,22 @@ public class StewardTests
 	}
 
 	[Fact]
-	public void Garrisons_are_collected_only_once_one_is_placed()
+	public void The_garrisons_harvest_is_collected_and_hero_exp_goes_to_the_hero()
 	{
 		Open(Player(""), "ChallengeButton");
+		long exp = BagModel.inst.GetRoleDataBySid("101").Exp;
+		Run("Garrisons");
+		Assert.Equal(new[] { "1200" }, Awards());
+		Assert.Single(ActivityTests.Sent("/sgame/shara/house_keeper_resource_gain"));
+		Assert.Equal(exp + 300, BagModel.inst.GetRoleDataBySid("101").Exp);
+		Assert.Equal("Collected", State("Garrisons"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Garrisons_are_collected_only_once_one_is_placed()
+	{
+		Open(Player("", "/sgame/shara/get_shara_all_info", "{[],5,5,2,2,3,3,1,1,0,2,3,3,1,1}"), "ChallengeButton");
 		Run("Garrisons");
 		Assert.True(ActivityTests.Tip("Place a garrison first."));
 		Assert.Empty(ActivityTests.Sent("/sgame/shara/house_keeper_resource_gain"));
