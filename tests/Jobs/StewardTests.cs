@@ -48,6 +48,9 @@ public class StewardTests
 		TestGame.Click(V, "Btn");
 	}
 
+	/// <summary>A cost the confirmation shows: 1 diamonds, 2 stamina, 3 gold, 4 star soul.</summary>
+	static string Cost(int icon) => EquipmentTests.Label(V, "Content/tip(Clone)/bg/kuang/Scroll View/icon" + icon + "/Label");
+
 	/// <summary>The awards shown when the run is over.</summary>
 	static string[] Awards()
 	{
@@ -72,6 +75,8 @@ public class StewardTests
 		Assert.Equal("Sweeps Eldric, today's boss", Row("Boss Challenge").UI_tips.text);
 		// Out of a legion: the legion tab is greyed.
 		Assert.True(BaseView.showViewDic[V].transform.Find("Content/kuang/GroupButton/hui").gameObject.activeSelf);
+		TestGame.Click(V, "Help");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[V].GetComponentsInChildren<UILabel>().Count(l => l.name == "rule") == 2));
 		TestGame.Stop();
 	}
 
@@ -128,8 +133,8 @@ public class StewardTests
 		Assert.Equal("Done 2/5", State("Arena"));
 		Run("Story Stages", "Skill Up", "Arena");
 		// Stamina: 6 a sweep of stage 1-2, two sweeps left; gold: the skill up's 5000.
-		Assert.Equal("12", EquipmentTests.Label(V, "Content/tip(Clone)/bg/kuang/Scroll View/icon2/Label"));
-		Assert.Equal("5000", EquipmentTests.Label(V, "Content/tip(Clone)/bg/kuang/Scroll View/icon3/Label"));
+		Assert.Equal("12", Cost(2));
+		Assert.Equal("5000", Cost(3));
 		EquipmentTests.Tap<StewardTipsView>(V, "rightBtn");
 		Assert.Equal(new[] { "600", "1200", "1" }, Awards());
 		Assert.Equal(new[] { "/sgame/duplicate/house_keeper_sweep {sid: 1002, times: 2}" }, ActivityTests.Sent("/sgame/duplicate/house_keeper_sweep"));
@@ -163,7 +168,7 @@ public class StewardTests
 			"/sgame/challenge_boss/get_challenge_boss_info", "{2,{0,[]},[{1,1},{5,1},{5,2}]}"), "ChallengeButton");
 		Assert.Equal("Round 2/15", State("Guard Athena"));
 		Run("Guard Athena", "Boss Challenge");
-		Assert.Equal("16", EquipmentTests.Label(V, "Content/tip(Clone)/bg/kuang/Scroll View/icon2/Label"));
+		Assert.Equal("16", Cost(2));
 		EquipmentTests.Tap<StewardTipsView>(V, "rightBtn");
 		Assert.Equal(new[] { "300", "2800", "1" }, Awards());
 		Assert.Single(ActivityTests.Sent("/sgame/guard/house_keeper_sweep"));
@@ -204,7 +209,7 @@ public class StewardTests
 		Assert.Equal("Donated 0/3", State("Legion Donation"));
 		Assert.Equal("Opens at legion level 3", State("Legion Boss")); // the legion is level 2
 		Run("Legion Donation");
-		Assert.Equal("3000", EquipmentTests.Label(V, "Content/tip(Clone)/bg/kuang/Scroll View/icon3/Label"));
+		Assert.Equal("3000", Cost(3));
 		EquipmentTests.Tap<StewardTipsView>(V, "rightBtn");
 		Assert.Equal(new[] { "60" }, Awards());
 		Assert.Equal(new[] { "/sgame/army/house_keeper_donate_skill {armyuid: \"a1\", skill: 10000, type: 3, times: 3}" }, ActivityTests.Sent("/sgame/army/house_keeper_donate_skill"));
@@ -235,6 +240,84 @@ public class StewardTests
 		Run("Cosmos Burst");
 		Assert.True(ActivityTests.Tip("Not enough star soul for the ticked tasks."));
 		Assert.Empty(ActivityTests.Sent("/sgame/universe/house_keeper_universe_up"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_galaxy_fights_left_are_swept_in_one_go()
+	{
+		// The galaxy battle running: its info in slot 10 of the second login step.
+		string replies = Player("{\"41017\",[2],0}"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
+		File.WriteAllText(info, File.ReadAllText(info).Replace("none,          % 10 ", PvpTests.Term(replies, "sgame/astrogeddon/get_info") + ", % 10 "));
+		Open(replies, "DayButton");
+		Assert.Equal(4, GalaxyBattleModel.inst.GetGalaxyInfo().SurplusBattleNum);
+		Run("Galaxy Battle");
+		Assert.Equal(new[] { "1500", "1" }, Awards());
+		Assert.Equal(new[] { "/sgame/astrogeddon/sweep {times: 3}" }, ActivityTests.Sent("/sgame/astrogeddon/sweep"));
+		Assert.Equal(1, GalaxyBattleModel.inst.GetGalaxyInfo().SurplusBattleNum);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Elite_sweeps_need_an_elite_stage_passed_with_three_stars()
+	{
+		Open(Player("{\"41001\",[0],0}"), "DayButton");
+		Assert.Equal("Done 0/3", State("Elite Stages"));
+		Run("Elite Stages");
+		Assert.True(ActivityTests.Tip("Clear a stage with three stars first."));
+		Assert.Empty(ActivityTests.Sent("/sgame/duplicate/sweep"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_chosen_cloth_trial_is_swept_at_the_difficulty_below_the_open_one()
+	{
+		// Cloth trial 3002 (the cuirass) passed on difficulty 2: difficulty 3 is open, 2 is swept.
+		Open(Player("", "/sgame/cloth_challenge/get_challenge_info", "{2,5,0,3,[{3002,2}]}"), "ChallengeButton");
+		UICamera.Click(Row("Cloth Trial").SheZi.gameObject);
+		EquipmentTests.Tap<StewardSheZiView>(V, "toggle3");
+		EquipmentTests.Tap<StewardSheZiView>(V, "save");
+		Run("Cloth Trial");
+		Assert.Equal(new[] { "2", "1" }, Awards());
+		Assert.Equal(new[] { "/sgame/cloth_challenge/sweep {sceneid: 3002, difficulty: 2, number: 3}" }, ActivityTests.Sent("/sgame/cloth_challenge/sweep"));
+		Assert.Equal("Done today", State("Cloth Trial"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void With_the_arena_award_set_the_points_award_is_claimed_after_the_fights()
+	{
+		Open(Player("{\"41002\",[2],0}"), "DayButton");
+		UICamera.Click(Row("Arena").SheZi.gameObject);
+		EquipmentTests.Tap<StewardSheZiView>(V, "Off");
+		Assert.Equal(1, PlayerPrefs.GetInt("StewardArenaAward"));
+		Run("Arena");
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/arena/all_integral_award").Length == 1, 300));
+		Assert.Equal("/sgame/arena/all_integral_award {index: \"1\"}", ActivityTests.Sent("/sgame/arena/all_integral_award")[0]);
+		Assert.Single(ActivityTests.Sent("/sgame/arena/house_keeper_sweep"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_garrisons_harvest_is_collected_and_hero_exp_goes_to_the_hero()
+	{
+		Open(Player(""), "ChallengeButton");
+		long exp = BagModel.inst.GetRoleDataBySid("101").Exp;
+		Run("Garrisons");
+		Assert.Equal(new[] { "1200" }, Awards());
+		Assert.Single(ActivityTests.Sent("/sgame/shara/house_keeper_resource_gain"));
+		Assert.Equal(exp + 300, BagModel.inst.GetRoleDataBySid("101").Exp);
+		Assert.Equal("Collected", State("Garrisons"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Garrisons_are_collected_only_once_one_is_placed()
+	{
+		Open(Player("", "/sgame/shara/get_shara_all_info", "{[],5,5,2,2,3,3,1,1,0,2,3,3,1,1}"), "ChallengeButton");
+		Run("Garrisons");
+		Assert.True(ActivityTests.Tip("Place a garrison first."));
+		Assert.Empty(ActivityTests.Sent("/sgame/shara/house_keeper_resource_gain"));
 		TestGame.Stop();
 	}
 }
