@@ -6,7 +6,7 @@ using Xunit;
 public class PveTests3
 {
 	/// <summary>Guard Athena from the challenge hub: its info, then its own scene (level 99999) and screen.</summary>
-	static void OpenAthena(string replies = null)
+	internal static void OpenAthena(string replies = null)
 	{
 		if (replies == null) TestGame.StartAsReturningPlayer(); else EquipmentTests.MainCity(replies);
 		var herald = ((GameObject)Resources.Load("UI/GuardAthenaView")).transform.Find("Herald/herald/childs");

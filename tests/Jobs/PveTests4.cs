@@ -106,4 +106,45 @@ public class PveTests4
 		Assert.Empty(ActivityTests.Sent("/sgame/maze/buy_reset"));
 		TestGame.Stop();
 	}
+
+	/// <summary>Guard Athena's hero picker, for a level-16 player whose heroes are level 15, the least a guard takes.</summary>
+	static string AthenaTeam()
+	{
+		string replies = PvpTests.Player(12000, TestGame.Replies(), "/sgame/hero/get_hero_info", PvpTests.Term(null, "sgame/hero/get_hero_info").Replace("\",5,0,", "\",15,10500,"),
+			"/sgame/fight/result", "{1,{[{rmb,20}],[]},3}"); // a win: {won, {awards, boss boxes}, stars}
+		PveTests3.OpenAthena(replies);
+		TestGame.Click("GuardAthenaView", "fight");
+		return replies;
+	}
+
+	[Fact]
+	public void Guard_athena_fights_its_round_with_the_chosen_heroes_and_a_win_goes_on_to_the_next_round()
+	{
+		string replies = AthenaTeam();
+		PveTests2.Pick("GuardAthenaView", "101");
+		Assert.True(TestGame.RunUntil(() => !FUIButton.isDisabledBtn));
+		PveTests2.Pick("GuardAthenaView", "102");
+		EquipmentTests.PressAt("GuardAthenaView", "ChooseRole(Clone)/Content/attack");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView") && !TestGame.Shown("GuardAthenaView"), 900));
+		Assert.Contains("array: \"101,102\"", ActivityTests.Sent("/sgame/guard/fight").Single());
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Contains("fight_over: \"1\"", ActivityTests.Sent("/sgame/fight/result").Single());
+		Assert.True(GuardAthenaModel.inst.GetCurrentBountData().Pass);
+		TestGame.Reply(replies, "/sgame/guard/get_guard_info", PvpTests.Term(replies, "sgame/guard/get_guard_info").Replace(" 2,", " 3,")); // the server's next round
+		TestGame.Click("GameOverView", "next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuardAthenaView") && TestGame.Find<FUILabel>("GuardAthenaView", "Bount")?.text == "3", 900));
+		Assert.Equal(2, ActivityTests.Sent("/sgame/guard/get_guard_info").Length);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Guard_athenas_attack_with_no_hero_chosen_asks_for_one_and_sends_no_fight()
+	{
+		AthenaTeam();
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GuardAthenaView"].GetComponentsInChildren<RecordRole>(true).Length >= 5, 300));
+		EquipmentTests.PressAt("GuardAthenaView", "ChooseRole(Clone)/Content/attack");
+		Assert.True(ActivityTests.Tip("Choose at least one hero."));
+		Assert.Empty(ActivityTests.Sent("/sgame/guard/fight"));
+		TestGame.Stop();
+	}
 }
