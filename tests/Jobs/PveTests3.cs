@@ -44,8 +44,8 @@ public class PveTests3
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void Hades_invasion_at_level_45_lists_its_boss_rows_with_their_days_and_a_later_row_stays_shut()
+	/// <summary>The Hades invasion from the challenge hub, for a level-45 player with its info in the second login step.</summary>
+	internal static void OpenHades()
 	{
 		string info = System.IO.File.ReadAllText(System.IO.Path.Combine(gs::GameServer.FindDefaultReplyDir(), "sgame/role/get_user_info.txt"))
 			.Replace("none,none,none, % 4-6", string.Join(",", new[] { "get_role_army_info", "get_army_info", "get_army_skills" }.Select(r => PvpTests.Term(null, "sgame/army/" + r))) + ", % 4-6")
@@ -57,6 +57,12 @@ public class PveTests3
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TrialView") && (icon = BaseView.showViewDic["TrialView"].transform.Find("Content/Trial008/icon").GetComponent<FUIButton>()).OnClickCallback != null, 600));
 		UICamera.Click(icon.gameObject);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HadesInvasionView") && !TestGame.Shown("TrialView") && EquipmentTests.Label("HadesInvasionView", "Content/Days/2/Day") != "", 600));
+	}
+
+	[Fact]
+	public void Hades_invasion_at_level_45_lists_its_boss_rows_with_their_days_and_a_later_row_stays_shut()
+	{
+		OpenHades();
 		Assert.Equal("Mon, Tue, Wed, Thu, Fri, Sat, Sun", EquipmentTests.Label("HadesInvasionView", "Content/Days/1/Day"));
 		Assert.Equal("Sat, Sun", EquipmentTests.Label("HadesInvasionView", "Content/Days/2/Day"));
 		Assert.Equal("1", ActivityTests.Text("Count", null, "HadesInvasionView")); // the buff of the one boss beaten

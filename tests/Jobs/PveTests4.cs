@@ -147,4 +147,57 @@ public class PveTests4
 		Assert.Empty(ActivityTests.Sent("/sgame/guard/fight"));
 		TestGame.Stop();
 	}
+
+	/// <summary>The invasion's award window, opened from its screen.</summary>
+	static Transform HadesAwards()
+	{
+		PveTests3.OpenHades();
+		TestGame.Click("HadesInvasionView", "Award");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HurtDataItem>().Length == 2, 300));
+		return BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HadesInvasionAwardView>().Single().transform;
+	}
+
+	[Fact]
+	public void The_hades_damage_award_reached_by_the_server_is_claimed_and_the_next_is_still_lacking()
+	{
+		Transform awards = HadesAwards();
+		Assert.Equal("Damage by the whole server: 120000", awards.Find("Content/Desc").GetComponent<FUILabel>().text);
+		HurtDataItem[] rows = awards.GetComponentsInChildren<HurtDataItem>();
+		Assert.True(rows[1].transform.Find("lackLab").gameObject.activeSelf); // 200000 not reached: no button to press
+		Assert.False(rows[1].transform.Find("getBtn").gameObject.activeSelf);
+		UICamera.Click(rows[0].transform.Find("getBtn").gameObject);
+		Assert.True(TestGame.RunUntil(() => HadesInvasionModel.Inst.HurtDatas[0].IsGetAward, 300));
+		Assert.Contains("index: 1", ActivityTests.Sent("/sgame/hades_invasion/harm_award").Single());
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<CommonGetAwardView>().Any(), 120));
+		Assert.False(HadesInvasionModel.Inst.CheckHurtAwardGet());
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_award_of_a_hades_boss_beaten_is_claimed_from_the_boss_tab()
+	{
+		Transform awards = HadesAwards();
+		UICamera.Click(awards.Find("Content/Tabs/Boss").gameObject);
+		BossItem beaten = null;
+		Assert.True(TestGame.RunUntil(() => (beaten = awards.GetComponentsInChildren<BossItem>().FirstOrDefault(b => b.transform.Find("get").gameObject.activeSelf)) != null, 300));
+		Assert.Equal("Hades guard defeated", beaten.transform.Find("BossName").GetComponent<FUILabel>().text);
+		UICamera.Click(beaten.transform.Find("get").gameObject);
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/hades_invasion/boss_award").Length == 1 && !HadesInvasionModel.Inst.CheckBossAwardGet(), 300));
+		Assert.Contains("week: 1, index: 2", ActivityTests.Sent("/sgame/hades_invasion/boss_award").Single()); // stage 1's boss at place 2, beaten
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_hades_rank_shows_the_players_place_and_the_servers_damage()
+	{
+		PveTests3.OpenHades();
+		TestGame.Click("HadesInvasionView", "Rank");
+		HadesInvasionRankView rank = null;
+		Assert.True(TestGame.RunUntil(() => (rank = BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HadesInvasionRankView>().FirstOrDefault()) != null, 300));
+		Assert.True(TestGame.RunUntil(() => rank.transform.Find("Content/Rank").GetComponent<FUILabel>().text == "My rank: 2", 120));
+		Assert.True(TestGame.RunUntil(() => rank.GetComponentsInChildren<UILabel>(true).Where(l => l.name == "Name").Select(l => l.text).SequenceEqual(new[] { "Rival", "Tester" }), 120));
+		Assert.Equal("Server damage: 120000", rank.transform.Find("Content/Hit").GetComponent<FUILabel>().text);
+		Assert.Single(ActivityTests.Sent("/sgame/hades_invasion/get_rank"));
+		TestGame.Stop();
+	}
 }
