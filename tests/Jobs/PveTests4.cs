@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The maze, Guard Athena's fight and the Hades invasion's boss fights, from the challenge hub.</summary>
+/// <summary>The maze, Guard Athena's fight and the Hades invasion's awards and rank, from the challenge hub.</summary>
 public class PveTests4
 {
 	/// <summary>The maze's type chooser from the challenge hub, for a level-38 player with today's maze in the second login step;
