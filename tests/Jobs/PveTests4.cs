@@ -56,6 +56,8 @@ public class PveTests4
 		Assert.Equal("2/2", Maze("layer"));
 		Assert.Equal(new Vector2(1, 0), MazeModel.s_instance.m_CurrentMazeBaseInfo.CurrentAtIndex);
 		Assert.Empty(ActivityTests.Sent("/sgame/maze/join_maze"));
+		TestGame.Click("MazeView", "questionButton"); // the rules: MazeRulesConfig's rows
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["MazeView"].GetComponentsInChildren<FUILabel>().Count(l => l.name == "rule" && l.text.Length > 0) == 2, 120));
 		TestGame.Stop();
 	}
 
