@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The maze, Guard Athena's fight and the Hades invasion's boss fights, from the challenge hub.</summary>
+/// <summary>The maze, Guard Athena's fight and the Hades invasion's awards and rank, from the challenge hub.</summary>
 public class PveTests4
 {
 	/// <summary>The maze's type chooser from the challenge hub, for a level-38 player with today's maze in the second login step;
@@ -56,6 +56,8 @@ public class PveTests4
 		Assert.Equal("2/2", Maze("layer"));
 		Assert.Equal(new Vector2(1, 0), MazeModel.s_instance.m_CurrentMazeBaseInfo.CurrentAtIndex);
 		Assert.Empty(ActivityTests.Sent("/sgame/maze/join_maze"));
+		TestGame.Click("MazeView", "questionButton"); // the rules: MazeRulesConfig's rows
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["MazeView"].GetComponentsInChildren<FUILabel>().Count(l => l.name == "rule" && l.text.Length > 0) == 2, 120));
 		TestGame.Stop();
 	}
 
@@ -104,6 +106,100 @@ public class PveTests4
 		Assert.True(ActivityTests.Tip("No resets left today."));
 		Assert.Empty(ActivityTests.Sent("/sgame/maze/reset_maze"));
 		Assert.Empty(ActivityTests.Sent("/sgame/maze/buy_reset"));
+		TestGame.Stop();
+	}
+
+	/// <summary>Guard Athena's hero picker, for a level-16 player whose heroes are level 15, the least a guard takes.</summary>
+	static string AthenaTeam()
+	{
+		string replies = PvpTests.Player(12000, TestGame.Replies(), "/sgame/hero/get_hero_info", PvpTests.Term(null, "sgame/hero/get_hero_info").Replace("\",5,0,", "\",15,10500,"),
+			"/sgame/fight/result", "{1,{[{rmb,20}],[]},3}"); // a win: {won, {awards, boss boxes}, stars}
+		PveTests3.OpenAthena(replies);
+		TestGame.Click("GuardAthenaView", "fight");
+		return replies;
+	}
+
+	[Fact]
+	public void Guard_athena_fights_its_round_with_the_chosen_heroes_and_a_win_goes_on_to_the_next_round()
+	{
+		string replies = AthenaTeam();
+		PveTests2.Pick("GuardAthenaView", "101");
+		Assert.True(TestGame.RunUntil(() => !FUIButton.isDisabledBtn));
+		PveTests2.Pick("GuardAthenaView", "102");
+		EquipmentTests.PressAt("GuardAthenaView", "ChooseRole(Clone)/Content/attack");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView") && !TestGame.Shown("GuardAthenaView"), 900));
+		Assert.Contains("array: \"101,102\"", ActivityTests.Sent("/sgame/guard/fight").Single());
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Contains("fight_over: \"1\"", ActivityTests.Sent("/sgame/fight/result").Single());
+		Assert.True(GuardAthenaModel.inst.GetCurrentBountData().Pass);
+		TestGame.Reply(replies, "/sgame/guard/get_guard_info", PvpTests.Term(replies, "sgame/guard/get_guard_info").Replace(" 2,", " 3,")); // the server's next round
+		TestGame.Click("GameOverView", "next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuardAthenaView") && TestGame.Find<FUILabel>("GuardAthenaView", "Bount")?.text == "3", 900));
+		Assert.Equal(2, ActivityTests.Sent("/sgame/guard/get_guard_info").Length);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Guard_athenas_attack_with_no_hero_chosen_asks_for_one_and_sends_no_fight()
+	{
+		AthenaTeam();
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GuardAthenaView"].GetComponentsInChildren<RecordRole>(true).Length >= 5, 300));
+		EquipmentTests.PressAt("GuardAthenaView", "ChooseRole(Clone)/Content/attack");
+		Assert.True(ActivityTests.Tip("Choose at least one hero."));
+		Assert.Empty(ActivityTests.Sent("/sgame/guard/fight"));
+		TestGame.Stop();
+	}
+
+	/// <summary>The invasion's award window, opened from its screen.</summary>
+	static Transform HadesAwards()
+	{
+		PveTests3.OpenHades();
+		TestGame.Click("HadesInvasionView", "Award");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HurtDataItem>().Length == 2, 300));
+		return BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HadesInvasionAwardView>().Single().transform;
+	}
+
+	[Fact]
+	public void The_hades_damage_award_reached_by_the_server_is_claimed_and_the_next_is_still_lacking()
+	{
+		Transform awards = HadesAwards();
+		Assert.Equal("Damage by the whole server: 120000", awards.Find("Content/Desc").GetComponent<FUILabel>().text);
+		HurtDataItem[] rows = awards.GetComponentsInChildren<HurtDataItem>();
+		Assert.True(rows[1].transform.Find("lackLab").gameObject.activeSelf); // 200000 not reached: no button to press
+		Assert.False(rows[1].transform.Find("getBtn").gameObject.activeSelf);
+		UICamera.Click(rows[0].transform.Find("getBtn").gameObject);
+		Assert.True(TestGame.RunUntil(() => HadesInvasionModel.Inst.HurtDatas[0].IsGetAward, 300));
+		Assert.Contains("index: 1", ActivityTests.Sent("/sgame/hades_invasion/harm_award").Single());
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<CommonGetAwardView>().Any(), 120));
+		Assert.False(HadesInvasionModel.Inst.CheckHurtAwardGet());
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_award_of_a_hades_boss_beaten_is_claimed_from_the_boss_tab()
+	{
+		Transform awards = HadesAwards();
+		UICamera.Click(awards.Find("Content/Tabs/Boss").gameObject);
+		BossItem beaten = null;
+		Assert.True(TestGame.RunUntil(() => (beaten = awards.GetComponentsInChildren<BossItem>().FirstOrDefault(b => b.transform.Find("get").gameObject.activeSelf)) != null, 300));
+		Assert.Equal("Hades guard defeated", beaten.transform.Find("BossName").GetComponent<FUILabel>().text);
+		UICamera.Click(beaten.transform.Find("get").gameObject);
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/hades_invasion/boss_award").Length == 1 && !HadesInvasionModel.Inst.CheckBossAwardGet(), 300));
+		Assert.Contains("week: 1, index: 2", ActivityTests.Sent("/sgame/hades_invasion/boss_award").Single()); // stage 1's boss at place 2, beaten
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_hades_rank_shows_the_players_place_and_the_servers_damage()
+	{
+		PveTests3.OpenHades();
+		TestGame.Click("HadesInvasionView", "Rank");
+		HadesInvasionRankView rank = null;
+		Assert.True(TestGame.RunUntil(() => (rank = BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HadesInvasionRankView>().FirstOrDefault()) != null, 300));
+		Assert.True(TestGame.RunUntil(() => rank.transform.Find("Content/Rank").GetComponent<FUILabel>().text == "My rank: 2", 120));
+		Assert.True(TestGame.RunUntil(() => rank.GetComponentsInChildren<UILabel>(true).Where(l => l.name == "Name").Select(l => l.text).SequenceEqual(new[] { "Rival", "Tester" }), 120));
+		Assert.Equal("Server damage: 120000", rank.transform.Find("Content/Hit").GetComponent<FUILabel>().text);
+		Assert.Single(ActivityTests.Sent("/sgame/hades_invasion/get_rank"));
 		TestGame.Stop();
 	}
 }
