@@ -60,4 +60,23 @@ public class SanctuaryTests
 		Assert.Equal("Raids left: 5/5", EquipmentTests.Label("SharasojyuView", "Content/LootPointPanel/tittleView/tip/remainLootCount"));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void The_battle_reports_list_my_raids_and_then_the_raids_on_me_with_their_revenge()
+	{
+		OpenSanctuary();
+		EquipmentTests.PressAt("SharasojyuView", "Content/Main/Content/battlefieldReportButton");
+		const string panel = "Content/BattlefieldReportPanel/";
+		Transform grid = BaseView.showViewDic["SharasojyuView"].transform.Find(panel + "scrollPanel/BattlefieldReportPanelItemGrid");
+		string Row(int i, string label) => grid.GetChild(i).Find(label).GetComponent<UILabel>().text;
+		Assert.True(TestGame.RunUntil(() => grid.childCount == 1 && Row(0, "playerName") == "Raider"));
+		Assert.Equal(new[] { "Won", "1 h ago: you raided", "60", "( S2 )" }, new[] { "flag/flagLabel", "content", "loot/resourceCount", "severName" }.Select(l => Row(0, l)));
+		EquipmentTests.PressAt("SharasojyuView", panel + "LootRecordedButton");
+		Assert.True(TestGame.RunUntil(() => grid.childCount == 2 && Row(0, "playerName") == "Marauder"));
+		Assert.Equal(new[] { "/sgame/shara/get_fighting_info {type: 0}", "/sgame/shara/get_fighting_info {type: 1}" }, ActivityTests.Sent("/sgame/shara/get_fighting_info"));
+		Assert.Equal(new[] { "2 h ago: raided you", "1 d ago: raided you" }, new[] { 0, 1 }.Select(i => Row(i, "content")));
+		Assert.Equal(new[] { "Revenge", "Avenged" }, new[] { 0, 1 }.Select(i => Row(i, "revengeButton/revengeLabel")));
+		Assert.Equal(new[] { true, false }, new[] { 0, 1 }.Select(i => grid.GetChild(i).Find("revengeButton").GetComponent<BoxCollider>().enabled));
+		TestGame.Stop();
+	}
 }
