@@ -9,6 +9,8 @@ public class SanctuaryTests
 	static void OpenSanctuary()
 	{
 		PvpTests.City(12000, "% 3 sharasojyu", PvpTests.Term(null, "sgame/shara/get_shara_all_info"));
+		Transform art = ((GameObject)Resources.Load("UI/SharasojyuView")).transform; // the revenge screen's ten point slots
+		for (int i = 0; i < 10; i++) art.Find("SharasojyuRevengeView/Content/productionPosition/" + i);
 		PveTests.OpenTrial(4);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SharasojyuView") && !TestGame.Shown("TrialView") && Point(2) != null, 300));
 		Assert.NotEmpty(ActivityTests.Sent("/sgame/shara/get_shara_all_info"));
@@ -61,22 +63,46 @@ public class SanctuaryTests
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void The_battle_reports_list_my_raids_and_then_the_raids_on_me_with_their_revenge()
+	// The battle reports from the sanctuary's button, turned to the raids on me.
+	static Transform RaidsOnMe()
 	{
 		OpenSanctuary();
 		EquipmentTests.PressAt("SharasojyuView", "Content/Main/Content/battlefieldReportButton");
 		const string panel = "Content/BattlefieldReportPanel/";
 		Transform grid = BaseView.showViewDic["SharasojyuView"].transform.Find(panel + "scrollPanel/BattlefieldReportPanelItemGrid");
-		string Row(int i, string label) => grid.GetChild(i).Find(label).GetComponent<UILabel>().text;
-		Assert.True(TestGame.RunUntil(() => grid.childCount == 1 && Row(0, "playerName") == "Raider"));
-		Assert.Equal(new[] { "Won", "1 h ago: you raided", "60", "( S2 )" }, new[] { "flag/flagLabel", "content", "loot/resourceCount", "severName" }.Select(l => Row(0, l)));
+		Assert.True(TestGame.RunUntil(() => grid.childCount == 1 && Row(grid, 0, "playerName") == "Raider"));
+		Assert.Equal(new[] { "Won", "1 h ago: you raided", "60", "( S2 )" }, new[] { "flag/flagLabel", "content", "loot/resourceCount", "severName" }.Select(l => Row(grid, 0, l)));
 		EquipmentTests.PressAt("SharasojyuView", panel + "LootRecordedButton");
-		Assert.True(TestGame.RunUntil(() => grid.childCount == 2 && Row(0, "playerName") == "Marauder"));
+		Assert.True(TestGame.RunUntil(() => grid.childCount == 2 && Row(grid, 0, "playerName") == "Marauder"));
+		return grid;
+	}
+
+	static string Row(Transform grid, int i, string label) => grid.GetChild(i).Find(label).GetComponent<UILabel>().text;
+
+	[Fact]
+	public void The_battle_reports_list_my_raids_and_then_the_raids_on_me_with_their_revenge()
+	{
+		Transform grid = RaidsOnMe();
 		Assert.Equal(new[] { "/sgame/shara/get_fighting_info {type: 0}", "/sgame/shara/get_fighting_info {type: 1}" }, ActivityTests.Sent("/sgame/shara/get_fighting_info"));
-		Assert.Equal(new[] { "2 h ago: raided you", "1 d ago: raided you" }, new[] { 0, 1 }.Select(i => Row(i, "content")));
-		Assert.Equal(new[] { "Revenge", "Avenged" }, new[] { 0, 1 }.Select(i => Row(i, "revengeButton/revengeLabel")));
+		Assert.Equal(new[] { "2 h ago: raided you", "1 d ago: raided you" }, new[] { 0, 1 }.Select(i => Row(grid, i, "content")));
+		Assert.Equal(new[] { "Revenge", "Avenged" }, new[] { 0, 1 }.Select(i => Row(grid, i, "revengeButton/revengeLabel")));
 		Assert.Equal(new[] { true, false }, new[] { 0, 1 }.Select(i => grid.GetChild(i).Find("revengeButton").GetComponent<BoxCollider>().enabled));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Revenge_opens_the_raiders_sanctuary_with_the_points_left_to_raid()
+	{
+		Transform grid = RaidsOnMe();
+		FUIButton avenge = grid.GetChild(0).Find("revengeButton").GetComponent<FUIButton>();
+		Assert.True(TestGame.RunUntil(() => avenge.OnClickCallback != null));
+		UICamera.Click(avenge.gameObject);
+		SharasojyuRevengeView revenge = null;
+		Assert.True(TestGame.RunUntil(() => (revenge = BaseView.showViewDic["SharasojyuView"].GetComponentsInChildren<SharasojyuRevengeView>(true).FirstOrDefault()) != null));
+		Assert.Equal(new[] { "/sgame/shara/get_target_info {uid: \"20002\"}" }, ActivityTests.Sent("/sgame/shara/get_target_info"));
+		Assert.Equal("[EBC324]Marauder's sanctuary", revenge.transform.Find("Content/tittle").GetComponent<UILabel>().text);
+		string Tip(int slot) => revenge.transform.Find("Content/productionPosition/" + slot).GetComponentInChildren<SharasojyuRevengeItem>().transform.Find("tipLabel").GetComponent<UILabel>().text;
+		Assert.Equal(new[] { "Raid", "Raided", "Locked" }, new[] { 0, 1, 3 }.Select(Tip)); // slot 4 opens at level 20, the raider is 17
 		TestGame.Stop();
 	}
 }
