@@ -105,4 +105,22 @@ public class SanctuaryTests
 		Assert.Equal(new[] { "Raid", "Raided", "Locked" }, new[] { 0, 1, 3 }.Select(Tip)); // slot 4 opens at level 20, the raider is 17
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void The_bounty_board_lists_the_bounties_and_refuses_one_below_level_20()
+	{
+		OpenSanctuary();
+		EquipmentTests.PressAt("SharasojyuView", "Content/Main/Content/offerARewardButton");
+		Transform board = BaseView.showViewDic["SharasojyuView"].transform.Find("Content/OfferARewardPanel");
+		RewardListItem bounty = null;
+		Assert.True(TestGame.RunUntil(() => (bounty = board.GetComponentsInChildren<RewardListItem>().FirstOrDefault()) != null));
+		Assert.Equal(new[] { "Marauder", "17", "[00ff00]Ayla[-]", "200", "2" }, new[] { "objectPlayerName", "levelBack/levelLabel", "content/playerName", "canGetWhat", "starGetWhat" }
+			.Select(l => bounty.transform.Find(l).GetComponent<UILabel>().text));
+		Assert.Equal("Bounties to take today: 3/3", board.Find("area/content").GetComponent<UILabel>().text);
+		EquipmentTests.PressAt("SharasojyuView", "Content/OfferARewardPanel/area/scrollPanel/itemGrid/" + bounty.name + "/acceptButton");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Bounties open at level 20.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Empty(ActivityTests.Sent("/sgame/shara/get_target_info"));
+		TestGame.Stop();
+	}
 }
