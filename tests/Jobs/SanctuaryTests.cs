@@ -49,7 +49,7 @@ public class SanctuaryTests
 	}
 
 	[Fact]
-	public void A_raid_searches_the_nebula_point_and_shows_the_player_found()
+	public void A_raid_finds_a_player_on_the_nebula_point_and_fights_him_with_the_chosen_heroes()
 	{
 		OpenSanctuary();
 		EquipmentTests.PressAt("SharasojyuView", "Content/Main/Content/lootEntranceButton/icon");
@@ -60,6 +60,12 @@ public class SanctuaryTests
 		Assert.Equal("Defence: 5200", EquipmentTests.Label("SharasojyuView", panel + "objectPlayerInfo/fighting"));
 		Assert.Equal("(S2)", EquipmentTests.Label("SharasojyuView", panel + "objectPlayerInfo/serverName"));
 		Assert.Equal("Raids left: 5/5", EquipmentTests.Label("SharasojyuView", "Content/LootPointPanel/tittleView/tip/remainLootCount"));
+		EquipmentTests.PressAt("SharasojyuView", panel + "otherInfo/lootButton");
+		PveTests2.Pick("SharasojyuView", "101", "102");
+		EquipmentTests.PressAt("SharasojyuView", "Content/SelectRolePanel/ChooseRoleWigets(Clone)/Content/attack");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 900));
+		Assert.Contains("array: \"101,102\", targetuid: \"20001\"", ActivityTests.Sent("/sgame/shara/snatch_resource").Single());
+		Assert.Equal(4, SharasojyuModel.s_instance.m_remainLootCount);
 		TestGame.Stop();
 	}
 
