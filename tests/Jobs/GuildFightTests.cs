@@ -104,4 +104,27 @@ public class GuildFightTests
 		Assert.False(TestGame.Find<FUIButton>("GuildDefinitelyView", "fightBtn").gameObject.activeSelf); // the fight opens in phase 4
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void In_its_fight_time_the_territory_war_opens_on_its_map_of_cities()
+	{
+		string replies = GuildTests.Member(); // phase 4 (the first fight), my legion's teams set: the center sends the map
+		TestGame.Reply(replies, "/sgame/cross_army_fight_port/get_info", "{ok,1765700000,4,1765500000,[],[],{\"127.0.0.1\",\"" + gs::GameServer.BattlePort + "\"},{1,1},[]}");
+		TestGame.Reply(replies, "/sgame_center/center_cross_army_fight_port/get_info", "{ok,{1765620000," // {end, ranks, my teams, cities, awards taken, rounds}
+			+ "[{\"a1\",800,\"1\",\"Knights\",1500,1,\"S1\",0},{\"w1\",600,\"2\",\"Wolves\",2000,2,\"S2\",0}],[{\"1\",\"3\",{[\"101\"],[\"0\"]},3,0,1,0,1000}],"
+			+ "[{\"1\",\"a1\",1,[],[]},{\"2\",\"w1\",1,[],[]},{\"3\",\"a1\",1,[],[]},{\"4\",[],0,[],[]}],[],"
+			+ "{[{\"1\",[{\"a1\",\"Knights\",\"S1\",1500,\"1\",3,0,1},{\"w1\",\"Wolves\",\"S2\",2000,\"2\",3,0,2}]}],[]}}}");
+		GuildTests.PressTerritoryWar(replies);
+		TestGame.Server.Start(gs::GameServer.BattlePort);
+		var art = (GameObject)Resources.Load("UI/GuildDefinitelyFightView"); // its four city slots
+		for (int i = 0; i < 4; i++) art.transform.Find("cityRoot/" + i);
+		Transform map = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuildDefinitelyFightView") && (map = BaseView.showViewDic["GuildDefinitelyFightView"].transform)
+			.Find("cityRoot/3").GetComponentsInChildren<GDCityItemView>(true).Any(), 300));
+		Assert.Equal("800", Text(map, "tittle/left/pointDes/point"));
+		Assert.Equal("Lv.2", Text(map, "buffRoot/buff/lv")); // GDSpeciaBuffConfig 1: two cities held
+		Assert.Equal(new[] { "Knights", "Wolves", "Iron Pass", "Sky Citadel" }, Enumerable.Range(0, 4)
+			.Select(i => Text(map.Find("cityRoot/" + i).GetComponentsInChildren<GDCityItemView>(true).First(), "name")));
+		TestGame.Stop();
+	}
 }
