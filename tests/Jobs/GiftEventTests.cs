@@ -9,9 +9,10 @@ using static EquipmentTests;
 public class GiftEventTests
 {
 	/// <summary>Logs in and presses the event's main-city button, the Btn under its icon, shown once the event's data is in.</summary>
-	static void Open(string icon, string view, string replies = null)
+	static void Open(string icon, string view, string replies = null, System.Action art = null)
 	{
 		TestGame.StartAsReturningPlayer(replies);
+		art?.Invoke();
 		FUIButton b = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && Under(icon, null, "MainUIView").gameObject.activeSelf
 			&& (b = Under(icon, "Btn", "MainUIView").GetComponent<FUIButton>()).OnClickCallback != null && !FUIButton.isDisabledBtn));
@@ -19,6 +20,8 @@ public class GiftEventTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view), 600));
 		TestGame.RunUntil(() => false, 30);
 	}
+
+	static GameObject At(string view, string path) => BaseView.showViewDic[view].transform.Find(path).gameObject;
 
 	const string Y = "YearGiftView", GetGift = "/sgame/active_port/active_year_fight_get_gift";
 
@@ -57,26 +60,35 @@ public class GiftEventTests
 		Assert.Contains("active_sid: 2030, id: 8, type: 2", SentNth(GetGift, 2));
 		Assert.True(Award(Y, "YearGift", "Bg/ContentPanel/Content", "Happy New Year!"));
 		Assert.Equal("From Bob", Text("YGGetGiftWidget(Clone)", "List/ScrollView/1/Title", Y));
+		Tap<CommonGetAwardView>(Y, "ok");
+		PressAt(Y, "Content/Btns/Rank");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[Y].GetComponentsInChildren<UILabel>().Where(l => l.name == "index" && l.transform.parent.name != "VIPlv")
+			.Select(l => l.text).SequenceEqual(new[] { "Sent: 15", "Sent: 9" }), 300));
 		TestGame.Stop();
+	}
+
+	/// <summary>On the friends' tab: Send, send with no friend picked (the code's tip), then pick Alice and send two of the five the diamonds buy.</summary>
+	static void SendTwoToAlice<TList, TSend>(string view) where TList : Component where TSend : Component
+	{
+		Press("Tabs", "3", view);
+		Tap<TList>(view, "SendGift");
+		Transform w = null;
+		Assert.True(TestGame.RunUntil(() => (w = BaseView.showViewDic[view].GetComponentsInChildren<TSend>().FirstOrDefault()?.transform) != null
+			&& w.Find("Content/Bg/Hint/Count").GetComponent<UILabel>().text == "5" && w.GetComponentsInChildren<PropuScrollList>().Length > 0, 300));
+		Tap<TSend>(view, "SendGift");
+		Assert.True(Tip("Choose a friend first."));
+		Tap<PropuScrollList>(view, "Bg");
+		Tap<PropuScrollList>(view, "0");
+		Tap<TSend>(view, "AddBtn");
+		Assert.Equal("2", w.Find("Content/SendNum/Background/Label").GetComponent<UILabel>().text);
+		Tap<TSend>(view, "SendGift");
 	}
 
 	[Fact]
 	public void New_year_gifts_go_to_the_friend_chosen_and_cost_diamonds_each()
 	{
 		Open("YearGift", Y);
-		Press("Tabs", "3", Y);
-		Press("YGGetGiftWidget(Clone)", "Btns/SendGift", Y);
-		Assert.True(TestGame.RunUntil(() => Text("YGSendGiftWidget(Clone)", "Content/Bg/Hint/Count", Y) == "5", 300));
-		const string W = "YGSendGiftWidget(Clone)";
-		Press(W, "Content/SendGift", Y);
-		Assert.True(Tip("Choose a friend first."));
-		PressAt(Y, "WidgetsRoot/" + W + "/Content/Buddy/ScrollList(Clone)/Bg");
-		PressAt(Y, "WidgetsRoot/" + W + "/Content/Buddy/ScrollList(Clone)/Bg/Bg/ScrollView/Grid/0");
-		// The picked name's label is named after the friend's row.
-		Assert.Equal("Alice", Text(W, "Content/Buddy/ScrollList(Clone)/Bg/0", Y));
-		PressAt(Y, "WidgetsRoot/" + W + "/Content/SendNum/AddBtn");
-		Assert.Equal("2", Text(W, "Content/SendNum/Background/Label", Y));
-		PressAt(Y, "WidgetsRoot/" + W + "/Content/SendGift");
+		SendTwoToAlice<YGGetGiftWidget, YGSendGiftWidget>(Y);
 		Assert.Contains("active_sid: 2030, num: 2, type: 2, uid: \"10002\", blessing: \"Happy New Year!\"", SentOnce("/sgame/active_port/active_year_fight_send_gift"));
 		Assert.True(Tip("Gifts sent."));
 		Assert.Equal(300, UserInfoModel.inst.RMB);
@@ -93,6 +105,65 @@ public class GiftEventTests
 		Press("YGGetGiftWidget(Clone)", "List/ScrollView/1/Bg", Y);
 		Assert.True(Tip("You have opened all the packets you can today."));
 		Assert.Empty(Sent(GetGift));
+		TestGame.Stop();
+	}
+
+	const string A = "AnniversaryGiftView", AGet = "/sgame/active_port/active_anniversary_fight_get_gift";
+
+	/// <summary>Missing art: the screen's empty widget root, where the code looks a tab's widget up by name before making it.</summary>
+	static void OpenAnniversary() => Open("AnniversaryGift", A, null,
+		() => new GameObject("WidgetsRoot").transform.SetParent(((GameObject)Resources.Load("UI/" + A)).transform, false));
+
+	[Fact]
+	public void Anniversary_gifts_open_on_the_guild_tab_and_all_friends_packets_open_at_once()
+	{
+		OpenAnniversary();
+		// The system packets' and the rank's periods are over: their buttons are gone; the guild tab shows.
+		Assert.False(At(A, "Content/Tabs/1").activeSelf);
+		Assert.False(At(A, "Content/Btns/Rank").activeSelf);
+		Assert.True(At(A, "Content/Btns/Award").activeSelf);
+		Assert.Equal("From Rival", Text("armyWidget", "List/ScrollView/1/Title", A));
+		Assert.Equal("Guild packets left today: 3", Text("armyWidget", "LeftTime", A));
+		Press("armyWidget", "List/ScrollView/1/Bg", A);
+		Assert.True(Tip("Join a guild to open guild gifts."));
+		Press("Tabs", "3", A);
+		Assert.Equal("3 packets", Text("buddyWidget", "List/ScrollView/2/Count", A));
+		Assert.Equal("Friend packets left today: 3", Text("buddyWidget", "LeftTime", A));
+		Press("buddyWidget", "Btns/OneGet", A);
+		Assert.Contains("active_sid: 2031, period: 2, type: 3", SentOnce(AGet));
+		Assert.True(Award(A, "icon", "num", "40"));
+		Assert.Empty(BaseView.showViewDic[A].GetComponentsInChildren<AGGiftWidget>());
+		Tap<CommonGetAwardView>(A, "ok");
+		Press("Tabs", "4", A);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[A].GetComponentsInChildren<UILabel>().Where(l => l.name == "info").Select(l => l.text)
+			.SequenceEqual(new[] { "You shook a system packet x1", "Alice sent you a friend packet x2" }), 300));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Anniversary_gifts_go_to_the_friend_chosen_in_the_friends_period()
+	{
+		OpenAnniversary();
+		SendTwoToAlice<AGGetGiftWidget, AGSendGiftWidget>(A);
+		Assert.Contains("active_sid: 2031, num: 2, type: 2, uid: \"10002\", blessing: \"Happy anniversary, friend!\", period: 2", SentOnce("/sgame/active_port/active_anniversary_fight_send_gift"));
+		Assert.True(Tip("Gifts sent."));
+		Assert.Equal(300, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Anniversary_gift_awards_list_the_claimable_first_and_a_claimed_one_last()
+	{
+		OpenAnniversary();
+		PressAt(A, "Content/Btns/Award");
+		string[] Rows(string label) => BaseView.showViewDic[A].GetComponentsInChildren<AnniversaryGiftAwardWidget>().SelectMany(w => w.GetComponentsInChildren<UILabel>())
+			.Where(l => l.name == label && l.transform.parent.name != "btn").Select(l => l.text).ToArray();
+		Assert.True(TestGame.RunUntil(() => Rows("Label").SequenceEqual(new[] { "Send 1 gifts", "Receive 2 gifts", "Receive 8 gifts" }), 300));
+		Assert.Equal(new[] { "1/1", "1/2", "1/8" }, Rows("progress"));
+		Tap<AnniversaryGiftAwardWidget>(A, "btn");
+		Assert.Contains("active_sid: 2031, id: 1, type: 1", SentOnce("/sgame/active_port/active_year_fight_get_award"));
+		Assert.True(Award(A, "icon", "num", "20"));
+		Assert.True(TestGame.RunUntil(() => Rows("Label").SequenceEqual(new[] { "Receive 2 gifts", "Receive 8 gifts", "Send 1 gifts" })));
 		TestGame.Stop();
 	}
 }
