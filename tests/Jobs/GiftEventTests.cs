@@ -166,4 +166,33 @@ public class GiftEventTests
 		Assert.True(TestGame.RunUntil(() => Rows("Label").SequenceEqual(new[] { "Receive 2 gifts", "Receive 8 gifts", "Send 1 gifts" })));
 		TestGame.Stop();
 	}
+
+	/// <summary>The server's push of a friend's new packet, as the event's push command carries it: a row more on the friends' tab and its dot.</summary>
+	static void FriendPacketPushed(string view, string push)
+	{
+		Press("Tabs", "3", view);
+		TestGame.Server.Push(push, "{friend_gift,{10,\"10003\",\"Bob\",4}}", "sendMsgCmd", "\"" + push + "\"");
+		string[] counts = null;
+		Assert.True(TestGame.RunUntil(() => (counts = BaseView.showViewDic[view].GetComponentsInChildren<UILabel>().Where(l => l.name == "Count").Select(l => l.text).ToArray())
+			.Length == 3 && counts[2] == "4 packets", 300));
+		Assert.True(At(view, "Content/Tabs/3/Point").activeSelf);
+	}
+
+	[Fact]
+	public void New_year_gifts_pushed_in_show_at_once_and_a_system_winner_rolls_by()
+	{
+		Open("YearGift", Y);
+		TestGame.Server.Push("send_active_year_gift_msg", "{sys_gift_broadcast,\"Rival\",[{role_money,500}]}", "sendMsgCmd", "\"send_active_year_gift_msg\"");
+		Assert.True(TestGame.RunUntil(() => Text("PaoMaDeng", "Content", Y) == "Rival shook out Gold*500!", 300));
+		FriendPacketPushed(Y, "send_active_year_gift_msg");
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Anniversary_gifts_pushed_in_show_at_once()
+	{
+		OpenAnniversary();
+		FriendPacketPushed(A, "send_active_anniversary_gift_msg");
+		TestGame.Stop();
+	}
 }
