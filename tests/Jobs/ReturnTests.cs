@@ -9,8 +9,8 @@ public class ReturnTests
 	const string V = "RegressionView";
 
 	/// <summary>Slot 17 of get_user_info, the regression block: {start (12 Dec 07:00), level when gone, offline since, gift claimed (1),
-	/// days, login days, [login gifts claimed], [recharges], [events], [{pack, bought}], [privileges]}.</summary>
-	const string Back = "{1765522800,5,1760000000,1,7,2,[],[],[],[],[]}";
+	/// days, login days, [login gifts claimed], [{day, diamonds topped up}], [{event, days, [tiers claimed]}], [{pack, bought}], [privileges]}.</summary>
+	const string Back = "{1765522800,5,1760000000,1,7,2,[],[{1,300}],[{active_total_cash,7,[]}],[],[]}";
 
 	static string Returning(string block = Back) => Replies("/sgame/role/get_user_info", Changed("/sgame/role/get_user_info", "null,          % 17", block + ", % 17"));
 
@@ -60,7 +60,7 @@ public class ReturnTests
 	[Fact]
 	public void Claimed_gifts_and_packs_bought_to_their_limit_show_as_done()
 	{
-		Open(Returning(Back.Replace(",[],[],[],[],[]}", ",[101],[],[],[{201,2}],[]}")));
+		Open(Returning(Back.Replace(",[],[{1,300}],[{active_total_cash,7,[]}],[],[]}", ",[101],[],[],[{201,2}],[]}")));
 		Assert.True(Under("2", "getted", V).gameObject.activeSelf);
 		Assert.False(Under("2", "get", V).gameObject.activeSelf);
 		Press("preferential", null, V);
@@ -96,6 +96,24 @@ public class ReturnTests
 		Assert.False(Under("2", "get", V).GetComponent<FUIButton>().isEnabled);
 		Press("2", "get", V);
 		Assert.Single(Sent("/sgame/reback/buy"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Return_top_up_claims_a_reached_total_and_a_total_beyond_it_offers_to_recharge()
+	{
+		Open();
+		Press("active_total_cash", null, V);
+		Assert.Equal("Top up 100 diamonds", Text("1", "count", V));
+		Assert.Equal("300/100", Plain(Text("1", "get/get/jindu", V)));
+		Press("1", "get/get", V);
+		Assert.Contains("type: \"active_total_cash\", item_id: 1", ActivityTests2.SentOnce("/sgame/reback/active"));
+		CloseAwards();
+		Assert.True(TestGame.RunUntil(() => Under("1", "get/getted", V).gameObject.activeSelf));
+		Assert.Equal("Recharge", Text("2", "get/get/Label", V));
+		Press("2", "get/get", V);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReChargeView")));
+		Assert.Single(Sent("/sgame/reback/active"));
 		TestGame.Stop();
 	}
 
