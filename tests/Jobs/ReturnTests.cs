@@ -118,6 +118,27 @@ public class ReturnTests
 	}
 
 	[Fact]
+	public void Return_top_up_with_a_choice_claims_the_reward_picked()
+	{
+		Open();
+		Art<FUILabel>("ActivityView/SelectRewardWidget", "Conrtent/SelectBtn/Label");
+		Press("active_total_cash", null, V);
+		Press("3", "get/get", V);
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<RegressionSelectRewardWidget>(V, "SelectRewardWidget(Clone)") != null));
+		Assert.Equal("Select", Text("SelectBtn", "Label", V));
+		Assert.False(Under("SelectBtn", null, V).GetComponent<FUIButton>().isEnabled);
+		Transform[] picks = Under("ChooseRewardRoot", "ScrollView/Grid", V).Cast<Transform>().ToArray();
+		Assert.Equal(new[] { "Silver Chest", "Choice Chest" }, picks.Select(p => p.Find("name").GetComponent<UILabel>().text));
+		UICamera.Click(picks[1].gameObject);
+		TestGame.RunUntil(() => false, 5);
+		Assert.Equal("OK", Text("SelectBtn", "Label", V));
+		Press("SelectBtn", null, V);
+		Assert.Contains("type: \"active_total_cash\", item_id: 3, choose_award: \"2\"", ActivityTests2.SentOnce("/sgame/reback/active"));
+		Assert.True(TestGame.RunUntil(() => ((RegressionTotalCashData)RegressionModel.inst.RegressionDatas["active_total_cash"].Obj).TotalCashDatas.Single(c => c.Id == 3).isReward));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Welcome_back_gift_shows_on_arrival_and_is_claimed_once()
 	{
 		const string G = "BackGiftView";
