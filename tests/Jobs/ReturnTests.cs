@@ -118,6 +118,18 @@ public class ReturnTests
 	}
 
 	[Fact]
+	public void A_top_up_pushed_during_the_return_raises_the_total_of_every_tier()
+	{
+		Open();
+		Press("active_total_cash", null, V);
+		Assert.Equal("Recharge", Text("2", "get/get/Label", V));
+		TestGame.Server.Push("send_regression", "{cash_ok,[{1,300},{2,900}]}");
+		Assert.True(TestGame.RunUntil(() => Plain(Text("2", "get/get/jindu", V)) == "1200/1000"));
+		Assert.Equal("Claim", Text("2", "get/get/Label", V));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Return_top_up_with_a_choice_claims_the_reward_picked()
 	{
 		Open();
