@@ -9,8 +9,8 @@ public class ReturnTests
 	const string V = "RegressionView";
 
 	/// <summary>Slot 17 of get_user_info, the regression block: {start (12 Dec 07:00), level when gone, offline since, gift claimed (1),
-	/// days, login days, [login gifts claimed], [{day, diamonds topped up}], [{event, days, [tiers claimed]}], [{pack, bought}], [privileges]}.</summary>
-	const string Back = "{1765522800,5,1760000000,1,7,2,[],[{1,300}],[{active_total_cash,7,[]}],[],[]}";
+	/// days, login days, [login gifts claimed], [{day, diamonds topped up}], [{event, days, [tiers claimed]}], [{pack, bought}], [[privileges], days]}.</summary>
+	const string Back = "{1765522800,5,1760000000,1,7,2,[],[{1,300}],[{active_total_cash,7,[]}],[],[[shaka_insight,guard_sweep],7]}";
 
 	static string Returning(string block = Back) => Replies("/sgame/role/get_user_info", Changed("/sgame/role/get_user_info", "null,          % 17", block + ", % 17"));
 
@@ -60,7 +60,7 @@ public class ReturnTests
 	[Fact]
 	public void Claimed_gifts_and_packs_bought_to_their_limit_show_as_done()
 	{
-		Open(Returning(Back.Replace(",[],[{1,300}],[{active_total_cash,7,[]}],[],[]}", ",[101],[],[],[{201,2}],[]}")));
+		Open(Returning(Back.Replace(",[],[{1,300}],[{active_total_cash,7,[]}],[],", ",[101],[],[],[{201,2}],")));
 		Assert.True(Under("2", "getted", V).gameObject.activeSelf);
 		Assert.False(Under("2", "get", V).gameObject.activeSelf);
 		Press("preferential", null, V);
@@ -147,6 +147,17 @@ public class ReturnTests
 		Press("SelectBtn", null, V);
 		Assert.Contains("type: \"active_total_cash\", item_id: 3, choose_award: \"2\"", ActivityTests2.SentOnce("/sgame/reback/active"));
 		Assert.True(TestGame.RunUntil(() => ((RegressionTotalCashData)RegressionModel.inst.RegressionDatas["active_total_cash"].Obj).TotalCashDatas.Single(c => c.Id == 3).isReward));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Return_privileges_show_their_text_and_the_days_left()
+	{
+		Open();
+		Press("Privilege", null, V);
+		Assert.Equal("Welcome back, old friend", Text("contentRoot", "titleDesc", V));
+		Assert.Equal("Free Shaka insight changes and extra Athena sweeps each day of your return.", Plain(Text("scroll", "fallDescLabel", V)));
+		Assert.True(TestGame.RunUntil(() => Text("contentRoot", "downTime", V) == "Ends: 2025-12-19 07:00"));
 		TestGame.Stop();
 	}
 
