@@ -235,4 +235,16 @@ public class ReturnTests
 		Assert.True(rows[0].Find("hasGet").gameObject.activeSelf);
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Fist_practice_rank_lists_the_best_scores_and_my_place()
+	{
+		OpenFist();
+		Press("rankBtn", null, F);
+		Assert.Contains("active_sid: 2060", ActivityTests2.SentOnce("/sgame/active_port/get_rank"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<StolePracticeRankView>(F, "rank(Clone)") != null && Text("myRank", null, F) == "My rank: 2"));
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[F].GetComponentsInChildren<SPRankItem>().Length == 2));
+		Assert.Equal(new[] { "Rival", "Tester" }, BaseView.showViewDic[F].GetComponentsInChildren<SPRankItem>().Select(r => r.transform.Find("name").GetComponent<UILabel>().text));
+		TestGame.Stop();
+	}
 }
