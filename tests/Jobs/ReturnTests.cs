@@ -9,8 +9,8 @@ public class ReturnTests
 	const string V = "RegressionView";
 
 	/// <summary>Slot 17 of get_user_info, the regression block: {start (12 Dec 07:00), level when gone, offline since, gift claimed (1),
-	/// days, login days, [login gifts claimed], [recharges], [events], [{pack, bought}], [privileges]}.</summary>
-	const string Back = "{1765522800,5,1760000000,1,7,2,[],[],[],[],[]}";
+	/// days, login days, [login gifts claimed], [{day, diamonds topped up}], [{event, days, [tiers claimed]}], [{pack, bought}], [[privileges], days]}.</summary>
+	const string Back = "{1765522800,5,1760000000,1,7,2,[],[{1,300}],[{active_total_cash,7,[]}],[],[[shaka_insight,guard_sweep],7]}";
 
 	static string Returning(string block = Back) => Replies("/sgame/role/get_user_info", Changed("/sgame/role/get_user_info", "null,          % 17", block + ", % 17"));
 
@@ -60,7 +60,7 @@ public class ReturnTests
 	[Fact]
 	public void Claimed_gifts_and_packs_bought_to_their_limit_show_as_done()
 	{
-		Open(Returning(Back.Replace(",[],[],[],[],[]}", ",[101],[],[],[{201,2}],[]}")));
+		Open(Returning(Back.Replace(",[],[{1,300}],[{active_total_cash,7,[]}],[],", ",[101],[],[],[{201,2}],")));
 		Assert.True(Under("2", "getted", V).gameObject.activeSelf);
 		Assert.False(Under("2", "get", V).gameObject.activeSelf);
 		Press("preferential", null, V);
@@ -96,6 +96,68 @@ public class ReturnTests
 		Assert.False(Under("2", "get", V).GetComponent<FUIButton>().isEnabled);
 		Press("2", "get", V);
 		Assert.Single(Sent("/sgame/reback/buy"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Return_top_up_claims_a_reached_total_and_a_total_beyond_it_offers_to_recharge()
+	{
+		Open();
+		Press("active_total_cash", null, V);
+		Assert.Equal("Top up 100 diamonds", Text("1", "count", V));
+		Assert.Equal("300/100", Plain(Text("1", "get/get/jindu", V)));
+		Press("1", "get/get", V);
+		Assert.Contains("type: \"active_total_cash\", item_id: 1", ActivityTests2.SentOnce("/sgame/reback/active"));
+		CloseAwards();
+		Assert.True(TestGame.RunUntil(() => Under("1", "get/getted", V).gameObject.activeSelf));
+		Assert.Equal("Recharge", Text("2", "get/get/Label", V));
+		Press("2", "get/get", V);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReChargeView")));
+		Assert.Single(Sent("/sgame/reback/active"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_top_up_pushed_during_the_return_raises_the_total_of_every_tier()
+	{
+		Open();
+		Press("active_total_cash", null, V);
+		Assert.Equal("Recharge", Text("2", "get/get/Label", V));
+		TestGame.Server.Push("send_regression", "{cash_ok,[{1,300},{2,900}]}");
+		Assert.True(TestGame.RunUntil(() => Plain(Text("2", "get/get/jindu", V)) == "1200/1000"));
+		Assert.Equal("Claim", Text("2", "get/get/Label", V));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Return_top_up_with_a_choice_claims_the_reward_picked()
+	{
+		Open();
+		Art<FUILabel>("ActivityView/SelectRewardWidget", "Conrtent/SelectBtn/Label");
+		Press("active_total_cash", null, V);
+		Press("3", "get/get", V);
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<RegressionSelectRewardWidget>(V, "SelectRewardWidget(Clone)") != null));
+		Assert.Equal("Select", Text("SelectBtn", "Label", V));
+		Assert.False(Under("SelectBtn", null, V).GetComponent<FUIButton>().isEnabled);
+		Transform[] picks = Under("ChooseRewardRoot", "ScrollView/Grid", V).Cast<Transform>().ToArray();
+		Assert.Equal(new[] { "Silver Chest", "Choice Chest" }, picks.Select(p => p.Find("name").GetComponent<UILabel>().text));
+		UICamera.Click(picks[1].gameObject);
+		TestGame.RunUntil(() => false, 5);
+		Assert.Equal("OK", Text("SelectBtn", "Label", V));
+		Press("SelectBtn", null, V);
+		Assert.Contains("type: \"active_total_cash\", item_id: 3, choose_award: \"2\"", ActivityTests2.SentOnce("/sgame/reback/active"));
+		Assert.True(TestGame.RunUntil(() => ((RegressionTotalCashData)RegressionModel.inst.RegressionDatas["active_total_cash"].Obj).TotalCashDatas.Single(c => c.Id == 3).isReward));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Return_privileges_show_their_text_and_the_days_left()
+	{
+		Open();
+		Press("Privilege", null, V);
+		Assert.Equal("Welcome back, old friend", Text("contentRoot", "titleDesc", V));
+		Assert.Equal("Free Shaka insight changes and extra Athena sweeps each day of your return.", Plain(Text("scroll", "fallDescLabel", V)));
+		Assert.True(TestGame.RunUntil(() => Text("contentRoot", "downTime", V) == "Ends: 2025-12-19 07:00"));
 		TestGame.Stop();
 	}
 
@@ -171,6 +233,18 @@ public class ReturnTests
 		Assert.Contains("active_sid: 2060, score: 100", ActivityTests2.SentOnce("/sgame/active_port/get_kiki_score_award"));
 		Assert.True(TestGame.RunUntil(() => StolelPracticeModel.inst.IsGet(100)));
 		Assert.True(rows[0].Find("hasGet").gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Fist_practice_rank_lists_the_best_scores_and_my_place()
+	{
+		OpenFist();
+		Press("rankBtn", null, F);
+		Assert.Contains("active_sid: 2060", ActivityTests2.SentOnce("/sgame/active_port/get_rank"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<StolePracticeRankView>(F, "rank(Clone)") != null && Text("myRank", null, F) == "My rank: 2"));
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[F].GetComponentsInChildren<SPRankItem>().Length == 2));
+		Assert.Equal(new[] { "Rival", "Tester" }, BaseView.showViewDic[F].GetComponentsInChildren<SPRankItem>().Select(r => r.transform.Find("name").GetComponent<UILabel>().text));
 		TestGame.Stop();
 	}
 }
