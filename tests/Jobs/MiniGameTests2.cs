@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static ActivityTests;
 
-/// <summary>Area 14 of JOBS.md, continued: archery's shooting range.</summary>
+/// <summary>Area 14 of JOBS.md, continued: archery's shooting range, the Miss Yarn dice board.</summary>
 public class MiniGameTests2
 {
 	const string AR = "ArcheryView";
@@ -49,6 +49,52 @@ public class MiniGameTests2
 		Assert.Equal("Score: 10", Text("CurScore", null, AR));
 		Assert.Equal("Plays left: 1", Text("SurplusCount", null, AR));
 		Assert.Equal("Time is up!", Text("Desc", null, AR));
+		TestGame.Stop();
+	}
+
+	const string MY = "MissYarnView";
+
+	/// <summary>Missing art: the board's named tile, player and dice models, its materials and backdrop, the 3D camera's first child;
+	/// the buff and skill lists' scroll views, the tile icon's first child.</summary>
+	static void BoardArt()
+	{
+		Transform view = ((GameObject)Resources.Load("UI/" + MY)).transform, map = view.Find("map");
+		foreach (string list in new[] { "BuffRoot", "SkillRoot" }) view.Find("Content/" + list + "/ScrollView").gameObject.AddComponent<UIScrollView>();
+		view.Find("Content/PrefabRoot/Icon/Sprite");
+		map.Find("Camera/bg");
+		GameObject man = (GameObject)Resources.Load("UI/MissYarn/man");
+		man.transform.Find("model").gameObject.AddComponent<MeshRenderer>();
+		var named = map.gameObject.AddComponent<InspectorDictionaryEx>();
+		named.Keys.AddRange(new[] { "taizi", "man", "dice", "1", "2", "3", "spr" });
+		named.Values.AddRange(new Object[] { Resources.Load("UI/MissYarn/taizi"), man, Resources.Load("UI/MissYarn/dice"),
+			new Material((Shader)null), new Material((Shader)null), new Material((Shader)null), Sprite.Create(null, new Rect(), Vector2.zero) }
+			.Select(o => new InspectorDictionaryEx.DicValue { Obj = o }));
+	}
+
+	[Fact]
+	public void Miss_Yarn_rolls_walks_three_tiles_and_the_gift_there_is_claimed()
+	{
+		OpenFromCity("MissYarn", MY, null, BoardArt);
+		Assert.True(TestGame.RunUntil(() => Text("RankLabel", null, MY) == "Rank: 3"));
+		Assert.Equal("Roll (1 left)", Text("PlayBtn", "Label", MY));
+		Press("PlayBtn", null, MY);
+		Assert.Contains("after: 18", Sent("/sgame/active_saorigo_port/roll_saori_go").Single());
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_saorigo_port/event_saori_go_act").Any(), 600));
+		Assert.Equal(3, MissYarnModel.inst.moveCount);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[MY].GetComponentsInChildren<YarnLuckWidget>().Any(), 60));
+		Assert.Equal(520, UserInfoModel.inst.RMB);
+		Assert.Equal("Roll (0 left)", Text("PlayBtn", "Label", MY));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Miss_Yarn_with_no_dice_and_none_to_buy_does_not_roll()
+	{
+		OpenFromCity("MissYarn", MY, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{3,{1,1765500000,", "{3,{0,1765500000,")), BoardArt);
+		Press("PlayBtn", null, MY);
+		Assert.True(Tip("No dice left."));
+		Assert.Empty(Sent("/sgame/active_saorigo_port/roll_saori_go"));
+		Assert.Equal(0, MissYarnModel.inst.moveCount);
 		TestGame.Stop();
 	}
 }
