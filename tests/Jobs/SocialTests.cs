@@ -38,9 +38,9 @@ public class SocialTests
 	}
 
 	// The friends screen from the main city's second row (folded behind its arrow), on its friend list.
-	static BuddyItem[] OpenFriends()
+	internal static BuddyItem[] OpenFriends(string replies = null)
 	{
-		EquipmentTests.MainCity();
+		EquipmentTests.MainCity(replies);
 		TestGame.Click("MainUIView", "secend");
 		TestGame.Click("MainUIView", "BuddySystem");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BuddySystemView") && Friends().Length == 2, 600));

@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Area 13 of JOBS.md, continued: achievements.</summary>
+/// <summary>Area 13 of JOBS.md, continued: achievements, the friend battle.</summary>
 public class SocialTests2
 {
 	/// <summary>Achievements from the artifact hub of a level-45 player: the adventure kind, its stage rows shown.</summary>
@@ -57,6 +57,50 @@ public class SocialTests2
 		Assert.Equal(new[] { "45/10", "45/60" }, Rows().Select(r => ActivityTests.Plain(Text(r, "progress"))));
 		Assert.Equal("Claim", Text(Rows()[0], "getBtn/label"));
 		Assert.True(BaseView.showViewDic["AchievementView"].transform.Find("Content/leftBg/developedBtn/redPoint").gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	/// <summary>The card of Alice (level 12) from her head in the friend list, for a player of <paramref name="exp"/>.</summary>
+	static Transform OpenFriendCard(int exp)
+	{
+		// Alice's look a hero's (RoleConfig 102), as the player's: the fight's loading shows her as that hero.
+		string replies = PvpTests.Player(exp, TestGame.Replies(), "/sgame/relations/get_relations", ActivityTests.Changed("/sgame/relations/get_relations", "{\"10002\",\"1\",", "{\"10002\",\"102\","));
+		var alice = SocialTests.OpenFriends(replies).Single(r => r.m_playerName.text == "Alice");
+		UICamera.Click(alice.GetComponentsInChildren<CommonUserHead>().Single().GetComponentsInChildren<FUIButton>().First(b => b.OnClickCallback != null).gameObject);
+		BuddyBattleInfoView card = null;
+		Assert.True(TestGame.RunUntil(() => (card = BaseView.showViewDic["BuddySystemView"].GetComponentInChildren<BuddyBattleInfoView>()) != null && Text(card.transform, "Content/UserInfo/Name") == "Alice", 300));
+		return card.transform;
+	}
+
+	[Fact]
+	public void A_friend_s_card_shows_her_defence_and_below_the_arena_s_level_no_fight_starts()
+	{
+		var card = OpenFriendCard(1200);
+		Assert.Equal("3500", Text(card, "Content/UserInfo/DefensivePower/Value"));
+		Assert.Equal(new[] { "12", "10" }, card.Find("Content/Team/scroll/Grid").Cast<Transform>().Select(r => Text(r, "hero/lv")));
+		UICamera.Click(card.Find("Content/battleBtn").gameObject);
+		Assert.True(ActivityTests.Tip("Fights with friends open with the arena."));
+		Assert.Empty(ActivityTests.Sent("/sgame/relations/fight"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_friend_battle_sends_the_team_and_is_fought_out()
+	{
+		var card = OpenFriendCard(5500);
+		// Missing art: the battle screen's three guard slots of the defending side, which a PVP fight shows.
+		for (int i = 0; i < 3; i++) ((GameObject)Resources.Load("UI/BattleView")).transform.Find("Content/EnemyGuardWidget/GuardNode/" + i);
+		Assert.Equal("Fight (3 left)", Text(card, "Content/battleBtn/Label"));
+		UICamera.Click(card.Find("Content/battleBtn").gameObject);
+		PveTests2.Pick("BuddySystemView", "101", "102");
+		TestGame.Click("BuddySystemView", "attack");
+		ActivityTests.Confirm(); // two of five places: fight anyway
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Contains("array: \"101,102\"", ActivityTests.Sent("/sgame/relations/fight").Single());
+		Assert.Equal("33000", BattleSceneManager.inst.LevelDB.id);
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		Assert.NotEmpty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true));
+		Assert.True(BuddySystemModel.s_instance.isBuddyBattle);
 		TestGame.Stop();
 	}
 }
