@@ -219,10 +219,10 @@ namespace UnityEngine
             colliders.RemoveAll(c => c.destroyed || c.gameObject.destroyed);
             var live = colliders.FindAll(c => c.enabled && c.gameObject.InScene && c.gameObject.activeInHierarchy);
             for (int i = 0; i < live.Count; i++)
-                for (int j = i + 1; j < live.Count; j++)
+                for (int j = 0; j < live.Count && live[i].isTrigger; j++)
                 {
                     Collider a = live[i], b = live[j];
-                    if (!a.isTrigger && !b.isTrigger || a.gameObject.FindComponent(typeof(Rigidbody)) == null && b.gameObject.FindComponent(typeof(Rigidbody)) == null) continue;
+                    if (j == i || b.isTrigger && j < i || a.gameObject.FindComponent(typeof(Rigidbody)) == null && b.gameObject.FindComponent(typeof(Rigidbody)) == null) continue;
                     if (!a.bounds.Intersects(b.bounds)) { touching.Remove((a, b)); continue; }
                     if (!touching.Add((a, b))) continue;
                     SendMessageTo(a.gameObject, "OnTriggerEnter", b);
