@@ -9,11 +9,11 @@ public class ArtifactTests
 	const string V = "ArtifactView";
 
 	/// <summary>The Bow of Noon (2001, of the second age) at this level, unbroken and unawakened, for a level 38 player with four awakening stones.</summary>
-	static ArtifactWidget OpenBow(int level)
+	static ArtifactWidget OpenBow(int level, string gold = "10000")
 	{
 		string replies = EquipmentTests.Veteran(), info = Path.Combine(replies, "sgame/role/get_user_info.txt"), user = Path.Combine(replies, "sgame/role/get_user.txt");
 		File.WriteAllText(info, File.ReadAllText(info).Replace("[],            % 11 ", "[{\"2001\"," + level + ",0,0}], % 11 "));
-		File.WriteAllText(user, File.ReadAllText(user).Replace("{1001,5}", "{1001,5},{3901,4}"));
+		File.WriteAllText(user, File.ReadAllText(user).Replace("{1001,5}", "{1001,5},{3901,4}").Replace(" 10000,  ", " " + gold + ",  "));
 		EquipmentTests.MainCity(replies);
 		TestGame.Click("MainUIView", "Fete");
 		EquipmentTests.PressAt("ArtifactMainEntryView", "Content/grid/Artifact");
@@ -58,6 +58,18 @@ public class ArtifactTests
 		Assert.Equal(new[] { "/sgame/artifact_port/up_quality {sid: 2001}" }, ActivityTests.Sent("/sgame/artifact_port/up_quality"));
 		Assert.Equal(5000, UserInfoModel.inst.Gold);
 		Assert.Equal("Lv 3/5", Text(w, "artifactInfo/lv"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void An_artifact_does_not_break_through_without_the_gold()
+	{
+		OpenBow(3, "4000");
+		EquipmentTests.Tap<ArtifactWidget>(V, "Btn");
+		EquipmentTests.Tap<ArtifactSureWidget>(V, "Btn");
+		Assert.True(ActivityTests.Tip("Not enough gold."));
+		Assert.Empty(ActivityTests.Sent("/sgame/artifact_port/up_quality"));
+		Assert.Equal(0, ArtifactModel.inst.CurArtifactData.breakTimes);
 		TestGame.Stop();
 	}
 
