@@ -64,6 +64,8 @@ public class StewardTests
 	public void The_steward_opens_from_the_city_at_level_30_with_the_summon_rows()
 	{
 		Open(Player(""));
+		// Free summons are left: the city's steward button has its red point.
+		Assert.True(BaseView.showViewDic["MainUIView"].transform.Find("Qpanel/SaintSteward/red").gameObject.activeSelf);
 		Assert.Equal("Free 5/5", State("Gold Summon"));
 		Assert.Equal("Free 1/1", State("Diamond Summon"));
 		Assert.Equal("Done today", State("VIP Summon"));
