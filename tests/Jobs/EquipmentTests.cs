@@ -264,7 +264,7 @@ public class EquipmentTests
 		TestGame.RunUntil(() => false, 30); // the hero screen's tabs take clicks 0.4 s after it opens
 		TestGame.Click("HeroRoleView", "BtnCloth");
 		ClothView cloth = null;
-		Assert.True(TestGame.RunUntil(() => (cloth = BaseView.showViewDic["HeroRoleView"].GetComponentInChildren<ClothView>()) != null
+		Assert.True(TestGame.RunUntil(() => (cloth = BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<ClothView>().FirstOrDefault()) != null
 			&& cloth.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "Info" && l.text == "Opens at hero level 10"), 300));
 		Assert.Contains(cloth.GetComponentsInChildren<UILabel>(true), l => l.name == "Name" && l.text == "Arlen Garb");
 		return cloth;
