@@ -106,7 +106,7 @@ public class GuildFightTests
 	}
 
 	[Fact]
-	public void In_its_fight_time_the_territory_war_opens_on_its_map_of_cities()
+	public void In_its_fight_time_the_territory_war_opens_on_its_city_map_and_an_attack_takes_an_unheld_neighbour()
 	{
 		string replies = GuildTests.Member(); // phase 4 (the first fight), my legion's teams set: the center sends the map
 		TestGame.Reply(replies, "/sgame/cross_army_fight_port/get_info", "{ok,1765700000,4,1765500000,[],[],{\"127.0.0.1\",\"" + gs::GameServer.BattlePort + "\"},{1,1},[]}");
@@ -125,6 +125,17 @@ public class GuildFightTests
 		Assert.Equal("Lv.2", Text(map, "buffRoot/buff/lv")); // GDSpeciaBuffConfig 1: two cities held
 		Assert.Equal(new[] { "Knights", "Wolves", "Iron Pass", "Sky Citadel" }, Enumerable.Range(0, 4)
 			.Select(i => Text(map.Find("cityRoot/" + i).GetComponentsInChildren<GDCityItemView>(true).First(), "name")));
+		GDCityItemView citadel = map.Find("cityRoot/3").GetComponentsInChildren<GDCityItemView>(true).First();
+		Assert.True(TestGame.RunUntil(() => citadel.GetComponent<FUIButton>().OnClickCallback != null));
+		UICamera.Click(citadel.gameObject);
+		FUIButton attack = null;
+		Assert.True(TestGame.RunUntil(() => (attack = map.GetComponentsInChildren<GDCityDetailView>().FirstOrDefault()?.transform.Find("Content/attackBtn").GetComponent<FUIButton>())?.OnClickCallback != null));
+		UICamera.Click(attack.gameObject);
+		Transform teams = null;
+		Assert.True(TestGame.RunUntil(() => (teams = map.GetComponentsInChildren<GDSelectTeamView>().FirstOrDefault()?.transform.Find("Content/scroll/grid")) != null && teams.childCount == 1));
+		UICamera.Click(teams.GetChild(0).Find("attackBtn").gameObject);
+		Assert.True(ActivityTests.Tip("The city is taken."));
+		Assert.Equal(new[] { "/sgame_center/center_cross_army_fight_port/fight {cityid: 4, arrayid: 1}" }, ActivityTests.Sent("/sgame_center/center_cross_army_fight_port/fight"));
 		TestGame.Stop();
 	}
 }
