@@ -59,6 +59,23 @@ public class CardTests
 	}
 
 	[Fact]
+	public void The_card_summon_from_the_card_home_draws_a_free_card()
+	{
+		OpenCards();
+		// Missing art: the drawn card's face with its star template.
+		((GameObject)Resources.Load("UI/" + View)).transform.Find("CardLotteryView/AwardCardShow/card/Enabled/Stars/0");
+		TestGame.Click(View, "Lottery");
+		FUIButton one = null;
+		Assert.True(TestGame.RunUntil(() => (one = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.CardLotteryView>(true).SingleOrDefault()?
+			.transform.Find("Content/one").GetComponent<FUIButton>())?.OnClickCallback != null, 120));
+		UICamera.Click(one.gameObject);
+		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == "c30" && c.Sid == "3003"), 120));
+		Assert.Equal("/sgame/lucky_draw/execute {id: 3, choose: 1}", TestGame.Server.Requests.Last(q => q.Contains("lucky_draw/execute")));
+		Assert.Equal(0, RoleEquipCardModel.Inst.m_DiamondFreeCount);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void A_card_from_the_bag_is_equipped_in_the_next_heros_open_slot()
 	{
 		FUIButton[] bag = BrisasBag();
