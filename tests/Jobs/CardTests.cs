@@ -15,6 +15,7 @@ public class CardTests
 		var view = ((GameObject)Resources.Load("UI/" + View)).transform;
 		for (int i = 0; i < 5; i++) view.Find("HomeView/Cards/" + i + "/Enabled/Stars/0");
 		foreach (string stars in new[] { "MyBagView/Content/CardBag/CardItem", "MyBagView/Content/CardShow/Card", "StrongStarView/Content/CardShow/Card" }) view.Find(stars + "/Enabled/Stars/0");
+		view.Find("StrongStarView/Content/StarBag/Result/Stars/0");
 		((GameObject)Resources.Load("UI/RoleEquipCard/CardDetailView")).transform.Find("Stars/0");
 		TestGame.Click("HeroRoleView", "RoleEquipCard");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(View) && BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.BottomBtnsView>(true).SingleOrDefault()?.UI_Lottery != null, 300));
@@ -89,20 +90,26 @@ public class CardTests
 		TestGame.Stop();
 	}
 
-	/// <summary>The upgrade screen of the Frost Card in Brisa's bag, from its detail popup; its EXP scroll's button.</summary>
+	/// <summary>The upgrade screen of a card in Brisa's bag, from its detail popup, on its level tab with the EXP scroll.</summary>
+	static Transform Strong(int card, string goods = "")
+	{
+		UICamera.Click(BrisasBag(goods)[card].gameObject);
+		Detail(1, "Upgrade");
+		Transform strong = null;
+		Assert.True(TestGame.RunUntil(() => (strong = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.StrongStarView>(true).SingleOrDefault()?.transform)?
+			.Find("Content/StrongBag/ItemInfo/ScrollView/Grid").childCount == 1, 120));
+		return strong;
+	}
+
+	/// <summary>The EXP scroll's button on the Frost Card's upgrade screen.</summary>
 	static FUIButton Upgrade(string goods)
 	{
-		UICamera.Click(BrisasBag(goods)[0].gameObject);
-		Detail(1, "Upgrade");
-		Transform grid = null;
-		Assert.True(TestGame.RunUntil(() => (grid = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.StrongStarView>(true).SingleOrDefault()?
-			.transform.Find("Content/StrongBag/ItemInfo/ScrollView/Grid"))?.childCount == 1, 120));
-		FUIButton scroll = grid.GetChild(0).GetComponent<FUIButton>();
+		FUIButton scroll = Strong(0, goods).Find("Content/StrongBag/ItemInfo/ScrollView/Grid").GetChild(0).GetComponent<FUIButton>();
 		Assert.Equal("EXP+150", Label(scroll, "desc"));
 		return scroll;
 	}
 
-	static string Strong(string path) => BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.StrongStarView>(true).Single().transform.Find("Content/StrongBag/" + path).GetComponent<UILabel>().text;
+	static string Strong(string path) => Label(BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.StrongStarView>(true).Single(), "Content/StrongBag/" + path);
 
 	[Fact]
 	public void An_EXP_scroll_raises_a_cards_level()
@@ -124,6 +131,20 @@ public class CardTests
 		UICamera.Click(Upgrade("").gameObject);
 		Assert.True(ActivityTests.Tip("Not enough materials."));
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.Contains("add_exp"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_copy_of_a_card_raises_its_star()
+	{
+		Transform strong = Strong(1); // the first Flame Card; two copies are in the bag
+		UICamera.Click(strong.Find("Content/Btns/StarBtn").gameObject);
+		Assert.Equal("2/1", Label(strong, "Content/StarBag/Top/HaveNum"));
+		Assert.Equal("5000", Label(strong, "Content/StarBag/Consume/NeedNum"));
+		UICamera.Click(strong.Find("Content/StarBag/Consume/Btn").gameObject);
+		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Single(c => c.Uid == "c1").Star == 2, 120));
+		Assert.Equal("/sgame/force_card_port/up_star {card_id: \"c1\"}", TestGame.Server.Requests.Last(q => q.Contains("up_star")));
+		Assert.Equal(3, RoleEquipCardModel.Inst.CardList.Count);
 		TestGame.Stop();
 	}
 
