@@ -16,6 +16,9 @@ public class CardTests
 		for (int i = 0; i < 5; i++) view.Find("HomeView/Cards/" + i + "/Enabled/Stars/0");
 		foreach (string stars in new[] { "MyBagView/Content/CardBag/CardItem", "MyBagView/Content/CardShow/Card", "StrongStarView/Content/CardShow/Card" }) view.Find(stars + "/Enabled/Stars/0");
 		view.Find("StrongStarView/Content/StarBag/Result/Stars/0");
+		foreach (string stars in new[] { "ComposesView/ChildCards/Root/0", "ComposesView/ChildCards/Root/1", "ComposesView/ParentCard", "BagView/Content/menu/bigCardItem" }) view.Find(stars + "/Enabled/Stars/0");
+		view.Find("ComposesView/History/Root/0");
+		view.Find("BagView/Content/menu/smallCardItem/Stars/0");
 		((GameObject)Resources.Load("UI/RoleEquipCard/CardDetailView")).transform.Find("Stars/0");
 		TestGame.Click("HeroRoleView", "RoleEquipCard");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(View) && BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.BottomBtnsView>(true).SingleOrDefault()?.UI_Lottery != null, 300));
@@ -145,6 +148,42 @@ public class CardTests
 		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Single(c => c.Uid == "c1").Star == 2, 120));
 		Assert.Equal("/sgame/force_card_port/up_star {card_id: \"c1\"}", TestGame.Server.Requests.Last(q => q.Contains("up_star")));
 		Assert.Equal(3, RoleEquipCardModel.Inst.CardList.Count);
+		TestGame.Stop();
+	}
+
+	static RoleEquipCard.ComposesView Composer()
+	{
+		OpenCards();
+		TestGame.Click(View, "Composes");
+		RoleEquipCard.ComposesView composer = null;
+		Assert.True(TestGame.RunUntil(() => (composer = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.ComposesView>(true).SingleOrDefault())?.UI_ComposeBtn.OnClickCallback != null, 120));
+		return composer;
+	}
+
+	[Fact]
+	public void The_Storm_Card_is_composed_of_its_two_cards()
+	{
+		UICamera.Click(Composer().UI_ParentCard.gameObject);
+		FUIButton storm = null;
+		Assert.True(TestGame.RunUntil(() => (storm = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.BagView>(true).SingleOrDefault()?
+			.GetComponentsInChildren<FUIButton>(true).FirstOrDefault(b => b.transform.Find("Enabled/Name")?.GetComponent<FUILabel>().text == "Storm Card")) != null, 120));
+		UICamera.Click(storm.gameObject);
+		Detail(0, "Compose");
+		RoleEquipCard.ComposesView composer = null;
+		Assert.True(TestGame.RunUntil(() => (composer = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.ComposesView>(true).SingleOrDefault())?.UI_ParentCard.DB?.id == "3003", 120));
+		TestGame.Click(View, "ComposeBtn");
+		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == "c40"), 120));
+		Assert.Equal("/sgame/force_card_port/compose {target: \"3003\"}", TestGame.Server.Requests.Last(q => q.Contains("compose")));
+		Assert.Equal("3003,3001,3001", string.Join(",", RoleEquipCardModel.Inst.CardList.Select(c => c.Sid).OrderByDescending(x => x)));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Composing_without_a_chosen_card_sends_nothing()
+	{
+		UICamera.Click(Composer().UI_ComposeBtn.gameObject);
+		Assert.True(ActivityTests.Tip("Choose a card to compose first."));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.Contains("force_card_port/compose"));
 		TestGame.Stop();
 	}
 
