@@ -19,6 +19,8 @@ public class CardTests
 		foreach (string stars in new[] { "ComposesView/ChildCards/Root/0", "ComposesView/ChildCards/Root/1", "ComposesView/ParentCard", "BagView/Content/menu/bigCardItem" }) view.Find(stars + "/Enabled/Stars/0");
 		view.Find("ComposesView/History/Root/0");
 		view.Find("BagView/Content/menu/smallCardItem/Stars/0");
+		view.Find("RecycleView/Content/Bottom/smallCard/Size/Stars/0");
+		view.Find("RecycleView/Content/Center/CardItem/Enabled/Stars/0");
 		((GameObject)Resources.Load("UI/RoleEquipCard/CardDetailView")).transform.Find("Stars/0");
 		TestGame.Click("HeroRoleView", "RoleEquipCard");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(View) && BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.BottomBtnsView>(true).SingleOrDefault()?.UI_Lottery != null, 300));
@@ -184,6 +186,40 @@ public class CardTests
 		UICamera.Click(Composer().UI_ComposeBtn.gameObject);
 		Assert.True(ActivityTests.Tip("Choose a card to compose first."));
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.Contains("force_card_port/compose"));
+		TestGame.Stop();
+	}
+
+	static Transform Recycler()
+	{
+		OpenCards();
+		TestGame.Click(View, "Decomposes");
+		Transform recycler = null;
+		Assert.True(TestGame.RunUntil(() => (recycler = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.RecycleView>(true).SingleOrDefault()?.transform)?
+			.Find("Content/Center/Resolve/OK").GetComponent<FUIButton>().OnClickCallback != null, 120));
+		return recycler;
+	}
+
+	[Fact]
+	public void A_chosen_card_is_broken_down()
+	{
+		Transform recycler = Recycler();
+		Transform card = null;
+		Assert.True(TestGame.RunUntil(() => (card = recycler.Find("Content/Bottom/CardView").Cast<Transform>().FirstOrDefault()) != null, 120));
+		UICamera.Click(card.gameObject);
+		Detail(0, "Add");
+		UICamera.Click(recycler.Find("Content/Center/Resolve/OK").gameObject);
+		UICamera.Click(recycler.Find("Content/Center/Tips/Yes").gameObject);
+		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Count == 3, 120));
+		Assert.Matches("^/sgame/force_card_port/decompose {card_id: \"c[123]\"}$", TestGame.Server.Requests.Last(q => q.Contains("decompose")));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Breaking_down_no_card_sends_nothing()
+	{
+		UICamera.Click(Recycler().Find("Content/Center/Resolve/OK").gameObject);
+		Assert.True(ActivityTests.Tip("Add cards to break down first."));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.Contains("decompose"));
 		TestGame.Stop();
 	}
 
