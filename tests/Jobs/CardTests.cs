@@ -15,6 +15,12 @@ public class CardTests
 		var view = ((GameObject)Resources.Load("UI/" + View)).transform;
 		for (int i = 0; i < 5; i++) view.Find("HomeView/Cards/" + i + "/Enabled/Stars/0");
 		foreach (string stars in new[] { "MyBagView/Content/CardBag/CardItem", "MyBagView/Content/CardShow/Card", "StrongStarView/Content/CardShow/Card" }) view.Find(stars + "/Enabled/Stars/0");
+		view.Find("StrongStarView/Content/StarBag/Result/Stars/0");
+		foreach (string stars in new[] { "ComposesView/ChildCards/Root/0", "ComposesView/ChildCards/Root/1", "ComposesView/ParentCard", "BagView/Content/menu/bigCardItem" }) view.Find(stars + "/Enabled/Stars/0");
+		view.Find("ComposesView/History/Root/0");
+		view.Find("BagView/Content/menu/smallCardItem/Stars/0");
+		view.Find("RecycleView/Content/Bottom/smallCard/Size/Stars/0");
+		view.Find("RecycleView/Content/Center/CardItem/Enabled/Stars/0");
 		((GameObject)Resources.Load("UI/RoleEquipCard/CardDetailView")).transform.Find("Stars/0");
 		TestGame.Click("HeroRoleView", "RoleEquipCard");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(View) && BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.BottomBtnsView>(true).SingleOrDefault()?.UI_Lottery != null, 300));
@@ -59,6 +65,23 @@ public class CardTests
 	}
 
 	[Fact]
+	public void The_card_summon_from_the_card_home_draws_a_free_card()
+	{
+		OpenCards();
+		// Missing art: the drawn card's face with its star template.
+		((GameObject)Resources.Load("UI/" + View)).transform.Find("CardLotteryView/AwardCardShow/card/Enabled/Stars/0");
+		TestGame.Click(View, "Lottery");
+		FUIButton one = null;
+		Assert.True(TestGame.RunUntil(() => (one = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.CardLotteryView>(true).SingleOrDefault()?
+			.transform.Find("Content/one").GetComponent<FUIButton>())?.OnClickCallback != null, 120));
+		UICamera.Click(one.gameObject);
+		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == "c30" && c.Sid == "3003"), 120));
+		Assert.Equal("/sgame/lucky_draw/execute {id: 3, choose: 1}", TestGame.Server.Requests.Last(q => q.Contains("lucky_draw/execute")));
+		Assert.Equal(0, RoleEquipCardModel.Inst.m_DiamondFreeCount);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void A_card_from_the_bag_is_equipped_in_the_next_heros_open_slot()
 	{
 		FUIButton[] bag = BrisasBag();
@@ -72,20 +95,26 @@ public class CardTests
 		TestGame.Stop();
 	}
 
-	/// <summary>The upgrade screen of the Frost Card in Brisa's bag, from its detail popup; its EXP scroll's button.</summary>
+	/// <summary>The upgrade screen of a card in Brisa's bag, from its detail popup, on its level tab with the EXP scroll.</summary>
+	static Transform Strong(int card, string goods = "")
+	{
+		UICamera.Click(BrisasBag(goods)[card].gameObject);
+		Detail(1, "Upgrade");
+		Transform strong = null;
+		Assert.True(TestGame.RunUntil(() => (strong = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.StrongStarView>(true).SingleOrDefault()?.transform)?
+			.Find("Content/StrongBag/ItemInfo/ScrollView/Grid").childCount == 1, 120));
+		return strong;
+	}
+
+	/// <summary>The EXP scroll's button on the Frost Card's upgrade screen.</summary>
 	static FUIButton Upgrade(string goods)
 	{
-		UICamera.Click(BrisasBag(goods)[0].gameObject);
-		Detail(1, "Upgrade");
-		Transform grid = null;
-		Assert.True(TestGame.RunUntil(() => (grid = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.StrongStarView>(true).SingleOrDefault()?
-			.transform.Find("Content/StrongBag/ItemInfo/ScrollView/Grid"))?.childCount == 1, 120));
-		FUIButton scroll = grid.GetChild(0).GetComponent<FUIButton>();
+		FUIButton scroll = Strong(0, goods).Find("Content/StrongBag/ItemInfo/ScrollView/Grid").GetChild(0).GetComponent<FUIButton>();
 		Assert.Equal("EXP+150", Label(scroll, "desc"));
 		return scroll;
 	}
 
-	static string Strong(string path) => BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.StrongStarView>(true).Single().transform.Find("Content/StrongBag/" + path).GetComponent<UILabel>().text;
+	static string Strong(string path) => Label(BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.StrongStarView>(true).Single(), "Content/StrongBag/" + path);
 
 	[Fact]
 	public void An_EXP_scroll_raises_a_cards_level()
@@ -107,6 +136,90 @@ public class CardTests
 		UICamera.Click(Upgrade("").gameObject);
 		Assert.True(ActivityTests.Tip("Not enough materials."));
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.Contains("add_exp"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_copy_of_a_card_raises_its_star()
+	{
+		Transform strong = Strong(1); // the first Flame Card; two copies are in the bag
+		UICamera.Click(strong.Find("Content/Btns/StarBtn").gameObject);
+		Assert.Equal("2/1", Label(strong, "Content/StarBag/Top/HaveNum"));
+		Assert.Equal("5000", Label(strong, "Content/StarBag/Consume/NeedNum"));
+		UICamera.Click(strong.Find("Content/StarBag/Consume/Btn").gameObject);
+		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Single(c => c.Uid == "c1").Star == 2, 120));
+		Assert.Equal("/sgame/force_card_port/up_star {card_id: \"c1\"}", TestGame.Server.Requests.Last(q => q.Contains("up_star")));
+		Assert.Equal(3, RoleEquipCardModel.Inst.CardList.Count);
+		TestGame.Stop();
+	}
+
+	static RoleEquipCard.ComposesView Composer()
+	{
+		OpenCards();
+		TestGame.Click(View, "Composes");
+		RoleEquipCard.ComposesView composer = null;
+		Assert.True(TestGame.RunUntil(() => (composer = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.ComposesView>(true).SingleOrDefault())?.UI_ComposeBtn.OnClickCallback != null, 120));
+		return composer;
+	}
+
+	[Fact]
+	public void The_Storm_Card_is_composed_of_its_two_cards()
+	{
+		UICamera.Click(Composer().UI_ParentCard.gameObject);
+		FUIButton storm = null;
+		Assert.True(TestGame.RunUntil(() => (storm = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.BagView>(true).SingleOrDefault()?
+			.GetComponentsInChildren<FUIButton>(true).FirstOrDefault(b => b.transform.Find("Enabled/Name")?.GetComponent<FUILabel>().text == "Storm Card")) != null, 120));
+		UICamera.Click(storm.gameObject);
+		Detail(0, "Compose");
+		RoleEquipCard.ComposesView composer = null;
+		Assert.True(TestGame.RunUntil(() => (composer = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.ComposesView>(true).SingleOrDefault())?.UI_ParentCard.DB?.id == "3003", 120));
+		TestGame.Click(View, "ComposeBtn");
+		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == "c40"), 120));
+		Assert.Equal("/sgame/force_card_port/compose {target: \"3003\"}", TestGame.Server.Requests.Last(q => q.Contains("compose")));
+		Assert.Equal("3003,3001,3001", string.Join(",", RoleEquipCardModel.Inst.CardList.Select(c => c.Sid).OrderByDescending(x => x)));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Composing_without_a_chosen_card_sends_nothing()
+	{
+		UICamera.Click(Composer().UI_ComposeBtn.gameObject);
+		Assert.True(ActivityTests.Tip("Choose a card to compose first."));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.Contains("force_card_port/compose"));
+		TestGame.Stop();
+	}
+
+	static Transform Recycler()
+	{
+		OpenCards();
+		TestGame.Click(View, "Decomposes");
+		Transform recycler = null;
+		Assert.True(TestGame.RunUntil(() => (recycler = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.RecycleView>(true).SingleOrDefault()?.transform)?
+			.Find("Content/Center/Resolve/OK").GetComponent<FUIButton>().OnClickCallback != null, 120));
+		return recycler;
+	}
+
+	[Fact]
+	public void A_chosen_card_is_broken_down()
+	{
+		Transform recycler = Recycler();
+		Transform card = null;
+		Assert.True(TestGame.RunUntil(() => (card = recycler.Find("Content/Bottom/CardView").Cast<Transform>().FirstOrDefault()) != null, 120));
+		UICamera.Click(card.gameObject);
+		Detail(0, "Add");
+		UICamera.Click(recycler.Find("Content/Center/Resolve/OK").gameObject);
+		UICamera.Click(recycler.Find("Content/Center/Tips/Yes").gameObject);
+		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Count == 3, 120));
+		Assert.Matches("^/sgame/force_card_port/decompose {card_id: \"c[123]\"}$", TestGame.Server.Requests.Last(q => q.Contains("decompose")));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Breaking_down_no_card_sends_nothing()
+	{
+		UICamera.Click(Recycler().Find("Content/Center/Resolve/OK").gameObject);
+		Assert.True(ActivityTests.Tip("Add cards to break down first."));
+		Assert.DoesNotContain(TestGame.Server.Requests, q => q.Contains("decompose"));
 		TestGame.Stop();
 	}
 
