@@ -297,6 +297,7 @@ public class StewardTests
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/arena/all_integral_award").Length == 1, 300));
 		Assert.Equal("/sgame/arena/all_integral_award {index: \"1\"}", ActivityTests.Sent("/sgame/arena/all_integral_award")[0]);
 		Assert.Single(ActivityTests.Sent("/sgame/arena/house_keeper_sweep"));
+		Assert.Contains("800", Awards());
 		TestGame.Stop();
 	}
 
@@ -320,6 +321,66 @@ public class StewardTests
 		Run("Garrisons");
 		Assert.True(ActivityTests.Tip("Place a garrison first."));
 		Assert.Empty(ActivityTests.Sent("/sgame/shara/house_keeper_resource_gain"));
+		TestGame.Stop();
+	}
+	/// <summary>The steward's summon layout for the one-draw summons (choose 1; the lottery's own draw reads another layout).</summary>
+	static string Summoned() => PvpTests.Term(null, "sgame/lucky_draw/execute.choose=5");
+
+	[Fact]
+	public void The_free_diamond_summon_is_drawn_once()
+	{
+		Open(Player("", "/sgame/lucky_draw/execute", Summoned()));
+		Run("Diamond Summon");
+		Assert.Equal(new[] { "2", "3000", "1" }, Awards());
+		Assert.Equal(new[] { "/sgame/lucky_draw/execute {id: 22001, choose: 1}" }, ActivityTests.Sent("/sgame/lucky_draw/execute"));
+		Assert.Equal("Done today", State("Diamond Summon"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_free_vip_summon_is_drawn_once_one_is_left()
+	{
+		// One free VIP draw left today: the lottery wheels of role/get_user (slot 24).
+		string replies = Player("", "/sgame/lucky_draw/execute", Summoned()), user = Path.Combine(replies, "sgame/role/get_user.txt");
+		File.WriteAllText(user, File.ReadAllText(user).Replace("{22003,0,0,0,0}", "{22003,0,1,0,0}"));
+		Open(replies);
+		Assert.Equal("Free 1/1", State("VIP Summon"));
+		Run("VIP Summon");
+		Assert.Equal(new[] { "2", "3000", "1" }, Awards());
+		Assert.Equal(new[] { "/sgame/lucky_draw/execute {id: 22003, choose: 1}" }, ActivityTests.Sent("/sgame/lucky_draw/execute"));
+		Assert.Equal("Done today", State("VIP Summon"));
+		TestGame.Stop();
+	}
+
+	/// <summary>Maze 1 open today with its two resets left and not entered yet (the login's maze slots 7-8).</summary>
+	static string InMaze(params string[] routeTerms)
+	{
+		string replies = Player("", routeTerms), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
+		File.WriteAllText(info, File.ReadAllText(info).Replace("[],[],         % 7-8", "[{1,\"0\",\"0\",\"1\"}],[{1,2,1,0,[]}], % 7-8"));
+		return replies;
+	}
+
+	[Fact]
+	public void Todays_mazes_are_swept_once_one_is_passed()
+	{
+		Open(InMaze(), "ChallengeButton");
+		Assert.Equal("Sweeps today's maze Forest Maze", Row("Mazes").UI_tips.text);
+		Assert.Equal("Left 3/3", State("Mazes"));
+		Run("Mazes");
+		Assert.Equal(new[] { "2000", "1" }, Awards());
+		Assert.Contains("/sgame/maze/get_finish_maze {type: 1}", TestGame.Server.Requests);
+		Assert.Single(ActivityTests.Sent("/sgame/maze/sweep_all"));
+		Assert.Equal("Done today", State("Mazes"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_maze_never_passed_is_not_swept()
+	{
+		Open(InMaze("/sgame/maze/get_finish_maze", "[]"), "ChallengeButton");
+		Run("Mazes");
+		Assert.True(ActivityTests.Tip("Pass a maze first."));
+		Assert.Empty(ActivityTests.Sent("/sgame/maze/sweep_all"));
 		TestGame.Stop();
 	}
 }
