@@ -99,21 +99,49 @@ public class ArtifactTests
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void A_built_statue_s_part_is_upgraded_to_its_next_quality_for_gold()
+	/// <summary>A level 38 player whose Statue of Seiya has its helmet bought (quality 1 of 2): its statue panel, tapped in the temple.</summary>
+	static StatueAttributeWidget BuiltStatue()
 	{
-		// A level 38 player whose Statue of Seiya has its helmet bought (quality 1 of 2).
 		EquipmentTests.EnterTemple(false, r =>
 		{
 			string v = EquipmentTests.Veteran(), info = "sgame/role/get_user_info.txt";
 			File.Copy(Path.Combine(v, "sgame/role/get_user.txt"), Path.Combine(r, "sgame/role/get_user.txt"), true);
 			File.WriteAllText(Path.Combine(r, info), File.ReadAllText(Path.Combine(v, info)).Replace("[],            % 9 ", "[{1,[{101,[{1011,1}]}]}], % 9 "));
 		});
-		// Missing art: the statue panel's tab of the helmet, which its prefab holds (selected at the start).
-		BaseView.showViewDic["FeteGodView"].transform.Find("StatueAttributeWidget/Content/TopShow/ToggleGroup/0").gameObject.AddComponent<UIToggle>().startsActive = true;
+		// Missing art: the statue panel's tab of the helmet and the row of its pendant, which its prefab holds.
+		Transform panel = BaseView.showViewDic["FeteGodView"].transform.Find("StatueAttributeWidget/Content");
+		panel.Find("TopShow/ToggleGroup/0").gameObject.AddComponent<UIToggle>().startsActive = true;
+		panel.Find("DownShow/0");
 		EquipmentTests.Tap<StatueItem>("FeteGodView", "Tex");
 		StatueAttributeWidget w = null;
 		Assert.True(TestGame.RunUntil(() => (w = BaseView.showViewDic["FeteGodView"].GetComponentInChildren<StatueAttributeWidget>()) != null, 60));
+		return w;
+	}
+
+	[Fact]
+	public void A_built_statue_s_pendant_is_bought_for_gold()
+	{
+		StatueAttributeWidget w = BuiltStatue();
+		StatuePartAccItem row = null;
+		Assert.True(TestGame.RunUntil(() => (row = w.GetComponentsInChildren<StatuePartAccItem>().FirstOrDefault()) != null, 60));
+		Assert.Equal("Necklace", row.transform.Find("Title/Label").GetComponent<UILabel>().text);
+		Assert.True(TestGame.RunUntil(() => row.GetComponent<FUIButton>().OnClickCallback != null));
+		UICamera.Click(row.gameObject);
+		FeteStatuePendantWidgetsView buy = null;
+		Assert.True(TestGame.RunUntil(() => (buy = BaseView.showViewDic["FeteGodView"].GetComponentsInChildren<FeteStatuePendantWidgetsView>().FirstOrDefault()) != null, 60));
+		Assert.Equal("[5f330d]3000[-]", buy.transform.Find("Content/Consume/Num").GetComponent<UILabel>().text);
+		EquipmentTests.Tap<FeteStatuePendantWidgetsView>("FeteGodView", "Btn");
+		Assert.True(TestGame.RunUntil(() => FeteGodModel.inst.GetStatueWithId("101").GetPendantData("1015").Quality == 1, 300));
+		Assert.Equal(new[] { "/sgame/sacrifice/buy_statue_strap {temple_id: 1, statue_id: 101, strap_id: 1015, type: 0}" }, ActivityTests.Sent("/sgame/sacrifice/buy_statue_strap"));
+		Assert.Equal(10000 - 3000, UserInfoModel.inst.Gold);
+		Assert.True(buy.transform.Find("Content/buySuccessPanel").gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_built_statue_s_part_is_upgraded_to_its_next_quality_for_gold()
+	{
+		StatueAttributeWidget w = BuiltStatue();
 		Assert.Equal("Upgrade", w.transform.Find("Content/TopShow/ChangeBtn/Label").GetComponent<UILabel>().text);
 		Assert.Equal("[efdf9e]4000[-]", w.transform.Find("Content/TopShow/Money/Label").GetComponent<UILabel>().text);
 		EquipmentTests.Tap<StatueAttributeWidget>("FeteGodView", "ChangeBtn");
