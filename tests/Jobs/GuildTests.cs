@@ -168,6 +168,12 @@ public class GuildTests
 	static T OpenActivity<T>(string id, params (string, string)[] variants) where T : Component
 	{
 		OpenGuild(variants);
+		return Activity<T>(id);
+	}
+
+	/// <summary>From the open legion screen: its activity <paramref name="id"/>.</summary>
+	internal static T Activity<T>(string id) where T : Component
+	{
 		// Missing art: the boss map with a place per boss under "roles" and "levels" and its cameras, as its prefab has.
 		var map = (GameObject)Resources.Load("UI/ArmyBoss/map");
 		map.transform.Find("roles/0"); map.transform.Find("back");

@@ -383,4 +383,33 @@ public class StewardTests
 		Assert.Empty(ActivityTests.Sent("/sgame/maze/sweep_all"));
 		TestGame.Stop();
 	}
+	[Fact]
+	public void The_legion_bosss_fights_left_are_swept_by_teams_of_five()
+	{
+		// In legion a1 of level 3 (exp 3500), with six heroes; the legion boss screen, seen first, loads the fights left.
+		string replies = Player("", PvpTests.SixHeroes()), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
+		string legion = GuildTests.MyLegion.Replace(",1500,", ",3500,");
+		File.WriteAllText(info, File.ReadAllText(info).Replace("{\"\",0,0,0,[],0,0,[],0,[]},{0,[]},[]", PvpTests.Term(replies, "sgame/army/get_role_army_info")
+			+ "," + legion + "," + PvpTests.Term(replies, "sgame/army/get_army_skills")));
+		TestGame.Reply(replies, "/sgame/army/get_army_info", legion);
+		EquipmentTests.MainCity(replies);
+		TestGame.Click("MainUIView", "Army");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SociatySystemView"), 300));
+		GuildTests.Activity<ArmyBossView>("2");
+		Assert.True(TestGame.RunUntil(() => ArmyBossModel.inst.remainCount == 2, 300));
+		// Back to the city: the screens' own quit and close buttons.
+		TestGame.Click("ArmyBossView", "quit");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("ArmyBossView"), 300));
+		TestGame.Click("SociatySystemView", "Close");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUIButton>("MainUIView", "SaintSteward")?.gameObject.activeInHierarchy == true, 300));
+		TestGame.Click("MainUIView", "SaintSteward");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(V), 600));
+		Tab("GroupButton");
+		Assert.Equal("Fights left: 2", State("Legion Boss"));
+		Run("Legion Boss");
+		Assert.Equal(new[] { "100", "2000" }, Awards());
+		Assert.Equal(2, ActivityTests.Sent("/sgame/army_boss_port/house_keeper_fight_sweep").Length);
+		Assert.Equal(1, ArmyBossModel.inst.remainCount);
+		TestGame.Stop();
+	}
 }
