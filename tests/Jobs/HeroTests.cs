@@ -40,7 +40,7 @@ public class HeroTests
 	{
 		OpenHeroBag(replies);
 		UICamera.Click(Card(name).transform.Find("HeroBgCardItemView").gameObject);
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroRoleView") && BaseView.showViewDic["HeroRoleView"].GetComponentInChildren<HeroRoleInfo>(true) != null, 300));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroRoleView") && BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<HeroRoleInfo>(true).Any(), 300));
 	}
 
 	/// <summary>The level-up panel's row of an EXP potion, opened with the hero screen's level-up button.</summary>
