@@ -21,6 +21,7 @@ public class CardTests
 		view.Find("BagView/Content/menu/smallCardItem/Stars/0");
 		view.Find("RecycleView/Content/Bottom/smallCard/Size/Stars/0");
 		view.Find("RecycleView/Content/Center/CardItem/Enabled/Stars/0");
+		view.Find("RecycleView/Content/Center/Rebirth/RebirthCard/Enabled/Stars/0");
 		((GameObject)Resources.Load("UI/RoleEquipCard/CardDetailView")).transform.Find("Stars/0");
 		TestGame.Click("HeroRoleView", "RoleEquipCard");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(View) && BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.BottomBtnsView>(true).SingleOrDefault()?.UI_Lottery != null, 300));
@@ -220,6 +221,25 @@ public class CardTests
 		UICamera.Click(Recycler().Find("Content/Center/Resolve/OK").gameObject);
 		Assert.True(ActivityTests.Tip("Add cards to break down first."));
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.Contains("decompose"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_rebirth_gives_back_a_cards_EXP()
+	{
+		Transform recycler = Recycler();
+		UICamera.Click(recycler.Find("Content/rebirthBtn").gameObject);
+		Transform bottom = recycler.Find("Content/Bottom/CardView");
+		Assert.True(TestGame.RunUntil(() => bottom.childCount == 1, 120)); // only the Frost Card holds EXP
+		UICamera.Click(bottom.GetChild(0).gameObject);
+		Detail(0, "Add");
+		Assert.Equal("Frost Card", Label(recycler, "Content/Center/Rebirth/RebirthCard/Enabled/Name"));
+		UICamera.Click(recycler.Find("Content/Center/Rebirth/Lv").gameObject);
+		UICamera.Click(recycler.Find("Content/Center/Rebirth/OK").gameObject);
+		UICamera.Click(recycler.Find("Content/Center/Tips/Yes").gameObject);
+		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Single(c => c.Uid == "c2").Exp == 0, 120));
+		Assert.Equal("/sgame/force_card_port/reborn {card_id: \"c2\", type: 1}", TestGame.Server.Requests.Last(q => q.Contains("reborn")));
+		Assert.Equal(4, RoleEquipCardModel.Inst.CardList.Count);
 		TestGame.Stop();
 	}
 
