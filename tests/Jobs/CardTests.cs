@@ -65,20 +65,39 @@ public class CardTests
 		return bag;
 	}
 
-	[Fact]
-	public void The_card_summon_from_the_card_home_draws_a_free_card()
+	/// <summary>The card summon from the card home, once its buttons are set up.</summary>
+	static Transform Lottery()
 	{
 		OpenCards();
 		// Missing art: the drawn card's face with its star template.
 		((GameObject)Resources.Load("UI/" + View)).transform.Find("CardLotteryView/AwardCardShow/card/Enabled/Stars/0");
 		TestGame.Click(View, "Lottery");
-		FUIButton one = null;
-		Assert.True(TestGame.RunUntil(() => (one = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.CardLotteryView>(true).SingleOrDefault()?
-			.transform.Find("Content/one").GetComponent<FUIButton>())?.OnClickCallback != null, 120));
-		UICamera.Click(one.gameObject);
+		Transform lottery = null;
+		Assert.True(TestGame.RunUntil(() => (lottery = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.CardLotteryView>(true).SingleOrDefault()?.transform)?
+			.Find("Content/one").GetComponent<FUIButton>().OnClickCallback != null, 120));
+		return lottery;
+	}
+
+	[Fact]
+	public void The_card_summon_from_the_card_home_draws_a_free_card()
+	{
+		UICamera.Click(Lottery().Find("Content/one").gameObject);
 		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == "c30" && c.Sid == "3003"), 120));
 		Assert.Equal("/sgame/lucky_draw/execute {id: 3, choose: 1}", TestGame.Server.Requests.Last(q => q.Contains("lucky_draw/execute")));
 		Assert.Equal(0, RoleEquipCardModel.Inst.m_DiamondFreeCount);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_card_summons_log_lists_the_players_draws()
+	{
+		UICamera.Click(Lottery().Find("Content/lotteryDetails").gameObject);
+		LotteryLogWidget log = null;
+		Assert.True(TestGame.RunUntil(() => (log = BaseView.showViewDic[View].GetComponentsInChildren<LotteryLogWidget>(true).SingleOrDefault()) != null
+			&& log.transform.Find("Container/Root/Container/Scroll View").childCount == 1, 120));
+		Assert.Equal("/sgame/lucky_draw/get_log_info {type: 2}", TestGame.Server.Requests.Last(q => q.Contains("get_log_info")));
+		Assert.Equal("Draw log", Label(log, "Container/Title_BG/Label"));
+		Assert.Equal("Kira drew Card EXP Scroll x1", Label(log.transform.Find("Container/Root/Container/Scroll View").GetChild(0), "info"));
 		TestGame.Stop();
 	}
 
