@@ -21,6 +21,7 @@ public class CardTests
 		view.Find("BagView/Content/menu/smallCardItem/Stars/0");
 		view.Find("RecycleView/Content/Bottom/smallCard/Size/Stars/0");
 		view.Find("RecycleView/Content/Center/CardItem/Enabled/Stars/0");
+		view.Find("RecycleView/Content/Center/Rebirth/RebirthCard/Enabled/Stars/0");
 		((GameObject)Resources.Load("UI/RoleEquipCard/CardDetailView")).transform.Find("Stars/0");
 		TestGame.Click("HeroRoleView", "RoleEquipCard");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(View) && BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.BottomBtnsView>(true).SingleOrDefault()?.UI_Lottery != null, 300));
@@ -64,20 +65,39 @@ public class CardTests
 		return bag;
 	}
 
-	[Fact]
-	public void The_card_summon_from_the_card_home_draws_a_free_card()
+	/// <summary>The card summon from the card home, once its buttons are set up.</summary>
+	static Transform Lottery()
 	{
 		OpenCards();
 		// Missing art: the drawn card's face with its star template.
 		((GameObject)Resources.Load("UI/" + View)).transform.Find("CardLotteryView/AwardCardShow/card/Enabled/Stars/0");
 		TestGame.Click(View, "Lottery");
-		FUIButton one = null;
-		Assert.True(TestGame.RunUntil(() => (one = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.CardLotteryView>(true).SingleOrDefault()?
-			.transform.Find("Content/one").GetComponent<FUIButton>())?.OnClickCallback != null, 120));
-		UICamera.Click(one.gameObject);
+		Transform lottery = null;
+		Assert.True(TestGame.RunUntil(() => (lottery = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.CardLotteryView>(true).SingleOrDefault()?.transform)?
+			.Find("Content/one").GetComponent<FUIButton>().OnClickCallback != null, 120));
+		return lottery;
+	}
+
+	[Fact]
+	public void The_card_summon_from_the_card_home_draws_a_free_card()
+	{
+		UICamera.Click(Lottery().Find("Content/one").gameObject);
 		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == "c30" && c.Sid == "3003"), 120));
 		Assert.Equal("/sgame/lucky_draw/execute {id: 3, choose: 1}", TestGame.Server.Requests.Last(q => q.Contains("lucky_draw/execute")));
 		Assert.Equal(0, RoleEquipCardModel.Inst.m_DiamondFreeCount);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_card_summons_log_lists_the_players_draws()
+	{
+		UICamera.Click(Lottery().Find("Content/lotteryDetails").gameObject);
+		LotteryLogWidget log = null;
+		Assert.True(TestGame.RunUntil(() => (log = BaseView.showViewDic[View].GetComponentsInChildren<LotteryLogWidget>(true).SingleOrDefault()) != null
+			&& log.transform.Find("Container/Root/Container/Scroll View").childCount == 1, 120));
+		Assert.Equal("/sgame/lucky_draw/get_log_info {type: 2}", TestGame.Server.Requests.Last(q => q.Contains("get_log_info")));
+		Assert.Equal("Draw log", Label(log, "Container/Title_BG/Label"));
+		Assert.Equal("Kira drew Card EXP Scroll x1", Label(log.transform.Find("Container/Root/Container/Scroll View").GetChild(0), "info"));
 		TestGame.Stop();
 	}
 
@@ -220,6 +240,25 @@ public class CardTests
 		UICamera.Click(Recycler().Find("Content/Center/Resolve/OK").gameObject);
 		Assert.True(ActivityTests.Tip("Add cards to break down first."));
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.Contains("decompose"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_rebirth_gives_back_a_cards_EXP()
+	{
+		Transform recycler = Recycler();
+		UICamera.Click(recycler.Find("Content/rebirthBtn").gameObject);
+		Transform bottom = recycler.Find("Content/Bottom/CardView");
+		Assert.True(TestGame.RunUntil(() => bottom.childCount == 1, 120)); // only the Frost Card holds EXP
+		UICamera.Click(bottom.GetChild(0).gameObject);
+		Detail(0, "Add");
+		Assert.Equal("Frost Card", Label(recycler, "Content/Center/Rebirth/RebirthCard/Enabled/Name"));
+		UICamera.Click(recycler.Find("Content/Center/Rebirth/Lv").gameObject);
+		UICamera.Click(recycler.Find("Content/Center/Rebirth/OK").gameObject);
+		UICamera.Click(recycler.Find("Content/Center/Tips/Yes").gameObject);
+		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Single(c => c.Uid == "c2").Exp == 0, 120));
+		Assert.Equal("/sgame/force_card_port/reborn {card_id: \"c2\", type: 1}", TestGame.Server.Requests.Last(q => q.Contains("reborn")));
+		Assert.Equal(4, RoleEquipCardModel.Inst.CardList.Count);
 		TestGame.Stop();
 	}
 
