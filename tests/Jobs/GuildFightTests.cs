@@ -7,9 +7,9 @@ public class GuildFightTests
 {
 	// The war map from the guild screen's war button while the war is on (get_info: {ok, the map of go_into_fight}),
 	// its four city slots made as stand-in art.
-	static Transform OpenMap()
+	static Transform OpenMap(params (string route, string term)[] variants)
 	{
-		GuildTests.OpenGuild(("/sgame/army_fight_port/get_info", "{ok," + PvpTests.Term(null, "sgame/army_fight_port/go_into_fight") + "}"));
+		GuildTests.OpenGuild(variants.Prepend(("/sgame/army_fight_port/get_info", "{ok," + PvpTests.Term(null, "sgame/army_fight_port/go_into_fight") + "}")).ToArray());
 		var art = (GameObject)Resources.Load("UI/GuildFightMainView");
 		for (int i = 0; i < 4; i++) art.transform.Find("cityRoot/" + i);
 		TestGame.Click("SociatySystemView", "GuildFight");
@@ -40,14 +40,45 @@ public class GuildFightTests
 		Assert.Equal(new[] { "/sgame/army_fight_port/get_city_info {cityid: 4}" }, ActivityTests.Sent("/sgame/army_fight_port/get_city_info"));
 		Assert.Equal("None", Text(detail, "Content/tittle/army/name"));
 		Assert.Equal("50 every 10 min", Text(detail, "Content/tittle/pointDes/pointRate"));
+		Assert.Equal("Attacks 3/3", Text(AttackWithTheFirstTeam(), "attackTime"));
+		Assert.True(ActivityTests.Tip("The city is taken."));
+		Assert.Equal(new[] { "/sgame/army_fight_port/fight {cityid: 4, arrayid: 1}" }, ActivityTests.Sent("/sgame/army_fight_port/fight"));
+		TestGame.Stop();
+	}
+
+	/// <summary>From the open city detail: its attack button, then the first of my two teams attacks.</summary>
+	static Transform AttackWithTheFirstTeam()
+	{
 		EquipmentTests.PressAt("GuildFightMainView", "GuildFightCityDetailView(Clone)/Content/attackBtn");
 		GuildFightSelectTeamView teams = null;
 		Assert.True(TestGame.RunUntil(() => (teams = Widget<GuildFightSelectTeamView>()) != null && teams.transform.Find("Content/scroll/grid").childCount == 2));
 		Transform first = teams.transform.Find("Content/scroll/grid").GetChild(0);
-		Assert.Equal("Attacks 3/3", Text(first, "attackTime"));
 		UICamera.Click(first.Find("attackBtn").gameObject);
-		Assert.True(ActivityTests.Tip("The city is taken."));
-		Assert.Equal(new[] { "/sgame/army_fight_port/fight {cityid: 4, arrayid: 1}" }, ActivityTests.Sent("/sgame/army_fight_port/fight"));
+		return first;
+	}
+
+	/// <summary>A held city's reply to the attack: {won, not taken, the battle, awards, damage, the defender}, the battle
+	/// in the stage-fight layout {level, seed, my team, [defender waves]}.</summary>
+	static string Defended(string level) => "{1,0,{" + level + ",7,[{\"h101\",\"101\",5,0,0,\"\"}],[[{\"e101\",\"101\",1,0,0,\"\"}]]},[],1500,{\"1\",\"Warden\",\"1\",1200}}";
+
+	/// <summary>The war's battle plays to its result screen.</summary>
+	static void FoughtOut(string level)
+	{
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal(level, BattleSceneManager.inst.LevelDB.id);
+		Assert.NotEmpty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true));
+	}
+
+	[Fact]
+	public void An_attack_on_a_held_city_fights_its_defenders_to_the_result()
+	{
+		OpenMap(("/sgame/army_fight_port/fight", Defended("37001")));
+		UICamera.Click(City(3).gameObject);
+		Assert.True(TestGame.RunUntil(() => Widget<GuildFightCityDetailView>() != null));
+		AttackWithTheFirstTeam();
+		FoughtOut("37001");
+		Assert.Equal("Warden", GuildFightModel.inst.OtherPlayerName);
+		Assert.Equal(1500, GuildFightModel.inst.FightHurt);
 		TestGame.Stop();
 	}
 
@@ -108,7 +139,30 @@ public class GuildFightTests
 	[Fact]
 	public void In_its_fight_time_the_territory_war_opens_on_its_city_map_and_an_attack_takes_an_unheld_neighbour()
 	{
-		string replies = GuildTests.Member(); // phase 4 (the first fight), my legion's teams set: the center sends the map
+		Transform map = AttackInTheTerritoryWar();
+		Assert.Equal("800", Text(map, "tittle/left/pointDes/point"));
+		Assert.Equal("Lv.2", Text(map, "buffRoot/buff/lv")); // GDSpeciaBuffConfig 1: two cities held
+		Assert.Equal(new[] { "Knights", "Wolves", "Iron Pass", "Sky Citadel" }, Enumerable.Range(0, 4)
+			.Select(i => Text(map.Find("cityRoot/" + i).GetComponentsInChildren<GDCityItemView>(true).First(), "name")));
+		Assert.True(ActivityTests.Tip("The city is taken."));
+		Assert.Equal(new[] { "/sgame_center/center_cross_army_fight_port/fight {cityid: 4, arrayid: 1}" }, ActivityTests.Sent("/sgame_center/center_cross_army_fight_port/fight"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_territory_attack_on_a_held_city_fights_its_defenders_to_the_result()
+	{
+		AttackInTheTerritoryWar(Defended("37002"));
+		FoughtOut("37002");
+		Assert.Equal(1500, GuildDefinitelyModel.inst.FightHurt);
+		TestGame.Stop();
+	}
+
+	/// <summary>Phase 4 of the territory war: its city map, the Sky Citadel's detail, and my one team attacks it.</summary>
+	static Transform AttackInTheTerritoryWar(string fight = null)
+	{
+		string replies = GuildTests.Member();
+		if (fight != null) TestGame.Reply(replies, "/sgame_center/center_cross_army_fight_port/fight", fight); // phase 4 (the first fight), my legion's teams set: the center sends the map
 		TestGame.Reply(replies, "/sgame/cross_army_fight_port/get_info", "{ok,1765700000,4,1765500000,[],[],{\"127.0.0.1\",\"" + gs::GameServer.BattlePort + "\"},{1,1},[]}");
 		TestGame.Reply(replies, "/sgame_center/center_cross_army_fight_port/get_info", "{ok,{1765620000," // {end, ranks, my teams, cities, awards taken, rounds}
 			+ "[{\"a1\",800,\"1\",\"Knights\",1500,1,\"S1\",0},{\"w1\",600,\"2\",\"Wolves\",2000,2,\"S2\",0}],[{\"1\",\"3\",{[\"101\"],[\"0\"]},3,0,1,0,1000}],"
@@ -121,10 +175,6 @@ public class GuildFightTests
 		Transform map = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuildDefinitelyFightView") && (map = BaseView.showViewDic["GuildDefinitelyFightView"].transform)
 			.Find("cityRoot/3").GetComponentsInChildren<GDCityItemView>(true).Any(), 300));
-		Assert.Equal("800", Text(map, "tittle/left/pointDes/point"));
-		Assert.Equal("Lv.2", Text(map, "buffRoot/buff/lv")); // GDSpeciaBuffConfig 1: two cities held
-		Assert.Equal(new[] { "Knights", "Wolves", "Iron Pass", "Sky Citadel" }, Enumerable.Range(0, 4)
-			.Select(i => Text(map.Find("cityRoot/" + i).GetComponentsInChildren<GDCityItemView>(true).First(), "name")));
 		GDCityItemView citadel = map.Find("cityRoot/3").GetComponentsInChildren<GDCityItemView>(true).First();
 		Assert.True(TestGame.RunUntil(() => citadel.GetComponent<FUIButton>().OnClickCallback != null));
 		UICamera.Click(citadel.gameObject);
@@ -134,8 +184,6 @@ public class GuildFightTests
 		Transform teams = null;
 		Assert.True(TestGame.RunUntil(() => (teams = map.GetComponentsInChildren<GDSelectTeamView>().FirstOrDefault()?.transform.Find("Content/scroll/grid")) != null && teams.childCount == 1));
 		UICamera.Click(teams.GetChild(0).Find("attackBtn").gameObject);
-		Assert.True(ActivityTests.Tip("The city is taken."));
-		Assert.Equal(new[] { "/sgame_center/center_cross_army_fight_port/fight {cityid: 4, arrayid: 1}" }, ActivityTests.Sent("/sgame_center/center_cross_army_fight_port/fight"));
-		TestGame.Stop();
+		return map;
 	}
 }
