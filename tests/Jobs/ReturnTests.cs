@@ -150,6 +150,37 @@ public class ReturnTests
 		TestGame.Stop();
 	}
 
+	/// <summary>The daily top-up event in place of the total: topped up on day 1 (300) and day 2 (150).</summary>
+	static string DailyTopUp(string topUps = "[{1,300},{2,150}]") => Returning(Back.Replace("[{1,300}],[{active_total_cash,7,[]}]", topUps + ",[{active_day_cash,7,[]}]"));
+
+	[Fact]
+	public void Daily_top_up_claims_a_topped_up_day_and_then_the_grand_reward()
+	{
+		Open(DailyTopUp());
+		Press("active_day_cash", null, V);
+		Assert.True(TestGame.RunUntil(() => Text("NowGive", "DayTilteLab", V) == "Day 1"));
+		Assert.Equal("Top up on 2 days for the grand reward", Text("GetMaxHint", null, V));
+		Press("NowGive", "GiveBtn", V);
+		Assert.Contains("type: \"active_day_cash\", item_id: 1", ActivityTests2.SentOnce("/sgame/reback/active"));
+		CloseAwards();
+		Assert.Equal("Claimed", Text("NowGive", "GiveBtn/Label", V));
+		Press("LastGive", "icon", V);
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/reback/active").Count() == 2));
+		Assert.Contains("item_id: 100", Sent("/sgame/reback/active").Last());
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Daily_top_up_refuses_the_grand_reward_before_every_day_is_topped_up()
+	{
+		Open(DailyTopUp("[{1,300}]"));
+		Press("active_day_cash", null, V);
+		Press("LastGive", "icon", V);
+		Assert.True(Tip("Log in on more days to claim this gift."));
+		Assert.Empty(Sent("/sgame/reback/active"));
+		TestGame.Stop();
+	}
+
 	[Fact]
 	public void Return_privileges_show_their_text_and_the_days_left()
 	{
