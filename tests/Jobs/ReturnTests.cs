@@ -181,6 +181,44 @@ public class ReturnTests
 		TestGame.Stop();
 	}
 
+	/// <summary>The seven-day deals tab open, logged in at <paramref name="now"/> (the default login is 04:26 of day 2 of the return,
+	/// still day 1 of the deals until 05:00).</summary>
+	static Transform Deals(long now = 0)
+	{
+		string replies = Returning(Back.Replace("[{active_total_cash,7,[]}]", "[{active_seven_day_discount,7,[]}]"));
+		if (now > 0) TestGame.Reply(replies, "/sgame/user_login", "{login_ok," + now + ",0,1}");
+		Open(replies);
+		Press("active_seven_day_discount", null, V);
+		Transform grid = null;
+		Assert.True(TestGame.RunUntil(() => (grid = BaseView.showViewDic[V].GetComponentsInChildren<RegressionSevenDayActView>(true).FirstOrDefault()?.transform.Find("Content/center/sv/grid"))?.childCount == 2));
+		return grid;
+	}
+
+	[Fact]
+	public void Seven_day_deals_after_five_buy_today_s_deal_at_its_price()
+	{
+		Transform deal = Deals(1765620000).Find("1"); // 13 Dec 10:00, day 2
+		Assert.Equal("100", deal.Find("nowPrice/value").GetComponent<UILabel>().text);
+		Assert.Equal("Left: 2", deal.Find("des").GetComponent<UILabel>().text);
+		UICamera.Click(deal.Find("btn").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Confirm();
+		Assert.Contains("type: \"active_seven_day_discount\", item_id: 1, day: 2", ActivityTests2.SentOnce("/sgame/reback/active"));
+		CloseAwards();
+		Assert.Equal(400, UserInfoModel.inst.RMB);
+		Assert.Equal(1, ((RegressionDisSevenDayData)RegressionModel.inst.RegressionDatas["active_seven_day_discount"].Obj).list["21"].purchasedCount);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Seven_day_deals_before_five_are_not_on_sale_yet()
+	{
+		UICamera.Click(Deals().Find("1/btn").gameObject);
+		Assert.True(Tip("This day's deals are not on sale yet."));
+		Assert.Empty(Sent("/sgame/reback/active"));
+		TestGame.Stop();
+	}
+
 	[Fact]
 	public void Return_privileges_show_their_text_and_the_days_left()
 	{
