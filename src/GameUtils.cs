@@ -4247,7 +4247,7 @@ public static class GameUtils
 		string battleNamespace = "BattleSystem.".Substring(0, "BattleSystem.".Length - 1);
 		
 		// Reads the private event table by reflection, so this breaks if the field is renamed.
-		Dictionary<Enum, List<GameEventHandler>> events = (Dictionary<Enum, List<GameEventHandler>>)target.GetType().GetField("mEventDic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+		Dictionary<Enum, List<GameEventHandler>> events = (Dictionary<Enum, List<GameEventHandler>>)target.GetType().GetField("mEventDic", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(target);
 		if (events == null) return;
 
 		foreach (var e in events)

@@ -268,19 +268,41 @@ public class PvpTests
 		Done();
 	}
 
-	[Fact]
-	public void Team_fight_loading_shows_both_players_when_the_three_worlds_fight_starts()
+	/// <summary>Matches from the three worlds screen: the queue joined, then the rival's match pushed.</summary>
+	static void Matched()
 	{
-		ThreeWorld();
 		Press("ThreeWorldView", "Content/MatchBtn");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/single_cross_choice_fight/join_queue") != null, 300));
 		TestGame.Server.Push("single_cross_choice_fight_msg_match", "{{\"9001\",\"Rival\",\"101\",5500,150,\"S2\",\"none\"},\"1\"}");
 		TestGame.RunUntil(() => false, 60);
+	}
+
+	[Fact]
+	public void Team_fight_loading_shows_both_players_when_the_three_worlds_fight_starts()
+	{
+		ThreeWorld();
+		Matched();
 		TestGame.Server.Push("single_cross_choice_fight_msg_fight", "{\"10001\",{\"10119\",1,[],[]}}");
 		const string info = "Content/LoadingInfo/";
 		Assert.True(TestGame.RunUntil(() => Label("TeamFightLoadingView", info + "Enemy/Name") == "Rival", 300));
 		Assert.Equal("Tester", Label("TeamFightLoadingView", info + "Owner/Name"));
 		Assert.Equal("Pick well: the fight begins.", Label("TeamFightLoadingView", "Content/BgBorder/TipsLabel"));
+		Done();
+	}
+
+	[Fact]
+	public void Three_worlds_fight_plays_to_its_result()
+	{
+		ThreeWorld("/sgame_center/single_cross_choice_fight/get_fight_cmd", "{1000,[]}"); // the frames so far: up to frame 1000, no commands
+		Matched();
+		TestGame.Server.Push("single_cross_choice_fight_msg_fight", "{\"10001\",{10119,7,[{\"h101\",\"101\",5,0,0,\"\"}],[[{\"e101\",\"101\",1,0,0,\"\"}]]}}");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 600));
+		TestGame.Server.Push("single_cross_choice_fight_msg_start", "ok");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/single_cross_choice_fight/over") != null, 600)); // fought out: the result sent
+		TestGame.Server.Push("single_cross_choice_fight_msg_over", "{fight,\"10001\"}");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal(0, BattleSceneManager.inst.GameOverCamp); // the winner's uid is mine
+		Assert.Equal(170, ThreeWorldModel.inst.integralCount);
 		Done();
 	}
 
