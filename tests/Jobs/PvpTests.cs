@@ -359,11 +359,12 @@ public class PvpTests
 		Done();
 	}
 
-	static void RealTimePvp(params string[] routeAndTerm)
+	static string RealTimePvp(params string[] routeAndTerm)
 	{
-		City(5500, routeAndTerm);
+		string replies = City(5500, routeAndTerm);
 		Panel("GalaxyRTPVP");
 		Assert.True(TestGame.RunUntil(() => Label("GalaxyRTPVPView", "Content/Play/Name") == "One on one", 300));
+		return replies;
 	}
 
 	[Fact]
@@ -380,6 +381,26 @@ public class PvpTests
 		TestGame.Server.Push("single_cross_pvp_msg_match", "{\"2\",{\"9002\",\"Duelist\",\"101\",5500,120,\"S3\",[],\"\"}}");
 		Assert.True(TestGame.RunUntil(() => Label<GalaxyRTPVPMatchOpponentView>(pvp + "Opponent/Info/Name") == "Duelist", 300));
 		Assert.Equal("S3", Label<GalaxyRTPVPMatchOpponentView>(pvp + "Opponent/Info/Server"));
+		Done();
+	}
+
+	[Fact]
+	public void Galaxy_real_time_pvp_fight_plays_to_its_result()
+	{
+		string replies = RealTimePvp("/sgame_center/single_cross_pvp/get_fight_cmd", "{1000,[]}"); // the frames so far: up to frame 1000, no commands
+		Press("GalaxyRTPVPView", "Content/Match");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/single_cross_pvp/join_queue") != null, 300));
+		TestGame.Reply(replies, "/sgame/single_cross_pvp/fight_return", "{1,[],370,3}"); // now a fight to settle: {won, awards, points, fights today}
+		TestGame.Server.Push("single_cross_pvp_msg_match", "{\"2\",{\"9002\",\"Duelist\",\"101\",5500,120,\"S3\",[{\"101\",5,0,0},{\"102\",5,0,0},{\"103\",5,0,0}],\"\"}}");
+		TestGame.RunUntil(() => false, 60);
+		const string round = "{36200,7,[{\"h101\",\"101\",5,0,0,\"\"}],[[{\"e101\",\"101\",1,0,0,\"\"}]]}";
+		TestGame.Server.Push("single_cross_pvp_msg_fight", "{\"10001\",{" + round + "," + round + "," + round + "}}");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GalaxyRTPVPBattleView"), 600));
+		TestGame.Server.Push("single_cross_pvp_msg_start", "ok");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/single_cross_pvp/over") != null, 600));
+		TestGame.Server.Push("single_cross_pvp_msg_over", "{{\"10001\",100},{\"9002\",0}}");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal(370, GalaxyRTPVPModel.Inst.UserInfoData.MyIntegral);
 		Done();
 	}
 

@@ -28,6 +28,7 @@ namespace BattleSystem
 			int seed = msg.Value.Length > 1 ? StrToInt(msg.Value[1].getValueString()) : 0;
 			scene.Random = new RandomEx(seed);
 			scene.TimeLimit = scene.DB.time > 0 ? scene.DB.time : 90;
+			if (scene.DB.type == eSceneType.GALAXY_RT_PVP) scene.SceneScript = new PVPNetGalaxySceneScript(scene); // the galaxy views read its liking values
 
 			List<BattleRoleData> mine = msg.Value.Length > 2 ? ParseRoles(msg.Value[2], 1) : new List<BattleRoleData>();
 			scene.MyRoles = new BattleRoleData[][][] { new BattleRoleData[][] { mine.ToArray() } };
