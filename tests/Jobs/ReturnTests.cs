@@ -150,6 +150,75 @@ public class ReturnTests
 		TestGame.Stop();
 	}
 
+	/// <summary>The daily top-up event in place of the total: topped up on day 1 (300) and day 2 (150).</summary>
+	static string DailyTopUp(string topUps = "[{1,300},{2,150}]") => Returning(Back.Replace("[{1,300}],[{active_total_cash,7,[]}]", topUps + ",[{active_day_cash,7,[]}]"));
+
+	[Fact]
+	public void Daily_top_up_claims_a_topped_up_day_and_then_the_grand_reward()
+	{
+		Open(DailyTopUp());
+		Press("active_day_cash", null, V);
+		Assert.True(TestGame.RunUntil(() => Text("NowGive", "DayTilteLab", V) == "Day 1"));
+		Assert.Equal("Top up on 2 days for the grand reward", Text("GetMaxHint", null, V));
+		Press("NowGive", "GiveBtn", V);
+		Assert.Contains("type: \"active_day_cash\", item_id: 1", ActivityTests2.SentOnce("/sgame/reback/active"));
+		CloseAwards();
+		Assert.Equal("Claimed", Text("NowGive", "GiveBtn/Label", V));
+		Press("LastGive", "icon", V);
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/reback/active").Count() == 2));
+		Assert.Contains("item_id: 100", Sent("/sgame/reback/active").Last());
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Daily_top_up_refuses_the_grand_reward_before_every_day_is_topped_up()
+	{
+		Open(DailyTopUp("[{1,300}]"));
+		Press("active_day_cash", null, V);
+		Press("LastGive", "icon", V);
+		Assert.True(Tip("Log in on more days to claim this gift."));
+		Assert.Empty(Sent("/sgame/reback/active"));
+		TestGame.Stop();
+	}
+
+	/// <summary>The seven-day deals tab open, logged in at <paramref name="now"/> (the default login is 04:26 of day 2 of the return,
+	/// still day 1 of the deals until 05:00).</summary>
+	static Transform Deals(long now = 0)
+	{
+		string replies = Returning(Back.Replace("[{active_total_cash,7,[]}]", "[{active_seven_day_discount,7,[]}]"));
+		if (now > 0) TestGame.Reply(replies, "/sgame/user_login", "{login_ok," + now + ",0,1}");
+		Open(replies);
+		Press("active_seven_day_discount", null, V);
+		Transform grid = null;
+		Assert.True(TestGame.RunUntil(() => (grid = BaseView.showViewDic[V].GetComponentsInChildren<RegressionSevenDayActView>(true).FirstOrDefault()?.transform.Find("Content/center/sv/grid"))?.childCount == 2));
+		return grid;
+	}
+
+	[Fact]
+	public void Seven_day_deals_after_five_buy_today_s_deal_at_its_price()
+	{
+		Transform deal = Deals(1765620000).Find("1"); // 13 Dec 10:00, day 2
+		Assert.Equal("100", deal.Find("nowPrice/value").GetComponent<UILabel>().text);
+		Assert.Equal("Left: 2", deal.Find("des").GetComponent<UILabel>().text);
+		UICamera.Click(deal.Find("btn").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Confirm();
+		Assert.Contains("type: \"active_seven_day_discount\", item_id: 1, day: 2", ActivityTests2.SentOnce("/sgame/reback/active"));
+		CloseAwards();
+		Assert.Equal(400, UserInfoModel.inst.RMB);
+		Assert.Equal(1, ((RegressionDisSevenDayData)RegressionModel.inst.RegressionDatas["active_seven_day_discount"].Obj).list["21"].purchasedCount);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Seven_day_deals_before_five_are_not_on_sale_yet()
+	{
+		UICamera.Click(Deals().Find("1/btn").gameObject);
+		Assert.True(Tip("This day's deals are not on sale yet."));
+		Assert.Empty(Sent("/sgame/reback/active"));
+		TestGame.Stop();
+	}
+
 	[Fact]
 	public void Return_privileges_show_their_text_and_the_days_left()
 	{
