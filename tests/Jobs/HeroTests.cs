@@ -54,7 +54,7 @@ public class HeroTests
 	}
 
 	/// <summary>The small tips shown now, joined.</summary>
-	static string Tip()
+	internal static string Tip()
 	{
 		Func<string> tips = () => !TestGame.Shown("SmallTipsView") ? "" : string.Join("|", BaseView.showViewDic["SmallTipsView"]
 			.GetComponentsInChildren<SmallTipsItem>(true).Select(t => t.UI_Label.text).Where(t => !string.IsNullOrEmpty(t)));
@@ -62,7 +62,7 @@ public class HeroTests
 		return tips();
 	}
 
-	static string Sent(string route) => TestGame.Server.Requests.LastOrDefault(q => q.StartsWith(route));
+	internal static string Sent(string route) => TestGame.Server.Requests.LastOrDefault(q => q.StartsWith(route));
 
 	[Fact]
 	public void Hero_bag_lists_owned_heroes_first_and_summonable_ones_with_their_shards()
@@ -199,7 +199,7 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	static T Widget<T>(string view = "HeroRoleView") where T : Component
+	internal static T Widget<T>(string view = "HeroRoleView") where T : Component
 	{
 		T w = null;
 		Assert.True(TestGame.RunUntil(() => (w = BaseView.showViewDic[view].GetComponentsInChildren<T>().FirstOrDefault()) != null, 120), "no " + typeof(T).Name);
