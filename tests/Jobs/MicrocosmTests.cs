@@ -6,23 +6,42 @@ using Xunit;
 /// <summary>Area 3, heroes: the microcosm of the hero screen, its nebula's stars and its realms.</summary>
 public class MicrocosmTests
 {
-	/// <summary>Arlen's star screen (NebulaConfig 1: stars 11 for 100 stardust, 12 for 1000), opened from its nebula on the microcosm tab;
-	/// the nebula prefab's slot and the star screen's points are stand-in art.</summary>
-	static StarLifeView OpenNebula(string stardust)
+	/// <summary>Arlen's microcosm tab with this stardust (get_user field 10) and money (field 4), and this slot of the nebula prefab
+	/// (stand-in art) pressed once the tab has given it its action.</summary>
+	static MicrocosmView PressSlot(string replies, string slot, string stardust = "0", string money = "10000")
 	{
-		string replies = HeroTests.Player("", "\"101\",5,1500"), file = Path.Combine(replies, "sgame/role/get_user.txt");
-		File.WriteAllText(file, File.ReadAllText(file).Replace(" 0,0,0,0,0,0,    % 9-14", " 0," + stardust + ",0,0,0,0,  % 9-14"));
+		string file = Path.Combine(replies, "sgame/role/get_user.txt");
+		File.WriteAllText(file, File.ReadAllText(file).Replace(" 0,0,0,0,0,0,    % 9-14", " 0," + stardust + ",0,0,0,0,  % 9-14")
+			.Replace(" 10000,          % 4 money", " " + money + ", % 4 money"));
 		HeroTests.OpenHero("Arlen", replies);
-		((GameObject)Resources.Load("UI/Microcosm/Nebulas/101")).transform.Find("nebulas/0");
-		var stars = ((GameObject)Resources.Load("UI/Microcosm/StarLifes/1")).transform;
-		stars.Find("Content/hss/0"); stars.Find("Content/hss/1");
+		var nebula = ((GameObject)Resources.Load("UI/Microcosm/Nebulas/101")).transform;
+		nebula.Find("nebulas/0"); nebula.Find("feelRegions/0");
 		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
 		TestGame.Click("HeroRoleView", "BtnUniverse");
 		var view = HeroTests.Widget<MicrocosmView>();
-		FUIButton slot = null;
-		Assert.True(TestGame.RunUntil(() => (slot = view.GetComponentsInChildren<FUIButton>(true).FirstOrDefault(b => b.name == "1" && b.OnClickCallback != null)) != null, 120));
-		UICamera.Click(slot.gameObject);
+		FUIButton b = null;
+		Assert.True(TestGame.RunUntil(() => (b = view.GetComponentsInChildren<FUIButton>(true).FirstOrDefault(c => c.name == slot && c.OnClickCallback != null)) != null, 120));
+		UICamera.Click(b.gameObject);
+		return view;
+	}
+
+	/// <summary>Arlen's star screen (NebulaConfig 1: stars 11 for 100 stardust, 12 for 1000), opened from its nebula; its points are stand-in art.</summary>
+	static StarLifeView OpenNebula(string stardust)
+	{
+		var stars = ((GameObject)Resources.Load("UI/Microcosm/StarLifes/1")).transform;
+		stars.Find("Content/hss/0"); stars.Find("Content/hss/1");
+		PressSlot(HeroTests.Player("", "\"101\",5,1500"), "1", stardust);
 		return HeroTests.Widget<StarLifeView>();
+	}
+
+	/// <summary>Arlen's realm 10101 (its nebula lit, evolution exp 0 of 100/200/300) pressed, and its Realm Crystal (50 exp for 100 gold) pressed on the evolution tab.</summary>
+	static void EvolveRealm(string money)
+	{
+		PressSlot(HeroTests.Player("{141001,3}", "{\"101\",5,1500,0,0,0,[],0,[],[{1,2}],[{\"10101\",0,0,0}],[],0,[],[]}"), "10101", money: money);
+		FUIButton crystal = null;
+		Assert.True(TestGame.RunUntil(() => (crystal = HeroTests.Widget<FeelRegionEvolutionView>().GetComponentsInChildren<FUIButton>(true)
+			.FirstOrDefault(c => c.name == "141001" && c.OnClickCallback != null)) != null, 120));
+		UICamera.Click(crystal.gameObject);
 	}
 
 	static void Illume(StarLifeView stars)
@@ -54,6 +73,28 @@ public class MicrocosmTests
 		Assert.Equal(50, UserInfoModel.inst.StarSoul);
 		Assert.False(MicrocosmModel.inst.RoleMicDic["101"].NebulaDatas[0].StarLifeDatas[0].Illume);
 		Assert.Null(HeroTests.Sent("/sgame/universe/activate_nebula_effect"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_realm_crystal_evolves_the_realm_for_its_gold()
+	{
+		EvolveRealm("10000");
+		var realm = MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0];
+		Assert.True(TestGame.RunUntil(() => realm.evolutionExp == 50, 60));
+		Assert.Equal("/sgame/storage/use {sid: 141001, info: \"101,10101,141001,1\"}", HeroTests.Sent("/sgame/storage/use"));
+		Assert.Equal(9900, UserInfoModel.inst.Gold);
+		Assert.Equal(2, BagModel.inst.GetItemBySid("141001").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_realm_crystal_without_its_gold_sends_nothing()
+	{
+		EvolveRealm("50");
+		Assert.Contains("Not enough gold.", HeroTests.Tip());
+		Assert.Null(HeroTests.Sent("/sgame/storage/use"));
+		Assert.Equal(0, MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0].evolutionExp);
 		TestGame.Stop();
 	}
 }
