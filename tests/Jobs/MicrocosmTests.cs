@@ -34,14 +34,34 @@ public class MicrocosmTests
 		return HeroTests.Widget<StarLifeView>();
 	}
 
-	/// <summary>Arlen's realm 10101 (its nebula lit, evolution exp 0 of 100/200/300) pressed, and its Realm Crystal (50 exp for 100 gold) pressed on the evolution tab.</summary>
+	/// <summary>Arlen's realm 10101 (its nebula lit, evolution exp 0 of 100/200/300, no star of 2) pressed; Arlen has these Realm Crystals.</summary>
+	static FeelRegionView OpenRealm(string crystals, string money)
+	{
+		PressSlot(HeroTests.Player("{141001," + crystals + "}", "{\"101\",5,1500,0,0,0,[],0,[],[{1,2}],[{\"10101\",0,0,0}],[],0,[],[]}"), "10101", money: money);
+		return HeroTests.Widget<FeelRegionView>();
+	}
+
+	/// <summary>A Realm Crystal (50 exp for 100 gold) pressed on the realm's evolution tab.</summary>
 	static void EvolveRealm(string money)
 	{
-		PressSlot(HeroTests.Player("{141001,3}", "{\"101\",5,1500,0,0,0,[],0,[],[{1,2}],[{\"10101\",0,0,0}],[],0,[],[]}"), "10101", money: money);
-		FUIButton crystal = null;
-		Assert.True(TestGame.RunUntil(() => (crystal = HeroTests.Widget<FeelRegionEvolutionView>().GetComponentsInChildren<FUIButton>(true)
-			.FirstOrDefault(c => c.name == "141001" && c.OnClickCallback != null)) != null, 120));
-		UICamera.Click(crystal.gameObject);
+		OpenRealm("3", money);
+		Press<FeelRegionEvolutionView>("141001");
+	}
+
+	static void Press<T>(string name) where T : Component
+	{
+		FUIButton b = null;
+		Assert.True(TestGame.RunUntil(() => (b = HeroTests.Widget<T>().GetComponentsInChildren<FUIButton>(true)
+			.FirstOrDefault(c => c.name == name && c.OnClickCallback != null)) != null, 120), "no " + name);
+		UICamera.Click(b.gameObject);
+	}
+
+	/// <summary>The star tab of the realm and its star-up button (star 1: a Realm Crystal and 500 gold).</summary>
+	static void RaiseRealmStar(string crystals)
+	{
+		OpenRealm(crystals, "10000");
+		Press<FeelRegionView>("UpStar");
+		Press<FeelRegionUpStarView>("UpStar");
 	}
 
 	static void Illume(StarLifeView stars)
@@ -95,6 +115,28 @@ public class MicrocosmTests
 		Assert.Contains("Not enough gold.", HeroTests.Tip());
 		Assert.Null(HeroTests.Sent("/sgame/storage/use"));
 		Assert.Equal(0, MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0].evolutionExp);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_realm_star_takes_a_crystal_and_its_gold()
+	{
+		RaiseRealmStar("3");
+		var realm = MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0];
+		Assert.True(TestGame.RunUntil(() => realm.outburstLv == 1, 60));
+		Assert.Equal("/sgame/universe/activate_realm {herosid: 101, realmsid: 10101, realmnum: 1}", HeroTests.Sent("/sgame/universe/activate_realm"));
+		Assert.Equal(9500, UserInfoModel.inst.Gold);
+		Assert.Equal(2, BagModel.inst.GetItemBySid("141001").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_realm_star_without_its_crystal_sends_nothing()
+	{
+		RaiseRealmStar("0");
+		Assert.Contains("Not enough shards to raise the star.", HeroTests.Tip());
+		Assert.Null(HeroTests.Sent("/sgame/universe/activate_realm"));
+		Assert.Equal(0, MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0].outburstLv);
 		TestGame.Stop();
 	}
 }
