@@ -34,10 +34,11 @@ public class MicrocosmTests
 		return HeroTests.Widget<StarLifeView>();
 	}
 
-	/// <summary>Arlen's realm 10101 (its nebula lit, evolution exp 0 of 100/200/300, no star of 2) pressed; Arlen has these Realm Crystals.</summary>
-	static FeelRegionView OpenRealm(string crystals, string money)
+	/// <summary>Arlen's realm 10101 (its nebula lit; by default evolution exp 0 of 100/200/300, no star of 2, stage 0 of 2) pressed;
+	/// Arlen has these Realm Crystals.</summary>
+	static FeelRegionView OpenRealm(string crystals, string money, string exp = "0", string heroExp = "1500")
 	{
-		PressSlot(HeroTests.Player("{141001," + crystals + "}", "{\"101\",5,1500,0,0,0,[],0,[],[{1,2}],[{\"10101\",0,0,0}],[],0,[],[]}"), "10101", money: money);
+		PressSlot(HeroTests.Player("{141001," + crystals + "}", "{\"101\",5," + heroExp + ",0,0,0,[],0,[],[{1,2}],[{\"10101\",0," + exp + ",0}],[],0,[],[]}"), "10101", money: money);
 		return HeroTests.Widget<FeelRegionView>();
 	}
 
@@ -62,6 +63,13 @@ public class MicrocosmTests
 		OpenRealm(crystals, "10000");
 		Press<FeelRegionView>("UpStar");
 		Press<FeelRegionUpStarView>("UpStar");
+	}
+
+	/// <summary>The realm evolved to its stage's top (exp 300) and its stage-up pressed (stage 1: 2 Realm Crystals, 1000 gold, hero level 5: 1500 exp).</summary>
+	static void RaiseRealmStage(string heroExp)
+	{
+		OpenRealm("3", "10000", "300", heroExp);
+		Press<FeelRegionUpStageView>("UpStage");
 	}
 
 	static void Illume(StarLifeView stars)
@@ -137,6 +145,27 @@ public class MicrocosmTests
 		Assert.Contains("Not enough shards to raise the star.", HeroTests.Tip());
 		Assert.Null(HeroTests.Sent("/sgame/universe/activate_realm"));
 		Assert.Equal(0, MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0].outburstLv);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_realm_at_its_stages_top_goes_a_stage_up()
+	{
+		RaiseRealmStage("1500");
+		var realm = MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0];
+		Assert.True(TestGame.RunUntil(() => realm.stage == 1, 60));
+		Assert.Equal("/sgame/universe/activate_realm_quality {herosid: 101, realmsid: 10101}", HeroTests.Sent("/sgame/universe/activate_realm_quality"));
+		Assert.Equal(9000, UserInfoModel.inst.Gold);
+		Assert.Equal(1, BagModel.inst.GetItemBySid("141001").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_realm_stage_waits_for_its_hero_level()
+	{
+		RaiseRealmStage("0");
+		Assert.Contains("Needs hero level 5.", HeroTests.Tip());
+		Assert.Null(HeroTests.Sent("/sgame/universe/activate_realm_quality"));
 		TestGame.Stop();
 	}
 }
