@@ -8,11 +8,11 @@ public class MicrocosmTests
 {
 	/// <summary>Arlen's microcosm tab with this stardust (get_user field 10) and money (field 4), and this slot of the nebula prefab
 	/// (stand-in art) pressed once the tab has given it its action.</summary>
-	static MicrocosmView PressSlot(string replies, string slot, string stardust = "0", string money = "10000")
+	static MicrocosmView PressSlot(string replies, string slot, string stardust = "0", string money = "10000", string rmb = "500")
 	{
 		string file = Path.Combine(replies, "sgame/role/get_user.txt");
 		File.WriteAllText(file, File.ReadAllText(file).Replace(" 0,0,0,0,0,0,    % 9-14", " 0," + stardust + ",0,0,0,0,  % 9-14")
-			.Replace(" 10000,          % 4 money", " " + money + ", % 4 money"));
+			.Replace(" 10000,          % 4 money", " " + money + ", % 4 money").Replace(" 500,            % 5 rmb", " " + rmb + ", % 5 rmb"));
 		HeroTests.OpenHero("Arlen", replies);
 		var nebula = ((GameObject)Resources.Load("UI/Microcosm/Nebulas/101")).transform;
 		nebula.Find("nebulas/0"); nebula.Find("feelRegions/0");
@@ -36,9 +36,9 @@ public class MicrocosmTests
 
 	/// <summary>Arlen's realm 10101 (its nebula lit; by default evolution exp 0 of 100/200/300, no star of 2, stage 0 of 2) pressed;
 	/// Arlen has these Realm Crystals.</summary>
-	static FeelRegionView OpenRealm(string crystals, string money, string exp = "0", string heroExp = "1500")
+	static FeelRegionView OpenRealm(string crystals, string money, string realm = "0,0,0", string heroExp = "1500", string rmb = "500")
 	{
-		PressSlot(HeroTests.Player("{141001," + crystals + "}", "{\"101\",5," + heroExp + ",0,0,0,[],0,[],[{1,2}],[{\"10101\",0," + exp + ",0}],[],0,[],[]}"), "10101", money: money);
+		PressSlot(HeroTests.Player("{141001," + crystals + "}", "{\"101\",5," + heroExp + ",0,0,0,[],0,[],[{1,2}],[{\"10101\"," + realm + "}],[],0,[],[]}"), "10101", money: money, rmb: rmb);
 		return HeroTests.Widget<FeelRegionView>();
 	}
 
@@ -68,8 +68,17 @@ public class MicrocosmTests
 	/// <summary>The realm evolved to its stage's top (exp 300) and its stage-up pressed (stage 1: 2 Realm Crystals, 1000 gold, hero level 5: 1500 exp).</summary>
 	static void RaiseRealmStage(string heroExp)
 	{
-		OpenRealm("3", "10000", "300", heroExp);
+		OpenRealm("3", "10000", "0,300,0", heroExp);
 		Press<FeelRegionUpStageView>("UpStage");
+	}
+
+	/// <summary>The realm at star 1 and its lower-star screen's button pressed (star 1 down: 100 diamonds).</summary>
+	static void LowerRealmStar(string rmb)
+	{
+		OpenRealm("0", "10000", "1,0,0", rmb: rmb);
+		Press<FeelRegionView>("UpStar");
+		Press<FeelRegionUpStarView>("LowerStar");
+		Press<FeelRegionLowerStarView>("OkBtn");
 	}
 
 	static void Illume(StarLifeView stars)
@@ -166,6 +175,27 @@ public class MicrocosmTests
 		RaiseRealmStage("0");
 		Assert.Contains("Needs hero level 5.", HeroTests.Tip());
 		Assert.Null(HeroTests.Sent("/sgame/universe/activate_realm_quality"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Lowering_a_realm_star_costs_its_diamonds()
+	{
+		LowerRealmStar("500");
+		var realm = MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0];
+		Assert.True(TestGame.RunUntil(() => realm.outburstLv == 0, 60));
+		Assert.Equal("/sgame/universe/activate_realm_down {herosid: 101, realmsid: 10101, realmnum: 1}", HeroTests.Sent("/sgame/universe/activate_realm_down"));
+		Assert.Equal(400, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Lowering_a_realm_star_without_its_diamonds_sends_nothing()
+	{
+		LowerRealmStar("50");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView"), 60));
+		Assert.Contains(BaseView.showViewDic["MessageBoxView"].GetComponentsInChildren<UILabel>(true), l => l.text == "Not enough diamonds to lower the star.");
+		Assert.Null(HeroTests.Sent("/sgame/universe/activate_realm_down"));
 		TestGame.Stop();
 	}
 }
