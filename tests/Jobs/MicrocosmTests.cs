@@ -1,0 +1,201 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Area 3, heroes: the microcosm of the hero screen, its nebula's stars and its realms.</summary>
+public class MicrocosmTests
+{
+	/// <summary>Arlen's microcosm tab with this stardust (get_user field 10) and money (field 4), and this slot of the nebula prefab
+	/// (stand-in art) pressed once the tab has given it its action.</summary>
+	static MicrocosmView PressSlot(string replies, string slot, string stardust = "0", string money = "10000", string rmb = "500")
+	{
+		string file = Path.Combine(replies, "sgame/role/get_user.txt");
+		File.WriteAllText(file, File.ReadAllText(file).Replace(" 0,0,0,0,0,0,    % 9-14", " 0," + stardust + ",0,0,0,0,  % 9-14")
+			.Replace(" 10000,          % 4 money", " " + money + ", % 4 money").Replace(" 500,            % 5 rmb", " " + rmb + ", % 5 rmb"));
+		HeroTests.OpenHero("Arlen", replies);
+		var nebula = ((GameObject)Resources.Load("UI/Microcosm/Nebulas/101")).transform;
+		nebula.Find("nebulas/0"); nebula.Find("feelRegions/0");
+		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
+		TestGame.Click("HeroRoleView", "BtnUniverse");
+		var view = HeroTests.Widget<MicrocosmView>();
+		FUIButton b = null;
+		Assert.True(TestGame.RunUntil(() => (b = view.GetComponentsInChildren<FUIButton>(true).FirstOrDefault(c => c.name == slot && c.OnClickCallback != null)) != null, 120));
+		UICamera.Click(b.gameObject);
+		return view;
+	}
+
+	/// <summary>Arlen's star screen (NebulaConfig 1: stars 11 for 100 stardust, 12 for 1000), opened from its nebula; its points are stand-in art.</summary>
+	static StarLifeView OpenNebula(string stardust)
+	{
+		var stars = ((GameObject)Resources.Load("UI/Microcosm/StarLifes/1")).transform;
+		stars.Find("Content/hss/0"); stars.Find("Content/hss/1");
+		PressSlot(HeroTests.Player("", "\"101\",5,1500"), "1", stardust);
+		return HeroTests.Widget<StarLifeView>();
+	}
+
+	/// <summary>Arlen's realm 10101 (its nebula lit; by default evolution exp 0 of 100/200/300, no star of 2, stage 0 of 2) pressed;
+	/// Arlen has these Realm Crystals.</summary>
+	static FeelRegionView OpenRealm(string crystals, string money, string realm = "0,0,0", string heroExp = "1500", string rmb = "500")
+	{
+		PressSlot(HeroTests.Player("{141001," + crystals + "}", "{\"101\",5," + heroExp + ",0,0,0,[],0,[],[{1,2}],[{\"10101\"," + realm + "}],[],0,[],[]}"), "10101", money: money, rmb: rmb);
+		return HeroTests.Widget<FeelRegionView>();
+	}
+
+	/// <summary>A Realm Crystal (50 exp for 100 gold) pressed on the realm's evolution tab.</summary>
+	static void EvolveRealm(string money)
+	{
+		OpenRealm("3", money);
+		Press<FeelRegionEvolutionView>("141001");
+	}
+
+	static void Press<T>(string name) where T : Component
+	{
+		FUIButton b = null;
+		Assert.True(TestGame.RunUntil(() => (b = HeroTests.Widget<T>().GetComponentsInChildren<FUIButton>(true)
+			.FirstOrDefault(c => c.name == name && c.OnClickCallback != null)) != null, 120), "no " + name);
+		UICamera.Click(b.gameObject);
+	}
+
+	/// <summary>The star tab of the realm and its star-up button (star 1: a Realm Crystal and 500 gold).</summary>
+	static void RaiseRealmStar(string crystals)
+	{
+		OpenRealm(crystals, "10000");
+		Press<FeelRegionView>("UpStar");
+		Press<FeelRegionUpStarView>("UpStar");
+	}
+
+	/// <summary>The realm evolved to its stage's top (exp 300) and its stage-up pressed (stage 1: 2 Realm Crystals, 1000 gold, hero level 5: 1500 exp).</summary>
+	static void RaiseRealmStage(string heroExp)
+	{
+		OpenRealm("3", "10000", "0,300,0", heroExp);
+		Press<FeelRegionUpStageView>("UpStage");
+	}
+
+	/// <summary>The realm at star 1 and its lower-star screen's button pressed (star 1 down: 100 diamonds).</summary>
+	static void LowerRealmStar(string rmb)
+	{
+		OpenRealm("0", "10000", "1,0,0", rmb: rmb);
+		Press<FeelRegionView>("UpStar");
+		Press<FeelRegionUpStarView>("LowerStar");
+		Press<FeelRegionLowerStarView>("OkBtn");
+	}
+
+	static void Illume(StarLifeView stars)
+	{
+		var illume = stars.transform.Find("Content/Info/illume").GetComponent<FUIButton>();
+		Assert.True(TestGame.RunUntil(() => illume.OnClickCallback != null && illume.gameObject.activeInHierarchy, 120));
+		UICamera.Click(illume.gameObject);
+	}
+
+	[Fact]
+	public void Lighting_a_star_spends_its_stardust_and_sends_it_when_the_screen_closes()
+	{
+		var stars = OpenNebula("350");
+		Illume(stars);
+		Assert.Equal(250, UserInfoModel.inst.StarSoul);
+		Assert.True(MicrocosmModel.inst.RoleMicDic["101"].NebulaDatas[0].StarLifeDatas[0].Illume);
+		UICamera.Click(stars.transform.Find("Content/Info/close").gameObject);
+		Assert.True(TestGame.RunUntil(() => HeroTests.Sent("/sgame/universe/activate_nebula_effect") != null, 60));
+		Assert.Equal("/sgame/universe/activate_nebula_effect {herosid: \"101\", nebulasid: 1, effectsids: \"11\"}", HeroTests.Sent("/sgame/universe/activate_nebula_effect"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_star_dearer_than_the_stardust_stays_dark()
+	{
+		var stars = OpenNebula("50");
+		Illume(stars);
+		Assert.Contains("Not enough stardust.", HeroTests.Tip());
+		Assert.Equal(50, UserInfoModel.inst.StarSoul);
+		Assert.False(MicrocosmModel.inst.RoleMicDic["101"].NebulaDatas[0].StarLifeDatas[0].Illume);
+		Assert.Null(HeroTests.Sent("/sgame/universe/activate_nebula_effect"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_realm_crystal_evolves_the_realm_for_its_gold()
+	{
+		EvolveRealm("10000");
+		var realm = MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0];
+		Assert.True(TestGame.RunUntil(() => realm.evolutionExp == 50, 60));
+		Assert.Equal("/sgame/storage/use {sid: 141001, info: \"101,10101,141001,1\"}", HeroTests.Sent("/sgame/storage/use"));
+		Assert.Equal(9900, UserInfoModel.inst.Gold);
+		Assert.Equal(2, BagModel.inst.GetItemBySid("141001").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_realm_crystal_without_its_gold_sends_nothing()
+	{
+		EvolveRealm("50");
+		Assert.Contains("Not enough gold.", HeroTests.Tip());
+		Assert.Null(HeroTests.Sent("/sgame/storage/use"));
+		Assert.Equal(0, MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0].evolutionExp);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_realm_star_takes_a_crystal_and_its_gold()
+	{
+		RaiseRealmStar("3");
+		var realm = MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0];
+		Assert.True(TestGame.RunUntil(() => realm.outburstLv == 1, 60));
+		Assert.Equal("/sgame/universe/activate_realm {herosid: 101, realmsid: 10101, realmnum: 1}", HeroTests.Sent("/sgame/universe/activate_realm"));
+		Assert.Equal(9500, UserInfoModel.inst.Gold);
+		Assert.Equal(2, BagModel.inst.GetItemBySid("141001").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_realm_star_without_its_crystal_sends_nothing()
+	{
+		RaiseRealmStar("0");
+		Assert.Contains("Not enough shards to raise the star.", HeroTests.Tip());
+		Assert.Null(HeroTests.Sent("/sgame/universe/activate_realm"));
+		Assert.Equal(0, MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0].outburstLv);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_realm_at_its_stages_top_goes_a_stage_up()
+	{
+		RaiseRealmStage("1500");
+		var realm = MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0];
+		Assert.True(TestGame.RunUntil(() => realm.stage == 1, 60));
+		Assert.Equal("/sgame/universe/activate_realm_quality {herosid: 101, realmsid: 10101}", HeroTests.Sent("/sgame/universe/activate_realm_quality"));
+		Assert.Equal(9000, UserInfoModel.inst.Gold);
+		Assert.Equal(1, BagModel.inst.GetItemBySid("141001").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_realm_stage_waits_for_its_hero_level()
+	{
+		RaiseRealmStage("0");
+		Assert.Contains("Needs hero level 5.", HeroTests.Tip());
+		Assert.Null(HeroTests.Sent("/sgame/universe/activate_realm_quality"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Lowering_a_realm_star_costs_its_diamonds()
+	{
+		LowerRealmStar("500");
+		var realm = MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0];
+		Assert.True(TestGame.RunUntil(() => realm.outburstLv == 0, 60));
+		Assert.Equal("/sgame/universe/activate_realm_down {herosid: 101, realmsid: 10101, realmnum: 1}", HeroTests.Sent("/sgame/universe/activate_realm_down"));
+		Assert.Equal(400, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Lowering_a_realm_star_without_its_diamonds_sends_nothing()
+	{
+		LowerRealmStar("50");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView"), 60));
+		Assert.Contains(BaseView.showViewDic["MessageBoxView"].GetComponentsInChildren<UILabel>(true), l => l.text == "Not enough diamonds to lower the star.");
+		Assert.Null(HeroTests.Sent("/sgame/universe/activate_realm_down"));
+		TestGame.Stop();
+	}
+}
