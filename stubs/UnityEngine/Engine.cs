@@ -230,6 +230,29 @@ namespace UnityEngine
                 }
         }
 
+        // ---- Physics.Raycast: the live colliders (layer in the mask) whose bounds the ray meets, nearest first ----
+        internal static List<RaycastHit> RayHits(Ray ray, float maxDistance, int layerMask)
+        {
+            colliders.RemoveAll(c => c.destroyed || c.gameObject.destroyed);
+            var hits = new List<RaycastHit>();
+            foreach (var c in colliders)
+            {
+                if (!c.enabled || !c.gameObject.InScene || !c.gameObject.activeInHierarchy || (layerMask & 1 << c.gameObject.layer) == 0) continue;
+                Bounds b = c.bounds;
+                float near = 0f, far = maxDistance;
+                for (int a = 0; a < 3 && near <= far; a++)
+                {
+                    float o = ray.origin[a], d = ray.direction[a], lo = b.min[a], hi = b.max[a];
+                    if (Math.Abs(d) < 1e-6f) { if (o < lo || o > hi) near = far + 1; continue; }
+                    float t1 = (lo - o) / d, t2 = (hi - o) / d;
+                    near = Math.Max(near, Math.Min(t1, t2)); far = Math.Min(far, Math.Max(t1, t2));
+                }
+                if (near <= far) hits.Add(new RaycastHit { collider = c, point = ray.GetPoint(near), distance = near });
+            }
+            hits.Sort((x, y) => x.distance.CompareTo(y.distance));
+            return hits;
+        }
+
         // ---- lifecycle ----
         internal static void Awaken(Component c, bool enable)
         {

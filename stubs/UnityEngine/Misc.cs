@@ -188,13 +188,20 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
     }
+    // A small stand-in of the engine's physics: a ray meets the bounds of the active objects' enabled colliders.
     public static class Physics
     {
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { hitInfo = default; return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { hitInfo = default; return false; }
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask) { hitInfo = default; return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) => false;
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) => new RaycastHit[0];
+        public const int DefaultRaycastLayers = ~4;
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo) => Raycast(ray, out hitInfo, float.PositiveInfinity);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) => Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers);
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
+        {
+            var hits = Engine.RayHits(ray, maxDistance, layerMask);
+            hitInfo = hits.Count > 0 ? hits[0] : default;
+            return hits.Count > 0;
+        }
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance) => Raycast(new Ray(origin, direction), out _, maxDistance);
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) => Engine.RayHits(ray, maxDistance, layerMask).ToArray();
     }
 
     // Nothing renders: an orthographic mapping of world <-> screen around the camera's position.
