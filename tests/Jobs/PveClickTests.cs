@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Taps on the 3D scenes of the challenge hub's modes, hit-tested by the engine stand-in's raycast: the boss challenge's bosses.</summary>
+/// <summary>Taps on the 3D scenes of the challenge hub's modes, hit-tested by the engine stand-in's raycast: the boss challenge's bosses, the Hades invasion's bosses.</summary>
 public class PveClickTests
 {
 	/// <summary>A tap at <paramref name="target"/> as <paramref name="camera"/> sees it, pressed and let go on <paramref name="on"/> (or on the screen).</summary>
@@ -54,6 +54,50 @@ public class PveClickTests
 		UICamera.Click(tex);
 		Assert.True(ActivityTests.Tip("This difficulty opens at level 10."));
 		Assert.Empty(ActivityTests.Sent("/sgame/challenge_boss/fight"));
+		TestGame.Stop();
+	}
+
+	/// <summary>The Hades invasion (its server state <paramref name="invasion"/>, else the default), row 1's two bosses placed in front of its level camera,
+	/// their sprites on the boss layer; returns the second boss's sprite.</summary>
+	static Transform OpenHades(string invasion = null)
+	{
+		PveTests3.OpenHades(() =>
+		{
+			var level = ((GameObject)Resources.Load("UI/HadesInvasionView/HadesLevel")).transform;
+			level.Find("Camera").gameObject.AddComponent<Camera>();
+			for (int pos = 1; pos <= 2; pos++)
+			{
+				level.Find("Src/Boss/1_" + pos).localPosition = new Vector3(pos * 4 - 6, 0, 5);
+				level.Find("Src/Boss/1_" + pos + "/icon").gameObject.layer = 10;
+			}
+		}, invasion);
+		return Object.FindObjectOfType<HadesLevelAnimEvent>().transform.root.Find("Src/Boss/1_2/icon");
+	}
+
+	[Fact]
+	public void A_tap_on_a_hades_boss_shows_its_life_and_its_rank_lists_the_damage_on_it()
+	{
+		var icon = OpenHades();
+		TapAt(icon.root.GetComponentInChildren<Camera>(), icon);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HadesBossDescView>().Any(), 300));
+		var desc = BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HadesBossDescView>().Single();
+		Assert.Equal("Hades guard", desc.transform.Find("Content/Name").GetComponent<UILabel>().text);
+		var rank = desc.transform.Find("Content/Rank").GetComponent<FUIButton>();
+		Assert.True(TestGame.RunUntil(() => rank.OnClickCallback != null));
+		UICamera.Click(rank.gameObject);
+		Assert.True(TestGame.RunUntil(() => desc.GetComponentsInChildren<HadesInvasionRankView>().Any(), 300));
+		Assert.True(TestGame.RunUntil(() => desc.GetComponentsInChildren<UILabel>().Any(l => l.text == "Rival"), 60)); // the boss's first by damage
+		Assert.Contains("index: 2", ActivityTests.Sent("/sgame/hades_invasion/get_boss_rank").Single());
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void With_the_weeks_fights_used_up_a_tap_on_a_hades_boss_says_so_and_opens_nothing()
+	{
+		var icon = OpenHades(PvpTests.Term(null, "sgame/hades_invasion/get_info").Replace("{120000,1,", "{120000,5,")); // 5 of 5 fights used
+		TapAt(icon.root.GetComponentInChildren<Camera>(), icon);
+		Assert.True(ActivityTests.Tip("No fights left."));
+		Assert.Empty(BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HadesBossDescView>());
 		TestGame.Stop();
 	}
 }
