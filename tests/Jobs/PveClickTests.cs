@@ -1,0 +1,103 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Taps on the 3D scenes of the challenge hub's modes, hit-tested by the engine stand-in's raycast: the boss challenge's bosses, the Hades invasion's bosses.</summary>
+public class PveClickTests
+{
+	/// <summary>A tap at <paramref name="target"/> as <paramref name="camera"/> sees it, pressed and let go on <paramref name="on"/> (or on the screen).</summary>
+	static void TapAt(Camera camera, Transform target, GameObject on = null)
+	{
+		Input.mousePosition = camera.WorldToScreenPoint(target.position);
+		if (on != null) { UICamera.Click(on); return; }
+		Engine.KeyDown = KeyCode.Mouse0;
+		Engine.Frame();
+		Engine.KeyUp = KeyCode.Mouse0;
+		Engine.Frame();
+	}
+
+	/// <summary>The boss challenge, its seven stand places set apart in front of its role camera, the bosses' models given hit boxes; returns today's boss's hit box.</summary>
+	static Transform OpenBosses(out BossFightMainView view)
+	{
+		EquipmentTests.MainCity();
+		TestGame.Click("FirstChargeView", "Close"); // the login's pop-ups come one after another: a window over the bosses hides them
+		TestGame.Click("NoticeView", "Back");
+		TestGame.Click("SignInView", "Close");
+		var art = ((GameObject)Resources.Load("UI/BossFightMainView")).transform;
+		art.GetComponent<ViewInfo>().ViewType = eViewType.FullView; // the screen itself, its title bar and the ticker's line are no windows, as their prefabs say
+		art.Find("UserTitle").GetComponent<ViewInfo>().ViewType = eViewType.EventView;
+		((GameObject)Resources.Load("UI/RollingTipsView")).transform.Find("Qpanel/Content/RollingTipsLabel").GetComponent<ViewInfo>().ViewType = eViewType.EventView;
+		art.Find("BossInfo/DiffItem/DiffInfo/Diff/Num1"); // a difficulty's number marks
+		art.Find("BossInfo/DiffItem/DiffInfo/Diff/Num2");
+		for (int i = 1; i <= 7; i++) art.Find("Boss3DView/StandPosRoot/Boss" + i).localPosition = new Vector3(i * 2 - 8, 0, 5);
+		PveTests.OpenTrial(0);
+		string today = BossFightModel.inst.GetTodayBossLevelId().ToString();
+		Transform boss = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BossFightMainView") && (boss = BaseView.showViewDic["BossFightMainView"].transform
+			.Find("Boss3DView/StandPosRoot").GetComponentsInChildren<Transform>().FirstOrDefault(t => t.name == today)) != null && boss.gameObject.activeInHierarchy, 1800));
+		var shown = view = (BossFightMainView)BaseView.showViewDic["BossFightMainView"];
+		Assert.True(TestGame.RunUntil(() => shown.GetComponentsInChildren<ShowRoleEx>().Count(m => m.transform.childCount > 0) == 7, 300));
+		foreach (ShowRoleEx model in view.GetComponentsInChildren<ShowRoleEx>()) model.transform.GetChild(0).gameObject.AddComponent<BoxCollider>();
+		return boss.GetChild(0);
+	}
+
+	[Fact]
+	public void A_tap_on_todays_boss_shows_its_difficulties_and_one_above_the_players_level_is_refused()
+	{
+		var boss = OpenBosses(out var view);
+		TapAt(view.transform.Find("Boss3DView/RoleCamera").GetComponent<Camera>(), boss, view.transform.Find("RoleTex").gameObject);
+		Assert.True(TestGame.RunUntil(() => view.GetComponentsInChildren<BossFightDiffItem>().Length == 2, 300));
+		string[] names = { "Arlen", "Brisa", "Corvin", "Dalia", "Eldric", "Arlen", "Brisa" }; // BossFightConfig's bosses by day
+		Assert.Equal(names[int.Parse(boss.parent.name) - 1], view.GetComponentsInChildren<BossFightBossInfo>().Single().GetComponentsInChildren<UILabel>().First(l => l.name == "BossName").text);
+		var tex = view.GetComponentsInChildren<BossFightDiffItem>().First(d => d.name == "0").transform.Find("Tex").gameObject; // difficulty 1 wants level 10
+		Assert.True(TestGame.RunUntil(() => UIEventListener.Get(tex).onClick != null));
+		UICamera.Click(tex);
+		Assert.True(ActivityTests.Tip("This difficulty opens at level 10."));
+		Assert.Empty(ActivityTests.Sent("/sgame/challenge_boss/fight"));
+		TestGame.Stop();
+	}
+
+	/// <summary>The Hades invasion (its server state <paramref name="invasion"/>, else the default), row 1's two bosses placed in front of its level camera,
+	/// their sprites on the boss layer; returns the second boss's sprite.</summary>
+	static Transform OpenHades(string invasion = null)
+	{
+		PveTests3.OpenHades(() =>
+		{
+			var level = ((GameObject)Resources.Load("UI/HadesInvasionView/HadesLevel")).transform;
+			level.Find("Camera").gameObject.AddComponent<Camera>();
+			for (int pos = 1; pos <= 2; pos++)
+			{
+				level.Find("Src/Boss/1_" + pos).localPosition = new Vector3(pos * 4 - 6, 0, 5);
+				level.Find("Src/Boss/1_" + pos + "/icon").gameObject.layer = 10;
+			}
+		}, invasion);
+		return Object.FindObjectOfType<HadesLevelAnimEvent>().transform.root.Find("Src/Boss/1_2/icon");
+	}
+
+	[Fact]
+	public void A_tap_on_a_hades_boss_shows_its_life_and_its_rank_lists_the_damage_on_it()
+	{
+		var icon = OpenHades();
+		TapAt(icon.root.GetComponentInChildren<Camera>(), icon);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HadesBossDescView>().Any(), 300));
+		var desc = BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HadesBossDescView>().Single();
+		Assert.Equal("Hades guard", desc.transform.Find("Content/Name").GetComponent<UILabel>().text);
+		var rank = desc.transform.Find("Content/Rank").GetComponent<FUIButton>();
+		Assert.True(TestGame.RunUntil(() => rank.OnClickCallback != null));
+		UICamera.Click(rank.gameObject);
+		Assert.True(TestGame.RunUntil(() => desc.GetComponentsInChildren<HadesInvasionRankView>().Any(), 300));
+		Assert.True(TestGame.RunUntil(() => desc.GetComponentsInChildren<UILabel>().Any(l => l.text == "Rival"), 60)); // the boss's first by damage
+		Assert.Contains("index: 2", ActivityTests.Sent("/sgame/hades_invasion/get_boss_rank").Single());
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void With_the_weeks_fights_used_up_a_tap_on_a_hades_boss_says_so_and_opens_nothing()
+	{
+		var icon = OpenHades(PvpTests.Term(null, "sgame/hades_invasion/get_info").Replace("{120000,1,", "{120000,5,")); // 5 of 5 fights used
+		TapAt(icon.root.GetComponentInChildren<Camera>(), icon);
+		Assert.True(ActivityTests.Tip("No fights left."));
+		Assert.Empty(BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HadesBossDescView>());
+		TestGame.Stop();
+	}
+}
