@@ -65,6 +65,7 @@ public class NoticeModel : BaseModel, IIconTips
     /// <returns>true成功插入新记录,反之false </returns>
     public bool AddNoticeOkList(NoticeData dat)
     {
+        LoadNoticeOkList();
         bool havContainer = false;
         for (int i = 0; i < mOkList.Count; i++)
             if (mOkList[i].type == dat.type && mOkList[i].noticeID == dat.noticeID) { havContainer = true; break; }
