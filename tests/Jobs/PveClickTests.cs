@@ -58,8 +58,8 @@ public class PveClickTests
 	}
 
 	/// <summary>The Hades invasion (its server state <paramref name="invasion"/>, else the default), row 1's two bosses placed in front of its level camera,
-	/// their sprites on the boss layer; returns the second boss's sprite.</summary>
-	static Transform OpenHades(string invasion = null)
+	/// their sprites on the boss layer; returns the sprite of boss <paramref name="tapped"/>, placed where a tap reaches it.</summary>
+	static Transform OpenHades(string invasion = null, int tapped = 2)
 	{
 		PveTests3.OpenHades(() =>
 		{
@@ -67,11 +67,11 @@ public class PveClickTests
 			level.Find("Camera").gameObject.AddComponent<Camera>();
 			for (int pos = 1; pos <= 2; pos++)
 			{
-				level.Find("Src/Boss/1_" + pos).localPosition = new Vector3(pos * 4 - 6, 0, 5);
+				level.Find("Src/Boss/1_" + pos).localPosition = new Vector3(pos == tapped ? 2 : -2, 0, 5);
 				level.Find("Src/Boss/1_" + pos + "/icon").gameObject.layer = 10;
 			}
 		}, invasion);
-		return Object.FindObjectOfType<HadesLevelAnimEvent>().transform.root.Find("Src/Boss/1_2/icon");
+		return Object.FindObjectOfType<HadesLevelAnimEvent>().transform.root.Find("Src/Boss/1_" + tapped + "/icon");
 	}
 
 	[Fact]
@@ -98,6 +98,23 @@ public class PveClickTests
 		TapAt(icon.root.GetComponentInChildren<Camera>(), icon);
 		Assert.True(ActivityTests.Tip("No fights left."));
 		Assert.Empty(BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HadesBossDescView>());
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_fight_button_of_a_tapped_hades_boss_fights_it_with_the_chosen_hero_to_the_result()
+	{
+		var icon = OpenHades(tapped: 1);
+		TapAt(icon.root.GetComponentInChildren<Camera>(), icon);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HadesBossDescView>().Any(), 300));
+		EquipmentTests.Tap<HadesBossDescView>("HadesInvasionView", "Fight");
+		PveTests2.Pick("HadesInvasionView", "101");
+		EquipmentTests.Tap<ChooseRoleWigets>("HadesInvasionView", "attack");
+		ActivityTests.Confirm(); // a team short of the full one is asked about first
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Contains("{array: \"101\", week: 1, index: 1}", ActivityTests.Sent("/sgame/hades_invasion/fight").Single());
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		Assert.Contains("sid: 70001", ActivityTests.Sent("/sgame/fight/result").Single());
 		TestGame.Stop();
 	}
 }
