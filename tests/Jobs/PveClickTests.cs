@@ -17,9 +17,9 @@ public class PveClickTests
 	}
 
 	/// <summary>The boss challenge, its seven stand places set apart in front of its role camera, the bosses' models given hit boxes; returns today's boss's hit box.</summary>
-	static Transform OpenBosses(out BossFightMainView view)
+	static Transform OpenBosses(out BossFightMainView view, int exp = 0, params string[] replies)
 	{
-		EquipmentTests.MainCity();
+		if (exp > 0) PvpTests.City(exp, replies); else EquipmentTests.MainCity();
 		TestGame.Click("FirstChargeView", "Close"); // the login's pop-ups come one after another: a window over the bosses hides them
 		TestGame.Click("NoticeView", "Back");
 		TestGame.Click("SignInView", "Close");
@@ -39,6 +39,24 @@ public class PveClickTests
 		Assert.True(TestGame.RunUntil(() => shown.GetComponentsInChildren<ShowRoleEx>().Count(m => m.transform.childCount > 0) == 7, 300));
 		foreach (ShowRoleEx model in view.GetComponentsInChildren<ShowRoleEx>()) model.transform.GetChild(0).gameObject.AddComponent<BoxCollider>();
 		return boss.GetChild(0);
+	}
+
+	[Fact]
+	public void At_level_10_todays_boss_is_fought_on_difficulty_1_to_the_result()
+	{
+		var boss = OpenBosses(out var view, 5500, "/sgame/fight/result", "{[{role_money,5000}],0,0,0,0,48,1765600000}"); // level 10; the win: {[awards], ..., first pass 0, stamina, its timer}
+		TapAt(view.transform.Find("Boss3DView/RoleCamera").GetComponent<Camera>(), boss, view.transform.Find("RoleTex").gameObject);
+		GameObject tex = null;
+		Assert.True(TestGame.RunUntil(() => (tex = view.GetComponentsInChildren<BossFightDiffItem>().FirstOrDefault(d => d.name == "0")?.transform.Find("Tex").gameObject) != null
+			&& UIEventListener.Get(tex).onClick != null, 300));
+		UICamera.Click(tex);
+		PveTests2.Pick("BossFightMainView", "101");
+		EquipmentTests.Tap<ChooseRoleWigets>("BossFightMainView", "attack");
+		ActivityTests.Confirm(); // a team short of the full one is asked about first
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Contains("array: \"101\", difficulty: 1", ActivityTests.Sent("/sgame/challenge_boss/fight").Single());
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		TestGame.Stop();
 	}
 
 	[Fact]
