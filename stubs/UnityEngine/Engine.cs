@@ -214,10 +214,15 @@ namespace UnityEngine
         // overlap (their bounds): OnTriggerEnter(the other) goes to the behaviours of both ----
         static readonly List<Collider> colliders = new List<Collider>();
         static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
-        static void Triggers()
+        static List<Collider> LiveColliders()
         {
             colliders.RemoveAll(c => c.destroyed || c.gameObject.destroyed);
-            var live = colliders.FindAll(c => c.enabled && c.gameObject.InScene && c.gameObject.activeInHierarchy);
+            return colliders.FindAll(c => c.enabled && c.gameObject.InScene && c.gameObject.activeInHierarchy);
+        }
+
+        static void Triggers()
+        {
+            var live = LiveColliders();
             for (int i = 0; i < live.Count; i++)
                 for (int j = 0; j < live.Count && live[i].isTrigger; j++)
                 {
@@ -233,11 +238,10 @@ namespace UnityEngine
         // ---- Physics.Raycast: the live colliders (layer in the mask) whose bounds the ray meets, nearest first ----
         internal static List<RaycastHit> RayHits(Ray ray, float maxDistance, int layerMask)
         {
-            colliders.RemoveAll(c => c.destroyed || c.gameObject.destroyed);
             var hits = new List<RaycastHit>();
-            foreach (var c in colliders)
+            foreach (var c in LiveColliders())
             {
-                if (!c.enabled || !c.gameObject.InScene || !c.gameObject.activeInHierarchy || (layerMask & 1 << c.gameObject.layer) == 0) continue;
+                if ((layerMask & 1 << c.gameObject.layer) == 0) continue;
                 Bounds b = c.bounds;
                 float near = 0f, far = maxDistance;
                 for (int a = 0; a < 3 && near <= far; a++)
