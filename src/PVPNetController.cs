@@ -1,13 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// This controller adds no behaviour beyond the base class hooks.
+/// Has no view of its own: it creates the live PVP net, whose match-start and frame pushes are then
+/// live from the start.
 /// </summary>
 public class PVPNetController : BaseController
 {
     public PVPNetController()
     {
-
+        getNet<BattlePVPNet>();
     }
 
     protected override void onPreShow(params object[] args)
