@@ -2134,7 +2134,7 @@ public class MicrocosmModel : BaseModel, IIconTips
         addExp = 0;
         addStage = 0;
         bool isEvoMax = false;
-        if (CheckFeelCanEvoMax(feel) && CheckStageMaxCanUpStage(roleId, feel, userGold, currentConsumes))
+        if (CheckFeelCanEvoMax(feel) && !CheckFeelUpStageMax(feel) && CheckStageMaxCanUpStage(roleId, feel, userGold, currentConsumes))
         {
             FeelRegionUpStageConfig cfg = GetCurrentUpStageCfg(feel);
             totalMoney = cfg.needMoney;

@@ -8,11 +8,11 @@ public class MicrocosmTests
 {
 	/// <summary>Arlen's microcosm tab with this stardust (get_user field 10) and money (field 4), and this slot of the nebula prefab
 	/// (stand-in art) pressed once the tab has given it its action.</summary>
-	static MicrocosmView PressSlot(string replies, string slot, string stardust = "0", string money = "10000", string rmb = "500")
+	static MicrocosmView PressSlot(string replies, string slot, string stardust = "0", string money = "10000", string rmb = "500", string vipExp = "0")
 	{
 		string file = Path.Combine(replies, "sgame/role/get_user.txt");
 		File.WriteAllText(file, File.ReadAllText(file).Replace(" 0,0,0,0,0,0,    % 9-14", " 0," + stardust + ",0,0,0,0,  % 9-14")
-			.Replace(" 10000,          % 4 money", " " + money + ", % 4 money").Replace(" 500,            % 5 rmb", " " + rmb + ", % 5 rmb"));
+			.Replace(" 10000,          % 4 money", " " + money + ", % 4 money").Replace(" 500,            % 5 rmb", " " + rmb + ", % 5 rmb").Replace(" 0,              % 6 vip exp", " " + vipExp + ", % 6 vip exp"));
 		HeroTests.OpenHero("Arlen", replies);
 		var nebula = ((GameObject)Resources.Load("UI/Microcosm/Nebulas/101")).transform;
 		nebula.Find("nebulas/0"); nebula.Find("feelRegions/0");
@@ -36,9 +36,9 @@ public class MicrocosmTests
 
 	/// <summary>Arlen's realm 10101 (its nebula lit; by default evolution exp 0 of 100/200/300, no star of 2, stage 0 of 2) pressed;
 	/// Arlen has these Realm Crystals.</summary>
-	static FeelRegionView OpenRealm(string crystals, string money, string realm = "0,0,0", string heroExp = "1500", string rmb = "500")
+	static FeelRegionView OpenRealm(string crystals, string money, string realm = "0,0,0", string heroExp = "1500", string rmb = "500", string vipExp = "0")
 	{
-		PressSlot(HeroTests.Player("{141001," + crystals + "}", "{\"101\",5," + heroExp + ",0,0,0,[],0,[],[{1,2}],[{\"10101\"," + realm + "}],[],0,[],[]}"), "10101", money: money, rmb: rmb);
+		PressSlot(HeroTests.Player("{141001," + crystals + "}", "{\"101\",5," + heroExp + ",0,0,0,[],0,[],[{1,2}],[{\"10101\"," + realm + "}],[],0,[],[]}"), "10101", money: money, rmb: rmb, vipExp: vipExp);
 		return HeroTests.Widget<FeelRegionView>();
 	}
 
@@ -196,6 +196,51 @@ public class MicrocosmTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView"), 60));
 		Assert.Contains(BaseView.showViewDic["MessageBoxView"].GetComponentsInChildren<UILabel>(true), l => l.text == "Not enough diamonds to lower the star.");
 		Assert.Null(HeroTests.Sent("/sgame/universe/activate_realm_down"));
+		TestGame.Stop();
+	}
+
+	/// <summary>A VIP 4 player (OpenConditionsConfig 3: one-key realm at VIP 4 or level 15) opens the microcosm, then the realm, and presses
+	/// the evolution tab's one-key button (shown once the microcosm has opened it).</summary>
+	static void OneKeyRealm(string crystals, string money = "10000")
+	{
+		OpenRealm(crystals, money, vipExp: "2010");
+		Assert.True(ActivityTests.Tip("One-key star lighting is open.")); // the microcosm's opening tip (the realm's is dropped behind it)
+		Press<FeelRegionEvolutionView>("onekey");
+	}
+
+	static string NeedMoney() => HeroTests.Widget<FeelRegionAutoUpStageView>().transform.Find("Panel/EvolutionRoot/CanEvolution/NeedMoney").GetComponent<UILabel>().text;
+
+	[Fact]
+	public void One_key_evolves_the_realm_and_raises_its_stage_from_the_crystals_and_gold()
+	{
+		OneKeyRealm("8");
+		Assert.Equal("[5F330D]x1600[-]", NeedMoney());
+		Press<FeelRegionAutoUpStageView>("btnok");
+		var realm = MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0];
+		Assert.True(TestGame.RunUntil(() => realm.stage == 1, 60));
+		Assert.Equal("/sgame/universe/one_key_up_realm_part {herosid: 101, realmsid: 10101}", HeroTests.Sent("/sgame/universe/one_key_up_realm_part"));
+		Assert.Equal(300, realm.evolutionExp);
+		Assert.Equal(8400, UserInfoModel.inst.Gold);
+		Assert.Null(BagModel.inst.GetItemBySid("141001"));
+		Assert.NotNull(HeroTests.Widget<UpSatgeSucessView>());
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void One_key_without_the_gold_for_a_crystal_sends_nothing()
+	{
+		OneKeyRealm("8", "50");
+		Assert.True(ActivityTests.Tip("Not enough gold."));
+		Assert.Null(HeroTests.Sent("/sgame/universe/one_key_up_realm_part"));
+		Assert.Equal(0, MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0].evolutionExp);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void One_key_short_of_the_stages_crystals_only_evolves()
+	{
+		OneKeyRealm("7");
+		Assert.Equal("[5F330D]x600[-]", NeedMoney());
 		TestGame.Stop();
 	}
 }
