@@ -13,7 +13,7 @@ public class CardTests
 	{
 		HeroTests.OpenHero("Arlen", PvpTests.Player(5500, replies ?? HeroTests.Player("", "\"101\",10,5500", "\"102\",10,5500")));
 		var view = ((GameObject)Resources.Load("UI/" + View)).transform;
-		for (int i = 0; i < 5; i++) view.Find("HomeView/Cards/" + i + "/Enabled/Stars/0");
+		for (int i = 0; i < 5; i++) Slot(view.Find("HomeView/Cards"), i);
 		foreach (string stars in new[] { "MyBagView/Content/CardBag/CardItem", "MyBagView/Content/CardShow/Card", "StrongStarView/Content/CardShow/Card" }) view.Find(stars + "/Enabled/Stars/0");
 		view.Find("StrongStarView/Content/StarBag/Result/Stars/0");
 		foreach (string stars in new[] { "ComposesView/ChildCards/Root/0", "ComposesView/ChildCards/Root/1", "ComposesView/ParentCard", "BagView/Content/menu/bigCardItem" }) view.Find(stars + "/Enabled/Stars/0");
@@ -25,6 +25,20 @@ public class CardTests
 		((GameObject)Resources.Load("UI/RoleEquipCard/CardDetailView")).transform.Find("Stars/0");
 		TestGame.Click("HeroRoleView", "RoleEquipCard");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(View) && BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.BottomBtnsView>(true).SingleOrDefault()?.UI_Lottery != null, 300));
+	}
+
+	/// <summary>A home slot as the prefab holds it: a real widget root, so that (as in Unity) the home finds no
+	/// HomeCardItemView on it and sets one up; its insides stay blank art.</summary>
+	static void Slot(Transform cards, int i)
+	{
+		var slot = new GameObject(i.ToString(), typeof(ViewInfoWidgets)).transform;
+		slot.SetParent(cards, false);
+		foreach (string part in new[] { "Enabled", "Disabled" })
+		{
+			var blank = ((GameObject)Resources.Load("UI/" + View + "/HomeView/Cards/" + i + "/" + part)).transform;
+			if (part == "Enabled") blank.Find("Stars/0");
+			blank.SetParent(slot, false);
+		}
 	}
 
 	static HomeCardItemView[] Slots() => BaseView.showViewDic[View].GetComponentsInChildren<HomeCardItemView>(true);
@@ -63,6 +77,92 @@ public class CardTests
 		FUIButton[] bag = null;
 		Assert.True(TestGame.RunUntil(() => (bag = BaseView.showViewDic[View].GetComponentsInChildren<MyBagView>(true).SelectMany(v => v.transform.Find("Content/CardBag/CardView").GetComponentsInChildren<FUIButton>(true)).ToArray()).Length == 4, 120));
 		return bag;
+	}
+
+	/// <summary>A button of the detail popup of Arlen's equipped Flame Card (Lv. 2, two stars), pressed on his card home.</summary>
+	static void FilledSlot(int button, string name, string replies = null)
+	{
+		OpenCards(replies);
+		UICamera.Click(Slots()[0].gameObject);
+		Detail(button, name);
+	}
+
+	/// <summary>Replace: the card bag beside the slot's card, Arlen's Flame Cards first and Brisa's Frost Card last.</summary>
+	static MyBagView Replace(string replies = null)
+	{
+		FilledSlot(0, "Replace", replies);
+		MyBagView bag = null;
+		Assert.True(TestGame.RunUntil(() => (bag = BaseView.showViewDic[View].GetComponentsInChildren<MyBagView>(true).SingleOrDefault())?
+			.transform.Find("Content/CardBag/CardView").childCount == 4, 120));
+		Assert.Equal("2", Label(bag, "Content/CardShow/Card/Enabled/Lv"));
+		return bag;
+	}
+
+	static FUIButton BagCard(MyBagView bag, int i) => bag.transform.Find("Content/CardBag/CardView").GetChild(i).GetComponent<FUIButton>();
+
+	/// <summary>Closes the card bag or upgrade screen back to the card home.</summary>
+	static void Home(Transform close)
+	{
+		UICamera.Click(close.gameObject);
+		Assert.True(TestGame.RunUntil(() => Slots().Length == 5, 120));
+	}
+
+	[Fact]
+	public void Replace_from_a_filled_slot_equips_a_card_from_the_bag_and_puts_the_old_one_back()
+	{
+		MyBagView bag = Replace();
+		UICamera.Click(BagCard(bag, 0).gameObject);
+		Detail(0, "Replace");
+		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.RoleCardDic["101"][0].Uid == "c10", 120));
+		Assert.Equal("/sgame/force_card_port/add {hero_id: 101, card_id: \"c1\", slot: 1}", TestGame.Server.Requests.Last(q => q.Contains("force_card_port/add")));
+		Assert.Contains(RoleEquipCardModel.Inst.CardList, c => c.Uid == "c9");
+		Home(bag.transform.Find("Content/close"));
+		Assert.Equal("1", Label(Slots()[0], "Enabled/Lv"));
+		Assert.Equal("160", TestGame.Find<FUILabel>(View, "FightValue").text); // 100 + ATK 20 x2 + HP 100 x0.2 at Lv. 1
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Another_heros_card_does_not_replace_a_slots_card()
+	{
+		string replies = HeroTests.Player("", "\"101\",10,5500", "\"102\",10,5500");
+		TestGame.Reply(replies, "/sgame/force_card_port/add", "hero_card_not_matching");
+		MyBagView bag = Replace(replies);
+		UICamera.Click(BagCard(bag, 3).gameObject); // Brisa's Frost Card
+		Detail(0, "Replace");
+		Assert.True(ActivityTests.Tip("This card is for other heroes."));
+		Assert.Equal("c9", RoleEquipCardModel.Inst.RoleCardDic["101"][0].Uid);
+		Assert.Equal("2", Label(bag, "Content/CardShow/Card/Enabled/Lv"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Unloading_a_slots_card_empties_the_slot()
+	{
+		MyBagView bag = Replace();
+		UICamera.Click(bag.transform.Find("Content/state").gameObject);
+		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.RoleCardDic["101"][0] == null, 120));
+		Assert.Equal("/sgame/force_card_port/move {hero_id: \"101\", slot: 1}", TestGame.Server.Requests.Last(q => q.Contains("force_card_port/move")));
+		Assert.Equal(5, RoleEquipCardModel.Inst.CardList.Count);
+		Home(bag.transform.Find("Content/close"));
+		Assert.True(Slots()[0].transform.Find("Disabled/AddBtn").gameObject.activeSelf);
+		Assert.Equal("0", TestGame.Find<FUILabel>(View, "FightValue").text);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Upgrade_from_a_filled_slot_raises_the_equipped_cards_level()
+	{
+		string replies = HeroTests.Player("{\"3911\",2}", "\"101\",10,5500", "\"102\",10,5500");
+		TestGame.Reply(replies, "/sgame/force_card_port/add_exp", "\"c9\"");
+		FilledSlot(1, "Upgrade", replies);
+		Transform strong = StrongStar();
+		UICamera.Click(strong.Find("Content/StrongBag/ItemInfo/ScrollView/Grid").GetChild(0).gameObject);
+		Assert.True(TestGame.RunUntil(() => Strong("Result/Lv") == "Lv.3/5", 120));
+		Assert.Equal("/sgame/force_card_port/add_exp {card_id: \"c9\", consume: \"3911,1\"}", TestGame.Server.Requests.Last(q => q.Contains("add_exp")));
+		Home(strong.Find("Content/close"));
+		Assert.Equal("3", Label(Slots()[0], "Enabled/Lv"));
+		TestGame.Stop();
 	}
 
 	/// <summary>The card summon from the card home, once its buttons are set up.</summary>
@@ -120,6 +220,12 @@ public class CardTests
 	{
 		UICamera.Click(BrisasBag(goods)[card].gameObject);
 		Detail(1, "Upgrade");
+		return StrongStar();
+	}
+
+	/// <summary>The upgrade screen once its level tab lists the EXP scroll.</summary>
+	static Transform StrongStar()
+	{
 		Transform strong = null;
 		Assert.True(TestGame.RunUntil(() => (strong = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.StrongStarView>(true).SingleOrDefault()?.transform)?
 			.Find("Content/StrongBag/ItemInfo/ScrollView/Grid").childCount == 1, 120));
