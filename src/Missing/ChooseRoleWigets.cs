@@ -122,11 +122,16 @@ public class ChooseRoleWigets : BaseViewWidgets
         if (call != null) call(transform);
     }
 
-    /// <summary>As above, with the panel placed at (x, y).</summary>
-    public void InitData(Def.SrcType srcType, string[] chosenSids, int maxCount, CallBack<Transform> call, float x, float y)
+    /// <summary>
+    /// The garrison picker: the first filterCount of filterSids (heroes placed on other points) are left
+    /// out of the list; the team is the default size. The panel is placed at (x, y).
+    /// </summary>
+    public void InitData(Def.SrcType srcType, string[] filterSids, int filterCount, CallBack<Transform> call, float x, float y)
     {
-        InitData(srcType, chosenSids, maxCount, call);
+        List<RoleData> roles = BagModel.inst.GetAllRoleDataInBag();
+        if (filterSids != null) roles.RemoveAll(r => r != null && System.Array.IndexOf(filterSids, r.Sid, 0, filterCount) >= 0);
         transform.localPosition = new Vector3(x, y, 0);
+        Open(srcType, roles, null, DefaultMaxCount, call);
     }
 
     public void InitData(Def.SrcType srcType, ChooseRoleType type, int maxCount, CallBack<Transform> call)
@@ -223,6 +228,8 @@ public class ChooseRoleWigets : BaseViewWidgets
             long fighting = 0;
             foreach (RoleData r in mChoose.Values) fighting += r.Fighting;
             ChanLiangLabel.text = fighting.ToString();
+            // The sanctuary's garrison panel turns the team's power into its output rate.
+            GlobalEvent.dispatch(eEventName.SelectRoleFightChange, fighting.ToString(), mChoose.Count);
         }
         if (mScroll != null) mScroll.reLoad(mRoles.Count);
     }

@@ -19,10 +19,13 @@ public class PveTests2
 	}
 
 	/// <summary>Taps heroes in the team picker a screen opened.</summary>
-	internal static void Pick(string view, params string[] sids)
+	internal static void Pick(string view, params string[] sids) => Pick(view, 5, sids);
+
+	/// <summary>As above, once <paramref name="listed"/> heroes are listed.</summary>
+	internal static void Pick(string view, int listed, params string[] sids)
 	{
 		RecordRole[] roles = null;
-		Assert.True(TestGame.RunUntil(() => (roles = BaseView.showViewDic[view].GetComponentsInChildren<RecordRole>(true).Where(r => r.Role != null).ToArray()).Length >= 5, 300));
+		Assert.True(TestGame.RunUntil(() => (roles = BaseView.showViewDic[view].GetComponentsInChildren<RecordRole>(true).Where(r => r.Role != null).ToArray()).Length >= listed, 300));
 		foreach (RecordRole r in roles) if (sids.Contains(r.Role.Sid)) UICamera.Click(r.transform.Find("hero").gameObject);
 	}
 

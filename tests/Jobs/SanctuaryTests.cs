@@ -6,9 +6,10 @@ public class SanctuaryTests
 {
 	// A level-15 player whose login carries the sanctuary's production points (slot 3 of get_user_info),
 	// in the sanctuary from the challenge hub's fifth mode.
-	static void OpenSanctuary()
+	static void OpenSanctuary(string garrisons = "0,2,")
 	{
-		PvpTests.City(12000, "% 3 sharasojyu", PvpTests.Term(null, "sgame/shara/get_shara_all_info"));
+		string info = PvpTests.Term(null, "sgame/shara/get_shara_all_info").Replace("0,2,", garrisons);
+		PvpTests.City(12000, "% 3 sharasojyu", info, "sgame/shara/get_shara_all_info", info);
 		Transform art = ((GameObject)Resources.Load("UI/SharasojyuView")).transform; // the revenge screen's ten point slots
 		for (int i = 0; i < 10; i++) art.Find("SharasojyuRevengeView/Content/productionPosition/" + i);
 		PveTests.OpenTrial(4);
@@ -127,6 +128,45 @@ public class SanctuaryTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
 		Assert.Equal("Bounties open at level 20.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
 		Assert.Empty(ActivityTests.Sent("/sgame/shara/get_target_info"));
+		TestGame.Stop();
+	}
+
+	// The idle third point with a garrison left, its notes read and the hero picker open (101-103 hold the other points).
+	static void OpenGarrison()
+	{
+		OpenSanctuary("1,2,");
+		UICamera.Click(Point(2).gameObject);
+		EquipmentTests.PressAt("SharasojyuView", "Content/Main/Content/GarrisonBefore/garrisonBtn");
+	}
+
+	const string Picker = "Content/SelectRolePanel/ChooseRoleWigets(Clone)/Content/";
+
+	[Fact]
+	public void A_garrison_sends_the_chosen_heroes_and_the_point_shows_them_producing()
+	{
+		OpenGarrison();
+		PveTests2.Pick("SharasojyuView", 2, "104", "105");
+		Assert.Equal(new[] { "104", "105" }, BaseView.showViewDic["SharasojyuView"].GetComponentsInChildren<RecordRole>(true).Select(r => r.Role.Sid).OrderBy(s => s));
+		Assert.Equal("Output: 4608/h", EquipmentTests.Label("SharasojyuView", Picker + "fighting/val"));
+		EquipmentTests.PressAt("SharasojyuView", Picker + "attack");
+		Transform check = BaseView.showViewDic["SharasojyuView"].transform.Find("Content/CheckBattleArrayPanel(Clone)/checkPanel/");
+		Assert.True(TestGame.RunUntil(() => Label(Point(2)) == "Producing" && check.gameObject.activeInHierarchy));
+		Assert.Equal(new[] { "/sgame/shara/modify_heros {sid: 3, type: 0, array: \"104,105\"}" }, ActivityTests.Sent("/sgame/shara/modify_heros"));
+		Assert.Equal(new[] { "104", "105" }, check.Find("heroUIGrid").Cast<Transform>().Select(t => t.name));
+		Assert.Equal("1.5/h", check.Find("production/before/productionBeforeSpeed").GetComponent<UILabel>().text);
+		Assert.Equal("Garrisons left: 0/2", EquipmentTests.Label("SharasojyuView", "Content/Main/Content/GarrisonContent/Top/Label"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_garrison_with_no_hero_chosen_refuses_with_its_message()
+	{
+		OpenGarrison();
+		PveTests2.Pick("SharasojyuView", 2);
+		EquipmentTests.PressAt("SharasojyuView", Picker + "attack");
+		Assert.True(ActivityTests.Tip("Choose at least one hero to garrison."));
+		Assert.Empty(ActivityTests.Sent("/sgame/shara/modify_heros"));
+		Assert.Equal("Idle", Label(Point(2)));
 		TestGame.Stop();
 	}
 }
