@@ -83,6 +83,7 @@ static class TestGame
 	public static string Replies()
 	{
 		string dir = Path.Combine(Path.GetTempPath(), "replies-" + Guid.NewGuid().ToString("N"));
+		AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(dir, true);
 		string from = gs::GameServer.FindDefaultReplyDir();
 		foreach (string f in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
 		{
