@@ -314,7 +314,7 @@ public class AStarPoly6
 	private void GetNodeByPoint(SearchNode _parentNode, float _x, float _y)
 	{
 			//Verify that whether to meet the requirements
-		if (_x < BORDER_LEFT || _y < BORDER_DOWN || _x > BORDER_RIGHT || _y >= BORDER_UP) {
+		if (_x < BORDER_LEFT || _y < BORDER_DOWN || _x > BORDER_RIGHT || _y > BORDER_UP) {
 			return;
 		}
 

@@ -6,7 +6,7 @@ using Xunit;
 public class PveClickTests
 {
 	/// <summary>A tap at <paramref name="target"/> as <paramref name="camera"/> sees it, pressed and let go on <paramref name="on"/> (or on the screen).</summary>
-	static void TapAt(Camera camera, Transform target, GameObject on = null)
+	internal static void TapAt(Camera camera, Transform target, GameObject on = null)
 	{
 		Input.mousePosition = camera.WorldToScreenPoint(target.position);
 		if (on != null) { UICamera.Click(on); return; }

@@ -9,20 +9,22 @@ public class PveTests4
 {
 	/// <summary>The maze's type chooser from the challenge hub, for a level-38 player with today's maze in the second login step;
 	/// <paramref name="type"/> is the forest maze's get_type_maze reply (resets, purchases, bought, progress).</summary>
-	static void OpenMaze(string type = null)
+	static void OpenMaze(string type = null, System.Action art = null, params string[] routeReplies)
 	{
 		string replies = EquipmentTests.Veteran(), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
 		File.WriteAllText(info, File.ReadAllText(info).Replace("[],[],         % 7-8", PvpTests.Term(replies, "sgame/maze/get_today_maze") + ",[], % 7-8"));
 		if (type != null) TestGame.Reply(replies, "/sgame/maze/get_type_maze", type);
+		for (int i = 0; i < routeReplies.Length; i += 2) TestGame.Reply(replies, routeReplies[i], routeReplies[i + 1]);
 		EquipmentTests.MainCity(replies);
+		art?.Invoke();
 		PveTests.OpenTrial(3);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MazeView") && !TestGame.Shown("TrialView") && Choosing(), 600));
 	}
 
 	/// <summary>The forest maze chosen and its floor laid out.</summary>
-	static void EnterForest(string type = null)
+	static void EnterForest(string type = null, System.Action art = null, params string[] replies)
 	{
-		OpenMaze(type);
+		OpenMaze(type, art, replies);
 		TestGame.Click("MazeView", "1");
 		Assert.True(TestGame.RunUntil(() => Maze("name") == "Forest Maze" && Maze("MoveCount/Label") != "", 300));
 	}
@@ -106,6 +108,72 @@ public class PveTests4
 		Assert.True(ActivityTests.Tip("No resets left today."));
 		Assert.Empty(ActivityTests.Sent("/sgame/maze/reset_maze"));
 		Assert.Empty(ActivityTests.Sent("/sgame/maze/buy_reset"));
+		TestGame.Stop();
+	}
+
+	/// <summary>The forest maze, its floor's cells given hit boxes and its camera looking down at them (stand-in art: the prefab has neither),
+	/// the floor being <paramref name="floor"/> in the join_maze layout (else the default join), the replies to <paramref name="replies"/> (route, term, ...).</summary>
+	static MazeView EnterForestMap(string floor = null, params string[] replies)
+	{
+		EnterForest(floor == null ? null : "{1,2,1,0," + floor + "}", () =>
+		{
+			var scene = ((GameObject)Resources.Load("UI/MazeView")).transform.Find("Content/root/Scene/1001");
+			scene.Find("Root/blockPrefab").gameObject.AddComponent<BoxCollider>();
+			scene.Find("Camera").localPosition = new Vector3(0, 10, 0);
+			scene.Find("Camera").localRotation = Quaternion.Euler(90, 0, 0);
+		}, replies);
+		return (MazeView)BaseView.showViewDic["MazeView"];
+	}
+
+	/// <summary>A tap on cell <paramref name="cell"/> ("column+row") of the shown floor, as the maze's camera sees it.</summary>
+	static void TapCell(MazeView maze, string cell) =>
+		PveClickTests.TapAt(maze.m_renderCamera, maze.transform.Find("Content/root/Scene/1001/Root/blockRoot/" + cell));
+
+	[Fact]
+	public void A_tap_on_the_next_cell_moves_the_player_there_for_one_move()
+	{
+		TapCell(EnterForestMap(), "1+0"); // the top cell of an odd column: the path search reaches it
+		Assert.True(TestGame.RunUntil(() => Maze("MoveCount/Label") == "Moves left: 29", 600));
+		Assert.Equal("{type: 1, point: \"1,0\", number: 1}", ActivityTests.Sent("/sgame/maze/move").Single().Substring("/sgame/maze/move ".Length));
+		Assert.Equal(new Vector2(1, 0), MazeModel.s_instance.m_CurrentMazeBaseInfo.CurrentAtIndex);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void With_no_moves_left_a_tap_on_the_map_says_so_and_the_player_stays()
+	{
+		TapCell(EnterForestMap("{1,1,0,30,1,\"0,0\",{1101,[]},[]}"), "1+0"); // 0 of 30 moves left
+		Assert.True(ActivityTests.Tip("No moves left."));
+		Assert.Empty(ActivityTests.Sent("/sgame/maze/move"));
+		Assert.Equal(Vector2.zero, MazeModel.s_instance.m_CurrentMazeBaseInfo.CurrentAtIndex);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_tap_on_the_chest_next_to_the_player_opens_it_for_one_move_and_closing_its_awards_counts_it()
+	{
+		var maze = EnterForestMap("{1,1,30,30,1,\"0,0\",{1101,[{\"1,0\",102,1}]},[]}"); // the chest (event 102) on the next cell
+		TapCell(maze, "1+0");
+		CommonGetAwardView awards = null;
+		Assert.True(TestGame.RunUntil(() => (awards = maze.GetComponentsInChildren<CommonGetAwardView>().FirstOrDefault()) != null
+			&& awards.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "num" && l.text == "500"), 300));
+		Assert.Contains("{type: 1, sid: 102}", ActivityTests.Sent("/sgame/maze/event").Single());
+		Assert.Equal(new Vector2(1, 0), MazeModel.s_instance.m_CurrentMazeBaseInfo.CurrentAtIndex);
+		Assert.Equal(29, MazeModel.s_instance.m_CurrentMazeBaseInfo.RemainMoveCount);
+		Assert.Empty(ActivityTests.Sent("/sgame/maze/move"));
+		UICamera.Click(awards.transform.Find("Content/ok").gameObject);
+		Assert.Equal(1, MazeModel.s_instance.m_CurrentMazeBaseInfo.m_BoxProgress);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_tap_on_the_door_next_to_the_player_goes_down_to_the_next_floor()
+	{
+		TapCell(EnterForestMap("{1,1,30,30,1,\"0,0\",{1101,[{\"1,0\",103,1}]},[]}"), "1+0"); // the door (event 103) on the next cell
+		Assert.True(TestGame.RunUntil(() => Maze("layer") == "2/2", 300));
+		Assert.Contains("{type: 1, sid: 103}", ActivityTests.Sent("/sgame/maze/event").Single());
+		Assert.Equal("1102", MazeModel.s_instance.m_CurrentMazeBaseInfo.m_currentMazeMapSid);
+		Assert.Equal("Moves left: 29", Maze("MoveCount/Label"));
 		TestGame.Stop();
 	}
 
