@@ -177,6 +177,29 @@ public class PveTests4
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void A_tap_on_the_monster_next_to_the_player_shows_it_and_a_fight_won_with_the_chosen_hero_leaves_the_player_on_its_cell()
+	{
+		var maze = EnterForestMap("{1,1,30,30,1,\"0,0\",{1101,[{\"1,0\",101,1}]},[]}", "/sgame/fight/result", "{1,[{role_money,300}]}"); // the monster (event 101) on the next cell; the win: {result, [awards]}
+		TapCell(maze, "1+0");
+		MazeMonsterFightInfoWidget info = null;
+		Assert.True(TestGame.RunUntil(() => (info = maze.GetComponentsInChildren<MazeMonsterFightInfoWidget>().FirstOrDefault()) != null, 300));
+		Assert.Equal("Athena", info.transform.Find("Content/infoRoot/monsterNameLabel").GetComponent<UILabel>().text);
+		EquipmentTests.Tap<MazeMonsterFightInfoWidget>("MazeView", "FightButton");
+		PveTests2.Pick("MazeView", "101");
+		EquipmentTests.Tap<ChooseRoleWigets>("MazeView", "attack");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Contains("{type: 1, sid: 101, array: \"101\"}", ActivityTests.Sent("/sgame/maze/event").Single());
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		TestGame.Click("GameOverView", "next"); // back to the maze, the player on the monster's cell
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MazeView") && Maze("MonsterCount/Label") == "Monsters left: 0", 1800));
+		Assert.Equal("Moves left: 29", Maze("MoveCount/Label"));
+		Assert.Equal(new Vector2(1, 0), MazeModel.s_instance.m_CurrentMazeBaseInfo.CurrentAtIndex);
+		TestGame.Click("MazeView", "closeButton"); // leaving the maze ends the return from the fight: it opens on the chooser again
+		Assert.True(TestGame.RunUntil(() => Choosing(), 300));
+		TestGame.Stop();
+	}
+
 	/// <summary>Guard Athena's hero picker, for a level-16 player whose heroes are level 15, the least a guard takes.</summary>
 	static string AthenaTeam()
 	{
