@@ -140,6 +140,18 @@ public class PveTests4
 	}
 
 	[Fact]
+	public void A_tap_on_the_far_chest_walks_up_to_the_monster_in_the_way_and_shows_it()
+	{
+		var maze = EnterForestMap(); // the monster on 3,0, the chest on 4,0
+		TapCell(maze, "4+0");
+		Assert.True(TestGame.RunUntil(() => maze.GetComponentsInChildren<MazeMonsterFightInfoWidget>().Any(), 600));
+		Assert.Equal("{type: 1, point: \"2,0\", number: 2}", ActivityTests.Sent("/sgame/maze/move").Single().Substring("/sgame/maze/move ".Length));
+		Assert.Equal("Moves left: 28", Maze("MoveCount/Label"));
+		Assert.Empty(ActivityTests.Sent("/sgame/maze/event"));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void With_no_moves_left_a_tap_on_the_map_says_so_and_the_player_stays()
 	{
 		TapCell(EnterForestMap("{1,1,0,30,1,\"0,0\",{1101,[]},[]}"), "1+0"); // 0 of 30 moves left
@@ -174,6 +186,7 @@ public class PveTests4
 		Assert.Contains("{type: 1, sid: 103}", ActivityTests.Sent("/sgame/maze/event").Single());
 		Assert.Equal("1102", MazeModel.s_instance.m_CurrentMazeBaseInfo.m_currentMazeMapSid);
 		Assert.Equal("Moves left: 29", Maze("MoveCount/Label"));
+		Assert.Contains("{type: 1}", ActivityTests.Sent("/sgame/maze/finish_maze").Single()); // the last floor, nothing left on it: the maze is done
 		TestGame.Stop();
 	}
 
