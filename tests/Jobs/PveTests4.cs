@@ -181,12 +181,29 @@ public class PveTests4
 	[Fact]
 	public void A_tap_on_the_door_next_to_the_player_goes_down_to_the_next_floor()
 	{
-		TapCell(EnterForestMap("{1,1,30,30,1,\"0,0\",{1101,[{\"1,0\",103,1}]},[]}"), "1+0"); // the door (event 103) on the next cell
-		Assert.True(TestGame.RunUntil(() => Maze("layer") == "2/2", 300));
+		ThroughTheDoor();
 		Assert.Contains("{type: 1, sid: 103}", ActivityTests.Sent("/sgame/maze/event").Single());
 		Assert.Equal("1102", MazeModel.s_instance.m_CurrentMazeBaseInfo.m_currentMazeMapSid);
 		Assert.Equal("Moves left: 29", Maze("MoveCount/Label"));
 		Assert.Contains("{type: 1}", ActivityTests.Sent("/sgame/maze/finish_maze").Single()); // the last floor, nothing left on it: the maze is done
+		TestGame.Stop();
+	}
+
+	/// <summary>The forest maze's door (event 103) tapped on the next cell, down to its cleared last floor.</summary>
+	static void ThroughTheDoor()
+	{
+		TapCell(EnterForestMap("{1,1,30,30,1,\"0,0\",{1101,[{\"1,0\",103,1}]},[]}"), "1+0");
+		Assert.True(TestGame.RunUntil(() => Maze("layer") == "2/2", 300));
+	}
+
+	[Fact]
+	public void A_finished_maze_starts_over_from_its_done_panel_without_asking()
+	{
+		ThroughTheDoor();
+		TestGame.Click("MazeView", "Button0"); // the done panel's reset
+		Assert.True(ActivityTests.Tip("The maze starts over."));
+		Assert.False(TestGame.Shown("MessageBoxView"));
+		Assert.Single(ActivityTests.Sent("/sgame/maze/reset_maze"));
 		TestGame.Stop();
 	}
 
