@@ -122,11 +122,49 @@ public class ShopTests
 		TestGame.Stop();
 	}
 
+	/// <summary>A VIP 1 player (vip exp 10) holding <paramref name="rmb"/> diamonds: the city's VIP gift button shows, the guide opens on VIP 1 and Buy is pressed.</summary>
+	static void BuyVipGift(string rmb)
+	{
+		OpenFromCity("1", "VIPGiftGuideView", Replies("sgame/role/get_user",
+			Changed("sgame/role/get_user", " 500,            % 5 rmb\n 0,              % 6 vip exp", " " + rmb + ", % 5 rmb\n 10, % 6 vip exp")));
+		Assert.Equal(1, UserInfoModel.inst.vip);
+		Assert.True(TestGame.RunUntil(() => Under("VipGiftBag", null, "MainUIView").gameObject.activeSelf));
+		Assert.Equal("VIP 1 Gift", Text("VipGiftBag", "font", "MainUIView"));
+		Assert.Equal("200", Text("old", "val", "VIPGiftGuideView"));
+		Assert.Equal("100", Text("now", "val", "VIPGiftGuideView"));
+		TestGame.Click("VIPGiftGuideView", "ChargeBtn");
+	}
+
+	[Fact]
+	public void Vip_gift_bought_by_a_vip_1_player_costs_its_price_and_shows_its_awards()
+	{
+		BuyVipGift("500");
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 400));
+		Assert.Contains("sid: 1", Sent("/sgame/vip/vip_buy").Single());
+		TakeAwards("VIPGiftGuideView");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("VIPGiftGuideView") && UserInfoModel.inst.Gold == 20000));
+		Assert.Equal(7, BagModel.inst.GetItemBySid("1001").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Vip_gift_dearer_than_the_diamonds_held_is_not_bought()
+	{
+		BuyVipGift("50");
+		Assert.False(Under("VipGiftBag", "point", "MainUIView").gameObject.activeSelf);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Your VIP level is too low. Recharge now?", Box());
+		Assert.Empty(Sent("/sgame/vip/vip_buy"));
+		Assert.Equal(50, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
 	/// <summary>Closes the awards a claim shows with their OK.</summary>
-	static void TakeAwards()
+	static void TakeAwards(string view = "ActivityView")
 	{
 		CommonGetAwardView awards = null;
-		Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["ActivityView"].GetComponentInChildren<CommonGetAwardView>()) != null));
+		Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic[view].GetComponentInChildren<CommonGetAwardView>()) != null
+			&& awards.transform.Find("Content/ok").GetComponent<FUIButton>().OnClickCallback != null));
 		UICamera.Click(awards.transform.Find("Content/ok").gameObject);
 	}
 
