@@ -4246,8 +4246,8 @@ public static class GameUtils
 		// Evaluates to "BattleSystem", the assembly name to compare against.
 		string battleNamespace = "BattleSystem.".Substring(0, "BattleSystem.".Length - 1);
 		
-		// Reads the private event table by reflection; a target without that field has nothing to remove.
-		Dictionary<Enum, List<GameEventHandler>> events = (Dictionary<Enum, List<GameEventHandler>>)target.GetType().GetField("mEventDic", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(target);
+		// Reads the private event table by reflection, so this breaks if the field is renamed.
+		Dictionary<Enum, List<GameEventHandler>> events = (Dictionary<Enum, List<GameEventHandler>>)target.GetType().GetField("mEventDic", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
 		if (events == null) return;
 
 		foreach (var e in events)

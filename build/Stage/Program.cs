@@ -17,7 +17,7 @@ var kept = XDocument.Load(propsPath).Descendants("StagedOut")
 var opts = new CSharpParseOptions(LanguageVersion.CSharp7_3);
 var trees = Directory.GetFiles(src, "*.cs", SearchOption.AllDirectories)
     .Select(f => Path.GetRelativePath(src, f).Replace('\\', '/'))
-    .Where(f => !f.StartsWith("obj/") && !f.StartsWith("bin/") && !kept.ContainsKey(f))
+    .Where(f => !Regex.IsMatch(f, "(^|/)(obj|bin)/") && !kept.ContainsKey(f)) // also the obj/ of Framework/ and BattleSystem/
     .ToDictionary(f => f, f => CSharpSyntaxTree.ParseText(File.ReadAllText(Path.Combine(src, f)), opts, f));
 var reasons = new SortedDictionary<string, string>(StringComparer.Ordinal);
 var copt = new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary, allowUnsafe: true);

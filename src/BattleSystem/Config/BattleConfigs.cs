@@ -5,7 +5,7 @@ namespace BattleSystem
 	// Battle tables (Assets/Resources/BattleSystemConfig/<ClassName>.txt), one row per id.
 
 	/// <summary>Stage of a fight, keyed by the level id: size, time limit and enemy waves.</summary>
-	public class BattleSceneConfig : GameConfigData
+	public class BattleSceneConfig : ConfigData
 	{
 		public string id;
 		public eSceneType type;
@@ -21,7 +21,7 @@ namespace BattleSystem
 	}
 
 	/// <summary>Percent bonus of base props by star (id = star).</summary>
-	public class BattlePropAdditionalConfig : GameConfigData
+	public class BattlePropAdditionalConfig : ConfigData
 	{
 		public string id;
 		public int hp;
@@ -30,7 +30,7 @@ namespace BattleSystem
 	}
 
 	/// <summary>Battle stats of a hero or monster, keyed by the role sid.</summary>
-	public class BattleRoleConfig : GameConfigData
+	public class BattleRoleConfig : ConfigData
 	{
 		public string id;
 		public string name;
@@ -55,7 +55,7 @@ namespace BattleSystem
 		public string[] skills;         // [0] normal attack, [1] super skill, others passive
 	}
 
-	public class BattleSkillConfig : GameConfigData
+	public class BattleSkillConfig : ConfigData
 	{
 		public string id;
 		public string name;
@@ -74,7 +74,7 @@ namespace BattleSystem
 		public int[] adjustCameraSize;  // [0]==1 turns the close-up zoom on, [1] is the size
 	}
 
-	public class BattleBuffConfig : GameConfigData
+	public class BattleBuffConfig : ConfigData
 	{
 		public string id;
 		public string name;
@@ -89,7 +89,7 @@ namespace BattleSystem
 		public string[] effectDispose;
 	}
 
-	public class BattleSkillBuffConfig : GameConfigData
+	public class BattleSkillBuffConfig : ConfigData
 	{
 		public string id;
 		// entries: [trigger, chance, BattleBuffConfig id]
@@ -99,7 +99,7 @@ namespace BattleSystem
 		public string[][] hurtAdd;
 	}
 
-	public class BattleSkillEffectConfig : GameConfigData
+	public class BattleSkillEffectConfig : ConfigData
 	{
 		public string id;
 		public string bulletEffect;
@@ -112,7 +112,7 @@ namespace BattleSystem
 		public Dictionary<string, string[]> skillTriggerAudio = new Dictionary<string, string[]>();
 	}
 
-	public class BattleSummonConfig : GameConfigData
+	public class BattleSummonConfig : ConfigData
 	{
 		public string id;
 		public string roleId;
@@ -121,7 +121,7 @@ namespace BattleSystem
 		public SummonWave[] waveConfig = new SummonWave[0];
 	}
 
-	public class BattleSkillSummonConfig : GameConfigData
+	public class BattleSkillSummonConfig : ConfigData
 	{
 		public string id;
 		public SummonInfo[] summons = new SummonInfo[0];
@@ -132,7 +132,7 @@ namespace BattleSystem
 	public class SummonInfo { public string id; public int number; }
 	public class SummonWave { public SummonInfo[] summons = new SummonInfo[0]; }
 
-	public class BattleSkillBulletConfig : GameConfigData
+	public class BattleSkillBulletConfig : ConfigData
 	{
 		public string id;
 		public float bulletSpeed;
@@ -140,20 +140,20 @@ namespace BattleSystem
 		public string ViewScript;
 	}
 
-	public class BattleRoleActionEffectConfig : GameConfigData
+	public class BattleRoleActionEffectConfig : ConfigData
 	{
 		public string id;
 		public string[] deadEffect;
 		public string[] deadAudio;
 	}
 
-	public class BattlePVPNetSkillConfig : GameConfigData
+	public class BattlePVPNetSkillConfig : ConfigData
 	{
 		public string id;
 		public int maxUseCount;
 	}
 
-	public class BattleSummonedRoleConfig : GameConfigData
+	public class BattleSummonedRoleConfig : ConfigData
 	{
 		public string id;
 		public int[] deathNotContain;

@@ -45,7 +45,7 @@ namespace BattleSystem
 		public SimpleVector2 Pos = new SimpleVector2();
 	}
 
-	public class BattleItemConfig : GameConfigData
+	public class BattleItemConfig : ConfigData
 	{
 		public string id;
 		public uint type;

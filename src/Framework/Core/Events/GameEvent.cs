@@ -30,14 +30,9 @@ public interface IGameEvent
 /// </summary>
 public class GameEvent : IGameEvent
 {
-	class Listener
-	{
-		public GameEventHandler handler;
-		public bool once;
-		public bool removed;
-	}
-
-	readonly Dictionary<Enum, List<Listener>> mEvents = new Dictionary<Enum, List<Listener>>();
+	// The handlers of each event, in call order (GameUtils reads this table by reflection); mOnce marks the isUseOnce ones.
+	protected Dictionary<Enum, List<GameEventHandler>> mEventDic = new Dictionary<Enum, List<GameEventHandler>>();
+	readonly List<KeyValuePair<Enum, GameEventHandler>> mOnce = new List<KeyValuePair<Enum, GameEventHandler>>();
 	List<KeyValuePair<Enum, object[]>> mAsyncEvents = new List<KeyValuePair<Enum, object[]>>();
 
 	public bool IsDispose { get; protected set; }
@@ -45,80 +40,66 @@ public class GameEvent : IGameEvent
 	public void AddEvent(Enum type, GameEventHandler handler, bool isUseOnce = false, bool isFirst = false)
 	{
 		if (IsDispose || handler == null) return;
-		List<Listener> list;
-		if (!mEvents.TryGetValue(type, out list))
+		List<GameEventHandler> list;
+		if (!mEventDic.TryGetValue(type, out list))
 		{
-			list = new List<Listener>();
-			mEvents.Add(type, list);
+			list = new List<GameEventHandler>();
+			mEventDic.Add(type, list);
 		}
-		Listener l = new Listener { handler = handler, once = isUseOnce };
-		if (isFirst) list.Insert(0, l);
-		else list.Add(l);
+		if (isUseOnce) mOnce.Add(new KeyValuePair<Enum, GameEventHandler>(type, handler));
+		if (isFirst) list.Insert(0, handler);
+		else list.Add(handler);
 	}
 
 	public void RemoveEvent(Enum type, GameEventHandler handler)
 	{
-		List<Listener> list;
-		if (!mEvents.TryGetValue(type, out list)) return;
-		for (int i = list.Count - 1; i >= 0; i--)
-		{
-			if (list[i].handler == handler)
-			{
-				list[i].removed = true;
-				list.RemoveAt(i);
-			}
-		}
-		if (list.Count == 0) mEvents.Remove(type);
-	}
-
-	void RemoveListener(Enum type, Listener l)
-	{
-		List<Listener> list;
-		l.removed = true;
-		if (!mEvents.TryGetValue(type, out list)) return;
-		list.Remove(l);
-		if (list.Count == 0) mEvents.Remove(type);
+		List<GameEventHandler> list;
+		if (!mEventDic.TryGetValue(type, out list)) return;
+		list.RemoveAll(h => h == handler);
+		mOnce.RemoveAll(o => o.Key.Equals(type) && o.Value == handler);
 	}
 
 	public void RemoveEvent(Enum type)
 	{
-		List<Listener> list;
-		if (!mEvents.TryGetValue(type, out list)) return;
-		foreach (Listener l in list) l.removed = true;
-		mEvents.Remove(type);
+		mEventDic.Remove(type);
+		mOnce.RemoveAll(o => o.Key.Equals(type));
 	}
 
 	public void RemoveEvent()
 	{
-		foreach (List<Listener> list in mEvents.Values)
-			foreach (Listener l in list) l.removed = true;
-		mEvents.Clear();
+		mEventDic.Clear();
+		mOnce.Clear();
 	}
 
 	public bool HasEvent(Enum type)
 	{
-		return mEvents.ContainsKey(type);
+		List<GameEventHandler> list;
+		return mEventDic.TryGetValue(type, out list) && list.Count > 0;
 	}
 
 	public bool HasEvent(Enum type, GameEventHandler handler)
 	{
-		List<Listener> list;
-		return mEvents.TryGetValue(type, out list) && list.Exists(l => !l.removed && l.handler == handler);
+		List<GameEventHandler> list;
+		return mEventDic.TryGetValue(type, out list) && list.Contains(handler);
 	}
 
 	public void DispatchEvent(Enum type, params object[] args)
 	{
-		List<Listener> list;
-		if (IsDispose || !mEvents.TryGetValue(type, out list)) return;
-		Listener[] snapshot = list.ToArray();
-		foreach (Listener l in snapshot)
+		List<GameEventHandler> list;
+		if (IsDispose || !mEventDic.TryGetValue(type, out list)) return;
+		foreach (GameEventHandler h in list.ToArray())
 		{
 			// A handler removed by an earlier handler of the same dispatch is skipped.
-			if (l.removed) continue;
-			if (l.once) RemoveListener(type, l);
+			if (!HasEvent(type, h)) continue;
+			int once = mOnce.Count == 0 ? -1 : mOnce.FindIndex(o => o.Key.Equals(type) && o.Value == h);
+			if (once >= 0)
+			{
+				mOnce.RemoveAt(once);
+				mEventDic[type].Remove(h);
+			}
 			try
 			{
-				l.handler(args);
+				h(args);
 			}
 			catch (Exception e)
 			{
