@@ -79,11 +79,23 @@ static class TestGame
 
 	public static bool Shown(string view) => BaseView.showViewDic.ContainsKey(view);
 
+	/// <summary>This run's folder of reply copies; those of runs that have ended are deleted, so runs don't fill the disk.</summary>
+	static readonly string copies = Copies();
+
+	static string Copies()
+	{
+		foreach (string d in Directory.GetDirectories(Path.GetTempPath(), "replies-run-*"))
+		{
+			try { System.Diagnostics.Process.GetProcessById(int.Parse(d.Substring(d.LastIndexOf('-') + 1))); }
+			catch (ArgumentException) { try { Directory.Delete(d, true); } catch (IOException) { } } // another run may delete it first
+		}
+		return Path.Combine(Path.GetTempPath(), "replies-run-" + Environment.ProcessId);
+	}
+
 	/// <summary>A copy of the stand-in's default replies that a test may change.</summary>
 	public static string Replies()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "replies-" + Guid.NewGuid().ToString("N"));
-		AppDomain.CurrentDomain.ProcessExit += (s, e) => Directory.Delete(dir, true);
+		string dir = Path.Combine(copies, Guid.NewGuid().ToString("N"));
 		string from = gs::GameServer.FindDefaultReplyDir();
 		foreach (string f in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
 		{
