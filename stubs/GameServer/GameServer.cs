@@ -26,7 +26,7 @@ public class GameServer
     public bool Verbose;
 
     private readonly List<TcpListener> mListeners = new List<TcpListener>();
-    private readonly List<Stream> mClients = new List<Stream>();
+    private readonly List<Stream> mClients = new List<Stream>(); // the one that sent the last request last
 
     /// <summary> Listens on port; a second call listens on another port too, with the same replies and requests. </summary>
     public void Start(int port)
@@ -57,8 +57,9 @@ public class GameServer
     }
 
     /// <summary>
-    /// Sends a push to every connected client: Cmd = cmd, "msg" = the term, then any extra
-    /// key/term-text pairs.
+    /// Sends a push once, on the connection that sent the last request (the request that triggers it;
+    /// the client's game-server and center-server links each get their own pushes): Cmd = cmd,
+    /// "msg" = the term, then any extra key/term-text pairs.
     /// </summary>
     public void Push(string cmd, string termText, params string[] extraKeyTermPairs)
     {
@@ -66,9 +67,9 @@ public class GameServer
         msg.addValue("msg", ErlTermText.Parse(termText));
         for (int i = 0; i + 1 < extraKeyTermPairs.Length; i += 2)
             msg.addValue(extraKeyTermPairs[i], ErlTermText.Parse(extraKeyTermPairs[i + 1]));
-        Stream[] clients;
-        lock (mClients) clients = mClients.ToArray();
-        foreach (Stream s in clients) send(s, msg);
+        Stream last;
+        lock (mClients) last = mClients.Count == 0 ? null : mClients[mClients.Count - 1];
+        if (last != null) send(last, msg);
     }
 
     /// <summary> The reply for one request (also usable without a socket). </summary>
@@ -126,6 +127,7 @@ public class GameServer
             {
                 ErlKVMessage req = ErlKVMessage.readFrame(s);
                 string log = req.getLogStr();
+                lock (mClients) { mClients.Remove(s); mClients.Add(s); }
                 Requests.Enqueue(log);
                 ErlKVMessage reply = Answer(req);
                 if (Verbose) Console.WriteLine("<< " + log + "\n>> " + reply.getLogStr());

@@ -290,14 +290,27 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>The fight's start pushed while its scene loads, taken in before the next frame: once loaded, the client asks for the
+	/// frames so far (the catch-up reply) instead of reporting its load and waiting for the frames one by one.</summary>
+	static void StartedWhileLoading(string push)
+	{
+		Assert.True(TestGame.RunUntil(() => BattleSceneManager.inst.LevelDB != null, 600));
+		bool got = false;
+		GlobalEvent.add(eYKNetEvent.ReceiveGlobalMsg, a => got |= ((ErlKVMessage)a[0]).Cmd == push);
+		TestGame.Server.Push(push, "ok");
+		for (DateTime until = DateTime.UtcNow.AddSeconds(10); !got && DateTime.UtcNow < until; System.Threading.Thread.Sleep(1))
+			ConnectManager.manager().update(); // the pushes that came, without a frame
+		Assert.True(BattleSceneManager.inst.PVPNetMng.IsLoadingBeginFight);
+	}
+
 	[Fact]
 	public void Three_worlds_fight_plays_to_its_result()
 	{
 		ThreeWorld("/sgame_center/single_cross_choice_fight/get_fight_cmd", "{1000,[]}"); // the frames so far: up to frame 1000, no commands
 		Matched();
 		TestGame.Server.Push("single_cross_choice_fight_msg_fight", "{\"10001\",{10119,7,[{\"h101\",\"101\",5,0,0,\"\"}],[[{\"e101\",\"101\",1,0,0,\"\"}]]}}");
+		StartedWhileLoading("single_cross_choice_fight_msg_start");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 600));
-		TestGame.Server.Push("single_cross_choice_fight_msg_start", "ok");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/single_cross_choice_fight/over") != null, 600)); // fought out: the result sent
 		TestGame.Server.Push("single_cross_choice_fight_msg_over", "{fight,\"10001\"}");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
@@ -395,8 +408,8 @@ public class PvpTests
 		TestGame.RunUntil(() => false, 60);
 		const string round = "{36200,7,[{\"h101\",\"101\",5,0,0,\"\"}],[[{\"e101\",\"101\",1,0,0,\"\"}]]}";
 		TestGame.Server.Push("single_cross_pvp_msg_fight", "{\"10001\",{" + round + "," + round + "," + round + "}}");
+		StartedWhileLoading("single_cross_pvp_msg_start");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GalaxyRTPVPBattleView"), 600));
-		TestGame.Server.Push("single_cross_pvp_msg_start", "ok");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/single_cross_pvp/over") != null, 600));
 		TestGame.Server.Push("single_cross_pvp_msg_over", "{{\"10001\",100},{\"9002\",0}}");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
@@ -433,6 +446,22 @@ public class PvpTests
 		Assert.Matches("array_one: \"\\d+,\\d+\", array_two: \"\\d+\"", Sent("/sgame/cross_battle_port/create_team"));
 		Assert.Contains("type: 8", Sent("/sgame_center/center_login/login"));
 		Assert.True(TestGame.RunUntil(() => RelicModel.Inst.TeamData[1]?.Roles[0].HeroSid == "102", 120));
+		Done();
+	}
+
+	[Fact]
+	public void Relic_center_push_is_handled_once_with_the_game_and_center_servers_both_connected()
+	{
+		City(5500, "/sgame/cross_battle_port/get_info", "{{\"1\",1765500000,1766100000,\"127.0.0.1\",18802},2}"); // teams set: the center at once
+		Panel("Relic");
+		const string info = "/sgame_center/center_cross_battle/get_player_info";
+		Assert.True(TestGame.RunUntil(() => Sent(info) != null, 300));
+		TestGame.RunUntil(() => false, 60);
+		Assert.Equal(ConnectManager.STATUS_OPEN, ConnectManager.manager().getConnectStatus("127.0.0.1", gs::GameServer.BattlePort));
+		int asked = TestGame.Server.Requests.Count(q => q.StartsWith(info));
+		TestGame.Server.Push("cross_battle_msg", "0"); // the battle log changed: the code asks for the center's info again
+		TestGame.RunUntil(() => false, 120);
+		Assert.Equal(asked + 1, TestGame.Server.Requests.Count(q => q.StartsWith(info)));
 		Done();
 	}
 
