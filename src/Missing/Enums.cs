@@ -7,14 +7,14 @@ public enum eFunOpenType
 	PVE,
 	ClothTrial,
 	Sharasojyu,
-	Arena,
+	BossChallenge = 4,
 	GuardianAthena,
-	BossChallenge,
+	Arena = 6, // BuddyBattleInfoView reads FunOpenConfig 6 for its arena check
 	VipLottery,
 	Trial,
 	MysteryShop,
 	Maze,
-	ArenaMore,
+	ServerWar = 11,
 	GalaxyBattle,
 	HonourWar,
 	FirstRecharge,
@@ -55,7 +55,7 @@ public enum eFunOpenType
 	GodTrial,
 	FighterExam,
 	CoatOfArms,
-	ServerWar,
+	ArenaMore = 52, // ItemInfo and ArenaMoreModel read FunOpenConfig 52 for its opening
 	HadesInvasion,
 	GodsAltar,
 	SkillPage,
@@ -95,17 +95,17 @@ public enum eFunOpenType
 	ArenaSD,
 	PakageStore,
 	BugReport,
-	TimeSummon,
+	PlayerCall = 92, // PlayerCallController reads FunOpenConfig 92 for its opening day
 	ClothPieceUpStar,
-	UltimaBag,
+	RoleEquipCard = 94, // the card screens read FunOpenConfig 94 for their level
 	ClothUpStar,
 	ClimbTower,
-	OceanColumns,
-	PlayerCall,
+	UltimaBag = 97, // BagItemView reads FunOpenConfig 97 beside its UltimaBag check
+	TimeSummon = 98,
 	Advanced,
 	QuitFight,
 	ClothStrengthen,
-	RoleEquipCard,
+	OceanColumns = 102,
 	LuckSummon,
 }
 

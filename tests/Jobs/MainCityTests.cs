@@ -257,7 +257,7 @@ public class MainCityTests
 	public void A_locked_source_of_gold_only_says_when_it_opens()
 	{
 		var rows = GoldSources();
-		Assert.True(rows[1].Find("Lock").gameObject.activeSelf); // the arena: FunOpenConfig 4, level 10
+		Assert.True(rows[1].Find("Lock").gameObject.activeSelf); // the arena: FunOpenConfig 6, level 10
 		UICamera.Click(rows[1].gameObject);
 		Assert.True(ActivityTests.Tip("Opens at level 10."));
 		Assert.False(TestGame.Shown("ArenaUIView"));
