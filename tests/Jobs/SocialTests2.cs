@@ -79,7 +79,7 @@ public class SocialTests2
 		Assert.Equal("3500", Text(card, "Content/UserInfo/DefensivePower/Value"));
 		Assert.Equal(new[] { "12", "10" }, card.Find("Content/Team/scroll/Grid").Cast<Transform>().Select(r => Text(r, "hero/lv")));
 		UICamera.Click(card.Find("Content/battleBtn").gameObject);
-		Assert.True(ActivityTests.Tip("Fights with friends open with the arena."));
+		Assert.True(ActivityTests.Tip("Fights with friends open with the arena at level 10."));
 		Assert.Empty(ActivityTests.Sent("/sgame/relations/fight"));
 		TestGame.Stop();
 	}
