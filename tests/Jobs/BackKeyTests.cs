@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +13,28 @@ public class BackKeyTests
 		Engine.KeyUp = KeyCode.Escape;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView"), 60));
 		Assert.Equal("Do you want to quit the game?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void In_the_store_the_back_key_cancels_the_recharge_box()
+	{
+		// The default player's finished guides ("99999") finish guide stages 8300 and 9930, which the back key checks first.
+		const string Store = "GameStoreView";
+		ActivityTests.OpenFromCity("Store", Store);
+		Assert.True(TestGame.RunUntil(() => ShopTests.Has(Store, "102")));
+		ActivityTests.Press("102", "bg", Store);
+		TestGame.Click(Store, "BuyBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		var log = new StringWriter();
+		var old = System.Console.Out;
+		System.Console.SetOut(log);
+		Engine.KeyUp = KeyCode.Escape;
+		try { Assert.True(TestGame.RunUntil(() => !TestGame.Shown("MessageBoxView"), 60)); }
+		finally { System.Console.SetOut(old); }
+		Assert.DoesNotContain("Exception", log.ToString());
+		Assert.True(TestGame.Shown(Store));
+		Assert.False(TestGame.Shown("ReChargeView"));
 		TestGame.Stop();
 	}
 }

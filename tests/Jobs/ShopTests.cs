@@ -8,7 +8,7 @@ public class ShopTests
 {
 	const string Store = "GameStoreView";
 
-	static bool Has(string view, string name) => TestGame.Shown(view) && BaseView.showViewDic[view].GetComponentsInChildren<Transform>(true).Any(c => c.name == name);
+	internal static bool Has(string view, string name) => TestGame.Shown(view) && BaseView.showViewDic[view].GetComponentsInChildren<Transform>(true).Any(c => c.name == name);
 
 	static string Box() => ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text;
 
