@@ -54,15 +54,13 @@ public class CardTests
 		UICamera.Click(detail.UI_Btns[button].gameObject);
 	}
 
-	static string Label(Component c, string path) => c.transform.Find(path).GetComponent<FUILabel>().text;
-
 	[Fact]
 	public void The_card_home_shows_a_heros_equipped_card_and_the_slots_its_level_has_not_opened()
 	{
 		OpenCards();
-		Assert.Equal("Flame Card", Label(Slots()[0], "Enabled/Name"));
-		Assert.Equal("2", Label(Slots()[0], "Enabled/Lv"));
-		Assert.Equal("Opens at hero Lv. 20, 1 stars ", Label(Slots()[1], "Disabled/Label"));
+		Assert.Equal("Flame Card", GuildTests.Label(Slots()[0], "Enabled/Name").text);
+		Assert.Equal("2", GuildTests.Label(Slots()[0], "Enabled/Lv").text);
+		Assert.Equal("Opens at hero Lv. 20, 1 stars ", GuildTests.Label(Slots()[1], "Disabled/Label").text);
 		Assert.Equal("440", TestGame.Find<FUILabel>(View, "FightValue").text);
 		TestGame.Stop();
 	}
@@ -72,7 +70,7 @@ public class CardTests
 	{
 		OpenCards(HeroTests.Player(goods, "\"101\",10,5500", "\"102\",10,5500"));
 		TestGame.Click(View, "Nexts");
-		Assert.True(TestGame.RunUntil(() => Label(Home(), "Name").Contains("Brisa"), 60));
+		Assert.True(TestGame.RunUntil(() => GuildTests.Label(Home(), "Name").text.Contains("Brisa"), 60));
 		UICamera.Click(Slots()[0].gameObject);
 		FUIButton[] bag = null;
 		Assert.True(TestGame.RunUntil(() => (bag = BaseView.showViewDic[View].GetComponentsInChildren<MyBagView>(true).SelectMany(v => v.transform.Find("Content/CardBag/CardView").GetComponentsInChildren<FUIButton>(true)).ToArray()).Length == 4, 120));
@@ -94,7 +92,7 @@ public class CardTests
 		MyBagView bag = null;
 		Assert.True(TestGame.RunUntil(() => (bag = BaseView.showViewDic[View].GetComponentsInChildren<MyBagView>(true).SingleOrDefault())?
 			.transform.Find("Content/CardBag/CardView").childCount == 4, 120));
-		Assert.Equal("2", Label(bag, "Content/CardShow/Card/Enabled/Lv"));
+		Assert.Equal("2", GuildTests.Label(bag, "Content/CardShow/Card/Enabled/Lv").text);
 		return bag;
 	}
 
@@ -117,7 +115,7 @@ public class CardTests
 		Assert.Equal("/sgame/force_card_port/add {hero_id: 101, card_id: \"c1\", slot: 1}", TestGame.Server.Requests.Last(q => q.Contains("force_card_port/add")));
 		Assert.Contains(RoleEquipCardModel.Inst.CardList, c => c.Uid == "c9");
 		Home(bag.transform.Find("Content/close"));
-		Assert.Equal("1", Label(Slots()[0], "Enabled/Lv"));
+		Assert.Equal("1", GuildTests.Label(Slots()[0], "Enabled/Lv").text);
 		Assert.Equal("160", TestGame.Find<FUILabel>(View, "FightValue").text); // 100 + ATK 20 x2 + HP 100 x0.2 at Lv. 1
 		TestGame.Stop();
 	}
@@ -132,7 +130,7 @@ public class CardTests
 		Detail(0, "Replace");
 		Assert.True(ActivityTests.Tip("This card is for other heroes."));
 		Assert.Equal("c9", RoleEquipCardModel.Inst.RoleCardDic["101"][0].Uid);
-		Assert.Equal("2", Label(bag, "Content/CardShow/Card/Enabled/Lv"));
+		Assert.Equal("2", GuildTests.Label(bag, "Content/CardShow/Card/Enabled/Lv").text);
 		TestGame.Stop();
 	}
 
@@ -161,7 +159,7 @@ public class CardTests
 		Assert.True(TestGame.RunUntil(() => Strong("Result/Lv") == "Lv.3/5", 120));
 		Assert.Equal("/sgame/force_card_port/add_exp {card_id: \"c9\", consume: \"3911,1\"}", TestGame.Server.Requests.Last(q => q.Contains("add_exp")));
 		Home(strong.Find("Content/close"));
-		Assert.Equal("3", Label(Slots()[0], "Enabled/Lv"));
+		Assert.Equal("3", GuildTests.Label(Slots()[0], "Enabled/Lv").text);
 		TestGame.Stop();
 	}
 
@@ -196,8 +194,8 @@ public class CardTests
 		Assert.True(TestGame.RunUntil(() => (log = BaseView.showViewDic[View].GetComponentsInChildren<LotteryLogWidget>(true).SingleOrDefault()) != null
 			&& log.transform.Find("Container/Root/Container/Scroll View").childCount == 1, 120));
 		Assert.Equal("/sgame/lucky_draw/get_log_info {type: 2}", TestGame.Server.Requests.Last(q => q.Contains("get_log_info")));
-		Assert.Equal("Draw log", Label(log, "Container/Title_BG/Label"));
-		Assert.Equal("Kira drew Card EXP Scroll x1", Label(log.transform.Find("Container/Root/Container/Scroll View").GetChild(0), "info"));
+		Assert.Equal("Draw log", GuildTests.Label(log, "Container/Title_BG/Label").text);
+		Assert.Equal("Kira drew Card EXP Scroll x1", GuildTests.Label(log.transform.Find("Container/Root/Container/Scroll View").GetChild(0), "info").text);
 		TestGame.Stop();
 	}
 
@@ -205,13 +203,13 @@ public class CardTests
 	public void A_card_from_the_bag_is_equipped_in_the_next_heros_open_slot()
 	{
 		FUIButton[] bag = BrisasBag();
-		Assert.Equal("Frost Card", Label(bag[0], "Enabled/Name")); // Brisa's own card first, then by quality
+		Assert.Equal("Frost Card", GuildTests.Label(bag[0], "Enabled/Name").text); // Brisa's own card first, then by quality
 		UICamera.Click(bag[0].gameObject);
 		Detail(0, "Equip");
 		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.RoleCardDic["102"][0]?.Uid == "c10", 120));
 		Assert.Equal("/sgame/force_card_port/add {hero_id: 102, card_id: \"c2\", slot: 1}", TestGame.Server.Requests.Last(q => q.Contains("force_card_port/add")));
 		Assert.Equal(3, RoleEquipCardModel.Inst.CardList.Count);
-		Assert.Equal("Frost Card", Label(BaseView.showViewDic[View].GetComponentsInChildren<MyBagView>(true).Single(), "Content/CardShow/Card/Enabled/Name"));
+		Assert.Equal("Frost Card", GuildTests.Label(BaseView.showViewDic[View].GetComponentsInChildren<MyBagView>(true).Single(), "Content/CardShow/Card/Enabled/Name").text);
 		TestGame.Stop();
 	}
 
@@ -236,18 +234,18 @@ public class CardTests
 	static FUIButton Upgrade(string goods)
 	{
 		FUIButton scroll = Strong(0, goods).Find("Content/StrongBag/ItemInfo/ScrollView/Grid").GetChild(0).GetComponent<FUIButton>();
-		Assert.Equal("EXP+150", Label(scroll, "desc"));
+		Assert.Equal("EXP+150", GuildTests.Label(scroll, "desc").text);
 		return scroll;
 	}
 
-	static string Strong(string path) => Label(BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.StrongStarView>(true).Single(), "Content/StrongBag/" + path);
+	static string Strong(string path) => GuildTests.Label(BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.StrongStarView>(true).Single(), "Content/StrongBag/" + path).text;
 
 	[Fact]
 	public void An_EXP_scroll_raises_a_cards_level()
 	{
 		FUIButton scroll = Upgrade("{\"3911\",2}");
 		Assert.Equal("Lv.2/5", Strong("Result/Lv"));
-		Assert.Equal("2", Label(scroll, "ItemCount"));
+		Assert.Equal("2", GuildTests.Label(scroll, "ItemCount").text);
 		UICamera.Click(scroll.gameObject);
 		Assert.True(TestGame.RunUntil(() => Strong("Result/Lv") == "Lv.3/5", 120));
 		Assert.Equal("/sgame/force_card_port/add_exp {card_id: \"c2\", consume: \"3911,1\"}", TestGame.Server.Requests.Last(q => q.Contains("add_exp")));
@@ -270,8 +268,8 @@ public class CardTests
 	{
 		Transform strong = Strong(1); // the first Flame Card; two copies are in the bag
 		UICamera.Click(strong.Find("Content/Btns/StarBtn").gameObject);
-		Assert.Equal("2/1", Label(strong, "Content/StarBag/Top/HaveNum"));
-		Assert.Equal("5000", Label(strong, "Content/StarBag/Consume/NeedNum"));
+		Assert.Equal("2/1", GuildTests.Label(strong, "Content/StarBag/Top/HaveNum").text);
+		Assert.Equal("5000", GuildTests.Label(strong, "Content/StarBag/Consume/NeedNum").text);
 		UICamera.Click(strong.Find("Content/StarBag/Consume/Btn").gameObject);
 		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Single(c => c.Uid == "c1").Star == 2, 120));
 		Assert.Equal("/sgame/force_card_port/up_star {card_id: \"c1\"}", TestGame.Server.Requests.Last(q => q.Contains("up_star")));
@@ -358,7 +356,7 @@ public class CardTests
 		Assert.True(TestGame.RunUntil(() => bottom.childCount == 1, 120)); // only the Frost Card holds EXP
 		UICamera.Click(bottom.GetChild(0).gameObject);
 		Detail(0, "Add");
-		Assert.Equal("Frost Card", Label(recycler, "Content/Center/Rebirth/RebirthCard/Enabled/Name"));
+		Assert.Equal("Frost Card", GuildTests.Label(recycler, "Content/Center/Rebirth/RebirthCard/Enabled/Name").text);
 		UICamera.Click(recycler.Find("Content/Center/Rebirth/Lv").gameObject);
 		UICamera.Click(recycler.Find("Content/Center/Rebirth/OK").gameObject);
 		UICamera.Click(recycler.Find("Content/Center/Tips/Yes").gameObject);
@@ -408,11 +406,11 @@ public class CardTests
 		TestGame.Click(Luck, "Card"); // both banners run: the card one from the picker
 		Transform banner = null;
 		Assert.True(TestGame.RunUntil(() => (banner = BaseView.showViewDic[Luck].GetComponentsInChildren<LuckCardSummonView>(true).SingleOrDefault()?.transform) != null, 120));
-		Assert.True(TestGame.RunUntil(() => Label(banner, "Content/Card/0/cardItem/Enabled/Name") == "Storm Card", 120));
+		Assert.True(TestGame.RunUntil(() => GuildTests.Label(banner, "Content/Card/0/cardItem/Enabled/Name").text == "Storm Card", 120));
 		UICamera.Click(banner.Find("Content/one").gameObject);
 		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == "c21"), 120));
 		Assert.Contains("num: 1, active_sid: 1401", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
-		Assert.Equal("Storm Card", Label(banner, "AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Name"));
+		Assert.Equal("Storm Card", GuildTests.Label(banner, "AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Name").text);
 		Assert.Equal(0, LuckSummonModel.Inst.CardFree);
 		TestGame.Stop();
 	}

@@ -21,26 +21,24 @@ public class GuildFightTests
 	static GuildFightCityItemView City(int slot) => BaseView.showViewDic["GuildFightMainView"].transform.Find("cityRoot/" + slot)
 		.GetComponentsInChildren<GuildFightCityItemView>(true).FirstOrDefault();
 
-	static string Text(Component c, string path) => c.transform.Find(path).GetComponent<FUILabel>().text;
-
 	static T Widget<T>() where T : Component => BaseView.showViewDic["GuildFightMainView"].GetComponentsInChildren<T>(true).FirstOrDefault();
 
 	[Fact]
 	public void The_war_map_shows_the_cities_and_an_attack_on_an_unheld_neighbour_takes_it()
 	{
 		Transform map = OpenMap();
-		Assert.Equal("1200", Text(map, "tittle/left/pointDes/point"));
-		Assert.Equal("1", Text(map, "tittle/left/armyRank/rank"));
-		Assert.Equal(new[] { "Knights", "Ravens", "Iron Pass", "Sky Citadel" }, Enumerable.Range(0, 4).Select(i => Text(City(i), "name")));
-		Assert.Equal("2", Text(City(0), "teamCount/count")); // my legion's home shows its garrison, another's hides it
+		Assert.Equal("1200", GuildTests.Label(map, "tittle/left/pointDes/point").text);
+		Assert.Equal("1", GuildTests.Label(map, "tittle/left/armyRank/rank").text);
+		Assert.Equal(new[] { "Knights", "Ravens", "Iron Pass", "Sky Citadel" }, Enumerable.Range(0, 4).Select(i => GuildTests.Label(City(i), "name").text));
+		Assert.Equal("2", GuildTests.Label(City(0), "teamCount/count").text); // my legion's home shows its garrison, another's hides it
 		Assert.False(City(1).transform.Find("teamCount").gameObject.activeSelf);
 		UICamera.Click(City(3).gameObject);
 		GuildFightCityDetailView detail = null;
-		Assert.True(TestGame.RunUntil(() => (detail = Widget<GuildFightCityDetailView>()) != null && Text(detail, "Content/tittleBg/tittle") == "Sky Citadel"));
+		Assert.True(TestGame.RunUntil(() => (detail = Widget<GuildFightCityDetailView>()) != null && GuildTests.Label(detail, "Content/tittleBg/tittle").text == "Sky Citadel"));
 		Assert.Equal(new[] { "/sgame/army_fight_port/get_city_info {cityid: 4}" }, ActivityTests.Sent("/sgame/army_fight_port/get_city_info"));
-		Assert.Equal("None", Text(detail, "Content/tittle/army/name"));
-		Assert.Equal("50 every 10 min", Text(detail, "Content/tittle/pointDes/pointRate"));
-		Assert.Equal("Attacks 3/3", Text(AttackWithTheFirstTeam(), "attackTime"));
+		Assert.Equal("None", GuildTests.Label(detail, "Content/tittle/army/name").text);
+		Assert.Equal("50 every 10 min", GuildTests.Label(detail, "Content/tittle/pointDes/pointRate").text);
+		Assert.Equal("Attacks 3/3", GuildTests.Label(AttackWithTheFirstTeam(), "attackTime").text);
 		Assert.True(ActivityTests.Tip("The city is taken."));
 		Assert.Equal(new[] { "/sgame/army_fight_port/fight {cityid: 4, arrayid: 1}" }, ActivityTests.Sent("/sgame/army_fight_port/fight"));
 		TestGame.Stop();
@@ -105,14 +103,14 @@ public class GuildFightTests
 		TestGame.Click("SociatySystemView", "GuildFight");
 		Transform rivals = null;
 		Assert.True(TestGame.RunUntil(() => (rivals = BaseView.showViewDic["SociatySystemView"].GetComponentsInChildren<GuildFightApplyWidgets>().FirstOrDefault()?
-			.transform.Find("Content/matchResultShow/2")) != null && Text(rivals, "0") != ""));
+			.transform.Find("Content/matchResultShow/2")) != null && GuildTests.Label(rivals, "0").text != ""));
 		Assert.Equal(new[] { "Saint warriors Knights", "Ocean warriors Ravens", "Hades warriors Wolves" },
-			Enumerable.Range(0, 3).Select(i => Text(rivals, i.ToString()) + " " + Text(rivals, i + "/name")));
+			Enumerable.Range(0, 3).Select(i => GuildTests.Label(rivals, i.ToString()).text + " " + GuildTests.Label(rivals, i + "/name").text));
 		TestGame.Click("SociatySystemView", "goBtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuildFightMainView") && !TestGame.Shown("SociatySystemView"), 300));
 		Assert.Single(ActivityTests.Sent("/sgame/army_fight_port/go_into_fight"));
 		Assert.Equal(GFStateType.makeWar, GuildFightModel.inst.applyData.state);
-		Assert.Equal("1200", Text(BaseView.showViewDic["GuildFightMainView"], "tittle/left/pointDes/point"));
+		Assert.Equal("1200", GuildTests.Label(BaseView.showViewDic["GuildFightMainView"], "tittle/left/pointDes/point").text);
 		TestGame.Stop();
 	}
 
@@ -130,8 +128,8 @@ public class GuildFightTests
 		Assert.Contains("type: 4", ActivityTests.Sent("/sgame_center/center_login/login").Single());
 		Assert.Single(ActivityTests.Sent("/sgame_center/center_cross_army_fight_port/get_info"));
 		Assert.Equal(new[] { "Saint warriors Knights S1", "Ocean warriors Wolves S2", "Hades warriors Bears S3" },
-			rows.Cast<Transform>().Select(r => r.GetComponent<FUILabel>().text + " " + Text(r, "name") + " " + Text(r, "server")));
-		Assert.Equal("First round", Text(BaseView.showViewDic["GuildDefinitelyView"], "Content/matchResultShow/tittle"));
+			rows.Cast<Transform>().Select(r => r.GetComponent<FUILabel>().text + " " + GuildTests.Label(r, "name").text + " " + GuildTests.Label(r, "server").text));
+		Assert.Equal("First round", GuildTests.Label(BaseView.showViewDic["GuildDefinitelyView"], "Content/matchResultShow/tittle").text);
 		Assert.False(TestGame.Find<FUIButton>("GuildDefinitelyView", "fightBtn").gameObject.activeSelf); // the fight opens in phase 4
 		TestGame.Stop();
 	}
@@ -140,10 +138,10 @@ public class GuildFightTests
 	public void In_its_fight_time_the_territory_war_opens_on_its_city_map_and_an_attack_takes_an_unheld_neighbour()
 	{
 		Transform map = AttackInTheTerritoryWar();
-		Assert.Equal("800", Text(map, "tittle/left/pointDes/point"));
-		Assert.Equal("Lv.2", Text(map, "buffRoot/buff/lv")); // GDSpeciaBuffConfig 1: two cities held
+		Assert.Equal("800", GuildTests.Label(map, "tittle/left/pointDes/point").text);
+		Assert.Equal("Lv.2", GuildTests.Label(map, "buffRoot/buff/lv").text); // GDSpeciaBuffConfig 1: two cities held
 		Assert.Equal(new[] { "Knights", "Wolves", "Iron Pass", "Sky Citadel" }, Enumerable.Range(0, 4)
-			.Select(i => Text(map.Find("cityRoot/" + i).GetComponentsInChildren<GDCityItemView>(true).First(), "name")));
+			.Select(i => GuildTests.Label(map.Find("cityRoot/" + i).GetComponentsInChildren<GDCityItemView>(true).First(), "name").text));
 		Assert.True(ActivityTests.Tip("The city is taken."));
 		Assert.Equal(new[] { "/sgame_center/center_cross_army_fight_port/fight {cityid: 4, arrayid: 1}" }, ActivityTests.Sent("/sgame_center/center_cross_army_fight_port/fight"));
 		TestGame.Stop();

@@ -25,7 +25,7 @@ public class GuildTests
 
 	static SociatyJionItem[] Rows() => BaseView.showViewDic["JoinSociatyView"].GetComponentsInChildren<SociatyJionItem>(true);
 
-	static FUILabel Label(Component c, string path) => c.transform.Find(path).GetComponent<FUILabel>();
+	internal static FUILabel Label(Component c, string path) => c.transform.Find(path).GetComponent<FUILabel>();
 
 	static FUILabel Label(string view, string path) => Label(BaseView.showViewDic[view], path);
 
