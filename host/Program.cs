@@ -21,6 +21,7 @@ public static class Host
 		// A scene is missing art: its loaded blank root stands for the scene asset, which carries the scene's
 		// SceneEditorData and camera that SceneManager waits for.
 		Engine.SceneLoaded += (name, sceneRoot) => { sceneRoot.GetComponent<SceneEditorData>(); sceneRoot.transform.Find("Camera").GetComponent<Camera>(); };
+		Engine.PrefabLoaded += Art.Place;
 		GlobalEvent.add(eEventName.ViewShow, args => Console.WriteLine("view shown: " + args[0].GetType().Name));
 		return main;
 	}

@@ -37,7 +37,7 @@ namespace UnityEngine
             string file = TextFile(path);
             if (file != null && type.IsAssignableFrom(typeof(TextAsset))) return new TextAsset(File.ReadAllBytes(file)) { name = name };
             if (type == typeof(TextAsset)) return null;
-            if (type == typeof(Object) || type == typeof(GameObject)) return Placeholder(name);
+            if (type == typeof(Object) || type == typeof(GameObject)) { var prefab = Placeholder(name); Engine.OnPrefabLoaded(path, prefab); return prefab; }
             if (typeof(Component).IsAssignableFrom(type)) return Placeholder(name).GetComponent(type);
             if (type.IsAbstract || type.GetConstructor(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null) return null;
             var asset = (Object)Activator.CreateInstance(type, true);

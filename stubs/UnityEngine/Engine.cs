@@ -35,6 +35,9 @@ namespace UnityEngine
         public static string GuiPress { get; set; }
         /// <summary>Raised when a (blank placeholder) scene finishes loading: its name and its root object. Lets a host put content in it.</summary>
         public static event Action<string, GameObject> SceneLoaded;
+        /// <summary>Raised when a prefab (a blank placeholder) is loaded from Resources: its path and its object. Lets a host give it the parts the prefab holds.</summary>
+        public static event Action<string, GameObject> PrefabLoaded;
+        internal static void OnPrefabLoaded(string path, GameObject prefab) => PrefabLoaded?.Invoke(path, prefab);
 
         public static string DataPath
         {
@@ -108,7 +111,7 @@ namespace UnityEngine
             Resources.ClearCache();
             QuitRequested = false;
             TouchHeld = false; Input.mousePosition = Vector3.zero; Input.acceleration = Vector3.zero; KeyDown = KeyUp = KeyCode.None; GuiText = GuiPress = null;
-            SceneLoaded = null;
+            SceneLoaded = null; PrefabLoaded = null;
         }
 
         // Scenes are missing art: loading one makes a blank placeholder root named after it when the operation is done.

@@ -96,12 +96,6 @@ public class EquipmentTests
 
 	internal static string Label(string view, string path) => BaseView.showViewDic[view].transform.Find(path).GetComponent<UILabel>().text;
 
-	// Missing art: the label that is the first child of a button, which the prefab holds.
-	internal static void ButtonLabels(string view, params string[] buttons)
-	{
-		foreach (string b in buttons) ((GameObject)Resources.Load("UI/" + view)).transform.Find(b + "/Label");
-	}
-
 	internal static void MainCity(string replies = null)
 	{
 		TestGame.StartAsReturningPlayer(replies);
@@ -112,7 +106,6 @@ public class EquipmentTests
 	static void OpenGoldPointing(string replies = null)
 	{
 		MainCity(replies);
-		ButtonLabels("GoldPointingView", "Content/GP/Btn_right");
 		PressAt("UserTitleView", "Content/Gold/LabelCount/AddBtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GoldPointingView") && TestGame.Server.Requests.Any(q => q.StartsWith("/sgame/alchemy/get_alchemy_times")), 300));
 	}
@@ -148,7 +141,6 @@ public class EquipmentTests
 	static void OpenBuyPve(string replies = null)
 	{
 		MainCity(replies);
-		ButtonLabels("BuyPveView", "Content/buyBtn", "Content/closeBtn");
 		PressAt("UserTitleView", "Content/Energy/LabelCount/AddBtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BuyPveView"), 900));
 	}

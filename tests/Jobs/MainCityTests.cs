@@ -232,7 +232,6 @@ public class MainCityTests
 	// Too little gold for a hero's star (HeroTests: 5000 gold) opens the gold's sources (ResourceGetPathConfig 3).
 	static Transform[] GoldSources()
 	{
-		EquipmentTests.ButtonLabels("GoldPointingView", "Content/GP/Btn_right");
 		HeroTests.RaiseArlensStar("{\"2101\",12}", "1000");
 		Assert.True(ActivityTests.Tip("Not enough gold."));
 		UIGrid grid = null;
