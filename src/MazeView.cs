@@ -1175,7 +1175,7 @@ public class MazeView : BaseView
 		MazeModel.s_instance.m_CurrentMazeBaseInfo.RemainMoveCount--;
 		MazeModel.s_instance.m_CurrentMazeBaseInfo.CurrentAtIndex = curBox.m_Index;
 		OnRefreshNeibourBlock(MazeModel.s_instance.m_CurrentMazeBaseInfo.CurrentAtIndex);
-
+		OnUIRefresh();
 
 
 		/// 宝箱消失
@@ -1202,6 +1202,7 @@ public class MazeView : BaseView
 				{
 					//  飘完资源后发生
 					MazeModel.s_instance.OnReMoveEventInfo(MazeModel.s_instance.m_CurrentMazeBaseInfo.m_currentMazeEventInfo);
+					OnUIRefresh();
 				});
 		}      
 	}

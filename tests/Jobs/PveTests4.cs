@@ -162,19 +162,26 @@ public class PveTests4
 	}
 
 	[Fact]
-	public void A_tap_on_the_chest_next_to_the_player_opens_it_for_one_move_and_closing_its_awards_counts_it()
+	public void A_tap_on_the_chest_next_to_the_player_opens_it_for_one_move_and_closing_its_awards_counts_it_on_the_screen()
 	{
-		var maze = EnterForestMap("{1,1,30,30,1,\"0,0\",{1101,[{\"1,0\",102,1}]},[]}"); // the chest (event 102) on the next cell
-		TapCell(maze, "1+0");
-		CommonGetAwardView awards = null;
-		Assert.True(TestGame.RunUntil(() => (awards = maze.GetComponentsInChildren<CommonGetAwardView>().FirstOrDefault()) != null
-			&& awards.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "num" && l.text == "500"), 300));
-		Assert.Contains("{type: 1, sid: 102}", ActivityTests.Sent("/sgame/maze/event").Single());
-		Assert.Equal(new Vector2(1, 0), MazeModel.s_instance.m_CurrentMazeBaseInfo.CurrentAtIndex);
-		Assert.Equal(29, MazeModel.s_instance.m_CurrentMazeBaseInfo.RemainMoveCount);
+		var maze = EnterForestMap("{1,1,30,30,1,\"0,0\",{1101,[{\"1,0\",102,1},{\"2,0\",102,1}]},[]}"); // two chests (event 102) in a row
+		Assert.Equal("Chests left: 2", Maze("BoxCount/Label"));
+		for (int opened = 1; opened <= 2; opened++)
+		{
+			TapCell(maze, opened + "+0");
+			CommonGetAwardView awards = null;
+			Assert.True(TestGame.RunUntil(() => (awards = maze.GetComponentsInChildren<CommonGetAwardView>().FirstOrDefault()) != null
+				&& awards.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "num" && l.text == "500"), 300));
+			Assert.Equal("Moves left: " + (30 - opened), Maze("MoveCount/Label"));
+			Assert.Equal("Chests left: " + (3 - opened), Maze("BoxCount/Label"));
+			Assert.Equal(new Vector2(opened, 0), MazeModel.s_instance.m_CurrentMazeBaseInfo.CurrentAtIndex);
+			EquipmentTests.Tap<CommonGetAwardView>("MazeView", "ok");
+			Assert.Equal("Chests left: " + (2 - opened), Maze("BoxCount/Label"));
+			var cell = maze.transform.Find("Content/root/Scene/1001/Root/blockRoot/" + opened + "+0"); // the camera follows the player onto the chest's cell
+			Assert.True(TestGame.RunUntil(() => Mathf.Abs(maze.m_renderCamera.transform.position.x - cell.position.x) < 0.01f, 300));
+		}
+		Assert.Equal(new[] { "{type: 1, sid: 102}", "{type: 1, sid: 102}" }, ActivityTests.Sent("/sgame/maze/event").Select(q => q.Substring("/sgame/maze/event ".Length)));
 		Assert.Empty(ActivityTests.Sent("/sgame/maze/move"));
-		UICamera.Click(awards.transform.Find("Content/ok").gameObject);
-		Assert.Equal(1, MazeModel.s_instance.m_CurrentMazeBaseInfo.m_BoxProgress);
 		TestGame.Stop();
 	}
 
