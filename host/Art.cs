@@ -13,6 +13,8 @@ static class Art
 		// A button's label is its first child (read with GetChild(0)).
 		{ "UI/BuyPveView", p => Children(p, "Content/buyBtn/Label", "Content/closeBtn/Label") },
 		{ "UI/GoldPointingView", p => Children(p, "Content/GP/Btn_right/Label") },
+		// The cloth trial's chapters: buttons named by their ClothTrialConfig (and LevelConfig) ids.
+		{ "UI/ClothTrialView", p => Buttons(p, "Content/Main/ChapterParent/35500", "Content/Main/ChapterParent/35501") },
 	};
 
 	public static void Place(string path, GameObject prefab)
@@ -24,5 +26,10 @@ static class Art
 	static void Children(Transform prefab, params string[] paths)
 	{
 		foreach (string path in paths) prefab.Find(path);
+	}
+
+	static void Buttons(Transform prefab, params string[] paths)
+	{
+		foreach (string path in paths) prefab.Find(path).gameObject.AddComponent<FUIButton>();
 	}
 }

@@ -248,6 +248,82 @@ public class PveTests
 		TestGame.Stop();
 	}
 
+	/// <summary>The cloth trial of a level-23 player with <paramref name="rmb"/> diamonds; <paramref name="challenge"/> is its
+	/// get_challenge_info reply (used, trials, bought, may buy, [{chapter, difficulty passed}]).</summary>
+	static void OpenClothTrial(string challenge = null, int rmb = 500)
+	{
+		string replies = TestGame.Replies(), file = System.IO.Path.Combine(replies, "sgame/role/get_user.txt");
+		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace(" 1200,", " 26000,").Replace(" 500,", " " + rmb + ","));
+		if (challenge != null) TestGame.Reply(replies, "/sgame/cloth_challenge/get_challenge_info", challenge);
+		TestGame.StartAsReturningPlayer(replies);
+		OpenTrial(2);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ClothTrialView") && TestGame.Find<FUILabel>("ClothTrialView", "remainTrialtCount").text != ""));
+	}
+
+	static string[] Difficulties() => BaseView.showViewDic["ClothTrialView"].GetComponentsInChildren<ClothTrialDiffcultChoose>()
+		.SelectMany(w => w.GetComponentsInChildren<UILabel>()).Where(l => l.name == "DiffcultLabel").Select(l => l.text).ToArray();
+
+	[Fact]
+	public void A_cloth_trial_chapters_second_difficulty_is_fought_with_the_chosen_hero_and_its_win_uses_a_trial()
+	{
+		OpenClothTrial("{1,5,0,3,[{35501,1}]}"); // 4 of 5 left; the Bull's difficulty 1 won, so 2 is open
+		TestGame.Click("ClothTrialView", "35501");
+		Assert.True(TestGame.RunUntil(() => Difficulties().Length == 3, 300));
+		Assert.Equal(new[] { "Difficulty 1", "Difficulty 2", "Difficulty 3" }, Difficulties());
+		Assert.Equal("Bull Garb Trial", TestGame.Find<UILabel>("ClothTrialView", "Title").text);
+		TestGame.Click("ClothTrialView", "2");
+		PveTests2.Pick("ClothTrialView", "102");
+		EquipmentTests.Tap<ChooseRoleWigets>("ClothTrialView", "attack");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal("{sceneId: 35501, difficulty: 2, array: \"102\", altarguardarray: \"\"}", ActivityTests.Sent("/sgame/cloth_challenge/fight").Single().Substring("/sgame/cloth_challenge/fight ".Length));
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		Assert.Contains("sid: 35501, difficulty: 2,", ActivityTests.Sent("/sgame/fight/result").Single());
+		Assert.True(TestGame.RunUntil(() => ClothTrialModel.s_instance.m_remainTrialCount == 3));
+		TestGame.Click("GameOverView", "next"); // back to the chapter's difficulties
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ClothTrialView") && Difficulties().Length == 3, 1800));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_cloth_trial_attempt_is_bought_for_its_diamonds()
+	{
+		OpenClothTrial();
+		TestGame.Click("ClothTrialView", "addTrialtCountButton");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ClothTrialView", "CostCount").text == "X20"));
+		Assert.Equal("Purchases left today: 3", TestGame.Find<FUILabel>("ClothTrialView", "Content2").text);
+		TestGame.Click("ClothTrialView", "rightButton");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ClothTrialView", "remainTrialtCount").text == "4/5", 300));
+		Assert.Single(ActivityTests.Sent("/sgame/cloth_challenge/buy_times"));
+		Assert.Equal(480, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void With_too_few_diamonds_a_cloth_trial_attempt_is_not_bought_and_recharge_is_offered()
+	{
+		OpenClothTrial("{2,5,1,3,[]}", 30); // the second purchase costs 40
+		TestGame.Click("ClothTrialView", "addTrialtCountButton");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ClothTrialView", "CostCount").text == "X40"));
+		TestGame.Click("ClothTrialView", "rightButton");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Not enough diamonds. Recharge now?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		Assert.Empty(ActivityTests.Sent("/sgame/cloth_challenge/buy_times"));
+		Assert.Equal("3/5", TestGame.Find<FUILabel>("ClothTrialView", "remainTrialtCount").text);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_cloth_trials_question_button_lists_its_answers()
+	{
+		OpenClothTrial();
+		TestGame.Click("ClothTrialView", "questionButton");
+		string[] rows = null;
+		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["ClothTrialView"].GetComponentsInChildren<ClothTrialQuestionView>()
+			.SelectMany(q => q.GetComponentsInChildren<UILabel>()).Select(l => l.text).Where(t => t != "").ToArray()).Length == 2, 300));
+		Assert.Contains("A won difficulty can be cleared at once from its row.", rows);
+		TestGame.Stop();
+	}
+
 	[Fact]
 	public void Six_stars_in_chapter_1_claim_its_three_star_award_but_not_the_nine_star_one()
 	{
