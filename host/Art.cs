@@ -15,6 +15,8 @@ static class Art
 		{ "UI/GoldPointingView", p => Children(p, "Content/GP/Btn_right/Label") },
 		// The cloth trial's chapters: buttons named by their ClothTrialConfig (and LevelConfig) ids.
 		{ "UI/ClothTrialView", p => Buttons(p, "Content/Main/ChapterParent/35500", "Content/Main/ChapterParent/35501") },
+		// The fighter exam's team card: its drop trigger's first child (the mark shown while the slot is empty).
+		{ "UI/FighterExamView", p => Children(p, "chooseRole/Content/prefabRoot/card/trigger/add") },
 	};
 
 	public static void Place(string path, GameObject prefab)

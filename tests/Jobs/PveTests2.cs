@@ -237,8 +237,8 @@ public class PveTests2
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void The_fighter_exam_shows_todays_level_refuses_a_sweep_before_its_levels_are_passed_and_offers_its_fighters()
+	/// <summary>The fighter exam from the challenge hub, for a level-32 player.</summary>
+	static void OpenFighterExam()
 	{
 		PvpTests.City(50000); // level 32, where the fighter exam opens
 		// Missing art: the progress bar's background, whose width places the levels' points.
@@ -246,6 +246,51 @@ public class PveTests2
 		bar.GetComponent<UIProgressBar>().backgroundWidget = bar.Find("bg").GetComponent<UISprite>();
 		PveTests.OpenTrial(6);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FighterExamView") && EquipmentTests.Label("FighterExamView", "Content/condition/Label") != "", 300));
+	}
+
+	/// <summary>The fighter exam's team chooser, from its fight button.</summary>
+	static FighterExChooseRoleWidget ChooseFighters()
+	{
+		OpenFighterExam();
+		EquipmentTests.PressAt("FighterExamView", "Content/fightBtn");
+		FighterExChooseRoleWidget choose = null;
+		Assert.True(TestGame.RunUntil(() => (choose = BaseView.showViewDic["FighterExamView"].GetComponentsInChildren<FighterExChooseRoleWidget>().FirstOrDefault()) != null
+			&& GuildTests.Label(choose, "Content/condition/Label").text != "", 300));
+		return choose;
+	}
+
+	[Fact]
+	public void A_fighter_exam_level_is_fought_with_the_chosen_fighters_to_its_win()
+	{
+		var choose = ChooseFighters();
+		Assert.Equal(new[] { "Trial 1", "The gate", "Win" }, new[] { "title/lab1", "title/lab2", "condition/Label" }.Select(l => GuildTests.Label(choose, "Content/" + l).text));
+		Assert.Equal("1930", GuildTests.Label(choose, "Content/chooseRole/Fight/num").text); // the fighters chosen: 950 + 980
+		EquipmentTests.Tap<FighterExChooseRoleWidget>("FighterExamView", "fightBtn");
+		TestGame.Click("MessageBoxView", "Btn2"); // two of five fighters: fight anyway
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Single(ActivityTests.Sent("/sgame/fighter_trial_port/fight"));
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		Assert.Contains("sid: 28001", ActivityTests.Sent("/sgame/fight/result").Single());
+		Assert.Equal(1, FighterExamModel.inst.passLevelCount);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_free_refresh_of_the_fighter_exams_fighters_shows_the_new_offer_and_one_free_refresh_less()
+	{
+		var choose = ChooseFighters();
+		Assert.Equal("Free today: 2/2", GuildTests.Label(choose, "Content/refreshBtn/need/Label").text);
+		EquipmentTests.Tap<FighterExChooseRoleWidget>("FighterExamView", "refreshBtn");
+		Assert.True(TestGame.RunUntil(() => GuildTests.Label(choose, "Content/refreshBtn/need/Label").text == "Free today: 1/2", 300));
+		Assert.Equal(new[] { "105", "103", "104" }, FighterExamModel.inst.serverFighters);
+		Assert.Single(ActivityTests.Sent("/sgame/fighter_trial_port/refresh_character"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_fighter_exam_shows_todays_level_refuses_a_sweep_before_its_levels_are_passed_and_offers_its_fighters()
+	{
+		OpenFighterExam();
 		Assert.Equal("Losses allowed today: 3 (lost 0/3)", EquipmentTests.Label("FighterExamView", "Content/condition/Label"));
 		Assert.Equal("Sweep 2 levels", EquipmentTests.Label("FighterExamView", "Content/sweepBtn/Label"));
 		Assert.Equal(4, BaseView.showViewDic["FighterExamView"].transform.Find("Content/progress/pointRoot").childCount); // the 4 levels of today's map
