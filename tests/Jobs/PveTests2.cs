@@ -237,6 +237,38 @@ public class PveTests2
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void The_bond_stages_open_from_their_daily_task_and_a_chapters_first_stage_is_fought_with_its_heroes()
+	{
+		string replies = PvpTests.Player(12000, TestGame.Replies());
+		TestGame.Reply(replies, "/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", " 1200,", " 12000,").Replace("{\"9001\",[],0}", "{\"9001\",[],0},{\"2303\",[0],0}"));
+		ActivityTests.OpenFromCity("TaskSystem", "TaskSystemView", replies); // a level-15 player with the daily task of the bond stages
+		TaskItem task = null;
+		Assert.True(TestGame.RunUntil(() => (task = BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<TaskItem>().FirstOrDefault(r => r.transform.Find("taskName").GetComponent<UILabel>().text == "Bond stages")) != null, 300));
+		UICamera.Click(task.transform.Find("go").gameObject);
+		Transform chapters = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JiBanMainView") && (chapters = BaseView.showViewDic["JiBanMainView"].transform.Find("Offset/Panel/ChapterRoot")).childCount == 2, 300));
+		Assert.Single(ActivityTests.Sent("/sgame/fetter_duplicate/get_fetter_info"));
+		Assert.Equal(new[] { "Bow and Shield", "Twin Stars" }, new[] { "0", "1" }.Select(c => chapters.Find(c + "/name").GetComponent<UILabel>().text)); // the chapter under way, then the one whose hero (106) is missing
+		Assert.True(chapters.Find("1/Cover").gameObject.activeSelf);
+		UICamera.Click(chapters.Find("0/Icon").gameObject);
+		JiBanChapterLevelView levels = null;
+		Assert.True(TestGame.RunUntil(() => (levels = BaseView.showViewDic["JiBanMainView"].GetComponentsInChildren<JiBanChapterLevelView>().FirstOrDefault()) != null, 300));
+		Assert.Equal("Bow and Shield I", levels.transform.Find("LevelRoot/Level1/noPass/Name").GetComponent<UILabel>().text);
+		UICamera.Click(levels.transform.Find("LevelRoot/Level1/noPass/icon").gameObject);
+		EquipmentTests.Tap<JiBanLevelDesView>("JiBanMainView", "FightBtn");
+		EquipmentTests.Tap<ChooseRoleWigets>("JiBanMainView", "attack");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal("{chapter: 801, sid: 8001, array: \"101,102\"}", ActivityTests.Sent("/sgame/fetter_duplicate/fight").Single().Substring("/sgame/fetter_duplicate/fight ".Length));
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		Assert.Contains("chapter: 801, sid: 8001,", ActivityTests.Sent("/sgame/fight/result").Single());
+		TestGame.Click("GameOverView", "Jump");
+		TestGame.Click("GameOverView", "next"); // back to the bond stages, on the chapter fought
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JiBanMainView") && BaseView.showViewDic["JiBanMainView"].GetComponentsInChildren<JiBanChapterLevelView>().Any(), 1800));
+		Assert.Equal(2, ActivityTests.Sent("/sgame/fetter_duplicate/get_fetter_info").Length);
+		TestGame.Stop();
+	}
+
 	/// <summary>The fighter exam from the challenge hub, for a level-32 player.</summary>
 	static void OpenFighterExam()
 	{
