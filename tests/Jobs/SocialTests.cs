@@ -37,6 +37,32 @@ public class SocialTests
 		TestGame.Stop();
 	}
 
+	// A level-11 player: the city asks for the blacklist as it shows (chat opens at level 10), and Chat is pressed as soon
+	// as the player can, so the chat info is asked for after the blacklist's reply.
+	[Fact]
+	public void Chat_of_a_level_11_player_loads_the_blacklist_and_a_world_send_uses_up_one_send()
+	{
+		ActivityTests.OpenFromCity("Chat", "ChatView", PvpTests.Player(6600, TestGame.Replies()));
+		Assert.Equal("Carol", ChatModel.inst.blackList.Single().Nickname);
+		Assert.Equal(new[] { "Hello world", "Anyone for the arena?" }, ChatModel.inst.ChatWorld.ChatList.Select(c => c.chatContent));
+		Transform world = BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatWorldWidgets>().transform;
+		UICamera.Click(world.Find("Center/SendBtn").gameObject);
+		Assert.True(ActivityTests.Tip("Type a message to send."));
+		Assert.Empty(ActivityTests.Sent("/sgame/chat"));
+		world.Find("Center/Input").GetComponent<UIInput>().value = "Arena at eight?";
+		UICamera.Click(world.Find("Center/SendBtn").gameObject);
+		Assert.True(TestGame.RunUntil(() => world.Find("Center/SendBtn/Label").GetComponent<UILabel>().text == "Send (4)"));
+		Assert.Contains("channel: 1, type: 0, str: \"Arena at eight?\"", ActivityTests.Sent("/sgame/chat").Single());
+		EquipmentTests.PressAt("ChatView", "Content/Top/4");
+		ChatBlackWidgets black = null;
+		Assert.True(TestGame.RunUntil(() => (black = BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatBlackWidgets>()) != null
+			&& black.transform.Find("Content/sortItem/itemUIGrid").childCount == 1));
+		Transform row = black.transform.Find("Content/sortItem/itemUIGrid").GetChild(0);
+		Assert.Equal("Carol", row.Find("playerName").GetComponent<UILabel>().text);
+		Assert.Equal("No guild", row.Find("guildName").GetComponent<UILabel>().text);
+		TestGame.Stop();
+	}
+
 	// The friends screen from the main city's second row (folded behind its arrow), on its friend list.
 	internal static BuddyItem[] OpenFriends(string replies = null)
 	{
@@ -63,6 +89,22 @@ public class SocialTests
 		Assert.True(TestGame.RunUntil(() => Friends().Length == 1));
 		Assert.Equal("Alice", Friends()[0].m_playerName.text);
 		Assert.Equal("/sgame/relations/delete {uid: \"10003\"}", ActivityTests.Sent("/sgame/relations/delete").Single());
+		TestGame.Stop();
+	}
+
+	// The recommend tab pressed as soon as the player can: the friend list's reply and the recommend list's are each read as their own.
+	[Fact]
+	public void Friends_list_and_its_recommend_list_each_read_their_own_reply()
+	{
+		EquipmentTests.MainCity(ActivityTests.Replies("/sgame/relations/recommend", "[{\"10005\",\"3\",\"Cara\",9,\"Dusk\",1765590000,0,0,0,0,0,1,0,0}]"));
+		TestGame.Click("MainUIView", "secend");
+		TestGame.Click("MainUIView", "BuddySystem");
+		TestGame.Click("BuddySystemView", "searchBuddyButton");
+		SearchBuddyItem[] rows = null;
+		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["BuddySystemView"].GetComponentsInChildren<SearchBuddyItem>()).Length == 1, 600));
+		Assert.Equal("Cara", rows[0].m_playerName.text);
+		Assert.Equal("/sgame/relations/recommend {index: 1}", ActivityTests.Sent("/sgame/relations/recommend").Single());
+		Assert.Equal(new[] { "Alice", "Bob" }, BuddySystemModel.s_instance.BuddyInfoFromServerList.Select(b => b.m_playerName).OrderBy(n => n));
 		TestGame.Stop();
 	}
 

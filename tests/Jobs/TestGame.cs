@@ -113,13 +113,21 @@ static class TestGame
 		File.WriteAllText(file, term);
 	}
 
-	/// <summary>Presses a button of a shown view once the player could: the view is up and input is unlocked.</summary>
+	/// <summary>Presses a button of a shown view once the player could: the view is up and input is unlocked (no lock,
+	/// and no request waiting for its reply: the net tips' mask covers the screen until the last reply is read).</summary>
 	public static void Click(string view, string button)
 	{
 		FUIButton b = null;
 		Xunit.Assert.True(RunUntil(() => Shown(view) && (b = Find<FUIButton>(view, button)) != null && b.isEnabled
-			&& b.OnClickCallback != null && !FUIButton.isDisabledBtn, 900), "no " + view + "/" + button + " to press");
+			&& b.OnClickCallback != null && !FUIButton.isDisabledBtn && !NetMask(), 900), "no " + view + "/" + button + " to press");
 		UICamera.Click(b.gameObject);
+	}
+
+	/// <summary>Whether the net tips' mask is up: a request waits for its reply.</summary>
+	public static bool NetMask()
+	{
+		GameNetTipsView tips = BaseView.getView<GameNetTipsView>();
+		return tips != null && tips.M_mask != null && tips.M_mask.activeSelf;
 	}
 
 	/// <summary>The child of a shown view, found by name, as the player sees it.</summary>

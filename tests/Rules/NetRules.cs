@@ -126,6 +126,25 @@ namespace Rules
             }
         }
 
+        // A net's Read goes by the kind of its last request, so a net reads each reply as its own only while it has one
+        // request out: every request puts the net tips' mask over the screen at once, and the mask stays until the last
+        // reply is read, so no press starts another request meanwhile. Two overlapping requests of one net: each reply
+        // comes to its own request, and the screen is unmasked only when the second has been read.
+        [Fact]
+        public void Overlapping_requests_of_one_net_get_their_own_replies_and_the_screen_stays_masked_until_the_last()
+        {
+            EquipmentTests.MainCity();
+            Assert.False(TestGame.NetMask());
+            var got = new List<string>();
+            ChatNet net = GameNetBase.getNet<ChatNet>();
+            foreach (string route in new[] { "/sgame/chat/get_role_info", "/sgame/chat/get_chat_info" })
+                net.Access(new ErlKVMessage(route), m => got.Add(m.getValue("sendMsgCmd").getValueString() + " " + ((ErlArray)m.getValue("msg")).Value[0].getValueString() + " " + TestGame.NetMask()));
+            Assert.True(TestGame.NetMask());
+            Assert.True(TestGame.RunUntil(() => got.Count == 2));
+            Assert.Equal(new[] { "/sgame/chat/get_role_info 10002 True", "/sgame/chat/get_chat_info 5 False" }, got);
+            TestGame.Stop();
+        }
+
         [Fact]
         public void The_client_connects_and_matches_its_reply_an_r_err_and_a_push_to_DataAccess()
         {
