@@ -535,6 +535,19 @@ public class PvpTests
 	}
 
 	[Fact]
+	public void Server_war_below_its_level_names_the_level_and_tips_on_a_press()
+	{
+		City(38000); // level 28
+		Press("MainUIView", "battle(Clone)/Battle");
+		Assert.True(TestGame.RunUntil(() => Label("MainUIView", "battle(Clone)/Content/Grid/ServerWar/panel/tip") == "Opens at level 40", 120));
+		int sent = TestGame.Server.Requests.Count;
+		Press("MainUIView", "battle(Clone)/Content/Grid/ServerWar");
+		Assert.True(ActivityTests.Tip("The server war is not open for you yet."));
+		Assert.Equal(sent, TestGame.Server.Requests.Count);
+		Done();
+	}
+
+	[Fact]
 	public void Server_war_signs_up_two_teams_after_an_empty_one_is_refused()
 	{
 		City(82000); // level 40, where the server war opens
