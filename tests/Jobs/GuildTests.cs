@@ -288,9 +288,30 @@ public class GuildTests
 		UICamera.Click(stages[1].UI_SummonBtn.gameObject);
 		Assert.True(Tip("The legion's level is too low for this boss."));
 		UICamera.Click(stages[0].UI_SummonBtn.gameObject);
+		string info = Path.Combine(TestGame.Server.ReplyDir, "sgame/army_call_port/get_info.txt"); // the server's count after the summon
+		File.WriteAllText(info, File.ReadAllText(info).Replace(" 1,                 % 3", " 2,                 % 3"));
 		TestGame.Click("MessageBoxView", "Btn2");
-		Assert.True(TestGame.RunUntil(() => ArmySummonBossModel.Instance.UsedSummonCount == 2));
+		Assert.True(TestGame.RunUntil(() => bosses.UI_SurplusNumber.text == "Summons left: 1" && TestGame.Find<FUILabel>("ArmyTrialView", "SumNum").text == "Summons left: 1"));
 		Assert.Equal(new[] { "/sgame/army_call_port/call_boss {id: \"2\", level: 1}" }, Sent("/sgame/army_call_port/call_boss"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_boss_summon_with_none_left_is_refused_with_the_servers_reason()
+	{
+		OpenActivity<ArmyTrialView>("3", ("/sgame/army_call_port/call_boss", "max_call_boss_times"),
+			("/sgame/army_call_port/get_info", "{20,[],3,3,[],[],[],5,0,3,[],[]}"));
+		TestGame.Click("ArmyTrialView", "BossSum");
+		ArmySummonBossView bosses = null;
+		Assert.True(TestGame.RunUntil(() => (bosses = BaseView.showViewDic["ArmyTrialView"].GetComponentsInChildren<ArmySummonBossView>().FirstOrDefault()) != null && bosses.UI_BossList.Count == 2));
+		Assert.Equal("Summons left: 0", bosses.UI_SurplusNumber.text);
+		UICamera.Click(bosses.UI_SummonBtn.gameObject);
+		ArmySummonBossStage[] stages = null;
+		Assert.True(TestGame.RunUntil(() => (stages = bosses.GetComponentsInChildren<ArmySummonBossStage>()).Length == 2));
+		UICamera.Click(stages[0].UI_SummonBtn.gameObject);
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(Tip("No summons left today."));
+		Assert.Equal(3, ArmySummonBossModel.Instance.UsedSummonCount);
 		TestGame.Stop();
 	}
 
