@@ -15,8 +15,14 @@ static class Art
 		{ "UI/GoldPointingView", p => Children(p, "Content/GP/Btn_right/Label") },
 		// The cloth trial's chapters: buttons named by their ClothTrialConfig (and LevelConfig) ids.
 		{ "UI/ClothTrialView", p => Buttons(p, "Content/Main/ChapterParent/35500", "Content/Main/ChapterParent/35501") },
-		// The fighter exam's team card: its drop trigger's first child (the mark shown while the slot is empty).
-		{ "UI/FighterExamView", p => Children(p, "chooseRole/Content/prefabRoot/card/trigger/add") },
+		// The fighter exam's chooser: a team card's drop trigger (a 2D trigger, with the mark shown while the slot is empty as
+		// its first child) and the card dragged onto it (a 2D trigger with a Rigidbody2D).
+		{ "UI/FighterExamView", p =>
+			{
+				Children(p, "chooseRole/Content/prefabRoot/card/trigger/add");
+				Trigger2D(p.Find("chooseRole/Content/prefabRoot/card/trigger"), 100f);
+				Trigger2D(p.Find("chooseRole/Content/tempRole/hero"), 10f).gameObject.AddComponent<Rigidbody2D>();
+			} },
 	};
 
 	public static void Place(string path, GameObject prefab)
@@ -33,5 +39,13 @@ static class Art
 	static void Buttons(Transform prefab, params string[] paths)
 	{
 		foreach (string path in paths) prefab.Find(path).gameObject.AddComponent<FUIButton>();
+	}
+
+	static BoxCollider2D Trigger2D(Transform at, float size)
+	{
+		var box = at.gameObject.AddComponent<BoxCollider2D>();
+		box.isTrigger = true;
+		box.size = new Vector2(size, size);
+		return box;
 	}
 }

@@ -82,6 +82,7 @@ namespace UnityEngine
             foreach (var mb in frameBehaviours)
                 if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) Call(mb, "Update");
             Triggers();
+            Triggers2D();
             RunInvokes();
             foreach (var co in coroutines.ToArray())
                 if (!co.done && !co.endOfFrame && Ready(co)) Step(co);
@@ -105,7 +106,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in objects.ToArray()) if (!go.destroyed && go.transform.parentT == null) DestroyNow(go);
-            objects.Clear(); behaviours.Clear(); colliders.Clear(); touching.Clear(); coroutines.Clear(); destroyQueue.Clear(); atFrame.Clear(); scenes.Clear();
+            objects.Clear(); behaviours.Clear(); colliders.Clear(); touching.Clear(); colliders2D.Clear(); touching2D.Clear(); coroutines.Clear(); destroyQueue.Clear(); atFrame.Clear(); scenes.Clear();
             Time.Reset();
             PlayerPrefs.Forget();
             Resources.ClearCache();
@@ -207,6 +208,7 @@ namespace UnityEngine
                 var c = (Component)Activator.CreateInstance(type, true);
                 c.go = owner;
                 if (c is Collider col) colliders.Add(col);
+                if (c is Collider2D col2D) colliders2D.Add(col2D);
                 return c;
             }
             catch (TargetInvocationException e) { throw e.InnerException ?? e; }
@@ -236,6 +238,33 @@ namespace UnityEngine
                     SendMessageTo(a.gameObject, "OnTriggerEnter", b);
                     SendMessageTo(b.gameObject, "OnTriggerEnter", a);
                 }
+        }
+
+        // ---- 2D triggers: the same in the x-y plane for 2D colliders (one of them with a Rigidbody2D): OnTriggerEnter2D when
+        // they start to overlap, OnTriggerStay2D each later frame while they do, OnTriggerExit2D when they stop ----
+        static readonly List<Collider2D> colliders2D = new List<Collider2D>();
+        static readonly HashSet<(Collider2D, Collider2D)> touching2D = new HashSet<(Collider2D, Collider2D)>();
+        static void Triggers2D()
+        {
+            colliders2D.RemoveAll(c => c.destroyed || c.gameObject.destroyed);
+            var live = colliders2D.FindAll(c => c.enabled && c.gameObject.InScene && c.gameObject.activeInHierarchy);
+            foreach (var pair in new List<(Collider2D, Collider2D)>(touching2D))
+                if (!live.Contains(pair.Item1) || !live.Contains(pair.Item2)) Touch2D(pair.Item1, pair.Item2, false);
+            for (int i = 0; i < live.Count; i++)
+                for (int j = 0; j < live.Count && live[i].isTrigger; j++)
+                {
+                    Collider2D a = live[i], b = live[j];
+                    if (j == i || b.isTrigger && j < i || a.gameObject.FindComponent(typeof(Rigidbody2D)) == null && b.gameObject.FindComponent(typeof(Rigidbody2D)) == null) continue;
+                    Bounds x = a.bounds, y = b.bounds;
+                    Touch2D(a, b, x.min.x <= y.max.x && y.min.x <= x.max.x && x.min.y <= y.max.y && y.min.y <= x.max.y);
+                }
+        }
+        static void Touch2D(Collider2D a, Collider2D b, bool overlap)
+        {
+            string message = overlap ? (touching2D.Add((a, b)) ? "OnTriggerEnter2D" : "OnTriggerStay2D") : touching2D.Remove((a, b)) ? "OnTriggerExit2D" : null;
+            if (message == null) return;
+            SendMessageTo(a.gameObject, message, b);
+            SendMessageTo(b.gameObject, message, a);
         }
 
         // ---- Physics.Raycast: the live colliders (layer in the mask) whose bounds the ray meets, nearest first ----

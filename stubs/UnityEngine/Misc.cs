@@ -277,8 +277,18 @@ namespace UnityEngine
         public Vector3 center { get => _center; set => _center = value; }
         public float radius { get => _radius; set => _radius = value; }
     }
-    public abstract class Collider2D : Behaviour { }
-    public class BoxCollider2D : Collider2D { public Vector2 size { get; set; } = Vector2.one; }
+    public abstract class Collider2D : Behaviour
+    {
+        public bool isTrigger { get; set; }
+        public virtual Bounds bounds => new Bounds(transform.position, Vector3.zero);
+    }
+    public class BoxCollider2D : Collider2D
+    {
+        public Vector2 size { get; set; } = Vector2.one;
+        public Vector2 offset { get; set; }
+        public override Bounds bounds => new Bounds(transform.TransformPoint(offset), Vector3.Scale(new Vector3(size.x, size.y, 0f), transform.lossyScale));
+    }
+    public class Rigidbody2D : Component { }
 
     public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
     [Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }

@@ -308,6 +308,25 @@ public class PveTests2
 	}
 
 	[Fact]
+	public void A_fighter_offered_and_dragged_onto_an_empty_team_place_joins_the_team()
+	{
+		var choose = ChooseFighters();
+		var monk = choose.transform.Find("Content/rolePanel/Table").GetComponentsInChildren<FighterExRole>().Single(r => r.cacheSid == "103");
+		var place = choose.transform.Find("Content/chooseRole/Table").GetChild(2).Find("trigger"); // the third place: empty
+		var held = choose.transform.Find("Content/tempRole/hero").gameObject;
+		Camera ui = Main.inst.UI_NGUIRoot.transform.Find("Camera").GetComponent<Camera>();
+		Input.mousePosition = ui.WorldToScreenPoint(monk.transform.position);
+		Assert.True(TestGame.RunUntil(() => { UICamera.Drag(monk.transform.Find("hero/icon").gameObject, Vector2.zero); return held.activeSelf; }, 120)); // once the offered card has turned over
+		Input.mousePosition = ui.WorldToScreenPoint(place.position);
+		Assert.True(TestGame.RunUntil(() => (held.transform.position - place.position).magnitude < 0.01f, 30));
+		PveClickTests.TapAt(ui, place); // let go over the place
+		Assert.True(TestGame.RunUntil(() => FighterExamModel.inst.fighters.Contains("103"), 300));
+		Assert.Equal("/sgame/fighter_trial_port/select_character {choose_id: 103}", ActivityTests.Sent("/sgame/fighter_trial_port/select_character").Single());
+		Assert.Equal("2920", GuildTests.Label(choose, "Content/chooseRole/Fight/num").text); // 950 + 980 + 990
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void A_free_refresh_of_the_fighter_exams_fighters_shows_the_new_offer_and_one_free_refresh_less()
 	{
 		var choose = ChooseFighters();
