@@ -238,12 +238,12 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	/// <summary>Presses the raise button of Arlen's star-up panel (RoleStarConfig 1010: 10 shards and 5000 gold).</summary>
-	internal static void RaiseArlensStar(string goods, string gold = "10000")
+	/// <summary>Presses the raise button of a hero's star-up panel (Arlen's at star 0 by default, RoleStarConfig 1010: 10 shards and 5000 gold).</summary>
+	internal static void RaiseStar(string goods, string gold = "10000", string name = "Arlen", string hero = "\"101\",5,1500")
 	{
-		string replies = Player(goods, "\"101\",5,1500"), user = Path.Combine(replies, "sgame/role/get_user.txt");
+		string replies = Player(goods, hero), user = Path.Combine(replies, "sgame/role/get_user.txt");
 		File.WriteAllText(user, File.ReadAllText(user).Replace(" 10000, ", " " + gold + ", "));
-		OpenHero("Arlen", replies);
+		OpenHero(name, replies);
 		TestGame.Click("HeroRoleView", "SxBtn");
 		var raise = Widget<HeroUpStarView>().transform.Find("Content/Btn").GetComponent<FUIButton>();
 		Assert.True(TestGame.RunUntil(() => raise.OnClickCallback != null, 60));
@@ -253,7 +253,7 @@ public class HeroTests
 	[Fact]
 	public void Arlens_star_is_raised_for_ten_shards_and_gold()
 	{
-		RaiseArlensStar("{\"2101\",12}");
+		RaiseStar("{\"2101\",12}");
 		TestGame.Click("MessageBoxIconView", "Btn2");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").Star == 1, 120));
 		Assert.Equal("/sgame/hero/up_star {sid: \"101\"}", Sent("/sgame/hero/up_star"));
@@ -263,9 +263,21 @@ public class HeroTests
 	}
 
 	[Fact]
+	public void Brisas_second_star_takes_twenty_of_her_shards()
+	{
+		RaiseStar("{\"2102\",25}", "15000", "Brisa", "{\"102\",5,1500,1,0,0,[],0,[],[],[],[],0,[],[]}");
+		TestGame.Click("MessageBoxIconView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("102").Star == 2, 120));
+		Assert.Equal("/sgame/hero/up_star {sid: \"102\"}", Sent("/sgame/hero/up_star"));
+		Assert.Equal(5, BagModel.inst.GetItemBySid("2102").count);
+		Assert.Equal(5000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Too_few_shards_for_a_star_leave_the_raise_button_locked()
 	{
-		RaiseArlensStar("{\"2101\",3}");
+		RaiseStar("{\"2101\",3}");
 		Assert.Contains("Not enough shards.", Tip());
 		Assert.False(TestGame.Shown("MessageBoxIconView"));
 		Assert.Null(Sent("/sgame/hero/up_star"));

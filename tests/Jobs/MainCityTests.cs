@@ -233,7 +233,7 @@ public class MainCityTests
 	static Transform[] GoldSources()
 	{
 		EquipmentTests.ButtonLabels("GoldPointingView", "Content/GP/Btn_right");
-		HeroTests.RaiseArlensStar("{\"2101\",12}", "1000");
+		HeroTests.RaiseStar("{\"2101\",12}", "1000");
 		Assert.True(ActivityTests.Tip("Not enough gold."));
 		UIGrid grid = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CoinGetPathView") && (grid = TestGame.Find<UIGrid>("CoinGetPathView", "Grid"))?.transform.childCount == 2));
@@ -272,7 +272,7 @@ public class MainCityTests
 		try
 		{
 			PlatformSDK.PlatformService.AnswerOverride = (msg, args) => { if (msg == "sharePlatform") shared.Add(args); return null; };
-			HeroTests.RaiseArlensStar("{\"2101\",12}");
+			HeroTests.RaiseStar("{\"2101\",12}");
 			TestGame.Click("MessageBoxIconView", "Btn2");
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("RisesStarView") && TestGame.Find<Transform>("RisesStarView", "Tips")?.gameObject.activeSelf == true, 600)); // the reveal is over
 			TestGame.Click("RisesStarView", "shareBtn");
