@@ -383,6 +383,19 @@ public class ActivityTests
 	}
 
 	[Fact]
+	public void Seven_day_login_claims_its_seventh_day_and_then_leaves_the_city()
+	{
+		const string V = "SevenDayLoginView";
+		OpenFromCity("SevenDayLogin", V, Replies("/sgame/active_open_checkin_port/get", "{false,6}"));
+		Assert.Equal("Day 7", Text("7", "name", V));
+		Press("Content", "get", V);
+		Assert.True(TestGame.RunUntil(() => SevenDayLoginModel.inst.sLoginDic["7"].isGet));
+		Assert.Single(Sent("/sgame/active_open_checkin_port/checkin"));
+		Assert.True(TestGame.RunUntil(() => !TestGame.Find<FUIButton>("MainUIView", "SevenDayLogin").gameObject.activeSelf));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Super_carnival_claims_a_done_task_and_an_open_one_offers_to_go()
 	{
 		const string V = "SuperCarnivalView";

@@ -19,10 +19,10 @@ public class EquipmentTests
 	static bool Tip(string text) => TestGame.RunUntil(() => TestGame.Shown("SmallTipsView")
 		&& BaseView.showViewDic["SmallTipsView"].GetComponentsInChildren<SmallTipsItem>().Any(i => i.UI_Label.text == text), 120);
 
-	static void OpenBag()
+	static void OpenBag(string replies = null)
 	{
 		// The bag's chests: /sgame/storage/use answers with their awards (the default reply is an item used on a hero).
-		string replies = TestGame.Replies();
+		replies = replies ?? TestGame.Replies();
 		TestGame.Reply(replies, "/sgame/storage/use", "[{role_money,500},{rmb,20}]");
 		TestGame.StartAsReturningPlayer(replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
@@ -64,6 +64,21 @@ public class EquipmentTests
 		TestGame.Click("BagItemView", "BtnSell");
 		Assert.True(Tip("This item cannot be sold."));
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/sell_prop"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Items_are_sold_from_the_bag_for_their_price()
+	{
+		OpenBag(HeroTests.Player("{\"3102\",4},{\"15001\",3},{\"1001\",5}"));
+		Pick("3102");
+		Assert.Equal("[5F330D]300[-]", TestGame.Find<UILabel>("BagItemView", "Price").text);
+		TestGame.Click("BagItemView", "BtnSell");
+		Tap<BagItemSellView>("BagItemView", "BtnAdd");
+		Tap<BagItemSellView>("BagItemView", "BtnSell");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("3102").count == 2));
+		Assert.Contains("/sgame/storage/sell_prop {props: \"3102,2\"}", TestGame.Server.Requests);
+		Assert.Equal(10600, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}
 
@@ -235,7 +250,7 @@ public class EquipmentTests
 	[Fact]
 	public void The_altar_shows_its_level_props_and_upgrades_for_gold()
 	{
-		OpenAltar();
+		OpenAltar("{1,\"101\",4,1}"); // a 4-star hero stands on it (AltarSlotConfig.fightRq is read by its stars)
 		Assert.Equal(new[] { "HP +500", "ATK +50" }, BaseView.showViewDic["GodsAltarView"].transform.Find("Content/BG/name/ScrollView/Table").GetComponentsInChildren<UILabel>().Select(l => l.text));
 		Assert.True(TestGame.RunUntil(() => GodsAltarModel.inst.altarInfo.AltarLv == 2));
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/altar/up_level"));

@@ -15,9 +15,9 @@ public class GuildTests
 
 	static string[] Sent(string route) => TestGame.Server.Requests.Where(q => q.StartsWith(route)).ToArray();
 
-	static void OpenJoin()
+	static void OpenJoin(string replies = null)
 	{
-		TestGame.StartAsReturningPlayer();
+		TestGame.StartAsReturningPlayer(replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
 		TestGame.Click("MainUIView", "Army");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JoinSociatyView") && Rows().Length == 2, 300));
@@ -48,9 +48,11 @@ public class GuildTests
 	[Fact]
 	public void A_legion_above_the_players_level_refuses_the_application_without_a_request()
 	{
-		OpenJoin();
+		string replies = TestGame.Replies(), list = Path.Combine(replies, "sgame/army/get_army_info.txt");
+		File.WriteAllText(list, File.ReadAllText(list).Replace("\"Strong only\",2}", "\"Strong only\",3}")); // grade 3: level 20
+		OpenJoin(replies);
 		SociatyJionItem dragons = Rows().Single(r => Label(r, "name").text == "Dragons");
-		Assert.Equal("10", Label(dragons, "needLevel/count").text);
+		Assert.Equal("20", Label(dragons, "needLevel/count").text);
 		UICamera.Click(dragons.transform.Find("joinOrCancel").gameObject);
 		Assert.True(Tip("Your level is too low for this legion."));
 		Assert.Empty(Sent("/sgame/army/apply_army"));

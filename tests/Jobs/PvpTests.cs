@@ -82,6 +82,7 @@ public class PvpTests
 		Assert.NotNull(Sent("/sgame/arena_some/get_info"));
 		Assert.True(TestGame.RunUntil(() => Label("ArenaChooseView", "Content/Grid/0/challengeTimes/value") == "5", 120));
 		Assert.Equal("4", Label("ArenaChooseView", "Content/Grid/1/challengeTimes/value"));
+		Assert.Equal("Opens at level 10", Label("ArenaChooseView", "Content/Grid/2/overDesc")); // the galaxy battle isn't running
 		Done();
 	}
 

@@ -90,7 +90,8 @@ public class ShopTests
 		try
 		{
 			OpenFromCity("ReCharge", "ReChargeView");
-			Assert.True(TestGame.RunUntil(() => Has("ReChargeView", "3"), 300));
+			Assert.True(TestGame.RunUntil(() => Has("ReChargeView", "1") && Has("ReChargeView", "2") && Has("ReChargeView", "3"), 300));
+			Assert.Equal("60", Text("1", "PriceLabel", "ReChargeView"));
 			Assert.Equal("300", Text("3", "PriceLabel", "ReChargeView"));
 			Press("3", null, "ReChargeView");
 			Assert.Contains("buy 3", asked);
