@@ -290,7 +290,7 @@ public class PveTests
 		OpenClothTrial();
 		TestGame.Click("ClothTrialView", "addTrialtCountButton");
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ClothTrialView", "CostCount").text == "X20"));
-		Assert.Equal("Purchases left today: 3", TestGame.Find<FUILabel>("ClothTrialView", "Content2").text);
+		Assert.Equal("Buys left today: 3", TestGame.Find<FUILabel>("ClothTrialView", "Content2").text);
 		TestGame.Click("ClothTrialView", "rightButton");
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ClothTrialView", "remainTrialtCount").text == "4/5", 300));
 		Assert.Single(ActivityTests.Sent("/sgame/cloth_challenge/buy_times"));
