@@ -2,13 +2,16 @@
 // (4-byte big-endian length + KV message in the external term format, see src/Framework/Net) and
 // answers its route with the reply written for it in ReplyDir: <route>.txt (or <route>.<field>=<value>.txt
 // for the requests with that field value) holds Erlang term text that becomes the reply's "msg" under
-// Cmd "r_ok"; a route without a file gets Cmd "r_err".
+// Cmd "r_ok"; a route without a file gets Cmd "r_err". A reply names what its request named with $field
+// (see Fill).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text.RegularExpressions;
 using System.Threading;
 
 public class GameServer
@@ -90,7 +93,11 @@ public class GameServer
         {
             reply = new ErlKVMessage("r_ok");
             reply.addValue("sendMsgCmd", new ErlString(request.Cmd));
-            reply.addValue("msg", ErlTermText.Parse(File.ReadAllText(file)));
+            reply.addValue("msg", Fill(ErlTermText.Parse(File.ReadAllText(file)), name =>
+            {
+                int i = request.Key.IndexOf(name);
+                return i < 0 ? "" : (request.Value[i] as ErlType)?.getValueString() ?? "";
+            }));
         }
         else
         {
@@ -100,6 +107,41 @@ public class GameServer
         }
         reply.Id = request.Id;
         return reply;
+    }
+
+    /// <summary>
+    /// Where a reply names what its request named: "$field" in a string of the reply becomes the text of the
+    /// request's field ("" when the request has none). A list of one element that names a field (in its string,
+    /// or in the strings of its tuples, not of a list it holds) holds that element once for each comma-separated
+    /// part of the field, "$field" there being the part: ["$first"] for first "101,102" is ["101","102"].
+    /// </summary>
+    public static ErlType Fill(ErlType t, Func<string, string> field)
+    {
+        if (t is ErlString && !(t is ErlAtom))
+            return new ErlString(Regex.Replace(((ErlString)t).Value, @"\$(\w+)", m => field(m.Groups[1].Value)));
+        ErlArray a = t as ErlArray;
+        if (a == null || t is ErlNullList) return t;
+        string each = a is ErlList && a.Value.Length == 1 ? named(a.Value[0]) : null;
+        if (each == null)
+        {
+            ErlType[] v = a.Value.Select(e => Fill(e, field)).ToArray();
+            return a is ErlList ? new ErlList(v) : new ErlArray(v);
+        }
+        ErlType[] parts = field(each).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
+            .Select(part => Fill(a.Value[0], name => name == each ? part : field(name))).ToArray();
+        return parts.Length == 0 ? new ErlNullList() : (ErlType)new ErlList(parts);
+    }
+
+    /// <summary> The first field that a string, or a tuple's strings (not in its lists), name; null for none. </summary>
+    private static string named(ErlType t)
+    {
+        if (t is ErlString && !(t is ErlAtom))
+        {
+            Match m = Regex.Match(((ErlString)t).Value, @"\$(\w+)");
+            return m.Success ? m.Groups[1].Value : null;
+        }
+        if (!(t is ErlArray) || t is ErlList) return null;
+        return ((ErlArray)t).Value.Select(named).FirstOrDefault(n => n != null);
     }
 
     private void acceptLoop(TcpListener l)

@@ -151,9 +151,7 @@ public class CardTests
 	[Fact]
 	public void Upgrade_from_a_filled_slot_raises_the_equipped_cards_level()
 	{
-		string replies = HeroTests.Player("{\"3911\",2}", "\"101\",10,5500", "\"102\",10,5500");
-		TestGame.Reply(replies, "/sgame/force_card_port/add_exp", "\"c9\"");
-		FilledSlot(1, "Upgrade", replies);
+		FilledSlot(1, "Upgrade", HeroTests.Player("{\"3911\",2}", "\"101\",10,5500", "\"102\",10,5500"));
 		Transform strong = StrongStar();
 		UICamera.Click(strong.Find("Content/StrongBag/ItemInfo/ScrollView/Grid").GetChild(0).gameObject);
 		Assert.True(TestGame.RunUntil(() => Strong("Result/Lv") == "Lv.3/5", 120));
@@ -230,10 +228,10 @@ public class CardTests
 		return strong;
 	}
 
-	/// <summary>The EXP scroll's button on the Frost Card's upgrade screen.</summary>
+	/// <summary>The EXP scroll's button on the first Flame Card's upgrade screen.</summary>
 	static FUIButton Upgrade(string goods)
 	{
-		FUIButton scroll = Strong(0, goods).Find("Content/StrongBag/ItemInfo/ScrollView/Grid").GetChild(0).GetComponent<FUIButton>();
+		FUIButton scroll = Strong(1, goods).Find("Content/StrongBag/ItemInfo/ScrollView/Grid").GetChild(0).GetComponent<FUIButton>();
 		Assert.Equal("EXP+150", GuildTests.Label(scroll, "desc").text);
 		return scroll;
 	}
@@ -244,12 +242,13 @@ public class CardTests
 	public void An_EXP_scroll_raises_a_cards_level()
 	{
 		FUIButton scroll = Upgrade("{\"3911\",2}");
-		Assert.Equal("Lv.2/5", Strong("Result/Lv"));
+		Assert.Equal("Lv.1/5", Strong("Result/Lv"));
 		Assert.Equal("2", GuildTests.Label(scroll, "ItemCount").text);
 		UICamera.Click(scroll.gameObject);
-		Assert.True(TestGame.RunUntil(() => Strong("Result/Lv") == "Lv.3/5", 120));
-		Assert.Equal("/sgame/force_card_port/add_exp {card_id: \"c2\", consume: \"3911,1\"}", TestGame.Server.Requests.Last(q => q.Contains("add_exp")));
-		Assert.Equal(300, RoleEquipCardModel.Inst.CardList.Single(c => c.Uid == "c2").Exp);
+		Assert.True(TestGame.RunUntil(() => Strong("Result/Lv") == "Lv.2/5", 120));
+		Assert.Equal("/sgame/force_card_port/add_exp {card_id: \"c1\", consume: \"3911,1\"}", TestGame.Server.Requests.Last(q => q.Contains("add_exp")));
+		Assert.Equal(150, RoleEquipCardModel.Inst.CardList.Single(c => c.Uid == "c1").Exp);
+		Assert.Equal(150, RoleEquipCardModel.Inst.CardList.Single(c => c.Uid == "c2").Exp);
 		Assert.Equal(1, BagModel.inst.GetItemBySid("3911").count);
 		TestGame.Stop();
 	}

@@ -42,14 +42,14 @@ public class DebugTests
 	{
 		Key(KeyCode.F2, "FightTestView");
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUIButton>("FightTestView", "Play").OnClickCallback != null, 60));
-		TestGame.Find<UIInput>("FightTestView", "content").value = "101,102";
+		TestGame.Find<UIInput>("FightTestView", "content").value = "104,105,103";
 		TestGame.Click("FightTestView", "Play");
 		string sent = null;
 		Assert.True(TestGame.RunUntil(() => (sent = TestGame.Server.Requests.FirstOrDefault(q => q.StartsWith("/sgame/fight/test_fight"))) != null, 60));
-		Assert.Contains("101,102", sent);
+		Assert.Contains("array: \"104,105,103\"", sent);
 		Assert.True(TestGame.RunUntil(() => BattleSceneManager.inst.LevelDB?.id == "30000" && !TestGame.Shown("SceneLoadingView"), 600));
 		Assert.True(FightTestModel.IsTest);
-		Assert.Equal(new[] { "101", "102" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
+		Assert.Equal(new[] { "104", "105", "103" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
 		TestGame.Stop();
 	}
 
