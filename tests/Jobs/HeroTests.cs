@@ -455,10 +455,10 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	/// <summary>The level rebirth row (ReBornConfig 5: hero level 10, one stone, 80% of the EXP back) of Arlen's breakthrough screen, pressed.</summary>
-	static Transform PressLevelRebirth(string goods, string hero)
+	/// <summary>The level rebirth row (ReBornConfig 5: hero level 10, one stone, 80% of the EXP back) of a hero's breakthrough screen, pressed.</summary>
+	static Transform PressLevelRebirth(string goods, string name, params string[] heroes)
 	{
-		OpenHero("Arlen", Level11(Player(goods, hero)));
+		OpenHero(name, Level11(Player(goods, heroes)));
 		// Missing art: the breakthrough screen's row for the one ReBornConfig kind (level rebirth), as its prefab has.
 		((GameObject)Resources.Load("UI/ReBornView")).transform.Find("Content/reBornRoot/0");
 		TestGame.Click("HeroRoleView", "RebornBtn");
@@ -473,10 +473,10 @@ public class HeroTests
 	/// <summary>A level 11 player (exp 5500; the arena opens at 10, so the second login step carries the arena reply).</summary>
 	static string Level11(string replies) => PvpTests.Player(5500, replies);
 
-	/// <summary>Level rebirth of a level-10 Arlen (5000 EXP) confirmed on its preview.</summary>
-	static void RebirthArlen(string goods)
+	/// <summary>Level rebirth of a level-10 Dalia (5300 EXP; Arlen is level 10 too) confirmed on its preview.</summary>
+	static void RebirthDalia(string goods)
 	{
-		PressLevelRebirth(goods, "\"101\",10,5000");
+		PressLevelRebirth(goods, "Dalia", "\"101\",10,5000", "\"104\",10,5300");
 		var preview = Widget<ReBornPreView>("ReBornView");
 		Assert.Equal(goods == "" ? "Rebirth Stone: [E63831]1[-] (you have 0)" : "Rebirth Stone: 1 (you have 1)",
 			preview.transform.Find("Content/needResource/notPerfectLabel").GetComponent<UILabel>().text);
@@ -487,29 +487,35 @@ public class HeroTests
 	[Fact]
 	public void Level_rebirth_takes_a_stone_and_gives_back_the_heros_exp()
 	{
-		RebirthArlen("{\"3201\",1}");
-		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").Exp == 0, 120));
-		Assert.Equal("/sgame/reborn/hero_reborn {sid: \"101\", reborn: \"level\", type: 1}", Sent("/sgame/reborn/hero_reborn"));
+		RebirthDalia("{\"3201\",1}");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("104").Exp == 0, 120));
+		Assert.Equal("/sgame/reborn/hero_reborn {sid: \"104\", reborn: \"level\", type: 1}", Sent("/sgame/reborn/hero_reborn"));
+		Assert.Equal(5000, BagModel.inst.GetRoleDataBySid("101").Exp);
 		Assert.Contains("Rebirth done.", Tip());
-		Assert.Equal(new[] { "3102:8" }, ReBornModel.inst.mRecoveryItemList.Select(a => a.mItemData.sid + ":" + a.mCount));
+		Assert.Equal(new[] { "3102:8", "3101:2" }, ReBornModel.inst.mRecoveryItemList.Select(a => a.mItemData.sid + ":" + a.mCount));
 		Assert.Null(BagModel.inst.GetItemBySid("3201"));
+		FUIButton ok = null;
+		Assert.True(TestGame.RunUntil(() => (ok = BaseView.showViewDic["ReBornView"].GetComponentsInChildren<CommonGetAwardView>(true).FirstOrDefault()?.transform.Find("Content/ok").GetComponent<FUIButton>())?.OnClickCallback != null, 120));
+		UICamera.Click(ok.gameObject);
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("3102")?.count == 8, 60));
+		Assert.Equal(2, BagModel.inst.GetItemBySid("3101").count);
 		TestGame.Stop();
 	}
 
 	[Fact]
 	public void Level_rebirth_without_a_stone_sends_nothing()
 	{
-		RebirthArlen("");
+		RebirthDalia("");
 		Assert.Contains("Not enough rebirth stones.", Tip());
 		Assert.Null(Sent("/sgame/reborn/hero_reborn"));
-		Assert.Equal(5000, BagModel.inst.GetRoleDataBySid("101").Exp);
+		Assert.Equal(5300, BagModel.inst.GetRoleDataBySid("104").Exp);
 		TestGame.Stop();
 	}
 
 	[Fact]
 	public void Level_rebirth_waits_for_its_hero_level()
 	{
-		var row = PressLevelRebirth("{\"3201\",1}", "\"101\",5,1500");
+		var row = PressLevelRebirth("{\"3201\",1}", "Arlen", "\"101\",5,1500");
 		Assert.Contains("Level rebirth needs hero level 10.", Tip());
 		Assert.Null(Sent("/sgame/reborn/hero_reborn"));
 		TestGame.Stop();
