@@ -13,6 +13,8 @@ static class Art
 		// A button's label is its first child (read with GetChild(0)).
 		{ "UI/BuyPveView", p => Children(p, "Content/buyBtn/Label", "Content/closeBtn/Label") },
 		{ "UI/GoldPointingView", p => Children(p, "Content/GP/Btn_right/Label") },
+		// The multi-arena's round info: its cooldown row is a widget (the code hides the cooldown label's parent widget).
+		{ "UI/ArenaMoreView", p => p.Find("ArenaCurrentInfo/Content/infoContent/info/FightCD").gameObject.AddComponent<UIWidget>() },
 	};
 
 	public static void Place(string path, GameObject prefab)

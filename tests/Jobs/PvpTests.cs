@@ -152,7 +152,7 @@ public class PvpTests
 	[Fact]
 	public void Multi_arena_joins_with_the_one_key_lineup_after_the_empty_one_is_refused()
 	{
-		ArenaMenu(5500);
+		ArenaMenu(5500, SixHeroes());
 		Press("ArenaChooseView", "Content/Grid/1/icon");
 		Press("ArenaMoreView", "ArenaJoin(Clone)/Content/viewContent/BtnJoin");
 		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/BtnSure");
@@ -161,7 +161,12 @@ public class PvpTests
 		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/oneKeyBtn");
 		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/BtnSure");
 		Assert.True(TestGame.RunUntil(() => ArenaMoreModel.Inst.ArenaStart, 120));
-		Assert.Contains("first: \"", Sent("/sgame/arena_some/enrollment"));
+		Assert.Equal("/sgame/arena_some/enrollment {first: \"101,103,104,106,102\", alternates: \"105\"}", Sent("/sgame/arena_some/enrollment"));
+		Assert.Equal(new[] { "101", "102", "103", "104", "106" }, ArenaMoreModel.Inst.DefenseFirstTeam.OrderBy(h => h));
+		Assert.Equal(new[] { "105" }, ArenaMoreModel.Inst.DefenseSubTeam);
+		string power = BagModel.inst.RoleDataList.Sum(r => r.Fighting).ToString();
+		Assert.True(TestGame.RunUntil(() => Label("ArenaMoreView", "ArenaCurrentInfo(Clone)/Content/infoContent/info/Fighting/Value") == power, 120));
+		Assert.True(TestGame.RunUntil(() => Label("ArenaMoreView", "ArenaCurrentInfo(Clone)/Content/playerContent/pos1/Name") == "Rival Ana", 60));
 		Done();
 	}
 
