@@ -92,19 +92,57 @@ public class SocialTests
 		TestGame.Stop();
 	}
 
-	// The recommend tab pressed as soon as the player can: the friend list's reply and the recommend list's are each read as their own.
-	[Fact]
-	public void Friends_list_and_its_recommend_list_each_read_their_own_reply()
+	// The friends screen's search tab, pressed as soon as the player can, once it lists the recommended players.
+	static SearchBuddyItem[] SearchTab(int rows)
 	{
-		EquipmentTests.MainCity(ActivityTests.Replies("/sgame/relations/recommend", "[{\"10005\",\"3\",\"Cara\",9,\"Dusk\",1765590000,0,0,0,0,0,1,0,0}]"));
+		EquipmentTests.MainCity();
 		TestGame.Click("MainUIView", "secend");
 		TestGame.Click("MainUIView", "BuddySystem");
 		TestGame.Click("BuddySystemView", "searchBuddyButton");
+		return SearchRows(rows);
+	}
+
+	static SearchBuddyItem[] SearchRows(int count)
+	{
 		SearchBuddyItem[] rows = null;
-		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["BuddySystemView"].GetComponentsInChildren<SearchBuddyItem>()).Length == 1, 600));
-		Assert.Equal("Cara", rows[0].m_playerName.text);
+		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["BuddySystemView"].GetComponentsInChildren<SearchBuddyItem>()).Length == count, 600));
+		return rows;
+	}
+
+	// The recommend tab pressed at once: the friend list's reply and the recommend list's are each read as their own.
+	[Fact]
+	public void Friends_list_and_its_recommend_list_each_read_their_own_reply()
+	{
+		var rows = SearchTab(2);
+		Assert.Equal(new[] { "Cara", "Dane" }, rows.Select(r => r.m_playerName.text));
+		Assert.Equal(new[] { "Guild: Dusk", "No guild" }, rows.Select(r => r.m_guildName.text));
 		Assert.Equal("/sgame/relations/recommend {index: 1}", ActivityTests.Sent("/sgame/relations/recommend").Single());
 		Assert.Equal(new[] { "Alice", "Bob" }, BuddySystemModel.s_instance.BuddyInfoFromServerList.Select(b => b.m_playerName).OrderBy(n => n));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Friend_search_shows_the_player_of_the_name_typed()
+	{
+		SearchTab(2);
+		TestGame.Find<UIInput>("BuddySystemView", "content").value = "Dora";
+		TestGame.Click("BuddySystemView", "searchButton");
+		var rows = SearchRows(1);
+		Assert.Equal("/sgame/relations/search {target: \"Dora\"}", ActivityTests.Sent("/sgame/relations/search").Single());
+		Assert.Equal("Dora", rows[0].m_playerName.text);
+		Assert.Equal("Guild: Dawn", rows[0].m_guildName.text);
+		Assert.Equal("Add", rows[0].m_applyLabel.text);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Searching_for_ones_own_name_sends_nothing()
+	{
+		SearchTab(2);
+		TestGame.Find<UIInput>("BuddySystemView", "content").value = "Tester";
+		TestGame.Click("BuddySystemView", "searchButton");
+		Assert.True(ActivityTests.Tip("That is you."));
+		Assert.Empty(ActivityTests.Sent("/sgame/relations/search"));
 		TestGame.Stop();
 	}
 
