@@ -235,8 +235,8 @@ public class SocialTests
 
 	static RankTeamInfo[] Ranks() => BaseView.showViewDic["RankView"].GetComponentsInChildren<RankTeamInfo>().Where(r => Text(r.transform, "Name") != "").ToArray();
 
-	[Fact]
-	public void Leaderboards_open_on_the_power_ranking_with_the_players_rank_and_turn_to_the_peak_ranking()
+	// The leaderboards from the main city's second row, on the power ranking.
+	static void OpenRanks()
 	{
 		EquipmentTests.MainCity();
 		// Missing art: the tabs' sprites, which the prefab names and the tab switch reads.
@@ -245,6 +245,12 @@ public class SocialTests
 		TestGame.Click("MainUIView", "secend");
 		TestGame.Click("MainUIView", "Rank");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RankView") && Ranks().Length == 2, 600));
+	}
+
+	[Fact]
+	public void Leaderboards_open_on_the_power_ranking_with_the_players_rank_and_turn_to_the_peak_ranking()
+	{
+		OpenRanks();
 		Assert.Equal(new[] { "Alice", "Tester" }, Ranks().Select(r => Text(r.transform, "Name")));
 		Assert.Equal("9000", Text(Ranks()[0].transform, "Power/Value"));
 		Assert.Equal("My rank: 2", TestGame.Find<FUILabel>("RankView", "mRank").text);
@@ -252,6 +258,21 @@ public class SocialTests
 		TestGame.Click("RankView", "Peak");
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/rank/get_rank").Length == 2 && RankModel.inst.PeakRankData.Count == 2));
 		Assert.Equal("/sgame/rank/get_rank {type: 4}", ActivityTests.Sent("/sgame/rank/get_rank")[1]);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_rank_row_opens_the_players_detail_with_their_defence_lineup()
+	{
+		OpenRanks();
+		UICamera.Click(Ranks()[0].transform.Find("back").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RankArenaInfoView") && EquipmentTests.Label("RankArenaInfoView", "Content/UserInfo/Name") == "Alice", 300));
+		Assert.Equal("/sgame/relations/search {target: \"Alice\"}", ActivityTests.Sent("/sgame/relations/search").Single());
+		Assert.Equal("/sgame/rank/show_arena_array {uid: \"10002\"}", ActivityTests.Sent("/sgame/rank/show_arena_array").Single());
+		Assert.Equal("Dawn", EquipmentTests.Label("RankArenaInfoView", "Content/UserInfo/Union/Value"));
+		Assert.Equal("9000", EquipmentTests.Label("RankArenaInfoView", "Content/UserInfo/DefensivePower/Value"));
+		Assert.Equal(new[] { "102", "103", "105" }, RankModel.inst.ArenaRoleData.Select(r => r.Sid));
+		Assert.Equal(4, BaseView.showViewDic["RankArenaInfoView"].transform.Find("Content/Team/ScrollView/RootNode").childCount);
 		TestGame.Stop();
 	}
 
