@@ -3,7 +3,7 @@
 // answers its route with the reply written for it in ReplyDir: <route>.txt (or <route>.<field>=<value>.txt
 // for the requests with that field value) holds Erlang term text that becomes the reply's "msg" under
 // Cmd "r_ok"; a route without a file gets Cmd "r_err". A reply names what its request named with $field
-// (see Fill).
+// (see fill).
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -93,7 +93,7 @@ public class GameServer
         {
             reply = new ErlKVMessage("r_ok");
             reply.addValue("sendMsgCmd", new ErlString(request.Cmd));
-            reply.addValue("msg", Fill(ErlTermText.Parse(File.ReadAllText(file)), name =>
+            reply.addValue("msg", fill(ErlTermText.Parse(File.ReadAllText(file)), name =>
             {
                 int i = request.Key.IndexOf(name);
                 return i < 0 ? "" : (request.Value[i] as ErlType)?.getValueString() ?? "";
@@ -115,7 +115,7 @@ public class GameServer
     /// or in the strings of its tuples, not of a list it holds) holds that element once for each comma-separated
     /// part of the field, "$field" there being the part: ["$first"] for first "101,102" is ["101","102"].
     /// </summary>
-    public static ErlType Fill(ErlType t, Func<string, string> field)
+    private static ErlType fill(ErlType t, Func<string, string> field)
     {
         if (t is ErlString && !(t is ErlAtom))
             return new ErlString(Regex.Replace(((ErlString)t).Value, @"\$(\w+)", m => field(m.Groups[1].Value)));
@@ -124,11 +124,11 @@ public class GameServer
         string each = a is ErlList && a.Value.Length == 1 ? named(a.Value[0]) : null;
         if (each == null)
         {
-            ErlType[] v = a.Value.Select(e => Fill(e, field)).ToArray();
+            ErlType[] v = a.Value.Select(e => fill(e, field)).ToArray();
             return a is ErlList ? new ErlList(v) : new ErlArray(v);
         }
         ErlType[] parts = field(each).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
-            .Select(part => Fill(a.Value[0], name => name == each ? part : field(name))).ToArray();
+            .Select(part => fill(a.Value[0], name => name == each ? part : field(name))).ToArray();
         return parts.Length == 0 ? new ErlNullList() : (ErlType)new ErlList(parts);
     }
 
