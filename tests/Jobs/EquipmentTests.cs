@@ -189,15 +189,25 @@ public class EquipmentTests
 		return replies;
 	}
 
-	/// <summary>The artifact hub from the main city's Fete button; a player of level 45 (exp 100000) if high.</summary>
+	/// <summary>The artifact hub from the main city's Fete button; if high, the veteran at level 45 (exp 100000), whose
+	/// login and hub log no exception.</summary>
 	internal static void OpenHub(bool high, System.Action<string> data = null)
 	{
-		string replies = TestGame.Replies();
+		string replies = high ? Veteran() : TestGame.Replies();
 		data?.Invoke(replies);
-		if (high) TestGame.Reply(replies, "/sgame/role/get_user", File.ReadAllText(Path.Combine(replies, "sgame/role/get_user.txt")).Replace(" 1200,", " 100000,"));
-		MainCity(replies);
-		TestGame.Click("MainUIView", "Fete");
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArtifactMainEntryView"), 600));
+		if (high) TestGame.Reply(replies, "/sgame/role/get_user", File.ReadAllText(Path.Combine(replies, "sgame/role/get_user.txt")).Replace(" 74100,", " 100000,"));
+		var log = new StringWriter();
+		var old = System.Console.Out;
+		System.Console.SetOut(log);
+		try
+		{
+			MainCity(replies);
+			TestGame.Click("MainUIView", "Fete");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArtifactMainEntryView"), 600));
+			TestGame.RunUntil(() => false, 30); // the hub's OnShow
+		}
+		finally { System.Console.SetOut(old); }
+		if (high) Assert.DoesNotContain("Exception", log.ToString());
 	}
 
 	[Fact]
