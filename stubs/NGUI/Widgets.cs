@@ -308,7 +308,8 @@ public class UIPanel : UIRect
     public int sortingOrder;
     public OnClippingMoved onClipMove;
 
-    public override float alpha { get => mAlpha; set => mAlpha = Mathf.Clamp01(value); }
+    // Setting alpha draws the panel again after AlphaVisible hid it (views hide with AlphaVisible and show with alpha = 1).
+    public override float alpha { get => mAlpha; set { mAlpha = Mathf.Clamp01(value); mAlphaVisible = true; } }
     // Modified NGUI: hides the panel's contents (drawn alpha 0) without changing alpha or active state.
     public bool AlphaVisible { get => mAlphaVisible; set => mAlphaVisible = value; }
     public float finalAlpha => mAlphaVisible ? mAlpha : 0f;

@@ -204,14 +204,15 @@ public class MainCityTests
 	}
 
 	[Fact]
-	public void Leaving_the_stage_screen_goes_back_to_the_main_city_it_came_from()
+	public void Leaving_the_stage_screen_at_once_goes_back_to_the_main_city_whose_Level_opens_it_again()
 	{
 		// Missing art: the main city's prefab carries a ViewInfo of type Select, whose close the history keeps.
 		OpenStages(null, () => BaseView.showViewDic["MainUIView"].ViewInfo.ViewType = eViewType.Select);
-		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("MainUIView") && BaseView.History.Contains(eEventName.MainUIShow)));
-		TestGame.Click("LevelView", "quit");
+		TestGame.Click("LevelView", "quit"); // as soon as the stage screen is drawn, when the main city has closed
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("LevelView")));
 		Assert.False(BaseView.History.Contains(eEventName.MainUIShow));
+		TestGame.Click("MainUIView", "Level");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && !TestGame.Shown("MainUIView"), 600));
 		TestGame.Stop();
 	}
 

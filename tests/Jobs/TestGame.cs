@@ -118,9 +118,12 @@ static class TestGame
 	{
 		FUIButton b = null;
 		Xunit.Assert.True(RunUntil(() => Shown(view) && (b = Find<FUIButton>(view, button)) != null && b.isEnabled
-			&& b.OnClickCallback != null && !FUIButton.isDisabledBtn, 900), "no " + view + "/" + button + " to press");
+			&& b.OnClickCallback != null && !FUIButton.isDisabledBtn && Drawn(b), 900), "no " + view + "/" + button + " to press");
 		UICamera.Click(b.gameObject);
 	}
+
+	/// <summary>No panel above it is drawn at alpha 0 (NGUI's raycast passes over what such a panel holds).</summary>
+	static bool Drawn(Component c) => Array.TrueForAll(c.GetComponentsInParent<UIPanel>(true), p => p.finalAlpha > 0);
 
 	/// <summary>The child of a shown view, found by name, as the player sees it.</summary>
 	public static T Find<T>(string view, string name) where T : Component
