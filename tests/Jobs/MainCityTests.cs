@@ -200,6 +200,10 @@ public class MainCityTests
 		// The award popup shows the target's reward: 5 stamina potions; no next target follows 9001.
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["TargetAwardView"].GetComponentsInChildren<FUILabel>().Any(l => l.name == "num" && l.text == "5")));
 		Assert.Null(TaskSystemModel.s_instance.m_AwardPreViewInfo);
+		Assert.Equal(5, BagModel.inst.GetItemCountBySid("1001"));
+		TestGame.Click("TargetAwardView", "ok");
+		// Its OK credits the potions to the bag's five and closes the target.
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("TargetAwardView") && BagModel.inst.GetItemCountBySid("1001") == 10));
 		TestGame.Stop();
 	}
 
