@@ -6,13 +6,16 @@ using Xunit;
 public class BackKeyTests
 {
 	[Fact]
-	public void On_the_login_screen_the_back_key_asks_whether_to_quit()
+	public void On_the_login_screen_the_back_key_asks_whether_to_quit_and_cancel_closes_the_box()
 	{
 		TestGame.Start();
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LoginView")));
 		Engine.KeyUp = KeyCode.Escape;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView"), 60));
 		Assert.Equal("Do you want to quit the game?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		TestGame.Click("MessageBoxView", "Btn1"); // Cancel
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("MessageBoxView")));
+		Assert.True(TestGame.Shown("LoginView"));
 		TestGame.Stop();
 	}
 
