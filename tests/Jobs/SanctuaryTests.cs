@@ -146,13 +146,15 @@ public class SanctuaryTests
 	{
 		OpenGarrison();
 		PveTests2.Pick("SharasojyuView", 2, "104", "105");
-		Assert.Equal(new[] { "104", "105" }, BaseView.showViewDic["SharasojyuView"].GetComponentsInChildren<RecordRole>(true).Select(r => r.Role.Sid).OrderBy(s => s));
-		Assert.Equal("Output: 4608/h", EquipmentTests.Label("SharasojyuView", Picker + "fighting/val"));
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["SharasojyuView"].GetComponentsInChildren<RecordRole>(true).Select(r => r.Role.Sid).OrderBy(s => s).SequenceEqual(new[] { "104", "105" })
+			&& EquipmentTests.Label("SharasojyuView", Picker + "fighting/val") == "Output: 4608/h"));
 		EquipmentTests.PressAt("SharasojyuView", Picker + "attack");
-		Transform check = BaseView.showViewDic["SharasojyuView"].transform.Find("Content/CheckBattleArrayPanel(Clone)/checkPanel/");
-		Assert.True(TestGame.RunUntil(() => Label(Point(2)) == "Producing" && check.gameObject.activeInHierarchy));
+		// The check panel once the reply has made it (a Find before would make a blank one on the blank art).
+		Transform check = null;
+		Assert.True(TestGame.RunUntil(() => Label(Point(2)) == "Producing" && (check = BaseView.showViewDic["SharasojyuView"].GetComponentsInChildren<Transform>()
+			.FirstOrDefault(t => t.name == "checkPanel" && t.parent.name == "CheckBattleArrayPanel(Clone)")) != null
+			&& check.Find("heroUIGrid").Cast<Transform>().Select(t => t.name).SequenceEqual(new[] { "104", "105" })));
 		Assert.Equal(new[] { "/sgame/shara/modify_heros {sid: 3, type: 0, array: \"104,105\"}" }, ActivityTests.Sent("/sgame/shara/modify_heros"));
-		Assert.Equal(new[] { "104", "105" }, check.Find("heroUIGrid").Cast<Transform>().Select(t => t.name));
 		Assert.Equal("1.5/h", check.Find("production/before/productionBeforeSpeed").GetComponent<UILabel>().text);
 		Assert.Equal("Garrisons left: 0/2", EquipmentTests.Label("SharasojyuView", "Content/Main/Content/GarrisonContent/Top/Label"));
 		TestGame.Stop();
