@@ -342,7 +342,7 @@ public class EquipmentTests
 		Assert.Contains("id: 1", ActivityTests.Sent("/sgame/brand/open_brand").Single());
 		Assert.True(CoatOfArmsModel.Inst.CoatInfos["1"].IsUnLock);
 		PressAt("CoatOfArmsView", "Container/Marks/ArmsPanel/Scroll/Grid/1");
-		Assert.Equal(new[] { "Reach player level 40", "Emblem of Valor unlocked" }, Lines("CoatOfArmsView", "Container/Box/Lock/ScollView/Grid"));
+		Assert.True(TestGame.RunUntil(() => Lines("CoatOfArmsView", "Container/Box/Lock/ScollView/Grid").SequenceEqual(new[] { "Reach player level 40", "Emblem of Valor unlocked" })));
 		PressAt("CoatOfArmsView", "Container/Box/Lock/active");
 		Assert.True(Tip("The conditions are not met."));
 		Assert.Single(ActivityTests.Sent("/sgame/brand/open_brand"));

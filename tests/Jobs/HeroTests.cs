@@ -540,9 +540,8 @@ public class HeroTests
 		TestGame.Click("HeroRoleView", "BtnTj");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HandBookView") && HandBookModel.s_instance.m_allRoleConfigList.Count == 6, 300));
 		Assert.Equal(eHandBookType.Hero, HandBookModel.s_instance.CurrentType);
-		TestGame.RunUntil(() => false, 30);
-		Assert.True(BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel").gameObject.activeSelf);
-		Assert.Contains(BaseView.showViewDic["HandBookView"].GetComponentsInChildren<UILabel>(true), l => l.text == "Fights better beside Brisa.");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel").gameObject.activeSelf
+			&& BaseView.showViewDic["HandBookView"].GetComponentsInChildren<UILabel>(true).Any(l => l.text == "Fights better beside Brisa."), 30));
 		TestGame.Stop();
 	}
 

@@ -174,7 +174,7 @@ public class PveTests4
 		Assert.Equal(29, MazeModel.s_instance.m_CurrentMazeBaseInfo.RemainMoveCount);
 		Assert.Empty(ActivityTests.Sent("/sgame/maze/move"));
 		UICamera.Click(awards.transform.Find("Content/ok").gameObject);
-		Assert.Equal(1, MazeModel.s_instance.m_CurrentMazeBaseInfo.m_BoxProgress);
+		Assert.True(TestGame.RunUntil(() => MazeModel.s_instance.m_CurrentMazeBaseInfo.m_BoxProgress == 1));
 		TestGame.Stop();
 	}
 

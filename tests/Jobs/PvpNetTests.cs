@@ -11,16 +11,16 @@ public class PvpNetTests
 		// Missing art: the battle screen's three guard slots of the defending side, which a PVP fight shows.
 		for (int i = 0; i < 3; i++) ((GameObject)Resources.Load("UI/BattleView")).transform.Find("Content/EnemyGuardWidget/GuardNode/" + i);
 		TestGame.Server.Push("pvp_net_msg_fight", "{\"" + camp0Uid + "\",{{34001,7,[{\"h101\",\"101\",5,0,0,\"\"}],[[{\"e101\",\"101\",1,0,0,\"\"}]]}}}");
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 600));
-		Assert.Equal("34001", BattleSceneManager.inst.LevelDB.id);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView") && BattleSceneManager.inst.LevelDB?.id == "34001", 600));
 		Assert.False(TestGame.Shown("MainUIView"));
 		return BattleSceneManager.inst.PVPNetMng;
 	}
 
-	static void Frame(int frame)
+	/// <summary>Pushes a server frame; waits until the client frame is <paramref name="synced"/> (pushes come in order, so a later push's frame shows an earlier one was taken).</summary>
+	static void Frame(PVPNetSceneManagert pvp, int frame, int synced)
 	{
 		TestGame.Server.Push("pvp_net_cmd", "ok", "frame", frame.ToString(), "actions", "[\"h101~2~2~0,2\"]"); // "role~head~body~args": auto battle
-		TestGame.RunUntil(() => false, 30);
+		Assert.True(TestGame.RunUntil(() => pvp.ServerFrame == synced, 300), "client frame " + pvp.ServerFrame);
 	}
 
 	[Fact]
@@ -28,12 +28,9 @@ public class PvpNetTests
 	{
 		PVPNetSceneManagert pvp = Started("10001");
 		Assert.Equal(0, pvp.MineCamp);
-		Frame(1);
-		Assert.Equal(3, pvp.ServerFrame); // server frame 1 is client frame 3
-		Frame(3);
-		Assert.Equal(3, pvp.ServerFrame); // a frame that skips one is dropped
-		Frame(2);
-		Assert.Equal(6, pvp.ServerFrame);
+		Frame(pvp, 1, 3); // server frame 1 is client frame 3
+		Frame(pvp, 3, 3); // a frame that skips one is dropped: frame 2 then makes it 6, not 9
+		Frame(pvp, 2, 6);
 		TestGame.Stop();
 	}
 

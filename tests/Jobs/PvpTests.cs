@@ -456,10 +456,11 @@ public class PvpTests
 		Panel("Relic");
 		const string info = "/sgame_center/center_cross_battle/get_player_info";
 		Assert.True(TestGame.RunUntil(() => Sent(info) != null, 300));
+		Assert.True(TestGame.RunUntil(() => ConnectManager.manager().getConnectStatus("127.0.0.1", gs::GameServer.BattlePort) == ConnectManager.STATUS_OPEN, 300));
 		TestGame.RunUntil(() => false, 60);
-		Assert.Equal(ConnectManager.STATUS_OPEN, ConnectManager.manager().getConnectStatus("127.0.0.1", gs::GameServer.BattlePort));
 		int asked = TestGame.Server.Requests.Count(q => q.StartsWith(info));
 		TestGame.Server.Push("cross_battle_msg", "0"); // the battle log changed: the code asks for the center's info again
+		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Count(q => q.StartsWith(info)) > asked, 300));
 		TestGame.RunUntil(() => false, 120);
 		Assert.Equal(asked + 1, TestGame.Server.Requests.Count(q => q.StartsWith(info)));
 		Done();

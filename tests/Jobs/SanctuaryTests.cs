@@ -120,7 +120,8 @@ public class SanctuaryTests
 		EquipmentTests.PressAt("SharasojyuView", "Content/Main/Content/offerARewardButton");
 		Transform board = BaseView.showViewDic["SharasojyuView"].transform.Find("Content/OfferARewardPanel");
 		RewardListItem bounty = null;
-		Assert.True(TestGame.RunUntil(() => (bounty = board.GetComponentsInChildren<RewardListItem>().FirstOrDefault()) != null));
+		Assert.True(TestGame.RunUntil(() => (bounty = board.GetComponentsInChildren<RewardListItem>().FirstOrDefault()) != null
+			&& board.Find("area/content").GetComponent<UILabel>().text == "Bounties to take today: 3/3"));
 		Assert.Equal(new[] { "Marauder", "17", "[00ff00]Ayla[-]", "200", "2" }, new[] { "objectPlayerName", "levelBack/levelLabel", "content/playerName", "canGetWhat", "starGetWhat" }
 			.Select(l => bounty.transform.Find(l).GetComponent<UILabel>().text));
 		Assert.Equal("Bounties to take today: 3/3", board.Find("area/content").GetComponent<UILabel>().text);

@@ -51,14 +51,13 @@ public class StewardTests
 	/// <summary>A cost the confirmation shows: 1 diamonds, 2 stamina, 3 gold, 4 star soul.</summary>
 	static string Cost(int icon) => EquipmentTests.Label(V, "Content/tip(Clone)/bg/kuang/Scroll View/icon" + icon + "/Label");
 
-	/// <summary>The awards shown when the run is over.</summary>
-	static string[] Awards()
-	{
-		StewardAwardView view = null;
-		Assert.True(TestGame.RunUntil(() => (view = BaseView.showViewDic[V].GetComponentsInChildren<StewardAwardView>().FirstOrDefault()) != null, 600));
-		TestGame.RunUntil(() => false, 10);
-		return view.GetComponentsInChildren<UILabel>().Where(l => l.name == "num").Select(l => l.text).ToArray();
-	}
+	/// <summary>The numbers of the awards shown when the run is over, once their window is up.</summary>
+	static string[] Nums() => BaseView.showViewDic[V].GetComponentsInChildren<StewardAwardView>().FirstOrDefault()?.GetComponentsInChildren<UILabel>()
+		.Where(l => l.name == "num").Select(l => l.text).ToArray();
+
+	/// <summary>Waits for the award window to show these numbers.</summary>
+	static void Awards(params string[] shown) =>
+		Assert.True(TestGame.RunUntil(() => Nums()?.SequenceEqual(shown) == true, 600), "awards: " + string.Join(",", Nums() ?? new string[0]));
 
 	[Fact]
 	public void The_steward_opens_from_the_city_at_level_30_with_the_summon_rows()
@@ -95,7 +94,7 @@ public class StewardTests
 	{
 		Open(Player(""));
 		Run("Gold Summon");
-		Assert.Equal(new[] { "2", "3000", "1" }, Awards());
+		Awards("2", "3000", "1");
 		Assert.Contains("/sgame/lucky_draw/execute {id: 22000, choose: 5}", TestGame.Server.Requests);
 		Assert.Equal(5, BagModel.inst.GetItemBySid("15001").count);
 		Assert.Equal(13000, UserInfoModel.inst.Gold);
@@ -138,7 +137,7 @@ public class StewardTests
 		Assert.Equal("12", Cost(2));
 		Assert.Equal("5000", Cost(3));
 		EquipmentTests.Tap<StewardTipsView>(V, "rightBtn");
-		Assert.Equal(new[] { "600", "1200", "1" }, Awards());
+		Awards("600", "1200", "1");
 		Assert.Equal(new[] { "/sgame/duplicate/house_keeper_sweep {sid: 1002, times: 2}" }, ActivityTests.Sent("/sgame/duplicate/house_keeper_sweep"));
 		Assert.Single(ActivityTests.Sent("/sgame/hero/house_keeper_skill_up"));
 		Assert.Equal(new[] { "/sgame/arena/house_keeper_sweep {times: 3}" }, ActivityTests.Sent("/sgame/arena/house_keeper_sweep"));
@@ -172,7 +171,7 @@ public class StewardTests
 		Run("Guard Athena", "Boss Challenge");
 		Assert.Equal("16", Cost(2));
 		EquipmentTests.Tap<StewardTipsView>(V, "rightBtn");
-		Assert.Equal(new[] { "300", "2800", "1" }, Awards());
+		Awards("300", "2800", "1");
 		Assert.Single(ActivityTests.Sent("/sgame/guard/house_keeper_sweep"));
 		Assert.Equal(new[] { "/sgame/challenge_boss/house_keeper_sweep {bosssid: 5, difficulty: 2, times: 2}" }, ActivityTests.Sent("/sgame/challenge_boss/house_keeper_sweep"));
 		Assert.Equal("Done today", State("Guard Athena"));
@@ -213,7 +212,7 @@ public class StewardTests
 		Run("Legion Donation");
 		Assert.Equal("3000", Cost(3));
 		EquipmentTests.Tap<StewardTipsView>(V, "rightBtn");
-		Assert.Equal(new[] { "60" }, Awards());
+		Awards("60");
 		Assert.Equal(new[] { "/sgame/army/house_keeper_donate_skill {armyuid: \"a1\", skill: 10000, type: 3, times: 3}" }, ActivityTests.Sent("/sgame/army/house_keeper_donate_skill"));
 		Assert.Equal(7000, UserInfoModel.inst.Gold);
 		Assert.Equal("Done today", State("Legion Donation"));
@@ -227,7 +226,7 @@ public class StewardTests
 		Run("Gold Pointing");
 		EquipmentTests.Tap<StewardTipsView>(V, "rightBtn");
 		// The day's first pointing gives 5000 gold, doubled by the reply's crit 1.
-		Assert.Equal(new[] { "10000" }, Awards());
+		Awards("10000");
 		Assert.Equal(20000, UserInfoModel.inst.Gold);
 		Assert.Equal(490, UserInfoModel.inst.RMB);
 		Assert.Equal(new[] { "/sgame/alchemy/alchemys {times: 1}" }, ActivityTests.Sent("/sgame/alchemy/alchemys"));
@@ -254,7 +253,7 @@ public class StewardTests
 		Open(replies, "DayButton");
 		Assert.Equal(4, GalaxyBattleModel.inst.GetGalaxyInfo().SurplusBattleNum);
 		Run("Galaxy Battle");
-		Assert.Equal(new[] { "1500", "1" }, Awards());
+		Awards("1500", "1");
 		Assert.Equal(new[] { "/sgame/astrogeddon/sweep {times: 3}" }, ActivityTests.Sent("/sgame/astrogeddon/sweep"));
 		Assert.Equal(1, GalaxyBattleModel.inst.GetGalaxyInfo().SurplusBattleNum);
 		TestGame.Stop();
@@ -280,7 +279,7 @@ public class StewardTests
 		EquipmentTests.Tap<StewardSheZiView>(V, "toggle3");
 		EquipmentTests.Tap<StewardSheZiView>(V, "save");
 		Run("Cloth Trial");
-		Assert.Equal(new[] { "2", "1" }, Awards());
+		Awards("2", "1");
 		Assert.Equal(new[] { "/sgame/cloth_challenge/sweep {sceneid: 3002, difficulty: 2, number: 3}" }, ActivityTests.Sent("/sgame/cloth_challenge/sweep"));
 		Assert.Equal("Done today", State("Cloth Trial"));
 		TestGame.Stop();
@@ -297,7 +296,7 @@ public class StewardTests
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/arena/all_integral_award").Length == 1, 300));
 		Assert.Equal("/sgame/arena/all_integral_award {index: \"1\"}", ActivityTests.Sent("/sgame/arena/all_integral_award")[0]);
 		Assert.Single(ActivityTests.Sent("/sgame/arena/house_keeper_sweep"));
-		Assert.Contains("800", Awards());
+		Assert.True(TestGame.RunUntil(() => Nums()?.Contains("800") == true, 600));
 		TestGame.Stop();
 	}
 
@@ -307,7 +306,7 @@ public class StewardTests
 		Open(Player(""), "ChallengeButton");
 		long exp = BagModel.inst.GetRoleDataBySid("101").Exp;
 		Run("Garrisons");
-		Assert.Equal(new[] { "1200" }, Awards());
+		Awards("1200");
 		Assert.Single(ActivityTests.Sent("/sgame/shara/house_keeper_resource_gain"));
 		Assert.Equal(exp + 300, BagModel.inst.GetRoleDataBySid("101").Exp);
 		Assert.Equal("Collected", State("Garrisons"));
@@ -331,7 +330,7 @@ public class StewardTests
 	{
 		Open(Player("", "/sgame/lucky_draw/execute", Summoned()));
 		Run("Diamond Summon");
-		Assert.Equal(new[] { "2", "3000", "1" }, Awards());
+		Awards("2", "3000", "1");
 		Assert.Equal(new[] { "/sgame/lucky_draw/execute {id: 22001, choose: 1}" }, ActivityTests.Sent("/sgame/lucky_draw/execute"));
 		Assert.Equal("Done today", State("Diamond Summon"));
 		TestGame.Stop();
@@ -346,7 +345,7 @@ public class StewardTests
 		Open(replies);
 		Assert.Equal("Free 1/1", State("VIP Summon"));
 		Run("VIP Summon");
-		Assert.Equal(new[] { "2", "3000", "1" }, Awards());
+		Awards("2", "3000", "1");
 		Assert.Equal(new[] { "/sgame/lucky_draw/execute {id: 22003, choose: 1}" }, ActivityTests.Sent("/sgame/lucky_draw/execute"));
 		Assert.Equal("Done today", State("VIP Summon"));
 		TestGame.Stop();
@@ -367,7 +366,7 @@ public class StewardTests
 		Assert.Equal("Sweeps today's maze Forest Maze", Row("Mazes").UI_tips.text);
 		Assert.Equal("Left 3/3", State("Mazes"));
 		Run("Mazes");
-		Assert.Equal(new[] { "2000", "1" }, Awards());
+		Awards("2000", "1");
 		Assert.Contains("/sgame/maze/get_finish_maze {type: 1}", TestGame.Server.Requests);
 		Assert.Single(ActivityTests.Sent("/sgame/maze/sweep_all"));
 		Assert.Equal("Done today", State("Mazes"));
@@ -407,7 +406,7 @@ public class StewardTests
 		Tab("GroupButton");
 		Assert.Equal("Fights left: 2", State("Legion Boss"));
 		Run("Legion Boss");
-		Assert.Equal(new[] { "100", "2000" }, Awards());
+		Awards("100", "2000");
 		Assert.Equal(2, ActivityTests.Sent("/sgame/army_boss_port/house_keeper_fight_sweep").Length);
 		Assert.Equal(1, ArmyBossModel.inst.remainCount);
 		TestGame.Stop();
