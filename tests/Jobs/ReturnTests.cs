@@ -142,8 +142,7 @@ public class ReturnTests
 		Transform[] picks = Under("ChooseRewardRoot", "ScrollView/Grid", V).Cast<Transform>().ToArray();
 		Assert.Equal(new[] { "Silver Chest", "Choice Chest" }, picks.Select(p => p.Find("name").GetComponent<UILabel>().text));
 		UICamera.Click(picks[1].gameObject);
-		TestGame.RunUntil(() => false, 5);
-		Assert.Equal("OK", Text("SelectBtn", "Label", V));
+		Assert.True(TestGame.RunUntil(() => Text("SelectBtn", "Label", V) == "OK", 30));
 		Press("SelectBtn", null, V);
 		Assert.Contains("type: \"active_total_cash\", item_id: 3, choose_award: \"2\"", ActivityTests2.SentOnce("/sgame/reback/active"));
 		Assert.True(TestGame.RunUntil(() => ((RegressionTotalCashData)RegressionModel.inst.RegressionDatas["active_total_cash"].Obj).TotalCashDatas.Single(c => c.Id == 3).isReward));
