@@ -113,7 +113,7 @@ static class TestGame
 		File.WriteAllText(file, term);
 	}
 
-	/// <summary>Presses a button of a shown view once the player could: the view is up and input is unlocked.</summary>
+	/// <summary>Presses a button of a shown view once the player could: the view is up and drawn, and input is unlocked.</summary>
 	public static void Click(string view, string button)
 	{
 		FUIButton b = null;
