@@ -20,8 +20,9 @@ public static class Host
 		main.UI_NGUIRoot = panel;
 		// A scene is missing art: its loaded blank root stands for the scene asset, which carries the scene's
 		// SceneEditorData and camera that SceneManager waits for.
-		Engine.SceneLoaded += (name, sceneRoot) => { sceneRoot.GetComponent<SceneEditorData>(); sceneRoot.transform.Find("Camera").GetComponent<Camera>(); };
+		Engine.SceneLoaded += (name, sceneRoot) => { sceneRoot.AddComponent<SceneEditorData>(); sceneRoot.transform.Find("Camera").GetComponent<Camera>(); };
 		Engine.PrefabLoaded += Art.Place;
+		Engine.IsScript = Art.IsScript;
 		GlobalEvent.add(eEventName.ViewShow, args => Console.WriteLine("view shown: " + args[0].GetType().Name));
 		return main;
 	}

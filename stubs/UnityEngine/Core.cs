@@ -69,7 +69,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfFlag = true;
-        internal bool placeholder;   // blank stand-in for missing art: Find makes children, GetComponent adds
+        internal bool placeholder;   // blank stand-in for missing art: Find makes children, GetComponent adds (not a game script, Engine.IsScript)
         internal bool isAsset;       // a loaded prefab: not in the scene, no lifecycle
         internal bool dontDestroy;
         Transform tr;
@@ -148,7 +148,7 @@ namespace UnityEngine
         public Component GetComponent(Type type)
         {
             var c = FindComponent(type);
-            if (c == null && placeholder && !type.IsAbstract && !type.IsInterface && typeof(Component).IsAssignableFrom(type)
+            if (c == null && placeholder && Engine.IsScript?.Invoke(type) != true && !type.IsAbstract && !type.IsInterface && typeof(Component).IsAssignableFrom(type)
                 && type != typeof(MonoBehaviour) && type != typeof(Behaviour) && type != typeof(Component)
                 && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
                 c = AddComponent(type);
@@ -173,8 +173,8 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
         public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
         // On missing art the blank placeholder stands for what the prefab held: with no match in the subtree, the
-        // first placeholder in it (itself, then depth first) gets a blank one, as GetComponent does on it
-        // (GetComponentsInChildren finds only what exists).
+        // first placeholder in it (itself, then depth first) gets a blank one, as GetComponent does on it (none for
+        // a game script, Engine.IsScript; GetComponentsInChildren finds only what exists).
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
             var found = FindInChildren(type, includeInactive);

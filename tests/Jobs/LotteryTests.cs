@@ -22,15 +22,22 @@ public class LotteryTests
 	}
 
 	[Fact]
-	public void Gold_summon_draws_free_and_shows_the_free_draws_left()
+	public void Gold_summon_draws_the_last_free_draw_and_the_card_then_shows_none_left()
 	{
-		OpenLottery();
-		Assert.Equal("Free today: 3/5", Item(1).Find("frontContent/desLabel").GetComponent<UILabel>().text);
+		string replies = TestGame.Replies();
+		TestGame.Reply(replies, "/sgame/lucky_draw/get_info", "[{22000,0,1,0,0},{22001,0,0,600,7},{22003,0,0,0,0}]");
+		OpenLottery(replies);
+		Transform des = Item(1).Find("frontContent/desLabel");
+		Assert.Equal("Free today: 1/5", des.GetComponent<UILabel>().text);
 		Press(Item(1), "frontContent/btn");
 		Press(Item(1), "backContent/oneInfo/onebtn");
 		Assert.Contains("id: 22000", ActivityTests.Sent("/sgame/lucky_draw/execute").Single());
 		Assert.True(TestGame.RunUntil(() => LotteryModel.Inst.lotteryRewardList.Count == 2));
-		Assert.Equal(3, LotteryModel.Inst.coinFreeUseCount);
+		Assert.Equal(5, LotteryModel.Inst.coinFreeUseCount);
+		FUIButton back = null;
+		Assert.True(TestGame.RunUntil(() => (back = TestGame.Find<FUIButton>("LotteryView", "BackBtn"))?.OnClickCallback != null, 1200));
+		UICamera.Click(back.gameObject);
+		Assert.True(TestGame.RunUntil(() => des.GetComponent<UILabel>().text == "Summon"));
 		TestGame.Stop();
 	}
 

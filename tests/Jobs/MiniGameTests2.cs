@@ -39,10 +39,10 @@ public class MiniGameTests2
 		ArcheryBalloon balloon = null;
 		Assert.True(TestGame.RunUntil(() => (balloon = ArcheryManager.Inst?.m_CurBalloonList.FirstOrDefault()) != null, 300));
 		Shoot(UICamera.mainCamera.WorldToScreenPoint(ArcheryManager.Inst.arrowRoot.position) - new Vector3(100, 0, 0), 3); // behind the bow: no shot
-		Assert.Equal("10", Text("ArrowCount", null, AR));
+		Assert.Equal("10", Text("ArcheryBattleView(Clone)", "Content/ArrowCount", AR));
 		Shoot(UICamera.mainCamera.WorldToScreenPoint(balloon.m_Root.position), 3);
 		Assert.True(TestGame.RunUntil(() => ArcheryModel.Inst.m_CurScore == 10, 60));
-		Assert.Equal("9", Text("ArrowCount", null, AR));
+		Assert.Equal("9", Text("ArcheryBattleView(Clone)", "Content/ArrowCount", AR));
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/archery").Any(), 2400));
 		Assert.Matches("consume_balls: 1, consume_time: 6[34], score: 10}", Sent("/sgame/active_port/archery").Single()); // 60 s and the count-down
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[AR].GetComponentsInChildren<ArcheryStatisticView>().Any(), 60));
