@@ -200,18 +200,23 @@ public class MainCityTests
 		// The award popup shows the target's reward: 5 stamina potions; no next target follows 9001.
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["TargetAwardView"].GetComponentsInChildren<FUILabel>().Any(l => l.name == "num" && l.text == "5")));
 		Assert.Null(TaskSystemModel.s_instance.m_AwardPreViewInfo);
+		Assert.Equal(5, BagModel.inst.GetItemCountBySid("1001"));
+		TestGame.Click("TargetAwardView", "ok");
+		// Its OK credits the potions to the bag's five and closes the target.
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("TargetAwardView") && BagModel.inst.GetItemCountBySid("1001") == 10));
 		TestGame.Stop();
 	}
 
 	[Fact]
-	public void Leaving_the_stage_screen_goes_back_to_the_main_city_it_came_from()
+	public void Leaving_the_stage_screen_at_once_goes_back_to_the_main_city_whose_Level_opens_it_again()
 	{
 		// Missing art: the main city's prefab carries a ViewInfo of type Select, whose close the history keeps.
 		OpenStages(null, () => BaseView.showViewDic["MainUIView"].ViewInfo.ViewType = eViewType.Select);
-		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("MainUIView") && BaseView.History.Contains(eEventName.MainUIShow)));
-		TestGame.Click("LevelView", "quit");
+		TestGame.Click("LevelView", "quit"); // as soon as the stage screen is drawn, when the main city has closed
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("LevelView")));
 		Assert.False(BaseView.History.Contains(eEventName.MainUIShow));
+		TestGame.Click("MainUIView", "Level");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && !TestGame.Shown("MainUIView"), 600));
 		TestGame.Stop();
 	}
 

@@ -176,7 +176,7 @@ public class PveTests4
 			Assert.Equal("Chests left: " + (3 - opened), Maze("BoxCount/Label"));
 			Assert.Equal(new Vector2(opened, 0), MazeModel.s_instance.m_CurrentMazeBaseInfo.CurrentAtIndex);
 			EquipmentTests.Tap<CommonGetAwardView>("MazeView", "ok");
-			Assert.Equal("Chests left: " + (2 - opened), Maze("BoxCount/Label"));
+			Assert.True(TestGame.RunUntil(() => Maze("BoxCount/Label") == "Chests left: " + (2 - opened)));
 			var cell = maze.transform.Find("Content/root/Scene/1001/Root/blockRoot/" + opened + "+0"); // the camera follows the player onto the chest's cell
 			Assert.True(TestGame.RunUntil(() => Mathf.Abs(maze.m_renderCamera.transform.position.x - cell.position.x) < 0.01f, 300));
 		}

@@ -153,7 +153,7 @@ public class PvpTests
 	[Fact]
 	public void Multi_arena_joins_with_the_one_key_lineup_after_the_empty_one_is_refused()
 	{
-		ArenaMenu(5500);
+		ArenaMenu(5500, SixHeroes());
 		Press("ArenaChooseView", "Content/Grid/1/icon");
 		Press("ArenaMoreView", "ArenaJoin(Clone)/Content/viewContent/BtnJoin");
 		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/BtnSure");
@@ -162,7 +162,12 @@ public class PvpTests
 		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/oneKeyBtn");
 		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/BtnSure");
 		Assert.True(TestGame.RunUntil(() => ArenaMoreModel.Inst.ArenaStart, 120));
-		Assert.Contains("first: \"", Sent("/sgame/arena_some/enrollment"));
+		Assert.Equal("/sgame/arena_some/enrollment {first: \"101,103,104,106,102\", alternates: \"105\"}", Sent("/sgame/arena_some/enrollment"));
+		Assert.Equal(new[] { "101", "102", "103", "104", "106" }, ArenaMoreModel.Inst.DefenseFirstTeam.OrderBy(h => h));
+		Assert.Equal(new[] { "105" }, ArenaMoreModel.Inst.DefenseSubTeam);
+		string power = BagModel.inst.RoleDataList.Sum(r => r.Fighting).ToString();
+		Assert.True(TestGame.RunUntil(() => Label("ArenaMoreView", "ArenaCurrentInfo(Clone)/Content/infoContent/info/Fighting/Value") == power, 120));
+		Assert.True(TestGame.RunUntil(() => Label("ArenaMoreView", "ArenaCurrentInfo(Clone)/Content/playerContent/pos1/Name") == "Rival Ana", 60));
 		Done();
 	}
 
@@ -457,10 +462,11 @@ public class PvpTests
 		Panel("Relic");
 		const string info = "/sgame_center/center_cross_battle/get_player_info";
 		Assert.True(TestGame.RunUntil(() => Sent(info) != null, 300));
+		Assert.True(TestGame.RunUntil(() => ConnectManager.manager().getConnectStatus("127.0.0.1", gs::GameServer.BattlePort) == ConnectManager.STATUS_OPEN, 300));
 		TestGame.RunUntil(() => false, 60);
-		Assert.Equal(ConnectManager.STATUS_OPEN, ConnectManager.manager().getConnectStatus("127.0.0.1", gs::GameServer.BattlePort));
 		int asked = TestGame.Server.Requests.Count(q => q.StartsWith(info));
 		TestGame.Server.Push("cross_battle_msg", "0"); // the battle log changed: the code asks for the center's info again
+		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Count(q => q.StartsWith(info)) > asked, 300));
 		TestGame.RunUntil(() => false, 120);
 		Assert.Equal(asked + 1, TestGame.Server.Requests.Count(q => q.StartsWith(info)));
 		Done();

@@ -92,19 +92,57 @@ public class SocialTests
 		TestGame.Stop();
 	}
 
-	// The recommend tab pressed as soon as the player can: the friend list's reply and the recommend list's are each read as their own.
-	[Fact]
-	public void Friends_list_and_its_recommend_list_each_read_their_own_reply()
+	// The friends screen's search tab, pressed as soon as the player can, once it lists the recommended players.
+	static SearchBuddyItem[] SearchTab(int rows)
 	{
-		EquipmentTests.MainCity(ActivityTests.Replies("/sgame/relations/recommend", "[{\"10005\",\"3\",\"Cara\",9,\"Dusk\",1765590000,0,0,0,0,0,1,0,0}]"));
+		EquipmentTests.MainCity();
 		TestGame.Click("MainUIView", "secend");
 		TestGame.Click("MainUIView", "BuddySystem");
 		TestGame.Click("BuddySystemView", "searchBuddyButton");
+		return SearchRows(rows);
+	}
+
+	static SearchBuddyItem[] SearchRows(int count)
+	{
 		SearchBuddyItem[] rows = null;
-		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["BuddySystemView"].GetComponentsInChildren<SearchBuddyItem>()).Length == 1, 600));
-		Assert.Equal("Cara", rows[0].m_playerName.text);
+		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["BuddySystemView"].GetComponentsInChildren<SearchBuddyItem>()).Length == count, 600));
+		return rows;
+	}
+
+	// The recommend tab pressed at once: the friend list's reply and the recommend list's are each read as their own.
+	[Fact]
+	public void Friends_list_and_its_recommend_list_each_read_their_own_reply()
+	{
+		var rows = SearchTab(2);
+		Assert.Equal(new[] { "Cara", "Dane" }, rows.Select(r => r.m_playerName.text));
+		Assert.Equal(new[] { "Guild: Dusk", "No guild" }, rows.Select(r => r.m_guildName.text));
 		Assert.Equal("/sgame/relations/recommend {index: 1}", ActivityTests.Sent("/sgame/relations/recommend").Single());
 		Assert.Equal(new[] { "Alice", "Bob" }, BuddySystemModel.s_instance.BuddyInfoFromServerList.Select(b => b.m_playerName).OrderBy(n => n));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Friend_search_shows_the_player_of_the_name_typed()
+	{
+		SearchTab(2);
+		TestGame.Find<UIInput>("BuddySystemView", "content").value = "Dora";
+		TestGame.Click("BuddySystemView", "searchButton");
+		var rows = SearchRows(1);
+		Assert.Equal("/sgame/relations/search {target: \"Dora\"}", ActivityTests.Sent("/sgame/relations/search").Single());
+		Assert.Equal("Dora", rows[0].m_playerName.text);
+		Assert.Equal("Guild: Dawn", rows[0].m_guildName.text);
+		Assert.Equal("Add", rows[0].m_applyLabel.text);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Searching_for_ones_own_name_sends_nothing()
+	{
+		SearchTab(2);
+		TestGame.Find<UIInput>("BuddySystemView", "content").value = "Tester";
+		TestGame.Click("BuddySystemView", "searchButton");
+		Assert.True(ActivityTests.Tip("That is you."));
+		Assert.Empty(ActivityTests.Sent("/sgame/relations/search"));
 		TestGame.Stop();
 	}
 
@@ -197,8 +235,8 @@ public class SocialTests
 
 	static RankTeamInfo[] Ranks() => BaseView.showViewDic["RankView"].GetComponentsInChildren<RankTeamInfo>().Where(r => Text(r.transform, "Name") != "").ToArray();
 
-	[Fact]
-	public void Leaderboards_open_on_the_power_ranking_with_the_players_rank_and_turn_to_the_peak_ranking()
+	// The leaderboards from the main city's second row, on the power ranking.
+	static void OpenRanks()
 	{
 		EquipmentTests.MainCity();
 		// Missing art: the tabs' sprites, which the prefab names and the tab switch reads.
@@ -207,6 +245,12 @@ public class SocialTests
 		TestGame.Click("MainUIView", "secend");
 		TestGame.Click("MainUIView", "Rank");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RankView") && Ranks().Length == 2, 600));
+	}
+
+	[Fact]
+	public void Leaderboards_open_on_the_power_ranking_with_the_players_rank_and_turn_to_the_peak_ranking()
+	{
+		OpenRanks();
 		Assert.Equal(new[] { "Alice", "Tester" }, Ranks().Select(r => Text(r.transform, "Name")));
 		Assert.Equal("9000", Text(Ranks()[0].transform, "Power/Value"));
 		Assert.Equal("My rank: 2", TestGame.Find<FUILabel>("RankView", "mRank").text);
@@ -214,6 +258,21 @@ public class SocialTests
 		TestGame.Click("RankView", "Peak");
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/rank/get_rank").Length == 2 && RankModel.inst.PeakRankData.Count == 2));
 		Assert.Equal("/sgame/rank/get_rank {type: 4}", ActivityTests.Sent("/sgame/rank/get_rank")[1]);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_rank_row_opens_the_players_detail_with_their_defence_lineup()
+	{
+		OpenRanks();
+		UICamera.Click(Ranks()[0].transform.Find("back").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RankArenaInfoView") && EquipmentTests.Label("RankArenaInfoView", "Content/UserInfo/Name") == "Alice", 300));
+		Assert.Equal("/sgame/relations/search {target: \"Alice\"}", ActivityTests.Sent("/sgame/relations/search").Single());
+		Assert.Equal("/sgame/rank/show_arena_array {uid: \"10002\"}", ActivityTests.Sent("/sgame/rank/show_arena_array").Single());
+		Assert.Equal("Dawn", EquipmentTests.Label("RankArenaInfoView", "Content/UserInfo/Union/Value"));
+		Assert.Equal("9000", EquipmentTests.Label("RankArenaInfoView", "Content/UserInfo/DefensivePower/Value"));
+		Assert.Equal(new[] { "102", "103", "105" }, RankModel.inst.ArenaRoleData.Select(r => r.Sid));
+		Assert.Equal(4, BaseView.showViewDic["RankArenaInfoView"].transform.Find("Content/Team/ScrollView/RootNode").childCount);
 		TestGame.Stop();
 	}
 

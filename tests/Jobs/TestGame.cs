@@ -113,13 +113,13 @@ static class TestGame
 		File.WriteAllText(file, term);
 	}
 
-	/// <summary>Presses a button of a shown view once the player could: the view is up and input is unlocked (no lock,
-	/// and no request waiting for its reply: the net tips' mask covers the screen until the last reply is read).</summary>
+	/// <summary>Presses a button of a shown view once the player could: the view is up and drawn, and input is unlocked (no
+	/// lock, and no request waiting for its reply: the net tips' mask covers the screen until the last reply is read).</summary>
 	public static void Click(string view, string button)
 	{
 		FUIButton b = null;
 		Xunit.Assert.True(RunUntil(() => Shown(view) && (b = Find<FUIButton>(view, button)) != null && b.isEnabled
-			&& b.OnClickCallback != null && !FUIButton.isDisabledBtn && !NetMask(), 900), "no " + view + "/" + button + " to press");
+			&& b.OnClickCallback != null && !FUIButton.isDisabledBtn && !NetMask() && Drawn(b), 900), "no " + view + "/" + button + " to press");
 		UICamera.Click(b.gameObject);
 	}
 
@@ -129,6 +129,9 @@ static class TestGame
 		GameNetTipsView tips = BaseView.getView<GameNetTipsView>();
 		return tips != null && tips.M_mask != null && tips.M_mask.activeSelf;
 	}
+
+	/// <summary>No panel above it is drawn at alpha 0 (NGUI's raycast passes over what such a panel holds).</summary>
+	static bool Drawn(Component c) => Array.TrueForAll(c.GetComponentsInParent<UIPanel>(true), p => p.finalAlpha > 0);
 
 	/// <summary>The child of a shown view, found by name, as the player sees it.</summary>
 	public static T Find<T>(string view, string name) where T : Component
