@@ -237,15 +237,31 @@ public class PveTests2
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void The_bond_stages_open_from_their_daily_task_and_a_chapters_first_stage_is_fought_with_its_heroes()
+	/// <summary>The go button of the daily task of the bond stages (2303), pressed by a player of <paramref name="exp"/>.</summary>
+	static void BondTask(int exp)
 	{
-		string replies = PvpTests.Player(12000, TestGame.Replies());
-		TestGame.Reply(replies, "/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", " 1200,", " 12000,").Replace("{\"9001\",[],0}", "{\"9001\",[],0},{\"2303\",[0],0}"));
-		ActivityTests.OpenFromCity("TaskSystem", "TaskSystemView", replies); // a level-15 player with the daily task of the bond stages
+		string replies = exp >= 12000 ? PvpTests.Player(exp, TestGame.Replies()) : TestGame.Replies();
+		TestGame.Reply(replies, "/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", " 1200,", " " + exp + ",").Replace("{\"9001\",[],0}", "{\"9001\",[],0},{\"2303\",[0],0}"));
+		ActivityTests.OpenFromCity("TaskSystem", "TaskSystemView", replies);
 		TaskItem task = null;
 		Assert.True(TestGame.RunUntil(() => (task = BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<TaskItem>().FirstOrDefault(r => r.transform.Find("taskName").GetComponent<UILabel>().text == "Bond stages")) != null, 300));
 		UICamera.Click(task.transform.Find("go").gameObject);
+	}
+
+	[Fact]
+	public void Below_level_15_the_bond_stages_task_gives_their_level_and_opens_nothing()
+	{
+		BondTask(1200);
+		Assert.True(ActivityTests.Tip("Bond stages open at level 15."));
+		Assert.False(TestGame.Shown("JiBanMainView"));
+		Assert.Empty(ActivityTests.Sent("/sgame/fetter_duplicate/get_fetter_info"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_bond_stages_open_from_their_daily_task_and_a_chapters_first_stage_is_fought_with_its_heroes()
+	{
+		BondTask(12000); // a level-15 player
 		Transform chapters = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JiBanMainView") && (chapters = BaseView.showViewDic["JiBanMainView"].transform.Find("Offset/Panel/ChapterRoot")).childCount == 2, 300));
 		Assert.Single(ActivityTests.Sent("/sgame/fetter_duplicate/get_fetter_info"));
