@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 static class Art
 {
@@ -13,6 +14,133 @@ static class Art
 		// A button's label is its first child (read with GetChild(0)).
 		{ "UI/BuyPveView", p => Children(p, "Content/buyBtn/Label", "Content/closeBtn/Label") },
 		{ "UI/GoldPointingView", p => Children(p, "Content/GP/Btn_right/Label") },
+		{ "UI/RoleTalentView", p => Children(p, "Content/Prefabs/buttonPrefab/normal/Label", "Content/Prefabs/buttonPrefab/select/Label",
+			"Style/Content/ShowRoot/0/0", "Style/Content/ShowRoot/0/1", "Style/Content/ShowRoot/0/skill", "Style/Content/Tips/Label") },
+		{ "UI/ActivityView/SelectRewardWidget", p => Add<FUILabel>(p, "Conrtent/SelectBtn/Label") },
+
+		// Maps: a node per stage, city, boss or slot, where the code looks them up by index.
+		{ "UI/Level/1", p => { Children(p, "levels/0", "levels/1", "levels/2", "levels/3"); Named(p.Find("levels/1"), "x", "0", "y", "0", "z", "0"); } }, // 1-2, a large stage: where the camera goes
+		{ "UI/ArmyBoss/map", p => { Children(p, "roles/0", "back", "levels/0"); Add<Camera>(p, "move/Main Camera"); Add<Camera>(p, "move/role"); } },
+		{ "UI/GuildFightMainView", p => Indexed(p, "cityRoot/", 4) },
+		{ "UI/GuildDefinitelyFightView", p => Indexed(p, "cityRoot/", 4) },
+		{ "UI/ClimbTowerView", p => Children(p, "Content/Roles/Models/1/0", "Content/Roles/Models/2/0", "Content/Roles/Models/2/1") },
+		{ "UI/GuardAthenaView", p => { for (int i = 1; i <= 4; i++) p.Find("Herald/herald/childs/" + i); } },
+		{ "UI/SharasojyuView", p => Indexed(p, "SharasojyuRevengeView/Content/productionPosition/", 10) },
+		{ "UI/BattleView", p => Indexed(p, "Content/EnemyGuardWidget/GuardNode/", 3) },
+		{ "UI/Microcosm/Nebulas/101", p => Children(p, "nebulas/0", "feelRegions/0") },
+		{ "UI/Microcosm/StarLifes/1", p => Indexed(p, "Content/hss/", 2) },
+
+		// Lineups and team slots.
+		{ "UI/GodTrial/FBTeamWidget", p =>
+			{
+				for (int i = 0; i < 4; i++) Children(p, "Content/Recomend/Teams/" + i + "/BG/TouXiang/0", "Content/Recomend/Teams/" + i + "/BG/TouXiang/1", "Content/Recomend/Teams/" + i + "/BG/TouXiang/2");
+				for (int i = 0; i < 3; i++) Children(p, "Content/Create/TeamPanel/Grid/" + i + "/BG/TouXiang/0", "Content/Create/TeamPanel/Grid/" + i + "/BG/TouXiang/Hero1", "Content/Create/TeamPanel/Grid/" + i + "/BG/TouXiang/Hero2");
+			} },
+		{ "UI/GuildFightView/GuildFightApplyWidgets", p => // its buttons' labels, the rival slots
+			{
+				Children(p, "Content/goBtn/Label", "Content/lineupBtn/Label", "Content/awardBtn/Label", "Content/descBtn/Label");
+				Indexed(p, "Content/matchResultShow/", 3);
+				for (int i = 0; i < 3; i++) Children(p, "Content/matchResultShow/2/" + i + "/icon", "Content/matchResultShow/2/" + i + "/name");
+			} },
+		{ "UI/TeamServerWarView", p => { for (int t = 0; t < 3; t++) Indexed(p, "SelectRolesView/Content/Teams/" + t + "/", 2); } },
+		{ "UI/SpaceTimeBattleView", p => Indexed(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/", 12) },
+		{ "UI/HeroGuardView/HeroGuardArtifice", p => { Indexed(p, "Content/artificeRoot/", 4); p.Find("Content/descItem/Label"); } },
+		{ "UI/ReBornView", p => Children(p, "Content/reBornRoot/0") },
+
+		// Lists and grids: an award table, a grid, a scroll view.
+		{ "UI/ActivityView/ExchangeView", p => Add<UITable>(p, "item/src") },
+		{ "UI/ActivityView/FestivalActView", p => Add<UITable>(p, "exchangeRoot/item/src") },
+		{ "UI/ActivitySevenDayView", p => Add<UITable>(p, "ExchangeSevenView/item/src") },
+		{ "UI/ActivityView/CollectView", p => Add<UIGrid>(p, "item/src") },
+		{ "UI/ActivityView/TotalCashView", p => Add<UIGrid>(p, "item/grid") },
+		{ "UI/ActivityView/TotalConsumeView", p => Add<UIGrid>(p, "item/grid") },
+		{ "UI/ActivityView/OnceRechargeView", p => Add<UIGrid>(p, "item/grid") },
+		{ "UI/ServerWarMatchView", p => Add<UIScrollView>(p, "Content/EnterFor/ScrollRect") },
+		{ "UI/AnniversaryGiftView", p => new GameObject("WidgetsRoot").transform.SetParent(p, false) }, // an empty container: on blank art Find makes the child it looks for
+
+		// Buttons, toggles, sprites and labels that only the prefab holds.
+		{ "UI/GetWayView", p => Add<FUIButton>(p, "Content/GetWays/GetWaysContent/GetWay/Btn") }, // the view reads the row's index from its parent's name
+		{ "UI/KikiPrankView", p => { foreach (string cup in new[] { "0", "1", "2" }) Add<FUIButton>(p, "Content/stoneRoot/" + cup); } },
+		{ "UI/SaintiaActivityView", p => { Add<FUIButton>(p, "Content/ActivityRoot/Activity_1"); foreach (string day in new[] { "1", "2", "3" }) Add<FUIButton>(p, "SaintiaLoginView/Days/" + day); } },
+		{ "UI/ActivityView/MonthCardView", p => { Add<FUIButton>(p, "awardItem"); Add<FUILabel>(p, "CardOne/get/Label"); Add<FUILabel>(p, "CardTwo/get/Label"); } },
+		{ "UI/RegressionView", p => { Add<FUIButton>(p, "RegreWidget/btns/btn_1"); Add<FUIButton>(p, "RegreWidget/btns/btn_2"); } },
+		{ "UI/ChooseRoleView/ChooseRoleView", p => Add<UIToggle>(p, "top/forward") }, // the row filter flips before its button reads it
+		{ "UI/RankView", p => { foreach (string tab in new[] { "Team", "Peak", "Arena", "Emigrated", "Union", "ArmyLevel" }) Add<UISprite>(p, "Content/Tabs/" + tab).spriteName = "tab_blue"; } },
+		{ "UI/LapaActivityView", p => { for (int i = 0; i < 3; i++) Add<UIWidget>(p, "LapaLotteryView/panel/" + i); Add<UISprite>(p, "LapaLotteryView/item/fruit"); } },
+		{ "UI/GalaxyBattleView/RankTimeAward", p => Children(p, "tips/label", "Box/talk") },
+		{ "UI/FetterRoadView", p => Children(p, "Level/BossView/Content/Main/GetStar/0") }, // a boss's star, copied for each star
+		{ "UI/FighterExamView", p => Add<UIProgressBar>(p, "Content/progress").backgroundWidget = Add<UISprite>(p, "Content/progress/bg") }, // its width places the levels' points
+		{ "UI/StolelPracticeView", p => { UIWidget board = Add<UIWidget>(p, "Content/PlayPanel/touchSize"); board.width = 1000; board.height = 500; } },
+		{ "UI/FeteGodView", p =>
+			{
+				Named(p, "0", Material(), "1", Material(), "2", Material(), "3", Material(), "4", Material(), "5", Material()); // the statue qualities' materials
+				Add<UIToggle>(p, "StatueAttributeWidget/Content/TopShow/ToggleGroup/0").startsActive = true; // the helmet's tab, then its pendant's row
+				p.Find("StatueAttributeWidget/Content/DownShow/0");
+			} },
+		{ "UI/HeroRoleWidgets/HeroLikingView", p => Named(p, "Liking", Material(), "LikingClose", Material()) },
+
+		// The card screens: the home's five slots (real widget roots, so that the home sets up their HomeCardItemView as in
+		// Unity), the card faces' star templates, the compose and break-down slots.
+		{ "UI/RoleEquipCardView", p =>
+			{
+				for (int i = 0; i < 5; i++) CardSlot(p.Find("HomeView/Cards"), i);
+				Children(p, "MyBagView/Content/CardBag/CardItem/Enabled/Stars/0", "MyBagView/Content/CardShow/Card/Enabled/Stars/0",
+					"StrongStarView/Content/CardShow/Card/Enabled/Stars/0", "StrongStarView/Content/StarBag/Result/Stars/0",
+					"ComposesView/ChildCards/Root/0/Enabled/Stars/0", "ComposesView/ChildCards/Root/1/Enabled/Stars/0", "ComposesView/ParentCard/Enabled/Stars/0",
+					"BagView/Content/menu/bigCardItem/Enabled/Stars/0", "ComposesView/History/Root/0", "BagView/Content/menu/smallCardItem/Stars/0",
+					"RecycleView/Content/Bottom/smallCard/Size/Stars/0", "RecycleView/Content/Center/CardItem/Enabled/Stars/0",
+					"RecycleView/Content/Center/Rebirth/RebirthCard/Enabled/Stars/0", "CardLotteryView/AwardCardShow/card/Enabled/Stars/0");
+			} },
+		{ "UI/RoleEquipCard/CardDetailView", p => Children(p, "Stars/0") },
+		{ "UI/LimitorceSummonView", p => Children(p, "Content/Card/0/cardItem/Enabled/Stars/0", "AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0") },
+		{ "UI/LuckSummonView", p => Children(p, "card/Content/Card/0/cardItem/Enabled/Stars/0", "card/AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0") },
+
+		// 3D screens: a view's type (a full screen or a bar, not a window), models' colliders where a tap picks them, cameras,
+		// places in front of a camera.
+		{ "UI/MainUIView", p => Add<ViewInfo>(p).ViewType = eViewType.Select }, // whose close the history keeps
+		{ "UI/BossFightMainView", p =>
+			{
+				Add<ViewInfo>(p).ViewType = eViewType.FullView;
+				Add<ViewInfo>(p, "UserTitle").ViewType = eViewType.EventView;
+				Children(p, "BossInfo/DiffItem/DiffInfo/Diff/Num1", "BossInfo/DiffItem/DiffInfo/Diff/Num2"); // a difficulty's number marks
+				for (int i = 1; i <= 7; i++) p.Find("Boss3DView/StandPosRoot/Boss" + i).localPosition = new Vector3(i * 2 - 8, 0, 5);
+			} },
+		{ "UI/RollingTipsView", p => Add<ViewInfo>(p, "Qpanel/Content/RollingTipsLabel").ViewType = eViewType.EventView },
+		{ "Model/role_101", p => Add<BoxCollider>(p) },
+		{ "Model/role_102", p => Add<BoxCollider>(p) },
+		{ "Model/role_103", p => Add<BoxCollider>(p) },
+		{ "Model/role_104", p => Add<BoxCollider>(p) },
+		{ "Model/role_105", p => Add<BoxCollider>(p) },
+		{ "UI/HadesInvasionView/HadesLevel", p =>
+			{
+				Add<Camera>(p, "Camera");
+				for (int pos = 1; pos <= 2; pos++) // row 1's two bosses, their sprites on the boss layer
+				{
+					p.Find("Src/Boss/1_" + pos).localPosition = new Vector3(pos == 1 ? -2 : 2, 0, 5);
+					p.Find("Src/Boss/1_" + pos + "/icon").gameObject.layer = 10;
+				}
+			} },
+		{ "UI/MazeView", p =>
+			{
+				Transform scene = p.Find("Content/root/Scene/1001");
+				Add<BoxCollider>(scene, "Root/blockPrefab"); // a cell's hit box
+				scene.Find("Camera").localPosition = new Vector3(0, 10, 0); // looking down at the floor
+				scene.Find("Camera").localRotation = Quaternion.Euler(90, 0, 0);
+			} },
+
+		// Mini-games: the archery range's first balloon place (right of the archer), its arrow and balloon with their trigger
+		// colliders; the Miss Yarn board's named models, materials and sprite, its camera's child, its lists' scroll views.
+		{ "UI/ArcheryView", p => p.Find("ArcheryBattleView/Content/ArcheryRoot/BalloonRoot/Balloon_1").localPosition = new Vector3(400, 0, 0) },
+		{ "UI/ArcheryView/Arrow", p => Trigger(p) },
+		{ "UI/ArcheryView/Balloon", p => Trigger(p) },
+		{ "UI/MissYarnView", p =>
+			{
+				foreach (string list in new[] { "BuffRoot", "SkillRoot" }) Add<UIScrollView>(p, "Content/" + list + "/ScrollView");
+				Children(p, "Content/PrefabRoot/Icon/Sprite", "map/Camera/bg");
+				Named(p.Find("map"), "taizi", Resources.Load("UI/MissYarn/taizi"), "man", Resources.Load("UI/MissYarn/man"), "dice", Resources.Load("UI/MissYarn/dice"),
+					"1", Material(), "2", Material(), "3", Material(), "spr", Sprite.Create(null, new Rect(), Vector2.zero));
+			} },
+		{ "UI/MissYarn/man", p => Add<MeshRenderer>(p, "model") },
 	};
 
 	public static void Place(string path, GameObject prefab)
@@ -24,5 +152,54 @@ static class Art
 	static void Children(Transform prefab, params string[] paths)
 	{
 		foreach (string path in paths) prefab.Find(path);
+	}
+
+	// Children named 0..count-1 under a path.
+	static void Indexed(Transform prefab, string path, int count)
+	{
+		for (int i = 0; i < count; i++) prefab.Find(path + i);
+	}
+
+	// The component T that the prefab carries on this child (or on itself).
+	static T Add<T>(Transform prefab, string path = null) where T : Component
+	{
+		GameObject go = path == null ? prefab.gameObject : prefab.Find(path).gameObject;
+		return go.TryGetComponent(out T c) ? c : go.AddComponent<T>();
+	}
+
+	// The prefab's named values (InspectorDictionaryEx): name, value, ...; a string value is its text, else its asset.
+	static void Named(Transform prefab, params object[] namesAndValues)
+	{
+		InspectorDictionaryEx named = Add<InspectorDictionaryEx>(prefab);
+		for (int i = 0; i < namesAndValues.Length; i += 2)
+		{
+			named.Keys.Add((string)namesAndValues[i]);
+			object value = namesAndValues[i + 1];
+			named.Values.Add(value is string s ? new InspectorDictionaryEx.DicValue { Str = s } : new InspectorDictionaryEx.DicValue { Obj = (Object)value });
+		}
+	}
+
+	static Material Material() => new Material((Shader)null);
+
+	// A trigger collider, with the Rigidbody that lets it meet the others.
+	static void Trigger(Transform prefab)
+	{
+		BoxCollider box = Add<BoxCollider>(prefab);
+		box.size = new Vector3(60, 60, 1);
+		box.isTrigger = true;
+		Add<Rigidbody>(prefab);
+	}
+
+	// A home card slot as the prefab holds it: a real widget root (not blank art) whose two looks are blank.
+	static void CardSlot(Transform cards, int i)
+	{
+		Transform slot = new GameObject(i.ToString(), typeof(ViewInfoWidgets)).transform;
+		slot.SetParent(cards, false);
+		foreach (string look in new[] { "Enabled", "Disabled" })
+		{
+			Transform blank = ((GameObject)Resources.Load("UI/RoleEquipCardView/HomeView/Cards/" + i + "/" + look)).transform;
+			if (look == "Enabled") blank.Find("Stars/0");
+			blank.SetParent(slot, false);
+		}
 	}
 }

@@ -7,10 +7,9 @@ using Xunit;
 public class ActivityTests
 {
 	/// <summary>Logs in and opens the activity centre from the main city's Activity button.</summary>
-	public static void OpenCentre(string replies = null, System.Action art = null)
+	public static void OpenCentre(string replies = null)
 	{
 		TestGame.StartAsReturningPlayer(replies);
-		art?.Invoke();
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
 		TestGame.Click("MainUIView", "Activity");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ActivityView"), 600));
@@ -18,16 +17,12 @@ public class ActivityTests
 	}
 
 	/// <summary>Opens the centre and presses the tab of activity <paramref name="id"/>.</summary>
-	public static void OpenTab(string id, string replies = null, System.Action art = null)
+	public static void OpenTab(string id, string replies = null)
 	{
-		OpenCentre(replies, art);
+		OpenCentre(replies);
 		TestGame.Click("ActivityView", id);
 		TestGame.RunUntil(() => false, 30);
 	}
-
-	/// <summary>Missing art: a child that only the prefab holds (a row's award table), with its component.</summary>
-	public static void Art<T>(string prefab, string path) where T : Component
-		=> ((GameObject)Resources.Load("UI/" + prefab)).transform.Find(path).gameObject.AddComponent<T>();
 
 	/// <summary>The default replies with some routes answered otherwise: route, term, route, term, ...</summary>
 	public static string Replies(params string[] routeTerms)
@@ -164,7 +159,7 @@ public class ActivityTests
 	[Fact]
 	public void Exchange_trades_gold_once_and_a_trade_beyond_the_gold_is_refused()
 	{
-		OpenTab("2002", null, () => Art<UITable>("ActivityView/ExchangeView", "item/src"));
+		OpenTab("2002");
 		Assert.Equal("( Left: 1/2 )", Plain(Text("1", "count")));
 		Press("1", "get");
 		Assert.Contains("active_sid: 2002, sid: 1, num: 1", Sent("/sgame/active_port/exchange").Single());
@@ -178,7 +173,7 @@ public class ActivityTests
 	[Fact]
 	public void Collect_claims_a_met_tier_and_an_unmet_one_says_so()
 	{
-		OpenTab("2004", null, () => Art<UIGrid>("ActivityView/CollectView", "item/src"));
+		OpenTab("2004");
 		Assert.Equal("5/10", Plain(Text("2", "get/get/jindu")));
 		Press("1", "get/get");
 		Assert.Contains("active_sid: 2004, sid: 1", Sent("/sgame/active_port/get").Single());
@@ -234,7 +229,7 @@ public class ActivityTests
 	[Fact]
 	public void Festival_drops_trade_once_and_a_trade_beyond_the_gold_is_refused()
 	{
-		OpenTab("2003", null, () => Art<UITable>("ActivityView/FestivalActView", "exchangeRoot/item/src"));
+		OpenTab("2003");
 		Assert.Equal("( Left: 1/1 )", Plain(Text("1", "count")));
 		Press("1", "get");
 		Assert.Contains("active_sid: 2003, sid: 1, num: 1", Sent("/sgame/active_port/exchange").Single());
@@ -338,10 +333,9 @@ public class ActivityTests
 	}
 
 	/// <summary>Logs in and presses a main-city button that opens <paramref name="view"/>.</summary>
-	public static void OpenFromCity(string button, string view, string replies = null, System.Action art = null)
+	public static void OpenFromCity(string button, string view, string replies = null)
 	{
 		TestGame.StartAsReturningPlayer(replies);
-		art?.Invoke();
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
 		TestGame.Click("MainUIView", button);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view), 600));
@@ -352,7 +346,7 @@ public class ActivityTests
 	public void Seven_day_event_claims_a_done_task_and_keeps_later_days_locked()
 	{
 		const string V = "ActivitySevenDayView";
-		OpenFromCity("SevenDay", V, null, () => Art<UITable>(V, "ExchangeSevenView/item/src"));
+		OpenFromCity("SevenDay", V);
 		Assert.Equal("Trials", Text("1", "Name", V));
 		Assert.Equal("Win 3 fights", Plain(Text("101", "count", V)));
 		Assert.Equal("5/3", Plain(Text("101", "num", V)));

@@ -188,8 +188,7 @@ public class ActivityTests2
 	public void Kiki_prank_opens_a_reached_points_box_and_an_open_one_says_so()
 	{
 		const string V = "KikiPrankView";
-		// The three cups only the prefab holds.
-		OpenFromCity("KikiPrankBtn", V, null, () => { foreach (string cup in new[] { "0", "1", "2" }) Art<FUIButton>(V, "Content/stoneRoot/" + cup); });
+		OpenFromCity("KikiPrankBtn", V);
 		Assert.Equal("My points: 120", Plain(Text("myPoints", null, V)));
 		Press("grid", "100", V);
 		Assert.Contains("active_sid: 2021, score: 100", SentOnce("/sgame/active_port/get_kiki_score_award"));
@@ -233,12 +232,7 @@ public class ActivityTests2
 	public void Saintia_hub_opens_its_sign_in_and_claims_the_next_day()
 	{
 		const string V = "SaintiaActivityView";
-		// The event buttons and the sign-in's day slots only the prefab holds.
-		OpenFromCity("SaintiaActivity", V, Replies("/sgame/active_port/checkin", "[{role_money,3000}]"), () =>
-		{
-			Art<FUIButton>(V, "Content/ActivityRoot/Activity_1");
-			foreach (string day in new[] { "1", "2", "3" }) Art<FUIButton>(V, "SaintiaLoginView/Days/" + day);
-		});
+		OpenFromCity("SaintiaActivity", V, Replies("/sgame/active_port/checkin", "[{role_money,3000}]"));
 		Press("AdvInfo", "SwitchBtn", V);
 		Assert.Equal("Saintia Sign-in", Text("Activity_1", "Name", V));
 		Press("ActivityRoot", "Activity_1", V);

@@ -108,10 +108,6 @@ public class ArtifactTests
 			File.Copy(Path.Combine(v, "sgame/role/get_user.txt"), Path.Combine(r, "sgame/role/get_user.txt"), true);
 			File.WriteAllText(Path.Combine(r, info), File.ReadAllText(Path.Combine(v, info)).Replace("[],            % 9 ", "[{1,[{101,[{1011,1}]}]}], % 9 "));
 		});
-		// Missing art: the statue panel's tab of the helmet and the row of its pendant, which its prefab holds.
-		Transform panel = BaseView.showViewDic["FeteGodView"].transform.Find("StatueAttributeWidget/Content");
-		panel.Find("TopShow/ToggleGroup/0").gameObject.AddComponent<UIToggle>().startsActive = true;
-		panel.Find("DownShow/0");
 		EquipmentTests.Tap<StatueItem>("FeteGodView", "Tex");
 		StatueAttributeWidget w = null;
 		Assert.True(TestGame.RunUntil(() => (w = BaseView.showViewDic["FeteGodView"].GetComponentInChildren<StatueAttributeWidget>()) != null, 60));

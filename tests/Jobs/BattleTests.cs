@@ -7,23 +7,14 @@ public class BattleTests
 {
 	const string Hero = ",100,0,0,0,0,[],0,[],[],[],[],0,[],[]}";
 
-	// Missing art: chapter 1's map, with a node per stage under "levels" as the map prefab has.
-	internal static void StandInArt()
-	{
-		var map = (GameObject)Resources.Load("UI/Level/1");
-		for (int i = 0; i < 4; i++) map.transform.Find("levels/" + i);
-	}
-
 	/// <summary>Stage 1-1 (or the newest stage) from the main city up to the attack button; the fight then runs.</summary>
-	internal static void EnterStage(string[] team, string result, string replies = null, string stage = "1001", System.Action art = null)
+	internal static void EnterStage(string[] team, string result, string replies = null, string stage = "1001")
 	{
 		replies = replies ?? TestGame.Replies();
 		TestGame.Reply(replies, "/sgame/hero/get_hero_info", "{hero,{" + string.Join(",", team.Select(s => "{\"" + s + "\"" + Hero)) + "}}");
 		TestGame.Reply(replies, "/sgame/duplicate/fight", "{{" + stage + ",7,[" + string.Join(",", team.Select(s => "{\"h" + s + "\",\"" + s + "\",1,0,0,\"\"}")) + "]},[],54,1765600000}");
 		TestGame.Reply(replies, "/sgame/fight/result", result);
 		TestGame.StartAsReturningPlayer(replies);
-		StandInArt();
-		art?.Invoke();
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
 
 		TestGame.Click("MainUIView", "Level");

@@ -7,38 +7,12 @@ public class CardTests
 {
 	const string View = "RoleEquipCardView";
 
-	/// <summary>Arlen's card home from his hero screen; Arlen and Brisa are level 10, the player 11. Missing art: the home's
-	/// five card slots, named by their index as the view's prefab holds them, and the card faces' star templates.</summary>
+	/// <summary>Arlen's card home from his hero screen; Arlen and Brisa are level 10, the player 11.</summary>
 	static void OpenCards(string replies = null)
 	{
 		HeroTests.OpenHero("Arlen", PvpTests.Player(5500, replies ?? HeroTests.Player("", "\"101\",10,5500", "\"102\",10,5500")));
-		var view = ((GameObject)Resources.Load("UI/" + View)).transform;
-		for (int i = 0; i < 5; i++) Slot(view.Find("HomeView/Cards"), i);
-		foreach (string stars in new[] { "MyBagView/Content/CardBag/CardItem", "MyBagView/Content/CardShow/Card", "StrongStarView/Content/CardShow/Card" }) view.Find(stars + "/Enabled/Stars/0");
-		view.Find("StrongStarView/Content/StarBag/Result/Stars/0");
-		foreach (string stars in new[] { "ComposesView/ChildCards/Root/0", "ComposesView/ChildCards/Root/1", "ComposesView/ParentCard", "BagView/Content/menu/bigCardItem" }) view.Find(stars + "/Enabled/Stars/0");
-		view.Find("ComposesView/History/Root/0");
-		view.Find("BagView/Content/menu/smallCardItem/Stars/0");
-		view.Find("RecycleView/Content/Bottom/smallCard/Size/Stars/0");
-		view.Find("RecycleView/Content/Center/CardItem/Enabled/Stars/0");
-		view.Find("RecycleView/Content/Center/Rebirth/RebirthCard/Enabled/Stars/0");
-		((GameObject)Resources.Load("UI/RoleEquipCard/CardDetailView")).transform.Find("Stars/0");
 		TestGame.Click("HeroRoleView", "RoleEquipCard");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(View) && BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.BottomBtnsView>(true).SingleOrDefault()?.UI_Lottery != null, 300));
-	}
-
-	/// <summary>A home slot as the prefab holds it: a real widget root, so that (as in Unity) the home finds no
-	/// HomeCardItemView on it and sets one up; its insides stay blank art.</summary>
-	static void Slot(Transform cards, int i)
-	{
-		var slot = new GameObject(i.ToString(), typeof(ViewInfoWidgets)).transform;
-		slot.SetParent(cards, false);
-		foreach (string part in new[] { "Enabled", "Disabled" })
-		{
-			var blank = ((GameObject)Resources.Load("UI/" + View + "/HomeView/Cards/" + i + "/" + part)).transform;
-			if (part == "Enabled") blank.Find("Stars/0");
-			blank.SetParent(slot, false);
-		}
 	}
 
 	static HomeCardItemView[] Slots() => BaseView.showViewDic[View].GetComponentsInChildren<HomeCardItemView>(true);
@@ -167,8 +141,6 @@ public class CardTests
 	static Transform Lottery()
 	{
 		OpenCards();
-		// Missing art: the drawn card's face with its star template.
-		((GameObject)Resources.Load("UI/" + View)).transform.Find("CardLotteryView/AwardCardShow/card/Enabled/Stars/0");
 		TestGame.Click(View, "Lottery");
 		Transform lottery = null;
 		Assert.True(TestGame.RunUntil(() => (lottery = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.CardLotteryView>(true).SingleOrDefault()?.transform)?
@@ -374,13 +346,7 @@ public class CardTests
 		string replies = ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives",
 			"{[],{[],[\"15001\"]},604800", "{[{\"3003\",2}],{[{\"3001\",1}],[\"15001\"]},604800"),
 			"/sgame/active_port/lucky_draw.active_sid=2111", "{40,0,[],[{force_card,\"3003\",\"c20\",1,1}]}");
-		// Missing art: the featured card's face and the drawn card's, each with its star template.
-		ActivityTests.OpenFromCity("LimitorceSummon", Limited, replies, () =>
-		{
-			var view = ((GameObject)Resources.Load("UI/" + Limited)).transform;
-			view.Find("Content/Card/0/cardItem/Enabled/Stars/0");
-			view.Find("AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0");
-		});
+		ActivityTests.OpenFromCity("LimitorceSummon", Limited, replies);
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("Card", "0/cardItem/Enabled/Name", Limited) == "Storm Card", 120));
 		TestGame.Click(Limited, "OneBtn");
 		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == "c20" && c.Sid == "3003"), 120));
@@ -396,13 +362,7 @@ public class CardTests
 		string replies = ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives", Banner,
 			"{1401,\"\",\"act_lucksummon\",29,\"active_lucky_call\",\"Lucky Cards\",{1765500000,604800,0,0},\"Summon the featured cards.\",{2,\"luck_bg\",{\"Winter Cards\",\"2\",\"Storm cards up\"},[3003],1,[{1,3791,0,100},{2,0,10,0}],[{force_card,3003,1},{prop,15001}],20}},\n" + Banner),
 			"/sgame/active_port/lucky_draw.active_sid=1401", "{[{force_card,\"3003\",\"c21\",1,1}],[]}");
-		// Missing art: the card banner's featured card face and the drawn card's, each with its star template.
-		ActivityTests.OpenFromCity("LuckSummonBtn", Luck, replies, () =>
-		{
-			var view = ((GameObject)Resources.Load("UI/" + Luck)).transform;
-			view.Find("card/Content/Card/0/cardItem/Enabled/Stars/0");
-			view.Find("card/AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0");
-		});
+		ActivityTests.OpenFromCity("LuckSummonBtn", Luck, replies);
 		TestGame.Click(Luck, "Card"); // both banners run: the card one from the picker
 		Transform banner = null;
 		Assert.True(TestGame.RunUntil(() => (banner = BaseView.showViewDic[Luck].GetComponentsInChildren<LuckCardSummonView>(true).SingleOrDefault()?.transform) != null, 120));

@@ -381,10 +381,6 @@ public class EquipmentTests
 	static TempleItem[] OpenTemple(bool high = true, System.Action<string> data = null)
 	{
 		OpenHub(high, data);
-		// Missing art: the six statue-quality materials named on the temple's prefab.
-		var named = ((GameObject)Resources.Load("UI/FeteGodView")).AddComponent<InspectorDictionaryEx>();
-		named.Keys.AddRange(new[] { "0", "1", "2", "3", "4", "5" });
-		named.Values.AddRange(named.Keys.Select(k => new InspectorDictionaryEx.DicValue { Obj = new Material((Shader)null) }));
 		PressAt("ArtifactMainEntryView", "Content/grid/Temple");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FeteGodView") && BaseView.showViewDic["FeteGodView"].GetComponentsInChildren<TempleItem>().Length == 2, 600));
 		var temples = BaseView.showViewDic["FeteGodView"].GetComponentsInChildren<TempleItem>();

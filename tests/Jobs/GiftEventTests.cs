@@ -9,10 +9,9 @@ using static EquipmentTests;
 public class GiftEventTests
 {
 	/// <summary>Logs in and presses the event's main-city button, the Btn under its icon, shown once the event's data is in.</summary>
-	static void Open(string icon, string view, string replies = null, System.Action art = null)
+	static void Open(string icon, string view, string replies = null)
 	{
 		TestGame.StartAsReturningPlayer(replies);
-		art?.Invoke();
 		FUIButton b = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && Under(icon, null, "MainUIView").gameObject.activeSelf
 			&& (b = Under(icon, "Btn", "MainUIView").GetComponent<FUIButton>()).OnClickCallback != null && !FUIButton.isDisabledBtn));
@@ -110,9 +109,7 @@ public class GiftEventTests
 
 	const string A = "AnniversaryGiftView", AGet = "/sgame/active_port/active_anniversary_fight_get_gift";
 
-	/// <summary>Missing art: the screen's empty widget root, where the code looks a tab's widget up by name before making it.</summary>
-	static void OpenAnniversary() => Open("AnniversaryGift", A, null,
-		() => new GameObject("WidgetsRoot").transform.SetParent(((GameObject)Resources.Load("UI/" + A)).transform, false));
+	static void OpenAnniversary() => Open("AnniversaryGift", A);
 
 	[Fact]
 	public void Anniversary_gifts_open_on_the_guild_tab_and_all_friends_packets_open_at_once()

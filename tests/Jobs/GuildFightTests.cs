@@ -5,13 +5,10 @@ using Xunit;
 
 public class GuildFightTests
 {
-	// The war map from the guild screen's war button while the war is on (get_info: {ok, the map of go_into_fight}),
-	// its four city slots made as stand-in art.
+	// The war map from the guild screen's war button while the war is on (get_info: {ok, the map of go_into_fight}).
 	static Transform OpenMap(params (string route, string term)[] variants)
 	{
 		GuildTests.OpenGuild(variants.Prepend(("/sgame/army_fight_port/get_info", "{ok," + PvpTests.Term(null, "sgame/army_fight_port/go_into_fight") + "}")).ToArray());
-		var art = (GameObject)Resources.Load("UI/GuildFightMainView");
-		for (int i = 0; i < 4; i++) art.transform.Find("cityRoot/" + i);
 		TestGame.Click("SociatySystemView", "GuildFight");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuildFightMainView") && !TestGame.Shown("SociatySystemView")
 			&& City(3)?.GetComponent<FUIButton>().OnClickCallback != null, 300));
@@ -96,10 +93,6 @@ public class GuildFightTests
 		GuildTests.OpenGuild(("/sgame/army_fight_port/get_info", "{notsetarray,1765590000," // drawn: the rivals by lineup, my three teams
 			+ "[{\"Knights\",\"1\",1},{\"Ravens\",\"2\",2},{\"Wolves\",\"3\",3}],"
 			+ "[{1,{[\"101\",\"102\"],[\"0\"]}},{2,{[\"103\",\"104\"],[\"0\"]}},{3,{[\"105\"],[\"0\"]}}],\"3\",0,1765620000}"));
-		Transform art = ((GameObject)Resources.Load("UI/GuildFightView/GuildFightApplyWidgets")).transform; // the buttons' labels, the rival slots
-		foreach (string button in new[] { "goBtn", "lineupBtn", "awardBtn", "descBtn" }) art.Find("Content/" + button + "/Label");
-		for (int i = 0; i < 3; i++) art.Find("Content/matchResultShow/" + i);
-		for (int i = 0; i < 3; i++) { art.Find("Content/matchResultShow/2/" + i + "/icon"); art.Find("Content/matchResultShow/2/" + i + "/name"); }
 		TestGame.Click("SociatySystemView", "GuildFight");
 		Transform rivals = null;
 		Assert.True(TestGame.RunUntil(() => (rivals = BaseView.showViewDic["SociatySystemView"].GetComponentsInChildren<GuildFightApplyWidgets>().FirstOrDefault()?
@@ -168,8 +161,6 @@ public class GuildFightTests
 			+ "{[{\"1\",[{\"a1\",\"Knights\",\"S1\",1500,\"1\",3,0,1},{\"w1\",\"Wolves\",\"S2\",2000,\"2\",3,0,2}]}],[]}}}");
 		GuildTests.PressTerritoryWar(replies);
 		TestGame.Server.Start(gs::GameServer.BattlePort);
-		var art = (GameObject)Resources.Load("UI/GuildDefinitelyFightView"); // its four city slots
-		for (int i = 0; i < 4; i++) art.transform.Find("cityRoot/" + i);
 		Transform map = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuildDefinitelyFightView") && (map = BaseView.showViewDic["GuildDefinitelyFightView"].transform)
 			.Find("cityRoot/3").GetComponentsInChildren<GDCityItemView>(true).Any(), 300));

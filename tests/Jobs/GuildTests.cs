@@ -174,11 +174,6 @@ public class GuildTests
 	/// <summary>From the open legion screen: its activity <paramref name="id"/>.</summary>
 	internal static T Activity<T>(string id) where T : Component
 	{
-		// Missing art: the boss map with a place per boss under "roles" and "levels" and its cameras, as its prefab has.
-		var map = (GameObject)Resources.Load("UI/ArmyBoss/map");
-		map.transform.Find("roles/0"); map.transform.Find("back");
-		map.transform.Find("move/Main Camera").GetComponent<Camera>(); map.transform.Find("move/role").GetComponent<Camera>();
-		map.transform.Find("levels/0");
 		TestGame.Click("SociatySystemView", "Activity");
 		Transform item = null;
 		Assert.True(TestGame.RunUntil(() => (item = TestGame.Find<SociatyChooseActivity>("SociatySystemView", "SociatyActivity(Clone)")?.transform.Find("Content/scrollView/Grid/" + id)) != null));

@@ -459,8 +459,6 @@ public class HeroTests
 	static Transform PressLevelRebirth(string goods, string hero)
 	{
 		OpenHero("Arlen", Level11(Player(goods, hero)));
-		// Missing art: the breakthrough screen's row for the one ReBornConfig kind (level rebirth), as its prefab has.
-		((GameObject)Resources.Load("UI/ReBornView")).transform.Find("Content/reBornRoot/0");
 		TestGame.Click("HeroRoleView", "RebornBtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReBornView"), 120));
 		var row = BaseView.showViewDic["ReBornView"].transform.Find("Content/reBornRoot/0");
@@ -614,10 +612,6 @@ public class HeroTests
 	static void UnlockArlensGuardian(string goods)
 	{
 		OpenHero("Arlen", Player(goods, "\"101\",5,1500"));
-		// Missing art: the charm panel's four slots and its description row's label, as its prefab has.
-		var charms = ((GameObject)Resources.Load("UI/HeroGuardView/HeroGuardArtifice")).transform;
-		for (int i = 0; i < 4; i++) charms.Find("Content/artificeRoot/" + i);
-		charms.Find("Content/descItem/Label");
 		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
 		TestGame.Click("HeroRoleView", "BtnGuard");
 		var guard = Widget<HeroGuardSkillWidget>();
@@ -698,8 +692,6 @@ public class HeroTests
 	public void The_hero_picker_of_the_hall_of_fame_filters_by_row_and_shows_the_picked_heros_rank()
 	{
 		OpenHallOfFame();
-		// Missing art: the row filter is a toggle under its button, as the prefab has it (it flips before the button reads it).
-		ActivityTests.Art<UIToggle>("ChooseRoleView/ChooseRoleView", "top/forward");
 		TestGame.Click("HOFView", "roleDirectory");
 		var picker = Widget<ChooseRoleView>("HOFView");
 		Assert.True(TestGame.RunUntil(() => Picks(picker).Length == 5, 60));
@@ -716,10 +708,6 @@ public class HeroTests
 	public void A_rose_raises_arlens_affinity_and_is_sent_on_leaving()
 	{
 		OpenHero("Arlen", Player("{\"3401\",3}", "\"101\",5,1500"));
-		// Missing art: the affinity panel's two effect materials, named on its prefab.
-		var named = ((GameObject)Resources.Load("UI/HeroRoleWidgets/HeroLikingView")).AddComponent<InspectorDictionaryEx>();
-		named.Keys.AddRange(new[] { "Liking", "LikingClose" });
-		named.Values.AddRange(named.Keys.Select(k => new InspectorDictionaryEx.DicValue { Obj = new Material((Shader)null) }));
 		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
 		TestGame.Click("HeroRoleView", "BtnLiking");
 		var rose = Widget<HeroLikingGiftItem>();
@@ -738,12 +726,6 @@ public class HeroTests
 	static TalentPointWidget OpenTalents(string goods)
 	{
 		OpenHero("Arlen", Player(goods, "\"101\",5,1500"));
-		// Missing art: a tier button's normal and selected looks, the frame of a two-point tier (its point slots, then its
-		// skill) and the tips label of the style panel, as the prefab has them.
-		var talent = ((GameObject)Resources.Load("UI/RoleTalentView")).transform;
-		foreach (string path in new[] { "Content/Prefabs/buttonPrefab/normal/Label", "Content/Prefabs/buttonPrefab/select/Label",
-			"Style/Content/ShowRoot/0/0", "Style/Content/ShowRoot/0/1", "Style/Content/ShowRoot/0/skill", "Style/Content/Tips/Label" })
-			talent.Find(path);
 		TestGame.Click("HeroRoleView", "talentBtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RoleTalentView")
 			&& BaseView.showViewDic["RoleTalentView"].GetComponentsInChildren<UILabel>().Any(l => l.text == "Tier 1"), 300));

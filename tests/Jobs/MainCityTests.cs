@@ -136,13 +136,10 @@ public class MainCityTests
 		return replies;
 	}
 
-	// The stage screen from the main city; missing art: chapter 1's map with its stage nodes, as BattleTests makes it.
-	static void OpenStages(string replies = null, System.Action inMainCity = null)
+	// The stage screen from the main city.
+	static void OpenStages(string replies = null)
 	{
 		Enter(replies);
-		inMainCity?.Invoke();
-		var map = (GameObject)Resources.Load("UI/Level/1");
-		for (int i = 0; i < 4; i++) map.transform.Find("levels/" + i);
 		TestGame.Click("MainUIView", "Level");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 600));
 	}
@@ -206,8 +203,7 @@ public class MainCityTests
 	[Fact]
 	public void Leaving_the_stage_screen_goes_back_to_the_main_city_it_came_from()
 	{
-		// Missing art: the main city's prefab carries a ViewInfo of type Select, whose close the history keeps.
-		OpenStages(null, () => BaseView.showViewDic["MainUIView"].ViewInfo.ViewType = eViewType.Select);
+		OpenStages();
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("MainUIView") && BaseView.History.Contains(eEventName.MainUIShow)));
 		TestGame.Click("LevelView", "quit");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("LevelView")));
@@ -288,8 +284,6 @@ public class MainCityTests
 	public void An_artifact_s_awakening_stone_lists_where_it_comes_from_and_goes_to_the_shop()
 	{
 		EquipmentTests.MainCity(EquipmentTests.Veteran());
-		// Missing art: a source row's button, a child of the row (the view reads the row's index from its parent's name).
-		((GameObject)Resources.Load("UI/GetWayView")).transform.Find("Content/GetWays/GetWaysContent/GetWay/Btn").gameObject.AddComponent<FUIButton>();
 		TestGame.Click("MainUIView", "Fete");
 		EquipmentTests.PressAt("ArtifactMainEntryView", "Content/grid/Artifact");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArtifactView") && TestGame.Find<Transform>("ArtifactView", "1001") != null, 600));

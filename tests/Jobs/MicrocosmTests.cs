@@ -7,15 +7,13 @@ using Xunit;
 public class MicrocosmTests
 {
 	/// <summary>Arlen's microcosm tab with this stardust (get_user field 10) and money (field 4), and this slot of the nebula prefab
-	/// (stand-in art) pressed once the tab has given it its action.</summary>
+	/// pressed once the tab has given it its action.</summary>
 	static MicrocosmView PressSlot(string replies, string slot, string stardust = "0", string money = "10000", string rmb = "500", string vipExp = "0")
 	{
 		string file = Path.Combine(replies, "sgame/role/get_user.txt");
 		File.WriteAllText(file, File.ReadAllText(file).Replace(" 0,0,0,0,0,0,    % 9-14", " 0," + stardust + ",0,0,0,0,  % 9-14")
 			.Replace(" 10000,          % 4 money", " " + money + ", % 4 money").Replace(" 500,            % 5 rmb", " " + rmb + ", % 5 rmb").Replace(" 0,              % 6 vip exp", " " + vipExp + ", % 6 vip exp"));
 		HeroTests.OpenHero("Arlen", replies);
-		var nebula = ((GameObject)Resources.Load("UI/Microcosm/Nebulas/101")).transform;
-		nebula.Find("nebulas/0"); nebula.Find("feelRegions/0");
 		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
 		TestGame.Click("HeroRoleView", "BtnUniverse");
 		var view = HeroTests.Widget<MicrocosmView>();
@@ -25,11 +23,9 @@ public class MicrocosmTests
 		return view;
 	}
 
-	/// <summary>Arlen's star screen (NebulaConfig 1: stars 11 for 100 stardust, 12 for 1000), opened from its nebula; its points are stand-in art.</summary>
+	/// <summary>Arlen's star screen (NebulaConfig 1: stars 11 for 100 stardust, 12 for 1000), opened from its nebula.</summary>
 	static StarLifeView OpenNebula(string stardust)
 	{
-		var stars = ((GameObject)Resources.Load("UI/Microcosm/StarLifes/1")).transform;
-		stars.Find("Content/hss/0"); stars.Find("Content/hss/1");
 		PressSlot(HeroTests.Player("", "\"101\",5,1500"), "1", stardust);
 		return HeroTests.Widget<StarLifeView>();
 	}

@@ -213,17 +213,10 @@ public class MiniGameTests
 
 	const string LA = "LapaActivityView";
 
-	/// <summary>Missing art: the slot machine's three reels and its fruit's sprite, which only its prefab holds.</summary>
-	static void Reels()
-	{
-		for (int i = 0; i < 3; i++) Art<UIWidget>(LA, "LapaLotteryView/panel/" + i);
-		Art<UISprite>(LA, "LapaLotteryView/item/fruit");
-	}
-
 	[Fact]
 	public void Lapa_spins_with_a_coin_and_shows_the_points_of_the_reply()
 	{
-		OpenFromCity("LapaGame", LA, Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{16001,2}")), Reels);
+		OpenFromCity("LapaGame", LA, Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{16001,2}")));
 		Assert.Equal("My points: 120", Text("myPoint", null, LA));
 		Assert.Equal("Owned:   2", Text("LapaLotteryView(Clone)", "count", LA));
 		Press("playBtn", null, LA);
@@ -236,7 +229,7 @@ public class MiniGameTests
 	[Fact]
 	public void Lapa_without_a_coin_says_so_and_sends_nothing()
 	{
-		OpenFromCity("LapaGame", LA, null, Reels);
+		OpenFromCity("LapaGame", LA);
 		Press("playBtn", null, LA);
 		Assert.True(Tip("You have no Lucky Coin."));
 		Assert.Empty(Sent("/sgame/active_port/active_lucky_fruit"));

@@ -8,19 +8,6 @@ public class MiniGameTests2
 {
 	const string AR = "ArcheryView";
 
-	/// <summary>Missing art: the range's first balloon place (right of the archer), and the arrow and balloon with their trigger colliders.</summary>
-	static void RangeArt()
-	{
-		((GameObject)Resources.Load("UI/ArcheryView")).transform.Find("ArcheryBattleView/Content/ArcheryRoot/BalloonRoot/Balloon_1").localPosition = new Vector3(400, 0, 0);
-		foreach (string prefab in new[] { "Arrow", "Balloon" })
-		{
-			var go = (GameObject)Resources.Load("UI/ArcheryView/" + prefab);
-			go.AddComponent<BoxCollider>().size = new Vector3(60, 60, 1);
-			go.GetComponent<BoxCollider>().isTrigger = true;
-			go.AddComponent<Rigidbody>();
-		}
-	}
-
 	/// <summary>The mouse pressed at a point of the screen, held <paramref name="frames"/> frames and let go.</summary>
 	static void Shoot(Vector3 at, int frames)
 	{
@@ -34,7 +21,7 @@ public class MiniGameTests2
 	[Fact]
 	public void Archery_a_shot_at_a_balloon_scores_one_behind_the_bow_is_none_and_the_game_s_end_sends_the_score()
 	{
-		OpenFromCity("ArcheryBtn", AR, null, RangeArt);
+		OpenFromCity("ArcheryBtn", AR);
 		Press("StartBtn", null, AR);
 		ArcheryBalloon balloon = null;
 		Assert.True(TestGame.RunUntil(() => (balloon = ArcheryManager.Inst?.m_CurBalloonList.FirstOrDefault()) != null, 300));
@@ -54,27 +41,10 @@ public class MiniGameTests2
 
 	const string MY = "MissYarnView";
 
-	/// <summary>Missing art: the board's named tile, player and dice models, its materials and backdrop, the 3D camera's first child;
-	/// the buff and skill lists' scroll views, the tile icon's first child.</summary>
-	static void BoardArt()
-	{
-		Transform view = ((GameObject)Resources.Load("UI/" + MY)).transform, map = view.Find("map");
-		foreach (string list in new[] { "BuffRoot", "SkillRoot" }) view.Find("Content/" + list + "/ScrollView").gameObject.AddComponent<UIScrollView>();
-		view.Find("Content/PrefabRoot/Icon/Sprite");
-		map.Find("Camera/bg");
-		GameObject man = (GameObject)Resources.Load("UI/MissYarn/man");
-		man.transform.Find("model").gameObject.AddComponent<MeshRenderer>();
-		var named = map.gameObject.AddComponent<InspectorDictionaryEx>();
-		named.Keys.AddRange(new[] { "taizi", "man", "dice", "1", "2", "3", "spr" });
-		named.Values.AddRange(new Object[] { Resources.Load("UI/MissYarn/taizi"), man, Resources.Load("UI/MissYarn/dice"),
-			new Material((Shader)null), new Material((Shader)null), new Material((Shader)null), Sprite.Create(null, new Rect(), Vector2.zero) }
-			.Select(o => new InspectorDictionaryEx.DicValue { Obj = o }));
-	}
-
 	[Fact]
 	public void Miss_Yarn_rolls_walks_three_tiles_and_the_gift_there_is_claimed()
 	{
-		OpenFromCity("MissYarn", MY, null, BoardArt);
+		OpenFromCity("MissYarn", MY);
 		Assert.True(TestGame.RunUntil(() => Text("RankLabel", null, MY) == "Rank: 3"));
 		Assert.Equal("Roll (1 left)", Text("PlayBtn", "Label", MY));
 		Press("PlayBtn", null, MY);
@@ -90,7 +60,7 @@ public class MiniGameTests2
 	[Fact]
 	public void Miss_Yarn_with_no_dice_and_none_to_buy_does_not_roll()
 	{
-		OpenFromCity("MissYarn", MY, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{3,{1,1765500000,", "{3,{0,1765500000,")), BoardArt);
+		OpenFromCity("MissYarn", MY, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{3,{1,1765500000,", "{3,{0,1765500000,")));
 		Press("PlayBtn", null, MY);
 		Assert.True(Tip("No dice left."));
 		Assert.Empty(Sent("/sgame/active_saorigo_port/roll_saori_go"));

@@ -16,20 +16,13 @@ public class PveClickTests
 		Engine.Frame();
 	}
 
-	/// <summary>The boss challenge, its seven stand places set apart in front of its role camera, the bosses' models given hit boxes; returns today's boss's hit box.</summary>
+	/// <summary>The boss challenge; returns today's boss's model (its hit box).</summary>
 	static Transform OpenBosses(out BossFightMainView view, int exp = 0, params string[] replies)
 	{
 		if (exp > 0) PvpTests.City(exp, replies); else EquipmentTests.MainCity();
 		TestGame.Click("FirstChargeView", "Close"); // the login's pop-ups come one after another: a window over the bosses hides them
 		TestGame.Click("NoticeView", "Back");
 		TestGame.Click("SignInView", "Close");
-		var art = ((GameObject)Resources.Load("UI/BossFightMainView")).transform;
-		art.GetComponent<ViewInfo>().ViewType = eViewType.FullView; // the screen itself, its title bar and the ticker's line are no windows, as their prefabs say
-		art.Find("UserTitle").GetComponent<ViewInfo>().ViewType = eViewType.EventView;
-		((GameObject)Resources.Load("UI/RollingTipsView")).transform.Find("Qpanel/Content/RollingTipsLabel").GetComponent<ViewInfo>().ViewType = eViewType.EventView;
-		art.Find("BossInfo/DiffItem/DiffInfo/Diff/Num1"); // a difficulty's number marks
-		art.Find("BossInfo/DiffItem/DiffInfo/Diff/Num2");
-		for (int i = 1; i <= 7; i++) art.Find("Boss3DView/StandPosRoot/Boss" + i).localPosition = new Vector3(i * 2 - 8, 0, 5);
 		PveTests.OpenTrial(0);
 		string today = BossFightModel.inst.GetTodayBossLevelId().ToString();
 		Transform boss = null;
@@ -37,7 +30,6 @@ public class PveClickTests
 			.Find("Boss3DView/StandPosRoot").GetComponentsInChildren<Transform>().FirstOrDefault(t => t.name == today)) != null && boss.gameObject.activeInHierarchy, 1800));
 		var shown = view = (BossFightMainView)BaseView.showViewDic["BossFightMainView"];
 		Assert.True(TestGame.RunUntil(() => shown.GetComponentsInChildren<ShowRoleEx>().Count(m => m.transform.childCount > 0) == 7, 300));
-		foreach (ShowRoleEx model in view.GetComponentsInChildren<ShowRoleEx>()) model.transform.GetChild(0).gameObject.AddComponent<BoxCollider>();
 		return boss.GetChild(0);
 	}
 
@@ -75,20 +67,10 @@ public class PveClickTests
 		TestGame.Stop();
 	}
 
-	/// <summary>The Hades invasion (its server state <paramref name="invasion"/>, else the default), row 1's two bosses placed in front of its level camera,
-	/// their sprites on the boss layer; returns the sprite of boss <paramref name="tapped"/>, placed where a tap reaches it.</summary>
+	/// <summary>The Hades invasion (its server state <paramref name="invasion"/>, else the default); returns the sprite of row 1's boss <paramref name="tapped"/>.</summary>
 	static Transform OpenHades(string invasion = null, int tapped = 2)
 	{
-		PveTests3.OpenHades(() =>
-		{
-			var level = ((GameObject)Resources.Load("UI/HadesInvasionView/HadesLevel")).transform;
-			level.Find("Camera").gameObject.AddComponent<Camera>();
-			for (int pos = 1; pos <= 2; pos++)
-			{
-				level.Find("Src/Boss/1_" + pos).localPosition = new Vector3(pos == tapped ? 2 : -2, 0, 5);
-				level.Find("Src/Boss/1_" + pos + "/icon").gameObject.layer = 10;
-			}
-		}, invasion);
+		PveTests3.OpenHades(invasion);
 		return Object.FindObjectOfType<HadesLevelAnimEvent>().transform.root.Find("Src/Boss/1_" + tapped + "/icon");
 	}
 

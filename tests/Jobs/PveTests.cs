@@ -166,7 +166,6 @@ public class PveTests
 	public void Story_replay_lists_chapter_ones_stories_and_an_unpassed_stage_cannot_be_replayed()
 	{
 		TestGame.StartAsReturningPlayer();
-		BattleTests.StandInArt();
 		TestGame.Click("MainUIView", "Level");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 600));
 		TestGame.Click("LevelView", "Story");
@@ -193,7 +192,6 @@ public class PveTests
 	public void A_passed_stages_story_is_replayed_in_its_fight_and_the_list_comes_back()
 	{
 		TestGame.StartAsReturningPlayer(StagesPassed());
-		BattleTests.StandInArt();
 		TestGame.Click("MainUIView", "Level");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 600));
 		TestGame.Click("LevelView", "Story");
@@ -252,7 +250,6 @@ public class PveTests
 	public void Six_stars_in_chapter_1_claim_its_three_star_award_but_not_the_nine_star_one()
 	{
 		TestGame.StartAsReturningPlayer(StagesPassed());
-		BattleTests.StandInArt();
 		TestGame.Click("MainUIView", "Level");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 600));
 		TestGame.Click("LevelView", "bx");

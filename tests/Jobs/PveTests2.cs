@@ -5,16 +5,9 @@ using Xunit;
 
 public class PveTests2
 {
-	// Missing art: the tower's enemy stands, one layout per enemy count with a slot per enemy.
-	static void TowerArt()
-	{
-		var models = ((GameObject)Resources.Load("UI/ClimbTowerView")).transform.Find("Content/Roles/Models");
-		models.Find("1/0"); models.Find("2/0"); models.Find("2/1");
-	}
-
 	static void OpenTower(string replies = null)
 	{
-		ActivityTests.OpenFromCity("ClimbTower", "ClimbTowerView", replies, TowerArt);
+		ActivityTests.OpenFromCity("ClimbTower", "ClimbTowerView", replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ClimbTowerView", "Name").text != "", 300));
 	}
 
@@ -71,14 +64,6 @@ public class PveTests2
 		TestGame.Stop();
 	}
 
-	// Missing art: the god trial's team cards and team slots, each with its heads (a player, then two heroes).
-	static void GodTrialArt()
-	{
-		var w = ((GameObject)Resources.Load("UI/GodTrial/FBTeamWidget")).transform;
-		for (int i = 0; i < 4; i++) foreach (string s in new[] { "0", "1", "2" }) w.Find("Content/Recomend/Teams/" + i + "/BG/TouXiang/" + s);
-		for (int i = 0; i < 3; i++) foreach (string s in new[] { "0", "Hero1", "Hero2" }) w.Find("Content/Create/TeamPanel/Grid/" + i + "/BG/TouXiang/" + s);
-	}
-
 	static Transform GodTrial(string path) => BaseView.showViewDic["GodTrialView"].transform.Find(path);
 
 	/// <summary>Picks a hero from the god trial's hero list (its rows are the model's heroes in order).</summary>
@@ -95,7 +80,6 @@ public class PveTests2
 	public void The_god_trial_lists_todays_stages_and_a_team_made_with_two_heroes_is_created()
 	{
 		PvpTests.City(38000); // level 28, where the god trial opens
-		GodTrialArt();
 		PveTests.OpenTrial(5);
 		Transform stage = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodTrialView") && (stage = GodTrial("Content/FBChooseWidgetRoot").GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == "1")) != null));
@@ -129,7 +113,7 @@ public class PveTests2
 	{
 		string replies = TestGame.Replies(), file = System.IO.Path.Combine(replies, "sgame/role/get_user.txt");
 		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace("{[],0},", "{[{\"1001\",0,0,0,3,0,0}],0},").Replace(" 0,              % 6 vip exp", " " + vipExp + ", % 6 vip exp"));
-		BattleTests.EnterStage(new[] { "101", "102", "103", "104", "105" }, "{1,[],3}", replies, "1002", LargeStageArt);
+		BattleTests.EnterStage(new[] { "101", "102", "103", "104", "105" }, "{1,[],3}", replies, "1002");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		TestGame.Click("GameOverView", "Jump");
@@ -137,14 +121,6 @@ public class PveTests2
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData?.Id == "1002", 900));
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["LevelView"].GetComponentsInChildren<Transform>().Any(t => t.name == "sd_1"), 300));
 	}
-
-	// Missing art: where the chapter map's camera goes for its large stage (1-2), on the map's node of that stage.
-	class StageCamera : InspectorDictionaryEx
-	{
-		public StageCamera() { foreach (string xyz in new[] { "x", "y", "z" }) InspectorDic[xyz] = new DicValue { Str = "0" }; }
-	}
-
-	static void LargeStageArt() => ((GameObject)Resources.Load("UI/Level/1")).transform.Find("levels/1").gameObject.AddComponent<StageCamera>();
 
 	[Fact]
 	public void A_won_large_stage_is_swept_once_by_a_VIP_and_the_sweep_shows_its_awards()
@@ -208,8 +184,6 @@ public class PveTests2
 	public void The_bond_battlefield_from_the_artifact_hub_lists_its_roads_and_fights_an_unlocked_boss()
 	{
 		EquipmentTests.OpenHub(false);
-		// Missing art: the boss panel's star, which the panel copies for each star of a boss.
-		((GameObject)Resources.Load("UI/FetterRoadView")).transform.Find("Level/BossView/Content/Main/GetStar/0");
 		EquipmentTests.PressAt("ArtifactMainEntryView", "Content/grid/Fetter");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FetterRoadView") && EquipmentTests.Label("FetterRoadView", "Content/Num") == "Fights left today: 4", 300));
 		EquipmentTests.PressAt("FetterRoadView", "Content/RightBtn");
@@ -241,9 +215,6 @@ public class PveTests2
 	public void The_fighter_exam_shows_todays_level_refuses_a_sweep_before_its_levels_are_passed_and_offers_its_fighters()
 	{
 		PvpTests.City(50000); // level 32, where the fighter exam opens
-		// Missing art: the progress bar's background, whose width places the levels' points.
-		var bar = ((GameObject)Resources.Load("UI/FighterExamView")).transform.Find("Content/progress");
-		bar.GetComponent<UIProgressBar>().backgroundWidget = bar.Find("bg").GetComponent<UISprite>();
 		PveTests.OpenTrial(6);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FighterExamView") && EquipmentTests.Label("FighterExamView", "Content/condition/Label") != "", 300));
 		Assert.Equal("Losses allowed today: 3 (lost 0/3)", EquipmentTests.Label("FighterExamView", "Content/condition/Label"));

@@ -9,8 +9,6 @@ public class PveTests3
 	internal static void OpenAthena(string replies = null)
 	{
 		if (replies == null) TestGame.StartAsReturningPlayer(); else EquipmentTests.MainCity(replies);
-		var herald = ((GameObject)Resources.Load("UI/GuardAthenaView")).transform.Find("Herald/herald/childs");
-		for (int i = 1; i <= 4; i++) herald.Find(i.ToString()); // stand-in art: the herald's four round slots
 		PveTests.OpenTrial(1);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuardAthenaView") && !TestGame.Shown("SceneLoadingView"), 600));
 	}
@@ -45,14 +43,13 @@ public class PveTests3
 	}
 
 	/// <summary>The Hades invasion from the challenge hub, for a level-45 player with its info in the second login step.</summary>
-	internal static void OpenHades(System.Action art = null, string invasion = null)
+	internal static void OpenHades(string invasion = null)
 	{
 		string info = System.IO.File.ReadAllText(System.IO.Path.Combine(gs::GameServer.FindDefaultReplyDir(), "sgame/role/get_user_info.txt"))
 			.Replace("none,none,none, % 4-6", string.Join(",", new[] { "get_role_army_info", "get_army_info", "get_army_skills" }.Select(r => PvpTests.Term(null, "sgame/army/" + r))) + ", % 4-6")
 			.Replace("none,[],       % 7-8", "[],[],         % 7-8") // from level 20 the maze slots are read
 			.Replace("none,none,none,none,none, % 18-22", "none,none,none,none," + (invasion ?? PvpTests.Term(null, "sgame/hades_invasion/get_info")) + ", % 18-22");
 		PvpTests.City(100000, "/sgame/role/get_user_info", info, "/sgame/hades_invasion/get_info", invasion ?? PvpTests.Term(null, "sgame/hades_invasion/get_info")); // level 45, where the invasion opens
-		art?.Invoke();
 		TestGame.Click("MainUIView", "ClothTrial");
 		FUIButton icon = null; // the hub opens centred on the invasion: its icon answers once the hub has laid out its buttons
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TrialView") && (icon = BaseView.showViewDic["TrialView"].transform.Find("Content/Trial008/icon").GetComponent<FUIButton>()).OnClickCallback != null, 600));

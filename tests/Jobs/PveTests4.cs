@@ -9,22 +9,21 @@ public class PveTests4
 {
 	/// <summary>The maze's type chooser from the challenge hub, for a level-38 player with today's maze in the second login step;
 	/// <paramref name="type"/> is the forest maze's get_type_maze reply (resets, purchases, bought, progress).</summary>
-	static void OpenMaze(string type = null, System.Action art = null, params string[] routeReplies)
+	static void OpenMaze(string type = null, params string[] routeReplies)
 	{
 		string replies = EquipmentTests.Veteran(), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
 		File.WriteAllText(info, File.ReadAllText(info).Replace("[],[],         % 7-8", PvpTests.Term(replies, "sgame/maze/get_today_maze") + ",[], % 7-8"));
 		if (type != null) TestGame.Reply(replies, "/sgame/maze/get_type_maze", type);
 		for (int i = 0; i < routeReplies.Length; i += 2) TestGame.Reply(replies, routeReplies[i], routeReplies[i + 1]);
 		EquipmentTests.MainCity(replies);
-		art?.Invoke();
 		PveTests.OpenTrial(3);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MazeView") && !TestGame.Shown("TrialView") && Choosing(), 600));
 	}
 
 	/// <summary>The forest maze chosen and its floor laid out.</summary>
-	static void EnterForest(string type = null, System.Action art = null, params string[] replies)
+	static void EnterForest(string type = null, params string[] replies)
 	{
-		OpenMaze(type, art, replies);
+		OpenMaze(type, replies);
 		TestGame.Click("MazeView", "1");
 		Assert.True(TestGame.RunUntil(() => Maze("name") == "Forest Maze" && Maze("MoveCount/Label") != "", 300));
 	}
@@ -111,17 +110,10 @@ public class PveTests4
 		TestGame.Stop();
 	}
 
-	/// <summary>The forest maze, its floor's cells given hit boxes and its camera looking down at them (stand-in art: the prefab has neither),
-	/// the floor being <paramref name="floor"/> in the join_maze layout (else the default join), the replies to <paramref name="replies"/> (route, term, ...).</summary>
+	/// <summary>The forest maze, the floor being <paramref name="floor"/> in the join_maze layout (else the default join), the replies to <paramref name="replies"/> (route, term, ...).</summary>
 	static MazeView EnterForestMap(string floor = null, params string[] replies)
 	{
-		EnterForest(floor == null ? null : "{1,2,1,0," + floor + "}", () =>
-		{
-			var scene = ((GameObject)Resources.Load("UI/MazeView")).transform.Find("Content/root/Scene/1001");
-			scene.Find("Root/blockPrefab").gameObject.AddComponent<BoxCollider>();
-			scene.Find("Camera").localPosition = new Vector3(0, 10, 0);
-			scene.Find("Camera").localRotation = Quaternion.Euler(90, 0, 0);
-		}, replies);
+		EnterForest(floor == null ? null : "{1,2,1,0," + floor + "}", replies);
 		return (MazeView)BaseView.showViewDic["MazeView"];
 	}
 

@@ -8,8 +8,6 @@ public class PvpNetTests
 	static PVPNetSceneManagert Started(string camp0Uid)
 	{
 		EquipmentTests.MainCity();
-		// Missing art: the battle screen's three guard slots of the defending side, which a PVP fight shows.
-		for (int i = 0; i < 3; i++) ((GameObject)Resources.Load("UI/BattleView")).transform.Find("Content/EnemyGuardWidget/GuardNode/" + i);
 		TestGame.Server.Push("pvp_net_msg_fight", "{\"" + camp0Uid + "\",{{34001,7,[{\"h101\",\"101\",5,0,0,\"\"}],[[{\"e101\",\"101\",1,0,0,\"\"}]]}}}");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 600));
 		Assert.Equal("34001", BattleSceneManager.inst.LevelDB.id);

@@ -169,9 +169,6 @@ public class PvpTests
 	internal static void Galaxy(string info)
 	{
 		ArenaMenu(5500, "% 10 galaxy", info, "/sgame/astrogeddon/get_info", info);
-		// Missing art: the rank award widget's tip label and box bubble, children its prefab holds.
-		Transform award = ((GameObject)Resources.Load("UI/GalaxyBattleView/RankTimeAward")).transform;
-		award.Find("tips/label"); award.Find("Box/talk");
 		Assert.True(TestGame.RunUntil(() => Label("ArenaChooseView", "Content/Grid/2/challengeTimes/value") != null, 120));
 	}
 
@@ -338,9 +335,6 @@ public class PvpTests
 		City(5500, routeAndTerm);
 		Panel("TeamServerWar");
 		Assert.True(TestGame.RunUntil(() => Label("TeamServerWarView", TeamWarEnroll + "LastChampion/TeamName") == "Starlight", 300));
-		// Missing art: the enrolment chooser's three teams of two slots, children its prefab holds.
-		Transform chooser = BaseView.showViewDic["TeamServerWarView"].ViewInfo.DicGet("SelectRolesView");
-		for (int t = 0; t < 3; t++) for (int i = 0; i < 2; i++) chooser.Find("Content/Teams/" + t + "/" + i);
 	}
 
 	[Fact]
@@ -501,9 +495,6 @@ public class PvpTests
 		Panel("SpaceTimeBattle");
 		const string signUp = "SignUpView(Clone)/Content/";
 		Assert.True(TestGame.RunUntil(() => Label("SpaceTimeBattleView", signUp + "Time") == "Sign-up ends 12/18 23:20.", 300));
-		// Missing art: the lineup's twelve slots (six teams of two), children its prefab holds.
-		Transform lineup = BaseView.showViewDic["SpaceTimeBattleView"].ViewInfo.DicGet("SpaceTBSelelctRoleView");
-		for (int i = 0; i < 12; i++) lineup.Find("Content/TeamBtnRoot/PreliminariesTeam/" + i);
 		Press("SpaceTimeBattleView", signUp + "SiginUp");
 		Assert.True(TestGame.RunUntil(() => SpaceTimeBattleModel.Inst.CanInBattleRoleCount == 2, 60)); // the lineup has started: six teams of two
 		Press("SpaceTimeBattleView", "SpaceTBSelelctRoleView(Clone)/Content/oneKeyBtn");
@@ -538,8 +529,6 @@ public class PvpTests
 	public void Server_war_signs_up_two_teams_after_an_empty_one_is_refused()
 	{
 		City(82000); // level 40, where the server war opens
-		// Missing art: the server list's scroll view, a part its prefab holds.
-		((GameObject)Resources.Load("UI/ServerWarMatchView")).transform.Find("Content/EnterFor/ScrollRect").gameObject.AddComponent<UIScrollView>();
 		Panel("ServerWar");
 		Assert.True(TestGame.RunUntil(() => Label("ServerWarMatchView", "Content/LabelGroup/desc") == "Sign-up until 2025-12-18.", 300));
 		Assert.Equal("S1", Label("ServerWarMatchView", "Table/server(Clone)"));

@@ -17,15 +17,8 @@ public class ReturnTests
 	/// <summary>Logs in as a returning player and opens the regression screen from its main-city button, once input is unlocked.</summary>
 	static void Open(string replies = null)
 	{
-		OpenFromCity("Regression", V, replies ?? Returning(), Tabs);
+		OpenFromCity("Regression", V, replies ?? Returning());
 		Assert.True(TestGame.RunUntil(() => !FUIButton.isDisabledBtn, 300));
-	}
-
-	/// <summary>Missing art: the tab buttons of the regression widget.</summary>
-	static void Tabs()
-	{
-		Transform w = ((GameObject)Resources.Load("UI/" + V)).transform.Find("RegreWidget/btns");
-		for (int i = 1; i <= 2; i++) w.Find("btn_" + i).gameObject.AddComponent<FUIButton>();
 	}
 
 	/// <summary>Presses OK on the awards shown over a screen.</summary>
@@ -133,7 +126,6 @@ public class ReturnTests
 	public void Return_top_up_with_a_choice_claims_the_reward_picked()
 	{
 		Open();
-		Art<FUILabel>("ActivityView/SelectRewardWidget", "Conrtent/SelectBtn/Label");
 		Press("active_total_cash", null, V);
 		Press("3", "get/get", V);
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<RegressionSelectRewardWidget>(V, "SelectRewardWidget(Clone)") != null));
@@ -250,13 +242,8 @@ public class ReturnTests
 
 	const string F = "StolelPracticeView";
 
-	/// <summary>Opens the fist practice from its main-city button; missing art: the size of the board the marks appear on.</summary>
-	static void OpenFist(string replies = null) => OpenFromCity("StolelPractice", F, replies, () =>
-	{
-		UIWidget board = ((GameObject)Resources.Load("UI/" + F)).transform.Find("Content/PlayPanel/touchSize").gameObject.AddComponent<UIWidget>();
-		board.width = 1000;
-		board.height = 500;
-	});
+	/// <summary>Opens the fist practice from its main-city button.</summary>
+	static void OpenFist(string replies = null) => OpenFromCity("StolelPractice", F, replies);
 
 	[Fact]
 	public void Fist_practice_plays_a_round_hits_a_mark_and_sends_the_round()

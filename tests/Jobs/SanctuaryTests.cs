@@ -10,8 +10,6 @@ public class SanctuaryTests
 	{
 		string info = PvpTests.Term(null, "sgame/shara/get_shara_all_info").Replace("0,2,", garrisons);
 		PvpTests.City(12000, "% 3 sharasojyu", info, "sgame/shara/get_shara_all_info", info);
-		Transform art = ((GameObject)Resources.Load("UI/SharasojyuView")).transform; // the revenge screen's ten point slots
-		for (int i = 0; i < 10; i++) art.Find("SharasojyuRevengeView/Content/productionPosition/" + i);
 		PveTests.OpenTrial(4);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SharasojyuView") && !TestGame.Shown("TrialView") && Point(2) != null, 300));
 		Assert.NotEmpty(ActivityTests.Sent("/sgame/shara/get_shara_all_info"));

@@ -183,7 +183,7 @@ public class ShopTests
 	[Fact]
 	public void Total_top_up_claims_a_reached_tier_and_an_unreached_one_leads_to_recharge()
 	{
-		OpenTab("2201", null, () => Art<UIGrid>("ActivityView/TotalCashView", "item/grid"));
+		OpenTab("2201");
 		Assert.Equal("Top up 100 diamonds", Text("100", "count"));
 		Assert.Equal("300/100", Plain(Text("100", "get/get/jindu")));
 		Assert.Equal("Recharge", Text("1000", "get/get/Label"));
@@ -194,7 +194,7 @@ public class ShopTests
 	[Fact]
 	public void Total_spending_claims_a_reached_tier_and_an_unreached_one_leads_to_the_store()
 	{
-		OpenTab("2202", null, () => Art<UIGrid>("ActivityView/TotalConsumeView", "item/grid"));
+		OpenTab("2202");
 		Assert.Equal("Spend 200 diamonds", Text("200", "count"));
 		Assert.Equal("250/2000", Plain(Text("2000", "get/get/jindu")));
 		Assert.Equal("Go", Text("2000", "get/get/Label"));
@@ -205,7 +205,7 @@ public class ShopTests
 	[Fact]
 	public void Single_top_up_claims_a_tier_once_per_top_up_and_a_tier_not_topped_up_leads_to_recharge()
 	{
-		OpenTab("2203", null, () => Art<UIGrid>("ActivityView/OnceRechargeView", "item/grid"));
+		OpenTab("2203");
 		Assert.Equal("Top up 60 diamonds at once", Text("1", "count"));
 		Assert.Equal("Claimed 0/2", Text("1", "get/get/jindu"));
 		Assert.Equal("Claim", Text("1", "get/get/Label"));
@@ -240,9 +240,7 @@ public class ShopTests
 	[Fact]
 	public void Month_card_claims_today_s_diamonds_once_and_a_card_not_bought_leads_to_recharge()
 	{
-		const string V = "ActivityView/MonthCardView";
-		// Missing art: the award template's button and the claim buttons' labels.
-		OpenTab("1004", null, () => { Art<FUIButton>(V, "awardItem"); Art<FUILabel>(V, "CardOne/get/Label"); Art<FUILabel>(V, "CardTwo/get/Label"); });
+		OpenTab("1004");
 		Assert.Equal("Claim", Text("101", "get/Label"));
 		Assert.Equal("980", Text("102", "award/val"));
 		Press("101", "get");
@@ -321,7 +319,7 @@ public class ShopTests
 	[Fact]
 	public void Repeated_top_up_claims_a_tier_once_per_time_reached_and_an_unreached_one_leads_to_recharge()
 	{
-		OpenTab("2208", null, () => Art<UIGrid>("ActivityView/TotalCashView", "item/grid"));
+		OpenTab("2208");
 		Assert.Equal("Claimed 1/3", Text("100", "get/get/jindu"));
 		Assert.Equal("Every 100 diamonds topped up (done 2 times, 50 toward the next; 100 a time)", Plain(Text("100", "count")));
 		Press("100", "get/get");

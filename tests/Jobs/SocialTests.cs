@@ -159,9 +159,6 @@ public class SocialTests
 	public void Leaderboards_open_on_the_power_ranking_with_the_players_rank_and_turn_to_the_peak_ranking()
 	{
 		EquipmentTests.MainCity();
-		// Missing art: the tabs' sprites, which the prefab names and the tab switch reads.
-		foreach (string tab in new[] { "Team", "Peak", "Arena", "Emigrated", "Union", "ArmyLevel" })
-			((GameObject)Resources.Load("UI/RankView")).transform.Find("Content/Tabs/" + tab).gameObject.AddComponent<UISprite>().spriteName = "tab_blue";
 		TestGame.Click("MainUIView", "secend");
 		TestGame.Click("MainUIView", "Rank");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RankView") && Ranks().Length == 2, 600));

@@ -88,8 +88,6 @@ public class SocialTests2
 	public void A_friend_battle_sends_the_team_and_is_fought_out()
 	{
 		var card = OpenFriendCard(5500);
-		// Missing art: the battle screen's three guard slots of the defending side, which a PVP fight shows.
-		for (int i = 0; i < 3; i++) ((GameObject)Resources.Load("UI/BattleView")).transform.Find("Content/EnemyGuardWidget/GuardNode/" + i);
 		Assert.Equal("Fight (3 left)", Text(card, "Content/battleBtn/Label"));
 		UICamera.Click(card.Find("Content/battleBtn").gameObject);
 		PveTests2.Pick("BuddySystemView", "101", "102");
