@@ -20,7 +20,13 @@ static class Art
 
 		// Maps: a node per stage, city, boss or slot, where the code looks them up by index.
 		{ "UI/Level/1", p => { Children(p, "levels/0", "levels/1", "levels/2", "levels/3"); Named(p.Find("levels/1"), "x", "0", "y", "0", "z", "0"); } }, // 1-2, a large stage: where the camera goes
-		{ "UI/ArmyBoss/map", p => { Children(p, "roles/0", "back", "levels/0"); Add<Camera>(p, "move/Main Camera"); Add<Camera>(p, "move/role"); } },
+		{ "UI/ArmyBoss/map", p => // a boss's level node says where the camera goes
+			{
+				Children(p, "roles/0", "back");
+				Add<Camera>(p, "move/Main Camera");
+				Add<Camera>(p, "move/role");
+				Named(p.Find("levels/0"), "x", "0", "y", "0", "z", "0");
+			} },
 		{ "UI/GuildFightMainView", p => Indexed(p, "cityRoot/", 4) },
 		{ "UI/GuildDefinitelyFightView", p => Indexed(p, "cityRoot/", 4) },
 		{ "UI/ClimbTowerView", p => Children(p, "Content/Roles/Models/1/0", "Content/Roles/Models/2/0", "Content/Roles/Models/2/1") },
@@ -77,7 +83,11 @@ static class Art
 				Add<UIToggle>(p, "StatueAttributeWidget/Content/TopShow/ToggleGroup/0").startsActive = true; // the helmet's tab, then its pendant's row
 				p.Find("StatueAttributeWidget/Content/DownShow/0");
 			} },
-		{ "UI/HeroRoleWidgets/HeroLikingView", p => Named(p, "Liking", Material(), "LikingClose", Material()) },
+		{ "UI/HeroRoleWidgets/HeroLikingView", p => // the affinity's two effect materials, the level-up effect's lettering
+			{
+				Named(p, "Liking", Material(), "LikingClose", Material());
+				Add<MeshRenderer>(p, "Content/RoleEffect/Bg/Dengjitisheng/Dengjitisheng/zi").materials = new[] { Material() };
+			} },
 
 		// The card screens: the home's five slots (real widget roots, so that the home sets up their HomeCardItemView as in
 		// Unity), the card faces' star templates, the compose and break-down slots.
@@ -91,6 +101,13 @@ static class Art
 					"RecycleView/Content/Bottom/smallCard/Size/Stars/0", "RecycleView/Content/Center/CardItem/Enabled/Stars/0",
 					"RecycleView/Content/Center/Rebirth/RebirthCard/Enabled/Stars/0", "CardLotteryView/AwardCardShow/card/Enabled/Stars/0");
 			} },
+		// The summon screens' effects: the first child, named as the effect, holds the camera that the screen stretches.
+		{ "Effect/UI/zhaohuan_chouka/ZhaohuanBg", p => Add<Camera>(p, "ZhaohuanBg/Main Camera/Camera") },
+		{ "Effect/UI/zhaohuan_chouka/Zhaohuan_jinka", p => Add<Camera>(p, "Zhaohuan_jinka/Main Camera/Camera") },
+		{ "Effect/UI/zhaohuan_chouka/Zhaohuan_yinka", p => Add<Camera>(p, "Zhaohuan_yinka/Main Camera/Camera") },
+		{ "Effect/UI/zhaohuan_chouka/Zhaohuan_zika", p => Add<Camera>(p, "Zhaohuan_zika/Main Camera/Camera") },
+		{ "Effect/UI/zhaohuan_chouka/Zhaohuan_xianshika", p => Add<Camera>(p, "Zhaohuan_xianshika/Main Camera/Camera") },
+		{ "Effect/UI/zhaohuan_chouka/Zhaohuan_HuanXiaka", p => Add<Camera>(p, "Zhaohuan_HuanXiaka/Main Camera/Camera") },
 		{ "UI/RoleEquipCard/CardDetailView", p => Children(p, "Stars/0") },
 		{ "UI/LimitorceSummonView", p => Children(p, "Content/Card/0/cardItem/Enabled/Stars/0", "AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0") },
 		{ "UI/LuckSummonView", p => Children(p, "card/Content/Card/0/cardItem/Enabled/Stars/0", "card/AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0") },
@@ -141,6 +158,39 @@ static class Art
 					"1", Material(), "2", Material(), "3", Material(), "spr", Sprite.Create(null, new Rect(), Vector2.zero));
 			} },
 		{ "UI/MissYarn/man", p => Add<MeshRenderer>(p, "model") },
+		// The magic mirror's board: laid out in pixels as under NGUI's root (its content scaled to a unit a pixel for the UI
+		// camera here), a grid of 115-pixel tiles (6 columns of 4), a tile's corners, centre, frame and a hit box tagged
+		// "Role" that the dragged tile's trigger meets, a target's reach (its "pos" child).
+		{ "UI/MagicMirrorView", p =>
+			{
+				Transform content = p.Find("Content");
+				content.localScale = Vector3.one / 72;
+				content.Find("leftTop").localPosition = new Vector3(-345, 230, 0);
+				content.Find("rightDown").localPosition = new Vector3(345, -230, 0);
+				UIGrid grid = Add<UIGrid>(content, "cellView/Grid");
+				grid.transform.localPosition = new Vector3(-345, 230, 0);
+				grid.arrangement = UIGrid.Arrangement.Vertical;
+				grid.maxPerLine = 4;
+				grid.cellWidth = grid.cellHeight = 115;
+				Transform cell = content.Find("prefabRoot/cell");
+				Add<FUIButton>(cell);
+				cell.Find("right").localPosition = new Vector3(115, -115, 0);
+				cell.Find("pos").localPosition = new Vector3(57.5f, -57.5f, 0);
+				Add<UISprite>(cell, "light");
+				Add<UISprite>(cell, "light/Sprite");
+				BoxCollider box = Add<BoxCollider>(cell);
+				box.center = new Vector3(57.5f, -57.5f, 0);
+				box.size = new Vector3(115, 115, 1);
+				cell.gameObject.tag = "Role";
+				Transform moved = content.Find("cellView/moveTempCell");
+				box = Add<BoxCollider>(moved);
+				box.center = new Vector3(57.5f, -57.5f, 0);
+				box.isTrigger = true;
+				Add<Rigidbody>(moved);
+				Add<UISprite>(content, "prefabRoot/EndPos");
+				content.Find("prefabRoot/EndPos/pos").localPosition = new Vector3(20, 0, 0);
+			} },
+
 	};
 
 	public static void Place(string path, GameObject prefab)

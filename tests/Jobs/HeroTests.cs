@@ -721,6 +721,24 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void A_second_rose_raises_arlens_affinity_a_level_and_shows_the_level_up()
+	{
+		OpenHero("Arlen", Player("{\"3401\",3}", "\"101\",5,1500"));
+		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
+		TestGame.Click("HeroRoleView", "BtnLiking");
+		var rose = Widget<HeroLikingGiftItem>();
+		Assert.True(TestGame.RunUntil(() => Label(rose, "Label") == "3", 60));
+		var effect = Widget<HeroLikingView>().transform.Find("Content/RoleEffect").gameObject;
+		PressIn(rose);
+		Assert.False(effect.activeSelf);
+		PressIn(rose); // 100 points: level 2 (LikingExpConfig)
+		Assert.Equal("2", BagModel.inst.GetRoleDataBySid("101").LikingData.BaseLikingExpConfig.lv);
+		Assert.True(effect.activeSelf);
+		Assert.True(TestGame.RunUntil(() => !effect.activeSelf, 60)); // shown for a second
+		TestGame.Stop();
+	}
+
 	/// <summary>Arlen's talent screen (RoleTalentTierConfig 1011: hero level 5, realm 1; points 10101 and 10102, 3 levels each,
 	/// a level for 2 shards and 500 gold), its first point's panel opened.</summary>
 	static TalentPointWidget OpenTalents(string goods)

@@ -321,6 +321,26 @@ public class MiniGameTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void Magic_mirror_a_block_dragged_into_the_light_turns_it_onto_the_target_and_wins_the_map()
+	{
+		// Map 4 (MagicMirrorLevelConfig): the light runs from the board's top-left corner down to the right; the block at
+		// column 2, row 2 stands outside it, the target is the centre of column 4, row 0.
+		OpenFromCity("MagicMirror", MM, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "[\"1\",\"2\",\"3\"]", "[\"4\",\"2\",\"3\"]")));
+		Transform grid = Under("cellView", "Grid", MM);
+		Assert.True(TestGame.RunUntil(() => grid.Find("3,1") != null && MagicMirrorMnager.GetInstance().endPos.Count == 1));
+		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(grid.Find("3,1/pos").position); // dropped on column 3, row 1, in the light's way
+		UICamera.Drag(grid.Find("2,2").gameObject, Vector2.zero);
+		TestGame.RunUntil(() => false, 3);
+		Engine.KeyUp = KeyCode.Mouse0;
+		Engine.Frame();
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/magic_mirror").Length == 2 && MagicMirrorModel.inst.passLevelCount == 1, 120));
+		Assert.Contains("active_sid: 2409, map_id: 4, type: \"move\", sid: 7, move_info: \"3,1\"", Sent("/sgame/active_port/magic_mirror")[0]);
+		Assert.Contains("active_sid: 2409, map_id: 4, type: \"win\"", Sent("/sgame/active_port/magic_mirror")[1]);
+		Assert.Equal(3, grid.Find("3,1").GetComponent<MapTiles>().cell.type);
+		TestGame.Stop();
+	}
+
 	const string OC = "OceanColumnsView";
 
 	[Fact]

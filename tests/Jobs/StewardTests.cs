@@ -397,10 +397,10 @@ public class StewardTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SociatySystemView"), 300));
 		GuildTests.Activity<ArmyBossView>("2");
 		Assert.True(TestGame.RunUntil(() => ArmyBossModel.inst.remainCount == 2, 300));
-		// Back to the city: the screens' own quit and close buttons.
+		// Back to the city with the boss screen's own quit button: the main city (a Select view, in the back history) comes
+		// back and the legion screen closes.
 		TestGame.Click("ArmyBossView", "quit");
-		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("ArmyBossView"), 300));
-		TestGame.Click("SociatySystemView", "Close");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("ArmyBossView") && !TestGame.Shown("SociatySystemView"), 300));
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUIButton>("MainUIView", "SaintSteward")?.gameObject.activeInHierarchy == true, 300));
 		TestGame.Click("MainUIView", "SaintSteward");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(V), 600));
