@@ -19,10 +19,10 @@ public class EquipmentTests
 	static bool Tip(string text) => TestGame.RunUntil(() => TestGame.Shown("SmallTipsView")
 		&& BaseView.showViewDic["SmallTipsView"].GetComponentsInChildren<SmallTipsItem>().Any(i => i.UI_Label.text == text), 120);
 
-	static void OpenBag()
+	static void OpenBag(string replies = null)
 	{
 		// The bag's chests: /sgame/storage/use answers with their awards (the default reply is an item used on a hero).
-		string replies = TestGame.Replies();
+		replies = replies ?? TestGame.Replies();
 		TestGame.Reply(replies, "/sgame/storage/use", "[{role_money,500},{rmb,20}]");
 		TestGame.StartAsReturningPlayer(replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
@@ -64,6 +64,21 @@ public class EquipmentTests
 		TestGame.Click("BagItemView", "BtnSell");
 		Assert.True(Tip("This item cannot be sold."));
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/sell_prop"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Items_are_sold_from_the_bag_for_their_price()
+	{
+		OpenBag(HeroTests.Player("{\"3102\",4},{\"15001\",3},{\"1001\",5}"));
+		Pick("3102");
+		Assert.Equal("[5F330D]300[-]", TestGame.Find<UILabel>("BagItemView", "Price").text);
+		TestGame.Click("BagItemView", "BtnSell");
+		Tap<BagItemSellView>("BagItemView", "BtnAdd");
+		Tap<BagItemSellView>("BagItemView", "BtnSell");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("3102").count == 2));
+		Assert.Contains("/sgame/storage/sell_prop {props: \"3102,2\"}", TestGame.Server.Requests);
+		Assert.Equal(10600, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}
 
@@ -189,15 +204,25 @@ public class EquipmentTests
 		return replies;
 	}
 
-	/// <summary>The artifact hub from the main city's Fete button; a player of level 45 (exp 100000) if high.</summary>
+	/// <summary>The artifact hub from the main city's Fete button; if high, the veteran at level 45 (exp 100000), whose
+	/// login and hub log no exception.</summary>
 	internal static void OpenHub(bool high, System.Action<string> data = null)
 	{
-		string replies = TestGame.Replies();
+		string replies = high ? Veteran() : TestGame.Replies();
 		data?.Invoke(replies);
-		if (high) TestGame.Reply(replies, "/sgame/role/get_user", File.ReadAllText(Path.Combine(replies, "sgame/role/get_user.txt")).Replace(" 1200,", " 100000,"));
-		MainCity(replies);
-		TestGame.Click("MainUIView", "Fete");
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArtifactMainEntryView"), 600));
+		if (high) TestGame.Reply(replies, "/sgame/role/get_user", File.ReadAllText(Path.Combine(replies, "sgame/role/get_user.txt")).Replace(" 74100,", " 100000,"));
+		var log = new StringWriter();
+		var old = System.Console.Out;
+		System.Console.SetOut(log);
+		try
+		{
+			MainCity(replies);
+			TestGame.Click("MainUIView", "Fete");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArtifactMainEntryView"), 600));
+			TestGame.RunUntil(() => false, 30); // the hub's OnShow
+		}
+		finally { System.Console.SetOut(old); }
+		if (high) Assert.DoesNotContain("Exception", log.ToString());
 	}
 
 	[Fact]
@@ -227,7 +252,7 @@ public class EquipmentTests
 	[Fact]
 	public void The_altar_shows_its_level_props_and_upgrades_for_gold()
 	{
-		OpenAltar();
+		OpenAltar("{1,\"101\",4,1}"); // a 4-star hero stands on it (AltarSlotConfig.fightRq is read by its stars)
 		Assert.Equal(new[] { "HP +500", "ATK +50" }, BaseView.showViewDic["GodsAltarView"].transform.Find("Content/BG/name/ScrollView/Table").GetComponentsInChildren<UILabel>().Select(l => l.text));
 		Assert.True(TestGame.RunUntil(() => GodsAltarModel.inst.altarInfo.AltarLv == 2));
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/altar/up_level"));
@@ -332,7 +357,7 @@ public class EquipmentTests
 		Assert.Contains("id: 1", ActivityTests.Sent("/sgame/brand/open_brand").Single());
 		Assert.True(CoatOfArmsModel.Inst.CoatInfos["1"].IsUnLock);
 		PressAt("CoatOfArmsView", "Container/Marks/ArmsPanel/Scroll/Grid/1");
-		Assert.Equal(new[] { "Reach player level 40", "Emblem of Valor unlocked" }, Lines("CoatOfArmsView", "Container/Box/Lock/ScollView/Grid"));
+		Assert.True(TestGame.RunUntil(() => Lines("CoatOfArmsView", "Container/Box/Lock/ScollView/Grid").SequenceEqual(new[] { "Reach player level 40", "Emblem of Valor unlocked" })));
 		PressAt("CoatOfArmsView", "Container/Box/Lock/active");
 		Assert.True(Tip("The conditions are not met."));
 		Assert.Single(ActivityTests.Sent("/sgame/brand/open_brand"));

@@ -238,12 +238,12 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	/// <summary>Presses the raise button of Arlen's star-up panel (RoleStarConfig 1010: 10 shards and 5000 gold).</summary>
-	internal static void RaiseArlensStar(string goods, string gold = "10000")
+	/// <summary>Presses the raise button of a hero's star-up panel (Arlen's at star 0 by default, RoleStarConfig 1010: 10 shards and 5000 gold).</summary>
+	internal static void RaiseStar(string goods, string gold = "10000", string name = "Arlen", string hero = "\"101\",5,1500")
 	{
-		string replies = Player(goods, "\"101\",5,1500"), user = Path.Combine(replies, "sgame/role/get_user.txt");
+		string replies = Player(goods, hero), user = Path.Combine(replies, "sgame/role/get_user.txt");
 		File.WriteAllText(user, File.ReadAllText(user).Replace(" 10000, ", " " + gold + ", "));
-		OpenHero("Arlen", replies);
+		OpenHero(name, replies);
 		TestGame.Click("HeroRoleView", "SxBtn");
 		var raise = Widget<HeroUpStarView>().transform.Find("Content/Btn").GetComponent<FUIButton>();
 		Assert.True(TestGame.RunUntil(() => raise.OnClickCallback != null, 60));
@@ -253,7 +253,7 @@ public class HeroTests
 	[Fact]
 	public void Arlens_star_is_raised_for_ten_shards_and_gold()
 	{
-		RaiseArlensStar("{\"2101\",12}");
+		RaiseStar("{\"2101\",12}");
 		TestGame.Click("MessageBoxIconView", "Btn2");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").Star == 1, 120));
 		Assert.Equal("/sgame/hero/up_star {sid: \"101\"}", Sent("/sgame/hero/up_star"));
@@ -263,9 +263,21 @@ public class HeroTests
 	}
 
 	[Fact]
+	public void Brisas_second_star_takes_twenty_of_her_shards()
+	{
+		RaiseStar("{\"2102\",25}", "15000", "Brisa", "{\"102\",5,1500,1,0,0,[],0,[],[],[],[],0,[],[]}");
+		TestGame.Click("MessageBoxIconView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("102").Star == 2, 120));
+		Assert.Equal("/sgame/hero/up_star {sid: \"102\"}", Sent("/sgame/hero/up_star"));
+		Assert.Equal(5, BagModel.inst.GetItemBySid("2102").count);
+		Assert.Equal(5000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Too_few_shards_for_a_star_leave_the_raise_button_locked()
 	{
-		RaiseArlensStar("{\"2101\",3}");
+		RaiseStar("{\"2101\",3}");
 		Assert.Contains("Not enough shards.", Tip());
 		Assert.False(TestGame.Shown("MessageBoxIconView"));
 		Assert.Null(Sent("/sgame/hero/up_star"));
@@ -455,10 +467,10 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	/// <summary>The level rebirth row (ReBornConfig 5: hero level 10, one stone, 80% of the EXP back) of Arlen's breakthrough screen, pressed.</summary>
-	static Transform PressLevelRebirth(string goods, string hero)
+	/// <summary>The level rebirth row (ReBornConfig 5: hero level 10, one stone, 80% of the EXP back) of a hero's breakthrough screen, pressed.</summary>
+	static Transform PressLevelRebirth(string goods, string name, params string[] heroes)
 	{
-		OpenHero("Arlen", Level11(Player(goods, hero)));
+		OpenHero(name, Level11(Player(goods, heroes)));
 		TestGame.Click("HeroRoleView", "RebornBtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReBornView"), 120));
 		var row = BaseView.showViewDic["ReBornView"].transform.Find("Content/reBornRoot/0");
@@ -471,10 +483,10 @@ public class HeroTests
 	/// <summary>A level 11 player (exp 5500; the arena opens at 10, so the second login step carries the arena reply).</summary>
 	static string Level11(string replies) => PvpTests.Player(5500, replies);
 
-	/// <summary>Level rebirth of a level-10 Arlen (5000 EXP) confirmed on its preview.</summary>
-	static void RebirthArlen(string goods)
+	/// <summary>Level rebirth of a level-10 Dalia (5300 EXP; Arlen is level 10 too) confirmed on its preview.</summary>
+	static void RebirthDalia(string goods)
 	{
-		PressLevelRebirth(goods, "\"101\",10,5000");
+		PressLevelRebirth(goods, "Dalia", "\"101\",10,5000", "\"104\",10,5300");
 		var preview = Widget<ReBornPreView>("ReBornView");
 		Assert.Equal(goods == "" ? "Rebirth Stone: [E63831]1[-] (you have 0)" : "Rebirth Stone: 1 (you have 1)",
 			preview.transform.Find("Content/needResource/notPerfectLabel").GetComponent<UILabel>().text);
@@ -485,29 +497,35 @@ public class HeroTests
 	[Fact]
 	public void Level_rebirth_takes_a_stone_and_gives_back_the_heros_exp()
 	{
-		RebirthArlen("{\"3201\",1}");
-		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").Exp == 0, 120));
-		Assert.Equal("/sgame/reborn/hero_reborn {sid: \"101\", reborn: \"level\", type: 1}", Sent("/sgame/reborn/hero_reborn"));
+		RebirthDalia("{\"3201\",1}");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("104").Exp == 0, 120));
+		Assert.Equal("/sgame/reborn/hero_reborn {sid: \"104\", reborn: \"level\", type: 1}", Sent("/sgame/reborn/hero_reborn"));
+		Assert.Equal(5000, BagModel.inst.GetRoleDataBySid("101").Exp);
 		Assert.Contains("Rebirth done.", Tip());
-		Assert.Equal(new[] { "3102:8" }, ReBornModel.inst.mRecoveryItemList.Select(a => a.mItemData.sid + ":" + a.mCount));
+		Assert.Equal(new[] { "3102:8", "3101:2" }, ReBornModel.inst.mRecoveryItemList.Select(a => a.mItemData.sid + ":" + a.mCount));
 		Assert.Null(BagModel.inst.GetItemBySid("3201"));
+		FUIButton ok = null;
+		Assert.True(TestGame.RunUntil(() => (ok = BaseView.showViewDic["ReBornView"].GetComponentsInChildren<CommonGetAwardView>(true).FirstOrDefault()?.transform.Find("Content/ok").GetComponent<FUIButton>())?.OnClickCallback != null, 120));
+		UICamera.Click(ok.gameObject);
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("3102")?.count == 8, 60));
+		Assert.Equal(2, BagModel.inst.GetItemBySid("3101").count);
 		TestGame.Stop();
 	}
 
 	[Fact]
 	public void Level_rebirth_without_a_stone_sends_nothing()
 	{
-		RebirthArlen("");
+		RebirthDalia("");
 		Assert.Contains("Not enough rebirth stones.", Tip());
 		Assert.Null(Sent("/sgame/reborn/hero_reborn"));
-		Assert.Equal(5000, BagModel.inst.GetRoleDataBySid("101").Exp);
+		Assert.Equal(5300, BagModel.inst.GetRoleDataBySid("104").Exp);
 		TestGame.Stop();
 	}
 
 	[Fact]
 	public void Level_rebirth_waits_for_its_hero_level()
 	{
-		var row = PressLevelRebirth("{\"3201\",1}", "\"101\",5,1500");
+		var row = PressLevelRebirth("{\"3201\",1}", "Arlen", "\"101\",5,1500");
 		Assert.Contains("Level rebirth needs hero level 10.", Tip());
 		Assert.Null(Sent("/sgame/reborn/hero_reborn"));
 		TestGame.Stop();
@@ -538,9 +556,8 @@ public class HeroTests
 		TestGame.Click("HeroRoleView", "BtnTj");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HandBookView") && HandBookModel.s_instance.m_allRoleConfigList.Count == 6, 300));
 		Assert.Equal(eHandBookType.Hero, HandBookModel.s_instance.CurrentType);
-		TestGame.RunUntil(() => false, 30);
-		Assert.True(BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel").gameObject.activeSelf);
-		Assert.Contains(BaseView.showViewDic["HandBookView"].GetComponentsInChildren<UILabel>(true), l => l.text == "Fights better beside Brisa.");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel").gameObject.activeSelf
+			&& BaseView.showViewDic["HandBookView"].GetComponentsInChildren<UILabel>(true).Any(l => l.text == "Fights better beside Brisa."), 30));
 		TestGame.Stop();
 	}
 

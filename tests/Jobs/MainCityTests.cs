@@ -197,17 +197,22 @@ public class MainCityTests
 		// The award popup shows the target's reward: 5 stamina potions; no next target follows 9001.
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["TargetAwardView"].GetComponentsInChildren<FUILabel>().Any(l => l.name == "num" && l.text == "5")));
 		Assert.Null(TaskSystemModel.s_instance.m_AwardPreViewInfo);
+		Assert.Equal(5, BagModel.inst.GetItemCountBySid("1001"));
+		TestGame.Click("TargetAwardView", "ok");
+		// Its OK credits the potions to the bag's five and closes the target.
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("TargetAwardView") && BagModel.inst.GetItemCountBySid("1001") == 10));
 		TestGame.Stop();
 	}
 
 	[Fact]
-	public void Leaving_the_stage_screen_goes_back_to_the_main_city_it_came_from()
+	public void Leaving_the_stage_screen_at_once_goes_back_to_the_main_city_whose_Level_opens_it_again()
 	{
 		OpenStages();
-		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("MainUIView") && BaseView.History.Contains(eEventName.MainUIShow)));
-		TestGame.Click("LevelView", "quit");
+		TestGame.Click("LevelView", "quit"); // as soon as the stage screen is drawn, when the main city has closed
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("LevelView")));
 		Assert.False(BaseView.History.Contains(eEventName.MainUIShow));
+		TestGame.Click("MainUIView", "Level");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && !TestGame.Shown("MainUIView"), 600));
 		TestGame.Stop();
 	}
 
@@ -228,7 +233,7 @@ public class MainCityTests
 	// Too little gold for a hero's star (HeroTests: 5000 gold) opens the gold's sources (ResourceGetPathConfig 3).
 	static Transform[] GoldSources()
 	{
-		HeroTests.RaiseArlensStar("{\"2101\",12}", "1000");
+		HeroTests.RaiseStar("{\"2101\",12}", "1000");
 		Assert.True(ActivityTests.Tip("Not enough gold."));
 		UIGrid grid = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CoinGetPathView") && (grid = TestGame.Find<UIGrid>("CoinGetPathView", "Grid"))?.transform.childCount == 2));
@@ -267,7 +272,7 @@ public class MainCityTests
 		try
 		{
 			PlatformSDK.PlatformService.AnswerOverride = (msg, args) => { if (msg == "sharePlatform") shared.Add(args); return null; };
-			HeroTests.RaiseArlensStar("{\"2101\",12}");
+			HeroTests.RaiseStar("{\"2101\",12}");
 			TestGame.Click("MessageBoxIconView", "Btn2");
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("RisesStarView") && TestGame.Find<Transform>("RisesStarView", "Tips")?.gameObject.activeSelf == true, 600)); // the reveal is over
 			TestGame.Click("RisesStarView", "shareBtn");
