@@ -610,17 +610,23 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	/// <summary>Arlen's guardian tab (HeroGuardSkillConfig 101: hero level 5, 5 shards and 2000 gold to unlock), its unlock pressed.</summary>
-	static void UnlockArlensGuardian(string goods)
+	/// <summary>A hero's guardian tab, from the hero screen.</summary>
+	static HeroGuardSkillWidget OpenGuardian(string hero, string replies)
 	{
-		OpenHero("Arlen", Player(goods, "\"101\",5,1500"));
+		OpenHero(hero, replies);
 		// Missing art: the charm panel's four slots and its description row's label, as its prefab has.
 		var charms = ((GameObject)Resources.Load("UI/HeroGuardView/HeroGuardArtifice")).transform;
 		for (int i = 0; i < 4; i++) charms.Find("Content/artificeRoot/" + i);
 		charms.Find("Content/descItem/Label");
 		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
 		TestGame.Click("HeroRoleView", "BtnGuard");
-		var guard = Widget<HeroGuardSkillWidget>();
+		return Widget<HeroGuardSkillWidget>();
+	}
+
+	/// <summary>Arlen's guardian tab (HeroGuardSkillConfig 101: hero level 5, 5 shards and 2000 gold to unlock), its unlock pressed.</summary>
+	static void UnlockArlensGuardian(string goods)
+	{
+		var guard = OpenGuardian("Arlen", Player(goods, "\"101\",5,1500"));
 		Assert.Equal("Guardian of Arlen", guard.transform.Find("Content/leftTittle/pic").GetComponent<UILabel>().text);
 		Assert.Equal("[B3B3B3]Not unlocked[-]", guard.transform.Find("Content/skillDescRoot/skillRoot/lv").GetComponent<UILabel>().text);
 		PressIn(guard, "Content/skillConsumeRoot/upBtn");
@@ -646,6 +652,49 @@ public class HeroTests
 		Assert.Contains("Not enough to pay for it.", Tip());
 		Assert.Null(Sent("/sgame/altar_guard_port/up_altar_guard_quality"));
 		Assert.False(HeroGuardModel.Inst.HeroGuardSkillDic["101"].isActived);
+		TestGame.Stop();
+	}
+
+	/// <summary>Corvin's guardian tab, his guardian unlocked at stage 1 with this exp (hero field 16: {Exp, Stage, Charms}; HeroGuardSkillConfig 103:
+	/// Lv.2 is stage 1's cap, each level costs Garb Thread, of 50 exp (ItemConfig 2001); HeroGuardSkillExpConfig: 100 exp for Lv.1, 300 for Lv.2).</summary>
+	static HeroGuardSkillWidget OpenCorvinsGuardian(string goods, int exp)
+	{
+		var guard = OpenGuardian("Corvin", Player(goods, "{\"103\",5,1500,0,0,0,[],0,[],[],[],[],0,[],[],[],{" + exp + ",1,[]}}"));
+		Assert.Equal("Guardian of Corvin", guard.transform.Find("Content/leftTittle/pic").GetComponent<UILabel>().text);
+		return guard;
+	}
+
+	static string GuardLabel(HeroGuardSkillWidget guard, string path) => guard.transform.Find(path).GetComponent<UILabel>().text;
+
+	[Fact]
+	public void Corvins_guardian_levels_up_on_garb_thread()
+	{
+		var guard = OpenCorvinsGuardian("{\"2001\",3}", 0);
+		Assert.Equal("Quick level up", GuardLabel(guard, "Content/skillConsumeRoot/upBtn/Label"));
+		PressIn(guard, "Content/skillConsumeRoot/upBtn");
+		// Three threads give 150 exp: Lv.1, 50 of the 200 toward Lv.2.
+		Assert.True(TestGame.RunUntil(() => HeroGuardModel.Inst.HeroGuardSkillDic["103"].lv == 1, 120));
+		Assert.Equal("/sgame/altar_guard_port/add_altar_guard_exp {heroid: 103, goods: \"2001,3\"}", Sent("/sgame/altar_guard_port/add_altar_guard_exp"));
+		Assert.Equal(150, HeroGuardModel.Inst.HeroGuardSkillDic["103"].exp);
+		Assert.Equal("[ffffff]Lv.1[-]", GuardLabel(guard, "Content/skillDescRoot/skillRoot/lv"));
+		Assert.Equal("50/200", GuardLabel(guard, "Content/skillConsumeRoot/progress/exp"));
+		Assert.Null(BagModel.inst.GetItemBySid("2001"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void At_its_stages_cap_a_guardian_needs_the_shards_to_rise()
+	{
+		// 300 exp: Lv.2, stage 1's cap; stage 2 takes 20 shards (StageUpConsume), the thread is not spent past the cap.
+		var guard = OpenCorvinsGuardian("{\"2001\",3},{\"2103\",19}", 300);
+		Assert.Equal("Stage up", GuardLabel(guard, "Content/skillConsumeRoot/upBtn/Label"));
+		PressIn(guard, "Content/skillConsumeRoot/upBtn");
+		Assert.Contains("Not enough to pay for it.", Tip());
+		Assert.Null(Sent("/sgame/altar_guard_port/up_altar_guard_quality"));
+		Assert.Null(Sent("/sgame/altar_guard_port/add_altar_guard_exp"));
+		Assert.Equal(1, HeroGuardModel.Inst.HeroGuardSkillDic["103"].stage);
+		Assert.Equal(3, BagModel.inst.GetItemBySid("2001").count);
+		Assert.Equal(19, BagModel.inst.GetItemBySid("2103").count);
 		TestGame.Stop();
 	}
 
