@@ -105,21 +105,21 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	/// <summary>Brisa summoned from her card with 25 shards (RoleSummonConfig 102: 20 shards, 5000 gold) beside Arlen.</summary>
-	static void SummonBrisa()
+	/// <summary>A hero summoned from its card with 25 shards (RoleSummonConfig: 20 shards, 5000 gold) beside these heroes.</summary>
+	static void Summon(string name, string sid, params string[] heroes)
 	{
-		OpenHeroBag(Player("{\"2102\",25}", "\"101\",5,1500"));
-		UICamera.Click(Card("Brisa").transform.Find("HeroBgCardItemView").gameObject);
+		OpenHeroBag(Player("{\"21" + sid.Substring(1) + "\",25}", heroes));
+		UICamera.Click(Card(name).transform.Find("HeroBgCardItemView").gameObject);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
 		Assert.Equal("X5000", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_ConditionNum.text);
 		TestGame.Click("MessageBoxView", "Btn2");
-		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("102") != null, 120));
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid(sid) != null, 120));
 	}
 
 	[Fact]
 	public void A_hero_with_enough_shards_is_summoned_from_its_card()
 	{
-		SummonBrisa();
+		Summon("Brisa", "102", "\"101\",5,1500");
 		Assert.Equal("/sgame/equipment/equip_compound {num: 1, sid: 102}", Sent("/sgame/equipment/equip_compound"));
 		Assert.Equal(5, BagModel.inst.GetItemBySid("2102").count);
 		Assert.Equal(5000, UserInfoModel.inst.Gold);
@@ -129,10 +129,11 @@ public class HeroTests
 	[Fact]
 	public void A_summoned_hero_shows_the_bond_it_completes()
 	{
-		SummonBrisa();
-		// Brisa joins Arlen: their bond (RoleJiBanItemConfig 1: HP +100) is shown.
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JibanTipsView") && TestGame.Find<FUILabel>("JibanTipsView", "jibanEffect")?.text.Length > 0, 300));
-		Assert.StartsWith("[F7EFD8]HP[-][38C03E]+100[-]", TestGame.Find<FUILabel>("JibanTipsView", "jibanEffect").text);
+		Summon("Dalia", "104", "\"101\",5,1500", "\"103\",5,1500");
+		// Dalia joins Corvin: their bond (RoleJiBanItemConfig 2: ATK +20, HP +5) is shown, once for each of them; Arlen's bond with Brisa is not.
+		Func<string[]> tips = () => BaseView.showViewDic["JibanTipsView"].GetComponentsInChildren<FUILabel>().Where(l => l.name == "jibanEffect").Select(l => l.text).ToArray();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JibanTipsView") && tips().Length == 2, 300));
+		Assert.All(tips(), t => Assert.Equal("[F7EFD8]ATK[-][38C03E]+20[-]\n[F7EFD8]HP[-][38C03E]+5[-]", t));
 		TestGame.Stop();
 	}
 
