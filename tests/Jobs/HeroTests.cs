@@ -200,6 +200,27 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
+	/// <summary>As in Unity, a slot E1..E6 carries no HeroEquip of its own (GetComponentInChildren answers null on it): the screen puts one from its template under it.</summary>
+	[Fact]
+	public void Each_piece_worn_leaves_one_equipment_widget_in_its_slot()
+	{
+		// Dalia's stage 0 (RoleStageConfig 10400) wears 3001 Sword, 3002 Helm and 3003 Armor in slots E1-E3.
+		OpenHero("Dalia", Player("{\"3001\",1},{\"3002\",1},{\"3003\",1}", "\"104\",5,1500"));
+		Func<HeroEquip[]> widgets = () => BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<HeroEquip>(true);
+		for (int i = 1; i <= 3; i++)
+		{
+			HeroEquip slot = null;
+			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("CompositeAndEquipmentView") && (slot = widgets().FirstOrDefault(w => w.transform.parent.name == "E" + i)) != null, 120), "no slot E" + i);
+			UICamera.Click(slot.gameObject);
+			TestGame.Click("CompositeAndEquipmentView", "BtnEquip");
+			Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("104").equips[i - 1] == "300" + i, 120));
+			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("CompositeAndEquipmentView"), 120));
+			Assert.Equal(new[] { "E1", "E2", "E3", "E4", "E5", "E6" }, widgets().Select(w => w.transform.parent.name).OrderBy(n => n));
+		}
+		Assert.Equal("/sgame/storage/use {sid: 3003, herosid: 104, position: 3}", Sent("/sgame/storage/use"));
+		TestGame.Stop();
+	}
+
 	internal static T Widget<T>(string view = "HeroRoleView") where T : Component
 	{
 		T w = null;
