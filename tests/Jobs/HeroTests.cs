@@ -105,21 +105,21 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	/// <summary>Brisa summoned from her card with 25 shards (RoleSummonConfig 102: 20 shards, 5000 gold) beside Arlen.</summary>
-	static void SummonBrisa()
+	/// <summary>A hero summoned from its card with 25 shards (RoleSummonConfig: 20 shards, 5000 gold) beside these heroes.</summary>
+	static void Summon(string name, string sid, params string[] heroes)
 	{
-		OpenHeroBag(Player("{\"2102\",25}", "\"101\",5,1500"));
-		UICamera.Click(Card("Brisa").transform.Find("HeroBgCardItemView").gameObject);
+		OpenHeroBag(Player("{\"21" + sid.Substring(1) + "\",25}", heroes));
+		UICamera.Click(Card(name).transform.Find("HeroBgCardItemView").gameObject);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
 		Assert.Equal("X5000", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_ConditionNum.text);
 		TestGame.Click("MessageBoxView", "Btn2");
-		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("102") != null, 120));
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid(sid) != null, 120));
 	}
 
 	[Fact]
 	public void A_hero_with_enough_shards_is_summoned_from_its_card()
 	{
-		SummonBrisa();
+		Summon("Brisa", "102", "\"101\",5,1500");
 		Assert.Equal("/sgame/equipment/equip_compound {num: 1, sid: 102}", Sent("/sgame/equipment/equip_compound"));
 		Assert.Equal(5, BagModel.inst.GetItemBySid("2102").count);
 		Assert.Equal(5000, UserInfoModel.inst.Gold);
@@ -129,10 +129,11 @@ public class HeroTests
 	[Fact]
 	public void A_summoned_hero_shows_the_bond_it_completes()
 	{
-		SummonBrisa();
-		// Brisa joins Arlen: their bond (RoleJiBanItemConfig 1: HP +100) is shown.
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JibanTipsView") && TestGame.Find<FUILabel>("JibanTipsView", "jibanEffect")?.text.Length > 0, 300));
-		Assert.StartsWith("[F7EFD8]HP[-][38C03E]+100[-]", TestGame.Find<FUILabel>("JibanTipsView", "jibanEffect").text);
+		Summon("Dalia", "104", "\"101\",5,1500", "\"103\",5,1500");
+		// Dalia joins Corvin: their bond (RoleJiBanItemConfig 2: ATK +20, HP +5) is shown, once for each of them; Arlen's bond with Brisa is not.
+		Func<string[]> tips = () => BaseView.showViewDic["JibanTipsView"].GetComponentsInChildren<FUILabel>().Where(l => l.name == "jibanEffect").Select(l => l.text).ToArray();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JibanTipsView") && tips().Length == 2, 300));
+		Assert.All(tips(), t => Assert.Equal("[F7EFD8]ATK[-][38C03E]+20[-]\n[F7EFD8]HP[-][38C03E]+5[-]", t));
 		TestGame.Stop();
 	}
 
@@ -196,6 +197,27 @@ public class HeroTests
 		Assert.Equal("/sgame/equipment/equip_compound {num: 1, sid: 3001}", Sent("/sgame/equipment/equip_compound"));
 		Assert.Equal(1, BagModel.inst.GetItemBySid("2001").count);
 		Assert.Equal(9000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	/// <summary>As in Unity, a slot E1..E6 carries no HeroEquip of its own (GetComponentInChildren answers null on it): the screen puts one from its template under it.</summary>
+	[Fact]
+	public void Each_piece_worn_leaves_one_equipment_widget_in_its_slot()
+	{
+		// Dalia's stage 0 (RoleStageConfig 10400) wears 3001 Sword, 3002 Helm and 3003 Armor in slots E1-E3.
+		OpenHero("Dalia", Player("{\"3001\",1},{\"3002\",1},{\"3003\",1}", "\"104\",5,1500"));
+		Func<HeroEquip[]> widgets = () => BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<HeroEquip>(true);
+		for (int i = 1; i <= 3; i++)
+		{
+			HeroEquip slot = null;
+			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("CompositeAndEquipmentView") && (slot = widgets().FirstOrDefault(w => w.transform.parent.name == "E" + i)) != null, 120), "no slot E" + i);
+			UICamera.Click(slot.gameObject);
+			TestGame.Click("CompositeAndEquipmentView", "BtnEquip");
+			Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("104").equips[i - 1] == "300" + i, 120));
+			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("CompositeAndEquipmentView"), 120));
+			Assert.Equal(new[] { "E1", "E2", "E3", "E4", "E5", "E6" }, widgets().Select(w => w.transform.parent.name).OrderBy(n => n));
+		}
+		Assert.Equal("/sgame/storage/use {sid: 3003, herosid: 104, position: 3}", Sent("/sgame/storage/use"));
 		TestGame.Stop();
 	}
 
@@ -627,17 +649,23 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	/// <summary>Arlen's guardian tab (HeroGuardSkillConfig 101: hero level 5, 5 shards and 2000 gold to unlock), its unlock pressed.</summary>
-	static void UnlockArlensGuardian(string goods)
+	/// <summary>A hero's guardian tab, from the hero screen.</summary>
+	static HeroGuardSkillWidget OpenGuardian(string hero, string replies)
 	{
-		OpenHero("Arlen", Player(goods, "\"101\",5,1500"));
+		OpenHero(hero, replies);
 		// Missing art: the charm panel's four slots and its description row's label, as its prefab has.
 		var charms = ((GameObject)Resources.Load("UI/HeroGuardView/HeroGuardArtifice")).transform;
 		for (int i = 0; i < 4; i++) charms.Find("Content/artificeRoot/" + i);
 		charms.Find("Content/descItem/Label");
 		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
 		TestGame.Click("HeroRoleView", "BtnGuard");
-		var guard = Widget<HeroGuardSkillWidget>();
+		return Widget<HeroGuardSkillWidget>();
+	}
+
+	/// <summary>Arlen's guardian tab (HeroGuardSkillConfig 101: hero level 5, 5 shards and 2000 gold to unlock), its unlock pressed.</summary>
+	static void UnlockArlensGuardian(string goods)
+	{
+		var guard = OpenGuardian("Arlen", Player(goods, "\"101\",5,1500"));
 		Assert.Equal("Guardian of Arlen", guard.transform.Find("Content/leftTittle/pic").GetComponent<UILabel>().text);
 		Assert.Equal("[B3B3B3]Not unlocked[-]", guard.transform.Find("Content/skillDescRoot/skillRoot/lv").GetComponent<UILabel>().text);
 		PressIn(guard, "Content/skillConsumeRoot/upBtn");
@@ -663,6 +691,49 @@ public class HeroTests
 		Assert.Contains("Not enough to pay for it.", Tip());
 		Assert.Null(Sent("/sgame/altar_guard_port/up_altar_guard_quality"));
 		Assert.False(HeroGuardModel.Inst.HeroGuardSkillDic["101"].isActived);
+		TestGame.Stop();
+	}
+
+	/// <summary>Corvin's guardian tab, his guardian unlocked at stage 1 with this exp (hero field 16: {Exp, Stage, Charms}; HeroGuardSkillConfig 103:
+	/// Lv.2 is stage 1's cap, each level costs Garb Thread, of 50 exp (ItemConfig 2001); HeroGuardSkillExpConfig: 100 exp for Lv.1, 300 for Lv.2).</summary>
+	static HeroGuardSkillWidget OpenCorvinsGuardian(string goods, int exp)
+	{
+		var guard = OpenGuardian("Corvin", Player(goods, "{\"103\",5,1500,0,0,0,[],0,[],[],[],[],0,[],[],[],{" + exp + ",1,[]}}"));
+		Assert.Equal("Guardian of Corvin", guard.transform.Find("Content/leftTittle/pic").GetComponent<UILabel>().text);
+		return guard;
+	}
+
+	static string GuardLabel(HeroGuardSkillWidget guard, string path) => guard.transform.Find(path).GetComponent<UILabel>().text;
+
+	[Fact]
+	public void Corvins_guardian_levels_up_on_garb_thread()
+	{
+		var guard = OpenCorvinsGuardian("{\"2001\",3}", 0);
+		Assert.Equal("Quick level up", GuardLabel(guard, "Content/skillConsumeRoot/upBtn/Label"));
+		PressIn(guard, "Content/skillConsumeRoot/upBtn");
+		// Three threads give 150 exp: Lv.1, 50 of the 200 toward Lv.2.
+		Assert.True(TestGame.RunUntil(() => HeroGuardModel.Inst.HeroGuardSkillDic["103"].lv == 1, 120));
+		Assert.Equal("/sgame/altar_guard_port/add_altar_guard_exp {heroid: 103, goods: \"2001,3\"}", Sent("/sgame/altar_guard_port/add_altar_guard_exp"));
+		Assert.Equal(150, HeroGuardModel.Inst.HeroGuardSkillDic["103"].exp);
+		Assert.Equal("[ffffff]Lv.1[-]", GuardLabel(guard, "Content/skillDescRoot/skillRoot/lv"));
+		Assert.Equal("50/200", GuardLabel(guard, "Content/skillConsumeRoot/progress/exp"));
+		Assert.Null(BagModel.inst.GetItemBySid("2001"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void At_its_stages_cap_a_guardian_needs_the_shards_to_rise()
+	{
+		// 300 exp: Lv.2, stage 1's cap; stage 2 takes 20 shards (StageUpConsume), the thread is not spent past the cap.
+		var guard = OpenCorvinsGuardian("{\"2001\",3},{\"2103\",19}", 300);
+		Assert.Equal("Stage up", GuardLabel(guard, "Content/skillConsumeRoot/upBtn/Label"));
+		PressIn(guard, "Content/skillConsumeRoot/upBtn");
+		Assert.Contains("Not enough to pay for it.", Tip());
+		Assert.Null(Sent("/sgame/altar_guard_port/up_altar_guard_quality"));
+		Assert.Null(Sent("/sgame/altar_guard_port/add_altar_guard_exp"));
+		Assert.Equal(1, HeroGuardModel.Inst.HeroGuardSkillDic["103"].stage);
+		Assert.Equal(3, BagModel.inst.GetItemBySid("2001").count);
+		Assert.Equal(19, BagModel.inst.GetItemBySid("2103").count);
 		TestGame.Stop();
 	}
 
