@@ -213,17 +213,10 @@ public class MiniGameTests
 
 	const string LA = "LapaActivityView";
 
-	/// <summary>Missing art: the slot machine's three reels and its fruit's sprite, which only its prefab holds.</summary>
-	static void Reels()
-	{
-		for (int i = 0; i < 3; i++) Art<UIWidget>(LA, "LapaLotteryView/panel/" + i);
-		Art<UISprite>(LA, "LapaLotteryView/item/fruit");
-	}
-
 	[Fact]
 	public void Lapa_spins_with_a_coin_and_shows_the_points_of_the_reply()
 	{
-		OpenFromCity("LapaGame", LA, Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{16001,2}")), Reels);
+		OpenFromCity("LapaGame", LA, Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{16001,2}")));
 		Assert.Equal("My points: 120", Text("myPoint", null, LA));
 		Assert.Equal("Owned:   2", Text("LapaLotteryView(Clone)", "count", LA));
 		Press("playBtn", null, LA);
@@ -236,7 +229,7 @@ public class MiniGameTests
 	[Fact]
 	public void Lapa_without_a_coin_says_so_and_sends_nothing()
 	{
-		OpenFromCity("LapaGame", LA, null, Reels);
+		OpenFromCity("LapaGame", LA);
 		Press("playBtn", null, LA);
 		Assert.True(Tip("You have no Lucky Coin."));
 		Assert.Empty(Sent("/sgame/active_port/active_lucky_fruit"));
@@ -325,6 +318,26 @@ public class MiniGameTests
 		UICamera.Click(Row(MM, "Pass 1 maps").Find("getBtn").gameObject);
 		Assert.Contains("active_sid: 2409, score: 1", ActivityTests2.SentOnce("/sgame/active_port/get_kiki_score_award"));
 		Assert.True(TestGame.RunUntil(() => MagicMirrorModel.inst.progressAwards[0].isGet));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Magic_mirror_a_block_dragged_into_the_light_turns_it_onto_the_target_and_wins_the_map()
+	{
+		// Map 4 (MagicMirrorLevelConfig): the light runs from the board's top-left corner down to the right; the block at
+		// column 2, row 2 stands outside it, the target is the centre of column 4, row 0.
+		OpenFromCity("MagicMirror", MM, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "[\"1\",\"2\",\"3\"]", "[\"4\",\"2\",\"3\"]")));
+		Transform grid = Under("cellView", "Grid", MM);
+		Assert.True(TestGame.RunUntil(() => grid.Find("3,1") != null && MagicMirrorMnager.GetInstance().endPos.Count == 1));
+		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(grid.Find("3,1/pos").position); // dropped on column 3, row 1, in the light's way
+		UICamera.Drag(grid.Find("2,2").gameObject, Vector2.zero);
+		TestGame.RunUntil(() => false, 3);
+		Engine.KeyUp = KeyCode.Mouse0;
+		Engine.Frame();
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/magic_mirror").Length == 2 && MagicMirrorModel.inst.passLevelCount == 1, 120));
+		Assert.Contains("active_sid: 2409, map_id: 4, type: \"move\", sid: 7, move_info: \"3,1\"", Sent("/sgame/active_port/magic_mirror")[0]);
+		Assert.Contains("active_sid: 2409, map_id: 4, type: \"win\"", Sent("/sgame/active_port/magic_mirror")[1]);
+		Assert.Equal(3, grid.Find("3,1").GetComponent<MapTiles>().cell.type);
 		TestGame.Stop();
 	}
 

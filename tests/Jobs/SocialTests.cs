@@ -239,9 +239,6 @@ public class SocialTests
 	static void OpenRanks()
 	{
 		EquipmentTests.MainCity();
-		// Missing art: the tabs' sprites, which the prefab names and the tab switch reads.
-		foreach (string tab in new[] { "Team", "Peak", "Arena", "Emigrated", "Union", "ArmyLevel" })
-			((GameObject)Resources.Load("UI/RankView")).transform.Find("Content/Tabs/" + tab).gameObject.AddComponent<UISprite>().spriteName = "tab_blue";
 		TestGame.Click("MainUIView", "secend");
 		TestGame.Click("MainUIView", "Rank");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RankView") && Ranks().Length == 2, 600));
