@@ -26,6 +26,7 @@ public class PveTests2
 	public void The_tower_shows_its_floor_and_round_and_a_fight_sends_the_chosen_heroes()
 	{
 		OpenTower();
+		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("ClimbTowerView", "Content/RoundInfo/FightValue") == "800", 300)); // the round's enemies are set up
 		Assert.Equal("Floor of Aries", EquipmentTests.Label("ClimbTowerView", "Content/Top/FloorInfo/Name"));
 		Assert.Equal("4", EquipmentTests.Label("ClimbTowerView", "Content/Bottom/Fight/Num"));
 		Assert.Equal("Round 1", EquipmentTests.Label("ClimbTowerView", "Content/RoundInfo/Number"));
