@@ -72,8 +72,11 @@ public class GameServer
             msg.addValue(extraKeyTermPairs[i], ErlTermText.Parse(extraKeyTermPairs[i + 1]));
         Stream last;
         lock (mClients) last = mClients.Count == 0 ? null : mClients[mClients.Count - 1];
-        if (last != null) send(last, msg);
+        if (last != null) { send(last, msg); System.Threading.Interlocked.Increment(ref Pushes); }
     }
+
+    /// <summary> Pushes sent so far. </summary>
+    public int Pushes;
 
     /// <summary> The reply for one request (also usable without a socket). </summary>
     public ErlKVMessage Answer(ErlKVMessage request)

@@ -16,15 +16,17 @@ static class TestGame
 		if (replyDir != null) Server.ReplyDir = replyDir;
 		Server.Start(Port);
 		Main main = Host.Boot();
-		awaiting = 0;
+		awaiting = pushesTaken = 0;
 		GlobalEvent.add(eYKNetEvent.SendMsg, args => awaiting++);
 		GlobalEvent.add(eYKNetEvent.ReceiveMsg, args => awaiting--);
+		GlobalEvent.add(eYKNetEvent.ReceiveGlobalMsg, args => pushesTaken++);
 		return main;
 	}
 
-	// Requests sent and not yet answered. A frame here takes no time, where Unity's takes some: frames that wait on
-	// a reply don't count against a RunUntil's budget (for up to 30 s), so a busy machine doesn't end it early.
-	static int awaiting;
+	// Requests sent and not yet answered, and pushes taken in. A frame here takes no time, where Unity's takes some:
+	// frames that wait on a reply or a push sent don't count against a RunUntil's budget (for up to 30 s), so a busy
+	// machine doesn't end it early.
+	static int awaiting, pushesTaken;
 
 	/// <summary>A returning player: the last server and account are saved, so the player only presses Play.</summary>
 	public static void StartAsReturningPlayer(string replyDir = null)
@@ -72,7 +74,9 @@ static class TestGame
 		{
 			if (done()) return true;
 			Engine.Frame();
-			if (awaiting > 0 && GlobalEvent.hasEvent(eYKNetEvent.ReceiveMsg) && DateTime.UtcNow < until) System.Threading.Thread.Sleep(1); else i++;
+			if ((awaiting > 0 && GlobalEvent.hasEvent(eYKNetEvent.ReceiveMsg) || Server != null && Server.Pushes > pushesTaken) && DateTime.UtcNow < until)
+				System.Threading.Thread.Sleep(1);
+			else i++;
 		}
 		return done();
 	}
