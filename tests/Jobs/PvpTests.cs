@@ -101,7 +101,7 @@ public class PvpTests
 	{
 		FUIButton b = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view) && (b = At<FUIButton>(view, path)) != null
-			&& b.isEnabled && (b.OnClickCallback ?? b.OnClickCallbackEnabledBtn) != null && !FUIButton.isDisabledBtn, 900), "no " + view + "/" + path + " to press");
+			&& b.isEnabled && (b.OnClickCallback ?? b.OnClickCallbackEnabledBtn) != null && !FUIButton.isDisabledBtn && !TestGame.NetMask(), 900), "no " + view + "/" + path + " to press");
 		UICamera.Click(b.gameObject);
 	}
 
@@ -146,6 +146,39 @@ public class PvpTests
 		Assert.Equal("Not enough diamonds.", Tip());
 		Assert.Null(Sent("/sgame/arena/buy_pk_times"));
 		Assert.Null(Sent("/sgame/arena/change_targets"));
+		Done();
+	}
+
+	[Fact]
+	public void Arena_challenge_from_a_tapped_opponent_is_fought_to_its_result_and_back_to_the_arena()
+	{
+		Arena();
+		Assert.True(TestGame.RunUntil(() => Label("ArenaUIView", "CenterRoot/StandPosRoot/StandPos2/InfoRoot/Name") == "Rival Two", 300));
+		Press("ArenaUIView", "CenterRoot/StandPosRoot/StandPos2/InfoRoot/StandPos2");
+		Press("ArenaUIView", "OppoentInfoView(Clone)/Content/BtnChallenge");
+		PveTests2.Pick("ArenaUIView", "101", "103");
+		EquipmentTests.Tap<ChooseRoleWigets>("ArenaUIView", "attack");
+		ActivityTests.Confirm(); // two of five places: fight anyway
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Matches("index: \"2\", array: \"101,103\", .* name: \"Rival Two\"", Sent("/sgame/arena/fight"));
+		Assert.True(TestGame.RunUntil(() => Label("GameOverView", "ArenaPoint/scoreBg/score") == "1500", 120)); // the points of the server's result
+		int infos = TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/arena/get_arena_info"));
+		TestGame.Click("GameOverView", "next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArenaUIView") && !TestGame.Shown("GameOverView"), 600));
+		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/arena/get_arena_info")) > infos, 300));
+		Done();
+	}
+
+	[Fact]
+	public void Arena_opponent_tapped_with_no_challenges_left_or_to_buy_gives_the_hint_and_fights_nothing()
+	{
+		string info = File.ReadAllText(Path.Combine(gs::GameServer.FindDefaultReplyDir(), "sgame/arena/get_arena_info.txt"));
+		Arena("/sgame/arena/get_arena_info", info.Replace(" 5,             % 5", " 0, % 5").Replace(" 0,             % 8", " 3, % 8")); // all three buys of VIP 0 made
+		Press("ArenaUIView", "CenterRoot/StandPosRoot/StandPos1/InfoRoot/StandPos1");
+		Assert.True(TestGame.RunUntil(() => Label<ArenaHintView>("Hint") != null, 120));
+		Assert.Equal("No challenges left today. A higher VIP level buys more.", Label<ArenaHintView>("Hint"));
+		Assert.Null(At<FUIButton>("ArenaUIView", "OppoentInfoView(Clone)/Content/BtnChallenge"));
+		Assert.Null(Sent("/sgame/arena/fight"));
 		Done();
 	}
 
@@ -430,10 +463,10 @@ public class PvpTests
 	[Fact]
 	public void Relic_sets_its_two_teams_after_an_empty_one_is_refused_and_logs_in_to_its_center()
 	{
-		City(5500);
+		City(5500, "/sgame/cross_battle_port/get_info", "{{\"2\",1765500000,1766100000,\"127.0.0.1\",18802},0}"); // play mode 2: keepers only (RoleConfig types[3] 2 or 3)
 		Panel("Relic");
 		const string signUp = "SignUpView(Clone)/", team = signUp + "CommonChooseTeam(Clone)/Content/";
-		Assert.True(TestGame.RunUntil(() => Label("RelicView", signUp + "PlayModeTitle") == "Two guards", 300));
+		Assert.True(TestGame.RunUntil(() => Label("RelicView", signUp + "PlayModeTitle") == "Keepers", 300));
 		Press("RelicView", signUp + "Btn");
 		Press("RelicView", team + "Save");
 		Assert.Equal("Every team needs at least one hero.", Tip());
@@ -443,7 +476,7 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Some teams are not full. Save them anyway?", 120));
 		Press("MessageBoxView", "Content/Btn2");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/center_cross_battle/get_player_info") != null, 300));
-		Assert.Matches("array_one: \"\\d+,\\d+\", array_two: \"\\d+\"", Sent("/sgame/cross_battle_port/create_team"));
+		Assert.Contains("array_one: \"102,104\", array_two: \"105\"", Sent("/sgame/cross_battle_port/create_team")); // from the keepers 102, 104, 105
 		Assert.Contains("type: 8", Sent("/sgame_center/center_login/login"));
 		Assert.True(TestGame.RunUntil(() => RelicModel.Inst.TeamData[1]?.Roles[0].HeroSid == "102", 120));
 		Done();
