@@ -82,6 +82,7 @@ public class PvpTests
 		Assert.NotNull(Sent("/sgame/arena_some/get_info"));
 		Assert.True(TestGame.RunUntil(() => Label("ArenaChooseView", "Content/Grid/0/challengeTimes/value") == "5", 120));
 		Assert.Equal("4", Label("ArenaChooseView", "Content/Grid/1/challengeTimes/value"));
+		Assert.Equal("Opens at level 10", Label("ArenaChooseView", "Content/Grid/2/overDesc")); // the galaxy battle isn't running
 		Done();
 	}
 
@@ -176,7 +177,7 @@ public class PvpTests
 		Arena("/sgame/arena/get_arena_info", info.Replace(" 5,             % 5", " 0, % 5").Replace(" 0,             % 8", " 3, % 8")); // all three buys of VIP 0 made
 		Press("ArenaUIView", "CenterRoot/StandPosRoot/StandPos1/InfoRoot/StandPos1");
 		Assert.True(TestGame.RunUntil(() => Label<ArenaHintView>("Hint") != null, 120));
-		Assert.Equal("No challenges left today. A higher VIP level buys more.", Label<ArenaHintView>("Hint"));
+		Assert.Equal("No fights left today. Buy more?", Label<ArenaHintView>("Hint"));
 		Assert.Null(At<FUIButton>("ArenaUIView", "OppoentInfoView(Clone)/Content/BtnChallenge"));
 		Assert.Null(Sent("/sgame/arena/fight"));
 		Done();
