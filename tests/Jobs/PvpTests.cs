@@ -160,9 +160,8 @@ public class PvpTests
 		PveTests2.Pick("ArenaUIView", "101", "103");
 		EquipmentTests.Tap<ChooseRoleWigets>("ArenaUIView", "attack");
 		ActivityTests.Confirm(); // two of five places: fight anyway
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.True(TestGame.RunUntil(() => Label("GameOverView", "ArenaPoint/scoreBg/score") == "1500", 30 * 120)); // the battle fought out: the points of the server's result
 		Assert.Matches("index: \"2\", array: \"101,103\", .* name: \"Rival Two\"", Sent("/sgame/arena/fight"));
-		Assert.True(TestGame.RunUntil(() => Label("GameOverView", "ArenaPoint/scoreBg/score") == "1500", 120)); // the points of the server's result
 		int infos = TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/arena/get_arena_info"));
 		TestGame.Click("GameOverView", "next");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArenaUIView") && !TestGame.Shown("GameOverView"), 600));
