@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Object = UnityEngine.Object;
 
 static class Art
 {
@@ -13,16 +14,306 @@ static class Art
 		// A button's label is its first child (read with GetChild(0)).
 		{ "UI/BuyPveView", p => Children(p, "Content/buyBtn/Label", "Content/closeBtn/Label") },
 		{ "UI/GoldPointingView", p => Children(p, "Content/GP/Btn_right/Label") },
+		{ "UI/RoleTalentView", p => Children(p, "Content/Prefabs/buttonPrefab/normal/Label", "Content/Prefabs/buttonPrefab/select/Label",
+			"Style/Content/ShowRoot/0/0", "Style/Content/ShowRoot/0/1", "Style/Content/ShowRoot/0/skill", "Style/Content/Tips/Label") },
+		{ "UI/ActivityView/SelectRewardWidget", p => Add<FUILabel>(p, "Conrtent/SelectBtn/Label") },
+
+		// Maps: a node per stage, city, boss or slot, where the code looks them up by index.
+		{ "UI/Level/1", p => { Children(p, "levels/0", "levels/1", "levels/2", "levels/3"); Named(p.Find("levels/1"), "x", "0", "y", "0", "z", "0"); } }, // 1-2, a large stage: where the camera goes
+		{ "UI/ArmyBoss/map", p => // a boss's level node says where the camera goes
+			{
+				Children(p, "roles/0", "back");
+				Add<Camera>(p, "move/Main Camera");
+				Add<Camera>(p, "move/role");
+				Named(p.Find("levels/0"), "x", "0", "y", "0", "z", "0");
+			} },
+		{ "UI/GuildFightMainView", p => Indexed(p, "cityRoot/", 4) },
+		{ "UI/GuildDefinitelyFightView", p => Indexed(p, "cityRoot/", 4) },
+		{ "UI/ClimbTowerView", p => Children(p, "Content/Roles/Models/1/0", "Content/Roles/Models/2/0", "Content/Roles/Models/2/1") },
+		{ "UI/GuardAthenaView", p => { for (int i = 1; i <= 4; i++) p.Find("Herald/herald/childs/" + i); } },
+		{ "UI/SharasojyuView", p => Indexed(p, "SharasojyuRevengeView/Content/productionPosition/", 10) },
+		{ "UI/BattleView", p => Indexed(p, "Content/EnemyGuardWidget/GuardNode/", 3) },
+		{ "UI/Microcosm/Nebulas/101", p => Children(p, "nebulas/0", "feelRegions/0") },
+		{ "UI/Microcosm/StarLifes/1", p => Indexed(p, "Content/hss/", 2) },
+
+		// Lineups and team slots.
+		{ "UI/GodTrial/FBTeamWidget", p =>
+			{
+				for (int i = 0; i < 4; i++) Children(p, "Content/Recomend/Teams/" + i + "/BG/TouXiang/0", "Content/Recomend/Teams/" + i + "/BG/TouXiang/1", "Content/Recomend/Teams/" + i + "/BG/TouXiang/2");
+				for (int i = 0; i < 3; i++) Children(p, "Content/Create/TeamPanel/Grid/" + i + "/BG/TouXiang/0", "Content/Create/TeamPanel/Grid/" + i + "/BG/TouXiang/Hero1", "Content/Create/TeamPanel/Grid/" + i + "/BG/TouXiang/Hero2");
+			} },
+		{ "UI/GuildFightView/GuildFightApplyWidgets", p => // its buttons' labels, the rival slots
+			{
+				Children(p, "Content/goBtn/Label", "Content/lineupBtn/Label", "Content/awardBtn/Label", "Content/descBtn/Label");
+				Indexed(p, "Content/matchResultShow/", 3);
+				for (int i = 0; i < 3; i++) Children(p, "Content/matchResultShow/2/" + i + "/icon", "Content/matchResultShow/2/" + i + "/name");
+			} },
+		{ "UI/TeamServerWarView", p => { for (int t = 0; t < 3; t++) Indexed(p, "SelectRolesView/Content/Teams/" + t + "/", 2); } },
+		{ "UI/SpaceTimeBattleView", p => Indexed(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/", 12) },
+		{ "UI/HeroGuardView/HeroGuardArtifice", p => { Indexed(p, "Content/artificeRoot/", 4); p.Find("Content/descItem/Label"); } },
+		{ "UI/ReBornView", p => Children(p, "Content/reBornRoot/0") },
+
+		// Lists and grids: an award table, a grid, a scroll view.
+		{ "UI/ActivityView/ExchangeView", p => Add<UITable>(p, "item/src") },
+		{ "UI/ActivityView/FestivalActView", p => Add<UITable>(p, "exchangeRoot/item/src") },
+		{ "UI/ActivitySevenDayView", p => Add<UITable>(p, "ExchangeSevenView/item/src") },
+		{ "UI/ActivityView/CollectView", p => Add<UIGrid>(p, "item/src") },
+		{ "UI/ActivityView/TotalCashView", p => Add<UIGrid>(p, "item/grid") },
+		{ "UI/ActivityView/TotalConsumeView", p => Add<UIGrid>(p, "item/grid") },
+		{ "UI/ActivityView/OnceRechargeView", p => Add<UIGrid>(p, "item/grid") },
+		{ "UI/ServerWarMatchView", p => Add<UIScrollView>(p, "Content/EnterFor/ScrollRect") },
+		{ "UI/AnniversaryGiftView", p => new GameObject("WidgetsRoot").transform.SetParent(p, false) }, // an empty container: on blank art Find makes the child it looks for
+
+		// Buttons, toggles, sprites and labels that only the prefab holds.
+		{ "UI/GetWayView", p => Add<FUIButton>(p, "Content/GetWays/GetWaysContent/GetWay/Btn") }, // the view reads the row's index from its parent's name
+		{ "UI/KikiPrankView", p => { foreach (string cup in new[] { "0", "1", "2" }) Add<FUIButton>(p, "Content/stoneRoot/" + cup); } },
+		{ "UI/SaintiaActivityView", p => { Add<FUIButton>(p, "Content/ActivityRoot/Activity_1"); foreach (string day in new[] { "1", "2", "3" }) Add<FUIButton>(p, "SaintiaLoginView/Days/" + day); } },
+		{ "UI/ActivityView/MonthCardView", p => { Add<FUIButton>(p, "awardItem"); Add<FUILabel>(p, "CardOne/get/Label"); Add<FUILabel>(p, "CardTwo/get/Label"); } },
+		{ "UI/RegressionView", p => { Add<FUIButton>(p, "RegreWidget/btns/btn_1"); Add<FUIButton>(p, "RegreWidget/btns/btn_2"); } },
+		{ "UI/ChooseRoleView/ChooseRoleView", p => Add<UIToggle>(p, "top/forward") }, // the row filter flips before its button reads it
+		{ "UI/RankView", p => { foreach (string tab in new[] { "Team", "Peak", "Arena", "Emigrated", "Union", "ArmyLevel" }) Add<UISprite>(p, "Content/Tabs/" + tab).spriteName = "tab_blue"; } },
+		{ "UI/LapaActivityView", p => { for (int i = 0; i < 3; i++) Add<UIWidget>(p, "LapaLotteryView/panel/" + i); Add<UISprite>(p, "LapaLotteryView/item/fruit"); } },
+		{ "UI/GalaxyBattleView/RankTimeAward", p => Children(p, "tips/label", "Box/talk") },
+		{ "UI/FetterRoadView", p => Children(p, "Level/BossView/Content/Main/GetStar/0") }, // a boss's star, copied for each star
+		{ "UI/ArenaMoreView", p => Add<UIWidget>(p, "ArenaCurrentInfo/Content/infoContent/info/FightCD") }, // the code hides the cooldown label's parent widget
+		// The fighter exam: its progress bar's background, whose width places the levels' points; the chooser's team card with
+		// its drop trigger (a 2D trigger, with the mark shown while the place is empty as its first child) and the card dragged
+		// onto it (a 2D trigger with a Rigidbody2D).
+		{ "UI/FighterExamView", p =>
+			{
+				Add<UIProgressBar>(p, "Content/progress").backgroundWidget = Add<UISprite>(p, "Content/progress/bg");
+				Children(p, "chooseRole/Content/prefabRoot/card/trigger/add");
+				Trigger2D(Add<BoxCollider2D>(p, "chooseRole/Content/prefabRoot/card/trigger"), 100f);
+				Trigger2D(Add<BoxCollider2D>(p, "chooseRole/Content/tempRole/hero"), 10f);
+				Add<Rigidbody2D>(p, "chooseRole/Content/tempRole/hero");
+			} },
+		// The cloth trial's chapters: buttons named by their ClothTrialConfig (and LevelConfig) ids.
+		{ "UI/ClothTrialView", p => { Add<FUIButton>(p, "Content/Main/ChapterParent/35500"); Add<FUIButton>(p, "Content/Main/ChapterParent/35501"); } },
+		{ "UI/StolelPracticeView", p => { UIWidget board = Add<UIWidget>(p, "Content/PlayPanel/touchSize"); board.width = 1000; board.height = 500; } },
+		{ "UI/FeteGodView", p =>
+			{
+				Named(p, "0", Material(), "1", Material(), "2", Material(), "3", Material(), "4", Material(), "5", Material()); // the statue qualities' materials
+				Add<UIToggle>(p, "StatueAttributeWidget/Content/TopShow/ToggleGroup/0").startsActive = true; // the helmet's tab, then its pendant's row
+				p.Find("StatueAttributeWidget/Content/DownShow/0");
+			} },
+		{ "UI/HeroRoleWidgets/HeroLikingView", p => // the affinity's two effect materials, the level-up effect's lettering
+			{
+				Named(p, "Liking", Material(), "LikingClose", Material());
+				Add<MeshRenderer>(p, "Content/RoleEffect/Bg/Dengjitisheng/Dengjitisheng/zi").materials = new[] { Material() };
+			} },
+
+		// The card screens: the home's five slots (real widget roots, so that the home sets up their HomeCardItemView as in
+		// Unity), the card faces' star templates, the compose and break-down slots.
+		{ "UI/RoleEquipCardView", p =>
+			{
+				for (int i = 0; i < 5; i++) CardSlot(p.Find("HomeView/Cards"), i);
+				Children(p, "MyBagView/Content/CardBag/CardItem/Enabled/Stars/0", "MyBagView/Content/CardShow/Card/Enabled/Stars/0",
+					"StrongStarView/Content/CardShow/Card/Enabled/Stars/0", "StrongStarView/Content/StarBag/Result/Stars/0",
+					"ComposesView/ChildCards/Root/0/Enabled/Stars/0", "ComposesView/ChildCards/Root/1/Enabled/Stars/0", "ComposesView/ParentCard/Enabled/Stars/0",
+					"BagView/Content/menu/bigCardItem/Enabled/Stars/0", "ComposesView/History/Root/0", "BagView/Content/menu/smallCardItem/Stars/0",
+					"RecycleView/Content/Bottom/smallCard/Size/Stars/0", "RecycleView/Content/Center/CardItem/Enabled/Stars/0",
+					"RecycleView/Content/Center/Rebirth/RebirthCard/Enabled/Stars/0", "CardLotteryView/AwardCardShow/card/Enabled/Stars/0");
+			} },
+		// The summon screens' effects: the first child, named as the effect, holds the camera that the screen stretches.
+		{ "Effect/UI/zhaohuan_chouka/ZhaohuanBg", p => Add<Camera>(p, "ZhaohuanBg/Main Camera/Camera") },
+		{ "Effect/UI/zhaohuan_chouka/Zhaohuan_jinka", p => Add<Camera>(p, "Zhaohuan_jinka/Main Camera/Camera") },
+		{ "Effect/UI/zhaohuan_chouka/Zhaohuan_yinka", p => Add<Camera>(p, "Zhaohuan_yinka/Main Camera/Camera") },
+		{ "Effect/UI/zhaohuan_chouka/Zhaohuan_zika", p => Add<Camera>(p, "Zhaohuan_zika/Main Camera/Camera") },
+		{ "Effect/UI/zhaohuan_chouka/Zhaohuan_xianshika", p => Add<Camera>(p, "Zhaohuan_xianshika/Main Camera/Camera") },
+		{ "Effect/UI/zhaohuan_chouka/Zhaohuan_HuanXiaka", p => Add<Camera>(p, "Zhaohuan_HuanXiaka/Main Camera/Camera") },
+		{ "UI/RoleEquipCard/CardDetailView", p => Children(p, "Stars/0") },
+		{ "UI/LimitorceSummonView", p => Children(p, "Content/Card/0/cardItem/Enabled/Stars/0", "AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0") },
+		{ "UI/LuckSummonView", p => Children(p, "card/Content/Card/0/cardItem/Enabled/Stars/0", "card/AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0") },
+
+		// 3D screens: a view's type (a full screen or a bar, not a window), models' colliders where a tap picks them, cameras,
+		// places in front of a camera.
+		{ "UI/MainUIView", p => Add<ViewInfo>(p).ViewType = eViewType.Select }, // whose close the history keeps
+		{ "UI/BossFightMainView", p =>
+			{
+				Add<ViewInfo>(p).ViewType = eViewType.FullView;
+				Add<ViewInfo>(p, "UserTitle").ViewType = eViewType.EventView;
+				Children(p, "BossInfo/DiffItem/DiffInfo/Diff/Num1", "BossInfo/DiffItem/DiffInfo/Diff/Num2"); // a difficulty's number marks
+				for (int i = 1; i <= 7; i++) p.Find("Boss3DView/StandPosRoot/Boss" + i).localPosition = new Vector3(i * 2 - 8, 0, 5);
+			} },
+		{ "UI/RollingTipsView", p => Add<ViewInfo>(p, "Qpanel/Content/RollingTipsLabel").ViewType = eViewType.EventView },
+		{ "Model/role_101", p => Add<BoxCollider>(p) },
+		{ "Model/role_102", p => Add<BoxCollider>(p) },
+		{ "Model/role_103", p => Add<BoxCollider>(p) },
+		{ "Model/role_104", p => Add<BoxCollider>(p) },
+		{ "Model/role_105", p => Add<BoxCollider>(p) },
+		{ "UI/HadesInvasionView/HadesLevel", p =>
+			{
+				Add<Camera>(p, "Camera");
+				for (int pos = 1; pos <= 2; pos++) // row 1's two bosses, their sprites on the boss layer
+				{
+					p.Find("Src/Boss/1_" + pos).localPosition = new Vector3(pos == 1 ? -2 : 2, 0, 5);
+					p.Find("Src/Boss/1_" + pos + "/icon").gameObject.layer = 10;
+				}
+			} },
+		{ "UI/MazeView", p =>
+			{
+				Transform scene = p.Find("Content/root/Scene/1001");
+				Add<BoxCollider>(scene, "Root/blockPrefab"); // a cell's hit box
+				scene.Find("Camera").localPosition = new Vector3(0, 10, 0); // looking down at the floor
+				scene.Find("Camera").localRotation = Quaternion.Euler(90, 0, 0);
+			} },
+
+		// Mini-games: the archery range's first balloon place (right of the archer), its arrow and balloon with their trigger
+		// colliders; the Miss Yarn board's named models, materials and sprite, its camera's child, its lists' scroll views.
+		{ "UI/ArcheryView", p => p.Find("ArcheryBattleView/Content/ArcheryRoot/BalloonRoot/Balloon_1").localPosition = new Vector3(400, 0, 0) },
+		{ "UI/ArcheryView/Arrow", p => Trigger(p) },
+		{ "UI/ArcheryView/Balloon", p => Trigger(p) },
+		{ "UI/MissYarnView", p =>
+			{
+				foreach (string list in new[] { "BuffRoot", "SkillRoot" }) Add<UIScrollView>(p, "Content/" + list + "/ScrollView");
+				Children(p, "Content/PrefabRoot/Icon/Sprite", "map/Camera/bg");
+				Named(p.Find("map"), "taizi", Resources.Load("UI/MissYarn/taizi"), "man", Resources.Load("UI/MissYarn/man"), "dice", Resources.Load("UI/MissYarn/dice"),
+					"1", Material(), "2", Material(), "3", Material(), "spr", Sprite.Create(null, new Rect(), Vector2.zero));
+			} },
+		{ "UI/MissYarn/man", p => Add<MeshRenderer>(p, "model") },
+		// The magic mirror's board: laid out in pixels as under NGUI's root (its content scaled to a unit a pixel for the UI
+		// camera here), a grid of 115-pixel tiles (6 columns of 4), a tile's corners, centre, frame and a hit box tagged
+		// "Role" that the dragged tile's trigger meets, a target's reach (its "pos" child).
+		{ "UI/MagicMirrorView", p =>
+			{
+				Transform content = p.Find("Content");
+				content.localScale = Vector3.one / 72;
+				content.Find("leftTop").localPosition = new Vector3(-345, 230, 0);
+				content.Find("rightDown").localPosition = new Vector3(345, -230, 0);
+				UIGrid grid = Add<UIGrid>(content, "cellView/Grid");
+				grid.transform.localPosition = new Vector3(-345, 230, 0);
+				grid.arrangement = UIGrid.Arrangement.Vertical;
+				grid.maxPerLine = 4;
+				grid.cellWidth = grid.cellHeight = 115;
+				Transform cell = content.Find("prefabRoot/cell");
+				Add<FUIButton>(cell);
+				cell.Find("right").localPosition = new Vector3(115, -115, 0);
+				cell.Find("pos").localPosition = new Vector3(57.5f, -57.5f, 0);
+				Add<UISprite>(cell, "light");
+				Add<UISprite>(cell, "light/Sprite");
+				BoxCollider box = Add<BoxCollider>(cell);
+				box.center = new Vector3(57.5f, -57.5f, 0);
+				box.size = new Vector3(115, 115, 1);
+				cell.gameObject.tag = "Role";
+				Transform moved = content.Find("cellView/moveTempCell");
+				box = Add<BoxCollider>(moved);
+				box.center = new Vector3(57.5f, -57.5f, 0);
+				box.isTrigger = true;
+				Add<Rigidbody>(moved);
+				Add<UISprite>(content, "prefabRoot/EndPos");
+				content.Find("prefabRoot/EndPos/pos").localPosition = new Vector3(20, 0, 0);
+			} },
+
 	};
 
 	public static void Place(string path, GameObject prefab)
 	{
 		if (prefabs.TryGetValue(path, out Action<Transform> place)) place(prefab.transform);
+		if (scripts.TryGetValue(path, out Action<Transform> carry)) carry(prefab.transform);
+	}
+
+	// The game's own scripts. Unity answers GetComponent with null for a script that an object doesn't carry, and code
+	// that adds its script when it is absent rests on that; so a blank placeholder carries none (Engine.IsScript) but
+	// those placed here, the scripts that the code shows a prefab carries: a component read with no AddComponent
+	// fallback. A script is a component type of the game's assemblies, but the framework's widgets and prefab data
+	// (src/Framework/UI: F-widgets, ViewInfo, the Inspector entries), which stay blank art as NGUI's widgets do.
+	static readonly string[] gameAssemblies = { "Assembly-CSharp", "Framework", "BattleSystem" };
+	static readonly Type[] blankArt =
+	{
+		typeof(FUILabel), typeof(FUIButton), typeof(FUITexture), typeof(FUIScrollView), typeof(FUIProgress), typeof(FUINumber),
+		typeof(FUISound), typeof(FUIToggleTween), typeof(NoopUIScrollView), typeof(AutoDefaultAtlasSprite), typeof(TweenLabelNumber),
+		typeof(InspectorDictionary), typeof(InspectorDictionaryEx), typeof(InspectorAddScriptArgs), typeof(InspectorPlayUIEffect),
+		typeof(InspectorSetRenderQueue),
+	};
+
+	public static bool IsScript(Type type) =>
+		Array.IndexOf(gameAssemblies, type.Assembly.GetName().Name) >= 0 && !Array.Exists(blankArt, t => t.IsAssignableFrom(type));
+
+	// Prefab path -> the scripts it carries.
+	static readonly Dictionary<string, Action<Transform>> scripts = new Dictionary<string, Action<Transform>>
+	{
+		// ArcheryBattleView's effects read their ShaderQueue at once.
+		{ "UI/ArcheryView", p => Carry(p.Find("ArcheryBattleView/Tips/ArcheryTipsView/Content"), typeof(ShaderQueue),
+			"EffectPre", "BoomEffect", "FireEffect", "AccumulateEffect") },
+		// ArenaMoreEditTeam's hero card in a slot (a copy of Temple).
+		{ "UI/ArenaMoreView", p => Made(p, typeof(HeroItemCommon), "ArenaChooseRole/Temple/InfoRoot") },
+		// TechEffectItem's donation widget under the tech screen's Content (an internal class, named).
+		{ "UI/SociatySystemView", p => Made(p, Runtime.GetType("SociatySienceWidget"), "SociatyTech/Content/SociatySienceWidget") },
+	};
+
+	// The script on the prefab's child at each path ("" the root).
+	static void Carry(Transform prefab, Type script, params string[] paths)
+	{
+		foreach (string path in paths) prefab.Find(path).gameObject.AddComponent(script);
+	}
+
+	// A child that the code makes, with its script, when Find misses it. On blank art Find makes it instead, and the
+	// code takes its branch for one already made: it carries the script the code reads there, inactive until the code
+	// shows it (the prefab's copies don't run it).
+	static void Made(Transform prefab, Type script, string path)
+	{
+		Carry(prefab, script, path);
+		prefab.Find(path).gameObject.SetActive(false);
 	}
 
 	// On blank art Find makes the children it looks for.
 	static void Children(Transform prefab, params string[] paths)
 	{
 		foreach (string path in paths) prefab.Find(path);
+	}
+
+	// Children named 0..count-1 under a path.
+	static void Indexed(Transform prefab, string path, int count)
+	{
+		for (int i = 0; i < count; i++) prefab.Find(path + i);
+	}
+
+	// The component T that the prefab carries on this child (or on itself).
+	static T Add<T>(Transform prefab, string path = null) where T : Component
+	{
+		GameObject go = path == null ? prefab.gameObject : prefab.Find(path).gameObject;
+		return go.TryGetComponent(out T c) ? c : go.AddComponent<T>();
+	}
+
+	// The prefab's named values (InspectorDictionaryEx): name, value, ...; a string value is its text, else its asset.
+	static void Named(Transform prefab, params object[] namesAndValues)
+	{
+		InspectorDictionaryEx named = Add<InspectorDictionaryEx>(prefab);
+		for (int i = 0; i < namesAndValues.Length; i += 2)
+		{
+			named.Keys.Add((string)namesAndValues[i]);
+			object value = namesAndValues[i + 1];
+			named.Values.Add(value is string s ? new InspectorDictionaryEx.DicValue { Str = s } : new InspectorDictionaryEx.DicValue { Obj = (Object)value });
+		}
+	}
+
+	static Material Material() => new Material((Shader)null);
+
+	// A trigger collider, with the Rigidbody that lets it meet the others.
+	static void Trigger(Transform prefab)
+	{
+		BoxCollider box = Add<BoxCollider>(prefab);
+		box.size = new Vector3(60, 60, 1);
+		box.isTrigger = true;
+		Add<Rigidbody>(prefab);
+	}
+
+	// A home card slot as the prefab holds it: a real widget root (not blank art) whose two looks are blank.
+	static void CardSlot(Transform cards, int i)
+	{
+		Transform slot = new GameObject(i.ToString(), typeof(ViewInfoWidgets)).transform;
+		slot.SetParent(cards, false);
+		foreach (string look in new[] { "Enabled", "Disabled" })
+		{
+			Transform blank = ((GameObject)Resources.Load("UI/RoleEquipCardView/HomeView/Cards/" + i + "/" + look)).transform;
+			if (look == "Enabled") blank.Find("Stars/0");
+			blank.SetParent(slot, false);
+		}
+	}
+
+	static void Trigger2D(BoxCollider2D box, float size)
+	{
+		box.isTrigger = true;
+		box.size = new Vector2(size, size);
 	}
 }

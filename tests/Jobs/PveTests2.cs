@@ -5,16 +5,9 @@ using Xunit;
 
 public class PveTests2
 {
-	// Missing art: the tower's enemy stands, one layout per enemy count with a slot per enemy.
-	static void TowerArt()
-	{
-		var models = ((GameObject)Resources.Load("UI/ClimbTowerView")).transform.Find("Content/Roles/Models");
-		models.Find("1/0"); models.Find("2/0"); models.Find("2/1");
-	}
-
 	static void OpenTower(string replies = null)
 	{
-		ActivityTests.OpenFromCity("ClimbTower", "ClimbTowerView", replies, TowerArt);
+		ActivityTests.OpenFromCity("ClimbTower", "ClimbTowerView", replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ClimbTowerView", "Name").text != "", 300));
 	}
 
@@ -71,14 +64,6 @@ public class PveTests2
 		TestGame.Stop();
 	}
 
-	// Missing art: the god trial's team cards and team slots, each with its heads (a player, then two heroes).
-	static void GodTrialArt()
-	{
-		var w = ((GameObject)Resources.Load("UI/GodTrial/FBTeamWidget")).transform;
-		for (int i = 0; i < 4; i++) foreach (string s in new[] { "0", "1", "2" }) w.Find("Content/Recomend/Teams/" + i + "/BG/TouXiang/" + s);
-		for (int i = 0; i < 3; i++) foreach (string s in new[] { "0", "Hero1", "Hero2" }) w.Find("Content/Create/TeamPanel/Grid/" + i + "/BG/TouXiang/" + s);
-	}
-
 	static Transform GodTrial(string path) => BaseView.showViewDic["GodTrialView"].transform.Find(path);
 
 	/// <summary>Picks a hero from the god trial's hero list (its rows are the model's heroes in order).</summary>
@@ -95,7 +80,6 @@ public class PveTests2
 	public void The_god_trial_lists_todays_stages_and_a_team_made_with_two_heroes_is_created()
 	{
 		PvpTests.City(38000); // level 28, where the god trial opens
-		GodTrialArt();
 		PveTests.OpenTrial(5);
 		Transform stage = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodTrialView") && (stage = GodTrial("Content/FBChooseWidgetRoot").GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == "1")) != null));
@@ -129,7 +113,7 @@ public class PveTests2
 	{
 		string replies = TestGame.Replies(), file = System.IO.Path.Combine(replies, "sgame/role/get_user.txt");
 		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace("{[],0},", "{[{\"1001\",0,0,0,3,0,0}],0},").Replace(" 0,              % 6 vip exp", " " + vipExp + ", % 6 vip exp"));
-		BattleTests.EnterStage(new[] { "101", "102", "103", "104", "105" }, "{1,[],3}", replies, "1002", LargeStageArt);
+		BattleTests.EnterStage(new[] { "101", "102", "103", "104", "105" }, "{1,[],3}", replies, "1002");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		TestGame.Click("GameOverView", "Jump");
@@ -137,14 +121,6 @@ public class PveTests2
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData?.Id == "1002", 900));
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["LevelView"].GetComponentsInChildren<Transform>().Any(t => t.name == "sd_1"), 300));
 	}
-
-	// Missing art: where the chapter map's camera goes for its large stage (1-2), on the map's node of that stage.
-	class StageCamera : InspectorDictionaryEx
-	{
-		public StageCamera() { foreach (string xyz in new[] { "x", "y", "z" }) InspectorDic[xyz] = new DicValue { Str = "0" }; }
-	}
-
-	static void LargeStageArt() => ((GameObject)Resources.Load("UI/Level/1")).transform.Find("levels/1").gameObject.AddComponent<StageCamera>();
 
 	[Fact]
 	public void A_won_large_stage_is_swept_once_by_a_VIP_and_the_sweep_shows_its_awards()
@@ -208,8 +184,6 @@ public class PveTests2
 	public void The_bond_battlefield_from_the_artifact_hub_lists_its_roads_and_fights_an_unlocked_boss()
 	{
 		EquipmentTests.OpenHub(false);
-		// Missing art: the boss panel's star, which the panel copies for each star of a boss.
-		((GameObject)Resources.Load("UI/FetterRoadView")).transform.Find("Level/BossView/Content/Main/GetStar/0");
 		EquipmentTests.PressAt("ArtifactMainEntryView", "Content/grid/Fetter");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FetterRoadView") && EquipmentTests.Label("FetterRoadView", "Content/Num") == "Fights left today: 4", 300));
 		EquipmentTests.PressAt("FetterRoadView", "Content/RightBtn");
@@ -237,15 +211,124 @@ public class PveTests2
 		TestGame.Stop();
 	}
 
+	/// <summary>The go button of the daily task of the bond stages (2303), pressed by a player of <paramref name="exp"/>.</summary>
+	static void BondTask(int exp)
+	{
+		string replies = exp >= 12000 ? PvpTests.Player(exp, TestGame.Replies()) : TestGame.Replies();
+		TestGame.Reply(replies, "/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", " 1200,", " " + exp + ",").Replace("{\"9001\",[],0}", "{\"9001\",[],0},{\"2303\",[0],0}"));
+		ActivityTests.OpenFromCity("TaskSystem", "TaskSystemView", replies);
+		TaskItem task = null;
+		Assert.True(TestGame.RunUntil(() => (task = BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<TaskItem>().FirstOrDefault(r => r.transform.Find("taskName").GetComponent<UILabel>().text == "Bond stages")) != null, 300));
+		UICamera.Click(task.transform.Find("go").gameObject);
+	}
+
+	[Fact]
+	public void Below_level_15_the_bond_stages_task_gives_their_level_and_opens_nothing()
+	{
+		BondTask(1200);
+		Assert.True(ActivityTests.Tip("Bond stages open at level 15."));
+		Assert.False(TestGame.Shown("JiBanMainView"));
+		Assert.Empty(ActivityTests.Sent("/sgame/fetter_duplicate/get_fetter_info"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_bond_stages_open_from_their_daily_task_and_a_chapters_first_stage_is_fought_with_its_heroes()
+	{
+		BondTask(12000); // a level-15 player
+		Transform chapters = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JiBanMainView") && (chapters = BaseView.showViewDic["JiBanMainView"].transform.Find("Offset/Panel/ChapterRoot")).childCount == 2, 300));
+		Assert.Single(ActivityTests.Sent("/sgame/fetter_duplicate/get_fetter_info"));
+		Assert.Equal(new[] { "Bow and Shield", "Twin Stars" }, new[] { "0", "1" }.Select(c => chapters.Find(c + "/name").GetComponent<UILabel>().text)); // the chapter under way, then the one whose hero (106) is missing
+		Assert.True(chapters.Find("1/Cover").gameObject.activeSelf);
+		UICamera.Click(chapters.Find("0/Icon").gameObject);
+		JiBanChapterLevelView levels = null;
+		Assert.True(TestGame.RunUntil(() => (levels = BaseView.showViewDic["JiBanMainView"].GetComponentsInChildren<JiBanChapterLevelView>().FirstOrDefault()) != null, 300));
+		Assert.Equal("Bow and Shield I", levels.transform.Find("LevelRoot/Level1/noPass/Name").GetComponent<UILabel>().text);
+		UICamera.Click(levels.transform.Find("LevelRoot/Level1/noPass/icon").gameObject);
+		EquipmentTests.Tap<JiBanLevelDesView>("JiBanMainView", "FightBtn");
+		EquipmentTests.Tap<ChooseRoleWigets>("JiBanMainView", "attack");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal("{chapter: 801, sid: 8001, array: \"101,102\"}", ActivityTests.Sent("/sgame/fetter_duplicate/fight").Single().Substring("/sgame/fetter_duplicate/fight ".Length));
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		Assert.Contains("chapter: 801, sid: 8001,", ActivityTests.Sent("/sgame/fight/result").Single());
+		TestGame.Click("GameOverView", "Jump");
+		TestGame.Click("GameOverView", "next"); // back to the bond stages, on the chapter fought
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JiBanMainView") && BaseView.showViewDic["JiBanMainView"].GetComponentsInChildren<JiBanChapterLevelView>().Any(), 1800));
+		Assert.Equal(2, ActivityTests.Sent("/sgame/fetter_duplicate/get_fetter_info").Length);
+		TestGame.Stop();
+	}
+
+	/// <summary>The fighter exam from the challenge hub, for a level-32 player.</summary>
+	static void OpenFighterExam()
+	{
+		PvpTests.City(50000); // level 32, where the fighter exam opens
+		PveTests.OpenTrial(6);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FighterExamView") && EquipmentTests.Label("FighterExamView", "Content/condition/Label") != "", 300));
+	}
+
+	/// <summary>The fighter exam's team chooser, from its fight button.</summary>
+	static FighterExChooseRoleWidget ChooseFighters()
+	{
+		OpenFighterExam();
+		EquipmentTests.PressAt("FighterExamView", "Content/fightBtn");
+		FighterExChooseRoleWidget choose = null;
+		Assert.True(TestGame.RunUntil(() => (choose = BaseView.showViewDic["FighterExamView"].GetComponentsInChildren<FighterExChooseRoleWidget>().FirstOrDefault()) != null
+			&& GuildTests.Label(choose, "Content/condition/Label").text != "", 300));
+		return choose;
+	}
+
+	[Fact]
+	public void A_fighter_exam_level_is_fought_with_the_chosen_fighters_to_its_win()
+	{
+		var choose = ChooseFighters();
+		Assert.Equal(new[] { "Trial 1", "The gate", "Win" }, new[] { "title/lab1", "title/lab2", "condition/Label" }.Select(l => GuildTests.Label(choose, "Content/" + l).text));
+		Assert.Equal("1930", GuildTests.Label(choose, "Content/chooseRole/Fight/num").text); // the fighters chosen: 950 + 980
+		EquipmentTests.Tap<FighterExChooseRoleWidget>("FighterExamView", "fightBtn");
+		TestGame.Click("MessageBoxView", "Btn2"); // two of five fighters: fight anyway
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Single(ActivityTests.Sent("/sgame/fighter_trial_port/fight"));
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		Assert.Contains("sid: 28001", ActivityTests.Sent("/sgame/fight/result").Single());
+		Assert.Equal(1, FighterExamModel.inst.passLevelCount);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_fighter_offered_and_dragged_onto_an_empty_team_place_joins_the_team()
+	{
+		var choose = ChooseFighters();
+		var monk = choose.transform.Find("Content/rolePanel/Table").GetComponentsInChildren<FighterExRole>().Single(r => r.cacheSid == "103");
+		var place = choose.transform.Find("Content/chooseRole/Table").GetChild(2).Find("trigger"); // the third place: empty
+		var held = choose.transform.Find("Content/tempRole/hero").gameObject;
+		Camera ui = Main.inst.UI_NGUIRoot.transform.Find("Camera").GetComponent<Camera>();
+		Input.mousePosition = ui.WorldToScreenPoint(monk.transform.position);
+		Assert.True(TestGame.RunUntil(() => { UICamera.Drag(monk.transform.Find("hero/icon").gameObject, Vector2.zero); return held.activeSelf; }, 120)); // once the offered card has turned over
+		Input.mousePosition = ui.WorldToScreenPoint(place.position);
+		Assert.True(TestGame.RunUntil(() => (held.transform.position - place.position).magnitude < 0.01f, 30));
+		PveClickTests.TapAt(ui, place); // let go over the place
+		Assert.True(TestGame.RunUntil(() => FighterExamModel.inst.fighters.Contains("103"), 300));
+		Assert.Equal("/sgame/fighter_trial_port/select_character {choose_id: 103}", ActivityTests.Sent("/sgame/fighter_trial_port/select_character").Single());
+		Assert.Equal("2920", GuildTests.Label(choose, "Content/chooseRole/Fight/num").text); // 950 + 980 + 990
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_free_refresh_of_the_fighter_exams_fighters_shows_the_new_offer_and_one_free_refresh_less()
+	{
+		var choose = ChooseFighters();
+		Assert.Equal("Free today: 2/2", GuildTests.Label(choose, "Content/refreshBtn/need/Label").text);
+		EquipmentTests.Tap<FighterExChooseRoleWidget>("FighterExamView", "refreshBtn");
+		Assert.True(TestGame.RunUntil(() => GuildTests.Label(choose, "Content/refreshBtn/need/Label").text == "Free today: 1/2", 300));
+		Assert.Equal(new[] { "105", "103", "104" }, FighterExamModel.inst.serverFighters);
+		Assert.Single(ActivityTests.Sent("/sgame/fighter_trial_port/refresh_character"));
+		TestGame.Stop();
+	}
+
 	[Fact]
 	public void The_fighter_exam_shows_todays_level_refuses_a_sweep_before_its_levels_are_passed_and_offers_its_fighters()
 	{
-		PvpTests.City(50000); // level 32, where the fighter exam opens
-		// Missing art: the progress bar's background, whose width places the levels' points.
-		var bar = ((GameObject)Resources.Load("UI/FighterExamView")).transform.Find("Content/progress");
-		bar.GetComponent<UIProgressBar>().backgroundWidget = bar.Find("bg").GetComponent<UISprite>();
-		PveTests.OpenTrial(6);
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FighterExamView") && EquipmentTests.Label("FighterExamView", "Content/condition/Label") != "", 300));
+		OpenFighterExam();
 		Assert.Equal("Losses allowed today: 3 (lost 0/3)", EquipmentTests.Label("FighterExamView", "Content/condition/Label"));
 		Assert.Equal("Sweep 2 levels", EquipmentTests.Label("FighterExamView", "Content/sweepBtn/Label"));
 		Assert.Equal(4, BaseView.showViewDic["FighterExamView"].transform.Find("Content/progress/pointRoot").childCount); // the 4 levels of today's map

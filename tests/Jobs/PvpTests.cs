@@ -185,7 +185,7 @@ public class PvpTests
 	[Fact]
 	public void Multi_arena_joins_with_the_one_key_lineup_after_the_empty_one_is_refused()
 	{
-		ArenaMenu(5500);
+		ArenaMenu(5500, SixHeroes());
 		Press("ArenaChooseView", "Content/Grid/1/icon");
 		Press("ArenaMoreView", "ArenaJoin(Clone)/Content/viewContent/BtnJoin");
 		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/BtnSure");
@@ -194,7 +194,12 @@ public class PvpTests
 		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/oneKeyBtn");
 		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/BtnSure");
 		Assert.True(TestGame.RunUntil(() => ArenaMoreModel.Inst.ArenaStart, 120));
-		Assert.Contains("first: \"", Sent("/sgame/arena_some/enrollment"));
+		Assert.Equal("/sgame/arena_some/enrollment {first: \"101,103,104,106,102\", alternates: \"105\"}", Sent("/sgame/arena_some/enrollment"));
+		Assert.Equal(new[] { "101", "102", "103", "104", "106" }, ArenaMoreModel.Inst.DefenseFirstTeam.OrderBy(h => h));
+		Assert.Equal(new[] { "105" }, ArenaMoreModel.Inst.DefenseSubTeam);
+		string power = BagModel.inst.RoleDataList.Sum(r => r.Fighting).ToString();
+		Assert.True(TestGame.RunUntil(() => Label("ArenaMoreView", "ArenaCurrentInfo(Clone)/Content/infoContent/info/Fighting/Value") == power, 120));
+		Assert.True(TestGame.RunUntil(() => Label("ArenaMoreView", "ArenaCurrentInfo(Clone)/Content/playerContent/pos1/Name") == "Rival Ana", 60));
 		Done();
 	}
 
@@ -202,9 +207,6 @@ public class PvpTests
 	internal static void Galaxy(string info)
 	{
 		ArenaMenu(5500, "% 10 galaxy", info, "/sgame/astrogeddon/get_info", info);
-		// Missing art: the rank award widget's tip label and box bubble, children its prefab holds.
-		Transform award = ((GameObject)Resources.Load("UI/GalaxyBattleView/RankTimeAward")).transform;
-		award.Find("tips/label"); award.Find("Box/talk");
 		Assert.True(TestGame.RunUntil(() => Label("ArenaChooseView", "Content/Grid/2/challengeTimes/value") != null, 120));
 	}
 
@@ -371,9 +373,6 @@ public class PvpTests
 		City(5500, routeAndTerm);
 		Panel("TeamServerWar");
 		Assert.True(TestGame.RunUntil(() => Label("TeamServerWarView", TeamWarEnroll + "LastChampion/TeamName") == "Starlight", 300));
-		// Missing art: the enrolment chooser's three teams of two slots, children its prefab holds.
-		Transform chooser = BaseView.showViewDic["TeamServerWarView"].ViewInfo.DicGet("SelectRolesView");
-		for (int t = 0; t < 3; t++) for (int i = 0; i < 2; i++) chooser.Find("Content/Teams/" + t + "/" + i);
 	}
 
 	[Fact]
@@ -489,10 +488,11 @@ public class PvpTests
 		Panel("Relic");
 		const string info = "/sgame_center/center_cross_battle/get_player_info";
 		Assert.True(TestGame.RunUntil(() => Sent(info) != null, 300));
+		Assert.True(TestGame.RunUntil(() => ConnectManager.manager().getConnectStatus("127.0.0.1", gs::GameServer.BattlePort) == ConnectManager.STATUS_OPEN, 300));
 		TestGame.RunUntil(() => false, 60);
-		Assert.Equal(ConnectManager.STATUS_OPEN, ConnectManager.manager().getConnectStatus("127.0.0.1", gs::GameServer.BattlePort));
 		int asked = TestGame.Server.Requests.Count(q => q.StartsWith(info));
 		TestGame.Server.Push("cross_battle_msg", "0"); // the battle log changed: the code asks for the center's info again
+		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Count(q => q.StartsWith(info)) > asked, 300));
 		TestGame.RunUntil(() => false, 120);
 		Assert.Equal(asked + 1, TestGame.Server.Requests.Count(q => q.StartsWith(info)));
 		Done();
@@ -534,9 +534,6 @@ public class PvpTests
 		Panel("SpaceTimeBattle");
 		const string signUp = "SignUpView(Clone)/Content/";
 		Assert.True(TestGame.RunUntil(() => Label("SpaceTimeBattleView", signUp + "Time") == "Sign-up ends 12/18 23:20.", 300));
-		// Missing art: the lineup's twelve slots (six teams of two), children its prefab holds.
-		Transform lineup = BaseView.showViewDic["SpaceTimeBattleView"].ViewInfo.DicGet("SpaceTBSelelctRoleView");
-		for (int i = 0; i < 12; i++) lineup.Find("Content/TeamBtnRoot/PreliminariesTeam/" + i);
 		Press("SpaceTimeBattleView", signUp + "SiginUp");
 		Assert.True(TestGame.RunUntil(() => SpaceTimeBattleModel.Inst.CanInBattleRoleCount == 2, 60)); // the lineup has started: six teams of two
 		Press("SpaceTimeBattleView", "SpaceTBSelelctRoleView(Clone)/Content/oneKeyBtn");
@@ -584,8 +581,6 @@ public class PvpTests
 	public void Server_war_signs_up_two_teams_after_an_empty_one_is_refused()
 	{
 		City(82000); // level 40, where the server war opens
-		// Missing art: the server list's scroll view, a part its prefab holds.
-		((GameObject)Resources.Load("UI/ServerWarMatchView")).transform.Find("Content/EnterFor/ScrollRect").gameObject.AddComponent<UIScrollView>();
 		Panel("ServerWar");
 		Assert.True(TestGame.RunUntil(() => Label("ServerWarMatchView", "Content/LabelGroup/desc") == "Sign-up until 2025-12-18.", 300));
 		Assert.Equal("S1", Label("ServerWarMatchView", "Table/server(Clone)"));
