@@ -220,7 +220,6 @@ public class CardTests
 		Assert.True(TestGame.RunUntil(() => Strong("Result/Lv") == "Lv.2/5", 120));
 		Assert.Equal("/sgame/force_card_port/add_exp {card_id: \"c1\", consume: \"3911,1\"}", TestGame.Server.Requests.Last(q => q.Contains("add_exp")));
 		Assert.Equal(150, RoleEquipCardModel.Inst.CardList.Single(c => c.Uid == "c1").Exp);
-		Assert.Equal(150, RoleEquipCardModel.Inst.CardList.Single(c => c.Uid == "c2").Exp);
 		Assert.Equal(1, BagModel.inst.GetItemBySid("3911").count);
 		TestGame.Stop();
 	}

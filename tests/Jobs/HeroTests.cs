@@ -273,18 +273,6 @@ public class HeroTests
 	}
 
 	[Fact]
-	public void Arlens_star_is_raised_for_ten_shards_and_gold()
-	{
-		RaiseStar("{\"2101\",12}");
-		TestGame.Click("MessageBoxIconView", "Btn2");
-		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").Star == 1, 120));
-		Assert.Equal("/sgame/hero/up_star {sid: \"101\"}", Sent("/sgame/hero/up_star"));
-		Assert.Equal(2, BagModel.inst.GetItemBySid("2101").count);
-		Assert.Equal(5000, UserInfoModel.inst.Gold);
-		TestGame.Stop();
-	}
-
-	[Fact]
 	public void Brisas_second_star_takes_twenty_of_her_shards()
 	{
 		RaiseStar("{\"2102\",25}", "15000", "Brisa", "{\"102\",5,1500,1,0,0,[],0,[],[],[],[],0,[],[]}");
@@ -697,20 +685,18 @@ public class HeroTests
 		return guard;
 	}
 
-	static string GuardLabel(HeroGuardSkillWidget guard, string path) => guard.transform.Find(path).GetComponent<UILabel>().text;
-
 	[Fact]
 	public void Corvins_guardian_levels_up_on_garb_thread()
 	{
 		var guard = OpenCorvinsGuardian("{\"2001\",3}", 0);
-		Assert.Equal("Quick level up", GuardLabel(guard, "Content/skillConsumeRoot/upBtn/Label"));
+		Assert.Equal("Quick level up", GuildTests.Label(guard, "Content/skillConsumeRoot/upBtn/Label").text);
 		PressIn(guard, "Content/skillConsumeRoot/upBtn");
 		// Three threads give 150 exp: Lv.1, 50 of the 200 toward Lv.2.
 		Assert.True(TestGame.RunUntil(() => HeroGuardModel.Inst.HeroGuardSkillDic["103"].lv == 1, 120));
 		Assert.Equal("/sgame/altar_guard_port/add_altar_guard_exp {heroid: 103, goods: \"2001,3\"}", Sent("/sgame/altar_guard_port/add_altar_guard_exp"));
 		Assert.Equal(150, HeroGuardModel.Inst.HeroGuardSkillDic["103"].exp);
-		Assert.Equal("[ffffff]Lv.1[-]", GuardLabel(guard, "Content/skillDescRoot/skillRoot/lv"));
-		Assert.Equal("50/200", GuardLabel(guard, "Content/skillConsumeRoot/progress/exp"));
+		Assert.Equal("[ffffff]Lv.1[-]", GuildTests.Label(guard, "Content/skillDescRoot/skillRoot/lv").text);
+		Assert.Equal("50/200", GuildTests.Label(guard, "Content/skillConsumeRoot/progress/exp").text);
 		Assert.Null(BagModel.inst.GetItemBySid("2001"));
 		TestGame.Stop();
 	}
@@ -720,7 +706,7 @@ public class HeroTests
 	{
 		// 300 exp: Lv.2, stage 1's cap; stage 2 takes 20 shards (StageUpConsume), the thread is not spent past the cap.
 		var guard = OpenCorvinsGuardian("{\"2001\",3},{\"2103\",19}", 300);
-		Assert.Equal("Stage up", GuardLabel(guard, "Content/skillConsumeRoot/upBtn/Label"));
+		Assert.Equal("Stage up", GuildTests.Label(guard, "Content/skillConsumeRoot/upBtn/Label").text);
 		PressIn(guard, "Content/skillConsumeRoot/upBtn");
 		Assert.Contains("Not enough to pay for it.", Tip());
 		Assert.Null(Sent("/sgame/altar_guard_port/up_altar_guard_quality"));

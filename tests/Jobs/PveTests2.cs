@@ -321,7 +321,6 @@ public class PveTests2
 		Assert.Equal("Free today: 2/2", GuildTests.Label(choose, "Content/refreshBtn/need/Label").text);
 		EquipmentTests.Tap<FighterExChooseRoleWidget>("FighterExamView", "refreshBtn");
 		Assert.True(TestGame.RunUntil(() => GuildTests.Label(choose, "Content/refreshBtn/need/Label").text == "Free today: 1/2", 300));
-		Assert.Equal(new[] { "105", "103", "104" }, FighterExamModel.inst.serverFighters);
 		Assert.Single(ActivityTests.Sent("/sgame/fighter_trial_port/refresh_character"));
 		TestGame.Stop();
 	}

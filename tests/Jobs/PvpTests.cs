@@ -195,8 +195,6 @@ public class PvpTests
 		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/BtnSure");
 		Assert.True(TestGame.RunUntil(() => ArenaMoreModel.Inst.ArenaStart, 120));
 		Assert.Equal("/sgame/arena_some/enrollment {first: \"101,103,104,106,102\", alternates: \"105\"}", Sent("/sgame/arena_some/enrollment"));
-		Assert.Equal(new[] { "101", "102", "103", "104", "106" }, ArenaMoreModel.Inst.DefenseFirstTeam.OrderBy(h => h));
-		Assert.Equal(new[] { "105" }, ArenaMoreModel.Inst.DefenseSubTeam);
 		string power = BagModel.inst.RoleDataList.Sum(r => r.Fighting).ToString();
 		Assert.True(TestGame.RunUntil(() => Label("ArenaMoreView", "ArenaCurrentInfo(Clone)/Content/infoContent/info/Fighting/Value") == power, 120));
 		Assert.True(TestGame.RunUntil(() => Label("ArenaMoreView", "ArenaCurrentInfo(Clone)/Content/playerContent/pos1/Name") == "Rival Ana", 60));

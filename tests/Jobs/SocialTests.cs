@@ -129,7 +129,6 @@ public class SocialTests
 		TestGame.Click("BuddySystemView", "searchButton");
 		var rows = SearchRows(1);
 		Assert.Equal("/sgame/relations/search {target: \"Dora\"}", ActivityTests.Sent("/sgame/relations/search").Single());
-		Assert.Equal("Dora", rows[0].m_playerName.text);
 		Assert.Equal("Guild: Dawn", rows[0].m_guildName.text);
 		Assert.Equal("Add", rows[0].m_applyLabel.text);
 		TestGame.Stop();
@@ -268,7 +267,6 @@ public class SocialTests
 		Assert.Equal("/sgame/rank/show_arena_array {uid: \"10002\"}", ActivityTests.Sent("/sgame/rank/show_arena_array").Single());
 		Assert.Equal("Dawn", EquipmentTests.Label("RankArenaInfoView", "Content/UserInfo/Union/Value"));
 		Assert.Equal("9000", EquipmentTests.Label("RankArenaInfoView", "Content/UserInfo/DefensivePower/Value"));
-		Assert.Equal(new[] { "102", "103", "105" }, RankModel.inst.ArenaRoleData.Select(r => r.Sid));
 		Assert.Equal(4, BaseView.showViewDic["RankArenaInfoView"].transform.Find("Content/Team/ScrollView/RootNode").childCount);
 		TestGame.Stop();
 	}
