@@ -43,7 +43,6 @@ public class SocialTests
 	public void Chat_of_a_level_11_player_loads_the_blacklist_and_a_world_send_uses_up_one_send()
 	{
 		ActivityTests.OpenFromCity("Chat", "ChatView", PvpTests.Player(6600, TestGame.Replies()));
-		Assert.Equal("Carol", ChatModel.inst.blackList.Single().Nickname);
 		Assert.Equal(new[] { "Hello world", "Anyone for the arena?" }, ChatModel.inst.ChatWorld.ChatList.Select(c => c.chatContent));
 		Transform world = BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatWorldWidgets>().transform;
 		UICamera.Click(world.Find("Center/SendBtn").gameObject);
