@@ -62,6 +62,14 @@ static class TestGame
 		SceneManager.s_SceneCameraDic.Clear();
 		AssetsCachePool.cacheDic.Clear();
 		AssetsCachePool.sameLoadDic.Clear();
+		SceneManager.s_CurrentScene = SceneManager.s_LastScene = "";
+		// Nor a battle scene manager, a result or a screen queued for the main city's next show by the last battle.
+		BattleSceneManager.inst = null;
+		GameOverController.m_overData = null;
+		MainUIController.s_CallBack = null;
+		MainUIController.s_ShowEventAndArgs = null;
+		MainUIController.onShowedDispatchEvent = eEventName.NULL;
+		MainUIController.onDispatchEventNoShowMainUI = false;
 		ToolTipsManager.Instance = new ToolTipsManager();
 		// Nor the input locks whose timed unlock Clear() dropped.
 		((System.Collections.IDictionary)typeof(BaseView).GetField("LockUIFlagDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
