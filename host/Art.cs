@@ -114,13 +114,6 @@ static class Art
 					"RecycleView/Content/Bottom/smallCard/Size/Stars/0", "RecycleView/Content/Center/CardItem/Enabled/Stars/0",
 					"RecycleView/Content/Center/Rebirth/RebirthCard/Enabled/Stars/0", "CardLotteryView/AwardCardShow/card/Enabled/Stars/0");
 			} },
-		// The summon screens' effects: the first child, named as the effect, holds the camera that the screen stretches.
-		{ "Effect/UI/zhaohuan_chouka/ZhaohuanBg", p => Add<Camera>(p, "ZhaohuanBg/Main Camera/Camera") },
-		{ "Effect/UI/zhaohuan_chouka/Zhaohuan_jinka", p => Add<Camera>(p, "Zhaohuan_jinka/Main Camera/Camera") },
-		{ "Effect/UI/zhaohuan_chouka/Zhaohuan_yinka", p => Add<Camera>(p, "Zhaohuan_yinka/Main Camera/Camera") },
-		{ "Effect/UI/zhaohuan_chouka/Zhaohuan_zika", p => Add<Camera>(p, "Zhaohuan_zika/Main Camera/Camera") },
-		{ "Effect/UI/zhaohuan_chouka/Zhaohuan_xianshika", p => Add<Camera>(p, "Zhaohuan_xianshika/Main Camera/Camera") },
-		{ "Effect/UI/zhaohuan_chouka/Zhaohuan_HuanXiaka", p => Add<Camera>(p, "Zhaohuan_HuanXiaka/Main Camera/Camera") },
 		{ "UI/RoleEquipCard/CardDetailView", p => Children(p, "Stars/0") },
 		{ "UI/LimitorceSummonView", p => Children(p, "Content/Card/0/cardItem/Enabled/Stars/0", "AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0") },
 		{ "UI/LuckSummonView", p => Children(p, "card/Content/Card/0/cardItem/Enabled/Stars/0", "card/AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0") },
@@ -205,6 +198,13 @@ static class Art
 			} },
 
 	};
+
+	// The summon screens' effects: the first child, named as the effect, holds the camera that the screen stretches.
+	static Art()
+	{
+		foreach (string effect in new[] { "ZhaohuanBg", "Zhaohuan_jinka", "Zhaohuan_yinka", "Zhaohuan_zika", "Zhaohuan_xianshika", "Zhaohuan_HuanXiaka" })
+			prefabs.Add("Effect/UI/zhaohuan_chouka/" + effect, p => Add<Camera>(p, effect + "/Main Camera/Camera"));
+	}
 
 	public static void Place(string path, GameObject prefab)
 	{

@@ -270,18 +270,25 @@ public class GuildTests
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void A_boss_is_summoned_from_the_trial_but_not_one_above_the_legion_level()
+	/// <summary>The trial's boss summons, their count shown as <paramref name="left"/>, and the summon's stage rows.</summary>
+	static (ArmySummonBossView, ArmySummonBossStage[]) SummonStages(string left, params (string, string)[] variants)
 	{
-		OpenActivity<ArmyTrialView>("3");
+		OpenActivity<ArmyTrialView>("3", variants);
 		TestGame.Click("ArmyTrialView", "BossSum");
 		ArmySummonBossView bosses = null;
 		Assert.True(TestGame.RunUntil(() => (bosses = BaseView.showViewDic["ArmyTrialView"].GetComponentsInChildren<ArmySummonBossView>().FirstOrDefault()) != null && bosses.UI_BossList.Count == 2));
-		Assert.Equal("Fire Drake", bosses.UI_BossName.text);
-		Assert.Equal("Summons left: 2", bosses.UI_SurplusNumber.text);
+		Assert.Equal(left, bosses.UI_SurplusNumber.text);
 		UICamera.Click(bosses.UI_SummonBtn.gameObject);
 		ArmySummonBossStage[] stages = null;
 		Assert.True(TestGame.RunUntil(() => (stages = bosses.GetComponentsInChildren<ArmySummonBossStage>()).Length == 2));
+		return (bosses, stages);
+	}
+
+	[Fact]
+	public void A_boss_is_summoned_from_the_trial_but_not_one_above_the_legion_level()
+	{
+		var (bosses, stages) = SummonStages("Summons left: 2");
+		Assert.Equal("Fire Drake", bosses.UI_BossName.text);
 		UICamera.Click(stages[1].UI_SummonBtn.gameObject);
 		Assert.True(Tip("The legion's level is too low for this boss."));
 		UICamera.Click(stages[0].UI_SummonBtn.gameObject);
@@ -296,15 +303,8 @@ public class GuildTests
 	[Fact]
 	public void A_boss_summon_with_none_left_is_refused_with_the_servers_reason()
 	{
-		OpenActivity<ArmyTrialView>("3", ("/sgame/army_call_port/call_boss", "max_call_boss_times"),
+		var (_, stages) = SummonStages("Summons left: 0", ("/sgame/army_call_port/call_boss", "max_call_boss_times"),
 			("/sgame/army_call_port/get_info", "{20,[],3,3,[],[],[],5,0,3,[],[]}"));
-		TestGame.Click("ArmyTrialView", "BossSum");
-		ArmySummonBossView bosses = null;
-		Assert.True(TestGame.RunUntil(() => (bosses = BaseView.showViewDic["ArmyTrialView"].GetComponentsInChildren<ArmySummonBossView>().FirstOrDefault()) != null && bosses.UI_BossList.Count == 2));
-		Assert.Equal("Summons left: 0", bosses.UI_SurplusNumber.text);
-		UICamera.Click(bosses.UI_SummonBtn.gameObject);
-		ArmySummonBossStage[] stages = null;
-		Assert.True(TestGame.RunUntil(() => (stages = bosses.GetComponentsInChildren<ArmySummonBossStage>()).Length == 2));
 		UICamera.Click(stages[0].UI_SummonBtn.gameObject);
 		TestGame.Click("MessageBoxView", "Btn2");
 		Assert.True(Tip("No summons left today."));
