@@ -8,9 +8,13 @@ static class TestGame
 {
 	public const int Port = 18801;
 	public static gs::GameServer Server;
+	// This run's own settings folder: a battle caches the tables' rows there and reads them back by line, so a run beside
+	// another checkout's must not share it.
+	static readonly string RunDataPath = Directory.CreateTempSubdirectory("game-persistent-").FullName;
 
 	public static Main Start(string replyDir = null)
 	{
+		Engine.PersistentDataPath = RunDataPath;
 		Stop();
 		Server = new gs::GameServer();
 		if (replyDir != null) Server.ReplyDir = replyDir;
