@@ -180,12 +180,25 @@ public class PveTests
 		TestGame.Stop();
 	}
 
-	/// <summary>A player who has passed stages 1-1 and 1-2 with three stars: the chapters field of role/get_user.</summary>
-	static string StagesPassed()
+	/// <summary>A player of <paramref name="exp"/> who has passed stages 1-1 and 1-2 with three stars: the chapters field of role/get_user.</summary>
+	static string StagesPassed(int exp = 1200)
 	{
 		string replies = TestGame.Replies(), file = System.IO.Path.Combine(replies, "sgame/role/get_user.txt");
-		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace("{[],0},", "{[{\"1001\",0,0,0,3,0,0},{\"1002\",0,0,0,3,0,0}],0},"));
+		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace(" 1200,", " " + exp + ",").Replace("{[],0},", "{[{\"1001\",0,0,0,3,0,0},{\"1002\",0,0,0,3,0,0}],0},"));
 		return replies;
+	}
+
+	[Fact]
+	public void A_level_2_player_is_refused_stage_1_3_of_level_3_with_its_tip()
+	{
+		TestGame.StartAsReturningPlayer(StagesPassed(200)); // level 2 (UserConfig); LevelConfig 1003's maxLv is 3
+		TestGame.Click("MainUIView", "Level");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData?.Id == "1003", 600));
+		TestGame.Click("LevelView", "GoNextLevel");
+		TestGame.Click("LevelView", "next");
+		Assert.Equal(Lang.get("tips_cantOpenForLv"), Tip());
+		Assert.Empty(ActivityTests.Sent("/sgame/duplicate/fight"));
+		TestGame.Stop();
 	}
 
 	[Fact]

@@ -247,6 +247,7 @@ public class PveTests2
 		Assert.True(TestGame.RunUntil(() => (levels = BaseView.showViewDic["JiBanMainView"].GetComponentsInChildren<JiBanChapterLevelView>().FirstOrDefault()) != null, 300));
 		Assert.Equal("Bow and Shield I", levels.transform.Find("LevelRoot/Level1/noPass/Name").GetComponent<UILabel>().text);
 		UICamera.Click(levels.transform.Find("LevelRoot/Level1/noPass/icon").gameObject);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["JiBanMainView"].GetComponentsInChildren<UILabel>().Any(l => l.text == "1.Fight with Arlen and Brisa (level 1+)"), 300)); // LevelConfig 8001's maxLv
 		EquipmentTests.Tap<JiBanLevelDesView>("JiBanMainView", "FightBtn");
 		EquipmentTests.Tap<ChooseRoleWigets>("JiBanMainView", "attack");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
