@@ -39,11 +39,12 @@ public class ArtifactTests
 		Assert.Equal("Trial of the Bow", desc.transform.Find("Content/title").GetComponent<UILabel>().text);
 		Assert.Equal("1/3", desc.transform.Find("Content/title/value").GetComponent<UILabel>().text); // the next level of the three before the breakthrough
 		EquipmentTests.Tap<ArtifactFightDescView>(V, "next");
-		PveTests2.Pick(V, "101", "102");
+		PveTests2.Pick(V, "103", "105");
 		EquipmentTests.Tap<ChooseRoleWigets>(V, "attack");
 		ActivityTests.Confirm();
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 900));
-		Assert.Equal(new[] { "/sgame/artifact_port/fight {sid: 2001, array: \"101,102\"}" }, ActivityTests.Sent("/sgame/artifact_port/fight"));
+		Assert.Equal(new[] { "/sgame/artifact_port/fight {sid: 2001, array: \"103,105\"}" }, ActivityTests.Sent("/sgame/artifact_port/fight"));
+		Assert.True(TestGame.RunUntil(() => BattleSceneManager.inst?.Scene?.MyRoles[0][0].Select(r => r.Sid).SequenceEqual(new[] { "103", "105" }) == true, 60));
 		TestGame.Stop();
 	}
 

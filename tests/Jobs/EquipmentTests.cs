@@ -161,17 +161,19 @@ public class EquipmentTests
 	}
 
 	[Fact]
-	public void Buying_stamina_costs_the_first_price_and_counts_down_the_purchases()
+	public void Buying_stamina_costs_the_days_price_and_counts_down_the_purchases()
 	{
 		OpenBuyPve();
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("BuyPveView", "numHint").text == "Purchases left today: 3"));
-		Assert.Equal("50", TestGame.Find<UILabel>("BuyPveView", "num").text);
+		Assert.Equal("200", TestGame.Find<UILabel>("BuyPveView", "num").text); // the 4th buy's: BuyPveConfig's last row
+		// The more-times event's three bonus buys are made: none is left, and the next buy has none.
+		Assert.Equal("Bonus buys left: 0", Label("BuyPveView", "Content/activity/desc/Label"));
+		Assert.Equal("The next buy gives 0 extra stamina", Label("BuyPveView", "Content/activity/desc/value"));
 		TestGame.Click("BuyPveView", "buyBtn");
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.PvePoint == 180));
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/buy_pve"));
-		Assert.Equal(450, UserInfoModel.inst.RMB);
+		Assert.Equal(300, UserInfoModel.inst.RMB);
 		Assert.Equal("Purchases left today: 2", TestGame.Find<UILabel>("BuyPveView", "numHint").text);
-		Assert.Equal("100", TestGame.Find<UILabel>("BuyPveView", "num").text);
 		TestGame.Stop();
 	}
 

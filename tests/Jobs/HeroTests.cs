@@ -429,7 +429,7 @@ public class HeroTests
 
 	static void OpenHallOfFame()
 	{
-		OpenHero("Arlen", Player("", "\"101\",5,1500", "\"102\",5,1500"));
+		OpenHero("Dalia", Player("", "\"101\",5,1500", "\"104\",5,1500"));
 		TestGame.Click("HeroRoleView", "HOF");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HOFView") && TestGame.Find<FUILabel>("HOFView", "name")?.text == "Orion", 120));
 	}
@@ -438,10 +438,11 @@ public class HeroTests
 	public void Hall_of_fame_lists_a_heros_best_players_and_pages_to_the_next_hero()
 	{
 		OpenHallOfFame();
-		Assert.Equal("/sgame/cross_hero_rank/get_rank {type: 0, hero_sid: 101}", Sent("/sgame/cross_hero_rank/get_rank"));
+		Assert.Equal("/sgame/cross_hero_rank/get_rank {type: 0, hero_sid: 104}", Sent("/sgame/cross_hero_rank/get_rank"));
 		Assert.Equal(2, HOFModel.inst.roleName.Count);
+		Assert.EndsWith("Dalia", EquipmentTests.Label("HOFView", "Content/roleName/Label")); // the reply's hero, as asked
 		TestGame.Click("HOFView", "right");
-		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_hero_rank/get_rank").EndsWith("hero_sid: 102}"), 120));
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_hero_rank/get_rank").EndsWith("hero_sid: 105}"), 120));
 		TestGame.Stop();
 	}
 

@@ -151,17 +151,31 @@ public class PvpTests
 	}
 
 	[Fact]
+	public void Arena_challenge_is_bought_for_its_diamonds_when_none_is_left()
+	{
+		string info = File.ReadAllText(Path.Combine(gs::GameServer.FindDefaultReplyDir(), "sgame/arena/get_arena_info.txt"));
+		Arena("/sgame/arena/get_arena_info", info.Replace(" 5,             % 5", " 0, % 5"));
+		Press("ArenaUIView", "DownRightRoot/BtnChangeChallenger");
+		EquipmentTests.Tap<ArenaComfirmView>("ArenaUIView", "BtnSure");
+		Assert.True(TestGame.RunUntil(() => Label("ArenaUIView", "DownRightRoot/LeftChallengeTimes") == "1/5", 120));
+		Assert.Equal("/sgame/arena/buy_pk_times {}", Sent("/sgame/arena/buy_pk_times"));
+		Assert.Equal(450, UserInfoModel.inst.RMB); // the first buy's 50 (ArenaCostConfig 2)
+		Done();
+	}
+
+	[Fact]
 	public void Arena_challenge_from_a_tapped_opponent_is_fought_to_its_result_and_back_to_the_arena()
 	{
 		Arena();
 		Assert.True(TestGame.RunUntil(() => Label("ArenaUIView", "CenterRoot/StandPosRoot/StandPos2/InfoRoot/Name") == "Rival Two", 300));
 		Press("ArenaUIView", "CenterRoot/StandPosRoot/StandPos2/InfoRoot/StandPos2");
 		Press("ArenaUIView", "OppoentInfoView(Clone)/Content/BtnChallenge");
-		PveTests2.Pick("ArenaUIView", "101", "103");
+		PveTests2.Pick("ArenaUIView", "103", "105");
 		EquipmentTests.Tap<ChooseRoleWigets>("ArenaUIView", "attack");
 		ActivityTests.Confirm(); // two of five places: fight anyway
 		Assert.True(TestGame.RunUntil(() => Label("GameOverView", "ArenaPoint/scoreBg/score") == "1500", 30 * 120)); // the battle fought out: the points of the server's result
-		Assert.Matches("index: \"2\", array: \"101,103\", .* name: \"Rival Two\"", Sent("/sgame/arena/fight"));
+		Assert.Matches("index: \"2\", array: \"103,105\", .* name: \"Rival Two\"", Sent("/sgame/arena/fight"));
+		Assert.Equal(new[] { "103", "105" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid)); // the heroes picked fought
 		int infos = TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/arena/get_arena_info"));
 		TestGame.Click("GameOverView", "next");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArenaUIView") && !TestGame.Shown("GameOverView"), 600));

@@ -121,7 +121,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void Friend_search_shows_the_player_of_the_name_typed()
+	public void Friend_search_shows_the_player_of_the_name_typed_and_add_sends_them_a_request()
 	{
 		SearchTab(2);
 		TestGame.Find<UIInput>("BuddySystemView", "content").value = "Dora";
@@ -130,6 +130,10 @@ public class SocialTests
 		Assert.Equal("/sgame/relations/search {target: \"Dora\"}", ActivityTests.Sent("/sgame/relations/search").Single());
 		Assert.Equal("Guild: Dawn", rows[0].m_guildName.text);
 		Assert.Equal("Add", rows[0].m_applyLabel.text);
+		EquipmentTests.Tap<SearchBuddyItem>("BuddySystemView", "applyButton");
+		Assert.True(TestGame.RunUntil(() => rows[0].m_applyLabel.text == "Requested"));
+		Assert.Equal("/sgame/relations/apply {uid: \"10007\"}", ActivityTests.Sent("/sgame/relations/apply").Single());
+		Assert.True(BuddySystemModel.s_instance.ApplyCacheDic.ContainsKey("10007"));
 		TestGame.Stop();
 	}
 
@@ -257,7 +261,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void A_rank_row_opens_the_players_detail_with_their_defence_lineup()
+	public void A_rank_row_opens_the_players_detail_with_their_defence_lineup_and_adds_them()
 	{
 		OpenRanks();
 		UICamera.Click(Ranks()[0].transform.Find("back").gameObject);
@@ -267,6 +271,10 @@ public class SocialTests
 		Assert.Equal("Dawn", EquipmentTests.Label("RankArenaInfoView", "Content/UserInfo/Union/Value"));
 		Assert.Equal("9000", EquipmentTests.Label("RankArenaInfoView", "Content/UserInfo/DefensivePower/Value"));
 		Assert.Equal(4, BaseView.showViewDic["RankArenaInfoView"].transform.Find("Content/Team/ScrollView/RootNode").childCount);
+		TestGame.Click("RankArenaInfoView", "Btn");
+		Assert.True(ActivityTests.Tip("Friend request sent."));
+		Assert.Equal("/sgame/relations/apply {uid: \"10002\"}", ActivityTests.Sent("/sgame/relations/apply").Single());
+		Assert.Equal((int)FriendState.APPLY, RankModel.inst.TeamRankData[0].applyFriendState);
 		TestGame.Stop();
 	}
 

@@ -85,16 +85,17 @@ public class SocialTests2
 	}
 
 	[Fact]
-	public void A_friend_battle_sends_the_team_and_is_fought_out()
+	public void A_friend_battle_is_fought_out_by_the_team_picked()
 	{
 		var card = OpenFriendCard(5500);
 		Assert.Equal("Fight (3 left)", Text(card, "Content/battleBtn/Label"));
 		UICamera.Click(card.Find("Content/battleBtn").gameObject);
-		PveTests2.Pick("BuddySystemView", "101", "102");
+		PveTests2.Pick("BuddySystemView", "103", "104");
 		TestGame.Click("BuddySystemView", "attack");
 		ActivityTests.Confirm(); // two of five places: fight anyway
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
-		Assert.Contains("array: \"101,102\"", ActivityTests.Sent("/sgame/relations/fight").Single());
+		Assert.Contains("array: \"103,104\"", ActivityTests.Sent("/sgame/relations/fight").Single());
+		Assert.Equal(new[] { "103", "104" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
 		Assert.Equal("33000", BattleSceneManager.inst.LevelDB.id);
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		Assert.NotEmpty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true));

@@ -322,16 +322,15 @@ public class StewardTests
 		Assert.Empty(ActivityTests.Sent("/sgame/shara/house_keeper_resource_gain"));
 		TestGame.Stop();
 	}
-	/// <summary>The steward's summon layout for the one-draw summons (choose 1; the lottery's own draw reads another layout).</summary>
-	static string Summoned() => PvpTests.Term(null, "sgame/lucky_draw/execute.choose=5");
-
 	[Fact]
-	public void The_free_diamond_summon_is_drawn_once()
+	public void The_free_diamond_summon_is_drawn_once_beside_the_gold_summons()
 	{
-		Open(Player("", "/sgame/lucky_draw/execute", Summoned()));
-		Run("Diamond Summon");
-		Awards("2", "3000", "1");
-		Assert.Equal(new[] { "/sgame/lucky_draw/execute {id: 22001, choose: 1}" }, ActivityTests.Sent("/sgame/lucky_draw/execute"));
+		Open(Player(""));
+		Run("Gold Summon", "Diamond Summon");
+		Awards("2", "3000", "3", "1");
+		Assert.Equal(new[] { "/sgame/lucky_draw/execute {id: 22000, choose: 5}", "/sgame/lucky_draw/execute {id: 22001, choose: 1}" }, ActivityTests.Sent("/sgame/lucky_draw/execute"));
+		Assert.Equal(3, BagModel.inst.GetItemBySid("15002").count); // the diamond summon's, beside the gold summons' 15001
+		Assert.Equal(5, BagModel.inst.GetItemBySid("15001").count);
 		Assert.Equal("Done today", State("Diamond Summon"));
 		TestGame.Stop();
 	}
@@ -340,13 +339,14 @@ public class StewardTests
 	public void The_free_vip_summon_is_drawn_once_one_is_left()
 	{
 		// One free VIP draw left today: the lottery wheels of role/get_user (slot 24).
-		string replies = Player("", "/sgame/lucky_draw/execute", Summoned()), user = Path.Combine(replies, "sgame/role/get_user.txt");
+		string replies = Player(""), user = Path.Combine(replies, "sgame/role/get_user.txt");
 		File.WriteAllText(user, File.ReadAllText(user).Replace("{22003,0,0,0,0}", "{22003,0,1,0,0}"));
 		Open(replies);
 		Assert.Equal("Free 1/1", State("VIP Summon"));
 		Run("VIP Summon");
-		Awards("2", "3000", "1");
+		Awards("1", "5000");
 		Assert.Equal(new[] { "/sgame/lucky_draw/execute {id: 22003, choose: 1}" }, ActivityTests.Sent("/sgame/lucky_draw/execute"));
+		Assert.Equal(15000, UserInfoModel.inst.Gold);
 		Assert.Equal("Done today", State("VIP Summon"));
 		TestGame.Stop();
 	}
