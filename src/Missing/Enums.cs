@@ -747,6 +747,7 @@ public enum eSpaceTimeBattleType
 
 public enum eTeamServerWarState
 {
+	Rest = -1, // before sign-up: below Enroll (TeamServerWarView), while Prepare stays the unset state and Partition..GroupFight4 stay 2..6 (TeamServerWarGroupFightView)
 	Prepare,
 	Enroll,
 	Partition,
@@ -761,7 +762,6 @@ public enum eTeamServerWarState
 	FinalFight4,
 	FinalFight5,
 	Over,
-	Rest,
 }
 
 public enum eWishItemType

@@ -159,9 +159,14 @@ public class ActivityTests
 	[Fact]
 	public void Exchange_trades_gold_once_and_a_trade_beyond_the_gold_is_refused()
 	{
-		OpenTab("2002");
-		Assert.Equal("( Left: 1/2 )", Plain(Text("1", "count")));
+		OpenTab("2002", Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "[{1,1}]", "[]")));
+		Assert.Equal("( Left: 2/2 )", Plain(Text("1", "count")));
 		Press("1", "get");
+		// Two trades left: the quantity popup opens, its slider's thumb set 20 from the track's start.
+		Transform popup = BaseView.showViewDic["ActivityView"].GetComponentInChildren<ExchangeCommView>().transform;
+		Assert.Equal(20, popup.Find("Bg/SellCountBg/Slider").GetComponent<UISlider>().thumb.localPosition.x);
+		UICamera.Click(popup.Find("Bg/exchangeBtn").gameObject);
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/exchange").Length == 1));
 		Assert.Contains("active_sid: 2002, sid: 1, num: 1", Sent("/sgame/active_port/exchange").Single());
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 9000));
 		Press("2", "get");

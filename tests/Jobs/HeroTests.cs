@@ -769,9 +769,13 @@ public class HeroTests
 		TestGame.Click("HOFView", "roleDirectory");
 		var picker = Widget<ChooseRoleView>("HOFView");
 		Assert.True(TestGame.RunUntil(() => Picks(picker).Length == 5, 60));
-		PressIn(picker, "top/forward");
-		Assert.True(TestGame.RunUntil(() => Picks(picker).Length == 2, 60));
-		Assert.Equal(new[] { "Arlen", "Corvin" }, Picks(picker));
+		// Each filter filters on its first press (the back row pressed again lets the row filter go).
+		foreach (var (filter, heroes) in new[] { ("forward", "Arlen,Corvin"), ("center", "Dalia"), ("back", "Brisa,Eldric"), ("back", "Arlen,Brisa,Corvin,Dalia,Eldric"),
+			("nianli", "Brisa,Eldric"), ("wuli", "Arlen,Corvin,Dalia") })
+		{
+			PressIn(picker, "top/" + filter);
+			Assert.True(TestGame.RunUntil(() => string.Join(",", Picks(picker)) == heroes, 60), filter);
+		}
 		UICamera.Click(picker.GetComponentsInChildren<UILabel>().First(l => l.text == "Corvin").transform.parent.parent.gameObject);
 		Assert.True(TestGame.RunUntil(() => HOFModel.inst.sid == "103", 120));
 		Assert.EndsWith("hero_sid: 103}", Sent("/sgame/cross_hero_rank/get_rank"));

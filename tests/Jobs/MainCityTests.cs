@@ -41,6 +41,15 @@ public class MainCityTests
 		Assert.Equal(new[] { "Double drop", "Server maintenance" }, Texts("NoticeView", "name"));
 		Assert.Equal("Stages drop twice as much this week.", TestGame.Find<FUILabel>("NoticeView", "NoticeText").text);
 		Assert.Equal("Go", Texts("NoticeView", "label").Single());
+		// Once drawn, one row lit at a time, showing its own text; pressing the lit row keeps it.
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["NoticeView"].GetComponent<UIPanel>().finalAlpha > 0));
+		UIToggle[] rows = TestGame.Find<UITable>("NoticeView", "Table").GetComponentsInChildren<UIToggle>();
+		foreach (int row in new[] { 1, 1, 0 })
+		{
+			UICamera.Click(rows[row].gameObject);
+			Assert.Equal(row == 1 ? "The server restarts at 05:00." : "Stages drop twice as much this week.", TestGame.Find<FUILabel>("NoticeView", "NoticeText").text);
+			Assert.Equal(new[] { row == 0, row == 1 }, rows.Select(r => r.value));
+		}
 		TestGame.Click("NoticeView", "Btn0");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LotteryView") && !TestGame.Shown("NoticeView")));
 		TestGame.Stop();

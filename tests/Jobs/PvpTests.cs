@@ -365,18 +365,19 @@ public class PvpTests
 
 	const string TeamWarEnroll = "TwoEnrollView(Clone)/Content/";
 
-	/// <summary>The team server war's enrolment page (last season's champions shown) from the battle panel.</summary>
+	/// <summary>The team server war from the battle panel.</summary>
 	static void TeamWar(params string[] routeAndTerm)
 	{
 		City(5500, routeAndTerm);
 		Panel("TeamServerWar");
-		Assert.True(TestGame.RunUntil(() => Label("TeamServerWarView", TeamWarEnroll + "LastChampion/TeamName") == "Starlight", 300));
 	}
 
 	[Fact]
 	public void Team_server_war_shows_the_servers_and_last_champion_and_refuses_an_empty_team()
 	{
-		TeamWar();
+		// In sign-up (state 1) the champions page shows last season's champion.
+		TeamWar("/sgame/cross_team_fight_port/get_info", Term(null, "sgame/cross_team_fight_port/get_info").Replace(" -1,", " 1,"));
+		Assert.True(TestGame.RunUntil(() => Label("TeamServerWarView", TeamWarEnroll + "LastChampion/TeamName") == "Starlight", 300));
 		Assert.Equal("S1", Label("TeamServerWarView", TeamWarEnroll + "ServerInfo/ServerListContainer/ServerListItem(Clone)"));
 		Press("TeamServerWarView", TeamWarEnroll + "Enroll");
 		Press("TeamServerWarView", "SelectRolesView(Clone)/Content/Save");
@@ -386,10 +387,11 @@ public class PvpTests
 	}
 
 	[Fact]
-	public void Team_server_war_chooser_fills_three_teams_of_two_and_keeps_them_once_confirmed()
+	public void Team_server_war_enrols_three_teams_of_two_before_sign_up()
 	{
+		// Before sign-up (state Rest) the first-time page enrols.
 		TeamWar(SixHeroes());
-		Press("TeamServerWarView", TeamWarEnroll + "Enroll");
+		Press("TeamServerWarView", "FirstEnrollView(Clone)/Content/Enroll");
 		Transform list = null;
 		Assert.True(TestGame.RunUntil(() => (list = At<Transform>("TeamServerWarView", "SelectRolesView(Clone)/Content/Roles/Scroll")) != null && list.childCount == 6, 120));
 		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
@@ -397,8 +399,9 @@ public class PvpTests
 		Press("TeamServerWarView", "SelectRolesView(Clone)/Content/Save");
 		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Enrol with these three teams?", 120));
 		Press("MessageBoxView", "Content/Btn2");
-		Assert.True(TestGame.RunUntil(() => TeamServerWarModel.Inst.EnrollTeamRoles != null, 120));
-		Assert.Equal(6, TeamServerWarModel.Inst.EnrollTeamRoles.Cast<RoleData>().Select(r => r.Sid).Distinct().Count());
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_team_fight_port/enrollment") != null, 120));
+		Assert.Matches("array: \"10\\d,10\\d;10\\d,10\\d;10\\d,10\\d\"", Sent("/sgame/cross_team_fight_port/enrollment"));
+		Assert.Equal(6, Sent("/sgame/cross_team_fight_port/enrollment").Split('"')[1].Split(',', ';').Distinct().Count());
 		Done();
 	}
 
