@@ -360,7 +360,7 @@ public class ActivityTests
 		Assert.Contains("sid: 101", Sent("/sgame/task/complete").Single());
 		Assert.True(TestGame.RunUntil(() => ActivitySevenDayModel.inst.GetAcitivitySevenDayDataBySid("101").state == 2));
 		Press("Right", "Tabs/3", V);
-		Assert.True(Tip("Day 3 has not begun."));
+		Assert.True(Tip("This day has not begun yet."));
 		TestGame.Stop();
 	}
 

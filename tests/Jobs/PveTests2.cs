@@ -293,6 +293,7 @@ public class PveTests2
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		Assert.Contains("sid: 28001", ActivityTests.Sent("/sgame/fight/result").Single());
 		Assert.Equal(1, FighterExamModel.inst.passLevelCount);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GameOverView"].transform.Find("Content/winView(Clone)/win/FighterEx/Label")?.GetComponent<UILabel>().text == "Condition met: Win", 120)); // fighterExam_win with the condition won
 		TestGame.Stop();
 	}
 
