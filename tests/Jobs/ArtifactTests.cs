@@ -45,6 +45,8 @@ public class ArtifactTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 900));
 		Assert.Equal(new[] { "/sgame/artifact_port/fight {sid: 2001, array: \"103,105\"}" }, ActivityTests.Sent("/sgame/artifact_port/fight"));
 		Assert.True(TestGame.RunUntil(() => BattleSceneManager.inst?.Scene?.MyRoles[0][0].Select(r => r.Sid).SequenceEqual(new[] { "103", "105" }) == true, 60));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120)); // won: the server's result raises the artifact
+		Assert.Equal(1, ArtifactModel.inst.CurArtifactData.level);
 		TestGame.Stop();
 	}
 

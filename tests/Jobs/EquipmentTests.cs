@@ -168,7 +168,7 @@ public class EquipmentTests
 		Assert.Equal("200", TestGame.Find<UILabel>("BuyPveView", "num").text); // the 4th buy's: BuyPveConfig's last row
 		// The more-times event's three bonus buys are made: none is left, and the next buy has none.
 		Assert.Equal("Bonus buys left: 0", Label("BuyPveView", "Content/activity/desc/Label"));
-		Assert.Equal("The next buy gives 0 extra stamina", Label("BuyPveView", "Content/activity/desc/value"));
+		Assert.Equal("Next buy's stamina bonus: x0", Label("BuyPveView", "Content/activity/desc/value"));
 		TestGame.Click("BuyPveView", "buyBtn");
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.PvePoint == 180));
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/buy_pve"));
