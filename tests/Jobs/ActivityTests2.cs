@@ -295,11 +295,12 @@ public class ActivityTests2
 		UICamera.Click(hard.gameObject);
 		Assert.True(Tip("Clear the difficulty before it first."));
 		UICamera.Click(hard.parent.GetChild(0).gameObject);
-		PveTests2.Pick(V, "102");
+		PveTests2.Pick(V, "103");
 		EquipmentTests.PressAt(V, "ChooseRoleWigets(Clone)/Content/attack");
 		Confirm();
-		Assert.Contains("active_sid: 2029, sid: 1, lv: 1, array: \"102\"", SentOnce("/sgame/active_port/active_fb_fight"));
+		Assert.Contains("active_sid: 2029, sid: 1, lv: 1, array: \"103\"", SentOnce("/sgame/active_port/active_fb_fight"));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView") && !TestGame.Shown(V), 900));
+		Assert.Equal(new[] { "103" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
 		TestGame.Stop();
 	}
 }

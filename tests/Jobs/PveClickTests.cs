@@ -42,11 +42,12 @@ public class PveClickTests
 		Assert.True(TestGame.RunUntil(() => (tex = view.GetComponentsInChildren<BossFightDiffItem>().FirstOrDefault(d => d.name == "0")?.transform.Find("Tex").gameObject) != null
 			&& UIEventListener.Get(tex).onClick != null, 300));
 		UICamera.Click(tex);
-		PveTests2.Pick("BossFightMainView", "101");
+		PveTests2.Pick("BossFightMainView", "103");
 		EquipmentTests.Tap<ChooseRoleWigets>("BossFightMainView", "attack");
 		ActivityTests.Confirm(); // a team short of the full one is asked about first
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
-		Assert.Contains("array: \"101\", difficulty: 1", ActivityTests.Sent("/sgame/challenge_boss/fight").Single());
+		Assert.Contains("array: \"103\", difficulty: 1", ActivityTests.Sent("/sgame/challenge_boss/fight").Single());
+		Assert.Equal(new[] { "103" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		TestGame.Stop();
 	}
@@ -108,11 +109,12 @@ public class PveClickTests
 		TapAt(icon.root.GetComponentInChildren<Camera>(), icon);
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HadesBossDescView>().Any(), 300));
 		EquipmentTests.Tap<HadesBossDescView>("HadesInvasionView", "Fight");
-		PveTests2.Pick("HadesInvasionView", "101");
+		PveTests2.Pick("HadesInvasionView", "103");
 		EquipmentTests.Tap<ChooseRoleWigets>("HadesInvasionView", "attack");
 		ActivityTests.Confirm(); // a team short of the full one is asked about first
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
-		Assert.Contains("{array: \"101\", week: 1, index: 1}", ActivityTests.Sent("/sgame/hades_invasion/fight").Single());
+		Assert.Contains("{array: \"103\", week: 1, index: 1}", ActivityTests.Sent("/sgame/hades_invasion/fight").Single());
+		Assert.Equal(new[] { "103" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		Assert.Contains("sid: 70001", ActivityTests.Sent("/sgame/fight/result").Single());
 		TestGame.Stop();

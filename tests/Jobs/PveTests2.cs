@@ -32,11 +32,12 @@ public class PveTests2
 		Assert.Equal("Round 1", EquipmentTests.Label("ClimbTowerView", "Content/RoundInfo/Number"));
 		Assert.Equal("800", EquipmentTests.Label("ClimbTowerView", "Content/RoundInfo/FightValue"));
 		TestGame.Click("ClimbTowerView", "Fight");
-		Pick("ClimbTowerView", "102", "103");
+		Pick("ClimbTowerView", "102", "104");
 		EquipmentTests.PressAt("ClimbTowerView", "ChooseRole(Clone)/Content/attack");
 		ActivityTests.Confirm();
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView") && !TestGame.Shown("ClimbTowerView"), 900));
 		Assert.Contains("array: \"10", ActivityTests.Sent("/sgame/bloody_palace/fight").Single());
+		Assert.Equal(new[] { "102", "104" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
 		Assert.Equal(2, ClimbTowerModel.Inst.FightCount);
 		Assert.Equal(1, ClimbTowerModel.Inst.GetRoleRemainingFightCount("102"));
 		Assert.Equal("Defeat every enemy.", EquipmentTests.Label("BattleView", "Content/Tittle/FighterEx/show/Label"));
@@ -155,7 +156,7 @@ public class PveTests2
 	public void An_event_dungeon_from_the_main_city_fights_its_first_difficulty_with_the_chosen_heroes()
 	{
 		ActivityTests.OpenFromCity("ActFbBtn", "ActDuplicateView", ActivityTests.Replies("/sgame/fb_active/all", NightHunt,
-			"/sgame/fb_active/fight", "{{50001,7,[{\"h101\",\"101\",1,0,0,\"\"},{\"h102\",\"102\",1,0,0,\"\"}]},[],52,1765600000}"));
+			"/sgame/fb_active/fight", "{{50001,7,[{\"h$array\",\"$array\",1,0,0,\"\"}]},[],52,1765600000}"));
 		Assert.Equal("Night Hunt", ActivityTests.Text("1", "name", "ActDuplicateView"));
 		Assert.Equal("Fights left: 2", ActivityTests.Text("1", "count", "ActDuplicateView"));
 		ActivityTests.Press("1", null, "ActDuplicateView");
@@ -164,11 +165,12 @@ public class PveTests2
 		ActivityTests.Press("2_50002", null, "ActDuplicateView");
 		Assert.True(ActivityTests.Tip("Your level is too low for this difficulty."));
 		ActivityTests.Press("1_50001", null, "ActDuplicateView");
-		Pick("ActDuplicateView", "101", "102");
+		Pick("ActDuplicateView", "103", "104");
 		ActivityTests.Press("ChooseRoleWigets(Clone)", "Content/attack", "ActDuplicateView");
 		ActivityTests.Confirm();
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 900));
-		Assert.Contains("{array: \"101,102\", sid: 1, lv: 1}", ActivityTests.Sent("/sgame/fb_active/fight").Single());
+		Assert.Contains("{array: \"103,104\", sid: 1, lv: 1}", ActivityTests.Sent("/sgame/fb_active/fight").Single());
+		Assert.Equal(new[] { "103", "104" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
 		Assert.Equal(52, UserInfoModel.inst.PvePoint);
 		Assert.Equal("Tester", EquipmentTests.Label("BattleView", "Content/Tittle/Artifact/Current/name"));
 		TestGame.Stop();
@@ -204,11 +206,12 @@ public class PveTests2
 		Tap("FetterRoadView", "LeftBtn", "0");
 		Assert.Equal("Ram guard", ActivityTests.Text("BossName", null, "FetterRoadView"));
 		Tap("FetterRoadView", "Main", "FightBtn");
-		Pick("FetterRoadView", "101", "102");
+		Pick("FetterRoadView", "103", "104");
 		ActivityTests.Press("ChooseRoleWigets(Clone)", "Content/attack", "FetterRoadView");
 		ActivityTests.Confirm();
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 900));
 		Assert.Contains("sid_zhang: 1, sid_kai: 101, sid: 1001, array: \"10", ActivityTests.Sent("/sgame/practice_port/fight").Single());
+		Assert.Equal(new[] { "103", "104" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
 		TestGame.Stop();
 	}
 

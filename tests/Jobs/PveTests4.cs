@@ -215,10 +215,11 @@ public class PveTests4
 		Assert.True(TestGame.RunUntil(() => (info = maze.GetComponentsInChildren<MazeMonsterFightInfoWidget>().FirstOrDefault()) != null, 300));
 		Assert.Equal("Athena", info.transform.Find("Content/infoRoot/monsterNameLabel").GetComponent<UILabel>().text);
 		EquipmentTests.Tap<MazeMonsterFightInfoWidget>("MazeView", "FightButton");
-		PveTests2.Pick("MazeView", "101");
+		PveTests2.Pick("MazeView", "103");
 		EquipmentTests.Tap<ChooseRoleWigets>("MazeView", "attack");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
-		Assert.Contains("{type: 1, sid: 101, array: \"101\"}", ActivityTests.Sent("/sgame/maze/event").Single());
+		Assert.Contains("{type: 1, sid: 101, array: \"103\"}", ActivityTests.Sent("/sgame/maze/event").Single());
+		Assert.Equal(new[] { "103" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		TestGame.Click("GameOverView", "next"); // back to the maze, the player on the monster's cell
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MazeView") && Maze("MonsterCount/Label") == "Monsters left: 0", 1800));
@@ -243,12 +244,13 @@ public class PveTests4
 	public void Guard_athena_fights_its_round_with_the_chosen_heroes_and_a_win_goes_on_to_the_next_round()
 	{
 		string replies = AthenaTeam();
-		PveTests2.Pick("GuardAthenaView", "101");
+		PveTests2.Pick("GuardAthenaView", "103");
 		Assert.True(TestGame.RunUntil(() => !FUIButton.isDisabledBtn));
-		PveTests2.Pick("GuardAthenaView", "102");
+		PveTests2.Pick("GuardAthenaView", "104");
 		EquipmentTests.PressAt("GuardAthenaView", "ChooseRole(Clone)/Content/attack");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView") && !TestGame.Shown("GuardAthenaView"), 900));
-		Assert.Contains("array: \"101,102\"", ActivityTests.Sent("/sgame/guard/fight").Single());
+		Assert.Contains("array: \"103,104\"", ActivityTests.Sent("/sgame/guard/fight").Single());
+		Assert.Equal(new[] { "103", "104" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Contains("fight_over: \"1\"", ActivityTests.Sent("/sgame/fight/result").Single());
 		Assert.True(GuardAthenaModel.inst.GetCurrentBountData().Pass);

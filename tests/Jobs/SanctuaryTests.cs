@@ -60,10 +60,11 @@ public class SanctuaryTests
 		Assert.Equal("(S2)", EquipmentTests.Label("SharasojyuView", panel + "objectPlayerInfo/serverName"));
 		Assert.Equal("Raids left: 5/5", EquipmentTests.Label("SharasojyuView", "Content/LootPointPanel/tittleView/tip/remainLootCount"));
 		EquipmentTests.PressAt("SharasojyuView", panel + "otherInfo/lootButton");
-		PveTests2.Pick("SharasojyuView", "101", "102");
+		PveTests2.Pick("SharasojyuView", "103", "104");
 		EquipmentTests.PressAt("SharasojyuView", "Content/SelectRolePanel/ChooseRoleWigets(Clone)/Content/attack");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 900));
-		Assert.Contains("array: \"101,102\", targetuid: \"20001\"", ActivityTests.Sent("/sgame/shara/snatch_resource").Single());
+		Assert.Contains("array: \"103,104\", targetuid: \"20001\"", ActivityTests.Sent("/sgame/shara/snatch_resource").Single());
+		Assert.Equal(new[] { "103", "104" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
 		Assert.Equal(4, SharasojyuModel.s_instance.m_remainLootCount);
 		TestGame.Stop();
 	}
