@@ -56,6 +56,7 @@ static class Art
 		// Lists and grids: an award table, a grid, a scroll view.
 		{ "UI/ActivityView/ExchangeView", p => { Add<UITable>(p, "item/src"); Thumb(p); } },
 		{ "UI/ActivityView/FestivalActView", p => { Add<UITable>(p, "exchangeRoot/item/src"); Thumb(p); } },
+		{ "UI/NewYearActsView", p => Thumb(p, "Trade/") },
 		{ "UI/ActivitySevenDayView", p => Add<UITable>(p, "ExchangeSevenView/item/src") },
 		{ "UI/ActivityView/CollectView", p => Add<UIGrid>(p, "item/src") },
 		{ "UI/ActivityView/TotalCashView", p => Add<UIGrid>(p, "item/grid") },
@@ -70,7 +71,7 @@ static class Art
 		{ "UI/SaintiaActivityView", p => { Add<FUIButton>(p, "Content/ActivityRoot/Activity_1"); foreach (string day in new[] { "1", "2", "3" }) Add<FUIButton>(p, "SaintiaLoginView/Days/" + day); } },
 		{ "UI/ActivityView/MonthCardView", p => { Add<FUIButton>(p, "awardItem"); Add<FUILabel>(p, "CardOne/get/Label"); Add<FUILabel>(p, "CardTwo/get/Label"); } },
 		{ "UI/RegressionView", p => { Add<FUIButton>(p, "RegreWidget/btns/btn_1"); Add<FUIButton>(p, "RegreWidget/btns/btn_2"); } },
-		{ "UI/ChooseRoleView/ChooseRoleView", p => { foreach (string f in new[] { "forward", "center", "back", "wuli", "nianli" }) Add<UIToggle>(p, "top/" + f); } }, // each filter flips before its button reads it
+		{ "UI/ChooseRoleView/ChooseRoleView", p => { foreach (string f in new[] { "forward", "center", "back", "wuli", "nianli" }) { UIToggle t = Add<UIToggle>(p, "top/" + f); t.group = f == "wuli" || f == "nianli" ? 33 : 32; t.optionCanBeNone = true; } } }, // each filter flips before its button reads it; the rows one group, the attack types another, a lit one let go
 		{ "UI/NoticeView", p => Add<UIToggle>(p, "Template").group = 31 }, // the rows' group: one lit at a time
 		{ "UI/RankView", p => { foreach (string tab in new[] { "Team", "Peak", "Arena", "Emigrated", "Union", "ArmyLevel" }) Add<UISprite>(p, "Content/Tabs/" + tab).spriteName = "tab_blue"; } },
 		{ "UI/LapaActivityView", p => { for (int i = 0; i < 3; i++) Add<UIWidget>(p, "LapaLotteryView/panel/" + i); Add<UISprite>(p, "LapaLotteryView/item/fruit"); } },
@@ -313,7 +314,7 @@ static class Art
 	}
 
 	// The quantity popup's slider and its thumb.
-	static void Thumb(Transform prefab) => Add<UISlider>(prefab, "exchangeCommView/Bg/SellCountBg/Slider").thumb = prefab.Find("exchangeCommView/Bg/SellCountBg/Slider/Thumb");
+	static void Thumb(Transform prefab, string under = "") => Add<UISlider>(prefab, under + "exchangeCommView/Bg/SellCountBg/Slider").thumb = prefab.Find(under + "exchangeCommView/Bg/SellCountBg/Slider/Thumb");
 
 	static void Trigger2D(BoxCollider2D box, float size)
 	{

@@ -770,8 +770,8 @@ public class HeroTests
 		TestGame.Click("HOFView", "roleDirectory");
 		var picker = Widget<ChooseRoleView>("HOFView");
 		Assert.True(TestGame.RunUntil(() => Picks(picker).Length == 5, 60));
-		// Each filter filters on its first press (the back row pressed again lets the row filter go).
-		foreach (var (filter, heroes) in new[] { ("forward", "Arlen,Corvin"), ("center", "Dalia"), ("back", "Brisa,Eldric"), ("back", "Arlen,Brisa,Corvin,Dalia,Eldric"),
+		// Each filter filters on its first press, one row lit at a time (the back row pressed again lets the row filter go).
+		foreach (var (filter, heroes) in new[] { ("forward", "Arlen,Corvin"), ("center", "Dalia"), ("forward", "Arlen,Corvin"), ("back", "Brisa,Eldric"), ("back", "Arlen,Brisa,Corvin,Dalia,Eldric"),
 			("nianli", "Brisa,Eldric"), ("wuli", "Arlen,Corvin,Dalia") })
 		{
 			PressIn(picker, "top/" + filter);
