@@ -131,11 +131,6 @@ static class Art
 				for (int i = 1; i <= 7; i++) p.Find("Boss3DView/StandPosRoot/Boss" + i).localPosition = new Vector3(i * 2 - 8, 0, 5);
 			} },
 		{ "UI/RollingTipsView", p => Add<ViewInfo>(p, "Qpanel/Content/RollingTipsLabel").ViewType = eViewType.EventView },
-		{ "Model/role_101", p => Add<BoxCollider>(p) },
-		{ "Model/role_102", p => Add<BoxCollider>(p) },
-		{ "Model/role_103", p => Add<BoxCollider>(p) },
-		{ "Model/role_104", p => Add<BoxCollider>(p) },
-		{ "Model/role_105", p => Add<BoxCollider>(p) },
 		{ "UI/HadesInvasionView/HadesLevel", p =>
 			{
 				Add<Camera>(p, "Camera");
@@ -202,10 +197,13 @@ static class Art
 	};
 
 	// The summon screens' effects: the first child, named as the effect, holds the camera that the screen stretches.
+	// The heroes' models: a hit box where a tap picks them (3D screens).
 	static Art()
 	{
 		foreach (string effect in new[] { "ZhaohuanBg", "Zhaohuan_jinka", "Zhaohuan_yinka", "Zhaohuan_zika", "Zhaohuan_xianshika", "Zhaohuan_HuanXiaka" })
 			prefabs.Add("Effect/UI/zhaohuan_chouka/" + effect, p => Add<Camera>(p, effect + "/Main Camera/Camera"));
+		for (int hero = 101; hero <= 105; hero++)
+			prefabs.Add("Model/role_" + hero, p => Add<BoxCollider>(p));
 	}
 
 	public static void Place(string path, GameObject prefab)

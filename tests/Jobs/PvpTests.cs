@@ -120,6 +120,10 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label("ArenaUIView", "CenterRoot/StandPosRoot/StandPos1/InfoRoot/Name") != null, 300));
 	}
 
+	/// <summary>The arena's info with no challenges left today (field 5) and <paramref name="bought"/> challenges bought (field 8).</summary>
+	static string NoneLeft(int bought) => File.ReadAllText(Path.Combine(gs::GameServer.FindDefaultReplyDir(), "sgame/arena/get_arena_info.txt"))
+		.Replace(" 5,             % 5", " 0, % 5").Replace(" 0,             % 8", " " + bought + ", % 8");
+
 	const string Opponent1 = "CenterRoot/StandPosRoot/StandPos1/InfoRoot/";
 
 	[Fact]
@@ -141,8 +145,7 @@ public class PvpTests
 	[Fact]
 	public void Arena_with_no_challenges_left_and_too_few_diamonds_to_buy_one_gives_the_tip()
 	{
-		string info = File.ReadAllText(Path.Combine(gs::GameServer.FindDefaultReplyDir(), "sgame/arena/get_arena_info.txt"));
-		Arena("/sgame/arena/get_arena_info", info.Replace(" 5,             % 5", " 0, % 5").Replace(" 0,             % 8", " 2, % 8"));
+		Arena("/sgame/arena/get_arena_info", NoneLeft(2));
 		Press("ArenaUIView", "DownRightRoot/BtnChangeChallenger");
 		Assert.Equal("Not enough diamonds.", Tip());
 		Assert.Null(Sent("/sgame/arena/buy_pk_times"));
@@ -153,8 +156,7 @@ public class PvpTests
 	[Fact]
 	public void Arena_challenge_is_bought_for_its_diamonds_when_none_is_left()
 	{
-		string info = File.ReadAllText(Path.Combine(gs::GameServer.FindDefaultReplyDir(), "sgame/arena/get_arena_info.txt"));
-		Arena("/sgame/arena/get_arena_info", info.Replace(" 5,             % 5", " 0, % 5"));
+		Arena("/sgame/arena/get_arena_info", NoneLeft(0));
 		Press("ArenaUIView", "DownRightRoot/BtnChangeChallenger");
 		EquipmentTests.Tap<ArenaComfirmView>("ArenaUIView", "BtnSure");
 		Assert.True(TestGame.RunUntil(() => Label("ArenaUIView", "DownRightRoot/LeftChallengeTimes") == "1/5", 120));
@@ -186,8 +188,7 @@ public class PvpTests
 	[Fact]
 	public void Arena_opponent_tapped_with_no_challenges_left_or_to_buy_gives_the_hint_and_fights_nothing()
 	{
-		string info = File.ReadAllText(Path.Combine(gs::GameServer.FindDefaultReplyDir(), "sgame/arena/get_arena_info.txt"));
-		Arena("/sgame/arena/get_arena_info", info.Replace(" 5,             % 5", " 0, % 5").Replace(" 0,             % 8", " 3, % 8")); // all three buys of VIP 0 made
+		Arena("/sgame/arena/get_arena_info", NoneLeft(3)); // all three buys of VIP 0 made
 		Press("ArenaUIView", "CenterRoot/StandPosRoot/StandPos1/InfoRoot/StandPos1");
 		Assert.True(TestGame.RunUntil(() => Label<ArenaHintView>("Hint") != null, 120));
 		Assert.Equal("No fights left today. Buy more?", Label<ArenaHintView>("Hint"));

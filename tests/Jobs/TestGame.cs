@@ -65,7 +65,6 @@ static class TestGame
 		SceneManager.s_SceneDic.Clear();
 		SceneManager.s_SceneCameraDic.Clear();
 		AssetsCachePool.cacheDic.Clear();
-		AssetsCachePool.sameLoadDic.Clear();
 		SceneManager.s_CurrentScene = SceneManager.s_LastScene = "";
 		// Nor a battle scene manager, a result or a screen queued for the main city's next show by the last battle.
 		BattleSceneManager.inst = null;
