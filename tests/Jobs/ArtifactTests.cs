@@ -8,19 +8,20 @@ public class ArtifactTests
 {
 	const string V = "ArtifactView";
 
-	/// <summary>The Bow of Noon (2001, of the second age) at this level, unbroken and unawakened, for a level 38 player with four awakening stones.</summary>
-	static ArtifactWidget OpenBow(int level, string gold = "10000")
+	/// <summary>The artifact (the Bow of Noon 2001 of the second age, else one of the first: the Spear of Dawn 1001, the Shield of Dusk 1002) at this level,
+	/// unbroken and unawakened, for a level 44 player (the Shield opens at 40) with four awakening stones.</summary>
+	static ArtifactWidget Open(int level, string gold = "10000", string sid = "2001")
 	{
 		string replies = EquipmentTests.Veteran(), info = Path.Combine(replies, "sgame/role/get_user_info.txt"), user = Path.Combine(replies, "sgame/role/get_user.txt");
-		File.WriteAllText(info, File.ReadAllText(info).Replace("[],            % 11 ", "[{\"2001\"," + level + ",0,0}], % 11 "));
-		File.WriteAllText(user, File.ReadAllText(user).Replace("{1001,5}", "{1001,5},{3901,4}").Replace(" 10000,  ", " " + gold + ",  "));
+		File.WriteAllText(info, File.ReadAllText(info).Replace("[],            % 11 ", "[{\"" + sid + "\"," + level + ",0,0}], % 11 "));
+		File.WriteAllText(user, File.ReadAllText(user).Replace("{1001,5}", "{1001,5},{3901,4}").Replace(" 10000,  ", " " + gold + ",  ").Replace(" 74100,", " 100000,"));
 		EquipmentTests.MainCity(replies);
 		TestGame.Click("MainUIView", "Fete");
 		EquipmentTests.PressAt("ArtifactMainEntryView", "Content/grid/Artifact");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(V) && TestGame.Find<Transform>(V, "1001") != null, 600));
-		EquipmentTests.PressAt(V, "Content/LeftBtns/JD_2");
-		Assert.True(TestGame.RunUntil(() => TestGame.Find<Transform>(V, "2001") != null, 60));
-		EquipmentTests.PressAt(V, "Content/Right/scrollView/grid/2001");
+		if (sid == "2001") EquipmentTests.PressAt(V, "Content/LeftBtns/JD_2");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<Transform>(V, sid) != null, 60));
+		EquipmentTests.PressAt(V, "Content/Right/scrollView/grid/" + sid);
 		ArtifactWidget w = null;
 		Assert.True(TestGame.RunUntil(() => (w = BaseView.showViewDic[V].GetComponentInChildren<ArtifactWidget>()) != null
 			&& w.transform.Find("Content/artifactInfo/lv").GetComponent<UILabel>().text != "", 120));
@@ -29,21 +30,25 @@ public class ArtifactTests
 
 	static string Text(ArtifactWidget w, string path) => w.transform.Find("Content/" + path).GetComponent<UILabel>().text;
 
-	[Fact]
-	public void A_new_artifact_s_trial_fights_its_level_with_the_chosen_heroes()
+	[Theory]
+	[InlineData("2001", "Trial of the Bow", "1/3", "61001")] // the next level of the three before the breakthrough
+	[InlineData("1001", "Trial of the Spear", "1/5", "61002")]
+	[InlineData("1002", "Trial of the Shield", "1/5", "61003")]
+	public void A_new_artifact_s_trial_fights_its_level_with_the_chosen_heroes(string sid, string name, string next, string level)
 	{
-		OpenBow(0);
+		Open(0, sid: sid);
 		EquipmentTests.Tap<ArtifactWidget>(V, "Btn");
 		ArtifactFightDescView desc = null;
 		Assert.True(TestGame.RunUntil(() => (desc = BaseView.showViewDic[V].GetComponentInChildren<ArtifactFightDescView>()) != null, 60));
-		Assert.Equal("Trial of the Bow", desc.transform.Find("Content/title").GetComponent<UILabel>().text);
-		Assert.Equal("1/3", desc.transform.Find("Content/title/value").GetComponent<UILabel>().text); // the next level of the three before the breakthrough
+		Assert.Equal(name, desc.transform.Find("Content/title").GetComponent<UILabel>().text);
+		Assert.Equal(next, desc.transform.Find("Content/title/value").GetComponent<UILabel>().text);
 		EquipmentTests.Tap<ArtifactFightDescView>(V, "next");
 		PveTests2.Pick(V, "103", "105");
 		EquipmentTests.Tap<ChooseRoleWigets>(V, "attack");
 		ActivityTests.Confirm();
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 900));
-		Assert.Equal(new[] { "/sgame/artifact_port/fight {sid: 2001, array: \"103,105\"}" }, ActivityTests.Sent("/sgame/artifact_port/fight"));
+		Assert.Equal(new[] { "/sgame/artifact_port/fight {sid: " + sid + ", array: \"103,105\"}" }, ActivityTests.Sent("/sgame/artifact_port/fight"));
+		Assert.Equal(level, BattleSceneManager.inst.LevelDB.id);
 		Assert.True(TestGame.RunUntil(() => BattleSceneManager.inst?.Scene?.MyRoles[0][0].Select(r => r.Sid).SequenceEqual(new[] { "103", "105" }) == true, 60));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120)); // won: the server's result raises the artifact
 		Assert.Equal(1, ArtifactModel.inst.CurArtifactData.level);
@@ -53,7 +58,7 @@ public class ArtifactTests
 	[Fact]
 	public void An_artifact_at_its_level_cap_breaks_through_for_gold()
 	{
-		var w = OpenBow(3);
+		var w = Open(3);
 		Assert.Equal("Lv 3/3", Text(w, "artifactInfo/lv"));
 		EquipmentTests.Tap<ArtifactWidget>(V, "Btn");
 		EquipmentTests.Tap<ArtifactSureWidget>(V, "Btn");
@@ -67,7 +72,7 @@ public class ArtifactTests
 	[Fact]
 	public void An_artifact_does_not_break_through_without_the_gold()
 	{
-		OpenBow(3, "4000");
+		Open(3, "4000");
 		EquipmentTests.Tap<ArtifactWidget>(V, "Btn");
 		EquipmentTests.Tap<ArtifactSureWidget>(V, "Btn");
 		Assert.True(ActivityTests.Tip("Not enough gold."));
@@ -79,7 +84,7 @@ public class ArtifactTests
 	[Fact]
 	public void An_artifact_of_the_awakening_level_awakens_for_two_stones()
 	{
-		var w = OpenBow(3);
+		var w = Open(3);
 		EquipmentTests.Tap<ArtifactWidget>(V, "awake");
 		EquipmentTests.Tap<ArtifactWidget>(V, "Btn");
 		EquipmentTests.Tap<ArtifactSureWidget>(V, "Btn");
@@ -93,7 +98,7 @@ public class ArtifactTests
 	[Fact]
 	public void An_artifact_below_the_awakening_level_is_not_awakened()
 	{
-		OpenBow(2);
+		Open(2);
 		EquipmentTests.Tap<ArtifactWidget>(V, "awake");
 		EquipmentTests.Tap<ArtifactWidget>(V, "Btn");
 		Assert.True(ActivityTests.Tip("Awakening needs artifact level 3."));
