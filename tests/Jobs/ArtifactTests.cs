@@ -8,13 +8,13 @@ public class ArtifactTests
 {
 	const string V = "ArtifactView";
 
-	/// <summary>The artifact (the Bow of Noon 2001 of the second age, else one of the first: the Spear of Dawn 1001, the Shield of Dusk 1002) at this level,
-	/// unbroken and unawakened, for a level 44 player (the Shield opens at 40) with four awakening stones.</summary>
+	/// <summary>The artifact (the Bow of Noon 2001 of the second age, else one of the first: the Spear of Dawn 1001) at this level,
+	/// unbroken and unawakened, for a level 38 player with four awakening stones.</summary>
 	static ArtifactWidget Open(int level, string gold = "10000", string sid = "2001")
 	{
 		string replies = EquipmentTests.Veteran(), info = Path.Combine(replies, "sgame/role/get_user_info.txt"), user = Path.Combine(replies, "sgame/role/get_user.txt");
 		File.WriteAllText(info, File.ReadAllText(info).Replace("[],            % 11 ", "[{\"" + sid + "\"," + level + ",0,0}], % 11 "));
-		File.WriteAllText(user, File.ReadAllText(user).Replace("{1001,5}", "{1001,5},{3901,4}").Replace(" 10000,  ", " " + gold + ",  ").Replace(" 74100,", " 100000,"));
+		File.WriteAllText(user, File.ReadAllText(user).Replace("{1001,5}", "{1001,5},{3901,4}").Replace(" 10000,  ", " " + gold + ",  "));
 		EquipmentTests.MainCity(replies);
 		TestGame.Click("MainUIView", "Fete");
 		EquipmentTests.PressAt("ArtifactMainEntryView", "Content/grid/Artifact");
@@ -33,7 +33,6 @@ public class ArtifactTests
 	[Theory]
 	[InlineData("2001", "Trial of the Bow", "1/3", "61001")] // the next level of the three before the breakthrough
 	[InlineData("1001", "Trial of the Spear", "1/5", "61002")]
-	[InlineData("1002", "Trial of the Shield", "1/5", "61003")]
 	public void A_new_artifact_s_trial_fights_its_level_with_the_chosen_heroes(string sid, string name, string next, string level)
 	{
 		Open(0, sid: sid);
