@@ -27,11 +27,11 @@ public class BattleTests
 		TestGame.Click("LevelView", "attack");
 	}
 
-	internal static void Fight(string[] team, string result)
+	internal static void Fight(string[] team, string result, string replies = null, string stage = "1001")
 	{
-		EnterStage(team, result);
+		EnterStage(team, result, replies, stage);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
-		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/fight") && q.Contains("array: \"" + string.Join(",", team) + "\"") && q.Contains("sid: 1001"));
+		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/fight") && q.Contains("array: \"" + string.Join(",", team) + "\"") && q.Contains("sid: " + stage));
 	}
 
 	static RecordRole[] Heroes() => BaseView.showViewDic["LevelView"].GetComponentsInChildren<RecordRole>(true).Where(r => r.Role != null).ToArray();

@@ -138,7 +138,7 @@ public class MainCityTests
 	}
 
 	// The player with these stage records {level, _, day, attempts, stars, resets, reset index} in get_user's chapter list.
-	static string Won(string records)
+	internal static string Won(string records)
 	{
 		string replies = TestGame.Replies(), user = Path.Combine(replies, "sgame/role/get_user.txt");
 		TestGame.Reply(replies, "/sgame/role/get_user", File.ReadAllText(user).Replace("{[],0},", "{[" + records + "],0},"));

@@ -355,13 +355,14 @@ public class PveTests
 	}
 
 	[Fact]
-	public void Again_returns_to_stage_1_1_which_as_a_small_stage_is_not_fought_again_once_passed()
+	public void Stage_1_13_won_by_a_level_5_player_past_1_3_and_again_which_as_a_small_stage_is_not_fought_again()
 	{
-		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}");
+		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}", MainCityTests.Won("{1001,0,0,1,3,0,0},{1002,0,0,1,3,0,0},{1003,0,0,1,3,0,0}"), "30012");
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		TestGame.Click("GameOverView", "Jump");
 		TestGame.Click("GameOverView", "again");
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 900));
-		Assert.Equal("1001", LevelModel.inst.CurrentLevelData.Id);
+		Assert.Equal("30012", LevelModel.inst.CurrentLevelData.Id);
 		TestGame.Click("LevelView", "next");
 		Assert.Equal("This stage cannot be challenged again.", Tip());
 		Assert.Single(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/fight"));
