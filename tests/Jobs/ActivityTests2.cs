@@ -281,7 +281,7 @@ public class ActivityTests2
 	}
 
 	[Fact]
-	public void Saintia_dungeon_fights_its_first_difficulty_with_the_chosen_hero_and_a_locked_one_says_so()
+	public void Saintia_dungeon_fights_its_first_difficulty_with_the_chosen_hero_a_locked_one_says_so_and_the_won_first_opens_the_second()
 	{
 		const string V = "SaintiaCopyView";
 		OpenFromCity("SaintiaCopy", V);
@@ -294,13 +294,26 @@ public class ActivityTests2
 		Assert.Equal("Storm Crab", hard.Find("name").GetComponent<UILabel>().text);
 		UICamera.Click(hard.gameObject);
 		Assert.True(Tip("Clear the difficulty before it first."));
-		UICamera.Click(hard.parent.GetChild(0).gameObject);
-		PveTests2.Pick(V, "103");
-		EquipmentTests.PressAt(V, "ChooseRoleWigets(Clone)/Content/attack");
-		Confirm();
-		Assert.Contains("active_sid: 2029, sid: 1, lv: 1, array: \"103\"", SentOnce("/sgame/active_port/active_fb_fight"));
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView") && !TestGame.Shown(V), 900));
-		Assert.Equal(new[] { "103" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
+		SaintiaFight(V, hard.parent.GetChild(0), "103", "lv: 1", "11");
+		TestGame.Click("GameOverView", "Jump");
+		TestGame.Click("GameOverView", "next"); // back to the difficulties, the first cleared
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(V) && Under("DifficultyView", null, V).gameObject.activeInHierarchy, 900));
+		SaintiaFight(V, Under("DifficultyView", "Scroll View/Grid", V).GetChild(1), "104", "lv: 2", "12");
 		TestGame.Stop();
+	}
+
+	/// <summary>Presses a Saintia difficulty, fights it with one hero and waits for the result of the level it loaded.</summary>
+	static void SaintiaFight(string v, Transform difficulty, string hero, string lv, string level)
+	{
+		UICamera.Click(difficulty.gameObject);
+		PveTests2.Pick(v, hero);
+		EquipmentTests.PressAt(v, "ChooseRoleWigets(Clone)/Content/attack");
+		Confirm();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView") && !TestGame.Shown(v), 900));
+		Assert.Contains("active_sid: 2029, sid: 1, " + lv + ", array: \"" + hero + "\"", Sent("/sgame/active_port/active_fb_fight").Last());
+		Assert.Equal(level, BattleSceneManager.inst.LevelDB.id);
+		Assert.Equal(new[] { hero }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Contains("sid: " + level + ",", Sent("/sgame/fight/result").Last());
 	}
 }
