@@ -435,14 +435,19 @@ public class HeroTests
 	}
 
 	[Fact]
-	public void Hall_of_fame_lists_a_heros_best_players_and_pages_to_the_next_hero()
+	public void Hall_of_fame_opened_from_the_city_lists_its_first_heros_best_players_and_pages_to_the_next_hero()
 	{
-		OpenHallOfFame();
-		Assert.Equal("/sgame/cross_hero_rank/get_rank {type: 0, hero_sid: 104}", Sent("/sgame/cross_hero_rank/get_rank"));
+		TestGame.StartAsReturningPlayer();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		TestGame.Click("MainUIView", "secend");
+		TestGame.Click("MainUIView", "HOF");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HOFView") && TestGame.Find<FUILabel>("HOFView", "name")?.text == "Orion", 120));
+		Assert.Equal("/sgame/cross_hero_rank/get_rank {type: 0, hero_sid: 1000}", Sent("/sgame/cross_hero_rank/get_rank"));
 		Assert.Equal(2, HOFModel.inst.roleName.Count);
-		Assert.EndsWith("Dalia", EquipmentTests.Label("HOFView", "Content/roleName/Label")); // the reply's hero, as asked
+		Assert.Equal("Aster", EquipmentTests.Label("HOFView", "Content/roleName/Label")); // the reply's hero, as asked
 		TestGame.Click("HOFView", "right");
-		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_hero_rank/get_rank").EndsWith("hero_sid: 105}"), 120));
+		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("HOFView", "Content/roleName/Label") == "Arlen", 120));
+		Assert.EndsWith("hero_sid: 101}", Sent("/sgame/cross_hero_rank/get_rank"));
 		TestGame.Stop();
 	}
 
@@ -565,7 +570,7 @@ public class HeroTests
 		TestGame.Click("HeroRoleView", "BtnXq");
 		Widget<RoleInfoDetail>();
 		TestGame.Click("HeroRoleView", "BtnTj");
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HandBookView") && HandBookModel.s_instance.m_allRoleConfigList.Count == 6, 300));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HandBookView") && HandBookModel.s_instance.m_allRoleConfigList.Count == 7, 300));
 		Assert.Equal(eHandBookType.Hero, HandBookModel.s_instance.CurrentType);
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel").gameObject.activeSelf
 			&& BaseView.showViewDic["HandBookView"].GetComponentsInChildren<UILabel>(true).Any(l => l.text == "Fights better beside Brisa."), 30));
@@ -771,8 +776,8 @@ public class HeroTests
 		var picker = Widget<ChooseRoleView>("HOFView");
 		Assert.True(TestGame.RunUntil(() => Picks(picker).Length == 5, 60));
 		// Each filter filters on its first press, one row lit at a time (the back row pressed again lets the row filter go).
-		foreach (var (filter, heroes) in new[] { ("forward", "Arlen,Corvin"), ("center", "Dalia"), ("forward", "Arlen,Corvin"), ("back", "Brisa,Eldric"), ("back", "Arlen,Brisa,Corvin,Dalia,Eldric"),
-			("nianli", "Brisa,Eldric"), ("wuli", "Arlen,Corvin,Dalia") })
+		foreach (var (filter, heroes) in new[] { ("forward", "Aster,Arlen,Corvin"), ("center", "Dalia"), ("forward", "Aster,Arlen,Corvin"), ("back", "Brisa,Eldric"), ("back", "Aster,Arlen,Brisa,Corvin,Dalia"),
+			("nianli", "Brisa,Eldric"), ("wuli", "Aster,Arlen,Corvin,Dalia") })
 		{
 			PressIn(picker, "top/" + filter);
 			Assert.True(TestGame.RunUntil(() => string.Join(",", Picks(picker)) == heroes, 60), filter);

@@ -99,11 +99,14 @@ public class MainCityTests
 	public void A_won_stage_that_brings_the_player_to_level_6_shows_the_level_up_popup()
 	{
 		// 400 exp in the result's awards: 1200 becomes 1600, level 5 becomes level 6 through UserConfig.
-		BattleTests.Fight(new[] { "101", "102" }, "{1,[{role_exp,400}],3}");
+		// The player holds hero 1000, so the level-up asks for the stamina (role/get_role_pve: 64).
+		BattleTests.Fight(new[] { "101", "1000" }, "{1,[{role_exp,400}],3}");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelUpView") && TestGame.Find<FUILabel>("LevelUpView", "2") != null, 30 * 20));
 		Assert.Equal(new[] { "Team level", "5", "6" }, Row("0"));
 		Assert.Equal(new[] { "Stamina limit", "65", "66" }, Row("2"));
 		Assert.Contains("/sgame/role/get_fun_times {}", TestGame.Server.Requests);
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.PvePoint == 64));
+		Assert.Contains("/sgame/role/get_role_pve {}", TestGame.Server.Requests);
 		TestGame.Click("LevelUpView", "Btn");
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("LevelUpView")));
 		Assert.Equal(6, UserInfoModel.inst.Lv);
