@@ -20,6 +20,7 @@ static class Art
 
 		// Maps: a node per stage, city, boss or slot, where the code looks them up by index.
 		{ "UI/Level/1", p => { Children(p, "levels/0", "levels/1", "levels/2", "levels/3"); Named(p.Find("levels/1"), "x", "0", "y", "0", "z", "0"); } }, // 1-2, a large stage: where the camera goes
+		{ "UI/Level/3", p => Children(p, "levels/0") }, // 3-3
 		{ "UI/ArmyBoss/map", p => // a boss's level node says where the camera goes
 			{
 				Children(p, "roles/0", "back");

@@ -130,10 +130,10 @@ public class MainCityTests
 		TestGame.Stop();
 	}
 
-	// Chapter 1 all won: its last stage's description from the main city, with that stage's "attempts,stars".
+	// Chapters 1 and 3 all won by a level-11 player: the last stage's (3-3's) description from the main city, with that stage's "attempts,stars".
 	static void OpenLastStage(string record)
 	{
-		OpenStages(Won("{1001,0,0,1,3,0,0},{1002,0,0,1,3,0,0},{1003,0,0,1,3,0,0},{30012,0,0," + record + ",0,0}"));
+		OpenStages(PvpTests.Player(5500, Won("{1001,0,0,1,3,0,0},{1002,0,0,1,3,0,0},{1003,0,0,1,3,0,0},{30012,0,0,1,3,0,0},{30003,0,0," + record + ",0,0}")));
 		TestGame.Click("LevelView", "GoNextLevel");
 	}
 

@@ -370,6 +370,19 @@ public class PveTests
 	}
 
 	[Fact]
+	public void Stage_3_3_is_the_newest_stage_of_a_level_11_player_past_chapter_1_and_continue_after_its_win_shows_chapter_3()
+	{
+		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}", PvpTests.Player(5500, MainCityTests.Won("{1001,0,0,1,3,0,0},{1002,0,0,1,3,0,0},{1003,0,0,1,3,0,0},{30012,0,0,1,3,0,0}")), "30003");
+		Assert.Contains("sid: 30003", ActivityTests.Sent("/sgame/fight/result").Single());
+		TestGame.Click("GameOverView", "Jump");
+		TestGame.Click("GameOverView", "next");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 900));
+		Assert.Equal(("3", "30003"), (LevelModel.inst.CurrentChapterData.Id, LevelModel.inst.CurrentLevelData.Id));
+		Assert.True(LevelModel.inst.CurrentLevelData.Pass);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Hades_invasion_locked_until_level_45_shows_its_condition_and_does_not_open()
 	{
 		TestGame.StartAsReturningPlayer();
