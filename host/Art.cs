@@ -141,6 +141,8 @@ static class Art
 					p.Find("Src/Boss/1_" + pos + "/icon").gameObject.layer = 10;
 				}
 			} },
+		// The cloud transition's clips: "close" and "open", each with one event at its end that calls OnCloudOver with its name.
+		{ "UI/CloudView", p => { Animation cloud = Add<Animation>(p); foreach (string name in new[] { "close", "open" }) cloud.AddClip(Clip(name, 0.5f, "OnCloudOver"), name); } },
 		{ "UI/MazeView", p =>
 			{
 				Transform scene = p.Find("Content/root/Scene/1001");
@@ -289,6 +291,14 @@ static class Art
 	}
 
 	static Material Material() => new Material((Shader)null);
+
+	// A clip of this length whose one event, at its end, calls the function with the clip's name.
+	static AnimationClip Clip(string name, float length, string function)
+	{
+		AnimationClip clip = new AnimationClip { name = name, length = length };
+		clip.AddEvent(new AnimationEvent { time = length, functionName = function, stringParameter = name });
+		return clip;
+	}
 
 	// A trigger collider, with the Rigidbody that lets it meet the others.
 	static void Trigger(Transform prefab)

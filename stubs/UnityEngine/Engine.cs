@@ -15,6 +15,7 @@ namespace UnityEngine
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
+        static readonly List<Animation> animations = new List<Animation>();   // those playing a clip (Animation.Play)
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
         [ThreadStatic] internal static GameObject constructingOwner;
@@ -90,6 +91,8 @@ namespace UnityEngine
             RunInvokes();
             foreach (var co in coroutines.ToArray())
                 if (!co.done && !co.endOfFrame && Ready(co)) Step(co);
+            foreach (var a in animations.ToArray())
+                if (a.destroyed || a.isActiveAndEnabled && !a.Advance()) animations.Remove(a);
             foreach (var mb in frameBehaviours)
                 if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
             KeyDown = KeyUp = KeyCode.None;
@@ -100,6 +103,7 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
             ProcessDestroyQueue();
         }
+        internal static void Play(Animation a) { if (!animations.Contains(a)) animations.Add(a); }
         public static void RunFrames(int n, float deltaTime = 1f / 30f) { for (int i = 0; i < n; i++) Frame(deltaTime); }
         public static bool RunUntil(Func<bool> cond, int maxFrames, float deltaTime = 1f / 30f)
         {
@@ -110,7 +114,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (var go in objects.ToArray()) if (!go.destroyed && go.transform.parentT == null) DestroyNow(go);
-            objects.Clear(); behaviours.Clear(); colliders.Clear(); touching.Clear(); colliders2D.Clear(); touching2D.Clear(); coroutines.Clear(); destroyQueue.Clear(); atFrame.Clear(); scenes.Clear();
+            objects.Clear(); behaviours.Clear(); colliders.Clear(); touching.Clear(); colliders2D.Clear(); touching2D.Clear(); coroutines.Clear(); animations.Clear(); destroyQueue.Clear(); atFrame.Clear(); scenes.Clear();
             Time.Reset();
             PlayerPrefs.Forget();
             Resources.ClearCache();

@@ -407,7 +407,16 @@ namespace UnityEngine
         {
             foreach (var k in curve.keys) if (k.time > length) length = k.time;
         }
+        public AnimationEvent[] events { get; set; } = new AnimationEvent[0];
+        public void AddEvent(AnimationEvent evt) => events = new List<AnimationEvent>(events) { evt }.ToArray();
     }
+    public class AnimationEvent
+    {
+        public float time { get; set; }
+        public string functionName { get; set; }
+        public string stringParameter { get; set; }
+    }
+    [Serializable] // an Animation's copy (Instantiate) holds its clips
     public class AnimationState
     {
         public string name { get; internal set; }
@@ -421,28 +430,58 @@ namespace UnityEngine
     }
     public class Animation : Behaviour, IEnumerable
     {
-        readonly Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
+        [SerializeField] List<AnimationState> states = new List<AnimationState>();
         [SerializeField] AnimationClip _clip;
         public AnimationClip clip { get => _clip; set => _clip = value; }
         public bool playAutomatically { get; set; } = true;
         public WrapMode wrapMode { get; set; }
-        public bool isPlaying => false;
+        public bool isPlaying => states.Exists(s => s.enabled);
         public AnimationState this[string name]
         {
-            get { states.TryGetValue(name, out var s); return s ?? (states[name] = new AnimationState { name = name }); }
+            get { var s = states.Find(x => x.name == name); if (s == null) states.Add(s = new AnimationState { name = name }); return s; }
         }
-        public void AddClip(AnimationClip clip, string newName) => states[newName] = new AnimationState { name = newName, clip = clip, wrapMode = clip != null ? clip.wrapMode : WrapMode.Default };
+        public void AddClip(AnimationClip clip, string newName)
+        {
+            states.RemoveAll(s => s.name == newName);
+            states.Add(new AnimationState { name = newName, clip = clip, wrapMode = clip != null ? clip.wrapMode : WrapMode.Default });
+        }
         public int GetClipCount() => states.Count;
         public bool Play() => true;
-        public bool Play(string animation) => true;
+        public bool Play(string animation) => Play(animation, PlayMode.StopSameLayer);
         public bool Play(PlayMode mode) => true;
-        public bool Play(string animation, PlayMode mode) => true;
+        // A clip plays from its start (on from where it is if it plays) and stops the others; each frame moves it on (Advance).
+        public bool Play(string animation, PlayMode mode)
+        {
+            var s = states.Find(x => x.name == animation);
+            if (s == null || s.clip == null) return false;
+            foreach (var o in states) if (o != s) { o.enabled = false; o.time = 0; }
+            if (!s.enabled) { s.time = 0; s.enabled = true; }
+            Engine.Play(this);
+            return true;
+        }
         public void CrossFade(string animation) { }
-        public bool IsPlaying(string name) => false;
+        public bool IsPlaying(string name) => states.Exists(s => s.name == name && s.enabled);
         public void Sample() { }
-        public void Stop() { }
-        public void Stop(string name) { }
-        public IEnumerator GetEnumerator() => new List<AnimationState>(states.Values).GetEnumerator();
+        public void Stop() { foreach (var s in states) { s.enabled = false; s.time = 0; } }
+        public void Stop(string name) { foreach (var s in states) if (s.name == name) { s.enabled = false; s.time = 0; } }
+        public IEnumerator GetEnumerator() => new List<AnimationState>(states).GetEnumerator();
+        // A frame: each playing clip's time moves on by Time.deltaTime x speed; the clip's events that it passes are sent
+        // (SendMessage) to the object's scripts; at its end a clip stops, but a looped one starts again. False: none plays.
+        internal bool Advance()
+        {
+            foreach (var s in states.ToArray())
+            {
+                if (!s.enabled) continue;
+                float from = s.time;
+                s.time += Time.deltaTime * s.speed;
+                foreach (var e in s.clip.events)
+                    if (e.time <= s.time && (e.time > from || from == 0 && s.time > 0)) SendMessage(e.functionName, e.stringParameter);
+                if (s.time < s.length) continue;
+                if (s.wrapMode == WrapMode.Loop && s.length > 0) s.time %= s.length;
+                else { s.enabled = false; s.time = 0; }
+            }
+            return isPlaying;
+        }
     }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
 

@@ -372,13 +372,31 @@ public class PveTests
 	[Fact]
 	public void Stage_3_3_is_the_newest_stage_of_a_level_11_player_past_chapter_1_and_continue_after_its_win_shows_chapter_3()
 	{
-		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}", PvpTests.Player(5500, MainCityTests.Won("{1001,0,0,1,3,0,0},{1002,0,0,1,3,0,0},{1003,0,0,1,3,0,0},{30012,0,0,1,3,0,0}")), "30003");
+		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}", PastChapter1(), "30003");
 		Assert.Contains("sid: 30003", ActivityTests.Sent("/sgame/fight/result").Single());
 		TestGame.Click("GameOverView", "Jump");
 		TestGame.Click("GameOverView", "next");
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 900));
 		Assert.Equal(("3", "30003"), (LevelModel.inst.CurrentChapterData.Id, LevelModel.inst.CurrentLevelData.Id));
 		Assert.True(LevelModel.inst.CurrentLevelData.Pass);
+		TestGame.Stop();
+	}
+
+	// A level-11 player who won chapter 1 (1-1..1-3, 1-13): the stage screen opens on chapter 3.
+	static string PastChapter1() => PvpTests.Player(5500, MainCityTests.Won("{1001,0,0,1,3,0,0},{1002,0,0,1,3,0,0},{1003,0,0,1,3,0,0},{30012,0,0,1,3,0,0}"));
+
+	[Fact]
+	public void Chapter_3s_left_arrow_goes_behind_the_cloud_to_chapter_1_and_the_cloud_closes()
+	{
+		TestGame.StartAsReturningPlayer(PastChapter1());
+		TestGame.Click("MainUIView", "Level");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && LevelModel.inst.CurrentChapterData?.Id == "3", 600));
+		GameObject left = BaseView.showViewDic["LevelView"].transform.Find("Content/L/arrow").gameObject;
+		Assert.True(TestGame.RunUntil(() => left.activeInHierarchy && !TestGame.NetMask()));
+		UICamera.Click(left);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CloudView")));
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("CloudView"), 300));
+		Assert.Equal(("1", "30012"), (LevelModel.inst.CurrentChapterData.Id, LevelModel.inst.CurrentLevelData.Id));
 		TestGame.Stop();
 	}
 
