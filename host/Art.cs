@@ -57,6 +57,8 @@ static class Art
 		{ "UI/ActivityView/ExchangeView", p => { Add<UITable>(p, "item/src"); Thumb(p); } },
 		{ "UI/ActivityView/FestivalActView", p => { Add<UITable>(p, "exchangeRoot/item/src"); Thumb(p); } },
 		{ "UI/NewYearActsView", p => Thumb(p, "Trade/") },
+		{ "UI/ActivityView/LotteryActivityViewNew", p => Thumb(p) },
+		{ "UI/ActivityView/LotteryExchangeView", p => Thumb(p) },
 		{ "UI/ActivitySevenDayView", p => Add<UITable>(p, "ExchangeSevenView/item/src") },
 		{ "UI/ActivityView/CollectView", p => Add<UIGrid>(p, "item/src") },
 		{ "UI/ActivityView/TotalCashView", p => Add<UIGrid>(p, "item/grid") },

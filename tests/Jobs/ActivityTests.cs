@@ -66,6 +66,14 @@ public class ActivityTests
 			&& TestGame.RunUntil(() => v.mLastStr == "", 300);
 	}
 
+	/// <summary>The quantity popup an exchange opened, its slider's thumb set 20 from the track's start.</summary>
+	public static Transform Popup()
+	{
+		Transform popup = BaseView.showViewDic["ActivityView"].GetComponentInChildren<ExchangeCommView>().transform;
+		Assert.Equal(20, popup.Find("Bg/SellCountBg/Slider").GetComponent<UISlider>().thumb.localPosition.x);
+		return popup;
+	}
+
 	public static string[] Sent(string route) => TestGame.Server.Requests.Where(q => q.StartsWith(route + " {")).ToArray();
 
 	[Fact]
@@ -162,10 +170,8 @@ public class ActivityTests
 		OpenTab("2002", Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "[{1,1}]", "[]")));
 		Assert.Equal("( Left: 2/2 )", Plain(Text("1", "count")));
 		Press("1", "get");
-		// Two trades left: the quantity popup opens, its slider's thumb set 20 from the track's start.
-		Transform popup = BaseView.showViewDic["ActivityView"].GetComponentInChildren<ExchangeCommView>().transform;
-		Assert.Equal(20, popup.Find("Bg/SellCountBg/Slider").GetComponent<UISlider>().thumb.localPosition.x);
-		UICamera.Click(popup.Find("Bg/exchangeBtn").gameObject);
+		// Two trades left: the quantity popup opens.
+		UICamera.Click(Popup().Find("Bg/exchangeBtn").gameObject);
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/exchange").Length == 1));
 		Assert.Contains("active_sid: 2002, sid: 1, num: 1", Sent("/sgame/active_port/exchange").Single());
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 9000));

@@ -569,6 +569,7 @@ public class HeroTests
 		Assert.Equal(eHandBookType.Hero, HandBookModel.s_instance.CurrentType);
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel").gameObject.activeSelf
 			&& BaseView.showViewDic["HandBookView"].GetComponentsInChildren<UILabel>(true).Any(l => l.text == "Fights better beside Brisa."), 30));
+		Assert.Equal("All heroes: 1", BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel/heroOwnCount").GetComponent<UILabel>().text); // Arlen alone
 		TestGame.Stop();
 	}
 

@@ -118,6 +118,25 @@ public class LotteryTests
 	}
 
 	[Fact]
+	public void Super_draw_exchanges_tickets_by_the_quantity_chosen()
+	{
+		// The draw also awards tickets (so they show), one exchange of 10 tickets, 5 times; the player holds 30.
+		string replies = ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives", "{rmb,50}}],null,[],[{25,[{rmb,100}]}]}},{1,0,0,",
+			"{rmb,50}},{\"3\",{active_securities,10}}],null,[{1,[{active_securities,10},{times,5}],[{prop,15001,1}]}],[{25,[{rmb,100}]}]}},{1,0,30,"),
+			"/sgame/active_port/super_draw_exchange", "[{prop,15001,2}]");
+		ActivityTests.OpenTab("2103", replies);
+		ActivityTests.Press("tickets", "exchange");
+		ActivityTests.Press("exchangeRoot", "ScrollView/grid/1/get");
+		// 30 tickets, 10 an exchange: the quantity popup opens; one more than the first.
+		Transform popup = ActivityTests.Popup();
+		UICamera.Click(popup.Find("Bg/SellCountBg/BtnAdd").gameObject);
+		UICamera.Click(popup.Find("Bg/exchangeBtn").gameObject);
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/active_port/super_draw_exchange").Length == 1));
+		Assert.Contains("active_sid: 2103, sid: 1, num: 2", ActivityTests.Sent("/sgame/active_port/super_draw_exchange")[0]);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Super_draw_of_ten_without_the_diamonds_offers_to_recharge()
 	{
 		ActivityTests.OpenTab("2103");

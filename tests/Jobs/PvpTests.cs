@@ -191,7 +191,7 @@ public class PvpTests
 		Arena("/sgame/arena/get_arena_info", NoneLeft(3)); // all three buys of VIP 0 made
 		Press("ArenaUIView", "CenterRoot/StandPosRoot/StandPos1/InfoRoot/StandPos1");
 		Assert.True(TestGame.RunUntil(() => Label<ArenaHintView>("Hint") != null, 120));
-		Assert.Equal("No fights left today. Buy more?", Label<ArenaHintView>("Hint"));
+		Assert.Equal("No fight buys left today. Raise your VIP level to buy more.", Label<ArenaHintView>("Hint"));
 		Assert.Null(At<FUIButton>("ArenaUIView", "OppoentInfoView(Clone)/Content/BtnChallenge"));
 		Assert.Null(Sent("/sgame/arena/fight"));
 		Done();
@@ -410,7 +410,9 @@ public class PvpTests
 		Transform list = null;
 		Assert.True(TestGame.RunUntil(() => (list = At<Transform>("TeamServerWarView", "SelectRolesView(Clone)/Content/Roles/Scroll")) != null && list.childCount == 6, 120));
 		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
-		foreach (Transform hero in list) { UICamera.Click(hero.gameObject); TestGame.RunUntil(() => false, 10); }
+		UICamera.Click(list.GetChild(0).gameObject); UICamera.Click(list.GetChild(2).gameObject); // Dalia and Fenna, both of the middle row, in one team
+		Assert.Equal("A team's two heroes must stand in different rows.", Tip());
+		foreach (Transform hero in list.Cast<Transform>().Skip(1)) { UICamera.Click(hero.gameObject); TestGame.RunUntil(() => false, 10); }
 		Press("TeamServerWarView", "SelectRolesView(Clone)/Content/Save");
 		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Enrol with these three teams?", 120));
 		Press("MessageBoxView", "Content/Btn2");
