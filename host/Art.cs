@@ -49,7 +49,7 @@ static class Art
 				Indexed(p, "Content/matchResultShow/", 3);
 				for (int i = 0; i < 3; i++) Children(p, "Content/matchResultShow/2/" + i + "/icon", "Content/matchResultShow/2/" + i + "/name");
 			} },
-		{ "UI/TeamServerWarView", p => { for (int t = 0; t < 3; t++) Indexed(p, "SelectRolesView/Content/Teams/" + t + "/", 2); } },
+		{ "UI/TeamServerWarView", p => { for (int t = 0; t < 3; t++) Indexed(p, "SelectRolesView/Content/Teams/" + t + "/", 2); StagePlus(p, "SelectRolesView/Hero/Content/frame", "HeroRoleItem/Content/frame"); } }, // the hero icons' (CommonHeroItem) stage marks
 		{ "UI/SpaceTimeBattleView", p => Indexed(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/", 12) },
 		{ "UI/HeroGuardView/HeroGuardArtifice", p => { Indexed(p, "Content/artificeRoot/", 4); p.Find("Content/descItem/Label"); } },
 		{ "UI/ReBornView", p => Children(p, "Content/reBornRoot/0") },
@@ -321,6 +321,24 @@ static class Art
 			Transform blank = ((GameObject)Resources.Load("UI/RoleEquipCardView/HomeView/Cards/" + i + "/" + look)).transform;
 			if (look == "Enabled") blank.Find("Stars/0");
 			blank.SetParent(slot, false);
+		}
+	}
+
+	// A hero icon's stage marks (GameUtils.SetPieceStageShow) under each frame: StagePlus holds "1".."7" (the most pluses a
+	// stage has: orange, stages 15-22), each its sprites "1".."its number"; made as in Unity (not blank art), so that Find
+	// answers null for a number it lacks ("0" for a stage with none) instead of making it.
+	static void StagePlus(Transform prefab, params string[] frames)
+	{
+		foreach (string frame in frames)
+		{
+			Transform plus = new GameObject("StagePlus").transform;
+			plus.SetParent(prefab.Find(frame), false);
+			for (int n = 1; n <= 7; n++)
+			{
+				Transform marks = new GameObject(n.ToString()).transform;
+				marks.SetParent(plus, false);
+				for (int i = 1; i <= n; i++) new GameObject(i.ToString(), typeof(UISprite)).transform.SetParent(marks, false);
+			}
 		}
 	}
 

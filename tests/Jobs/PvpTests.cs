@@ -413,12 +413,13 @@ public class PvpTests
 		UICamera.Click(list.GetChild(0).gameObject); UICamera.Click(list.GetChild(2).gameObject); // Dalia and Fenna, both of the middle row, in one team
 		Assert.Equal("A team's two heroes must stand in different rows.", Tip());
 		foreach (Transform hero in list.Cast<Transform>().Skip(1)) { UICamera.Click(hero.gameObject); TestGame.RunUntil(() => false, 10); }
+		foreach (string slot in new[] { "0", "1" }) Press("TeamServerWarView", "Teams/0/" + slot + "/Selected/IconRoot/Hero(Clone)/Content/Icon"); // team 1's heroes taken out
+		UICamera.Click(list.GetChild(1).gameObject); UICamera.Click(list.GetChild(0).gameObject); // and put back the other way round
 		Press("TeamServerWarView", "SelectRolesView(Clone)/Content/Save");
 		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Enrol with these three teams?", 120));
 		Press("MessageBoxView", "Content/Btn2");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_team_fight_port/enrollment") != null, 120));
-		Assert.Matches("array: \"10\\d,10\\d;10\\d,10\\d;10\\d,10\\d\"", Sent("/sgame/cross_team_fight_port/enrollment"));
-		Assert.Equal(6, Sent("/sgame/cross_team_fight_port/enrollment").Split('"')[1].Split(',', ';').Distinct().Count());
+		Assert.Equal("/sgame/cross_team_fight_port/enrollment {array: \"102,101;103,104;105,106\"}", Sent("/sgame/cross_team_fight_port/enrollment"));
 		Done();
 	}
 
