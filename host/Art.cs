@@ -50,7 +50,8 @@ static class Art
 				for (int i = 0; i < 3; i++) Children(p, "Content/matchResultShow/2/" + i + "/icon", "Content/matchResultShow/2/" + i + "/name");
 			} },
 		{ "UI/TeamServerWarView", p => { for (int t = 0; t < 3; t++) Indexed(p, "SelectRolesView/Content/Teams/" + t + "/", 2); StagePlus(p, "SelectRolesView/Hero/Content/frame", "HeroRoleItem/Content/frame"); } }, // the hero icons' (CommonHeroItem) stage marks
-		{ "UI/SpaceTimeBattleView", p => Indexed(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/", 12) },
+		{ "UI/SpaceTimeBattleView", p => { Indexed(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/", 12); for (int i = 0; i < 12; i++) StagePlus(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/" + i + "/InfoRoot/Content/frame"); } },
+		{ "UI/Common/ChoosePvPTeam/CommonChoosePVPTeam", p => StagePlus(p, "Hero/Content/frame") }, // the PvP team chooser's hero icon (rows and slots)
 		{ "UI/HeroGuardView/HeroGuardArtifice", p => { Indexed(p, "Content/artificeRoot/", 4); p.Find("Content/descItem/Label"); } },
 		{ "UI/ReBornView", p => Children(p, "Content/reBornRoot/0") },
 
@@ -80,7 +81,7 @@ static class Art
 		{ "UI/LapaActivityView", p => { for (int i = 0; i < 3; i++) Add<UIWidget>(p, "LapaLotteryView/panel/" + i); Add<UISprite>(p, "LapaLotteryView/item/fruit"); } },
 		{ "UI/GalaxyBattleView/RankTimeAward", p => Children(p, "tips/label", "Box/talk") },
 		{ "UI/FetterRoadView", p => Children(p, "Level/BossView/Content/Main/GetStar/0") }, // a boss's star, copied for each star
-		{ "UI/ArenaMoreView", p => Add<UIWidget>(p, "ArenaCurrentInfo/Content/infoContent/info/FightCD") }, // the code hides the cooldown label's parent widget
+		{ "UI/ArenaMoreView", p => { Add<UIWidget>(p, "ArenaCurrentInfo/Content/infoContent/info/FightCD"); StagePlus(p, "ArenaChooseRole/Temple/InfoRoot/Content/frame"); } }, // the code hides the cooldown label's parent widget; the lineup slots' hero card
 		// The fighter exam: its progress bar's background, whose width places the levels' points; the chooser's team card with
 		// its drop trigger (a 2D trigger, with the mark shown while the place is empty as its first child) and the card dragged
 		// onto it (a 2D trigger with a Rigidbody2D).

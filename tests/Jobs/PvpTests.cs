@@ -207,6 +207,7 @@ public class PvpTests
 		Assert.Equal("Set a defence lineup first.", Tip());
 		Assert.Null(Sent("/sgame/arena_some/enrollment"));
 		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/oneKeyBtn");
+		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/oneKeyBtn"); // again: the slots' hero cards are drawn a second time
 		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/BtnSure");
 		Assert.True(TestGame.RunUntil(() => ArenaMoreModel.Inst.ArenaStart, 120));
 		Assert.Equal("/sgame/arena_some/enrollment {first: \"101,103,104,106,102\", alternates: \"105\"}", Sent("/sgame/arena_some/enrollment"));
@@ -556,6 +557,7 @@ public class PvpTests
 		Press("SpaceTimeBattleView", signUp + "SiginUp");
 		Assert.True(TestGame.RunUntil(() => SpaceTimeBattleModel.Inst.CanInBattleRoleCount == 2, 60)); // the lineup has started: six teams of two
 		Press("SpaceTimeBattleView", "SpaceTBSelelctRoleView(Clone)/Content/oneKeyBtn");
+		Press("SpaceTimeBattleView", "SpaceTBSelelctRoleView(Clone)/Content/oneKeyBtn"); // again: the teams' hero cards are drawn a second time
 		Press("SpaceTimeBattleView", "SpaceTBSelelctRoleView(Clone)/Content/BtnSure");
 	}
 
