@@ -421,11 +421,11 @@ public class RoleSkinModel : BaseModel
                 {
                     return data.currentSkinSid;
                 }
-                else
+                else if (!string.IsNullOrEmpty(data.GetFisetSkinSid()))
                 { return data.GetFisetSkinSid(); }
             }
         }
-        // Unlike GetMySkinSidBy, falls back to roleSid rather than an empty string.
+        // Unlike GetMySkinSidBy, falls back to roleSid rather than an empty string (also for a hero with no skin).
         return roleSid;
     }
     /// <summary>
