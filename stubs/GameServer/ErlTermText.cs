@@ -6,7 +6,8 @@ using System.Text;
 
 /// <summary>
 /// Parses {tuples}, [lists], atoms (bare or 'quoted'), "strings", integers and
-/// &lt;&lt;"binaries"&gt;&gt; / &lt;&lt;1,2,3&gt;&gt;. A % starts a comment to the end of the line.
+/// &lt;&lt;"binaries"&gt;&gt; / &lt;&lt;1,2,3&gt;&gt; / &lt;&lt;{a,term}&gt;&gt; (its external term format). A % starts a comment to
+/// the end of the line.
 /// </summary>
 public static class ErlTermText
 {
@@ -119,6 +120,7 @@ public static class ErlTermText
         {
             ErlType part = value(s, ref p);
             if (part is ErlInt) bytes.Add((byte)((ErlInt)part).Value);
+            else if (part is ErlArray) bytes.AddRange(ErlCodec.encode(part)); // a term: its external format (a packed message)
             else bytes.AddRange(Encoding.UTF8.GetBytes(part.getValueString()));
             skip(s, ref p);
             if (p < s.Length && s[p] == ',') { p++; skip(s, ref p); }
