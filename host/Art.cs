@@ -50,7 +50,7 @@ static class Art
 				for (int i = 0; i < 3; i++) Children(p, "Content/matchResultShow/2/" + i + "/icon", "Content/matchResultShow/2/" + i + "/name");
 			} },
 		{ "UI/HonourWarView", p => { Add<FUIButton>(p, "Content/btnRoot/bottom/btn_guess"); Add<FUIButton>(p, "Content/btnRoot/bottom/btn_support"); } }, // the finals' bottom bar (the code reads its red points)
-		{ "UI/TeamServerWarView", p => { for (int t = 0; t < 3; t++) Indexed(p, "SelectRolesView/Content/Teams/" + t + "/", 2); StagePlus(p, "SelectRolesView/Hero/Content/frame", "HeroRoleItem/Content/frame"); } }, // the hero icons' (CommonHeroItem) stage marks
+		{ "UI/TeamServerWarView", p => { for (int t = 0; t < 3; t++) Indexed(p, "SelectRolesView/Content/Teams/" + t + "/", 2); StagePlus(p, "SelectRolesView/Hero/Content/frame", "HeroRoleItem/Content/frame"); Indexed(p, "TeamLobby/TeamItem/HeadIconRoot/", 3); } }, // the hero icons' (CommonHeroItem) stage marks; a lobby team's three player slots
 		{ "UI/SpaceTimeBattleView", p => { Indexed(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/", 12); for (int i = 0; i < 12; i++) StagePlus(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/" + i + "/InfoRoot/Content/frame"); } },
 		{ "UI/Common/ChoosePvPTeam/CommonChoosePVPTeam", p => StagePlus(p, "Hero/Content/frame") }, // the PvP team chooser's hero icon (rows and slots)
 		{ "UI/HeroGuardView/HeroGuardArtifice", p => { Indexed(p, "Content/artificeRoot/", 4); p.Find("Content/descItem/Label"); } },
