@@ -293,6 +293,25 @@ public class PvpTests
 		Done();
 	}
 
+	[Fact]
+	public void Honour_war_qualifier_challenge_fights_the_rival_with_the_saved_teams_to_its_result()
+	{
+		// The qualifier stage (kf_auditions): three rivals as update_target gives them, my defence teams saved, 3 challenges.
+		City(5500, "/sgame/single_cross_fight_port/get_info", "{kf_auditions,[\"1\",\"2\"],2,1765500000,1766100000,1,2,150,3,0,2,0,"
+			+ Term(null, "sgame/single_cross_fight_port/update_target").Trim() + ",{{{\"101\",\"102\"},{\"103\",\"104\"},{\"105\"}},{\"0\",\"0\",\"0\"}},1,40}");
+		Panel("HonourWar");
+		Press("HonourWarView", "HonourWarSifting(Clone)/Enemy/Roles/0");
+		Press("HonourWarView", "CommonChallengeInfo(Clone)/Content/Attack");
+		Press("HonourWarView", "CommonChooseTeam(Clone)/Content/Save");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 3000));
+		Assert.Equal("/sgame/single_cross_fight_port/fight {array: \"101,102;103,104;105\", index: 1, altarguardarray: \"0,0,0\"}", Sent("/sgame/single_cross_fight_port/fight"));
+		TeamFightLoadingInfo fight = TeamFightLoadingModel.inst.CurrentBattleInfo;
+		Assert.Equal("Orin", fight.Enemy.Name);
+		Assert.Equal("101,102;103,104;105", string.Join(";", fight.Owner.Teams.Select(t => string.Join(",", t.Select(r => r.id))))); // heroes without a skin keep their sid
+		Assert.Equal(2, HonourWarModel.inst.remainChallengeCount);
+		Done();
+	}
+
 	static void ThreeWorld(params string[] routeAndTerm)
 	{
 		City(5500, routeAndTerm);
