@@ -6,7 +6,8 @@ using System.Text;
 
 /// <summary>
 /// Parses {tuples}, [lists], atoms (bare or 'quoted'), "strings", integers and
-/// &lt;&lt;"binaries"&gt;&gt; / &lt;&lt;1,2,3&gt;&gt;. A % starts a comment to the end of the line.
+/// &lt;&lt;"binaries"&gt;&gt; / &lt;&lt;1,2,3&gt;&gt;. A % starts a comment to the end of the line. A bare $field is kept
+/// as the atom '$field', which the server fills with that request field as an integer.
 /// </summary>
 public static class ErlTermText
 {
@@ -76,18 +77,23 @@ public static class ErlTermText
         {
             int start = p++;
             while (p < s.Length && char.IsDigit(s[p])) p++;
-            long n = long.Parse(s.Substring(start, p - start), CultureInfo.InvariantCulture);
-            if (n >= 0 && n <= 255) return new ErlByte((int)n);
-            if (n >= int.MinValue && n <= int.MaxValue) return new ErlInt((int)n);
-            return new ErlLong(n);
+            return Integer(long.Parse(s.Substring(start, p - start), CultureInfo.InvariantCulture));
         }
-        if (char.IsLetter(c))
+        if (char.IsLetter(c) || c == '$')
         {
-            int start = p;
+            int start = p++;
             while (p < s.Length && ErlType.IsAtomChar(s[p])) p++;
             return new ErlAtom(s.Substring(start, p - start));
         }
         throw error(s, p, "unexpected '" + c + "'");
+    }
+
+    /// <summary> An integer as the wire sends it: ErlByte to 255, ErlInt, else ErlLong. </summary>
+    public static ErlType Integer(long n)
+    {
+        if (n >= 0 && n <= 255) return new ErlByte((int)n);
+        if (n >= int.MinValue && n <= int.MaxValue) return new ErlInt((int)n);
+        return new ErlLong(n);
     }
 
     static string quoted(string s, ref int p, char q)

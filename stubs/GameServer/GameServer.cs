@@ -116,10 +116,13 @@ public class GameServer
     /// Where a reply names what its request named: "$field" in a string of the reply becomes the text of the
     /// request's field ("" when the request has none). A list of one element that names a field (in its string,
     /// or in the strings of its tuples, not of a list it holds) holds that element once for each comma-separated
-    /// part of the field, "$field" there being the part: ["$first"] for first "101,102" is ["101","102"].
+    /// part of the field, "$field" there being the part: ["$first"] for first "101,102" is ["101","102"]. A bare
+    /// $field (the atom '$field') is the field's text as an integer: $fight_over for fight_over "0" is 0.
     /// </summary>
     private static ErlType fill(ErlType t, Func<string, string> field)
     {
+        if (t is ErlAtom && ((ErlAtom)t).Value.StartsWith("$"))
+            return ErlTermText.Integer(long.Parse(field(((ErlAtom)t).Value.Substring(1))));
         if (t is ErlString && !(t is ErlAtom))
             return new ErlString(Regex.Replace(((ErlString)t).Value, @"\$(\w+)", m => field(m.Groups[1].Value)));
         ErlArray a = t as ErlArray;

@@ -246,7 +246,7 @@ public class AccountTests
 	// After a won stage the result screen's report button opens the bug report.
 	static BugReportWidget BugReport()
 	{
-		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}");
+		BattleTests.Fight(new[] { "101", "102" });
 		TestGame.Click("GameOverView", "Jump");
 		TestGame.Click("GameOverView", "report");
 		BugReportWidget w = null;
@@ -325,7 +325,7 @@ public class AccountTests
 	[Fact]
 	public void Winning_the_stage_that_opens_a_feature_shows_its_unlock_notice_back_on_the_stage_map()
 	{
-		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}");
+		BattleTests.Fight(new[] { "101", "102" });
 		TestGame.Click("GameOverView", "Jump");
 		TestGame.Click("GameOverView", "next");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FunOpenView"), 900)); // FunOpenConfig 900: pveID 1001, appearType 1

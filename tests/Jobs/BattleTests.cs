@@ -7,13 +7,13 @@ public class BattleTests
 {
 	const string Hero = ",100,0,0,0,0,[],0,[],[],[],[],0,[],[]}";
 
-	/// <summary>Stage 1-1 (or the newest stage) from the main city up to the attack button; the fight then runs.</summary>
-	internal static void EnterStage(string[] team, string result, string replies = null, string stage = "1001")
+	/// <summary>Stage 1-1 (or the newest stage) from the main city up to the attack button; the fight then runs on the shipped
+	/// duplicate/fight and fight/result replies, or on a result a test gives (its awards).</summary>
+	internal static void EnterStage(string[] team, string replies = null, string stage = "1001", string result = null)
 	{
 		replies = replies ?? TestGame.Replies();
 		TestGame.Reply(replies, "/sgame/hero/get_hero_info", "{hero,{" + string.Join(",", team.Select(s => "{\"" + s + "\"" + Hero)) + "}}");
-		TestGame.Reply(replies, "/sgame/duplicate/fight", "{{" + stage + ",7,[" + string.Join(",", team.Select(s => "{\"h" + s + "\",\"" + s + "\",1,0,0,\"\"}")) + "]},[],54,1765600000}");
-		TestGame.Reply(replies, "/sgame/fight/result", result);
+		if (result != null) TestGame.Reply(replies, "/sgame/fight/result", result);
 		TestGame.StartAsReturningPlayer(replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
 
@@ -27,9 +27,9 @@ public class BattleTests
 		TestGame.Click("LevelView", "attack");
 	}
 
-	internal static void Fight(string[] team, string result, string replies = null, string stage = "1001")
+	internal static void Fight(string[] team, string replies = null, string stage = "1001", string result = null)
 	{
-		EnterStage(team, result, replies, stage);
+		EnterStage(team, replies, stage, result);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/fight") && q.Contains("array: \"" + string.Join(",", team) + "\"") && q.Contains("sid: " + stage));
 	}
@@ -41,7 +41,7 @@ public class BattleTests
 	[Fact]
 	public void A_team_of_two_wins_stage_1_1_and_the_result_is_uploaded()
 	{
-		Fight(new[] { "101", "102" }, "{1,[],3}");
+		Fight(new[] { "101", "102" });
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		Assert.NotEmpty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true));
 		Assert.Empty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameFailView>(true));
@@ -49,17 +49,19 @@ public class BattleTests
 		Assert.Contains("sid: 1001", Upload());
 		Assert.Contains("fight_cmd: <<", Upload());
 		Assert.Contains("battle_version: 109", Upload());
+		Assert.True(LevelModel.inst.CheckLevelPass("1001"));
 		TestGame.Stop();
 	}
 
 	[Fact]
 	public void A_single_level_1_hero_is_too_weak_and_loses()
 	{
-		Fight(new[] { "101" }, "{0,[]}");
+		Fight(new[] { "101" });
 		Assert.Equal(0, BattleSceneManager.inst.GameOverCamp);
 		Assert.NotEmpty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameFailView>(true));
 		Assert.Empty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true));
 		Assert.Contains("fight_over: \"0\"", Upload());
+		Assert.False(LevelModel.inst.CheckLevelPass("1001")); // the result answers the lost fight: the stage stays unpassed
 		TestGame.Stop();
 	}
 }

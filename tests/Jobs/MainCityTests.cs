@@ -100,7 +100,7 @@ public class MainCityTests
 	{
 		// 400 exp in the result's awards: 1200 becomes 1600, level 5 becomes level 6 through UserConfig.
 		// The player holds hero 1000, so the level-up asks for the stamina (role/get_role_pve: 64).
-		BattleTests.Fight(new[] { "101", "1000" }, "{1,[{role_exp,400}],3}");
+		BattleTests.Fight(new[] { "101", "1000" }, result: "{1,[{role_exp,400}],3}");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelUpView") && TestGame.Find<FUILabel>("LevelUpView", "2") != null, 30 * 20));
 		Assert.Equal(new[] { "Team level", "5", "6" }, Row("0"));
 		Assert.Equal(new[] { "Stamina limit", "65", "66" }, Row("2"));
@@ -117,7 +117,7 @@ public class MainCityTests
 	public void Holding_an_award_of_a_won_stage_shows_its_item_tips_until_released()
 	{
 		// The awards of the result screen (gameover) open the item tips in their own code.
-		BattleTests.Fight(new[] { "101", "102" }, "{1,[{prop,1001,2},{prop,2001,3}],3}");
+		BattleTests.Fight(new[] { "101", "102" }, result: "{1,[{prop,1001,2},{prop,2001,3}],3}");
 		TestGame.Click("GameOverView", "Jump");
 		FUIButton[] items = null;
 		Assert.True(TestGame.RunUntil(() => (items = BaseView.showViewDic["GameOverView"].GetComponentsInChildren<CommonItemView>()

@@ -8,7 +8,7 @@ public class PveTests
 	[Fact]
 	public void Pause_in_a_stage_fight_stops_the_battle_and_continue_resumes_it()
 	{
-		BattleTests.EnterStage(new[] { "101", "102" }, "{1,[],3}");
+		BattleTests.EnterStage(new[] { "101", "102" });
 		TestGame.Click("BattleView", "PauseBtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("PauseView")));
 		Assert.Equal(99, BattleSceneManager.inst.PauseCount);
@@ -21,7 +21,7 @@ public class PveTests
 	[Fact]
 	public void Leaving_a_stage_fight_from_the_pause_menu_returns_to_the_stage_screen()
 	{
-		BattleTests.EnterStage(new[] { "101", "102" }, "{1,[],3}");
+		BattleTests.EnterStage(new[] { "101", "102" });
 		TestGame.Click("BattleView", "PauseBtn");
 		TestGame.Click("PauseView", "exitButton");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && !TestGame.Shown("BattleView") && !TestGame.Shown("PauseView"), 600));
@@ -32,7 +32,7 @@ public class PveTests
 	[Fact]
 	public void The_statistics_of_a_won_fight_list_each_hero_with_the_damage_dealt_then_taken()
 	{
-		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}");
+		BattleTests.Fight(new[] { "101", "102" });
 		TestGame.Click("GameOverView", "Jump");
 		TestGame.Click("GameOverView", "data");
 		Transform[] mine = null;
@@ -48,7 +48,7 @@ public class PveTests
 	[Fact]
 	public void A_won_fight_replays_from_its_command_log_to_the_same_result_without_a_second_upload()
 	{
-		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}");
+		BattleTests.Fight(new[] { "101", "102" });
 		TestGame.Click("GameOverView", "Jump");
 		TestGame.Click("GameOverView", "video");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleBackView") && !TestGame.Shown("GameOverView"), 600));
@@ -112,14 +112,14 @@ public class PveTests
 	/// <summary>Stage 1-1 with auto fight on, so the heroes use their kill skills when their XP is full.</summary>
 	static void AutoFight(string replies)
 	{
-		BattleTests.EnterStage(new[] { "101", "102" }, "{1,[],3}", replies);
+		BattleTests.EnterStage(new[] { "101", "102" }, replies);
 		TestGame.Click("BattleView", "autoFightButton");
 	}
 
 	[Fact]
 	public void The_pause_menus_audio_button_mutes_the_battle_then_turns_it_back_on()
 	{
-		BattleTests.EnterStage(new[] { "101", "102" }, "{1,[],3}");
+		BattleTests.EnterStage(new[] { "101", "102" });
 		TestGame.Click("BattleView", "PauseBtn");
 		TestGame.Click("PauseView", "audioButton");
 		Assert.Equal("0", PlayerPrefs.GetString("m_FightSound_State"));
@@ -357,7 +357,7 @@ public class PveTests
 	[Fact]
 	public void Stage_1_13_won_by_a_level_5_player_past_1_3_and_again_which_as_a_small_stage_is_not_fought_again()
 	{
-		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}", MainCityTests.Won("{1001,0,0,1,3,0,0},{1002,0,0,1,3,0,0},{1003,0,0,1,3,0,0}"), "30012");
+		BattleTests.Fight(new[] { "101", "102" }, MainCityTests.Won("{1001,0,0,1,3,0,0},{1002,0,0,1,3,0,0},{1003,0,0,1,3,0,0}"), "30012");
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		TestGame.Click("GameOverView", "Jump");
 		TestGame.Click("GameOverView", "again");
@@ -372,7 +372,7 @@ public class PveTests
 	[Fact]
 	public void Stage_3_3_is_the_newest_stage_of_a_level_11_player_past_chapter_1_and_continue_after_its_win_shows_chapter_3()
 	{
-		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}", PastChapter1(), "30003");
+		BattleTests.Fight(new[] { "101", "102" }, PastChapter1(), "30003");
 		Assert.Contains("sid: 30003", ActivityTests.Sent("/sgame/fight/result").Single());
 		TestGame.Click("GameOverView", "Jump");
 		TestGame.Click("GameOverView", "next");
