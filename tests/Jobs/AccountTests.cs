@@ -76,6 +76,22 @@ public class AccountTests
 	}
 
 	[Fact]
+	public void A_head_picked_in_the_profile_is_worn_in_the_title_bar_and_the_picker_closes()
+	{
+		Profile();
+		TestGame.Click("UserInfoView", "ChangeHeadBtn");
+		UserHeadItem head = null;
+		Assert.True(TestGame.RunUntil(() => (head = BaseView.showViewDic["UserInfoView"].GetComponentsInChildren<UserHeadItem>()
+			.FirstOrDefault(h => h.mTex.TextureName == "role_102" && h.GetComponent<UIEventListener>()?.onClick != null)) != null, 300)); // IconConfig 102: Brisa's head
+		UICamera.Click(head.gameObject);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["UserInfoView"].GetComponentInChildren<UserInfoHeadIconWidgets>() == null, 300));
+		Assert.Contains("/sgame/role/update_style {style: \"102\"}", TestGame.Server.Requests);
+		Assert.Equal("102", UserInfoModel.inst.Style);
+		Assert.Equal("role_102", BaseView.showViewDic["UserTitleView"].GetComponentInChildren<CommonUserHead>().transform.Find("icon").GetComponent<FUITexture>().TextureName);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void An_empty_name_is_refused_before_the_server()
 	{
 		Rename("");
