@@ -36,7 +36,7 @@ public class PveClickTests
 	[Fact]
 	public void At_level_10_todays_boss_is_fought_on_difficulty_1_to_the_result()
 	{
-		var boss = OpenBosses(out var view, 5500, "/sgame/fight/result", "{[{role_money,5000}],0,0,0,0,48,1765600000}"); // level 10; the win: {[awards], ..., first pass 0, stamina, its timer}
+		var boss = OpenBosses(out var view, 5500); // level 10
 		TapAt(view.transform.Find("Boss3DView/RoleCamera").GetComponent<Camera>(), boss, view.transform.Find("RoleTex").gameObject);
 		GameObject tex = null;
 		Assert.True(TestGame.RunUntil(() => (tex = view.GetComponentsInChildren<BossFightDiffItem>().FirstOrDefault(d => d.name == "0")?.transform.Find("Tex").gameObject) != null
