@@ -209,7 +209,7 @@ public class PveTests4
 	[Fact]
 	public void A_tap_on_the_monster_next_to_the_player_shows_it_and_a_fight_won_with_the_chosen_hero_leaves_the_player_on_its_cell()
 	{
-		var maze = EnterForestMap("{1,1,30,30,1,\"0,0\",{1101,[{\"1,0\",101,1}]},[]}", "/sgame/fight/result", "{1,[{role_money,300}]}"); // the monster (event 101) on the next cell; the win: {result, [awards]}
+		var maze = EnterForestMap("{1,1,30,30,1,\"0,0\",{1101,[{\"1,0\",101,1}]},[]}"); // the monster (event 101) on the next cell
 		TapCell(maze, "1+0");
 		MazeMonsterFightInfoWidget info = null;
 		Assert.True(TestGame.RunUntil(() => (info = maze.GetComponentsInChildren<MazeMonsterFightInfoWidget>().FirstOrDefault()) != null, 300));
