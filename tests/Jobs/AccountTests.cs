@@ -181,7 +181,7 @@ public class AccountTests
 		TestGame.StartAsReturningPlayer();
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LoginView") && TestGame.Find<FUILabel>("LoginView", "TipsLabel")?.text is string t && t != ""));
 		Assert.Equal("Level up your heroes to raise their power.", TestGame.Find<FUILabel>("LoginView", "TipsLabel").text); // LoadingShowConfig tipsArr
-		Assert.Contains(TestGame.Find<FUILabel>("LoginView", "Name").text, new[] { "Arlen", "Brisa", "Corvin" }); // one of its showHeroArr (101,102,103)
+		Assert.Contains(TestGame.Find<FUILabel>("LoginView", "Name").text, new[] { "Orion.Arlen", "Lyra.Brisa", "Ursa.Corvin" }); // one of its showHeroArr (101,102,103)
 		Assert.Equal("Loading", TestGame.Find<FUILabel>("LoginView", "TipsFlow").text);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("LoginView")));
 		TestGame.Stop();

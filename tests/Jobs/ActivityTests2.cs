@@ -18,7 +18,7 @@ public class ActivityTests2
 	{
 		const string V = "LoginActivityView";
 		OpenFromCity("Login", V);
-		Assert.Equal("·Arlen", Text("nameRoot", "name2", V));
+		Assert.Equal("Orion·Arlen", Text("nameRoot", "name2", V));
 		Press("Content", "get", V);
 		Assert.Contains("active_sid: 2015, sid: 2", SentOnce("/sgame/active_port/checkin"));
 		Assert.True(TestGame.RunUntil(() => LoginActivityModel.inst.NOW == 2));

@@ -287,11 +287,13 @@ public class HeroTests
 	[Fact]
 	public void Too_few_shards_for_a_star_leave_the_raise_button_locked()
 	{
-		RaiseStar("{\"2101\",3}");
+		// Aster (RoleStarConfig 10000: 10 of his own shard, 2107) with 7 Universal Shards (RoleUniversalDebrisConfig 1000) and none of his own.
+		RaiseStar("{\"2100\",7}", name: "Aster", hero: "\"1000\",5,1500");
 		Assert.Contains("Not enough shards.", Tip());
+		Assert.Equal("7/10", Widget<HeroUpStarView>().transform.Find("Content/UpStarExp/Exp/Label").GetComponent<UILabel>().text);
 		Assert.False(TestGame.Shown("MessageBoxIconView"));
 		Assert.Null(Sent("/sgame/hero/up_star"));
-		Assert.Equal(0, BagModel.inst.GetRoleDataBySid("101").Star);
+		Assert.Equal(0, BagModel.inst.GetRoleDataBySid("1000").Star);
 		TestGame.Stop();
 	}
 
@@ -444,9 +446,9 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HOFView") && TestGame.Find<FUILabel>("HOFView", "name")?.text == "Orion", 120));
 		Assert.Equal("/sgame/cross_hero_rank/get_rank {type: 0, hero_sid: 1000}", Sent("/sgame/cross_hero_rank/get_rank"));
 		Assert.Equal(2, HOFModel.inst.roleName.Count);
-		Assert.Equal("Aster", EquipmentTests.Label("HOFView", "Content/roleName/Label")); // the reply's hero, as asked
+		Assert.Equal("Polaris.Aster", EquipmentTests.Label("HOFView", "Content/roleName/Label")); // the reply's hero, as asked
 		TestGame.Click("HOFView", "right");
-		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("HOFView", "Content/roleName/Label") == "Arlen", 120));
+		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("HOFView", "Content/roleName/Label") == "Orion.Arlen", 120));
 		Assert.EndsWith("hero_sid: 101}", Sent("/sgame/cross_hero_rank/get_rank"));
 		TestGame.Stop();
 	}
@@ -557,7 +559,7 @@ public class HeroTests
 		TestGame.Click("HeroRoleView", "BtnUniverse");
 		var nebula = Widget<MicrocosmView>();
 		Assert.True(TestGame.RunUntil(() => Label(nebula.transform.Find("Content/stardust/LabelCount"), "Label") == "350", 120));
-		Assert.Equal("Arlen", Label(nebula, "heroName"));
+		Assert.Equal("Orion.Arlen", Label(nebula, "heroName"));
 		UICamera.Click(nebula.transform.Find("Content/stardust/LabelCount/AddBtn").gameObject);
 		Widget<GetStardustView>();
 		TestGame.Stop();
@@ -575,6 +577,7 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel").gameObject.activeSelf
 			&& BaseView.showViewDic["HandBookView"].GetComponentsInChildren<UILabel>(true).Any(l => l.text == "Fights better beside Brisa."), 30));
 		Assert.Equal("All heroes: 1", BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel/heroOwnCount").GetComponent<UILabel>().text); // Arlen alone
+		Assert.Equal("Orion.Arlen", BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel/showHeroInfoPanel/Info/Name").GetComponent<UILabel>().text);
 		TestGame.Stop();
 	}
 

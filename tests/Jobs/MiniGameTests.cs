@@ -69,7 +69,7 @@ public class MiniGameTests
 	{
 		OpenFromCity("FishingBtn", FI, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "40,1,0,0,0,20,3", "40,3,0,0,0,20,3")));
 		Press("beginBtn", null, FI);
-		Assert.True(Tip("No casts left today."));
+		Assert.True(Tip("No tries left today."));
 		Assert.Empty(Sent("/sgame/active_port/active_fishing_start"));
 		TestGame.Stop();
 	}
