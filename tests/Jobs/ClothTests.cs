@@ -13,7 +13,6 @@ public class ClothTests
 		string replies = EquipmentTests.ArlenAt10("{0,[" + string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"11010" + i + "\"," + exp + "," + quality + "," + star + "}")) + "]}");
 		string user = Path.Combine(replies, "sgame/role/get_user.txt");
 		File.WriteAllText(user, File.ReadAllText(user).Replace("{2001,20}", "{2001,20}" + bag));
-		TestGame.Reply(replies, "/sgame/cloth/get_make_cloth_task", "{\"1101\",[]}"); // no challenge stages before a star
 		return EquipmentTests.OpenCloth(replies);
 	}
 

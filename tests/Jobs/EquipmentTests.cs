@@ -328,7 +328,6 @@ public class EquipmentTests
 	{
 		// The garb unmade (level -1) with its six pieces; no challenge stages stand before the making.
 		string replies = ArlenAt10("{-1,[" + string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"11010" + i + "\",1,0,1}")) + "]}");
-		TestGame.Reply(replies, "/sgame/cloth/get_make_cloth_task", "{\"1101\",[]}");
 		OpenCloth(replies);
 		Assert.True(TestGame.RunUntil(() => ClothModel.Inst.CurrentStoleCondition != null, 300)); // the make button reads the task reply
 		Tap<ClothZhiZuoView>("HeroRoleView", "Btn");

@@ -155,8 +155,7 @@ public class PveTests2
 	[Fact]
 	public void An_event_dungeon_from_the_main_city_fights_its_first_difficulty_with_the_chosen_heroes()
 	{
-		ActivityTests.OpenFromCity("ActFbBtn", "ActDuplicateView", ActivityTests.Replies("/sgame/fb_active/all", NightHunt,
-			"/sgame/fb_active/fight", "{{50001,7,[{\"h$array\",\"$array\",1,0,0,\"\"}]},[],52,1765600000}"));
+		ActivityTests.OpenFromCity("ActFbBtn", "ActDuplicateView", ActivityTests.Replies("/sgame/fb_active/all", NightHunt));
 		Assert.Equal("Night Hunt", ActivityTests.Text("1", "name", "ActDuplicateView"));
 		Assert.Equal("Fights left: 2", ActivityTests.Text("1", "count", "ActDuplicateView"));
 		ActivityTests.Press("1", null, "ActDuplicateView");
