@@ -322,6 +322,20 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void The_stage_button_puts_on_the_stage_s_equipment_of_the_bag_in_one_go()
+	{
+		OpenHero("Arlen", Player("{\"3001\",1},{\"3002\",1}", "\"101\",5,1500")); // two of stage 0's six pieces (RoleStageConfig 10100)
+		TestGame.Click("HeroRoleView", "Btn");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").equips[1] == "3002", 120));
+		Assert.Equal("/sgame/equipment/equipment_all {herosid: 101, compound: 0}", Sent("/sgame/equipment/equipment_all"));
+		Assert.Equal("3001", BagModel.inst.GetRoleDataBySid("101").equips[0]);
+		Assert.True(string.IsNullOrEmpty(BagModel.inst.GetRoleDataBySid("101").equips[2]));
+		Assert.Null(BagModel.inst.GetItemBySid("3001"));
+		Assert.Null(BagModel.inst.GetItemBySid("3002"));
+		TestGame.Stop();
+	}
+
 	/// <summary>The skill tab of Arlen (level 5): Strike at level 1, Burst at level 5 (SkillUpConfig: level 5 needs hero level 6).</summary>
 	static HeroSkillItem[] OpenSkills(string points = "10", string bought = "0")
 	{
@@ -756,14 +770,27 @@ public class HeroTests
 	}
 
 	[Fact]
-	public void Without_the_shards_the_aptitude_panel_offers_its_challenges()
+	public void Without_the_shards_the_aptitude_panel_offers_its_challenges_the_first_won_before_the_second()
 	{
 		var panel = OpenAptitude("{\"2101\",4}");
 		Assert.Equal("Challenge", panel.transform.Find("Content/conditions/fightBtn/label").GetComponent<UILabel>().text);
 		PressIn(panel, "Content/conditions/fightBtn");
-		Widget<QualificationsUpChallengesWidget>();
+		var challenges = Widget<QualificationsUpChallengesWidget>();
 		Assert.Null(Sent("/sgame/hero_aptitude_port/show_return_resource"));
 		Assert.Equal(0, BagModel.inst.GetRoleDataBySid("101").AddQualifications);
+		// QualificationsUpHeroConfig 101's first step: trials I (38101) and II (38102, after I).
+		FUILabel Trial(string name) => challenges.GetComponentsInChildren<FUILabel>().First(l => l.name == "tittle" && l.text == name);
+		Assert.True(TestGame.RunUntil(() => challenges.GetComponentsInChildren<FUILabel>().Count(l => l.name == "tittle" && l.text.StartsWith("Aptitude trial")) == 2, 60));
+		UICamera.Click(Trial("Aptitude trial II").transform.parent.gameObject);
+		Assert.Contains("Clear the previous challenge first.", Tip());
+		Assert.Null(Sent("/sgame/hero_aptitude_port/fight"));
+		UICamera.Click(Trial("Aptitude trial I").transform.parent.gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal("/sgame/hero_aptitude_port/fight {hero_sid: 101, fb_sid: 38101}", Sent("/sgame/hero_aptitude_port/fight"));
+		Assert.Equal(new[] { "101" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid)); // Arlen alone
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").AddQualificationsProgress.ContainsKey("38101"), 120));
+		Assert.Single(BagModel.inst.GetRoleDataBySid("101").AddQualificationsProgress);
 		TestGame.Stop();
 	}
 
