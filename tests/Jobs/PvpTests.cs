@@ -355,7 +355,7 @@ public class PvpTests
 	[Fact]
 	public void Three_worlds_fight_plays_to_its_result()
 	{
-		ThreeWorld("/sgame_center/single_cross_choice_fight/get_fight_cmd", "{150,[]}"); // the frames so far: up to frame 150, no commands; the fight ends in the catch-up's last 300 client frames, where the views' handlers are back
+		ThreeWorld(); // the catch-up reply (get_fight_cmd) skips to frame 150 with no commands; the fight ends in its last 300 client frames, where the views' handlers are back
 		Matched();
 		TestGame.Server.Push("single_cross_choice_fight_msg_fight", "{\"10001\",{10119,7,[{\"h101\",\"101\",5,0,0,\"\"}],[[{\"e101\",\"101\",1,0,0,\"\"}]]}}");
 		StartedWhileLoading("single_cross_choice_fight_msg_start");
@@ -452,7 +452,7 @@ public class PvpTests
 	[Fact]
 	public void Galaxy_real_time_pvp_fight_plays_to_its_result()
 	{
-		string replies = RealTimePvp("/sgame_center/single_cross_pvp/get_fight_cmd", "{150,[]}"); // up to frame 150, no commands (see the three worlds fight)
+		string replies = RealTimePvp(); // the catch-up skips to frame 150 (see the three worlds fight)
 		Press("GalaxyRTPVPView", "Content/Match");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/single_cross_pvp/join_queue") != null, 300));
 		TestGame.Reply(replies, "/sgame/single_cross_pvp/fight_return", "{1,[],370,3}"); // now a fight to settle: {won, awards, points, fights today}
