@@ -58,9 +58,12 @@ static class Art
 		// Lists and grids: an award table, a grid, a scroll view.
 		{ "UI/ActivityView/ExchangeView", p => { Add<UITable>(p, "item/src"); Thumb(p); } },
 		{ "UI/ActivityView/FestivalActView", p => { Add<UITable>(p, "exchangeRoot/item/src"); Thumb(p); } },
-		{ "UI/NewYearActsView", p => Thumb(p, "Trade/") },
+		{ "UI/NewYearActsView", p => Thumb(p, "Trade/exchangeCommView/Bg/") },
 		{ "UI/ActivityView/LotteryActivityViewNew", p => Thumb(p) },
 		{ "UI/ActivityView/LotteryExchangeView", p => Thumb(p) },
+		{ "UI/GameStoreView", p => Thumb(p, "otherBuy/Bg/itemInfoRoot/") }, // the shops' quantity popup (OtherStoreBuyView)
+		{ "UI/SpinPartyView", p => Thumb(p, "Shop/OtherBuy/Bg/itemInfoRoot/") }, // the party shop's, the same popup
+		{ "UI/HappyBuyView", p => Thumb(p, "Shop/Box/Bg/itemInfoRoot/") }, // the happy buy shop's (HappyBuyShopBoxItem)
 		{ "UI/ActivitySevenDayView", p => Add<UITable>(p, "ExchangeSevenView/item/src") },
 		{ "UI/ActivityView/CollectView", p => Add<UIGrid>(p, "item/src") },
 		{ "UI/ActivityView/TotalCashView", p => Add<UIGrid>(p, "item/grid") },
@@ -343,8 +346,8 @@ static class Art
 		}
 	}
 
-	// The quantity popup's slider and its thumb.
-	static void Thumb(Transform prefab, string under = "") => Add<UISlider>(prefab, under + "exchangeCommView/Bg/SellCountBg/Slider").thumb = prefab.Find(under + "exchangeCommView/Bg/SellCountBg/Slider/Thumb");
+	// The quantity popup's slider and its thumb (the exchange popup's under exchangeCommView/Bg/, the shops' under their own root).
+	static void Thumb(Transform prefab, string under = "exchangeCommView/Bg/") => Add<UISlider>(prefab, under + "SellCountBg/Slider").thumb = prefab.Find(under + "SellCountBg/Slider/Thumb");
 
 	static void Trigger2D(BoxCollider2D box, float size)
 	{

@@ -122,8 +122,7 @@ public class LotteryTests
 	{
 		// The draw also awards tickets (so they show), one exchange of 10 tickets, 5 times; the player holds 30.
 		string replies = ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives", "{rmb,50}}],null,[],[{25,[{rmb,100}]}]}},{1,0,0,",
-			"{rmb,50}},{\"3\",{active_securities,10}}],null,[{1,[{active_securities,10},{times,5}],[{prop,15001,1}]}],[{25,[{rmb,100}]}]}},{1,0,30,"),
-			"/sgame/active_port/super_draw_exchange", "[{prop,15001,2}]");
+			"{rmb,50}},{\"3\",{active_securities,10}}],null,[{1,[{active_securities,10},{times,5}],[{prop,15001,1}]}],[{25,[{rmb,100}]}]}},{1,0,30,"));
 		ActivityTests.OpenTab("2103", replies);
 		ActivityTests.Press("tickets", "exchange");
 		ActivityTests.Press("exchangeRoot", "ScrollView/grid/1/get");
