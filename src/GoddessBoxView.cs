@@ -122,17 +122,9 @@ public class GoddessBoxView : BaseViewWidgets {
         }
         // Guaranteed rewards are a tier per open count. Past the last tier the last one repeats:
         // with 3 tiers and OpenedNum 5, tier index 2 is shown.
-        string[] mustGainStr = bountData.AthenaBox.BaseData.mustGain[OpenNum];
-        for (int i = 0; i < mustGainStr.Length; i++) {
-            string mustGain = mustGainStr[i];
-            // Each guaranteed entry is one "type,id,count" string, for example "1,1001,5".
-            // possibleGain entries arrive already split.
-            string[] gain = mustGain.Split(',');
-            string type = gain[0];
-            string id = gain[1];
-            string count = gain[2];
-            LoadAward(type, id, count, mustGainTable);
-        }
+        // A tier is one award, split as possibleGain's entries are: {type, id, count}.
+        string[] gain = bountData.AthenaBox.BaseData.mustGain[OpenNum];
+        LoadAward(gain[0], gain[1], gain[2], mustGainTable);
         mustGainTable.Reposition();
         mMustScrollView.ResetPosition();
     }

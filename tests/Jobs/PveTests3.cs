@@ -42,6 +42,32 @@ public class PveTests3
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void The_box_round_1_left_opens_free_from_the_box_list_and_shows_its_first_sure_gain()
+	{
+		OpenAthena();
+		TestGame.Click("GuardAthenaView", "athenaBox");
+		AthenaBoxView boxes = null;
+		Assert.True(TestGame.RunUntil(() => (boxes = BaseView.showViewDic["GuardAthenaView"].GetComponentsInChildren<AthenaBoxView>().FirstOrDefault()) != null
+			&& boxes.transform.Find("Content/scroll/grid").childCount == 1, 120));
+		Assert.Equal("3/3", boxes.GetComponentsInChildren<UILabel>().First(l => l.name == "time").text); // get_guard_info slot 7
+		UICamera.Click(boxes.GetComponentsInChildren<FUIButton>().First(b => b.name == "openBtn").gameObject);
+		GoddessBoxView box = null;
+		Assert.True(TestGame.RunUntil(() => (box = BaseView.showViewDic["GuardAthenaView"].GetComponentsInChildren<GoddessBoxView>().FirstOrDefault()) != null, 120));
+		// GoddessBoxConfig 1: the first open costs nothing and surely gives 1000 gold.
+		Assert.Equal("x 0", GuildTests.Label(box, "Content/cost/val").text);
+		Assert.True(TestGame.RunUntil(() => box.transform.Find("Content/mustGain/awards/Table").childCount == 1, 60));
+		Assert.Equal("/sgame/guard/skip_box {index: 1}", ActivityTests.Sent("/sgame/guard/skip_box").Single());
+		var open = box.transform.Find("Content/open").GetComponent<FUIButton>();
+		Assert.True(TestGame.RunUntil(() => open.OnClickCallback != null, 60));
+		UICamera.Click(open.gameObject);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GuardAthenaView"].GetComponentsInChildren<CommonGetAwardView>().Any(), 200));
+		Assert.Equal("/sgame/guard/box {index: 1}", ActivityTests.Sent("/sgame/guard/box").Single());
+		Assert.Equal(2, GuardAthenaModel.inst.GetAllBoundData()[1].AthenaBox.Num);
+		Assert.True(GuardAthenaModel.inst.GetAllBoundData()[1].AthenaBox.Skip);
+		TestGame.Stop();
+	}
+
 	/// <summary>The Hades invasion from the challenge hub, for a level-45 player with its info in the second login step.</summary>
 	internal static void OpenHades(string invasion = null)
 	{
