@@ -79,7 +79,7 @@ static class Art
 		{ "UI/NoticeView", p => Add<UIToggle>(p, "Template").group = 31 }, // the rows' group: one lit at a time
 		{ "UI/RankView", p => { foreach (string tab in new[] { "Team", "Peak", "Arena", "Emigrated", "Union", "ArmyLevel" }) Add<UISprite>(p, "Content/Tabs/" + tab).spriteName = "tab_blue"; } },
 		{ "UI/LapaActivityView", p => { for (int i = 0; i < 3; i++) Add<UIWidget>(p, "LapaLotteryView/panel/" + i); Add<UISprite>(p, "LapaLotteryView/item/fruit"); } },
-		{ "UI/GalaxyBattleView/RankTimeAward", p => Children(p, "tips/label", "Box/talk") },
+		{ "UI/GalaxyBattleView/RankTimeAward", p => Children(p, "tips/label", "Box/talk", "AwardPrefab/num") }, // an award waiting for the rank: its count label, the first child
 		{ "UI/FetterRoadView", p => Children(p, "Level/BossView/Content/Main/GetStar/0") }, // a boss's star, copied for each star
 		{ "UI/ArenaMoreView", p => { Add<UIWidget>(p, "ArenaCurrentInfo/Content/infoContent/info/FightCD"); StagePlus(p, "ArenaChooseRole/Temple/InfoRoot/Content/frame"); } }, // the code hides the cooldown label's parent widget; the lineup slots' hero card
 		// The fighter exam: its progress bar's background, whose width places the levels' points; the chooser's team card with

@@ -422,7 +422,7 @@ public class RoleSkinModel : BaseModel
                     return data.currentSkinSid;
                 }
                 else
-                { return data.GetFisetSkinSid(); }
+                { string first = data.GetFisetSkinSid(); if (first != string.Empty) return first; }
             }
         }
         // Unlike GetMySkinSidBy, falls back to roleSid rather than an empty string.

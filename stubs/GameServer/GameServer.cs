@@ -115,8 +115,8 @@ public class GameServer
     /// <summary>
     /// Where a reply names what its request named: "$field" in a string of the reply becomes the text of the
     /// request's field ("" when the request has none). A list of one element that names a field (in its string,
-    /// or in the strings of its tuples, not of a list it holds) holds that element once for each comma-separated
-    /// part of the field, "$field" there being the part: ["$first"] for first "101,102" is ["101","102"].
+    /// or in the strings of its tuples, not of a list it holds) holds that element once for each part of the field
+    /// that commas or semicolons (a lineup's teams) separate, "$field" there being the part: ["$first"] for first "101,102" is ["101","102"].
     /// </summary>
     private static ErlType fill(ErlType t, Func<string, string> field)
     {
@@ -130,7 +130,7 @@ public class GameServer
             ErlType[] v = a.Value.Select(e => fill(e, field)).ToArray();
             return a is ErlList ? new ErlList(v) : new ErlArray(v);
         }
-        ErlType[] parts = field(each).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
+        ErlType[] parts = field(each).Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries)
             .Select(part => fill(a.Value[0], name => name == each ? part : field(name))).ToArray();
         return parts.Length == 0 ? new ErlNullList() : (ErlType)new ErlList(parts);
     }

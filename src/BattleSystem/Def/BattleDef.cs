@@ -99,5 +99,5 @@ namespace BattleSystem
 
 	public enum eBattleSkillHurtDir { Enemy, Self, CampBoth }
 
-	public enum eSceneType { PVE, GALAXY_RT_PVP, GUILD_ADV, THREE_WORLD, THREE_WORLD_END }
+	public enum eSceneType { PVE, GALAXY_RT_PVP, GUILD_ADV, THREE_WORLD, THREE_WORLD_END, GALAXY }
 }

@@ -29,6 +29,7 @@ namespace BattleSystem
 			scene.Random = new RandomEx(seed);
 			scene.TimeLimit = scene.DB.time > 0 ? scene.DB.time : 90;
 			if (scene.DB.type == eSceneType.GALAXY_RT_PVP) scene.SceneScript = new PVPNetGalaxySceneScript(scene); // the galaxy views read its liking values
+			else if (scene.DB.type == eSceneType.GALAXY) scene.SceneScript = new GalaxySceneScript(scene); // as the galaxy battle's team fight view does
 
 			List<BattleRoleData> mine = msg.Value.Length > 2 ? ParseRoles(msg.Value[2], 1) : new List<BattleRoleData>();
 			scene.MyRoles = new BattleRoleData[][][] { new BattleRoleData[][] { mine.ToArray() } };
