@@ -67,6 +67,7 @@ static class Art
 		{ "UI/ActivityView/TotalConsumeView", p => Add<UIGrid>(p, "item/grid") },
 		{ "UI/ActivityView/OnceRechargeView", p => Add<UIGrid>(p, "item/grid") },
 		{ "UI/ServerWarMatchView", p => Add<UIScrollView>(p, "Content/EnterFor/ScrollRect") },
+		{ "UI/RelicView", p => Indexed(p, "LobbyView/Rooms/", 3) }, // the lobby: a room a RelicRoomsCfg row, placed on the children by index
 		{ "UI/CrystalSignView", p => { Indexed(p, "GetApply/Content/title2/", 4); Indexed(p, "GetApply/Content/msgPrefab/", 4); } }, // the signed-up guilds' column titles and row (name, level, members, honour read by index)
 		{ "UI/AnniversaryGiftView", p => new GameObject("WidgetsRoot").transform.SetParent(p, false) }, // an empty container: on blank art Find makes the child it looks for
 
