@@ -49,6 +49,20 @@ static class Art
 				Indexed(p, "Content/matchResultShow/", 3);
 				for (int i = 0; i < 3; i++) Children(p, "Content/matchResultShow/2/" + i + "/icon", "Content/matchResultShow/2/" + i + "/name");
 			} },
+		{ "UI/GuildFightView/GFApplyDetailsWidgets", p => Children(p, "Content/bg", "Content/hint/Label", "Content/title/name", "Content/title/level", // the sign-ups'
+			"Content/title/members", "Content/title/honour", "Content/msgPrefab/name", "Content/msgPrefab/level", "Content/msgPrefab/members", "Content/msgPrefab/honour") }, // labels, read by index
+		{ "UI/GuildFightView/GuildFightChatView", p => // the war chats' tabs (report, battleground, legion; the first lit), each with its red point
+			{                                          // (the third child) and its scroll view, and the rows' templates
+				for (int i = 0; i < 3; i++)
+				{
+					UIToggle t = Add<UIToggle>(p, "Content/toggleGroup/" + i);
+					t.group = 35;
+					t.startsActive = i == 0;
+					Children(p, "Content/toggleGroup/" + i + "/bg", "Content/toggleGroup/" + i + "/label", "Content/toggleGroup/" + i + "/redPoint");
+					Add<FUIScrollView>(p, "Content/panelGroup/" + i);
+				}
+				Children(p, "Content/prefabGroup/chat", "Content/prefabGroup/report"); // the rows' templates: a player's line, a report
+			} },
 		{ "UI/TeamServerWarView", p => { for (int t = 0; t < 3; t++) Indexed(p, "SelectRolesView/Content/Teams/" + t + "/", 2); StagePlus(p, "SelectRolesView/Hero/Content/frame", "HeroRoleItem/Content/frame"); } }, // the hero icons' (CommonHeroItem) stage marks
 		{ "UI/SpaceTimeBattleView", p => { Indexed(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/", 12); for (int i = 0; i < 12; i++) StagePlus(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/" + i + "/InfoRoot/Content/frame"); } },
 		{ "UI/Common/ChoosePvPTeam/CommonChoosePVPTeam", p => StagePlus(p, "Hero/Content/frame") }, // the PvP team chooser's hero icon (rows and slots)
@@ -68,6 +82,12 @@ static class Art
 		{ "UI/ActivityView/OnceRechargeView", p => Add<UIGrid>(p, "item/grid") },
 		{ "UI/ServerWarMatchView", p => Add<UIScrollView>(p, "Content/EnterFor/ScrollRect") },
 		{ "UI/AnniversaryGiftView", p => new GameObject("WidgetsRoot").transform.SetParent(p, false) }, // an empty container: on blank art Find makes the child it looks for
+		{ "UI/SociatySystemView", p => // the legion hall's containers of its base info, member and appointment panels (the code makes each once,
+			{                             // then finds it), its recruitment text's input with its label
+				foreach (string root in new[] { "SociatyBaseInfoRoot", "SociatyRoleInfoRoot" }) new GameObject(root).transform.SetParent(p.Find("Hall/Content"), false);
+				new GameObject("changePositionRoot").transform.SetParent(p.Find("Hall/RoleInfo/Content"), false);
+				Add<UIInput>(p, "Hall/RecruitInfo/Content/Recruit/input").label = Add<UILabel>(p, "Hall/RecruitInfo/Content/Recruit/input/Label");
+			} },
 
 		// Buttons, toggles, sprites and labels that only the prefab holds.
 		{ "UI/GetWayView", p => Add<FUIButton>(p, "Content/GetWays/GetWaysContent/GetWay/Btn") }, // the view reads the row's index from its parent's name
