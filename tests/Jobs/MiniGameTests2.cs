@@ -60,7 +60,7 @@ public class MiniGameTests2
 	[Fact]
 	public void Miss_Yarn_with_no_dice_and_none_to_buy_does_not_roll()
 	{
-		OpenFromCity("MissYarn", MY, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{3,{1,1765500000,", "{3,{0,1765500000,")));
+		OpenFromCity("MissYarn", MY, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{3,{1,1765500000,", "{3,{0,1765500000,").Replace("{{0,2}},[20,40]", "{},[]")));
 		Press("PlayBtn", null, MY);
 		Assert.True(Tip("No dice left."));
 		Assert.Empty(Sent("/sgame/active_saorigo_port/roll_saori_go"));
