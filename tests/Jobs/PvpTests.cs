@@ -186,6 +186,19 @@ public class PvpTests
 	}
 
 	[Fact]
+	public void Arena_log_lists_the_reports_with_the_opponent_and_how_long_ago()
+	{
+		Arena();
+		Press("ArenaUIView", "DownLeftRoot/BtnResult");
+		ArenaReportItem[] rows = null;
+		Assert.True(TestGame.RunUntil(() => (rows = UnityEngine.Object.FindObjectsOfType<ArenaReportItem>().OrderBy(r => r.transform.GetSiblingIndex()).ToArray()).Length == 2, 120));
+		Assert.Equal(new[] { "Rival Two", "Rival One" }, rows.Select(r => At<UILabel>(r.transform, "ChallengerName").text));
+		Assert.Equal(new[] { "1 h ago", "2 h ago" }, rows.Select(r => At<UILabel>(r.transform, "TimeValue").text)); // seconds ago 3600 and 7200
+		Assert.Equal(new[] { "btn_up_1", "btn_down" }, rows.Select(r => At<UISprite>(r.transform, "Anchor").spriteName)); // up 2, down 1
+		Done();
+	}
+
+	[Fact]
 	public void Arena_opponent_tapped_with_no_challenges_left_or_to_buy_gives_the_hint_and_fights_nothing()
 	{
 		Arena("/sgame/arena/get_arena_info", NoneLeft(3)); // all three buys of VIP 0 made
@@ -250,6 +263,27 @@ public class PvpTests
 		Press("GalaxyBattleView", "Content/Refresh");
 		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "No refreshes left today. A higher VIP level gives more.", 120));
 		Assert.Null(Sent("/sgame/astrogeddon/refresh_enemy"));
+		Done();
+	}
+
+	[Fact]
+	public void Galaxy_battle_rival_is_fought_with_the_three_teams_to_the_servers_result_and_back()
+	{
+		Galaxy(Term(null, "sgame/astrogeddon/get_info"));
+		Press("ArenaChooseView", "Content/Grid/2/icon");
+		Press("GalaxyBattleView", "Roles/30001");
+		EquipmentTests.Tap<ChallengeOpponent>("GalaxyBattleView", "Attack");
+		Assert.Equal("/sgame/astrogeddon/show_role {uid: \"30001\"}", Sent("/sgame/astrogeddon/show_role"));
+		EquipmentTests.Tap<GalaxyChooseRole>("GalaxyBattleView", "Save"); // the lineup of get_info: three teams
+		Assert.True(TestGame.RunUntil(() => Label("BattleView", "Content/Tittle/Galaxy/enemy/nameBg/name") == "Nova", 600)); // the battle's title names the rival
+		Assert.Matches("uid: \"30001\", lv: 14, array: \"101,102;103;104\", name: \"Nova\"", Sent("/sgame/astrogeddon/fight"));
+		Assert.Equal(new[] { "101", "102", "103", "104" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal("12", TestGame.Find<UILabel>("GameOverView", "Old").text); // the server's result: rank 12 to 10
+		Assert.Equal("10", TestGame.Find<UILabel>("GameOverView", "Now").text);
+		TestGame.Click("GameOverView", "next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GalaxyBattleView") && !TestGame.Shown("GameOverView"), 600));
+		Assert.Equal(3, GalaxyBattleModel.inst.GetGalaxyInfo().SurplusBattleNum); // one of the four fights used
 		Done();
 	}
 
