@@ -287,11 +287,13 @@ public class HeroTests
 	[Fact]
 	public void Too_few_shards_for_a_star_leave_the_raise_button_locked()
 	{
-		RaiseStar("{\"2101\",3}");
+		// Aster (RoleStarConfig 10000: 10 of his own shard, 2107) with 7 Universal Shards (RoleUniversalDebrisConfig 1000) and none of his own.
+		RaiseStar("{\"2100\",7}", name: "Aster", hero: "\"1000\",5,1500");
 		Assert.Contains("Not enough shards.", Tip());
+		Assert.Equal("7/10", Widget<HeroUpStarView>().transform.Find("Content/UpStarExp/Exp/Label").GetComponent<UILabel>().text);
 		Assert.False(TestGame.Shown("MessageBoxIconView"));
 		Assert.Null(Sent("/sgame/hero/up_star"));
-		Assert.Equal(0, BagModel.inst.GetRoleDataBySid("101").Star);
+		Assert.Equal(0, BagModel.inst.GetRoleDataBySid("1000").Star);
 		TestGame.Stop();
 	}
 
@@ -319,6 +321,20 @@ public class HeroTests
 		Assert.Contains("No equipment to wear or compose.", Tip());
 		Assert.Null(Sent("/sgame/equipment/equipment_all"));
 		Assert.Null(Sent("/sgame/hero/up_quality"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_stage_button_puts_on_the_stage_s_equipment_of_the_bag_in_one_go()
+	{
+		OpenHero("Arlen", Player("{\"3001\",1},{\"3002\",1}", "\"101\",5,1500")); // two of stage 0's six pieces (RoleStageConfig 10100)
+		TestGame.Click("HeroRoleView", "Btn");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").equips[1] == "3002", 120));
+		Assert.Equal("/sgame/equipment/equipment_all {herosid: 101, compound: 0}", Sent("/sgame/equipment/equipment_all"));
+		Assert.Equal("3001", BagModel.inst.GetRoleDataBySid("101").equips[0]);
+		Assert.True(string.IsNullOrEmpty(BagModel.inst.GetRoleDataBySid("101").equips[2]));
+		Assert.Null(BagModel.inst.GetItemBySid("3001"));
+		Assert.Null(BagModel.inst.GetItemBySid("3002"));
 		TestGame.Stop();
 	}
 
@@ -444,9 +460,9 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HOFView") && TestGame.Find<FUILabel>("HOFView", "name")?.text == "Orion", 120));
 		Assert.Equal("/sgame/cross_hero_rank/get_rank {type: 0, hero_sid: 1000}", Sent("/sgame/cross_hero_rank/get_rank"));
 		Assert.Equal(2, HOFModel.inst.roleName.Count);
-		Assert.Equal("Aster", EquipmentTests.Label("HOFView", "Content/roleName/Label")); // the reply's hero, as asked
+		Assert.Equal("Polaris.Aster", EquipmentTests.Label("HOFView", "Content/roleName/Label")); // the reply's hero, as asked
 		TestGame.Click("HOFView", "right");
-		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("HOFView", "Content/roleName/Label") == "Arlen", 120));
+		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("HOFView", "Content/roleName/Label") == "Orion.Arlen", 120));
 		Assert.EndsWith("hero_sid: 101}", Sent("/sgame/cross_hero_rank/get_rank"));
 		TestGame.Stop();
 	}
@@ -557,7 +573,7 @@ public class HeroTests
 		TestGame.Click("HeroRoleView", "BtnUniverse");
 		var nebula = Widget<MicrocosmView>();
 		Assert.True(TestGame.RunUntil(() => Label(nebula.transform.Find("Content/stardust/LabelCount"), "Label") == "350", 120));
-		Assert.Equal("Arlen", Label(nebula, "heroName"));
+		Assert.Equal("Orion.Arlen", Label(nebula, "heroName"));
 		UICamera.Click(nebula.transform.Find("Content/stardust/LabelCount/AddBtn").gameObject);
 		Widget<GetStardustView>();
 		TestGame.Stop();
@@ -575,6 +591,7 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel").gameObject.activeSelf
 			&& BaseView.showViewDic["HandBookView"].GetComponentsInChildren<UILabel>(true).Any(l => l.text == "Fights better beside Brisa."), 30));
 		Assert.Equal("All heroes: 1", BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel/heroOwnCount").GetComponent<UILabel>().text); // Arlen alone
+		Assert.Equal("Orion.Arlen", BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel/showHeroInfoPanel/Info/Name").GetComponent<UILabel>().text);
 		TestGame.Stop();
 	}
 
@@ -756,14 +773,27 @@ public class HeroTests
 	}
 
 	[Fact]
-	public void Without_the_shards_the_aptitude_panel_offers_its_challenges()
+	public void Without_the_shards_the_aptitude_panel_offers_its_challenges_the_first_won_before_the_second()
 	{
 		var panel = OpenAptitude("{\"2101\",4}");
 		Assert.Equal("Challenge", panel.transform.Find("Content/conditions/fightBtn/label").GetComponent<UILabel>().text);
 		PressIn(panel, "Content/conditions/fightBtn");
-		Widget<QualificationsUpChallengesWidget>();
+		var challenges = Widget<QualificationsUpChallengesWidget>();
 		Assert.Null(Sent("/sgame/hero_aptitude_port/show_return_resource"));
 		Assert.Equal(0, BagModel.inst.GetRoleDataBySid("101").AddQualifications);
+		// QualificationsUpHeroConfig 101's first step: trials I (38101) and II (38102, after I).
+		FUILabel Trial(string name) => challenges.GetComponentsInChildren<FUILabel>().First(l => l.name == "tittle" && l.text == name);
+		Assert.True(TestGame.RunUntil(() => challenges.GetComponentsInChildren<FUILabel>().Count(l => l.name == "tittle" && l.text.StartsWith("Aptitude trial")) == 2, 60));
+		UICamera.Click(Trial("Aptitude trial II").transform.parent.gameObject);
+		Assert.Contains("Clear the previous challenge first.", Tip());
+		Assert.Null(Sent("/sgame/hero_aptitude_port/fight"));
+		UICamera.Click(Trial("Aptitude trial I").transform.parent.gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal("/sgame/hero_aptitude_port/fight {hero_sid: 101, fb_sid: 38101}", Sent("/sgame/hero_aptitude_port/fight"));
+		Assert.Equal(new[] { "101" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid)); // Arlen alone
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").AddQualificationsProgress.ContainsKey("38101"), 120));
+		Assert.Single(BagModel.inst.GetRoleDataBySid("101").AddQualificationsProgress);
 		TestGame.Stop();
 	}
 
