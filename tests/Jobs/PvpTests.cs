@@ -341,12 +341,12 @@ public class PvpTests
 
 	/// <summary>The fight's start pushed while its scene loads, taken in before the next frame: once loaded, the client asks for the
 	/// frames so far (the catch-up reply) instead of reporting its load and waiting for the frames one by one.</summary>
-	static void StartedWhileLoading(string push)
+	static void StartedWhileLoading(string push, string term = "ok")
 	{
 		Assert.True(TestGame.RunUntil(() => BattleSceneManager.inst.LevelDB != null, 600));
 		bool got = false;
 		GlobalEvent.add(eYKNetEvent.ReceiveGlobalMsg, a => got |= ((ErlKVMessage)a[0]).Cmd == push);
-		TestGame.Server.Push(push, "ok");
+		TestGame.Server.Push(push, term);
 		for (DateTime until = DateTime.UtcNow.AddSeconds(10); !got && DateTime.UtcNow < until; System.Threading.Thread.Sleep(1))
 			ConnectManager.manager().update(); // the pushes that came, without a frame
 		Assert.True(BattleSceneManager.inst.PVPNetMng.IsLoadingBeginFight);
@@ -635,8 +635,8 @@ public class PvpTests
 		Done();
 	}
 
-	[Fact]
-	public void Summit_signs_up_for_the_season_from_its_welcome_page()
+	/// <summary>The summit's welcome page, signed up for the season: the hero choice opens.</summary>
+	static void SummitSignedUp()
 	{
 		City(5500);
 		Panel("SummitPVPNet");
@@ -646,7 +646,53 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Sign up for this summit season?", 120));
 		Press("MessageBoxView", "Content/Btn2");
 		Assert.True(TestGame.RunUntil(() => SummitPVPNetModel.Inst.CurFightChooseRoles.Length == 3, 120));
+	}
+
+	/// <summary>Presses a button at a path below the shown page of type T (a page a view made, named as its prefab).</summary>
+	static void PressIn<T>(string path) where T : Component
+	{
+		FUIButton b = null;
+		Assert.True(TestGame.RunUntil(() => (b = UnityEngine.Object.FindObjectOfType<T>()?.transform.Find(path)?.GetComponent<FUIButton>()) != null
+			&& b.isEnabled && ((b.OnClickCallback ?? b.OnClickCallbackEnabledBtn) != null || b.OnClickCallbackSimple != null) && !TestGame.NetMask(), 900), "no " + typeof(T).Name + "/" + path + " to press");
+		UICamera.Click(b.gameObject);
+	}
+
+	[Fact]
+	public void Summit_signs_up_for_the_season_from_its_welcome_page()
+	{
+		SummitSignedUp();
 		Assert.NotNull(Sent("/sgame/cross_arena_port/add_cross_arena"));
+		Done();
+	}
+
+	[Fact]
+	public void Summit_fight_after_the_bans_and_picks_plays_to_its_result()
+	{
+		SummitSignedUp();
+		for (int i = 1; i <= 3; i++) // three of the offered heroes taken, one at a time
+		{
+			TestGame.RunUntil(() => false, 90); // the offered cards' turn (an input lock)
+			Press("SummitPVPNetView", "ChooseRole/Btn");
+			Assert.True(TestGame.RunUntil(() => SummitPVPNetModel.Inst.CurFightRolesCount == i, 300));
+		}
+		PressIn<SummitChooseFightRolesView>("Top/Close");
+		PressIn<SummitHomeView>("Match");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_arena_port/join_queue") != null && UnityEngine.Object.FindObjectOfType<SummitMatchedView>() != null, 300));
+		TestGame.RunUntil(() => false, 60); // the matching page shown, listening
+		TestGame.Server.Push("center_cross_arena", "{\"queue_ok\",{\"10001\",1765609000,[\"101\",\"102\",\"103\",\"104\",\"105\",\"1000\"],0,{\"9001\",\"S2\",\"Rival\",\"102\",5500}}}");
+		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<SummitMatchedView>().transform.Find("BanRole").gameObject.activeSelf, 600)); // the ban page, a moment after the match
+		PressIn<SummitMatchedView>("BanRole/Ban"); // my turn to ban
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/center_cross_arena_port/select_npc") != null, 300));
+		TestGame.Server.Push("center_cross_arena", "{\"banhero_ok\",{\"10001\",1765609000,[\"105\"]}}");
+		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<SummitMatchedFightRoleView>() != null, 900));
+		TestGame.RunUntil(() => false, 60); // the pick page shown, listening
+		const string round = "{36300,7,[{\"h101\",\"101\",5,0,0,\"\"}],[[{\"e101\",\"101\",1,0,0,\"\"}]]}";
+		TestGame.Server.Push("center_cross_arena", "{\"array_ok\",{[{\"10001\",[[\"101\"],[\"102\"],[\"103\"]]},{\"9001\",[[\"104\"],[\"1000\"],[\"102\"]]}],[" + round + "," + round + "," + round + "]}}");
+		StartedWhileLoading("center_cross_arena", "{\"fight_start\",{}}");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/center_cross_arena_port/over") != null, 1200)); // fought out in the catch-up
+		TestGame.Server.Push("center_cross_arena", "{\"fight_over\",{}}");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 1200));
+		Assert.Equal(1, SummitPVPNetModel.Inst.BattleWinCount); // fight_result's result 1: a win counted
 		Done();
 	}
 }
