@@ -6,8 +6,8 @@ using System.Text;
 
 /// <summary>
 /// Parses {tuples}, [lists], atoms (bare or 'quoted'), "strings", integers and
-/// &lt;&lt;"binaries"&gt;&gt; / &lt;&lt;1,2,3&gt;&gt;. A % starts a comment to the end of the line. A bare $field is kept
-/// as the atom '$field', which the server fills with that request field as an integer.
+/// &lt;&lt;"binaries"&gt;&gt; / &lt;&lt;1,2,3&gt;&gt; / &lt;&lt;{a,term}&gt;&gt; (its external term format). A % starts a comment to
+/// the end of the line. A bare $field is kept as the atom '$field', which the server fills with that request field as an integer.
 /// </summary>
 public static class ErlTermText
 {
@@ -125,6 +125,7 @@ public static class ErlTermText
         {
             ErlType part = value(s, ref p);
             if (part is ErlInt) bytes.Add((byte)((ErlInt)part).Value);
+            else if (part is ErlArray) bytes.AddRange(ErlCodec.encode(part)); // a term: its external format (a packed message)
             else bytes.AddRange(Encoding.UTF8.GetBytes(part.getValueString()));
             skip(s, ref p);
             if (p < s.Length && s[p] == ',') { p++; skip(s, ref p); }
