@@ -68,6 +68,18 @@ static class Art
 		{ "UI/ActivityView/OnceRechargeView", p => Add<UIGrid>(p, "item/grid") },
 		{ "UI/ServerWarMatchView", p => Add<UIScrollView>(p, "Content/EnterFor/ScrollRect") },
 		{ "UI/RelicView", p => Indexed(p, "LobbyView/Rooms/", 3) }, // the lobby: a room a RelicRoomsCfg row, placed on the children by index
+		{ "UI/ServerWarView", p => // the chat: a scroll view and a toggle (its third child the unread mark) a channel (GFChatType), the first lit; the row templates
+			{
+				for (int i = 0; i < 5; i++)
+				{
+					Add<FUIScrollView>(p, "chat/Content/panelGroup/" + i);
+					Children(p, "chat/Content/toggleGroup/" + i + "/0", "chat/Content/toggleGroup/" + i + "/1", "chat/Content/toggleGroup/" + i + "/2");
+					UIToggle t = Add<UIToggle>(p, "chat/Content/toggleGroup/" + i);
+					t.group = 34;
+					t.startsActive = i == 0;
+				}
+				Children(p, "chat/Content/prefabGroup/0/0", "chat/Content/prefabGroup/0/1", "chat/Content/prefabGroup/1/0", "chat/Content/prefabGroup/1/1"); // a row: another's message, then mine
+			} },
 		{ "UI/CrystalSignView", p => { Indexed(p, "GetApply/Content/title2/", 4); Indexed(p, "GetApply/Content/msgPrefab/", 4); } }, // the signed-up guilds' column titles and row (name, level, members, honour read by index)
 		{ "UI/AnniversaryGiftView", p => new GameObject("WidgetsRoot").transform.SetParent(p, false) }, // an empty container: on blank art Find makes the child it looks for
 
