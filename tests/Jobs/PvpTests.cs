@@ -519,6 +519,30 @@ public class PvpTests
 	}
 
 	[Fact]
+	public void Relic_loot_from_a_room_swaps_the_team_the_ring_allows_and_is_fought_to_its_awards()
+	{
+		City(5500, "/sgame/cross_battle_port/get_info", "{{\"1\",1765500000,1766100000,\"127.0.0.1\",18802},2}"); // teams set: the lobby
+		Panel("Relic");
+		Transform ring = null;
+		Assert.True(TestGame.RunUntil(() => (ring = At<Transform>("RelicView", "LobbyView(Clone)/Rooms/3")) != null && !TestGame.NetMask(), 300)); // the inner ring, points 1-50
+		UICamera.Click(ring.gameObject);
+		Transform point = null;
+		Assert.True(TestGame.RunUntil(() => (point = At<Transform>("RelicView", "RoomView(Clone)/Points/Root/1/1")) != null && !TestGame.NetMask(), 300));
+		Assert.Equal(new[] { "4", "Raider" }, new[] { "Num", "Name" }.Select(l => point.Find(l).GetComponent<UILabel>().text));
+		UICamera.Click(point.gameObject);
+		Press("RelicView", "PointInfo(Clone)/Content/UserInfo/Btn");
+		Press("RelicView", "GuardInfo(Clone)/Teams/0/Attack");
+		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Your other team is in this room already (point 2). Swap teams?", 120));
+		long gold = UserInfoModel.inst.Gold;
+		Press("MessageBoxView", "Content/Btn2");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.NotNull(Sent("/sgame/cross_battle_port/exchange_team"));
+		Assert.Contains("index: 2, type: 3, rank: 4, name: \"Raider\"", Sent("/sgame_center/center_cross_battle/fight")); // the swapped team attacks
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == gold + 500, 120)); // the loot's awards
+		Done();
+	}
+
+	[Fact]
 	public void Crystal_battle_enters_with_three_teams_after_an_empty_one_is_refused()
 	{
 		City(5500, "/sgame/cross_crystal_battle_port/get_info", "{\"notinto\",1,4,1765500000,1766100000,[\"S1\",\"S2\"],120,\"35\","
@@ -617,6 +641,23 @@ public class PvpTests
 		Press("MessageBoxView", "Content/Btn2");
 		Assert.True(TestGame.RunUntil(() => ServerWarModel.inst.isMatchOk, 120));
 		Assert.Matches("array: \"10[1-5][^;]*;10[1-5]", Sent("/sgame/cross_honor_fight_port/enrollment"));
+		Done();
+	}
+
+	[Fact]
+	public void Server_war_battlefield_revives_a_fallen_team()
+	{
+		City(82000, "/sgame/cross_honor_fight_port/get_info", "{4,1766100000,1765500000,[\"S1\",\"S2\"],\"1\",[{\"1\",{[{\"101\",\"101\",0,0,1,900}],[]}},"
+			+ "{\"2\",{[{\"102\",\"102\",0,0,1,800}],[]}}],\"1\",{\"127.0.0.1\",18802}}"); // the war on, matched: the battlefield on the center
+		Panel("ServerWar");
+		Assert.True(TestGame.RunUntil(() => Label("ServerWarView", "Content/Teams/grid/2/blood") == "HP 0%", 300));
+		Press("ServerWarView", "Content/Teams/grid/1");
+		FUIButton revive = null; // only the fallen team's row shows its button
+		Assert.True(TestGame.RunUntil(() => (revive = BaseView.showViewDic["ServerWarView"].GetComponentsInChildren<FUIButton>().SingleOrDefault(b => b.name == "attackBtn")) != null && !TestGame.NetMask(), 300));
+		UICamera.Click(revive.gameObject);
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/center_cross_honor_fight_port/revive_array") != null, 120));
+		Assert.Contains("arrayid: 2", Sent("/sgame_center/center_cross_honor_fight_port/revive_array"));
+		Assert.True(TestGame.RunUntil(() => ServerWarModel.inst.GetMyTeams().Single(t => t.teamId == "2").hasRelifeCount == 2, 120)); // a revive used of the three left
 		Done();
 	}
 

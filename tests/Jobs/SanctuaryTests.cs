@@ -48,7 +48,7 @@ public class SanctuaryTests
 	}
 
 	[Fact]
-	public void A_raid_finds_a_player_on_the_nebula_point_and_fights_him_with_the_chosen_heroes()
+	public void A_raid_finds_a_player_on_the_nebula_point_and_fights_him_with_the_chosen_heroes_to_the_result()
 	{
 		OpenSanctuary();
 		EquipmentTests.PressAt("SharasojyuView", "Content/Main/Content/lootEntranceButton/icon");
@@ -66,6 +66,10 @@ public class SanctuaryTests
 		Assert.Contains("array: \"103,104\", targetuid: \"20001\"", ActivityTests.Sent("/sgame/shara/snatch_resource").Single());
 		Assert.Equal(new[] { "103", "104" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
 		Assert.Equal(4, SharasojyuModel.s_instance.m_remainLootCount);
+		long gold = UserInfoModel.inst.Gold;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Contains("resourceid: 1, targetuid: \"20001\"", ActivityTests.Sent("/sgame/fight/result").Single()); // the point and the player raided
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == gold + 600, 120)); // the result's awards
 		TestGame.Stop();
 	}
 
