@@ -254,7 +254,7 @@ public class PvpTests
 	}
 
 	/// <summary>Opens the main city's battle panel and presses one of its entries.</summary>
-	internal static void Panel(string entry)
+	static void Panel(string entry)
 	{
 		Press("MainUIView", "battle(Clone)/Battle");
 		Press("MainUIView", "battle(Clone)/Content/Grid/" + entry);
