@@ -49,6 +49,20 @@ static class Art
 				Indexed(p, "Content/matchResultShow/", 3);
 				for (int i = 0; i < 3; i++) Children(p, "Content/matchResultShow/2/" + i + "/icon", "Content/matchResultShow/2/" + i + "/name");
 			} },
+		{ "UI/GuildFightView/GFApplyDetailsWidgets", p => Children(p, "Content/bg", "Content/hint/Label", "Content/title/name", "Content/title/level", // the sign-ups'
+			"Content/title/members", "Content/title/honour", "Content/msgPrefab/name", "Content/msgPrefab/level", "Content/msgPrefab/members", "Content/msgPrefab/honour") }, // labels, read by index
+		{ "UI/GuildFightView/GuildFightChatView", p => // the war chats' tabs (report, battleground, legion; the first lit), each with its red point
+			{                                          // (the third child) and its scroll view, and the rows' templates
+				for (int i = 0; i < 3; i++)
+				{
+					UIToggle t = Add<UIToggle>(p, "Content/toggleGroup/" + i);
+					t.group = 35;
+					t.startsActive = i == 0;
+					Children(p, "Content/toggleGroup/" + i + "/bg", "Content/toggleGroup/" + i + "/label", "Content/toggleGroup/" + i + "/redPoint");
+					Add<FUIScrollView>(p, "Content/panelGroup/" + i);
+				}
+				Children(p, "Content/prefabGroup/chat", "Content/prefabGroup/report"); // the rows' templates: a player's line, a report
+			} },
 		{ "UI/TeamServerWarView", p => { for (int t = 0; t < 3; t++) Indexed(p, "SelectRolesView/Content/Teams/" + t + "/", 2); StagePlus(p, "SelectRolesView/Hero/Content/frame", "HeroRoleItem/Content/frame"); } }, // the hero icons' (CommonHeroItem) stage marks
 		{ "UI/SpaceTimeBattleView", p => { Indexed(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/", 12); for (int i = 0; i < 12; i++) StagePlus(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/" + i + "/InfoRoot/Content/frame"); } },
 		{ "UI/Common/ChoosePvPTeam/CommonChoosePVPTeam", p => StagePlus(p, "Hero/Content/frame") }, // the PvP team chooser's hero icon (rows and slots)
@@ -58,9 +72,12 @@ static class Art
 		// Lists and grids: an award table, a grid, a scroll view.
 		{ "UI/ActivityView/ExchangeView", p => { Add<UITable>(p, "item/src"); Thumb(p); } },
 		{ "UI/ActivityView/FestivalActView", p => { Add<UITable>(p, "exchangeRoot/item/src"); Thumb(p); } },
-		{ "UI/NewYearActsView", p => Thumb(p, "Trade/") },
+		{ "UI/NewYearActsView", p => Thumb(p, "Trade/exchangeCommView/Bg/") },
 		{ "UI/ActivityView/LotteryActivityViewNew", p => Thumb(p) },
 		{ "UI/ActivityView/LotteryExchangeView", p => Thumb(p) },
+		{ "UI/GameStoreView", p => Thumb(p, "otherBuy/Bg/itemInfoRoot/") }, // the shops' quantity popup (OtherStoreBuyView)
+		{ "UI/SpinPartyView", p => Thumb(p, "Shop/OtherBuy/Bg/itemInfoRoot/") }, // the party shop's, the same popup
+		{ "UI/HappyBuyView", p => Thumb(p, "Shop/Box/Bg/itemInfoRoot/") }, // the happy buy shop's (HappyBuyShopBoxItem)
 		{ "UI/ActivitySevenDayView", p => Add<UITable>(p, "ExchangeSevenView/item/src") },
 		{ "UI/ActivityView/CollectView", p => Add<UIGrid>(p, "item/src") },
 		{ "UI/ActivityView/TotalCashView", p => Add<UIGrid>(p, "item/grid") },
@@ -82,6 +99,12 @@ static class Art
 			} },
 		{ "UI/CrystalSignView", p => { Indexed(p, "GetApply/Content/title2/", 4); Indexed(p, "GetApply/Content/msgPrefab/", 4); } }, // the signed-up guilds' column titles and row (name, level, members, honour read by index)
 		{ "UI/AnniversaryGiftView", p => new GameObject("WidgetsRoot").transform.SetParent(p, false) }, // an empty container: on blank art Find makes the child it looks for
+		{ "UI/SociatySystemView", p => // the legion hall's containers of its base info, member and appointment panels (the code makes each once,
+			{                             // then finds it), its recruitment text's input with its label
+				foreach (string root in new[] { "SociatyBaseInfoRoot", "SociatyRoleInfoRoot" }) new GameObject(root).transform.SetParent(p.Find("Hall/Content"), false);
+				new GameObject("changePositionRoot").transform.SetParent(p.Find("Hall/RoleInfo/Content"), false);
+				Add<UIInput>(p, "Hall/RecruitInfo/Content/Recruit/input").label = Add<UILabel>(p, "Hall/RecruitInfo/Content/Recruit/input/Label");
+			} },
 
 		// Buttons, toggles, sprites and labels that only the prefab holds.
 		{ "UI/GetWayView", p => Add<FUIButton>(p, "Content/GetWays/GetWaysContent/GetWay/Btn") }, // the view reads the row's index from its parent's name
@@ -93,7 +116,7 @@ static class Art
 		{ "UI/NoticeView", p => Add<UIToggle>(p, "Template").group = 31 }, // the rows' group: one lit at a time
 		{ "UI/RankView", p => { foreach (string tab in new[] { "Team", "Peak", "Arena", "Emigrated", "Union", "ArmyLevel" }) Add<UISprite>(p, "Content/Tabs/" + tab).spriteName = "tab_blue"; } },
 		{ "UI/LapaActivityView", p => { for (int i = 0; i < 3; i++) Add<UIWidget>(p, "LapaLotteryView/panel/" + i); Add<UISprite>(p, "LapaLotteryView/item/fruit"); } },
-		{ "UI/GalaxyBattleView/RankTimeAward", p => Children(p, "tips/label", "Box/talk") },
+		{ "UI/GalaxyBattleView/RankTimeAward", p => Children(p, "tips/label", "Box/talk", "AwardPrefab/num") }, // an award waiting for the rank: its count label, the first child
 		{ "UI/FetterRoadView", p => Children(p, "Level/BossView/Content/Main/GetStar/0") }, // a boss's star, copied for each star
 		{ "UI/ArenaMoreView", p => { Add<UIWidget>(p, "ArenaCurrentInfo/Content/infoContent/info/FightCD"); StagePlus(p, "ArenaChooseRole/Temple/InfoRoot/Content/frame"); } }, // the code hides the cooldown label's parent widget; the lineup slots' hero card
 		// The fighter exam: its progress bar's background, whose width places the levels' points; the chooser's team card with
@@ -357,8 +380,8 @@ static class Art
 		}
 	}
 
-	// The quantity popup's slider and its thumb.
-	static void Thumb(Transform prefab, string under = "") => Add<UISlider>(prefab, under + "exchangeCommView/Bg/SellCountBg/Slider").thumb = prefab.Find(under + "exchangeCommView/Bg/SellCountBg/Slider/Thumb");
+	// The quantity popup's slider and its thumb (the exchange popup's under exchangeCommView/Bg/, the shops' under their own root).
+	static void Thumb(Transform prefab, string under = "exchangeCommView/Bg/") => Add<UISlider>(prefab, under + "SellCountBg/Slider").thumb = prefab.Find(under + "SellCountBg/Slider/Thumb");
 
 	static void Trigger2D(BoxCollider2D box, float size)
 	{

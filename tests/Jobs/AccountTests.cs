@@ -76,6 +76,22 @@ public class AccountTests
 	}
 
 	[Fact]
+	public void A_head_picked_in_the_profile_is_worn_in_the_title_bar_and_the_picker_closes()
+	{
+		Profile();
+		TestGame.Click("UserInfoView", "ChangeHeadBtn");
+		UserHeadItem head = null;
+		Assert.True(TestGame.RunUntil(() => (head = BaseView.showViewDic["UserInfoView"].GetComponentsInChildren<UserHeadItem>()
+			.FirstOrDefault(h => h.mTex.TextureName == "role_102" && h.GetComponent<UIEventListener>()?.onClick != null)) != null, 300)); // IconConfig 102: Brisa's head
+		UICamera.Click(head.gameObject);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["UserInfoView"].GetComponentInChildren<UserInfoHeadIconWidgets>() == null, 300));
+		Assert.Contains("/sgame/role/update_style {style: \"102\"}", TestGame.Server.Requests);
+		Assert.Equal("102", UserInfoModel.inst.Style);
+		Assert.Equal("role_102", BaseView.showViewDic["UserTitleView"].GetComponentInChildren<CommonUserHead>().transform.Find("icon").GetComponent<FUITexture>().TextureName);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void An_empty_name_is_refused_before_the_server()
 	{
 		Rename("");
@@ -181,7 +197,7 @@ public class AccountTests
 		TestGame.StartAsReturningPlayer();
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LoginView") && TestGame.Find<FUILabel>("LoginView", "TipsLabel")?.text is string t && t != ""));
 		Assert.Equal("Level up your heroes to raise their power.", TestGame.Find<FUILabel>("LoginView", "TipsLabel").text); // LoadingShowConfig tipsArr
-		Assert.Contains(TestGame.Find<FUILabel>("LoginView", "Name").text, new[] { "Arlen", "Brisa", "Corvin" }); // one of its showHeroArr (101,102,103)
+		Assert.Contains(TestGame.Find<FUILabel>("LoginView", "Name").text, new[] { "Orion.Arlen", "Lyra.Brisa", "Ursa.Corvin" }); // one of its showHeroArr (101,102,103)
 		Assert.Equal("Loading", TestGame.Find<FUILabel>("LoginView", "TipsFlow").text);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("LoginView")));
 		TestGame.Stop();
@@ -246,7 +262,7 @@ public class AccountTests
 	// After a won stage the result screen's report button opens the bug report.
 	static BugReportWidget BugReport()
 	{
-		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}");
+		BattleTests.Fight(new[] { "101", "102" });
 		TestGame.Click("GameOverView", "Jump");
 		TestGame.Click("GameOverView", "report");
 		BugReportWidget w = null;
@@ -325,7 +341,7 @@ public class AccountTests
 	[Fact]
 	public void Winning_the_stage_that_opens_a_feature_shows_its_unlock_notice_back_on_the_stage_map()
 	{
-		BattleTests.Fight(new[] { "101", "102" }, "{1,[],3}");
+		BattleTests.Fight(new[] { "101", "102" });
 		TestGame.Click("GameOverView", "Jump");
 		TestGame.Click("GameOverView", "next");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FunOpenView"), 900)); // FunOpenConfig 900: pveID 1001, appearType 1
