@@ -61,7 +61,8 @@ static class Art
 					Children(p, "Content/toggleGroup/" + i + "/bg", "Content/toggleGroup/" + i + "/label", "Content/toggleGroup/" + i + "/redPoint");
 					Add<FUIScrollView>(p, "Content/panelGroup/" + i);
 				}
-				Children(p, "Content/prefabGroup/chat", "Content/prefabGroup/report"); // the rows' templates: a player's line, a report
+				Children(p, "Content/prefabGroup/chat/other", "Content/prefabGroup/chat/mine", "Content/prefabGroup/report"); // the rows' templates: a player's
+				// line (another's layout, then mine), a report
 			} },
 		{ "UI/TeamServerWarView", p => { for (int t = 0; t < 3; t++) Indexed(p, "SelectRolesView/Content/Teams/" + t + "/", 2); StagePlus(p, "SelectRolesView/Hero/Content/frame", "HeroRoleItem/Content/frame"); } }, // the hero icons' (CommonHeroItem) stage marks
 		{ "UI/SpaceTimeBattleView", p => { Indexed(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/", 12); for (int i = 0; i < 12; i++) StagePlus(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/" + i + "/InfoRoot/Content/frame"); } },
