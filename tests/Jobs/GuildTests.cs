@@ -125,6 +125,30 @@ public class GuildTests
 	}
 
 	[Fact]
+	public void A_members_panel_sums_her_donations_and_the_chief_appoints_her_a_rank()
+	{
+		OpenGuild();
+		TestGame.Click("SociatySystemView", "Hall");
+		Transform row = null;
+		Assert.True(TestGame.RunUntil(() => (row = TestGame.Find<Transform>("SociatySystemView", "10002")) != null));
+		UICamera.Click(row.gameObject);
+		Transform panel = null;
+		Assert.True(TestGame.RunUntil(() => (panel = TestGame.Find<Transform>("SociatySystemView", "SociatyRoleInfo")) != null
+			&& Label(panel, "Content/playerInfo/item2/nowLabel").text != ""));
+		Assert.Equal("2", Label(panel, "Content/playerInfo/item0/nowLabel").text); // today's donations {"1",2}
+		Assert.Equal("12", Label(panel, "Content/playerInfo/item2/nowLabel").text); // all donations {"1",12}
+		UICamera.Click(panel.Find("Content/Button0").gameObject);
+		FUIButton elder = null;
+		Assert.True(TestGame.RunUntil(() => (elder = TestGame.Find<Transform>("SociatySystemView", "SociatyChangePosition")?
+			.GetComponentsInChildren<FUIButton>().FirstOrDefault(b => b.name == "3")) != null));
+		UICamera.Click(elder.gameObject);
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => SociatySystemModel.s_instance.m_MemberList.Single(m => m.m_uid == "10002").m_position == 3));
+		Assert.Equal(new[] { "/sgame/army/change_someone_position {armyuid: \"a1\", targetuid: \"10002\", position: 3}" }, Sent("/sgame/army/change_someone_position"));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void The_chief_rewrites_the_declaration_but_not_to_an_empty_one()
 	{
 		OpenGuild();
