@@ -61,7 +61,8 @@ static class Art
 					Children(p, "Content/toggleGroup/" + i + "/bg", "Content/toggleGroup/" + i + "/label", "Content/toggleGroup/" + i + "/redPoint");
 					Add<FUIScrollView>(p, "Content/panelGroup/" + i);
 				}
-				Children(p, "Content/prefabGroup/chat", "Content/prefabGroup/report"); // the rows' templates: a player's line, a report
+				Children(p, "Content/prefabGroup/chat/other", "Content/prefabGroup/chat/mine", "Content/prefabGroup/report"); // the rows' templates: a player's
+				// line (another's layout, then mine), a report
 			} },
 		{ "UI/HonourWarView", p => { Add<FUIButton>(p, "Content/btnRoot/bottom/btn_guess"); Add<FUIButton>(p, "Content/btnRoot/bottom/btn_support"); } }, // the finals' bottom bar (the code reads its red points)
 		{ "UI/TeamServerWarView", p => { for (int t = 0; t < 3; t++) Indexed(p, "SelectRolesView/Content/Teams/" + t + "/", 2); StagePlus(p, "SelectRolesView/Hero/Content/frame", "HeroRoleItem/Content/frame"); Indexed(p, "TeamLobby/TeamItem/HeadIconRoot/", 3); } }, // the hero icons' (CommonHeroItem) stage marks; a lobby team's three player slots
