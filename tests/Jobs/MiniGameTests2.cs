@@ -58,6 +58,19 @@ public class MiniGameTests2
 	}
 
 	[Fact]
+	public void Miss_Yarn_buys_a_die_at_the_day_s_first_price()
+	{
+		OpenFromCity("MissYarn", MY);
+		Press("AddDiceBtn", null, MY);
+		Press("buyBtn1", null, MY);
+		Assert.Contains("active_sid: 2411, num: 1", Sent("/sgame/active_saorigo_port/buy_dice_saori_go").Single());
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 480)); // the first of [20,40]
+		Assert.Equal(1, BagModel.inst.GetItemBySid("3692").count);
+		Assert.Equal(1, MissYarnModel.inst.buyCount);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Miss_Yarn_with_no_dice_and_none_to_buy_does_not_roll()
 	{
 		OpenFromCity("MissYarn", MY, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{3,{1,1765500000,", "{3,{0,1765500000,").Replace("{{0,2}},[20,40]", "{},[]")));

@@ -149,6 +149,20 @@ public class SocialTests
 	}
 
 	[Fact]
+	public void A_friend_request_accepted_joins_the_friends()
+	{
+		OpenFriends();
+		TestGame.Click("BuddySystemView", "applyBuddyButton");
+		BuddyItem request = null;
+		Assert.True(TestGame.RunUntil(() => (request = Friends().SingleOrDefault(r => r.m_playerName.text == "Evan")) != null));
+		UICamera.Click(request.m_button0.gameObject);
+		Assert.True(ActivityTests.Tip("You and Evan are now friends."));
+		Assert.Equal("/sgame/relations/apply_handle {uid: \"10008\", type: 1}", ActivityTests.Sent("/sgame/relations/apply_handle").Single());
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/relations/get_relations").Length == 2)); // the requests tab asks for the lists again
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Removing_the_long_absent_friends_when_none_is_away_5_days_sends_nothing()
 	{
 		OpenFriends();
