@@ -115,7 +115,7 @@ public class PveTests2
 	{
 		string replies = TestGame.Replies(), file = System.IO.Path.Combine(replies, "sgame/role/get_user.txt");
 		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace("{[],0},", "{[{\"1001\",0,0,0,3,0,0}],0},").Replace(" 0,              % 6 vip exp", " " + vipExp + ", % 6 vip exp"));
-		BattleTests.EnterStage(new[] { "101", "102", "103", "104", "105" }, "{1,[],3}", replies, "1002");
+		BattleTests.EnterStage(new[] { "101", "102", "103", "104", "105" }, replies, "1002");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		TestGame.Click("GameOverView", "Jump");
@@ -155,8 +155,7 @@ public class PveTests2
 	[Fact]
 	public void An_event_dungeon_from_the_main_city_fights_its_first_difficulty_with_the_chosen_heroes()
 	{
-		ActivityTests.OpenFromCity("ActFbBtn", "ActDuplicateView", ActivityTests.Replies("/sgame/fb_active/all", NightHunt,
-			"/sgame/fb_active/fight", "{{50001,7,[{\"h$array\",\"$array\",1,0,0,\"\"}]},[],52,1765600000}"));
+		ActivityTests.OpenFromCity("ActFbBtn", "ActDuplicateView", ActivityTests.Replies("/sgame/fb_active/all", NightHunt));
 		Assert.Equal("Night Hunt", ActivityTests.Text("1", "name", "ActDuplicateView"));
 		Assert.Equal("Fights left: 2", ActivityTests.Text("1", "count", "ActDuplicateView"));
 		ActivityTests.Press("1", null, "ActDuplicateView");
