@@ -132,6 +132,7 @@ public class LotteryTests
 		UICamera.Click(popup.Find("Bg/exchangeBtn").gameObject);
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/active_port/super_draw_exchange").Length == 1));
 		Assert.Contains("active_sid: 2103, sid: 1, num: 2", ActivityTests.Sent("/sgame/active_port/super_draw_exchange")[0]);
+		CloseAwards(); // the trade's awards are shown
 		TestGame.Stop();
 	}
 
