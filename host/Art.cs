@@ -49,6 +49,21 @@ static class Art
 				Indexed(p, "Content/matchResultShow/", 3);
 				for (int i = 0; i < 3; i++) Children(p, "Content/matchResultShow/2/" + i + "/icon", "Content/matchResultShow/2/" + i + "/name");
 			} },
+		{ "UI/GuildFightView/GFApplyDetailsWidgets", p => Children(p, "Content/bg", "Content/hint/Label", "Content/title/name", "Content/title/level", // the sign-ups'
+			"Content/title/members", "Content/title/honour", "Content/msgPrefab/name", "Content/msgPrefab/level", "Content/msgPrefab/members", "Content/msgPrefab/honour") }, // labels, read by index
+		{ "UI/GuildFightView/GuildFightChatView", p => // the war chats' tabs (report, battleground, legion; the first lit), each with its red point
+			{                                          // (the third child) and its scroll view, and the rows' templates
+				for (int i = 0; i < 3; i++)
+				{
+					UIToggle t = Add<UIToggle>(p, "Content/toggleGroup/" + i);
+					t.group = 35;
+					t.startsActive = i == 0;
+					Children(p, "Content/toggleGroup/" + i + "/bg", "Content/toggleGroup/" + i + "/label", "Content/toggleGroup/" + i + "/redPoint");
+					Add<FUIScrollView>(p, "Content/panelGroup/" + i);
+				}
+				Children(p, "Content/prefabGroup/chat/other", "Content/prefabGroup/chat/mine", "Content/prefabGroup/report"); // the rows' templates: a player's
+				// line (another's layout, then mine), a report
+			} },
 		{ "UI/HonourWarView", p => { Add<FUIButton>(p, "Content/btnRoot/bottom/btn_guess"); Add<FUIButton>(p, "Content/btnRoot/bottom/btn_support"); } }, // the finals' bottom bar (the code reads its red points)
 		{ "UI/TeamServerWarView", p => { for (int t = 0; t < 3; t++) Indexed(p, "SelectRolesView/Content/Teams/" + t + "/", 2); StagePlus(p, "SelectRolesView/Hero/Content/frame", "HeroRoleItem/Content/frame"); Indexed(p, "TeamLobby/TeamItem/HeadIconRoot/", 3); } }, // the hero icons' (CommonHeroItem) stage marks; a lobby team's three player slots
 		{ "UI/SpaceTimeBattleView", p => { Indexed(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/", 12); for (int i = 0; i < 12; i++) StagePlus(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/" + i + "/InfoRoot/Content/frame"); } },
@@ -59,16 +74,39 @@ static class Art
 		// Lists and grids: an award table, a grid, a scroll view.
 		{ "UI/ActivityView/ExchangeView", p => { Add<UITable>(p, "item/src"); Thumb(p); } },
 		{ "UI/ActivityView/FestivalActView", p => { Add<UITable>(p, "exchangeRoot/item/src"); Thumb(p); } },
-		{ "UI/NewYearActsView", p => Thumb(p, "Trade/") },
+		{ "UI/NewYearActsView", p => Thumb(p, "Trade/exchangeCommView/Bg/") },
 		{ "UI/ActivityView/LotteryActivityViewNew", p => Thumb(p) },
 		{ "UI/ActivityView/LotteryExchangeView", p => Thumb(p) },
+		{ "UI/GameStoreView", p => Thumb(p, "otherBuy/Bg/itemInfoRoot/") }, // the shops' quantity popup (OtherStoreBuyView)
+		{ "UI/SpinPartyView", p => Thumb(p, "Shop/OtherBuy/Bg/itemInfoRoot/") }, // the party shop's, the same popup
+		{ "UI/HappyBuyView", p => Thumb(p, "Shop/Box/Bg/itemInfoRoot/") }, // the happy buy shop's (HappyBuyShopBoxItem)
 		{ "UI/ActivitySevenDayView", p => Add<UITable>(p, "ExchangeSevenView/item/src") },
 		{ "UI/ActivityView/CollectView", p => Add<UIGrid>(p, "item/src") },
 		{ "UI/ActivityView/TotalCashView", p => Add<UIGrid>(p, "item/grid") },
 		{ "UI/ActivityView/TotalConsumeView", p => Add<UIGrid>(p, "item/grid") },
 		{ "UI/ActivityView/OnceRechargeView", p => Add<UIGrid>(p, "item/grid") },
 		{ "UI/ServerWarMatchView", p => Add<UIScrollView>(p, "Content/EnterFor/ScrollRect") },
+		{ "UI/RelicView", p => Indexed(p, "LobbyView/Rooms/", 3) }, // the lobby: a room a RelicRoomsCfg row, placed on the children by index
+		{ "UI/ServerWarView", p => // the chat: a scroll view and a toggle (its third child the unread mark) a channel (GFChatType), the first lit; the row templates
+			{
+				for (int i = 0; i < 5; i++)
+				{
+					Add<FUIScrollView>(p, "chat/Content/panelGroup/" + i);
+					Children(p, "chat/Content/toggleGroup/" + i + "/0", "chat/Content/toggleGroup/" + i + "/1", "chat/Content/toggleGroup/" + i + "/2");
+					UIToggle t = Add<UIToggle>(p, "chat/Content/toggleGroup/" + i);
+					t.group = 34;
+					t.startsActive = i == 0;
+				}
+				Children(p, "chat/Content/prefabGroup/0/0", "chat/Content/prefabGroup/0/1", "chat/Content/prefabGroup/1/0", "chat/Content/prefabGroup/1/1"); // a row: another's message, then mine
+			} },
+		{ "UI/CrystalSignView", p => { Indexed(p, "GetApply/Content/title2/", 4); Indexed(p, "GetApply/Content/msgPrefab/", 4); } }, // the signed-up guilds' column titles and row (name, level, members, honour read by index)
 		{ "UI/AnniversaryGiftView", p => new GameObject("WidgetsRoot").transform.SetParent(p, false) }, // an empty container: on blank art Find makes the child it looks for
+		{ "UI/SociatySystemView", p => // the legion hall's containers of its base info, member and appointment panels (the code makes each once,
+			{                             // then finds it), its recruitment text's input with its label
+				foreach (string root in new[] { "SociatyBaseInfoRoot", "SociatyRoleInfoRoot" }) new GameObject(root).transform.SetParent(p.Find("Hall/Content"), false);
+				new GameObject("changePositionRoot").transform.SetParent(p.Find("Hall/RoleInfo/Content"), false);
+				Add<UIInput>(p, "Hall/RecruitInfo/Content/Recruit/input").label = Add<UILabel>(p, "Hall/RecruitInfo/Content/Recruit/input/Label");
+			} },
 
 		// Buttons, toggles, sprites and labels that only the prefab holds.
 		{ "UI/GetWayView", p => Add<FUIButton>(p, "Content/GetWays/GetWaysContent/GetWay/Btn") }, // the view reads the row's index from its parent's name
@@ -80,8 +118,10 @@ static class Art
 		{ "UI/NoticeView", p => Add<UIToggle>(p, "Template").group = 31 }, // the rows' group: one lit at a time
 		{ "UI/RankView", p => { foreach (string tab in new[] { "Team", "Peak", "Arena", "Emigrated", "Union", "ArmyLevel" }) Add<UISprite>(p, "Content/Tabs/" + tab).spriteName = "tab_blue"; } },
 		{ "UI/LapaActivityView", p => { for (int i = 0; i < 3; i++) Add<UIWidget>(p, "LapaLotteryView/panel/" + i); Add<UISprite>(p, "LapaLotteryView/item/fruit"); } },
-		{ "UI/GalaxyBattleView/RankTimeAward", p => Children(p, "tips/label", "Box/talk") },
+		{ "UI/GalaxyBattleView/RankTimeAward", p => Children(p, "tips/label", "Box/talk", "AwardPrefab/num") }, // an award waiting for the rank: its count label, the first child
 		{ "UI/FetterRoadView", p => Children(p, "Level/BossView/Content/Main/GetStar/0") }, // a boss's star, copied for each star
+		{ "UI/ThreeWorld/TwBoxAwardWidget", p => { Add<UIGrid>(p, "Content/Scroll/Grid"); Add<UIGrid>(p, "RewardItem/Awards"); } }, // the three worlds' day boxes: the boxes' grid, first, and each box's award grid
+		{ "UI/SummitPVPNetView", p => Indexed(p, "MatchedView/BanRole/Root/", 6) }, // the summit's matching page: the ban candidates, each renamed to its hero
 		{ "UI/ArenaMoreView", p => { Add<UIWidget>(p, "ArenaCurrentInfo/Content/infoContent/info/FightCD"); StagePlus(p, "ArenaChooseRole/Temple/InfoRoot/Content/frame"); } }, // the code hides the cooldown label's parent widget; the lineup slots' hero card
 		// The fighter exam: its progress bar's background, whose width places the levels' points; the chooser's team card with
 		// its drop trigger (a 2D trigger, with the mark shown while the place is empty as its first child) and the card dragged
@@ -344,8 +384,8 @@ static class Art
 		}
 	}
 
-	// The quantity popup's slider and its thumb.
-	static void Thumb(Transform prefab, string under = "") => Add<UISlider>(prefab, under + "exchangeCommView/Bg/SellCountBg/Slider").thumb = prefab.Find(under + "exchangeCommView/Bg/SellCountBg/Slider/Thumb");
+	// The quantity popup's slider and its thumb (the exchange popup's under exchangeCommView/Bg/, the shops' under their own root).
+	static void Thumb(Transform prefab, string under = "exchangeCommView/Bg/") => Add<UISlider>(prefab, under + "SellCountBg/Slider").thumb = prefab.Find(under + "SellCountBg/Slider/Thumb");
 
 	static void Trigger2D(BoxCollider2D box, float size)
 	{

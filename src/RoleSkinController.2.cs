@@ -421,11 +421,11 @@ public class RoleSkinModel : BaseModel
                 {
                     return data.currentSkinSid;
                 }
-                else if (!string.IsNullOrEmpty(data.GetFisetSkinSid()))
-                { return data.GetFisetSkinSid(); }
+                else
+                { string first = data.GetFisetSkinSid(); if (first != string.Empty) return first; }
             }
         }
-        // Unlike GetMySkinSidBy, falls back to roleSid rather than an empty string (also for a hero with no skin).
+        // Unlike GetMySkinSidBy, falls back to roleSid rather than an empty string.
         return roleSid;
     }
     /// <summary>
