@@ -1,8 +1,11 @@
 // Stand-in for the game server (no game rules). Listens on 127.0.0.1, decodes each request frame
 // (4-byte big-endian length + KV message in the external term format, see src/Framework/Net) and
 // answers its route with the reply written for it in ReplyDir: <route>.txt (or <route>.<field>=<value>.txt
-// for the requests with that field value) holds Erlang term text that becomes the reply's "msg" under
-// Cmd "r_ok"; a route without a file gets Cmd "r_err". A reply names what its request named with $field
+// for the requests with that field value; <route>.after=<earlier route, '/' as '.'>.txt when, of the routes its
+// after= variants name, that one is the one its connection sent last since this route's last request: a fight's
+// result that carries no sid follows the fight that started it) holds Erlang term text that becomes the reply's
+// "msg" under Cmd "r_ok" (<reply file without .txt>+<key>.txt beside it: another key of the reply); a route without a
+// file gets Cmd "r_err". A reply names what its request named with $field
 // (see fill).
 using System;
 using System.Collections.Concurrent;
@@ -78,8 +81,8 @@ public class GameServer
     /// <summary> Pushes sent so far. </summary>
     public int Pushes;
 
-    /// <summary> The reply for one request (also usable without a socket). </summary>
-    public ErlKVMessage Answer(ErlKVMessage request)
+    /// <summary> The reply for one request (also usable without a socket); earlier: the routes its connection sent before, in order. </summary>
+    public ErlKVMessage Answer(ErlKVMessage request, IList<string> earlier = null)
     {
         string route = Path.Combine(ReplyDir, request.Cmd.TrimStart('/'));
         string file = route + ".txt";
@@ -91,16 +94,30 @@ public class GameServer
             string keyed = v == null ? null : route + "." + request.Key[i] + "=" + v.getValueString() + ".txt";
             if (keyed != null && keyed.IndexOfAny(new[] { '"', '[', '{', '\n' }) < 0 && File.Exists(keyed)) { file = keyed; break; }
         }
+        // A request that names nothing that tells it apart (a fight's result with no sid): <route>.after=<route>.txt for the
+        // route, of those its after= variants name, that this connection sent last since this route's last request.
+        string[] afters = file != route + ".txt" || earlier == null || !Directory.Exists(Path.GetDirectoryName(route)) ? new string[0]
+            : Directory.GetFiles(Path.GetDirectoryName(route), Path.GetFileName(route) + ".after=*.txt").Select(Path.GetFileName).ToArray();
+        for (int i = (earlier?.Count ?? 0) - 1; afters.Length > 0 && i >= 0 && earlier[i] != request.Cmd; i--)
+        {
+            string after = Path.GetFileName(route) + ".after=" + earlier[i].TrimStart('/').Replace('/', '.') + ".txt";
+            if (afters.Contains(after)) { file = route + after.Substring(Path.GetFileName(route).Length); break; }
+        }
         ErlKVMessage reply;
         if (File.Exists(file))
         {
             reply = new ErlKVMessage("r_ok");
             reply.addValue("sendMsgCmd", new ErlString(request.Cmd));
-            reply.addValue("msg", fill(ErlTermText.Parse(File.ReadAllText(file)), name =>
+            Func<string, string> field = name =>
             {
                 int i = request.Key.IndexOf(name);
                 return i < 0 ? "" : (request.Value[i] as ErlType)?.getValueString() ?? "";
-            }));
+            };
+            reply.addValue("msg", fill(ErlTermText.Parse(File.ReadAllText(file)), field));
+            // A reply's other keys beside "msg": <reply file without .txt>+<key>.txt holds that key's term.
+            string stem = Path.GetFileNameWithoutExtension(file) + "+";
+            foreach (string extra in Directory.GetFiles(Path.GetDirectoryName(file), stem + "*.txt"))
+                reply.addValue(Path.GetFileNameWithoutExtension(extra).Substring(stem.Length), fill(ErlTermText.Parse(File.ReadAllText(extra)), field));
         }
         else
         {
@@ -169,6 +186,7 @@ public class GameServer
 
     private void serve(Stream s)
     {
+        List<string> sent = new List<string>(); // this connection's routes, in order
         try
         {
             while (true)
@@ -177,7 +195,8 @@ public class GameServer
                 string log = req.getLogStr();
                 lock (mClients) { mClients.Remove(s); mClients.Add(s); }
                 Requests.Enqueue(log);
-                ErlKVMessage reply = Answer(req);
+                ErlKVMessage reply = Answer(req, sent);
+                sent.Add(req.Cmd);
                 if (Verbose) Console.WriteLine("<< " + log + "\n>> " + reply.getLogStr());
                 send(s, reply);
             }
