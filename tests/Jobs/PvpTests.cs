@@ -200,7 +200,26 @@ public class PvpTests
 	[Fact]
 	public void Multi_arena_joins_with_the_one_key_lineup_after_the_empty_one_is_refused()
 	{
-		ArenaMenu(5500, SixHeroes());
+		JoinMultiArena();
+		Done();
+	}
+
+	[Fact]
+	public void Multi_arena_fight_won_against_the_first_rival_shows_the_points_of_the_server_s_result()
+	{
+		JoinMultiArena("/sgame/arena_some/fight", Term(null, "sgame/arena_some/fight").Replace(",12,1,1,", ",1,1,1,")); // a rival of level 1: a win
+		Press("ArenaMoreView", "ArenaCurrentInfo(Clone)/Content/playerContent/pos1");
+		EquipmentTests.Tap<ArenaChallengeInfoView>("ArenaMoreView", "BtnChallenge");
+		Assert.True(TestGame.RunUntil(() => Label("GameOverView", "arenaMore/ArenaMorePoint/scoreBg/score") == "1020", 30 * 120));
+		Assert.Contains("fight_over: \"1\"", ActivityTests.Sent("/sgame/fight/result").Single());
+		Assert.Contains("name: \"Rival Ana\"", Sent("/sgame/arena_some/fight"));
+		Done();
+	}
+
+	/// <summary>The multi-arena joined with the one-key lineup, its first rival shown.</summary>
+	static void JoinMultiArena(params string[] routeAndTerm)
+	{
+		ArenaMenu(5500, SixHeroes().Concat(routeAndTerm).ToArray());
 		Press("ArenaChooseView", "Content/Grid/1/icon");
 		Press("ArenaMoreView", "ArenaJoin(Clone)/Content/viewContent/BtnJoin");
 		Press("ArenaMoreView", "ArenaChooseRole(Clone)/Content/BtnSure");
@@ -214,7 +233,6 @@ public class PvpTests
 		string power = BagModel.inst.RoleDataList.Sum(r => r.Fighting).ToString();
 		Assert.True(TestGame.RunUntil(() => Label("ArenaMoreView", "ArenaCurrentInfo(Clone)/Content/infoContent/info/Fighting/Value") == power, 120));
 		Assert.True(TestGame.RunUntil(() => Label("ArenaMoreView", "ArenaCurrentInfo(Clone)/Content/playerContent/pos1/Name") == "Rival Ana", 60));
-		Done();
 	}
 
 	/// <summary>The arena menu with the galaxy battle running (its info in the second login step and its get_info reply).</summary>
