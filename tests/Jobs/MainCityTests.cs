@@ -174,6 +174,28 @@ public class MainCityTests
 	}
 
 	[Fact]
+	public void A_stage_with_no_attempts_left_and_a_reset_left_is_reset_for_its_price_and_its_attempts_come_back()
+	{
+		// Stage 3-3 with 10 of 10 attempts used and one reset left, none bought yet (reset index 0).
+		OpenStages(PvpTests.Player(5500, Won("{1001,0,0,1,3,0,0},{1002,0,0,1,3,0,0},{1003,0,0,1,3,0,0},{30012,0,0,1,3,0,0},{30003,0,0,10,3,1,0}")));
+		TestGame.Click("LevelView", "GoNextLevel");
+		TestGame.Click("LevelView", "next");
+		BuyNumView buy = null;
+		Assert.True(TestGame.RunUntil(() => (buy = BaseView.showViewDic["LevelView"].GetComponentInChildren<BuyNumView>()) != null && buy.tittle.text != "", 300));
+		Assert.Equal("X20", buy.transform.Find("Content/cost/val").GetComponent<UILabel>().text); // ResetCostConfig 1: the first reset's price
+		Assert.Equal("Resets left today: 1", buy.transform.Find("Content/num").GetComponent<UILabel>().text);
+		EquipmentTests.Tap<BuyNumView>("LevelView", "ok");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["LevelView"].GetComponentInChildren<BuyNumView>() == null, 300));
+		Assert.Equal("/sgame/duplicate/reset_num {sid: \"30003\"}", ActivityTests.Sent("/sgame/duplicate/reset_num").Single());
+		Assert.Equal(480, UserInfoModel.inst.RMB);
+		LevelData stage = LevelModel.inst.GetLevelDataByLevelId("30003");
+		Assert.Equal(0, stage.Times); // its 10 attempts back
+		Assert.Equal(0, stage.ResetTimes);
+		Assert.Equal(2, stage.ResetIndex); // the next reset is priced by ResetCostConfig 2
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Fighting_a_won_story_stage_again_gives_the_stage_screens_toast()
 	{
 		// The stage screen (stages) shows the small tip in its own code: a small stage is fought until won.
