@@ -61,9 +61,11 @@ static class Art
 					Children(p, "Content/toggleGroup/" + i + "/bg", "Content/toggleGroup/" + i + "/label", "Content/toggleGroup/" + i + "/redPoint");
 					Add<FUIScrollView>(p, "Content/panelGroup/" + i);
 				}
-				Children(p, "Content/prefabGroup/chat", "Content/prefabGroup/report"); // the rows' templates: a player's line, a report
+				Children(p, "Content/prefabGroup/chat/other", "Content/prefabGroup/chat/mine", "Content/prefabGroup/report"); // the rows' templates: a player's
+				// line (another's layout, then mine), a report
 			} },
-		{ "UI/TeamServerWarView", p => { for (int t = 0; t < 3; t++) Indexed(p, "SelectRolesView/Content/Teams/" + t + "/", 2); StagePlus(p, "SelectRolesView/Hero/Content/frame", "HeroRoleItem/Content/frame"); } }, // the hero icons' (CommonHeroItem) stage marks
+		{ "UI/HonourWarView", p => { Add<FUIButton>(p, "Content/btnRoot/bottom/btn_guess"); Add<FUIButton>(p, "Content/btnRoot/bottom/btn_support"); } }, // the finals' bottom bar (the code reads its red points)
+		{ "UI/TeamServerWarView", p => { for (int t = 0; t < 3; t++) Indexed(p, "SelectRolesView/Content/Teams/" + t + "/", 2); StagePlus(p, "SelectRolesView/Hero/Content/frame", "HeroRoleItem/Content/frame"); Indexed(p, "TeamLobby/TeamItem/HeadIconRoot/", 3); } }, // the hero icons' (CommonHeroItem) stage marks; a lobby team's three player slots
 		{ "UI/SpaceTimeBattleView", p => { Indexed(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/", 12); for (int i = 0; i < 12; i++) StagePlus(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/" + i + "/InfoRoot/Content/frame"); } },
 		{ "UI/Common/ChoosePvPTeam/CommonChoosePVPTeam", p => StagePlus(p, "Hero/Content/frame") }, // the PvP team chooser's hero icon (rows and slots)
 		{ "UI/HeroGuardView/HeroGuardArtifice", p => { Indexed(p, "Content/artificeRoot/", 4); p.Find("Content/descItem/Label"); } },
@@ -85,6 +87,18 @@ static class Art
 		{ "UI/ActivityView/OnceRechargeView", p => Add<UIGrid>(p, "item/grid") },
 		{ "UI/ServerWarMatchView", p => Add<UIScrollView>(p, "Content/EnterFor/ScrollRect") },
 		{ "UI/RelicView", p => Indexed(p, "LobbyView/Rooms/", 3) }, // the lobby: a room a RelicRoomsCfg row, placed on the children by index
+		{ "UI/ServerWarView", p => // the chat: a scroll view and a toggle (its third child the unread mark) a channel (GFChatType), the first lit; the row templates
+			{
+				for (int i = 0; i < 5; i++)
+				{
+					Add<FUIScrollView>(p, "chat/Content/panelGroup/" + i);
+					Children(p, "chat/Content/toggleGroup/" + i + "/0", "chat/Content/toggleGroup/" + i + "/1", "chat/Content/toggleGroup/" + i + "/2");
+					UIToggle t = Add<UIToggle>(p, "chat/Content/toggleGroup/" + i);
+					t.group = 34;
+					t.startsActive = i == 0;
+				}
+				Children(p, "chat/Content/prefabGroup/0/0", "chat/Content/prefabGroup/0/1", "chat/Content/prefabGroup/1/0", "chat/Content/prefabGroup/1/1"); // a row: another's message, then mine
+			} },
 		{ "UI/CrystalSignView", p => { Indexed(p, "GetApply/Content/title2/", 4); Indexed(p, "GetApply/Content/msgPrefab/", 4); } }, // the signed-up guilds' column titles and row (name, level, members, honour read by index)
 		{ "UI/AnniversaryGiftView", p => new GameObject("WidgetsRoot").transform.SetParent(p, false) }, // an empty container: on blank art Find makes the child it looks for
 		{ "UI/SociatySystemView", p => // the legion hall's containers of its base info, member and appointment panels (the code makes each once,
@@ -106,6 +120,8 @@ static class Art
 		{ "UI/LapaActivityView", p => { for (int i = 0; i < 3; i++) Add<UIWidget>(p, "LapaLotteryView/panel/" + i); Add<UISprite>(p, "LapaLotteryView/item/fruit"); } },
 		{ "UI/GalaxyBattleView/RankTimeAward", p => Children(p, "tips/label", "Box/talk", "AwardPrefab/num") }, // an award waiting for the rank: its count label, the first child
 		{ "UI/FetterRoadView", p => Children(p, "Level/BossView/Content/Main/GetStar/0") }, // a boss's star, copied for each star
+		{ "UI/ThreeWorld/TwBoxAwardWidget", p => { Add<UIGrid>(p, "Content/Scroll/Grid"); Add<UIGrid>(p, "RewardItem/Awards"); } }, // the three worlds' day boxes: the boxes' grid, first, and each box's award grid
+		{ "UI/SummitPVPNetView", p => Indexed(p, "MatchedView/BanRole/Root/", 6) }, // the summit's matching page: the ban candidates, each renamed to its hero
 		{ "UI/ArenaMoreView", p => { Add<UIWidget>(p, "ArenaCurrentInfo/Content/infoContent/info/FightCD"); StagePlus(p, "ArenaChooseRole/Temple/InfoRoot/Content/frame"); } }, // the code hides the cooldown label's parent widget; the lineup slots' hero card
 		// The fighter exam: its progress bar's background, whose width places the levels' points; the chooser's team card with
 		// its drop trigger (a 2D trigger, with the mark shown while the place is empty as its first child) and the card dragged

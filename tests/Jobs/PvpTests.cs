@@ -186,6 +186,19 @@ public class PvpTests
 	}
 
 	[Fact]
+	public void Arena_log_lists_the_reports_with_the_opponent_and_how_long_ago()
+	{
+		Arena();
+		Press("ArenaUIView", "DownLeftRoot/BtnResult");
+		ArenaReportItem[] rows = null;
+		Assert.True(TestGame.RunUntil(() => (rows = UnityEngine.Object.FindObjectsOfType<ArenaReportItem>().OrderBy(r => r.transform.GetSiblingIndex()).ToArray()).Length == 2, 120));
+		Assert.Equal(new[] { "Rival Two", "Rival One" }, rows.Select(r => At<UILabel>(r.transform, "ChallengerName").text));
+		Assert.Equal(new[] { "1 h ago", "2 h ago" }, rows.Select(r => At<UILabel>(r.transform, "TimeValue").text)); // seconds ago 3600 and 7200
+		Assert.Equal(new[] { "btn_up_1", "btn_down" }, rows.Select(r => At<UISprite>(r.transform, "Anchor").spriteName)); // up 2, down 1
+		Done();
+	}
+
+	[Fact]
 	public void Arena_opponent_tapped_with_no_challenges_left_or_to_buy_gives_the_hint_and_fights_nothing()
 	{
 		Arena("/sgame/arena/get_arena_info", NoneLeft(3)); // all three buys of VIP 0 made
@@ -271,8 +284,29 @@ public class PvpTests
 		Done();
 	}
 
+	[Fact]
+	public void Galaxy_battle_rival_is_fought_with_the_three_teams_to_the_servers_result_and_back()
+	{
+		Galaxy(Term(null, "sgame/astrogeddon/get_info"));
+		Press("ArenaChooseView", "Content/Grid/2/icon");
+		Press("GalaxyBattleView", "Roles/30001");
+		EquipmentTests.Tap<ChallengeOpponent>("GalaxyBattleView", "Attack");
+		Assert.Equal("/sgame/astrogeddon/show_role {uid: \"30001\"}", Sent("/sgame/astrogeddon/show_role"));
+		EquipmentTests.Tap<GalaxyChooseRole>("GalaxyBattleView", "Save"); // the lineup of get_info: three teams
+		Assert.True(TestGame.RunUntil(() => Label("BattleView", "Content/Tittle/Galaxy/enemy/nameBg/name") == "Nova", 600)); // the battle's title names the rival
+		Assert.Matches("uid: \"30001\", lv: 14, array: \"101,102;103;104\", name: \"Nova\"", Sent("/sgame/astrogeddon/fight"));
+		Assert.Equal(new[] { "101", "102", "103", "104" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal("12", TestGame.Find<UILabel>("GameOverView", "Old").text); // the server's result: rank 12 to 10
+		Assert.Equal("10", TestGame.Find<UILabel>("GameOverView", "Now").text);
+		TestGame.Click("GameOverView", "next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GalaxyBattleView") && !TestGame.Shown("GameOverView"), 600));
+		Assert.Equal(3, GalaxyBattleModel.inst.GetGalaxyInfo().SurplusBattleNum); // one of the four fights used
+		Done();
+	}
+
 	/// <summary>Opens the main city's battle panel and presses one of its entries.</summary>
-	internal static void Panel(string entry)
+	static void Panel(string entry)
 	{
 		Press("MainUIView", "battle(Clone)/Battle");
 		Press("MainUIView", "battle(Clone)/Content/Grid/" + entry);
@@ -308,6 +342,25 @@ public class PvpTests
 		Press("HonourWarView", team + "Save");
 		Assert.True(TestGame.RunUntil(() => Tip() == "You have enrolled.", 120));
 		Assert.Contains("array: \"101,102;103,104;105\"", Sent("/sgame/single_cross_fight_port/enrollment"));
+		Done();
+	}
+
+	[Fact]
+	public void Honour_war_qualifier_challenge_fights_the_rival_with_the_saved_teams_to_its_result()
+	{
+		// The qualifier stage (kf_auditions): three rivals as update_target gives them, my defence teams saved, 3 challenges.
+		City(5500, "/sgame/single_cross_fight_port/get_info", "{kf_auditions,[\"1\",\"2\"],2,1765500000,1766100000,1,2,150,3,0,2,0,"
+			+ Term(null, "sgame/single_cross_fight_port/update_target").Trim() + ",{{{\"101\",\"102\"},{\"103\",\"104\"},{\"105\"}},{\"0\",\"0\",\"0\"}},1,40}");
+		Panel("HonourWar");
+		Press("HonourWarView", "HonourWarSifting(Clone)/Enemy/Roles/0");
+		Press("HonourWarView", "CommonChallengeInfo(Clone)/Content/Attack");
+		Press("HonourWarView", "CommonChooseTeam(Clone)/Content/Save");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 3000));
+		Assert.Equal("/sgame/single_cross_fight_port/fight {array: \"101,102;103,104;105\", index: 1, altarguardarray: \"0,0,0\"}", Sent("/sgame/single_cross_fight_port/fight"));
+		TeamFightLoadingInfo fight = TeamFightLoadingModel.inst.CurrentBattleInfo;
+		Assert.Equal("Orin", fight.Enemy.Name);
+		Assert.Equal("101,102;103,104;105", string.Join(";", fight.Owner.Teams.Select(t => string.Join(",", t.Select(r => r.id))))); // heroes without a skin keep their sid
+		Assert.Equal(2, HonourWarModel.inst.remainChallengeCount);
 		Done();
 	}
 
@@ -359,12 +412,12 @@ public class PvpTests
 
 	/// <summary>The fight's start pushed while its scene loads, taken in before the next frame: once loaded, the client asks for the
 	/// frames so far (the catch-up reply) instead of reporting its load and waiting for the frames one by one.</summary>
-	static void StartedWhileLoading(string push)
+	static void StartedWhileLoading(string push, string term = "ok")
 	{
 		Assert.True(TestGame.RunUntil(() => BattleSceneManager.inst.LevelDB != null, 600));
 		bool got = false;
 		GlobalEvent.add(eYKNetEvent.ReceiveGlobalMsg, a => got |= ((ErlKVMessage)a[0]).Cmd == push);
-		TestGame.Server.Push(push, "ok");
+		TestGame.Server.Push(push, term);
 		for (DateTime until = DateTime.UtcNow.AddSeconds(10); !got && DateTime.UtcNow < until; System.Threading.Thread.Sleep(1))
 			ConnectManager.manager().update(); // the pushes that came, without a frame
 		Assert.True(BattleSceneManager.inst.PVPNetMng.IsLoadingBeginFight);
@@ -537,6 +590,30 @@ public class PvpTests
 	}
 
 	[Fact]
+	public void Relic_loot_from_a_room_swaps_the_team_the_ring_allows_and_is_fought_to_its_awards()
+	{
+		City(5500, "/sgame/cross_battle_port/get_info", "{{\"1\",1765500000,1766100000,\"127.0.0.1\",18802},2}"); // teams set: the lobby
+		Panel("Relic");
+		Transform ring = null;
+		Assert.True(TestGame.RunUntil(() => (ring = At<Transform>("RelicView", "LobbyView(Clone)/Rooms/3")) != null && !TestGame.NetMask(), 300)); // the inner ring, points 1-50
+		UICamera.Click(ring.gameObject);
+		Transform point = null;
+		Assert.True(TestGame.RunUntil(() => (point = At<Transform>("RelicView", "RoomView(Clone)/Points/Root/1/1")) != null && !TestGame.NetMask(), 300));
+		Assert.Equal(new[] { "4", "Raider" }, new[] { "Num", "Name" }.Select(l => point.Find(l).GetComponent<UILabel>().text));
+		UICamera.Click(point.gameObject);
+		Press("RelicView", "PointInfo(Clone)/Content/UserInfo/Btn");
+		Press("RelicView", "GuardInfo(Clone)/Teams/0/Attack");
+		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Your other team is in this room already (point 2). Swap teams?", 120));
+		long gold = UserInfoModel.inst.Gold;
+		Press("MessageBoxView", "Content/Btn2");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.NotNull(Sent("/sgame/cross_battle_port/exchange_team"));
+		Assert.Contains("index: 2, type: 3, rank: 4, name: \"Raider\"", Sent("/sgame_center/center_cross_battle/fight")); // the swapped team attacks
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == gold + 500, 120)); // the loot's awards
+		Done();
+	}
+
+	[Fact]
 	public void Crystal_battle_enters_with_three_teams_after_an_empty_one_is_refused()
 	{
 		City(5500, "/sgame/cross_crystal_battle_port/get_info", "{\"notinto\",1,4,1765500000,1766100000,[\"S1\",\"S2\"],120,\"35\","
@@ -638,6 +715,23 @@ public class PvpTests
 		Done();
 	}
 
+	[Fact]
+	public void Server_war_battlefield_revives_a_fallen_team()
+	{
+		City(82000, "/sgame/cross_honor_fight_port/get_info", "{4,1766100000,1765500000,[\"S1\",\"S2\"],\"1\",[{\"1\",{[{\"101\",\"101\",0,0,1,900}],[]}},"
+			+ "{\"2\",{[{\"102\",\"102\",0,0,1,800}],[]}}],\"1\",{\"127.0.0.1\",18802}}"); // the war on, matched: the battlefield on the center
+		Panel("ServerWar");
+		Assert.True(TestGame.RunUntil(() => Label("ServerWarView", "Content/Teams/grid/2/blood") == "HP 0%", 300));
+		Press("ServerWarView", "Content/Teams/grid/1");
+		FUIButton revive = null; // only the fallen team's row shows its button
+		Assert.True(TestGame.RunUntil(() => (revive = BaseView.showViewDic["ServerWarView"].GetComponentsInChildren<FUIButton>().SingleOrDefault(b => b.name == "attackBtn")) != null && !TestGame.NetMask(), 300));
+		UICamera.Click(revive.gameObject);
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/center_cross_honor_fight_port/revive_array") != null, 120));
+		Assert.Contains("arrayid: 2", Sent("/sgame_center/center_cross_honor_fight_port/revive_array"));
+		Assert.True(TestGame.RunUntil(() => ServerWarModel.inst.GetMyTeams().Single(t => t.teamId == "2").hasRelifeCount == 2, 120)); // a revive used of the three left
+		Done();
+	}
+
 	/// <summary>Cross-server events the server has not opened (no season data came) or that need a guild: each entry gives its code's tip and opens nothing.</summary>
 	[Theory]
 	[InlineData("SummitPVPNet", "The summit season has not begun.", "SummitPVPNetView", "/sgame/cross_arena_port/get_info", "{cross_arena_close,{0}}")]
@@ -653,8 +747,8 @@ public class PvpTests
 		Done();
 	}
 
-	[Fact]
-	public void Summit_signs_up_for_the_season_from_its_welcome_page()
+	/// <summary>The summit's welcome page, signed up for the season: the hero choice opens.</summary>
+	static void SummitSignedUp()
 	{
 		City(5500);
 		Panel("SummitPVPNet");
@@ -664,7 +758,53 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Sign up for this summit season?", 120));
 		Press("MessageBoxView", "Content/Btn2");
 		Assert.True(TestGame.RunUntil(() => SummitPVPNetModel.Inst.CurFightChooseRoles.Length == 3, 120));
+	}
+
+	/// <summary>Presses a button at a path below the shown page of type T (a page a view made, named as its prefab).</summary>
+	static void PressIn<T>(string path) where T : Component
+	{
+		FUIButton b = null;
+		Assert.True(TestGame.RunUntil(() => (b = UnityEngine.Object.FindObjectOfType<T>()?.transform.Find(path)?.GetComponent<FUIButton>()) != null
+			&& b.isEnabled && ((b.OnClickCallback ?? b.OnClickCallbackEnabledBtn) != null || b.OnClickCallbackSimple != null) && !TestGame.NetMask(), 900), "no " + typeof(T).Name + "/" + path + " to press");
+		UICamera.Click(b.gameObject);
+	}
+
+	[Fact]
+	public void Summit_signs_up_for_the_season_from_its_welcome_page()
+	{
+		SummitSignedUp();
 		Assert.NotNull(Sent("/sgame/cross_arena_port/add_cross_arena"));
+		Done();
+	}
+
+	[Fact]
+	public void Summit_fight_after_the_bans_and_picks_plays_to_its_result()
+	{
+		SummitSignedUp();
+		for (int i = 1; i <= 3; i++) // three of the offered heroes taken, one at a time
+		{
+			TestGame.RunUntil(() => false, 90); // the offered cards' turn (an input lock)
+			Press("SummitPVPNetView", "ChooseRole/Btn");
+			Assert.True(TestGame.RunUntil(() => SummitPVPNetModel.Inst.CurFightRolesCount == i, 300));
+		}
+		PressIn<SummitChooseFightRolesView>("Top/Close");
+		PressIn<SummitHomeView>("Match");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_arena_port/join_queue") != null && UnityEngine.Object.FindObjectOfType<SummitMatchedView>() != null, 300));
+		TestGame.RunUntil(() => false, 60); // the matching page shown, listening
+		TestGame.Server.Push("center_cross_arena", "{\"queue_ok\",{\"10001\",1765609000,[\"101\",\"102\",\"103\",\"104\",\"105\",\"1000\"],0,{\"9001\",\"S2\",\"Rival\",\"102\",5500}}}");
+		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<SummitMatchedView>().transform.Find("BanRole").gameObject.activeSelf, 600)); // the ban page, a moment after the match
+		PressIn<SummitMatchedView>("BanRole/Ban"); // my turn to ban
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/center_cross_arena_port/select_npc") != null, 300));
+		TestGame.Server.Push("center_cross_arena", "{\"banhero_ok\",{\"10001\",1765609000,[\"105\"]}}");
+		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<SummitMatchedFightRoleView>() != null, 900));
+		TestGame.RunUntil(() => false, 60); // the pick page shown, listening
+		const string round = "{36300,7,[{\"h101\",\"101\",5,0,0,\"\"}],[[{\"e101\",\"101\",1,0,0,\"\"}]]}";
+		TestGame.Server.Push("center_cross_arena", "{\"array_ok\",{[{\"10001\",[[\"101\"],[\"102\"],[\"103\"]]},{\"9001\",[[\"104\"],[\"1000\"],[\"102\"]]}],[" + round + "," + round + "," + round + "]}}");
+		StartedWhileLoading("center_cross_arena", "{\"fight_start\",{}}");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/center_cross_arena_port/over") != null, 1200)); // fought out in the catch-up
+		TestGame.Server.Push("center_cross_arena", "{\"fight_over\",{}}");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 1200));
+		Assert.Equal(1, SummitPVPNetModel.Inst.BattleWinCount); // fight_result's result 1: a win counted
 		Done();
 	}
 }
