@@ -43,6 +43,26 @@ public class PveTests3
 	}
 
 	[Fact]
+	public void With_waves_guarded_before_the_fight_button_sweeps_up_to_the_vip_limit_and_shows_the_sweeps_awards()
+	{
+		// get_guard_info slots 12 and 13: last guarded wave 10, no quick sweep set; VIP 0 sweeps 4 waves (VipConfig)
+		OpenAthena(ActivityTests.Replies("/sgame/guard/get_guard_info", PvpTests.Term(null, "sgame/guard/get_guard_info").TrimEnd().TrimEnd('}') + ",10,0}"));
+		Assert.Equal("Sweep", EquipmentTests.Label("GuardAthenaView", Athena + "fight/Label"));
+		TestGame.Click("GuardAthenaView", "fight");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GuardAthenaView"].GetComponentsInChildren<AthenaSweepPreView>().Any(), 120));
+		Assert.Equal("You can sweep up to wave 4.", EquipmentTests.Label("GuardAthenaView", "AthenaSweepPreView(Clone)/Content/sweepPanel/tip1"));
+		EquipmentTests.Tap<AthenaSweepPreView>("GuardAthenaView", "useSweepBtn");
+		EquipmentTests.Tap<AthenaSweepPreView>("GuardAthenaView", "sweepBtn");
+		AthenaSweepView result = null;
+		Assert.True(TestGame.RunUntil(() => (result = BaseView.showViewDic["GuardAthenaView"].GetComponentsInChildren<AthenaSweepView>().FirstOrDefault()) != null, 200));
+		Assert.Single(ActivityTests.Sent("/sgame/guard/set_sweep_state"));
+		Assert.Single(ActivityTests.Sent("/sgame/guard/sweep"));
+		Assert.Equal(new[] { "x3000", "x300", "x6" }, new[] { "coin/count", "athenaCoin/count", "star/count" }.Select(c => GuildTests.Label(result, "Content/awards/award/" + c).text));
+		Assert.Equal(1, GuardAthenaModel.inst.SweepState);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void The_box_round_1_left_opens_free_from_the_box_list_and_shows_its_first_sure_gain()
 	{
 		OpenAthena();
