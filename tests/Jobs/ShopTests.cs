@@ -41,6 +41,23 @@ public class ShopTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void Store_refresh_costs_the_price_of_the_refreshes_done_and_shows_those_left()
+	{
+		OpenFromCity("Store", Store);
+		Assert.True(TestGame.RunUntil(() => Has(Store, "102")));
+		PvpTests.Press(Store, "Content/refresh");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Refreshes left today: 5", PvpTests.Label("MessageBoxView", "tip")); // VipConfig 0: NormalStoreRefreshCount
+		Assert.Equal("x10", PvpTests.Label("MessageBoxView", "Num")); // StoreConfig 1: spend, the first
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 490));
+		Assert.Single(Sent("/sgame/shop/rush_shop"));
+		Assert.Equal(1, GameStoreModel.inst.NormalStoreData.alreadyRefreshCount);
+		Assert.Equal(20, GameStoreModel.inst.NormalStoreData.spend);
+		TestGame.Stop();
+	}
+
 	/// <summary>The galaxy battle's countdown store, from the arena menu.</summary>
 	static CountdownItem[] CountdownStore()
 	{
