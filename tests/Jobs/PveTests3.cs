@@ -63,6 +63,27 @@ public class PveTests3
 	}
 
 	[Fact]
+	public void A_goddess_gift_card_open_at_this_round_is_bought_with_its_stars_and_joins_the_goddess_skills()
+	{
+		OpenAthena();
+		TestGame.Click("GuardAthenaView", "enci");
+		GoddessGiftView gifts = null;
+		Assert.True(TestGame.RunUntil(() => (gifts = BaseView.showViewDic["GuardAthenaView"].GetComponentsInChildren<GoddessGiftView>().FirstOrDefault()) != null
+			&& gifts.GetComponentsInChildren<FUIButton>().Any(b => b.name == "buy" && b.OnClickCallback != null), 120));
+		Transform card = gifts.transform.Find("Content/cards/Table").GetChild(0);
+		// AthenaGiftConfig 900001 at gift stage 1: level 1 opens after round 1 and costs 2 of the 3 stars
+		Assert.Equal("900001", card.name);
+		Assert.Equal("2", GuildTests.Label(card, "cardInfo/cost/val").text);
+		Assert.Equal("Heroes' attack +10%.", GuildTests.Label(card, "cardInfo/desc").text);
+		UICamera.Click(card.Find("cardInfo/buy").gameObject);
+		Assert.True(TestGame.RunUntil(() => GuardAthenaModel.inst.GetSkills().ContainsKey("900001"), 200));
+		Assert.Equal("/sgame/guard/buy_ability {sid: 900001, herosid: \"0\"}", ActivityTests.Sent("/sgame/guard/buy_ability").Single());
+		Assert.Equal(1, GuardAthenaModel.inst.TotalStar);
+		Assert.Equal("1", GuildTests.Label(gifts, "Content/star/val").text);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void The_box_round_1_left_opens_free_from_the_box_list_and_shows_its_first_sure_gain()
 	{
 		OpenAthena();
