@@ -98,6 +98,7 @@ public class PveTests3
 		// GoddessBoxConfig 1: the first open costs nothing and surely gives 1000 gold.
 		Assert.Equal("x 0", GuildTests.Label(box, "Content/cost/val").text);
 		Assert.True(TestGame.RunUntil(() => box.transform.Find("Content/mustGain/awards/Table").childCount == 1, 60));
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/guard/skip_box").Any(), 60)); // the stand-in logs it on its own thread
 		Assert.Equal("/sgame/guard/skip_box {index: 1}", ActivityTests.Sent("/sgame/guard/skip_box").Single());
 		var open = box.transform.Find("Content/open").GetComponent<FUIButton>();
 		Assert.True(TestGame.RunUntil(() => open.OnClickCallback != null, 60));

@@ -184,6 +184,7 @@ public class PveTests4
 		Assert.Contains("{type: 1, sid: 103}", ActivityTests.Sent("/sgame/maze/event").Single());
 		Assert.Equal("1102", MazeModel.s_instance.m_CurrentMazeBaseInfo.m_currentMazeMapSid);
 		Assert.Equal("Moves left: 29", Maze("MoveCount/Label"));
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/maze/finish_maze").Any(), 60));
 		Assert.Contains("{type: 1}", ActivityTests.Sent("/sgame/maze/finish_maze").Single()); // the last floor, nothing left on it: the maze is done
 		TestGame.Stop();
 	}
