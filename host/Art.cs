@@ -98,6 +98,7 @@ static class Art
 					t.startsActive = i == 0;
 				}
 				Children(p, "chat/Content/prefabGroup/0/0", "chat/Content/prefabGroup/0/1", "chat/Content/prefabGroup/1/0", "chat/Content/prefabGroup/1/1"); // a row: another's message, then mine
+				Children(p, "Root/BackGround/CityRoot/1", "Root/BackGround/CityRoot/5", "Root/BackGround/CityRoot/6", "Root/BackGround/CityRoot/7"); // the map's city slots, each named by its ServerWarCityConfig row
 			} },
 		{ "UI/CrystalSignView", p => { Indexed(p, "GetApply/Content/title2/", 4); Indexed(p, "GetApply/Content/msgPrefab/", 4); } }, // the signed-up guilds' column titles and row (name, level, members, honour read by index)
 		{ "UI/AnniversaryGiftView", p => new GameObject("WidgetsRoot").transform.SetParent(p, false) }, // an empty container: on blank art Find makes the child it looks for

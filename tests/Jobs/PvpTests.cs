@@ -732,6 +732,25 @@ public class PvpTests
 		Done();
 	}
 
+	[Fact]
+	public void Server_war_team_takes_a_rival_city_next_to_its_own()
+	{
+		City(82000, "/sgame/cross_honor_fight_port/get_info", "{4,1766100000,1765500000,[\"S1\",\"S2\"],\"1\",[{\"1\",{[{\"101\",\"101\",0,0,1,900}],[]}},"
+			+ "{\"2\",{[{\"102\",\"102\",0,0,1,800}],[]}}],\"1\",{\"127.0.0.1\",18802}}"); // the war on, matched: the battlefield on the center
+		Panel("ServerWar");
+		Press("ServerWarView", "CityRoot/6/smallCity(Clone)"); // Jade Pass, beside my main city where my teams stand
+		Assert.True(TestGame.RunUntil(() => Label("ServerWarView", "LabelGroup/forceLab") == "Held by: Hell", 120)); // its owner from get_city_info
+		Press("ServerWarView", "Content/attackBtn");
+		SwSelectTeamItem first = null; // my living team 1, the row the attack list puts first
+		Assert.True(TestGame.RunUntil(() => (first = BaseView.showViewDic["ServerWarView"].GetComponentsInChildren<SwSelectTeamItem>().FirstOrDefault()) != null && !TestGame.NetMask(), 120));
+		Assert.Equal("Team 1", At<UILabel>(first.transform, "teamBg/team").text);
+		UICamera.Click(first.transform.Find("attackBtn").gameObject);
+		Assert.Equal("The city is taken.", Tip());
+		Assert.Contains("cityid: 6, arrayid: 1", Sent("/sgame_center/center_cross_honor_fight_port/fight"));
+		Assert.Equal(120L, ServerWarModel.inst.hurtCount); // the damage the fight's reply adds to mine (0)
+		Done();
+	}
+
 	/// <summary>Cross-server events the server has not opened (no season data came) or that need a guild: each entry gives its code's tip and opens nothing.</summary>
 	[Theory]
 	[InlineData("SummitPVPNet", "The summit season has not begun.", "SummitPVPNetView", "/sgame/cross_arena_port/get_info", "{cross_arena_close,{0}}")]
