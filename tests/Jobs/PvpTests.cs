@@ -27,6 +27,8 @@ public class PvpTests
 		if (exp >= 12000) // from level 15 the legion slots are read: no legion
 			File.WriteAllText(info, File.ReadAllText(info).Replace("none,none,none,", string.Join(",", new[] { "get_role_army_info", "get_army_info", "get_army_skills" }
 				.Select(r => Term(replies, "sgame/army/" + r))) + ","));
+		if (exp >= 19000) // from level 20 today's maze is read
+			File.WriteAllText(info, File.ReadAllText(info).Replace("none,[],       % 7-8", "[],[],         % 7-8"));
 		if (exp >= 5500) routeAndTerm = new[] { "% 2 arena", Term(replies, "sgame/arena/get_arena_info") }.Concat(routeAndTerm).ToArray();
 		for (int i = 0; i < routeAndTerm.Length; i += 2)
 			if (routeAndTerm[i].StartsWith("%")) File.WriteAllText(info, File.ReadAllText(info).Replace("none,          " + routeAndTerm[i], routeAndTerm[i + 1] + ", " + routeAndTerm[i]));
