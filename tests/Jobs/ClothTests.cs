@@ -28,6 +28,28 @@ public class ClothTests
 	static StolePiece Piece(string sid) => ClothModel.Inst.GetRoleStoleData("101").GetStolePiece(sid);
 
 	[Fact]
+	public void A_garb_whose_challenge_stage_is_not_won_fights_it_instead_of_being_made()
+	{
+		// Arlen's garb unmade with its six pieces, its stage 35600 (StoleOpenConditionConfig) not won yet
+		string replies = EquipmentTests.ArlenAt10("{-1,[" + string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"11010" + i + "\",1,0,1}")) + "]}");
+		TestGame.Reply(replies, "/sgame/cloth/get_make_cloth_task", "{\"$clothsid\",[{\"35600\",\"0\"}]}");
+		EquipmentTests.OpenCloth(replies);
+		Assert.True(TestGame.RunUntil(() => ClothModel.Inst.CurrentStoleCondition != null, 300));
+		EquipmentTests.Tap<ClothZhiZuoView>("HeroRoleView", "Btn");
+		ClothFightTipView tip = null;
+		Assert.True(TestGame.RunUntil(() => (tip = BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<ClothFightTipView>().FirstOrDefault()) != null, 300));
+		Assert.Equal("Arlen's Garb Challenge", GuildTests.Label(tip, "Content/Tittle/content").text);
+		EquipmentTests.Tap<ClothFightTipView>("HeroRoleView", "Btn");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<ChooseRoleWigets>().Any(), 300));
+		EquipmentTests.Tap<ChooseRoleWigets>("HeroRoleView", "attack");
+		TestGame.Click("MessageBoxView", "Btn2"); // one hero of five: fight anyway
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 900));
+		Assert.Equal(new[] { "/sgame/cloth/fight {array: \"101\", clothsid: \"1101\", taskid: \"35600\"}" }, ActivityTests.Sent("/sgame/cloth/fight"));
+		Assert.Empty(ActivityTests.Sent("/sgame/cloth/make_cloth"));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Strengthening_a_part_feeds_it_the_ores_of_the_bag_for_their_gold()
 	{
 		var cloth = Garb(0, 0, 0, ",{2201,3}");

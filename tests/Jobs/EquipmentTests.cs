@@ -326,7 +326,7 @@ public class EquipmentTests
 	[Fact]
 	public void A_garb_with_all_six_pieces_is_made()
 	{
-		// The garb unmade (level -1) with its six pieces; no challenge stages stand before the making.
+		// The garb unmade (level -1) with its six pieces; its challenge stage is won (get_make_cloth_task).
 		string replies = ArlenAt10("{-1,[" + string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"11010" + i + "\",1,0,1}")) + "]}");
 		OpenCloth(replies);
 		Assert.True(TestGame.RunUntil(() => ClothModel.Inst.CurrentStoleCondition != null, 300)); // the make button reads the task reply
