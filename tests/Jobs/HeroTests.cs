@@ -879,6 +879,20 @@ public class HeroTests
 	}
 
 	[Fact]
+	public void At_level_30_the_skill_war_raises_arlens_war_spirit_a_level_for_gold()
+	{
+		// FunOpenConfig 78 opens the skill war at level 30; Arlen's RoleConfig adamWar is AdamWarSkillConfig 1, level 0 to 1 for 1000 gold
+		OpenHero("Arlen", EquipmentTests.Veteran());
+		TestGame.Click("HeroRoleView", "AdamWarBtn");
+		AdamWarWidgets row = Widget<AdamWarWidgets>();
+		Assert.Equal("War Spirit", row.transform.Find("Name").GetComponent<UILabel>().text);
+		EquipmentTests.Tap<AdamWarWidgets>("HeroRoleView", "BtnUp");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").adamWarList[0].level == 1, 300));
+		Assert.Equal("/sgame/hero/adam_war {sid: 101, adam_id: 1}", Sent("/sgame/hero/adam_war"));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Without_the_shards_a_talent_point_says_so_and_stays()
 	{
 		var point = OpenTalents("{\"2101\",1}");
