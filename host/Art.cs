@@ -111,7 +111,8 @@ static class Art
 		// Buttons, toggles, sprites and labels that only the prefab holds.
 		{ "UI/GetWayView", p => Add<FUIButton>(p, "Content/GetWays/GetWaysContent/GetWay/Btn") }, // the view reads the row's index from its parent's name
 		{ "UI/KikiPrankView", p => { foreach (string cup in new[] { "0", "1", "2" }) Add<FUIButton>(p, "Content/stoneRoot/" + cup); } },
-		{ "UI/SaintiaActivityView", p => { Add<FUIButton>(p, "Content/ActivityRoot/Activity_1"); foreach (string day in new[] { "1", "2", "3" }) Add<FUIButton>(p, "SaintiaLoginView/Days/" + day); } },
+		{ "UI/SaintiaActivityView", p => { Add<FUIButton>(p, "Content/ActivityRoot/Activity_1"); Add<FUIButton>(p, "Content/ActivityRoot/Activity_5"); foreach (string day in new[] { "1", "2", "3" }) Add<FUIButton>(p, "SaintiaLoginView/Days/" + day);
+			foreach (string option in new[] { "1", "2", "3" }) Add<FUIButton>(p, "SaintiaVoteView/bg/bg/options/" + option); } }, // the hub's sign-in (slot 1) and vote (slot 5), the vote's options
 		{ "UI/ActivityView/MonthCardView", p => { Add<FUIButton>(p, "awardItem"); Add<FUILabel>(p, "CardOne/get/Label"); Add<FUILabel>(p, "CardTwo/get/Label"); } },
 		{ "UI/RegressionView", p => { Add<FUIButton>(p, "RegreWidget/btns/btn_1"); Add<FUIButton>(p, "RegreWidget/btns/btn_2"); } },
 		{ "UI/ChooseRoleView/ChooseRoleView", p => { foreach (string f in new[] { "forward", "center", "back", "wuli", "nianli" }) { UIToggle t = Add<UIToggle>(p, "top/" + f); t.group = f == "wuli" || f == "nianli" ? 33 : 32; t.optionCanBeNone = true; } } }, // each filter flips before its button reads it; the rows one group, the attack types another, a lit one let go

@@ -248,6 +248,29 @@ public class ActivityTests2
 	}
 
 	[Fact]
+	public void Saintia_hub_opens_its_vote_spends_the_free_vote_and_claims_the_one_vote_tier()
+	{
+		const string V = "SaintiaActivityView";
+		OpenFromCity("SaintiaActivity", V);
+		Press("AdvInfo", "SwitchBtn", V);
+		Press("ActivityRoot", "Activity_5", V);
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<SaintiaVoteView>(V, "SaintiaVoteView(Clone)") != null, 300));
+		Press("SaintiaVoteView(Clone)", "bg/bg/options/2", V);
+		Press("SaintiaVoteView(Clone)", "bg/bg/confirm", V);
+		Assert.Contains("active_sid: 2032, times: 1", SentOnce("/sgame/active_port/active_hero_guess_vote"));
+		Assert.True(TestGame.RunUntil(() => SaintiaActivityModel.Inst.m_VoteTimes == 1 && SaintiaActivityModel.Inst.m_VoteFreeNum == 0));
+		Press("SaintiaVoteView(Clone)", "rank", V);
+		Assert.True(TestGame.RunUntil(() => SaintiaActivityModel.Inst.m_VoteMyRank == 2 && SaintiaActivityModel.Inst.m_VoteRankList.Count == 2));
+		Press("SaintiaVoteView(Clone)", "Award", V);
+		Transform tiers = Object.FindObjectOfType<VoteAward>().transform.Find("Content/AScroll/Table");
+		UICamera.Click(tiers.Find("1/claim").gameObject);
+		Assert.Contains("active_sid: 2032, award_sid: 1", SentOnce("/sgame/active_port/active_hero_guess_award"));
+		// The list is laid again with the claimed tier done and last.
+		Assert.True(TestGame.RunUntil(() => tiers.childCount == 2 && tiers.GetChild(1).name == "1" && tiers.GetChild(1).Find("done").gameObject.activeSelf));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Celebration_hub_lists_its_events_and_a_tab_shows_the_event_s_hero()
 	{
 		const string V = "NewYearActsView";
