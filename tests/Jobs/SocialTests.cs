@@ -292,6 +292,23 @@ public class SocialTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void The_legion_ranking_lists_the_legions_by_vitality_and_a_row_opens_its_details()
+	{
+		OpenRanks();
+		TestGame.Click("RankView", "Union");
+		RankUnionInfo[] legions = null;
+		Assert.True(TestGame.RunUntil(() => (legions = BaseView.showViewDic["RankView"].GetComponentsInChildren<RankUnionInfo>()).Length == 2));
+		Assert.Equal(new[] { "Dragons 3", "Knights 1" }, legions.Select(l => Text(l.transform, "Name") + " " + Text(l.transform, "Head/Lv/Lv")));
+		Assert.Equal("/sgame/rank/get_rank {type: 8}", ActivityTests.Sent("/sgame/rank/get_rank")[1]);
+		UICamera.Click(legions[1].gameObject);
+		RankUnionDetailInfo detail = null;
+		Assert.True(TestGame.RunUntil(() => (detail = Object.FindObjectOfType<RankUnionDetailInfo>()) != null, 300));
+		Assert.Equal("/sgame/army/get_army_rank_info {armyuid: \"a1\"}", ActivityTests.Sent("/sgame/army/get_army_rank_info").Single());
+		Assert.Equal("Hold the line", Text(detail.transform, "Content/info/declaration/declaration"));
+		TestGame.Stop();
+	}
+
 	// The daily tasks from the main city's task button, for a player on daily tasks 2301 (2/3, or 3/3 if done) and 2302 (1/2) (role/get_user slot 20).
 	static TaskItem[] OpenTasks(bool done = false)
 	{
