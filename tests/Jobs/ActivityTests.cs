@@ -415,6 +415,24 @@ public class ActivityTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void Super_carnival_finale_claims_the_points_tier_reached_and_keeps_the_next_locked()
+	{
+		const string V = "SuperCarnivalView";
+		OpenFromCity("SuperCarnival", V);
+		TestGame.Click(V, "fiallybtn");
+		ExchangeSevenFinallyView finale = null;
+		Assert.True(TestGame.RunUntil(() => (finale = Object.FindObjectOfType<ExchangeSevenFinallyView>()) != null && finale.GetComponentsInChildren<ExchangeSevenFinallyItem>().Length == 3, 300));
+		Transform[] tiers = finale.GetComponentsInChildren<ExchangeSevenFinallyItem>().Select(t => t.transform).ToArray();
+		Assert.Equal(new[] { "Progress: 120/100", "Progress: 120/200", "Progress: 120/300" }, tiers.Select(t => Plain(t.Find("count").GetComponent<UILabel>().text)));
+		Assert.False(tiers[1].Find("get").GetComponent<FUIButton>().isEnabled);
+		UICamera.Click(tiers[0].Find("get").gameObject);
+		Assert.Equal("/sgame/active_task/progress_award {index: 100}", ActivityTests2.SentOnce("/sgame/active_task/progress_award"));
+		// The claimed tier goes last, done.
+		Assert.True(TestGame.RunUntil(() => Plain(tiers[2].Find("count").GetComponent<UILabel>().text) == "Progress: 120/100" && tiers[2].Find("getted").gameObject.activeSelf));
+		TestGame.Stop();
+	}
+
 	/// <summary>A label's text without NGUI colour tags.</summary>
 	public static string Plain(string text) => System.Text.RegularExpressions.Regex.Replace(text, @"\[[0-9A-Fa-f]{6}\]|\[-\]", "");
 }
