@@ -27,6 +27,8 @@ public class PvpTests
 		if (exp >= 12000) // from level 15 the legion slots are read: no legion
 			File.WriteAllText(info, File.ReadAllText(info).Replace("none,none,none,", string.Join(",", new[] { "get_role_army_info", "get_army_info", "get_army_skills" }
 				.Select(r => Term(replies, "sgame/army/" + r))) + ","));
+		if (exp >= 19000) // from level 20 today's maze is read
+			File.WriteAllText(info, File.ReadAllText(info).Replace("none,[],       % 7-8", "[],[],         % 7-8"));
 		if (exp >= 5500) routeAndTerm = new[] { "% 2 arena", Term(replies, "sgame/arena/get_arena_info") }.Concat(routeAndTerm).ToArray();
 		for (int i = 0; i < routeAndTerm.Length; i += 2)
 			if (routeAndTerm[i].StartsWith("%")) File.WriteAllText(info, File.ReadAllText(info).Replace("none,          " + routeAndTerm[i], routeAndTerm[i + 1] + ", " + routeAndTerm[i]));
@@ -729,6 +731,25 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/center_cross_honor_fight_port/revive_array") != null, 120));
 		Assert.Contains("arrayid: 2", Sent("/sgame_center/center_cross_honor_fight_port/revive_array"));
 		Assert.True(TestGame.RunUntil(() => ServerWarModel.inst.GetMyTeams().Single(t => t.teamId == "2").hasRelifeCount == 2, 120)); // a revive used of the three left
+		Done();
+	}
+
+	[Fact]
+	public void Server_war_team_takes_a_rival_city_next_to_its_own()
+	{
+		City(82000, "/sgame/cross_honor_fight_port/get_info", "{4,1766100000,1765500000,[\"S1\",\"S2\"],\"1\",[{\"1\",{[{\"101\",\"101\",0,0,1,900}],[]}},"
+			+ "{\"2\",{[{\"102\",\"102\",0,0,1,800}],[]}}],\"1\",{\"127.0.0.1\",18802}}"); // the war on, matched: the battlefield on the center
+		Panel("ServerWar");
+		Press("ServerWarView", "CityRoot/6/smallCity(Clone)"); // Jade Pass, beside my main city where my teams stand
+		Assert.True(TestGame.RunUntil(() => Label("ServerWarView", "LabelGroup/forceLab") == "Held by: Hell", 120)); // its owner from get_city_info
+		Press("ServerWarView", "Content/attackBtn");
+		SwSelectTeamItem first = null; // my living team 1, the row the attack list puts first
+		Assert.True(TestGame.RunUntil(() => (first = BaseView.showViewDic["ServerWarView"].GetComponentsInChildren<SwSelectTeamItem>().FirstOrDefault()) != null && !TestGame.NetMask(), 120));
+		Assert.Equal("Team 1", At<UILabel>(first.transform, "teamBg/team").text);
+		UICamera.Click(first.transform.Find("attackBtn").gameObject);
+		Assert.Equal("The city is taken.", Tip());
+		Assert.Contains("cityid: 6, arrayid: 1", Sent("/sgame_center/center_cross_honor_fight_port/fight"));
+		Assert.Equal(120L, ServerWarModel.inst.hurtCount); // the damage the fight's reply adds to mine (0)
 		Done();
 	}
 
