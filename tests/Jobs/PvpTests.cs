@@ -642,6 +642,34 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>On the map, the title's flight-ticket button opens the buy panel (CrystalOpenBuyFlyView) and a buy is charged.</summary>
+	[Fact]
+	public void Crystal_battle_map_buys_flight_tickets_from_its_title()
+	{
+		City(5500, "/sgame/cross_crystal_battle_port/get_info", "{\"notinto\",1,4,1765500000,1766100000,[\"S1\",\"S2\"],120,\"35\",[]}");
+		Panel("CrystalBattle");
+		Press("CrystalSignView", "Content/JoinBtn");
+		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
+		foreach (string hero in new[] { "1", "2", "3" })
+		{
+			Press("CrystalSignView", "CommonChooseTeam(Clone)/Content/role_content/Container/list/" + hero + "/hero");
+			TestGame.RunUntil(() => false, 30);
+			Press("CrystalSignView", "CommonChooseTeam(Clone)/Content/Save");
+			TestGame.RunUntil(() => false, 30);
+		}
+		Press("MessageBoxView", "Content/Btn2");
+		const string buy = "CrystalBuyFlyView(Clone)/Content/";
+		Press("CrystalBattleView", "Power/labelCount(Clone)/AddBtn");
+		Assert.True(TestGame.RunUntil(() => Label("CrystalBattleView", buy + "Cost/RemainDesc") == "Buys left today: 5", 120)); // VIP 0's 5 buys, none used
+		long rmb = UserInfoModel.inst.RMB;
+		Press("CrystalBattleView", buy + "BuyBtn");
+		Assert.Equal("Flight tickets +1", Tip());
+		Assert.Equal(rmb - 10, UserInfoModel.inst.RMB); // the first buy's price
+		Assert.Equal("1", Label("CrystalBattleView", "Power/labelCount(Clone)/Label"));
+		Assert.Equal("Buys left today: 4", Label("CrystalBattleView", buy + "Cost/RemainDesc"));
+		Done();
+	}
+
 	/// <summary>The space-time battle's sign-up page, its lineup opened with the one-key lineup and confirmed.</summary>
 	static void SpaceTimeLineup(params string[] routeAndTerm)
 	{

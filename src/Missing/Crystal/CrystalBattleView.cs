@@ -18,6 +18,9 @@ public class CrystalBattleView : BaseView
     [ViewComponentBind(ParentPath = "Content/")]
     public FUILabel UI_CrystalNumber;
 
+    [ViewComponentBind(AbsolutePath = "UserTitle")]
+    public Transform UserTitle;
+
     /// <summary>Chat channels with unread messages, in the order they came in.</summary>
     public List<CrystalChatType> m_ChatTypeList = new List<CrystalChatType>();
 
@@ -41,6 +44,17 @@ public class CrystalBattleView : BaseView
         }
         mChatRedPoint = transform.Find("Content/ChatBtn/red");
         mMissionRedPoint = transform.Find("Content/MissionBtn/red");
+    }
+
+    protected override void Start()
+    {
+        base.Start();
+        // The fly tickets are shown only here: their title button and a fly refused for want of
+        // tickets (CrystalBattleNet) both dispatch CrystalOpenBuyFlyView.
+        var userTitle = GetWidgets<CommonUserTittle>(ViewInfo.TransfDic["UserTitle"], UserTitle);
+        userTitle.OnSetLabelType(Def.GoodsResType.rmb, Def.GoodsResType.money, Def.GoodsResType.CrystalFlyTicket);
+        AddEventListenerTarget(GlobalEvent.inst, eEventName.CrystalOpenBuyFlyView,
+            args => ChildView<CrystalBuyFlyView>(v => v.InitView(mModel.airTickesBuyNum)));
     }
 
     protected override void OnShow()
