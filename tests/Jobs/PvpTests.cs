@@ -710,6 +710,28 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>After the finals, a winner of the winners' page is challenged with the one-key lineup: the test fight is fought out.</summary>
+	[Fact]
+	public void Space_time_battle_challenge_of_a_winner_is_fought_to_its_result()
+	{
+		Func<string, string, string> winner = (uid, name) => "{\"" + uid + "\",{\"" + name + "\",\"S2\",\"102\",5000,0},{[[{\"102\",\"\",2,800,2,1500},{\"103\",\"\",2,800,2,1500}],"
+			+ "[{\"104\",\"\",2,800,2,1500}],[{\"105\",\"\",2,800,2,1500}]],[{},{},{}]},9000}"; // {uid, {name, server, head, exp, vip exp}, {[three teams], [helpers]}, power}
+		City(5500, SixHeroes().Concat(new[] { "/sgame/cross_time_fight_port/get_info",
+			"{over_show,7,1765500000,1766100000,[" + winner("20031", "Orin") + "," + winner("20032", "Vela") + "," + winner("20033", "Mira") + "]}" }).ToArray());
+		Panel("SpaceTimeBattle");
+		Press("SpaceTimeBattleView", "SpaceTBMatchOverView(Clone)/Content/WinnerRoot/Roles/0");
+		Press("SpaceTimeBattleView", "ChallengeMaster(Clone)/Content/Attack");
+		Assert.True(TestGame.RunUntil(() => SpaceTimeBattleModel.Inst.CanInBattleRoleCount == 4, 60)); // the finals' lineup: three teams of four
+		Press("SpaceTimeBattleView", "SpaceTBSelelctRoleView(Clone)/Content/oneKeyBtn");
+		Press("SpaceTimeBattleView", "SpaceTBSelelctRoleView(Clone)/Content/BtnSure");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_time_fight_port/fight_test") != null, 120));
+		Assert.Contains("uid: \"20031\"", Sent("/sgame/cross_time_fight_port/fight_test"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 600));
+		Assert.True(TestGame.RunUntil(() => BattleSceneManager.inst.GameOverCamp != -1, 30 * 120)); // fought out
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp); // the defender, the winner, holds: the reply's seed 7 fight
+		Done();
+	}
+
 	[Fact]
 	public void Server_war_below_its_level_names_the_level_and_tips_on_a_press()
 	{
