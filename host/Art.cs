@@ -51,16 +51,9 @@ static class Art
 			} },
 		{ "UI/GuildFightView/GFApplyDetailsWidgets", p => Children(p, "Content/bg", "Content/hint/Label", "Content/title/name", "Content/title/level", // the sign-ups'
 			"Content/title/members", "Content/title/honour", "Content/msgPrefab/name", "Content/msgPrefab/level", "Content/msgPrefab/members", "Content/msgPrefab/honour") }, // labels, read by index
-		{ "UI/GuildFightView/GuildFightChatView", p => // the war chats' tabs (report, battleground, legion; the first lit), each with its red point
-			{                                          // (the third child) and its scroll view, and the rows' templates
-				for (int i = 0; i < 3; i++)
-				{
-					UIToggle t = Add<UIToggle>(p, "Content/toggleGroup/" + i);
-					t.group = 35;
-					t.startsActive = i == 0;
-					Children(p, "Content/toggleGroup/" + i + "/bg", "Content/toggleGroup/" + i + "/label", "Content/toggleGroup/" + i + "/redPoint");
-					Add<FUIScrollView>(p, "Content/panelGroup/" + i);
-				}
+		{ "UI/GuildFightView/GuildFightChatView", p => // the war chats' tabs (report, battleground, legion), each with its red point
+			{                                          // (the third child), and the rows' templates
+				Tabs(p, "Content/", 3, 35, "bg", "label", "redPoint");
 				Children(p, "Content/prefabGroup/chat/other", "Content/prefabGroup/chat/mine", "Content/prefabGroup/report"); // the rows' templates: a player's
 				// line (another's layout, then mine), a report
 			} },
@@ -98,14 +91,7 @@ static class Art
 		{ "UI/RelicView", p => Indexed(p, "LobbyView/Rooms/", 3) }, // the lobby: a room a RelicRoomsCfg row, placed on the children by index
 		{ "UI/ServerWarView", p => // the chat: a scroll view and a toggle (its third child the unread mark) a channel (GFChatType), the first lit; the row templates
 			{
-				for (int i = 0; i < 5; i++)
-				{
-					Add<FUIScrollView>(p, "chat/Content/panelGroup/" + i);
-					Children(p, "chat/Content/toggleGroup/" + i + "/0", "chat/Content/toggleGroup/" + i + "/1", "chat/Content/toggleGroup/" + i + "/2");
-					UIToggle t = Add<UIToggle>(p, "chat/Content/toggleGroup/" + i);
-					t.group = 34;
-					t.startsActive = i == 0;
-				}
+				Tabs(p, "chat/Content/", 5, 34, "0", "1", "2");
 				Children(p, "chat/Content/prefabGroup/0/0", "chat/Content/prefabGroup/0/1", "chat/Content/prefabGroup/1/0", "chat/Content/prefabGroup/1/1"); // a row: another's message, then mine
 				Children(p, "Root/BackGround/CityRoot/1", "Root/BackGround/CityRoot/5", "Root/BackGround/CityRoot/6", "Root/BackGround/CityRoot/7"); // the map's city slots, each named by its ServerWarCityConfig row
 			} },
@@ -396,6 +382,20 @@ static class Art
 	}
 
 	// The quantity popup's slider and its thumb (the exchange popup's under exchangeCommView/Bg/, the shops' under their own root).
+	// A chat's tabs under root: toggles toggleGroup/0..count-1 of one group (the first lit), each with these children, and a
+	// scroll view a tab (panelGroup/i).
+	static void Tabs(Transform prefab, string root, int count, int group, params string[] tabChildren)
+	{
+		for (int i = 0; i < count; i++)
+		{
+			UIToggle t = Add<UIToggle>(prefab, root + "toggleGroup/" + i);
+			t.group = group;
+			t.startsActive = i == 0;
+			foreach (string child in tabChildren) prefab.Find(root + "toggleGroup/" + i + "/" + child);
+			Add<FUIScrollView>(prefab, root + "panelGroup/" + i);
+		}
+	}
+
 	static void Thumb(Transform prefab, string under = "exchangeCommView/Bg/") => Add<UISlider>(prefab, under + "SellCountBg/Slider").thumb = prefab.Find(under + "SellCountBg/Slider/Thumb");
 
 	static void Trigger2D(BoxCollider2D box, float size)
