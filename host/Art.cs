@@ -96,6 +96,7 @@ static class Art
 				Children(p, "Root/BackGround/CityRoot/1", "Root/BackGround/CityRoot/5", "Root/BackGround/CityRoot/6", "Root/BackGround/CityRoot/7"); // the map's city slots, each named by its ServerWarCityConfig row
 			} },
 		{ "UI/CrystalSignView", p => { Indexed(p, "GetApply/Content/title2/", 4); Indexed(p, "GetApply/Content/msgPrefab/", 4); } }, // the signed-up guilds' column titles and row (name, level, members, honour read by index)
+		{ "UI/CrystalBattleView", p => { for (int x = 0; x < 8; x++) for (int y = 0; y < 8; y++) Add<BoxCollider>(p, "Map/Grid/" + x + "/" + x + "+" + y); } }, // the map's 8 x 8 cells, a column each x, pressed through their colliders
 		{ "UI/AnniversaryGiftView", p => new GameObject("WidgetsRoot").transform.SetParent(p, false) }, // an empty container: on blank art Find makes the child it looks for
 		{ "UI/SociatySystemView", p => // the legion hall's containers of its base info, member and appointment panels (the code makes each once,
 			{                             // then finds it), its recruitment text's input with its label

@@ -672,6 +672,51 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>A member of legion a1 on the crystal map: an empty cell offers the walk there for its path's length (two
+	/// cells from team 1) and sends the move; a rival team's cell opens its fight, fought out to its result, and back on the
+	/// map the loading screen closes once the map has loaded again.</summary>
+	[Fact]
+	public void Crystal_battle_map_moves_a_team_and_fights_a_rival_from_its_cells()
+	{
+		string replies = GuildTests.Member();
+		TestGame.Reply(replies, "/sgame/cross_crystal_battle_port/get_info", "{\"notinto\",1,4,1765500000,1766100000,[\"S1\",\"S2\"],120,\"35\",[]}");
+		EquipmentTests.MainCity(replies);
+		TestGame.Server.Start(gs::GameServer.BattlePort);
+		Panel("CrystalBattle");
+		Press("CrystalSignView", "Content/JoinBtn");
+		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
+		foreach (string hero in new[] { "1", "2", "3" })
+		{
+			Press("CrystalSignView", "CommonChooseTeam(Clone)/Content/role_content/Container/list/" + hero + "/hero");
+			TestGame.RunUntil(() => false, 30);
+			Press("CrystalSignView", "CommonChooseTeam(Clone)/Content/Save");
+			TestGame.RunUntil(() => false, 30);
+		}
+		Press("MessageBoxView", "Content/Btn2");
+		Func<bool> loading = () => UnityEngine.Object.FindObjectOfType<LoadingHeroShow>() != null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CrystalBattleView") && !loading(), 600));
+		Action<int, int> cell = (x, y) =>
+		{
+			Transform c = null;
+			Assert.True(TestGame.RunUntil(() => (c = At<Transform>("CrystalBattleView", "Map/Grid/" + x + "/" + x + "+" + y)) != null && !TestGame.NetMask(), 300));
+			UICamera.Click(c.gameObject);
+		};
+		cell(4, 2); // empty: team 1 stands at (2, 2)
+		Assert.True(TestGame.RunUntil(() => Label("CrystalBattleView", "CsNavigetingView(Clone)/Content/NLabel3") == "The move costs 2 movement points.", 120));
+		Press("CrystalBattleView", "CsNavigetingView(Clone)/Content/NSure");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/center_cross_crystal_battle_scene_port/move") != null, 120));
+		Assert.Contains("arrayid: 1, x: 4, y: 2", Sent("/sgame_center/center_cross_crystal_battle_scene_port/move"));
+		cell(6, 6); // Raider's team, of the rival legion g2
+		Assert.True(TestGame.RunUntil(() => Label("CrystalBattleView", "CrystalCommonFightView(Clone)/Content/CommonUserHead/fighting") == "Power: 1200", 120));
+		Press("CrystalBattleView", "CrystalCommonFightView(Clone)/Content/FightBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Contains("arrayid: 1, tuid: \"20001\", tid: 1", Sent("/sgame/cross_crystal_battle_port/fight"));
+		Assert.Contains("id: \"5001\"", Sent("/sgame_center/center_cross_crystal_battle_scene_port/get_battle_log")); // the fight's replay
+		TestGame.Click("GameOverView", "next");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("CrystalBattleView") && !TestGame.Shown("MainUIView") && !loading(), 900));
+		Done();
+	}
+
 	/// <summary>The space-time battle's sign-up page, its lineup opened with the one-key lineup and confirmed.</summary>
 	static void SpaceTimeLineup(params string[] routeAndTerm)
 	{

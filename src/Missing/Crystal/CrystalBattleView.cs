@@ -2,15 +2,15 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Main screen of the crystal battle: the map (mapCol x mapRow cells) seen through a map camera,
+/// Main screen of the crystal battle: the map (mapCol x mapRow hex cells) seen through a map camera,
 /// commander marks placed on cells, the crystal count, the chat red points per channel, and the
-/// child widgets (chat, mission, collect...) opened under UI_Widgets.
+/// child widgets (chat, mission, collect...) opened under UI_Widgets. A cell pressed opens the panel
+/// for what stands on it: an event, a team, or nothing (a walk there).
 /// </summary>
 public class CrystalBattleView : BaseView
 {
-    // Size of one map cell in map-root units.
-    const float CellWidth = 1f;
-    const float CellHeight = 1f;
+    // Side of one hex cell in map-root units, as AStarPoly6 lays the cells out.
+    const float CellSide = 1f;
 
     [ViewComponentBind(ParentPath = "Content/")]
     public Transform UI_Widgets;
@@ -44,6 +44,8 @@ public class CrystalBattleView : BaseView
         }
         mChatRedPoint = transform.Find("Content/ChatBtn/red");
         mMissionRedPoint = transform.Find("Content/MissionBtn/red");
+        // Back from a fight the map is still up (CloseAllViewButMe) when CrystalBattleShow comes: it loads again.
+        AddEventListenerTarget(GlobalEvent.inst, eEventName.CrystalBattleShow, args => LoadMap());
     }
 
     protected override void Start()
@@ -60,6 +62,7 @@ public class CrystalBattleView : BaseView
     protected override void OnShow()
     {
         base.OnShow();
+        LoadMap();
         RefreshMissionRed();
         if (mModel.currentMyTeamId > 0) LocaltionRole(mModel.currentMyTeamId);
     }
@@ -69,9 +72,82 @@ public class CrystalBattleView : BaseView
         return x >= 0 && y >= 0 && x < mModel.mapCol && y < mModel.mapRow;
     }
 
+    /// <summary>Cell (x, y) on the map: columns 1.5 sides apart, rows a hex's height apart, odd columns half a row up.</summary>
     Vector3 CellPosition(int x, int y)
     {
-        return new Vector3(x * CellWidth, y * CellHeight, 0f);
+        float r = Mathf.Sqrt(3f) * 0.5f * CellSide;
+        return new Vector3(x * 1.5f * CellSide, y * 2f * r + (x % 2) * r, 0f);
+    }
+
+    /// <summary>Takes the map's size from its cells (column x under Map/Grid holds cells "x+y") and listens to their
+    /// presses; once my teams' HP and walk points are in, tells the loading screens the map is loaded.</summary>
+    void LoadMap()
+    {
+        Transform grid = mMapRoot.Find("Grid");
+        mModel.SetMapInfo(grid.childCount, grid.GetChild(0).childCount, grid);
+        foreach (Transform col in grid)
+            foreach (Transform cell in col) UIEventListener.Get(cell.gameObject).onClick = OnClickCell;
+        GameNetBase.getNet<CrystalBattleNet>().GetTeamHpInfo(() =>
+        {
+            GlobalEvent.dispatch(eEventName.CsSetProgress, 1f);
+            GlobalEvent.dispatch(eEventName.CsLoadMapOver);
+        });
+    }
+
+    /// <summary>An event's cell opens its panel, my team's the teams' HP (and selects it), another team's its fight
+    /// (or, of my guild, the flight there), an empty cell the walk there for its path's length.</summary>
+    void OnClickCell(GameObject cell)
+    {
+        string[] xy = cell.name.Split('+');
+        int x = xy[0].ToInt(), y = xy[1].ToInt();
+        foreach (CsEvent e in mModel.CsEventDic.Values)
+        {
+            CrystalBattleEventConfig cfg = GameConfig.get<CrystalBattleEventConfig>(e.id.ToString());
+            if (cfg.localtion[0].ToInt() == x && cfg.localtion[1].ToInt() == y)
+            {
+                OpenEvent(e.id, cfg, x, y);
+                return;
+            }
+        }
+        MyCsTeam mine = System.Array.Find(mModel.MyTeam, t => t.x == x && t.y == y && string.IsNullOrEmpty(t.eventPos));
+        if (mine != null)
+        {
+            mModel.currentMyTeamId = mine.teamId;
+            GameNetBase.getNet<CrystalBattleNet>().GetTeamHpInfo(() => ChildView<CrystalTeamInfoView>(null));
+            return;
+        }
+        foreach (CsOtherTeam t in mModel.OtherPlayers.Values)
+        {
+            if (t.x != x || t.y != y) continue;
+            var team = new PlayerTeamInfo { player = new PlayerInfo { uid = t.uid, icon = t.firstHeroId }, teamId = t.teamId, fightPower = t.fightPower,
+                teamFightList = new List<TeamFightRole>(), teamGuardList = new List<TeamFightRole>() };
+            ChildView<CrystalCommonFightView>(v => v.InitView(team, t.armyId, x, y));
+            return;
+        }
+        MyCsTeam me = mModel.MyTeam[mModel.currentMyTeamId - 1];
+        Vector3 from = CellPosition(me.x, me.y), to = CellPosition(x, y);
+        Navigate(x, y, new AStarPoly6(mModel.mapRow, mModel.mapCol, new List<Vector2>(), CellSide, true).OnFindPath(from, to).Count);
+    }
+
+    /// <summary>Asks what the event is now (get_event_info) and opens the panel of the type answered; an event is near
+    /// when the selected team stands next to it.</summary>
+    void OpenEvent(int id, CrystalBattleEventConfig cfg, int x, int y)
+    {
+        MyCsTeam me = mModel.MyTeam[mModel.currentMyTeamId - 1];
+        bool near = mModel.GetMatrixByRadius(x, y, 1).Exists(c => c.name == me.x + "+" + me.y);
+        GameNetBase.getNet<CrystalBattleNet>().GetEventInfo(id, mModel.currentMyTeamId, state =>
+        {
+            switch (mModel.CurrentEventType)
+            {
+                case eCsEventType.Origin: ChildView<CrystaBindWidqet>(v => v.SetViewShow(id)); break;
+                case eCsEventType.boss: ChildView<CrystalBattleMonsterView>(v => v.InitData(id, x, y)); break;
+                case eCsEventType.crystal: ChildView<CrystalLightPagodaView>(v => v.InitView(id, x, y, near)); break;
+                case eCsEventType.crystalFight: ChildView<CrystalCommonFightView>(v => v.InitView(mModel.m_CurrentFightPlayer, mModel.CsEventDic[id].armyId, x, y)); break;
+                case eCsEventType.otherEvent: ChildView<CrystalLightWidget>(v => v.GetShow(id, cfg.type, x, y, near, cfg.name)); break;
+                case eCsEventType.None: break;
+                default: ChildView<CrystalBattlePortalView>(v => v.InitData(id, mModel.CurrentEventType, x, y, near)); break;
+            }
+        });
     }
 
     /// <summary>Points the map camera at cell (x, y); smooth moves it there over a short tween.</summary>
