@@ -706,11 +706,15 @@ public class PvpTests
 		SpaceTimeLineup(SixHeroes());
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_time_fight_port/enrollment") != null, 120));
 		Assert.Matches("array: \"10\\d;10\\d;10\\d;10\\d;10\\d;10\\d\"", Sent("/sgame/cross_time_fight_port/enrollment"));
-		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/cross_time_fight_port/get_info")) == 2, 120));
+		// The sign-up's reply asks for the screen's state again: one get_info after the enrollment (the login and the panel sent
+		// theirs before; by the time the enrollment is seen, that one may already be on its way).
+		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.SkipWhile(q => !q.StartsWith("/sgame/cross_time_fight_port/enrollment"))
+			.Count(q => q.StartsWith("/sgame/cross_time_fight_port/get_info")) == 1, 120));
 		Done();
 	}
 
-	/// <summary>After the finals, a winner of the winners' page is challenged with the one-key lineup: the test fight is fought out.</summary>
+	/// <summary>After the finals, a winner of the winners' page is challenged with the one-key lineup: the test fight is fought out
+	/// to its result, worked out on the client (fight_test's result goes to no route), and back to the space-time screen.</summary>
 	[Fact]
 	public void Space_time_battle_challenge_of_a_winner_is_fought_to_its_result()
 	{
@@ -727,8 +731,15 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_time_fight_port/fight_test") != null, 120));
 		Assert.Contains("uid: \"20031\"", Sent("/sgame/cross_time_fight_port/fight_test"));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 600));
-		Assert.True(TestGame.RunUntil(() => BattleSceneManager.inst.GameOverCamp != -1, 30 * 120)); // fought out
-		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp); // the defender, the winner, holds: the reply's seed 7 fight
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120)); // fought out
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp); // the winner's team beaten: the reply's seed 7 fight
+		Assert.NotEmpty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true));
+		Assert.Equal(1, GameOverModel.inst.m_overData.Result);
+		Assert.Null(At<FUIButton>("GameOverView", "again")); // a challenge has no retry
+		int infos = TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/cross_time_fight_port/get_info"));
+		TestGame.Click("GameOverView", "next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SpaceTimeBattleView") && !TestGame.Shown("GameOverView"), 600));
+		Assert.Equal(infos + 1, TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/cross_time_fight_port/get_info"))); // the screen's state asked again
 		Done();
 	}
 
