@@ -67,7 +67,8 @@ static class Art
 				StagePlus(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/GuardTeam/" + t + "/InfoRoot/Content/frame");
 			}
 			Indexed(p, "SpaceTBMatchOverView/Content/WinnerRoot/models/", 3); Indexed(p, "SpaceTBMatchOverView/Content/WinnerRoot/Roles/", 3);
-			foreach (string t in new[] { "TeamOne", "TeamTwo", "TeamThree" }) Indexed(p, "ChallengeMaster/Content/" + t + "/Grid/", 4); } }, // the winners' three stands and name plates; a winner's three teams of four
+			foreach (string t in new[] { "TeamOne", "TeamTwo", "TeamThree" }) Indexed(p, "ChallengeMaster/Content/" + t + "/Grid/", 4);
+			Add<UIScrollView>(p, "SignUpView/Content/Description/HappyBattle"); } }, // the winners' three stands and name plates; a winner's three teams of four; the sign-up page's quiz rules' scroll view
 		{ "UI/Common/ChoosePvPTeam/CommonChoosePVPTeam", p => StagePlus(p, "Hero/Content/frame") }, // the PvP team chooser's hero icon (rows and slots)
 		{ "UI/AdamWarView/AdamWarView", p => Indexed(p, "itemPrefab/needRoot/", 2) }, // a skill's cost slots, read by index
 		{ "UI/HeroGuardView/HeroGuardArtifice", p => { Indexed(p, "Content/artificeRoot/", 4); p.Find("Content/descItem/Label"); } },
