@@ -732,6 +732,29 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>After the finals, the quiz's award is claimed once betting has closed: the right-guess award once for each bet on
+	/// a match's winner (the higher score).</summary>
+	[Fact]
+	public void Space_time_battle_quiz_award_counts_each_right_guess()
+	{
+		Func<string, string, int, string> player = (uid, name, score) => "{\"" + uid + "\",\"S2\",\"" + name + "\",\"102\",5000,0," + score
+			+ ",\"9000\",{[[{\"102\",\"\",2,800,2,1500}]],[{}]},3,1}"; // {uid, server, name, head, exp, vip exp, score, power, lineup, fights, losses}
+		string orin = player("20031", "Orin", 12), vela = player("20032", "Vela", 10), mira = player("20033", "Mira", 8);
+		string bets = "{1765590000,1765595000,[{{" + orin + "," + vela + ",701,\"109\"},\"20031\",1,0},{{" + mira + "," + vela + ",702,\"109\"},\"20032\",1,0}]}";
+		// {betting start, end (past), [{match, my pick, _, claimed}]}: both picks won their matches
+		City(5500, "/sgame/cross_time_fight_port/get_info", "{final_begin,6,1765500000,1766100000,[],{fight_end,[{\"20031\",{\"Orin\",\"S2\",\"102\",5000,0},"
+			+ "{[[{\"102\",\"\",2,800,2,1500}]],[{}]},9000}]}," + bets + "}");
+		Panel("SpaceTimeBattle");
+		Press("SpaceTimeBattleView", "Content/HappyBattleBtn");
+		Assert.True(TestGame.RunUntil(() => Label("SpaceTimeBattleView", "SpaceTimeBattleHapplyQuizView(Clone)/Content/SV/2/1/name") == "Mira", 120)); // the bets' rows
+		Press("SpaceTimeBattleView", "SpaceTimeBattleHapplyQuizView(Clone)/Content/getbtn");
+		Assert.True(TestGame.RunUntil(() => Label("SpaceTimeBattleView", "CommonGetAwardView(Clone)/Content/Scroll/Table/Item(Clone)/Resource/icon/num") != null, 120));
+		Assert.Contains("day: 2", Sent("/sgame/cross_time_fight_port/get_bet_award")); // the second day since the finals began
+		Assert.Equal("100", Label("SpaceTimeBattleView", "CommonGetAwardView(Clone)/Content/Scroll/Table/Item(Clone)/Resource/icon/num")); // 50 diamonds a right guess
+		Assert.Equal("Claimed", Label("SpaceTimeBattleView", "SpaceTimeBattleHapplyQuizView(Clone)/Content/getbtn/getbtnLabel"));
+		Done();
+	}
+
 	[Fact]
 	public void Server_war_below_its_level_names_the_level_and_tips_on_a_press()
 	{
