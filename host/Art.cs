@@ -96,6 +96,12 @@ static class Art
 				Children(p, "Root/BackGround/CityRoot/1", "Root/BackGround/CityRoot/5", "Root/BackGround/CityRoot/6", "Root/BackGround/CityRoot/7"); // the map's city slots, each named by its ServerWarCityConfig row
 			} },
 		{ "UI/CrystalSignView", p => { Indexed(p, "GetApply/Content/title2/", 4); Indexed(p, "GetApply/Content/msgPrefab/", 4); } }, // the signed-up guilds' column titles and row (name, level, members, honour read by index)
+		{ "UI/CrystalBattleView", p => // the map's chat (CrystalChatView): a toggle and a panel with its scroll view a CrystalChatType (MaxVal's too, as the
+			{                             // code reads one a type), the commander's named Command; the rows' templates (a mark, a message: another's layout, then mine)
+				Tabs(p, "CrystalChatView/Content/", 4, 36, "bg", "label", "redPoint");
+				p.Find("CrystalChatView/Content/panelGroup/2").name = "Command";
+				Children(p, "CrystalChatView/Content/prefabGroup/mark", "CrystalChatView/Content/prefabGroup/message/other", "CrystalChatView/Content/prefabGroup/message/mine");
+			} },
 		{ "UI/AnniversaryGiftView", p => new GameObject("WidgetsRoot").transform.SetParent(p, false) }, // an empty container: on blank art Find makes the child it looks for
 		{ "UI/SociatySystemView", p => // the legion hall's containers of its base info, member and appointment panels (the code makes each once,
 			{                             // then finds it), its recruitment text's input with its label

@@ -672,6 +672,29 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>Back on the map of a battle under way (get_info "fight": my commander's uid, no inspires, no task claimed), the map's
+	/// task button lists get_sign's progress and a finished task's award is claimed; its inspire button buys an inspire.</summary>
+	[Fact]
+	public void Crystal_battle_map_claims_a_task_award_and_buys_an_inspire()
+	{
+		City(5500, "/sgame/cross_crystal_battle_port/get_info", "{\"fight\",1,4,1765500000,1766100000,[\"S1\",\"S2\"],120,\"35\",{{\"127.0.0.1\",18802},0,0,[],\"10001\",[]}}");
+		Panel("CrystalBattle");
+		const string map = "CrystalBattleView", tasks = "CrystalMissionView(Clone)/Content/Scroll/";
+		Press(map, "Content/MissionBtn");
+		Press(map, tasks + "1/get"); // the first row: the one task whose progress (3) reaches its target
+		Assert.True(TestGame.RunUntil(() => At<FUIButton>(map, "CommonGetAwardView(Clone)/Content/ok") != null, 120)); // the award shown
+		Assert.Equal("/sgame/cross_crystal_battle_port/task_award {id: 1}", Sent("/sgame/cross_crystal_battle_port/task_award"));
+		Assert.True(TestGame.RunUntil(() => Label(map, tasks + "2/BossName") == "Win fights on the crystal map: 3/3", 30)); // claimed tasks sort last
+		Assert.True(At<Transform>(map, tasks + "2/getted").gameObject.activeSelf);
+		long rmb = UserInfoModel.inst.RMB;
+		Press(map, "Content/BuffBtn");
+		Press(map, "CrystalBuffView(Clone)/Content/Scroll View/Table/CostItem(Clone)/BuyBtn"); // War Cry, 20 diamonds
+		Assert.Equal("Buff bought.", Tip());
+		Assert.Equal("/sgame/cross_crystal_battle_port/buy_inspire {id: 1}", Sent("/sgame/cross_crystal_battle_port/buy_inspire"));
+		Assert.Equal(rmb - 20, UserInfoModel.inst.RMB);
+		Done();
+	}
+
 	/// <summary>The space-time battle's sign-up page, its lineup opened with the one-key lineup and confirmed.</summary>
 	static void SpaceTimeLineup(params string[] routeAndTerm)
 	{

@@ -21,6 +21,10 @@ public class CrystalBattleView : BaseView
     [ViewComponentBind(AbsolutePath = "UserTitle")]
     public Transform UserTitle;
 
+    // The panels' buttons: chat, tasks, ranks, battle log, inspires.
+    [ViewComponentBind(ParentPath = "Content/")]
+    public FUIButton UI_ChatBtn, UI_MissionBtn, UI_RankBtn, UI_LogBtn, UI_BuffBtn;
+
     /// <summary>Chat channels with unread messages, in the order they came in.</summary>
     public List<CrystalChatType> m_ChatTypeList = new List<CrystalChatType>();
 
@@ -55,6 +59,11 @@ public class CrystalBattleView : BaseView
         userTitle.OnSetLabelType(Def.GoodsResType.rmb, Def.GoodsResType.money, Def.GoodsResType.CrystalFlyTicket);
         AddEventListenerTarget(GlobalEvent.inst, eEventName.CrystalOpenBuyFlyView,
             args => ChildView<CrystalBuyFlyView>(v => v.InitView(mModel.airTickesBuyNum)));
+        UI_ChatBtn.OnClickCallback = go => ChildView<CrystalChatView>(null);
+        UI_MissionBtn.OnClickCallback = go => ChildView<CrystalMissionView>(null);
+        UI_BuffBtn.OnClickCallback = go => ChildView<CrystalBuffView>(null);
+        UI_RankBtn.OnClickCallback = go => GameNetBase.getNet<CrystalBattleNet>().GetCenterBattleRank(1, ranks => ChildView<CrystalBattleRankView>(v => v.InitData(ranks)), null);
+        UI_LogBtn.OnClickCallback = go => GameNetBase.getNet<CrystalBattleNet>().GetCentLog(logs => ChildView<CrystalBattleLogView>(v => v.InitData(logs)));
     }
 
     protected override void OnShow()
