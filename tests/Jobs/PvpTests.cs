@@ -672,6 +672,29 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>Back on the map of a battle under way (get_info "fight": my commander's uid, no inspires, no task claimed), the map's
+	/// task button lists get_sign's progress and a finished task's award is claimed; its inspire button buys an inspire.</summary>
+	[Fact]
+	public void Crystal_battle_map_claims_a_task_award_and_buys_an_inspire()
+	{
+		City(5500, "/sgame/cross_crystal_battle_port/get_info", "{\"fight\",1,4,1765500000,1766100000,[\"S1\",\"S2\"],120,\"35\",{{\"127.0.0.1\",18802},0,0,[],\"10001\",[]}}");
+		Panel("CrystalBattle");
+		const string map = "CrystalBattleView", tasks = "CrystalMissionView(Clone)/Content/Scroll/";
+		Press(map, "Content/MissionBtn");
+		Press(map, tasks + "1/get"); // the first row: the one task whose progress (3) reaches its target
+		Assert.True(TestGame.RunUntil(() => At<FUIButton>(map, "CommonGetAwardView(Clone)/Content/ok") != null, 120)); // the award shown
+		Assert.Equal("/sgame/cross_crystal_battle_port/task_award {id: 1}", Sent("/sgame/cross_crystal_battle_port/task_award"));
+		Assert.True(TestGame.RunUntil(() => Label(map, tasks + "2/BossName") == "Win fights on the crystal map: 3/3", 30)); // claimed tasks sort last
+		Assert.True(At<Transform>(map, tasks + "2/getted").gameObject.activeSelf);
+		long rmb = UserInfoModel.inst.RMB;
+		Press(map, "Content/BuffBtn");
+		Press(map, "CrystalBuffView(Clone)/Content/Scroll View/Table/CostItem(Clone)/BuyBtn"); // War Cry, 20 diamonds
+		Assert.Equal("Buff bought.", Tip());
+		Assert.Equal("/sgame/cross_crystal_battle_port/buy_inspire {id: 1}", Sent("/sgame/cross_crystal_battle_port/buy_inspire"));
+		Assert.Equal(rmb - 20, UserInfoModel.inst.RMB);
+		Done();
+	}
+
 	/// <summary>The space-time battle's sign-up page, its lineup opened with the one-key lineup and confirmed.</summary>
 	static void SpaceTimeLineup(params string[] routeAndTerm)
 	{
@@ -740,6 +763,29 @@ public class PvpTests
 		TestGame.Click("GameOverView", "next");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SpaceTimeBattleView") && !TestGame.Shown("GameOverView"), 600));
 		Assert.Equal(infos + 1, TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/cross_time_fight_port/get_info"))); // the screen's state asked again
+		Done();
+	}
+
+	/// <summary>After the finals, the quiz's award is claimed once betting has closed: the right-guess award once for each bet on
+	/// a match's winner (the higher score).</summary>
+	[Fact]
+	public void Space_time_battle_quiz_award_counts_each_right_guess()
+	{
+		Func<string, string, int, string> player = (uid, name, score) => "{\"" + uid + "\",\"S2\",\"" + name + "\",\"102\",5000,0," + score
+			+ ",\"9000\",{[[{\"102\",\"\",2,800,2,1500}]],[{}]},3,1}"; // {uid, server, name, head, exp, vip exp, score, power, lineup, fights, losses}
+		string orin = player("20031", "Orin", 12), vela = player("20032", "Vela", 10), mira = player("20033", "Mira", 8);
+		string bets = "{1765590000,1765595000,[{{" + orin + "," + vela + ",701,\"109\"},\"20031\",1,0},{{" + mira + "," + vela + ",702,\"109\"},\"20032\",1,0}]}";
+		// {betting start, end (past), [{match, my pick, _, claimed}]}: both picks won their matches
+		City(5500, "/sgame/cross_time_fight_port/get_info", "{final_begin,6,1765500000,1766100000,[],{fight_end,[{\"20031\",{\"Orin\",\"S2\",\"102\",5000,0},"
+			+ "{[[{\"102\",\"\",2,800,2,1500}]],[{}]},9000}]}," + bets + "}");
+		Panel("SpaceTimeBattle");
+		Press("SpaceTimeBattleView", "Content/HappyBattleBtn");
+		Assert.True(TestGame.RunUntil(() => Label("SpaceTimeBattleView", "SpaceTimeBattleHapplyQuizView(Clone)/Content/SV/2/1/name") == "Mira", 120)); // the bets' rows
+		Press("SpaceTimeBattleView", "SpaceTimeBattleHapplyQuizView(Clone)/Content/getbtn");
+		Assert.True(TestGame.RunUntil(() => Label("SpaceTimeBattleView", "CommonGetAwardView(Clone)/Content/Scroll/Table/Item(Clone)/Resource/icon/num") != null, 120));
+		Assert.Contains("day: 2", Sent("/sgame/cross_time_fight_port/get_bet_award")); // the second day since the finals began
+		Assert.Equal("100", Label("SpaceTimeBattleView", "CommonGetAwardView(Clone)/Content/Scroll/Table/Item(Clone)/Resource/icon/num")); // 50 diamonds a right guess
+		Assert.Equal("Claimed", Label("SpaceTimeBattleView", "SpaceTimeBattleHapplyQuizView(Clone)/Content/getbtn/getbtnLabel"));
 		Done();
 	}
 
