@@ -358,8 +358,8 @@ public class CrystalSignView : BaseView
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("CrystalBattle_cross_crystal_battle_army_lv_error2",lvLimit));
             return;
         }
-        // Sign-up from this path is refused in the SignUp and OverWar phases.
-        if (CrystalBattleModel.Inst.CurrentBattleState == eCsBattleState.SignUp || CrystalBattleModel.Inst.CurrentBattleState == eCsBattleState.OverWar)
+        // Sign-up from this path is refused outside the SignUp phase.
+        if (CrystalBattleModel.Inst.CurrentBattleState != eCsBattleState.SignUp || CrystalBattleModel.Inst.CurrentBattleState == eCsBattleState.OverWar)
         {
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Crystal_Battle_NotJoinTime"));
             return;

@@ -644,6 +644,27 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>A guild chief in the sign-up phase (get_info "notenrollment") signs the guild up with a member chosen as its
+	/// commander; the button then stays disabled and the time line reads signed up.</summary>
+	[Fact]
+	public void Crystal_battle_guild_signs_up_with_a_chosen_commander()
+	{
+		string replies = GuildTests.Member();
+		TestGame.Reply(replies, "/sgame/cross_crystal_battle_port/get_info", "{\"notenrollment\",1,1,1765500000,1766100000,[\"S1\",\"S2\"],120,\"35\"}");
+		EquipmentTests.MainCity(replies);
+		Panel("CrystalBattle");
+		Press("CrystalSignView", "Content/SiginUpBtn");
+		const string commander = "CsCommanderView(Clone)/Content/";
+		Press("CrystalSignView", commander + "SignUpBtn");
+		Assert.Equal("No commander is set.", Tip());
+		Press("CrystalSignView", commander + "Scroll/2/Nominate"); // Ayla, listed after the chief
+		Press("CrystalSignView", commander + "SignUpBtn");
+		Assert.True(TestGame.RunUntil(() => Label("CrystalSignView", "Content/Time") == "Signed up. Sign-up ends 12/18 23:20", 120));
+		Assert.Equal("/sgame/cross_crystal_battle_port/enrollment {command: \"10002\"}", Sent("/sgame/cross_crystal_battle_port/enrollment"));
+		Assert.False(At<FUIButton>("CrystalSignView", "Content/SiginUpBtn").isEnabled);
+		Done();
+	}
+
 	/// <summary>On the map, the title's flight-ticket button opens the buy panel (CrystalOpenBuyFlyView) and a buy is charged.</summary>
 	[Fact]
 	public void Crystal_battle_map_buys_flight_tickets_from_its_title()
