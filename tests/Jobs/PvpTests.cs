@@ -803,6 +803,7 @@ public class PvpTests
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp); // the winner's team beaten: the reply's seed 7 fight
 		Assert.NotEmpty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true));
 		Assert.Equal(1, GameOverModel.inst.m_overData.Result);
+		Assert.Equal(1, GameOverModel.inst.m_overData.WinNum); // the reply's one wave beaten: one company won
 		Assert.Null(At<FUIButton>("GameOverView", "again")); // a challenge has no retry
 		int infos = TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/cross_time_fight_port/get_info"));
 		TestGame.Click("GameOverView", "next");
