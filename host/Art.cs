@@ -66,6 +66,7 @@ static class Art
 				for (int i = 1; i <= 4; i++) StagePlus(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/KnockoutTeam/" + t + "-" + i + "/InfoRoot/Content/frame");
 				StagePlus(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/GuardTeam/" + t + "/InfoRoot/Content/frame");
 			}
+			StagePlus(p, "SpaceTBCompetitionView/Content/RoleItem/hero"); // a match's hero icon (the template of its players' rows), drawn again on each refresh
 			Indexed(p, "SpaceTBMatchOverView/Content/WinnerRoot/models/", 3); Indexed(p, "SpaceTBMatchOverView/Content/WinnerRoot/Roles/", 3);
 			foreach (string t in new[] { "TeamOne", "TeamTwo", "TeamThree" }) Indexed(p, "ChallengeMaster/Content/" + t + "/Grid/", 4); } }, // the winners' three stands and name plates; a winner's three teams of four
 		{ "UI/Common/ChoosePvPTeam/CommonChoosePVPTeam", p => StagePlus(p, "Hero/Content/frame") }, // the PvP team chooser's hero icon (rows and slots)
