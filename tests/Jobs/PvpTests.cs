@@ -732,6 +732,31 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>In the preliminaries, today's (the second day's) matches are drawn again for the round before, and a match's replay
+	/// is played to its result and goes back to the page.</summary>
+	[Fact]
+	public void Space_time_battle_preliminary_match_is_replayed_and_goes_back_to_the_page()
+	{
+		string today = Term(null, "sgame/cross_time_fight_port/get_log.day=2").Trim().Replace("$red", "2"); // {[matches], round 2, next match}
+		City(5500, "/sgame/cross_time_fight_port/get_info", "{ready_begin,3,1765500000,1765800000," + today + ",1765800000,\"0\",[]}");
+		Panel("SpaceTimeBattle");
+		const string page = "SpaceTBCompetitionView(Clone)/Content/", match = page + "ScrollView/Table/MatchItem(Clone)/";
+		Assert.True(TestGame.RunUntil(() => Label("SpaceTimeBattleView", match + "PlayerItemL/PlayerName") == "Orin", 300));
+		Press("SpaceTimeBattleView", page + "LeftBtn"); // the round before: the matches' hero icons are drawn a second time
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_time_fight_port/get_log") != null, 120));
+		Assert.Contains("day: 2, red: 1", Sent("/sgame/cross_time_fight_port/get_log"));
+		Press("SpaceTimeBattleView", match + "Video");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_time_fight_port/get_video") != null, 120));
+		Assert.Contains("id: 711", Sent("/sgame/cross_time_fight_port/get_video"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 600));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120)); // fought out
+		Assert.Equal(0, BattleBackModel.inst.GameOverCamp); // Orin won 12 to 8 against the player, who defended: a loss for the player
+		Press("GameOverView", "btns/next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SpaceTimeBattleView") && !TestGame.Shown("GameOverView"), 900));
+		Assert.True(TestGame.RunUntil(() => Label("SpaceTimeBattleView", match + "PlayerItemL/PlayerName") == "Orin", 300));
+		Done();
+	}
+
 	[Fact]
 	public void Server_war_below_its_level_names_the_level_and_tips_on_a_press()
 	{
