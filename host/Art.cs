@@ -68,7 +68,8 @@ static class Art
 			}
 			StagePlus(p, "SpaceTBCompetitionView/Content/RoleItem/hero"); // a match's hero icon (the template of its players' rows), drawn again on each refresh
 			Indexed(p, "SpaceTBMatchOverView/Content/WinnerRoot/models/", 3); Indexed(p, "SpaceTBMatchOverView/Content/WinnerRoot/Roles/", 3);
-			foreach (string t in new[] { "TeamOne", "TeamTwo", "TeamThree" }) Indexed(p, "ChallengeMaster/Content/" + t + "/Grid/", 4); } }, // the winners' three stands and name plates; a winner's three teams of four
+			foreach (string t in new[] { "TeamOne", "TeamTwo", "TeamThree" }) Indexed(p, "ChallengeMaster/Content/" + t + "/Grid/", 4);
+			Add<UIScrollView>(p, "SignUpView/Content/Description/HappyBattle"); } }, // the winners' three stands and name plates; a winner's three teams of four; the sign-up page's quiz rules' scroll view
 		{ "UI/Common/ChoosePvPTeam/CommonChoosePVPTeam", p => StagePlus(p, "Hero/Content/frame") }, // the PvP team chooser's hero icon (rows and slots)
 		{ "UI/AdamWarView/AdamWarView", p => Indexed(p, "itemPrefab/needRoot/", 2) }, // a skill's cost slots, read by index
 		{ "UI/HeroGuardView/HeroGuardArtifice", p => { Indexed(p, "Content/artificeRoot/", 4); p.Find("Content/descItem/Label"); } },
@@ -97,6 +98,13 @@ static class Art
 				Children(p, "Root/BackGround/CityRoot/1", "Root/BackGround/CityRoot/5", "Root/BackGround/CityRoot/6", "Root/BackGround/CityRoot/7"); // the map's city slots, each named by its ServerWarCityConfig row
 			} },
 		{ "UI/CrystalSignView", p => { Indexed(p, "GetApply/Content/title2/", 4); Indexed(p, "GetApply/Content/msgPrefab/", 4); } }, // the signed-up guilds' column titles and row (name, level, members, honour read by index)
+		{ "UI/CrystalBattleView", p => // the map's chat (CrystalChatView): a toggle and a panel with its scroll view a CrystalChatType (MaxVal's too, as the
+			{                             // code reads one a type), the commander's named Command; the rows' templates (a mark, a message: another's layout, then mine)
+				Tabs(p, "CrystalChatView/Content/", 4, 36, "bg", "label", "redPoint");
+				p.Find("CrystalChatView/Content/panelGroup/2").name = "Command";
+				Children(p, "CrystalChatView/Content/prefabGroup/mark", "CrystalChatView/Content/prefabGroup/message/other", "CrystalChatView/Content/prefabGroup/message/mine");
+				for (int x = 0; x < 8; x++) for (int y = 0; y < 8; y++) Add<BoxCollider>(p, "Map/Grid/" + x + "/" + x + "+" + y); // the map's 8 x 8 cells, a column each x, pressed through their colliders
+			} },
 		{ "UI/AnniversaryGiftView", p => new GameObject("WidgetsRoot").transform.SetParent(p, false) }, // an empty container: on blank art Find makes the child it looks for
 		{ "UI/SociatySystemView", p => // the legion hall's containers of its base info, member and appointment panels (the code makes each once,
 			{                             // then finds it), its recruitment text's input with its label

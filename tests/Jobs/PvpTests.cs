@@ -672,6 +672,74 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>A member of legion a1 on the crystal map: an empty cell offers the walk there for its path's length (two
+	/// cells from team 1) and sends the move; a rival team's cell opens its fight, fought out to its result, and back on the
+	/// map the loading screen closes once the map has loaded again.</summary>
+	[Fact]
+	public void Crystal_battle_map_moves_a_team_and_fights_a_rival_from_its_cells()
+	{
+		string replies = GuildTests.Member();
+		TestGame.Reply(replies, "/sgame/cross_crystal_battle_port/get_info", "{\"notinto\",1,4,1765500000,1766100000,[\"S1\",\"S2\"],120,\"35\",[]}");
+		EquipmentTests.MainCity(replies);
+		TestGame.Server.Start(gs::GameServer.BattlePort);
+		Panel("CrystalBattle");
+		Press("CrystalSignView", "Content/JoinBtn");
+		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
+		foreach (string hero in new[] { "1", "2", "3" })
+		{
+			Press("CrystalSignView", "CommonChooseTeam(Clone)/Content/role_content/Container/list/" + hero + "/hero");
+			TestGame.RunUntil(() => false, 30);
+			Press("CrystalSignView", "CommonChooseTeam(Clone)/Content/Save");
+			TestGame.RunUntil(() => false, 30);
+		}
+		Press("MessageBoxView", "Content/Btn2");
+		Func<bool> loading = () => UnityEngine.Object.FindObjectOfType<LoadingHeroShow>() != null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CrystalBattleView") && !loading(), 600));
+		Action<int, int> cell = (x, y) =>
+		{
+			Transform c = null;
+			Assert.True(TestGame.RunUntil(() => (c = At<Transform>("CrystalBattleView", "Map/Grid/" + x + "/" + x + "+" + y)) != null && !TestGame.NetMask(), 300));
+			UICamera.Click(c.gameObject);
+		};
+		cell(4, 2); // empty: team 1 stands at (2, 2)
+		Assert.True(TestGame.RunUntil(() => Label("CrystalBattleView", "CsNavigetingView(Clone)/Content/NLabel3") == "The move costs 2 movement points.", 120));
+		Press("CrystalBattleView", "CsNavigetingView(Clone)/Content/NSure");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/center_cross_crystal_battle_scene_port/move") != null, 120));
+		Assert.Contains("arrayid: 1, x: 4, y: 2", Sent("/sgame_center/center_cross_crystal_battle_scene_port/move"));
+		cell(6, 6); // Raider's team, of the rival legion g2
+		Assert.True(TestGame.RunUntil(() => Label("CrystalBattleView", "CrystalCommonFightView(Clone)/Content/CommonUserHead/fighting") == "Power: 1200", 120));
+		Press("CrystalBattleView", "CrystalCommonFightView(Clone)/Content/FightBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Contains("arrayid: 1, tuid: \"20001\", tid: 1", Sent("/sgame/cross_crystal_battle_port/fight"));
+		Assert.Contains("id: \"5001\"", Sent("/sgame_center/center_cross_crystal_battle_scene_port/get_battle_log")); // the fight's replay
+		TestGame.Click("GameOverView", "next");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("CrystalBattleView") && !TestGame.Shown("MainUIView") && !loading(), 900));
+		Done();
+	}
+
+	/// <summary>Back on the map of a battle under way (get_info "fight": my commander's uid, no inspires, no task claimed), the map's
+	/// task button lists get_sign's progress and a finished task's award is claimed; its inspire button buys an inspire.</summary>
+	[Fact]
+	public void Crystal_battle_map_claims_a_task_award_and_buys_an_inspire()
+	{
+		City(5500, "/sgame/cross_crystal_battle_port/get_info", "{\"fight\",1,4,1765500000,1766100000,[\"S1\",\"S2\"],120,\"35\",{{\"127.0.0.1\",18802},0,0,[],\"10001\",[]}}");
+		Panel("CrystalBattle");
+		const string map = "CrystalBattleView", tasks = "CrystalMissionView(Clone)/Content/Scroll/";
+		Press(map, "Content/MissionBtn");
+		Press(map, tasks + "1/get"); // the first row: the one task whose progress (3) reaches its target
+		Assert.True(TestGame.RunUntil(() => At<FUIButton>(map, "CommonGetAwardView(Clone)/Content/ok") != null, 120)); // the award shown
+		Assert.Equal("/sgame/cross_crystal_battle_port/task_award {id: 1}", Sent("/sgame/cross_crystal_battle_port/task_award"));
+		Assert.True(TestGame.RunUntil(() => Label(map, tasks + "2/BossName") == "Win fights on the crystal map: 3/3", 30)); // claimed tasks sort last
+		Assert.True(At<Transform>(map, tasks + "2/getted").gameObject.activeSelf);
+		long rmb = UserInfoModel.inst.RMB;
+		Press(map, "Content/BuffBtn");
+		Press(map, "CrystalBuffView(Clone)/Content/Scroll View/Table/CostItem(Clone)/BuyBtn"); // War Cry, 20 diamonds
+		Assert.Equal("Buff bought.", Tip());
+		Assert.Equal("/sgame/cross_crystal_battle_port/buy_inspire {id: 1}", Sent("/sgame/cross_crystal_battle_port/buy_inspire"));
+		Assert.Equal(rmb - 20, UserInfoModel.inst.RMB);
+		Done();
+	}
+
 	/// <summary>The space-time battle's sign-up page, its lineup opened with the one-key lineup and confirmed.</summary>
 	static void SpaceTimeLineup(params string[] routeAndTerm)
 	{
@@ -706,11 +774,15 @@ public class PvpTests
 		SpaceTimeLineup(SixHeroes());
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_time_fight_port/enrollment") != null, 120));
 		Assert.Matches("array: \"10\\d;10\\d;10\\d;10\\d;10\\d;10\\d\"", Sent("/sgame/cross_time_fight_port/enrollment"));
-		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/cross_time_fight_port/get_info")) == 2, 120));
+		// The sign-up's reply asks for the screen's state again: one get_info after the enrollment (the login and the panel sent
+		// theirs before; by the time the enrollment is seen, that one may already be on its way).
+		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.SkipWhile(q => !q.StartsWith("/sgame/cross_time_fight_port/enrollment"))
+			.Count(q => q.StartsWith("/sgame/cross_time_fight_port/get_info")) == 1, 120));
 		Done();
 	}
 
-	/// <summary>After the finals, a winner of the winners' page is challenged with the one-key lineup: the test fight is fought out.</summary>
+	/// <summary>After the finals, a winner of the winners' page is challenged with the one-key lineup: the test fight is fought out
+	/// to its result, worked out on the client (fight_test's result goes to no route), and back to the space-time screen.</summary>
 	[Fact]
 	public void Space_time_battle_challenge_of_a_winner_is_fought_to_its_result()
 	{
@@ -727,8 +799,38 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_time_fight_port/fight_test") != null, 120));
 		Assert.Contains("uid: \"20031\"", Sent("/sgame/cross_time_fight_port/fight_test"));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 600));
-		Assert.True(TestGame.RunUntil(() => BattleSceneManager.inst.GameOverCamp != -1, 30 * 120)); // fought out
-		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp); // the defender, the winner, holds: the reply's seed 7 fight
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120)); // fought out
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp); // the winner's team beaten: the reply's seed 7 fight
+		Assert.NotEmpty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true));
+		Assert.Equal(1, GameOverModel.inst.m_overData.Result);
+		Assert.Null(At<FUIButton>("GameOverView", "again")); // a challenge has no retry
+		int infos = TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/cross_time_fight_port/get_info"));
+		TestGame.Click("GameOverView", "next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SpaceTimeBattleView") && !TestGame.Shown("GameOverView"), 600));
+		Assert.Equal(infos + 1, TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/cross_time_fight_port/get_info"))); // the screen's state asked again
+		Done();
+	}
+
+	/// <summary>After the finals, the quiz's award is claimed once betting has closed: the right-guess award once for each bet on
+	/// a match's winner (the higher score).</summary>
+	[Fact]
+	public void Space_time_battle_quiz_award_counts_each_right_guess()
+	{
+		Func<string, string, int, string> player = (uid, name, score) => "{\"" + uid + "\",\"S2\",\"" + name + "\",\"102\",5000,0," + score
+			+ ",\"9000\",{[[{\"102\",\"\",2,800,2,1500}]],[{}]},3,1}"; // {uid, server, name, head, exp, vip exp, score, power, lineup, fights, losses}
+		string orin = player("20031", "Orin", 12), vela = player("20032", "Vela", 10), mira = player("20033", "Mira", 8);
+		string bets = "{1765590000,1765595000,[{{" + orin + "," + vela + ",701,\"109\"},\"20031\",1,0},{{" + mira + "," + vela + ",702,\"109\"},\"20032\",1,0}]}";
+		// {betting start, end (past), [{match, my pick, _, claimed}]}: both picks won their matches
+		City(5500, "/sgame/cross_time_fight_port/get_info", "{final_begin,6,1765500000,1766100000,[],{fight_end,[{\"20031\",{\"Orin\",\"S2\",\"102\",5000,0},"
+			+ "{[[{\"102\",\"\",2,800,2,1500}]],[{}]},9000}]}," + bets + "}");
+		Panel("SpaceTimeBattle");
+		Press("SpaceTimeBattleView", "Content/HappyBattleBtn");
+		Assert.True(TestGame.RunUntil(() => Label("SpaceTimeBattleView", "SpaceTimeBattleHapplyQuizView(Clone)/Content/SV/2/1/name") == "Mira", 120)); // the bets' rows
+		Press("SpaceTimeBattleView", "SpaceTimeBattleHapplyQuizView(Clone)/Content/getbtn");
+		Assert.True(TestGame.RunUntil(() => Label("SpaceTimeBattleView", "CommonGetAwardView(Clone)/Content/Scroll/Table/Item(Clone)/Resource/icon/num") != null, 120));
+		Assert.Contains("day: 2", Sent("/sgame/cross_time_fight_port/get_bet_award")); // the second day since the finals began
+		Assert.Equal("100", Label("SpaceTimeBattleView", "CommonGetAwardView(Clone)/Content/Scroll/Table/Item(Clone)/Resource/icon/num")); // 50 diamonds a right guess
+		Assert.Equal("Claimed", Label("SpaceTimeBattleView", "SpaceTimeBattleHapplyQuizView(Clone)/Content/getbtn/getbtnLabel"));
 		Done();
 	}
 
