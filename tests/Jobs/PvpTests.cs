@@ -665,12 +665,9 @@ public class PvpTests
 		Done();
 	}
 
-	/// <summary>On the map, the title's flight-ticket button opens the buy panel (CrystalOpenBuyFlyView) and a buy is charged.</summary>
-	[Fact]
-	public void Crystal_battle_map_buys_flight_tickets_from_its_title()
+	/// <summary>Enters the crystal battle with three teams of one hero each (heroes 1, 2, 3 of the list) and confirms.</summary>
+	static void EnterCrystalMap()
 	{
-		City(5500, "/sgame/cross_crystal_battle_port/get_info", "{\"notinto\",1,4,1765500000,1766100000,[\"S1\",\"S2\"],120,\"35\",[]}");
-		Panel("CrystalBattle");
 		Press("CrystalSignView", "Content/JoinBtn");
 		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
 		foreach (string hero in new[] { "1", "2", "3" })
@@ -681,6 +678,15 @@ public class PvpTests
 			TestGame.RunUntil(() => false, 30);
 		}
 		Press("MessageBoxView", "Content/Btn2");
+	}
+
+	/// <summary>On the map, the title's flight-ticket button opens the buy panel (CrystalOpenBuyFlyView) and a buy is charged.</summary>
+	[Fact]
+	public void Crystal_battle_map_buys_flight_tickets_from_its_title()
+	{
+		City(5500, "/sgame/cross_crystal_battle_port/get_info", "{\"notinto\",1,4,1765500000,1766100000,[\"S1\",\"S2\"],120,\"35\",[]}");
+		Panel("CrystalBattle");
+		EnterCrystalMap();
 		const string buy = "CrystalBuyFlyView(Clone)/Content/";
 		Press("CrystalBattleView", "Power/labelCount(Clone)/AddBtn");
 		Assert.True(TestGame.RunUntil(() => Label("CrystalBattleView", buy + "Cost/RemainDesc") == "Buys left today: 5", 120)); // VIP 0's 5 buys, none used
@@ -704,16 +710,7 @@ public class PvpTests
 		EquipmentTests.MainCity(replies);
 		TestGame.Server.Start(gs::GameServer.BattlePort);
 		Panel("CrystalBattle");
-		Press("CrystalSignView", "Content/JoinBtn");
-		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
-		foreach (string hero in new[] { "1", "2", "3" })
-		{
-			Press("CrystalSignView", "CommonChooseTeam(Clone)/Content/role_content/Container/list/" + hero + "/hero");
-			TestGame.RunUntil(() => false, 30);
-			Press("CrystalSignView", "CommonChooseTeam(Clone)/Content/Save");
-			TestGame.RunUntil(() => false, 30);
-		}
-		Press("MessageBoxView", "Content/Btn2");
+		EnterCrystalMap();
 		Func<bool> loading = () => UnityEngine.Object.FindObjectOfType<LoadingHeroShow>() != null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CrystalBattleView") && !loading(), 600));
 		Action<int, int> cell = (x, y) =>
