@@ -827,6 +827,7 @@ public class PvpTests
 		TestGame.Click("GameOverView", "next");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SpaceTimeBattleView") && !TestGame.Shown("GameOverView"), 600));
 		Assert.Equal(infos + 1, TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/cross_time_fight_port/get_info"))); // the screen's state asked again
+		Assert.False(TestGame.Shown("GalaxyTeamOverView")); // no round panel left over it: the last company ended the fight
 		Done();
 	}
 

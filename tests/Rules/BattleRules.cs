@@ -76,10 +76,10 @@ namespace Rules
             Assert.Empty(h.Buff.AllBuffs);
         }
 
-        // The trace of wave ends (the wave, 1 a won company), the time-out notice and GameOver {defeated camp, stars}.
+        // The trace of wave ends that another wave follows (the wave, 1 a won company), the time-out notice and GameOver {defeated camp, stars}.
         [Theory]
-        [InlineData("[1001,7,[[a,101,1],[b,102,1]]]", "wave0 1|wave1 1|over 1 3", 0)]
-        [InlineData("[1002,7,[[a,101,1],[b,102,1],[c,103,1],[d,104,1]]]", "wave0 1|wave1 1|over 1 2", 1)]
+        [InlineData("[1001,7,[[a,101,1],[b,102,1]]]", "wave0 1|over 1 3", 0)]
+        [InlineData("[1002,7,[[a,101,1],[b,102,1],[c,103,1],[d,104,1]]]", "wave0 1|over 1 2", 1)]
         [InlineData("[1001,7,[[a,101,1]]]", "wave0 1|over 0 0", 1)]
         [InlineData("[1001,7,[[a,101,1],[b,105,1]]]", "wave0 1|timeout|over 0 0", 0)]
         public void The_fight_ends_when_a_side_is_wiped_out_or_the_time_is_up(string msg, string trace, int myDead)

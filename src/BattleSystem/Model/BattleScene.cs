@@ -178,13 +178,14 @@ namespace BattleSystem
 			if (GameOverDefeatCamp != -1) return;
 			if (!HasAlive(0)) { GameOver(0); return; }
 			if (HasAlive(1)) return;
-			// A wave ends here only when it is wiped out: the company is won (1; 2 is a lost one), and a
-			// team fight's script keeps it among its companies' results (the defeated camp, 1).
+			// A wave ends here only when it is wiped out: the company is won, and a team fight's script keeps it
+			// among its companies' results (the defeated camp, 1). The last one ends the fight; one that another
+			// follows ends as CompanyEnd (1 won; 2 would be a lost one), on which the views ready the next.
 			GalaxySceneScript galaxy = SceneScript as GalaxySceneScript;
 			if (galaxy != null) galaxy.GameOverCamps = new List<int>(galaxy.GameOverCamps) { 1 }.ToArray();
+			if (SceneScript.CompanyIndex + 1 >= EnemyRoles.Length) { GameOver(1); return; }
 			DispatchEvent(BattleDef.eEvent.CompanyEnd, new BattleEventArgs { Scene = this, OtherArgs = new object[] { 1 } });
-			if (SceneScript.CompanyIndex + 1 < EnemyRoles.Length) mNextWaveTime = Time + 1.5;
-			else GameOver(1);
+			mNextWaveTime = Time + 1.5;
 		}
 
 		private bool HasAlive(int camp)
