@@ -5,21 +5,25 @@ using System.Text;
 /// </summary>
 public class ErlByteArray : ErlType
 {
-    public BattleSystem.ByteBuffer Value;
+    readonly BattleSystem.ByteBuffer mValue;
+
+    /// <summary>A reader of the content from its start, each time it is asked for: a stored battle log (a replay's
+    /// commands) reads whole again when the replay is played again.</summary>
+    public BattleSystem.ByteBuffer Value { get { return new BattleSystem.ByteBuffer(getBytes()); } }
 
     public ErlByteArray(BattleSystem.ByteBuffer value)
     {
-        Value = value;
+        mValue = value;
     }
 
     public ErlByteArray(byte[] bytes)
     {
-        Value = new BattleSystem.ByteBuffer(bytes ?? new byte[0]);
+        mValue = new BattleSystem.ByteBuffer(bytes ?? new byte[0]);
     }
 
     public byte[] getBytes()
     {
-        return Value == null ? new byte[0] : Value.toArray();
+        return mValue == null ? new byte[0] : mValue.toArray();
     }
 
     public override string getValueString()
