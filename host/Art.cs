@@ -60,7 +60,7 @@ static class Art
 		{ "UI/HonourWarView", p => { Add<FUIButton>(p, "Content/btnRoot/bottom/btn_guess"); Add<FUIButton>(p, "Content/btnRoot/bottom/btn_support"); } }, // the finals' bottom bar (the code reads its red points)
 		{ "UI/Common/CommonSmallLottery", p => Indexed(p, "Content/itemRoot/", 8) }, // the small lottery wheel's eight places (read with GetChild by place)
 		{ "UI/TeamServerWarView", p => { for (int t = 0; t < 3; t++) Indexed(p, "SelectRolesView/Content/Teams/" + t + "/", 2); StagePlus(p, "SelectRolesView/Hero/Content/frame", "HeroRoleItem/Content/frame"); Indexed(p, "TeamLobby/TeamItem/HeadIconRoot/", 3); } }, // the hero icons' (CommonHeroItem) stage marks; a lobby team's three player slots
-		{ "UI/SpaceTimeBattleView", p => { Indexed(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/", 12); for (int i = 0; i < 12; i++) StagePlus(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/" + i + "/InfoRoot/Content/frame");
+		{ "UI/SpaceTimeBattleView", p => { for (int i = 0; i < 12; i++) StagePlus(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/" + (i / 2 + 1) + "-" + (i % 2 + 1) + "/InfoRoot/Content/frame"); // the six teams' two slots each ("team-slot", as ClikRoleBtn reads them), in team order
 			for (int t = 1; t <= 3; t++) // the finals' three teams: four hero slots ("team-slot") and a helper slot ("team") each
 			{
 				for (int i = 1; i <= 4; i++) StagePlus(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/KnockoutTeam/" + t + "-" + i + "/InfoRoot/Content/frame");
