@@ -782,6 +782,29 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>In the sign-up lineup, the first slot of the second team ("2-1") opens the hero picker for that team: the two
+	/// heroes picked there are team 2's, and no other team is set.</summary>
+	[Fact]
+	public void Space_time_battle_lineup_slot_sets_the_heroes_of_its_own_team()
+	{
+		City(5500);
+		Panel("SpaceTimeBattle");
+		const string lineup = "SpaceTBSelelctRoleView(Clone)/", picker = lineup + "ChooseRoleWigets(Clone)/Content/";
+		Press("SpaceTimeBattleView", "SignUpView(Clone)/Content/SiginUp");
+		Press("SpaceTimeBattleView", lineup + "Content/TeamBtnRoot/PreliminariesTeam/2-1");
+		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
+		foreach (string hero in new[] { "1", "2" })
+		{
+			Press("SpaceTimeBattleView", picker + "role_content/Container/list/" + hero + "/hero");
+			TestGame.RunUntil(() => false, 30);
+		}
+		Press("SpaceTimeBattleView", picker + "attack");
+		Assert.True(TestGame.RunUntil(() => SpaceTimeBattleModel.Inst.AllTeamLocalData.ContainsKey(1), 60));
+		Assert.Equal(new[] { 1 }, SpaceTimeBattleModel.Inst.AllTeamLocalData.Keys);
+		Assert.Equal(2, SpaceTimeBattleModel.Inst.AllTeamLocalData[1].Count);
+		Done();
+	}
+
 	/// <summary>The player's heroes with a sixth one, 106, as the six-team lineups need.</summary>
 	internal static string[] SixHeroes() => new[] { "/sgame/hero/get_hero_info",
 		Term(null, "sgame/hero/get_hero_info").Replace("}}}", "},\n{\"106\",5,0,0,0,0,[],0,[],[],[],[],0,[],[]}}}") };
