@@ -57,7 +57,12 @@ static class Art
 				Children(p, "Content/prefabGroup/chat/other", "Content/prefabGroup/chat/mine", "Content/prefabGroup/report"); // the rows' templates: a player's
 				// line (another's layout, then mine), a report
 			} },
-		{ "UI/HonourWarView", p => { Add<FUIButton>(p, "Content/btnRoot/bottom/btn_guess"); Add<FUIButton>(p, "Content/btnRoot/bottom/btn_support"); } }, // the finals' bottom bar (the code reads its red points)
+		{ "UI/HonourWarView", p => { Add<FUIButton>(p, "Content/btnRoot/bottom/btn_guess"); Add<FUIButton>(p, "Content/btnRoot/bottom/btn_support"); // the finals' bottom bar (the code reads its red points)
+			foreach (string b in new[] { "btn_close", "btn_help", "btn_store", "btn_finalAward" }) Add<FUIButton>(p, "Content/btnRoot/" + b); } }, // the buttons InitView binds by name alone
+		{ "UI/HonourWarView/HWLastWinnerView", p => Indexed(p, "rolePositionSet/pos/", 5) }, // the overlord's heroes' places, read by index
+		{ "UI/HonourWarView/HonourWarChooseRoleView", p => StagePlus(p, "Temple/InfoRoot/Content/frame") }, // the finals lineup slots' hero card
+		{ "UI/HonourWarView/Finals/HonourWarFinals", p => { foreach (string g in new[] { "root1/0", "root1/1", "root1/2", "root1/3", "root2/0" }) foreach (string m in new[] { "", "/0", "/1" }) // a group's and each of its two
+			{ Add<FUIButton>(p, g + m + "/look"); Add<FUIButton>(p, g + m + "/support"); } } }, // matches' look and support buttons, bound by name
 		{ "UI/Common/CommonSmallLottery", p => Indexed(p, "Content/itemRoot/", 8) }, // the small lottery wheel's eight places (read with GetChild by place)
 		{ "UI/TeamServerWarView", p => { for (int t = 0; t < 3; t++) Indexed(p, "SelectRolesView/Content/Teams/" + t + "/", 2); StagePlus(p, "SelectRolesView/Hero/Content/frame", "HeroRoleItem/Content/frame"); Indexed(p, "TeamLobby/TeamItem/HeadIconRoot/", 3); } }, // the hero icons' (CommonHeroItem) stage marks; a lobby team's three player slots
 		{ "UI/SpaceTimeBattleView", p => { Indexed(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/", 12); for (int i = 0; i < 12; i++) StagePlus(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/" + i + "/InfoRoot/Content/frame");
@@ -290,6 +295,8 @@ static class Art
 			"EffectPre", "BoomEffect", "FireEffect", "AccumulateEffect") },
 		// ArenaMoreEditTeam's hero card in a slot (a copy of Temple).
 		{ "UI/ArenaMoreView", p => Made(p, typeof(HeroItemCommon), "ArenaChooseRole/Temple/InfoRoot") },
+		// The honour war finals lineup's hero card in a slot (a copy of Temple).
+		{ "UI/HonourWarView/HonourWarChooseRoleView", p => Made(p, typeof(CommonHeroItem), "Temple/InfoRoot") },
 		// TechEffectItem's donation widget under the tech screen's Content (an internal class, named).
 		{ "UI/SociatySystemView", p => Made(p, Runtime.GetType("SociatySienceWidget"), "SociatyTech/Content/SociatySienceWidget") },
 	};

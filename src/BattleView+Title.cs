@@ -75,12 +75,12 @@ public partial class BattleView : BaseView
                 m_pauseButton = transform.Find("Content/Tittle/HonourWarFinals/PauseBtn").GetComponent<FUIButton>();
                 Transform current = m_tittle.transform.Find("Current");
                 HonourWarRecordInfo rec = HonourWarModel.inst.currentRecord;
-                GameUtils.SetSkinIconTex(rec.player1.icon, false, current.Find("icon").GetComponent<FUITexture>(), null);
+                current.Find("icon").GetComponent<FUITexture>().load(rec.player1.icon); // an icon already (GetUserIcon), as the finals' heads load it
                 current.Find("name").GetComponent<FUILabel>().setText(rec.player1.name);
                 current.Find("lv").GetComponent<FUILabel>().setText(rec.player1.lv.ToString());
                 ((UILabel)current.Find("LikingNum").GetComponent<FUILabel>()).text = Lang.get("Liking_AllRolesCofficientNum", new object[] { BattleSceneManager.inst.Scene.MyLikingValue[0].ToString() });
                 Transform otherPlayer = m_tittle.transform.Find("OtherPalyer");
-                GameUtils.SetSkinIconTex(rec.player2.icon, false, otherPlayer.Find("icon").GetComponent<FUITexture>(), null);
+                otherPlayer.Find("icon").GetComponent<FUITexture>().load(rec.player2.icon);
                 otherPlayer.Find("name").GetComponent<FUILabel>().setText(rec.player2.name);
                 otherPlayer.Find("lv").GetComponent<FUILabel>().setText(rec.player2.lv.ToString());
                 ((UILabel)otherPlayer.Find("LikingNum").GetComponent<FUILabel>()).text = Lang.get("Liking_AllRolesCofficientNum", new object[] { BattleSceneManager.inst.Scene.EnemyLikingValue[0].ToString() });
