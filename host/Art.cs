@@ -61,6 +61,7 @@ static class Art
 			foreach (string b in new[] { "btn_close", "btn_help", "btn_store", "btn_finalAward" }) Add<FUIButton>(p, "Content/btnRoot/" + b); } }, // the buttons InitView binds by name alone
 		{ "UI/HonourWarView/HWLastWinnerView", p => Indexed(p, "rolePositionSet/pos/", 5) }, // the overlord's heroes' places, read by index
 		{ "UI/HonourWarView/HonourWarChooseRoleView", p => StagePlus(p, "Temple/InfoRoot/Content/frame") }, // the finals lineup slots' hero card
+		{ "UI/HonourWarView/GuestView/HonourWarGuestView", p => Indexed(p, "Content/posRoot/", 4) }, // the guess's four places (champion first), read by index
 		{ "UI/HonourWarView/Finals/HonourWarFinals", p => { foreach (string g in new[] { "root1/0", "root1/1", "root1/2", "root1/3", "root2/0" }) foreach (string m in new[] { "", "/0", "/1" }) // a group's and each of its two
 			{ Add<FUIButton>(p, g + m + "/look"); Add<FUIButton>(p, g + m + "/support"); } } }, // matches' look and support buttons, bound by name
 		{ "UI/Common/CommonSmallLottery", p => Indexed(p, "Content/itemRoot/", 8) }, // the small lottery wheel's eight places (read with GetChild by place)

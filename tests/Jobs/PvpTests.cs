@@ -366,6 +366,34 @@ public class PvpTests
 		Done();
 	}
 
+	[Fact]
+	public void Honour_war_fought_final_shows_the_lineup_and_replays_a_match_with_its_players_twice()
+	{
+		// The round of 32 fought (kf_finals, stage 4, begun): my match (won) and another, the rest of the 32 empty; my teams 101,102 and 103.
+		Func<string, string, int, string> player = (uid, name, won) => "{\"" + uid + "\",\"S2\",\"" + name + "\",\"102\",5000,0," + won + ",1500}";
+		string empty = "{" + player("0", "", 0) + "," + player("0", "", 0) + ",\"0\",\"109\"}";
+		City(5500, "/sgame/single_cross_fight_port/get_info", "{kf_finals,[\"1\",\"2\"],4,1765500000,1766200000,{[{" + player("10001", "Tester", 1) + "," + player("20013", "Kade", 0)
+			+ ",\"501\",\"109\"},{" + player("20012", "Vela", 1) + "," + player("20014", "Rhea", 0) + ",\"502\",\"109\"}," + string.Join(",", Enumerable.Repeat(empty, 30))
+			+ "],[]},1,[],{{{\"101\",\"102\"},{\"103\"}},{\"0\",\"0\"}},1,1766100000,0,{}}");
+		Panel("HonourWar");
+		Press("HonourWarView", "btnRoot/left/btn_lineup");
+		Assert.True(TestGame.RunUntil(() => At<CommonHeroItem>("HonourWarView", "FirstRoot/1/InfoRoot") != null, 300));
+		Assert.True(At<CommonHeroItem>("HonourWarView", "FirstRoot/2/InfoRoot").gameObject.activeSelf); // hero 102
+		Assert.False(At<CommonHeroItem>("HonourWarView", "FirstRoot/3/InfoRoot").gameObject.activeSelf); // no third hero
+		Press("HonourWarView", "HonourWarFinals(Clone)/root1/0/0/look");
+		Press("HonourWarView", "HonourWarPlayerRecordView(Clone)/Content/recordBtn");
+		Assert.True(TestGame.RunUntil(() => Label("BattleView", "Tittle/HonourWarFinals/OtherPalyer/name") == "Kade", 600));
+		Assert.Equal("Tester", Label("BattleView", "Tittle/HonourWarFinals/Current/name"));
+		Assert.Contains("battle_uid: \"501\"", Sent("/sgame/single_cross_fight_port/get_battle_log"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 6000));
+		TestGame.Click("GameOverView", "video"); // the stored replay again, from its first command
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleBackView") && !TestGame.Shown("GameOverView"), 600));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 6000));
+		TestGame.Click("GameOverView", "next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HonourWarView") && !TestGame.Shown("BattleView"), 1200));
+		Done();
+	}
+
 	static void ThreeWorld(params string[] routeAndTerm)
 	{
 		City(5500, routeAndTerm);
