@@ -693,6 +693,27 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>The awards panel of a guild with 1500 honor (the Intermediate tier of CrystalRankRewardConfig) lists that tier's
+	/// rank rewards; in the war state (4) of cycle 1 of a 4-cycle season (CrystalEndTimeConfig) the season tab ends with the
+	/// payout date: start 1765500000 + the war's 14400 s + 3 more cycles of 208800 s = 2025/12/19.</summary>
+	[Fact]
+	public void Crystal_battle_awards_list_the_guild_tier_s_rank_rewards_and_the_season_s_payout_date()
+	{
+		City(5500, "/sgame/cross_crystal_battle_port/get_info", "{\"notinto\",1,4,1765500000,1766100000,[\"S1\",\"S2\"],1500,\"35\",[]}");
+		Panel("CrystalBattle");
+		Press("CrystalSignView", "Content/BtnContainer/AwardBtn");
+		const string award = "CrystalRewardView(Clone)/Content/";
+		Assert.True(TestGame.RunUntil(() => Label("CrystalSignView", award + "RankRewardContent/TitleDesc") == "Tier: Intermediate", 120));
+		Func<int, string> first = place => Label("CrystalSignView", award + "RankRewardContent/ScrollRoot/ScrollView/" + place + "/ScrollRect/Offset/CommonItem(Clone)/Resource/icon/num");
+		Assert.True(TestGame.RunUntil(() => first(3) != null, 60));
+		Assert.Equal(new[] { "120", "80", "40" }, new[] { 1, 2, 3 }.Select(first)); // each place's first award
+		Press("CrystalSignView", award + "Tabs/SeasonReward");
+		Transform tips = At<Transform>("CrystalSignView", award + "SeasonRewardContent/TipsContent");
+		Assert.True(TestGame.RunUntil(() => tips.gameObject.activeInHierarchy, 60));
+		Assert.Equal("Season 4 starts 2025/12/19", tips.GetChild(tips.childCount - 1).Find("Desc").GetComponent<UILabel>().text);
+		Done();
+	}
+
 	/// <summary>Enters the crystal battle with three teams of one hero each (heroes 1, 2, 3 of the list) and confirms.</summary>
 	static void EnterCrystalMap()
 	{
