@@ -54,6 +54,10 @@ public class GameConfigData : ConfigData
         {
             o = Utils.StrToVector3(Get(key));
         }
+        else if (typeof(T) == typeof(string))
+        {
+            o = Get(key);
+        }
 
         return (T)o;
     }

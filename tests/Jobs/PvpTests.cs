@@ -344,6 +344,9 @@ public class PvpTests
 		Press("HonourWarView", team + "Save");
 		Assert.True(TestGame.RunUntil(() => Tip() == "You have enrolled.", 120));
 		Assert.Contains("array: \"101,102;103,104;105\"", Sent("/sgame/single_cross_fight_port/enrollment"));
+		Press("HonourWarView", "Content/btnRoot/btn_help"); // the enrolment stage's rules, HWMainRuleConfig's desc read as Get<string>
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HonourWarView"].GetComponentsInChildren<FUILabel>(true)
+			.Any(l => l.name == "rule" && l.text == "Enrol with three teams while enrolment is open."), 120));
 		Done();
 	}
 
