@@ -205,7 +205,7 @@ public class BattleBackView : BaseView {
 
         ErlByteArray cmd = kvMsg.getValue("fight_cmd") as ErlByteArray;
 
-        ByteBuffer bf = cmd.Value;
+        ByteBuffer bf = new ByteBuffer(cmd.getBytes());
         // The log holds a short count and then, for each command, the frame, head, body, role uid
         // and args, in that order. The reads must keep this order to stay aligned with the byte
         // stream.
