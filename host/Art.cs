@@ -61,7 +61,8 @@ static class Art
 		{ "UI/Common/CommonSmallLottery", p => Indexed(p, "Content/itemRoot/", 8) }, // the small lottery wheel's eight places (read with GetChild by place)
 		{ "UI/TeamServerWarView", p => { for (int t = 0; t < 3; t++) Indexed(p, "SelectRolesView/Content/Teams/" + t + "/", 2); StagePlus(p, "SelectRolesView/Hero/Content/frame", "HeroRoleItem/Content/frame"); Indexed(p, "TeamLobby/TeamItem/HeadIconRoot/", 3);
 			for (int i = 0; i < 3; i++) { UIToggle t = Add<UIToggle>(p, "MyTeam/Content/Teams/Nav/" + i); t.group = 37; t.startsActive = i == 0; }
-			Add<UIToggle>(p, "MyTeam/PlayerItem").group = 38; } }, // the hero icons' (CommonHeroItem) stage marks; a lobby team's three player slots; my team's three lineup tabs (the first lit) and its member rows, the group after theirs
+			Add<UIToggle>(p, "MyTeam/PlayerItem").group = 38;
+			foreach (string tab in new[] { "Friend", "World" }) Add<UIToggle>(p, "MyTeam/InviteView/tabs/" + tab).group = 39; } }, // the hero icons' (CommonHeroItem) stage marks; a lobby team's three player slots; my team's three lineup tabs (the first lit) and its member rows, the group after theirs; the invite's two tabs, one group
 		{ "UI/SpaceTimeBattleView", p => { Indexed(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/", 12); for (int i = 0; i < 12; i++) StagePlus(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/" + i + "/InfoRoot/Content/frame");
 			for (int t = 1; t <= 3; t++) // the finals' three teams: four hero slots ("team-slot") and a helper slot ("team") each
 			{
