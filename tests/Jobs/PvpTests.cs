@@ -497,6 +497,30 @@ public class PvpTests
 		Done();
 	}
 
+	[Fact]
+	public void Team_server_war_leader_saves_a_member_lineup_in_the_order_picked_and_invites_a_friend()
+	{
+		// In sign-up with a team I lead (get_info cross_team_fight_team): my row's Modify, then six heroes picked in turn.
+		string me = Regex.Match(Term(null, "sgame/cross_team_fight_port/add_team"), "\\{\"10001\".*\\}\\}\\}\\}").Value;
+		TeamWar(SixHeroes().Concat(new[] { "/sgame/cross_team_fight_port/get_info",
+			"{cross_team_fight_team,[\"S1\"],1,1765500000,1766100000,\"1\",{\"10001\",\"Tester's team\",[" + me + "],1,1,5,0},[],[],\"1\"}" }).ToArray());
+		Press("TeamServerWarView", "MyTeam(Clone)/Content/Teams/Players/0/Enabled/Modify");
+		TestGame.RunUntil(() => false, 30);
+		foreach (string sid in new[] { "103", "106", "101", "102", "104", "105" })
+		{
+			UICamera.Click(BaseView.showViewDic["TeamServerWarView"].GetComponentsInChildren<CommonHeroTeamItem>().First(h => h.Data.Sid == sid).gameObject);
+			TestGame.RunUntil(() => false, 30);
+		}
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_team_fight_port/update_arrays") != null, 120));
+		Assert.Equal("/sgame/cross_team_fight_port/update_arrays {uid: \"10001\", array: \"103,106;101,102;104,105\"}", Sent("/sgame/cross_team_fight_port/update_arrays"));
+		// The invite panel opens on its friend tab, listing the players get_please type 1 names.
+		Press("TeamServerWarView", "MyTeam(Clone)/Content/InviteBtn");
+		Press("TeamServerWarView", "InviteView(Clone)/Views/0/Root/1/Btn");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_team_fight_port/please_role") != null, 120));
+		Assert.Equal("/sgame/cross_team_fight_port/please_role {uid: \"20023\", type: 0}", Sent("/sgame/cross_team_fight_port/please_role"));
+		Done();
+	}
+
 	static string RealTimePvp(params string[] routeAndTerm)
 	{
 		string replies = City(5500, routeAndTerm);
