@@ -65,7 +65,10 @@ static class Art
 		{ "UI/HonourWarView/Finals/HonourWarFinals", p => { foreach (string g in new[] { "root1/0", "root1/1", "root1/2", "root1/3", "root2/0" }) foreach (string m in new[] { "", "/0", "/1" }) // a group's and each of its two
 			{ Add<FUIButton>(p, g + m + "/look"); Add<FUIButton>(p, g + m + "/support"); } } }, // matches' look and support buttons, bound by name
 		{ "UI/Common/CommonSmallLottery", p => Indexed(p, "Content/itemRoot/", 8) }, // the small lottery wheel's eight places (read with GetChild by place)
-		{ "UI/TeamServerWarView", p => { for (int t = 0; t < 3; t++) Indexed(p, "SelectRolesView/Content/Teams/" + t + "/", 2); StagePlus(p, "SelectRolesView/Hero/Content/frame", "HeroRoleItem/Content/frame"); Indexed(p, "TeamLobby/TeamItem/HeadIconRoot/", 3); } }, // the hero icons' (CommonHeroItem) stage marks; a lobby team's three player slots
+		{ "UI/TeamServerWarView", p => { for (int t = 0; t < 3; t++) Indexed(p, "SelectRolesView/Content/Teams/" + t + "/", 2); StagePlus(p, "SelectRolesView/Hero/Content/frame", "HeroRoleItem/Content/frame"); Indexed(p, "TeamLobby/TeamItem/HeadIconRoot/", 3);
+			for (int i = 0; i < 3; i++) { UIToggle t = Add<UIToggle>(p, "MyTeam/Content/Teams/Nav/" + i); t.group = 37; t.startsActive = i == 0; }
+			Add<UIToggle>(p, "MyTeam/PlayerItem").group = 38;
+			foreach (string tab in new[] { "Friend", "World" }) Add<UIToggle>(p, "MyTeam/InviteView/tabs/" + tab).group = 39; } }, // the hero icons' (CommonHeroItem) stage marks; a lobby team's three player slots; my team's three lineup tabs (the first lit) and its member rows, the group after theirs; the invite's two tabs, one group
 		{ "UI/SpaceTimeBattleView", p => { for (int i = 0; i < 12; i++) StagePlus(p, "SpaceTBSelelctRoleView/Content/TeamBtnRoot/PreliminariesTeam/" + (i / 2 + 1) + "-" + (i % 2 + 1) + "/InfoRoot/Content/frame"); // the six teams' two slots each ("team-slot", as ClikRoleBtn reads them), in team order
 			for (int t = 1; t <= 3; t++) // the finals' three teams: four hero slots ("team-slot") and a helper slot ("team") each
 			{
