@@ -91,6 +91,7 @@ static class Art
 		{ "UI/ActivityView/OnceRechargeView", p => Add<UIGrid>(p, "item/grid") },
 		{ "UI/ServerWarMatchView", p => Add<UIScrollView>(p, "Content/EnterFor/ScrollRect") },
 		{ "UI/RelicView", p => Indexed(p, "LobbyView/Rooms/", 3) }, // the lobby: a room a RelicRoomsCfg row, placed on the children by index
+		{ "UI/Relic/PointInfo", p => Add<InspectorPlayUIEffect>(p, "Content/Finding").DestoryTime = 2 }, // the explore's finding effect: its event shows once it has played, the centre's answer in
 		{ "UI/ServerWarView", p => // the chat: a scroll view and a toggle (its third child the unread mark) a channel (GFChatType), the first lit; the row templates
 			{
 				Tabs(p, "chat/Content/", 5, 34, "0", "1", "2");
