@@ -25,8 +25,8 @@ public class PvpTests
 		string user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
 		File.WriteAllText(user, File.ReadAllText(user).Replace(" 1200,", " " + exp + ","));
 		if (exp >= 12000) // from level 15 the legion slots are read: no legion
-			File.WriteAllText(info, File.ReadAllText(info).Replace("none,none,none,", string.Join(",", new[] { "get_role_army_info", "get_army_info", "get_army_skills" }
-				.Select(r => Term(replies, "sgame/army/" + r))) + ","));
+			File.WriteAllText(info, File.ReadAllText(info).Replace("none,none,none, % 4-6", string.Join(",", new[] { "get_role_army_info", "get_army_info", "get_army_skills" }
+				.Select(r => Term(replies, "sgame/army/" + r))) + ", % 4-6")); // slots 4-6 alone, not the god trial's 18-20
 		if (exp >= 19000) // from level 20 today's maze is read
 			File.WriteAllText(info, File.ReadAllText(info).Replace("none,[],       % 7-8", "[],[],         % 7-8"));
 		if (exp >= 5500) routeAndTerm = new[] { "% 2 arena", Term(replies, "sgame/arena/get_arena_info") }.Concat(routeAndTerm).ToArray();
@@ -914,11 +914,14 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>The server war's get_info in its war: matched, the battlefield on the center.</summary>
+	const string ServerWarOn = "{4,1766100000,1765500000,[\"S1\",\"S2\"],\"1\",[{\"1\",{[{\"101\",\"101\",0,0,1,900}],[]}},"
+		+ "{\"2\",{[{\"102\",\"102\",0,0,1,800}],[]}}],\"1\",{\"127.0.0.1\",18802}}";
+
 	[Fact]
 	public void Server_war_battlefield_revives_a_fallen_team()
 	{
-		City(82000, "/sgame/cross_honor_fight_port/get_info", "{4,1766100000,1765500000,[\"S1\",\"S2\"],\"1\",[{\"1\",{[{\"101\",\"101\",0,0,1,900}],[]}},"
-			+ "{\"2\",{[{\"102\",\"102\",0,0,1,800}],[]}}],\"1\",{\"127.0.0.1\",18802}}"); // the war on, matched: the battlefield on the center
+		City(82000, "/sgame/cross_honor_fight_port/get_info", ServerWarOn);
 		Panel("ServerWar");
 		Assert.True(TestGame.RunUntil(() => Label("ServerWarView", "Content/Teams/grid/2/blood") == "HP 0%", 300));
 		Press("ServerWarView", "Content/Teams/grid/1");
@@ -934,8 +937,7 @@ public class PvpTests
 	[Fact]
 	public void Server_war_team_takes_a_rival_city_next_to_its_own()
 	{
-		City(82000, "/sgame/cross_honor_fight_port/get_info", "{4,1766100000,1765500000,[\"S1\",\"S2\"],\"1\",[{\"1\",{[{\"101\",\"101\",0,0,1,900}],[]}},"
-			+ "{\"2\",{[{\"102\",\"102\",0,0,1,800}],[]}}],\"1\",{\"127.0.0.1\",18802}}"); // the war on, matched: the battlefield on the center
+		City(82000, "/sgame/cross_honor_fight_port/get_info", ServerWarOn);
 		Panel("ServerWar");
 		Press("ServerWarView", "CityRoot/6/smallCity(Clone)"); // Jade Pass, beside my main city where my teams stand
 		Assert.True(TestGame.RunUntil(() => Label("ServerWarView", "LabelGroup/forceLab") == "Held by: Hell", 120)); // its owner from get_city_info
@@ -947,6 +949,24 @@ public class PvpTests
 		Assert.Equal("The city is taken.", Tip());
 		Assert.Contains("cityid: 6, arrayid: 1", Sent("/sgame_center/center_cross_honor_fight_port/fight"));
 		Assert.Equal(120L, ServerWarModel.inst.hurtCount); // the damage the fight's reply adds to mine (0)
+		Done();
+	}
+
+	[Fact]
+	public void Server_war_report_replayed_again_from_its_result_goes_back_to_the_war()
+	{
+		City(82000, "/sgame/cross_honor_fight_port/get_info", ServerWarOn);
+		Panel("ServerWar");
+		Press("ServerWarView", "Content/Btns/warShowBtn");
+		Press("ServerWarView", "log(Clone)/ScrollRect/F/Table/item(Clone)/lookBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120)); // the report's battle, fought out on the war's level
+		Assert.Contains("type: 2", Sent("/sgame_center/center_cross_honor_fight_port/get_log"));
+		Press("GameOverView", "LogPanel/btns/video"); // the stored log played once more
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleBackView") && !TestGame.Shown("GameOverView"), 600));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Press("GameOverView", "LogPanel/btns/next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ServerWarView") && !TestGame.Shown("GameOverView"), 900));
+		Assert.False(TestGame.Shown("ArenaUIView"));
 		Done();
 	}
 
