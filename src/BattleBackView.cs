@@ -206,7 +206,6 @@ public class BattleBackView : BaseView {
         ErlByteArray cmd = kvMsg.getValue("fight_cmd") as ErlByteArray;
 
         ByteBuffer bf = cmd.Value;
-        bf.Position = 0; // a stored log is read again when its replay is replayed (the result's video button)
         // The log holds a short count and then, for each command, the frame, head, body, role uid
         // and args, in that order. The reads must keep this order to stay aligned with the byte
         // stream.
