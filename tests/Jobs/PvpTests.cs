@@ -924,9 +924,7 @@ public class PvpTests
 		Assert.Null(At<FUIButton>("GameOverView", "again")); // a challenge has no retry
 		int infos = TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/cross_time_fight_port/get_info"));
 		TestGame.Click("GameOverView", "next");
-		// GameOverView closes before get_info's reply sets the way back (its comment says so): on frames that take no time the
-		// exit may finish first, so the way back runs at a device's 60 frames a second.
-		Assert.True(TestGame.RunUntil(() => { System.Threading.Thread.Sleep(16); return TestGame.Shown("SpaceTimeBattleView") && !TestGame.Shown("GameOverView"); }, 600));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SpaceTimeBattleView") && !TestGame.Shown("GameOverView"), 600));
 		Assert.Equal(infos + 1, TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/cross_time_fight_port/get_info"))); // the screen's state asked again
 		Assert.False(TestGame.Shown("GalaxyTeamOverView")); // no round panel left over it: the last company ended the fight
 		Done();
