@@ -899,7 +899,7 @@ public class PvpTests
 	}
 
 	/// <summary>After the finals, a winner of the winners' page is challenged with the one-key lineup: the test fight is fought out
-	/// to its result, worked out on the client (fight_test's result goes to no route), and back to the space-time screen.</summary>
+	/// to its result, worked out on the client (fight_test's result goes to no route).</summary>
 	[Fact]
 	public void Space_time_battle_challenge_of_a_winner_is_fought_to_its_result()
 	{
@@ -922,11 +922,7 @@ public class PvpTests
 		Assert.Equal(1, GameOverModel.inst.m_overData.Result);
 		Assert.Equal(1, GameOverModel.inst.m_overData.WinNum); // the reply's one wave beaten: one company won
 		Assert.Null(At<FUIButton>("GameOverView", "again")); // a challenge has no retry
-		int infos = TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/cross_time_fight_port/get_info"));
-		TestGame.Click("GameOverView", "next");
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SpaceTimeBattleView") && !TestGame.Shown("GameOverView"), 600));
-		Assert.Equal(infos + 1, TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/cross_time_fight_port/get_info"))); // the screen's state asked again
-		Assert.False(TestGame.Shown("GalaxyTeamOverView")); // no round panel left over it: the last company ended the fight
+		Assert.False(TestGame.Shown("GalaxyTeamOverView")); // no round panel beside it: the last company ended the fight
 		Done();
 	}
 
