@@ -359,7 +359,7 @@ public class CrystalSignView : BaseView
             return;
         }
         // Sign-up from this path is refused outside the SignUp phase.
-        if (CrystalBattleModel.Inst.CurrentBattleState != eCsBattleState.SignUp || CrystalBattleModel.Inst.CurrentBattleState == eCsBattleState.OverWar)
+        if (CrystalBattleModel.Inst.CurrentBattleState != eCsBattleState.SignUp)
         {
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Crystal_Battle_NotJoinTime"));
             return;
