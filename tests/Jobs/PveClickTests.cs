@@ -49,6 +49,9 @@ public class PveClickTests
 		Assert.Contains("array: \"103\", difficulty: 1", ActivityTests.Sent("/sgame/challenge_boss/fight").Single());
 		Assert.Equal(new[] { "103" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		CommonItemInfo award = null; // the win's item (fight/result after challenge_boss/fight)
+		Assert.True(TestGame.RunUntil(() => (award = BaseView.showViewDic["GameOverView"].GetComponentsInChildren<CommonItem>().Select(i => i.baseData).OfType<CommonItemInfo>().SingleOrDefault()) != null, 300));
+		Assert.Equal(("15001", 1), (award.I_ItemCfg.id, award.I_Num));
 		TestGame.Stop();
 	}
 
