@@ -19,6 +19,12 @@ public class BattleTests
 
 		TestGame.Click("MainUIView", "Level");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 600));
+		Attack(team);
+	}
+
+	/// <summary>The newest stage of the stage screen's style, from its description's attack button with these heroes.</summary>
+	internal static void Attack(string[] team)
+	{
 		TestGame.Click("LevelView", "GoNextLevel");
 		TestGame.Click("LevelView", "next");
 		Assert.True(TestGame.RunUntil(() => Heroes().Length >= team.Length, 300));

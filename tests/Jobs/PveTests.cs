@@ -1,5 +1,6 @@
 extern alias gs;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -379,6 +380,45 @@ public class PveTests
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 900));
 		Assert.Equal(("3", "30003"), (LevelModel.inst.CurrentChapterData.Id, LevelModel.inst.CurrentLevelData.Id));
 		Assert.True(LevelModel.inst.CurrentLevelData.Pass);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Past_chapter_1_the_elite_stage_is_won_from_its_button_which_opens_the_nightmare_stage_whose_extra_box_claims_both_awards()
+	{
+		TestGame.StartAsReturningPlayer(PastChapter1());
+		TestGame.Click("MainUIView", "Level");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && LevelModel.inst.CurrentChapterData?.Id == "3", 600));
+		TestGame.Click("LevelView", "EM");
+		Assert.Equal("Clear the Elite chapter Elite 1", Tip()); // nightmare 1 opens once elite 1 is won (ChapterConfig openCon)
+		string[] team = { "101", "102", "103", "104", "105" };
+		foreach (string style in new[] { "JY", "EM" })
+		{
+			TestGame.Click("LevelView", style);
+			Assert.True(TestGame.RunUntil(() => LevelModel.inst.CurrentChapterData?.Id == (style == "JY" ? "101" : "201") && !TestGame.Shown("CloudView"), 600));
+			BattleTests.Attack(team);
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+			TestGame.Click("GameOverView", "Jump");
+			TestGame.Click("GameOverView", "next");
+			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 900));
+		}
+		Assert.Equal(new[] { "sid: 10101", "sid: 20101" }, ActivityTests.Sent("/sgame/fight/result").Select(q => Regex.Match(q, "sid: \\d+").Value));
+		Assert.True(LevelModel.inst.CheckChaperPass("101") && LevelModel.inst.CheckChaperPass("201"));
+		TestGame.Click("LevelView", "ExtraBox");
+		foreach (string claim in new[] { "0", "1" }) // the first win's, then the three stars'
+		{
+			FUIButton get = null;
+			Assert.True(TestGame.RunUntil(() => (get = BaseView.showViewDic["LevelView"].GetComponentsInChildren<EMExtraGiftView>().SelectMany(v => v.GetComponentsInChildren<FUIButton>())
+				.SingleOrDefault(b => b.name == "GetButtonSprite" && b.transform.parent.parent.name == claim && b.OnClickCallbackEnabledBtn != null)) != null && !TestGame.NetMask()));
+			UICamera.Click(get.gameObject);
+			CommonGetAwardView awards = null;
+			Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["LevelView"].GetComponentInChildren<CommonGetAwardView>()) != null));
+			Assert.Equal(claim == "0" ? "1000" : "2", awards.GetComponentsInChildren<UILabel>(true).Single(l => l.name == "num").text); // StageExtraAwardsConfig 1
+			awards.Close();
+			Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["LevelView"].GetComponentInChildren<CommonGetAwardView>() == null));
+		}
+		Assert.Equal(new[] { "/sgame/duplicate/nightmare_award {sid: 20101, type: 0}", "/sgame/duplicate/nightmare_award {sid: 20101, type: 1}" }, ActivityTests.Sent("/sgame/duplicate/nightmare_award"));
+		Assert.True(LevelModel.inst.GetLevelDataByLevelId("20101").ExtraGiftGetFinish());
 		TestGame.Stop();
 	}
 
