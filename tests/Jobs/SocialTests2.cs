@@ -63,8 +63,7 @@ public class SocialTests2
 	/// <summary>The card of Alice (level 12) from her head in the friend list, for a player of <paramref name="exp"/>.</summary>
 	internal static Transform OpenFriendCard(int exp)
 	{
-		// Alice's look a hero's (RoleConfig 102), as the player's: the fight's loading shows her as that hero.
-		string replies = PvpTests.Player(exp, TestGame.Replies(), "/sgame/relations/get_relations", ActivityTests.Changed("/sgame/relations/get_relations", "{\"10002\",\"1\",", "{\"10002\",\"102\","));
+		string replies = PvpTests.Player(exp, TestGame.Replies());
 		var alice = SocialTests.OpenFriends(replies).Single(r => r.m_playerName.text == "Alice");
 		UICamera.Click(alice.GetComponentsInChildren<CommonUserHead>().Single().GetComponentsInChildren<FUIButton>().First(b => b.OnClickCallback != null).gameObject);
 		BuddyBattleInfoView card = null;
