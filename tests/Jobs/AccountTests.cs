@@ -352,10 +352,11 @@ public class AccountTests
 		TestGame.Stop();
 	}
 
-	// A player with no guide done: the main city's guide step (GuideConfig 10101) says its line and points at the legion button.
+	// A level-15 player (the legion opens) with no guide done: the main city's guide step (GuideConfig 10101) says its line
+	// and points at the legion button.
 	static string GuideSay(string finished)
 	{
-		MainCity(ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "[\"99999\"]", finished)));
+		MainCity(PvpTests.Player(12000, ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "[\"99999\"]", finished))));
 		GuideSayView say = null;
 		TestGame.RunUntil(() => (say = TestGame.Find<GuideSayView>("GuideView", "GuideSayView_102")) != null
 			&& say.transform.Find("Center/L/msg").GetComponent<FUILabel>().text != "", 300);

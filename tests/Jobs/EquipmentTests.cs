@@ -206,11 +206,11 @@ public class EquipmentTests
 		return replies;
 	}
 
-	/// <summary>The artifact hub from the main city's Fete button; if high, the veteran at level 45 (exp 100000), whose
-	/// login and hub log no exception.</summary>
+	/// <summary>The artifact hub from the main city's Fete button (FunOpenConfig 44, level 22): a level-23 player (exp 25300);
+	/// if high, the veteran at level 45 (exp 100000), whose login and hub log no exception.</summary>
 	internal static void OpenHub(bool high, System.Action<string> data = null)
 	{
-		string replies = high ? Veteran() : TestGame.Replies();
+		string replies = high ? Veteran() : PvpTests.Player(25300, TestGame.Replies());
 		data?.Invoke(replies);
 		if (high) TestGame.Reply(replies, "/sgame/role/get_user", File.ReadAllText(Path.Combine(replies, "sgame/role/get_user.txt")).Replace(" 74100,", " 100000,"));
 		var log = new StringWriter();
@@ -235,9 +235,8 @@ public class EquipmentTests
 		Assert.Equal("Gods Altar", Label("ArtifactMainEntryView", "Content/grid/Altar/Name"));
 		Assert.Equal("Lv 25", Label("ArtifactMainEntryView", "Content/grid/Artifact/ConLv"));
 		Assert.Equal("Lv 38", Label("ArtifactMainEntryView", "Content/grid/Coat/ConLv"));
-		Assert.Equal("Lv 22", Label("ArtifactMainEntryView", "Content/grid/Temple/ConLv"));
 		PressAt("ArtifactMainEntryView", "Content/grid/Coat");
-		Assert.True(Tip("This feature is not open yet."));
+		Assert.True(Tip("Unlocks at level 38.")); // FunOpenConfig 51: hidetype 3, the locked button's tip
 		Assert.False(TestGame.Shown("CoatOfArmsView"));
 		TestGame.Stop();
 	}

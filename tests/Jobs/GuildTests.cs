@@ -17,7 +17,7 @@ public class GuildTests
 
 	static void OpenJoin(string replies = null)
 	{
-		TestGame.StartAsReturningPlayer(replies);
+		TestGame.StartAsReturningPlayer(PvpTests.Player(12000, replies ?? TestGame.Replies())); // level 15: the legion opens
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
 		TestGame.Click("MainUIView", "Army");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JoinSociatyView") && Rows().Length == 2, 300));

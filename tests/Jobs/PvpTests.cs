@@ -93,7 +93,7 @@ public class PvpTests
 	{
 		City(1200);
 		TestGame.Click("MainUIView", "ArenaSystem");
-		Assert.Equal("Arena opens at level 10.", Tip());
+		Assert.Equal("Unlocks at level 10.", Tip()); // FunOpenConfig 6: hidetype 3, the locked button's tip
 		Assert.False(TestGame.Shown("ArenaChooseView"));
 		Assert.Null(Sent("/sgame/arena/get_cool_time"));
 		Done();
