@@ -580,10 +580,9 @@ public class PvpTests
 	[Fact]
 	public void Galaxy_real_time_pvp_fight_plays_to_its_result()
 	{
-		string replies = RealTimePvp(); // the catch-up skips to frame 150 (see the three worlds fight)
+		RealTimePvp(); // the catch-up skips to frame 150 (see the three worlds fight)
 		Press("GalaxyRTPVPView", "Content/Match");
-		Assert.True(TestGame.RunUntil(() => Sent("/sgame/single_cross_pvp/join_queue") != null, 300));
-		TestGame.Reply(replies, "/sgame/single_cross_pvp/fight_return", "{1,[],370,3}"); // now a fight to settle: {won, awards, points, fights today}
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/single_cross_pvp/join_queue") != null, 300)); // fight_return now settles the fight
 		TestGame.Server.Push("single_cross_pvp_msg_match", "{\"2\",{\"9002\",\"Duelist\",\"101\",5500,120,\"S3\",[{\"101\",5,0,0},{\"102\",5,0,0},{\"103\",5,0,0}],\"\"}}");
 		TestGame.RunUntil(() => false, 60);
 		const string round = "{36200,7,[{\"h101\",\"101\",5,0,0,\"\"}],[[{\"e101\",\"101\",1,0,0,\"\"}]]}";
