@@ -565,6 +565,13 @@ public class PvpTests
 	{
 		RealTimePvp();
 		Assert.Equal("Fights left: 2/5", Label("GalaxyRTPVPView", "Content/Num"));
+		Press("GalaxyRTPVPView", "Content/Lottery"); // the duel wheel, with no Duel Chest (GalaxyRTPVPConfig row 5) owned
+		PressIn<GalaxyRTPVPLotteryView>("Content/beginBtn");
+		Assert.Equal("No chests to open.", Tip());
+		PressIn<GalaxyRTPVPLotteryView>("Content/closeBtn");
+		Press("GalaxyRTPVPView", "Content/Manifesto");
+		Assert.True(TestGame.RunUntil(() => Label<GalaxyRTPVPManifestoView>("Content/hint") == "Hold the button to record a battle cry.", 120));
+		PressIn<GalaxyRTPVPManifestoView>("Content/closeBtn");
 		Press("GalaxyRTPVPView", "Content/Match");
 		const string pvp = "Content/PVP/";
 		Assert.True(TestGame.RunUntil(() => Label<GalaxyRTPVPMatchOpponentView>(pvp + "Owner/Info/Name") == "Tester", 300));
