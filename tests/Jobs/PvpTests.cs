@@ -216,6 +216,10 @@ public class PvpTests
 	public void Multi_arena_joins_with_the_one_key_lineup_after_the_empty_one_is_refused()
 	{
 		JoinMultiArena();
+		Press("ArenaMoreView", "Content/Back/Bottoms/Tabs/BtnRank"); // today's points ranking
+		Assert.True(TestGame.RunUntil(() => Label("ArenaMoreView", "currentGrid/1/Name") == "Rival Ana", 120));
+		Assert.Equal("My rank: 2", Label("ArenaMoreView", "Content/rank"));
+		Assert.Equal("/sgame/rank/get_rank {type: 9}", Sent("/sgame/rank/get_rank"));
 		Done();
 	}
 
@@ -270,6 +274,9 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label("GalaxyBattleView", "Roles/30001/Name") == "Lyra", 300));
 		Assert.Equal("1/5", Label("GalaxyBattleView", "Content/Refresh/Num"));
 		Assert.NotNull(Sent("/sgame/astrogeddon/refresh_enemy"));
+		Press("GalaxyBattleView", "Content/GalaxyRank"); // ranks 1-9 without a player: GalaxyNpcRankConfig's
+		Assert.True(TestGame.RunUntil(() => Label<GalaxyBattleRankView>("Content/myRank") == "My rank: 12", 120));
+		Assert.Equal("/sgame/rank/get_rank {type: 12}", Sent("/sgame/rank/get_rank"));
 		Done();
 	}
 
