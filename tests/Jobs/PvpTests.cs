@@ -308,6 +308,7 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Equal("12", TestGame.Find<UILabel>("GameOverView", "Old").text); // the server's result: rank 12 to 10
 		Assert.Equal("10", TestGame.Find<UILabel>("GameOverView", "Now").text);
+		Assert.Equal("Score 3:0", Label("GameOverView", "GalaxyPanel/Score")); // the reply's wins, of the rival's three teams
 		TestGame.Click("GameOverView", "next");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GalaxyBattleView") && !TestGame.Shown("GameOverView"), 600));
 		Assert.Equal(3, GalaxyBattleModel.inst.GetGalaxyInfo().SurplusBattleNum); // one of the four fights used
