@@ -216,6 +216,10 @@ public class PvpTests
 	public void Multi_arena_joins_with_the_one_key_lineup_after_the_empty_one_is_refused()
 	{
 		JoinMultiArena();
+		Press("ArenaMoreView", "Content/Back/Bottoms/Tabs/BtnRank"); // today's points ranking
+		Assert.True(TestGame.RunUntil(() => Label("ArenaMoreView", "currentGrid/1/Name") == "Rival Ana", 120));
+		Assert.Equal("My rank: 2", Label("ArenaMoreView", "Content/rank"));
+		Assert.Equal("/sgame/rank/get_rank {type: 9}", Sent("/sgame/rank/get_rank"));
 		Done();
 	}
 
@@ -270,6 +274,9 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label("GalaxyBattleView", "Roles/30001/Name") == "Lyra", 300));
 		Assert.Equal("1/5", Label("GalaxyBattleView", "Content/Refresh/Num"));
 		Assert.NotNull(Sent("/sgame/astrogeddon/refresh_enemy"));
+		Press("GalaxyBattleView", "Content/GalaxyRank"); // ranks 1-9 without a player: GalaxyNpcRankConfig's
+		Assert.True(TestGame.RunUntil(() => Label<GalaxyBattleRankView>("Content/myRank") == "My rank: 12", 120));
+		Assert.Equal("/sgame/rank/get_rank {type: 12}", Sent("/sgame/rank/get_rank"));
 		Done();
 	}
 
@@ -301,6 +308,7 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Equal("12", TestGame.Find<UILabel>("GameOverView", "Old").text); // the server's result: rank 12 to 10
 		Assert.Equal("10", TestGame.Find<UILabel>("GameOverView", "Now").text);
+		Assert.Equal("Score 3:0", Label("GameOverView", "GalaxyPanel/Score")); // the reply's wins, of the rival's three teams
 		TestGame.Click("GameOverView", "next");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GalaxyBattleView") && !TestGame.Shown("GameOverView"), 600));
 		Assert.Equal(3, GalaxyBattleModel.inst.GetGalaxyInfo().SurplusBattleNum); // one of the four fights used
@@ -565,6 +573,13 @@ public class PvpTests
 	{
 		RealTimePvp();
 		Assert.Equal("Fights left: 2/5", Label("GalaxyRTPVPView", "Content/Num"));
+		Press("GalaxyRTPVPView", "Content/Lottery"); // the duel wheel, with no Duel Chest (GalaxyRTPVPConfig row 5) owned
+		PressIn<GalaxyRTPVPLotteryView>("Content/beginBtn");
+		Assert.Equal("No chests to open.", Tip());
+		PressIn<GalaxyRTPVPLotteryView>("Content/closeBtn");
+		Press("GalaxyRTPVPView", "Content/Manifesto");
+		Assert.True(TestGame.RunUntil(() => Label<GalaxyRTPVPManifestoView>("Content/hint") == "Hold the button to record a battle cry.", 120));
+		PressIn<GalaxyRTPVPManifestoView>("Content/closeBtn");
 		Press("GalaxyRTPVPView", "Content/Match");
 		const string pvp = "Content/PVP/";
 		Assert.True(TestGame.RunUntil(() => Label<GalaxyRTPVPMatchOpponentView>(pvp + "Owner/Info/Name") == "Tester", 300));
@@ -580,10 +595,9 @@ public class PvpTests
 	[Fact]
 	public void Galaxy_real_time_pvp_fight_plays_to_its_result()
 	{
-		string replies = RealTimePvp(); // the catch-up skips to frame 150 (see the three worlds fight)
+		RealTimePvp(); // the catch-up skips to frame 150 (see the three worlds fight)
 		Press("GalaxyRTPVPView", "Content/Match");
-		Assert.True(TestGame.RunUntil(() => Sent("/sgame/single_cross_pvp/join_queue") != null, 300));
-		TestGame.Reply(replies, "/sgame/single_cross_pvp/fight_return", "{1,[],370,3}"); // now a fight to settle: {won, awards, points, fights today}
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/single_cross_pvp/join_queue") != null, 300)); // fight_return now settles the fight
 		TestGame.Server.Push("single_cross_pvp_msg_match", "{\"2\",{\"9002\",\"Duelist\",\"101\",5500,120,\"S3\",[{\"101\",5,0,0},{\"102\",5,0,0},{\"103\",5,0,0}],\"\"}}");
 		TestGame.RunUntil(() => false, 60);
 		const string round = "{36200,7,[{\"h101\",\"101\",5,0,0,\"\"}],[[{\"e101\",\"101\",1,0,0,\"\"}]]}";
