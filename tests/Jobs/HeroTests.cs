@@ -338,10 +338,10 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	/// <summary>The skill tab of Arlen (level 5): Strike at level 1, Burst at level 5 (SkillUpConfig: level 5 needs hero level 6).</summary>
-	static HeroSkillItem[] OpenSkills(string points = "10", string bought = "0")
+	/// <summary>The skill tab of Arlen (level 5): Strike at level 1, Burst at level 5 (SkillUpConfig: level 5 needs hero level 6); the shipped heroes' with none given.</summary>
+	static HeroSkillItem[] OpenSkills(string points = "10", string bought = "0", string hero = "{\"101\",5,1500,0,0,0,[{\"101001\",1},{\"101002\",5}],0,[],[],[],[],0,[],[]}")
 	{
-		string replies = Player("", "{\"101\",5,1500,0,0,0,[{\"101001\",1},{\"101002\",5}],0,[],[],[],[],0,[],[]}"), file = Path.Combine(replies, "sgame/role/get_user.txt");
+		string replies = hero == null ? TestGame.Replies() : Player("", hero), file = Path.Combine(replies, "sgame/role/get_user.txt");
 		File.WriteAllText(file, File.ReadAllText(file).Replace(" 10,             % 16", " " + points + ",             % 16"));
 		TestGame.Reply(replies, "/sgame/storage/get_buy_skill_point", bought);
 		OpenHero("Arlen", replies);
@@ -356,17 +356,17 @@ public class HeroTests
 	[Fact]
 	public void A_skill_levels_up_for_gold_and_a_point_and_is_sent_on_leaving()
 	{
-		var strike = OpenSkills().Single(r => r.name == "101001");
+		// The shipped Arlen (exp 0: level 1) holds his two skills at level 1.
+		var strike = OpenSkills(hero: null).Single(r => r.name == "101001");
 		Assert.Equal("Strike", Label(strike, "Name"));
 		Assert.Equal("100", Label(strike, "GoldLabel"));
 		UICamera.Click(strike.transform.Find("BtnUp").gameObject);
-		UICamera.Click(strike.transform.Find("BtnUp").gameObject);
-		Assert.Equal("Lv.3", Label(strike, "Lv"));
-		Assert.Equal(9700, UserInfoModel.inst.Gold);
-		Assert.Equal(8, UserInfoModel.inst.SkillPoint);
+		Assert.Equal("Lv.2", Label(strike, "Lv"));
+		Assert.Equal(9900, UserInfoModel.inst.Gold);
+		Assert.Equal(9, UserInfoModel.inst.SkillPoint);
 		TestGame.Click("HeroRoleView", "BackBtn");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/hero/skills_up") != null, 120));
-		Assert.Equal("/sgame/hero/skills_up {sid: \"101\", skills: \"101001,common,2\"}", Sent("/sgame/hero/skills_up"));
+		Assert.Equal("/sgame/hero/skills_up {sid: \"101\", skills: \"101001,common,1\"}", Sent("/sgame/hero/skills_up"));
 		TestGame.Stop();
 	}
 
