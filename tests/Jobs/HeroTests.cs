@@ -153,12 +153,9 @@ public class HeroTests
 	}
 
 	/// <summary>The compose-and-equip panel of the hero screen's first equipment slot (RoleStageConfig 10100: 3001 Sword).</summary>
-	static void OpenFirstSlot(string goods, string composed = "{ok,\"102\"}")
+	static void OpenFirstSlot(string goods)
 	{
-		string replies = Player(goods, "\"101\",5,1500");
-		// An equipment compose is answered a plain ok (RoleInfoNet type 4 calls back only then); the default reply is a hero summon's.
-		TestGame.Reply(replies, "/sgame/equipment/equip_compound", composed);
-		OpenHero("Arlen", replies);
+		OpenHero("Arlen", Player(goods, "\"101\",5,1500"));
 		HeroEquip[] slots = null;
 		Assert.True(TestGame.RunUntil(() => (slots = BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<HeroEquip>(true)).Length == 6, 120));
 		UICamera.Click(slots[0].gameObject);
@@ -191,7 +188,7 @@ public class HeroTests
 	[Fact]
 	public void A_sword_is_composed_from_thread_and_gold()
 	{
-		OpenFirstSlot("{\"2001\",6}", "ok");
+		OpenFirstSlot("{\"2001\",6}");
 		TestGame.Click("CompositeAndEquipmentView", "BtnComp");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("3001") != null, 120));
 		Assert.Equal("/sgame/equipment/equip_compound {num: 1, sid: 3001}", Sent("/sgame/equipment/equip_compound"));
