@@ -15,7 +15,8 @@ static class Art
 		{ "UI/BuyPveView", p => Children(p, "Content/buyBtn/Label", "Content/closeBtn/Label") },
 		{ "UI/GoldPointingView", p => Children(p, "Content/GP/Btn_right/Label") },
 		{ "UI/RoleTalentView", p => Children(p, "Content/Prefabs/buttonPrefab/normal/Label", "Content/Prefabs/buttonPrefab/select/Label",
-			"Style/Content/ShowRoot/0/0", "Style/Content/ShowRoot/0/1", "Style/Content/ShowRoot/0/skill", "Style/Content/Tips/Label") },
+			"Style/Content/ShowRoot/0/0", "Style/Content/ShowRoot/0/1", "Style/Content/ShowRoot/0/skill", "Style/Content/Tips/Label",
+			"SkillActive/UsualRoot/SkillIcon/Icon", "SkillActive/ActivedRoot/SkillIcon/Icon", "Condition/descaPrefab/Label") }, // the tier skill's icon in its frame, a condition row's label
 		{ "UI/ActivityView/SelectRewardWidget", p => Add<FUILabel>(p, "Conrtent/SelectBtn/Label") },
 
 		// Maps: a node per stage, city, boss or slot, where the code looks them up by index.

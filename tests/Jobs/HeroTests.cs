@@ -855,12 +855,17 @@ public class HeroTests
 	/// a level for 2 shards and 500 gold), its first point's panel opened.</summary>
 	static TalentPointWidget OpenTalents(string goods)
 	{
-		OpenHero("Arlen", Player(goods, "\"101\",5,1500"));
+		OpenTalentScreen(Player(goods, "\"101\",5,1500"));
+		PressIn(Widget<TalentPointItemWidget>("RoleTalentView"), null);
+		return Widget<TalentPointWidget>("RoleTalentView");
+	}
+
+	static void OpenTalentScreen(string replies)
+	{
+		OpenHero("Arlen", replies);
 		TestGame.Click("HeroRoleView", "talentBtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RoleTalentView")
 			&& BaseView.showViewDic["RoleTalentView"].GetComponentsInChildren<UILabel>().Any(l => l.text == "Tier 1"), 300));
-		PressIn(Widget<TalentPointItemWidget>("RoleTalentView"), null);
-		return Widget<TalentPointWidget>("RoleTalentView");
 	}
 
 	[Fact]
@@ -872,6 +877,39 @@ public class HeroTests
 		Assert.Equal("/sgame/hero_talent_port/up_talent {herosid: 101, num: 1, talentsid: 10101}", Sent("/sgame/hero_talent_port/up_talent"));
 		Assert.Equal(3, BagModel.inst.GetItemBySid("2101").count);
 		Assert.Equal(9500, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_full_tiers_skill_is_activated_for_shards_and_gold()
+	{
+		// Tier 1's two points at their top level 3 (hero field 13: {tiers, current active, [{point, level}], [{tier, active}]});
+		// its skill (TalentSkillConfig 90101) takes 5 shards and 5000 gold.
+		OpenTalentScreen(Player("{\"2101\",6}", "{\"101\",5,1500,0,0,0,[],0,[],[],[],[],0,{1,0,[{\"10101\",3},{\"10102\",3}],[]},[]}"));
+		var style = Widget<TalentStyleWidget>("RoleTalentView");
+		Transform skill = null;
+		Assert.True(TestGame.RunUntil(() => (skill = style.transform.Find("Content/ShowRoot/0/skill")).childCount == 1, 120));
+		PressIn(skill.GetChild(0));
+		var active = Widget<TalentSkillActiveWidget>("RoleTalentView");
+		Assert.Equal("Blade Dance", Label(active.transform.Find("UsualRoot"), "Name"));
+		PressIn(active, "UsualRoot/UpgradeBtn");
+		Assert.True(TestGame.RunUntil(() => RoleTalentModel.inst.GetTalentTierBy("101")[0].isActivieSkill, 120));
+		Assert.Equal("/sgame/hero_talent_port/talent_skill_activate {herosid: 101, num: 1}", Sent("/sgame/hero_talent_port/talent_skill_activate"));
+		Assert.Equal(1, BagModel.inst.GetItemBySid("2101").count);
+		Assert.Equal(5000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_locked_tier_shows_its_conditions()
+	{
+		// The shipped Arlen (exp 0: level 1) is below tier 1's hero level 5.
+		OpenTalentScreen(TestGame.Replies());
+		var conditions = Widget<TalentConditionWidget>("RoleTalentView");
+		var rows = conditions.transform.Find("ScrollRect/Offset").GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
+		Assert.Equal(5, rows.Length);
+		Assert.Equal("[9b1212]Hero level 5[-]", rows[0]); // unmet, red
+		Assert.Equal("[1f8b09]Hero star 0[-]", rows[2]); // met, green
 		TestGame.Stop();
 	}
 
