@@ -82,7 +82,9 @@ static class Art
 			Add<UIScrollView>(p, "SignUpView/Content/Description/HappyBattle"); } }, // the winners' three stands and name plates; a winner's three teams of four; the sign-up page's quiz rules' scroll view
 		{ "UI/Common/ChoosePvPTeam/CommonChoosePVPTeam", p => StagePlus(p, "Hero/Content/frame") }, // the PvP team chooser's hero icon (rows and slots)
 		{ "UI/AdamWarView/AdamWarView", p => Indexed(p, "itemPrefab/needRoot/", 2) }, // a skill's cost slots, read by index
-		{ "UI/HeroGuardView/HeroGuardArtifice", p => { Indexed(p, "Content/artificeRoot/", 4); p.Find("Content/descItem/Label"); } },
+		{ "UI/HeroGuardView/HeroGuardArtifice", p => { for (int i = 0; i < 4; i++) p.Find("Content/artificeRoot/" + i + "/artificeItem/icon"); p.Find("Content/descItem/Label"); } }, // a charm slot's icon: its frame's first child
+		{ "UI/HeroGuardView/HeroGuardArtificeDetail", p => { Children(p, "Content/top/artificeRoot/artificeItem/icon", "Content/bottom/item/artificeItem/icon", "Content/top/equipBtn/Label"); // the charm's icon in its frame, the Equip label
+			for (int i = 1; i <= 4; i++) Add<UIToggle>(p, "Content/bottom/btns/" + i).group = 57; } }, // the list's tabs: 1 all, 2-4 a row's charms
 		{ "UI/ReBornView", p => Children(p, "Content/reBornRoot/0") },
 
 		// Lists and grids: an award table, a grid, a scroll view.

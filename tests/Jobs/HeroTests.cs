@@ -738,6 +738,29 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void A_charm_from_the_bag_is_worn_in_the_guardians_first_slot()
+	{
+		// Charms 17001 (slot 1) and 17002 (slot 2) for front-row heroes (HeroGuardArtificeConfig); slot 1 opens at stage 1.
+		OpenCorvinsGuardian("{\"17001\",1},{\"17002\",1}", 0);
+		var charms = Widget<HeroGuardArtifice>();
+		PressIn(charms, "Content/artificeRoot/0");
+		var detail = Widget<HeroGuardArtificeDetail>();
+		FUIButton[] rows = null;
+		Assert.True(TestGame.RunUntil(() => (rows = detail.transform.Find("Content/bottom/scrollRoot/scroll").GetComponentsInChildren<FUIButton>()).Length == 2, 60));
+		UICamera.Click(rows[0].gameObject);
+		Assert.Equal("ATK +20 for the guardian's hero.", GuildTests.Label(detail, "Content/top/prop/desc").text);
+		Assert.Equal("For slot 1", GuildTests.Label(detail, "Content/top/pos/desc").text);
+		PressIn(detail, "Content/top/equipBtn");
+		Assert.True(TestGame.RunUntil(() => HeroGuardModel.Inst.HeroGuardSkillDic["103"].artifice.ContainsKey(1), 120));
+		Assert.Equal("/sgame/altar_guard_port/altar_guard_equipment {heroid: 103, index: 1, goodsid: 17001}", Sent("/sgame/altar_guard_port/altar_guard_equipment"));
+		Assert.Equal("17001", HeroGuardModel.Inst.HeroGuardSkillDic["103"].artifice[1]);
+		Assert.Null(BagModel.inst.GetItemBySid("17001"));
+		Assert.Equal("Remove", GuildTests.Label(detail, "Content/top/equipBtn/Label").text);
+		Assert.Equal("ATK +20 for the guardian's hero.", charms.transform.Find("Content/artificeScroll/grid").GetChild(0).GetChild(0).GetComponent<UILabel>().text);
+		TestGame.Stop();
+	}
+
 	/// <summary>Arlen at 2 stars (RoleConfig aptitude 12; QualificationsUpConfig 101: 5 shards and 1000 gold a raise), his aptitude panel opened.</summary>
 	static QualificationsUpWidget OpenAptitude(string goods)
 	{
