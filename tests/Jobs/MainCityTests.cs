@@ -62,9 +62,10 @@ public class MainCityTests
 		// 10000 gold pays a gold draw: the lottery tip is up, so the helper icon shows.
 		TestGame.Click("MainUIView", "Helper");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HelperView") && TestGame.Find<FUILabel>("HelperView", "title") != null));
-		Assert.Equal("Lottery", TestGame.Find<FUILabel>("HelperView", "title").text);
-		Assert.Equal("Lottery is ready.", TestGame.Find<FUILabel>("HelperView", "desc").text);
-		TestGame.Click("HelperView", "btn");
+		// Before it (HelperConfig order), a skill of the shipped heroes can rise.
+		Assert.Equal(new[] { "Hero Skill Up", "Lottery" }, Texts("HelperView", "title"));
+		Assert.Equal(new[] { "Hero Skill Up is ready.", "Lottery is ready." }, Texts("HelperView", "desc"));
+		UICamera.Click(BaseView.showViewDic["HelperView"].GetComponentsInChildren<FUILabel>().Single(l => l.name == "title" && l.text == "Lottery").transform.parent.Find("btn").gameObject);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LotteryView") && !TestGame.Shown("HelperView")));
 		TestGame.Stop();
 	}
