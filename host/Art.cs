@@ -15,7 +15,8 @@ static class Art
 		{ "UI/BuyPveView", p => Children(p, "Content/buyBtn/Label", "Content/closeBtn/Label") },
 		{ "UI/GoldPointingView", p => Children(p, "Content/GP/Btn_right/Label") },
 		{ "UI/RoleTalentView", p => Children(p, "Content/Prefabs/buttonPrefab/normal/Label", "Content/Prefabs/buttonPrefab/select/Label",
-			"Style/Content/ShowRoot/0/0", "Style/Content/ShowRoot/0/1", "Style/Content/ShowRoot/0/skill", "Style/Content/Tips/Label") },
+			"Style/Content/ShowRoot/0/0", "Style/Content/ShowRoot/0/1", "Style/Content/ShowRoot/0/skill", "Style/Content/Tips/Label",
+			"SkillActive/UsualRoot/SkillIcon/Icon", "SkillActive/ActivedRoot/SkillIcon/Icon", "Condition/descaPrefab/Label") }, // the tier skill's icon in its frame, a condition row's label
 		{ "UI/ActivityView/SelectRewardWidget", p => Add<FUILabel>(p, "Conrtent/SelectBtn/Label") },
 
 		// Maps: a node per stage, city, boss or slot, where the code looks them up by index.
@@ -81,7 +82,9 @@ static class Art
 			Add<UIScrollView>(p, "SignUpView/Content/Description/HappyBattle"); } }, // the winners' three stands and name plates; a winner's three teams of four; the sign-up page's quiz rules' scroll view
 		{ "UI/Common/ChoosePvPTeam/CommonChoosePVPTeam", p => StagePlus(p, "Hero/Content/frame") }, // the PvP team chooser's hero icon (rows and slots)
 		{ "UI/AdamWarView/AdamWarView", p => Indexed(p, "itemPrefab/needRoot/", 2) }, // a skill's cost slots, read by index
-		{ "UI/HeroGuardView/HeroGuardArtifice", p => { Indexed(p, "Content/artificeRoot/", 4); p.Find("Content/descItem/Label"); } },
+		{ "UI/HeroGuardView/HeroGuardArtifice", p => { for (int i = 0; i < 4; i++) p.Find("Content/artificeRoot/" + i + "/artificeItem/icon"); p.Find("Content/descItem/Label"); } }, // a charm slot's icon: its frame's first child
+		{ "UI/HeroGuardView/HeroGuardArtificeDetail", p => { Children(p, "Content/top/artificeRoot/artificeItem/icon", "Content/bottom/item/artificeItem/icon", "Content/top/equipBtn/Label"); // the charm's icon in its frame, the Equip label
+			for (int i = 1; i <= 4; i++) Add<UIToggle>(p, "Content/bottom/btns/" + i).group = 57; } }, // the list's tabs: 1 all, 2-4 a row's charms
 		{ "UI/ReBornView", p => Children(p, "Content/reBornRoot/0") },
 
 		// Lists and grids: an award table, a grid, a scroll view.

@@ -153,12 +153,9 @@ public class HeroTests
 	}
 
 	/// <summary>The compose-and-equip panel of the hero screen's first equipment slot (RoleStageConfig 10100: 3001 Sword).</summary>
-	static void OpenFirstSlot(string goods, string composed = "{ok,\"102\"}")
+	static void OpenFirstSlot(string goods)
 	{
-		string replies = Player(goods, "\"101\",5,1500");
-		// An equipment compose is answered a plain ok (RoleInfoNet type 4 calls back only then); the default reply is a hero summon's.
-		TestGame.Reply(replies, "/sgame/equipment/equip_compound", composed);
-		OpenHero("Arlen", replies);
+		OpenHero("Arlen", Player(goods, "\"101\",5,1500"));
 		HeroEquip[] slots = null;
 		Assert.True(TestGame.RunUntil(() => (slots = BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<HeroEquip>(true)).Length == 6, 120));
 		UICamera.Click(slots[0].gameObject);
@@ -191,7 +188,7 @@ public class HeroTests
 	[Fact]
 	public void A_sword_is_composed_from_thread_and_gold()
 	{
-		OpenFirstSlot("{\"2001\",6}", "ok");
+		OpenFirstSlot("{\"2001\",6}");
 		TestGame.Click("CompositeAndEquipmentView", "BtnComp");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("3001") != null, 120));
 		Assert.Equal("/sgame/equipment/equip_compound {num: 1, sid: 3001}", Sent("/sgame/equipment/equip_compound"));
@@ -338,10 +335,10 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	/// <summary>The skill tab of Arlen (level 5): Strike at level 1, Burst at level 5 (SkillUpConfig: level 5 needs hero level 6).</summary>
-	static HeroSkillItem[] OpenSkills(string points = "10", string bought = "0")
+	/// <summary>The skill tab of Arlen (level 5): Strike at level 1, Burst at level 5 (SkillUpConfig: level 5 needs hero level 6); the shipped heroes' with none given.</summary>
+	static HeroSkillItem[] OpenSkills(string points = "10", string bought = "0", string hero = "{\"101\",5,1500,0,0,0,[{\"101001\",1},{\"101002\",5}],0,[],[],[],[],0,[],[]}")
 	{
-		string replies = Player("", "{\"101\",5,1500,0,0,0,[{\"101001\",1},{\"101002\",5}],0,[],[],[],[],0,[],[]}"), file = Path.Combine(replies, "sgame/role/get_user.txt");
+		string replies = hero == null ? TestGame.Replies() : Player("", hero), file = Path.Combine(replies, "sgame/role/get_user.txt");
 		File.WriteAllText(file, File.ReadAllText(file).Replace(" 10,             % 16", " " + points + ",             % 16"));
 		TestGame.Reply(replies, "/sgame/storage/get_buy_skill_point", bought);
 		OpenHero("Arlen", replies);
@@ -356,17 +353,17 @@ public class HeroTests
 	[Fact]
 	public void A_skill_levels_up_for_gold_and_a_point_and_is_sent_on_leaving()
 	{
-		var strike = OpenSkills().Single(r => r.name == "101001");
+		// The shipped Arlen (exp 0: level 1) holds his two skills at level 1.
+		var strike = OpenSkills(hero: null).Single(r => r.name == "101001");
 		Assert.Equal("Strike", Label(strike, "Name"));
 		Assert.Equal("100", Label(strike, "GoldLabel"));
 		UICamera.Click(strike.transform.Find("BtnUp").gameObject);
-		UICamera.Click(strike.transform.Find("BtnUp").gameObject);
-		Assert.Equal("Lv.3", Label(strike, "Lv"));
-		Assert.Equal(9700, UserInfoModel.inst.Gold);
-		Assert.Equal(8, UserInfoModel.inst.SkillPoint);
+		Assert.Equal("Lv.2", Label(strike, "Lv"));
+		Assert.Equal(9900, UserInfoModel.inst.Gold);
+		Assert.Equal(9, UserInfoModel.inst.SkillPoint);
 		TestGame.Click("HeroRoleView", "BackBtn");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/hero/skills_up") != null, 120));
-		Assert.Equal("/sgame/hero/skills_up {sid: \"101\", skills: \"101001,common,2\"}", Sent("/sgame/hero/skills_up"));
+		Assert.Equal("/sgame/hero/skills_up {sid: \"101\", skills: \"101001,common,1\"}", Sent("/sgame/hero/skills_up"));
 		TestGame.Stop();
 	}
 
@@ -741,6 +738,29 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void A_charm_from_the_bag_is_worn_in_the_guardians_first_slot()
+	{
+		// Charms 17001 (slot 1) and 17002 (slot 2) for front-row heroes (HeroGuardArtificeConfig); slot 1 opens at stage 1.
+		OpenCorvinsGuardian("{\"17001\",1},{\"17002\",1}", 0);
+		var charms = Widget<HeroGuardArtifice>();
+		PressIn(charms, "Content/artificeRoot/0");
+		var detail = Widget<HeroGuardArtificeDetail>();
+		FUIButton[] rows = null;
+		Assert.True(TestGame.RunUntil(() => (rows = detail.transform.Find("Content/bottom/scrollRoot/scroll").GetComponentsInChildren<FUIButton>()).Length == 2, 60));
+		UICamera.Click(rows[0].gameObject);
+		Assert.Equal("ATK +20 for the guardian's hero.", GuildTests.Label(detail, "Content/top/prop/desc").text);
+		Assert.Equal("For slot 1", GuildTests.Label(detail, "Content/top/pos/desc").text);
+		PressIn(detail, "Content/top/equipBtn");
+		Assert.True(TestGame.RunUntil(() => HeroGuardModel.Inst.HeroGuardSkillDic["103"].artifice.ContainsKey(1), 120));
+		Assert.Equal("/sgame/altar_guard_port/altar_guard_equipment {heroid: 103, index: 1, goodsid: 17001}", Sent("/sgame/altar_guard_port/altar_guard_equipment"));
+		Assert.Equal("17001", HeroGuardModel.Inst.HeroGuardSkillDic["103"].artifice[1]);
+		Assert.Null(BagModel.inst.GetItemBySid("17001"));
+		Assert.Equal("Remove", GuildTests.Label(detail, "Content/top/equipBtn/Label").text);
+		Assert.Equal("ATK +20 for the guardian's hero.", charms.transform.Find("Content/artificeScroll/grid").GetChild(0).GetChild(0).GetComponent<UILabel>().text);
+		TestGame.Stop();
+	}
+
 	/// <summary>Arlen at 2 stars (RoleConfig aptitude 12; QualificationsUpConfig 101: 5 shards and 1000 gold a raise), his aptitude panel opened.</summary>
 	static QualificationsUpWidget OpenAptitude(string goods)
 	{
@@ -858,12 +878,17 @@ public class HeroTests
 	/// a level for 2 shards and 500 gold), its first point's panel opened.</summary>
 	static TalentPointWidget OpenTalents(string goods)
 	{
-		OpenHero("Arlen", Player(goods, "\"101\",5,1500"));
+		OpenTalentScreen(Player(goods, "\"101\",5,1500"));
+		PressIn(Widget<TalentPointItemWidget>("RoleTalentView"), null);
+		return Widget<TalentPointWidget>("RoleTalentView");
+	}
+
+	static void OpenTalentScreen(string replies)
+	{
+		OpenHero("Arlen", replies);
 		TestGame.Click("HeroRoleView", "talentBtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RoleTalentView")
 			&& BaseView.showViewDic["RoleTalentView"].GetComponentsInChildren<UILabel>().Any(l => l.text == "Tier 1"), 300));
-		PressIn(Widget<TalentPointItemWidget>("RoleTalentView"), null);
-		return Widget<TalentPointWidget>("RoleTalentView");
 	}
 
 	[Fact]
@@ -875,6 +900,39 @@ public class HeroTests
 		Assert.Equal("/sgame/hero_talent_port/up_talent {herosid: 101, num: 1, talentsid: 10101}", Sent("/sgame/hero_talent_port/up_talent"));
 		Assert.Equal(3, BagModel.inst.GetItemBySid("2101").count);
 		Assert.Equal(9500, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_full_tiers_skill_is_activated_for_shards_and_gold()
+	{
+		// Tier 1's two points at their top level 3 (hero field 13: {tiers, current active, [{point, level}], [{tier, active}]});
+		// its skill (TalentSkillConfig 90101) takes 5 shards and 5000 gold.
+		OpenTalentScreen(Player("{\"2101\",6}", "{\"101\",5,1500,0,0,0,[],0,[],[],[],[],0,{1,0,[{\"10101\",3},{\"10102\",3}],[]},[]}"));
+		var style = Widget<TalentStyleWidget>("RoleTalentView");
+		Transform skill = null;
+		Assert.True(TestGame.RunUntil(() => (skill = style.transform.Find("Content/ShowRoot/0/skill")).childCount == 1, 120));
+		PressIn(skill.GetChild(0));
+		var active = Widget<TalentSkillActiveWidget>("RoleTalentView");
+		Assert.Equal("Blade Dance", Label(active.transform.Find("UsualRoot"), "Name"));
+		PressIn(active, "UsualRoot/UpgradeBtn");
+		Assert.True(TestGame.RunUntil(() => RoleTalentModel.inst.GetTalentTierBy("101")[0].isActivieSkill, 120));
+		Assert.Equal("/sgame/hero_talent_port/talent_skill_activate {herosid: 101, num: 1}", Sent("/sgame/hero_talent_port/talent_skill_activate"));
+		Assert.Equal(1, BagModel.inst.GetItemBySid("2101").count);
+		Assert.Equal(5000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_locked_tier_shows_its_conditions()
+	{
+		// The shipped Arlen (exp 0: level 1) is below tier 1's hero level 5.
+		OpenTalentScreen(TestGame.Replies());
+		var conditions = Widget<TalentConditionWidget>("RoleTalentView");
+		var rows = conditions.transform.Find("ScrollRect/Offset").GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
+		Assert.Equal(5, rows.Length);
+		Assert.Equal("[9b1212]Hero level 5[-]", rows[0]); // unmet, red
+		Assert.Equal("[1f8b09]Hero star 0[-]", rows[2]); // met, green
 		TestGame.Stop();
 	}
 
