@@ -137,10 +137,12 @@ public class PvpTests
 		Assert.Equal("Rival Three", Label("ArenaUIView", "CenterRoot/StandPosRoot/StandPos3/InfoRoot/Name"));
 		Assert.Equal("40", Label("ArenaUIView", "CenterRoot/StandPosRoot/StandPosMy/InfoRoot/Rank/RankValue"));
 		Assert.Equal("5/5", Label("ArenaUIView", "DownRightRoot/LeftChallengeTimes"));
+		long rmb = UserInfoModel.inst.RMB;
 		Press("ArenaUIView", "DownRightRoot/BtnChangeChallenger");
 		Assert.True(TestGame.RunUntil(() => Label("ArenaUIView", Opponent1 + "Name") == "Rival Four", 300));
 		Assert.NotNull(Sent("/sgame/arena/change_targets"));
 		Assert.Equal(0, ArenaModel.Inst.ArenaInfoData.FreeChangeTimes);
+		Assert.Equal(rmb, UserInfoModel.inst.RMB); // the free change costs nothing
 		Done();
 	}
 
