@@ -90,6 +90,9 @@ public class SummitPVPNetView : BaseView {
     
 	public void AutoChildView()
 	{
+		// A closed round's reply carries no season data: no page (its box closes the view).
+		if (mModel.CurFightChooseRoles == null)
+			return;
 		// With no chosen roles yet the welcome page shows; otherwise the home page.
 		if (mModel.CurFightChooseRoles.Length == 0 && mModel.CurFightRolesCount == 0)
 			ChildView<SummitWelcomeView>();

@@ -1082,6 +1082,27 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>A summit round the server has closed (its season began): the view opens on the round's over box, with no page, and closes from it.</summary>
+	[Fact]
+	public void A_closed_summit_round_shows_its_over_box_and_closes()
+	{
+		City(5500, "/sgame/cross_arena_port/get_info", "{cross_arena_close,{1}}");
+		var log = new StringWriter();
+		var old = System.Console.Out;
+		System.Console.SetOut(log);
+		try
+		{
+			Panel("SummitPVPNet");
+			Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "This summit round is over.", 120));
+			TestGame.RunUntil(() => false, 30); // the view's get_info answered
+		}
+		finally { System.Console.SetOut(old); }
+		Assert.DoesNotContain("Exception", log.ToString());
+		Press("MessageBoxView", "Content/Btn0");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("SummitPVPNetView"), 120));
+		Done();
+	}
+
 	/// <summary>The summit's welcome page, signed up for the season: the hero choice opens.</summary>
 	static void SummitSignedUp()
 	{
