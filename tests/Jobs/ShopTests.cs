@@ -30,6 +30,22 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void Summon_shop_goods_are_bought_for_summon_tokens()
+	{
+		OpenFromCity("Store", Store);
+		Assert.True(TestGame.RunUntil(() => Has(Store, "102")));
+		UICamera.Click(TestGame.Find<UIToggle>(Store, "ZH").gameObject);
+		Assert.True(TestGame.RunUntil(() => Has(Store, "802")));
+		Assert.Equal("20", PvpTests.Label(Store, "Content/StoreContents/ZHPanel/res/value")); // the tokens held (item 3539)
+		Press("802", "bg", Store);
+		TestGame.Click(Store, "BtnSell");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemCountBySid("3539") == 10)); // StoreGoodsConfig 802: 10 tokens
+		Assert.Contains("goods_id: 802", Sent("/sgame/shop_summon/buy").Single());
+		Assert.Equal(1, BagModel.inst.GetItemCountBySid("2001"));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Store_goods_dearer_than_the_diamonds_held_are_not_bought()
 	{
 		OpenFromCity("Store", Store);
