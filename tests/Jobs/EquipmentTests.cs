@@ -19,7 +19,7 @@ public class EquipmentTests
 	static bool Tip(string text) => TestGame.RunUntil(() => TestGame.Shown("SmallTipsView")
 		&& BaseView.showViewDic["SmallTipsView"].GetComponentsInChildren<SmallTipsItem>().Any(i => i.UI_Label.text == text), 120);
 
-	static void OpenBag(string replies = null)
+	static void OpenBag(string replies = null, int items = 4)
 	{
 		// The bag's chests: /sgame/storage/use answers with their awards (the default reply is an item used on a hero).
 		replies = replies ?? TestGame.Replies();
@@ -27,7 +27,7 @@ public class EquipmentTests
 		TestGame.StartAsReturningPlayer(replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
 		TestGame.Click("MainUIView", "Bag");
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BagItemView") && Rows().Length == 3, 600));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BagItemView") && Rows().Length == items, 600));
 	}
 
 	static BagEquipItem[] Rows() => BaseView.showViewDic["BagItemView"].GetComponentsInChildren<BagEquipItem>(true);
@@ -52,7 +52,7 @@ public class EquipmentTests
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("15001") == null));
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/use") && q.Contains("sid: 15001") && q.Contains("num: 3"));
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentInChildren<CommonGetAwardView>() != null));
-		Assert.True(TestGame.RunUntil(() => Rows().Length == 2));
+		Assert.True(TestGame.RunUntil(() => Rows().Length == 3));
 		TestGame.Stop();
 	}
 
@@ -70,7 +70,7 @@ public class EquipmentTests
 	[Fact]
 	public void Items_are_sold_from_the_bag_for_their_price()
 	{
-		OpenBag(HeroTests.Player("{\"3102\",4},{\"15001\",3},{\"1001\",5}"));
+		OpenBag(HeroTests.Player("{\"3102\",4},{\"15001\",3},{\"1001\",5}"), 3);
 		Pick("3102");
 		Assert.Equal("[5F330D]300[-]", TestGame.Find<UILabel>("BagItemView", "Price").text);
 		TestGame.Click("BagItemView", "BtnSell");
