@@ -137,10 +137,12 @@ public class PvpTests
 		Assert.Equal("Rival Three", Label("ArenaUIView", "CenterRoot/StandPosRoot/StandPos3/InfoRoot/Name"));
 		Assert.Equal("40", Label("ArenaUIView", "CenterRoot/StandPosRoot/StandPosMy/InfoRoot/Rank/RankValue"));
 		Assert.Equal("5/5", Label("ArenaUIView", "DownRightRoot/LeftChallengeTimes"));
+		long rmb = UserInfoModel.inst.RMB;
 		Press("ArenaUIView", "DownRightRoot/BtnChangeChallenger");
 		Assert.True(TestGame.RunUntil(() => Label("ArenaUIView", Opponent1 + "Name") == "Rival Four", 300));
 		Assert.NotNull(Sent("/sgame/arena/change_targets"));
 		Assert.Equal(0, ArenaModel.Inst.ArenaInfoData.FreeChangeTimes);
+		Assert.Equal(rmb, UserInfoModel.inst.RMB); // the free change costs nothing
 		Done();
 	}
 
@@ -1091,6 +1093,27 @@ public class PvpTests
 		Panel(entry);
 		Assert.Equal(tip, Tip());
 		Assert.False(TestGame.Shown(view));
+		Done();
+	}
+
+	/// <summary>A summit round the server has closed (its season began): the view opens on the round's over box, with no page, and closes from it.</summary>
+	[Fact]
+	public void A_closed_summit_round_shows_its_over_box_and_closes()
+	{
+		City(5500, "/sgame/cross_arena_port/get_info", "{cross_arena_close,{1}}");
+		var log = new StringWriter();
+		var old = System.Console.Out;
+		System.Console.SetOut(log);
+		try
+		{
+			Panel("SummitPVPNet");
+			Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "This summit round is over.", 120));
+			TestGame.RunUntil(() => false, 30); // the view's get_info answered
+		}
+		finally { System.Console.SetOut(old); }
+		Assert.DoesNotContain("Exception", log.ToString());
+		Press("MessageBoxView", "Content/Btn0");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("SummitPVPNetView"), 120));
 		Done();
 	}
 

@@ -19,11 +19,29 @@ public class ShopTests
 		Assert.True(TestGame.RunUntil(() => Has(Store, "102") && Has(Store, "101")));
 		Assert.Equal("Garb Thread", Text("101", "name", Store));
 		Assert.Equal("Stamina Potion", Text("102", "name", Store));
+		PvpTests.Press(Store, "Content/StoreContents/MPanel/Icon/icon"); // the shopkeeper speaks a StoreConfig 1 line
+		Assert.Equal("Welcome! Take a look.", PvpTests.Label(Store, "Content/StoreContents/MPanel/msg/val"));
 		Press("101", "bg", Store);
 		TestGame.Click(Store, "BuyBtn");
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 8000));
 		Assert.Contains("goods_id: 101", Sent("/sgame/shop/buy").Single());
 		Assert.Equal(5, BagModel.inst.GetItemBySid("2001").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Summon_shop_goods_are_bought_for_summon_tokens()
+	{
+		OpenFromCity("Store", Store);
+		Assert.True(TestGame.RunUntil(() => Has(Store, "102")));
+		UICamera.Click(TestGame.Find<UIToggle>(Store, "ZH").gameObject);
+		Assert.True(TestGame.RunUntil(() => Has(Store, "802")));
+		Assert.Equal("20", PvpTests.Label(Store, "Content/StoreContents/ZHPanel/res/value")); // the tokens held (item 3539)
+		Press("802", "bg", Store);
+		TestGame.Click(Store, "BtnSell");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemCountBySid("3539") == 10)); // StoreGoodsConfig 802: 10 tokens
+		Assert.Contains("goods_id: 802", Sent("/sgame/shop_summon/buy").Single());
+		Assert.Equal(1, BagModel.inst.GetItemCountBySid("2001"));
 		TestGame.Stop();
 	}
 
