@@ -60,9 +60,9 @@ public class TeamOverFail : BaseViewWidgets
     protected override void Start()
     {
         base.Start();
-        // Assumes SetTimeout.add repeats every second; TimeCall stops acting once Time goes below
+        // Repeats every second (false, true: SetTimeout's repeat); TimeCall stops acting once Time goes below
         // zero.
-        SetTimeout.add(1, TimeCall);
+        SetTimeout.add(1, TimeCall, false, true);
     }
 
     protected override void OnShow()

@@ -44,7 +44,7 @@ public class TeamOverWin : BaseViewWidgets
     {
         base.Start();
         // Every exit path removes TimeCall so a stale tick cannot call OnNext on a closed view.
-        SetTimeout.add(1, TimeCall);
+        SetTimeout.add(1, TimeCall, false, true);
     }
 
     protected override void OnShow()
