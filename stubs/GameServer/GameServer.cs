@@ -133,7 +133,8 @@ public class GameServer
     /// Where a reply names what its request named: "$field" in a string of the reply becomes the text of the
     /// request's field ("" when the request has none). A list of one element that names a field (in its string,
     /// or in the strings of its tuples, not of a list it holds) holds that element once for each part of the field
-    /// that commas or semicolons (a lineup's teams) separate, "$field" there being the part: ["$first"] for first "101,102" is ["101","102"]. A bare
+    /// that commas or semicolons (a lineup's teams) separate, "$field" there being the part: ["$first"] for first "101,102" is ["101","102"];
+    /// such a list alone in a list is a list a team (the parts that semicolons separate) of that team's parts. A bare
     /// $field (the atom '$field') is the field's text as an integer: $fight_over for fight_over "0" is 0.
     /// </summary>
     private static ErlType fill(ErlType t, Func<string, string> field)
@@ -144,6 +145,11 @@ public class GameServer
             return new ErlString(Regex.Replace(((ErlString)t).Value, @"\$(\w+)", m => field(m.Groups[1].Value)));
         ErlArray a = t as ErlArray;
         if (a == null || t is ErlNullList) return t;
+        ErlList inner = a is ErlList && a.Value.Length == 1 ? a.Value[0] as ErlList : null;
+        string teams = inner != null && inner.Value.Length == 1 ? named(inner.Value[0]) : null;
+        ErlType[] lists = teams == null ? null : field(teams).Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries)
+            .Select(team => fill(inner, name => name == teams ? team : field(name))).ToArray(); // [["$array"]] for "101,102;103": [["101","102"],["103"]]
+        if (lists != null) return lists.Length == 0 ? new ErlNullList() : (ErlType)new ErlList(lists);
         string each = a is ErlList && a.Value.Length == 1 ? named(a.Value[0]) : null;
         if (each == null)
         {

@@ -931,10 +931,10 @@ public class PvpTests
 		Assert.Contains("uid: \"20031\"", Sent("/sgame/cross_time_fight_port/fight_test"));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 600));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120)); // fought out
-		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp); // the winner's team beaten: the reply's seed 7 fight
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp); // the winner's teams beaten: the reply's seed 7 fight
 		Assert.NotEmpty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true));
 		Assert.Equal(1, GameOverModel.inst.m_overData.Result);
-		Assert.Equal(1, GameOverModel.inst.m_overData.WinNum); // the reply's one wave beaten: one company won
+		Assert.Equal("Score 3:0", Label("GameOverView", "TeamServerWarPanel/Score")); // my three teams each beat the reply's wave of theirs
 		Assert.Null(At<FUIButton>("GameOverView", "again")); // a challenge has no retry
 		Assert.False(TestGame.Shown("GalaxyTeamOverView")); // no round panel beside it: the last company ended the fight
 		Done();

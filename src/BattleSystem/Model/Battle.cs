@@ -31,8 +31,17 @@ namespace BattleSystem
 			if (scene.DB.type == eSceneType.GALAXY_RT_PVP) scene.SceneScript = new PVPNetGalaxySceneScript(scene); // the galaxy views read its liking values
 			else if (scene.DB.type == eSceneType.GALAXY) scene.SceneScript = new GalaxySceneScript(scene); // as the galaxy battle's team fight view does
 
-			List<BattleRoleData> mine = msg.Value.Length > 2 ? ParseRoles(msg.Value[2], 1) : new List<BattleRoleData>();
-			scene.MyRoles = new BattleRoleData[][][] { new BattleRoleData[][] { mine.ToArray() } };
+			ErlArray teams = msg.Value.Length > 2 ? msg.Value[2] as ErlArray : null;
+			if (teams != null && teams.Value.Length > 0 && teams.Value[0] is ErlList) // a team fight: my side a company a team
+			{
+				scene.MyRoles = new BattleRoleData[teams.Value.Length][][];
+				for (int i = 0; i < teams.Value.Length; i++) scene.MyRoles[i] = new BattleRoleData[][] { ParseRoles(teams.Value[i], 1).ToArray() };
+			}
+			else
+			{
+				List<BattleRoleData> mine = msg.Value.Length > 2 ? ParseRoles(msg.Value[2], 1) : new List<BattleRoleData>();
+				scene.MyRoles = new BattleRoleData[][][] { new BattleRoleData[][] { mine.ToArray() } };
+			}
 
 			List<BattleRoleData[][]> waves = new List<BattleRoleData[][]>();
 			ErlArray enemyArr = msg.Value.Length > 3 ? msg.Value[3] as ErlArray : null;

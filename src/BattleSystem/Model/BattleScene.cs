@@ -136,6 +136,11 @@ namespace BattleSystem
 				{
 					mNextWaveTime = -1;
 					SceneScript.CompanyIndex++;
+					if (MyRoles.Length > SceneScript.CompanyIndex) // a team fight: my next team takes the field
+					{
+						foreach (BattleRole r in AllRoles.ToArray()) if (r.BirthCamp == 0) RemoveRole(r);
+						Spawn(MyRoles[SceneScript.CompanyIndex], 0);
+					}
 					Spawn(EnemyRoles[SceneScript.CompanyIndex], 1);
 				}
 			}
@@ -185,7 +190,7 @@ namespace BattleSystem
 			if (galaxy != null) galaxy.GameOverCamps = new List<int>(galaxy.GameOverCamps) { 1 }.ToArray();
 			if (SceneScript.CompanyIndex + 1 >= EnemyRoles.Length) { GameOver(1); return; }
 			DispatchEvent(BattleDef.eEvent.CompanyEnd, new BattleEventArgs { Scene = this, OtherArgs = new object[] { 1 } });
-			mNextWaveTime = Time + 1.5;
+			mNextWaveTime = Time + (MyRoles.Length > 1 ? 0 : 1.5); // a team fight's next company comes once its views resume it
 		}
 
 		private bool HasAlive(int camp)
