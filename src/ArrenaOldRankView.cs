@@ -54,7 +54,7 @@ public class ArrenaOldRankView : BaseViewWidgets
     public void InitItem()
     {
         // The header wraps mOldRankDataStr between two localized fragments.
-        descInfo.text = Lang.get("ScriptLang_142") + ArenaMoreModel.Inst.mOldRankDataStr + Lang.get("ScriptLang_143");
+        descInfo.text = Lang.get("ArenaMore_OldRankHead") + ArenaMoreModel.Inst.mOldRankDataStr + Lang.get("ScriptLang_143");
         for (int i = 0; i < ArenaMoreModel.Inst.OldRankDataList.Count; i++)
         {
             GameObject go = NGUITools.AddChild(m_Grid.gameObject, templeItem);

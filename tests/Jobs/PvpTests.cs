@@ -294,6 +294,7 @@ public class PvpTests
 		Press("GalaxyBattleView", "Roles/30001");
 		EquipmentTests.Tap<ChallengeOpponent>("GalaxyBattleView", "Attack");
 		Assert.Equal("/sgame/astrogeddon/show_role {uid: \"30001\"}", Sent("/sgame/astrogeddon/show_role"));
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GalaxyBattleView"].GetComponentInChildren<GalaxyChooseRole>()?.transform.Find("Content/tittle/Label").GetComponent<UILabel>().text == "Attack Lineup", 300));
 		EquipmentTests.Tap<GalaxyChooseRole>("GalaxyBattleView", "Save"); // the lineup of get_info: three teams
 		Assert.True(TestGame.RunUntil(() => Label("BattleView", "Content/Tittle/Galaxy/enemy/nameBg/name") == "Nova", 600)); // the battle's title names the rival
 		Assert.Matches("uid: \"30001\", lv: 14, array: \"101,102;103;104\", name: \"Nova\"", Sent("/sgame/astrogeddon/fight"));
@@ -535,8 +536,11 @@ public class PvpTests
 		string me = Regex.Match(Term(null, "sgame/cross_team_fight_port/add_team"), "\\{\"10001\".*\\}\\}\\}\\}").Value;
 		TeamWar(SixHeroes().Concat(new[] { "/sgame/cross_team_fight_port/get_info",
 			"{cross_team_fight_team,[\"S1\"],1,1765500000,1766100000,\"1\",{\"10001\",\"Tester's team\",[" + me + "],1,1,5,0},[],[],\"1\"}" }).ToArray());
+		Assert.True(TestGame.RunUntil(() => Label("TeamServerWarView", "MyTeam(Clone)/Content/Teams/Permission/Value") == "Changes by: the leader  Level 5+  Power 0+", 300));
+		Assert.Equal("Change", At<FUIButton>("TeamServerWarView", "MyTeam(Clone)/Content/Teams/Players/0/Enabled/Modify").UI_Label.text);
 		Press("TeamServerWarView", "MyTeam(Clone)/Content/Teams/Players/0/Enabled/Modify");
 		TestGame.RunUntil(() => false, 30);
+		Assert.Equal("Cancel", At<FUIButton>("TeamServerWarView", "MyTeam(Clone)/Content/Teams/Players/0/Enabled/Modify").UI_Label.text);
 		foreach (string sid in new[] { "103", "106", "101", "102", "104", "105" })
 		{
 			UICamera.Click(BaseView.showViewDic["TeamServerWarView"].GetComponentsInChildren<CommonHeroTeamItem>().First(h => h.Data.Sid == sid).gameObject);
