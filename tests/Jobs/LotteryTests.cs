@@ -108,7 +108,7 @@ public class LotteryTests
 	public void Super_draw_spins_the_free_draw_and_then_shows_the_diamond_price()
 	{
 		ActivityTests.OpenTab("2103");
-		Assert.Equal("Free draws: 1", ActivityTests.Text("costInfo", "lotterNum"));
+		Assert.Equal("Tries left: 1", ActivityTests.Text("costInfo", "lotterNum"));
 		ActivityTests.Press("Lottery");
 		Assert.Contains("active_sid: 2103, times: 1", ActivityTests.Sent("/sgame/active_port/super_draw").Single());
 		CloseAwards();

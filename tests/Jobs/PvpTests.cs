@@ -1026,6 +1026,7 @@ public class PvpTests
 		Press("ServerWarView", "Content/Teams/grid/1");
 		FUIButton revive = null; // only the fallen team's row shows its button
 		Assert.True(TestGame.RunUntil(() => (revive = BaseView.showViewDic["ServerWarView"].GetComponentsInChildren<FUIButton>().SingleOrDefault(b => b.name == "attackBtn")) != null && !TestGame.NetMask(), 300));
+		Assert.Equal("Revive", revive.UI_Label.text);
 		UICamera.Click(revive.gameObject);
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/center_cross_honor_fight_port/revive_array") != null, 120));
 		Assert.Contains("arrayid: 2", Sent("/sgame_center/center_cross_honor_fight_port/revive_array"));
