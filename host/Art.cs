@@ -151,6 +151,14 @@ static class Art
 				Add<Rigidbody2D>(p, "chooseRole/Content/tempRole/hero");
 			} },
 		// The cloth trial's chapters: buttons named by their ClothTrialConfig (and LevelConfig) ids.
+		{ "UI/ClothUpSucessView", p => { foreach (string item in new[] { "Item1", "Item2" }) // an evolution's part before and after: its icon,
+			{                                                                            // its stage and, beside them, its stage marks
+				Transform t = new GameObject(item).transform;
+				t.SetParent(p.Find("upstage/Content/ItemContent"), false);
+				new GameObject("Icon", typeof(FUITexture)).transform.SetParent(t, false);
+				new GameObject("Stage", typeof(UISprite)).transform.SetParent(t, false);
+				Marks(t);
+			} } },
 		{ "UI/ClothTrialView", p => { Add<FUIButton>(p, "Content/Main/ChapterParent/35500"); Add<FUIButton>(p, "Content/Main/ChapterParent/35501"); } },
 		{ "UI/StolelPracticeView", p => { UIWidget board = Add<UIWidget>(p, "Content/PlayPanel/touchSize"); board.width = 1000; board.height = 500; } },
 		{ "UI/FeteGodView", p =>
@@ -393,12 +401,17 @@ static class Art
 		{
 			Transform plus = new GameObject("StagePlus").transform;
 			plus.SetParent(prefab.Find(frame), false);
-			for (int n = 1; n <= 7; n++)
-			{
-				Transform marks = new GameObject(n.ToString()).transform;
-				marks.SetParent(plus, false);
-				for (int i = 1; i <= n; i++) new GameObject(i.ToString(), typeof(UISprite)).transform.SetParent(marks, false);
-			}
+			Marks(plus);
+		}
+	}
+
+	static void Marks(Transform plus)
+	{
+		for (int n = 1; n <= 7; n++)
+		{
+			Transform marks = new GameObject(n.ToString()).transform;
+			marks.SetParent(plus, false);
+			for (int i = 1; i <= n; i++) new GameObject(i.ToString(), typeof(UISprite)).transform.SetParent(marks, false);
 		}
 	}
 

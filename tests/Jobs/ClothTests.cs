@@ -7,10 +7,10 @@ using Xunit;
 public class ClothTests
 {
 	/// <summary>Arlen's made garb (star 0) with its six parts at the given exp, quality and star, the bag holding
-	/// <paramref name="bag"/> besides; the cloth tab opened from the hero bag.</summary>
-	static ClothView Garb(int exp, int quality, int star, string bag = "")
+	/// <paramref name="bag"/> besides (in <paramref name="replies"/> if given); the cloth tab opened from the hero bag.</summary>
+	static ClothView Garb(int exp, int quality, int star, string bag = "", string replies = null)
 	{
-		string replies = EquipmentTests.ArlenAt10("{0,[" + string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"11010" + i + "\"," + exp + "," + quality + "," + star + "}")) + "]}");
+		replies = EquipmentTests.ArlenAt10("{0,[" + string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"11010" + i + "\"," + exp + "," + quality + "," + star + "}")) + "]}", replies);
 		string user = Path.Combine(replies, "sgame/role/get_user.txt");
 		File.WriteAllText(user, File.ReadAllText(user).Replace("{2001,20}", "{2001,20}" + bag));
 		return EquipmentTests.OpenCloth(replies);
@@ -73,6 +73,22 @@ public class ClothTests
 		Assert.Contains("propsid: \"2201,45\"", ActivityTests.Sent("/sgame/cloth/intensify_cloth_part").Single());
 		Assert.Equal(5, BagModel.inst.GetItemBySid("2201").count);
 		Assert.Equal(10000 - 4500, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_one_key_raise_feeds_the_part_the_ores_of_the_bag_and_shows_its_result()
+	{
+		Part(Garb(0, 0, 0, ",{2201,50}", EquipmentTests.Veteran()), 1);
+		EquipmentTests.Tap<ClothStrengthView>("HeroRoleView", "OneKeyBtn");
+		EquipmentTests.Tap<ClothAutoEvolutionView>("HeroRoleView", "oneKeyBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ClothUpSucessView"), 300));
+		Assert.Equal(new[] { "/sgame/cloth/one_key_up_cloth_part {clothsid: 1101, sid: 110101, num: 0, propsid: \"2201,45,\"}" }, ActivityTests.Sent("/sgame/cloth/one_key_up_cloth_part"));
+		Assert.Equal(10, Piece("110101").currentLevel);
+		Assert.Equal(5, BagModel.inst.GetItemBySid("2201").count);
+		Assert.Equal(10000 - 4500, UserInfoModel.inst.Gold);
+		EquipmentTests.Tap<ClothUpStageSucessView>("ClothUpSucessView", "Btn"); // the result's rows shown one by one, then its button
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("ClothUpSucessView"), 300));
 		TestGame.Stop();
 	}
 

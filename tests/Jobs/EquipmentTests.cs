@@ -298,9 +298,10 @@ public class EquipmentTests
 
 	/// <summary>A level 11 player (the arena opens at 10, so the second login step carries the arena reply) with 20 garb threads,
 	/// and Arlen at level 10 (exp 5000; a hero's level is capped by the player's) with the given garb.</summary>
-	internal static string ArlenAt10(string stole = "[]")
+	internal static string ArlenAt10(string stole = "[]", string replies = null)
 	{
-		string replies = TestGame.Replies(), user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
+		replies = replies ?? TestGame.Replies();
+		string user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
 		File.WriteAllText(user, File.ReadAllText(user).Replace("{1001,5}", "{1001,5},{2001,20}").Replace(" 1200,", " 5500,"));
 		string arena = System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(Path.Combine(replies, "sgame/arena/get_arena_info.txt")), "%[^\n]*", "");
 		File.WriteAllText(info, File.ReadAllText(info).Replace("none,          % 2 arena", arena + ", % 2 arena"));
