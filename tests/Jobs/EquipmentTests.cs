@@ -21,9 +21,6 @@ public class EquipmentTests
 
 	static void OpenBag(string replies = null)
 	{
-		// The bag's chests: /sgame/storage/use answers with their awards (the default reply is an item used on a hero).
-		replies = replies ?? TestGame.Replies();
-		TestGame.Reply(replies, "/sgame/storage/use", "[{role_money,500},{rmb,20}]");
 		TestGame.StartAsReturningPlayer(replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
 		TestGame.Click("MainUIView", "Bag");
@@ -97,6 +94,7 @@ public class EquipmentTests
 		Tap<CommonGetSelectRewardsView>("BagItemView", "PleaseSelectReward");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("15002").count == 1));
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/use") && q.Contains("select_index: \"2\"") && q.Contains("num: 1"));
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentInChildren<CommonGetAwardView>() != null));
 		TestGame.Stop();
 	}
 
