@@ -260,6 +260,34 @@ public class EquipmentTests
 		TestGame.Stop();
 	}
 
+	static AltarHeroHead[] Heads(AltarChooseRoleWidget picker) => picker.GetComponentsInChildren<AltarHeroHead>().Where(h => h.transform.parent.name == "list").ToArray();
+
+	[Fact]
+	public void The_altar_s_slot_takes_the_hero_picked_from_a_picker_showing_a_4_star_hero()
+	{
+		OpenHub(true, r => TestGame.Reply(r, "/sgame/altar/get_altar_info", "{1,[{1,\"101\",4,1}],[{\"101\",4},{\"102\",2}]}")); // Arlen raised to 4 stars
+		PressAt("ArtifactMainEntryView", "Content/grid/Altar");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodsAltarView") && GodsAltarModel.inst.altarInfo != null, 600));
+		var log = new StringWriter();
+		var old = System.Console.Out;
+		System.Console.SetOut(log);
+		PressAt("GodsAltarView", "Content/RolesRoot/1/Base");
+		AltarChooseRoleWidget picker = null;
+		try
+		{
+			Assert.True(TestGame.RunUntil(() => (picker = BaseView.showViewDic["GodsAltarView"].GetComponentInChildren<AltarChooseRoleWidget>()) != null
+				&& Heads(picker).Length == 2, 300));
+		}
+		finally { System.Console.SetOut(old); }
+		Assert.DoesNotContain("Exception", log.ToString()); // Arlen's props read by his 4 stars
+		UICamera.Click(Heads(picker).Single(h => h.name == "2").transform.Find("hero").gameObject);
+		Tap<AltarChooseRoleWidget>("GodsAltarView", "ConfirmBtn");
+		TestGame.Click("MessageBoxView", "Btn2"); // the slot's props go down from 4 stars to 2: confirmed
+		Assert.True(TestGame.RunUntil(() => GodsAltarModel.inst.altarInfo.altarAllSlots[1].heroId == "102", 300));
+		Assert.Contains("/sgame/altar/up_hero {array: \"1,102\", type: \"0\"}", TestGame.Server.Requests);
+		TestGame.Stop();
+	}
+
 	[Fact]
 	public void The_altar_does_not_upgrade_with_too_few_stars()
 	{
