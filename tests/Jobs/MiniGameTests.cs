@@ -186,7 +186,7 @@ public class MiniGameTests
 	[Fact]
 	public void Eliminate_buys_steps_once_and_not_beyond_the_purchases_left()
 	{
-		OpenFromCity("Eliminate", EL, Replies("/sgame/active_port/active_eliminate", "{8}"));
+		OpenFromCity("Eliminate", EL);
 		Press("CountCard", "Add", EL);
 		Press("buyBtn5", null, EL);
 		Assert.True(Tip("Not that many purchases left today."));
