@@ -21,6 +21,20 @@ public class LotteryTests
 		TestGame.RunUntil(() => false, 30);
 	}
 
+	/// <summary>Presses a summon's log button (the one its view binds to <paramref name="handler"/>); the log (the draws of
+	/// get_log_info) opens with its two rows, their lines returned.</summary>
+	internal static string[] Log(string view, string handler)
+	{
+		FUIButton button = null;
+		Assert.True(TestGame.RunUntil(() => (button = BaseView.showViewDic[view].GetComponentsInChildren<FUIButton>()
+			.FirstOrDefault(b => b.OnClickCallback?.Method.Name == handler)) != null && !FUIButton.isDisabledBtn && !TestGame.NetMask(), 300), "no " + handler);
+		UICamera.Click(button.gameObject);
+		Transform rows = null;
+		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic[view].GetComponentsInChildren<BaseViewWidgets>()
+			.FirstOrDefault(w => w is LotteryLogWidget || w is LuckCardLogView)?.transform.Find("Container/Root/Container/Scroll View"))?.childCount == 2, 300));
+		return Enumerable.Range(0, 2).Select(i => rows.GetChild(i).Find("info").GetComponent<UILabel>().text).ToArray();
+	}
+
 	[Fact]
 	public void Gold_summon_draws_the_last_free_draw_and_the_card_then_shows_none_left()
 	{
@@ -38,6 +52,8 @@ public class LotteryTests
 		Assert.True(TestGame.RunUntil(() => (back = TestGame.Find<FUIButton>("LotteryView", "BackBtn"))?.OnClickCallback != null, 1200));
 		UICamera.Click(back.gameObject);
 		Assert.True(TestGame.RunUntil(() => des.GetComponent<UILabel>().text == "Summon"));
+		Assert.Equal(new[] { "Vela drew Stamina Potion x2", "Ayla drew Gold x5000" }, Log("LotteryView", "OnClickShowLogWidget"));
+		Assert.Contains("/sgame/lucky_draw/get_log_info {type: 1}", TestGame.Server.Requests);
 		TestGame.Stop();
 	}
 
@@ -250,6 +266,7 @@ public class LotteryTests
 		ActivityTests.OpenFromCity("TopicLottery", Topic, ActivityTests.Replies("/sgame/active_port/lucky_draw", "{6,0,[{prop,15001,1},{rmb,50}],[{prop,3501,1}]}"));
 		Assert.Equal("Free", ActivityTests.Text("One", "PriceOne", Topic));
 		Assert.Equal("X2000", ActivityTests.Text("Ten", "PriceTen", Topic));
+		Assert.Equal(new[] { "Kira drew Silver Chest x1", "Orin drew Gold x2000" }, Log(Topic, "LookLog")); // its log, before a draw hides the screen
 		TestGame.Click(Topic, "One");
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Under("RewardItemContainer", null, Topic).childCount == 2, 600));
 		Assert.Contains("active_sid: 2107, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
@@ -332,6 +349,7 @@ public class LotteryTests
 		ActivityTests.OpenFromCity("LuckSummonBtn", Luck);
 		Assert.Equal("Featured rate x2", Role("Content/roleShow/Label").GetComponent<UILabel>().text);
 		Assert.True(Role("Content/one/freeLabel").gameObject.activeSelf);
+		Assert.Equal(new[] { "Kira won Silver Chest x1!", "Orin won Gold x2000!" }, Log(Luck, "OnAwardsListBtn")); // its log, before a draw hides the screen
 		UICamera.Click(Role("Content/one").gameObject);
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/active_port/lucky_draw").Length == 1));
 		Assert.Contains("sid: 3791, num: 0", ActivityTests.Sent("/sgame/appoint_buy/appoint_buy").Single());

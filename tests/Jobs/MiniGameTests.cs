@@ -223,6 +223,7 @@ public class MiniGameTests
 		Assert.Contains("active_sid: 2406", Sent("/sgame/active_port/active_lucky_fruit").Single());
 		Assert.True(Says(LA, "My points: 150", "myPoint"));
 		Assert.Equal(1, BagModel.inst.GetItemBySid("16001").count);
+		Assert.Equal(new[] { "Kira drew Silver Chest x1", "Orin drew Gold x2000" }, LotteryTests.Log(LA, "OnLogClick"));
 		TestGame.Stop();
 	}
 
