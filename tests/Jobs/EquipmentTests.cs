@@ -260,31 +260,41 @@ public class EquipmentTests
 		TestGame.Stop();
 	}
 
-	static AltarHeroHead[] Heads(AltarChooseRoleWidget picker) => picker.GetComponentsInChildren<AltarHeroHead>().Where(h => h.transform.parent.name == "list").ToArray();
+	/// <summary>Opens slot 1's hero picker (its heroes listed, no exception logged), picks the hero and confirms (and the
+	/// slot's props going down, if it asks); the altar's reply puts that hero on slot 1.</summary>
+	static void PutOnSlot1(string hero)
+	{
+		var log = new StringWriter();
+		var old = System.Console.Out;
+		System.Console.SetOut(log);
+		AltarChooseRoleWidget picker = null;
+		try
+		{
+			Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GodsAltarView"].transform.Find("Content/RolesRoot/1/Base").GetComponent<BoxCollider>().enabled, 300)); // once the stars' change has played
+			PressAt("GodsAltarView", "Content/RolesRoot/1/Base");
+			Assert.True(TestGame.RunUntil(() => (picker = BaseView.showViewDic["GodsAltarView"].GetComponentInChildren<AltarChooseRoleWidget>()) != null
+				&& picker.GetComponentsInChildren<AltarHeroHead>().Count(h => h.transform.parent.name == "list") == 2, 300));
+		}
+		finally { System.Console.SetOut(old); }
+		Assert.DoesNotContain("Exception", log.ToString());
+		UICamera.Click(picker.GetComponentsInChildren<AltarHeroHead>().Single(h => h.transform.parent.name == "list" && h.mRoleData.Sid == hero).transform.Find("hero").gameObject);
+		Tap<AltarChooseRoleWidget>("GodsAltarView", "ConfirmBtn");
+		if (TestGame.RunUntil(() => TestGame.Shown("MessageBoxView") || TestGame.Server.Requests.Any(q => q.Contains("1," + hero + "\"")), 120) && TestGame.Shown("MessageBoxView"))
+			TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => GodsAltarModel.inst.altarInfo.altarAllSlots[1].heroId == hero
+			&& BaseView.showViewDic["GodsAltarView"].GetComponentInChildren<AltarChooseRoleWidget>(true) == null, 300)); // the picker closed
+	}
 
 	[Fact]
-	public void The_altar_s_slot_takes_the_hero_picked_from_a_picker_showing_a_4_star_hero()
+	public void The_altar_s_slot_takes_each_hero_picked_from_a_picker_showing_a_4_star_hero()
 	{
 		OpenHub(true, r => TestGame.Reply(r, "/sgame/altar/get_altar_info", "{1,[{1,\"101\",4,1}],[{\"101\",4},{\"102\",2}]}")); // Arlen raised to 4 stars
 		PressAt("ArtifactMainEntryView", "Content/grid/Altar");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodsAltarView") && GodsAltarModel.inst.altarInfo != null, 600));
-		var log = new StringWriter();
-		var old = System.Console.Out;
-		System.Console.SetOut(log);
-		PressAt("GodsAltarView", "Content/RolesRoot/1/Base");
-		AltarChooseRoleWidget picker = null;
-		try
-		{
-			Assert.True(TestGame.RunUntil(() => (picker = BaseView.showViewDic["GodsAltarView"].GetComponentInChildren<AltarChooseRoleWidget>()) != null
-				&& Heads(picker).Length == 2, 300));
-		}
-		finally { System.Console.SetOut(old); }
-		Assert.DoesNotContain("Exception", log.ToString()); // Arlen's props read by his 4 stars
-		UICamera.Click(Heads(picker).Single(h => h.name == "2").transform.Find("hero").gameObject);
-		Tap<AltarChooseRoleWidget>("GodsAltarView", "ConfirmBtn");
-		TestGame.Click("MessageBoxView", "Btn2"); // the slot's props go down from 4 stars to 2: confirmed
-		Assert.True(TestGame.RunUntil(() => GodsAltarModel.inst.altarInfo.altarAllSlots[1].heroId == "102", 300));
-		Assert.Contains("/sgame/altar/up_hero {array: \"1,102\", type: \"0\"}", TestGame.Server.Requests);
+		PutOnSlot1("102"); // the picker reads Arlen's props by his 4 stars
+		PutOnSlot1("101");
+		Assert.Equal(new[] { "/sgame/altar/up_hero {array: \"1,102\", type: \"0\"}", "/sgame/altar/up_hero {array: \"1,101\", type: \"0\"}" },
+			TestGame.Server.Requests.Where(q => q.StartsWith("/sgame/altar/up_hero")));
 		TestGame.Stop();
 	}
 
