@@ -21,9 +21,6 @@ public class EquipmentTests
 
 	static void OpenBag(string replies = null, int items = 4)
 	{
-		// The bag's chests: /sgame/storage/use answers with their awards (the default reply is an item used on a hero).
-		replies = replies ?? TestGame.Replies();
-		TestGame.Reply(replies, "/sgame/storage/use", "[{role_money,500},{rmb,20}]");
 		TestGame.StartAsReturningPlayer(replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
 		TestGame.Click("MainUIView", "Bag");
@@ -97,6 +94,7 @@ public class EquipmentTests
 		Tap<CommonGetSelectRewardsView>("BagItemView", "PleaseSelectReward");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("15002").count == 1));
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/use") && q.Contains("select_index: \"2\"") && q.Contains("num: 1"));
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentInChildren<CommonGetAwardView>() != null));
 		TestGame.Stop();
 	}
 
@@ -261,6 +259,44 @@ public class EquipmentTests
 		TestGame.Stop();
 	}
 
+	/// <summary>Opens slot 1's hero picker (its heroes listed, no exception logged), picks the hero and confirms (and the
+	/// slot's props going down, if it asks); the altar's reply puts that hero on slot 1.</summary>
+	static void PutOnSlot1(string hero)
+	{
+		var log = new StringWriter();
+		var old = System.Console.Out;
+		System.Console.SetOut(log);
+		AltarChooseRoleWidget picker = null;
+		try
+		{
+			Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GodsAltarView"].transform.Find("Content/RolesRoot/1/Base").GetComponent<BoxCollider>().enabled, 300)); // once the stars' change has played
+			PressAt("GodsAltarView", "Content/RolesRoot/1/Base");
+			Assert.True(TestGame.RunUntil(() => (picker = BaseView.showViewDic["GodsAltarView"].GetComponentInChildren<AltarChooseRoleWidget>()) != null
+				&& picker.GetComponentsInChildren<AltarHeroHead>().Count(h => h.transform.parent.name == "list") == 2, 300));
+		}
+		finally { System.Console.SetOut(old); }
+		Assert.DoesNotContain("Exception", log.ToString());
+		UICamera.Click(picker.GetComponentsInChildren<AltarHeroHead>().Single(h => h.transform.parent.name == "list" && h.mRoleData.Sid == hero).transform.Find("hero").gameObject);
+		Tap<AltarChooseRoleWidget>("GodsAltarView", "ConfirmBtn");
+		if (TestGame.RunUntil(() => TestGame.Shown("MessageBoxView") || TestGame.Server.Requests.Any(q => q.Contains("1," + hero + "\"")), 120) && TestGame.Shown("MessageBoxView"))
+			TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => GodsAltarModel.inst.altarInfo.altarAllSlots[1].heroId == hero
+			&& BaseView.showViewDic["GodsAltarView"].GetComponentInChildren<AltarChooseRoleWidget>(true) == null, 300)); // the picker closed
+	}
+
+	[Fact]
+	public void The_altar_s_slot_takes_each_hero_picked_from_a_picker_showing_a_4_star_hero()
+	{
+		OpenHub(true, r => TestGame.Reply(r, "/sgame/altar/get_altar_info", "{1,[{1,\"101\",4,1}],[{\"101\",4},{\"102\",2}]}")); // Arlen raised to 4 stars
+		PressAt("ArtifactMainEntryView", "Content/grid/Altar");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodsAltarView") && GodsAltarModel.inst.altarInfo != null, 600));
+		PutOnSlot1("102"); // the picker reads Arlen's props by his 4 stars
+		PutOnSlot1("101");
+		Assert.Equal(new[] { "/sgame/altar/up_hero {array: \"1,102\", type: \"0\"}", "/sgame/altar/up_hero {array: \"1,101\", type: \"0\"}" },
+			TestGame.Server.Requests.Where(q => q.StartsWith("/sgame/altar/up_hero")));
+		TestGame.Stop();
+	}
+
 	[Fact]
 	public void The_altar_does_not_upgrade_with_too_few_stars()
 	{
@@ -297,9 +333,10 @@ public class EquipmentTests
 
 	/// <summary>A level 11 player (the arena opens at 10, so the second login step carries the arena reply) with 20 garb threads,
 	/// and Arlen at level 10 (exp 5000; a hero's level is capped by the player's) with the given garb.</summary>
-	internal static string ArlenAt10(string stole = "[]")
+	internal static string ArlenAt10(string stole = "[]", string replies = null)
 	{
-		string replies = TestGame.Replies(), user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
+		replies = replies ?? TestGame.Replies();
+		string user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
 		File.WriteAllText(user, File.ReadAllText(user).Replace("{1001,5}", "{1001,5},{2001,20}").Replace(" 1200,", " 5500,"));
 		string arena = System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(Path.Combine(replies, "sgame/arena/get_arena_info.txt")), "%[^\n]*", "");
 		File.WriteAllText(info, File.ReadAllText(info).Replace("none,          % 2 arena", arena + ", % 2 arena"));

@@ -186,7 +186,7 @@ public class MiniGameTests
 	[Fact]
 	public void Eliminate_buys_steps_once_and_not_beyond_the_purchases_left()
 	{
-		OpenFromCity("Eliminate", EL, Replies("/sgame/active_port/active_eliminate", "{8}"));
+		OpenFromCity("Eliminate", EL);
 		Press("CountCard", "Add", EL);
 		Press("buyBtn5", null, EL);
 		Assert.True(Tip("Not that many purchases left today."));
@@ -223,6 +223,7 @@ public class MiniGameTests
 		Assert.Contains("active_sid: 2406", Sent("/sgame/active_port/active_lucky_fruit").Single());
 		Assert.True(Says(LA, "My points: 150", "myPoint"));
 		Assert.Equal(1, BagModel.inst.GetItemBySid("16001").count);
+		Assert.Equal(new[] { "Kira drew Silver Chest x1", "Orin drew Gold x2000" }, LotteryTests.Log(LA, "OnLogClick"));
 		TestGame.Stop();
 	}
 
