@@ -143,6 +143,9 @@ public class PvpTests
 		Assert.NotNull(Sent("/sgame/arena/change_targets"));
 		Assert.Equal(0, ArenaModel.Inst.ArenaInfoData.FreeChangeTimes);
 		Assert.Equal(rmb, UserInfoModel.inst.RMB); // the free change costs nothing
+		Press("ArenaUIView", "DownRightRoot/BtnChangeChallenger"); // the next one is bought
+		EquipmentTests.Tap<ArenaComfirmView>("ArenaUIView", "BtnSure");
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == rmb - 10, 300)); // ArenaCostConfig 1's first buy
 		Done();
 	}
 
