@@ -225,6 +225,8 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label("ArenaMoreView", "currentGrid/1/Name") == "Rival Ana", 120));
 		Assert.Equal("My rank: 2", Label("ArenaMoreView", "Content/rank"));
 		Assert.Equal("/sgame/rank/get_rank {type: 9}", Sent("/sgame/rank/get_rank"));
+		Press("ArenaMoreView", "Content/Back/Bottoms/Tabs/BtnRecord"); // my fights, by seconds since each
+		Assert.True(TestGame.RunUntil(() => Label("ArenaMoreView", "ArenaRecord(Clone)/Content/ItemContent/Grid/1/time") == "1 h ago", 120));
 		Done();
 	}
 
