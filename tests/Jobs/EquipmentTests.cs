@@ -263,6 +263,18 @@ public class EquipmentTests
 	/// slot's props going down, if it asks); the altar's reply puts that hero on slot 1.</summary>
 	static void PutOnSlot1(string hero)
 	{
+		var picker = Slot1Picker();
+		UICamera.Click(picker.GetComponentsInChildren<AltarHeroHead>().Single(h => h.transform.parent.name == "list" && h.mRoleData.Sid == hero).transform.Find("hero").gameObject);
+		Tap<AltarChooseRoleWidget>("GodsAltarView", "ConfirmBtn");
+		if (TestGame.RunUntil(() => TestGame.Shown("MessageBoxView") || TestGame.Server.Requests.Any(q => q.Contains("1," + hero + "\"")), 120) && TestGame.Shown("MessageBoxView"))
+			TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => GodsAltarModel.inst.altarInfo.altarAllSlots[1].heroId == hero
+			&& BaseView.showViewDic["GodsAltarView"].GetComponentInChildren<AltarChooseRoleWidget>(true) == null, 300)); // the picker closed
+	}
+
+	/// <summary>Opens slot 1's hero picker, its heroes listed, no exception logged.</summary>
+	static AltarChooseRoleWidget Slot1Picker()
+	{
 		var log = new StringWriter();
 		var old = System.Console.Out;
 		System.Console.SetOut(log);
@@ -276,23 +288,23 @@ public class EquipmentTests
 		}
 		finally { System.Console.SetOut(old); }
 		Assert.DoesNotContain("Exception", log.ToString());
-		UICamera.Click(picker.GetComponentsInChildren<AltarHeroHead>().Single(h => h.transform.parent.name == "list" && h.mRoleData.Sid == hero).transform.Find("hero").gameObject);
-		Tap<AltarChooseRoleWidget>("GodsAltarView", "ConfirmBtn");
-		if (TestGame.RunUntil(() => TestGame.Shown("MessageBoxView") || TestGame.Server.Requests.Any(q => q.Contains("1," + hero + "\"")), 120) && TestGame.Shown("MessageBoxView"))
-			TestGame.Click("MessageBoxView", "Btn2");
-		Assert.True(TestGame.RunUntil(() => GodsAltarModel.inst.altarInfo.altarAllSlots[1].heroId == hero
-			&& BaseView.showViewDic["GodsAltarView"].GetComponentInChildren<AltarChooseRoleWidget>(true) == null, 300)); // the picker closed
+		return picker;
 	}
 
 	[Fact]
 	public void The_altar_s_slot_takes_each_hero_picked_from_a_picker_showing_a_4_star_hero()
 	{
-		OpenHub(true, r => TestGame.Reply(r, "/sgame/altar/get_altar_info", "{1,[{1,\"101\",4,1}],[{\"101\",4},{\"102\",2}]}")); // Arlen raised to 4 stars
+		OpenHub(true); // the shipped altar: Arlen at 3 stars on slot 1
 		PressAt("ArtifactMainEntryView", "Content/grid/Altar");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodsAltarView") && GodsAltarModel.inst.altarInfo != null, 600));
+		// Arlen's 4th star from his picker (AltarActivationPropConfig 101: 4000 gold); up_hero type 1 raises him
+		UICamera.Click(Slot1Picker().transform.Find("Content/PropInfo/Scroll/Grid/4/State2").gameObject);
+		Tap<AltarUpgradeWidget>("GodsAltarView", "Btn");
+		Assert.True(TestGame.RunUntil(() => GodsAltarModel.inst.altarInfo.altarAllSlots[1].starCount == 4, 300));
+		Assert.Equal(6000, UserInfoModel.inst.Gold);
 		PutOnSlot1("102"); // the picker reads Arlen's props by his 4 stars
 		PutOnSlot1("101");
-		Assert.Equal(new[] { "/sgame/altar/up_hero {array: \"1,102\", type: \"0\"}", "/sgame/altar/up_hero {array: \"1,101\", type: \"0\"}" },
+		Assert.Equal(new[] { "/sgame/altar/up_hero {array: \"1,101\", type: \"1\"}", "/sgame/altar/up_hero {array: \"1,102\", type: \"0\"}", "/sgame/altar/up_hero {array: \"1,101\", type: \"0\"}" },
 			TestGame.Server.Requests.Where(q => q.StartsWith("/sgame/altar/up_hero")));
 		TestGame.Stop();
 	}
