@@ -105,6 +105,8 @@ public class MainCityTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelUpView") && TestGame.Find<FUILabel>("LevelUpView", "2") != null, 30 * 20));
 		Assert.Equal(new[] { "Team level", "5", "6" }, Row("0"));
 		Assert.Equal(new[] { "Stamina limit", "65", "66" }, Row("2"));
+		Assert.Equal(new[] { "Opens at level 10", "Arena", "Reach level 10 to open the Arena." }, new[] { "Title/Label", "Content/Name", "Content/Info" }
+			.Select(p => BaseView.showViewDic["LevelUpView"].transform.Find("Content/OpenFun/" + p).GetComponent<FUILabel>().text)); // the next unlock's notice
 		Assert.Contains("/sgame/role/get_fun_times {}", TestGame.Server.Requests);
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.PvePoint == 64));
 		Assert.Contains("/sgame/role/get_role_pve {}", TestGame.Server.Requests);
