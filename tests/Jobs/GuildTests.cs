@@ -255,6 +255,25 @@ public class GuildTests
 	}
 
 	[Fact]
+	public void A_trial_weak_point_shows_its_boss_and_the_hp_left()
+	{
+		OpenActivity<ArmyTrialView>("3");
+		TestGame.Click("ArmyTrialView", "LevelTrial");
+		LevelBossTrialView trial = null;
+		Transform point = null; // the first boss's (ArmyLevelBossTrialCfg 1) first weak point
+		Assert.True(TestGame.RunUntil(() => (trial = BaseView.showViewDic["ArmyTrialView"].GetComponentInChildren<LevelBossTrialView>()) != null
+			&& (point = trial.GetComponentsInChildren<FUIButton>().Select(b => b.transform).FirstOrDefault(b => b.Find("Name")?.GetComponent<FUILabel>().text == "Weak point 1")) != null));
+		Assert.Equal("Tries left: 2", trial.UI_TrialNum.text);
+		UICamera.Click(point.gameObject);
+		LevelBossDescView desc = null;
+		Assert.True(TestGame.RunUntil(() => (desc = BaseView.showViewDic["ArmyTrialView"].GetComponentInChildren<LevelBossDescView>()) != null && Label(desc, "Content/foot/roleName").text != ""));
+		Assert.Equal("Stone Golem", Label(desc, "Content/foot/roleName").text); // its bossId a RoleConfig row
+		Assert.Equal("80.00%", Label(desc, "Content/foot/hp/percent").text);
+		Assert.Equal(new[] { "/sgame/army_duplicate_port/get_duplicate_boss_hp {duplicate_id: 1, id: 1}" }, Sent("/sgame/army_duplicate_port/get_duplicate_boss_hp"));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void A_feast_is_held_with_its_scroll_and_not_without_one()
 	{
 		OpenActivity<ArmyFeastView>("4");
