@@ -19,7 +19,7 @@ public class EquipmentTests
 	static bool Tip(string text) => TestGame.RunUntil(() => TestGame.Shown("SmallTipsView")
 		&& BaseView.showViewDic["SmallTipsView"].GetComponentsInChildren<SmallTipsItem>().Any(i => i.UI_Label.text == text), 120);
 
-	static void OpenBag(string replies = null, int items = 4)
+	static void OpenBag(string replies = null, int items = 5)
 	{
 		TestGame.StartAsReturningPlayer(replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
@@ -48,8 +48,27 @@ public class EquipmentTests
 		Tap<BagTreasureUseView>("BagItemView", "BtnSell");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("15001") == null));
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/use") && q.Contains("sid: 15001") && q.Contains("num: 3"));
-		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentInChildren<CommonGetAwardView>() != null));
-		Assert.True(TestGame.RunUntil(() => Rows().Length == 3));
+		Tap<CommonGetAwardView>("BagItemView", "ok"); // the awards are credited as their view closes
+		// the chests' ten potion shards and the bag's ten fuse on their own: 20 shards, 2 potions, AutomaticFuseConfig's 100 gold
+		Assert.True(TestGame.RunUntil(() => Rows().Length == 3 && BagModel.inst.GetItemBySid("1001").count == 7));
+		Assert.Contains("/sgame/equipment/equip_compound {num: 2, sid: 1001}", TestGame.Server.Requests);
+		Assert.Null(BagModel.inst.GetItemBySid("4001"));
+		Assert.Equal(10400, UserInfoModel.inst.Gold);
+		Assert.True(Tip("[46e441] 20 Potion Shard fused into 2 Stamina Potion[-]"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Ten_potion_shards_are_combined_in_the_bag_into_a_potion_for_their_gold()
+	{
+		OpenBag();
+		Pick("4001");
+		TestGame.Click("BagItemView", "BtnEquipInfo");
+		Tap<BagItemCompositeView>("BagItemView", "BtnComposite");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("4001") == null));
+		Assert.Contains("/sgame/equipment/equip_compound {num: 1, sid: 1001}", TestGame.Server.Requests);
+		Assert.Equal(6, BagModel.inst.GetItemBySid("1001").count);
+		Assert.Equal(9900, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}
 
