@@ -69,6 +69,7 @@ public class EquipmentTests
 		Assert.Contains("/sgame/equipment/equip_compound {num: 1, sid: 1001}", TestGame.Server.Requests);
 		Assert.Equal(6, BagModel.inst.GetItemBySid("1001").count);
 		Assert.Equal(9900, UserInfoModel.inst.Gold);
+		Assert.True(Tip("[46e441]Made!"));
 		TestGame.Stop();
 	}
 
