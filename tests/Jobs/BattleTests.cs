@@ -9,27 +9,35 @@ public class BattleTests
 
 	/// <summary>Stage 1-1 (or the newest stage) from the main city up to the attack button; the fight then runs on the shipped
 	/// duplicate/fight and fight/result replies, or on a result a test gives (its awards).</summary>
-	internal static void EnterStage(string[] team, string replies = null, string stage = "1001", string result = null)
+	internal static void EnterStage(string[] team, string replies = null, string stage = "1001", string result = null, string[] owned = null)
 	{
 		replies = replies ?? TestGame.Replies();
-		TestGame.Reply(replies, "/sgame/hero/get_hero_info", "{hero,{" + string.Join(",", team.Select(s => "{\"" + s + "\"" + Hero)) + "}}");
+		TestGame.Reply(replies, "/sgame/hero/get_hero_info", "{hero,{" + string.Join(",", (owned ?? team).Select(s => "{\"" + s + "\"" + Hero)) + "}}");
 		if (result != null) TestGame.Reply(replies, "/sgame/fight/result", result);
 		TestGame.StartAsReturningPlayer(replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
 
 		TestGame.Click("MainUIView", "Level");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 600));
+		Attack(team, (owned ?? team).Length);
+	}
+
+	/// <summary>The newest stage's lineup from the stage screen: the team picked, then attack (a team short of the heroes
+	/// listed fights anyway).</summary>
+	static void Attack(string[] team, int listed)
+	{
 		TestGame.Click("LevelView", "GoNextLevel");
 		TestGame.Click("LevelView", "next");
-		Assert.True(TestGame.RunUntil(() => Heroes().Length >= team.Length, 300));
+		Assert.True(TestGame.RunUntil(() => Heroes().Length >= listed, 300));
 		foreach (RecordRole r in Heroes())
 			if (team.Contains(r.Role.Sid)) UICamera.Click(r.transform.Find("hero").gameObject);
 		TestGame.Click("LevelView", "attack");
+		if (listed > team.Length) TestGame.Click("MessageBoxView", "Btn2");
 	}
 
-	internal static void Fight(string[] team, string replies = null, string stage = "1001", string result = null)
+	internal static void Fight(string[] team, string replies = null, string stage = "1001", string result = null, string[] owned = null)
 	{
-		EnterStage(team, replies, stage, result);
+		EnterStage(team, replies, stage, result, owned);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/fight") && q.Contains("array: \"" + string.Join(",", team) + "\"") && q.Contains("sid: " + stage));
 	}
@@ -54,14 +62,29 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void A_single_level_1_hero_is_too_weak_and_loses()
+	public void A_single_level_1_hero_is_too_weak_and_loses_and_the_fight_after_it_runs_like_the_first()
 	{
-		Fight(new[] { "101" });
+		Fight(new[] { "101" }, owned: new[] { "101", "102" });
 		Assert.Equal(0, BattleSceneManager.inst.GameOverCamp);
 		Assert.NotEmpty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameFailView>(true));
 		Assert.Empty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true));
 		Assert.Contains("fight_over: \"0\"", Upload());
 		Assert.False(LevelModel.inst.CheckLevelPass("1001")); // the result answers the lost fight: the stage stays unpassed
+
+		// Won by two after it, to its result with no exception: no role view of the lost fight is left in the depth lists.
+		TestGame.Click("GameOverView", "next");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 900));
+		var log = new System.IO.StringWriter();
+		var old = System.Console.Out;
+		System.Console.SetOut(log);
+		try
+		{
+			Attack(new[] { "101", "102" }, 2);
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		}
+		finally { System.Console.SetOut(old); }
+		Assert.DoesNotContain("Exception", log.ToString());
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		TestGame.Stop();
 	}
 }

@@ -110,7 +110,7 @@ namespace BattleSystem
 
 		public void Update(double dt)
 		{
-			if (!mInited) Init();
+			if (!mInited) return;
 			if (GameOverDefeatCamp != -1 || IsDispose) return;
 			if (mSkip)
 			{
