@@ -269,7 +269,7 @@ public class ClimbTowerView : BaseView
 				GlobalEvent.dispatchAsync(eEventName.BattleUIShow);
 				Close();
 				mModel.ConsumeFightCount(roles);
-			});
+			}, true);
 		}, string.Join(",", roles));
 	}
 

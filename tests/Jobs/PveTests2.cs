@@ -41,6 +41,25 @@ public class PveTests2
 		Assert.Equal(2, ClimbTowerModel.Inst.FightCount);
 		Assert.Equal(1, ClimbTowerModel.Inst.GetRoleRemainingFightCount("102"));
 		Assert.Equal("Defeat every enemy.", EquipmentTests.Label("BattleView", "Content/Tittle/FighterEx/show/Label"));
+
+		// Won, next goes back to the tower at the round after it (get_info after the fight), with no exception.
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		var log = new System.IO.StringWriter();
+		var old = System.Console.Out;
+		System.Console.SetOut(log);
+		try
+		{
+			TestGame.Click("GameOverView", "next");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("ClimbTowerView") && EquipmentTests.Label("ClimbTowerView", "Content/RoundInfo/Number") == "Round 2", 900));
+			TestGame.RunUntil(() => false, 60);
+		}
+		finally { System.Console.SetOut(old); }
+		Assert.DoesNotContain("Exception", log.ToString());
+		Assert.False(TestGame.Shown("BattleView"));
+		Assert.False(TestGame.Shown("MessageBoxView"));
+		Assert.Equal("Floor of Aries", EquipmentTests.Label("ClimbTowerView", "Content/Top/FloorInfo/Name"));
+		Assert.Equal("3", EquipmentTests.Label("ClimbTowerView", "Content/Bottom/Fight/Num"));
 		TestGame.Stop();
 	}
 
