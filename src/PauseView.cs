@@ -108,6 +108,8 @@ public class PauseView : BaseView
         }
         else if (levelConfig.type == Def.eSceneType.PVE || levelConfig.type == Def.eSceneType.EmFuBen)
         {
+            // As BattleView's own way out: a story chat still open is stopped first.
+            if (getView<StoryChatView>()) GameStoryManager.s_instance.OnStopGameStory();
             BattleSceneManager.inst.ExitScene(false);
             // The battle scene is torn down at once, but the battle UI and screen mask close only
             // after the level screen reports completion, so no bare frame shows in between.
