@@ -230,6 +230,22 @@ public class PveTests2
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 900));
 		Assert.Contains("sid_zhang: 1, sid_kai: 101, sid: 1001, array: \"10", ActivityTests.Sent("/sgame/practice_port/fight").Single());
 		Assert.Equal(new[] { "103", "104" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
+
+		// Won, to its win screen with no exception.
+		var log = new System.IO.StringWriter();
+		var old = System.Console.Out;
+		System.Console.SetOut(log);
+		try
+		{
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+			TestGame.RunUntil(() => false, 120);
+		}
+		finally { System.Console.SetOut(old); }
+		var fr = BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true).Single().transform.Find("win/FetterRoadPanel");
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		Assert.DoesNotContain("Exception", log.ToString());
+		Assert.Equal("Guard defeated!", fr.Find("WinLab").GetComponent<FUILabel>().text);
+		Assert.Equal(3, fr.Find("Stars").Cast<Transform>().Count(t => t.gameObject.activeSelf)); // the star and two copies: the result's three
 		TestGame.Stop();
 	}
 
