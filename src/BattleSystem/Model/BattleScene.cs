@@ -110,7 +110,7 @@ namespace BattleSystem
 
 		public void Update(double dt)
 		{
-			if (!mInited) return;
+			if (!mInited) Init();
 			if (GameOverDefeatCamp != -1 || IsDispose) return;
 			if (mSkip)
 			{
