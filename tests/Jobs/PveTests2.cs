@@ -41,6 +41,25 @@ public class PveTests2
 		Assert.Equal(2, ClimbTowerModel.Inst.FightCount);
 		Assert.Equal(1, ClimbTowerModel.Inst.GetRoleRemainingFightCount("102"));
 		Assert.Equal("Defeat every enemy.", EquipmentTests.Label("BattleView", "Content/Tittle/FighterEx/show/Label"));
+
+		// Won, next goes back to the tower at the round after it (get_info after the fight), with no exception.
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		var log = new System.IO.StringWriter();
+		var old = System.Console.Out;
+		System.Console.SetOut(log);
+		try
+		{
+			TestGame.Click("GameOverView", "next");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("ClimbTowerView") && EquipmentTests.Label("ClimbTowerView", "Content/RoundInfo/Number") == "Round 2", 900));
+			TestGame.RunUntil(() => false, 60);
+		}
+		finally { System.Console.SetOut(old); }
+		Assert.DoesNotContain("Exception", log.ToString());
+		Assert.False(TestGame.Shown("BattleView"));
+		Assert.False(TestGame.Shown("MessageBoxView"));
+		Assert.Equal("Floor of Aries", EquipmentTests.Label("ClimbTowerView", "Content/Top/FloorInfo/Name"));
+		Assert.Equal("3", EquipmentTests.Label("ClimbTowerView", "Content/Bottom/Fight/Num"));
 		TestGame.Stop();
 	}
 
@@ -211,6 +230,22 @@ public class PveTests2
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 900));
 		Assert.Contains("sid_zhang: 1, sid_kai: 101, sid: 1001, array: \"10", ActivityTests.Sent("/sgame/practice_port/fight").Single());
 		Assert.Equal(new[] { "103", "104" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
+
+		// Won, to its win screen with no exception.
+		var log = new System.IO.StringWriter();
+		var old = System.Console.Out;
+		System.Console.SetOut(log);
+		try
+		{
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+			TestGame.RunUntil(() => false, 120);
+		}
+		finally { System.Console.SetOut(old); }
+		var fr = BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true).Single().transform.Find("win/FetterRoadPanel");
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		Assert.DoesNotContain("Exception", log.ToString());
+		Assert.Equal("Guard defeated!", fr.Find("WinLab").GetComponent<FUILabel>().text);
+		Assert.Equal(3, fr.Find("Stars").Cast<Transform>().Count(t => t.gameObject.activeSelf)); // the star and two copies: the result's three
 		TestGame.Stop();
 	}
 
