@@ -592,8 +592,7 @@ public class BattleSceneManager : SceneManager {
         if (PauseCount == 0) {
             UpdateCamera();
             updateDepth();
-            // Battle logic starts one second after the scene was initialized (cacheComplete, after it clears the
-            // scene root): stepped before, the scene put its roles on the field and their views were cleared away.
+            // Battle logic starts one second after the scene was initialized.
             if (InitBattleSceneTime > 0 && Time.time - InitBattleSceneTime >= 1f)
             {
                 // After game over the scene keeps updating only until the game-over view exists.
