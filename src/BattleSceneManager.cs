@@ -807,6 +807,7 @@ public class BattleSceneManager : SceneManager {
         DisposeBattleScene();
         RolesDic[0].Clear();
         RolesDic[1].Clear();
+        foreach (List<BattleRoleView> row in mDepthList) if (row != null) row.Clear();
         // A new array is created, so a reference to the old one keeps the previous totals.
         campHurtData = new long[2];
         ClearEffect();  //清理战场上产生的特效

@@ -86,6 +86,10 @@ public class BattleTests
 		finally { System.Console.SetOut(old); }
 		Assert.DoesNotContain("Exception", log.ToString());
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		// The depth rows hold this fight's roles alone: the lost fight's survivors were cleared with its scene (else the rows
+		// grow a fight after another until their sort throws).
+		var rows = (System.Collections.Generic.List<BattleRoleView>[,])typeof(BattleSceneManager).GetField("mDepthList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(BattleSceneManager.inst);
+		Assert.All(rows.Cast<System.Collections.Generic.List<BattleRoleView>>().Where(r => r != null).SelectMany(r => r), v => Assert.Contains(v, BattleSceneManager.inst.RolesDic[0].Values.Concat(BattleSceneManager.inst.RolesDic[1].Values)));
 		TestGame.Stop();
 	}
 }
