@@ -253,16 +253,12 @@ public class ActivityTests2
 		const string V = "SaintiaActivityView";
 		OpenFromCity("SaintiaActivity", V);
 		Press("AdvInfo", "SwitchBtn", V);
-		var log = new System.IO.StringWriter();
-		var old = System.Console.Out;
-		System.Console.SetOut(log);
-		try
+		string log = TestGame.Logged(() =>
 		{
 			Press("ActivityRoot", "Activity_5", V);
 			Assert.True(TestGame.RunUntil(() => TestGame.Find<SaintiaVoteView>(V, "SaintiaVoteView(Clone)") != null, 300));
-		}
-		finally { System.Console.SetOut(old); }
-		Assert.DoesNotContain("not find config", log.ToString()); // ActivityConfig active_hero_guess
+		});
+		Assert.DoesNotContain("not find config", log); // ActivityConfig active_hero_guess
 		Press("SaintiaVoteView(Clone)", "bg/bg/options/2", V);
 		Press("SaintiaVoteView(Clone)", "bg/bg/confirm", V);
 		Assert.Contains("active_sid: 2032, times: 1", SentOnce("/sgame/active_port/active_hero_guess_vote"));

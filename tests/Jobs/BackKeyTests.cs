@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -29,13 +28,9 @@ public class BackKeyTests
 		ActivityTests.Press("102", "bg", Store);
 		TestGame.Click(Store, "BuyBtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
-		var log = new StringWriter();
-		var old = System.Console.Out;
-		System.Console.SetOut(log);
 		Engine.KeyUp = KeyCode.Escape;
-		try { Assert.True(TestGame.RunUntil(() => !TestGame.Shown("MessageBoxView"), 60)); }
-		finally { System.Console.SetOut(old); }
-		Assert.DoesNotContain("Exception", log.ToString());
+		string log = TestGame.Logged(() => Assert.True(TestGame.RunUntil(() => !TestGame.Shown("MessageBoxView"), 60)));
+		Assert.DoesNotContain("Exception", log);
 		Assert.True(TestGame.Shown(Store));
 		Assert.False(TestGame.Shown("ReChargeView"));
 		TestGame.Stop();

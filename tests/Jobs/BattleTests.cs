@@ -75,16 +75,12 @@ public class BattleTests
 		// Won by two after it, to its result with no exception: no role view of the lost fight is left in the depth lists.
 		TestGame.Click("GameOverView", "next");
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 900));
-		var log = new System.IO.StringWriter();
-		var old = System.Console.Out;
-		System.Console.SetOut(log);
-		try
+		string log = TestGame.Logged(() =>
 		{
 			Attack(new[] { "101", "102" }, 2);
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
-		}
-		finally { System.Console.SetOut(old); }
-		Assert.DoesNotContain("Exception", log.ToString());
+		});
+		Assert.DoesNotContain("Exception", log);
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		// The depth rows hold this fight's roles alone: the lost fight's survivors were cleared with its scene (else the rows
 		// grow a fight after another until their sort throws).

@@ -231,18 +231,14 @@ public class EquipmentTests
 		string replies = high ? Veteran() : PvpTests.Player(25300, TestGame.Replies());
 		data?.Invoke(replies);
 		if (high) TestGame.Reply(replies, "/sgame/role/get_user", File.ReadAllText(Path.Combine(replies, "sgame/role/get_user.txt")).Replace(" 74100,", " 100000,"));
-		var log = new StringWriter();
-		var old = System.Console.Out;
-		System.Console.SetOut(log);
-		try
+		string log = TestGame.Logged(() =>
 		{
 			MainCity(replies);
 			TestGame.Click("MainUIView", "Fete");
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArtifactMainEntryView"), 600));
 			TestGame.RunUntil(() => false, 30); // the hub's OnShow
-		}
-		finally { System.Console.SetOut(old); }
-		if (high) Assert.DoesNotContain("Exception", log.ToString());
+		});
+		if (high) Assert.DoesNotContain("Exception", log);
 	}
 
 	[Fact]
@@ -295,19 +291,15 @@ public class EquipmentTests
 	/// <summary>Opens slot 1's hero picker, its heroes listed, no exception logged.</summary>
 	static AltarChooseRoleWidget Slot1Picker()
 	{
-		var log = new StringWriter();
-		var old = System.Console.Out;
-		System.Console.SetOut(log);
 		AltarChooseRoleWidget picker = null;
-		try
+		string log = TestGame.Logged(() =>
 		{
 			Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GodsAltarView"].transform.Find("Content/RolesRoot/1/Base").GetComponent<BoxCollider>().enabled, 300)); // once the stars' change has played
 			PressAt("GodsAltarView", "Content/RolesRoot/1/Base");
 			Assert.True(TestGame.RunUntil(() => (picker = BaseView.showViewDic["GodsAltarView"].GetComponentInChildren<AltarChooseRoleWidget>()) != null
 				&& picker.GetComponentsInChildren<AltarHeroHead>().Count(h => h.transform.parent.name == "list") == 2, 300));
-		}
-		finally { System.Console.SetOut(old); }
-		Assert.DoesNotContain("Exception", log.ToString());
+		});
+		Assert.DoesNotContain("Exception", log);
 		return picker;
 	}
 

@@ -25,17 +25,13 @@ public class PveTests
 		// Stage 1-2, whose story chat plays as the fight starts: leaving stops it.
 		BattleTests.EnterStage(new[] { "101", "102", "103", "104", "105" }, MainCityTests.Won("{1001,0,0,1,3,0,0}"), "1002");
 		TestGame.Click("BattleView", "PauseBtn");
-		var log = new System.IO.StringWriter();
-		var old = System.Console.Out;
-		System.Console.SetOut(log);
-		try
+		string log = TestGame.Logged(() =>
 		{
 			TestGame.Click("PauseView", "exitButton");
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && !TestGame.Shown("BattleView") && !TestGame.Shown("PauseView"), 600));
 			TestGame.RunUntil(() => false, 300);
-		}
-		finally { System.Console.SetOut(old); }
-		Assert.DoesNotContain("Exception", log.ToString());
+		});
+		Assert.DoesNotContain("Exception", log);
 		Assert.False(TestGame.Shown("GameOverView"));
 		Assert.False(TestGame.Shown("StoryChatView"));
 		Assert.False(TestGame.Shown("StoryShowTextureView"));

@@ -45,17 +45,13 @@ public class PveTests2
 		// Won, next goes back to the tower at the round after it (get_info after the fight), with no exception.
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
-		var log = new System.IO.StringWriter();
-		var old = System.Console.Out;
-		System.Console.SetOut(log);
-		try
+		string log = TestGame.Logged(() =>
 		{
 			TestGame.Click("GameOverView", "next");
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("ClimbTowerView") && EquipmentTests.Label("ClimbTowerView", "Content/RoundInfo/Number") == "Round 2", 900));
 			TestGame.RunUntil(() => false, 60);
-		}
-		finally { System.Console.SetOut(old); }
-		Assert.DoesNotContain("Exception", log.ToString());
+		});
+		Assert.DoesNotContain("Exception", log);
 		Assert.False(TestGame.Shown("BattleView"));
 		Assert.False(TestGame.Shown("MessageBoxView"));
 		Assert.Equal("Floor of Aries", EquipmentTests.Label("ClimbTowerView", "Content/Top/FloorInfo/Name"));
@@ -232,18 +228,14 @@ public class PveTests2
 		Assert.Equal(new[] { "103", "104" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
 
 		// Won, to its win screen with no exception.
-		var log = new System.IO.StringWriter();
-		var old = System.Console.Out;
-		System.Console.SetOut(log);
-		try
+		string log = TestGame.Logged(() =>
 		{
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 			TestGame.RunUntil(() => false, 120);
-		}
-		finally { System.Console.SetOut(old); }
+		});
 		var fr = BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true).Single().transform.Find("win/FetterRoadPanel");
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
-		Assert.DoesNotContain("Exception", log.ToString());
+		Assert.DoesNotContain("Exception", log);
 		Assert.Equal("Guard defeated!", fr.Find("WinLab").GetComponent<FUILabel>().text);
 		Assert.Equal(3, fr.Find("Stars").Cast<Transform>().Count(t => t.gameObject.activeSelf)); // the star and two copies: the result's three
 		TestGame.Stop();

@@ -1111,17 +1111,13 @@ public class PvpTests
 	public void A_closed_summit_round_shows_its_over_box_and_closes()
 	{
 		City(5500, "/sgame/cross_arena_port/get_info", "{cross_arena_close,{1}}");
-		var log = new StringWriter();
-		var old = System.Console.Out;
-		System.Console.SetOut(log);
-		try
+		string log = TestGame.Logged(() =>
 		{
 			Panel("SummitPVPNet");
 			Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "This summit round is over.", 120));
 			TestGame.RunUntil(() => false, 30); // the view's get_info answered
-		}
-		finally { System.Console.SetOut(old); }
-		Assert.DoesNotContain("Exception", log.ToString());
+		});
+		Assert.DoesNotContain("Exception", log);
 		Press("MessageBoxView", "Content/Btn0");
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("SummitPVPNetView"), 120));
 		Done();

@@ -156,12 +156,8 @@ public class SocialTests
 		BuddyItem request = null;
 		Assert.True(TestGame.RunUntil(() => (request = Friends().SingleOrDefault(r => r.m_playerName.text == "Evan")) != null));
 		TestGame.RunUntil(() => false, 1); // the row made by the reply is drawn (and started) before the player can tap it
-		var log = new System.IO.StringWriter();
-		var old = System.Console.Out;
-		System.Console.SetOut(log);
-		try { UICamera.Click(request.m_button0.gameObject); }
-		finally { System.Console.SetOut(old); }
-		Assert.DoesNotContain("Exception", log.ToString());
+		string log = TestGame.Logged(() => UICamera.Click(request.m_button0.gameObject));
+		Assert.DoesNotContain("Exception", log);
 		Assert.True(ActivityTests.Tip("You and Evan are now friends."));
 		Assert.Equal("/sgame/relations/apply_handle {uid: \"10008\", type: 1}", ActivityTests.Sent("/sgame/relations/apply_handle").Single());
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/relations/get_relations").Length == 2)); // the requests tab asks for the lists again

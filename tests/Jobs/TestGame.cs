@@ -92,6 +92,17 @@ static class TestGame
 		return done();
 	}
 
+	/// <summary>What the program writes to the console while <paramref name="act"/> runs (its log: exceptions, config errors).</summary>
+	public static string Logged(Action act)
+	{
+		var log = new StringWriter();
+		TextWriter old = Console.Out;
+		Console.SetOut(log);
+		try { act(); }
+		finally { Console.SetOut(old); }
+		return log.ToString();
+	}
+
 	public static bool Shown(string view) => BaseView.showViewDic.ContainsKey(view);
 
 	/// <summary>This run's folder of reply copies; those of runs that have ended are deleted, so runs don't fill the disk.</summary>
