@@ -154,7 +154,6 @@ static class Art
 				Trigger2D(Add<BoxCollider2D>(p, "chooseRole/Content/tempRole/hero"), 10f);
 				Add<Rigidbody2D>(p, "chooseRole/Content/tempRole/hero");
 			} },
-		// The cloth trial's chapters: buttons named by their ClothTrialConfig (and LevelConfig) ids.
 		{ "UI/ClothUpSucessView", p => { foreach (string item in new[] { "Item1", "Item2" }) // an evolution's part before and after: its icon,
 			{                                                                            // its stage and, beside them, its stage marks
 				Transform t = new GameObject(item).transform;
@@ -163,6 +162,7 @@ static class Art
 				new GameObject("Stage", typeof(UISprite)).transform.SetParent(t, false);
 				Marks(t);
 			} } },
+		// The cloth trial's chapters: buttons named by their ClothTrialConfig (and LevelConfig) ids.
 		{ "UI/ClothTrialView", p => { Add<FUIButton>(p, "Content/Main/ChapterParent/35500"); Add<FUIButton>(p, "Content/Main/ChapterParent/35501"); } },
 		{ "UI/StolelPracticeView", p => { UIWidget board = Add<UIWidget>(p, "Content/PlayPanel/touchSize"); board.width = 1000; board.height = 500; } },
 		{ "UI/FeteGodView", p =>
