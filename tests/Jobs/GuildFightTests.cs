@@ -29,11 +29,13 @@ public class GuildFightTests
 		Assert.Equal(new[] { "Knights", "Ravens", "Iron Pass", "Sky Citadel" }, Enumerable.Range(0, 4).Select(i => GuildTests.Label(City(i), "name").text));
 		Assert.Equal("2", GuildTests.Label(City(0), "teamCount/count").text); // my legion's home shows its garrison, another's hides it
 		Assert.False(City(1).transform.Find("teamCount").gameObject.activeSelf);
+		Assert.Equal("3", GuildTests.Label(City(3), "teamCount/count").text); // unheld: its GuildFightNPCConfig row's three heroes
 		UICamera.Click(City(3).gameObject);
 		GuildFightCityDetailView detail = null;
 		Assert.True(TestGame.RunUntil(() => (detail = Widget<GuildFightCityDetailView>()) != null && GuildTests.Label(detail, "Content/tittleBg/tittle").text == "Sky Citadel"));
 		Assert.Equal(new[] { "/sgame/army_fight_port/get_city_info {cityid: 4}" }, ActivityTests.Sent("/sgame/army_fight_port/get_city_info"));
 		Assert.Equal("None", GuildTests.Label(detail, "Content/tittle/army/name").text);
+		Assert.Equal("1 teams", GuildTests.Label(detail, "Content/tittle/guardDes/count").text); // its guard
 		Assert.Equal("50 every 10 min", GuildTests.Label(detail, "Content/tittle/pointDes/pointRate").text);
 		Assert.Equal("Attacks 3/3", GuildTests.Label(AttackWithTheFirstTeam(), "attackTime").text);
 		Assert.True(ActivityTests.Tip("The city is taken."));
@@ -133,6 +135,7 @@ public class GuildFightTests
 		Transform map = AttackInTheTerritoryWar();
 		Assert.Equal("800", GuildTests.Label(map, "tittle/left/pointDes/point").text);
 		Assert.Equal("Lv.2", GuildTests.Label(map, "buffRoot/buff/lv").text); // GDSpeciaBuffConfig 1: two cities held
+		Assert.Equal("Lv.3", GuildTests.Label(map, "buffRoot/buff2/lv").text); // the support buff, GDSpeciaBuffConfig s1: first in support
 		Assert.Equal(new[] { "Knights", "Wolves", "Iron Pass", "Sky Citadel" }, Enumerable.Range(0, 4)
 			.Select(i => GuildTests.Label(map.Find("cityRoot/" + i).GetComponentsInChildren<GDCityItemView>(true).First(), "name").text));
 		Assert.True(ActivityTests.Tip("The city is taken."));
@@ -166,6 +169,7 @@ public class GuildFightTests
 			.Find("cityRoot/3").GetComponentsInChildren<GDCityItemView>(true).Any(), 300));
 		GDCityItemView citadel = map.Find("cityRoot/3").GetComponentsInChildren<GDCityItemView>(true).First();
 		Assert.True(TestGame.RunUntil(() => citadel.GetComponent<FUIButton>().OnClickCallback != null));
+		Assert.Equal("3", GuildTests.Label(citadel, "teamCount/count").text); // unheld: its GuildDefinitelyNPCConfig row's three heroes
 		UICamera.Click(citadel.gameObject);
 		FUIButton attack = null;
 		Assert.True(TestGame.RunUntil(() => (attack = map.GetComponentsInChildren<GDCityDetailView>().FirstOrDefault()?.transform.Find("Content/attackBtn").GetComponent<FUIButton>())?.OnClickCallback != null));
