@@ -6,8 +6,8 @@ using Xunit;
 public class GuildTests
 {
 	// A legion member's reply to get_army_info: {1, {id, name, badge, exp, declaration, state, members,
-	// position names, rank, skill points, [{position, [member]}], renames, applications}}.
-	internal const string MyLegion = "{1,{\"a1\",\"Knights\",\"1\",1500,\"Hold the line\",0,2,\"Chief,Vice,Elder,Elite,Member\",3,0,"
+	// position names, rank, appointed tech (TechEffectConfig), [{position, [member]}], renames, applications}}.
+	internal const string MyLegion = "{1,{\"a1\",\"Knights\",\"1\",1500,\"Hold the line\",0,2,\"Chief,Vice,Elder,Elite,Member\",3,10000,"
 		+ "[{1,[{\"10001\",\"Tester\",12000,\"101\",50,0,0}]},{5,[{\"10002\",\"Ayla\",3000,\"102\",10,0,1}]}],0,0}}";
 
 	static bool Tip(string text) => TestGame.RunUntil(() => TestGame.Shown("SmallTipsView")
@@ -187,6 +187,9 @@ public class GuildTests
 		Assert.Equal(new[] { "/sgame/army/donate_skill {armyuid: \"a1\", skill: 10000, type: 3, sid: \"9527\"}" }, Sent("/sgame/army/donate_skill"));
 		Assert.Equal(9000, UserInfoModel.inst.Gold);
 		Assert.Equal(60, SociatySystemModel.s_instance.m_AllContribution);
+		CommonGetAwardView award = BaseView.showViewDic["SociatySystemView"].GetComponentInChildren<CommonGetAwardView>();
+		Assert.True(TestGame.RunUntil(() => award.GetComponent<UIPanel>().AlphaVisible)); // the award shows
+		Assert.Equal("Contribution +10", Label(award, "Content/other/tips").text);
 		TestGame.Stop();
 	}
 

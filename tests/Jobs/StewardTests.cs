@@ -205,7 +205,7 @@ public class StewardTests
 		// In legion a1, whose chosen skill (slot 9) is tech 10000: the login's legion slots.
 		string replies = Player(""), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
 		File.WriteAllText(info, File.ReadAllText(info).Replace("{\"\",0,0,0,[],0,0,[],0,[]},{0,[]},[]", PvpTests.Term(replies, "sgame/army/get_role_army_info")
-			+ "," + GuildTests.MyLegion.Replace(",3,0,[", ",3,10000,[") + "," + PvpTests.Term(replies, "sgame/army/get_army_skills")));
+			+ "," + GuildTests.MyLegion + "," + PvpTests.Term(replies, "sgame/army/get_army_skills")));
 		Open(replies, "GroupButton");
 		Assert.Equal("Donated 0/3", State("Legion Donation"));
 		Assert.Equal("Opens at legion level 3", State("Legion Boss")); // the legion is level 2
