@@ -93,7 +93,8 @@ static class Art
 		{ "UI/NewYearActsView", p => Thumb(p, "Trade/exchangeCommView/Bg/") },
 		{ "UI/ActivityView/LotteryActivityViewNew", p => Thumb(p) },
 		{ "UI/ActivityView/LotteryExchangeView", p => Thumb(p) },
-		{ "UI/GameStoreView", p => Thumb(p, "otherBuy/Bg/itemInfoRoot/") }, // the shops' quantity popup (OtherStoreBuyView)
+		{ "UI/GameStoreView", p => { Thumb(p, "otherBuy/Bg/itemInfoRoot/"); // the shops' quantity popup (OtherStoreBuyView); the shops' tabs, one group, the black market's lit
+			foreach (string tab in new[] { "M", "SM", "JJC", "GA", "JT", "Saint", "ZH" }) { UIToggle t = Add<UIToggle>(p, "Content/Tabs/" + tab); t.group = 40; t.startsActive = tab == "M"; } } },
 		{ "UI/SpinPartyView", p => Thumb(p, "Shop/OtherBuy/Bg/itemInfoRoot/") }, // the party shop's, the same popup
 		{ "UI/HappyBuyView", p => Thumb(p, "Shop/Box/Bg/itemInfoRoot/") }, // the happy buy shop's (HappyBuyShopBoxItem)
 		{ "UI/ActivitySevenDayView", p => Add<UITable>(p, "ExchangeSevenView/item/src") },

@@ -29,11 +29,26 @@ public class ShopTests
 		TestGame.Stop();
 	}
 
+	static string Goods(string tab) => string.Join(",", BaseView.showViewDic[Store].transform.Find("Content/StoreContents/" + tab + "Panel/" + tab + "_list/Table")
+		.Cast<Transform>().Select(c => c.Find("name").GetComponent<UILabel>().text));
+
+	static void Tab(string tab)
+	{
+		UICamera.Click(TestGame.Find<UIToggle>(Store, tab).gameObject);
+		TestGame.RunUntil(() => false, 30);
+	}
+
 	[Fact]
-	public void Summon_shop_goods_are_bought_for_summon_tokens()
+	public void Store_tabs_list_their_goods_once_and_summon_shop_goods_are_bought_for_summon_tokens()
 	{
 		OpenFromCity("Store", Store);
 		Assert.True(TestGame.RunUntil(() => Has(Store, "102")));
+		Tab("M"); // the tab shown
+		Assert.Equal("Stamina Potion,Garb Thread", Goods("M"));
+		Tab("SM");
+		Assert.Equal(("", "Stamina Potion,Garb Thread"), (Goods("M"), Goods("SM")));
+		Tab("M");
+		Assert.Equal(("Stamina Potion,Garb Thread", ""), (Goods("M"), Goods("SM")));
 		UICamera.Click(TestGame.Find<UIToggle>(Store, "ZH").gameObject);
 		Assert.True(TestGame.RunUntil(() => Has(Store, "802")));
 		Assert.Equal("20", PvpTests.Label(Store, "Content/StoreContents/ZHPanel/res/value")); // the tokens held (item 3539)
