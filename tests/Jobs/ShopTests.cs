@@ -91,6 +91,18 @@ public class ShopTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void Legion_shop_lists_the_legion_s_goods_and_locks_the_slots_of_the_levels_above()
+	{
+		GuildTests.OpenGuild();
+		TestGame.Click("SociatySystemView", "Store");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(Store) && Goods("JT").Split(',').Length == 10)); // SociatyBaseConfig 1: shopCount
+		Assert.Equal(2, SociatySystemModel.s_instance.SociatyLv);
+		Assert.Equal("EXP Potion,Silver Chest,Garb Thread,Stamina Potion,Potion Shard,Garb Thread,Unlocks at legion level 3.,Unlocks at legion level 4.,"
+			+ "Unlocks at legion level 5.,Unlocks at legion level 6.", Goods("JT"));
+		TestGame.Stop();
+	}
+
 	/// <summary>The galaxy battle's countdown store, from the arena menu.</summary>
 	static CountdownItem[] CountdownStore()
 	{
