@@ -60,7 +60,8 @@ public class LotteryTests
 	[Fact]
 	public void Diamond_ten_summon_without_the_diamonds_sends_nothing()
 	{
-		OpenLottery();
+		Assert.DoesNotContain("LotteryExpItemConfig", TestGame.Logged(() => OpenLottery()));
+		Assert.Equal("Each diamond summon also gives Hero Exp Crystals.", Item(2).Find("tips").GetComponent<UILabel>().text); // LotteryExpItemConfig 2
 		Press(Item(2), "frontContent/btn");
 		Press(Item(2), "backContent/tenInfo/tenbtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
