@@ -175,6 +175,8 @@ public class LotteryTests
 	public void Time_limited_summon_draws_free_and_shows_the_new_points()
 	{
 		OpenTimeLimit();
+		Transform skills = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/skills/scroll/grid");
+		Assert.Equal(new[] { "1011", "1012" }, skills.GetComponentsInChildren<FUIButton>().Select(b => b.name)); // the featured hero 101's SkillConfig rows
 		Assert.Equal("My points: 30", TestGame.Find<UILabel>("TimeLimitLotteryView", "curPoint").text);
 		Assert.Equal("Free", ActivityTests.Text("oneLottery", "costResouce/cost", "TimeLimitLotteryView"));
 		UICamera.Click(ActivityTests.Under("oneLottery", "lotteryBtn", "TimeLimitLotteryView").gameObject);
