@@ -786,6 +786,7 @@ public class FunOpenManager
         }
         
         funoen.Flag = true;
+        funoen.ButtonState = eFunOpenButtonState.Normal;
         return funoen;
     }
 

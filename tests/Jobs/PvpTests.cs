@@ -1005,6 +1005,7 @@ public class PvpTests
 		City(38000); // level 28
 		Press("MainUIView", "battle(Clone)/Battle");
 		Assert.True(TestGame.RunUntil(() => Label("MainUIView", "battle(Clone)/Content/Grid/ServerWar/panel/tip") == "Opens at level 40", 120));
+		Assert.Equal(UIButtonColor.State.Disabled, At<FUIButton>("MainUIView", "battle(Clone)/Content/Grid/ServerWar").state);
 		int sent = TestGame.Server.Requests.Count;
 		Press("MainUIView", "battle(Clone)/Content/Grid/ServerWar");
 		Assert.True(ActivityTests.Tip("The server war is not open for you yet."));
@@ -1016,7 +1017,9 @@ public class PvpTests
 	public void Server_war_signs_up_two_teams_after_an_empty_one_is_refused()
 	{
 		City(82000); // level 40, where the server war opens
-		Panel("ServerWar");
+		Press("MainUIView", "battle(Clone)/Battle");
+		Assert.Equal(UIButtonColor.State.Normal, At<FUIButton>("MainUIView", "battle(Clone)/Content/Grid/ServerWar").state); // drawn open
+		Press("MainUIView", "battle(Clone)/Content/Grid/ServerWar");
 		Assert.True(TestGame.RunUntil(() => Label("ServerWarMatchView", "Content/LabelGroup/desc") == "Sign-up until 2025-12-18.", 300));
 		Assert.Equal("S1", Label("ServerWarMatchView", "Table/server(Clone)"));
 		Press("ServerWarMatchView", "Content/EnterFor/matchBtn");
