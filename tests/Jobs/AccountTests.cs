@@ -352,11 +352,11 @@ public class AccountTests
 		TestGame.Stop();
 	}
 
-	// A level-15 player (the legion opens) with no guide done: the main city's guide step (GuideConfig 10101) says its line
-	// and points at the legion button.
-	static string GuideSay(string finished)
+	// A level-15 player (the legion opens; exp gives another level) with no guide done: the main city's guide step (GuideConfig 10101)
+	// says its line and points at the legion button.
+	static string GuideSay(string finished, int exp = 12000)
 	{
-		MainCity(PvpTests.Player(12000, ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "[\"99999\"]", finished))));
+		MainCity(PvpTests.Player(exp, ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "[\"99999\"]", finished))));
 		GuideSayView say = null;
 		TestGame.RunUntil(() => (say = TestGame.Find<GuideSayView>("GuideView", "GuideSayView_102")) != null
 			&& say.transform.Find("Center/L/msg").GetComponent<FUILabel>().text != "", 300);
@@ -366,6 +366,8 @@ public class AccountTests
 	[Fact]
 	public void The_guide_of_a_new_player_points_at_the_legion_button_and_its_press_finishes_the_stage()
 	{
+		Assert.Null(GuideSay("[]", 1200)); // level 5: the step waits for the legion's level (15)
+		Assert.Null(GuideModel.inst.CurStageData);
 		Assert.Equal("Tap the Legion button to find a legion.", GuideSay("[]"));
 		Assert.Equal("1010", GuideModel.inst.CurStageData.stageId);
 		TestGame.Click("MainUIView", "Army");
