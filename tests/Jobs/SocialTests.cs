@@ -295,7 +295,7 @@ public class SocialTests
 	}
 
 	[Fact]
-	public void The_legion_ranking_lists_the_legions_by_vitality_and_a_row_opens_its_details()
+	public void The_legion_ranking_lists_the_legions_by_vitality_a_row_opens_its_details_and_their_war_levels_show()
 	{
 		OpenRanks();
 		TestGame.Click("RankView", "Union");
@@ -308,6 +308,10 @@ public class SocialTests
 		Assert.True(TestGame.RunUntil(() => (detail = Object.FindObjectOfType<RankUnionDetailInfo>()) != null, 300));
 		Assert.Equal("/sgame/army/get_army_rank_info {armyuid: \"a1\"}", ActivityTests.Sent("/sgame/army/get_army_rank_info").Single());
 		Assert.Equal("Hold the line", Text(detail.transform, "Content/info/declaration/declaration"));
+		TestGame.Click("RankView", "ArmyLevel"); // their war levels: 300 and 120 points reach GFLevelConfig 3 and 2
+		UISprite[] levels = null;
+		Assert.True(TestGame.RunUntil(() => (levels = BaseView.showViewDic["RankView"].GetComponentsInChildren<RankArmyLevelWidgets>().SelectMany(w => w.GetComponentsInChildren<UISprite>()).Where(l => l.name == "level").ToArray()).Length == 2));
+		Assert.Equal(new[] { "level_3", "level_2" }, levels.Select(l => l.spriteName));
 		TestGame.Stop();
 	}
 
