@@ -223,6 +223,7 @@ public class PvpTests
 		JoinMultiArena();
 		Press("ArenaMoreView", "Content/Back/Bottoms/Tabs/BtnRank"); // today's points ranking
 		Assert.True(TestGame.RunUntil(() => Label("ArenaMoreView", "currentGrid/1/Name") == "Rival Ana", 120));
+		Assert.Equal("Points: ", Label("ArenaMoreView", "currentGrid/1/points")); // a rival's row: not "My points"
 		Assert.Equal("My rank: 2", Label("ArenaMoreView", "Content/rank"));
 		Assert.Equal("/sgame/rank/get_rank {type: 9}", Sent("/sgame/rank/get_rank"));
 		Press("ArenaMoreView", "Content/Back/Bottoms/Tabs/BtnRecord"); // my fights, by seconds since each
@@ -485,6 +486,7 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Equal(0, BattleSceneManager.inst.GameOverCamp); // the winner's uid is mine
 		Assert.Equal(170, ThreeWorldModel.inst.integralCount);
+		Assert.Equal("Rewards", Label("GameOverView", "ThreeWorld/suit/title"));
 		Done();
 	}
 
