@@ -323,10 +323,23 @@ public class ActivityTests2
 		Assert.True(Tip("Clear the difficulty before it first."));
 		SaintiaFight(V, hard.parent.GetChild(0), "103", "lv: 1", "11");
 		TestGame.Click("GameOverView", "Jump");
+		SaintiaWon(54, "+1000", 50, 550); // 60 less its 6; its drop the gold, its first clear the diamonds
 		TestGame.Click("GameOverView", "next"); // back to the difficulties, the first cleared
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(V) && Under("DifficultyView", null, V).gameObject.activeInHierarchy, 900));
 		SaintiaFight(V, Under("DifficultyView", "Scroll View/Grid", V).GetChild(1), "104", "lv: 2", "12");
+		TestGame.Click("GameOverView", "Jump");
+		SaintiaWon(46, "+0", 100, 650);
 		TestGame.Stop();
+	}
+
+	/// <summary>A won Saintia fight's result: the stamina left, the gold it shows and the diamonds it lists and gives.</summary>
+	static void SaintiaWon(int stamina, string gold, int rmb, long rmbHeld)
+	{
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GameOverView"].GetComponentsInChildren<CommonItem>().Length == 1));
+		var award = (CommonResourceInfo)BaseView.showViewDic["GameOverView"].GetComponentInChildren<CommonItem>().baseData;
+		Assert.Equal((Def.GoodsResType.rmb, rmb), (award.Re_Type, award.Re_Num));
+		Assert.Equal(gold, Text("infos", "Table/gold/val", "GameOverView"));
+		Assert.Equal((stamina, rmbHeld), (UserInfoModel.inst.PvePoint, UserInfoModel.inst.RMB));
 	}
 
 	/// <summary>Presses a Saintia difficulty, fights it with one hero and waits for the result of the level it loaded.</summary>
