@@ -225,10 +225,15 @@ public class ReturnTests
 	public void Welcome_back_gift_shows_on_arrival_and_is_claimed_once()
 	{
 		const string G = "BackGiftView";
-		TestGame.StartAsReturningPlayer(Returning(Back.Replace(",1,7,", ",0,7,")));
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown(G), 600));
-		Assert.True(TestGame.RunUntil(() => Under("RewardGrid", null, G).childCount == 2));
+		string log = TestGame.Logged(() =>
+		{
+			TestGame.StartAsReturningPlayer(Returning(Back.Replace(",1,7,", ",0,7,")));
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown(G), 600));
+			Assert.True(TestGame.RunUntil(() => Under("RewardGrid", null, G).childCount == 2));
+		});
+		Assert.DoesNotContain("ItemRewardEffectConfig not find config", log);
 		Assert.Equal(new[] { "0/3", "1001/1" }, Under("RewardGrid", null, G).Cast<Transform>().Select(t => t.name));
+		Assert.True(TestGame.RunUntil(() => Under("RewardGrid", null, G).Cast<Transform>().All(t => t.GetComponentsInChildren<Transform>().Any(c => c.name == "SurroundEffect"))));
 		TestGame.Click(G, "OkBtn");
 		ActivityTests2.SentOnce("/sgame/reback/box");
 		CloseAwards(G);
