@@ -77,7 +77,7 @@ public class ReChargeProductItem : BaseViewWidgets
         {
             mPriceLabel.text = mJsonGoods.amount;
             mMoreBtn.gameObject.SetActive(false);
-            mNameLabel.text = mJsonGoods.rate + Lang.get("goodsResTypeName4");
+            mNameLabel.text = mJsonGoods.rate + " " + Lang.get("goodsResTypeName4");
         }
 
         mIcon.load("CoinIcon/" + mJsonGoods.desc2, () => 

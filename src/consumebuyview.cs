@@ -156,7 +156,7 @@ public class ConsumeBuyView : BaseViewWidgets
 
 	void LoadBuyItem (Transform itemTrans, ConsumeBuyData consumeBuy)
 	{
-		itemTrans.Find ("count").GetComponent<FUILabel> ().setText (Lang.get ("ScriptLang_98") + consumeBuy.rechargeNum + Lang.get ("goodsResTypeName4"));
+		itemTrans.Find ("count").GetComponent<FUILabel> ().setText (Lang.get ("ScriptLang_98") + consumeBuy.rechargeNum + " " + Lang.get ("goodsResTypeName4"));
 		itemTrans.Find ("buy/jindu").GetComponent<FUILabel> ().setText (consumeBuy.nowPlan + "/" + consumeBuy.rechargeNum);
 		SetCost (itemTrans.Find ("oldCost"), consumeBuy.oldCost);
 		SetCost (itemTrans.Find ("nowCost"), consumeBuy.nowCost);

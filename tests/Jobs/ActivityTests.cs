@@ -146,6 +146,7 @@ public class ActivityTests
 	public void Consume_buy_buys_an_unlocked_offer_at_its_price()
 	{
 		OpenTab("2001");
+		Assert.Equal("Spend 100 Diamonds", Text("1", "count"));
 		Assert.Equal("300/100", Text("1", "buy/jindu"));
 		Assert.Equal("Go", Text("2", "buy/Label"));
 		Press("1", "buy");

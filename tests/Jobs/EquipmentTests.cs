@@ -106,6 +106,7 @@ public class EquipmentTests
 		Pick("15002");
 		TestGame.Click("BagItemView", "BtnEquipInfo");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentsInChildren<SelectRewardsItem>().Length == 2, 300));
+		Assert.Equal(new[] { "Gold", "Diamonds" }, BaseView.showViewDic["BagItemView"].GetComponentsInChildren<SelectRewardsItem>().Select(i => i.transform.Find("name").GetComponent<UILabel>().text));
 		Tap<CommonGetSelectRewardsView>("BagItemView", "PleaseSelectReward");
 		Assert.True(Tip("Please select a reward"));
 		UICamera.Click(BaseView.showViewDic["BagItemView"].GetComponentsInChildren<SelectRewardsItem>()[1].gameObject);

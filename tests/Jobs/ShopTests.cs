@@ -127,7 +127,7 @@ public class ShopTests
 			OpenFromCity("ReCharge", "ReChargeView");
 			Assert.True(TestGame.RunUntil(() => Has("ReChargeView", "1") && Has("ReChargeView", "2") && Has("ReChargeView", "3"), 300));
 			Assert.Equal("0.99", Text("1", "PriceLabel", "ReChargeView")); // ReChargeConfig 1: amount the price, rate the diamonds
-			Assert.Equal("60 diamonds", Text("1", "NameLabel", "ReChargeView"));
+			Assert.Equal("60 Diamonds", Text("1", "NameLabel", "ReChargeView"));
 			Assert.Equal("4.99", Text("3", "PriceLabel", "ReChargeView"));
 			Press("3", null, "ReChargeView");
 			Assert.Contains("buy 3", asked);

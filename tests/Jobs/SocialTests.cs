@@ -81,6 +81,7 @@ public class SocialTests
 		Assert.Single(ActivityTests.Sent("/sgame/relations/get_relations"));
 		Assert.Equal(new[] { "Alice", "Bob" }, rows.Select(r => r.m_playerName.text).OrderBy(n => n));
 		Assert.Equal("Friends: 2/50", TestGame.Find<FUILabel>("BuddySystemView", "count").text);
+		Assert.Equal("Last login 2 h ago", rows.Single(r => r.m_playerName.text == "Bob").m_lastLoginTime.text); // 1765590000, offline
 		UICamera.Click(rows.Single(r => r.m_playerName.text == "Bob").m_button1.gameObject);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
 		Assert.Equal("Remove Bob from your friends?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
