@@ -582,9 +582,14 @@ public class PvpTests
 	[Fact]
 	public void Galaxy_real_time_pvp_matches_with_the_last_team_and_shows_the_opponent_found()
 	{
-		RealTimePvp();
+		RealTimePvp("/sgame/role/get_user", Term(null, "sgame/role/get_user").Replace(" 1200,", " 5500,").Replace("{1001,5}", "{1001,5},{15101,1}"));
 		Assert.Equal("Fights left: 2/5", Label("GalaxyRTPVPView", "Content/Num"));
-		Press("GalaxyRTPVPView", "Content/Lottery"); // the duel wheel, with no Duel Chest (GalaxyRTPVPConfig row 5) owned
+		Press("GalaxyRTPVPView", "Content/Lottery"); // the duel wheel, with one Duel Chest (GalaxyRTPVPConfig row 5) owned
+		PressIn<GalaxyRTPVPLotteryView>("Content/beginBtn");
+		Func<string[]> awards = () => UnityEngine.Object.FindObjectOfType<CommonGetAwardView>()?.GetComponentsInChildren<UILabel>(true).Where(l => l.name == "num").Select(l => l.text).ToArray();
+		Assert.True(TestGame.RunUntil(() => awards()?.Length > 0, 600)); // the wheel stops on the slot of the chest's awards (row 3) and shows them
+		Assert.Equal(new[] { "20" }, awards());
+		Assert.Null(BagModel.inst.GetItemBySid("15101"));
 		PressIn<GalaxyRTPVPLotteryView>("Content/beginBtn");
 		Assert.Equal("No chests to open.", Tip());
 		PressIn<GalaxyRTPVPLotteryView>("Content/closeBtn");
