@@ -176,19 +176,24 @@ public class PvpTests
 	public void Arena_challenge_from_a_tapped_opponent_is_fought_to_its_result_and_back_to_the_arena()
 	{
 		Arena();
-		Assert.True(TestGame.RunUntil(() => Label("ArenaUIView", "CenterRoot/StandPosRoot/StandPos2/InfoRoot/Name") == "Rival Two", 300));
-		Press("ArenaUIView", "CenterRoot/StandPosRoot/StandPos2/InfoRoot/StandPos2");
-		Press("ArenaUIView", "OppoentInfoView(Clone)/Content/BtnChallenge");
-		PveTests2.Pick("ArenaUIView", "103", "105");
-		EquipmentTests.Tap<ChooseRoleWigets>("ArenaUIView", "attack");
-		ActivityTests.Confirm(); // two of five places: fight anyway
-		Assert.True(TestGame.RunUntil(() => Label("GameOverView", "ArenaPoint/scoreBg/score") == "1500", 30 * 120)); // the battle fought out: the points of the server's result
-		Assert.Matches("index: \"2\", array: \"103,105\", .* name: \"Rival Two\"", Sent("/sgame/arena/fight"));
-		Assert.Equal(new[] { "103", "105" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid)); // the heroes picked fought
-		int infos = TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/arena/get_arena_info"));
-		TestGame.Click("GameOverView", "next");
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArenaUIView") && !TestGame.Shown("GameOverView"), 600));
-		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/arena/get_arena_info")) > infos, 300));
+		for (int fight = 0; fight < 2; fight++) // the second with no exception: the first's survivors' titles outlived it (RoleTitleItem.cs:103)
+			Assert.DoesNotContain("Exception", TestGame.Logged(() =>
+			{
+				Assert.True(TestGame.RunUntil(() => Label("ArenaUIView", "CenterRoot/StandPosRoot/StandPos2/InfoRoot/Name") == "Rival Two", 300));
+				Press("ArenaUIView", "CenterRoot/StandPosRoot/StandPos2/InfoRoot/StandPos2");
+				Press("ArenaUIView", "OppoentInfoView(Clone)/Content/BtnChallenge");
+				PveTests2.Pick("ArenaUIView", "103", "105");
+				EquipmentTests.Tap<ChooseRoleWigets>("ArenaUIView", "attack");
+				ActivityTests.Confirm(); // two of five places: fight anyway
+				Assert.True(TestGame.RunUntil(() => Label("GameOverView", "ArenaPoint/scoreBg/score") == "1500", 30 * 120)); // the battle fought out: the points of the server's result
+				Assert.Matches("index: \"2\", array: \"103,105\", .* name: \"Rival Two\"", Sent("/sgame/arena/fight"));
+				Assert.Equal(new[] { "103", "105" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid)); // the heroes picked fought
+				int infos = TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/arena/get_arena_info"));
+				TestGame.Click("GameOverView", "next");
+				Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArenaUIView") && !TestGame.Shown("GameOverView"), 600));
+				Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/arena/get_arena_info")) > infos, 300));
+				Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<RoleTitleItem>(), t => t.SceneObj is BattleRoleView); // the fight's titles went with it
+			}));
 		Done();
 	}
 

@@ -312,7 +312,8 @@ namespace BattleSystem
 		{
 			if (IsDispose) return;
 			CloseLog();
-			foreach (BattleRole r in AllRoles.ToArray()) r.Dispose();
+			// Each role leaves with its RoleDispose, as a dead one does: the game's views and their titles go with the scene.
+			foreach (BattleRole r in AllRoles.ToArray()) RemoveRole(r);
 			AllRoles.Clear();
 			RolesDic[0].Clear();
 			RolesDic[1].Clear();
