@@ -212,7 +212,7 @@ public class BagItemCompositeView : BaseViewWidgets
                     BagModel.inst.RemoveItem(m_itemData.baseData.id, CCount * itemPrice);
                     UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.money, CostMoney);
                     BagModel.inst.AddItem(comTraget.id, CCount);
-                    var color = "[" + GameUtils.ColorToString(new Color(70 / 255F, 228 / 255F, 65 / 255F)) + "]";
+                    var color = "[" + GameUtils.ColorToString(new Color(70 / 255F, 228 / 255F, 65 / 255F));
                     var tips = color + Lang.get("ScriptLang_162");
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, tips, Vector3.zero);
                     Close();

@@ -194,6 +194,7 @@ public class HeroTests
 		Assert.Equal("/sgame/equipment/equip_compound {num: 1, sid: 3001}", Sent("/sgame/equipment/equip_compound"));
 		Assert.Equal(1, BagModel.inst.GetItemBySid("2001").count);
 		Assert.Equal(9000, UserInfoModel.inst.Gold);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TextTipsView") && BaseView.showViewDic["TextTipsView"].GetComponentsInChildren<UILabel>().Any(l => l.text == "[46e441]Made!"), 60));
 		TestGame.Stop();
 	}
 
