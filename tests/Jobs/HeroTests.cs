@@ -513,13 +513,19 @@ public class HeroTests
 	/// <summary>A level 11 player (exp 5500; the arena opens at 10, so the second login step carries the arena reply).</summary>
 	static string Level11(string replies) => PvpTests.Player(5500, replies);
 
-	/// <summary>Level rebirth of a level-10 Dalia (5300 EXP; Arlen is level 10 too) confirmed on its preview.</summary>
-	static void RebirthDalia(string goods)
+	/// <summary>Level rebirth of a level-10 Corvin (5300 EXP; Arlen is level 10 too) confirmed on its preview, whose perfect rebirth's
+	/// 530 diamonds (the 1060 EXP kept back x 0.5) are capped at ReBornMaxConfig 5's 500 for his aptitude 12.</summary>
+	static void RebirthCorvin(string goods)
 	{
-		PressLevelRebirth(goods, "Dalia", "\"101\",10,5000", "\"104\",10,5300");
-		var preview = Widget<ReBornPreView>("ReBornView");
+		ReBornPreView preview = null;
+		Assert.DoesNotContain("ReBornMaxConfig", TestGame.Logged(() =>
+		{
+			PressLevelRebirth(goods, "Corvin", "\"101\",10,5000", "\"103\",10,5300");
+			preview = Widget<ReBornPreView>("ReBornView");
+		}));
 		Assert.Equal(goods == "" ? "Rebirth Stone: [E63831]1[-] (you have 0)" : "Rebirth Stone: 1 (you have 1)",
 			preview.transform.Find("Content/needResource/notPerfectLabel").GetComponent<UILabel>().text);
+		Assert.Equal("Diamonds: 500", preview.transform.Find("Content/needResource/PerfectLabel").GetComponent<UILabel>().text);
 		PressIn(preview, "Content/sureBtn");
 		TestGame.Click("MessageBoxReBornView", "Btn2");
 	}
@@ -527,9 +533,9 @@ public class HeroTests
 	[Fact]
 	public void Level_rebirth_takes_a_stone_and_gives_back_the_heros_exp()
 	{
-		RebirthDalia("{\"3201\",1}");
-		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("104").Exp == 0, 120));
-		Assert.Equal("/sgame/reborn/hero_reborn {sid: \"104\", reborn: \"level\", type: 1}", Sent("/sgame/reborn/hero_reborn"));
+		RebirthCorvin("{\"3201\",1}");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("103").Exp == 0, 120));
+		Assert.Equal("/sgame/reborn/hero_reborn {sid: \"103\", reborn: \"level\", type: 1}", Sent("/sgame/reborn/hero_reborn"));
 		Assert.Equal(5000, BagModel.inst.GetRoleDataBySid("101").Exp);
 		Assert.Contains("Rebirth done.", Tip());
 		Assert.Equal(new[] { "3102:8", "3101:2" }, ReBornModel.inst.mRecoveryItemList.Select(a => a.mItemData.sid + ":" + a.mCount));
@@ -545,10 +551,10 @@ public class HeroTests
 	[Fact]
 	public void Level_rebirth_without_a_stone_sends_nothing()
 	{
-		RebirthDalia("");
+		RebirthCorvin("");
 		Assert.Contains("Not enough rebirth stones.", Tip());
 		Assert.Null(Sent("/sgame/reborn/hero_reborn"));
-		Assert.Equal(5300, BagModel.inst.GetRoleDataBySid("104").Exp);
+		Assert.Equal(5300, BagModel.inst.GetRoleDataBySid("103").Exp);
 		TestGame.Stop();
 	}
 
