@@ -39,6 +39,7 @@ static class Art
 		{ "UI/Microcosm/StarLifes/1", p => Indexed(p, "Content/hss/", 2) },
 
 		// Lineups and team slots.
+		{ "UI/GodsAltar/AltarChooseRoleWidget", p => Add<FUIScrollView>(p, "Content/role_content/Container/list").lineCount = 5 }, // a slot's picker: a row for each of five heroes
 		{ "UI/GodTrial/FBTeamWidget", p =>
 			{
 				for (int i = 0; i < 4; i++) Children(p, "Content/Recomend/Teams/" + i + "/BG/TouXiang/0", "Content/Recomend/Teams/" + i + "/BG/TouXiang/1", "Content/Recomend/Teams/" + i + "/BG/TouXiang/2");

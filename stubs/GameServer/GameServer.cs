@@ -131,7 +131,7 @@ public class GameServer
 
     /// <summary>
     /// Where a reply names what its request named: "$field" in a string of the reply becomes the text of the
-    /// request's field ("" when the request has none). A list of one element that names a field (in its string,
+    /// request's field ("" when the request has none), "$field.N" its Nth part of those that commas or semicolons separate. A list of one element that names a field (in its string,
     /// or in the strings of its tuples, not of a list it holds) holds that element once for each part of the field
     /// that commas or semicolons (a lineup's teams) separate, "$field" there being the part: ["$first"] for first "101,102" is ["101","102"];
     /// such a list alone in a list is a list a team (the parts that semicolons separate) of that team's parts. A bare
@@ -142,7 +142,8 @@ public class GameServer
         if (t is ErlAtom && ((ErlAtom)t).Value.StartsWith("$"))
             return ErlTermText.Integer(long.Parse(field(((ErlAtom)t).Value.Substring(1))));
         if (t is ErlString && !(t is ErlAtom))
-            return new ErlString(Regex.Replace(((ErlString)t).Value, @"\$(\w+)", m => field(m.Groups[1].Value)));
+            return new ErlString(Regex.Replace(((ErlString)t).Value, @"\$(\w+)(?:\.(\d+))?", m => !m.Groups[2].Success ? field(m.Groups[1].Value)
+                : field(m.Groups[1].Value).Split(',', ';').ElementAtOrDefault(int.Parse(m.Groups[2].Value) - 1) ?? "")); // "$array.2" for "1,103": "103"
         ErlArray a = t as ErlArray;
         if (a == null || t is ErlNullList) return t;
         ErlList inner = a is ErlList && a.Value.Length == 1 ? a.Value[0] as ErlList : null;
@@ -166,7 +167,7 @@ public class GameServer
     {
         if (t is ErlString && !(t is ErlAtom))
         {
-            Match m = Regex.Match(((ErlString)t).Value, @"\$(\w+)");
+            Match m = Regex.Match(((ErlString)t).Value, @"\$(\w+)\b(?!\.\d)"); // not "$field.N"
             return m.Success ? m.Groups[1].Value : null;
         }
         if (!(t is ErlArray) || t is ErlList) return null;

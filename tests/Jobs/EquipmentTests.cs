@@ -276,8 +276,8 @@ public class EquipmentTests
 	}
 
 	/// <summary>Opens slot 1's hero picker (its heroes listed, no exception logged), picks the hero and confirms (and the
-	/// slot's props going down, if it asks); the altar's reply puts that hero on slot 1.</summary>
-	static void PutOnSlot1(string hero)
+	/// slot's props going down, if it asks); the altar's reply puts that hero on slot 1, shown with the stars it holds.</summary>
+	static void PutOnSlot1(string hero, int stars)
 	{
 		var picker = Slot1Picker();
 		UICamera.Click(picker.GetComponentsInChildren<AltarHeroHead>().Single(h => h.transform.parent.name == "list" && h.mRoleData.Sid == hero).transform.Find("hero").gameObject);
@@ -286,6 +286,9 @@ public class EquipmentTests
 			TestGame.Click("MessageBoxView", "Btn2");
 		Assert.True(TestGame.RunUntil(() => GodsAltarModel.inst.altarInfo.altarAllSlots[1].heroId == hero
 			&& BaseView.showViewDic["GodsAltarView"].GetComponentInChildren<AltarChooseRoleWidget>(true) == null, 300)); // the picker closed
+		Transform view = BaseView.showViewDic["GodsAltarView"].transform;
+		Assert.True(TestGame.RunUntil(() => view.Find("Content/RoleModel/root/1/" + hero) != null // its model, and its stars once their change has played
+			&& GodsAltarModel.inst.altarInfo.altarAllSlots[1].starCount == stars && view.Find("Content/RolesRoot/1/Stars").childCount == stars, 300));
 	}
 
 	/// <summary>Opens slot 1's hero picker, its heroes listed, no exception logged.</summary>
@@ -297,7 +300,7 @@ public class EquipmentTests
 			Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GodsAltarView"].transform.Find("Content/RolesRoot/1/Base").GetComponent<BoxCollider>().enabled, 300)); // once the stars' change has played
 			PressAt("GodsAltarView", "Content/RolesRoot/1/Base");
 			Assert.True(TestGame.RunUntil(() => (picker = BaseView.showViewDic["GodsAltarView"].GetComponentInChildren<AltarChooseRoleWidget>()) != null
-				&& picker.GetComponentsInChildren<AltarHeroHead>().Count(h => h.transform.parent.name == "list") == 2, 300));
+				&& picker.GetComponentsInChildren<AltarHeroHead>().Count(h => h.transform.parent.name == "list") == 5, 300)); // heroes 101-105
 		});
 		Assert.DoesNotContain("Exception", log);
 		return picker;
@@ -314,9 +317,10 @@ public class EquipmentTests
 		Tap<AltarUpgradeWidget>("GodsAltarView", "Btn");
 		Assert.True(TestGame.RunUntil(() => GodsAltarModel.inst.altarInfo.altarAllSlots[1].starCount == 4, 300));
 		Assert.Equal(6000, UserInfoModel.inst.Gold);
-		PutOnSlot1("102"); // the picker reads Arlen's props by his 4 stars
-		PutOnSlot1("101");
-		Assert.Equal(new[] { "/sgame/altar/up_hero {array: \"1,101\", type: \"1\"}", "/sgame/altar/up_hero {array: \"1,102\", type: \"0\"}", "/sgame/altar/up_hero {array: \"1,101\", type: \"0\"}" },
+		PutOnSlot1("102", 2); // the picker reads Arlen's props by his 4 stars
+		PutOnSlot1("103", 0); // Corvin holds no stars
+		PutOnSlot1("101", 4);
+		Assert.Equal(new[] { "/sgame/altar/up_hero {array: \"1,101\", type: \"1\"}", "/sgame/altar/up_hero {array: \"1,102\", type: \"0\"}", "/sgame/altar/up_hero {array: \"1,103\", type: \"0\"}", "/sgame/altar/up_hero {array: \"1,101\", type: \"0\"}" },
 			TestGame.Server.Requests.Where(q => q.StartsWith("/sgame/altar/up_hero")));
 		TestGame.Stop();
 	}
