@@ -874,11 +874,14 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	/// <summary>Arlen's talent screen (RoleTalentTierConfig 1011: hero level 5, realm 1; points 10101 and 10102, 3 levels each,
-	/// a level for 2 shards and 500 gold), its first point's panel opened.</summary>
+	/// <summary>Arlen past tier 1's conditions (RoleTalentTierConfig 1011: hero level 5, stage 2, a made garb of quality 1, realm 1
+	/// at stage 1), up to his talents (hero field 13).</summary>
+	const string Talented = "{\"101\",5,1500,0,2,0,[],0,[],[],[{\"10101\",0,0,1}],{0,[{\"110101\",0,1,0}]},0,";
+
+	/// <summary>Arlen's talent screen (points 10101 and 10102, 3 levels each, a level for 2 shards and 500 gold), its first point's panel opened.</summary>
 	static TalentPointWidget OpenTalents(string goods)
 	{
-		OpenTalentScreen(Player(goods, "\"101\",5,1500"));
+		OpenTalentScreen(Player(goods, Talented + "[],[]}"));
 		PressIn(Widget<TalentPointItemWidget>("RoleTalentView"), null);
 		return Widget<TalentPointWidget>("RoleTalentView");
 	}
@@ -908,7 +911,7 @@ public class HeroTests
 	{
 		// Tier 1's two points at their top level 3 (hero field 13: {tiers, current active, [{point, level}], [{tier, active}]});
 		// its skill (TalentSkillConfig 90101) takes 5 shards and 5000 gold.
-		OpenTalentScreen(Player("{\"2101\",6}", "{\"101\",5,1500,0,0,0,[],0,[],[],[],[],0,{1,0,[{\"10101\",3},{\"10102\",3}],[]},[]}"));
+		OpenTalentScreen(Player("{\"2101\",6}", Talented + "{1,0,[{\"10101\",3},{\"10102\",3}],[]},[]}"));
 		var style = Widget<TalentStyleWidget>("RoleTalentView");
 		Transform skill = null;
 		Assert.True(TestGame.RunUntil(() => (skill = style.transform.Find("Content/ShowRoot/0/skill")).childCount == 1, 120));
@@ -930,9 +933,9 @@ public class HeroTests
 		OpenTalentScreen(TestGame.Replies());
 		var conditions = Widget<TalentConditionWidget>("RoleTalentView");
 		var rows = conditions.transform.Find("ScrollRect/Offset").GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
-		Assert.Equal(5, rows.Length);
-		Assert.Equal("[9b1212]Hero level 5[-]", rows[0]); // unmet, red
-		Assert.Equal("[1f8b09]Hero star 0[-]", rows[2]); // met, green
+		// Each condition reads its value: unmet in red, met (star 0) in green.
+		Assert.Equal(new[] { "[9b1212]Hero level 5[-]", "[9b1212]Hero stage [2B7E0E]Green[-][-]", "[1f8b09]Hero star 0[-]",
+			"[9b1212]Garb White[-]", "[9b1212]Realm 1 White[-]" }, rows);
 		TestGame.Stop();
 	}
 
