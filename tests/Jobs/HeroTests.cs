@@ -67,7 +67,8 @@ public class HeroTests
 	[Fact]
 	public void Hero_bag_lists_owned_heroes_first_and_summonable_ones_with_their_shards()
 	{
-		OpenHeroBag(Player("{\"2103\",7}", "\"101\",5,1500", "\"102\",3,300"));
+		string log = TestGame.Logged(() => OpenHeroBag(Player("{\"2103\",7}", "\"101\",5,1500", "\"102\",3,300")));
+		Assert.DoesNotContain("RoleSummonConfig", log); // RoleConfig's heroes alone, each with its summon row
 		Assert.Equal(5, Cards().Length);
 		Assert.Equal("Lv:5", Label(Card("Arlen"), "Lv"));
 		Assert.Equal("Lv:3", Label(Card("Brisa"), "Lv"));
