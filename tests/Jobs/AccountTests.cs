@@ -70,7 +70,7 @@ public class AccountTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("UserTitleView", "name").text == "Hero"));
 		Assert.Equal("Hero", TestGame.Find<FUILabel>("UserInfoView", "Name").text);
 		Assert.Equal("Team level: 5", TestGame.Find<FUILabel>("UserInfoView", "TeamLevel").text);
-		Assert.Equal("200/500", TestGame.Find<FUILabel>("UserInfoView", "ExpProgress").text);
+		Assert.Equal("200/500", BaseView.showViewDic["UserInfoView"].transform.Find("Content/Up/TeamExp/ExpProgress/Label").GetComponent<FUILabel>().text); // the bar's label
 		Assert.Contains("/sgame/role/update_name {name: \"Hero\"}", TestGame.Server.Requests);
 		TestGame.Stop();
 	}

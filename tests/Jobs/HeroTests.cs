@@ -718,7 +718,8 @@ public class HeroTests
 		Assert.Equal("/sgame/altar_guard_port/add_altar_guard_exp {heroid: 103, goods: \"2001,3\"}", Sent("/sgame/altar_guard_port/add_altar_guard_exp"));
 		Assert.Equal(150, HeroGuardModel.Inst.HeroGuardSkillDic["103"].exp);
 		Assert.Equal("[ffffff]Lv.1[-]", GuildTests.Label(guard, "Content/skillDescRoot/skillRoot/lv").text);
-		Assert.Equal("50/200", GuildTests.Label(guard, "Content/skillConsumeRoot/progress/exp").text);
+		Assert.Equal(new[] { "50/200" }, guard.transform.Find("Content/skillConsumeRoot/progress").GetComponentsInChildren<UILabel>(true)
+			.Select(l => l.text).Where(t => t != "")); // its exp alone, no label of the bar's own
 		Assert.Null(BagModel.inst.GetItemBySid("2001"));
 		TestGame.Stop();
 	}

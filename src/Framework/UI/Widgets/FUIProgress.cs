@@ -11,7 +11,7 @@ public enum eFUIProgressEvent
 /// <summary>
 /// Progress bar with a value range. SetValue moves the shown value there over TweenTime seconds
 /// (at once when 0), drives the UIProgressBar on the same object and writes TextTemplate to UI_Text
-/// with {V} and {MaxV} replaced.
+/// with {V} and {MaxV} replaced; with no template (a bar whose caller writes its own text) it writes none.
 /// </summary>
 public class FUIProgress : GameEventUnity
 {
@@ -26,7 +26,7 @@ public class FUIProgress : GameEventUnity
 	}
 
 	public CurShowModel curShowModel = CurShowModel.Number;
-	public string TextTemplate = "{V}/{MaxV}";
+	public string TextTemplate = "";
 	public float TweenTime = 0f;
 	public bool TweenIgnoreTimeScale = true;
 	public FUILabel UI_Text;
