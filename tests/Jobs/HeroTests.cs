@@ -67,7 +67,8 @@ public class HeroTests
 	[Fact]
 	public void Hero_bag_lists_owned_heroes_first_and_summonable_ones_with_their_shards()
 	{
-		OpenHeroBag(Player("{\"2103\",7}", "\"101\",5,1500", "\"102\",3,300"));
+		string log = TestGame.Logged(() => OpenHeroBag(Player("{\"2103\",7}", "\"101\",5,1500", "\"102\",3,300")));
+		Assert.DoesNotContain("RoleSummonConfig", log); // RoleConfig's heroes alone, each with its summon row
 		Assert.Equal(5, Cards().Length);
 		Assert.Equal("Lv:5", Label(Card("Arlen"), "Lv"));
 		Assert.Equal("Lv:3", Label(Card("Brisa"), "Lv"));
@@ -724,7 +725,8 @@ public class HeroTests
 		Assert.Equal("/sgame/altar_guard_port/add_altar_guard_exp {heroid: 103, goods: \"2001,3\"}", Sent("/sgame/altar_guard_port/add_altar_guard_exp"));
 		Assert.Equal(150, HeroGuardModel.Inst.HeroGuardSkillDic["103"].exp);
 		Assert.Equal("[ffffff]Lv.1[-]", GuildTests.Label(guard, "Content/skillDescRoot/skillRoot/lv").text);
-		Assert.Equal("50/200", GuildTests.Label(guard, "Content/skillConsumeRoot/progress/exp").text);
+		Assert.Equal(new[] { "50/200" }, guard.transform.Find("Content/skillConsumeRoot/progress").GetComponentsInChildren<UILabel>(true)
+			.Select(l => l.text).Where(t => t != "")); // its exp alone, no label of the bar's own
 		Assert.Null(BagModel.inst.GetItemBySid("2001"));
 		TestGame.Stop();
 	}
@@ -881,11 +883,14 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	/// <summary>Arlen's talent screen (RoleTalentTierConfig 1011: hero level 5, realm 1; points 10101 and 10102, 3 levels each,
-	/// a level for 2 shards and 500 gold), its first point's panel opened.</summary>
+	/// <summary>Arlen past tier 1's conditions (RoleTalentTierConfig 1011: hero level 5, stage 2, a made garb of quality 1, realm 1
+	/// at stage 1), up to his talents (hero field 13).</summary>
+	const string Talented = "{\"101\",5,1500,0,2,0,[],0,[],[],[{\"10101\",0,0,1}],{0,[{\"110101\",0,1,0}]},0,";
+
+	/// <summary>Arlen's talent screen (points 10101 and 10102, 3 levels each, a level for 2 shards and 500 gold), its first point's panel opened.</summary>
 	static TalentPointWidget OpenTalents(string goods)
 	{
-		OpenTalentScreen(Player(goods, "\"101\",5,1500"));
+		OpenTalentScreen(Player(goods, Talented + "[],[]}"));
 		PressIn(Widget<TalentPointItemWidget>("RoleTalentView"), null);
 		return Widget<TalentPointWidget>("RoleTalentView");
 	}
@@ -915,7 +920,7 @@ public class HeroTests
 	{
 		// Tier 1's two points at their top level 3 (hero field 13: {tiers, current active, [{point, level}], [{tier, active}]});
 		// its skill (TalentSkillConfig 90101) takes 5 shards and 5000 gold.
-		OpenTalentScreen(Player("{\"2101\",6}", "{\"101\",5,1500,0,0,0,[],0,[],[],[],[],0,{1,0,[{\"10101\",3},{\"10102\",3}],[]},[]}"));
+		OpenTalentScreen(Player("{\"2101\",6}", Talented + "{1,0,[{\"10101\",3},{\"10102\",3}],[]},[]}"));
 		var style = Widget<TalentStyleWidget>("RoleTalentView");
 		Transform skill = null;
 		Assert.True(TestGame.RunUntil(() => (skill = style.transform.Find("Content/ShowRoot/0/skill")).childCount == 1, 120));
@@ -937,9 +942,9 @@ public class HeroTests
 		OpenTalentScreen(TestGame.Replies());
 		var conditions = Widget<TalentConditionWidget>("RoleTalentView");
 		var rows = conditions.transform.Find("ScrollRect/Offset").GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
-		Assert.Equal(5, rows.Length);
-		Assert.Equal("[9b1212]Hero level 5[-]", rows[0]); // unmet, red
-		Assert.Equal("[1f8b09]Hero star 0[-]", rows[2]); // met, green
+		// Each condition reads its value: unmet in red, met (star 0) in green.
+		Assert.Equal(new[] { "[9b1212]Hero level 5[-]", "[9b1212]Hero stage [2B7E0E]Green[-][-]", "[1f8b09]Hero star 0[-]",
+			"[9b1212]Garb White[-]", "[9b1212]Realm 1 White[-]" }, rows);
 		TestGame.Stop();
 	}
 
