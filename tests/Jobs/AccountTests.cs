@@ -280,7 +280,7 @@ public class AccountTests
 		Press(report.UI_submitBtn);
 		Assert.True(TestGame.RunUntil(() => Tip() == "Thank you, your report was sent."));
 		string sent = TestGame.Server.Requests.Single(q => q.StartsWith("/sgame/fight_feedback/feedback_uploading"));
-		Assert.Contains("abstract: \"Hero stuck\", describe: \"The hero did not move\", fight_log: \"[1001,7,[[h101,101,1,0,0,],[h102,102,1,0,0,]]]<br>", sent);
+		Assert.Contains("abstract: \"Hero stuck\", describe: \"The hero did not move\", fight_log: \"[1001,7,[[h101,101,5,0,0,],[h102,102,5,0,0,]]]<br>", sent);
 		TestGame.Stop();
 	}
 

@@ -48,9 +48,10 @@ public class BattleTests
 	static string Upload() => TestGame.Server.Requests.Single(q => q.StartsWith("/sgame/fight/result"));
 
 	[Fact]
-	public void A_team_of_two_wins_stage_1_1_and_the_result_is_uploaded()
+	public void Five_heroes_win_stages_1_1_1_2_and_1_3_in_a_row_and_each_result_is_uploaded()
 	{
-		Fight(new[] { "101", "102" });
+		string[] team = { "101", "102", "103", "104", "105" };
+		Fight(team);
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		Assert.NotEmpty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true));
 		Assert.Empty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameFailView>(true));
@@ -59,11 +60,22 @@ public class BattleTests
 		Assert.Contains("fight_cmd: <<", Upload());
 		Assert.Contains("battle_version: 109", Upload());
 		Assert.True(LevelModel.inst.CheckLevelPass("1001"));
+		// On to 1-2 and 1-3 (two waves of level-4 enemies), won by the heroes at their level of duplicate/fight.
+		foreach (string stage in new[] { "1002", "1003" })
+		{
+			TestGame.Click("GameOverView", "Jump");
+			TestGame.Click("GameOverView", "next");
+			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData?.Id == stage, 900));
+			Attack(team);
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+			Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		}
+		Assert.True(LevelModel.inst.CheckLevelPass("1003"));
 		TestGame.Stop();
 	}
 
 	[Fact]
-	public void A_single_level_1_hero_is_too_weak_and_loses_and_the_fight_after_it_runs_like_the_first()
+	public void A_single_hero_is_too_weak_and_loses_and_the_fight_after_it_runs_like_the_first()
 	{
 		Fight(new[] { "101" }, owned: new[] { "101", "102" });
 		Assert.Equal(0, BattleSceneManager.inst.GameOverCamp);
