@@ -434,17 +434,24 @@ public class PveTests
 	static string PastChapter1() => PvpTests.Player(5500, MainCityTests.Won("{1001,0,0,1,3,0,0},{1002,0,0,1,3,0,0},{1003,0,0,1,3,0,0},{30012,0,0,1,3,0,0}"));
 
 	[Fact]
-	public void Chapter_3s_left_arrow_goes_behind_the_cloud_to_chapter_1_and_the_cloud_closes()
+	public void Chapter_3s_arrows_go_behind_the_cloud_left_right_left_and_next_stage_returns_to_3_3_with_no_exception()
 	{
 		TestGame.StartAsReturningPlayer(PastChapter1());
 		TestGame.Click("MainUIView", "Level");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && LevelModel.inst.CurrentChapterData?.Id == "3", 600));
-		GameObject left = BaseView.showViewDic["LevelView"].transform.Find("Content/L/arrow").gameObject;
-		Assert.True(TestGame.RunUntil(() => left.activeInHierarchy && !TestGame.NetMask()));
-		UICamera.Click(left);
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CloudView")));
-		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("CloudView"), 300));
-		Assert.Equal(("1", "30012"), (LevelModel.inst.CurrentChapterData.Id, LevelModel.inst.CurrentLevelData.Id));
+		string log = TestGame.Logged(() =>
+		{
+			foreach (string arrow in new[] { "L", "R", "L", "" })
+			{
+				GameObject button = BaseView.showViewDic["LevelView"].transform.Find(arrow == "" ? "Content/GoNextLevel" : "Content/" + arrow + "/arrow").gameObject;
+				Assert.True(TestGame.RunUntil(() => button.activeInHierarchy && !TestGame.NetMask()));
+				UICamera.Click(button);
+				Assert.True(TestGame.RunUntil(() => TestGame.Shown("CloudView")));
+				Assert.True(TestGame.RunUntil(() => !TestGame.Shown("CloudView"), 300));
+				Assert.Equal(arrow == "L" ? ("1", "30012") : ("3", "30003"), (LevelModel.inst.CurrentChapterData.Id, LevelModel.inst.CurrentLevelData.Id));
+			}
+		});
+		Assert.DoesNotContain("Exception", log); // the cloud's close listener, added at each transition, runs once
 		TestGame.Stop();
 	}
 

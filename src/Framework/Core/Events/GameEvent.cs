@@ -46,6 +46,7 @@ public class GameEvent : IGameEvent
 			list = new List<GameEventHandler>();
 			mEventDic.Add(type, list);
 		}
+		if (list.Contains(handler)) return; // a handler added again is still called once
 		if (isUseOnce) mOnce.Add(new KeyValuePair<Enum, GameEventHandler>(type, handler));
 		if (isFirst) list.Insert(0, handler);
 		else list.Add(handler);
