@@ -240,7 +240,7 @@ public class SweepData
 		public long roleExp;
 		public long roleMoney;
 		public int nebula;
-		public Dictionary<string, ItemData> prop;
+		public Dictionary<string, ItemData> prop = new Dictionary<string, ItemData>(); // a round with no item has none
 		
 		public List<ItemData> OrderByProp()
 		{

@@ -117,8 +117,6 @@ public class SweepView : BaseViewWidgets
                 nebula += award.nebula;
             }
 
-            // Awards checks prop for null but OtherAwards below does not, so an OtherAwards entry
-            // with null prop throws.
             if (award.prop != null && award.prop.Count > 0)
             {
                 foreach (var it in award.prop)

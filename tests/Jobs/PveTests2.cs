@@ -125,10 +125,11 @@ public class PveTests2
 	}
 
 	/// <summary>A player (of this VIP exp) who has won stage 1-1 wins stage 1-2, a large stage, and presses "again":
-	/// its description, now won with three stars, offers the sweeps.</summary>
-	static void WonStage1_2(int vipExp)
+	/// its description, now won with three stars, offers the sweeps (their rounds <paramref name="sweep"/>, else the shipped).</summary>
+	static void WonStage1_2(int vipExp, string sweep = null)
 	{
 		string replies = TestGame.Replies(), file = System.IO.Path.Combine(replies, "sgame/role/get_user.txt");
+		if (sweep != null) TestGame.Reply(replies, "/sgame/duplicate/sweep", "{2," + sweep + ",0,42,1765600000}");
 		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace("{[],0},", "{[{\"1001\",0,0,0,3,0,0}],0},").Replace(" 0,              % 6 vip exp", " " + vipExp + ", % 6 vip exp"));
 		BattleTests.EnterStage(new[] { "101", "102", "103", "104", "105" }, replies, "1002");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
@@ -142,10 +143,13 @@ public class PveTests2
 	[Fact]
 	public void A_won_large_stage_is_swept_once_by_a_VIP_and_the_sweep_shows_its_awards()
 	{
-		WonStage1_2(300);
+		WonStage1_2(300, "[[{role_exp,1250},{role_money,300}]]"); // a round that drops no item
 		ActivityTests.Press("bottomBox", "sd_1", "LevelView");
 		Assert.Contains("number: \"1\"", ActivityTests.Sent("/sgame/duplicate/sweep").Single());
-		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["LevelView"].GetComponentsInChildren<SweepView>().Length > 0, 120));
+		Transform round = null;
+		Assert.True(TestGame.RunUntil(() => (round = BaseView.showViewDic["LevelView"].GetComponentInChildren<SweepView>()?.transform.Find("Content/Scroll/Grid/sweepItem(Clone)")) != null, 120));
+		Assert.True(TestGame.RunUntil(() => round.Find("awards/Table").Cast<Transform>().Any(t => t.name == "sweepLabel(Clone)"))); // its line of no item
+		Assert.Equal((" +20", " +300"), (round.Find("exp/val").GetComponent<UILabel>().text, round.Find("gold/val").GetComponent<UILabel>().text)); // exp 1230 before it
 		Assert.Equal(42, UserInfoModel.inst.PvePoint);
 		Assert.Equal(2, LevelModel.inst.GetLevelDataByLevelId("1002").Times);
 		TestGame.Stop();
