@@ -119,7 +119,7 @@ public class ClothTrialDiffcultChoose : BaseViewWidgets
         tran.transform.Find("DiffcultLabel").GetComponent<UILabel>().text = Lang.get("tips_difficulty") + open.ToString();
         tran.transform.Find("rewardItem").GetComponent<FUITexture>().load(itemBaseInfo.icon);
         FUILabel lvlimitLabel = tran.transform.Find("Lvlimit").GetComponent<FUILabel>();
-        lvlimitLabel.text = lvlimit + Lang.get("ScriptLang_220");
+        lvlimitLabel.text = Lang.get("tips_openByPlayerLV", lvlimit.ToString());
         tran.transform.Find("rewardItem").GetComponent<FUIButton>().onPressCallBack = (go, State) =>
         {
             if (State)

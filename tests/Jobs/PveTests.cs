@@ -290,6 +290,7 @@ public class PveTests
 		TestGame.Click("ClothTrialView", "35501");
 		Assert.True(TestGame.RunUntil(() => Difficulties().Length == 3, 300));
 		Assert.Equal(new[] { "Difficulty 1", "Difficulty 2", "Difficulty 3" }, Difficulties());
+		Assert.Equal("Opens at level 30.", BaseView.showViewDic["ClothTrialView"].GetComponentsInChildren<FUILabel>().Single(l => l.name == "Lvlimit").text); // 3 is locked below level 30
 		Assert.Equal("Bull Garb Trial", TestGame.Find<UILabel>("ClothTrialView", "Title").text);
 		TestGame.Click("ClothTrialView", "2");
 		PveTests2.Pick("ClothTrialView", "102");
