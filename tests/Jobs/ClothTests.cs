@@ -52,27 +52,27 @@ public class ClothTests
 	[Fact]
 	public void Strengthening_a_part_feeds_it_the_ores_of_the_bag_for_their_gold()
 	{
-		var cloth = Garb(0, 0, 0, ",{2201,3}");
+		var cloth = Garb(0, 1, 0, ",{2201,3}");
 		Part(cloth, 1);
 		EquipmentTests.Tap<ClothStrengthView>("HeroRoleView", "StrengthBtn");
 		Assert.True(TestGame.RunUntil(() => Piece("110101").currentLevel == 3, 300));
 		Assert.Equal(new[] { "/sgame/cloth/intensify_cloth_part {clothsid: 1101, sid: 110101, propsid: \"2201,3\"}" }, ActivityTests.Sent("/sgame/cloth/intensify_cloth_part"));
 		Assert.Equal(10000 - 300, UserInfoModel.inst.Gold);
 		Assert.Null(BagModel.inst.GetItemBySid("2201"));
-		Assert.Equal("lv.3/ lv.10", TestGame.Find<UILabel>("HeroRoleView", "Level").text);
-		Assert.Equal("HP+200", TestGame.Find<UILabel>("HeroRoleView", "AddProperty3").text); // 100 and 50 a level above the first
+		Assert.Equal("lv.3/ lv.12", TestGame.Find<UILabel>("HeroRoleView", "Level").text);
+		Assert.Equal("HP+260", TestGame.Find<UILabel>("HeroRoleView", "AddProperty3").text); // 100 and quality 1's 80 a level above the first
 		TestGame.Stop();
 	}
 
 	[Fact]
 	public void Strengthening_takes_only_the_ores_that_reach_the_part_s_level_cap()
 	{
-		Part(Garb(0, 0, 0, ",{2201,50}"), 1);
+		Part(Garb(0, 1, 0, ",{2201,70}"), 1);
 		EquipmentTests.Tap<ClothStrengthView>("HeroRoleView", "StrengthBtn");
-		Assert.True(TestGame.RunUntil(() => Piece("110101").currentLevel == 10, 300)); // quality 0 stops at level 10 (4500 exp)
-		Assert.Contains("propsid: \"2201,45\"", ActivityTests.Sent("/sgame/cloth/intensify_cloth_part").Single());
-		Assert.Equal(5, BagModel.inst.GetItemBySid("2201").count);
-		Assert.Equal(10000 - 4500, UserInfoModel.inst.Gold);
+		Assert.True(TestGame.RunUntil(() => Piece("110101").currentLevel == 12, 300)); // quality 1 stops at level 12 (6600 exp)
+		Assert.Contains("propsid: \"2201,66\"", ActivityTests.Sent("/sgame/cloth/intensify_cloth_part").Single());
+		Assert.Equal(4, BagModel.inst.GetItemBySid("2201").count);
+		Assert.Equal(10000 - 6600, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}
 
@@ -89,9 +89,10 @@ public class ClothTests
 		Assert.Equal(10, Piece("110101").currentLevel);
 		Assert.Null(BagModel.inst.GetItemBySid("2201"));
 		Assert.Equal(10000 - 4500, UserInfoModel.inst.Gold);
-		ClothUpSucessPropItem quality = null; // the result's first row
-		Assert.True(TestGame.RunUntil(() => (quality = BaseView.showViewDic["ClothUpSucessView"].GetComponentsInChildren<ClothUpSucessPropItem>(true).FirstOrDefault()) != null, 60));
-		Assert.Equal(new[] { "Label1=Quality：", "Label1V=[FFFFFF]White[-]", "Label2=[FFFFFF]White[-]" }, quality.GetComponentsInChildren<UILabel>(true).Select(l => l.name + "=" + l.text));
+		ClothUpSucessPropItem[] rows = null; // the result's first rows: the quality, then the level cap (quality 1's, StoleStrengthenConfig)
+		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["ClothUpSucessView"].GetComponentsInChildren<ClothUpSucessPropItem>(true)).Length >= 2, 60));
+		Assert.Equal(new[] { "Label1=Quality：", "Label1V=[FFFFFF]White[-]", "Label2=[FFFFFF]White[-]", "Label1=Level cap：", "Label1V=Lv.12", "Label2=Lv.12" },
+			rows.Take(2).SelectMany(r => r.GetComponentsInChildren<UILabel>(true)).Select(l => l.name + "=" + l.text));
 		EquipmentTests.Tap<ClothUpStageSucessView>("ClothUpSucessView", "Btn"); // the result's rows shown one by one, then its button
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("ClothUpSucessView"), 300));
 		TestGame.Stop();
@@ -100,7 +101,7 @@ public class ClothTests
 	[Fact]
 	public void A_part_is_not_strengthened_without_ore()
 	{
-		Part(Garb(0, 0, 0), 1);
+		Part(Garb(0, 1, 0), 1);
 		EquipmentTests.Tap<ClothStrengthView>("HeroRoleView", "StrengthBtn");
 		Assert.True(ActivityTests.Tip("No strengthening ore."));
 		Assert.Empty(ActivityTests.Sent("/sgame/cloth/intensify_cloth_part"));
