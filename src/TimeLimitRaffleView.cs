@@ -299,7 +299,11 @@ public partial class TimeLimitRaffleView : BaseViewWidgets
                                         }
                                         // Press shows the tooltip and release hides it.
                                         if (_flag)
+                                        {
+                                            // The handbook's tip reads the hero's talents from the handbook's hero.
+                                            HandBookModel.s_instance.m_currentClickedHero = con;
                                             ToolTipsManager.Instance.ShowSkillTips(_go, _con, 1);
+                                        }
                                         else
                                             ToolTipsManager.Instance.HideSkillTips();
                                     };

@@ -177,6 +177,10 @@ public class LotteryTests
 		OpenTimeLimit();
 		Transform skills = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/skills/scroll/grid");
 		Assert.Equal(new[] { "1011", "1012" }, skills.GetComponentsInChildren<FUIButton>().Select(b => b.name)); // the featured hero 101's SkillConfig rows
+		GameObject skill = skills.GetComponentInChildren<FUIButton>().gameObject;
+		Assert.DoesNotContain("Exception", TestGame.Logged(() => UICamera.Press(skill, true))); // held: its tip, in the handbook's layout
+		Assert.Equal("Strike", UICamera.mainCamera.transform.parent.GetComponentInChildren<SkillTipsView>().transform.Find("Content/1/TitleContent/NameLabel").GetComponent<UILabel>().text);
+		UICamera.Press(skill, false);
 		Assert.Equal("My points: 30", TestGame.Find<UILabel>("TimeLimitLotteryView", "curPoint").text);
 		Assert.Equal("Free", ActivityTests.Text("oneLottery", "costResouce/cost", "TimeLimitLotteryView"));
 		UICamera.Click(ActivityTests.Under("oneLottery", "lotteryBtn", "TimeLimitLotteryView").gameObject);
