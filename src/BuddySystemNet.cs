@@ -269,11 +269,9 @@ public class BuddySystemNet : GameNetBase
                 string _connectTime = "";
                 string tmpTime = "";
 
-                // This uses Utils.GetUnixTime with raw ticks, not the seconds times 1e7 conversion
-                // used in ParseBuddyListData. The bands below therefore read different units, and
-                // this chain has no seconds fallback.
-                long milliseconds = Utils.GetUnixTime() - Utils.StrToLong(_myArr.Value[5].getValueString());
-                TimeSpan ts = new TimeSpan(milliseconds);
+                // As in ParseBuddyListData: server seconds, times 1e7 ticks. This chain has no seconds fallback.
+                long milliseconds = STime.getNowUnixTime() - Utils.StrToLong(_myArr.Value[5].getValueString());
+                TimeSpan ts = new TimeSpan(milliseconds * 10000000);
                 if (ts.Days > 30)//离线时间 大于一个月 显示 很久不见
                 {
                     tmpTime = Lang.get("ScriptLang_692");

@@ -157,6 +157,7 @@ public class SocialTests
 		BuddyItem request = null;
 		Assert.True(TestGame.RunUntil(() => (request = Friends().SingleOrDefault(r => r.m_playerName.text == "Evan")) != null));
 		TestGame.RunUntil(() => false, 1); // the row made by the reply is drawn (and started) before the player can tap it
+		Assert.Equal("Last login 2 h ago", request.m_lastLoginTime.text); // 1765590000, offline
 		string log = TestGame.Logged(() => UICamera.Click(request.m_button0.gameObject));
 		Assert.DoesNotContain("Exception", log);
 		Assert.True(ActivityTests.Tip("You and Evan are now friends."));
