@@ -5,7 +5,7 @@ using Xunit;
 
 public class BattleTests
 {
-	const string Hero = ",100,0,0,0,0,[],0,[],[],[],[],0,[],[]}";
+	const string Hero = ",100,1000,0,0,0,[],0,[],[],[],[],0,[],[]}";
 
 	/// <summary>Stage 1-1 (or the newest stage) from the main city up to the attack button; the fight then runs on the shipped
 	/// duplicate/fight and fight/result replies, or on a result a test gives (its awards).</summary>

@@ -9,7 +9,7 @@ public class HeroTests
 {
 	const string Hero = ",0,0,0,[],0,[],[],[],[],0,[],[]}";
 
-	/// <summary>The default replies, with these goods in role/get_user's bag (field 18) and only these heroes {Sid, Lv, Exp} (or whole hero terms).</summary>
+	/// <summary>The default replies, with these goods in role/get_user's bag (field 18) and only these heroes {Sid, Fighting, Exp} (or whole hero terms).</summary>
 	internal static string Player(string goods, params string[] heroes)
 	{
 		string replies = TestGame.Replies(), file = Path.Combine(replies, "sgame/role/get_user.txt");
@@ -938,12 +938,12 @@ public class HeroTests
 	[Fact]
 	public void A_locked_tier_shows_its_conditions()
 	{
-		// The shipped Arlen (exp 0: level 1) is below tier 1's hero level 5.
+		// The shipped Arlen (exp 1000: level 5) meets tier 1's hero level 5 and star 0, not the rest.
 		OpenTalentScreen(TestGame.Replies());
 		var conditions = Widget<TalentConditionWidget>("RoleTalentView");
 		var rows = conditions.transform.Find("ScrollRect/Offset").GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
 		// Each condition reads its value: unmet in red, met (star 0) in green.
-		Assert.Equal(new[] { "[9b1212]Hero level 5[-]", "[9b1212]Hero stage [2B7E0E]Green[-][-]", "[1f8b09]Hero star 0[-]",
+		Assert.Equal(new[] { "[1f8b09]Hero level 5[-]", "[9b1212]Hero stage [2B7E0E]Green[-][-]", "[1f8b09]Hero star 0[-]",
 			"[9b1212]Garb White[-]", "[9b1212]Realm 1 White[-]" }, rows);
 		TestGame.Stop();
 	}
