@@ -225,6 +225,7 @@ public class PveTests
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/role/get_theatre_play") && q.Contains("sid: 1002"));
 		Assert.True(StoryRePlayModel.Inst.IsRePlay);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("StoryRePlayView") && !StoryRePlayModel.Inst.IsRePlay, 30 * 60));
+		Assert.Empty(Object.FindObjectsOfType<RoleTitleItem>()); // the story's roles went with it (StorySceneManager drops them on RemoveRole); their titles had thrown in the next fight
 		TestGame.Stop();
 	}
 

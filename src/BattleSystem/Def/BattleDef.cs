@@ -9,7 +9,7 @@ namespace BattleSystem
 		// Names used by different callers for the same moment share one value.
 		public enum eEvent
 		{
-			AddRole, RemoveRole, RoleDispose, RoleDeath, RoleHitEnemy, RoleUseSkill, RoleChangeProp, RoleHpChange,
+			AddRole, RoleDispose, RoleDeath, RoleHitEnemy, RoleUseSkill, RoleChangeProp, RoleHpChange,
 			RoleSuperSkillBegin, RoleSuperSkillEnd, RoleRandomNormalSkillActionEnd, RoleRandomNormalSkill_SingleActionEnd_Tigger,
 			CloseUpView, GameOver, GameOverOnTimeShow, CompanyEnd, BattleLog, BattleErrorLog,
 			AddBuff, DisposeBuff, TriggerBuff, AddBullet, DisposeBullet, AddItem, PickupItem, BeHit, BeHeal, BeHitDodge, BeHitImmunity,
@@ -21,7 +21,7 @@ namespace BattleSystem
 			Recover, ShowSuperSkillPropertyChange, SkillStoryClose, SkillTimetreeStop, StoryCameraLookAtRole, SubStituteCompanyStart,
 			SubStituteRole, SuperSkillComplete, ON_ATTACK_SKILL_HIT_BEFORE, ON_COMPANY_START, ON_COMPANY_TIMEOUT, ON_SKILL_PLAYING_SUCCESS,
 			// synonyms
-			ADD = AddRole, DISPOSE = RoleDispose, ROLE_DEAD = RoleDeath, RoleDie = RoleDeath, BeKilled = RoleDeath,
+			ADD = AddRole, DISPOSE = RoleDispose, RemoveRole = RoleDispose, ROLE_DEAD = RoleDeath, RoleDie = RoleDeath, BeKilled = RoleDeath,
 			Hit = RoleHitEnemy, HitEnemy = RoleHitEnemy, BBE_HIT_ENEMY = RoleHitEnemy, Hurt = BeHit, OnBeHit = BeHit, ON_BE_HIT = BeHit,
 			UseSkill = RoleUseSkill, RolePropertyChange = RoleChangeProp, SuperSkillBegin = RoleSuperSkillBegin, SuperSkillStart = RoleSuperSkillBegin,
 			SUPER_SKILL_BEGIN = RoleSuperSkillBegin, SuperSkillEnd = RoleSuperSkillEnd, SUPER_SKILL_END = RoleSuperSkillEnd,
