@@ -668,8 +668,8 @@ public class ClothModel : BaseModel, IIconTips
     }
 
     /// <summary>
-    /// Applies a successful activation locally. A piece the set lacks is created with exp 0, quality 1
-    /// (white, the first quality) and star 0; an existing one is only flagged active.
+    /// Applies a successful activation locally. A piece the set lacks is created with quality 1,
+    /// exp 0 and star 0; an existing one is only flagged active.
     /// </summary>
     public void OnSetClothPieceActiveComp(string pieceId)
     {

@@ -355,7 +355,7 @@ public class HeroTests
 	[Fact]
 	public void A_skill_levels_up_for_gold_and_a_point_and_is_sent_on_leaving()
 	{
-		// The shipped Arlen (exp 0: level 1) holds his two skills at level 1.
+		// The shipped Arlen (exp 1000: level 5) holds his two skills at level 1.
 		var strike = OpenSkills(hero: null).Single(r => r.name == "101001");
 		Assert.Equal("Strike", Label(strike, "Name"));
 		Assert.Equal("100", Label(strike, "GoldLabel"));

@@ -241,7 +241,7 @@ public class PveTests2
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		Assert.DoesNotContain("Exception", log);
 		Assert.Equal("Guard defeated!", fr.Find("WinLab").GetComponent<FUILabel>().text);
-		Assert.Equal("Time: " + (int)BattleSceneManager.inst.Scene.Time + "s", fr.Find("MyTime").GetComponent<FUILabel>().text); // the fight's, in whole seconds
+		Assert.Equal("Time: 3s", fr.Find("MyTime").GetComponent<FUILabel>().text); // fight/result.sid=60001's time: the fight's 3.2 s, in whole seconds
 		Assert.Equal(3, fr.Find("Stars").Cast<Transform>().Count(t => t.gameObject.activeSelf)); // the star and two copies: the result's three
 		TestGame.Stop();
 	}
