@@ -273,8 +273,8 @@ public class PveTests
 	/// get_challenge_info reply (used, trials, bought, may buy, [{chapter, difficulty passed}]).</summary>
 	static void OpenClothTrial(string challenge = null, int rmb = 500)
 	{
-		string replies = TestGame.Replies(), file = System.IO.Path.Combine(replies, "sgame/role/get_user.txt");
-		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace(" 1200,", " 26000,").Replace(" 500,", " " + rmb + ","));
+		string replies = PvpTests.Player(26000, TestGame.Replies()), file = System.IO.Path.Combine(replies, "sgame/role/get_user.txt"); // level 23
+		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace(" 500,", " " + rmb + ","));
 		if (challenge != null) TestGame.Reply(replies, "/sgame/cloth_challenge/get_challenge_info", challenge);
 		TestGame.StartAsReturningPlayer(replies);
 		OpenTrial(2);

@@ -24,7 +24,7 @@ public class PvpTests
 	{
 		string user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
 		File.WriteAllText(user, File.ReadAllText(user).Replace(" 1200,", " " + exp + ","));
-		if (exp >= 12000) // from level 15 the legion slots are read: no legion
+		if (exp >= 10500) // from level 15 the legion slots are read: no legion
 			File.WriteAllText(info, File.ReadAllText(info).Replace("none,none,none, % 4-6", string.Join(",", new[] { "get_role_army_info", "get_army_info", "get_army_skills" }
 				.Select(r => Term(replies, "sgame/army/" + r))) + ", % 4-6")); // slots 4-6 alone, not the god trial's 18-20
 		if (exp >= 19000) // from level 20 today's maze is read
