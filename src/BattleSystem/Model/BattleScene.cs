@@ -313,10 +313,7 @@ namespace BattleSystem
 			if (IsDispose) return;
 			CloseLog();
 			// Each role leaves with its RoleDispose, as a dead one does: the game's views and their titles go with the scene.
-			foreach (BattleRole r in AllRoles.ToArray()) RemoveRole(r);
-			AllRoles.Clear();
-			RolesDic[0].Clear();
-			RolesDic[1].Clear();
+			foreach (BattleRole r in AllRoles.ToArray()) RemoveRole(r); // which takes it out of AllRoles and RolesDic
 			base.Dispose();
 		}
 	}
