@@ -165,18 +165,18 @@ public class LotteryTests
 	}
 
 	/// <summary>Logs in and opens the time-limited summon from the main city.</summary>
-	static void OpenTimeLimit()
+	static void OpenTimeLimit(string replies = null)
 	{
-		ActivityTests.OpenFromCity("TimeLimit", "TimeLimitLotteryView");
+		ActivityTests.OpenFromCity("TimeLimit", "TimeLimitLotteryView", replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitLotteryView", "curRank")?.text == "My rank: 2", 600));
 	}
 
 	[Fact]
 	public void Time_limited_summon_draws_free_and_shows_the_new_points()
 	{
-		OpenTimeLimit();
+		OpenTimeLimit(ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives", "{[\"101\"],", "{[\"104\"],")));
 		Transform skills = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/skills/scroll/grid");
-		Assert.Equal(new[] { "1011", "1012" }, skills.GetComponentsInChildren<FUIButton>().Select(b => b.name)); // the featured hero 101's SkillConfig rows
+		Assert.Equal(new[] { "1041", "1042" }, skills.GetComponentsInChildren<FUIButton>().Select(b => b.name)); // the featured hero 104's SkillConfig rows
 		GameObject skill = skills.GetComponentInChildren<FUIButton>().gameObject;
 		Assert.DoesNotContain("Exception", TestGame.Logged(() => UICamera.Press(skill, true))); // held: its tip, in the handbook's layout
 		Assert.Equal("Strike", UICamera.mainCamera.transform.parent.GetComponentInChildren<SkillTipsView>().transform.Find("Content/1/TitleContent/NameLabel").GetComponent<UILabel>().text);
