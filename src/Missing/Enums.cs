@@ -956,7 +956,7 @@ public static class SharasojyuGetTargetType
 /// <summary>Lottery log entry kinds (the lottery_log_N texts).</summary>
 public static class AwardLogType
 {
-    public const int NormalAward = 1;
+    public const int NormalAward = 0;
 }
 
 /// <summary>Activity reward kinds of the task system request.</summary>

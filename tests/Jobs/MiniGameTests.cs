@@ -255,6 +255,14 @@ public class MiniGameTests
 	}
 
 	[Fact]
+	public void Spin_party_s_prize_log_reads_the_player_s_own_draws()
+	{
+		OpenFromCity("SpinParty", SP);
+		Assert.Equal(new[] { "You drew Diamonds x20 (+10 points)", "You drew Gold x1000 (+5 points)" }, LotteryTests.Log(SP, "ClickLog"));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Spin_party_without_a_step_says_so_and_sends_nothing()
 	{
 		OpenFromCity("SpinParty", SP, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{3,{0,[]},0,40}", "{0,{0,[]},0,40}")));
