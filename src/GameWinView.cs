@@ -682,9 +682,9 @@ public class GameWinView : BaseViewWidgets
             W_infoPanel.gameObject.SetActive(true);
             W_infos.gameObject.SetActive(true);
             W_btnsPanel.gameObject.SetActive(true);
+            AddAwardProp();
             ShowAwardData();
             BtnController();
-            AddAwardProp();
             ShowAwardProp();
             if (LevelDB.type == Def.eSceneType.ClimbTower)
                 ShowClimbTowerFloorAward();
@@ -1431,7 +1431,7 @@ public class GameWinView : BaseViewWidgets
                         // the account exp. For example, if the hero exp would give level 32 but
                         // the account exp gives 30, the bar is drawn for level 30.
                         int lv = GameUtils.expToLv(GameConfig.getConfig<RoleExpConfig>(), (OverData.Heros[i].exp + _data.Exp));
-                        int _maxLv = GameUtils.expToLv(GameConfig.getConfig<UserConfig>(), ClassStaticEx.ToInt(OverData.Role.exp));
+                        int _maxLv = GameUtils.expToLv(GameConfig.getConfig<UserConfig>(), UserInfoModel.inst.Exp + ClassStaticEx.ToInt(OverData.Role.exp));
                         if (lv > _maxLv) lv = _maxLv;
                         int nextExp = GameUtils.getNextExpbyLv(lv);
                         int currExp = GameUtils.getCurrentExpbyLv(lv);
@@ -1605,11 +1605,9 @@ public class GameWinView : BaseViewWidgets
     void AddAwardProp() {
         AwardData expData = OverData.GetRoleExpData();
         if (expData != null && expData.mCount > 0) {
-            // The award carries the account's total exp, not the gain. The gain is the difference
-            // from the current exp: a reported 1500 with 1200 held gives 300. A negative result is
-            // clamped to 0, so exp is never taken away.
-            long addExp = expData.mCount - UserInfoModel.inst.Exp;
-            if (addExp < 0) addExp = 0;
+            // The award carries the exp this fight adds (as role_money beside it carries its gold);
+            // it is credited here once, and the loop below passes it over.
+            long addExp = expData.mCount;
             mAddExp = addExp;
             UserInfoModel.inst.AddExp(addExp, false);
         }
@@ -1618,7 +1616,7 @@ public class GameWinView : BaseViewWidgets
         if (LevelDB.type == Def.eSceneType.GUIDE) { return; }
         for (int i = 0; i < OverData.Awards.Count; i++) {
 
-            if (OverData.Awards[i].mAwardType != AwardType.null0) {
+            if (OverData.Awards[i].mAwardType != AwardType.null0 && OverData.Awards[i].mAwardType != AwardType.role_exp) {
                 if (OverData.Awards[i].mAwardType == AwardType.hero_exp) {
                     // Hero exp awards may carry either a model info or an exp info; the sid comes
                     // from whichever one is present.
@@ -1647,8 +1645,8 @@ public class GameWinView : BaseViewWidgets
     /// 添加诸神之战奖励
     /// </summary>
     void AddThreeWorldAwardProp() {
-        // Same total-minus-current rule as AddAwardProp, using the role's exp string. A missing or
-        // zero value clamps to 0.
+        // The role's exp string is read as the account's new total; the gain is the difference
+        // from the current exp. A missing or zero value clamps to 0.
         long addExp = Utils.StrToLong(OverData.Role.exp) - UserInfoModel.inst.Exp;
         if (addExp < 0) addExp = 0;
         mAddExp = addExp;

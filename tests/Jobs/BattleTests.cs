@@ -75,6 +75,19 @@ public class BattleTests
 	}
 
 	[Fact]
+	public void A_won_stage_1_1_shows_the_exp_it_adds_and_adds_it_once()
+	{
+		EnterStage(new[] { "101", "102", "103", "104", "105" });
+		long before = UserInfoModel.inst.Exp;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		TestGame.Click("GameOverView", "Jump");
+		string shown = BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true).Single().transform.Find("win/InfoPanel/infos/Table/exp/val").GetComponent<FUILabel>().text;
+		Assert.Equal("+30", shown); // the shipped result's {role_exp,30}
+		Assert.Equal(before + 30, UserInfoModel.inst.Exp);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void A_single_hero_is_too_weak_and_loses_and_the_fight_after_it_runs_like_the_first()
 	{
 		Fight(new[] { "101" }, owned: new[] { "101", "102" });

@@ -100,9 +100,12 @@ public class MainCityTests
 	public void A_won_stage_that_brings_the_player_to_level_6_shows_the_level_up_popup()
 	{
 		// 400 exp in the result's awards: 1200 becomes 1600, level 5 becomes level 6 through UserConfig.
-		// The player holds hero 1000, so the level-up asks for the stamina (role/get_role_pve: 64).
+		// The player holds hero 1000, so the level-up asks for the stamina (role/get_role_pve: 64). The popup comes as the win
+		// screen is left (GameOverView's close; the win credits the exp without it).
 		BattleTests.Fight(new[] { "101", "1000" }, result: "{1,[{role_exp,400}],3}");
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelUpView") && TestGame.Find<FUILabel>("LevelUpView", "2") != null, 30 * 20));
+		TestGame.Click("GameOverView", "Jump");
+		TestGame.Click("GameOverView", "next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelUpView") && TestGame.Find<FUILabel>("LevelUpView", "2") != null, 30 * 30));
 		Assert.Equal(new[] { "Team level", "5", "6" }, Row("0"));
 		Assert.Equal(new[] { "Stamina limit", "65", "66" }, Row("2"));
 		Assert.Equal(new[] { "Opens at level 10", "Arena", "Reach level 10 to open the Arena." }, new[] { "Title/Label", "Content/Name", "Content/Info" }
