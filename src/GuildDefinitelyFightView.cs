@@ -451,9 +451,9 @@ public class GuildDefinitelyFightView : BaseView
             int lv = mBuffLvDic[con.id];
             mBuffTipName.setText(con.name + " " + lv);
             string str = "";
-            // A level past the end of the property table falls back to the last row, so higher
-            // levels show the top description.
-            if (con.lvToProp.Length > lv) str = con.lvToProp[lv][1];
+            // Row 0 holds level 1 (level 0 reads it too). A level past the end of the property
+            // table falls back to the last row, so higher levels show the top description.
+            if (con.lvToProp.Length >= lv) str = con.lvToProp[Math.Max(lv - 1, 0)][1];
             else str = con.lvToProp[con.lvToProp.Length - 1][1];
             mBuffDesc.setText(Lang.get("GuildFight_speciaBuffTips", str));
         }

@@ -152,8 +152,34 @@ public class GuildFightTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void The_city_buffs_tip_reads_the_value_of_its_level()
+	{
+		Transform map = TerritoryMap(); // two cities held: level 2
+		UICamera.Press(map.Find("buffRoot/buff").gameObject, true);
+		Assert.Equal("Special buff: 10", GuildTests.Label(map, "buffTips/tips").text); // GDSpeciaBuffConfig 1: atk,5|atk,10|atk,15
+		TestGame.Stop();
+	}
+
 	/// <summary>Phase 4 of the territory war: its city map, the Sky Citadel's detail, and my one team attacks it.</summary>
 	static Transform AttackInTheTerritoryWar(string fight = null)
+	{
+		Transform map = TerritoryMap(fight);
+		GDCityItemView citadel = map.Find("cityRoot/3").GetComponentsInChildren<GDCityItemView>(true).First();
+		Assert.True(TestGame.RunUntil(() => citadel.GetComponent<FUIButton>().OnClickCallback != null));
+		Assert.Equal("3", GuildTests.Label(citadel, "teamCount/count").text); // unheld: its GuildDefinitelyNPCConfig row's three heroes
+		UICamera.Click(citadel.gameObject);
+		FUIButton attack = null;
+		Assert.True(TestGame.RunUntil(() => (attack = map.GetComponentsInChildren<GDCityDetailView>().FirstOrDefault()?.transform.Find("Content/attackBtn").GetComponent<FUIButton>())?.OnClickCallback != null));
+		UICamera.Click(attack.gameObject);
+		Transform teams = null;
+		Assert.True(TestGame.RunUntil(() => (teams = map.GetComponentsInChildren<GDSelectTeamView>().FirstOrDefault()?.transform.Find("Content/scroll/grid")) != null && teams.childCount == 1));
+		UICamera.Click(teams.GetChild(0).Find("attackBtn").gameObject);
+		return map;
+	}
+
+	/// <summary>Phase 4 of the territory war: its city map, two cities held by my legion.</summary>
+	static Transform TerritoryMap(string fight = null)
 	{
 		string replies = GuildTests.Member();
 		if (fight != null) TestGame.Reply(replies, "/sgame_center/center_cross_army_fight_port/fight", fight); // phase 4 (the first fight), my legion's teams set: the center sends the map
@@ -167,16 +193,6 @@ public class GuildFightTests
 		Transform map = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuildDefinitelyFightView") && (map = BaseView.showViewDic["GuildDefinitelyFightView"].transform)
 			.Find("cityRoot/3").GetComponentsInChildren<GDCityItemView>(true).Any(), 300));
-		GDCityItemView citadel = map.Find("cityRoot/3").GetComponentsInChildren<GDCityItemView>(true).First();
-		Assert.True(TestGame.RunUntil(() => citadel.GetComponent<FUIButton>().OnClickCallback != null));
-		Assert.Equal("3", GuildTests.Label(citadel, "teamCount/count").text); // unheld: its GuildDefinitelyNPCConfig row's three heroes
-		UICamera.Click(citadel.gameObject);
-		FUIButton attack = null;
-		Assert.True(TestGame.RunUntil(() => (attack = map.GetComponentsInChildren<GDCityDetailView>().FirstOrDefault()?.transform.Find("Content/attackBtn").GetComponent<FUIButton>())?.OnClickCallback != null));
-		UICamera.Click(attack.gameObject);
-		Transform teams = null;
-		Assert.True(TestGame.RunUntil(() => (teams = map.GetComponentsInChildren<GDSelectTeamView>().FirstOrDefault()?.transform.Find("Content/scroll/grid")) != null && teams.childCount == 1));
-		UICamera.Click(teams.GetChild(0).Find("attackBtn").gameObject);
 		return map;
 	}
 }
