@@ -73,7 +73,7 @@ public class MainCityTests
 	[Fact]
 	public void The_events_panel_opens_with_the_phases_of_the_red_point_reply()
 	{
-		Enter();
+		Enter(GuildTests.Member()); // the legion wars open at level 15 (FunOpenConfig 37, 38)
 		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Contains("/sgame/role/get_red_point {index: \"1,2\"}")));
 		TestGame.Click("MainUIView", "Battle");
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUIButton>("MainUIView", "GuildFight").gameObject.activeInHierarchy && State("GuildDefinitely") != null));

@@ -256,9 +256,9 @@ public class SocialTests
 	static RankTeamInfo[] Ranks() => BaseView.showViewDic["RankView"].GetComponentsInChildren<RankTeamInfo>().Where(r => Text(r.transform, "Name") != "").ToArray();
 
 	// The leaderboards from the main city's second row, on the power ranking.
-	static void OpenRanks()
+	static void OpenRanks(string replies = null)
 	{
-		EquipmentTests.MainCity();
+		EquipmentTests.MainCity(replies);
 		TestGame.Click("MainUIView", "secend");
 		TestGame.Click("MainUIView", "Rank");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RankView") && Ranks().Length == 2, 600));
@@ -299,7 +299,7 @@ public class SocialTests
 	[Fact]
 	public void The_legion_ranking_lists_the_legions_by_vitality_a_row_opens_its_details_and_their_war_levels_show()
 	{
-		OpenRanks();
+		OpenRanks(PvpTests.Player(10500, TestGame.Replies())); // level 15: the war levels' tab opens with the legion war (FunOpenConfig 37)
 		TestGame.Click("RankView", "Union");
 		RankUnionInfo[] legions = null;
 		Assert.True(TestGame.RunUntil(() => (legions = BaseView.showViewDic["RankView"].GetComponentsInChildren<RankUnionInfo>()).Length == 2));
