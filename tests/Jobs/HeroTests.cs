@@ -895,9 +895,10 @@ public class HeroTests
 		return Widget<TalentPointWidget>("RoleTalentView");
 	}
 
-	static void OpenTalentScreen(string replies)
+	static void OpenTalentScreen(string replies, Action atHero = null)
 	{
 		OpenHero("Arlen", replies);
+		atHero?.Invoke();
 		TestGame.Click("HeroRoleView", "talentBtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RoleTalentView")
 			&& BaseView.showViewDic["RoleTalentView"].GetComponentsInChildren<UILabel>().Any(l => l.text == "Tier 1"), 300));
@@ -906,12 +907,26 @@ public class HeroTests
 	[Fact]
 	public void A_talent_point_rises_for_shards_and_gold()
 	{
-		var point = OpenTalents("{\"2101\",5}");
+		// Arlen at stage 1 wearing its set (RoleStageConfig 10101) advances to tier 1's stage 2 for 5000 gold; his hero
+		// screen reads stage 2's set bonuses (RoleEquipAddProp 10102)
+		string set = string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"301" + i + "\"," + i + "}"));
+		string log = null;
+		OpenTalentScreen(Player("{\"2101\",5}", Talented.Replace("0,2,0,[],0,[]", "0,1,0,[],0,[" + set + "]") + "[],[]}"), () => log = TestGame.Logged(() =>
+		{
+			TestGame.Click("HeroRoleView", "Btn");
+			TestGame.Click("MessageBoxView", "Btn2");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("RisesStageView"), 300));
+		}));
+		Assert.Equal(2, BagModel.inst.GetRoleDataBySid("101").Stage);
+		Assert.DoesNotContain("not find config", log);
+		Assert.DoesNotContain("Exception", log);
+		PressIn(Widget<TalentPointItemWidget>("RoleTalentView"), null);
+		var point = Widget<TalentPointWidget>("RoleTalentView");
 		PressIn(point, "BtnTables/UpgradeBtn");
 		Assert.True(TestGame.RunUntil(() => RoleTalentModel.inst.GetTalentTierBy("101")[0].talentPointList[0].lv == 1, 120));
 		Assert.Equal("/sgame/hero_talent_port/up_talent {herosid: 101, num: 1, talentsid: 10101}", Sent("/sgame/hero_talent_port/up_talent"));
 		Assert.Equal(3, BagModel.inst.GetItemBySid("2101").count);
-		Assert.Equal(9500, UserInfoModel.inst.Gold);
+		Assert.Equal(4500, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}
 
