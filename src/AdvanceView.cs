@@ -122,9 +122,9 @@ public class AdvanceView : BaseView
 
         bool bIsAutoStop = true;
         // This builds one entry per stage, starting at the current one, and stops at the first
-        // stage where any required equip has a limitLv above the hero's level. AdvanList can
-        // therefore end up empty.
-        while (bIsAutoStop)
+        // stage where any required equip has a limitLv above the hero's level, or at the last
+        // stage (one with no next stage's row). AdvanList can therefore end up empty.
+        while (bIsAutoStop && GameConfig.contains<RoleStageConfig>(mRoleData.Sid + Utils.getNumZeroFill(stage + 1, 2)))
         {
             AdvanceData itemData = new AdvanceData();
             // The config key is the hero Sid followed by the stage padded to two digits, so Sid

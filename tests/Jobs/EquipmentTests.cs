@@ -377,7 +377,9 @@ public class EquipmentTests
 	[Fact]
 	public void A_level_10_hero_makes_the_garb_pieces_the_server_grants()
 	{
-		ClothView cloth = OpenCloth(ArlenAt10());
+		string replies = ArlenAt10();
+		TestGame.Reply(replies, "/sgame/cloth/activate_cloth", "[{\"110101\",ok},{\"110102\",ok}]"); // the server makes two of the six asked
+		ClothView cloth = OpenCloth(replies);
 		Tap<ClothZhiZuoView>("HeroRoleView", "Btn");
 		Tap<ClothOneKeyMakeView>("HeroRoleView", "BtnCompse");
 		TestGame.Click("MessageBoxView", "Btn2");

@@ -907,12 +907,15 @@ public class HeroTests
 	[Fact]
 	public void A_talent_point_rises_for_shards_and_gold()
 	{
-		// Arlen at stage 1 wearing its set (RoleStageConfig 10101) advances to tier 1's stage 2 for 5000 gold; his hero
-		// screen reads stage 2's set bonuses (RoleEquipAddProp 10102)
+		// Arlen at stage 1 wearing its set (RoleStageConfig 10101): the auto-advance screen ends at stage 2, the last row;
+		// the stage button advances him to tier 1's stage 2 for 5000 gold; his hero screen reads stage 2's set bonuses (RoleEquipAddProp 10102)
 		string set = string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"301" + i + "\"," + i + "}"));
 		string log = null;
 		OpenTalentScreen(Player("{\"2101\",5}", Talented.Replace("0,2,0,[],0,[]", "0,1,0,[],0,[" + set + "]") + "[],[]}"), () => log = TestGame.Logged(() =>
 		{
+			TestGame.Click("HeroRoleView", "advancedBtn");
+			TestGame.Click("AdvanceView", "Close");
+			Assert.Equal(2, AdvanceModel.Inst.overStage);
 			TestGame.Click("HeroRoleView", "Btn");
 			TestGame.Click("MessageBoxView", "Btn2");
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("RisesStageView"), 300));
