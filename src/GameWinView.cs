@@ -1606,10 +1606,11 @@ public class GameWinView : BaseViewWidgets
         AwardData expData = OverData.GetRoleExpData();
         if (expData != null && expData.mCount > 0) {
             // The award carries the exp this fight adds (as role_money beside it carries its gold);
-            // it is credited here once, and the loop below passes it over.
+            // it is credited here once, and the loop below passes it over. A level-up's popup comes as
+            // GameOverView is left, but the tower's leaving raises none: its win raises it here.
             long addExp = expData.mCount;
             mAddExp = addExp;
-            UserInfoModel.inst.AddExp(addExp, false);
+            UserInfoModel.inst.AddExp(addExp, LevelDB.type == Def.eSceneType.ClimbTower);
         }
 
         // The guide battle credits only exp; none of its other awards are added here.

@@ -60,6 +60,19 @@ public class PveTests2
 	}
 
 	[Fact]
+	public void A_tower_win_that_brings_the_player_to_level_6_shows_the_level_up_popup()
+	{
+		OpenTower(PvpTests.Player(1490, TestGame.Replies())); // the shipped result's 30 exp: 1520, level 6 (UserConfig)
+		TestGame.Click("ClimbTowerView", "Fight");
+		Pick("ClimbTowerView", "102", "104");
+		EquipmentTests.PressAt("ClimbTowerView", "ChooseRole(Clone)/Content/attack");
+		ActivityTests.Confirm();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120)); // the tower's leaving raises no popup
+		Assert.True(TestGame.RunUntil(() => PvpTests.Label("LevelUpView", "Content/SortObj/0/AttrUp/AttrInfo/NextNum") == "6", 300));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void With_the_days_fights_used_the_tower_refuses_a_fight_with_its_message()
 	{
 		OpenTower(ActivityTests.Replies("/sgame/bloody_palace/get_info", ActivityTests.Changed("/sgame/bloody_palace/get_info", " 1,            % fights used", " 5, % fights used")));
