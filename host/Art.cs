@@ -35,7 +35,7 @@ static class Art
 		{ "UI/GuardAthenaView", p => { for (int i = 1; i <= 4; i++) p.Find("Herald/herald/childs/" + i); } },
 		{ "UI/SharasojyuView", p => Indexed(p, "SharasojyuRevengeView/Content/productionPosition/", 10) },
 		{ "UI/BattleView", p => Indexed(p, "Content/EnemyGuardWidget/GuardNode/", 3) },
-		{ "UI/Microcosm/Nebulas/101", p => Children(p, "nebulas/0", "feelRegions/0") },
+		{ "UI/Microcosm/Nebulas/101", p => { Children(p, "nebulas/0"); FeelSlot(p); } },
 		{ "UI/Microcosm/StarLifes/1", p => Indexed(p, "Content/hss/", 2) },
 
 		// Lineups and team slots.
@@ -401,6 +401,17 @@ static class Art
 			if (look == "Enabled") blank.Find("Stars/0");
 			blank.SetParent(slot, false);
 		}
+	}
+
+	// A nebula's realm slot as the prefab holds it: its icon button and its name label with the label's line; made as in Unity
+	// (not blank art), so that Find answers null for the realm's badge (ItemInfo) until the code loads it there.
+	static void FeelSlot(Transform nebula)
+	{
+		Transform slot = new GameObject("0", typeof(UISprite), typeof(FUITexture), typeof(FUIButton)).transform;
+		slot.SetParent(nebula.Find("feelRegions"), false);
+		new GameObject("prop", typeof(UILabel)).transform.SetParent(slot, false);
+		new GameObject("line", typeof(UISprite)).transform.SetParent(slot.Find("prop"), false);
+		new GameObject("progress").transform.SetParent(slot, false);
 	}
 
 	// A hero icon's stage marks (GameUtils.SetPieceStageShow) under each frame: StagePlus holds "1".."7" (the most pluses a

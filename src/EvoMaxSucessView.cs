@@ -8,6 +8,13 @@ public class EvoMaxSucessView : BaseViewWidgets
     //当界面关闭时调用,不是延迟1秒倒计时功能
     CallBack uCloseCall;
 
+    public override void Init()
+    {
+        base.Init();
+        uTips = find<FUILabel>(transform, "Content/Tips");
+        uOk = find<FUIButton>(transform, "Content/Btn");
+    }
+
     protected override void Start()
     {
         base.Start();

@@ -61,10 +61,12 @@ public class MicrocosmTests
 		Press<FeelRegionUpStarView>("UpStar");
 	}
 
-	/// <summary>The realm evolved to its stage's top (exp 300) and its stage-up pressed (stage 1: 2 Realm Crystals, 1000 gold, hero level 5: 1500 exp).</summary>
+	/// <summary>The realm at exp 150 evolved with a Realm Crystal to its stage's top (exp 200: level 3), which offers the stage-up,
+	/// and its stage-up pressed (stage 1: 2 Realm Crystals, 1000 gold, hero level 5: 1500 exp).</summary>
 	static void RaiseRealmStage(string heroExp)
 	{
-		OpenRealm("3", "10000", "0,300,0", heroExp);
+		OpenRealm("4", "10000", "0,150,0", heroExp);
+		Press<FeelRegionEvolutionView>("141001");
 		Press<FeelRegionUpStageView>("UpStage");
 	}
 
@@ -156,11 +158,16 @@ public class MicrocosmTests
 	[Fact]
 	public void A_realm_at_its_stages_top_goes_a_stage_up()
 	{
-		RaiseRealmStage("1500");
-		var realm = MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0];
-		Assert.True(TestGame.RunUntil(() => realm.stage == 1, 60));
+		string log = TestGame.Logged(() =>
+		{
+			RaiseRealmStage("1500");
+			Assert.True(TestGame.RunUntil(() => MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0].stage == 1, 60));
+			Press<UpSatgeSucessView>("Btn");
+			Press<FeelRegionView>("close"); // the microcosm redraws its realm's badge
+		});
+		Assert.DoesNotContain("Exception", log);
 		Assert.Equal("/sgame/universe/activate_realm_quality {herosid: 101, realmsid: 10101}", HeroTests.Sent("/sgame/universe/activate_realm_quality"));
-		Assert.Equal(9000, UserInfoModel.inst.Gold);
+		Assert.Equal(8900, UserInfoModel.inst.Gold);
 		Assert.Equal(1, BagModel.inst.GetItemBySid("141001").count);
 		TestGame.Stop();
 	}
