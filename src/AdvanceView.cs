@@ -51,7 +51,7 @@ public class AdvanceView : BaseView
 
     /// <summary>
     /// overStage is the highest stage the materials in hand can reach, and SetAdvanceData resets
-    /// it. OverStage is the level cap taken from the model, and ShowView sets it.
+    /// it. OverStage is the level cap (or the last stage) taken from the model, and ShowView sets it.
     /// </summary>
     int stage;
     int overStage = 1;
@@ -191,8 +191,8 @@ public class AdvanceView : BaseView
 
                 itemData.Stage = stage;
                 stage++;
-                // After the loop this is one past the last listed stage, the level cap that is
-                // shown as the end stage.
+                // After the loop this is one past the last listed stage, the level cap (or the last
+                // stage) that is shown as the end stage.
                 overStage = stage;
                 itemData.config = Reclist;
                 AdvanList.Add(itemData);
@@ -349,7 +349,7 @@ public class AdvanceView : BaseView
     void AdvanceOnClick(GameObject obj)
     {
         SetAdvanceData();
-        // OverStage equal to the current stage means the level cap allows no further rank.
+        // OverStage equal to the current stage means the level cap (or the last stage) allows no further rank.
         if (mRoleData.Stage == OverStage)
         {
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Advance_Tips_1"));

@@ -74,6 +74,9 @@ public class BattleTests
 		TestGame.Stop();
 	}
 
+	/// <summary>The exp row of the win screen's info table.</summary>
+	internal static string ShownExp() => BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true).Single().transform.Find("win/InfoPanel/infos/Table/exp/val").GetComponent<FUILabel>().text;
+
 	[Fact]
 	public void A_won_stage_1_1_shows_the_exp_it_adds_and_adds_it_once()
 	{
@@ -81,8 +84,7 @@ public class BattleTests
 		long before = UserInfoModel.inst.Exp;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		TestGame.Click("GameOverView", "Jump");
-		string shown = BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true).Single().transform.Find("win/InfoPanel/infos/Table/exp/val").GetComponent<FUILabel>().text;
-		Assert.Equal("+30", shown); // the shipped result's {role_exp,30}
+		Assert.Equal("+30", ShownExp()); // the shipped result's {role_exp,30}
 		Assert.Equal(before + 30, UserInfoModel.inst.Exp);
 		TestGame.Stop();
 	}

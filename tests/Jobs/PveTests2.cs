@@ -60,7 +60,7 @@ public class PveTests2
 	}
 
 	[Fact]
-	public void A_tower_win_that_brings_the_player_to_level_6_shows_the_level_up_popup()
+	public void A_tower_win_shows_the_exp_it_adds_and_its_level_up_popup()
 	{
 		OpenTower(PvpTests.Player(1490, TestGame.Replies())); // the shipped result's 30 exp: 1520, level 6 (UserConfig)
 		TestGame.Click("ClimbTowerView", "Fight");
@@ -68,6 +68,7 @@ public class PveTests2
 		EquipmentTests.PressAt("ClimbTowerView", "ChooseRole(Clone)/Content/attack");
 		ActivityTests.Confirm();
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120)); // the tower's leaving raises no popup
+		Assert.Equal("+30", BattleTests.ShownExp());
 		Assert.True(TestGame.RunUntil(() => PvpTests.Label("LevelUpView", "Content/SortObj/0/AttrUp/AttrInfo/NextNum") == "6", 300));
 		TestGame.Stop();
 	}
