@@ -309,6 +309,10 @@ public class HeroTests
 		Assert.Equal("/sgame/hero/up_quality {sid: \"101\"}", Sent("/sgame/hero/up_quality"));
 		Assert.Equal(1, BagModel.inst.GetRoleDataBySid("101").Stage);
 		Assert.Equal(8000, UserInfoModel.inst.Gold);
+		// The popup's power and HP rise: the slots are emptied, stage 1's props (RoleStageConfig 10101: MaxHp 700) hold the pieces' 600 and more.
+		var popup = (RisesStageView)BaseView.showViewDic["RisesStageView"];
+		Assert.True(TestGame.RunUntil(() => popup.life_nextLabel.text != "", 60));
+		Assert.Equal("820 1160 -> 880 1260", popup.fight_currentLabel.text + " " + popup.life_currentLabel.text + " -> " + popup.fight_nextLabel.text + " " + popup.life_nextLabel.text);
 		TestGame.Stop();
 	}
 
