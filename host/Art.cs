@@ -198,6 +198,7 @@ static class Art
 		// 3D screens: a view's type (a full screen or a bar, not a window), models' colliders where a tap picks them, cameras,
 		// places in front of a camera.
 		{ "UI/MainUIView", p => Add<ViewInfo>(p).ViewType = eViewType.Select }, // whose close the history keeps
+		{ "UI/HeroRoleView", p => Add<ViewInfo>(p).ViewType = eViewType.FullView }, // the hero screen, whose close the history keeps (HistoryHandler), so the talents' exit returns to it
 		{ "UI/BossFightMainView", p =>
 			{
 				Add<ViewInfo>(p).ViewType = eViewType.FullView;

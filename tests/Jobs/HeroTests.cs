@@ -954,7 +954,7 @@ public class HeroTests
 	}
 
 	[Fact]
-	public void A_locked_tier_shows_its_conditions()
+	public void A_locked_tier_shows_its_conditions_and_the_exit_goes_back_to_the_hero_screen()
 	{
 		// The shipped Arlen (exp 1000: level 5) meets tier 1's hero level 5 and star 0, not the rest.
 		OpenTalentScreen(TestGame.Replies());
@@ -963,6 +963,15 @@ public class HeroTests
 		// Each condition reads its value: unmet in red, met (star 0) in green.
 		Assert.Equal(new[] { "[1f8b09]Hero level 5[-]", "[9b1212]Hero stage [2B7E0E]Green[-][-]", "[1f8b09]Hero star 0[-]",
 			"[9b1212]Garb White[-]", "[9b1212]Realm 1 White[-]" }, rows);
+		// The hero screen closed as the talents opened is kept in the history: the exit shows it again, and its own exit the city.
+		string log = TestGame.Logged(() =>
+		{
+			TestGame.Click("RoleTalentView", "exitBtn");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroRoleView"), 120));
+			TestGame.Click("HeroRoleView", "BackBtn");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView"), 120));
+		});
+		Assert.DoesNotContain("Exception", log);
 		TestGame.Stop();
 	}
 
