@@ -310,6 +310,7 @@ public class PvpTests
 	public void Galaxy_battle_rival_is_fought_with_the_three_teams_to_the_servers_result_and_back()
 	{
 		Galaxy(Term(null, "sgame/astrogeddon/get_info"));
+		TestGame.Reply(TestGame.Server.ReplyDir, "/sgame/astrogeddon/fight", Term(null, "sgame/astrogeddon/fight").Replace("{honor_medal", "{role_exp,1150},{honor_medal"));
 		Press("ArenaChooseView", "Content/Grid/2/icon");
 		Press("GalaxyBattleView", "Roles/30001");
 		EquipmentTests.Tap<ChallengeOpponent>("GalaxyBattleView", "Attack");
@@ -323,11 +324,16 @@ public class PvpTests
 		Assert.Equal("12", TestGame.Find<UILabel>("GameOverView", "Old").text); // the server's result: rank 12 to 10
 		Assert.Equal("10", TestGame.Find<UILabel>("GameOverView", "Now").text);
 		Assert.Equal("Score 3:0", Label("GameOverView", "GalaxyPanel/Score")); // the reply's wins, of the rival's three teams
+		LevelUp12();
 		TestGame.Click("GameOverView", "next");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GalaxyBattleView") && !TestGame.Shown("GameOverView"), 600));
 		Assert.Equal(3, GalaxyBattleModel.inst.GetGalaxyInfo().SurplusBattleNum); // one of the four fights used
 		Done();
 	}
+
+	/// <summary>The win's {role_exp,1150} takes 5500 exp to 6650, level 11 to 12 (UserConfig): the popup shows on the win
+	/// screen, whose leaving raises none in these modes (GameOverView).</summary>
+	static void LevelUp12() => Assert.True(TestGame.RunUntil(() => Label("LevelUpView", "Content/SortObj/0/AttrUp/AttrInfo/NextNum") == "12", 300));
 
 	/// <summary>Opens the main city's battle panel and presses one of its entries.</summary>
 	static void Panel(string entry)
@@ -377,7 +383,8 @@ public class PvpTests
 	{
 		// The qualifier stage (kf_auditions): three rivals as update_target gives them, my defence teams saved, 3 challenges.
 		City(5500, "/sgame/single_cross_fight_port/get_info", "{kf_auditions,[\"1\",\"2\"],2,1765500000,1766100000,1,2,150,3,0,2,0,"
-			+ Term(null, "sgame/single_cross_fight_port/update_target").Trim() + ",{{{\"101\",\"102\"},{\"103\",\"104\"},{\"105\"}},{\"0\",\"0\",\"0\"}},1,40}");
+			+ Term(null, "sgame/single_cross_fight_port/update_target").Trim() + ",{{{\"101\",\"102\"},{\"103\",\"104\"},{\"105\"}},{\"0\",\"0\",\"0\"}},1,40}",
+			"/sgame/single_cross_fight_port/fight", Term(null, "sgame/single_cross_fight_port/fight").Replace("{single_cross_money", "{role_exp,1150},{single_cross_money"));
 		Panel("HonourWar");
 		Press("HonourWarView", "HonourWarSifting(Clone)/Enemy/Roles/0");
 		Press("HonourWarView", "CommonChallengeInfo(Clone)/Content/Attack");
@@ -388,6 +395,7 @@ public class PvpTests
 		Assert.Equal("Orin", fight.Enemy.Name);
 		Assert.Equal("101,102;103,104;105", string.Join(";", fight.Owner.Teams.Select(t => string.Join(",", t.Select(r => r.id))))); // heroes without a skin keep their sid
 		Assert.Equal(2, HonourWarModel.inst.remainChallengeCount);
+		LevelUp12();
 		Done();
 	}
 
