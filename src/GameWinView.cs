@@ -489,9 +489,9 @@ public class GameWinView : BaseViewWidgets
             W_SumHurt.gameObject.SetActive(true);
 
             BtnController();
+            AddAwardProp();
             ShowAwardData();
             ShowAwardProp();
-            AddAwardProp();
             W_SumHurt.GetComponentInChildren<FUILabel>().setText(Lang.@get("ArmyBoss_HurtText",OverData.TotalAttack.ToString()));
         }else if(LevelDB.type ==  Def.eSceneType.GuildFight) {
             Gf_root.gameObject.SetActive(true);

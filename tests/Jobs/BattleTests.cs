@@ -74,8 +74,8 @@ public class BattleTests
 		TestGame.Stop();
 	}
 
-	/// <summary>The exp row of the win screen's info table.</summary>
-	internal static string ShownExp() => BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true).Single().transform.Find("win/InfoPanel/infos/Table/exp/val").GetComponent<FUILabel>().text;
+	/// <summary>The exp row (or another <paramref name="row"/>) of the win screen's info table.</summary>
+	internal static string ShownExp(string row = "exp") => BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true).Single().transform.Find("win/InfoPanel/infos/Table/" + row + "/val").GetComponent<FUILabel>().text;
 
 	[Fact]
 	public void A_won_stage_1_1_shows_the_exp_it_adds_and_adds_it_once()

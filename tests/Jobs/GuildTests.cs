@@ -258,7 +258,7 @@ public class GuildTests
 	}
 
 	[Fact]
-	public void A_trial_weak_point_shows_its_boss_and_the_hp_left()
+	public void A_trial_weak_point_shows_its_boss_and_the_hp_left_and_its_win_the_exp_it_adds()
 	{
 		OpenActivity<ArmyTrialView>("3");
 		TestGame.Click("ArmyTrialView", "LevelTrial");
@@ -273,6 +273,16 @@ public class GuildTests
 		Assert.Equal("Stone Golem", Label(desc, "Content/foot/roleName").text); // its bossId a RoleConfig row
 		Assert.Equal("80.00%", Label(desc, "Content/foot/hp/percent").text);
 		Assert.Equal(new[] { "/sgame/army_duplicate_port/get_duplicate_boss_hp {duplicate_id: 1, id: 1}" }, Sent("/sgame/army_duplicate_port/get_duplicate_boss_hp"));
+		string result = Path.Combine(TestGame.Server.ReplyDir, "sgame/fight/result.sid=44001.txt");
+		File.WriteAllText(result, File.ReadAllText(result).Replace("[{army_money,20}]", "[{role_exp,1600},{army_money,20}]"));
+		TestGame.Click("ArmyTrialView", "next");
+		PveTests2.Pick("ArmyTrialView", "102");
+		TestGame.Click("ArmyTrialView", "attack");
+		ActivityTests.Confirm(); // the other heroes left out
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal("+1600", BattleTests.ShownExp());
+		Assert.Equal("17", BattleTests.ShownExp("lv")); // 12000 + 1600: level 17 (UserConfig)
+		Assert.Equal(13600, UserInfoModel.inst.Exp); // credited once
 		TestGame.Stop();
 	}
 
