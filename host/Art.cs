@@ -195,17 +195,21 @@ static class Art
 		{ "UI/LimitorceSummonView", p => Children(p, "Content/Card/0/cardItem/Enabled/Stars/0", "AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0") },
 		{ "UI/LuckSummonView", p => Children(p, "card/Content/Card/0/cardItem/Enabled/Stars/0", "card/AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0") },
 
-		// 3D screens: a view's type (a full screen or a bar, not a window), models' colliders where a tap picks them, cameras,
+		// 3D screens: a view's type (a full screen, or a bar or a part of a screen, not a window), models' colliders where a tap picks them, cameras,
 		// places in front of a camera.
 		{ "UI/MainUIView", p => Add<ViewInfo>(p).ViewType = eViewType.Select }, // whose close the history keeps
 		{ "UI/BossFightMainView", p =>
 			{
 				Add<ViewInfo>(p).ViewType = eViewType.FullView;
 				Add<ViewInfo>(p, "UserTitle").ViewType = eViewType.EventView;
+				Add<ViewInfo>(p, "BossInfo/UserTitle").ViewType = eViewType.EventView;
+				foreach (string part in new[] { "BossInfo", "BossInfo/DiffItem", "BossInfo/DiffItem/Item" }) // the boss's page, its difficulties, their awards
+					Add<ViewInfoWidgets>(p, part).ViewType = eViewType.EventView;
 				Children(p, "BossInfo/DiffItem/DiffInfo/Diff/Num1", "BossInfo/DiffItem/DiffInfo/Diff/Num2"); // a difficulty's number marks
 				for (int i = 1; i <= 7; i++) p.Find("Boss3DView/StandPosRoot/Boss" + i).localPosition = new Vector3(i * 2 - 8, 0, 5);
 			} },
 		{ "UI/RollingTipsView", p => Add<ViewInfo>(p, "Qpanel/Content/RollingTipsLabel").ViewType = eViewType.EventView },
+		{ "UI/Common/Resource", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView }, // an item's icon
 		{ "UI/HadesInvasionView/HadesLevel", p =>
 			{
 				Add<Camera>(p, "Camera");

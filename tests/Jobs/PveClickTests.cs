@@ -34,7 +34,7 @@ public class PveClickTests
 	}
 
 	[Fact]
-	public void At_level_10_todays_boss_is_fought_on_difficulty_1_to_the_result()
+	public void At_level_10_todays_boss_is_fought_on_difficulty_1_to_the_result_and_back_to_the_bosses()
 	{
 		var boss = OpenBosses(out var view, 5500); // level 10
 		TapAt(view.transform.Find("Boss3DView/RoleCamera").GetComponent<Camera>(), boss, view.transform.Find("RoleTex").gameObject);
@@ -52,6 +52,12 @@ public class PveClickTests
 		CommonItemInfo award = null; // the win's item (fight/result after challenge_boss/fight)
 		Assert.True(TestGame.RunUntil(() => (award = BaseView.showViewDic["GameOverView"].GetComponentsInChildren<CommonItem>().Select(i => i.baseData).OfType<CommonItemInfo>().SingleOrDefault()) != null, 300));
 		Assert.Equal(("15001", 1), (award.I_ItemCfg.id, award.I_Num));
+		// Back on a slow device's frames: the loading screen closes on its full bar, before the boss's page and its parts show.
+		TestGame.Click("GameOverView", "next");
+		Engine.RunFrames(10, 0.2f);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BossFightMainView") && !TestGame.Shown("SceneLoadingView")
+			&& BaseView.showViewDic["BossFightMainView"].GetComponentsInChildren<BossFightDiffItem>().Length == 2, 300));
+		Assert.True(BaseView.showViewDic["BossFightMainView"].transform.Find("Boss3DView").gameObject.activeSelf); // the bosses stay shown
 		TestGame.Stop();
 	}
 
