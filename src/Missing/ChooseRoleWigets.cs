@@ -340,11 +340,10 @@ public class ChooseRoleWigets : BaseViewWidgets
         Close();
     }
 
-    /// <summary>closeParent also closes the screen that opened the picker.</summary>
+    /// <summary>Closes the picker alone, as CloseWiget() does: no caller shows the flag doing more (the back buttons passing true keep or reopen the screen that opened the picker).</summary>
     public void CloseWiget(bool closeParent)
     {
         Close();
-        if (closeParent && ParentView != null && ParentView != this) ParentView.Close();
     }
 
     public void CloseWiget(CallBack onClosed)

@@ -24,12 +24,20 @@ public class BattleTests
 
 	/// <summary>The newest stage of the stage screen's style, from its description's attack button: the team picked, then
 	/// attack (a team short of the heroes listed fights anyway).</summary>
-	internal static void Attack(string[] team, int listed = 0)
+	internal static void Attack(string[] team, int listed = 0, bool back = false)
 	{
 		if (listed == 0) listed = team.Length;
 		TestGame.Click("LevelView", "GoNextLevel");
 		TestGame.Click("LevelView", "next");
 		Assert.True(TestGame.RunUntil(() => Heroes().Length >= listed, 300));
+		if (back) // the picker's back: the stage screen stays and shows the stage's description again
+		{
+			EquipmentTests.Tap<ChooseRoleWigets>("LevelView", "back");
+			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("LevelView") || BaseView.showViewDic["LevelView"].GetComponentInChildren<LevelDescriptionView>()?.transform.Find("Content/title").GetComponent<UILabel>().text == "Stage 1-1", 300));
+			Assert.True(TestGame.Shown("LevelView"));
+			TestGame.Click("LevelView", "next");
+			Assert.True(TestGame.RunUntil(() => Heroes().Length >= listed, 300));
+		}
 		foreach (RecordRole r in Heroes())
 			if (team.Contains(r.Role.Sid)) UICamera.Click(r.transform.Find("hero").gameObject);
 		TestGame.Click("LevelView", "attack");
@@ -104,7 +112,7 @@ public class BattleTests
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 900));
 		string log = TestGame.Logged(() =>
 		{
-			Attack(new[] { "101", "102" }, 2);
+			Attack(new[] { "101", "102" }, 2, true);
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		});
 		Assert.DoesNotContain("Exception", log);
