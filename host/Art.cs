@@ -198,6 +198,7 @@ static class Art
 		// 3D screens: a view's type (a full screen, or a bar or a part of a screen, not a window), models' colliders where a tap picks them, cameras,
 		// places in front of a camera.
 		{ "UI/MainUIView", p => Add<ViewInfo>(p).ViewType = eViewType.Select }, // whose close the history keeps
+		{ "UI/AdvanceView", p => StagePlus(p, "Content/Hero/Container/star", "Content/Hero/Container/end") }, // the hero's stage marks now and after, drawn again on each refresh
 		{ "UI/HeroRoleView", p => Add<ViewInfo>(p).ViewType = eViewType.FullView }, // the hero screen, whose close the history keeps (HistoryHandler), so the talents' exit returns to it
 		{ "UI/BossFightMainView", p =>
 			{
@@ -210,7 +211,10 @@ static class Art
 				for (int i = 1; i <= 7; i++) p.Find("Boss3DView/StandPosRoot/Boss" + i).localPosition = new Vector3(i * 2 - 8, 0, 5);
 			} },
 		{ "UI/RollingTipsView", p => Add<ViewInfo>(p, "Qpanel/Content/RollingTipsLabel").ViewType = eViewType.EventView },
-		{ "UI/Common/Resource", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView }, // an item's icon
+		{ "UI/Common/Resource", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView }, // an award's icon (CommonItem), as are the three below
+		{ "UI/Common/Item", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView },
+		{ "UI/Common/Role", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView },
+		{ "UI/Common/EXP", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView },
 		{ "UI/HadesInvasionView/HadesLevel", p =>
 			{
 				Add<Camera>(p, "Camera");

@@ -1607,11 +1607,12 @@ public class GameWinView : BaseViewWidgets
         if (expData != null && expData.mCount > 0) {
             // The award carries the exp this fight adds (as role_money beside it carries its gold);
             // it is credited here once, and the loop below passes it over. A level-up's popup comes as
-            // GameOverView is left, but leaving the tower, galaxy or honour war sifting raises none:
-            // their wins raise it here.
+            // GameOverView is left, but leaving the tower, the crystal battle, guard Athena, galaxy or
+            // honour war sifting raises none: their wins raise it here.
             long addExp = expData.mCount;
             mAddExp = addExp;
             UserInfoModel.inst.AddExp(addExp, LevelDB.type == Def.eSceneType.ClimbTower
+                || LevelDB.type == Def.eSceneType.CrystalBattle || LevelDB.type == Def.eSceneType.GuardAthena
                 || LevelDB.type == Def.eSceneType.Galaxy || LevelDB.type == Def.eSceneType.HonourWar_Sifting);
         }
 

@@ -432,6 +432,9 @@ public class HeroTests
 		Widget<AdvanceSuccess>("AdvanceView");
 		Assert.Equal(8000, UserInfoModel.inst.Gold);
 		Assert.Equal(15, BagModel.inst.GetItemBySid("2001").count);
+		TestGame.Click("AdvanceView", "Confirm");
+		// The success popup's confirm redraws the advance screen (its stage marks a second time) and closes.
+		Assert.True(TestGame.RunUntil(() => BaseView.getView<AdvanceView>().GetComponentInChildren<AdvanceSuccess>() == null, 60));
 		TestGame.Stop();
 	}
 
