@@ -414,12 +414,13 @@ public partial class MainUIView : BaseView
     /// <summary>
     /// The click calls CheckHero with dispatch on. If it finds a hint, it has already opened the
     /// details, so this returns. Otherwise the plain details page opens. Both paths lock the UI.
+    /// The tapped slot's hero is the RecordRole that InitRole put on the render texture's slot of that name.
     /// </summary>
     private void SetRoleClick(FUIButton btn, List<RoleConfig> tempList)
     {
          btn.OnClickCallback = (posTran) =>
          {
-             RoleData ddd = btn.GetComponent<RecordRole>().Role;
+             RoleData ddd = mRolesTexture.transform.Find(btn.name).GetComponent<RecordRole>().Role;
              if (CheckHero(ddd, true, tempList)) return;
              if (ddd != null)
              {
