@@ -208,6 +208,7 @@ static class Art
 				foreach (string part in new[] { "BossInfo", "BossInfo/DiffItem", "BossInfo/DiffItem/Item" }) // the boss's page, its difficulties, their awards
 					Add<ViewInfoWidgets>(p, part).ViewType = eViewType.EventView;
 				Children(p, "BossInfo/DiffItem/DiffInfo/Diff/Num1", "BossInfo/DiffItem/DiffInfo/Diff/Num2"); // a difficulty's number marks
+				p.Find("Boss3DView").localPosition = new Vector3(0, 1000, 0); // the rendered boss view, apart from the screen's parts (its camera's ray meets only the bosses)
 				for (int i = 1; i <= 7; i++) p.Find("Boss3DView/StandPosRoot/Boss" + i).localPosition = new Vector3(i * 2 - 8, 0, 5);
 			} },
 		{ "UI/RollingTipsView", p => Add<ViewInfo>(p, "Qpanel/Content/RollingTipsLabel").ViewType = eViewType.EventView },

@@ -58,6 +58,12 @@ public class PveClickTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BossFightMainView") && !TestGame.Shown("SceneLoadingView")
 			&& BaseView.showViewDic["BossFightMainView"].GetComponentsInChildren<BossFightDiffItem>().Length == 2, 300));
 		Assert.True(BaseView.showViewDic["BossFightMainView"].transform.Find("Boss3DView").gameObject.activeSelf); // the bosses stay shown
+		// The next boss is picked on the screen shown anew, its page still open: the tap meets today's boss, not an award icon of the page.
+		view = (BossFightMainView)BaseView.showViewDic["BossFightMainView"];
+		boss = view.transform.Find("Boss3DView/StandPosRoot").GetComponentsInChildren<Transform>().First(t => t.name == BossFightModel.inst.GetTodayBossLevelId().ToString()).GetChild(0);
+		string log = TestGame.Logged(() => { TapAt(view.transform.Find("Boss3DView/RoleCamera").GetComponent<Camera>(), boss, view.transform.Find("RoleTex").gameObject); Engine.RunFrames(30, 0.1f); });
+		Assert.DoesNotContain("Exception", log);
+		Assert.DoesNotContain("BossFightConfig not find config", log);
 		TestGame.Stop();
 	}
 
