@@ -23,7 +23,8 @@ public class GuildFightTests
 	[Fact]
 	public void The_war_map_shows_the_cities_and_an_attack_on_an_unheld_neighbour_takes_it()
 	{
-		Transform map = OpenMap();
+		Transform map = OpenMap(("/sgame/army_fight_port/get_info", "{ok," + PvpTests.Term(null, "sgame/army_fight_port/go_into_fight")
+			.Replace("{\"4\",[],0,[],[]}", "{\"4\",[],0,[{\"1\",1767000000}],[]}") + "}")); // the Sky Citadel's War Banner (GFBuffConfig 1) lasts till 29/12
 		Assert.Equal("1200", GuildTests.Label(map, "tittle/left/pointDes/point").text);
 		Assert.Equal("1", GuildTests.Label(map, "tittle/left/armyRank/rank").text);
 		Assert.Equal(new[] { "Knights", "Ravens", "Iron Pass", "Sky Citadel" }, Enumerable.Range(0, 4).Select(i => GuildTests.Label(City(i), "name").text));
@@ -36,7 +37,14 @@ public class GuildFightTests
 		Assert.Equal(new[] { "/sgame/army_fight_port/get_city_info {cityid: 4}" }, ActivityTests.Sent("/sgame/army_fight_port/get_city_info"));
 		Assert.Equal("None", GuildTests.Label(detail, "Content/tittle/army/name").text);
 		Assert.Equal("1 teams", GuildTests.Label(detail, "Content/tittle/guardDes/count").text); // its guard
-		Assert.Equal("50 every 10 min", GuildTests.Label(detail, "Content/tittle/pointDes/pointRate").text);
+		Assert.Equal("100 every 10 min", GuildTests.Label(detail, "Content/tittle/pointDes/pointRate").text); // its 50 doubled by the banner
+		Assert.True(City(3).transform.Find("bufficon").gameObject.activeSelf);
+		FUIButton banner = detail.transform.Find("Content/tittle/stateDes/icon").GetComponent<FUIButton>();
+		Assert.True(TestGame.RunUntil(() => banner.onPressCallBack != null && !TestGame.NetMask()));
+		UICamera.Press(banner.gameObject, true);
+		Assert.Equal("Buff: War Banner", GuildTests.Label(detail, "Content/buffTips/buffName").text);
+		Assert.Equal("Lasts 30 min", GuildTests.Label(detail, "Content/buffTips/holdTime").text);
+		UICamera.Press(banner.gameObject, false);
 		Assert.Equal("Attacks 3/3", GuildTests.Label(AttackWithTheFirstTeam(), "attackTime").text);
 		Assert.True(ActivityTests.Tip("The city is taken."));
 		Assert.Equal(new[] { "/sgame/army_fight_port/fight {cityid: 4, arrayid: 1}" }, ActivityTests.Sent("/sgame/army_fight_port/fight"));
@@ -106,6 +114,14 @@ public class GuildFightTests
 		Assert.Single(ActivityTests.Sent("/sgame/army_fight_port/go_into_fight"));
 		Assert.Equal(GFStateType.makeWar, GuildFightModel.inst.applyData.state);
 		Assert.Equal("1200", GuildTests.Label(BaseView.showViewDic["GuildFightMainView"], "tittle/left/pointDes/point").text);
+		// The awards' damage tab: its rank bands (GFHurtAwardConfig)
+		TestGame.Click("GuildFightMainView", "awardBtn");
+		FUIButton hurt = null;
+		Assert.True(TestGame.RunUntil(() => (hurt = Widget<GuildFightAwardView>()?.transform.Find("Content/tab/hurtAward").GetComponent<FUIButton>())?.OnClickCallback != null, 300));
+		UICamera.Click(hurt.gameObject);
+		Transform bands = Widget<GuildFightAwardView>().transform.Find("Content/scrollRoot/hurtRoot/scroll");
+		Assert.True(TestGame.RunUntil(() => bands.GetComponentsInChildren<FUILabel>().Count(l => l.name == "rank") == 4));
+		Assert.Equal(new[] { "1", "2", "3", "4~10" }, bands.GetComponentsInChildren<FUILabel>().Where(l => l.name == "rank").Select(l => l.text));
 		TestGame.Stop();
 	}
 
@@ -158,8 +174,21 @@ public class GuildFightTests
 		Transform map = TerritoryMap(); // two cities held: level 2
 		UICamera.Press(map.Find("buffRoot/buff").gameObject, true);
 		Assert.Equal("Special buff: 10", GuildTests.Label(map, "buffTips/tips").text); // GDSpeciaBuffConfig 1: atk,5|atk,10|atk,15
+		UICamera.Press(map.Find("buffRoot/buff").gameObject, false);
+		// The awards in the first fight: the knockout's rank bands (GDKnockoutAwardConfig), then the damage bands (GDHurtAwardConfig)
+		TestGame.Click("GuildDefinitelyFightView", "awardBtn");
+		GDAwardView awards = null;
+		Assert.True(TestGame.RunUntil(() => (awards = map.GetComponentsInChildren<GDAwardView>().FirstOrDefault()) != null
+			&& Ranks(awards.transform.Find("Content/scrollRoot/rankRoot/scroll")).Length == 4, 300));
+		Assert.Equal(new[] { "1", "2", "3", "4~9" }, Ranks(awards.transform.Find("Content/scrollRoot/rankRoot/scroll")));
+		UICamera.Click(awards.transform.Find("Content/tab/hurtAward").gameObject);
+		Assert.True(TestGame.RunUntil(() => Ranks(awards.transform.Find("Content/scrollRoot/hurtRoot/scroll")).Length == 4));
+		Assert.Equal(new[] { "1", "2", "3", "4~10" }, Ranks(awards.transform.Find("Content/scrollRoot/hurtRoot/scroll")));
 		TestGame.Stop();
 	}
+
+	/// <summary>The rank labels of an award list's rows, in order.</summary>
+	internal static string[] Ranks(Transform list) => list.GetComponentsInChildren<FUILabel>().Where(l => l.name == "rank").Select(l => l.text).ToArray();
 
 	/// <summary>Phase 4 of the territory war: its city map, the Sky Citadel's detail, and my one team attacks it.</summary>
 	static Transform AttackInTheTerritoryWar(string fight = null)

@@ -423,6 +423,14 @@ public class GuildTests
 		Assert.Equal("Next draw: 14/12/2025 9:13", Label("GuildDefinitelyView", "Content/fightTimeTips/tips").text); // phase end + GuildDefinitelyConfig times[1]
 		Assert.Equal("Legions gather war points until the draw on 14/12/2025 9:13.", Label("GuildDefinitelyView", "Content/tipsBg/scroll/tips").text);
 		Assert.False(TestGame.Find<FUIButton>("GuildDefinitelyView", "fightBtn").gameObject.activeSelf);
+		// The awards: the knockout's rank bands (GDKnockoutAwardConfig), then the final's (GDFinalAwardConfig)
+		TestGame.Click("GuildDefinitelyView", "awardBtn");
+		GuildDefinitelyRankView awards = null;
+		Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["GuildDefinitelyView"].GetComponentsInChildren<GuildDefinitelyRankView>().FirstOrDefault()) != null
+			&& GuildFightTests.Ranks(awards.transform.Find("Content/scrollRoot/awardRoot/scroll")).Length == 4));
+		Assert.Equal(new[] { "1", "2", "3", "4~9" }, GuildFightTests.Ranks(awards.transform.Find("Content/scrollRoot/awardRoot/scroll")));
+		UICamera.Click(awards.transform.Find("Content/tab/finalAward").gameObject);
+		Assert.True(TestGame.RunUntil(() => GuildFightTests.Ranks(awards.transform.Find("Content/scrollRoot/awardRoot/scroll")).Length == 3));
 		TestGame.Stop();
 	}
 

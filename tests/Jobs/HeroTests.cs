@@ -604,6 +604,13 @@ public class HeroTests
 			&& BaseView.showViewDic["HandBookView"].GetComponentsInChildren<UILabel>(true).Any(l => l.text == "Fights better beside Brisa."), 30));
 		Assert.Equal("All heroes: 1", BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel/heroOwnCount").GetComponent<UILabel>().text); // Arlen alone
 		Assert.Equal("Orion.Arlen", BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel/showHeroInfoPanel/Info/Name").GetComponent<UILabel>().text);
+		// The story tab: all stories, two a page (StoryConfig 1-4)
+		TestGame.Click("HandBookView", "storyButton");
+		Transform story = BaseView.showViewDic["HandBookView"].transform.Find("Content/storyPanel");
+		Assert.True(TestGame.RunUntil(() => story.gameObject.activeSelf && Label(story.Find("pages/leftPage"), "storyTittle") == "The gate of the sanctuary", 60));
+		Assert.Equal("Arlen reaches the sanctuary's gate and finds it unguarded.", Label(story.Find("pages/leftPage"), "descriptionText"));
+		Assert.Equal("Whirlwind", Label(story.Find("pages/rightPage"), "storyTittle"));
+		Assert.Equal("1/2", Label(story, "storyProgress"));
 		TestGame.Stop();
 	}
 

@@ -119,6 +119,11 @@ public class MiniGameTests
 		Assert.Contains("map_id: 1, type: \"buy_win\"", Sent("/sgame/active_port/klotski").Single());
 		Assert.True(TestGame.RunUntil(() => KlotskiModel.inst.CurLevel == 1));
 		Assert.Equal(450 + 30, UserInfoModel.inst.RMB);
+		// The rank awards: a row a rank (KlotskiAwardConfig 1-3)
+		Press("awardBtn", null, KL);
+		KlotskiLevelawrad awards = null;
+		Assert.True(TestGame.RunUntil(() => (awards = UnityEngine.Object.FindObjectOfType<KlotskiLevelawrad>()) != null && awards.GetComponentsInChildren<FUILabel>().Count(l => l.name == "rank") == 3));
+		Assert.Equal(new[] { "Rank 1", "Rank 2", "Rank 3" }, awards.GetComponentsInChildren<FUILabel>().Where(l => l.name == "rank").Select(l => l.text));
 		TestGame.Stop();
 	}
 

@@ -229,6 +229,15 @@ public class PveTests2
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Count(l => l.name == "Name" && l.text.EndsWith("Road")) == 2, 120));
 		Assert.Equal(new[] { "My best: 35s", "My best: none" }, BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Where(l => l.name == "Wo").Select(l => l.text).OrderBy(t => t));
 		Assert.Contains("Stars: 1", BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Select(l => l.text));
+		// The rank awards' server tab: this road's bands (FetterRoadRankAwardCfg type 1 of main level 1)
+		UICamera.Click(BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FetterRoadLevelView>().Single().UI_RankAward.gameObject);
+		FetterRoadRankAwardView ranks = null;
+		Assert.True(TestGame.RunUntil(() => (ranks = BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FetterRoadRankAwardView>().FirstOrDefault())?.UI_Close.OnClickCallback != null, 300));
+		UICamera.Click(ranks.UI_2.gameObject);
+		Assert.True(TestGame.RunUntil(() => ranks.UI_Sv.GetComponentsInChildren<FUILabel>().Count(l => l.name == "Rank") == 4, 60));
+		Assert.Equal(new[] { "1", "2", "3", "4-10" }, ranks.UI_Sv.GetComponentsInChildren<FUILabel>().Where(l => l.name == "Rank").Select(l => l.text));
+		UICamera.Click(ranks.UI_Close.gameObject);
+		TestGame.RunUntil(() => false, 30);
 		UICamera.Click(BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().First(l => l.text == "The Ram Road").transform.parent.Find("Bg").gameObject);
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Any(l => l.name == "BossName" && l.text != ""), 120));
 		Tap("FetterRoadView", "LeftBtn", "1");

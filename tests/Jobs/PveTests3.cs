@@ -28,6 +28,11 @@ public class PveTests3
 		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("GuardAthenaView", Athena + "guardAgain/count") == "Resets left: 1", 300));
 		Assert.Single(ActivityTests.Sent("/sgame/guard/clear"));
 		Assert.Equal(1, GuardAthenaModel.inst.CurrentBount);
+		// No waves to sweep: the fight opens the team choice, with the hint for a level-5 player (AthenaFightDesConfig 1)
+		TestGame.Click("GuardAthenaView", "fight");
+		ChooseRole choose = null;
+		Assert.True(TestGame.RunUntil(() => (choose = BaseView.showViewDic["GuardAthenaView"].GetComponentsInChildren<ChooseRole>().FirstOrDefault()) != null, 120));
+		Assert.Equal("Heroes who fall in a round stay down until the defence starts again.", GuildTests.Label(choose, "Content/role_content/hitdes").text);
 		TestGame.Stop();
 	}
 

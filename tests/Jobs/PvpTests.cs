@@ -146,6 +146,14 @@ public class PvpTests
 		Press("ArenaUIView", "DownRightRoot/BtnChangeChallenger"); // the next one is bought
 		EquipmentTests.Tap<ArenaComfirmView>("ArenaUIView", "BtnSure");
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == rmb - 10, 300)); // ArenaCostConfig 1's first buy
+		// The rules: the daily rewards of ranks 1-10 and mine at rank 40 (ArenaRankRewardConfig 11-100)
+		Press("ArenaUIView", "TopRightRoot/BtnHelp");
+		Assert.True(TestGame.RunUntil(() => At<UIGrid>("ArenaUIView", "RankRewardRules/RewardContent")?.transform.childCount == 10, 120));
+		Assert.Equal("500", Label("ArenaUIView", "RewardContent/1/coinArena/val"));
+		Assert.Equal("220", Label("ArenaUIView", "RewardContent/10/coinArena/val"));
+		Assert.Equal("150", Label("ArenaUIView", "myRewardDes/award/gold/val"));
+		Assert.Equal("5", Label("ArenaUIView", "myRewardDes/award/rmb/val"));
+		Assert.False(At<Transform>("ArenaUIView", "myRewardDes/noReward").gameObject.activeSelf);
 		Done();
 	}
 
@@ -290,6 +298,19 @@ public class PvpTests
 		Press("GalaxyBattleView", "Content/GalaxyRank"); // ranks 1-9 without a player: GalaxyNpcRankConfig's
 		Assert.True(TestGame.RunUntil(() => Label<GalaxyBattleRankView>("Content/myRank") == "My rank: 12", 120));
 		Assert.Equal("/sgame/rank/get_rank {type: 12}", Sent("/sgame/rank/get_rank"));
+		// The first row's rewards: rank 1's own tier (GalaxyRankConfig 1)
+		GalaxyRealRankItemView first = null;
+		Assert.True(TestGame.RunUntil(() => (first = UnityEngine.Object.FindObjectOfType<GalaxyRealRankItemView>()) != null, 60));
+		Assert.Equal("x60", At<UILabel>(first.transform, "profit/arenaMoreCoin/count").text);
+		Assert.Equal("x6000", At<UILabel>(first.transform, "profit/coin/count").text);
+		// The rank awards: the weekly tiers, then the live ones with mine (rank 12: the 11~50 tier)
+		PressIn<GalaxyBattleRankView>("Content/box");
+		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<GalaxyWeekRankAwardView>()?.GetComponentsInChildren<FUILabel>().Count(l => l.name == "rank") == 5, 120));
+		Assert.Equal(new[] { "1", "2", "3", "4~10", "11~50" }, UnityEngine.Object.FindObjectOfType<GalaxyWeekRankAwardView>().GetComponentsInChildren<FUILabel>().Where(l => l.name == "rank").Select(l => l.text));
+		PressIn<GalaxyRankAwardView>("Content/tab/realRankAward");
+		Assert.True(TestGame.RunUntil(() => Label<GalaxyRealRankAwardView>("scroll/profitTips/arenaMoreCoin/count") == "x20", 120));
+		Assert.Equal("x2000", Label<GalaxyRealRankAwardView>("scroll/profitTips/Coin/count"));
+		Assert.Equal(6, UnityEngine.Object.FindObjectOfType<GalaxyRealRankAwardView>().transform.Find("scroll/awardTips/grid").childCount);
 		Done();
 	}
 
@@ -635,6 +656,11 @@ public class PvpTests
 		TestGame.Server.Push("single_cross_pvp_msg_fight", "{\"10001\",{" + round + "," + round + "," + round + "}}");
 		StartedWhileLoading("single_cross_pvp_msg_start");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GalaxyRTPVPBattleView"), 600));
+		// Arlen's skill button: his one skill besides the attack and the super skill, with its uses (BattlePVPNetSkillConfig 101002)
+		CommonSkillCircleView skill = null;
+		Assert.True(TestGame.RunUntil(() => (skill = At<Transform>("GalaxyRTPVPBattleView", "Content/Skills/SkillOne")?.GetComponentInChildren<CommonSkillCircleView>()) != null, 600));
+		Assert.Equal("3", skill.transform.Find("UseCount").GetComponent<UILabel>().text);
+		Assert.Null(At<Transform>("GalaxyRTPVPBattleView", "Content/Skills/SkillTwo").GetComponentInChildren<CommonSkillCircleView>());
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/single_cross_pvp/over") != null, 600));
 		TestGame.Server.Push("single_cross_pvp_msg_over", "{{\"10001\",100},{\"9002\",0}}");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
