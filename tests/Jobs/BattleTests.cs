@@ -35,6 +35,7 @@ public class BattleTests
 			EquipmentTests.Tap<ChooseRoleWigets>("LevelView", "back");
 			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("LevelView") || BaseView.showViewDic["LevelView"].GetComponentInChildren<LevelDescriptionView>()?.transform.Find("Content/title").GetComponent<UILabel>().text == "Stage 1-1", 300));
 			Assert.True(TestGame.Shown("LevelView"));
+			Assert.Equal("Raiders hold the road out of town. Drive them off.", BaseView.showViewDic["LevelView"].GetComponentInChildren<LevelDescriptionView>().transform.Find("Content/bottomBox/desc").GetComponent<UILabel>().text);
 			TestGame.Click("LevelView", "next");
 			Assert.True(TestGame.RunUntil(() => Heroes().Length >= listed, 300));
 		}

@@ -176,6 +176,7 @@ public class LotteryTests
 	{
 		OpenTimeLimit(ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives", "{[\"101\"],", "{[\"104\"],")));
 		Transform skills = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/skills/scroll/grid");
+		Assert.Equal("Archer of Sagitta", BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/heroNameDesc").GetComponent<UILabel>().text); // the featured hero's title (RoleConfig nameDesc)
 		Assert.Equal(new[] { "1041", "1042" }, skills.GetComponentsInChildren<FUIButton>().Select(b => b.name)); // the featured hero 104's SkillConfig rows
 		GameObject skill = skills.GetComponentInChildren<FUIButton>().gameObject;
 		Assert.DoesNotContain("Exception", TestGame.Logged(() => UICamera.Press(skill, true))); // held: its tip, in the handbook's layout

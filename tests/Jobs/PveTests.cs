@@ -396,7 +396,9 @@ public class PveTests
 	[Fact]
 	public void Past_chapter_1_the_elite_stage_is_won_from_its_button_which_opens_the_nightmare_stage_whose_extra_box_claims_both_awards()
 	{
-		TestGame.StartAsReturningPlayer(PastChapter1());
+		string replies = PastChapter1(), user = System.IO.Path.Combine(replies, "sgame/role/get_user.txt"); // a VIP 3 player (VIP exp 700)
+		System.IO.File.WriteAllText(user, System.IO.File.ReadAllText(user).Replace(" 0,              % 6 vip exp", " 700,            % 6 vip exp"));
+		TestGame.StartAsReturningPlayer(replies);
 		TestGame.Click("MainUIView", "Level");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && LevelModel.inst.CurrentChapterData?.Id == "3", 600));
 		TestGame.Click("LevelView", "EM");
@@ -414,6 +416,8 @@ public class PveTests
 		}
 		Assert.Equal(new[] { "sid: 10101", "sid: 20101" }, ActivityTests.Sent("/sgame/fight/result").Select(q => Regex.Match(q, "sid: \\d+").Value));
 		Assert.True(LevelModel.inst.CheckChaperPass("101") && LevelModel.inst.CheckChaperPass("201"));
+		// Each won stage offers its resets: its own one (LevelConfig) and VIP 3's, two for elite stages, one for nightmare ones (VipConfig).
+		Assert.Equal(new[] { 3, 2 }, new[] { "10101", "20101" }.Select(l => LevelModel.inst.GetLevelDataByLevelId(l).ResetTimes));
 		TestGame.Click("LevelView", "ExtraBox");
 		foreach (string claim in new[] { "0", "1" }) // the first win's, then the three stars'
 		{
