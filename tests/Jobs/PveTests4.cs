@@ -262,13 +262,20 @@ public class PveTests4
 	}
 
 	[Fact]
-	public void Guard_athenas_attack_with_no_hero_chosen_asks_for_one_and_sends_no_fight()
+	public void Guard_athenas_attack_with_no_hero_chosen_sends_no_fight_and_the_guardian_picked_after_arlen_stands_before_him()
 	{
 		AthenaTeam();
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GuardAthenaView"].GetComponentsInChildren<RecordRole>(true).Length >= 5, 300));
 		EquipmentTests.PressAt("GuardAthenaView", "ChooseRole(Clone)/Content/attack");
 		Assert.True(ActivityTests.Tip("Choose at least one hero."));
 		Assert.Empty(ActivityTests.Sent("/sgame/guard/fight"));
+		// Arlen, then Corvin of the same front row: the guardian (a higher RoleConfig hate) takes the first place, Arlen the second.
+		PveTests2.Pick("GuardAthenaView", "101");
+		Assert.True(TestGame.RunUntil(() => !FUIButton.isDisabledBtn));
+		PveTests2.Pick("GuardAthenaView", "103");
+		Transform models = BaseView.showViewDic["GuardAthenaView"].GetComponentInChildren<ChooseRole>().transform.Find("Content/roles/models");
+		System.Func<string, string> at = slot => models.Find(slot).childCount == 1 ? models.Find(slot).GetChild(0).name : "";
+		Assert.True(TestGame.RunUntil(() => at("Q1") == "103" && at("Q2") == "101", 120), at("Q1") + "," + at("Q2"));
 		TestGame.Stop();
 	}
 
