@@ -985,8 +985,11 @@ public class HeroTests
 	[Fact]
 	public void At_level_30_the_skill_war_raises_arlens_war_spirit_a_level_for_gold()
 	{
-		// FunOpenConfig 78 opens the skill war at level 30; Arlen's RoleConfig adamWar is AdamWarSkillConfig 1, level 0 to 1 for 1000 gold
-		OpenHero("Arlen", EquipmentTests.Veteran());
+		// FunOpenConfig 78 opens the skill war at level 30, for a hero at his top star (7: the length of RoleConfig's StarToStone);
+		// Arlen's RoleConfig adamWar is AdamWarSkillConfig 1, level 0 to 1 for 1000 gold
+		string replies = EquipmentTests.Veteran(), heroes = Path.Combine(replies, "sgame/hero/get_hero_info.txt");
+		File.WriteAllText(heroes, File.ReadAllText(heroes).Replace("{\"101\",5,1000,0,", "{\"101\",5,1000,7,"));
+		OpenHero("Arlen", replies);
 		TestGame.Click("HeroRoleView", "AdamWarBtn");
 		AdamWarWidgets row = Widget<AdamWarWidgets>();
 		Assert.Equal("War Spirit", row.transform.Find("Name").GetComponent<UILabel>().text);
