@@ -791,7 +791,7 @@ public enum eHandBookType
 	Cloth,
 	Story,
 	Compose,
-	Card,
+	RoleEquipCard, // HandBookView names a tab's view HandBook<member>View: the cards' is HandBookRoleEquipCardView
 	end,
 }
 

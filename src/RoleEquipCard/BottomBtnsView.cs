@@ -47,9 +47,9 @@ namespace RoleEquipCard
         }
         void OnClickHandbook(GameObject go)
         {
-            // The assignment sets the handbook type to Card and also passes Card as the event
+            // The assignment sets the handbook type to its card tab and also passes it as the event
             // argument.
-            GlobalEvent.dispatch(eEventName.HandBookShow, HandBookModel.s_instance.CurrentType = eHandBookType.Card);
+            GlobalEvent.dispatch(eEventName.HandBookShow, HandBookModel.s_instance.CurrentType = eHandBookType.RoleEquipCard);
             Close();
         }
         void OnClickBag(GameObject go)

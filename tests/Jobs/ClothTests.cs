@@ -177,6 +177,21 @@ public class ClothTests
 		Assert.True(TestGame.RunUntil(() => ClothModel.Inst.GetRoleStoleData("101").CurrentStar == 1, 300));
 		Assert.Equal(new[] { "/sgame/cloth/up_cloth_star {clothsid: 1101}" }, ActivityTests.Sent("/sgame/cloth/up_cloth_star"));
 		Assert.Equal(10000 - 5000, UserInfoModel.inst.Gold);
+		// The success screen names star 1's skill (StoleSkillConfig 11011) and its value, from none before.
+		ClothUpStarSucView won = null;
+		Assert.True(TestGame.RunUntil(() => (won = cloth.GetComponentInChildren<ClothUpStarSucView>()) != null && won.transform.Find("DownContent/DownContentTemp").childCount == 2, 120));
+		Transform line = won.transform.Find("DownContent/DownContentTemp").GetChild(1);
+		Assert.Equal(new[] { "[5F330D]All attributes：[-]", "[CFBE99]0%[-]", "[38c03e]2%[-]" },
+			new[] { "currentLabel", "currentLabel/Label", "nextLabel" }.Select(p => line.Find(p).GetComponent<UILabel>().text));
+		// The garb's skills: a row a star, star 1's unlocked.
+		var skill = cloth.transform.Find("Content/LeftContent/ClothSkill/Icon").GetComponent<FUIButton>();
+		Assert.True(TestGame.RunUntil(() => skill.OnClickCallback != null && skill.gameObject.activeInHierarchy));
+		UICamera.Click(skill.gameObject);
+		ClothSkillView skills = null;
+		Assert.True(TestGame.RunUntil(() => (skills = cloth.GetComponentInChildren<ClothSkillView>()) != null && skills.transform.Find("Content/Inner/ScrollContent/Scroll View/Grid").childCount == 5, 120));
+		Transform[] rows = skills.transform.Find("Content/Inner/ScrollContent/Scroll View/Grid").Cast<Transform>().ToArray();
+		Assert.Equal(new[] { "Unlocked", "[ff0000]2 stars to unlock" }, rows.Take(2).Select(r => r.Find("Bj").GetComponent<UILabel>().text));
+		Assert.Equal("All attributes+2%", rows[0].Find("Info").GetComponent<UILabel>().text);
 		TestGame.Stop();
 	}
 

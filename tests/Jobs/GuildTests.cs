@@ -228,10 +228,14 @@ public class GuildTests
 	[Fact]
 	public void A_shaka_worship_with_no_tries_left_is_refused()
 	{
-		OpenActivity<ShakaEpiphanyView>("1", ("/sgame/shaka_insight_port/play", "{3,3,3,0,0,[],[],[]}"));
+		var shaka = OpenActivity<ShakaEpiphanyView>("1", ("/sgame/shaka_insight_port/play", "{3,3,3,0,0,[],[],[]}"));
 		TestGame.Click("SociatySystemView", "StartBtn");
 		Assert.True(Tip("None left for today."));
 		Assert.Empty(Sent("/sgame/shaka_insight_port/create_beads"));
+		TestGame.Click("SociatySystemView", "RuleBtn"); // its rules: SociatyShakaHelpConfig 1, a line each
+		Assert.Equal("Shaka's Insight", shaka.transform.Find("RulesView/Tittle/Label").GetComponent<UILabel>().text);
+		Assert.Equal(4, shaka.transform.Find("RulesView/ruleRoot/uiGrid").childCount);
+		Assert.StartsWith("Each worship draws five beads", Label(shaka.transform.Find("RulesView/ruleRoot/uiGrid").GetChild(0), "content").text);
 		TestGame.Stop();
 	}
 
@@ -274,7 +278,8 @@ public class GuildTests
 		Assert.Equal("80.00%", Label(desc, "Content/foot/hp/percent").text);
 		Assert.Equal(new[] { "/sgame/army_duplicate_port/get_duplicate_boss_hp {duplicate_id: 1, id: 1}" }, Sent("/sgame/army_duplicate_port/get_duplicate_boss_hp"));
 		string result = Path.Combine(TestGame.Server.ReplyDir, "sgame/fight/result.sid=44001.txt");
-		File.WriteAllText(result, File.ReadAllText(result).Replace("[{army_money,20}]", "[{role_exp,1600},{army_money,20}]"));
+		File.WriteAllText(result, File.ReadAllText(result).Replace("[{army_money,20}]", "[{role_exp,1600},{army_money,20},{prop,15001,1},{prop,1001,1}]"));
+		int chests = BagModel.inst.GetItemBySid("15001").count, potions = BagModel.inst.GetItemBySid("1001").count;
 		TestGame.Click("ArmyTrialView", "next");
 		PveTests2.Pick("ArmyTrialView", "102");
 		TestGame.Click("ArmyTrialView", "attack");
@@ -283,6 +288,10 @@ public class GuildTests
 		Assert.Equal("+1600", BattleTests.ShownExp());
 		Assert.Equal("17", BattleTests.ShownExp("lv")); // 12000 + 1600: level 17 (UserConfig)
 		Assert.Equal(13600, UserInfoModel.inst.Exp); // credited once
+		// The chest is credited; the boss summon's potion (ArmyTrialOutItemCfg 1) is shown, and goes to the legion, not the bag.
+		Assert.Equal(new[] { "1001", "15001" }, BaseView.showViewDic["GameOverView"].GetComponentsInChildren<CommonItem>(true).Select(i => (i.baseData as CommonItemInfo)?.I_ItemCfg?.id).Where(i => i != null).OrderBy(i => i));
+		Assert.Equal(chests + 1, BagModel.inst.GetItemBySid("15001").count);
+		Assert.Equal(potions, BagModel.inst.GetItemBySid("1001").count);
 		TestGame.Stop();
 	}
 
@@ -323,6 +332,10 @@ public class GuildTests
 		TestGame.Click("ArmyBossView", "rank");
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ArmyBossView", "mRank")?.text == "My rank: 2"));
 		Assert.Single(Sent("/sgame/army_boss_port/rank {id: 0}"));
+		TestGame.Click("ArmyBossView", "help"); // its rules: ArmyBossHelpConfig 0
+		ArmyBossRules rules = null;
+		Assert.True(TestGame.RunUntil(() => (rules = BaseView.showViewDic["ArmyBossView"].GetComponentInChildren<ArmyBossRules>()) != null, 60));
+		Assert.StartsWith("Each member fights the legion boss a set number of times a day", Label(rules, "ContentPanel/Root/BattleRule").text);
 		TestGame.Stop();
 	}
 

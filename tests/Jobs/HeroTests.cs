@@ -604,6 +604,12 @@ public class HeroTests
 			&& BaseView.showViewDic["HandBookView"].GetComponentsInChildren<UILabel>(true).Any(l => l.text == "Fights better beside Brisa."), 30));
 		Assert.Equal("All heroes: 1", BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel/heroOwnCount").GetComponent<UILabel>().text); // Arlen alone
 		Assert.Equal("Orion.Arlen", BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel/showHeroInfoPanel/Info/Name").GetComponent<UILabel>().text);
+		// Its equipment-card tab lists the cards RoleEquipCardShow 1 names, by quality.
+		UICamera.Click(BaseView.showViewDic["HandBookView"].transform.Find("Content/fuctionButtons/RoleEquipCard").gameObject);
+		HandBookRoleEquipCardView cards = null;
+		Assert.True(TestGame.RunUntil(() => (cards = BaseView.showViewDic["HandBookView"].GetComponentInChildren<HandBookRoleEquipCardView>()) != null
+			&& cards.transform.Find("Root").childCount == 3, 120));
+		Assert.Equal(new[] { "Flame Card", "Frost Card", "Storm Card" }, cards.transform.Find("Root").Cast<Transform>().Select(c => Label(c, "Name")));
 		TestGame.Stop();
 	}
 

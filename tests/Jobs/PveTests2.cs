@@ -218,7 +218,7 @@ public class PveTests2
 	[Fact]
 	public void The_bond_battlefield_from_the_artifact_hub_lists_its_roads_and_fights_an_unlocked_boss()
 	{
-		EquipmentTests.OpenHub(false);
+		EquipmentTests.OpenHub(false, r => TestGame.Reply(r, "/sgame/practice_port/get_rank", PvpTests.Term(r, "sgame/practice_port/get_rank").Replace("1765900000}", "1765500000}"))); // the season ended
 		EquipmentTests.PressAt("ArtifactMainEntryView", "Content/grid/Fetter");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FetterRoadView") && EquipmentTests.Label("FetterRoadView", "Content/Num") == "Fights left today: 4", 300));
 		EquipmentTests.PressAt("FetterRoadView", "Content/RightBtn");
@@ -229,6 +229,14 @@ public class PveTests2
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Count(l => l.name == "Name" && l.text.EndsWith("Road")) == 2, 120));
 		Assert.Equal(new[] { "My best: 35s", "My best: none" }, BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Where(l => l.name == "Wo").Select(l => l.text).OrderBy(t => t));
 		Assert.Contains("Stars: 1", BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Select(l => l.text));
+		FetterRoadRankAwardView ranks = null;
+		Assert.DoesNotContain("Exception", TestGame.Logged(() => // the boards, opened past the season's end (FetterRoadSystemCfg "time")
+		{
+			UICamera.Click(BaseView.showViewDic["FetterRoadView"].GetComponentInChildren<FetterRoadLevelView>().UI_RankAward.gameObject);
+			Assert.True(TestGame.RunUntil(() => (ranks = BaseView.showViewDic["FetterRoadView"].GetComponentInChildren<FetterRoadRankAwardView>()) != null && ranks.UI_TopR.text == "My best: 35s", 120));
+		}));
+		Assert.Equal("My rank: 1", ranks.UI_TopL.text);
+		ranks.gameObject.SetActive(false);
 		UICamera.Click(BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().First(l => l.text == "The Ram Road").transform.parent.Find("Bg").gameObject);
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Any(l => l.name == "BossName" && l.text != ""), 120));
 		Tap("FetterRoadView", "LeftBtn", "1");

@@ -620,6 +620,9 @@ public class PvpTests
 		TestGame.Server.Push("single_cross_pvp_msg_match", "{\"2\",{\"9002\",\"Duelist\",\"101\",5500,120,\"S3\",[],\"\"}}");
 		Assert.True(TestGame.RunUntil(() => Label<GalaxyRTPVPMatchOpponentView>(pvp + "Opponent/Info/Name") == "Duelist", 300));
 		Assert.Equal("S3", Label<GalaxyRTPVPMatchOpponentView>(pvp + "Opponent/Info/Server"));
+		TestGame.Server.Push("single_cross_pvp_msg_match", "{\"0\",\"2\"}"); // then a computer player: GalaxyRTPVPNPCConfig 2's heroes, a team each
+		Assert.True(TestGame.RunUntil(() => GalaxyRTPVPModel.Inst.CurrentOpponen.IsNpc, 300));
+		Assert.Equal(new[] { "104", "105", "101" }, GalaxyRTPVPModel.Inst.CurrentOpponen.Teams.Select(t => t.Single().id));
 		Done();
 	}
 
@@ -688,6 +691,8 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Count(q => q.StartsWith(info)) > asked, 300));
 		TestGame.RunUntil(() => false, 120);
 		Assert.Equal(asked + 1, TestGame.Server.Requests.Count(q => q.StartsWith(info)));
+		TestGame.Server.Push("cross_battle_msg", "1"); // a keeper of mine was beaten: the tip (FeedBackCmdConfig center_cross_batlte_not_rank)
+		Assert.Equal("Your point was taken by another player.", Tip());
 		Done();
 	}
 
@@ -1064,7 +1069,9 @@ public class PvpTests
 	[Fact]
 	public void Server_war_battlefield_revives_a_fallen_team()
 	{
-		City(82000, "/sgame/cross_honor_fight_port/get_info", ServerWarOn);
+		const string center = "/sgame_center/center_cross_honor_fight_port/get_info"; // a boss in its hour: ServerWarBossConfig 1 beside my main city (ServerWarBossCityConfig 101), its buff 1
+		City(82000, "/sgame/cross_honor_fight_port/get_info", ServerWarOn, center, Term(null, center.TrimStart('/')).Replace("{{1765600000,1765603600},[]}", "{{1765600000,1765603600},[{\"101\",\"1\",\"1\",800}]}"),
+			"/sgame_center/center_cross_honor_fight_port/get_city_info", "{800,0,0,\"0\"}"); // the boss's city: its hp permille first
 		Panel("ServerWar");
 		Assert.True(TestGame.RunUntil(() => Label("ServerWarView", "Content/Teams/grid/2/blood") == "HP 0%", 300));
 		Press("ServerWarView", "Content/Teams/grid/1");
@@ -1075,6 +1082,13 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/center_cross_honor_fight_port/revive_array") != null, 120));
 		Assert.Contains("arrayid: 2", Sent("/sgame_center/center_cross_honor_fight_port/revive_array"));
 		Assert.True(TestGame.RunUntil(() => ServerWarModel.inst.GetMyTeams().Single(t => t.teamId == "2").hasRelifeCount == 2, 120)); // a revive used of the three left
+		Assert.Equal(new[] { "Roc's Wind", "Lich's Frost" }, BaseView.showViewDic["ServerWarView"].GetComponentsInChildren<ServerWarBuffItem>(true).Select(b => At<UILabel>(b.transform, "Label").text));
+		Press("ServerWarView", "BossRoot/101/1"); // the boss, beside my teams' city
+		ServerWarBossMsgWidget boss = null;
+		Assert.True(TestGame.RunUntil(() => (boss = BaseView.showViewDic["ServerWarView"].GetComponentInChildren<ServerWarBossMsgWidget>()) != null, 300));
+		Assert.Equal("Storm Roc", At<UILabel>(boss.transform, "Content/foot/roleName").text);
+		Assert.Equal("80%", At<UILabel>(boss.transform, "Content/foot/hp/percent").text);
+		Assert.StartsWith("The force that slays the Storm Roc", At<UILabel>(boss.transform, "Content/foot/feature/val").text); // ServerWarBuffConfig 1
 		Done();
 	}
 
