@@ -611,6 +611,12 @@ public class HeroTests
 		Assert.Equal("Arlen reaches the sanctuary's gate and finds it unguarded.", Label(story.Find("pages/leftPage"), "descriptionText"));
 		Assert.Equal("Whirlwind", Label(story.Find("pages/rightPage"), "storyTittle"));
 		Assert.Equal("1/2", Label(story, "storyProgress"));
+		// Its equipment-card tab lists the cards RoleEquipCardShow 1 names, by quality.
+		UICamera.Click(BaseView.showViewDic["HandBookView"].transform.Find("Content/fuctionButtons/RoleEquipCard").gameObject);
+		HandBookRoleEquipCardView cards = null;
+		Assert.True(TestGame.RunUntil(() => (cards = BaseView.showViewDic["HandBookView"].GetComponentInChildren<HandBookRoleEquipCardView>()) != null
+			&& cards.transform.Find("Root").childCount == 3, 120));
+		Assert.Equal(new[] { "Flame Card", "Frost Card", "Storm Card" }, cards.transform.Find("Root").Cast<Transform>().Select(c => Label(c, "Name")));
 		TestGame.Stop();
 	}
 

@@ -218,7 +218,7 @@ public class PveTests2
 	[Fact]
 	public void The_bond_battlefield_from_the_artifact_hub_lists_its_roads_and_fights_an_unlocked_boss()
 	{
-		EquipmentTests.OpenHub(false);
+		EquipmentTests.OpenHub(false, r => TestGame.Reply(r, "/sgame/practice_port/get_rank", PvpTests.Term(r, "sgame/practice_port/get_rank").Replace("1765900000}", "1765500000}"))); // the season ended
 		EquipmentTests.PressAt("ArtifactMainEntryView", "Content/grid/Fetter");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FetterRoadView") && EquipmentTests.Label("FetterRoadView", "Content/Num") == "Fights left today: 4", 300));
 		EquipmentTests.PressAt("FetterRoadView", "Content/RightBtn");
@@ -229,10 +229,15 @@ public class PveTests2
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Count(l => l.name == "Name" && l.text.EndsWith("Road")) == 2, 120));
 		Assert.Equal(new[] { "My best: 35s", "My best: none" }, BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Where(l => l.name == "Wo").Select(l => l.text).OrderBy(t => t));
 		Assert.Contains("Stars: 1", BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Select(l => l.text));
-		// The rank awards' server tab: this road's bands (FetterRoadRankAwardCfg type 1 of main level 1)
-		UICamera.Click(BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FetterRoadLevelView>().Single().UI_RankAward.gameObject);
 		FetterRoadRankAwardView ranks = null;
-		Assert.True(TestGame.RunUntil(() => (ranks = BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FetterRoadRankAwardView>().FirstOrDefault())?.UI_Close.OnClickCallback != null, 300));
+		Assert.DoesNotContain("Exception", TestGame.Logged(() => // the boards, opened past the season's end (FetterRoadSystemCfg "time")
+		{
+			UICamera.Click(BaseView.showViewDic["FetterRoadView"].GetComponentInChildren<FetterRoadLevelView>().UI_RankAward.gameObject);
+			Assert.True(TestGame.RunUntil(() => (ranks = BaseView.showViewDic["FetterRoadView"].GetComponentInChildren<FetterRoadRankAwardView>()) != null && ranks.UI_TopR.text == "My best: 35s", 120));
+		}));
+		Assert.Equal("My rank: 1", ranks.UI_TopL.text);
+		// The rank awards' server tab: this road's bands (FetterRoadRankAwardCfg type 1 of main level 1)
+		Assert.True(TestGame.RunUntil(() => ranks.UI_Close.OnClickCallback != null, 300));
 		UICamera.Click(ranks.UI_2.gameObject);
 		Assert.True(TestGame.RunUntil(() => ranks.UI_Sv.GetComponentsInChildren<FUILabel>().Count(l => l.name == "Rank") == 4, 60));
 		Assert.Equal(new[] { "1", "2", "3", "4-10" }, ranks.UI_Sv.GetComponentsInChildren<FUILabel>().Where(l => l.name == "Rank").Select(l => l.text));
