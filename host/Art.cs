@@ -199,10 +199,8 @@ static class Art
 		// places in front of a camera.
 		{ "UI/MainUIView", p => Add<ViewInfo>(p).ViewType = eViewType.Select }, // whose close the history keeps
 		{ "UI/AdvanceView", p => StagePlus(p, "Content/Hero/Container/star", "Content/Hero/Container/end") }, // the hero's stage marks now and after, drawn again on each refresh
-		{ "UI/HeroRoleView", p => Add<ViewInfo>(p).ViewType = eViewType.FullView }, // the hero screen, whose close the history keeps (HistoryHandler), so the talents' exit returns to it
 		{ "UI/BossFightMainView", p =>
 			{
-				Add<ViewInfo>(p).ViewType = eViewType.FullView;
 				Add<ViewInfo>(p, "UserTitle").ViewType = eViewType.EventView;
 				Add<ViewInfo>(p, "BossInfo/UserTitle").ViewType = eViewType.EventView;
 				foreach (string part in new[] { "BossInfo", "BossInfo/DiffItem", "BossInfo/DiffItem/Item" }) // the boss's page, its difficulties, their awards
@@ -293,8 +291,33 @@ static class Art
 			prefabs.Add("Model/role_" + hero, p => Add<BoxCollider>(p));
 	}
 
+	// The full screens: the views whose code treats them as full (their back is CloseAndDispatchFullView, or their controller's
+	// close is, or they set a HistoryHandler to be recovered), so that a screen closed as another full screen opens is kept in the
+	// view history (BaseView.OnClose) and that screen's back shows it again. Not the chat (ChatView sets its own type where it closes
+	// as a full view), nor the get-way popups that set the hero screen's or bag's HistoryHandler (CoinGetPathView, GetWayView,
+	// CompositeAndEquipmentView), nor the main city (Select, above).
+	static readonly string[] fullViews =
+	{
+		"UI/ActDuplicateView", "UI/ActivitySevenDayView", "UI/ActivityView", "UI/AnniversaryGiftView", "UI/AnniversaryMoodsKingView",
+		"UI/AnniversarySnowmanView", "UI/ArcheryView", "UI/ArenaUIView", "UI/ArmyBossView", "UI/ArmyFeastView", "UI/ArmyTrialView",
+		"UI/ArtifactView", "UI/BagItemView", "UI/BossFightMainView", "UI/BuddySystemView", "UI/ClimbTowerView", "UI/ClothTrialView",
+		"UI/CoatOfArmsView", "UI/CrystalSignView", "UI/EliminateView", "UI/EmailView", "UI/FeteGodView", "UI/FetterRoadView",
+		"UI/FighterExamView", "UI/FishingView", "UI/GalaxyBattleView", "UI/GalaxyRTPVPView", "UI/GameStoreView", "UI/GodTrialView",
+		"UI/GodsAltarView", "UI/GoldFlipView", "UI/GroupBuyView", "UI/GuardAthenaView", "UI/HadesInvasionView", "UI/HandBookView",
+		"UI/HappyBuyView", "UI/HappyGashaponView", "UI/HeroBgView", "UI/HeroRoleView", "UI/HOFView", "UI/HonourWarView",
+		"UI/KikiPrankView", "UI/KlotskiView", "UI/LapaActivityView", "UI/LevelView", "UI/LimitorceSummonView", "UI/LotteryView",
+		"UI/LuckSummonView", "UI/MagicMirrorView", "UI/PlayerCallView", "UI/PuzzleView", "UI/RankView", "UI/ReBornView",
+		"UI/RegressionView", "UI/RelicView", "UI/RetrieveResourceView", "UI/RoleEquipCardView", "UI/RoleTalentView",
+		"UI/SaintiaActivityView", "UI/SaintiaCopyView", "UI/SaintiaLotteryView", "UI/ServerWarMatchView", "UI/ServerWarView",
+		"UI/SharasojyuView", "UI/SignInView", "UI/SnowmanView", "UI/SoulBoxLotteryMainView", "UI/SoulBoxLotteryView",
+		"UI/SpaceTimeBattleView", "UI/SpinPartyView", "UI/StolelPracticeView", "UI/StoryRePlayView", "UI/SummitPVPNetView",
+		"UI/SuperCarnivalView", "UI/TaskSystemView", "UI/TeamServerWarView", "UI/ThreeWorldView", "UI/TopicLotteryView",
+		"UI/WishTreeView", "UI/YearGiftView"
+	};
+
 	public static void Place(string path, GameObject prefab)
 	{
+		if (Array.IndexOf(fullViews, path) >= 0) Add<ViewInfo>(prefab.transform).ViewType = eViewType.FullView;
 		if (prefabs.TryGetValue(path, out Action<Transform> place)) place(prefab.transform);
 		if (scripts.TryGetValue(path, out Action<Transform> carry)) carry(prefab.transform);
 	}

@@ -293,7 +293,7 @@ public class EquipmentTests
 	}
 
 	/// <summary>Opens slot 1's hero picker, its heroes listed, no exception logged.</summary>
-	static AltarChooseRoleWidget Slot1Picker()
+	internal static AltarChooseRoleWidget Slot1Picker()
 	{
 		AltarChooseRoleWidget picker = null;
 		string log = TestGame.Logged(() =>

@@ -970,12 +970,15 @@ public class HeroTests
 		// Each condition reads its value: unmet in red, met (star 0) in green.
 		Assert.Equal(new[] { "[1f8b09]Hero level 5[-]", "[9b1212]Hero stage [2B7E0E]Green[-][-]", "[1f8b09]Hero star 0[-]",
 			"[9b1212]Garb White[-]", "[9b1212]Realm 1 White[-]" }, rows);
-		// The hero screen closed as the talents opened is kept in the history: the exit shows it again, and its own exit the city.
+		// The hero screen closed as the talents opened is kept in the history: the exit shows it again, its own exit the hero
+		// bag it was opened from, and the bag's back the city.
 		string log = TestGame.Logged(() =>
 		{
 			TestGame.Click("RoleTalentView", "exitBtn");
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroRoleView"), 120));
 			TestGame.Click("HeroRoleView", "BackBtn");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroBgView"), 120));
+			TestGame.Click("HeroBgView", "BtnBack");
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView"), 120));
 		});
 		Assert.DoesNotContain("Exception", log);

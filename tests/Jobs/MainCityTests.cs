@@ -364,4 +364,65 @@ public class MainCityTests
 		}
 		TestGame.Stop();
 	}
+
+	/// <summary>Presses a screen's back and waits for the screen it leads to, with none of the other full screens shown.</summary>
+	static void Back(string view, string button, string to)
+	{
+		TestGame.Click(view, button);
+		string[] screens = { "MainUIView", "HeroBgView", "HeroRoleView", "HandBookView", "GodsAltarView", "ArtifactView", "GameStoreView", "LotteryView" };
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown(view) && TestGame.Shown(to), 300), view + " to " + to);
+		TestGame.RunUntil(() => false, 30);
+		Assert.Equal(new[] { to }, screens.Where(TestGame.Shown));
+	}
+
+	[Fact]
+	public void Leaving_a_screen_opened_from_another_full_screen_shows_that_screen_again()
+	{
+		string log = TestGame.Logged(() =>
+		{
+			// The artifact screen: the awakening stone's get-ways (ItemConfig 3901) to the shop and to the gold summon.
+			EquipmentTests.OpenHub(true);
+			EquipmentTests.PressAt("ArtifactMainEntryView", "Content/grid/Artifact");
+			foreach (var (way, screen, close) in new[] { (0, "GameStoreView", "exit"), (1, "LotteryView", "closeBtn") })
+			{
+				Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArtifactView") && TestGame.Find<Transform>("ArtifactView", "1001") != null, 600));
+				EquipmentTests.PressAt("ArtifactView", "Content/Right/scrollView/grid/1001");
+				EquipmentTests.Tap<ArtifactWidget>("ArtifactView", "awake");
+				FUIButton stone = null;
+				Assert.True(TestGame.RunUntil(() => (stone = BaseView.showViewDic["ArtifactView"].GetComponentInChildren<ArtifactWidget>().transform
+					.Find("Content/handleRoot/CostScroll/grid").GetComponentsInChildren<FUIButton>().FirstOrDefault(b => b.OnClickCallback != null)) != null, 300));
+				UICamera.Click(stone.gameObject);
+				Transform grid = null;
+				Assert.True(TestGame.RunUntil(() => TestGame.Shown("GetWayView") && (grid = TestGame.Find<UIGrid>("GetWayView", "Grid")?.transform)?.childCount == 2, 300));
+				UICamera.Click(grid.GetChild(way).GetComponentInChildren<FUIButton>().gameObject);
+				Assert.True(TestGame.RunUntil(() => TestGame.Shown(screen), 600));
+				Back(screen, close, "ArtifactView");
+			}
+			Back("ArtifactView", "Back", "MainUIView");
+			// The altar: a slot's Cultivate opens its hero's screen, whose exit shows the altar.
+			TestGame.Click("MainUIView", "Fete");
+			EquipmentTests.PressAt("ArtifactMainEntryView", "Content/grid/Altar");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodsAltarView") && GodsAltarModel.inst.altarInfo != null, 600));
+			EquipmentTests.Slot1Picker(); // Arlen's slot
+			EquipmentTests.Tap<AltarChooseRoleWidget>("GodsAltarView", "CultivateBtn");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroRoleView") && HeroRoleModel.inst.mRoleData?.Sid == "101", 300));
+			Back("HeroRoleView", "BackBtn", "GodsAltarView");
+			Back("GodsAltarView", "closeBtn", "MainUIView");
+			// The hero bag: a hero's screen, the handbook from its details; each back shows the screen it was opened from.
+			TestGame.Click("MainUIView", "RoleInfo");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroBgView") && BaseView.showViewDic["HeroBgView"].GetComponentsInChildren<HeroBgCardInfoItemView>(true).Length == 5, 600));
+			UICamera.Click(BaseView.showViewDic["HeroBgView"].GetComponentsInChildren<HeroBgCardInfoItemView>(true)
+				.First(c => c.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "Name" && l.text == "Arlen")).transform.Find("HeroBgCardItemView").gameObject);
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroRoleView") && BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<HeroRoleInfo>(true).Any(), 300));
+			TestGame.Click("HeroRoleView", "BtnXq");
+			TestGame.Click("HeroRoleView", "BtnTj");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("HandBookView"), 300));
+			Back("HandBookView", "Return", "HeroRoleView");
+			Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<HeroRoleInfo>(true).Any() && HeroRoleModel.inst.mRoleData.Sid == "101", 300)); // Arlen's again
+			Back("HeroRoleView", "BackBtn", "HeroBgView");
+			Back("HeroBgView", "BtnBack", "MainUIView");
+		});
+		Assert.DoesNotContain("Exception", log);
+		TestGame.Stop();
+	}
 }

@@ -60,7 +60,9 @@ public class PveClickTests
 		Assert.True(BaseView.showViewDic["BossFightMainView"].transform.Find("Boss3DView").gameObject.activeSelf); // the bosses stay shown
 		// The next boss is picked on the screen shown anew, its page still open: the tap meets today's boss, not an award icon of the page.
 		view = (BossFightMainView)BaseView.showViewDic["BossFightMainView"];
-		boss = view.transform.Find("Boss3DView/StandPosRoot").GetComponentsInChildren<Transform>().First(t => t.name == BossFightModel.inst.GetTodayBossLevelId().ToString()).GetChild(0);
+		Transform today = null; // its model, loaded one boss a frame
+		Assert.True(TestGame.RunUntil(() => (today = view.transform.Find("Boss3DView/StandPosRoot").GetComponentsInChildren<Transform>().FirstOrDefault(t => t.name == BossFightModel.inst.GetTodayBossLevelId().ToString())) != null, 300));
+		boss = today.GetChild(0);
 		string log = TestGame.Logged(() => { TapAt(view.transform.Find("Boss3DView/RoleCamera").GetComponent<Camera>(), boss, view.transform.Find("RoleTex").gameObject); Engine.RunFrames(30, 0.1f); });
 		Assert.DoesNotContain("Exception", log);
 		Assert.DoesNotContain("BossFightConfig not find config", log);
