@@ -216,6 +216,12 @@ static class Art
 		{ "UI/Common/Item", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView },
 		{ "UI/Common/Role", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView },
 		{ "UI/Common/EXP", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView },
+		// The hero showcase (CommonHeroShowAnim) a screen holds: the camera whose tap's ray goes on (CheckClickBg) and the collider it meets.
+		{ "UI/LotteryView", p => HeroShow(p, "CommonHeroShowAnim") }, // the summon's
+		{ "UI/TimeLimitLotteryView", p => HeroShow(p, "CommonHeroShowAnim") }, // the raffle's
+		{ "UI/TopicLotteryView", p => HeroShow(p, "CommonHeroShowAnim") }, // the theme summon's
+		{ "UI/SoulBoxLotteryView", p => HeroShow(p, "CommonHeroShowAnim") }, // the soul box's
+		{ "UI/EmailView", p => HeroShow(p, "GetAward/HeroAnim") }, // the mail's award popup's (CommonGetAwardView)
 		{ "UI/HadesInvasionView/HadesLevel", p =>
 			{
 				Add<Camera>(p, "Camera");
@@ -445,6 +451,19 @@ static class Art
 			marks.SetParent(plus, false);
 			for (int i = 1; i <= n; i++) new GameObject(i.ToString(), typeof(UISprite)).transform.SetParent(marks, false);
 		}
+	}
+
+	// A hero showcase (CommonHeroShowAnim) at path: its camera (chuxianrenwu/chuxianrenwu/Camera/Camera), set apart from the
+	// screens' parts (-1000,0,0) so that no other camera's ray meets what stands before it, and in front of it the collider
+	// that covers its view, which a tap's ray from it meets (CheckClickBg).
+	static void HeroShow(Transform prefab, string path)
+	{
+		Transform camera = prefab.Find(path + "/chuxianrenwu/chuxianrenwu/Camera/Camera");
+		Add<Camera>(camera);
+		camera.localPosition = new Vector3(-1000, 0, 0);
+		BoxCollider box = Add<BoxCollider>(camera, "ClickBg");
+		box.transform.localPosition = new Vector3(0, 0, 1);
+		box.size = new Vector3(20, 12, 1);
 	}
 
 	// The quantity popup's slider and its thumb (the exchange popup's under exchangeCommView/Bg/, the shops' under their own root).

@@ -35,23 +35,68 @@ public class LotteryTests
 		return Enumerable.Range(0, 2).Select(i => rows.GetChild(i).Find("info").GetComponent<UILabel>().text).ToArray();
 	}
 
+	/// <summary>Taps the hero showcase on as a player does: pressed on its mask and let go at the screen's centre, where the
+	/// ray from its camera meets what stands before it; a new hero takes two taps (its art, then its model). Returns the
+	/// hero's name line; the showcase is gone after the last tap.</summary>
+	internal static string TapShowcase(int taps, string owned = "")
+	{
+		string name = null;
+		for (int i = 0; i < taps; i++)
+		{
+			CommonHeroShowAnim show = null;
+			Assert.True(TestGame.RunUntil(() => (show = Object.FindObjectOfType<CommonHeroShowAnim>()) != null && show.transform.Find("MaskBtn").gameObject.activeSelf, 600), "no showcase to tap");
+			Transform tips = show.transform.Find("chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/HeroShowOne");
+			name = name ?? tips.Find("Name").GetComponent<UILabel>().text;
+			if (i == 0) Assert.Equal(owned, tips.Find("HasOwn").GetComponent<UILabel>().text);
+			GameObject mask = show.transform.Find("MaskBtn").gameObject;
+			Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+			UICamera.Press(mask, true);
+			Engine.KeyUp = KeyCode.Mouse0;
+			Engine.Frame();
+			UICamera.Press(mask, false);
+			if (i < taps - 1) Assert.True(TestGame.RunUntil(() => !show.transform.Find("MaskBtn").gameObject.activeSelf || show.transform.Find("chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro").gameObject.activeSelf, 60));
+		}
+		Assert.True(TestGame.RunUntil(() => Object.FindObjectOfType<CommonHeroShowAnim>() == null, 300), "the showcase took no tap");
+		return name;
+	}
+
+	/// <summary>The hero's award icon under root (its square portrait) tapped: the hero's tip opens with its name, then closes.</summary>
+	internal static void TapHeroIcon(Transform root, string sid, string name)
+	{
+		CommonRoleView icon = null;
+		Assert.True(TestGame.RunUntil(() => (icon = root.GetComponentsInChildren<CommonRoleView>().FirstOrDefault(r => r.transform.Find("icon").GetComponent<FUITexture>().TextureName == "rolesquare_" + sid)) != null, 600), "no icon of hero " + sid);
+		Assert.True(icon.transform.Find("icon").gameObject.activeInHierarchy);
+		UICamera.Click(icon.transform.Find("icon").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroTipsView") && BaseView.showViewDic["HeroTipsView"].transform.Find("Content/Role").GetComponentsInChildren<FUILabel>().Any(l => l.name == "Name" && l.text == name), 300));
+		TestGame.Click("HeroTipsView", "Close");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("HeroTipsView"), 300));
+	}
+
 	[Fact]
 	public void Gold_summon_draws_the_last_free_draw_and_the_card_then_shows_none_left()
 	{
 		string replies = TestGame.Replies();
 		TestGame.Reply(replies, "/sgame/lucky_draw/get_info", "[{22000,0,1,0,0},{22001,0,0,600,7},{22003,0,0,0,0}]");
+		TestGame.Reply(replies, "/sgame/lucky_draw/execute", "{[{hero,106,1},{money,500}],[]}"); // Fenna, not held, and gold
 		OpenLottery(replies);
 		Transform des = Item(1).Find("frontContent/desLabel");
 		Assert.Equal("Free today: 1/5", des.GetComponent<UILabel>().text);
 		Press(Item(1), "frontContent/btn");
-		Press(Item(1), "backContent/oneInfo/onebtn");
+		Assert.DoesNotContain("Exception", TestGame.Logged(() =>
+		{
+			Press(Item(1), "backContent/oneInfo/onebtn");
+			Assert.Equal("Aquila.Fenna", TapShowcase(2)); // a new hero: its art, then its model
+		}));
 		Assert.Contains("id: 22000", ActivityTests.Sent("/sgame/lucky_draw/execute").Single());
 		Assert.True(TestGame.RunUntil(() => LotteryModel.Inst.lotteryRewardList.Count == 2));
 		Assert.Equal(5, LotteryModel.Inst.coinFreeUseCount);
 		FUIButton back = null;
 		Assert.True(TestGame.RunUntil(() => (back = TestGame.Find<FUIButton>("LotteryView", "BackBtn"))?.OnClickCallback != null, 1200));
+		TapHeroIcon(BaseView.showViewDic["LotteryView"].transform, "106", "Fenna"); // listed among the awards
+		Assert.Null(BagModel.inst.GetRoleDataBySid("106"));
 		UICamera.Click(back.gameObject);
 		Assert.True(TestGame.RunUntil(() => des.GetComponent<UILabel>().text == "Summon"));
+		Assert.NotNull(BagModel.inst.GetRoleDataBySid("106")); // credited as the awards close
 		Assert.Equal(new[] { "Vela drew Stamina Potion x2", "Ayla drew Gold x5000" }, Log("LotteryView", "OnClickShowLogWidget"));
 		Assert.Contains("/sgame/lucky_draw/get_log_info {type: 1}", TestGame.Server.Requests);
 		TestGame.Stop();
@@ -174,7 +219,9 @@ public class LotteryTests
 	[Fact]
 	public void Time_limited_summon_draws_free_and_shows_the_new_points()
 	{
-		OpenTimeLimit(ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives", "{[\"101\"],", "{[\"104\"],")));
+		string replies = ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives", "{[\"101\"],", "{[\"104\"],"));
+		TestGame.Reply(replies, "/sgame/active_port/lucky_draw", "{40,0,[{hero,\"104\",0,1}],[]}"); // the featured Dalia, held
+		OpenTimeLimit(replies);
 		Transform skills = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/skills/scroll/grid");
 		Assert.Equal(new[] { "1041", "1042" }, skills.GetComponentsInChildren<FUIButton>().Select(b => b.name)); // the featured hero 104's SkillConfig rows
 		GameObject skill = skills.GetComponentInChildren<FUIButton>().gameObject;
@@ -183,11 +230,28 @@ public class LotteryTests
 		UICamera.Press(skill, false);
 		Assert.Equal("My points: 30", TestGame.Find<UILabel>("TimeLimitLotteryView", "curPoint").text);
 		Assert.Equal("Free", ActivityTests.Text("oneLottery", "costResouce/cost", "TimeLimitLotteryView"));
-		UICamera.Click(ActivityTests.Under("oneLottery", "lotteryBtn", "TimeLimitLotteryView").gameObject);
-		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitLotteryView", "curPoint").text == "My points: 40"));
-		Assert.Contains("active_sid: 2104, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
-		Assert.Equal(0, TimeLimitLotteryModel.inst.LeftFreeLotteryTimes);
-		Assert.Equal(500, UserInfoModel.inst.RMB);
+		Assert.DoesNotContain("Exception", TestGame.Logged(() =>
+		{
+			UICamera.Click(ActivityTests.Under("oneLottery", "lotteryBtn", "TimeLimitLotteryView").gameObject);
+			Assert.Equal("Sagitta.Dalia", TapShowcase(1, "Owned")); // held: one tap
+			Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitLotteryView", "curPoint").text == "My points: 40"));
+			Assert.Contains("active_sid: 2104, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
+			Assert.Equal(0, TimeLimitLotteryModel.inst.LeftFreeLotteryTimes);
+			Assert.Equal(500, UserInfoModel.inst.RMB);
+			Transform reward = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitLotteryReward>().transform;
+			TapHeroIcon(reward, "104", "Dalia");
+			Assert.Single(BagModel.inst.RoleDataList, r => r.Sid == "104"); // held: the code adds no second Dalia
+			// A paid draw wins Fenna, not held.
+			TestGame.Reply(replies, "/sgame/active_port/lucky_draw", "{50,0,[{hero,\"106\",0,1}],[]}");
+			UICamera.Click(reward.Find("AgainBtn").gameObject);
+			Assert.Equal("Aquila.Fenna", TapShowcase(2));
+			reward = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitLotteryReward>().transform; // the draw's own
+			TapHeroIcon(reward, "106", "Fenna");
+			Assert.NotNull(BagModel.inst.GetRoleDataBySid("106"));
+			UICamera.Click(reward.Find("BackBtn").gameObject);
+			Assert.True(TestGame.RunUntil(() => reward == null));
+			Assert.Equal("My points: 50", TestGame.Find<UILabel>("TimeLimitLotteryView", "curPoint").text); // back on the raffle
+		}));
 		TestGame.Stop();
 	}
 
@@ -326,6 +390,9 @@ public class LotteryTests
 	{
 		ActivityTests.OpenFromCity("SoulBoxLotteryBtn", Soul);
 		Assert.Equal("Free draws: 1", ActivityTests.Text("consumTips", "freeTips", Soul));
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[Soul].GetComponentsInChildren<CommonRoleView>().Length == 3));
+		Assert.Equal(new[] { "rolesquare_101", "rolesquare_102", "rolesquare_103" }, BaseView.showViewDic[Soul].GetComponentsInChildren<CommonRoleView>() // its heroes' icons
+			.Select(r => r.transform.Find("icon")).Where(i => i.gameObject.activeInHierarchy).Select(i => i.GetComponent<FUITexture>().TextureName).OrderBy(n => n));
 		TestGame.Click(Soul, "openBtn");
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Under("RewardItemContainer", null, Soul).childCount == 2, 600));
 		Assert.Contains("active_sid: 2109, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());

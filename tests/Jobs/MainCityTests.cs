@@ -116,6 +116,13 @@ public class MainCityTests
 		TestGame.Click("LevelUpView", "Btn");
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("LevelUpView")));
 		Assert.Equal(6, UserInfoModel.inst.Lv);
+		TestGame.Click("LevelView", "quit"); // back from the stages to the city
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("LevelView"), 600));
+		TestGame.Click("MainUIView", "ClothTrial"); // the challenge hub, after the level-up's get_fun_times: the counts the modes' own replies give
+		string[] counts = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TrialView") && (counts = new[] { 1, 2, 3 }.Select(i => BaseView.showViewDic["TrialView"].transform
+			.Find("Content/Trial00" + i + "/redPoint/count").GetComponent<FUILabel>()?.text).ToArray())[1] != "", 300));
+		Assert.Equal(new[] { "2", "2", "3" }, counts); // boss, Guard Athena's resets, cloth trial
 		TestGame.Stop();
 	}
 

@@ -193,16 +193,28 @@ public class SocialTests
 	[Fact]
 	public void Mail_shows_the_mails_reads_the_first_and_claims_the_attachments()
 	{
-		var mails = OpenMail();
+		// The first mail also carries Fenna (not held).
+		string replies = ActivityTests.Replies("/sgame/mail/get_mails", ActivityTests.Changed("/sgame/mail/get_mails", "[{rmb,50}]", "[{rmb,50},{hero,\"106\",0,1}]"));
+		TestGame.Reply(replies, "/sgame/mail/read", "{1,{\"m1\",\"Thank you for joining us. Here is a gift.\",[{rmb,50},{hero,\"106\",0,1}]}}");
+		TestGame.Reply(replies, "/sgame/mail/take_all", "[{rmb,50},{hero,\"106\",0,1}]");
+		var mails = OpenMail(replies);
 		Assert.Equal(new[] { "Welcome gift", "Server news" }, mails.Select(m => m.titleName.text));
 		Assert.Equal("From: Game Master", mails[0].addresser.text);
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("EmailView", "EmailWord")?.text == "Thank you for joining us. Here is a gift."));
 		Assert.Equal("/sgame/mail/read {uid: \"m1\"}", ActivityTests.Sent("/sgame/mail/read").Single());
-		TestGame.Click("EmailView", "GetOneBtn");
 		CommonGetAwardView awards = null;
-		Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["EmailView"].GetComponentsInChildren<CommonGetAwardView>(true).FirstOrDefault()) != null
-			&& awards.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "num" && l.text == "50")));
+		Assert.DoesNotContain("Exception", TestGame.Logged(() =>
+		{
+			TestGame.Click("EmailView", "GetOneBtn");
+			Assert.Equal("Aquila.Fenna", LotteryTests.TapShowcase(2));
+			Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["EmailView"].GetComponentsInChildren<CommonGetAwardView>(true).FirstOrDefault()) != null
+				&& awards.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "num" && l.text == "50")));
+			LotteryTests.TapHeroIcon(awards.transform, "106", "Fenna");
+			TestGame.Click("EmailView", "ok");
+			Assert.True(TestGame.RunUntil(() => awards == null && BagModel.inst.GetRoleDataBySid("106") != null)); // credited as the popup closes
+		}));
 		Assert.Single(ActivityTests.Sent("/sgame/mail/take_all"));
+		Assert.True(TestGame.Shown("EmailView"));
 		TestGame.Stop();
 	}
 
