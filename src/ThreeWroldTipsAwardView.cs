@@ -147,6 +147,7 @@ public class ThreeWroldTipsAwardView : BaseViewWidgets
         for (int i = 0; i < list.Count; i++)
         {
             GameObject go = NGUITools.AddChild(mWTable.gameObject, mTextPre.gameObject);
+            go.GetComponentInChildren<FUILabel>().text = list[i].desc;
         }
         mWTable.Reposition();
     }
@@ -204,6 +205,7 @@ public class ThreeWroldTipsAwardView : BaseViewWidgets
         for (int i = 0; i < list.Count; i++)
         {
             GameObject go = NGUITools.AddChild(mOTable.gameObject, mTextPre.gameObject);
+            go.GetComponentInChildren<FUILabel>().text = list[i].desc;
         }
         mOTable.Reposition();
     }

@@ -271,6 +271,8 @@ public class ActivityTests2
 		Assert.Contains("active_sid: 2032, award_sid: 1", SentOnce("/sgame/active_port/active_hero_guess_award"));
 		// The list is laid again with the claimed tier done and last.
 		Assert.True(TestGame.RunUntil(() => tiers.childCount == 2 && tiers.GetChild(1).name == "1" && tiers.GetChild(1).Find("done").gameObject.activeSelf));
+		Press("SaintiaVoteView(Clone)", "Help", V); // the rules: SaintiaVoteCfg's rows
+		Assert.True(TestGame.Reads("Your free votes are used first; after them each vote takes a Vote Ticket."));
 		TestGame.Stop();
 	}
 
@@ -304,6 +306,8 @@ public class ActivityTests2
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/popular_king").Any(q => q.Contains("operation: 1, herosid: \"101\", num: 2"))));
 		Assert.True(TestGame.RunUntil(() => AnniversaryMoodsKingModel.inst.totalVoteNum == 2 && BagModel.inst.GetItemBySid("3707").count == 8));
 		Assert.True(Tip("Thank you for voting!"));
+		Press("Common", "help", V); // the rules: AnniversaryMoodsKingRuleConfig's rows
+		Assert.True(TestGame.Reads("Vote for a hero with Vote Tickets: each vote takes one ticket."));
 		TestGame.Stop();
 	}
 
@@ -315,6 +319,9 @@ public class ActivityTests2
 		Transform dungeon = Under("Grid", null, V).GetChild(0);
 		Assert.Equal("Summer Shore", dungeon.Find("name").GetComponent<UILabel>().text);
 		Assert.Equal("Tries left today: 2", dungeon.Find("Label").GetComponent<UILabel>().text);
+		TestGame.Click(V, "help"); // the rules: SaintiaCopyHelpConfig's rows
+		Assert.True(TestGame.Reads("Clear a difficulty to open the next one; each fight costs stamina."));
+		EquipmentTests.Tap<CommonRuleWidget>(V, "closeBtn");
 		UICamera.Click(dungeon.gameObject);
 		TestGame.RunUntil(() => false, 30);
 		Transform hard = Under("DifficultyView", "Scroll View/Grid", V).GetChild(1);

@@ -65,6 +65,8 @@ public class ArtifactTests
 		Assert.Equal(new[] { "/sgame/artifact_port/up_quality {sid: 2001}" }, ActivityTests.Sent("/sgame/artifact_port/up_quality"));
 		Assert.Equal(5000, UserInfoModel.inst.Gold);
 		Assert.Equal("Lv 3/5", Text(w, "artifactInfo/lv"));
+		TestGame.Click(V, "Help"); // the rules: ArtifactRuleConfig's rows
+		Assert.True(TestGame.Reads("Win an artifact's trial fight to raise its level; each level adds to the stats of the heroes it serves."));
 		TestGame.Stop();
 	}
 
@@ -152,6 +154,8 @@ public class ArtifactTests
 		Assert.True(TestGame.RunUntil(() => FeteGodModel.inst.GetStatueWithId("101").GetPartData("1011").Quality == 2, 300));
 		Assert.Equal(new[] { "/sgame/sacrifice/buy_statue_parts {temple_id: 1, statue_id: 101, parts_id: 1011, type: 1}" }, ActivityTests.Sent("/sgame/sacrifice/buy_statue_parts"));
 		Assert.Equal(10000 - 4000, UserInfoModel.inst.Gold);
+		EquipmentTests.Tap<StatueAttributeWidget>("FeteGodView", "HelpBtn"); // the rules: FeteRuleConfig's rows
+		Assert.True(TestGame.Reads("The statue's parts and pendants add their stats to the statue's hero."));
 		TestGame.Stop();
 	}
 }

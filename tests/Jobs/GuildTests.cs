@@ -254,6 +254,8 @@ public class GuildTests
 		Assert.Equal(new[] { "/sgame/army_call_port/add_buff {type: 1}" }, Sent("/sgame/army_call_port/add_buff"));
 		Assert.Equal("Left today: 2/3", Label(gold, "Times").text);
 		Assert.Equal(8000, UserInfoModel.inst.Gold);
+		TestGame.Click("ArmyTrialView", "Help"); // the rules: ArmyTrialHelpCfg's rows
+		Assert.True(TestGame.Reads("Each trial boss has weak points; break them in order, the first one before the second."));
 		TestGame.Stop();
 	}
 
@@ -302,6 +304,8 @@ public class GuildTests
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["ArmyFeastView"].GetComponentsInChildren<ArmyFeastTableItem>().Length == 2));
 		Assert.Equal(new[] { "/sgame/army_banquet_port/open {type: 1}" }, Sent("/sgame/army_banquet_port/open"));
 		Assert.Null(BagModel.inst.GetItemBySid("3301"));
+		TestGame.Click("ArmyFeastView", "Help"); // the rules: ArmyFeastHelpCfg's rows
+		Assert.True(TestGame.Reads("Hold a feast with a Feast Scroll, or a grand feast with a Grand Feast Scroll."));
 		TestGame.Stop();
 	}
 

@@ -446,6 +446,8 @@ public class HeroTests
 		TestGame.Click("AdvanceView", "Advance");
 		Assert.Contains("Not enough materials for the next stage.", Tip());
 		Assert.Null(Sent("/sgame/hero/up_quality_all"));
+		TestGame.Click("AdvanceView", "Help"); // the rules: AdvanceConfig's rows
+		Assert.True(TestGame.Reads("Sweep shows the stages that drop the missing materials and sweeps them for you."));
 		TestGame.Stop();
 	}
 
@@ -470,6 +472,8 @@ public class HeroTests
 		TestGame.Click("HOFView", "right");
 		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("HOFView", "Content/roleName/Label") == "Orion.Arlen", 120));
 		Assert.EndsWith("hero_sid: 101}", Sent("/sgame/cross_hero_rank/get_rank"));
+		TestGame.Click("HOFView", "helpBtn"); // the rules: HOFConfig's rows
+		Assert.True(TestGame.Reads("The hall of fame ranks the players by the power of each hero."));
 		TestGame.Stop();
 	}
 
@@ -563,6 +567,8 @@ public class HeroTests
 		Assert.Contains("Not enough rebirth stones.", Tip());
 		Assert.Null(Sent("/sgame/reborn/hero_reborn"));
 		Assert.Equal(5300, BagModel.inst.GetRoleDataBySid("103").Exp);
+		TestGame.Click("ReBornView", "helpBtn"); // the rules: RebornRulesConfig's rows
+		Assert.True(TestGame.Reads("A level rebirth costs one Rebirth Stone and gives back 80% of the EXP."));
 		TestGame.Stop();
 	}
 
@@ -812,6 +818,8 @@ public class HeroTests
 	public void Without_the_shards_the_aptitude_panel_offers_its_challenges_the_first_won_before_the_second()
 	{
 		var panel = OpenAptitude("{\"2101\",4}");
+		PressIn(panel, "Content/helpBtn"); // the rules: QualificationsUpRuleConfig's rows
+		Assert.True(TestGame.Reads("Win each of the hero's aptitude challenges, fought by the hero alone, in order."));
 		Assert.Equal("Challenge", panel.transform.Find("Content/conditions/fightBtn/label").GetComponent<UILabel>().text);
 		PressIn(panel, "Content/conditions/fightBtn");
 		var challenges = Widget<QualificationsUpChallengesWidget>();

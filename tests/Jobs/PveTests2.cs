@@ -385,6 +385,8 @@ public class PveTests2
 		EquipmentTests.PressAt("FighterExamView", "Content/sweepBtn");
 		Assert.True(ActivityTests.Tip("Pass more levels first to sweep them."));
 		Assert.Empty(ActivityTests.Sent("/sgame/fighter_trial_port/sweep"));
+		EquipmentTests.PressAt("FighterExamView", "Content/helpBtn"); // the rules: FighterExRuleConfig's rows
+		Assert.True(TestGame.Reads("Each level allows 3 losses a day; a higher VIP level allows more."));
 		EquipmentTests.PressAt("FighterExamView", "Content/fightBtn");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FighterExamView"].GetComponentsInChildren<FighterExChooseRoleWidget>().Length > 0, 300));
 		Assert.Single(ActivityTests.Sent("/sgame/fighter_trial_port/get_character"));

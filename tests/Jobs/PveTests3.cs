@@ -28,6 +28,8 @@ public class PveTests3
 		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("GuardAthenaView", Athena + "guardAgain/count") == "Resets left: 1", 300));
 		Assert.Single(ActivityTests.Sent("/sgame/guard/clear"));
 		Assert.Equal(1, GuardAthenaModel.inst.CurrentBount);
+		TestGame.Click("GuardAthenaView", "help"); // the rules: AthenaHelpConfig's rows
+		Assert.True(TestGame.Reads("Your heroes keep the health they lost into the next round."));
 		TestGame.Stop();
 	}
 
@@ -51,6 +53,9 @@ public class PveTests3
 		TestGame.Click("GuardAthenaView", "fight");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GuardAthenaView"].GetComponentsInChildren<AthenaSweepPreView>().Any(), 120));
 		Assert.Equal("You can sweep up to wave 4.", EquipmentTests.Label("GuardAthenaView", "AthenaSweepPreView(Clone)/Content/sweepPanel/tip1"));
+		EquipmentTests.Tap<AthenaSweepPreView>("GuardAthenaView", "helpBtn"); // the sweep's rules (AthenaSweepRuleConfig 1), then back
+		Assert.True(TestGame.Reads("Each wave swept counts as 3 stars."));
+		EquipmentTests.Tap<AthenaSweepPreView>("GuardAthenaView", "closeBtn");
 		EquipmentTests.Tap<AthenaSweepPreView>("GuardAthenaView", "useSweepBtn");
 		EquipmentTests.Tap<AthenaSweepPreView>("GuardAthenaView", "sweepBtn");
 		AthenaSweepView result = null;

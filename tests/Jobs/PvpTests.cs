@@ -233,6 +233,12 @@ public class PvpTests
 		Assert.Equal("/sgame/rank/get_rank {type: 9}", Sent("/sgame/rank/get_rank"));
 		Press("ArenaMoreView", "Content/Back/Bottoms/Tabs/BtnRecord"); // my fights, by seconds since each
 		Assert.True(TestGame.RunUntil(() => Label("ArenaMoreView", "ArenaRecord(Clone)/Content/ItemContent/Grid/1/time") == "1 h ago", 120));
+		Press("ArenaMoreView", "Content/Back/helpBtn"); // the rules (ArenaHelpConfig), then the daily and weekly rank awards' bands
+		Assert.True(TestGame.Reads("You have 5 free fights a day; more can be bought for 20, 40 and 80 diamonds."));
+		EquipmentTests.Tap<ArenaHelpView>("ArenaMoreView", "btn_rank");
+		Assert.True(TestGame.Reads("11~50")); // ArenaDailyRankConfig 5
+		EquipmentTests.Tap<ArenaHelpView>("ArenaMoreView", "btn_award");
+		Assert.Equal(10, BaseView.showViewDic["ArenaMoreView"].GetComponentInChildren<ArenaHelpView>().transform.Find("Content/panelContent/awardContent/grid").GetComponentsInChildren<CommonItem>().Length); // ArenaWeekRankConfig: 5 bands of 2
 		Done();
 	}
 
@@ -290,6 +296,12 @@ public class PvpTests
 		Press("GalaxyBattleView", "Content/GalaxyRank"); // ranks 1-9 without a player: GalaxyNpcRankConfig's
 		Assert.True(TestGame.RunUntil(() => Label<GalaxyBattleRankView>("Content/myRank") == "My rank: 12", 120));
 		Assert.Equal("/sgame/rank/get_rank {type: 12}", Sent("/sgame/rank/get_rank"));
+		PressIn<GalaxyBattleRankView>("Content/box"); // the rank awards: the weekly tab's rules, then the live tab's
+		Assert.True(TestGame.Reads("The weekly rank counts this week's wins and starts again every week."));
+		PressIn<GalaxyRankAwardView>("Content/tab/realRankAward");
+		Assert.True(TestGame.Reads("Your live rank follows your wins."));
+		Press("GalaxyBattleView", "Content/Help"); // GalaxyBattleRulesConfig
+		Assert.True(TestGame.Reads("Set three attack teams and a guard team; every team needs at least one hero."));
 		Done();
 	}
 
@@ -448,6 +460,13 @@ public class PvpTests
 		TestGame.Server.Push("single_cross_choice_fight_msg_match", "{{\"9001\",\"Rival\",\"101\",5500,150,\"S2\",\"none\"},\"1\"}");
 		Assert.True(TestGame.RunUntil(() => Label<TwMatchingWidget>(pvp + "Opponent/Info/Name") == "Rival", 300));
 		Assert.Equal("S2", Label<TwMatchingWidget>(pvp + "Opponent/Info/Server"));
+		Press("ThreeWorldView", "Content/HelpBtn"); // the rules: ThreeWorldHelpConfig's texts
+		Assert.True(TestGame.Reads("Every hero fights at level 60 with 5 stars and stage 3; a win gains points."));
+		PressIn<TwHelpWidget>("Content/exitBtn");
+		Press("ThreeWorldView", "Content/Table/AwardBtn"); // its awards: the weekly rules and rank rows
+		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<ThreeWroldTipsAwardView>()?.GetComponentsInChildren<UILabel>()
+			.Any(l => l.text == "The weekly ranking by points gives its rewards by mail when the week ends.") == true, 120));
+		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TwWeek>().Length == 3));
 		Done();
 	}
 
@@ -611,6 +630,12 @@ public class PvpTests
 		Press("GalaxyRTPVPView", "Content/Manifesto");
 		Assert.True(TestGame.RunUntil(() => Label<GalaxyRTPVPManifestoView>("Content/hint") == "Hold the button to record a battle cry.", 120));
 		PressIn<GalaxyRTPVPManifestoView>("Content/closeBtn");
+		Press("GalaxyRTPVPView", "Content/GardeHelp"); // the grades' help: GalaxyRTPVPHelpConfig's weekly rules and rank awards, then the season's
+		Assert.True(TestGame.Reads("You have 5 fights a day; a win gains points, a loss or a fight given up loses them."));
+		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectsOfType<PTPVPWeek>().Length == 3));
+		PressIn<RTPVPHelpWidget>("Content/tab/over");
+		Assert.True(TestGame.Reads("Points raise your grade; each grade gives its season rewards by mail when the season ends."));
+		PressIn<RTPVPHelpWidget>("Content/exitBtn");
 		Press("GalaxyRTPVPView", "Content/Match");
 		const string pvp = "Content/PVP/";
 		Assert.True(TestGame.RunUntil(() => Label<GalaxyRTPVPMatchOpponentView>(pvp + "Owner/Info/Name") == "Tester", 300));
@@ -1173,6 +1198,8 @@ public class PvpTests
 	{
 		SummitSignedUp();
 		Assert.NotNull(Sent("/sgame/cross_arena_port/add_cross_arena"));
+		Press("SummitPVPNetView", "Content/Top/Help"); // the rules: SummitHelpCfg's rows
+		Assert.True(TestGame.Reads("Sign up for the season, then choose the heroes you fight with."));
 		Done();
 	}
 

@@ -105,6 +105,9 @@ static class TestGame
 
 	public static bool Shown(string view) => BaseView.showViewDic.ContainsKey(view);
 
+	/// <summary>Whether a shown label reads <paramref name="text"/> (a rule or help panel's line) within a few frames.</summary>
+	public static bool Reads(string text) => RunUntil(() => Array.Exists(UnityEngine.Object.FindObjectsOfType<UILabel>(), l => l.text == text), 120);
+
 	/// <summary>This run's folder of reply copies; those of runs that have ended are deleted, so runs don't fill the disk.</summary>
 	static readonly string copies = Copies();
 
