@@ -277,9 +277,12 @@ public class CardTests
 	[Fact]
 	public void Composing_without_a_chosen_card_sends_nothing()
 	{
-		UICamera.Click(Composer().UI_ComposeBtn.gameObject);
+		var composer = Composer();
+		UICamera.Click(composer.UI_ComposeBtn.gameObject);
 		Assert.True(ActivityTests.Tip("Choose a card to compose first."));
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.Contains("force_card_port/compose"));
+		UICamera.Click(composer.UI_Help.gameObject); // the cards' rules: RoleEquipCardMainHelpCfg's rows
+		Assert.True(TestGame.Reads("Level cards up and raise their stars to raise their stats."));
 		TestGame.Stop();
 	}
 
@@ -311,9 +314,12 @@ public class CardTests
 	[Fact]
 	public void Breaking_down_no_card_sends_nothing()
 	{
-		UICamera.Click(Recycler().Find("Content/Center/Resolve/OK").gameObject);
+		Transform recycler = Recycler();
+		UICamera.Click(recycler.Find("Content/Center/Resolve/OK").gameObject);
 		Assert.True(ActivityTests.Tip("Add cards to break down first."));
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.Contains("decompose"));
+		UICamera.Click(recycler.Find("Content/helpBtn").gameObject); // the recycler's rules: RoleEquipCardRecycleHelpCfg's rows
+		Assert.True(TestGame.Reads("Add up to 6 cards to break them down into materials."));
 		TestGame.Stop();
 	}
 
@@ -365,6 +371,8 @@ public class CardTests
 		Transform banner = null;
 		Assert.True(TestGame.RunUntil(() => (banner = BaseView.showViewDic[Luck].GetComponentsInChildren<LuckCardSummonView>(true).SingleOrDefault()?.transform) != null, 120));
 		Assert.True(TestGame.RunUntil(() => GuildTests.Label(banner, "Content/Card/0/cardItem/Enabled/Name").text == "Storm Card", 120));
+		UICamera.Click(banner.Find("Content/Help").gameObject); // the rules: LuckSummonCardConfig's rows
+		Assert.True(TestGame.Reads("A summon needs room in the card bag, which holds 100 cards."));
 		UICamera.Click(banner.Find("Content/one").gameObject);
 		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == "c21"), 120));
 		Assert.Contains("num: 1, active_sid: 1401", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());

@@ -37,18 +37,28 @@ public class GuildFightTests
 		Assert.Equal("None", GuildTests.Label(detail, "Content/tittle/army/name").text);
 		Assert.Equal("1 teams", GuildTests.Label(detail, "Content/tittle/guardDes/count").text); // its guard
 		Assert.Equal("50 every 10 min", GuildTests.Label(detail, "Content/tittle/pointDes/pointRate").text);
-		Assert.Equal("Attacks 3/3", GuildTests.Label(AttackWithTheFirstTeam(), "attackTime").text);
+		// The rules of the war map (GFRuleConfig), the city (GFRuleCityConfig) and, as the team is chosen, the teams (GFRuleTeamConfig).
+		EquipmentTests.PressAt("GuildFightMainView", "tittle/helpBtn");
+		Assert.True(TestGame.Reads("Cities held earn points for your legion; the points raise its tier and its rank."));
+		EquipmentTests.Tap<GuildFightCityDetailView>("GuildFightMainView", "helpBtn");
+		Assert.True(TestGame.Reads("A city earns points for the legion that holds it; its rate shows on its page."));
+		Assert.Equal("Attacks 3/3", GuildTests.Label(AttackWithTheFirstTeam(true), "attackTime").text);
 		Assert.True(ActivityTests.Tip("The city is taken."));
 		Assert.Equal(new[] { "/sgame/army_fight_port/fight {cityid: 4, arrayid: 1}" }, ActivityTests.Sent("/sgame/army_fight_port/fight"));
 		TestGame.Stop();
 	}
 
-	/// <summary>From the open city detail: its attack button, then the first of my two teams attacks.</summary>
-	static Transform AttackWithTheFirstTeam()
+	/// <summary>From the open city detail: its attack button, (the teams' rules read,) then the first of my two teams attacks.</summary>
+	static Transform AttackWithTheFirstTeam(bool rules = false)
 	{
 		EquipmentTests.PressAt("GuildFightMainView", "GuildFightCityDetailView(Clone)/Content/attackBtn");
 		GuildFightSelectTeamView teams = null;
 		Assert.True(TestGame.RunUntil(() => (teams = Widget<GuildFightSelectTeamView>()) != null && teams.transform.Find("Content/scroll/grid").childCount == 2));
+		if (rules)
+		{
+			EquipmentTests.Tap<GuildFightSelectTeamView>("GuildFightMainView", "helpBtn");
+			Assert.True(TestGame.Reads("Choose a team that has not fallen to attack or to guard."));
+		}
 		Transform first = teams.transform.Find("Content/scroll/grid").GetChild(0);
 		UICamera.Click(first.Find("attackBtn").gameObject);
 		return first;
@@ -101,6 +111,8 @@ public class GuildFightTests
 			.transform.Find("Content/matchResultShow/2")) != null && GuildTests.Label(rivals, "0").text != ""));
 		Assert.Equal(new[] { "Saint warriors Knights", "Ocean warriors Ravens", "Hades warriors Wolves" },
 			Enumerable.Range(0, 3).Select(i => GuildTests.Label(rivals, i.ToString()).text + " " + GuildTests.Label(rivals, i + "/name").text));
+		EquipmentTests.Tap<GuildFightApplyWidgets>("SociatySystemView", "helpBtn"); // the sign-up's rules: GFApplyRuleConfig's rows
+		Assert.True(TestGame.Reads("Signed-up legions are matched with two rivals; the war runs from 22:00 to midnight."));
 		TestGame.Click("SociatySystemView", "goBtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuildFightMainView") && !TestGame.Shown("SociatySystemView"), 300));
 		Assert.Single(ActivityTests.Sent("/sgame/army_fight_port/go_into_fight"));
@@ -126,13 +138,15 @@ public class GuildFightTests
 			rows.Cast<Transform>().Select(r => r.GetComponent<FUILabel>().text + " " + GuildTests.Label(r, "name").text + " " + GuildTests.Label(r, "server").text));
 		Assert.Equal("First round", GuildTests.Label(BaseView.showViewDic["GuildDefinitelyView"], "Content/matchResultShow/tittle").text);
 		Assert.False(TestGame.Find<FUIButton>("GuildDefinitelyView", "fightBtn").gameObject.activeSelf); // the fight opens in phase 4
+		EquipmentTests.PressAt("GuildDefinitelyView", "Content/btns/helpBtn"); // the rules: GDSignUpRuleConfig's rows
+		Assert.True(TestGame.Reads("Legions of the servers in a group take part; each draw puts three legions of different servers in a battle."));
 		TestGame.Stop();
 	}
 
 	[Fact]
 	public void In_its_fight_time_the_territory_war_opens_on_its_city_map_and_an_attack_takes_an_unheld_neighbour()
 	{
-		Transform map = AttackInTheTerritoryWar();
+		Transform map = AttackInTheTerritoryWar(rules: true);
 		Assert.Equal("800", GuildTests.Label(map, "tittle/left/pointDes/point").text);
 		Assert.Equal("Lv.2", GuildTests.Label(map, "buffRoot/buff/lv").text); // GDSpeciaBuffConfig 1: two cities held
 		Assert.Equal("Lv.3", GuildTests.Label(map, "buffRoot/buff2/lv").text); // the support buff, GDSpeciaBuffConfig s1: first in support
@@ -140,6 +154,8 @@ public class GuildFightTests
 			.Select(i => GuildTests.Label(map.Find("cityRoot/" + i).GetComponentsInChildren<GDCityItemView>(true).First(), "name").text));
 		Assert.True(ActivityTests.Tip("The city is taken."));
 		Assert.Equal(new[] { "/sgame_center/center_cross_army_fight_port/fight {cityid: 4, arrayid: 1}" }, ActivityTests.Sent("/sgame_center/center_cross_army_fight_port/fight"));
+		EquipmentTests.PressAt("GuildDefinitelyFightView", "tittle/helpBtn"); // the war map's rules: GDRuleConfig's rows
+		Assert.True(TestGame.Reads("Your server's supporters add to your teams' attack."));
 		TestGame.Stop();
 	}
 
@@ -162,7 +178,7 @@ public class GuildFightTests
 	}
 
 	/// <summary>Phase 4 of the territory war: its city map, the Sky Citadel's detail, and my one team attacks it.</summary>
-	static Transform AttackInTheTerritoryWar(string fight = null)
+	static Transform AttackInTheTerritoryWar(string fight = null, bool rules = false)
 	{
 		Transform map = TerritoryMap(fight);
 		GDCityItemView citadel = map.Find("cityRoot/3").GetComponentsInChildren<GDCityItemView>(true).First();
@@ -171,9 +187,19 @@ public class GuildFightTests
 		UICamera.Click(citadel.gameObject);
 		FUIButton attack = null;
 		Assert.True(TestGame.RunUntil(() => (attack = map.GetComponentsInChildren<GDCityDetailView>().FirstOrDefault()?.transform.Find("Content/attackBtn").GetComponent<FUIButton>())?.OnClickCallback != null));
+		if (rules) // the city's rules (GDRuleCityConfig)
+		{
+			EquipmentTests.Tap<GDCityDetailView>("GuildDefinitelyFightView", "helpBtn");
+			Assert.True(TestGame.Reads("Attack a held city to fight its defending teams; guard your own cities with your teams."));
+		}
 		UICamera.Click(attack.gameObject);
 		Transform teams = null;
 		Assert.True(TestGame.RunUntil(() => (teams = map.GetComponentsInChildren<GDSelectTeamView>().FirstOrDefault()?.transform.Find("Content/scroll/grid")) != null && teams.childCount == 1));
+		if (rules) // the teams' rules (GDRuleTeamConfig)
+		{
+			EquipmentTests.Tap<GDSelectTeamView>("GuildDefinitelyFightView", "helpBtn");
+			Assert.True(TestGame.Reads("Each team attacks a set number of times; a fallen team can be revived a few times."));
+		}
 		UICamera.Click(teams.GetChild(0).Find("attackBtn").gameObject);
 		return map;
 	}

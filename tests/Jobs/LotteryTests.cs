@@ -183,6 +183,8 @@ public class LotteryTests
 		UICamera.Press(skill, false);
 		Assert.Equal("My points: 30", TestGame.Find<UILabel>("TimeLimitLotteryView", "curPoint").text);
 		Assert.Equal("Free", ActivityTests.Text("oneLottery", "costResouce/cost", "TimeLimitLotteryView"));
+		EquipmentTests.PressAt("TimeLimitLotteryView", "Content/commonBtns/helpBtn"); // the rules: TimeLimitRuleConfig's rows
+		Assert.True(TestGame.Reads("Each summon earns points; claim the point rewards at their tiers."));
 		UICamera.Click(ActivityTests.Under("oneLottery", "lotteryBtn", "TimeLimitLotteryView").gameObject);
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitLotteryView", "curPoint").text == "My points: 40"));
 		Assert.Contains("active_sid: 2104, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
@@ -215,6 +217,8 @@ public class LotteryTests
 		OpenTimeSpecia();
 		Assert.Equal("30", TestGame.Find<UILabel>("TimeLimitSpeciaView", "point").text);
 		Assert.Equal("Free draws: 1", ActivityTests.Text("oneLottery", "freeCount", "TimeLimitSpeciaView"));
+		EquipmentTests.PressAt("TimeLimitSpeciaView", "Content/commonBtns/helpBtn"); // the rules: TimeSpeciaRuleConfig's rows
+		Assert.True(TestGame.Reads("Each draw earns points; claim the point rewards at their tiers."));
 		UICamera.Click(ActivityTests.Under("oneLottery", "lotteryBtn", "TimeLimitSpeciaView").gameObject);
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitSpeciaView", "point").text == "40"));
 		Assert.Contains("active_sid: 2105, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());

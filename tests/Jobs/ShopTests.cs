@@ -161,6 +161,8 @@ public class ShopTests
 			TestGame.RunUntil(() => false, 60);
 			Assert.Equal(500, UserInfoModel.inst.RMB);
 			Assert.Empty(Sent("/sgame/cash/add_cash_order"));
+			TestGame.Click("ReChargeView", "HealpBtn"); // the payment help: ReChargeHaple's row for this platform (Test)
+			Assert.True(TestGame.Reads("If a paid recharge shows no diamonds wait a few minutes and log in again."));
 		}
 		finally { PlatformSDK.PlatformService.AnswerOverride = null; TestGame.Stop(); }
 	}
