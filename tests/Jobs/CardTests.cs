@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -136,9 +137,9 @@ public class CardTests
 	}
 
 	/// <summary>The card summon from the card home, once its buttons are set up.</summary>
-	static Transform Lottery()
+	static Transform Lottery(string replies = null)
 	{
-		OpenCards();
+		OpenCards(replies);
 		TestGame.Click(View, "Lottery");
 		Transform lottery = null;
 		Assert.True(TestGame.RunUntil(() => (lottery = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.CardLotteryView>(true).SingleOrDefault()?.transform)?
@@ -147,12 +148,30 @@ public class CardTests
 	}
 
 	[Fact]
-	public void The_card_summon_from_the_card_home_draws_a_free_card()
+	public void The_card_summon_from_the_card_home_shows_its_rules_draws_a_free_card_then_ten_for_the_tickets_held()
 	{
-		UICamera.Click(Lottery().Find("Content/one").gameObject);
+		// 3 Card Summon Tickets (3893) and 2000 diamonds.
+		string replies = HeroTests.Player("{3893,3}", "\"101\",10,5500", "\"102\",10,5500"), user = Path.Combine(replies, "sgame/role/get_user.txt");
+		File.WriteAllText(user, File.ReadAllText(user).Replace(" 500,            % 5", " 2000,           % 5"));
+		var lottery = Lottery(replies);
+		UICamera.Click(lottery.Find("Content/lookAward").gameObject);
+		UICamera.Click(lottery.Find("Content/awardShow/explainBtn").gameObject);
+		Assert.StartsWith("Card Summon draws equipment cards", lottery.Find("Content/awardShow/explain").GetComponent<UILabel>().text);
+		UICamera.Click(lottery.Find("Content/awardShow/exit").gameObject);
+		UICamera.Click(lottery.Find("Content/one").gameObject);
 		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == "c30" && c.Sid == "3003"), 120));
 		Assert.Equal("/sgame/lucky_draw/execute {id: 3, choose: 1}", TestGame.Server.Requests.Last(q => q.Contains("lucky_draw/execute")));
 		Assert.Equal(0, RoleEquipCardModel.Inst.m_DiamondFreeCount);
+		// Ten draws (LotteryConfig 120000: 10 tickets) take the 3 tickets and 200 diamonds for each of the 7 short.
+		Assert.True(TestGame.RunUntil(() => !TestGame.NetMask() && lottery.Find("AwardOtherShow").gameObject.activeSelf, 30 * 10));
+		UICamera.Click(lottery.Find("Content/ten").gameObject);
+		LotteryBuyHintWidget hint = null;
+		Assert.True(TestGame.RunUntil(() => (hint = BaseView.showViewDic[View].GetComponentsInChildren<LotteryBuyHintWidget>(true).SingleOrDefault()) != null, 120));
+		Assert.Equal("1400", hint.transform.Find("Content/Cost/Num").GetComponent<UILabel>().text);
+		UICamera.Click(hint.transform.Find("Content/BuyBtn").gameObject);
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("3893") == null && UserInfoModel.inst.RMB == 600, 30 * 10));
+		Assert.Equal("/sgame/lucky_draw/execute {id: 3, choose: 2}", TestGame.Server.Requests.Last(q => q.Contains("lucky_draw/execute")));
+		Assert.Equal("2000", lottery.Find("AwardOtherShow/LotteryRewardContent/AgainCost/CostLabel").GetComponent<UILabel>().text);
 		TestGame.Stop();
 	}
 
