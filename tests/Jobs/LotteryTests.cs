@@ -36,13 +36,22 @@ public class LotteryTests
 	}
 
 	[Fact]
-	public void Gold_summon_draws_the_last_free_draw_and_the_card_then_shows_none_left()
+	public void Gold_summon_shows_its_rules_draws_the_last_free_draw_and_the_card_then_shows_none_left()
 	{
 		string replies = TestGame.Replies();
 		TestGame.Reply(replies, "/sgame/lucky_draw/get_info", "[{22000,0,1,0,0},{22001,0,0,600,7},{22003,0,0,0,0}]");
 		OpenLottery(replies);
 		Transform des = Item(1).Find("frontContent/desLabel");
 		Assert.Equal("Free today: 1/5", des.GetComponent<UILabel>().text);
+		// The award preview's help tab lists the gold summon's rules (LotteryConfig 22000's help, a row a rule).
+		Assert.True(TestGame.RunUntil(() => !FUIButton.isDisabledBtn && Item(1).Find("preBtn").GetComponent<FUIButton>().OnClickCallback != null));
+		Press(Item(1), "preBtn");
+		LotteryRolePreview preview = null;
+		Assert.True(TestGame.RunUntil(() => (preview = BaseView.showViewDic["LotteryView"].GetComponentsInChildren<LotteryRolePreview>().SingleOrDefault()) != null, 120));
+		Press(preview.transform, "Content/tabBtn/helpBtn");
+		Assert.Equal(new[] { "Gold Summon draws a hero, a hero shard or an item for gold.", "5 free draws a day, 10 minutes apart.", "A draw costs 10000 gold, ten draws 90000." },
+			preview.transform.Find("Content/helpPanel/scroll/Table").Cast<Transform>().Select(r => r.Find("rule").GetComponent<UILabel>().text));
+		Press(preview.transform, "Content/closeBtn");
 		Press(Item(1), "frontContent/btn");
 		Press(Item(1), "backContent/oneInfo/onebtn");
 		Assert.Contains("id: 22000", ActivityTests.Sent("/sgame/lucky_draw/execute").Single());
