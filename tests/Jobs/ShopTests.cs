@@ -41,8 +41,13 @@ public class ShopTests
 	[Fact]
 	public void Store_tabs_list_their_goods_once_and_summon_shop_goods_are_bought_for_summon_tokens()
 	{
-		OpenFromCity("Store", Store);
+		// The mystery merchant came at 04:00 (the stand-in's day is at 04:26) and stays an hour (StoreConfig 2's DurationTime).
+		string replies = TestGame.Replies(), mystic = System.IO.Path.Combine(replies, "sgame/shop_mystic/get.txt");
+		System.IO.File.WriteAllText(mystic, System.IO.File.ReadAllText(mystic).Replace("  36000,  ", "  14400,  "));
+		OpenFromCity("Store", Store, replies);
 		Assert.True(TestGame.RunUntil(() => Has(Store, "102")));
+		Assert.True(GameStoreModel.inst.SMStoreOpen);
+		Assert.True(TestGame.Find<UIToggle>(Store, "SM").gameObject.activeSelf);
 		Tab("M"); // the tab shown
 		Assert.Equal("Stamina Potion,Garb Thread", Goods("M"));
 		Tab("SM");
