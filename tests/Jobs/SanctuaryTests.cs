@@ -6,10 +6,13 @@ public class SanctuaryTests
 {
 	// A level-15 player whose login carries the sanctuary's production points (slot 3 of get_user_info),
 	// in the sanctuary from the challenge hub's fifth mode.
-	static void OpenSanctuary(string garrisons = "0,2,")
+	static void OpenSanctuary(string garrisons = "0,2,", int vipExp = 0, bool idleNebula = false)
 	{
 		string info = PvpTests.Term(null, "sgame/shara/get_shara_all_info").Replace("0,2,", garrisons);
-		PvpTests.City(12000, "% 3 sharasojyu", info, "sgame/shara/get_shara_all_info", info);
+		if (idleNebula) // the first and the idle third point swap their rows: the nebula (1) is the idle one
+			info = info.Replace("{\"p1\",\"1\",", "{\"p1\",\"3\",").Replace("{\"\",\"3\",", "{\"\",\"1\",");
+		PvpTests.City(12000, "% 3 sharasojyu", info, "sgame/shara/get_shara_all_info", info,
+			"sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", " 0,              % 6", " " + vipExp + ", % 6").Replace(" 1200,", " 12000,"));
 		PveTests.OpenTrial(4);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SharasojyuView") && !TestGame.Shown("TrialView") && Point(2) != null, 300));
 		Assert.NotEmpty(ActivityTests.Sent("/sgame/shara/get_shara_all_info"));
@@ -50,7 +53,7 @@ public class SanctuaryTests
 	[Fact]
 	public void A_raid_finds_a_player_on_the_nebula_point_and_fights_him_with_the_chosen_heroes_to_the_result()
 	{
-		OpenSanctuary();
+		OpenSanctuary(vipExp: 3010); // VIP 5: the raid may be skipped (VipConfig 5's SkipSharasojyu)
 		EquipmentTests.PressAt("SharasojyuView", "Content/Main/Content/lootEntranceButton/icon");
 		const string panel = "Content/LootPointPanel/normal/";
 		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("SharasojyuView", panel + "objectPlayerInfo/objectPlayerName") == "Raider", 300));
@@ -66,6 +69,7 @@ public class SanctuaryTests
 		Assert.Contains("array: \"103,104\", targetuid: \"20001\"", ActivityTests.Sent("/sgame/shara/snatch_resource").Single());
 		Assert.Equal(new[] { "103", "104" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
 		Assert.Equal(4, SharasojyuModel.s_instance.m_remainLootCount);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView") && !BaseView.showViewDic["BattleView"].transform.Find("Content/BottomHead/Skip/lock").gameObject.activeSelf));
 		long gold = UserInfoModel.inst.Gold;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Contains("resourceid: 1, targetuid: \"20001\"", ActivityTests.Sent("/sgame/fight/result").Single()); // the point and the player raided
@@ -136,10 +140,10 @@ public class SanctuaryTests
 	}
 
 	// The idle third point with a garrison left, its notes read and the hero picker open (101-103 hold the other points).
-	static void OpenGarrison()
+	static void OpenGarrison(bool idleNebula = false)
 	{
-		OpenSanctuary("1,2,");
-		UICamera.Click(Point(2).gameObject);
+		OpenSanctuary("1,2,", 610, idleNebula); // VIP 2
+		UICamera.Click(Point(idleNebula ? 0 : 2).gameObject); // a point stands at its row's place (SharasojyuConfig)
 		EquipmentTests.PressAt("SharasojyuView", "Content/Main/Content/GarrisonBefore/garrisonBtn");
 	}
 
@@ -167,12 +171,13 @@ public class SanctuaryTests
 	[Fact]
 	public void A_garrison_with_no_hero_chosen_refuses_with_its_message()
 	{
-		OpenGarrison();
+		OpenGarrison(true); // the nebula point: its notes give the VIP 2 bonus
+		Assert.Equal("[A2642E]108/h[-]", EquipmentTests.Label("SharasojyuView", "Content/Main/Content/GarrisonBefore/vipAdd")); // 1080/h x 0.1
 		PveTests2.Pick("SharasojyuView", 2);
 		EquipmentTests.PressAt("SharasojyuView", Picker + "attack");
 		Assert.True(ActivityTests.Tip("Choose at least one hero to garrison."));
 		Assert.Empty(ActivityTests.Sent("/sgame/shara/modify_heros"));
-		Assert.Equal("Idle", Label(Point(2)));
+		Assert.Equal("Idle", Label(Point(0)));
 		TestGame.Stop();
 	}
 }
