@@ -134,9 +134,14 @@ public class AccountTests
 	}
 
 	[Fact]
-	public void The_music_tab_lists_the_tracks_of_its_table_and_keeps_the_one_chosen()
+	public void The_music_tab_lists_the_tracks_of_its_table_and_keeps_the_one_chosen_and_the_scene_tab_names_the_scenes()
 	{
 		Profile();
+		// The scene tab names the city's scenes (MainSceneConfig's str).
+		Press(TestGame.Find<UIToggle>("GameMessageView", "scene"));
+		GameSceneItem scene = null;
+		Assert.True(TestGame.RunUntil(() => (scene = BaseView.showViewDic["GameMessageView"].GetComponentInChildren<GameSceneItem>(true)) != null));
+		Assert.Equal("Sanctuary", scene.transform.Find("picture/cname").GetComponent<UILabel>().text);
 		Tab("bgMusic", "GameMessageView", "UserInfoView");
 		GameBgMusicWidget music = null;
 		Assert.True(TestGame.RunUntil(() => (music = BaseView.showViewDic["GameMessageView"].GetComponentInChildren<GameBgMusicWidget>(true)) != null

@@ -309,10 +309,11 @@ public class HeroTests
 		Assert.Equal("/sgame/hero/up_quality {sid: \"101\"}", Sent("/sgame/hero/up_quality"));
 		Assert.Equal(1, BagModel.inst.GetRoleDataBySid("101").Stage);
 		Assert.Equal(8000, UserInfoModel.inst.Gold);
-		// The popup's power and HP rise: the slots are emptied, stage 1's props (RoleStageConfig 10101: MaxHp 700) hold the pieces' 600 and more.
+		// The popup's power and HP rise: the slots are emptied, stage 1's props (RoleStageConfig 10101: MaxHp 700) hold the pieces' 600 and more,
+		// and the stage gives this Arlen (who held no skill) its first skill, Strike (SkillConfig 101001: 100 power).
 		var popup = (RisesStageView)BaseView.showViewDic["RisesStageView"];
 		Assert.True(TestGame.RunUntil(() => popup.life_nextLabel.text != "", 60));
-		Assert.Equal("820 1160 -> 880 1260", popup.fight_currentLabel.text + " " + popup.life_currentLabel.text + " -> " + popup.fight_nextLabel.text + " " + popup.life_nextLabel.text);
+		Assert.Equal("820 1160 -> 980 1260", popup.fight_currentLabel.text + " " + popup.life_currentLabel.text + " -> " + popup.fight_nextLabel.text + " " + popup.life_nextLabel.text);
 		TestGame.Stop();
 	}
 
@@ -363,8 +364,10 @@ public class HeroTests
 		var strike = OpenSkills(hero: null).Single(r => r.name == "101001");
 		Assert.Equal("Strike", Label(strike, "Name"));
 		Assert.Equal("100", Label(strike, "GoldLabel"));
+		int power = BagModel.inst.GetRoleDataBySid("101").Fighting;
 		UICamera.Click(strike.transform.Find("BtnUp").gameObject);
 		Assert.Equal("Lv.2", Label(strike, "Lv"));
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").Fighting == power + 10, 30)); // SkillUpConfig 101001: 10 a level
 		Assert.Equal(9900, UserInfoModel.inst.Gold);
 		Assert.Equal(9, UserInfoModel.inst.SkillPoint);
 		TestGame.Click("HeroRoleView", "BackBtn");
