@@ -135,6 +135,12 @@ public class ActivityTests2
 		Assert.True(TestGame.RunUntil(() => WishTreeModel.inst.WishState[0] == eWishState.wishing && Text("Wishs", "0/item/num", V) == "5"));
 		Press("Wishs", "1", V);
 		Assert.Equal("Brisa granted your wish.", Text("WishConfirmView(Clone)", "Content/TopDesc", V));
+		// the wished Arlen Shard is a hero shard (ItemConfig childType 3, roleId 101): a tap shows Arlen's tip
+		UICamera.Click(Under("WishConfirmView(Clone)", null, V).GetComponentInChildren<CommonItemView>().GetComponentInChildren<FUIButton>().gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroTipsView") && (TestGame.Find<UILabel>("HeroTipsView", "Desc")?.text ?? "") != "", 120));
+		Assert.Equal(new[] { "Arlen Shard", "Owned: 0", "Price: 100", "Aptitude: 12", "A sword fighter of the front line." },
+			new[] { "Name", "Have", "Cost", "Zizhi" }.Select(l => Text("NoRole", l, "HeroTipsView")).Append(Text("DescBg", "Desc", "HeroTipsView")));
+		TestGame.Click("HeroTipsView", "Close");
 		Press("WishConfirmView(Clone)", "Content/ConfirmBtn", V);
 		Assert.Contains("active_sid: 2017, type: 2", SentOnce("/sgame/active_port/want_award"));
 		Assert.True(TestGame.RunUntil(() => Under("Wishs", "1/item/getted", V).gameObject.activeSelf));
