@@ -86,6 +86,10 @@ public class LotteryTests
 		Press(Item(1), "preBtn");
 		LotteryRolePreview preview = null;
 		Assert.True(TestGame.RunUntil(() => (preview = BaseView.showViewDic["LotteryView"].GetComponentsInChildren<LotteryRolePreview>().SingleOrDefault()) != null, 120));
+		// Its heroes and items are LotteryPreShowConfig 1's, the gold summon's; the items by quality.
+		Assert.Equal(new[] { "Dalia", "Eldric", "Fenna" }, preview.transform.Find("Content/rolePanel/scroll").Cast<Transform>().Select(r => r.Find("rolePanel/name").GetComponent<UILabel>().text));
+		Press(preview.transform, "Content/tabBtn/propBtn");
+		Assert.Equal(new[] { "Dalia Shard", "Eldric Shard", "Fenna Shard", "Silver Chest", "Stamina Potion" }, preview.transform.Find("Content/propPanel/scroll").Cast<Transform>().Select(r => r.Find("name").GetComponent<UILabel>().text));
 		Press(preview.transform, "Content/tabBtn/helpBtn");
 		Assert.Equal(new[] { "Gold Summon draws a hero, a hero shard or an item for gold.", "5 free draws a day, 10 minutes apart.", "A draw costs 10000 gold, ten draws 90000." },
 			preview.transform.Find("Content/helpPanel/scroll/Table").Cast<Transform>().Select(r => r.Find("rule").GetComponent<UILabel>().text));
