@@ -193,7 +193,8 @@ static class Art
 			} },
 		{ "UI/RoleEquipCard/CardDetailView", p => Children(p, "Stars/0") },
 		{ "UI/LimitorceSummonView", p => Children(p, "Content/Card/0/cardItem/Enabled/Stars/0", "AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0") },
-		{ "UI/LuckSummonView", p => Children(p, "card/Content/Card/0/cardItem/Enabled/Stars/0", "card/AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0") },
+		{ "UI/LuckSummonView", p => Children(p, "card/Content/Card/0/cardItem/Enabled/Stars/0", "card/AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0",
+			"card/AwardOtherShow/LotteryRewardContent/cardItem/Size/Stars/0") },
 
 		// 3D screens: a view's type (a full screen, or a bar or a part of a screen, not a window), models' colliders where a tap picks them, cameras,
 		// places in front of a camera.

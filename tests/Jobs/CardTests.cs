@@ -384,7 +384,7 @@ public class CardTests
 		const string Luck = "LuckSummonView", Banner = "{2110,\"\",\"act_lucksummon\"";
 		string replies = ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives", Banner,
 			"{1401,\"\",\"act_lucksummon\",29,\"active_lucky_call\",\"Lucky Cards\",{1765500000,604800,0,0},\"Summon the featured cards.\",{2,\"luck_bg\",{\"Winter Cards\",\"2\",\"Storm cards up\"},[3003],1,[{1,3791,0,100},{2,0,10,0}],[{force_card,3003,1},{prop,15001}],20}},\n" + Banner),
-			"/sgame/active_port/lucky_draw.active_sid=1401", "{[{force_card,\"3003\",\"c21\",1,1}],[]}");
+			"/sgame/active_port/lucky_draw.active_sid=1401", "{[{force_card,\"3003\",\"c21\",1,1}],[{prop,3892,5}]}");
 		ActivityTests.OpenFromCity("LuckSummonBtn", Luck, replies);
 		TestGame.Click(Luck, "Card"); // both banners run: the card one from the picker
 		Transform banner = null;
@@ -397,6 +397,9 @@ public class CardTests
 		Assert.Contains("num: 1, active_sid: 1401", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
 		Assert.Equal("Storm Card", GuildTests.Label(banner, "AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Name").text);
 		Assert.Equal(0, LuckSummonModel.Inst.CardFree);
+		// The reveal over, the awards list the card and the draw's bonus item (the reply's extra awards).
+		Assert.DoesNotContain("Exception", TestGame.Logged(() => Assert.True(TestGame.RunUntil(() => GuildTests.Label(banner, "AwardOtherShow/LotteryRewardContent/tips").text == "Bonus item x5 added to your bag", 300))));
+		Assert.EndsWith("Storm Card[-]", banner.Find("AwardOtherShow/LotteryRewardContent/RewardItemContainer").GetChild(0).Find("Name").GetComponent<UILabel>().text);
 		TestGame.Stop();
 	}
 }
