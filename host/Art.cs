@@ -32,7 +32,8 @@ static class Art
 		{ "UI/GuildFightMainView", p => Indexed(p, "cityRoot/", 4) },
 		{ "UI/GuildDefinitelyFightView", p => Indexed(p, "cityRoot/", 4) },
 		{ "UI/ClimbTowerView", p => Children(p, "Content/Roles/Models/1/0", "Content/Roles/Models/2/0", "Content/Roles/Models/2/1") },
-		{ "UI/GuardAthenaView", p => { for (int i = 1; i <= 4; i++) p.Find("Herald/herald/childs/" + i); } },
+		{ "UI/GuardAthenaView", p => { for (int i = 1; i <= 4; i++) p.Find("Herald/herald/childs/" + i);
+			Add<UISprite>(p, "AthenaSweepPreView/Content/sweepPanel/useSweepBtn/mark"); } }, // the quick sweep's mark, its first child
 		{ "UI/SharasojyuView", p => Indexed(p, "SharasojyuRevengeView/Content/productionPosition/", 10) },
 		{ "UI/BattleView", p => Indexed(p, "Content/EnemyGuardWidget/GuardNode/", 3) },
 		{ "UI/Microcosm/Nebulas/101", p => { Children(p, "nebulas/0"); FeelSlot(p); } },

@@ -61,7 +61,10 @@ public class PveTests3
 		EquipmentTests.Tap<AthenaSweepPreView>("GuardAthenaView", "helpBtn"); // the sweep's rules (AthenaSweepRuleConfig 1), then back
 		Assert.True(TestGame.Reads("Each wave swept counts as 3 stars."));
 		EquipmentTests.Tap<AthenaSweepPreView>("GuardAthenaView", "closeBtn");
+		GameObject mark = BaseView.showViewDic["GuardAthenaView"].transform.Find("AthenaSweepPreView(Clone)/Content/sweepPanel/useSweepBtn").GetChild(0).gameObject;
+		Assert.False(mark.activeSelf); // the quick sweep's mark: off as it opens, on once pressed
 		EquipmentTests.Tap<AthenaSweepPreView>("GuardAthenaView", "useSweepBtn");
+		Assert.True(mark.activeSelf);
 		EquipmentTests.Tap<AthenaSweepPreView>("GuardAthenaView", "sweepBtn");
 		AthenaSweepView result = null;
 		Assert.True(TestGame.RunUntil(() => (result = BaseView.showViewDic["GuardAthenaView"].GetComponentsInChildren<AthenaSweepView>().FirstOrDefault()) != null, 200));
