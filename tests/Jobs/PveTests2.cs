@@ -404,7 +404,7 @@ public class PveTests2
 		Assert.True(ActivityTests.Tip("Pass more levels first to sweep them."));
 		Assert.Empty(ActivityTests.Sent("/sgame/fighter_trial_port/sweep"));
 		EquipmentTests.PressAt("FighterExamView", "Content/helpBtn"); // the rules: FighterExRuleConfig's rows
-		Assert.True(TestGame.Reads("Each level allows 3 losses a day; a higher VIP level allows more."));
+		Assert.True(TestGame.Reads("Each level allows 3 losses a day.")); // FighterExamConfig.failVipAdd adds none at any VIP level
 		EquipmentTests.PressAt("FighterExamView", "Content/fightBtn");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FighterExamView"].GetComponentsInChildren<FighterExChooseRoleWidget>().Length > 0, 300));
 		Assert.Single(ActivityTests.Sent("/sgame/fighter_trial_port/get_character"));
