@@ -155,7 +155,7 @@ public class ArtifactTests
 		Assert.Equal(new[] { "/sgame/sacrifice/buy_statue_parts {temple_id: 1, statue_id: 101, parts_id: 1011, type: 1}" }, ActivityTests.Sent("/sgame/sacrifice/buy_statue_parts"));
 		Assert.Equal(10000 - 4000, UserInfoModel.inst.Gold);
 		EquipmentTests.Tap<StatueAttributeWidget>("FeteGodView", "HelpBtn"); // the rules: FeteRuleConfig's rows
-		Assert.True(TestGame.Reads("The statue's parts and pendants add their stats to the statue's hero."));
+		Assert.True(TestGame.Reads("A temple's statues add their parts' and pendants' stats to every hero of the temple's type.")); // FeteGodModel.GetFeteGodAddFixProp: by RoleConfig.feteTypes
 		TestGame.Stop();
 	}
 }
