@@ -214,12 +214,6 @@ static class Art
 		{ "UI/Common/Item", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView },
 		{ "UI/Common/Role", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView },
 		{ "UI/Common/EXP", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView },
-		// The hero showcase (CommonHeroShowAnim) a screen holds: the camera whose tap's ray goes on (CheckClickBg) and the collider it meets.
-		{ "UI/LotteryView", p => HeroShow(p, "CommonHeroShowAnim") }, // the summon's
-		{ "UI/TimeLimitLotteryView", p => HeroShow(p, "CommonHeroShowAnim") }, // the raffle's
-		{ "UI/TopicLotteryView", p => HeroShow(p, "CommonHeroShowAnim") }, // the theme summon's
-		{ "UI/SoulBoxLotteryView", p => HeroShow(p, "CommonHeroShowAnim") }, // the soul box's
-		{ "UI/EmailView", p => HeroShow(p, "GetAward/HeroAnim") }, // the mail's award popup's (CommonGetAwardView)
 		{ "UI/HadesInvasionView/HadesLevel", p =>
 			{
 				Add<Camera>(p, "Camera");
@@ -321,8 +315,26 @@ static class Art
 		"UI/WishTreeView", "UI/YearGiftView"
 	};
 
+	// The hero showcases (CommonHeroShowAnim) a prefab holds, by the template the code reads: its ViewInfo entry (the summons'
+	// "CommonHeroShowAnim", the hero bag's, target awards' and lottery's "HeroShow", the sign-in's, the guide's) or an award
+	// popup's (CommonGetAwardView, CommonGetSelectRewardsView) "HeroAnim" under the popup's own entry.
+	static readonly Dictionary<string, string[]> heroShows = new Dictionary<string, string[]>
+	{
+		{ "UI/LotteryView", new[] { "CommonHeroShowAnim", "Content/HeroShow/HeroShow" } }, { "UI/TimeLimitLotteryView", new[] { "CommonHeroShowAnim" } },
+		{ "UI/TopicLotteryView", new[] { "CommonHeroShowAnim" } }, { "UI/SoulBoxLotteryView", new[] { "CommonHeroShowAnim" } },
+		{ "UI/ActLotteryCardsView", new[] { "CommonHeroShowAnim" } }, { "UI/TimeLimitSpeciaView", new[] { "CommonHeroShowAnim" } },
+		{ "UI/LuckRoleSummonView", new[] { "CommonHeroShowAnim" } }, { "UI/PandoraBoxView", new[] { "CommonHeroShowAnim" } },
+		{ "UI/HeroBgView", new[] { "HeroShow" } }, { "UI/TargetAwardView", new[] { "HeroShow" } }, { "UI/GuideView", new[] { "RoleSummonUp" } },
+		{ "UI/MainUIView", new[] { "AwardPreView/HeroShow" } }, { "UI/LevelView", new[] { "AwardPreView/HeroShow" } },
+		{ "UI/SignInView", new[] { "Content/SignInRewardContent/HeroShowAnim" } },
+		{ "UI/Common/CommonGetSelectRewardsView", new[] { "HeroAnim", "CommonGetAwardView/HeroAnim" } },
+		{ "UI/EmailView", new[] { "GetAward/HeroAnim" } }, { "UI/BagItemView", new[] { "CommonGetAwardView/HeroAnim" } },
+		{ "UI/SevenDayLoginView", new[] { "GetAwardView/HeroAnim" } },
+	};
+
 	public static void Place(string path, GameObject prefab)
 	{
+		if (heroShows.TryGetValue(path, out string[] shows)) foreach (string show in shows) HeroShow(prefab.transform, show);
 		if (Array.IndexOf(fullViews, path) >= 0) Add<ViewInfo>(prefab.transform).ViewType = eViewType.FullView;
 		if (prefabs.TryGetValue(path, out Action<Transform> place)) place(prefab.transform);
 		if (scripts.TryGetValue(path, out Action<Transform> carry)) carry(prefab.transform);

@@ -143,14 +143,16 @@ public class LotteryTests
 	[Fact]
 	public void Daily_card_draw_draws_free_once_and_then_shows_the_price()
 	{
-		ActivityTests.OpenFromCity("ActLotteryCards", Cards);
+		ActivityTests.OpenFromCity("ActLotteryCards", Cards, ActivityTests.Replies("/sgame/active_port/active_day_draw", "{0,[{role_money,5000},{prop,15001,1},{hero,106,1,1}],[]}")); // Fenna among the cards
 		long gold = UserInfoModel.inst.Gold;
 		Assert.Equal("X900", CardsLabel("btnTen/costSome/num"));
 		Assert.True(ActivityTests.Under("btnOne", "costFree", Cards).gameObject.activeSelf);
 		ActivityTests.Press("btnOne", null, Cards);
 		Assert.Contains("active_sid: 2102, number: 1", ActivityTests.Sent("/sgame/active_port/active_day_draw").Single());
+		Assert.Equal("Aquila.Fenna", TapShowcase(2)); // a new hero: its art, then its model
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == gold + 5000, 1200));
-		Assert.Equal(2, ActivityTests.Under("RewardItemContainer", null, Cards).childCount);
+		Assert.Equal(3, ActivityTests.Under("RewardItemContainer", null, Cards).childCount);
+		Assert.NotNull(BagModel.inst.GetRoleDataBySid("106"));
 		Assert.Equal("X100", CardsLabel("btnOne/costSome/num"));
 		Assert.Equal(500, UserInfoModel.inst.RMB);
 		TestGame.Stop();
