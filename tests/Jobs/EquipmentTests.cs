@@ -41,10 +41,18 @@ public class EquipmentTests
 	[Fact]
 	public void Bag_lists_the_items_and_opens_all_three_chests()
 	{
-		OpenBag();
+		// A refused use (BagNet's box_award_error) shows FeedBackCmdConfig's tip and keeps the chests.
+		string replies = TestGame.Replies(), use = Path.Combine(replies, "sgame/storage/use.sid=15001.txt"), chests = File.ReadAllText(use);
+		TestGame.Reply(replies, "/sgame/storage/use.sid=15001", "\"box_award_error\"");
+		OpenBag(replies);
 		Pick("15001");
 		Assert.Equal("Silver Chest", TestGame.Find<UILabel>("BagItemView", "Name").text);
 		TestGame.Click("BagItemView", "BtnEquipInfo");
+		Tap<BagTreasureUseView>("BagItemView", "BtnSell");
+		Assert.True(Tip("This chest could not be opened."));
+		Assert.Equal(3, BagModel.inst.GetItemBySid("15001").count);
+		Assert.Equal(10000, UserInfoModel.inst.Gold);
+		File.WriteAllText(use, chests);
 		Tap<BagTreasureUseView>("BagItemView", "BtnSell");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("15001") == null));
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/use") && q.Contains("sid: 15001") && q.Contains("num: 3"));
