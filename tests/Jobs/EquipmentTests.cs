@@ -87,14 +87,14 @@ public class EquipmentTests
 	[Fact]
 	public void Items_are_sold_from_the_bag_for_their_price()
 	{
-		OpenBag(HeroTests.Player("{\"3102\",4},{\"15001\",3},{\"1001\",5}"), 3);
-		Pick("3102");
+		OpenBag(HeroTests.Player("{\"3602\",4},{\"15001\",3},{\"1001\",5}"), 3);
+		Pick("3602");
 		Assert.Equal("[5F330D]300[-]", TestGame.Find<UILabel>("BagItemView", "Price").text);
 		TestGame.Click("BagItemView", "BtnSell");
 		Tap<BagItemSellView>("BagItemView", "BtnAdd");
 		Tap<BagItemSellView>("BagItemView", "BtnSell");
-		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("3102").count == 2));
-		Assert.Contains("/sgame/storage/sell_prop {props: \"3102,2\"}", TestGame.Server.Requests);
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("3602").count == 2));
+		Assert.Contains("/sgame/storage/sell_prop {props: \"3602,2\"}", TestGame.Server.Requests);
 		Assert.Equal(10600, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}

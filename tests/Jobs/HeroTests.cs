@@ -67,7 +67,7 @@ public class HeroTests
 	[Fact]
 	public void Hero_bag_lists_owned_heroes_first_and_summonable_ones_with_their_shards()
 	{
-		string log = TestGame.Logged(() => OpenHeroBag(Player("{\"2103\",7}", "\"101\",5,1500", "\"102\",3,300")));
+		string log = TestGame.Logged(() => OpenHeroBag(Player("{\"3103\",7}", "\"101\",5,1500", "\"102\",3,300")));
 		Assert.DoesNotContain("RoleSummonConfig", log); // RoleConfig's heroes alone, each with its summon row
 		Assert.Equal(5, Cards().Length);
 		Assert.Equal("Lv:5", Label(Card("Arlen"), "Lv"));
@@ -80,36 +80,36 @@ public class HeroTests
 	[Fact]
 	public void Hero_screen_feeds_exp_potions_and_sends_them_on_leaving()
 	{
-		OpenHero("Arlen", Player("{\"3101\",5},{\"3102\",2}", "\"101\",1,0"));
+		OpenHero("Arlen", Player("{\"3601\",5},{\"3602\",2}", "\"101\",1,0"));
 		Assert.Equal("101", HeroRoleModel.inst.mRoleData.Sid);
 		var potion = Potion("EXP:+100");
 		UICamera.Click(potion.gameObject);
 		UICamera.Click(potion.gameObject);
 		Assert.Equal("3", Label(potion, "Label"));
-		Assert.Equal(3, BagModel.inst.GetItemBySid("3101").count);
+		Assert.Equal(3, BagModel.inst.GetItemBySid("3601").count);
 		Assert.Equal(200, BagModel.inst.GetRoleDataBySid("101").Exp);
 		Assert.Equal(2, BagModel.inst.GetRoleDataBySid("101").Lv);
 		TestGame.Click("HeroRoleView", "BackBtn");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/storage/use") != null, 120));
-		Assert.Equal("/sgame/storage/use {sid: 3101, num: 2, info: \"101,3101,2\"}", Sent("/sgame/storage/use"));
+		Assert.Equal("/sgame/storage/use {sid: 3601, num: 2, info: \"101,3601,2\"}", Sent("/sgame/storage/use"));
 		TestGame.Stop();
 	}
 
 	[Fact]
 	public void A_hero_at_the_players_level_gets_no_level_up_panel()
 	{
-		OpenHero("Arlen", Player("{\"3101\",5}", "\"101\",5,1500"));
+		OpenHero("Arlen", Player("{\"3601\",5}", "\"101\",5,1500"));
 		TestGame.Click("HeroRoleView", "JyBtn");
 		Assert.Contains("The hero has reached your level.", Tip());
 		Assert.Empty(BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<RoleInfoUpgrade>(true));
-		Assert.Equal(5, BagModel.inst.GetItemBySid("3101").count);
+		Assert.Equal(5, BagModel.inst.GetItemBySid("3601").count);
 		TestGame.Stop();
 	}
 
 	/// <summary>A hero summoned from its card with 25 shards (RoleSummonConfig: 20 shards, 5000 gold) beside these heroes.</summary>
 	static void Summon(string name, string sid, params string[] heroes)
 	{
-		OpenHeroBag(Player("{\"21" + sid.Substring(1) + "\",25}", heroes));
+		OpenHeroBag(Player("{\"" + (int.Parse(sid) + 3000) + "\",25}", heroes));
 		UICamera.Click(Card(name).transform.Find("HeroBgCardItemView").gameObject);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
 		Assert.Equal("X5000", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_ConditionNum.text);
@@ -122,7 +122,7 @@ public class HeroTests
 	{
 		Summon("Brisa", "102", "\"101\",5,1500");
 		Assert.Equal("/sgame/equipment/equip_compound {num: 1, sid: 102}", Sent("/sgame/equipment/equip_compound"));
-		Assert.Equal(5, BagModel.inst.GetItemBySid("2102").count);
+		Assert.Equal(5, BagModel.inst.GetItemBySid("3102").count);
 		Assert.Equal(5000, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}
@@ -141,7 +141,7 @@ public class HeroTests
 	[Fact]
 	public void Summoning_without_the_gold_sends_nothing()
 	{
-		OpenHeroBag(Player("{\"2105\",20}", "\"101\",5,1500"));
+		OpenHeroBag(Player("{\"3105\",20}", "\"101\",5,1500"));
 		UICamera.Click(Card("Eldric").transform.Find("HeroBgCardItemView").gameObject);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
 		Assert.Equal("X50000", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_ConditionNum.text);
@@ -239,11 +239,11 @@ public class HeroTests
 	[Fact]
 	public void Arlen_awakens_for_ten_shards_and_gold()
 	{
-		OpenAwakening("{\"2101\",12}");
+		OpenAwakening("{\"3101\",12}");
 		TestGame.Click("HeroRoleView", "btn_awake");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").RoleAwakenOrNot, 120));
 		Assert.Equal("/sgame/hero/awaken {sid: 101}", Sent("/sgame/hero/awaken"));
-		Assert.Equal(2, BagModel.inst.GetItemBySid("2101").count);
+		Assert.Equal(2, BagModel.inst.GetItemBySid("3101").count);
 		Assert.Equal(9000, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}
@@ -251,7 +251,7 @@ public class HeroTests
 	[Fact]
 	public void Awakening_without_the_shards_sends_nothing()
 	{
-		OpenAwakening("{\"2101\",5}");
+		OpenAwakening("{\"3101\",5}");
 		TestGame.Click("HeroRoleView", "btn_awake");
 		Assert.Contains("Not enough Arlen Shard.", Tip());
 		Assert.Null(Sent("/sgame/hero/awaken"));
@@ -274,11 +274,11 @@ public class HeroTests
 	[Fact]
 	public void Brisas_second_star_takes_twenty_of_her_shards()
 	{
-		RaiseStar("{\"2102\",25}", "15000", "Brisa", "{\"102\",5,1500,1,0,0,[],0,[],[],[],[],0,[],[]}");
+		RaiseStar("{\"3102\",25}", "15000", "Brisa", "{\"102\",5,1500,1,0,0,[],0,[],[],[],[],0,[],[]}");
 		TestGame.Click("MessageBoxIconView", "Btn2");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("102").Star == 2, 120));
 		Assert.Equal("/sgame/hero/up_star {sid: \"102\"}", Sent("/sgame/hero/up_star"));
-		Assert.Equal(5, BagModel.inst.GetItemBySid("2102").count);
+		Assert.Equal(5, BagModel.inst.GetItemBySid("3102").count);
 		Assert.Equal(5000, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}
@@ -286,7 +286,7 @@ public class HeroTests
 	[Fact]
 	public void Too_few_shards_for_a_star_leave_the_raise_button_locked()
 	{
-		// Aster (RoleStarConfig 10000: 10 of his own shard, 2107) with 7 Universal Shards (RoleUniversalDebrisConfig 1000) and none of his own.
+		// Aster (RoleStarConfig 10000: 10 of his own shard, 4000) with 7 Universal Shards (RoleUniversalDebrisConfig 1000) and none of his own.
 		RaiseStar("{\"2100\",7}", name: "Aster", hero: "\"1000\",5,1500");
 		Assert.Contains("Not enough shards.", Tip());
 		Assert.Equal("7/10", Widget<HeroUpStarView>().transform.Find("Content/UpStarExp/Exp/Label").GetComponent<UILabel>().text);
@@ -553,13 +553,13 @@ public class HeroTests
 		Assert.Equal("/sgame/reborn/hero_reborn {sid: \"103\", reborn: \"level\", type: 1}", Sent("/sgame/reborn/hero_reborn"));
 		Assert.Equal(5000, BagModel.inst.GetRoleDataBySid("101").Exp);
 		Assert.Contains("Rebirth done.", Tip());
-		Assert.Equal(new[] { "3102:8", "3101:2" }, ReBornModel.inst.mRecoveryItemList.Select(a => a.mItemData.sid + ":" + a.mCount));
+		Assert.Equal(new[] { "3602:8", "3601:2" }, ReBornModel.inst.mRecoveryItemList.Select(a => a.mItemData.sid + ":" + a.mCount));
 		Assert.Null(BagModel.inst.GetItemBySid("3201"));
 		FUIButton ok = null;
 		Assert.True(TestGame.RunUntil(() => (ok = BaseView.showViewDic["ReBornView"].GetComponentsInChildren<CommonGetAwardView>(true).FirstOrDefault()?.transform.Find("Content/ok").GetComponent<FUIButton>())?.OnClickCallback != null, 120));
 		UICamera.Click(ok.gameObject);
-		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("3102")?.count == 8, 60));
-		Assert.Equal(2, BagModel.inst.GetItemBySid("3101").count);
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("3602")?.count == 8, 60));
+		Assert.Equal(2, BagModel.inst.GetItemBySid("3601").count);
 		TestGame.Stop();
 	}
 
@@ -658,10 +658,10 @@ public class HeroTests
 	[Fact]
 	public void A_skin_is_unlocked_for_shards_and_gold_and_worn()
 	{
-		UnlockCrimsonArlen("{\"2101\",7}");
+		UnlockCrimsonArlen("{\"3101\",7}");
 		Assert.True(TestGame.RunUntil(() => RoleSkinModel.inst.GetSkinWithSid("101").currentSkinSid == "10102", 120));
 		Assert.Equal("/sgame/hero/hero_skin {type: 1, sid: 101, skin_sid: 10102}", Sent("/sgame/hero/hero_skin"));
-		Assert.Equal(2, BagModel.inst.GetItemBySid("2101").count);
+		Assert.Equal(2, BagModel.inst.GetItemBySid("3101").count);
 		Assert.Equal(7000, UserInfoModel.inst.Gold);
 		Assert.Equal("Worn", Label(TestGame.Find<FUIButton>("RoleSkinView", "CommitBtn"), "Label"));
 		TestGame.Stop();
@@ -686,11 +686,11 @@ public class HeroTests
 	[Fact]
 	public void Without_the_shards_a_skin_stays_locked()
 	{
-		UnlockCrimsonArlen("{\"2101\",4}");
+		UnlockCrimsonArlen("{\"3101\",4}");
 		Assert.Contains("Not enough to pay for it.", Tip());
 		Assert.Null(Sent("/sgame/hero/hero_skin"));
 		Assert.Equal("10101", RoleSkinModel.inst.GetSkinWithSid("101").currentSkinSid);
-		Assert.Equal(4, BagModel.inst.GetItemBySid("2101").count);
+		Assert.Equal(4, BagModel.inst.GetItemBySid("3101").count);
 		TestGame.Stop();
 	}
 
@@ -715,12 +715,12 @@ public class HeroTests
 	[Fact]
 	public void Arlens_guardian_is_unlocked_for_shards_and_gold()
 	{
-		UnlockArlensGuardian("{\"2101\",7}");
+		UnlockArlensGuardian("{\"3101\",7}");
 		Assert.True(TestGame.RunUntil(() => HeroGuardModel.Inst.HeroGuardSkillDic["101"].isActived, 120));
 		Assert.Equal("/sgame/altar_guard_port/up_altar_guard_quality {heroid: 101}", Sent("/sgame/altar_guard_port/up_altar_guard_quality"));
 		Assert.Equal(1, HeroGuardModel.Inst.HeroGuardSkillDic["101"].stage);
 		Assert.Equal("[ffffff]Lv.0[-]", Widget<HeroGuardSkillWidget>().transform.Find("Content/skillDescRoot/skillRoot/lv").GetComponent<UILabel>().text);
-		Assert.Equal(2, BagModel.inst.GetItemBySid("2101").count);
+		Assert.Equal(2, BagModel.inst.GetItemBySid("3101").count);
 		Assert.Equal(8000, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}
@@ -728,7 +728,7 @@ public class HeroTests
 	[Fact]
 	public void Without_the_shards_a_guardian_stays_locked()
 	{
-		UnlockArlensGuardian("{\"2101\",4}");
+		UnlockArlensGuardian("{\"3101\",4}");
 		Assert.Contains("Not enough to pay for it.", Tip());
 		Assert.Null(Sent("/sgame/altar_guard_port/up_altar_guard_quality"));
 		Assert.False(HeroGuardModel.Inst.HeroGuardSkillDic["101"].isActived);
@@ -765,7 +765,7 @@ public class HeroTests
 	public void At_its_stages_cap_a_guardian_needs_the_shards_to_rise()
 	{
 		// 300 exp: Lv.2, stage 1's cap; stage 2 takes 20 shards (StageUpConsume), the thread is not spent past the cap.
-		var guard = OpenCorvinsGuardian("{\"2001\",3},{\"2103\",19}", 300);
+		var guard = OpenCorvinsGuardian("{\"2001\",3},{\"3103\",19}", 300);
 		Assert.Equal("Stage up", GuildTests.Label(guard, "Content/skillConsumeRoot/upBtn/Label").text);
 		PressIn(guard, "Content/skillConsumeRoot/upBtn");
 		Assert.Contains("Not enough to pay for it.", Tip());
@@ -773,7 +773,7 @@ public class HeroTests
 		Assert.Null(Sent("/sgame/altar_guard_port/add_altar_guard_exp"));
 		Assert.Equal(1, HeroGuardModel.Inst.HeroGuardSkillDic["103"].stage);
 		Assert.Equal(3, BagModel.inst.GetItemBySid("2001").count);
-		Assert.Equal(19, BagModel.inst.GetItemBySid("2103").count);
+		Assert.Equal(19, BagModel.inst.GetItemBySid("3103").count);
 		TestGame.Stop();
 	}
 
@@ -815,7 +815,7 @@ public class HeroTests
 	[Fact]
 	public void Arlens_aptitude_is_raised_with_shards_and_gold()
 	{
-		var panel = OpenAptitude("{\"2101\",7}");
+		var panel = OpenAptitude("{\"3101\",7}");
 		Assert.Equal("Raise", panel.transform.Find("Content/conditions/fightBtn/label").GetComponent<UILabel>().text);
 		PressIn(panel, "Content/conditions/fightBtn");
 		var preview = Widget<QualificationsUpRuleWidget>();
@@ -826,7 +826,7 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").AddQualifications == 1, 120));
 		Assert.Equal("/sgame/hero_aptitude_port/up_aptitude {hero_sid: 101}", Sent("/sgame/hero_aptitude_port/up_aptitude"));
 		Widget<RisesAptitudView>();
-		Assert.Equal(2, BagModel.inst.GetItemBySid("2101").count);
+		Assert.Equal(2, BagModel.inst.GetItemBySid("3101").count);
 		Assert.Equal(11000, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}
@@ -834,7 +834,7 @@ public class HeroTests
 	[Fact]
 	public void Without_the_shards_the_aptitude_panel_offers_its_challenges_the_first_won_before_the_second()
 	{
-		var panel = OpenAptitude("{\"2101\",4}");
+		var panel = OpenAptitude("{\"3101\",4}");
 		PressIn(panel, "Content/helpBtn"); // the rules: QualificationsUpRuleConfig's rows
 		Assert.True(TestGame.Reads("Win each of the hero's aptitude challenges, fought by the hero alone, in order."));
 		Assert.Equal("Challenge", panel.transform.Find("Content/conditions/fightBtn/label").GetComponent<UILabel>().text);
@@ -943,7 +943,7 @@ public class HeroTests
 		// the stage button advances him to tier 1's stage 2 for 5000 gold; his hero screen reads stage 2's set bonuses (RoleEquipAddProp 10102)
 		string set = string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"301" + i + "\"," + i + "}"));
 		string log = null;
-		OpenTalentScreen(Player("{\"2101\",5}", Talented.Replace("0,2,0,[],0,[]", "0,1,0,[],0,[" + set + "]") + "[],[]}"), () => log = TestGame.Logged(() =>
+		OpenTalentScreen(Player("{\"3101\",5}", Talented.Replace("0,2,0,[],0,[]", "0,1,0,[],0,[" + set + "]") + "[],[]}"), () => log = TestGame.Logged(() =>
 		{
 			TestGame.Click("HeroRoleView", "advancedBtn");
 			TestGame.Click("AdvanceView", "Close");
@@ -960,7 +960,7 @@ public class HeroTests
 		PressIn(point, "BtnTables/UpgradeBtn");
 		Assert.True(TestGame.RunUntil(() => RoleTalentModel.inst.GetTalentTierBy("101")[0].talentPointList[0].lv == 1, 120));
 		Assert.Equal("/sgame/hero_talent_port/up_talent {herosid: 101, num: 1, talentsid: 10101}", Sent("/sgame/hero_talent_port/up_talent"));
-		Assert.Equal(3, BagModel.inst.GetItemBySid("2101").count);
+		Assert.Equal(3, BagModel.inst.GetItemBySid("3101").count);
 		Assert.Equal(4500, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}
@@ -970,7 +970,7 @@ public class HeroTests
 	{
 		// Tier 1's two points at their top level 3 (hero field 13: {tiers, current active, [{point, level}], [{tier, active}]});
 		// its skill (TalentSkillConfig 90101) takes 5 shards and 5000 gold.
-		OpenTalentScreen(Player("{\"2101\",6}", Talented + "{1,0,[{\"10101\",3},{\"10102\",3}],[]},[]}"));
+		OpenTalentScreen(Player("{\"3101\",6}", Talented + "{1,0,[{\"10101\",3},{\"10102\",3}],[]},[]}"));
 		var style = Widget<TalentStyleWidget>("RoleTalentView");
 		Transform skill = null;
 		Assert.True(TestGame.RunUntil(() => (skill = style.transform.Find("Content/ShowRoot/0/skill")).childCount == 1, 120));
@@ -980,7 +980,7 @@ public class HeroTests
 		PressIn(active, "UsualRoot/UpgradeBtn");
 		Assert.True(TestGame.RunUntil(() => RoleTalentModel.inst.GetTalentTierBy("101")[0].isActivieSkill, 120));
 		Assert.Equal("/sgame/hero_talent_port/talent_skill_activate {herosid: 101, num: 1}", Sent("/sgame/hero_talent_port/talent_skill_activate"));
-		Assert.Equal(1, BagModel.inst.GetItemBySid("2101").count);
+		Assert.Equal(1, BagModel.inst.GetItemBySid("3101").count);
 		Assert.Equal(5000, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}
@@ -1030,7 +1030,7 @@ public class HeroTests
 	[Fact]
 	public void Without_the_shards_a_talent_point_says_so_and_stays()
 	{
-		var point = OpenTalents("{\"2101\",1}");
+		var point = OpenTalents("{\"3101\",1}");
 		var hint = point.transform.Find("BtnTables/UpgradeBtn/Hint").GetComponent<UILabel>();
 		Assert.True(TestGame.RunUntil(() => hint.text == "Not enough materials.", 60));
 		Assert.False(point.transform.Find("BtnTables/UpgradeBtn").GetComponent<FUIButton>().isEnabled);

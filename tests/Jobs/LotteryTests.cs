@@ -235,7 +235,7 @@ public class LotteryTests
 	public void Time_limited_summon_draws_free_and_shows_the_new_points()
 	{
 		string replies = ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives", "{[\"101\"],", "{[\"104\"],"));
-		TestGame.Reply(replies, "/sgame/active_port/lucky_draw", "{40,0,[{hero,\"104\",0,1}],[]}"); // the featured Dalia, held
+		TestGame.Reply(replies, "/sgame/active_port/lucky_draw", "{40,0,[{hero,\"104\",3,1}],[]}"); // the featured Dalia at star 3, held
 		OpenTimeLimit(replies);
 		Transform skills = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/skills/scroll/grid");
 		Assert.Equal("Archer of Sagitta", BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/heroNameDesc").GetComponent<UILabel>().text); // the featured hero's title (RoleConfig nameDesc)
@@ -259,6 +259,7 @@ public class LotteryTests
 			Transform reward = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitLotteryReward>().transform;
 			TapHeroIcon(reward, "104", "Dalia");
 			Assert.Single(BagModel.inst.RoleDataList, r => r.Sid == "104"); // held: the code adds no second Dalia
+			Assert.Equal(30, BagModel.inst.GetItemBySid("3104")?.count); // her shards instead (item 3104, sid + 3000): RoleConfig 104's StarToStone at the won star 3
 			// A paid draw wins Fenna, not held.
 			TestGame.Reply(replies, "/sgame/active_port/lucky_draw", "{50,0,[{hero,\"106\",0,1}],[]}");
 			UICamera.Click(reward.Find("AgainBtn").gameObject);

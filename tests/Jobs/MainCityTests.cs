@@ -280,7 +280,7 @@ public class MainCityTests
 	// Too little gold for a hero's star (HeroTests: 5000 gold) opens the gold's sources (ResourceGetPathConfig 3).
 	static Transform[] GoldSources()
 	{
-		HeroTests.RaiseStar("{\"2101\",12}", "1000");
+		HeroTests.RaiseStar("{\"3101\",12}", "1000");
 		Assert.True(ActivityTests.Tip("Not enough gold."));
 		UIGrid grid = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CoinGetPathView") && (grid = TestGame.Find<UIGrid>("CoinGetPathView", "Grid"))?.transform.childCount == 2));
@@ -319,7 +319,7 @@ public class MainCityTests
 		try
 		{
 			PlatformSDK.PlatformService.AnswerOverride = (msg, args) => { if (msg == "sharePlatform") shared.Add(args); return null; };
-			HeroTests.RaiseStar("{\"2101\",12}");
+			HeroTests.RaiseStar("{\"3101\",12}");
 			TestGame.Click("MessageBoxIconView", "Btn2");
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("RisesStarView") && TestGame.Find<Transform>("RisesStarView", "Tips")?.gameObject.activeSelf == true, 600)); // the reveal is over
 			TestGame.Click("RisesStarView", "shareBtn");

@@ -310,10 +310,10 @@ public class PveTests2
 		Assert.Equal("Bow and Shield I", levels.transform.Find("LevelRoot/Level1/noPass/Name").GetComponent<UILabel>().text);
 		UICamera.Click(levels.transform.Find("LevelRoot/Level1/noPass/icon").gameObject);
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["JiBanMainView"].GetComponentsInChildren<UILabel>().Any(l => l.text == "1.Fight with Arlen and Brisa (level 1+)"), 300)); // LevelConfig 8001's maxLv
-		// Its pass condition (passLevelCondition 1,101,102,30) and its award (awards: Arlen Shard, item_2101), count 1
+		// Its pass condition (passLevelCondition 1,101,102,30) and its award (awards: Arlen Shard, item_3101), count 1
 		Assert.Contains(BaseView.showViewDic["JiBanMainView"].GetComponentsInChildren<UILabel>(), l => l.text == "2.Win with Arlen,Brisa above 30% HP");
 		FUITexture award = TestGame.Find<FUITexture>("JiBanMainView", "RewardItem");
-		Assert.Equal(new[] { "item_2101", "1" }, new[] { award.TextureName, award.GetComponentInChildren<UILabel>().text });
+		Assert.Equal(new[] { "item_3101", "1" }, new[] { award.TextureName, award.GetComponentInChildren<UILabel>().text });
 		EquipmentTests.Tap<JiBanLevelDesView>("JiBanMainView", "FightBtn");
 		EquipmentTests.Tap<ChooseRoleWigets>("JiBanMainView", "attack");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
