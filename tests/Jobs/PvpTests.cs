@@ -243,6 +243,7 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label("ArenaMoreView", "ArenaRecord(Clone)/Content/ItemContent/Grid/1/time") == "1 h ago", 120));
 		Press("ArenaMoreView", "Content/Back/helpBtn"); // the rules (ArenaHelpConfig), then the daily and weekly rank awards' bands
 		Assert.True(TestGame.Reads("You have 5 free fights a day; more can be bought for 20, 40 and 80 diamonds."));
+		Assert.True(TestGame.Reads("The opponents can be refreshed 30 times a day for free, then for 10, 20 and 40 diamonds.")); // the free refreshes ArenaMoreModel.LeftRefresh counts: ArenaMoreOpenConfig Info[4]
 		EquipmentTests.Tap<ArenaHelpView>("ArenaMoreView", "btn_rank");
 		Assert.True(TestGame.Reads("11~50")); // ArenaDailyRankConfig 5
 		EquipmentTests.Tap<ArenaHelpView>("ArenaMoreView", "btn_award");
