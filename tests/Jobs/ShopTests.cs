@@ -311,12 +311,17 @@ public class ShopTests
 	[Fact]
 	public void Month_card_claims_today_s_diamonds_once_and_a_card_not_bought_leads_to_recharge()
 	{
-		OpenTab("1004");
+		OpenTab("1004", Replies("/sgame/month_card_port/get_daily_award", "[{rmb,100},{hero,\"106\",0,1}]")); // and Fenna (not held)
 		Assert.Equal("Claim", Text("101", "get/Label"));
 		Assert.Equal("980", Text("102", "award/val"));
-		Press("101", "get");
+		Assert.DoesNotContain("Exception", TestGame.Logged(() =>
+		{
+			Press("101", "get");
+			Assert.Equal("Aquila.Fenna", LotteryTests.TapShowcase(2)); // the award popup's showcase goes on by a tap
+			TakeAwards();
+			Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("106") != null, 300)); // credited as the popup closes
+		}));
 		Assert.Contains("item: \"101\"", Sent("/sgame/month_card_port/get_daily_award").Single());
-		TakeAwards();
 		Assert.True(TestGame.RunUntil(() => Text("101", "get/Label") == "Claimed"));
 		Press("101", "get");
 		Assert.True(Tip("Claimed today. Come back tomorrow."));
