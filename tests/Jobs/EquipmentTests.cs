@@ -95,7 +95,7 @@ public class EquipmentTests
 	[Fact]
 	public void Items_are_sold_from_the_bag_for_their_price()
 	{
-		OpenBag(HeroTests.Player("{\"3602\",4},{\"15001\",3},{\"1001\",5}"), 3);
+		OpenBag(HeroTests.Player("{\"3602\",4},{\"15001\",3},{\"1001\",5},{\"3101\",7}"), 4);
 		Pick("3602");
 		Assert.Equal("[5F330D]300[-]", TestGame.Find<UILabel>("BagItemView", "Price").text);
 		TestGame.Click("BagItemView", "BtnSell");
@@ -104,6 +104,15 @@ public class EquipmentTests
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("3602").count == 2));
 		Assert.Contains("/sgame/storage/sell_prop {props: \"3602,2\"}", TestGame.Server.Requests);
 		Assert.Equal(10600, UserInfoModel.inst.Gold);
+		// an EXP potion is used on a hero, a hero shard (the soul-stone kind) shows its hero
+		Assert.Equal("Use", TestGame.Find<FUIButton>("BagItemView", "BtnEquipInfo").UI_Label.text);
+		TestGame.Click("BagItemView", "BtnEquipInfo");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentInChildren<BagItemAddExpView>() != null, 120));
+		Pick("3101");
+		Assert.Equal("Details", TestGame.Find<FUIButton>("BagItemView", "BtnEquipInfo").UI_Label.text);
+		TestGame.Click("BagItemView", "BtnEquipInfo");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CompositeAndEquipmentView"), 120));
+		Assert.Equal("101", HeroRoleModel.inst.MRoleEquipInfo.roleConfig.Sid);
 		TestGame.Stop();
 	}
 
