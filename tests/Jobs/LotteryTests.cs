@@ -15,6 +15,22 @@ public class LotteryTests
 
 	static Transform Item(int n) => TestGame.Find<Transform>("LotteryView", "item" + n);
 
+	[Fact]
+	public void A_vip_3_player_s_summon_shows_the_vip_summon_with_its_bonus_item()
+	{
+		string replies = TestGame.Replies(), user = System.IO.Path.Combine(replies, "sgame/role/get_user.txt"); // VIP exp 700: VIP 3
+		System.IO.File.WriteAllText(user, System.IO.File.ReadAllText(user).Replace(" 0,              % 6 vip exp", " 700,            % 6 vip exp"));
+		string log = TestGame.Logged(() =>
+		{
+			OpenLottery(replies);
+			Assert.True(TestGame.RunUntil(() => Item(3)?.GetComponentInChildren<LotteryVipView>() != null, 600));
+			TestGame.RunUntil(() => false, 60);
+		});
+		Assert.DoesNotContain("Exception", log); // LoadTips reads LotteryExpItemConfig 3
+		Assert.DoesNotContain("not find config", log);
+		TestGame.Stop();
+	}
+
 	static void Press(Transform t, string path)
 	{
 		UICamera.Click(t.Find(path).gameObject);
