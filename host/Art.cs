@@ -165,6 +165,8 @@ static class Art
 				new GameObject("Stage", typeof(UISprite)).transform.SetParent(t, false);
 				Marks(t);
 			} } },
+		// The garb resonance's heroes (ClothGongMingView, under the hero screen's garb view): the owned heroes' grid, 5 a line.
+		{ "UI/HeroRoleView", p => Add<UIGrid>(p, "ClothView/ClothGongMingView/Content/Inner/Scroll ViewHero/Grid1").maxPerLine = 5 },
 		// The cloth trial's chapters: buttons named by their ClothTrialConfig (and LevelConfig) ids.
 		{ "UI/ClothTrialView", p => { Add<FUIButton>(p, "Content/Main/ChapterParent/35500"); Add<FUIButton>(p, "Content/Main/ChapterParent/35501"); } },
 		{ "UI/StolelPracticeView", p => { UIWidget board = Add<UIWidget>(p, "Content/PlayPanel/touchSize"); board.width = 1000; board.height = 500; } },

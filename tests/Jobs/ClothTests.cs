@@ -161,6 +161,7 @@ public class ClothTests
 		Assert.Equal("Garbs made: 1/3", gm.transform.Find("Content/Inner/Title2/Info").GetComponent<UILabel>().text);
 		Assert.Equal(new[] { "Garbs made: 1 pcs", "[Active] One garb made: HP +100", "Garbs made: 3 pcs", "[Inactive] Three garbs made: HP +300" },
 			gm.transform.Find("Content/Inner/ScrollContent/Scroll View/Grid").GetComponentsInChildren<UILabel>().Select(l => l.text));
+		Assert.Equal(2, gm.transform.Find("Content/Inner/Scroll ViewHero/Grid2").childCount); // below the 5 owned heroes' row, the 2 heroes not held
 		TestGame.Stop();
 	}
 
