@@ -16,10 +16,10 @@ public class LotteryTests
 	static Transform Item(int n) => TestGame.Find<Transform>("LotteryView", "item" + n);
 
 	[Fact]
-	public void A_vip_3_player_s_summon_shows_the_vip_summon_with_its_bonus_item()
+	public void A_vip_3_player_s_summon_shows_the_vip_summon()
 	{
-		string replies = TestGame.Replies(), user = System.IO.Path.Combine(replies, "sgame/role/get_user.txt"); // VIP exp 700: VIP 3
-		System.IO.File.WriteAllText(user, System.IO.File.ReadAllText(user).Replace(" 0,              % 6 vip exp", " 700,            % 6 vip exp"));
+		string replies = ActivityTests.Replies("/sgame/role/get_user", // VIP exp 700: VIP 3
+			ActivityTests.Changed("/sgame/role/get_user", " 0,              % 6 vip exp", " 700,            % 6 vip exp"));
 		string log = TestGame.Logged(() =>
 		{
 			OpenLottery(replies);
