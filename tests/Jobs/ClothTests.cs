@@ -203,7 +203,7 @@ public class ClothTests
 		EquipmentTests.Tap<ClothStrengthAnUpView>("HeroRoleView", "starBtn");
 		EquipmentTests.Tap<ClothPieceUpStarView>("HeroRoleView", "downBtn");
 		EquipmentTests.Tap<ClothPieceDownStarView>("HeroRoleView", "OkBtn");
-		Assert.True(TestGame.RunUntil(() => Piece("110101").star == 0, 300));
+		Assert.True(TestGame.RunUntil(() => Piece("110101").star == 0 && BagModel.inst.GetItemBySid("2001").count != 20, 300)); // and the threads given back
 		Assert.Equal(new[] { "/sgame/cloth/down_part_star {herosid: 101, sid: 110101}" }, ActivityTests.Sent("/sgame/cloth/down_part_star"));
 		Assert.Equal(500 - 20, UserInfoModel.inst.RMB);
 		Assert.Equal(25, BagModel.inst.GetItemBySid("2001").count);

@@ -6,12 +6,12 @@ using Xunit;
 /// <summary>Areas 4 and 5 of JOBS.md: equipment (cloth, artifacts, altar, temple, emblems, runestones) and the bag.</summary>
 public class EquipmentTests
 {
-	/// <summary>Presses a button of a widget (a part of a shown view that is no view of its own) once it can be pressed.</summary>
+	/// <summary>Presses a button of a widget (a part of a shown view that is no view of its own) once it can be pressed (no net mask up).</summary>
 	internal static void Tap<T>(string view, string button) where T : Component
 	{
 		FUIButton b = null;
 		Assert.True(TestGame.RunUntil(() => (b = BaseView.showViewDic[view].GetComponentsInChildren<T>().SelectMany(w => w.GetComponentsInChildren<FUIButton>())
-			.FirstOrDefault(x => x.name == button && x.OnClickCallback != null && x.isEnabled)) != null, 300), "no " + typeof(T).Name + "/" + button);
+			.FirstOrDefault(x => x.name == button && x.OnClickCallback != null && x.isEnabled)) != null && !TestGame.NetMask(), 300), "no " + typeof(T).Name + "/" + button);
 		UICamera.Click(b.gameObject);
 	}
 
@@ -136,12 +136,12 @@ public class EquipmentTests
 		TestGame.Stop();
 	}
 
-	/// <summary>Presses the button at a path of a shown view (where several buttons share a name).</summary>
+	/// <summary>Presses the button at a path of a shown view (where several buttons share a name), once no reply is awaited behind the net mask, as a player can.</summary>
 	internal static void PressAt(string view, string path)
 	{
 		FUIButton b = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view) && (b = BaseView.showViewDic[view].transform.Find(path).GetComponent<FUIButton>()).OnClickCallback != null
-			&& !FUIButton.isDisabledBtn, 600), "no " + view + "/" + path);
+			&& !FUIButton.isDisabledBtn && !TestGame.NetMask(), 600), "no " + view + "/" + path);
 		UICamera.Click(b.gameObject);
 	}
 

@@ -301,7 +301,8 @@ public class GuildTests
 	public void A_feast_is_held_with_its_scroll_and_not_without_one()
 	{
 		OpenActivity<ArmyFeastView>("4");
-		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ArmyFeastView", "JoinNum")?.text == "2"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ArmyFeastView", "JoinNum")?.text == "2"
+			&& BaseView.showViewDic["ArmyFeastView"].GetComponentsInChildren<ArmyFeastTableItem>().Length > 0));
 		Assert.Single(BaseView.showViewDic["ArmyFeastView"].GetComponentsInChildren<ArmyFeastTableItem>());
 		TestGame.Click("ArmyFeastView", "HoldFeast");
 		Transform feasts = null;

@@ -29,7 +29,7 @@ static class TestGame
 
 	// Requests sent and not yet answered, and pushes taken in. A frame here takes no time, where Unity's takes some:
 	// frames that wait on a reply or a push sent don't count against a RunUntil's budget (for up to 30 s), so a busy
-	// machine doesn't end it early.
+	// machine doesn't end it early; those that wait on a reply take no game time, so a slow reply lets no timer of the game run on.
 	static int awaiting, pushesTaken;
 
 	/// <summary>A returning player: the last server and account are saved, so the player only presses Play.</summary>
@@ -84,10 +84,13 @@ static class TestGame
 		for (int i = 0; i < maxFrames; )
 		{
 			if (done()) return true;
-			Engine.Frame();
-			if ((awaiting > 0 && GlobalEvent.hasEvent(eYKNetEvent.ReceiveMsg) || Server != null && Server.Pushes > pushesTaken) && DateTime.UtcNow < until)
+			bool reply = awaiting > 0 && GlobalEvent.hasEvent(eYKNetEvent.ReceiveMsg);
+			if ((reply || Server != null && Server.Pushes > pushesTaken) && DateTime.UtcNow < until)
+			{
+				if (reply) Engine.Frame(0f); else Engine.Frame();
 				System.Threading.Thread.Sleep(1);
-			else i++;
+			}
+			else { Engine.Frame(); i++; }
 		}
 		return done();
 	}
