@@ -85,12 +85,9 @@ static class TestGame
 		{
 			if (done()) return true;
 			bool reply = awaiting > 0 && GlobalEvent.hasEvent(eYKNetEvent.ReceiveMsg);
-			if ((reply || Server != null && Server.Pushes > pushesTaken) && DateTime.UtcNow < until)
-			{
-				if (reply) Engine.Frame(0f); else Engine.Frame();
-				System.Threading.Thread.Sleep(1);
-			}
-			else { Engine.Frame(); i++; }
+			bool waiting = (reply || Server != null && Server.Pushes > pushesTaken) && DateTime.UtcNow < until;
+			if (waiting && reply) Engine.Frame(0f); else Engine.Frame();
+			if (waiting) System.Threading.Thread.Sleep(1); else i++;
 		}
 		return done();
 	}
