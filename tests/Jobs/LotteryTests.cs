@@ -16,16 +16,37 @@ public class LotteryTests
 	static Transform Item(int n) => TestGame.Find<Transform>("LotteryView", "item" + n);
 
 	[Fact]
-	public void A_vip_3_player_s_summon_shows_the_vip_summon()
+	public void A_vip_3_player_s_summon_shows_the_vip_summon_its_rules_and_draws_it()
 	{
 		string replies = ActivityTests.Replies("/sgame/role/get_user", // VIP exp 700: VIP 3
 			ActivityTests.Changed("/sgame/role/get_user", " 0,              % 6 vip exp", " 700,            % 6 vip exp"));
+		Transform vip = null;
 		string log = TestGame.Logged(() =>
 		{
 			OpenLottery(replies);
-			Assert.True(TestGame.RunUntil(() => Item(3)?.GetComponentInChildren<LotteryVipView>() != null, 600));
+			Assert.True(TestGame.RunUntil(() => (vip = Item(3)?.GetComponentInChildren<LotteryVipView>()?.transform) != null, 600));
 			TestGame.RunUntil(() => false, 60);
+			// Its rules (LotteryConfig 22003's help) say what opens the tab: VIP 3 (seeVipLevel).
+			Press(vip, "preBtn");
+			Transform preview = BaseView.showViewDic["LotteryView"].GetComponentInChildren<LotteryRolePreview>().transform;
+			Press(preview, "Content/tabBtn/helpBtn");
+			Assert.Equal("VIP Summon opens at VIP 3.", preview.Find("Content/helpPanel/scroll/Table").GetChild(0).Find("rule").GetComponent<UILabel>().text);
+			Press(preview, "Content/closeBtn");
+			long chests = BagModel.inst.GetItemBySid("15001").count;
+			Press(vip, "frontContent/btn");
+			Press(vip, "backContent/oneInfo/onebtn");
+			ActivityTests.Confirm(); // spend 500 diamonds
+			FUIButton back = null;
+			Assert.True(TestGame.RunUntil(() => (back = TestGame.Find<FUIButton>("LotteryView", "BackBtn"))?.OnClickCallback != null && back.gameObject.activeSelf, 1200));
+			Transform reward = BaseView.showViewDic["LotteryView"].GetComponentInChildren<LotteryRewardView>().transform;
+			Assert.EndsWith("Silver Chest[-]", reward.GetComponentInChildren<LotteryRewardItemView>().transform.Find("content/name").GetComponent<UILabel>().text);
+			Assert.Equal("Bonus item x2 added to your bag", reward.Find("tips").GetComponent<UILabel>().text); // the Hero Exp Crystals
+			Assert.Equal(0, UserInfoModel.inst.RMB);
+			UICamera.Click(back.gameObject);
+			Assert.True(TestGame.RunUntil(() => vip.Find("tips/num").GetComponent<UILabel>().text == "2")); // back on the VIP summon, the crystals held
+			Assert.Equal(chests + 1, BagModel.inst.GetItemBySid("15001").count);
 		});
+		Assert.Contains("/sgame/lucky_draw/execute {id: 22003, choose: 1}", TestGame.Server.Requests);
 		Assert.DoesNotContain("Exception", log); // LoadTips reads LotteryExpItemConfig 3
 		Assert.DoesNotContain("not find config", log);
 		TestGame.Stop();

@@ -344,9 +344,10 @@ public class StewardTests
 		Open(replies);
 		Assert.Equal("Free 1/1", State("VIP Summon"));
 		Run("VIP Summon");
-		Awards("1", "5000");
+		Awards("1", "2");
 		Assert.Equal(new[] { "/sgame/lucky_draw/execute {id: 22003, choose: 1}" }, ActivityTests.Sent("/sgame/lucky_draw/execute"));
-		Assert.Equal(15000, UserInfoModel.inst.Gold);
+		Assert.Equal(4, BagModel.inst.GetItemBySid("15001").count);
+		Assert.Equal(2, BagModel.inst.GetItemBySid("3503").count); // Hero Exp Crystals
 		Assert.Equal("Done today", State("VIP Summon"));
 		TestGame.Stop();
 	}
