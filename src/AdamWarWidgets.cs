@@ -77,8 +77,7 @@ public class AdamWarWidgets : BaseViewWidgets
     public void InitWidgets(AdamWarData data)
     {
         mData = data;
-        // Costs come from the skill's current level, so they are only re-read through InitWidgets,
-        // which LevelUpSuccessCallBack does not call.
+        // Costs come from the skill's current level; LevelUpSuccessCallBack re-reads them after a level-up.
         mConfigItemArr = HeroRoleModel.inst.AdamWarNeedExpBy(mData);
         // 显示名称
         mName.text = mData.baseConfig.name;
@@ -398,7 +397,8 @@ public class AdamWarWidgets : BaseViewWidgets
                 UserInfoModel.inst.UseMoneyByType(item.type, item.num);
             }
         }
-        // Refreshes max-level state and cost colours from the level just raised by the view.
+        // Refreshes the costs, max-level state and cost colours from the level just raised by the view.
+        mConfigItemArr = HeroRoleModel.inst.AdamWarNeedExpBy(mData);
         IsMaxLevel();
         EffectShow();
     }

@@ -485,13 +485,13 @@ public class GameLogView : BaseViewWidgets
         UITable itemGrid = mChiefsCome.Find("awards/Table").GetComponent<UITable>();
         UIGrid resGrid = mChiefsCome.Find("resGrid").GetComponent<UIGrid>();
         resGrid.gameObject.SetActive(true);
-        GameObject resPre = mChiefsCome.Find("resGrid").gameObject;
+        GameObject resPre = mChiefsCome.Find("resItem").gameObject;
         for (int i = 0; i < Awards.Count; i++)
         {
             long count = Awards[i].mCount;
             Def.GoodsResType type = Awards[i].mGoodsType;
             // Items are built into the item table. Every other goods type gets a copy of the
-            // resGrid object with its icon and a "+count" label.
+            // resItem template under resGrid with its icon and a "+count" label.
             if (Def.GoodsResType.item == type)
             {
                 ItemData itemData = Awards[i].mItemData;
@@ -510,8 +510,6 @@ public class GameLogView : BaseViewWidgets
             else
             {
                 mChiefsCome.Find("resBg").gameObject.SetActive(true);
-                // The template is resGrid itself, so each copy goes under the grid and also holds
-                // the earlier copies as children.
                 GameObject resBg = NGUITools.AddChild(resGrid.gameObject, resPre);
                 resBg.SetActive(true);
                 resBg.GetComponent<FUITexture>().load(GameUtils.GetIconPathByGoodsResType(type));

@@ -1634,9 +1634,8 @@ public class GameWinView : BaseViewWidgets
                 }
                 else if (OverData.Awards[i].mAwardType == AwardType.prop && Def.eSceneType.ArmyTrialLevel == LevelDB.type
                     && GameConfig.get<ArmyTrialOutItemCfg>("1").sid.Contains(OverData.Awards[i].mItemData.baseData.id)) {//展示专属奖励
-                    // This break ends the whole loop. Awards after the first exclusive trial prop
-                    // are therefore not credited here either.
-                    break;
+                    // The exclusive trial prop goes to the legion, not the bag; the awards after it are still credited.
+                    continue;
                 }
                 else {
                     ItemUtils.AddAward(OverData.Awards[i]);

@@ -280,7 +280,7 @@ public class GuildTests
 		Assert.Equal("80.00%", Label(desc, "Content/foot/hp/percent").text);
 		Assert.Equal(new[] { "/sgame/army_duplicate_port/get_duplicate_boss_hp {duplicate_id: 1, id: 1}" }, Sent("/sgame/army_duplicate_port/get_duplicate_boss_hp"));
 		string result = Path.Combine(TestGame.Server.ReplyDir, "sgame/fight/result.sid=44001.txt");
-		File.WriteAllText(result, File.ReadAllText(result).Replace("[{army_money,20}]", "[{role_exp,1600},{army_money,20},{prop,15001,1},{prop,1001,1}]"));
+		File.WriteAllText(result, File.ReadAllText(result).Replace("[{army_money,20}]", "[{role_exp,1600},{army_money,20},{prop,1001,1},{prop,15001,1}]"));
 		int chests = BagModel.inst.GetItemBySid("15001").count, potions = BagModel.inst.GetItemBySid("1001").count;
 		TestGame.Click("ArmyTrialView", "next");
 		PveTests2.Pick("ArmyTrialView", "102");
@@ -290,7 +290,7 @@ public class GuildTests
 		Assert.Equal("+1600", BattleTests.ShownExp());
 		Assert.Equal("17", BattleTests.ShownExp("lv")); // 12000 + 1600: level 17 (UserConfig)
 		Assert.Equal(13600, UserInfoModel.inst.Exp); // credited once
-		// The chest is credited; the boss summon's potion (ArmyTrialOutItemCfg 1) is shown, and goes to the legion, not the bag.
+		// The chest, listed after the potion, is credited; the boss summon's potion (ArmyTrialOutItemCfg 1) is shown, and goes to the legion, not the bag.
 		Assert.Equal(new[] { "1001", "15001" }, BaseView.showViewDic["GameOverView"].GetComponentsInChildren<CommonItem>(true).Select(i => (i.baseData as CommonItemInfo)?.I_ItemCfg?.id).Where(i => i != null).OrderBy(i => i));
 		Assert.Equal(chests + 1, BagModel.inst.GetItemBySid("15001").count);
 		Assert.Equal(potions, BagModel.inst.GetItemBySid("1001").count);

@@ -1011,19 +1011,25 @@ public class HeroTests
 	}
 
 	[Fact]
-	public void At_level_30_the_skill_war_raises_arlens_war_spirit_a_level_for_gold()
+	public void At_level_30_the_skill_war_raises_arlens_war_spirit_each_level_for_its_gold()
 	{
 		// FunOpenConfig 78 opens the skill war at level 30, for a hero at his top star (7: the length of RoleConfig's StarToStone);
-		// Arlen's RoleConfig adamWar is AdamWarSkillConfig 1, level 0 to 1 for 1000 gold
+		// Arlen's RoleConfig adamWar is AdamWarSkillConfig 1, level 0 to 1 for 1000 gold, 1 to 2 for 2000
 		string replies = EquipmentTests.Veteran(), heroes = Path.Combine(replies, "sgame/hero/get_hero_info.txt");
 		File.WriteAllText(heroes, File.ReadAllText(heroes).Replace("{\"101\",5,1000,0,", "{\"101\",5,1000,7,"));
 		OpenHero("Arlen", replies);
 		TestGame.Click("HeroRoleView", "AdamWarBtn");
 		AdamWarWidgets row = Widget<AdamWarWidgets>();
 		Assert.Equal("War Spirit", row.transform.Find("Name").GetComponent<UILabel>().text);
+		long gold = UserInfoModel.inst.Gold;
 		EquipmentTests.Tap<AdamWarWidgets>("HeroRoleView", "BtnUp");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").adamWarList[0].level == 1, 300));
 		Assert.Equal("/sgame/hero/adam_war {sid: 101, adam_id: 1}", Sent("/sgame/hero/adam_war"));
+		Assert.Equal(gold - 1000, UserInfoModel.inst.Gold);
+		Assert.EndsWith("]2000[-]", row.transform.Find("needRoot/0").GetComponentInChildren<UILabel>().text); // level 1 to 2 (AdamWarExpConfig 2)
+		EquipmentTests.Tap<AdamWarWidgets>("HeroRoleView", "BtnUp");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").adamWarList[0].level == 2, 300));
+		Assert.Equal(gold - 3000, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}
 

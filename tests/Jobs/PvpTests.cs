@@ -883,6 +883,7 @@ public class PvpTests
 	{
 		string replies = GuildTests.Member();
 		TestGame.Reply(replies, "/sgame/cross_crystal_battle_port/get_info", "{\"notinto\",1,4,1765500000,1766100000,[\"S1\",\"S2\"],120,\"35\",[]}");
+		TestGame.Reply(replies, "/sgame/cross_crystal_battle_port/fight", ActivityTests.Changed("/sgame/cross_crystal_battle_port/fight", "[{role_money,200}]", "[{role_money,200},{army_money,1700}]"));
 		EquipmentTests.MainCity(replies);
 		TestGame.Server.Start(gs::GameServer.BattlePort);
 		Panel("CrystalBattle");
@@ -906,6 +907,7 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Contains("arrayid: 1, tuid: \"20001\", tid: 1", Sent("/sgame/cross_crystal_battle_port/fight"));
 		Assert.Contains("id: \"5001\"", Sent("/sgame_center/center_cross_crystal_battle_scene_port/get_battle_log")); // the fight's replay
+		Assert.Equal(new[] { "+200", "+1700" }, At<Transform>("GameOverView", "ChiefsCome/resGrid").GetComponentsInChildren<FUILabel>(true).Where(l => l.name == "count").Select(l => l.text)); // each award listed once
 		TestGame.Click("GameOverView", "next");
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("CrystalBattleView") && !TestGame.Shown("MainUIView") && !loading(), 900));
 		Done();
