@@ -1142,6 +1142,7 @@ public class BattleNet : GameNetBase
                     ItemData temp = new ItemData(sid);
                     temp.count = count;
                     overData.ItemDic.Add(sid, temp);
+                    overData.Awards.Add(new AwardData(arrItem2));
                 }
             }
 

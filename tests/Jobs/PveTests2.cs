@@ -314,13 +314,16 @@ public class PveTests2
 		Assert.Contains(BaseView.showViewDic["JiBanMainView"].GetComponentsInChildren<UILabel>(), l => l.text == "2.Win with Arlen,Brisa above 30% HP");
 		FUITexture award = TestGame.Find<FUITexture>("JiBanMainView", "RewardItem");
 		Assert.Equal(new[] { "item_3101", "1" }, new[] { award.TextureName, award.GetComponentInChildren<UILabel>().text });
+		int chests = BagModel.inst.GetItemCountBySid("15001");
 		EquipmentTests.Tap<JiBanLevelDesView>("JiBanMainView", "FightBtn");
 		EquipmentTests.Tap<ChooseRoleWigets>("JiBanMainView", "attack");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal(chests + 1, BagModel.inst.GetItemCountBySid("15001")); // the reply's {prop,15001,1}, credited
 		Assert.Equal("{chapter: 801, sid: 8001, array: \"101,102\"}", ActivityTests.Sent("/sgame/fetter_duplicate/fight").Single().Substring("/sgame/fetter_duplicate/fight ".Length));
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		Assert.Contains("chapter: 801, sid: 8001,", ActivityTests.Sent("/sgame/fight/result").Single());
 		TestGame.Click("GameOverView", "Jump");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GameOverView"].GetComponentsInChildren<CommonItem>().Select(i => (i.baseData as CommonItemInfo)?.I_ItemCfg?.id).SequenceEqual(new[] { "15001" }), 300)); // and listed
 		TestGame.Click("GameOverView", "next"); // back to the bond stages, on the chapter fought
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JiBanMainView") && BaseView.showViewDic["JiBanMainView"].GetComponentsInChildren<JiBanChapterLevelView>().Any(), 1800));
 		Assert.Equal(2, ActivityTests.Sent("/sgame/fetter_duplicate/get_fetter_info").Length);
