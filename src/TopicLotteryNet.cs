@@ -205,13 +205,18 @@ public class TopicLotteryNet:GameNetBase
                         info.name = arr1.Value[beg++].getValueString();
                         info.type = arr1.Value[beg++].getValueString().ToInt();
                         ErlArray arr11 = (ErlArray)arr1.Value[beg++];
-                        // Only type 1 fills arg1 and arg2 with the item name and count; other
-                        // types leave them unset.
+                        // Type 1 fills arg1 and arg2 with the item name and count, type 2 with the
+                        // entry's first value and the hero's name; other types leave them unset.
                         if(info.type == 1)
                         {
                             AwardData award = new AwardData(arr11);
                             info.arg1 = GameUtils.GetItemAndResourceName(award);
                             info.arg2 = award.mCount.ToString();
+                        }
+                        else if (info.type == 2)
+                        {
+                            info.arg1 = arr11.Value[0].getValueString();
+                            info.arg2 = GameConfig.get<RoleConfig>(arr11.Value[1].getValueString()).name;
                         }
                         infos.Add(info);
                     }

@@ -371,10 +371,11 @@ public class LotteryTests
 	[Fact]
 	public void Theme_summon_draws_free_and_shows_the_cards()
 	{
-		ActivityTests.OpenFromCity("TopicLottery", Topic, ActivityTests.Replies("/sgame/active_port/lucky_draw", "{6,0,[{prop,15001,1},{rmb,50}],[{prop,3501,1}]}"));
+		ActivityTests.OpenFromCity("TopicLottery", Topic, ActivityTests.Replies("/sgame/active_port/lucky_draw", "{6,0,[{prop,15001,1},{rmb,50}],[{prop,3501,1}]}",
+			"/sgame/lucky_draw/get_log_info", ActivityTests.Changed("/sgame/lucky_draw/get_log_info", "{1765490000,\"Orin\",1,{role_money,2000}}", "{1765490000,\"Tavi\",2,{role,104}}")));
 		Assert.Equal("Free", ActivityTests.Text("One", "PriceOne", Topic));
 		Assert.Equal("X2000", ActivityTests.Text("Ten", "PriceTen", Topic));
-		Assert.Equal(new[] { "Kira drew Silver Chest x1", "Orin drew Gold x2000" }, Log(Topic, "LookLog")); // its log, before a draw hides the screen
+		Assert.Equal(new[] { "Kira drew Silver Chest x1", "Tavi got the hero Dalia" }, Log(Topic, "LookLog")); // its log (a hero drawn: RoleConfig 104), before a draw hides the screen
 		TestGame.Click(Topic, "One");
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Under("RewardItemContainer", null, Topic).childCount == 2, 600));
 		Assert.Contains("active_sid: 2107, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
