@@ -809,6 +809,7 @@ public class CoatOfArmsView : BaseView {
         mLockHideTween.enabled = true;
         DelayRun(tweenTime, () => {
             mLockHideTween.enabled = false;
+            LockUI(this, false, "CoatOfArmsView");
             if (call != null) call();
         });
     }

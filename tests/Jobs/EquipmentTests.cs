@@ -441,6 +441,7 @@ public class EquipmentTests
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 5000));
 		Assert.Contains("id: 1", ActivityTests.Sent("/sgame/brand/open_brand").Single());
 		Assert.True(CoatOfArmsModel.Inst.CoatInfos["1"].IsUnLock);
+		Assert.True(TestGame.RunUntil(() => UICamera.list[0].useTouch && UICamera.list[0].useMouse, 300)); // the lock box's fade ends and releases the input it locked
 		PressAt("CoatOfArmsView", "Container/Marks/ArmsPanel/Scroll/Grid/1");
 		Assert.True(TestGame.RunUntil(() => Lines("CoatOfArmsView", "Container/Box/Lock/ScollView/Grid").SequenceEqual(new[] { "Reach player level 40", "Emblem of Valor unlocked" })));
 		PressAt("CoatOfArmsView", "Container/Box/Lock/active");
