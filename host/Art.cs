@@ -87,6 +87,8 @@ static class Art
 		{ "UI/HeroGuardView/HeroGuardArtifice", p => { for (int i = 0; i < 4; i++) p.Find("Content/artificeRoot/" + i + "/artificeItem/icon"); p.Find("Content/descItem/Label"); } }, // a charm slot's icon: its frame's first child
 		{ "UI/HeroGuardView/HeroGuardArtificeDetail", p => { Children(p, "Content/top/artificeRoot/artificeItem/icon", "Content/bottom/item/artificeItem/icon", "Content/top/equipBtn/Label"); // the charm's icon in its frame, the Equip label
 			for (int i = 1; i <= 4; i++) Add<UIToggle>(p, "Content/bottom/btns/" + i).group = 57; } }, // the list's tabs: 1 all, 2-4 a row's charms
+		{ "UI/BagItemView", p => { foreach (string tab in new[] { "BtnAll", "BtnEquip", "BtnStone", "BtnChips", "BtnMat", "BtnConsume", "BtnRolePicture", "UltimaBtn" })
+			Add<FUIButton>(p, "Content/ButtonRoot/" + tab); } }, // the bag's tabs, the buttons under ButtonRoot, each named as its code switches on
 		{ "UI/ReBornView", p => Children(p, "Content/reBornRoot/0") },
 
 		// Lists and grids: an award table, a grid, a scroll view.

@@ -117,6 +117,28 @@ public class EquipmentTests
 	}
 
 	[Fact]
+	public void Each_bag_tab_lists_its_own_items()
+	{
+		Assert.DoesNotContain("Exception", TestGame.Logged(() =>
+		{
+			OpenBag(HeroTests.Player("{\"3101\",7},{\"3104\",2},{\"4000\",1},{\"4001\",3},{\"15001\",3},{\"3602\",4},{\"1001\",5}"), 7);
+			foreach (var (tab, sids) in new[] { ("BtnStone", "3101,3104,4000"), ("BtnChips", "4001"), ("BtnConsume", "15001,3602"), ("BtnEquip", ""),
+				("BtnMat", ""), ("BtnAll", "1001,15001,3101,3104,3602,4000,4001") })
+			{
+				TestGame.Click("BagItemView", tab);
+				Assert.True(TestGame.RunUntil(() => string.Join(",", Rows().Select(r => r.Data.sid).OrderBy(x => x)) == sids, 120), tab);
+			}
+			// the handbook's and the cards' tabs open their screens, whose backs show the bag
+			TestGame.Click("BagItemView", "BtnRolePicture");
+			TestGame.Click("HandBookView", "Return");
+			TestGame.Click("BagItemView", "UltimaBtn");
+			TestGame.Click("RoleEquipCardView", "close");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("BagItemView") && !TestGame.Shown("RoleEquipCardView")));
+		}));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void A_choice_chest_asks_for_a_pick_then_sends_it()
 	{
 		OpenBag();
