@@ -358,11 +358,14 @@ public class SocialTests
 		TestGame.Stop();
 	}
 	[Fact]
-	public void A_daily_task_not_done_is_not_claimed()
+	public void A_daily_task_not_done_is_not_claimed_and_its_go_opens_the_stages()
 	{
-		UICamera.Click(OpenTasks()[0].gameObject);
+		var rows = OpenTasks();
+		UICamera.Click(rows[0].gameObject);
 		Assert.True(ActivityTests.Tip("This task is not done yet."));
 		Assert.Empty(ActivityTests.Sent("/sgame/achieve/complete_achieve"));
+		UICamera.Click(rows[0].transform.Find("go").gameObject); // Daily fights (TaskGoTo LevelShow): the stages, where they are won
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView"), 300));
 		TestGame.Stop();
 	}
 	[Fact]
