@@ -197,6 +197,22 @@ public class ClothTests
 	}
 
 	[Fact]
+	public void A_garb_star_short_of_gold_opens_the_golds_get_way()
+	{
+		string replies = TestGame.Replies(), user = Path.Combine(replies, "sgame/role/get_user.txt");
+		File.WriteAllText(user, File.ReadAllText(user).Replace(" 10000,          % 4 money", " 1000,           % 4 money"));
+		var cloth = Garb(0, 0, 1, replies: replies);
+		ClothUpStarView star = null;
+		Assert.True(TestGame.RunUntil(() => (star = cloth.GetComponentInChildren<ClothUpStarView>()) != null && star.transform.Find("Btn/Label").GetComponent<UILabel>().text == "Raise Star", 300));
+		UICamera.Click(star.transform.Find("Btn").gameObject);
+		// The first cost (StoleUpStarConfig 11010: 3,1,5000) is looked up as item 1, Gold, which lists no way: the no-way tip shows.
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CompositeAndEquipmentView") && EquipmentTests.Label("CompositeAndEquipmentView", "Content/Title/Name") == "Gold", 300));
+		Assert.True(BaseView.showViewDic["CompositeAndEquipmentView"].transform.Find("Content/NULL").gameObject.activeSelf);
+		Assert.Empty(ActivityTests.Sent("/sgame/cloth/up_cloth_star"));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void A_part_s_star_is_lowered_for_diamonds_and_gives_its_threads_back()
 	{
 		Part(Garb(0, 0, 1), 1);
