@@ -164,6 +164,7 @@ public class CardTests
 		Assert.Equal(0, RoleEquipCardModel.Inst.m_DiamondFreeCount);
 		// Ten draws (LotteryConfig 120000: 10 tickets) take the 3 tickets and 200 diamonds for each of the 7 short.
 		Assert.True(TestGame.RunUntil(() => !TestGame.NetMask() && lottery.Find("AwardOtherShow").gameObject.activeSelf, 30 * 10));
+		Assert.Equal("2000", lottery.Find("Content/ten/consume").GetComponent<UILabel>().text); // the ten button's price: 10 x 200 with no ticket, as charged
 		UICamera.Click(lottery.Find("Content/ten").gameObject);
 		LotteryBuyHintWidget hint = null;
 		Assert.True(TestGame.RunUntil(() => (hint = BaseView.showViewDic[View].GetComponentsInChildren<LotteryBuyHintWidget>(true).SingleOrDefault()) != null, 120));
