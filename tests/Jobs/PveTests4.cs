@@ -28,6 +28,13 @@ public class PveTests4
 		Assert.True(TestGame.RunUntil(() => Maze("name") == "Forest Maze" && Maze("MoveCount/Label") != "", 300));
 	}
 
+	/// <summary>The chooser's back leaves the maze screen for the city.</summary>
+	static void LeaveToTheCity()
+	{
+		TestGame.Click("MazeView", "CloseBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("MazeView"), 300));
+	}
+
 	static bool Choosing() => BaseView.showViewDic["MazeView"].GetComponentsInChildren<MazeChooseLevelWidget>().Any();
 
 	static string Maze(string label) => EquipmentTests.Label("MazeView", "Content/Tittle/" + label);
@@ -47,6 +54,7 @@ public class PveTests4
 		TestGame.Click("MazeView", "closeButton");
 		Assert.True(TestGame.RunUntil(() => Choosing(), 300));
 		Assert.Contains("point: \"0,0\"", ActivityTests.Sent("/sgame/maze/move").Single());
+		LeaveToTheCity();
 		TestGame.Stop();
 	}
 
@@ -69,6 +77,7 @@ public class PveTests4
 		TestGame.Click("MazeView", "2");
 		Assert.True(ActivityTests.Tip("This maze opens on Mon, Wed."));
 		Assert.Empty(ActivityTests.Sent("/sgame/maze/get_type_maze"));
+		LeaveToTheCity();
 		TestGame.Stop();
 	}
 
@@ -228,6 +237,7 @@ public class PveTests4
 		Assert.Equal(new Vector2(1, 0), MazeModel.s_instance.m_CurrentMazeBaseInfo.CurrentAtIndex);
 		TestGame.Click("MazeView", "closeButton"); // leaving the maze ends the return from the fight: it opens on the chooser again
 		Assert.True(TestGame.RunUntil(() => Choosing(), 300));
+		LeaveToTheCity();
 		TestGame.Stop();
 	}
 

@@ -872,6 +872,8 @@ public class PvpTests
 		Assert.Equal(rmb - 10, UserInfoModel.inst.RMB); // the first buy's price
 		Assert.Equal("1", Label("CrystalBattleView", "Power/labelCount(Clone)/Label"));
 		Assert.Equal("Buys left today: 4", Label("CrystalBattleView", buy + "Cost/RemainDesc"));
+		Press("CrystalBattleView", buy + "Close");
+		LeaveCrystalMap();
 		Done();
 	}
 
@@ -908,7 +910,17 @@ public class PvpTests
 		Assert.Contains("id: \"5001\"", Sent("/sgame_center/center_cross_crystal_battle_scene_port/get_battle_log")); // the fight's replay
 		TestGame.Click("GameOverView", "next");
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("CrystalBattleView") && !TestGame.Shown("MainUIView") && !loading(), 900));
+		LeaveCrystalMap();
 		Done();
+	}
+
+	/// <summary>The map's close, once no panel over the map holds one, leaves it for the city.</summary>
+	static void LeaveCrystalMap()
+	{
+		Transform map = BaseView.showViewDic["CrystalBattleView"].transform;
+		Assert.True(TestGame.RunUntil(() => At<FUIButton>(map, "Content/Close")?.transform.parent.parent == map, 60));
+		Press("CrystalBattleView", "Content/Close");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("CrystalBattleView"), 300));
 	}
 
 	/// <summary>Back on the map of a battle under way (get_info "fight": my commander's uid, no inspires, no task claimed), the map's

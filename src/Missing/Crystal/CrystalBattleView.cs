@@ -25,6 +25,10 @@ public class CrystalBattleView : BaseView
     [ViewComponentBind(ParentPath = "Content/")]
     public FUIButton UI_ChatBtn, UI_MissionBtn, UI_RankBtn, UI_LogBtn, UI_BuffBtn;
 
+    // Leaves the map for the screen it was opened from, closing the centre connection as the relic and summit screens do.
+    [ViewComponentBind(ParentPath = "Content/")]
+    public FUIButton UI_Close;
+
     /// <summary>Chat channels with unread messages, in the order they came in.</summary>
     public List<CrystalChatType> m_ChatTypeList = new List<CrystalChatType>();
 
@@ -66,6 +70,11 @@ public class CrystalBattleView : BaseView
         UI_BuffBtn.OnClickCallback = go => ChildView<CrystalBuffView>(null);
         UI_RankBtn.OnClickCallback = go => GameNetBase.getNet<CrystalBattleNet>().GetCenterBattleRank(1, ranks => ChildView<CrystalBattleRankView>(v => v.InitData(ranks)), null);
         UI_LogBtn.OnClickCallback = go => GameNetBase.getNet<CrystalBattleNet>().GetCentLog(logs => ChildView<CrystalBattleLogView>(v => v.InitData(logs)));
+        UI_Close.OnClickCallback = go =>
+        {
+            GameNetBase.getNet<CrystalBattleNet>().CloseCenterServer();
+            CloseAndDispatchFullView();
+        };
     }
 
     protected override void OnShow()

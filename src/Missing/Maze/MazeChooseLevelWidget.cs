@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// The maze type chooser shown when the maze screen opens: one entry per maze type, greyed when the
 /// type is closed today. Choosing an open type loads its state; a first run of the day joins its
-/// first maze, then the maze screen enters the map.
+/// first maze, then the maze screen enters the map. Its back leaves the maze screen.
 /// </summary>
 public class MazeChooseLevelWidget : BaseViewWidgets
 {
@@ -22,6 +22,10 @@ public class MazeChooseLevelWidget : BaseViewWidgets
             mItemPrefab = item.gameObject;
             mItemPrefab.SetActive(false);
         }
+        // The chooser hides the maze screen's close (MazeView.OnSetBack): its own back leaves the screen.
+        CloseCallBack = go => mMazeView.CloseAndDispatchFullView();
+        FUIButton back = Utils.FindObj<FUIButton>(transform, "Content/CloseBtn");
+        if (back != null) back.OnClickCallback = CloseCallBack;
     }
 
     public void OnRefresh(MazeView view)
