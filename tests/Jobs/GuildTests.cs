@@ -316,6 +316,9 @@ public class GuildTests
 		Assert.Null(BagModel.inst.GetItemBySid("3301"));
 		TestGame.Click("ArmyFeastView", "Help"); // the rules: ArmyFeastHelpCfg's rows
 		Assert.True(TestGame.Reads("Hold a feast with a Feast Scroll, or a grand feast with a Grand Feast Scroll."));
+		TestGame.Click("ArmyFeastView", "Close"); // the city alone, as after the trial
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("ArmyFeastView")));
+		Assert.False(TestGame.Shown("SociatySystemView"));
 		TestGame.Stop();
 	}
 
@@ -383,6 +386,9 @@ public class GuildTests
 		TestGame.Click("MessageBoxView", "Btn2");
 		Assert.True(Tip("No summons left today."));
 		Assert.Equal(3, ArmySummonBossModel.Instance.UsedSummonCount);
+		UICamera.Click(((ArmyTrialView)BaseView.showViewDic["ArmyTrialView"]).UI_Close.gameObject); // the legion screen closed as the trial opened: the city alone
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("ArmyTrialView")));
+		Assert.False(TestGame.Shown("SociatySystemView"));
 		TestGame.Stop();
 	}
 

@@ -15,7 +15,7 @@ public delegate void CallBackHandle();
 /// Waits for a group of asynchronous jobs. Each job takes a handle and calls Finish when done.
 /// The completion calls run once, when the last pending handle finishes, or at
 /// RefreshAsyncHandles when nothing is pending (also when no handle was ever created).
-/// Adding a completion call never runs it by itself.
+/// Adding a completion call never runs it by itself; one added while the calls run is run with them.
 /// </summary>
 public class AsyncCombiner
 {
@@ -64,10 +64,12 @@ public class AsyncCombiner
 
 	void runCompletionCalls()
 	{
-		if (mCompletionCalls.Count == 0) return;
-		List<CallBack> calls = mCompletionCalls;
-		mCompletionCalls = new List<CallBack>();
-		foreach (CallBack call in calls) call();
+		while (mPending == 0 && mCompletionCalls.Count != 0)
+		{
+			List<CallBack> calls = mCompletionCalls;
+			mCompletionCalls = new List<CallBack>();
+			foreach (CallBack call in calls) call();
+		}
 	}
 }
 
