@@ -303,7 +303,7 @@ static class Art
 	static readonly string[] fullViews =
 	{
 		"UI/ActDuplicateView", "UI/ActivitySevenDayView", "UI/ActivityView", "UI/AnniversaryGiftView", "UI/AnniversaryMoodsKingView",
-		"UI/AnniversarySnowmanView", "UI/ArcheryView", "UI/ArenaUIView", "UI/ArmyBossView", "UI/ArmyFeastView", "UI/ArmyTrialView",
+		"UI/AnniversarySnowmanView", "UI/ArcheryView", "UI/ArenaMoreView", "UI/ArenaUIView", "UI/ArmyBossView", "UI/ArmyFeastView", "UI/ArmyTrialView",
 		"UI/ArtifactView", "UI/BagItemView", "UI/BossFightMainView", "UI/BuddySystemView", "UI/ClimbTowerView", "UI/ClothTrialView",
 		"UI/CoatOfArmsView", "UI/CrystalSignView", "UI/EliminateView", "UI/EmailView", "UI/FeteGodView", "UI/FetterRoadView",
 		"UI/FighterExamView", "UI/FishingView", "UI/GalaxyBattleView", "UI/GalaxyRTPVPView", "UI/GameStoreView", "UI/GodTrialView",

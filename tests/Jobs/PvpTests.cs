@@ -248,6 +248,11 @@ public class PvpTests
 		Assert.True(TestGame.Reads("11~50")); // ArenaDailyRankConfig 5
 		EquipmentTests.Tap<ArenaHelpView>("ArenaMoreView", "btn_award");
 		Assert.Equal(10, BaseView.showViewDic["ArenaMoreView"].GetComponentInChildren<ArenaHelpView>().transform.Find("Content/panelContent/awardContent/grid").GetComponentsInChildren<CommonItem>().Length); // ArenaWeekRankConfig: 5 bands of 2
+		Press("ArenaMoreView", "Content/Back/Bottoms/BtnStore"); // the shop, in place of the multi-arena; its exit comes back to it
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameStoreView") && !TestGame.Shown("ArenaMoreView"), 300));
+		TestGame.Click("GameStoreView", "exit");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArenaMoreView") && !TestGame.Shown("GameStoreView"), 300));
+		Assert.False(TestGame.Shown("MainUIView"));
 		Done();
 	}
 
