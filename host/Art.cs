@@ -202,6 +202,7 @@ static class Art
 		// 3D screens: a view's type (a full screen, or a bar or a part of a screen, not a window), models' colliders where a tap picks them, cameras,
 		// places in front of a camera.
 		{ "UI/MainUIView", p => Add<ViewInfo>(p).ViewType = eViewType.Select }, // whose close the history keeps
+		{ "UI/JiBanMainView", p => Add<ViewInfo>(p).ViewType = eViewType.Stack }, // a task's Go target (TaskItem), over the city it shows: the task list closes as it shows
 		{ "UI/AdvanceView", p => StagePlus(p, "Content/Hero/Container/star", "Content/Hero/Container/end") }, // the hero's stage marks now and after, drawn again on each refresh
 		{ "UI/BossFightMainView", p =>
 			{

@@ -37,6 +37,7 @@ public class JiBanMainView : BaseView
 
     protected override void OnShow()
     {
+        base.OnShow();
     }
 
     public override void Dispose()

@@ -301,6 +301,7 @@ public class PveTests2
 		BondTask(12000); // a level-15 player
 		Transform chapters = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JiBanMainView") && (chapters = BaseView.showViewDic["JiBanMainView"].transform.Find("Offset/Panel/ChapterRoot")).childCount == 2, 300));
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("TaskSystemView"))); // the task list closed as the bond screen showed
 		Assert.Single(ActivityTests.Sent("/sgame/fetter_duplicate/get_fetter_info"));
 		Assert.Equal(new[] { "Bow and Shield", "Twin Stars" }, new[] { "0", "1" }.Select(c => chapters.Find(c + "/name").GetComponent<UILabel>().text)); // the chapter under way, then the one whose hero (106) is missing
 		Assert.True(chapters.Find("1/Cover").gameObject.activeSelf);
@@ -324,6 +325,9 @@ public class PveTests2
 		TestGame.Click("GameOverView", "next"); // back to the bond stages, on the chapter fought
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JiBanMainView") && BaseView.showViewDic["JiBanMainView"].GetComponentsInChildren<JiBanChapterLevelView>().Any(), 1800));
 		Assert.Equal(2, ActivityTests.Sent("/sgame/fetter_duplicate/get_fetter_info").Length);
+		TestGame.Click("JiBanMainView", "ReturnBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("JiBanMainView")));
+		Assert.False(TestGame.Shown("TaskSystemView"));
 		TestGame.Stop();
 	}
 
