@@ -204,6 +204,7 @@ static class Art
 		// 3D screens: a view's type (a full screen, or a bar or a part of a screen, not a window), models' colliders where a tap picks them, cameras,
 		// places in front of a camera.
 		{ "UI/MainUIView", p => Add<ViewInfo>(p).ViewType = eViewType.Select }, // whose close the history keeps
+		{ "UI/JiBanMainView", p => Add<ViewInfo>(p).ViewType = eViewType.Stack }, // a task's Go target (TaskItem), over the city it shows: the task list closes as it shows
 		{ "UI/AdvanceView", p => StagePlus(p, "Content/Hero/Container/star", "Content/Hero/Container/end") }, // the hero's stage marks now and after, drawn again on each refresh
 		{ "UI/BossFightMainView", p =>
 			{
@@ -305,7 +306,7 @@ static class Art
 	static readonly string[] fullViews =
 	{
 		"UI/ActDuplicateView", "UI/ActivitySevenDayView", "UI/ActivityView", "UI/AnniversaryGiftView", "UI/AnniversaryMoodsKingView",
-		"UI/AnniversarySnowmanView", "UI/ArcheryView", "UI/ArenaUIView", "UI/ArmyBossView", "UI/ArmyFeastView", "UI/ArmyTrialView",
+		"UI/AnniversarySnowmanView", "UI/ArcheryView", "UI/ArenaMoreView", "UI/ArenaUIView", "UI/ArmyBossView", "UI/ArmyFeastView", "UI/ArmyTrialView",
 		"UI/ArtifactView", "UI/BagItemView", "UI/BossFightMainView", "UI/BuddySystemView", "UI/ClimbTowerView", "UI/ClothTrialView",
 		"UI/CoatOfArmsView", "UI/CrystalSignView", "UI/EliminateView", "UI/EmailView", "UI/FeteGodView", "UI/FetterRoadView",
 		"UI/FighterExamView", "UI/FishingView", "UI/GalaxyBattleView", "UI/GalaxyRTPVPView", "UI/GameStoreView", "UI/GodTrialView",
