@@ -350,12 +350,21 @@ static class Art
 		{ "UI/WishTreeView", new[] { "AwardsShow/HeroAnim" } }, { "UI/YearGiftView", new[] { "GAwards/HeroAnim" } },
 	};
 
+	// The children a prefab holds inactive, which the code shows only when it needs them: the soul box's rules panel (its
+	// help button), the time-limited summon's and treasure's "event over" label (the event's end).
+	static readonly Dictionary<string, string[]> inactive = new Dictionary<string, string[]>
+	{
+		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel" } },
+		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver" } }, { "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver" } },
+	};
+
 	public static void Place(string path, GameObject prefab)
 	{
 		if (heroShows.TryGetValue(path, out string[] shows)) foreach (string show in shows) HeroShow(prefab.transform, show);
 		if (Array.IndexOf(fullViews, path) >= 0) Add<ViewInfo>(prefab.transform).ViewType = eViewType.FullView;
 		if (prefabs.TryGetValue(path, out Action<Transform> place)) place(prefab.transform);
 		if (scripts.TryGetValue(path, out Action<Transform> carry)) carry(prefab.transform);
+		if (inactive.TryGetValue(path, out string[] off)) foreach (string child in off) prefab.transform.Find(child).gameObject.SetActive(false);
 	}
 
 	// The game's own scripts. Unity answers GetComponent with null for a script that an object doesn't carry, and code

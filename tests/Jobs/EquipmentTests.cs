@@ -52,9 +52,16 @@ public class EquipmentTests
 		Assert.True(Tip("This chest could not be opened."));
 		Assert.Equal(3, BagModel.inst.GetItemBySid("15001").count);
 		Assert.Equal(10000, UserInfoModel.inst.Gold);
-		File.WriteAllText(use, chests);
+		File.WriteAllText(use, chests.Replace("{rmb,20},", "{rmb,20},{hero,106,1,1},")); // and Fenna, not held
 		Tap<BagTreasureUseView>("BagItemView", "BtnSell");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("15001") == null));
+		LotteryTests.TapShowcase(2); // a new hero: its art, then its model
+		CommonRoleView role = null;
+		Assert.True(TestGame.RunUntil(() => (role = BaseView.showViewDic["BagItemView"].GetComponentInChildren<CommonRoleView>()) != null, 300));
+		GameObject fenna = role.transform.Find("icon").gameObject;
+		UICamera.Press(fenna, true); // held: her tip, her level once
+		Assert.True(TestGame.RunUntil(() => Object.FindObjectOfType<ItemTipsView>()?.transform.Find("Content/TitleContent/have").GetComponent<UILabel>().text == "Lv.1", 30));
+		UICamera.Press(fenna, false);
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/use") && q.Contains("sid: 15001") && q.Contains("num: 3"));
 		Tap<CommonGetAwardView>("BagItemView", "ok"); // the awards are credited as their view closes
 		// the chests' ten potion shards and the bag's ten fuse on their own: 20 shards, 2 potions, AutomaticFuseConfig's 100 gold

@@ -148,6 +148,9 @@ public class PveTests3
 		Assert.Equal("1", ActivityTests.Text("Count", null, "HadesInvasionView")); // the buff of the one boss beaten
 		Assert.Equal(4, HadesInvasionModel.Inst.GetUseableNum());
 		Assert.Single(ActivityTests.Sent("/sgame/hades_invasion/get_info"));
+		TestGame.Click("HadesInvasionView", "Help"); // the rules: HadesInvasionConfig 1's title over its sentence
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("HadesInvasionView", "tittle")?.text == "Rules"));
+		Assert.True(TestGame.Reads("Fight Hades bosses with heroes; each hero fights a few times a week."));
 		TestGame.Click("HadesInvasionView", "2"); // the second row; row 1 is open every day, so row 2 stays shut
 		Assert.True(ActivityTests.Tip("This boss comes on Sat, Sun."));
 		Assert.Empty(ActivityTests.Sent("/sgame/hades_invasion/fight"));
