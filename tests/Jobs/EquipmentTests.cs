@@ -128,13 +128,17 @@ public class EquipmentTests
 	{
 		Assert.DoesNotContain("Exception", TestGame.Logged(() =>
 		{
-			OpenBag(HeroTests.Player("{\"3101\",7},{\"3104\",2},{\"4000\",1},{\"4001\",3},{\"15001\",3},{\"3602\",4},{\"1001\",5}"), 7);
-			foreach (var (tab, sids) in new[] { ("BtnStone", "3101,3104,4000"), ("BtnChips", "4001"), ("BtnConsume", "15001,3602"), ("BtnEquip", ""),
-				("BtnMat", ""), ("BtnAll", "1001,15001,3101,3104,3602,4000,4001") })
+			OpenBag(HeroTests.Player("{\"3101\",7},{\"3104\",2},{\"4000\",1},{\"4001\",3},{\"15001\",3},{\"3602\",4},{\"1001\",5},{\"3001\",1},{\"2001\",2}"), 9);
+			foreach (var (tab, sids) in new[] { ("BtnStone", "3101,3104,4000"), ("BtnChips", "4001"), ("BtnConsume", "1001,15001,3602"), ("BtnEquip", "3001"),
+				("BtnMat", "2001"), ("BtnAll", "1001,15001,2001,3001,3101,3104,3602,4000,4001") })
 			{
 				TestGame.Click("BagItemView", tab);
 				Assert.True(TestGame.RunUntil(() => string.Join(",", Rows().Select(r => r.Data.sid).OrderBy(x => x)) == sids, 120), tab);
 			}
+			// equipment after a chest shows its own Details, not the chest's Use
+			Pick("15001");
+			Pick("3001");
+			Assert.Equal("Details", TestGame.Find<FUIButton>("BagItemView", "BtnEquipInfo").UI_Label.text);
 			// the handbook's and the cards' tabs open their screens, whose backs show the bag
 			TestGame.Click("BagItemView", "BtnRolePicture");
 			TestGame.Click("HandBookView", "Return");
