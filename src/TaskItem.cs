@@ -334,13 +334,14 @@ public class TaskItem : BaseViewWidgets
     }
 
     /// <summary>
-    /// One-shot listener: it removes itself after the first Stack-type view appears. Popup or other
+    /// One-shot listener: it removes itself after the first Stack-type or full view appears (a Go's
+    /// target, shown with a SyncUiEvent, does not close the task screen itself). Popup or other
     /// view types leave it attached.
     /// </summary>
     private void WindowTypeHandle(params object[] args)
     {
         BaseView _target = (BaseView)args[0];
-        if (_target.ViewInfo.ViewType == eViewType.Stack)
+        if (_target.ViewInfo.ViewType == eViewType.Stack || _target.ViewInfo.ViewType == eViewType.FullView)
         {
             // If the new view loads asynchronously, the task screen closes only when that load
             // completes, so the screen is never empty in between.

@@ -358,14 +358,23 @@ public class SocialTests
 		TestGame.Stop();
 	}
 	[Fact]
-	public void A_daily_task_not_done_is_not_claimed_and_its_go_opens_the_stages()
+	public void A_daily_task_not_done_is_not_claimed_and_its_go_opens_the_stages_or_the_summons_in_place_of_the_task_list()
 	{
 		var rows = OpenTasks();
 		UICamera.Click(rows[0].gameObject);
 		Assert.True(ActivityTests.Tip("This task is not done yet."));
 		Assert.Empty(ActivityTests.Sent("/sgame/achieve/complete_achieve"));
 		UICamera.Click(rows[0].transform.Find("go").gameObject); // Daily fights (TaskGoTo LevelShow): the stages, where they are won
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView"), 300));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && !TestGame.Shown("TaskSystemView"), 300));
+		TestGame.Click("LevelView", "quit"); // back to the task list alone, the full screen they were opened from
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TaskSystemView") && !TestGame.Shown("LevelView") && !TestGame.Shown("MainUIView")
+			&& (rows = BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<TaskItem>().Where(r => r.gameObject.activeSelf).ToArray()).Length == 2, 300));
+		TestGame.RunUntil(() => false, 30);
+		UICamera.Click(rows[1].transform.Find("go").gameObject); // Daily summons (LotteryShow): the task list closes as the summons show
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LotteryView") && !TestGame.Shown("TaskSystemView"), 300));
+		TestGame.Click("LotteryView", "closeBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TaskSystemView") && !TestGame.Shown("LotteryView"), 300));
+		Assert.False(TestGame.Shown("MainUIView"));
 		TestGame.Stop();
 	}
 	[Fact]
