@@ -354,11 +354,13 @@ static class Art
 	};
 
 	// The children a prefab holds inactive, which the code shows only when it needs them: the soul box's rules panel (its
-	// help button), the time-limited summon's and treasure's "event over" label (the event's end).
+	// help button), its reward page and skip panel (a draw), the time-limited summon's and treasure's "event over" label
+	// (the event's end) and skip panel (a draw).
 	static readonly Dictionary<string, string[]> inactive = new Dictionary<string, string[]>
 	{
-		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel" } },
-		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver" } }, { "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver" } },
+		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel" } },
+		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel" } },
+		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel" } },
 	};
 
 	public static void Place(string path, GameObject prefab)

@@ -275,6 +275,7 @@ public class LotteryTests
 		TestGame.Reply(replies, "/sgame/active_port/lucky_draw", "{40,0,[{hero,\"104\",3,1}],[]}"); // the featured Dalia at star 3, held
 		OpenTimeLimit(replies);
 		Assert.False(BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("activityOver").gameObject.activeInHierarchy); // the event runs
+		Assert.False(BaseView.showViewDic["TimeLimitLotteryView"].transform.Find("Content/SkipPanel").gameObject.activeInHierarchy); // shown by a draw
 		Transform skills = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/skills/scroll/grid");
 		Assert.Equal("Archer of Sagitta", BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/heroNameDesc").GetComponent<UILabel>().text); // the featured hero's title (RoleConfig nameDesc)
 		Assert.Equal(new[] { "1041", "1042" }, skills.GetComponentsInChildren<FUIButton>().Select(b => b.name)); // the featured hero 104's SkillConfig rows
@@ -335,6 +336,7 @@ public class LotteryTests
 	{
 		OpenTimeSpecia();
 		Assert.False(BaseView.showViewDic["TimeLimitSpeciaView"].GetComponentInChildren<TimeSpeciaRaffleView>().transform.Find("activityOver").gameObject.activeInHierarchy); // the event runs
+		Assert.False(BaseView.showViewDic["TimeLimitSpeciaView"].transform.Find("Content/SkipPanel").gameObject.activeInHierarchy); // shown by a draw
 		Assert.Equal("30", TestGame.Find<UILabel>("TimeLimitSpeciaView", "point").text);
 		Assert.Equal("Free draws: 1", ActivityTests.Text("oneLottery", "freeCount", "TimeLimitSpeciaView"));
 		EquipmentTests.PressAt("TimeLimitSpeciaView", "Content/commonBtns/helpBtn"); // the rules: TimeSpeciaRuleConfig's rows
@@ -450,7 +452,8 @@ public class LotteryTests
 	public void Soul_box_opens_free_and_shows_what_it_held()
 	{
 		ActivityTests.OpenFromCity("SoulBoxLotteryBtn", Soul);
-		Assert.False(BaseView.showViewDic[Soul].transform.Find("Content/rulesPanel").gameObject.activeInHierarchy); // shown from its help button only
+		Assert.Equal(new[] { false, false, false }, new[] { "rulesPanel", "LotteryRewardContent", "SkipPanel" } // shown from its help button, by a draw
+			.Select(c => BaseView.showViewDic[Soul].transform.Find("Content/" + c).gameObject.activeInHierarchy));
 		Assert.Equal("Free draws: 1", ActivityTests.Text("consumTips", "freeTips", Soul));
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[Soul].GetComponentsInChildren<CommonRoleView>().Length == 3));
 		Assert.Equal(new[] { "rolesquare_101", "rolesquare_102", "rolesquare_103" }, BaseView.showViewDic[Soul].GetComponentsInChildren<CommonRoleView>() // its heroes' icons
