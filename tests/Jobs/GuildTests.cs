@@ -386,6 +386,7 @@ public class GuildTests
 		TestGame.Click("MessageBoxView", "Btn2");
 		Assert.True(Tip("No summons left today."));
 		Assert.Equal(3, ArmySummonBossModel.Instance.UsedSummonCount);
+		Assert.True(TestGame.RunUntil(() => !TestGame.NetMask()));
 		UICamera.Click(((ArmyTrialView)BaseView.showViewDic["ArmyTrialView"]).UI_Close.gameObject); // the legion screen closed as the trial opened: the city alone
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("ArmyTrialView")));
 		Assert.False(TestGame.Shown("SociatySystemView"));

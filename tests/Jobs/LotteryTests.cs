@@ -37,7 +37,7 @@ public class LotteryTests
 			Press(vip, "backContent/oneInfo/onebtn");
 			ActivityTests.Confirm(); // spend 500 diamonds
 			FUIButton back = null;
-			Assert.True(TestGame.RunUntil(() => (back = TestGame.Find<FUIButton>("LotteryView", "BackBtn"))?.OnClickCallback != null && back.gameObject.activeSelf, 1200));
+			Assert.True(TestGame.RunUntil(() => (back = TestGame.Find<FUIButton>("LotteryView", "BackBtn"))?.OnClickCallback != null && back.gameObject.activeSelf && !TestGame.NetMask(), 1200));
 			Transform reward = BaseView.showViewDic["LotteryView"].GetComponentInChildren<LotteryRewardView>().transform;
 			Assert.EndsWith("Silver Chest[-]", reward.GetComponentInChildren<LotteryRewardItemView>().transform.Find("content/name").GetComponent<UILabel>().text);
 			Assert.Equal("Bonus item x2 added to your bag", reward.Find("tips").GetComponent<UILabel>().text); // the Hero Exp Crystals

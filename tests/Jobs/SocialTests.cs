@@ -364,12 +364,14 @@ public class SocialTests
 		UICamera.Click(rows[0].gameObject);
 		Assert.True(ActivityTests.Tip("This task is not done yet."));
 		Assert.Empty(ActivityTests.Sent("/sgame/achieve/complete_achieve"));
+		Assert.True(TestGame.RunUntil(() => !TestGame.NetMask()));
 		UICamera.Click(rows[0].transform.Find("go").gameObject); // Daily fights (TaskGoTo LevelShow): the stages, where they are won
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && !TestGame.Shown("TaskSystemView"), 300));
 		TestGame.Click("LevelView", "quit"); // back to the task list alone, the full screen they were opened from
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TaskSystemView") && !TestGame.Shown("LevelView") && !TestGame.Shown("MainUIView")
 			&& (rows = BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<TaskItem>().Where(r => r.gameObject.activeSelf).ToArray()).Length == 2, 300));
 		TestGame.RunUntil(() => false, 30);
+		Assert.True(TestGame.RunUntil(() => !TestGame.NetMask()));
 		UICamera.Click(rows[1].transform.Find("go").gameObject); // Daily summons (LotteryShow): the task list closes as the summons show
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LotteryView") && !TestGame.Shown("TaskSystemView"), 300));
 		TestGame.Click("LotteryView", "closeBtn");

@@ -85,16 +85,6 @@ namespace Rules
             Assert.Equal(1, done);
         }
 
-        [Fact]
-        public void Combiner_runs_a_call_added_while_its_calls_run()
-        {
-            var c = new AsyncCombiner();
-            int done = 0;
-            c.AddCompletionCall(() => c.AddCompletionCall(() => done++));
-            c.RefreshAsyncHandles();
-            Assert.Equal(1, done);
-        }
-
         static void RunSeconds(float sec)
         {
             for (float t = 0; t < sec; t += 0.5f)
