@@ -199,9 +199,7 @@ public class ClothTests
 	[Fact]
 	public void A_garb_star_short_of_gold_opens_the_golds_get_way()
 	{
-		string replies = TestGame.Replies(), user = Path.Combine(replies, "sgame/role/get_user.txt");
-		File.WriteAllText(user, File.ReadAllText(user).Replace(" 10000,          % 4 money", " 1000,           % 4 money"));
-		var cloth = Garb(0, 0, 1, replies: replies);
+		var cloth = Garb(0, 0, 1, replies: ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", " 10000,          % 4 money", " 1000,           % 4 money")));
 		ClothUpStarView star = null;
 		Assert.True(TestGame.RunUntil(() => (star = cloth.GetComponentInChildren<ClothUpStarView>()) != null && star.transform.Find("Btn/Label").GetComponent<UILabel>().text == "Raise Star", 300));
 		UICamera.Click(star.transform.Find("Btn").gameObject);
