@@ -411,8 +411,13 @@ public class ClothUpStarView : BaseViewWidgets
         //检查资源是否足够
         if (!DoConsumeShow(false))
         {
-            // When short, the item source view opens for the first consume entry, even if the
-            // missing resource is gold.
+            // When short, gold's sources open for gold, as the garb's other gold costs do; otherwise
+            // the item source view opens for the first consume entry.
+            if ((Def.GoodsResType)config.consume[0][0] == Def.GoodsResType.money)
+            {
+                GameUtils.ShowCoinGetPath(true);
+                return;
+            }
             RoleConfig roleconfig = Config.get<RoleConfig>(HeroRoleModel.inst.mRoleData.Sid);
             HeroRoleModel.inst.SetMRoleEquipInfo(config.consume[0][1].ToString(), 0, roleconfig, false, -1, new object[] { 3 }, true);
             GlobalEvent.dispatch(eEventName.CompositeAndEquipmentViewShow);

@@ -201,11 +201,14 @@ public class ClothTests
 	{
 		var cloth = Garb(0, 0, 1, replies: ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", " 10000,          % 4 money", " 1000,           % 4 money")));
 		ClothUpStarView star = null;
-		Assert.True(TestGame.RunUntil(() => (star = cloth.GetComponentInChildren<ClothUpStarView>()) != null && star.transform.Find("Btn/Label").GetComponent<UILabel>().text == "Raise Star", 300));
+		Assert.True(TestGame.RunUntil(() => (star = cloth.GetComponentInChildren<ClothUpStarView>()) != null && star.transform.Find("Btn/Label").GetComponent<UILabel>().text == "Raise Star"
+			&& !TestGame.NetMask() && TestGame.InputOn(), 300));
 		UICamera.Click(star.transform.Find("Btn").gameObject);
-		// The first cost (StoleUpStarConfig 11010: 3,1,5000) is looked up as item 1, Gold, which lists no way: the no-way tip shows.
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CompositeAndEquipmentView") && EquipmentTests.Label("CompositeAndEquipmentView", "Content/Title/Name") == "Gold", 300));
-		Assert.True(BaseView.showViewDic["CompositeAndEquipmentView"].transform.Find("Content/NULL").gameObject.activeSelf);
+		// The cost (StoleUpStarConfig 11010: 3,1,5000) is gold: gold's sources open with the gold held, as for the garb's other gold costs.
+		Assert.True(ActivityTests.Tip("Not enough gold."));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CoinGetPathView"), 300));
+		Assert.Equal("Owned: 1000", EquipmentTests.Label("CoinGetPathView", "Content/Title/Have"));
+		Assert.False(TestGame.Shown("CompositeAndEquipmentView"));
 		Assert.Empty(ActivityTests.Sent("/sgame/cloth/up_cloth_star"));
 		TestGame.Stop();
 	}
