@@ -205,7 +205,7 @@ public class GameNetTipsView : BaseView
     }
     public void MessageBox(string btn, string text, CallBack callback)
     {
-        BaseView.LockUI(this);
+        BaseView.LockUI(this, false);
         // Pending timers are cleared so a timeout cannot open a second prompt over this one.
         StopAllCoroutines();
         SetTimeout.Clear(SETTIMEOUT_FLAG);

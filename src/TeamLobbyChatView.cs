@@ -145,7 +145,7 @@ public class TeamLobbyChatView : BaseViewWidgets
             mArrowsDiff = mArrows.transform.localPosition.y - mMessageBoxMaxHeight;
 
             iTween.ValueTo(mMsgBg.gameObject, iTween.Hash("from", mMsgBg.height, "to", (int)mMessageBoxMinHeight, "time", 0.3f,
-                "onupdatetarget", gameObject, "onupdate", "OnTweenOnUpdateCallBack", "easetype", iTween.EaseType.easeInOutQuad));
+                "onupdatetarget", gameObject, "onupdate", "OnTweenOnUpdateCallBack", "easetype", iTween.EaseType.easeInOutQuad, "f_oncomplete", new CallBack(() => LockUI(this, false))));
 
             // The arrow is flipped (y -1) while expanded and upright while collapsed.
             mArrows.gameObject.transform.localScale = new Vector3(1, 1, 1);
@@ -158,7 +158,7 @@ public class TeamLobbyChatView : BaseViewWidgets
 
             iTween.ValueTo(mMsgBg.gameObject, iTween.Hash("from", mMsgBg.height, "to", (int)mMessageBoxMaxHeight, "time", 0.3f,
                 "onupdatetarget", gameObject, "onupdate", "OnTweenOnUpdateCallBack", "easetype", iTween.EaseType.easeInOutQuad,
-                "f_oncomplete", new CallBack(mScrollView.ResetPosition)));
+                "f_oncomplete", new CallBack(() => { mScrollView.ResetPosition(); LockUI(this, false); })));
             mArrows.gameObject.transform.localScale = new Vector3(1, -1, 1);
         }
     }

@@ -104,7 +104,7 @@ public class PvpTests
 	{
 		FUIButton b = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view) && (b = At<FUIButton>(view, path)) != null
-			&& b.isEnabled && (b.OnClickCallback ?? b.OnClickCallbackEnabledBtn) != null && !FUIButton.isDisabledBtn && !TestGame.NetMask(), 900), "no " + view + "/" + path + " to press");
+			&& b.isEnabled && (b.OnClickCallback ?? b.OnClickCallbackEnabledBtn) != null && !FUIButton.isDisabledBtn && !TestGame.NetMask() && TestGame.InputOn(), 900), "no " + view + "/" + path + " to press");
 		UICamera.Click(b.gameObject);
 	}
 
@@ -627,6 +627,25 @@ public class PvpTests
 		Press("TeamServerWarView", "InviteView(Clone)/Views/0/Root/1/Btn");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_team_fight_port/please_role") != null, 120));
 		Assert.Equal("/sgame/cross_team_fight_port/please_role {uid: \"20023\", type: 0}", Sent("/sgame/cross_team_fight_port/please_role"));
+		Done();
+	}
+
+	[Fact]
+	public void Team_server_war_lobby_folds_its_chat_then_creates_and_quick_joins()
+	{
+		// Signed up without a team (get_info cross_team_fight_recommend): the lobby.
+		TeamWar("/sgame/cross_team_fight_port/get_info", "{cross_team_fight_recommend,[\"S1\"],1,1765500000,1766100000,\"1\",[],[]}");
+		foreach (int height in new[] { 600, 120 })
+		{
+			Press("TeamServerWarView", "ChatContent/Arrows");
+			Assert.True(TestGame.RunUntil(() => At<UISprite>("TeamServerWarView", "ChatContent/Bg").height == height, 120));
+		}
+		Press("TeamServerWarView", "Bottom/CreateTeam");
+		Press("TeamServerWarView", "TeamCreate(Clone)/Content/Cancel");
+		Press("TeamServerWarView", "Bottom/FastJoinTeam");
+		Press("MessageBoxView", "Content/Btn2");
+		Assert.True(TestGame.RunUntil(() => Label("TeamServerWarView", "MyTeam(Clone)/Top/TeamName") == "Starfall", 300));
+		Assert.Equal("/sgame/cross_team_fight_port/add_team {uid: \"0\", type: 0}", Sent("/sgame/cross_team_fight_port/add_team"));
 		Done();
 	}
 
