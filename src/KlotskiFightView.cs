@@ -96,6 +96,7 @@ public class KlotskiFightView : BaseViewWidgets
         AddEventListenerTarget(GlobalEvent.inst, eEventName.KlotskiStepsChange, OnStepChange);
 
         InitData();
+        BaseView.LockUI(this + " -> Start", false);
     }
     #endregion
 
@@ -139,6 +140,7 @@ public class KlotskiFightView : BaseViewWidgets
         RootView.GetWidgets<KlotskiOneKeyPassView>("KlotskiView/KlotskiOneKeyPassView", (view) =>
         {
             view.ParentView = this;
+            BaseView.LockUI(this + " -> OnOneKeyPassClick", false);
         }, mContent, false); ;
     }
     void InitAllItem()
@@ -179,6 +181,7 @@ public class KlotskiFightView : BaseViewWidgets
             RootView.GetWidgets<KlotskiWinView>("KlotskiView/KlotskiWinView", (view) =>
             {
                 view.ParentView = this;
+                BaseView.LockUI(this + " -> OnGameOver", false);
             }, mContent, false); ;
         }
         else if(state == 0)
