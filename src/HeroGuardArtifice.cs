@@ -239,7 +239,7 @@ public class HeroGuardArtifice : BaseViewWidgets
         }
         else
         {
-            // The UI is locked before the detail panel is fetched or refreshed.
+            // The UI is locked until the detail panel is fetched or refreshed (its SetData releases it).
             BaseView.LockUI(this + " -> OnArtificeClick");
             // The detail widget is created once and then reused; SetData is called again on later
             // clicks.

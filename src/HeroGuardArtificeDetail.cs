@@ -88,6 +88,7 @@ public class HeroGuardArtificeDetail : BaseViewWidgets {
         mParentView = view;
         mData = data;
         mRoleCon = con;
+        BaseView.LockUI(this + " -> SetData", false); // the slot's lock, held until the detail is fetched or refreshed
 
         // The parent view, data and role are stored before this check, so they stay current even
         // when the same slot is reopened and the rest of the setup is skipped.

@@ -136,6 +136,7 @@ public class HeroGuardSkillWidget : BaseViewWidgets
             mRoleData = roledata;
             mModel.CurRoleGuardSkillCon = GameConfig.get<HeroGuardSkillConfig>(roledata.Sid);
             InitData();
+            BaseView.LockUI(this + " -> SetData", false); // the hero screen's Guard lock, held until the guard is laid out
 
             if (mHeroGuardArtifice == null)
             {

@@ -63,6 +63,7 @@ public class QualificationsUpWidget : BaseViewWidgets
 
         InitStaticLabel();
         InitData();
+        BaseView.LockUI(this + " -> Start", false); // the hero screen's lock, held until this panel is laid out
     }
 
     //静态文本
@@ -196,10 +197,10 @@ public class QualificationsUpWidget : BaseViewWidgets
     //展示挑战界面
     void ShowFightView()
     {
-        // The UI is locked before the popup opens; this code never unlocks it.
+        // The UI is locked until the popup is up.
         BaseView.LockUI(this + " -> ShowFightView", true);
 
-        this.GetWidgets<QualificationsUpChallengesWidget>("HeroQualificationsUpView/QualificationsUpChallengesWidget", null,mContent,false);
+        this.GetWidgets<QualificationsUpChallengesWidget>("HeroQualificationsUpView/QualificationsUpChallengesWidget", delegate { BaseView.LockUI(this + " -> ShowFightView", false); },mContent,false);
     }
 
     /// <summary>
@@ -224,7 +225,7 @@ public class QualificationsUpWidget : BaseViewWidgets
         GameNetBase.getNet<QualificationsUpNet>().GetResourceInfo(mRoleData.Sid.ToInt(), delegate
         {
             BaseView.LockUI(this + " -> ShowUpView", true);
-            this.GetWidgets<QualificationsUpRuleWidget>("HeroQualificationsUpView/QualificationsUpRuleWidget", null, mContent, false);
+            this.GetWidgets<QualificationsUpRuleWidget>("HeroQualificationsUpView/QualificationsUpRuleWidget", delegate { BaseView.LockUI(this + " -> ShowUpView", false); }, mContent, false);
         });
     }
 }

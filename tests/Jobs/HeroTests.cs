@@ -630,11 +630,11 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	/// <summary>Presses a button under a widget once its Start has given it its action.</summary>
+	/// <summary>Presses a button under a widget once its Start has given it its action and input is on.</summary>
 	static void PressIn(Component root, string path = null)
 	{
 		var b = (path == null ? root.transform : root.transform.Find(path)).GetComponent<FUIButton>();
-		Assert.True(TestGame.RunUntil(() => b.OnClickCallback != null, 60), "no " + path);
+		Assert.True(TestGame.RunUntil(() => b.OnClickCallback != null && TestGame.InputOn(), 60), "no " + path);
 		UICamera.Click(b.gameObject);
 	}
 
@@ -787,7 +787,7 @@ public class HeroTests
 		var detail = Widget<HeroGuardArtificeDetail>();
 		FUIButton[] rows = null;
 		Assert.True(TestGame.RunUntil(() => (rows = detail.transform.Find("Content/bottom/scrollRoot/scroll").GetComponentsInChildren<FUIButton>()).Length == 2, 60));
-		UICamera.Click(rows[0].gameObject);
+		PressIn(rows[0]);
 		Assert.Equal("ATK +20 for the guardian's hero.", GuildTests.Label(detail, "Content/top/prop/desc").text);
 		Assert.Equal("For slot 1", GuildTests.Label(detail, "Content/top/pos/desc").text);
 		PressIn(detail, "Content/top/equipBtn");
@@ -845,10 +845,10 @@ public class HeroTests
 		// QualificationsUpHeroConfig 101's first step: trials I (38101) and II (38102, after I).
 		FUILabel Trial(string name) => challenges.GetComponentsInChildren<FUILabel>().First(l => l.name == "tittle" && l.text == name);
 		Assert.True(TestGame.RunUntil(() => challenges.GetComponentsInChildren<FUILabel>().Count(l => l.name == "tittle" && l.text.StartsWith("Aptitude trial")) == 2, 60));
-		UICamera.Click(Trial("Aptitude trial II").transform.parent.gameObject);
+		PressIn(Trial("Aptitude trial II").transform.parent);
 		Assert.Contains("Clear the previous challenge first.", Tip());
 		Assert.Null(Sent("/sgame/hero_aptitude_port/fight"));
-		UICamera.Click(Trial("Aptitude trial I").transform.parent.gameObject);
+		PressIn(Trial("Aptitude trial I").transform.parent);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Equal("/sgame/hero_aptitude_port/fight {hero_sid: 101, fb_sid: 38101}", Sent("/sgame/hero_aptitude_port/fight"));
 		Assert.Equal(new[] { "101" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid)); // Arlen alone
