@@ -100,6 +100,32 @@ public class EquipmentTests
 	}
 
 	[Fact]
+	public void Stamina_potions_are_drunk_from_the_bag_up_to_the_stamina_limit()
+	{
+		// a player at 4880 stamina drinks two (the reply carries 4880 + 120), then a third would pass the limit of 5000
+		OpenBag(ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", " 60, ", " 4880, "),
+			"/sgame/storage/use.sid=1001", ActivityTests.Changed("/sgame/storage/use.sid=1001", "{120,", "{5000,")));
+		bool Stamina(string shown) => TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentInChildren<CommonUserTittle>()
+			.transform.Find("Content/Power").GetComponentsInChildren<FUILabel>().Any(l => l.name == "Label" && l.text == shown), 60);
+		Assert.True(Stamina("4880/65"));
+		Pick("1001");
+		Assert.Equal("Use", TestGame.Find<FUIButton>("BagItemView", "BtnEquipInfo").UI_Label.text);
+		TestGame.Click("BagItemView", "BtnEquipInfo");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("BagItemView", "PwoerCount")?.text == "60", 120));
+		Tap<BagUsePwoerView>("BagItemView", "BtnAdd");
+		Assert.Equal("120", TestGame.Find<FUILabel>("BagItemView", "PwoerCount").text);
+		Tap<BagUsePwoerView>("BagItemView", "BtnUse");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("1001").count == 3));
+		Assert.Contains("/sgame/storage/use {sid: 1001, num: 2}", TestGame.Server.Requests);
+		Assert.True(Stamina("5000/65"));
+		TestGame.Click("BagItemView", "BtnEquipInfo");
+		Tap<BagUsePwoerView>("BagItemView", "BtnUse");
+		Assert.True(Tip("Your stamina is full."));
+		Assert.Single(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/use"));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Items_are_sold_from_the_bag_for_their_price()
 	{
 		OpenBag(HeroTests.Player("{\"3602\",4},{\"15001\",3},{\"1001\",5},{\"3101\",7}"), 4);
