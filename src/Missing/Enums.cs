@@ -598,12 +598,12 @@ public enum eTaskGetReward
 
 public enum eTaskRewardType
 {
-	eResource = 1,
-	eBattle,
-	eDiamond,
-	eItem,
-	eHero,
-	eExp,
+	eResource = 3,
+	eBattle = 6,
+	eDiamond = 4,
+	eItem = 1,
+	eHero = 2,
+	eExp = 5,
 }
 
 public enum eTestType

@@ -329,11 +329,11 @@ public class SocialTests
 		TestGame.Stop();
 	}
 
-	// The daily tasks from the main city's task button, for a player on daily tasks 2301 (2/3, or 3/3 if done) and 2302 (1/2) (role/get_user slot 20).
+	// The daily tasks from the main city's task button, for a player on daily tasks 2301 (2/3) and 2302 (1/2) (role/get_user slot 20), or both done and the first chest claimed.
 	static TaskItem[] OpenTasks(bool done = false)
 	{
-		string tasks = "{\"9001\",[],0},{\"2301\",[" + (done ? 3 : 2) + "],0},{\"2302\",[1],0}";
-		ActivityTests.OpenFromCity("TaskSystem", "TaskSystemView", ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "{\"9001\",[],0}", tasks)));
+		string tasks = "{\"9001\",[],0},{\"2301\",[" + (done ? 3 : 2) + "],0},{\"2302\",[" + (done ? 2 : 1) + "],0}";
+		ActivityTests.OpenFromCity("TaskSystem", "TaskSystemView", ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "{\"9001\",[],0}", tasks).Replace("{0,[],0,[]}", done ? "{0,[1],0,[]}" : "{0,[],0,[]}")));
 		TaskItem[] rows = null;
 		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<TaskItem>().Where(r => r.gameObject.activeSelf).ToArray()).Length == 2, 300));
 		return rows;
@@ -344,7 +344,8 @@ public class SocialTests
 	{
 		var rows = OpenTasks(true);
 		Assert.Equal(new[] { "Daily fights", "Daily summons" }, rows.Select(r => Text(r.transform, "taskName")));
-		Assert.Equal("1/2", Text(rows[1].transform, "go/progress"));
+		Assert.Equal(new[] { (Def.GoodsResType.money, 500), (Def.GoodsResType.rmb, 20) }, rows.Select(r => r.GetComponentsInChildren<CommonItem>().Select(i => (CommonResourceInfo)i.baseData).Select(i => (i.Re_Type, i.Re_Num)).Single()));
+		long gold = UserInfoModel.inst.Gold, rmb = UserInfoModel.inst.RMB;
 		Assert.Equal("Daily activity: 0", EquipmentTests.Label("TaskSystemView", "Content/active/title"));
 		UICamera.Click(rows[0].transform.Find("getReward").gameObject);
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/achieve/complete_achieve").Length == 1, 300));
@@ -355,6 +356,15 @@ public class SocialTests
 		UICamera.Click(ok.gameObject);
 		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("TaskSystemView", "Content/active/title") == "Daily activity: 10", 300)); // + ActiveCount 10
 		Assert.Equal(new[] { "Daily summons" }, BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<TaskItem>().Where(r => r.gameObject.activeSelf).Select(r => Text(r.transform, "taskName")));
+		Assert.Equal((gold + 500, rmb), (UserInfoModel.inst.Gold, UserInfoModel.inst.RMB)); // the 500 gold the row showed, once
+		TestGame.Click("TaskSystemView", "GetOneBtn"); // claim-all: the summons' 20 diamonds
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/achieve/complete_all_achieve").Length == 1, 300));
+		Assert.True(TestGame.RunUntil(() => (ok = BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<CommonGetAwardView>(true).FirstOrDefault()?.transform.Find("Content/ok").GetComponent<FUIButton>())?.OnClickCallback != null, 600));
+		UICamera.Click(ok.gameObject);
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB != rmb, 300));
+		TestGame.RunUntil(() => false, 30);
+		Assert.Equal((gold + 500, rmb + 20), (UserInfoModel.inst.Gold, UserInfoModel.inst.RMB));
+		Assert.Null(BagModel.inst.GetItemBySid("1"));
 		TestGame.Stop();
 	}
 	[Fact]

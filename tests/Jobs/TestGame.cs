@@ -148,9 +148,12 @@ static class TestGame
 	{
 		FUIButton b = null;
 		Xunit.Assert.True(RunUntil(() => Shown(view) && (b = Find<FUIButton>(view, button)) != null && b.isEnabled
-			&& b.OnClickCallback != null && !FUIButton.isDisabledBtn && !NetMask() && Drawn(b), 900), "no " + view + "/" + button + " to press");
+			&& b.OnClickCallback != null && !FUIButton.isDisabledBtn && !NetMask() && InputOn() && Drawn(b), 900), "no " + view + "/" + button + " to press");
 		UICamera.Click(b.gameObject);
 	}
+
+	/// <summary>Whether the UI camera takes taps: BaseView.LockUI turns its touch and mouse off while any lock is held.</summary>
+	public static bool InputOn() => UICamera.list.size == 0 || UICamera.list[0].useTouch;
 
 	/// <summary>Whether the net tips' mask is up: a request waits for its reply.</summary>
 	public static bool NetMask()
