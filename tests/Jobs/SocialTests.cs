@@ -329,11 +329,11 @@ public class SocialTests
 		TestGame.Stop();
 	}
 
-	// The daily tasks from the main city's task button, for a player on daily tasks 2301 (2/3) and 2302 (1/2) (role/get_user slot 20), or both done and the first chest claimed.
+	// The daily tasks from the main city's task button, for a player on daily tasks 2301 (2/3) and 2302 (1/2) (role/get_user slot 20), or both done.
 	static TaskItem[] OpenTasks(bool done = false)
 	{
 		string tasks = "{\"9001\",[],0},{\"2301\",[" + (done ? 3 : 2) + "],0},{\"2302\",[" + (done ? 2 : 1) + "],0}";
-		ActivityTests.OpenFromCity("TaskSystem", "TaskSystemView", ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "{\"9001\",[],0}", tasks).Replace("{0,[],0,[]}", done ? "{0,[1],0,[]}" : "{0,[],0,[]}")));
+		ActivityTests.OpenFromCity("TaskSystem", "TaskSystemView", ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "{\"9001\",[],0}", tasks)));
 		TaskItem[] rows = null;
 		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<TaskItem>().Where(r => r.gameObject.activeSelf).ToArray()).Length == 2, 300));
 		return rows;
@@ -357,13 +357,13 @@ public class SocialTests
 		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("TaskSystemView", "Content/active/title") == "Daily activity: 10", 300)); // + ActiveCount 10
 		Assert.Equal(new[] { "Daily summons" }, BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<TaskItem>().Where(r => r.gameObject.activeSelf).Select(r => Text(r.transform, "taskName")));
 		Assert.Equal((gold + 500, rmb), (UserInfoModel.inst.Gold, UserInfoModel.inst.RMB)); // the 500 gold the row showed, once
-		TestGame.Click("TaskSystemView", "GetOneBtn"); // claim-all: the summons' 20 diamonds
+		TestGame.Click("TaskSystemView", "GetOneBtn"); // claim-all: the summons' 20 diamonds and the first chest's 1 gold (activity 30 of 20)
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/achieve/complete_all_achieve").Length == 1, 300));
 		Assert.True(TestGame.RunUntil(() => (ok = BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<CommonGetAwardView>(true).FirstOrDefault()?.transform.Find("Content/ok").GetComponent<FUIButton>())?.OnClickCallback != null, 600));
 		UICamera.Click(ok.gameObject);
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB != rmb, 300));
 		TestGame.RunUntil(() => false, 30);
-		Assert.Equal((gold + 500, rmb + 20), (UserInfoModel.inst.Gold, UserInfoModel.inst.RMB));
+		Assert.Equal((gold + 501, rmb + 20), (UserInfoModel.inst.Gold, UserInfoModel.inst.RMB));
 		Assert.Null(BagModel.inst.GetItemBySid("1"));
 		TestGame.Stop();
 	}
