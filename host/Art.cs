@@ -355,9 +355,10 @@ static class Art
 
 	// The children a prefab holds inactive, which the code shows only when it needs them: the soul box's rules panel (its
 	// help button), its reward page and skip panel (a draw), the time-limited summon's and treasure's "event over" label
-	// (the event's end) and skip panel (a draw).
+	// (the event's end) and skip panel (a draw), an item icon's disable overlay (CommonItemView: a disabled item).
 	static readonly Dictionary<string, string[]> inactive = new Dictionary<string, string[]>
 	{
+		{ "UI/Common/Item", new[] { "disable" } },
 		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel" } },
 		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel" } },
 		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel" } },

@@ -116,6 +116,7 @@ public class EquipmentTests
 		Assert.Equal("120", TestGame.Find<FUILabel>("BagItemView", "PwoerCount").text);
 		Tap<BagUsePwoerView>("BagItemView", "BtnUse");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("1001").count == 3));
+		Assert.Equal("3", BaseView.showViewDic["BagItemView"].GetComponentsInChildren<BagEquipItem>().Single(i => i.Data.sid == "1001").transform.Find("icon/num").GetComponent<UILabel>().text);
 		Assert.Contains("/sgame/storage/use {sid: 1001, num: 2}", TestGame.Server.Requests);
 		Assert.True(Stamina("5000/65"));
 		TestGame.Click("BagItemView", "BtnEquipInfo");
