@@ -49,8 +49,10 @@ public class ActivityTests
 
 	public static string Text(string name, string path = null, string view = "ActivityView") => Under(name, path, view).GetComponent<UILabel>().text;
 
+	/// <summary>Presses a child of a shown view once input is on, as a player's tap needs.</summary>
 	public static void Press(string name, string path = null, string view = "ActivityView")
 	{
+		Assert.True(TestGame.RunUntil(TestGame.InputOn, 60), "input locked at " + name);
 		UICamera.Click(Under(name, path, view).gameObject);
 		TestGame.RunUntil(() => false, 30);
 	}

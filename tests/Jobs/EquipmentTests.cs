@@ -11,7 +11,7 @@ public class EquipmentTests
 	{
 		FUIButton b = null;
 		Assert.True(TestGame.RunUntil(() => (b = BaseView.showViewDic[view].GetComponentsInChildren<T>().SelectMany(w => w.GetComponentsInChildren<FUIButton>())
-			.FirstOrDefault(x => x.name == button && x.OnClickCallback != null && x.isEnabled)) != null && !TestGame.NetMask(), 300), "no " + typeof(T).Name + "/" + button);
+			.FirstOrDefault(x => x.name == button && x.OnClickCallback != null && x.isEnabled)) != null && !TestGame.NetMask() && TestGame.InputOn(), 300), "no " + typeof(T).Name + "/" + button);
 		UICamera.Click(b.gameObject);
 	}
 

@@ -84,13 +84,6 @@ public class MiniGameTests
 		Assert.Equal("Map 1", Text("levelDesc", "step", KL));
 	}
 
-	/// <summary>Presses a klotski button once input is on, as a player's tap needs.</summary>
-	static void Tap(string name, string path = null)
-	{
-		Assert.True(TestGame.RunUntil(TestGame.InputOn, 60), "input locked at " + name);
-		Press(name, path, KL);
-	}
-
 	/// <summary>Drags a block (the <paramref name="index"/>th of the map) by whole cells, once input is on.</summary>
 	static void Slide(int index, int dx, int dy)
 	{
@@ -121,17 +114,17 @@ public class MiniGameTests
 	public void Klotski_passes_a_map_at_once_for_its_diamonds()
 	{
 		KlotskiMap();
-		Tap("oneKeyPassBtn");
+		Press("oneKeyPassBtn", null, KL);
 		Assert.Equal("50", Text("KlotskiOneKeyPassView(Clone)", "Content/count", KL));
-		Tap("KlotskiOneKeyPassView(Clone)", "Content/sureBtn");
+		Press("KlotskiOneKeyPassView(Clone)", "Content/sureBtn", KL);
 		Assert.Contains("map_id: 1, type: \"buy_win\"", Sent("/sgame/active_port/klotski").Single());
 		Assert.True(TestGame.RunUntil(() => KlotskiModel.inst.CurLevel == 1));
 		Assert.Equal(450 + 30, UserInfoModel.inst.RMB);
-		Tap("KlotskiWinView(Clone)", "Content/nextBtn");
+		Press("KlotskiWinView(Clone)", "Content/nextBtn", KL);
 		Assert.Equal("Map 2", Text("levelDesc", "step", KL));
-		Tap("KlotskiFightView(Clone)", "Content/closeBtn");
+		Press("KlotskiFightView(Clone)", "Content/closeBtn", KL);
 		// The rank awards: a row a rank (KlotskiAwardConfig 1-3)
-		Tap("awardBtn");
+		Press("awardBtn", null, KL);
 		KlotskiLevelawrad awards = null;
 		Assert.True(TestGame.RunUntil(() => (awards = UnityEngine.Object.FindObjectOfType<KlotskiLevelawrad>()) != null && awards.GetComponentsInChildren<FUILabel>().Count(l => l.name == "rank") == 3));
 		Assert.Equal(new[] { "Rank 1", "Rank 2", "Rank 3" }, awards.GetComponentsInChildren<FUILabel>().Where(l => l.name == "rank").Select(l => l.text));
@@ -142,8 +135,8 @@ public class MiniGameTests
 	public void Klotski_pass_without_the_diamonds_asks_to_recharge_and_sends_nothing()
 	{
 		KlotskiMap(Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", " 500,  ", " 10,")));
-		Tap("oneKeyPassBtn");
-		Tap("KlotskiOneKeyPassView(Clone)", "Content/sureBtn");
+		Press("oneKeyPassBtn", null, KL);
+		Press("KlotskiOneKeyPassView(Clone)", "Content/sureBtn", KL);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
 		Assert.Equal("Not enough diamonds. Recharge now?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
 		Assert.Empty(Sent("/sgame/active_port/klotski"));
