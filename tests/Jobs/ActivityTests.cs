@@ -126,9 +126,17 @@ public class ActivityTests
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 200));
 		Assert.Single(Sent("/sgame/active_growth_port/buy"));
 		Assert.Equal("58", Text("HadBuy", "count/val"));
-		Press("2", "get");
-		Assert.Contains("sid: 2", Sent("/sgame/active_growth_port/active_growth_award").Single());
-		Assert.True(TestGame.RunUntil(() => ((FoundationData)ActivityModel.inst.activityHash[1003].obj).ItemList["2"].isGet));
+		Assert.Equal(new Def.GoodsResType?[] { Def.GoodsResType.rmb, Def.GoodsResType.money }, Under("2", "src").GetComponentsInChildren<CommonItem>().Select(c => (c.baseData as CommonResourceInfo)?.Re_Type));
+		long gold = UserInfoModel.inst.Gold;
+		foreach (var (tier, rmb, more) in new[] { ("1", 400, 0), ("2", 700, 1000) }) // each tier's row (FoundationItemConfig), credited once as its awards close
+		{
+			Press(tier, "get");
+			EquipmentTests.Tap<CommonGetAwardView>("ActivityView", "ok");
+			Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB >= rmb, 300));
+			TestGame.RunUntil(() => false, 30);
+			Assert.Equal((gold + more, (long)rmb), (UserInfoModel.inst.Gold, UserInfoModel.inst.RMB));
+		}
+		Assert.Equal(new[] { "/sgame/active_growth_port/active_growth_award {sid: 1}", "/sgame/active_growth_port/active_growth_award {sid: 2}" }, Sent("/sgame/active_growth_port/active_growth_award"));
 		TestGame.Stop();
 	}
 
