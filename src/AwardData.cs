@@ -226,6 +226,7 @@ public class AwardData
                 break;
             case Def.GoodsResType.coinSociaty:
                 mAwardType = AwardType.army_money;
+                m_armyMoney = num;
                 break;
             case Def.GoodsResType.zhaohuan:
                 break;

@@ -114,9 +114,9 @@ public enum CdStoreType
 	None,
 	GalaxyBattle,
 	HonourWar,
-	TeamServerWar,
 	RTPVP,
 	ThreeWorld,
+	TeamServerWar,
 	Relic,
 	SummitPVPNet,
 }

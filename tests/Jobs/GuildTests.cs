@@ -25,6 +25,9 @@ public class GuildTests
 
 	static SociatyJionItem[] Rows() => BaseView.showViewDic["JoinSociatyView"].GetComponentsInChildren<SociatyJionItem>(true);
 
+	/// <summary>The counts a shown widget's award squares read.</summary>
+	static string[] Nums<W>() where W : Component => Object.FindObjectsOfType<W>().SelectMany(w => w.GetComponentsInChildren<UILabel>()).Where(l => l.name == "num").Select(l => l.text).ToArray();
+
 	internal static FUILabel Label(Component c, string path) => c.transform.Find(path).GetComponent<FUILabel>();
 
 	static FUILabel Label(string view, string path) => Label(BaseView.showViewDic[view], path);
@@ -236,6 +239,8 @@ public class GuildTests
 		Assert.Equal("Shaka's Insight", shaka.transform.Find("RulesView/Tittle/Label").GetComponent<UILabel>().text);
 		Assert.Equal(4, shaka.transform.Find("RulesView/ruleRoot/uiGrid").childCount);
 		Assert.StartsWith("Each worship draws five beads", Label(shaka.transform.Find("RulesView/ruleRoot/uiGrid").GetChild(0), "content").text);
+		TestGame.Click("SociatySystemView", "AwardBox"); // its boxes: SociatyShakaBoxAwardConfig's 100 legion coins and 50 diamonds
+		Assert.True(TestGame.RunUntil(() => Nums<ShakaBoxAwardView>().SequenceEqual(new[] { "100", "50" })));
 		TestGame.Stop();
 	}
 
@@ -344,6 +349,12 @@ public class GuildTests
 		ArmyBossRules rules = null;
 		Assert.True(TestGame.RunUntil(() => (rules = BaseView.showViewDic["ArmyBossView"].GetComponentInChildren<ArmyBossRules>()) != null, 60));
 		Assert.StartsWith("Each member fights the legion boss a set number of times a day", Label(rules, "ContentPanel/Root/BattleRule").text);
+		// Boss 104's legion coins (ArmyBossInfoConfig: first kill 6,0,200; fight 6,0,20|3,0,1000) with their counts.
+		TestGame.Click("ArmyBossView", "bx");
+		Assert.True(TestGame.RunUntil(() => Nums<ArmyBossAwardInfo>().SequenceEqual(new[] { "200" })));
+		TestGame.Click("ArmyBossView", "btn_close");
+		TestGame.Click("ArmyBossView", "1");
+		Assert.True(TestGame.RunUntil(() => Nums<ArmyBossDetails>().SequenceEqual(new[] { "20", "1000" }), 300));
 		TestGame.Stop();
 	}
 

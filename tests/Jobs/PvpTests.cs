@@ -492,6 +492,8 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<ThreeWroldTipsAwardView>()?.GetComponentsInChildren<UILabel>()
 			.Any(l => l.text == "The weekly ranking by points gives its rewards by mail when the week ends.") == true, 120));
 		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TwWeek>().Length == 3));
+		Press("ThreeWorldView", "Content/Table/StoreBtn"); // its shop: tips_countdown_title4, as its get-way names it
+		Assert.True(TestGame.RunUntil(() => Label("CountdownStoreView", "BackGround/Title/Label") == "Three Realms Store", 300));
 		Done();
 	}
 
