@@ -17,7 +17,7 @@ public class ActivityTests2
 	public void Login_gifts_claim_the_next_day_once_and_a_later_day_waits()
 	{
 		const string V = "LoginActivityView";
-		OpenFromCity("Login", V);
+		OpenFromCity("Login", V, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "[{role_money,3000}],\"login_award,101,Day+3+gift\"", "[{role_money,3000}]")));
 		Assert.Equal("Orion·Arlen", Text("nameRoot", "name2", V));
 		Press("Content", "get", V);
 		Assert.Contains("active_sid: 2015, sid: 2", SentOnce("/sgame/active_port/checkin"));
@@ -25,6 +25,16 @@ public class ActivityTests2
 		Press("Content", "get", V);
 		Assert.True(Tip("Come back on day 3 to claim."));
 		Assert.Single(Sent("/sgame/active_port/checkin"));
+		// Opened again on day 3, which names no role: the default hero's picture, no name
+		Press("Content", "closeBtn", V);
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown(V)));
+		string log = TestGame.Logged(() =>
+		{
+			TestGame.Click("MainUIView", "Login");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown(V) && Under("heroRoot", "icon", V).GetComponent<FUITexture>().TextureName == "roleshow_1011", 600));
+		});
+		Assert.DoesNotContain("Exception", log);
+		Assert.False(Under("nameRoot", "name2", V).gameObject.activeSelf);
 		TestGame.Stop();
 	}
 

@@ -99,7 +99,8 @@ public class MiniGameTests
 	[Fact]
 	public void Klotski_slides_a_block_away_then_the_red_block_out()
 	{
-		KlotskiMap();
+		string dir = TestGame.Replies();
+		KlotskiMap(dir);
 		Slide(1, 0, 2);
 		Assert.Contains("map_id: 1, type: \"move\", sid: 2, move_info: \"3,3\"", Sent("/sgame/active_port/klotski").Single());
 		Assert.Equal("4", Text("stepsDesc", "step", KL));
@@ -107,6 +108,13 @@ public class MiniGameTests
 		Assert.Contains("type: \"win\", sid: 1, move_info: \"4,2\"", Sent("/sgame/active_port/klotski").Last());
 		Assert.True(TestGame.RunUntil(() => Under("KlotskiWinView(Clone)", "Content/steps", KL)?.GetComponent<UILabel>().text == "5"));
 		Assert.Equal(1, KlotskiModel.inst.CurLevel);
+		// Map 2, the last, out: all passed shows the default hero's figure
+		TestGame.Reply(dir, "/sgame/active_port/klotski", "{all_win,[{rmb,30}]}");
+		Press("KlotskiWinView(Clone)", "Content/nextBtn", KL);
+		string log = TestGame.Logged(() => { Slide(0, 4, 0); Press("KlotskiWinView(Clone)", "Content/nextBtn", KL); });
+		Assert.DoesNotContain("not find config", log);
+		Assert.True(Under("allPass", null, KL).gameObject.activeSelf);
+		Assert.True(TestGame.RunUntil(() => Under("roleModel", null, KL).GetComponentInChildren<ShowRoleEx>() is ShowRoleEx f && f.RoleSid == "1011" && f.LoadedAssets != null));
 		TestGame.Stop();
 	}
 
