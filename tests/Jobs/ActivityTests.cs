@@ -377,16 +377,20 @@ public class ActivityTests
 	public void Seven_day_login_claims_today_and_a_later_day_waits()
 	{
 		const string V = "SevenDayLoginView";
-		OpenFromCity("SevenDayLogin", V);
+		OpenFromCity("SevenDayLogin", V, Replies("/sgame/active_open_checkin_port/get", "{false,0}"));
 		Assert.Equal("Day 2", Text("2", "name", V));
-		Assert.True(SevenDayLoginModel.inst.sLoginDic["1"].isGet);
-		Press("Content", "get", V);
-		Assert.Single(Sent("/sgame/active_open_checkin_port/checkin"));
-		Assert.True(TestGame.RunUntil(() => SevenDayLoginModel.inst.sLoginDic["2"].isGet));
+		Assert.Equal(("ItemIcon/3", "1000"), (Under("1", "item", V).GetComponentInChildren<FUITexture>().TextureName, Text("1", "item/count", V))); // day 1's square: gold
 		Press("3", null, V);
 		Press("Content", "get", V);
 		Assert.True(Tip("Day 3 can be claimed later."));
+		(long gold, long rmb) = (UserInfoModel.inst.Gold, UserInfoModel.inst.RMB);
+		Press("1", null, V);
+		Press("Content", "get", V);
 		Assert.Single(Sent("/sgame/active_open_checkin_port/checkin"));
+		Assert.True(TestGame.RunUntil(() => SevenDayLoginModel.inst.sLoginDic["1"].isGet));
+		EquipmentTests.Tap<CommonGetAwardView>(V, "ok"); // credited as the awards close
+		Assert.True(TestGame.RunUntil(() => (UserInfoModel.inst.Gold, UserInfoModel.inst.RMB) == (gold + 1000, rmb + 50), 300));
+		Assert.Null(BagModel.inst.GetItemBySid("1"));
 		TestGame.Stop();
 	}
 

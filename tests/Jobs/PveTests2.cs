@@ -115,6 +115,9 @@ public class PveTests2
 		Transform stage = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodTrialView") && (stage = GodTrial("Content/FBChooseWidgetRoot").GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == "1")) != null));
 		Assert.Equal("Entries left today: 2", stage.Find("hint").GetComponent<UILabel>().text);
+		FUITexture[] icons = null; // GodTrialFBConfig row 1's awards, each its icon and count
+		Assert.True(TestGame.RunUntil(() => (icons = stage.Find("sortAwardItemPanel/table").GetComponentsInChildren<FUITexture>().Where(t => t.name == "icon").ToArray()).Length == 2));
+		Assert.Equal(new[] { ("CoinIcon/gold", "1000"), ("CoinIcon/rmb", "20") }, icons.Select(t => (t.TextureName, t.transform.Find("num").GetComponent<UILabel>().text)));
 		Transform locked = stage.parent.Find("2");
 		Assert.True(locked.Find("lock").gameObject.activeSelf);
 		UICamera.Click(locked.Find("itemBG").gameObject);
