@@ -1279,6 +1279,14 @@ public class PvpTests
 		Assert.NotNull(Sent("/sgame/cross_arena_port/add_cross_arena"));
 		Press("SummitPVPNetView", "Content/Top/Help"); // the rules: SummitHelpCfg's rows
 		Assert.True(TestGame.Reads("Sign up for the season, then choose the heroes you fight with."));
+		Press("SummitPVPNetView", "Help(Clone)/closeBtn");
+		PressIn<SummitChooseFightRolesView>("Top/Close");
+		PressIn<SummitBottomBtns>("Award");
+		PressIn<SummitPVPAwardView>("Content/Tabs/DanButton"); // the dans' awards: SummitDansCfg's rows
+		CommonItem[] awards = null; // Silver I's squares: 50 diamonds and the Silver Chest, each its icon and count
+		Assert.True(TestGame.RunUntil(() => (awards = UnityEngine.Object.FindObjectOfType<SummitPVPAwardView>().GetComponentsInChildren<FUILabel>().FirstOrDefault(l => l.name == "DanNameLabel" && l.text == "Silver I")?.transform.parent.GetComponentsInChildren<CommonItem>()) != null && awards.Length == 2, 120));
+		Assert.Equal(new[] { ("CoinIcon/rmb", "50"), ("item_15001", "1") }, awards.Select(c => (c.GetComponentsInChildren<FUITexture>().First(t => t.name == "icon").TextureName, c.GetComponentsInChildren<UILabel>().First(l => l.name == "num").text)));
+		Assert.Equal("Silver Chest", (awards[1].baseData as CommonItemInfo)?.I_ItemCfg?.name);
 		Done();
 	}
 
