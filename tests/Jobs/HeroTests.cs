@@ -80,8 +80,13 @@ public class HeroTests
 	[Fact]
 	public void Hero_screen_feeds_exp_potions_and_sends_them_on_leaving()
 	{
-		OpenHero("Arlen", Player("{\"3601\",5},{\"3602\",2}", "\"101\",1,0"));
+		OpenHero("Arlen", Player("{\"3601\",5},{\"3602\",2}", "\"101\",1,0", "\"102\",1,0"));
 		Assert.Equal("101", HeroRoleModel.inst.mRoleData.Sid);
+		Func<string> name = () => Label(Widget<HeroRoleInfo>(), "Name");
+		TestGame.Click("HeroRoleView", "RBtn");
+		Assert.True(TestGame.RunUntil(() => name() == "Lyra.Brisa", 120), name());
+		TestGame.Click("HeroRoleView", "LBtn");
+		Assert.True(TestGame.RunUntil(() => name() == "Orion.Arlen", 120), name());
 		var potion = Potion("EXP:+100");
 		UICamera.Click(potion.gameObject);
 		UICamera.Click(potion.gameObject);
