@@ -138,6 +138,19 @@ public class PveTests2
 		Assert.True(TestGame.RunUntil(() => GodTrialModel.inst.IsReallyJoinTeam(1), 300));
 		Assert.Contains("array: \"101,102\"", ActivityTests.Sent("/sgame/divine_test_port/create_team").Single());
 		Assert.Equal("Fight", ActivityTests.Text("Create", "UnitBtn/Label", "GodTrialView"));
+
+		// Its fight is the god trial's own level (type 27): a win counts the day's entry, leaves the team and comes back here,
+		// where stage 1-1 stays unpassed and the stamina untouched.
+		int stamina = UserInfoModel.inst.PvePoint;
+		ActivityTests.Press("Create", "UnitBtn", "GodTrialView");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal((Def.eSceneType.GodTrial, 1), (BattleSceneManager.inst.LevelDB.type, BattleSceneManager.inst.GameOverCamp));
+		TestGame.Click("GameOverView", "next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodTrialView") && !TestGame.Shown("GameOverView"), 900));
+		Assert.True(TestGame.RunUntil(() => (stage = GodTrial("Content/FBChooseWidgetRoot").GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == "1")) != null));
+		Assert.Equal("Entries left today: 1", stage.Find("hint").GetComponent<UILabel>().text);
+		Assert.False(GodTrialModel.inst.IsReallyJoinTeam(1));
+		Assert.Equal((0, stamina), (LevelModel.inst.GetLevelDataByLevelId("1001").Star, UserInfoModel.inst.PvePoint));
 		TestGame.Stop();
 	}
 
