@@ -514,7 +514,7 @@ public class EquipmentTests
 	public void Strengthening_an_emblem_shows_the_rolled_values_and_keeping_them_raises_its_power()
 	{
 		string replies = Veteran("[{1,[],[]}]"), user = Path.Combine(replies, "sgame/role/get_user.txt");
-		File.WriteAllText(user, File.ReadAllText(user).Replace("{1001,5}", "{1001,5},{2001,5}").Replace("0,0,0,0,0,0,    % 9-14", "0,50,0,0,0,0,   % 9-14"));
+		File.WriteAllText(user, File.ReadAllText(user).Replace("{1001,5}", "{1001,5},{2001,5}").Replace("0,0,0,100,100,100, % 9-14", "0,50,0,100,100,100, % 9-14"));
 		OpenCoat(replies);
 		PressAt("CoatOfArmsView", "Container/Box/UnLock/Btns/MarkBtn");
 		Assert.True(TestGame.RunUntil(() => Lines("CoatOfArmsView", "Container/Box/UnLock/ScollView/Grid").Contains("+120")));

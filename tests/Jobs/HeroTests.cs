@@ -589,7 +589,7 @@ public class HeroTests
 	public void The_microcosm_tab_shows_the_heros_nebula_and_the_players_stardust()
 	{
 		string replies = Player("", "\"101\",5,1500"), file = Path.Combine(replies, "sgame/role/get_user.txt");
-		File.WriteAllText(file, File.ReadAllText(file).Replace(" 0,0,0,0,0,0,    % 9-14", " 0,350,0,0,0,0,  % 9-14"));
+		File.WriteAllText(file, File.ReadAllText(file).Replace(" 0,0,0,100,100,100, % 9-14", " 0,350,0,100,100,100, % 9-14"));
 		OpenHero("Arlen", replies);
 		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
 		TestGame.Click("HeroRoleView", "BtnUniverse");

@@ -11,7 +11,7 @@ public class MicrocosmTests
 	static MicrocosmView PressSlot(string replies, string slot, string stardust = "0", string money = "10000", string rmb = "500", string vipExp = "0")
 	{
 		string file = Path.Combine(replies, "sgame/role/get_user.txt");
-		File.WriteAllText(file, File.ReadAllText(file).Replace(" 0,0,0,0,0,0,    % 9-14", " 0," + stardust + ",0,0,0,0,  % 9-14")
+		File.WriteAllText(file, File.ReadAllText(file).Replace(" 0,0,0,100,100,100, % 9-14", " 0," + stardust + ",0,100,100,100, % 9-14")
 			.Replace(" 10000,          % 4 money", " " + money + ", % 4 money").Replace(" 500,            % 5 rmb", " " + rmb + ", % 5 rmb").Replace(" 0,              % 6 vip exp", " " + vipExp + ", % 6 vip exp"));
 		HeroTests.OpenHero("Arlen", replies);
 		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens

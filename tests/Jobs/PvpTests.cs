@@ -73,6 +73,15 @@ public class PvpTests
 
 	internal static string Label(string view, string path) => At<UILabel>(view, path)?.text;
 
+	/// <summary>A mode's countdown shop opened: its title, and its first good (its get reply's first row) with the price icon of the coin it costs.</summary>
+	internal static void Shop(string title, string good, string coinIcon)
+	{
+		CountdownItem first = null;
+		Assert.True(TestGame.RunUntil(() => Label("CountdownStoreView", "BackGround/Title/Label") == title
+			&& (first = BaseView.showViewDic["CountdownStoreView"].GetComponentInChildren<CountdownItem>()) != null, 300));
+		Assert.Equal(new[] { good, coinIcon }, new[] { first.transform.Find("nameLab").GetComponent<UILabel>().text, first.transform.Find("needRoot/icon").GetComponent<UISprite>().spriteName });
+	}
+
 	/// <summary>A label of a widget its view made on its own (no parent), as the player sees it.</summary>
 	static string Label<W>(string path) where W : Component => At<UILabel>(UnityEngine.Object.FindObjectOfType<W>()?.transform, path)?.text;
 
@@ -412,6 +421,8 @@ public class PvpTests
 		Press("HonourWarView", "Content/btnRoot/btn_help"); // the enrolment stage's rules, HWMainRuleConfig's desc read as Get<string>
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HonourWarView"].GetComponentsInChildren<FUILabel>(true)
 			.Any(l => l.name == "rule" && l.text == "Enrol with three teams while enrolment is open."), 120));
+		Press("HonourWarView", "Content/btnRoot/btn_store");
+		Shop("Honour Store", "EXP Potion", "HonourWarCoin");
 		Done();
 	}
 
@@ -493,7 +504,7 @@ public class PvpTests
 			.Any(l => l.text == "The weekly ranking by points gives its rewards by mail when the week ends.") == true, 120));
 		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TwWeek>().Length == 3));
 		Press("ThreeWorldView", "Content/Table/StoreBtn"); // its shop: tips_countdown_title4, as its get-way names it
-		Assert.True(TestGame.RunUntil(() => Label("CountdownStoreView", "BackGround/Title/Label") == "Three Realms Store", 300));
+		Shop("Three Realms Store", "Realm Crystal", "threeWorld");
 		Done();
 	}
 
@@ -580,6 +591,8 @@ public class PvpTests
 		Press("TeamServerWarView", "SelectRolesView(Clone)/Content/Save");
 		Assert.Equal("Place heroes in the team first.", Tip());
 		Assert.Null(Sent("/sgame/cross_team_fight_port/enrollment"));
+		Press("TeamServerWarView", "TwoEnrollView(Clone)/Bottom/Shop");
+		Shop("Server War Store", "Forging Ore", "TeamServerWar");
 		Done();
 	}
 
@@ -728,6 +741,8 @@ public class PvpTests
 		Press("GalaxyRTPVPView", "Content/Match");
 		Assert.Equal("Set your team first.", Tip());
 		Assert.Null(Sent("/sgame/single_cross_pvp/join_queue"));
+		Press("GalaxyRTPVPView", "Content/Store");
+		Shop("Live Arena Store", "Rebirth Stone", "GalaxyRTPVPCoin");
 		Done();
 	}
 
@@ -769,6 +784,8 @@ public class PvpTests
 		Assert.Equal(asked + 1, TestGame.Server.Requests.Count(q => q.StartsWith(info)));
 		TestGame.Server.Push("cross_battle_msg", "1"); // a keeper of mine was beaten: the tip (FeedBackCmdConfig center_cross_batlte_not_rank)
 		Assert.Equal("Your point was taken by another player.", Tip());
+		Press("RelicView", "LobbyView(Clone)/BottomBtns/Shop");
+		Shop("Relic Store", "Potion Shard", "Relic");
 		Done();
 	}
 
@@ -1279,6 +1296,9 @@ public class PvpTests
 		Assert.NotNull(Sent("/sgame/cross_arena_port/add_cross_arena"));
 		Press("SummitPVPNetView", "Content/Top/Help"); // the rules: SummitHelpCfg's rows
 		Assert.True(TestGame.Reads("Sign up for the season, then choose the heroes you fight with."));
+		PressIn<SummitChooseFightRolesView>("Top/Close"); // the home page, with its bottom buttons
+		PressIn<SummitBottomBtns>("Shop");
+		Shop("Summit Store", "Feast Scroll", "SummitPVPNet");
 		Done();
 	}
 

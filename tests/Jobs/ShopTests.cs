@@ -128,11 +128,12 @@ public class ShopTests
 		Assert.Equal("Garb Thread", items[0].transform.Find("nameLab").GetComponent<UILabel>().text);
 		Assert.Equal("Stamina Potion", items[1].transform.Find("nameLab").GetComponent<UILabel>().text);
 		Assert.Single(Sent("/sgame/shop_honor_medal/get"));
+		PvpTests.Shop("Galaxy Store", "Garb Thread", "GalaxyCoin");
 		TestGame.Stop();
 	}
 
 	[Fact]
-	public void Countdown_store_buys_one_and_refuses_goods_dearer_than_the_diamonds_held()
+	public void Countdown_store_buys_one_and_refuses_goods_dearer_than_the_galaxy_coins_held()
 	{
 		CountdownItem[] items = CountdownStore();
 		UICamera.Click(items[1].gameObject);
@@ -142,7 +143,9 @@ public class ShopTests
 		TestGame.Click("CountdownStoreView", "exitBtn");
 		UICamera.Click(items[0].gameObject);
 		TestGame.Click("CountdownStoreView", "BuyBtn");
-		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 490, 300));
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.GetMoneyByType(Def.GoodsResType.GalaxyCoin) == 90, 300)); // 100 held (role/get_user), 10 the price
+		TestGame.RunUntil(() => false, 60);
+		Assert.Equal(new long[] { 90, 500 }, new[] { UserInfoModel.inst.GetMoneyByType(Def.GoodsResType.GalaxyCoin), UserInfoModel.inst.RMB }); // taken once, no diamonds
 		Assert.Contains("goods_id: 1,", Sent("/sgame/shop_honor_medal/buy").Single());
 		Assert.Equal(2, BagModel.inst.GetItemBySid("2001").count);
 		Assert.Equal(1, CountdownStoreModel.instance.GetCountdownItemWithIndex(0).buyNum);
