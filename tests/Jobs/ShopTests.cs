@@ -138,7 +138,7 @@ public class ShopTests
 		CountdownItem[] items = CountdownStore();
 		UICamera.Click(items[1].gameObject);
 		TestGame.Click("CountdownStoreView", "BuyBtn");
-		Assert.True(Tip("Not enough currency."));
+		Assert.True(Tip("Not enough galaxy coins."));
 		Assert.Empty(Sent("/sgame/shop_honor_medal/buy"));
 		TestGame.Click("CountdownStoreView", "exitBtn");
 		UICamera.Click(items[0].gameObject);
