@@ -107,10 +107,10 @@ public class PveTests2
 		TestGame.RunUntil(() => false, 10); // the slots it empties go at the frame's end
 	}
 
-	[Fact]
-	public void The_god_trial_lists_todays_stages_and_a_team_made_with_two_heroes_is_created()
+	/// <summary>A level-28 player (with these replies changed) opens the god trial's stages and creates a team on stage 1 with heroes 101 and 102.</summary>
+	static void GodTrialTeam(params string[] routeAndTerm)
 	{
-		PvpTests.City(38000); // level 28, where the god trial opens
+		PvpTests.City(38000, routeAndTerm); // level 28, where the god trial opens
 		PveTests.OpenTrial(5);
 		Transform stage = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodTrialView") && (stage = GodTrial("Content/FBChooseWidgetRoot").GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == "1")) != null));
@@ -138,6 +138,13 @@ public class PveTests2
 		Assert.True(TestGame.RunUntil(() => GodTrialModel.inst.IsReallyJoinTeam(1), 300));
 		Assert.Contains("array: \"101,102\"", ActivityTests.Sent("/sgame/divine_test_port/create_team").Single());
 		Assert.Equal("Fight", ActivityTests.Text("Create", "UnitBtn/Label", "GodTrialView"));
+	}
+
+	[Fact]
+	public void The_god_trial_lists_todays_stages_and_a_team_made_with_two_heroes_is_created()
+	{
+		GodTrialTeam();
+		Transform stage = null;
 
 		// Its fight is the god trial's own level (type 27): a win counts the day's entry, leaves the team and comes back here,
 		// where stage 1-1 stays unpassed and the stamina untouched.
@@ -151,6 +158,23 @@ public class PveTests2
 		Assert.Equal("Entries left today: 1", stage.Find("hint").GetComponent<UILabel>().text);
 		Assert.False(GodTrialModel.inst.IsReallyJoinTeam(1));
 		Assert.Equal((0, stamina), (LevelModel.inst.GetLevelDataByLevelId("1001").Star, UserInfoModel.inst.PvePoint));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_lost_god_trial_fight_returns_to_its_team()
+	{
+		GodTrialTeam("/sgame/divine_test_port/divine_fight", ActivityTests.Changed("/sgame/divine_test_port/divine_fight",
+			"[{\"h101\",\"101\",5,0,0,\"\"},{\"h102\",\"102\",5,0,0,\"\"}]", "[{\"h101\",\"101\",1,0,0,\"\"}]")); // one level-1 hero
+		ActivityTests.Press("Create", "UnitBtn", "GodTrialView");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		int fetched = ActivityTests.Sent("/sgame/divine_test_port/get_team_info").Length;
+		Assert.Equal(0, BattleSceneManager.inst.GameOverCamp);
+		TestGame.Click("GameOverView", "next"); // back on the team, fetched again, the entry not counted
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodTrialView") && !GodTrial("Content/FBChooseWidgetRoot").gameObject.activeSelf, 900));
+		Assert.Contains("team_id: \"5000000001\"", ActivityTests.Sent("/sgame/divine_test_port/get_team_info").Skip(fetched).Single());
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Under("Create", "UnitBtn/Label", "GodTrialView").GetComponent<FUILabel>().text == "Fight", 300));
+		Assert.Equal((2, true), (GodTrialModel.inst.GetFBRemainCount(1), GodTrialModel.inst.IsReallyJoinTeam(1)));
 		TestGame.Stop();
 	}
 
