@@ -720,6 +720,7 @@ public class GameOverView : BaseView
                 }
                 else
                 {
+                    MainUIController.onShowedDispatchEvent = eEventName.GodTrialShow;
                     MainUIController.onShowedDispatchEventArgs = new object[]
                     { 
                         new ChatBaseData() 
@@ -729,8 +730,6 @@ public class GameOverView : BaseView
                             type = (int)GodTrialModel.eTeamBmType.team  //这个位置很关键，队伍变更推送有个类型区分，单次挑战是不会收到队伍变更的，为1时才收到
                         } 
                     };
-
-                    MainUIController.onShowedDispatchEvent = eEventName.GodTrialShow;
                 }
                 MainUIController.onDispatchEventNoShowMainUI = true; 
                 break;
