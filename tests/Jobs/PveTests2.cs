@@ -97,6 +97,9 @@ public class PveTests2
 
 	static Transform GodTrial(string path) => BaseView.showViewDic["GodTrialView"].transform.Find(path);
 
+	/// <summary>The god trial's stage 1 in its stage list, once listed.</summary>
+	static Transform Stage1() => GodTrial("Content/FBChooseWidgetRoot").GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == "1");
+
 	/// <summary>Picks a hero from the god trial's hero list (its rows are the model's heroes in order).</summary>
 	static void PickGodTrialHero(string sid)
 	{
@@ -113,7 +116,7 @@ public class PveTests2
 		PvpTests.City(38000, routeAndTerm); // level 28, where the god trial opens
 		PveTests.OpenTrial(5);
 		Transform stage = null;
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodTrialView") && (stage = GodTrial("Content/FBChooseWidgetRoot").GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == "1")) != null));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodTrialView") && (stage = Stage1()) != null));
 		Assert.Equal("Entries left today: 2", stage.Find("hint").GetComponent<UILabel>().text);
 		FUITexture[] icons = null; // GodTrialFBConfig row 1's awards, each its icon and count
 		Assert.True(TestGame.RunUntil(() => (icons = stage.Find("sortAwardItemPanel/table").GetComponentsInChildren<FUITexture>().Where(t => t.name == "icon").ToArray()).Length == 2));
@@ -145,7 +148,6 @@ public class PveTests2
 	{
 		GodTrialTeam();
 		Transform stage = null;
-
 		// Its fight is the god trial's own level (type 27): a win counts the day's entry, leaves the team and comes back here,
 		// where stage 1-1 stays unpassed and the stamina untouched.
 		int stamina = UserInfoModel.inst.PvePoint;
@@ -154,7 +156,7 @@ public class PveTests2
 		Assert.Equal((Def.eSceneType.GodTrial, 1), (BattleSceneManager.inst.LevelDB.type, BattleSceneManager.inst.GameOverCamp));
 		TestGame.Click("GameOverView", "next");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodTrialView") && !TestGame.Shown("GameOverView"), 900));
-		Assert.True(TestGame.RunUntil(() => (stage = GodTrial("Content/FBChooseWidgetRoot").GetComponentsInChildren<Transform>(true).FirstOrDefault(t => t.name == "1")) != null));
+		Assert.True(TestGame.RunUntil(() => (stage = Stage1()) != null));
 		Assert.Equal("Entries left today: 1", stage.Find("hint").GetComponent<UILabel>().text);
 		Assert.False(GodTrialModel.inst.IsReallyJoinTeam(1));
 		Assert.Equal((0, stamina), (LevelModel.inst.GetLevelDataByLevelId("1001").Star, UserInfoModel.inst.PvePoint));
