@@ -105,6 +105,14 @@ public class ShopTests
 		Assert.Equal(2, SociatySystemModel.s_instance.SociatyLv);
 		Assert.Equal("EXP Potion,Silver Chest,Garb Thread,Stamina Potion,Potion Shard,Garb Thread,Unlocks at legion level 3.,Unlocks at legion level 4.,"
 			+ "Unlocks at legion level 5.,Unlocks at legion level 6.", Goods("JT"));
+		Assert.Equal("76", Text("501", "cost/val", Store)); // StoreGoodsConfig 501: 80 coins, -5% (tech 10000 at Lv.1: get_army_skill_mins 95)
+		Assert.Equal(200, UserInfoModel.inst.CoinSociaty);
+		Press("501", "bg", Store);
+		TestGame.Click(Store, "BuyBtn");
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.CoinSociaty != 200));
+		TestGame.RunUntil(() => false, 30);
+		Assert.Equal(124, UserInfoModel.inst.CoinSociaty);
+		Assert.Equal(new[] { "/sgame/shop_army/buy {goods_id: 501}" }, Sent("/sgame/shop_army/buy"));
 		TestGame.Stop();
 	}
 
