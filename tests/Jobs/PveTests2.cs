@@ -120,7 +120,7 @@ public class PveTests2
 		Assert.Equal("Entries left today: 2", stage.Find("hint").GetComponent<UILabel>().text);
 		FUITexture[] icons = null; // GodTrialFBConfig row 1's awards, each its icon and count
 		Assert.True(TestGame.RunUntil(() => (icons = stage.Find("sortAwardItemPanel/table").GetComponentsInChildren<FUITexture>().Where(t => t.name == "icon").ToArray()).Length == 2));
-		Assert.Equal(new[] { ("CoinIcon/gold", "1000"), ("CoinIcon/rmb", "20") }, icons.Select(t => (t.TextureName, t.transform.Find("num").GetComponent<UILabel>().text)));
+		Assert.Equal(new[] { ("item_3601", "3"), ("item_1001", "2") }, icons.Select(t => (t.TextureName, t.transform.Find("num").GetComponent<UILabel>().text)));
 		Transform locked = stage.parent.Find("2");
 		Assert.True(locked.Find("lock").gameObject.activeSelf);
 		UICamera.Click(locked.Find("itemBG").gameObject);
@@ -151,9 +151,16 @@ public class PveTests2
 		// Its fight is the god trial's own level (type 27): a win counts the day's entry, leaves the team and comes back here,
 		// where stage 1-1 stays unpassed and the stamina untouched.
 		int stamina = UserInfoModel.inst.PvePoint;
+		long[] bag() => new long[] { BagModel.inst.GetItemCountBySid("3601"), BagModel.inst.GetItemCountBySid("1001"),
+			UserInfoModel.inst.GetMoneyByType(Def.GoodsResType.money), UserInfoModel.inst.GetMoneyByType(Def.GoodsResType.rmb) };
+		long[] had = bag();
 		ActivityTests.Press("Create", "UnitBtn", "GodTrialView");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Equal((Def.eSceneType.GodTrial, 1), (BattleSceneManager.inst.LevelDB.type, BattleSceneManager.inst.GameOverCamp));
+		// The win's panel lists the items won (fight/result.sid=39001: 3 EXP Potions, 2 Stamina Potions), what the bag gets.
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GameOverView"].GetComponentsInChildren<CommonItem>().Select(i => i.baseData).OfType<CommonItemInfo>()
+			.Select(i => (i.I_ItemCfg.id, i.I_Num)).SequenceEqual(new[] { ("3601", 3), ("1001", 2) }), 300));
+		Assert.Equal(new[] { had[0] + 3, had[1] + 2, had[2], had[3] }, bag());
 		TestGame.Click("GameOverView", "next");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodTrialView") && !TestGame.Shown("GameOverView"), 900));
 		Assert.True(TestGame.RunUntil(() => (stage = Stage1()) != null));
