@@ -1726,6 +1726,8 @@ public class LevelView : BaseView
                                                                           sbBuilder.ToString().Substring(0, sbBuilder.Length - 1);    
                                                                       // Guards are sent as a comma list filled out to 3
                                                                       // entries with "0".
+                                                                      if (UserInfoModel.inst.IsMainBattleChange(roleStr))
+                                                                          GameNetBase.getNet<UserInfoNet>().SaveMainBattleRoles(roleStr, GameUtils.ListToStr(chooseRole.GuardFighterRoles,",","0",3));
                                                                       GameNetBase.getNet<BattleNet>().EnterScene(
                                                                           levelData.Id, roleStr,
                                                                           GameUtils.ListToStr(chooseRole.GuardFighterRoles,",","0",3), (erlList) =>
@@ -1785,6 +1787,8 @@ public class LevelView : BaseView
                                                                                           sbBuilder.ToString().
                                                                                               Substring(0,
                                                                                                   sbBuilder.Length - 1);
+                                                                                      if (UserInfoModel.inst.IsMainBattleChange(roleStr))
+                                                                                          GameNetBase.getNet<UserInfoNet>().SaveMainBattleRoles(roleStr, GameUtils.ListToStr(chooseRole.GuardFighterRoles,",","0",3));
                                                                                       GameNetBase.getNet<BattleNet>().
                                                                                           EnterScene(levelData.Id,
                                                                                              roleStr, GameUtils.ListToStr(chooseRole.GuardFighterRoles,",","0",3),

@@ -198,6 +198,7 @@ public class UserInfoNet : GameNetBase
         message.addValue("array", new ErlString(roles));
         message.addValue("altarguardarray", new ErlString(guards));
         Access(message);
+        UserInfoModel.inst.LevelMainBattleRoles = roles;
     }
 
     /// <summary>

@@ -69,6 +69,8 @@ public class BattleTests
 		Assert.Contains("fight_cmd: <<", Upload());
 		Assert.Contains("battle_version: 109", Upload());
 		Assert.True(LevelModel.inst.CheckLevelPass("1001"));
+		// The team is not the shipped main lineup (role/get_user's 103,101,105): it is saved as the fight sent it, guards and all.
+		Assert.Contains("/sgame/duplicate/set_duplicate_array {array: \"101,102,103,104,105\", altarguardarray: \"0,0,0\"}", TestGame.Server.Requests);
 		// On to 1-2 and 1-3 (two waves of level-4 enemies), won by the heroes at their level of duplicate/fight.
 		foreach (string stage in new[] { "1002", "1003" })
 		{
@@ -80,6 +82,14 @@ public class BattleTests
 			Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		}
 		Assert.True(LevelModel.inst.CheckLevelPass("1003"));
+		Assert.Single(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/set_duplicate_array")); // the same team again: no save
+		// Back in the city, its five slots show the saved lineup.
+		TestGame.Click("GameOverView", "Jump");
+		TestGame.Click("GameOverView", "next");
+		TestGame.Click("LevelView", "quit");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("LevelView"), 900));
+		Assert.Equal("101,102,103,104,105", UserInfoModel.inst.LevelMainBattleRoles);
+		Assert.Equal(team, Enumerable.Range(0, 5).Select(i => TestGame.Find<RecordRole>("MainUIView", "position" + i)).Where(r => r.gameObject.activeSelf).Select(r => r.Role.Sid));
 		TestGame.Stop();
 	}
 

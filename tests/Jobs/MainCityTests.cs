@@ -357,11 +357,9 @@ public class MainCityTests
 	[Fact]
 	public void A_hero_of_the_main_battle_lineup_tapped_in_the_main_city_opens_its_hero_screen()
 	{
-		// get_user's field 35 names the lineup; both heroes are level 5, so 101 stands in slot 2 and 102 in slot 1.
-		string replies = TestGame.Replies(), user = Path.Combine(replies, "sgame/role/get_user.txt");
-		TestGame.Reply(replies, "/sgame/role/get_user", File.ReadAllText(user).Replace("\"\",             % 35", "\"101,102\", % 35"));
-		Enter(replies);
-		foreach (var (slot, sid) in new[] { ("position2", "101"), ("position1", "102") })
+		// The shipped get_user's field 35 names the lineup 103,101,105; all are level 5, so by sid 101 stands in slot 2, 103 in slot 1, 105 in slot 3.
+		Enter();
+		foreach (var (slot, sid) in new[] { ("position2", "101"), ("position1", "103"), ("position3", "105") })
 		{
 			TestGame.Click("MainUIView", slot);
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroRoleView") && BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<HeroRoleInfo>(true).Any(), 300));
