@@ -98,7 +98,8 @@ static class Art
 		{ "UI/ActivityView/LotteryActivityViewNew", p => Thumb(p) },
 		{ "UI/ActivityView/LotteryExchangeView", p => Thumb(p) },
 		{ "UI/GameStoreView", p => { Thumb(p, "otherBuy/Bg/itemInfoRoot/"); // the shops' quantity popup (OtherStoreBuyView); the shops' tabs, one group, the black market's lit
-			foreach (string tab in new[] { "M", "SM", "JJC", "GA", "JT", "Saint", "ZH" }) { UIToggle t = Add<UIToggle>(p, "Content/Tabs/" + tab); t.group = 40; t.startsActive = tab == "M"; } } },
+			foreach (string tab in new[] { "M", "SM", "JJC", "GA", "JT", "Saint", "ZH" }) { UIToggle t = Add<UIToggle>(p, "Content/Tabs/" + tab); t.group = 40; t.startsActive = tab == "M"; }
+			Entry(p, "Item", "CommonItem"); } }, // a goods' square, apart from the goods template (the child "Item"): a refill finds its copy by name
 		{ "UI/SpinPartyView", p => Thumb(p, "Shop/OtherBuy/Bg/itemInfoRoot/") }, // the party shop's, the same popup
 		{ "UI/HappyBuyView", p => Thumb(p, "Shop/Box/Bg/itemInfoRoot/") }, // the happy buy shop's (HappyBuyShopBoxItem)
 		{ "UI/ActivitySevenDayView", p => Add<UITable>(p, "ExchangeSevenView/item/src") },
@@ -418,6 +419,15 @@ static class Art
 	static void Made(Transform prefab, Type script, string path)
 	{
 		Carry(prefab, script, path);
+		prefab.Find(path).gameObject.SetActive(false);
+	}
+
+	// The ViewInfo entry key (TransfDic) whose template has a name of its own: the prefab's child at path, inactive (its copies are shown).
+	static void Entry(Transform prefab, string key, string path)
+	{
+		ViewInfo info = Add<ViewInfo>(prefab);
+		info.Keys.Add(key);
+		info.Transfs.Add(prefab.Find(path));
 		prefab.Find(path).gameObject.SetActive(false);
 	}
 

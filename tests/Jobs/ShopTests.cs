@@ -29,8 +29,9 @@ public class ShopTests
 		TestGame.Stop();
 	}
 
-	static string Goods(string tab) => string.Join(",", BaseView.showViewDic[Store].transform.Find("Content/StoreContents/" + tab + "Panel/" + tab + "_list/Table")
-		.Cast<Transform>().Select(c => c.Find("name").GetComponent<UILabel>().text));
+	static Transform Table(string tab) => BaseView.showViewDic[Store].transform.Find("Content/StoreContents/" + tab + "Panel/" + tab + "_list/Table");
+
+	static string Goods(string tab) => string.Join(",", Table(tab).Cast<Transform>().Select(c => c.Find("name").GetComponent<UILabel>().text));
 
 	static void Tab(string tab)
 	{
@@ -105,6 +106,13 @@ public class ShopTests
 		Assert.Equal(2, SociatySystemModel.s_instance.SociatyLv);
 		Assert.Equal("EXP Potion,Silver Chest,Garb Thread,Stamina Potion,Potion Shard,Garb Thread,Unlocks at legion level 3.,Unlocks at legion level 4.,"
 			+ "Unlocks at legion level 5.,Unlocks at legion level 6.", Goods("JT"));
+		PvpTests.Press(Store, "Content/refresh"); // refreshed: shop_army/rush_shop's goods fill the slots again, each one square (CommonItem) of its goods
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/shop_army/rush_shop").Length == 1 && Goods("JT").Contains("Forging Ore"), 300));
+		Assert.Equal("Great EXP Potion,EXP Potion,Awakening Stone,Silver Chest,Garb Thread,Forging Ore,Unlocks at legion level 3.,Unlocks at legion level 4.,"
+			+ "Unlocks at legion level 5.,Unlocks at legion level 6.", Goods("JT"));
+		Assert.Equal("Great EXP Potion,EXP Potion,Awakening Stone,Silver Chest,Garb Thread,Forging Ore,,,,", string.Join(",", Table("JT").Cast<Transform>()
+			.Select(c => string.Join("+", c.GetComponentsInChildren<CommonItem>(true).Select(i => ((CommonItemInfo)i.baseData).I_ItemCfg.name)))));
 		TestGame.Stop();
 	}
 

@@ -52,12 +52,18 @@ public class TransfDictionary : Dictionary<string, Transform>
 /// <summary>Prefab root component holding named Transforms (TransfDic) for the view code.</summary>
 public class InspectorDictionary : MonoBehaviour
 {
+	/// <summary>The entries as the prefab names them (Unity serializes lists, so a copy made by Instantiate carries these).</summary>
+	public List<string> Keys = new List<string>();
+	public List<Transform> Transfs = new List<Transform>();
 	private TransfDictionary mTransfDic;
 
 	public TransfDictionary TransfDic {
 		get {
 			// A copy made by Instantiate must look up under its own transform.
-			if (mTransfDic == null || mTransfDic.Owner != transform) mTransfDic = new TransfDictionary(transform);
+			if (mTransfDic == null || mTransfDic.Owner != transform) {
+				mTransfDic = new TransfDictionary(transform);
+				for (int i = 0; i < Keys.Count && i < Transfs.Count; i++) mTransfDic[Keys[i]] = Transfs[i];
+			}
 			return mTransfDic;
 		}
 	}
