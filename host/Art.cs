@@ -40,6 +40,8 @@ static class Art
 		{ "UI/Microcosm/StarLifes/1", p => Indexed(p, "Content/hss/", 2) },
 
 		// Lineups and team slots.
+		{ "UI/FaceBookShare/LineupShareWidgets", p => { Indexed(p, "Content/3dRoot/RoleRoot/", 5); // the lineup share's five slots: a hero's stand and
+			for (int i = 0; i < 5; i++) Children(p, "Content/2dRoot/info/" + i + "/left"); } },        // its info entry (the name under its first child)
 		{ "UI/GodsAltar/AltarChooseRoleWidget", p => Add<FUIScrollView>(p, "Content/role_content/Container/list").lineCount = 5 }, // a slot's picker: a row for each of five heroes
 		{ "UI/GodTrial/FBTeamWidget", p =>
 			{

@@ -36,6 +36,8 @@ public class AccountTests
 
 	static string Tip() => TestGame.Shown("SmallTipsView") ? ((SmallTipsView)BaseView.showViewDic["SmallTipsView"]).mLastStr : null;
 
+	static string Label(Component share, string path) => share.transform.Find("Content/2dRoot/" + path).GetComponent<FUILabel>().text;
+
 	static UIInput NameInput() => BaseView.showViewDic["UserInfoView"].GetComponentsInChildren<UIInput>(true).FirstOrDefault();
 
 	static void Rename(string name)
@@ -72,6 +74,12 @@ public class AccountTests
 		Assert.Equal("Team level: 5", TestGame.Find<FUILabel>("UserInfoView", "TeamLevel").text);
 		Assert.Equal("200/500", BaseView.showViewDic["UserInfoView"].transform.Find("Content/Up/TeamExp/ExpProgress/Label").GetComponent<FUILabel>().text); // the bar's label
 		Assert.Contains("/sgame/role/update_name {name: \"Hero\"}", TestGame.Server.Requests);
+		TestGame.Click("UserInfoView", "Share"); // the main lineup's share: its three heroes in slots 2, 1, 3 and their total power
+		LineupShareWidgets share = null;
+		Assert.True(TestGame.RunUntil(() => (share = Object.FindObjectOfType<LineupShareWidgets>()) != null && Label(share, "FightValue/Label") != "", 300));
+		Transform info = share.transform.Find("Content/2dRoot/info");
+		Assert.Equal(new[] { "Orion.Arlen", "Ursa.Corvin", "Crux.Eldric" }, new[] { 2, 1, 3 }.Select(i => info.GetChild(i).GetChild(0).Find("down/Name").GetComponent<FUILabel>().text));
+		Assert.Equal(UserInfoModel.inst.GetMainBattleRoles().Sum(r => r.Fighting).ToString(), Label(share, "FightValue/Label"));
 		TestGame.Stop();
 	}
 
