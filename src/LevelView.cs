@@ -1724,10 +1724,10 @@ public class LevelView : BaseView
                                                                       // here.
                                                                       string roleStr =
                                                                           sbBuilder.ToString().Substring(0, sbBuilder.Length - 1);    
-                                                                      // Guards are sent as a comma list filled out to 3
-                                                                      // entries with "0".
                                                                       if (UserInfoModel.inst.IsMainBattleChange(roleStr))
                                                                           GameNetBase.getNet<UserInfoNet>().SaveMainBattleRoles(roleStr, GameUtils.ListToStr(chooseRole.GuardFighterRoles,",","0",3));
+                                                                      // Guards are sent as a comma list filled out to 3
+                                                                      // entries with "0".
                                                                       GameNetBase.getNet<BattleNet>().EnterScene(
                                                                           levelData.Id, roleStr,
                                                                           GameUtils.ListToStr(chooseRole.GuardFighterRoles,",","0",3), (erlList) =>

@@ -79,7 +79,7 @@ public class AccountTests
 		Assert.True(TestGame.RunUntil(() => (share = Object.FindObjectOfType<LineupShareWidgets>()) != null && Label(share, "FightValue/Label") != "", 300));
 		Transform info = share.transform.Find("Content/2dRoot/info");
 		Assert.Equal(new[] { "Orion.Arlen", "Ursa.Corvin", "Crux.Eldric" }, new[] { 2, 1, 3 }.Select(i => info.GetChild(i).GetChild(0).Find("down/Name").GetComponent<FUILabel>().text));
-		Assert.Equal(UserInfoModel.inst.GetMainBattleRoles().Sum(r => r.Fighting).ToString(), Label(share, "FightValue/Label"));
+		Assert.Equal("15", Label(share, "FightValue/Label")); // heroes 101, 103, 105: Fighting 5 each
 		TestGame.Stop();
 	}
 
