@@ -79,7 +79,8 @@ public class AccountTests
 		Assert.True(TestGame.RunUntil(() => (share = Object.FindObjectOfType<LineupShareWidgets>()) != null && Label(share, "FightValue/Label") != "", 300));
 		Transform info = share.transform.Find("Content/2dRoot/info");
 		Assert.Equal(new[] { "Orion.Arlen", "Ursa.Corvin", "Crux.Eldric" }, new[] { 2, 1, 3 }.Select(i => info.GetChild(i).GetChild(0).Find("down/Name").GetComponent<FUILabel>().text));
-		Assert.Equal("15", Label(share, "FightValue/Label")); // heroes 101, 103, 105: Fighting 5 each
+		string shown = Label(share, "FightValue/Label"); // read before any hero screen works its hero's power out
+		Assert.Equal(new[] { "101", "103", "105" }.Sum(sid => BagModel.inst.GetRoleDataBySid(sid).OnUpdateProp().Fighting).ToString(), shown);
 		TestGame.Stop();
 	}
 

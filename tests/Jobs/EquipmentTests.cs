@@ -418,9 +418,12 @@ public class EquipmentTests
 	{
 		MainCity(replies);
 		TestGame.Click("MainUIView", "RoleInfo");
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroBgView") && BaseView.showViewDic["HeroBgView"].GetComponentsInChildren<HeroBgCardInfoItemView>(true).Length == 5, 600));
-		UICamera.Click(BaseView.showViewDic["HeroBgView"].GetComponentsInChildren<HeroBgCardInfoItemView>(true)
-			.First(c => c.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "Name" && l.text == "Arlen")).transform.Find("HeroBgCardItemView").gameObject);
+		// The bag makes one card a frame; a card takes clicks once its Start has set its button's callback.
+		FUIButton arlen = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroBgView") && (arlen = BaseView.showViewDic["HeroBgView"].GetComponentsInChildren<HeroBgCardInfoItemView>(true)
+			.FirstOrDefault(c => c.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "Name" && l.text == "Arlen"))?.transform.Find("HeroBgCardItemView").GetComponent<FUIButton>()) != null
+			&& arlen.OnClickCallback != null, 600));
+		UICamera.Click(arlen.gameObject);
 		TestGame.RunUntil(() => false, 30); // the hero screen's tabs take clicks 0.4 s after it opens
 		TestGame.Click("HeroRoleView", "BtnCloth");
 		ClothView cloth = null;
@@ -447,7 +450,7 @@ public class EquipmentTests
 		string arena = System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(Path.Combine(replies, "sgame/arena/get_arena_info.txt")), "%[^\n]*", "");
 		File.WriteAllText(info, File.ReadAllText(info).Replace("none,          % 2 arena", arena + ", % 2 arena"));
 		TestGame.Reply(replies, "/sgame/hero/get_hero_info", File.ReadAllText(Path.Combine(replies, "sgame/hero/get_hero_info.txt"))
-			.Replace("{\"101\",5,1000,0,0,0,[{\"101001\",1},{\"101002\",1}],0,[],[],[],[],", "{\"101\",5,5000,0,0,0,[{\"101001\",1},{\"101002\",1}],0,[],[],[]," + stole + ","));
+			.Replace("{\"101\",840,1000,0,0,0,[{\"101001\",1},{\"101002\",1}],0,[],[],[],[],", "{\"101\",5,5000,0,0,0,[{\"101001\",1},{\"101002\",1}],0,[],[],[]," + stole + ","));
 		return replies;
 	}
 

@@ -1021,7 +1021,7 @@ public class HeroTests
 		// FunOpenConfig 78 opens the skill war at level 30, for a hero at his top star (7: the length of RoleConfig's StarToStone);
 		// Arlen's RoleConfig adamWar is AdamWarSkillConfig 1, level 0 to 1 for 1000 gold, 1 to 2 for 2000
 		string replies = EquipmentTests.Veteran(), heroes = Path.Combine(replies, "sgame/hero/get_hero_info.txt");
-		File.WriteAllText(heroes, File.ReadAllText(heroes).Replace("{\"101\",5,1000,0,", "{\"101\",5,1000,7,"));
+		File.WriteAllText(heroes, File.ReadAllText(heroes).Replace("{\"101\",840,1000,0,", "{\"101\",840,1000,7,"));
 		OpenHero("Arlen", replies);
 		TestGame.Click("HeroRoleView", "AdamWarBtn");
 		AdamWarWidgets row = Widget<AdamWarWidgets>();

@@ -244,7 +244,7 @@ public class PveTests4
 	/// <summary>Guard Athena's hero picker, for a level-16 player whose heroes are level 15, the least a guard takes.</summary>
 	static string AthenaTeam()
 	{
-		string replies = PvpTests.Player(12000, TestGame.Replies(), "/sgame/hero/get_hero_info", PvpTests.Term(null, "sgame/hero/get_hero_info").Replace("\",5,1000,", "\",5,10500,"));
+		string replies = PvpTests.Player(12000, TestGame.Replies(), "/sgame/hero/get_hero_info", PvpTests.Term(null, "sgame/hero/get_hero_info").Replace(",1000,0,0,0,", ",10500,0,0,0,"));
 		PveTests3.OpenAthena(replies);
 		TestGame.Click("GuardAthenaView", "fight");
 		return replies;

@@ -417,7 +417,7 @@ public class PvpTests
 		Assert.Equal("(1/5)", Label("HonourWarView", team + "TeamTab/TeamThree/Count"));
 		Press("HonourWarView", team + "Save");
 		Assert.True(TestGame.RunUntil(() => Tip() == "You have enrolled.", 120));
-		Assert.Contains("array: \"101,102;103,104;105\"", Sent("/sgame/single_cross_fight_port/enrollment"));
+		Assert.Contains("array: \"101,103;104,102;105\"", Sent("/sgame/single_cross_fight_port/enrollment")); // the list by level, then power: 101, 103, 104, 102, 105
 		Press("HonourWarView", "Content/btnRoot/btn_help"); // the enrolment stage's rules, HWMainRuleConfig's desc read as Get<string>
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HonourWarView"].GetComponentsInChildren<FUILabel>(true)
 			.Any(l => l.name == "rule" && l.text == "Enrol with three teams while enrolment is open."), 120));
@@ -605,11 +605,12 @@ public class PvpTests
 		Transform list = null;
 		Assert.True(TestGame.RunUntil(() => (list = At<Transform>("TeamServerWarView", "SelectRolesView(Clone)/Content/Roles/Scroll")) != null && list.childCount == 6, 120));
 		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
-		UICamera.Click(list.GetChild(0).gameObject); UICamera.Click(list.GetChild(2).gameObject); // Dalia and Fenna, both of the middle row, in one team
+		Func<string, GameObject> hero = sid => list.Cast<Transform>().First(h => ((RoleData)h.GetComponent<FUIButton>().Data).Sid == sid).gameObject; // the list is ordered by power
+		UICamera.Click(hero("101")); UICamera.Click(hero("103")); // Arlen and Corvin, both of the front row, in one team
 		Assert.Equal("A team's two heroes must stand in different rows.", Tip());
-		foreach (Transform hero in list.Cast<Transform>().Skip(1)) { UICamera.Click(hero.gameObject); TestGame.RunUntil(() => false, 10); }
+		foreach (string sid in new[] { "102", "103", "104", "105", "106" }) { UICamera.Click(hero(sid)); TestGame.RunUntil(() => false, 10); }
 		foreach (string slot in new[] { "0", "1" }) Press("TeamServerWarView", "Teams/0/" + slot + "/Selected/IconRoot/Hero(Clone)/Content/Icon"); // team 1's heroes taken out
-		UICamera.Click(list.GetChild(1).gameObject); UICamera.Click(list.GetChild(0).gameObject); // and put back the other way round
+		UICamera.Click(hero("102")); UICamera.Click(hero("101")); // and put back the other way round
 		Press("TeamServerWarView", "SelectRolesView(Clone)/Content/Save");
 		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Enrol with these three teams?", 120));
 		Press("MessageBoxView", "Content/Btn2");
@@ -762,7 +763,7 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Some teams are not full. Save them anyway?", 120));
 		Press("MessageBoxView", "Content/Btn2");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/center_cross_battle/get_player_info") != null, 300));
-		Assert.Contains("array_one: \"102,104\", array_two: \"105\"", Sent("/sgame/cross_battle_port/create_team")); // from the keepers 102, 104, 105
+		Assert.Contains("array_one: \"104,102\", array_two: \"105\"", Sent("/sgame/cross_battle_port/create_team")); // from the keepers 104, 102, 105, listed by power
 		Assert.Contains("type: 8", Sent("/sgame_center/center_login/login"));
 		Assert.True(TestGame.RunUntil(() => RelicModel.Inst.TeamData[1]?.Roles[0].HeroSid == "102", 120));
 		Done();
