@@ -418,12 +418,7 @@ public class EquipmentTests
 	{
 		MainCity(replies);
 		TestGame.Click("MainUIView", "RoleInfo");
-		// The bag makes one card a frame; a card takes clicks once its Start has set its button's callback.
-		FUIButton arlen = null;
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroBgView") && (arlen = BaseView.showViewDic["HeroBgView"].GetComponentsInChildren<HeroBgCardInfoItemView>(true)
-			.FirstOrDefault(c => c.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "Name" && l.text == "Arlen"))?.transform.Find("HeroBgCardItemView").GetComponent<FUIButton>()) != null
-			&& arlen.OnClickCallback != null, 600));
-		UICamera.Click(arlen.gameObject);
+		HeroTests.PressCard("Arlen");
 		TestGame.RunUntil(() => false, 30); // the hero screen's tabs take clicks 0.4 s after it opens
 		TestGame.Click("HeroRoleView", "BtnCloth");
 		ClothView cloth = null;

@@ -35,11 +35,19 @@ public class HeroTests
 
 	static string Label(Component c, string name) => c.GetComponentsInChildren<UILabel>(true).FirstOrDefault(l => l.name == name)?.text;
 
+	/// <summary>Presses a hero's card in the hero bag once it takes clicks: the bag makes one card a frame, and a card's Start sets its button's callback.</summary>
+	internal static void PressCard(string name)
+	{
+		FUIButton card = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroBgView") && (card = Cards().FirstOrDefault(c => Label(c, "Name") == name)?.transform.Find("HeroBgCardItemView").GetComponent<FUIButton>())?.OnClickCallback != null, 600));
+		UICamera.Click(card.gameObject);
+	}
+
 	/// <summary>The hero screen of a hero, from its card in the hero bag.</summary>
 	internal static void OpenHero(string name, string replies = null)
 	{
 		OpenHeroBag(replies);
-		UICamera.Click(Card(name).transform.Find("HeroBgCardItemView").gameObject);
+		PressCard(name);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroRoleView") && BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<HeroRoleInfo>(true).Any(), 300));
 	}
 

@@ -415,9 +415,7 @@ public class MainCityTests
 			Back("GodsAltarView", "closeBtn", "MainUIView");
 			// The hero bag: a hero's screen, the handbook from its details; each back shows the screen it was opened from.
 			TestGame.Click("MainUIView", "RoleInfo");
-			Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroBgView") && BaseView.showViewDic["HeroBgView"].GetComponentsInChildren<HeroBgCardInfoItemView>(true).Length == 5, 600));
-			UICamera.Click(BaseView.showViewDic["HeroBgView"].GetComponentsInChildren<HeroBgCardInfoItemView>(true)
-				.First(c => c.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "Name" && l.text == "Arlen")).transform.Find("HeroBgCardItemView").gameObject);
+			HeroTests.PressCard("Arlen");
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroRoleView") && BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<HeroRoleInfo>(true).Any(), 300));
 			TestGame.Click("HeroRoleView", "BtnXq");
 			TestGame.Click("HeroRoleView", "BtnTj");
