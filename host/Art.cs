@@ -33,7 +33,8 @@ static class Art
 		{ "UI/GuildDefinitelyFightView", p => Indexed(p, "cityRoot/", 4) },
 		{ "UI/ClimbTowerView", p => Children(p, "Content/Roles/Models/1/0", "Content/Roles/Models/2/0", "Content/Roles/Models/2/1") },
 		{ "UI/GuardAthenaView", p => { for (int i = 1; i <= 4; i++) p.Find("Herald/herald/childs/" + i);
-			Add<UISprite>(p, "AthenaSweepPreView/Content/sweepPanel/useSweepBtn/mark"); } }, // the quick sweep's mark, its first child
+			Add<UISprite>(p, "AthenaSweepPreView/Content/sweepPanel/useSweepBtn/mark"); // the quick sweep's mark, its first child
+			Add<FUILabel>(p, "ChooseRole/Content/fighting/val").text = "0"; } }, // the hero picker's power: 0 with no hero (a pick adds to it)
 		{ "UI/SharasojyuView", p => Indexed(p, "SharasojyuRevengeView/Content/productionPosition/", 10) },
 		{ "UI/BattleView", p => Indexed(p, "Content/EnemyGuardWidget/GuardNode/", 3) },
 		{ "UI/Microcosm/Nebulas/101", p => { Children(p, "nebulas/0"); FeelSlot(p); } },

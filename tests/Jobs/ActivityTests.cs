@@ -263,12 +263,17 @@ public class ActivityTests
 	}
 
 	[Fact]
-	public void Power_rank_shows_the_reward_tiers_and_my_rank()
+	public void Power_rank_shows_the_reward_tiers_and_my_rank_and_its_find_opens_the_power_ranking_at_that_rank()
 	{
 		OpenTab("2005");
 		Assert.Equal(new[] { "1", "2~10" }, Under("Content", "Panel").GetComponentsInChildren<UILabel>(true).Where(l => l.name == "rank" && l.transform.parent.name != "RankInfo").Select(l => l.text));
 		Assert.True(TestGame.RunUntil(() => Text("RankInfo", "rank") == "My rank: 3"));
 		Assert.Contains("type: 5", Sent("/sgame/rank/get_role_rank").Single());
+		Press("RankInfo", "find"); // the power ranking: the player's row at the rank the tab names
+		RankTeamInfo mine = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RankView") && (mine = SocialTests.Ranks().FirstOrDefault(r => r.transform.Find("Name").GetComponent<UILabel>().text == UserInfoModel.inst.Nickname)) != null, 600));
+		Assert.Equal("My rank: 3", TestGame.Find<FUILabel>("RankView", "mRank").text);
+		Assert.Equal("3", mine.transform.Find("RankNum").GetComponent<UILabel>().text);
 		TestGame.Stop();
 	}
 

@@ -36,6 +36,7 @@ public class ArtifactTests
 	public void A_new_artifact_s_trial_fights_its_level_with_the_chosen_heroes(string sid, string name, string next, string level)
 	{
 		Open(0, sid: sid);
+		int power = BagModel.inst.GetRoleDataBySid("101").OnUpdateProp().Fighting;
 		EquipmentTests.Tap<ArtifactWidget>(V, "Btn");
 		ArtifactFightDescView desc = null;
 		Assert.True(TestGame.RunUntil(() => (desc = BaseView.showViewDic[V].GetComponentInChildren<ArtifactFightDescView>()) != null, 60));
@@ -51,6 +52,7 @@ public class ArtifactTests
 		Assert.True(TestGame.RunUntil(() => BattleSceneManager.inst?.Scene?.MyRoles[0][0].Select(r => r.Sid).SequenceEqual(new[] { "103", "105" }) == true, 60));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120)); // won: the server's result raises the artifact
 		Assert.Equal(1, ArtifactModel.inst.CurArtifactData.level);
+		Assert.Equal(power + 2 * 100, BagModel.inst.GetRoleDataBySid("101").Fighting); // level 1: ATK +100 for every hero, Attack weighing 2 (RoleDataFighting)
 		TestGame.Stop();
 	}
 
@@ -86,6 +88,7 @@ public class ArtifactTests
 	public void An_artifact_of_the_awakening_level_awakens_for_two_stones()
 	{
 		var w = Open(3);
+		int power = BagModel.inst.GetRoleDataBySid("101").OnUpdateProp().Fighting;
 		EquipmentTests.Tap<ArtifactWidget>(V, "awake");
 		EquipmentTests.Tap<ArtifactWidget>(V, "Btn");
 		EquipmentTests.Tap<ArtifactSureWidget>(V, "Btn");
@@ -93,6 +96,7 @@ public class ArtifactTests
 		Assert.Equal(new[] { "/sgame/artifact_port/awaken {sid: 2001}" }, ActivityTests.Sent("/sgame/artifact_port/awaken"));
 		Assert.Equal(2, BagModel.inst.GetItemBySid("3901").count);
 		Assert.Equal("Awakened 1 times", Text(w, "artifactInfo/awakeLv"));
+		Assert.Equal(power + 2 * 30, BagModel.inst.GetRoleDataBySid("101").Fighting); // the level's ATK +300 raised 10% to +330, Attack weighing 2
 		TestGame.Stop();
 	}
 
@@ -147,6 +151,10 @@ public class ArtifactTests
 	public void A_built_statue_s_part_is_upgraded_to_its_next_quality_for_gold()
 	{
 		StatueAttributeWidget w = BuiltStatue();
+		// Its temple's type is All (FeteTempleConfig): Arlen, the statue's hero, and Brisa; Arlen's power as his hero screen works it out
+		RoleData[] heroes = { BagModel.inst.GetRoleDataBySid("101"), BagModel.inst.GetRoleDataBySid("102") };
+		long[] hp = heroes.Select(r => r.GetRealyValueByPropName("MaxHp")).ToArray();
+		int power = heroes[0].OnUpdateProp().Fighting;
 		Assert.Equal("Upgrade", w.transform.Find("Content/TopShow/ChangeBtn/Label").GetComponent<UILabel>().text);
 		Assert.Equal("[efdf9e]4000[-]", w.transform.Find("Content/TopShow/Money/Label").GetComponent<UILabel>().text);
 		EquipmentTests.Tap<StatueAttributeWidget>("FeteGodView", "ChangeBtn");
@@ -154,6 +162,10 @@ public class ArtifactTests
 		Assert.True(TestGame.RunUntil(() => FeteGodModel.inst.GetStatueWithId("101").GetPartData("1011").Quality == 2, 300));
 		Assert.Equal(new[] { "/sgame/sacrifice/buy_statue_parts {temple_id: 1, statue_id: 101, parts_id: 1011, type: 1}" }, ActivityTests.Sent("/sgame/sacrifice/buy_statue_parts"));
 		Assert.Equal(10000 - 4000, UserInfoModel.inst.Gold);
+		// The helmet's HP as its screen states it, +100 then +200, for each hero; power as RoleDataFighting weighs HP
+		float step = GameConfig.get<FeteStatuePartQualityConfig>("10112").growValue[0][1].ToFloat() - GameConfig.get<FeteStatuePartQualityConfig>("10111").growValue[0][1].ToFloat();
+		Assert.True(TestGame.RunUntil(() => heroes[0].Fighting == power + Mathf.RoundToInt(step * GameConfig.get<RoleDataFighting>("MaxHp").v), 120));
+		Assert.Equal(hp.Select(v => v + (long)step), heroes.Select(r => r.GetRealyValueByPropName("MaxHp")));
 		EquipmentTests.Tap<StatueAttributeWidget>("FeteGodView", "HelpBtn"); // the rules: FeteRuleConfig's rows
 		Assert.True(TestGame.Reads("A temple's statues add their parts' and pendants' stats to every hero of the temple's type.")); // FeteGodModel.GetFeteGodAddFixProp: by RoleConfig.feteTypes
 		TestGame.Stop();

@@ -27,6 +27,17 @@ public class ClothTests
 
 	static StolePiece Piece(string sid) => ClothModel.Inst.GetRoleStoleData("101").GetStolePiece(sid);
 
+	/// <summary>Arlen's HP as his details panel reads it, and his power.</summary>
+	internal static long[] Arlen()
+	{
+		RoleData arlen = BagModel.inst.GetRoleDataBySid("101");
+		return new long[] { arlen.GetRealyValueByPropName("MaxHp"), arlen.Fighting };
+	}
+
+	/// <summary>Arlen's HP has risen from <paramref name="before"/> by the <paramref name="hp"/> a garb screen states, and his power
+	/// by it times RoleDataFighting's weight of MaxHp, 0.2.</summary>
+	internal static void Rose(long[] before, int hp) => Assert.Equal(new[] { before[0] + hp, before[1] + (long)System.Math.Round(hp * 0.2) }, Arlen());
+
 	[Fact]
 	public void A_garb_whose_challenge_stage_is_not_won_fights_it_instead_of_being_made()
 	{
@@ -113,8 +124,10 @@ public class ClothTests
 	public void A_part_at_its_quality_s_top_level_evolves_for_threads_and_gold()
 	{
 		Part(Garb(6600, 1, 0), 1); // level 12, where quality 1 evolves
+		long[] before = Arlen();
 		EquipmentTests.Tap<ClothEvolutionView>("HeroRoleView", "EvolutionBtn");
 		Assert.True(TestGame.RunUntil(() => Piece("110101").quality == 2, 300));
+		Rose(before, 440); // the evolution tab's "HP+980 ... +440"
 		Assert.Equal(new[] { "/sgame/cloth/up_cloth_part {clothsid: 1101, sid: 110101}" }, ActivityTests.Sent("/sgame/cloth/up_cloth_part"));
 		Assert.Equal(10000 - 2000, UserInfoModel.inst.Gold);
 		Assert.Equal(15, BagModel.inst.GetItemBySid("2001").count);
@@ -138,13 +151,14 @@ public class ClothTests
 	public void A_part_s_star_rises_for_threads_and_gold_from_the_star_tab()
 	{
 		Part(Garb(0, 0, 0), 1);
+		long[] before = Arlen();
 		EquipmentTests.Tap<ClothStrengthAnUpView>("HeroRoleView", "starBtn");
 		EquipmentTests.Tap<ClothPieceUpStarView>("HeroRoleView", "EvolutionBtn");
 		Assert.True(TestGame.RunUntil(() => Piece("110101").star == 1, 300));
 		Assert.Equal(new[] { "/sgame/cloth/up_cloth_part_star {clothsid: 1101, sid: 110101}" }, ActivityTests.Sent("/sgame/cloth/up_cloth_part_star"));
 		Assert.Equal(10000 - 1500, UserInfoModel.inst.Gold);
 		Assert.Equal(15, BagModel.inst.GetItemBySid("2001").count);
-		Assert.Equal(160, (int)Piece("110101").GetAddProperty()["hp"]); // 100, 10% more, then 50
+		Rose(before, 60); // the star tab's "HP+100 ... +60": 10% more, then 50
 		TestGame.Stop();
 	}
 

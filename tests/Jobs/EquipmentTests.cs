@@ -333,21 +333,27 @@ public class EquipmentTests
 		TestGame.Stop();
 	}
 
-	static void OpenAltar(string slots = null)
+	/// <summary>Opens the altar and presses its upgrade; gives the heroes' power from before the press.</summary>
+	static int[] OpenAltar(string slots = null)
 	{
 		OpenHub(true, slots == null ? null : (string r) => TestGame.Reply(r, "/sgame/altar/get_altar_info", "{1,[" + slots + "],[{\"101\",3},{\"102\",2}]}"));
 		PressAt("ArtifactMainEntryView", "Content/grid/Altar");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodsAltarView") && GodsAltarModel.inst.altarInfo != null, 600));
+		int[] power = BagModel.inst.RoleDataList.Select(r => r.Fighting).ToArray();
 		PressAt("GodsAltarView", "Content/BG/Btn");
 		Tap<AltarUpgradeWidget>("GodsAltarView", "Btn");
+		return power;
 	}
 
 	[Fact]
 	public void The_altar_shows_its_level_props_and_upgrades_for_gold()
 	{
-		OpenAltar("{1,\"101\",4,1}"); // a 4-star hero stands on it (AltarSlotConfig.fightRq is read by its stars)
+		int[] power = OpenAltar("{1,\"101\",4,1}"); // a 4-star hero stands on it (AltarSlotConfig.fightRq is read by its stars)
 		Assert.Equal(new[] { "HP +500", "ATK +50" }, BaseView.showViewDic["GodsAltarView"].transform.Find("Content/BG/name/ScrollView/Table").GetComponentsInChildren<UILabel>().Select(l => l.text));
 		Assert.True(TestGame.RunUntil(() => GodsAltarModel.inst.altarInfo.AltarLv == 2));
+		// every hero gains at least the HP and ATK the altar showed, weighted as RoleDataFighting weighs them (its slots add more)
+		double shown = 500 * GameConfig.get<RoleDataFighting>("MaxHp").v + 50 * GameConfig.get<RoleDataFighting>("Attack").v;
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.RoleDataList.Select((r, i) => r.Fighting - power[i]).All(gain => gain >= shown), 60));
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/altar/up_level"));
 		Assert.Equal(5000, UserInfoModel.inst.Gold);
 		TestGame.Stop();
@@ -472,9 +478,11 @@ public class EquipmentTests
 		string replies = ArlenAt10("{-1,[" + string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"11010" + i + "\",1,0,1}")) + "]}");
 		OpenCloth(replies);
 		Assert.True(TestGame.RunUntil(() => ClothModel.Inst.CurrentStoleCondition != null, 300)); // the make button reads the task reply
+		long[] before = ClothTests.Arlen();
 		Tap<ClothZhiZuoView>("HeroRoleView", "Btn");
 		Assert.True(TestGame.RunUntil(() => ClothModel.Inst.GetRoleStoleData("101").IsMakeUp, 300));
 		Assert.Equal(new[] { "/sgame/cloth/make_cloth {sid: 1101, herosid: 101}" }, ActivityTests.Sent("/sgame/cloth/make_cloth"));
+		ClothTests.Rose(before, 6 * 160 + 100); // the six pieces' HP+160 (star 1: 100, 10% more, then 50) and the resonance's "One garb made: HP +100"
 		TestGame.Stop();
 	}
 
@@ -519,10 +527,17 @@ public class EquipmentTests
 		Assert.Contains("id: 1, num: 1, type: 1", ActivityTests.Sent("/sgame/brand/up_brand").Single());
 		Assert.Equal(3, BagModel.inst.GetItemBySid("2001").count);
 		Assert.Equal(40, UserInfoModel.inst.StarSoul);
+		int power = BagModel.inst.RoleDataList.Sum(r => r.Fighting);
 		PressAt("CoatOfArmsView", "Container/Box/UnLock/Btns/ok");
-		Assert.True(TestGame.RunUntil(() => Label("CoatOfArmsView", "Container/ShowMark/Fight/Label") == "60"));
+		Assert.True(TestGame.RunUntil(() => Label("CoatOfArmsView", "Container/ShowMark/Fight/Label") != "0"));
 		Assert.Single(ActivityTests.Sent("/sgame/brand/add_up_brand"));
-		Assert.Equal(120, CoatOfArmsModel.Inst.CoatInfos["1"].mProps["hp"].value);
+		Assert.Equal(120, CoatOfArmsModel.Inst.CoatInfos["1"].mProps["MaxHp"].value);
+		string label = Label("CoatOfArmsView", "Container/ShowMark/Fight/Label");
+		TestGame.Click("CoatOfArmsView", "Back"); // the heroes are raised as the screen closes
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("CoatOfArmsView"), 300));
+		int gain = BagModel.inst.RoleDataList.Sum(r => r.Fighting) - power;
+		Assert.True(gain > 0);
+		Assert.Equal(label, gain.ToString()); // the label states what the heroes gain together
 		TestGame.Stop();
 	}
 

@@ -619,7 +619,11 @@ public class HeroTests
 	{
 		OpenHero("Arlen", Player("", "\"101\",5,1500"));
 		TestGame.Click("HeroRoleView", "BtnXq");
-		Widget<RoleInfoDetail>();
+		var detail = Widget<RoleInfoDetail>();
+		// The details list the hero's HP and ATK (RoleConfig's showProp) as his sums give them
+		RoleData arlen = BagModel.inst.GetRoleDataBySid("101");
+		string[] rows = { "[5F330D]HP：" + arlen.GetRealyValueByPropName("MaxHp") + "[-]", "[5F330D]ATK：" + arlen.GetRealyValueByPropName("Attack") + "[-]" };
+		Assert.True(TestGame.RunUntil(() => rows.All(t => detail.GetComponentsInChildren<UILabel>().Any(l => l.text == t)), 60));
 		TestGame.Click("HeroRoleView", "BtnTj");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HandBookView") && HandBookModel.s_instance.m_allRoleConfigList.Count == 7, 300));
 		Assert.Equal(eHandBookType.Hero, HandBookModel.s_instance.CurrentType);

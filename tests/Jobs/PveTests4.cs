@@ -272,20 +272,31 @@ public class PveTests4
 	}
 
 	[Fact]
-	public void Guard_athenas_attack_with_no_hero_chosen_sends_no_fight_and_the_guardian_picked_after_arlen_stands_before_him()
+	public void Guard_athenas_attack_with_no_hero_chosen_sends_no_fight_the_guardian_picked_after_arlen_stands_before_him_and_the_power_sums_the_picks()
 	{
 		AthenaTeam();
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GuardAthenaView"].GetComponentsInChildren<RecordRole>(true).Length >= 5, 300));
+		Transform picker = BaseView.showViewDic["GuardAthenaView"].GetComponentInChildren<ChooseRole>().transform;
+		System.Func<string> power = () => picker.Find("Content/fighting/val").GetComponent<FUILabel>().text;
+		System.Func<string, int> fighting = sid => BagModel.inst.GetRoleDataBySid(sid).Fighting; // the hero's own power
+		Assert.Equal("0", power());
 		EquipmentTests.PressAt("GuardAthenaView", "ChooseRole(Clone)/Content/attack");
 		Assert.True(ActivityTests.Tip("Choose at least one hero."));
 		Assert.Empty(ActivityTests.Sent("/sgame/guard/fight"));
 		// Arlen, then Corvin of the same front row: the guardian (a higher RoleConfig hate) takes the first place, Arlen the second.
 		PveTests2.Pick("GuardAthenaView", "101");
 		Assert.True(TestGame.RunUntil(() => !FUIButton.isDisabledBtn));
+		Assert.Equal(fighting("101").ToString(), power());
 		PveTests2.Pick("GuardAthenaView", "103");
-		Transform models = BaseView.showViewDic["GuardAthenaView"].GetComponentInChildren<ChooseRole>().transform.Find("Content/roles/models");
+		Transform models = picker.Find("Content/roles/models");
 		System.Func<string, string> at = slot => models.Find(slot).childCount == 1 ? models.Find(slot).GetChild(0).name : "";
 		Assert.True(TestGame.RunUntil(() => at("Q1") == "103" && at("Q2") == "101", 120), at("Q1") + "," + at("Q2"));
+		Assert.Equal((fighting("101") + fighting("103")).ToString(), power());
+		// Arlen let go by his row's check mark: the power falls by his.
+		Assert.True(TestGame.RunUntil(() => !FUIButton.isDisabledBtn));
+		UICamera.Click(picker.Find("Content/role_content/Container/list").GetComponentsInChildren<RecordRole>().Single(r => r.Role.Sid == "101").transform.Find("checked").gameObject);
+		Assert.True(TestGame.RunUntil(() => at("Q2") == "", 120));
+		Assert.Equal(fighting("103").ToString(), power());
 		TestGame.Stop();
 	}
 

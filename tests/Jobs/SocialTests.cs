@@ -265,7 +265,7 @@ public class SocialTests
 		TestGame.Stop();
 	}
 
-	static RankTeamInfo[] Ranks() => BaseView.showViewDic["RankView"].GetComponentsInChildren<RankTeamInfo>().Where(r => Text(r.transform, "Name") != "").ToArray();
+	internal static RankTeamInfo[] Ranks() => BaseView.showViewDic["RankView"].GetComponentsInChildren<RankTeamInfo>().Where(r => Text(r.transform, "Name") != "").ToArray();
 
 	// The leaderboards from the main city's second row, on the power ranking.
 	static void OpenRanks(string replies = null)
@@ -273,19 +273,22 @@ public class SocialTests
 		EquipmentTests.MainCity(replies);
 		TestGame.Click("MainUIView", "secend");
 		TestGame.Click("MainUIView", "Rank");
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RankView") && Ranks().Length == 2, 600));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RankView") && Ranks().Length == 3, 600));
 	}
 
 	[Fact]
-	public void Leaderboards_open_on_the_power_ranking_with_the_players_rank_and_turn_to_the_peak_ranking()
+	public void Leaderboards_open_on_the_power_ranking_with_the_players_rank_and_power_and_turn_to_the_peak_ranking()
 	{
 		OpenRanks();
-		Assert.Equal(new[] { "Alice", "Tester" }, Ranks().Select(r => Text(r.transform, "Name")));
+		Assert.Equal(new[] { "Alice", "Bob", "Tester" }, Ranks().Select(r => Text(r.transform, "Name")));
 		Assert.Equal("9000", Text(Ranks()[0].transform, "Power/Value"));
-		Assert.Equal("My rank: 2", TestGame.Find<FUILabel>("RankView", "mRank").text);
+		// The player's row: the rank the label names, the power of all the player's heroes (as the hero bag sums them).
+		Assert.Equal("My rank: 3", TestGame.Find<FUILabel>("RankView", "mRank").text);
+		Assert.Equal("3", Text(Ranks()[2].transform, "RankNum"));
+		Assert.Equal(BagModel.inst.GetAllFighing().ToString(), Text(Ranks()[2].transform, "Power/Value"));
 		Assert.Equal("/sgame/rank/get_rank {type: 5}", ActivityTests.Sent("/sgame/rank/get_rank").Single());
 		TestGame.Click("RankView", "Peak");
-		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/rank/get_rank").Length == 2 && RankModel.inst.PeakRankData.Count == 2));
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/rank/get_rank").Length == 2 && RankModel.inst.PeakRankData.Count == 3));
 		Assert.Equal("/sgame/rank/get_rank {type: 4}", ActivityTests.Sent("/sgame/rank/get_rank")[1]);
 		TestGame.Stop();
 	}

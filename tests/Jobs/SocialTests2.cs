@@ -22,6 +22,7 @@ public class SocialTests2
 	public void Achievements_list_the_stage_rows_claimable_first_and_one_is_claimed()
 	{
 		var rows = OpenAchievements();
+		int power = BagModel.inst.GetRoleDataBySid("101").OnUpdateProp().Fighting;
 		Assert.Equal(new[] { "Stage Hunter I", "Stage Hunter II", "First Steps" }, rows.Select(r => Text(r, "name")));
 		Assert.Equal(new[] { "3/3", "3/20", "Claimed" }, rows.Select(r => ActivityTests.Plain(Text(r, "progress"))));
 		Assert.Equal("Not done", Text(rows[1], "getBtn/label"));
@@ -29,6 +30,7 @@ public class SocialTests2
 		Assert.True(TestGame.RunUntil(() => AchievementModel.inst.HadCompleteAchieveDic.ContainsKey("1001")));
 		Assert.Equal("/sgame/achievement/complete_achievement {sid: 1001}", ActivityTests.Sent("/sgame/achievement/complete_achievement").Single());
 		Assert.True(TitleModel.inst.HadGetTitle.ContainsKey("2"));
+		Assert.Equal(power + 0.2 * 200, BagModel.inst.GetRoleDataBySid("101").Fighting); // title 2: HP +200 for every hero, MaxHp weighing 0.2 (RoleDataFighting)
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["AchievementView"].GetComponentInChildren<CommonGetAwardView>() != null));
 		Assert.True(TestGame.RunUntil(() => Rows().Length == 3 && Text(Rows()[0], "name") == "Stage Hunter II"), string.Join(",", Rows().Select(r => Text(r, "name") + ":" + Text(r, "progress"))));
 		Assert.Equal(new[] { "3/20", "Claimed", "Claimed" }, Rows().Select(r => ActivityTests.Plain(Text(r, "progress"))));
