@@ -271,9 +271,9 @@ public class ActivityTests
 		Assert.Contains("type: 5", Sent("/sgame/rank/get_role_rank").Single());
 		Press("RankInfo", "find"); // the power ranking: the player's row at the rank the tab names
 		RankTeamInfo mine = null;
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RankView") && (mine = SocialTests.Ranks().FirstOrDefault(r => r.transform.Find("Name").GetComponent<UILabel>().text == UserInfoModel.inst.Nickname)) != null, 600));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RankView") && (mine = SocialTests.Ranks().FirstOrDefault(r => SocialTests.Text(r.transform, "Name") == UserInfoModel.inst.Nickname)) != null, 600));
 		Assert.Equal("My rank: 3", TestGame.Find<FUILabel>("RankView", "mRank").text);
-		Assert.Equal("3", mine.transform.Find("RankNum").GetComponent<UILabel>().text);
+		Assert.Equal("3", SocialTests.Text(mine.transform, "RankNum"));
 		TestGame.Stop();
 	}
 

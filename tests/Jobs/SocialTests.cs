@@ -238,7 +238,7 @@ public class SocialTests
 		return scroll.Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
 	}
 
-	static string Text(Transform row, string path) => row.Find(path).GetComponent<UILabel>().text;
+	internal static string Text(Transform row, string path) => row.Find(path).GetComponent<UILabel>().text;
 
 	[Fact]
 	public void Titles_list_the_owned_and_the_missing_and_another_owned_one_is_shown()
