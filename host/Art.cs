@@ -34,7 +34,8 @@ static class Art
 		{ "UI/ClimbTowerView", p => Children(p, "Content/Roles/Models/1/0", "Content/Roles/Models/2/0", "Content/Roles/Models/2/1") },
 		{ "UI/GuardAthenaView", p => { for (int i = 1; i <= 4; i++) p.Find("Herald/herald/childs/" + i);
 			Add<UISprite>(p, "AthenaSweepPreView/Content/sweepPanel/useSweepBtn/mark"); // the quick sweep's mark, its first child
-			Add<FUILabel>(p, "ChooseRole/Content/fighting/val").text = "0"; } }, // the hero picker's power: 0 with no hero (a pick adds to it)
+			Add<FUILabel>(p, "ChooseRole/Content/fighting/val").text = "0"; // the hero picker's power: 0 with no hero (a pick adds to it)
+			foreach (string slot in new[] { "H1", "H2", "Z1", "Q1", "Q2" }) Add<FUIButton>(p, "ChooseRole/Content/roles/Texture/" + slot); } }, // its places, a model slot's each: a tap lets his hero go
 		{ "UI/SharasojyuView", p => Indexed(p, "SharasojyuRevengeView/Content/productionPosition/", 10) },
 		{ "UI/BattleView", p => Indexed(p, "Content/EnemyGuardWidget/GuardNode/", 3) },
 		{ "UI/Microcosm/Nebulas/101", p => { Children(p, "nebulas/0"); FeelSlot(p); } },
@@ -187,6 +188,7 @@ static class Art
 				Named(p, "Liking", Material(), "LikingClose", Material());
 				Add<MeshRenderer>(p, "Content/RoleEffect/Bg/Dengjitisheng/Dengjitisheng/zi").materials = new[] { Material() };
 			} },
+		{ "UI/HeroRoleWidgets/RoleInfoDetail", p => StagePlus(p, "Content/Tx") }, // the details panel's hero stage marks, drawn again on each fill
 
 		// The card screens: the home's five slots (real widget roots, so that the home sets up their HomeCardItemView as in
 		// Unity), the card faces' star templates, the compose and break-down slots.

@@ -151,10 +151,12 @@ public class ArtifactTests
 	public void A_built_statue_s_part_is_upgraded_to_its_next_quality_for_gold()
 	{
 		StatueAttributeWidget w = BuiltStatue();
-		// Its temple's type is All (FeteTempleConfig): Arlen, the statue's hero, and Brisa; Arlen's power as his hero screen works it out
-		RoleData[] heroes = { BagModel.inst.GetRoleDataBySid("101"), BagModel.inst.GetRoleDataBySid("102") };
+		// Its temple's type is All (FeteTempleConfig): every hero held; their power as their hero screens work it out; the temple's power label
+		RoleData[] heroes = BagModel.inst.RoleDataList.ToArray();
 		long[] hp = heroes.Select(r => r.GetRealyValueByPropName("MaxHp")).ToArray();
-		int power = heroes[0].OnUpdateProp().Fighting;
+		int[] power = heroes.Select(r => r.OnUpdateProp().Fighting).ToArray();
+		UILabel label = BaseView.showViewDic["FeteGodView"].GetComponentInChildren<FeteTempleWidgetsView>().GetComponentInChildren<AddProp>().transform.Find("TopInfo/FightNum").GetComponent<UILabel>();
+		int templePower = label.text.Split('+')[1].ToInt();
 		Assert.Equal("Upgrade", w.transform.Find("Content/TopShow/ChangeBtn/Label").GetComponent<UILabel>().text);
 		Assert.Equal("[efdf9e]4000[-]", w.transform.Find("Content/TopShow/Money/Label").GetComponent<UILabel>().text);
 		EquipmentTests.Tap<StatueAttributeWidget>("FeteGodView", "ChangeBtn");
@@ -164,8 +166,12 @@ public class ArtifactTests
 		Assert.Equal(10000 - 4000, UserInfoModel.inst.Gold);
 		// The helmet's HP as its screen states it, +100 then +200, for each hero; power as RoleDataFighting weighs HP
 		float step = GameConfig.get<FeteStatuePartQualityConfig>("10112").growValue[0][1].ToFloat() - GameConfig.get<FeteStatuePartQualityConfig>("10111").growValue[0][1].ToFloat();
-		Assert.True(TestGame.RunUntil(() => heroes[0].Fighting == power + Mathf.RoundToInt(step * GameConfig.get<RoleDataFighting>("MaxHp").v), 120));
+		int gain = Mathf.RoundToInt(step * GameConfig.get<RoleDataFighting>("MaxHp").v);
+		Assert.True(TestGame.RunUntil(() => heroes[0].Fighting == power[0] + gain, 120));
 		Assert.Equal(hp.Select(v => v + (long)step), heroes.Select(r => r.GetRealyValueByPropName("MaxHp")));
+		// Each hero's power as the team screens read it (Brisa's too, not only Arlen's, the statue's hero); the temple's label: their gain together
+		Assert.Equal(power.Select(p => p + gain), heroes.Select(r => r.Fighting));
+		Assert.Equal("Power +" + (templePower + heroes.Sum(r => r.Fighting) - power.Sum()), label.text);
 		EquipmentTests.Tap<StatueAttributeWidget>("FeteGodView", "HelpBtn"); // the rules: FeteRuleConfig's rows
 		Assert.True(TestGame.Reads("A temple's statues add their parts' and pendants' stats to every hero of the temple's type.")); // FeteGodModel.GetFeteGodAddFixProp: by RoleConfig.feteTypes
 		TestGame.Stop();

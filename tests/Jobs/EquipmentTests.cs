@@ -396,8 +396,11 @@ public class EquipmentTests
 		OpenHub(true); // the shipped altar: Arlen at 3 stars on slot 1
 		PressAt("ArtifactMainEntryView", "Content/grid/Altar");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodsAltarView") && GodsAltarModel.inst.altarInfo != null, 600));
+		var picker = Slot1Picker();
+		// slot 1's props by Arlen's 3 stars (AltarPropertyLib slot1s3), each line its prop's name and value
+		Assert.Equal(new[] { "MaxHp HP +300" }, picker.transform.Find("Content/detailedInfo/Prop/ScrollView/Grid").Cast<Transform>().Select(t => t.name + " " + t.GetComponent<UILabel>().text));
 		// Arlen's 4th star from his picker (AltarActivationPropConfig 101: 4000 gold); up_hero type 1 raises him
-		UICamera.Click(Slot1Picker().transform.Find("Content/PropInfo/Scroll/Grid/4/State2").gameObject);
+		UICamera.Click(picker.transform.Find("Content/PropInfo/Scroll/Grid/4/State2").gameObject);
 		Tap<AltarUpgradeWidget>("GodsAltarView", "Btn");
 		Assert.True(TestGame.RunUntil(() => GodsAltarModel.inst.altarInfo.altarAllSlots[1].starCount == 4, 300));
 		Assert.Equal(6000, UserInfoModel.inst.Gold);
@@ -451,7 +454,7 @@ public class EquipmentTests
 		string arena = System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(Path.Combine(replies, "sgame/arena/get_arena_info.txt")), "%[^\n]*", "");
 		File.WriteAllText(info, File.ReadAllText(info).Replace("none,          % 2 arena", arena + ", % 2 arena"));
 		TestGame.Reply(replies, "/sgame/hero/get_hero_info", File.ReadAllText(Path.Combine(replies, "sgame/hero/get_hero_info.txt"))
-			.Replace("{\"101\",840,1000,0,0,0,[{\"101001\",1},{\"101002\",1}],0,[],[],[],[],", "{\"101\",5,5000,0,0,0,[{\"101001\",1},{\"101002\",1}],0,[],[],[]," + stole + ","));
+			.Replace("{\"101\",900,1000,0,0,0,[{\"101001\",1},{\"101002\",1}],0,[],[],[],[],", "{\"101\",5,5000,0,0,0,[{\"101001\",1},{\"101002\",1}],0,[],[],[]," + stole + ","));
 		return replies;
 	}
 

@@ -322,11 +322,11 @@ public class HeroTests
 		Assert.Equal("/sgame/hero/up_quality {sid: \"101\"}", Sent("/sgame/hero/up_quality"));
 		Assert.Equal(1, BagModel.inst.GetRoleDataBySid("101").Stage);
 		Assert.Equal(8000, UserInfoModel.inst.Gold);
-		// The popup's power and HP rise: the slots are emptied, stage 1's props (RoleStageConfig 10101: MaxHp 700) hold the pieces' 600 and more,
+		// The popup's power and HP rise: the slots are emptied, stage 1's props (RoleStageConfig 10101: MaxHp 800) hold stage 0's 100, the pieces' 600 and 100 more,
 		// and the stage gives this Arlen (who held no skill) its first skill, Strike (SkillConfig 101001: 100 power).
 		var popup = (RisesStageView)BaseView.showViewDic["RisesStageView"];
 		Assert.True(TestGame.RunUntil(() => popup.life_nextLabel.text != "", 60));
-		Assert.Equal("820 1160 -> 980 1260", popup.fight_currentLabel.text + " " + popup.life_currentLabel.text + " -> " + popup.fight_nextLabel.text + " " + popup.life_nextLabel.text);
+		Assert.Equal("880 1260 -> 1040 1360", popup.fight_currentLabel.text + " " + popup.life_currentLabel.text + " -> " + popup.fight_nextLabel.text + " " + popup.life_nextLabel.text);
 		TestGame.Stop();
 	}
 
@@ -617,19 +617,31 @@ public class HeroTests
 	[Fact]
 	public void Handbook_opens_on_the_heros_page_from_its_details()
 	{
-		OpenHero("Arlen", Player("", "\"101\",5,1500"));
+		OpenHero("Arlen", Player("{\"3101\",12}", "\"101\",5,1500", "\"102\",3,700"));
 		TestGame.Click("HeroRoleView", "BtnXq");
 		var detail = Widget<RoleInfoDetail>();
-		// The details list the hero's HP and ATK (RoleConfig's showProp) as his sums give them
-		RoleData arlen = BagModel.inst.GetRoleDataBySid("101");
-		string[] rows = { "[5F330D]HP：" + arlen.GetRealyValueByPropName("MaxHp") + "[-]", "[5F330D]ATK：" + arlen.GetRealyValueByPropName("Attack") + "[-]" };
-		Assert.True(TestGame.RunUntil(() => rows.All(t => detail.GetComponentsInChildren<UILabel>().Any(l => l.text == t)), 60));
+		// The details list the shown hero's HP and ATK (RoleConfig's showProp) as his sums give them, filled again by the arrows
+		Func<string, string[]> rows = sid => new[] { "MaxHp", "Attack" }.Select(p => (p == "MaxHp" ? "[5F330D]HP：" : "[5F330D]ATK：") + BagModel.inst.GetRoleDataBySid(sid).GetRealyValueByPropName(p) + "[-]").ToArray();
+		Func<string[]> shown = () => detail.GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
+		foreach (var (arrow, sid, other) in new[] { ("", "101", "102"), ("RBtn", "102", "101"), ("LBtn", "101", "102") })
+		{
+			if (arrow != "") TestGame.Click("HeroRoleView", arrow);
+			Assert.True(TestGame.RunUntil(() => HeroRoleModel.inst.mRoleData.Sid == sid && rows(sid).All(shown().Contains) && !rows(other).Any(shown().Contains), 60), string.Join(" ", shown()));
+		}
+		string[] before = rows("101"); // and by a star raise (10 of his 12 shards)
+		TestGame.Click("HeroRoleView", "SxBtn");
+		var raise = Widget<HeroUpStarView>().transform.Find("Content/Btn").GetComponent<FUIButton>();
+		Assert.True(TestGame.RunUntil(() => raise.OnClickCallback != null, 60));
+		UICamera.Click(raise.gameObject);
+		TestGame.Click("MessageBoxIconView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").Star == 1 && rows("101").All(shown().Contains), 120), string.Join(" ", shown()));
+		Assert.NotEqual(before, rows("101"));
 		TestGame.Click("HeroRoleView", "BtnTj");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HandBookView") && HandBookModel.s_instance.m_allRoleConfigList.Count == 7, 300));
 		Assert.Equal(eHandBookType.Hero, HandBookModel.s_instance.CurrentType);
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel").gameObject.activeSelf
 			&& BaseView.showViewDic["HandBookView"].GetComponentsInChildren<UILabel>(true).Any(l => l.text == "Fights better beside Brisa."), 30));
-		Assert.Equal("All heroes: 1", BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel/heroOwnCount").GetComponent<UILabel>().text); // Arlen alone
+		Assert.Equal("All heroes: 2", BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel/heroOwnCount").GetComponent<UILabel>().text); // Arlen and Brisa
 		Assert.Equal("Orion.Arlen", BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel/showHeroInfoPanel/Info/Name").GetComponent<UILabel>().text);
 		// The story tab: all stories, two a page (StoryConfig 1-4)
 		TestGame.Click("HandBookView", "storyButton");
@@ -1033,7 +1045,7 @@ public class HeroTests
 		// FunOpenConfig 78 opens the skill war at level 30, for a hero at his top star (7: the length of RoleConfig's StarToStone);
 		// Arlen's RoleConfig adamWar is AdamWarSkillConfig 1, level 0 to 1 for 1000 gold, 1 to 2 for 2000
 		string replies = EquipmentTests.Veteran(), heroes = Path.Combine(replies, "sgame/hero/get_hero_info.txt");
-		File.WriteAllText(heroes, File.ReadAllText(heroes).Replace("{\"101\",840,1000,0,", "{\"101\",840,1000,7,"));
+		File.WriteAllText(heroes, File.ReadAllText(heroes).Replace("{\"101\",900,1000,0,", "{\"101\",900,1000,7,"));
 		OpenHero("Arlen", replies);
 		TestGame.Click("HeroRoleView", "AdamWarBtn");
 		AdamWarWidgets row = Widget<AdamWarWidgets>();

@@ -149,6 +149,15 @@ public class LotteryTests
 		Assert.NotNull(BagModel.inst.GetRoleDataBySid("106")); // credited as the awards close
 		Assert.Equal(new[] { "Vela drew Stamina Potion x2", "Ayla drew Gold x5000" }, Log("LotteryView", "OnClickShowLogWidget"));
 		Assert.Contains("/sgame/lucky_draw/get_log_info {type: 1}", TestGame.Server.Requests);
+		// Fenna's details, at level 1: her HP and ATK as her sums give them
+		TestGame.Click("LotteryView", "closeBtn");
+		TestGame.Click("MainUIView", "RoleInfo");
+		HeroTests.PressCard("Fenna");
+		TestGame.Click("HeroRoleView", "BtnXq");
+		RoleData fenna = BagModel.inst.GetRoleDataBySid("106");
+		Transform detail = HeroTests.Widget<RoleInfoDetail>().transform;
+		Assert.True(TestGame.RunUntil(() => fenna.Lv == 1 && new[] { ("MaxHp", "HP"), ("Attack", "ATK") }.All(p => detail.GetComponentsInChildren<UILabel>()
+			.Any(l => l.name == p.Item1 && l.text == "[5F330D]" + p.Item2 + "：" + fenna.GetRealyValueByPropName(p.Item1) + "[-]")), 60));
 		TestGame.Stop();
 	}
 

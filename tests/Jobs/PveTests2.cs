@@ -37,7 +37,7 @@ public class PveTests2
 		ActivityTests.Confirm();
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView") && !TestGame.Shown("ClimbTowerView"), 900));
 		Assert.Contains("array: \"10", ActivityTests.Sent("/sgame/bloody_palace/fight").Single());
-		Assert.Equal(new[] { "104", "102" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid)); // in the order tapped: the list's, 104 (power 420) before 102 (400)
+		Assert.Equal(new[] { "104", "102" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid)); // in the order tapped: the list's, 104 (power 480) before 102 (460)
 		Assert.Equal(2, ClimbTowerModel.Inst.FightCount);
 		Assert.Equal(1, ClimbTowerModel.Inst.GetRoleRemainingFightCount("102"));
 		Assert.Equal("Defeat every enemy.", EquipmentTests.Label("BattleView", "Content/Tittle/FighterEx/show/Label"));

@@ -272,7 +272,7 @@ public class PveTests4
 	}
 
 	[Fact]
-	public void Guard_athenas_attack_with_no_hero_chosen_sends_no_fight_the_guardian_picked_after_arlen_stands_before_him_and_the_power_sums_the_picks()
+	public void Guard_athenas_attack_with_no_hero_chosen_sends_no_fight_the_guardian_picked_after_arlen_stands_before_him_the_power_sums_the_picks_and_a_tap_on_his_place_lets_arlen_go()
 	{
 		AthenaTeam();
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GuardAthenaView"].GetComponentsInChildren<RecordRole>(true).Length >= 5, 300));
@@ -292,9 +292,9 @@ public class PveTests4
 		System.Func<string, string> at = slot => models.Find(slot).childCount == 1 ? models.Find(slot).GetChild(0).name : "";
 		Assert.True(TestGame.RunUntil(() => at("Q1") == "103" && at("Q2") == "101", 120), at("Q1") + "," + at("Q2"));
 		Assert.Equal((fighting("101") + fighting("103")).ToString(), power());
-		// Arlen let go by his row's check mark: the power falls by his.
+		// Arlen let go by a tap on his place: the power falls by his.
 		Assert.True(TestGame.RunUntil(() => !FUIButton.isDisabledBtn));
-		UICamera.Click(picker.Find("Content/role_content/Container/list").GetComponentsInChildren<RecordRole>().Single(r => r.Role.Sid == "101").transform.Find("checked").gameObject);
+		UICamera.Click(picker.Find("Content/roles/Texture/Q2").gameObject);
 		Assert.True(TestGame.RunUntil(() => at("Q2") == "", 120));
 		Assert.Equal(fighting("103").ToString(), power());
 		TestGame.Stop();

@@ -163,6 +163,18 @@ public class PvpTests
 		Assert.Equal("150", Label("ArenaUIView", "myRewardDes/award/gold/val"));
 		Assert.Equal("5", Label("ArenaUIView", "myRewardDes/award/rmb/val"));
 		Assert.False(At<Transform>("ArenaUIView", "myRewardDes/noReward").gameObject.activeSelf);
+		// The arena's ranking lists the player at the arena's rank with its defence team's power
+		EquipmentTests.Tap<ArenaRulesView>("ArenaUIView", "close");
+		string[] mine = { Label("ArenaUIView", "StandPosMy/InfoRoot/Rank/RankValue"), Label("ArenaUIView", "StandPosMy/InfoRoot/Fight/FightValue") };
+		Press("ArenaUIView", "DownLeftRoot/BtnRank");
+		RankArenaInfo me = null;
+		Assert.True(TestGame.RunUntil(() =>
+		{
+			me = UnityEngine.Object.FindObjectsOfType<RankArenaInfo>().FirstOrDefault(r => SocialTests.Text(r.transform, "Name") == UserInfoModel.inst.Nickname);
+			if (me == null) UICamera.Drag(UnityEngine.Object.FindObjectOfType<RankArenaInfo>()?.gameObject, new Vector2(-100, 0)); // the list scrolled on (the blank list runs across)
+			return me != null;
+		}, 900));
+		Assert.Equal(mine, new[] { SocialTests.Text(me.transform, "RankNum"), SocialTests.Text(me.transform, "Power/Value") });
 		Done();
 	}
 
