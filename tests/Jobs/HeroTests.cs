@@ -615,7 +615,7 @@ public class HeroTests
 	}
 
 	[Fact]
-	public void Handbook_opens_on_the_heros_page_from_its_details()
+	public void The_details_panel_lists_the_shown_heros_values_through_the_arrows_and_a_star_raise_and_opens_his_handbook_page()
 	{
 		OpenHero("Arlen", Player("{\"3101\",12}", "\"101\",5,1500", "\"102\",3,700"));
 		TestGame.Click("HeroRoleView", "BtnXq");
