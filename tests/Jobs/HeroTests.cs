@@ -614,6 +614,10 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
+	/// <summary>The details panel's HP and ATK rows of the hero, as his sums give them, by the prop each label is named after.</summary>
+	internal static System.Collections.Generic.Dictionary<string, string> DetailRows(string sid) => new[] { ("MaxHp", "HP"), ("Attack", "ATK") }
+		.ToDictionary(p => p.Item1, p => "[5F330D]" + p.Item2 + "：" + BagModel.inst.GetRoleDataBySid(sid).GetRealyValueByPropName(p.Item1) + "[-]");
+
 	[Fact]
 	public void The_details_panel_lists_the_shown_heros_values_through_the_arrows_and_a_star_raise_and_opens_his_handbook_page()
 	{
@@ -621,7 +625,7 @@ public class HeroTests
 		TestGame.Click("HeroRoleView", "BtnXq");
 		var detail = Widget<RoleInfoDetail>();
 		// The details list the shown hero's HP and ATK (RoleConfig's showProp) as his sums give them, filled again by the arrows
-		Func<string, string[]> rows = sid => new[] { "MaxHp", "Attack" }.Select(p => (p == "MaxHp" ? "[5F330D]HP：" : "[5F330D]ATK：") + BagModel.inst.GetRoleDataBySid(sid).GetRealyValueByPropName(p) + "[-]").ToArray();
+		Func<string, string[]> rows = sid => DetailRows(sid).Values.ToArray();
 		Func<string[]> shown = () => detail.GetComponentsInChildren<UILabel>().Select(l => l.text).ToArray();
 		foreach (var (arrow, sid, other) in new[] { ("", "101", "102"), ("RBtn", "102", "101"), ("LBtn", "101", "102") })
 		{

@@ -154,10 +154,9 @@ public class LotteryTests
 		TestGame.Click("MainUIView", "RoleInfo");
 		HeroTests.PressCard("Fenna");
 		TestGame.Click("HeroRoleView", "BtnXq");
-		RoleData fenna = BagModel.inst.GetRoleDataBySid("106");
 		Transform detail = HeroTests.Widget<RoleInfoDetail>().transform;
-		Assert.True(TestGame.RunUntil(() => fenna.Lv == 1 && new[] { ("MaxHp", "HP"), ("Attack", "ATK") }.All(p => detail.GetComponentsInChildren<UILabel>()
-			.Any(l => l.name == p.Item1 && l.text == "[5F330D]" + p.Item2 + "：" + fenna.GetRealyValueByPropName(p.Item1) + "[-]")), 60));
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("106").Lv == 1
+			&& HeroTests.DetailRows("106").All(p => detail.GetComponentsInChildren<UILabel>().Any(l => l.name == p.Key && l.text == p.Value)), 60));
 		TestGame.Stop();
 	}
 
