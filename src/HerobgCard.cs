@@ -92,7 +92,7 @@ public class HerobgCard {
                                         // the bag, and the card switches to the new data.
                                         GameNetBase.getNet <RoleInfoNet>().RoleEquipComposite(1, mRoleConfig.Sid, null, (object uid) =>
                                         {
-                                            var roleData = new RoleData(mRoleConfig, true, false);
+                                            var roleData = new RoleData(mRoleConfig, true, true);
                                             RoleSummonConfig role = Config.get<RoleSummonConfig>(roleData.baseData.Sid);
                                             BagModel.inst.RemoveItem(role.stoneId, role.needChips);
                                             UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.money, role.goldCoinCount);

@@ -217,7 +217,7 @@ public class SignInModel : BaseModel, IIconTips
                     {
                         string roleSid = arr.Value[1].getValueString();
                         int star = Utils.StrToInt(arr.Value[2].getValueString());
-                        var roleData = new RoleData(GameConfig.get<RoleConfig>(roleSid), true, false);
+                        var roleData = new RoleData(GameConfig.get<RoleConfig>(roleSid), true, !BagModel.inst.RoleDataSidDic.ContainsKey(roleSid));
                         // A star value of zero or less falls back to the role's configured
                         // original star.
                         roleData.Star = star <= 0 ? roleData.baseData.originalStar : star;
@@ -282,7 +282,7 @@ public class SignInModel : BaseModel, IIconTips
                     {
                         string roleSid = arr.Value[1].getValueString();
                         int star = Utils.StrToInt(arr.Value[2].getValueString());
-                        var roleData = new RoleData(GameConfig.get<RoleConfig>(roleSid), true, false);
+                        var roleData = new RoleData(GameConfig.get<RoleConfig>(roleSid), true, !BagModel.inst.RoleDataSidDic.ContainsKey(roleSid));
                         roleData.Star = star <= 0 ? roleData.baseData.originalStar : star;
                         BagModel.inst.AddRoleByRoleData(roleData, false);
                         roleData.OnUpdateProp(Def.ePropType.All);

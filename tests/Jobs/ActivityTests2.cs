@@ -74,7 +74,7 @@ public class ActivityTests2
 	public void Sign_in_signs_today_once_and_a_later_day_waits()
 	{
 		const string V = "SignInView";
-		OpenFromSecondRow("SignIn", V);
+		OpenFromSecondRow("SignIn", V, Replies("/sgame/checkin/checkin", "[{prop,1001,2},{hero,106,0}]"));
 		Assert.Equal("Not signed in today", Text("Title", "Label", V));
 		Assert.Equal("0/5", Text("TotalSignReward", "CountLabel", V));
 		Assert.Equal(31, Day(1).parent.childCount);
@@ -82,6 +82,9 @@ public class ActivityTests2
 		UICamera.Click(Day(1).gameObject);
 		SentOnce("/sgame/checkin/checkin");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("1001").count == 7));
+		// and a new hero, Fenna, with her stage row's HP and ATK (RoleStageConfig 10600) and a gold draw's power
+		Assert.Equal(new[] { "[5F330D]HP：100[-]", "[5F330D]ATK：20[-]" }, HeroTests.DetailRows("106").Values);
+		Assert.Equal(360, BagModel.inst.GetRoleDataBySid("106").Fighting);
 		Assert.Equal("Signed in today", Text("Title", "Label", V));
 		Assert.Equal("1/5", Text("TotalSignReward", "CountLabel", V));
 		Assert.True(Day(1).Find("Finished").gameObject.activeSelf);

@@ -112,13 +112,13 @@ public class ArtifactTests
 		TestGame.Stop();
 	}
 
-	/// <summary>A level 38 player whose Statue of Seiya has its helmet bought (quality 1 of 2): its statue panel, tapped in the temple.</summary>
-	static StatueAttributeWidget BuiltStatue()
+	/// <summary>A level 38 player with these diamonds whose Statue of Seiya has its helmet bought (quality 1 of 2): its statue panel, tapped in the temple.</summary>
+	static StatueAttributeWidget BuiltStatue(int rmb = 500)
 	{
 		EquipmentTests.EnterTemple(false, r =>
 		{
-			string v = EquipmentTests.Veteran(), info = "sgame/role/get_user_info.txt";
-			File.Copy(Path.Combine(v, "sgame/role/get_user.txt"), Path.Combine(r, "sgame/role/get_user.txt"), true);
+			string v = EquipmentTests.Veteran(), info = "sgame/role/get_user_info.txt", user = "sgame/role/get_user.txt";
+			File.WriteAllText(Path.Combine(r, user), File.ReadAllText(Path.Combine(v, user)).Replace(" 500,", " " + rmb + ","));
 			File.WriteAllText(Path.Combine(r, info), File.ReadAllText(Path.Combine(v, info)).Replace("[],            % 9 ", "[{1,[{101,[{1011,1}]}]}], % 9 "));
 		});
 		EquipmentTests.Tap<StatueItem>("FeteGodView", "Tex");
@@ -147,10 +147,10 @@ public class ArtifactTests
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void A_built_statue_s_part_is_upgraded_to_its_next_quality_for_gold()
+	[Theory, InlineData(4500), InlineData(500)]
+	public void A_built_statue_s_part_is_upgraded_to_its_next_quality_for_diamonds(int rmb)
 	{
-		StatueAttributeWidget w = BuiltStatue();
+		StatueAttributeWidget w = BuiltStatue(rmb);
 		// Its temple's type is All (FeteTempleConfig): every hero held; their power as their hero screens work it out; the temple's power label
 		RoleData[] heroes = BagModel.inst.RoleDataList.ToArray();
 		long[] hp = heroes.Select(r => r.GetRealyValueByPropName("MaxHp")).ToArray();
@@ -158,12 +158,20 @@ public class ArtifactTests
 		UILabel label = BaseView.showViewDic["FeteGodView"].GetComponentInChildren<FeteTempleWidgetsView>().GetComponentInChildren<AddProp>().transform.Find("TopInfo/FightNum").GetComponent<UILabel>();
 		int templePower = label.text.Split('+')[1].ToInt();
 		Assert.Equal("Upgrade", w.transform.Find("Content/TopShow/ChangeBtn/Label").GetComponent<UILabel>().text);
-		Assert.Equal("[efdf9e]4000[-]", w.transform.Find("Content/TopShow/Money/Label").GetComponent<UILabel>().text);
+		Assert.Equal((rmb < 4000 ? "[d91d1d]" : "[efdf9e]") + "4000[-]", w.transform.Find("Content/TopShow/Money/Label").GetComponent<UILabel>().text);
 		EquipmentTests.Tap<StatueAttributeWidget>("FeteGodView", "ChangeBtn");
+		if (rmb < 4000) // too few diamonds: the recharge box, nothing sent
+		{
+			Assert.True(TestGame.Reads("Not enough diamonds.") && TestGame.Shown("MessageBoxView"));
+			Assert.Empty(ActivityTests.Sent("/sgame/sacrifice/buy_statue_parts"));
+			TestGame.Stop();
+			return;
+		}
+		Assert.True(TestGame.Reads("Spend 4000 diamonds?"));
 		ActivityTests.Confirm();
 		Assert.True(TestGame.RunUntil(() => FeteGodModel.inst.GetStatueWithId("101").GetPartData("1011").Quality == 2, 300));
 		Assert.Equal(new[] { "/sgame/sacrifice/buy_statue_parts {temple_id: 1, statue_id: 101, parts_id: 1011, type: 1}" }, ActivityTests.Sent("/sgame/sacrifice/buy_statue_parts"));
-		Assert.Equal(10000 - 4000, UserInfoModel.inst.Gold);
+		Assert.Equal((10000L, rmb - 4000L), (UserInfoModel.inst.Gold, UserInfoModel.inst.RMB));
 		// The helmet's HP as its screen states it, +100 then +200, for each hero; power as RoleDataFighting weighs HP
 		float step = GameConfig.get<FeteStatuePartQualityConfig>("10112").growValue[0][1].ToFloat() - GameConfig.get<FeteStatuePartQualityConfig>("10111").growValue[0][1].ToFloat();
 		int gain = Mathf.RoundToInt(step * GameConfig.get<RoleDataFighting>("MaxHp").v);

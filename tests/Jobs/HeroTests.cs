@@ -133,10 +133,18 @@ public class HeroTests
 	[Fact]
 	public void A_hero_with_enough_shards_is_summoned_from_its_card()
 	{
-		Summon("Brisa", "102", "\"101\",5,1500");
+		Summon("Brisa", "102", "\"103\",5,1500");
 		Assert.Equal("/sgame/equipment/equip_compound {num: 1, sid: 102}", Sent("/sgame/equipment/equip_compound"));
 		Assert.Equal(5, BagModel.inst.GetItemBySid("3102").count);
 		Assert.Equal(5000, UserInfoModel.inst.Gold);
+		// Her details and power as from a gold draw: her stage row's HP and ATK (RoleStageConfig 10200; Corvin, not Arlen, so no bond adds)
+		Assert.Equal("Lyra.Brisa", LotteryTests.TapShowcase(2));
+		PressCard("Brisa");
+		TestGame.Click("HeroRoleView", "BtnXq");
+		var detail = Widget<RoleInfoDetail>();
+		Assert.Equal(new[] { "[5F330D]HP：100[-]", "[5F330D]ATK：20[-]" }, DetailRows("102").Values);
+		Assert.True(TestGame.RunUntil(() => DetailRows("102").Values.All(detail.GetComponentsInChildren<UILabel>().Select(l => l.text).Contains), 60));
+		Assert.Equal("360", Label(Widget<HeroRoleInfo>(), "FightingLabel"));
 		TestGame.Stop();
 	}
 

@@ -41,14 +41,14 @@ public class PveTests
 	[Fact]
 	public void The_statistics_of_a_won_fight_list_each_hero_with_the_damage_dealt_then_taken()
 	{
-		BattleTests.Fight(new[] { "101", "102" });
+		BattleTests.Fight(new[] { "101", "102", "106" }); // Fenna from her own battle row
 		TestGame.Click("GameOverView", "Jump");
 		TestGame.Click("GameOverView", "data");
 		Transform[] mine = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FightDataView") && (mine = TestGame.Find<UIGrid>("FightDataView", "my").transform.Cast<Transform>().ToArray()).Length > 0));
-		Assert.Equal(new[] { "h101", "h102" }, mine.Select(t => t.name).OrderBy(n => n));
+		Assert.Equal(new[] { "h101", "h102", "h106" }, mine.Select(t => t.name).OrderBy(n => n));
 		Assert.Equal("Damage dealt (my team)", TestGame.Find<FUILabel>("FightDataView", "myTitle").text);
-		Assert.True(mine.Sum(t => t.Find("harm").GetComponent<FUIProgress>().Value) > 0);
+		Assert.All(mine, t => Assert.True(t.Find("harm").GetComponent<FUIProgress>().Value > 0));
 		TestGame.Click("FightDataView", "RightButtonSprite");
 		Assert.Equal("Damage taken (my team)", TestGame.Find<FUILabel>("FightDataView", "myTitle").text);
 		TestGame.Stop();

@@ -142,6 +142,7 @@ public class PvpTests
 	{
 		Arena();
 		Assert.Equal("Rival One", Label("ArenaUIView", Opponent1 + "Name"));
+		var levels = new[] { 1, 2, 3 }.ToDictionary(i => Label("ArenaUIView", "StandPos" + i + "/InfoRoot/Name"), i => Label("ArenaUIView", "StandPos" + i + "/InfoRoot/Level"));
 		Assert.Equal("38", Label("ArenaUIView", Opponent1 + "Rank/RankValue"));
 		Assert.Equal("Rival Three", Label("ArenaUIView", "CenterRoot/StandPosRoot/StandPos3/InfoRoot/Name"));
 		Assert.Equal("40", Label("ArenaUIView", "CenterRoot/StandPosRoot/StandPosMy/InfoRoot/Rank/RankValue"));
@@ -168,13 +169,18 @@ public class PvpTests
 		string[] mine = { Label("ArenaUIView", "StandPosMy/InfoRoot/Rank/RankValue"), Label("ArenaUIView", "StandPosMy/InfoRoot/Fight/FightValue") };
 		Press("ArenaUIView", "DownLeftRoot/BtnRank");
 		RankArenaInfo me = null;
+		System.Collections.Generic.Dictionary<string, string> rivals = null; // the arena's opponents' rows: name, level
 		Assert.True(TestGame.RunUntil(() =>
 		{
-			me = UnityEngine.Object.FindObjectsOfType<RankArenaInfo>().FirstOrDefault(r => SocialTests.Text(r.transform, "Name") == UserInfoModel.inst.Nickname);
-			if (me == null) UICamera.Drag(UnityEngine.Object.FindObjectOfType<RankArenaInfo>()?.gameObject, new Vector2(-100, 0)); // the list scrolled on (the blank list runs across)
-			return me != null;
+			var rows = UnityEngine.Object.FindObjectsOfType<RankArenaInfo>();
+			me = rows.FirstOrDefault(r => SocialTests.Text(r.transform, "Name") == UserInfoModel.inst.Nickname);
+			rivals = rows.Where(r => levels.ContainsKey(SocialTests.Text(r.transform, "Name")))
+				.ToDictionary(r => SocialTests.Text(r.transform, "Name"), r => r.GetComponentInChildren<CommonUserHead>().transform.Find("lv").GetComponent<UILabel>().text);
+			if (me == null || rivals.Count < 3) UICamera.Drag(rows.FirstOrDefault()?.gameObject, new Vector2(-100, 0)); // the list scrolled on (the blank list runs across)
+			return me != null && rivals.Count == 3;
 		}, 900));
 		Assert.Equal(mine, new[] { SocialTests.Text(me.transform, "RankNum"), SocialTests.Text(me.transform, "Power/Value") });
+		Assert.Equal(levels, rivals); // and the arena's opponents at the arena screen's levels
 		Done();
 	}
 
