@@ -143,7 +143,7 @@ public class HeroTests
 		TestGame.Click("HeroRoleView", "BtnXq");
 		var detail = Widget<RoleInfoDetail>();
 		Assert.Equal(new[] { "[5F330D]HP：100[-]", "[5F330D]ATK：20[-]" }, DetailRows("102").Values);
-		Assert.True(TestGame.RunUntil(() => DetailRows("102").Values.All(detail.GetComponentsInChildren<UILabel>().Select(l => l.text).Contains), 60));
+		Assert.True(TestGame.RunUntil(() => ListsDetails(detail, "102"), 60));
 		Assert.Equal("360", Label(Widget<HeroRoleInfo>(), "FightingLabel"));
 		TestGame.Stop();
 	}
@@ -626,6 +626,9 @@ public class HeroTests
 	internal static System.Collections.Generic.Dictionary<string, string> DetailRows(string sid) => new[] { ("MaxHp", "HP"), ("Attack", "ATK") }
 		.ToDictionary(p => p.Item1, p => "[5F330D]" + p.Item2 + "：" + BagModel.inst.GetRoleDataBySid(sid).GetRealyValueByPropName(p.Item1) + "[-]");
 
+	/// <summary>Whether the details panel shows the hero's <see cref="DetailRows"/>, each on the label named after its prop.</summary>
+	internal static bool ListsDetails(RoleInfoDetail detail, string sid) => DetailRows(sid).All(p => detail.GetComponentsInChildren<UILabel>().Any(l => l.name == p.Key && l.text == p.Value));
+
 	[Fact]
 	public void The_details_panel_lists_the_shown_heros_values_through_the_arrows_and_a_star_raise_and_opens_his_handbook_page()
 	{
@@ -638,7 +641,7 @@ public class HeroTests
 		foreach (var (arrow, sid, other) in new[] { ("", "101", "102"), ("RBtn", "102", "101"), ("LBtn", "101", "102") })
 		{
 			if (arrow != "") TestGame.Click("HeroRoleView", arrow);
-			Assert.True(TestGame.RunUntil(() => HeroRoleModel.inst.mRoleData.Sid == sid && rows(sid).All(shown().Contains) && !rows(other).Any(shown().Contains), 60), string.Join(" ", shown()));
+			Assert.True(TestGame.RunUntil(() => HeroRoleModel.inst.mRoleData.Sid == sid && ListsDetails(detail, sid) && !rows(other).Any(shown().Contains), 60), string.Join(" ", shown()));
 		}
 		string[] before = rows("101"); // and by a star raise (10 of his 12 shards)
 		TestGame.Click("HeroRoleView", "SxBtn");
@@ -646,7 +649,7 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => raise.OnClickCallback != null, 60));
 		UICamera.Click(raise.gameObject);
 		TestGame.Click("MessageBoxIconView", "Btn2");
-		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").Star == 1 && rows("101").All(shown().Contains), 120), string.Join(" ", shown()));
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").Star == 1 && ListsDetails(detail, "101"), 120), string.Join(" ", shown()));
 		Assert.NotEqual(before, rows("101"));
 		TestGame.Click("HeroRoleView", "BtnTj");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HandBookView") && HandBookModel.s_instance.m_allRoleConfigList.Count == 7, 300));

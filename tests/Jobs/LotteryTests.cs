@@ -154,9 +154,8 @@ public class LotteryTests
 		TestGame.Click("MainUIView", "RoleInfo");
 		HeroTests.PressCard("Fenna");
 		TestGame.Click("HeroRoleView", "BtnXq");
-		Transform detail = HeroTests.Widget<RoleInfoDetail>().transform;
-		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("106").Lv == 1
-			&& HeroTests.DetailRows("106").All(p => detail.GetComponentsInChildren<UILabel>().Any(l => l.name == p.Key && l.text == p.Value)), 60));
+		var detail = HeroTests.Widget<RoleInfoDetail>();
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("106").Lv == 1 && HeroTests.ListsDetails(detail, "106"), 60));
 		TestGame.Stop();
 	}
 
