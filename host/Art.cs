@@ -44,7 +44,7 @@ static class Art
 		// Lineups and team slots.
 		{ "UI/FaceBookShare/LineupShareWidgets", p => { Indexed(p, "Content/3dRoot/RoleRoot/", 5); // the lineup share's five slots: a hero's stand and
 			for (int i = 0; i < 5; i++) Children(p, "Content/2dRoot/info/" + i + "/left"); } },        // its info entry (the name under its first child)
-		{ "UI/GodsAltar/AltarChooseRoleWidget", p => Add<FUIScrollView>(p, "Content/role_content/Container/list").lineCount = 5 }, // a slot's picker: a row for each of five heroes
+		{ "UI/GodsAltar/AltarChooseRoleWidget", p => Add<FUIScrollView>(p, "Content/role_content/Container/list").lineCount = 7 }, // a slot's picker: a row for each of the seven heroes a player can hold
 		{ "UI/GodTrial/FBTeamWidget", p =>
 			{
 				for (int i = 0; i < 4; i++) Children(p, "Content/Recomend/Teams/" + i + "/BG/TouXiang/0", "Content/Recomend/Teams/" + i + "/BG/TouXiang/1", "Content/Recomend/Teams/" + i + "/BG/TouXiang/2");

@@ -60,6 +60,7 @@ public class TeamServerWarGroupRecordView : BaseViewWidgets
     protected override void Start()
     {
         base.Start();
+        BaseView.LockUI(this + " -> Start", false); // the opener's lock, held until this list is laid out
 
         mDay1Btn.OnClickCallback = OnDay1Click;
         mDay2Btn.OnClickCallback = OnDay2Click;

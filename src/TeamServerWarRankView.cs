@@ -56,6 +56,7 @@ public class TeamServerWarRankView : BaseViewWidgets
     protected override void Start()
     {
         base.Start();
+        BaseView.LockUI(this + " -> Start", false); // the opener's lock, held until this list is laid out
 
         mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem, false, false);
         mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem, false, false);

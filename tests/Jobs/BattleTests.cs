@@ -111,7 +111,7 @@ public class BattleTests
 	[Fact]
 	public void A_single_hero_is_too_weak_and_loses_and_the_fight_after_it_runs_like_the_first()
 	{
-		Fight(new[] { "101" }, owned: new[] { "101", "102" });
+		Fight(new[] { "105" }, owned: new[] { "102", "105" }); // Eldric alone heals but deals no damage: lost on time
 		Assert.Equal(0, BattleSceneManager.inst.GameOverCamp);
 		Assert.NotEmpty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameFailView>(true));
 		Assert.Empty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true));
@@ -123,7 +123,7 @@ public class BattleTests
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 900));
 		string log = TestGame.Logged(() =>
 		{
-			Attack(new[] { "101", "102" }, 2, true);
+			Attack(new[] { "102", "105" }, 2, true);
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		});
 		Assert.DoesNotContain("Exception", log);

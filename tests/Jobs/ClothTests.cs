@@ -17,7 +17,7 @@ public class ClothTests
 	}
 
 	/// <summary>Presses a part of the garb (slots 1-6 of the garb's picture).</summary>
-	static void Part(ClothView cloth, int slot)
+	internal static void Part(ClothView cloth, int slot)
 	{
 		FUIButton b = null;
 		Assert.True(TestGame.RunUntil(() => (b = cloth.GetComponentsInChildren<FUIButton>(true)

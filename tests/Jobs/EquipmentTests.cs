@@ -384,7 +384,7 @@ public class EquipmentTests
 			Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GodsAltarView"].transform.Find("Content/RolesRoot/1/Base").GetComponent<BoxCollider>().enabled, 300)); // once the stars' change has played
 			PressAt("GodsAltarView", "Content/RolesRoot/1/Base");
 			Assert.True(TestGame.RunUntil(() => (picker = BaseView.showViewDic["GodsAltarView"].GetComponentInChildren<AltarChooseRoleWidget>()) != null
-				&& picker.GetComponentsInChildren<AltarHeroHead>().Count(h => h.transform.parent.name == "list") == 5, 300)); // heroes 101-105
+				&& picker.GetComponentsInChildren<AltarHeroHead>().Count(h => h.transform.parent.name == "list") == BagModel.inst.RoleDataList.Count, 300)); // every hero held
 		});
 		Assert.DoesNotContain("Exception", log);
 		return picker;
@@ -393,7 +393,7 @@ public class EquipmentTests
 	[Fact]
 	public void The_altar_s_slot_takes_each_hero_picked_from_a_picker_showing_a_4_star_hero()
 	{
-		OpenHub(true); // the shipped altar: Arlen at 3 stars on slot 1
+		OpenHub(true, r => FennaAndAster(r, 5000, 10500)); // the shipped altar: Arlen at 3 stars on slot 1; Fenna at level 10 and Aster at 15 held too
 		PressAt("ArtifactMainEntryView", "Content/grid/Altar");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodsAltarView") && GodsAltarModel.inst.altarInfo != null, 600));
 		var picker = Slot1Picker();
@@ -409,6 +409,16 @@ public class EquipmentTests
 		PutOnSlot1("101", 4);
 		Assert.Equal(new[] { "/sgame/altar/up_hero {array: \"1,101\", type: \"1\"}", "/sgame/altar/up_hero {array: \"1,102\", type: \"0\"}", "/sgame/altar/up_hero {array: \"1,103\", type: \"0\"}", "/sgame/altar/up_hero {array: \"1,101\", type: \"0\"}" },
 			TestGame.Server.Requests.Where(q => q.StartsWith("/sgame/altar/up_hero")));
+		// Fenna and Aster, as the others, stand on it with no stars and take their first from their picker (AltarActivationPropConfig 106, 1000: 1000 gold)
+		foreach (string hero in new[] { "106", "1000" })
+		{
+			PutOnSlot1(hero, 0);
+			UICamera.Click(Slot1Picker().transform.Find("Content/PropInfo/Scroll/Grid/1/State2").gameObject);
+			Tap<AltarUpgradeWidget>("GodsAltarView", "Btn");
+			Assert.True(TestGame.RunUntil(() => GodsAltarModel.inst.altarInfo.altarAllSlots[1].starCount == 1, 300));
+			Assert.Equal("/sgame/altar/up_hero {array: \"1," + hero + "\", type: \"1\"}", TestGame.Server.Requests.Last(q => q.StartsWith("/sgame/altar/up_hero")));
+		}
+		Assert.Equal(6000 - 2 * 1000, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}
 
@@ -422,18 +432,18 @@ public class EquipmentTests
 		TestGame.Stop();
 	}
 
-	/// <summary>The cloth tab of Arlen's hero screen, from the hero bag of the main city.</summary>
-	internal static ClothView OpenCloth(string replies = null)
+	/// <summary>The cloth tab of a hero's (Arlen's) hero screen, from the hero bag of the main city.</summary>
+	internal static ClothView OpenCloth(string replies = null, string hero = "Arlen")
 	{
 		MainCity(replies);
 		TestGame.Click("MainUIView", "RoleInfo");
-		HeroTests.PressCard("Arlen");
+		HeroTests.PressCard(hero);
 		TestGame.RunUntil(() => false, 30); // the hero screen's tabs take clicks 0.4 s after it opens
 		TestGame.Click("HeroRoleView", "BtnCloth");
 		ClothView cloth = null;
 		Assert.True(TestGame.RunUntil(() => (cloth = BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<ClothView>().FirstOrDefault()) != null
 			&& cloth.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "Info" && l.text == "Opens at hero level 10"), 300));
-		Assert.Contains(cloth.GetComponentsInChildren<UILabel>(true), l => l.name == "Name" && l.text == "Arlen Garb");
+		Assert.Contains(cloth.GetComponentsInChildren<UILabel>(true), l => l.name == "Name" && l.text == hero + " Garb");
 		return cloth;
 	}
 
@@ -458,18 +468,42 @@ public class EquipmentTests
 		return replies;
 	}
 
-	[Fact]
-	public void A_level_10_hero_makes_the_garb_pieces_the_server_grants()
+	/// <summary>The hero list of <paramref name="replies"/> with Fenna and Aster added at these exps (5000: level 10, 10500: 15), each with her two skills.</summary>
+	internal static string FennaAndAster(string replies, int fenna, int aster)
 	{
-		string replies = ArlenAt10();
-		TestGame.Reply(replies, "/sgame/cloth/activate_cloth", "[{\"110101\",ok},{\"110102\",ok}]"); // the server makes two of the six asked
-		ClothView cloth = OpenCloth(replies);
+		string heroes = Path.Combine(replies, "sgame/hero/get_hero_info.txt");
+		File.WriteAllText(heroes, File.ReadAllText(heroes).Replace("}}}", "},\n" + string.Join(",\n", new[] { ("106", fenna), ("1000", aster) }
+			.Select(h => "{\"" + h.Item1 + "\",5," + h.Item2 + ",0,0,0,[{\"101001\",1},{\"101002\",1}],0,[],[],[],[],0,[],[]}")) + "}}"));
+		return replies;
+	}
+
+	[Theory, InlineData("Arlen", "101", "1101"), InlineData("Fenna", "106", "1106"), InlineData("Aster", "1000", "1100")]
+	public void A_level_10_hero_makes_the_garb_pieces_the_server_grants(string name, string sid, string garb)
+	{
+		// Fenna and Aster at level 10 (exp 5000) beside the shipped heroes
+		string replies = FennaAndAster(ArlenAt10(), 5000, 5000);
+		TestGame.Reply(replies, "/sgame/cloth/activate_cloth", "[{\"$sid.1\",ok},{\"$sid.2\",ok}]"); // the server makes two of the six asked
+		ClothView cloth = OpenCloth(replies, name);
+		// The hero screen shows the power it works out for the hero, in place of the reply's 5
+		long power = BagModel.inst.GetRoleDataBySid(sid).Fighting;
+		Assert.NotEqual(5, power);
+		Assert.Equal(power.ToString(), HeroTests.Label(HeroTests.Widget<HeroRoleInfo>(), "FightingLabel"));
+		// Its first part pressed names its piece on a make panel, whose arrow opens the next part's (StolePieceConfig <garb>01-06)
+		ClothTests.Part(cloth, 1);
+		System.Func<string> piece = () => cloth.GetComponentsInChildren<ClothActiveView>().LastOrDefault()?.GetComponentsInChildren<UILabel>().FirstOrDefault(l => l.name == "StolePieceName")?.text;
+		Assert.Equal(new[] { "Helm", "Cloak", "Mail", "Gloves", "Belt", "Boots" }.Select(p => "Make " + name + " " + p), Enumerable.Range(1, 6).Select(slot =>
+		{
+			if (slot > 1) Tap<ClothActiveView>("HeroRoleView", "RightButton");
+			Assert.True(TestGame.RunUntil(() => piece() != null, 60));
+			return piece();
+		}));
 		Tap<ClothZhiZuoView>("HeroRoleView", "Btn");
 		Tap<ClothOneKeyMakeView>("HeroRoleView", "BtnCompse");
 		TestGame.Click("MessageBoxView", "Btn2");
 		Assert.True(Tip("Made!"));
 		// Each piece is checked alone against the 20 threads, so all six are asked for; the reply makes two, which use up the threads.
-		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/cloth/activate_cloth") && q.Contains("clothsid: 1101") && q.Contains("sid: \"110101,110102,110103,110104,110105,110106\""));
+		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/cloth/activate_cloth") && q.Contains("clothsid: " + garb)
+			&& q.Contains("sid: \"" + string.Join(",", Enumerable.Range(1, 6).Select(i => garb + "0" + i)) + "\""));
 		Assert.Null(BagModel.inst.GetItemBySid("2001"));
 		TestGame.Stop();
 	}

@@ -33,7 +33,7 @@ public class HeroTests
 
 	static HeroBgCardInfoItemView Card(string name) => Cards().First(c => Label(c, "Name") == name);
 
-	static string Label(Component c, string name) => c.GetComponentsInChildren<UILabel>(true).FirstOrDefault(l => l.name == name)?.text;
+	internal static string Label(Component c, string name) => c.GetComponentsInChildren<UILabel>(true).FirstOrDefault(l => l.name == name)?.text;
 
 	/// <summary>Presses a hero's card in the hero bag once it takes clicks: the bag makes one card a frame, and a card's Start sets its button's callback.</summary>
 	internal static void PressCard(string name)
@@ -119,10 +119,10 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	/// <summary>A hero summoned from its card with 25 shards (RoleSummonConfig: 20 shards, 5000 gold) beside these heroes.</summary>
+	/// <summary>A hero summoned from its card with 25 shards (RoleSummonConfig: 20 shards, 5000 gold) and <see cref="StagePieces"/> beside these heroes.</summary>
 	static void Summon(string name, string sid, params string[] heroes)
 	{
-		OpenHeroBag(Player("{\"" + (int.Parse(sid) + 3000) + "\",25}", heroes));
+		OpenHeroBag(Player("{\"" + (int.Parse(sid) + 3000) + "\",25}," + StagePieces, heroes));
 		UICamera.Click(Card(name).transform.Find("HeroBgCardItemView").gameObject);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
 		Assert.Equal("X5000", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_ConditionNum.text);
@@ -145,6 +145,7 @@ public class HeroTests
 		Assert.Equal(new[] { "[5F330D]HP：100[-]", "[5F330D]ATK：20[-]" }, DetailRows("102").Values);
 		Assert.True(TestGame.RunUntil(() => ListsDetails(detail, "102"), 60));
 		Assert.Equal("360", Label(Widget<HeroRoleInfo>(), "FightingLabel"));
+		RaisesSkillAndStage("102", "1020");
 		TestGame.Stop();
 	}
 
@@ -370,19 +371,56 @@ public class HeroTests
 		File.WriteAllText(file, File.ReadAllText(file).Replace(" 10,             % 16", " " + points + ",             % 16"));
 		TestGame.Reply(replies, "/sgame/storage/get_buy_skill_point", bought);
 		OpenHero("Arlen", replies);
+		return SkillTab("1010");
+	}
+
+	/// <summary>The shown hero's skill tab: its rows of RoleConfig's three skills (ids starting with prefix), once each takes clicks.</summary>
+	static HeroSkillItem[] SkillTab(string prefix)
+	{
 		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
 		TestGame.Click("HeroRoleView", "BtnSkill");
 		HeroSkillItem[] rows = null;
-		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<HeroSkillItem>().Where(r => r.name.StartsWith("1010")).ToArray()).Length == 2
+		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<HeroSkillItem>().Where(r => r.name.StartsWith(prefix)).ToArray()).Length == 3
 			&& rows.All(r => r.transform.Find("BtnUp").GetComponent<FUIButton>().OnClickCallback != null), 120));
 		return rows;
+	}
+
+	/// <summary>Stage 0's six pieces (RoleStageConfig x00: 3001-3006), for the bag.</summary>
+	internal const string StagePieces = "{\"3001\",1},{\"3002\",1},{\"3003\",1},{\"3004\",1},{\"3005\",1},{\"3006\",1}";
+
+	/// <summary>On the hero screen of a hero gained in play (built from its RoleConfig row), with <see cref="StagePieces"/> in the bag: its skill tab lists
+	/// its skills by name, the awakening one locked as on a held hero's tab, and Strike rises for 100 gold; the stage button wears the pieces, and
+	/// pressed again and confirmed raises the stage once for its 2000 gold.</summary>
+	internal static void RaisesSkillAndStage(string sid, string prefix)
+	{
+		var rows = SkillTab(prefix);
+		Assert.Equal(new[] { "Strike", "Burst", "Awakened Strike" }, rows.Select(r => Label(r, "Name")));
+		Assert.Equal(new[] { false, false, true }, rows.Select(r => r.transform.Find("Lock").gameObject.activeSelf));
+		long gold = UserInfoModel.inst.Gold;
+		UICamera.Click(rows[0].transform.Find("BtnUp").gameObject);
+		Assert.Equal("Lv.2", Label(rows[0], "Lv"));
+		Assert.Equal(gold - 100, UserInfoModel.inst.Gold);
+		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the level-up's refresh
+		TestGame.Click("HeroRoleView", "BtnAdvanced");
+		TestGame.Click("HeroRoleView", "Btn");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid(sid).equips[5] == "3006", 120));
+		gold = UserInfoModel.inst.Gold; // as hero/skills_up's reply, sent on leaving the tab, gives it
+		TestGame.Click("HeroRoleView", "Btn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RisesStageView"), 300));
+		Assert.Equal(1, BagModel.inst.GetRoleDataBySid(sid).Stage);
+		Assert.Equal(gold - 2000, UserInfoModel.inst.Gold);
+		Assert.Single(TestGame.Server.Requests, q => q.StartsWith("/sgame/hero/up_quality "));
 	}
 
 	[Fact]
 	public void A_skill_levels_up_for_gold_and_a_point_and_is_sent_on_leaving()
 	{
-		// The shipped Arlen (exp 1000: level 5) holds his two skills at level 1.
-		var strike = OpenSkills(hero: null).Single(r => r.name == "101001");
+		// The shipped Arlen (exp 1000: level 5) holds his two skills at level 1; his awakening skill, not held, is listed locked.
+		var rows = OpenSkills(hero: null);
+		Assert.True(rows.Single(r => r.name == "101003").transform.Find("Lock").gameObject.activeSelf);
+		var strike = rows.Single(r => r.name == "101001");
 		Assert.Equal("Strike", Label(strike, "Name"));
 		Assert.Equal("100", Label(strike, "GoldLabel"));
 		int power = BagModel.inst.GetRoleDataBySid("101").Fighting;
@@ -671,6 +709,24 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => (cards = BaseView.showViewDic["HandBookView"].GetComponentInChildren<HandBookRoleEquipCardView>()) != null
 			&& cards.transform.Find("Root").childCount == 3, 120));
 		Assert.Equal(new[] { "Flame Card", "Frost Card", "Storm Card" }, cards.transform.Find("Root").Cast<Transform>().Select(c => Label(c, "Name")));
+		// Back to the city, the handbook's list: Eldric's, Fenna's and Aster's pages show their bond lines (RoleJiBanConfig) as Arlen's does
+		TestGame.Click("HandBookView", "Return");
+		TestGame.Click("HeroRoleView", "BackBtn");
+		TestGame.Click("HeroBgView", "BtnBack");
+		TestGame.Click("MainUIView", "secend");
+		TestGame.Click("MainUIView", "HandBook");
+		TestGame.Click("HandBookView", "heroButton"); // it opens on the tab last shown
+		Transform page = BaseView.showViewDic["HandBookView"].transform.Find("Content/heroPanel/showHeroInfoPanel");
+		foreach (var (name, with) in new[] { ("Eldric", "Aster"), ("Fenna", "Aster"), ("Aster", "Fenna and Eldric") })
+		{
+			HandBookHeroItem tile = null;
+			Assert.True(TestGame.RunUntil(() => (tile = page.parent.GetComponentsInChildren<HandBookHeroItem>().FirstOrDefault(t => t.m_heroName.text == name)) != null && TestGame.InputOn(), 300), name);
+			UICamera.Click(tile.gameObject);
+			Assert.True(TestGame.RunUntil(() => page.gameObject.activeSelf && Label(page.Find("Info"), "Name").EndsWith("." + name), 60), name);
+			Assert.Equal(new[] { "Fights better beside " + with + ".", "Collect them together.", "Their bond grows in battle." },
+				new[] { "desc1", "desc2", "desc3" }.Select(d => Label(page.Find("roleInfo/infos/collect"), d)));
+			TestGame.Click("HandBookView", "showHeroInfoClose");
+		}
 		TestGame.Stop();
 	}
 
@@ -932,6 +988,8 @@ public class HeroTests
 		TestGame.Click("HeroRoleView", "BtnLiking");
 		var rose = Widget<HeroLikingGiftItem>();
 		Assert.True(TestGame.RunUntil(() => Label(rose, "Label") == "3", 60));
+		// His group's row lists all its heroes (LikingRoleConfig's group 1), Fenna and Aster too
+		Assert.Equal(new[] { "101", "102", "103", "104", "105", "106", "1000" }, Widget<HeroLikingView>().transform.Find("Content/Group/Scroll View/Grid").Cast<Transform>().Select(h => h.name));
 		PressIn(rose);
 		Assert.Equal(50, BagModel.inst.GetRoleDataBySid("101").LikingData.Exp);
 		Assert.Equal(2, BagModel.inst.GetItemBySid("3401").count);

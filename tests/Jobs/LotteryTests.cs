@@ -112,7 +112,7 @@ public class LotteryTests
 	[Fact]
 	public void Gold_summon_shows_its_rules_draws_the_last_free_draw_and_the_card_then_shows_none_left()
 	{
-		string replies = TestGame.Replies();
+		string replies = HeroTests.Player(HeroTests.StagePieces);
 		TestGame.Reply(replies, "/sgame/lucky_draw/get_info", "[{22000,0,1,0,0},{22001,0,0,600,7},{22003,0,0,0,0}]");
 		TestGame.Reply(replies, "/sgame/lucky_draw/execute", "{[{hero,106,1},{money,500}],[]}"); // Fenna, not held, and gold
 		OpenLottery(replies);
@@ -156,6 +156,7 @@ public class LotteryTests
 		TestGame.Click("HeroRoleView", "BtnXq");
 		var detail = HeroTests.Widget<RoleInfoDetail>();
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("106").Lv == 1 && HeroTests.ListsDetails(detail, "106"), 60));
+		HeroTests.RaisesSkillAndStage("106", "1010"); // her skills are Arlen's
 		TestGame.Stop();
 	}
 

@@ -55,9 +55,12 @@ public class PveTests
 	}
 
 	[Fact]
-	public void A_won_fight_replays_from_its_command_log_to_the_same_result_without_a_second_upload()
+	public void The_shipped_lineups_fight_is_won_and_replays_from_its_command_log_to_the_same_result_without_a_second_upload()
 	{
-		BattleTests.Fight(new[] { "101", "102" });
+		// get_user's main lineup 103,101,105 as the picker sends it: its melee heroes end a hair beyond the second wave's
+		// Dalia (distance 1.2000003, range 1.2), a step too small to move them, and strike her from there: won, not lost on time.
+		BattleTests.Fight(new[] { "101", "103", "105" });
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		TestGame.Click("GameOverView", "Jump");
 		TestGame.Click("GameOverView", "video");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleBackView") && !TestGame.Shown("GameOverView"), 600));

@@ -665,7 +665,7 @@ public class PvpTests
 	}
 
 	[Fact]
-	public void Team_server_war_lobby_folds_its_chat_then_creates_and_quick_joins()
+	public void Team_server_war_lobby_folds_its_chat_then_creates_and_quick_joins_then_replays_a_group_fight()
 	{
 		// Signed up without a team (get_info cross_team_fight_recommend): the lobby.
 		TeamWar("/sgame/cross_team_fight_port/get_info", "{cross_team_fight_recommend,[\"S1\"],1,1765500000,1766100000,\"1\",[],[]}");
@@ -680,6 +680,18 @@ public class PvpTests
 		Press("MessageBoxView", "Content/Btn2");
 		Assert.True(TestGame.RunUntil(() => Label("TeamServerWarView", "MyTeam(Clone)/Top/TeamName") == "Starfall", 300));
 		Assert.Equal("/sgame/cross_team_fight_port/add_team {uid: \"0\", type: 0}", Sent("/sgame/cross_team_fight_port/add_team"));
+		// The group fights begin (pushed cross_team_state; get_info cross_team_fight_begin: Starfall with a third player, Vela): a record's
+		// replay (get_log bettleuid 601, Aster in each side's first lineup) loads with both sides' heroes, hers among them
+		string team = Regex.Match(Term(null, "sgame/cross_team_fight_port/add_team"), "\\{\"20021\",\"Starfall\",\\s*\\[.*\\}\\}\\}\\}", RegexOptions.Singleline).Value;
+		TestGame.Reply(TestGame.Server.ReplyDir, "/sgame/cross_team_fight_port/get_info", "{cross_team_fight_begin,[\"S1\"],4,1765500000,1766100000,\"1\"," + team + ","
+			+ Regex.Match(team, "\\{\"20021\",\"102\".*?\\}\\}\\}\\}", RegexOptions.Singleline).Value.Replace("20021", "20022").Replace("Orin", "Vela") + "],1,1,5,0},{1,{\"20022\",\"Nova\",\"S2\",[]},1765600000},0,1,0,100,[],1}");
+		TestGame.Reply(TestGame.Server.ReplyDir, "/sgame/cross_team_fight_port/get_log.bettleuid=601", Term(null, "sgame/cross_team_fight_port/get_log.bettleuid=601").Replace("[[{0,\"102\",", "[[{0,\"1000\",").Replace("[[{0,\"101\",", "[[{0,\"1000\","));
+		TestGame.Server.Push("cross_team_state", "ok");
+		Press("TeamServerWarView", "btnRoot/grid/recordBtn");
+		Press("TeamServerWarView", "scroll/1/recordBtn");
+		Assert.True(TestGame.RunUntil(() => At<Transform>("TeamFightLoadingView", "TeamServerLoadingInfo/Enemy/Grid1")?.childCount > 0, 600));
+		foreach (string side in new[] { "Owner", "Enemy" })
+			Assert.Equal("1000", At<Transform>("TeamFightLoadingView", "TeamServerLoadingInfo/" + side + "/Grid1").GetChild(0).name);
 		Done();
 	}
 
@@ -732,14 +744,19 @@ public class PvpTests
 	[Fact]
 	public void Galaxy_real_time_pvp_fight_plays_to_its_result()
 	{
-		RealTimePvp(); // the catch-up skips to frame 150 (see the three worlds fight)
+		// My last team and the opponent's have Aster (hero 1000) in their third place
+		RealTimePvp("/sgame/hero/get_hero_info", Term(null, "sgame/hero/get_hero_info").Replace("}}}", "},\n{\"1000\",5,0,0,0,0,[],0,[],[],[],[],0,[],[]}}}"),
+			"/sgame/single_cross_pvp/get_info", Term(null, "sgame/single_cross_pvp/get_info").Replace("\"103\"]", "\"1000\"]")); // the catch-up skips to frame 150 (see the three worlds fight)
 		Press("GalaxyRTPVPView", "Content/Match");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/single_cross_pvp/join_queue") != null, 300)); // fight_return now settles the fight
-		TestGame.Server.Push("single_cross_pvp_msg_match", "{\"2\",{\"9002\",\"Duelist\",\"101\",5500,120,\"S3\",[{\"101\",5,0,0},{\"102\",5,0,0},{\"103\",5,0,0}],\"\"}}");
+		TestGame.Server.Push("single_cross_pvp_msg_match", "{\"2\",{\"9002\",\"Duelist\",\"101\",5500,120,\"S3\",[{\"101\",5,0,0},{\"102\",5,0,0},{\"1000\",5,0,0}],\"\"}}");
 		TestGame.RunUntil(() => false, 60);
 		const string round = "{36200,7,[{\"h101\",\"101\",5,0,0,\"\"}],[[{\"e101\",\"101\",1,0,0,\"\"}]]}";
 		TestGame.Server.Push("single_cross_pvp_msg_fight", "{\"10001\",{" + round + "," + round + "," + round + "}}");
 		StartedWhileLoading("single_cross_pvp_msg_start");
+		// The loading screen shows both teams' heroes, hers among them
+		foreach (string side in new[] { "Owner", "Enemy" })
+			Assert.Equal(new[] { "101", "102", "1000" }, At<Transform>("TeamFightLoadingView", "Content/LoadingInfo/" + side + "/Grid").Cast<Transform>().Select(h => h.name));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GalaxyRTPVPBattleView"), 600));
 		// Arlen's skill button: his one skill besides the attack and the super skill, with its uses (BattlePVPNetSkillConfig 101002)
 		CommonSkillCircleView skill = null;

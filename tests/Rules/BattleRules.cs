@@ -81,7 +81,7 @@ namespace Rules
         [InlineData("[1001,7,[[a,101,1],[b,102,1]]]", "wave0 1|over 1 3", 0)]
         [InlineData("[1002,7,[[a,101,1],[b,102,1],[c,103,1],[d,104,1]]]", "wave0 1|over 1 2", 1)]
         [InlineData("[1001,7,[[a,101,1]]]", "wave0 1|over 0 0", 1)]
-        [InlineData("[1001,7,[[a,101,1],[b,105,1]]]", "wave0 1|timeout|over 0 0", 0)]
+        [InlineData("[1001,7,[[a,103,1],[b,105,1]]]", "wave0 1|timeout|over 0 0", 0)]
         public void The_fight_ends_when_a_side_is_wiped_out_or_the_time_is_up(string msg, string trace, int myDead)
         {
             var s = Scene(msg);

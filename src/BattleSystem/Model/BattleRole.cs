@@ -96,10 +96,11 @@ namespace BattleSystem
 			if (Target == null) return;
 			double dist = Math.Abs(Target.Pos.x - Pos.x);
 			DirForward = Target.Pos.x >= Pos.x;
-			if (dist > Math.Max(0.5, Data.DB.range))
+			// A step too small to change the float position leaves the role where it is: it is within range.
+			double step = (DirForward ? 1 : -1) * Math.Min(dist - Data.DB.range, Math.Max(0.5, Data.DB.moveSpeed) * dt);
+			if (dist > Math.Max(0.5, Data.DB.range) && (float)(Pos.x + (float)step) != Pos.x)
 			{
-				double step = Math.Min(dist - Data.DB.range, Math.Max(0.5, Data.DB.moveSpeed) * dt);
-				Move(DirForward ? step : -step);
+				Move(step);
 				return;
 			}
 			BattleSkillData active = Skill.ActiveSkill;
