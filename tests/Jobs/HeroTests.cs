@@ -7,7 +7,7 @@ using Xunit;
 /// <summary>Area 3, heroes: the hero bag and the hero screens it opens, from the main city.</summary>
 public class HeroTests
 {
-	const string Hero = ",0,0,0,[],0,[],[],[],[],0,[],[]}";
+	internal const string Hero = ",0,0,0,[],0,[],[],[],[],0,[],[]}";
 
 	/// <summary>The default replies, with these goods in role/get_user's bag (field 18) and only these heroes {Sid, Fighting, Exp} (or whole hero terms).</summary>
 	internal static string Player(string goods, params string[] heroes)

@@ -745,7 +745,7 @@ public class PvpTests
 	public void Galaxy_real_time_pvp_fight_plays_to_its_result()
 	{
 		// My last team and the opponent's have Aster (hero 1000) in their third place
-		RealTimePvp("/sgame/hero/get_hero_info", Term(null, "sgame/hero/get_hero_info").Replace("}}}", "},\n{\"1000\",5,0,0,0,0,[],0,[],[],[],[],0,[],[]}}}"),
+		RealTimePvp("/sgame/hero/get_hero_info", Term(null, "sgame/hero/get_hero_info").Replace("}}}", "},\n{\"1000\",5,0" + HeroTests.Hero + "}}"),
 			"/sgame/single_cross_pvp/get_info", Term(null, "sgame/single_cross_pvp/get_info").Replace("\"103\"]", "\"1000\"]")); // the catch-up skips to frame 150 (see the three worlds fight)
 		Press("GalaxyRTPVPView", "Content/Match");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/single_cross_pvp/join_queue") != null, 300)); // fight_return now settles the fight
@@ -1076,7 +1076,7 @@ public class PvpTests
 
 	/// <summary>The player's heroes with a sixth one, 106, as the six-team lineups need.</summary>
 	internal static string[] SixHeroes() => new[] { "/sgame/hero/get_hero_info",
-		Term(null, "sgame/hero/get_hero_info").Replace("}}}", "},\n{\"106\",5,0,0,0,0,[],0,[],[],[],[],0,[],[]}}}") };
+		Term(null, "sgame/hero/get_hero_info").Replace("}}}", "},\n{\"106\",5,0" + HeroTests.Hero + "}}") };
 
 	[Fact]
 	public void Space_time_battle_signs_up_six_teams_with_six_heroes()
