@@ -225,7 +225,7 @@ public class BagModel : BaseModel, IIconTips
 
                     if (_roleData != null)
                     {
-                        HeroRoleModel.inst.UpdateJiBanProp(roleData.Sid);
+                        HeroRoleModel.inst.UpdateJiBanProp(_roleData.Sid);
                         _roleData.OnUpdateProp(Def.ePropType.Fetter);
                     }
                 }

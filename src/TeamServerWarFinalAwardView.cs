@@ -31,6 +31,7 @@ public class TeamServerWarFinalAwardView : BaseViewWidgets
     protected override void Start()
     {
         base.Start();
+        BaseView.LockUI(this + " -> Start", false); // the opener's lock, held until this panel is laid out
         mCloseBtn.OnClickCallback = go => Close();
         mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
         mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);

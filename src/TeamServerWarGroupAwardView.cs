@@ -67,6 +67,7 @@ public class TeamServerWarGroupAwardView : BaseViewWidgets
 	protected override void Start()
 	{
 		base.Start();
+		BaseView.LockUI(this + " -> Start", false); // the opener's lock, held until this panel is laid out
 		this.mPointScroll.AddEvent(eFUIScrollViewEvent.Init , new GameEventHandler(this.OnInitPointAward));
 		this.mPointScroll.AddEvent(eFUIScrollViewEvent.UpdateItem , new GameEventHandler(this.OnUpdatePointAward));
 		this.mLevelScroll.AddEvent(eFUIScrollViewEvent.Init , new GameEventHandler(this.OnInitLevelAward));

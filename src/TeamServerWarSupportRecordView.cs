@@ -36,6 +36,7 @@ public class TeamServerWarSupportRecordView : BaseViewWidgets
 	protected override void Start()
 	{
 		base.Start();
+		BaseView.LockUI(this + " -> Start", false); // the opener's lock, held until this list is laid out
 		mCloseBtn.OnClickCallback = OnCloseClick;
 	}
 

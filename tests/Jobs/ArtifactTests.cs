@@ -52,7 +52,7 @@ public class ArtifactTests
 		Assert.True(TestGame.RunUntil(() => BattleSceneManager.inst?.Scene?.MyRoles[0][0].Select(r => r.Sid).SequenceEqual(new[] { "103", "105" }) == true, 60));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120)); // won: the server's result raises the artifact
 		Assert.Equal(1, ArtifactModel.inst.CurArtifactData.level);
-		Assert.Equal(power + 2 * 100, BagModel.inst.GetRoleDataBySid("101").Fighting); // level 1: ATK +100 for every hero, Attack weighing 2 (RoleDataFighting)
+		Assert.Equal(power + 2 * 105, BagModel.inst.GetRoleDataBySid("101").Fighting); // level 1: ATK +100 for every hero, Arlen's raised 5% by his bond with Brisa (RoleJiBanItemConfig 1), Attack weighing 2 (RoleDataFighting)
 		TestGame.Stop();
 	}
 
@@ -96,7 +96,7 @@ public class ArtifactTests
 		Assert.Equal(new[] { "/sgame/artifact_port/awaken {sid: 2001}" }, ActivityTests.Sent("/sgame/artifact_port/awaken"));
 		Assert.Equal(2, BagModel.inst.GetItemBySid("3901").count);
 		Assert.Equal("Awakened 1 times", Text(w, "artifactInfo/awakeLv"));
-		Assert.Equal(power + 2 * 30, BagModel.inst.GetRoleDataBySid("101").Fighting); // the level's ATK +300 raised 10% to +330, Attack weighing 2
+		Assert.Equal(power + 2 * (393 - 361), BagModel.inst.GetRoleDataBySid("101").Fighting); // the level's ATK +300 raised 10% to +330: Arlen's ATK 344 becomes 374, each raised 5% by his bond with Brisa (RoleJiBanItemConfig 1), Attack weighing 2
 		TestGame.Stop();
 	}
 
@@ -172,14 +172,15 @@ public class ArtifactTests
 		Assert.True(TestGame.RunUntil(() => FeteGodModel.inst.GetStatueWithId("101").GetPartData("1011").Quality == 2, 300));
 		Assert.Equal(new[] { "/sgame/sacrifice/buy_statue_parts {temple_id: 1, statue_id: 101, parts_id: 1011, type: 1}" }, ActivityTests.Sent("/sgame/sacrifice/buy_statue_parts"));
 		Assert.Equal((10000L, rmb - 4000L), (UserInfoModel.inst.Gold, UserInfoModel.inst.RMB));
-		// The helmet's HP as its screen states it, +100 then +200, for each hero; power as RoleDataFighting weighs HP
+		// The helmet's HP as its screen states it, +100 then +200, for each hero, Corvin's and Dalia's raised 5% by their bond (RoleJiBanItemConfig 2); power as RoleDataFighting weighs HP
 		float step = GameConfig.get<FeteStatuePartQualityConfig>("10112").growValue[0][1].ToFloat() - GameConfig.get<FeteStatuePartQualityConfig>("10111").growValue[0][1].ToFloat();
+		float[] steps = heroes.Select(r => r.Sid == "103" || r.Sid == "104" ? step * 1.05f : step).ToArray();
 		int gain = Mathf.RoundToInt(step * GameConfig.get<RoleDataFighting>("MaxHp").v);
 		Assert.True(TestGame.RunUntil(() => heroes[0].Fighting == power[0] + gain, 120));
-		Assert.Equal(hp.Select(v => v + (long)step), heroes.Select(r => r.GetRealyValueByPropName("MaxHp")));
-		// Each hero's power as the team screens read it (Brisa's too, not only Arlen's, the statue's hero); the temple's label: their gain together
-		Assert.Equal(power.Select(p => p + gain), heroes.Select(r => r.Fighting));
-		Assert.Equal("Power +" + (templePower + heroes.Sum(r => r.Fighting) - power.Sum()), label.text);
+		Assert.Equal(hp.Select((v, i) => v + Mathf.RoundToInt(steps[i])), heroes.Select(r => r.GetRealyValueByPropName("MaxHp")));
+		// Each hero's power as the team screens read it (Brisa's too, not only Arlen's, the statue's hero); the temple's label: the helmet's gain for each hero
+		Assert.Equal(power.Select((p, i) => p + Mathf.RoundToInt(steps[i] * GameConfig.get<RoleDataFighting>("MaxHp").v)), heroes.Select(r => r.Fighting));
+		Assert.Equal("Power +" + (templePower + gain * heroes.Length), label.text);
 		EquipmentTests.Tap<StatueAttributeWidget>("FeteGodView", "HelpBtn"); // the rules: FeteRuleConfig's rows
 		Assert.True(TestGame.Reads("A temple's statues add their parts' and pendants' stats to every hero of the temple's type.")); // FeteGodModel.GetFeteGodAddFixProp: by RoleConfig.feteTypes
 		TestGame.Stop();

@@ -27,16 +27,16 @@ public class ClothTests
 
 	static StolePiece Piece(string sid) => ClothModel.Inst.GetRoleStoleData("101").GetStolePiece(sid);
 
-	/// <summary>Arlen's HP as his details panel reads it, and his power.</summary>
-	internal static long[] Arlen()
+	/// <summary>Arlen's (or another hero's) HP as his details panel reads it, and his power.</summary>
+	internal static long[] Arlen(string sid = "101")
 	{
-		RoleData arlen = BagModel.inst.GetRoleDataBySid("101");
+		RoleData arlen = BagModel.inst.GetRoleDataBySid(sid);
 		return new long[] { arlen.GetRealyValueByPropName("MaxHp"), arlen.Fighting };
 	}
 
-	/// <summary>Arlen's HP has risen from <paramref name="before"/> by the <paramref name="hp"/> a garb screen states, and his power
-	/// by it times RoleDataFighting's weight of MaxHp, 0.2.</summary>
-	internal static void Rose(long[] before, int hp) => Assert.Equal(new[] { before[0] + hp, before[1] + (long)System.Math.Round(hp * 0.2) }, Arlen());
+	/// <summary>Arlen's (or another hero's) HP has risen from <paramref name="before"/> by the <paramref name="hp"/> a garb screen states, and his power
+	/// by his HP's share, HP times RoleDataFighting's weight of MaxHp, 0.2, rounded.</summary>
+	internal static void Rose(long[] before, int hp, string sid = "101") => Assert.Equal(new[] { before[0] + hp, before[1] + (long)System.Math.Round((before[0] + hp) * 0.2) - (long)System.Math.Round(before[0] * 0.2) }, Arlen(sid));
 
 	[Fact]
 	public void A_garb_whose_challenge_stage_is_not_won_fights_it_instead_of_being_made()

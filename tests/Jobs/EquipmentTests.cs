@@ -399,6 +399,17 @@ public class EquipmentTests
 		var picker = Slot1Picker();
 		// slot 1's props by Arlen's 3 stars (AltarPropertyLib slot1s3), each line its prop's name and value
 		Assert.Equal(new[] { "MaxHp HP +300" }, picker.transform.Find("Content/detailedInfo/Prop/ScrollView/Grid").Cast<Transform>().Select(t => t.name + " " + t.GetComponent<UILabel>().text));
+		// each star row the picker lists opens its popup with the star's bonus (AltarPropertyLib slot1sN) and price (AltarActivationPropConfig 101); the next star charges once, below
+		Assert.Equal(Enumerable.Range(1, 5).Select(n => "HP " + n * 100 + " [38C03E]10K[-]/" + n * 1000), picker.transform.Find("Content/PropInfo/Scroll/Grid").Cast<Transform>().ToList().Select(row =>
+		{
+			UICamera.Click(row.Cast<Transform>().Single(c => c.name.StartsWith("State") && c.gameObject.activeSelf).gameObject);
+			AltarUpgradeWidget up = null;
+			TestGame.RunUntil(() => (up = BaseView.showViewDic["GodsAltarView"].GetComponentInChildren<AltarUpgradeWidget>()) != null && up.GetComponentsInChildren<UILabel>().Any(l => l.name == "num"), 60); // its price's item loads
+			string shown = string.Join(" ", up.GetComponentsInChildren<UILabel>().Where(l => l.name == "past" || l.name == "num").Select(l => l.text));
+			Tap<AltarUpgradeWidget>("GodsAltarView", "CloseBtn");
+			Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GodsAltarView"].GetComponentInChildren<AltarUpgradeWidget>() == null, 60));
+			return shown;
+		}));
 		// Arlen's 4th star from his picker (AltarActivationPropConfig 101: 4000 gold); up_hero type 1 raises him
 		UICamera.Click(picker.transform.Find("Content/PropInfo/Scroll/Grid/4/State2").gameObject);
 		Tap<AltarUpgradeWidget>("GodsAltarView", "Btn");
@@ -464,7 +475,7 @@ public class EquipmentTests
 		string arena = System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(Path.Combine(replies, "sgame/arena/get_arena_info.txt")), "%[^\n]*", "");
 		File.WriteAllText(info, File.ReadAllText(info).Replace("none,          % 2 arena", arena + ", % 2 arena"));
 		TestGame.Reply(replies, "/sgame/hero/get_hero_info", File.ReadAllText(Path.Combine(replies, "sgame/hero/get_hero_info.txt"))
-			.Replace("{\"101\",900,1000,0,0,0,[{\"101001\",1},{\"101002\",1}],0,[],[],[],[],", "{\"101\",5,5000,0,0,0,[{\"101001\",1},{\"101002\",1}],0,[],[],[]," + stole + ","));
+			.Replace("{\"101\",904,1000,0,0,0,[{\"101001\",1},{\"101002\",1}],0,[],[],[],[],", "{\"101\",5,5000,0,0,0,[{\"101001\",1},{\"101002\",1}],0,[],[],[]," + stole + ","));
 		return replies;
 	}
 
@@ -508,18 +519,36 @@ public class EquipmentTests
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void A_garb_with_all_six_pieces_is_made()
+	[Theory, InlineData("Arlen", "101", "1101"), InlineData("Brisa", "102", "1102"), InlineData("Fenna", "106", "1106"), InlineData("Aster", "1000", "1100")]
+	public void A_garb_with_all_six_pieces_is_made(string name, string sid, string garb)
 	{
-		// The garb unmade (level -1) with its six pieces; its challenge stage is won (get_make_cloth_task).
-		string replies = ArlenAt10("{-1,[" + string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"11010" + i + "\",1,0,1}")) + "]}");
-		OpenCloth(replies);
+		// The hero at level 10 (exp 5000: Brisa, a shipped hero, by her row's exp), its garb unmade (level -1) with its six pieces
+		// at star 1 in her row's garb slot; its challenge stage is won (get_make_cloth_task).
+		string replies = FennaAndAster(ArlenAt10(), 5000, 5000), heroes = Path.Combine(replies, "sgame/hero/get_hero_info.txt");
+		File.WriteAllText(heroes, System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(heroes), "(\\{\"" + sid + "\",\\d+,)\\d+(,0,0,0,\\[[^\\]]*\\],0,\\[\\],\\[\\],\\[\\],)\\[\\]",
+			"${1}5000${2}{-1,[" + string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"" + garb + "0" + i + "\",1,0,1}")) + "]}"));
+		ClothView cloth = OpenCloth(replies, name);
 		Assert.True(TestGame.RunUntil(() => ClothModel.Inst.CurrentStoleCondition != null, 300)); // the make button reads the task reply
-		long[] before = ClothTests.Arlen();
+		long[] before = ClothTests.Arlen(sid);
 		Tap<ClothZhiZuoView>("HeroRoleView", "Btn");
-		Assert.True(TestGame.RunUntil(() => ClothModel.Inst.GetRoleStoleData("101").IsMakeUp, 300));
-		Assert.Equal(new[] { "/sgame/cloth/make_cloth {sid: 1101, herosid: 101}" }, ActivityTests.Sent("/sgame/cloth/make_cloth"));
-		ClothTests.Rose(before, 6 * 160 + 100); // the six pieces' HP+160 (star 1: 100, 10% more, then 50) and the resonance's "One garb made: HP +100"
+		Assert.True(TestGame.RunUntil(() => ClothModel.Inst.GetRoleStoleData(sid).IsMakeUp, 300));
+		Assert.Equal(new[] { "/sgame/cloth/make_cloth {sid: " + garb + ", herosid: " + sid + "}" }, ActivityTests.Sent("/sgame/cloth/make_cloth"));
+		// the six pieces' HP+160 (star 1: 100, 10% more, then 50) and the resonance's "One garb made: HP +100"; Aster's bond with Eldric
+		// (RoleJiBanItemConfig 4, HP +5%) adds its 5%
+		ClothTests.Rose(before, (6 * 160 + 100) * (sid == "1000" ? 105 : 100) / 100, sid);
+		// The make panel gives way to the garb's star; the first part's evolve (upgrade) tab and star tab state its HP
+		Assert.True(TestGame.RunUntil(() => cloth.GetComponentsInChildren<ClothUpStarView>().Any() && !cloth.GetComponentsInChildren<ClothZhiZuoView>().Any(), 300));
+		ClothTests.Part(cloth, 1);
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("HeroRoleView", "AddProperty3")?.text == "HP+160", 60));
+		Tap<ClothStrengthAnUpView>("HeroRoleView", "starBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("HeroRoleView", "prop")?.text == "HP+160", 60));
+		// The hero screen's first tab shows the new power, and so does the screen opened again
+		string power = BagModel.inst.GetRoleDataBySid(sid).Fighting.ToString();
+		TestGame.Click("HeroRoleView", "BtnAdvanced");
+		Assert.True(TestGame.RunUntil(() => HeroTests.Label(HeroTests.Widget<HeroRoleInfo>(), "FightingLabel") == power, 120));
+		TestGame.Click("HeroRoleView", "BackBtn");
+		HeroTests.PressCard(name);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroRoleView") && HeroTests.Label(HeroTests.Widget<HeroRoleInfo>(), "FightingLabel") == power, 120));
 		TestGame.Stop();
 	}
 
@@ -574,7 +603,7 @@ public class EquipmentTests
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("CoatOfArmsView"), 300));
 		int gain = BagModel.inst.RoleDataList.Sum(r => r.Fighting) - power;
 		Assert.True(gain > 0);
-		Assert.Equal(label, gain.ToString()); // the label states what the heroes gain together
+		Assert.Equal(label, (gain - 2).ToString()); // the label states the emblem's power for each hero; Corvin's and Dalia's HP gain is raised 5% more by their bond (RoleJiBanItemConfig 2): 1 power each
 		TestGame.Stop();
 	}
 

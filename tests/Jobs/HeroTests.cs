@@ -123,7 +123,13 @@ public class HeroTests
 	static void Summon(string name, string sid, params string[] heroes)
 	{
 		OpenHeroBag(Player("{\"" + (int.Parse(sid) + 3000) + "\",25}," + StagePieces, heroes));
-		UICamera.Click(Card(name).transform.Find("HeroBgCardItemView").gameObject);
+		Compose(name, sid);
+	}
+
+	/// <summary>Summons a hero from its card in the open hero bag.</summary>
+	static void Compose(string name, string sid)
+	{
+		PressCard(name);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
 		Assert.Equal("X5000", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_ConditionNum.text);
 		TestGame.Click("MessageBoxView", "Btn2");
@@ -152,11 +158,23 @@ public class HeroTests
 	[Fact]
 	public void A_summoned_hero_shows_the_bond_it_completes()
 	{
-		Summon("Dalia", "104", "\"101\",5,1500", "\"103\",5,1500");
-		// Dalia joins Corvin: their bond (RoleJiBanItemConfig 2: ATK +20, HP +5) is shown, once for each of them; Arlen's bond with Brisa is not.
+		OpenHeroBag(Player("{\"4000\",25}," + StagePieces, "\"101\",5,1500", "\"105\",5,1500"));
+		PressCard("Eldric"); // his screen works out his values before Aster comes
+		TestGame.Click("HeroRoleView", "BackBtn");
+		Compose("Aster", "1000");
+		// Aster joins Eldric: their bond (RoleJiBanItemConfig 4: ATK +20, HP +5%) is shown, once for each of them; Aster's with Fenna and Arlen's with Brisa are not.
 		Func<string[]> tips = () => BaseView.showViewDic["JibanTipsView"].GetComponentsInChildren<FUILabel>().Where(l => l.name == "jibanEffect").Select(l => l.text).ToArray();
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JibanTipsView") && tips().Length == 2, 300));
-		Assert.All(tips(), t => Assert.Equal("[F7EFD8]ATK[-][38C03E]+20[-]\n[F7EFD8]HP[-][38C03E]+5[-]", t));
+		Assert.All(tips(), t => Assert.Equal("[F7EFD8]ATK[-][38C03E]+20[-]\n[F7EFD8]HP[-][38C03E]+5%[-]", t));
+		// Eldric's HP, ATK and power as when Aster was held from the login: his stage row's HP 260 raised 5% to 273
+		RoleData eldric = BagModel.inst.GetRoleDataBySid("105");
+		var composed = (eldric.GetRealyValueByPropName("MaxHp"), eldric.GetRealyValueByPropName("Attack"), eldric.Fighting);
+		TestGame.Stop();
+		OpenHero("Eldric", Player("", "\"101\",5,1500", "\"105\",5,1500", "\"1000\",5,1500"));
+		eldric = BagModel.inst.GetRoleDataBySid("105");
+		Assert.Equal(273, eldric.GetRealyValueByPropName("MaxHp"));
+		Assert.Equal((273L, eldric.GetRealyValueByPropName("Attack"), eldric.Fighting), composed);
+		Assert.Equal(eldric.Fighting.ToString(), Label(Widget<HeroRoleInfo>(), "FightingLabel"));
 		TestGame.Stop();
 	}
 
@@ -250,9 +268,9 @@ public class HeroTests
 	}
 
 	/// <summary>The awakening panel of Arlen (RoleAwakeningSkillConfig 101: hero level 5, 10 shards and 1000 gold).</summary>
-	static void OpenAwakening(string goods)
+	static void OpenAwakening(string goods, string hero = "\"101\",5,1500")
 	{
-		OpenHero("Arlen", Player(goods, "\"101\",5,1500"));
+		OpenHero("Arlen", Player(goods, hero));
 		TestGame.Click("HeroRoleView", "AwakenBtn");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<RoleAwakeningView>(true)
 			.Any(p => Label(p, "SkillDesc") == "A stronger strike, learnt on awakening."), 300));
@@ -261,12 +279,16 @@ public class HeroTests
 	[Fact]
 	public void Arlen_awakens_for_ten_shards_and_gold()
 	{
-		OpenAwakening("{\"3101\",12}");
+		// Arlen at stage 2, where his Awakened Strike opens (SkillConfig 101003)
+		OpenAwakening("{\"3101\",12}", "{\"101\",5,1500,0,2,0,[{\"101001\",1},{\"101002\",1},{\"101003\",1}],0,[],[],[],[],0,[],[]}");
 		TestGame.Click("HeroRoleView", "btn_awake");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").RoleAwakenOrNot, 120));
 		Assert.Equal("/sgame/hero/awaken {sid: 101}", Sent("/sgame/hero/awaken"));
 		Assert.Equal(2, BagModel.inst.GetItemBySid("3101").count);
 		Assert.Equal(9000, UserInfoModel.inst.Gold);
+		// The opened skill, pressed on the skill tab, reads its awakened text (RoleAwakeningSkillConfig 101's AwakenSkillDescs).
+		UICamera.Click(SkillTab("1010").Single(r => r.name == "101003").gameObject);
+		Assert.Equal("Awakened: A stronger strike once awakened.", TestGame.Find<FUILabel>("HeroRoleView", "AwakeDes").text);
 		TestGame.Stop();
 	}
 
@@ -321,21 +343,24 @@ public class HeroTests
 	[Fact]
 	public void A_fully_equipped_hero_rises_a_stage_for_gold()
 	{
-		string equips = string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"300" + i + "\"," + i + "}"));
-		OpenHero("Arlen", Player("", "{\"101\",5,1500,0,0,0,[],0,[" + equips + "],[],[],[],0,[],[]}"));
+		// Arlen at stage 1 with his two skills, wearing stage 1's set (RoleStageConfig 10101: 3011-3016, 5000 gold).
+		string equips = string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"301" + i + "\"," + i + "}"));
+		OpenHero("Arlen", Player("", "{\"101\",5,1500,0,1,0,[{\"101001\",1},{\"101002\",1}],0,[" + equips + "],[],[],[],0,[],[]}"));
 		TestGame.Click("HeroRoleView", "Btn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
-		Assert.Equal("X2000", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_ConditionNum.text);
+		Assert.Equal("X5000", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_ConditionNum.text);
 		TestGame.Click("MessageBoxView", "Btn2");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RisesStageView"), 300));
 		Assert.Equal("/sgame/hero/up_quality {sid: \"101\"}", Sent("/sgame/hero/up_quality"));
-		Assert.Equal(1, BagModel.inst.GetRoleDataBySid("101").Stage);
-		Assert.Equal(8000, UserInfoModel.inst.Gold);
-		// The popup's power and HP rise: the slots are emptied, stage 1's props (RoleStageConfig 10101: MaxHp 800) hold stage 0's 100, the pieces' 600 and 100 more,
-		// and the stage gives this Arlen (who held no skill) its first skill, Strike (SkillConfig 101001: 100 power).
+		Assert.Equal(2, BagModel.inst.GetRoleDataBySid("101").Stage);
+		Assert.Equal(5000, UserInfoModel.inst.Gold);
+		// Stage 2's row (RoleStageConfig 10102) gives him its first skill, Awakened Strike, which opens there (SkillConfig 101003: 300 power):
+		// the popup names it, and the power that it and the hero screen show counts its 300 (2110 without it) on stage 2's props.
 		var popup = (RisesStageView)BaseView.showViewDic["RisesStageView"];
 		Assert.True(TestGame.RunUntil(() => popup.life_nextLabel.text != "", 60));
-		Assert.Equal("880 1260 -> 1040 1360", popup.fight_currentLabel.text + " " + popup.life_currentLabel.text + " -> " + popup.fight_nextLabel.text + " " + popup.life_nextLabel.text);
+		Assert.Equal("Awakened Strike", popup.m_skillTitleLabel.text);
+		Assert.Equal("1970 2910 -> 2410 3010", popup.fight_currentLabel.text + " " + popup.life_currentLabel.text + " -> " + popup.fight_nextLabel.text + " " + popup.life_nextLabel.text);
+		Assert.Equal(popup.fight_nextLabel.text, Label(Widget<HeroRoleInfo>(), "FightingLabel"));
 		TestGame.Stop();
 	}
 
@@ -410,6 +435,10 @@ public class HeroTests
 		TestGame.Click("MessageBoxView", "Btn2");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RisesStageView"), 300));
 		Assert.Equal(1, BagModel.inst.GetRoleDataBySid(sid).Stage);
+		// Stage 1's row (RoleStageConfig x01) gives no skill: the popup names none of those the hero holds.
+		var popup = (RisesStageView)BaseView.showViewDic["RisesStageView"];
+		Assert.True(TestGame.RunUntil(() => popup.life_nextLabel.text != "", 60));
+		Assert.Equal("", popup.m_skillTitleLabel.text);
 		Assert.Equal(gold - 2000, UserInfoModel.inst.Gold);
 		Assert.Single(TestGame.Server.Requests, q => q.StartsWith("/sgame/hero/up_quality "));
 	}
@@ -419,7 +448,12 @@ public class HeroTests
 	{
 		// The shipped Arlen (exp 1000: level 5) holds his two skills at level 1; his awakening skill, not held, is listed locked.
 		var rows = OpenSkills(hero: null);
-		Assert.True(rows.Single(r => r.name == "101003").transform.Find("Lock").gameObject.activeSelf);
+		var awakened = rows.Single(r => r.name == "101003");
+		Assert.True(awakened.transform.Find("Lock").gameObject.activeSelf);
+		// Its row names the stage whose row (RoleStageConfig 10102, stage 2: Green) gives it first, and a tap shows that.
+		Assert.Equal("[666666]Unlocks at [2B7E0E]Green[-].[-]", Label(awakened, "LockInfo"));
+		UICamera.Click(awakened.gameObject);
+		Assert.Equal("Unlocks at [2B7E0E]Green[-].", Tip());
 		var strike = rows.Single(r => r.name == "101001");
 		Assert.Equal("Strike", Label(strike, "Name"));
 		Assert.Equal("100", Label(strike, "GoldLabel"));
@@ -903,7 +937,7 @@ public class HeroTests
 	/// <summary>Arlen at 2 stars (RoleConfig aptitude 12; QualificationsUpConfig 101: 5 shards and 1000 gold a raise), his aptitude panel opened.</summary>
 	static QualificationsUpWidget OpenAptitude(string goods)
 	{
-		OpenHero("Arlen", Player(goods, "{\"101\",5,1500,2,0,0,[],0,[],[],[],[],0,[],[],{[],0}}"));
+		OpenHero("Arlen", Player(goods, "{\"101\",5,1500,2,0,0,[{\"101001\",1},{\"101002\",1}],0,[],[],[],[],0,[],[],{[],0}}"));
 		TestGame.Click("HeroRoleView", "upAptitudeBtn");
 		var panel = Widget<QualificationsUpWidget>();
 		Assert.True(TestGame.RunUntil(() => panel.transform.Find("Content/qualifications/now").GetComponent<UILabel>().text == "12", 60));
@@ -921,13 +955,22 @@ public class HeroTests
 		var preview = Widget<QualificationsUpRuleWidget>();
 		// The server's hero list after the raise: one aptitude step.
 		TestGame.Reply(TestGame.Server.ReplyDir, "/sgame/hero/get_hero_info",
-			"{hero,{{\"101\",5,1500,2,0,0,[],0,[],[],[],[],0,[],[],{[],1}}}}");
+			"{hero,{{\"101\",5,1500,2,0,0,[{\"101001\",1},{\"101002\",1}],0,[],[],[],[],0,[],[],{[],1}}}}");
 		PressIn(preview, "Content/upBtn");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").AddQualifications == 1, 120));
 		Assert.Equal("/sgame/hero_aptitude_port/up_aptitude {hero_sid: 101}", Sent("/sgame/hero_aptitude_port/up_aptitude"));
-		Widget<RisesAptitudView>();
+		var rises = Widget<RisesAptitudView>();
 		Assert.Equal(2, BagModel.inst.GetItemBySid("3101").count);
 		Assert.Equal(11000, UserInfoModel.inst.Gold);
+		// Raised, his skill tab lists his skills (RoleConfig 101's skills row of aptitude step 1) and Strike rises.
+		Assert.True(TestGame.RunUntil(() => rises.transform.Find("Content/Title/Tips").gameObject.activeSelf, 600));
+		PressIn(rises, "Content/BackGround");
+		var strike = SkillTab("1010").Single(r => r.name == "101001");
+		UICamera.Click(strike.transform.Find("BtnUp").gameObject);
+		Assert.Equal("Lv.2", Label(strike, "Lv"));
+		TestGame.Click("HeroRoleView", "BackBtn");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/hero/skills_up") != null, 120));
+		Assert.Equal("/sgame/hero/skills_up {sid: \"101\", skills: \"101001,common,1\"}", Sent("/sgame/hero/skills_up"));
 		TestGame.Stop();
 	}
 
@@ -1118,7 +1161,7 @@ public class HeroTests
 		// FunOpenConfig 78 opens the skill war at level 30, for a hero at his top star (7: the length of RoleConfig's StarToStone);
 		// Arlen's RoleConfig adamWar is AdamWarSkillConfig 1, level 0 to 1 for 1000 gold, 1 to 2 for 2000
 		string replies = EquipmentTests.Veteran(), heroes = Path.Combine(replies, "sgame/hero/get_hero_info.txt");
-		File.WriteAllText(heroes, File.ReadAllText(heroes).Replace("{\"101\",900,1000,0,", "{\"101\",900,1000,7,"));
+		File.WriteAllText(heroes, File.ReadAllText(heroes).Replace("{\"101\",904,1000,0,", "{\"101\",904,1000,7,"));
 		OpenHero("Arlen", replies);
 		TestGame.Click("HeroRoleView", "AdamWarBtn");
 		AdamWarWidgets row = Widget<AdamWarWidgets>();

@@ -687,11 +687,34 @@ public class PvpTests
 			+ Regex.Match(team, "\\{\"20021\",\"102\".*?\\}\\}\\}\\}", RegexOptions.Singleline).Value.Replace("20021", "20022").Replace("Orin", "Vela") + "],1,1,5,0},{1,{\"20022\",\"Nova\",\"S2\",[]},1765600000},0,1,0,100,[],1}");
 		TestGame.Reply(TestGame.Server.ReplyDir, "/sgame/cross_team_fight_port/get_log.bettleuid=601", Term(null, "sgame/cross_team_fight_port/get_log.bettleuid=601").Replace("[[{0,\"102\",", "[[{0,\"1000\",").Replace("[[{0,\"101\",", "[[{0,\"1000\","));
 		TestGame.Server.Push("cross_team_state", "ok");
+		ClosesBack("awardBtn", "TeamServerWarGroupAwardView"); // then the page's record button takes a tap
 		Press("TeamServerWarView", "btnRoot/grid/recordBtn");
 		Press("TeamServerWarView", "scroll/1/recordBtn");
 		Assert.True(TestGame.RunUntil(() => At<Transform>("TeamFightLoadingView", "TeamServerLoadingInfo/Enemy/Grid1")?.childCount > 0, 600));
 		foreach (string side in new[] { "Owner", "Enemy" })
 			Assert.Equal("1000", At<Transform>("TeamFightLoadingView", "TeamServerLoadingInfo/" + side + "/Grid1").GetChild(0).name);
+		Done();
+	}
+
+	/// <summary>Each panel opened by its button on the team war page, then closed: its close, and the page's next button, take taps at once.</summary>
+	static void ClosesBack(params string[] buttonAndPanel)
+	{
+		for (int i = 0; i < buttonAndPanel.Length; i += 2)
+		{
+			TestGame.Click("TeamServerWarView", buttonAndPanel[i]);
+			Press("TeamServerWarView", buttonAndPanel[i + 1] + "(Clone)/Content/closeBtn");
+			Assert.True(TestGame.RunUntil(() => At<Transform>("TeamServerWarView", buttonAndPanel[i + 1] + "(Clone)") == null, 60));
+		}
+	}
+
+	[Fact]
+	public void Team_server_war_finals_award_and_support_record_panels_close_back_to_their_page()
+	{
+		// The finals before they begin (get_info cross_team_fight_finals): Starfall, whom I backed, against Nova; its support button opens my support record
+		TeamWar("/sgame/cross_team_fight_port/get_info", "{cross_team_fight_finals,9,1766000000,1766100000,\"1\",[{{\"20021\",\"Starfall\",\"S1\",[],500,0},{\"20022\",\"Nova\",\"S2\",[],400,0},\"701\",\"1\"}],1,[{\"20021\"}],[],{}}");
+		ClosesBack("awardBtn", "TeamServerWarFinalAwardView", "guessBtn", "TeamServerWarSupportRecordView", "supportBtn", "TeamServerWarSupportRecordView");
+		TestGame.Click("TeamServerWarView", "awardBtn");
+		Assert.True(TestGame.RunUntil(() => At<Transform>("TeamServerWarView", "TeamServerWarFinalAwardView(Clone)") != null, 60));
 		Done();
 	}
 

@@ -154,9 +154,9 @@ public class SanctuaryTests
 	{
 		OpenGarrison();
 		PveTests2.Pick("SharasojyuView", 2, "104", "105");
-		// SharasojyuConfig 3: 100 x (0.8 + 0.24 x 2 heroes) x 3600, times the team's power 480 + 440 over its base 1000
+		// SharasojyuConfig 3: 100 x (0.8 + 0.24 x 2 heroes) x 3600, times the team's power 483 + 440 over its base 1000
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["SharasojyuView"].GetComponentsInChildren<RecordRole>(true).Select(r => r.Role.Sid).OrderBy(s => s).SequenceEqual(new[] { "104", "105" })
-			&& EquipmentTests.Label("SharasojyuView", Picker + "fighting/val") == "Output: 423936/h"));
+			&& EquipmentTests.Label("SharasojyuView", Picker + "fighting/val") == "Output: 425318/h"));
 		EquipmentTests.PressAt("SharasojyuView", Picker + "attack");
 		// The check panel once the reply has made it (a Find before would make a blank one on the blank art).
 		Transform check = null;
