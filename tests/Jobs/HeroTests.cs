@@ -292,12 +292,13 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void Awakening_without_the_shards_sends_nothing()
+	// Arlen at stage 0 with 5 shards lacks the shards; with 12, the stage where his Awakened Strike opens (RoleAwakeningSkillConfig 101: "3,2")
+	[Theory, InlineData("{\"3101\",5}", "Not enough Arlen Shard."), InlineData("{\"3101\",12}", "The conditions are not met.")]
+	public void Awakening_without_the_shards_or_below_stage_2_sends_nothing(string goods, string tip)
 	{
-		OpenAwakening("{\"3101\",5}");
+		OpenAwakening(goods);
 		TestGame.Click("HeroRoleView", "btn_awake");
-		Assert.Contains("Not enough Arlen Shard.", Tip());
+		Assert.Contains(tip, Tip());
 		Assert.Null(Sent("/sgame/hero/awaken"));
 		Assert.False(BagModel.inst.GetRoleDataBySid("101").RoleAwakenOrNot);
 		TestGame.Stop();
