@@ -182,31 +182,43 @@ public class ClothTests
 	[Fact]
 	public void A_garb_whose_parts_all_reached_the_next_star_rises_a_star_for_gold()
 	{
-		var cloth = Garb(0, 0, 1);
+		var cloth = Garb(0, 0, 1, replies: ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", " 10000,          % 4 money", " 60000,          % 4 money")));
 		ClothUpStarView star = null;
-		Assert.True(TestGame.RunUntil(() => (star = cloth.GetComponentInChildren<ClothUpStarView>()) != null, 60));
-		Assert.True(TestGame.RunUntil(() => star.transform.Find("Btn/Label").GetComponent<UILabel>().text == "Raise Star", 120)); // once the stages' reply says none stands before
-		Assert.Equal("[efdf9e]10000/5000[-]", star.transform.Find("IconContent/Num").GetComponent<UILabel>().text);
-		UICamera.Click(star.transform.Find("Btn").gameObject);
-		TestGame.Click("MessageBoxIconView", "Btn2");
-		Assert.True(TestGame.RunUntil(() => ClothModel.Inst.GetRoleStoleData("101").CurrentStar == 1, 300));
-		Assert.Equal(new[] { "/sgame/cloth/up_cloth_star {clothsid: 1101}" }, ActivityTests.Sent("/sgame/cloth/up_cloth_star"));
-		Assert.Equal(10000 - 5000, UserInfoModel.inst.Gold);
-		// The success screen names star 1's skill (StoleSkillConfig 11011) and its value, from none before.
-		ClothUpStarSucView won = null;
-		Assert.True(TestGame.RunUntil(() => (won = cloth.GetComponentInChildren<ClothUpStarSucView>()) != null && won.transform.Find("DownContent/DownContentTemp").childCount == 2, 120));
-		Transform line = won.transform.Find("DownContent/DownContentTemp").GetChild(1);
-		Assert.Equal(new[] { "[5F330D]All attributes：[-]", "[CFBE99]0%[-]", "[38c03e]2%[-]" },
-			new[] { "currentLabel", "currentLabel/Label", "nextLabel" }.Select(p => line.Find(p).GetComponent<UILabel>().text));
-		// The garb's skills: a row a star, star 1's unlocked.
+		int gold = 60000;
+		// Star by star to 5, each for its StoleUpStarConfig row's gold, once; the hero's HP and power rise with its "All attributes" bonus
+		foreach (int price in new[] { 5000, 8000, 11000, 14000, 17000 })
+		{
+			int next = ClothModel.Inst.GetRoleStoleData("101").CurrentStar + 1;
+			Assert.True(TestGame.RunUntil(() => (star = cloth.GetComponentInChildren<ClothUpStarView>()) != null && star.transform.Find("IconContent/Num").GetComponent<FUILabel>().text == "[efdf9e]" + gold + "/" + price + "[-]"
+				&& star.transform.Find("Btn/Label").GetComponent<UILabel>().text == "Raise Star" && !TestGame.NetMask() && TestGame.InputOn(), 300)); // once the stages' reply says none stands before
+			Assert.False(cloth.transform.Find("Content/Title/IsMaxStar").gameObject.activeInHierarchy); // the top-star line only at 5
+			long[] before = Arlen();
+			UICamera.Click(star.transform.Find("Btn").gameObject);
+			TestGame.Click("MessageBoxIconView", "Btn2");
+			Assert.True(TestGame.RunUntil(() => ClothModel.Inst.GetRoleStoleData("101").CurrentStar == next, 300));
+			Assert.Equal(gold -= price, UserInfoModel.inst.Gold);
+			Assert.True(Arlen()[0] > before[0] && Arlen()[1] > before[1]);
+			// The success screen names the star's skill (StoleSkillConfig 1101<star>) and its value, from the star's before.
+			ClothUpStarSucView won = null;
+			Assert.True(TestGame.RunUntil(() => (won = cloth.GetComponentsInChildren<ClothUpStarSucView>().LastOrDefault()) != null && won.transform.Find("DownContent/DownContentTemp").childCount == 2, 120));
+			Transform line = won.transform.Find("DownContent/DownContentTemp").GetChild(1);
+			Assert.Equal(new[] { "[5F330D]All attributes：[-]", "[CFBE99]" + 2 * (next - 1) + "%[-]", "[38c03e]" + 2 * next + "%[-]" },
+				new[] { "currentLabel", "currentLabel/Label", "nextLabel" }.Select(p => line.Find(p).GetComponent<UILabel>().text));
+		}
+		Assert.Equal(Enumerable.Repeat("/sgame/cloth/up_cloth_star {clothsid: 1101}", 5), ActivityTests.Sent("/sgame/cloth/up_cloth_star"));
+		// At 5 the tab states its top: the top-star line with star V's bonus, and no raise panel
+		Assert.True(TestGame.RunUntil(() => cloth.GetComponentInChildren<ClothUpStarView>() == null, 120));
+		Assert.True(cloth.transform.Find("Content/Title/IsMaxStar").gameObject.activeInHierarchy);
+		Assert.Equal("All attributes +10%", cloth.transform.Find("Content/Title/Prop").GetComponent<UILabel>().text);
+		// The garb's skills: a row a star, all five unlocked.
 		var skill = cloth.transform.Find("Content/LeftContent/ClothSkill/Icon").GetComponent<FUIButton>();
 		Assert.True(TestGame.RunUntil(() => skill.OnClickCallback != null && skill.gameObject.activeInHierarchy));
 		UICamera.Click(skill.gameObject);
 		ClothSkillView skills = null;
 		Assert.True(TestGame.RunUntil(() => (skills = cloth.GetComponentInChildren<ClothSkillView>()) != null && skills.transform.Find("Content/Inner/ScrollContent/Scroll View/Grid").childCount == 5, 120));
 		Transform[] rows = skills.transform.Find("Content/Inner/ScrollContent/Scroll View/Grid").Cast<Transform>().ToArray();
-		Assert.Equal(new[] { "Unlocked", "[ff0000]2 stars to unlock" }, rows.Take(2).Select(r => r.Find("Bj").GetComponent<UILabel>().text));
-		Assert.Equal("All attributes+2%", rows[0].Find("Info").GetComponent<UILabel>().text);
+		Assert.All(rows, r => Assert.Equal("Unlocked", r.Find("Bj").GetComponent<UILabel>().text));
+		Assert.Equal("All attributes+10%", rows[4].Find("Info").GetComponent<UILabel>().text);
 		TestGame.Stop();
 	}
 
