@@ -448,6 +448,7 @@ public class MicrocosmModel : BaseModel, IIconTips
                     if (RoleMicDic[sid].NebulaDatas[i].StarLifeDatas[j].Active)
                     {
                         RoleMicDic[sid].NebulaDatas[i].StarLifeDatas[j].Illume = true;
+                        UpdateMicrocosmProp(sid);
                     }
                     else
                     {

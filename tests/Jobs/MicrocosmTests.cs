@@ -23,10 +23,10 @@ public class MicrocosmTests
 		return view;
 	}
 
-	/// <summary>Arlen's star screen (NebulaConfig 1: stars 11 for 100 stardust, 12 for 1000), opened from its nebula.</summary>
-	static StarLifeView OpenNebula(string stardust)
+	/// <summary>Arlen's star screen (NebulaConfig 1: stars 11 for 100 stardust, 12 for 1000), opened from its nebula; by default no star lit.</summary>
+	static StarLifeView OpenNebula(string stardust, string stars = "")
 	{
-		PressSlot(HeroTests.Player("", "\"101\",5,1500"), "1", stardust);
+		PressSlot(HeroTests.Player("", "{\"101\",5,1500,0,0,0,[],0,[],[" + stars + "],[],[],0,[],[]}"), "1", stardust);
 		return HeroTests.Widget<StarLifeView>();
 	}
 
@@ -54,9 +54,12 @@ public class MicrocosmTests
 	}
 
 	/// <summary>The star tab of the realm and its star-up button (star 1: a Realm Crystal and 500 gold).</summary>
-	static void RaiseRealmStar(string crystals)
+	static void RaiseRealmStar(string crystals) => RaiseRealmStar(crystals, out _);
+
+	static void RaiseRealmStar(string crystals, out (long, int, string) before)
 	{
 		OpenRealm(crystals, "10000");
+		before = Arlen();
 		Press<FeelRegionView>("UpStar");
 		Press<FeelRegionUpStarView>("UpStar");
 	}
@@ -79,6 +82,18 @@ public class MicrocosmTests
 		Press<FeelRegionLowerStarView>("OkBtn");
 	}
 
+	/// <summary>Arlen's ATK (as his details panel sums it), his power, and the power his hero screen's microcosm tab shows (within a few frames).</summary>
+	static (long, int, string) Arlen()
+	{
+		RoleData arlen = BagModel.inst.GetRoleDataBySid("101");
+		UILabel shown = HeroTests.Widget<MicrocosmView>().CurrentHeroNebulaTrans.Find("Left/fight/val").GetComponent<UILabel>();
+		TestGame.RunUntil(() => shown.text == arlen.Fighting.ToString(), 60);
+		return (arlen.GetRealyValueByPropName("Attack"), arlen.Fighting, shown.text);
+	}
+
+	/// <summary>Arlen's ATK has risen from <paramref name="before"/> by the ATK a microcosm screen states, and his power by twice it (RoleDataFighting's weight of Attack).</summary>
+	static void Rose((long, int, string) before, int atk) => Assert.Equal((before.Item1 + atk, before.Item2 + 2 * atk, (before.Item2 + 2 * atk).ToString()), Arlen());
+
 	static void Illume(StarLifeView stars)
 	{
 		var illume = stars.transform.Find("Content/Info/illume").GetComponent<FUIButton>();
@@ -90,12 +105,17 @@ public class MicrocosmTests
 	public void Lighting_a_star_spends_its_stardust_and_sends_it_when_the_screen_closes()
 	{
 		var stars = OpenNebula("350");
+		var before = Arlen();
 		Illume(stars);
 		Assert.Equal(250, UserInfoModel.inst.StarSoul);
 		Assert.True(MicrocosmModel.inst.RoleMicDic["101"].NebulaDatas[0].StarLifeDatas[0].Illume);
+		Rose(before, 10); // star 11: ATK +10 at once (StarLifeConfig)
 		UICamera.Click(stars.transform.Find("Content/Info/close").gameObject);
 		Assert.True(TestGame.RunUntil(() => HeroTests.Sent("/sgame/universe/activate_nebula_effect") != null, 60));
 		Assert.Equal("/sgame/universe/activate_nebula_effect {herosid: \"101\", nebulasid: 1, effectsids: \"11\"}", HeroTests.Sent("/sgame/universe/activate_nebula_effect"));
+		Rose(before, 10);
+		OpenNebula("250", "{1,1}"); // a new login with the star lit
+		Rose(before, 10);
 		TestGame.Stop();
 	}
 
@@ -136,12 +156,15 @@ public class MicrocosmTests
 	[Fact]
 	public void A_realm_star_takes_a_crystal_and_its_gold()
 	{
-		RaiseRealmStar("3");
+		RaiseRealmStar("3", out var before);
 		var realm = MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0];
 		Assert.True(TestGame.RunUntil(() => realm.outburstLv == 1, 60));
 		Assert.Equal("/sgame/universe/activate_realm {herosid: 101, realmsid: 10101, realmnum: 1}", HeroTests.Sent("/sgame/universe/activate_realm"));
 		Assert.Equal(9500, UserInfoModel.inst.Gold);
 		Assert.Equal(2, BagModel.inst.GetItemBySid("141001").count);
+		Rose(before, 10); // star 1: ATK +10 (FeelRegionConsumeConfig 10101)
+		OpenRealm("2", "9500", "1,0,0"); // a new login with the realm at star 1
+		Rose(before, 10);
 		TestGame.Stop();
 	}
 
