@@ -475,7 +475,7 @@ public class EquipmentTests
 		string arena = System.Text.RegularExpressions.Regex.Replace(File.ReadAllText(Path.Combine(replies, "sgame/arena/get_arena_info.txt")), "%[^\n]*", "");
 		File.WriteAllText(info, File.ReadAllText(info).Replace("none,          % 2 arena", arena + ", % 2 arena"));
 		TestGame.Reply(replies, "/sgame/hero/get_hero_info", File.ReadAllText(Path.Combine(replies, "sgame/hero/get_hero_info.txt"))
-			.Replace("{\"101\",904,1000,0,0,0,[{\"101001\",1},{\"101002\",1}],0,[],[],[],[],", "{\"101\",5,5000,0,0,0,[{\"101001\",1},{\"101002\",1}],0,[],[],[]," + stole + ","));
+			.Replace("{\"101\",904,1000,0,0,0,[{\"101001\",1},{\"101002\",1},{\"101003\",1}],0,[],[],[],[],", "{\"101\",5,5000,0,0,0,[{\"101001\",1},{\"101002\",1},{\"101003\",1}],0,[],[],[]," + stole + ","));
 		return replies;
 	}
 

@@ -447,7 +447,7 @@ public class HeroTests
 	[Fact]
 	public void A_skill_levels_up_for_gold_and_a_point_and_is_sent_on_leaving()
 	{
-		// The shipped Arlen (exp 1000: level 5) holds his two skills at level 1; his awakening skill, not held, is listed locked.
+		// The shipped Arlen (exp 1000: level 5) holds his three skills at level 1; his awakening skill, opened at stage 2, is listed locked.
 		var rows = OpenSkills(hero: null);
 		var awakened = rows.Single(r => r.name == "101003");
 		Assert.True(awakened.transform.Find("Lock").gameObject.activeSelf);
@@ -464,6 +464,13 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").Fighting == power + 10, 30)); // SkillUpConfig 101001: 10 a level
 		Assert.Equal(9900, UserInfoModel.inst.Gold);
 		Assert.Equal(9, UserInfoModel.inst.SkillPoint);
+		// Another tab and back: the awakening row reads its own level's text still, not Strike's.
+		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the level-up's refresh
+		TestGame.Click("HeroRoleView", "BtnAdvanced");
+		awakened = SkillTab("1010").Single(r => r.name == "101003");
+		Assert.Equal("[666666]Unlocks at [2B7E0E]Green[-].[-]", Label(awakened, "LockInfo"));
+		UICamera.Click(awakened.gameObject);
+		Assert.Equal("Unlocks at [2B7E0E]Green[-].", Tip());
 		TestGame.Click("HeroRoleView", "BackBtn");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/hero/skills_up") != null, 120));
 		Assert.Equal("/sgame/hero/skills_up {sid: \"101\", skills: \"101001,common,1\"}", Sent("/sgame/hero/skills_up"));

@@ -154,6 +154,8 @@ public class PveTests3
 		TestGame.Click("HadesInvasionView", "2"); // the second row; row 1 is open every day, so row 2 stays shut
 		Assert.True(ActivityTests.Tip("This boss comes on Sat, Sun."));
 		Assert.Empty(ActivityTests.Sent("/sgame/hades_invasion/fight"));
+		EquipmentTests.Tap<CommonBuffView>("HadesInvasionView", "icon"); // the buff's tip: its percent for the one boss beaten
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("HadesInvasionView", "Prop")?.text == "Effect: ATK down 10%", 120));
 		TestGame.Stop();
 	}
 }
