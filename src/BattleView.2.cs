@@ -80,7 +80,7 @@ public partial class BattleView : BaseView
 		tmpAll = tmpAll.OrderByDescending(data=>data.DB.LineUpDisplay).ThenBy(data => data.DB.type).ToList();
 		foreach(var item in tmpAll){
 			BattleRoleView roleview = BattleSceneManager.inst.GetRoleViewByUid(item.Uid);
-			// Operator precedence makes this (roleview exists and is a plain role) OR (unit is a
+			// Operator precedence makes this (roleview exists and is a story role) OR (unit is a
 			// guard machine). Guard machines are skipped even when no view exists, while a missing
 			// view alone does not skip the entry.
 			if( roleview != null && roleview.m_RoleType.Equals( (int)BattleRole.eRoleType.role ) || item.DB.RoleUnitType == BattleRoleDef.eRoleUnitType.guard_machine) {

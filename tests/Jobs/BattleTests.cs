@@ -97,10 +97,27 @@ public class BattleTests
 	internal static string ShownExp(string row = "exp") => BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true).Single().transform.Find("win/InfoPanel/infos/Table/" + row + "/val").GetComponent<FUILabel>().text;
 
 	[Fact]
-	public void A_won_stage_1_1_shows_the_exp_it_adds_and_adds_it_once()
+	public void A_won_stage_1_1_has_a_portrait_per_hero_whose_tap_and_swipe_release_skills_and_adds_its_exp_once()
 	{
-		EnterStage(new[] { "101", "102", "103", "104", "105" });
+		string[] team = { "101", "103", "105" }; // the shipped lineup's heroes
+		EnterStage(team);
 		long before = UserInfoModel.inst.Exp;
+		// A portrait per hero; without auto, a tap on Arlen's ready one releases his second skill, a swipe up of his full one the third.
+		BattleView view = null;
+		Assert.True(TestGame.RunUntil(() => (view = BaseView.getView<BattleView>()) != null && view.BattleBoxItemList.Count > 0, 600));
+		Assert.Equal(team, view.BattleBoxItemList.Select(b => b.name).OrderBy(s => s));
+		BattleBoxItem arlen = view.BattleBoxItemList.Single(b => b.name == "101");
+		BattleSystem.BattleSkillData[] skills = arlen.m_RoleView.BattleRole.Data.Skills;
+		Assert.True(TestGame.RunUntil(() => arlen.UI_CDMask.fillAmount == 0 && TestGame.InputOn()));
+		UICamera.Click(arlen.gameObject);
+		Assert.Equal(new[] { 1, 0 }, new[] { skills[1].UseCount, skills[2].UseCount });
+		Assert.True(TestGame.RunUntil(() => arlen.UI_Xp.fillAmount == 1));
+		Input.mousePosition = Vector3.zero;
+		UICamera.Press(arlen.gameObject, true);
+		Input.mousePosition = new Vector3(0, 150);
+		UICamera.Drag(arlen.gameObject, new Vector2(0, 150));
+		Assert.Equal(new[] { 1, 1 }, new[] { skills[1].UseCount, skills[2].UseCount });
+		UICamera.Press(arlen.gameObject, false);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		TestGame.Click("GameOverView", "Jump");
 		Assert.Equal("+30", ShownExp()); // the shipped result's {role_exp,30}

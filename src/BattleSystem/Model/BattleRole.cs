@@ -6,7 +6,7 @@ namespace BattleSystem
 	/// <summary>A fighter on the field: moves toward the nearest enemy and attacks with its skills.</summary>
 	public class BattleRole : BattleSceneObj
 	{
-		public enum eRoleType { role, summon, sceneObj }
+		public enum eRoleType { role = 1, summon, sceneObj }
 
 		public BattleRoleData Data;
 		public int BirthCamp;
