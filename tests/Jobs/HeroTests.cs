@@ -942,10 +942,11 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	/// <summary>Arlen at 2 stars (RoleConfig aptitude 12; QualificationsUpConfig 101: 5 shards and 1000 gold a raise), his aptitude panel opened.</summary>
-	static QualificationsUpWidget OpenAptitude(string goods)
+	/// <summary>Arlen at 2 stars (RoleConfig aptitude 12; QualificationsUpConfig 101: 5 shards and 1000 gold a raise), his aptitude panel opened;
+	/// by default he is the only hero, and neither nebula nor realm is lit.</summary>
+	internal static QualificationsUpWidget OpenAptitude(string goods, string nebulas = "", string realms = "", params string[] others)
 	{
-		OpenHero("Arlen", Player(goods, "{\"101\",5,1500,2,0,0,[{\"101001\",1},{\"101002\",1}],0,[],[],[],[],0,[],[],{[],0}}"));
+		OpenHero("Arlen", Player(goods, new[] { Arlen(nebulas, realms, 0) }.Concat(others).ToArray()));
 		TestGame.Click("HeroRoleView", "upAptitudeBtn");
 		var panel = Widget<QualificationsUpWidget>();
 		Assert.True(TestGame.RunUntil(() => panel.transform.Find("Content/qualifications/now").GetComponent<UILabel>().text == "12", 60));
@@ -954,20 +955,30 @@ public class HeroTests
 		return panel;
 	}
 
+	/// <summary>Arlen's hero term at 2 stars with these nebulas and realms and this many aptitude steps.</summary>
+	static string Arlen(string nebulas, string realms, int aptitude) =>
+		"{\"101\",5,1500,2,0,0,[{\"101001\",1},{\"101002\",1}],0,[],[" + nebulas + "],[" + realms + "],[],0,[],[],{[]," + aptitude + "}}";
+
+	/// <summary>The aptitude panel's raise and its preview's raise pressed; the server's hero list then holds Arlen one aptitude step up
+	/// (his nebulas and realms as they were) beside <paramref name="others"/>.</summary>
+	internal static RisesAptitudView RaiseAptitude(QualificationsUpWidget panel, string nebulas = "", string realms = "", params string[] others)
+	{
+		PressIn(panel, "Content/conditions/fightBtn");
+		var preview = Widget<QualificationsUpRuleWidget>();
+		TestGame.Reply(TestGame.Server.ReplyDir, "/sgame/hero/get_hero_info",
+			"{hero,{" + string.Join(",", new[] { Arlen(nebulas, realms, 1) }.Concat(others.Select(h => "{" + h + Hero))) + "}}");
+		PressIn(preview, "Content/upBtn");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").AddQualifications == 1, 120));
+		return Widget<RisesAptitudView>();
+	}
+
 	[Fact]
 	public void Arlens_aptitude_is_raised_with_shards_and_gold()
 	{
 		var panel = OpenAptitude("{\"3101\",7}");
 		Assert.Equal("Raise", panel.transform.Find("Content/conditions/fightBtn/label").GetComponent<UILabel>().text);
-		PressIn(panel, "Content/conditions/fightBtn");
-		var preview = Widget<QualificationsUpRuleWidget>();
-		// The server's hero list after the raise: one aptitude step.
-		TestGame.Reply(TestGame.Server.ReplyDir, "/sgame/hero/get_hero_info",
-			"{hero,{{\"101\",5,1500,2,0,0,[{\"101001\",1},{\"101002\",1}],0,[],[],[],[],0,[],[],{[],1}}}}");
-		PressIn(preview, "Content/upBtn");
-		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").AddQualifications == 1, 120));
+		var rises = RaiseAptitude(panel);
 		Assert.Equal("/sgame/hero_aptitude_port/up_aptitude {hero_sid: 101}", Sent("/sgame/hero_aptitude_port/up_aptitude"));
-		var rises = Widget<RisesAptitudView>();
 		Assert.Equal(2, BagModel.inst.GetItemBySid("3101").count);
 		Assert.Equal(11000, UserInfoModel.inst.Gold);
 		// Raised, his skill tab lists his skills (RoleConfig 101's skills row of aptitude step 1) and Strike rises.

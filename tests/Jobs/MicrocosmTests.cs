@@ -168,6 +168,37 @@ public class MicrocosmTests
 		TestGame.Stop();
 	}
 
+	/// <summary>The hero list (all five heroes held), Arlen's microcosm tab and his power as it shows it.</summary>
+	static (long, int, string) HeroesAndArlen()
+	{
+		Assert.Equal(5, BagModel.inst.RoleDataList.Count);
+		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
+		TestGame.Click("HeroRoleView", "BtnUniverse");
+		var view = HeroTests.Widget<MicrocosmView>();
+		Assert.True(TestGame.RunUntil(() => view.CurrentHeroNebulaTrans != null, 120), "no microcosm");
+		return Arlen();
+	}
+
+	[Fact]
+	public void A_raised_aptitude_keeps_the_lit_nebula_and_the_realm_star()
+	{
+		string nebulas = "{1,2}", realm = "{\"10101\",1,0,0}"; // both stars of nebula 1 lit, the realm at star 1
+		string[] others = { "\"102\",464,1000", "\"103\",483,1000", "\"104\",483,1000", "\"105\",440,1000" };
+		(long, int, string) raised = default;
+		string log = TestGame.Logged(() =>
+		{
+			var rises = HeroTests.RaiseAptitude(HeroTests.OpenAptitude("{\"3101\",5}", nebulas, realm, others), nebulas, realm, others);
+			Assert.True(TestGame.RunUntil(() => rises.transform.Find("Content/Title/Tips").gameObject.activeSelf, 600));
+			UICamera.Click(rises.transform.Find("Content/BackGround").gameObject);
+			raised = HeroesAndArlen();
+			HeroTests.OpenHero("Arlen", TestGame.Server.ReplyDir); // a new login with the aptitude raised
+			Assert.Equal(raised, HeroesAndArlen());
+		});
+		Assert.DoesNotContain("Exception", log);
+		Assert.Equal(raised.Item2.ToString(), raised.Item3);
+		TestGame.Stop();
+	}
+
 	[Fact]
 	public void A_realm_star_without_its_crystal_sends_nothing()
 	{
