@@ -1132,7 +1132,24 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_time_fight_port/fight_test") != null, 120));
 		Assert.Contains("uid: \"20031\"", Sent("/sgame/cross_time_fight_port/fight_test"));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 600));
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120)); // fought out
+		// Each of my teams is drawn in its round: its heroes' views on the field, their portraits live (in colour, tappable) with
+		// the HP bar at the hero's HP once he is hit.
+		var drawn = new System.Collections.Generic.HashSet<int>();
+		Assert.True(TestGame.RunUntil(() =>
+		{
+			BattleView view = BaseView.getView<BattleView>();
+			if (view != null && BattleSceneManager.inst.PauseCount == 0)
+				foreach (BattleBoxItem box in view.BattleBoxItemList)
+				{
+					BattleSystem.BattleRole hero = box.m_RoleView != null && box.m_RoleView.gameObject.activeInHierarchy ? box.m_RoleView.BattleRole : null;
+					if (hero != null && BattleSceneManager.inst.Scene.RolesDic[0].ContainsValue(hero) && !box.UI_Icon.GetGray() && box.GetComponent<BoxCollider>().enabled
+						&& hero.Data[BattleSystem.BattleRoleDef.eRoleProp.HP] < hero.Data[BattleSystem.BattleRoleDef.eRoleProp.HP_MAX]
+						&& box.UI_Hp.fillAmount == (float)hero.Data[BattleSystem.BattleRoleDef.eRoleProp.HP] / hero.Data[BattleSystem.BattleRoleDef.eRoleProp.HP_MAX])
+						drawn.Add(BattleSceneManager.inst.Scene.SceneScript.CompanyIndex);
+				}
+			return TestGame.Shown("GameOverView");
+		}, 30 * 120)); // fought out
+		Assert.Equal(new[] { 0, 1, 2 }, drawn.OrderBy(i => i));
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp); // the winner's teams beaten: the reply's seed 7 fight
 		Assert.NotEmpty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true));
 		Assert.Equal(1, GameOverModel.inst.m_overData.Result);

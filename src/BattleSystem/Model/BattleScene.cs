@@ -117,8 +117,9 @@ namespace BattleSystem
 				while (GameOverDefeatCamp == -1 && !IsDispose) Step();
 				return;
 			}
+			if (IsPauseWaitNextUpdate) { IsPauseWaitNextUpdate = false; return; } // the Update that readies the next round steps nothing
 			mAccTime += dt;
-			while (mAccTime >= FRAME_TIME - 1e-9 && GameOverDefeatCamp == -1)
+			while (mAccTime >= FRAME_TIME - 1e-9 && GameOverDefeatCamp == -1 && !IsPauseWaitNextUpdate)
 			{
 				mAccTime -= FRAME_TIME;
 				Step();
@@ -190,7 +191,8 @@ namespace BattleSystem
 			if (galaxy != null) galaxy.GameOverCamps = new List<int>(galaxy.GameOverCamps) { 1 }.ToArray();
 			if (SceneScript.CompanyIndex + 1 >= EnemyRoles.Length) { GameOver(1); return; }
 			DispatchEvent(BattleDef.eEvent.CompanyEnd, new BattleEventArgs { Scene = this, OtherArgs = new object[] { 1 } });
-			mNextWaveTime = Time + (MyRoles.Length > 1 ? 0 : 1.5); // a team fight's next company comes once its views resume it
+			mNextWaveTime = Time + (MyRoles.Length > 1 ? 0 : 1.5); // a team fight's next company comes once its views resume it:
+			IsPauseWaitNextUpdate = MyRoles.Length > 1; // on the Update after the one that readies it (whose scene cache clears the field)
 		}
 
 		private bool HasAlive(int camp)
