@@ -4216,6 +4216,7 @@ public static class GameUtils
 		ignoreHandlerList.Add(new GameEventHandler(BattleSceneManager.inst.onHitEnemy));
 		ignoreHandlerList.Add(new GameEventHandler(BattleSceneManager.inst.onSuperSceneRoleHitEnemy));
 		ignoreHandlerList.Add(new GameEventHandler(BattleSceneManager.inst.onAddRoleLog));
+		ignoreHandlerList.Add(new GameEventHandler(BattleSceneManager.inst.onGameOver));
 
 		getResultRemoveEvent(BattleSceneManager.inst.Scene, ignoreHandlerList, list);
 		for (int i = 0; i < BattleSceneManager.inst.RolesDic.Length; i++)

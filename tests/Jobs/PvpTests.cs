@@ -211,6 +211,7 @@ public class PvpTests
 	public void Arena_challenge_from_a_tapped_opponent_is_fought_to_its_result_and_back_to_the_arena()
 	{
 		Arena();
+		int[] camps = { -1, -1 };
 		for (int fight = 0; fight < 2; fight++) // the second with no exception: the first's survivors' titles outlived it (RoleTitleItem.cs:103)
 			Assert.DoesNotContain("Exception", TestGame.Logged(() =>
 			{
@@ -220,7 +221,13 @@ public class PvpTests
 				PveTests2.Pick("ArenaUIView", "103", "105");
 				EquipmentTests.Tap<ChooseRoleWigets>("ArenaUIView", "attack");
 				ActivityTests.Confirm(); // two of five places: fight anyway
-				Assert.True(TestGame.RunUntil(() => Label("GameOverView", "ArenaPoint/scoreBg/score") == "1500", 30 * 120)); // the battle fought out: the points of the server's result
+				if (fight == 0) // the first skipped: the scene run to its end at once, its view closed with its Skip (no second press)
+				{
+					Press("BattleView", "Content/BottomHead/Skip");
+					Assert.False(TestGame.Shown("BattleView"));
+				}
+				Assert.True(TestGame.RunUntil(() => Label("GameOverView", "ArenaPoint/scoreBg/score") == "1500", fight == 0 ? 2 : 30 * 120)); // skipped, then fought out: the points of the server's result
+				camps[fight] = BattleSceneManager.inst.GameOverCamp;
 				Assert.Matches("index: \"2\", array: \"103,105\", .* name: \"Rival Two\"", Sent("/sgame/arena/fight"));
 				Assert.Equal(new[] { "103", "105" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid)); // the heroes picked fought
 				int infos = TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/arena/get_arena_info"));
@@ -229,6 +236,7 @@ public class PvpTests
 				Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/arena/get_arena_info")) > infos, 300));
 				Assert.DoesNotContain(UnityEngine.Object.FindObjectsOfType<RoleTitleItem>(), t => t.SceneObj is BattleRoleView); // the fight's titles went with it
 			}));
+		Assert.Equal(camps[1], camps[0]); // the skipped fight ended as the fought one did
 		Done();
 	}
 

@@ -71,8 +71,10 @@ public class SanctuaryTests
 		Assert.Equal(4, SharasojyuModel.s_instance.m_remainLootCount);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView") && !BaseView.showViewDic["BattleView"].transform.Find("Content/BottomHead/Skip/lock").gameObject.activeSelf));
 		long gold = UserInfoModel.inst.Gold;
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
-		Assert.Contains("resourceid: 1, targetuid: \"20001\"", ActivityTests.Sent("/sgame/fight/result").Single()); // the point and the player raided
+		TestGame.Click("BattleView", "Skip"); // the raid run to its end at once, its view closed with its Skip (no second press)
+		Assert.False(TestGame.Shown("BattleView"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30));
+		Assert.Matches("resourceid: 1, targetuid: \"20001\", .* fight_over: \"1\"", ActivityTests.Sent("/sgame/fight/result").Single()); // the point and the player raided, won as when fought out
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == gold + 600, 120)); // the result's awards
 		TestGame.Stop();
 	}
