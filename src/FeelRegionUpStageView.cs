@@ -584,10 +584,8 @@ public class FeelRegionUpStageView : BaseViewWidgets
                             float addValue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, currentFixKey, false);
                             UpInfo upInfo2 = new UpInfo();
                             upInfo2.propName = Lang.get(nextFixKey) + ":";
-                            // Fixed values are joined as text, not added: the config string and
-                            // the bonus number are appended side by side.
-                            upInfo2.currentVal = "+" + currentFixValStr + addValue;
-                            upInfo2.nextVal = "+" + nextFixValStr + addValue;
+                            upInfo2.currentVal = "+" + (Utils.StrToFloat(currentFixValStr) + addValue);
+                            upInfo2.nextVal = "+" + (Utils.StrToFloat(nextFixValStr) + addValue);
                             upInfos.Add(upInfo2);
                             next2Val = true;
                             break;
@@ -602,7 +600,7 @@ public class FeelRegionUpStageView : BaseViewWidgets
                         UpInfo upInfo2 = new UpInfo();
                         upInfo2.propName = Lang.get(nextFixKey) + ":";
                         upInfo2.currentVal = "+" + addValue;
-                        upInfo2.nextVal = "+" + nextFixValStr + addValue;
+                        upInfo2.nextVal = "+" + (Utils.StrToFloat(nextFixValStr) + addValue);
                         upInfos.Add(upInfo2);
                     }
                 }
@@ -630,8 +628,8 @@ public class FeelRegionUpStageView : BaseViewWidgets
                             float addValue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, currentFixKey, false);
                             UpInfo upInfo2 = new UpInfo();
                             upInfo2.propName = Lang.get(nextFixKey) + ":";
-                            upInfo2.currentVal = "+" + currentFixValStr + addValue;
-                            upInfo2.nextVal = "+" + nextFixValStr + addValue;
+                            upInfo2.currentVal = "+" + (Utils.StrToFloat(currentFixValStr) + addValue);
+                            upInfo2.nextVal = "+" + (Utils.StrToFloat(nextFixValStr) + addValue);
                             upInfos.Add(upInfo2);
                             next2Val = true;
                             break;
@@ -644,7 +642,7 @@ public class FeelRegionUpStageView : BaseViewWidgets
                         UpInfo upInfo2 = new UpInfo();
                         upInfo2.propName = Lang.get(nextFixKey) + ":";
                         upInfo2.currentVal = "+" + addValue;
-                        upInfo2.nextVal = "+" + nextFixValStr + addValue;
+                        upInfo2.nextVal = "+" + (Utils.StrToFloat(nextFixValStr) + addValue);
                         upInfos.Add(upInfo2);
                     }
                 }

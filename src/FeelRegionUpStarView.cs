@@ -719,9 +719,11 @@ public class FeelRegionUpStarView : BaseViewWidgets
                             name += Lang.get("HurtAdd");
                         }
                     }
+                    else
+                    {
+                        name = Lang.get(no);
+                    }
 
-                    // The name stays empty unless the key is one of the hurt keys and IsShowProp
-                    // is false.
                     var info = new UpInfo() { propName = name, currentVal = nextPercent ? "0%" : "0", nextVal = nextPercent ? (Utils.StrToFloat(noVal) / 100 + "%") : noVal };
                     infos.Add(info);
                     break;
@@ -773,6 +775,10 @@ public class FeelRegionUpStarView : BaseViewWidgets
                                 {
                                     name += Lang.get("HurtAdd");
                                 }
+                            }
+                            else
+                            {
+                                name = Lang.get(co);
                             }
                             var info = new UpInfo() { propName = name, currentVal = curPercent ? (Utils.StrToFloat(coVal)/100 + "%"):coVal, nextVal = curPercent ? (Utils.StrToFloat(noVal)/100 + "%"):noVal };
                             infos.Add(info);

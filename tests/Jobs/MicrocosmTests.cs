@@ -59,6 +59,7 @@ public class MicrocosmTests
 	static void RaiseRealmStar(string crystals, out (long, int, string) before)
 	{
 		OpenRealm(crystals, "10000");
+		Assert.Equal(RealmAtk(), PropLine<FeelRegionEvolutionView>()); // exp 0: level 1, which gives nothing yet
 		before = Arlen();
 		Press<FeelRegionView>("UpStar");
 		Press<FeelRegionUpStarView>("UpStar");
@@ -66,11 +67,39 @@ public class MicrocosmTests
 
 	/// <summary>The realm at exp 150 evolved with a Realm Crystal to its stage's top (exp 200: level 3), which offers the stage-up,
 	/// and its stage-up pressed (stage 1: 2 Realm Crystals, 1000 gold, hero level 5: 1500 exp).</summary>
-	static void RaiseRealmStage(string heroExp)
+	static void RaiseRealmStage(string heroExp) => RaiseRealmStage(heroExp, out _);
+
+	static void RaiseRealmStage(string heroExp, out (long, int, string) before)
 	{
 		OpenRealm("4", "10000", "0,150,0", heroExp);
 		Press<FeelRegionEvolutionView>("141001");
+		string tab = PropLine<FeelRegionUpStageView>();
+		Assert.Equal(RealmAtk(), tab); // stage 0 gives nothing of its own
+		before = Arlen();
 		Press<FeelRegionUpStageView>("UpStage");
+	}
+
+	/// <summary>The ATK line of a realm tab's current props.</summary>
+	static string PropLine<T>() where T : Component
+	{
+		UILabel prop = null;
+		Assert.True(TestGame.RunUntil(() => (prop = HeroTests.Widget<T>().transform.Find("Content/prop/prop").GetComponent<UILabel>()).text != "", 120));
+		return prop.text;
+	}
+
+	/// <summary>The ATK realm 10101 gives Arlen (MicrocosmModel's sum of its star, evolution and stage), as its tabs write it.</summary>
+	static string RealmAtk()
+	{
+		MicrocosmModel.inst.GetFeelRegionAllProp("101", MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0], false, true).TryGetValue("Attack", out double atk);
+		return Lang.get("Attack") + " +" + atk;
+	}
+
+	/// <summary>A success popup's last row (its prop's; the rows come in the same frame): its name, and its before and after figures.</summary>
+	static (string, string, string) PropRow<T>() where T : Component
+	{
+		UILabel name = null;
+		Assert.True(TestGame.RunUntil(() => (name = HeroTests.Widget<T>().GetComponentsInChildren<UILabel>().LastOrDefault(l => l.name == "Label1" && l.transform.parent.name == "Label")) != null, 120));
+		return (name.text, name.transform.Find("val").GetComponent<UILabel>().text, name.transform.parent.Find("Label2").GetComponent<UILabel>().text);
 	}
 
 	/// <summary>The realm at star 1 and its lower-star screen's button pressed (star 1 down: 100 diamonds).</summary>
@@ -163,6 +192,7 @@ public class MicrocosmTests
 		Assert.Equal(9500, UserInfoModel.inst.Gold);
 		Assert.Equal(2, BagModel.inst.GetItemBySid("141001").count);
 		Rose(before, 10); // star 1: ATK +10 (FeelRegionConsumeConfig 10101)
+		Assert.Equal((Lang.get("Attack") + "：", "+0", "+10"), PropRow<UpStarSucessView>());
 		OpenRealm("2", "9500", "1,0,0"); // a new login with the realm at star 1
 		Rose(before, 10);
 		TestGame.Stop();
@@ -214,8 +244,12 @@ public class MicrocosmTests
 	{
 		string log = TestGame.Logged(() =>
 		{
-			RaiseRealmStage("1500");
+			RaiseRealmStage("1500", out var before);
 			Assert.True(TestGame.RunUntil(() => MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0].stage == 1, 60));
+			var (name, was, now) = PropRow<UpSatgeSucessView>(); // the realm's ATK before and after the stage
+			Assert.Equal(Lang.get("Attack") + ":", name);
+			Assert.Equal(RealmAtk(), Lang.get("Attack") + " " + now);
+			Rose(before, int.Parse(now) - int.Parse(was));
 			Press<UpSatgeSucessView>("Btn");
 			Press<FeelRegionView>("close"); // the microcosm redraws its realm's badge
 		});
