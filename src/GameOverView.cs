@@ -463,10 +463,10 @@ public class GameOverView : BaseView
 
     protected override void OnDestroy()
     {
-        // If a story scene is still active, it is exited before the view is destroyed.
+        // If a story is still active, it is stopped (its end exits its scene) before the view is destroyed.
         if (null != GameStoryManager.s_instance.m_gameSceneManager)
         {
-            GameStoryManager.s_instance.m_gameSceneManager.ExitSoryScene(true);
+            GameStoryManager.s_instance.OnStopGameStory();
         }
 
         base.OnDestroy();

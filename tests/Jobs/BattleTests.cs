@@ -122,6 +122,19 @@ public class BattleTests
 		TestGame.Click("GameOverView", "Jump");
 		Assert.Equal("+30", ShownExp()); // the shipped result's {role_exp,30}
 		Assert.Equal(before + 30, UserInfoModel.inst.Exp);
+		// The swipe's blow won the fight, and Arlen's story (GameStoryConfig 9001) started after it, over the result. Next at
+		// once ends it with the result screen: the stage screen shows no story view, and stage 1-2's own story plays.
+		Assert.True(GameStoryManager.s_instance.IsPlayStory);
+		string log = TestGame.Logged(() =>
+		{
+			TestGame.Click("GameOverView", "next");
+			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData?.Id == "1002", 900));
+			TestGame.RunUntil(() => false, 60); // past the story's 1 s step
+			Assert.False(TestGame.Shown("StoryChatView") || TestGame.Shown("StoryShowTextureView"));
+			Attack(team);
+			Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Any(q => q.StartsWith("/sgame/role/set_theatre_port") && q.Contains("id: \"9002\"")), 30 * 60));
+		});
+		Assert.DoesNotContain("Exception", log);
 		TestGame.Stop();
 	}
 
