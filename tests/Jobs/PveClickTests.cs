@@ -129,11 +129,15 @@ public class PveClickTests
 		PveTests2.Pick("HadesInvasionView", "103");
 		EquipmentTests.Tap<ChooseRoleWigets>("HadesInvasionView", "attack");
 		ActivityTests.Confirm(); // a team short of the full one is asked about first
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		TestGame.Click("BattleView", "Skip"); // the fight run to its end at once, its view closed with its Skip (no second press)
+		Assert.False(TestGame.Shown("BattleView"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30));
 		Assert.Contains("{array: \"103\", week: 1, index: 1}", ActivityTests.Sent("/sgame/hades_invasion/fight").Single());
 		Assert.Equal(new[] { "103" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
-		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
-		Assert.Contains("sid: 70001", ActivityTests.Sent("/sgame/fight/result").Single());
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp); // won, as when fought out
+		TestGame.Click("GameOverView", "next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HadesInvasionView") && !TestGame.Shown("GameOverView") && !TestGame.Shown("BattleView"), 900));
+		Assert.Contains("sid: 70001", ActivityTests.Sent("/sgame/fight/result").Single()); // the result sent once
 		TestGame.Stop();
 	}
 }
