@@ -1136,15 +1136,14 @@ public class GameOverView : BaseView
                 MainUIController.onDispatchEventNoShowMainUI = true;
                 break;
             case eSceneType.SpaceTimeBattle2:
-                // Unlike the other network cases this one does not return, so GameOverClose is
-                // raised before the reply arrives and sets the return screen.
                 GameNetBase.getNet<SpaceTimeBattleNet>().OnGetSpaceTBInfo(new CallBack(() =>
                 {
                     TeamFightLoadingModel.inst.CurrentBattleInfo = null;
                     MainUIController.onShowedDispatchEvent = eEventName.SpaceTimeBattleShow;
                     MainUIController.onDispatchEventNoShowMainUI = true;
+                    GlobalEvent.dispatch(eEventName.GameOverClose);
                 }));
-                break;
+                return;
             case eSceneType.CrystalBattle:
                 // Without a guild, the view closes with no return screen set.
                 if(string.IsNullOrEmpty(SociatySystemModel.s_instance.m_sociatyName)) {
