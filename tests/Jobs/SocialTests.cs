@@ -222,6 +222,8 @@ public class SocialTests
 	public void Claiming_all_with_nothing_attached_sends_nothing()
 	{
 		OpenMail(ActivityTests.Replies("/sgame/mail/get_mails", "{[\"m2\",\"Game Master\",0,1765550000,0,\"Server news\",[],0]}"));
+		// It opens on its one mail, m2, read with its own text.
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("EmailView", "EmailWord")?.text == "The server will be updated on Friday. Thank you for playing."));
 		TestGame.Click("EmailView", "GetOneBtn");
 		Assert.True(ActivityTests.Tip("No mail has anything to claim."));
 		Assert.Empty(ActivityTests.Sent("/sgame/mail/take_all"));
