@@ -6,6 +6,14 @@ using Xunit;
 /// <summary>Area 3, heroes: the microcosm of the hero screen, its nebula's stars and its realms.</summary>
 public class MicrocosmTests
 {
+	/// <summary>The open hero screen's microcosm tab, pressed once the tabs answer (0.4 s after the screen opens).</summary>
+	static MicrocosmView MicrocosmTab()
+	{
+		TestGame.RunUntil(() => false, 30);
+		TestGame.Click("HeroRoleView", "BtnUniverse");
+		return HeroTests.Widget<MicrocosmView>();
+	}
+
 	/// <summary>Arlen's microcosm tab with this stardust (get_user field 10) and money (field 4), and this slot of the nebula prefab
 	/// pressed once the tab has given it its action.</summary>
 	static MicrocosmView PressSlot(string replies, string slot, string stardust = "0", string money = "10000", string rmb = "500", string vipExp = "0")
@@ -14,9 +22,7 @@ public class MicrocosmTests
 		File.WriteAllText(file, File.ReadAllText(file).Replace(" 0,0,0,100,100,100, % 9-14", " 0," + stardust + ",0,100,100,100, % 9-14")
 			.Replace(" 10000,          % 4 money", " " + money + ", % 4 money").Replace(" 500,            % 5 rmb", " " + rmb + ", % 5 rmb").Replace(" 0,              % 6 vip exp", " " + vipExp + ", % 6 vip exp"));
 		HeroTests.OpenHero("Arlen", replies);
-		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
-		TestGame.Click("HeroRoleView", "BtnUniverse");
-		var view = HeroTests.Widget<MicrocosmView>();
+		var view = MicrocosmTab();
 		FUIButton b = null;
 		Assert.True(TestGame.RunUntil(() => (b = view.GetComponentsInChildren<FUIButton>(true).FirstOrDefault(c => c.name == slot && c.OnClickCallback != null)) != null, 120));
 		UICamera.Click(b.gameObject);
@@ -202,9 +208,7 @@ public class MicrocosmTests
 	static (long, int, string) HeroesAndArlen()
 	{
 		Assert.Equal(5, BagModel.inst.RoleDataList.Count);
-		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
-		TestGame.Click("HeroRoleView", "BtnUniverse");
-		var view = HeroTests.Widget<MicrocosmView>();
+		var view = MicrocosmTab();
 		Assert.True(TestGame.RunUntil(() => view.CurrentHeroNebulaTrans != null, 120), "no microcosm");
 		return Arlen();
 	}
