@@ -217,9 +217,9 @@ public class GameStoryManager
     private float GetStoryFastForwardTime()
     {
         float waitTime = 0;
-        // This reads the item before currentIndex, the one whose delay scheduled the current step.
-        // It throws when currentIndex is 0.
-        string storyId = currentStoryItemList[currentIndex - 1];
+        // This reads the item at currentIndex, the one showing, whose delay a tap skips (the next
+        // step runs on the timer's next update, after this).
+        string storyId = currentStoryItemList[currentIndex];
         GameStoryItemConfig currentItem = Config.getConfig("GameStoryItemConfig")[storyId] as GameStoryItemConfig;
         if (currentItem != null)
         {

@@ -78,9 +78,22 @@ public class BattleTests
 			TestGame.Click("GameOverView", "next");
 			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData?.Id == stage, 900));
 			Attack(team);
+			// 1-3 won: its last wave's "After the battle" story (GameStoryConfig 9003) opens before the result, once; a tap
+			// on its first line moves it on within that line's 1 s, with nothing thrown.
+			if (stage == "1003")
+			{
+				Assert.True(TestGame.RunUntil(() => TestGame.Shown("StoryChatView") && GameStoryManager.s_instance.IsPlayStory && TestGame.InputOn(), 30 * 120));
+				string log = TestGame.Logged(() =>
+				{
+					UICamera.Click(BaseView.showViewDic["StoryChatView"].transform.Find("tap2").gameObject);
+					Assert.True(TestGame.RunUntil(() => !GameStoryManager.s_instance.IsPlayStory, 10));
+				});
+				Assert.DoesNotContain("Exception", log);
+			}
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 			Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		}
+		Assert.Single(TestGame.Server.Requests, q => q.StartsWith("/sgame/role/set_theatre_port") && q.Contains("id: \"9003\""));
 		Assert.True(LevelModel.inst.CheckLevelPass("1003"));
 		Assert.Single(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/set_duplicate_array")); // the same team again: no save
 		// Back in the city, its five slots show the saved lineup.
