@@ -321,6 +321,8 @@ public class BattleBackView : BaseView {
             // Dividing by the frame length turns real time into a count of fixed battle frames.
             // The playback always steps at thirty frames a second, whatever the device frame rate.
             deltaTime += (float)(UnityEngine.Time.deltaTime / 0.03333333333333333);
+            // The next Update resumes a scene that paused in the last one: its Update clears the wait and steps nothing.
+            if (mScene.IsPauseWaitNextUpdate) mScene.Update(0.03333333333333333);
             // Runs as many whole battle frames as have built up, so a slow render frame catches up
             // on several steps. It stops early when the scene asks to pause until the next Update,
             // and the unspent time stays in deltaTime.
