@@ -247,8 +247,8 @@ public class ClothPieceDownStarView : BaseViewWidgets {
 
     private void OnDownPieceStar(GameObject obj)
     {
-        // Not enough premium currency shows a prompt instead of sending a request; button 0 here
-        // opens recharge.
+        // Not enough premium currency shows a prompt instead of sending a request; its second
+        // button (1, Recharge) opens recharge.
         if (mStolePieceStarConfig.downStarNeedRMB > UserInfoModel.inst.RMB)
         {
             GlobalEvent.dispatch(eEventName.MessageBoxShow, new MessageBoxInfo
@@ -257,7 +257,7 @@ public class ClothPieceDownStarView : BaseViewWidgets {
                 content = Lang.get("clothPieceStarDown_RMBNotEnough"),
                 callback = (type, args) =>
                 {
-                    if (type == 0)
+                    if (type == MessageBoxType.OK)
                     {
                         ReChargeController.DispatchRecharge(eEventName.ReChargeShow, 0);
                     }

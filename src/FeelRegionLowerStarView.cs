@@ -185,7 +185,7 @@ public class FeelRegionLowerStarView:BaseViewWidgets
                 btns = Lang.get("cancelOrRecharge"),
                 callback = (int types2, object[] args2) =>
                 {
-                    if (types2 == (int)MessageBoxType.OK)
+                    if (types2 != (int)MessageBoxType.OK)
                     {
                         GlobalEvent.dispatch(eEventName.MessageBoxClose);
                     }

@@ -239,17 +239,49 @@ public class ClothTests
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void A_part_s_star_is_lowered_for_diamonds_and_gives_its_threads_back()
+	/// <summary>The part of slot 1 at star 1 and its lower-star screen's button pressed (star 1 down: 20 diamonds).</summary>
+	static void LowerPartStar(string replies = null)
 	{
-		Part(Garb(0, 0, 1), 1);
+		Part(Garb(0, 0, 1, replies: replies), 1);
 		EquipmentTests.Tap<ClothStrengthAnUpView>("HeroRoleView", "starBtn");
 		EquipmentTests.Tap<ClothPieceUpStarView>("HeroRoleView", "downBtn");
 		EquipmentTests.Tap<ClothPieceDownStarView>("HeroRoleView", "OkBtn");
+	}
+
+	/// <summary>The "Cancel|Recharge" box shown: Recharge opens the recharge screen; once that is closed, <paramref name="again"/> shows the box
+	/// again, and Cancel closes it and opens no recharge screen.</summary>
+	internal static void RechargeThenCancel(System.Action again)
+	{
+		Assert.Equal("Recharge", TestGame.Find<FUIButton>("MessageBoxView", "Btn2").UI_Label.text);
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReChargeView") && !TestGame.Shown("MessageBoxView"), 300));
+		TestGame.Click("ReChargeView", "CloseBtn");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("ReChargeView"), 300));
+		again();
+		TestGame.Click("MessageBoxView", "Btn1");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("MessageBoxView"), 60));
+		Assert.False(TestGame.RunUntil(() => TestGame.Shown("ReChargeView"), 60));
+	}
+
+	[Fact]
+	public void A_part_s_star_is_lowered_for_diamonds_and_gives_its_threads_back()
+	{
+		LowerPartStar();
 		Assert.True(TestGame.RunUntil(() => Piece("110101").star == 0 && BagModel.inst.GetItemBySid("2001").count != 20, 300)); // and the threads given back
 		Assert.Equal(new[] { "/sgame/cloth/down_part_star {herosid: 101, sid: 110101}" }, ActivityTests.Sent("/sgame/cloth/down_part_star"));
 		Assert.Equal(500 - 20, UserInfoModel.inst.RMB);
 		Assert.Equal(25, BagModel.inst.GetItemBySid("2001").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_part_s_star_without_its_diamonds_is_not_lowered()
+	{
+		LowerPartStar(ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", " 500,            % 5 rmb", " 10,             % 5 rmb")));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView"), 60));
+		Assert.Contains(BaseView.showViewDic["MessageBoxView"].GetComponentsInChildren<UILabel>(true), l => l.text == "Not enough diamonds to lower the star.");
+		RechargeThenCancel(() => EquipmentTests.Tap<ClothPieceDownStarView>("HeroRoleView", "OkBtn"));
+		Assert.Empty(ActivityTests.Sent("/sgame/cloth/down_part_star"));
 		TestGame.Stop();
 	}
 }

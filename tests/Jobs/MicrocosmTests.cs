@@ -290,6 +290,7 @@ public class MicrocosmTests
 		LowerRealmStar("50");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView"), 60));
 		Assert.Contains(BaseView.showViewDic["MessageBoxView"].GetComponentsInChildren<UILabel>(true), l => l.text == "Not enough diamonds to lower the star.");
+		ClothTests.RechargeThenCancel(() => Press<FeelRegionLowerStarView>("OkBtn"));
 		Assert.Null(HeroTests.Sent("/sgame/universe/activate_realm_down"));
 		TestGame.Stop();
 	}
