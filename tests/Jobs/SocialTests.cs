@@ -202,6 +202,16 @@ public class SocialTests
 		Assert.Equal("From: Game Master", mails[0].addresser.text);
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("EmailView", "EmailWord")?.text == "Thank you for joining us. Here is a gift."));
 		Assert.Equal("/sgame/mail/read {uid: \"m1\"}", ActivityTests.Sent("/sgame/mail/read").Single());
+		// Each tap on a row opens that mail, whichever was open before: its read sent, its text shown, its row alone lit.
+		foreach (int row in new[] { 1, 0, 1 })
+		{
+			Assert.True(TestGame.RunUntil(() => !TestGame.NetMask() && TestGame.InputOn()));
+			UICamera.Click(mails[row].gameObject);
+			Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("EmailView", "EmailWord")?.text == (row == 0 ? "Thank you for joining us. Here is a gift." : "The server will be updated on Friday. Thank you for playing.")));
+			Assert.Equal("/sgame/mail/read {uid: \"m" + (row + 1) + "\"}", ActivityTests.Sent("/sgame/mail/read").Last());
+			Assert.Equal(new[] { row == 0, row == 1 }, mails.Select(m => m.GetComponent<UIToggle>().value));
+		}
+		Assert.Equal(4, ActivityTests.Sent("/sgame/mail/read").Length);
 		CommonGetAwardView awards = null;
 		Assert.DoesNotContain("Exception", TestGame.Logged(() =>
 		{
