@@ -37,7 +37,7 @@ static class Art
 			Add<FUILabel>(p, "ChooseRole/Content/fighting/val").text = "0"; // the hero picker's power: 0 with no hero (a pick adds to it)
 			foreach (string slot in new[] { "H1", "H2", "Z1", "Q1", "Q2" }) Add<FUIButton>(p, "ChooseRole/Content/roles/Texture/" + slot); } }, // its places, a model slot's each: a tap lets his hero go
 		{ "UI/SharasojyuView", p => Indexed(p, "SharasojyuRevengeView/Content/productionPosition/", 10) },
-		{ "UI/BattleView", p => Indexed(p, "Content/EnemyGuardWidget/GuardNode/", 3) },
+		{ "UI/BattleView", p => { Indexed(p, "Content/EnemyGuardWidget/GuardNode/", 3); Add<UIScrollView>(p, "Content/Tittle/MissYarn/ScrollView"); } }, // the Miss Yarn title's buff list in its scroll view
 		{ "UI/Microcosm/Nebulas/101", p => { Children(p, "nebulas/0"); FeelSlot(p); } },
 		{ "UI/Microcosm/StarLifes/1", p => Indexed(p, "Content/hss/", 2) },
 

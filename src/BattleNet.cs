@@ -787,6 +787,12 @@ public class BattleNet : GameNetBase
 				throw e;
 			}
 		}
+		if (MissYarnCallBack != null && message.getValue("msg") is ErlArray)
+		{
+			CallBack<GameOverData> missYarn = MissYarnCallBack;
+			MissYarnCallBack = null;
+			missYarn(ResolveGameOverData(message));
+		}
 		if (ArtifactCallBack != null)
 		{
 			Log.l("BattleNet : ", message);

@@ -1081,6 +1081,10 @@ public class GameOverView : BaseView
                 MainUIController.onShowedDispatchEvent = eEventName.FighterExamShow;
                 MainUIController.onDispatchEventNoShowMainUI = true;
                 break;
+            case eSceneType.MissYarn:
+                MainUIController.onShowedDispatchEvent = eEventName.MissYarnShow;
+                MainUIController.onDispatchEventNoShowMainUI = true;
+                break;
             case eSceneType.ClimbTower:
                 MainUIController.onShowedDispatchEvent = eEventName.ClimbTowerShow;
                 if (G_gameOver.Result == 1) 

@@ -41,18 +41,41 @@ public class MiniGameTests2
 
 	const string MY = "MissYarnView";
 
-	[Fact]
-	public void Miss_Yarn_rolls_walks_three_tiles_and_the_gift_there_is_claimed()
+	/// <summary>A fight pending on the board (get_actives) opens the picker; Attack with 101 and 102 loads the board fight
+	/// (lost: the attack's reply names one level-1 hero), played to its result, sent once; Next returns to the board, the fight settled.</summary>
+	[Theory]
+	[InlineData(1)]
+	[InlineData(0)]
+	public void Miss_Yarn_fights_the_pending_fight_then_rolls_walks_three_tiles_and_the_gift_there_is_claimed(int won)
 	{
-		OpenFromCity("MissYarn", MY);
+		const string Act = "/sgame/active_saorigo_port/event_saori_go_act";
+		string replies = Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "0,0,0,0,[],0,[]}}}", "0,0,0,0,[],2,[]}}}"));
+		if (won == 0) TestGame.Reply(replies, Act + ".array", Changed(Act + ".array", "[{\"h$array\",\"$array\",5,", "[{\"h101\",\"101\",1,"));
+		OpenFromCity("MissYarn", MY, replies);
+		PveTests2.Pick(MY, "101", "102");
+		string log = TestGame.Logged(() =>
+		{
+			EquipmentTests.Tap<ChooseRoleWigets>(MY, "attack");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView") && BattleSceneManager.inst.Scene != null, 900));
+			Assert.Contains("array: \"101,102\"", Sent(Act).Single());
+			if (won == 1) Assert.Equal(new[] { "101", "102" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid).OrderBy(s => s));
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+			Assert.Equal(won, BattleSceneManager.inst.GameOverCamp);
+			Assert.Contains("sid: 39228", Sent("/sgame/fight/result").Single());
+			TestGame.Click("GameOverView", "next");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown(MY) && !TestGame.Shown("GameOverView") && !TestGame.Shown("BattleView"), 900));
+		});
+		Assert.DoesNotContain("Exception", log);
+		Assert.Single(Sent("/sgame/fight/result"));
+		Assert.Equal(MYEventData.EventType.None, MissYarnModel.inst.lastTriggerType);
 		Assert.True(TestGame.RunUntil(() => Text("RankLabel", null, MY) == "Rank: 3"));
 		Assert.Equal("Roll (1 left)", Text("PlayBtn", "Label", MY));
 		Press("PlayBtn", null, MY);
 		Assert.Contains("after: 18", Sent("/sgame/active_saorigo_port/roll_saori_go").Single());
-		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_saorigo_port/event_saori_go_act").Any(), 600));
+		Assert.True(TestGame.RunUntil(() => Sent(Act).Length == 2, 600));
 		Assert.Equal(3, MissYarnModel.inst.moveCount);
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[MY].GetComponentsInChildren<YarnLuckWidget>().Any(), 60));
-		Assert.Equal(520, UserInfoModel.inst.RMB);
+		Assert.Equal(520 + 20 * won, UserInfoModel.inst.RMB); // a won fight adds its result's 20
 		Assert.Equal("Roll (0 left)", Text("PlayBtn", "Label", MY));
 		TestGame.Stop();
 	}
