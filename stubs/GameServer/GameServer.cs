@@ -94,9 +94,13 @@ public class GameServer
             string keyed = v == null ? null : route + "." + request.Key[i] + "=" + v.getValueString() + ".txt";
             if (keyed != null && keyed.IndexOfAny(new[] { '"', '[', '{', '\n' }) < 0 && File.Exists(keyed)) { file = keyed; break; }
         }
-        // A request that another carries no field of (a fight's heroes, whichever they are): <route>.<field>.txt answers it.
+        // A request that carries a field its route's other requests lack (the board fight's heroes, whichever they are):
+        // <route>.<field>.txt answers it, after the <field>=<value> variants.
         for (int i = 0; file == route + ".txt" && i < request.Key.Count; i++)
-            if (File.Exists(route + "." + request.Key[i] + ".txt")) file = route + "." + request.Key[i] + ".txt";
+        {
+            string carried = route + "." + request.Key[i] + ".txt";
+            if (File.Exists(carried)) file = carried;
+        }
         // A request that names nothing that tells it apart (a fight's result with no sid): <route>.after=<route>.txt for the
         // route, of those its after= variants name, that this connection sent last since this route's last request.
         string[] afters = file != route + ".txt" || earlier == null || !Directory.Exists(Path.GetDirectoryName(route)) ? new string[0]
