@@ -1,17 +1,14 @@
 using UnityEngine;
 
 /// <summary>
-/// Story progress requests share one Read, so m_type records which request the next reply belongs
-/// to.
+/// Story progress requests: the get's reply is read by Read, the set's goes to its own callback.
 /// </summary>
 public class GameStoryNet : GameNetBase
 {
     CallBack m_callBack;
-    int m_type;
 
     public void OnGetProgress(CallBack _callBack = null)
     {
-        m_type = 0;
         ErlKVMessage _msg = new ErlKVMessage("/sgame/role/get_theatre_port");
         Access(_msg);
         m_callBack = _callBack;
@@ -21,33 +18,21 @@ public class GameStoryNet : GameNetBase
     {
         // With the AlwaysStory setting at 1, progress is never sent and the callback never runs.
         if (PlayerPrefs.GetInt("AlwaysStory").Equals(1)) return;
-        m_type = 1;
         ErlKVMessage _msg = new ErlKVMessage("/sgame/role/set_theatre_port");
         _msg.addValue("id", new ErlString(_sid));
-        Access(_msg);
-        m_callBack = _callBack;
+        Access(_msg, delegate(ErlKVMessage _reply)
+        {
+            if(_callBack!=null)
+            {
+                _callBack();
+            }
+        });
     }
 
     public override void Read(ErlKVMessage _msg)
     {
         base.Read(_msg);
-
-        switch(m_type)
-        {
-            case 0:
-                ErlArray _array = _msg.getValue("msg") as ErlArray;
-                ReadType0(_array);
-                break;
-
-            // Unlike the get path, this callback is not cleared, so any later reply read with
-            // m_type 1 calls it again.
-            case 1:
-                if(m_callBack!=null)
-                {
-                    m_callBack();
-                }
-                break;
-        }
+        ReadType0(_msg.getValue("msg") as ErlArray);
     }
 
     void ReadType0(ErlArray _array)

@@ -135,10 +135,23 @@ public class BattleTests
 		TestGame.Click("GameOverView", "Jump");
 		Assert.Equal("+30", ShownExp()); // the shipped result's {role_exp,30}
 		Assert.Equal(before + 30, UserInfoModel.inst.Exp);
-		// The swipe's blow won the fight, and Arlen's story (GameStoryConfig 9001) started after it, over the result. Next at
-		// once ends it with the result screen: the stage screen shows no story view, and stage 1-2's own story plays.
+		// The swipe's blow won the fight, and Arlen's story (GameStoryConfig 9001) started after it, over the result. The replay
+		// pressed at once ends it with the result screen: it is saved as seen once, and the replay plays to its own result with
+		// nothing thrown and the story not shown again. Its Next: the stage screen shows no story view, and stage 1-2's own story plays.
 		Assert.True(GameStoryManager.s_instance.IsPlayStory);
+		bool again = false;
 		string log = TestGame.Logged(() =>
+		{
+			TestGame.Click("GameOverView", "video");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleBackView") && !TestGame.Shown("GameOverView"), 600));
+			Assert.True(TestGame.RunUntil(() => { again |= GameStoryManager.s_instance.IsPlayStory; return TestGame.Shown("GameOverView"); }, 30 * 120));
+			Assert.True(BattleBackModel.inst.IsLogBattle);
+			TestGame.RunUntil(() => { again |= GameStoryManager.s_instance.IsPlayStory; return false; }, 60); // past the story's 1 s step
+		});
+		Assert.DoesNotContain("Exception", log);
+		Assert.False(again || TestGame.Shown("StoryChatView") || TestGame.Shown("StoryShowTextureView"));
+		Assert.Single(TestGame.Server.Requests, q => q.StartsWith("/sgame/role/set_theatre_port") && q.Contains("id: \"9001\""));
+		log = TestGame.Logged(() =>
 		{
 			TestGame.Click("GameOverView", "next");
 			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData?.Id == "1002", 900));
