@@ -791,7 +791,10 @@ public class BattleNet : GameNetBase
 		{
 			CallBack<GameOverData> missYarn = MissYarnCallBack;
 			MissYarnCallBack = null;
-			missYarn(ResolveGameOverData(message));
+			GameOverData missYarnData = ResolveGameOverData(message);
+			// [2] the tiles a lost fight moves back, read as the other modes read their integral from [2].
+			missYarnData.Integral = Utils.StrToInt(((ErlArray)message.getValue("msg")).Value[2].getValueString());
+			missYarn(missYarnData);
 		}
 		if (ArtifactCallBack != null)
 		{

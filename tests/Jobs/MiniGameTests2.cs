@@ -42,14 +42,18 @@ public class MiniGameTests2
 	const string MY = "MissYarnView";
 
 	/// <summary>A fight pending on the board (get_actives) opens the picker; Attack with 101 and 102 loads the board fight
-	/// (lost: the attack's reply names one level-1 hero), played to its result, sent once; Next returns to the board, the fight settled.</summary>
+	/// (lost: the attack's reply names one level-1 hero), played to its result, sent once; Next returns to the board, the fight settled (on tile 4: a loss moves her back by its result's tiles, a win nowhere).</summary>
 	[Theory]
 	[InlineData(1)]
 	[InlineData(0)]
 	public void Miss_Yarn_fights_the_pending_fight_then_rolls_walks_three_tiles_and_the_gift_there_is_claimed(int won)
 	{
 		const string Act = "/sgame/active_saorigo_port/event_saori_go_act";
-		string replies = Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "0,0,0,0,[],0,[]}}}", "0,0,0,0,[],2,[]}}}"));
+		const string Result = "/sgame/fight/result.sid=39228";
+		const string Map = "/sgame/active_saorigo_port/get_saori_info";
+		const int tile = 4, back = 2; // fought on tile 4; a loss's result names 2 tiles back
+		string replies = Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "0,0,0,0,[],0,[]}}}", "0,0," + tile + "," + tile + ",[],2,[]}}}"),
+			Result, Changed(Result, " 2}", " " + back + "}"), Map, Changed(Map, "{5,6}]", "{5,6},{7,6}]")); // a lucky tile where either roll of 3 lands
 		if (won == 0) TestGame.Reply(replies, Act + ".array", Changed(Act + ".array", "[{\"h$array\",\"$array\",5,", "[{\"h101\",\"101\",1,"));
 		OpenFromCity("MissYarn", MY, replies);
 		PveTests2.Pick(MY, "101", "102");
@@ -68,12 +72,14 @@ public class MiniGameTests2
 		Assert.DoesNotContain("Exception", log);
 		Assert.Single(Sent("/sgame/fight/result"));
 		Assert.Equal(MYEventData.EventType.None, MissYarnModel.inst.lastTriggerType);
+		int end = won == 1 ? tile : tile - back; // a lost fight moves her back by its result's tiles, a won one nowhere
+		Assert.True(TestGame.RunUntil(() => MissYarnModel.inst.moveCount == end && !MissYarnModel.inst.isMove, 600));
 		Assert.True(TestGame.RunUntil(() => Text("RankLabel", null, MY) == "Rank: 3"));
 		Assert.Equal("Roll (1 left)", Text("PlayBtn", "Label", MY));
 		Press("PlayBtn", null, MY);
 		Assert.Contains("after: 18", Sent("/sgame/active_saorigo_port/roll_saori_go").Single());
 		Assert.True(TestGame.RunUntil(() => Sent(Act).Length == 2, 600));
-		Assert.Equal(3, MissYarnModel.inst.moveCount);
+		Assert.Equal(end + 3, MissYarnModel.inst.moveCount);
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[MY].GetComponentsInChildren<YarnLuckWidget>().Any(), 60));
 		Assert.Equal(520 + 20 * won, UserInfoModel.inst.RMB); // a won fight adds its result's 20
 		Assert.Equal("Roll (0 left)", Text("PlayBtn", "Label", MY));
