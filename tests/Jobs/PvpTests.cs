@@ -250,6 +250,14 @@ public class PvpTests
 		Assert.Equal(new[] { "Rival Two", "Rival One" }, rows.Select(r => At<UILabel>(r.transform, "ChallengerName").text));
 		Assert.Equal(new[] { "1 h ago", "2 h ago" }, rows.Select(r => At<UILabel>(r.transform, "TimeValue").text)); // seconds ago 3600 and 7200
 		Assert.Equal(new[] { "btn_up_1", "btn_down" }, rows.Select(r => At<UISprite>(r.transform, "Anchor").spriteName)); // up 2, down 1
+		bool won = At<UISprite>(rows[0].transform, "RankValue").spriteName == "win_flag";
+		FUIButton replay = At<FUIButton>(rows[0].transform, "BtnReport");
+		Assert.True(TestGame.RunUntil(() => replay.OnClickCallback != null && !TestGame.NetMask(), 120));
+		UICamera.Click(replay.gameObject); // the first report's replay, played to its end
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleBackView") && !TestGame.Shown("ArenaUIView"), 600));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal(Def.eSceneType.PVP, BattleSceneManager.inst.LevelDB.type);
+		Assert.Equal(won, BattleBackModel.inst.IsAttacker == (BattleSceneManager.inst.GameOverCamp == 1)); // the fight shown is won by the side the row names
 		Done();
 	}
 
@@ -362,7 +370,33 @@ public class PvpTests
 		Assert.Equal(6, UnityEngine.Object.FindObjectOfType<GalaxyRealRankAwardView>().transform.Find("scroll/awardTips/grid").childCount);
 		Press("GalaxyBattleView", "Content/Help"); // GalaxyBattleRulesConfig
 		Assert.True(TestGame.Reads("Set three attack teams and a guard team; every team needs at least one hero."));
+		GalaxyLogReplayed(0);
+		GalaxyLogReplayed(1);
 		Done();
+	}
+
+	/// <summary>The galaxy's combat log row replayed to its end: a galaxy fight (LevelConfig 36100) of the row's three teams, each
+	/// against the other side's team of its index, won by the side that the row names; Next returns to the galaxy.</summary>
+	static void GalaxyLogReplayed(int row)
+	{
+		Press("GalaxyBattleView", "Content/GalaxyFightLog");
+		Transform item = null;
+		Assert.True(TestGame.RunUntil(() => (item = UnityEngine.Object.FindObjectOfType<CombatLogWidget>()?.transform.Find("Content/ScrollView/Table")) != null
+			&& item.childCount > row && !TestGame.NetMask() && TestGame.InputOn(), 300));
+		item = item.GetChild(row);
+		bool won = item.Find("key").GetComponent<UISprite>().spriteName == "win_flag", attacked = item.Find("AtkOrDef").GetComponent<UISprite>().spriteName == "attack";
+		UICamera.Click(item.Find("vedioBtn").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleBackView") && !TestGame.Shown("GalaxyBattleView"), 600));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		BattleSystem.BattleScene replay = BattleSceneManager.inst.Scene;
+		Assert.Equal(Def.eSceneType.Galaxy, BattleSceneManager.inst.LevelDB.type);
+		Assert.Equal(new[] { 3, 3 }, new[] { replay.MyRoles.Length, replay.EnemyRoles.Length });
+		// The first uid's teams (camp 0, the attacker's) beat the other side's three: the player's, when the row reads an attack, and won
+		Assert.Equal(new[] { 2, 1 }, new[] { replay.SceneScript.CompanyIndex, BattleSceneManager.inst.GameOverCamp });
+		Assert.Equal(new[] { attacked, won }, new[] { BattleBackModel.inst.IsAttacker, BattleBackModel.inst.IsAttacker });
+		Assert.Equal(new[] { won, !won }, new[] { At<Transform>("GameOverView", "LogPanel/win").gameObject.activeSelf, At<Transform>("GameOverView", "LogPanel/fail").gameObject.activeSelf });
+		TestGame.Click("GameOverView", "next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GalaxyBattleView") && !TestGame.Shown("GameOverView"), 1200));
 	}
 
 	[Fact]

@@ -79,16 +79,24 @@ public class SanctuaryTests
 		TestGame.Stop();
 	}
 
-	// The battle reports from the sanctuary's button, turned to the raids on me.
-	static Transform RaidsOnMe()
+	const string ReportPanel = "Content/BattlefieldReportPanel/";
+
+	// The battle reports from the sanctuary's button: my raids.
+	static Transform Reports(bool open = true)
 	{
-		OpenSanctuary();
+		if (open) OpenSanctuary();
 		EquipmentTests.PressAt("SharasojyuView", "Content/Main/Content/battlefieldReportButton");
-		const string panel = "Content/BattlefieldReportPanel/";
-		Transform grid = BaseView.showViewDic["SharasojyuView"].transform.Find(panel + "scrollPanel/BattlefieldReportPanelItemGrid");
+		Transform grid = BaseView.showViewDic["SharasojyuView"].transform.Find(ReportPanel + "scrollPanel/BattlefieldReportPanelItemGrid");
 		Assert.True(TestGame.RunUntil(() => grid.childCount == 1 && Row(grid, 0, "playerName") == "Raider"));
 		Assert.Equal(new[] { "Won", "1 h ago: you raided", "60", "( S2 )" }, new[] { "flag/flagLabel", "content", "loot/resourceCount", "severName" }.Select(l => Row(grid, 0, l)));
-		EquipmentTests.PressAt("SharasojyuView", panel + "LootRecordedButton");
+		return grid;
+	}
+
+	// The battle reports turned to the raids on me.
+	static Transform RaidsOnMe(bool open = true)
+	{
+		Transform grid = Reports(open);
+		EquipmentTests.PressAt("SharasojyuView", ReportPanel + "LootRecordedButton");
 		Assert.True(TestGame.RunUntil(() => grid.childCount == 2 && Row(grid, 0, "playerName") == "Marauder"));
 		return grid;
 	}
@@ -103,7 +111,26 @@ public class SanctuaryTests
 		Assert.Equal(new[] { "2 h ago: raided you", "1 d ago: raided you" }, new[] { 0, 1 }.Select(i => Row(grid, i, "content")));
 		Assert.Equal(new[] { "Revenge", "Avenged" }, new[] { 0, 1 }.Select(i => Row(grid, i, "revengeButton/revengeLabel")));
 		Assert.Equal(new[] { true, false }, new[] { 0, 1 }.Select(i => grid.GetChild(i).Find("revengeButton").GetComponent<BoxCollider>().enabled));
+		Replayed(grid, 0); // Marauder's raid on me, won
+		Replayed(RaidsOnMe(false), 1); // Prowler's, failed
+		Replayed(Reports(false), 0); // my raid on Raider, won
 		TestGame.Stop();
+	}
+
+	// A report's replay played to its end, then back to the sanctuary: the fight shown is won by the side its row names
+	// ("Won": the raid, the attacker's side, who is me on my raids).
+	static void Replayed(Transform grid, int i)
+	{
+		bool raidWon = Row(grid, i, "flag/flagLabel") == "Won", myRaid = Row(grid, i, "content").EndsWith("you raided");
+		FUIButton check = grid.GetChild(i).Find("checkButton").GetComponent<FUIButton>();
+		Assert.True(TestGame.RunUntil(() => check.OnClickCallback != null && !TestGame.NetMask()));
+		UICamera.Click(check.gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleBackView") && !TestGame.Shown("SharasojyuView"), 600));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal(Def.eSceneType.SHARASOJYU, BattleSceneManager.inst.LevelDB.type);
+		Assert.Equal((myRaid, raidWon), (BattleBackModel.inst.IsAttacker, BattleSceneManager.inst.GameOverCamp == 1)); // the raider attacks, and wins as the row says
+		TestGame.Click("GameOverView", "next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SharasojyuView") && !TestGame.Shown("GameOverView"), 900));
 	}
 
 	[Fact]
