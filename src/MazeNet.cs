@@ -43,14 +43,14 @@ public class MazeNet : GameNetBase
         m_callBack = _callBack;
     }
     /// <summary>
-    /// Fire-and-forget: no callback is stored and m_type is left unchanged, so a reply reaching
-    /// Read is handled as whatever request came before.
+    /// Fire-and-forget: the reply goes to a callback that reads nothing, so Read never takes it for
+    /// the reply of the request before it (m_type is left unchanged).
     /// </summary>
     public void FinishMazeType(int type )
     {
         ErlKVMessage msg = new ErlKVMessage("/sgame/maze/finish_maze");
         msg.addValue("type", new ErlInt(type));
-        Access(msg);
+        Access(msg, delegate { });
     }
     /// <summary>
     /// The reply goes to the callback passed to Access and does not set m_type.

@@ -189,11 +189,15 @@ public class PveTests4
 	[Fact]
 	public void A_tap_on_the_door_next_to_the_player_goes_down_to_the_next_floor()
 	{
-		ThroughTheDoor();
+		string log = TestGame.Logged(() =>
+		{
+			ThroughTheDoor();
+			Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/maze/finish_maze").Any() && !TestGame.NetMask(), 60));
+		});
+		Assert.DoesNotContain("Exception", log); // finish_maze's reply is not read as the door's
 		Assert.Contains("{type: 1, sid: 103}", ActivityTests.Sent("/sgame/maze/event").Single());
 		Assert.Equal("1102", MazeModel.s_instance.m_CurrentMazeBaseInfo.m_currentMazeMapSid);
 		Assert.Equal("Moves left: 29", Maze("MoveCount/Label"));
-		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/maze/finish_maze").Any(), 60));
 		Assert.Contains("{type: 1}", ActivityTests.Sent("/sgame/maze/finish_maze").Single()); // the last floor, nothing left on it: the maze is done
 		TestGame.Stop();
 	}
