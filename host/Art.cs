@@ -411,6 +411,9 @@ static class Art
 		{ "UI/HonourWarView/HonourWarChooseRoleView", p => Made(p, typeof(CommonHeroItem), "Temple/InfoRoot") },
 		// TechEffectItem's donation widget under the tech screen's Content (an internal class, named).
 		{ "UI/SociatySystemView", p => Made(p, Runtime.GetType("SociatySienceWidget"), "SociatyTech/Content/SociatySienceWidget") },
+		// The main city's hero slots on the render texture: a tap reads the slot's RecordRole, whose Role InitRole sets where a hero stands.
+		{ "UI/MainUIView", p => Carry(p, typeof(RecordRole), "Role/RenderPanel/renderTexture/position0", "Role/RenderPanel/renderTexture/position1",
+			"Role/RenderPanel/renderTexture/position2", "Role/RenderPanel/renderTexture/position3", "Role/RenderPanel/renderTexture/position4") },
 	};
 
 	// The script on the prefab's child at each path ("" the root).

@@ -414,16 +414,16 @@ public partial class MainUIView : BaseView
     /// <summary>
     /// The click calls CheckHero with dispatch on. If it finds a hint, it has already opened the
     /// details, so this returns. Otherwise the plain details page opens. Both paths lock the UI.
-    /// The tapped slot's hero is the RecordRole that InitRole put on the render texture's slot of that name.
+    /// The tapped slot's hero is the Role that InitRole set on the RecordRole of the render texture's slot of that name (none on an empty slot).
     /// </summary>
     private void SetRoleClick(FUIButton btn, List<RoleConfig> tempList)
     {
          btn.OnClickCallback = (posTran) =>
          {
              RoleData ddd = mRolesTexture.transform.Find(btn.name).GetComponent<RecordRole>().Role;
-             if (CheckHero(ddd, true, tempList)) return;
              if (ddd != null)
              {
+                 if (CheckHero(ddd, true, tempList)) return;
                  BaseView.LockUI(true);
                  SyncUiEvent heroEvent = new SyncUiEvent(ddd.Sid, true, 0, HeroRoleModel.inst.GetIndexInHasCalledHerosByRoleSid(ddd.Sid,tempList), tempList);
                  GlobalEvent.dispatch(eEventName.HeroRoleShow, heroEvent);

@@ -367,6 +367,9 @@ public class MainCityTests
 			TestGame.Click("HeroRoleView", "BackBtn");
 			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("HeroRoleView") && TestGame.Shown("MainUIView")));
 		}
+		string log = TestGame.Logged(() => { TestGame.Click("MainUIView", "position0"); TestGame.RunUntil(() => false, 30); }); // an empty slot: no hero stands there
+		Assert.DoesNotContain("Exception", log);
+		Assert.False(TestGame.Shown("HeroRoleView"));
 		TestGame.Stop();
 	}
 
