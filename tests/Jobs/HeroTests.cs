@@ -731,6 +731,9 @@ public class HeroTests
 		TestGame.Click("MessageBoxIconView", "Btn2");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").Star == 1 && ListsDetails(detail, "101"), 120), string.Join(" ", shown()));
 		Assert.NotEqual(before, rows("101"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RisesStarView") && TestGame.Find<Transform>("RisesStarView", "Tips").gameObject.activeSelf, 600)); // the reveal is over: a tap on it closes it
+		TestGame.Click("RisesStarView", "BackGround");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUIButton>("HeroRoleView", "RBtn").gameObject.activeSelf)); // gone, it gives the hero screen its arrows back
 		TestGame.Click("HeroRoleView", "BtnTj");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HandBookView") && HandBookModel.s_instance.m_allRoleConfigList.Count == 7, 300));
 		Assert.Equal(eHandBookType.Hero, HandBookModel.s_instance.CurrentType);
@@ -1114,7 +1117,9 @@ public class HeroTests
 			Assert.Equal(2, AdvanceModel.Inst.overStage);
 			TestGame.Click("HeroRoleView", "Btn");
 			TestGame.Click("MessageBoxView", "Btn2");
-			Assert.True(TestGame.RunUntil(() => TestGame.Shown("RisesStageView"), 300));
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("RisesStageView") && TestGame.Find<Transform>("RisesStageView", "TIps").gameObject.activeSelf, 300));
+			TestGame.Click("RisesStageView", "WindowBackground"); // the reveal is over: a tap on it closes it
+			Assert.True(TestGame.RunUntil(() => TestGame.Find<FUIButton>("HeroRoleView", "RBtn").gameObject.activeSelf)); // gone, it gives the hero screen its arrows back
 		}));
 		Assert.Equal(2, BagModel.inst.GetRoleDataBySid("101").Stage);
 		Assert.DoesNotContain("not find config", log);

@@ -261,11 +261,14 @@ public class PveTests
 	[Fact]
 	public void A_level_20_player_opens_the_cloth_trial_with_the_trials_left_today()
 	{
-		string replies = TestGame.Replies(), file = System.IO.Path.Combine(replies, "sgame/role/get_user.txt");
-		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace(" 1200,", " 20000,"));
-		TestGame.StartAsReturningPlayer(replies);
-		OpenTrial(2);
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ClothTrialView") && TestGame.Find<FUILabel>("ClothTrialView", "remainTrialtCount").text != ""));
+		string replies = PvpTests.Player(20000, TestGame.Replies()); // with the login slots a level-20 player's second login step reads
+		string log = TestGame.Logged(() =>
+		{
+			TestGame.StartAsReturningPlayer(replies);
+			OpenTrial(2);
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("ClothTrialView") && TestGame.Find<FUILabel>("ClothTrialView", "remainTrialtCount").text != ""));
+		});
+		Assert.DoesNotContain("Exception", log);
 		Assert.Equal(20, UserInfoModel.inst.Lv);
 		Assert.Equal("3/5", TestGame.Find<FUILabel>("ClothTrialView", "remainTrialtCount").text);
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/cloth_challenge/get_challenge_info"));
