@@ -49,11 +49,10 @@ public class MiniGameTests2
 	public void Miss_Yarn_fights_the_pending_fight_then_rolls_walks_three_tiles_and_the_gift_there_is_claimed(int won)
 	{
 		const string Act = "/sgame/active_saorigo_port/event_saori_go_act";
-		const string Result = "/sgame/fight/result.sid=39228";
 		const string Map = "/sgame/active_saorigo_port/get_saori_info";
-		const int tile = 4, back = 2; // fought on tile 4; a loss's result names 2 tiles back
+		const int tile = 4, back = 2; // fought on tile 4; a loss's result (the shipped fight/result.sid=39228) names 2 tiles back
 		string replies = Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "0,0,0,0,[],0,[]}}}", "0,0," + tile + "," + tile + ",[],2,[]}}}"),
-			Result, Changed(Result, " 2}", " " + back + "}"), Map, Changed(Map, "{5,6}]", "{5,6},{7,6}]")); // a lucky tile where either roll of 3 lands
+			Map, Changed(Map, "{5,6}]", "{5,6},{7,6}]")); // a lucky tile where either roll of 3 lands
 		if (won == 0) TestGame.Reply(replies, Act + ".array", Changed(Act + ".array", "[{\"h$array\",\"$array\",5,", "[{\"h101\",\"101\",1,"));
 		OpenFromCity("MissYarn", MY, replies);
 		PveTests2.Pick(MY, "101", "102");

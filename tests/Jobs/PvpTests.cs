@@ -251,9 +251,7 @@ public class PvpTests
 		Assert.Equal(new[] { "1 h ago", "2 h ago" }, rows.Select(r => At<UILabel>(r.transform, "TimeValue").text)); // seconds ago 3600 and 7200
 		Assert.Equal(new[] { "btn_up_1", "btn_down" }, rows.Select(r => At<UISprite>(r.transform, "Anchor").spriteName)); // up 2, down 1
 		bool won = At<UISprite>(rows[0].transform, "RankValue").spriteName == "win_flag";
-		FUIButton replay = At<FUIButton>(rows[0].transform, "BtnReport");
-		Assert.True(TestGame.RunUntil(() => replay.OnClickCallback != null && !TestGame.NetMask(), 120));
-		UICamera.Click(replay.gameObject); // the first report's replay, played to its end
+		TestGame.Press(At<FUIButton>(rows[0].transform, "BtnReport")); // the first report's replay, played to its end
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleBackView") && !TestGame.Shown("ArenaUIView"), 600));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Equal(Def.eSceneType.PVP, BattleSceneManager.inst.LevelDB.type);
@@ -382,10 +380,10 @@ public class PvpTests
 		Press("GalaxyBattleView", "Content/GalaxyFightLog");
 		Transform item = null;
 		Assert.True(TestGame.RunUntil(() => (item = UnityEngine.Object.FindObjectOfType<CombatLogWidget>()?.transform.Find("Content/ScrollView/Table")) != null
-			&& item.childCount > row && !TestGame.NetMask() && TestGame.InputOn(), 300));
+			&& item.childCount > row, 300));
 		item = item.GetChild(row);
 		bool won = item.Find("key").GetComponent<UISprite>().spriteName == "win_flag", attacked = item.Find("AtkOrDef").GetComponent<UISprite>().spriteName == "attack";
-		UICamera.Click(item.Find("vedioBtn").gameObject);
+		TestGame.Press(item.Find("vedioBtn").GetComponent<FUIButton>());
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleBackView") && !TestGame.Shown("GalaxyBattleView"), 600));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		BattleSystem.BattleScene replay = BattleSceneManager.inst.Scene;

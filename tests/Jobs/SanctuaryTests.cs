@@ -122,9 +122,7 @@ public class SanctuaryTests
 	static void Replayed(Transform grid, int i)
 	{
 		bool raidWon = Row(grid, i, "flag/flagLabel") == "Won", myRaid = Row(grid, i, "content").EndsWith("you raided");
-		FUIButton check = grid.GetChild(i).Find("checkButton").GetComponent<FUIButton>();
-		Assert.True(TestGame.RunUntil(() => check.OnClickCallback != null && !TestGame.NetMask()));
-		UICamera.Click(check.gameObject);
+		TestGame.Press(grid.GetChild(i).Find("checkButton").GetComponent<FUIButton>());
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleBackView") && !TestGame.Shown("SharasojyuView"), 600));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Equal(Def.eSceneType.SHARASOJYU, BattleSceneManager.inst.LevelDB.type);

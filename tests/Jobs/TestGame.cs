@@ -147,10 +147,18 @@ static class TestGame
 	public static void Click(string view, string button)
 	{
 		FUIButton b = null;
-		Xunit.Assert.True(RunUntil(() => Shown(view) && (b = Find<FUIButton>(view, button)) != null && b.isEnabled
-			&& b.OnClickCallback != null && !FUIButton.isDisabledBtn && !NetMask() && InputOn() && Drawn(b), 900), "no " + view + "/" + button + " to press");
+		Xunit.Assert.True(RunUntil(() => Shown(view) && (b = Find<FUIButton>(view, button)) != null && CanPress(b), 900), "no " + view + "/" + button + " to press");
 		UICamera.Click(b.gameObject);
 	}
+
+	/// <summary>Presses a button already found (a row's, where rows share its name) once the player could, as Click does.</summary>
+	public static void Press(FUIButton b)
+	{
+		Xunit.Assert.True(RunUntil(() => CanPress(b), 900), "no " + b.name + " to press");
+		UICamera.Click(b.gameObject);
+	}
+
+	static bool CanPress(FUIButton b) => b.isEnabled && b.OnClickCallback != null && !FUIButton.isDisabledBtn && !NetMask() && InputOn() && Drawn(b);
 
 	/// <summary>Whether the UI camera takes taps: BaseView.LockUI turns its touch and mouse off while any lock is held.</summary>
 	public static bool InputOn() => UICamera.list.size == 0 || UICamera.list[0].useTouch;
