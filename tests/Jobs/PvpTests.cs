@@ -244,19 +244,38 @@ public class PvpTests
 	public void Arena_log_lists_the_reports_with_the_opponent_and_how_long_ago()
 	{
 		Arena();
-		Press("ArenaUIView", "DownLeftRoot/BtnResult");
-		ArenaReportItem[] rows = null;
-		Assert.True(TestGame.RunUntil(() => (rows = UnityEngine.Object.FindObjectsOfType<ArenaReportItem>().OrderBy(r => r.transform.GetSiblingIndex()).ToArray()).Length == 2, 120));
+		ArenaReportItem[] rows = Reports();
 		Assert.Equal(new[] { "Rival Two", "Rival One" }, rows.Select(r => At<UILabel>(r.transform, "ChallengerName").text));
 		Assert.Equal(new[] { "1 h ago", "2 h ago" }, rows.Select(r => At<UILabel>(r.transform, "TimeValue").text)); // seconds ago 3600 and 7200
 		Assert.Equal(new[] { "btn_up_1", "btn_down" }, rows.Select(r => At<UISprite>(r.transform, "Anchor").spriteName)); // up 2, down 1
-		bool won = At<UISprite>(rows[0].transform, "RankValue").spriteName == "win_flag";
-		TestGame.Press(At<FUIButton>(rows[0].transform, "BtnReport")); // the first report's replay, played to its end
+		ArenaReportReplayed(rows[0]); // my attack, won
+		ArenaReportReplayed(Reports()[1]); // Rival One's attack on me, lost
+		Done();
+	}
+
+	/// <summary>The arena's reports, opened from its button.</summary>
+	static ArenaReportItem[] Reports()
+	{
+		Press("ArenaUIView", "DownLeftRoot/BtnResult");
+		ArenaReportItem[] rows = null;
+		Assert.True(TestGame.RunUntil(() => (rows = UnityEngine.Object.FindObjectsOfType<ArenaReportItem>().OrderBy(r => r.transform.GetSiblingIndex()).ToArray()).Length == 2, 120));
+		return rows;
+	}
+
+	/// <summary>The arena report row replayed to its end: a PVP fight whose attacker (camp 0, the first uid) is the side that the row
+	/// names, with the heroes of its lineup, won by the side that the row names; Next returns to the arena, whose reports it was played from.</summary>
+	static void ArenaReportReplayed(ArenaReportItem row)
+	{
+		bool won = At<UISprite>(row.transform, "RankValue").spriteName == "win_flag", attacked = At<UISprite>(row.transform, "AtkOrDef").spriteName == "attack";
+		TestGame.Press(At<FUIButton>(row.transform, "BtnReport"));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleBackView") && !TestGame.Shown("ArenaUIView"), 600));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Equal(Def.eSceneType.PVP, BattleSceneManager.inst.LevelDB.type);
-		Assert.Equal(won, BattleBackModel.inst.IsAttacker == (BattleSceneManager.inst.GameOverCamp == 1)); // the fight shown is won by the side the row names
-		Done();
+		ArenaOpponentInfo lineups = ArenaModel.Inst.currentFightRole; // the row's
+		Assert.Equal((attacked ? lineups.myRoleInfos : lineups.oppoentRoleInfos).Select(r => r.roleSid + "," + r.level), BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid + "," + r.Lv));
+		Assert.Equal(new[] { attacked, won == attacked }, new[] { BattleBackModel.inst.IsAttacker, BattleSceneManager.inst.GameOverCamp == 1 }); // camp 0 won: the attacker
+		TestGame.Click("GameOverView", "next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ArenaUIView") && !TestGame.Shown("GameOverView"), 1200));
 	}
 
 	[Fact]
