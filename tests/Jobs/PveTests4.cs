@@ -186,12 +186,14 @@ public class PveTests4
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void A_tap_on_the_door_next_to_the_player_goes_down_to_the_next_floor()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)] // entered for the first time today: get_type_maze's progress is empty, the floor comes from join_maze
+	public void A_tap_on_the_door_next_to_the_player_goes_down_to_the_next_floor(bool firstToday)
 	{
 		string log = TestGame.Logged(() =>
 		{
-			ThroughTheDoor();
+			ThroughTheDoor(firstToday);
 			Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/maze/finish_maze").Any() && !TestGame.NetMask(), 60));
 		});
 		Assert.DoesNotContain("Exception", log); // finish_maze's reply is not read as the door's
@@ -199,13 +201,17 @@ public class PveTests4
 		Assert.Equal("1102", MazeModel.s_instance.m_CurrentMazeBaseInfo.m_currentMazeMapSid);
 		Assert.Equal("Moves left: 29", Maze("MoveCount/Label"));
 		Assert.Contains("{type: 1}", ActivityTests.Sent("/sgame/maze/finish_maze").Single()); // the last floor, nothing left on it: the maze is done
+		Assert.True(BaseView.showViewDic["MazeView"].transform.Find("Content/CompletePanel").gameObject.activeSelf); // its done panel
+		Assert.Equal(firstToday ? 1 : 0, ActivityTests.Sent("/sgame/maze/join_maze").Length);
 		TestGame.Stop();
 	}
 
-	/// <summary>The forest maze's door (event 103) tapped on the next cell, down to its cleared last floor.</summary>
-	static void ThroughTheDoor()
+	/// <summary>The forest maze's door (event 103) tapped on the next cell, down to its cleared last floor; <paramref name="firstToday"/>:
+	/// the maze is joined (get_type_maze's progress empty) on that first floor, else its progress is that floor.</summary>
+	static void ThroughTheDoor(bool firstToday = false)
 	{
-		TapCell(EnterForestMap("{1,1,30,30,1,\"0,0\",{1101,[{\"1,0\",103,1}]},[]}"), "1+0");
+		const string floor = "{1,1,30,30,1,\"0,0\",{1101,[{\"1,0\",103,1}]},[]}";
+		TapCell(firstToday ? EnterForestMap("[]", "/sgame/maze/join_maze", floor) : EnterForestMap(floor), "1+0");
 		Assert.True(TestGame.RunUntil(() => Maze("layer") == "2/2", 300));
 	}
 

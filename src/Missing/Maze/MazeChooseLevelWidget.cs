@@ -75,7 +75,7 @@ public class MazeChooseLevelWidget : BaseViewWidgets
         {
             MazeModel.s_instance.m_CurrentMazeBaseInfo = info;
             if (info.m_firstTimeToday)
-                mMazeView.DelayRun(() => GameNetBase.getNet<MazeNet>().OnJoinMaze(type, 0, EnterMaze));
+                mMazeView.DelayRun(() => GameNetBase.getNet<MazeNet>().OnJoinMaze(type, 0, () => { info.m_firstTimeToday = false; EnterMaze(); }));
             else
                 EnterMaze();
         };
