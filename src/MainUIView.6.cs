@@ -519,9 +519,8 @@ public partial class MainUIView : BaseView
     }
 
     /// <summary>
-    /// Checks hints in priority order: up-star, advance, equipment, feel, stoles, skill. The first
-    /// match opens details at its tab (0, 0, 0, 3, 2, 1). The talent check runs separately. With
-    /// isDispatch set and a talent hint also present, HeroRoleShow is dispatched twice.
+    /// Checks hints in priority order: up-star, advance, equipment, feel, stoles, skill, talent. The
+    /// first match opens details at its tab (0, 0, 0, 3, 2, 1, 0), once.
     /// </summary>
     private bool CheckHero(RoleData role, bool isDispatch = false, List<RoleConfig> tempList = null)
     {
@@ -592,8 +591,7 @@ public partial class MainUIView : BaseView
                 heroEvent.TryFinish();
             }
         }
-
-        if (RoleTalentModel.inst.CheckRoleTalentRedPoint(role.Sid))
+        else if (RoleTalentModel.inst.CheckRoleTalentRedPoint(role.Sid))
         {
             result = true;
             if (isDispatch)

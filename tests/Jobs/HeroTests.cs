@@ -1084,7 +1084,7 @@ public class HeroTests
 
 	/// <summary>Arlen past tier 1's conditions (RoleTalentTierConfig 1011: hero level 5, stage 2, a made garb of quality 1, realm 1
 	/// at stage 1), up to his talents (hero field 13).</summary>
-	const string Talented = "{\"101\",5,1500,0,2,0,[],0,[],[],[{\"10101\",0,0,1}],{0,[{\"110101\",0,1,0}]},0,";
+	internal const string Talented = "{\"101\",5,1500,0,2,0,[],0,[],[],[{\"10101\",0,0,1}],{0,[{\"110101\",0,1,0}]},0,";
 
 	/// <summary>Arlen's talent screen (points 10101 and 10102, 3 levels each, a level for 2 shards and 500 gold), its first point's panel opened.</summary>
 	static TalentPointWidget OpenTalents(string goods)

@@ -371,6 +371,26 @@ public class MainCityTests
 		Assert.DoesNotContain("Exception", log);
 		Assert.False(TestGame.Shown("HeroRoleView"));
 		TestGame.Stop();
+		// Arlen past talent tier 1's conditions (stage 2, HeroTests.Talented) with 18 of his shards (3101) and 10000 gold: a star to raise
+		// and a talent point; lineup 101,103. Once a hero screen has opened (Corvin's), his slot opens his screen once, at the star's tab, and it takes taps.
+		string replies = HeroTests.Player("{\"3101\",18}", HeroTests.Talented + "[],[]}", "\"103\",5,1500"), user = Path.Combine(replies, "sgame/role/get_user.txt");
+		File.WriteAllText(user, File.ReadAllText(user).Replace("\"103,101,105\"", "\"101,103\""));
+		Enter(replies);
+		foreach (var (slot, sid) in new[] { ("position1", "103"), ("position2", "101") })
+		{
+			TestGame.Click("MainUIView", slot);
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroRoleView") && BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<HeroRoleInfo>(true).Any(), 300));
+			Assert.Equal(sid, HeroRoleModel.inst.mRoleData.Sid);
+			Assert.Equal(HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_JINJIE_0, HeroRoleModel.inst.MHeroRoleIndex);
+			if (sid == "101")
+			{
+				TestGame.Click("HeroRoleView", "RBtn"); // the arrow to Corvin
+				Assert.True(TestGame.RunUntil(() => HeroRoleModel.inst.mRoleData.Sid == "103", 120));
+			}
+			TestGame.Click("HeroRoleView", "BackBtn");
+			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("HeroRoleView") && TestGame.Shown("MainUIView")));
+		}
+		TestGame.Stop();
 	}
 
 	/// <summary>Presses a screen's back and waits for the screen it leads to, with none of the other full screens shown.</summary>
