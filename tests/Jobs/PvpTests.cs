@@ -451,6 +451,18 @@ public class PvpTests
 		TestGame.Click("GameOverView", "next");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GalaxyBattleView") && !TestGame.Shown("GameOverView"), 600));
 		Assert.Equal(3, GalaxyBattleModel.inst.GetGalaxyInfo().SurplusBattleNum); // one of the four fights used
+		// Again, a team a company: team 1 (101, 102) falls to level-30 104 and 105, its lost round's panel shows, then teams 2 and 3
+		// beat their level-1 waves: won 2:1
+		string reply = Term(null, "sgame/astrogeddon/fight").Replace("[{\"h$array\",\"$array\",5,0,0,\"\"}]", "[[{\"h$array\",\"$array\",5,0,0,\"\"}]]"); // a list a team
+		TestGame.Reply(TestGame.Server.ReplyDir, "/sgame/astrogeddon/fight", Regex.Replace(reply, "\\[\\[\\{\"e102\".*\\]\\]",
+			"[[{\"e104\",\"104\",30,0,0,\"\"},{\"e105\",\"105\",30,0,0,\"\"}],[{\"e101\",\"101\",1,0,0,\"\"}],[{\"e102\",\"102\",1,0,0,\"\"}]]"));
+		Press("GalaxyBattleView", "Roles/30001");
+		EquipmentTests.Tap<ChallengeOpponent>("GalaxyBattleView", "Attack");
+		EquipmentTests.Tap<GalaxyChooseRole>("GalaxyBattleView", "Save");
+		Assert.True(TestGame.RunUntil(() => Label<TeamOverFail>("WinNum") == "Wins: 0:1", 30 * 120));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal(new[] { 0, 1, 1 }, ((BattleSystem.GalaxySceneScript)BattleSceneManager.inst.Scene.SceneScript).GameOverCamps); // each company's defeated camp, the score's
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		Done();
 	}
 

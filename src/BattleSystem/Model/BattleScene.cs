@@ -13,8 +13,8 @@ namespace BattleSystem
 
 	/// <summary>
 	/// A fight between camp 0 (MyRoles) and camp 1 (EnemyRoles, one group per wave), stepped in fixed
-	/// frames of 1/30 s. It ends when one camp is wiped out or the time runs out (camp 0 loses on time);
-	/// GameOver carries the defeated camp and the stars.
+	/// frames of 1/30 s. It ends when one camp is wiped out or the time runs out (camp 0 loses on time), a team fight
+	/// after its last company; GameOver carries the defeated camp and the stars.
 	/// </summary>
 	public class BattleScene : GameEvent
 	{
@@ -50,6 +50,8 @@ namespace BattleSystem
 		private bool mSkip;
 		private double mAccTime;
 		private double mNextWaveTime = -1;
+		private double mCompanyTime;         // when my team on the field took it: a team fight's teams each have the time limit
+		private int mCompaniesWon;
 		private System.IO.StreamWriter mLog;
 
 		public BattleScene() { SceneScript = new BattleSceneScript(this); }
@@ -137,10 +139,11 @@ namespace BattleSystem
 				{
 					mNextWaveTime = -1;
 					SceneScript.CompanyIndex++;
-					if (MyRoles.Length > SceneScript.CompanyIndex) // a team fight: my next team takes the field
+					if (MyRoles.Length > SceneScript.CompanyIndex) // a team fight: my next team takes a cleared field, on its own clock
 					{
-						foreach (BattleRole r in AllRoles.ToArray()) if (r.BirthCamp == 0) RemoveRole(r);
+						foreach (BattleRole r in AllRoles.ToArray()) RemoveRole(r);
 						Spawn(MyRoles[SceneScript.CompanyIndex], 0);
+						mCompanyTime = Time;
 					}
 					Spawn(EnemyRoles[SceneScript.CompanyIndex], 1);
 				}
@@ -156,11 +159,11 @@ namespace BattleSystem
 				if (r.IsDeath && r.DeathTime >= 0 && Time - r.DeathTime >= 1) RemoveRole(r);
 			if (GameOverDefeatCamp != -1) return;
 
-			SceneScript.RemainingTime = (float)Math.Max(0, TimeLimit - Time);
-			if (TimeLimit > 0 && Time >= TimeLimit)
+			SceneScript.RemainingTime = (float)Math.Max(0, TimeLimit - (Time - mCompanyTime));
+			if (TimeLimit > 0 && Time - mCompanyTime >= TimeLimit)
 			{
 				DispatchEvent(BattleDef.eEvent.GameOverOnTimeShow, new BattleEventArgs { Scene = this, OtherArgs = new object[0] });
-				GameOver(0);
+				CompanyOver(0);
 			}
 		}
 
@@ -181,16 +184,25 @@ namespace BattleSystem
 			WriteLog(Frame + " dead " + role.Data.Uid + " by " + (killer != null ? killer.Data.Uid : ""));
 			role.DispatchSelfEvent(BattleDef.eEvent.BeKilled, killer);
 			DispatchRoleEvent(BattleDef.eEvent.RoleDeath, role, killer);
-			if (GameOverDefeatCamp != -1) return;
-			if (!HasAlive(0)) { GameOver(0); return; }
-			if (HasAlive(1)) return;
-			// A wave ends here only when it is wiped out: the company is won, and a team fight's script keeps it
-			// among its companies' results (the defeated camp, 1). The last one ends the fight; one that another
-			// follows ends as CompanyEnd (1 won; 2 would be a lost one), on which the views ready the next.
+			if (GameOverDefeatCamp != -1 || mNextWaveTime >= 0 || HasAlive(0) && HasAlive(1)) return; // once a company, its end
+			CompanyOver(HasAlive(0) ? 1 : 0);
+		}
+
+		/// <summary>A company ends when a side of it is wiped out, or on its time (lost by my side). My lost team ends the fight,
+		/// but for a team fight's (my side a team a company): that company is lost and my next team fights.</summary>
+		private void CompanyOver(int defeatCamp)
+		{
+			bool teams = MyRoles.Length > 1;
+			if (defeatCamp == 0 && !teams) { GameOver(0); return; }
+			// A team fight's script keeps each company's result (its defeated camp). The last one ends the fight, lost by the
+			// side that lost the most companies (my side on a tie); one that another follows ends as CompanyEnd (1 won, 2 lost),
+			// on which the views ready the next.
+			if (defeatCamp == 1) mCompaniesWon++;
 			GalaxySceneScript galaxy = SceneScript as GalaxySceneScript;
-			if (galaxy != null) galaxy.GameOverCamps = new List<int>(galaxy.GameOverCamps) { 1 }.ToArray();
-			if (SceneScript.CompanyIndex + 1 >= EnemyRoles.Length) { GameOver(1); return; }
-			DispatchEvent(BattleDef.eEvent.CompanyEnd, new BattleEventArgs { Scene = this, OtherArgs = new object[] { 1 } });
+			if (galaxy != null) galaxy.GameOverCamps = new List<int>(galaxy.GameOverCamps) { defeatCamp }.ToArray();
+			int companies = SceneScript.CompanyIndex + 1;
+			if (companies >= EnemyRoles.Length || defeatCamp == 0 && companies >= MyRoles.Length) { GameOver(teams && mCompaniesWon * 2 <= companies ? 0 : 1); return; }
+			DispatchEvent(BattleDef.eEvent.CompanyEnd, new BattleEventArgs { Scene = this, OtherArgs = new object[] { defeatCamp == 1 ? 1 : 2 } });
 			mNextWaveTime = Time + (MyRoles.Length > 1 ? 0 : 1.5); // a team fight's next company comes once its views resume it:
 			IsPauseWaitNextUpdate = MyRoles.Length > 1; // on the Update after the one that readies it (whose scene cache clears the field)
 		}
