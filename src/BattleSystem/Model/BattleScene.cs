@@ -162,7 +162,8 @@ namespace BattleSystem
 			SceneScript.RemainingTime = (float)Math.Max(0, TimeLimit - (Time - mCompanyTime));
 			if (TimeLimit > 0 && Time - mCompanyTime >= TimeLimit)
 			{
-				DispatchEvent(BattleDef.eEvent.GameOverOnTimeShow, new BattleEventArgs { Scene = this, OtherArgs = new object[0] });
+				if (SceneScript.CompanyIndex + 1 >= Math.Min(MyRoles.Length, EnemyRoles.Length)) // the fight ends on time: not a team fight's earlier company
+					DispatchEvent(BattleDef.eEvent.GameOverOnTimeShow, new BattleEventArgs { Scene = this, OtherArgs = new object[0] });
 				CompanyOver(0);
 			}
 		}
