@@ -187,6 +187,13 @@ public class ShopTests
 			Assert.Empty(Sent("/sgame/cash/add_cash_order"));
 			TestGame.Click("ReChargeView", "HealpBtn"); // the payment help: ReChargeHaple's row for this platform (Test)
 			Assert.True(TestGame.Reads("If a paid recharge shows no diamonds wait a few minutes and log in again."));
+			TestGame.Click("ReChargeView", "Pakage"); // the packs tab lists the pack on sale, none of its 5 bought
+			GiftPakageItem pack = null;
+			Assert.True(TestGame.RunUntil(() => (pack = BaseView.showViewDic["ReChargeView"].GetComponentInChildren<GiftPakageItem>()) != null, 120));
+			Assert.Equal(("Starter Pack", "Bought 0/5"), (pack.UI_Name.text, pack.UI_LimitCount.text));
+			TestGame.Click("ReChargeView", "VIPBtn"); // the privileges, paged from VIP 1 to the last, 18
+			Assert.DoesNotContain("Exception", TestGame.Logged(() => { for (int vip = 2; vip <= 18; vip++) TestGame.Click("ReChargeView", "NextBtn"); }));
+			Assert.Equal(("VIP18 perks", "VIP 18"), (PvpTests.Label("ReChargeView", "Content/VipContent/VipSpecial"), PvpTests.Label("ReChargeView", "Content/VipContent/Content/Label")));
 		}
 		finally { PlatformSDK.PlatformService.AnswerOverride = null; TestGame.Stop(); }
 	}
