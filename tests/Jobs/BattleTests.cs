@@ -93,7 +93,9 @@ public class BattleTests
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 			Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		}
-		Assert.Single(TestGame.Server.Requests, q => q.StartsWith("/sgame/role/set_theatre_port") && q.Contains("id: \"9003\""));
+		System.Func<string, bool> saved = q => q.StartsWith("/sgame/role/set_theatre_port") && q.Contains("id: \"9003\"");
+		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Any(saved), 60)); // the server may take it in after the result shows
+		Assert.Single(TestGame.Server.Requests, q => saved(q));
 		Assert.True(LevelModel.inst.CheckLevelPass("1003"));
 		Assert.Single(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/set_duplicate_array")); // the same team again: no save
 		// Back in the city, its five slots show the saved lineup.
