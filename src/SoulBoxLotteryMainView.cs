@@ -99,7 +99,7 @@ public class SoulBoxLotteryMainView : BaseView
         UpdateTime();
         // The contains check keeps a repeated call from registering the tick twice.
         if (!SetTimeout.contains(UpdateTime))
-            SetTimeout.add(1, UpdateTime);
+            SetTimeout.add(1, UpdateTime, false, true);
     }
 
     private void UpdateTime() {

@@ -112,7 +112,7 @@ public class TimeSpeciaRaffleView : BaseViewWidgets
 
 		// UpdateCdTime runs on this timeout to keep the free-draw countdown and cost label in step
 		// with the model; OnDestroy removes it.
-		SetTimeout.add (0.5f, UpdateCdTime);
+		SetTimeout.add (0.5f, UpdateCdTime, false, true);
 
 		AddEventListenerTarget (GlobalEvent.inst, eEventName.UserRmbChange, OnRefreshRmb);
 

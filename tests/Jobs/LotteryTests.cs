@@ -353,6 +353,7 @@ public class LotteryTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitSpeciaView", "point").text == "40"));
 		Assert.Contains("active_sid: 2105, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
 		Assert.Equal("Free draws: 0", ActivityTests.Text("oneLottery", "freeCount", "TimeLimitSpeciaView"));
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("oneLottery", "costResouce/cost", "TimeLimitSpeciaView") == "[ffffff]x220[-]", 60)); // the next draw's price, no longer "Free"
 		Assert.Equal(500, UserInfoModel.inst.RMB);
 		TestGame.Stop();
 	}
@@ -477,8 +478,17 @@ public class LotteryTests
 	[Fact]
 	public void Soul_box_refuses_a_draw_past_the_VIP_level_s_daily_count()
 	{
-		ActivityTests.OpenFromCity("SoulBoxLotteryBtn", Soul, ActivityTests.Replies("/sgame/active_port/get_actives",
-			ActivityTests.Changed("/sgame/active_port/get_actives", "{2,0,[],0,900}]}},3}", "{2,0,[],0,900}]}},10}")));
+		string actives = ActivityTests.Changed("/sgame/active_port/get_actives", "{2,0,[],0,900}]}},3}", "{2,0,[],0,900}]}},10}");
+		string box = actives.Split('\n').Single(l => l.StartsWith("{{2109,"));
+		// A second soul box: the button opens the chooser, whose countdown ticks, and its first box the draw screen.
+		ActivityTests.OpenFromCity("SoulBoxLotteryBtn", "SoulBoxLotteryMainView", ActivityTests.Replies("/sgame/active_port/get_actives", actives.Replace(box, box + "\n" + box.Replace("{{2109,", "{{2112,"))));
+		for (int i = 0; i < 2; i++) // a second apart, and again
+		{
+			string ends = TestGame.Find<UILabel>("SoulBoxLotteryMainView", "TimeLabel").text;
+			Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("SoulBoxLotteryMainView", "TimeLabel").text != ends, 60));
+		}
+		Assert.True(TestGame.RunUntil(TestGame.InputOn));
+		UICamera.Click(BaseView.showViewDic["SoulBoxLotteryMainView"].GetComponentsInChildren<SoulBoxLotteryMainPrefab>().First().gameObject);
 		TestGame.Click(Soul, "openBtn");
 		Assert.True(ActivityTests.Tip("No soul box draws left today for your VIP level."));
 		Assert.Empty(ActivityTests.Sent("/sgame/active_port/lucky_draw"));
