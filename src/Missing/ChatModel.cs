@@ -8,18 +8,19 @@ using UnityEngine;
 /// </summary>
 public class ChatModel : BaseModel, IIconTips
 {
-    /// <summary>World, team and private are the server's channel codes 1, 2 and 3; 0 means none chosen.</summary>
+    /// <summary>World, team and private are the server's channel codes 1, 2 and 3; 0 means none chosen. System is -1,
+    /// a player's message's chat type, whose head Chat.InitChat lets a tap open.</summary>
     public enum ChatChannel
     {
         CHAT_CHANNEL_WORLD = 1,
         CHAT_CHANNEL_TEAM = 2,
         CHAT_CHANNEL_PRIVATE = 3,
-        CHAT_CHANNEL_SYSTEM,
-        CHAT_CHANNEL_RECRUIT,
+        CHAT_CHANNEL_SYSTEM = -1,
+        CHAT_CHANNEL_RECRUIT = 5,
         CHAT_CHANNEL_RECENT,
         CHAT_CHANNEL_BLACK,
-        CHAT_CHANNEL_LATEST,
         CHAT_CHANNEL_TEAM_WAR,
+        CHAT_CHANNEL_LATEST = CHAT_CHANNEL_RECENT, // ChatController opens it; ChatView shows it as the recent contacts
     }
 
     /// <summary>Message kinds sent with a chat; 1 and 2 are taken by system and notice entries.</summary>
@@ -71,13 +72,14 @@ public class ChatModel : BaseModel, IIconTips
     public int ChatWordLimitCunt = 60;
 
     // Send cooldowns in seconds: the Code*Time values are the full lengths, CodeTime* the
-    // remaining time the chat widgets count down.
+    // remaining time, which runs down with the game's time from when a widget sets it.
     public float CodeWorldTime { get { return 10f; } }
     public float CodeTeamTime { get { return 10f; } }
     public float CodeTeamWarTime { get { return 10f; } }
-    public float CodeTime;
-    public float CodeTimeTeam;
-    public float CodeTimeTeamWar;
+    float codeEnd, codeEndTeam, codeEndTeamWar;
+    public float CodeTime { get { return Mathf.Max(0f, codeEnd - Time.time); } set { codeEnd = Time.time + value; } }
+    public float CodeTimeTeam { get { return Mathf.Max(0f, codeEndTeam - Time.time); } set { codeEndTeam = Time.time + value; } }
+    public float CodeTimeTeamWar { get { return Mathf.Max(0f, codeEndTeamWar - Time.time); } set { codeEndTeamWar = Time.time + value; } }
 
     public int WorldIndex { get; private set; }
     public int PriIndex { get; private set; }

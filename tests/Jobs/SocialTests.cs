@@ -15,15 +15,23 @@ public class SocialTests
 		UICamera.Click(world.transform.Find("Center/SendBtn").gameObject);
 		Assert.True(ActivityTests.Tip("Reach level 10 to chat in the world channel."));
 		Assert.Empty(ActivityTests.Sent("/sgame/chat"));
+		// A player's head in the world list opens their card.
+		Chat alice = world.GetComponentsInChildren<Chat>().Single(c => c.chatBaseData.user.Nickname == "Alice");
+		TestGame.Press(alice.transform.Find("Head").GetComponentsInChildren<FUIButton>().Single(b => b.name == "icon"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ChatUserInfoView") && EquipmentTests.Label("ChatUserInfoView", "Content/Name") == "Alice"));
+		Assert.Contains("uid: \"10002\"", ActivityTests.Sent("/sgame/chat/get_role_info").Single());
 		TestGame.Stop();
 	}
 
 	[Fact]
 	public void Chat_user_card_shows_the_player_and_blacklists_them()
 	{
-		ActivityTests.OpenFromCity("Chat", "ChatView");
-		EquipmentTests.PressAt("ChatView", "Content/Top/3");
-		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatRecent>() != null));
+		// A private message of Alice's is unread: the chat opens on the recent contacts.
+		EquipmentTests.MainCity();
+		TestGame.Server.Push("chat", "[{3,0,\"10002\",\"102\",\"Alice\",12,1765600400,\"Hi\",1,0}]");
+		Assert.True(TestGame.RunUntil(() => ChatModel.inst.ReceiverPrivateMsg));
+		TestGame.Click("MainUIView", "Chat");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ChatView") && BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatRecent>() != null));
 		UICamera.Click(BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatRecent>().transform.Find("Head").GetComponentsInChildren<FUIButton>().First(b => b.OnClickCallback != null).gameObject);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ChatUserInfoView") && EquipmentTests.Label("ChatUserInfoView", "Content/Name") != ""));
 		Assert.Contains("uid: \"10002\"", ActivityTests.Sent("/sgame/chat/get_role_info").Single());
@@ -52,6 +60,11 @@ public class SocialTests
 		UICamera.Click(world.Find("Center/SendBtn").gameObject);
 		Assert.True(TestGame.RunUntil(() => world.Find("Center/SendBtn/Label").GetComponent<UILabel>().text == "Send (4)"));
 		Assert.Contains("channel: 1, type: 0, str: \"Arena at eight?\"", ActivityTests.Sent("/sgame/chat").Single());
+		// Once the 10 s cooldown has run out (the input takes text again), the next message goes out.
+		Assert.True(TestGame.RunUntil(() => world.Find("Center/Input").GetComponent<UIInput>().enabled, 600));
+		world.Find("Center/Input").GetComponent<UIInput>().value = "Who else?";
+		UICamera.Click(world.Find("Center/SendBtn").gameObject);
+		Assert.True(TestGame.RunUntil(() => world.Find("Center/SendBtn/Label").GetComponent<UILabel>().text == "Send (3)"));
 		EquipmentTests.PressAt("ChatView", "Content/Top/4");
 		ChatBlackWidgets black = null;
 		Assert.True(TestGame.RunUntil(() => (black = BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatBlackWidgets>()) != null
