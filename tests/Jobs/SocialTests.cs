@@ -15,11 +15,17 @@ public class SocialTests
 		UICamera.Click(world.transform.Find("Center/SendBtn").gameObject);
 		Assert.True(ActivityTests.Tip("Reach level 10 to chat in the world channel."));
 		Assert.Empty(ActivityTests.Sent("/sgame/chat"));
-		// A player's head in the world list opens their card.
-		Chat alice = world.GetComponentsInChildren<Chat>().Single(c => c.chatBaseData.user.Nickname == "Alice");
-		TestGame.Press(alice.transform.Find("Head").GetComponentsInChildren<FUIButton>().Single(b => b.name == "icon"));
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ChatUserInfoView") && EquipmentTests.Label("ChatUserInfoView", "Content/Name") == "Alice"));
-		Assert.Contains("uid: \"10002\"", ActivityTests.Sent("/sgame/chat/get_role_info").Single());
+		// A player's head in the world list opens that player's card.
+		foreach (var (name, uid) in new[] { ("Alice", "10002"), ("Bob", "10003") })
+		{
+			Chat chat = world.GetComponentsInChildren<Chat>().Single(c => c.chatBaseData.user.Nickname == name);
+			TestGame.Press(chat.transform.Find("Head").GetComponentsInChildren<FUIButton>().Single(b => b.name == "icon"));
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("ChatUserInfoView") && EquipmentTests.Label("ChatUserInfoView", "Content/Name") != ""));
+			Assert.Equal(name, EquipmentTests.Label("ChatUserInfoView", "Content/Name"));
+			Assert.Contains("uid: \"" + uid + "\"", ActivityTests.Sent("/sgame/chat/get_role_info").Last());
+			TestGame.Click("ChatUserInfoView", "Close");
+			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("ChatUserInfoView")));
+		}
 		TestGame.Stop();
 	}
 
@@ -195,6 +201,8 @@ public class SocialTests
 	static Email[] OpenMail(string replies = null)
 	{
 		EquipmentTests.MainCity(replies);
+		// The login's red dot (role/get_user_info slot 1) stands for the unread mails until the mailbox is read.
+		Assert.True(TestGame.RunUntil(() => MailDot().activeSelf));
 		TestGame.Click("MainUIView", "secend");
 		TestGame.Click("MainUIView", "Email");
 		Email[] mails = null;
@@ -202,6 +210,8 @@ public class SocialTests
 			&& mails.All(m => m.titleName.text != ""), 600));
 		return mails;
 	}
+
+	static GameObject MailDot() => TestGame.Find<FUIButton>("MainUIView", "Email").transform.Find("point").gameObject;
 
 	[Fact]
 	public void Mail_shows_the_mails_reads_the_first_and_claims_the_attachments()
@@ -250,6 +260,9 @@ public class SocialTests
 		TestGame.Click("EmailView", "GetOneBtn");
 		Assert.True(ActivityTests.Tip("No mail has anything to claim."));
 		Assert.Empty(ActivityTests.Sent("/sgame/mail/take_all"));
+		// Its one mail read, back in the city the mail button has no red dot.
+		TestGame.Click("EmailView", "Close");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("EmailView") && TestGame.Shown("MainUIView") && !MailDot().activeSelf));
 		TestGame.Stop();
 	}
 
