@@ -431,9 +431,10 @@ public class LotteryTests
 	const string Wheel = "SaintiaLotteryView";
 
 	[Fact]
-	public void Lucky_wheel_spins_free_and_counts_the_spins_down()
+	public void Lucky_wheel_spins_free_then_ten_and_counts_the_spins_down()
 	{
-		ActivityTests.OpenFromCity("SaintiaLottery", Wheel);
+		ActivityTests.OpenFromCity("SaintiaLottery", Wheel, ActivityTests.Replies("/sgame/role/get_user",
+			ActivityTests.Changed("/sgame/role/get_user", " 500,            % 5 rmb", " 1500,           % 5 rmb")));
 		Assert.Equal("Saintia", ActivityTests.Text("RoleInfo", "Name", Wheel));
 		Assert.Equal("Spins left today: 18", ActivityTests.Text("RemainTime", null, Wheel));
 		Assert.True(ActivityTests.Under("OneBtn", "Free", Wheel).gameObject.activeSelf);
@@ -441,7 +442,20 @@ public class LotteryTests
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("RemainTime", null, Wheel) == "Spins left today: 17"));
 		Assert.Contains("active_sid: 2108, times: 1", ActivityTests.Sent("/sgame/active_port/super_draw").Single());
 		Assert.Equal(4, BagModel.inst.GetItemCountBySid("15001"));
-		Assert.Equal(500, UserInfoModel.inst.RMB);
+		Assert.Equal(1500, UserInfoModel.inst.RMB);
+		System.Func<CommonGetAwardView> awards = () => BaseView.showViewDic[Wheel].GetComponentsInChildren<CommonGetAwardView>().SingleOrDefault();
+		Assert.True(TestGame.RunUntil(() => awards() != null, 6000));
+		TestGame.Press(awards().transform.Find("Content/ok").GetComponent<FUIButton>());
+		Assert.True(TestGame.RunUntil(() => awards() == null));
+		Assert.DoesNotContain("Exception", TestGame.Logged(() => {
+			TestGame.Click(Wheel, "TenBtn"); // 900 diamonds: the ten slots won, each shown as the wheel stops on it, then all in the award popup
+			Assert.True(TestGame.RunUntil(() => awards() != null, 6000)); }));
+		Assert.Equal("Spins left today: 7", ActivityTests.Text("RemainTime", null, Wheel));
+		Assert.Contains("active_sid: 2108, times: 10", ActivityTests.Sent("/sgame/active_port/super_draw")[1]);
+		Assert.Equal(10, ActivityTests.Under("ShowRewardRoot", null, Wheel).childCount);
+		Assert.Equal(6, BagModel.inst.GetItemCountBySid("15001"));
+		Assert.Equal(1500 - 900 + 2 * 50, UserInfoModel.inst.RMB);
+		Assert.Equal(10000 + 6 * 5000, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}
 
