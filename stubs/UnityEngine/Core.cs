@@ -364,6 +364,7 @@ namespace UnityEngine
     {
         internal Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
+        internal readonly HashSet<string> gone = new HashSet<string>(); // a placeholder's children destroyed: Find misses them, as Unity's does
         Vector3 lpos, lscale = Vector3.one;
         Quaternion lrot = Quaternion.identity;
 
@@ -473,7 +474,7 @@ namespace UnityEngine
                 foreach (var c in cur.children) if (c.gameObject.name == part && !c.destroyed) { next = c; break; }
                 if (next == null)
                 {
-                    if (!cur.gameObject.placeholder) return null;
+                    if (!cur.gameObject.placeholder || cur.gone.Contains(part)) return null;
                     var child = new GameObject(part, cur.gameObject.isAsset, true);
                     child.transform.parentT = cur;
                     cur.children.Add(child.transform);

@@ -369,6 +369,7 @@ namespace UnityEngine
                     foreach (var c in g.components.ToArray())
                         if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed) Call(mb, "OnDestroy");
                 go.transform.parentT?.children.Remove(go.transform);
+                go.transform.parentT?.gone.Add(go.name);
                 go.transform.parentT = null;
                 foreach (var g in all)
                 {

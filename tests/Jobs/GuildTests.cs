@@ -193,6 +193,12 @@ public class GuildTests
 		CommonGetAwardView award = BaseView.showViewDic["SociatySystemView"].GetComponentInChildren<CommonGetAwardView>();
 		Assert.True(TestGame.RunUntil(() => award.GetComponent<UIPanel>().AlphaVisible)); // the award shows
 		Assert.Equal("Contribution +10", Label(award, "Content/other/tips").text);
+		// Closed, the donation panel opens again on the tech's button, with nothing thrown.
+		Transform panel = grid.parent.parent.parent;
+		TestGame.Press(panel.Find("Content/Close").GetComponent<FUIButton>());
+		Assert.True(TestGame.RunUntil(() => grid == null));
+		Assert.DoesNotContain("Exception", TestGame.Logged(() => TestGame.Press(tech.Find("donateBtn").GetComponent<FUIButton>())));
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<UIGrid>("SociatySystemView", "UIGrid")?.transform.childCount == 2));
 		TestGame.Stop();
 	}
 
