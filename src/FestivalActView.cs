@@ -542,7 +542,7 @@ public class FestivalActView : BaseViewWidgets
                     // the updated activity, which replaces the field.
                     awardView.ShowAwards(awardDatas, delegate
                     {
-                        activity = ActivityModel.inst.RefreshData(activity.id, exChangeData.id.ToString());//刷新数据
+                        activity = ActivityModel.inst.RefreshData(activity.id, exChangeData.id.ToString(), 1);//刷新数据
                         // The rows are rebuilt and reordered only when the entry is now exhausted
                         // or unaffordable. Otherwise existing rows are updated in place.
                         RefreshItem(exChangeData.surplusCount <= 0 || !ActivityModel.inst.CheckNeedOk(exChangeData.need, false, null));

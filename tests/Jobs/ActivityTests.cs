@@ -211,6 +211,7 @@ public class ActivityTests
 		OpenTab("1003");
 		Press("Foundation");
 		Press("Welfare");
+		Assert.Equal(("Fund buyers reached: 50", "Needs 100 fund buyers"), (Text("1", "lv"), Text("2", "lv"))); // the server's buy count, not a level or a recharge
 		Assert.Equal("Claim", Text("1", "get/Label"));
 		Press("1", "get");
 		Assert.Contains("active_sid: 2011, sid: 1", Sent("/sgame/active_port/get").Single());
@@ -256,6 +257,8 @@ public class ActivityTests
 		Press("1", "get");
 		Assert.Contains("active_sid: 2003, sid: 1, num: 1", Sent("/sgame/active_port/exchange").Single());
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 9500));
+		EquipmentTests.Tap<CommonGetAwardView>("ActivityView", "ok");
+		Assert.True(TestGame.RunUntil(() => Plain(Text("1", "count")) == "( Left: 0/1 )", 120));
 		Press("2", "get");
 		Assert.True(Tip("Not enough gold."));
 		Assert.Single(Sent("/sgame/active_port/exchange"));
