@@ -248,14 +248,15 @@ static class Art
 			} },
 
 		// Mini-games: the archery range's first balloon place (right of the archer), its arrow and balloon with their trigger
-		// colliders; the Miss Yarn board's named models, materials and sprite, its camera's child, its lists' scroll views.
+		// colliders; the Miss Yarn board's named models, materials and sprite, its camera's child, its lists' scroll views, its dice skill's dialog and picker.
 		{ "UI/ArcheryView", p => p.Find("ArcheryBattleView/Content/ArcheryRoot/BalloonRoot/Balloon_1").localPosition = new Vector3(400, 0, 0) },
 		{ "UI/ArcheryView/Arrow", p => Trigger(p) },
 		{ "UI/ArcheryView/Balloon", p => Trigger(p) },
 		{ "UI/MissYarnView", p =>
 			{
-				foreach (string list in new[] { "BuffRoot", "SkillRoot" }) Add<UIScrollView>(p, "Content/" + list + "/ScrollView");
-				Children(p, "Content/PrefabRoot/Icon/Sprite", "map/Camera/bg");
+				foreach (string list in new[] { "Content/BuffRoot", "Content/SkillRoot", "skill/dice/Content" }) Add<UIScrollView>(p, list + "/ScrollView");
+				Children(p, "Content/PrefabRoot/Icon/Sprite", "map/Camera/bg", "skill/dice/Content/Prefab/Dice/select"); // the skill's dice picker: a face's mark, its first child
+				Add<InspectorPlayUIEffect>(p, "skill/EffectShow/title/effect"); // the skill dialog's title effect, its title's first child
 				Named(p.Find("map"), "taizi", Resources.Load("UI/MissYarn/taizi"), "man", Resources.Load("UI/MissYarn/man"), "dice", Resources.Load("UI/MissYarn/dice"),
 					"1", Material(), "2", Material(), "3", Material(), "spr", Sprite.Create(null, new Rect(), Vector2.zero));
 			} },

@@ -175,6 +175,8 @@ public class ActivityTests2
 		Press("dev(Clone)", "okBtn", view);
 		Assert.Contains("active_sid: " + activity + ", num: 2", SentOnce(route));
 		Assert.True(TestGame.RunUntil(() => Text("devote", "Label", view) == "14" && BagModel.inst.GetItemBySid(item).count == 28));
+		Press("Btn", "rankBtn", view);
+		Assert.True(TestGame.Reads("My rank: 2") && TestGame.Reads("Rival"));
 		TestGame.Stop();
 	}
 
@@ -327,6 +329,9 @@ public class ActivityTests2
 		Assert.True(Tip("Thank you for voting!"));
 		Press("Common", "help", V); // the rules: AnniversaryMoodsKingRuleConfig's rows
 		Assert.True(TestGame.Reads("Vote for a hero with Vote Tickets: each vote takes one ticket."));
+		string log = TestGame.Logged(() => Press("Btns", "Rank", V));
+		Assert.DoesNotContain("Exception", log);
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<MoodsKingScrollInfoWidget>(V, "MoodsKingRankWidget(Clone)")?.transform.Find("MyRank").GetComponent<UILabel>().text == "My rank: 2"));
 		TestGame.Stop();
 	}
 

@@ -12,6 +12,13 @@ public class MiniGameTests
 
 	static bool Says(string view, string text, string name, string path = null) => TestGame.RunUntil(() => Text(name, path, view) == text, 300);
 
+	/// <summary>Presses a game's rank button: the rank of its own reply shows.</summary>
+	static void Ranked(string button, string path, string view, System.Func<bool> shown)
+	{
+		string log = TestGame.Logged(() => { Press(button, path, view); Assert.True(TestGame.RunUntil(shown, 120)); });
+		Assert.DoesNotContain("Exception", log);
+	}
+
 	const string AR = "ArcheryView";
 
 	/// <summary>Logs in and opens archery.</summary>
@@ -61,6 +68,7 @@ public class MiniGameTests
 		Assert.True(Says(FI, "Tuna", "jieguo", "type"));
 		Assert.Equal("3.5", Text("jieguo", "desc", FI));
 		Assert.Equal(75, FishingModel.inst.integralCount);
+		Ranked("rankBtn", null, FI, () => TestGame.Reads("My rank: 2"));
 		TestGame.Stop();
 	}
 
@@ -136,6 +144,7 @@ public class MiniGameTests
 		KlotskiLevelawrad awards = null;
 		Assert.True(TestGame.RunUntil(() => (awards = UnityEngine.Object.FindObjectOfType<KlotskiLevelawrad>()) != null && awards.GetComponentsInChildren<FUILabel>().Count(l => l.name == "rank") == 3));
 		Assert.Equal(new[] { "Rank 1", "Rank 2", "Rank 3" }, awards.GetComponentsInChildren<FUILabel>().Where(l => l.name == "rank").Select(l => l.text));
+		Ranked("Rankaward", null, KL, () => TestGame.Reads("Steps: 2"));
 		TestGame.Stop();
 	}
 
@@ -225,6 +234,7 @@ public class MiniGameTests
 		Assert.True(TestGame.RunUntil(() => EliminateModel.inst.haveGetGradeList.Contains(10)));
 		Press("Grades", "1", EL);
 		Assert.Single(Sent("/sgame/active_port/get_kiki_score_award"));
+		Ranked("Btns", "Rank", EL, () => TestGame.Reads("My rank: 2"));
 		TestGame.Stop();
 	}
 
@@ -344,6 +354,7 @@ public class MiniGameTests
 		UICamera.Click(Row(MM, "Pass 1 maps").Find("getBtn").gameObject);
 		Assert.Contains("active_sid: 2409, score: 1", ActivityTests2.SentOnce("/sgame/active_port/get_kiki_score_award"));
 		Assert.True(TestGame.RunUntil(() => MagicMirrorModel.inst.progressAwards[0].isGet));
+		Ranked("rankBtn", null, MM, () => BaseView.showViewDic[MM].GetComponentsInChildren<UILabel>().Any(l => l.name == "rankVal" && l.text == "2"));
 		TestGame.Stop();
 	}
 
@@ -392,6 +403,7 @@ public class MiniGameTests
 		Press("startBtn", null, OC);
 		Assert.True(Tip("No tries left today."));
 		Assert.Empty(Sent("/sgame/active_port/get_could_jion"));
+		Ranked("btns", "rankBtn", OC, () => TestGame.Reads("00:20"));
 		TestGame.Stop();
 	}
 }

@@ -99,13 +99,20 @@ public class MiniGameTests2
 	}
 
 	[Fact]
-	public void Miss_Yarn_with_no_dice_and_none_to_buy_does_not_roll()
+	public void Miss_Yarn_with_no_dice_and_none_to_buy_does_not_roll_but_the_dice_skill_moves_her()
 	{
-		OpenFromCity("MissYarn", MY, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{3,{1,1765500000,", "{3,{0,1765500000,").Replace("{{0,2}},[20,40]", "{},[]")));
+		OpenFromCity("MissYarn", MY, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{3,{1,1765500000,0,", "{3,{0,1765500000,3,").Replace("{{0,2}},[20,40]", "{},[]")));
 		Press("PlayBtn", null, MY);
 		Assert.True(Tip("No dice left."));
 		Assert.Empty(Sent("/sgame/active_saorigo_port/roll_saori_go"));
 		Assert.Equal(0, MissYarnModel.inst.moveCount);
+		// The dice skill (MissYarnSkillConfig 1, 2 of her 3 skill points): its dialog, then the face picked, 3
+		EquipmentTests.Tap<YarnSkill>(MY, "icon");
+		EquipmentTests.Tap<YarnTriggerSkillWidget>(MY, "useBtn");
+		EquipmentTests.Tap<YarnDiceWidget>(MY, "3");
+		Assert.Contains("type: 1, move: 3", ActivityTests2.SentOnce("/sgame/active_saorigo_port/skill_saori_go"));
+		Assert.True(TestGame.RunUntil(() => MissYarnModel.inst.moveCount == 3 && !MissYarnModel.inst.isMove, 600));
+		Assert.Equal(1, MissYarnModel.inst.skillCount);
 		TestGame.Stop();
 	}
 }
