@@ -162,7 +162,7 @@ namespace BattleSystem
 			SceneScript.RemainingTime = (float)Math.Max(0, TimeLimit - (Time - mCompanyTime));
 			if (TimeLimit > 0 && Time - mCompanyTime >= TimeLimit)
 			{
-				if (SceneScript.CompanyIndex + 1 >= Math.Min(MyRoles.Length, EnemyRoles.Length)) // the fight ends on time: not a team fight's earlier company
+				if (LastCompany(0)) // the fight ends on time: not a team fight's earlier company
 					DispatchEvent(BattleDef.eEvent.GameOverOnTimeShow, new BattleEventArgs { Scene = this, OtherArgs = new object[0] });
 				CompanyOver(0);
 			}
@@ -201,11 +201,18 @@ namespace BattleSystem
 			if (defeatCamp == 1) mCompaniesWon++;
 			GalaxySceneScript galaxy = SceneScript as GalaxySceneScript;
 			if (galaxy != null) galaxy.GameOverCamps = new List<int>(galaxy.GameOverCamps) { defeatCamp }.ToArray();
-			int companies = SceneScript.CompanyIndex + 1;
-			if (companies >= EnemyRoles.Length || defeatCamp == 0 && companies >= MyRoles.Length) { GameOver(teams && mCompaniesWon * 2 <= companies ? 0 : 1); return; }
+			if (LastCompany(defeatCamp)) { GameOver(teams && mCompaniesWon * 2 <= SceneScript.CompanyIndex + 1 ? 0 : 1); return; }
 			DispatchEvent(BattleDef.eEvent.CompanyEnd, new BattleEventArgs { Scene = this, OtherArgs = new object[] { defeatCamp == 1 ? 1 : 2 } });
 			mNextWaveTime = Time + (MyRoles.Length > 1 ? 0 : 1.5); // a team fight's next company comes once its views resume it:
 			IsPauseWaitNextUpdate = MyRoles.Length > 1; // on the Update after the one that readies it (whose scene cache clears the field)
+		}
+
+		/// <summary>Whether the company on the field, lost by <paramref name="defeatCamp"/>, is the fight's last: the enemies' last wave,
+		/// or my last team lost.</summary>
+		private bool LastCompany(int defeatCamp)
+		{
+			int companies = SceneScript.CompanyIndex + 1;
+			return companies >= EnemyRoles.Length || defeatCamp == 0 && companies >= MyRoles.Length;
 		}
 
 		private bool HasAlive(int camp)
