@@ -68,7 +68,7 @@ public class MiniGameTests
 		Assert.True(Says(FI, "Tuna", "jieguo", "type"));
 		Assert.Equal("3.5", Text("jieguo", "desc", FI));
 		Assert.Equal(75, FishingModel.inst.integralCount);
-		Ranked("rankBtn", null, FI, () => TestGame.Reads("My rank: 2"));
+		Ranked("rankBtn", null, FI, () => TestGame.Reads("Rival") && TestGame.Reads("My rank: Not ranked"));
 		TestGame.Stop();
 	}
 
@@ -234,7 +234,7 @@ public class MiniGameTests
 		Assert.True(TestGame.RunUntil(() => EliminateModel.inst.haveGetGradeList.Contains(10)));
 		Press("Grades", "1", EL);
 		Assert.Single(Sent("/sgame/active_port/get_kiki_score_award"));
-		Ranked("Btns", "Rank", EL, () => TestGame.Reads("My rank: 2"));
+		Ranked("Btns", "Rank", EL, () => TestGame.Reads("Rival") && TestGame.Reads("My rank: Not ranked"));
 		TestGame.Stop();
 	}
 
