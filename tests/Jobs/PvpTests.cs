@@ -752,7 +752,8 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label("TeamServerWarView", "MyTeam(Clone)/Top/TeamName") == "Starfall", 300));
 		Assert.Equal("/sgame/cross_team_fight_port/add_team {uid: \"0\", type: 0}", Sent("/sgame/cross_team_fight_port/add_team"));
 		// The group fights begin (pushed cross_team_state; get_info cross_team_fight_begin: Starfall with a third player, Vela): a record's
-		// replay (get_log bettleuid 601, Aster in each side's first lineup) loads with both sides' heroes, hers among them
+		// replay (get_log bettleuid 601, Aster in each side's first lineup) loads with both sides' heroes, hers among them, and plays
+		// to its row's result (Starfall 2:1 Tester's team): Starfall, my team, on the left, wins two of the three companies
 		string team = Regex.Match(Term(null, "sgame/cross_team_fight_port/add_team"), "\\{\"20021\",\"Starfall\",\\s*\\[.*\\}\\}\\}\\}", RegexOptions.Singleline).Value;
 		TestGame.Reply(TestGame.Server.ReplyDir, "/sgame/cross_team_fight_port/get_info", "{cross_team_fight_begin,[\"S1\"],4,1765500000,1766100000,\"1\"," + team + ","
 			+ Regex.Match(team, "\\{\"20021\",\"102\".*?\\}\\}\\}\\}", RegexOptions.Singleline).Value.Replace("20021", "20022").Replace("Orin", "Vela") + "],1,1,5,0},{1,{\"20022\",\"Nova\",\"S2\",[]},1765600000},0,1,0,100,[],1}");
@@ -764,6 +765,9 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => At<Transform>("TeamFightLoadingView", "TeamServerLoadingInfo/Enemy/Grid1")?.childCount > 0, 600));
 		foreach (string side in new[] { "Owner", "Enemy" })
 			Assert.Equal("1000", At<Transform>("TeamFightLoadingView", "TeamServerLoadingInfo/" + side + "/Grid1").GetChild(0).name);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 240));
+		Assert.Equal(new[] { true, false }, new[] { At<Transform>("GameOverView", "LogPanel/win").gameObject.activeSelf, At<Transform>("GameOverView", "LogPanel/fail").gameObject.activeSelf });
+		Assert.Equal("Score 2:1", Label("GameOverView", "LogPanel/TeamServerWar/Score")); // the companies won by Starfall's lineups, of three
 		Done();
 	}
 
