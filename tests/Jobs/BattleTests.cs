@@ -78,6 +78,18 @@ public class BattleTests
 			TestGame.Click("GameOverView", "next");
 			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData?.Id == stage, 900));
 			Attack(team);
+			// 1-3's first wave beaten: the pause button is off until the second takes the field, whose count the title reads.
+			if (stage == "1003")
+			{
+				Transform title = null;
+				Assert.True(TestGame.RunUntil(() => (title = BaseView.getView<BattleView>()?.transform.Find("Content/Tittle/Normal")) != null, 900));
+				FUIButton pause = title.Find("PauseBtn").GetComponent<FUIButton>();
+				Assert.True(TestGame.RunUntil(() => !pause.enabled, 30 * 120));
+				Assert.Equal(0, BattleSceneManager.inst.Scene.SceneScript.CompanyIndex);
+				Assert.True(TestGame.RunUntil(() => BattleSceneManager.inst.Scene.SceneScript.CompanyIndex == 1, 120));
+				Assert.Equal("2/2", title.Find("BattleCount").GetComponent<UILabel>().text);
+				Assert.True(pause.enabled);
+			}
 			// 1-3 won: its last wave's "After the battle" story (GameStoryConfig 9003) opens before the result, once; a tap
 			// on its first line moves it on within that line's 1 s, with nothing thrown.
 			if (stage == "1003")

@@ -460,6 +460,12 @@ public class PvpTests
 		EquipmentTests.Tap<ChallengeOpponent>("GalaxyBattleView", "Attack");
 		EquipmentTests.Tap<GalaxyChooseRole>("GalaxyBattleView", "Save");
 		Assert.True(TestGame.RunUntil(() => Label<TeamOverFail>("WinNum") == "Wins: 0:1", 30 * 120));
+		// Each next team on the field: the battle's title reads it
+		foreach (int team in new[] { 1, 2 })
+		{
+			Assert.True(TestGame.RunUntil(() => BattleSceneManager.inst.Scene.SceneScript.CompanyIndex == team, 30 * 120));
+			Assert.Equal("Team " + (team + 1), Label("BattleView", "Content/Tittle/Galaxy/Team"));
+		}
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Equal(new[] { 0, 1, 1 }, ((BattleSystem.GalaxySceneScript)BattleSceneManager.inst.Scene.SceneScript).GameOverCamps); // each company's defeated camp, the score's
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);

@@ -146,6 +146,7 @@ namespace BattleSystem
 						mCompanyTime = Time;
 					}
 					Spawn(EnemyRoles[SceneScript.CompanyIndex], 1);
+					DispatchEvent(BattleDef.eEvent.TeamStart, new BattleEventArgs { Scene = this, OtherArgs = new object[0] }); // the first company's: its battle screen's own, when built
 				}
 			}
 			else
@@ -197,12 +198,13 @@ namespace BattleSystem
 			if (defeatCamp == 0 && !teams) { GameOver(0); return; }
 			// A team fight's script keeps each company's result (its defeated camp). The last one ends the fight, lost by the
 			// side that lost the most companies (my side on a tie); one that another follows ends as CompanyEnd (1 won, 2 lost),
-			// on which the views ready the next.
+			// on which the views ready the next, and TeamEnd; the next raises TeamStart when it takes the field.
 			if (defeatCamp == 1) mCompaniesWon++;
 			GalaxySceneScript galaxy = SceneScript as GalaxySceneScript;
 			if (galaxy != null) galaxy.GameOverCamps = new List<int>(galaxy.GameOverCamps) { defeatCamp }.ToArray();
 			if (LastCompany(defeatCamp)) { GameOver(teams && mCompaniesWon * 2 <= SceneScript.CompanyIndex + 1 ? 0 : 1); return; }
 			DispatchEvent(BattleDef.eEvent.CompanyEnd, new BattleEventArgs { Scene = this, OtherArgs = new object[] { defeatCamp == 1 ? 1 : 2 } });
+			DispatchEvent(BattleDef.eEvent.TeamEnd, new BattleEventArgs { Scene = this, OtherArgs = new object[0] });
 			mNextWaveTime = Time + (MyRoles.Length > 1 ? 0 : 1.5); // a team fight's next company comes once its views resume it:
 			IsPauseWaitNextUpdate = MyRoles.Length > 1; // on the Update after the one that readies it (whose scene cache clears the field)
 		}
