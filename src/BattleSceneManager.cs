@@ -675,6 +675,10 @@ public class BattleSceneManager : SceneManager {
     public void InitBattleScene(ErlArray msg, bool startCache, bool isInitScene = false) {
         MaxBatter = new BattleMaxBatterInfo[2];
         Scene = BattleSystem.Battle.createBattleScene(msg);
+        // The modes whose time-out tip says the side with more HP left wins (galaxyRTPVP_top_hp_win): the space-time battle, its
+        // challenge and the crystal battle outside its boss.
+        Scene.TimeOutHpWins = LevelDB != null && (LevelDB.type == Def.eSceneType.SpaceTimeBattle || LevelDB.type == Def.eSceneType.SpaceTimeBattle2
+            || LevelDB.type == Def.eSceneType.CrystalBattle && !CrystalBattleModel.Inst.IsBoos);
 
         // A failure to open the debug log is only logged, and the battle still starts.
         if (IsBattleRecordLog) {

@@ -115,7 +115,10 @@ public class GameOverController : BaseController
         // Without level config the scene type cannot be known, so no result is reported.
         if (null == BattleSceneManager.inst.LevelDB) return;
         /*********************************** 战报模式的结算部分 ***********************************/
-        GlobalEvent.dispatch(eEventName.BattleUIClose);
+        // A fight ended on time keeps the battle screen and its time-out panel while HoldOn is set (BattleController); the
+        // result screen closes it when it shows.
+        if (!HoldOn)
+            GlobalEvent.dispatch(eEventName.BattleUIClose);
         // Log battles never report to the server; they only replay a locally built result.
         if (BattleBackModel.inst.IsLogBattle)
         {

@@ -52,6 +52,18 @@ public class BattleTests
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/fight") && q.Contains("array: \"" + string.Join(",", team) + "\"") && q.Contains("sid: " + stage));
 	}
 
+	/// <summary>Runs a fight to its result screen: whether its time-out panel showed on the battle screen before it.</summary>
+	static bool TimeOutPanelThenResult()
+	{
+		bool panel = false;
+		Assert.True(TestGame.RunUntil(() =>
+		{
+			panel |= !TestGame.Shown("GameOverView") && TestGame.Shown("BattleView") && BaseView.showViewDic["BattleView"].GetComponentsInChildren<GameOverOnTimeView>().Length > 0;
+			return TestGame.Shown("GameOverView");
+		}, 30 * 120));
+		return panel;
+	}
+
 	static RecordRole[] Heroes() => BaseView.showViewDic["LevelView"].GetComponentsInChildren<RecordRole>(true).Where(r => r.Role != null).ToArray();
 
 	static string Upload() => TestGame.Server.Requests.Single(q => q.StartsWith("/sgame/fight/result"));
@@ -181,12 +193,19 @@ public class BattleTests
 	[Fact]
 	public void A_single_hero_is_too_weak_and_loses_and_the_fight_after_it_runs_like_the_first()
 	{
-		Fight(new[] { "105" }, owned: new[] { "102", "105" }); // Eldric alone heals but deals no damage: lost on time
+		EnterStage(new[] { "105" }, owned: new[] { "102", "105" }); // Eldric alone heals but deals no damage: lost on time
+		Assert.True(TimeOutPanelThenResult());
 		Assert.Equal(0, BattleSceneManager.inst.GameOverCamp);
 		Assert.NotEmpty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameFailView>(true));
 		Assert.Empty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true));
-		Assert.Contains("fight_over: \"0\"", Upload());
+		Assert.Contains("fight_over: \"0\"", Upload()); // sent once
 		Assert.False(LevelModel.inst.CheckLevelPass("1001")); // the result answers the lost fight: the stage stays unpassed
+		// Its replay the same: the time-out panel on the battle screen, then the result.
+		TestGame.Click("GameOverView", "video");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleBackView") && !TestGame.Shown("GameOverView"), 600));
+		Assert.True(TimeOutPanelThenResult());
+		Assert.True(BattleBackModel.inst.IsLogBattle);
+		Assert.Single(TestGame.Server.Requests, q => q.StartsWith("/sgame/fight/result"));
 
 		// Won by two after it, to its result with no exception: no role view of the lost fight is left in the depth lists.
 		TestGame.Click("GameOverView", "next");

@@ -1202,8 +1202,13 @@ public class PvpTests
 	{
 		Func<string, string, string> winner = (uid, name) => "{\"" + uid + "\",{\"" + name + "\",\"S2\",\"102\",5000,0},{[[{\"102\",\"\",2,800,2,1500},{\"103\",\"\",2,800,2,1500}],"
 			+ "[{\"104\",\"\",2,800,2,1500}],[{\"105\",\"\",2,800,2,1500}]],[{},{},{}]},9000}"; // {uid, {name, server, head, exp, vip exp}, {[three teams], [helpers]}, power}
+		// The winner's first two teams each hold a healer (who deals no damage) beside a level-1 Brisa: the level-50 one has less HP
+		// left than my team when their time runs out (won on HP), the level-200 one more (lost).
+		string fight = Term(null, "sgame/cross_time_fight_port/fight_test").Replace("[{\"e102\",\"102\",1,0,0,\"\"}],[{\"e104\",\"104\",1,0,0,\"\"}]",
+			"[{\"e105\",\"105\",50,0,0,\"\"},{\"e102\",\"102\",1,0,0,\"\"}],[{\"e105b\",\"105\",200,0,0,\"\"},{\"e104\",\"104\",1,0,0,\"\"}]");
 		City(5500, SixHeroes().Concat(new[] { "/sgame/cross_time_fight_port/get_info",
-			"{over_show,7,1765500000,1766100000,[" + winner("20031", "Orin") + "," + winner("20032", "Vela") + "," + winner("20033", "Mira") + "]}" }).ToArray());
+			"{over_show,7,1765500000,1766100000,[" + winner("20031", "Orin") + "," + winner("20032", "Vela") + "," + winner("20033", "Mira") + "]}",
+			"/sgame/cross_time_fight_port/fight_test", fight }).ToArray());
 		Panel("SpaceTimeBattle");
 		Press("SpaceTimeBattleView", "SpaceTBMatchOverView(Clone)/Content/WinnerRoot/Roles/0");
 		Press("SpaceTimeBattleView", "ChallengeMaster(Clone)/Content/Attack");
@@ -1229,12 +1234,13 @@ public class PvpTests
 						drawn.Add(BattleSceneManager.inst.Scene.SceneScript.CompanyIndex);
 				}
 			return TestGame.Shown("GameOverView");
-		}, 30 * 120)); // fought out
+		}, 30 * 300)); // fought out, two rounds on their time
 		Assert.Equal(new[] { 0, 1, 2 }, drawn.OrderBy(i => i));
-		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp); // the winner's teams beaten: the reply's seed 7 fight
+		Assert.Equal(new[] { 1, 0, 1 }, ((BattleSystem.GalaxySceneScript)BattleSceneManager.inst.Scene.SceneScript).GameOverCamps); // the first round won on HP, the second lost
+		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp); // two rounds of three won: the reply's seed 7 fight
 		Assert.NotEmpty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true));
 		Assert.Equal(1, GameOverModel.inst.m_overData.Result);
-		Assert.Equal("Score 3:0", Label("GameOverView", "TeamServerWarPanel/Score")); // my three teams each beat the reply's wave of theirs
+		Assert.Equal("Score 2:1", Label("GameOverView", "TeamServerWarPanel/Score"));
 		Assert.Null(At<FUIButton>("GameOverView", "again")); // a challenge has no retry
 		Assert.False(TestGame.Shown("GalaxyTeamOverView")); // no round panel beside it: the last company ended the fight
 		Done();

@@ -13,8 +13,8 @@ namespace BattleSystem
 
 	/// <summary>
 	/// A fight between camp 0 (MyRoles) and camp 1 (EnemyRoles, one group per wave), stepped in fixed
-	/// frames of 1/30 s. It ends when one camp is wiped out or the time runs out (camp 0 loses on time), a team fight
-	/// after its last company; GameOver carries the defeated camp and the stars.
+	/// frames of 1/30 s. It ends when one camp is wiped out or the time runs out (camp 0 loses on time, but where
+	/// TimeOutHpWins: the side with less HP left), a team fight after its last company; GameOver carries the defeated camp and the stars.
 	/// </summary>
 	public class BattleScene : GameEvent
 	{
@@ -45,6 +45,7 @@ namespace BattleSystem
 		public int AllDeadCamp = -1;
 		public int Stars;
 		public bool IsPauseWaitNextUpdate;
+		public bool TimeOutHpWins;           // set by the game for the modes whose time-out the side with more HP left wins
 		public ErlArray InitData;
 		private bool mInited;
 		private bool mSkip;
@@ -161,11 +162,12 @@ namespace BattleSystem
 			if (GameOverDefeatCamp != -1) return;
 
 			SceneScript.RemainingTime = (float)Math.Max(0, TimeLimit - (Time - mCompanyTime));
-			if (TimeLimit > 0 && Time - mCompanyTime >= TimeLimit)
+			if (TimeLimit > 0 && mNextWaveTime < 0 && Time - mCompanyTime >= TimeLimit)
 			{
-				if (LastCompany(0)) // the fight ends on time: not a team fight's earlier company
+				int defeatCamp = TimeOutHpWins && HpLeft(0) > HpLeft(1) ? 1 : 0;
+				if (LastCompany(defeatCamp)) // the fight ends on time: not a team fight's earlier company
 					DispatchEvent(BattleDef.eEvent.GameOverOnTimeShow, new BattleEventArgs { Scene = this, OtherArgs = new object[0] });
-				CompanyOver(0);
+				CompanyOver(defeatCamp);
 			}
 		}
 
@@ -190,7 +192,8 @@ namespace BattleSystem
 			CompanyOver(HasAlive(0) ? 1 : 0);
 		}
 
-		/// <summary>A company ends when a side of it is wiped out, or on its time (lost by my side). My lost team ends the fight,
+		/// <summary>A company ends when a side of it is wiped out, or on its time (lost by my side, or where TimeOutHpWins by the
+		/// side with less HP left). My lost team ends the fight,
 		/// but for a team fight's (my side a team a company): that company is lost and my next team fights.</summary>
 		private void CompanyOver(int defeatCamp)
 		{
@@ -221,6 +224,13 @@ namespace BattleSystem
 		{
 			foreach (BattleRole r in RolesDic[camp].Values) if (!r.IsDeath) return true;
 			return false;
+		}
+
+		private long HpLeft(int camp)
+		{
+			long hp = 0;
+			foreach (BattleRole r in RolesDic[camp].Values) hp += Math.Max(0, r.Data[BattleRoleDef.eRoleProp.HP]);
+			return hp;
 		}
 
 		private void GameOver(int defeatCamp)
