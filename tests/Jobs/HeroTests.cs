@@ -1132,6 +1132,27 @@ public class HeroTests
 		Assert.Equal(3, BagModel.inst.GetItemBySid("3101").count);
 		Assert.Equal(4500, UserInfoModel.inst.Gold);
 		TestGame.Stop();
+		// Arlen one aptitude step up (hero field 15: {challenges won, steps}) with Sharp Edge at level 1, beside the other four heroes:
+		// the login holds all five, his panel reads the point's ATK at his aptitude, and its level 2 adds that step to his ATK once.
+		string[] heroes = { Talented + "{1,0,[{\"10101\",1}],[]},[],{[],1}}", "\"102\",5,1500", "\"103\",5,1500", "\"104\",5,1500", "\"105\",5,1500" };
+		log = TestGame.Logged(() => OpenTalentScreen(Player("{\"3101\",5}", heroes)));
+		Assert.DoesNotContain("Exception", log);
+		Assert.Equal(5, BagModel.inst.RoleDataList.Count);
+		RoleData arlen = BagModel.inst.GetRoleDataBySid("101");
+		Assert.Equal(1, arlen.AddQualifications);
+		Assert.Equal(15, RoleTalentModel.inst.GetTalentAddFixProp(arlen, "Attack"));
+		long figure = arlen.GetRealyValueByPropName("Attack");
+		PressIn(Widget<TalentPointItemWidget>("RoleTalentView"), null);
+		point = Widget<TalentPointWidget>("RoleTalentView");
+		Assert.Equal("ATK+15", Label(point, "now"));
+		Assert.Equal("ATK+30", Label(point, "next"));
+		PressIn(point, "BtnTables/UpgradeBtn");
+		Assert.True(TestGame.RunUntil(() => RoleTalentModel.inst.GetTalentTierBy("101")[0].talentPointList[0].lv == 2, 120));
+		Assert.Equal("ATK+30", Label(point, "now"));
+		Assert.Equal(30, RoleTalentModel.inst.GetTalentAddFixProp(arlen, "Attack"));
+		Assert.Equal(figure + 15, arlen.GetRealyValueByPropName("Attack"));
+		Assert.Equal(3, BagModel.inst.GetItemBySid("3101").count);
+		TestGame.Stop();
 	}
 
 	[Fact]
