@@ -274,8 +274,8 @@ public class ChatBaseData
     }
 
     /// <summary>
-    /// For a message present in the private chat list, the answer comes from the last lock time. A
-    /// message newer than that time counts as unread, whatever value was stored.
+    /// For a message present in the private chat list, one no newer than the last lock time counts
+    /// as read; a newer one is read only once it was marked read.
     /// </summary>
     public bool isLook
     {
@@ -287,7 +287,7 @@ public class ChatBaseData
                 {
                     if (ChatModel.inst.FinallyChatLockTime < time)
                     {
-                        return false;
+                        return _isLook;
                     }
                     else
                     {

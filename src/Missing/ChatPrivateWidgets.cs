@@ -80,8 +80,6 @@ public class ChatPrivateWidgets : VoiceBaseWidget
         mModel.CurrentChatChanel = ChatModel.ChatChannel.CHAT_CHANNEL_PRIVATE;
         if (mToOther != null) mToOther.text = chatBaseData.user.Nickname;
         chatBaseData.isLook = true;
-        mModel.FinallyChatLockTime = STime.getNowUnixTime();
-        mModel.ReceiverPrivateMsg = false;
         Reload();
         SetInputDefLab(true, true, false);
         if (handle != null) handle.Finish();

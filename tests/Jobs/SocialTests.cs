@@ -32,13 +32,26 @@ public class SocialTests
 	[Fact]
 	public void Chat_user_card_shows_the_player_and_blacklists_them()
 	{
-		// A private message of Alice's is unread: the chat opens on the recent contacts.
-		EquipmentTests.MainCity();
-		TestGame.Server.Push("chat", "[{3,0,\"10002\",\"102\",\"Alice\",12,1765600400,\"Hi\",1,0}]");
-		Assert.True(TestGame.RunUntil(() => ChatModel.inst.ReceiverPrivateMsg));
+		// Alice and Bob, both recent contacts, each send a private message: the chat opens on the first one's conversation,
+		// and Bob's is still unread.
+		EquipmentTests.MainCity(ActivityTests.Replies("sgame/chat/get_chat_info", ActivityTests.Changed("sgame/chat/get_chat_info",
+			"1765600000,1}]", "1765600000,1}, {\"10003\",\"103\",\"Bob\",20,1765600000,1,1765590000,0}]")));
+		TestGame.Server.Push("chat", "[{3,0,\"10002\",\"102\",\"Alice\",12,1765600002,\"Hi\",1,0}]");
+		TestGame.Server.Push("chat", "[{3,0,\"10003\",\"103\",\"Bob\",20,1765600001,\"Arena?\",0,0}]");
+		Assert.True(TestGame.RunUntil(() => ChatModel.inst.ChatPrivate.Count == 2 && ChatModel.inst.ReceiverPrivateMsg));
+		GameObject city = BaseView.showViewDic["MainUIView"].gameObject;
 		TestGame.Click("MainUIView", "Chat");
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ChatView") && BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatRecent>() != null));
-		UICamera.Click(BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatRecent>().transform.Find("Head").GetComponentsInChildren<FUIButton>().First(b => b.OnClickCallback != null).gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ChatView") && BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatPrivateWidgets>() != null && !city.activeSelf));
+		Assert.Equal("Alice", ChatModel.inst.currentPrivateTarget.user.Nickname);
+		Assert.True(ChatModel.inst.ReceiverPrivateMsg);
+		// Opened again, the chat lists the recent contacts: Alice's conversation is read, Bob's not.
+		TestGame.Click("ChatView", "Close");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("ChatView")));
+		TestGame.Click("MainUIView", "Chat");
+		ChatRecent[] rows = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ChatView") && (rows = BaseView.showViewDic["ChatView"].GetComponentsInChildren<ChatRecent>()).Length == 2));
+		Assert.Equal(new[] { ("Alice", false), ("Bob", true) }, rows.Select(r => (r.mName.text, r.UI_ChatTipsPoint.activeSelf)).OrderBy(r => r.Item1));
+		UICamera.Click(rows.Single(r => r.mName.text == "Alice").transform.Find("Head").GetComponentsInChildren<FUIButton>().First(b => b.OnClickCallback != null).gameObject);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ChatUserInfoView") && EquipmentTests.Label("ChatUserInfoView", "Content/Name") != ""));
 		Assert.Contains("uid: \"10002\"", ActivityTests.Sent("/sgame/chat/get_role_info").Single());
 		Assert.Equal("Alice", EquipmentTests.Label("ChatUserInfoView", "Content/Name"));
@@ -48,6 +61,13 @@ public class SocialTests
 		ActivityTests.Confirm();
 		Assert.True(TestGame.RunUntil(() => ChatModel.inst.blackList.Any(u => u.Uid == "10002")));
 		Assert.Contains("uid: \"10002\"", ActivityTests.Sent("/sgame/chat/add_to_blacklist").Single());
+		// Bob's conversation opened, no private message is left unread.
+		TestGame.Click("ChatUserInfoView", "Close");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("ChatUserInfoView")));
+		TestGame.Press(rows.Single(r => r.mName.text == "Bob").mChatBtn);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatPrivateWidgets>() != null));
+		Assert.Equal("Bob", ChatModel.inst.currentPrivateTarget.user.Nickname);
+		Assert.False(ChatModel.inst.ReceiverPrivateMsg);
 		TestGame.Stop();
 	}
 
