@@ -692,7 +692,7 @@ public class Hall : BaseViewWidgets
         if (null != _lastLoginTime)
         {
             string times = GameUtils.QuitTime(_info.m_lastQuitTime);
-            _lastLoginTime.setText(Lang.get("Army_offLine") + times);
+            _lastLoginTime.setText(Lang.get("Army_offLine", times));
         }
         // A last quit time of 0 means online: the online marker shows and the offline label hides.
         _online.SetActive(_info.m_lastQuitTime.Equals(0L));

@@ -109,7 +109,7 @@ public class GuildTests
 	[Fact]
 	public void The_hall_shows_the_legion_and_its_members_and_the_chief_puts_one_out()
 	{
-		OpenGuild();
+		OpenGuild(("/sgame/army/get_army_info", MyLegion.Replace("10,0,1}", "10,1765596400,1}"))); // Ayla last online an hour ago
 		Assert.True(TestGame.RunUntil(() => Label("SociatySystemView", "Content/sociatyName/name").text == "Knights"));
 		TestGame.Click("SociatySystemView", "Hall");
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<Transform>("SociatySystemView", "10002") != null));
@@ -119,6 +119,7 @@ public class GuildTests
 		Assert.Equal("1500/3000", Label(hall, info + "sociatyLevel/progress/count").text);
 		Assert.Equal("Hold the line", Label(hall, info + "back/sociatyDeclaration").text);
 		Assert.Equal("Ayla", Label(TestGame.Find<Transform>("SociatySystemView", "10002"), "playerName").text);
+		Assert.Equal("Last online: 1 h ago", Label(TestGame.Find<Transform>("SociatySystemView", "10002"), "lastLoginTime").text);
 		Assert.False(TestGame.Find<Transform>("SociatySystemView", "10001").Find("button").gameObject.activeSelf);
 		UICamera.Click(TestGame.Find<Transform>("SociatySystemView", "10002").Find("button").gameObject);
 		TestGame.Click("MessageBoxView", "Btn2");
@@ -387,10 +388,15 @@ public class GuildTests
 		Assert.True(Tip("The legion's level is too low for this boss."));
 		UICamera.Click(stages[0].UI_SummonBtn.gameObject);
 		string info = Path.Combine(TestGame.Server.ReplyDir, "sgame/army_call_port/get_info.txt"); // the server's count after the summon
-		File.WriteAllText(info, File.ReadAllText(info).Replace(" 1,                 % 3", " 2,                 % 3"));
+		File.WriteAllText(info, File.ReadAllText(info).Replace(" 1,                 % 3", " 2,                 % 3").Replace(" [],                % 4", " [{2,1}],           % 4"));
 		TestGame.Click("MessageBoxView", "Btn2");
 		Assert.True(TestGame.RunUntil(() => bosses.UI_SurplusNumber.text == "Summons left: 1" && TestGame.Find<FUILabel>("ArmyTrialView", "SumNum").text == "Summons left: 1"));
 		Assert.Equal(new[] { "/sgame/army_call_port/call_boss {id: \"2\", level: 1}" }, Sent("/sgame/army_call_port/call_boss"));
+		// Its fight: the legion's report of Kor's attack on it
+		TestGame.Press(bosses.UI_FightBtn);
+		ArmySummonBossInfoView fight = null;
+		Assert.True(TestGame.RunUntil(() => (fight = bosses.GetComponentInChildren<ArmySummonBossInfoView>()) != null && fight.UI_ReportGrid.transform.childCount == 1));
+		Assert.EndsWith(" [FFAF00]Kor[-]ATK[FFAF00]Fire Drake[-],[FFAF00]Fire Drake[-] took 12000 damage", Label(fight.UI_ReportGrid.transform.GetChild(0), "Message").text);
 		TestGame.Stop();
 	}
 
