@@ -221,6 +221,8 @@ public class CoatOfArmsView : BaseView {
         // stateFlag 1 means the mark is open for display; any other value only shows a tip and
         // leaves the current selection and panels unchanged.
         if (config.stateFlag == 1) {
+            // The shown mark is the current one before its box and costs are drawn, as they read it.
+            mCurMarkIndex = MarkConfigsList.IndexOf(config);
             //选中状态
             List<Transform> srcollViewGridChildList = mMarksGrid.GetChildList();
             // Grid children are matched to MarkConfigsList by position, so the grid order must
@@ -256,8 +258,7 @@ public class CoatOfArmsView : BaseView {
     /// 重置按钮显示
     /// </summary>
     private void ResetConsume() {
-        // Runs RefreshConsume against MarkConfigsList[mCurMarkIndex], so it reads whichever index
-        // is stored at that moment.
+        // Runs RefreshConsume against MarkConfigsList[mCurMarkIndex], the mark SwitchMark shows.
         SwitchMarkConsume(1, 1);
         mToggle1.value = true;
     }

@@ -579,6 +579,10 @@ public class EquipmentTests
 		PressAt("CoatOfArmsView", "Container/Box/Lock/active");
 		Assert.True(Tip("The conditions are not met."));
 		Assert.Single(ActivityTests.Sent("/sgame/brand/open_brand"));
+		// back on the first: its strengthening's cost (CoatOfArmsConfig 1: 2 threads, 10 star soul, none held), not the second's
+		PressAt("CoatOfArmsView", "Container/Marks/ArmsPanel/Scroll/Grid/0");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["CoatOfArmsView"].transform.Find("Container/Box/UnLock").gameObject.activeSelf));
+		Assert.Equal(new[] { "[FF0003]x2[-]", "[FF0003]x10[-]" }, new[] { "1", "2" }.Select(i => Label("CoatOfArmsView", "Container/Box/UnLock/Consume/" + i + "/Label")));
 		TestGame.Stop();
 	}
 
@@ -588,6 +592,13 @@ public class EquipmentTests
 		string replies = Veteran("[{1,[],[]}]"), user = Path.Combine(replies, "sgame/role/get_user.txt");
 		File.WriteAllText(user, File.ReadAllText(user).Replace("{1001,5}", "{1001,5},{2001,5}").Replace("0,0,0,100,100,100, % 9-14", "0,50,0,100,100,100, % 9-14"));
 		OpenCoat(replies);
+		// its cost's item, tapped, opens the item's window with the count the strengthening takes
+		Assert.True(TestGame.RunUntil(() => Label("CoatOfArmsView", "Container/Box/UnLock/Consume/1/Label") == "[F7EFD8]x2[-]" && TestGame.InputOn()));
+		Assert.DoesNotContain("Exception", TestGame.Logged(() => UICamera.Click(BaseView.showViewDic["CoatOfArmsView"].transform.Find("Container/Box/UnLock/Consume/1").gameObject)));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CompositeAndEquipmentView") && Label("CompositeAndEquipmentView", "Content/Title/Name") == "Garb Thread", 120));
+		Assert.Equal(2, HeroRoleModel.inst.MRoleEquipInfo.itemNeedNum);
+		UICamera.Click(BaseView.showViewDic["CompositeAndEquipmentView"].transform.Find("Mask").gameObject);
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("CompositeAndEquipmentView"), 120));
 		PressAt("CoatOfArmsView", "Container/Box/UnLock/Btns/MarkBtn");
 		Assert.True(TestGame.RunUntil(() => Lines("CoatOfArmsView", "Container/Box/UnLock/ScollView/Grid").Contains("+120")));
 		Assert.Contains("id: 1, num: 1, type: 1", ActivityTests.Sent("/sgame/brand/up_brand").Single());
