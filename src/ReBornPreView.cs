@@ -363,10 +363,11 @@ public class ReBornPreView : BaseViewWidgets {
                 }
             },
         };
-        // The first cost entry is always taken from the premium stone array, even in normal mode.
+        // The first cost entry is the stone of the chosen mode, as OnRebornClick takes it.
+        int[] stone = mIsPerfectReborn ? mRebornConfig.perfectRebornStone : mRebornConfig.needRebornStone;
         AwardData awardData = new AwardData(  AwardType.prop);
-        awardData.mItemData = new ItemData(mRebornConfig.perfectRebornStone[1].ToString());
-        awardData.mItemData.count = mRebornConfig.perfectRebornStone[2];
+        awardData.mItemData = new ItemData(stone[1].ToString());
+        awardData.mItemData.count = stone[2];
         _list.Add(awardData);
         // Premium also lists the diamond cost.
         if (mIsPerfectReborn)

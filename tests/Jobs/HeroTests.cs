@@ -643,6 +643,11 @@ public class HeroTests
 			preview.transform.Find("Content/needResource/notPerfectLabel").GetComponent<UILabel>().text);
 		Assert.Equal("Diamonds: 500", preview.transform.Find("Content/needResource/PerfectLabel").GetComponent<UILabel>().text);
 		PressIn(preview, "Content/sureBtn");
+		// The confirmation lists the level rebirth's one stone (needRebornStone), not the perfect rebirth's two.
+		Func<string> costs = () => string.Join(",", BaseView.showViewDic["MessageBoxReBornView"].transform.Find("Content/Scroll View/Grid").Cast<Transform>()
+			.Where(item => item.gameObject.activeSelf).Select(item => item.Find("Num").GetComponent<UILabel>().text));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxReBornView") && costs() != "", 60));
+		Assert.Equal("X1", costs());
 		TestGame.Click("MessageBoxReBornView", "Btn2");
 	}
 
@@ -1079,6 +1084,17 @@ public class HeroTests
 		Assert.Equal("2", BagModel.inst.GetRoleDataBySid("101").LikingData.BaseLikingExpConfig.lv);
 		Assert.True(effect.activeSelf);
 		Assert.True(TestGame.RunUntil(() => !effect.activeSelf, 60)); // shown for a second
+		// Held down, the last rose opens the quick use: at most the one rose held (ItemConfig 3401: 50 affinity each), given with the two before.
+		UICamera.Press(rose.gameObject, true);
+		var quick = Widget<HeroLikingQuickUpLevel>();
+		UICamera.Press(rose.gameObject, false);
+		PressIn(quick, "Bg/UpLevel/BtnMax");
+		Assert.Equal("1/1", Label(quick, "percent"));
+		PressIn(quick, "Bg/BtnConfirm");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/storage/use") != null, 120));
+		Assert.Equal("/sgame/storage/use {sid: 3401, num: 3, info: \"101,3401,3\"}", Sent("/sgame/storage/use"));
+		Assert.Equal(150, BagModel.inst.GetRoleDataBySid("101").LikingData.Exp);
+		Assert.Null(BagModel.inst.GetItemBySid("3401"));
 		TestGame.Stop();
 	}
 
