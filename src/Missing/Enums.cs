@@ -637,7 +637,7 @@ public enum mesType
 public enum eTaskType
 {
 	eDailyQuest = 1,
-	eAchievementTask,
+	eAchievementTask = 0,
 }
 
 public enum BattleGuardRoleType
@@ -963,7 +963,7 @@ public static class AwardLogType
 public static class TaskActiveType
 {
     public const int Daily = 1;
-    public const int Achievement = 2;
+    public const int Achievement = 0;
 }
 
 /// <summary>ThreeWorldModel.NowTimeFightState results: 0 fight time, 1 no fight day, 2 past the week's end, 3 fight day outside the hours.</summary>

@@ -390,18 +390,20 @@ public class SocialTests
 		TestGame.Stop();
 	}
 
-	// The daily tasks from the main city's task button, for a player on daily tasks 2301 (2/3) and 2302 (1/2) (role/get_user slot 20), or both done.
+	// The daily tasks from the main city's task button, for a player on daily tasks 2301 (2/3) and 2302 (1/2) (role/get_user slot 20), or both done
+	// beside the growth task 41500 (reach level 5, done at the player's level) and 150 achievement activity points (slot 30).
 	static TaskItem[] OpenTasks(bool done = false)
 	{
-		string tasks = "{\"9001\",[],0},{\"2301\",[" + (done ? 3 : 2) + "],0},{\"2302\",[" + (done ? 2 : 1) + "],0}";
-		ActivityTests.OpenFromCity("TaskSystem", "TaskSystemView", ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "{\"9001\",[],0}", tasks)));
+		string tasks = "{\"9001\",[],0},{\"2301\",[" + (done ? 3 : 2) + "],0},{\"2302\",[" + (done ? 2 : 1) + "],0}" + (done ? ",{\"41500\",[0],0}" : "");
+		ActivityTests.OpenFromCity("TaskSystem", "TaskSystemView", ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "{\"9001\",[],0}", tasks)
+			.Replace("{0,[],0,[]}", "{0,[]," + (done ? 150 : 0) + ",[]}")));
 		TaskItem[] rows = null;
 		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<TaskItem>().Where(r => r.gameObject.activeSelf).ToArray()).Length == 2, 300));
 		return rows;
 	}
 
 	[Fact]
-	public void Daily_tasks_list_the_days_tasks_and_the_done_one_is_claimed()
+	public void Daily_tasks_list_the_days_tasks_and_the_done_one_is_claimed_as_are_a_growth_task_and_its_chest()
 	{
 		var rows = OpenTasks(true);
 		Assert.Equal(new[] { "Daily fights", "Daily summons" }, rows.Select(r => Text(r.transform, "taskName")));
@@ -426,6 +428,24 @@ public class SocialTests
 		TestGame.RunUntil(() => false, 30);
 		Assert.Equal((gold + 501, rmb + 20), (UserInfoModel.inst.Gold, UserInfoModel.inst.RMB));
 		Assert.Null(BagModel.inst.GetItemBySid("1"));
+		// The achievement tab lists the growth task: claimed, its 50 points join the 150; then its chest (TaskActiveConfig 100) is claimed as an achievement chest.
+		EquipmentTests.PressAt("TaskSystemView", "Content/achievementTaskPanel/achievementTaskButton");
+		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<TaskItem>().Where(r => r.gameObject.activeSelf).ToArray()).Length == 1
+			&& Text(rows[0].transform, "taskName") == "Rising hero", 300));
+		Assert.Equal("Achievement activity: 150/100", EquipmentTests.Label("TaskSystemView", "Content/achievementActive/title"));
+		TestGame.Press(rows[0].transform.Find("getReward").GetComponent<FUIButton>());
+		Assert.True(TestGame.RunUntil(() => (ok = BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<CommonGetAwardView>().FirstOrDefault()?.transform.Find("Content/ok").GetComponent<FUIButton>())?.OnClickCallback != null
+			&& ok.transform.parent.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "num" && l.text == "1000"), 600));
+		Assert.Contains("/sgame/achieve/complete_achieve {sid: 41500}", TestGame.Server.Requests);
+		UICamera.Click(ok.gameObject);
+		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("TaskSystemView", "Content/achievementActive/title") == "Achievement activity: 200/100", 300));
+		EquipmentTests.PressAt("TaskSystemView", "Content/achievementActive/steps/1");
+		TaskActiveAward chest = null;
+		Assert.True(TestGame.RunUntil(() => (chest = BaseView.showViewDic["TaskSystemView"].GetComponentInChildren<TaskActiveAward>()) != null && Text(chest.transform, "Content/Label") == "Achievement activity: 200/100", 120));
+		Assert.Equal("Claim", Text(chest.transform, "Content/btn/Label"));
+		UICamera.Click(chest.transform.Find("Content/btn").gameObject);
+		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("TaskSystemView", "Content/achievementActive/title") == "Achievement activity: 200/200", 300)); // the next chest, 101
+		Assert.Equal("/sgame/achieve/liveness_award {type: 0, index: 100}", ActivityTests.Sent("/sgame/achieve/liveness_award").Single());
 		TestGame.Stop();
 	}
 	[Fact]
