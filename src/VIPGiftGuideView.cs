@@ -235,7 +235,7 @@ public class VIPGiftGuideView : BaseView
             {
                 GlobalEvent.dispatch(eEventName.MessageBoxShow, new MessageBoxInfo()
                          {			
-                              content = Lang.get("NotEnoughVIP"),
+                              content = Lang.get("RMBNotEnough"),
                               btns = Lang.get("cancelOrRecharge"),
                               GodDepth = true,
                               callback = (int type, object[] args1) =>

@@ -410,10 +410,16 @@ public class LotteryTests
 		Assert.Equal("Free", ActivityTests.Text("One", "PriceOne", Topic));
 		Assert.Equal("X2000", ActivityTests.Text("Ten", "PriceTen", Topic));
 		Assert.Equal(new[] { "Kira drew Silver Chest x1", "Tavi got the hero Dalia" }, Log(Topic, "LookLog")); // its log (a hero drawn: RoleConfig 104), before a draw hides the screen
+		UICamera.Click(ActivityTests.Under("BoxGrid", null, Topic).GetChild(0).gameObject); // the 5-draw box, reached: its 50 diamonds claimed
+		Assert.Equal("Draws: 5/5", ActivityTests.Text("desTop", null, Topic));
+		ActivityTests.Press("BoxInfo", "get", Topic);
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB != 500));
+		Assert.Contains("active_sid: 2107, score: 5", ActivityTests.Sent("/sgame/active_port/get_kiki_score_award").Single());
+		Assert.Equal(550, UserInfoModel.inst.RMB);
 		TestGame.Click(Topic, "One");
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Under("RewardItemContainer", null, Topic).childCount == 2, 600));
 		Assert.Contains("active_sid: 2107, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
-		Assert.Equal(550, UserInfoModel.inst.RMB);
+		Assert.Equal(600, UserInfoModel.inst.RMB);
 		Assert.Equal(6, TopicLotteryModel.inst.LotteryCount);
 		TestGame.Stop();
 	}
@@ -535,6 +541,7 @@ public class LotteryTests
 	public void Lucky_summon_of_ten_without_the_diamonds_for_the_scrolls_sends_nothing()
 	{
 		ActivityTests.OpenFromCity("LuckSummonBtn", Luck);
+		Assert.Equal("1000", Role("Content/ten/Sprite/Label").GetComponent<UILabel>().text); // the ten scrolls' price, 10 at 100, that the check asks
 		UICamera.Click(Role("Content/ten").gameObject);
 		Assert.True(ActivityTests.Tip("Not enough diamonds."));
 		Assert.Empty(ActivityTests.Sent("/sgame/appoint_buy/appoint_buy"));

@@ -250,7 +250,7 @@ public class ShopTests
 		BuyVipGift("50");
 		Assert.False(Under("VipGiftBag", "point", "MainUIView").gameObject.activeSelf);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
-		Assert.Equal("Your VIP level is too low. Recharge now?", Box());
+		Assert.Equal("Not enough diamonds.", Box()); // the VIP 1 player holds the gift's level, not its price
 		Assert.Empty(Sent("/sgame/vip/vip_buy"));
 		Assert.Equal(50, UserInfoModel.inst.RMB);
 		TestGame.Stop();
