@@ -47,14 +47,14 @@ public class BossFightModel : BaseModel
     public DateTime m_today = DateTime.Today;
 
     /// <summary>
-    /// Returns the highest difficulty 1..8 whose level requirement the player meets, or 0 if none.
+    /// Returns the highest of today's boss's difficulties whose level requirement the player meets, or 0 if none.
     /// Reward keys join the boss id and the difficulty, e.g. boss 3 and difficulty 2 give "32".
     /// </summary>
     public int GetCurrentBossMaxDif()
     {
         int result=0;
 
-        for (int i = 1; i <= 8; ++i)
+        for (int i = 1; i <= GetDiffLevelCount(GetTodayBossLevelId()); ++i)
         {
             var cfg = Config.get<BossFightReward>(GetTodayBossLevelId() + i.ToString());
 

@@ -241,6 +241,21 @@ public class PveTests
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/challenge_boss/get_challenge_boss_info"));
 		Assert.Equal("Challenges left: 2", TestGame.Find<UILabel>("BossFightMainView", "LeftTimes").text);
 		Assert.Equal(1, BossFightModel.inst.HasFightBossMostDifDic["1"]);
+		// The week's chest, no pass-all award to claim: its preview lists the award of each difficulty (BossFightPassReward), with nothing thrown.
+		TestGame.Click("BossFightMainView", "RewardBtn");
+		BossFightPassAllReward week = null;
+		Assert.True(TestGame.RunUntil(() => (week = BaseView.showViewDic["BossFightMainView"].GetComponentInChildren<BossFightPassAllReward>()) != null));
+		string[] rows = null;
+		string log = TestGame.Logged(() =>
+		{
+			TestGame.Press(week.transform.Find("Reward/rewardBox").GetComponent<FUIButton>());
+			Assert.True(TestGame.RunUntil(() => (rows = week.GetComponentsInChildren<BossFightRewardInfoPanel>().SelectMany(p => p.GetComponentsInChildren<UILabel>())
+				.Where(l => l.name == "Level").Select(l => l.text).ToArray()).Length == 2));
+			TestGame.RunUntil(() => false, 10);
+		});
+		Assert.DoesNotContain("Exception", log);
+		Assert.Equal(new[] { "Difficulty 1", "Difficulty 2" }, rows);
+		Assert.Empty(ActivityTests.Sent("/sgame/challenge_boss/award_challenge_boss"));
 		TestGame.Click("BossFightMainView", "ReturnBtn");
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("BossFightMainView")));
 		TestGame.Stop();
