@@ -127,8 +127,8 @@ public class FunOpenView : BaseView
     if (this.IsReturnMainUiView() && (!GuideModel.inst.IsGuiding || !GuideModel.RUN_GUIDE))
       this.mCallBack = null;
 
-    // realBol true means the manager found another step and took over the callback; the popup then
-    // only closes.
+    // realBol true means the manager found another step, handed it to this popup (UpdateData) with
+    // the callback; the popup then stays open to show it.
     bool realBol = false;
         switch (mFunOpenData.State)
         {
@@ -173,10 +173,6 @@ public class FunOpenView : BaseView
       {
         Close();
       }
-    }
-    else
-    {
-      this.Close();
     }
    }
 

@@ -556,9 +556,9 @@ public class LoginView : BaseView
     }
     
     /// <summary>
-    /// Page labels are built from the page number: page 1 becomes "1-1" plus the suffix text, page
-    /// 3 becomes "21-3" plus the suffix text. The first Lang lookup is overwritten on the next
-    /// line.
+    /// Page labels are built from the page number and the suffix text, which begins with the tens'
+    /// 0: page 1 becomes "1-10 Servers", page 3 "21-30 Servers". The first Lang lookup is
+    /// overwritten on the next line.
     /// </summary>
     private string getServerDicKey(int index)
     {

@@ -110,7 +110,6 @@ public class RollingTipsModel:BaseModel
         {
             ChatModel.inst.RegisterToWoldChat(mCacheList[i]);
             RollingTipData data = new RollingTipData(mCacheList[i].time,mCacheList[i].tipstr, mCacheList[i].type);
-            AddTip(data);
             GlobalEvent.dispatch(eEventName.AddRollingTip, data);
         }
         mCacheList = null;

@@ -91,6 +91,12 @@ public class MainCityTests
 		TestGame.Server.Push("broadcast", "[{1,1765600000,\"Server restarts in 10 minutes.\"}]");
 		// The GM line comes before the teaching tips once the current one has rolled by.
 		Assert.True(TestGame.RunUntil(() => Marquee() == "Server restarts in 10 minutes.", 30 * 30));
+		// A system line rolls by once, then the teaching tips again.
+		TestGame.Server.Push("broadcast", "[{2,1765600000,\"The arena opens at 20:00.\"}]");
+		Assert.True(TestGame.RunUntil(() => Marquee() == "The arena opens at 20:00.", 30 * 30));
+		Assert.True(TestGame.RunUntil(() => Marquee() == "", 30 * 30));
+		Assert.True(TestGame.RunUntil(() => Marquee() != "", 30 * 30));
+		Assert.StartsWith("Tip: ", Marquee());
 		TestGame.Stop();
 	}
 
