@@ -71,7 +71,7 @@ public class PreviewTipsWidget : BaseViewWidgets
                 break;
 
             case AwardType.hero:
-                _item.InitCommonItem(CommonItemType.ROLE, new CommonRoleInfo(_data.mRoleInfo.baseData) { C_IsClick = true, C_Size = 0.8f });
+                _item.InitCommonItem(CommonItemType.ROLE, new CommonRoleInfo(_data.m_heroModelInfo.baseData) { C_IsClick = true, C_Size = 0.8f });
                 break;
         }
     }

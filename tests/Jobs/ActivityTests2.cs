@@ -231,6 +231,12 @@ public class ActivityTests2
 		UICamera.Click(claims[0].gameObject);
 		Assert.Contains("score: 10, type: \"call\"", SentOnce("/sgame/call_back/get_award"));
 		Assert.True(TestGame.RunUntil(() => PlayerCallModel.inst.playerCall.award[0].isGet && !claims[0].gameObject.activeSelf));
+		// The friends to recall: Brisa, in no legion, is invited and leaves the list.
+		Press("PlayerCallWidget(Clone)", "CallButtonSprite", V);
+		Assert.Equal("No guild", Text("CallFriendPrefab(Clone)", "guildName", V));
+		Press("CallFriendPrefab(Clone)", "SendButtonSprite", V);
+		Assert.Contains("uid: \"20002\"", SentOnce("/sgame/call_back/call_friend"));
+		Assert.True(TestGame.RunUntil(() => Text("PlayerCallFriendWidget(Clone)", "widget/FriendCountLabel", V) == "Friends to recall: 0"));
 		TestGame.Stop();
 	}
 
@@ -304,6 +310,11 @@ public class ActivityTests2
 		OpenFromCity("NewYearActs", V);
 		Assert.Equal("Coming soon", Text("2026", "actName", V));
 		Assert.Equal("12/14", Text("Lanterns(Clone)", "head/time", V));
+		// The previewed event's tips list the hero it offers.
+		Press("Lanterns(Clone)", "square1", V);
+		Assert.Equal("Lucky Draw", Text("tips(Clone)", "actname", V));
+		Assert.Equal("Arlen", ((CommonRoleInfo)Under("tips(Clone)", null, V).GetComponentInChildren<CommonItem>().baseData).R_RoleCfg.name);
+		Press("tips(Clone)", "Close", V);
 		Press("2027", null, V);
 		Assert.True(TestGame.RunUntil(() => Text("HeroShow(Clone)", "HeroDes", V) == "A sword fighter of the front line."));
 		Assert.True(Under("2027", "select", V).gameObject.activeSelf);
