@@ -211,9 +211,12 @@ public class ActivityTests2
 		const string V = "KikiPrankView";
 		OpenFromCity("KikiPrankBtn", V);
 		Assert.Equal("My points: 120", Plain(Text("myPoints", null, V)));
+		long rmb = UserInfoModel.inst.RMB;
 		Press("grid", "100", V);
 		Assert.Contains("active_sid: 2021, score: 100", SentOnce("/sgame/active_port/get_kiki_score_award"));
 		Assert.True(TestGame.RunUntil(() => KikiPrankModel.inst.KikiPointsInfos.Single(k => k.id == "100").get));
+		EquipmentTests.Tap<CommonGetAwardView>(V, "ok"); // the box's 30 diamonds, credited as the awards close
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == rmb + 30, 300));
 		Press("grid", "50", V);
 		Assert.True(Tip("This box is already open."));
 		Assert.Single(Sent("/sgame/active_port/get_kiki_score_award"));

@@ -246,6 +246,12 @@ public class MiniGameTests
 		OpenFromCity("LapaGame", LA, Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{16001,2}")));
 		Assert.Equal("My points: 120", Text("myPoint", null, LA));
 		Assert.Equal("Owned:   2", Text("LapaLotteryView(Clone)", "count", LA));
+		long rmb = UserInfoModel.inst.RMB;
+		UICamera.Click(Under("boxRoot", null, LA).GetChild(0).gameObject); // the 100-point box, reached: its 20 diamonds claimed
+		EquipmentTests.Tap<LapaPointAwardView>(LA, "getBtn");
+		Assert.Contains("active_sid: 2406, score: 100", ActivityTests2.SentOnce("/sgame/active_port/get_kiki_score_award"));
+		EquipmentTests.Tap<CommonGetAwardView>(LA, "ok");
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == rmb + 20, 300));
 		Press("playBtn", null, LA);
 		Assert.Contains("active_sid: 2406", Sent("/sgame/active_port/active_lucky_fruit").Single());
 		Assert.True(Says(LA, "My points: 150", "myPoint"));
