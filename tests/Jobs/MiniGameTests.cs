@@ -324,12 +324,14 @@ public class MiniGameTests
 	}
 
 	[Fact]
-	public void Gold_flip_without_a_key_says_so_and_sends_nothing()
+	public void Gold_flip_without_a_key_says_so_sends_nothing_and_offers_the_keys_left_to_buy()
 	{
 		OpenFromCity("GoldFlip", GF, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{prop,\"16001\",1,2,", "{prop,\"16001\",1,0,")));
 		Press("beginbtn", null, GF);
 		Assert.True(Tip("You have no key."));
 		Assert.Empty(Sent("/sgame/active_port/active_get_money_box_info"));
+		Press("buybut", null, GF); // a key to buy instead: the reply's 5 left to buy
+		Assert.Equal("Keys left to buy: 5", Text("RemainingTims", null, GF));
 		TestGame.Stop();
 	}
 
