@@ -54,7 +54,8 @@ public class BossFightModel : BaseModel
     {
         int result=0;
 
-        for (int i = 1; i <= GetDiffLevelCount(GetTodayBossLevelId()); ++i)
+        int count = GetDiffLevelCount(GetTodayBossLevelId());
+        for (int i = 1; i <= count; ++i)
         {
             var cfg = Config.get<BossFightReward>(GetTodayBossLevelId() + i.ToString());
 
