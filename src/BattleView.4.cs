@@ -832,6 +832,7 @@ public partial class BattleView : BaseView
     
     public void OnGameOverOnTimeViewShow(CallBack callBack)
     {
+        mIsGameOver = true;
         GameOverOnTimeView gv= GetWidgets<GameOverOnTimeView>(ViewInfo.TransfDic["TimeOut"],transform);
         gv.Init(callBack);
         if (m_sceneType == Def.eSceneType.SpaceTimeBattle)

@@ -52,15 +52,15 @@ public class BattleTests
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/fight") && q.Contains("array: \"" + string.Join(",", team) + "\"") && q.Contains("sid: " + stage));
 	}
 
-	/// <summary>Runs a fight to its result screen: whether its time-out panel showed on the battle screen before it.</summary>
+	/// <summary>Runs a fight to its result screen: whether its time-out panel showed on the battle screen before it. The pause
+	/// pressed on the panel opens nothing, as after a death.</summary>
 	static bool TimeOutPanelThenResult()
 	{
 		bool panel = false;
-		Assert.True(TestGame.RunUntil(() =>
-		{
-			panel |= !TestGame.Shown("GameOverView") && TestGame.Shown("BattleView") && BaseView.showViewDic["BattleView"].GetComponentsInChildren<GameOverOnTimeView>().Length > 0;
-			return TestGame.Shown("GameOverView");
-		}, 30 * 120));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView") || (panel = TestGame.Shown("BattleView") && BaseView.showViewDic["BattleView"].GetComponentsInChildren<GameOverOnTimeView>().Length > 0), 30 * 120));
+		if (panel) TestGame.Press(BaseView.showViewDic["BattleView"].GetComponentsInChildren<FUIButton>().First(b => b.name == "PauseBtn"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView") || TestGame.Shown("PauseView"), 30 * 120));
+		Assert.False(TestGame.Shown("PauseView"));
 		return panel;
 	}
 
