@@ -142,7 +142,8 @@ public class ChatModel : BaseModel, IIconTips
         data.chatType = tip.type;
         data.isLook = true;
         ChatWorld.AddUserToList(data);
-        ChatSystem.AddUserToList(data);
+        // Each list its own entry: a list disposes the entry it drops at its cap.
+        ChatSystem.AddUserToList(new ChatBaseData { time = tip.time, chatContent = tip.tipstr, chatType = tip.type, isLook = true });
     }
 
     static readonly Regex sFaceCode = new Regex("#(\\d{1,2})");

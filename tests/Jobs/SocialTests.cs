@@ -26,6 +26,17 @@ public class SocialTests
 			TestGame.Click("ChatUserInfoView", "Close");
 			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("ChatUserInfoView")));
 		}
+		// 22 system broadcasts, more than the system list keeps, each listed as it comes; then Bob's world line, and the chat opens again.
+		TestGame.Click("ChatView", "Close");
+		for (int i = 1; i <= 22; i++)
+		{
+			TestGame.Server.Push("broadcast", "[{2," + (1765600100 + i) + ",\"Notice " + i + "\"}]");
+			Assert.True(TestGame.RunUntil(() => ChatModel.inst.ChatSystem.ChatList.LastOrDefault()?.chatContent == "Notice " + i));
+		}
+		TestGame.Server.Push("chat", "[{1,0,\"10003\",\"103\",\"Bob\",20,1765600300,\"Arena at eight?\",0,0}]");
+		Assert.True(TestGame.RunUntil(() => ChatModel.inst.ChatWorld.ChatList.Last().chatContent == "Arena at eight?"));
+		TestGame.Click("MainUIView", "Chat");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ChatView")));
 		TestGame.Stop();
 	}
 
