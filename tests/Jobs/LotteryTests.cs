@@ -405,7 +405,7 @@ public class LotteryTests
 	[Fact]
 	public void Theme_summon_draws_free_and_shows_the_cards()
 	{
-		ActivityTests.OpenFromCity("TopicLottery", Topic, ActivityTests.Replies("/sgame/active_port/lucky_draw", "{6,0,[{prop,15001,1},{rmb,50}],[{prop,3501,1}]}",
+		ActivityTests.OpenFromCity("TopicLottery", Topic, ActivityTests.Replies("/sgame/active_port/lucky_draw.active_sid=2107", "{6,0,[{prop,15001,1},{rmb,50}],[{prop,3501,1}]}",
 			"/sgame/lucky_draw/get_log_info", ActivityTests.Changed("/sgame/lucky_draw/get_log_info", "{1765490000,\"Orin\",1,{role_money,2000}}", "{1765490000,\"Tavi\",2,{role,104}}")));
 		Assert.Equal("Free", ActivityTests.Text("One", "PriceOne", Topic));
 		Assert.Equal("X2000", ActivityTests.Text("Ten", "PriceTen", Topic));
