@@ -1,4 +1,5 @@
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 public class BootTests
@@ -13,5 +14,26 @@ public class BootTests
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["LoginView"].GetComponentsInChildren<UIToggle>().Any(t => t.name == "1")));
 		Assert.Equal("1-10 Servers", BaseView.showViewDic["LoginView"].GetComponentsInChildren<UIToggle>().Single(t => t.name == "1").transform.Find("label").GetComponent<FUILabel>().text);
 		TestGame.Stop();
+		// A platform list of 25 servers: its page tabs are one group, the page pressed alone lit and listing its own servers.
+		try
+		{
+			TestGame.Start().IsUseSDK = true;
+			string servers = string.Join(",", Enumerable.Range(1, 25).Select(i => "[" + i + ",\"S" + i + "\",0,0,0]"));
+			PlatformSDK.PlatformService.AnswerOverride = (msg, args) => msg == "loginEx" ? ("login_success", "") :
+				msg == "getServerList" ? ("get_server_list_success", "{\"servers\":[" + servers + "],\"serverUserinfo\":\"\",\"currLoginServers\":\"\"}") : ((string, string)?)null;
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("LoginView") && TestGame.Find<FUILabel>("LoginView", "name").text == "S1")); // the list came: its first server named
+			TestGame.Click("LoginView", "choose");
+			Transform view = BaseView.showViewDic["LoginView"].transform;
+			UIToggle[] tabs = null;
+			Assert.True(TestGame.RunUntil(() => (tabs = view.Find("Content/ChooseServer/ServerList/Grid").GetComponentsInChildren<UIToggle>()).Any(t => t.name == "3")));
+			foreach (int page in new[] { 1, 2, 3, 1 })
+			{
+				UICamera.Click(tabs.Single(t => t.name == page.ToString()).gameObject);
+				Assert.Equal(new[] { page.ToString() }, tabs.Where(t => t.value).Select(t => t.name));
+				Assert.Equal(Enumerable.Range(page * 10 - 9, page == 3 ? 5 : 10).Select(i => "S" + i).OrderBy(n => n),
+					view.Find("Content/ChooseServer/ServerContentList/Table").Cast<Transform>().Where(r => r.gameObject.activeSelf).Select(r => r.name).OrderBy(n => n));
+			}
+		}
+		finally { PlatformSDK.PlatformService.AnswerOverride = null; TestGame.Stop(); }
 	}
 }
