@@ -185,10 +185,11 @@ static class Art
 				Add<UIToggle>(p, "StatueAttributeWidget/Content/TopShow/ToggleGroup/0").startsActive = true; // the helmet's tab, then its pendant's row
 				p.Find("StatueAttributeWidget/Content/DownShow/0");
 			} },
-		{ "UI/HeroRoleWidgets/HeroLikingView", p => // the affinity's two effect materials, the level-up effect's lettering
+		{ "UI/HeroRoleWidgets/HeroLikingView", p => // the affinity's two effect materials, the level-up effect's lettering, the top icon's hit box
 			{
 				Named(p, "Liking", Material(), "LikingClose", Material());
 				Add<MeshRenderer>(p, "Content/RoleEffect/Bg/Dengjitisheng/Dengjitisheng/zi").materials = new[] { Material() };
+				Add<BoxCollider>(p, "Content/Top/Icon");
 			} },
 		{ "UI/HeroRoleWidgets/RoleInfoDetail", p => StagePlus(p, "Content/Tx") }, // the details panel's hero stage marks, drawn again on each fill
 

@@ -1050,14 +1050,63 @@ public class HeroTests
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void A_rose_raises_arlens_affinity_and_is_sent_on_leaving()
+	/// <summary>A hero's liking tab, its roses (ItemConfig 3401) counted.</summary>
+	static HeroLikingGiftItem OpenLiking(string name, int roses, string hero)
 	{
-		OpenHero("Arlen", Player("{\"3401\",3}", "\"101\",5,1500"));
+		OpenHero(name, Player("{\"3401\"," + roses + "}", hero));
 		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
 		TestGame.Click("HeroRoleView", "BtnLiking");
 		var rose = Widget<HeroLikingGiftItem>();
-		Assert.True(TestGame.RunUntil(() => Label(rose, "Label") == "3", 60));
+		Assert.True(TestGame.RunUntil(() => Label(rose, "Label") == roses + "", 60));
+		return rose;
+	}
+
+	/// <summary>Dalia at 250 affinity, 50 below the top level (LikingExpConfig), with two roses.</summary>
+	const string Dalia = "{\"104\",5,1500,0,0,250,[],0,[],[],[],[],0,[],[]}";
+
+	/// <summary>The liking tab's level, the tab left and opened again.</summary>
+	static string LikingLevel(bool reopen)
+	{
+		foreach (string tab in reopen ? new[] { "BtnAdvanced", "BtnLiking" } : new string[0])
+		{
+			TestGame.RunUntil(() => false, 30); // a tab answers 0.4 s after the last
+			TestGame.Click("HeroRoleView", tab);
+		}
+		var liking = Widget<HeroLikingView>();
+		Assert.True(TestGame.RunUntil(() => liking.GetComponent<UIPanel>().finalAlpha > 0, 60), "the liking tab stays hidden"); // drawn once filled
+		return liking.transform.Find("Content/Liking/Lv").GetComponent<UILabel>().text;
+	}
+
+	[Fact]
+	public void Quick_use_brings_dalia_to_the_top_liking_level_and_is_sent_at_once()
+	{
+		var rose = OpenLiking("Dalia", 2, Dalia);
+		UICamera.Press(rose.gameObject, true);
+		var quick = Widget<HeroLikingQuickUpLevel>();
+		UICamera.Press(rose.gameObject, false);
+		PressIn(quick, "Bg/UpLevel/BtnMax");
+		PressIn(quick, "Bg/BtnConfirm");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/storage/use") != null, 60)); // at once
+		Assert.Equal("/sgame/storage/use {sid: 3401, num: 2, info: \"104,3401,2\"}", Sent("/sgame/storage/use"));
+		Assert.True(TestGame.RunUntil(() => quick == null, 60)); // closed
+		Assert.Equal("Lv.3", LikingLevel(false));
+		Assert.Equal("Lv.3", LikingLevel(true));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_rose_tapped_brings_dalia_to_the_top_liking_level()
+	{
+		PressIn(OpenLiking("Dalia", 2, Dalia));
+		Assert.Equal("Lv.3", LikingLevel(false));
+		Assert.Equal("Lv.3", LikingLevel(true));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_rose_raises_arlens_affinity_and_is_sent_on_leaving()
+	{
+		var rose = OpenLiking("Arlen", 3, "\"101\",5,1500");
 		// His group's row lists all its heroes (LikingRoleConfig's group 1), Fenna and Aster too
 		Assert.Equal(new[] { "101", "102", "103", "104", "105", "106", "1000" }, Widget<HeroLikingView>().transform.Find("Content/Group/Scroll View/Grid").Cast<Transform>().Select(h => h.name));
 		PressIn(rose);
@@ -1072,11 +1121,7 @@ public class HeroTests
 	[Fact]
 	public void A_second_rose_raises_arlens_affinity_a_level_and_shows_the_level_up()
 	{
-		OpenHero("Arlen", Player("{\"3401\",3}", "\"101\",5,1500"));
-		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
-		TestGame.Click("HeroRoleView", "BtnLiking");
-		var rose = Widget<HeroLikingGiftItem>();
-		Assert.True(TestGame.RunUntil(() => Label(rose, "Label") == "3", 60));
+		var rose = OpenLiking("Arlen", 3, "\"101\",5,1500");
 		var effect = Widget<HeroLikingView>().transform.Find("Content/RoleEffect").gameObject;
 		PressIn(rose);
 		Assert.False(effect.activeSelf);
