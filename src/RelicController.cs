@@ -27,7 +27,8 @@ public class RelicController : BaseController
                 // A camp of -1 means the battle scene holds no result, so the camp recorded with
                 // the replay is used.
                 GameOverModel.inst.m_overData.Result = BattleSceneManager.inst.GameOverCamp == -1 ? BattleBackModel.inst.GameOverCamp : BattleSceneManager.inst.GameOverCamp;
-                GlobalEvent.dispatch(eEventName.GameOverShow);
+                if (!Facade.getModule<GameOverController>().HoldOn)
+                    GlobalEvent.dispatch(eEventName.GameOverShow);
             }
             else
             {
@@ -37,11 +38,14 @@ public class RelicController : BaseController
                     // even if the model's field is replaced meanwhile.
                     var overData = GameOverModel.inst.m_overData;
                     // Only a live Relic fight has loot awards, so the result screen waits until
-                    // they arrive.
+                    // they arrive; while a time-out's panel holds it (HoldOn), the panel's end shows it.
+                    GameOverModel.inst.CallViewShow = true;
                     RelicNet.Inst.GetLootAwards(arr =>
                     {
                         overData.SetAwards(arr);
-                        GlobalEvent.dispatch(eEventName.GameOverShow);
+                        GameOverModel.inst.CallViewShow = false;
+                        if (!Facade.getModule<GameOverController>().HoldOn)
+                            GlobalEvent.dispatch(eEventName.GameOverShow);
                     });
                 }
                 else

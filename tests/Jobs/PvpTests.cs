@@ -932,7 +932,8 @@ public class PvpTests
 	[Fact]
 	public void Relic_loot_from_a_room_swaps_the_team_the_ring_allows_and_is_fought_to_its_awards()
 	{
-		City(5500, "/sgame/cross_battle_port/get_info", "{{\"1\",1765500000,1766100000,\"127.0.0.1\",18802},2}"); // teams set: the lobby
+		City(5500, "/sgame/cross_battle_port/get_info", "{{\"1\",1765500000,1766100000,\"127.0.0.1\",18802},2}", // teams set: the lobby
+			"/sgame_center/center_cross_battle/fight", "{0,{{37100,7,[{\"h101\",\"101\",5,0,0,\"\"}],[[{\"e105\",\"105\",45,0,0,\"\"}]]}}}"); // a level-45 healer: lost on time
 		Panel("Relic");
 		Transform ring = null;
 		Assert.True(TestGame.RunUntil(() => (ring = At<Transform>("RelicView", "LobbyView(Clone)/Rooms/3")) != null && !TestGame.NetMask(), 300)); // the inner ring, points 1-50
@@ -946,10 +947,28 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Your other team is in this room already (point 2). Swap teams?", 120));
 		long gold = UserInfoModel.inst.Gold;
 		Press("MessageBoxView", "Content/Btn2");
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		int shows = 0;
+		GlobalEvent.add(eEventName.GameOverShow, a => shows++);
+		float panel = 0; // the time-out panel's time on the battle screen before the result (its 2 s)
+		System.Func<bool> result = () => (panel += BaseView.getView<BattleView>()?.GetComponentInChildren<GameOverOnTimeView>() != null ? Time.deltaTime : 0) >= 0 && TestGame.Shown("GameOverView");
+		Assert.True(TestGame.RunUntil(result, 30 * 120) && panel > 1.9f);
 		Assert.NotNull(Sent("/sgame/cross_battle_port/exchange_team"));
 		Assert.Contains("index: 2, type: 3, rank: 4, name: \"Raider\"", Sent("/sgame_center/center_cross_battle/fight")); // the swapped team attacks
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == gold + 500, 120)); // the loot's awards
+		// Its replay pressed at once: the same panel, then the result; Next leads back to the relic screen, each result shown once.
+		string log = TestGame.Logged(() =>
+		{
+			TestGame.Click("GameOverView", "video");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleBackView") && !TestGame.Shown("GameOverView"), 600));
+			panel = 0;
+			Assert.True(TestGame.RunUntil(result, 30 * 120) && panel > 1.9f);
+			TestGame.Click("GameOverView", "next");
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("RelicView") && !TestGame.Shown("GameOverView"), 600));
+			TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 90);
+		});
+		Assert.False(TestGame.Shown("GameOverView"));
+		Assert.Equal(2, shows);
+		Assert.DoesNotContain("Exception", log);
 		Done();
 	}
 
