@@ -168,11 +168,11 @@ public class ArtifactSureWidget : BaseViewWidgets
 				// model is updated. The break path skips both.
 				ArtifactModel.inst.artifactStageDatas[this.curArtifactData.baseData.stageNumber].artifactDatas[this.curArtifactData.sid] = this.curArtifactData;
 				ArtifactModel.inst.CurArtifactData = this.curArtifactData;
+				this.RemoveItemsAndRes(null);
 				GlobalEvent.dispatch(eEventName.ArtifactDataChange, new object[]
 				{
 					this.curArtifactData
 				});
-				this.RemoveItemsAndRes(null);
 				ArtifactModel.inst.AddArtifactDataToList(this.curArtifactData);
 				ArtifactModel.inst.UpdataArtifactInfo();
 				ArtifactModel.inst.UpdateRoleFighting();

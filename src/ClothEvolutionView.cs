@@ -175,13 +175,12 @@ public class ClothEvolutionView : BaseViewWidgets {
 	}
 
 	/// <summary>
-	/// Green when the role meets needLevel, red otherwise; nothing is written when no config exists
-	/// for this piece and quality.
+	/// Green when the piece's level meets needLevel, red otherwise; nothing is written when no config
+	/// exists for this piece and quality.
 	/// </summary>
 	void SetEvolutionRequireLevel (StolePiece stolePiece) 
 	{
-		var rd = BagModel.inst.GetRoleDataBySid(stolePiece.roleId);
-		int level = rd.Lv;
+		int level = stolePiece.currentLevel;
 		// Config key is the piece id and quality joined as strings, so each quality step has its
 		// own row.
 		var config = GameConfig.get<StoleEvolutionConfig>(stolePiece.stolePieceId + stolePiece.quality);

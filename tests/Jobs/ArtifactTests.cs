@@ -96,6 +96,7 @@ public class ArtifactTests
 		Assert.Equal(new[] { "/sgame/artifact_port/awaken {sid: 2001}" }, ActivityTests.Sent("/sgame/artifact_port/awaken"));
 		Assert.Equal(2, BagModel.inst.GetItemBySid("3901").count);
 		Assert.Equal("Awakened 1 times", Text(w, "artifactInfo/awakeLv"));
+		Assert.Equal("2/2", Text(w, "handleRoot/CostScroll/grid/ItemTemple(Clone)/Num")); // fully awakened: the last cost against the stones left
 		Assert.Equal(power + 2 * (393 - 361), BagModel.inst.GetRoleDataBySid("101").Fighting); // the level's ATK +300 raised 10% to +330: Arlen's ATK 344 becomes 374, each raised 5% by his bond with Brisa (RoleJiBanItemConfig 1), Attack weighing 2
 		TestGame.Stop();
 	}
@@ -134,6 +135,7 @@ public class ArtifactTests
 		StatuePartAccItem row = null;
 		Assert.True(TestGame.RunUntil(() => (row = w.GetComponentsInChildren<StatuePartAccItem>().FirstOrDefault()) != null, 60));
 		Assert.Equal("Necklace", row.transform.Find("Title/Label").GetComponent<UILabel>().text);
+		Assert.Equal("[636363]Not active[-]", row.transform.Find("Add/NextLab").GetComponent<UILabel>().text); // unbought: its first quality's bonus greyed
 		Assert.True(TestGame.RunUntil(() => row.GetComponent<FUIButton>().OnClickCallback != null));
 		UICamera.Click(row.gameObject);
 		FeteStatuePendantWidgetsView buy = null;

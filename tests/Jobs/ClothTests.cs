@@ -123,8 +123,12 @@ public class ClothTests
 	[Fact]
 	public void A_part_at_its_quality_s_top_level_evolves_for_threads_and_gold()
 	{
-		Part(Garb(6600, 1, 0), 1); // level 12, where quality 1 evolves
+		var cloth = Garb(6600, 1, 0);
+		Part(cloth, 1); // level 12, where quality 1 evolves
 		long[] before = Arlen();
+		ClothEvolutionView evo = null; // its needed part level against the part's, not Arlen's 10
+		Assert.True(TestGame.RunUntil(() => (evo = cloth.GetComponentInChildren<ClothEvolutionView>()) != null));
+		Assert.Equal("Part level [0ba007]12[-] (now 12)", GuildTests.Label(evo, "EvolutionRoot/CanEvolution/Level").text);
 		EquipmentTests.Tap<ClothEvolutionView>("HeroRoleView", "EvolutionBtn");
 		Assert.True(TestGame.RunUntil(() => Piece("110101").quality == 2, 300));
 		Rose(before, 440); // the evolution tab's "HP+980 ... +440"
