@@ -113,7 +113,7 @@ public class ArtifactTests
 		TestGame.Stop();
 	}
 
-	/// <summary>A level 38 player with these diamonds whose Statue of Seiya has its helmet bought (quality 1 of 2): its statue panel, tapped in the temple.</summary>
+	/// <summary>A level 38 player with these diamonds whose Statue of Arlen has its helmet bought (quality 1 of 2): its statue panel, tapped in the temple.</summary>
 	static StatueAttributeWidget BuiltStatue(int rmb = 500)
 	{
 		EquipmentTests.EnterTemple(false, r =>

@@ -674,7 +674,7 @@ public class EquipmentTests
 	{
 		var statue = EnterTemple();
 		Assert.Equal("Temple of Dawn", BaseView.showViewDic["FeteGodView"].GetComponentInChildren<FeteTempleWidgetsView>().transform.Find("Content/Name").GetComponent<UILabel>().text);
-		Assert.Equal("Statue of Seiya", statue.transform.Find("Name").GetComponent<UILabel>().text);
+		Assert.Equal("Statue of Arlen", statue.transform.Find("Name").GetComponent<UILabel>().text);
 		Assert.True(statue.transform.Find("Lock").gameObject.activeSelf);
 		TestGame.Stop();
 	}

@@ -128,7 +128,7 @@ public class PveTests2
 		Assert.Empty(ActivityTests.Sent("/sgame/divine_test_port/get_suggest_team"));
 		UICamera.Click(stage.Find("itemBG").gameObject);
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GodTrialView"].GetComponentsInChildren<Transform>(true).Any(t => t.name == "70001"), 300));
-		Assert.Equal("Seiya's team", ActivityTests.Text("70001", "BG/Title", "GodTrialView"));
+		Assert.Equal("Garrick's team", ActivityTests.Text("70001", "BG/Title", "GodTrialView"));
 		Assert.Contains("fb_id: 1", ActivityTests.Sent("/sgame/divine_test_port/get_suggest_team")[0]);
 		ActivityTests.Press("Btns", "3", "GodTrialView");
 		ActivityTests.Press("Create", "UnitBtn", "GodTrialView");
