@@ -140,6 +140,13 @@ public class SocialTests
 		Assert.Equal("Alice", Friends()[0].m_playerName.text);
 		Assert.Equal("/sgame/relations/delete {uid: \"10003\"}", ActivityTests.Sent("/sgame/relations/delete").Single());
 		TestGame.Stop();
+		// A friend list the server refuses: its message box says so under a plain title.
+		EquipmentTests.MainCity(ActivityTests.Replies("/sgame/relations/get_relations", "\"busy\""));
+		TestGame.Click("MainUIView", "secend");
+		TestGame.Click("MainUIView", "BuddySystem");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal(("Notice", "busy"), (((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Title.text, ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text));
+		TestGame.Stop();
 	}
 
 	// The friends screen's search tab, pressed as soon as the player can, once it lists the recommended players.
@@ -214,18 +221,29 @@ public class SocialTests
 		Assert.Equal("/sgame/relations/apply_handle {uid: \"10008\", type: 1}", ActivityTests.Sent("/sgame/relations/apply_handle").Single());
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/relations/get_relations").Length == 2)); // the requests tab asks for the lists again
 		TestGame.Stop();
+		// Evan's own list full (his field 12): accepting all names him and accepts no one.
+		OpenFriends(ActivityTests.Replies("/sgame/relations/get_relations", ActivityTests.Changed("/sgame/relations/get_relations", "1765590000,1,0,0,0,1,1,0,0}", "1765590000,1,0,0,0,1,1,1,0}")));
+		TestGame.Click("BuddySystemView", "applyBuddyButton");
+		TestGame.Click("BuddySystemView", "right");
+		ActivityTests.Confirm();
+		Assert.True(ActivityTests.Tip("Evan's friend list is full."));
+		Assert.Empty(ActivityTests.Sent("/sgame/relations/apply_handle_all"));
+		TestGame.Stop();
 	}
 
 	[Fact]
-	public void Removing_the_long_absent_friends_when_none_is_away_5_days_sends_nothing()
+	public void Removing_the_long_absent_friends_when_none_is_away_5_days_sends_nothing_and_with_Bob_away_6_removes_them()
 	{
-		OpenFriends();
-		UICamera.Click(TestGame.Find<FUIButton>("BuddySystemView", "AllDeleteBtn").gameObject);
-		ActivityTests.Confirm();
-		Assert.True(ActivityTests.Tip("No friend has been away for 5 days or more."));
-		Assert.Empty(ActivityTests.Sent("/sgame/relations/delete_all"));
-		Assert.Equal(2, Friends().Length);
-		TestGame.Stop();
+		foreach (bool away in new[] { false, true })
+		{
+			OpenFriends(away ? ActivityTests.Replies("/sgame/relations/get_relations", ActivityTests.Changed("/sgame/relations/get_relations", "\"Bob\",8,\"\",1765590000", "\"Bob\",8,\"\",1765071600")) : null);
+			UICamera.Click(TestGame.Find<FUIButton>("BuddySystemView", "AllDeleteBtn").gameObject);
+			ActivityTests.Confirm();
+			Assert.True(ActivityTests.Tip(away ? "The friends away for 5 days or more are removed." : "No friend has been away for 5 days or more."));
+			Assert.Equal(away ? 1 : 0, ActivityTests.Sent("/sgame/relations/delete_all").Length);
+			if (!away) Assert.Equal(2, Friends().Length);
+			TestGame.Stop();
+		}
 	}
 
 	// The mailbox from the main city's second row; it opens on its first mail.
