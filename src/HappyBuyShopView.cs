@@ -72,7 +72,7 @@ public class HappyBuyShopView : BaseViewWidgets
         // stacking duplicate handlers on the grid.
         UI_Grid.RemoveEvent(eFUIScrollViewEvent.Init, InitFuiScrollView);
         UI_Grid.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateFuiScrollView);
-        GlobalEvent.remove(eEventName.HappyBuyIntegralChange);
+        GlobalEvent.remove(eEventName.HappyBuyIntegralChange, InterGralChange);
     }
 
     /** 设置数据 */

@@ -387,6 +387,7 @@ public class ShopTests
 		OpenFromCity("HappyBuy", V);
 		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label(V, "Content/Buying/Tips") == "300/1000 put in (10 shares)"));
 		Assert.Equal("Lucky Pack", Text("Name", null, V));
+		Assert.Equal(("10 shares", "[5f330d]500 diamonds in all[-]"), (Text("Part", null, V), Text("Progress", null, V))); // the next round: 10 shares of 50
 		Press("BuyBtn", null, V);
 		Press("Max", null, V);
 		Assert.Equal("100/100", Text("Percent", null, V));
@@ -398,6 +399,13 @@ public class ShopTests
 		Press("BuyBtn", null, V);
 		Assert.True(Tip("You have put diamonds in this pack already."));
 		Assert.Single(Sent("/sgame/active_port/active_happy_buy_gift_buy"));
+		TestGame.Click(V, "Shop"); // the coin shop opened and closed: the coins a push brings still show
+		HappyBuyShopView shop = null;
+		Assert.True(TestGame.RunUntil(() => (shop = BaseView.showViewDic[V].GetComponentInChildren<HappyBuyShopView>()) != null));
+		TestGame.Press(shop.UI_Close);
+		Assert.True(TestGame.RunUntil(() => shop == null));
+		TestGame.Server.Push("send_active_happy_buy", "15");
+		Assert.True(TestGame.RunUntil(() => Text("CoinNum", null, V) == ": 15"));
 		TestGame.Stop();
 	}
 
