@@ -322,6 +322,7 @@ public class ActivityTests
 		Assert.Contains("active_sid: 2012, index: 2", Sent("/sgame/active_port/wishing").Single());
 		Assert.True(Tip("Wish made!"));
 		Assert.Equal("My points: 15", Text("integral", "lab"));
+		Assert.Matches(@"^Wishes come true in 00:3\d:\d\d$", Text("bottom", "des/lab")); // at 05:00, the next daily reset (get_time 04:26)
 		TestGame.Stop();
 	}
 

@@ -240,6 +240,12 @@ public class ActivityTests2
 		Press("CallFriendPrefab(Clone)", "SendButtonSprite", V);
 		Assert.Contains("uid: \"20002\"", SentOnce("/sgame/call_back/call_friend"));
 		Assert.True(TestGame.RunUntil(() => Text("PlayerCallFriendWidget(Clone)", "widget/FriendCountLabel", V) == "Friends to recall: 0"));
+		// The return page: no recaller bound yet, so the binding may be tried; the player is not a returning one.
+		Press("menu", "Scroll/Grid/PlayerCall_return", V);
+		Assert.True(Under("PlayerReturnWidget(Clone)", "DescBGSprite/EnterButtonSprite", V).gameObject.activeSelf);
+		Press("PlayerReturnWidget(Clone)", "DescBGSprite/EnterButtonSprite", V);
+		Assert.True(Tip("You can't bind a recaller."));
+		Assert.Empty(Sent("/sgame/call_back/bind_friend"));
 		TestGame.Stop();
 	}
 

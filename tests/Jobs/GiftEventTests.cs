@@ -142,7 +142,8 @@ public class GiftEventTests
 	{
 		OpenAnniversary();
 		SendTwoToAlice<AGGetGiftWidget, AGSendGiftWidget>(A);
-		Assert.Contains("active_sid: 2031, num: 2, type: 2, uid: \"10002\", blessing: \"Happy anniversary, friend!\", period: 2", SentOnce("/sgame/active_port/active_anniversary_fight_send_gift"));
+		Assert.Equal("2 characters left", Text("Buddy", "Bless/Hint", A)); // the default blessing within its limit
+		Assert.Contains("active_sid: 2031, num: 2, type: 2, uid: \"10002\", blessing: \"Happy anniversary!\", period: 2", SentOnce("/sgame/active_port/active_anniversary_fight_send_gift"));
 		Assert.True(Tip("Gifts sent."));
 		Assert.Equal(300, UserInfoModel.inst.RMB);
 		TestGame.Stop();

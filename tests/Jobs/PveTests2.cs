@@ -187,6 +187,22 @@ public class PveTests2
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void The_god_trials_quick_join_puts_the_player_in_the_team_the_server_picks()
+	{
+		PvpTests.City(38000);
+		PveTests.OpenTrial(5);
+		Transform stage = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodTrialView") && (stage = Stage1()) != null));
+		UICamera.Click(stage.Find("itemBG").gameObject);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GodTrialView"].GetComponentsInChildren<Transform>(true).Any(t => t.name == "70001"), 300));
+		ActivityTests.Press("Btns", "2", "GodTrialView"); // quick join: get_team_info with team "0"
+		Assert.True(TestGame.RunUntil(() => GodTrialModel.inst.mTeamDetailState == TeamDetailState.JoinTeam, 300));
+		Assert.Equal(3, GodTrialModel.inst.mCurFbData.mTeam.mMembers.Count); // its two and the player, who picks heroes next
+		Assert.Equal("Join team", ActivityTests.Text("Create", "UnitBtn/Label", "GodTrialView"));
+		TestGame.Stop();
+	}
+
 	/// <summary>A player (of this VIP exp) who has won stage 1-1 wins stage 1-2, a large stage, and presses "again":
 	/// its description, now won with three stars, offers the sweeps (their rounds <paramref name="sweep"/>, else the shipped).</summary>
 	static void WonStage1_2(int vipExp, string sweep = null)
@@ -409,6 +425,8 @@ public class PveTests2
 		Assert.Equal(new[] { "Trial 1", "The gate", "Win" }, new[] { "title/lab1", "title/lab2", "condition/Label" }.Select(l => GuildTests.Label(choose, "Content/" + l).text));
 		Assert.Equal("1930", GuildTests.Label(choose, "Content/chooseRole/Fight/num").text); // the fighters chosen: 950 + 980
 		EquipmentTests.Tap<FighterExChooseRoleWidget>("FighterExamView", "fightBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal(new[] { "Cancel", "OK" }, new[] { "Btn1", "Btn2" }.Select(b => TestGame.Find<FUIButton>("MessageBoxView", b).GetComponentInChildren<UILabel>().text)); // its question's answers
 		TestGame.Click("MessageBoxView", "Btn2"); // two of five fighters: fight anyway
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Single(ActivityTests.Sent("/sgame/fighter_trial_port/fight"));

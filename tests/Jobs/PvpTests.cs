@@ -583,6 +583,9 @@ public class PvpTests
 		ThreeWorld();
 		Assert.Equal("Tester", Label("ThreeWorldView", "Content/Owner/Info/Name"));
 		Assert.Equal("Fights left: 2", Label("ThreeWorldView", "Content/Num"));
+		PressIn<TwInfoWidget>("Content/ques"); // the grades, as ThreeWorldConfig's rank row lists them
+		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<TwRankInfoWidget>()?.GetComponentsInChildren<UILabel>().Where(l => l.name == "Name").Select(l => l.text).SequenceEqual(new[] { "Bronze", "Silver", "Gold" }) == true, 120));
+		PressIn<TwRankInfoWidget>("Content/closeBtn");
 		Press("ThreeWorldView", "Content/MatchBtn");
 		const string pvp = "Content/PVP/";
 		Assert.True(TestGame.RunUntil(() => Label<TwMatchingWidget>(pvp + "Owner/Info/Name") == "Tester", 300));
@@ -830,6 +833,10 @@ public class PvpTests
 		PressIn<RTPVPHelpWidget>("Content/tab/over");
 		Assert.True(TestGame.Reads("Points raise your grade; each grade gives its season rewards by mail when the season ends."));
 		PressIn<RTPVPHelpWidget>("Content/exitBtn");
+		PressIn<GalaxyRTPVPGradeInfoView>("Content/ques"); // the grades, my 350 points' Bronze II lit
+		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<GalaxyRTPVPGradeHelpView>()?.GetComponentsInChildren<UILabel>().Where(l => l.transform.parent.name == "GradeLv(Clone)")
+			.Select(l => l.text).SequenceEqual(new[] { "[5F330D]Bronze I[-]", "[9B1212]Bronze II[-]" }) == true, 120));
+		PressIn<GalaxyRTPVPGradeHelpView>("Content/closeBtn");
 		Press("GalaxyRTPVPView", "Content/Match");
 		const string pvp = "Content/PVP/";
 		Assert.True(TestGame.RunUntil(() => Label<GalaxyRTPVPMatchOpponentView>(pvp + "Owner/Info/Name") == "Tester", 300));
