@@ -294,6 +294,7 @@ static class Art
 				Add<Rigidbody>(moved);
 				Add<UISprite>(content, "prefabRoot/EndPos");
 				content.Find("prefabRoot/EndPos/pos").localPosition = new Vector3(20, 0, 0);
+				Indexed(content, "levelGroup/", 3); // the day's three maps' buttons, read by index
 			} },
 
 	};

@@ -69,6 +69,10 @@ public class MiniGameTests
 		Assert.Equal("3.5", Text("jieguo", "desc", FI));
 		Assert.Equal(75, FishingModel.inst.integralCount);
 		Ranked("rankBtn", null, FI, () => TestGame.Reads("Rival") && TestGame.Reads("My rank: Not ranked"));
+		Press("awardBtn", null, FI);
+		Assert.Equal("Points rewards", Text("get(Clone)", "Content/title/Label", FI));
+		Press("get(Clone)", "Content/tabBtns/Grid/rankBtn", FI); // the rank tab's awards are titled as such, not as the lucky tab's
+		Assert.Equal("Rank rewards", Text("get(Clone)", "Content/title/Label", FI));
 		TestGame.Stop();
 	}
 
@@ -268,6 +272,11 @@ public class MiniGameTests
 		Assert.True(Tip("You have no Lucky Coin."));
 		Assert.Empty(Sent("/sgame/active_port/active_lucky_fruit"));
 		TestGame.Stop();
+		// Ending 30 s after the login (get_time): the time-over box once the clock gets there
+		OpenFromCity("LapaGame", LA, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "\"Lucky Fruit\",{1765500000,604800,", "\"Lucky Fruit\",{1765500000,100030,")));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView"), 1800));
+		Assert.Equal("Time is up.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		TestGame.Stop();
 	}
 
 	const string SP = "SpinPartyView";
@@ -383,6 +392,8 @@ public class MiniGameTests
 		Assert.Contains("active_sid: 2409, map_id: 4, type: \"move\", sid: 7, move_info: \"3,1\"", Sent("/sgame/active_port/magic_mirror")[0]);
 		Assert.Contains("active_sid: 2409, map_id: 4, type: \"win\"", Sent("/sgame/active_port/magic_mirror")[1]);
 		Assert.Equal(3, grid.Find("3,1").GetComponent<MapTiles>().cell.type);
+		Press("levelGroup", "0", MM); // the passed map, picked again from the day's map buttons
+		Assert.True(Says(MM, "Passed", "cellView", "hintLab"));
 		TestGame.Stop();
 	}
 
