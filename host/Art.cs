@@ -144,7 +144,8 @@ static class Art
 		{ "UI/ActivityView/MonthCardView", p => { Add<FUIButton>(p, "awardItem"); Add<FUILabel>(p, "CardOne/get/Label"); Add<FUILabel>(p, "CardTwo/get/Label"); } },
 		{ "UI/RegressionView", p => { Add<FUIButton>(p, "RegreWidget/btns/btn_1"); Add<FUIButton>(p, "RegreWidget/btns/btn_2"); } },
 		{ "UI/ChooseRoleView/ChooseRoleView", p => { foreach (string f in new[] { "forward", "center", "back", "wuli", "nianli" }) { UIToggle t = Add<UIToggle>(p, "top/" + f); t.group = f == "wuli" || f == "nianli" ? 33 : 32; t.optionCanBeNone = true; } } }, // each filter flips before its button reads it; the rows one group, the attack types another, a lit one let go
-		{ "UI/NoticeView", p => Add<UIToggle>(p, "Template").group = 31 }, // the rows' group: one lit at a time
+		{ "UI/NoticeView", p => { Add<UIToggle>(p, "Template").group = 31; foreach (string tab in new[] { "NT", "AT" }) Add<UIToggle>(p, "Content/Tabs/" + tab).group = 43; } }, // the rows' group, one lit at a time; the two tabs another
+		{ "UI/GameMessageView", p => { foreach (string tab in new[] { "set", "role", "scene", "bgMusic" }) Add<UIToggle>(p, "Content/ToggleGroup/" + tab).group = 44; } }, // the profile window's tabs: one group, one lit at a time
 		{ "UI/LoginView", p => Add<UIToggle>(p, "Content/ChooseServer/SeverTemp").group = 42 }, // the server list's tabs' template: the recent, recommended and page tabs one group, one lit at a time
 		{ "UI/EmailView", p => { Add<UIToggle>(p, "EmailItem").group = 41; p.Find("EmailItem").gameObject.SetActive(false); } }, // the mail row's template, inactive (its copies are shown): the rows' group, one lit at a time
 		{ "UI/RankView", p => { foreach (string tab in new[] { "Team", "Peak", "Arena", "Emigrated", "Union", "ArmyLevel" }) Add<UISprite>(p, "Content/Tabs/" + tab).spriteName = "tab_blue"; } },

@@ -152,6 +152,7 @@ public class AccountTests
 		Assert.True(TestGame.RunUntil(() => (scene = BaseView.showViewDic["GameMessageView"].GetComponentInChildren<GameSceneItem>(true)) != null));
 		Assert.Equal("Sanctuary", scene.transform.Find("picture/cname").GetComponent<UILabel>().text);
 		Tab("bgMusic", "GameMessageView", "UserInfoView");
+		Assert.Equal(new[] { false, false, false, true }, new[] { "set", "role", "scene", "bgMusic" }.Select(t => TestGame.Find<UIToggle>("GameMessageView", t).value)); // one tab lit
 		GameBgMusicWidget music = null;
 		Assert.True(TestGame.RunUntil(() => (music = BaseView.showViewDic["GameMessageView"].GetComponentInChildren<GameBgMusicWidget>(true)) != null
 			&& music.GetComponentsInChildren<FUILabel>(true).Count(l => l.name == "desc" && l.text != "") == 2));

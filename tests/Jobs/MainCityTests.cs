@@ -50,6 +50,14 @@ public class MainCityTests
 			Assert.Equal(row == 1 ? "The server restarts at 05:00." : "Stages drop twice as much this week.", TestGame.Find<FUILabel>("NoticeView", "NoticeText").text);
 			Assert.Equal(new[] { row == 0, row == 1 }, rows.Select(r => r.value));
 		}
+		// The tabs list their type's notices; a tab pressed again after the other stays lit.
+		foreach (string tab in new[] { "AT", "NT", "AT" })
+		{
+			UICamera.Click(TestGame.Find<UIToggle>("NoticeView", tab).gameObject);
+			var list = tab == "AT" ? NoticeModel.inst.ATList : NoticeModel.inst.NTList;
+			Assert.True(TestGame.RunUntil(() => Texts("NoticeView", "name").SequenceEqual(list.Select(n => n.title)), 30));
+		}
+		Assert.False(TestGame.Find<UIToggle>("NoticeView", "NT").value);
 		TestGame.Click("NoticeView", "Btn0");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LotteryView") && !TestGame.Shown("NoticeView")));
 		TestGame.Stop();
