@@ -163,14 +163,12 @@ public class AthenaSkillView:BaseViewWidgets
         //英雄是否已经死亡
         var sceneRoles = BattleSceneManager.inst.Scene.RolesDic[0];
         bool IsDeath = true;
-        // Only the first entry whose id is not the lord's is checked, then the loop breaks; if
-        // side 0 holds nothing else, IsDeath stays true and no skill is cast.
+        // No skill is cast once every hero but the lord is dead (or side 0 holds no other).
         foreach (var item in sceneRoles)
         {
             if (!item.Value.Data.Sid.Equals("1000001"))
             {
                 if (!item.Value.IsDeath) IsDeath = false;
-                break;
             }
         }
         if (IsDeath) return;

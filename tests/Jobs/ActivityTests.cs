@@ -324,6 +324,9 @@ public class ActivityTests
 		Assert.Equal("My points: 15", Text("integral", "lab"));
 		Assert.Matches(@"^Wishes come true in 00:3\d:\d\d$", Text("bottom", "des/lab")); // at 05:00, the next daily reset (get_time 04:26)
 		TestGame.Stop();
+		OpenTab("2012", Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{1765500000,604800,0,0},\"Wish for", "{1765500000,3600,604800,3600},\"Wish for")));
+		Assert.Equal("The wishing event has ended.", Text("endBox", "lab")); // wishing over an hour after its start, nothing to claim
+		TestGame.Stop();
 	}
 
 	[Fact]

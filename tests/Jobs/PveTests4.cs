@@ -274,10 +274,21 @@ public class PveTests4
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Contains("fight_over: \"1\"", ActivityTests.Sent("/sgame/fight/result").Single());
 		Assert.True(GuardAthenaModel.inst.GetCurrentBountData().Pass);
-		TestGame.Reply(replies, "/sgame/guard/get_guard_info", PvpTests.Term(replies, "sgame/guard/get_guard_info").Replace(" 2,", " 3,")); // the server's next round
+		TestGame.Reply(replies, "/sgame/guard/get_guard_info", PvpTests.Term(replies, "sgame/guard/get_guard_info").Replace(" 2,", " 3,")
+			.Replace("[],             \n 12345", "[{\"900002\",1,0}], 12345")); // the server's next round, a goddess skill learnt
 		TestGame.Click("GameOverView", "next");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuardAthenaView") && TestGame.Find<FUILabel>("GuardAthenaView", "Bount")?.text == "3", 900));
 		Assert.Equal(2, ActivityTests.Sent("/sgame/guard/get_guard_info").Length);
+		// Round 3 (the picker keeps the heroes) beside the goddess: her skill is cast while a hero stands, though the first has fallen.
+		TestGame.Reply(replies, "/sgame/guard/fight", "{{99999,7,[{\"lord\",\"1000001\",1,0,0,\"\"},{\"h103\",\"103\",1,0,0,\"\"},{\"h104\",\"104\",15,0,0,\"\"}],[[{\"e104\",\"104\",30,0,0,\"\"}]]}}");
+		TestGame.Click("GuardAthenaView", "fight");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GuardAthenaView"].GetComponentInChildren<ChooseRole>()?.GetChooseRole().Count == 2, 300));
+		EquipmentTests.PressAt("GuardAthenaView", "ChooseRole(Clone)/Content/attack");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView") && !TestGame.Shown("GuardAthenaView"), 900));
+		BattleSystem.BattleRole[] heroes = BattleSceneManager.inst.Scene.RolesDic[0].Values.Where(r => r.Data.Sid != "1000001").ToArray();
+		Assert.True(TestGame.RunUntil(() => heroes[0].IsDeath, 300) && !heroes[1].IsDeath);
+		TestGame.Press(TestGame.Find<Transform>("BattleView", "900002").Find("icon").GetComponent<FUIButton>());
+		Assert.Contains(BattleSceneManager.inst.Scene.CmdRecordsList, c => c.CmdDataItem.Args == "900002");
 		TestGame.Stop();
 	}
 
