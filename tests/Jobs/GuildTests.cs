@@ -347,8 +347,18 @@ public class GuildTests
 	[Fact]
 	public void The_legion_boss_opens_at_legion_level_3_with_its_fights_and_damage_ranking()
 	{
-		OpenActivity<ArmyBossView>("2", ("/sgame/army/get_army_info", MyLegion.Replace(",1500,", ",3500,")));
+		OpenActivity<ArmyBossView>("2", ("/sgame/army/get_army_info", MyLegion.Replace(",1500,", ",3500,")),
+			("/sgame/army_boss_port/get_info", "{2,0,\"Knights\",\"1\",1500,0,0,\"\",\"\",0,0,0,30000,0,[{1,100}],[],[],[],[],3,[]}")); // 30000 damage in all
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ArmyBossView", "remainCount")?.text == "Fights left: 2"));
+		// Both damage awards reached (ArmyBossHurtAwardConfig: 20 coins; 50 coins and 2000 gold), claimed at once: their sum.
+		TestGame.Click("ArmyBossView", "awardExplain");
+		ArmyBossHurtAward hurt = null;
+		int[] tiers = null; // 20 | 50, 2000
+		Assert.True(TestGame.RunUntil(() => (hurt = Object.FindObjectOfType<ArmyBossHurtAward>()) != null && (tiers = Nums<ArmyBossHurtAward>().Select(int.Parse).ToArray()).Length == 3));
+		TestGame.Press(hurt.UI_GetAllAward);
+		Assert.True(TestGame.RunUntil(() => Nums<CommonGetAwardView>().Length == 2));
+		Assert.Equal(new[] { tiers[0] + tiers[1], tiers[2] }, Nums<CommonGetAwardView>().Select(int.Parse));
+		TestGame.Press(hurt.transform.Find("Content/btn_close").GetComponent<FUIButton>());
 		TestGame.Click("ArmyBossView", "rank");
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ArmyBossView", "mRank")?.text == "My rank: 2"));
 		Assert.Single(Sent("/sgame/army_boss_port/rank {id: 0}"));
@@ -362,6 +372,15 @@ public class GuildTests
 		TestGame.Click("ArmyBossView", "btn_close");
 		TestGame.Click("ArmyBossView", "1");
 		Assert.True(TestGame.RunUntil(() => Nums<ArmyBossDetails>().SequenceEqual(new[] { "20", "1000" }), 300));
+		// A fight won pays the gold those rewards name, shown and credited once.
+		long gold = UserInfoModel.inst.Gold;
+		TestGame.Click("ArmyBossView", "next");
+		PveTests2.Pick("ArmyBossView", "102");
+		TestGame.Click("ArmyBossView", "attack");
+		ActivityTests.Confirm(); // the other heroes left out
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
+		Assert.Equal("+1000", Label(TestGame.Find<Transform>("GameOverView", "gold"), "val").text);
+		Assert.Equal(gold + 1000, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}
 
