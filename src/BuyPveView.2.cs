@@ -131,9 +131,9 @@ public class BuyPveView : BaseView
 
         if(m_dad != null && m_dad.buyPveDoubles.Count > 0)
         {
-            // Clamped at zero so the label never shows a negative count once purchases pass the
-            // number of double tiers; with 3 tiers and 5 purchases it shows 0.
-            int leftBuyCount = m_dad.buyPveDoubles.Count - BuyPveModel.inst.buyNum <= 0 ? 0 : m_dad.buyPveDoubles.Count - BuyPveModel.inst.buyNum;
+            // Clamped at zero so the label never shows a negative count once the bonus buys used
+            // pass the number of double tiers; with 3 tiers and 5 used it shows 0.
+            int leftBuyCount = m_dad.buyPveDoubles.Count - m_dad.pveCount <= 0 ? 0 : m_dad.buyPveDoubles.Count - m_dad.pveCount;
             int doubleCount = GetDoubleCount();
 
             des.text = Lang.get("leftBuyPveDoubleCount",leftBuyCount);

@@ -4702,15 +4702,14 @@ public static class GameUtils
 	/// <returns></returns>
 	public static int CheckElementRepeat (List<int> resList , List<int> compList)
 	{
-		// Returns int.MinValue when no repeat is found. A match at index 0 is returned
-		// unconverted.
+		// Returns int.MinValue when no repeat is found.
 		int repeatCount = int.MinValue;
 		for (int i = 0; i < resList.Count; i++) 
 		{
 			if(compList.Contains(resList[i]))
 				repeatCount = i;
 		}
-		if(repeatCount>0)
+		if(repeatCount>=0)
 			repeatCount = resList.Count - repeatCount - 1;
 		return repeatCount;
 	}

@@ -216,10 +216,7 @@ public class LotteryVipView : BaseViewWidgets
             }
         }
         cost = LotteryModel.vipLotteryConfig.tenCost.ToString();
-        // The ten-draw price turns red when it is greater than or equal to the balance, while the
-        // single price in the branch above turns red only when it is strictly greater; at equal
-        // amounts the two labels disagree.
-        if (LotteryModel.vipLotteryConfig.tenCost >= UserInfoModel.inst.RMB)
+        if (LotteryModel.vipLotteryConfig.tenCost > UserInfoModel.inst.RMB)
             LotteryTenCost.text = "[ff0000]" + cost + "[-]";
         else
             LotteryTenCost.text = cost;

@@ -274,6 +274,17 @@ public class EquipmentTests
 	}
 
 	[Fact]
+	public void Bonus_buys_left_count_the_event_s_bonus_buys_not_the_day_s_purchases()
+	{
+		// the more-times event starts after the day's three buys: none of its three bonus buys used
+		OpenBuyPve(ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives", "{1,pve,[10,20,30],3}", "{1,pve,[10,20,30],0}")));
+		Assert.True(TestGame.RunUntil(() => Label("BuyPveView", "Content/activity/desc/Label") == "Bonus buys left: 3"));
+		TestGame.Click("BuyPveView", "buyBtn");
+		Assert.True(TestGame.RunUntil(() => Label("BuyPveView", "Content/activity/desc/Label") == "Bonus buys left: 2"));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void No_stamina_is_bought_when_the_day_s_purchases_are_used()
 	{
 		string replies = TestGame.Replies();

@@ -52,6 +52,17 @@ public class LotteryTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void The_vip_ten_summon_s_price_is_not_red_for_a_player_holding_it()
+	{
+		OpenLottery(ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", " 0,              % 6 vip exp", " 700,            % 6 vip exp")
+			.Replace(" 500,            % 5 rmb", " 4500,           % 5 rmb"))); // VIP 3, the ten summon's 4500 diamonds
+		Transform vip = null;
+		Assert.True(TestGame.RunUntil(() => (vip = Item(3)?.GetComponentInChildren<LotteryVipView>()?.transform) != null, 600));
+		Assert.Equal("4500", vip.Find("backContent/tenInfo/needMoney/Label").GetComponent<UILabel>().text);
+		TestGame.Stop();
+	}
+
 	static void Press(Transform t, string path)
 	{
 		UICamera.Click(t.Find(path).gameObject);
@@ -462,6 +473,17 @@ public class LotteryTests
 		Assert.Equal(6, BagModel.inst.GetItemCountBySid("15001"));
 		Assert.Equal(1500 - 900 + 2 * 50, UserInfoModel.inst.RMB);
 		Assert.Equal(10000 + 6 * 5000, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Lucky_wheel_s_ten_with_the_rare_slot_first_keeps_the_nine_spins_after_it()
+	{
+		ActivityTests.OpenFromCity("SaintiaLottery", Wheel, ActivityTests.Replies("/sgame/role/get_user",
+			ActivityTests.Changed("/sgame/role/get_user", " 500,            % 5 rmb", " 1500,           % 5 rmb"), "/sgame/active_port/super_draw.times=10", "[3,1,2,2,1,2,2,1,2,2]"));
+		TestGame.Click(Wheel, "TenBtn");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[Wheel].GetComponentsInChildren<CommonGetAwardView>().Any(), 6000));
+		Assert.Equal("90/100", ActivityTests.Text("LotteryScore", "Score", Wheel)); // the rare slot empties the bar, then 9 spins of 10
 		TestGame.Stop();
 	}
 
