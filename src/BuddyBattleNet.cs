@@ -82,7 +82,7 @@ public class BuddyBattleNet : GameNetBase {
             {
                 int index = 0;
                 ErlArray rolesArr = hireFighterRoles.Value[i] as ErlArray;
-                // Role fields arrive in the order sid, exp, level, star, sp. sp is read but
+                // Role fields arrive in the order sid, star (exp), level, stage (starLv), sp. sp is read but
                 // unused.
                 string rSid = skinModel.DataAnalysisBy(rolesArr.Value[index++].getValueString());
                 int exp = StringKit.toInt(rolesArr.Value[index++].getValueString());

@@ -208,7 +208,7 @@ public class RankNet : GameNetBase
                 }
                 else if (m_RankType == Rank.defensive)
                 {
-                    // Defensive layout: [0] main line-up entries of [role data, level, star, exp],
+                    // Defensive layout: [0] main line-up entries of [role data, star (lv), stage (star), exp],
                     // [1] secondary slots where an empty entry means an empty slot.
                     ErlArray ea = m_AllArray.Value[0] as ErlArray;
                     RoleSkinModel rsm = RoleSkinModel.inst;
@@ -223,8 +223,7 @@ public class RankNet : GameNetBase
                         RoleData roleData = new RoleData(roleId, 0, lv, star, 0, new string[0], new int[0], new string[0], 0, -1, true, false);
                         rsm.DataAnalysisBy(szea.Value[0].getValueString(), ref roleData);
                         int exp = (szea.Value[3].getValueString()).ToInt();
-                        // The displayed level comes from exp via the role exp table, overriding
-                        // the lv passed to the constructor.
+                        // The displayed level comes from exp via the role exp table.
                         roleData.DisplayLv = GameUtils.expToLv(Config.getConfig<RoleExpConfig>(), exp);
                         RankModel.inst.ArenaRoleData.Add(roleData);
                     }

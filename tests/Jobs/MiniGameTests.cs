@@ -71,6 +71,7 @@ public class MiniGameTests
 		Ranked("rankBtn", null, FI, () => TestGame.Reads("Rival") && TestGame.Reads("My rank: Not ranked"));
 		Press("awardBtn", null, FI);
 		Assert.Equal("Points rewards", Text("get(Clone)", "Content/title/Label", FI));
+		Assert.Equal("My points: " + FishingModel.inst.integralCount, Text("get(Clone)", "Content/valueTitle", FI)); // the points the tab's tiers go by
 		Press("get(Clone)", "Content/tabBtns/Grid/rankBtn", FI); // the rank tab's awards are titled as such, not as the lucky tab's
 		Assert.Equal("Rank rewards", Text("get(Clone)", "Content/title/Label", FI));
 		TestGame.Stop();
@@ -261,6 +262,10 @@ public class MiniGameTests
 		Assert.True(Says(LA, "My points: 150", "myPoint"));
 		Assert.Equal(1, BagModel.inst.GetItemBySid("16001").count);
 		Assert.Equal(new[] { "Kira drew Silver Chest x1", "Orin drew Gold x2000" }, LotteryTests.Log(LA, "OnLogClick"));
+		Press("awardBtn", null, LA); // each award row shows the fruits its row needs
+		Transform rows = null;
+		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic[LA].GetComponentInChildren<LapaAwardView>()?.transform.Find("Content/scrollRoot/scroll"))?.childCount > 0, 60));
+		Assert.Equal(Config.getConfig<LapaAwardConfig>().Values.Select(c => string.Join(",", ((LapaAwardConfig)c).needId)), rows.Cast<Transform>().Select(r => string.Join(",", r.Find("leftRoot").Cast<Transform>().Select(f => f.GetComponent<UISprite>().spriteName))));
 		TestGame.Stop();
 	}
 

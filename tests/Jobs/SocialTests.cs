@@ -391,6 +391,7 @@ public class SocialTests
 		Assert.Equal("Dawn", EquipmentTests.Label("RankArenaInfoView", "Content/UserInfo/Union/Value"));
 		Assert.Equal("9000", EquipmentTests.Label("RankArenaInfoView", "Content/UserInfo/DefensivePower/Value"));
 		Assert.Equal(4, BaseView.showViewDic["RankArenaInfoView"].transform.Find("Content/Team/ScrollView/RootNode").childCount);
+		Assert.Equal(new[] { 2, 1, 1 }, BaseView.showViewDic["RankArenaInfoView"].transform.Find("Content/Team/ScrollView/RootNode").Cast<Transform>().Take(3).Select(r => r.Find("hero/starBack/starGrid").childCount)); // stars, not levels
 		TestGame.Click("RankArenaInfoView", "Btn");
 		Assert.True(ActivityTests.Tip("Friend request sent."));
 		Assert.Equal("/sgame/relations/apply {uid: \"10002\"}", ActivityTests.Sent("/sgame/relations/apply").Single());

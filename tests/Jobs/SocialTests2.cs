@@ -79,6 +79,7 @@ public class SocialTests2
 		var card = OpenFriendCard(1200);
 		Assert.Equal("3500", Text(card, "Content/UserInfo/DefensivePower/Value"));
 		Assert.Equal(new[] { "12", "10" }, card.Find("Content/Team/scroll/Grid").Cast<Transform>().Select(r => Text(r, "hero/lv")));
+		Assert.Equal(new[] { 2, 1 }, card.Find("Content/Team/scroll/Grid").Cast<Transform>().Select(r => r.Find("hero/starBack/starGrid").childCount));
 		UICamera.Click(card.Find("Content/battleBtn").gameObject);
 		Assert.True(ActivityTests.Tip("Fights with friends open with the arena at level 10."));
 		Assert.Empty(ActivityTests.Sent("/sgame/relations/fight"));
