@@ -149,6 +149,7 @@ static class Art
 		{ "UI/LoginView", p => Add<UIToggle>(p, "Content/ChooseServer/SeverTemp").group = 42 }, // the server list's tabs' template: the recent, recommended and page tabs one group, one lit at a time
 		{ "UI/EmailView", p => { Add<UIToggle>(p, "EmailItem").group = 41; p.Find("EmailItem").gameObject.SetActive(false); } }, // the mail row's template, inactive (its copies are shown): the rows' group, one lit at a time
 		{ "UI/RankView", p => { foreach (string tab in new[] { "Team", "Peak", "Arena", "Emigrated", "Union", "ArmyLevel" }) Add<UISprite>(p, "Content/Tabs/" + tab).spriteName = "tab_blue"; } },
+		{ "UI/HandBookView", p => { foreach (string tab in new[] { "allStory", "sanctuaryStory", "saviorStory", "seaStory" }) Add<UISprite>(p, "Content/storyPanel/tabs/" + tab).spriteName = "tab_blue"; } }, // the story tabs' sprites, which a tab pressed swaps
 		{ "UI/LapaActivityView", p => { for (int i = 0; i < 3; i++) Add<UIWidget>(p, "LapaLotteryView/panel/" + i); Add<UISprite>(p, "LapaLotteryView/item/fruit"); Indexed(p, "LapaAwardView/Content/item/leftRoot/", 3); } }, // an award row's three fruits, read by index
 		{ "UI/GalaxyBattleView/RankTimeAward", p => Children(p, "tips/label", "Box/talk", "AwardPrefab/num") }, // an award waiting for the rank: its count label, the first child
 		{ "UI/FetterRoadView", p => Children(p, "Level/BossView/Content/Main/GetStar/0") }, // a boss's star, copied for each star

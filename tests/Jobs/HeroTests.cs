@@ -715,6 +715,20 @@ public class HeroTests
 	internal static bool ListsDetails(RoleInfoDetail detail, string sid) => DetailRows(sid).All(p => detail.GetComponentsInChildren<UILabel>().Any(l => l.name == p.Key && l.text == p.Value));
 
 	[Fact]
+	public void The_handbooks_story_tab_pages_the_stories_of_the_region_pressed()
+	{
+		TestGame.StartAsReturningPlayer();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		TestGame.Click("MainUIView", "secend");
+		TestGame.Click("MainUIView", "HandBook");
+		TestGame.Click("HandBookView", "storyButton");
+		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("HandBookView", "Content/storyPanel/storyProgress") == "1/2", 60)); // four stories, two a page
+		TestGame.Click("HandBookView", "saviorStory");
+		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("HandBookView", "Content/storyPanel/storyProgress") == "1/1", 60)); // the underworld's one
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void The_details_panel_lists_the_shown_heros_values_through_the_arrows_and_a_star_raise_and_opens_his_handbook_page()
 	{
 		OpenHero("Arlen", Player("{\"3101\",12}", "\"101\",5,1500", "\"102\",3,700"));
@@ -924,6 +938,19 @@ public class HeroTests
 		Assert.Equal(1, HeroGuardModel.Inst.HeroGuardSkillDic["103"].stage);
 		Assert.Equal(3, BagModel.inst.GetItemBySid("2001").count);
 		Assert.Equal(19, BagModel.inst.GetItemBySid("3103").count);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_guardians_rules_list_a_row_a_stage_and_its_fourth_charm_slot_tells_the_stage_it_opens_at()
+	{
+		var guard = OpenCorvinsGuardian("", 0);
+		PressIn(guard, "Content/helpBtn");
+		Transform grid = Widget<GuardPropWidget>().transform.Find("Content/scroll/grid");
+		Assert.Equal(new[] { GameUtils.GetStageDescAddValueForGuard(1, "Stage: "), GameUtils.GetStageDescAddValueForGuard(2, "Stage: "), GameUtils.GetStageDescAddValueForGuard(3, "Stage: ") },
+			grid.Cast<Transform>().Select(r => GuildTests.Label(r, "stage").text));
+		PressIn(Widget<HeroGuardArtifice>(), "Content/artificeRoot/3");
+		Assert.Contains("Unlocks at guardian stage", Tip());
 		TestGame.Stop();
 	}
 
