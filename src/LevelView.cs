@@ -1265,11 +1265,10 @@ public class LevelView : BaseView
                 }
                 else
                 {
-                    // Attempts left on this level, used to size the multi-sweep for elite and
-                    // nightmare stages.
+                    // Attempts left on this level, used to size the multi-sweep.
                     int sweepNum = levelData.MaxTimes - levelData.Times;
-                    // Normal stages always sweep 10 at once. Elite and nightmare stages start at 3
-                    // and may drop lower below.
+                    // Normal stages sweep 10 at once, or the 1 to 9 attempts left, as the button
+                    // reads. Elite and nightmare stages start at 3 and may drop lower below.
                     int num = LevelModel.inst.Style == LevelStyle.PT ? 10 : 3;
 
                     if (LevelModel.inst.Style == LevelStyle.JY || LevelModel.inst.Style == LevelStyle.EM)
@@ -1282,6 +1281,8 @@ public class LevelView : BaseView
                         else if (sweepNum < 3 && sweepNum >= 1)
                             num = sweepNum;
                     }
+                    else if (sweepNum < 10 && sweepNum >= 1)
+                        num = sweepNum;
                     SweepLevel(num, levelData, trans);
                 }
                

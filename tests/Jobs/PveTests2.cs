@@ -244,6 +244,16 @@ public class PveTests2
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void The_multi_sweep_of_a_stage_with_9_attempts_left_sweeps_the_9_its_button_reads()
+	{
+		WonStage1_2(1300); // VIP 4 opens the multi-sweep; 1 of 10 attempts used, 54 stamina for 9 sweeps of 6
+		Assert.Equal("Sweep 9 times", TestGame.Find<FUIButton>("LevelView", "sd_10").transform.Find("Label").GetComponent<UILabel>().text);
+		ActivityTests.Press("bottomBox", "sd_10", "LevelView");
+		Assert.Contains("number: \"9\"", ActivityTests.Sent("/sgame/duplicate/sweep").Single());
+		TestGame.Stop();
+	}
+
 	/// <summary>fb_active/all with one event running all day: {sid, name, descriptions, state, role shown, level row, award row,
 	/// options (3 attempts), {absolute, shown before, {begin, end}, [{from, to} seconds of the day], shown after opening},
 	/// {[{difficulty, wins}], [difficulties won]}}.</summary>
