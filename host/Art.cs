@@ -154,6 +154,7 @@ static class Art
 		{ "UI/GalaxyBattleView/RankTimeAward", p => Children(p, "tips/label", "Box/talk", "AwardPrefab/num") }, // an award waiting for the rank: its count label, the first child
 		{ "UI/FetterRoadView", p => Children(p, "Level/BossView/Content/Main/GetStar/0") }, // a boss's star, copied for each star
 		{ "UI/GameOverView", p => Children(p, "winView/win/FetterRoadPanel/Stars/0") }, // the bond battlefield win's star, copied for each star
+		{ "UI/ArenaUIView", p => Add<UIGrid>(p, "PointsReward/Scroll/Grid") }, // the points rewards' rows' grid, apart from the panel's points and claim-all
 		{ "UI/ThreeWorld/TwBoxAwardWidget", p => { Add<UIGrid>(p, "Content/Scroll/Grid"); Add<UIGrid>(p, "RewardItem/Awards"); } }, // the three worlds' day boxes: the boxes' grid, first, and each box's award grid
 		{ "UI/SummitPVPNetView", p => Indexed(p, "MatchedView/BanRole/Root/", 6) }, // the summit's matching page: the ban candidates, each renamed to its hero
 		{ "UI/ArenaMoreView", p => { Add<UIWidget>(p, "ArenaCurrentInfo/Content/infoContent/info/FightCD"); StagePlus(p, "ArenaChooseRole/Temple/InfoRoot/Content/frame"); } }, // the code hides the cooldown label's parent widget; the lineup slots' hero card

@@ -253,6 +253,16 @@ public class PvpTests
 		Done();
 	}
 
+	[Fact]
+	public void Arena_points_rewards_claim_all_sends_the_reached_unclaimed_ones()
+	{
+		Arena(); // 120 points, row 1 claimed
+		Press("ArenaUIView", "DownLeftRoot/BtnPointsReward");
+		Press("ArenaUIView", "PointsReward(Clone)/GetOneBtn"); // kept beside the rows' grid
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/arena/all_integral_award") == "/sgame/arena/all_integral_award {index: \"2\"}", 120));
+		Done();
+	}
+
 	/// <summary>The arena's reports, opened from its button.</summary>
 	static ArenaReportItem[] Reports()
 	{
@@ -988,6 +998,10 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label("CrystalSignView", "Content/Time") == "The crystal battle is on: enter with your teams.", 300));
 		Assert.Equal(new[] { "Knights", "Ravens" }, BaseView.showViewDic["CrystalSignView"].GetComponentsInChildren<UILabel>(true)
 			.Where(l => l.name == "ArmyName" && l.transform.parent.name == "ResultItem(Clone)").Select(l => l.text));
+		Press("CrystalSignView", "Content/BtnContainer/Detailsbtn"); // the signed-up guilds: a row's members and emblem under their titles
+		Assert.True(TestGame.RunUntil(() => Label("CrystalSignView", "GetApply(Clone)/Content/scrollrect/ScrollView/1/2") == "12", 120));
+		Assert.Equal(new[] { "Members", "Emblem" }, new[] { Label("CrystalSignView", "GetApply(Clone)/Content/title2/2"), Label("CrystalSignView", "GetApply(Clone)/Content/title2/3") });
+		Press("CrystalSignView", "GetApply(Clone)/Content/exitBtn");
 		Press("CrystalSignView", "Content/JoinBtn");
 		const string team = "CommonChooseTeam(Clone)/Content/";
 		Press("CrystalSignView", team + "Save");
