@@ -1006,7 +1006,7 @@ public class CollectView : BaseViewWidgets
                     conJinduStr = conJinduStr + ClothModel.Inst.GetActiveCount() + "/" + data.cons[0];
                     break;
                 case "universe_realm_quality":
-                    int stage = Utils.StrToInt(data.cons[0]);
+                    int stage = Utils.StrToInt(data.cons[1]);
                     conJinduStr = conJinduStr + MicrocosmModel.inst.GetFeelUpstageHeroCount(stage) + "/" +
                                   data.cons[0];
                     break;
@@ -1178,11 +1178,11 @@ public class CollectView : BaseViewWidgets
 
                     break;
                 case "cloth_parts_quality":
-                    conJinduStr += ClothModel.Inst.GetCountStolePieceToStage(Utils.StrToInt(data.cons[0])) + "/" +
+                    conJinduStr += ClothModel.Inst.GetCountStolePieceToStage(Utils.StrToInt(data.cons[1])) + "/" +
                                   data.cons[0];
                     break;
                 case "cloth_star":
-                    conJinduStr += ClothModel.Inst.GetCountStoleToStars(Utils.StrToInt(data.cons[0])) + "/" + data.cons[0];
+                    conJinduStr += ClothModel.Inst.GetCountStoleToStars(Utils.StrToInt(data.cons[1])) + "/" + data.cons[0];
                     break;
                 case "arena_some_fight":
                     if (data.currentCons != null && data.currentCons.Count > 0) {

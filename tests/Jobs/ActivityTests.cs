@@ -206,6 +206,19 @@ public class ActivityTests
 	}
 
 	[Fact]
+	public void Collect_counts_the_heroes_whose_cosmos_or_garb_reached_the_stage()
+	{
+		// Arlen alone: his realm at stage 1, his garb at star 1 with its six parts at quality 1
+		string garb = "{1,[" + string.Join(",", Enumerable.Range(1, 6).Select(i => "{\"11010" + i + "\",0,1,0}")) + "]}";
+		string replies = HeroTests.Player("", "{\"101\",5,1500,0,0,0,[],0,[],[{1,2}],[{\"10101\",0,0,1}]," + garb + ",0,[],[]}");
+		TestGame.Reply(replies, "/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{2,[{role_level,10}]",
+			"{2,[{universe_realm_quality,2,1},{cloth_parts_quality,6,1},{cloth_star,2,1}]"));
+		OpenTab("2004", replies);
+		Assert.Equal("1/2,6/6,1/2", Plain(Text("2", "get/get/jindu"))); // heroes, parts, garbs at the stage or star the condition names
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Welfare_of_the_growth_fund_claims_a_tier_the_server_buy_count_reached()
 	{
 		OpenTab("1003");
