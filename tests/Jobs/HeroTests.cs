@@ -725,6 +725,9 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("HandBookView", "Content/storyPanel/storyProgress") == "1/2", 60)); // four stories, two a page
 		TestGame.Click("HandBookView", "saviorStory");
 		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("HandBookView", "Content/storyPanel/storyProgress") == "1/1", 60)); // the underworld's one
+		TestGame.Click("HandBookView", "clothButton"); // the garb tab: its "all" tab and the count of garbs made
+		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("HandBookView", "Content/clothPanel/clothOwnCount") == "All garbs: " + ClothModel.Inst.GetAllFinishedStole().Count
+			&& EquipmentTests.Label("HandBookView", "Content/clothPanel/tabs/Scroll/Grid/0/Label") == "All", 60));
 		TestGame.Stop();
 	}
 
