@@ -1174,7 +1174,7 @@ public class MainUIBattlePanelWidget : BaseViewWidgets
 
     void SetHonourwarPoint(params object[] args)
     {
-        CheckThreeWorldShow();
+        CheckHonourWarShow();
     }
 
 	/// <summary>

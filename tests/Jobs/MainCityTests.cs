@@ -89,6 +89,19 @@ public class MainCityTests
 		Assert.True(TestGame.RunUntil(() => State("GuildFight") == "fight_type_1"));
 		Assert.Equal("fight_type_2", State("GuildDefinitely"));
 		TestGame.Stop();
+		// In the honour war's qualifiers (get_user_info 16 open), logged in at 04:59:50: the 05:00 reminder lights the honour war's dot.
+		string replies = GuildTests.Member(), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
+		File.WriteAllText(info, File.ReadAllText(info).Replace(" 0,             % 16", " 1,             % 16"));
+		TestGame.Reply(replies, "/sgame/user_login", "{login_ok,1765601990,0,1}");
+		TestGame.Reply(replies, "/sgame/single_cross_fight_port/get_info", "{kf_auditions,[\"1\",\"2\"],2,1765500000,1766100000,1,2,150,3,0,2,0,"
+			+ PvpTests.Term(null, "sgame/single_cross_fight_port/update_target").Trim() + ",{{{\"101\"},{\"103\"},{\"105\"}},{\"0\",\"0\",\"0\"}},1,40}");
+		Enter(replies);
+		TestGame.Click("MainUIView", "Battle");
+		Transform red = null;
+		Assert.True(TestGame.RunUntil(() => (red = BaseView.showViewDic["MainUIView"].transform.Find("battle(Clone)/Content/Grid/HonourWar/panel/redPoint")) != null && HonourWarModel.inst.isGetInfo));
+		Assert.False(red.gameObject.activeSelf);
+		Assert.True(TestGame.RunUntil(() => red.gameObject.activeSelf, 600));
+		TestGame.Stop();
 	}
 
 	[Fact]
