@@ -369,14 +369,15 @@ static class Art
 
 	// The children a prefab holds inactive, which the code shows only when it needs them: the soul box's rules panel (its
 	// help button), its reward page and skip panel (a draw), the time-limited summon's and treasure's "event over" label
-	// (the event's end) and skip panel (a draw), an item icon's disable overlay (CommonItemView: a disabled item), the
-	// hero screen's right-hand mask (a slot's compose panel).
+	// (the event's end) and skip panel (a draw), the summon's point tier's claim, claimed and unreached marks (its
+	// points), an item icon's disable overlay (CommonItemView: a disabled item), the hero screen's right-hand mask (a
+	// slot's compose panel).
 	static readonly Dictionary<string, string[]> inactive = new Dictionary<string, string[]>
 	{
 		{ "UI/Common/Item", new[] { "disable" } },
 		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel" } },
 		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel" } },
-		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel" } },
+		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp" } },
 		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel" } },
 	};
 

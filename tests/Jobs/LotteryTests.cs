@@ -329,6 +329,10 @@ public class LotteryTests
 			Assert.True(TestGame.RunUntil(() => reward == null));
 			Assert.Equal("My points: 50", TestGame.Find<UILabel>("TimeLimitLotteryView", "curPoint").text); // back on the raffle
 		}));
+		EquipmentTests.PressAt("TimeLimitLotteryView", "Content/tabBtns/awardBtn");
+		Transform tiers = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitAwardView>().transform.Find("scrollView/grid");
+		Assert.True(TestGame.RunUntil(() => tiers.childCount == 2, 60));
+		Assert.Equal(new[] { true, false }, tiers.Cast<Transform>().Select(t => t.Find("get").gameObject.activeSelf)); // 50 points: the 30 tier's claim, not the 200's
 		TestGame.Stop();
 	}
 
