@@ -68,6 +68,7 @@ public class SocialTests
 		Assert.Equal("Alice", EquipmentTests.Label("ChatUserInfoView", "Content/Name"));
 		Assert.Equal("Guild: Dawn", EquipmentTests.Label("ChatUserInfoView", "Content/Team"));
 		Assert.Equal("Power: 4200", EquipmentTests.Label("ChatUserInfoView", "Content/Power"));
+		Assert.False(TestGame.Find<Transform>("ChatUserInfoView", "AddFriend").gameObject.activeSelf); // a friend already
 		TestGame.Click("ChatUserInfoView", "Black");
 		ActivityTests.Confirm();
 		Assert.True(TestGame.RunUntil(() => ChatModel.inst.blackList.Any(u => u.Uid == "10002")));
