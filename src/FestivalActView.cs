@@ -584,9 +584,7 @@ public class FestivalActView : BaseViewWidgets
         FestivalExChangeData data = activity.obj as FestivalExChangeData;
         FestivalExChangeData fesData = data;
         BetterList<ActivityExChangeData> list = fesData.dataList;
-        // RefreshItem passes false here, so the showItem widget is created again and not only
-        // relabelled.
-        ShowItem(false);
+        ShowItem(true);
         if (isReset)
         {
 
