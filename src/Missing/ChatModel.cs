@@ -136,14 +136,9 @@ public class ChatModel : BaseModel, IIconTips
     public void RegisterToWoldChat(RollingTipData tip)
     {
         if (tip == null) return;
-        ChatBaseData data = new ChatBaseData();
-        data.time = tip.time;
-        data.chatContent = tip.tipstr;
-        data.chatType = tip.type;
-        data.isLook = true;
-        ChatWorld.AddUserToList(data);
         // Each list its own entry: a list disposes the entry it drops at its cap.
-        ChatSystem.AddUserToList(new ChatBaseData { time = tip.time, chatContent = tip.tipstr, chatType = tip.type, isLook = true });
+        foreach (ChatData list in new[] { ChatWorld, ChatSystem })
+            list.AddUserToList(new ChatBaseData { time = tip.time, chatContent = tip.tipstr, chatType = tip.type, isLook = true });
     }
 
     static readonly Regex sFaceCode = new Regex("#(\\d{1,2})");

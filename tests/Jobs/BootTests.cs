@@ -17,10 +17,7 @@ public class BootTests
 		// A platform list of 25 servers: its page tabs are one group, the page pressed alone lit and listing its own servers.
 		try
 		{
-			TestGame.Start().IsUseSDK = true;
-			string servers = string.Join(",", Enumerable.Range(1, 25).Select(i => "[" + i + ",\"S" + i + "\",0,0,0]"));
-			PlatformSDK.PlatformService.AnswerOverride = (msg, args) => msg == "loginEx" ? ("login_success", "") :
-				msg == "getServerList" ? ("get_server_list_success", "{\"servers\":[" + servers + "],\"serverUserinfo\":\"\",\"currLoginServers\":\"\"}") : ((string, string)?)null;
+			AccountTests.PlatformLogin("0#", string.Join(",", Enumerable.Range(1, 25).Select(i => "[" + i + ",\"S" + i + "\",0,0,0]"))); // no notice to show
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("LoginView") && TestGame.Find<FUILabel>("LoginView", "name").text == "S1")); // the list came: its first server named
 			TestGame.Click("LoginView", "choose");
 			Transform view = BaseView.showViewDic["LoginView"].transform;
