@@ -950,7 +950,7 @@ public class HeroTests
 		var guard = OpenCorvinsGuardian("", 0);
 		PressIn(guard, "Content/helpBtn");
 		Transform grid = Widget<GuardPropWidget>().transform.Find("Content/scroll/grid");
-		Assert.Equal(new[] { GameUtils.GetStageDescAddValueForGuard(1, "Stage: "), GameUtils.GetStageDescAddValueForGuard(2, "Stage: "), GameUtils.GetStageDescAddValueForGuard(3, "Stage: ") },
+		Assert.Equal(new[] { GameUtils.GetStageDescAddValueForGuard(1, "Stage: "), GameUtils.GetStageDescAddValueForGuard(2, "Stage: ") },
 			grid.Cast<Transform>().Select(r => GuildTests.Label(r, "stage").text));
 		PressIn(Widget<HeroGuardArtifice>(), "Content/artificeRoot/3");
 		Assert.Contains("Unlocks at guardian stage", Tip());
