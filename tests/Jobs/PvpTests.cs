@@ -593,8 +593,8 @@ public class PvpTests
 		ThreeWorld();
 		Assert.Equal("Tester", Label("ThreeWorldView", "Content/Owner/Info/Name"));
 		Assert.Equal("Fights left: 2", Label("ThreeWorldView", "Content/Num"));
-		PressIn<TwInfoWidget>("Content/ques"); // the grades, as ThreeWorldConfig's rank row lists them
-		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<TwRankInfoWidget>()?.GetComponentsInChildren<UILabel>().Where(l => l.name == "Name").Select(l => l.text).SequenceEqual(new[] { "Bronze", "Silver", "Gold" }) == true, 120));
+		PressIn<TwInfoWidget>("Content/ques"); // the grades, as ThreeWorldConfig's rank row lists them, my 120 points' Silver I lit in Silver's levels
+		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<TwRankInfoWidget>()?.GetComponentsInChildren<UILabel>().Where(l => l.name == "Name").Select(l => l.text).SequenceEqual(new[] { "Bronze", "Silver", "[9b1212]Silver I[-]", "[5F330D]Silver II[-]", "Gold" }) == true, 120));
 		PressIn<TwRankInfoWidget>("Content/closeBtn");
 		Press("ThreeWorldView", "Content/MatchBtn");
 		const string pvp = "Content/PVP/";

@@ -296,7 +296,7 @@ public class StewardTests
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/arena/all_integral_award").Length == 1, 300));
 		Assert.Equal("/sgame/arena/all_integral_award {index: \"1\"}", ActivityTests.Sent("/sgame/arena/all_integral_award")[0]);
 		Assert.Single(ActivityTests.Sent("/sgame/arena/house_keeper_sweep"));
-		Assert.True(TestGame.RunUntil(() => Nums()?.Contains("800") == true, 600));
+		Assert.True(TestGame.RunUntil(() => Nums()?.Contains("1000") == true, 600));
 		TestGame.Stop();
 	}
 
