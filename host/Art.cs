@@ -209,6 +209,7 @@ static class Art
 					"RecycleView/Content/Center/Rebirth/RebirthCard/Enabled/Stars/0", "CardLotteryView/AwardCardShow/card/Enabled/Stars/0");
 			} },
 		{ "UI/RoleEquipCard/CardDetailView", p => Children(p, "Stars/0") },
+		{ "UI/HandBook/ChildViews/HandBookCompose", p => { ComposeCard(p.Find("Item"), "ParentCard"); ComposeCard(p.Find("Item/ChildCards"), "0"); ComposeCard(p.Find("Item/ChildCards"), "1"); } }, // the handbook's recipe: its card and the two it takes
 		{ "UI/LimitorceSummonView", p => Children(p, "Content/Card/0/cardItem/Enabled/Stars/0", "AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0") },
 		{ "UI/LuckSummonView", p => Children(p, "card/Content/Card/0/cardItem/Enabled/Stars/0", "card/AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0",
 			"card/AwardOtherShow/LotteryRewardContent/cardItem/Size/Stars/0") },
@@ -514,6 +515,22 @@ static class Art
 			if (look == "Enabled") blank.Find("Stars/0");
 			blank.SetParent(slot, false);
 		}
+	}
+
+	// A handbook recipe's card (ComposeCardItemView) as the prefab holds it: a real widget root whose two looks are made as in
+	// Unity (not blank art), the card's look with its first star (the others' template) and no button, so that Find answers null
+	// for it and the card skips its compose and get branch.
+	static void ComposeCard(Transform parent, string name)
+	{
+		Transform card = new GameObject(name, typeof(ViewInfoWidgets)).transform;
+		card.SetParent(parent, false);
+		new GameObject("Disabled").transform.SetParent(card, false);
+		Transform look = new GameObject("Enabled").transform;
+		look.SetParent(card, false);
+		new GameObject("Stars", typeof(UIGrid)).transform.SetParent(look, false);
+		new GameObject("0", typeof(UISprite)).transform.SetParent(look.Find("Stars"), false);
+		foreach (string label in new[] { "Num", "Lv" }) new GameObject(label, typeof(FUILabel)).transform.SetParent(look, false);
+		foreach (string tex in new[] { "Tex", "Bg" }) new GameObject(tex, typeof(FUITexture)).transform.SetParent(look, false);
 	}
 
 	// A nebula's realm slot as the prefab holds it: its icon button and its name label with the label's line; made as in Unity

@@ -1346,6 +1346,9 @@ public class HandBookView : BaseView
 				}
 				break;
 			#endregion
+			case eHandBookType.Compose:
+				m_TittleLabel.setText(Lang.get("HandBookView_compose"));
+				break;
 			default:
 				break;
 		}

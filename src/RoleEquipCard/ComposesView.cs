@@ -113,7 +113,8 @@ namespace RoleEquipCard
                 bool haveCard = (haveList != null && haveList.Count > 0);// 因为父级卡可以没有，从而导致子级卡为null，所以判null。否则也可以用CheckCardCanCompare函数判断
                 if (haveCard)
                 {
-                    UI_Btn.gameObject.SetActive(false);
+                    if (UI_Btn != null)
+                        UI_Btn.gameObject.SetActive(false);
                     // Shows owned copies against one needed, e.g. three owned gives "3/1".
                     UI_Num.text = haveList.Count + "/1";
                 }

@@ -728,6 +728,15 @@ public class HeroTests
 		TestGame.Click("HandBookView", "clothButton"); // the garb tab: its "all" tab and the count of garbs made
 		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("HandBookView", "Content/clothPanel/clothOwnCount") == "All garbs: " + ClothModel.Inst.GetAllFinishedStole().Count
 			&& EquipmentTests.Label("HandBookView", "Content/clothPanel/tabs/Scroll/Grid/0/Label") == "All", 60));
+		// The compose tab: each recipe's card and the cards it takes, with the cards held (Flame 3, Frost 1); left on it, the handbook reopens on it
+		for (int open = 0; open < 2; open++)
+		{
+			if (open == 0) TestGame.Click("HandBookView", "Compose"); else { TestGame.Click("HandBookView", "Return"); TestGame.Click("MainUIView", "secend"); TestGame.Click("MainUIView", "HandBook"); }
+			HandBookComposeView compose = null;
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("HandBookView") && (compose = BaseView.showViewDic["HandBookView"].GetComponentInChildren<HandBookComposeView>()) != null && compose.UI_PageLabel.text == "1/1", 120));
+			Assert.Equal(new[] { "3003:", "3001:3/1", "3002:1/1" }, compose.UI_Root.GetComponentsInChildren<RoleEquipCard.ComposeCardItemView>().Select(c => c.DB.id + ":" + c.UI_Num.text));
+			Assert.Equal(Lang.get("HandBookView_compose"), EquipmentTests.Label("HandBookView", "Content/backGround/TittleLabel"));
+		}
 		TestGame.Stop();
 	}
 
