@@ -377,6 +377,7 @@ static class Art
 	{
 		{ "UI/Common/Item", new[] { "disable" } },
 		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel" } },
+		{ "UI/HeroRoleWidgets/HeroLikingView", new[] { "Content/Top/Tips" } },
 		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel" } },
 		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp" } },
 		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel" } },

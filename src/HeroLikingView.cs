@@ -770,6 +770,7 @@ public class HeroLikingView : BaseViewWidgets
         {
             // At max level the bar is set to 1 and its text is hidden. The top icon's button and
             // collider are also disabled, so its next-stage tip cannot open.
+            mLikingExp.SetMaxValue(1);
             mLikingExp.SetValue(1);
             mLikingExp.UI_Text.gameObject.SetActive(!isIsMaxLv);
             mTopIconBtn.enabled = false;
@@ -778,8 +779,10 @@ public class HeroLikingView : BaseViewWidgets
         else
         {
             // Recomputes the same in-level progress as OnRefresh, because the max-level branch
-            // overwrote the bar's value.
+            // overwrote the bar's value, and turns the top icon back on that it turned off.
             mLikingExp.UI_Text.gameObject.SetActive(!isIsMaxLv);
+            mTopIconBtn.enabled = true;
+            mTopIconBtn.GetComponent<Collider>().enabled = true;
 
             int curExpV = GameUtils.lvToExp(Config.getConfig("LikingExpConfig"), this.mRoleData.LikingData.BaseLikingExpConfig.lv.ToInt() - 1);
             int nextExpV = GameUtils.lvToExp(Config.getConfig("LikingExpConfig"), this.mRoleData.LikingData.BaseLikingExpConfig.lv.ToInt());

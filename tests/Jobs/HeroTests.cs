@@ -1090,9 +1090,9 @@ public class HeroTests
 	}
 
 	/// <summary>A hero's liking tab, its roses (ItemConfig 3401) counted.</summary>
-	static HeroLikingGiftItem OpenLiking(string name, int roses, string hero)
+	static HeroLikingGiftItem OpenLiking(string name, int roses, params string[] heroes)
 	{
-		OpenHero(name, Player("{\"3401\"," + roses + "}", hero));
+		OpenHero(name, Player("{\"3401\"," + roses + "}", heroes));
 		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
 		TestGame.Click("HeroRoleView", "BtnLiking");
 		var rose = Widget<HeroLikingGiftItem>();
@@ -1136,9 +1136,16 @@ public class HeroTests
 	[Fact]
 	public void A_rose_tapped_brings_dalia_to_the_top_liking_level()
 	{
-		PressIn(OpenLiking("Dalia", 2, Dalia));
+		PressIn(OpenLiking("Dalia", 2, Dalia, "\"101\",5,1500"));
 		Assert.Equal("Lv.3", LikingLevel(false));
+		Assert.Equal(1f, Widget<HeroLikingView>().transform.Find("Content/Liking/Exp").GetComponent<UIProgressBar>().value); // a full bar at the top
 		Assert.Equal("Lv.3", LikingLevel(true));
+		TestGame.Click("HeroRoleView", "RBtn"); // Arlen, below the top: his top icon's tip opens and names the level the tab tops at
+		Assert.True(TestGame.RunUntil(() => LikingLevel(false) == "Lv.1", 120));
+		var liking = Widget<HeroLikingView>();
+		UICamera.Press(liking.transform.Find("Content/Top/Icon").gameObject, true);
+		Assert.True(liking.transform.Find("Content/Top/Tips").gameObject.activeSelf);
+		Assert.Equal("Next stage at liking level 3", Label(liking.transform.Find("Content/Top/Tips"), "Next"));
 		TestGame.Stop();
 	}
 
