@@ -788,6 +788,8 @@ public partial class BattleView : BaseView
 
             InitGalaxyData();
         }
+        else if (m_sceneType == Def.eSceneType.GuildFight || m_sceneType == Def.eSceneType.GuildDefinitely)
+            mIsGameOver = false;
 
         if (null != m_pauseButton)
             m_pauseButton.enabled = true;

@@ -509,8 +509,6 @@ public class RelicNet : GameNetBase
         Access(msg, delegate(ErlKVMessage sMsg)
         {
             ErlArray arr = sMsg.getValue("msg") as ErlArray;
-            if (arr == null)
-                return;
             call.Invoke(arr);
         });
     }

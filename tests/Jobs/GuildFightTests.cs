@@ -88,21 +88,27 @@ public class GuildFightTests
 	public void An_attack_on_a_held_city_fights_its_defenders_to_the_result()
 	{
 		OpenMap(("/sgame/army_fight_port/fight", Defended("37001").Replace("[{\"h101\",\"101\",5,0,0,\"\"}],[[{\"e101\",\"101\",1,0,0,\"\"}]]",
-			"[[{\"h105\",\"105\",5,0,0,\"\"}],[{\"h101\",\"101\",5,0,0,\"\"}],[{\"h102\",\"102\",5,0,0,\"\"}]],[[{\"e105\",\"105\",5,0,0,\"\"}],[{\"e101\",\"101\",1,0,0,\"\"}],[{\"e102\",\"102\",1,0,0,\"\"}]]")));
-		// three teams, three waves: the first two healers, whose time runs out (a lost round, not the fight's end), then two won
+			"[[{\"h101\",\"101\",1,0,0,\"\"}],[{\"h105\",\"105\",5,0,0,\"\"}],[{\"h101\",\"101\",5,0,0,\"\"}],[{\"h102\",\"102\",5,0,0,\"\"}],[{\"h101\",\"101\",5,0,0,\"\"}]],"
+			+ "[[{\"e102\",\"102\",45,0,0,\"\"}],[{\"e105\",\"105\",5,0,0,\"\"}],[{\"e101\",\"101\",1,0,0,\"\"}],[{\"e102\",\"102\",1,0,0,\"\"}],[{\"e101\",\"101\",1,0,0,\"\"}]]")));
+		// five teams, five waves: the first team falls, then two healers whose time runs out (a lost round, not the fight's end), then three won
 		UICamera.Click(City(3).gameObject);
 		Assert.True(TestGame.RunUntil(() => Widget<GuildFightCityDetailView>() != null));
 		AttackWithTheFirstTeam();
 		FoughtOut("37001");
-		Assert.Equal(new[] { 2, 1 }, new[] { BattleSceneManager.inst.Scene.SceneScript.CompanyIndex, BattleSceneManager.inst.GameOverCamp }); // the result after the last team
+		Assert.Equal(new[] { 4, 1 }, new[] { BattleSceneManager.inst.Scene.SceneScript.CompanyIndex, BattleSceneManager.inst.GameOverCamp }); // the result after the last team
 		Assert.Equal("Warden", GuildFightModel.inst.OtherPlayerName);
 		Assert.Equal(1500, GuildFightModel.inst.FightHurt);
 		int frames = BattleSceneManager.inst.Scene.Frame;
-		TestGame.Click("GameOverView", "video"); // the replay plays the three teams again, to the fight's own end
+		TestGame.Click("GameOverView", "video"); // the replay plays the five teams again, to the fight's own end
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleBackView") && !TestGame.Shown("GameOverView"), 600));
+		FUIButton pause = null; // the team after the fallen one pauses
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView") && (pause = TestGame.Find<FUIButton>("BattleView", "PauseBtn")).enabled
+			&& BattleSceneManager.inst.Scene.SceneScript.CompanyIndex == 1, 30 * 120));
+		TestGame.Press(pause);
+		TestGame.Click("PauseView", "continueButton");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
-		BattleSystem.BattleScene replay = BattleSceneManager.inst.Scene; // the third team's wave won, on the fight's own last frame
-		Assert.Equal(new[] { 2, 1, frames }, new[] { replay.SceneScript.CompanyIndex, BattleBackModel.inst.GameOverCamp, replay.Frame });
+		BattleSystem.BattleScene replay = BattleSceneManager.inst.Scene; // the last team's wave won, on the fight's own last frame
+		Assert.Equal(new[] { 4, 1, frames }, new[] { replay.SceneScript.CompanyIndex, BattleBackModel.inst.GameOverCamp, replay.Frame });
 		TestGame.Click("GameOverView", "next");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuildFightMainView") && !TestGame.Shown("BattleView"), 1200));
 		TestGame.Stop();

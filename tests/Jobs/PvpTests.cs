@@ -986,6 +986,17 @@ public class PvpTests
 		Assert.False(TestGame.Shown("GameOverView"));
 		Assert.Equal(2, shows);
 		Assert.DoesNotContain("Exception", log);
+		// Fought again with the loot refused: the result after the panel all the same, Next back to the relic.
+		TestGame.Reply(TestGame.Server.ReplyDir, "/sgame/cross_battle_port/fight_award", "fail");
+		Assert.True(TestGame.RunUntil(() => (point = At<Transform>("RelicView", "RoomView(Clone)/Points/Root/1/1")) != null && !TestGame.NetMask(), 300));
+		UICamera.Click(point.gameObject);
+		Press("RelicView", "PointInfo(Clone)/Content/UserInfo/Btn");
+		Press("RelicView", "GuardInfo(Clone)/Teams/0/Attack");
+		Press("MessageBoxView", "Content/Btn2");
+		panel = 0;
+		Assert.True(TestGame.RunUntil(result, 30 * 120) && panel > 1.9f);
+		TestGame.Click("GameOverView", "next");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RelicView") && !TestGame.Shown("GameOverView"), 600));
 		Done();
 	}
 
