@@ -231,7 +231,8 @@ public class ChatWorldWidgets : VoiceBaseWidget
 
     /// <summary>
     /// Keeps messages from users above the filter level, plus the player's own messages at any
-    /// level; a message at exactly the filter level is dropped.
+    /// level and the system notices (chat types 1 and 2), which have no sender; a message at
+    /// exactly the filter level is dropped.
     /// </summary>
     private List<ChatBaseData> FilterWordByLv(List<ChatBaseData> datas)
     {
@@ -239,7 +240,7 @@ public class ChatWorldWidgets : VoiceBaseWidget
         List<ChatBaseData> list = new List<ChatBaseData>();
         for (int i = 0; i < datas.Count; ++i)
         {
-            if (datas[i].user.Lv > lv || datas[i].user.Uid == UserInfoModel.inst.Uid)
+            if (datas[i].user.Lv > lv || datas[i].user.Uid == UserInfoModel.inst.Uid || datas[i].chatType == 1 || datas[i].chatType == 2)
                 list.Add(datas[i]);
         }
         return list;

@@ -262,7 +262,7 @@ public class UIToggle : UIWidgetContainer
     public bool optionCanBeNone;
     public bool instantTween;
     public List<EventDelegate> onChange = new List<EventDelegate>();
-    bool mIsActive = true, mStarted;
+    [NonSerialized] bool mIsActive = true, mStarted;
 
     public bool value
     {

@@ -236,12 +236,12 @@ public class AccountTests
 	}
 
 	// The platform as a player's device has it: the account signs in, the server list comes, then the maintenance notice.
-	internal static void PlatformLogin(string notice, string servers = "[1,\"Local\",0,0,0]")
+	internal static void PlatformLogin(string notice, string servers = "[1,\"Local\",0,0,0]", string recent = "")
 	{
 		TestGame.Start().IsUseSDK = true;
 		PlatformSDK.PlatformService.AnswerOverride = (msg, args) =>
 			msg == "loginEx" ? ("login_success", "") :
-			msg == "getServerList" ? ("get_server_list_success", "{\"servers\":[" + servers + "],\"serverUserinfo\":\"\",\"currLoginServers\":\"\"}") :
+			msg == "getServerList" ? ("get_server_list_success", "{\"servers\":[" + servers + "],\"serverUserinfo\":\"\",\"currLoginServers\":\"" + recent + "\"}") :
 			msg == "getMaintainNotice" ? ("get_maintainnotice", notice) : ((string, string)?)null;
 	}
 

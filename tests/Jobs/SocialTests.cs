@@ -26,7 +26,8 @@ public class SocialTests
 			TestGame.Click("ChatUserInfoView", "Close");
 			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("ChatUserInfoView")));
 		}
-		// 22 system broadcasts, more than the system list keeps, each listed as it comes; then Bob's world line, and the chat opens again.
+		// 22 system broadcasts, more than the system list keeps, each listed as it comes; then Bob's world line, and the chat opens again,
+		// its world tab listing the broadcasts too.
 		TestGame.Click("ChatView", "Close");
 		for (int i = 1; i <= 22; i++)
 		{
@@ -37,6 +38,7 @@ public class SocialTests
 		Assert.True(TestGame.RunUntil(() => ChatModel.inst.ChatWorld.ChatList.Last().chatContent == "Arena at eight?"));
 		TestGame.Click("MainUIView", "Chat");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ChatView")));
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatWorldWidgets>()?.GetComponentsInChildren<Chat>().Any(c => c.chatBaseData?.chatContent == "Notice 22") == true));
 		TestGame.Stop();
 	}
 
