@@ -287,6 +287,13 @@ namespace BattleSystem
 					role.Skill.UseSkill(skill, true, false, null);
 					break;
 				}
+				case BattleDef.eBattleCmdBody.p_UI_Request:
+				{
+					// A skill cast from a screen's skill bar (Guard Athena's goddess skills): the role uses it as its own, on its cooldown.
+					if (role == null || role.IsDeath) break;
+					role.Skill.UseSkill(role.Data.GetSkillData(args[0]) ?? new BattleSkillData(args[0], role.Data.Lv, role.Data), true, false, null);
+					break;
+				}
 				case BattleDef.eBattleCmdBody.Unity_Story_RemoveRole:
 					if (role != null) RemoveRole(role);
 					break;
