@@ -297,15 +297,13 @@ public class LapaLotteryView : BaseViewWidgets
                 {
                     list.Add(LapaActivityModel.Inst.LotteryAward[i]);
                 }
+                LapaActivityModel.Inst.LotteryAward.Clear();
                 var awardView = GetWidgets<CommonGetAwardView>(RootView.ViewInfo.DicGet("CommonGetAwardView"), mTran);
 
                 awardView.ShowAwards(list);
                 awardView.CloseCallBack = () =>
                 {
                     SetItemCount();
-                    // Pending rewards are cleared only when the popup closes; the timeout path
-                    // adds any that remain.
-                    LapaActivityModel.Inst.LotteryAward.Clear();
                 };
                 ((LapaActivityView)RootView).RefreshBox();
                 mMask.SetActive(false);

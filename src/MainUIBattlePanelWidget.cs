@@ -1175,6 +1175,7 @@ public class MainUIBattlePanelWidget : BaseViewWidgets
     void SetHonourwarPoint(params object[] args)
     {
         CheckHonourWarShow();
+        SetMeleeBattlefieldRedPoint();
     }
 
 	/// <summary>

@@ -214,13 +214,13 @@ public class PlayerReturnWidget : BaseViewWidgets
     }
 
     /// <summary>
-    /// Relies on ToInt throwing for input that does not parse.
+    /// Relies on int.Parse throwing for input that does not parse.
     /// </summary>
     bool IsStrToInt(string str)
     {
         try
         {
-            int val = str.ToInt();
+            int val = int.Parse(str);
             return true;
         }
         catch

@@ -227,7 +227,7 @@ public class ActivityTests2
 	public void Player_recall_claims_a_reached_tier_and_hides_the_claim_of_an_unreached_one()
 	{
 		const string V = "PlayerCallView";
-		OpenFromCity("PlayerCall", V);
+		OpenFromCity("PlayerCall", V, Replies());
 		Assert.Equal("Points: 15", Text("Sprite", "JFLabel", V));
 		FUIButton[] claims = BaseView.showViewDic[V].GetComponentsInChildren<FUIButton>(true).Where(b => b.name == "GetButtonSprite").ToArray();
 		Assert.False(claims[1].gameObject.activeSelf);
@@ -245,6 +245,16 @@ public class ActivityTests2
 		Assert.True(Under("PlayerReturnWidget(Clone)", "DescBGSprite/EnterButtonSprite", V).gameObject.activeSelf);
 		Press("PlayerReturnWidget(Clone)", "DescBGSprite/EnterButtonSprite", V);
 		Assert.True(Tip("You can't bind a recaller."));
+		Assert.Empty(Sent("/sgame/call_back/bind_friend"));
+		// A returning player: letters are no player ID, and nothing is sent.
+		TestGame.Reply(TestGame.Server.ReplyDir, "/sgame/call_back/get_call_back_info", Changed("/sgame/call_back/get_call_back_info", "{0,", "{1,"));
+		TestGame.Click(V, "Close");
+		TestGame.Click("MainUIView", "PlayerCall");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(V), 600));
+		Press("menu", "Scroll/Grid/PlayerCall_return", V);
+		Under("PlayerReturnWidget(Clone)", "DescBGSprite/InputSprite", V).GetComponent<UIInput>().value = "abc";
+		Press("PlayerReturnWidget(Clone)", "DescBGSprite/EnterButtonSprite", V);
+		Assert.True(Tip("Enter a valid player ID."));
 		Assert.Empty(Sent("/sgame/call_back/bind_friend"));
 		TestGame.Stop();
 	}

@@ -101,6 +101,7 @@ public class MainCityTests
 		Assert.True(TestGame.RunUntil(() => (red = BaseView.showViewDic["MainUIView"].transform.Find("battle(Clone)/Content/Grid/HonourWar/panel/redPoint")) != null && HonourWarModel.inst.isGetInfo));
 		Assert.False(red.gameObject.activeSelf);
 		Assert.True(TestGame.RunUntil(() => red.gameObject.activeSelf, 600));
+		Assert.True(BaseView.showViewDic["MainUIView"].transform.Find("battle(Clone)/Battle/point").gameObject.activeSelf); // and the entrance's
 		TestGame.Stop();
 	}
 

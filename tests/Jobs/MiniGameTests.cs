@@ -277,10 +277,16 @@ public class MiniGameTests
 		Assert.True(Tip("You have no Lucky Coin."));
 		Assert.Empty(Sent("/sgame/active_port/active_lucky_fruit"));
 		TestGame.Stop();
-		// Ending 30 s after the login (get_time): the time-over box once the clock gets there
-		OpenFromCity("LapaGame", LA, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "\"Lucky Fruit\",{1765500000,604800,", "\"Lucky Fruit\",{1765500000,100030,")));
+		// Ending 30 s after the login (get_time): the time-over box once the clock gets there; Back credits a spin's award, its popup open, once
+		OpenFromCity("LapaGame", LA, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "\"Lucky Fruit\",{1765500000,604800,", "\"Lucky Fruit\",{1765500000,100030,"),
+			"/sgame/role/get_user", Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{16001,2}")));
+		long rmb = UserInfoModel.inst.RMB;
+		Press("playBtn", null, LA);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView"), 1800));
 		Assert.Equal("Time is up.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		TestGame.Click("MessageBoxView", "Btn0");
+		TestGame.RunUntil(() => false, 30);
+		Assert.Equal(rmb + 20, UserInfoModel.inst.RMB);
 		TestGame.Stop();
 	}
 
