@@ -352,11 +352,11 @@ public class BuyPveView : BaseView
 					// the tier this purchase used.
 					int doubleCount = GetDoubleCount();
                 
-					//购买体力次数加
-					BuyPveModel.inst.buyNum++;
 					ErlType erlType = msg.getValue("msg") as ErlType;
                     if (erlType is ErlArray)
                     {
+                        //购买体力次数加
+                        BuyPveModel.inst.buyNum++;
                         ErlArray ea = erlType as ErlArray;
                         // The reply array holds the new stamina at index 1 and the next
                         // regeneration time at index 2; index 0 is not read.

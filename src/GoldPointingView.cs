@@ -563,6 +563,11 @@ public class GoldPointingView : BaseView
 			RefreshData ();
 		} else {
 			CallBack OnCrit_N_Array = () => {
+				// A refusal (times_not_enough, rmb_not_enough) has set the VIP or Charge prompt: it shows, nothing is converted.
+				if (!GoldPointingModel.s_instance.GPType.Equals (eGPType.GP)) {
+					RefreshData ();
+					return;
+				}
 				int dadCount = GetDoubleActivityDoubleCount ();
 				string m_recordStr="";
 				SetBoxState(true);

@@ -238,7 +238,8 @@ public class EquipmentTests
 	[Fact]
 	public void Gold_pointing_at_VIP_2_spends_the_diamonds_and_adds_the_gold_times_the_crit()
 	{
-		OpenGoldPointing(ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", " 0,              % 6", " 300,  % 6")));
+		string replies = ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", " 0,              % 6", " 300,  % 6"));
+		OpenGoldPointing(replies);
 		Assert.Equal("Tries left: 10 / 10", Label("GoldPointingView", "Content/GP/count"));
 		PressAt("GoldPointingView", "Content/GP/Btn_left");
 		TestGame.Click("MessageBoxView", "Btn2");
@@ -246,6 +247,12 @@ public class EquipmentTests
 		Assert.Contains("times: 1", ActivityTests.Sent("/sgame/alchemy/alchemys").Single());
 		Assert.Equal(490, UserInfoModel.inst.RMB);
 		Assert.Equal("Tries left: 9 / 10", Label("GoldPointingView", "Content/GP/count"));
+		// the server refuses the next (the tries used elsewhere): its prompt shows, no gold comes and no diamonds go
+		TestGame.Reply(replies, "/sgame/alchemy/alchemys", "times_not_enough");
+		TestGame.Press(BaseView.showViewDic["GoldPointingView"].transform.Find("Content/GP/Btn_left").GetComponent<FUIButton>());
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GoldPointingView"].transform.Find("Content/VIP").gameObject.activeSelf));
+		Assert.Equal((20000L, 490L), (UserInfoModel.inst.Gold, UserInfoModel.inst.RMB));
 		TestGame.Stop();
 	}
 
@@ -259,12 +266,17 @@ public class EquipmentTests
 	[Fact]
 	public void Buying_stamina_costs_the_days_price_and_counts_down_the_purchases()
 	{
-		OpenBuyPve();
+		string replies = TestGame.Replies(), bought = File.ReadAllText(Path.Combine(replies, "sgame/storage/buy_pve.txt"));
+		TestGame.Reply(replies, "/sgame/storage/buy_pve", "buy_pve_max_error");
+		OpenBuyPve(replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("BuyPveView", "numHint").text == "Purchases left today: 3"));
 		Assert.Equal("200", TestGame.Find<UILabel>("BuyPveView", "num").text); // the 4th buy's: BuyPveConfig's last row
 		// The more-times event's three bonus buys are made: none is left, and the next buy has none.
 		Assert.Equal("Bonus buys left: 0", Label("BuyPveView", "Content/activity/desc/Label"));
 		Assert.Equal("Next buy's stamina bonus: x0", Label("BuyPveView", "Content/activity/desc/value"));
+		TestGame.Click("BuyPveView", "buyBtn"); // refused: no purchase is counted
+		Assert.True(ActivityTests.Tip("Your stamina is full."));
+		TestGame.Reply(replies, "/sgame/storage/buy_pve", bought);
 		TestGame.Click("BuyPveView", "buyBtn");
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.PvePoint == 180));
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/buy_pve"));
