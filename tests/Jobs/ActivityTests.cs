@@ -263,20 +263,18 @@ public class ActivityTests
 	}
 
 	[Fact]
-	public void Festival_drops_trade_once_and_a_trade_beyond_the_gold_is_refused()
+	public void Festival_drops_trade_once_for_the_lanterns_held_and_a_trade_beyond_them_is_refused()
 	{
-		OpenCentre();
-		GameConfig.get<ActivityConfig>("active_festival_fall").items = new[] { "1001" }; // a drop item shown above the trades
-		Press("2003");
+		OpenTab("2003");
 		Assert.Equal("( Left: 1/1 )", Plain(Text("1", "count")));
 		Press("1", "get");
 		Assert.Contains("active_sid: 2003, sid: 1, num: 1", Sent("/sgame/active_port/exchange").Single());
-		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 9500));
 		EquipmentTests.Tap<CommonGetAwardView>("ActivityView", "ok");
 		Assert.True(TestGame.RunUntil(() => Plain(Text("1", "count")) == "( Left: 0/1 )", 120));
+		Assert.Equal("Festival Lantern：3", Text("items", "name")); // the drop item's held count, less the trade's 2
 		Assert.Equal(1, Under("items", "item").childCount); // the refresh relabels the drop item, adds none
 		Press("2", "get");
-		Assert.True(Tip("Not enough gold."));
+		Assert.True(Tip("Not enough materials."));
 		Assert.Single(Sent("/sgame/active_port/exchange"));
 		TestGame.Stop();
 	}

@@ -19,7 +19,7 @@ public class EquipmentTests
 	static bool Tip(string text) => TestGame.RunUntil(() => TestGame.Shown("SmallTipsView")
 		&& BaseView.showViewDic["SmallTipsView"].GetComponentsInChildren<SmallTipsItem>().Any(i => i.UI_Label.text == text), 120);
 
-	static void OpenBag(string replies = null, int items = 5)
+	static void OpenBag(string replies = null, int items = 6)
 	{
 		TestGame.StartAsReturningPlayer(replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
@@ -65,7 +65,7 @@ public class EquipmentTests
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/use") && q.Contains("sid: 15001") && q.Contains("num: 3"));
 		Tap<CommonGetAwardView>("BagItemView", "ok"); // the awards are credited as their view closes
 		// the chests' ten potion shards and the bag's ten fuse on their own: 20 shards, 2 potions, AutomaticFuseConfig's 100 gold
-		Assert.True(TestGame.RunUntil(() => Rows().Length == 3 && BagModel.inst.GetItemBySid("1001").count == 7));
+		Assert.True(TestGame.RunUntil(() => Rows().Length == 4 && BagModel.inst.GetItemBySid("1001").count == 7));
 		Assert.Contains("/sgame/equipment/equip_compound {num: 2, sid: 1001}", TestGame.Server.Requests);
 		Assert.Null(BagModel.inst.GetItemBySid("4001"));
 		Assert.Equal(10400, UserInfoModel.inst.Gold);

@@ -237,7 +237,7 @@ public class MicrocosmTests
 	public void A_realm_star_without_its_crystal_sends_nothing()
 	{
 		RaiseRealmStar("0");
-		Assert.Contains("Not enough shards to raise the star.", HeroTests.Tip());
+		Assert.Contains("Not enough materials.", HeroTests.Tip());
 		Assert.Null(HeroTests.Sent("/sgame/universe/activate_realm"));
 		Assert.Equal(0, MicrocosmModel.inst.RoleMicDic["101"].FeelRegionDatas[0].outburstLv);
 		TestGame.Stop();
