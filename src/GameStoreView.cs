@@ -1690,7 +1690,7 @@ public class GameStoreView : BaseView
         {
             int nextSecond = Utils.StrToInt(storeData.baseData.time[0]);
             int hour = nextSecond / 60 / 60;
-            int min = nextSecond % 60 / 60;
+            int min = nextSecond % 3600 / 60;
             // The extra second makes the timer fire just after the refresh moment, not on it.
             int timeout = GameUtils.GetNextDaySeconds(hour, min) + 1;
             UpdateTimer(timeout);
@@ -1704,7 +1704,7 @@ public class GameStoreView : BaseView
                     int nextSecond = Utils.StrToInt(storeData.baseData.time[i]);
 
                     int hour = nextSecond / 60 / 60;
-                    int min = nextSecond % 60 / 60;
+                    int min = nextSecond % 3600 / 60;
 
                     int timeout = GameUtils.GetNextDaySeconds(hour, min) + 1;
                     UpdateTimer(timeout);
@@ -1784,7 +1784,7 @@ public class GameStoreView : BaseView
         {
             int nextSecond = Utils.StrToInt(storeData.baseData.time[0]);
             int nextHour = nextSecond / 60 / 60;
-            string nextMin = (nextSecond % 60 / 60).ToString();
+            string nextMin = (nextSecond % 3600 / 60).ToString();
             if (Utils.StrToInt(nextMin) < 10)
                 nextMin = "0" + nextMin;
             timeLabel.text = Lang.get("refreshTime2");
@@ -1802,7 +1802,7 @@ public class GameStoreView : BaseView
                 int nextSecond = Utils.StrToInt(storeData.baseData.time[i]);
 
                 int nextHour = nextSecond / 60 / 60;
-                string min = (nextSecond % 60 / 60).ToString();
+                string min = (nextSecond % 3600 / 60).ToString();
                 if (Utils.StrToInt(min) < 10)
                     min = "0" + min;
 
@@ -1832,7 +1832,7 @@ public class GameStoreView : BaseView
                 if (spc)
                     s = Utils.StrToInt(timeArr[0]);
                 int h = s / 60 / 60;
-                int m = s % 60 / 60;
+                int m = s % 3600 / 60;
                 timeLabel.text = Lang.get("refreshTime2");
                 // Between midnight and 05:00 a refresh set for hour 5 is still later today, so the
                 // label keeps "today" even when the day has wrapped.
