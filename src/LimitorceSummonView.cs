@@ -369,7 +369,7 @@ public class LimitorceSummonView : BaseView
             // shows the highest reached step out of no equal steps.
             if (model.mIntegral>=model.integralAwardList[i].integral)
             {
-                FUIProgress.TextTemplate = "{ V}%/{ MaxV}% ";
+                FUIProgress.TextTemplate = "{V}%/{MaxV}% ";
                 FUIProgress.SetMaxValue(100f);
                 FUIProgress.SetValue(100 / no * (i + 1));
             }

@@ -579,8 +579,10 @@ public class LotteryTests
 	[Fact]
 	public void Limited_card_summon_draws_free_and_shows_the_new_points()
 	{
-		ActivityTests.OpenFromCity("LimitorceSummon", Cards2);
+		ActivityTests.OpenFromCity("LimitorceSummon", Cards2, ActivityTests.Replies("/sgame/active_port/get_actives", // 50 points: the first of two boxes
+			ActivityTests.Changed("/sgame/active_port/get_actives", "\"Top 10\",1},{1,30,0,[]}}", "\"Top 10\",1},{1,50,0,[]}}")));
 		Assert.True(TestGame.RunUntil(() => LimitorceSummonModel.Inst.mRank == 2));
+		Assert.Equal("50%/100% ", ActivityTests.Text("barPoint", "progressbarBG", Cards2));
 		TestGame.Click(Cards2, "OneBtn");
 		Assert.True(TestGame.RunUntil(() => LimitorceSummonModel.Inst.mIntegral == 40));
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("LotteryRewardContent", "tips", Cards2) == "Bonus item x1 added to your bag"));
