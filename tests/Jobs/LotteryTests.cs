@@ -580,7 +580,7 @@ public class LotteryTests
 	public void Limited_card_summon_draws_free_and_shows_the_new_points()
 	{
 		ActivityTests.OpenFromCity("LimitorceSummon", Cards2, ActivityTests.Replies("/sgame/active_port/get_actives", // 50 points: the first of two boxes
-			ActivityTests.Changed("/sgame/active_port/get_actives", "\"Top 10\",1},{1,30,0,[]}}", "\"Top 10\",1},{1,50,0,[]}}")));
+			ActivityTests.Changed("/sgame/active_port/get_actives", "\"20\",1},{1,30,0,[]}}", "\"20\",1},{1,50,0,[]}}")));
 		Assert.True(TestGame.RunUntil(() => LimitorceSummonModel.Inst.mRank == 2));
 		Assert.Equal("50%/100% ", ActivityTests.Text("barPoint", "progressbarBG", Cards2));
 		TestGame.Click(Cards2, "OneBtn");
