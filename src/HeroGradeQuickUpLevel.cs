@@ -163,9 +163,9 @@ public class HeroGradeQuickUpLevel : BaseViewWidgets
             
             if (num * mItemCfg.exp > (roleMaxLv - roleData.Exp))
             {
-                // One extra item is allowed so the ceiling is always reached; for example, with
-                // 250 experience missing and 100 per item, 250 / 100 + 1 gives 3.
-                count = (int)(roleMaxLv - roleData.Exp) / mItemCfg.exp+1;
+                // Rounded up so the ceiling is always reached; for example, with 250 experience
+                // missing and 100 per item, 3 items, and with 200 missing, 2.
+                count = ((int)(roleMaxLv - roleData.Exp) + mItemCfg.exp - 1) / mItemCfg.exp;
             }
             else
             {
@@ -177,7 +177,7 @@ public class HeroGradeQuickUpLevel : BaseViewWidgets
             num = int.MaxValue / mItemCfg.exp;
             if (num * mItemCfg.exp > (roleMaxLv - roleData.Exp))
             {
-                count = (int)(roleMaxLv - roleData.Exp) / mItemCfg.exp+1;
+                count = ((int)(roleMaxLv - roleData.Exp) + mItemCfg.exp - 1) / mItemCfg.exp;
             }
             else
             {

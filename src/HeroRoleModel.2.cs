@@ -1349,7 +1349,7 @@ public class HeroRoleModel : BaseModel, IIconTips
         mUpgradeList.Clear();
         mUpgradeCount = 0;
         mCurGradeUpIndex = 0;
-        mCurHeroId = "";
+        mCurHeroId2 = "";
         mCurPropId = "";
     }
 

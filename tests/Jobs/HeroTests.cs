@@ -88,7 +88,7 @@ public class HeroTests
 	[Fact]
 	public void Hero_screen_feeds_exp_potions_and_sends_them_on_leaving()
 	{
-		OpenHero("Arlen", Player("{\"3601\",5},{\"3602\",2}", "\"101\",1,0", "\"102\",1,0"));
+		OpenHero("Arlen", Player("{\"3601\",12},{\"3602\",2}", "{\"101\",1,0,0,0,0,[{\"101001\",1}],0,[],[],[],[],0,[],[]}", "\"102\",1,0"));
 		Assert.Equal("101", HeroRoleModel.inst.mRoleData.Sid);
 		Func<string> name = () => Label(Widget<HeroRoleInfo>(), "Name");
 		TestGame.Click("HeroRoleView", "RBtn");
@@ -98,13 +98,26 @@ public class HeroTests
 		var potion = Potion("EXP:+100");
 		UICamera.Click(potion.gameObject);
 		UICamera.Click(potion.gameObject);
-		Assert.Equal("3", Label(potion, "Label"));
-		Assert.Equal(3, BagModel.inst.GetItemBySid("3601").count);
+		Assert.Equal("10", Label(potion, "Label"));
+		Assert.Equal(10, BagModel.inst.GetItemBySid("3601").count);
 		Assert.Equal(200, BagModel.inst.GetRoleDataBySid("101").Exp);
 		Assert.Equal(2, BagModel.inst.GetRoleDataBySid("101").Lv);
 		TestGame.Click("HeroRoleView", "BackBtn");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/storage/use") != null, 120));
 		Assert.Equal("/sgame/storage/use {sid: 3601, num: 2, info: \"101,3601,2\"}", Sent("/sgame/storage/use"));
+		// Back on his skill tab: Strike raised beside the level-up panel is still sent on leaving after a held potion is used at once;
+		// the hold offers at most the 8 potions that bring him from 200 EXP to your level's 1000.
+		PressCard("Arlen");
+		var strike = SkillTab("1010").Single(r => r.name == "101001");
+		potion = Potion("EXP:+100");
+		UICamera.Click(strike.transform.Find("BtnUp").gameObject);
+		UICamera.Press(potion.gameObject, true);
+		var held = Widget<HeroGradeQuickUpLevel>();
+		Assert.True(TestGame.RunUntil(() => Label(held, "percent") == "1/8", 30), Label(held, "percent"));
+		PressIn(held, "Bg/BtnConfirm");
+		UICamera.Press(potion.gameObject, false);
+		TestGame.Click("HeroRoleView", "BackBtn");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/hero/skills_up") != null, 120));
 		TestGame.Stop();
 	}
 
