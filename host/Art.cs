@@ -234,6 +234,10 @@ static class Art
 		{ "UI/Common/Item", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView },
 		{ "UI/Common/Role", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView },
 		{ "UI/Common/EXP", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView },
+		// The stages' and the Hades invasion's screens: over the whole screen a hit box tagged "UIMask", which a press that no
+		// button takes meets: it goes on to the map behind, and a swipe on it steps the map.
+		{ "UI/LevelView", p => Mask(p) },
+		{ "UI/HadesInvasionView", p => Mask(p) },
 		{ "UI/HadesInvasionView/HadesLevel", p =>
 			{
 				Add<Camera>(p, "Camera");
@@ -448,6 +452,13 @@ static class Art
 		info.Keys.Add(key);
 		info.Transfs.Add(prefab.Find(path));
 		prefab.Find(path).gameObject.SetActive(false);
+	}
+
+	// A hit box over the screen's 1280 x 720 pixels (72 a unit for the UI camera here), tagged "UIMask".
+	static void Mask(Transform prefab)
+	{
+		Add<BoxCollider>(prefab).size = new Vector3(1280, 720, 1) / 72;
+		prefab.gameObject.tag = "UIMask";
 	}
 
 	// On blank art Find makes the children it looks for.

@@ -16,6 +16,17 @@ public class PveClickTests
 		Engine.Frame();
 	}
 
+	/// <summary>A swipe on the screen: pressed at <paramref name="from"/>, let go at <paramref name="to"/> the next frame.</summary>
+	internal static void Swipe(Vector3 from, Vector3 to)
+	{
+		Input.mousePosition = from;
+		Engine.KeyDown = KeyCode.Mouse0;
+		Engine.Frame();
+		Input.mousePosition = to;
+		Engine.KeyUp = KeyCode.Mouse0;
+		Engine.Frame();
+	}
+
 	/// <summary>The boss challenge; returns today's boss's model (its hit box).</summary>
 	static Transform OpenBosses(out BossFightMainView view, int exp = 0, params string[] replies)
 	{
@@ -95,7 +106,9 @@ public class PveClickTests
 	[Fact]
 	public void A_tap_on_a_hades_boss_shows_its_life_and_its_rank_lists_the_damage_on_it()
 	{
-		var icon = OpenHades();
+		// Row 2 open today (row 1 not): the map opens on row 2, and a swipe up-right on it steps back to row 1, whose boss the tap opens.
+		var icon = OpenHades(PvpTests.Term(null, "sgame/hades_invasion/get_info").Replace("[1,2,3,4,5,6,7]", "[]").Replace("[6,7]", "[1,2,3,4,5,6,7]"));
+		Swipe(new Vector3(300, 200), new Vector3(360, 500));
 		TapAt(icon.root.GetComponentInChildren<Camera>(), icon);
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HadesBossDescView>().Any(), 300));
 		var desc = BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HadesBossDescView>().Single();

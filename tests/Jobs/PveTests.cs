@@ -210,6 +210,8 @@ public class PveTests
 		TestGame.Click("LevelView", "next");
 		Assert.Equal(Lang.get("tips_cantOpenForLv"), Tip());
 		Assert.Empty(ActivityTests.Sent("/sgame/duplicate/fight"));
+		PveClickTests.Swipe(new Vector3(200, 200), new Vector3(500, 200)); // right on the chapter map: back to its large stage 1-2
+		Assert.Equal("1002", LevelModel.inst.CurrentLevelData.Id);
 		TestGame.Stop();
 	}
 

@@ -76,6 +76,8 @@ static class TestGame
 		ToolTipsManager.Instance = new ToolTipsManager();
 		// Nor the input locks whose timed unlock Clear() dropped.
 		((System.Collections.IDictionary)typeof(BaseView).GetField("LockUIFlagDic", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
+		// Nor the swipe handlers of the last run's screens.
+		foreach (string slip in new[] { "sLRSlip", "sUDSlip" }) typeof(GesturesSwipe).GetField(slip, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 	}
 
 	public static bool RunUntil(Func<bool> done, int maxFrames = 1800)
