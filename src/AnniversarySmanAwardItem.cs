@@ -86,7 +86,7 @@ public class AnniversarySmanAwardItem : BaseViewWidgets
 			// e.g. sid "50" with playerCount 50 or more.
 			bool check = this.mData.sid.ToInt() > AnniversarySnowmanModel.inst.playerCount;
 			if (check)
-				FunOpenManager.GetInstance().SetButtonState(this.mGetBtn, check);
+				FunOpenManager.GetInstance().SetButtonState(this.mGetBtn, check, false);
 			else
 				FunOpenManager.GetInstance().SetButtonState(this.mGetBtn, check, true);
 		}

@@ -177,6 +177,9 @@ public class ActivityTests2
 		Assert.True(TestGame.RunUntil(() => Text("devote", "Label", view) == "14" && BagModel.inst.GetItemBySid(item).count == 28));
 		Press("Btn", "rankBtn", view);
 		Assert.True(TestGame.Reads("My rank: 2") && TestGame.Reads("Rival"));
+		Press("Btn", "awardBtn", view);
+		Press("get(Clone)", "ScrollRect/View/2/get", view); // the 50 tier, beyond the 14 given: greyed, claims nothing
+		Assert.False(TestGame.RunUntil(() => Sent("/sgame/active_port/get_score_award").Length > 0, 60));
 		TestGame.Stop();
 	}
 
