@@ -38,6 +38,8 @@ public class ArenaMoreAwardInfoItem : BaseViewWidgets {
 			hasGet.gameObject.SetActive(false);
 			getButton.gameObject.SetActive(false);
 		} else {
+			noGet.gameObject.SetActive(false);
+			hasGet.gameObject.SetActive(false);
 			getButton.gameObject.SetActive(true);	
 		}
 
@@ -105,6 +107,8 @@ public class ArenaMoreAwardInfoItem : BaseViewWidgets {
         }
         else
         {
+            noGet.gameObject.SetActive(false);
+            hasGet.gameObject.SetActive(false);
             getButton.gameObject.SetActive(true);
         }
     }

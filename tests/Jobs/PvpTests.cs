@@ -318,6 +318,11 @@ public class PvpTests
 		Assert.True(TestGame.Reads("11~50")); // ArenaDailyRankConfig 5
 		EquipmentTests.Tap<ArenaHelpView>("ArenaMoreView", "btn_award");
 		Assert.Equal(10, BaseView.showViewDic["ArenaMoreView"].GetComponentInChildren<ArenaHelpView>().transform.Find("Content/panelContent/awardContent/grid").GetComponentsInChildren<CommonItem>().Length); // ArenaWeekRankConfig: 5 bands of 2
+		Press("ArenaMoreView", "Content/Back/Bottoms/BtnAward"); // the points rewards: row 1's 0 points reached, its claim alone shown
+		Assert.True(TestGame.RunUntil(() => At<Transform>("ArenaMoreView", "pointsGrid/1/getBtn")?.gameObject.activeSelf == true, 120));
+		Assert.Equal(new[] { false, false }, new[] { "hasGet", "noGet" }.Select(m => At<Transform>("ArenaMoreView", "pointsGrid/1/" + m).gameObject.activeSelf));
+		Press("ArenaMoreView", "pointsGrid/1/getBtn");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/arena_some/get_award") == "/sgame/arena_some/get_award {type: 1, id: 1}", 120));
 		Press("ArenaMoreView", "Content/Back/Bottoms/BtnStore"); // the shop, in place of the multi-arena; its exit comes back to it
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameStoreView") && !TestGame.Shown("ArenaMoreView"), 300));
 		TestGame.Click("GameStoreView", "exit");
