@@ -664,8 +664,7 @@ public class DiscountSevenDayActView : BaseViewWidgets
             }
             else if (goods.priceType.Equals("army_money"))
             {
-                // The army_money branch compares the price against CoinArenaMore, not coinSociaty.
-                if (goods.nowPrice > UserInfoModel.inst.CoinArenaMore)
+                if (goods.nowPrice > UserInfoModel.inst.CoinSociaty)
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("discountsevenday_armyNotEnough"), Vector3.zero);
                     return;

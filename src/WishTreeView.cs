@@ -79,9 +79,7 @@ public class WishTreeView : BaseView
             MyWish [i]= find<FUIButton>("Content/MyWish/Wishs/" + i);
         }
         
-        // Subscribed in Awake, not OnShow, so each time this view is created another handler is
-        // added; it calls RefreshView whenever WishTreeUpdate fires.
-        GlobalEvent.add(eEventName.WishTreeUpdate, (args)=>{   
+        AddEventListenerTarget(GlobalEvent.inst, eEventName.WishTreeUpdate, (args)=>{   
             RefreshView();
 		});
     }

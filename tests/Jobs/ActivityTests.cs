@@ -307,7 +307,12 @@ public class ActivityTests
 	[Fact]
 	public void Seven_day_discount_buys_a_pack_and_a_vip_pack_sends_to_recharge()
 	{
-		OpenTab("2013");
+		// A legion member (200 legion coins once the legion opens), a third pack priced in legion coins
+		GuildTests.OpenGuild(("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "3}],[{rmb,500}],\"\"}", "3}],[{rmb,500}],\"\"},{1,3,[{army_money,50,100},{times,1}],[{rmb,10}],\"\"}")));
+		TestGame.Click("SociatySystemView", "Close");
+		TestGame.Click("MainUIView", "Activity");
+		TestGame.Click("ActivityView", "2013");
+		TestGame.RunUntil(() => false, 30);
 		Assert.Equal("50", Text("1", "nowPrice/value"));
 		Assert.Equal("400", Text("2", "oldPrice/value"));
 		Press("1", "btn");
@@ -317,6 +322,10 @@ public class ActivityTests
 		Press("2", "btn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReChargeView")));
 		Assert.Single(Sent("/sgame/active_port/seven_day_discount_buy"));
+		TestGame.Click("ReChargeView", "CloseBtn");
+		Press("3", "btn"); // paid from the legion coins held
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.CoinSociaty == 150));
+		Assert.Contains("sid: 3", Sent("/sgame/active_port/seven_day_discount_buy").Last());
 		TestGame.Stop();
 	}
 

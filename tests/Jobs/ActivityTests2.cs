@@ -160,6 +160,15 @@ public class ActivityTests2
 		Press("Wishs", "1", V);
 		Assert.True(Tip("You have already claimed this reward."));
 		Assert.Single(Sent("/sgame/active_port/want_award"));
+		// Closed, then a wish of the third type is granted
+		TestGame.Click(V, "Close");
+		Assert.True(TestGame.RunUntil(() => Object.FindObjectOfType<WishTreeView>() == null));
+		string log = TestGame.Logged(() =>
+		{
+			TestGame.Server.Push("send_active_msg", "{\"1765600000\",{3,\"1001\",\"Alice\"}}", "sendMsgCmd", "\"send_active_msg\"");
+			Assert.True(TestGame.RunUntil(() => WishTreeModel.inst.WishState[2] == eWishState.get));
+		});
+		Assert.DoesNotContain("Exception", log);
 		TestGame.Stop();
 	}
 
