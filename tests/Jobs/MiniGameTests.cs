@@ -29,7 +29,7 @@ public class MiniGameTests
 	{
 		OpenArchery();
 		Assert.Equal("Best score: 350", Text("HighestScore", null, AR));
-		Assert.True(Says(AR, "Rank: 3", "RankLevel"));
+		Assert.True(Says(AR, "Rank: 2", "RankLevel"));
 		Press("SurplusTimes", null, AR);
 		Assert.Equal("x20", Text("Cost", "Cost", AR));
 		Press("BuyBtn", null, AR);
