@@ -1612,16 +1612,17 @@ public class ClothModel : BaseModel, IIconTips
                     {
                         //先将之前放入缓存的list进行清理 如果梦想钱不足以进阶则返回的数据应该是不进阶的数据
                         data.ClearChache();
+                        int lvGold = data.needGold;
                         while (true)
                         {
                             // The material list runs out before the level is reached, so the
-                            // result stops at the last completed level.
-                            if (itemIdList.Count <= 0) return data;
+                            // result stops at the last completed level, and its gold.
+                            if (itemIdList.Count <= 0) { data.needGold = lvGold; return data; }
                             tempItemData = BagModel.inst.GetItemBySid(itemIdList[0].ToString());
                             // Each material costs its needCoin in gold. Once the running total
                             // would pass the snapshot, simulation stops with what is already
                             // committed.
-                            if (tempItemData.baseData.needCoin + data.needGold > allGold) return data;//检查钱够不够
+                            if (tempItemData.baseData.needCoin + data.needGold > allGold) { data.needGold = lvGold; return data; }//检查钱够不够
                             data.needGold += tempItemData.baseData.needCoin;
 
                             data.AddToCache(tempItemData.sid, 1); //放入缓存的list

@@ -90,15 +90,15 @@ public class ClothTests
 	[Fact]
 	public void The_one_key_raise_feeds_the_part_the_ores_of_the_bag_and_shows_its_result()
 	{
-		// Parts as the game makes them, at quality 1 (white: ClothModel.OnSetClothPieceActiveComp); 45 ores of 100 exp reach level 10
-		// (level 11 takes 5500 exp), short of quality 1's evolution at 12.
-		Part(Garb(0, 1, 0, ",{2201,45}", EquipmentTests.Veteran()), 1);
+		// Parts as the game makes them, at quality 1 (white: ClothModel.OnSetClothPieceActiveComp); 45 of 48 ores of 100 exp reach level 10
+		// (level 11 takes 5500 exp), short of quality 1's evolution at 12: the 3 left are neither fed nor paid for.
+		Part(Garb(0, 1, 0, ",{2201,48}", EquipmentTests.Veteran()), 1);
 		EquipmentTests.Tap<ClothStrengthView>("HeroRoleView", "OneKeyBtn");
 		EquipmentTests.Tap<ClothAutoEvolutionView>("HeroRoleView", "oneKeyBtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ClothUpSucessView"), 300));
 		Assert.Equal(new[] { "/sgame/cloth/one_key_up_cloth_part {clothsid: 1101, sid: 110101, num: 1, propsid: \"2201,45,\"}" }, ActivityTests.Sent("/sgame/cloth/one_key_up_cloth_part"));
 		Assert.Equal(10, Piece("110101").currentLevel);
-		Assert.Null(BagModel.inst.GetItemBySid("2201"));
+		Assert.Equal(3, BagModel.inst.GetItemBySid("2201").count);
 		Assert.Equal(10000 - 4500, UserInfoModel.inst.Gold);
 		ClothUpSucessPropItem[] rows = null; // the result's first rows: the quality, then the level cap (quality 1's, StoleStrengthenConfig)
 		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["ClothUpSucessView"].GetComponentsInChildren<ClothUpSucessPropItem>(true)).Length >= 2, 60));
