@@ -909,6 +909,7 @@ public class LoginView : BaseView
                 if (UI_Username.value.Length <= 0)
                 {
                     GlobalEvent.dispatch(eEventName.MessageBoxShow, new MessageBoxInfo { btns = "Sure", content = Lang.get("tips_accountNotNull"), title = "" });
+                    UI_Play.isEnabled = true;
                 }
                 else if (((UILabel)UI_ServerName).text == "")
                 {

@@ -1,3 +1,4 @@
+using System.Linq;
 using Xunit;
 
 public class LoginTests
@@ -36,6 +37,25 @@ public class LoginTests
 		TestGame.RunUntil(() => false, 60);
 		Assert.False(TestGame.Shown("MainUIView"));
 		Assert.True(TestGame.Shown("LoginView"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_first_start_without_an_account_asks_for_one_and_plays_once_it_is_typed()
+	{
+		TestGame.Start();
+		TestGame.Click("LoginView", "choose");
+		UIToggle page = null;
+		Assert.True(TestGame.RunUntil(() => (page = BaseView.showViewDic["LoginView"].GetComponentsInChildren<UIToggle>().FirstOrDefault(t => t.name == "1")) != null));
+		UICamera.Click(page.gameObject);
+		TestGame.Click("LoginView", "[0]Local_Int");
+		TestGame.Click("LoginView", "Play");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.Equal("Please enter your account.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+		TestGame.Click("MessageBoxView", "Btn0");
+		BaseView.showViewDic["LoginView"].GetComponentInChildren<UIInput>().value = "newbie";
+		TestGame.Click("LoginView", "Play"); // pressable again
+		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Contains("/sgame/user_login {userid: \"newbie\", login_type: 0, Languageid: \"EN\"}")));
 		TestGame.Stop();
 	}
 }
