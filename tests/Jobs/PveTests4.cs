@@ -288,8 +288,8 @@ public class PveTests4
 		BattleSystem.BattleRole[] heroes = BattleSceneManager.inst.Scene.RolesDic[0].Values.Where(r => r.Data.Sid != "1000001").ToArray();
 		Assert.True(TestGame.RunUntil(() => heroes[0].IsDeath, 300) && !heroes[1].IsDeath);
 		FUIButton shield = TestGame.Find<Transform>("BattleView", "900002").Find("icon").GetComponent<FUIButton>();
-		TestGame.Press(shield);
-		TestGame.Press(shield); // at once again: its cooldown refuses it
+		// Tapped, then at once again (its cooldown refuses it); the goddess's skill plays and throws nothing.
+		Assert.DoesNotContain("Exception", TestGame.Logged(() => { TestGame.Press(shield); TestGame.Press(shield); TestGame.RunUntil(() => false, 1); }));
 		Assert.Single(BattleSceneManager.inst.Scene.CmdRecordsList, c => c.CmdDataItem.Args == "900002");
 		int def = (int)BattleSystem.BattleRoleDef.eRoleProp.DEF;
 		Assert.True(heroes[1].Data[def] > heroes[1].Data.InitProps[def]); // the standing hero shielded
