@@ -209,6 +209,7 @@ static class Art
 					"RecycleView/Content/Center/Rebirth/RebirthCard/Enabled/Stars/0", "CardLotteryView/AwardCardShow/card/Enabled/Stars/0");
 			} },
 		{ "UI/RoleEquipCard/CardDetailView", p => Children(p, "Stars/0") },
+		{ "UI/HOFView", p => Indexed(p, "Card/Cards/", 5) }, // a ranked player's card page: his five card slots
 		{ "UI/HandBook/ChildViews/HandBookCompose", p => { ComposeCard(p.Find("Item"), "ParentCard"); ComposeCard(p.Find("Item/ChildCards"), "0"); ComposeCard(p.Find("Item/ChildCards"), "1"); } }, // the handbook's recipe: its card and the two it takes
 		{ "UI/LimitorceSummonView", p => Children(p, "Content/Card/0/cardItem/Enabled/Stars/0", "AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0") },
 		{ "UI/LuckSummonView", p => Children(p, "card/Content/Card/0/cardItem/Enabled/Stars/0", "card/AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0",

@@ -1210,6 +1210,7 @@ public class HandBookView : BaseView
 					// indices below curPageCount receive data.
 					if (i < curPageCount)
 					{
+						obj.SetActive(true);
 						if (item == null)
 							item = obj.AddComponent<ClothItem>();
 

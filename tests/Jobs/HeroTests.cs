@@ -589,6 +589,10 @@ public class HeroTests
 		TestGame.Click("HOFView", "right");
 		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("HOFView", "Content/roleName/Label") == "Orion.Arlen", 120));
 		Assert.EndsWith("hero_sid: 101}", Sent("/sgame/cross_hero_rank/get_rank"));
+		var hof = BaseView.showViewDic["HOFView"]; // the best player's hero, then his cards: none, no card power
+		PressIn(hof, "Content/Show/roles/1/Btn");
+		PressIn(hof, "Content/RoleDetails/Btn");
+		Assert.True(TestGame.RunUntil(() => hof.GetComponentInChildren<HOFCardView>()?.UI_FightValue.text == "0", 60));
 		TestGame.Click("HOFView", "helpBtn"); // the rules: HOFConfig's rows
 		Assert.True(TestGame.Reads("The hall of fame ranks the players by the power of each hero."));
 		TestGame.Stop();
@@ -741,6 +745,7 @@ public class HeroTests
 		TestGame.Click("HandBookView", "clothButton"); // the garb tab: its "all" tab and the count of garbs made
 		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("HandBookView", "Content/clothPanel/clothOwnCount") == "All garbs: " + ClothModel.Inst.GetAllFinishedStole().Count
 			&& EquipmentTests.Label("HandBookView", "Content/clothPanel/tabs/Scroll/Grid/0/Label") == "All", 60));
+		Assert.Equal(HandBookModel.s_instance.GetTheTypeStoleConfigs(0).Count, BaseView.showViewDic["HandBookView"].GetComponentsInChildren<ClothItem>().Length); // each garb shown on the first visit
 		// The compose tab: each recipe's card and the cards it takes, with the cards held (Flame 3, Frost 1); left on it, the handbook reopens on it
 		for (int open = 0; open < 2; open++)
 		{
