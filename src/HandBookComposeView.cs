@@ -9,7 +9,6 @@ using UnityEngine;
 public class HandBookComposeView : BaseViewWidgets
 {
     private int mCurPageIndex = 0;
-    private int mCurPageTotal = 0;
 
     public UIGrid UI_Root;
     public GameObject UI_Template;
@@ -47,7 +46,7 @@ public class HandBookComposeView : BaseViewWidgets
     /// <param name="go"></param>
     private void OnClickPageRight(GameObject go)
     {
-        if (mCurPageTotal <= (mCurPageIndex + 1) * 8)
+        if (allCompose.Count <= (mCurPageIndex + 1) * 8)
             return;
 
         mCurPageIndex++;
@@ -69,8 +68,8 @@ public class HandBookComposeView : BaseViewWidgets
     private void UpdateComposes()
     {
         GameUtils.TransfClearChilds(UI_Root.transform);
-        mCurPageTotal = allCompose.Count;
-        for (int i = mCurPageIndex * 8; i < mCurPageTotal && i < (mCurPageIndex + 1) * 8; i++)
+        int total = allCompose.Count;
+        for (int i = mCurPageIndex * 8; i < total && i < (mCurPageIndex + 1) * 8; i++)
         {
             RoleEquipCardItemCfg cfg = allCompose[i];
             GameObject go = GameUtils.AddChild(UI_Template, UI_Root.transform);
@@ -87,9 +86,9 @@ public class HandBookComposeView : BaseViewWidgets
         }
         UI_Root.Reposition();
 
-        UI_PageLabel.text = (mCurPageIndex + 1) + "/" + ((mCurPageTotal % 8 == 0) ? mCurPageTotal / 8 : mCurPageTotal / 8 + 1);
+        UI_PageLabel.text = (mCurPageIndex + 1) + "/" + ((total % 8 == 0) ? total / 8 : total / 8 + 1);
         UI_LeftBtn.gameObject.SetActive(mCurPageIndex > 0);
-        UI_RightBtn.gameObject.SetActive((mCurPageIndex + 1) * 8 < mCurPageTotal);
+        UI_RightBtn.gameObject.SetActive((mCurPageIndex + 1) * 8 < total);
     }
 
     /// <summary>
