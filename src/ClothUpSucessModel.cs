@@ -28,7 +28,7 @@ public class ClothUpSucessModel : BaseModel
 
 	/// <summary>
 	/// Works out the stats as they were before the upgrade by stepping one field back from the
-	/// piece's new values. Any other Type returns null.
+	/// piece's new values, or for Type 2 from the old piece. Any other Type returns null.
 	/// </summary>
 	public Dictionary<string, double> GetCurrentProp()
 	{
@@ -43,9 +43,8 @@ public class ClothUpSucessModel : BaseModel
 		}
 		else if (Type == 2)
 		{
-			// For the auto stage case, the quality is stepped back by StageAutoQuaily rather than
-			// by 1.
-			result = StolePiece.GetAddProperty(-1, StolePiece.quality - ClothModel.Inst.StageAutoQuaily, -1);
+			// For the auto stage case, the part as it was before the raise (its level and quality).
+			result = OldPiece.GetAddProperty(-1, -1, -1);
 		}
 		return result;
 	}

@@ -1350,6 +1350,9 @@ public class HandBookView : BaseView
 			case eHandBookType.Compose:
 				m_TittleLabel.setText(Lang.get("HandBookView_compose"));
 				break;
+			case eHandBookType.RoleEquipCard:
+				m_TittleLabel.setText(Lang.get("HandBookView_roleEquipCard"));
+				break;
 			default:
 				break;
 		}

@@ -100,10 +100,11 @@ public class ClothTests
 		Assert.Equal(10, Piece("110101").currentLevel);
 		Assert.Equal(3, BagModel.inst.GetItemBySid("2201").count);
 		Assert.Equal(10000 - 4500, UserInfoModel.inst.Gold);
-		ClothUpSucessPropItem[] rows = null; // the result's first rows: the quality, then the level cap (quality 1's, StoleStrengthenConfig)
-		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["ClothUpSucessView"].GetComponentsInChildren<ClothUpSucessPropItem>(true)).Length >= 2, 60));
-		Assert.Equal(new[] { "Label1=Quality：", "Label1V=[FFFFFF]White[-]", "Label2=[FFFFFF]White[-]", "Label1=Level cap：", "Label1V=Lv.12", "Label2=Lv.12" },
-			rows.Take(2).SelectMany(r => r.GetComponentsInChildren<UILabel>(true)).Select(l => l.name + "=" + l.text));
+		ClothUpSucessPropItem[] rows = null; // the result's rows: the quality, the level cap (quality 1's, StoleStrengthenConfig), then HP before and after,
+		// the part's at level 1 and at level 10 (100 and 80 a level above 1)
+		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["ClothUpSucessView"].GetComponentsInChildren<ClothUpSucessPropItem>(true)).Length >= 3, 60));
+		Assert.Equal(new[] { "Label1=Quality：", "Label1V=[FFFFFF]White[-]", "Label2=[FFFFFF]White[-]", "Label1=Level cap：", "Label1V=Lv.12", "Label2=Lv.12", "Label1=HP:", "Label1V=+100", "Label2=+820" },
+			rows.Take(3).SelectMany(r => r.GetComponentsInChildren<UILabel>(true)).Select(l => l.name + "=" + l.text));
 		EquipmentTests.Tap<ClothUpStageSucessView>("ClothUpSucessView", "Btn"); // the result's rows shown one by one, then its button
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("ClothUpSucessView"), 300));
 		TestGame.Stop();

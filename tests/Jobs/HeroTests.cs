@@ -803,6 +803,7 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => (cards = BaseView.showViewDic["HandBookView"].GetComponentInChildren<HandBookRoleEquipCardView>()) != null
 			&& cards.transform.Find("Root").childCount == 3, 120));
 		Assert.Equal(new[] { "Flame Card", "Frost Card", "Storm Card" }, cards.transform.Find("Root").Cast<Transform>().Select(c => Label(c, "Name")));
+		Assert.Equal(Lang.get("HandBookView_roleEquipCard"), EquipmentTests.Label("HandBookView", "Content/backGround/TittleLabel")); // its own title, not the story tab's
 		// Back to the city, the handbook's list: Eldric's, Fenna's and Aster's pages show their bond lines (RoleJiBanConfig) as Arlen's does
 		TestGame.Click("HandBookView", "Return");
 		TestGame.Click("HeroRoleView", "BackBtn");
