@@ -371,7 +371,7 @@ public class LimitorceSummonView : BaseView
             {
                 FUIProgress.TextTemplate = "{V}%/{MaxV}% ";
                 FUIProgress.SetMaxValue(100f);
-                FUIProgress.SetValue(100 / no * (i + 1));
+                FUIProgress.SetValue(100f * (i + 1) / no);
             }
         }
     }

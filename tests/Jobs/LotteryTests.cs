@@ -347,10 +347,10 @@ public class LotteryTests
 		TestGame.Stop();
 	}
 
-	/// <summary>Logs in and opens the time-limited treasure summon from the main city; its draw reply.</summary>
+	/// <summary>Logs in and opens the time-limited treasure summon from the main city.</summary>
 	static void OpenTimeSpecia()
 	{
-		ActivityTests.OpenFromCity("TimeSpeciaLottery", "TimeLimitSpeciaView", ActivityTests.Replies("/sgame/active_port/lucky_draw", "{40,0,[{role_money,5000}],[]}"));
+		ActivityTests.OpenFromCity("TimeSpeciaLottery", "TimeLimitSpeciaView");
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitSpeciaView", "rank")?.text == "2", 600));
 	}
 
@@ -370,6 +370,9 @@ public class LotteryTests
 		Assert.Equal("Free draws: 0", ActivityTests.Text("oneLottery", "freeCount", "TimeLimitSpeciaView"));
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("oneLottery", "costResouce/cost", "TimeLimitSpeciaView") == "[ffffff]x220[-]", 60)); // the next draw's price, no longer "Free"
 		Assert.Equal(500, UserInfoModel.inst.RMB);
+		TestGame.Click("TimeLimitSpeciaView", "AgainBtn"); // the draw's result shown: a single again, paid
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 280));
+		Assert.Equal(2, ActivityTests.Sent("/sgame/active_port/lucky_draw").Length);
 		TestGame.Stop();
 	}
 
@@ -579,10 +582,10 @@ public class LotteryTests
 	[Fact]
 	public void Limited_card_summon_draws_free_and_shows_the_new_points()
 	{
-		ActivityTests.OpenFromCity("LimitorceSummon", Cards2, ActivityTests.Replies("/sgame/active_port/get_actives", // 50 points: the first of two boxes
-			ActivityTests.Changed("/sgame/active_port/get_actives", "\"20\",1},{1,30,0,[]}}", "\"20\",1},{1,50,0,[]}}")));
+		ActivityTests.OpenFromCity("LimitorceSummon", Cards2, ActivityTests.Replies("/sgame/active_port/get_actives", // 50 points: two of three boxes
+			ActivityTests.Changed("/sgame/active_port/get_actives", "[{50,[{rmb,50}]},{100,[{rmb,100}]}],\"20\",1},{1,30,0,[]}}", "[{20,[{rmb,20}]},{50,[{rmb,50}]},{100,[{rmb,100}]}],\"20\",1},{1,50,0,[]}}")));
 		Assert.True(TestGame.RunUntil(() => LimitorceSummonModel.Inst.mRank == 2));
-		Assert.Equal("50%/100% ", ActivityTests.Text("barPoint", "progressbarBG", Cards2));
+		Assert.Equal("66.67%/100% ", ActivityTests.Text("barPoint", "progressbarBG", Cards2));
 		TestGame.Click(Cards2, "OneBtn");
 		Assert.True(TestGame.RunUntil(() => LimitorceSummonModel.Inst.mIntegral == 40));
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("LotteryRewardContent", "tips", Cards2) == "Bonus item x1 added to your bag"));
