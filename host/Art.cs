@@ -116,7 +116,7 @@ static class Art
 		{ "UI/Relic/PointInfo", p => Add<InspectorPlayUIEffect>(p, "Content/Finding").DestoryTime = 2 }, // the explore's finding effect: its event shows once it has played, the centre's answer in
 		{ "UI/ServerWarView", p => // the chat: a scroll view and a toggle (its third child the unread mark) a channel (GFChatType), the first lit; the row templates
 			{
-				Tabs(p, "chat/Content/", 5, 34, "0", "1", "2");
+				Tabs(p, "chat/Content/", 3, 34, "0", "1", "2");
 				Children(p, "chat/Content/prefabGroup/0/0", "chat/Content/prefabGroup/0/1", "chat/Content/prefabGroup/1/0", "chat/Content/prefabGroup/1/1"); // a row: another's message, then mine
 				Children(p, "Root/BackGround/CityRoot/1", "Root/BackGround/CityRoot/5", "Root/BackGround/CityRoot/6", "Root/BackGround/CityRoot/7"); // the map's city slots, each named by its ServerWarCityConfig row
 			} },
@@ -209,7 +209,9 @@ static class Art
 					"RecycleView/Content/Center/Rebirth/RebirthCard/Enabled/Stars/0", "CardLotteryView/AwardCardShow/card/Enabled/Stars/0");
 			} },
 		{ "UI/RoleEquipCard/CardDetailView", p => Children(p, "Stars/0") },
-		{ "UI/HOFView", p => Indexed(p, "Card/Cards/", 5) }, // a ranked player's card page: his five card slots
+		{ "UI/HOFView", p => { for (int i = 0; i < 5; i++) Children(p, "Card/Cards/" + i + "/Enabled/Stars/0"); // a ranked player's card page: his five card slots, each with its star template,
+			Add<UISprite>(p, "Card/Props/Detail").flip = UIBasicSprite.Flip.Vertically; // its bonus panel's arrow, flipped as the panel starts folded
+			StagePlus(p, "Content/RoleDetails/icon"); } }, // the details' hero stage marks, drawn again on each press
 		{ "UI/HandBook/ChildViews/HandBookCompose", p => { ComposeCard(p.Find("Item"), "ParentCard"); ComposeCard(p.Find("Item/ChildCards"), "0"); ComposeCard(p.Find("Item/ChildCards"), "1"); } }, // the handbook's recipe: its card and the two it takes
 		{ "UI/LimitorceSummonView", p => Children(p, "Content/Card/0/cardItem/Enabled/Stars/0", "AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0") },
 		{ "UI/LuckSummonView", p => Children(p, "card/Content/Card/0/cardItem/Enabled/Stars/0", "card/AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Stars/0",
@@ -227,18 +229,22 @@ static class Art
 				foreach (string part in new[] { "BossInfo", "BossInfo/DiffItem", "BossInfo/DiffItem/Item" }) // the boss's page, its difficulties, their awards
 					Add<ViewInfoWidgets>(p, part).ViewType = eViewType.EventView;
 				Children(p, "BossInfo/DiffItem/DiffInfo/Diff/Num1", "BossInfo/DiffItem/DiffInfo/Diff/Num2"); // a difficulty's number marks
-				p.Find("Boss3DView").localPosition = new Vector3(0, 1000, 0); // the rendered boss view, apart from the screen's parts (its camera's ray meets only the bosses)
+				// The bosses stand about the screen's origin, where a swipe's tweens (in world space) move them; their camera before the
+				// screen's parts, so that its ray meets only the bosses behind.
+				p.Find("Boss3DView/RoleCamera").localPosition = new Vector3(0, 0, 1);
 				for (int i = 1; i <= 7; i++) p.Find("Boss3DView/StandPosRoot/Boss" + i).localPosition = new Vector3(i * 2 - 8, 0, 5);
+				Add<BoxCollider>(p, "RoleTex").size = new Vector3(1280, 720, 1) / 72; // the bosses' screen-sized render texture: its hit box, where a tap or a swipe on them starts
 			} },
 		{ "UI/RollingTipsView", p => Add<ViewInfo>(p, "Qpanel/Content/RollingTipsLabel").ViewType = eViewType.EventView },
 		{ "UI/Common/Resource", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView }, // an award's icon (CommonItem), as are the three below
 		{ "UI/Common/Item", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView },
 		{ "UI/Common/Role", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView },
 		{ "UI/Common/EXP", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView },
-		// The stages' and the Hades invasion's screens: over the whole screen a hit box tagged "UIMask", which a press that no
-		// button takes meets: it goes on to the map behind, and a swipe on it steps the map.
+		// The stages', the Hades invasion's and the legion boss's screens: over the whole screen a hit box tagged "UIMask", which
+		// a press that no button takes meets: it goes on to the map behind (the stages', Hades'), and a swipe on it steps the map.
 		{ "UI/LevelView", p => Mask(p) },
 		{ "UI/HadesInvasionView", p => Mask(p) },
+		{ "UI/ArmyBossView", p => Mask(p) },
 		{ "UI/HadesInvasionView/HadesLevel", p =>
 			{
 				Add<Camera>(p, "Camera");
@@ -247,6 +253,10 @@ static class Art
 					p.Find("Src/Boss/1_" + pos).localPosition = new Vector3(pos == 1 ? -2 : 2, 0, 5);
 					p.Find("Src/Boss/1_" + pos + "/icon").gameObject.layer = 10;
 				}
+				p.Find("Src/Boss/2_1").localPosition = new Vector3(0, 10, 5); // row 2's boss, a row above
+				// The row moves' states ("1".."5" on to a row, "21".."54" back), each a clip whose end calls OnEndOver.
+				Add<Animator>(p).runtimeAnimatorController = new RuntimeAnimatorController
+					{ animationClips = Array.ConvertAll(new[] { "1", "2", "3", "4", "5", "21", "32", "43", "54" }, name => Clip(name, 0.5f, "OnEndOver")) };
 			} },
 		// The cloud transition's clips: "close" and "open", each with one event at its end that calls OnCloudOver with its name.
 		{ "UI/CloudView", p => { Animation cloud = Add<Animation>(p); foreach (string name in new[] { "close", "open" }) cloud.AddClip(Clip(name, 0.5f, "OnCloudOver"), name); } },

@@ -167,6 +167,7 @@ public class ArmyBossView : BaseView
         RefreshUI();
 		SetTime();
 		SetTimeout.add(1f, SetTime);
+		GesturesSwipe.onLRSlip += OnFingerSwipe;
 	}
 
 	private void SetTime()
@@ -1027,8 +1028,7 @@ public class ArmyBossView : BaseView
     protected override void OnClose()
     {
         base.OnClose();
-        // The swipe handler is removed here but never added in the code shown, so swiping only
-        // works if something else subscribes it.
+        // Removes the swipe handler added in OnShow.
         GesturesSwipe.onLRSlip -= OnFingerSwipe;
     }
 

@@ -752,7 +752,15 @@ public static class FeedbackCmd
         BattlefieldReport,
         Battleground,
         Guild,
+    }
+
+    /// <summary>
+    ///  战报类型: a war report's kind, as the war's logs number it (GFChatConfig id)
+    /// </summary>
+    public enum GFReportType
+    {
         Capture,
+        BattlefieldReport,
         BufferCapture,
     }
 

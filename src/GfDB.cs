@@ -58,14 +58,14 @@ public class GfChatData
         GFChatConfig config = GameConfig.get<GFChatConfig>(type.ToString());
         switch (type)
         {
-            case (int)GFChatType.Capture:
+            case (int)GFReportType.Capture:
                 // Capture also needs cityID to be a valid stronghold id.
                 chatStr = string.Format(config.format, guild, (name), GameConfig.get<StrongholdsConfig>(cityID).name);
                 break;
-            case (int)GFChatType.BattlefieldReport:
+            case (int)GFReportType.BattlefieldReport:
                 chatStr = string.Format(config.format, guild, (name), winStr);
                 break;
-            case (int)GFChatType.BufferCapture:
+            case (int)GFReportType.BufferCapture:
                 chatStr = config.format;
                 break;
         }

@@ -258,6 +258,7 @@ public class LapaActivityView : BaseView
                     // Any spin rewards still waiting to be shown are added to the player before
                     // the screen closes.
                     ItemUtils.AddAwards(LapaActivityModel.Inst.LotteryAward);
+                    LapaActivityModel.Inst.LotteryAward.Clear();
                     CloseAndDispatchFullView();
                 }
             });

@@ -138,7 +138,7 @@ public class ChatModel : BaseModel, IIconTips
         if (tip == null) return;
         // Each list its own entry: a list disposes the entry it drops at its cap.
         foreach (ChatData list in new[] { ChatWorld, ChatSystem })
-            list.AddUserToList(new ChatBaseData { time = tip.time, chatContent = tip.tipstr, chatType = tip.type, isLook = true });
+            list.AddUserToList(new ChatBaseData { time = tip.time, sendTime = Utils.FormatDateTime(Utils.UnixTimeToDateTime(tip.time)), chatContent = tip.tipstr, chatType = tip.type, isLook = true });
     }
 
     static readonly Regex sFaceCode = new Regex("#(\\d{1,2})");

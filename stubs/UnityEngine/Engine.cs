@@ -15,7 +15,7 @@ namespace UnityEngine
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        static readonly List<Animation> animations = new List<Animation>();   // those playing a clip (Animation.Play)
+        static readonly List<Behaviour> animations = new List<Behaviour>();   // those playing a clip (Animation.Play, Animator.Play)
         static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<(Type, string, int), MethodInfo> methodCache = new Dictionary<(Type, string, int), MethodInfo>();
         [ThreadStatic] internal static GameObject constructingOwner;
@@ -92,7 +92,7 @@ namespace UnityEngine
             foreach (var co in coroutines.ToArray())
                 if (!co.done && !co.endOfFrame && Ready(co)) Step(co);
             foreach (var a in animations.ToArray())
-                if (a.destroyed || a.isActiveAndEnabled && !a.Advance()) animations.Remove(a);
+                if (a.destroyed || a.isActiveAndEnabled && !(a is Animation an ? an.Advance() : ((Animator)a).Advance())) animations.Remove(a);
             foreach (var mb in frameBehaviours)
                 if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
             KeyDown = KeyUp = KeyCode.None;
@@ -103,7 +103,7 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done);
             ProcessDestroyQueue();
         }
-        internal static void Play(Animation a) { if (!animations.Contains(a)) animations.Add(a); }
+        internal static void Play(Behaviour a) { if (!animations.Contains(a)) animations.Add(a); }
         public static void RunFrames(int n, float deltaTime = 1f / 30f) { for (int i = 0; i < n; i++) Frame(deltaTime); }
         public static bool RunUntil(Func<bool> cond, int maxFrames, float deltaTime = 1f / 30f)
         {

@@ -497,17 +497,47 @@ namespace UnityEngine
         public AnimationClip clip { get; internal set; }
         public float weight { get; internal set; }
     }
-    public class RuntimeAnimatorController : Object { }
+    public class RuntimeAnimatorController : Object
+    {
+        // Its states' clips, each named as its state (the host gives a prefab's controller its clips).
+        public AnimationClip[] animationClips { get; set; } = new AnimationClip[0];
+    }
     public class Animator : Behaviour
     {
         [SerializeField] float _speed = 1f;
         [SerializeField] string _state;
+        AnimationClip _clip; // the state's clip that plays, and how far
+        float _time;
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public float speed { get => _speed; set => _speed = value; }
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
-        public void Play(string stateName) => _state = stateName;
-        public void Play(string stateName, int layer) => _state = stateName;
-        public void Play(string stateName, int layer, float normalizedTime) => _state = stateName;
+        public void Play(string stateName) => Play(stateName, -1, 0f);
+        public void Play(string stateName, int layer) => Play(stateName, layer, 0f);
+        // The state's clip (the controller's of its name), if it has one, plays from its start as Animation.Play's does.
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            _state = stateName;
+            _clip = runtimeAnimatorController == null ? null : Array.Find(runtimeAnimatorController.animationClips, c => c.name == stateName);
+            _time = 0;
+            if (_clip != null) Engine.Play(this);
+        }
+        // A frame: the clip's time moves on by Time.deltaTime x speed, sending the events it passes (SendMessage); it stops at
+        // its end unless it loops. False: none plays.
+        internal bool Advance()
+        {
+            if (_clip == null) return false;
+            AnimationClip clip = _clip;
+            float from = _time;
+            _time += Time.deltaTime * _speed;
+            foreach (var e in clip.events)
+                if (e.time <= _time && (e.time > from || from == 0 && _time > 0)) SendMessage(e.functionName, e.stringParameter);
+            if (_clip == clip && _time >= clip.length)
+            {
+                if (clip.wrapMode == WrapMode.Loop && clip.length > 0) _time %= clip.length;
+                else _clip = null;
+            }
+            return _clip != null;
+        }
         public void CrossFade(string stateName, float t) => _state = stateName;
         public void StopPlayback() { }
         public void Update(float deltaTime) { }

@@ -143,6 +143,11 @@ public class GuildFightTests
 		Assert.Single(ActivityTests.Sent("/sgame/army_fight_port/go_into_fight"));
 		Assert.Equal(GFStateType.makeWar, GuildFightModel.inst.applyData.state);
 		Assert.Equal("1200", GuildTests.Label(BaseView.showViewDic["GuildFightMainView"], "tittle/left/pointDes/point").text);
+		// The chat's report tab: get_log's three kinds in their GFChatConfig lines
+		TestGame.Click("GuildFightMainView", "chat");
+		Assert.True(TestGame.RunUntil(() => Widget<GuildFightChatView>()?.transform.Find("Content/panelGroup/0").GetComponentsInChildren<CrystalChatItem>().Length == 3, 300));
+		Assert.Equal(new[] { "Knights: Tester took Iron Pass.", "Ravens: Kor won a battle. 3", "The legion war has begun." }, Widget<GuildFightChatView>()
+			.transform.Find("Content/panelGroup/0").GetComponentsInChildren<CrystalChatItem>().Select(r => GuildTests.Label(r, "talk").text).OrderBy(t => t));
 		// The awards' damage tab: its rank bands (GFHurtAwardConfig)
 		TestGame.Click("GuildFightMainView", "awardBtn");
 		FUIButton hurt = null;

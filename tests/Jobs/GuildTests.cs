@@ -348,8 +348,15 @@ public class GuildTests
 	public void The_legion_boss_opens_at_legion_level_3_with_its_fights_and_damage_ranking()
 	{
 		OpenActivity<ArmyBossView>("2", ("/sgame/army/get_army_info", MyLegion.Replace(",1500,", ",3500,")),
-			("/sgame/army_boss_port/get_info", "{2,0,\"Knights\",\"1\",1500,0,0,\"\",\"\",0,0,0,30000,0,[{1,100}],[],[],[],[],3,[]}")); // 30000 damage in all
+			("/sgame/army_boss_port/get_info", "{2,0,\"Knights\",\"1\",1500,0,0,\"\",\"\",0,0,0,30000,0,[{1,100}],[],[],[],[],3,[]}"), // 30000 damage in all
+			("/sgame/army_boss_port/get_time_info", "{1765700000,[{1,\"104\"},{2,\"104\"}]}")); // two bosses, the first not yet killed
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ArmyBossView", "remainCount")?.text == "Fights left: 2"));
+		// A swipe right on the screen steps to the next boss, as the right arrow does: its row shows beside the first's.
+		Transform rows = TestGame.Find<Transform>("ArmyBossView", "RoleUI");
+		string[] BossRows() => rows.Cast<Transform>().Where(r => r.gameObject.activeSelf).Select(r => r.name).ToArray();
+		Assert.True(TestGame.RunUntil(() => BossRows().SequenceEqual(new[] { "1" }), 300));
+		PveClickTests.Swipe(new Vector3(400, 360), new Vector3(800, 360));
+		Assert.True(TestGame.RunUntil(() => BossRows().SequenceEqual(new[] { "2", "1" }), 300));
 		// Both damage awards reached (ArmyBossHurtAwardConfig: 20 coins; 50 coins and 2000 gold), claimed at once: their sum.
 		TestGame.Click("ArmyBossView", "awardExplain");
 		ArmyBossHurtAward hurt = null;

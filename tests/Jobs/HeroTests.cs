@@ -572,27 +572,40 @@ public class HeroTests
 	{
 		OpenHero("Dalia", Player("", "\"101\",5,1500", "\"104\",5,1500"));
 		TestGame.Click("HeroRoleView", "HOF");
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HOFView") && TestGame.Find<FUILabel>("HOFView", "name")?.text == "Orion", 120));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HOFView") && EquipmentTests.Label("HOFView", "Content/Show/roles/1/name") == "Orion", 120));
 	}
 
 	[Fact]
 	public void Hall_of_fame_opened_from_the_city_lists_its_first_heros_best_players_and_pages_to_the_next_hero()
 	{
-		TestGame.StartAsReturningPlayer();
+		string replies = TestGame.Replies(), rank = Path.Combine(replies, "sgame/cross_hero_rank/get_rank.txt"); // Orion holds a 2-star Flame Card
+		File.WriteAllText(rank, File.ReadAllText(rank).Replace("\"30\",0,[]}", "\"30\",0,{0,[{1,\"3001\",\"c1\",0,2}]}}"));
+		TestGame.StartAsReturningPlayer(replies);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
 		TestGame.Click("MainUIView", "secend");
 		TestGame.Click("MainUIView", "HOF");
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HOFView") && TestGame.Find<FUILabel>("HOFView", "name")?.text == "Orion", 120));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HOFView") && EquipmentTests.Label("HOFView", "Content/Show/roles/1/name") == "Orion", 120));
 		Assert.Equal("/sgame/cross_hero_rank/get_rank {type: 0, hero_sid: 1000}", Sent("/sgame/cross_hero_rank/get_rank"));
 		Assert.Equal(2, HOFModel.inst.roleName.Count);
 		Assert.Equal("Polaris.Aster", EquipmentTests.Label("HOFView", "Content/roleName/Label")); // the reply's hero, as asked
 		TestGame.Click("HOFView", "right");
 		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("HOFView", "Content/roleName/Label") == "Orion.Arlen", 120));
 		Assert.EndsWith("hero_sid: 101}", Sent("/sgame/cross_hero_rank/get_rank"));
-		var hof = BaseView.showViewDic["HOFView"]; // the best player's hero, then his cards: none, no card power
+		var hof = BaseView.showViewDic["HOFView"]; // the best player's hero (stage 2: no stage pluses), closed and opened again, then his card
 		PressIn(hof, "Content/Show/roles/1/Btn");
+		Assert.DoesNotContain(hof.transform.Find("Content/RoleDetails/icon/StagePlus").Cast<Transform>(), m => m.gameObject.activeSelf);
+		UICamera.Click(hof.transform.Find("Content/RoleDetails/mask").gameObject);
+		Assert.False(hof.transform.Find("Content/RoleDetails").gameObject.activeSelf);
+		PressIn(hof, "Content/Show/roles/1/Btn");
+		Assert.True(hof.transform.Find("Content/RoleDetails").gameObject.activeSelf);
 		PressIn(hof, "Content/RoleDetails/Btn");
-		Assert.True(TestGame.RunUntil(() => hof.GetComponentInChildren<HOFCardView>()?.UI_FightValue.text == "0", 60));
+		HOFCardView cards = null;
+		Assert.True(TestGame.RunUntil(() => (cards = hof.GetComponentInChildren<HOFCardView>())?.UI_FightValue.text == "320", 60)); // 200 + ATK 40 x 2 + HP 200 x 0.2
+		Assert.Equal(2, cards.UI_Cards.Find("0/Enabled/Stars").childCount);
+		PressIn(cards.UI_PropDetail);
+		Assert.Equal("\n+ 40\n+ 200", cards.UI_PropValues.text);
+		PressIn(cards.UI_Close);
+		Assert.True(TestGame.RunUntil(() => hof.GetComponentInChildren<HOFCardView>() == null, 60));
 		TestGame.Click("HOFView", "helpBtn"); // the rules: HOFConfig's rows
 		Assert.True(TestGame.Reads("The hall of fame ranks the players by the power of each hero."));
 		TestGame.Stop();

@@ -276,17 +276,26 @@ public class MiniGameTests
 		Press("playBtn", null, LA);
 		Assert.True(Tip("You have no Lucky Coin."));
 		Assert.Empty(Sent("/sgame/active_port/active_lucky_fruit"));
-		TestGame.Stop();
-		// Ending 30 s after the login (get_time): the time-over box once the clock gets there; Back credits a spin's award, its popup open, once
-		OpenFromCity("LapaGame", LA, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "\"Lucky Fruit\",{1765500000,604800,", "\"Lucky Fruit\",{1765500000,100030,"),
-			"/sgame/role/get_user", Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{16001,2}")));
-		long rmb = UserInfoModel.inst.RMB;
-		Press("playBtn", null, LA);
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView"), 1800));
-		Assert.Equal("Time is up.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
-		TestGame.Click("MessageBoxView", "Btn0");
-		TestGame.RunUntil(() => false, 30);
-		Assert.Equal(rmb + 20, UserInfoModel.inst.RMB);
+		// Ending 30 s after the login (get_time), closing later: the time-over box once the clock gets there; Back credits a spin's award
+		// once, its popup open or its reels still turning (spun 2 s before the end), and the ended event reopened twice from the city pays it no more
+		foreach (bool turning in new[] { false, true })
+		{
+			TestGame.Stop();
+			OpenFromCity("LapaGame", LA, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "\"Lucky Fruit\",{1765500000,604800,0,0}", "\"Lucky Fruit\",{1765500000,100030,0,200000}"),
+				"/sgame/role/get_user", Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{16001,2}")));
+			long rmb = UserInfoModel.inst.RMB;
+			if (turning) TestGame.RunUntil(() => STime.getNowUnixTime() >= 1765600028, 1800);
+			Press("playBtn", null, LA);
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView"), 1800));
+			Assert.Equal("Time is up.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
+			for (int reopen = 0; reopen < 3; reopen++)
+			{
+				if (reopen > 0) TestGame.Click("MainUIView", "LapaGame");
+				TestGame.Click("MessageBoxView", "Btn0");
+				TestGame.RunUntil(() => false, 30);
+				Assert.Equal(rmb + 20, UserInfoModel.inst.RMB);
+			}
+		}
 		TestGame.Stop();
 	}
 

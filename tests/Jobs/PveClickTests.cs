@@ -103,12 +103,24 @@ public class PveClickTests
 		return Object.FindObjectOfType<HadesLevelAnimEvent>().transform.root.Find("Src/Boss/1_" + tapped + "/icon");
 	}
 
+	/// <summary>The Hades row shown: the day marked, and its bosses' panels (name, life of most, recommended heroes).</summary>
+	static void HadesRow(string day, string bosses)
+	{
+		var content = BaseView.showViewDic["HadesInvasionView"].transform.Find("Content");
+		Assert.True(TestGame.RunUntil(() => string.Join(", ", content.Find("BossInfos").GetComponentsInChildren<HadesBossInfoView>().Select(b => b.transform.Find("Info/name").GetComponent<UILabel>().text
+			+ " " + b.transform.Find("Info/Hp").GetComponent<FUIProgress>().Value + "/" + b.transform.Find("Info/Hp").GetComponent<FUIProgress>().MaxValue
+			+ " " + b.transform.Find("Roles/Scroll/Table").childCount)) == bosses, 120));
+		Assert.Equal(new[] { day }, content.Find("Days").Cast<Transform>().Where(d => d.Find("Select").gameObject.activeSelf).Select(d => d.name));
+	}
+
 	[Fact]
 	public void A_tap_on_a_hades_boss_shows_its_life_and_its_rank_lists_the_damage_on_it()
 	{
 		// Row 2 open today (row 1 not): the map opens on row 2, and a swipe up-right on it steps back to row 1, whose boss the tap opens.
 		var icon = OpenHades(PvpTests.Term(null, "sgame/hades_invasion/get_info").Replace("[1,2,3,4,5,6,7]", "[]").Replace("[6,7]", "[1,2,3,4,5,6,7]"));
+		HadesRow("2", "Hades 90000/90000 1");
 		Swipe(new Vector3(300, 200), new Vector3(360, 500));
+		HadesRow("1", "Hades guard 20000/50000 1, Hades guard 0/50000 1");
 		TapAt(icon.root.GetComponentInChildren<Camera>(), icon);
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HadesBossDescView>().Any(), 300));
 		var desc = BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HadesBossDescView>().Single();

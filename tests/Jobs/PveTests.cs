@@ -243,6 +243,14 @@ public class PveTests
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/challenge_boss/get_challenge_boss_info"));
 		Assert.Equal("Challenges left: 2", TestGame.Find<UILabel>("BossFightMainView", "LeftTimes").text);
 		Assert.Equal(1, BossFightModel.inst.HasFightBossMostDifDic["1"]);
+		// A swipe left on the bosses (RoleTex), all seven loaded, steps to the next: it stands where today's stood, and nothing throws.
+		Transform stand = BaseView.showViewDic["BossFightMainView"].transform.Find("Boss3DView/StandPosRoot");
+		Assert.True(TestGame.RunUntil(() => stand.GetComponentsInChildren<ShowRoleEx>().Count(m => m.transform.childCount > 0) == 7, 300));
+		int today = BossFightModel.inst.GetTodayBossLevelId();
+		Vector3 front = stand.Find("Boss" + today).localPosition;
+		string swiped = TestGame.Logged(() => { PveClickTests.Swipe(new Vector3(900, 360), new Vector3(500, 360)); Engine.RunFrames(30, 0.1f); });
+		Assert.DoesNotContain("Exception", swiped);
+		Assert.Equal(front, stand.Find("Boss" + (today % 7 + 1)).localPosition);
 		// The week's chest, no pass-all award to claim: its preview lists the award of each difficulty (BossFightPassReward), with nothing thrown.
 		TestGame.Click("BossFightMainView", "RewardBtn");
 		BossFightPassAllReward week = null;

@@ -155,7 +155,7 @@ public class PveTests3
 		Assert.True(ActivityTests.Tip("This boss comes on Sat, Sun."));
 		Assert.Empty(ActivityTests.Sent("/sgame/hades_invasion/fight"));
 		EquipmentTests.Tap<CommonBuffView>("HadesInvasionView", "icon"); // the buff's tip: its percent for the one boss beaten
-		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("HadesInvasionView", "Prop")?.text == "Effect: ATK down 10%", 120));
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HadesInvasionView"].GetComponentInChildren<HadesBuffTipView>()?.transform.Find("Content/Prop").GetComponent<UILabel>().text == "Effect: ATK down 10%", 120));
 		TestGame.Stop();
 	}
 }

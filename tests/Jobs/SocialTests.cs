@@ -39,6 +39,9 @@ public class SocialTests
 		TestGame.Click("MainUIView", "Chat");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ChatView")));
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatWorldWidgets>()?.GetComponentsInChildren<Chat>().Any(c => c.chatBaseData?.chatContent == "Notice 22") == true));
+		// A broadcast's row reads its time (1765600122, 04:28 UTC) as Bob's line reads his.
+		Chat[] rows = BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatWorldWidgets>().GetComponentsInChildren<Chat>();
+		Assert.Equal(("[04:28]", "[04:31]"), (rows.Single(c => c.chatBaseData.chatContent == "Notice 22").time.text, rows.Single(c => c.chatBaseData.chatContent == "Arena at eight?").time.text));
 		TestGame.Stop();
 	}
 
