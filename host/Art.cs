@@ -20,7 +20,7 @@ static class Art
 		{ "UI/ActivityView/SelectRewardWidget", p => Add<FUILabel>(p, "Conrtent/SelectBtn/Label") },
 
 		// Maps: a node per stage, city, boss or slot, where the code looks them up by index.
-		{ "UI/Level/1", p => { SmallStage(p, "0"); Named(p.Find("levels/1"), "x", "0", "y", "0", "z", "0"); SmallStage(p, "2"); SmallStage(p, "3"); } }, // 1-2, a large stage: where the camera goes
+		{ "UI/Level/1", p => { SmallStage(p, "0", -3); Named(p.Find("levels/1"), "x", "0", "y", "0", "z", "0"); SmallStage(p, "2", 3); SmallStage(p, "3", 6); } }, // 1-2, a large stage: where the camera goes; the stages a row
 		{ "UI/Level/3", p => Children(p, "levels/0") }, // 3-3
 		{ "UI/ArmyBoss/map", p => // a boss's level node says where the camera goes
 			{
@@ -484,10 +484,15 @@ static class Art
 		for (int i = 0; i < count; i++) prefab.Find(path + i);
 	}
 
-	// A map's small stage node (levels/<name>): its sprite and hit box, and no named values (no camera place), which tells it
-	// from a large stage's; made as in Unity (not blank art), so that an elite or nightmare chapter on the map culls it.
-	static void SmallStage(Transform map, string name) =>
-		new GameObject(name, typeof(SpriteRenderer), typeof(BoxCollider)).transform.SetParent(map.Find("levels"), false);
+	// A map's small stage node (levels/<name>, x units right of the map's origin): its sprite and hit box, and no named values
+	// (no camera place), which tells it from a large stage's; made as in Unity (not blank art), so that an elite or nightmare
+	// chapter on the map culls it.
+	static void SmallStage(Transform map, string name, float x)
+	{
+		Transform stage = new GameObject(name, typeof(SpriteRenderer), typeof(BoxCollider)).transform;
+		stage.SetParent(map.Find("levels"), false);
+		stage.localPosition = new Vector3(x, 0, 0);
+	}
 
 	// The component T that the prefab carries on this child (or on itself).
 	static T Add<T>(Transform prefab, string path = null) where T : Component

@@ -45,10 +45,22 @@ public class UICamera : MonoBehaviour
     public Camera cachedCamera => NGUITools.Find<Camera>(gameObject);
     // Modified NGUI: the touch being (or last) processed by this camera.
     public MouseOrTouch MCurrentTouch => mLastTouch;
-    MouseOrTouch mLastTouch;
+    MouseOrTouch mLastTouch, mMouse;   // mMouse: the mouse's touch while it is held
 
     protected virtual void Awake() { if (!list.Contains(this)) list.Add(this); }
     protected virtual void OnDestroy() { list.Remove(this); }
+    // The mouse's touch, each frame as NGUI reads it: pressed on the collider under the pointer, this camera's touch
+    // while held, its current object the one under the pointer; moved past the click threshold it is a drag, no click.
+    protected virtual void Update()
+    {
+        if (Input.GetMouseButtonDown(0)) mLastTouch = mMouse = new MouseOrTouch { pos = Input.mousePosition, pressed = Hovered(), pressTime = Time.realtimeSinceStartup };
+        if (mMouse == null) return;
+        mMouse.current = Hovered();
+        mMouse.totalDelta = (Vector2)Input.mousePosition - mMouse.pos;
+        if (mMouse.totalDelta.magnitude > mouseClickThreshold) mMouse.clickNotification = ClickNotification.None;
+        if (Input.GetMouseButtonUp(0)) mMouse = null;
+    }
+    GameObject Hovered() => Physics.Raycast(cachedCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit) ? hit.collider.gameObject : null;
 
     static MouseOrTouch Begin(GameObject go)
     {

@@ -201,11 +201,29 @@ public class PveTests
 	}
 
 	[Fact]
-	public void A_level_2_player_is_refused_stage_1_3_of_level_3_with_its_tip()
+	public void A_level_2_player_is_refused_stage_1_3_of_level_3_with_its_tip_and_a_tap_on_passed_1_2_opens_its_description()
 	{
 		TestGame.StartAsReturningPlayer(StagesPassed(200)); // level 2 (UserConfig); LevelConfig 1003's maxLv is 3
 		TestGame.Click("MainUIView", "Level");
-		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData?.Id == "1003", 600));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && !TestGame.Shown("MainUIView") && LevelModel.inst.CurrentLevelData?.Id == "1003", 600));
+		// On passed 1-2's node of the map: a tap opens its description, a drag none.
+		var view = (LevelView)BaseView.showViewDic["LevelView"];
+		Camera camera = view.mChaperInst.mChapterCamera;
+		Transform node = view.mChaperInst.mRecordChaper.levelTrans.Single(t => t.name == "1002");
+		PveClickTests.TapAt(camera, node);
+		Assert.True(TestGame.RunUntil(() => view.mLevelDescriptionView?.transform.Find("Content/title").GetComponent<UILabel>().text == "Stage 1-2", 60));
+		UICamera.Click(view.mLevelDescriptionView.transform.Find("Content/back").gameObject); // back to the map
+		Assert.True(TestGame.RunUntil(() => view.mLevelDescriptionView == null));
+		Vector3 at = camera.WorldToScreenPoint(node.position);
+		Input.mousePosition = at; // a drag away and back: no click for NGUI, though let go where pressed
+		Engine.KeyDown = KeyCode.Mouse0;
+		Engine.Frame();
+		Input.mousePosition = at + new Vector3(100, 0);
+		Engine.Frame();
+		Input.mousePosition = at;
+		Engine.KeyUp = KeyCode.Mouse0;
+		Engine.RunFrames(10);
+		Assert.Empty(view.GetComponentsInChildren<LevelDescriptionView>());
 		TestGame.Click("LevelView", "GoNextLevel");
 		TestGame.Click("LevelView", "next");
 		Assert.Equal(Lang.get("tips_cantOpenForLv"), Tip());
