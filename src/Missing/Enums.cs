@@ -367,7 +367,7 @@ public enum DonateType
 
 public enum GetWayType
 {
-	Sociaty = 1,
+	Sociaty = 11, // the legion shop, GameUtils.GetOrginInfo's origin 11
 }
 
 public enum GuideChooseRoleType
@@ -530,7 +530,7 @@ public enum eGuideTriggerType
 
 public enum eReCharge
 {
-	PVE = 1,
+	PVE = 2, // after a battle (FirstChargeView: 1 the login's popup, 2 after the scene's loading)
 }
 
 public enum eRoleAttr
