@@ -292,10 +292,9 @@ public class StoryRePlayView : BaseView
             mLeftBtn.gameObject.SetActive(idx != 0);
             mRightBtn.gameObject.SetActive(idx != mChapterIds.Count - 1);
             
-            // Always true once idx is found; the check only guards the indexer.
-            if (idx < mChapterIds.Count)
+            if (idx + 1 < mChapterIds.Count)
             {
-                string cid = mChapterIds[idx];
+                string cid = mChapterIds[idx + 1];
                
                 // The right arrow is greyed out rather than hidden when the next chapter is not
                 // usable, so a tap can still show why.

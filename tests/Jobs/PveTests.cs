@@ -186,6 +186,10 @@ public class PveTests
 			.GetComponentsInChildren<FUIButton>().Where(b => b.transform.parent.name == "Scroll").ToArray()).Length == 2));
 		Assert.Equal(new[] { "After the battle", "The gate of the sanctuary" }, rows.Select(r => r.transform.Find("Name").GetComponent<FUILabel>().text).OrderBy(t => t));
 		Assert.Equal("Chapter 1", TestGame.Find<FUILabel>("StoryRePlayView", "Name").text);
+		// Chapter 3's story (GameStoryConfig 9004) is listed next, but its chapter is shut: the right arrow is greyed and tells why.
+		Assert.Equal(DefColor.DISABLE_BTN, TestGame.Find<FUIButton>("StoryRePlayView", "Right").GetComponent<UISprite>().color);
+		TestGame.Click("StoryRePlayView", "Right");
+		Assert.True(ActivityTests.Tip("The next chapter is not open yet. Needs level 10."));
 		UICamera.Click(rows[0].gameObject);
 		Assert.Equal("Pass this stage first.", Tip());
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/role/get_theatre_play"));
