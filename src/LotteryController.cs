@@ -130,6 +130,7 @@ public class LotteryController : BaseController
                 LotteryModel.Inst.lotteryViewCloseTime = Time.time;
                 break;
             case LotteryCostType.coinFreeCount:
+                GetModel<LotteryModel>().coinCDtime = LotteryModel.goldLotteryConfig.cdTime;
                 GetModel<LotteryModel>().coinFreeUseCount++;
                 GetModel<LotteryModel>().lotteryViewCloseTime = Time.time;
                 GlobalEvent.dispatch(eEventName.LotteryCoin, 1);

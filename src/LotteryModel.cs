@@ -79,6 +79,7 @@ public class LotteryModel : BaseModel, IIconTips
                 // The server sends the remaining free count, and the model stores the used count.
                 // For example, a config freeCount of 3 with 1 left gives coinFreeUseCount 2.
                 coinFreeUseCount = goldLotteryConfig.freeCount - freeCount;
+                coinCDtime = Utils.StrToInt(item.Value[3].getValueString());
 
             }
             else if (item.Value[0].getValueString() == "22001")

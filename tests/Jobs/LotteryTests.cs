@@ -172,6 +172,24 @@ public class LotteryTests
 	}
 
 	[Fact]
+	public void Gold_summon_s_free_draw_cools_down_10_minutes_so_the_draw_again_and_a_draw_in_the_cooldown_cost_gold()
+	{
+		OpenLottery(); // 3 free draws left, none cooling down
+		Press(Item(1), "frontContent/btn");
+		Press(Item(1), "backContent/oneInfo/onebtn");
+		FUIButton again = null;
+		Assert.True(TestGame.RunUntil(() => (again = TestGame.Find<FUIButton>("LotteryView", "AgainBtn"))?.OnClickCallback != null && again.gameObject.activeInHierarchy && TestGame.InputOn(), 1200));
+		Assert.Equal(10000, UserInfoModel.inst.Gold);
+		UICamera.Click(again.gameObject); // the free draw's 500 gold credited, the next draw paid: LotteryConfig 22000's cdTime
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/lucky_draw/execute").Length == 2 && UserInfoModel.inst.Gold == 500));
+		TestGame.Stop();
+		// get_info's cooldown (slot 3) still running: the card offers no free draw.
+		OpenLottery(ActivityTests.Replies("/sgame/lucky_draw/get_info", "[{22000,0,3,300,0},{22001,0,0,600,7},{22003,0,0,0,0}]"));
+		Assert.Equal("Summon", Item(1).Find("frontContent/desLabel").GetComponent<UILabel>().text);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Diamond_ten_summon_without_the_diamonds_sends_nothing()
 	{
 		Assert.DoesNotContain("LotteryExpItemConfig", TestGame.Logged(() => OpenLottery()));
