@@ -106,8 +106,10 @@ static class Art
 			Entry(p, "Item", "CommonItem"); } }, // a goods' square, apart from the goods template (the child "Item"): a refill finds its copy by name
 		{ "UI/SpinPartyView", p => Thumb(p, "Shop/OtherBuy/Bg/itemInfoRoot/") }, // the party shop's, the same popup
 		{ "UI/HappyBuyView", p => Thumb(p, "Shop/Box/Bg/itemInfoRoot/") }, // the happy buy shop's (HappyBuyShopBoxItem)
-		{ "UI/ActivitySevenDayView", p => Add<UITable>(p, "ExchangeSevenView/item/src") },
+		{ "UI/ActivitySevenDayView", p => { Add<UITable>(p, "ExchangeSevenView/item/src"); Add<UIGrid>(p, "Content/act/Scroll/Tabs"); for (int i = 1; i <= 7; i++) Add<UIToggle>(p, "Content/Right/Tabs/" + i).group = 46; } }, // a day's category tabs' grid; the seven day tabs, one group
+		{ "UI/SuperCarnivalView", p => { Add<UIToggle>(p, "Content/PrefabRoot/DayPrefab/no").group = 47; Add<UIToggle>(p, "Content/PrefabRoot/MainTaskPrefab/icon").group = 48; } }, // the days' tabs one group, the categories' another
 		{ "UI/ActivityView/CollectView", p => Add<UIGrid>(p, "item/src") },
+		{ "UI/ActivityView/FoundationView", p => { foreach (string tab in new[] { "Foundation", "Welfare" }) { UIToggle t = Add<UIToggle>(p, "Tab/" + tab); t.group = 45; t.startsActive = tab == "Foundation"; } } }, // the growth fund's two tabs, one group, the fund's lit: it lists its tiers as it loads
 		{ "UI/ActivityView/TotalCashView", p => Add<UIGrid>(p, "item/grid") },
 		{ "UI/ActivityView/TotalConsumeView", p => Add<UIGrid>(p, "item/grid") },
 		{ "UI/ActivityView/OnceRechargeView", p => Add<UIGrid>(p, "item/grid") },

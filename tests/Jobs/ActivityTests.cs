@@ -117,8 +117,7 @@ public class ActivityTests
 	[Fact]
 	public void Growth_fund_is_bought_then_a_reached_level_is_claimed()
 	{
-		OpenTab("1003");
-		Press("Foundation");
+		OpenTab("1003"); // the fund's tab is lit as it opens: its tiers are listed
 		Assert.Equal("Level 5 reached", Text("2", "lv"));
 		Assert.Equal("Reach level 20 to claim", Text("3", "lv"));
 		Press("buy");
@@ -222,8 +221,7 @@ public class ActivityTests
 	public void Welfare_of_the_growth_fund_claims_a_tier_the_server_buy_count_reached()
 	{
 		OpenTab("1003");
-		Press("Foundation");
-		Press("Welfare");
+		Press("Welfare"); // straight from the fund's tab, lit as it opened
 		Assert.Equal(("Fund buyers reached: 50", "Needs 100 fund buyers"), (Text("1", "lv"), Text("2", "lv"))); // the server's buy count, not a level or a recharge
 		Assert.Equal("Claim", Text("1", "get/Label"));
 		Press("1", "get");
@@ -411,6 +409,10 @@ public class ActivityTests
 		Press("101", "get", V);
 		Assert.Contains("sid: 101", Sent("/sgame/task/complete").Single());
 		Assert.True(TestGame.RunUntil(() => ActivitySevenDayModel.inst.GetAcitivitySevenDayDataBySid("101").state == 2));
+		Press("Right", "Tabs/2", V); // day 2's tasks, then day 1's again: the day tabs are one group
+		Assert.True(Under("201", null, V).gameObject.activeInHierarchy);
+		Press("Right", "Tabs/1", V);
+		Assert.True(TestGame.RunUntil(() => Under("101", null, V).gameObject.activeInHierarchy, 60));
 		Press("Right", "Tabs/3", V);
 		Assert.True(Tip("This day has not begun yet."));
 		TestGame.Stop();
@@ -462,6 +464,12 @@ public class ActivityTests
 		Assert.True(TestGame.RunUntil(() => SuperCarnivalModel.inst.dayList[0].mainTaskList[0].taskList.Single(t => t.id == "5001").state == SuperCarnivalModel.STATE_GETTED));
 		Assert.Equal("Go", Text("5002", "get/Label", V));
 		Assert.Single(Sent("/sgame/active_task/complete"));
+		// Day 2's tasks, then day 1's again: the days' tabs are one group
+		Transform[] days = Object.FindObjectsOfType<SuperCarnivalDayItem>().Select(d => d.transform.Find("no")).OrderBy(d => d.parent.GetSiblingIndex()).ToArray();
+		UICamera.Click(days[1].gameObject);
+		Assert.True(TestGame.RunUntil(() => Text("MainTaskPrefab(Clone)", "name", V) == "Growth", 60));
+		UICamera.Click(days[0].gameObject);
+		Assert.True(TestGame.RunUntil(() => Text("MainTaskPrefab(Clone)", "name", V) == "Battles", 60));
 		TestGame.Stop();
 	}
 
