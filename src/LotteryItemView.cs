@@ -80,6 +80,7 @@ public class LotteryItemView : BaseViewWidgets
         base.OnDestroy();
         GlobalEvent.remove(eEventName.UserGoldCoinChange, OnRefeshMoney);
         GlobalEvent.remove(eEventName.UserRmbChange, OnRefeshMoney);
+        SetTimeout.remove(CDTime);
     }
     private void initEvent()
     {
@@ -424,8 +425,34 @@ public class LotteryItemView : BaseViewWidgets
         }
     }
 
+    /// <summary>
+    /// Counts the card's free-draw cooldown down once a second while it runs; OnDestroy stops it.
+    /// </summary>
     private void StartCDTime()
     {
+        float restTime = type == LotteryType.coin ? LotteryModel.Inst.coinCDtime : LotteryModel.Inst.stoneCDTime;
+        if (restTime > 0 && !SetTimeout.contains(CDTime))
+            SetTimeout.add(1.0f, CDTime, false, true);
+    }
+
+    /// <summary>
+    /// Takes a second off the model's cooldown and shows the time left; at 0 the card is refreshed,
+    /// which offers the free draw again.
+    /// </summary>
+    void CDTime()
+    {
+        float restTime = type == LotteryType.coin ? --LotteryModel.Inst.coinCDtime : --LotteryModel.Inst.stoneCDTime;
+        if (restTime > 0)
+        {
+            string time = Utils.SecondFormatTohhmmss(restTime, "h:m:s");
+            oneCountLabel.text = "[FF0000]" + time + Lang.get("ScriptLang_369");
+            desLabel.text = time + Lang.get("ScriptLang_370");
+        }
+        else
+        {
+            SetTimeout.remove(CDTime);
+            OnRefesh();
+        }
     }
     void OnBackToFront(GameObject go)
     {

@@ -183,9 +183,14 @@ public class LotteryTests
 		UICamera.Click(again.gameObject); // the free draw's 500 gold credited, the next draw paid: LotteryConfig 22000's cdTime
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/lucky_draw/execute").Length == 2 && UserInfoModel.inst.Gold == 500));
 		TestGame.Stop();
-		// get_info's cooldown (slot 3) still running: the card offers no free draw.
-		OpenLottery(ActivityTests.Replies("/sgame/lucky_draw/get_info", "[{22000,0,3,300,0},{22001,0,0,600,7},{22003,0,0,0,0}]"));
-		Assert.Equal("Summon", Item(1).Find("frontContent/desLabel").GetComponent<UILabel>().text);
+		// get_info's cooldown (slot 3) still running: the card offers no free draw; it counts down, then offers it again.
+		OpenLottery(ActivityTests.Replies("/sgame/lucky_draw/get_info", "[{22000,0,3,3,0},{22001,0,0,600,7},{22003,0,0,0,0}]"));
+		UILabel des = Item(1).Find("frontContent/desLabel").GetComponent<UILabel>();
+		Assert.Equal("Summon", des.text);
+		Engine.RunFrames(1, 1f);
+		Assert.Equal("00:00:02 until the next free summon", des.text);
+		Engine.RunFrames(2, 1f);
+		Assert.Equal("Free today: 3/5", des.text);
 		TestGame.Stop();
 	}
 
