@@ -389,7 +389,9 @@ public class SocialTests
 	[Fact]
 	public void A_rank_row_opens_the_players_detail_with_their_defence_lineup_and_adds_them()
 	{
-		OpenRanks();
+		string replies = TestGame.Replies(), file = System.IO.Path.Combine(replies, "sgame/rank/get_rank.txt"); // Bob's row a stranger's, Dora (10007)
+		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace("{\"10003\",\"1\",\"Bob\"", "{\"10007\",\"1\",\"Dora\""));
+		OpenRanks(replies);
 		UICamera.Click(Ranks()[0].transform.Find("back").gameObject);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RankArenaInfoView") && EquipmentTests.Label("RankArenaInfoView", "Content/UserInfo/Name") == "Alice", 300));
 		Assert.Equal("/sgame/relations/search {target: \"Alice\"}", ActivityTests.Sent("/sgame/relations/search").Single());
@@ -398,10 +400,15 @@ public class SocialTests
 		Assert.Equal("9000", EquipmentTests.Label("RankArenaInfoView", "Content/UserInfo/DefensivePower/Value"));
 		Assert.Equal(4, BaseView.showViewDic["RankArenaInfoView"].transform.Find("Content/Team/ScrollView/RootNode").childCount);
 		Assert.Equal(new[] { 2, 1, 1 }, BaseView.showViewDic["RankArenaInfoView"].transform.Find("Content/Team/ScrollView/RootNode").Cast<Transform>().Take(3).Select(r => r.Find("hero/starBack/starGrid").childCount)); // stars, not levels
+		Assert.Equal("Chat", EquipmentTests.Label("RankArenaInfoView", "Content/Btn/Label")); // Alice is a friend: a chat is offered, no request
+		UICamera.Click(BaseView.showViewDic["RankArenaInfoView"].transform.Find("Mask").gameObject); // a tap beside the card closes it
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("RankArenaInfoView")));
+		UICamera.Click(Ranks()[1].transform.Find("back").gameObject);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RankArenaInfoView") && EquipmentTests.Label("RankArenaInfoView", "Content/UserInfo/Name") == "Dora", 300));
 		TestGame.Click("RankArenaInfoView", "Btn");
 		Assert.True(ActivityTests.Tip("Friend request sent."));
-		Assert.Equal("/sgame/relations/apply {uid: \"10002\"}", ActivityTests.Sent("/sgame/relations/apply").Single());
-		Assert.Equal((int)FriendState.APPLY, RankModel.inst.TeamRankData[0].applyFriendState);
+		Assert.Equal("/sgame/relations/apply {uid: \"10007\"}", ActivityTests.Sent("/sgame/relations/apply").Single());
+		Assert.Equal((int)FriendState.APPLY, RankModel.inst.TeamRankData[1].applyFriendState);
 		TestGame.Stop();
 	}
 
