@@ -104,7 +104,8 @@ static class Art
 		{ "UI/GameStoreView", p => { Thumb(p, "otherBuy/Bg/itemInfoRoot/"); // the shops' quantity popup (OtherStoreBuyView); the shops' tabs, one group, the black market's lit
 			foreach (string tab in new[] { "M", "SM", "JJC", "GA", "JT", "Saint", "ZH" }) { UIToggle t = Add<UIToggle>(p, "Content/Tabs/" + tab); t.group = 40; t.startsActive = tab == "M"; }
 			Entry(p, "Item", "CommonItem"); } }, // a goods' square, apart from the goods template (the child "Item"): a refill finds its copy by name
-		{ "UI/SpinPartyView", p => Thumb(p, "Shop/OtherBuy/Bg/itemInfoRoot/") }, // the party shop's, the same popup
+		{ "UI/SpinPartyView", p => { Thumb(p, "Shop/OtherBuy/Bg/itemInfoRoot/"); // the party shop's, the same popup
+			Entry(p, "UserTitle", "CommonUserTittle"); } }, // the title bar's template, apart from the holders (UserTitle) the screen and its shop copy it into
 		{ "UI/HappyBuyView", p => Thumb(p, "Shop/Box/Bg/itemInfoRoot/") }, // the happy buy shop's (HappyBuyShopBoxItem)
 		{ "UI/ActivitySevenDayView", p => { Add<UITable>(p, "ExchangeSevenView/item/src"); Add<UIGrid>(p, "Content/act/Scroll/Tabs"); for (int i = 1; i <= 7; i++) Add<UIToggle>(p, "Content/Right/Tabs/" + i).group = 46; } }, // a day's category tabs' grid; the seven day tabs, one group
 		{ "UI/SuperCarnivalView", p => { Add<UIToggle>(p, "Content/PrefabRoot/DayPrefab/no").group = 47; Add<UIToggle>(p, "Content/PrefabRoot/MainTaskPrefab/icon").group = 48; } }, // the days' tabs one group, the categories' another
@@ -140,7 +141,7 @@ static class Art
 
 		// Buttons, toggles, sprites and labels that only the prefab holds.
 		{ "UI/GetWayView", p => Add<FUIButton>(p, "Content/GetWays/GetWaysContent/GetWay/Btn") }, // the view reads the row's index from its parent's name
-		{ "UI/KikiPrankView", p => { foreach (string cup in new[] { "0", "1", "2" }) Add<FUIButton>(p, "Content/stoneRoot/" + cup); } },
+		{ "UI/KikiPrankView", p => { for (int cup = 0; cup < 3; cup++) KikiCup(p.Find("Content/stoneRoot"), cup); } },
 		{ "UI/SaintiaActivityView", p => { Add<FUIButton>(p, "Content/ActivityRoot/Activity_1"); Add<FUIButton>(p, "Content/ActivityRoot/Activity_5"); foreach (string day in new[] { "1", "2", "3" }) Add<FUIButton>(p, "SaintiaLoginView/Days/" + day);
 			foreach (string option in new[] { "1", "2", "3" }) Add<FUIButton>(p, "SaintiaVoteView/bg/bg/options/" + option); } }, // the hub's sign-in (slot 1) and vote (slot 5), the vote's options
 		{ "UI/ActivityView/MonthCardView", p => { Add<FUIButton>(p, "awardItem"); Add<FUILabel>(p, "CardOne/get/Label"); Add<FUILabel>(p, "CardTwo/get/Label"); } },
@@ -149,7 +150,8 @@ static class Art
 		{ "UI/NoticeView", p => { Add<UIToggle>(p, "Template").group = 31; foreach (string tab in new[] { "NT", "AT" }) Add<UIToggle>(p, "Content/Tabs/" + tab).group = 43; } }, // the rows' group, one lit at a time; the two tabs another
 		{ "UI/GameMessageView", p => { foreach (string tab in new[] { "set", "role", "scene", "bgMusic" }) Add<UIToggle>(p, "Content/ToggleGroup/" + tab).group = 44; } }, // the profile window's tabs: one group, one lit at a time
 		{ "UI/LoginView", p => Add<UIToggle>(p, "Content/ChooseServer/SeverTemp").group = 42 }, // the server list's tabs' template: the recent, recommended and page tabs one group, one lit at a time
-		{ "UI/EmailView", p => { Add<UIToggle>(p, "EmailItem").group = 41; p.Find("EmailItem").gameObject.SetActive(false); } }, // the mail row's template, inactive (its copies are shown): the rows' group, one lit at a time
+		{ "UI/EmailView", p => { Add<UIToggle>(p, "EmailItem").group = 41; p.Find("EmailItem").gameObject.SetActive(false); // the mail row's template, inactive (its copies are shown): the rows' group, one lit at a time
+			Entry(p, "InfoView", "EmailWigetsView"); } }, // the open mail's panel, whose copy under EmailInfo the view finds by its name
 		{ "UI/RankView", p => { foreach (string tab in new[] { "Team", "Peak", "Arena", "Emigrated", "Union", "ArmyLevel" }) Add<UISprite>(p, "Content/Tabs/" + tab).spriteName = "tab_blue"; } },
 		{ "UI/HandBookView", p => { foreach (string tab in new[] { "allStory", "sanctuaryStory", "saviorStory", "seaStory" }) Add<UISprite>(p, "Content/storyPanel/tabs/" + tab).spriteName = "tab_blue"; } }, // the story tabs' sprites, which a tab pressed swaps
 		{ "UI/LapaActivityView", p => { for (int i = 0; i < 3; i++) Add<UIWidget>(p, "LapaLotteryView/panel/" + i); Add<UISprite>(p, "LapaLotteryView/item/fruit"); Indexed(p, "LapaAwardView/Content/item/leftRoot/", 3); } }, // an award row's three fruits, read by index
@@ -561,6 +563,18 @@ static class Art
 		new GameObject("0", typeof(UISprite)).transform.SetParent(look.Find("Stars"), false);
 		foreach (string label in new[] { "Num", "Lv" }) new GameObject(label, typeof(FUILabel)).transform.SetParent(look, false);
 		foreach (string tex in new[] { "Tex", "Bg" }) new GameObject(tex, typeof(FUITexture)).transform.SetParent(look, false);
+	}
+
+	// Kiki's cup (stoneRoot/<i>) as the prefab holds it: a button on its texture with its hit box, its frame (tag) and its glow
+	// (effect); made as in Unity (not blank art), so that Find answers null for the ball's mark but under the cup that hides
+	// it, child 1 (whose frame and glow a guess shows, GetRightStone): a guess at another cup is sent as a miss.
+	static void KikiCup(Transform root, int i)
+	{
+		Transform cup = new GameObject(i.ToString(), typeof(FUITexture), typeof(FUIButton), typeof(BoxCollider)).transform;
+		cup.SetParent(root, false);
+		new GameObject("tag", typeof(FUITexture)).transform.SetParent(cup, false);
+		new GameObject("effect").transform.SetParent(cup, false);
+		if (i == 1) new GameObject("mark").transform.SetParent(cup, false);
 	}
 
 	// A nebula's realm slot as the prefab holds it: its icon button and its name label with the label's line; made as in Unity

@@ -232,6 +232,14 @@ public class ActivityTests2
 		Press("grid", "50", V);
 		Assert.True(Tip("This box is already open."));
 		Assert.Single(Sent("/sgame/active_port/get_kiki_score_award"));
+		// A round, a play bought for diamonds: once the cups stop, a cup that isn't the ball's (child 1's) is sent as a miss.
+		Press("start", "get", V);
+		Confirm();
+		Assert.True(TestGame.RunUntil(() => KikiPrankModel.inst.CurrentResidueTimes == 1));
+		Press("start", "get", V);
+		Assert.True(TestGame.RunUntil(() => Under("handleRoot", "handleTips", V).gameObject.activeSelf && TestGame.InputOn(), 900));
+		Press("stoneRoot", "0", V);
+		Assert.Contains("result: 1", SentOnce("/sgame/active_port/get_kiki_award"));
 		TestGame.Stop();
 	}
 

@@ -313,6 +313,11 @@ public class MiniGameTests
 		Assert.Equal("Steps left: 1", Text("RemainStep", "Steps", SP));
 		Assert.Equal(50, UserInfoModel.inst.ScoreCoin);
 		Assert.Null(SpinPartyModel.inst.ChooseOne);
+		// The party shop draws one title bar (a copy of the screen's title template).
+		TestGame.Press(((SpinPartyView)BaseView.showViewDic[SP]).UI_Shop);
+		SpinPartyShopView shop = null;
+		Assert.True(TestGame.RunUntil(() => (shop = BaseView.showViewDic[SP].GetComponentInChildren<SpinPartyShopView>()) != null && shop.GetComponentInChildren<CommonUserTittle>() != null));
+		Assert.Single(shop.GetComponentsInChildren<CommonUserTittle>());
 		TestGame.Stop();
 	}
 

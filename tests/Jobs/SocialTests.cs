@@ -298,9 +298,13 @@ public class SocialTests
 			Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["EmailView"].GetComponentsInChildren<CommonGetAwardView>(true).FirstOrDefault()) != null
 				&& awards.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "num" && l.text == "50")));
 			LotteryTests.TapHeroIcon(awards.transform, "106", "Fenna");
+			TestGame.Reply(replies, "/sgame/mail/get_mails", "{}"); // the list asked again as the popup closes: no mail left
 			TestGame.Click("EmailView", "ok");
 			Assert.True(TestGame.RunUntil(() => awards == null && BagModel.inst.GetRoleDataBySid("106") != null)); // credited as the popup closes
 		}));
+		// The emptied list closes the open mail's panel.
+		Assert.True(TestGame.RunUntil(() => EmailModel.inst.emailDic.Count == 0));
+		Assert.Empty(BaseView.showViewDic["EmailView"].GetComponentsInChildren<EmailWigetsView>());
 		Assert.Single(ActivityTests.Sent("/sgame/mail/take_all"));
 		Assert.True(TestGame.Shown("EmailView"));
 		TestGame.Stop();
