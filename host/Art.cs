@@ -106,7 +106,8 @@ static class Art
 			Entry(p, "Item", "CommonItem"); } }, // a goods' square, apart from the goods template (the child "Item"): a refill finds its copy by name
 		{ "UI/SpinPartyView", p => { Thumb(p, "Shop/OtherBuy/Bg/itemInfoRoot/"); // the party shop's, the same popup
 			Entry(p, "UserTitle", "CommonUserTittle"); } }, // the title bar's template, apart from the holders (UserTitle) the screen and its shop copy it into
-		{ "UI/HappyBuyView", p => Thumb(p, "Shop/Box/Bg/itemInfoRoot/") }, // the happy buy shop's (HappyBuyShopBoxItem)
+		{ "UI/HappyBuyView", p => { Thumb(p, "Shop/Box/Bg/itemInfoRoot/"); // the happy buy shop's (HappyBuyShopBoxItem)
+			Entry(p, "UserTitle", "CommonUserTittle"); } }, // the title bar's template, apart from the holders (UserTitle) the screen and its shop copy it into
 		{ "UI/ActivitySevenDayView", p => { Add<UITable>(p, "ExchangeSevenView/item/src"); Add<UIGrid>(p, "Content/act/Scroll/Tabs"); for (int i = 1; i <= 7; i++) Add<UIToggle>(p, "Content/Right/Tabs/" + i).group = 46; } }, // a day's category tabs' grid; the seven day tabs, one group
 		{ "UI/SuperCarnivalView", p => { Add<UIToggle>(p, "Content/PrefabRoot/DayPrefab/no").group = 47; Add<UIToggle>(p, "Content/PrefabRoot/MainTaskPrefab/icon").group = 48; } }, // the days' tabs one group, the categories' another
 		{ "UI/ActivityView/CollectView", p => Add<UIGrid>(p, "item/src") },

@@ -84,6 +84,10 @@ class SociatyRoleInfo : BaseViewWidgets
         {
             this.Close();
         };
+        m_CloseButton.OnClickCallback = delegate (GameObject _go)
+        {
+            this.Close();
+        };
         // 帮助提示
         m_helpButton.onPressCallBack = delegate (GameObject _go, bool _press)
         {

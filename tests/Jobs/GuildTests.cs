@@ -149,6 +149,8 @@ public class GuildTests
 		TestGame.Click("MessageBoxView", "Btn2");
 		Assert.True(TestGame.RunUntil(() => SociatySystemModel.s_instance.m_MemberList.Single(m => m.m_uid == "10002").m_position == 3));
 		Assert.Equal(new[] { "/sgame/army/change_someone_position {armyuid: \"a1\", targetuid: \"10002\", position: 3}" }, Sent("/sgame/army/change_someone_position"));
+		TestGame.Press(panel.Find("Content/Buttones/CloseButton").GetComponent<FUIButton>()); // the panel closes by its close button
+		Assert.True(TestGame.RunUntil(() => panel == null));
 		TestGame.Stop();
 	}
 

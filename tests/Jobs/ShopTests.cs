@@ -401,7 +401,8 @@ public class ShopTests
 		Assert.Single(Sent("/sgame/active_port/active_happy_buy_gift_buy"));
 		TestGame.Click(V, "Shop"); // the coin shop opened and closed: the coins a push brings still show
 		HappyBuyShopView shop = null;
-		Assert.True(TestGame.RunUntil(() => (shop = BaseView.showViewDic[V].GetComponentInChildren<HappyBuyShopView>()) != null));
+		Assert.True(TestGame.RunUntil(() => (shop = BaseView.showViewDic[V].GetComponentInChildren<HappyBuyShopView>()) != null && shop.GetComponentInChildren<CommonUserTittle>() != null));
+		Assert.Single(shop.GetComponentsInChildren<CommonUserTittle>()); // one title bar (a copy of the screen's title template)
 		TestGame.Press(shop.UI_Close);
 		Assert.True(TestGame.RunUntil(() => shop == null));
 		TestGame.Server.Push("send_active_happy_buy", "15");
