@@ -131,7 +131,7 @@ public class ArenaReportItem : BaseViewWidgets
                 {
                     dateDiff += (ts.Days / 30) + Lang.get("ScriptLang_151");
                 }
-                else if (ts.Days <= 30 && ts.Days * 24 > 24 && ts.Hours <= ts.Days * 24)
+                else if (ts.Days <= 30 && ts.Days * 24 >= 24 && ts.Hours <= ts.Days * 24)
                 {
                     dateDiff += ts.Days + Lang.get("tips_daysBefore");
                 }

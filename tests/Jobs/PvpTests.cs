@@ -243,10 +243,10 @@ public class PvpTests
 	[Fact]
 	public void Arena_log_lists_the_reports_with_the_opponent_and_how_long_ago()
 	{
-		Arena();
+		Arena("/sgame/arena/get_arena_log", Term(null, "sgame/arena/get_arena_log").Replace("\"7200\"", "\"90000\""));
 		ArenaReportItem[] rows = Reports();
 		Assert.Equal(new[] { "Rival Two", "Rival One" }, rows.Select(r => At<UILabel>(r.transform, "ChallengerName").text));
-		Assert.Equal(new[] { "1 h ago", "2 h ago" }, rows.Select(r => At<UILabel>(r.transform, "TimeValue").text)); // seconds ago 3600 and 7200
+		Assert.Equal(new[] { "1 h ago", "1 d ago" }, rows.Select(r => At<UILabel>(r.transform, "TimeValue").text)); // seconds ago 3600 and 90000 (a day and an hour)
 		Assert.Equal(new[] { "btn_up_1", "btn_down" }, rows.Select(r => At<UISprite>(r.transform, "Anchor").spriteName)); // up 2, down 1
 		ArenaReportReplayed(rows[0]); // my attack, won
 		ArenaReportReplayed(Reports()[1]); // Rival One's attack on me, lost
