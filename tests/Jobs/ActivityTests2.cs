@@ -137,7 +137,10 @@ public class ActivityTests2
 	public void Wish_tree_sets_a_wish_in_an_empty_slot_and_a_claimed_one_says_so()
 	{
 		const string V = "WishTreeView";
-		OpenFromCity("WishingTree", V);
+		// a wish of the third type made, granted by nobody yet ([] its giver): still wishing, nothing to claim
+		OpenFromCity("WishingTree", V, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "[{2,3101,\"Brisa\",0}]", "[{2,3101,\"Brisa\",0},{3,1001,[],0}]")));
+		Assert.Equal(eWishState.wishing, WishTreeModel.inst.WishState[2]);
+		Assert.False(Under("Wishs", "2/item/tx", V).gameObject.activeSelf);
 		Assert.Equal("30", Text("HelpOther", "MyWishVal", V));
 		Assert.Equal("Server goal: 100", Text("AllWishAward", "WishTargetVal", V));
 		Press("Wishs", "0", V);

@@ -89,15 +89,6 @@ public class ErlList : ErlArray
 /// <summary> The empty list [] (also what an empty Erlang string is). </summary>
 public class ErlNullList : ErlList
 {
-    public override string getValueString()
-    {
-        return "";
-    }
-
-    public override string toTermText()
-    {
-        return "[]";
-    }
 }
 
 /// <summary> String, sent as STRING_EXT (UTF-8 bytes). </summary>
