@@ -102,14 +102,13 @@ public class BuddySystemModel : BaseModel, IIconTips
             }
         }
 
-        // The bound is the sorted count, but the entries are read from the unsorted list by the
-        // same index. Entries are only added here, never removed, so m_canRecieceBuddyList is
-        // cleared only by OnInitBuddyListData.
+        // Entries are only added here, never removed, so m_canRecieceBuddyList is cleared only by
+        // OnInitBuddyListData.
         for (int i = 0; i < BuddyInfoSortedList.Count; i++)
         {
-            if (BuddyInfoFromServerList[i].m_canRecievePower == 0 && !m_canRecieceBuddyList.Contains(BuddyInfoFromServerList[i]))
+            if (BuddyInfoSortedList[i].m_canRecievePower == 0 && !m_canRecieceBuddyList.Contains(BuddyInfoSortedList[i]))
             {
-                m_canRecieceBuddyList.Add(BuddyInfoFromServerList[i]);
+                m_canRecieceBuddyList.Add(BuddyInfoSortedList[i]);
             }
         }
     }

@@ -153,6 +153,14 @@ public class SocialTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
 		Assert.Equal(("Notice", "busy"), (((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Title.text, ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text));
 		TestGame.Stop();
+		// Alice blacklisted (her stamina collected) is left out; Bob's stamina waits: the stamina tab has its red dot.
+		EquipmentTests.MainCity(ActivityTests.Replies("/sgame/relations/get_relations", ActivityTests.Changed("/sgame/relations/get_relations", "1765600000,0,0,0,1,0,1,0,0}", "1765600000,0,0,1,1,0,0,0,0}")));
+		TestGame.Click("MainUIView", "secend");
+		TestGame.Click("MainUIView", "BuddySystem");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BuddySystemView") && Friends().Length == 1, 600));
+		Assert.Equal("Bob", Friends()[0].m_playerName.text);
+		Assert.True(TestGame.Find<FUIButton>("BuddySystemView", "giveAwayPowerButton").transform.Find("RedPoint").gameObject.activeSelf);
+		TestGame.Stop();
 	}
 
 	// The friends screen's search tab, pressed as soon as the player can, once it lists the recommended players.
