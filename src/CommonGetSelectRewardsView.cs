@@ -198,6 +198,7 @@ public class CommonGetSelectRewardsView : BaseViewWidgets
                 CloseCallBack();
             }
         };
+        CancelMaskBtn.OnClickCallback = Cancel.OnClickCallback;
         PleaseSelectReward.OnClickCallback = (GameObject arg1) =>
         {
             // Confirm works only with a complete selection; otherwise a tip asks the player to

@@ -474,6 +474,7 @@ public partial class MainUIView : BaseView
         CacheRoleInitPos();
 
         FUIButton mPVPNetBtn = find<FUIButton>("Qpanel/PVPNet");
+        mPVPNetBtn.OnClickCallback = OnClickGalaxyRTPVP;
 
         // A lobby built while the login screen is still up counts as the first show after login;
         // this flag is fixed once here and never recomputed.

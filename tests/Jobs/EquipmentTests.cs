@@ -184,6 +184,10 @@ public class EquipmentTests
 		TestGame.Click("BagItemView", "BtnEquipInfo");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentsInChildren<SelectRewardsItem>().Length == 2, 300));
 		Assert.Equal(new[] { "Gold", "Diamonds" }, BaseView.showViewDic["BagItemView"].GetComponentsInChildren<SelectRewardsItem>().Select(i => i.transform.Find("name").GetComponent<UILabel>().text));
+		Tap<CommonGetSelectRewardsView>("BagItemView", "Mask"); // the mask around the picker cancels it, as Cancel does
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentInChildren<CommonGetSelectRewardsView>() == null, 60));
+		TestGame.Click("BagItemView", "BtnEquipInfo");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentsInChildren<SelectRewardsItem>().Length == 2, 300));
 		Tap<CommonGetSelectRewardsView>("BagItemView", "PleaseSelectReward");
 		Assert.True(Tip("Please select a reward"));
 		UICamera.Click(BaseView.showViewDic["BagItemView"].GetComponentsInChildren<SelectRewardsItem>()[1].gameObject);

@@ -26,6 +26,10 @@ public class MainCityTests
 		Assert.True(TestGame.RunUntil(() => notice.activeSelf && TestGame.Find<FUIButton>("MainUIView", "Rank").gameObject.activeSelf));
 		TestGame.Click("MainUIView", "secend");
 		Assert.True(TestGame.RunUntil(() => !notice.activeSelf));
+		// The one-on-one button of the city's top panel opens the real-time duel once its info is read.
+		TestGame.Click("MainUIView", "PVPNet");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GalaxyRTPVPView"), 300));
+		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/single_cross_pvp/get_info"));
 		TestGame.Stop();
 	}
 
