@@ -53,9 +53,11 @@ public class UICamera : MonoBehaviour
     // while held, its current object the one under the pointer; moved past the click threshold it is a drag, no click.
     protected virtual void Update()
     {
-        if (Input.GetMouseButtonDown(0)) mLastTouch = mMouse = new MouseOrTouch { pos = Input.mousePosition, pressed = Hovered(), pressTime = Time.realtimeSinceStartup };
-        if (mMouse == null) return;
-        mMouse.current = Hovered();
+        bool down = Input.GetMouseButtonDown(0);
+        if (!down && mMouse == null) return;
+        GameObject hovered = Hovered();
+        if (down) mLastTouch = mMouse = new MouseOrTouch { pos = Input.mousePosition, pressed = hovered, pressTime = Time.realtimeSinceStartup };
+        mMouse.current = hovered;
         mMouse.totalDelta = (Vector2)Input.mousePosition - mMouse.pos;
         if (mMouse.totalDelta.magnitude > mouseClickThreshold) mMouse.clickNotification = ClickNotification.None;
         if (Input.GetMouseButtonUp(0)) mMouse = null;

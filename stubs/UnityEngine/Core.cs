@@ -311,6 +311,8 @@ namespace UnityEngine
     public class Behaviour : Component
     {
         internal bool enabledFlag = true;
+        // A frame of a playing clip (Animation, Animator: Engine.Play). False: none plays.
+        internal virtual bool Advance() => false;
         public bool enabled
         {
             get => enabledFlag;

@@ -92,7 +92,7 @@ namespace UnityEngine
             foreach (var co in coroutines.ToArray())
                 if (!co.done && !co.endOfFrame && Ready(co)) Step(co);
             foreach (var a in animations.ToArray())
-                if (a.destroyed || a.isActiveAndEnabled && !(a is Animation an ? an.Advance() : ((Animator)a).Advance())) animations.Remove(a);
+                if (a.destroyed || a.isActiveAndEnabled && !a.Advance()) animations.Remove(a);
             foreach (var mb in frameBehaviours)
                 if (!mb.destroyed && mb.started && mb.isActiveAndEnabled) Call(mb, "LateUpdate");
             KeyDown = KeyUp = KeyCode.None;

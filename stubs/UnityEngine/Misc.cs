@@ -427,6 +427,20 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
         public bool enabled { get; set; }
         public WrapMode wrapMode { get; set; }
+        // A frame of its clip on the owner: the time moves on by Time.deltaTime x speed (x the owner's), the clip's events that
+        // it passes are sent (SendMessage) to the object's scripts; at its end it stops, but a looped one starts again.
+        // False: it stopped.
+        internal bool Advance(Component owner, float ownerSpeed = 1f)
+        {
+            float from = time;
+            time += Time.deltaTime * speed * ownerSpeed;
+            foreach (var e in clip.events)
+                if (e.time <= time && (e.time > from || from == 0 && time > 0)) owner.SendMessage(e.functionName, e.stringParameter);
+            if (time < length) return true;
+            if (wrapMode == WrapMode.Loop && length > 0) { time %= length; return true; }
+            enabled = false; time = 0;
+            return false;
+        }
     }
     public class Animation : Behaviour, IEnumerable
     {
@@ -465,21 +479,11 @@ namespace UnityEngine
         public void Stop() { foreach (var s in states) { s.enabled = false; s.time = 0; } }
         public void Stop(string name) { foreach (var s in states) if (s.name == name) { s.enabled = false; s.time = 0; } }
         public IEnumerator GetEnumerator() => new List<AnimationState>(states).GetEnumerator();
-        // A frame: each playing clip's time moves on by Time.deltaTime x speed; the clip's events that it passes are sent
-        // (SendMessage) to the object's scripts; at its end a clip stops, but a looped one starts again. False: none plays.
-        internal bool Advance()
+        // A frame: each playing clip moves on (AnimationState.Advance). False: none plays.
+        internal override bool Advance()
         {
             foreach (var s in states.ToArray())
-            {
-                if (!s.enabled) continue;
-                float from = s.time;
-                s.time += Time.deltaTime * s.speed;
-                foreach (var e in s.clip.events)
-                    if (e.time <= s.time && (e.time > from || from == 0 && s.time > 0)) SendMessage(e.functionName, e.stringParameter);
-                if (s.time < s.length) continue;
-                if (s.wrapMode == WrapMode.Loop && s.length > 0) s.time %= s.length;
-                else { s.enabled = false; s.time = 0; }
-            }
+                if (s.enabled) s.Advance(this);
             return isPlaying;
         }
     }
@@ -506,8 +510,7 @@ namespace UnityEngine
     {
         [SerializeField] float _speed = 1f;
         [SerializeField] string _state;
-        AnimationClip _clip; // the state's clip that plays, and how far
-        float _time;
+        AnimationState _playing; // the state's clip that plays, and how far
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public float speed { get => _speed; set => _speed = value; }
         public RuntimeAnimatorController runtimeAnimatorController { get; set; }
@@ -517,26 +520,17 @@ namespace UnityEngine
         public void Play(string stateName, int layer, float normalizedTime)
         {
             _state = stateName;
-            _clip = runtimeAnimatorController == null ? null : Array.Find(runtimeAnimatorController.animationClips, c => c.name == stateName);
-            _time = 0;
-            if (_clip != null) Engine.Play(this);
+            AnimationClip clip = runtimeAnimatorController == null ? null : Array.Find(runtimeAnimatorController.animationClips, c => c.name == stateName);
+            _playing = clip == null ? null : new AnimationState { name = stateName, clip = clip, wrapMode = clip.wrapMode, enabled = true };
+            if (_playing != null) Engine.Play(this);
         }
-        // A frame: the clip's time moves on by Time.deltaTime x speed, sending the events it passes (SendMessage); it stops at
-        // its end unless it loops. False: none plays.
-        internal bool Advance()
+        // A frame: the playing clip moves on at the Animator's speed (AnimationState.Advance); an event that plays another
+        // state keeps it. False: none plays.
+        internal override bool Advance()
         {
-            if (_clip == null) return false;
-            AnimationClip clip = _clip;
-            float from = _time;
-            _time += Time.deltaTime * _speed;
-            foreach (var e in clip.events)
-                if (e.time <= _time && (e.time > from || from == 0 && _time > 0)) SendMessage(e.functionName, e.stringParameter);
-            if (_clip == clip && _time >= clip.length)
-            {
-                if (clip.wrapMode == WrapMode.Loop && clip.length > 0) _time %= clip.length;
-                else _clip = null;
-            }
-            return _clip != null;
+            AnimationState playing = _playing;
+            if (playing != null && !playing.Advance(this, _speed) && _playing == playing) _playing = null;
+            return _playing != null;
         }
         public void CrossFade(string stateName, float t) => _state = stateName;
         public void StopPlayback() { }
