@@ -392,11 +392,12 @@ static class Art
 	// help button), its reward page and skip panel (a draw), the time-limited summon's and treasure's "event over" label
 	// (the event's end) and skip panel (a draw), the summon's point tier's claim, claimed and unreached marks (its
 	// points), an item icon's disable overlay (CommonItemView: a disabled item), the hero screen's right-hand mask (a
-	// slot's compose panel).
+	// slot's compose panel), the hall of fame details' seven stars (a player's details light his own, the mask puts them out).
 	static readonly Dictionary<string, string[]> inactive = new Dictionary<string, string[]>
 	{
 		{ "UI/Common/Item", new[] { "disable" } },
 		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel" } },
+		{ "UI/HOFView", Array.ConvertAll(new[] { 0, 1, 2, 3, 4, 5, 6 }, i => "Content/RoleDetails/power/stars/" + i) },
 		{ "UI/HeroRoleWidgets/HeroLikingView", new[] { "Content/Top/Tips" } },
 		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel" } },
 		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp" } },

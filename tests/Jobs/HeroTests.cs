@@ -594,6 +594,7 @@ public class HeroTests
 		var hof = BaseView.showViewDic["HOFView"]; // the best player's hero (stage 2: no stage pluses), closed and opened again, then his card
 		PressIn(hof, "Content/Show/roles/1/Btn");
 		Assert.DoesNotContain(hof.transform.Find("Content/RoleDetails/icon/StagePlus").Cast<Transform>(), m => m.gameObject.activeSelf);
+		Assert.Equal(3, hof.transform.Find("Content/RoleDetails/power/stars").Cast<Transform>().Count(s => s.gameObject.activeSelf)); // his 3 stars from the first press
 		UICamera.Click(hof.transform.Find("Content/RoleDetails/mask").gameObject);
 		Assert.False(hof.transform.Find("Content/RoleDetails").gameObject.activeSelf);
 		PressIn(hof, "Content/Show/roles/1/Btn");
