@@ -406,9 +406,13 @@ public class ActivityTests
 		Assert.Equal("Win 3 fights", Plain(Text("101", "count", V)));
 		Assert.Equal("5/3", Plain(Text("101", "num", V)));
 		Assert.Equal("5/10", Plain(Text("102", "num", V)));
+		Assert.Equal(new[] { "CoinIcon/rmb 50" }, Squares("101", V));
+		long rmb = UserInfoModel.inst.RMB;
 		Press("101", "get", V);
 		Assert.Contains("sid: 101", Sent("/sgame/task/complete").Single());
 		Assert.True(TestGame.RunUntil(() => ActivitySevenDayModel.inst.GetAcitivitySevenDayDataBySid("101").state == 2));
+		EquipmentTests.Tap<CommonGetAwardView>(V, "ok"); // credited as the awards close
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == rmb + 50, 300));
 		Press("Right", "Tabs/2", V); // day 2's tasks, then day 1's again: the day tabs are one group
 		Assert.True(Under("201", null, V).gameObject.activeInHierarchy);
 		Press("Right", "Tabs/1", V);
@@ -417,6 +421,24 @@ public class ActivityTests
 		Assert.True(Tip("This day has not begun yet."));
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Seven_day_event_on_its_seventh_day_lists_each_day_s_own_tasks()
+	{
+		const string V = "ActivitySevenDayView"; // first login five days before the shipped one: day 7
+		OpenFromCity("SevenDay", V, Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "1765500000,     % 33", "1765068000,     % 33")));
+		bool Listed(string task) => BaseView.showViewDic[V].GetComponentsInChildren<Transform>(true).Any(t => t.name == task && t.gameObject.activeInHierarchy);
+		Assert.True(TestGame.RunUntil(() => Listed("101"), 60));
+		Press("Right", "Tabs/3", V);
+		Assert.True(TestGame.RunUntil(() => Listed("301") && !Listed("101"), 60));
+		Press("Right", "Tabs/7", V);
+		Assert.True(TestGame.RunUntil(() => Listed("701") && !Listed("301"), 60));
+		TestGame.Stop();
+	}
+
+	/// <summary>A task row's award squares, each as its icon and count.</summary>
+	static string[] Squares(string row, string view) => Under(row, "src", view).GetComponentsInChildren<CommonItem>()
+		.Select(s => s.GetComponentInChildren<FUITexture>()?.TextureName + " " + s.GetComponentsInChildren<UILabel>().FirstOrDefault(l => l.name == "num")?.text).ToArray();
 
 	[Fact]
 	public void Seven_day_login_claims_today_and_a_later_day_waits()
@@ -459,9 +481,13 @@ public class ActivityTests
 		OpenFromCity("SuperCarnival", V);
 		Assert.Equal("Battles", Text("MainTaskPrefab(Clone)", "name", V));
 		Assert.Equal("5/3", Plain(Text("5001", "num", V)));
+		Assert.Equal(new[] { "CoinIcon/rmb 50" }, Squares("5001", V));
+		long rmb = UserInfoModel.inst.RMB;
 		Press("5001", "get", V);
 		Assert.Contains("sid: 5001", Sent("/sgame/active_task/complete").Single());
 		Assert.True(TestGame.RunUntil(() => SuperCarnivalModel.inst.dayList[0].mainTaskList[0].taskList.Single(t => t.id == "5001").state == SuperCarnivalModel.STATE_GETTED));
+		EquipmentTests.Tap<CommonGetAwardView>(V, "ok"); // credited as the awards close
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == rmb + 50, 300));
 		Assert.Equal("Go", Text("5002", "get/Label", V));
 		Assert.Single(Sent("/sgame/active_task/complete"));
 		// Day 2's tasks, then day 1's again: the days' tabs are one group
