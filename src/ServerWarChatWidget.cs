@@ -160,7 +160,7 @@ public class ServerWarChatWidget : ServerWarVoiceBase  {
 				ChangeScrollView();
 			}
 
-			RedPointController (data.chatType);
+			RedPointController (mChatType);
 		} 
 	}
 

@@ -1433,6 +1433,39 @@ public class PvpTests
 		Assert.Equal("The city is taken.", Tip());
 		Assert.Contains("cityid: 6, arrayid: 1", Sent("/sgame_center/center_cross_honor_fight_port/fight"));
 		Assert.Equal(120L, ServerWarModel.inst.hurtCount); // the damage the fight's reply adds to mine (0)
+		Transform chat = WarChat();
+		TestGame.Server.Push("cross_honor_fight_msg", "{log,{\"0\",\"1\",\"Hero\",\"6\",\"S1\"}}"); // the center's report of the take: kind 0, force 1, the player, the city
+		Assert.True(TestGame.RunUntil(() => At<UILabel>(chat, "Content/panelGroup/0/1/talk")?.text == "[S1] Hero of Heaven took Jade Pass.", 300));
+		Assert.True(TestGame.RunUntil(() => Label<PaoMaDengWidget>("Bg/PaoMaDeng/Content") == "Hero of Heaven (S1) has taken Jade Pass!", 300));
+		Done();
+	}
+
+	/// <summary>Opens the war screen's chat, on its report tab once its three channels' lines are read.</summary>
+	static Transform WarChat()
+	{
+		Press("ServerWarView", "Content/Btns/chatBtn");
+		ServerWarChatWidget chat = null;
+		Assert.True(TestGame.RunUntil(() => (chat = UnityEngine.Object.FindObjectOfType<ServerWarChatWidget>()) != null && !TestGame.NetMask(), 300));
+		return chat.transform;
+	}
+
+	[Fact]
+	public void Server_war_chat_lights_the_unread_mark_of_a_new_line_s_tab_but_the_open_one()
+	{
+		City(82000, "/sgame/cross_honor_fight_port/get_info", ServerWarOn);
+		Panel("ServerWar");
+		Transform chat = WarChat(); // the report tab open
+		bool[] marks() => new[] { "0", "1", "2" }.Select(t => chat.Find("Content/toggleGroup/" + t).GetChild(2).gameObject.activeSelf).ToArray();
+		foreach (string channel in new[] { "1", "2" })
+			TestGame.Server.Push("cross_honor_fight_msg", "{chat,{\"20001\",\"102\",\"" + channel + "\",\"Raider\",12000,1765596400,0,\"S2\",\"Hold!\",0}}");
+		Assert.True(TestGame.RunUntil(() => ServerWarModel.inst.GetCount(ServerWarModel.ChatType.School) == 2, 300)); // the fetched line and the pushed one
+		Assert.Equal(new[] { false, true, true }, marks());
+		UICamera.Click(chat.Find("Content/toggleGroup/1").gameObject); // the battlefield tab: its mark off
+		Assert.True(TestGame.RunUntil(() => !marks()[1], 60));
+		foreach (string channel in new[] { "1", "2" })
+			TestGame.Server.Push("cross_honor_fight_msg", "{chat,{\"20001\",\"102\",\"" + channel + "\",\"Raider\",12000,1765596400,0,\"S2\",\"Hold!\",0}}");
+		Assert.True(TestGame.RunUntil(() => ServerWarModel.inst.GetCount(ServerWarModel.ChatType.School) == 3, 300));
+		Assert.Equal(new[] { false, false, true }, marks()); // a line on the open tab leaves it unmarked
 		Done();
 	}
 
