@@ -615,9 +615,12 @@ static class Art
 
 	// A hero showcase (CommonHeroShowAnim) at path: its camera (chuxianrenwu/chuxianrenwu/Camera/Camera), set apart from the
 	// screens' parts (-1000,0,0) so that no other camera's ray meets what stands before it, and in front of it the collider
-	// that covers its view, which a tap's ray from it meets (CheckClickBg).
+	// that covers its view, which a tap's ray from it meets (CheckClickBg); its full-screen MaskBtn's hit box, which the UI
+	// camera's ray under the pointer meets (CheckNGUIClick), off at rest as the showcase keeps it until its tips show.
 	static void HeroShow(Transform prefab, string path)
 	{
+		Add<BoxCollider>(prefab, path + "/MaskBtn").size = new Vector3(1280, 720, 1) / 72;
+		prefab.Find(path + "/MaskBtn").gameObject.SetActive(false);
 		Transform camera = prefab.Find(path + "/chuxianrenwu/chuxianrenwu/Camera/Camera");
 		Add<Camera>(camera);
 		camera.localPosition = new Vector3(-1000, 0, 0);

@@ -83,9 +83,10 @@ public class LotteryTests
 		return Enumerable.Range(0, 2).Select(i => rows.GetChild(i).Find("info").GetComponent<UILabel>().text).ToArray();
 	}
 
-	/// <summary>Taps the hero showcase on as a player does: pressed on its mask and let go at the screen's centre, where the
-	/// ray from its camera meets what stands before it; a new hero takes two taps (its art, then its model). Returns the
-	/// hero's name line; the showcase is gone after the last tap.</summary>
+	/// <summary>Taps the hero showcase on as a player does: the mouse pressed and let go, first at the screen's centre, then by
+	/// its top-left corner, where the UI camera's ray meets its full-screen mask and the ray from its camera what stands before
+	/// it; a new hero takes two taps (its art, then its model). Returns the hero's name line; the showcase is gone after the
+	/// last tap.</summary>
 	internal static string TapShowcase(int taps, string owned = "")
 	{
 		string name = null;
@@ -96,12 +97,11 @@ public class LotteryTests
 			Transform tips = show.transform.Find("chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/HeroShowOne");
 			name = name ?? tips.Find("Name").GetComponent<UILabel>().text;
 			if (i == 0) Assert.Equal(owned, tips.Find("HasOwn").GetComponent<UILabel>().text);
-			GameObject mask = show.transform.Find("MaskBtn").gameObject;
-			Input.mousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0);
-			UICamera.Press(mask, true);
+			Input.mousePosition = i == 0 ? new Vector3(Screen.width / 2, Screen.height / 2, 0) : new Vector3(40, Screen.height - 40, 0);
+			Engine.KeyDown = KeyCode.Mouse0;
+			Engine.Frame();
 			Engine.KeyUp = KeyCode.Mouse0;
 			Engine.Frame();
-			UICamera.Press(mask, false);
 			if (i < taps - 1) Assert.True(TestGame.RunUntil(() => !show.transform.Find("MaskBtn").gameObject.activeSelf || show.transform.Find("chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro").gameObject.activeSelf, 60));
 		}
 		Assert.True(TestGame.RunUntil(() => Object.FindObjectOfType<CommonHeroShowAnim>() == null, 300), "the showcase took no tap");
