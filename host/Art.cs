@@ -231,7 +231,7 @@ static class Art
 			{
 				Add<ViewInfo>(p, "UserTitle").ViewType = eViewType.EventView;
 				Add<ViewInfo>(p, "BossInfo/UserTitle").ViewType = eViewType.EventView;
-				foreach (string part in new[] { "BossInfo", "BossInfo/DiffItem", "BossInfo/DiffItem/Item" }) // the boss's page, its difficulties, their awards
+				foreach (string part in new[] { "BossInfo", "BossInfo/DiffItem", "BossInfo/DiffItem/Item", "BossTip", "BossTip/Item" }) // the boss's page, its difficulties, their awards; a locked boss's tip, its awards
 					Add<ViewInfoWidgets>(p, part).ViewType = eViewType.EventView;
 				Children(p, "BossInfo/DiffItem/DiffInfo/Diff/Num1", "BossInfo/DiffItem/DiffInfo/Diff/Num2"); // a difficulty's number marks
 				// The bosses stand about the screen's origin, where a swipe's tweens (in world space) move them; their camera before the

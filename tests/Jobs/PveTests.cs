@@ -269,10 +269,27 @@ public class PveTests
 		Transform stand = BaseView.showViewDic["BossFightMainView"].transform.Find("Boss3DView/StandPosRoot");
 		Assert.True(TestGame.RunUntil(() => stand.GetComponentsInChildren<ShowRoleEx>().Count(m => m.transform.childCount > 0) == 7, 300));
 		int today = BossFightModel.inst.GetTodayBossLevelId();
+		// A press with the pointer on tomorrow's boss shows its tip (its name, its awards); its release leaves every boss shown.
+		Engine.RunFrames(30, 0.1f); // the login's view gone (it closes a second after), whose close would show the bosses again
+		var view = BaseView.showViewDic["BossFightMainView"];
+		var camera = view.transform.Find("Boss3DView/RoleCamera").GetComponent<Camera>();
+		string tomorrow = BossFightModel.inst.GetTomorrowBossId();
+		Input.mousePosition = camera.WorldToScreenPoint(stand.Find("Boss" + tomorrow + "/" + tomorrow).GetChild(0).position);
+		var tex = view.transform.Find("RoleTex").gameObject;
+		UICamera.Press(tex, true);
+		Assert.True(TestGame.RunUntil(() => view.GetComponentInChildren<BossTip>()?.GetComponentsInChildren<CommonItem>().Length > 0, 60));
+		Assert.Equal("Boss " + tomorrow, view.GetComponentInChildren<BossTip>().transform.Find("Content/Name").GetComponent<UILabel>().text);
+		Engine.RunFrames(10); // held
+		UICamera.Press(tex, false);
+		Engine.RunFrames(10);
+		Assert.Null(view.GetComponentInChildren<BossTip>());
+		Assert.True(view.transform.Find("Boss3DView").gameObject.activeSelf);
 		Vector3 front = stand.Find("Boss" + today).localPosition;
 		string swiped = TestGame.Logged(() => { PveClickTests.Swipe(new Vector3(900, 360), new Vector3(500, 360)); Engine.RunFrames(30, 0.1f); });
 		Assert.DoesNotContain("Exception", swiped);
 		Assert.Equal(front, stand.Find("Boss" + (today % 7 + 1)).localPosition);
+		PveClickTests.TapAt(camera, stand.Find("Boss" + today + "/" + today).GetChild(0), tex); // today's boss, now beside the front: its page opens
+		Assert.True(TestGame.RunUntil(() => view.GetComponentsInChildren<BossFightDiffItem>().Length == 2, 300));
 		// The week's chest, no pass-all award to claim: its preview lists the award of each difficulty (BossFightPassReward), with nothing thrown.
 		TestGame.Click("BossFightMainView", "RewardBtn");
 		BossFightPassAllReward week = null;
