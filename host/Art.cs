@@ -567,14 +567,17 @@ static class Art
 		foreach (string tex in new[] { "Tex", "Bg" }) new GameObject(tex, typeof(FUITexture)).transform.SetParent(look, false);
 	}
 
-	// Kiki's cup (stoneRoot/<i>) as the prefab holds it: a button on its texture with its hit box, its frame (tag) and its glow
-	// (effect); made as in Unity (not blank art), so that Find answers null for the ball's mark but under the cup that hides
-	// it, child 1 (whose frame and glow a guess shows, GetRightStone): a guess at another cup is sent as a miss.
+	// Kiki's cup (stoneRoot/<i>) as the prefab holds it: a button on its texture with its hit box, a row of three apart, its
+	// frame (tag, off: the view frames the ball's cup at rest) and its glow (effect); made as in Unity (not blank art), so that
+	// Find answers null for the ball's mark but under the cup that hides it, child 1 (whose frame and glow a guess shows,
+	// GetRightStone): a guess at another cup is sent as a miss.
 	static void KikiCup(Transform root, int i)
 	{
 		Transform cup = new GameObject(i.ToString(), typeof(FUITexture), typeof(FUIButton), typeof(BoxCollider)).transform;
 		cup.SetParent(root, false);
+		cup.localPosition = new Vector3((i - 1) * 300, 0, 0);
 		new GameObject("tag", typeof(FUITexture)).transform.SetParent(cup, false);
+		cup.Find("tag").gameObject.SetActive(false);
 		new GameObject("effect").transform.SetParent(cup, false);
 		if (i == 1) new GameObject("mark").transform.SetParent(cup, false);
 	}

@@ -100,8 +100,8 @@ namespace UnityEngine
         {
             get
             {
-                for (Transform t = tr; t != null; t = t.parentT) if (!t.gameObject.activeSelfFlag) return false;
-                return !isAsset;
+                for (Transform t = tr; t != null; t = t.parentT) if (!t.gameObject.activeSelfFlag || t.gameObject.isAsset) return false;
+                return true;
             }
         }
         [Obsolete] public bool active { get => activeInHierarchy; set => SetActive(value); }

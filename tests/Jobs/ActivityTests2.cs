@@ -235,15 +235,33 @@ public class ActivityTests2
 		Press("grid", "50", V);
 		Assert.True(Tip("This box is already open."));
 		Assert.Single(Sent("/sgame/active_port/get_kiki_score_award"));
-		// A round, a play bought for diamonds: once the cups stop, a cup that isn't the ball's (child 1's) is sent as a miss.
+		// Two rounds, each a play bought for diamonds: once the cups stop, a cup pressed with the pointer where it stands is
+		// sent, the ball's (child 1's) as found, another as a miss; at rest the ball's cup alone is framed.
+		Transform cups = Under("Content", "stoneRoot", V);
+		System.Func<string> framed = () => string.Concat(Enumerable.Range(0, 3).Select(i => cups.GetChild(i).Find("tag").gameObject.activeSelf ? "x" : "-"));
+		Assert.Equal("-x-", framed());
+		KikiRound(cups, 1);
+		Assert.Contains("result: 0", SentOnce("/sgame/active_port/get_kiki_award"));
+		EquipmentTests.Tap<CommonGetAwardView>(V, "ok");
+		Assert.True(TestGame.RunUntil(() => Under("handleRoot", "start", V).gameObject.activeSelf && framed() == "-x-", 300));
+		KikiRound(cups, 2);
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/get_kiki_award").Length == 2, 300));
+		Assert.Contains("result: 1", Sent("/sgame/active_port/get_kiki_award")[1]);
+		TestGame.Stop();
+	}
+
+	/// <summary>Kiki's round on a play bought for diamonds: started, and once the cups stop, a cup pressed with the pointer where it stands.</summary>
+	static void KikiRound(Transform cups, int cup)
+	{
+		const string V = "KikiPrankView";
 		Press("start", "get", V);
 		Confirm();
 		Assert.True(TestGame.RunUntil(() => KikiPrankModel.inst.CurrentResidueTimes == 1));
 		Press("start", "get", V);
 		Assert.True(TestGame.RunUntil(() => Under("handleRoot", "handleTips", V).gameObject.activeSelf && TestGame.InputOn(), 900));
-		Press("stoneRoot", "0", V);
-		Assert.Contains("result: 1", SentOnce("/sgame/active_port/get_kiki_award"));
-		TestGame.Stop();
+		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(cups.GetChild(cup).position); // the pointer on the cup, and what its ray meets tapped
+		Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit));
+		UICamera.Click(hit.collider.gameObject);
 	}
 
 	[Fact]
