@@ -287,6 +287,7 @@ static class Art
 					"1", Material(), "2", Material(), "3", Material(), "spr", Sprite.Create(null, new Rect(), Vector2.zero));
 			} },
 		{ "UI/MissYarn/man", p => Add<MeshRenderer>(p, "model") },
+		{ "UI/MissYarn/taizi", p => Add<BoxCollider>(p) }, // a board tile's hit box, where a press shows its event's tip
 		// The magic mirror's board: laid out in pixels as under NGUI's root (its content scaled to a unit a pixel for the UI
 		// camera here), a grid of 115-pixel tiles (6 columns of 4), a tile's corners, centre, frame and a hit box tagged
 		// "Role" that the dragged tile's trigger meets, a target's reach (its "pos" child).

@@ -85,6 +85,23 @@ public class MiniGameTests2
 		TestGame.Stop();
 	}
 
+	/// <summary>A press on the board's gift tile (tile 3 of get_saori_info, in the middle segment) shows its event's tip; the release hides it.</summary>
+	[Fact]
+	public void Miss_Yarn_a_press_on_a_board_tile_shows_its_event_s_tip()
+	{
+		OpenFromCity("MissYarn", MY);
+		YarnMapItem tile = Object.FindObjectsOfType<YarnMapItem>().Single(i => i.index == 3 && i.transform.parent.name == "2");
+		Input.mousePosition = Object.FindObjectOfType<YarnMapController>().transform.Find("Camera").GetComponent<Camera>().WorldToScreenPoint(tile.transform.position);
+		Engine.KeyDown = KeyCode.Mouse0;
+		Engine.Frame();
+		Assert.True(Under("TipsRoot", "desc", MY).gameObject.activeSelf);
+		Assert.Equal("Gift", Text("TipsRoot", "desc/bg/Container/title", MY));
+		Engine.KeyUp = KeyCode.Mouse0;
+		Engine.Frame();
+		Assert.False(Under("TipsRoot", "desc", MY).gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
 	[Fact]
 	public void Miss_Yarn_buys_a_die_at_the_day_s_first_price()
 	{
