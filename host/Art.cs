@@ -393,7 +393,9 @@ static class Art
 	// help button), its reward page and skip panel (a draw), the time-limited summon's and treasure's "event over" label
 	// (the event's end) and skip panel (a draw), the summon's point tier's claim, claimed and unreached marks (its
 	// points), an item icon's disable overlay (CommonItemView: a disabled item), the hero screen's right-hand mask (a
-	// slot's compose panel), the hall of fame details' seven stars (a player's details light his own, the mask puts them out).
+	// slot's compose panel), the hall of fame details' seven stars (a player's details light his own, the mask puts them out),
+	// the legion hall's members tip, the trial blessing's tip and the legion boss's two legions' panels (each shown while
+	// its button or badge is held).
 	static readonly Dictionary<string, string[]> inactive = new Dictionary<string, string[]>
 	{
 		{ "UI/Common/Item", new[] { "disable" } },
@@ -403,6 +405,9 @@ static class Art
 		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel" } },
 		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp" } },
 		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel" } },
+		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech" } },
+		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView" } },
+		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info" } },
 	};
 
 	public static void Place(string path, GameObject prefab)

@@ -118,6 +118,14 @@ public class GuildTests
 		Assert.Equal("2/25", Label(hall, info + "sociatyMemberCount/count").text);
 		Assert.Equal("1500/3000", Label(hall, info + "sociatyLevel/progress/count").text);
 		Assert.Equal("Hold the line", Label(hall, info + "back/sociatyDeclaration").text);
+		// The members tip stands hidden; held, its button shows the next level's (3) member count, let go it hides.
+		GameObject tip = hall.transform.Find("Content/content/Tips/tipTech").gameObject, help = hall.transform.Find("Content/content/Tips/tipTechHelpBtn").gameObject;
+		Assert.False(tip.activeSelf);
+		UICamera.Press(help, true);
+		Assert.True(tip.activeSelf);
+		Assert.Equal("Members at the next level: 30", Label(tip.transform, "tipLabel").text);
+		UICamera.Press(help, false);
+		Assert.False(tip.activeSelf);
 		Assert.Equal("Ayla", Label(TestGame.Find<Transform>("SociatySystemView", "10002"), "playerName").text);
 		Assert.Equal("Last online: 1 h ago", Label(TestGame.Find<Transform>("SociatySystemView", "10002"), "lastLoginTime").text);
 		Assert.False(TestGame.Find<Transform>("SociatySystemView", "10001").Find("button").gameObject.activeSelf);
@@ -264,6 +272,14 @@ public class GuildTests
 		Assert.True(TestGame.RunUntil(() => (buff = BaseView.showViewDic["ArmyTrialView"].GetComponentsInChildren<ArmyTrialBuffView>().FirstOrDefault())?.UI_Table.transform.childCount == 2));
 		Transform gold = buff.UI_Table.transform.GetChild(0), diamonds = buff.UI_Table.transform.GetChild(1);
 		Assert.Equal("Left today: 3/3", Label(gold, "Times").text);
+		// The blessing's tip stands hidden; a tier's icon held shows its name and effect, let go it hides.
+		Assert.False(buff.UI_BuffTipView.activeSelf);
+		GameObject first = buff.UI_BuffVal.GetComponentsInChildren<FUIButton>().First(b => b.name == "Texture").gameObject;
+		UICamera.Press(first, true);
+		Assert.True(buff.UI_BuffTipView.activeSelf);
+		Assert.Equal("First blessing: Attack +5%", buff.UI_tittle.text + ": " + buff.UI_tips.text);
+		UICamera.Press(first, false);
+		Assert.False(buff.UI_BuffTipView.activeSelf);
 		UICamera.Click(diamonds.Find("BuyBtn").gameObject);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
 		Assert.Equal("Not enough diamonds.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
@@ -353,6 +369,16 @@ public class GuildTests
 			("/sgame/army_boss_port/get_info", "{2,0,\"Knights\",\"1\",1500,0,0,\"\",\"\",0,0,0,30000,0,[{1,100}],[],[],[],[],3,[]}"), // 30000 damage in all
 			("/sgame/army_boss_port/get_time_info", "{1765700000,[{1,\"104\"},{2,\"104\"}]}")); // two bosses, the first not yet killed
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ArmyBossView", "remainCount")?.text == "Fights left: 2"));
+		// The legions' panels stand hidden; my legion's badge held shows its panel, let go it hides. The unmatched rival's badge shows none.
+		Transform left = TestGame.Find<Transform>("ArmyBossView", "ContrastInfo").Find("left"), right = left.parent.Find("right");
+		Assert.False(left.Find("Info").gameObject.activeSelf || right.Find("Info").gameObject.activeSelf);
+		UICamera.Press(left.Find("Icon").gameObject, true);
+		Assert.True(left.Find("Info").gameObject.activeSelf);
+		Assert.Equal("Knights", Label(left, "Info/name").text);
+		UICamera.Press(left.Find("Icon").gameObject, false);
+		UICamera.Press(right.Find("Icon").gameObject, true);
+		Assert.False(left.Find("Info").gameObject.activeSelf || right.Find("Info").gameObject.activeSelf);
+		UICamera.Press(right.Find("Icon").gameObject, false);
 		// A swipe right on the screen steps to the next boss, as the right arrow does: its row shows beside the first's.
 		Transform rows = TestGame.Find<Transform>("ArmyBossView", "RoleUI");
 		string[] BossRows() => rows.Cast<Transform>().Where(r => r.gameObject.activeSelf).Select(r => r.name).ToArray();
