@@ -395,7 +395,8 @@ static class Art
 	// points), an item icon's disable overlay (CommonItemView: a disabled item), the hero screen's right-hand mask (a
 	// slot's compose panel), the hall of fame details' seven stars (a player's details light his own, the mask puts them out),
 	// the legion hall's members tip, the trial blessing's tip and the legion boss's two legions' panels (each shown while
-	// its button or badge is held).
+	// its button or badge is held), the gashapon's egg to open, its egg's prize range and its three opening eggs (a turn, a
+	// held egg, the egg opened).
 	static readonly Dictionary<string, string[]> inactive = new Dictionary<string, string[]>
 	{
 		{ "UI/Common/Item", new[] { "disable" } },
@@ -408,6 +409,7 @@ static class Art
 		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech" } },
 		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView" } },
 		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info" } },
+		{ "UI/HappyGashaponView", new[] { "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin" } },
 	};
 
 	public static void Place(string path, GameObject prefab)

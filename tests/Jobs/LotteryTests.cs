@@ -265,6 +265,10 @@ public class LotteryTests
 	{
 		ActivityTests.OpenTab("2103");
 		Assert.Equal("Tries left: 1", ActivityTests.Text("costInfo", "lotterNum"));
+		ActivityTests.Press("help"); // the rules that this event's costs call for: its free draw, diamonds and ticket, not gold
+		Assert.Equal(new[] { "Each draw lights one prize on the board.", "Free draws come back each day.", "Draws that the free ones don't cover cost diamonds.", "A draw ticket pays for one draw before diamonds are spent." },
+			ActivityTests.Under("rulesScroll", "grid").Cast<Transform>().Select(r => r.Find("label").GetComponent<UILabel>().text));
+		ActivityTests.Press("ActivityLotteryRulesView(Clone)", "Content/closeBtn");
 		ActivityTests.Press("Lottery");
 		Assert.Contains("active_sid: 2103, times: 1", ActivityTests.Sent("/sgame/active_port/super_draw").Single());
 		CloseAwards();
@@ -418,12 +422,14 @@ public class LotteryTests
 		ActivityTests.OpenFromCity("HappyGashapon", Egg, ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{22201,3}")));
 		Assert.Equal("Rival opened", ActivityTests.Text("mes1", null, Egg));
 		Assert.Equal("x100", ActivityTests.Text("Diamond", "Label", Egg));
+		Assert.False(TestGame.Find<FUIButton>(Egg, "open").gameObject.activeInHierarchy); // no egg to open before a turn
 		TestGame.Click(Egg, "startBtn");
 		TestGame.Click("MessageBoxDiamondView", "sureBtn");
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/active_port/active_happy_egg").Length == 1));
 		Assert.Contains("active_sid: 2106", ActivityTests.Sent("/sgame/active_port/active_happy_egg")[0]);
 		Assert.Equal(400, UserInfoModel.inst.RMB);
 		Assert.Equal(2, BagModel.inst.GetItemCountBySid("22201"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUIButton>(Egg, "open").gameObject.activeInHierarchy)); // the egg turned out
 		TestGame.Click(Egg, "open");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[Egg].GetComponentsInChildren<CommonGetAwardView>(true).Length == 1, 600));
 		Assert.Equal(2, HappyGashaponModel.inst.awardTypes);
@@ -434,6 +440,11 @@ public class LotteryTests
 	public void Happy_gashapon_without_egg_coins_turns_nothing()
 	{
 		ActivityTests.OpenFromCity("HappyGashapon", Egg);
+		Transform title = ActivityTests.Under("UserTitle(Clone)", null, Egg); // its third count, the egg coins: held, it tells what they are
+		Assert.DoesNotContain("Exception", TestGame.Logged(() => UICamera.Press(title.Find("Content/Power/labelCount(Clone)/Label").gameObject, true)));
+		Assert.Equal("Capsule Coins", title.Find("Tips/Content/name").GetComponent<UILabel>().text);
+		Assert.Equal("Turns the happy gashapon for an egg.", title.Find("Tips/Content/desc").GetComponent<UILabel>().text);
+		UICamera.Press(title.Find("Content/Power/labelCount(Clone)/Label").gameObject, false);
 		TestGame.Click(Egg, "startBtn");
 		Assert.True(ActivityTests.Tip("Not enough egg coins."));
 		Assert.Empty(ActivityTests.Sent("/sgame/active_port/active_happy_egg"));
