@@ -394,15 +394,16 @@ static class Art
 	// (the event's end) and skip panel (a draw), the summon's point tier's claim, claimed and unreached marks (its
 	// points), an item icon's disable overlay (CommonItemView: a disabled item), the hero screen's right-hand mask (a
 	// slot's compose panel), the hall of fame details' seven stars (a player's details light his own, the mask puts them out),
-	// the legion hall's members tip, the trial blessing's tip and the legion boss's two legions' panels (each shown while
-	// its button or badge is held), the gashapon's egg to open, its egg's prize range and its three opening eggs (a turn, a
-	// held egg, the egg opened).
+	// the legion hall's members tip, the trial blessing's tip, the legion boss's two legions' panels, the hero skill tab's
+	// VIP tips and the affinity tab's stat and value tips (each shown while its button or badge is held), the gashapon's egg
+	// to open, its egg's prize range and its three opening eggs (a turn, a held egg, the egg opened).
 	static readonly Dictionary<string, string[]> inactive = new Dictionary<string, string[]>
 	{
 		{ "UI/Common/Item", new[] { "disable" } },
 		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel" } },
 		{ "UI/HOFView", Array.ConvertAll(new[] { 0, 1, 2, 3, 4, 5, 6 }, i => "Content/RoleDetails/power/stars/" + i) },
-		{ "UI/HeroRoleWidgets/HeroLikingView", new[] { "Content/Top/Tips" } },
+		{ "UI/HeroRoleWidgets/HeroLikingView", new[] { "Content/Top/Tips", "Content/PropTips", "Content/ValueDescTips" } },
+		{ "UI/HeroRoleWidgets/JiNeng", new[] { "SkillContent/GoldContent/VipTips" } },
 		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel" } },
 		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp" } },
 		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel" } },

@@ -462,6 +462,14 @@ public class HeroTests
 	{
 		// The shipped Arlen (exp 1000: level 5) holds his three skills at level 1; his awakening skill, opened at stage 2, is listed locked.
 		var rows = OpenSkills(hero: null);
+		// The VIP tips of skill points show only while their help button is held (the level 0 row of VipConfig).
+		Transform vip = Widget<HeroSkillView>().transform.Find("GoldContent/VipTips");
+		Assert.False(vip.gameObject.activeInHierarchy);
+		UICamera.Press(vip.parent.Find("HelpBtn").gameObject, true);
+		Assert.True(vip.gameObject.activeInHierarchy);
+		Assert.Equal("More skill points at VIP 0", Label(vip, "TitleLab"));
+		UICamera.Press(vip.parent.Find("HelpBtn").gameObject, false);
+		Assert.False(vip.gameObject.activeInHierarchy);
 		var awakened = rows.Single(r => r.name == "101003");
 		Assert.True(awakened.transform.Find("Lock").gameObject.activeSelf);
 		// Its row names the stage whose row (RoleStageConfig 10102, stage 2: Green) gives it first, and a tap shows that.
@@ -1186,6 +1194,21 @@ public class HeroTests
 	public void A_rose_raises_arlens_affinity_and_is_sent_on_leaving()
 	{
 		var rose = OpenLiking("Arlen", 3, "\"101\",5,1500");
+		// The stat tips show only while their button is held; the value tips only while theirs is.
+		Assert.Equal("Lv.1", LikingLevel(false));
+		Transform liking = Widget<HeroLikingView>().transform;
+		Assert.False(liking.Find("Content/PropTips").gameObject.activeInHierarchy);
+		Assert.False(liking.Find("Content/ValueDescTips").gameObject.activeInHierarchy);
+		UICamera.Press(liking.Find("Content/BtnProp").gameObject, true);
+		Assert.True(liking.Find("Content/PropTips").gameObject.activeInHierarchy);
+		UICamera.Press(liking.Find("Content/BtnProp").gameObject, false);
+		Transform value = liking.Find("Content/ValueDescTips"); // held on the group bonus's help: LikingDescConfig's first row, a line each
+		UICamera.Press(liking.Find("Content/UpperHand/Num/HelpBtn").gameObject, true);
+		Assert.True(value.gameObject.activeInHierarchy);
+		LikingDescConfig desc = (LikingDescConfig)Config.getConfig("LikingDescConfig").Values.First();
+		Assert.Equal(string.Concat(desc.desc.Select(d => d + "\r\n")), Label(value, "ValueLab"));
+		UICamera.Press(liking.Find("Content/UpperHand/Num/HelpBtn").gameObject, false);
+		Assert.False(value.gameObject.activeInHierarchy);
 		// His group's row lists all its heroes (LikingRoleConfig's group 1), Fenna and Aster too
 		Assert.Equal(new[] { "101", "102", "103", "104", "105", "106", "1000" }, Widget<HeroLikingView>().transform.Find("Content/Group/Scroll View/Grid").Cast<Transform>().Select(h => h.name));
 		PressIn(rose);
