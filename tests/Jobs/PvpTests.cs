@@ -531,6 +531,12 @@ public class PvpTests
 		Press("HonourWarView", "Content/btnRoot/btn_help"); // the enrolment stage's rules, HWMainRuleConfig's desc read as Get<string>
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HonourWarView"].GetComponentsInChildren<FUILabel>(true)
 			.Any(l => l.name == "rule" && l.text == "Enrol with three teams while enrolment is open."), 120));
+		Press("HonourWarView", "Content/btnRoot/btn_finalAward"); // rank 1's honour coins, held: their tip names them
+		Transform coins = null;
+		Assert.True(TestGame.RunUntil(() => (coins = At<Transform>("HonourWarView", "HonourWarFinalAwardView(Clone)/Content/scrollRoot/scroll/1/grid/CommonItem(Clone)/Resource/icon")) != null, 120));
+		UICamera.Press(coins.gameObject, true);
+		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<ItemTipsView>()?.transform.Find("Content/TitleContent/NameLabel").GetComponent<UILabel>().text == "Honour coins", 30));
+		UICamera.Press(coins.gameObject, false);
 		Press("HonourWarView", "Content/btnRoot/btn_store");
 		Shop("Honour Store", "EXP Potion", "HonourWarCoin");
 		Done();
