@@ -31,7 +31,13 @@ static class Art
 			} },
 		{ "UI/GuildFightMainView", p => Indexed(p, "cityRoot/", 4) },
 		{ "UI/GuildDefinitelyFightView", p => Indexed(p, "cityRoot/", 4) },
-		{ "UI/ClimbTowerView", p => Children(p, "Content/Roles/Models/1/0", "Content/Roles/Models/2/0", "Content/Roles/Models/2/1") },
+		{ "UI/ClimbTowerView", p =>
+			{
+				Children(p, "Content/Roles/Models/1/0", "Content/Roles/Models/2/0", "Content/Roles/Models/2/1");
+				// The round's enemies walk in to the screen's origin (their tween is in world space); their camera stands behind it, so that
+				// its ray meets an enemy before the screen's parts there.
+				p.Find("Content/Roles/Camera").localPosition = new Vector3(0, 0, -5);
+			} },
 		{ "UI/GuardAthenaView", p => { for (int i = 1; i <= 4; i++) p.Find("Herald/herald/childs/" + i);
 			Add<UISprite>(p, "AthenaSweepPreView/Content/sweepPanel/useSweepBtn/mark"); // the quick sweep's mark, its first child
 			Add<FUILabel>(p, "ChooseRole/Content/fighting/val").text = "0"; // the hero picker's power: 0 with no hero (a pick adds to it)

@@ -74,6 +74,20 @@ public class PveTests2
 	}
 
 	[Fact]
+	public void A_pointer_press_on_the_rounds_enemy_shows_its_tips_with_its_power()
+	{
+		OpenTower();
+		Transform view = BaseView.showViewDic["ClimbTowerView"].transform;
+		ShowRoleEx enemy = null;
+		Assert.True(TestGame.RunUntil(() => (enemy = view.GetComponentsInChildren<ShowRoleEx>().FirstOrDefault(r => r.transform.childCount > 0)) != null, 300));
+		PveClickTests.TapAt(view.Find("Content/Roles/Camera").GetComponent<Camera>(), enemy.transform.GetChild(0));
+		FighterExTipsView tips = null;
+		Assert.True(TestGame.RunUntil(() => (tips = view.GetComponentsInChildren<FighterExTipsView>().FirstOrDefault()) != null, 60));
+		Assert.Equal("Power: 800", tips.transform.Find("Content/Role/Zizhi").GetComponent<UILabel>().text); // the round's ClimbTowerNpcCfg 104
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void With_the_days_fights_used_the_tower_refuses_a_fight_with_its_message()
 	{
 		OpenTower(ActivityTests.Replies("/sgame/bloody_palace/get_info", ActivityTests.Changed("/sgame/bloody_palace/get_info", " 1,            % fights used", " 5, % fights used")));
