@@ -400,9 +400,10 @@ static class Art
 	// (the event's end) and skip panel (a draw), the summon's point tier's claim, claimed and unreached marks (its
 	// points), an item icon's disable overlay (CommonItemView: a disabled item), the hero screen's right-hand mask (a
 	// slot's compose panel), the hall of fame details' seven stars (a player's details light his own, the mask puts them out),
-	// the legion hall's members tip, the trial blessing's tip, the legion boss's two legions' panels, the hero skill tab's
-	// VIP tips and the affinity tab's stat and value tips (each shown while its button or badge is held), the gashapon's egg
-	// to open, its egg's prize range and its three opening eggs (a turn, a held egg, the egg opened).
+	// the legion hall's members tip, the trial blessing's tip, the legion boss's two legions' panels, the territory war map's
+	// buff tip and both wars' city buff tips, the hero skill tab's VIP tips and the affinity tab's stat and value tips (each
+	// shown while its button or badge is held), the Shaka worship's rules (its rules button, hidden by its close), the
+	// gashapon's egg to open, its egg's prize range and its three opening eggs (a turn, a held egg, the egg opened).
 	static readonly Dictionary<string, string[]> inactive = new Dictionary<string, string[]>
 	{
 		{ "UI/Common/Item", new[] { "disable" } },
@@ -413,10 +414,13 @@ static class Art
 		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel" } },
 		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp" } },
 		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel" } },
-		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech" } },
+		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech", "shakaEpiphany/RulesView" } },
 		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView" } },
 		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info" } },
 		{ "UI/HappyGashaponView", new[] { "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin" } },
+		{ "UI/GuildDefinitelyFightView", new[] { "buffTips" } },
+		{ "UI/GuildFightCommon/GuildFightCityDetailView", new[] { "Content/buffTips" } },
+		{ "UI/GuildFightMainView", new[] { "GuildFightCityDetailView/Content/buffTips" } },
 	};
 
 	public static void Place(string path, GameObject prefab)

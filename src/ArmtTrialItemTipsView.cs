@@ -24,6 +24,7 @@ public class ArmtTrialItemTipsView : BaseViewWidgets
     #endregion
     public void InitData(AwardData data,bool showHave=true)
     {
+        GameUtils.TransfClearChilds(UI_ItemTrans);
         // The item template comes from the parent view, so this widget must be created under a
         // view that has "CommonItem".
         CommonItem item = GetWidgets<CommonItem>(ParentView.ViewInfo.DicGet("CommonItem"), UI_ItemTrans);

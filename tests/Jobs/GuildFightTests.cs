@@ -41,10 +41,14 @@ public class GuildFightTests
 		Assert.True(City(3).transform.Find("bufficon").gameObject.activeSelf);
 		FUIButton banner = detail.transform.Find("Content/tittle/stateDes/icon").GetComponent<FUIButton>();
 		Assert.True(TestGame.RunUntil(() => banner.onPressCallBack != null && !TestGame.NetMask()));
+		GameObject tips = detail.transform.Find("Content/buffTips").gameObject; // the banner's tip, shown while its icon is held
+		Assert.False(tips.activeSelf);
 		UICamera.Press(banner.gameObject, true);
+		Assert.True(tips.activeSelf);
 		Assert.Equal("Buff: War Banner", GuildTests.Label(detail, "Content/buffTips/buffName").text);
 		Assert.Equal("Lasts 30 min", GuildTests.Label(detail, "Content/buffTips/holdTime").text);
 		UICamera.Press(banner.gameObject, false);
+		Assert.False(tips.activeSelf);
 		// The rules of the war map (GFRuleConfig), the city (GFRuleCityConfig) and, as the team is chosen, the teams (GFRuleTeamConfig).
 		EquipmentTests.PressAt("GuildFightMainView", "tittle/helpBtn");
 		Assert.True(TestGame.Reads("Cities held earn points for your legion; the points raise its tier and its rank."));
@@ -210,9 +214,12 @@ public class GuildFightTests
 	public void The_city_buffs_tip_reads_the_value_of_its_level()
 	{
 		Transform map = TerritoryMap(); // two cities held: level 2
+		Assert.False(map.Find("buffTips").gameObject.activeSelf); // the tip stands hidden till the buff is held
 		UICamera.Press(map.Find("buffRoot/buff").gameObject, true);
+		Assert.True(map.Find("buffTips").gameObject.activeSelf);
 		Assert.Equal("Special buff: 10", GuildTests.Label(map, "buffTips/tips").text); // GDSpeciaBuffConfig 1: atk,5|atk,10|atk,15
 		UICamera.Press(map.Find("buffRoot/buff").gameObject, false);
+		Assert.False(map.Find("buffTips").gameObject.activeSelf);
 		// The awards in the first fight: the knockout's rank bands (GDKnockoutAwardConfig), then the damage bands (GDHurtAwardConfig)
 		TestGame.Click("GuildDefinitelyFightView", "awardBtn");
 		GDAwardView awards = null;
@@ -238,8 +245,17 @@ public class GuildFightTests
 		UICamera.Click(citadel.gameObject);
 		FUIButton attack = null;
 		Assert.True(TestGame.RunUntil(() => (attack = map.GetComponentsInChildren<GDCityDetailView>().FirstOrDefault()?.transform.Find("Content/attackBtn").GetComponent<FUIButton>())?.OnClickCallback != null));
-		if (rules) // the city's rules (GDRuleCityConfig)
+		if (rules) // the Sky Citadel's War Drums (GDBuffConfig 1): its tip shows while its icon is held; then the city's rules (GDRuleCityConfig)
 		{
+			GDCityDetailView detail = map.GetComponentsInChildren<GDCityDetailView>().First();
+			GameObject drums = detail.transform.Find("Content/tittle/stateDes/icon").gameObject, tips = detail.transform.Find("Content/buffTips").gameObject;
+			Assert.False(tips.activeSelf);
+			UICamera.Press(drums, true);
+			Assert.True(tips.activeSelf);
+			Assert.Equal("Buff: War Drums", GuildTests.Label(detail, "Content/buffTips/buffName").text);
+			Assert.Equal("Lasts 30 min", GuildTests.Label(detail, "Content/buffTips/holdTime").text);
+			UICamera.Press(drums, false);
+			Assert.False(tips.activeSelf);
 			EquipmentTests.Tap<GDCityDetailView>("GuildDefinitelyFightView", "helpBtn");
 			Assert.True(TestGame.Reads("Attack a held city to fight its defending teams; guard your own cities with your teams."));
 		}
@@ -255,7 +271,7 @@ public class GuildFightTests
 		return map;
 	}
 
-	/// <summary>Phase 4 of the territory war: its city map, two cities held by my legion.</summary>
+	/// <summary>Phase 4 of the territory war: its city map, two cities held by my legion, the unheld Sky Citadel's War Drums (GDBuffConfig 1) till 29/12.</summary>
 	static Transform TerritoryMap(string fight = null)
 	{
 		string replies = GuildTests.Member();
@@ -263,7 +279,7 @@ public class GuildFightTests
 		TestGame.Reply(replies, "/sgame/cross_army_fight_port/get_info", "{ok,1765700000,4,1765500000,[],[],{\"127.0.0.1\",\"" + gs::GameServer.BattlePort + "\"},{1,1},[]}");
 		TestGame.Reply(replies, "/sgame_center/center_cross_army_fight_port/get_info", "{ok,{1765620000," // {end, ranks, my teams, cities, awards taken, rounds}
 			+ "[{\"a1\",800,\"1\",\"Knights\",1500,1,\"S1\",0},{\"w1\",600,\"2\",\"Wolves\",2000,2,\"S2\",0}],[{\"1\",\"3\",{[\"101\"],[\"0\"]},3,0,1,0,1000}],"
-			+ "[{\"1\",\"a1\",1,[],[]},{\"2\",\"w1\",1,[],[]},{\"3\",\"a1\",1,[],[]},{\"4\",[],0,[],[]}],[],"
+			+ "[{\"1\",\"a1\",1,[],[]},{\"2\",\"w1\",1,[],[]},{\"3\",\"a1\",1,[],[]},{\"4\",[],0,[{\"1\",1767000000}],[]}],[],"
 			+ "{[{\"1\",[{\"a1\",\"Knights\",\"S1\",1500,\"1\",3,0,1},{\"w1\",\"Wolves\",\"S2\",2000,\"2\",3,0,2}]}],[]}}}");
 		GuildTests.PressTerritoryWar(replies);
 		TestGame.Server.Start(gs::GameServer.BattlePort);

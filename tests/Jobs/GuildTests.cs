@@ -252,10 +252,14 @@ public class GuildTests
 		TestGame.Click("SociatySystemView", "StartBtn");
 		Assert.True(Tip("None left for today."));
 		Assert.Empty(Sent("/sgame/shaka_insight_port/create_beads"));
+		Assert.False(shaka.transform.Find("RulesView").gameObject.activeSelf); // the rules stand hidden till their button
 		TestGame.Click("SociatySystemView", "RuleBtn"); // its rules: SociatyShakaHelpConfig 1, a line each
+		Assert.True(shaka.transform.Find("RulesView").gameObject.activeSelf);
 		Assert.Equal("Shaka's Insight", shaka.transform.Find("RulesView/Tittle/Label").GetComponent<UILabel>().text);
 		Assert.Equal(4, shaka.transform.Find("RulesView/ruleRoot/uiGrid").childCount);
 		Assert.StartsWith("Each worship draws five beads", Label(shaka.transform.Find("RulesView/ruleRoot/uiGrid").GetChild(0), "content").text);
+		TestGame.Press(shaka.transform.Find("RulesView/close").GetComponent<FUIButton>());
+		Assert.False(shaka.transform.Find("RulesView").gameObject.activeSelf);
 		TestGame.Click("SociatySystemView", "AwardBox"); // its boxes: SociatyShakaBoxAwardConfig's 100 legion coins and 50 diamonds
 		Assert.True(TestGame.RunUntil(() => Nums<ShakaBoxAwardView>().SequenceEqual(new[] { "100", "50" })));
 		TestGame.Stop();
@@ -438,6 +442,15 @@ public class GuildTests
 	{
 		var (bosses, stages) = SummonStages("Summons left: 2");
 		Assert.Equal("Fire Drake", bosses.UI_BossName.text);
+		// The summon's cost item held twice: its tip shows the one item's icon, not one more per press.
+		FUIButton cost = null;
+		Assert.True(TestGame.RunUntil(() => (cost = stages[0].UI_FScrollView.GetComponentInChildren<CommonItem>()?.GetComponentInChildren<FUIButton>())?.onPressCallBack != null));
+		UICamera.Press(cost.gameObject, true);
+		UICamera.Press(cost.gameObject, false);
+		UICamera.Press(cost.gameObject, true);
+		ArmtTrialItemTipsView tip = ((ArmyTrialView)BaseView.showViewDic["ArmyTrialView"]).TipsView;
+		Assert.Single(tip.UI_ItemTrans.GetComponentsInChildren<CommonItem>());
+		UICamera.Press(cost.gameObject, false);
 		UICamera.Click(stages[1].UI_SummonBtn.gameObject);
 		Assert.True(Tip("The legion's level is too low for this boss."));
 		UICamera.Click(stages[0].UI_SummonBtn.gameObject);
