@@ -403,7 +403,9 @@ static class Art
 	// the legion hall's members tip, the trial blessing's tip, the legion boss's two legions' panels, the territory war map's
 	// buff tip and both wars' city buff tips, the hero skill tab's VIP tips and the affinity tab's stat and value tips (each
 	// shown while its button or badge is held), the Shaka worship's rules (its rules button, hidden by its close), the
-	// gashapon's egg to open, its egg's prize range and its three opening eggs (a turn, a held egg, the egg opened).
+	// gashapon's egg to open, its egg's prize range and its three opening eggs (a turn, a held egg, the egg opened), the title
+	// bar's coin tip (CommonUserTittle: a coin held) in the altar's, artifacts', emblems' and temple's title bar templates, the
+	// altar's upgrade effect (an upgrade) and its bonus box's mask (the box opened).
 	static readonly Dictionary<string, string[]> inactive = new Dictionary<string, string[]>
 	{
 		{ "UI/Common/Item", new[] { "disable" } },
@@ -421,6 +423,10 @@ static class Art
 		{ "UI/GuildDefinitelyFightView", new[] { "buffTips" } },
 		{ "UI/GuildFightCommon/GuildFightCityDetailView", new[] { "Content/buffTips" } },
 		{ "UI/GuildFightMainView", new[] { "GuildFightCityDetailView/Content/buffTips" } },
+		{ "UI/GodsAltarView", new[] { "UserTitle/Tips/Content", "Content/UpEffect", "Content/title/MessageBox/Mask" } },
+		{ "UI/ArtifactView", new[] { "userTitle/Tips/Content" } },
+		{ "UI/CoatOfArmsView", new[] { "UserTitle/Tips/Content" } },
+		{ "UI/FeteGodView", new[] { "UserTitle/Tips/Content", "TempleWidgets/UserTitle/Tips/Content" } },
 	};
 
 	public static void Place(string path, GameObject prefab)

@@ -367,6 +367,8 @@ public class EquipmentTests
 		PressAt("ArtifactMainEntryView", "Content/grid/Altar");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodsAltarView") && GodsAltarModel.inst.altarInfo != null, 600));
 		int[] power = BagModel.inst.RoleDataList.Select(r => r.Fighting).ToArray();
+		Transform view = BaseView.showViewDic["GodsAltarView"].transform; // no upgrade effect, nor the opened bonus box's mask, before an upgrade
+		Assert.False(view.Find("Content/UpEffect").gameObject.activeSelf || view.Find("Content/title/MessageBox/Mask").gameObject.activeSelf);
 		PressAt("GodsAltarView", "Content/BG/Btn");
 		Tap<AltarUpgradeWidget>("GodsAltarView", "Btn");
 		return power;
@@ -595,6 +597,14 @@ public class EquipmentTests
 	{
 		OpenCoat(Veteran());
 		Assert.True(TestGame.RunUntil(() => Lines("CoatOfArmsView", "Container/Box/Lock/ScollView/Grid").SequenceEqual(new[] { "Player level 38 reached" })));
+		// the title bar's coin tip stands hidden; its spar count, held, shows the spar's item tips
+		Transform title = BaseView.showViewDic["CoatOfArmsView"].transform.Find("Container/UserTitle/UserTitle(Clone)");
+		Assert.False(title.Find("Tips/Content").gameObject.activeInHierarchy);
+		UICamera.Press(title.Find("Content/Power/labelCount(Clone)/Label").gameObject, true);
+		ItemTipsView tips = null;
+		Assert.True(TestGame.RunUntil(() => (tips = Object.FindObjectOfType<ItemTipsView>()) != null && tips.gameObject.activeSelf
+			&& tips.transform.Find("Content/TitleContent/NameLabel")?.GetComponent<UILabel>().text == "Spar", 30));
+		UICamera.Press(title.Find("Content/Power/labelCount(Clone)/Label").gameObject, false);
 		PressAt("CoatOfArmsView", "Container/Box/Lock/active");
 		Tap<ConsumePropsHintWidget>("CoatOfArmsView", "SureBtn");
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 5000));
