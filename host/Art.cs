@@ -401,11 +401,12 @@ static class Art
 	// points), an item icon's disable overlay (CommonItemView: a disabled item), the hero screen's right-hand mask (a
 	// slot's compose panel), the hall of fame details' seven stars (a player's details light his own, the mask puts them out),
 	// the legion hall's members tip, the trial blessing's tip, the legion boss's two legions' panels, the territory war map's
-	// buff tip and both wars' city buff tips, the hero skill tab's VIP tips and the affinity tab's stat and value tips (each
-	// shown while its button or badge is held), the Shaka worship's rules (its rules button, hidden by its close), the
-	// gashapon's egg to open, its egg's prize range and its three opening eggs (a turn, a held egg, the egg opened), the title
-	// bar's coin tip (CommonUserTittle: a coin held) in the altar's, artifacts', emblems' and temple's title bar templates, the
-	// altar's upgrade effect (an upgrade) and its bonus box's mask (the box opened).
+	// buff tip and both wars' city buff tips, the hero skill tab's VIP tips and the affinity tab's stat and value tips, the
+	// chat's recording countdown (each shown while its button or badge is held), the Shaka worship's rules (its rules button,
+	// hidden by its close), the gashapon's egg to open, its egg's prize range and its three opening eggs (a turn, a held egg,
+	// the egg opened), the title bar's coin tip (CommonUserTittle: a coin held) in the altar's, artifacts', emblems', temple's,
+	// chat's, friends', leaderboards' and mailbox's title bar templates, the altar's upgrade effect (an upgrade) and its bonus
+	// box's mask (the box opened).
 	static readonly Dictionary<string, string[]> inactive = new Dictionary<string, string[]>
 	{
 		{ "UI/Common/Item", new[] { "disable" } },
@@ -427,6 +428,10 @@ static class Art
 		{ "UI/ArtifactView", new[] { "userTitle/Tips/Content" } },
 		{ "UI/CoatOfArmsView", new[] { "UserTitle/Tips/Content" } },
 		{ "UI/FeteGodView", new[] { "UserTitle/Tips/Content", "TempleWidgets/UserTitle/Tips/Content" } },
+		{ "UI/ChatView", new[] { "Content/VoiceTips", "UserTitle/Tips/Content" } },
+		{ "UI/BuddySystemView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/RankView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/EmailView", new[] { "UserTittle/Tips/Content" } },
 	};
 
 	public static void Place(string path, GameObject prefab)

@@ -42,6 +42,15 @@ public class SocialTests
 		// A broadcast's row reads its time (1765600122, 04:28 UTC) as Bob's line reads his.
 		Chat[] rows = BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatWorldWidgets>().GetComponentsInChildren<Chat>();
 		Assert.Equal(("[04:28]", "[04:31]"), (rows.Single(c => c.chatBaseData.chatContent == "Notice 22").time.text, rows.Single(c => c.chatBaseData.chatContent == "Arena at eight?").time.text));
+		// The recording countdown shows only while the voice input's record button is held.
+		Transform chatView = BaseView.showViewDic["ChatView"].transform, center = chatView.GetComponentInChildren<ChatWorldWidgets>().transform.Find("Center");
+		Assert.False(chatView.Find("Content/VoiceTips").gameObject.activeSelf);
+		Assert.False(BarTip("ChatView"));
+		UICamera.Click(center.Find("voiceSwitch").gameObject);
+		UICamera.Press(center.Find("recordBtn").gameObject, true);
+		Assert.True(chatView.Find("Content/VoiceTips").gameObject.activeSelf);
+		UICamera.Press(center.Find("recordBtn").gameObject, false);
+		Assert.False(chatView.Find("Content/VoiceTips").gameObject.activeSelf);
 		TestGame.Stop();
 	}
 
@@ -118,6 +127,9 @@ public class SocialTests
 		TestGame.Stop();
 	}
 
+	// The title bar's currency tip, which its bar shows only while a coin is held.
+	static bool BarTip(string view) => BaseView.showViewDic[view].GetComponentInChildren<CommonUserTittle>().transform.Find("Tips/Content").gameObject.activeInHierarchy;
+
 	// The friends screen from the main city's second row (folded behind its arrow), on its friend list.
 	internal static BuddyItem[] OpenFriends(string replies = null)
 	{
@@ -137,6 +149,7 @@ public class SocialTests
 		Assert.Single(ActivityTests.Sent("/sgame/relations/get_relations"));
 		Assert.Equal(new[] { "Alice", "Bob" }, rows.Select(r => r.m_playerName.text).OrderBy(n => n));
 		Assert.Equal("Friends: 2/50", TestGame.Find<FUILabel>("BuddySystemView", "count").text);
+		Assert.False(BarTip("BuddySystemView"));
 		Assert.Equal("Last login 2 h ago", rows.Single(r => r.m_playerName.text == "Bob").m_lastLoginTime.text); // 1765590000, offline
 		UICamera.Click(rows.Single(r => r.m_playerName.text == "Bob").m_button1.gameObject);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
@@ -286,6 +299,7 @@ public class SocialTests
 		var mails = OpenMail(replies);
 		Assert.Equal(new[] { "Welcome gift", "Server news" }, mails.Select(m => m.titleName.text));
 		Assert.Equal("From: Game Master", mails[0].addresser.text);
+		Assert.False(BarTip("EmailView"));
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("EmailView", "EmailWord")?.text == "Thank you for joining us. Here is a gift."));
 		Assert.Equal("/sgame/mail/read {uid: \"m1\"}", ActivityTests.Sent("/sgame/mail/read").Single());
 		// Each tap on a row opens that mail, whichever was open before: its read sent, its text shown, its row alone lit.
@@ -389,6 +403,7 @@ public class SocialTests
 		Assert.Equal("9000", Text(Ranks()[0].transform, "Power/Value"));
 		// The player's row: the rank the label names, the power of all the player's heroes (as the hero bag sums them).
 		Assert.Equal("My rank: 3", TestGame.Find<FUILabel>("RankView", "mRank").text);
+		Assert.False(BarTip("RankView"));
 		Assert.Equal("3", Text(Ranks()[2].transform, "RankNum"));
 		Assert.Equal(BagModel.inst.GetAllFighing().ToString(), Text(Ranks()[2].transform, "Power/Value"));
 		Assert.Equal("/sgame/rank/get_rank {type: 5}", ActivityTests.Sent("/sgame/rank/get_rank").Single());
