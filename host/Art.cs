@@ -406,7 +406,8 @@ static class Art
 	// hidden by its close), the gashapon's egg to open, its egg's prize range and its three opening eggs (a turn, a held egg,
 	// the egg opened), the title bar's coin tip (CommonUserTittle: a coin held) in the altar's, artifacts', emblems', temple's,
 	// chat's, friends', leaderboards' and mailbox's title bar templates, the altar's upgrade effect (an upgrade) and its bonus
-	// box's mask (the box opened).
+	// box's mask (the box opened), the artifact's success popup (a breakthrough or awakening) and its two effects (each its
+	// own result's), the emblem's unlock effect (an unlock, for 4 s).
 	static readonly Dictionary<string, string[]> inactive = new Dictionary<string, string[]>
 	{
 		{ "UI/Common/Item", new[] { "disable" } },
@@ -425,8 +426,8 @@ static class Art
 		{ "UI/GuildFightCommon/GuildFightCityDetailView", new[] { "Content/buffTips" } },
 		{ "UI/GuildFightMainView", new[] { "GuildFightCityDetailView/Content/buffTips" } },
 		{ "UI/GodsAltarView", new[] { "UserTitle/Tips/Content", "Content/UpEffect", "Content/title/MessageBox/Mask" } },
-		{ "UI/ArtifactView", new[] { "userTitle/Tips/Content" } },
-		{ "UI/CoatOfArmsView", new[] { "UserTitle/Tips/Content" } },
+		{ "UI/ArtifactView", new[] { "userTitle/Tips/Content", "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect" } },
+		{ "UI/CoatOfArmsView", new[] { "UserTitle/Tips/Content", "Container/ShowMark/Bg/EffectOpenMark" } },
 		{ "UI/FeteGodView", new[] { "UserTitle/Tips/Content", "TempleWidgets/UserTitle/Tips/Content" } },
 		{ "UI/ChatView", new[] { "Content/VoiceTips", "UserTitle/Tips/Content" } },
 		{ "UI/BuddySystemView", new[] { "UserTittle/Tips/Content" } },

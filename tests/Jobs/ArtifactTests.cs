@@ -30,6 +30,14 @@ public class ArtifactTests
 
 	static string Text(ArtifactWidget w, string path) => w.transform.Find("Content/" + path).GetComponent<UILabel>().text;
 
+	/// <summary>The success popup's breakthrough and awakening effects: shown or not.</summary>
+	static (bool, bool) Effects(ArtifactWidget w)
+	{
+		ArtifactSuccessWidget success = null;
+		Assert.True(TestGame.RunUntil(() => (success = w.GetComponentInChildren<ArtifactSuccessWidget>()) != null, 60));
+		return (success.transform.Find("Content/BreakEffect").gameObject.activeSelf, success.transform.Find("Content/AwakeEffect").gameObject.activeSelf);
+	}
+
 	[Theory]
 	[InlineData("2001", "Trial of the Bow", "1/3", "61001")] // the next level of the three before the breakthrough
 	[InlineData("1001", "Trial of the Spear", "1/5", "61002")]
@@ -61,9 +69,11 @@ public class ArtifactTests
 	{
 		var w = Open(3);
 		Assert.Equal("Lv 3/3", Text(w, "artifactInfo/lv"));
+		Assert.False(w.transform.Find("ArtifactSuccess").gameObject.activeSelf); // the success popup's template, copied on a success
 		EquipmentTests.Tap<ArtifactWidget>(V, "Btn");
 		EquipmentTests.Tap<ArtifactSureWidget>(V, "Btn");
 		Assert.True(TestGame.RunUntil(() => ArtifactModel.inst.CurArtifactData.breakTimes == 1, 300));
+		Assert.Equal((true, false), Effects(w));
 		Assert.Equal(new[] { "/sgame/artifact_port/up_quality {sid: 2001}" }, ActivityTests.Sent("/sgame/artifact_port/up_quality"));
 		Assert.Equal(5000, UserInfoModel.inst.Gold);
 		Assert.Equal("Lv 3/5", Text(w, "artifactInfo/lv"));
@@ -93,6 +103,7 @@ public class ArtifactTests
 		EquipmentTests.Tap<ArtifactWidget>(V, "Btn");
 		EquipmentTests.Tap<ArtifactSureWidget>(V, "Btn");
 		Assert.True(TestGame.RunUntil(() => ArtifactModel.inst.CurArtifactData.awakenTimes == 1, 300));
+		Assert.Equal((false, true), Effects(w));
 		Assert.Equal(new[] { "/sgame/artifact_port/awaken {sid: 2001}" }, ActivityTests.Sent("/sgame/artifact_port/awaken"));
 		Assert.Equal(2, BagModel.inst.GetItemBySid("3901").count);
 		Assert.Equal("Awakened 1 times", Text(w, "artifactInfo/awakeLv"));

@@ -605,9 +605,13 @@ public class EquipmentTests
 		Assert.True(TestGame.RunUntil(() => (tips = Object.FindObjectOfType<ItemTipsView>()) != null && tips.gameObject.activeSelf
 			&& tips.transform.Find("Content/TitleContent/NameLabel")?.GetComponent<UILabel>().text == "Spar", 30));
 		UICamera.Press(title.Find("Content/Power/labelCount(Clone)/Label").gameObject, false);
+		GameObject openEffect = BaseView.showViewDic["CoatOfArmsView"].transform.Find("Container/ShowMark/Bg/EffectOpenMark").gameObject;
+		Assert.False(openEffect.activeSelf); // the unlock effect shows only on an unlock, for 4 s
 		PressAt("CoatOfArmsView", "Container/Box/Lock/active");
 		Tap<ConsumePropsHintWidget>("CoatOfArmsView", "SureBtn");
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 5000));
+		Assert.True(openEffect.activeSelf);
+		Assert.True(TestGame.RunUntil(() => !openEffect.activeSelf, 30 * 5));
 		Assert.Contains("id: 1", ActivityTests.Sent("/sgame/brand/open_brand").Single());
 		Assert.True(CoatOfArmsModel.Inst.CoatInfos["1"].IsUnLock);
 		Assert.True(TestGame.RunUntil(() => UICamera.list[0].useTouch && UICamera.list[0].useMouse, 300)); // the lock box's fade ends and releases the input it locked
