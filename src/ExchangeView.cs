@@ -249,7 +249,7 @@ public partial class ExchangeView : BaseViewWidgets
             get.SetBttonDisableState(UIButtonColor.State.Disabled, false);
             sprite.color = DefColor.DISABLE_BTN;
         }
-        else if (!ActivityModel.inst.CheckNeedOk(exChangeData.need))
+        else if (!ActivityModel.inst.CheckNeedOk(exChangeData.need, false))
         {
             // Without a jump target, a row the player cannot afford is disabled. With a target,
             // the button stays active and its label becomes the exchange text, so that pressing it
@@ -280,7 +280,7 @@ public partial class ExchangeView : BaseViewWidgets
         List<ActivityExChangeData> modelss = new List<ActivityExChangeData>();
         for (int i = 0; i < list.size; i++)
         {
-            if (ActivityModel.inst.CheckNeedOk(list[i].need) && list[i].surplusCount > 0)
+            if (ActivityModel.inst.CheckNeedOk(list[i].need, false) && list[i].surplusCount > 0)
             {
                 models.Add(list[i]);
             }
@@ -481,7 +481,7 @@ public partial class ExchangeView : BaseViewWidgets
                 get.SetBttonDisableState(UIButtonColor.State.Disabled, false);
                 sprite.color = DefColor.DISABLE_BTN;
             }
-            else if (!ActivityModel.inst.CheckNeedOk(t_exChange.need))
+            else if (!ActivityModel.inst.CheckNeedOk(t_exChange.need, false))
             {
                 Label.setText(Lang.get("exchangeBtn"));
             }

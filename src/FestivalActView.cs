@@ -415,7 +415,7 @@ public class FestivalActView : BaseViewWidgets
                 btn.SetBttonDisableState(UIButtonColor.State.Disabled, false);
                 spriteBg.color = DefColor.DISABLE_BTN;
             }
-            else if (!ActivityModel.inst.CheckNeedOk(exChangeData.need))
+            else if (!ActivityModel.inst.CheckNeedOk(exChangeData.need, false))
             {
                 label.setText(Lang.get("exchangeBtn"));
                
@@ -627,7 +627,7 @@ public class FestivalActView : BaseViewWidgets
                     btn.SetBttonDisableState(UIButtonColor.State.Disabled, false);
                     spriteBg.color = DefColor.DISABLE_BTN;
                 }
-                else if (!ActivityModel.inst.CheckNeedOk(exChangeData.need))
+                else if (!ActivityModel.inst.CheckNeedOk(exChangeData.need, false))
                 {
                     label.setText(Lang.get("exchangeBtn"));
                 }

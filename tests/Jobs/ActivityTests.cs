@@ -68,6 +68,9 @@ public class ActivityTests
 			&& TestGame.RunUntil(() => v.mLastStr == "", 300);
 	}
 
+	/// <summary>The floating tip shown now ("" once it has floated away or none was shown).</summary>
+	public static string TipShown() => TestGame.Shown("SmallTipsView") ? ((SmallTipsView)BaseView.showViewDic["SmallTipsView"]).mLastStr : "";
+
 	/// <summary>The quantity popup an exchange opened, its slider's thumb set 20 from the track's start.</summary>
 	public static Transform Popup()
 	{
@@ -178,6 +181,7 @@ public class ActivityTests
 	public void Exchange_trades_gold_once_and_a_trade_beyond_the_gold_is_refused()
 	{
 		OpenTab("2002", Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "[{1,1}]", "[]")));
+		Assert.Equal("", TipShown()); // the rows are laid out, the one beyond the gold among them, with no tip: none was pressed
 		Assert.Equal("( Left: 2/2 )", Plain(Text("1", "count")));
 		Press("1", "get");
 		// Two trades left: the quantity popup opens.
@@ -264,6 +268,7 @@ public class ActivityTests
 	public void Festival_drops_trade_once_for_the_lanterns_held_and_a_trade_beyond_them_is_refused()
 	{
 		OpenTab("2003");
+		Assert.Equal("", TipShown()); // the rows are laid out, the one beyond the lanterns among them, with no tip: none was pressed
 		Assert.Equal("( Left: 1/1 )", Plain(Text("1", "count")));
 		Press("1", "get");
 		Assert.Contains("active_sid: 2003, sid: 1, num: 1", Sent("/sgame/active_port/exchange").Single());
