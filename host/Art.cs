@@ -407,9 +407,13 @@ static class Art
 	// the egg opened), the title bar's coin tip (CommonUserTittle: a coin held) in the altar's, artifacts', emblems', temple's,
 	// chat's, friends', leaderboards' and mailbox's title bar templates, the altar's upgrade effect (an upgrade) and its bonus
 	// box's mask (the box opened), the artifact's success popup (a breakthrough or awakening) and its two effects (each its
-	// own result's), the emblem's unlock effect (an unlock, for 4 s).
+	// own result's), the emblem's unlock effect (an unlock, for 4 s), the login screen's server picker (its server button),
+	// the share screen's panels, one for each kind of share (its share's shown).
 	static readonly Dictionary<string, string[]> inactive = new Dictionary<string, string[]>
 	{
+		{ "UI/LoginView", new[] { "Content/ChooseServer" } },
+		{ "UI/ShareView", new[] { "Content/playerInfoPanel", "Content/roleRoot", "Content/heroInfoPanel", "Content/arenaPanel",
+			"Content/GetNewHeroPanel", "Content/HeroUpStarPanel", "Content/PvePanel" } },
 		{ "UI/Common/Item", new[] { "disable" } },
 		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel" } },
 		{ "UI/HOFView", Array.ConvertAll(new[] { 0, 1, 2, 3, 4, 5, 6 }, i => "Content/RoleDetails/power/stars/" + i) },

@@ -44,11 +44,18 @@ public class LoginTests
 	public void A_first_start_without_an_account_asks_for_one_and_plays_once_it_is_typed()
 	{
 		TestGame.Start();
+		// The server picker stands hidden until the server button opens it in place of the login panel; a server picked closes it.
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LoginView") && TestGame.Find<FUIButton>("LoginView", "Play").gameObject.activeInHierarchy));
+		UnityEngine.GameObject picker = BaseView.showViewDic["LoginView"].transform.Find("Content/ChooseServer").gameObject;
+		Assert.False(picker.activeSelf);
 		TestGame.Click("LoginView", "choose");
 		UIToggle page = null;
 		Assert.True(TestGame.RunUntil(() => (page = BaseView.showViewDic["LoginView"].GetComponentsInChildren<UIToggle>().FirstOrDefault(t => t.name == "1")) != null));
+		Assert.False(TestGame.Find<FUIButton>("LoginView", "Play").gameObject.activeInHierarchy);
 		UICamera.Click(page.gameObject);
 		TestGame.Click("LoginView", "[0]Local_Int");
+		Assert.False(picker.activeSelf);
+		Assert.Equal("[0]Local_Int", TestGame.Find<FUILabel>("LoginView", "name").text);
 		TestGame.Click("LoginView", "Play");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
 		Assert.Equal("Please enter your account.", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);

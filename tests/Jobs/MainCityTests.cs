@@ -356,6 +356,9 @@ public class MainCityTests
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("RisesStarView") && TestGame.Find<Transform>("RisesStarView", "Tips")?.gameObject.activeSelf == true, 600)); // the reveal is over
 			TestGame.Click("RisesStarView", "shareBtn");
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("ShareView") && BaseView.showViewDic["ShareView"].transform.Find("Content/HeroUpStarPanel/endStar/starTable").childCount == 1, 300)); // the new star
+			Transform content = BaseView.showViewDic["ShareView"].transform.Find("Content"); // the raised star's panel alone, of the share kinds'
+			Assert.Equal(new[] { "HeroUpStarPanel" }, new[] { "playerInfoPanel", "roleRoot", "heroInfoPanel", "arenaPanel", "GetNewHeroPanel", "HeroUpStarPanel", "PvePanel" }
+				.Where(p => content.Find(p).gameObject.activeSelf));
 			TestGame.Click("ShareView", "btnFriend");
 			Assert.True(TestGame.RunUntil(() => shared.Count == 1 && !TestGame.Shown("ShareView"), 300));
 			Assert.Equal("Tester (10001, [0]Local_Int) raised Arlen to 1 star!", shared[0][2]);
