@@ -157,6 +157,7 @@ static class Art
 		{ "UI/NoticeView", p => { Add<UIToggle>(p, "Template").group = 31; foreach (string tab in new[] { "NT", "AT" }) Add<UIToggle>(p, "Content/Tabs/" + tab).group = 43; } }, // the rows' group, one lit at a time; the two tabs another
 		{ "UI/GameMessageView", p => { foreach (string tab in new[] { "set", "role", "scene", "bgMusic" }) Add<UIToggle>(p, "Content/ToggleGroup/" + tab).group = 44; } }, // the profile window's tabs: one group, one lit at a time
 		{ "UI/LoginView", p => Add<UIToggle>(p, "Content/ChooseServer/SeverTemp").group = 42 }, // the server list's tabs' template: the recent, recommended and page tabs one group, one lit at a time
+		{ "UI/QuestionView", p => { p.Find("Content/AwardPanel").localScale = Vector3.zero; p.Find("Content/RankPanel").localScale = Vector3.zero; } }, // the award and rank panels rest scaled to zero (their buttons scale them to one, their closes back to zero)
 		{ "UI/EmailView", p => { Add<UIToggle>(p, "EmailItem").group = 41; p.Find("EmailItem").gameObject.SetActive(false); // the mail row's template, inactive (its copies are shown): the rows' group, one lit at a time
 			Entry(p, "InfoView", "EmailWigetsView"); } }, // the open mail's panel, whose copy under EmailInfo the view finds by its name
 		{ "UI/RankView", p => { foreach (string tab in new[] { "Team", "Peak", "Arena", "Emigrated", "Union", "ArmyLevel" }) Add<UISprite>(p, "Content/Tabs/" + tab).spriteName = "tab_blue"; } },
@@ -407,11 +408,12 @@ static class Art
 	// the egg opened), the title bar's coin tip (CommonUserTittle: a coin held) in the altar's, artifacts', emblems', temple's,
 	// chat's, friends', leaderboards' and mailbox's title bar templates, the altar's upgrade effect (an upgrade) and its bonus
 	// box's mask (the box opened), the artifact's success popup (a breakthrough or awakening) and its two effects (each its
-	// own result's), the emblem's unlock effect (an unlock, for 4 s), the login screen's server picker (its server button),
+	// own result's), the emblem's unlock effect (an unlock, for 4 s), the login screen's server picker (its server button)
+	// and its tab and two row templates (their copies are shown),
 	// the share screen's panels, one for each kind of share (its share's shown).
 	static readonly Dictionary<string, string[]> inactive = new Dictionary<string, string[]>
 	{
-		{ "UI/LoginView", new[] { "Content/ChooseServer" } },
+		{ "UI/LoginView", new[] { "Content/ChooseServer", "Content/ChooseServer/SeverTemp", "Content/ChooseServer/ContentTemp", "Content/ChooseServer/nearContentTemp" } },
 		{ "UI/ShareView", new[] { "Content/playerInfoPanel", "Content/roleRoot", "Content/heroInfoPanel", "Content/arenaPanel",
 			"Content/GetNewHeroPanel", "Content/HeroUpStarPanel", "Content/PvePanel" } },
 		{ "UI/Common/Item", new[] { "disable" } },

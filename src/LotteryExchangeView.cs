@@ -160,7 +160,7 @@ public class LotteryExchangeView : BaseViewWidgets
                 getBtn.hover = Color.gray;
                 getBtn.pressed = Color.gray;
             }
-            else if (!ActivityModel.inst.CheckNeedOk(exChangeData.need))
+            else if (!ActivityModel.inst.CheckNeedOk(exChangeData.need, false))
             {
                 getLabel.setText(Lang.get("exchangeBtn"));
             }
@@ -187,7 +187,7 @@ public class LotteryExchangeView : BaseViewWidgets
         List<ActivityExChangeData> eArr1 = new List<ActivityExChangeData>();
         for (int i = 0; i < list.size; i++)
         {
-            if (ActivityModel.inst.CheckNeedOk(list[i].need) && list[i].surplusCount > 0)
+            if (ActivityModel.inst.CheckNeedOk(list[i].need, false) && list[i].surplusCount > 0)
             {
                 eArr.Add(list[i]);
             }
@@ -354,7 +354,7 @@ public class LotteryExchangeView : BaseViewWidgets
                     getBtn.hover = Color.gray;
                     getBtn.pressed = Color.gray;
                 }
-                else if (!ActivityModel.inst.CheckNeedOk(exChangeData.need))
+                else if (!ActivityModel.inst.CheckNeedOk(exChangeData.need, false))
                 {
                     getLabel.setText(Lang.get("exchangeBtn"));
                 }

@@ -305,6 +305,12 @@ public class ActivityTests2
 	{
 		const string V = "QuestionView";
 		OpenFromCity("SingleQuestion", V);
+		// The award and rank panels rest closed over the quiz; the award button opens its panel, its close shuts it.
+		Assert.Equal(new[] { Vector3.zero, Vector3.zero }, new[] { Under("AwardPanel", null, V).localScale, Under("RankPanel", null, V).localScale });
+		Press("singleModePanel", "scoreAward", V);
+		Assert.Equal(Vector3.one, Under("AwardPanel", null, V).localScale);
+		Press("AwardPanel", "Close", V);
+		Assert.Equal(Vector3.zero, Under("AwardPanel", null, V).localScale);
 		Assert.Equal("1. Which hero fights with a sword? (+10 points)", Text("singleModePanel", "questionPanel/question", V));
 		Assert.Equal("Arlen", Text("singleModePanel", "questionPanel/selections/B/des", V));
 		Press("singleModePanel", "questionPanel/selections/B", V);

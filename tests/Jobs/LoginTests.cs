@@ -52,6 +52,8 @@ public class LoginTests
 		UIToggle page = null;
 		Assert.True(TestGame.RunUntil(() => (page = BaseView.showViewDic["LoginView"].GetComponentsInChildren<UIToggle>().FirstOrDefault(t => t.name == "1")) != null));
 		Assert.False(TestGame.Find<FUIButton>("LoginView", "Play").gameObject.activeInHierarchy);
+		// Only the tabs and rows laid out are shown, each named for its server or page; no blank template among them.
+		Assert.DoesNotContain(picker.GetComponentsInChildren<UnityEngine.Transform>(), t => t.name.EndsWith("Temp"));
 		UICamera.Click(page.gameObject);
 		TestGame.Click("LoginView", "[0]Local_Int");
 		Assert.False(picker.activeSelf);

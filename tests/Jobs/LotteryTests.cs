@@ -297,6 +297,21 @@ public class LotteryTests
 	}
 
 	[Fact]
+	public void Super_draw_s_ticket_exchange_lays_out_a_trade_beyond_the_tickets_quietly_and_a_press_tells_it()
+	{
+		// The super draw's ticket exchange beside it: one trade of 10 tickets, 5 times; the super draw's player holds none.
+		string replies = ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives", "{{2103,",
+			"{{2112,\"\",\"act_superdraw\",22,\"active_super_draw_exchange\",\"Ticket Exchange\",{1765500000,604800,0,0},\"Trade tickets.\",[{1,[{securities,10},{times,5}],[{rmb,50}],\"\"}]},[]},\n{{2103,"));
+		ActivityTests.OpenTab("2112", replies);
+		Assert.Equal("", ActivityTests.TipShown()); // the trade beyond the tickets is laid out with no tip: none was pressed
+		Assert.Equal("Exchange", ActivityTests.Text("1", "get/Label"));
+		ActivityTests.Press("1", "get");
+		Assert.True(ActivityTests.Tip("Not enough tickets."));
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/super_draw_exchange"));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Super_draw_of_ten_without_the_diamonds_offers_to_recharge()
 	{
 		ActivityTests.OpenTab("2103");
