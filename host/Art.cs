@@ -406,11 +406,12 @@ static class Art
 	// chat's recording countdown (each shown while its button or badge is held), the Shaka worship's rules (its rules button,
 	// hidden by its close), the gashapon's egg to open, its egg's prize range and its three opening eggs (a turn, a held egg,
 	// the egg opened), the title bar's coin tip (CommonUserTittle: a coin held) in the altar's, artifacts', emblems', temple's,
-	// chat's, friends', leaderboards' and mailbox's title bar templates, the altar's upgrade effect (an upgrade) and its bonus
-	// box's mask (the box opened), the artifact's success popup (a breakthrough or awakening) and its two effects (each its
-	// own result's), the emblem's unlock effect (an unlock, for 4 s), the login screen's server picker (its server button)
-	// and its tab and two row templates (their copies are shown),
-	// the share screen's panels, one for each kind of share (its share's shown).
+	// chat's, friends', leaderboards', mailbox's, stage screen's and stage description's title bar templates, the altar's
+	// upgrade effect (an upgrade) and its bonus box's mask (the box opened), the artifact's success popup (a breakthrough or
+	// awakening) and its two effects (each its own result's), the emblem's unlock effect (an unlock, for 4 s), the login
+	// screen's server picker (its server button) and its tab and two row templates (their copies are shown), the share
+	// screen's panels, one for each kind of share (its share's shown), the battle result's win, fail and replay log panels of
+	// the other kinds of fight (each shown by its own kind's result).
 	static readonly Dictionary<string, string[]> inactive = new Dictionary<string, string[]>
 	{
 		{ "UI/LoginView", new[] { "Content/ChooseServer", "Content/ChooseServer/SeverTemp", "Content/ChooseServer/ContentTemp", "Content/ChooseServer/nearContentTemp" } },
@@ -439,6 +440,12 @@ static class Art
 		{ "UI/BuddySystemView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/RankView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/EmailView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/LevelView", new[] { "UserTitle/Tips/Content", "LevelDesc/UserTitle/Tips/Content" } },
+		{ "UI/GameOverView", new[] { "winView/win/SumHurt", "winView/win/GuildFight", "winView/win/MissYarn", "winView/win/QualificationUp",
+			"winView/win/TeamServerWarPanel", "winView/win/FetterRoadPanel", "winView/win/arenaMore/arenaMoreInfo", "winView/win/arenaMore/ArenaMorePoint",
+			"winView/win/arenaMore/award", "failView/fail/arenaMore", "failView/fail/Artifact", "failView/fail/GalaxyRTPVP", "failView/fail/GuildFight",
+			"failView/fail/TeamServerWarPanel", "failView/fail/FetterRoadPanel", "failView/fail/MissYarn", "logView/LogPanel/Galaxy", "logView/LogPanel/ChiefsCome",
+			"logView/LogPanel/TeamServerWar", "logView/LogPanel/ArenaPoint" } },
 	};
 
 	public static void Place(string path, GameObject prefab)

@@ -76,6 +76,10 @@ public class BattleTests
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		Assert.NotEmpty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true));
 		Assert.Empty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameFailView>(true));
+		// A stage's win shows no panel of another kind of fight's win (a boss's damage, a guild or team war's, an arena's...).
+		Transform win = BaseView.showViewDic["GameOverView"].GetComponentInChildren<GameWinView>().transform.Find("win");
+		Assert.Empty(new[] { "SumHurt", "GuildFight", "MissYarn", "QualificationUp", "TeamServerWarPanel", "FetterRoadPanel", "arenaMore/arenaMoreInfo",
+			"arenaMore/ArenaMorePoint", "arenaMore/award" }.Where(p => win.Find(p).gameObject.activeSelf));
 		Assert.Contains("fight_over: \"1\"", Upload());
 		Assert.Contains("sid: 1001", Upload());
 		Assert.Contains("fight_cmd: <<", Upload());
@@ -198,6 +202,8 @@ public class BattleTests
 		Assert.Equal(0, BattleSceneManager.inst.GameOverCamp);
 		Assert.NotEmpty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameFailView>(true));
 		Assert.Empty(BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true));
+		Transform fail = BaseView.showViewDic["GameOverView"].GetComponentInChildren<GameFailView>().transform.Find("fail"); // nor its loss another kind's
+		Assert.Empty(new[] { "arenaMore", "Artifact", "GalaxyRTPVP", "GuildFight", "TeamServerWarPanel", "FetterRoadPanel", "MissYarn" }.Where(p => fail.Find(p).gameObject.activeSelf));
 		Assert.Contains("fight_over: \"0\"", Upload()); // sent once
 		Assert.False(LevelModel.inst.CheckLevelPass("1001")); // the result answers the lost fight: the stage stays unpassed
 		// Its replay the same: the time-out panel on the battle screen, then the result.

@@ -67,6 +67,9 @@ public class PveTests
 		Assert.True(BattleBackModel.inst.IsLogBattle);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
+		// The replay's log shows no panel of another kind of fight's log (a galaxy war's, a crystal battle's, a team war's, an arena's).
+		Transform log = BaseView.showViewDic["GameOverView"].GetComponentInChildren<GameLogView>().transform.Find("LogPanel");
+		Assert.Empty(new[] { "Galaxy", "ChiefsCome", "TeamServerWar", "ArenaPoint" }.Where(p => log.Find(p).gameObject.activeSelf));
 		Assert.Single(TestGame.Server.Requests, q => q.StartsWith("/sgame/fight/result"));
 		TestGame.Stop();
 	}
@@ -204,6 +207,8 @@ public class PveTests
 		return replies;
 	}
 
+	static bool BarTip(Component view) => view.GetComponentInChildren<CommonUserTittle>().transform.Find("Tips/Content").gameObject.activeInHierarchy;
+
 	[Fact]
 	public void A_level_2_player_is_refused_stage_1_3_of_level_3_with_its_tip_and_a_tap_on_passed_1_2_opens_its_description()
 	{
@@ -214,8 +219,10 @@ public class PveTests
 		var view = (LevelView)BaseView.showViewDic["LevelView"];
 		Camera camera = view.mChaperInst.mChapterCamera;
 		Transform node = view.mChaperInst.mRecordChaper.levelTrans.Single(t => t.name == "1002");
+		Assert.False(BarTip(view)); // the title bar's coin tip, shown only while a coin is held: not on the map, nor on a stage's description
 		PveClickTests.TapAt(camera, node);
 		Assert.True(TestGame.RunUntil(() => view.mLevelDescriptionView?.transform.Find("Content/title").GetComponent<UILabel>().text == "Stage 1-2", 60));
+		Assert.False(BarTip(view.mLevelDescriptionView));
 		UICamera.Click(view.mLevelDescriptionView.transform.Find("Content/back").gameObject); // back to the map
 		Assert.True(TestGame.RunUntil(() => view.mLevelDescriptionView == null));
 		Vector3 at = camera.WorldToScreenPoint(node.position);
