@@ -294,6 +294,22 @@ static class Art
 					"1", Material(), "2", Material(), "3", Material(), "spr", Sprite.Create(null, new Rect(), Vector2.zero));
 			} },
 		{ "UI/MissYarn/man", p => Add<MeshRenderer>(p, "model") },
+		// The puzzle's board: laid out in pixels as under NGUI's root (scaled to a unit a pixel for the UI camera here), a
+		// hit box a slot's touch button (233 by 125 pixels), where a press and a swipe start.
+		{ "UI/Puzzle/PuzzleGamePanel", p =>
+			{
+				p.Find("widget").localScale = Vector3.one / 72;
+				for (int i = 0; i < 12; i++) Add<BoxCollider>(p, "widget/GameWidget/Touch_" + i).size = new Vector3(233, 125, 1);
+			} },
+		// The sea pillar's fight: laid out in pixels as under NGUI's root (scaled to a unit a pixel for the UI camera here), the
+		// pillar's hit box at the screen's centre where a tap strikes, the energy bar's at the bottom right where a swipe up fires.
+		{ "UI/OceanColumnsFightView", p =>
+			{
+				p.Find("Content").localScale = Vector3.one / 72;
+				Add<BoxCollider>(p, "Content/tower").size = new Vector3(300, 400, 1);
+				p.Find("Content/normal/EnergyProgress").localPosition = new Vector3(480, -240, 0);
+				Add<BoxCollider>(p, "Content/normal/EnergyProgress/bg").size = new Vector3(160, 160, 1);
+			} },
 		{ "UI/MissYarn/taizi", p => Add<BoxCollider>(p) }, // a board tile's hit box, where a press shows its event's tip
 		// The magic mirror's board: laid out in pixels as under NGUI's root (its content scaled to a unit a pixel for the UI
 		// camera here), a grid of 115-pixel tiles (6 columns of 4), a tile's corners, centre, frame and a hit box tagged
@@ -309,6 +325,7 @@ static class Art
 				grid.arrangement = UIGrid.Arrangement.Vertical;
 				grid.maxPerLine = 4;
 				grid.cellWidth = grid.cellHeight = 115;
+				content.Find("prefabRoot").gameObject.SetActive(false); // the templates, hidden: no ray meets the tile's at the board's centre
 				Transform cell = content.Find("prefabRoot/cell");
 				Add<FUIButton>(cell);
 				cell.Find("right").localPosition = new Vector3(115, -115, 0);

@@ -189,6 +189,23 @@ public class MiniGameTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void Puzzle_a_piece_swiped_with_the_pointer_onto_its_right_neighbour_swaps_them_into_place()
+	{
+		OpenFromCity("PuzzleButton", PZ);
+		Press("BeginButtonSprite", null, PZ);
+		Assert.True(Says(PZ, "1/3", "JDLabel"));
+		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(Under("Touch_0", null, PZ).position); // pressed on the top-left piece
+		Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit));
+		UICamera.Press(hit.collider.gameObject, true);
+		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(Under("Touch_1", null, PZ).position); // let go over its right neighbour
+		UICamera.Press(hit.collider.gameObject, false);
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/active_puzzle").Length == 2, 120));
+		Assert.Contains("type: \"move\", active_sid: 2404, move_info: \"1,2\"", Sent("/sgame/active_port/active_puzzle").Last()); // the neighbour first, then the piece pressed
+		Assert.True(Says(PZ, "2/3", "JDLabel"));
+		TestGame.Stop();
+	}
+
 	const string EL = "EliminateView";
 
 	/// <summary>Taps the tile at (x, y) of the board.</summary>
@@ -388,6 +405,34 @@ public class MiniGameTests
 	}
 
 	[Fact]
+	public void Magic_mirror_a_block_dragged_with_the_pointer_onto_the_board_s_centre_row_moves_there()
+	{
+		OpenFromCity("MagicMirror", MM, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "[\"1\",\"2\",\"3\"]", "[\"4\",\"2\",\"3\"]")));
+		Transform grid = Under("cellView", "Grid", MM);
+		Assert.True(TestGame.RunUntil(() => grid.Find("3,2") != null && MagicMirrorMnager.GetInstance().endPos.Count == 1));
+		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(grid.Find("2,2/pos").position); // pressed on the block at column 2, row 2
+		Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit));
+		UICamera.Drag(hit.collider.gameObject, Vector2.zero);
+		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(grid.Find("3,2/pos").position); // let go over column 3, row 2
+		TestGame.RunUntil(() => false, 3);
+		Engine.KeyUp = KeyCode.Mouse0;
+		Engine.Frame();
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/magic_mirror").Length > 0, 120));
+		Assert.Contains("type: \"move\", sid: 7, move_info: \"3,2\"", Sent("/sgame/active_port/magic_mirror")[0]);
+		Assert.True(TestGame.RunUntil(() => grid.Find("3,2").GetComponent<MapTiles>().cell.type == 3));
+		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(grid.Find("3,2/pos").position); // pressed there again, let go on column 3, row 1
+		Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out hit));
+		UICamera.Drag(hit.collider.gameObject, Vector2.zero);
+		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(grid.Find("3,1/pos").position);
+		TestGame.RunUntil(() => false, 3);
+		Engine.KeyUp = KeyCode.Mouse0;
+		Engine.Frame();
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/magic_mirror").Length > 1, 120));
+		Assert.Contains("type: \"move\", sid: 7, move_info: \"3,1\"", Sent("/sgame/active_port/magic_mirror")[1]);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Magic_mirror_claims_the_award_of_the_maps_passed()
 	{
 		OpenFromCity("MagicMirror", MM);
@@ -437,6 +482,33 @@ public class MiniGameTests
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/sea_pillar").Length > 0, 1500));
 		Assert.Contains("active_sid: 2410, common_skill: 3", Sent("/sgame/active_port/sea_pillar").Single());
 		Assert.True(TestGame.RunUntil(() => OceanColumnsModel.inst.MyLeftPlayTimes == 1));
+		TestGame.Stop();
+	}
+
+	/// <summary>The mouse pressed at a part of the sea pillar's fight and let go <paramref name="up"/> pixels higher, on what its ray met.</summary>
+	static void PressAt(string part, float up = 0)
+	{
+		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(Under(part, null, "OceanColumnsFightView").position);
+		Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit), "no hit box at " + part);
+		Assert.Equal(part, hit.collider.name);
+		UICamera.Press(hit.collider.gameObject, true);
+		Input.mousePosition += new Vector3(0, up);
+		UICamera.Press(hit.collider.gameObject, false);
+		if (up == 0) UICamera.Click(hit.collider.gameObject);
+		Engine.Frame();
+	}
+
+	[Fact]
+	public void Sea_pillar_taps_on_the_pillar_fill_the_energy_and_a_swipe_up_on_its_bar_fires_the_ultimate()
+	{
+		OpenFromCity("OceanColumns", OC);
+		Press("startBtn", null, OC);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("OceanColumnsFightView") && !Under("beginPanel", null, "OceanColumnsFightView").gameObject.activeSelf, 900));
+		for (int i = 0; i < 10; i++) PressAt("tower"); // energy 10 a tap, full at 100 (OceanColumnsConfig)
+		Assert.Equal(OceanColumnsModel.inst.MaxEnergy, OceanColumnsModel.inst.CurEnergy);
+		PressAt("bg", 100);
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/sea_pillar").Length > 0, 1500));
+		Assert.Contains("common_skill: 2, kill_skill: 8, super_skill: 1", Sent("/sgame/active_port/sea_pillar").Single()); // a tap at the kill energy (30) on is a kill skill
 		TestGame.Stop();
 	}
 
