@@ -98,7 +98,8 @@ static class Art
 		{ "UI/HeroGuardView/HeroGuardArtificeDetail", p => { Children(p, "Content/top/artificeRoot/artificeItem/icon", "Content/bottom/item/artificeItem/icon", "Content/top/equipBtn/Label"); // the charm's icon in its frame, the Equip label
 			for (int i = 1; i <= 4; i++) Add<UIToggle>(p, "Content/bottom/btns/" + i).group = 57; } }, // the list's tabs: 1 all, 2-4 a row's charms
 		{ "UI/BagItemView", p => { foreach (string tab in new[] { "BtnAll", "BtnEquip", "BtnStone", "BtnChips", "BtnMat", "BtnConsume", "BtnRolePicture", "UltimaBtn" })
-			Add<FUIButton>(p, "Content/ButtonRoot/" + tab); } }, // the bag's tabs, the buttons under ButtonRoot, each named as its code switches on
+			Add<FUIButton>(p, "Content/ButtonRoot/" + tab);
+			Add<BoxCollider>(p, "AddExp/BagRoleUserItem/Bg"); } }, // the bag's tabs, the buttons under ButtonRoot, each named as its code switches on; the EXP potion's hero row's hit box
 		{ "UI/ReBornView", p => Children(p, "Content/reBornRoot/0") },
 
 		// Lists and grids: an award table, a grid, a scroll view.
@@ -311,6 +312,7 @@ static class Art
 				Add<BoxCollider>(p, "Content/normal/EnergyProgress/bg").size = new Vector3(160, 160, 1);
 			} },
 		{ "UI/MissYarn/taizi", p => Add<BoxCollider>(p) }, // a board tile's hit box, where a press shows its event's tip
+		{ "UI/KlotskiView/KlotskiFightView", p => { Add<BoxCollider>(p, "Content/itemRoot/itemH/icon"); Add<BoxCollider>(p, "Content/itemRoot/itemV/icon"); } }, // a block's hit box, where a press starts its drag
 		// The magic mirror's board: laid out in pixels as under NGUI's root (its content scaled to a unit a pixel for the UI
 		// camera here), a grid of 115-pixel tiles (6 columns of 4), a tile's corners, centre, frame and a hit box tagged
 		// "Role" that the dragged tile's trigger meets, a target's reach (its "pos" child).
@@ -435,6 +437,7 @@ static class Art
 		{ "UI/ShareView", new[] { "Content/playerInfoPanel", "Content/roleRoot", "Content/heroInfoPanel", "Content/arenaPanel",
 			"Content/GetNewHeroPanel", "Content/HeroUpStarPanel", "Content/PvePanel" } },
 		{ "UI/Common/Item", new[] { "disable" } },
+		{ "UI/BagItemView", new[] { "AddExp" } }, // the EXP potion's panel: the code shows a copy of it, not the prefab's own (nor its hit boxes)
 		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel" } },
 		{ "UI/HOFView", Array.ConvertAll(new[] { 0, 1, 2, 3, 4, 5, 6 }, i => "Content/RoleDetails/power/stars/" + i) },
 		{ "UI/HeroRoleWidgets/HeroLikingView", new[] { "Content/Top/Tips", "Content/PropTips", "Content/ValueDescTips" } },

@@ -141,7 +141,12 @@ public class EquipmentTests
 		// an EXP potion is used on a hero, a hero shard (the soul-stone kind) shows its hero
 		Assert.Equal("Use", TestGame.Find<FUIButton>("BagItemView", "BtnEquipInfo").UI_Label.text);
 		TestGame.Click("BagItemView", "BtnEquipInfo");
-		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentInChildren<BagItemAddExpView>() != null, 120));
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentsInChildren<BagRoleUseItem>().Length == 5, 120));
+		TestGame.RunUntil(() => false, 5); // the table lays its rows out
+		// a hero's row pressed with the pointer where it stands: the level-5 heroes are at the player's level, so no potion is used
+		PointerTap(BaseView.showViewDic["BagItemView"].GetComponentInChildren<BagRoleUseItem>().transform.Find("Bg"));
+		Assert.True(Tip("A hero cannot pass your level."));
+		Assert.Equal(2, BagModel.inst.GetItemBySid("3602").count);
 		Pick("3101");
 		Assert.Equal("Details", TestGame.Find<FUIButton>("BagItemView", "BtnEquipInfo").UI_Label.text);
 		TestGame.Click("BagItemView", "BtnEquipInfo");
@@ -207,6 +212,18 @@ public class EquipmentTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(view) && (b = BaseView.showViewDic[view].transform.Find(path).GetComponent<FUIButton>()).OnClickCallback != null
 			&& !FUIButton.isDisabledBtn && !TestGame.NetMask(), 600), "no " + view + "/" + path);
 		UICamera.Click(b.gameObject);
+	}
+
+	/// <summary>The pointer put on a part where it stands, pressed and let go; what its ray meets is clicked, as NGUI does.</summary>
+	internal static void PointerTap(Transform at)
+	{
+		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(at.position);
+		Engine.KeyDown = KeyCode.Mouse0;
+		Engine.Frame();
+		Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit), "no hit box under " + at.name);
+		UICamera.Click(hit.collider.gameObject);
+		Engine.KeyUp = KeyCode.Mouse0;
+		Engine.Frame();
 	}
 
 	internal static string Label(string view, string path) => BaseView.showViewDic[view].transform.Find(path).GetComponent<UILabel>().text;

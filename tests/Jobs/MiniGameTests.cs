@@ -97,11 +97,14 @@ public class MiniGameTests
 		Assert.Equal("Map 1", Text("levelDesc", "step", KL));
 	}
 
-	/// <summary>Drags a block (the <paramref name="index"/>th of the map) by whole cells, once input is on.</summary>
+	/// <summary>Drags a block (the <paramref name="index"/>th of the map) by whole cells, once input is on: the pointer pressed where
+	/// it stands, on what its ray meets.</summary>
 	static void Slide(int index, int dx, int dy)
 	{
 		Assert.True(TestGame.RunUntil(TestGame.InputOn, 60), "input locked at the drag");
-		GameObject icon = Under("KlotskiFightView(Clone)", "Content/root", KL).GetChild(index).Find("icon").gameObject;
+		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(Under("KlotskiFightView(Clone)", "Content/root", KL).GetChild(index).position);
+		Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit), "no block under the pointer");
+		GameObject icon = hit.collider.gameObject;
 		UICamera.Press(icon, true);
 		Input.mousePosition += new Vector3(dx * 100, dy * 100);
 		TestGame.RunUntil(() => false, 2);
