@@ -31,6 +31,8 @@ namespace UnityEngine
         public static KeyCode KeyDown { get; set; }
         /// <summary>A key (or mouse button, KeyCode.Mouse0..) let go for one frame (Input.GetKeyUp, GetMouseButtonUp read it).</summary>
         public static KeyCode KeyUp { get; set; }
+        /// <summary>The left mouse button held: from the frame KeyDown presses Mouse0 until the frame KeyUp lets it go (Input.GetMouseButton(0)).</summary>
+        public static bool MouseHeld { get; private set; }
         /// <summary>Text a test types into an OnGUI text field, and the label of the OnGUI button it clicks once.</summary>
         public static string GuiText { get; set; }
         public static string GuiPress { get; set; }
@@ -76,6 +78,8 @@ namespace UnityEngine
         public static void Frame(float deltaTime = 1f / 30f)
         {
             Time.Advance(deltaTime);
+            if (KeyDown == KeyCode.Mouse0) MouseHeld = true;
+            if (KeyUp == KeyCode.Mouse0) MouseHeld = false;
             foreach (var p in atFrame.FindAll(p => p.Key <= Time.frameCount)) { atFrame.Remove(p); p.Value(); }
             // One list for the frame's passes: a behaviour added during the frame has not started, so the later
             // passes would skip it anyway; it starts next frame.
@@ -119,7 +123,7 @@ namespace UnityEngine
             PlayerPrefs.Forget();
             Resources.ClearCache();
             QuitRequested = false;
-            TouchHeld = false; Input.mousePosition = Vector3.zero; Input.acceleration = Vector3.zero; KeyDown = KeyUp = KeyCode.None; GuiText = GuiPress = null;
+            TouchHeld = MouseHeld = false; Input.mousePosition = Vector3.zero; Input.acceleration = Vector3.zero; KeyDown = KeyUp = KeyCode.None; GuiText = GuiPress = null;
             SceneLoaded = null; PrefabLoaded = null; IsScript = null;
         }
 

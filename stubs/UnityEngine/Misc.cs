@@ -136,7 +136,7 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => false;
         public static bool GetKeyDown(KeyCode key) => key == Engine.KeyDown;
         public static bool GetKeyUp(KeyCode key) => key == Engine.KeyUp;
-        public static bool GetMouseButton(int button) => false;
+        public static bool GetMouseButton(int button) => button == 0 && Engine.MouseHeld;
         public static bool GetMouseButtonDown(int button) => Engine.KeyDown == KeyCode.Mouse0 + button;   // stand-in: a test presses with Engine.KeyDown
         public static bool GetMouseButtonUp(int button) => Engine.KeyUp == KeyCode.Mouse0 + button;
         public static float GetAxis(string axisName) => 0f;

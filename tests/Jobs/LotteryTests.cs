@@ -177,6 +177,12 @@ public class LotteryTests
 		OpenLottery(); // 3 free draws left, none cooling down
 		Press(Item(1), "frontContent/btn");
 		Press(Item(1), "backContent/oneInfo/onebtn");
+		Engine.RunFrames(3); // the draw's light plays: a press with the mouse skips it
+		Engine.KeyDown = KeyCode.Mouse0;
+		Engine.Frame();
+		Engine.KeyUp = KeyCode.Mouse0;
+		Engine.Frame();
+		Assert.True(LotteryModel.Inst.IsSkipLottery);
 		FUIButton again = null;
 		Assert.True(TestGame.RunUntil(() => (again = TestGame.Find<FUIButton>("LotteryView", "AgainBtn"))?.OnClickCallback != null && again.gameObject.activeInHierarchy && TestGame.InputOn(), 1200));
 		Assert.Equal(10000, UserInfoModel.inst.Gold);
