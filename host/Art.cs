@@ -169,7 +169,9 @@ static class Art
 		{ "UI/GameOverView", p => Children(p, "winView/win/FetterRoadPanel/Stars/0") }, // the bond battlefield win's star, copied for each star
 		{ "UI/ArenaUIView", p => Add<UIGrid>(p, "PointsReward/Scroll/Grid") }, // the points rewards' rows' grid, apart from the panel's points and claim-all
 		{ "UI/ThreeWorld/TwBoxAwardWidget", p => { Add<UIGrid>(p, "Content/Scroll/Grid"); Add<UIGrid>(p, "RewardItem/Awards"); } }, // the three worlds' day boxes: the boxes' grid, first, and each box's award grid
-		{ "UI/SummitPVPNetView", p => Indexed(p, "MatchedView/BanRole/Root/", 6) }, // the summit's matching page: the ban candidates, each renamed to its hero
+		{ "UI/SummitPVPNetView", p => { Indexed(p, "MatchedView/BanRole/Root/", 6); // the summit's matching page: the ban candidates, each renamed to its hero
+			p.Find("MatchedFightRoleView/PrepareRoles").localPosition = new Vector3(0, -3, 0); p.Find("MatchedFightRoleView/R").localPosition = new Vector3(5, 0, 0); // the pick page: my heroes below my lineup, the rival's lineup to its right
+			Add<BoxCollider>(p, "MatchedFightRoleView/PrepareRoles/Item"); Add<BoxCollider>(p, "MatchedFightRoleView/FightRoleItem"); } }, // a hero's icon's hit box, where a drag starts, and a lineup slot's, where it is dropped
 		{ "UI/ArenaMoreView", p => { Add<UIWidget>(p, "ArenaCurrentInfo/Content/infoContent/info/FightCD"); StagePlus(p, "ArenaChooseRole/Temple/InfoRoot/Content/frame"); } }, // the code hides the cooldown label's parent widget; the lineup slots' hero card
 		// The fighter exam: its progress bar's background, whose width places the levels' points; the chooser's team card with
 		// its drop trigger (a 2D trigger, with the mark shown while the place is empty as its first child) and the card dragged
@@ -207,6 +209,7 @@ static class Art
 				Add<MeshRenderer>(p, "Content/RoleEffect/Bg/Dengjitisheng/Dengjitisheng/zi").materials = new[] { Material() };
 				Add<BoxCollider>(p, "Content/Top/Icon");
 			} },
+		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", p => { p.Find("Content/Tools").localPosition = new Vector3(0, -3, 0); Add<BoxCollider>(p, "Content/Tools/tool"); } }, // the EXP potions' row, below the hero screen's tabs, each potion's button its hit box, where a press feeds it and a hold opens the bulk feed
 		{ "UI/HeroRoleWidgets/RoleInfoDetail", p => StagePlus(p, "Content/Tx") }, // the details panel's hero stage marks, drawn again on each fill
 
 		// The card screens: the home's five slots (real widget roots, so that the home sets up their HomeCardItemView as in
@@ -441,6 +444,8 @@ static class Art
 		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel" } },
 		{ "UI/HOFView", Array.ConvertAll(new[] { 0, 1, 2, 3, 4, 5, 6 }, i => "Content/RoleDetails/power/stars/" + i) },
 		{ "UI/HeroRoleWidgets/HeroLikingView", new[] { "Content/Top/Tips", "Content/PropTips", "Content/ValueDescTips" } },
+		{ "UI/SummitPVPNetView", new[] { "MatchedFightRoleView/PrepareRoles/Item", "MatchedFightRoleView/FightRoleItem" } }, // the pick page's templates: the code shows their copies
+		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", new[] { "Content/Tools/tool" } }, // the EXP potion's template: the code shows its copies, not it (nor its hit box)
 		{ "UI/HeroRoleWidgets/JiNeng", new[] { "SkillContent/GoldContent/VipTips" } },
 		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel" } },
 		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp" } },

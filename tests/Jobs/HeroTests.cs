@@ -111,11 +111,13 @@ public class HeroTests
 		var strike = SkillTab("1010").Single(r => r.name == "101001");
 		potion = Potion("EXP:+100");
 		UICamera.Click(strike.transform.Find("BtnUp").gameObject);
-		UICamera.Press(potion.gameObject, true);
+		TestGame.RunUntil(() => false, 30); // the panel slid in
+		GameObject pressed = PointerDown(potion.transform); // held with the pointer
 		var held = Widget<HeroGradeQuickUpLevel>();
 		Assert.True(TestGame.RunUntil(() => Label(held, "percent") == "1/8", 30), Label(held, "percent"));
 		PressIn(held, "Bg/BtnConfirm");
-		UICamera.Press(potion.gameObject, false);
+		Engine.KeyUp = KeyCode.Mouse0;
+		UICamera.Press(pressed, false);
 		TestGame.Click("HeroRoleView", "BackBtn");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/hero/skills_up") != null, 120));
 		TestGame.Stop();
@@ -271,6 +273,17 @@ public class HeroTests
 		}
 		Assert.Equal("/sgame/storage/use {sid: 3003, herosid: 104, position: 3}", Sent("/sgame/storage/use"));
 		TestGame.Stop();
+	}
+
+	/// <summary>The pointer pressed on a part where it stands and held; what its ray meets is pressed, as NGUI does.</summary>
+	static GameObject PointerDown(Transform at)
+	{
+		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(at.position);
+		Engine.KeyDown = KeyCode.Mouse0;
+		Engine.Frame();
+		Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit), "no hit box under " + at.name);
+		UICamera.Press(hit.collider.gameObject, true);
+		return hit.collider.gameObject;
 	}
 
 	internal static T Widget<T>(string view = "HeroRoleView") where T : Component

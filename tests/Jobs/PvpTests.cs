@@ -1588,6 +1588,12 @@ public class PvpTests
 		TestGame.Server.Push("center_cross_arena", "{\"banhero_ok\",{\"10001\",1765609000,[\"105\"]}}");
 		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<SummitMatchedFightRoleView>() != null, 900));
 		TestGame.RunUntil(() => false, 60); // the pick page shown, listening
+		var pick = UnityEngine.Object.FindObjectOfType<SummitMatchedFightRoleView>(); // my first hero's icon dragged with the pointer up onto my lineup's first slot
+		Transform icon = pick.UI_PrepareRolesScroll.transform.GetChild(0), slot = pick.transform.Find("L/Root").GetChild(0);
+		string hero = icon.name;
+		DragTo(icon, slot);
+		Assert.Equal(hero, slot.GetComponent<SummitMatchedFightRoleItem>().RoleDB?.Sid); // the slot takes the hero its icon names
+		Assert.DoesNotContain(pick.UI_PrepareRolesScroll.GetComponentsInChildren<Transform>(), t => t.name == hero); // and he leaves my heroes
 		const string round = "{36300,7,[{\"h101\",\"101\",5,0,0,\"\"}],[[{\"e101\",\"101\",1,0,0,\"\"}]]}";
 		TestGame.Server.Push("center_cross_arena", "{\"array_ok\",{[{\"10001\",[[\"101\"],[\"102\"],[\"103\"]]},{\"9001\",[[\"104\"],[\"1000\"],[\"102\"]]}],[" + round + "," + round + "," + round + "]}}");
 		StartedWhileLoading("center_cross_arena", "{\"fight_start\",{}}");
@@ -1596,5 +1602,23 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 1200));
 		Assert.Equal(1, SummitPVPNetModel.Inst.BattleWinCount); // fight_result's result 1: a win counted
 		Done();
+	}
+
+	/// <summary>The pointer pressed on <paramref name="from"/>, dragged to <paramref name="to"/> and let go: NGUI's press, drag and drop go to what its rays meet.</summary>
+	static void DragTo(Transform from, Transform to)
+	{
+		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(from.position);
+		Engine.KeyDown = KeyCode.Mouse0;
+		Engine.Frame();
+		Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit pressed), "no hit box under " + from.name);
+		UICamera.Press(pressed.collider.gameObject, true);
+		Vector3 at = Input.mousePosition;
+		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(to.position);
+		UICamera.Drag(pressed.collider.gameObject, Input.mousePosition - at);
+		Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit under), "no hit box under " + to.name);
+		UICamera.Notify(under.collider.gameObject, "OnDrop", pressed.collider.gameObject);
+		Engine.KeyUp = KeyCode.Mouse0;
+		UICamera.Press(pressed.collider.gameObject, false);
+		Engine.Frame();
 	}
 }
