@@ -428,7 +428,8 @@ static class Art
 	// chat's recording countdown (each shown while its button or badge is held), the Shaka worship's rules (its rules button,
 	// hidden by its close), the gashapon's egg to open, its egg's prize range and its three opening eggs (a turn, a held egg,
 	// the egg opened), the title bar's coin tip (CommonUserTittle: a coin held) in the altar's, artifacts', emblems', temple's,
-	// chat's, friends', leaderboards', mailbox's, stage screen's and stage description's title bar templates, the altar's
+	// chat's, friends', leaderboards', mailbox's, stage screen's, stage description's, bag's, summon's, top-up's, tasks',
+	// sign-in's, arena's and handbook's title bar templates, the altar's
 	// upgrade effect (an upgrade) and its bonus box's mask (the box opened), the artifact's success popup (a breakthrough or
 	// awakening) and its two effects (each its own result's), the emblem's unlock effect (an unlock, for 4 s), the login
 	// screen's server picker (its server button) and its tab and two row templates (their copies are shown), the share
@@ -440,7 +441,7 @@ static class Art
 		{ "UI/ShareView", new[] { "Content/playerInfoPanel", "Content/roleRoot", "Content/heroInfoPanel", "Content/arenaPanel",
 			"Content/GetNewHeroPanel", "Content/HeroUpStarPanel", "Content/PvePanel" } },
 		{ "UI/Common/Item", new[] { "disable" } },
-		{ "UI/BagItemView", new[] { "AddExp" } }, // the EXP potion's panel: the code shows a copy of it, not the prefab's own (nor its hit boxes)
+		{ "UI/BagItemView", new[] { "AddExp", "UserTitle/Tips/Content" } }, // the EXP potion's panel: the code shows a copy of it, not the prefab's own (nor its hit boxes); the title bar's coin tip
 		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel" } },
 		{ "UI/HOFView", Array.ConvertAll(new[] { 0, 1, 2, 3, 4, 5, 6 }, i => "Content/RoleDetails/power/stars/" + i) },
 		{ "UI/HeroRoleWidgets/HeroLikingView", new[] { "Content/Top/Tips", "Content/PropTips", "Content/ValueDescTips" } },
@@ -466,6 +467,12 @@ static class Art
 		{ "UI/RankView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/EmailView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/LevelView", new[] { "UserTitle/Tips/Content", "LevelDesc/UserTitle/Tips/Content" } },
+		{ "UI/LotteryView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/ReChargeView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/TaskSystemView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/SignInView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/ArenaUIView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/HandBookView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/GameOverView", new[] { "winView/win/SumHurt", "winView/win/GuildFight", "winView/win/MissYarn", "winView/win/QualificationUp",
 			"winView/win/TeamServerWarPanel", "winView/win/FetterRoadPanel", "winView/win/arenaMore/arenaMoreInfo", "winView/win/arenaMore/ArenaMorePoint",
 			"winView/win/arenaMore/award", "failView/fail/arenaMore", "failView/fail/Artifact", "failView/fail/GalaxyRTPVP", "failView/fail/GuildFight",

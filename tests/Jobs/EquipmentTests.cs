@@ -45,6 +45,7 @@ public class EquipmentTests
 		string replies = TestGame.Replies(), use = Path.Combine(replies, "sgame/storage/use.sid=15001.txt"), chests = File.ReadAllText(use);
 		TestGame.Reply(replies, "/sgame/storage/use.sid=15001", "\"box_award_error\"");
 		OpenBag(replies);
+		Assert.False(BaseView.showViewDic["BagItemView"].GetComponentInChildren<CommonUserTittle>(true).transform.Find("Tips/Content").gameObject.activeSelf); // the coin tip, shown only while a coin is held
 		Pick("15001");
 		Assert.Equal("Silver Chest", TestGame.Find<UILabel>("BagItemView", "Name").text);
 		TestGame.Click("BagItemView", "BtnEquipInfo");
