@@ -259,9 +259,7 @@ public class ActivityTests2
 		Assert.True(TestGame.RunUntil(() => KikiPrankModel.inst.CurrentResidueTimes == 1));
 		Press("start", "get", V);
 		Assert.True(TestGame.RunUntil(() => Under("handleRoot", "handleTips", V).gameObject.activeSelf && TestGame.InputOn(), 900));
-		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(cups.GetChild(cup).position); // the pointer on the cup, and what its ray meets tapped
-		Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit));
-		UICamera.Click(hit.collider.gameObject);
+		UICamera.Click(TestGame.PointAt(cups.GetChild(cup))); // the pointer on the cup, and what its ray meets tapped
 	}
 
 	[Fact]

@@ -218,11 +218,10 @@ public class EquipmentTests
 	/// <summary>The pointer put on a part where it stands, pressed and let go; what its ray meets is clicked, as NGUI does.</summary>
 	internal static void PointerTap(Transform at)
 	{
-		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(at.position);
+		GameObject hit = TestGame.PointAt(at);
 		Engine.KeyDown = KeyCode.Mouse0;
 		Engine.Frame();
-		Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit), "no hit box under " + at.name);
-		UICamera.Click(hit.collider.gameObject);
+		UICamera.Click(hit);
 		Engine.KeyUp = KeyCode.Mouse0;
 		Engine.Frame();
 	}

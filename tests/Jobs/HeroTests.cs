@@ -278,12 +278,11 @@ public class HeroTests
 	/// <summary>The pointer pressed on a part where it stands and held; what its ray meets is pressed, as NGUI does.</summary>
 	static GameObject PointerDown(Transform at)
 	{
-		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(at.position);
+		GameObject hit = TestGame.PointAt(at);
 		Engine.KeyDown = KeyCode.Mouse0;
 		Engine.Frame();
-		Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit), "no hit box under " + at.name);
-		UICamera.Press(hit.collider.gameObject, true);
-		return hit.collider.gameObject;
+		UICamera.Press(hit, true);
+		return hit;
 	}
 
 	internal static T Widget<T>(string view = "HeroRoleView") where T : Component

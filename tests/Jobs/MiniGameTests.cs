@@ -102,9 +102,7 @@ public class MiniGameTests
 	static void Slide(int index, int dx, int dy)
 	{
 		Assert.True(TestGame.RunUntil(TestGame.InputOn, 60), "input locked at the drag");
-		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(Under("KlotskiFightView(Clone)", "Content/root", KL).GetChild(index).position);
-		Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit), "no block under the pointer");
-		GameObject icon = hit.collider.gameObject;
+		GameObject icon = TestGame.PointAt(Under("KlotskiFightView(Clone)", "Content/root", KL).GetChild(index));
 		UICamera.Press(icon, true);
 		Input.mousePosition += new Vector3(dx * 100, dy * 100);
 		TestGame.RunUntil(() => false, 2);
@@ -198,11 +196,10 @@ public class MiniGameTests
 		OpenFromCity("PuzzleButton", PZ);
 		Press("BeginButtonSprite", null, PZ);
 		Assert.True(Says(PZ, "1/3", "JDLabel"));
-		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(Under("Touch_0", null, PZ).position); // pressed on the top-left piece
-		Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit));
-		UICamera.Press(hit.collider.gameObject, true);
+		GameObject piece = TestGame.PointAt(Under("Touch_0", null, PZ)); // pressed on the top-left piece
+		UICamera.Press(piece, true);
 		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(Under("Touch_1", null, PZ).position); // let go over its right neighbour
-		UICamera.Press(hit.collider.gameObject, false);
+		UICamera.Press(piece, false);
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/active_puzzle").Length == 2, 120));
 		Assert.Contains("type: \"move\", active_sid: 2404, move_info: \"1,2\"", Sent("/sgame/active_port/active_puzzle").Last()); // the neighbour first, then the piece pressed
 		Assert.True(Says(PZ, "2/3", "JDLabel"));
@@ -413,9 +410,7 @@ public class MiniGameTests
 		OpenFromCity("MagicMirror", MM, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "[\"1\",\"2\",\"3\"]", "[\"4\",\"2\",\"3\"]")));
 		Transform grid = Under("cellView", "Grid", MM);
 		Assert.True(TestGame.RunUntil(() => grid.Find("3,2") != null && MagicMirrorMnager.GetInstance().endPos.Count == 1));
-		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(grid.Find("2,2/pos").position); // pressed on the block at column 2, row 2
-		Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit));
-		UICamera.Drag(hit.collider.gameObject, Vector2.zero);
+		UICamera.Drag(TestGame.PointAt(grid.Find("2,2/pos")), Vector2.zero); // pressed on the block at column 2, row 2
 		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(grid.Find("3,2/pos").position); // let go over column 3, row 2
 		TestGame.RunUntil(() => false, 3);
 		Engine.KeyUp = KeyCode.Mouse0;
@@ -423,9 +418,7 @@ public class MiniGameTests
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/magic_mirror").Length > 0, 120));
 		Assert.Contains("type: \"move\", sid: 7, move_info: \"3,2\"", Sent("/sgame/active_port/magic_mirror")[0]);
 		Assert.True(TestGame.RunUntil(() => grid.Find("3,2").GetComponent<MapTiles>().cell.type == 3));
-		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(grid.Find("3,2/pos").position); // pressed there again, let go on column 3, row 1
-		Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out hit));
-		UICamera.Drag(hit.collider.gameObject, Vector2.zero);
+		UICamera.Drag(TestGame.PointAt(grid.Find("3,2/pos")), Vector2.zero); // pressed there again, let go on column 3, row 1
 		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(grid.Find("3,1/pos").position);
 		TestGame.RunUntil(() => false, 3);
 		Engine.KeyUp = KeyCode.Mouse0;
@@ -491,13 +484,12 @@ public class MiniGameTests
 	/// <summary>The mouse pressed at a part of the sea pillar's fight and let go <paramref name="up"/> pixels higher, on what its ray met.</summary>
 	static void PressAt(string part, float up = 0)
 	{
-		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(Under(part, null, "OceanColumnsFightView").position);
-		Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit), "no hit box at " + part);
-		Assert.Equal(part, hit.collider.name);
-		UICamera.Press(hit.collider.gameObject, true);
+		GameObject hit = TestGame.PointAt(Under(part, null, "OceanColumnsFightView"));
+		Assert.Equal(part, hit.name);
+		UICamera.Press(hit, true);
 		Input.mousePosition += new Vector3(0, up);
-		UICamera.Press(hit.collider.gameObject, false);
-		if (up == 0) UICamera.Click(hit.collider.gameObject);
+		UICamera.Press(hit, false);
+		if (up == 0) UICamera.Click(hit);
 		Engine.Frame();
 	}
 

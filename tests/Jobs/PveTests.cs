@@ -207,7 +207,7 @@ public class PveTests
 		return replies;
 	}
 
-	static bool BarTip(Component view) => view.GetComponentInChildren<CommonUserTittle>().transform.Find("Tips/Content").gameObject.activeInHierarchy;
+	internal static bool BarTip(Component view) => view.GetComponentInChildren<CommonUserTittle>().transform.Find("Tips/Content").gameObject.activeInHierarchy;
 
 	[Fact]
 	public void A_level_2_player_is_refused_stage_1_3_of_level_3_with_its_tip_and_a_tap_on_passed_1_2_opens_its_description()

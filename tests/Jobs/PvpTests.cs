@@ -1607,18 +1607,16 @@ public class PvpTests
 	/// <summary>The pointer pressed on <paramref name="from"/>, dragged to <paramref name="to"/> and let go: NGUI's press, drag and drop go to what its rays meet.</summary>
 	static void DragTo(Transform from, Transform to)
 	{
-		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(from.position);
+		GameObject pressed = TestGame.PointAt(from);
 		Engine.KeyDown = KeyCode.Mouse0;
 		Engine.Frame();
-		Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit pressed), "no hit box under " + from.name);
-		UICamera.Press(pressed.collider.gameObject, true);
+		UICamera.Press(pressed, true);
 		Vector3 at = Input.mousePosition;
-		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(to.position);
-		UICamera.Drag(pressed.collider.gameObject, Input.mousePosition - at);
-		Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit under), "no hit box under " + to.name);
-		UICamera.Notify(under.collider.gameObject, "OnDrop", pressed.collider.gameObject);
+		GameObject under = TestGame.PointAt(to);
+		UICamera.Drag(pressed, Input.mousePosition - at);
+		UICamera.Notify(under, "OnDrop", pressed);
 		Engine.KeyUp = KeyCode.Mouse0;
-		UICamera.Press(pressed.collider.gameObject, false);
+		UICamera.Press(pressed, false);
 		Engine.Frame();
 	}
 }

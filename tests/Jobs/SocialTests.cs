@@ -128,7 +128,7 @@ public class SocialTests
 	}
 
 	// The title bar's currency tip, which its bar shows only while a coin is held.
-	static bool BarTip(string view) => BaseView.showViewDic[view].GetComponentInChildren<CommonUserTittle>().transform.Find("Tips/Content").gameObject.activeInHierarchy;
+	static bool BarTip(string view) => PveTests.BarTip(BaseView.showViewDic[view]);
 
 	// The friends screen from the main city's second row (folded behind its arrow), on its friend list.
 	internal static BuddyItem[] OpenFriends(string replies = null)

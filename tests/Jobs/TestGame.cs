@@ -160,6 +160,15 @@ static class TestGame
 		UICamera.Click(b.gameObject);
 	}
 
+	/// <summary>The pointer put on a part where it stands; returns what the UI camera's ray there meets, the widget that NGUI
+	/// sends the pointer's press to.</summary>
+	public static GameObject PointAt(Transform at)
+	{
+		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(at.position);
+		Xunit.Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit), "no hit box under " + at.name);
+		return hit.collider.gameObject;
+	}
+
 	static bool CanPress(FUIButton b) => b.isEnabled && b.OnClickCallback != null && !FUIButton.isDisabledBtn && !NetMask() && InputOn() && Drawn(b);
 
 	/// <summary>Whether the UI camera takes taps: BaseView.LockUI turns its touch and mouse off while any lock is held.</summary>
