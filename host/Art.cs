@@ -330,7 +330,6 @@ static class Art
 				grid.arrangement = UIGrid.Arrangement.Vertical;
 				grid.maxPerLine = 4;
 				grid.cellWidth = grid.cellHeight = 115;
-				content.Find("prefabRoot").gameObject.SetActive(false); // the templates, hidden: no ray meets the tile's at the board's centre
 				Transform cell = content.Find("prefabRoot/cell");
 				Add<FUIButton>(cell);
 				cell.Find("right").localPosition = new Vector3(115, -115, 0);
@@ -473,6 +472,7 @@ static class Art
 		{ "UI/SignInView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/ArenaUIView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/HandBookView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/MagicMirrorView", new[] { "Content/prefabRoot" } }, // the board's templates: no ray meets the tile's at the board's centre
 		{ "UI/GameOverView", new[] { "winView/win/SumHurt", "winView/win/GuildFight", "winView/win/MissYarn", "winView/win/QualificationUp",
 			"winView/win/TeamServerWarPanel", "winView/win/FetterRoadPanel", "winView/win/arenaMore/arenaMoreInfo", "winView/win/arenaMore/ArenaMorePoint",
 			"winView/win/arenaMore/award", "failView/fail/arenaMore", "failView/fail/Artifact", "failView/fail/GalaxyRTPVP", "failView/fail/GuildFight",
