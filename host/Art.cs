@@ -115,7 +115,8 @@ static class Art
 			Entry(p, "UserTitle", "CommonUserTittle"); } }, // the title bar's template, apart from the holders (UserTitle) the screen and its shop copy it into
 		{ "UI/HappyBuyView", p => { Thumb(p, "Shop/Box/Bg/itemInfoRoot/"); // the happy buy shop's (HappyBuyShopBoxItem)
 			Entry(p, "UserTitle", "CommonUserTittle"); } }, // the title bar's template, apart from the holders (UserTitle) the screen and its shop copy it into
-		{ "UI/ActivitySevenDayView", p => { Add<UITable>(p, "ExchangeSevenView/item/src"); Add<UIGrid>(p, "Content/act/Scroll/Tabs"); for (int i = 1; i <= 7; i++) Add<UIToggle>(p, "Content/Right/Tabs/" + i).group = 46; } }, // a day's category tabs' grid; the seven day tabs, one group
+		{ "UI/ActivitySevenDayView", p => { Add<UITable>(p, "ExchangeSevenView/item/src"); Add<UIGrid>(p, "Content/act/Scroll/Tabs"); for (int i = 1; i <= 7; i++) Add<UIToggle>(p, "Content/Right/Tabs/" + i).group = 46;
+			Add<UIToggle>(p, "Content/Template/MenuItem").group = 58; } }, // a day's category tabs' grid; the seven day tabs, one group; the category tab's template, another group
 		{ "UI/SuperCarnivalView", p => { Add<UIToggle>(p, "Content/PrefabRoot/DayPrefab/no").group = 47; Add<UIToggle>(p, "Content/PrefabRoot/MainTaskPrefab/icon").group = 48; } }, // the days' tabs one group, the categories' another
 		{ "UI/ActivityView/CollectView", p => Add<UIGrid>(p, "item/src") },
 		{ "UI/ActivityView/FoundationView", p => { foreach (string tab in new[] { "Foundation", "Welfare" }) { UIToggle t = Add<UIToggle>(p, "Tab/" + tab); t.group = 45; t.startsActive = tab == "Foundation"; } } }, // the growth fund's two tabs, one group, the fund's lit: it lists its tiers as it loads

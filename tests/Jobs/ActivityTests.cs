@@ -436,9 +436,24 @@ public class ActivityTests
 		Assert.True(TestGame.RunUntil(() => Listed("101"), 60));
 		Press("Right", "Tabs/3", V);
 		Assert.True(TestGame.RunUntil(() => Listed("301") && !Listed("101"), 60));
+		Categories(V, "301", "302");
 		Press("Right", "Tabs/7", V);
 		Assert.True(TestGame.RunUntil(() => Listed("701") && !Listed("301"), 60));
+		Categories(V, "701", "702");
 		TestGame.Stop();
+	}
+
+	/// <summary>A day's two category tabs, the second then the first each pressed twice: one lit at a time, its own task listed.</summary>
+	static void Categories(string view, string first, string second)
+	{
+		Transform tabs = BaseView.showViewDic[view].transform.Find("Content/act/Scroll/Tabs");
+		bool Listed(string task) => BaseView.showViewDic[view].GetComponentsInChildren<Transform>(true).Any(t => t.name == task && t.gameObject.activeInHierarchy);
+		foreach (var (tab, task, other) in new[] { ("2", second, first), ("2", second, first), ("1", first, second), ("1", first, second) })
+		{
+			UICamera.Click(tabs.Find(tab).gameObject);
+			Assert.True(TestGame.RunUntil(() => Listed(task) && !Listed(other), 60), "category " + tab + " pressed, " + task + " not listed alone");
+			Assert.Equal(new[] { tab }, tabs.GetComponentsInChildren<UIToggle>().Where(t => t.value).Select(t => t.name).ToArray());
+		}
 	}
 
 	/// <summary>A task row's award squares, each as its icon and count.</summary>

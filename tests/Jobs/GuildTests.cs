@@ -137,6 +137,24 @@ public class GuildTests
 	}
 
 	[Fact]
+	public void A_top_level_legion_s_hall_reads_its_members_limit_and_its_members_tip_shows()
+	{
+		OpenGuild(("/sgame/army/get_army_info", MyLegion.Replace(",1500,", ",6000,"))); // level 4, the top
+		TestGame.Click("SociatySystemView", "Hall");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<Transform>("SociatySystemView", "10002") != null));
+		Hall hall = BaseView.showViewDic["SociatySystemView"].GetComponentInChildren<Hall>();
+		Assert.Equal("[9f6431]Lv.[-][582c07]4[-]", Label(hall, "Content/content/sociatyInfo/sociatyLevel").text);
+		Assert.Equal("2/35", Label(hall, "Content/content/sociatyInfo/sociatyMemberCount/count").text);
+		Transform tip = hall.transform.Find("Content/content/Tips/tipTech");
+		Assert.Equal("Max level reached: 35 members.", Label(tip, "tipLabel").text);
+		string log = TestGame.Logged(() => UICamera.Press(hall.transform.Find("Content/content/Tips/tipTechHelpBtn").gameObject, true));
+		Assert.DoesNotContain("Exception", log);
+		Assert.True(tip.gameObject.activeSelf);
+		Assert.Equal("Members at the next level: 35", Label(tip, "tipLabel").text);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void A_members_panel_sums_her_donations_and_the_chief_appoints_her_a_rank()
 	{
 		OpenGuild();
