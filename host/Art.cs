@@ -99,7 +99,14 @@ static class Art
 			for (int i = 1; i <= 4; i++) Add<UIToggle>(p, "Content/bottom/btns/" + i).group = 57; } }, // the list's tabs: 1 all, 2-4 a row's charms
 		{ "UI/BagItemView", p => { foreach (string tab in new[] { "BtnAll", "BtnEquip", "BtnStone", "BtnChips", "BtnMat", "BtnConsume", "BtnRolePicture", "UltimaBtn" })
 			Add<FUIButton>(p, "Content/ButtonRoot/" + tab);
-			Add<BoxCollider>(p, "AddExp/BagRoleUserItem/Bg"); } }, // the bag's tabs, the buttons under ButtonRoot, each named as its code switches on; the EXP potion's hero row's hit box
+			// the EXP potion's panel laid out in pixels as under NGUI's root (scaled to a unit a pixel for the UI camera here): a hero
+			// row's background (200 by 260 pixels), which the table lays the rows out by, and its hit box
+			p.Find("AddExp/Bg").localScale = Vector3.one / 72;
+			UISprite bg = Add<UISprite>(p, "AddExp/BagRoleUserItem/Bg");
+			bg.width = 200;
+			bg.height = 260;
+			Add<BoxCollider>(bg.transform).size = new Vector3(200, 260, 1);
+			p.Find("Content/ItemPanel").localPosition = new Vector3(0, 0, 1); } }, // the item list behind the panels that open over it (the ray meets the nearest hit box); the bag's tabs, the buttons under ButtonRoot, each named as its code switches on
 		{ "UI/ReBornView", p => Children(p, "Content/reBornRoot/0") },
 
 		// Lists and grids: an award table, a grid, a scroll view.
@@ -150,7 +157,7 @@ static class Art
 
 		// Buttons, toggles, sprites and labels that only the prefab holds.
 		{ "UI/GetWayView", p => Add<FUIButton>(p, "Content/GetWays/GetWaysContent/GetWay/Btn") }, // the view reads the row's index from its parent's name
-		{ "UI/KikiPrankView", p => { for (int cup = 0; cup < 3; cup++) KikiCup(p.Find("Content/stoneRoot"), cup); } },
+		{ "UI/KikiPrankView", p => { p.Find("Content").localScale = Vector3.one / 72; for (int cup = 0; cup < 3; cup++) KikiCup(p.Find("Content/stoneRoot"), cup); } }, // laid out in pixels as under NGUI's root (scaled to a unit a pixel for the UI camera here)
 		{ "UI/SaintiaActivityView", p => { Add<FUIButton>(p, "Content/ActivityRoot/Activity_1"); Add<FUIButton>(p, "Content/ActivityRoot/Activity_5"); foreach (string day in new[] { "1", "2", "3" }) Add<FUIButton>(p, "SaintiaLoginView/Days/" + day);
 			foreach (string option in new[] { "1", "2", "3" }) Add<FUIButton>(p, "SaintiaVoteView/bg/bg/options/" + option); } }, // the hub's sign-in (slot 1) and vote (slot 5), the vote's options
 		{ "UI/ActivityView/MonthCardView", p => { Add<FUIButton>(p, "awardItem"); Add<FUILabel>(p, "CardOne/get/Label"); Add<FUILabel>(p, "CardTwo/get/Label"); } },
@@ -210,7 +217,15 @@ static class Art
 				Add<MeshRenderer>(p, "Content/RoleEffect/Bg/Dengjitisheng/Dengjitisheng/zi").materials = new[] { Material() };
 				Add<BoxCollider>(p, "Content/Top/Icon");
 			} },
-		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", p => { p.Find("Content/Tools").localPosition = new Vector3(0, -3, 0); Add<BoxCollider>(p, "Content/Tools/tool"); } }, // the EXP potions' row, below the hero screen's tabs, each potion's button its hit box, where a press feeds it and a hold opens the bulk feed
+		// The level-up panel: laid out in pixels as under NGUI's root (its content scaled to a unit a pixel for the UI camera here), the
+		// EXP potions' row below the hero screen's tabs, in the grid's 200-pixel cells, each potion's button its hit box (180 pixels
+		// square), where a press feeds it and a hold opens the bulk feed.
+		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", p =>
+			{
+				p.Find("Content").localScale = Vector3.one / 72;
+				p.Find("Content/Tools").localPosition = new Vector3(-100, -216, 0);
+				Add<BoxCollider>(p, "Content/Tools/tool").size = new Vector3(180, 180, 1);
+			} },
 		{ "UI/HeroRoleWidgets/RoleInfoDetail", p => StagePlus(p, "Content/Tx") }, // the details panel's hero stage marks, drawn again on each fill
 
 		// The card screens: the home's five slots (real widget roots, so that the home sets up their HomeCardItemView as in
@@ -316,7 +331,22 @@ static class Art
 				Add<BoxCollider>(p, "Content/normal/EnergyProgress/bg").size = new Vector3(160, 160, 1);
 			} },
 		{ "UI/MissYarn/taizi", p => Add<BoxCollider>(p) }, // a board tile's hit box, where a press shows its event's tip
-		{ "UI/KlotskiView/KlotskiFightView", p => { Add<BoxCollider>(p, "Content/itemRoot/itemH/icon"); Add<BoxCollider>(p, "Content/itemRoot/itemV/icon"); } }, // a block's hit box, where a press starts its drag
+		// Klotski's board: laid out in pixels as under NGUI's root (its content scaled to a unit a pixel for the UI camera here), the
+		// 6 x 6 board of 100-pixel cells centred on the screen; a block's icon grows from its cell's bottom left corner, its hit box
+		// (where a press starts its drag) with it.
+		{ "UI/KlotskiView/KlotskiFightView", p =>
+			{
+				p.Find("Content").localScale = Vector3.one / 72;
+				p.Find("Content/root").localPosition = new Vector3(-300, -300, 0);
+				foreach (string item in new[] { "itemH", "itemV" })
+				{
+					FUITexture icon = Add<FUITexture>(p, "Content/itemRoot/" + item + "/icon");
+					icon.pivot = UIWidget.Pivot.BottomLeft;
+					icon.autoResizeBoxCollider = true;
+					Add<BoxCollider>(icon.transform);
+					icon.SetDimensions(100, 100); // a cell
+				}
+			} },
 		// The magic mirror's board: laid out in pixels as under NGUI's root (its content scaled to a unit a pixel for the UI
 		// camera here), a grid of 115-pixel tiles (6 columns of 4), a tile's corners, centre, frame and a hit box tagged
 		// "Role" that the dragged tile's trigger meets, a target's reach (its "pos" child).
@@ -395,7 +425,7 @@ static class Art
 		{ "UI/LotteryView", new[] { "CommonHeroShowAnim", "Content/HeroShow/HeroShow" } }, { "UI/TimeLimitLotteryView", new[] { "CommonHeroShowAnim" } },
 		{ "UI/TopicLotteryView", new[] { "CommonHeroShowAnim" } }, { "UI/SoulBoxLotteryView", new[] { "CommonHeroShowAnim" } },
 		{ "UI/ActLotteryCardsView", new[] { "CommonHeroShowAnim" } }, { "UI/TimeLimitSpeciaView", new[] { "CommonHeroShowAnim" } },
-		{ "UI/LuckRoleSummonView", new[] { "CommonHeroShowAnim" } }, { "UI/PandoraBoxView", new[] { "CommonHeroShowAnim" } },
+		{ "UI/LuckSummonView", new[] { "role/CommonHeroShowAnim" } }, { "UI/PandoraBoxView", new[] { "CommonHeroShowAnim" } }, // the lucky summon's under its hero page (template "role")
 		{ "UI/HeroBgView", new[] { "HeroShow" } }, { "UI/TargetAwardView", new[] { "HeroShow", "GetItemView/HeroAnim" } }, { "UI/GuideView", new[] { "RoleSummonUp" } },
 		{ "UI/MainUIView", new[] { "AwardPreView/HeroShow" } }, { "UI/LevelView", new[] { "AwardPreView/HeroShow", "GetAward/HeroAnim" } },
 		{ "UI/SignInView", new[] { "Content/SignInRewardContent/HeroShowAnim" } },
@@ -422,7 +452,7 @@ static class Art
 	// help button), its reward page and skip panel (a draw), the time-limited summon's and treasure's "event over" label
 	// (the event's end) and skip panel (a draw), the summon's point tier's claim, claimed and unreached marks (its
 	// points), an item icon's disable overlay (CommonItemView: a disabled item), the hero screen's right-hand mask (a
-	// slot's compose panel), the hall of fame details' seven stars (a player's details light his own, the mask puts them out),
+	// slot's compose panel), the hall of fame's details (a player's details press) and their seven stars (his own lit, the mask puts them out),
 	// the legion hall's members tip, the trial blessing's tip, the legion boss's two legions' panels, the territory war map's
 	// buff tip and both wars' city buff tips, the hero skill tab's VIP tips and the affinity tab's stat and value tips, the
 	// chat's recording countdown (each shown while its button or badge is held), the Shaka worship's rules (its rules button,
@@ -441,9 +471,10 @@ static class Art
 		{ "UI/ShareView", new[] { "Content/playerInfoPanel", "Content/roleRoot", "Content/heroInfoPanel", "Content/arenaPanel",
 			"Content/GetNewHeroPanel", "Content/HeroUpStarPanel", "Content/PvePanel" } },
 		{ "UI/Common/Item", new[] { "disable" } },
-		{ "UI/BagItemView", new[] { "AddExp", "UserTitle/Tips/Content" } }, // the EXP potion's panel: the code shows a copy of it, not the prefab's own (nor its hit boxes); the title bar's coin tip
+		{ "UI/BagItemView", new[] { "AddExp", "UserTitle/Tips/Content", "AddExp/BagRoleUserItem/Mask", "AddExp/BagRoleUserItem/HeroItemCommon/Mask", // the EXP potion's panel: the code shows a copy of it, not the prefab's own (nor its hit boxes); the title bar's coin tip;
+			"AddExp/BagRoleUserItem/CircleBar/Mask" } }, // the masks of a hero row and of its icon and level widgets (a view's, which none shows: the table would lay the rows out by their 1800 by 1700 pixels)
 		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel" } },
-		{ "UI/HOFView", Array.ConvertAll(new[] { 0, 1, 2, 3, 4, 5, 6 }, i => "Content/RoleDetails/power/stars/" + i) },
+		{ "UI/HOFView", Array.ConvertAll(new[] { "", "/power/stars/0", "/power/stars/1", "/power/stars/2", "/power/stars/3", "/power/stars/4", "/power/stars/5", "/power/stars/6" }, c => "Content/RoleDetails" + c) },
 		{ "UI/HeroRoleWidgets/HeroLikingView", new[] { "Content/Top/Tips", "Content/PropTips", "Content/ValueDescTips" } },
 		{ "UI/SummitPVPNetView", new[] { "MatchedFightRoleView/PrepareRoles/Item", "MatchedFightRoleView/FightRoleItem" } }, // the pick page's templates: the code shows their copies
 		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", new[] { "Content/Tools/tool" } }, // the EXP potion's template: the code shows its copies, not it (nor its hit box)
@@ -474,6 +505,7 @@ static class Art
 		{ "UI/ArenaUIView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/HandBookView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/MagicMirrorView", new[] { "Content/prefabRoot" } }, // the board's templates: no ray meets the tile's at the board's centre
+		{ "UI/KlotskiView/KlotskiFightView", new[] { "Content/itemRoot/itemH", "Content/itemRoot/itemV" } }, // the blocks' templates: no ray meets theirs at the board's centre
 		{ "UI/GameOverView", new[] { "winView/win/SumHurt", "winView/win/GuildFight", "winView/win/MissYarn", "winView/win/QualificationUp",
 			"winView/win/TeamServerWarPanel", "winView/win/FetterRoadPanel", "winView/win/arenaMore/arenaMoreInfo", "winView/win/arenaMore/ArenaMorePoint",
 			"winView/win/arenaMore/award", "failView/fail/arenaMore", "failView/fail/Artifact", "failView/fail/GalaxyRTPVP", "failView/fail/GuildFight",
@@ -644,7 +676,7 @@ static class Art
 		foreach (string tex in new[] { "Tex", "Bg" }) new GameObject(tex, typeof(FUITexture)).transform.SetParent(look, false);
 	}
 
-	// Kiki's cup (stoneRoot/<i>) as the prefab holds it: a button on its texture with its hit box, a row of three apart, its
+	// Kiki's cup (stoneRoot/<i>) as the prefab holds it: a button on its texture with its hit box (200 pixels), a row of three 300 pixels apart, its
 	// frame (tag, off: the view frames the ball's cup at rest) and its glow (effect); made as in Unity (not blank art), so that
 	// Find answers null for the ball's mark but under the cup that hides it, child 1 (whose frame and glow a guess shows,
 	// GetRightStone): a guess at another cup is sent as a miss.
@@ -652,6 +684,7 @@ static class Art
 	{
 		Transform cup = new GameObject(i.ToString(), typeof(FUITexture), typeof(FUIButton), typeof(BoxCollider)).transform;
 		cup.SetParent(root, false);
+		cup.GetComponent<BoxCollider>().size = new Vector3(200, 200, 1);
 		cup.localPosition = new Vector3((i - 1) * 300, 0, 0);
 		new GameObject("tag", typeof(FUITexture)).transform.SetParent(cup, false);
 		cup.Find("tag").gameObject.SetActive(false);
@@ -696,10 +729,12 @@ static class Art
 	// A hero showcase (CommonHeroShowAnim) at path: its camera (chuxianrenwu/chuxianrenwu/Camera/Camera), set apart from the
 	// screens' parts (-1000,0,0) so that no other camera's ray meets what stands before it, and in front of it the collider
 	// that covers its view, which a tap's ray from it meets (CheckClickBg); its full-screen MaskBtn's hit box, which the UI
-	// camera's ray under the pointer meets (CheckNGUIClick), off at rest as the showcase keeps it until its tips show.
+	// camera's ray under the pointer meets (CheckNGUIClick) before the screen's parts that it covers, off at rest as the showcase
+	// keeps it until its tips show.
 	static void HeroShow(Transform prefab, string path)
 	{
 		Add<BoxCollider>(prefab, path + "/MaskBtn").size = new Vector3(1280, 720, 1) / 72;
+		prefab.Find(path + "/MaskBtn").localPosition = new Vector3(0, 0, -1);
 		prefab.Find(path + "/MaskBtn").gameObject.SetActive(false);
 		Transform camera = prefab.Find(path + "/chuxianrenwu/chuxianrenwu/Camera/Camera");
 		Add<Camera>(camera);

@@ -13,7 +13,7 @@ public static class Host
 		UIPanel panel = uiRoot.AddComponent<UIPanel>();
 		GameObject camera = new GameObject("Camera");
 		camera.transform.parent = uiRoot.transform;
-		camera.AddComponent<Camera>();
+		camera.AddComponent<Camera>().nearClipPlane = -2; // its ray starts before the screen's parts, so that it meets what stands in front of them first
 		camera.AddComponent<UICamera>();
 		GameObject root = new GameObject("Main");
 		Main main = root.AddComponent<Main>();

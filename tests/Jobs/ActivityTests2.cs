@@ -224,7 +224,7 @@ public class ActivityTests2
 	public void Kiki_prank_opens_a_reached_points_box_and_an_open_one_says_so()
 	{
 		const string V = "KikiPrankView";
-		OpenFromCity("KikiPrankBtn", V);
+		OpenFromCity("KikiPrankBtn", V, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "[{0,[10,20]}]", "[{0,[10,20,30]}]"))); // three plays to buy a day
 		Assert.Equal("My points: 120", Plain(Text("myPoints", null, V)));
 		long rmb = UserInfoModel.inst.RMB;
 		Press("grid", "100", V);
@@ -235,8 +235,8 @@ public class ActivityTests2
 		Press("grid", "50", V);
 		Assert.True(Tip("This box is already open."));
 		Assert.Single(Sent("/sgame/active_port/get_kiki_score_award"));
-		// Two rounds, each a play bought for diamonds: once the cups stop, a cup pressed with the pointer where it stands is
-		// sent, the ball's (child 1's) as found, another as a miss; at rest the ball's cup alone is framed.
+		// Three rounds, each a play bought for diamonds: once the cups stop, each cup in turn pressed with the pointer where it
+		// stands on the screen is sent, the ball's (child 1's) as found, the others as a miss; at rest the ball's cup alone is framed.
 		Transform cups = Under("Content", "stoneRoot", V);
 		System.Func<string> framed = () => string.Concat(Enumerable.Range(0, 3).Select(i => cups.GetChild(i).Find("tag").gameObject.activeSelf ? "x" : "-"));
 		Assert.Equal("-x-", framed());
@@ -244,9 +244,15 @@ public class ActivityTests2
 		Assert.Contains("result: 0", SentOnce("/sgame/active_port/get_kiki_award"));
 		EquipmentTests.Tap<CommonGetAwardView>(V, "ok");
 		Assert.True(TestGame.RunUntil(() => Under("handleRoot", "start", V).gameObject.activeSelf && framed() == "-x-", 300));
-		KikiRound(cups, 2);
-		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/get_kiki_award").Length == 2, 300));
-		Assert.Contains("result: 1", Sent("/sgame/active_port/get_kiki_award")[1]);
+		foreach (int cup in new[] { 0, 2 })
+		{
+			int sent = Sent("/sgame/active_port/get_kiki_award").Length;
+			KikiRound(cups, cup);
+			Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/get_kiki_award").Length == sent + 1, 300));
+			Assert.Contains("result: 1", Sent("/sgame/active_port/get_kiki_award")[sent]);
+			EquipmentTests.Tap<CommonGetAwardView>(V, "ok");
+			Assert.True(TestGame.RunUntil(() => Under("handleRoot", "start", V).gameObject.activeSelf && framed() == "-x-", 300));
+		}
 		TestGame.Stop();
 	}
 

@@ -130,7 +130,7 @@ public class EquipmentTests
 	[Fact]
 	public void Items_are_sold_from_the_bag_for_their_price()
 	{
-		OpenBag(HeroTests.Player("{\"3602\",4},{\"15001\",3},{\"1001\",5},{\"3101\",7}"), 4);
+		OpenBag(HeroTests.Player("{\"3602\",4},{\"15001\",3},{\"1001\",5},{\"3101\",7}", "\"101\",5,1500", "\"102\",1,0"), 4);
 		Pick("3602");
 		Assert.Equal("[5F330D]300[-]", TestGame.Find<UILabel>("BagItemView", "Price").text);
 		TestGame.Click("BagItemView", "BtnSell");
@@ -142,12 +142,16 @@ public class EquipmentTests
 		// an EXP potion is used on a hero, a hero shard (the soul-stone kind) shows its hero
 		Assert.Equal("Use", TestGame.Find<FUIButton>("BagItemView", "BtnEquipInfo").UI_Label.text);
 		TestGame.Click("BagItemView", "BtnEquipInfo");
-		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentsInChildren<BagRoleUseItem>().Length == 5, 120));
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentsInChildren<BagRoleUseItem>().Length == 2, 120));
 		TestGame.RunUntil(() => false, 5); // the table lays its rows out
-		// a hero's row pressed with the pointer where it stands: the level-5 heroes are at the player's level, so no potion is used
-		PointerTap(BaseView.showViewDic["BagItemView"].GetComponentInChildren<BagRoleUseItem>().transform.Find("Bg"));
+		// each hero's row pressed with the pointer where it stands on the screen: Arlen is at the player's level, so no potion is
+		// used; Brisa is fed one
+		Transform Row(string hero) => BaseView.showViewDic["BagItemView"].GetComponentsInChildren<BagRoleUseItem>().Single(r => HeroTests.Label(r, "Name") == hero).transform.Find("Bg");
+		PointerTap(Row("Arlen"));
 		Assert.True(Tip("A hero cannot pass your level."));
 		Assert.Equal(2, BagModel.inst.GetItemBySid("3602").count);
+		PointerTap(Row("Brisa"));
+		Assert.Equal(1, BagModel.inst.GetItemBySid("3602").count);
 		Pick("3101");
 		Assert.Equal("Details", TestGame.Find<FUIButton>("BagItemView", "BtnEquipInfo").UI_Label.text);
 		TestGame.Click("BagItemView", "BtnEquipInfo");

@@ -96,8 +96,9 @@ public class HeroTests
 		TestGame.Click("HeroRoleView", "LBtn");
 		Assert.True(TestGame.RunUntil(() => name() == "Orion.Arlen", 120), name());
 		var potion = Potion("EXP:+100");
-		UICamera.Click(potion.gameObject);
-		UICamera.Click(potion.gameObject);
+		TestGame.RunUntil(() => false, 30); // the panel slid in
+		for (int tap = 0; tap < 2; tap++)
+			EquipmentTests.PointerTap(potion.transform); // tapped with the pointer, where it stands on the screen
 		Assert.Equal("10", Label(potion, "Label"));
 		Assert.Equal(10, BagModel.inst.GetItemBySid("3601").count);
 		Assert.Equal(200, BagModel.inst.GetRoleDataBySid("101").Exp);
@@ -106,15 +107,15 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/storage/use") != null, 120));
 		Assert.Equal("/sgame/storage/use {sid: 3601, num: 2, info: \"101,3601,2\"}", Sent("/sgame/storage/use"));
 		// Back on his skill tab: Strike raised beside the level-up panel is still sent on leaving after a held potion is used at once;
-		// the hold offers at most the 8 potions that bring him from 200 EXP to your level's 1000.
+		// the hold on the other potion offers at most the 2 that bring him from 200 EXP to your level's 1000.
 		PressCard("Arlen");
 		var strike = SkillTab("1010").Single(r => r.name == "101001");
-		potion = Potion("EXP:+100");
+		potion = Potion("EXP:+500");
 		UICamera.Click(strike.transform.Find("BtnUp").gameObject);
 		TestGame.RunUntil(() => false, 30); // the panel slid in
 		GameObject pressed = PointerDown(potion.transform); // held with the pointer
 		var held = Widget<HeroGradeQuickUpLevel>();
-		Assert.True(TestGame.RunUntil(() => Label(held, "percent") == "1/8", 30), Label(held, "percent"));
+		Assert.True(TestGame.RunUntil(() => Label(held, "percent") == "1/2", 30), Label(held, "percent"));
 		PressIn(held, "Bg/BtnConfirm");
 		Engine.KeyUp = KeyCode.Mouse0;
 		UICamera.Press(pressed, false);
@@ -160,6 +161,7 @@ public class HeroTests
 		Assert.Equal(5000, UserInfoModel.inst.Gold);
 		// Her details and power as from a gold draw: her stage row's HP and ATK (RoleStageConfig 10200; Corvin, not Arlen, so no bond adds)
 		Assert.Equal("Lyra.Brisa", LotteryTests.TapShowcase(2));
+		Assert.True(BaseView.showViewDic["HeroBgView"].transform.Find("Content/BtnContainer/view/BtnRow0/Sprite").gameObject.activeSelf); // the press met the showcase, not the bag's tabs behind: the first tab still lit
 		PressCard("Brisa");
 		TestGame.Click("HeroRoleView", "BtnXq");
 		var detail = Widget<RoleInfoDetail>();
@@ -606,13 +608,15 @@ public class HeroTests
 		TestGame.Click("MainUIView", "HOF");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HOFView") && EquipmentTests.Label("HOFView", "Content/Show/roles/1/name") == "Orion", 120));
 		Assert.Equal("/sgame/cross_hero_rank/get_rank {type: 0, hero_sid: 1000}", Sent("/sgame/cross_hero_rank/get_rank"));
+		var hof = BaseView.showViewDic["HOFView"]; // opened with the details closed
+		Assert.False(hof.transform.Find("Content/RoleDetails").gameObject.activeSelf);
 		Assert.Equal(2, HOFModel.inst.roleName.Count);
 		Assert.Equal("Polaris.Aster", EquipmentTests.Label("HOFView", "Content/roleName/Label")); // the reply's hero, as asked
 		TestGame.Click("HOFView", "right");
 		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("HOFView", "Content/roleName/Label") == "Orion.Arlen", 120));
 		Assert.EndsWith("hero_sid: 101}", Sent("/sgame/cross_hero_rank/get_rank"));
-		var hof = BaseView.showViewDic["HOFView"]; // the best player's hero (stage 2: no stage pluses), closed and opened again, then his card
-		PressIn(hof, "Content/Show/roles/1/Btn");
+		PressIn(hof, "Content/Show/roles/1/Btn"); // the best player's hero (stage 2: no stage pluses), closed and opened again, then his card
+		Assert.True(hof.transform.Find("Content/RoleDetails").gameObject.activeSelf);
 		Assert.DoesNotContain(hof.transform.Find("Content/RoleDetails/icon/StagePlus").Cast<Transform>(), m => m.gameObject.activeSelf);
 		Assert.Equal(3, hof.transform.Find("Content/RoleDetails/power/stars").Cast<Transform>().Count(s => s.gameObject.activeSelf)); // his 3 stars from the first press
 		UICamera.Click(hof.transform.Find("Content/RoleDetails/mask").gameObject);
@@ -1169,6 +1173,11 @@ public class HeroTests
 		return liking.transform.Find("Content/Liking/Lv").GetComponent<UILabel>().text;
 	}
 
+	/// <summary>The rows of the liking tab's stat tips, the level's (CurrentProp) or the next level's (NextProp).</summary>
+	static string LikingStats(string grid) => string.Join("|", Widget<HeroLikingView>().transform.Find("Content/PropTips/" + grid + "/Grid").Cast<Transform>().Select(t => t.GetComponent<UILabel>().text));
+
+	const string OnePercent = "[EFDF9E]HP: +[-][15F202]1%[-]|[EFDF9E]ATK: +[-][15F202]1%[-]";
+
 	[Fact]
 	public void Quick_use_brings_dalia_to_the_top_liking_level_and_is_sent_at_once()
 	{
@@ -1189,7 +1198,12 @@ public class HeroTests
 	[Fact]
 	public void A_rose_tapped_brings_dalia_to_the_top_liking_level()
 	{
-		PressIn(OpenLiking("Dalia", 2, Dalia, "\"101\",5,1500"));
+		var rose = OpenLiking("Dalia", 2, Dalia, "\"101\",5,1500");
+		Assert.Equal("Lv.2", LikingLevel(false)); // the stat tips list her level's HP and ATK 1% and the 1% more of level 3 (LikingExpConfig)
+		UICamera.Press(Widget<HeroLikingView>().transform.Find("Content/BtnProp").gameObject, true);
+		Assert.Equal((OnePercent, OnePercent), (LikingStats("CurrentProp"), LikingStats("NextProp")));
+		UICamera.Press(Widget<HeroLikingView>().transform.Find("Content/BtnProp").gameObject, false);
+		PressIn(rose);
 		Assert.Equal("Lv.3", LikingLevel(false));
 		Assert.Equal(1f, Widget<HeroLikingView>().transform.Find("Content/Liking/Exp").GetComponent<UIProgressBar>().value); // a full bar at the top
 		Assert.Equal("Lv.3", LikingLevel(true));
@@ -1213,6 +1227,7 @@ public class HeroTests
 		Assert.False(liking.Find("Content/ValueDescTips").gameObject.activeInHierarchy);
 		UICamera.Press(liking.Find("Content/BtnProp").gameObject, true);
 		Assert.True(liking.Find("Content/PropTips").gameObject.activeInHierarchy);
+		Assert.Equal(("", OnePercent), (LikingStats("CurrentProp"), LikingStats("NextProp"))); // level 1 adds none, level 2 HP and ATK 1% (LikingExpConfig)
 		UICamera.Press(liking.Find("Content/BtnProp").gameObject, false);
 		Transform value = liking.Find("Content/ValueDescTips"); // held on the group bonus's help: LikingDescConfig's first row, a line each
 		UICamera.Press(liking.Find("Content/UpperHand/Num/HelpBtn").gameObject, true);
@@ -1230,6 +1245,23 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/storage/use") != null, 120));
 		Assert.Equal("/sgame/storage/use {sid: 3401, num: 1, info: \"101,3401,1\"}", Sent("/sgame/storage/use"));
 		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Arlens_affinity_level_adds_its_stats_to_his_power()
+	{
+		// His HP, ATK and the power his hero screen shows, at affinity level 1 (no affinity) and at level 3 (300)
+		Func<string, (long, long, long)> stats = hero =>
+		{
+			OpenHero("Arlen", Player("", hero));
+			RoleData arlen = BagModel.inst.GetRoleDataBySid("101");
+			var read = (arlen.GetRealyValueByPropName("MaxHp"), arlen.GetRealyValueByPropName("Attack"), long.Parse(Label(Widget<HeroRoleInfo>(), "FightingLabel")));
+			TestGame.Stop();
+			return read;
+		};
+		var (hp, atk, power) = stats("\"101\",5,1500");
+		var (hp3, atk3, power3) = stats("{\"101\",5,1500,0,0,300,[],0,[],[],[],[],0,[],[]}");
+		Assert.True(hp3 > hp && atk3 > atk && power3 > power, $"{hp},{atk},{power} -> {hp3},{atk3},{power3}");
 	}
 
 	[Fact]

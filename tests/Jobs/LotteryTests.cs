@@ -98,10 +98,12 @@ public class LotteryTests
 			name = name ?? tips.Find("Name").GetComponent<UILabel>().text;
 			if (i == 0) Assert.Equal(owned, tips.Find("HasOwn").GetComponent<UILabel>().text);
 			Input.mousePosition = i == 0 ? new Vector3(Screen.width / 2, Screen.height / 2, 0) : new Vector3(40, Screen.height - 40, 0);
+			Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit);
 			Engine.KeyDown = KeyCode.Mouse0;
 			Engine.Frame();
 			Engine.KeyUp = KeyCode.Mouse0;
 			Engine.Frame();
+			UICamera.Click(hit.collider?.gameObject); // what its ray meets is clicked, as NGUI does
 			if (i < taps - 1) Assert.True(TestGame.RunUntil(() => !show.transform.Find("MaskBtn").gameObject.activeSelf || show.transform.Find("chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro").gameObject.activeSelf, 60));
 		}
 		Assert.True(TestGame.RunUntil(() => Object.FindObjectOfType<CommonHeroShowAnim>() == null, 300), "the showcase took no tap");
@@ -607,12 +609,12 @@ public class LotteryTests
 	[Fact]
 	public void Lucky_summon_draws_free_without_buying_scrolls()
 	{
-		ActivityTests.OpenFromCity("LuckSummonBtn", Luck);
+		ActivityTests.OpenFromCity("LuckSummonBtn", Luck, ActivityTests.Replies("/sgame/active_port/lucky_draw.active_sid=2110", "{[{hero,\"106\",0,1}],[]}")); // Fenna, not held
 		Assert.Equal("Featured rate x2", Role("Content/roleShow/Label").GetComponent<UILabel>().text);
 		Assert.True(Role("Content/one/freeLabel").gameObject.activeSelf);
 		Assert.Equal(new[] { "Kira won Silver Chest x1!", "Orin won Gold x2000!" }, Log(Luck, "OnAwardsListBtn")); // its log, before a draw hides the screen
 		UICamera.Click(Role("Content/one").gameObject);
-		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/active_port/lucky_draw").Length == 1));
+		Assert.DoesNotContain("Exception", TestGame.Logged(() => Assert.Equal("Aquila.Fenna", TapShowcase(2)))); // a new hero: its art, then its model
 		Assert.Contains("sid: 3791, num: 0", ActivityTests.Sent("/sgame/appoint_buy/appoint_buy").Single());
 		Assert.Contains("num: 1, active_sid: 2110", ActivityTests.Sent("/sgame/active_port/lucky_draw")[0]);
 		Assert.True(TestGame.RunUntil(() => LuckSummonModel.Inst.AwardList?.Count == 1));

@@ -97,15 +97,22 @@ public class MiniGameTests
 		Assert.Equal("Map 1", Text("levelDesc", "step", KL));
 	}
 
-	/// <summary>Drags a block (the <paramref name="index"/>th of the map) by whole cells, once input is on: the pointer pressed where
-	/// it stands, on what its ray meets.</summary>
+	/// <summary>Drags a block (the <paramref name="index"/>th of the map) by whole cells, once input is on: the mouse pressed on the
+	/// middle of its first cell (a 100-pixel cell from its corner), a point of the 1280 x 720 screen, on what its ray there meets.</summary>
 	static void Slide(int index, int dx, int dy)
 	{
 		Assert.True(TestGame.RunUntil(TestGame.InputOn, 60), "input locked at the drag");
-		GameObject icon = TestGame.PointAt(Under("KlotskiFightView(Clone)", "Content/root", KL).GetChild(index));
+		Transform block = Under("KlotskiFightView(Clone)", "Content/root", KL).GetChild(index);
+		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(block.TransformPoint(50, 50, 0));
+		Assert.True(new Rect(0, 0, 1280, 720).Contains(Input.mousePosition), "block " + index + " off the screen at " + Input.mousePosition);
+		Engine.KeyDown = KeyCode.Mouse0;
+		Engine.Frame();
+		GameObject icon = UICamera.eventHandler.MCurrentTouch.pressed;
+		Assert.Same(block, icon?.transform.parent);
 		UICamera.Press(icon, true);
 		Input.mousePosition += new Vector3(dx * 100, dy * 100);
 		TestGame.RunUntil(() => false, 2);
+		Engine.KeyUp = KeyCode.Mouse0;
 		UICamera.Press(icon, false);
 		TestGame.RunUntil(() => false, 30);
 	}
@@ -118,13 +125,17 @@ public class MiniGameTests
 		Slide(1, 0, 2);
 		Assert.Contains("map_id: 1, type: \"move\", sid: 2, move_info: \"3,3\"", Sent("/sgame/active_port/klotski").Single());
 		Assert.Equal("4", Text("stepsDesc", "step", KL));
+		Slide(1, 0, 1); // pressed at the board's centre
+		Assert.Contains("map_id: 1, type: \"move\", sid: 2, move_info: \"3,4\"", Sent("/sgame/active_port/klotski").Last());
 		Slide(0, 4, 0);
 		Assert.Contains("type: \"win\", sid: 1, move_info: \"4,2\"", Sent("/sgame/active_port/klotski").Last());
-		Assert.True(TestGame.RunUntil(() => Under("KlotskiWinView(Clone)", "Content/steps", KL)?.GetComponent<UILabel>().text == "5"));
+		Assert.True(TestGame.RunUntil(() => Under("KlotskiWinView(Clone)", "Content/steps", KL)?.GetComponent<UILabel>().text == "6"));
 		Assert.Equal(1, KlotskiModel.inst.CurLevel);
 		// Map 2, the last, out: all passed shows the default hero's figure
 		TestGame.Reply(dir, "/sgame/active_port/klotski", "{all_win,[{rmb,30}]}");
 		Press("KlotskiWinView(Clone)", "Content/nextBtn", KL);
+		Slide(1, 1, 0); // the bottom row's block, at the board's corner
+		Assert.Contains("map_id: 2, type: \"move\", sid: 3, move_info: \"1,0\"", Sent("/sgame/active_port/klotski").Last());
 		string log = TestGame.Logged(() => { Slide(0, 4, 0); Press("KlotskiWinView(Clone)", "Content/nextBtn", KL); });
 		Assert.DoesNotContain("not find config", log);
 		Assert.True(Under("allPass", null, KL).gameObject.activeSelf);

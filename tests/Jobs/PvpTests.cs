@@ -1589,6 +1589,10 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<SummitMatchedFightRoleView>() != null, 900));
 		TestGame.RunUntil(() => false, 60); // the pick page shown, listening
 		var pick = UnityEngine.Object.FindObjectOfType<SummitMatchedFightRoleView>(); // my first hero's icon dragged with the pointer up onto my lineup's first slot
+		// Each side's nine slots name their round (a row, Classic's three) and their hero in it
+		string[] slots = Enumerable.Range(0, 9).Select(i => "Round " + (i / 3 + 1) + ", Hero " + (i % 3 + 1)).ToArray();
+		foreach (string side in new[] { "L/Root", "R/Root" })
+			Assert.Equal(slots, pick.transform.Find(side).GetComponentsInChildren<SummitMatchedFightRoleItem>().Select(s => s.UI_Flag.text));
 		Transform icon = pick.UI_PrepareRolesScroll.transform.GetChild(0), slot = pick.transform.Find("L/Root").GetChild(0);
 		string hero = icon.name;
 		DragTo(icon, slot);

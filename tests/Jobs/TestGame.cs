@@ -160,11 +160,12 @@ static class TestGame
 		UICamera.Click(b.gameObject);
 	}
 
-	/// <summary>The pointer put on a part where it stands; returns what the UI camera's ray there meets, the widget that NGUI
-	/// sends the pointer's press to.</summary>
+	/// <summary>The pointer put on a part where it stands, a point of the screen; returns what the UI camera's ray there meets,
+	/// the widget that NGUI sends the pointer's press to.</summary>
 	public static GameObject PointAt(Transform at)
 	{
-		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(at.position);
+		Vector3 point = Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(at.position);
+		Xunit.Assert.True(point.x >= 0 && point.x <= Screen.width && point.y >= 0 && point.y <= Screen.height, at.name + " off the screen, at " + point);
 		Xunit.Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit), "no hit box under " + at.name);
 		return hit.collider.gameObject;
 	}
