@@ -33,10 +33,25 @@ static class Art
 		{ "UI/GuildDefinitelyFightView", p => Indexed(p, "cityRoot/", 4) },
 		{ "UI/ClimbTowerView", p =>
 			{
-				Children(p, "Content/Roles/Models/1/0", "Content/Roles/Models/2/0", "Content/Roles/Models/2/1");
-				// The round's enemies walk in to the screen's origin (their tween is in world space); their camera stands behind it, so that
-				// its ray meets an enemy before the screen's parts there.
+				// The round's enemies walk in to their slots (two apart), behind the UI camera so that its ray meets none of them; their
+				// camera stands behind them, so that its ray meets an enemy before the screen's parts.
+				p.Find("Content/Roles/Models/1/0");
+				p.Find("Content/Roles/Models/2/0").localPosition = new Vector3(-2, 0, 0);
+				p.Find("Content/Roles/Models/2/1").localPosition = new Vector3(2, 0, 0);
+				p.Find("Content/Roles").localPosition = new Vector3(0, 0, -10);
 				p.Find("Content/Roles/Camera").localPosition = new Vector3(0, 0, -5);
+				// The floor's awards and the round's skills below them, laid out in pixels as under NGUI's root (scaled to a unit a pixel
+				// for the UI camera here) at the top left, behind an enemy's tips: laid out so too, their mask over the screen (behind
+				// their Close at the top right), where a press closes them.
+				Transform floor = p.Find("Content/FloorInfo");
+				floor.localScale = Vector3.one / 72;
+				floor.localPosition = new Vector3(-500f / 72, 250f / 72, 1);
+				floor.Find("Skills").localPosition = new Vector3(0, -100, 0);
+				p.Find("RoleTips").localScale = Vector3.one / 72;
+				Add<BoxCollider>(p, "RoleTips/Mask").size = new Vector3(1280, 720, 1);
+				p.Find("RoleTips/Mask").localPosition = new Vector3(0, 0, 10);
+				Add<BoxCollider>(p, "RoleTips/Content/Close").size = new Vector3(60, 60, 1);
+				p.Find("RoleTips/Content/Close").localPosition = new Vector3(400, 250, 0);
 			} },
 		{ "UI/GuardAthenaView", p => { for (int i = 1; i <= 4; i++) p.Find("Herald/herald/childs/" + i);
 			Add<UISprite>(p, "AthenaSweepPreView/Content/sweepPanel/useSweepBtn/mark"); // the quick sweep's mark, its first child
@@ -504,6 +519,7 @@ static class Art
 		{ "UI/SignInView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/ArenaUIView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/HandBookView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/ClimbTowerView", new[] { "RoleTips" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask)
 		{ "UI/MagicMirrorView", new[] { "Content/prefabRoot" } }, // the board's templates: no ray meets the tile's at the board's centre
 		{ "UI/KlotskiView/KlotskiFightView", new[] { "Content/itemRoot/itemH", "Content/itemRoot/itemV" } }, // the blocks' templates: no ray meets theirs at the board's centre
 		{ "UI/GameOverView", new[] { "winView/win/SumHurt", "winView/win/GuildFight", "winView/win/MissYarn", "winView/win/QualificationUp",

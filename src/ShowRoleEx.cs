@@ -187,7 +187,7 @@ public class ShowRoleEx : SceneObject, IRoleTitleSceneObj
         // Stops any running tween so a new move does not overlap an old one.
         iTween.Stop(gameObject);
         Play(isFastRun ? (transform.localPosition.x < des.x ? "fastFrontRun" : "fastBackRun") : "run");
-        iTween.MoveTo(this.gameObject, iTween.Hash("position", des, "time", time, "easeType", iTween.EaseType.linear,
+        iTween.MoveTo(this.gameObject, iTween.Hash("position", des, "islocal", true, "time", time, "easeType", iTween.EaseType.linear,
         "f_oncomplete", new CallBack(MoveToPointComplete)));
     }
 

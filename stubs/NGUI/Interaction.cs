@@ -38,8 +38,9 @@ public class UICamera : MonoBehaviour
         }
     }
     public static UICamera eventHandler => list.size > 0 ? list[0] : null;
-    // Nothing is drawn, so the pointer is never over a widget and rays hit nothing.
-    public static bool isOverUI => false;
+    // The pointer is over a widget when the UI camera's ray under it meets a hit box (as a press there would). Nothing is
+    // drawn, so Raycast (a point over drawn UI) hits nothing.
+    public static bool isOverUI => eventHandler != null && eventHandler.Hovered() != null;
     public static bool Raycast(Vector3 inPos) => false;
 
     public Camera cachedCamera => NGUITools.Find<Camera>(gameObject);

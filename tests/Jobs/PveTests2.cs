@@ -73,17 +73,30 @@ public class PveTests2
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void A_pointer_press_on_the_rounds_enemy_shows_its_tips_with_its_power()
+	[Theory]
+	[InlineData("1", new[] { "Power: 800" })] // the round's ClimbTowerNpcCfg 104
+	[InlineData("2", new[] { "Power: 700", "Power: 900" })] // round 2's two, 103 and 105
+	public void A_pointer_press_on_a_rounds_enemy_shows_its_tips_with_its_power_and_one_on_their_close_or_mask_closes_them(string round, string[] powers)
 	{
-		OpenTower();
+		OpenTower(ActivityTests.Replies("/sgame/bloody_palace/get_info", ActivityTests.Changed("/sgame/bloody_palace/get_info", "  1,            % round", "  " + round + ", % round")));
 		Transform view = BaseView.showViewDic["ClimbTowerView"].transform;
-		ShowRoleEx enemy = null;
-		Assert.True(TestGame.RunUntil(() => (enemy = view.GetComponentsInChildren<ShowRoleEx>().FirstOrDefault(r => r.transform.childCount > 0)) != null, 300));
-		PveClickTests.TapAt(view.Find("Content/Roles/Camera").GetComponent<Camera>(), enemy.transform.GetChild(0));
-		FighterExTipsView tips = null;
-		Assert.True(TestGame.RunUntil(() => (tips = view.GetComponentsInChildren<FighterExTipsView>().FirstOrDefault()) != null, 60));
-		Assert.Equal("Power: 800", tips.transform.Find("Content/Role/Zizhi").GetComponent<UILabel>().text); // the round's ClimbTowerNpcCfg 104
+		Camera camera = view.Find("Content/Roles/Camera").GetComponent<Camera>();
+		ShowRoleEx[] enemies = null;
+		Assert.True(TestGame.RunUntil(() => (enemies = view.GetComponentsInChildren<ShowRoleEx>().Where(r => r.transform.childCount > 0).ToArray()).Length == powers.Length, 300));
+		TestGame.RunUntil(() => false, 60); // they walk in
+		Transform award = view.Find("Content/FloorInfo/Awards").GetComponentInChildren<BoxCollider>().transform;
+		for (int i = 0; i < powers.Length; i++)
+			foreach (bool byClose in new[] { true, false })
+			{
+				FighterExTipsView[] tips = null;
+				PveClickTests.TapAt(camera, enemies[i].transform.GetChild(0));
+				Assert.True(TestGame.RunUntil(() => (tips = view.GetComponentsInChildren<FighterExTipsView>()).Length > 0, 60));
+				Assert.Equal(powers[i], tips[0].transform.Find("Content/Role/Zizhi").GetComponent<UILabel>().text);
+				PveClickTests.TapAt(camera, enemies[i].transform.GetChild(0)); // again, on its tips' mask: no second tip
+				Assert.Single(view.GetComponentsInChildren<FighterExTipsView>());
+				EquipmentTests.PointerTap(byClose ? tips[0].transform.Find("Content/Close") : award); // the mask stands over the floor's award
+				Assert.True(TestGame.RunUntil(() => view.GetComponentsInChildren<FighterExTipsView>().Length == 0, 60));
+			}
 		TestGame.Stop();
 	}
 
