@@ -188,6 +188,7 @@ public class ActivityController : BaseController
                         lotteryData.lotteryNum = Utils.StrToInt(erl.Value[0].getValueString());
                         lotteryData.myIntegral = Utils.StrToInt(erl.Value[1].getValueString());
                         lotteryData.MyTicket = Utils.StrToInt(erl.Value[2].getValueString());
+                        ActivityModel.inst.myTicket = lotteryData.MyTicket;
                         GlobalEvent.dispatch(eEventName.LotteryActInfoRefresh, lotteryData, ActId);
                         break;
                     case "active_total_cash"://累计充值

@@ -2368,6 +2368,7 @@ public class ActivityNet : GameNetBase
         lottery.lotteryNum = Utils.StrToInt(selfArr.Value[0].getValueString());
         lottery.myIntegral = Utils.StrToInt(selfArr.Value[1].getValueString());
         lottery.MyTicket = Utils.StrToInt(selfArr.Value[2].getValueString());
+        ActivityModel.inst.myTicket = lottery.MyTicket;
 
         return lottery;
     }

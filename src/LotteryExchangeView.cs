@@ -279,7 +279,7 @@ public class LotteryExchangeView : BaseViewWidgets
                                 // Refresh runs after the award popup closes. isReset uses the
                                 // captured exChangeData, so it reflects the count RefreshData
                                 // leaves in that object.
-                                activity = ActivityModel.inst.RefreshData(activity.id, exChangeData.id.ToString());
+                                activity = ActivityModel.inst.RefreshData(activity.id, exChangeData.id.ToString(), 1);
                                 // An offer that runs out must move to the end of the list, so the
                                 // whole table is rebuilt. Otherwise the rows are updated in place.
                                 RefreshItem(exChangeData.surplusCount <= 0);

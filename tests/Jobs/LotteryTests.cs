@@ -305,17 +305,37 @@ public class LotteryTests
 	}
 
 	[Fact]
-	public void Super_draw_s_ticket_exchange_lays_out_a_trade_beyond_the_tickets_quietly_and_a_press_tells_it()
+	public void Super_draw_s_ticket_exchange_lays_out_a_trade_beyond_the_tickets_quietly_a_press_tells_it_and_pushed_tickets_pay_it()
 	{
 		// The super draw's ticket exchange beside it: one trade of 10 tickets, 5 times; the super draw's player holds none.
-		string replies = ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives", "{{2103,",
-			"{{2112,\"\",\"act_superdraw\",22,\"active_super_draw_exchange\",\"Ticket Exchange\",{1765500000,604800,0,0},\"Trade tickets.\",[{1,[{securities,10},{times,5}],[{rmb,50}],\"\"}]},[]},\n{{2103,"));
-		ActivityTests.OpenTab("2112", replies);
+		ActivityTests.OpenTab("2113");
 		Assert.Equal("", ActivityTests.TipShown()); // the trade beyond the tickets is laid out with no tip: none was pressed
 		Assert.Equal("Exchange", ActivityTests.Text("1", "get/Label"));
 		ActivityTests.Press("1", "get");
 		Assert.True(ActivityTests.Tip("Not enough tickets."));
-		Assert.Empty(ActivityTests.Sent("/sgame/active_port/super_draw_exchange"));
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/exchange"));
+		// The super draw's record pushed with 15 tickets: the trade is paid from them.
+		TestGame.Server.Push("send_active_msg", "{2103,{1,0,15}}", "sendMsgCmd", "\"send_active_msg\"");
+		Assert.True(TestGame.RunUntil(() => ActivityModel.inst.myTicket == 15));
+		ActivityTests.Press("1", "get");
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/active_port/exchange").Length == 1));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Super_draw_s_ticket_exchange_pays_a_trade_from_the_draw_s_tickets_once()
+	{
+		// The super draw's player holds 15 tickets: one trade of 10 is paid, the next is beyond them.
+		ActivityTests.OpenTab("2113", ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives", "{1,0,0,[],25,[]}}", "{1,0,15,[],25,[]}}")));
+		Assert.Equal("My tickets: 15", ActivityTests.Text("myTicket"));
+		ActivityTests.Press("1", "get");
+		Assert.Contains("active_sid: 2113, sid: 1, num: 1", ActivityTests.Sent("/sgame/active_port/exchange").Single());
+		CloseAwards();
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("myTicket") == "My tickets: 5"));
+		Assert.Equal("( Left: 4/5 )", ActivityTests.Plain(ActivityTests.Text("1", "count")));
+		ActivityTests.Press("1", "get");
+		Assert.True(ActivityTests.Tip("Not enough tickets."));
+		Assert.Single(ActivityTests.Sent("/sgame/active_port/exchange"));
 		TestGame.Stop();
 	}
 
