@@ -125,6 +125,7 @@ public class PveClickTests
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HadesBossDescView>().Any(), 300));
 		var desc = BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HadesBossDescView>().Single();
 		Assert.Equal("Hades guard", desc.transform.Find("Content/Name").GetComponent<UILabel>().text);
+		Assert.Contains("ATK[-][32B10A]+10%", desc.transform.Find("Content/Roles/prop").GetComponent<UILabel>().text); // the bonus its recommended heroes get
 		var rank = desc.transform.Find("Content/Rank").GetComponent<FUIButton>();
 		Assert.True(TestGame.RunUntil(() => rank.OnClickCallback != null));
 		UICamera.Click(rank.gameObject);

@@ -194,6 +194,8 @@ public class ShopTests
 			TestGame.Click("ReChargeView", "VIPBtn"); // the privileges, paged from VIP 1 to the last, 18
 			Assert.DoesNotContain("Exception", TestGame.Logged(() => { for (int vip = 2; vip <= 18; vip++) TestGame.Click("ReChargeView", "NextBtn"); }));
 			Assert.Equal(("VIP18 perks", "VIP 18"), (PvpTests.Label("ReChargeView", "Content/VipContent/VipSpecial"), PvpTests.Label("ReChargeView", "Content/VipContent/Content/Label")));
+			var gift = BaseView.showViewDic["ReChargeView"].transform.Find("Content/VipContent/vipGift/Scroll/Grid"); // VIP 18's gift lists its coins and potions
+			Assert.True(TestGame.RunUntil(() => gift.GetComponentsInChildren<CommonItem>().Length == 2, 30));
 		}
 		finally { PlatformSDK.PlatformService.AnswerOverride = null; TestGame.Stop(); }
 	}
