@@ -185,7 +185,8 @@ static class Art
 		{ "UI/EmailView", p => { Add<UIToggle>(p, "EmailItem").group = 41; p.Find("EmailItem").gameObject.SetActive(false); // the mail row's template, inactive (its copies are shown): the rows' group, one lit at a time
 			Entry(p, "InfoView", "EmailWigetsView"); } }, // the open mail's panel, whose copy under EmailInfo the view finds by its name
 		{ "UI/RankView", p => { foreach (string tab in new[] { "Team", "Peak", "Arena", "Emigrated", "Union", "ArmyLevel" }) Add<UISprite>(p, "Content/Tabs/" + tab).spriteName = "tab_blue"; } },
-		{ "UI/HandBookView", p => { foreach (string tab in new[] { "allStory", "sanctuaryStory", "saviorStory", "seaStory" }) Add<UISprite>(p, "Content/storyPanel/tabs/" + tab).spriteName = "tab_blue"; } }, // the story tabs' sprites, which a tab pressed swaps
+		{ "UI/HandBookView", p => { foreach (string tab in new[] { "allStory", "sanctuaryStory", "saviorStory", "seaStory" }) Add<UISprite>(p, "Content/storyPanel/tabs/" + tab).spriteName = "tab_blue";
+			Add<UITextList>(p, "Content/clothPanel/showClothInfoPanel/infoArea").textLabel = Add<FUILabel>(p, "Content/clothPanel/showClothInfoPanel/infoArea/showClothInfoClothBaseInfo"); } }, // the story tabs' sprites, which a tab pressed swaps; the garb page's text list and the label it writes its lines to
 		{ "UI/LapaActivityView", p => { for (int i = 0; i < 3; i++) Add<UIWidget>(p, "LapaLotteryView/panel/" + i); Add<UISprite>(p, "LapaLotteryView/item/fruit"); Indexed(p, "LapaAwardView/Content/item/leftRoot/", 3); } }, // an award row's three fruits, read by index
 		{ "UI/GalaxyBattleView/RankTimeAward", p => Children(p, "tips/label", "Box/talk", "AwardPrefab/num") }, // an award waiting for the rank: its count label, the first child
 		{ "UI/FetterRoadView", p => Children(p, "Level/BossView/Content/Main/GetStar/0") }, // a boss's star, copied for each star
@@ -226,6 +227,7 @@ static class Art
 				Add<UIToggle>(p, "StatueAttributeWidget/Content/TopShow/ToggleGroup/0").startsActive = true; // the helmet's tab, then its pendant's row
 				p.Find("StatueAttributeWidget/Content/DownShow/0");
 			} },
+		{ "UI/CoatOfArmsView", p => { for (int i = 1; i <= 3; i++) Add<UIToggle>(p, "Container/Box/UnLock/Grade/" + i).group = 73; } }, // the strengthening's three grades, one group: one lit at a time
 		{ "UI/HeroRoleWidgets/HeroLikingView", p => // the affinity's two effect materials, the level-up effect's lettering, the top icon's hit box
 			{
 				Named(p, "Liking", Material(), "LikingClose", Material());

@@ -661,6 +661,12 @@ public class EquipmentTests
 		Assert.Equal(2, HeroRoleModel.inst.MRoleEquipInfo.itemNeedNum);
 		UICamera.Click(BaseView.showViewDic["CompositeAndEquipmentView"].transform.Find("Mask").gameObject);
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("CompositeAndEquipmentView"), 120));
+		// the grades are one group: the second pressed puts out the first, the first pressed again the second
+		UIToggle[] grades = new[] { "1", "2" }.Select(g => BaseView.showViewDic["CoatOfArmsView"].transform.Find("Container/Box/UnLock/Grade/" + g).GetComponent<UIToggle>()).ToArray();
+		UICamera.Click(grades[1].gameObject);
+		Assert.Equal((false, true), (grades[0].value, grades[1].value));
+		UICamera.Click(grades[0].gameObject);
+		Assert.Equal((true, false), (grades[0].value, grades[1].value));
 		PressAt("CoatOfArmsView", "Container/Box/UnLock/Btns/MarkBtn");
 		Assert.True(TestGame.RunUntil(() => Lines("CoatOfArmsView", "Container/Box/UnLock/ScollView/Grid").Contains("+120")));
 		Assert.Contains("id: 1, num: 1, type: 1", ActivityTests.Sent("/sgame/brand/up_brand").Single());

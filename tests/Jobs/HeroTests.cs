@@ -784,6 +784,9 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("HandBookView", "Content/clothPanel/clothOwnCount") == "All garbs: " + ClothModel.Inst.GetAllFinishedStole().Count
 			&& EquipmentTests.Label("HandBookView", "Content/clothPanel/tabs/Scroll/Grid/0/Label") == "All", 60));
 		Assert.Equal(HandBookModel.s_instance.GetTheTypeStoleConfigs(0).Count, BaseView.showViewDic["HandBookView"].GetComponentsInChildren<ClothItem>().Length); // each garb shown on the first visit
+		// a garb pressed: its page reads the garb's description, a line each
+		TestGame.Press(BaseView.showViewDic["HandBookView"].GetComponentsInChildren<ClothItem>().First(c => Label(c, "clothName") == "Arlen Garb").m_clothItem);
+		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("HandBookView", "Content/clothPanel/showClothInfoPanel/infoArea/showClothInfoClothBaseInfo") == "The garb forged for Arlen.\nEach piece made adds its stats to Arlen.", 60));
 		// The compose tab: each recipe's card and the cards it takes, with the cards held (Flame 3, Frost 1); left on it, the handbook reopens on it
 		for (int open = 0; open < 2; open++)
 		{
