@@ -45,6 +45,8 @@ public abstract class UIRect : MonoBehaviour
     public virtual void ResetAnchors() { }
     // Stretches this rect to the anchors: each edge sits at relative*target edge span + absolute pixels.
     public virtual void UpdateAnchors() { }
+    // NGUI's anchor pass, which code reaches by SendMessage("OnAnchor") once it has changed a widget.
+    protected void OnAnchor() => UpdateAnchors();
 
     // Edges (left, bottom, right, top) of an anchor target expressed in this rect's parent space.
     protected bool TargetEdges(Transform target, out Vector4 e)

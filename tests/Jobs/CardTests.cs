@@ -57,7 +57,7 @@ public class CardTests
 	{
 		OpenCards(replies);
 		UICamera.Click(Slots()[0].gameObject);
-		Detail(button, name);
+		Assert.DoesNotContain("has no receiver", TestGame.Logged(() => Detail(button, name))); // its skill label re-anchored
 	}
 
 	/// <summary>Replace: the card bag beside the slot's card, Arlen's Flame Cards first and Brisa's Frost Card last.</summary>

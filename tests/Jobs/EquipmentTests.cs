@@ -346,7 +346,7 @@ public class EquipmentTests
 			.Replace("none,[],       % 7-8", "[],[],         % 7-8")
 			.Replace("none,          % 9 ", "[],            % 9 ")
 			.Replace("none,          % 11 ", "[],            % 11 ")
-			.Replace("none,none,none,none,none, % 18-22", "none,none," + coats + ",none,none, % 18-22"));
+			.Replace("[],{0,0,0,0,0,0},[],none,none, % 18-22", "[],{0,0,0,0,0,0}," + coats + ",none,none, % 18-22"));
 		return replies;
 	}
 

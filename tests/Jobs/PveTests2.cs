@@ -439,7 +439,8 @@ public class PveTests2
 	/// <summary>The fighter exam from the challenge hub, for a level-32 player.</summary>
 	static void OpenFighterExam()
 	{
-		PvpTests.City(50000); // level 32, where the fighter exam opens
+		// level 32, where the fighter exam opens: the login reads the god trial's and the exam's records
+		Assert.DoesNotContain("Error: none", TestGame.Logged(() => PvpTests.City(50000)));
 		PveTests.OpenTrial(6);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FighterExamView") && EquipmentTests.Label("FighterExamView", "Content/condition/Label") != "", 300));
 	}

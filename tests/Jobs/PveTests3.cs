@@ -130,8 +130,9 @@ public class PveTests3
 		string info = System.IO.File.ReadAllText(System.IO.Path.Combine(gs::GameServer.FindDefaultReplyDir(), "sgame/role/get_user_info.txt"))
 			.Replace("none,none,none, % 4-6", string.Join(",", new[] { "get_role_army_info", "get_army_info", "get_army_skills" }.Select(r => PvpTests.Term(null, "sgame/army/" + r))) + ", % 4-6")
 			.Replace("none,[],       % 7-8", "[],[],         % 7-8") // from level 20 the maze slots are read
-			.Replace("none,none,none,none,none, % 18-22", "none,none,none,none," + (invasion ?? PvpTests.Term(null, "sgame/hades_invasion/get_info")) + ", % 18-22");
-		PvpTests.City(100000, "/sgame/role/get_user_info", info, "/sgame/hades_invasion/get_info", invasion ?? PvpTests.Term(null, "sgame/hades_invasion/get_info")); // level 45, where the invasion opens
+			.Replace("none,none, % 18-22", "none," + (invasion ?? PvpTests.Term(null, "sgame/hades_invasion/get_info")) + ", % 18-22");
+		string log = TestGame.Logged(() => PvpTests.City(100000, "/sgame/role/get_user_info", info, "/sgame/hades_invasion/get_info", invasion ?? PvpTests.Term(null, "sgame/hades_invasion/get_info"))); // level 45, where the invasion opens
+		Assert.DoesNotContain("刻印类型错误", log); // the login reads the coat of arms' emblems
 		TestGame.Click("MainUIView", "ClothTrial");
 		FUIButton icon = null; // the hub opens centred on the invasion: its icon answers once the hub has laid out its buttons
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TrialView") && (icon = BaseView.showViewDic["TrialView"].transform.Find("Content/Trial008/icon").GetComponent<FUIButton>()).OnClickCallback != null, 600));
