@@ -172,6 +172,8 @@ static class Art
 
 		// Buttons, toggles, sprites and labels that only the prefab holds.
 		{ "UI/GetWayView", p => Add<FUIButton>(p, "Content/GetWays/GetWaysContent/GetWay/Btn") }, // the view reads the row's index from its parent's name
+		{ "UI/WishTreeView", p => { foreach (string tab in new[] { "Wraithstone", "Stole", "Crystal", "Kobelco", "Materials" }) // the gift page's five wish-type tabs, one group, the first lit
+			{ UIToggle t = Add<UIToggle>(p, "WishPresentGiftView/Content/Tabs/" + tab); t.group = 59; t.startsActive = tab == "Wraithstone"; } } },
 		{ "UI/KikiPrankView", p => { p.Find("Content").localScale = Vector3.one / 72; for (int cup = 0; cup < 3; cup++) KikiCup(p.Find("Content/stoneRoot"), cup); } }, // laid out in pixels as under NGUI's root (scaled to a unit a pixel for the UI camera here)
 		{ "UI/SaintiaActivityView", p => { Add<FUIButton>(p, "Content/ActivityRoot/Activity_1"); Add<FUIButton>(p, "Content/ActivityRoot/Activity_5"); foreach (string day in new[] { "1", "2", "3" }) Add<FUIButton>(p, "SaintiaLoginView/Days/" + day);
 			foreach (string option in new[] { "1", "2", "3" }) Add<FUIButton>(p, "SaintiaVoteView/bg/bg/options/" + option); } }, // the hub's sign-in (slot 1) and vote (slot 5), the vote's options
@@ -465,8 +467,10 @@ static class Art
 		{ "UI/WishTreeView", new[] { "AwardsShow/HeroAnim" } }, { "UI/YearGiftView", new[] { "GAwards/HeroAnim" } },
 	};
 
-	// The children a prefab holds inactive, which the code shows only when it needs them: the soul box's rules panel (its
-	// help button), its reward page and skip panel (a draw), the time-limited summon's and treasure's "event over" label
+	// The children a prefab holds inactive, which the code shows only when it needs them: the soul box's and Pandora box's
+	// rules panels (their help buttons), their reward pages and the soul box's skip panel (a draw), the Pandora box's cost tip
+	// (a box that costs), the theme summon's box details (a box pressed), the limited card summon's reward page (a draw),
+	// the time-limited summon's and treasure's "event over" label
 	// (the event's end) and skip panel (a draw), the summon's point tier's claim, claimed and unreached marks (its
 	// points), an item icon's disable overlay (CommonItemView: a disabled item), the hero screen's right-hand mask (a
 	// slot's compose panel), the hall of fame's details (a player's details press) and their seven stars (his own lit, the mask puts them out),
@@ -474,7 +478,8 @@ static class Art
 	// buff tip and both wars' city buff tips, the hero skill tab's VIP tips and the affinity tab's stat and value tips, the
 	// chat's recording countdown (each shown while its button or badge is held), the Shaka worship's rules (its rules button,
 	// hidden by its close), the gashapon's egg to open, its egg's prize range and its three opening eggs (a turn, a held egg,
-	// the egg opened), the title bar's coin tip (CommonUserTittle: a coin held) in the altar's, artifacts', emblems', temple's,
+	// the egg opened), the selected marks of the honour war rules' and the territory war awards' two tabs (the tab shown),
+	// the title bar's coin tip (CommonUserTittle: a coin held) in the altar's, artifacts', emblems', temple's,
 	// chat's, friends', leaderboards', mailbox's, stage screen's, stage description's, bag's, summon's, top-up's, tasks',
 	// sign-in's, arena's and handbook's title bar templates, the altar's
 	// upgrade effect (an upgrade) and its bonus box's mask (the box opened), the artifact's success popup (a breakthrough or
@@ -497,6 +502,9 @@ static class Art
 		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", new[] { "Content/Tools/tool" } }, // the EXP potion's template: the code shows its copies, not it (nor its hit box)
 		{ "UI/HeroRoleWidgets/JiNeng", new[] { "SkillContent/GoldContent/VipTips" } },
 		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel" } },
+		{ "UI/PandoraBoxView", new[] { "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent" } },
+		{ "UI/TopicLotteryView", new[] { "BoxInfo" } },
+		{ "UI/LimitorceSummonView", new[] { "AwardOtherShow" } },
 		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp" } },
 		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel" } },
 		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech", "shakaEpiphany/RulesView" } },
@@ -506,6 +514,8 @@ static class Art
 		{ "UI/GuildDefinitelyFightView", new[] { "buffTips" } },
 		{ "UI/GuildFightCommon/GuildFightCityDetailView", new[] { "Content/buffTips" } },
 		{ "UI/GuildFightMainView", new[] { "GuildFightCityDetailView/Content/buffTips" } },
+		{ "UI/HonourWarView/Rules/HonourWarMainRulesView", new[] { "tab/rule/selectBg", "tab/schedule/selectBg" } },
+		{ "UI/GuildFightView/GuildFightAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/hurtAward/selectBg" } },
 		{ "UI/GodsAltarView", new[] { "UserTitle/Tips/Content", "Content/UpEffect", "Content/title/MessageBox/Mask" } },
 		{ "UI/ArtifactView", new[] { "userTitle/Tips/Content", "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect" } },
 		{ "UI/CoatOfArmsView", new[] { "UserTitle/Tips/Content", "Container/ShowMark/Bg/EffectOpenMark" } },

@@ -143,6 +143,11 @@ public class ActivityTests2
 		Assert.False(Under("Wishs", "2/item/tx", V).gameObject.activeSelf);
 		Assert.Equal("30", Text("HelpOther", "MyWishVal", V));
 		Assert.Equal("Server goal: 100", Text("AllWishAward", "WishTargetVal", V));
+		Press("HelpOther", null, V); // the gift page: a second wish-type tab lights alone
+		Press("WishPresentGiftView(Clone)", "Content/Tabs/Crystal", V);
+		Press("WishPresentGiftView(Clone)", "Content/Tabs/Stole", V);
+		Assert.Equal(new[] { "Stole" }, Under("WishPresentGiftView(Clone)", "Content/Tabs", V).GetComponentsInChildren<UIToggle>().Where(t => t.value).Select(t => t.name));
+		Press("WishPresentGiftView(Clone)", "Content/CloseBtn", V);
 		Press("Wishs", "0", V);
 		Assert.Equal("Pick one item to wish for.", Text("WishChooseView(Clone)", "Content/ChooseAward/Title/TitleLab", V));
 		Press("AwardView", "1", V);
@@ -211,6 +216,10 @@ public class ActivityTests2
 		TestGame.RunUntil(() => false, 100);
 		TestGame.Click("MainUIView", "PandoraBox");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(V), 600));
+		Assert.False(Under("rulesPanel", null, V).gameObject.activeSelf || Under("tipsCostPanel", null, V).gameObject.activeSelf || Under("LotteryRewardContent", null, V).gameObject.activeSelf);
+		Press("helpBtn", null, V);
+		Assert.True(Under("rulesPanel", null, V).gameObject.activeSelf); // shown by its help button
+		Press("rulesPanel", "Content/close", V);
 		Press("boxes", "1/boxClose", V);
 		Assert.Contains("active_sid: 2020, index: 1", SentOnce("/sgame/active_port/open_pandora"));
 		Assert.True(TestGame.RunUntil(() => Text("cost", "value", V) == "1000" && Under("boxes", "1/boxOpen", V).gameObject.activeSelf));

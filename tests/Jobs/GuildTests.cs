@@ -133,6 +133,11 @@ public class GuildTests
 		TestGame.Click("MessageBoxView", "Btn2");
 		Assert.True(TestGame.RunUntil(() => Label(hall, info + "sociatyMemberCount/count").text == "1/25"));
 		Assert.Single(Sent("/sgame/army/bequit_army {target: \"10002\"}"));
+		// The level's help lists the legion's activity rules, a row each.
+		TestGame.Press(TestGame.Find<FUIButton>("SociatySystemView", "tipLvHelpBtn"));
+		SociatyActiveRule rules = null;
+		Assert.True(TestGame.RunUntil(() => (rules = Object.FindObjectOfType<SociatyActiveRule>()) != null));
+		Assert.Equal(3, rules.transform.Find("Content/scroll/grid").GetComponentsInChildren<FUILabel>().Count(l => l.text != ""));
 		TestGame.Stop();
 	}
 
@@ -524,6 +529,11 @@ public class GuildTests
 		Assert.True(TestGame.RunUntil(() => Label(w, "Content/applyBtn/Label").text == "Matching"));
 		Assert.Single(Sent("/sgame/army_fight_port/enrollment {}"));
 		Assert.Equal("Wed 20:00:05", Label(w, "Content/matchingMsg/matTime").text); // GFApplyConfig 0: resultTime
+		// The awards open on the rank rewards' tab, lit alone.
+		UICamera.Click(w.transform.Find("Content/awardBtn").gameObject);
+		GuildFightAwardView awards = null;
+		Assert.True(TestGame.RunUntil(() => (awards = w.GetComponentInChildren<GuildFightAwardView>()) != null && awards.transform.Find("Content/tab/rankAward/selectBg").gameObject.activeSelf));
+		Assert.False(awards.transform.Find("Content/tab/hurtAward/selectBg").gameObject.activeSelf);
 		TestGame.Stop();
 	}
 

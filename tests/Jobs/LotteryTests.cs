@@ -505,6 +505,7 @@ public class LotteryTests
 		Assert.Equal("Free", ActivityTests.Text("One", "PriceOne", Topic));
 		Assert.Equal("X2000", ActivityTests.Text("Ten", "PriceTen", Topic));
 		Assert.Equal(new[] { "Kira drew Silver Chest x1", "Tavi got the hero Dalia" }, Log(Topic, "LookLog")); // its log (a hero drawn: RoleConfig 104), before a draw hides the screen
+		Assert.False(ActivityTests.Under("BoxInfo", null, Topic).gameObject.activeSelf); // a box's details, shown by its press
 		UICamera.Click(ActivityTests.Under("BoxGrid", null, Topic).GetChild(0).gameObject); // the 5-draw box, reached: its 50 diamonds claimed
 		Assert.Equal("Draws: 5/5", ActivityTests.Text("desTop", null, Topic));
 		ActivityTests.Press("BoxInfo", "get", Topic);
@@ -663,9 +664,10 @@ public class LotteryTests
 			ActivityTests.Changed("/sgame/active_port/get_actives", "[{50,[{rmb,50}]},{100,[{rmb,100}]}],\"20\",1},{1,30,0,[]}}", "[{20,[{rmb,20}]},{50,[{rmb,50}]},{100,[{rmb,100}]}],\"20\",1},{1,50,0,[]}}")));
 		Assert.True(TestGame.RunUntil(() => LimitorceSummonModel.Inst.mRank == 2));
 		Assert.Equal("66.67%/100% ", ActivityTests.Text("barPoint", "progressbarBG", Cards2));
+		Assert.False(ActivityTests.Under("AwardOtherShow", null, Cards2).gameObject.activeSelf); // the draw's rewards, shown by a draw
 		TestGame.Click(Cards2, "OneBtn");
 		Assert.True(TestGame.RunUntil(() => LimitorceSummonModel.Inst.mIntegral == 40));
-		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("LotteryRewardContent", "tips", Cards2) == "Bonus item x1 added to your bag"));
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("LotteryRewardContent", "tips", Cards2) == "Bonus item x1 added to your bag" && ActivityTests.Under("AwardOtherShow", null, Cards2).gameObject.activeSelf));
 		Assert.Contains("active_sid: 2111", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
 		Assert.Equal(0, LimitorceSummonModel.Inst.isFree);
 		Assert.Equal(500, UserInfoModel.inst.RMB);

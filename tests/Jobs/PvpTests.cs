@@ -531,6 +531,7 @@ public class PvpTests
 		Press("HonourWarView", "Content/btnRoot/btn_help"); // the enrolment stage's rules, HWMainRuleConfig's desc read as Get<string>
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HonourWarView"].GetComponentsInChildren<FUILabel>(true)
 			.Any(l => l.name == "rule" && l.text == "Enrol with three teams while enrolment is open."), 120));
+		Assert.Equal((true, false), (At<Transform>("HonourWarView", "tab/rule/selectBg").gameObject.activeSelf, At<Transform>("HonourWarView", "tab/schedule/selectBg").gameObject.activeSelf)); // the rules tab lit, not the schedule's
 		Press("HonourWarView", "Content/btnRoot/btn_finalAward"); // rank 1's honour coins, held: their tip names them
 		Transform coins = null;
 		Assert.True(TestGame.RunUntil(() => (coins = At<Transform>("HonourWarView", "HonourWarFinalAwardView(Clone)/Content/scrollRoot/scroll/1/grid/CommonItem(Clone)/Resource/icon")) != null, 120));
