@@ -182,6 +182,7 @@ static class Art
 		{ "UI/ChooseRoleView/ChooseRoleView", p => { foreach (string f in new[] { "forward", "center", "back", "wuli", "nianli" }) { UIToggle t = Add<UIToggle>(p, "top/" + f); t.group = f == "wuli" || f == "nianli" ? 33 : 32; t.optionCanBeNone = true; } } }, // each filter flips before its button reads it; the rows one group, the attack types another, a lit one let go
 		{ "UI/NoticeView", p => { Add<UIToggle>(p, "Template").group = 31; foreach (string tab in new[] { "NT", "AT" }) Add<UIToggle>(p, "Content/Tabs/" + tab).group = 43; } }, // the rows' group, one lit at a time; the two tabs another
 		{ "UI/GameMessageView", p => { foreach (string tab in new[] { "set", "role", "scene", "bgMusic" }) Add<UIToggle>(p, "Content/ToggleGroup/" + tab).group = 44; } }, // the profile window's tabs: one group, one lit at a time
+		{ "UI/RetrieveResourceView", p => { foreach (string tab in new[] { "Experience", "Prop", "Money" }) Add<UIToggle>(p, "Content/" + tab + "Tag").group = 72; } }, // the missed resources' three tabs: one group, one lit at a time
 		{ "UI/LoginView", p => Add<UIToggle>(p, "Content/ChooseServer/SeverTemp").group = 42 }, // the server list's tabs' template: the recent, recommended and page tabs one group, one lit at a time
 		{ "UI/QuestionView", p => { p.Find("Content/AwardPanel").localScale = Vector3.zero; p.Find("Content/RankPanel").localScale = Vector3.zero; } }, // the award and rank panels rest scaled to zero (their buttons scale them to one, their closes back to zero)
 		{ "UI/EmailView", p => { Add<UIToggle>(p, "EmailItem").group = 41; p.Find("EmailItem").gameObject.SetActive(false); // the mail row's template, inactive (its copies are shown): the rows' group, one lit at a time
@@ -294,7 +295,7 @@ static class Art
 		// The stages', the Hades invasion's and the legion boss's screens: over the whole screen a hit box tagged "UIMask", which
 		// a press that no button takes meets: it goes on to the map behind (the stages', Hades'), and a swipe on it steps the map.
 		{ "UI/LevelView", p => Mask(p) },
-		{ "UI/HadesInvasionView", p => Mask(p) },
+		{ "UI/HadesInvasionView", p => { Mask(p); foreach (string tab in new[] { "Hurt", "Boss", "Final" }) { UIToggle t = Add<UIToggle>(p, "AwardView/Content/Tabs/" + tab); t.group = 71; t.startsActive = tab == "Hurt"; } } }, // the award window's three tabs, one group, the damage tab's lit: it lists that first
 		{ "UI/ArmyBossView", p => Mask(p) },
 		{ "UI/HadesInvasionView/HadesLevel", p =>
 			{

@@ -160,9 +160,10 @@ public class PveTests
 		TestGame.StartAsReturningPlayer(replies);
 		TestGame.Click("MainUIView", "FindResource");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RetrieveResourceView") && Rows().Length == 2));
+		Transform shown = Rows()[0];
 		UICamera.Click(TestGame.Find<UIToggle>("RetrieveResourceView", "ExperienceTag").gameObject);
-		// 100 exp x2, the reply's multiple
-		Assert.True(TestGame.RunUntil(() => Rows().Length == 2 && Rows()[0].GetComponentsInChildren<FUILabel>().Single(l => l.name == "num").text == "200"));
+		// 100 exp x2, the reply's multiple, in the list the tab reloads
+		Assert.True(TestGame.RunUntil(() => shown == null && Rows().Length == 2 && Rows()[0].GetComponentsInChildren<FUILabel>().Single(l => l.name == "num").text == "200"));
 		Transform free = Rows()[0];
 		Assert.Equal(new[] { "Free", "Full" }, Rows().Select(r => r.Find("FindLabel").GetComponent<FUILabel>().text));
 		UICamera.Click(free.Find("btn").gameObject);
@@ -170,6 +171,7 @@ public class PveTests
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/resource_recovery/get_resource_recovery_award") && q.Contains("type: \"exp\""));
 		UICamera.Click(TestGame.Find<UIToggle>("RetrieveResourceView", "MoneyTag").gameObject);
 		Assert.True(TestGame.RunUntil(() => Rows().Length == 2 && Rows()[0].Find("GotAwards").gameObject.activeSelf));
+		Assert.False(TestGame.Find<UIToggle>("RetrieveResourceView", "ExperienceTag").value); // the money tab lit in its place
 		Assert.False(Rows()[0].Find("btn").gameObject.activeSelf);
 		TestGame.Stop();
 	}

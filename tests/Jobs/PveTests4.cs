@@ -354,6 +354,8 @@ public class PveTests4
 	public void The_award_of_a_hades_boss_beaten_is_claimed_from_the_boss_tab()
 	{
 		Transform awards = HadesAwards();
+		foreach (string tab in new[] { "Boss", "Hurt" }) UICamera.Click(awards.Find("Content/Tabs/" + tab).gameObject); // the boss tab, back to the damage tab and to the boss tab again
+		Assert.True(TestGame.RunUntil(() => awards.GetComponentsInChildren<HurtDataItem>().Length == 2, 60));
 		UICamera.Click(awards.Find("Content/Tabs/Boss").gameObject);
 		BossItem beaten = null;
 		Assert.True(TestGame.RunUntil(() => (beaten = awards.GetComponentsInChildren<BossItem>().FirstOrDefault(b => b.transform.Find("get").gameObject.activeSelf)) != null, 300));
