@@ -592,6 +592,24 @@ public class PvpTests
 		Done();
 	}
 
+	[Fact]
+	public void Honour_war_support_before_the_round_of_64_shows_its_awards()
+	{
+		// The round of 64 not yet begun (kf_finals, stage 3): Vela against Rhea in the first match, the rest empty; 2 supports left.
+		Func<string, string, string> player = (uid, name) => "{\"" + uid + "\",\"S2\",\"" + name + "\",\"102\",5000,0,0,1500}";
+		string empty = "{" + player("0", "") + "," + player("0", "") + ",\"0\",\"109\"}";
+		City(5500, "/sgame/single_cross_fight_port/get_info", "{kf_finals,[\"1\",\"2\"],3,1766200000,1766300000,{[{" + player("20012", "Vela") + "," + player("20014", "Rhea")
+			+ ",\"501\",\"109\"}," + string.Join(",", Enumerable.Repeat(empty, 31)) + "],[]},2,[],{{{\"101\",\"102\"},{\"103\"}},{\"0\",\"0\"}},1,1766100000,0,{}}");
+		Panel("HonourWar");
+		Press("HonourWarView", "HonourWarFinals(Clone)/root1/0/0/support");
+		Press("HonourWarView", "player1Info/playerItem(Clone)/playerInfo/supportBtn"); // the support for 100 gold
+		CommonGetAwardView awards = null;
+		Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["HonourWarView"].GetComponentInChildren<CommonGetAwardView>(true)) != null
+			&& awards.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "num"), 300));
+		Assert.Equal(new[] { "10" }, awards.GetComponentsInChildren<UILabel>(true).Where(l => l.name == "num").Select(l => l.text)); // HonourWarConfig supportAward1: 10 honour coins
+		Done();
+	}
+
 	static void ThreeWorld(params string[] routeAndTerm)
 	{
 		City(5500, routeAndTerm);
