@@ -172,6 +172,12 @@ public class EquipmentTests
 				TestGame.Click("BagItemView", tab);
 				Assert.True(TestGame.RunUntil(() => string.Join(",", Rows().Select(r => r.Data.sid).OrderBy(x => x)) == sids, 120), tab);
 			}
+			// a material's Details list where it comes from (ItemConfig origin: stage 1-1)
+			Pick("2001");
+			TestGame.Click("BagItemView", "BtnEquipInfo");
+			Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("BagItemView", "ToPlaceName")?.text == "Stage 1-1", 120));
+			Assert.Equal("Chapter 1", TestGame.Find<UILabel>("BagItemView", "ToPlaceTitle").text);
+			UICamera.Click(BaseView.showViewDic["BagItemView"].GetComponentInChildren<BagItemDetailView>().transform.Find("Mask").gameObject);
 			// equipment after a chest shows its own Details, not the chest's Use
 			Pick("15001");
 			Pick("3001");
