@@ -482,7 +482,9 @@ static class Art
 	// the egg opened), the selected marks of the honour war rules' and the territory war awards' two tabs (the tab shown),
 	// the title bar's coin tip (CommonUserTittle: a coin held) in the altar's, artifacts', emblems', temple's,
 	// chat's, friends', leaderboards', mailbox's, stage screen's, stage description's, bag's, summon's, top-up's, tasks',
-	// sign-in's, arena's and handbook's title bar templates, the altar's
+	// sign-in's, arena's, handbook's, card draw's, cake's, hero vote's, gashapon's, Kiki's, limited card summon's, lucky
+	// summon's hero page's, Pandora box's, Saintia vote's, dungeon's and wheel's, snowman's, soul box's, both time-limited
+	// summons', theme summon's and wish tree's title bar templates, the altar's
 	// upgrade effect (an upgrade) and its bonus box's mask (the box opened), the artifact's success popup (a breakthrough or
 	// awakening) and its two effects (each its own result's), the emblem's unlock effect (an unlock, for 4 s), the login
 	// screen's server picker (its server button) and its tab and two row templates (their copies are shown), the share
@@ -502,16 +504,16 @@ static class Art
 		{ "UI/SummitPVPNetView", new[] { "MatchedFightRoleView/PrepareRoles/Item", "MatchedFightRoleView/FightRoleItem" } }, // the pick page's templates: the code shows their copies
 		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", new[] { "Content/Tools/tool" } }, // the EXP potion's template: the code shows its copies, not it (nor its hit box)
 		{ "UI/HeroRoleWidgets/JiNeng", new[] { "SkillContent/GoldContent/VipTips" } },
-		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel" } },
-		{ "UI/PandoraBoxView", new[] { "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent" } },
-		{ "UI/TopicLotteryView", new[] { "BoxInfo" } },
-		{ "UI/LimitorceSummonView", new[] { "AwardOtherShow" } },
-		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp" } },
-		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel" } },
+		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel", "UserTittle/Tips/Content" } },
+		{ "UI/PandoraBoxView", new[] { "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent", "UserTittle/Tips/Content" } },
+		{ "UI/TopicLotteryView", new[] { "BoxInfo", "UserTitle/Tips/Content" } },
+		{ "UI/LimitorceSummonView", new[] { "AwardOtherShow", "UserTitle/Tips/Content" } },
+		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp", "UserTittle/Tips/Content" } },
+		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "UserTittle/Tips/Content" } },
 		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech", "shakaEpiphany/RulesView" } },
 		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView" } },
 		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info" } },
-		{ "UI/HappyGashaponView", new[] { "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin" } },
+		{ "UI/HappyGashaponView", new[] { "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin", "UserTitle/Tips/Content" } },
 		{ "UI/GuildDefinitelyFightView", new[] { "buffTips" } },
 		{ "UI/GuildFightCommon/GuildFightCityDetailView", new[] { "Content/buffTips" } },
 		{ "UI/GuildFightMainView", new[] { "GuildFightCityDetailView/Content/buffTips" } },
@@ -532,6 +534,16 @@ static class Art
 		{ "UI/SignInView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/ArenaUIView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/HandBookView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/ActLotteryCardsView", new[] { "UserTitle/Tips/Content" } },
+		{ "UI/AnniversarySnowmanView", new[] { "res/Tips/Content" } },
+		{ "UI/AnniversaryMoodsKingView", new[] { "UserTitle/Tips/Content" } },
+		{ "UI/KikiPrankView", new[] { "UserTitle/Tips/Content" } },
+		{ "UI/LuckSummonView", new[] { "role/UserTitle/Tips/Content" } },
+		{ "UI/SaintiaActivityView", new[] { "SaintiaVoteView/UserTittle/Tips/Content" } },
+		{ "UI/SaintiaCopyView", new[] { "UserTitle/Tips/Content" } },
+		{ "UI/SaintiaLotteryView", new[] { "UserTitle/Tips/Content" } },
+		{ "UI/SnowmanView", new[] { "res/Tips/Content" } },
+		{ "UI/WishTreeView", new[] { "UserTitle/Tips/Content" } },
 		{ "UI/ClimbTowerView", new[] { "RoleTips" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask)
 		{ "UI/MagicMirrorView", new[] { "Content/prefabRoot" } }, // the board's templates: no ray meets the tile's at the board's centre
 		{ "UI/KlotskiView/KlotskiFightView", new[] { "Content/itemRoot/itemH", "Content/itemRoot/itemV" } }, // the blocks' templates: no ray meets theirs at the board's centre

@@ -139,6 +139,7 @@ public class ActivityTests2
 		const string V = "WishTreeView";
 		// a wish of the third type made, granted by nobody yet ([] its giver): still wishing, nothing to claim
 		OpenFromCity("WishingTree", V, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "[{2,3101,\"Brisa\",0}]", "[{2,3101,\"Brisa\",0},{3,1001,[],0}]")));
+		Assert.False(PveTests.BarTip(BaseView.showViewDic[V])); // the title bar's coin tip, shown only while a coin is held
 		Assert.Equal(eWishState.wishing, WishTreeModel.inst.WishState[2]);
 		Assert.False(Under("Wishs", "2/item/tx", V).gameObject.activeSelf);
 		Assert.Equal("30", Text("HelpOther", "MyWishVal", V));
@@ -184,6 +185,7 @@ public class ActivityTests2
 	static void GiveTwo(string button, string view, string item, string route, string activity)
 	{
 		OpenFromCity(button, view, Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{" + item + ",30}")));
+		Assert.False(PveTests.BarTip(BaseView.showViewDic[view])); // the title bar's coin tip, shown only while a coin is held
 		Assert.Equal("12", Text("devote", "Label", view));
 		Assert.True(Under("Snowman", "body", view).gameObject.activeSelf);
 		Press("Btn", "giveBtn", view);
@@ -216,6 +218,7 @@ public class ActivityTests2
 		TestGame.RunUntil(() => false, 100);
 		TestGame.Click("MainUIView", "PandoraBox");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(V), 600));
+		Assert.False(PveTests.BarTip(BaseView.showViewDic[V])); // the title bar's coin tip, shown only while a coin is held
 		Assert.False(Under("rulesPanel", null, V).gameObject.activeSelf || Under("tipsCostPanel", null, V).gameObject.activeSelf || Under("LotteryRewardContent", null, V).gameObject.activeSelf);
 		Press("helpBtn", null, V);
 		Assert.True(Under("rulesPanel", null, V).gameObject.activeSelf); // shown by its help button
@@ -235,6 +238,7 @@ public class ActivityTests2
 		const string V = "KikiPrankView";
 		OpenFromCity("KikiPrankBtn", V, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "[{0,[10,20]}]", "[{0,[10,20,30]}]"))); // three plays to buy a day
 		Assert.Equal("My points: 120", Plain(Text("myPoints", null, V)));
+		Assert.False(PveTests.BarTip(BaseView.showViewDic[V])); // the title bar's coin tip, shown only while a coin is held
 		long rmb = UserInfoModel.inst.RMB;
 		Press("grid", "100", V);
 		Assert.Contains("active_sid: 2021, score: 100", SentOnce("/sgame/active_port/get_kiki_score_award"));
@@ -365,6 +369,7 @@ public class ActivityTests2
 			Assert.True(TestGame.RunUntil(() => TestGame.Find<SaintiaVoteView>(V, "SaintiaVoteView(Clone)") != null, 300));
 		});
 		Assert.DoesNotContain("not find config", log); // ActivityConfig active_hero_guess
+		Assert.False(PveTests.BarTip(BaseView.showViewDic[V])); // the title bar's coin tip, shown only while a coin is held
 		Press("SaintiaVoteView(Clone)", "bg/bg/options/2", V);
 		Press("SaintiaVoteView(Clone)", "bg/bg/confirm", V);
 		Assert.Contains("active_sid: 2032, times: 1", SentOnce("/sgame/active_port/active_hero_guess_vote"));
@@ -405,6 +410,7 @@ public class ActivityTests2
 	{
 		const string V = "AnniversaryMoodsKingView";
 		OpenFromCity("AnniversaryMoodsKing", V, Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{3707,10}")));
+		Assert.False(PveTests.BarTip(BaseView.showViewDic[V])); // the title bar's coin tip, shown only while a coin is held
 		Assert.Equal("The bravest sword of the year.", Text("1", "Box/Scroll/Introduce", V));
 		Press("1", "GoToBtn", V);
 		Assert.Contains("type: \"1\", operation: 2", SentOnce("/sgame/active_port/popular_king"));
@@ -430,6 +436,7 @@ public class ActivityTests2
 	{
 		const string V = "SaintiaCopyView";
 		OpenFromCity("SaintiaCopy", V);
+		Assert.False(PveTests.BarTip(BaseView.showViewDic[V])); // the title bar's coin tip, shown only while a coin is held
 		Transform dungeon = Under("Grid", null, V).GetChild(0);
 		Assert.Equal("Summer Shore", dungeon.Find("name").GetComponent<UILabel>().text);
 		Assert.Equal("Tries left today: 2", dungeon.Find("Label").GetComponent<UILabel>().text);

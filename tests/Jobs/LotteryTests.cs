@@ -236,6 +236,7 @@ public class LotteryTests
 	{
 		ActivityTests.OpenFromCity("ActLotteryCards", Cards, ActivityTests.Replies("/sgame/active_port/active_day_draw", "{0,[{role_money,5000},{prop,15001,1},{hero,106,1,1}],[]}")); // Fenna among the cards
 		long gold = UserInfoModel.inst.Gold;
+		Assert.False(PveTests.BarTip(BaseView.showViewDic[Cards])); // the title bar's coin tip, shown only while a coin is held
 		Assert.Equal("X900", CardsLabel("btnTen/costSome/num"));
 		Assert.True(ActivityTests.Under("btnOne", "costFree", Cards).gameObject.activeSelf);
 		ActivityTests.Press("btnOne", null, Cards);
@@ -363,6 +364,7 @@ public class LotteryTests
 		string replies = ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives", "{[\"101\"],", "{[\"104\"],"));
 		TestGame.Reply(replies, "/sgame/active_port/lucky_draw", "{40,0,[{hero,\"104\",3,1}],[]}"); // the featured Dalia at star 3, held
 		OpenTimeLimit(replies);
+		Assert.False(PveTests.BarTip(BaseView.showViewDic["TimeLimitLotteryView"])); // the title bar's coin tip, shown only while a coin is held
 		Assert.False(BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("activityOver").gameObject.activeInHierarchy); // the event runs
 		Assert.False(BaseView.showViewDic["TimeLimitLotteryView"].transform.Find("Content/SkipPanel").gameObject.activeInHierarchy); // shown by a draw
 		Transform skills = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/skills/scroll/grid");
@@ -428,6 +430,7 @@ public class LotteryTests
 	public void Time_limited_treasure_draws_free_and_shows_the_new_points()
 	{
 		OpenTimeSpecia();
+		Assert.False(PveTests.BarTip(BaseView.showViewDic["TimeLimitSpeciaView"])); // the title bar's coin tip, shown only while a coin is held
 		Assert.False(BaseView.showViewDic["TimeLimitSpeciaView"].GetComponentInChildren<TimeSpeciaRaffleView>().transform.Find("activityOver").gameObject.activeInHierarchy); // the event runs
 		Assert.False(BaseView.showViewDic["TimeLimitSpeciaView"].transform.Find("Content/SkipPanel").gameObject.activeInHierarchy); // shown by a draw
 		Assert.Equal("30", TestGame.Find<UILabel>("TimeLimitSpeciaView", "point").text);
@@ -463,6 +466,7 @@ public class LotteryTests
 	public void Happy_gashapon_turns_for_diamonds_and_coins_and_opens_the_egg()
 	{
 		ActivityTests.OpenFromCity("HappyGashapon", Egg, ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{22201,3}")));
+		Assert.False(PveTests.BarTip(BaseView.showViewDic[Egg])); // the title bar's coin tip, shown only while a coin is held
 		Assert.Equal("Rival opened", ActivityTests.Text("mes1", null, Egg));
 		Assert.Equal("x100", ActivityTests.Text("Diamond", "Label", Egg));
 		Assert.False(TestGame.Find<FUIButton>(Egg, "open").gameObject.activeInHierarchy); // no egg to open before a turn
@@ -502,6 +506,7 @@ public class LotteryTests
 	{
 		ActivityTests.OpenFromCity("TopicLottery", Topic, ActivityTests.Replies("/sgame/active_port/lucky_draw.active_sid=2107", "{6,0,[{prop,15001,1},{rmb,50}],[{prop,3501,1}]}",
 			"/sgame/lucky_draw/get_log_info", ActivityTests.Changed("/sgame/lucky_draw/get_log_info", "{1765490000,\"Orin\",1,{role_money,2000}}", "{1765490000,\"Tavi\",2,{role,104}}")));
+		Assert.False(PveTests.BarTip(BaseView.showViewDic[Topic])); // the title bar's coin tip, shown only while a coin is held
 		Assert.Equal("Free", ActivityTests.Text("One", "PriceOne", Topic));
 		Assert.Equal("X2000", ActivityTests.Text("Ten", "PriceTen", Topic));
 		Assert.Equal(new[] { "Kira drew Silver Chest x1", "Tavi got the hero Dalia" }, Log(Topic, "LookLog")); // its log (a hero drawn: RoleConfig 104), before a draw hides the screen
@@ -537,6 +542,7 @@ public class LotteryTests
 	{
 		ActivityTests.OpenFromCity("SaintiaLottery", Wheel, ActivityTests.Replies("/sgame/role/get_user",
 			ActivityTests.Changed("/sgame/role/get_user", " 500,            % 5 rmb", " 1500,           % 5 rmb")));
+		Assert.False(PveTests.BarTip(BaseView.showViewDic[Wheel])); // the title bar's coin tip, shown only while a coin is held
 		Assert.Equal("Saintia", ActivityTests.Text("RoleInfo", "Name", Wheel));
 		Assert.Equal("Spins left today: 18", ActivityTests.Text("RemainTime", null, Wheel));
 		Assert.True(ActivityTests.Under("OneBtn", "Free", Wheel).gameObject.activeSelf);
@@ -588,6 +594,7 @@ public class LotteryTests
 	public void Soul_box_opens_free_and_shows_what_it_held()
 	{
 		ActivityTests.OpenFromCity("SoulBoxLotteryBtn", Soul);
+		Assert.False(PveTests.BarTip(BaseView.showViewDic[Soul])); // the title bar's coin tip, shown only while a coin is held
 		Assert.Equal(new[] { false, false, false }, new[] { "rulesPanel", "LotteryRewardContent", "SkipPanel" } // shown from its help button, by a draw
 			.Select(c => BaseView.showViewDic[Soul].transform.Find("Content/" + c).gameObject.activeInHierarchy));
 		Assert.Equal("Free draws: 1", ActivityTests.Text("consumTips", "freeTips", Soul));
@@ -632,6 +639,7 @@ public class LotteryTests
 	{
 		ActivityTests.OpenFromCity("LuckSummonBtn", Luck, ActivityTests.Replies("/sgame/active_port/lucky_draw.active_sid=2110", "{[{hero,\"106\",0,1}],[]}")); // Fenna, not held
 		Assert.Equal("Featured rate x2", Role("Content/roleShow/Label").GetComponent<UILabel>().text);
+		Assert.False(PveTests.BarTip(BaseView.showViewDic[Luck])); // the title bar's coin tip, shown only while a coin is held
 		Assert.True(Role("Content/one/freeLabel").gameObject.activeSelf);
 		Assert.Equal(new[] { "Kira won Silver Chest x1!", "Orin won Gold x2000!" }, Log(Luck, "OnAwardsListBtn")); // its log, before a draw hides the screen
 		UICamera.Click(Role("Content/one").gameObject);
@@ -663,6 +671,7 @@ public class LotteryTests
 		ActivityTests.OpenFromCity("LimitorceSummon", Cards2, ActivityTests.Replies("/sgame/active_port/get_actives", // 50 points: two of three boxes
 			ActivityTests.Changed("/sgame/active_port/get_actives", "[{50,[{rmb,50}]},{100,[{rmb,100}]}],\"20\",1},{1,30,0,[]}}", "[{20,[{rmb,20}]},{50,[{rmb,50}]},{100,[{rmb,100}]}],\"20\",1},{1,50,0,[]}}")));
 		Assert.True(TestGame.RunUntil(() => LimitorceSummonModel.Inst.mRank == 2));
+		Assert.False(PveTests.BarTip(BaseView.showViewDic[Cards2])); // the title bar's coin tip, shown only while a coin is held
 		Assert.Equal("66.67%/100% ", ActivityTests.Text("barPoint", "progressbarBG", Cards2));
 		Assert.False(ActivityTests.Under("AwardOtherShow", null, Cards2).gameObject.activeSelf); // the draw's rewards, shown by a draw
 		TestGame.Click(Cards2, "OneBtn");
