@@ -431,10 +431,7 @@ public class PveTests
 		TestGame.StartAsReturningPlayer(StagesPassed());
 		TestGame.Click("MainUIView", "Level");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 600));
-		TestGame.Click("LevelView", "bx");
-		Transform[] gears = null;
-		Assert.True(TestGame.RunUntil(() => (gears = BaseView.showViewDic["LevelView"].GetComponentsInChildren<ChapterAwardsView>()
-			.SelectMany(v => v.transform.Find("Content/gears/Table").Cast<Transform>()).Where(t => t.Find("tip/val").GetComponent<UILabel>().text != "").OrderBy(t => t.name).ToArray()).Length == 2));
+		Transform[] gears = StarBoxGears(2);
 		Assert.Equal(new[] { "3", "9" }, gears.Select(g => g.Find("tip/val").GetComponent<UILabel>().text));
 		Assert.False(gears[1].Find("get").gameObject.activeSelf);
 		UICamera.Click(gears[0].Find("get").gameObject);
@@ -442,6 +439,16 @@ public class PveTests
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/star_award") && q.Contains("chapter: \"1\"") && q.Contains("index: \"1\""));
 		Assert.True(LevelModel.inst.ChapterDatas["1"].Awards[0].IsGet);
 		TestGame.Stop();
+	}
+
+	/// <summary>The shown chapter's star box opened: its award tiers, once <paramref name="count"/> are listed.</summary>
+	static Transform[] StarBoxGears(int count)
+	{
+		TestGame.Click("LevelView", "bx");
+		Transform[] gears = null;
+		Assert.True(TestGame.RunUntil(() => (gears = BaseView.showViewDic["LevelView"].GetComponentsInChildren<ChapterAwardsView>()
+			.SelectMany(v => v.transform.Find("Content/gears/Table").Cast<Transform>()).Where(t => t.Find("tip/val").GetComponent<UILabel>().text != "").OrderBy(t => t.name).ToArray()).Length == count));
+		return gears;
 	}
 
 	[Fact]
@@ -469,6 +476,12 @@ public class PveTests
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GameOverView") && TestGame.Shown("LevelView") && LevelModel.inst.CurrentLevelData != null, 900));
 		Assert.Equal(("3", "30003"), (LevelModel.inst.CurrentChapterData.Id, LevelModel.inst.CurrentLevelData.Id));
 		Assert.True(LevelModel.inst.CurrentLevelData.Pass);
+		// Chapter 3's star box: the 3 stars won of its one tier's 3 (ChapterStarAwardsConfig 3_1), whose window lists its two awards to claim
+		Assert.Equal("3/3", BaseView.showViewDic["LevelView"].transform.Find("Content/bx/tip/star").GetComponent<UILabel>().text);
+		Transform gear = StarBoxGears(1).Single();
+		Assert.Equal("3", gear.Find("tip/val").GetComponent<UILabel>().text);
+		Assert.Equal(2, gear.Find("awards/Table").GetComponentsInChildren<CommonItem>().Length);
+		Assert.True(gear.Find("get").gameObject.activeSelf);
 		TestGame.Stop();
 	}
 

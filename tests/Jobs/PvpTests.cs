@@ -873,6 +873,11 @@ public class PvpTests
 		PressIn<RTPVPHelpWidget>("Content/tab/over");
 		Assert.True(TestGame.Reads("Points raise your grade; each grade gives its season rewards by mail when the season ends."));
 		PressIn<RTPVPHelpWidget>("Content/exitBtn");
+		// My 350 points' progress: 250 short of Silver I (GalaxyRTPVPGradeConfig 5, from 600), the bar at 350 of 600
+		GalaxyRTPVPGradeInfoView info = UnityEngine.Object.FindObjectOfType<GalaxyRTPVPGradeInfoView>();
+		Assert.Equal(("250 points to the next grade", "Silver I"), (Label<GalaxyRTPVPGradeInfoView>("Content/NextIntegral"), Label<GalaxyRTPVPGradeInfoView>("Content/NextIntegral/grade")));
+		FUIProgress bar = info.transform.Find("Content/Integral/Val").GetComponent<FUIProgress>();
+		Assert.Equal((350d, 600d, true, false), (bar.Value, bar.MaxValue, bar.gameObject.activeSelf, info.transform.Find("Content/MaxIntegral").gameObject.activeSelf));
 		PressIn<GalaxyRTPVPGradeInfoView>("Content/ques"); // the grades, my 350 points' Bronze II lit
 		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<GalaxyRTPVPGradeHelpView>()?.GetComponentsInChildren<UILabel>().Where(l => l.transform.parent.name == "GradeLv(Clone)")
 			.Select(l => l.text).SequenceEqual(new[] { "[5F330D]Bronze I[-]", "[9B1212]Bronze II[-]" }) == true, 120));
