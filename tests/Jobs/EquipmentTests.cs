@@ -703,13 +703,18 @@ public class EquipmentTests
 		Assert.Equal("0/5", Label("ArtifactView", "Content/Right/scrollView/grid/1001/lv"));
 		Assert.True(BaseView.showViewDic["ArtifactView"].transform.Find("Content/Right/scrollView/grid/1002/Lock").gameObject.activeSelf);
 		PressAt("ArtifactView", "Content/Right/scrollView/grid/1002");
-		Assert.True(Tip("Opens at player level 40."));
+		Assert.True(ActivityTests.Tip("Opens at player level 40."));
 		Assert.Null(ArtifactModel.inst.CurArtifactData);
 		PressAt("ArtifactView", "Content/Right/scrollView/grid/1001");
 		Assert.True(TestGame.RunUntil(() => Lines("ArtifactView", "Content/widgetRoot").Contains("Lv 0/5")));
 		Assert.Equal("1001", ArtifactModel.inst.CurArtifactData.sid);
 		Assert.Contains("Next: level 1", Lines("ArtifactView", "Content/widgetRoot"));
 		Assert.Contains("Attack", Lines("ArtifactView", "Content/widgetRoot"));
+		// the Third Age's tab: not open in this version; the First Age stays lit and listed
+		PressAt("ArtifactView", "Content/LeftBtns/JD_3");
+		Assert.True(Tip("Not open in this version."));
+		Assert.False(BaseView.showViewDic["ArtifactView"].transform.Find("Content/LeftBtns/JD_3/selected").gameObject.activeSelf);
+		Assert.NotNull(TestGame.Find<Transform>("ArtifactView", "1001"));
 		TestGame.Stop();
 	}
 
