@@ -225,6 +225,7 @@ public class PveTests
 		PveClickTests.TapAt(camera, node);
 		Assert.True(TestGame.RunUntil(() => view.mLevelDescriptionView?.transform.Find("Content/title").GetComponent<UILabel>().text == "Stage 1-2", 60));
 		Assert.False(BarTip(view.mLevelDescriptionView));
+		Assert.Equal(3, view.mLevelDescriptionView.transform.Find("Content/bottomBox/awards/Scroll/awards_list").GetComponentsInChildren<CommonItem>().Length); // its drops (LevelConfig awards)
 		UICamera.Click(view.mLevelDescriptionView.transform.Find("Content/back").gameObject); // back to the map
 		Assert.True(TestGame.RunUntil(() => view.mLevelDescriptionView == null));
 		Vector3 at = camera.WorldToScreenPoint(node.position);
