@@ -165,9 +165,9 @@ public class EquipmentTests
 	{
 		Assert.DoesNotContain("Exception", TestGame.Logged(() =>
 		{
-			OpenBag(HeroTests.Player("{\"3101\",7},{\"3104\",2},{\"4000\",1},{\"4001\",3},{\"15001\",3},{\"3602\",4},{\"1001\",5},{\"3001\",1},{\"2001\",2}"), 9);
+			OpenBag(HeroTests.Player("{\"3101\",7},{\"3104\",2},{\"4000\",1},{\"4001\",3},{\"15001\",3},{\"3602\",4},{\"1001\",5},{\"3001\",1},{\"2001\",2},{\"3539\",4}"), 10);
 			foreach (var (tab, sids) in new[] { ("BtnStone", "3101,3104,4000"), ("BtnChips", "4001"), ("BtnConsume", "1001,15001,3602"), ("BtnEquip", "3001"),
-				("BtnMat", "2001"), ("BtnAll", "1001,15001,2001,3001,3101,3104,3602,4000,4001") })
+				("BtnMat", "2001,3539"), ("BtnAll", "1001,15001,2001,3001,3101,3104,3539,3602,4000,4001") })
 			{
 				TestGame.Click("BagItemView", tab);
 				Assert.True(TestGame.RunUntil(() => string.Join(",", Rows().Select(r => r.Data.sid).OrderBy(x => x)) == sids, 120), tab);
@@ -178,6 +178,10 @@ public class EquipmentTests
 			Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("BagItemView", "ToPlaceName")?.text == "Stage 1-1", 120));
 			Assert.Equal("Chapter 1", TestGame.Find<UILabel>("BagItemView", "ToPlaceTitle").text);
 			UICamera.Click(BaseView.showViewDic["BagItemView"].GetComponentInChildren<BagItemDetailView>().transform.Find("Mask").gameObject);
+			// the sanctuary's ore lists the sanctuary (origin type 3)
+			Pick("3539");
+			TestGame.Click("BagItemView", "BtnEquipInfo");
+			Assert.True(TestGame.Reads("Sanctuary"));
 			// equipment after a chest shows its own Details, not the chest's Use
 			Pick("15001");
 			Pick("3001");
