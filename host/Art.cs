@@ -192,7 +192,10 @@ static class Art
 			Add<UITextList>(p, "Content/clothPanel/showClothInfoPanel/infoArea").textLabel = Add<FUILabel>(p, "Content/clothPanel/showClothInfoPanel/infoArea/showClothInfoClothBaseInfo"); } }, // the story tabs' sprites, which a tab pressed swaps; the garb page's text list and the label it writes its lines to
 		{ "UI/LapaActivityView", p => { for (int i = 0; i < 3; i++) Add<UIWidget>(p, "LapaLotteryView/panel/" + i); Add<UISprite>(p, "LapaLotteryView/item/fruit"); Indexed(p, "LapaAwardView/Content/item/leftRoot/", 3); } }, // an award row's three fruits, read by index
 		{ "UI/GalaxyBattleView/RankTimeAward", p => Children(p, "tips/label", "Box/talk", "AwardPrefab/num") }, // an award waiting for the rank: its count label, the first child
-		{ "UI/FetterRoadView", p => Children(p, "Level/BossView/Content/Main/GetStar/0") }, // a boss's star, copied for each star
+		{ "UI/FetterRoadView", p => { Children(p, "Level/BossView/Content/Main/GetStar/0");
+			for (int i = 0; i <= 2; i++) Add<UIToggle>(p, "Level/BossView/Content/LeftBtn/" + i).group = 91;
+			foreach (string f in new[] { "All", "Locked", "NoLock", "NoPass" }) Add<UIToggle>(p, "Level/Content/Top/" + f).group = 92;
+			for (int i = 0; i <= 3; i++) Add<UIToggle>(p, "Level/RankAward/Content/RightBtn/" + i).group = 93; } }, // a boss's star, copied for each star; the boss's three difficulties, the level filters and the rank awards' four tabs: one group each, one lit at a time
 		{ "UI/GameOverView", p => Children(p, "winView/win/FetterRoadPanel/Stars/0") }, // the bond battlefield win's star, copied for each star
 		{ "UI/ArenaUIView", p => Add<UIGrid>(p, "PointsReward/Scroll/Grid") }, // the points rewards' rows' grid, apart from the panel's points and claim-all
 		{ "UI/ThreeWorld/TwBoxAwardWidget", p => { Add<UIGrid>(p, "Content/Scroll/Grid"); Add<UIGrid>(p, "RewardItem/Awards"); } }, // the three worlds' day boxes: the boxes' grid, first, and each box's award grid
@@ -479,7 +482,10 @@ static class Art
 	// buff tip and both wars' city buff tips, the hero skill tab's VIP tips and the affinity tab's stat and value tips, the
 	// chat's recording countdown (each shown while its button or badge is held), the Shaka worship's rules (its rules button,
 	// hidden by its close), the gashapon's egg to open, its egg's prize range and its three opening eggs (a turn, a held egg,
-	// the egg opened), the selected marks of the honour war rules' and the territory war awards' two tabs (the tab shown),
+	// the egg opened), the selected marks of the tabs (each lit by its tab shown) of the honour war rules, the territory war
+	// awards, the legion war's and territory war's ranks (GuildFightRankView, GDRankView), the territory war's award windows
+	// (GuildDefinitelyRankView, GDAwardView), the galaxy battle's ranks and rank awards, the honour war's point awards and
+	// ranks and the team server war's group awards,
 	// the title bar's coin tip (CommonUserTittle: a coin held) in the altar's, artifacts', emblems', temple's,
 	// chat's, friends', leaderboards', mailbox's, stage screen's, stage description's, bag's, summon's, top-up's, tasks',
 	// sign-in's, arena's, handbook's, card draw's, cake's, hero vote's, gashapon's, Kiki's, limited card summon's, lucky
@@ -516,9 +522,17 @@ static class Art
 		{ "UI/HappyGashaponView", new[] { "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin", "UserTitle/Tips/Content" } },
 		{ "UI/GuildDefinitelyFightView", new[] { "buffTips" } },
 		{ "UI/GuildFightCommon/GuildFightCityDetailView", new[] { "Content/buffTips" } },
-		{ "UI/GuildFightMainView", new[] { "GuildFightCityDetailView/Content/buffTips" } },
+		{ "UI/GuildFightMainView", new[] { "GuildFightCityDetailView/Content/buffTips", "GuildFightRankView/Content/tab/armyRank/selectBg", "GuildFightRankView/Content/tab/hurtRank/selectBg" } },
 		{ "UI/HonourWarView/Rules/HonourWarMainRulesView", new[] { "tab/rule/selectBg", "tab/schedule/selectBg" } },
 		{ "UI/GuildFightView/GuildFightAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/hurtAward/selectBg" } },
+		{ "UI/GuildFightCommon/GuildFightRankView", new[] { "Content/tab/armyRank/selectBg", "Content/tab/hurtRank/selectBg" } },
+		{ "UI/GuildDefinitelyView/GuildDefinitelyRankView", new[] { "Content/tab/knockoutAward/selectBg", "Content/tab/finalAward/selectBg", "Content/tab/hurtRank/selectBg" } },
+		{ "UI/GuildDefinitelyView/GuildDefinitelyAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/hurtAward/selectBg" } },
+		{ "UI/HonourWarView/HonourWarPointAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/lastRank/selectBg", "Content/tab/finalAward/selectBg" } },
+		{ "UI/HonourWarView/HonourWarRankView", new[] { "Content/tab/pointRank/selectBg", "Content/tab/dailyRank/selectBg" } },
+		{ "UI/GalaxyBattleView", new[] { "GalaxyBattleRankView/Content/tab/realRank/selectBg", "GalaxyBattleRankView/Content/tab/weekRank/selectBg",
+			"GalaxyRankAwardView/Content/tab/realRankAward/selectBg", "GalaxyRankAwardView/Content/tab/weekRankAward/selectBg" } },
+		{ "UI/TeamServerWarView/GroupFight/TeamServerWarGroupAwardView", new[] { "Content/tab/pointAward/selectBg", "Content/tab/levelAward/selectBg" } },
 		{ "UI/GodsAltarView", new[] { "UserTitle/Tips/Content", "Content/UpEffect", "Content/title/MessageBox/Mask" } },
 		{ "UI/ArtifactView", new[] { "userTitle/Tips/Content", "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect" } },
 		{ "UI/CoatOfArmsView", new[] { "UserTitle/Tips/Content", "Container/ShowMark/Bg/EffectOpenMark" } },

@@ -160,6 +160,9 @@ public class GuildFightTests
 		Transform bands = Widget<GuildFightAwardView>().transform.Find("Content/scrollRoot/hurtRoot/scroll");
 		Assert.True(TestGame.RunUntil(() => bands.GetComponentsInChildren<FUILabel>().Count(l => l.name == "rank") == 4));
 		Assert.Equal(new[] { "1", "2", "3", "4~10" }, bands.GetComponentsInChildren<FUILabel>().Where(l => l.name == "rank").Select(l => l.text));
+		TestGame.Click("GuildFightMainView", "rankBtn"); // the ranks open on the legions' tab, its mark lit alone
+		Assert.True(TestGame.RunUntil(() => Widget<GuildFightRankView>()?.transform.Find("Content/tab/armyRank/selectBg").gameObject.activeSelf == true));
+		Assert.False(Widget<GuildFightRankView>().transform.Find("Content/tab/hurtRank/selectBg").gameObject.activeSelf);
 		TestGame.Stop();
 	}
 
@@ -226,9 +229,14 @@ public class GuildFightTests
 		Assert.True(TestGame.RunUntil(() => (awards = map.GetComponentsInChildren<GDAwardView>().FirstOrDefault()) != null
 			&& Ranks(awards.transform.Find("Content/scrollRoot/rankRoot/scroll")).Length == 4, 300));
 		Assert.Equal(new[] { "1", "2", "3", "4~9" }, Ranks(awards.transform.Find("Content/scrollRoot/rankRoot/scroll")));
+		Assert.False(awards.transform.Find("Content/tab/hurtAward/selectBg").gameObject.activeSelf); // the rank tab's mark lit alone
 		UICamera.Click(awards.transform.Find("Content/tab/hurtAward").gameObject);
 		Assert.True(TestGame.RunUntil(() => Ranks(awards.transform.Find("Content/scrollRoot/hurtRoot/scroll")).Length == 4));
 		Assert.Equal(new[] { "1", "2", "3", "4~10" }, Ranks(awards.transform.Find("Content/scrollRoot/hurtRoot/scroll")));
+		TestGame.Click("GuildDefinitelyFightView", "rankBtn"); // the ranks open on the legions' tab, its mark lit alone
+		GDRankView ranks = null;
+		Assert.True(TestGame.RunUntil(() => (ranks = map.GetComponentsInChildren<GDRankView>().FirstOrDefault()) != null && ranks.transform.Find("Content/tab/armyRank/selectBg").gameObject.activeSelf));
+		Assert.False(ranks.transform.Find("Content/tab/hurtRank/selectBg").gameObject.activeSelf);
 		TestGame.Stop();
 	}
 

@@ -572,6 +572,7 @@ public class GuildTests
 		Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["GuildDefinitelyView"].GetComponentsInChildren<GuildDefinitelyRankView>().FirstOrDefault()) != null
 			&& GuildFightTests.Ranks(awards.transform.Find("Content/scrollRoot/awardRoot/scroll")).Length == 4));
 		Assert.Equal(new[] { "1", "2", "3", "4~9" }, GuildFightTests.Ranks(awards.transform.Find("Content/scrollRoot/awardRoot/scroll")));
+		Assert.Equal(new[] { true, false, false }, new[] { "knockoutAward", "finalAward", "hurtRank" }.Select(t => awards.transform.Find("Content/tab/" + t + "/selectBg").gameObject.activeSelf)); // the knockout tab's mark lit alone
 		UICamera.Click(awards.transform.Find("Content/tab/finalAward").gameObject);
 		Assert.True(TestGame.RunUntil(() => GuildFightTests.Ranks(awards.transform.Find("Content/scrollRoot/awardRoot/scroll")).Length == 3));
 		TestGame.Stop();

@@ -331,6 +331,10 @@ public class PveTests2
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Count(l => l.name == "Name" && l.text.EndsWith("Road")) == 2, 120));
 		Assert.Equal(new[] { "My best: 35s", "My best: none" }, BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Where(l => l.name == "Wo").Select(l => l.text).OrderBy(t => t));
 		Assert.Contains("Stars: 1", BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Select(l => l.text));
+		FetterRoadLevelView levels = BaseView.showViewDic["FetterRoadView"].GetComponentInChildren<FetterRoadLevelView>();
+		UICamera.Click(levels.UI_Locked.gameObject);
+		UICamera.Click(levels.UI_All.gameObject); // the filters: the one pressed last lit alone
+		Assert.Equal(new[] { true, false, false, false }, new[] { levels.UI_All, levels.UI_Locked, levels.UI_NoLock, levels.UI_NoPass }.Select(t => t.value));
 		FetterRoadRankAwardView ranks = null;
 		Assert.DoesNotContain("Exception", TestGame.Logged(() => // the boards, opened past the season's end (FetterRoadSystemCfg "time")
 		{
@@ -340,19 +344,23 @@ public class PveTests2
 		Assert.Equal("My rank: 1", ranks.UI_TopL.text);
 		// The rank awards' server tab: this road's bands (FetterRoadRankAwardCfg type 1 of main level 1)
 		Assert.True(TestGame.RunUntil(() => ranks.UI_Close.OnClickCallback != null, 300));
+		UICamera.Click(ranks.UI_3.gameObject);
 		UICamera.Click(ranks.UI_2.gameObject);
 		Assert.True(TestGame.RunUntil(() => ranks.UI_Sv.GetComponentsInChildren<FUILabel>().Count(l => l.name == "Rank") == 4, 60));
+		Assert.Equal(new[] { false, false, true, false }, new[] { ranks.UI_0, ranks.UI_1, ranks.UI_2, ranks.UI_3 }.Select(t => t.value)); // the tab pressed last lit alone
 		Assert.Equal(new[] { "1", "2", "3", "4-10" }, ranks.UI_Sv.GetComponentsInChildren<FUILabel>().Where(l => l.name == "Rank").Select(l => l.text));
 		UICamera.Click(ranks.UI_Close.gameObject);
 		TestGame.RunUntil(() => false, 30);
 		UICamera.Click(BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().First(l => l.text == "The Ram Road").transform.parent.Find("Bg").gameObject);
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Any(l => l.name == "BossName" && l.text != ""), 120));
-		Tap("FetterRoadView", "LeftBtn", "1");
+		FetterRoadBossView boss = BaseView.showViewDic["FetterRoadView"].GetComponentInChildren<FetterRoadBossView>();
+		UICamera.Click(boss.UI_1.gameObject);
 		Assert.Equal("Ram knight", ActivityTests.Text("BossName", null, "FetterRoadView"));
 		Tap("FetterRoadView", "Main", "FightBtn");
 		Assert.True(ActivityTests.Tip("This boss is still locked."));
-		Tap("FetterRoadView", "LeftBtn", "0");
+		UICamera.Click(boss.UI_0.gameObject);
 		Assert.Equal("Ram guard", ActivityTests.Text("BossName", null, "FetterRoadView"));
+		Assert.Equal(new[] { true, false, false }, new[] { boss.UI_0, boss.UI_1, boss.UI_2 }.Select(t => t.value)); // the difficulty pressed last lit alone
 		Tap("FetterRoadView", "Main", "FightBtn");
 		Pick("FetterRoadView", "103", "104");
 		ActivityTests.Press("ChooseRoleWigets(Clone)", "Content/attack", "FetterRoadView");

@@ -385,6 +385,7 @@ public class PvpTests
 		Press("GalaxyBattleView", "Content/GalaxyRank"); // ranks 1-9 without a player: GalaxyNpcRankConfig's
 		Assert.True(TestGame.RunUntil(() => Label<GalaxyBattleRankView>("Content/myRank") == "My rank: 12", 120));
 		Assert.Equal("/sgame/rank/get_rank {type: 12}", Sent("/sgame/rank/get_rank"));
+		Assert.False(At<Transform>("GalaxyBattleView", "GalaxyBattleRankView(Clone)/Content/tab/weekRank/selectBg").gameObject.activeSelf); // the live tab's mark lit alone
 		// The first row's rewards: rank 1's own tier (GalaxyRankConfig 1)
 		GalaxyRealRankItemView first = null;
 		Assert.True(TestGame.RunUntil(() => (first = UnityEngine.Object.FindObjectOfType<GalaxyRealRankItemView>()) != null, 60));
@@ -395,6 +396,7 @@ public class PvpTests
 		Assert.True(TestGame.Reads("The weekly rank counts this week's wins and starts again every week."));
 		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<GalaxyWeekRankAwardView>()?.GetComponentsInChildren<FUILabel>().Count(l => l.name == "rank") == 5, 120));
 		Assert.Equal(new[] { "1", "2", "3", "4~10", "11~50" }, UnityEngine.Object.FindObjectOfType<GalaxyWeekRankAwardView>().GetComponentsInChildren<FUILabel>().Where(l => l.name == "rank").Select(l => l.text));
+		Assert.False(At<Transform>("GalaxyBattleView", "GalaxyRankAwardView(Clone)/Content/tab/realRankAward/selectBg").gameObject.activeSelf); // the weekly tab's mark lit alone
 		PressIn<GalaxyRankAwardView>("Content/tab/realRankAward");
 		Assert.True(TestGame.Reads("Your live rank follows your wins."));
 		Assert.True(TestGame.RunUntil(() => Label<GalaxyRealRankAwardView>("scroll/profitTips/arenaMoreCoin/count") == "x20", 120));
@@ -551,6 +553,12 @@ public class PvpTests
 			+ Term(null, "sgame/single_cross_fight_port/update_target").Trim() + ",{{{\"101\",\"102\"},{\"103\",\"104\"},{\"105\"}},{\"0\",\"0\",\"0\"}},1,40}",
 			"/sgame/single_cross_fight_port/fight", Term(null, "sgame/single_cross_fight_port/fight").Replace("{single_cross_money", "{role_exp,1150},{single_cross_money"));
 		Panel("HonourWar");
+		Press("HonourWarView", "right/btn_integralAward"); // the point awards open on their rank awards' tab, its mark lit alone
+		Assert.True(TestGame.RunUntil(() => At<Transform>("HonourWarView", "HonourWarPointAwardView(Clone)/Content/tab/rankAward/selectBg")?.gameObject.activeSelf == true, 120));
+		Assert.Equal(new[] { false, false }, new[] { "lastRank", "finalAward" }.Select(t => At<Transform>("HonourWarView", "HonourWarPointAwardView(Clone)/Content/tab/" + t + "/selectBg").gameObject.activeSelf));
+		Press("HonourWarView", "right/btn_rank"); // the ranks open on the daily tab, its mark lit alone
+		Assert.True(TestGame.RunUntil(() => At<Transform>("HonourWarView", "HonourWarRankView(Clone)/Content/tab/dailyRank/selectBg")?.gameObject.activeSelf == true, 120));
+		Assert.False(At<Transform>("HonourWarView", "HonourWarRankView(Clone)/Content/tab/pointRank/selectBg").gameObject.activeSelf);
 		Press("HonourWarView", "HonourWarSifting(Clone)/Enemy/Roles/0");
 		Press("HonourWarView", "CommonChallengeInfo(Clone)/Content/Attack");
 		Press("HonourWarView", "CommonChooseTeam(Clone)/Content/Save");
@@ -808,7 +816,11 @@ public class PvpTests
 			+ Regex.Match(team, "\\{\"20021\",\"102\".*?\\}\\}\\}\\}", RegexOptions.Singleline).Value.Replace("20021", "20022").Replace("Orin", "Vela") + "],1,1,5,0},{1,{\"20022\",\"Nova\",\"S2\",[]},1765600000},0,1,0,100,[],1}");
 		TestGame.Reply(TestGame.Server.ReplyDir, "/sgame/cross_team_fight_port/get_log.bettleuid=601", Term(null, "sgame/cross_team_fight_port/get_log.bettleuid=601").Replace("[[{0,\"102\",", "[[{0,\"1000\",").Replace("[[{0,\"101\",", "[[{0,\"1000\","));
 		TestGame.Server.Push("cross_team_state", "ok");
-		ClosesBack("awardBtn", "TeamServerWarGroupAwardView"); // then the page's record button takes a tap
+		TestGame.Click("TeamServerWarView", "awardBtn"); // the group awards open on their points tab, its mark lit alone
+		Assert.True(TestGame.RunUntil(() => At<Transform>("TeamServerWarView", "TeamServerWarGroupAwardView(Clone)/Content/tab/pointAward/selectBg")?.gameObject.activeSelf == true, 120));
+		Assert.False(At<Transform>("TeamServerWarView", "TeamServerWarGroupAwardView(Clone)/Content/tab/levelAward/selectBg").gameObject.activeSelf);
+		Press("TeamServerWarView", "TeamServerWarGroupAwardView(Clone)/Content/closeBtn"); // then the page's record button takes a tap
+		Assert.True(TestGame.RunUntil(() => At<Transform>("TeamServerWarView", "TeamServerWarGroupAwardView(Clone)") == null, 60));
 		Press("TeamServerWarView", "btnRoot/grid/recordBtn");
 		Press("TeamServerWarView", "scroll/1/recordBtn");
 		Assert.True(TestGame.RunUntil(() => At<Transform>("TeamFightLoadingView", "TeamServerLoadingInfo/Enemy/Grid1")?.childCount > 0, 600));
