@@ -369,7 +369,7 @@ public class LotteryTests
 		Assert.False(BaseView.showViewDic["TimeLimitLotteryView"].transform.Find("Content/SkipPanel").gameObject.activeInHierarchy); // shown by a draw
 		Transform skills = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/skills/scroll/grid");
 		Assert.Equal("Archer of Sagitta", BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/heroNameDesc").GetComponent<UILabel>().text); // the featured hero's title (RoleConfig nameDesc)
-		Assert.Equal(new[] { "1041", "1042" }, skills.GetComponentsInChildren<FUIButton>().Select(b => b.name)); // the featured hero 104's SkillConfig rows
+		Assert.Equal(new[] { "1041", "1042", "1043" }, skills.GetComponentsInChildren<FUIButton>().Select(b => b.name)); // the featured hero 104's SkillConfig rows, one for each skill its RoleConfig row names (104001-104003)
 		GameObject skill = skills.GetComponentInChildren<FUIButton>().gameObject;
 		Assert.DoesNotContain("Exception", TestGame.Logged(() => UICamera.Press(skill, true))); // held: its tip, in the handbook's layout
 		Assert.Equal("Strike", UICamera.mainCamera.transform.parent.GetComponentInChildren<SkillTipsView>().transform.Find("Content/1/TitleContent/NameLabel").GetComponent<UILabel>().text);
