@@ -121,6 +121,7 @@ static class Art
 			bg.width = 200;
 			bg.height = 260;
 			Add<BoxCollider>(bg.transform).size = new Vector3(200, 260, 1);
+			Add<BoxCollider>(p, "Detail/Mask").size = new Vector3(1280, 720, 1) / 72; // an item's Details: its mask's hit box over the screen, where a press closes it
 			p.Find("Content/ItemPanel").localPosition = new Vector3(0, 0, 1); } }, // the item list behind the panels that open over it (the ray meets the nearest hit box); the bag's tabs, the buttons under ButtonRoot, each named as its code switches on
 		{ "UI/ReBornView", p => Children(p, "Content/reBornRoot/0") },
 
@@ -502,7 +503,7 @@ static class Art
 		{ "UI/ShareView", new[] { "Content/playerInfoPanel", "Content/roleRoot", "Content/heroInfoPanel", "Content/arenaPanel",
 			"Content/GetNewHeroPanel", "Content/HeroUpStarPanel", "Content/PvePanel" } },
 		{ "UI/Common/Item", new[] { "disable" } },
-		{ "UI/BagItemView", new[] { "AddExp", "UserTitle/Tips/Content", "AddExp/BagRoleUserItem/Mask", "AddExp/BagRoleUserItem/HeroItemCommon/Mask", // the EXP potion's panel: the code shows a copy of it, not the prefab's own (nor its hit boxes); the title bar's coin tip;
+		{ "UI/BagItemView", new[] { "AddExp", "Detail", "UserTitle/Tips/Content", "AddExp/BagRoleUserItem/Mask", "AddExp/BagRoleUserItem/HeroItemCommon/Mask", // the EXP potion's panel and an item's Details: the code shows a copy of each, not the prefab's own (nor its hit boxes); the title bar's coin tip;
 			"AddExp/BagRoleUserItem/CircleBar/Mask" } }, // the masks of a hero row and of its icon and level widgets (a view's, which none shows: the table would lay the rows out by their 1800 by 1700 pixels)
 		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel" } },
 		{ "UI/HOFView", Array.ConvertAll(new[] { "", "/power/stars/0", "/power/stars/1", "/power/stars/2", "/power/stars/3", "/power/stars/4", "/power/stars/5", "/power/stars/6" }, c => "Content/RoleDetails" + c) },

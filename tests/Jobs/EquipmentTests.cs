@@ -177,11 +177,12 @@ public class EquipmentTests
 			TestGame.Click("BagItemView", "BtnEquipInfo");
 			Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("BagItemView", "ToPlaceName")?.text == "Stage 1-1", 120));
 			Assert.Equal("Chapter 1", TestGame.Find<UILabel>("BagItemView", "ToPlaceTitle").text);
-			UICamera.Click(BaseView.showViewDic["BagItemView"].GetComponentInChildren<BagItemDetailView>().transform.Find("Mask").gameObject);
+			PointerTap(BaseView.showViewDic["BagItemView"].GetComponentInChildren<BagItemDetailView>().transform.Find("Mask")); // a press on its mask closes it
+			Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentInChildren<BagItemDetailView>() == null, 60));
 			// the sanctuary's ore lists the sanctuary (origin type 3)
 			Pick("3539");
 			TestGame.Click("BagItemView", "BtnEquipInfo");
-			Assert.True(TestGame.Reads("Sanctuary"));
+			Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("BagItemView", "ToPlaceName")?.text == "Sanctuary", 120));
 			// equipment after a chest shows its own Details, not the chest's Use
 			Pick("15001");
 			Pick("3001");
