@@ -486,7 +486,8 @@ static class Art
 	// the egg opened), the selected marks of the tabs (each lit by its tab shown) of the honour war rules, the territory war
 	// awards, the legion war's and territory war's ranks (GuildFightRankView, GDRankView), the territory war's award windows
 	// (GuildDefinitelyRankView, GDAwardView), the galaxy battle's ranks and rank awards, the honour war's point awards and
-	// ranks and the team server war's group awards,
+	// ranks, the team server war's group awards and the space-time battle's battlefield (SpaceTBFiled: its three bracket tabs
+	// and its own bracket's two sub-tabs),
 	// the title bar's coin tip (CommonUserTittle: a coin held) in the altar's, artifacts', emblems', temple's,
 	// chat's, friends', leaderboards', mailbox's, stage screen's, stage description's, bag's, summon's, top-up's, tasks',
 	// sign-in's, arena's, handbook's, card draw's, cake's, hero vote's, gashapon's, Kiki's, limited card summon's, lucky
@@ -534,6 +535,8 @@ static class Art
 		{ "UI/GalaxyBattleView", new[] { "GalaxyBattleRankView/Content/tab/realRank/selectBg", "GalaxyBattleRankView/Content/tab/weekRank/selectBg",
 			"GalaxyRankAwardView/Content/tab/realRankAward/selectBg", "GalaxyRankAwardView/Content/tab/weekRankAward/selectBg" } },
 		{ "UI/TeamServerWarView/GroupFight/TeamServerWarGroupAwardView", new[] { "Content/tab/pointAward/selectBg", "Content/tab/levelAward/selectBg" } },
+		{ "UI/SpaceTimeBattleView", new[] { "SpaceTBField/Content/Toggle/MyBattleField/selectBg", "SpaceTBField/Content/Toggle/KFBattleField/selectBg",
+			"SpaceTBField/Content/Toggle/FBattleField/selectBg", "SpaceTBField/Content/Top/MyFiledBtns/MyKKBtn/selectBg", "SpaceTBField/Content/Top/MyFiledBtns/MyFBtn/selectBg" } },
 		{ "UI/GodsAltarView", new[] { "UserTitle/Tips/Content", "Content/UpEffect", "Content/title/MessageBox/Mask" } },
 		{ "UI/ArtifactView", new[] { "userTitle/Tips/Content", "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect" } },
 		{ "UI/CoatOfArmsView", new[] { "UserTitle/Tips/Content", "Container/ShowMark/Bg/EffectOpenMark" } },

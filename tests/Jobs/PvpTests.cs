@@ -1367,6 +1367,19 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>After the finals, the battlefield opens on my own bracket, its tab's mark lit alone.</summary>
+	[Fact]
+	public void Space_time_battle_battlefield_opens_with_one_tab_lit()
+	{
+		City(5500, "/sgame/cross_time_fight_port/get_info", "{over_show,7,1765500000,1766100000,[]}");
+		Panel("SpaceTimeBattle");
+		Press("SpaceTimeBattleView", "Content/BtnContainer/Battlefield");
+		Transform field = null;
+		Assert.True(TestGame.RunUntil(() => (field = At<Transform>("SpaceTimeBattleView", "SpaceTBField(Clone)")) != null && Sent("/sgame/cross_time_fight_port/get_log") != null, 120));
+		Assert.Equal(new[] { true, false, false }, new[] { "MyBattleField", "KFBattleField", "FBattleField" }.Select(t => field.Find("Content/Toggle/" + t + "/selectBg").gameObject.activeSelf));
+		Done();
+	}
+
 	/// <summary>In the preliminaries, today's (the second day's) matches are drawn again for the round before, and a match's replay
 	/// is played to its result and goes back to the page.</summary>
 	[Fact]
