@@ -298,7 +298,7 @@ static class Art
 		{ "UI/Common/EXP", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView },
 		// The stages', the Hades invasion's and the legion boss's screens: over the whole screen a hit box tagged "UIMask", which
 		// a press that no button takes meets: it goes on to the map behind (the stages', Hades'), and a swipe on it steps the map.
-		{ "UI/LevelView", p => Mask(p) },
+		{ "UI/LevelView", p => { Mask(p); Add<BoxCollider>(p, "LevelDesc/Content/starEva/icon"); } }, // and the stage description's star icon's hit box, where a hold shows the star help
 		{ "UI/HadesInvasionView", p => { Mask(p); foreach (string tab in new[] { "Hurt", "Boss", "Final" }) { UIToggle t = Add<UIToggle>(p, "AwardView/Content/Tabs/" + tab); t.group = 71; t.startsActive = tab == "Hurt"; } } }, // the award window's three tabs, one group, the damage tab's lit: it lists that first
 		{ "UI/ArmyBossView", p => Mask(p) },
 		{ "UI/HadesInvasionView/HadesLevel", p =>
@@ -545,7 +545,7 @@ static class Art
 		{ "UI/BuddySystemView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/RankView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/EmailView", new[] { "UserTittle/Tips/Content" } },
-		{ "UI/LevelView", new[] { "UserTitle/Tips/Content", "LevelDesc/UserTitle/Tips/Content" } },
+		{ "UI/LevelView", new[] { "UserTitle/Tips/Content", "LevelDesc", "LevelDesc/UserTitle/Tips/Content", "LevelDesc/Content/starEva/tip" } },
 		{ "UI/LotteryView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/ReChargeView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/TaskSystemView", new[] { "UserTittle/Tips/Content" } },

@@ -226,6 +226,15 @@ public class PveTests
 		Assert.True(TestGame.RunUntil(() => view.mLevelDescriptionView?.transform.Find("Content/title").GetComponent<UILabel>().text == "Stage 1-2", 60));
 		Assert.False(BarTip(view.mLevelDescriptionView));
 		Assert.Equal(3, view.mLevelDescriptionView.transform.Find("Content/bottomBox/awards/Scroll/awards_list").GetComponentsInChildren<CommonItem>().Length); // its drops (LevelConfig awards)
+		Transform help = view.mLevelDescriptionView.transform.Find("Content/starEva/tip"); // the star help, shown while its star icon is held
+		Assert.True(TestGame.RunUntil(() => view.mLevelDescriptionView.GetComponent<UIPanel>().finalAlpha > 0)); // drawn
+		Assert.False(help.gameObject.activeSelf);
+		GameObject star = TestGame.PointAt(view.mLevelDescriptionView.transform.Find("Content/starEva/icon"));
+		UICamera.Press(star, true);
+		Assert.True(help.gameObject.activeSelf);
+		Assert.Equal(new[] { "Win with at most one hero fallen", "Win with no hero fallen" }, new[] { "twoStar", "threeStar" }.Select(n => help.Find(n).GetComponent<UILabel>().text));
+		UICamera.Press(star, false);
+		Assert.False(help.gameObject.activeSelf);
 		UICamera.Click(view.mLevelDescriptionView.transform.Find("Content/back").gameObject); // back to the map
 		Assert.True(TestGame.RunUntil(() => view.mLevelDescriptionView == null));
 		Vector3 at = camera.WorldToScreenPoint(node.position);
