@@ -35,7 +35,7 @@ static class Art
 			{
 				// The round's enemies walk in to their slots (two apart), behind the UI camera so that its ray meets none of them; their
 				// camera stands behind them, so that its ray meets an enemy before the screen's parts.
-				p.Find("Content/Roles/Models/1/0");
+				Children(p, "Content/Roles/Models/1/0");
 				p.Find("Content/Roles/Models/2/0").localPosition = new Vector3(-2, 0, 0);
 				p.Find("Content/Roles/Models/2/1").localPosition = new Vector3(2, 0, 0);
 				p.Find("Content/Roles").localPosition = new Vector3(0, 0, -10);

@@ -103,12 +103,10 @@ public class MiniGameTests
 	{
 		Assert.True(TestGame.RunUntil(TestGame.InputOn, 60), "input locked at the drag");
 		Transform block = Under("KlotskiFightView(Clone)", "Content/root", KL).GetChild(index);
-		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(block.TransformPoint(50, 50, 0));
-		Assert.True(new Rect(0, 0, 1280, 720).Contains(Input.mousePosition), "block " + index + " off the screen at " + Input.mousePosition);
+		GameObject icon = TestGame.PointAt(block.TransformPoint(50, 50, 0), "block " + index);
+		Assert.Same(block, icon.transform.parent);
 		Engine.KeyDown = KeyCode.Mouse0;
 		Engine.Frame();
-		GameObject icon = UICamera.eventHandler.MCurrentTouch.pressed;
-		Assert.Same(block, icon?.transform.parent);
 		UICamera.Press(icon, true);
 		Input.mousePosition += new Vector3(dx * 100, dy * 100);
 		TestGame.RunUntil(() => false, 2);

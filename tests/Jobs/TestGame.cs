@@ -162,11 +162,14 @@ static class TestGame
 
 	/// <summary>The pointer put on a part where it stands, a point of the screen; returns what the UI camera's ray there meets,
 	/// the widget that NGUI sends the pointer's press to.</summary>
-	public static GameObject PointAt(Transform at)
+	public static GameObject PointAt(Transform at) => PointAt(at.position, at.name);
+
+	/// <summary>The pointer put on a point of the world (<paramref name="name"/>d in a failure), as PointAt(part) does.</summary>
+	public static GameObject PointAt(Vector3 world, string name)
 	{
-		Vector3 point = Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(at.position);
-		Xunit.Assert.True(point.x >= 0 && point.x <= Screen.width && point.y >= 0 && point.y <= Screen.height, at.name + " off the screen, at " + point);
-		Xunit.Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit), "no hit box under " + at.name);
+		Vector3 point = Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(world);
+		Xunit.Assert.True(point.x >= 0 && point.x <= Screen.width && point.y >= 0 && point.y <= Screen.height, name + " off the screen, at " + point);
+		Xunit.Assert.True(Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit), "no hit box under " + name);
 		return hit.collider.gameObject;
 	}
 
