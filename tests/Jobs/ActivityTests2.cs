@@ -145,6 +145,8 @@ public class ActivityTests2
 		Assert.Equal("30", Text("HelpOther", "MyWishVal", V));
 		Assert.Equal("Server goal: 100", Text("AllWishAward", "WishTargetVal", V));
 		Press("HelpOther", null, V); // the gift page: a second wish-type tab lights alone
+		// its five tabs named by the event's five wish types
+		Assert.Equal(new[] { "Potions", "Shards", "Crystals", "Stones", "Materials" }, new[] { "Wraithstone", "Stole", "Crystal", "Kobelco", "Materials" }.Select(t => Text("WishPresentGiftView(Clone)", "Content/Tabs/" + t + "/Name", V)));
 		Press("WishPresentGiftView(Clone)", "Content/Tabs/Crystal", V);
 		Press("WishPresentGiftView(Clone)", "Content/Tabs/Stole", V);
 		Assert.Equal(new[] { "Stole" }, Under("WishPresentGiftView(Clone)", "Content/Tabs", V).GetComponentsInChildren<UIToggle>().Where(t => t.value).Select(t => t.name));

@@ -465,8 +465,15 @@ public class LotteryTests
 	[Fact]
 	public void Happy_gashapon_turns_for_diamonds_and_coins_and_opens_the_egg()
 	{
-		ActivityTests.OpenFromCity("HappyGashapon", Egg, ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{22201,3}")));
+		ActivityTests.OpenFromCity("HappyGashapon", Egg, ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{3879,3}")));
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[Egg])); // the title bar's coin tip, shown only while a coin is held
+		// one coin: the title bar counts the three Capsule Coins held, its held tip names them, a turn spends one
+		Transform title = ActivityTests.Under("UserTitle(Clone)", null, Egg);
+		GameObject coins = title.Find("Content/Power/labelCount(Clone)/Label").gameObject;
+		Assert.Equal("3", coins.GetComponent<UILabel>().text);
+		UICamera.Press(coins, true);
+		Assert.Equal(new[] { "Capsule Coins", "Turns the happy gashapon for an egg." }, new[] { "name", "desc" }.Select(l => title.Find("Tips/Content/" + l).GetComponent<UILabel>().text));
+		UICamera.Press(coins, false);
 		Assert.Equal("Rival opened", ActivityTests.Text("mes1", null, Egg));
 		Assert.Equal("x100", ActivityTests.Text("Diamond", "Label", Egg));
 		Assert.False(TestGame.Find<FUIButton>(Egg, "open").gameObject.activeInHierarchy); // no egg to open before a turn
@@ -475,7 +482,8 @@ public class LotteryTests
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/active_port/active_happy_egg").Length == 1));
 		Assert.Contains("active_sid: 2106", ActivityTests.Sent("/sgame/active_port/active_happy_egg")[0]);
 		Assert.Equal(400, UserInfoModel.inst.RMB);
-		Assert.Equal(2, BagModel.inst.GetItemCountBySid("22201"));
+		Assert.Equal(2, BagModel.inst.GetItemCountBySid("3879"));
+		Assert.True(TestGame.RunUntil(() => coins.GetComponent<UILabel>().text == "2"));
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUIButton>(Egg, "open").gameObject.activeInHierarchy)); // the egg turned out
 		TestGame.Click(Egg, "open");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[Egg].GetComponentsInChildren<CommonGetAwardView>(true).Length == 1, 600));
