@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
@@ -1253,18 +1255,34 @@ public class HeroTests
 	[Fact]
 	public void Arlens_affinity_level_adds_its_stats_to_his_power()
 	{
-		// His HP, ATK and the power his hero screen shows, at affinity level 1 (no affinity) and at level 3 (300)
-		Func<string, (long, long, long)> stats = hero =>
+		// His HP and ATK as his details panel shows them ("HP" -> the value, and his flat HP: the sum that percentages raise), the power his
+		// hero screen shows and his liking tab's stat tips for his level ("HP" -> percent), at affinity level 1 (no affinity) and at level 3 (300)
+		Func<string, (Dictionary<string, (long shown, float flat)>, long, Dictionary<string, double>)> stats = hero =>
 		{
 			OpenHero("Arlen", Player("", hero));
+			long power = long.Parse(Label(Widget<HeroRoleInfo>(), "FightingLabel"));
+			TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
+			TestGame.Click("HeroRoleView", "BtnLiking");
+			LikingLevel(false);
+			UICamera.Press(Widget<HeroLikingView>().transform.Find("Content/BtnProp").gameObject, true);
+			var tips = Regex.Matches(LikingStats("CurrentProp"), @"\](\w+): \+\[-\]\[15F202\]([\d.]+)%").Cast<Match>().ToDictionary(m => m.Groups[1].Value, m => double.Parse(m.Groups[2].Value));
+			UICamera.Press(Widget<HeroLikingView>().transform.Find("Content/BtnProp").gameObject, false);
+			TestGame.Click("HeroRoleView", "BtnXq");
+			var detail = Widget<RoleInfoDetail>();
+			Assert.True(TestGame.RunUntil(() => ListsDetails(detail, "101"), 60));
 			RoleData arlen = BagModel.inst.GetRoleDataBySid("101");
-			var read = (arlen.GetRealyValueByPropName("MaxHp"), arlen.GetRealyValueByPropName("Attack"), long.Parse(Label(Widget<HeroRoleInfo>(), "FightingLabel")));
+			var shown = detail.GetComponentsInChildren<UILabel>().Where(l => l.name == "MaxHp" || l.name == "Attack")
+				.ToDictionary(l => Regex.Match(l.text, @"\](\w+)：").Groups[1].Value, l => (long.Parse(Regex.Match(l.text, @"：(\d+)\[").Groups[1].Value), arlen.GetFixPropVal(l.name, Def.ePropType.end)));
 			TestGame.Stop();
-			return read;
+			return (shown, power, tips);
 		};
-		var (hp, atk, power) = stats("\"101\",5,1500");
-		var (hp3, atk3, power3) = stats("{\"101\",5,1500,0,0,300,[],0,[],[],[],[],0,[],[]}");
-		Assert.True(hp3 > hp && atk3 > atk && power3 > power, $"{hp},{atk},{power} -> {hp3},{atk3},{power3}");
+		var (values, power, none) = stats("\"101\",5,1500");
+		var (values3, power3, tips3) = stats("{\"101\",5,1500,0,0,300,[],0,[],[],[],[],0,[],[]}");
+		Assert.Empty(none);
+		Assert.True(values3["HP"].shown > values["HP"].shown && values3["ATK"].shown > values["ATK"].shown && power3 > power, $"{values["HP"]},{values["ATK"]},{power} -> {values3["HP"]},{values3["ATK"]},{power3}");
+		// Level 3's tips state all that it adds: each shown value rises by the tips' percentage of his flat value at level 1, and no more
+		Assert.Equal(values.ToDictionary(v => v.Key, v => v.Value.shown + Utils.CeilAndFloorToLong(v.Value.flat * (tips3.TryGetValue(v.Key, out double p) ? p : 0) / 100)),
+			values3.ToDictionary(v => v.Key, v => v.Value.shown));
 	}
 
 	[Fact]
