@@ -201,8 +201,13 @@ static class Art
 		{ "UI/ArenaUIView", p => Add<UIGrid>(p, "PointsReward/Scroll/Grid") }, // the points rewards' rows' grid, apart from the panel's points and claim-all
 		{ "UI/ThreeWorld/TwBoxAwardWidget", p => { Add<UIGrid>(p, "Content/Scroll/Grid"); Add<UIGrid>(p, "RewardItem/Awards"); } }, // the three worlds' day boxes: the boxes' grid, first, and each box's award grid
 		{ "UI/SummitPVPNetView", p => { Indexed(p, "MatchedView/BanRole/Root/", 6); // the summit's matching page: the ban candidates, each renamed to its hero
-			p.Find("MatchedFightRoleView/PrepareRoles").localPosition = new Vector3(0, -3, 0); p.Find("MatchedFightRoleView/R").localPosition = new Vector3(5, 0, 0); // the pick page: my heroes below my lineup, the rival's lineup to its right
-			Add<BoxCollider>(p, "MatchedFightRoleView/PrepareRoles/Item"); Add<BoxCollider>(p, "MatchedFightRoleView/FightRoleItem"); } }, // a hero's icon's hit box, where a drag starts, and a lineup slot's, where it is dropped
+			// The pick page, laid out in pixels as under NGUI's root (scaled to a unit a pixel for the UI camera here): my heroes below my
+			// lineup, the rival's lineup to its right, a lineup a round (its three heroes) a line of 120-pixel cells.
+			p.Find("MatchedFightRoleView").localScale = Vector3.one / 72;
+			p.Find("MatchedFightRoleView/PrepareRoles").localPosition = new Vector3(-480, -240, 0); p.Find("MatchedFightRoleView/L").localPosition = new Vector3(-480, 240, 0); p.Find("MatchedFightRoleView/R").localPosition = new Vector3(240, 240, 0);
+			foreach (string side in new[] { "L", "R" }) { UIGrid lineup = Add<UIGrid>(p, "MatchedFightRoleView/" + side + "/Root"); lineup.maxPerLine = 3; lineup.cellWidth = lineup.cellHeight = 120; }
+			p.Find("MatchedFightRoleView/PrepareRoles/Item/Mask").localScale = Vector3.zero; // a hero's grey mask, at rest scaled to zero (the code scales it to one off my bout)
+			Add<BoxCollider>(p, "MatchedFightRoleView/PrepareRoles/Item").size = new Vector3(180, 180, 1); Add<BoxCollider>(p, "MatchedFightRoleView/FightRoleItem").size = new Vector3(110, 110, 1); } }, // a hero's icon's hit box, where a drag starts, and a lineup slot's, where it is dropped
 		{ "UI/ArenaMoreView", p => { Add<UIWidget>(p, "ArenaCurrentInfo/Content/infoContent/info/FightCD"); StagePlus(p, "ArenaChooseRole/Temple/InfoRoot/Content/frame"); } }, // the code hides the cooldown label's parent widget; the lineup slots' hero card
 		// The fighter exam: its progress bar's background, whose width places the levels' points; the chooser's team card with
 		// its drop trigger (a 2D trigger, with the mark shown while the place is empty as its first child) and the card dragged

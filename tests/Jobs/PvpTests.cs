@@ -1574,10 +1574,10 @@ public class PvpTests
 		Done();
 	}
 
-	/// <summary>The summit's welcome page, signed up for the season: the hero choice opens.</summary>
-	static void SummitSignedUp()
+	/// <summary>The summit's welcome page, signed up for the season: the hero choice opens. Returns the test's replies.</summary>
+	static string SummitSignedUp()
 	{
-		City(5500);
+		string replies = City(5500);
 		Panel("SummitPVPNet");
 		Assert.True(TestGame.RunUntil(() => Label("SummitPVPNetView", "WelcomeView(Clone)/PlayMode/Title") == "Classic", 300));
 		Assert.Equal("100", Label("SummitPVPNetView", "WelcomeView(Clone)/Enter/Consume/Num"));
@@ -1585,6 +1585,7 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label("MessageBoxView", "Content/Content") == "Sign up for this summit season?", 120));
 		Press("MessageBoxView", "Content/Btn2");
 		Assert.True(TestGame.RunUntil(() => SummitPVPNetModel.Inst.CurFightChooseRoles.Length == 3, 120));
+		return replies;
 	}
 
 	/// <summary>Presses a button at a path below the shown page of type T (a page a view made, named as its prefab).</summary>
@@ -1619,9 +1620,10 @@ public class PvpTests
 	[Fact]
 	public void Summit_fight_after_the_bans_and_picks_plays_to_its_result()
 	{
-		SummitSignedUp();
+		string replies = SummitSignedUp();
 		for (int i = 1; i <= 3; i++) // three of the offered heroes taken, one at a time
 		{
+			if (i == 2) TestGame.Reply(replies, "sgame/cross_arena_port/select_hero", "[\"101\",\"102\",\"105\"]"); // the third offer: none taken before
 			TestGame.RunUntil(() => false, 90); // the offered cards' turn (an input lock)
 			Press("SummitPVPNetView", "ChooseRole/Btn");
 			Assert.True(TestGame.RunUntil(() => SummitPVPNetModel.Inst.CurFightRolesCount == i, 300));
@@ -1637,16 +1639,24 @@ public class PvpTests
 		TestGame.Server.Push("center_cross_arena", "{\"banhero_ok\",{\"10001\",1765609000,[\"105\"]}}");
 		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<SummitMatchedFightRoleView>() != null, 900));
 		TestGame.RunUntil(() => false, 60); // the pick page shown, listening
-		var pick = UnityEngine.Object.FindObjectOfType<SummitMatchedFightRoleView>(); // my first hero's icon dragged with the pointer up onto my lineup's first slot
-		// Each side's nine slots name their round (a row, Classic's three) and their hero in it
+		var pick = UnityEngine.Object.FindObjectOfType<SummitMatchedFightRoleView>(); // each of my heroes' icons dragged with the pointer up onto a round's first slot
+		// Each side's nine slots name their round (a row, Classic's three) and their hero in it, each on the screen under the pointer
 		string[] slots = Enumerable.Range(0, 9).Select(i => "Round " + (i / 3 + 1) + ", Hero " + (i % 3 + 1)).ToArray();
 		foreach (string side in new[] { "L/Root", "R/Root" })
+		{
 			Assert.Equal(slots, pick.transform.Find(side).GetComponentsInChildren<SummitMatchedFightRoleItem>().Select(s => s.UI_Flag.text));
-		Transform icon = pick.UI_PrepareRolesScroll.transform.GetChild(0), slot = pick.transform.Find("L/Root").GetChild(0);
-		string hero = icon.name;
-		DragTo(icon, slot);
-		Assert.Equal(hero, slot.GetComponent<SummitMatchedFightRoleItem>().RoleDB?.Sid); // the slot takes the hero its icon names
-		Assert.DoesNotContain(pick.UI_PrepareRolesScroll.GetComponentsInChildren<Transform>(), t => t.name == hero); // and he leaves my heroes
+			foreach (Transform s in pick.transform.Find(side)) Assert.Equal(s.gameObject, TestGame.PointAt(s));
+		}
+		string[] heroes = pick.UI_PrepareRolesScroll.GetChildList().Select(t => t.name).ToArray();
+		Assert.Equal(3, heroes.Length);
+		for (int r = 0; r < 3; r++)
+		{
+			Transform icon = pick.UI_PrepareRolesScroll.transform.Find(heroes[r]), slot = pick.transform.Find("L/Root").GetChild(r * 3);
+			DragTo(icon, slot);
+			Assert.True(Vector3.Distance(slot.position, pick.UI_PrepareDragIconPanel.position) < 0.01f, "the dragged icon at " + pick.UI_PrepareDragIconPanel.position); // the hero's icon went with the pointer
+			Assert.Equal(heroes[r], slot.GetComponent<SummitMatchedFightRoleItem>().RoleDB?.Sid); // the slot takes the hero its icon names
+			Assert.DoesNotContain(pick.UI_PrepareRolesScroll.GetComponentsInChildren<Transform>(), t => t.name == heroes[r]); // and he leaves my heroes
+		}
 		const string round = "{36300,7,[{\"h101\",\"101\",5,0,0,\"\"}],[[{\"e101\",\"101\",1,0,0,\"\"}]]}";
 		TestGame.Server.Push("center_cross_arena", "{\"array_ok\",{[{\"10001\",[[\"101\"],[\"102\"],[\"103\"]]},{\"9001\",[[\"104\"],[\"1000\"],[\"102\"]]}],[" + round + "," + round + "," + round + "]}}");
 		StartedWhileLoading("center_cross_arena", "{\"fight_start\",{}}");
