@@ -156,10 +156,7 @@ public class ChooseRoleWigets : BaseViewWidgets
     public void InitDataWithRecommend(Def.SrcType srcType, Def.eSceneType sceneType, List<string> recommend, CallBack<Transform> call)
     {
         mSceneType = sceneType;
-        List<RoleData> all = BagModel.inst.GetAllRoleDataInBag();
-        if (recommend != null)
-            all.Sort((a, b) => (recommend.Contains(b.Sid) ? 1 : 0) - (recommend.Contains(a.Sid) ? 1 : 0));
-        Open(srcType, all, null, DefaultMaxCount, call);
+        Open(srcType, BagModel.inst.GetAllRoleDataInBag(), null, DefaultMaxCount, call, recommend);
     }
 
     /// <summary>The required heroes (owned ones) are put in the team and cannot be taken out.</summary>
@@ -170,7 +167,7 @@ public class ChooseRoleWigets : BaseViewWidgets
 
     #endregion
 
-    void Open(Def.SrcType srcType, List<RoleData> roles, string[] necessary, int maxCount, CallBack<Transform> call)
+    void Open(Def.SrcType srcType, List<RoleData> roles, string[] necessary, int maxCount, CallBack<Transform> call, List<string> first = null)
     {
         mSrcType = srcType;
         mMaxCount = maxCount > 0 ? maxCount : DefaultMaxCount;
@@ -182,7 +179,7 @@ public class ChooseRoleWigets : BaseViewWidgets
             if (roles[i] != null && !HonourwarAnotherTeamRole.Contains(roles[i].Sid) && !HonourwarHadSelectGuardRole.Contains(roles[i].Sid))
                 mRoles.Add(roles[i]);
         }
-        mRoles.Sort((a, b) => b.Fighting.CompareTo(a.Fighting));
+        mRoles.Sort((a, b) => first != null && first.Contains(a.Sid) != first.Contains(b.Sid) ? (first.Contains(a.Sid) ? -1 : 1) : b.Fighting.CompareTo(a.Fighting));
         if (necessary != null)
         {
             for (int i = 0; i < necessary.Length; i++)

@@ -146,6 +146,20 @@ public class PveClickTests
 	}
 
 	[Fact]
+	public void The_picker_of_a_hades_boss_lists_its_recommended_hero_first_and_the_rest_by_power()
+	{
+		// Row 1's first boss is Hades (105) here: its recommended hero 102 is the fourth of the five by power.
+		var icon = OpenHades(PvpTests.Term(null, "sgame/hades_invasion/get_info").Replace("{\"104\",50000,20000}", "{\"105\",50000,20000}"), tapped: 1);
+		TapAt(icon.root.GetComponentInChildren<Camera>(), icon);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HadesBossDescView>().Any(), 300));
+		EquipmentTests.Tap<HadesBossDescView>("HadesInvasionView", "Fight");
+		RoleData[] listed = null;
+		Assert.True(TestGame.RunUntil(() => (listed = BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<RecordRole>(true).Where(r => r.Role != null).Select(r => r.Role).ToArray()).Length == 5, 300));
+		Assert.Equal(listed.OrderByDescending(r => r.Sid == "102").ThenByDescending(r => r.Fighting).Select(r => r.Sid), listed.Select(r => r.Sid));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void The_fight_button_of_a_tapped_hades_boss_fights_it_with_the_chosen_hero_to_the_result()
 	{
 		var icon = OpenHades(tapped: 1);
