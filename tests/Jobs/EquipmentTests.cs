@@ -407,6 +407,18 @@ public class EquipmentTests
 	}
 
 	[Fact]
+	public void A_login_from_the_altar_s_level_reads_its_record()
+	{
+		string log = TestGame.Logged(() => MainCity(Veteran())); // level 38, the altar open from 35: the login's slot 26 is the shipped altar, Arlen at 3 stars on slot 1
+		Assert.DoesNotContain("Error: none", log);
+		// read before the altar is opened: its level 1 bonus (AltarPropertyLib altar1: HP 500, ATK 50) and slot 1's by Arlen's 3 stars (AltarPropertyLib slot1s3: HP 300)
+		Assert.False(TestGame.Server.Requests.Any(q => q.StartsWith("/sgame/altar/get_altar_info")));
+		Assert.Equal(3, GodsAltarModel.inst.altarInfo.altarAllSlots[1].starCount);
+		Assert.Equal(new[] { "MaxHp 800", "Attack 50" }, GodsAltarModel.inst.fixProp.Select(p => p.Key + " " + p.Value));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void The_altar_shows_its_level_props_and_upgrades_for_gold()
 	{
 		int[] power = OpenAltar("{1,\"101\",4,1}"); // a 4-star hero stands on it (AltarSlotConfig.fightRq is read by its stars)
@@ -662,8 +674,10 @@ public class EquipmentTests
 	[Fact]
 	public void Strengthening_an_emblem_shows_the_rolled_values_and_keeping_them_raises_its_power()
 	{
-		string replies = Veteran("[{1,[],[]}]"), user = Path.Combine(replies, "sgame/role/get_user.txt");
+		string replies = Veteran("[{1,[],[]}]"), user = Path.Combine(replies, "sgame/role/get_user.txt"), info = Path.Combine(replies, "sgame/role/get_user_info.txt");
 		File.WriteAllText(user, File.ReadAllText(user).Replace("{1001,5}", "{1001,5},{2001,5}").Replace("0,0,0,100,100,100, % 9-14", "0,50,0,100,100,100, % 9-14"));
+		// an altar of no level and no heroes: no bonus of its own to join the heroes' power as the emblem raises them
+		File.WriteAllText(info, File.ReadAllText(info).Replace("{1,[{1,\"101\",3,1}],[{\"101\",3},{\"102\",2}]}} % 26", "{0,[],[]}} % 26"));
 		OpenCoat(replies);
 		// its cost's item, tapped, opens the item's window with the count the strengthening takes
 		Assert.True(TestGame.RunUntil(() => Label("CoatOfArmsView", "Container/Box/UnLock/Consume/1/Label") == "[F7EFD8]x2[-]" && TestGame.InputOn()));
