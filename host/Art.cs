@@ -194,9 +194,9 @@ static class Art
 		{ "UI/LapaActivityView", p => { for (int i = 0; i < 3; i++) Add<UIWidget>(p, "LapaLotteryView/panel/" + i); Add<UISprite>(p, "LapaLotteryView/item/fruit"); Indexed(p, "LapaAwardView/Content/item/leftRoot/", 3); } }, // an award row's three fruits, read by index
 		{ "UI/GalaxyBattleView/RankTimeAward", p => Children(p, "tips/label", "Box/talk", "AwardPrefab/num") }, // an award waiting for the rank: its count label, the first child
 		{ "UI/FetterRoadView", p => { Children(p, "Level/BossView/Content/Main/GetStar/0");
-			for (int i = 0; i <= 2; i++) Add<UIToggle>(p, "Level/BossView/Content/LeftBtn/" + i).group = 91;
-			foreach (string f in new[] { "All", "Locked", "NoLock", "NoPass" }) Add<UIToggle>(p, "Level/Content/Top/" + f).group = 92;
-			for (int i = 0; i <= 3; i++) Add<UIToggle>(p, "Level/RankAward/Content/RightBtn/" + i).group = 93; } }, // a boss's star, copied for each star; the boss's three difficulties, the level filters and the rank awards' four tabs: one group each, one lit at a time
+			for (int i = 0; i <= 2; i++) { UIToggle t = Add<UIToggle>(p, "Level/BossView/Content/LeftBtn/" + i); t.group = 91; t.startsActive = i == 0; }
+			foreach (string f in new[] { "All", "Locked", "NoLock", "NoPass" }) { UIToggle t = Add<UIToggle>(p, "Level/Content/Top/" + f); t.group = 92; t.startsActive = f == "All"; }
+			for (int i = 0; i <= 3; i++) { UIToggle t = Add<UIToggle>(p, "Level/RankAward/Content/RightBtn/" + i); t.group = 93; t.startsActive = i == 0; } } }, // a boss's star, copied for each star; the boss's three difficulties, the level filters and the rank awards' four tabs: one group each, the first lit (each page opens on it), one lit at a time
 		{ "UI/GameOverView", p => Children(p, "winView/win/FetterRoadPanel/Stars/0") }, // the bond battlefield win's star, copied for each star
 		{ "UI/ArenaUIView", p => Add<UIGrid>(p, "PointsReward/Scroll/Grid") }, // the points rewards' rows' grid, apart from the panel's points and claim-all
 		{ "UI/ThreeWorld/TwBoxAwardWidget", p => { Add<UIGrid>(p, "Content/Scroll/Grid"); Add<UIGrid>(p, "RewardItem/Awards"); } }, // the three worlds' day boxes: the boxes' grid, first, and each box's award grid
@@ -488,16 +488,15 @@ static class Art
 	// buff tip and both wars' city buff tips, the hero skill tab's VIP tips and the affinity tab's stat and value tips, the
 	// chat's recording countdown (each shown while its button or badge is held), the Shaka worship's rules (its rules button,
 	// hidden by its close), the gashapon's egg to open, its egg's prize range and its three opening eggs (a turn, a held egg,
-	// the egg opened), the selected marks of the tabs (each lit by its tab shown) of the honour war rules, the territory war
+	// the egg opened) and its turning machine (a turn), Miss Yarn's tile, skill point and buff tips (each shown while its tile,
+	// button or buff is held), the friend fight's and the arena's loading speech bubbles (each shown with its hero's line),
+	// the chapter star box tier's claimed and unreached marks (its stars), the territory war award window's damage tip (its
+	// damage tab), the selected marks of the tabs (each lit by its tab shown) of the honour war rules, the territory war
 	// awards, the legion war's and territory war's ranks (GuildFightRankView, GDRankView), the territory war's award windows
 	// (GuildDefinitelyRankView, GDAwardView), the galaxy battle's ranks and rank awards, the honour war's point awards and
 	// ranks, the team server war's group awards and the space-time battle's battlefield (SpaceTBFiled: its three bracket tabs
 	// and its own bracket's two sub-tabs),
-	// the title bar's coin tip (CommonUserTittle: a coin held) in the altar's, artifacts', emblems', temple's,
-	// chat's, friends', leaderboards', mailbox's, stage screen's, stage description's, bag's, summon's, top-up's, tasks',
-	// sign-in's, arena's, handbook's, card draw's, cake's, hero vote's, gashapon's, Kiki's, limited card summon's, lucky
-	// summon's hero page's, Pandora box's, Saintia vote's, dungeon's and wheel's, snowman's, soul box's, both time-limited
-	// summons', theme summon's and wish tree's title bar templates, the altar's
+	// the altar's
 	// upgrade effect (an upgrade) and its bonus box's mask (the box opened), the artifact's success popup (a breakthrough or
 	// awakening) and its two effects (each its own result's), the emblem's unlock effect (an unlock, for 4 s), the login
 	// screen's server picker (its server button) and its tab and two row templates (their copies are shown), the share
@@ -509,7 +508,7 @@ static class Art
 		{ "UI/ShareView", new[] { "Content/playerInfoPanel", "Content/roleRoot", "Content/heroInfoPanel", "Content/arenaPanel",
 			"Content/GetNewHeroPanel", "Content/HeroUpStarPanel", "Content/PvePanel" } },
 		{ "UI/Common/Item", new[] { "disable" } },
-		{ "UI/BagItemView", new[] { "AddExp", "Detail", "UserTitle/Tips/Content", "AddExp/BagRoleUserItem/Mask", "AddExp/BagRoleUserItem/HeroItemCommon/Mask", // the EXP potion's panel and an item's Details: the code shows a copy of each, not the prefab's own (nor its hit boxes); the title bar's coin tip;
+		{ "UI/BagItemView", new[] { "AddExp", "Detail", "AddExp/BagRoleUserItem/Mask", "AddExp/BagRoleUserItem/HeroItemCommon/Mask", // the EXP potion's panel and an item's Details: the code shows a copy of each, not the prefab's own (nor its hit boxes); the title bar's coin tip;
 			"AddExp/BagRoleUserItem/CircleBar/Mask" } }, // the masks of a hero row and of its icon and level widgets (a view's, which none shows: the table would lay the rows out by their 1800 by 1700 pixels)
 		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel" } },
 		{ "UI/HOFView", Array.ConvertAll(new[] { "", "/power/stars/0", "/power/stars/1", "/power/stars/2", "/power/stars/3", "/power/stars/4", "/power/stars/5", "/power/stars/6" }, c => "Content/RoleDetails" + c) },
@@ -517,23 +516,23 @@ static class Art
 		{ "UI/SummitPVPNetView", new[] { "MatchedFightRoleView/PrepareRoles/Item", "MatchedFightRoleView/FightRoleItem" } }, // the pick page's templates: the code shows their copies
 		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", new[] { "Content/Tools/tool" } }, // the EXP potion's template: the code shows its copies, not it (nor its hit box)
 		{ "UI/HeroRoleWidgets/JiNeng", new[] { "SkillContent/GoldContent/VipTips" } },
-		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel", "UserTittle/Tips/Content" } },
-		{ "UI/PandoraBoxView", new[] { "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent", "UserTittle/Tips/Content" } },
-		{ "UI/TopicLotteryView", new[] { "BoxInfo", "UserTitle/Tips/Content" } },
-		{ "UI/LimitorceSummonView", new[] { "AwardOtherShow", "UserTitle/Tips/Content" } },
-		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp", "UserTittle/Tips/Content" } },
-		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "UserTittle/Tips/Content" } },
+		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel" } },
+		{ "UI/PandoraBoxView", new[] { "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent" } },
+		{ "UI/TopicLotteryView", new[] { "BoxInfo" } },
+		{ "UI/LimitorceSummonView", new[] { "AwardOtherShow" } },
+		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp" } },
+		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel" } },
 		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech", "shakaEpiphany/RulesView" } },
 		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView" } },
 		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info" } },
-		{ "UI/HappyGashaponView", new[] { "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin", "UserTitle/Tips/Content" } },
+		{ "UI/HappyGashaponView", new[] { "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin", "Content/ShowBao" } },
 		{ "UI/GuildDefinitelyFightView", new[] { "buffTips" } },
 		{ "UI/GuildFightCommon/GuildFightCityDetailView", new[] { "Content/buffTips" } },
 		{ "UI/GuildFightMainView", new[] { "GuildFightCityDetailView/Content/buffTips", "GuildFightRankView/Content/tab/armyRank/selectBg", "GuildFightRankView/Content/tab/hurtRank/selectBg" } },
 		{ "UI/HonourWarView/Rules/HonourWarMainRulesView", new[] { "tab/rule/selectBg", "tab/schedule/selectBg" } },
 		{ "UI/GuildFightView/GuildFightAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/hurtAward/selectBg" } },
 		{ "UI/GuildFightCommon/GuildFightRankView", new[] { "Content/tab/armyRank/selectBg", "Content/tab/hurtRank/selectBg" } },
-		{ "UI/GuildDefinitelyView/GuildDefinitelyRankView", new[] { "Content/tab/knockoutAward/selectBg", "Content/tab/finalAward/selectBg", "Content/tab/hurtRank/selectBg" } },
+		{ "UI/GuildDefinitelyView/GuildDefinitelyRankView", new[] { "Content/tab/knockoutAward/selectBg", "Content/tab/finalAward/selectBg", "Content/tab/hurtRank/selectBg", "Content/tips/hurtTip" } },
 		{ "UI/GuildDefinitelyView/GuildDefinitelyAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/hurtAward/selectBg" } },
 		{ "UI/HonourWarView/HonourWarPointAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/lastRank/selectBg", "Content/tab/finalAward/selectBg" } },
 		{ "UI/HonourWarView/HonourWarRankView", new[] { "Content/tab/pointRank/selectBg", "Content/tab/dailyRank/selectBg" } },
@@ -542,31 +541,16 @@ static class Art
 		{ "UI/TeamServerWarView/GroupFight/TeamServerWarGroupAwardView", new[] { "Content/tab/pointAward/selectBg", "Content/tab/levelAward/selectBg" } },
 		{ "UI/SpaceTimeBattleView", new[] { "SpaceTBField/Content/Toggle/MyBattleField/selectBg", "SpaceTBField/Content/Toggle/KFBattleField/selectBg",
 			"SpaceTBField/Content/Toggle/FBattleField/selectBg", "SpaceTBField/Content/Top/MyFiledBtns/MyKKBtn/selectBg", "SpaceTBField/Content/Top/MyFiledBtns/MyFBtn/selectBg" } },
-		{ "UI/GodsAltarView", new[] { "UserTitle/Tips/Content", "Content/UpEffect", "Content/title/MessageBox/Mask" } },
-		{ "UI/ArtifactView", new[] { "userTitle/Tips/Content", "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect" } },
-		{ "UI/CoatOfArmsView", new[] { "UserTitle/Tips/Content", "Container/ShowMark/Bg/EffectOpenMark" } },
-		{ "UI/FeteGodView", new[] { "UserTitle/Tips/Content", "TempleWidgets/UserTitle/Tips/Content" } },
-		{ "UI/ChatView", new[] { "Content/VoiceTips", "UserTitle/Tips/Content" } },
-		{ "UI/BuddySystemView", new[] { "UserTittle/Tips/Content" } },
-		{ "UI/RankView", new[] { "UserTittle/Tips/Content" } },
-		{ "UI/EmailView", new[] { "UserTittle/Tips/Content" } },
-		{ "UI/LevelView", new[] { "UserTitle/Tips/Content", "LevelDesc", "LevelDesc/UserTitle/Tips/Content", "LevelDesc/Content/starEva/tip" } },
-		{ "UI/LotteryView", new[] { "UserTittle/Tips/Content" } },
-		{ "UI/ReChargeView", new[] { "UserTittle/Tips/Content" } },
-		{ "UI/TaskSystemView", new[] { "UserTittle/Tips/Content" } },
-		{ "UI/SignInView", new[] { "UserTittle/Tips/Content" } },
-		{ "UI/ArenaUIView", new[] { "UserTittle/Tips/Content" } },
-		{ "UI/HandBookView", new[] { "UserTittle/Tips/Content" } },
-		{ "UI/ActLotteryCardsView", new[] { "UserTitle/Tips/Content" } },
-		{ "UI/AnniversarySnowmanView", new[] { "res/Tips/Content" } },
-		{ "UI/AnniversaryMoodsKingView", new[] { "UserTitle/Tips/Content" } },
-		{ "UI/KikiPrankView", new[] { "UserTitle/Tips/Content" } },
-		{ "UI/LuckSummonView", new[] { "role/UserTitle/Tips/Content" } },
-		{ "UI/SaintiaActivityView", new[] { "SaintiaVoteView/UserTittle/Tips/Content" } },
-		{ "UI/SaintiaCopyView", new[] { "UserTitle/Tips/Content" } },
-		{ "UI/SaintiaLotteryView", new[] { "UserTitle/Tips/Content" } },
-		{ "UI/SnowmanView", new[] { "res/Tips/Content" } },
-		{ "UI/WishTreeView", new[] { "UserTitle/Tips/Content" } },
+		{ "UI/GodsAltarView", new[] { "Content/UpEffect", "Content/title/MessageBox/Mask" } },
+		{ "UI/ArtifactView", new[] { "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect" } },
+		{ "UI/CoatOfArmsView", new[] { "Container/ShowMark/Bg/EffectOpenMark" } },
+		{ "UI/ChatView", new[] { "Content/VoiceTips" } },
+		{ "UI/BuddySystemView", new[] { "buddyListPanel/buddyBattle/Loading/RoleTex/SayLeft", "buddyListPanel/buddyBattle/Loading/RoleTex/SayRight",
+			"giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayLeft", "giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayRight" } }, // the friend fight's loading (a friend row's card's) speech bubbles
+		{ "UI/LevelView", new[] { "LevelDesc", "LevelDesc/Content/starEva/tip", "AwardItem/getted", "AwardItem/noGet" } },
+		{ "UI/ArenaUIView", new[] { "RoleTex/SayLeft", "RoleTex/SayRight" } },
+		{ "UI/MissYarnView", new[] { "Content/TipsRoot/desc", "Content/TipsRoot/pointDesc", "Content/BuffRoot/buffDesc" } },
+		{ "UI/FetterRoadView", new[] { "Level", "Level/BossView", "Level/RankAward" } }, // the road's level page and, in it, its boss page and rank awards: templates, the code shows their copies (each of its own toggles)
 		{ "UI/ClimbTowerView", new[] { "RoleTips" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask)
 		{ "UI/MagicMirrorView", new[] { "Content/prefabRoot" } }, // the board's templates: no ray meets the tile's at the board's centre
 		{ "UI/KlotskiView/KlotskiFightView", new[] { "Content/itemRoot/itemH", "Content/itemRoot/itemV" } }, // the blocks' templates: no ray meets theirs at the board's centre
@@ -584,6 +568,13 @@ static class Art
 		if (prefabs.TryGetValue(path, out Action<Transform> place)) place(prefab.transform);
 		if (scripts.TryGetValue(path, out Action<Transform> carry)) carry(prefab.transform);
 		if (inactive.TryGetValue(path, out string[] off)) foreach (string child in off) prefab.transform.Find(child).gameObject.SetActive(false);
+	}
+
+	// Where the code puts a script on blank art (Engine.ScriptAdded, before its Awake), the parts that its art holds: every
+	// title bar's coin tip (CommonUserTittle's Tips/Content), which its code shows only while a coin is held.
+	public static void Carried(Component script)
+	{
+		if (script is CommonUserTittle) script.transform.Find("Tips/Content").gameObject.SetActive(false);
 	}
 
 	// The game's own scripts. Unity answers GetComponent with null for a script that an object doesn't carry, and code

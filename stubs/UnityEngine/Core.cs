@@ -136,6 +136,7 @@ namespace UnityEngine
             }
             var c = Engine.Construct(type, this);
             components.Add(c);
+            if (placeholder && Engine.IsScript?.Invoke(type) == true) Engine.OnScriptAdded(c);
             if (InScene && activeInHierarchy) Engine.Awaken(c, true);
             return c;
         }

@@ -41,6 +41,9 @@ namespace UnityEngine
         /// <summary>Raised when a prefab (a blank placeholder) is loaded from Resources: its path and its object. Lets a host give it the parts the prefab holds.</summary>
         public static event Action<string, GameObject> PrefabLoaded;
         internal static void OnPrefabLoaded(string path, GameObject prefab) => PrefabLoaded?.Invoke(path, prefab);
+        /// <summary>Raised when a game script (IsScript) is added to a blank placeholder, before its Awake. Lets a host give it the parts its art holds.</summary>
+        public static event Action<Component> ScriptAdded;
+        internal static void OnScriptAdded(Component script) => ScriptAdded?.Invoke(script);
         /// <summary>Says which component types are the game's own scripts (the host sets it). A blank placeholder stands in
         /// for any other part of the art, but carries such a script only where one was added: GetComponent answers null for
         /// one it doesn't carry, as Unity does.</summary>
@@ -124,7 +127,7 @@ namespace UnityEngine
             Resources.ClearCache();
             QuitRequested = false;
             TouchHeld = MouseHeld = false; Input.mousePosition = Vector3.zero; Input.acceleration = Vector3.zero; KeyDown = KeyUp = KeyCode.None; GuiText = GuiPress = null;
-            SceneLoaded = null; PrefabLoaded = null; IsScript = null;
+            SceneLoaded = null; PrefabLoaded = null; ScriptAdded = null; IsScript = null;
         }
 
         // Scenes are missing art: loading one makes a blank placeholder root named after it when the operation is done.

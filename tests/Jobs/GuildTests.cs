@@ -573,8 +573,13 @@ public class GuildTests
 			&& GuildFightTests.Ranks(awards.transform.Find("Content/scrollRoot/awardRoot/scroll")).Length == 4));
 		Assert.Equal(new[] { "1", "2", "3", "4~9" }, GuildFightTests.Ranks(awards.transform.Find("Content/scrollRoot/awardRoot/scroll")));
 		Assert.Equal(new[] { true, false, false }, new[] { "knockoutAward", "finalAward", "hurtRank" }.Select(t => awards.transform.Find("Content/tab/" + t + "/selectBg").gameObject.activeSelf)); // the knockout tab's mark lit alone
+		bool[] Tips() => new[] { "awardTip", "hurtTip" }.Select(t => awards.transform.Find("Content/tips/" + t).gameObject.activeSelf).ToArray();
+		Assert.Equal(new[] { true, false }, Tips()); // the awards' tip, not the damage tab's
 		UICamera.Click(awards.transform.Find("Content/tab/finalAward").gameObject);
 		Assert.True(TestGame.RunUntil(() => GuildFightTests.Ranks(awards.transform.Find("Content/scrollRoot/awardRoot/scroll")).Length == 3));
+		Assert.Equal(new[] { true, false }, Tips());
+		UICamera.Click(awards.transform.Find("Content/tab/hurtRank").gameObject);
+		Assert.Equal(new[] { false, true }, Tips());
 		TestGame.Stop();
 	}
 

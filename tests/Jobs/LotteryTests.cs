@@ -477,14 +477,18 @@ public class LotteryTests
 		Assert.Equal("Rival opened", ActivityTests.Text("mes1", null, Egg));
 		Assert.Equal("x100", ActivityTests.Text("Diamond", "Label", Egg));
 		Assert.False(TestGame.Find<FUIButton>(Egg, "open").gameObject.activeInHierarchy); // no egg to open before a turn
+		GameObject turning = BaseView.showViewDic[Egg].transform.Find("Content/ShowBao").gameObject; // the turning machine: only while it turns
+		Assert.False(turning.activeSelf);
 		TestGame.Click(Egg, "startBtn");
 		TestGame.Click("MessageBoxDiamondView", "sureBtn");
+		Assert.True(TestGame.RunUntil(() => turning.activeSelf));
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/active_port/active_happy_egg").Length == 1));
 		Assert.Contains("active_sid: 2106", ActivityTests.Sent("/sgame/active_port/active_happy_egg")[0]);
 		Assert.Equal(400, UserInfoModel.inst.RMB);
 		Assert.Equal(2, BagModel.inst.GetItemCountBySid("3879"));
 		Assert.True(TestGame.RunUntil(() => coins.GetComponent<UILabel>().text == "2"));
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUIButton>(Egg, "open").gameObject.activeInHierarchy)); // the egg turned out
+		Assert.False(turning.activeSelf);
 		TestGame.Click(Egg, "open");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[Egg].GetComponentsInChildren<CommonGetAwardView>(true).Length == 1, 600));
 		Assert.Equal(2, HappyGashaponModel.inst.awardTypes);

@@ -352,7 +352,26 @@ public class MiniGameTests
 	{
 		OpenFromCity("SpinParty", SP);
 		Assert.Equal(new[] { "You drew Diamonds x20 (+10 points)", "You drew Gold x1000 (+5 points)" }, LotteryTests.Log(SP, "ClickLog"));
+		// the title bar's coin tip stands hidden at rest; its points count, held, shows it
+		Transform title = BaseView.showViewDic[SP].GetComponentInChildren<CommonUserTittle>().transform;
+		Assert.False(title.Find("Tips/Content").gameObject.activeInHierarchy);
+		UICamera.Press(title.Find("Content/Power/labelCount(Clone)/Label").gameObject, true);
+		Assert.True(title.Find("Tips/Content").gameObject.activeInHierarchy);
+		Assert.Equal("Party Points", title.Find("Tips/Content/name").GetComponent<UILabel>().text);
+		UICamera.Press(title.Find("Content/Power/labelCount(Clone)/Label").gameObject, false);
+		Assert.False(title.Find("Tips/Content").gameObject.activeInHierarchy);
 		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_title_bars_coin_tip_stands_hidden_at_rest_on_the_mini_games()
+	{
+		foreach (var (button, view) in new[] { ("Eliminate", EL), ("LapaGame", LA), ("GoldFlip", GF), ("MagicMirror", MM), ("OceanColumns", OC), ("FishingBtn", FI), ("ArcheryBtn", AR), ("Klotski", KL), ("PuzzleButton", PZ) })
+		{
+			OpenFromCity(button, view);
+			Assert.False(PveTests.BarTip(BaseView.showViewDic[view]), view);
+			TestGame.Stop();
+		}
 	}
 
 	[Fact]

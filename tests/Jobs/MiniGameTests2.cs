@@ -85,11 +85,22 @@ public class MiniGameTests2
 		TestGame.Stop();
 	}
 
-	/// <summary>A press on the board's gift tile (tile 3 of get_saori_info, in the middle segment) shows its event's tip; the release hides it.</summary>
+	/// <summary>Her three tips rest hidden. A press on the board's gift tile (tile 3 of get_saori_info, in the middle segment) shows its
+	/// event's tip, the skill points' button its tip, a buff held (a Saint's Aid, get_actives) its tip; each release hides it.</summary>
 	[Fact]
 	public void Miss_Yarn_a_press_on_a_board_tile_shows_its_event_s_tip()
 	{
-		OpenFromCity("MissYarn", MY);
+		OpenFromCity("MissYarn", MY, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{3,{1,1765500000,0,0,0,0,[],", "{3,{1,1765500000,0,0,0,0,[{4,1}],")));
+		GameObject[] tips = { Under("TipsRoot", "desc", MY).gameObject, Under("TipsRoot", "pointDesc", MY).gameObject, Under("BuffRoot", "buffDesc", MY).gameObject };
+		Assert.DoesNotContain(tips, t => t.activeSelf);
+		foreach (GameObject held in new[] { Under("PointBtn", null, MY).gameObject, Object.FindObjectOfType<YarnBuff>().transform.Find("Buff").gameObject })
+		{
+			UICamera.Press(held, true);
+			Assert.Equal(new[] { false, held.name == "PointBtn", held.name == "Buff" }, tips.Select(t => t.activeSelf));
+			UICamera.Press(held, false);
+			Assert.DoesNotContain(tips, t => t.activeSelf);
+		}
+		Assert.Equal("Saint's Aid", Text("buffDesc", "name", MY));
 		YarnMapItem tile = Object.FindObjectsOfType<YarnMapItem>().Single(i => i.index == 3 && i.transform.parent.name == "2");
 		Input.mousePosition = Object.FindObjectOfType<YarnMapController>().transform.Find("Camera").GetComponent<Camera>().WorldToScreenPoint(tile.transform.position);
 		Engine.KeyDown = KeyCode.Mouse0;

@@ -444,6 +444,7 @@ public class PveTests
 		Transform[] gears = StarBoxGears(2);
 		Assert.Equal(new[] { "3", "9" }, gears.Select(g => g.Find("tip/val").GetComponent<UILabel>().text));
 		Assert.False(gears[1].Find("get").gameObject.activeSelf);
+		Assert.Equal(new[] { false, false, false, true }, gears.SelectMany(g => new[] { g.Find("getted"), g.Find("noGet") }).Select(t => t.gameObject.activeSelf)); // the reached tier neither mark, the other "not reached"
 		UICamera.Click(gears[0].Find("get").gameObject);
 		Assert.True(TestGame.RunUntil(() => gears[0].Find("getted").gameObject.activeSelf && !gears[0].Find("get").gameObject.activeSelf));
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/star_award") && q.Contains("chapter: \"1\"") && q.Contains("index: \"1\""));

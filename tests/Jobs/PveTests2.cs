@@ -332,6 +332,7 @@ public class PveTests2
 		Assert.Equal(new[] { "My best: 35s", "My best: none" }, BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Where(l => l.name == "Wo").Select(l => l.text).OrderBy(t => t));
 		Assert.Contains("Stars: 1", BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Select(l => l.text));
 		FetterRoadLevelView levels = BaseView.showViewDic["FetterRoadView"].GetComponentInChildren<FetterRoadLevelView>();
+		Assert.Equal(new[] { true, false, false, false }, new[] { levels.UI_All, levels.UI_Locked, levels.UI_NoLock, levels.UI_NoPass }.Select(t => t.value)); // opened on "All"
 		UICamera.Click(levels.UI_Locked.gameObject);
 		UICamera.Click(levels.UI_All.gameObject); // the filters: the one pressed last lit alone
 		Assert.Equal(new[] { true, false, false, false }, new[] { levels.UI_All, levels.UI_Locked, levels.UI_NoLock, levels.UI_NoPass }.Select(t => t.value));
@@ -344,6 +345,7 @@ public class PveTests2
 		Assert.Equal("My rank: 1", ranks.UI_TopL.text);
 		// The rank awards' server tab: this road's bands (FetterRoadRankAwardCfg type 1 of main level 1)
 		Assert.True(TestGame.RunUntil(() => ranks.UI_Close.OnClickCallback != null, 300));
+		Assert.Equal(new[] { true, false, false, false }, new[] { ranks.UI_0, ranks.UI_1, ranks.UI_2, ranks.UI_3 }.Select(t => t.value)); // opened on the first tab
 		UICamera.Click(ranks.UI_3.gameObject);
 		UICamera.Click(ranks.UI_2.gameObject);
 		Assert.True(TestGame.RunUntil(() => ranks.UI_Sv.GetComponentsInChildren<FUILabel>().Count(l => l.name == "Rank") == 4, 60));
@@ -354,6 +356,8 @@ public class PveTests2
 		UICamera.Click(BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().First(l => l.text == "The Ram Road").transform.parent.Find("Bg").gameObject);
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Any(l => l.name == "BossName" && l.text != ""), 120));
 		FetterRoadBossView boss = BaseView.showViewDic["FetterRoadView"].GetComponentInChildren<FetterRoadBossView>();
+		Assert.Equal(new[] { boss.UI_0, boss.UI_1, boss.UI_2 }, BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<UIToggle>().Where(t => t.transform.parent.name == "LeftBtn")); // the difficulties shown: the boss page's, not its template's
+		Assert.Equal(new[] { true, false, false }, new[] { boss.UI_0, boss.UI_1, boss.UI_2 }.Select(t => t.value)); // opened on the first difficulty
 		UICamera.Click(boss.UI_1.gameObject);
 		Assert.Equal("Ram knight", ActivityTests.Text("BossName", null, "FetterRoadView"));
 		Tap("FetterRoadView", "Main", "FightBtn");

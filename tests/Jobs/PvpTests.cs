@@ -217,10 +217,15 @@ public class PvpTests
 			{
 				Assert.True(TestGame.RunUntil(() => Label("ArenaUIView", "CenterRoot/StandPosRoot/StandPos2/InfoRoot/Name") == "Rival Two", 300));
 				Press("ArenaUIView", "CenterRoot/StandPosRoot/StandPos2/InfoRoot/StandPos2");
+				Transform arena = BaseView.showViewDic["ArenaUIView"].transform;
+				Assert.False(arena.Find("RoleTex/SayLeft").gameObject.activeSelf || arena.Find("RoleTex/SayRight").gameObject.activeSelf); // the loading's bubbles: only with a line
 				Press("ArenaUIView", "OppoentInfoView(Clone)/Content/BtnChallenge");
 				PveTests2.Pick("ArenaUIView", "103", "105");
 				EquipmentTests.Tap<ChooseRoleWigets>("ArenaUIView", "attack");
 				ActivityTests.Confirm(); // two of five places: fight anyway
+				Assert.True(TestGame.RunUntil(() => arena.Find("RoleTex/SayLeft").gameObject.activeSelf, 300)); // Arlen's line first
+				Assert.Equal("My blade is ready. Let us begin!", arena.Find("RoleTex/SayLeft/Say").GetComponent<FUILabel>().text);
+				Assert.False(arena.Find("RoleTex/SayRight").gameObject.activeSelf);
 				if (fight == 0) // the first skipped: the scene run to its end at once, its view closed with its Skip (no second press)
 				{
 					Press("BattleView", "Content/BottomHead/Skip");

@@ -96,6 +96,7 @@ public class SocialTests2
 		TestGame.Click("BuddySystemView", "attack");
 		ActivityTests.Confirm(); // two of five places: fight anyway
 		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectsOfType<BuddyBattleLoadingView>().Any(v => v.transform.Find("RoleTex/SayLeft/Say").GetComponent<FUILabel>().text == "My blade is ready. Let us begin!"), 300)); // the player's look, Arlen, says his line as the fight loads
+		Assert.False(UnityEngine.Object.FindObjectOfType<BuddyBattleLoadingView>().transform.Find("RoleTex/SayRight").gameObject.activeSelf); // the rival's bubble: only with his line, after Arlen's
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Contains("array: \"103,104\"", ActivityTests.Sent("/sgame/relations/fight").Single());
 		Assert.Equal(new[] { "103", "104" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
