@@ -545,6 +545,9 @@ static class Art
 		{ "UI/ArtifactView", new[] { "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect" } },
 		{ "UI/CoatOfArmsView", new[] { "Container/ShowMark/Bg/EffectOpenMark" } },
 		{ "UI/ChatView", new[] { "Content/VoiceTips" } },
+		{ "UI/SnowmanView", new[] { "Container/OverPnael" } }, { "UI/AnniversarySnowmanView", new[] { "Container/OverPnael" } }, // the snowman's and the cake's "event over" panel (shown at the event's end; a press on it closes the screen)
+		{ "UI/KikiPrankView", new[] { "Content/dialoge" } }, // Kiki's speech bubble: shown by its chatter every few seconds at rest, hidden again after 1.5 s
+		{ "UI/SaintiaCopyView", new[] { "CopyView/item", "DifficultyView", "DifficultyView/item", "DifficultyView/head" } }, // the dungeons' row template (its copies are shown), the difficulty list (a dungeon pressed; one of the two lists at a time) and its templates
 		{ "UI/BuddySystemView", new[] { "buddyListPanel/buddyBattle/Loading/RoleTex/SayLeft", "buddyListPanel/buddyBattle/Loading/RoleTex/SayRight",
 			"giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayLeft", "giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayRight" } }, // the friend fight's loading (a friend row's card's) speech bubbles
 		{ "UI/LevelView", new[] { "LevelDesc", "LevelDesc/Content/starEva/tip", "AwardItem/getted", "AwardItem/noGet" } },

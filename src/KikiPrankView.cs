@@ -294,9 +294,7 @@ public class KikiPrankView : BaseView
                 // line comes about 3 s after the last one hides.
                 if (DialogoRoot.gameObject.activeSelf) return;
                 else DialogoRoot.gameObject.SetActive(true);
-                // Random.Range with ints excludes the upper bound, so this picks keys "1" to
-                // Count-1.
-                int index = UnityEngine.Random.Range(1, dialoDictionary.Count);
+                int index = UnityEngine.Random.Range(1, dialoDictionary.Count + 1);
                 ConfigData tempData = null;
                 dialoDictionary.TryGetValue(index.ToString(), out tempData);
                 if (tempData != null)

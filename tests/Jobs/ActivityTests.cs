@@ -499,6 +499,7 @@ public class ActivityTests
 	{
 		const string V = "SuperCarnivalView";
 		OpenFromCity("SuperCarnival", V);
+		Assert.Equal("Finish the day's tasks for carnival points and rewards!", Text("Say", "Label", V)); // the hero's line: the event's SuperCarnivalConfig tips
 		Assert.Equal("Battles", Text("MainTaskPrefab(Clone)", "name", V));
 		Assert.Equal("5/3", Plain(Text("5001", "num", V)));
 		Assert.Equal(new[] { "CoinIcon/rmb 50" }, Squares("5001", V));

@@ -190,6 +190,7 @@ public class ActivityTests2
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[view])); // the title bar's coin tip, shown only while a coin is held
 		Assert.Equal("12", Text("devote", "Label", view));
 		Assert.True(Under("Snowman", "body", view).gameObject.activeSelf);
+		Assert.False(Under("OverPnael", null, view).gameObject.activeSelf); // the "event over" panel, shown once the event has ended
 		Press("Btn", "giveBtn", view);
 		Assert.Equal("Owned: 30", Text("dev(Clone)", "haveLab", view));
 		Press("dev(Clone)", "addBtn", view);
@@ -241,6 +242,9 @@ public class ActivityTests2
 		OpenFromCity("KikiPrankBtn", V, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "[{0,[10,20]}]", "[{0,[10,20,30]}]"))); // three plays to buy a day
 		Assert.Equal("My points: 120", Plain(Text("myPoints", null, V)));
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[V])); // the title bar's coin tip, shown only while a coin is held
+		Assert.False(Under("dialoge", null, V).gameObject.activeSelf); // Kiki's speech bubble: its chatter shows a line after 3 s at rest
+		var said = new System.Collections.Generic.HashSet<string>(); // each of her lines said in turn (KikiPrankSayConfig 1-2)
+		Assert.True(TestGame.RunUntil(() => { said.Add(Text("dialoge", "handleTips", V)); return said.IsSupersetOf(new[] { "Find the ball under the cups.", "Watch closely!" }); }, 6000));
 		long rmb = UserInfoModel.inst.RMB;
 		Press("grid", "100", V);
 		Assert.Contains("active_sid: 2021, score: 100", SentOnce("/sgame/active_port/get_kiki_score_award"));
@@ -439,6 +443,7 @@ public class ActivityTests2
 		const string V = "SaintiaCopyView";
 		OpenFromCity("SaintiaCopy", V);
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[V])); // the title bar's coin tip, shown only while a coin is held
+		Assert.False(Under("DifficultyView", null, V).gameObject.activeInHierarchy); // the difficulties show once a dungeon is pressed
 		Transform dungeon = Under("Grid", null, V).GetChild(0);
 		Assert.Equal("Summer Shore", dungeon.Find("name").GetComponent<UILabel>().text);
 		Assert.Equal("Tries left today: 2", dungeon.Find("Label").GetComponent<UILabel>().text);
