@@ -522,6 +522,10 @@ static class Art
 		{ "UI/LimitorceSummonView", new[] { "AwardOtherShow" } },
 		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp" } },
 		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel" } },
+		{ "UI/KlotskiView", new[] { "Content/preTips/mask" } }, // the sliding blocks' rules picture's mask (an event's first visit, until tapped)
+		{ "UI/SpinPartyView", new[] { "AwardTips" } }, // the spin party's prize tip (shown while a prize of its list is held)
+		{ "UI/PuzzleView", new[] { "widget/rulesPanel", "widget/rulesPanel/Content/ruleItem", "widget/GuideViewPanel" } }, // the puzzle's rules (its help button), their row template (its copies are shown) and its first-visit guide (a new player's)
+		{ "UI/GameStoreView", Array.ConvertAll(new[] { "M", "SM", "JJC", "GA", "JT", "Saint", "ZH" }, shop => "Content/StoreContents/" + shop + "Panel/msg") }, // the shopkeepers' speech bubbles (a keeper pressed, a goods sold out)
 		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech", "shakaEpiphany/RulesView" } },
 		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView" } },
 		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info" } },

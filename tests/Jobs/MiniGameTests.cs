@@ -164,6 +164,21 @@ public class MiniGameTests
 	}
 
 	[Fact]
+	public void Klotski_s_rules_picture_masks_the_screen_on_the_event_s_first_visit_only()
+	{
+		OpenFromCity("Klotski", KL);
+		Assert.True(TestGame.RunUntil(() => Under("preTips", "mask", KL).gameObject.activeSelf, 60));
+		Press("preTips", "mask", KL);
+		Assert.False(Under("preTips", "mask", KL).gameObject.activeSelf);
+		Press("CloesBtn", null, KL);
+		TestGame.Click("MainUIView", "Klotski");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(KL), 600));
+		TestGame.RunUntil(() => false, 60);
+		Assert.False(Under("preTips", "mask", KL).gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Klotski_pass_without_the_diamonds_asks_to_recharge_and_sends_nothing()
 	{
 		KlotskiMap(Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", " 500,  ", " 10,")));
@@ -212,6 +227,30 @@ public class MiniGameTests
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/active_puzzle").Length == 2, 120));
 		Assert.Contains("type: \"move\", active_sid: 2404, move_info: \"1,2\"", Sent("/sgame/active_port/active_puzzle").Last()); // the neighbour first, then the piece pressed
 		Assert.True(Says(PZ, "2/3", "JDLabel"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Puzzle_s_rules_show_from_its_help_button_and_its_guide_once_until_tapped_away()
+	{
+		OpenFromCity("PuzzleButton", PZ);
+		Transform rules = Under("rulesPanel", null, PZ), guide = Under("GuideViewPanel", null, PZ);
+		Assert.False(rules.gameObject.activeSelf);
+		Assert.True(guide.gameObject.activeSelf); // a new player's first visit
+		Assert.True(TestGame.RunUntil(() => guide.Find("widget/BGTexture").localScale == Vector3.one, 60));
+		Press("touch", null, PZ);
+		Assert.False(guide.gameObject.activeSelf);
+		Press("HelpButtonSprite", null, PZ);
+		Assert.True(rules.gameObject.activeSelf);
+		Assert.Equal("Swap two neighbouring pieces until the picture is whole.", Text("1", "rule", PZ)); // PuzzleHelpConfig 1
+		Assert.False(Under("ruleItem", null, PZ).gameObject.activeSelf); // its rows' template: no blank row among them
+		Press("rulesPanel", "Content/close", PZ);
+		Assert.False(rules.gameObject.activeSelf);
+		Press("BackButtonSprite", null, PZ);
+		TestGame.Click("MainUIView", "PuzzleButton"); // back again: the guide seen stays away
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(PZ), 600));
+		TestGame.RunUntil(() => false, 30);
+		Assert.False(Under("GuideViewPanel", null, PZ).gameObject.activeSelf);
 		TestGame.Stop();
 	}
 
@@ -332,6 +371,14 @@ public class MiniGameTests
 	{
 		OpenFromCity("SpinParty", SP);
 		Assert.Equal("Steps left: 3", Text("RemainStep", "Steps", SP));
+		// a prize of its list, held, shows its tip; let go, hides it (none at rest)
+		Transform tip = Under("AwardTips", null, SP);
+		Assert.False(tip.gameObject.activeSelf);
+		UICamera.Press(Under("AwardGrid", "0", SP).gameObject, true);
+		Assert.True(tip.gameObject.activeSelf);
+		Assert.Equal("+10 party points", Text("AwardTips", "root/Desc", SP));
+		UICamera.Press(Under("AwardGrid", "0", SP).gameObject, false);
+		Assert.False(tip.gameObject.activeSelf);
 		Press("BoardGrid", "1", SP);
 		Assert.Contains("active_sid: 2407, id: 1", Sent("/sgame/active_port/active_rotate_party_open_chech").Single());
 		Press("BoardGrid", "2", SP);

@@ -19,7 +19,10 @@ public class ShopTests
 		Assert.True(TestGame.RunUntil(() => Has(Store, "102") && Has(Store, "101")));
 		Assert.Equal("Garb Thread", Text("101", "name", Store));
 		Assert.Equal("Stamina Potion", Text("102", "name", Store));
+		Transform bubble = BaseView.showViewDic[Store].transform.Find("Content/StoreContents/MPanel/msg");
+		Assert.False(bubble.gameObject.activeSelf); // no speech bubble until the keeper speaks
 		PvpTests.Press(Store, "Content/StoreContents/MPanel/Icon/icon"); // the shopkeeper speaks a StoreConfig 1 line
+		Assert.True(bubble.gameObject.activeSelf);
 		Assert.Equal("Welcome! Take a look.", PvpTests.Label(Store, "Content/StoreContents/MPanel/msg/val"));
 		Press("101", "bg", Store);
 		TestGame.Click(Store, "BuyBtn");
