@@ -522,6 +522,7 @@ static class Art
 		{ "UI/LimitorceSummonView", new[] { "AwardOtherShow" } },
 		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp" } },
 		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel" } },
+		{ "UI/ActivityView/LotteryActivityViewNew", new[] { "exchangeRoot" } }, // the super draw's ticket exchange (its exchange button)
 		{ "UI/KlotskiView", new[] { "Content/preTips/mask" } }, // the sliding blocks' rules picture's mask (an event's first visit, until tapped)
 		{ "UI/SpinPartyView", new[] { "AwardTips" } }, // the spin party's prize tip (shown while a prize of its list is held)
 		{ "UI/PuzzleView", new[] { "widget/rulesPanel", "widget/rulesPanel/Content/ruleItem", "widget/GuideViewPanel" } }, // the puzzle's rules (its help button), their row template (its copies are shown) and its first-visit guide (a new player's)

@@ -293,7 +293,9 @@ public class LotteryTests
 		string replies = ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives", "{rmb,50}}],null,[],[{25,[{rmb,100}]}]}},{1,0,0,",
 			"{rmb,50}},{\"3\",{active_securities,10}}],null,[{1,[{active_securities,10},{times,5}],[{prop,15001,1}]}],[{25,[{rmb,100}]}]}},{1,0,30,"));
 		ActivityTests.OpenTab("2103", replies);
+		Assert.False(ActivityTests.Under("exchangeRoot").gameObject.activeInHierarchy); // the exchange shown by its button alone
 		ActivityTests.Press("tickets", "exchange");
+		Assert.True(ActivityTests.Under("exchangeRoot").gameObject.activeInHierarchy);
 		ActivityTests.Press("exchangeRoot", "ScrollView/grid/1/get");
 		// 30 tickets, 10 an exchange: the quantity popup opens; one more than the first.
 		Transform popup = ActivityTests.Popup();
