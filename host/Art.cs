@@ -484,12 +484,14 @@ static class Art
 	// (the event's end) and skip panel (a draw), the summon's point tier's claim, claimed and unreached marks (its
 	// points), an item icon's disable overlay (CommonItemView: a disabled item), the hero screen's right-hand mask (a
 	// slot's compose panel), the hall of fame's details (a player's details press) and their seven stars (his own lit, the mask puts them out),
-	// the legion hall's members tip, the trial blessing's tip, the legion boss's two legions' panels, the territory war map's
-	// buff tip and both wars' city buff tips, the hero skill tab's VIP tips and the affinity tab's stat and value tips, the
+	// the legion hall's members tip, the legion screen's declaration (its notice button), its creation banner (a legion made or
+	// joined, for 1 s) and its cloud mask (the cloud's passing), the trial blessing's tip, the legion boss's two legions' panels,
+	// the territory war map's buff tip and both wars' city buff tips, the hero skill tab's VIP tips and the affinity tab's stat and value tips, the
 	// chat's recording countdown (each shown while its button or badge is held), the Shaka worship's rules (its rules button,
 	// hidden by its close), the gashapon's egg to open, its egg's prize range and its three opening eggs (a turn, a held egg,
 	// the egg opened) and its turning machine (a turn), Miss Yarn's tile, skill point and buff tips (each shown while its tile,
-	// button or buff is held), the friend fight's and the arena's loading speech bubbles (each shown with its hero's line),
+	// button or buff is held), the friend fight's and the arena's loading speech bubbles (each shown with its hero's line), the
+	// arena's loading progress (a challenge's scene loading), the multi-arena's daily rank refresh tip (the minutes after 5:00),
 	// the chapter star box tier's claimed and unreached marks (its stars), the territory war award window's damage tip (its
 	// damage tab), the selected marks of the tabs (each lit by its tab shown) of the honour war rules, the territory war
 	// awards, the legion war's and territory war's ranks (GuildFightRankView, GDRankView), the territory war's award windows
@@ -527,7 +529,7 @@ static class Art
 		{ "UI/SpinPartyView", new[] { "AwardTips" } }, // the spin party's prize tip (shown while a prize of its list is held)
 		{ "UI/PuzzleView", new[] { "widget/rulesPanel", "widget/rulesPanel/Content/ruleItem", "widget/GuideViewPanel" } }, // the puzzle's rules (its help button), their row template (its copies are shown) and its first-visit guide (a new player's)
 		{ "UI/GameStoreView", Array.ConvertAll(new[] { "M", "SM", "JJC", "GA", "JT", "Saint", "ZH" }, shop => "Content/StoreContents/" + shop + "Panel/msg") }, // the shopkeepers' speech bubbles (a keeper pressed, a goods sold out)
-		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech", "shakaEpiphany/RulesView" } },
+		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech", "shakaEpiphany/RulesView", "Content/declaration", "Content/CreateSuccess", "Content/wuMask" } },
 		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView" } },
 		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info" } },
 		{ "UI/HappyGashaponView", new[] { "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin", "Content/ShowBao" } },
@@ -556,7 +558,8 @@ static class Art
 		{ "UI/BuddySystemView", new[] { "buddyListPanel/buddyBattle/Loading/RoleTex/SayLeft", "buddyListPanel/buddyBattle/Loading/RoleTex/SayRight",
 			"giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayLeft", "giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayRight" } }, // the friend fight's loading (a friend row's card's) speech bubbles
 		{ "UI/LevelView", new[] { "LevelDesc", "LevelDesc/Content/starEva/tip", "AwardItem/getted", "AwardItem/noGet" } },
-		{ "UI/ArenaUIView", new[] { "RoleTex/SayLeft", "RoleTex/SayRight" } },
+		{ "UI/ArenaUIView", new[] { "RoleTex/SayLeft", "RoleTex/SayRight", "LoadingContent/FProgress" } },
+		{ "UI/ArenaMoreView", new[] { "Content/Back/onRankRefresh" } },
 		{ "UI/MissYarnView", new[] { "Content/TipsRoot/desc", "Content/TipsRoot/pointDesc", "Content/BuffRoot/buffDesc" } },
 		{ "UI/FetterRoadView", new[] { "Level", "Level/BossView", "Level/RankAward" } }, // the road's level page and, in it, its boss page and rank awards: templates, the code shows their copies (each of its own toggles)
 		{ "UI/ClimbTowerView", new[] { "RoleTips" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask)

@@ -189,7 +189,12 @@ public class GuildTests
 	public void The_chief_rewrites_the_declaration_but_not_to_an_empty_one()
 	{
 		OpenGuild();
+		// The declaration, the creation banner and the cloud's mask stand hidden at open; the notice shows the declaration.
+		Transform content = BaseView.showViewDic["SociatySystemView"].transform.Find("Content");
+		Assert.Equal(new[] { false, false, false }, new[] { "declaration", "CreateSuccess", "wuMask" }.Select(c => content.Find(c).gameObject.activeSelf));
 		TestGame.Click("SociatySystemView", "notice");
+		Assert.True(content.Find("declaration").gameObject.activeSelf);
+		Assert.Equal("Hold the line", Label("SociatySystemView", "Content/declaration/Content/declaration").text);
 		TestGame.Click("SociatySystemView", "bg");
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<UIInput>("SociatySystemView", "content") != null));
 		TestGame.Click("SociatySystemView", "OK");

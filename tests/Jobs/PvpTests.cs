@@ -219,6 +219,7 @@ public class PvpTests
 				Press("ArenaUIView", "CenterRoot/StandPosRoot/StandPos2/InfoRoot/StandPos2");
 				Transform arena = BaseView.showViewDic["ArenaUIView"].transform;
 				Assert.False(arena.Find("RoleTex/SayLeft").gameObject.activeSelf || arena.Find("RoleTex/SayRight").gameObject.activeSelf); // the loading's bubbles: only with a line
+				if (fight == 0) Assert.False(arena.Find("LoadingContent/FProgress").gameObject.activeSelf); // the loading's progress: only as the scene loads
 				Press("ArenaUIView", "OppoentInfoView(Clone)/Content/BtnChallenge");
 				PveTests2.Pick("ArenaUIView", "103", "105");
 				EquipmentTests.Tap<ChooseRoleWigets>("ArenaUIView", "attack");
@@ -226,6 +227,7 @@ public class PvpTests
 				Assert.True(TestGame.RunUntil(() => arena.Find("RoleTex/SayLeft").gameObject.activeSelf, 300)); // Arlen's line first
 				Assert.Equal("My blade is ready. Let us begin!", arena.Find("RoleTex/SayLeft/Say").GetComponent<FUILabel>().text);
 				Assert.False(arena.Find("RoleTex/SayRight").gameObject.activeSelf);
+				Assert.True(TestGame.RunUntil(() => arena.Find("LoadingContent/FProgress").gameObject.activeSelf, 60));
 				if (fight == 0) // the first skipped: the scene run to its end at once, its view closed with its Skip (no second press)
 				{
 					Press("BattleView", "Content/BottomHead/Skip");
@@ -309,6 +311,7 @@ public class PvpTests
 	public void Multi_arena_joins_with_the_one_key_lineup_after_the_empty_one_is_refused()
 	{
 		JoinMultiArena();
+		Assert.False(At<Transform>("ArenaMoreView", "Content/Back/onRankRefresh").gameObject.activeSelf); // the rank refresh's tip: only from 5:00
 		Press("ArenaMoreView", "Content/Back/Bottoms/Tabs/BtnRank"); // today's points ranking
 		Assert.True(TestGame.RunUntil(() => Label("ArenaMoreView", "currentGrid/1/Name") == "Rival Ana", 120));
 		Assert.Equal("Points: ", Label("ArenaMoreView", "currentGrid/1/points")); // a rival's row: not "My points"
@@ -654,6 +657,9 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<ThreeWroldTipsAwardView>()?.GetComponentsInChildren<UILabel>()
 			.Any(l => l.text == "The weekly ranking by points gives its rewards by mail when the week ends.") == true, 120));
 		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectsOfType<TwWeek>().Length == 3));
+		Press("ThreeWorldView", "Content/Table/RankBtn"); // the ranking: my place, the list's second row
+		Assert.True(TestGame.RunUntil(() => Label<TwRankView>("Content/Scroll/2/name") == "Tester", 120));
+		Assert.Equal("[a2642e]2[-]", Label<TwRankView>("Content/Rank/Val"));
 		Press("ThreeWorldView", "Content/Table/StoreBtn"); // its shop: tips_countdown_title4, as its get-way names it
 		Shop("Three Realms Store", "Realm Crystal", "threeWorld");
 		Done();
@@ -884,6 +890,9 @@ public class PvpTests
 		Press("GalaxyRTPVPView", "Content/Manifesto");
 		Assert.True(TestGame.RunUntil(() => Label<GalaxyRTPVPManifestoView>("Content/hint") == "Hold the button to record a battle cry.", 120));
 		PressIn<GalaxyRTPVPManifestoView>("Content/closeBtn");
+		Press("GalaxyRTPVPView", "Content/Rank"); // the ranking: my place, the list's second row
+		Assert.True(TestGame.RunUntil(() => Label<GalaxyRTPVPRankView>("Content/Rank/Val") is string val && val != "", 120));
+		Assert.Equal("[a2642e]2[-]", Label<GalaxyRTPVPRankView>("Content/Rank/Val"));
 		Press("GalaxyRTPVPView", "Content/GardeHelp"); // the grades' help: GalaxyRTPVPHelpConfig's weekly rules and rank awards, then the season's
 		Assert.True(TestGame.Reads("You have 5 fights a day; a win gains points, a loss or a fight given up loses them."));
 		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectsOfType<PTPVPWeek>().Length == 3));
