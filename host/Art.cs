@@ -503,7 +503,8 @@ static class Art
 	// awakening) and its two effects (each its own result's), the emblem's unlock effect (an unlock, for 4 s), the login
 	// screen's server picker (its server button) and its tab and two row templates (their copies are shown), the share
 	// screen's panels, one for each kind of share (its share's shown), the battle result's win, fail and replay log panels of
-	// the other kinds of fight (each shown by its own kind's result).
+	// the other kinds of fight (each shown by its own kind's result), and its win's diamonds and legion coins rows and cloth trial
+	// panel (the fighter exam's diamonds, a legion fight's coins, the cloth trial's own result).
 	static readonly Dictionary<string, string[]> inactive = new Dictionary<string, string[]>
 	{
 		{ "UI/LoginView", new[] { "Content/ChooseServer", "Content/ChooseServer/SeverTemp", "Content/ChooseServer/ContentTemp", "Content/ChooseServer/nearContentTemp" } },
@@ -557,17 +558,18 @@ static class Art
 		{ "UI/SaintiaCopyView", new[] { "CopyView/item", "DifficultyView", "DifficultyView/item", "DifficultyView/head" } }, // the dungeons' row template (its copies are shown), the difficulty list (a dungeon pressed; one of the two lists at a time) and its templates
 		{ "UI/BuddySystemView", new[] { "buddyListPanel/buddyBattle/Loading/RoleTex/SayLeft", "buddyListPanel/buddyBattle/Loading/RoleTex/SayRight",
 			"giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayLeft", "giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayRight" } }, // the friend fight's loading (a friend row's card's) speech bubbles
-		{ "UI/LevelView", new[] { "LevelDesc", "LevelDesc/Content/starEva/tip", "AwardItem/getted", "AwardItem/noGet" } },
+		{ "UI/LevelView", new[] { "LevelDesc", "LevelDesc/Content/starEva/tip", "AwardItem/getted", "AwardItem/noGet", "Content/tempLevel", "Content/tempStar" } }, // and the stage picker's point and star templates (their copies are shown)
 		{ "UI/ArenaUIView", new[] { "RoleTex/SayLeft", "RoleTex/SayRight", "LoadingContent/FProgress" } },
 		{ "UI/ArenaMoreView", new[] { "Content/Back/onRankRefresh" } },
 		{ "UI/MissYarnView", new[] { "Content/TipsRoot/desc", "Content/TipsRoot/pointDesc", "Content/BuffRoot/buffDesc" } },
 		{ "UI/FetterRoadView", new[] { "Level", "Level/BossView", "Level/RankAward" } }, // the road's level page and, in it, its boss page and rank awards: templates, the code shows their copies (each of its own toggles)
-		{ "UI/ClimbTowerView", new[] { "RoleTips" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask)
+		{ "UI/GuardAthenaView", new[] { "Content/athenaBoxAnimRoot/box" } }, // the box that flies to the box button after a sweep (for its 1 s)
+		{ "UI/ClimbTowerView", new[] { "RoleTips", "Content/FloorPassedEffect" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask); the floor's passed effect (shown once its last round is won)
 		{ "UI/MagicMirrorView", new[] { "Content/prefabRoot" } }, // the board's templates: no ray meets the tile's at the board's centre
 		{ "UI/KlotskiView/KlotskiFightView", new[] { "Content/itemRoot/itemH", "Content/itemRoot/itemV" } }, // the blocks' templates: no ray meets theirs at the board's centre
 		{ "UI/GameOverView", new[] { "winView/win/SumHurt", "winView/win/GuildFight", "winView/win/MissYarn", "winView/win/QualificationUp",
 			"winView/win/TeamServerWarPanel", "winView/win/FetterRoadPanel", "winView/win/arenaMore/arenaMoreInfo", "winView/win/arenaMore/ArenaMorePoint",
-			"winView/win/arenaMore/award", "failView/fail/arenaMore", "failView/fail/Artifact", "failView/fail/GalaxyRTPVP", "failView/fail/GuildFight",
+			"winView/win/arenaMore/award", "winView/win/InfoPanel/infos/Table/rmb", "winView/win/InfoPanel/infos/Table/armyMoney", "winView/win/InfoPanel/ClothTril", "failView/fail/arenaMore", "failView/fail/Artifact", "failView/fail/GalaxyRTPVP", "failView/fail/GuildFight",
 			"failView/fail/TeamServerWarPanel", "failView/fail/FetterRoadPanel", "failView/fail/MissYarn", "logView/LogPanel/Galaxy", "logView/LogPanel/ChiefsCome",
 			"logView/LogPanel/TeamServerWar", "logView/LogPanel/ArenaPoint" } },
 	};

@@ -473,7 +473,7 @@ public class ActivityTests2
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GameOverView"].GetComponentsInChildren<CommonItem>().Length == 1));
 		var award = (CommonResourceInfo)BaseView.showViewDic["GameOverView"].GetComponentInChildren<CommonItem>().baseData;
 		Assert.Equal((Def.GoodsResType.rmb, rmb), (award.Re_Type, award.Re_Num));
-		Assert.Equal(gold, Text("infos", "Table/gold/val", "GameOverView"));
+		Assert.Equal(gold, BattleTests.ShownExp("gold"));
 		Assert.Equal((stamina, rmbHeld), (UserInfoModel.inst.PvePoint, UserInfoModel.inst.RMB));
 	}
 

@@ -165,6 +165,10 @@ public class BattleTests
 		TestGame.Click("GameOverView", "Jump");
 		Assert.Equal("+30", ShownExp()); // the shipped result's {role_exp,30}
 		Assert.Equal(before + 30, UserInfoModel.inst.Exp);
+		// A stage's win lists no diamonds nor legion coins row (blank: the fighter exam's and a legion fight's) nor the cloth trial's panel.
+		Transform win = BaseView.showViewDic["GameOverView"].GetComponentsInChildren<GameWinView>(true).Single().transform.Find("win/InfoPanel");
+		Assert.Equal(new[] { "lv", "exp", "gold", "nebula" }, win.Find("infos/Table").Cast<Transform>().Where(r => r.gameObject.activeSelf).Select(r => r.name));
+		Assert.False(win.Find("ClothTril").gameObject.activeSelf);
 		// The swipe's blow won the fight, and Arlen's story (GameStoryConfig 9001) started after it, over the result. The replay
 		// pressed at once ends it with the result screen: it is saved as seen once, and the replay plays to its own result with
 		// nothing thrown and the story not shown again. Its Next: the stage screen shows no story view, and stage 1-2's own story plays.

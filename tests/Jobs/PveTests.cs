@@ -222,6 +222,7 @@ public class PveTests
 		Camera camera = view.mChaperInst.mChapterCamera;
 		Transform node = view.mChaperInst.mRecordChaper.levelTrans.Single(t => t.name == "1002");
 		Assert.False(BarTip(view)); // the title bar's coin tip, shown only while a coin is held: not on the map, nor on a stage's description
+		Assert.False(view.transform.Find("Content/tempLevel").gameObject.activeSelf || view.transform.Find("Content/tempStar").gameObject.activeSelf); // the picker's templates: its copies list the stages
 		PveClickTests.TapAt(camera, node);
 		Assert.True(TestGame.RunUntil(() => view.mLevelDescriptionView?.transform.Find("Content/title").GetComponent<UILabel>().text == "Stage 1-2", 60));
 		Assert.False(BarTip(view.mLevelDescriptionView));

@@ -31,6 +31,7 @@ public class PveTests2
 		Assert.Equal("4", EquipmentTests.Label("ClimbTowerView", "Content/Bottom/Fight/Num"));
 		Assert.Equal("Round 1", EquipmentTests.Label("ClimbTowerView", "Content/RoundInfo/Number"));
 		Assert.Equal("800", EquipmentTests.Label("ClimbTowerView", "Content/RoundInfo/FightValue"));
+		Assert.False(BaseView.showViewDic["ClimbTowerView"].transform.Find("Content/FloorPassedEffect").gameObject.activeSelf); // the floor under way: not passed
 		TestGame.Click("ClimbTowerView", "Fight");
 		Pick("ClimbTowerView", "102", "104");
 		EquipmentTests.PressAt("ClimbTowerView", "ChooseRole(Clone)/Content/attack");

@@ -22,6 +22,7 @@ public class PveTests3
 		Assert.Equal("2", EquipmentTests.Label("GuardAthenaView", Athena + "enemyInfo/Bount"));
 		Assert.Equal("12345", EquipmentTests.Label("GuardAthenaView", Athena + "enemyInfo/fight/val"));
 		Assert.Equal("Resets left: 2", EquipmentTests.Label("GuardAthenaView", Athena + "guardAgain/count"));
+		Assert.False(BaseView.showViewDic["GuardAthenaView"].transform.Find("Content/athenaBoxAnimRoot/box").gameObject.activeInHierarchy); // no sweep: no box flying
 		TestGame.Click("GuardAthenaView", "guardAgain");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView") && EquipmentTests.Label("MessageBoxView", "Content/Content") == "Start the defence again from round 1?", 120));
 		ActivityTests.Confirm();
