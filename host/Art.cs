@@ -504,7 +504,9 @@ static class Art
 	// screen's server picker (its server button) and its tab and two row templates (their copies are shown), the share
 	// screen's panels, one for each kind of share (its share's shown), the battle result's win, fail and replay log panels of
 	// the other kinds of fight (each shown by its own kind's result), and its win's diamonds and legion coins rows and cloth trial
-	// panel (the fighter exam's diamonds, a legion fight's coins, the cloth trial's own result).
+	// panel (the fighter exam's diamonds, a legion fight's coins, the cloth trial's own result), the achievement kind tabs' lit looks
+	// (its kind's lit), the title tip's bonus row template and the marquee's line template (their copies shown), the net tips'
+	// reconnect box (a lost connection).
 	static readonly Dictionary<string, string[]> inactive = new Dictionary<string, string[]>
 	{
 		{ "UI/LoginView", new[] { "Content/ChooseServer", "Content/ChooseServer/SeverTemp", "Content/ChooseServer/ContentTemp", "Content/ChooseServer/nearContentTemp" } },
@@ -556,6 +558,10 @@ static class Art
 		{ "UI/SnowmanView", new[] { "Container/OverPnael" } }, { "UI/AnniversarySnowmanView", new[] { "Container/OverPnael" } }, // the snowman's and the cake's "event over" panel (shown at the event's end; a press on it closes the screen)
 		{ "UI/KikiPrankView", new[] { "Content/dialoge" } }, // Kiki's speech bubble: shown by its chatter every few seconds at rest, hidden again after 1.5 s
 		{ "UI/SaintiaCopyView", new[] { "CopyView/item", "DifficultyView", "DifficultyView/item", "DifficultyView/head" } }, // the dungeons' row template (its copies are shown), the difficulty list (a dungeon pressed; one of the two lists at a time) and its templates
+		{ "UI/AchievementView", new[] { "Content/leftBg/adventureBtn/selectBg", "Content/leftBg/developedBtn/selectBg", "Content/leftBg/achieveBtn/selectBg" } }, // the kind tabs' lit looks: the code lights its kind's
+		{ "UI/TipsView/TitleTipsView", new[] { "Content/item" } }, // a title's bonus row template: the code shows its copies
+		{ "UI/GameNetTipsView", new[] { "MessageBox" } }, // the reconnect box: shown when the connection is lost, hidden by its button
+		{ "UI/RollingTipsView", new[] { "Qpanel/Content/RollingTipsLabel" } }, // the marquee line's template: the code rolls its copies
 		{ "UI/BuddySystemView", new[] { "buddyListPanel/buddyBattle/Loading/RoleTex/SayLeft", "buddyListPanel/buddyBattle/Loading/RoleTex/SayRight",
 			"giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayLeft", "giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayRight" } }, // the friend fight's loading (a friend row's card's) speech bubbles
 		{ "UI/LevelView", new[] { "LevelDesc", "LevelDesc/Content/starEva/tip", "AwardItem/getted", "AwardItem/noGet", "Content/tempLevel", "Content/tempStar" } }, // and the stage picker's point and star templates (their copies are shown)

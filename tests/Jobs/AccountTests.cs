@@ -177,6 +177,7 @@ public class AccountTests
 	public void A_lost_server_shows_the_reconnect_box_and_the_server_back_logs_the_player_in_again()
 	{
 		MainCity();
+		Assert.False(TestGame.Find<FUILabel>("GameNetTipsView", "Text").gameObject.activeInHierarchy); // no box while the server answers
 		var server = TestGame.Server;
 		server.Stop();
 		Assert.Equal("Reconnect", NetBox().text);

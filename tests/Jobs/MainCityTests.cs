@@ -114,6 +114,7 @@ public class MainCityTests
 	{
 		Enter();
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RollingTipsView") && Marquee().StartsWith("Tip: ")));
+		Assert.False(BaseView.showViewDic["RollingTipsView"].transform.Find("Qpanel/Content/RollingTipsLabel").gameObject.activeSelf); // the line's template: only its rolling copy shown
 		TestGame.Server.Push("broadcast", "[{1,1765600000,\"Server restarts in 10 minutes.\"}]");
 		// The GM line comes before the teaching tips once the current one has rolled by.
 		Assert.True(TestGame.RunUntil(() => Marquee() == "Server restarts in 10 minutes.", 30 * 30));

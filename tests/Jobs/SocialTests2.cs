@@ -18,6 +18,8 @@ public class SocialTests2
 
 	static string Text(Transform row, string path) => row.Find(path).GetComponent<UILabel>().text;
 
+	static bool[] SelectedKinds() => new[] { "adventureBtn", "developedBtn", "achieveBtn" }.Select(b => BaseView.showViewDic["AchievementView"].transform.Find("Content/leftBg/" + b + "/selectBg").gameObject.activeSelf).ToArray();
+
 	[Fact]
 	public void Achievements_list_the_stage_rows_claimable_first_and_one_is_claimed()
 	{
@@ -26,6 +28,13 @@ public class SocialTests2
 		Assert.Equal(new[] { "Stage Hunter I", "Stage Hunter II", "First Steps" }, rows.Select(r => Text(r, "name")));
 		Assert.Equal(new[] { "3/3", "3/20", "Claimed" }, rows.Select(r => ActivityTests.Plain(Text(r, "progress"))));
 		Assert.Equal("Not done", Text(rows[1], "getBtn/label"));
+		// Holding the first row's title shows its tip: the title and its one bonus, no blank row template beside it.
+		UICamera.Press(rows[0].Find("titleBg").gameObject, true);
+		Transform tip = Object.FindObjectOfType<TitleTipsView>().transform.Find("Content");
+		Assert.Equal("Stage Hunter", Text(tip, "title"));
+		Assert.Equal(new[] { "[EFDF9E]HP[-]   [4ADD06]+200[-]" }, tip.Find("grid").Cast<Transform>().Select(t => t.GetComponent<UILabel>().text));
+		Assert.False(tip.Find("item").gameObject.activeSelf);
+		UICamera.Press(rows[0].Find("titleBg").gameObject, false);
 		UICamera.Click(rows[0].Find("getBtn").gameObject);
 		Assert.True(TestGame.RunUntil(() => AchievementModel.inst.HadCompleteAchieveDic.ContainsKey("1001")));
 		Assert.Equal("/sgame/achievement/complete_achievement {sid: 1001}", ActivityTests.Sent("/sgame/achievement/complete_achievement").Single());
@@ -54,8 +63,10 @@ public class SocialTests2
 	public void The_growth_achievements_count_the_player_s_level()
 	{
 		OpenAchievements();
+		Assert.Equal(new[] { true, false, false }, SelectedKinds()); // the adventure kind's tab alone lit
 		EquipmentTests.PressAt("AchievementView", "Content/leftBg/developedBtn");
 		Assert.True(TestGame.RunUntil(() => Rows().Length == 2 && Text(Rows()[0], "name") == "Rising Star"));
+		Assert.Equal(new[] { false, true, false }, SelectedKinds());
 		Assert.Equal(new[] { "45/10", "45/60" }, Rows().Select(r => ActivityTests.Plain(Text(r, "progress"))));
 		Assert.Equal("Claim", Text(Rows()[0], "getBtn/label"));
 		Assert.True(BaseView.showViewDic["AchievementView"].transform.Find("Content/leftBg/developedBtn/redPoint").gameObject.activeSelf);
