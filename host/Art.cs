@@ -515,7 +515,8 @@ static class Art
 		{ "UI/Common/Item", new[] { "disable" } },
 		{ "UI/BagItemView", new[] { "AddExp", "Detail", "AddExp/BagRoleUserItem/Mask", "AddExp/BagRoleUserItem/HeroItemCommon/Mask", // the EXP potion's panel and an item's Details: the code shows a copy of each, not the prefab's own (nor its hit boxes); the title bar's coin tip;
 			"AddExp/BagRoleUserItem/CircleBar/Mask" } }, // the masks of a hero row and of its icon and level widgets (a view's, which none shows: the table would lay the rows out by their 1800 by 1700 pixels)
-		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel" } },
+		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel", // the garb tab's templates (their copies are shown): a part's make mark, red dot, 'Made' and level (ClothEquip), the star-up effect (ClothInfoView)
+			"ClothView/Content/MakeYOrN", "ClothView/Content/RedPoint", "ClothView/Content/HasMake", "ClothView/Content/PieceLv", "ClothView/Content/shengji" } },
 		{ "UI/HOFView", Array.ConvertAll(new[] { "", "/power/stars/0", "/power/stars/1", "/power/stars/2", "/power/stars/3", "/power/stars/4", "/power/stars/5", "/power/stars/6" }, c => "Content/RoleDetails" + c) },
 		{ "UI/HeroRoleWidgets/HeroLikingView", new[] { "Content/Top/Tips", "Content/PropTips", "Content/ValueDescTips" } },
 		{ "UI/SummitPVPNetView", new[] { "MatchedFightRoleView/PrepareRoles/Item", "MatchedFightRoleView/FightRoleItem" } }, // the pick page's templates: the code shows their copies

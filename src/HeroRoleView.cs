@@ -414,6 +414,10 @@ public class HeroRoleView: BaseView
   {
     GlobalEvent.dispatch(eEventName.TextTipsClose);
     CheckRedPoint();
+    bool skillOpen = FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.SkillPage,mBtnSkill.gameObject);
+    bool clothOpen = FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.ClothPage,mBtnCloth.gameObject);
+    bool universeOpen = FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.MicrocosmoPage,mBtnUniverse.gameObject);
+    bool likingOpen = FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.Liking,mBtnLiking.gameObject);
     // Every tab is reset to the unselected look first; then only the current tab, if it is
     // unlocked, gets the selected look.
     foreach (FUIButton btn in mTabs.GetComponentsInChildren<FUIButton>())
@@ -431,10 +435,6 @@ public class HeroRoleView: BaseView
       lable.applyGradient = false;
       lable.effectColor = new Color(15 / 255F, 61 / 255F, 71 / 255F, 1f);
     }
-    bool skillOpen = FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.SkillPage,mBtnSkill.gameObject);
-    bool clothOpen = FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.ClothPage,mBtnCloth.gameObject);
-    bool universeOpen = FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.MicrocosmoPage,mBtnUniverse.gameObject);
-    bool likingOpen = FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.Liking,mBtnLiking.gameObject);
     switch (mHeroRoleModel.MHeroRoleIndex)
     {
       case HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_JINJIE_0:

@@ -534,7 +534,11 @@ public class EquipmentTests
 	[Fact]
 	public void A_hero_below_its_garb_level_sees_the_garb_locked()
 	{
-		Assert.Empty(OpenCloth().GetComponentsInChildren<ClothZhiZuoView>(true));
+		ClothView cloth = OpenCloth();
+		Assert.Empty(cloth.GetComponentsInChildren<ClothZhiZuoView>(true));
+		Assert.True(TestGame.RunUntil(() => cloth.mStoleHasMake.text == "Made", 60)); // the garb screen's Start names its parts' made mark
+		Assert.DoesNotContain(cloth.GetComponentsInChildren<UILabel>(), l => l.text == "Made"); // and nothing of the unmade garb reads made
+		Assert.False(cloth.mShengji.activeInHierarchy); // nor its star-up effect plays (a star raise shows a copy)
 		TestGame.Stop();
 	}
 

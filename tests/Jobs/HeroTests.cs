@@ -440,6 +440,10 @@ public class HeroTests
 		return rows;
 	}
 
+	/// <summary>The hero screen's tabs whose selected mark is shown.</summary>
+	static string[] TabsLit() => BaseView.showViewDic["HeroRoleView"].transform.Find("Content/Back/RoleInfoBottom/Tabs").Cast<Transform>()
+		.Where(t => t.Find("Sprite").gameObject.activeSelf).Select(t => t.name).ToArray();
+
 	/// <summary>Stage 0's six pieces (RoleStageConfig x00: 3001-3006), for the bag.</summary>
 	internal const string StagePieces = "{\"3001\",1},{\"3002\",1},{\"3003\",1},{\"3004\",1},{\"3005\",1},{\"3006\",1}";
 
@@ -478,6 +482,7 @@ public class HeroTests
 	{
 		// The shipped Arlen (exp 1000: level 5) holds his three skills at level 1; his awakening skill, opened at stage 2, is listed locked.
 		var rows = OpenSkills(hero: null);
+		Assert.Equal(new[] { "BtnSkill" }, TabsLit()); // the shown tab alone is marked
 		// The VIP tips of skill points show only while their help button is held (the level 0 row of VipConfig).
 		Transform vip = Widget<HeroSkillView>().transform.Find("GoldContent/VipTips");
 		Assert.False(vip.gameObject.activeInHierarchy);
@@ -504,6 +509,7 @@ public class HeroTests
 		// Another tab and back: the awakening row reads its own level's text still, not Strike's.
 		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the level-up's refresh
 		TestGame.Click("HeroRoleView", "BtnAdvanced");
+		Assert.True(TestGame.RunUntil(() => TabsLit().SequenceEqual(new[] { "BtnAdvanced" }), 60));
 		awakened = SkillTab("1010").Single(r => r.name == "101003");
 		Assert.Equal("[666666]Unlocks at [2B7E0E]Green[-].[-]", Label(awakened, "LockInfo"));
 		UICamera.Click(awakened.gameObject);
