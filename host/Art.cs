@@ -533,7 +533,8 @@ static class Art
 		{ "UI/SpinPartyView", new[] { "AwardTips" } }, // the spin party's prize tip (shown while a prize of its list is held)
 		{ "UI/PuzzleView", new[] { "widget/rulesPanel", "widget/rulesPanel/Content/ruleItem", "widget/GuideViewPanel" } }, // the puzzle's rules (its help button), their row template (its copies are shown) and its first-visit guide (a new player's)
 		{ "UI/GameStoreView", Array.ConvertAll(new[] { "M", "SM", "JJC", "GA", "JT", "Saint", "ZH" }, shop => "Content/StoreContents/" + shop + "Panel/msg") }, // the shopkeepers' speech bubbles (a keeper pressed, a goods sold out)
-		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech", "shakaEpiphany/RulesView", "Content/declaration", "Content/CreateSuccess", "Content/wuMask" } },
+		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech", "shakaEpiphany/RulesView", "Content/declaration", "Content/CreateSuccess", "Content/wuMask",
+			"Hall", "Hall/RecruitInfo" } }, // the hall's template and, in it, its recruitment panel's: the code shows their copies
 		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView" } },
 		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info" } },
 		{ "UI/HappyGashaponView", new[] { "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin", "Content/ShowBao" } },
@@ -571,7 +572,9 @@ static class Art
 		{ "UI/MissYarnView", new[] { "Content/TipsRoot/desc", "Content/TipsRoot/pointDesc", "Content/BuffRoot/buffDesc" } },
 		{ "UI/FetterRoadView", new[] { "Level", "Level/BossView", "Level/RankAward" } }, // the road's level page and, in it, its boss page and rank awards: templates, the code shows their copies (each of its own toggles)
 		{ "UI/GuardAthenaView", new[] { "Content/athenaBoxAnimRoot/box" } }, // the box that flies to the box button after a sweep (for its 1 s)
-		{ "UI/ClimbTowerView", new[] { "RoleTips", "Content/FloorPassedEffect" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask); the floor's passed effect (shown once its last round is won)
+		{ "UI/ClimbTowerView", new[] { "RoleTips", "Content/FloorPassedEffect", "Content/Bottom/Progress/PointTemplate" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask); the floor's passed effect (shown once its last round is won); the round points' template (its copies are shown)
+		{ "UI/FighterExamView", new[] { "Content/progress/point" } }, // the levels' point template on the progress bar (its copies are shown)
+		{ "UI/HonourWarView/HonourWarEnroll", new[] { "Server/labPre" } }, // the sign-up's server row template (its copies list the servers)
 		{ "UI/MagicMirrorView", new[] { "Content/prefabRoot" } }, // the board's templates: no ray meets the tile's at the board's centre
 		{ "UI/KlotskiView/KlotskiFightView", new[] { "Content/itemRoot/itemH", "Content/itemRoot/itemV" } }, // the blocks' templates: no ray meets theirs at the board's centre
 		{ "UI/GameOverView", new[] { "winView/win/SumHurt", "winView/win/GuildFight", "winView/win/MissYarn", "winView/win/QualificationUp",

@@ -114,6 +114,7 @@ public class GuildTests
 		TestGame.Click("SociatySystemView", "Hall");
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<Transform>("SociatySystemView", "10002") != null));
 		Hall hall = BaseView.showViewDic["SociatySystemView"].GetComponentInChildren<Hall>();
+		Assert.Equal((false, false), (BaseView.showViewDic["SociatySystemView"].transform.Find("Hall").gameObject.activeSelf, hall.transform.Find("RecruitInfo").gameObject.activeSelf)); // the hall's and its recruitment panel's templates: the code shows their copies
 		const string info = "Content/content/sociatyInfo/";
 		Assert.Equal("2/25", Label(hall, info + "sociatyMemberCount/count").text);
 		Assert.Equal("1500/3000", Label(hall, info + "sociatyLevel/progress/count").text);

@@ -32,6 +32,7 @@ public class PveTests2
 		Assert.Equal("Round 1", EquipmentTests.Label("ClimbTowerView", "Content/RoundInfo/Number"));
 		Assert.Equal("800", EquipmentTests.Label("ClimbTowerView", "Content/RoundInfo/FightValue"));
 		Assert.False(BaseView.showViewDic["ClimbTowerView"].transform.Find("Content/FloorPassedEffect").gameObject.activeSelf); // the floor under way: not passed
+		Assert.False(BaseView.showViewDic["ClimbTowerView"].transform.Find("Content/Bottom/Progress/PointTemplate").gameObject.activeSelf); // the round points' template: its copies mark the rounds
 		TestGame.Click("ClimbTowerView", "Fight");
 		Pick("ClimbTowerView", "102", "104");
 		EquipmentTests.PressAt("ClimbTowerView", "ChooseRole(Clone)/Content/attack");
@@ -525,6 +526,7 @@ public class PveTests2
 		Assert.Equal("Losses allowed today: 3 (lost 0/3)", EquipmentTests.Label("FighterExamView", "Content/condition/Label"));
 		Assert.Equal("Sweep 2 levels", EquipmentTests.Label("FighterExamView", "Content/sweepBtn/Label"));
 		Assert.Equal(4, BaseView.showViewDic["FighterExamView"].transform.Find("Content/progress/pointRoot").childCount); // the 4 levels of today's map
+		Assert.False(BaseView.showViewDic["FighterExamView"].transform.Find("Content/progress/point").gameObject.activeSelf); // their template: its copies mark the levels
 		EquipmentTests.PressAt("FighterExamView", "Content/sweepBtn");
 		Assert.True(ActivityTests.Tip("Pass more levels first to sweep them."));
 		Assert.Empty(ActivityTests.Sent("/sgame/fighter_trial_port/sweep"));

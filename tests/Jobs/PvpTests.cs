@@ -528,6 +528,7 @@ public class PvpTests
 		Panel("HonourWar");
 		Assert.True(TestGame.RunUntil(() => Label("HonourWarView", "HonourWarEnroll(Clone)/btn_enroll/lab") == "Enrol", 300));
 		Assert.Equal("1", Label("HonourWarView", "HonourWarEnroll(Clone)/Server/sv/labPre(Clone)"));
+		Assert.False(At<Transform>("HonourWarView", "HonourWarEnroll(Clone)/Server/labPre").gameObject.activeSelf); // the row template: its copies list the servers
 		Press("HonourWarView", "HonourWarEnroll(Clone)/btn_enroll");
 		const string team = "CommonChooseTeam(Clone)/Content/";
 		Press("HonourWarView", team + "Save");
