@@ -74,9 +74,9 @@ public class MainCityTests
 		// 10000 gold pays a gold draw: the lottery tip is up, so the helper icon shows.
 		TestGame.Click("MainUIView", "Helper");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HelperView") && TestGame.Find<FUILabel>("HelperView", "title") != null));
-		// Before it (HelperConfig order), a skill of the shipped heroes can rise.
-		Assert.Equal(new[] { "Hero Skill Up", "Lottery" }, Texts("HelperView", "title"));
-		Assert.Equal(new[] { "Hero Skill Up is ready.", "Lottery is ready." }, Texts("HelperView", "desc"));
+		// Before it (HelperConfig order), the day's daily tasks, a skill of the shipped heroes that can rise and the growth task done.
+		Assert.Equal(new[] { "Day Task", "Hero Skill Up", "Task Grow", "Lottery" }, Texts("HelperView", "title"));
+		Assert.Equal(new[] { "Day Task is ready.", "Hero Skill Up is ready.", "Task Grow is ready.", "Lottery is ready." }, Texts("HelperView", "desc"));
 		UICamera.Click(BaseView.showViewDic["HelperView"].GetComponentsInChildren<FUILabel>().Single(l => l.name == "title" && l.text == "Lottery").transform.parent.Find("btn").gameObject);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LotteryView") && !TestGame.Shown("HelperView")));
 		TestGame.Stop();

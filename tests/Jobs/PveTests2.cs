@@ -394,7 +394,7 @@ public class PveTests2
 	static void BondTask(int exp)
 	{
 		string replies = exp >= 12000 ? PvpTests.Player(exp, TestGame.Replies()) : TestGame.Replies();
-		TestGame.Reply(replies, "/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", " 1200,", " " + exp + ",").Replace("{\"9001\",[],0}", "{\"9001\",[],0},{\"2303\",[0],0}"));
+		TestGame.Reply(replies, "/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", " 1200,", " " + exp + ",").Replace(SocialTests.ShippedTasks, "[{\"9001\",[],0},{\"2303\",[0],0}]"));
 		ActivityTests.OpenFromCity("TaskSystem", "TaskSystemView", replies);
 		TaskItem task = null;
 		Assert.True(TestGame.RunUntil(() => (task = BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<TaskItem>().FirstOrDefault(r => r.transform.Find("taskName").GetComponent<UILabel>().text == "Bond stages")) != null, 300));

@@ -151,6 +151,7 @@ public class SocialTests
 		Assert.Equal("Friends: 2/50", TestGame.Find<FUILabel>("BuddySystemView", "count").text);
 		Assert.False(BarTip("BuddySystemView"));
 		Assert.Equal("Last login 2 h ago", rows.Single(r => r.m_playerName.text == "Bob").m_lastLoginTime.text); // 1765590000, offline
+		Assert.Equal(new[] { "Legion: Dawn", "No guild" }, rows.OrderBy(r => r.m_playerName.text).Select(r => r.m_guildName.text)); // Bob has none
 		UICamera.Click(rows.Single(r => r.m_playerName.text == "Bob").m_button1.gameObject);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
 		Assert.Equal("Remove Bob from your friends?", ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text);
@@ -263,7 +264,7 @@ public class SocialTests
 	{
 		foreach (bool away in new[] { false, true })
 		{
-			OpenFriends(away ? ActivityTests.Replies("/sgame/relations/get_relations", ActivityTests.Changed("/sgame/relations/get_relations", "\"Bob\",8,\"\",1765590000", "\"Bob\",8,\"\",1765071600")) : null);
+			OpenFriends(away ? ActivityTests.Replies("/sgame/relations/get_relations", ActivityTests.Changed("/sgame/relations/get_relations", "\"Bob\",8,\"none\",1765590000", "\"Bob\",8,\"none\",1765071600")) : null);
 			UICamera.Click(TestGame.Find<FUIButton>("BuddySystemView", "AllDeleteBtn").gameObject);
 			ActivityTests.Confirm();
 			Assert.True(ActivityTests.Tip(away ? "The friends away for 5 days or more are removed." : "No friend has been away for 5 days or more."));
@@ -462,16 +463,33 @@ public class SocialTests
 
 	// The daily tasks from the main city's task button, for a player on daily tasks 2301 (2/3) and 2302 (1/2) (role/get_user slot 20), or both done
 	// beside the growth task 41500 (reach level 5, done at the player's level) and 150 achievement activity points (slot 30).
+	// Slot 20 of the shipped role/get_user: the next target 9001, the day's daily tasks (none begun) and the growth task 41500.
+	internal const string ShippedTasks = "[{\"9001\",[],0},{\"2301\",[0],0},{\"2302\",[0],0},{\"41000\",[0],0},{\"41001\",[0],0},{\"41002\",[0],0},{\"41003\",[0],0},{\"41007\",[0],0},{\"41017\",[0],0},{\"41500\",[5],0}]";
+
 	static TaskItem[] OpenTasks(bool done = false)
 	{
 		string tasks = "{\"9001\",[],0},{\"2301\",[" + (done ? 3 : 2) + "],0},{\"2302\",[" + (done ? 2 : 1) + "],0}" + (done ? ",{\"41500\",[0],0}" : "");
-		ActivityTests.OpenFromCity("TaskSystem", "TaskSystemView", ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "{\"9001\",[],0}", tasks)
+		ActivityTests.OpenFromCity("TaskSystem", "TaskSystemView", ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", ShippedTasks, "[" + tasks + "]")
 			.Replace("{0,[],0,[]}", "{0,[]," + (done ? 150 : 0) + ",[]}")));
 		TaskItem[] rows = null;
 		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<TaskItem>().Where(r => r.gameObject.activeSelf).ToArray()).Length == 2, 300));
 		return rows;
 	}
 
+	[Fact]
+	public void The_shipped_player_s_daily_tab_lists_the_days_tasks()
+	{
+		ActivityTests.OpenFromCity("TaskSystem", "TaskSystemView");
+		TaskItem[] rows = null;
+		// It opens on the achievement tab, whose growth task (reach level 5) is done; the daily tab lists the day's tasks.
+		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<TaskItem>().Where(r => r.gameObject.activeSelf).ToArray()).Length == 1, 300));
+		Assert.Equal("Rising hero", Text(rows[0].transform, "taskName"));
+		EquipmentTests.PressAt("TaskSystemView", "Content/dailyQuestPanel/dailyQuestButton");
+		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<TaskItem>().Where(r => r.gameObject.activeSelf).ToArray()).Length == 8, 300));
+		Assert.Equal(new[] { "Arena fights", "Cosmos bursts", "Daily fights", "Daily summons", "Elite sweeps", "Galaxy fights", "Skill up", "Story sweeps" }, rows.Select(r => Text(r.transform, "taskName")).OrderBy(n => n, System.StringComparer.Ordinal));
+		Assert.False(BaseView.showViewDic["TaskSystemView"].transform.Find("Content/dailyQuest/allDoneLabel").gameObject.activeSelf);
+		TestGame.Stop();
+	}
 	[Fact]
 	public void Daily_tasks_list_the_days_tasks_and_the_done_one_is_claimed_as_are_a_growth_task_and_its_chest()
 	{

@@ -13,7 +13,7 @@ public class StewardTests
 	static string Player(string tasks, params string[] routeTerms)
 	{
 		string replies = EquipmentTests.Veteran(), user = Path.Combine(replies, "sgame/role/get_user.txt");
-		File.WriteAllText(user, File.ReadAllText(user).Replace("{[],0},", "{[{\"1002\",0,0,0,3,0,0}],0},").Replace("[{\"9001\",[],0}]", "[" + tasks + "]"));
+		File.WriteAllText(user, File.ReadAllText(user).Replace("{[],0},", "{[{\"1002\",0,0,0,3,0,0}],0},").Replace(SocialTests.ShippedTasks, "[" + tasks + "]"));
 		for (int i = 0; i < routeTerms.Length; i += 2) TestGame.Reply(replies, routeTerms[i], routeTerms[i + 1]);
 		return replies;
 	}
