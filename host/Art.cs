@@ -219,6 +219,15 @@ static class Art
 				Trigger2D(Add<BoxCollider2D>(p, "chooseRole/Content/prefabRoot/card/trigger"), 100f);
 				Trigger2D(Add<BoxCollider2D>(p, "chooseRole/Content/tempRole/hero"), 10f);
 				Add<Rigidbody2D>(p, "chooseRole/Content/tempRole/hero");
+				// The chooser laid out in pixels as under NGUI's root (scaled to a unit a pixel for the UI camera here): the enemies' row
+				// at the top, the team's five places below it, the fighters offered at the bottom, a card a 200-pixel cell; a card's icon
+				// its hit box (160 pixels square), where a drag starts.
+				Transform chooser = p.Find("chooseRole/Content");
+				chooser.localScale = Vector3.one / 72;
+				chooser.Find("monster/Table").localPosition = new Vector3(-400, 250, 0);
+				chooser.Find("chooseRole/Table").localPosition = new Vector3(-400, 30, 0);
+				chooser.Find("rolePanel/Table").localPosition = new Vector3(-200, -190, 0);
+				Add<BoxCollider>(chooser, "prefabRoot/card/hero/icon").size = new Vector3(160, 160, 1);
 			} },
 		{ "UI/ClothUpSucessView", p => { foreach (string item in new[] { "Item1", "Item2" }) // an evolution's part before and after: its icon,
 			{                                                                            // its stage and, beside them, its stage marks
@@ -359,6 +368,24 @@ static class Art
 				p.Find("Content/normal/EnergyProgress").localPosition = new Vector3(480, -240, 0);
 				Add<BoxCollider>(p, "Content/normal/EnergyProgress/bg").size = new Vector3(160, 160, 1);
 			} },
+		// The sign-in's month, laid out in pixels as under NGUI's root (its panels scaled to a unit a pixel for the UI camera here):
+		// its days 7 a line of 100-pixel cells, the total sign-in awards' row below them; a day's (and an award's) hit box 100 pixels
+		// square, where a tap signs it in and a hold shows its award.
+		{ "UI/SignInView", p =>
+			{
+				foreach (string panel in new[] { "MonthRewardPanel", "TotalRewardPanel" }) p.Find("Content/" + panel).localScale = Vector3.one / 72;
+				UIGrid days = Add<UIGrid>(p, "Content/MonthRewardPanel/Container");
+				days.maxPerLine = 7;
+				days.cellWidth = days.cellHeight = 100;
+				days.transform.localPosition = new Vector3(-300, 250, 0);
+				p.Find("Content/TotalRewardPanel/Container").localPosition = new Vector3(-400, -280, 0);
+				Add<BoxCollider>(p, "Content/SignInItem").size = new Vector3(100, 100, 1);
+			} },
+		// The match-three board: laid out in pixels as under NGUI's root (its content scaled to a unit a pixel for the UI camera
+		// here), the 5 x 5 gems 101 pixels apart centred on the screen; a gem's sprite its hit box (100 pixels square), where a
+		// tap picks it and a drag swaps it.
+		{ "UI/Eliminate/EliminateWidget", p => { p.Find("Content").localScale = Vector3.one / 72; p.Find("Content/Checkerboard").localPosition = new Vector3(-202, -202, 0); } },
+		{ "UI/Eliminate/Point", p => Add<BoxCollider>(p, "Sprite").size = new Vector3(100, 100, 1) },
 		{ "UI/MissYarn/taizi", p => Add<BoxCollider>(p) }, // a board tile's hit box, where a press shows its event's tip
 		// Klotski's board: laid out in pixels as under NGUI's root (its content scaled to a unit a pixel for the UI camera here), the
 		// 6 x 6 board of 100-pixel cells centred on the screen; a block's icon grows from its cell's bottom left corner, its hit box
@@ -522,13 +549,16 @@ static class Art
 		{ "UI/SummitPVPNetView", new[] { "MatchedFightRoleView/PrepareRoles/Item", "MatchedFightRoleView/FightRoleItem" } }, // the pick page's templates: the code shows their copies
 		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", new[] { "Content/Tools/tool" } }, // the EXP potion's template: the code shows its copies, not it (nor its hit box)
 		{ "UI/HeroRoleWidgets/JiNeng", new[] { "SkillContent/GoldContent/VipTips" } },
-		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel" } },
+		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel", "Content/CenterView/consumTips/consumGold" } }, // and its gold price (a box that costs gold)
 		{ "UI/PandoraBoxView", new[] { "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent" } },
 		{ "UI/TopicLotteryView", new[] { "BoxInfo" } },
 		{ "UI/LimitorceSummonView", new[] { "AwardOtherShow" } },
-		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp" } },
-		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel" } },
-		{ "UI/ActivityView/LotteryActivityViewNew", new[] { "exchangeRoot" } }, // the super draw's ticket exchange (its exchange button)
+		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp", "Content/rollingTip" } },
+		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "Content/rollingTip" } },
+		{ "UI/ActivityView/LotteryActivityViewNew", new[] { "exchangeRoot", "msg" } }, // the super draw's ticket exchange (its exchange button) and its winners' line template (its copies roll by)
+		{ "UI/LuckSummonView", new[] { "role/Content/rollingTip" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open)
+		{ "UI/ActLotteryCardsView", new[] { "Content/SkipPanel" } }, // the daily card draw's skip panel (a draw)
+		{ "UI/NewYearActsView", new[] { "Content/Tabs/Act/select" } }, // the celebration tab template's lit mark: the code lights the tab pressed (each copy came lit)
 		{ "UI/KlotskiView", new[] { "Content/preTips/mask" } }, // the sliding blocks' rules picture's mask (an event's first visit, until tapped)
 		{ "UI/SpinPartyView", new[] { "AwardTips" } }, // the spin party's prize tip (shown while a prize of its list is held)
 		{ "UI/PuzzleView", new[] { "widget/rulesPanel", "widget/rulesPanel/Content/ruleItem", "widget/GuideViewPanel" } }, // the puzzle's rules (its help button), their row template (its copies are shown) and its first-visit guide (a new player's)

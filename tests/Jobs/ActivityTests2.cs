@@ -79,7 +79,8 @@ public class ActivityTests2
 		Assert.Equal("0/5", Text("TotalSignReward", "CountLabel", V));
 		Assert.Equal(31, Day(1).parent.childCount);
 		Assert.Equal("5000", Day(2).Find("CountLabel").GetComponent<UILabel>().text);
-		UICamera.Click(Day(1).gameObject);
+		Assert.Equal(Day(1).gameObject, TestGame.PointAt(Day(1))); // the pointer on today
+		EquipmentTests.PointerTap(Day(1));
 		SentOnce("/sgame/checkin/checkin");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("1001").count == 7));
 		// and a new hero, Fenna, with her stage row's HP and ATK (RoleStageConfig 10600) and a gold draw's power
@@ -88,7 +89,8 @@ public class ActivityTests2
 		Assert.Equal("Signed in today", Text("Title", "Label", V));
 		Assert.Equal("1/5", Text("TotalSignReward", "CountLabel", V));
 		Assert.True(Day(1).Find("Finished").gameObject.activeSelf);
-		UICamera.Click(Day(3).gameObject);
+		Assert.Equal(Day(3).gameObject, TestGame.PointAt(Day(3))); // on the day after tomorrow
+		EquipmentTests.PointerTap(Day(3));
 		Assert.True(Tip("Keep signing in to reach this day."));
 		Assert.Single(Sent("/sgame/checkin/checkin"));
 		TestGame.Stop();
@@ -399,6 +401,7 @@ public class ActivityTests2
 		const string V = "NewYearActsView";
 		OpenFromCity("NewYearActs", V);
 		Assert.Equal("Coming soon", Text("2026", "actName", V));
+		Assert.Equal(new[] { true, false }, new[] { "2026", "2027" }.Select(t => Under(t, "select", V).gameObject.activeSelf)); // the first tab lit at open, the other not
 		Assert.Equal("12/14", Text("Lanterns(Clone)", "head/time", V));
 		// The previewed event's tips list the hero it offers.
 		Press("Lanterns(Clone)", "square1", V);

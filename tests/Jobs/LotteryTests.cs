@@ -239,6 +239,7 @@ public class LotteryTests
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[Cards])); // the title bar's coin tip, shown only while a coin is held
 		Assert.Equal("X900", CardsLabel("btnTen/costSome/num"));
 		Assert.True(ActivityTests.Under("btnOne", "costFree", Cards).gameObject.activeSelf);
+		Assert.False(ActivityTests.Under("SkipPanel", null, Cards).gameObject.activeSelf); // shown by a draw
 		ActivityTests.Press("btnOne", null, Cards);
 		Assert.Contains("active_sid: 2102, number: 1", ActivityTests.Sent("/sgame/active_port/active_day_draw").Single());
 		Assert.Equal("Aquila.Fenna", TapShowcase(2)); // a new hero: its art, then its model
@@ -274,6 +275,7 @@ public class LotteryTests
 	{
 		ActivityTests.OpenTab("2103");
 		Assert.Equal("Tries left: 1", ActivityTests.Text("costInfo", "lotterNum"));
+		Assert.False(ActivityTests.Under("LotteryActivityViewNew(Clone)", "msg").gameObject.activeSelf); // the winners' line template: its copies roll by
 		ActivityTests.Press("help"); // the rules that this event's costs call for: its free draw, diamonds and ticket, not gold
 		Assert.Equal(new[] { "Each draw lights one prize on the board.", "Free draws come back each day.", "Draws that the free ones don't cover cost diamonds.", "A draw ticket pays for one draw before diamonds are spent." },
 			ActivityTests.Under("rulesScroll", "grid").Cast<Transform>().Select(r => r.Find("label").GetComponent<UILabel>().text));
@@ -369,6 +371,7 @@ public class LotteryTests
 		Assert.False(PveTests.BarTip(BaseView.showViewDic["TimeLimitLotteryView"])); // the title bar's coin tip, shown only while a coin is held
 		Assert.False(BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("activityOver").gameObject.activeInHierarchy); // the event runs
 		Assert.False(BaseView.showViewDic["TimeLimitLotteryView"].transform.Find("Content/SkipPanel").gameObject.activeInHierarchy); // shown by a draw
+		Assert.False(BaseView.showViewDic["TimeLimitLotteryView"].transform.Find("Content/rollingTip").gameObject.activeInHierarchy); // the winners' ticker: none has won
 		Transform skills = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/skills/scroll/grid");
 		Assert.Equal("Archer of Sagitta", BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/heroNameDesc").GetComponent<UILabel>().text); // the featured hero's title (RoleConfig nameDesc)
 		Assert.Equal(new[] { "1041", "1042", "1043" }, skills.GetComponentsInChildren<FUIButton>().Select(b => b.name)); // the featured hero 104's SkillConfig rows, one for each skill its RoleConfig row names (104001-104003)
@@ -435,6 +438,7 @@ public class LotteryTests
 		Assert.False(PveTests.BarTip(BaseView.showViewDic["TimeLimitSpeciaView"])); // the title bar's coin tip, shown only while a coin is held
 		Assert.False(BaseView.showViewDic["TimeLimitSpeciaView"].GetComponentInChildren<TimeSpeciaRaffleView>().transform.Find("activityOver").gameObject.activeInHierarchy); // the event runs
 		Assert.False(BaseView.showViewDic["TimeLimitSpeciaView"].transform.Find("Content/SkipPanel").gameObject.activeInHierarchy); // shown by a draw
+		Assert.False(BaseView.showViewDic["TimeLimitSpeciaView"].transform.Find("Content/rollingTip").gameObject.activeInHierarchy); // the winners' ticker: none has won
 		Assert.Equal("30", TestGame.Find<UILabel>("TimeLimitSpeciaView", "point").text);
 		Assert.Equal("Free draws: 1", ActivityTests.Text("oneLottery", "freeCount", "TimeLimitSpeciaView"));
 		EquipmentTests.PressAt("TimeLimitSpeciaView", "Content/commonBtns/helpBtn"); // the rules: TimeSpeciaRuleConfig's rows
@@ -612,6 +616,7 @@ public class LotteryTests
 		Assert.Equal(new[] { false, false, false }, new[] { "rulesPanel", "LotteryRewardContent", "SkipPanel" } // shown from its help button, by a draw
 			.Select(c => BaseView.showViewDic[Soul].transform.Find("Content/" + c).gameObject.activeInHierarchy));
 		Assert.Equal("Free draws: 1", ActivityTests.Text("consumTips", "freeTips", Soul));
+		Assert.False(BaseView.showViewDic[Soul].transform.Find("Content/CenterView/consumTips/consumGold").gameObject.activeSelf); // the free draw's tip alone: this box costs no gold
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[Soul].GetComponentsInChildren<CommonRoleView>().Length == 3));
 		Assert.Equal(new[] { "rolesquare_101", "rolesquare_102", "rolesquare_103" }, BaseView.showViewDic[Soul].GetComponentsInChildren<CommonRoleView>() // its heroes' icons
 			.Select(r => r.transform.Find("icon")).Where(i => i.gameObject.activeInHierarchy).Select(i => i.GetComponent<FUITexture>().TextureName).OrderBy(n => n));
@@ -655,6 +660,7 @@ public class LotteryTests
 		Assert.Equal("Featured rate x2", Role("Content/roleShow/Label").GetComponent<UILabel>().text);
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[Luck])); // the title bar's coin tip, shown only while a coin is held
 		Assert.True(Role("Content/one/freeLabel").gameObject.activeSelf);
+		Assert.False(Role("Content/rollingTip").gameObject.activeSelf); // the winners' ticker: none has won
 		Assert.Equal(new[] { "Kira won Silver Chest x1!", "Orin won Gold x2000!" }, Log(Luck, "OnAwardsListBtn")); // its log, before a draw hides the screen
 		UICamera.Click(Role("Content/one").gameObject);
 		Assert.DoesNotContain("Exception", TestGame.Logged(() => Assert.Equal("Aquila.Fenna", TapShowcase(2)))); // a new hero: its art, then its model

@@ -280,6 +280,21 @@ public class MiniGameTests
 	}
 
 	[Fact]
+	public void Eliminate_swaps_a_tile_dragged_up_with_the_one_above()
+	{
+		OpenFromCity("Eliminate", EL);
+		Transform gem = BaseView.showViewDic[EL].GetComponentsInChildren<EliminatePointWidget>(true).First(w => w.elimPoint.x == 2 && w.elimPoint.y == 2).transform.Find("Sprite");
+		GameObject pressed = TestGame.PointAt(gem); // the pointer on the board's middle gem
+		Assert.Equal(gem.gameObject, pressed);
+		UICamera.Press(pressed, true);
+		Input.mousePosition += new Vector3(0, 50, 0); // dragged up
+		UICamera.Press(pressed, false);
+		TestGame.RunUntil(() => false, 30);
+		Assert.Matches(@"type: ""exchange"", exchange_info: ""2\+2\+\d+\|2\+3\+\d+""", Sent("/sgame/active_port/active_eliminate").Single()); // with the gem above it
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Eliminate_buys_steps_once_and_not_beyond_the_purchases_left()
 	{
 		OpenFromCity("Eliminate", EL);

@@ -497,8 +497,10 @@ public class PveTests2
 		var place = choose.transform.Find("Content/chooseRole/Table").GetChild(2).Find("trigger"); // the third place: empty
 		var held = choose.transform.Find("Content/tempRole/hero").gameObject;
 		Camera ui = Main.inst.UI_NGUIRoot.transform.Find("Camera").GetComponent<Camera>();
-		Input.mousePosition = ui.WorldToScreenPoint(monk.transform.position);
-		Assert.True(TestGame.RunUntil(() => { UICamera.Drag(monk.transform.Find("hero/icon").gameObject, Vector2.zero); return held.activeSelf; }, 120)); // once the offered card has turned over
+		Assert.True(TestGame.RunUntil(() => monk.transform.Find("hero/icon").gameObject.activeInHierarchy, 120)); // the offered card turned over
+		GameObject icon = TestGame.PointAt(monk.transform.Find("hero/icon")); // the pointer on its icon
+		Assert.Equal(monk.transform.Find("hero/icon").gameObject, icon);
+		Assert.True(TestGame.RunUntil(() => { UICamera.Drag(icon, Vector2.zero); return held.activeSelf; }, 120)); // once it can be dragged
 		Input.mousePosition = ui.WorldToScreenPoint(place.position);
 		Assert.True(TestGame.RunUntil(() => (held.transform.position - place.position).magnitude < 0.01f, 30));
 		PveClickTests.TapAt(ui, place); // let go over the place
