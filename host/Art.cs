@@ -18,6 +18,7 @@ static class Art
 			"Style/Content/ShowRoot/0/0", "Style/Content/ShowRoot/0/1", "Style/Content/ShowRoot/0/skill", "Style/Content/Tips/Label",
 			"SkillActive/UsualRoot/SkillIcon/Icon", "SkillActive/ActivedRoot/SkillIcon/Icon", "Condition/descaPrefab/Label") }, // the tier skill's icon in its frame, a condition row's label
 		{ "UI/ActivityView/SelectRewardWidget", p => Add<FUILabel>(p, "Conrtent/SelectBtn/Label") },
+		{ "UI/ActivityView", p => Add<FUILabel>(p, "Content/Template/MenuItem/Content/Name") }, // a tab's name label, the first label in the tab (the one its name is written to)
 
 		// Maps: a node per stage, city, boss or slot, where the code looks them up by index.
 		{ "UI/Level/1", p => { SmallStage(p, "0", -3); Named(p.Find("levels/1"), "x", "0", "y", "0", "z", "0"); SmallStage(p, "2", 3); SmallStage(p, "3", 6); } }, // 1-2, a large stage: where the camera goes; the stages a row

@@ -85,8 +85,8 @@ public class ActivityTests
 	public void The_centre_opens_from_the_main_city_with_a_tab_per_running_activity()
 	{
 		OpenCentre();
-		Assert.Equal("Stamina Blessing", Text("1001"));
-		Assert.Equal("Growth Fund", Text("1003"));
+		Assert.Equal("Stamina Blessing", Text("1001", "Content/Name")); // a tab's name label, the one its selection colours
+		Assert.Equal("Growth Fund", Text("1003", "Content/Name"));
 		Assert.Single(Sent("/sgame/active_port/get_actives"));
 		TestGame.Stop();
 	}

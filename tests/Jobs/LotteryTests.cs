@@ -691,6 +691,9 @@ public class LotteryTests
 		ActivityTests.OpenFromCity("LimitorceSummon", Cards2, ActivityTests.Replies("/sgame/active_port/get_actives", // 50 points: two of three boxes
 			ActivityTests.Changed("/sgame/active_port/get_actives", "[{50,[{rmb,50}]},{100,[{rmb,100}]}],\"20\",1},{1,30,0,[]}}", "[{20,[{rmb,20}]},{50,[{rmb,50}]},{100,[{rmb,100}]}],\"20\",1},{1,50,0,[]}}")));
 		Assert.True(TestGame.RunUntil(() => LimitorceSummonModel.Inst.mRank == 2));
+		string[] Feed() => Enumerable.Range(0, 4).Select(i => ((LimitorceSummonView)BaseView.showViewDic[Cards2]).UI_AwardsListItem.Find("item" + i + "/Label").GetComponent<UILabel>().text).ToArray();
+		TestGame.RunUntil(() => Feed().All(t => t != ""), 30);
+		Assert.Equal(new[] { "[S1] Rival won Summon Scroll x10", "[S1] Ayla won Silver Chest x1", "Tester won Summon Token x1", "[S1] Raider won Summon Scroll x1" }, Feed()); // the prize feed's four rows: all servers' wins, one of no server
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[Cards2])); // the title bar's coin tip, shown only while a coin is held
 		Assert.Equal("66.67%/100% ", ActivityTests.Text("barPoint", "progressbarBG", Cards2));
 		Assert.False(ActivityTests.Under("AwardOtherShow", null, Cards2).gameObject.activeSelf); // the draw's rewards, shown by a draw
