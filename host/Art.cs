@@ -604,6 +604,9 @@ static class Art
 		{ "UI/FetterRoadView", new[] { "Level", "Level/BossView", "Level/RankAward" } }, // the road's level page and, in it, its boss page and rank awards: templates, the code shows their copies (each of its own toggles)
 		{ "UI/GuardAthenaView", new[] { "Content/athenaBoxAnimRoot/box" } }, // the box that flies to the box button after a sweep (for its 1 s)
 		{ "UI/ClimbTowerView", new[] { "RoleTips", "Content/FloorPassedEffect", "Content/Bottom/Progress/PointTemplate" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask); the floor's passed effect (shown once its last round is won); the round points' template (its copies are shown)
+		{ "UI/BossFightMainView", new[] { "BossInfo", "BossTip" } }, // a boss's page and a locked boss's tip: templates, the code shows their copies (a boss pressed, held)
+		{ "UI/GodTrial/FBChooseWidget", new[] { "FBItem", "awardItem" } }, // the god trial's stage row and award templates (their copies list today's stages)
+		{ "UI/RelicView", new[] { "LobbyView", "SignUpView", "SignUpView/PlayModeInfo" } }, // the lobby's and the sign-up's templates (the code shows a copy of the one its state needs) and the sign-up's mode info (shown while its button is held)
 		{ "UI/FighterExamView", new[] { "Content/progress/point" } }, // the levels' point template on the progress bar (its copies are shown)
 		{ "UI/HonourWarView/HonourWarEnroll", new[] { "Server/labPre" } }, // the sign-up's server row template (its copies list the servers)
 		{ "UI/MagicMirrorView", new[] { "Content/prefabRoot" } }, // the board's templates: no ray meets the tile's at the board's centre

@@ -289,6 +289,8 @@ public class PveTests
 		Transform stand = BaseView.showViewDic["BossFightMainView"].transform.Find("Boss3DView/StandPosRoot");
 		Assert.True(TestGame.RunUntil(() => stand.GetComponentsInChildren<ShowRoleEx>().Count(m => m.transform.childCount > 0) == 7, 300));
 		int today = BossFightModel.inst.GetTodayBossLevelId();
+		// At rest neither a boss's page nor a locked boss's tip stands shown (templates: a press shows their copies).
+		Assert.Empty(new[] { "BossInfo", "BossTip" }.Where(p => BaseView.showViewDic["BossFightMainView"].transform.Find(p).gameObject.activeSelf));
 		// A press with the pointer on tomorrow's boss shows its tip (its name, its awards); its release leaves every boss shown.
 		Engine.RunFrames(30, 0.1f); // the login's view gone (it closes a second after), whose close would show the bosses again
 		var view = BaseView.showViewDic["BossFightMainView"];

@@ -147,6 +147,8 @@ public class PveTests2
 		Transform stage = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodTrialView") && (stage = Stage1()) != null));
 		Assert.Equal("Entries left today: 2", stage.Find("hint").GetComponent<UILabel>().text);
+		Transform stages = GodTrial("Content/FBChooseWidgetRoot").GetComponentInChildren<FBChooseWidget>().transform; // its row and award templates not shown beside their copies
+		Assert.Empty(new[] { "FBItem", "awardItem" }.Where(t => stages.Find(t).gameObject.activeSelf));
 		FUITexture[] icons = null; // GodTrialFBConfig row 1's awards, each its icon and count
 		Assert.True(TestGame.RunUntil(() => (icons = stage.Find("sortAwardItemPanel/table").GetComponentsInChildren<FUITexture>().Where(t => t.name == "icon").ToArray()).Length == 2));
 		Assert.Equal(new[] { ("item_3601", "3"), ("item_1001", "2") }, icons.Select(t => (t.TextureName, t.transform.Find("num").GetComponent<UILabel>().text)));

@@ -972,6 +972,8 @@ public class PvpTests
 		Panel("Relic");
 		const string signUp = "SignUpView(Clone)/", team = signUp + "CommonChooseTeam(Clone)/Content/";
 		Assert.True(TestGame.RunUntil(() => Label("RelicView", signUp + "PlayModeTitle") == "Keepers", 300));
+		// At rest the sign-up stands alone: not the lobby beside it, nor the mode info that its button shows while held.
+		Assert.Empty(new[] { "LobbyView", "Content/Widgets/" + signUp + "PlayModeInfo" }.Where(p => BaseView.showViewDic["RelicView"].transform.Find(p).gameObject.activeInHierarchy));
 		Press("RelicView", signUp + "Btn");
 		Press("RelicView", team + "Save");
 		Assert.Equal("Every team needs at least one hero.", Tip());
