@@ -135,8 +135,33 @@ static class Art
 		{ "UI/GameStoreView", p => { Thumb(p, "otherBuy/Bg/itemInfoRoot/"); // the shops' quantity popup (OtherStoreBuyView); the shops' tabs, one group, the black market's lit
 			foreach (string tab in new[] { "M", "SM", "JJC", "GA", "JT", "Saint", "ZH" }) { UIToggle t = Add<UIToggle>(p, "Content/Tabs/" + tab); t.group = 40; t.startsActive = tab == "M"; }
 			Entry(p, "Item", "CommonItem"); } }, // a goods' square, apart from the goods template (the child "Item"): a refill finds its copy by name
+		// The spin party: laid out in pixels as under NGUI's root (its content scaled to a unit a pixel for the UI camera here), the
+		// 4 x 4 board (its cells and their grid lines) of 110-pixel cells on the left, the prizes' list 4 a line on the right; a
+		// cell's and a prize's hit box 100 pixels square, where a press turns the cell up and a hold shows the prize's tip.
 		{ "UI/SpinPartyView", p => { Thumb(p, "Shop/OtherBuy/Bg/itemInfoRoot/"); // the party shop's, the same popup
-			Entry(p, "UserTitle", "CommonUserTittle"); } }, // the title bar's template, apart from the holders (UserTitle) the screen and its shop copy it into
+			Entry(p, "UserTitle", "CommonUserTittle"); // the title bar's template, apart from the holders (UserTitle) the screen and its shop copy it into
+			p.Find("Content").localScale = Vector3.one / 72;
+			foreach (string path in new[] { "Content/BoardView/BoardGrid", "Content/BoardView/DecorateGrid", "Content/Explain/AwardGrid" })
+			{
+				UIGrid grid = Add<UIGrid>(p, path);
+				grid.maxPerLine = 4;
+				grid.cellWidth = grid.cellHeight = 110;
+				grid.transform.localPosition = path.EndsWith("AwardGrid") ? new Vector3(120, 165, 0) : new Vector3(-450, 165, 0);
+			}
+			foreach (string item in new[] { "Content/BoardView/BoardItem", "Content/Explain/AwardItem" }) Add<BoxCollider>(p, item).size = new Vector3(100, 100, 1);
+		} },
+		// The happy gashapon's three eggs: laid out in pixels as under NGUI's root (their panel scaled to a unit a pixel for the UI
+		// camera here), side by side 300 pixels apart, each its hit box (200 pixels square), where a hold shows its prize range.
+		{ "UI/HappyGashaponView", p =>
+			{
+				p.Find("Content/Presentation").localScale = Vector3.one / 72;
+				for (int i = 1; i <= 3; i++)
+				{
+					Transform egg = p.Find("Content/Presentation/egg" + i);
+					egg.localPosition = new Vector3(300 * (i - 2), -50, 0);
+					Add<BoxCollider>(egg).size = new Vector3(200, 200, 1);
+				}
+			} },
 		{ "UI/HappyBuyView", p => { Thumb(p, "Shop/Box/Bg/itemInfoRoot/"); // the happy buy shop's (HappyBuyShopBoxItem)
 			Entry(p, "UserTitle", "CommonUserTittle"); } }, // the title bar's template, apart from the holders (UserTitle) the screen and its shop copy it into
 		{ "UI/ActivitySevenDayView", p => { Add<UITable>(p, "ExchangeSevenView/item/src"); Add<UIGrid>(p, "Content/act/Scroll/Tabs"); for (int i = 1; i <= 7; i++) Add<UIToggle>(p, "Content/Right/Tabs/" + i).group = 46;
@@ -250,11 +275,19 @@ static class Art
 				p.Find("StatueAttributeWidget/Content/DownShow/0");
 			} },
 		{ "UI/CoatOfArmsView", p => { for (int i = 1; i <= 3; i++) Add<UIToggle>(p, "Container/Box/UnLock/Grade/" + i).group = 73; } }, // the strengthening's three grades, one group: one lit at a time
+		// The affinity tab: its group's heroes laid out in pixels as under NGUI's root (its content scaled to a unit a pixel for the
+		// UI camera here), a row of 100-pixel cells across the bottom of the screen, a hero's hit box 90 pixels square, where a
+		// press changes to the hero (or, one not held, opens its soul stone).
 		{ "UI/HeroRoleWidgets/HeroLikingView", p => // the affinity's two effect materials, the level-up effect's lettering, the top icon's hit box
 			{
 				Named(p, "Liking", Material(), "LikingClose", Material());
 				Add<MeshRenderer>(p, "Content/RoleEffect/Bg/Dengjitisheng/Dengjitisheng/zi").materials = new[] { Material() };
 				Add<BoxCollider>(p, "Content/Top/Icon");
+				p.Find("Content").localScale = Vector3.one / 72;
+				UIGrid heroes = Add<UIGrid>(p, "Content/Group/Scroll View/Grid");
+				heroes.cellWidth = heroes.cellHeight = 100;
+				heroes.transform.localPosition = new Vector3(-300, -280, 0);
+				Add<BoxCollider>(p, "Content/Group/heroItem").size = new Vector3(90, 90, 1);
 			} },
 		// The level-up panel: laid out in pixels as under NGUI's root (its content scaled to a unit a pixel for the UI camera here), the
 		// EXP potions' row below the hero screen's tabs, in the grid's 200-pixel cells, each potion's button its hit box (180 pixels
@@ -546,7 +579,7 @@ static class Art
 		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel", // the garb tab's templates (their copies are shown): a part's make mark, red dot, 'Made' and level (ClothEquip), the star-up effect (ClothInfoView)
 			"ClothView/Content/MakeYOrN", "ClothView/Content/RedPoint", "ClothView/Content/HasMake", "ClothView/Content/PieceLv", "ClothView/Content/shengji" } },
 		{ "UI/HOFView", Array.ConvertAll(new[] { "", "/power/stars/0", "/power/stars/1", "/power/stars/2", "/power/stars/3", "/power/stars/4", "/power/stars/5", "/power/stars/6" }, c => "Content/RoleDetails" + c) },
-		{ "UI/HeroRoleWidgets/HeroLikingView", new[] { "Content/Top/Tips", "Content/PropTips", "Content/ValueDescTips" } },
+		{ "UI/HeroRoleWidgets/HeroLikingView", new[] { "Content/Top/Tips", "Content/PropTips", "Content/ValueDescTips", "Content/Group/heroItem" } }, // and the group's hero template (its copies are shown)
 		{ "UI/SummitPVPNetView", new[] { "MatchedFightRoleView/PrepareRoles/Item", "MatchedFightRoleView/FightRoleItem" } }, // the pick page's templates: the code shows their copies
 		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", new[] { "Content/Tools/tool" } }, // the EXP potion's template: the code shows its copies, not it (nor its hit box)
 		{ "UI/HeroRoleWidgets/JiNeng", new[] { "SkillContent/GoldContent/VipTips" } },
@@ -561,7 +594,7 @@ static class Art
 		{ "UI/ActLotteryCardsView", new[] { "Content/SkipPanel" } }, // the daily card draw's skip panel (a draw)
 		{ "UI/NewYearActsView", new[] { "Content/Tabs/Act/select" } }, // the celebration tab template's lit mark: the code lights the tab pressed (each copy came lit)
 		{ "UI/KlotskiView", new[] { "Content/preTips/mask" } }, // the sliding blocks' rules picture's mask (an event's first visit, until tapped)
-		{ "UI/SpinPartyView", new[] { "AwardTips" } }, // the spin party's prize tip (shown while a prize of its list is held)
+		{ "UI/SpinPartyView", new[] { "AwardTips", "Content/BoardView/BoardItem", "Content/Explain/AwardItem" } }, // the spin party's prize tip (shown while a prize of its list is held); the board cell's and the prize's templates (their copies are shown)
 		{ "UI/PuzzleView", new[] { "widget/rulesPanel", "widget/rulesPanel/Content/ruleItem", "widget/GuideViewPanel" } }, // the puzzle's rules (its help button), their row template (its copies are shown) and its first-visit guide (a new player's)
 		{ "UI/GameStoreView", Array.ConvertAll(new[] { "M", "SM", "JJC", "GA", "JT", "Saint", "ZH" }, shop => "Content/StoreContents/" + shop + "Panel/msg") }, // the shopkeepers' speech bubbles (a keeper pressed, a goods sold out)
 		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech", "shakaEpiphany/RulesView", "Content/declaration", "Content/CreateSuccess", "Content/wuMask",

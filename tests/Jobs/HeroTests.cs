@@ -1249,12 +1249,24 @@ public class HeroTests
 		Assert.False(value.gameObject.activeInHierarchy);
 		// His group's row lists all its heroes (LikingRoleConfig's group 1), Fenna and Aster too
 		Assert.Equal(new[] { "101", "102", "103", "104", "105", "106", "1000" }, Widget<HeroLikingView>().transform.Find("Content/Group/Scroll View/Grid").Cast<Transform>().Select(h => h.name));
+		foreach (Transform hero in Widget<HeroLikingView>().transform.Find("Content/Group/Scroll View/Grid")) Assert.Same(hero.gameObject, TestGame.PointAt(hero)); // each under the pointer
 		PressIn(rose);
 		Assert.Equal(50, BagModel.inst.GetRoleDataBySid("101").LikingData.Exp);
 		Assert.Equal(2, BagModel.inst.GetItemBySid("3401").count);
 		TestGame.Click("HeroRoleView", "BackBtn");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/storage/use") != null, 120));
 		Assert.Equal("/sgame/storage/use {sid: 3401, num: 1, info: \"101,3401,1\"}", Sent("/sgame/storage/use"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_hero_of_arlens_group_not_held_tapped_on_his_affinity_tab_opens_its_soul_stone()
+	{
+		OpenLiking("Arlen", 3, "\"101\",5,1500");
+		TestGame.RunUntil(() => false, 30); // the group's row laid out
+		EquipmentTests.PointerTap(Widget<HeroLikingView>().transform.Find("Content/Group/Scroll View/Grid/104"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CompositeAndEquipmentView"), 120));
+		Assert.Equal("104", HeroRoleModel.inst.MRoleEquipInfo.roleConfig.Sid);
 		TestGame.Stop();
 	}
 

@@ -510,6 +510,18 @@ public class LotteryTests
 		Assert.Equal("Capsule Coins", title.Find("Tips/Content/name").GetComponent<UILabel>().text);
 		Assert.Equal("Turns the happy gashapon for an egg.", title.Find("Tips/Content/desc").GetComponent<UILabel>().text);
 		UICamera.Press(title.Find("Content/Power/labelCount(Clone)/Label").gameObject, false);
+		// an egg, held, tells its prize range; let go, hides it
+		GameObject description = BaseView.showViewDic[Egg].transform.Find("Description").gameObject;
+		foreach (var (egg, name, range) in new[] { ("egg1", "a bronze egg", "Holds 10-50 diamonds"), ("egg2", "a silver egg", "Holds 50-200 diamonds"), ("egg3", "a gold egg", "Holds 200-1000 diamonds") })
+		{
+			GameObject held = TestGame.PointAt(BaseView.showViewDic[Egg].transform.Find("Content/Presentation/" + egg));
+			Assert.Equal(egg, held.name);
+			UICamera.Press(held, true);
+			Assert.True(description.activeSelf);
+			Assert.Equal((name, range), (description.transform.Find("egg/name").GetComponent<UILabel>().text, description.transform.Find("Label").GetComponent<UILabel>().text));
+			UICamera.Press(held, false);
+			Assert.False(description.activeSelf);
+		}
 		TestGame.Click(Egg, "startBtn");
 		Assert.True(ActivityTests.Tip("Not enough egg coins."));
 		Assert.Empty(ActivityTests.Sent("/sgame/active_port/active_happy_egg"));

@@ -381,6 +381,14 @@ public class MiniGameTests
 
 	const string SP = "SpinPartyView";
 
+	/// <summary>Taps a cell of the spin party's board with the pointer, once input is on.</summary>
+	static void Cell(int cell)
+	{
+		Assert.True(TestGame.RunUntil(TestGame.InputOn, 60), "input locked at cell " + cell);
+		EquipmentTests.PointerTap(Under("BoardGrid", cell.ToString(), SP));
+		TestGame.RunUntil(() => false, 30);
+	}
+
 	[Fact]
 	public void Spin_party_turns_up_a_pair_and_wins_its_points()
 	{
@@ -389,14 +397,19 @@ public class MiniGameTests
 		// a prize of its list, held, shows its tip; let go, hides it (none at rest)
 		Transform tip = Under("AwardTips", null, SP);
 		Assert.False(tip.gameObject.activeSelf);
-		UICamera.Press(Under("AwardGrid", "0", SP).gameObject, true);
-		Assert.True(tip.gameObject.activeSelf);
-		Assert.Equal("+10 party points", Text("AwardTips", "root/Desc", SP));
-		UICamera.Press(Under("AwardGrid", "0", SP).gameObject, false);
-		Assert.False(tip.gameObject.activeSelf);
-		Press("BoardGrid", "1", SP);
+		foreach (var (entry, desc) in new[] { ("0", "+10 party points"), ("1", "+5 party points") })
+		{
+			GameObject held = TestGame.PointAt(Under("AwardGrid", entry, SP));
+			Assert.Equal(entry, held.name);
+			UICamera.Press(held, true);
+			Assert.True(tip.gameObject.activeSelf);
+			Assert.Equal(desc, Text("AwardTips", "root/Desc", SP));
+			UICamera.Press(held, false);
+			Assert.False(tip.gameObject.activeSelf);
+		}
+		Cell(1);
 		Assert.Contains("active_sid: 2407, id: 1", Sent("/sgame/active_port/active_rotate_party_open_chech").Single());
-		Press("BoardGrid", "2", SP);
+		Cell(2);
 		Assert.Contains("active_sid: 2407, id: 2", Sent("/sgame/active_port/active_rotate_party_open_chech").Last());
 		Assert.Equal("Steps left: 1", Text("RemainStep", "Steps", SP));
 		Assert.Equal(50, UserInfoModel.inst.ScoreCoin);
@@ -440,7 +453,7 @@ public class MiniGameTests
 	public void Spin_party_without_a_step_says_so_and_sends_nothing()
 	{
 		OpenFromCity("SpinParty", SP, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{3,{0,[]},0,40}", "{0,{0,[]},0,40}")));
-		Press("BoardGrid", "1", SP);
+		Cell(1);
 		Assert.True(Tip("No steps left."));
 		Assert.Empty(Sent("/sgame/active_port/active_rotate_party_open_chech"));
 		TestGame.Stop();
