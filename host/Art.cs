@@ -616,7 +616,9 @@ static class Art
 			"GalaxyRankAwardView/Content/tab/realRankAward/selectBg", "GalaxyRankAwardView/Content/tab/weekRankAward/selectBg" } },
 		{ "UI/TeamServerWarView/GroupFight/TeamServerWarGroupAwardView", new[] { "Content/tab/pointAward/selectBg", "Content/tab/levelAward/selectBg" } },
 		{ "UI/SpaceTimeBattleView", new[] { "SpaceTBField/Content/Toggle/MyBattleField/selectBg", "SpaceTBField/Content/Toggle/KFBattleField/selectBg",
-			"SpaceTBField/Content/Toggle/FBattleField/selectBg", "SpaceTBField/Content/Top/MyFiledBtns/MyKKBtn/selectBg", "SpaceTBField/Content/Top/MyFiledBtns/MyFBtn/selectBg" } },
+			"SpaceTBField/Content/Toggle/FBattleField/selectBg", "SpaceTBField/Content/Top/MyFiledBtns/MyKKBtn/selectBg", "SpaceTBField/Content/Top/MyFiledBtns/MyFBtn/selectBg",
+			"ChallengeMaster", "SignUpView", "SpaceTBCompetitionView", "SpaceTBField", "SpaceTBMatchOverView", "SpaceTBSelelctRoleView", "SpaceTimeBattleHapplyQuizView" } }, // and its child screens' templates (the code shows their copies)
+		{ "UI/TeamServerWarView", new[] { "SelectRolesView", "HeroRoleItem" } }, // the lineup chooser's and the hero icon's templates (the code shows their copies)
 		{ "UI/GodsAltarView", new[] { "Content/UpEffect", "Content/title/MessageBox/Mask" } },
 		{ "UI/ArtifactView", new[] { "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect" } },
 		{ "UI/CoatOfArmsView", new[] { "Container/ShowMark/Bg/EffectOpenMark" } },

@@ -73,6 +73,13 @@ public class PvpTests
 
 	internal static string Label(string view, string path) => At<UILabel>(view, path)?.text;
 
+	/// <summary>The view's templates at rest (hidden) while its copies are shown.</summary>
+	static void Templates(string view, string[] templates, params string[] copies)
+	{
+		Assert.Empty(templates.Where(t => BaseView.showViewDic[view].transform.Find(t).gameObject.activeSelf));
+		Assert.All(copies, c => Assert.True(At<Transform>(view, c + "(Clone)").gameObject.activeInHierarchy));
+	}
+
 	/// <summary>A mode's countdown shop opened: its title, and its first good (its get reply's first row) with the price icon of the coin it costs.</summary>
 	internal static void Shop(string title, string good, string coinIcon)
 	{
@@ -747,6 +754,7 @@ public class PvpTests
 		Assert.Equal("S1", Label("TeamServerWarView", TeamWarEnroll + "ServerInfo/ServerListContainer/ServerListItem(Clone)"));
 		Press("TeamServerWarView", TeamWarEnroll + "Enroll");
 		Press("TeamServerWarView", "SelectRolesView(Clone)/Content/Save");
+		Templates("TeamServerWarView", new[] { "SelectRolesView" }, "SelectRolesView");
 		Assert.Equal("Place heroes in the team first.", Tip());
 		Assert.Null(Sent("/sgame/cross_team_fight_port/enrollment"));
 		Press("TeamServerWarView", "TwoEnrollView(Clone)/Bottom/Shop");
@@ -796,6 +804,7 @@ public class PvpTests
 		}
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_team_fight_port/update_arrays") != null, 120));
 		Assert.Equal("/sgame/cross_team_fight_port/update_arrays {uid: \"10001\", array: \"103,106;101,102;104,105\"}", Sent("/sgame/cross_team_fight_port/update_arrays"));
+		Templates("TeamServerWarView", new[] { "HeroRoleItem" }, "HeroRoleItem"); // my row's heroes
 		// The invite panel opens on its friend tab, listing the players get_please type 1 names.
 		Press("TeamServerWarView", "MyTeam(Clone)/Content/InviteBtn");
 		Press("TeamServerWarView", "InviteView(Clone)/Views/0/Root/1/Btn");
@@ -1256,6 +1265,8 @@ public class PvpTests
 		Press("SpaceTimeBattleView", signUp + "SiginUp");
 		Assert.True(TestGame.RunUntil(() => SpaceTimeBattleModel.Inst.CanInBattleRoleCount == 2, 60)); // the lineup has started: six teams of two
 		Press("SpaceTimeBattleView", "SpaceTBSelelctRoleView(Clone)/Content/oneKeyBtn");
+		Templates("SpaceTimeBattleView", new[] { "ChallengeMaster", "SignUpView", "SpaceTBCompetitionView", "SpaceTBField", "SpaceTBMatchOverView",
+			"SpaceTBSelelctRoleView", "SpaceTimeBattleHapplyQuizView" }, "SignUpView", "SpaceTBSelelctRoleView");
 		Press("SpaceTimeBattleView", "SpaceTBSelelctRoleView(Clone)/Content/oneKeyBtn"); // again: the teams' hero cards are drawn a second time
 		Press("SpaceTimeBattleView", "SpaceTBSelelctRoleView(Clone)/Content/BtnSure");
 	}
