@@ -583,6 +583,8 @@ static class Art
 		{ "UI/SummitPVPNetView", new[] { "MatchedFightRoleView/PrepareRoles/Item", "MatchedFightRoleView/FightRoleItem" } }, // the pick page's templates: the code shows their copies
 		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", new[] { "Content/Tools/tool" } }, // the EXP potion's template: the code shows its copies, not it (nor its hit box)
 		{ "UI/HeroRoleWidgets/JiNeng", new[] { "SkillContent/GoldContent/VipTips" } },
+		{ "UI/RoleTalentView", new[] { "Style/Content/Tips" } }, // the tier skill's tip: shown while an activated skill is held
+		{ "UI/HeroRoleWidgets/RoleAwakeningView", new[] { "Content/Prerequisite/conditionLabel" } }, // the awakening's condition row template: the code shows its copies
 		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel", "Content/CenterView/consumTips/consumGold" } }, // and its gold price (a box that costs gold)
 		{ "UI/PandoraBoxView", new[] { "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent" } },
 		{ "UI/TopicLotteryView", new[] { "BoxInfo" } },

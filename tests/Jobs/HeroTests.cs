@@ -326,6 +326,9 @@ public class HeroTests
 	public void Awakening_without_the_shards_or_below_stage_2_sends_nothing(string goods, string tip)
 	{
 		OpenAwakening(goods);
+		var panel = BaseView.showViewDic["HeroRoleView"].GetComponentInChildren<RoleAwakeningView>();
+		Assert.Equal(new[] { "[F2382B]Hero rank Green[-]", "[2B7B24]Hero level 5 (done)[-]" }, // its conditions, a row each (no blank template row beside them)
+			panel.transform.Find("Content/Prerequisite").GetComponentsInChildren<UILabel>().Where(l => l.name.StartsWith("conditionLabel")).Select(l => l.text));
 		TestGame.Click("HeroRoleView", "btn_awake");
 		Assert.Contains(tip, Tip());
 		Assert.Null(Sent("/sgame/hero/awaken"));
@@ -354,6 +357,9 @@ public class HeroTests
 		Assert.Equal("/sgame/hero/up_star {sid: \"102\"}", Sent("/sgame/hero/up_star"));
 		Assert.Equal(5, BagModel.inst.GetItemBySid("3102").count);
 		Assert.Equal(5000, UserInfoModel.inst.Gold);
+		// where her shards come from: stage 1-2, which drops them (LevelConfig 1002 awards; ItemConfig 3102 origin)
+		Assert.Equal(new[] { "Stage 1-2" }, Widget<HeroUpStarView>().transform.Find("Content/RoleStoneGetWay/Scroll View/ Grid")
+			.Cast<Transform>().Select(w => w.Find("Desc").GetComponent<UILabel>().text.Split('(')[0].Trim()));
 		TestGame.Stop();
 	}
 
@@ -1408,6 +1414,7 @@ public class HeroTests
 		// its skill (TalentSkillConfig 90101) takes 5 shards and 5000 gold.
 		OpenTalentScreen(Player("{\"3101\",6}", Talented + "{1,0,[{\"10101\",3},{\"10102\",3}],[]},[]}"));
 		var style = Widget<TalentStyleWidget>("RoleTalentView");
+		Assert.False(style.transform.Find("Content/Tips").gameObject.activeSelf); // the skill's tip waits for an activated skill held
 		Transform skill = null;
 		Assert.True(TestGame.RunUntil(() => (skill = style.transform.Find("Content/ShowRoot/0/skill")).childCount == 1, 120));
 		PressIn(skill.GetChild(0));
