@@ -600,7 +600,7 @@ static class Art
 		{ "UI/PuzzleView", new[] { "widget/rulesPanel", "widget/rulesPanel/Content/ruleItem", "widget/GuideViewPanel" } }, // the puzzle's rules (its help button), their row template (its copies are shown) and its first-visit guide (a new player's)
 		{ "UI/GameStoreView", Array.ConvertAll(new[] { "M", "SM", "JJC", "GA", "JT", "Saint", "ZH" }, shop => "Content/StoreContents/" + shop + "Panel/msg") }, // the shopkeepers' speech bubbles (a keeper pressed, a goods sold out)
 		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech", "shakaEpiphany/RulesView", "Content/declaration", "Content/CreateSuccess", "Content/wuMask",
-			"Hall", "Hall/RecruitInfo" } }, // the hall's template and, in it, its recruitment panel's: the code shows their copies
+			"Hall", "Hall/RecruitInfo", "Hall/RoleInfo", "Hall/BaseInfo", "Hall/ApplyInfoView", "SociatyTech", "shakaEpiphany", "SociatyActivity", "changeDeclarationWidget" } }, // the hall's template and, in it, its recruitment, member, legion info and applicants panels'; the tech, Shaka worship and activity list templates; the notice editor's (the chief's press on the notice): the code shows their copies
 		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView" } },
 		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info" } },
 		{ "UI/HappyGashaponView", new[] { "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin", "Content/ShowBao" } },
@@ -626,7 +626,10 @@ static class Art
 		{ "UI/CoatOfArmsView", new[] { "Container/ShowMark/Bg/EffectOpenMark" } },
 		{ "UI/ChatView", new[] { "Content/VoiceTips" } },
 		{ "UI/SnowmanView", new[] { "Container/OverPnael" } }, { "UI/AnniversarySnowmanView", new[] { "Container/OverPnael" } }, // the snowman's and the cake's "event over" panel (shown at the event's end; a press on it closes the screen)
-		{ "UI/KikiPrankView", new[] { "Content/dialoge" } }, // Kiki's speech bubble: shown by its chatter every few seconds at rest, hidden again after 1.5 s
+		{ "UI/KikiPrankView", new[] { "Content/dialoge", "KikiPrankAward", "KikiRule" } }, // Kiki's speech bubble: shown by its chatter every few seconds at rest, hidden again after 1.5 s; the templates of an unreached box's awards and of the rules (a box's, the help button's press shows a copy)
+		{ "UI/GodTrialView", new[] { "ContentItem" } }, // the recruit messages' row template (its copies are shown)
+		{ "UI/WishingWellView", new[] { "BackGround/Chat/ScrollView/MsgPrefab" } }, // the wishes' line template (its copies are shown)
+		{ "UI/LapaActivityView", new[] { "Content/rollPanel" } }, // the winners' ticker (shown with a winner's line, 13 s after the open)
 		{ "UI/SaintiaCopyView", new[] { "CopyView/item", "DifficultyView", "DifficultyView/item", "DifficultyView/head" } }, // the dungeons' row template (its copies are shown), the difficulty list (a dungeon pressed; one of the two lists at a time) and its templates
 		{ "UI/AchievementView", new[] { "Content/leftBg/adventureBtn/selectBg", "Content/leftBg/developedBtn/selectBg", "Content/leftBg/achieveBtn/selectBg" } }, // the kind tabs' lit looks: the code lights its kind's
 		{ "UI/TipsView/TitleTipsView", new[] { "Content/item" } }, // a title's bonus row template: the code shows its copies

@@ -115,6 +115,7 @@ public class GuildTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<Transform>("SociatySystemView", "10002") != null));
 		Hall hall = BaseView.showViewDic["SociatySystemView"].GetComponentInChildren<Hall>();
 		Assert.Equal((false, false), (BaseView.showViewDic["SociatySystemView"].transform.Find("Hall").gameObject.activeSelf, hall.transform.Find("RecruitInfo").gameObject.activeSelf)); // the hall's and its recruitment panel's templates: the code shows their copies
+		Assert.All(new[] { "RoleInfo", "BaseInfo", "ApplyInfoView" }, t => Assert.False(hall.transform.Find(t).gameObject.activeSelf)); // so its member, legion info and applicants panels'
 		const string info = "Content/content/sociatyInfo/";
 		Assert.Equal("2/25", Label(hall, info + "sociatyMemberCount/count").text);
 		Assert.Equal("1500/3000", Label(hall, info + "sociatyLevel/progress/count").text);
@@ -198,6 +199,7 @@ public class GuildTests
 		Assert.Equal("Hold the line", Label("SociatySystemView", "Content/declaration/Content/declaration").text);
 		TestGame.Click("SociatySystemView", "bg");
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<UIInput>("SociatySystemView", "content") != null));
+		Assert.False(BaseView.showViewDic["SociatySystemView"].transform.Find("changeDeclarationWidget").gameObject.activeSelf); // the editor's template: the press shows a copy
 		TestGame.Click("SociatySystemView", "OK");
 		Assert.True(Tip("The declaration cannot be empty."));
 		TestGame.Find<UIInput>("SociatySystemView", "content").value = "Onward";
@@ -218,6 +220,7 @@ public class GuildTests
 		Assert.Equal("Shop discount", Label(tech, "name").text);
 		Assert.Equal("150/300", Label(tech, "expProgress/label").text);
 		Assert.Equal("Locked", Label(TestGame.Find<TechEffectItem>("SociatySystemView", "10001"), "lv").text);
+		Assert.False(BaseView.showViewDic["SociatySystemView"].transform.Find("SociatyTech").gameObject.activeSelf); // the tech screen's template: its button shows a copy
 		UICamera.Click(tech.Find("donateBtn").gameObject);
 		Transform grid = null;
 		Assert.True(TestGame.RunUntil(() => (grid = TestGame.Find<UIGrid>("SociatySystemView", "UIGrid")?.transform)?.childCount == 2));
@@ -266,6 +269,7 @@ public class GuildTests
 	{
 		var shaka = OpenActivity<ShakaEpiphanyView>("1");
 		Assert.True(TestGame.RunUntil(() => Label(shaka, "Content/Main/Desc/PlayedCount/Label").text == "2"));
+		Assert.All(new[] { "SociatyActivity", "shakaEpiphany" }, t => Assert.False(BaseView.showViewDic["SociatySystemView"].transform.Find(t).gameObject.activeSelf)); // the activity list's and the worship's templates: the code shows copies
 		TestGame.Click("SociatySystemView", "StartBtn");
 		Assert.True(TestGame.RunUntil(() => shaka.transform.Find("Content/Main/Buttons/SureBtn").gameObject.activeSelf, 600));
 		Assert.Single(Sent("/sgame/shaka_insight_port/create_beads"));

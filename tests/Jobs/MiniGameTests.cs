@@ -331,6 +331,7 @@ public class MiniGameTests
 		OpenFromCity("LapaGame", LA, Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{16001,2}")));
 		Assert.Equal("My points: 120", Text("myPoint", null, LA));
 		Assert.Equal("Owned:   2", Text("LapaLotteryView(Clone)", "count", LA));
+		Assert.False(BaseView.showViewDic[LA].transform.Find("Content/rollPanel").gameObject.activeSelf); // the winners' ticker: none has won, and its first turn comes 13 s after the open
 		long rmb = UserInfoModel.inst.RMB;
 		UICamera.Click(Under("boxRoot", null, LA).GetChild(0).gameObject); // the 100-point box, reached: its 20 diamonds claimed
 		EquipmentTests.Tap<LapaPointAwardView>(LA, "getBtn");

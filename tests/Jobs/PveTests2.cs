@@ -149,6 +149,7 @@ public class PveTests2
 		Assert.Equal("Entries left today: 2", stage.Find("hint").GetComponent<UILabel>().text);
 		Transform stages = GodTrial("Content/FBChooseWidgetRoot").GetComponentInChildren<FBChooseWidget>().transform; // its row and award templates not shown beside their copies
 		Assert.Empty(new[] { "FBItem", "awardItem" }.Where(t => stages.Find(t).gameObject.activeSelf));
+		Assert.False(GodTrial("ContentItem").gameObject.activeSelf); // the recruit messages' row template: its copies are shown
 		FUITexture[] icons = null; // GodTrialFBConfig row 1's awards, each its icon and count
 		Assert.True(TestGame.RunUntil(() => (icons = stage.Find("sortAwardItemPanel/table").GetComponentsInChildren<FUITexture>().Where(t => t.name == "icon").ToArray()).Length == 2));
 		Assert.Equal(new[] { ("item_3601", "3"), ("item_1001", "2") }, icons.Select(t => (t.TextureName, t.transform.Find("num").GetComponent<UILabel>().text)));
