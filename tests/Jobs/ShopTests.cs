@@ -178,11 +178,12 @@ public class ShopTests
 		PlatformSDK.PlatformService.AnswerOverride = (msg, args) => { asked.Add(msg + " " + string.Join(",", args)); return null; };
 		try
 		{
-			OpenFromCity("ReCharge", "ReChargeView");
+			OpenFromCity("ReCharge", "ReChargeView", ActivityTests.Replies("/sgame/month_card_port/get_month", "\"none\"")); // no month card owned: a bought one isn't offered again
 			Assert.True(TestGame.RunUntil(() => Has("ReChargeView", "1") && Has("ReChargeView", "2") && Has("ReChargeView", "3"), 300));
 			Assert.Equal("0.99", Text("1", "PriceLabel", "ReChargeView")); // ReChargeConfig 1: amount the price, rate the diamonds
 			Assert.Equal("60 Diamonds", Text("1", "NameLabel", "ReChargeView"));
 			Assert.Equal("4.99", Text("3", "PriceLabel", "ReChargeView"));
+			Assert.Equal(("Month Card", "Gives", "100"), (Text("3", "tittleLabel", "ReChargeView"), Text("3", "giveValRoot/Label", "ReChargeView"), Text("3", "giveValRoot/giveVal", "ReChargeView"))); // ReChargeConfig 3 the month card (type 1): MonthCardConfig 3's name and daily diamonds
 			Press("3", null, "ReChargeView");
 			Assert.Contains("buy 3", asked);
 			TestGame.RunUntil(() => false, 60);
