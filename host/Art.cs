@@ -600,8 +600,9 @@ static class Art
 		{ "UI/PuzzleView", new[] { "widget/rulesPanel", "widget/rulesPanel/Content/ruleItem", "widget/GuideViewPanel" } }, // the puzzle's rules (its help button), their row template (its copies are shown) and its first-visit guide (a new player's)
 		{ "UI/GameStoreView", Array.ConvertAll(new[] { "M", "SM", "JJC", "GA", "JT", "Saint", "ZH" }, shop => "Content/StoreContents/" + shop + "Panel/msg") }, // the shopkeepers' speech bubbles (a keeper pressed, a goods sold out)
 		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech", "shakaEpiphany/RulesView", "Content/declaration", "Content/CreateSuccess", "Content/wuMask",
-			"Hall", "Hall/RecruitInfo", "Hall/RoleInfo", "Hall/BaseInfo", "Hall/ApplyInfoView", "SociatyTech", "shakaEpiphany", "SociatyActivity", "changeDeclarationWidget" } }, // the hall's template and, in it, its recruitment, member, legion info and applicants panels'; the tech, Shaka worship and activity list templates; the notice editor's (the chief's press on the notice): the code shows their copies
+			"Hall", "Hall/RecruitInfo", "Hall/RoleInfo", "Hall/BaseInfo", "Hall/ApplyInfoView", "SociatyTech", "shakaEpiphany", "SociatyActivity", "changeDeclarationWidget", "Hall/SociatyActiveRule" } }, // the hall's template and, in it, its recruitment, member, legion info and applicants panels' and its activity rules'; the tech, Shaka worship and activity list templates; the notice editor's (the chief's press on the notice): the code shows their copies
 		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView" } },
+		{ "UI/GalaxyRTPVPView/GalaxyRTPVPErrorBattleView", new[] { "Award" } }, // the real-time PVP unsettled fight's award popup template (its Get shows a copy)
 		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info" } },
 		{ "UI/HappyGashaponView", new[] { "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin", "Content/ShowBao" } },
 		{ "UI/GuildDefinitelyFightView", new[] { "buffTips" } },
@@ -619,7 +620,9 @@ static class Art
 		{ "UI/TeamServerWarView/GroupFight/TeamServerWarGroupAwardView", new[] { "Content/tab/pointAward/selectBg", "Content/tab/levelAward/selectBg" } },
 		{ "UI/SpaceTimeBattleView", new[] { "SpaceTBField/Content/Toggle/MyBattleField/selectBg", "SpaceTBField/Content/Toggle/KFBattleField/selectBg",
 			"SpaceTBField/Content/Toggle/FBattleField/selectBg", "SpaceTBField/Content/Top/MyFiledBtns/MyKKBtn/selectBg", "SpaceTBField/Content/Top/MyFiledBtns/MyFBtn/selectBg",
-			"ChallengeMaster", "SignUpView", "SpaceTBCompetitionView", "SpaceTBField", "SpaceTBMatchOverView", "SpaceTBSelelctRoleView", "SpaceTimeBattleHapplyQuizView" } }, // and its child screens' templates (the code shows their copies)
+			"ChallengeMaster", "SignUpView", "SpaceTBCompetitionView", "SpaceTBField", "SpaceTBMatchOverView", "SpaceTBSelelctRoleView", "SpaceTimeBattleHapplyQuizView",
+			"SpaceTBCNewView", "SpaceTBRankRaward", "SpaceTimeBattleWeetOutGameRankingView", "SpaceTimeBattleHappyGuyView", "CommonRuleWidget",
+			"SpaceTimeBattleHapplyQuizView/CommonGetAwardView", "SpaceTimeBattleHappyGuyView/CommonGetAwardView" } }, // and its child screens' templates and the quiz's and the seats' award popups' (the code shows their copies)
 		{ "UI/TeamServerWarView", new[] { "SelectRolesView", "HeroRoleItem" } }, // the lineup chooser's and the hero icon's templates (the code shows their copies)
 		{ "UI/GodsAltarView", new[] { "Content/UpEffect", "Content/title/MessageBox/Mask" } },
 		{ "UI/ArtifactView", new[] { "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect" } },

@@ -140,6 +140,7 @@ public class GuildTests
 		SociatyActiveRule rules = null;
 		Assert.True(TestGame.RunUntil(() => (rules = Object.FindObjectOfType<SociatyActiveRule>()) != null));
 		Assert.Equal(3, rules.transform.Find("Content/scroll/grid").GetComponentsInChildren<FUILabel>().Count(l => l.text != ""));
+		Assert.False(hall.transform.Find("SociatyActiveRule").gameObject.activeSelf); // their template: the press shows a copy
 		TestGame.Stop();
 	}
 

@@ -962,6 +962,20 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>A fight left unsettled is settled before the next match: its awards shown, claimed by Get in the award popup.</summary>
+	[Fact]
+	public void Galaxy_real_time_pvp_unsettled_fight_shows_its_awards_before_the_match()
+	{
+		RealTimePvp("/sgame/single_cross_pvp/fight_return", "{1,[{rmb,50}],370,4}");
+		Press("GalaxyRTPVPView", "Content/Match");
+		GalaxyRTPVPErrorBattleView error = null;
+		Assert.True(TestGame.RunUntil(() => (error = UnityEngine.Object.FindObjectOfType<GalaxyRTPVPErrorBattleView>()) != null, 120));
+		PressIn<GalaxyRTPVPErrorBattleView>("Content/Get");
+		Assert.True(TestGame.RunUntil(() => error.GetComponentInChildren<CommonGetAwardView>() != null, 120));
+		Assert.Equal((false, true), (error.transform.Find("Award").gameObject.activeSelf, error.GetComponentInChildren<CommonGetAwardView>().gameObject.activeInHierarchy)); // the popup's template at rest, its copy shown
+		Done();
+	}
+
 	[Fact]
 	public void Galaxy_real_time_pvp_without_a_team_asks_for_one_and_joins_no_queue()
 	{
@@ -1392,6 +1406,22 @@ public class PvpTests
 		Assert.Contains("day: 2", Sent("/sgame/cross_time_fight_port/get_bet_award")); // the second day since the finals began
 		Assert.Equal("100", Label("SpaceTimeBattleView", "CommonGetAwardView(Clone)/Content/Scroll/Table/Item(Clone)/Resource/icon/num")); // 50 diamonds a right guess
 		Assert.Equal("Claimed", Label("SpaceTimeBattleView", "SpaceTimeBattleHapplyQuizView(Clone)/Content/getbtn/getbtnLabel"));
+		Press("SpaceTimeBattleView", "Content/BtnContainer/Rankbtn");
+		Press("SpaceTimeBattleView", "Content/BtnContainer/AwardBtn");
+		Press("SpaceTimeBattleView", "Content/Top/Help");
+		string[] shown = { "SpaceTimeBattleWeetOutGameRankingView", "SpaceTBRankRaward", "CommonRuleWidget" }; // the ranking, the awards, the rules
+		Templates("SpaceTimeBattleView", shown.Concat(new[] { "SpaceTimeBattleHapplyQuizView(Clone)/CommonGetAwardView" }).ToArray(), shown.Concat(new[] { "CommonGetAwardView" }).ToArray()); // and the quiz's award popup
+		Done();
+	}
+
+	/// <summary>In the knockouts, before my next match, the page opens on the knockouts' own child screen.</summary>
+	[Fact]
+	public void Space_time_battle_knockout_opens_its_match_page()
+	{
+		City(5500, "/sgame/cross_time_fight_port/get_info", "{out_begin,5,1765500000,1766100000,[],{next_target,1766000000,1},{1765590000,1765595000,[]}}");
+		Panel("SpaceTimeBattle");
+		Assert.True(TestGame.RunUntil(() => At<Transform>("SpaceTimeBattleView", "SpaceTBCNewView(Clone)") != null, 120));
+		Templates("SpaceTimeBattleView", new[] { "SpaceTBCNewView" }, "SpaceTBCNewView");
 		Done();
 	}
 
@@ -1430,6 +1460,8 @@ public class PvpTests
 		Press("GameOverView", "btns/next");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("SpaceTimeBattleView") && !TestGame.Shown("GameOverView"), 900));
 		Assert.True(TestGame.RunUntil(() => Label("SpaceTimeBattleView", match + "PlayerItemL/PlayerName") == "Orin", 300));
+		Press("SpaceTimeBattleView", "Content/HappyBattleBtn"); // the preliminaries' seats
+		Templates("SpaceTimeBattleView", new[] { "SpaceTimeBattleHappyGuyView", "SpaceTimeBattleHappyGuyView(Clone)/CommonGetAwardView" }, "SpaceTimeBattleHappyGuyView"); // and their award popup's
 		Done();
 	}
 
