@@ -8,6 +8,10 @@ using Object = UnityEngine.Object;
 
 static class Art
 {
+	// The UI camera here shows 72 pixels a unit (the screen's 720 pixels over its 10 units): a part scaled by APixel is laid
+	// out in pixels, as under NGUI's root; ScreenBox is the screen's 1280 x 720 pixels in units, a box over the whole screen.
+	static readonly Vector3 APixel = Vector3.one / 72, ScreenBox = new Vector3(1280, 720, 1) / 72;
+
 	// Prefab path (as loaded from Resources) -> what to place on it.
 	static readonly Dictionary<string, Action<Transform>> prefabs = new Dictionary<string, Action<Transform>>
 	{
@@ -45,10 +49,10 @@ static class Art
 				// for the UI camera here) at the top left, behind an enemy's tips: laid out so too, their mask over the screen (behind
 				// their Close at the top right), where a press closes them.
 				Transform floor = p.Find("Content/FloorInfo");
-				floor.localScale = Vector3.one / 72;
+				floor.localScale = APixel;
 				floor.localPosition = new Vector3(-500f / 72, 250f / 72, 1);
 				floor.Find("Skills").localPosition = new Vector3(0, -100, 0);
-				p.Find("RoleTips").localScale = Vector3.one / 72;
+				p.Find("RoleTips").localScale = APixel;
 				Add<BoxCollider>(p, "RoleTips/Mask").size = new Vector3(1280, 720, 1);
 				p.Find("RoleTips/Mask").localPosition = new Vector3(0, 0, 10);
 				Add<BoxCollider>(p, "RoleTips/Content/Close").size = new Vector3(60, 60, 1);
@@ -117,12 +121,12 @@ static class Art
 			Add<FUIButton>(p, "Content/ButtonRoot/" + tab);
 			// the EXP potion's panel laid out in pixels as under NGUI's root (scaled to a unit a pixel for the UI camera here): a hero
 			// row's background (200 by 260 pixels), which the table lays the rows out by, and its hit box
-			p.Find("AddExp/Bg").localScale = Vector3.one / 72;
+			p.Find("AddExp/Bg").localScale = APixel;
 			UISprite bg = Add<UISprite>(p, "AddExp/BagRoleUserItem/Bg");
 			bg.width = 200;
 			bg.height = 260;
 			Add<BoxCollider>(bg.transform).size = new Vector3(200, 260, 1);
-			Add<BoxCollider>(p, "Detail/Mask").size = new Vector3(1280, 720, 1) / 72; // an item's Details: its mask's hit box over the screen, where a press closes it
+			Add<BoxCollider>(p, "Detail/Mask").size = ScreenBox; // an item's Details: its mask's hit box over the screen, where a press closes it
 			p.Find("Content/ItemPanel").localPosition = new Vector3(0, 0, 1); } }, // the item list behind the panels that open over it (the ray meets the nearest hit box); the bag's tabs, the buttons under ButtonRoot, each named as its code switches on
 		{ "UI/ReBornView", p => Children(p, "Content/reBornRoot/0") },
 
@@ -140,7 +144,7 @@ static class Art
 		// cell's and a prize's hit box 100 pixels square, where a press turns the cell up and a hold shows the prize's tip.
 		{ "UI/SpinPartyView", p => { Thumb(p, "Shop/OtherBuy/Bg/itemInfoRoot/"); // the party shop's, the same popup
 			Entry(p, "UserTitle", "CommonUserTittle"); // the title bar's template, apart from the holders (UserTitle) the screen and its shop copy it into
-			p.Find("Content").localScale = Vector3.one / 72;
+			p.Find("Content").localScale = APixel;
 			foreach (string path in new[] { "Content/BoardView/BoardGrid", "Content/BoardView/DecorateGrid", "Content/Explain/AwardGrid" })
 			{
 				UIGrid grid = Add<UIGrid>(p, path);
@@ -154,7 +158,7 @@ static class Art
 		// camera here), side by side 300 pixels apart, each its hit box (200 pixels square), where a hold shows its prize range.
 		{ "UI/HappyGashaponView", p =>
 			{
-				p.Find("Content/Presentation").localScale = Vector3.one / 72;
+				p.Find("Content/Presentation").localScale = APixel;
 				for (int i = 1; i <= 3; i++)
 				{
 					Transform egg = p.Find("Content/Presentation/egg" + i);
@@ -201,7 +205,7 @@ static class Art
 		{ "UI/GetWayView", p => Add<FUIButton>(p, "Content/GetWays/GetWaysContent/GetWay/Btn") }, // the view reads the row's index from its parent's name
 		{ "UI/WishTreeView", p => { foreach (string tab in new[] { "Wraithstone", "Stole", "Crystal", "Kobelco", "Materials" }) // the gift page's five wish-type tabs, one group, the first lit
 			{ UIToggle t = Add<UIToggle>(p, "WishPresentGiftView/Content/Tabs/" + tab); t.group = 59; t.startsActive = tab == "Wraithstone"; } } },
-		{ "UI/KikiPrankView", p => { p.Find("Content").localScale = Vector3.one / 72; for (int cup = 0; cup < 3; cup++) KikiCup(p.Find("Content/stoneRoot"), cup); } }, // laid out in pixels as under NGUI's root (scaled to a unit a pixel for the UI camera here)
+		{ "UI/KikiPrankView", p => { p.Find("Content").localScale = APixel; for (int cup = 0; cup < 3; cup++) KikiCup(p.Find("Content/stoneRoot"), cup); } }, // laid out in pixels as under NGUI's root (scaled to a unit a pixel for the UI camera here)
 		{ "UI/SaintiaActivityView", p => { Add<FUIButton>(p, "Content/ActivityRoot/Activity_1"); Add<FUIButton>(p, "Content/ActivityRoot/Activity_5"); foreach (string day in new[] { "1", "2", "3" }) Add<FUIButton>(p, "SaintiaLoginView/Days/" + day);
 			foreach (string option in new[] { "1", "2", "3" }) Add<FUIButton>(p, "SaintiaVoteView/bg/bg/options/" + option); } }, // the hub's sign-in (slot 1) and vote (slot 5), the vote's options
 		{ "UI/ActivityView/MonthCardView", p => { Add<FUIButton>(p, "awardItem"); Add<FUILabel>(p, "CardOne/get/Label"); Add<FUILabel>(p, "CardTwo/get/Label"); } },
@@ -229,7 +233,7 @@ static class Art
 		{ "UI/SummitPVPNetView", p => { Indexed(p, "MatchedView/BanRole/Root/", 6); // the summit's matching page: the ban candidates, each renamed to its hero
 			// The pick page, laid out in pixels as under NGUI's root (scaled to a unit a pixel for the UI camera here): my heroes below my
 			// lineup, the rival's lineup to its right, a lineup a round (its three heroes) a line of 120-pixel cells.
-			p.Find("MatchedFightRoleView").localScale = Vector3.one / 72;
+			p.Find("MatchedFightRoleView").localScale = APixel;
 			p.Find("MatchedFightRoleView/PrepareRoles").localPosition = new Vector3(-480, -240, 0); p.Find("MatchedFightRoleView/L").localPosition = new Vector3(-480, 240, 0); p.Find("MatchedFightRoleView/R").localPosition = new Vector3(240, 240, 0);
 			foreach (string side in new[] { "L", "R" }) { UIGrid lineup = Add<UIGrid>(p, "MatchedFightRoleView/" + side + "/Root"); lineup.maxPerLine = 3; lineup.cellWidth = lineup.cellHeight = 120; }
 			p.Find("MatchedFightRoleView/PrepareRoles/Item/Mask").localScale = Vector3.zero; // a hero's grey mask, at rest scaled to zero (the code scales it to one off my bout)
@@ -249,7 +253,7 @@ static class Art
 				// at the top, the team's five places below it, the fighters offered at the bottom, a card a 200-pixel cell; a card's icon
 				// its hit box (160 pixels square), where a drag starts.
 				Transform chooser = p.Find("chooseRole/Content");
-				chooser.localScale = Vector3.one / 72;
+				chooser.localScale = APixel;
 				chooser.Find("monster/Table").localPosition = new Vector3(-400, 250, 0);
 				chooser.Find("chooseRole/Table").localPosition = new Vector3(-400, 30, 0);
 				chooser.Find("rolePanel/Table").localPosition = new Vector3(-200, -190, 0);
@@ -283,7 +287,7 @@ static class Art
 				Named(p, "Liking", Material(), "LikingClose", Material());
 				Add<MeshRenderer>(p, "Content/RoleEffect/Bg/Dengjitisheng/Dengjitisheng/zi").materials = new[] { Material() };
 				Add<BoxCollider>(p, "Content/Top/Icon");
-				p.Find("Content").localScale = Vector3.one / 72;
+				p.Find("Content").localScale = APixel;
 				UIGrid heroes = Add<UIGrid>(p, "Content/Group/Scroll View/Grid");
 				heroes.cellWidth = heroes.cellHeight = 100;
 				heroes.transform.localPosition = new Vector3(-300, -280, 0);
@@ -294,7 +298,7 @@ static class Art
 		// square), where a press feeds it and a hold opens the bulk feed.
 		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", p =>
 			{
-				p.Find("Content").localScale = Vector3.one / 72;
+				p.Find("Content").localScale = APixel;
 				p.Find("Content/Tools").localPosition = new Vector3(-100, -216, 0);
 				Add<BoxCollider>(p, "Content/Tools/tool").size = new Vector3(180, 180, 1);
 			} },
@@ -337,7 +341,7 @@ static class Art
 				// screen's parts, so that its ray meets only the bosses behind.
 				p.Find("Boss3DView/RoleCamera").localPosition = new Vector3(0, 0, 1);
 				for (int i = 1; i <= 7; i++) p.Find("Boss3DView/StandPosRoot/Boss" + i).localPosition = new Vector3(i * 2 - 8, 0, 5);
-				Add<BoxCollider>(p, "RoleTex").size = new Vector3(1280, 720, 1) / 72; // the bosses' screen-sized render texture: its hit box, where a tap or a swipe on them starts
+				Add<BoxCollider>(p, "RoleTex").size = ScreenBox; // the bosses' screen-sized render texture: its hit box, where a tap or a swipe on them starts
 			} },
 		{ "UI/RollingTipsView", p => Add<ViewInfo>(p, "Qpanel/Content/RollingTipsLabel").ViewType = eViewType.EventView },
 		{ "UI/Common/Resource", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView }, // an award's icon (CommonItem), as are the three below
@@ -390,14 +394,14 @@ static class Art
 		// hit box a slot's touch button (233 by 125 pixels), where a press and a swipe start.
 		{ "UI/Puzzle/PuzzleGamePanel", p =>
 			{
-				p.Find("widget").localScale = Vector3.one / 72;
+				p.Find("widget").localScale = APixel;
 				for (int i = 0; i < 12; i++) Add<BoxCollider>(p, "widget/GameWidget/Touch_" + i).size = new Vector3(233, 125, 1);
 			} },
 		// The sea pillar's fight: laid out in pixels as under NGUI's root (scaled to a unit a pixel for the UI camera here), the
 		// pillar's hit box at the screen's centre where a tap strikes, the energy bar's at the bottom right where a swipe up fires.
 		{ "UI/OceanColumnsFightView", p =>
 			{
-				p.Find("Content").localScale = Vector3.one / 72;
+				p.Find("Content").localScale = APixel;
 				Add<BoxCollider>(p, "Content/tower").size = new Vector3(300, 400, 1);
 				p.Find("Content/normal/EnergyProgress").localPosition = new Vector3(480, -240, 0);
 				Add<BoxCollider>(p, "Content/normal/EnergyProgress/bg").size = new Vector3(160, 160, 1);
@@ -407,7 +411,7 @@ static class Art
 		// square, where a tap signs it in and a hold shows its award.
 		{ "UI/SignInView", p =>
 			{
-				foreach (string panel in new[] { "MonthRewardPanel", "TotalRewardPanel" }) p.Find("Content/" + panel).localScale = Vector3.one / 72;
+				foreach (string panel in new[] { "MonthRewardPanel", "TotalRewardPanel" }) p.Find("Content/" + panel).localScale = APixel;
 				UIGrid days = Add<UIGrid>(p, "Content/MonthRewardPanel/Container");
 				days.maxPerLine = 7;
 				days.cellWidth = days.cellHeight = 100;
@@ -418,7 +422,7 @@ static class Art
 		// The match-three board: laid out in pixels as under NGUI's root (its content scaled to a unit a pixel for the UI camera
 		// here), the 5 x 5 gems 101 pixels apart centred on the screen; a gem's sprite its hit box (100 pixels square), where a
 		// tap picks it and a drag swaps it.
-		{ "UI/Eliminate/EliminateWidget", p => { p.Find("Content").localScale = Vector3.one / 72; p.Find("Content/Checkerboard").localPosition = new Vector3(-202, -202, 0); } },
+		{ "UI/Eliminate/EliminateWidget", p => { p.Find("Content").localScale = APixel; p.Find("Content/Checkerboard").localPosition = new Vector3(-202, -202, 0); } },
 		{ "UI/Eliminate/Point", p => Add<BoxCollider>(p, "Sprite").size = new Vector3(100, 100, 1) },
 		{ "UI/MissYarn/taizi", p => Add<BoxCollider>(p) }, // a board tile's hit box, where a press shows its event's tip
 		// Klotski's board: laid out in pixels as under NGUI's root (its content scaled to a unit a pixel for the UI camera here), the
@@ -426,7 +430,7 @@ static class Art
 		// (where a press starts its drag) with it.
 		{ "UI/KlotskiView/KlotskiFightView", p =>
 			{
-				p.Find("Content").localScale = Vector3.one / 72;
+				p.Find("Content").localScale = APixel;
 				p.Find("Content/root").localPosition = new Vector3(-300, -300, 0);
 				foreach (string item in new[] { "itemH", "itemV" })
 				{
@@ -443,7 +447,7 @@ static class Art
 		{ "UI/MagicMirrorView", p =>
 			{
 				Transform content = p.Find("Content");
-				content.localScale = Vector3.one / 72;
+				content.localScale = APixel;
 				content.Find("leftTop").localPosition = new Vector3(-345, 230, 0);
 				content.Find("rightDown").localPosition = new Vector3(345, -230, 0);
 				UIGrid grid = Add<UIGrid>(content, "cellView/Grid");
@@ -735,10 +739,10 @@ static class Art
 		prefab.Find(path).gameObject.SetActive(false);
 	}
 
-	// A hit box over the screen's 1280 x 720 pixels (72 a unit for the UI camera here), tagged "UIMask".
+	// A hit box over the screen (ScreenBox), tagged "UIMask".
 	static void Mask(Transform prefab)
 	{
-		Add<BoxCollider>(prefab).size = new Vector3(1280, 720, 1) / 72;
+		Add<BoxCollider>(prefab).size = ScreenBox;
 		prefab.gameObject.tag = "UIMask";
 	}
 
@@ -888,7 +892,7 @@ static class Art
 	// keeps it until its tips show.
 	static void HeroShow(Transform prefab, string path)
 	{
-		Add<BoxCollider>(prefab, path + "/MaskBtn").size = new Vector3(1280, 720, 1) / 72;
+		Add<BoxCollider>(prefab, path + "/MaskBtn").size = ScreenBox;
 		prefab.Find(path + "/MaskBtn").localPosition = new Vector3(0, 0, -1);
 		prefab.Find(path + "/MaskBtn").gameObject.SetActive(false);
 		Transform camera = prefab.Find(path + "/chuxianrenwu/chuxianrenwu/Camera/Camera");
