@@ -523,7 +523,7 @@ public class LotteryTests
 			Assert.False(description.activeSelf);
 		}
 		TestGame.Click(Egg, "startBtn");
-		Assert.True(ActivityTests.Tip("Not enough egg coins."));
+		Assert.True(ActivityTests.Tip("Not enough Capsule Coins.")); // the coin named as the title bar names it
 		Assert.Empty(ActivityTests.Sent("/sgame/active_port/active_happy_egg"));
 		Assert.Equal(500, UserInfoModel.inst.RMB);
 		TestGame.Stop();

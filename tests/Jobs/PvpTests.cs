@@ -1677,8 +1677,10 @@ public class PvpTests
 		Done();
 	}
 
-	[Fact]
-	public void Summit_fight_after_the_bans_and_picks_plays_to_its_result()
+	[Theory]
+	[InlineData(true)]
+	[InlineData(false)]
+	public void Summit_fight_after_the_bans_and_picks_plays_to_its_result(bool mineFirst)
 	{
 		string replies = SummitSignedUp();
 		for (int i = 1; i <= 3; i++) // three of the offered heroes taken, one at a time
@@ -1696,29 +1698,54 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<SummitMatchedView>().transform.Find("BanRole").gameObject.activeSelf, 600)); // the ban page, a moment after the match
 		PressIn<SummitMatchedView>("BanRole/Ban"); // my turn to ban
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/center_cross_arena_port/select_npc") != null, 300));
-		TestGame.Server.Push("center_cross_arena", "{\"banhero_ok\",{\"10001\",1765609000,[\"105\"]}}");
+		TestGame.Server.Push("center_cross_arena", "{\"banhero_ok\",{\"" + (mineFirst ? "10001" : "9001") + "\",1765609000,[\"105\"]}}");
 		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<SummitMatchedFightRoleView>() != null, 900));
 		TestGame.RunUntil(() => false, 60); // the pick page shown, listening
-		var pick = UnityEngine.Object.FindObjectOfType<SummitMatchedFightRoleView>(); // each of my heroes' icons dragged with the pointer up onto a round's first slot
-		// Each side's nine slots name their round (a row, Classic's three) and their hero in it, each on the screen under the pointer
-		string[] slots = Enumerable.Range(0, 9).Select(i => "Round " + (i / 3 + 1) + ", Hero " + (i % 3 + 1)).ToArray();
+		var pick = UnityEngine.Object.FindObjectOfType<SummitMatchedFightRoleView>(); // each of my heroes' icons dragged with the pointer up onto a slot open in its bout
+		// Each side's three slots name the round (Classic's one row) and their hero in it, each on the screen under the pointer
+		string[] slots = Enumerable.Range(0, 3).Select(i => "Round 1, Hero " + (i + 1)).ToArray();
 		foreach (string side in new[] { "L/Root", "R/Root" })
 		{
 			Assert.Equal(slots, pick.transform.Find(side).GetComponentsInChildren<SummitMatchedFightRoleItem>().Select(s => s.UI_Flag.text));
 			foreach (Transform s in pick.transform.Find(side)) Assert.Equal(s.gameObject, TestGame.PointAt(s));
 		}
-		string[] heroes = pick.UI_PrepareRolesScroll.GetChildList().Select(t => t.name).ToArray();
+		string[] heroes = pick.UI_PrepareRolesScroll.GetChildList().Select(t => t.name).ToArray(), rival = { "104", "1000", "102" };
 		Assert.Equal(3, heroes.Length);
-		for (int r = 0; r < 3; r++)
+		// The bouts: who moves first places a column a bout, who moves second two and then one; the server's push that hands
+		// the turn over carries the picks of the bout that ended
+		int[] mine = mineFirst ? new[] { 1, 1, 1 } : new[] { 2, 1 }, theirsBefore = mineFirst ? new[] { 0, 2, 1 } : new[] { 1, 2 };
+		int placed = 0, taken = 0;
+		for (int b = 0; b < mine.Length; b++)
 		{
-			Transform icon = pick.UI_PrepareRolesScroll.transform.Find(heroes[r]), slot = pick.transform.Find("L/Root").GetChild(r * 3);
-			DragTo(icon, slot);
-			Assert.True(Vector3.Distance(slot.position, pick.UI_PrepareDragIconPanel.position) < 0.01f, "the dragged icon at " + pick.UI_PrepareDragIconPanel.position); // the hero's icon went with the pointer
-			Assert.Equal(heroes[r], slot.GetComponent<SummitMatchedFightRoleItem>().RoleDB?.Sid); // the slot takes the hero its icon names
-			Assert.DoesNotContain(pick.UI_PrepareRolesScroll.GetComponentsInChildren<Transform>(), t => t.name == heroes[r]); // and he leaves my heroes
+			if (theirsBefore[b] > 0)
+			{
+				TestGame.Server.Push("center_cross_arena", "{\"array\",{\"10001\",1765609000,[[\"" + string.Join("\",\"", rival.Skip(taken).Take(theirsBefore[b])) + "\"]]}}");
+				taken += theirsBefore[b];
+				Assert.True(TestGame.RunUntil(() => pick.UI_Btn.isEnabled && pick.transform.Find("R/Root").GetChild(taken - 1).GetComponent<SummitMatchedFightRoleItem>().RoleDB?.Sid == rival[taken - 1], 300)); // my turn, the rival's picks shown
+			}
+			Assert.Equal("(Place " + mine[b] + " heroes)", pick.UI_TipsUpFight.text);
+			for (int h = placed; h < placed + mine[b]; h++)
+			{
+				Transform icon = pick.UI_PrepareRolesScroll.transform.Find(heroes[h]), slot = pick.transform.Find("L/Root").GetChild(h);
+				DragTo(icon, slot);
+				Assert.True(Vector3.Distance(slot.position, pick.UI_PrepareDragIconPanel.position) < 0.01f, "the dragged icon at " + pick.UI_PrepareDragIconPanel.position); // the hero's icon went with the pointer
+				Assert.Equal(heroes[h], slot.GetComponent<SummitMatchedFightRoleItem>().RoleDB?.Sid); // the slot takes the hero its icon names
+				Assert.DoesNotContain(pick.UI_PrepareRolesScroll.GetComponentsInChildren<Transform>(), t => t.name == heroes[h]); // and he leaves my heroes
+			}
+			string lineup = string.Join(",", heroes.Skip(placed).Take(mine[b]));
+			placed += mine[b];
+			int before = TestGame.Server.Requests.Count(q => q.StartsWith("/sgame_center/center_cross_arena_port/select_npc"));
+			TestGame.Press(pick.UI_Btn);
+			Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Count(q => q.StartsWith("/sgame_center/center_cross_arena_port/select_npc")) > before, 300), "bout " + (b + 1) + ": no lineup sent");
+			Assert.Equal("/sgame_center/center_cross_arena_port/select_npc {array: \"" + lineup + "\"}", Sent("/sgame_center/center_cross_arena_port/select_npc")); // the bout's lineup
+			if (b < mine.Length - 1) // the rival's turn: my picks held
+			{
+				TestGame.Server.Push("center_cross_arena", "{\"array\",{\"9001\",1765609000,[[\"" + lineup.Replace(",", "\",\"") + "\"]]}}");
+				Assert.True(TestGame.RunUntil(() => !pick.UI_Btn.isEnabled, 300));
+			}
 		}
 		const string round = "{36300,7,[{\"h101\",\"101\",5,0,0,\"\"}],[[{\"e101\",\"101\",1,0,0,\"\"}]]}";
-		TestGame.Server.Push("center_cross_arena", "{\"array_ok\",{[{\"10001\",[[\"101\"],[\"102\"],[\"103\"]]},{\"9001\",[[\"104\"],[\"1000\"],[\"102\"]]}],[" + round + "," + round + "," + round + "]}}");
+		TestGame.Server.Push("center_cross_arena", "{\"array_ok\",{[{\"10001\",[[\"" + string.Join("\",\"", heroes) + "\"]]},{\"9001\",[[\"" + string.Join("\",\"", rival) + "\"]]}],[" + round + "]}}");
 		StartedWhileLoading("center_cross_arena", "{\"fight_start\",{}}");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame_center/center_cross_arena_port/over") != null, 1200)); // fought out in the catch-up
 		TestGame.Server.Push("center_cross_arena", "{\"fight_over\",{}}");
