@@ -195,8 +195,9 @@ static class Art
 			} },
 		{ "UI/AnniversaryGiftView", p => new GameObject("WidgetsRoot").transform.SetParent(p, false) }, // an empty container: on blank art Find makes the child it looks for
 		{ "UI/SociatySystemView", p => // the legion hall's containers of its base info, member and appointment panels (the code makes each once,
-			{                             // then finds it), its recruitment text's input with its label
+			{                             // then finds it), the title bar's, its recruitment text's input with its label
 				foreach (string root in new[] { "SociatyBaseInfoRoot", "SociatyRoleInfoRoot" }) new GameObject(root).transform.SetParent(p.Find("Hall/Content"), false);
+				new GameObject("TittleRoot").transform.SetParent(p.Find("Content/UserTittle"), false);
 				new GameObject("changePositionRoot").transform.SetParent(p.Find("Hall/RoleInfo/Content"), false);
 				Add<UIInput>(p, "Hall/RecruitInfo/Content/Recruit/input").label = Add<UILabel>(p, "Hall/RecruitInfo/Content/Recruit/input/Label");
 			} },

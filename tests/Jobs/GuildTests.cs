@@ -144,6 +144,18 @@ public class GuildTests
 		TestGame.Stop();
 	}
 
+	[Theory]
+	[InlineData("{1,[{\"10001\"")] // the chief
+	[InlineData("{5,[{\"10001\"")] // a member
+	public void The_legion_screen_shows_its_title_bar_of_gold_diamonds_and_legion_coins(string me)
+	{
+		OpenGuild(("/sgame/army/get_army_info", MyLegion.Replace("{1,[{\"10001\"", me)));
+		CommonUserTittle bar = null;
+		Assert.True(TestGame.RunUntil(() => (bar = BaseView.showViewDic["SociatySystemView"].GetComponentInChildren<CommonUserTittle>()) != null));
+		Assert.Equal(new[] { "10000", "500", "200" }, new[] { "Gold", "Diamonds", "Power" }.Select(s => Label(bar, "Content/" + s + "/labelCount(Clone)/Label").text));
+		TestGame.Stop();
+	}
+
 	[Fact]
 	public void A_top_level_legion_s_hall_reads_its_members_limit_and_its_members_tip_shows()
 	{
