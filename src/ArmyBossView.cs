@@ -166,7 +166,7 @@ public class ArmyBossView : BaseView
 		LoadMap(null);
         RefreshUI();
 		SetTime();
-		SetTimeout.add(1f, SetTime);
+		SetTimeout.add(1f, SetTime, false, true);
 		GesturesSwipe.onLRSlip += OnFingerSwipe;
 	}
 

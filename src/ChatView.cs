@@ -726,7 +726,7 @@ public class ChatView : BaseView {
         mVoiceLab.setText("");
 
         // Starts a one-second repeating tick that counts the recording down.
-        SetTimeout.add(1,UpdateVoiceTime);
+        SetTimeout.add(1,UpdateVoiceTime, false, true);
     }
     private void UpdateVoiceTime()
     {

@@ -151,7 +151,7 @@ public class CrystalChatVoiceBase : BaseViewWidgets
 
         // Ticks once per second; mVoiceTime counts up and the label shows what remains, e.g. with
         // RECORD_TIME 60 the first tick shows 59.
-        SetTimeout.add(1, UpdateVoiceTime);
+        SetTimeout.add(1, UpdateVoiceTime, false, true);
     }
 
     void UpdateVoiceTime()

@@ -142,7 +142,7 @@ public class GDVoiceBase : BaseViewWidgets
 
         // Ticks once a second. Example with RECORD_TIME 10: the label shows 9, 8 … 0, and the
         // eleventh tick removes the timer.
-        SetTimeout.add(1f, UpdateVoiceTime);
+        SetTimeout.add(1f, UpdateVoiceTime, false, true);
     }
 
     void UpdateVoiceTime()

@@ -161,7 +161,7 @@ public class GalaxyRTPVPManifestoView : BaseViewWidgets
         mVoiceLab.setText(string.Empty);
 
         // Ticks UpdateVoiceTime every second until the limit is passed or recording ends.
-        SetTimeout.add(1, UpdateVoiceTime);
+        SetTimeout.add(1, UpdateVoiceTime, false, true);
     }
 
 

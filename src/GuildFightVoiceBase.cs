@@ -128,7 +128,7 @@ public class GuildFightVoiceBase : BaseViewWidgets
 		mVoiceTips.SetActive(true);
 		mVoiceTime = 0;
 		mVoiceLab.setText(string.Empty);
-		SetTimeout.add (1,UpdateVoiceTime);
+		SetTimeout.add (1,UpdateVoiceTime, false, true);
 	}
 	
 	void UpdateVoiceTime(){

@@ -344,7 +344,7 @@ public class ItemInfo : BaseViewWidgets
         // The contains check stops a second registration when InitInfo is called again on the same
         // entry.
         if (!SetTimeout.contains(UpdateTime))
-            SetTimeout.add(1.0f, UpdateTime);
+            SetTimeout.add(1.0f, UpdateTime, false, true);
     }
 
     public void RemoveCDTime()

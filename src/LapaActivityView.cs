@@ -103,7 +103,7 @@ public class LapaActivityView : BaseView
 
         // The scrolling tip is rescheduled on each pass; OnDestroy removes it so it does not fire
         // after the view is gone.
-        SetTimeout.add(13, PlayRollingAnim);
+        SetTimeout.add(13, PlayRollingAnim, false, true);
 
         AddEventListenerTarget(GlobalEvent.inst, eEventName.LapaRollingAdd, OnRollingAdd);
     }

@@ -135,7 +135,7 @@ public class LuckRoleSummonView : BaseViewWidgets
 #endregion
 
         // set timeout to call for rolling tips
-        SetTimeout.add(13, PlayRollingAnim);
+        SetTimeout.add(13, PlayRollingAnim, false, true);
 
         RoleLabel.text = Lang.get("LuckSummon_Tips_2", model.RoleUPNum);
         TipLabel.text = Lang.get("LuckSummon_Tips_3", model.RoleUPNum);

@@ -121,7 +121,7 @@ public partial class MainUIView : BaseView
         // contains check stops a second registration when the screen is shown again.
         SetArenaCountDown();
         if (!SetTimeout.contains(SetArenaCountDown))
-            SetTimeout.add(2f, SetArenaCountDown);
+            SetTimeout.add(2f, SetArenaCountDown, false, true);
         SecendRedPointTween();
         StartCoroutine(InitRedIcon());
         if (ArenaModel.Inst.ArenaInfoData.NextChallengeWaitTime > 0)
@@ -672,7 +672,7 @@ public partial class MainUIView : BaseView
         RefreshBattleGround();
         SetArenaCountDown();
         if (!SetTimeout.contains(SetArenaCountDown))
-            SetTimeout.add(2f, SetArenaCountDown);
+            SetTimeout.add(2f, SetArenaCountDown, false, true);
         SecendRedPointTween();
         StartCoroutine(InitRedIcon());
         StartCoroutine("ClientsMassagesShow");

@@ -671,7 +671,7 @@ public class PandoraBoxView : BaseView
     {
         UpdateTime();
         if(!SetTimeout.contains(UpdateTime))
-            SetTimeout.add(1f, UpdateTime);
+            SetTimeout.add(1f, UpdateTime, false, true);
         if (this.AsyncCombiner != null)
         {
             this.AsyncCombiner.AddCompletionCall(() =>

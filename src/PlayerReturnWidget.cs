@@ -106,7 +106,7 @@ public class PlayerReturnWidget : BaseViewWidgets
     {
         // Registers updateTime to repeat on SetTimeout. It unregisters itself once the window is
         // before its start or already over.
-        SetTimeout.add(1, updateTime);
+        SetTimeout.add(1, updateTime, false, true);
         updateTime();
     }
     void updateTime()

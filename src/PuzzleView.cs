@@ -204,7 +204,7 @@ public class PuzzleView : BaseView
         // The contains check stops a second registration of the same callback, which would
         // otherwise tick twice per second.
         if (!SetTimeout.contains(UpdateTime))
-            SetTimeout.add(1, UpdateTime);
+            SetTimeout.add(1, UpdateTime, false, true);
 
         BackButtonSprite.OnClickCallback = OnBackClicked;
         HelpButtonSprite.OnClickCallback = OnHelpClicked;

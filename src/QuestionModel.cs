@@ -179,7 +179,7 @@ public class QuestionModel : BaseModel, IIconTips
     private void StartAllSerQuestionCD()
     {
         if (!SetTimeout.contains(UpdateAllSerQuestionCD))
-            SetTimeout.add(1, UpdateAllSerQuestionCD);
+            SetTimeout.add(1, UpdateAllSerQuestionCD, false, true);
     }
         
     private void UpdateAllSerQuestionCD()

@@ -120,7 +120,7 @@ public class ServerWarVoiceBase : BaseViewWidgets {
 		mVoiceLab.setText(string.Empty);
 		// Ticks once per interval. The label shows RECORD_TIME minus elapsed ticks, and the
 		// ticking stops after RECORD_TIME.
-		SetTimeout.add(1, UpdateVoiceTime);
+		SetTimeout.add(1, UpdateVoiceTime, false, true);
 	}
 	
 	private void UpdateVoiceTime () {

@@ -403,7 +403,7 @@ public class TeamChatView : VoiceBaseWidget
         mVoiceTime = 0;
         mVoiceLab.setText(string.Empty);
         // Ticks every second to count the recording time down from RECORD_TIME.
-        SetTimeout.add(1, UpdateVoiceTime);
+        SetTimeout.add(1, UpdateVoiceTime, false, true);
     }
 
     void UpdateVoiceTime()

@@ -179,7 +179,7 @@ public class TimeLimitSpeciaView : BaseView
         this.mMainCamera = UICamera.mainCamera;
 
         // The first ticker message appears 13 seconds after Start.
-        SetTimeout.add(13f, PlayRollingAnim);
+        SetTimeout.add(13f, PlayRollingAnim, false, true);
 
         this.mSkipTips.text = Lang.get("Lottery_SkipTip");
     }

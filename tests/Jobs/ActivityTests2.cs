@@ -219,7 +219,8 @@ public class ActivityTests2
 	{
 		const string V = "PandoraBoxView";
 		// The main city asks for the boxes as it opens; the box button's own request waits until that one is answered.
-		TestGame.StartAsReturningPlayer();
+		// The event ends 60 s after the login (get_time).
+		TestGame.StartAsReturningPlayer(Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "\"Pandora Box\",{1765500000,604800,", "\"Pandora Box\",{1765500000,100060,")));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
 		TestGame.RunUntil(() => false, 100);
 		TestGame.Click("MainUIView", "PandoraBox");
@@ -235,6 +236,16 @@ public class ActivityTests2
 		Press("boxes", "2/boxClose", V);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView") && ((MessageBoxView)BaseView.showViewDic["MessageBoxView"]).UI_Content.text == "Not enough diamonds."));
 		Assert.Single(Sent("/sgame/active_port/open_pandora"));
+		// Left open across the end: it reads so, and opens and claims nothing more
+		TestGame.Click("MessageBoxView", "Btn1");
+		Assert.StartsWith("Ends: ", Text("timePanel", "time", V));
+		Assert.True(TestGame.RunUntil(() => Text("timePanel", "time", V) == "The event is over.", 2400));
+		Press("boxes", "3/boxClose", V);
+		Assert.True(Tip("The event is over."));
+		Press("getAward", "getBtn", V);
+		Assert.True(Tip("The event is over."));
+		Assert.Single(Sent("/sgame/active_port/open_pandora"));
+		Assert.Empty(Sent("/sgame/active_port/get_pandora_award"));
 		TestGame.Stop();
 	}
 

@@ -351,6 +351,19 @@ public class MiniGameTests
 	}
 
 	[Fact]
+	public void Lapa_winners_ticker_shows_a_winner_pushed_after_its_first_line()
+	{
+		OpenFromCity("LapaGame", LA);
+		// one pushed at once shows at the ticker's first turn (13 s), one pushed after it at a later turn
+		foreach (string won in new[] { "Kira drew Gold x2000", "Orin drew Silver Chest x1" })
+		{
+			TestGame.Server.Push("broadcast", "[{6,1765600000,\"" + won + "\"}]");
+			Assert.True(TestGame.RunUntil(() => Under("rollPanel", null, LA).gameObject.activeSelf && Text("rollPanel", "roll", LA) == won, 1500));
+		}
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Lapa_without_a_coin_says_so_and_sends_nothing()
 	{
 		OpenFromCity("LapaGame", LA);

@@ -93,14 +93,15 @@ public class PvpTests
 	static string Label<W>(string path) where W : Component => At<UILabel>(UnityEngine.Object.FindObjectOfType<W>()?.transform, path)?.text;
 
 	[Fact]
-	public void Arena_menu_lists_the_three_modes_with_the_attempts_left()
+	public void Arena_menu_lists_the_three_modes_with_the_attempts_left_and_the_wait_counting_down()
 	{
-		ArenaMenu(5500);
+		ArenaMenu(5500, "/sgame/arena/get_cool_time", Term(null, "sgame/arena/get_cool_time").Replace("{0,", "{300,")); // 5 min to the next challenge
 		Assert.NotNull(Sent("/sgame/arena/get_cool_time"));
 		Assert.NotNull(Sent("/sgame/arena_some/get_info"));
 		Assert.True(TestGame.RunUntil(() => Label("ArenaChooseView", "Content/Grid/0/challengeTimes/value") == "5", 120));
 		Assert.Equal("4", Label("ArenaChooseView", "Content/Grid/1/challengeTimes/value"));
 		Assert.Equal("Opens at level 10", Label("ArenaChooseView", "Content/Grid/2/overDesc")); // the galaxy battle isn't running
+		Assert.True(TestGame.RunUntil(() => Label("ArenaChooseView", "Content/Grid/0/cd/value") == "04:57", 150));
 		Done();
 	}
 
