@@ -579,26 +579,26 @@ static class Art
 		{ "UI/ShareView", new[] { "Content/playerInfoPanel", "Content/roleRoot", "Content/heroInfoPanel", "Content/arenaPanel",
 			"Content/GetNewHeroPanel", "Content/HeroUpStarPanel", "Content/PvePanel" } },
 		{ "UI/Common/Item", new[] { "disable" } },
-		{ "UI/BagItemView", new[] { "AddExp", "Detail", "AddExp/BagRoleUserItem/Mask", "AddExp/BagRoleUserItem/HeroItemCommon/Mask", // the EXP potion's panel and an item's Details: the code shows a copy of each, not the prefab's own (nor its hit boxes); the title bar's coin tip;
+		{ "UI/BagItemView", new[] { "UserTitle/Tips/Content", "AddExp", "Detail", "AddExp/BagRoleUserItem/Mask", "AddExp/BagRoleUserItem/HeroItemCommon/Mask", // the EXP potion's panel and an item's Details: the code shows a copy of each, not the prefab's own (nor its hit boxes); the title bar's coin tip;
 			"AddExp/BagRoleUserItem/CircleBar/Mask" } }, // the masks of a hero row and of its icon and level widgets (a view's, which none shows: the table would lay the rows out by their 1800 by 1700 pixels)
 		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel", // the garb tab's templates (their copies are shown): a part's make mark, red dot, 'Made' and level (ClothEquip), the star-up effect (ClothInfoView)
 			"ClothView/Content/MakeYOrN", "ClothView/Content/RedPoint", "ClothView/Content/HasMake", "ClothView/Content/PieceLv", "ClothView/Content/shengji" } },
 		{ "UI/HOFView", Array.ConvertAll(new[] { "", "/power/stars/0", "/power/stars/1", "/power/stars/2", "/power/stars/3", "/power/stars/4", "/power/stars/5", "/power/stars/6" }, c => "Content/RoleDetails" + c) },
 		{ "UI/HeroRoleWidgets/HeroLikingView", new[] { "Content/Top/Tips", "Content/PropTips", "Content/ValueDescTips", "Content/Group/heroItem" } }, // and the group's hero template (its copies are shown)
-		{ "UI/SummitPVPNetView", new[] { "MatchedFightRoleView/PrepareRoles/Item", "MatchedFightRoleView/FightRoleItem" } }, // the pick page's templates: the code shows their copies
+		{ "UI/SummitPVPNetView", new[] { "MatchedFightRoleView/PrepareRoles/Item", "MatchedFightRoleView/FightRoleItem", "MatchedFightRoleView/PrepareRoles/DragIcon" } }, // the pick page's templates: the code shows their copies; its drag icon (shown during a drag)
 		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", new[] { "Content/Tools/tool" } }, // the EXP potion's template: the code shows its copies, not it (nor its hit box)
 		{ "UI/HeroRoleWidgets/JiNeng", new[] { "SkillContent/GoldContent/VipTips" } },
 		{ "UI/RoleTalentView", new[] { "Style/Content/Tips" } }, // the tier skill's tip: shown while an activated skill is held
 		{ "UI/HeroRoleWidgets/RoleAwakeningView", new[] { "Content/Prerequisite/conditionLabel" } }, // the awakening's condition row template: the code shows its copies
-		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel", "Content/CenterView/consumTips/consumGold" } }, // and its gold price (a box that costs gold)
-		{ "UI/PandoraBoxView", new[] { "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent" } },
-		{ "UI/TopicLotteryView", new[] { "BoxInfo" } },
-		{ "UI/LimitorceSummonView", new[] { "AwardOtherShow" } },
-		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp", "Content/rollingTip" } },
-		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "Content/rollingTip" } },
+		{ "UI/SoulBoxLotteryView", new[] { "UserTittle/Tips/Content", "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel", "Content/CenterView/consumTips/consumGold" } }, // and its gold price (a box that costs gold)
+		{ "UI/PandoraBoxView", new[] { "UserTittle/Tips/Content", "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent" } },
+		{ "UI/TopicLotteryView", new[] { "UserTitle/Tips/Content", "BoxInfo" } },
+		{ "UI/LimitorceSummonView", new[] { "UserTitle/Tips/Content", "AwardOtherShow" } },
+		{ "UI/TimeLimitLotteryView", new[] { "UserTittle/Tips/Content", "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp", "Content/rollingTip" } },
+		{ "UI/TimeLimitSpeciaView", new[] { "UserTittle/Tips/Content", "LotteryWidget/activityOver", "Content/SkipPanel", "Content/rollingTip" } },
 		{ "UI/ActivityView/LotteryActivityViewNew", new[] { "exchangeRoot", "msg" } }, // the super draw's ticket exchange (its exchange button) and its winners' line template (its copies roll by)
-		{ "UI/LuckSummonView", new[] { "role/Content/rollingTip" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open)
-		{ "UI/ActLotteryCardsView", new[] { "Content/SkipPanel" } }, // the daily card draw's skip panel (a draw)
+		{ "UI/LuckSummonView", new[] { "role/UserTitle/Tips/Content", "role/Content/rollingTip" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open)
+		{ "UI/ActLotteryCardsView", new[] { "UserTitle/Tips/Content", "Content/SkipPanel" } }, // the daily card draw's skip panel (a draw)
 		{ "UI/NewYearActsView", new[] { "Content/Tabs/Act/select" } }, // the celebration tab template's lit mark: the code lights the tab pressed (each copy came lit)
 		{ "UI/KlotskiView", new[] { "Content/preTips/mask" } }, // the sliding blocks' rules picture's mask (an event's first visit, until tapped)
 		{ "UI/SpinPartyView", new[] { "AwardTips", "Content/BoardView/BoardItem", "Content/Explain/AwardItem" } }, // the spin party's prize tip (shown while a prize of its list is held); the board cell's and the prize's templates (their copies are shown)
@@ -609,7 +609,7 @@ static class Art
 		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView" } },
 		{ "UI/GalaxyRTPVPView/GalaxyRTPVPErrorBattleView", new[] { "Award" } }, // the real-time PVP unsettled fight's award popup template (its Get shows a copy)
 		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info" } },
-		{ "UI/HappyGashaponView", new[] { "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin", "Content/ShowBao" } },
+		{ "UI/HappyGashaponView", new[] { "UserTitle/Tips/Content", "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin", "Content/ShowBao" } },
 		{ "UI/GuildDefinitelyFightView", new[] { "buffTips" } },
 		{ "UI/GuildFightCommon/GuildFightCityDetailView", new[] { "Content/buffTips" } },
 		{ "UI/GuildFightMainView", new[] { "GuildFightCityDetailView/Content/buffTips", "GuildFightRankView/Content/tab/armyRank/selectBg", "GuildFightRankView/Content/tab/hurtRank/selectBg" } },
@@ -629,24 +629,24 @@ static class Art
 			"SpaceTBCNewView", "SpaceTBRankRaward", "SpaceTimeBattleWeetOutGameRankingView", "SpaceTimeBattleHappyGuyView", "CommonRuleWidget",
 			"SpaceTimeBattleHapplyQuizView/CommonGetAwardView", "SpaceTimeBattleHappyGuyView/CommonGetAwardView" } }, // and its child screens' templates and the quiz's and the seats' award popups' (the code shows their copies)
 		{ "UI/TeamServerWarView", new[] { "SelectRolesView", "HeroRoleItem" } }, // the lineup chooser's and the hero icon's templates (the code shows their copies)
-		{ "UI/GodsAltarView", new[] { "Content/UpEffect", "Content/title/MessageBox/Mask" } },
-		{ "UI/ArtifactView", new[] { "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect" } },
-		{ "UI/CoatOfArmsView", new[] { "Container/ShowMark/Bg/EffectOpenMark" } },
-		{ "UI/ChatView", new[] { "Content/VoiceTips" } },
-		{ "UI/SnowmanView", new[] { "Container/OverPnael" } }, { "UI/AnniversarySnowmanView", new[] { "Container/OverPnael" } }, // the snowman's and the cake's "event over" panel (shown at the event's end; a press on it closes the screen)
-		{ "UI/KikiPrankView", new[] { "Content/dialoge", "KikiPrankAward", "KikiRule" } }, // Kiki's speech bubble: shown by its chatter every few seconds at rest, hidden again after 1.5 s; the templates of an unreached box's awards and of the rules (a box's, the help button's press shows a copy)
+		{ "UI/GodsAltarView", new[] { "UserTitle/Tips/Content", "Content/UpEffect", "Content/title/MessageBox/Mask" } },
+		{ "UI/ArtifactView", new[] { "userTitle/Tips/Content", "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect" } },
+		{ "UI/CoatOfArmsView", new[] { "UserTitle/Tips/Content", "Container/ShowMark/Bg/EffectOpenMark" } },
+		{ "UI/ChatView", new[] { "UserTitle/Tips/Content", "Content/VoiceTips" } },
+		{ "UI/SnowmanView", new[] { "res/Tips/Content", "Container/OverPnael" } }, { "UI/AnniversarySnowmanView", new[] { "res/Tips/Content", "Container/OverPnael" } }, // the snowman's and the cake's "event over" panel (shown at the event's end; a press on it closes the screen)
+		{ "UI/KikiPrankView", new[] { "UserTitle/Tips/Content", "Content/dialoge", "KikiPrankAward", "KikiRule" } }, // Kiki's speech bubble: shown by its chatter every few seconds at rest, hidden again after 1.5 s; the templates of an unreached box's awards and of the rules (a box's, the help button's press shows a copy)
 		{ "UI/GodTrialView", new[] { "ContentItem" } }, // the recruit messages' row template (its copies are shown)
 		{ "UI/WishingWellView", new[] { "BackGround/Chat/ScrollView/MsgPrefab" } }, // the wishes' line template (its copies are shown)
 		{ "UI/LapaActivityView", new[] { "Content/rollPanel" } }, // the winners' ticker (shown with a winner's line, 13 s after the open)
-		{ "UI/SaintiaCopyView", new[] { "CopyView/item", "DifficultyView", "DifficultyView/item", "DifficultyView/head" } }, // the dungeons' row template (its copies are shown), the difficulty list (a dungeon pressed; one of the two lists at a time) and its templates
+		{ "UI/SaintiaCopyView", new[] { "UserTitle/Tips/Content", "CopyView/item", "DifficultyView", "DifficultyView/item", "DifficultyView/head" } }, // the dungeons' row template (its copies are shown), the difficulty list (a dungeon pressed; one of the two lists at a time) and its templates
 		{ "UI/AchievementView", new[] { "Content/leftBg/adventureBtn/selectBg", "Content/leftBg/developedBtn/selectBg", "Content/leftBg/achieveBtn/selectBg" } }, // the kind tabs' lit looks: the code lights its kind's
 		{ "UI/TipsView/TitleTipsView", new[] { "Content/item" } }, // a title's bonus row template: the code shows its copies
 		{ "UI/GameNetTipsView", new[] { "MessageBox" } }, // the reconnect box: shown when the connection is lost, hidden by its button
 		{ "UI/RollingTipsView", new[] { "Qpanel/Content/RollingTipsLabel" } }, // the marquee line's template: the code rolls its copies
-		{ "UI/BuddySystemView", new[] { "buddyListPanel/buddyBattle/Loading/RoleTex/SayLeft", "buddyListPanel/buddyBattle/Loading/RoleTex/SayRight",
+		{ "UI/BuddySystemView", new[] { "UserTittle/Tips/Content", "buddyListPanel/buddyBattle/Loading/RoleTex/SayLeft", "buddyListPanel/buddyBattle/Loading/RoleTex/SayRight",
 			"giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayLeft", "giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayRight" } }, // the friend fight's loading (a friend row's card's) speech bubbles
-		{ "UI/LevelView", new[] { "LevelDesc", "LevelDesc/Content/starEva/tip", "AwardItem/getted", "AwardItem/noGet", "Content/tempLevel", "Content/tempStar" } }, // and the stage picker's point and star templates (their copies are shown)
-		{ "UI/ArenaUIView", new[] { "RoleTex/SayLeft", "RoleTex/SayRight", "LoadingContent/FProgress" } },
+		{ "UI/LevelView", new[] { "UserTitle/Tips/Content", "LevelDesc/UserTitle/Tips/Content", "LevelDesc", "LevelDesc/Content/starEva/tip", "AwardItem/getted", "AwardItem/noGet", "Content/tempLevel", "Content/tempStar" } }, // and the stage picker's point and star templates (their copies are shown)
+		{ "UI/ArenaUIView", new[] { "UserTittle/Tips/Content", "RoleTex/SayLeft", "RoleTex/SayRight", "LoadingContent/FProgress" } },
 		{ "UI/ArenaMoreView", new[] { "Content/Back/onRankRefresh" } },
 		{ "UI/MissYarnView", new[] { "Content/TipsRoot/desc", "Content/TipsRoot/pointDesc", "Content/BuffRoot/buffDesc" } },
 		{ "UI/FetterRoadView", new[] { "Level", "Level/BossView", "Level/RankAward" } }, // the road's level page and, in it, its boss page and rank awards: templates, the code shows their copies (each of its own toggles)
@@ -664,6 +664,19 @@ static class Art
 			"winView/win/arenaMore/award", "winView/win/InfoPanel/infos/Table/rmb", "winView/win/InfoPanel/infos/Table/armyMoney", "winView/win/InfoPanel/ClothTril", "failView/fail/arenaMore", "failView/fail/Artifact", "failView/fail/GalaxyRTPVP", "failView/fail/GuildFight",
 			"failView/fail/TeamServerWarPanel", "failView/fail/FetterRoadPanel", "failView/fail/MissYarn", "logView/LogPanel/Galaxy", "logView/LogPanel/ChiefsCome",
 			"logView/LogPanel/TeamServerWar", "logView/LogPanel/ArenaPoint" } },
+		// the title bars' templates' coin tips (their copies carry CommonUserTittle, Art.Carried; the templates stay in the scene):
+		{ "UI/FeteGodView", new[] { "UserTitle/Tips/Content", "TempleWidgets/UserTitle/Tips/Content" } },
+		{ "UI/RankView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/EmailView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/LotteryView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/ReChargeView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/TaskSystemView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/SignInView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/HandBookView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/AnniversaryMoodsKingView", new[] { "UserTitle/Tips/Content" } },
+		{ "UI/SaintiaActivityView", new[] { "SaintiaVoteView/UserTittle/Tips/Content" } },
+		{ "UI/SaintiaLotteryView", new[] { "UserTitle/Tips/Content" } },
+		{ "UI/WishTreeView", new[] { "UserTitle/Tips/Content" } },
 	};
 
 	public static void Place(string path, GameObject prefab)
@@ -676,10 +689,12 @@ static class Art
 	}
 
 	// Where the code puts a script on blank art (Engine.ScriptAdded, before its Awake), the parts that its art holds: every
-	// title bar's coin tip (CommonUserTittle's Tips/Content), which its code shows only while a coin is held.
+	// title bar's coin tip (CommonUserTittle's Tips/Content), which its code shows only while a coin is held; the star-up's
+	// where-to-get row template (HeroUpStarView, whose copies the code shows) and its button, whose parent's name is the row's index.
 	public static void Carried(Component script)
 	{
 		if (script is CommonUserTittle) script.transform.Find("Tips/Content").gameObject.SetActive(false);
+		if (script is HeroUpStarView) { Add<FUIButton>(script.transform, "Content/RoleStoneGetWay/GetWay/Btn"); script.transform.Find("Content/RoleStoneGetWay/GetWay").gameObject.SetActive(false); }
 	}
 
 	// The game's own scripts. Unity answers GetComponent with null for a script that an object doesn't carry, and code

@@ -400,11 +400,14 @@ public class EquipmentTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodsAltarView") && GodsAltarModel.inst.altarInfo != null, 600));
 		int[] power = BagModel.inst.RoleDataList.Select(r => r.Fighting).ToArray();
 		Transform view = BaseView.showViewDic["GodsAltarView"].transform; // no upgrade effect, nor the opened bonus box's mask, before an upgrade
-		Assert.False(view.Find("Content/UpEffect").gameObject.activeSelf || view.Find("Content/title/MessageBox/Mask").gameObject.activeSelf);
+		Assert.False(view.Find("Content/UpEffect").gameObject.activeSelf || view.Find("Content/title/MessageBox/Mask").gameObject.activeSelf || CoinTip(view));
 		PressAt("GodsAltarView", "Content/BG/Btn");
 		Tap<AltarUpgradeWidget>("GodsAltarView", "Btn");
 		return power;
 	}
+
+	/// <summary>Whether a title bar's coin tip (Tips/Content) is shown in the altar: its template's (UserTitle) or a copy's.</summary>
+	static bool CoinTip(Transform view) => view.Find("UserTitle/Tips/Content").gameObject.activeInHierarchy || view.GetComponentsInChildren<Transform>().Any(t => t.name == "Content" && t.parent.name == "Tips");
 
 	[Fact]
 	public void A_login_from_the_altar_s_level_reads_its_record()
@@ -424,6 +427,7 @@ public class EquipmentTests
 		int[] power = OpenAltar("{1,\"101\",4,1}"); // a 4-star hero stands on it (AltarSlotConfig.fightRq is read by its stars)
 		Assert.Equal(new[] { "HP +500", "ATK +50" }, BaseView.showViewDic["GodsAltarView"].transform.Find("Content/BG/name/ScrollView/Table").GetComponentsInChildren<UILabel>().Select(l => l.text));
 		Assert.True(TestGame.RunUntil(() => GodsAltarModel.inst.altarInfo.AltarLv == 2));
+		Assert.False(CoinTip(BaseView.showViewDic["GodsAltarView"].transform));
 		// every hero gains at least the HP and ATK the altar showed, weighted as RoleDataFighting weighs them (its slots add more)
 		double shown = 500 * GameConfig.get<RoleDataFighting>("MaxHp").v + 50 * GameConfig.get<RoleDataFighting>("Attack").v;
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.RoleDataList.Select((r, i) => r.Fighting - power[i]).All(gain => gain >= shown), 60));

@@ -360,6 +360,19 @@ public class HeroTests
 		// where her shards come from: stage 1-2, which drops them (LevelConfig 1002 awards; ItemConfig 3102 origin)
 		Assert.Equal(new[] { "Stage 1-2" }, Widget<HeroUpStarView>().transform.Find("Content/RoleStoneGetWay/Scroll View/ Grid")
 			.Cast<Transform>().Select(w => w.Find("Desc").GetComponent<UILabel>().text.Split('(')[0].Trim()));
+		TestGame.Press(Widget<HeroUpStarView>().transform.Find("Content/RoleStoneGetWay/Scroll View/ Grid/0").GetComponentInChildren<FUIButton>()); // a locked stage's row
+		Assert.Equal("[Stage 1-2]Not open yet.", Tip());
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Arlens_star_up_row_opens_stage_1_1()
+	{
+		OpenHero("Arlen", Player("{\"3101\",5}"));
+		TestGame.Click("HeroRoleView", "SxBtn");
+		Assert.False(Widget<HeroUpStarView>().transform.Find("Content/RoleStoneGetWay/GetWay").gameObject.activeSelf); // the row's template
+		TestGame.Press(Widget<HeroUpStarView>().transform.Find("Content/RoleStoneGetWay/Scroll View/ Grid/0").GetComponentInChildren<FUIButton>());
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView") && BaseView.showViewDic["LevelView"].GetComponentInChildren<LevelDescriptionView>()?.transform.Find("Content/title").GetComponent<UILabel>().text == "Stage 1-1", 600));
 		TestGame.Stop();
 	}
 

@@ -1716,6 +1716,7 @@ public class PvpTests
 		// the turn over carries the picks of the bout that ended
 		int[] mine = mineFirst ? new[] { 1, 1, 1 } : new[] { 2, 1 }, theirsBefore = mineFirst ? new[] { 0, 2, 1 } : new[] { 1, 2 };
 		int placed = 0, taken = 0;
+		Assert.False(pick.UI_PrepareDragIconPanel.gameObject.activeSelf); // the drag icon, at rest
 		for (int b = 0; b < mine.Length; b++)
 		{
 			if (theirsBefore[b] > 0)
@@ -1729,6 +1730,7 @@ public class PvpTests
 			{
 				Transform icon = pick.UI_PrepareRolesScroll.transform.Find(heroes[h]), slot = pick.transform.Find("L/Root").GetChild(h);
 				DragTo(icon, slot);
+				Assert.False(pick.UI_PrepareDragIconPanel.gameObject.activeSelf); // hidden again after the drag (shown and moved during it: it stands at the slot, below)
 				Assert.True(Vector3.Distance(slot.position, pick.UI_PrepareDragIconPanel.position) < 0.01f, "the dragged icon at " + pick.UI_PrepareDragIconPanel.position); // the hero's icon went with the pointer
 				Assert.Equal(heroes[h], slot.GetComponent<SummitMatchedFightRoleItem>().RoleDB?.Sid); // the slot takes the hero its icon names
 				Assert.DoesNotContain(pick.UI_PrepareRolesScroll.GetComponentsInChildren<Transform>(), t => t.name == heroes[h]); // and he leaves my heroes
