@@ -8,9 +8,9 @@ using Object = UnityEngine.Object;
 
 static class Art
 {
-	// The UI camera here shows 72 pixels a unit (the screen's 720 pixels over its 10 units): a part scaled by APixel is laid
+	// The UI camera here shows 360 pixels a unit (the screen's 720 pixels over its 2 units, as NGUI's): a part scaled by APixel is laid
 	// out in pixels, as under NGUI's root; ScreenBox is the screen's 1280 x 720 pixels in units, a box over the whole screen.
-	static readonly Vector3 APixel = Vector3.one / 72, ScreenBox = new Vector3(1280, 720, 1) / 72;
+	static readonly Vector3 APixel = Vector3.one / 360, ScreenBox = new Vector3(1280, 720, 1) / 360;
 
 	// Prefab path (as loaded from Resources) -> what to place on it.
 	static readonly Dictionary<string, Action<Transform>> prefabs = new Dictionary<string, Action<Transform>>
@@ -50,7 +50,7 @@ static class Art
 				// their Close at the top right), where a press closes them.
 				Transform floor = p.Find("Content/FloorInfo");
 				floor.localScale = APixel;
-				floor.localPosition = new Vector3(-500f / 72, 250f / 72, 1);
+				floor.localPosition = new Vector3(-500f / 360, 250f / 360, 1);
 				floor.Find("Skills").localPosition = new Vector3(0, -100, 0);
 				p.Find("RoleTips").localScale = APixel;
 				Add<BoxCollider>(p, "RoleTips/Mask").size = new Vector3(1280, 720, 1);
@@ -204,6 +204,7 @@ static class Art
 
 		// Buttons, toggles, sprites and labels that only the prefab holds.
 		{ "UI/GetWayView", p => Add<FUIButton>(p, "Content/GetWays/GetWaysContent/GetWay/Btn") }, // the view reads the row's index from its parent's name
+		{ "UI/AdamWarView/AdamWarPathView", p => Add<FUIButton>(p, "Content/RoleStoneGetWay/GetWay/Btn") }, // the skill war's where-to-get rows, read so too
 		{ "UI/WishTreeView", p => { foreach (string tab in new[] { "Wraithstone", "Stole", "Crystal", "Kobelco", "Materials" }) // the gift page's five wish-type tabs, one group, the first lit
 			{ UIToggle t = Add<UIToggle>(p, "WishPresentGiftView/Content/Tabs/" + tab); t.group = 59; t.startsActive = tab == "Wraithstone"; } } },
 		{ "UI/KikiPrankView", p => { p.Find("Content").localScale = APixel; for (int cup = 0; cup < 3; cup++) KikiCup(p.Find("Content/stoneRoot"), cup); } }, // laid out in pixels as under NGUI's root (scaled to a unit a pixel for the UI camera here)
@@ -260,6 +261,7 @@ static class Art
 				chooser.Find("rolePanel/Table").localPosition = new Vector3(-200, -190, 0);
 				Add<BoxCollider>(chooser, "prefabRoot/card/hero/icon").size = new Vector3(160, 160, 1);
 			} },
+		{ "Effect/UI/Novice_Guide/Novice_Guide", p => { Add<Animator>(p); Children(p, "quan"); } }, // the guide's hand: its animator (its "Guide" state) and its ring, its first child
 		{ "UI/ClothUpSucessView", p => { foreach (string item in new[] { "Item1", "Item2" }) // an evolution's part before and after: its icon,
 			{                                                                            // its stage and, beside them, its stage marks
 				Transform t = new GameObject(item).transform;
@@ -590,6 +592,7 @@ static class Art
 		{ "UI/HeroRoleWidgets/JiNeng", new[] { "SkillContent/GoldContent/VipTips" } },
 		{ "UI/RoleTalentView", new[] { "Style/Content/Tips" } }, // the tier skill's tip: shown while an activated skill is held
 		{ "UI/HeroRoleWidgets/RoleAwakeningView", new[] { "Content/Prerequisite/conditionLabel" } }, // the awakening's condition row template: the code shows its copies
+		{ "UI/AdamWarView/AdamWarPathView", new[] { "Content/RoleStoneGetWay/GetWay" } }, // the skill war's where-to-get row template: the code shows its copies
 		{ "UI/SoulBoxLotteryView", new[] { "UserTittle/Tips/Content", "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel", "Content/CenterView/consumTips/consumGold" } }, // and its gold price (a box that costs gold)
 		{ "UI/PandoraBoxView", new[] { "UserTittle/Tips/Content", "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent" } },
 		{ "UI/TopicLotteryView", new[] { "UserTitle/Tips/Content", "BoxInfo" } },

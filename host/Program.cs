@@ -13,7 +13,9 @@ public static class Host
 		UIPanel panel = uiRoot.AddComponent<UIPanel>();
 		GameObject camera = new GameObject("Camera");
 		camera.transform.parent = uiRoot.transform;
-		camera.AddComponent<Camera>().nearClipPlane = -2; // its ray starts before the screen's parts, so that it meets what stands in front of them first
+		Camera uiCamera = camera.AddComponent<Camera>();
+		uiCamera.nearClipPlane = -2; // its ray starts before the screen's parts, so that it meets what stands in front of them first
+		uiCamera.orthographicSize = 1; // NGUI's UI camera: the screen 2 units high (its root scales the pixels to them)
 		camera.AddComponent<UICamera>();
 		GameObject root = new GameObject("Main");
 		Main main = root.AddComponent<Main>();

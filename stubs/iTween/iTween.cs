@@ -1,4 +1,5 @@
 // Stand-in for the iTween library (with the project's f_oncomplete/f_onupdate delegate keys): hashtable-driven tweens run as a component.
+// The project's copy moves in local space unless "islocal" is false: its callers pass local positions bare and world ones with "islocal", false.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -69,7 +70,7 @@ public class iTween : MonoBehaviour
         if (a["easetype"] is EaseType et) t.ease = et;
         else if (a["easetype"] is string es && Enum.TryParse(es, true, out EaseType pe)) t.ease = pe;
         if (a["looptype"] is LoopType lt) t.loop = lt;
-        t.isLocal = a.Contains("islocal") && B(a["islocal"]);
+        t.isLocal = !a.Contains("islocal") || B(a["islocal"]);
         t.realTime = a.Contains("ignoretimescale") && B(a["ignoretimescale"]);
         if (t.delay <= 0f) t.Begin();
     }

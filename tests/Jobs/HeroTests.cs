@@ -1490,6 +1490,23 @@ public class HeroTests
 	}
 
 	[Fact]
+	public void The_skill_wars_where_to_get_row_pressed_leads_to_its_stage()
+	{
+		string replies = EquipmentTests.Veteran(), heroes = Path.Combine(replies, "sgame/hero/get_hero_info.txt");
+		File.WriteAllText(heroes, File.ReadAllText(heroes).Replace("{\"101\",904,1000,0,", "{\"101\",904,1000,7,"));
+		OpenHero("Arlen", replies);
+		TestGame.Click("HeroRoleView", "AdamWarBtn");
+		TestGame.Press(Widget<AdamWarView>().transform.Find("pathBtn").GetComponent<FUIButton>());
+		Transform grid = Widget<AdamWarPathView>().transform.Find("Content/RoleStoneGetWay/Scroll View/ Grid");
+		Assert.True(TestGame.RunUntil(() => grid.childCount == 1, 60)); // Arlen's shard: stage 1-1 (ItemConfig 3101 origin)
+		Assert.False(grid.parent.parent.Find("GetWay").gameObject.activeSelf); // the rows' template, hidden
+		string log = TestGame.Logged(() => TestGame.Press(grid.GetChild(0).GetComponentInChildren<FUIButton>()));
+		Assert.DoesNotContain("Exception", log);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView"), 600));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Without_the_shards_a_talent_point_says_so_and_stays()
 	{
 		var point = OpenTalents("{\"3101\",1}");

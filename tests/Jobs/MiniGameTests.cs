@@ -231,6 +231,20 @@ public class MiniGameTests
 	}
 
 	[Fact]
+	public void Puzzle_s_pieces_stand_on_their_slots_after_the_deal_and_a_swap()
+	{
+		OpenFromCity("PuzzleButton", PZ);
+		Press("BeginButtonSprite", null, PZ);
+		Assert.True(Says(PZ, "1/3", "JDLabel"));
+		Touch(0);
+		Touch(1);
+		Assert.True(Says(PZ, "2/3", "JDLabel"));
+		Vector3[] slots = Enumerable.Range(0, 12).Select(i => Under("Touch_" + i, null, PZ).position).ToArray(); // where the code lays the pieces out
+		Assert.True(TestGame.RunUntil(() => Enumerable.Range(0, 12).All(i => slots.Any(s => Vector3.Distance(s, Under("CellWidget_" + i, null, PZ).position) < 0.01f)), 120));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Puzzle_s_rules_show_from_its_help_button_and_its_guide_once_until_tapped_away()
 	{
 		OpenFromCity("PuzzleButton", PZ);
@@ -279,18 +293,35 @@ public class MiniGameTests
 		TestGame.Stop();
 	}
 
+	/// <summary>Drags the gem at (x, y) by the pointer a cell's pixels (101) the way given: it swaps, and every gem then stands on
+	/// the board where the code puts it, on the screen.</summary>
+	static void Drag(int x, int y, int dx, int dy, int swaps)
+	{
+		EliminatePointWidget dragged = Gem(x, y);
+		GameObject gem = dragged.transform.Find("Sprite").gameObject;
+		Assert.Equal(gem, TestGame.PointAt(gem.transform)); // the pointer on the gem
+		UICamera.Press(gem, true);
+		Input.mousePosition += new Vector3(dx, dy, 0) * EliminateModel.ROW_INTERVAL;
+		UICamera.Press(gem, false);
+		Assert.True(TestGame.RunUntil(() => Gem(x + dx, y + dy) == dragged && TestGame.InputOn(), 300), "no swap");
+		Assert.Matches($@"exchange_info: ""{x}\+{y}\+\d+\|{x + dx}\+{y + dy}\+\d+""", Sent("/sgame/active_port/active_eliminate")[swaps - 1]);
+		foreach (EliminatePointWidget w in BaseView.showViewDic[EL].GetComponentsInChildren<EliminatePointWidget>())
+		{
+			Assert.True(Vector3.Distance(EliminateModel.inst.GetPosByCoord(w.elimPoint.x, w.elimPoint.y), w.transform.localPosition) < 0.5f, w.elimPoint.x + "," + w.elimPoint.y + " at " + w.transform.localPosition);
+			Assert.Equal(w.transform.Find("Sprite").gameObject, TestGame.PointAt(w.transform.Find("Sprite")));
+		}
+	}
+
+	static EliminatePointWidget Gem(int x, int y) => BaseView.showViewDic[EL].GetComponentsInChildren<EliminatePointWidget>().First(w => w.elimPoint.x == x && w.elimPoint.y == y);
+
 	[Fact]
-	public void Eliminate_swaps_a_tile_dragged_up_with_the_one_above()
+	public void Eliminate_swaps_gems_dragged_a_cell_up_and_sideways_three_times()
 	{
 		OpenFromCity("Eliminate", EL);
-		Transform gem = BaseView.showViewDic[EL].GetComponentsInChildren<EliminatePointWidget>(true).First(w => w.elimPoint.x == 2 && w.elimPoint.y == 2).transform.Find("Sprite");
-		GameObject pressed = TestGame.PointAt(gem); // the pointer on the board's middle gem
-		Assert.Equal(gem.gameObject, pressed);
-		UICamera.Press(pressed, true);
-		Input.mousePosition += new Vector3(0, 50, 0); // dragged up
-		UICamera.Press(pressed, false);
-		TestGame.RunUntil(() => false, 30);
-		Assert.Matches(@"type: ""exchange"", exchange_info: ""2\+2\+\d+\|2\+3\+\d+""", Sent("/sgame/active_port/active_eliminate").Single()); // with the gem above it
+		Drag(2, 2, 0, 1, 1); // the board's middle gem up, with the one above
+		Drag(2, 0, 1, 0, 2); // another right
+		Drag(2, 1, -1, 0, 3); // and one left: three of a kind in column 2, cleared and refilled
+		Assert.Equal("Score: 50", Text("CurGrade", null, EL));
 		TestGame.Stop();
 	}
 

@@ -493,6 +493,16 @@ public class PveTests2
 	}
 
 	[Fact]
+	public void A_new_examinees_guide_hand_slides_onto_the_first_team_place()
+	{
+		var choose = ChooseFighters();
+		Transform hand = choose.transform.Find("Content/guide/effect"), place = choose.transform.Find("Content/chooseRole/Table").GetChild(0);
+		Vector3 middle = place.parent.TransformPoint(place.localPosition + new Vector3(100, 0, 0)); // half its 200-pixel cell right of the place: the place's middle
+		Assert.True(TestGame.RunUntil(() => Vector3.Distance(hand.position, middle) < 0.01f, 600));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void A_fighter_offered_and_dragged_onto_an_empty_team_place_joins_the_team()
 	{
 		var choose = ChooseFighters();
