@@ -172,6 +172,8 @@ static class Art
 			Add<UIToggle>(p, "Content/Template/MenuItem").group = 58; } }, // a day's category tabs' grid; the seven day tabs, one group; the category tab's template, another group
 		{ "UI/SuperCarnivalView", p => { Add<UIToggle>(p, "Content/PrefabRoot/DayPrefab/no").group = 47; Add<UIToggle>(p, "Content/PrefabRoot/MainTaskPrefab/icon").group = 48; } }, // the days' tabs one group, the categories' another
 		{ "UI/ActivityView/CollectView", p => Add<UIGrid>(p, "item/src") },
+		{ "UI/ActivityView/DiscountSevenDayActView", p => { for (int i = 1; i <= 7; i++) { Add<FUIButton>(p, "Content/center/btns/day" + i); // the seven days' tabs, read by count and named day1..day7,
+			foreach (string mark in new[] { "select", "point" }) p.Find("Content/center/btns/day" + i + "/" + mark).gameObject.SetActive(false); } } }, // each with its lit mark and red dot, hidden at rest (the code shows the day's)
 		{ "UI/ActivityView/FoundationView", p => { foreach (string tab in new[] { "Foundation", "Welfare" }) { UIToggle t = Add<UIToggle>(p, "Tab/" + tab); t.group = 45; t.startsActive = tab == "Foundation"; } } }, // the growth fund's two tabs, one group, the fund's lit: it lists its tiers as it loads
 		{ "UI/ActivityView/TotalCashView", p => Add<UIGrid>(p, "item/grid") },
 		{ "UI/ActivityView/TotalConsumeView", p => Add<UIGrid>(p, "item/grid") },
@@ -602,7 +604,16 @@ static class Art
 		{ "UI/ActivityView/LotteryActivityViewNew", new[] { "exchangeRoot", "msg" } }, // the super draw's ticket exchange (its exchange button) and its winners' line template (its copies roll by)
 		{ "UI/LuckSummonView", new[] { "role/UserTitle/Tips/Content", "role/Content/rollingTip" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open)
 		{ "UI/ActLotteryCardsView", new[] { "UserTitle/Tips/Content", "Content/SkipPanel" } }, // the daily card draw's skip panel (a draw)
-		{ "UI/NewYearActsView", new[] { "Content/Tabs/Act/select" } }, // the celebration tab template's lit mark: the code lights the tab pressed (each copy came lit)
+		{ "UI/NewYearActsView", new[] { "Content/Tabs/Act/select", "Content/Tabs/Act", "Trade", "Trade/exchangeCommView", "ActPreview" } }, // the celebration tab template's lit mark: the code lights the tab pressed (each copy came lit); the tab's, the trade page's (and its quantity popup's) and the preview's templates (their copies are shown)
+		{ "UI/ActivityView", new[] { "Content/Template/MenuItem", "GetAwardView", "Item" } }, // the activity centre's tab template (its copies are the tabs), its panels' award popup and award square templates (their copies are shown)
+		{ "UI/ActivityView/ExchangeView", new[] { "to", "exchangeCommView" } }, { "UI/ActivityView/FestivalActView", new[] { "exchangeRoot/to", "exchangeCommView" } }, // a trade's arrow template and the quantity popup's (their copies are shown)
+		{ "UI/ActivityView/FightValueRewardView", new[] { "item" } }, { "UI/ActivityView/DiscountSevenDayActView", new[] { "Content/center/Item" } }, // the tiers' and the packs' row templates (their copies are shown)
+		{ "UI/ActivityView/CollectView", new[] { "itemSprite" } }, // a condition's icon template (its copies are shown in the condition's text)
+		{ "UI/ActivityView/FightRankView", new[] { "ActRank", "ActRank/Content/item" } }, // the collect rank's rank list and its row (templates: its find shows a copy, which shows the row's copies)
+		{ "UI/YearGiftView", new[] { "Help", "Help/item", "Help/ruleMsg", "GAwards" } }, { "UI/AnniversaryGiftView", new[] { "Help", "Help/item", "Help/ruleMsg", "GAwards" } }, // the gift events' rules and their rows, their award popup (templates: the help button, a packet opened show a copy)
+		{ "UI/BackGiftView", new[] { "CommonGetAward", "CommonItem" } }, // the welcome-back gift's award popup and award square templates (their copies are shown)
+		{ "UI/StolelPracticeView", new[] { "get", "get/PrefabRoot/prefab", "rank", "rank/Content/prefab", "help", "help/item", "help/ruleMsg" } }, // the fist practice's point awards, rank and rules, and their rows (templates: their buttons show copies)
+		{ "UI/YearGift/YearGiftaward", new[] { "Content/itemRoot/item" } }, { "UI/YearGift/YearGiftRankView", new[] { "Content/itemRoot/hurtAwardItem" } }, // the gift events' award and rank rows' templates (their copies are shown)
 		{ "UI/KlotskiView", new[] { "Content/preTips/mask" } }, // the sliding blocks' rules picture's mask (an event's first visit, until tapped)
 		{ "UI/SpinPartyView", new[] { "AwardTips", "Content/BoardView/BoardItem", "Content/Explain/AwardItem" } }, // the spin party's prize tip (shown while a prize of its list is held); the board cell's and the prize's templates (their copies are shown)
 		{ "UI/PuzzleView", new[] { "widget/rulesPanel", "widget/rulesPanel/Content/ruleItem", "widget/GuideViewPanel" } }, // the puzzle's rules (its help button), their row template (its copies are shown) and its first-visit guide (a new player's)

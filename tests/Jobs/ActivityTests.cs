@@ -79,6 +79,9 @@ public class ActivityTests
 		return popup;
 	}
 
+	/// <summary>Whether any of these parts of a shown panel (by its name, then path under it) stands shown: templates rest hidden.</summary>
+	public static bool AnyShown(string panel, string view, params string[] paths) => paths.Any(p => Under(panel, p, view).gameObject.activeSelf);
+
 	public static string[] Sent(string route) => TestGame.Server.Requests.Where(q => q.StartsWith(route + " {")).ToArray();
 
 	[Fact]
@@ -87,6 +90,7 @@ public class ActivityTests
 		OpenCentre();
 		Assert.Equal("Stamina Blessing", Text("1001", "Content/Name")); // a tab's name label, the one its selection colours
 		Assert.Equal("Growth Fund", Text("1003", "Content/Name"));
+		Assert.False(AnyShown("ActivityView(Clone)", "ActivityView", "Content/Template/MenuItem", "GetAwardView", "Item")); // the tabs', award popup's and squares' templates
 		Assert.Single(Sent("/sgame/active_port/get_actives"));
 		TestGame.Stop();
 	}
@@ -164,6 +168,8 @@ public class ActivityTests
 		Press("1", "buy");
 		Assert.Contains("active_sid: 2001, sid: 1", Sent("/sgame/active_port/buy").Single());
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 400));
+		Press("2", "buy"); // not reached: Go to the shop, where diamonds are spent
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameStoreView"), 300));
 		TestGame.Stop();
 	}
 
@@ -183,6 +189,7 @@ public class ActivityTests
 		OpenTab("2002", Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "[{1,1}]", "[]")));
 		Assert.Equal("", TipShown()); // the rows are laid out, the one beyond the gold among them, with no tip: none was pressed
 		Assert.Equal("( Left: 2/2 )", Plain(Text("1", "count")));
+		Assert.False(AnyShown("ExchangeView(Clone)", "ActivityView", "to", "exchangeCommView")); // the arrow's and the popup's templates
 		Press("1", "get");
 		// Two trades left: the quantity popup opens.
 		UICamera.Click(Popup().Find("Bg/exchangeBtn").gameObject);
@@ -200,6 +207,7 @@ public class ActivityTests
 	{
 		OpenTab("2004");
 		Assert.Equal("5/10", Plain(Text("2", "get/get/jindu")));
+		Assert.False(AnyShown("CollectView(Clone)", "ActivityView", "itemSprite")); // the condition icon's template
 		Press("1", "get/get");
 		Assert.Contains("active_sid: 2004, sid: 1", Sent("/sgame/active_port/get").Single());
 		Press("2", "get/get");
@@ -258,6 +266,7 @@ public class ActivityTests
 	{
 		OpenTab("2007");
 		Assert.False(Under("2", "get/get").GetComponent<FUIButton>().isEnabled);
+		Assert.False(AnyShown("FightValueRewardView(Clone)", "ActivityView", "item")); // the tiers' template
 		Press("1", "get/get");
 		Assert.Contains("active_sid: 2007, sid: 1", Sent("/sgame/active_port/get_choose").Single());
 		Assert.True(TestGame.RunUntil(() => ((System.Collections.Generic.List<FightValueRewardData>)ActivityModel.inst.activityHash[2007].obj)[0].get));
@@ -270,6 +279,7 @@ public class ActivityTests
 		OpenTab("2003");
 		Assert.Equal("", TipShown()); // the rows are laid out, the one beyond the lanterns among them, with no tip: none was pressed
 		Assert.Equal("( Left: 1/1 )", Plain(Text("1", "count")));
+		Assert.False(AnyShown("FestivalActView(Clone)", "ActivityView", "exchangeRoot/to", "exchangeCommView")); // the arrow's and the popup's templates
 		Press("1", "get");
 		Assert.Contains("active_sid: 2003, sid: 1, num: 1", Sent("/sgame/active_port/exchange").Single());
 		EquipmentTests.Tap<CommonGetAwardView>("ActivityView", "ok");
@@ -304,6 +314,9 @@ public class ActivityTests
 		Assert.True(TestGame.RunUntil(() => Text("RankInfo", "rank") == "My rank: 2"));
 		Assert.Contains("active_sid: 2006", Sent("/sgame/active_port/get_rank").Single());
 		Assert.Equal(120, ((ActRankDataInfo)ActivityModel.inst.activityHash[2006].obj).MyRankData.points);
+		Press("RankInfo", "find"); // the rank list
+		Assert.Equal(new[] { "Rival", "Tester" }, Under("ActRank(Clone)", "Content/root/scroll").Cast<Transform>().Select(r => r.Find("name").GetComponent<UILabel>().text));
+		Assert.False(AnyShown("FightRankView(Clone)", "ActivityView", "ActRank", "ActRank/Content/item")); // its and its rows' templates
 		TestGame.Stop();
 	}
 
@@ -318,6 +331,7 @@ public class ActivityTests
 		TestGame.RunUntil(() => false, 30);
 		Assert.Equal("50", Text("1", "nowPrice/value"));
 		Assert.Equal("400", Text("2", "oldPrice/value"));
+		Assert.False(AnyShown("center", "ActivityView", "Item")); // the packs' template
 		Press("1", "btn");
 		Confirm();
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 450));
@@ -329,6 +343,23 @@ public class ActivityTests
 		Press("3", "btn"); // paid from the legion coins held
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.CoinSociaty == 150));
 		Assert.Contains("sid: 3", Sent("/sgame/active_port/seven_day_discount_buy").Last());
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Seven_day_discount_lists_the_packs_of_the_day_tab_pressed()
+	{
+		OpenTab("2013", Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "3}],[{rmb,500}],\"\"}", "3}],[{rmb,500}],\"\"},{2,5,[{rmb,30,60},{times,1}],[{role_money,500}],\"\"}")));
+		// The packs listed, then the days' lit marks (day 1 to 3).
+		string Shown() => string.Join(",", Under("center", "sv/grid").Cast<Transform>().Select(t => t.name)) + " " + string.Concat(Enumerable.Range(1, 3).Select(d => Under("btns", "day" + d + "/select").gameObject.activeSelf ? 1 : 0));
+		Assert.Equal("1,2 100", Shown()); // day 2 before its 05:00: day 1's packs
+		Press("btns", "day2");
+		Assert.Equal("5 010", Shown());
+		Press("5", "btn"); // today's packs, not on sale before 05:00
+		Assert.True(Tip("This day's deals are not on sale yet."));
+		Assert.Empty(Sent("/sgame/active_port/seven_day_discount_buy"));
+		Press("btns", "day1");
+		Assert.Equal("1,2 100", Shown());
 		TestGame.Stop();
 	}
 

@@ -416,6 +416,7 @@ public class ActivityTests2
 		Assert.Equal("Coming soon", Text("2026", "actName", V));
 		Assert.Equal(new[] { true, false }, new[] { "2026", "2027" }.Select(t => Under(t, "select", V).gameObject.activeSelf)); // the first tab lit at open, the other not
 		Assert.Equal("12/14", Text("Lanterns(Clone)", "head/time", V));
+		Assert.False(AnyShown(V + "(Clone)", V, "Content/Tabs/Act", "Trade", "Trade/exchangeCommView", "ActPreview")); // the tab's, trade page's, its popup's and preview's templates
 		// The previewed event's tips list the hero it offers.
 		Press("Lanterns(Clone)", "square1", V);
 		Assert.Equal("Lucky Draw", Text("tips(Clone)", "actname", V));

@@ -63,6 +63,7 @@ public class GiftEventTests
 		PressAt(Y, "Content/Btns/Rank");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[Y].GetComponentsInChildren<UILabel>().Where(l => l.name == "index" && l.transform.parent.name != "VIPlv")
 			.Select(l => l.text).SequenceEqual(new[] { "Sent: 15", "Sent: 9" }), 300));
+		Assert.False(AnyShown("YearGiftRankView(Clone)", Y, "Content/itemRoot/hurtAwardItem")); // the rows' template
 		TestGame.Stop();
 	}
 
@@ -158,10 +159,23 @@ public class GiftEventTests
 			.Where(l => l.name == label && l.transform.parent.name != "btn").Select(l => l.text).ToArray();
 		Assert.True(TestGame.RunUntil(() => Rows("Label").SequenceEqual(new[] { "Send 1 gifts", "Receive 2 gifts", "Receive 8 gifts" }), 300));
 		Assert.Equal(new[] { "1/1", "1/2", "1/8" }, Rows("progress"));
+		Assert.False(AnyShown("YearGiftaward(Clone)", A, "Content/itemRoot/item")); // the rows' template
 		Tap<AnniversaryGiftAwardWidget>(A, "btn");
 		Assert.Contains("active_sid: 2031, id: 1, type: 1", SentOnce("/sgame/active_port/active_year_fight_get_award"));
 		Assert.True(Award(A, "icon", "num", "20"));
 		Assert.True(TestGame.RunUntil(() => Rows("Label").SequenceEqual(new[] { "Receive 2 gifts", "Receive 8 gifts", "Send 1 gifts" })));
+		TestGame.Stop();
+	}
+
+	[Theory]
+	[InlineData("YearGift", Y, "Shake the phone while system packets fall; send packets to your guild and friends.")]
+	[InlineData("AnniversaryGift", A, "Send gifts to your guild and friends while each period runs.")]
+	public void Gift_events_rules_list_their_rows(string icon, string view, string rule)
+	{
+		Open(icon, view);
+		PressAt(view, "Content/Common/help");
+		Assert.True(TestGame.Reads(rule));
+		Assert.False(AnyShown(view + "(Clone)", view, "Help", "Help/item", "Help/ruleMsg", "GAwards")); // the rules', their rows' and the award popup's templates
 		TestGame.Stop();
 	}
 

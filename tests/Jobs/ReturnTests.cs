@@ -233,6 +233,7 @@ public class ReturnTests
 		});
 		Assert.DoesNotContain("ItemRewardEffectConfig not find config", log);
 		Assert.Equal(new[] { "0/3", "1001/1" }, Under("RewardGrid", null, G).Cast<Transform>().Select(t => t.name));
+		Assert.False(AnyShown(G + "(Clone)", G, "CommonGetAward", "CommonItem")); // the award popup's and squares' templates
 		Assert.True(TestGame.RunUntil(() => Under("RewardGrid", null, G).Cast<Transform>().All(t => t.GetComponentsInChildren<Transform>().Any(c => c.name == "SurroundEffect"))));
 		TestGame.Click(G, "OkBtn");
 		ActivityTests2.SentOnce("/sgame/reback/box");
@@ -293,6 +294,7 @@ public class ReturnTests
 		Assert.Contains("active_sid: 2060, score: 100", ActivityTests2.SentOnce("/sgame/active_port/get_kiki_score_award"));
 		Assert.True(TestGame.RunUntil(() => StolelPracticeModel.inst.IsGet(100)));
 		Assert.True(rows[0].Find("hasGet").gameObject.activeSelf);
+		Assert.False(AnyShown(F + "(Clone)", F, "get", "get(Clone)/PrefabRoot/prefab")); // the awards' and their rows' templates
 		TestGame.Stop();
 	}
 
@@ -305,6 +307,17 @@ public class ReturnTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<StolePracticeRankView>(F, "rank(Clone)") != null && Text("myRank", null, F) == "My rank: 2"));
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[F].GetComponentsInChildren<SPRankItem>().Length == 2));
 		Assert.Equal(new[] { "Rival", "Tester" }, BaseView.showViewDic[F].GetComponentsInChildren<SPRankItem>().Select(r => r.transform.Find("name").GetComponent<UILabel>().text));
+		Assert.False(AnyShown(F + "(Clone)", F, "rank", "rank(Clone)/Content/prefab")); // the rank's and its rows' templates
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Fist_practice_rules_list_their_rows()
+	{
+		OpenFist();
+		Press("helpBtn", null, F);
+		Assert.True(TestGame.Reads("Tap each mark as its ring closes: the closer, the more points."));
+		Assert.False(AnyShown(F + "(Clone)", F, "help", "help(Clone)/item", "help(Clone)/ruleMsg")); // the rules' and their rows' templates
 		TestGame.Stop();
 	}
 }
