@@ -634,15 +634,16 @@ static class Art
 		{ "UI/GuildDefinitelyView/GuildDefinitelyAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/hurtAward/selectBg" } },
 		{ "UI/HonourWarView/HonourWarPointAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/lastRank/selectBg", "Content/tab/finalAward/selectBg" } },
 		{ "UI/HonourWarView/HonourWarRankView", new[] { "Content/tab/pointRank/selectBg", "Content/tab/dailyRank/selectBg" } },
-		{ "UI/GalaxyBattleView", new[] { "GalaxyBattleRankView/Content/tab/realRank/selectBg", "GalaxyBattleRankView/Content/tab/weekRank/selectBg",
+		{ "UI/GalaxyBattleView", new[] { "UserTitle", "GalaxyBattleRankView", "GalaxyBattleRankView/Content/tab/realRank/selectBg", "GalaxyBattleRankView/Content/tab/weekRank/selectBg",
 			"GalaxyRankAwardView/Content/tab/realRankAward/selectBg", "GalaxyRankAwardView/Content/tab/weekRankAward/selectBg" } },
 		{ "UI/TeamServerWarView/GroupFight/TeamServerWarGroupAwardView", new[] { "Content/tab/pointAward/selectBg", "Content/tab/levelAward/selectBg" } },
 		{ "UI/SpaceTimeBattleView", new[] { "SpaceTBField/Content/Toggle/MyBattleField/selectBg", "SpaceTBField/Content/Toggle/KFBattleField/selectBg",
 			"SpaceTBField/Content/Toggle/FBattleField/selectBg", "SpaceTBField/Content/Top/MyFiledBtns/MyKKBtn/selectBg", "SpaceTBField/Content/Top/MyFiledBtns/MyFBtn/selectBg",
 			"ChallengeMaster", "SignUpView", "SpaceTBCompetitionView", "SpaceTBField", "SpaceTBMatchOverView", "SpaceTBSelelctRoleView", "SpaceTimeBattleHapplyQuizView",
 			"SpaceTBCNewView", "SpaceTBRankRaward", "SpaceTimeBattleWeetOutGameRankingView", "SpaceTimeBattleHappyGuyView", "CommonRuleWidget",
-			"SpaceTimeBattleHapplyQuizView/CommonGetAwardView", "SpaceTimeBattleHappyGuyView/CommonGetAwardView" } }, // and its child screens' templates and the quiz's and the seats' award popups' (the code shows their copies)
-		{ "UI/TeamServerWarView", new[] { "SelectRolesView", "HeroRoleItem" } }, // the lineup chooser's and the hero icon's templates (the code shows their copies)
+			"SpaceTimeBattleHapplyQuizView/CommonGetAwardView", "SpaceTimeBattleHappyGuyView/CommonGetAwardView", "SpaceTBSelelctRoleView/ChooseRoleWigets" } }, // and its child screens' templates and the quiz's and the seats' award popups' (the code shows their copies)
+		{ "UI/TeamServerWarView", new[] { "SelectRolesView", "HeroRoleItem", "UserTittle", "HelpView", "MyTeam", "TeamLobby", "FirstEnrollView", "TwoEnrollView", "TeamServerWarGroupFightView", "TeamServerWarFinalFightView",
+			"MyTeam/InviteView", "MyTeam/PlayerItem", "MyTeam/HeroTeamItem", "CommonItem", "CommonGetAwardView" } }, // the lineup chooser's, the hero icon's, the title bar's, the help's, the pages', my team page's invite, member row and lineup templates and the award item's and popup's (the code shows their copies)
 		{ "UI/GodsAltarView", new[] { "UserTitle/Tips/Content", "Content/UpEffect", "Content/title/MessageBox/Mask" } },
 		{ "UI/ArtifactView", new[] { "userTitle/Tips/Content", "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect" } },
 		{ "UI/CoatOfArmsView", new[] { "UserTitle/Tips/Content", "Container/ShowMark/Bg/EffectOpenMark" } },
@@ -660,15 +661,28 @@ static class Art
 		{ "UI/BuddySystemView", new[] { "UserTittle/Tips/Content", "buddyListPanel/buddyBattle/Loading/RoleTex/SayLeft", "buddyListPanel/buddyBattle/Loading/RoleTex/SayRight",
 			"giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayLeft", "giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayRight" } }, // the friend fight's loading (a friend row's card's) speech bubbles
 		{ "UI/LevelView", new[] { "UserTitle/Tips/Content", "LevelDesc/UserTitle/Tips/Content", "LevelDesc", "LevelDesc/Content/starEva/tip", "AwardItem/getted", "AwardItem/noGet", "Content/tempLevel", "Content/tempStar" } }, // and the stage picker's point and star templates (their copies are shown)
-		{ "UI/ArenaUIView", new[] { "UserTittle/Tips/Content", "RoleTex/SayLeft", "RoleTex/SayRight", "LoadingContent/FProgress" } },
+		{ "UI/ArenaUIView", new[] { "UserTittle/Tips/Content", "RoleTex/SayLeft", "RoleTex/SayRight", "LoadingContent/FProgress", // and its panels' templates (the code shows their copies)
+			"HintView", "PointsReward", "ComfirmBuyChallenges", "ChooseRoleView", "ChangeCamp", "HelpView", "OppoentInfoView", "battleReport" } },
+		{ "UI/ArenaChooseView", new[] { "Content/Temple" } }, // the mode row template (its copies are shown)
 		{ "UI/ArenaMoreView", new[] { "Content/Back/onRankRefresh" } },
+		// The cross-server screens' panel templates (the code shows their copies): the server war's city, player, team, boss,
+		// chat, report, rank, award and help panels and its map's pieces; the crystal battle's child panels
+		// (named by their scripts) and its sign-up's; the title bars of the galaxy, real-time PVP, three worlds and honour war (and the latter's award item and popup)
+		{ "UI/ServerWarView", new[] { "msg", "user", "selectTeam", "bossMsg", "log", "help", "rank", "chat", "award", "myTeam", "Content/Prefabs", "bossMsg/UserTitle", "chat/userHead", "chat/Content/prefabGroup" } },
+		{ "UI/ServerWarMatchView", new[] { "lineup", "award", "help" } },
+		{ "UI/CrystalBattleView", new[] { "CrystaBindWidqet", "CrystalBattleLogView", "CrystalBattleMonsterView", "CrystalBattlePortalView", "CrystalBattleRankView",
+			"CrystalBuffView", "CrystalBuyFlyView", "CrystalChatView", "CrystalCommonFightView", "CrystalLightPagodaView", "CrystalLightWidget", "CrystalMissionView",
+			"CrystalTeamInfoView", "CsNavigetingView", "CrystalMissionView/CommonGetAwardView" } },
+		{ "UI/CrystalSignView", new[] { "CommonRuleWidget", "CrystalRewardView", "GetApply", "CsCommanderView" } },
+		{ "UI/GalaxyRTPVPView", new[] { "Res" } }, { "UI/ThreeWorldView", new[] { "Res" } },
+		{ "UI/HonourWarView", new[] { "UserTittle", "CommonItem", "CommonGetAwardView" } },
 		{ "UI/MissYarnView", new[] { "Content/TipsRoot/desc", "Content/TipsRoot/pointDesc", "Content/BuffRoot/buffDesc" } },
 		{ "UI/FetterRoadView", new[] { "Level", "Level/BossView", "Level/RankAward" } }, // the road's level page and, in it, its boss page and rank awards: templates, the code shows their copies (each of its own toggles)
 		{ "UI/GuardAthenaView", new[] { "Content/athenaBoxAnimRoot/box" } }, // the box that flies to the box button after a sweep (for its 1 s)
 		{ "UI/ClimbTowerView", new[] { "RoleTips", "Content/FloorPassedEffect", "Content/Bottom/Progress/PointTemplate" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask); the floor's passed effect (shown once its last round is won); the round points' template (its copies are shown)
 		{ "UI/BossFightMainView", new[] { "BossInfo", "BossTip" } }, // a boss's page and a locked boss's tip: templates, the code shows their copies (a boss pressed, held)
 		{ "UI/GodTrial/FBChooseWidget", new[] { "FBItem", "awardItem" } }, // the god trial's stage row and award templates (their copies list today's stages)
-		{ "UI/RelicView", new[] { "LobbyView", "SignUpView", "SignUpView/PlayModeInfo" } }, // the lobby's and the sign-up's templates (the code shows a copy of the one its state needs) and the sign-up's mode info (shown while its button is held)
+		{ "UI/RelicView", new[] { "LobbyView", "SignUpView", "SignUpView/PlayModeInfo", "UserTitle", "Help", "PlayMode" } }, // the lobby's and the sign-up's templates (the code shows a copy of the one its state needs) and the sign-up's mode info (shown while its button is held)
 		{ "UI/FighterExamView", new[] { "Content/progress/point" } }, // the levels' point template on the progress bar (its copies are shown)
 		{ "UI/HonourWarView/HonourWarEnroll", new[] { "Server/labPre" } }, // the sign-up's server row template (its copies list the servers)
 		{ "UI/MagicMirrorView", new[] { "Content/prefabRoot" } }, // the board's templates: no ray meets the tile's at the board's centre

@@ -102,6 +102,7 @@ public class PvpTests
 		Assert.Equal("4", Label("ArenaChooseView", "Content/Grid/1/challengeTimes/value"));
 		Assert.Equal("Opens at level 10", Label("ArenaChooseView", "Content/Grid/2/overDesc")); // the galaxy battle isn't running
 		Assert.True(TestGame.RunUntil(() => Label("ArenaChooseView", "Content/Grid/0/cd/value") == "04:57", 150));
+		Templates("ArenaChooseView", new[] { "Content/Temple" });
 		Done();
 	}
 
@@ -167,6 +168,7 @@ public class PvpTests
 		// The rules: the daily rewards of ranks 1-10 and mine at rank 40 (ArenaRankRewardConfig 11-100)
 		Press("ArenaUIView", "TopRightRoot/BtnHelp");
 		Assert.True(TestGame.RunUntil(() => At<UIGrid>("ArenaUIView", "RankRewardRules/RewardContent")?.transform.childCount == 10, 120));
+		Templates("ArenaUIView", new[] { "HelpView", "ComfirmBuyChallenges" }, "HelpView");
 		Assert.Equal("500", Label("ArenaUIView", "RewardContent/1/coinArena/val"));
 		Assert.Equal("220", Label("ArenaUIView", "RewardContent/10/coinArena/val"));
 		Assert.Equal("150", Label("ArenaUIView", "myRewardDes/award/gold/val"));
@@ -230,6 +232,7 @@ public class PvpTests
 				if (fight == 0) Assert.False(arena.Find("LoadingContent/FProgress").gameObject.activeSelf); // the loading's progress: only as the scene loads
 				Press("ArenaUIView", "OppoentInfoView(Clone)/Content/BtnChallenge");
 				PveTests2.Pick("ArenaUIView", "103", "105");
+				Templates("ArenaUIView", new[] { "OppoentInfoView", "ChooseRoleView" }, "ChooseRoleView");
 				EquipmentTests.Tap<ChooseRoleWigets>("ArenaUIView", "attack");
 				ActivityTests.Confirm(); // two of five places: fight anyway
 				Assert.True(TestGame.RunUntil(() => arena.Find("RoleTex/SayLeft").gameObject.activeSelf, 300)); // Arlen's line first
@@ -274,6 +277,7 @@ public class PvpTests
 		Arena(); // 120 points, row 1 claimed
 		Press("ArenaUIView", "DownLeftRoot/BtnPointsReward");
 		Press("ArenaUIView", "PointsReward(Clone)/GetOneBtn"); // kept beside the rows' grid
+		Templates("ArenaUIView", new[] { "PointsReward" }, "PointsReward");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/arena/all_integral_award") == "/sgame/arena/all_integral_award {index: \"2\"}", 120));
 		Done();
 	}
@@ -284,6 +288,7 @@ public class PvpTests
 		Press("ArenaUIView", "DownLeftRoot/BtnResult");
 		ArenaReportItem[] rows = null;
 		Assert.True(TestGame.RunUntil(() => (rows = UnityEngine.Object.FindObjectsOfType<ArenaReportItem>().OrderBy(r => r.transform.GetSiblingIndex()).ToArray()).Length == 2, 120));
+		Templates("ArenaUIView", new[] { "battleReport" }, "battleReport");
 		return rows;
 	}
 
@@ -310,6 +315,7 @@ public class PvpTests
 		Press("ArenaUIView", "CenterRoot/StandPosRoot/StandPos1/InfoRoot/StandPos1");
 		Assert.True(TestGame.RunUntil(() => Label<ArenaHintView>("Hint") != null, 120));
 		Assert.Equal("No fight buys left today. Raise your VIP level to buy more.", Label<ArenaHintView>("Hint"));
+		Templates("ArenaUIView", new[] { "HintView" }, "HintView");
 		Assert.Null(At<FUIButton>("ArenaUIView", "OppoentInfoView(Clone)/Content/BtnChallenge"));
 		Assert.Null(Sent("/sgame/arena/fight"));
 		Done();
@@ -401,6 +407,7 @@ public class PvpTests
 		Press("GalaxyBattleView", "Content/GalaxyRank"); // ranks 1-9 without a player: GalaxyNpcRankConfig's
 		Assert.True(TestGame.RunUntil(() => Label<GalaxyBattleRankView>("Content/myRank") == "My rank: 12", 120));
 		Assert.Equal("/sgame/rank/get_rank {type: 12}", Sent("/sgame/rank/get_rank"));
+		Templates("GalaxyBattleView", new[] { "UserTitle", "GalaxyBattleRankView" }, "GalaxyBattleRankView");
 		Assert.False(At<Transform>("GalaxyBattleView", "GalaxyBattleRankView(Clone)/Content/tab/weekRank/selectBg").gameObject.activeSelf); // the live tab's mark lit alone
 		// The first row's rewards: rank 1's own tier (GalaxyRankConfig 1)
 		GalaxyRealRankItemView first = null;
@@ -557,6 +564,7 @@ public class PvpTests
 		UICamera.Press(coins.gameObject, true);
 		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<ItemTipsView>()?.transform.Find("Content/TitleContent/NameLabel").GetComponent<UILabel>().text == "Honour coins", 30));
 		UICamera.Press(coins.gameObject, false);
+		Templates("HonourWarView", new[] { "CommonItem" }, "CommonItem");
 		Press("HonourWarView", "Content/btnRoot/btn_store");
 		Shop("Honour Store", "EXP Potion", "HonourWarCoin");
 		Done();
@@ -632,6 +640,7 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["HonourWarView"].GetComponentInChildren<CommonGetAwardView>(true)) != null
 			&& awards.GetComponentsInChildren<UILabel>(true).Any(l => l.name == "num"), 300));
 		Assert.Equal(new[] { "10" }, awards.GetComponentsInChildren<UILabel>(true).Where(l => l.name == "num").Select(l => l.text)); // HonourWarConfig supportAward1: 10 honour coins
+		Templates("HonourWarView", new[] { "CommonGetAwardView", "UserTittle" }, "CommonGetAwardView");
 		Done();
 	}
 
@@ -648,6 +657,7 @@ public class PvpTests
 		ThreeWorld();
 		Assert.Equal("Tester", Label("ThreeWorldView", "Content/Owner/Info/Name"));
 		Assert.Equal("Fights left: 2", Label("ThreeWorldView", "Content/Num"));
+		Templates("ThreeWorldView", new[] { "Res" }, "Res"); // the title bar's template
 		PressIn<TwInfoWidget>("Content/ques"); // the grades, as ThreeWorldConfig's rank row lists them, my 120 points' Silver I lit in Silver's levels
 		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<TwRankInfoWidget>()?.GetComponentsInChildren<UILabel>().Where(l => l.name == "Name").Select(l => l.text).SequenceEqual(new[] { "Bronze", "Silver", "[9b1212]Silver I[-]", "[5F330D]Silver II[-]", "Gold" }) == true, 120));
 		PressIn<TwRankInfoWidget>("Content/closeBtn");
@@ -755,7 +765,7 @@ public class PvpTests
 		Assert.Equal("S1", Label("TeamServerWarView", TeamWarEnroll + "ServerInfo/ServerListContainer/ServerListItem(Clone)"));
 		Press("TeamServerWarView", TeamWarEnroll + "Enroll");
 		Press("TeamServerWarView", "SelectRolesView(Clone)/Content/Save");
-		Templates("TeamServerWarView", new[] { "SelectRolesView" }, "SelectRolesView");
+		Templates("TeamServerWarView", new[] { "SelectRolesView", "TwoEnrollView", "UserTittle" }, "SelectRolesView", "TwoEnrollView");
 		Assert.Equal("Place heroes in the team first.", Tip());
 		Assert.Null(Sent("/sgame/cross_team_fight_port/enrollment"));
 		Press("TeamServerWarView", "TwoEnrollView(Clone)/Bottom/Shop");
@@ -811,6 +821,7 @@ public class PvpTests
 		Press("TeamServerWarView", "InviteView(Clone)/Views/0/Root/1/Btn");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_team_fight_port/please_role") != null, 120));
 		Assert.Equal("/sgame/cross_team_fight_port/please_role {uid: \"20023\", type: 0}", Sent("/sgame/cross_team_fight_port/please_role"));
+		Templates("TeamServerWarView", new[] { "MyTeam", "Content/ChildViewRoot/MyTeam(Clone)/InviteView" }, "MyTeam", "InviteView");
 		Done();
 	}
 
@@ -843,6 +854,7 @@ public class PvpTests
 		Assert.False(At<Transform>("TeamServerWarView", "TeamServerWarGroupAwardView(Clone)/Content/tab/levelAward/selectBg").gameObject.activeSelf);
 		Press("TeamServerWarView", "TeamServerWarGroupAwardView(Clone)/Content/closeBtn"); // then the page's record button takes a tap
 		Assert.True(TestGame.RunUntil(() => At<Transform>("TeamServerWarView", "TeamServerWarGroupAwardView(Clone)") == null, 60));
+		Templates("TeamServerWarView", new[] { "TeamLobby", "TeamServerWarGroupFightView" }, "TeamServerWarGroupFightView");
 		Press("TeamServerWarView", "btnRoot/grid/recordBtn");
 		Press("TeamServerWarView", "scroll/1/recordBtn");
 		Assert.True(TestGame.RunUntil(() => At<Transform>("TeamFightLoadingView", "TeamServerLoadingInfo/Enemy/Grid1")?.childCount > 0, 600));
@@ -873,6 +885,7 @@ public class PvpTests
 		ClosesBack("awardBtn", "TeamServerWarFinalAwardView", "guessBtn", "TeamServerWarSupportRecordView", "supportBtn", "TeamServerWarSupportRecordView");
 		TestGame.Click("TeamServerWarView", "awardBtn");
 		Assert.True(TestGame.RunUntil(() => At<Transform>("TeamServerWarView", "TeamServerWarFinalAwardView(Clone)") != null, 60));
+		Templates("TeamServerWarView", new[] { "TeamServerWarFinalFightView", "CommonItem" }, "TeamServerWarFinalFightView");
 		Done();
 	}
 
@@ -889,6 +902,7 @@ public class PvpTests
 	{
 		RealTimePvp("/sgame/role/get_user", Term(null, "sgame/role/get_user").Replace(" 1200,", " 5500,").Replace("{1001,5}", "{1001,5},{15101,1}"));
 		Assert.Equal("Fights left: 2/5", Label("GalaxyRTPVPView", "Content/Num"));
+		Templates("GalaxyRTPVPView", new[] { "Res" }, "Res"); // the title bar's template
 		Press("GalaxyRTPVPView", "Content/Lottery"); // the duel wheel, with one Duel Chest (GalaxyRTPVPConfig row 5) owned
 		PressIn<GalaxyRTPVPLotteryView>("Content/beginBtn");
 		Func<string[]> awards = () => UnityEngine.Object.FindObjectOfType<CommonGetAwardView>()?.GetComponentsInChildren<UILabel>(true).Where(l => l.name == "num").Select(l => l.text).ToArray();
@@ -997,7 +1011,7 @@ public class PvpTests
 		const string signUp = "SignUpView(Clone)/", team = signUp + "CommonChooseTeam(Clone)/Content/";
 		Assert.True(TestGame.RunUntil(() => Label("RelicView", signUp + "PlayModeTitle") == "Keepers", 300));
 		// At rest the sign-up stands alone: not the lobby beside it, nor the mode info that its button shows while held.
-		Assert.Empty(new[] { "LobbyView", "Content/Widgets/" + signUp + "PlayModeInfo" }.Where(p => BaseView.showViewDic["RelicView"].transform.Find(p).gameObject.activeInHierarchy));
+		Assert.Empty(new[] { "LobbyView", "UserTitle", "Content/Widgets/" + signUp + "PlayModeInfo" }.Where(p => BaseView.showViewDic["RelicView"].transform.Find(p).gameObject.activeInHierarchy));
 		Press("RelicView", signUp + "Btn");
 		Press("RelicView", team + "Save");
 		Assert.Equal("Every team needs at least one hero.", Tip());
@@ -1042,6 +1056,7 @@ public class PvpTests
 		Panel("Relic");
 		Transform ring = null;
 		Assert.True(TestGame.RunUntil(() => (ring = At<Transform>("RelicView", "LobbyView(Clone)/Rooms/3")) != null && !TestGame.NetMask(), 300)); // the inner ring, points 1-50
+		Templates("RelicView", new[] { "PlayMode" }, "PlayMode");
 		UICamera.Click(ring.gameObject);
 		Transform point = null;
 		Assert.True(TestGame.RunUntil(() => (point = At<Transform>("RelicView", "RoomView(Clone)/Points/Root/1/1")) != null && !TestGame.NetMask(), 300));
@@ -1099,6 +1114,7 @@ public class PvpTests
 			.Where(l => l.name == "ArmyName" && l.transform.parent.name == "ResultItem(Clone)").Select(l => l.text));
 		Press("CrystalSignView", "Content/BtnContainer/Detailsbtn"); // the signed-up guilds: a row's members and emblem under their titles
 		Assert.True(TestGame.RunUntil(() => Label("CrystalSignView", "GetApply(Clone)/Content/scrollrect/ScrollView/1/2") == "12", 120));
+		Templates("CrystalSignView", new[] { "GetApply" }, "GetApply");
 		Assert.Equal(new[] { "Members", "Emblem" }, new[] { Label("CrystalSignView", "GetApply(Clone)/Content/title2/2"), Label("CrystalSignView", "GetApply(Clone)/Content/title2/3") });
 		Press("CrystalSignView", "GetApply(Clone)/Content/exitBtn");
 		Press("CrystalSignView", "Content/JoinBtn");
@@ -1138,6 +1154,7 @@ public class PvpTests
 		Press("CrystalSignView", commander + "SignUpBtn");
 		Assert.True(TestGame.RunUntil(() => Label("CrystalSignView", "Content/Time") == "Signed up. Sign-up ends 12/18 23:20", 120));
 		Assert.Equal("/sgame/cross_crystal_battle_port/enrollment {command: \"10002\"}", Sent("/sgame/cross_crystal_battle_port/enrollment"));
+		Templates("CrystalSignView", new[] { "CsCommanderView" });
 		Assert.False(At<FUIButton>("CrystalSignView", "Content/SiginUpBtn").isEnabled);
 		Done();
 	}
@@ -1156,6 +1173,7 @@ public class PvpTests
 		Func<int, string> first = place => Label("CrystalSignView", award + "RankRewardContent/ScrollRoot/ScrollView/" + place + "/ScrollRect/Offset/CommonItem(Clone)/Resource/icon/num");
 		Assert.True(TestGame.RunUntil(() => first(3) != null, 60));
 		Assert.Equal(new[] { "120", "80", "40" }, new[] { 1, 2, 3 }.Select(first)); // each place's first award
+		Templates("CrystalSignView", new[] { "CrystalRewardView" }, "CrystalRewardView");
 		Press("CrystalSignView", award + "Tabs/SeasonReward");
 		Transform tips = At<Transform>("CrystalSignView", award + "SeasonRewardContent/TipsContent");
 		Assert.True(TestGame.RunUntil(() => tips.gameObject.activeInHierarchy, 60));
@@ -1258,6 +1276,7 @@ public class PvpTests
 		Press(map, "Content/MissionBtn");
 		Press(map, tasks + "1/get"); // the first row: the one task whose progress (3) reaches its target
 		Assert.True(TestGame.RunUntil(() => At<FUIButton>(map, "CommonGetAwardView(Clone)/Content/ok") != null, 120)); // the award shown
+		Templates(map, new[] { "CrystalMissionView", "Content/Widgets/CrystalMissionView(Clone)/CommonGetAwardView" }, "CrystalMissionView", "CommonGetAwardView");
 		Assert.Equal("/sgame/cross_crystal_battle_port/task_award {id: 1}", Sent("/sgame/cross_crystal_battle_port/task_award"));
 		Assert.True(TestGame.RunUntil(() => Label(map, tasks + "2/BossName") == "Win fights on the crystal map: 3/3", 30)); // claimed tasks sort last
 		Assert.True(At<Transform>(map, tasks + "2/getted").gameObject.activeSelf);
@@ -1267,6 +1286,7 @@ public class PvpTests
 		Assert.Equal("Buff bought.", Tip());
 		Assert.Equal("/sgame/cross_crystal_battle_port/buy_inspire {id: 1}", Sent("/sgame/cross_crystal_battle_port/buy_inspire"));
 		Assert.Equal(rmb - 20, UserInfoModel.inst.RMB);
+		Templates(map, new[] { "CrystalBuffView" }, "CrystalBuffView");
 		Done();
 	}
 
@@ -1307,6 +1327,7 @@ public class PvpTests
 		Press("SpaceTimeBattleView", "SignUpView(Clone)/Content/SiginUp");
 		Press("SpaceTimeBattleView", lineup + "Content/TeamBtnRoot/PreliminariesTeam/2-1");
 		TestGame.RunUntil(() => false, 60); // the hero list finishes loading
+		Assert.False(At<Transform>("SpaceTimeBattleView", lineup + "ChooseRoleWigets").gameObject.activeSelf); // the picker's template: its copy is shown
 		foreach (string hero in new[] { "1", "2" })
 		{
 			Press("SpaceTimeBattleView", picker + "role_content/Container/list/" + hero + "/hero");
@@ -1491,6 +1512,7 @@ public class PvpTests
 		Assert.Equal("S1", Label("ServerWarMatchView", "Table/server(Clone)"));
 		Press("ServerWarMatchView", "Content/EnterFor/matchBtn");
 		const string team = "lineup(Clone)/Content/";
+		Templates("ServerWarMatchView", new[] { "lineup" }, "lineup");
 		Press("ServerWarMatchView", team + "Save"); // on to the second, last team
 		TestGame.RunUntil(() => false, 30);
 		Press("ServerWarMatchView", team + "Save");
@@ -1531,6 +1553,7 @@ public class PvpTests
 		Assert.Equal("Storm Roc", At<UILabel>(boss.transform, "Content/foot/roleName").text);
 		Assert.Equal("80%", At<UILabel>(boss.transform, "Content/foot/hp/percent").text);
 		Assert.StartsWith("The force that slays the Storm Roc", At<UILabel>(boss.transform, "Content/foot/feature/val").text); // ServerWarBuffConfig 1
+		Templates("ServerWarView", new[] { "bossMsg", "bossMsg(Clone)/UserTitle", "myTeam" }, "bossMsg");
 		Done();
 	}
 
@@ -1547,6 +1570,7 @@ public class PvpTests
 		Assert.Equal("Team 1", At<UILabel>(first.transform, "teamBg/team").text);
 		UICamera.Click(first.transform.Find("attackBtn").gameObject);
 		Assert.Equal("The city is taken.", Tip());
+		Templates("ServerWarView", new[] { "msg", "selectTeam" });
 		Assert.Contains("cityid: 6, arrayid: 1", Sent("/sgame_center/center_cross_honor_fight_port/fight"));
 		Assert.Equal(120L, ServerWarModel.inst.hurtCount); // the damage the fight's reply adds to mine (0)
 		Transform chat = WarChat();
@@ -1571,6 +1595,7 @@ public class PvpTests
 		City(82000, "/sgame/cross_honor_fight_port/get_info", ServerWarOn);
 		Panel("ServerWar");
 		Transform chat = WarChat(); // the report tab open
+		Templates("ServerWarView", new[] { "chat", "Content/Prefabs", "chat(Clone)/userHead", "chat(Clone)/Content/prefabGroup" }, "chat");
 		bool[] marks() => new[] { "0", "1", "2" }.Select(t => chat.Find("Content/toggleGroup/" + t).GetChild(2).gameObject.activeSelf).ToArray();
 		foreach (string channel in new[] { "1", "2" })
 			TestGame.Server.Push("cross_honor_fight_msg", "{chat,{\"20001\",\"102\",\"" + channel + "\",\"Raider\",12000,1765596400,0,\"S2\",\"Hold!\",0}}");
@@ -1591,6 +1616,8 @@ public class PvpTests
 		City(82000, "/sgame/cross_honor_fight_port/get_info", ServerWarOn);
 		Panel("ServerWar");
 		Press("ServerWarView", "Content/Btns/warShowBtn");
+		Assert.True(TestGame.RunUntil(() => At<Transform>("ServerWarView", "log(Clone)") != null, 300));
+		Templates("ServerWarView", new[] { "log" }, "log");
 		Press("ServerWarView", "log(Clone)/ScrollRect/F/Table/item(Clone)/lookBtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120)); // the report's battle, fought out on the war's level
 		Assert.Contains("type: 2", Sent("/sgame_center/center_cross_honor_fight_port/get_log"));
