@@ -619,10 +619,11 @@ static class Art
 		{ "UI/PuzzleView", new[] { "widget/rulesPanel", "widget/rulesPanel/Content/ruleItem", "widget/GuideViewPanel" } }, // the puzzle's rules (its help button), their row template (its copies are shown) and its first-visit guide (a new player's)
 		{ "UI/GameStoreView", Array.ConvertAll(new[] { "M", "SM", "JJC", "GA", "JT", "Saint", "ZH" }, shop => "Content/StoreContents/" + shop + "Panel/msg") }, // the shopkeepers' speech bubbles (a keeper pressed, a goods sold out)
 		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech", "shakaEpiphany/RulesView", "Content/declaration", "Content/CreateSuccess", "Content/wuMask",
-			"Hall", "Hall/RecruitInfo", "Hall/RoleInfo", "Hall/BaseInfo", "Hall/ApplyInfoView", "SociatyTech", "shakaEpiphany", "SociatyActivity", "changeDeclarationWidget", "Hall/SociatyActiveRule" } }, // the hall's template and, in it, its recruitment, member, legion info and applicants panels' and its activity rules'; the tech, Shaka worship and activity list templates; the notice editor's (the chief's press on the notice): the code shows their copies
+			"Hall", "Hall/RecruitInfo", "Hall/RoleInfo", "Hall/BaseInfo", "Hall/ApplyInfoView", "SociatyTech", "shakaEpiphany", "SociatyActivity", "changeDeclarationWidget", "Hall/SociatyActiveRule", "Content/roleRoot/names/roleName_5" } }, // the hall's template and, in it, its recruitment, member, legion info and applicants panels' and its activity rules'; the tech, Shaka worship and activity list templates; the notice editor's (the chief's press on the notice): the code shows their copies; the fifth member's name plate (the code names the chief and four members at most)
+		{ "UI/JoinSociatyView", new[] { "FindSociatyView/Content/result/sociatyJionItem" } }, // the legion search's result row (a legion found)
 		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView" } },
 		{ "UI/GalaxyRTPVPView/GalaxyRTPVPErrorBattleView", new[] { "Award" } }, // the real-time PVP unsettled fight's award popup template (its Get shows a copy)
-		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info" } },
+		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info", "Content/messages/labPre" } }, // and the damage notices' line template (its copies are shown)
 		{ "UI/HappyGashaponView", new[] { "UserTitle/Tips/Content", "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin", "Content/ShowBao" } },
 		{ "UI/GuildDefinitelyFightView", new[] { "buffTips" } },
 		{ "UI/GuildFightCommon/GuildFightCityDetailView", new[] { "Content/buffTips" } },

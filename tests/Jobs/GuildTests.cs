@@ -49,6 +49,24 @@ public class GuildTests
 	}
 
 	[Fact]
+	public void A_search_needs_a_name_and_shows_the_legion_found()
+	{
+		OpenJoin();
+		TestGame.Click("JoinSociatyView", "findBtn");
+		FindSociatyView find = null;
+		Assert.True(TestGame.RunUntil(() => (find = Object.FindObjectOfType<FindSociatyView>()) != null));
+		GameObject row = find.transform.Find("Content/result/sociatyJionItem").gameObject;
+		Assert.False(row.activeSelf); // no legion found yet
+		TestGame.Press(find.transform.Find("Content/findBtn").GetComponent<FUIButton>());
+		Assert.True(Tip("Please enter a name."));
+		find.GetComponentInChildren<UIInput>().value = "Knights";
+		TestGame.Press(find.transform.Find("Content/findBtn").GetComponent<FUIButton>());
+		Assert.True(TestGame.RunUntil(() => row.activeSelf && Label(row.transform, "name").text == "Knights"));
+		Assert.Single(Sent("/sgame/army/search_army_info {armyname: \"Knights\"}"));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void A_legion_above_the_players_level_refuses_the_application_without_a_request()
 	{
 		string replies = TestGame.Replies(), list = Path.Combine(replies, "sgame/army/get_army_info.txt");
@@ -153,6 +171,7 @@ public class GuildTests
 		CommonUserTittle bar = null;
 		Assert.True(TestGame.RunUntil(() => (bar = BaseView.showViewDic["SociatySystemView"].GetComponentInChildren<CommonUserTittle>()) != null));
 		Assert.Equal(new[] { "10000", "500", "200" }, new[] { "Gold", "Diamonds", "Power" }.Select(s => Label(bar, "Content/" + s + "/labelCount(Clone)/Label").text));
+		Assert.False(BaseView.showViewDic["SociatySystemView"].transform.Find("Content/roleRoot/names/roleName_5").gameObject.activeSelf); // the fifth name plate: the code names four members at most
 		TestGame.Stop();
 	}
 
@@ -419,6 +438,7 @@ public class GuildTests
 			("/sgame/army_boss_port/get_info", "{2,0,\"Knights\",\"1\",1500,0,0,\"\",\"\",0,0,0,30000,0,[{1,100}],[],[],[],[],3,[]}"), // 30000 damage in all
 			("/sgame/army_boss_port/get_time_info", "{1765700000,[{1,\"104\"},{2,\"104\"}]}")); // two bosses, the first not yet killed
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ArmyBossView", "remainCount")?.text == "Fights left: 2"));
+		Assert.False(TestGame.Find<Transform>("ArmyBossView", "messages").Find("labPre").gameObject.activeSelf); // the damage notices' line template: the code shows its copies
 		// The legions' panels stand hidden; my legion's badge held shows its panel, let go it hides. The unmatched rival's badge shows none.
 		Transform left = TestGame.Find<Transform>("ArmyBossView", "ContrastInfo").Find("left"), right = left.parent.Find("right");
 		Assert.False(left.Find("Info").gameObject.activeSelf || right.Find("Info").gameObject.activeSelf);
