@@ -597,13 +597,24 @@ static class Art
 		{ "UI/AdamWarView/AdamWarPathView", new[] { "Content/RoleStoneGetWay/GetWay" } }, // the skill war's where-to-get row template: the code shows its copies
 		{ "UI/SoulBoxLotteryView", new[] { "UserTittle/Tips/Content", "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel", "Content/CenterView/consumTips/consumGold" } }, // and its gold price (a box that costs gold)
 		{ "UI/PandoraBoxView", new[] { "UserTittle/Tips/Content", "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent" } },
-		{ "UI/TopicLotteryView", new[] { "UserTitle/Tips/Content", "BoxInfo" } },
-		{ "UI/LimitorceSummonView", new[] { "UserTitle/Tips/Content", "AwardOtherShow" } },
-		{ "UI/TimeLimitLotteryView", new[] { "UserTittle/Tips/Content", "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp", "Content/rollingTip" } },
+		{ "UI/TopicLotteryView", new[] { "UserTitle/Tips/Content", "BoxInfo", "Content/AwardBox/BoxItem", "Content/RoleShow/RoleTex", "AwardShow/LotteryRewardContent/RewardItem" } },
+		{ "UI/LimitorceSummonView", new[] { "UserTitle/Tips/Content", "AwardOtherShow", "Content/barPoint/progressbarBG/item", "AwardOtherShow/LotteryRewardContent/cardItem",
+			"AwardOtherShow/LotteryRewardContent/RewardItem", "AwardsPrePanel/awardShow/cardItem", "AwardsPrePanel/awardShow/propItem" } },
+		{ "UI/TimeLimitLotteryView", new[] { "UserTittle/Tips/Content", "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp", "Content/rollingTip",
+			"LotteryWidget/top/rankAward/item", "LotteryWidget/top/pointRank/item" } },
 		{ "UI/TimeLimitSpeciaView", new[] { "UserTittle/Tips/Content", "LotteryWidget/activityOver", "Content/SkipPanel", "Content/rollingTip" } },
 		{ "UI/ActivityView/LotteryActivityViewNew", new[] { "exchangeRoot", "msg" } }, // the super draw's ticket exchange (its exchange button) and its winners' line template (its copies roll by)
 		{ "UI/LuckSummonView", new[] { "role/UserTitle/Tips/Content", "role/Content/rollingTip" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open)
 		{ "UI/ActLotteryCardsView", new[] { "UserTitle/Tips/Content", "Content/SkipPanel" } }, // the daily card draw's skip panel (a draw)
+		// the row templates that the code copies and shows (each copy set active): the theme summon's box, featured hero and drawn
+		// award, the limited card summon's point box, drawn card and award and its preview's card and item, the time-limited summon's
+		// rank rows (above); the first charge's reward, the VIP gift's star, the countdown store's goods, the group buy's discount
+		// stage, the happy buy shop's goods, and the activity centre's month card award, summon privilege line, VIP exchange offer and top-up tiers
+		{ "UI/FirstChargeView", new[] { "Content/RewardItem" } }, { "UI/VIPGiftGuideView", new[] { "Content/starPrefab" } }, { "UI/CountdownStoreView", new[] { "Content/ItemPrefab" } },
+		{ "UI/GroupBuyView", new[] { "Detail/DownWidget/ZheNode/ZhePrefab" } }, { "UI/HappyBuyView", new[] { "Shop/Content/ShopView/Item" } },
+		{ "UI/ActivityView/MonthCardView", new[] { "awardItem" } }, { "UI/ActivityView/CallPrivilegeView", new[] { "content/contentdes" } },
+		{ "UI/ActivityView/VipchangeView", new[] { "item" } }, { "UI/ActivityView/OnceRechargeView", new[] { "item", "itemBigPrefab" } },
+		{ "UI/ActivityView/TotalCashView", new[] { "itemBigPrefab" } }, { "UI/ActivityView/TotalConsumeView", new[] { "itemBigPrefab" } },
 		{ "UI/NewYearActsView", new[] { "Content/Tabs/Act/select", "Content/Tabs/Act", "Trade", "Trade/exchangeCommView", "ActPreview" } }, // the celebration tab template's lit mark: the code lights the tab pressed (each copy came lit); the tab's, the trade page's (and its quantity popup's) and the preview's templates (their copies are shown)
 		{ "UI/ActivityView", new[] { "Content/Template/MenuItem", "GetAwardView", "Item" } }, // the activity centre's tab template (its copies are the tabs), its panels' award popup and award square templates (their copies are shown)
 		{ "UI/ActivityView/ExchangeView", new[] { "to", "exchangeCommView" } }, { "UI/ActivityView/FestivalActView", new[] { "exchangeRoot/to", "exchangeCommView" } }, // a trade's arrow template and the quantity popup's (their copies are shown)
@@ -698,7 +709,7 @@ static class Art
 		{ "UI/RankView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/EmailView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/LotteryView", new[] { "UserTittle/Tips/Content" } },
-		{ "UI/ReChargeView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/ReChargeView", new[] { "UserTittle/Tips/Content", "Content/GiftPakageItem" } }, // and the recharge's pack template (its copies are shown)
 		{ "UI/TaskSystemView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/SignInView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/HandBookView", new[] { "UserTittle/Tips/Content" } },

@@ -222,6 +222,7 @@ public class LotteryTests
 		ActivityTests.OpenTab("2101");
 		Assert.Equal("Summon Privilege", ActivityTests.Text("titledes"));
 		Assert.Equal("2、1 extra free diamond summon a day", ActivityTests.Under("contgrid").GetChild(1).GetComponent<UILabel>().text);
+		Assert.False(ActivityTests.Under("CallPrivilegeView(Clone)", "content/contentdes").gameObject.activeSelf); // the lines' template
 		ActivityTests.Press("getbtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LotteryView") && !TestGame.Shown("ActivityView"), 600));
 		TestGame.Stop();
@@ -372,6 +373,7 @@ public class LotteryTests
 		Assert.False(BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("activityOver").gameObject.activeInHierarchy); // the event runs
 		Assert.False(BaseView.showViewDic["TimeLimitLotteryView"].transform.Find("Content/SkipPanel").gameObject.activeInHierarchy); // shown by a draw
 		Assert.False(BaseView.showViewDic["TimeLimitLotteryView"].transform.Find("Content/rollingTip").gameObject.activeInHierarchy); // the winners' ticker: none has won
+		Assert.False(ActivityTests.Under("rankAward", "item", "TimeLimitLotteryView").gameObject.activeSelf || ActivityTests.Under("pointRank", "item", "TimeLimitLotteryView").gameObject.activeSelf); // the rank rows' templates (their copies listed)
 		Transform skills = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/skills/scroll/grid");
 		Assert.Equal("Archer of Sagitta", BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/heroNameDesc").GetComponent<UILabel>().text); // the featured hero's title (RoleConfig nameDesc)
 		Assert.Equal(new[] { "1041", "1042", "1043" }, skills.GetComponentsInChildren<FUIButton>().Select(b => b.name)); // the featured hero 104's SkillConfig rows, one for each skill its RoleConfig row names (104001-104003)
@@ -541,6 +543,7 @@ public class LotteryTests
 		Assert.Equal("X2000", ActivityTests.Text("Ten", "PriceTen", Topic));
 		Assert.Equal(new[] { "Kira drew Silver Chest x1", "Tavi got the hero Dalia" }, Log(Topic, "LookLog")); // its log (a hero drawn: RoleConfig 104), before a draw hides the screen
 		Assert.False(ActivityTests.Under("BoxInfo", null, Topic).gameObject.activeSelf); // a box's details, shown by its press
+		Assert.False(ActivityTests.Under("AwardBox", "BoxItem", Topic).gameObject.activeSelf || ActivityTests.Under("RoleShow", "RoleTex", Topic).gameObject.activeSelf); // the boxes' and the heroes' templates (their copies shown)
 		UICamera.Click(ActivityTests.Under("BoxGrid", null, Topic).GetChild(0).gameObject); // the 5-draw box, reached: its 50 diamonds claimed
 		Assert.Equal("Draws: 5/5", ActivityTests.Text("desTop", null, Topic));
 		ActivityTests.Press("BoxInfo", "get", Topic);
@@ -549,6 +552,7 @@ public class LotteryTests
 		Assert.Equal(550, UserInfoModel.inst.RMB);
 		TestGame.Click(Topic, "One");
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Under("RewardItemContainer", null, Topic).childCount == 2, 600));
+		Assert.False(ActivityTests.Under("LotteryRewardContent", "RewardItem", Topic).gameObject.activeSelf); // the awards' template
 		Assert.Contains("active_sid: 2107, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
 		Assert.Equal(600, UserInfoModel.inst.RMB);
 		Assert.Equal(6, TopicLotteryModel.inst.LotteryCount);
@@ -708,13 +712,18 @@ public class LotteryTests
 		Assert.Equal(new[] { "[S1] Rival won Summon Scroll x10", "[S1] Ayla won Silver Chest x1", "Tester won Summon Token x1", "[S1] Raider won Summon Scroll x1" }, Feed()); // the prize feed's four rows: all servers' wins, one of no server
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[Cards2])); // the title bar's coin tip, shown only while a coin is held
 		Assert.Equal("66.67%/100% ", ActivityTests.Text("barPoint", "progressbarBG", Cards2));
+		Assert.False(ActivityTests.Under("progressbarBG", "item", Cards2).gameObject.activeSelf); // the point boxes' template (its copies on the bar)
 		Assert.False(ActivityTests.Under("AwardOtherShow", null, Cards2).gameObject.activeSelf); // the draw's rewards, shown by a draw
 		TestGame.Click(Cards2, "OneBtn");
 		Assert.True(TestGame.RunUntil(() => LimitorceSummonModel.Inst.mIntegral == 40));
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("LotteryRewardContent", "tips", Cards2) == "Bonus item x1 added to your bag" && ActivityTests.Under("AwardOtherShow", null, Cards2).gameObject.activeSelf));
+		Assert.False(ActivityTests.Under("LotteryRewardContent", "RewardItem", Cards2).gameObject.activeSelf || ActivityTests.Under("LotteryRewardContent", "cardItem", Cards2).gameObject.activeSelf); // the awards' templates
 		Assert.Contains("active_sid: 2111", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
 		Assert.Equal(0, LimitorceSummonModel.Inst.isFree);
 		Assert.Equal(500, UserInfoModel.inst.RMB);
+		ActivityTests.Press("AwardsPreview", null, Cards2); // the prizes' preview: its card and item rows, not their templates
+		Transform preview = BaseView.showViewDic[Cards2].GetComponentInChildren<LimitorceAwardsPreView>().transform;
+		Assert.False(preview.Find("awardShow/cardItem").gameObject.activeSelf || preview.Find("awardShow/propItem").gameObject.activeSelf);
 		TestGame.Stop();
 	}
 

@@ -147,6 +147,7 @@ public class ShopTests
 		Assert.Equal("Garb Thread", items[0].transform.Find("nameLab").GetComponent<UILabel>().text);
 		Assert.Equal("Stamina Potion", items[1].transform.Find("nameLab").GetComponent<UILabel>().text);
 		Assert.Single(Sent("/sgame/shop_honor_medal/get"));
+		Assert.False(BaseView.showViewDic["CountdownStoreView"].transform.Find("Content/ItemPrefab").gameObject.activeSelf); // the goods' template
 		PvpTests.Shop("Galaxy Store", "Garb Thread", "GalaxyCoin");
 		TestGame.Stop();
 	}
@@ -195,6 +196,7 @@ public class ShopTests
 			GiftPakageItem pack = null;
 			Assert.True(TestGame.RunUntil(() => (pack = BaseView.showViewDic["ReChargeView"].GetComponentInChildren<GiftPakageItem>()) != null, 120));
 			Assert.Equal(("Starter Pack", "Bought 0/5"), (pack.UI_Name.text, pack.UI_LimitCount.text));
+			Assert.False(BaseView.showViewDic["ReChargeView"].transform.Find("Content/GiftPakageItem").gameObject.activeSelf); // the packs' template
 			TestGame.Click("ReChargeView", "VIPBtn"); // the privileges, paged from VIP 1 to the last, 18
 			Assert.DoesNotContain("Exception", TestGame.Logged(() => { for (int vip = 2; vip <= 18; vip++) TestGame.Click("ReChargeView", "NextBtn"); }));
 			Assert.Equal(("VIP18 perks", "VIP 18"), (PvpTests.Label("ReChargeView", "Content/VipContent/VipSpecial"), PvpTests.Label("ReChargeView", "Content/VipContent/Content/Label")));
@@ -211,6 +213,7 @@ public class ShopTests
 		Assert.True(TestGame.RunUntil(() => Has("FirstChargeView", "2001/1"), 120));
 		Assert.Equal("X100", Text("2/4", "Count", "FirstChargeView"));
 		Assert.Equal("X10", Text("2001/1", "Count", "FirstChargeView"));
+		Assert.False(BaseView.showViewDic["FirstChargeView"].transform.Find("Content/RewardItem").gameObject.activeSelf); // the rewards' template
 		TestGame.Click("FirstChargeView", "ChargeBtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ReChargeView") && !TestGame.Shown("FirstChargeView"), 300));
 		TestGame.Stop();
@@ -222,6 +225,7 @@ public class ShopTests
 		OpenFromCity("1", "VIPGiftGuideView");
 		Assert.Equal("Reach VIP 1 to claim Arlen.", Text("tittle4", null, "VIPGiftGuideView"));
 		Assert.Equal("A sword fighter with a VIP look.", Text("des2", null, "VIPGiftGuideView"));
+		Assert.False(BaseView.showViewDic["VIPGiftGuideView"].transform.Find("Content/starPrefab").gameObject.activeSelf); // the stars' template (its copies in starRoot)
 		TestGame.Stop();
 	}
 
@@ -290,6 +294,7 @@ public class ShopTests
 		Assert.Equal("Top up 100 diamonds", Text("100", "count"));
 		Assert.Equal("300/100", Plain(Text("100", "get/get/jindu")));
 		Assert.Equal("Recharge", Text("1000", "get/get/Label"));
+		Assert.False(Under("TotalCashView(Clone)", "itemBigPrefab").gameObject.activeSelf); // the tiers' template
 		ClaimThenJump(2201, "100", "1000", "ReChargeView");
 		TestGame.Stop();
 	}
@@ -301,6 +306,7 @@ public class ShopTests
 		Assert.Equal("Spend 200 diamonds", Text("200", "count"));
 		Assert.Equal("250/2000", Plain(Text("2000", "get/get/jindu")));
 		Assert.Equal("Go", Text("2000", "get/get/Label"));
+		Assert.False(Under("TotalConsumeView(Clone)", "itemBigPrefab").gameObject.activeSelf); // the tiers' template
 		ClaimThenJump(2202, "200", "2000", "GameStoreView");
 		TestGame.Stop();
 	}
@@ -312,6 +318,7 @@ public class ShopTests
 		Assert.Equal("Top up 60 diamonds at once", Text("1", "count"));
 		Assert.Equal("Claimed 0/2", Text("1", "get/get/jindu"));
 		Assert.Equal("Claim", Text("1", "get/get/Label"));
+		Assert.False(Under("OnceRechargeView(Clone)", "item").gameObject.activeSelf || Under("OnceRechargeView(Clone)", "itemBigPrefab").gameObject.activeSelf); // the tiers' templates
 		Press("1", "get/get");
 		Assert.Contains("active_sid: 2203, sid: 1", Sent("/sgame/active_port/get_choose").Single());
 		TakeAwards();
@@ -329,6 +336,7 @@ public class ShopTests
 		OpenTab("2204");
 		Assert.Equal("VIP3 and above can buy", Text("2", "con"));
 		Assert.Equal("2000", Text("1", "cost/val"));
+		Assert.False(Under("VipchangeView(Clone)", "item").gameObject.activeSelf); // the offers' template
 		Press("1", "buy");
 		Assert.Contains("active_sid: 2204, sid: 1, num: 1", Sent("/sgame/active_port/exchange").Single());
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 8000));
@@ -346,6 +354,7 @@ public class ShopTests
 		OpenTab("1004", Replies("/sgame/month_card_port/get_daily_award", "[{rmb,100},{hero,\"106\",0,1}]")); // and Fenna (not held)
 		Assert.Equal("Claim", Text("101", "get/Label"));
 		Assert.Equal("980", Text("102", "award/val"));
+		Assert.False(Under("MonthCardView(Clone)", "awardItem").gameObject.activeSelf); // the awards' template
 		Assert.DoesNotContain("Exception", TestGame.Logged(() =>
 		{
 			Press("101", "get");
@@ -370,6 +379,7 @@ public class ShopTests
 		OpenFromCity("GroupBuy", V);
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/group_buy").Length == 1 && Text("NewWidget", "MoneyValue", V) == "x240"));
 		Assert.Equal("Buys left: 2/2", Text("BuyNumberLabel", null, V));
+		Assert.Equal(2, Under("WidgetRoot", "Detail(Clone)/DownWidget/ZheNode", V).Cast<Transform>().Count(z => z.name.StartsWith("ZhePrefab") && z.gameObject.activeSelf)); // the two discount stages, not their template
 		for (int i = 0; i < 2; i++)
 		{
 			Press("BuyButtonSprite", null, V);
@@ -409,6 +419,7 @@ public class ShopTests
 		HappyBuyShopView shop = null;
 		Assert.True(TestGame.RunUntil(() => (shop = BaseView.showViewDic[V].GetComponentInChildren<HappyBuyShopView>()) != null && shop.GetComponentInChildren<CommonUserTittle>() != null));
 		Assert.Single(shop.GetComponentsInChildren<CommonUserTittle>()); // one title bar (a copy of the screen's title template)
+		Assert.False(shop.transform.Find("Content/ShopView/Item").gameObject.activeSelf); // the goods' template
 		TestGame.Press(shop.UI_Close);
 		Assert.True(TestGame.RunUntil(() => shop == null));
 		TestGame.Server.Push("send_active_happy_buy", "15");
