@@ -381,9 +381,25 @@ static class Art
 				scene.Find("Camera").localRotation = Quaternion.Euler(90, 0, 0);
 			} },
 
-		// Mini-games: the archery range's first balloon place (right of the archer), its arrow and balloon with their trigger
+		// Mini-games: the archery range laid out in pixels as under NGUI's root (its content scaled to a unit a pixel for the UI
+		// camera here: its arrows' and balloons' speeds and bounds are pixels), its first balloon place (400 pixels right of the archer),
+		// the borders past the screen's right, top and bottom edges that an arrow or balloon leaving meets, its arrow and balloon with their trigger
 		// colliders; the Miss Yarn board's named models, materials and sprite, its camera's child, its lists' scroll views, its dice skill's dialog and picker.
-		{ "UI/ArcheryView", p => p.Find("ArcheryBattleView/Content/ArcheryRoot/BalloonRoot/Balloon_1").localPosition = new Vector3(400, 0, 0) },
+		{ "UI/ArcheryView", p =>
+			{
+				Transform range = p.Find("ArcheryBattleView/Content");
+				range.localScale = APixel;
+				range.Find("ArcheryRoot/BalloonRoot/Balloon_1").localPosition = new Vector3(400, 0, 0);
+				foreach (var (side, edge) in new[] { ("Right", Vector3.right * 700), ("Top", Vector3.up * 420), ("Bottom", Vector3.down * 420) })
+				{
+					BoxCollider border = Add<BoxCollider>(range, "ArcheryRoot/Border" + side);
+					border.transform.localPosition = edge;
+					border.size = edge.x == 0 ? new Vector3(1600, 120, 1) : new Vector3(120, 1000, 1);
+				}
+			} },
+		// The gold flip's boxes: laid out in pixels as under NGUI's root (its content scaled to a unit a pixel for the UI camera here,
+		// GoldFlipVersion3Config's places are pixels), the box template's back its 180-pixel hit box, where a tap opens a box.
+		{ "UI/GoldFlipView", p => { p.Find("Content").localScale = APixel; Add<BoxCollider>(p, "PrefabBrand/backbg").size = new Vector3(180, 180, 1); } },
 		{ "UI/ArcheryView/Arrow", p => Trigger(p) },
 		{ "UI/ArcheryView/Balloon", p => Trigger(p) },
 		{ "UI/MissYarnView", p =>
@@ -625,6 +641,8 @@ static class Art
 		{ "UI/BackGiftView", new[] { "CommonGetAward", "CommonItem" } }, // the welcome-back gift's award popup and award square templates (their copies are shown)
 		{ "UI/StolelPracticeView", new[] { "get", "get/PrefabRoot/prefab", "rank", "rank/Content/prefab", "help", "help/item", "help/ruleMsg" } }, // the fist practice's point awards, rank and rules, and their rows (templates: their buttons show copies)
 		{ "UI/YearGift/YearGiftaward", new[] { "Content/itemRoot/item" } }, { "UI/YearGift/YearGiftRankView", new[] { "Content/itemRoot/hurtAwardItem" } }, // the gift events' award and rank rows' templates (their copies are shown)
+		{ "UI/GoldFlipView", new[] { "PrefabBrand" } }, // the gold flip's box template (its copies are dealt)
+		{ "UI/FishingView", new[] { "Content/fishingsuccessPanel", "Content/fishingfialdPanel", "Content/Mask", "Content/Beffect" } }, // fishing's catch and miss panels (a cast's result), its mask (while a cast runs) and its bite mark (the bite)
 		{ "UI/KlotskiView", new[] { "Content/preTips/mask" } }, // the sliding blocks' rules picture's mask (an event's first visit, until tapped)
 		{ "UI/SpinPartyView", new[] { "AwardTips", "Content/BoardView/BoardItem", "Content/Explain/AwardItem" } }, // the spin party's prize tip (shown while a prize of its list is held); the board cell's and the prize's templates (their copies are shown)
 		{ "UI/PuzzleView", new[] { "widget/rulesPanel", "widget/rulesPanel/Content/ruleItem", "widget/GuideViewPanel" } }, // the puzzle's rules (its help button), their row template (its copies are shown) and its first-visit guide (a new player's)
@@ -688,7 +706,7 @@ static class Art
 		{ "UI/CrystalSignView", new[] { "CommonRuleWidget", "CrystalRewardView", "GetApply", "CsCommanderView" } },
 		{ "UI/GalaxyRTPVPView", new[] { "Res" } }, { "UI/ThreeWorldView", new[] { "Res" } },
 		{ "UI/HonourWarView", new[] { "UserTittle", "CommonItem", "CommonGetAwardView" } },
-		{ "UI/MissYarnView", new[] { "Content/TipsRoot/desc", "Content/TipsRoot/pointDesc", "Content/BuffRoot/buffDesc" } },
+		{ "UI/MissYarnView", new[] { "Content/TipsRoot/desc", "Content/TipsRoot/pointDesc", "Content/BuffRoot/buffDesc", "Content/TipsRoot/tips" } }, // and her news ticker (shown while pushed lines scroll by)
 		{ "UI/FetterRoadView", new[] { "Level", "Level/BossView", "Level/RankAward" } }, // the road's level page and, in it, its boss page and rank awards: templates, the code shows their copies (each of its own toggles)
 		{ "UI/GuardAthenaView", new[] { "Content/athenaBoxAnimRoot/box" } }, // the box that flies to the box button after a sweep (for its 1 s)
 		{ "UI/ClimbTowerView", new[] { "RoleTips", "Content/FloorPassedEffect", "Content/Bottom/Progress/PointTemplate" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask); the floor's passed effect (shown once its last round is won); the round points' template (its copies are shown)
@@ -698,6 +716,7 @@ static class Art
 		{ "UI/FighterExamView", new[] { "Content/progress/point" } }, // the levels' point template on the progress bar (its copies are shown)
 		{ "UI/HonourWarView/HonourWarEnroll", new[] { "Server/labPre" } }, // the sign-up's server row template (its copies list the servers)
 		{ "UI/MagicMirrorView", new[] { "Content/prefabRoot" } }, // the board's templates: no ray meets the tile's at the board's centre
+		{ "UI/OceanColumnsFightView", new[] { "OceanColumnsOverView/Content/winPanel", "OceanColumnsOverView/Content/failPanel", "OceanColumnsOverView/Content/timeOver" } }, // the sea pillar's result: its win, its loss and its time-up banner (each shown by its own result)
 		{ "UI/KlotskiView/KlotskiFightView", new[] { "Content/itemRoot/itemH", "Content/itemRoot/itemV" } }, // the blocks' templates: no ray meets theirs at the board's centre
 		{ "UI/GameOverView", new[] { "winView/win/SumHurt", "winView/win/GuildFight", "winView/win/MissYarn", "winView/win/QualificationUp",
 			"winView/win/TeamServerWarPanel", "winView/win/FetterRoadPanel", "winView/win/arenaMore/arenaMoreInfo", "winView/win/arenaMore/ArenaMorePoint",

@@ -60,12 +60,16 @@ public class MiniGameTests
 	{
 		OpenFromCity("FishingBtn", FI);
 		Assert.True(Says(FI, "Casts left: 2", "remaincount", "Label"));
+		string[] panels = { "fishingsuccessPanel", "fishingfialdPanel", "Beffect" }; // the catch, the miss, the bite: none before a cast
+		Assert.DoesNotContain(panels, p => Under(p, null, FI).gameObject.activeSelf);
 		Press("beginBtn", null, FI);
 		Assert.Contains("active_sid: 2402", Sent("/sgame/active_port/active_fishing_start").Single());
 		Assert.True(TestGame.RunUntil(() => Under("Beffect", null, FI).gameObject.activeSelf, 120));
 		Press("leaveBtn", null, FI);
 		Assert.Contains("active_sid: 2402, type: 1", Sent("/sgame/active_port/active_fishing_result").Single());
 		Assert.True(Says(FI, "Tuna", "jieguo", "type"));
+		Assert.True(Under("fishingsuccessPanel", null, FI).gameObject.activeSelf);
+		Assert.False(Under("fishingfialdPanel", null, FI).gameObject.activeSelf);
 		Assert.Equal("3.5", Text("jieguo", "desc", FI));
 		Assert.Equal(75, FishingModel.inst.integralCount);
 		Ranked("rankBtn", null, FI, () => TestGame.Reads("Rival") && TestGame.Reads("My rank: Not ranked"));
@@ -74,6 +78,19 @@ public class MiniGameTests
 		Assert.Equal("My points: " + FishingModel.inst.integralCount, Text("get(Clone)", "Content/valueTitle", FI)); // the points the tab's tiers go by
 		Press("get(Clone)", "Content/tabBtns/Grid/rankBtn", FI); // the rank tab's awards are titled as such, not as the lucky tab's
 		Assert.Equal("Rank rewards", Text("get(Clone)", "Content/title/Label", FI));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Fishing_reeled_in_before_the_bite_misses_and_keeps_the_points()
+	{
+		OpenFromCity("FishingBtn", FI);
+		TestGame.Click(FI, "beginBtn");
+		TestGame.Click(FI, "leaveBtn"); // at once, the fish not yet on the hook
+		Assert.True(TestGame.RunUntil(() => Under("fishingfialdPanel", null, FI).gameObject.activeSelf, 120));
+		Assert.Contains("active_sid: 2402, type: 0", Sent("/sgame/active_port/active_fishing_result").Single());
+		Assert.False(Under("fishingsuccessPanel", null, FI).gameObject.activeSelf);
+		Assert.Equal(40, FishingModel.inst.integralCount);
 		TestGame.Stop();
 	}
 
@@ -516,7 +533,8 @@ public class MiniGameTests
 		Assert.True(Says(GF, "Pick three boxes!", "speaktips", "chat"));
 		Assert.Equal(1, GoldFlipModel.Inst._castProp.Remainingnum);
 		BandData box = GoldFlipModel.Inst.allBanData[5];
-		UICamera.Click(box.backbg);
+		Assert.True(TestGame.RunUntil(() => box.thisObg.transform.localPosition == new Vector3(400, -200, 0), 60)); // dealt to its place (GoldFlipVersion3Config 5)
+		EquipmentTests.PointerTap(box.backbg.transform); // the last box, tapped there
 		Assert.Contains("seats: \"5\", active_sid: 2408", ActivityTests2.SentOnce("/sgame/active_port/active_open_money_box"));
 		Assert.True(TestGame.RunUntil(() => box.goldenum.text == "1500" && box.positivebg.activeSelf));
 		TestGame.Stop();
@@ -626,6 +644,8 @@ public class MiniGameTests
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/sea_pillar").Length > 0, 1500));
 		Assert.Contains("active_sid: 2410, common_skill: 3", Sent("/sgame/active_port/sea_pillar").Single());
 		Assert.True(TestGame.RunUntil(() => OceanColumnsModel.inst.MyLeftPlayTimes == 1));
+		Transform over = Under("OceanColumnsOverView(Clone)", "Content", "OceanColumnsFightView"); // the reply's win: its panel alone
+		Assert.Equal(new[] { true, false, false }, new[] { "winPanel", "failPanel", "timeOver" }.Select(p => over.Find(p).gameObject.activeSelf));
 		TestGame.Stop();
 	}
 

@@ -27,7 +27,8 @@ public class MiniGameTests2
 		Assert.True(TestGame.RunUntil(() => (balloon = ArcheryManager.Inst?.m_CurBalloonList.FirstOrDefault()) != null, 300));
 		Shoot(UICamera.mainCamera.WorldToScreenPoint(ArcheryManager.Inst.arrowRoot.position) - new Vector3(100, 0, 0), 3); // behind the bow: no shot
 		Assert.Equal("10", Text("ArcheryBattleView(Clone)", "Content/ArrowCount", AR));
-		Shoot(UICamera.mainCamera.WorldToScreenPoint(balloon.m_Root.position), 3);
+		TestGame.PointAt(balloon.m_Root); // the balloon on the screen, the pointer on it
+		Shoot(Input.mousePosition, 3);
 		Assert.True(TestGame.RunUntil(() => ArcheryModel.Inst.m_CurScore == 10, 60));
 		Assert.Equal("9", Text("ArcheryBattleView(Clone)", "Content/ArrowCount", AR));
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/archery").Any(), 2400));
@@ -36,6 +37,23 @@ public class MiniGameTests2
 		Assert.Equal("Score: 10", Text("CurScore", null, AR));
 		Assert.Equal("Plays left: 1", Text("SurplusCount", null, AR));
 		Assert.Equal("Time is up!", Text("Desc", null, AR));
+		TestGame.Stop();
+	}
+
+	/// <summary>Every arrow shot past the balloons: the last one gone past the screen's edge ends the game before its time.</summary>
+	[Fact]
+	public void Archery_the_last_arrow_gone_ends_the_game()
+	{
+		string dir = TestGame.Replies();
+		OpenFromCity("ArcheryBtn", AR, dir);
+		Press("StartBtn", null, AR);
+		Assert.True(TestGame.RunUntil(() => ArcheryManager.Inst?.m_CurBalloonList.Any() == true, 300));
+		for (int arrow = 0; arrow < 10; arrow++) { Shoot(new Vector3(1000, 700, 0), 3); TestGame.RunUntil(() => false, 20); } // up and right, over the balloon
+		TestGame.Reply(dir, "/sgame/active_port/get_start_end_time", (STime.getNowUnixTime() - ArcheryModel.Inst.m_StartTime).ToString()); // the server's count of the seconds played
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/archery").Any(), 300));
+		Assert.Contains("consume_balls: 0", Sent("/sgame/active_port/archery").Single());
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[AR].GetComponentsInChildren<ArcheryStatisticView>().Any(), 60));
+		Assert.Equal("No arrows left!", Text("Desc", null, AR));
 		TestGame.Stop();
 	}
 
@@ -101,6 +119,10 @@ public class MiniGameTests2
 			Assert.DoesNotContain(tips, t => t.activeSelf);
 		}
 		Assert.Equal("Saint's Aid", Text("buffDesc", "name", MY));
+		Transform news = Under("TipsRoot", "tips", MY); // her news ticker: hidden until a line is pushed, then that line scrolls by
+		Assert.False(news.gameObject.activeSelf);
+		TestGame.Server.Push("active_saorigo", "\"Kira reached tile 30\"");
+		Assert.True(TestGame.RunUntil(() => news.gameObject.activeSelf && Text("TipsRoot", "tips/Panel/Label", MY) == "Kira reached tile 30", 120));
 		YarnMapItem tile = Object.FindObjectsOfType<YarnMapItem>().Single(i => i.index == 3 && i.transform.parent.name == "2");
 		Input.mousePosition = Object.FindObjectOfType<YarnMapController>().transform.Find("Camera").GetComponent<Camera>().WorldToScreenPoint(tile.transform.position);
 		Engine.KeyDown = KeyCode.Mouse0;
