@@ -307,6 +307,9 @@ static class Art
 				p.Find("Content/Tools").localPosition = new Vector3(-100, -216, 0);
 				Add<BoxCollider>(p, "Content/Tools/tool").size = new Vector3(180, 180, 1);
 			} },
+		// The bond tab: its bonds laid out in pixels as under NGUI's root (its content scaled to a unit a pixel for the UI camera here), a
+		// member's icon its hit box (90 pixels square), where a press shows his tips (one not held: his soul stone's compose window).
+		{ "UI/HeroRoleWidgets/HeroJiBanView", p => { p.Find("Content").localScale = APixel; Add<BoxCollider>(p, "temp/hero").size = new Vector3(90, 90, 1); } },
 		{ "UI/HeroRoleWidgets/RoleInfoDetail", p => StagePlus(p, "Content/Tx") }, // the details panel's hero stage marks, drawn again on each fill
 
 		// The card screens: the home's five slots (real widget roots, so that the home sets up their HomeCardItemView as in
@@ -603,13 +606,23 @@ static class Art
 			"AddExp/BagRoleUserItem/CircleBar/Mask" } }, // the masks of a hero row and of its icon and level widgets (a view's, which none shows: the table would lay the rows out by their 1800 by 1700 pixels)
 		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel", // the garb tab's templates (their copies are shown): a part's make mark, red dot, 'Made' and level (ClothEquip), the star-up effect (ClothInfoView)
 			"ClothView/Content/MakeYOrN", "ClothView/Content/RedPoint", "ClothView/Content/HasMake", "ClothView/Content/PieceLv", "ClothView/Content/shengji" } },
-		{ "UI/HOFView", Array.ConvertAll(new[] { "", "/power/stars/0", "/power/stars/1", "/power/stars/2", "/power/stars/3", "/power/stars/4", "/power/stars/5", "/power/stars/6" }, c => "Content/RoleDetails" + c) },
+		{ "UI/HOFView", Array.ConvertAll(new[] { "RoleDetails", "RoleDetails/power/stars/0", "RoleDetails/power/stars/1", "RoleDetails/power/stars/2", "RoleDetails/power/stars/3", "RoleDetails/power/stars/4", "RoleDetails/power/stars/5", "RoleDetails/power/stars/6",
+			"Bottom/item" }, c => "Content/" + c) }, // and the players' row template at the bottom (its copies are shown)
+		{ "UI/HeroBgView", new[] { "HeroBgCardInfoItemView/Item" } }, // a hero card's equipment icon template: the code shows its copies
 		{ "UI/HeroRoleWidgets/HeroLikingView", new[] { "Content/Top/Tips", "Content/PropTips", "Content/ValueDescTips", "Content/Group/heroItem" } }, // and the group's hero template (its copies are shown)
 		{ "UI/SummitPVPNetView", new[] { "MatchedFightRoleView/PrepareRoles/Item", "MatchedFightRoleView/FightRoleItem", "MatchedFightRoleView/PrepareRoles/DragIcon" } }, // the pick page's templates: the code shows their copies; its drag icon (shown during a drag)
 		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", new[] { "Content/Tools/tool" } }, // the EXP potion's template: the code shows its copies, not it (nor its hit box)
+		{ "UI/RoleEquipCardView", new[] { "HomeView", "MyBagView", "BagView", "RecycleView", "ComposesView", "CardLotteryView", "StrongStarView" } }, // the card screen's pages' templates: the code shows a copy of the page it opens
+		{ "UI/JibanTipsView", new[] { "headTmp" } }, // a bond tip's hero head template: the code shows its copies
+		{ "UI/RoleSkinView", new[] { "heroItem" } }, // the hero head's template: the code shows its copy
+		{ "UI/HeroRoleWidgets/HeroJiBanView", new[] { "temp", "roleInfo", "heroTips" } }, // the bond row's and member's templates, the hero info's and a member's tips' (the code shows their copies)
 		{ "UI/HeroRoleWidgets/JiNeng", new[] { "SkillContent/GoldContent/VipTips" } },
-		{ "UI/RoleTalentView", new[] { "Style/Content/Tips" } }, // the tier skill's tip: shown while an activated skill is held
-		{ "UI/HeroRoleWidgets/RoleAwakeningView", new[] { "Content/Prerequisite/conditionLabel" } }, // the awakening's condition row template: the code shows its copies
+		{ "UI/RoleTalentView", new[] { "Style/Content/Tips", // the tier skill's tip: shown while an activated skill is held
+			"Content/Prefabs/buttonPrefab", "Point", "Style", "Condition", "SkillActive", "Condition/descaPrefab", "Style/Content/skillPrefab", "Style/Content/pointPrefab" } }, // the tier tab's, the panels' and their rows' templates: the code shows their copies
+		{ "UI/HeroRoleWidgets/RoleAwakeningView", new[] { "Content/Prerequisite/conditionLabel", "Content/Prerequisite/ItemTemp" } }, // the awakening's condition row and cost templates: the code shows their copies
+		{ "UI/HeroQualificationsUpView/QualificationsUpWidget", new[] { "Content/propItem" } }, // the aptitude's stat row template: the code shows its copies
+		{ "UI/HeroGuardView/HeroGuardSkillWidget", new[] { "Content/levelUpProp/propItem" } }, // the guardian's bonus row template: the code shows its copies
+		{ "UI/HeroGuardView/HeroGuardArtifice", new[] { "Content/descItem" } }, // the charm slots' line template: the code shows its copies
 		{ "UI/AdamWarView/AdamWarPathView", new[] { "Content/RoleStoneGetWay/GetWay" } }, // the skill war's where-to-get row template: the code shows its copies
 		{ "UI/SoulBoxLotteryView", new[] { "UserTittle/Tips/Content", "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel", "Content/CenterView/consumTips/consumGold" } }, // and its gold price (a box that costs gold)
 		{ "UI/PandoraBoxView", new[] { "UserTittle/Tips/Content", "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent" } },
@@ -731,7 +744,7 @@ static class Art
 		{ "UI/ReChargeView", new[] { "UserTittle/Tips/Content", "Content/GiftPakageItem" } }, // and the recharge's pack template (its copies are shown)
 		{ "UI/TaskSystemView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/SignInView", new[] { "UserTittle/Tips/Content" } },
-		{ "UI/HandBookView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/HandBookView", new[] { "UserTittle/Tips/Content", "Template" } }, // and the garb tabs' and garbs' templates (their copies are shown)
 		{ "UI/AnniversaryMoodsKingView", new[] { "UserTitle/Tips/Content" } },
 		{ "UI/SaintiaActivityView", new[] { "SaintiaVoteView/UserTittle/Tips/Content" } },
 		{ "UI/SaintiaLotteryView", new[] { "UserTitle/Tips/Content" } },

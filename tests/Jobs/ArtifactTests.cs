@@ -185,7 +185,7 @@ public class ArtifactTests
 		Assert.True(TestGame.RunUntil(() => FeteGodModel.inst.GetStatueWithId("101").GetPartData("1011").Quality == 2, 300));
 		Assert.Equal(new[] { "/sgame/sacrifice/buy_statue_parts {temple_id: 1, statue_id: 101, parts_id: 1011, type: 1}" }, ActivityTests.Sent("/sgame/sacrifice/buy_statue_parts"));
 		Assert.Equal((10000L, rmb - 4000L), (UserInfoModel.inst.Gold, UserInfoModel.inst.RMB));
-		// The helmet's HP as its screen states it, +100 then +200, for each hero, Corvin's and Dalia's raised 5% by their bond (RoleJiBanItemConfig 2); power as RoleDataFighting weighs HP
+		// The helmet's HP as its screen states it, +100 then +200, for each hero, Corvin's and Dalia's raised 5% by their bond (RoleJiBanItemConfig 2 and 6); power as RoleDataFighting weighs HP
 		float step = GameConfig.get<FeteStatuePartQualityConfig>("10112").growValue[0][1].ToFloat() - GameConfig.get<FeteStatuePartQualityConfig>("10111").growValue[0][1].ToFloat();
 		float[] steps = heroes.Select(r => r.Sid == "103" || r.Sid == "104" ? step * 1.05f : step).ToArray();
 		int gain = Mathf.RoundToInt(step * GameConfig.get<RoleDataFighting>("MaxHp").v);

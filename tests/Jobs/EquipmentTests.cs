@@ -615,7 +615,7 @@ public class EquipmentTests
 		Assert.True(TestGame.RunUntil(() => ClothModel.Inst.GetRoleStoleData(sid).IsMakeUp, 300));
 		Assert.Equal(new[] { "/sgame/cloth/make_cloth {sid: " + garb + ", herosid: " + sid + "}" }, ActivityTests.Sent("/sgame/cloth/make_cloth"));
 		// the six pieces' HP+160 (star 1: 100, 10% more, then 50) and the resonance's "One garb made: HP +100"; Aster's bond with Eldric
-		// (RoleJiBanItemConfig 4, HP +5%) adds its 5%
+		// (RoleJiBanItemConfig 8, HP +5%) adds its 5%
 		ClothTests.Rose(before, (6 * 160 + 100) * (sid == "1000" ? 105 : 100) / 100, sid);
 		// The make panel gives way to the garb's star; the first part's evolve (upgrade) tab and star tab state its HP
 		Assert.True(TestGame.RunUntil(() => cloth.GetComponentsInChildren<ClothUpStarView>().Any() && !cloth.GetComponentsInChildren<ClothZhiZuoView>().Any(), 300));
@@ -715,7 +715,7 @@ public class EquipmentTests
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("CoatOfArmsView"), 300));
 		int gain = BagModel.inst.RoleDataList.Sum(r => r.Fighting) - power;
 		Assert.True(gain > 0);
-		Assert.Equal(label, (gain - 2).ToString()); // the label states the emblem's power for each hero; Corvin's and Dalia's HP gain is raised 5% more by their bond (RoleJiBanItemConfig 2): 1 power each
+		Assert.Equal(label, (gain - 2).ToString()); // the label states the emblem's power for each hero; Corvin's and Dalia's HP gain is raised 5% more by their bond (RoleJiBanItemConfig 2 and 6): 1 power each
 		TestGame.Stop();
 	}
 

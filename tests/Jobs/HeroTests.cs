@@ -84,6 +84,7 @@ public class HeroTests
 		Assert.Equal("Lv:3", Label(Card("Brisa"), "Lv"));
 		Assert.False(Card("Arlen").transform.Find("Exp").gameObject.activeSelf);
 		Assert.Equal("7/20", Label(Card("Corvin").transform.Find("Exp"), "Label"));
+		Assert.False(Card("Arlen").transform.Find("Item").gameObject.activeSelf); // his equipment icons' template, beside its copies
 		TestGame.Stop();
 	}
 
@@ -181,10 +182,12 @@ public class HeroTests
 		PressCard("Eldric"); // his screen works out his values before Aster comes
 		TestGame.Click("HeroRoleView", "BackBtn");
 		Compose("Aster", "1000");
-		// Aster joins Eldric: their bond (RoleJiBanItemConfig 4: ATK +20, HP +5%) is shown, once for each of them; Aster's with Fenna and Arlen's with Brisa are not.
+		// Aster joins Eldric: their bond (RoleJiBanItemConfig 4 and 8: ATK +20, HP +5%) is shown, once for each of them; Aster's with Fenna and Arlen's with Brisa are not.
 		Func<string[]> tips = () => BaseView.showViewDic["JibanTipsView"].GetComponentsInChildren<FUILabel>().Where(l => l.name == "jibanEffect").Select(l => l.text).ToArray();
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("JibanTipsView") && tips().Length == 2, 300));
 		Assert.All(tips(), t => Assert.Equal("[F7EFD8]ATK[-][38C03E]+20[-]\n[F7EFD8]HP[-][38C03E]+5%[-]", t));
+		Assert.False(BaseView.showViewDic["JibanTipsView"].transform.Find("headTmp").gameObject.activeSelf); // the heads' template, beside their copies
+		Assert.All(new[] { "tip0", "tip1" }, t => Assert.Equal(2, BaseView.showViewDic["JibanTipsView"].transform.Find("tips/" + t + "/heros/grid").childCount)); // each tip the two of them
 		// Eldric's HP, ATK and power as when Aster was held from the login: his stage row's HP 260 raised 5% to 273
 		RoleData eldric = BagModel.inst.GetRoleDataBySid("105");
 		var composed = (eldric.GetRealyValueByPropName("MaxHp"), eldric.GetRealyValueByPropName("Attack"), eldric.Fighting);
@@ -194,6 +197,27 @@ public class HeroTests
 		Assert.Equal(273, eldric.GetRealyValueByPropName("MaxHp"));
 		Assert.Equal((273L, eldric.GetRealyValueByPropName("Attack"), eldric.Fighting), composed);
 		Assert.Equal(eldric.Fighting.ToString(), Label(Widget<HeroRoleInfo>(), "FightingLabel"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_bond_tab_shows_asters_bonds_a_held_partner_pressed_his_tips_one_not_held_his_soul_stone()
+	{
+		OpenHero("Aster", Player("", "\"105\",5,1500", "\"1000\",5,1500"));
+		TestGame.RunUntil(() => false, 30); // the tabs answer 0.4 s after the screen opens
+		TestGame.Click("HeroRoleView", "BtnJb");
+		var bonds = Widget<HeroRoleJiBanView>();
+		Func<string, Transform> member = sid => bonds.GetComponentsInChildren<FUIButton>().FirstOrDefault(b => b.name == sid)?.transform;
+		Assert.True(TestGame.RunUntil(() => member("106") != null, 60)); // RoleJiBanConfig 1000: his bonds with Fenna, not held, and Eldric
+		Assert.Equal(new[] { "106", "105" }, bonds.transform.Find("Content/Scroll/Table").GetComponentsInChildren<FUIButton>().Select(b => b.name)); // each bond its partner, not Aster
+		Assert.Equal("[767676]Fenna[-]", Label(member("106"), "name"));
+		Assert.False(bonds.transform.Find("temp").gameObject.activeSelf); // the templates
+		TestGame.RunUntil(() => false, 10); // the rows laid out
+		GameObject held = PointerDown(member("105"));
+		Assert.True(TestGame.RunUntil(() => Label(bonds, "UserLevel") == "Lv.5", 60));
+		UICamera.Press(held, false);
+		PointerDown(member("106"));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CompositeAndEquipmentView") && EquipmentTests.Label("CompositeAndEquipmentView", "Content/Title/Name") == "Fenna Shard", 120));
 		TestGame.Stop();
 	}
 
@@ -329,6 +353,7 @@ public class HeroTests
 		var panel = BaseView.showViewDic["HeroRoleView"].GetComponentInChildren<RoleAwakeningView>();
 		Assert.Equal(new[] { "[F2382B]Hero rank Green[-]", "[2B7B24]Hero level 5 (done)[-]" }, // its conditions, a row each (no blank template row beside them)
 			panel.transform.Find("Content/Prerequisite").GetComponentsInChildren<UILabel>().Where(l => l.name.StartsWith("conditionLabel")).Select(l => l.text));
+		Assert.False(panel.transform.Find("Content/Prerequisite/ItemTemp").gameObject.activeSelf); // nor the costs' template beside their copies
 		TestGame.Click("HeroRoleView", "btn_awake");
 		Assert.Contains(tip, Tip());
 		Assert.Null(Sent("/sgame/hero/awaken"));
@@ -637,6 +662,7 @@ public class HeroTests
 		Assert.Equal("/sgame/cross_hero_rank/get_rank {type: 0, hero_sid: 1000}", Sent("/sgame/cross_hero_rank/get_rank"));
 		var hof = BaseView.showViewDic["HOFView"]; // opened with the details closed
 		Assert.False(hof.transform.Find("Content/RoleDetails").gameObject.activeSelf);
+		Assert.False(hof.transform.Find("Content/Bottom/item").gameObject.activeSelf); // the players' row template
 		Assert.Equal(2, HOFModel.inst.roleName.Count);
 		Assert.Equal("Polaris.Aster", EquipmentTests.Label("HOFView", "Content/roleName/Label")); // the reply's hero, as asked
 		TestGame.Click("HOFView", "right");
@@ -811,6 +837,7 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("HandBookView", "Content/clothPanel/clothOwnCount") == "All garbs: " + ClothModel.Inst.GetAllFinishedStole().Count
 			&& EquipmentTests.Label("HandBookView", "Content/clothPanel/tabs/Scroll/Grid/0/Label") == "All", 60));
 		Assert.Equal(HandBookModel.s_instance.GetTheTypeStoleConfigs(0).Count, BaseView.showViewDic["HandBookView"].GetComponentsInChildren<ClothItem>().Length); // each garb shown on the first visit
+		Assert.False(BaseView.showViewDic["HandBookView"].transform.Find("Template").gameObject.activeSelf); // the tabs' and garbs' templates
 		// a garb pressed: its page reads the garb's description, a line each
 		TestGame.Press(BaseView.showViewDic["HandBookView"].GetComponentsInChildren<ClothItem>().First(c => Label(c, "clothName") == "Arlen Garb").m_clothItem);
 		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("HandBookView", "Content/clothPanel/showClothInfoPanel/infoArea/showClothInfoClothBaseInfo") == "The garb forged for Arlen.\nEach piece made adds its stats to Arlen.", 60));
@@ -907,6 +934,7 @@ public class HeroTests
 		OpenHero("Arlen", Player(goods, "\"101\",5,1500"));
 		TestGame.Click("HeroRoleView", "Skin");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RoleSkinView") && BaseView.showViewDic["RoleSkinView"].GetComponentsInChildren<RoleSkinMessageWidget>().Length == 2, 300));
+		Assert.False(BaseView.showViewDic["RoleSkinView"].transform.Find("heroItem").gameObject.activeSelf); // the hero head's template, beside its copy
 		var crimson = BaseView.showViewDic["RoleSkinView"].GetComponentsInChildren<RoleSkinMessageWidget>().Single(w => w.name == "1");
 		Assert.Equal("Crimson Arlen", crimson.transform.Find("name/Label").GetComponent<UILabel>().text);
 		PressIn(crimson, "bg/bg2");
@@ -937,6 +965,7 @@ public class HeroTests
 		OpenHero("Arlen", Player("", "{\"101\",5,1500,0,0,0,[],0,[],[],[],[],0,[],[{\"10101\",0},{\"10102\",1}]}"));
 		TestGame.Click("HeroRoleView", "Skin");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RoleSkinView") && BaseView.showViewDic["RoleSkinView"].GetComponentsInChildren<RoleSkinMessageWidget>().Length == 2, 300));
+		Assert.False(BaseView.showViewDic["RoleSkinView"].transform.Find("heroItem").gameObject.activeSelf); // the hero head's template, beside its copy
 		PressIn(BaseView.showViewDic["RoleSkinView"].GetComponentsInChildren<RoleSkinMessageWidget>().Single(w => w.name == "0"), "bg/bg2");
 		Assert.Equal("Wear", Label(TestGame.Find<FUIButton>("RoleSkinView", "CommitBtn"), "Label"));
 		TestGame.Click("RoleSkinView", "CommitBtn");
@@ -993,6 +1022,9 @@ public class HeroTests
 	{
 		UnlockArlensGuardian("{\"3101\",4}");
 		Assert.Contains("Not enough to pay for it.", Tip());
+		var guard = Widget<HeroGuardSkillWidget>(); // the bonus rows' and the charm lines' templates, beside their copies
+		Assert.False(guard.transform.Find("Content/levelUpProp/propItem").gameObject.activeSelf);
+		Assert.False(guard.GetComponentInChildren<HeroGuardArtifice>().transform.Find("Content/descItem").gameObject.activeSelf);
 		Assert.Null(Sent("/sgame/altar_guard_port/up_altar_guard_quality"));
 		Assert.False(HeroGuardModel.Inst.HeroGuardSkillDic["101"].isActived);
 		TestGame.Stop();
@@ -1131,6 +1163,7 @@ public class HeroTests
 	public void Without_the_shards_the_aptitude_panel_offers_its_challenges_the_first_won_before_the_second()
 	{
 		var panel = OpenAptitude("{\"3101\",4}");
+		Assert.False(panel.transform.Find("Content/propItem").gameObject.activeSelf); // the stat rows' template, beside their copies
 		PressIn(panel, "Content/helpBtn"); // the rules: QualificationsUpRuleConfig's rows
 		Assert.True(TestGame.Reads("Win each of the hero's aptitude challenges, fought by the hero alone, in order."));
 		Assert.Equal("Challenge", panel.transform.Find("Content/conditions/fightBtn/label").GetComponent<UILabel>().text);
@@ -1451,6 +1484,9 @@ public class HeroTests
 		// Each condition reads its value: unmet in red, met (star 0) in green.
 		Assert.Equal(new[] { "[1f8b09]Hero level 5[-]", "[9b1212]Hero stage [2B7E0E]Green[-][-]", "[1f8b09]Hero star 0[-]",
 			"[9b1212]Garb White[-]", "[9b1212]Realm 1 White[-]" }, rows);
+		Transform view = BaseView.showViewDic["RoleTalentView"].transform; // the templates beside their copies: the tier tab's, the panels', the rows'
+		Assert.All(new[] { "Content/Prefabs/buttonPrefab", "Point", "Style", "Condition", "SkillActive", "Condition/descaPrefab" }, t => Assert.False(view.Find(t).gameObject.activeSelf, t));
+		Assert.False(conditions.transform.Find("descaPrefab").gameObject.activeSelf);
 		// The hero screen closed as the talents opened is kept in the history: the exit shows it again, its own exit the hero
 		// bag it was opened from, and the bag's back the city.
 		string log = TestGame.Logged(() =>
