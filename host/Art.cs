@@ -603,7 +603,8 @@ static class Art
 			"Content/GetNewHeroPanel", "Content/HeroUpStarPanel", "Content/PvePanel" } },
 		{ "UI/Common/Item", new[] { "disable" } },
 		{ "UI/BagItemView", new[] { "UserTitle/Tips/Content", "AddExp", "Detail", "AddExp/BagRoleUserItem/Mask", "AddExp/BagRoleUserItem/HeroItemCommon/Mask", // the EXP potion's panel and an item's Details: the code shows a copy of each, not the prefab's own (nor its hit boxes); the title bar's coin tip;
-			"AddExp/BagRoleUserItem/CircleBar/Mask" } }, // the masks of a hero row and of its icon and level widgets (a view's, which none shows: the table would lay the rows out by their 1800 by 1700 pixels)
+			"AddExp/BagRoleUserItem/CircleBar/Mask", // the masks of a hero row and of its icon and level widgets (a view's, which none shows: the table would lay the rows out by their 1800 by 1700 pixels)
+			"CommonGetAwardView", "Item", "CircleBar", "EquipInfo", "UsePwoer", "BagTreasureUseView", "Composite", "Sell", "Detail/GetWayItem" } }, // the award popup's, the item square's, the level ring's, the item panels' and the details' source row templates (their copies are shown)
 		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel", // the garb tab's templates (their copies are shown): a part's make mark, red dot, 'Made' and level (ClothEquip), the star-up effect (ClothInfoView)
 			"ClothView/Content/MakeYOrN", "ClothView/Content/RedPoint", "ClothView/Content/HasMake", "ClothView/Content/PieceLv", "ClothView/Content/shengji" } },
 		{ "UI/HOFView", Array.ConvertAll(new[] { "RoleDetails", "RoleDetails/power/stars/0", "RoleDetails/power/stars/1", "RoleDetails/power/stars/2", "RoleDetails/power/stars/3", "RoleDetails/power/stars/4", "RoleDetails/power/stars/5", "RoleDetails/power/stars/6",
@@ -701,6 +702,12 @@ static class Art
 		{ "UI/TipsView/TitleTipsView", new[] { "Content/item" } }, // a title's bonus row template: the code shows its copies
 		{ "UI/GameNetTipsView", new[] { "MessageBox" } }, // the reconnect box: shown when the connection is lost, hidden by its button
 		{ "UI/RollingTipsView", new[] { "Qpanel/Content/RollingTipsLabel" } }, // the marquee line's template: the code rolls its copies
+		{ "UI/MainUIView", new[] { "battle", "MainUIBannerWidget", "AwardPreView", "AwardPreView/heroItem", "AwardPreView/awardPropItem", "AwardPreView/PreAwardConditionView",
+			"Qpanel/Banner", "Qpanel/Banner/bannerItem", "Qpanel/Banner/point" } }, // the city's events panel, banner and award preview templates and the preview's own (their copies are shown); the summon banners (shown with an open summon) and their item and dot templates
+		{ "UI/TargetAwardView", new[] { "CommonItem", "GetItemView" } }, { "UI/GetWayView", new[] { "Item" } }, { "UI/CoinGetPathView", new[] { "Item" } }, // the common windows' award square, award popup and item icon templates (their copies are shown)
+		{ "UI/MessageBoxIconView", new[] { "Item" } }, { "UI/AwardTipsView", new[] { "Item" } }, { "UI/TextTipsView", new[] { "Temp" } }, { "UI/HeroTipsView", new[] { "Item" } }, { "UI/TipsView/ItemTipsView", new[] { "item" } },
+		{ "UI/Common/CommonGetSelectRewardsView", new[] { "SelectRewardsItem", "CommonGetAwardView", "ConmmonItem" } }, // the choice chest's row, award popup and award square templates (their copies are shown)
+		{ "UI/GoldPointingView", new[] { "Content/recordPanel", "Content/recordPanel/tmp", "Content/GP/getGold", "Content/GP/strike", "Content/GP/double" } }, // the conversions' record (its button) and its row template (its copies are shown); the gold won, the crit and the bonus (each flies up after a conversion)
 		{ "UI/BuddySystemView", new[] { "UserTittle/Tips/Content", "buddyListPanel/buddyBattle/Loading/RoleTex/SayLeft", "buddyListPanel/buddyBattle/Loading/RoleTex/SayRight",
 			"giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayLeft", "giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayRight" } }, // the friend fight's loading (a friend row's card's) speech bubbles
 		{ "UI/LevelView", new[] { "UserTitle/Tips/Content", "LevelDesc/UserTitle/Tips/Content", "LevelDesc", "LevelDesc/Content/starEva/tip", "AwardItem/getted", "AwardItem/noGet", "Content/tempLevel", "Content/tempStar" } }, // and the stage picker's point and star templates (their copies are shown)

@@ -47,12 +47,15 @@ public class EquipmentTests
 		OpenBag(replies);
 		Assert.False(BaseView.showViewDic["BagItemView"].GetComponentInChildren<CommonUserTittle>(true).transform.Find("Tips/Content").gameObject.activeSelf); // the coin tip, shown only while a coin is held
 		Pick("15001");
+		string[] templates = { "CommonGetAwardView", "Item", "CircleBar", "EquipInfo", "BagTreasureUseView" }; // the bag's templates rest hidden beside their copies, a chest's use panel's too
+		bool Shown(string template) => BaseView.showViewDic["BagItemView"].transform.Find(template).gameObject.activeSelf;
 		Assert.Equal("Silver Chest", TestGame.Find<UILabel>("BagItemView", "Name").text);
 		TestGame.Click("BagItemView", "BtnEquipInfo");
 		Tap<BagTreasureUseView>("BagItemView", "BtnSell");
 		Assert.True(Tip("This chest could not be opened."));
 		Assert.Equal(3, BagModel.inst.GetItemBySid("15001").count);
 		Assert.Equal(10000, UserInfoModel.inst.Gold);
+		Assert.Empty(templates.Where(Shown));
 		File.WriteAllText(use, chests.Replace("{rmb,20},", "{rmb,20},{hero,106,1,1},")); // and Fenna, not held
 		Tap<BagTreasureUseView>("BagItemView", "BtnSell");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("15001") == null));
@@ -205,6 +208,7 @@ public class EquipmentTests
 		TestGame.Click("BagItemView", "BtnEquipInfo");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentsInChildren<SelectRewardsItem>().Length == 2, 300));
 		Assert.Equal(new[] { "Gold", "Diamonds" }, BaseView.showViewDic["BagItemView"].GetComponentsInChildren<SelectRewardsItem>().Select(i => i.transform.Find("name").GetComponent<UILabel>().text));
+		Assert.Empty(MainCityTests.ShownOf(BaseView.showViewDic["BagItemView"].GetComponentInChildren<CommonGetSelectRewardsView>(), "SelectRewardsItem", "CommonGetAwardView", "ConmmonItem"));
 		Tap<CommonGetSelectRewardsView>("BagItemView", "Mask"); // the mask around the picker cancels it, as Cancel does
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentInChildren<CommonGetSelectRewardsView>() == null, 60));
 		TestGame.Click("BagItemView", "BtnEquipInfo");
@@ -264,6 +268,13 @@ public class EquipmentTests
 		Assert.Equal("X10", Label("GoldPointingView", "Content/GP/diamondIcon/Label"));
 		Assert.Equal("X5000", Label("GoldPointingView", "Content/GP/goldIcon/Label"));
 		Assert.Equal("(No tries left today)", Label("GoldPointingView", "Content/GP/count"));
+		Transform view = BaseView.showViewDic["GoldPointingView"].transform; // at rest: no record, no gold won, crit or bonus flying up
+		Assert.Empty(new[] { "Content/recordPanel", "Content/GP/getGold", "Content/GP/strike", "Content/GP/double" }.Where(p => view.Find(p).gameObject.activeSelf));
+		PressAt("GoldPointingView", "Content/GP/checkBtn"); // the record: none yet
+		Assert.True(TestGame.RunUntil(() => view.Find("Content/recordPanel").gameObject.activeSelf && view.Find("Content/recordPanel/panel/noRecordTips").gameObject.activeSelf, 60));
+		Assert.False(view.Find("Content/recordPanel/tmp").gameObject.activeSelf);
+		PressAt("GoldPointingView", "Content/recordPanel/Close");
+		Assert.True(TestGame.RunUntil(() => !view.Find("Content/recordPanel").gameObject.activeSelf, 60));
 		PressAt("GoldPointingView", "Content/GP/Btn_left");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GoldPointingView"].transform.Find("Content/VIP").gameObject.activeSelf, 60));
 		Assert.Equal("No more conversions today. A higher VIP level gives more.", Label("GoldPointingView", "Content/VIP/tip"));
@@ -318,6 +329,8 @@ public class EquipmentTests
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/buy_pve"));
 		Assert.Equal(300, UserInfoModel.inst.RMB);
 		Assert.Equal("Purchases left today: 2", TestGame.Find<UILabel>("BuyPveView", "numHint").text);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("AwardTipsView") && BaseView.showViewDic["AwardTipsView"].GetComponentInChildren<AwardTipsItem>() != null)); // the toast of the stamina bought, its icon's template hidden
+		Assert.Empty(MainCityTests.ShownOf(BaseView.showViewDic["AwardTipsView"], "Item"));
 		TestGame.Stop();
 	}
 
