@@ -232,6 +232,7 @@ static class Art
 			foreach (string f in new[] { "All", "Locked", "NoLock", "NoPass" }) { UIToggle t = Add<UIToggle>(p, "Level/Content/Top/" + f); t.group = 92; t.startsActive = f == "All"; }
 			for (int i = 0; i <= 3; i++) { UIToggle t = Add<UIToggle>(p, "Level/RankAward/Content/RightBtn/" + i); t.group = 93; t.startsActive = i == 0; } } }, // a boss's star, copied for each star; the boss's three difficulties, the level filters and the rank awards' four tabs: one group each, the first lit (each page opens on it), one lit at a time
 		{ "UI/GameOverView", p => Children(p, "winView/win/FetterRoadPanel/Stars/0") }, // the bond battlefield win's star, copied for each star
+		{ "UI/FightDataView", p => { foreach (string side in new[] { "myItem", "enemyItem" }) Add<FUIProgress>(p, side + "/harm").TextTemplate = "{V}"; } }, // a row's bar prints its damage
 		{ "UI/ArenaUIView", p => Add<UIGrid>(p, "PointsReward/Scroll/Grid") }, // the points rewards' rows' grid, apart from the panel's points and claim-all
 		{ "UI/ThreeWorld/TwBoxAwardWidget", p => { Add<UIGrid>(p, "Content/Scroll/Grid"); Add<UIGrid>(p, "RewardItem/Awards"); } }, // the three worlds' day boxes: the boxes' grid, first, and each box's award grid
 		{ "UI/SummitPVPNetView", p => { Indexed(p, "MatchedView/BanRole/Root/", 6); // the summit's matching page: the ban candidates, each renamed to its hero
@@ -694,7 +695,13 @@ static class Art
 		{ "UI/ChatView", new[] { "UserTitle/Tips/Content", "Content/VoiceTips" } },
 		{ "UI/SnowmanView", new[] { "res/Tips/Content", "Container/OverPnael" } }, { "UI/AnniversarySnowmanView", new[] { "res/Tips/Content", "Container/OverPnael" } }, // the snowman's and the cake's "event over" panel (shown at the event's end; a press on it closes the screen)
 		{ "UI/KikiPrankView", new[] { "UserTitle/Tips/Content", "Content/dialoge", "KikiPrankAward", "KikiRule" } }, // Kiki's speech bubble: shown by its chatter every few seconds at rest, hidden again after 1.5 s; the templates of an unreached box's awards and of the rules (a box's, the help button's press shows a copy)
-		{ "UI/GodTrialView", new[] { "ContentItem" } }, // the recruit messages' row template (its copies are shown)
+		{ "UI/ClothTrialView", new[] { "question", "ClothTrialDiffcultView", "ChooseRole", "ClothSweep" } }, // the cloth trial's answers, difficulty page, team picker and sweep: templates, the code shows their copies
+		{ "UI/MazeView", new[] { "MazeMonsterFightInfoWidget", "MazeMonsterFightInfoWidget/ChooseRoleWigets" } }, // a monster's fight page and, in it, the team picker: templates, the code shows their copies
+		{ "UI/JiBanMainView", new[] { "chapterLevel", "chapterLevel/levelDes", "chapterLevel/levelDes/ChooseRoleView" } }, // the bond chapter's page, in it a stage's description and, in that, the team picker: templates, the code shows their copies
+		{ "UI/GodTrialView", new[] { "ContentItem", "UserTitle" } }, // the recruit messages' row template and the title bar's (their copies are shown)
+		{ "UI/GodTrial/FBTeamWidget", new[] { "userHead", "awardItem", "commonTitle", "heroItem", "commonRule" } }, // the team page's player head, award, title bar, hero and rules templates (their copies are shown)
+		{ "UI/ActDuplicateView", new[] { "UserTittle" } }, { "UI/ActDuplicateView/ActDuplicateDifficulty", new[] { "UserTittle", "ChooseRoleWigets" } }, // the event dungeon's and its difficulty page's title bar and team picker templates (their copies are shown)
+		{ "UI/RetrieveResourceView", new[] { "CommonItem", "CommonUserTittle", "CommonGetAwardView", "CommonRuleWidget" } }, // the award square's, the title bar's, the award popup's and the rules' templates (their copies are shown)
 		{ "UI/WishingWellView", new[] { "BackGround/Chat/ScrollView/MsgPrefab" } }, // the wishes' line template (its copies are shown)
 		{ "UI/LapaActivityView", new[] { "Content/rollPanel" } }, // the winners' ticker (shown with a winner's line, 13 s after the open)
 		{ "UI/SaintiaCopyView", new[] { "UserTitle/Tips/Content", "CopyView/item", "DifficultyView", "DifficultyView/item", "DifficultyView/head" } }, // the dungeons' row template (its copies are shown), the difficulty list (a dungeon pressed; one of the two lists at a time) and its templates
@@ -710,7 +717,8 @@ static class Art
 		{ "UI/GoldPointingView", new[] { "Content/recordPanel", "Content/recordPanel/tmp", "Content/GP/getGold", "Content/GP/strike", "Content/GP/double" } }, // the conversions' record (its button) and its row template (its copies are shown); the gold won, the crit and the bonus (each flies up after a conversion)
 		{ "UI/BuddySystemView", new[] { "UserTittle/Tips/Content", "buddyListPanel/buddyBattle/Loading/RoleTex/SayLeft", "buddyListPanel/buddyBattle/Loading/RoleTex/SayRight",
 			"giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayLeft", "giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayRight" } }, // the friend fight's loading (a friend row's card's) speech bubbles
-		{ "UI/LevelView", new[] { "UserTitle/Tips/Content", "LevelDesc/UserTitle/Tips/Content", "LevelDesc", "LevelDesc/Content/starEva/tip", "AwardItem/getted", "AwardItem/noGet", "Content/tempLevel", "Content/tempStar" } }, // and the stage picker's point and star templates (their copies are shown)
+		{ "UI/LevelView", new[] { "UserTitle/Tips/Content", "LevelDesc/UserTitle/Tips/Content", "LevelDesc", "LevelDesc/Content/starEva/tip", "AwardItem/getted", "AwardItem/noGet", "Content/tempLevel", "Content/tempStar",
+			"UserTitle", "ChooseRole", "AwardPreView", "ChaperAward", "Sweep", "LevelInfo", "BuyNum", "LevelDesc/Item" } }, // and the stage picker's point and star templates, the title bar's, the panels' and the stage awards' (their copies are shown)
 		{ "UI/ArenaUIView", new[] { "UserTittle/Tips/Content", "RoleTex/SayLeft", "RoleTex/SayRight", "LoadingContent/FProgress", // and its panels' templates (the code shows their copies)
 			"HintView", "PointsReward", "ComfirmBuyChallenges", "ChooseRoleView", "ChangeCamp", "HelpView", "OppoentInfoView", "battleReport" } },
 		{ "UI/ArenaChooseView", new[] { "Content/Temple" } }, // the mode row template (its copies are shown)
@@ -728,9 +736,9 @@ static class Art
 		{ "UI/HonourWarView", new[] { "UserTittle", "CommonItem", "CommonGetAwardView" } },
 		{ "UI/MissYarnView", new[] { "Content/TipsRoot/desc", "Content/TipsRoot/pointDesc", "Content/BuffRoot/buffDesc", "Content/TipsRoot/tips" } }, // and her news ticker (shown while pushed lines scroll by)
 		{ "UI/FetterRoadView", new[] { "Level", "Level/BossView", "Level/RankAward" } }, // the road's level page and, in it, its boss page and rank awards: templates, the code shows their copies (each of its own toggles)
-		{ "UI/GuardAthenaView", new[] { "Content/athenaBoxAnimRoot/box" } }, // the box that flies to the box button after a sweep (for its 1 s)
-		{ "UI/ClimbTowerView", new[] { "RoleTips", "Content/FloorPassedEffect", "Content/Bottom/Progress/PointTemplate" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask); the floor's passed effect (shown once its last round is won); the round points' template (its copies are shown)
-		{ "UI/BossFightMainView", new[] { "BossInfo", "BossTip" } }, // a boss's page and a locked boss's tip: templates, the code shows their copies (a boss pressed, held)
+		{ "UI/GuardAthenaView", new[] { "Content/athenaBoxAnimRoot/box", "Herald", "UserHead", "RoleModel", "SkillView", "ChooseRole", "GoddessGift", "GoddessBox", "Help", "GetAward", "AthenaBoxView", "AthenaSweepPreView" } }, // the box that flies to the box button after a sweep (for its 1 s); the panels' templates (the code shows their copies)
+		{ "UI/ClimbTowerView", new[] { "RoleTips", "Content/FloorPassedEffect", "Content/Bottom/Progress/PointTemplate", "CommonItem", "ChooseRole" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask); the floor's passed effect (shown once its last round is won); the round points', the award item's and the team picker's templates (their copies are shown)
+		{ "UI/BossFightMainView", new[] { "BossInfo", "BossTip", "BossInfo/HeroItem", "BossInfo/DiffItem", "BossInfo/DiffItem/Item", "BossInfo/DiffItem/ChooseRole" } }, // a boss's page and a locked boss's tip: templates, the code shows their copies (a boss pressed, held); so are the page's recommended hero, difficulty row and, in the row, its award and team picker
 		{ "UI/GodTrial/FBChooseWidget", new[] { "FBItem", "awardItem" } }, // the god trial's stage row and award templates (their copies list today's stages)
 		{ "UI/RelicView", new[] { "LobbyView", "SignUpView", "SignUpView/PlayModeInfo", "UserTitle", "Help", "PlayMode" } }, // the lobby's and the sign-up's templates (the code shows a copy of the one its state needs) and the sign-up's mode info (shown while its button is held)
 		{ "UI/FighterExamView", new[] { "Content/progress/point" } }, // the levels' point template on the progress bar (its copies are shown)
@@ -738,11 +746,12 @@ static class Art
 		{ "UI/MagicMirrorView", new[] { "Content/prefabRoot" } }, // the board's templates: no ray meets the tile's at the board's centre
 		{ "UI/OceanColumnsFightView", new[] { "OceanColumnsOverView/Content/winPanel", "OceanColumnsOverView/Content/failPanel", "OceanColumnsOverView/Content/timeOver" } }, // the sea pillar's result: its win, its loss and its time-up banner (each shown by its own result)
 		{ "UI/KlotskiView/KlotskiFightView", new[] { "Content/itemRoot/itemH", "Content/itemRoot/itemV" } }, // the blocks' templates: no ray meets theirs at the board's centre
+		{ "UI/FightDataView", new[] { "myItem", "enemyItem", "line", "Hero" } }, // a hero's row (each side's), the divider and the hero icon: templates, the code shows their copies
 		{ "UI/GameOverView", new[] { "winView/win/SumHurt", "winView/win/GuildFight", "winView/win/MissYarn", "winView/win/QualificationUp",
 			"winView/win/TeamServerWarPanel", "winView/win/FetterRoadPanel", "winView/win/arenaMore/arenaMoreInfo", "winView/win/arenaMore/ArenaMorePoint",
 			"winView/win/arenaMore/award", "winView/win/InfoPanel/infos/Table/rmb", "winView/win/InfoPanel/infos/Table/armyMoney", "winView/win/InfoPanel/ClothTril", "failView/fail/arenaMore", "failView/fail/Artifact", "failView/fail/GalaxyRTPVP", "failView/fail/GuildFight",
 			"failView/fail/TeamServerWarPanel", "failView/fail/FetterRoadPanel", "failView/fail/MissYarn", "logView/LogPanel/Galaxy", "logView/LogPanel/ChiefsCome",
-			"logView/LogPanel/TeamServerWar", "logView/LogPanel/ArenaPoint" } },
+			"logView/LogPanel/TeamServerWar", "logView/LogPanel/ArenaPoint", "winView", "failView", "logView" } }, // and the win, fail and log panels' templates (the code shows a copy of its result's)
 		// the title bars' templates' coin tips (their copies carry CommonUserTittle, Art.Carried; the templates stay in the scene):
 		{ "UI/FeteGodView", new[] { "UserTitle/Tips/Content", "TempleWidgets/UserTitle/Tips/Content" } },
 		{ "UI/RankView", new[] { "UserTittle/Tips/Content" } },

@@ -52,6 +52,8 @@ public class PveClickTests
 		GameObject tex = null;
 		Assert.True(TestGame.RunUntil(() => (tex = view.GetComponentsInChildren<BossFightDiffItem>().FirstOrDefault(d => d.name == "0")?.transform.Find("Tex").gameObject) != null
 			&& UIEventListener.Get(tex).onClick != null, 300));
+		Transform page = view.GetComponentInChildren<BossFightBossInfo>().transform, row = tex.transform.parent; // templates: their copies are shown
+		Assert.Empty(new[] { page.Find("HeroItem"), page.Find("DiffItem"), row.Find("Item"), row.Find("ChooseRole") }.Where(t => t.gameObject.activeSelf));
 		UICamera.Click(tex);
 		PveTests2.Pick("BossFightMainView", "103");
 		EquipmentTests.Tap<ChooseRoleWigets>("BossFightMainView", "attack");

@@ -49,6 +49,9 @@ public class PveTests
 		Assert.Equal(new[] { "h101", "h102", "h106" }, mine.Select(t => t.name).OrderBy(n => n));
 		Assert.Equal("Damage dealt (my team)", TestGame.Find<FUILabel>("FightDataView", "myTitle").text);
 		Assert.All(mine, t => Assert.True(t.Find("harm").GetComponent<FUIProgress>().Value > 0));
+		Assert.All(mine, t => Assert.Equal(t.Find("harm").GetComponent<FUIProgress>().Value.ToString("f0"), t.Find("harm").GetComponent<FUILabel>().text)); // its bar prints it
+		Assert.Empty(new[] { "FightDataView/myItem", "FightDataView/enemyItem", "FightDataView/line", "FightDataView/Hero", "GameOverView/winView", "GameOverView/failView", "GameOverView/logView" }
+			.Where(t => BaseView.showViewDic[t.Split('/')[0]].transform.Find(t.Split('/')[1]).gameObject.activeSelf)); // the rows', the result panels' templates: their copies are shown
 		TestGame.Click("FightDataView", "RightButtonSprite");
 		Assert.Equal("Damage taken (my team)", TestGame.Find<FUILabel>("FightDataView", "myTitle").text);
 		TestGame.Stop();
@@ -161,6 +164,7 @@ public class PveTests
 		TestGame.Click("MainUIView", "FindResource");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("RetrieveResourceView") && Rows().Length == 2));
 		Transform shown = Rows()[0];
+		Assert.Empty(new[] { "CommonItem", "CommonUserTittle", "CommonGetAwardView", "CommonRuleWidget" }.Where(t => BaseView.showViewDic["RetrieveResourceView"].transform.Find(t).gameObject.activeSelf)); // templates: their copies are shown
 		UICamera.Click(TestGame.Find<UIToggle>("RetrieveResourceView", "ExperienceTag").gameObject);
 		// 100 exp x2, the reply's multiple, in the list the tab reloads
 		Assert.True(TestGame.RunUntil(() => shown == null && Rows().Length == 2 && Rows()[0].GetComponentsInChildren<FUILabel>().Single(l => l.name == "num").text == "200"));
@@ -222,7 +226,8 @@ public class PveTests
 		Camera camera = view.mChaperInst.mChapterCamera;
 		Transform node = view.mChaperInst.mRecordChaper.levelTrans.Single(t => t.name == "1002");
 		Assert.False(BarTip(view)); // the title bar's coin tip, shown only while a coin is held: not on the map, nor on a stage's description
-		Assert.False(view.transform.Find("Content/tempLevel").gameObject.activeSelf || view.transform.Find("Content/tempStar").gameObject.activeSelf); // the picker's templates: its copies list the stages
+		Assert.Empty(new[] { "Content/tempLevel", "Content/tempStar", "UserTitle", "ChooseRole", "AwardPreView", "ChaperAward", "Sweep", "LevelInfo", "BuyNum", "LevelDesc/Item" }
+			.Where(t => view.transform.Find(t).gameObject.activeSelf)); // the picker's, the title bar's, the panels' and the awards' templates: their copies are shown
 		PveClickTests.TapAt(camera, node);
 		Assert.True(TestGame.RunUntil(() => view.mLevelDescriptionView?.transform.Find("Content/title").GetComponent<UILabel>().text == "Stage 1-2", 60));
 		Assert.False(BarTip(view.mLevelDescriptionView));
@@ -387,6 +392,7 @@ public class PveTests
 		Assert.Equal("Bull Garb Trial", TestGame.Find<UILabel>("ClothTrialView", "Title").text);
 		TestGame.Click("ClothTrialView", "2");
 		PveTests2.Pick("ClothTrialView", "102");
+		Assert.Empty(new[] { "ClothTrialDiffcultView", "ChooseRole", "ClothSweep" }.Where(t => BaseView.showViewDic["ClothTrialView"].transform.Find(t).gameObject.activeSelf)); // templates: their copies are shown
 		EquipmentTests.Tap<ChooseRoleWigets>("ClothTrialView", "attack");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Equal("{sceneId: 35501, difficulty: 2, array: \"102\", altarguardarray: \"\"}", ActivityTests.Sent("/sgame/cloth_challenge/fight").Single().Substring("/sgame/cloth_challenge/fight ".Length));
@@ -435,6 +441,7 @@ public class PveTests
 		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["ClothTrialView"].GetComponentsInChildren<ClothTrialQuestionView>()
 			.SelectMany(q => q.GetComponentsInChildren<UILabel>()).Select(l => l.text).Where(t => t != "").ToArray()).Length == 2, 300));
 		Assert.Contains("A won difficulty can be cleared at once from its row.", rows);
+		Assert.False(BaseView.showViewDic["ClothTrialView"].transform.Find("question").gameObject.activeSelf); // their template: its copy is shown
 		TestGame.Stop();
 	}
 

@@ -32,7 +32,7 @@ public class PveTests2
 		Assert.Equal("Round 1", EquipmentTests.Label("ClimbTowerView", "Content/RoundInfo/Number"));
 		Assert.Equal("800", EquipmentTests.Label("ClimbTowerView", "Content/RoundInfo/FightValue"));
 		Assert.False(BaseView.showViewDic["ClimbTowerView"].transform.Find("Content/FloorPassedEffect").gameObject.activeSelf); // the floor under way: not passed
-		Assert.False(BaseView.showViewDic["ClimbTowerView"].transform.Find("Content/Bottom/Progress/PointTemplate").gameObject.activeSelf); // the round points' template: its copies mark the rounds
+		Assert.Empty(new[] { "Content/Bottom/Progress/PointTemplate", "CommonItem", "ChooseRole" }.Where(t => BaseView.showViewDic["ClimbTowerView"].transform.Find(t).gameObject.activeSelf)); // the round points', the awards' and the picker's templates: their copies are shown
 		TestGame.Click("ClimbTowerView", "Fight");
 		Pick("ClimbTowerView", "102", "104");
 		EquipmentTests.PressAt("ClimbTowerView", "ChooseRole(Clone)/Content/attack");
@@ -149,7 +149,7 @@ public class PveTests2
 		Assert.Equal("Entries left today: 2", stage.Find("hint").GetComponent<UILabel>().text);
 		Transform stages = GodTrial("Content/FBChooseWidgetRoot").GetComponentInChildren<FBChooseWidget>().transform; // its row and award templates not shown beside their copies
 		Assert.Empty(new[] { "FBItem", "awardItem" }.Where(t => stages.Find(t).gameObject.activeSelf));
-		Assert.False(GodTrial("ContentItem").gameObject.activeSelf); // the recruit messages' row template: its copies are shown
+		Assert.Empty(new[] { "ContentItem", "UserTitle" }.Where(t => GodTrial(t).gameObject.activeSelf)); // the recruit messages' row template and the title bar's: their copies are shown
 		FUITexture[] icons = null; // GodTrialFBConfig row 1's awards, each its icon and count
 		Assert.True(TestGame.RunUntil(() => (icons = stage.Find("sortAwardItemPanel/table").GetComponentsInChildren<FUITexture>().Where(t => t.name == "icon").ToArray()).Length == 2));
 		Assert.Equal(new[] { ("item_3601", "3"), ("item_1001", "2") }, icons.Select(t => (t.TextureName, t.transform.Find("num").GetComponent<UILabel>().text)));
@@ -161,6 +161,8 @@ public class PveTests2
 		UICamera.Click(stage.Find("itemBG").gameObject);
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GodTrialView"].GetComponentsInChildren<Transform>(true).Any(t => t.name == "70001"), 300));
 		Assert.Equal("Garrick's team", ActivityTests.Text("70001", "BG/Title", "GodTrialView"));
+		Transform team = GodTrial("Content/FBTeamWidgetRoot").GetComponentInChildren<FBTeamWidget>().transform; // its templates not shown beside their copies
+		Assert.Empty(new[] { "userHead", "awardItem", "commonTitle", "heroItem", "commonRule" }.Where(t => team.Find(t).gameObject.activeSelf));
 		Assert.Contains("fb_id: 1", ActivityTests.Sent("/sgame/divine_test_port/get_suggest_team")[0]);
 		ActivityTests.Press("Btns", "3", "GodTrialView");
 		ActivityTests.Press("Create", "UnitBtn", "GodTrialView");
@@ -301,6 +303,8 @@ public class PveTests2
 		ActivityTests.Press("1", null, "ActDuplicateView");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["ActDuplicateView"].GetComponentsInChildren<Transform>(true).Any(t => t.name == "2_50002"), 120));
 		Assert.Equal("Opens at level 15", ActivityTests.Text("2_50002", "suggestLv", "ActDuplicateView"));
+		Transform page = BaseView.showViewDic["ActDuplicateView"].GetComponentInChildren<ActDuplicateDifficulty>().transform; // the title bars' and the picker's templates: their copies are shown
+		Assert.Empty(new[] { page.Find("UserTittle"), page.Find("ChooseRoleWigets"), BaseView.showViewDic["ActDuplicateView"].transform.Find("UserTittle") }.Where(t => t.gameObject.activeSelf));
 		ActivityTests.Press("2_50002", null, "ActDuplicateView");
 		Assert.True(ActivityTests.Tip("Your level is too low for this difficulty."));
 		ActivityTests.Press("1_50001", null, "ActDuplicateView");
@@ -435,6 +439,8 @@ public class PveTests2
 		FUITexture award = TestGame.Find<FUITexture>("JiBanMainView", "RewardItem");
 		Assert.Equal(new[] { "item_3101", "1" }, new[] { award.TextureName, award.GetComponentInChildren<UILabel>().text });
 		int chests = BagModel.inst.GetItemCountBySid("15001");
+		Transform bond = BaseView.showViewDic["JiBanMainView"].transform, des = bond.GetComponentInChildren<JiBanLevelDesView>().transform; // templates: their copies are shown
+		Assert.Empty(new[] { bond.Find("chapterLevel"), levels.transform.Find("levelDes"), des.Find("ChooseRoleView") }.Where(t => t.gameObject.activeSelf));
 		EquipmentTests.Tap<JiBanLevelDesView>("JiBanMainView", "FightBtn");
 		EquipmentTests.Tap<ChooseRoleWigets>("JiBanMainView", "attack");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));

@@ -236,6 +236,7 @@ public class PveTests4
 		Assert.Equal("Athena", info.transform.Find("Content/infoRoot/monsterNameLabel").GetComponent<UILabel>().text);
 		EquipmentTests.Tap<MazeMonsterFightInfoWidget>("MazeView", "FightButton");
 		PveTests2.Pick("MazeView", "103");
+		Assert.Empty(new[] { maze.transform.Find("MazeMonsterFightInfoWidget"), info.transform.Find("ChooseRoleWigets") }.Where(t => t.gameObject.activeSelf)); // templates: their copies are shown
 		EquipmentTests.Tap<ChooseRoleWigets>("MazeView", "attack");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Contains("{type: 1, sid: 101, array: \"103\"}", ActivityTests.Sent("/sgame/maze/event").Single());
