@@ -599,7 +599,7 @@ static class Art
 	// reconnect box (a lost connection).
 	static readonly Dictionary<string, string[]> inactive = new Dictionary<string, string[]>
 	{
-		{ "UI/LoginView", new[] { "Content/ChooseServer", "Content/ChooseServer/SeverTemp", "Content/ChooseServer/ContentTemp", "Content/ChooseServer/nearContentTemp" } },
+		{ "UI/LoginView", new[] { "Content/ChooseServer", "Content/ChooseServer/SeverTemp", "Content/ChooseServer/ContentTemp", "Content/ChooseServer/nearContentTemp", "UserHead" } }, // and a recent server's player head template
 		{ "UI/ShareView", new[] { "Content/playerInfoPanel", "Content/roleRoot", "Content/heroInfoPanel", "Content/arenaPanel",
 			"Content/GetNewHeroPanel", "Content/HeroUpStarPanel", "Content/PvePanel" } },
 		{ "UI/Common/Item", new[] { "disable" } },
@@ -692,7 +692,8 @@ static class Art
 		{ "UI/GodsAltarView", new[] { "UserTitle/Tips/Content", "Content/UpEffect", "Content/title/MessageBox/Mask" } },
 		{ "UI/ArtifactView", new[] { "userTitle/Tips/Content", "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect" } },
 		{ "UI/CoatOfArmsView", new[] { "UserTitle/Tips/Content", "Container/ShowMark/Bg/EffectOpenMark" } },
-		{ "UI/ChatView", new[] { "UserTitle/Tips/Content", "Content/VoiceTips" } },
+		{ "UI/ChatView", new[] { "UserTitle/Tips/Content", "Content/VoiceTips", "world", "private", "team", "black", "chatSystem", "chatRecruit", "face", "other", "me", "system", "recentItem", // and the channels', emoji's, rows' and recent contact's templates (their copies are shown)
+			"other/UserHead", "me/UserHead", "system/UserHead", "UserHead", "face/Content/Face" } }, // and the head's, a row's and the recent contacts' (a copy shown in its Head), the emoji's (24 copies shown)
 		{ "UI/SnowmanView", new[] { "res/Tips/Content", "Container/OverPnael" } }, { "UI/AnniversarySnowmanView", new[] { "res/Tips/Content", "Container/OverPnael" } }, // the snowman's and the cake's "event over" panel (shown at the event's end; a press on it closes the screen)
 		{ "UI/KikiPrankView", new[] { "UserTitle/Tips/Content", "Content/dialoge", "KikiPrankAward", "KikiRule" } }, // Kiki's speech bubble: shown by its chatter every few seconds at rest, hidden again after 1.5 s; the templates of an unreached box's awards and of the rules (a box's, the help button's press shows a copy)
 		{ "UI/ClothTrialView", new[] { "question", "ClothTrialDiffcultView", "ChooseRole", "ClothSweep" } }, // the cloth trial's answers, difficulty page, team picker and sweep: templates, the code shows their copies
@@ -705,7 +706,13 @@ static class Art
 		{ "UI/WishingWellView", new[] { "BackGround/Chat/ScrollView/MsgPrefab" } }, // the wishes' line template (its copies are shown)
 		{ "UI/LapaActivityView", new[] { "Content/rollPanel" } }, // the winners' ticker (shown with a winner's line, 13 s after the open)
 		{ "UI/SaintiaCopyView", new[] { "UserTitle/Tips/Content", "CopyView/item", "DifficultyView", "DifficultyView/item", "DifficultyView/head" } }, // the dungeons' row template (its copies are shown), the difficulty list (a dungeon pressed; one of the two lists at a time) and its templates
-		{ "UI/AchievementView", new[] { "Content/leftBg/adventureBtn/selectBg", "Content/leftBg/developedBtn/selectBg", "Content/leftBg/achieveBtn/selectBg" } }, // the kind tabs' lit looks: the code lights its kind's
+		{ "UI/AchievementView", new[] { "Content/leftBg/adventureBtn/selectBg", "Content/leftBg/developedBtn/selectBg", "Content/leftBg/achieveBtn/selectBg", // the kind tabs' lit looks: the code lights its kind's
+			"CommonGetAwardView", "CommonItem", "CommonUserTittle", "Content/itemRoot/btnItem", "Content/itemRoot/achieveItem" } }, // and the award popup's, award square's, title bar's, kind's and row's templates
+		{ "UI/RankArenaInfoView", new[] { "UserHead" } }, // a ranked player's details: the head template (a copy shown in its Head)
+		{ "UI/UserInfoView", new[] { "UserHead", "UserHeadIcon", "UserHeadIcon/HeadItem" } }, // the profile's head, head picker and its head row templates (their copies are shown)
+		{ "UI/GameMessageView", new[] { "scene", "music" } }, // the scene and music tabs' templates (their copies are shown)
+		{ "UI/ChatUserInfoView", new[] { "CircleBar" } }, // a player's card: its level ring's template (a copy shown at its level)
+		{ "UI/TitleView", new[] { "Content/item", "Content/item/propItem" } }, // the titles' row template and its bonus line's (their copies are shown)
 		{ "UI/TipsView/TitleTipsView", new[] { "Content/item" } }, // a title's bonus row template: the code shows its copies
 		{ "UI/GameNetTipsView", new[] { "MessageBox" } }, // the reconnect box: shown when the connection is lost, hidden by its button
 		{ "UI/RollingTipsView", new[] { "Qpanel/Content/RollingTipsLabel" } }, // the marquee line's template: the code rolls its copies
@@ -716,7 +723,9 @@ static class Art
 		{ "UI/Common/CommonGetSelectRewardsView", new[] { "SelectRewardsItem", "CommonGetAwardView", "ConmmonItem" } }, // the choice chest's row, award popup and award square templates (their copies are shown)
 		{ "UI/GoldPointingView", new[] { "Content/recordPanel", "Content/recordPanel/tmp", "Content/GP/getGold", "Content/GP/strike", "Content/GP/double" } }, // the conversions' record (its button) and its row template (its copies are shown); the gold won, the crit and the bonus (each flies up after a conversion)
 		{ "UI/BuddySystemView", new[] { "UserTittle/Tips/Content", "buddyListPanel/buddyBattle/Loading/RoleTex/SayLeft", "buddyListPanel/buddyBattle/Loading/RoleTex/SayRight",
-			"giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayLeft", "giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayRight" } }, // the friend fight's loading (a friend row's card's) speech bubbles
+			"giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayLeft", "giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayRight", // the friend fight's loading (a friend row's card's) speech bubbles
+			"buddyListPanel", "giveAwayPowerBuddyPanel", "applyBuddyPanel", "searchBuddyPanel", // and the tabs' panel templates (the code shows their copies)
+			"buddyListPanel/item/UserHead", "giveAwayPowerBuddyPanel/item/UserHead", "applyBuddyPanel/item/UserHead", "searchBuddyPanel/item/UserHead" } }, // and a row's head (a copy shown under its player)
 		{ "UI/LevelView", new[] { "UserTitle/Tips/Content", "LevelDesc/UserTitle/Tips/Content", "LevelDesc", "LevelDesc/Content/starEva/tip", "AwardItem/getted", "AwardItem/noGet", "Content/tempLevel", "Content/tempStar",
 			"UserTitle", "ChooseRole", "AwardPreView", "ChaperAward", "Sweep", "LevelInfo", "BuyNum", "LevelDesc/Item" } }, // and the stage picker's point and star templates, the title bar's, the panels' and the stage awards' (their copies are shown)
 		{ "UI/ArenaUIView", new[] { "UserTittle/Tips/Content", "RoleTex/SayLeft", "RoleTex/SayRight", "LoadingContent/FProgress", // and its panels' templates (the code shows their copies)
@@ -751,14 +760,14 @@ static class Art
 			"winView/win/TeamServerWarPanel", "winView/win/FetterRoadPanel", "winView/win/arenaMore/arenaMoreInfo", "winView/win/arenaMore/ArenaMorePoint",
 			"winView/win/arenaMore/award", "winView/win/InfoPanel/infos/Table/rmb", "winView/win/InfoPanel/infos/Table/armyMoney", "winView/win/InfoPanel/ClothTril", "failView/fail/arenaMore", "failView/fail/Artifact", "failView/fail/GalaxyRTPVP", "failView/fail/GuildFight",
 			"failView/fail/TeamServerWarPanel", "failView/fail/FetterRoadPanel", "failView/fail/MissYarn", "logView/LogPanel/Galaxy", "logView/LogPanel/ChiefsCome",
-			"logView/LogPanel/TeamServerWar", "logView/LogPanel/ArenaPoint", "winView", "failView", "logView" } }, // and the win, fail and log panels' templates (the code shows a copy of its result's)
+			"logView/LogPanel/TeamServerWar", "logView/LogPanel/ArenaPoint", "winView", "failView", "logView", "BugReportWidget" } }, // and the win, fail and log panels' templates (the code shows a copy of its result's) and the bug report's (its report button shows a copy)
 		// the title bars' templates' coin tips (their copies carry CommonUserTittle, Art.Carried; the templates stay in the scene):
 		{ "UI/FeteGodView", new[] { "UserTitle/Tips/Content", "TempleWidgets/UserTitle/Tips/Content" } },
-		{ "UI/RankView", new[] { "UserTittle/Tips/Content" } },
-		{ "UI/EmailView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/RankView", new[] { "UserTittle/Tips/Content", "team", "peak", "arena", "emigrated", "union", "RankArmyLevelWidgets", "UserHead" } }, // and the rankings' and the head's templates
+		{ "UI/EmailView", new[] { "UserTittle/Tips/Content", "Item", "GetAward" } }, // and the award square's and award popup's templates
 		{ "UI/LotteryView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/ReChargeView", new[] { "UserTittle/Tips/Content", "Content/GiftPakageItem" } }, // and the recharge's pack template (its copies are shown)
-		{ "UI/TaskSystemView", new[] { "UserTittle/Tips/Content" } },
+		{ "UI/TaskSystemView", new[] { "UserTittle/Tips/Content", "taskItem", "TaskActiveAward", "Item", "GetItemView" } }, // and the task row's, liveness awards', award square's and award popup's templates
 		{ "UI/SignInView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/HandBookView", new[] { "UserTittle/Tips/Content", "Template" } }, // and the garb tabs' and garbs' templates (their copies are shown)
 		{ "UI/AnniversaryMoodsKingView", new[] { "UserTitle/Tips/Content" } },

@@ -72,6 +72,7 @@ public class AccountTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("UserTitleView", "name").text == "Hero"));
 		Assert.Equal("Hero", TestGame.Find<FUILabel>("UserInfoView", "Name").text);
 		Assert.Equal("Team level: 5", TestGame.Find<FUILabel>("UserInfoView", "TeamLevel").text);
+		SocialTests.AtRest("UserInfoView", "UserHead");
 		Assert.Equal("200/500", BaseView.showViewDic["UserInfoView"].transform.Find("Content/Up/TeamExp/ExpProgress/Label").GetComponent<FUILabel>().text); // the bar's label
 		Assert.Contains("/sgame/role/update_name {name: \"Hero\"}", TestGame.Server.Requests);
 		TestGame.Click("UserInfoView", "Share"); // the main lineup's share: its three heroes in slots 2, 1, 3 and their total power
@@ -92,6 +93,7 @@ public class AccountTests
 		UserHeadItem head = null;
 		Assert.True(TestGame.RunUntil(() => (head = BaseView.showViewDic["UserInfoView"].GetComponentsInChildren<UserHeadItem>()
 			.FirstOrDefault(h => h.mTex.TextureName == "role_102" && h.GetComponent<UIEventListener>()?.onClick != null)) != null, 300)); // IconConfig 102: Brisa's head
+		SocialTests.AtRest("UserInfoView", "UserHeadIcon", "UserHeadIcon(Clone)/HeadItem");
 		UICamera.Click(head.gameObject);
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["UserInfoView"].GetComponentInChildren<UserInfoHeadIconWidgets>() == null, 300));
 		Assert.Contains("/sgame/role/update_style {style: \"102\"}", TestGame.Server.Requests);
@@ -158,6 +160,7 @@ public class AccountTests
 			&& music.GetComponentsInChildren<FUILabel>(true).Count(l => l.name == "desc" && l.text != "") == 2));
 		var rows = music.GetComponentsInChildren<FUILabel>(true).Where(l => l.name == "desc" && l.text != "").ToArray();
 		Assert.Equal(new[] { "Main Theme", "Starry Night" }, rows.Select(l => l.text));
+		SocialTests.AtRest("GameMessageView", "scene", "music");
 		Press(rows[1].transform.parent.Find("btn").GetComponent<FUIButton>());
 		Assert.True(rows[1].transform.parent.Find("Choose").gameObject.activeSelf);
 		Press(music.transform.Find("Content/sureBtn").GetComponent<FUIButton>());
@@ -258,6 +261,7 @@ public class AccountTests
 			Assert.True(TestGame.RunUntil(() => !TestGame.Shown("LoginDeclarationView")));
 			Assert.Equal("", LoginModel.inst.MaintainNoticeStr);
 			Assert.True(TestGame.Shown("LoginView"));
+			SocialTests.AtRest("LoginView", "UserHead");
 		}
 		finally { PlatformSDK.PlatformService.AnswerOverride = null; TestGame.Stop(); }
 	}
@@ -291,6 +295,7 @@ public class AccountTests
 	{
 		var report = BugReport();
 		Assert.Equal("Reports left today: 3", report.UI_times.text);
+		SocialTests.AtRest("GameOverView", "BugReportWidget");
 		report.UI_sbg.value = "Hero stuck";
 		report.UI_dbg.value = "The hero did not move";
 		Press(report.UI_submitBtn);

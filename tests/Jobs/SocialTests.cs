@@ -46,6 +46,7 @@ public class SocialTests
 		Transform chatView = BaseView.showViewDic["ChatView"].transform, center = chatView.GetComponentInChildren<ChatWorldWidgets>().transform.Find("Center");
 		Assert.False(chatView.Find("Content/VoiceTips").gameObject.activeSelf);
 		Assert.False(BarTip("ChatView"));
+		AtRest("ChatView", "world", "me", "other", "system");
 		UICamera.Click(center.Find("voiceSwitch").gameObject);
 		UICamera.Press(center.Find("recordBtn").gameObject, true);
 		Assert.True(chatView.Find("Content/VoiceTips").gameObject.activeSelf);
@@ -81,6 +82,7 @@ public class SocialTests
 		Assert.Contains("uid: \"10002\"", ActivityTests.Sent("/sgame/chat/get_role_info").Single());
 		Assert.Equal("Alice", EquipmentTests.Label("ChatUserInfoView", "Content/Name"));
 		Assert.Equal("Guild: Dawn", EquipmentTests.Label("ChatUserInfoView", "Content/Team"));
+		AtRest("ChatUserInfoView", "CircleBar");
 		Assert.Equal("Power: 4200", EquipmentTests.Label("ChatUserInfoView", "Content/Power"));
 		Assert.False(TestGame.Find<Transform>("ChatUserInfoView", "AddFriend").gameObject.activeSelf); // a friend already
 		TestGame.Click("ChatUserInfoView", "Black");
@@ -117,6 +119,10 @@ public class SocialTests
 		world.Find("Center/Input").GetComponent<UIInput>().value = "Who else?";
 		UICamera.Click(world.Find("Center/SendBtn").gameObject);
 		Assert.True(TestGame.RunUntil(() => world.Find("Center/SendBtn/Label").GetComponent<UILabel>().text == "Send (3)"));
+		UICamera.Click(world.Find("Center/FaceBtn").gameObject);
+		ChatFaceView face = null;
+		Assert.True(TestGame.RunUntil(() => (face = world.GetComponentInChildren<ChatFaceView>()) != null && face.mGrid.transform.childCount == 24));
+		Assert.False(face.mFace.gameObject.activeSelf); // the emoji template rests hidden beside its copies
 		EquipmentTests.PressAt("ChatView", "Content/Top/4");
 		ChatBlackWidgets black = null;
 		Assert.True(TestGame.RunUntil(() => (black = BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatBlackWidgets>()) != null
@@ -129,6 +135,14 @@ public class SocialTests
 
 	// The title bar's currency tip, which its bar shows only while a coin is held.
 	static bool BarTip(string view) => PveTests.BarTip(BaseView.showViewDic[view]);
+
+	// The view's templates (at its root) rest hidden, as does the player head template that each row holds: the code shows their copies.
+	internal static void AtRest(string view, params string[] templates)
+	{
+		Transform v = BaseView.showViewDic[view].transform;
+		Assert.All(templates, t => Assert.False(v.Find(t).gameObject.activeSelf, t));
+		Assert.DoesNotContain(v.GetComponentsInChildren<Transform>(), t => t.name == "UserHead");
+	}
 
 	// The friends screen from the main city's second row (folded behind its arrow), on its friend list.
 	internal static BuddyItem[] OpenFriends(string replies = null)
@@ -150,6 +164,7 @@ public class SocialTests
 		Assert.Equal(new[] { "Alice", "Bob" }, rows.Select(r => r.m_playerName.text).OrderBy(n => n));
 		Assert.Equal("Friends: 2/50", TestGame.Find<FUILabel>("BuddySystemView", "count").text);
 		Assert.False(BarTip("BuddySystemView"));
+		AtRest("BuddySystemView", "buddyListPanel", "giveAwayPowerBuddyPanel");
 		Assert.Equal("Last login 2 h ago", rows.Single(r => r.m_playerName.text == "Bob").m_lastLoginTime.text); // 1765590000, offline
 		Assert.Equal(new[] { "Legion: Dawn", "No guild" }, rows.OrderBy(r => r.m_playerName.text).Select(r => r.m_guildName.text)); // Bob has none
 		UICamera.Click(rows.Single(r => r.m_playerName.text == "Bob").m_button1.gameObject);
@@ -174,6 +189,22 @@ public class SocialTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BuddySystemView") && Friends().Length == 1, 600));
 		Assert.Equal("Bob", Friends()[0].m_playerName.text);
 		Assert.True(TestGame.Find<FUIButton>("BuddySystemView", "giveAwayPowerButton").transform.Find("RedPoint").gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_stamina_tab_sends_stamina_to_each_friend_once_and_collects_theirs()
+	{
+		OpenFriends();
+		TestGame.Click("BuddySystemView", "giveAwayPowerButton");
+		TestGame.Press(TestGame.Find<FUIButton>("BuddySystemView", "left"));
+		Assert.True(ActivityTests.Tip("Stamina sent."));
+		TestGame.Press(TestGame.Find<FUIButton>("BuddySystemView", "left"));
+		Assert.True(ActivityTests.Tip("No friend to send stamina to."));
+		Assert.Equal("/sgame/relations/pve_operation {type: 2, uid: \"10002,10003\"}", ActivityTests.Sent("/sgame/relations/pve_operation").Single());
+		TestGame.Press(TestGame.Find<FUIButton>("BuddySystemView", "right"));
+		Assert.True(ActivityTests.Tip("Collected stamina from 2 friends: +2 stamina."));
+		Assert.Equal(62, UserInfoModel.inst.PvePoint); // the bar gains what the tip says
 		TestGame.Stop();
 	}
 
@@ -301,6 +332,7 @@ public class SocialTests
 		Assert.Equal(new[] { "Welcome gift", "Server news" }, mails.Select(m => m.titleName.text));
 		Assert.Equal("From: Game Master", mails[0].addresser.text);
 		Assert.False(BarTip("EmailView"));
+		AtRest("EmailView", "Item", "GetAward");
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("EmailView", "EmailWord")?.text == "Thank you for joining us. Here is a gift."));
 		Assert.Equal("/sgame/mail/read {uid: \"m1\"}", ActivityTests.Sent("/sgame/mail/read").Single());
 		// Each tap on a row opens that mail, whichever was open before: its read sent, its text shown, its row alone lit.
@@ -366,6 +398,7 @@ public class SocialTests
 		var rows = OpenTitles();
 		Assert.Equal(new[] { "Newcomer", "Stage Hunter", "Legend" }, rows.Select(r => Text(r, "titleBg/title")));
 		Assert.True(rows[0].Find("hadShow").gameObject.activeSelf);
+		AtRest("TitleView", "Content/item", "Content/scrollRoot/scroll/1/propItem");
 		Assert.Equal("+200", Text(rows[1].Find("grid").GetChild(0), "value")); // TitleConfig 2: HP,200
 		Assert.True(TestGame.RunUntil(() => !FUIButton.isDisabledBtn, 600));
 		UICamera.Click(rows[1].Find("showBtn").gameObject);
@@ -405,6 +438,7 @@ public class SocialTests
 		// The player's row: the rank the label names, the power of all the player's heroes (as the hero bag sums them).
 		Assert.Equal("My rank: 3", TestGame.Find<FUILabel>("RankView", "mRank").text);
 		Assert.False(BarTip("RankView"));
+		AtRest("RankView", "team");
 		Assert.Equal("3", Text(Ranks()[2].transform, "RankNum"));
 		Assert.Equal(BagModel.inst.GetAllFighing().ToString(), Text(Ranks()[2].transform, "Power/Value"));
 		Assert.Equal("/sgame/rank/get_rank {type: 5}", ActivityTests.Sent("/sgame/rank/get_rank").Single());
@@ -425,6 +459,7 @@ public class SocialTests
 		Assert.Equal("/sgame/relations/search {target: \"Alice\"}", ActivityTests.Sent("/sgame/relations/search").Single());
 		Assert.Equal("/sgame/rank/show_arena_array {uid: \"10002\"}", ActivityTests.Sent("/sgame/rank/show_arena_array").Single());
 		Assert.Equal("Dawn", EquipmentTests.Label("RankArenaInfoView", "Content/UserInfo/Union/Value"));
+		AtRest("RankArenaInfoView", "UserHead");
 		Assert.Equal("9000", EquipmentTests.Label("RankArenaInfoView", "Content/UserInfo/DefensivePower/Value"));
 		Assert.Equal(4, BaseView.showViewDic["RankArenaInfoView"].transform.Find("Content/Team/ScrollView/RootNode").childCount);
 		Assert.Equal(new[] { 2, 1, 1 }, BaseView.showViewDic["RankArenaInfoView"].transform.Find("Content/Team/ScrollView/RootNode").Cast<Transform>().Take(3).Select(r => r.Find("hero/starBack/starGrid").childCount)); // stars, not levels
@@ -484,6 +519,7 @@ public class SocialTests
 		// It opens on the achievement tab, whose growth task (reach level 5) is done; the daily tab lists the day's tasks.
 		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<TaskItem>().Where(r => r.gameObject.activeSelf).ToArray()).Length == 1, 300));
 		Assert.Equal("Rising hero", Text(rows[0].transform, "taskName"));
+		AtRest("TaskSystemView", "taskItem", "TaskActiveAward", "Item", "GetItemView");
 		EquipmentTests.PressAt("TaskSystemView", "Content/dailyQuestPanel/dailyQuestButton");
 		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<TaskItem>().Where(r => r.gameObject.activeSelf).ToArray()).Length == 8, 300));
 		Assert.Equal(new[] { "Arena fights", "Cosmos bursts", "Daily fights", "Daily summons", "Elite sweeps", "Galaxy fights", "Skill up", "Story sweeps" }, rows.Select(r => Text(r.transform, "taskName")).OrderBy(n => n, System.StringComparer.Ordinal));
