@@ -632,17 +632,18 @@ static class Art
 		{ "UI/LimitorceSummonView", new[] { "UserTitle/Tips/Content", "AwardOtherShow", "Content/barPoint/progressbarBG/item", "AwardOtherShow/LotteryRewardContent/cardItem",
 			"AwardOtherShow/LotteryRewardContent/RewardItem", "AwardsPrePanel/awardShow/cardItem", "AwardsPrePanel/awardShow/propItem" } },
 		{ "UI/TimeLimitLotteryView", new[] { "UserTittle/Tips/Content", "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp", "Content/rollingTip",
-			"LotteryWidget/top/rankAward/item", "LotteryWidget/top/pointRank/item" } },
-		{ "UI/TimeLimitSpeciaView", new[] { "UserTittle/Tips/Content", "LotteryWidget/activityOver", "Content/SkipPanel", "Content/rollingTip" } },
-		{ "UI/ActivityView/LotteryActivityViewNew", new[] { "exchangeRoot", "msg" } }, // the super draw's ticket exchange (its exchange button) and its winners' line template (its copies roll by)
+			"LotteryWidget/top/rankAward/item", "LotteryWidget/top/pointRank/item", "CommonItem" } }, // and the award square's template (its copies are shown)
+		{ "UI/TimeLimitSpeciaView", new[] { "UserTittle/Tips/Content", "LotteryWidget/activityOver", "Content/SkipPanel", "Content/rollingTip", "CommonItem" } },
+		{ "UI/ActivityView/LotteryActivityViewNew", new[] { "exchangeRoot", "msg", "exchangeCommView" } }, // the super draw's ticket exchange (its exchange button), its winners' line template (its copies roll by) and its quantity popup's (a copy shown)
+		{ "UI/ActivityView/LotteryExchangeView", new[] { "exchangeCommView" } }, // the ticket exchange's quantity popup template (a copy shown)
 		{ "UI/LuckSummonView", new[] { "role/UserTitle/Tips/Content", "role/Content/rollingTip" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open)
 		{ "UI/ActLotteryCardsView", new[] { "UserTitle/Tips/Content", "Content/SkipPanel" } }, // the daily card draw's skip panel (a draw)
 		// the row templates that the code copies and shows (each copy set active): the theme summon's box, featured hero and drawn
 		// award, the limited card summon's point box, drawn card and award and its preview's card and item, the time-limited summon's
-		// rank rows (above); the first charge's reward, the VIP gift's star, the countdown store's goods, the group buy's discount
+		// rank rows (above); the first charge's reward, the VIP gift's star, the countdown store's goods, the group buy's detail page and its discount
 		// stage, the happy buy shop's goods, and the activity centre's month card award, summon privilege line, VIP exchange offer and top-up tiers
 		{ "UI/FirstChargeView", new[] { "Content/RewardItem" } }, { "UI/VIPGiftGuideView", new[] { "Content/starPrefab" } }, { "UI/CountdownStoreView", new[] { "Content/ItemPrefab" } },
-		{ "UI/GroupBuyView", new[] { "Detail/DownWidget/ZheNode/ZhePrefab" } }, { "UI/HappyBuyView", new[] { "Shop/Content/ShopView/Item" } },
+		{ "UI/GroupBuyView", new[] { "Detail/DownWidget/ZheNode/ZhePrefab", "Detail" } }, { "UI/HappyBuyView", new[] { "Shop/Content/ShopView/Item" } },
 		{ "UI/ActivityView/MonthCardView", new[] { "awardItem" } }, { "UI/ActivityView/CallPrivilegeView", new[] { "content/contentdes" } },
 		{ "UI/ActivityView/VipchangeView", new[] { "item" } }, { "UI/ActivityView/OnceRechargeView", new[] { "item", "itemBigPrefab" } },
 		{ "UI/ActivityView/TotalCashView", new[] { "itemBigPrefab" } }, { "UI/ActivityView/TotalConsumeView", new[] { "itemBigPrefab" } },
@@ -664,7 +665,7 @@ static class Art
 		{ "UI/GameStoreView", Array.ConvertAll(new[] { "M", "SM", "JJC", "GA", "JT", "Saint", "ZH" }, shop => "Content/StoreContents/" + shop + "Panel/msg") }, // the shopkeepers' speech bubbles (a keeper pressed, a goods sold out)
 		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech", "shakaEpiphany/RulesView", "Content/declaration", "Content/CreateSuccess", "Content/wuMask",
 			"Hall", "Hall/RecruitInfo", "Hall/RoleInfo", "Hall/BaseInfo", "Hall/ApplyInfoView", "SociatyTech", "shakaEpiphany", "SociatyActivity", "changeDeclarationWidget", "Hall/SociatyActiveRule", "Content/roleRoot/names/roleName_5" } }, // the hall's template and, in it, its recruitment, member, legion info and applicants panels' and its activity rules'; the tech, Shaka worship and activity list templates; the notice editor's (the chief's press on the notice): the code shows their copies; the fifth member's name plate (the code names the chief and four members at most)
-		{ "UI/JoinSociatyView", new[] { "FindSociatyView/Content/result/sociatyJionItem" } }, // the legion search's result row (a legion found)
+		{ "UI/JoinSociatyView", new[] { "FindSociatyView/Content/result/sociatyJionItem", "sociatyJionItem", "FindSociatyView", "CreateSociatyView" } }, // the legion search's result row (a legion found); the row's, the search's and the creation's templates (their copies are shown)
 		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView" } },
 		{ "UI/GalaxyRTPVPView/GalaxyRTPVPErrorBattleView", new[] { "Award" } }, // the real-time PVP unsettled fight's award popup template (its Get shows a copy)
 		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info", "Content/messages/labPre" } }, // and the damage notices' line template (its copies are shown)
@@ -708,6 +709,7 @@ static class Art
 		{ "UI/SaintiaCopyView", new[] { "UserTitle/Tips/Content", "CopyView/item", "DifficultyView", "DifficultyView/item", "DifficultyView/head" } }, // the dungeons' row template (its copies are shown), the difficulty list (a dungeon pressed; one of the two lists at a time) and its templates
 		{ "UI/AchievementView", new[] { "Content/leftBg/adventureBtn/selectBg", "Content/leftBg/developedBtn/selectBg", "Content/leftBg/achieveBtn/selectBg", // the kind tabs' lit looks: the code lights its kind's
 			"CommonGetAwardView", "CommonItem", "CommonUserTittle", "Content/itemRoot/btnItem", "Content/itemRoot/achieveItem" } }, // and the award popup's, award square's, title bar's, kind's and row's templates
+		{ "UI/UserTitleView", new[] { "UserHead" } }, // the top bar's head template (a copy shown in its Head)
 		{ "UI/RankArenaInfoView", new[] { "UserHead" } }, // a ranked player's details: the head template (a copy shown in its Head)
 		{ "UI/UserInfoView", new[] { "UserHead", "UserHeadIcon", "UserHeadIcon/HeadItem" } }, // the profile's head, head picker and its head row templates (their copies are shown)
 		{ "UI/GameMessageView", new[] { "scene", "music" } }, // the scene and music tabs' templates (their copies are shown)
@@ -760,19 +762,19 @@ static class Art
 			"winView/win/TeamServerWarPanel", "winView/win/FetterRoadPanel", "winView/win/arenaMore/arenaMoreInfo", "winView/win/arenaMore/ArenaMorePoint",
 			"winView/win/arenaMore/award", "winView/win/InfoPanel/infos/Table/rmb", "winView/win/InfoPanel/infos/Table/armyMoney", "winView/win/InfoPanel/ClothTril", "failView/fail/arenaMore", "failView/fail/Artifact", "failView/fail/GalaxyRTPVP", "failView/fail/GuildFight",
 			"failView/fail/TeamServerWarPanel", "failView/fail/FetterRoadPanel", "failView/fail/MissYarn", "logView/LogPanel/Galaxy", "logView/LogPanel/ChiefsCome",
-			"logView/LogPanel/TeamServerWar", "logView/LogPanel/ArenaPoint", "winView", "failView", "logView", "BugReportWidget" } }, // and the win, fail and log panels' templates (the code shows a copy of its result's) and the bug report's (its report button shows a copy)
+			"logView/LogPanel/TeamServerWar", "logView/LogPanel/ArenaPoint", "winView", "failView", "logView", "BugReportWidget", "Item" } }, // and the win, fail and log panels' templates (the code shows a copy of its result's), the bug report's (its report button shows a copy) and the award square's (its copies are shown)
 		// the title bars' templates' coin tips (their copies carry CommonUserTittle, Art.Carried; the templates stay in the scene):
 		{ "UI/FeteGodView", new[] { "UserTitle/Tips/Content", "TempleWidgets/UserTitle/Tips/Content" } },
 		{ "UI/RankView", new[] { "UserTittle/Tips/Content", "team", "peak", "arena", "emigrated", "union", "RankArmyLevelWidgets", "UserHead" } }, // and the rankings' and the head's templates
 		{ "UI/EmailView", new[] { "UserTittle/Tips/Content", "Item", "GetAward" } }, // and the award square's and award popup's templates
 		{ "UI/LotteryView", new[] { "UserTittle/Tips/Content" } },
-		{ "UI/ReChargeView", new[] { "UserTittle/Tips/Content", "Content/GiftPakageItem" } }, // and the recharge's pack template (its copies are shown)
+		{ "UI/ReChargeView", new[] { "UserTittle/Tips/Content", "Content/GiftPakageItem", "Item", "GetAwardView", "PakageInfoView" } }, // and the recharge's pack, award square, award popup and pack details templates (their copies are shown)
 		{ "UI/TaskSystemView", new[] { "UserTittle/Tips/Content", "taskItem", "TaskActiveAward", "Item", "GetItemView" } }, // and the task row's, liveness awards', award square's and award popup's templates
 		{ "UI/SignInView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/HandBookView", new[] { "UserTittle/Tips/Content", "Template" } }, // and the garb tabs' and garbs' templates (their copies are shown)
 		{ "UI/AnniversaryMoodsKingView", new[] { "UserTitle/Tips/Content" } },
 		{ "UI/SaintiaActivityView", new[] { "SaintiaVoteView/UserTittle/Tips/Content" } },
-		{ "UI/SaintiaLotteryView", new[] { "UserTitle/Tips/Content" } },
+		{ "UI/SaintiaLotteryView", new[] { "UserTitle/Tips/Content", "CommonItem" } }, // and the award square's template (its copies are shown)
 		{ "UI/WishTreeView", new[] { "UserTitle/Tips/Content" } },
 	};
 

@@ -80,6 +80,7 @@ public class BattleTests
 		Transform win = BaseView.showViewDic["GameOverView"].GetComponentInChildren<GameWinView>().transform.Find("win");
 		Assert.Empty(new[] { "SumHurt", "GuildFight", "MissYarn", "QualificationUp", "TeamServerWarPanel", "FetterRoadPanel", "arenaMore/arenaMoreInfo",
 			"arenaMore/ArenaMorePoint", "arenaMore/award" }.Where(p => win.Find(p).gameObject.activeSelf));
+		SocialTests.AtRest("GameOverView", "Item"); // the award square's template
 		Assert.Contains("fight_over: \"1\"", Upload());
 		Assert.Contains("sid: 1001", Upload());
 		Assert.Contains("fight_cmd: <<", Upload());

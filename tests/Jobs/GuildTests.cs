@@ -36,6 +36,7 @@ public class GuildTests
 	public void The_join_screen_lists_the_legions_and_an_application_is_sent()
 	{
 		OpenJoin();
+		SocialTests.AtRest("JoinSociatyView", "sociatyJionItem", "FindSociatyView", "CreateSociatyView"); // templates: their copies are shown
 		SociatyJionItem knights = Rows().Single(r => Label(r, "name").text == "Knights");
 		Assert.Equal("Lv.1", Label(knights, "icon/lv").text);
 		Assert.Equal("(Members 12/20)", Label(knights, "membersCount").text);

@@ -11,6 +11,7 @@ public class LoginTests
 		// The main city's title bar: the player's head with name and level (level 5 from exp 1200 through UserConfig).
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("UserTitleView", "name")?.text == "Tester"));
 		Assert.Equal("5", TestGame.Find<FUILabel>("UserTitleView", "lv").text);
+		SocialTests.AtRest("UserTitleView"); // the head's template: its copy alone is shown
 		Assert.Contains("/sgame/get_time", string.Join(" ", TestGame.Server.Requests));
 		TestGame.Stop();
 	}

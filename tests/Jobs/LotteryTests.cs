@@ -276,7 +276,7 @@ public class LotteryTests
 	{
 		ActivityTests.OpenTab("2103");
 		Assert.Equal("Tries left: 1", ActivityTests.Text("costInfo", "lotterNum"));
-		Assert.False(ActivityTests.Under("LotteryActivityViewNew(Clone)", "msg").gameObject.activeSelf); // the winners' line template: its copies roll by
+		Assert.False(ActivityTests.AnyShown("LotteryActivityViewNew(Clone)", "ActivityView", "msg", "exchangeCommView")); // the winners' line's and the quantity popup's templates: their copies are shown
 		ActivityTests.Press("help"); // the rules that this event's costs call for: its free draw, diamonds and ticket, not gold
 		Assert.Equal(new[] { "Each draw lights one prize on the board.", "Free draws come back each day.", "Draws that the free ones don't cover cost diamonds.", "A draw ticket pays for one draw before diamonds are spent." },
 			ActivityTests.Under("rulesScroll", "grid").Cast<Transform>().Select(r => r.Find("label").GetComponent<UILabel>().text));
@@ -315,6 +315,7 @@ public class LotteryTests
 	{
 		// The super draw's ticket exchange beside it: one trade of 10 tickets, 5 times; the super draw's player holds none.
 		ActivityTests.OpenTab("2113");
+		Assert.False(ActivityTests.AnyShown("LotteryExchangeView(Clone)", "ActivityView", "exchangeCommView")); // the quantity popup's template
 		Assert.Equal("", ActivityTests.TipShown()); // the trade beyond the tickets is laid out with no tip: none was pressed
 		Assert.Equal("Exchange", ActivityTests.Text("1", "get/Label"));
 		ActivityTests.Press("1", "get");
@@ -374,6 +375,7 @@ public class LotteryTests
 		Assert.False(BaseView.showViewDic["TimeLimitLotteryView"].transform.Find("Content/SkipPanel").gameObject.activeInHierarchy); // shown by a draw
 		Assert.False(BaseView.showViewDic["TimeLimitLotteryView"].transform.Find("Content/rollingTip").gameObject.activeInHierarchy); // the winners' ticker: none has won
 		Assert.False(ActivityTests.Under("rankAward", "item", "TimeLimitLotteryView").gameObject.activeSelf || ActivityTests.Under("pointRank", "item", "TimeLimitLotteryView").gameObject.activeSelf); // the rank rows' templates (their copies listed)
+		SocialTests.AtRest("TimeLimitLotteryView", "CommonItem"); // the award square's template
 		Transform skills = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/skills/scroll/grid");
 		Assert.Equal("Archer of Sagitta", BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/heroNameDesc").GetComponent<UILabel>().text); // the featured hero's title (RoleConfig nameDesc)
 		Assert.Equal(new[] { "1041", "1042", "1043" }, skills.GetComponentsInChildren<FUIButton>().Select(b => b.name)); // the featured hero 104's SkillConfig rows, one for each skill its RoleConfig row names (104001-104003)
@@ -441,6 +443,7 @@ public class LotteryTests
 		Assert.False(BaseView.showViewDic["TimeLimitSpeciaView"].GetComponentInChildren<TimeSpeciaRaffleView>().transform.Find("activityOver").gameObject.activeInHierarchy); // the event runs
 		Assert.False(BaseView.showViewDic["TimeLimitSpeciaView"].transform.Find("Content/SkipPanel").gameObject.activeInHierarchy); // shown by a draw
 		Assert.False(BaseView.showViewDic["TimeLimitSpeciaView"].transform.Find("Content/rollingTip").gameObject.activeInHierarchy); // the winners' ticker: none has won
+		SocialTests.AtRest("TimeLimitSpeciaView", "CommonItem"); // the award square's template
 		Assert.Equal("30", TestGame.Find<UILabel>("TimeLimitSpeciaView", "point").text);
 		Assert.Equal("Free draws: 1", ActivityTests.Text("oneLottery", "freeCount", "TimeLimitSpeciaView"));
 		EquipmentTests.PressAt("TimeLimitSpeciaView", "Content/commonBtns/helpBtn"); // the rules: TimeSpeciaRuleConfig's rows
@@ -578,6 +581,7 @@ public class LotteryTests
 			ActivityTests.Changed("/sgame/role/get_user", " 500,            % 5 rmb", " 1500,           % 5 rmb")));
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[Wheel])); // the title bar's coin tip, shown only while a coin is held
 		Assert.Equal("Saintia", ActivityTests.Text("RoleInfo", "Name", Wheel));
+		SocialTests.AtRest(Wheel, "CommonItem"); // the award square's template
 		Assert.Equal("Spins left today: 18", ActivityTests.Text("RemainTime", null, Wheel));
 		Assert.True(ActivityTests.Under("OneBtn", "Free", Wheel).gameObject.activeSelf);
 		TestGame.Click(Wheel, "OneBtn");

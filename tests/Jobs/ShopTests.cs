@@ -197,6 +197,7 @@ public class ShopTests
 			Assert.True(TestGame.RunUntil(() => (pack = BaseView.showViewDic["ReChargeView"].GetComponentInChildren<GiftPakageItem>()) != null, 120));
 			Assert.Equal(("Starter Pack", "Bought 0/5"), (pack.UI_Name.text, pack.UI_LimitCount.text));
 			Assert.False(BaseView.showViewDic["ReChargeView"].transform.Find("Content/GiftPakageItem").gameObject.activeSelf); // the packs' template
+			SocialTests.AtRest("ReChargeView", "Item", "GetAwardView", "PakageInfoView");
 			TestGame.Click("ReChargeView", "VIPBtn"); // the privileges, paged from VIP 1 to the last, 18
 			Assert.DoesNotContain("Exception", TestGame.Logged(() => { for (int vip = 2; vip <= 18; vip++) TestGame.Click("ReChargeView", "NextBtn"); }));
 			Assert.Equal(("VIP18 perks", "VIP 18"), (PvpTests.Label("ReChargeView", "Content/VipContent/VipSpecial"), PvpTests.Label("ReChargeView", "Content/VipContent/Content/Label")));
@@ -379,6 +380,7 @@ public class ShopTests
 		OpenFromCity("GroupBuy", V);
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/group_buy").Length == 1 && Text("NewWidget", "MoneyValue", V) == "x240"));
 		Assert.Equal("Buys left: 2/2", Text("BuyNumberLabel", null, V));
+		SocialTests.AtRest(V, "Detail"); // the detail page's template
 		Assert.Equal(2, Under("WidgetRoot", "Detail(Clone)/DownWidget/ZheNode", V).Cast<Transform>().Count(z => z.name.StartsWith("ZhePrefab") && z.gameObject.activeSelf)); // the two discount stages, not their template
 		for (int i = 0; i < 2; i++)
 		{
