@@ -284,6 +284,7 @@ static class Art
 				Add<UIToggle>(p, "StatueAttributeWidget/Content/TopShow/ToggleGroup/0").startsActive = true; // the helmet's tab, then its pendant's row
 				p.Find("StatueAttributeWidget/Content/DownShow/0");
 			} },
+		{ "UI/ArtifactView", p => Add<FUILabel>(p, "artifactwidget/Content/handleRoot/attackCurDesc").language = "Artifact_AttackDesc" }, // the trial's line: the language key that its label holds (the code shows Lang.get of it)
 		{ "UI/CoatOfArmsView", p => { for (int i = 1; i <= 3; i++) Add<UIToggle>(p, "Container/Box/UnLock/Grade/" + i).group = 73; } }, // the strengthening's three grades, one group: one lit at a time
 		// The affinity tab: its group's heroes laid out in pixels as under NGUI's root (its content scaled to a unit a pixel for the
 		// UI camera here), a row of 100-pixel cells across the bottom of the screen, a hero's hit box 90 pixels square, where a
@@ -691,6 +692,7 @@ static class Art
 		{ "UI/TeamServerWarView", new[] { "SelectRolesView", "HeroRoleItem", "UserTittle", "HelpView", "MyTeam", "TeamLobby", "FirstEnrollView", "TwoEnrollView", "TeamServerWarGroupFightView", "TeamServerWarFinalFightView",
 			"MyTeam/InviteView", "MyTeam/PlayerItem", "MyTeam/HeroTeamItem", "CommonItem", "CommonGetAwardView" } }, // the lineup chooser's, the hero icon's, the title bar's, the help's, the pages', my team page's invite, member row and lineup templates and the award item's and popup's (the code shows their copies)
 		{ "UI/GodsAltarView", new[] { "UserTitle/Tips/Content", "Content/UpEffect", "Content/title/MessageBox/Mask" } },
+		{ "UI/GodsAltar/AltarUpgradeWidget", new[] { "PropItem", "Stars" } }, // the altar popup's prop row and star templates (the code shows their copies)
 		{ "UI/ArtifactView", new[] { "userTitle/Tips/Content", "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect" } },
 		{ "UI/CoatOfArmsView", new[] { "UserTitle/Tips/Content", "Container/ShowMark/Bg/EffectOpenMark" } },
 		{ "UI/ChatView", new[] { "UserTitle/Tips/Content", "Content/VoiceTips", "world", "private", "team", "black", "chatSystem", "chatRecruit", "face", "other", "me", "system", "recentItem", // and the channels', emoji's, rows' and recent contact's templates (their copies are shown)
@@ -764,7 +766,7 @@ static class Art
 			"failView/fail/TeamServerWarPanel", "failView/fail/FetterRoadPanel", "failView/fail/MissYarn", "logView/LogPanel/Galaxy", "logView/LogPanel/ChiefsCome",
 			"logView/LogPanel/TeamServerWar", "logView/LogPanel/ArenaPoint", "winView", "failView", "logView", "BugReportWidget", "Item" } }, // and the win, fail and log panels' templates (the code shows a copy of its result's), the bug report's (its report button shows a copy) and the award square's (its copies are shown)
 		// the title bars' templates' coin tips (their copies carry CommonUserTittle, Art.Carried; the templates stay in the scene):
-		{ "UI/FeteGodView", new[] { "UserTitle/Tips/Content", "TempleWidgets/UserTitle/Tips/Content" } },
+		{ "UI/FeteGodView", new[] { "UserTitle/Tips/Content", "TempleWidgets/UserTitle/Tips/Content", "TempleItem/StatueTexTemp", "TempleItem/PointTemp" } }, // and a temple row's statue icon and point templates (the code shows their copies)
 		{ "UI/RankView", new[] { "UserTittle/Tips/Content", "team", "peak", "arena", "emigrated", "union", "RankArmyLevelWidgets", "UserHead" } }, // and the rankings' and the head's templates
 		{ "UI/EmailView", new[] { "UserTittle/Tips/Content", "Item", "GetAward" } }, // and the award square's and award popup's templates
 		{ "UI/LotteryView", new[] { "UserTittle/Tips/Content" } },

@@ -43,7 +43,7 @@ public class ArtifactTests
 	[InlineData("1001", "Trial of the Spear", "1/5", "61002")]
 	public void A_new_artifact_s_trial_fights_its_level_with_the_chosen_heroes(string sid, string name, string next, string level)
 	{
-		Open(0, sid: sid);
+		Assert.Equal("Win the artifact's trial fights to raise its level.", Text(Open(0, sid: sid), "handleRoot/attackCurDesc"));
 		int power = BagModel.inst.GetRoleDataBySid("101").OnUpdateProp().Fighting;
 		EquipmentTests.Tap<ArtifactWidget>(V, "Btn");
 		ArtifactFightDescView desc = null;
