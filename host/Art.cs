@@ -612,6 +612,7 @@ static class Art
 		{ "UI/HOFView", Array.ConvertAll(new[] { "RoleDetails", "RoleDetails/power/stars/0", "RoleDetails/power/stars/1", "RoleDetails/power/stars/2", "RoleDetails/power/stars/3", "RoleDetails/power/stars/4", "RoleDetails/power/stars/5", "RoleDetails/power/stars/6",
 			"Bottom/item" }, c => "Content/" + c) }, // and the players' row template at the bottom (its copies are shown)
 		{ "UI/HeroBgView", new[] { "HeroBgCardInfoItemView/Item" } }, // a hero card's equipment icon template: the code shows its copies
+		{ "UI/HeroRoleWidgets/MicrocosmView", new[] { "Content/redPoint" } }, // a realm's red point template (its copies are shown while the realm can be raised)
 		{ "UI/HeroRoleWidgets/HeroLikingView", new[] { "Content/Top/Tips", "Content/PropTips", "Content/ValueDescTips", "Content/Group/heroItem" } }, // and the group's hero template (its copies are shown)
 		{ "UI/SummitPVPNetView", new[] { "MatchedFightRoleView/PrepareRoles/Item", "MatchedFightRoleView/FightRoleItem", "MatchedFightRoleView/PrepareRoles/DragIcon" } }, // the pick page's templates: the code shows their copies; its drag icon (shown during a drag)
 		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", new[] { "Content/Tools/tool" } }, // the EXP potion's template: the code shows its copies, not it (nor its hit box)
@@ -671,12 +672,17 @@ static class Art
 		{ "UI/GalaxyRTPVPView/GalaxyRTPVPErrorBattleView", new[] { "Award" } }, // the real-time PVP unsettled fight's award popup template (its Get shows a copy)
 		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info", "Content/messages/labPre" } }, // and the damage notices' line template (its copies are shown)
 		{ "UI/HappyGashaponView", new[] { "UserTitle/Tips/Content", "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin", "Content/ShowBao" } },
-		{ "UI/GuildDefinitelyFightView", new[] { "buffTips" } },
+		{ "UI/HadesInvasionView", new[] { "AwardView", "Res", "Help", "BossInfo", "Head", "Item" } }, // the award window's, title bar's, rules', boss panel's, head's and item's templates (their copies are shown)
+		{ "UI/SaintStewardView", new[] { "item", "Content/kuang/GroupButton/hui" } }, // the steward's row template (its copies are shown) and the legion tab's grey look (out of a legion)
+		{ "UI/SharasojyuView", new[] { "Content/Main/Content/GarrisonBefore", "CheckBattleArrayPanel" } }, // a point's garrison notes (a point pressed) and the line-up check panel's template (its copy is shown)
+		{ "UI/GuildDefinitelyFightView", new[] { "buffTips", "myTeam/item", "smallCity" } }, // and the team row's and the city's templates (their copies are shown)
 		{ "UI/GuildFightCommon/GuildFightCityDetailView", new[] { "Content/buffTips" } },
-		{ "UI/GuildFightMainView", new[] { "GuildFightCityDetailView/Content/buffTips", "GuildFightRankView/Content/tab/armyRank/selectBg", "GuildFightRankView/Content/tab/hurtRank/selectBg" } },
+		{ "UI/GuildFightMainView", new[] { "GuildFightCityDetailView/Content/buffTips", "GuildFightRankView/Content/tab/armyRank/selectBg", "GuildFightRankView/Content/tab/hurtRank/selectBg",
+			"myTeam/item", "smallCity", "GuildFightCityDetailView", "GuildFightRankView" } }, // and the team row's, the city's, the city detail's and the ranks' templates (their copies are shown)
 		{ "UI/HonourWarView/Rules/HonourWarMainRulesView", new[] { "tab/rule/selectBg", "tab/schedule/selectBg" } },
 		{ "UI/GuildFightView/GuildFightAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/hurtAward/selectBg" } },
 		{ "UI/GuildFightCommon/GuildFightRankView", new[] { "Content/tab/armyRank/selectBg", "Content/tab/hurtRank/selectBg" } },
+		{ "UI/GuildDefinitelyView", new[] { "Content/matchResultShow/result_1" } }, // the territory war draw's legion row template (its copies are shown)
 		{ "UI/GuildDefinitelyView/GuildDefinitelyRankView", new[] { "Content/tab/knockoutAward/selectBg", "Content/tab/finalAward/selectBg", "Content/tab/hurtRank/selectBg", "Content/tips/hurtTip" } },
 		{ "UI/GuildDefinitelyView/GuildDefinitelyAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/hurtAward/selectBg" } },
 		{ "UI/HonourWarView/HonourWarPointAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/lastRank/selectBg", "Content/tab/finalAward/selectBg" } },
@@ -754,7 +760,7 @@ static class Art
 		{ "UI/BossFightMainView", new[] { "BossInfo", "BossTip", "BossInfo/HeroItem", "BossInfo/DiffItem", "BossInfo/DiffItem/Item", "BossInfo/DiffItem/ChooseRole" } }, // a boss's page and a locked boss's tip: templates, the code shows their copies (a boss pressed, held); so are the page's recommended hero, difficulty row and, in the row, its award and team picker
 		{ "UI/GodTrial/FBChooseWidget", new[] { "FBItem", "awardItem" } }, // the god trial's stage row and award templates (their copies list today's stages)
 		{ "UI/RelicView", new[] { "LobbyView", "SignUpView", "SignUpView/PlayModeInfo", "UserTitle", "Help", "PlayMode" } }, // the lobby's and the sign-up's templates (the code shows a copy of the one its state needs) and the sign-up's mode info (shown while its button is held)
-		{ "UI/FighterExamView", new[] { "Content/progress/point" } }, // the levels' point template on the progress bar (its copies are shown)
+		{ "UI/FighterExamView", new[] { "Content/progress/point", "chooseRole", "pass", "item", "user" } }, // the levels' point template on the progress bar, the team chooser's, pass awards', award item's and title bar's (their copies are shown)
 		{ "UI/HonourWarView/HonourWarEnroll", new[] { "Server/labPre" } }, // the sign-up's server row template (its copies list the servers)
 		{ "UI/MagicMirrorView", new[] { "Content/prefabRoot" } }, // the board's templates: no ray meets the tile's at the board's centre
 		{ "UI/OceanColumnsFightView", new[] { "OceanColumnsOverView/Content/winPanel", "OceanColumnsOverView/Content/failPanel", "OceanColumnsOverView/Content/timeOver" } }, // the sea pillar's result: its win, its loss and its time-up banner (each shown by its own result)

@@ -27,6 +27,7 @@ public class GuildFightTests
 			.Replace("{\"4\",[],0,[],[]}", "{\"4\",[],0,[{\"1\",1767000000}],[]}") + "}")); // the Sky Citadel's War Banner (GFBuffConfig 1) lasts till 29/12
 		Assert.Equal("1200", GuildTests.Label(map, "tittle/left/pointDes/point").text);
 		Assert.Equal("1", GuildTests.Label(map, "tittle/left/armyRank/rank").text);
+		Assert.DoesNotContain(new[] { "myTeam/item", "smallCity", "GuildFightCityDetailView", "GuildFightRankView" }, t => map.Find(t).gameObject.activeSelf); // templates: their copies are shown
 		Assert.Equal(new[] { "Knights", "Ravens", "Iron Pass", "Sky Citadel" }, Enumerable.Range(0, 4).Select(i => GuildTests.Label(City(i), "name").text));
 		Assert.Equal("2", GuildTests.Label(City(0), "teamCount/count").text); // my legion's home shows its garrison, another's hides it
 		Assert.False(City(1).transform.Find("teamCount").gameObject.activeSelf);
@@ -182,6 +183,7 @@ public class GuildFightTests
 		Assert.Equal(new[] { "Saint warriors Knights S1", "Ocean warriors Wolves S2", "Hades warriors Bears S3" },
 			rows.Cast<Transform>().Select(r => r.GetComponent<FUILabel>().text + " " + GuildTests.Label(r, "name").text + " " + GuildTests.Label(r, "server").text));
 		Assert.Equal("First round", GuildTests.Label(BaseView.showViewDic["GuildDefinitelyView"], "Content/matchResultShow/tittle").text);
+		Assert.False(BaseView.showViewDic["GuildDefinitelyView"].transform.Find("Content/matchResultShow/result_1").gameObject.activeSelf); // the rows' template
 		Assert.False(TestGame.Find<FUIButton>("GuildDefinitelyView", "fightBtn").gameObject.activeSelf); // the fight opens in phase 4
 		EquipmentTests.PressAt("GuildDefinitelyView", "Content/btns/helpBtn"); // the rules: GDSignUpRuleConfig's rows
 		Assert.True(TestGame.Reads("Legions of the servers in a group take part; each draw puts three legions of different servers in a battle."));
@@ -193,6 +195,7 @@ public class GuildFightTests
 	{
 		Transform map = AttackInTheTerritoryWar(rules: true);
 		Assert.Equal("800", GuildTests.Label(map, "tittle/left/pointDes/point").text);
+		Assert.DoesNotContain(new[] { "myTeam/item", "smallCity" }, t => map.Find(t).gameObject.activeSelf); // templates: their copies are shown
 		Assert.Equal("Lv.2", GuildTests.Label(map, "buffRoot/buff/lv").text); // GDSpeciaBuffConfig 1: two cities held
 		Assert.Equal("Lv.3", GuildTests.Label(map, "buffRoot/buff2/lv").text); // the support buff, GDSpeciaBuffConfig s1: first in support
 		Assert.Equal(new[] { "Knights", "Wolves", "Iron Pass", "Sky Citadel" }, Enumerable.Range(0, 4)

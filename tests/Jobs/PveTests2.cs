@@ -548,6 +548,7 @@ public class PveTests2
 		Assert.Equal("Sweep 2 levels", EquipmentTests.Label("FighterExamView", "Content/sweepBtn/Label"));
 		Assert.Equal(4, BaseView.showViewDic["FighterExamView"].transform.Find("Content/progress/pointRoot").childCount); // the 4 levels of today's map
 		Assert.False(BaseView.showViewDic["FighterExamView"].transform.Find("Content/progress/point").gameObject.activeSelf); // their template: its copies mark the levels
+		Assert.DoesNotContain(new[] { "chooseRole", "pass", "item", "user" }, t => BaseView.showViewDic["FighterExamView"].transform.Find(t).gameObject.activeSelf); // templates: their copies are shown
 		EquipmentTests.PressAt("FighterExamView", "Content/sweepBtn");
 		Assert.True(ActivityTests.Tip("Pass more levels first to sweep them."));
 		Assert.Empty(ActivityTests.Sent("/sgame/fighter_trial_port/sweep"));

@@ -149,6 +149,7 @@ public class PveTests3
 		OpenHades();
 		Assert.Equal("Mon, Tue, Wed, Thu, Fri, Sat, Sun", EquipmentTests.Label("HadesInvasionView", "Content/Days/1/Day"));
 		Assert.Equal("Sat, Sun", EquipmentTests.Label("HadesInvasionView", "Content/Days/2/Day"));
+		Assert.DoesNotContain(new[] { "AwardView", "Res", "Help", "BossInfo", "Head", "Item" }, t => BaseView.showViewDic["HadesInvasionView"].transform.Find(t).gameObject.activeSelf); // templates: their copies are shown
 		Assert.Equal("1", ActivityTests.Text("Count", null, "HadesInvasionView")); // the buff of the one boss beaten
 		Assert.Equal(4, HadesInvasionModel.Inst.GetUseableNum());
 		Assert.Single(ActivityTests.Sent("/sgame/hades_invasion/get_info"));
