@@ -438,6 +438,7 @@ public class ActivityTests
 	{
 		const string V = "ActivitySevenDayView";
 		OpenFromCity("SevenDay", V);
+		Assert.False(AnyShown(V + "(Clone)", V, "Content/Template/MenuItem", "GetAwardView", "ExchangeSevenView")); // the templates: their copies are shown
 		Assert.Equal("Trials", Text("1", "Name", V));
 		Assert.Equal("Win 3 fights", Plain(Text("101", "count", V)));
 		Assert.Equal("5/3", Plain(Text("101", "num", V)));
@@ -496,6 +497,7 @@ public class ActivityTests
 	{
 		const string V = "SevenDayLoginView";
 		OpenFromCity("SevenDayLogin", V, Replies("/sgame/active_open_checkin_port/get", "{false,0}"));
+		Assert.False(AnyShown(V + "(Clone)", V, "GetAwardView", "Item")); // the award popup's and squares' templates
 		Assert.Equal("Day 2", Text("2", "name", V));
 		Assert.Equal(("ItemIcon/3", "1000"), (Under("1", "item", V).GetComponentInChildren<FUITexture>().TextureName, Text("1", "item/count", V))); // day 1's square: gold
 		Press("3", null, V);
@@ -534,6 +536,8 @@ public class ActivityTests
 		Assert.Equal("Battles", Text("MainTaskPrefab(Clone)", "name", V));
 		Assert.Equal("5/3", Plain(Text("5001", "num", V)));
 		Assert.Equal(new[] { "CoinIcon/rmb 50" }, Squares("5001", V));
+		Assert.Equal("Progress（2/2）", Plain(Text("5004", "count", V))); // the code closes the line's bracket with its own "）"
+		Assert.False(AnyShown(V + "(Clone)", V, "Content/PrefabRoot/DayPrefab", "Content/PrefabRoot/MainTaskPrefab", "Content/PrefabRoot/TaskPrefab", "GetAwardView", "Item")); // the templates
 		long rmb = UserInfoModel.inst.RMB;
 		Press("5001", "get", V);
 		Assert.Contains("sid: 5001", Sent("/sgame/active_task/complete").Single());

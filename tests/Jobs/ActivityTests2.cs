@@ -19,6 +19,7 @@ public class ActivityTests2
 		const string V = "LoginActivityView";
 		OpenFromCity("Login", V, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "[{role_money,3000}],\"login_award,101,Day+3+gift\"", "[{role_money,3000}]")));
 		Assert.Equal("Orion·Arlen", Text("nameRoot", "name2", V));
+		Assert.False(AnyShown(V + "(Clone)", V, "GetAwardView", "Item")); // the award popup's and squares' templates
 		Press("Content", "get", V);
 		Assert.Contains("active_sid: 2015, sid: 2", SentOnce("/sgame/active_port/checkin"));
 		Assert.True(TestGame.RunUntil(() => LoginActivityModel.inst.NOW == 2));
@@ -258,7 +259,7 @@ public class ActivityTests2
 		Assert.Equal("My points: 120", Plain(Text("myPoints", null, V)));
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[V])); // the title bar's coin tip, shown only while a coin is held
 		Assert.False(Under("dialoge", null, V).gameObject.activeSelf); // Kiki's speech bubble: its chatter shows a line after 3 s at rest
-		Assert.All(new[] { "KikiPrankAward", "KikiRule" }, t => Assert.False(BaseView.showViewDic[V].transform.Find(t).gameObject.activeSelf)); // the box awards' and the rules' templates: a press shows a copy
+		Assert.All(new[] { "KikiPrankAward", "KikiRule", "GetAwardView", "Content/pointsRoot/pointsRoot/itemTemp" }, t => Assert.False(BaseView.showViewDic[V].transform.Find(t).gameObject.activeSelf)); // the box awards' and the rules' templates: a press shows a copy
 		var said = new System.Collections.Generic.HashSet<string>(); // each of her lines said in turn (KikiPrankSayConfig 1-2)
 		Assert.True(TestGame.RunUntil(() => { said.Add(Text("dialoge", "handleTips", V)); return said.IsSupersetOf(new[] { "Find the ball under the cups.", "Watch closely!" }); }, 6000));
 		long rmb = UserInfoModel.inst.RMB;
@@ -346,6 +347,7 @@ public class ActivityTests2
 		OpenFromCity("SingleQuestion", V);
 		// The award and rank panels rest closed over the quiz; the award button opens its panel, its close shuts it.
 		Assert.Equal(new[] { Vector3.zero, Vector3.zero }, new[] { Under("AwardPanel", null, V).localScale, Under("RankPanel", null, V).localScale });
+		Assert.False(AnyShown(V + "(Clone)", V, "GetAwardView", "Content/AwardPanel/scoreAwardTmp", "Content/AwardPanel/rankAwardTmp", "Content/RankPanel/rankAwardTmp")); // the templates: their copies are shown
 		Press("singleModePanel", "scoreAward", V);
 		Assert.Equal(Vector3.one, Under("AwardPanel", null, V).localScale);
 		Press("AwardPanel", "Close", V);

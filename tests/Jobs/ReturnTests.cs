@@ -34,7 +34,8 @@ public class ReturnTests
 	public void Returning_gifts_claim_a_reached_login_day_and_a_later_day_waits()
 	{
 		Open();
-		Assert.Equal("Welcome Back", Text("day_gift", null, V));
+		Assert.Equal("Welcome Back", Text("day_gift", "Content/Name", V)); // the tab's name label, the one its selection colours
+		Assert.False(AnyShown("RegressionView(Clone)", V, "Content/Template/MenuItem", "RegreWidget", "GetAwardView")); // the tabs', pages' and award popup's templates
 		Assert.Equal("Ends: 2025-12-19 05:00", Text("RegreWidget(Clone)", "time", V));
 		Assert.Equal("Login day 1", Text("1", "count", V));
 		Assert.Equal("Login day 3", Text("2", "count", V));
