@@ -50,7 +50,7 @@ static class Art
 				// their Close at the top right), where a press closes them.
 				Transform floor = p.Find("Content/FloorInfo");
 				floor.localScale = APixel;
-				floor.localPosition = new Vector3(-500f / 360, 250f / 360, 1);
+				floor.localPosition = new Vector3(-500 * APixel.x, 250 * APixel.y, 1);
 				floor.Find("Skills").localPosition = new Vector3(0, -100, 0);
 				p.Find("RoleTips").localScale = APixel;
 				Add<BoxCollider>(p, "RoleTips/Mask").size = new Vector3(1280, 720, 1);
