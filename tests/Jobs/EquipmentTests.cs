@@ -279,6 +279,8 @@ public class EquipmentTests
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GoldPointingView"].transform.Find("Content/VIP").gameObject.activeSelf, 60));
 		Assert.Equal("No more conversions today. A higher VIP level gives more.", Label("GoldPointingView", "Content/VIP/tip"));
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/alchemy/alchemys"));
+		TestGame.Click("GoldPointingView", "Close"); // the converter's own Close, not the hidden record's
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GoldPointingView"), 60));
 		TestGame.Stop();
 	}
 

@@ -144,12 +144,12 @@ static class TestGame
 		File.WriteAllText(file, term);
 	}
 
-	/// <summary>Presses a button of a shown view once the player could: the view is up and drawn, and input is unlocked (no
+	/// <summary>Presses a shown button of a shown view once the player could: the view is up and drawn, and input is unlocked (no
 	/// lock, and no request waiting for its reply: the net tips' mask covers the screen until the last reply is read).</summary>
 	public static void Click(string view, string button)
 	{
 		FUIButton b = null;
-		Xunit.Assert.True(RunUntil(() => Shown(view) && (b = Find<FUIButton>(view, button)) != null && CanPress(b), 900), "no " + view + "/" + button + " to press");
+		Xunit.Assert.True(RunUntil(() => Shown(view) && (b = Find<FUIButton>(view, button, false)) != null && CanPress(b), 900), "no " + view + "/" + button + " to press");
 		UICamera.Click(b.gameObject);
 	}
 
@@ -173,7 +173,7 @@ static class TestGame
 		return hit.collider.gameObject;
 	}
 
-	static bool CanPress(FUIButton b) => b.isEnabled && b.OnClickCallback != null && !FUIButton.isDisabledBtn && !NetMask() && InputOn() && Drawn(b);
+	static bool CanPress(FUIButton b) => b.gameObject.activeInHierarchy && b.isEnabled && b.OnClickCallback != null && !FUIButton.isDisabledBtn && !NetMask() && InputOn() && Drawn(b);
 
 	/// <summary>Whether the UI camera takes taps: BaseView.LockUI turns its touch and mouse off while any lock is held.</summary>
 	public static bool InputOn() => UICamera.list.size == 0 || UICamera.list[0].useTouch;
@@ -188,10 +188,10 @@ static class TestGame
 	/// <summary>No panel above it is drawn at alpha 0 (NGUI's raycast passes over what such a panel holds).</summary>
 	static bool Drawn(Component c) => Array.TrueForAll(c.GetComponentsInParent<UIPanel>(true), p => p.finalAlpha > 0);
 
-	/// <summary>The child of a shown view, found by name, as the player sees it.</summary>
-	public static T Find<T>(string view, string name) where T : Component
+	/// <summary>The child of a shown view, found by name, as the player sees it (a hidden one too unless <paramref name="hidden"/> is false).</summary>
+	public static T Find<T>(string view, string name, bool hidden = true) where T : Component
 	{
-		foreach (T c in BaseView.showViewDic[view].GetComponentsInChildren<T>(true))
+		foreach (T c in BaseView.showViewDic[view].GetComponentsInChildren<T>(hidden))
 			if (c.name == name) return c;
 		return null;
 	}
