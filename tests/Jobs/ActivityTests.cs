@@ -349,12 +349,12 @@ public class ActivityTests
 	[Fact]
 	public void Seven_day_discount_lists_the_packs_of_the_day_tab_pressed()
 	{
-		OpenTab("2013", Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "3}],[{rmb,500}],\"\"}", "3}],[{rmb,500}],\"\"},{2,5,[{rmb,30,60},{times,1}],[{role_money,500}],\"\"}")));
+		OpenTab("2013"); // the shipped reply: packs for day 1 and for today, day 2
 		// The packs listed, then the days' lit marks (day 1 to 3).
 		string Shown() => string.Join(",", Under("center", "sv/grid").Cast<Transform>().Select(t => t.name)) + " " + string.Concat(Enumerable.Range(1, 3).Select(d => Under("btns", "day" + d + "/select").gameObject.activeSelf ? 1 : 0));
 		Assert.Equal("1,2 100", Shown()); // day 2 before its 05:00: day 1's packs
 		Press("btns", "day2");
-		Assert.Equal("5 010", Shown());
+		Assert.Equal("4,5 010", Shown());
 		Press("5", "btn"); // today's packs, not on sale before 05:00
 		Assert.True(Tip("This day's deals are not on sale yet."));
 		Assert.Empty(Sent("/sgame/active_port/seven_day_discount_buy"));

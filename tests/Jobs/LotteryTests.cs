@@ -531,6 +531,8 @@ public class LotteryTests
 		Assert.True(ActivityTests.Tip("Not enough Capsule Coins.")); // the coin named as the title bar names it
 		Assert.Empty(ActivityTests.Sent("/sgame/active_port/active_happy_egg"));
 		Assert.Equal(500, UserInfoModel.inst.RMB);
+		TestGame.Click(Egg, "helpBtn");
+		Assert.True(TestGame.Reads("Each turn costs diamonds and Capsule Coins.")); // the rules name the coin as the title bar does
 		TestGame.Stop();
 	}
 
