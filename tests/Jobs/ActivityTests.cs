@@ -556,6 +556,18 @@ public class ActivityTests
 	}
 
 	[Fact]
+	public void Super_carnival_rows_rest_with_their_arrow_template_hidden_and_an_exchange_row_shows_its_copy()
+	{
+		const string V = "SuperCarnivalView";
+		OpenFromCity("SuperCarnival", V);
+		SuperCarnivalItem[] rows = Object.FindObjectsOfType<SuperCarnivalItem>();
+		Assert.Equal(3, rows.Length);
+		Assert.DoesNotContain(rows, r => r.transform.Find("toPre").gameObject.activeSelf); // the arrow's template, in every row
+		Assert.True(Under("toPre(Clone)", null, V).gameObject.activeInHierarchy); // the exchange row's (5004) arrow between its cost and its reward
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Super_carnival_finale_claims_the_points_tier_reached_and_keeps_the_next_locked()
 	{
 		const string V = "SuperCarnivalView";

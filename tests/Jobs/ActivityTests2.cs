@@ -173,6 +173,7 @@ public class ActivityTests2
 		Press("WishConfirmView(Clone)", "Content/ConfirmBtn", V);
 		Assert.Contains("active_sid: 2017, type: 2", SentOnce("/sgame/active_port/want_award"));
 		Assert.True(TestGame.RunUntil(() => Under("Wishs", "1/item/getted", V).gameObject.activeSelf));
+		Assert.True(Under("AwardsShow(Clone)", null, V).gameObject.activeSelf && !AnyShown(V + "(Clone)", V, "AwardsShow")); // the award popup's copy shown, its template hidden
 		Press("Wishs", "1", V);
 		Assert.True(Tip("You have already claimed this reward."));
 		Assert.Single(Sent("/sgame/active_port/want_award"));
@@ -215,6 +216,34 @@ public class ActivityTests2
 
 	[Fact]
 	public void Anniversary_cake_takes_the_slices_chosen_and_the_totals_grow() => GiveTwo("AnniversaryCake", "AnniversarySnowmanView", "3705", "/sgame/active_port/anniversary_cake", "2019");
+
+	[Fact]
+	public void Wish_tree_holds_its_templates_hidden_beside_their_shown_copies()
+	{
+		const string V = "WishTreeView";
+		string[] templates = { "UserTitle", "WishBoxItem", "AwardsShow", "WishPresentGiftView", "Help", "WishSubRewardView" };
+		OpenFromCity("WishingTree", V);
+		Assert.False(AnyShown(V + "(Clone)", V, templates));
+		TestGame.Click(V, "Help");
+		Press("AwardBtn", null, V);
+		Assert.True(!AnyShown(V + "(Clone)", V, templates) && new[] { "UserTitle", "WishBoxItem", "Help", "WishSubRewardView" }.All(c => Under(c + "(Clone)", null, V).gameObject.activeSelf));
+		Press("HelpOther", null, V); // the gift page takes the rewards page's place
+		Assert.True(!AnyShown(V + "(Clone)", V, templates) && Under("WishPresentGiftView(Clone)", null, V).gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	[Theory]
+	[InlineData("Snowman", "SnowmanView")]
+	[InlineData("AnniversaryCake", "AnniversarySnowmanView")]
+	public void Snowman_and_cake_hold_their_templates_hidden_beside_their_shown_copies(string button, string view)
+	{
+		string[] templates = { "res", "Container/Prefab/point", "help", "user", "get", "item", "dev" };
+		OpenFromCity(button, view);
+		Assert.False(AnyShown(view + "(Clone)", view, templates));
+		foreach (string press in new[] { "helpBtn", "rankBtn", "awardBtn", "giveBtn" }) Press("Btn", press, view);
+		Assert.True(!AnyShown(view + "(Clone)", view, templates) && templates.All(t => Under(t.Substring(t.LastIndexOf('/') + 1) + "(Clone)", null, view).gameObject.activeSelf));
+		TestGame.Stop();
+	}
 
 	[Fact]
 	public void Pandora_box_opens_a_free_box_and_the_next_beyond_the_diamonds_asks_to_recharge()
@@ -341,6 +370,28 @@ public class ActivityTests2
 	}
 
 	[Fact]
+	public void Player_recall_rests_with_its_templates_hidden_and_its_buttons_show_copies()
+	{
+		const string V = "PlayerCallView";
+		OpenFromCity("PlayerCall", V);
+		Assert.False(AnyShown(V + "(Clone)", V, "PlayerCallWidget", "PlayerReturnWidget", "PlayerCallFriendWidget", "PlayerCallJFWidget", "CommonRuleWidget")); // the pages' and panels' templates
+		Assert.False(AnyShown("PlayerCallWidget(Clone)", V, "CallAwardPrefab")); // the tiers' template, beside its copies
+		Assert.False(AnyShown("CallAwardPrefab(Clone)", V, "itemPre", "GetAwardView")); // a tier's award square and award popup templates
+		Assert.True(Under("itemPre(Clone)", null, V).gameObject.activeInHierarchy);
+		Press("PlayerCallWidget(Clone)", "CallButtonSprite", V);
+		Press("PlayerCallWidget(Clone)", "Sprite/HintButtonSprite", V);
+		Assert.False(AnyShown(V + "(Clone)", V, "PlayerCallFriendWidget", "PlayerCallJFWidget"));
+		Assert.False(AnyShown("PlayerCallFriendWidget(Clone)", V, "CallFriendPrefab")); // the friends' row template, beside its copy
+		Assert.True(new[] { "PlayerCallFriendWidget(Clone)", "CallFriendPrefab(Clone)", "PlayerCallJFWidget(Clone)" }.All(c => Under(c, null, V).gameObject.activeInHierarchy));
+		Press("act", "Help", V);
+		Press("menu", "Scroll/Grid/PlayerCall_return", V);
+		Assert.False(AnyShown(V + "(Clone)", V, "PlayerCallWidget", "PlayerReturnWidget", "PlayerCallFriendWidget", "PlayerCallJFWidget", "CommonRuleWidget"));
+		Assert.False(AnyShown("PlayerReturnWidget(Clone)", V, "ReturnAwardPrefab"));
+		Assert.True(new[] { "CommonRuleWidget(Clone)", "PlayerReturnWidget(Clone)", "ReturnAwardPrefab(Clone)" }.All(c => Under(c, null, V).gameObject.activeInHierarchy));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Quiz_answers_the_question_shown_once_and_the_score_grows()
 	{
 		const string V = "QuestionView";
@@ -408,6 +459,29 @@ public class ActivityTests2
 		Assert.True(TestGame.RunUntil(() => tiers.childCount == 2 && tiers.GetChild(1).name == "1" && tiers.GetChild(1).Find("done").gameObject.activeSelf));
 		Press("SaintiaVoteView(Clone)", "Help", V); // the rules: SaintiaVoteCfg's rows
 		Assert.True(TestGame.Reads("Your free votes are used first; after them each vote takes a Vote Ticket."));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void Saintia_hub_rests_with_its_pages_templates_hidden_and_its_events_show_copies()
+	{
+		const string V = "SaintiaActivityView";
+		OpenFromCity("SaintiaActivity", V);
+		Assert.False(AnyShown(V + "(Clone)", V, "SaintiaLoginView", "SaintiaVoteView")); // the sign-in's and the vote's templates, under the ad page
+		Press("AdvInfo", "SwitchBtn", V);
+		Press("ActivityRoot", "Activity_1", V);
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<SaintiaLoginView>(V, "SaintiaLoginView(Clone)") != null, 300));
+		Assert.False(AnyShown(V + "(Clone)", V, "SaintiaLoginView", "SaintiaVoteView"));
+		Assert.False(AnyShown("SaintiaLoginView(Clone)", V, "CommonItem", "CommonGetAward")); // its award square and award popup templates
+		Assert.True(Under("CommonItem(Clone)", null, V).gameObject.activeInHierarchy);
+		Press("ActivityRoot", "Activity_5", V);
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<SaintiaVoteView>(V, "SaintiaVoteView(Clone)") != null, 300));
+		Assert.False(AnyShown(V + "(Clone)", V, "SaintiaLoginView", "SaintiaVoteView"));
+		Assert.False(AnyShown("SaintiaVoteView(Clone)", V, "CommonGetAward", "VoteAward", "VoteRank")); // its award popup, awards and rank templates
+		Assert.True(Under("SaintiaVoteView(Clone)", null, V).gameObject.activeInHierarchy);
+		Press("SaintiaVoteView(Clone)", "Award", V);
+		Assert.True(TestGame.RunUntil(() => Object.FindObjectOfType<VoteAward>() != null));
+		Assert.False(AnyShown("SaintiaVoteView(Clone)", V, "VoteAward"));
 		TestGame.Stop();
 	}
 

@@ -52,6 +52,20 @@ public class ReturnTests
 	}
 
 	[Fact]
+	public void Returning_events_rest_with_their_award_templates_hidden_and_show_their_copies()
+	{
+		Open();
+		Assert.False(AnyShown("RegressionView(Clone)", V, "Item")); // the award square's template
+		Assert.False(AnyShown("RegreWidget(Clone)", V, "Item", "item", "CommonAward")); // the page's award square, row and award popup templates
+		Assert.True(Under("Item(Clone)", null, V).gameObject.activeInHierarchy);
+		Press("active_total_cash", null, V);
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<Transform>(V, "TotalCashView(Clone)") != null));
+		Assert.True(Under("Item(Clone)", null, V).gameObject.activeInHierarchy); // a tier's award square
+		Assert.False(AnyShown("RegressionView(Clone)", V, "Item"));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Claimed_gifts_and_packs_bought_to_their_limit_show_as_done()
 	{
 		Open(Returning(Back.Replace(",[],[{1,300}],[{active_total_cash,7,[]}],[],", ",[101],[],[],[{201,2}],")));
