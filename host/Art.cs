@@ -804,10 +804,12 @@ static class Art
 
 	// Where the code puts a script on blank art (Engine.ScriptAdded, before its Awake), the parts that its art holds: every
 	// title bar's coin tip (CommonUserTittle's Tips/Content), which its code shows only while a coin is held; the star-up's
-	// where-to-get row template (HeroUpStarView, whose copies the code shows) and its button, whose parent's name is the row's index.
+	// where-to-get row template (HeroUpStarView, whose copies the code shows) and its button, whose parent's name is the row's index;
+	// the rules' line templates (CommonRuleWidget's item and ruleMsg, whose copies the code shows).
 	public static void Carried(Component script)
 	{
 		if (script is CommonUserTittle) script.transform.Find("Tips/Content").gameObject.SetActive(false);
+		if (script is CommonRuleWidget) foreach (string line in new[] { "item", "ruleMsg" }) script.transform.Find(line).gameObject.SetActive(false);
 		if (script is HeroUpStarView) { Add<FUIButton>(script.transform, "Content/RoleStoneGetWay/GetWay/Btn"); script.transform.Find("Content/RoleStoneGetWay/GetWay").gameObject.SetActive(false); }
 	}
 

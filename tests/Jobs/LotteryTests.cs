@@ -533,6 +533,8 @@ public class LotteryTests
 		Assert.Equal(500, UserInfoModel.inst.RMB);
 		TestGame.Click(Egg, "helpBtn");
 		Assert.True(TestGame.Reads("Each turn costs diamonds and Capsule Coins.")); // the rules name the coin as the title bar does
+		Transform rules = BaseView.showViewDic[Egg].GetComponentInChildren<CommonRuleWidget>().transform; // its line templates hidden beside their copies
+		Assert.Equal(new[] { false, false }, new[] { "item", "ruleMsg" }.Select(t => rules.Find(t).gameObject.activeSelf));
 		TestGame.Stop();
 	}
 
