@@ -708,6 +708,7 @@ static class Art
 		{ "UI/CoatOfArmsView", new[] { "UserTitle/Tips/Content", "Container/ShowMark/Bg/EffectOpenMark" } },
 		{ "UI/ChatView", new[] { "UserTitle/Tips/Content", "Content/VoiceTips", "world", "private", "team", "black", "chatSystem", "chatRecruit", "face", "other", "me", "system", "recentItem", // and the channels', emoji's, rows' and recent contact's templates (their copies are shown)
 			"other/UserHead", "me/UserHead", "system/UserHead", "UserHead", "face/Content/Face" } }, // and the head's, a row's and the recent contacts' (a copy shown in its Head), the emoji's (24 copies shown)
+		{ "UI/GuildFightView/GuildFightChatView", new[] { "Content/VoiceTips" } }, { "UI/TeamServerWarView/TeamChatView", new[] { "VoiceTips" } }, // the war chats' and the team war's team chat's recording countdown
 		{ "UI/SnowmanView", new[] { "res/Tips/Content", "Container/OverPnael", "res", "Container/Prefab/point", "help", "user", "get", "item", "dev", "pro", "award" } },
 		{ "UI/AnniversarySnowmanView", new[] { "res/Tips/Content", "Container/OverPnael", "res", "Container/Prefab/point", "help", "user", "get", "item", "dev", "pro", "award" } }, // the snowman's and the cake's "event over" panel (shown at the event's end; a press on it closes the screen); the title bar's, the progress points', the rules', the rank's, the awards', the award square's, the giving's, a progress point's and the award popup's templates (their copies are shown)
 		{ "UI/KikiPrankView", new[] { "UserTitle/Tips/Content", "Content/dialoge", "KikiPrankAward", "KikiRule", "GetAwardView", "Content/pointsRoot/pointsRoot/itemTemp" } }, // Kiki's speech bubble: shown by its chatter every few seconds at rest, hidden again after 1.5 s; the templates of an unreached box's awards and of the rules (a box's, the help button's press shows a copy)
@@ -751,11 +752,12 @@ static class Art
 		// The cross-server screens' panel templates (the code shows their copies): the server war's city, player, team, boss,
 		// chat, report, rank, award and help panels and its map's pieces; the crystal battle's child panels
 		// (named by their scripts) and its sign-up's; the title bars of the galaxy, real-time PVP, three worlds and honour war (and the latter's award item and popup)
-		{ "UI/ServerWarView", new[] { "msg", "user", "selectTeam", "bossMsg", "log", "help", "rank", "chat", "award", "myTeam", "Content/Prefabs", "bossMsg/UserTitle", "chat/userHead", "chat/Content/prefabGroup" } },
+		{ "UI/ServerWarView", new[] { "msg", "user", "selectTeam", "bossMsg", "log", "help", "rank", "chat", "award", "myTeam", "Content/Prefabs", "bossMsg/UserTitle", "chat/userHead", "chat/Content/prefabGroup",
+			"chat/Content/VoiceTips" } }, // and the chat's recording countdown (shown while its record button is held)
 		{ "UI/ServerWarMatchView", new[] { "lineup", "award", "help" } },
 		{ "UI/CrystalBattleView", new[] { "CrystaBindWidqet", "CrystalBattleLogView", "CrystalBattleMonsterView", "CrystalBattlePortalView", "CrystalBattleRankView",
 			"CrystalBuffView", "CrystalBuyFlyView", "CrystalChatView", "CrystalCommonFightView", "CrystalLightPagodaView", "CrystalLightWidget", "CrystalMissionView",
-			"CrystalTeamInfoView", "CsNavigetingView", "CrystalMissionView/CommonGetAwardView" } },
+			"CrystalTeamInfoView", "CsNavigetingView", "CrystalMissionView/CommonGetAwardView", "CrystalChatView/Content/VoiceTips" } }, // and the chat's recording countdown (shown while its record button is held)
 		{ "UI/CrystalSignView", new[] { "CommonRuleWidget", "CrystalRewardView", "GetApply", "CsCommanderView" } },
 		{ "UI/GalaxyRTPVPView", new[] { "Res" } }, { "UI/ThreeWorldView", new[] { "Res" } },
 		{ "UI/HonourWarView", new[] { "UserTittle", "CommonItem", "CommonGetAwardView" } },

@@ -6,7 +6,7 @@ using Xunit;
 public class GuildFightTests
 {
 	// The war map from the guild screen's war button while the war is on (get_info: {ok, the map of go_into_fight}).
-	static Transform OpenMap(params (string route, string term)[] variants)
+	internal static Transform OpenMap(params (string route, string term)[] variants)
 	{
 		GuildTests.OpenGuild(variants.Prepend(("/sgame/army_fight_port/get_info", "{ok," + PvpTests.Term(null, "sgame/army_fight_port/go_into_fight") + "}")).ToArray());
 		TestGame.Click("SociatySystemView", "GuildFight");
@@ -283,7 +283,7 @@ public class GuildFightTests
 	}
 
 	/// <summary>Phase 4 of the territory war: its city map, two cities held by my legion, the unheld Sky Citadel's War Drums (GDBuffConfig 1) till 29/12.</summary>
-	static Transform TerritoryMap(string fight = null)
+	internal static Transform TerritoryMap(string fight = null)
 	{
 		string replies = GuildTests.Member();
 		if (fight != null) TestGame.Reply(replies, "/sgame_center/center_cross_army_fight_port/fight", fight); // phase 4 (the first fight), my legion's teams set: the center sends the map

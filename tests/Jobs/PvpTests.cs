@@ -1589,6 +1589,40 @@ public class PvpTests
 		return chat.transform;
 	}
 
+	/// <summary>Each war chat opens with its recording countdown hidden; in voice mode, on a channel that records (the wars'
+	/// battleground, not their report), its record button held shows the countdown counting, let go hides it.</summary>
+	[Theory]
+	[InlineData("GuildFightMainView", "btns/chat", typeof(GuildFightChatView))]
+	[InlineData("GuildDefinitelyFightView", "btns/chat", typeof(GDChatView))]
+	[InlineData("TeamServerWarView", "MyTeam(Clone)/Content/ChatBtn", typeof(TeamChatView))]
+	[InlineData("ServerWarView", "Content/Btns/chatBtn", typeof(ServerWarChatWidget))]
+	[InlineData("CrystalBattleView", "Content/ChatBtn", typeof(CrystalChatView))]
+	public void A_war_chat_shows_its_recording_countdown_only_while_its_record_button_is_held(string war, string button, Type script)
+	{
+		if (war == "GuildFightMainView") GuildFightTests.OpenMap();
+		else if (war == "GuildDefinitelyFightView") GuildFightTests.TerritoryMap();
+		else if (war == "TeamServerWarView") // my team's page
+			TeamWar("/sgame/cross_team_fight_port/get_info", "{cross_team_fight_team,[\"S1\"],1,1765500000,1766100000,\"1\",{\"10001\",\"Tester's team\",["
+				+ Regex.Match(Term(null, "sgame/cross_team_fight_port/add_team"), "\\{\"10001\".*\\}\\}\\}\\}").Value + "],1,1,5,0},[],[],\"1\"}");
+		else if (war == "ServerWarView") { City(82000, "/sgame/cross_honor_fight_port/get_info", ServerWarOn); Panel("ServerWar"); }
+		else { City(5500, "/sgame/cross_crystal_battle_port/get_info", "{\"notinto\",1,4,1765500000,1766100000,[\"S1\",\"S2\"],120,\"35\",[]}"); Panel("CrystalBattle"); EnterCrystalMap(); }
+		Press(war, button);
+		string bar = war == "TeamServerWarView" ? "Center/" : "Content/";
+		Transform chat = null;
+		Assert.True(TestGame.RunUntil(() => (chat = (UnityEngine.Object.FindObjectOfType(script) as Component)?.transform) != null
+			&& chat.Find(bar + "voiceSwitch").GetComponent<FUIButton>().OnClickCallback != null && !TestGame.NetMask(), 300));
+		GameObject tips = chat.Find(war == "TeamServerWarView" ? "VoiceTips" : "Content/VoiceTips").gameObject;
+		Assert.False(tips.activeSelf);
+		TestGame.RunUntil(() => Time.realtimeSinceStartup > GuildFightModel.MaxBattlegroundCdTime, 900); // the channels' 10 s send cooldowns run from the start
+		if (war != "TeamServerWarView" && war != "CrystalBattleView") UICamera.Click(chat.Find("Content/toggleGroup/1").gameObject); // the battleground: the wars open on their report, which records nothing
+		UICamera.Click(chat.Find(bar + "voiceSwitch").gameObject);
+		UICamera.Press(chat.Find(bar + "recordBtn").gameObject, true);
+		Assert.True(TestGame.RunUntil(() => tips.activeSelf && tips.transform.Find("Countdown").GetComponent<UILabel>().text == "9", 120)); // RECORD_TIME 10, a second gone
+		UICamera.Press(chat.Find(bar + "recordBtn").gameObject, false);
+		Assert.False(tips.activeSelf);
+		Done();
+	}
+
 	[Fact]
 	public void Server_war_chat_lights_the_unread_mark_of_a_new_line_s_tab_but_the_open_one()
 	{
