@@ -388,6 +388,9 @@ public class ActivityTests2
 		Assert.False(AnyShown(V + "(Clone)", V, "PlayerCallWidget", "PlayerReturnWidget", "PlayerCallFriendWidget", "PlayerCallJFWidget", "CommonRuleWidget"));
 		Assert.False(AnyShown("PlayerReturnWidget(Clone)", V, "ReturnAwardPrefab"));
 		Assert.True(new[] { "CommonRuleWidget(Clone)", "PlayerReturnWidget(Clone)", "ReturnAwardPrefab(Clone)" }.All(c => Under(c, null, V).gameObject.activeInHierarchy));
+		Press("ReturnAwardPrefab(Clone)", "BoxSprite", V);
+		Assert.False(AnyShown(V + "(Clone)", V, "KikiPrankAward", "GetAwardView")); // a box's awards and award popup templates
+		Assert.True(Under("KikiPrankAward(Clone)", null, V).gameObject.activeInHierarchy); // its awards, not yet reached
 		TestGame.Stop();
 	}
 
