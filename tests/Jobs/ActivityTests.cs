@@ -246,6 +246,7 @@ public class ActivityTests
 	public void Share_claims_the_tier_the_shares_reached()
 	{
 		OpenTab("2008");
+		Assert.False(AnyShown("ActivityShareGift(Clone)", "ActivityView", "item")); // the tiers' row template: the code shows its copies
 		Press("getBtn");
 		Assert.Contains("active_sid: 2008, sid: 1", Sent("/sgame/active_port/get_share").Single());
 		Assert.True(TestGame.RunUntil(() => Text("getBtn", "label") == "Claimed"));

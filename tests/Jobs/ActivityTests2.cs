@@ -19,7 +19,7 @@ public class ActivityTests2
 		const string V = "LoginActivityView";
 		OpenFromCity("Login", V, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "[{role_money,3000}],\"login_award,101,Day+3+gift\"", "[{role_money,3000}]")));
 		Assert.Equal("Orion·Arlen", Text("nameRoot", "name2", V));
-		Assert.False(AnyShown(V + "(Clone)", V, "GetAwardView", "Item")); // the award popup's and squares' templates
+		Assert.False(AnyShown(V + "(Clone)", V, "GetAwardView", "Item", "Content/day")); // the award popup's, squares' and days' templates
 		Press("Content", "get", V);
 		Assert.Contains("active_sid: 2015, sid: 2", SentOnce("/sgame/active_port/checkin"));
 		Assert.True(TestGame.RunUntil(() => LoginActivityModel.inst.NOW == 2));
@@ -496,7 +496,7 @@ public class ActivityTests2
 		Assert.Equal("Coming soon", Text("2026", "actName", V));
 		Assert.Equal(new[] { true, false }, new[] { "2026", "2027" }.Select(t => Under(t, "select", V).gameObject.activeSelf)); // the first tab lit at open, the other not
 		Assert.Equal("12/14", Text("Lanterns(Clone)", "head/time", V));
-		Assert.False(AnyShown(V + "(Clone)", V, "Content/Tabs/Act", "Trade", "Trade/exchangeCommView", "ActPreview")); // the tab's, trade page's, its popup's and preview's templates
+		Assert.False(AnyShown(V + "(Clone)", V, "Content/Tabs/Act", "Trade", "Trade/exchangeCommView", "ActPreview", "Content/Widgets/ActPreview(Clone)/Lanterns")); // the tab's, trade page's, its popup's, preview's and the preview's lantern's templates
 		// The previewed event's tips list the hero it offers.
 		Press("Lanterns(Clone)", "square1", V);
 		Assert.Equal("Lucky Draw", Text("tips(Clone)", "actname", V));
@@ -528,6 +528,7 @@ public class ActivityTests2
 		Assert.True(Tip("Thank you for voting!"));
 		Press("Common", "help", V); // the rules: AnniversaryMoodsKingRuleConfig's rows
 		Assert.True(TestGame.Reads("Vote for a hero with Vote Tickets: each vote takes one ticket."));
+		Assert.False(AnyShown(V + "(Clone)", V, "UserTitle", "Dev", "Help")); // the title bar's, ticket popup's and rules' templates: the code shows their copies
 		string log = TestGame.Logged(() => Press("Btns", "Rank", V));
 		Assert.DoesNotContain("Exception", log);
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<MoodsKingScrollInfoWidget>(V, "MoodsKingRankWidget(Clone)")?.transform.Find("MyRank").GetComponent<UILabel>().text == "My rank: 2"));

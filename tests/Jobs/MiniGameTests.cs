@@ -380,6 +380,7 @@ public class MiniGameTests
 		Assert.Equal("My points: 120", Text("myPoint", null, LA));
 		Assert.Equal("Owned:   2", Text("LapaLotteryView(Clone)", "count", LA));
 		Assert.False(BaseView.showViewDic[LA].transform.Find("Content/rollPanel").gameObject.activeSelf); // the winners' ticker: none has won, and its first turn comes 13 s after the open
+		Assert.False(AnyShown(LA + "(Clone)", LA, "LapaLotteryView", "LapaLotteryView/item", "LapaAwardView", "LapaAwardView/Content/item", "Content/pointReward/boxItem", "Content/pointInfo/item")); // templates: the code shows their copies
 		long rmb = UserInfoModel.inst.RMB;
 		UICamera.Click(Under("boxRoot", null, LA).GetChild(0).gameObject); // the 100-point box, reached: its 20 diamonds claimed
 		EquipmentTests.Tap<LapaPointAwardView>(LA, "getBtn");
@@ -459,6 +460,7 @@ public class MiniGameTests
 		// a prize of its list, held, shows its tip; let go, hides it (none at rest)
 		Transform tip = Under("AwardTips", null, SP);
 		Assert.False(tip.gameObject.activeSelf);
+		Assert.False(AnyShown(SP + "(Clone)", SP, "Content/BoardView/DecorateItem", "CommonItem")); // the grid lines' and award square's templates: the code shows their copies
 		foreach (var (entry, desc) in new[] { ("0", "+10 party points"), ("1", "+5 party points") })
 		{
 			GameObject held = TestGame.PointAt(Under("AwardGrid", entry, SP));
