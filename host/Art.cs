@@ -608,13 +608,14 @@ static class Art
 			"AddExp/BagRoleUserItem/CircleBar/Mask", // the masks of a hero row and of its icon and level widgets (a view's, which none shows: the table would lay the rows out by their 1800 by 1700 pixels)
 			"CommonGetAwardView", "Item", "CircleBar", "EquipInfo", "UsePwoer", "BagTreasureUseView", "Composite", "Sell", "Detail/GetWayItem" } }, // the award popup's, the item square's, the level ring's, the item panels' and the details' source row templates (their copies are shown)
 		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel", // the garb tab's templates (their copies are shown): a part's make mark, red dot, 'Made' and level (ClothEquip), the star-up effect (ClothInfoView)
-			"ClothView/Content/MakeYOrN", "ClothView/Content/RedPoint", "ClothView/Content/HasMake", "ClothView/Content/PieceLv", "ClothView/Content/shengji" } },
+			"ClothView/Content/MakeYOrN", "ClothView/Content/RedPoint", "ClothView/Content/HasMake", "ClothView/Content/PieceLv", "ClothView/Content/shengji", "ClothView" } }, // and the garb tab's own template
 		{ "UI/HOFView", Array.ConvertAll(new[] { "RoleDetails", "RoleDetails/power/stars/0", "RoleDetails/power/stars/1", "RoleDetails/power/stars/2", "RoleDetails/power/stars/3", "RoleDetails/power/stars/4", "RoleDetails/power/stars/5", "RoleDetails/power/stars/6",
 			"Bottom/item" }, c => "Content/" + c) }, // and the players' row template at the bottom (its copies are shown)
 		{ "UI/HeroBgView", new[] { "HeroBgCardInfoItemView/Item" } }, // a hero card's equipment icon template: the code shows its copies
 		{ "UI/HeroRoleWidgets/MicrocosmView", new[] { "Content/redPoint" } }, // a realm's red point template (its copies are shown while the realm can be raised)
 		{ "UI/HeroRoleWidgets/HeroLikingView", new[] { "Content/Top/Tips", "Content/PropTips", "Content/ValueDescTips", "Content/Group/heroItem" } }, // and the group's hero template (its copies are shown)
 		{ "UI/SummitPVPNetView", new[] { "MatchedFightRoleView/PrepareRoles/Item", "MatchedFightRoleView/FightRoleItem", "MatchedFightRoleView/PrepareRoles/DragIcon" } }, // the pick page's templates: the code shows their copies; its drag icon (shown during a drag)
+		{ "UI/ReBornView", new[] { "RebornRulesView" } }, // the rebirth's rules template: its help button shows a copy
 		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", new[] { "Content/Tools/tool" } }, // the EXP potion's template: the code shows its copies, not it (nor its hit box)
 		{ "UI/RoleEquipCardView", new[] { "HomeView", "MyBagView", "BagView", "RecycleView", "ComposesView", "CardLotteryView", "StrongStarView" } }, // the card screen's pages' templates: the code shows a copy of the page it opens
 		{ "UI/JibanTipsView", new[] { "headTmp" } }, // a bond tip's hero head template: the code shows its copies
@@ -630,22 +631,22 @@ static class Art
 		{ "UI/AdamWarView/AdamWarPathView", new[] { "Content/RoleStoneGetWay/GetWay" } }, // the skill war's where-to-get row template: the code shows its copies
 		{ "UI/SoulBoxLotteryView", new[] { "UserTittle/Tips/Content", "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel", "Content/CenterView/consumTips/consumGold" } }, // and its gold price (a box that costs gold)
 		{ "UI/PandoraBoxView", new[] { "UserTittle/Tips/Content", "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent" } },
-		{ "UI/TopicLotteryView", new[] { "UserTitle/Tips/Content", "BoxInfo", "Content/AwardBox/BoxItem", "Content/RoleShow/RoleTex", "AwardShow/LotteryRewardContent/RewardItem" } },
+		{ "UI/TopicLotteryView", new[] { "UserTitle/Tips/Content", "BoxInfo", "Content/AwardBox/BoxItem", "Content/RoleShow/RoleTex", "AwardShow/LotteryRewardContent/RewardItem", "help" } }, // and the rules' template (a copy shows them)
 		{ "UI/LimitorceSummonView", new[] { "UserTitle/Tips/Content", "AwardOtherShow", "Content/barPoint/progressbarBG/item", "AwardOtherShow/LotteryRewardContent/cardItem",
-			"AwardOtherShow/LotteryRewardContent/RewardItem", "AwardsPrePanel/awardShow/cardItem", "AwardsPrePanel/awardShow/propItem" } },
+			"AwardOtherShow/LotteryRewardContent/RewardItem", "AwardsPrePanel/awardShow/cardItem", "AwardsPrePanel/awardShow/propItem", "AwardsPrePanel", "CommonRuleWidget" } }, // and the prizes' preview's and the rules' templates (their copies are shown)
 		{ "UI/TimeLimitLotteryView", new[] { "UserTittle/Tips/Content", "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp", "Content/rollingTip",
-			"LotteryWidget/top/rankAward/item", "LotteryWidget/top/pointRank/item", "CommonItem" } }, // and the award square's template (its copies are shown)
-		{ "UI/TimeLimitSpeciaView", new[] { "UserTittle/Tips/Content", "LotteryWidget/activityOver", "Content/SkipPanel", "Content/rollingTip", "CommonItem" } },
+			"LotteryWidget/top/rankAward/item", "LotteryWidget/top/pointRank/item", "CommonItem", "LotteryWidget", "awardWidget", "RuleWidget" } }, // and the award square's, the raffle's, the point awards' and the rules' pages' templates (their copies are shown)
+		{ "UI/TimeLimitSpeciaView", new[] { "UserTittle/Tips/Content", "LotteryWidget/activityOver", "Content/SkipPanel", "Content/rollingTip", "CommonItem", "LotteryWidget", "RuleWidget" } },
 		{ "UI/ActivityView/LotteryActivityViewNew", new[] { "exchangeRoot", "msg", "exchangeCommView" } }, // the super draw's ticket exchange (its exchange button), its winners' line template (its copies roll by) and its quantity popup's (a copy shown)
 		{ "UI/ActivityView/LotteryExchangeView", new[] { "exchangeCommView" } }, // the ticket exchange's quantity popup template (a copy shown)
-		{ "UI/LuckSummonView", new[] { "role/UserTitle/Tips/Content", "role/Content/rollingTip" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open)
+		{ "UI/LuckSummonView", new[] { "role/UserTitle/Tips/Content", "role/Content/rollingTip", "role", "card" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open); the lucky summon's hero and card pages' templates (the code shows a copy of the page it opens)
 		{ "UI/ActLotteryCardsView", new[] { "UserTitle/Tips/Content", "Content/SkipPanel" } }, // the daily card draw's skip panel (a draw)
 		// the row templates that the code copies and shows (each copy set active): the theme summon's box, featured hero and drawn
 		// award, the limited card summon's point box, drawn card and award and its preview's card and item, the time-limited summon's
 		// rank rows (above); the first charge's reward, the VIP gift's star, the countdown store's goods, the group buy's detail page and its discount
-		// stage, the happy buy shop's goods, and the activity centre's month card award, summon privilege line, VIP exchange offer and top-up tiers
+		// stage, the happy buy shop's goods and the happy buy's award square, pack, box and shop, and the activity centre's month card award, summon privilege line, VIP exchange offer and top-up tiers
 		{ "UI/FirstChargeView", new[] { "Content/RewardItem" } }, { "UI/VIPGiftGuideView", new[] { "Content/starPrefab" } }, { "UI/CountdownStoreView", new[] { "Content/ItemPrefab" } },
-		{ "UI/GroupBuyView", new[] { "Detail/DownWidget/ZheNode/ZhePrefab", "Detail" } }, { "UI/HappyBuyView", new[] { "Shop/Content/ShopView/Item" } },
+		{ "UI/GroupBuyView", new[] { "Detail/DownWidget/ZheNode/ZhePrefab", "Detail" } }, { "UI/HappyBuyView", new[] { "Shop/Content/ShopView/Item", "CommonItem", "Award", "Box", "Shop" } },
 		{ "UI/ActivityView/MonthCardView", new[] { "awardItem" } }, { "UI/ActivityView/CallPrivilegeView", new[] { "content/contentdes" } },
 		{ "UI/ActivityView/VipchangeView", new[] { "item" } }, { "UI/ActivityView/OnceRechargeView", new[] { "item", "itemBigPrefab" } },
 		{ "UI/ActivityView/TotalCashView", new[] { "itemBigPrefab" } }, { "UI/ActivityView/TotalConsumeView", new[] { "itemBigPrefab" } },
@@ -703,10 +704,10 @@ static class Art
 			"SpaceTimeBattleHapplyQuizView/CommonGetAwardView", "SpaceTimeBattleHappyGuyView/CommonGetAwardView", "SpaceTBSelelctRoleView/ChooseRoleWigets" } }, // and its child screens' templates and the quiz's and the seats' award popups' (the code shows their copies)
 		{ "UI/TeamServerWarView", new[] { "SelectRolesView", "HeroRoleItem", "UserTittle", "HelpView", "MyTeam", "TeamLobby", "FirstEnrollView", "TwoEnrollView", "TeamServerWarGroupFightView", "TeamServerWarFinalFightView",
 			"MyTeam/InviteView", "MyTeam/PlayerItem", "MyTeam/HeroTeamItem", "CommonItem", "CommonGetAwardView" } }, // the lineup chooser's, the hero icon's, the title bar's, the help's, the pages', my team page's invite, member row and lineup templates and the award item's and popup's (the code shows their copies)
-		{ "UI/GodsAltarView", new[] { "UserTitle/Tips/Content", "Content/UpEffect", "Content/title/MessageBox/Mask" } },
+		{ "UI/GodsAltarView", new[] { "UserTitle/Tips/Content", "Content/UpEffect", "Content/title/MessageBox/Mask", "help" } }, // and the rules' template (its copy is shown)
 		{ "UI/GodsAltar/AltarUpgradeWidget", new[] { "PropItem", "Stars" } }, // the altar popup's prop row and star templates (the code shows their copies)
-		{ "UI/ArtifactView", new[] { "userTitle/Tips/Content", "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect" } },
-		{ "UI/CoatOfArmsView", new[] { "UserTitle/Tips/Content", "Container/ShowMark/Bg/EffectOpenMark" } },
+		{ "UI/ArtifactView", new[] { "userTitle/Tips/Content", "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect", "artifactItem", "artifactwidget", "CommonRuleWidget" } }, // and the artifact row's, panel's and rules' templates (their copies are shown)
+		{ "UI/CoatOfArmsView", new[] { "UserTitle/Tips/Content", "Container/ShowMark/Bg/EffectOpenMark", "CommonRuleWidget", "Item" } }, // and the rules' and the cost square's templates (their copies are shown)
 		{ "UI/ChatView", new[] { "UserTitle/Tips/Content", "Content/VoiceTips", "world", "private", "team", "black", "chatSystem", "chatRecruit", "face", "other", "me", "system", "recentItem", // and the channels', emoji's, rows' and recent contact's templates (their copies are shown)
 			"other/UserHead", "me/UserHead", "system/UserHead", "UserHead", "face/Content/Face" } }, // and the head's, a row's and the recent contacts' (a copy shown in its Head), the emoji's (24 copies shown)
 		{ "UI/GuildFightView/GuildFightChatView", new[] { "Content/VoiceTips" } }, { "UI/TeamServerWarView/TeamChatView", new[] { "VoiceTips" } }, // the war chats' and the team war's team chat's recording countdown
@@ -782,11 +783,12 @@ static class Art
 			"failView/fail/TeamServerWarPanel", "failView/fail/FetterRoadPanel", "failView/fail/MissYarn", "logView/LogPanel/Galaxy", "logView/LogPanel/ChiefsCome",
 			"logView/LogPanel/TeamServerWar", "logView/LogPanel/ArenaPoint", "winView", "failView", "logView", "BugReportWidget", "Item" } }, // and the win, fail and log panels' templates (the code shows a copy of its result's), the bug report's (its report button shows a copy) and the award square's (its copies are shown)
 		// the title bars' templates' coin tips (their copies carry CommonUserTittle, Art.Carried; the templates stay in the scene):
-		{ "UI/FeteGodView", new[] { "UserTitle/Tips/Content", "TempleWidgets/UserTitle/Tips/Content", "TempleItem/StatueTexTemp", "TempleItem/PointTemp" } }, // and a temple row's statue icon and point templates (the code shows their copies)
+		{ "UI/FeteGodView", new[] { "UserTitle/Tips/Content", "TempleWidgets/UserTitle/Tips/Content", "TempleItem/StatueTexTemp", "TempleItem/PointTemp",
+			"TempleItem", "TempleWidgets", "StatuePendantWidgets", "BuyStatueWidget", "StatueAttributeWidget" } }, // and a temple row's statue icon and point templates, the temple row's and its panels' (the code shows their copies)
 		{ "UI/RankView", new[] { "UserTittle/Tips/Content", "team", "peak", "arena", "emigrated", "union", "RankArmyLevelWidgets", "UserHead" } }, // and the rankings' and the head's templates
 		{ "UI/EmailView", new[] { "UserTittle/Tips/Content", "Item", "GetAward" } }, // and the award square's and award popup's templates
-		{ "UI/LotteryView", new[] { "UserTittle/Tips/Content" } },
-		{ "UI/ReChargeView", new[] { "UserTittle/Tips/Content", "Content/GiftPakageItem", "Item", "GetAwardView", "PakageInfoView" } }, // and the recharge's pack, award square, award popup and pack details templates (their copies are shown)
+		{ "UI/LotteryView", new[] { "UserTittle/Tips/Content", "Content/SkipPanel", "VipLottery", "LotteryRolePreview" } }, // and the summon's skip panel (a draw) and the VIP summon's and the preview's templates (their copies are shown)
+		{ "UI/ReChargeView", new[] { "UserTittle/Tips/Content", "Content/GiftPakageItem", "Item", "GetAwardView", "PakageInfoView", "CommonRuleWidget" } }, // and the recharge's pack, award square, award popup, pack details and rules templates (their copies are shown)
 		{ "UI/TaskSystemView", new[] { "UserTittle/Tips/Content", "taskItem", "TaskActiveAward", "Item", "GetItemView" } }, // and the task row's, liveness awards', award square's and award popup's templates
 		{ "UI/SignInView", new[] { "UserTittle/Tips/Content" } },
 		{ "UI/HandBookView", new[] { "UserTittle/Tips/Content", "Template" } }, // and the garb tabs' and garbs' templates (their copies are shown)

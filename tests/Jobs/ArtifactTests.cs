@@ -69,6 +69,7 @@ public class ArtifactTests
 	{
 		var w = Open(3);
 		Assert.Equal("Lv 3/3", Text(w, "artifactInfo/lv"));
+		SocialTests.AtRest(V, "artifactItem", "artifactwidget"); // the artifact row's and panel's templates (their copies are shown)
 		Assert.False(w.transform.Find("ArtifactSuccess").gameObject.activeSelf); // the success popup's template, copied on a success
 		EquipmentTests.Tap<ArtifactWidget>(V, "Btn");
 		EquipmentTests.Tap<ArtifactSureWidget>(V, "Btn");
@@ -79,6 +80,7 @@ public class ArtifactTests
 		Assert.Equal("Lv 3/5", Text(w, "artifactInfo/lv"));
 		TestGame.Click(V, "Help"); // the rules: ArtifactRuleConfig's rows
 		Assert.True(TestGame.Reads("Win an artifact's trial fight to raise its level; each level adds to the stats of the heroes it serves."));
+		SocialTests.AtRest(V, "CommonRuleWidget"); // the rules' template (a copy shows them)
 		TestGame.Stop();
 	}
 
@@ -151,6 +153,7 @@ public class ArtifactTests
 		UICamera.Click(row.gameObject);
 		FeteStatuePendantWidgetsView buy = null;
 		Assert.True(TestGame.RunUntil(() => (buy = BaseView.showViewDic["FeteGodView"].GetComponentsInChildren<FeteStatuePendantWidgetsView>().FirstOrDefault()) != null, 60));
+		SocialTests.AtRest("FeteGodView", "StatuePendantWidgets"); // the pendant page's template (a copy opened)
 		Assert.Equal("[5f330d]3000[-]", buy.transform.Find("Content/Consume/Num").GetComponent<UILabel>().text);
 		EquipmentTests.Tap<FeteStatuePendantWidgetsView>("FeteGodView", "Btn");
 		Assert.True(TestGame.RunUntil(() => FeteGodModel.inst.GetStatueWithId("101").GetPendantData("1015").Quality == 1, 300));
@@ -196,6 +199,7 @@ public class ArtifactTests
 		Assert.Equal("Power +" + (templePower + gain * heroes.Length), label.text);
 		EquipmentTests.Tap<StatueAttributeWidget>("FeteGodView", "HelpBtn"); // the rules: FeteRuleConfig's rows
 		Assert.True(TestGame.Reads("A temple's statues add their parts' and pendants' stats to every hero of the temple's type.")); // FeteGodModel.GetFeteGodAddFixProp: by RoleConfig.feteTypes
+		SocialTests.AtRest("FeteGodView", "StatueAttributeWidget"); // the statue's stats page's template (a copy opened)
 		TestGame.Stop();
 	}
 }

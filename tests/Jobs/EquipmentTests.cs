@@ -448,6 +448,9 @@ public class EquipmentTests
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.RoleDataList.Select((r, i) => r.Fighting - power[i]).All(gain => gain >= shown), 60));
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/altar/up_level"));
 		Assert.Equal(5000, UserInfoModel.inst.Gold);
+		PressAt("GodsAltarView", "Content/help");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["GodsAltarView"].GetComponentInChildren<CommonRuleWidget>() != null));
+		SocialTests.AtRest("GodsAltarView", "help"); // the rules' template (a copy shows them)
 		TestGame.Stop();
 	}
 
@@ -560,6 +563,7 @@ public class EquipmentTests
 		Assert.True(TestGame.RunUntil(() => cloth.mStoleHasMake.text == "Made", 60)); // the garb screen's Start names its parts' made mark
 		Assert.DoesNotContain(cloth.GetComponentsInChildren<UILabel>(), l => l.text == "Made"); // and nothing of the unmade garb reads made
 		Assert.False(cloth.mShengji.activeInHierarchy); // nor its star-up effect plays (a star raise shows a copy)
+		SocialTests.AtRest("HeroRoleView", "ClothView"); // the garb tab's template (a copy shown)
 		TestGame.Stop();
 	}
 
@@ -666,6 +670,7 @@ public class EquipmentTests
 	{
 		OpenCoat(Veteran());
 		Assert.True(TestGame.RunUntil(() => Lines("CoatOfArmsView", "Container/Box/Lock/ScollView/Grid").SequenceEqual(new[] { "Player level 38 reached" })));
+		SocialTests.AtRest("CoatOfArmsView", "Item"); // the cost square's template (its copies are shown)
 		// the title bar's coin tip stands hidden; its spar count, held, shows the spar's item tips
 		Transform title = BaseView.showViewDic["CoatOfArmsView"].transform.Find("Container/UserTitle/UserTitle(Clone)");
 		Assert.False(title.Find("Tips/Content").gameObject.activeInHierarchy);
@@ -693,6 +698,9 @@ public class EquipmentTests
 		PressAt("CoatOfArmsView", "Container/Marks/ArmsPanel/Scroll/Grid/0");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["CoatOfArmsView"].transform.Find("Container/Box/UnLock").gameObject.activeSelf));
 		Assert.Equal(new[] { "[FF0003]x2[-]", "[FF0003]x10[-]" }, new[] { "1", "2" }.Select(i => Label("CoatOfArmsView", "Container/Box/UnLock/Consume/" + i + "/Label")));
+		PressAt("CoatOfArmsView", "Container/Help");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["CoatOfArmsView"].GetComponentInChildren<CommonRuleWidget>() != null));
+		SocialTests.AtRest("CoatOfArmsView", "CommonRuleWidget"); // the rules' template (a copy shows them)
 		TestGame.Stop();
 	}
 
@@ -777,6 +785,7 @@ public class EquipmentTests
 	{
 		var temples = OpenTemple();
 		Assert.Equal(new[] { "Temple of Dawn", "Temple of Dusk" }, temples.Select(t => t.transform.Find("Name").GetComponent<UILabel>().text));
+		SocialTests.AtRest("FeteGodView", "TempleItem"); // the temple row's template (its copies are listed)
 		Assert.False(temples[0].transform.Find("Lock").gameObject.activeSelf);
 		Assert.False(temples[0].transform.Find("StatueTexTemp").gameObject.activeSelf || temples[0].transform.Find("PointTemp").gameObject.activeSelf); // its statue icon's and point's templates (their copies are shown)
 		Assert.Equal("Opens at level 50", temples[1].transform.Find("Lock/LockName").GetComponent<UILabel>().text);
@@ -799,6 +808,7 @@ public class EquipmentTests
 		var statue = EnterTemple();
 		Assert.Equal("Temple of Dawn", BaseView.showViewDic["FeteGodView"].GetComponentInChildren<FeteTempleWidgetsView>().transform.Find("Content/Name").GetComponent<UILabel>().text);
 		Assert.Equal("Statue of Arlen", statue.transform.Find("Name").GetComponent<UILabel>().text);
+		SocialTests.AtRest("FeteGodView", "TempleWidgets"); // the temple page's template (a copy opened)
 		Assert.True(statue.transform.Find("Lock").gameObject.activeSelf);
 		TestGame.Stop();
 	}
@@ -810,6 +820,7 @@ public class EquipmentTests
 		long gold = UserInfoModel.inst.Gold;
 		Tap<StatueItem>("FeteGodView", "Tex");
 		Tap<BuyStatueWidget>("FeteGodView", "BuyBtn");
+		SocialTests.AtRest("FeteGodView", "BuyStatueWidget"); // the statue's buy page's template (a copy opened)
 		Assert.True(TestGame.RunUntil(() => statue.transform.Find("Lock").gameObject.activeSelf == false, 120));
 		Assert.Equal(new[] { "/sgame/sacrifice/buy_statue_parts {temple_id: 1, statue_id: 101, parts_id: 1011, type: 0}" }, ActivityTests.Sent("/sgame/sacrifice/buy_statue_parts"));
 		Assert.Equal(gold - 2000, UserInfoModel.inst.Gold);

@@ -788,6 +788,7 @@ public class HeroTests
 		TestGame.Click("ReBornView", "helpBtn"); // the rules: RebornRulesConfig's rows
 		Assert.True(TestGame.Reads("A level rebirth costs one Rebirth Stone and gives back 80% of the EXP."));
 		Assert.True(TestGame.Reads("A perfect rebirth costs two Rebirth Stones and diamonds and gives back all of it: the diamonds are half the EXP kept back, at most 500 to 1500 by the hero's aptitude.")); // ReBornConfig 5's perfectRebornStone
+		SocialTests.AtRest("ReBornView", "RebornRulesView"); // the rules' template (a copy shows them)
 		TestGame.Stop();
 	}
 

@@ -26,9 +26,11 @@ public class LotteryTests
 			OpenLottery(replies);
 			Assert.True(TestGame.RunUntil(() => (vip = Item(3)?.GetComponentInChildren<LotteryVipView>()?.transform) != null, 600));
 			TestGame.RunUntil(() => false, 60);
+			SocialTests.AtRest("LotteryView", "Content/SkipPanel", "VipLottery"); // the skip panel (shown by a draw) and the VIP summon's template (its copy shown)
 			// Its rules (LotteryConfig 22003's help) say what opens the tab: VIP 3 (seeVipLevel).
 			Press(vip, "preBtn");
 			Transform preview = BaseView.showViewDic["LotteryView"].GetComponentInChildren<LotteryRolePreview>().transform;
+			SocialTests.AtRest("LotteryView", "LotteryRolePreview"); // the preview's template (its copy shown)
 			Press(preview, "Content/tabBtn/helpBtn");
 			Assert.Equal("VIP Summon opens at VIP 3.", preview.Find("Content/helpPanel/scroll/Table").GetChild(0).Find("rule").GetComponent<UILabel>().text);
 			Press(preview, "Content/closeBtn");
@@ -375,7 +377,7 @@ public class LotteryTests
 		Assert.False(BaseView.showViewDic["TimeLimitLotteryView"].transform.Find("Content/SkipPanel").gameObject.activeInHierarchy); // shown by a draw
 		Assert.False(BaseView.showViewDic["TimeLimitLotteryView"].transform.Find("Content/rollingTip").gameObject.activeInHierarchy); // the winners' ticker: none has won
 		Assert.False(ActivityTests.Under("rankAward", "item", "TimeLimitLotteryView").gameObject.activeSelf || ActivityTests.Under("pointRank", "item", "TimeLimitLotteryView").gameObject.activeSelf); // the rank rows' templates (their copies listed)
-		SocialTests.AtRest("TimeLimitLotteryView", "CommonItem"); // the award square's template
+		SocialTests.AtRest("TimeLimitLotteryView", "CommonItem", "LotteryWidget"); // the award square's and the raffle page's templates (a copy of the page shown)
 		Transform skills = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/skills/scroll/grid");
 		Assert.Equal("Archer of Sagitta", BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/heroNameDesc").GetComponent<UILabel>().text); // the featured hero's title (RoleConfig nameDesc)
 		Assert.Equal(new[] { "1041", "1042", "1043" }, skills.GetComponentsInChildren<FUIButton>().Select(b => b.name)); // the featured hero 104's SkillConfig rows, one for each skill its RoleConfig row names (104001-104003)
@@ -387,6 +389,7 @@ public class LotteryTests
 		Assert.Equal("Free", ActivityTests.Text("oneLottery", "costResouce/cost", "TimeLimitLotteryView"));
 		EquipmentTests.PressAt("TimeLimitLotteryView", "Content/commonBtns/helpBtn"); // the rules: TimeLimitRuleConfig's rows
 		Assert.True(TestGame.Reads("Each summon earns points; claim the point rewards at their tiers."));
+		SocialTests.AtRest("TimeLimitLotteryView", "RuleWidget"); // the rules' template (a copy shows them)
 		Assert.DoesNotContain("Exception", TestGame.Logged(() =>
 		{
 			UICamera.Click(ActivityTests.Under("oneLottery", "lotteryBtn", "TimeLimitLotteryView").gameObject);
@@ -414,6 +417,7 @@ public class LotteryTests
 		Transform tiers = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitAwardView>().transform.Find("scrollView/grid");
 		Assert.True(TestGame.RunUntil(() => tiers.childCount == 2, 60));
 		Assert.Equal(new[] { true, false }, tiers.Cast<Transform>().Select(t => t.Find("get").gameObject.activeSelf)); // 50 points: the 30 tier's claim, not the 200's
+		SocialTests.AtRest("TimeLimitLotteryView", "awardWidget"); // the point awards page's template
 		TestGame.Stop();
 	}
 
@@ -443,11 +447,12 @@ public class LotteryTests
 		Assert.False(BaseView.showViewDic["TimeLimitSpeciaView"].GetComponentInChildren<TimeSpeciaRaffleView>().transform.Find("activityOver").gameObject.activeInHierarchy); // the event runs
 		Assert.False(BaseView.showViewDic["TimeLimitSpeciaView"].transform.Find("Content/SkipPanel").gameObject.activeInHierarchy); // shown by a draw
 		Assert.False(BaseView.showViewDic["TimeLimitSpeciaView"].transform.Find("Content/rollingTip").gameObject.activeInHierarchy); // the winners' ticker: none has won
-		SocialTests.AtRest("TimeLimitSpeciaView", "CommonItem"); // the award square's template
+		SocialTests.AtRest("TimeLimitSpeciaView", "CommonItem", "LotteryWidget"); // the award square's and the draw page's templates (a copy of the page shown)
 		Assert.Equal("30", TestGame.Find<UILabel>("TimeLimitSpeciaView", "point").text);
 		Assert.Equal("Free draws: 1", ActivityTests.Text("oneLottery", "freeCount", "TimeLimitSpeciaView"));
 		EquipmentTests.PressAt("TimeLimitSpeciaView", "Content/commonBtns/helpBtn"); // the rules: TimeSpeciaRuleConfig's rows
 		Assert.True(TestGame.Reads("Each draw earns points; claim the point rewards at their tiers."));
+		SocialTests.AtRest("TimeLimitSpeciaView", "RuleWidget"); // the rules' template (a copy shows them)
 		UICamera.Click(ActivityTests.Under("oneLottery", "lotteryBtn", "TimeLimitSpeciaView").gameObject);
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitSpeciaView", "point").text == "40"));
 		Assert.Contains("active_sid: 2105, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
@@ -573,6 +578,9 @@ public class LotteryTests
 		TestGame.Click(Topic, "Ten");
 		Assert.True(ActivityTests.Tip("Not enough currency."));
 		Assert.Empty(ActivityTests.Sent("/sgame/active_port/lucky_draw"));
+		EquipmentTests.PressAt(Topic, "Content/Help");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[Topic].GetComponentInChildren<CommonRuleWidget>() != null));
+		SocialTests.AtRest(Topic, "help"); // the rules' template (a copy shows them)
 		TestGame.Stop();
 	}
 
@@ -682,6 +690,7 @@ public class LotteryTests
 	{
 		ActivityTests.OpenFromCity("LuckSummonBtn", Luck, ActivityTests.Replies("/sgame/active_port/lucky_draw.active_sid=2110", "{[{hero,\"106\",0,1}],[]}")); // Fenna, not held
 		Assert.Equal("Featured rate x2", Role("Content/roleShow/Label").GetComponent<UILabel>().text);
+		SocialTests.AtRest(Luck, "role", "card"); // the hero and card pages' templates (the hero page opens as a copy)
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[Luck])); // the title bar's coin tip, shown only while a coin is held
 		Assert.True(Role("Content/one/freeLabel").gameObject.activeSelf);
 		Assert.False(Role("Content/rollingTip").gameObject.activeSelf); // the winners' ticker: none has won
@@ -732,6 +741,10 @@ public class LotteryTests
 		ActivityTests.Press("AwardsPreview", null, Cards2); // the prizes' preview: its card and item rows, not their templates
 		Transform preview = BaseView.showViewDic[Cards2].GetComponentInChildren<LimitorceAwardsPreView>().transform;
 		Assert.False(preview.Find("awardShow/cardItem").gameObject.activeSelf || preview.Find("awardShow/propItem").gameObject.activeSelf);
+		SocialTests.AtRest(Cards2, "AwardsPrePanel"); // the preview's template (a copy shown)
+		EquipmentTests.PressAt(Cards2, "Content/commonBtns/helpBtn");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[Cards2].GetComponentInChildren<CommonRuleWidget>() != null));
+		SocialTests.AtRest(Cards2, "CommonRuleWidget"); // the rules' template (a copy shows them)
 		TestGame.Stop();
 	}
 

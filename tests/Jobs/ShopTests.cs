@@ -197,7 +197,7 @@ public class ShopTests
 			Assert.True(TestGame.RunUntil(() => (pack = BaseView.showViewDic["ReChargeView"].GetComponentInChildren<GiftPakageItem>()) != null, 120));
 			Assert.Equal(("Starter Pack", "Bought 0/5"), (pack.UI_Name.text, pack.UI_LimitCount.text));
 			Assert.False(BaseView.showViewDic["ReChargeView"].transform.Find("Content/GiftPakageItem").gameObject.activeSelf); // the packs' template
-			SocialTests.AtRest("ReChargeView", "Item", "GetAwardView", "PakageInfoView");
+			SocialTests.AtRest("ReChargeView", "Item", "GetAwardView", "PakageInfoView", "CommonRuleWidget"); // and the help's template (a copy shows it)
 			TestGame.Click("ReChargeView", "VIPBtn"); // the privileges, paged from VIP 1 to the last, 18
 			Assert.DoesNotContain("Exception", TestGame.Logged(() => { for (int vip = 2; vip <= 18; vip++) TestGame.Click("ReChargeView", "NextBtn"); }));
 			Assert.Equal(("VIP18 perks", "VIP 18"), (PvpTests.Label("ReChargeView", "Content/VipContent/VipSpecial"), PvpTests.Label("ReChargeView", "Content/VipContent/Content/Label")));
@@ -404,6 +404,7 @@ public class ShopTests
 		const string V = "HappyBuyView";
 		OpenFromCity("HappyBuy", V);
 		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label(V, "Content/Buying/Tips") == "300/1000 put in (10 shares)"));
+		SocialTests.AtRest(V, "CommonItem", "Award"); // the award square's and the pack's templates (their copies are shown)
 		Assert.Equal("Lucky Pack", Text("Name", null, V));
 		Assert.Equal(("10 shares", "[5f330d]500 diamonds in all[-]"), (Text("Part", null, V), Text("Progress", null, V))); // the next round: 10 shares of 50
 		Press("BuyBtn", null, V);
@@ -421,6 +422,7 @@ public class ShopTests
 		HappyBuyShopView shop = null;
 		Assert.True(TestGame.RunUntil(() => (shop = BaseView.showViewDic[V].GetComponentInChildren<HappyBuyShopView>()) != null && shop.GetComponentInChildren<CommonUserTittle>() != null));
 		Assert.Single(shop.GetComponentsInChildren<CommonUserTittle>()); // one title bar (a copy of the screen's title template)
+		SocialTests.AtRest(V, "Shop", "Box"); // the shop's and the bought pack's box's templates (a copy shown)
 		Assert.False(shop.transform.Find("Content/ShopView/Item").gameObject.activeSelf); // the goods' template
 		TestGame.Press(shop.UI_Close);
 		Assert.True(TestGame.RunUntil(() => shop == null));
