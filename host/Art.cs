@@ -811,9 +811,15 @@ static class Art
 	// Where the code puts a script on blank art (Engine.ScriptAdded, before its Awake), the parts that its art holds: every
 	// title bar's coin tip (CommonUserTittle's Tips/Content), which its code shows only while a coin is held; the star-up's
 	// where-to-get row template (HeroUpStarView, whose copies the code shows) and its button, whose parent's name is the row's index;
-	// the rules' line templates (CommonRuleWidget's item and ruleMsg, whose copies the code shows).
+	// the rules' line templates (CommonRuleWidget's item and ruleMsg, whose copies the code shows). And where the code puts a
+	// title bar on a copy (BaseView.GetWidgets: X(Clone), shown), the template X that it copied, at the root of a view that holds
+	// the copy, is held hidden, as the prefab holds it (one that holds its copy stays).
 	public static void Carried(Component script)
 	{
+		if (script is CommonUserTittle && script.name.EndsWith("(Clone)"))
+			foreach (BaseView view in script.GetComponentsInParent<BaseView>(true))
+				foreach (Transform template in view.transform)
+					if (template.name + "(Clone)" == script.name && !script.transform.IsChildOf(template)) template.gameObject.SetActive(false);
 		if (script is CommonUserTittle) script.transform.Find("Tips/Content").gameObject.SetActive(false);
 		if (script is CommonRuleWidget) foreach (string line in new[] { "item", "ruleMsg" }) script.transform.Find(line).gameObject.SetActive(false);
 		if (script is HeroUpStarView) { Add<FUIButton>(script.transform, "Content/RoleStoneGetWay/GetWay/Btn"); script.transform.Find("Content/RoleStoneGetWay/GetWay").gameObject.SetActive(false); }

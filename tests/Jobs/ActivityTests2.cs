@@ -482,6 +482,7 @@ public class ActivityTests2
 		Assert.False(AnyShown(V + "(Clone)", V, "SaintiaLoginView", "SaintiaVoteView"));
 		Assert.False(AnyShown("SaintiaVoteView(Clone)", V, "CommonGetAward", "VoteAward", "VoteRank")); // its award popup, awards and rank templates
 		Assert.True(Under("SaintiaVoteView(Clone)", null, V).gameObject.activeInHierarchy);
+		Assert.True(Under("UserTittle(Clone)", null, V).gameObject.activeInHierarchy); // its title bar, in the template that it was copied from
 		Press("SaintiaVoteView(Clone)", "Award", V);
 		Assert.True(TestGame.RunUntil(() => Object.FindObjectOfType<VoteAward>() != null));
 		Assert.False(AnyShown("SaintiaVoteView(Clone)", V, "VoteAward"));

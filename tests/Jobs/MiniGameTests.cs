@@ -62,6 +62,8 @@ public class MiniGameTests
 		Assert.True(Says(FI, "Casts left: 2", "remaincount", "Label"));
 		string[] panels = { "fishingsuccessPanel", "fishingfialdPanel", "Beffect" }; // the catch, the miss, the bite: none before a cast
 		Assert.DoesNotContain(panels, p => Under(p, null, FI).gameObject.activeSelf);
+		Transform fishing = BaseView.showViewDic[FI].transform; // the title bar's template hidden, its copy shown
+		Assert.Equal((false, true), (fishing.Find("UserTitle").gameObject.activeSelf, Under("UserTitle(Clone)", null, FI).gameObject.activeInHierarchy));
 		Press("beginBtn", null, FI);
 		Assert.Contains("active_sid: 2402", Sent("/sgame/active_port/active_fishing_start").Single());
 		Assert.True(TestGame.RunUntil(() => Under("Beffect", null, FI).gameObject.activeSelf, 120));
