@@ -604,7 +604,7 @@ static class Art
 		{ "UI/ShareView", new[] { "Content/playerInfoPanel", "Content/roleRoot", "Content/heroInfoPanel", "Content/arenaPanel",
 			"Content/GetNewHeroPanel", "Content/HeroUpStarPanel", "Content/PvePanel" } },
 		{ "UI/Common/Item", new[] { "disable" } },
-		{ "UI/BagItemView", new[] { "UserTitle/Tips/Content", "AddExp", "Detail", "AddExp/BagRoleUserItem/Mask", "AddExp/BagRoleUserItem/HeroItemCommon/Mask", // the EXP potion's panel and an item's Details: the code shows a copy of each, not the prefab's own (nor its hit boxes); the title bar's coin tip;
+		{ "UI/BagItemView", new[] { "AddExp", "Detail", "AddExp/BagRoleUserItem/Mask", "AddExp/BagRoleUserItem/HeroItemCommon/Mask", // the EXP potion's panel and an item's Details: the code shows a copy of each, not the prefab's own (nor its hit boxes); the title bar's coin tip;
 			"AddExp/BagRoleUserItem/CircleBar/Mask", // the masks of a hero row and of its icon and level widgets (a view's, which none shows: the table would lay the rows out by their 1800 by 1700 pixels)
 			"CommonGetAwardView", "Item", "CircleBar", "EquipInfo", "UsePwoer", "BagTreasureUseView", "Composite", "Sell", "Detail/GetWayItem" } }, // the award popup's, the item square's, the level ring's, the item panels' and the details' source row templates (their copies are shown)
 		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel", // the garb tab's templates (their copies are shown): a part's make mark, red dot, 'Made' and level (ClothEquip), the star-up effect (ClothInfoView)
@@ -629,18 +629,18 @@ static class Art
 		{ "UI/HeroGuardView/HeroGuardSkillWidget", new[] { "Content/levelUpProp/propItem" } }, // the guardian's bonus row template: the code shows its copies
 		{ "UI/HeroGuardView/HeroGuardArtifice", new[] { "Content/descItem" } }, // the charm slots' line template: the code shows its copies
 		{ "UI/AdamWarView/AdamWarPathView", new[] { "Content/RoleStoneGetWay/GetWay" } }, // the skill war's where-to-get row template: the code shows its copies
-		{ "UI/SoulBoxLotteryView", new[] { "UserTittle/Tips/Content", "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel", "Content/CenterView/consumTips/consumGold" } }, // and its gold price (a box that costs gold)
-		{ "UI/PandoraBoxView", new[] { "UserTittle/Tips/Content", "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent" } },
-		{ "UI/TopicLotteryView", new[] { "UserTitle/Tips/Content", "BoxInfo", "Content/AwardBox/BoxItem", "Content/RoleShow/RoleTex", "AwardShow/LotteryRewardContent/RewardItem", "help" } }, // and the rules' template (a copy shows them)
-		{ "UI/LimitorceSummonView", new[] { "UserTitle/Tips/Content", "AwardOtherShow", "Content/barPoint/progressbarBG/item", "AwardOtherShow/LotteryRewardContent/cardItem",
+		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel", "Content/CenterView/consumTips/consumGold" } }, // and its gold price (a box that costs gold)
+		{ "UI/PandoraBoxView", new[] { "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent" } },
+		{ "UI/TopicLotteryView", new[] { "BoxInfo", "Content/AwardBox/BoxItem", "Content/RoleShow/RoleTex", "AwardShow/LotteryRewardContent/RewardItem", "help" } }, // and the rules' template (a copy shows them)
+		{ "UI/LimitorceSummonView", new[] { "AwardOtherShow", "Content/barPoint/progressbarBG/item", "AwardOtherShow/LotteryRewardContent/cardItem",
 			"AwardOtherShow/LotteryRewardContent/RewardItem", "AwardsPrePanel/awardShow/cardItem", "AwardsPrePanel/awardShow/propItem", "AwardsPrePanel", "CommonRuleWidget" } }, // and the prizes' preview's and the rules' templates (their copies are shown)
-		{ "UI/TimeLimitLotteryView", new[] { "UserTittle/Tips/Content", "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp", "Content/rollingTip",
+		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp", "Content/rollingTip",
 			"LotteryWidget/top/rankAward/item", "LotteryWidget/top/pointRank/item", "CommonItem", "LotteryWidget", "awardWidget", "RuleWidget" } }, // and the award square's, the raffle's, the point awards' and the rules' pages' templates (their copies are shown)
-		{ "UI/TimeLimitSpeciaView", new[] { "UserTittle/Tips/Content", "LotteryWidget/activityOver", "Content/SkipPanel", "Content/rollingTip", "CommonItem", "LotteryWidget", "RuleWidget" } },
+		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "Content/rollingTip", "CommonItem", "LotteryWidget", "RuleWidget" } },
 		{ "UI/ActivityView/LotteryActivityViewNew", new[] { "exchangeRoot", "msg", "exchangeCommView" } }, // the super draw's ticket exchange (its exchange button), its winners' line template (its copies roll by) and its quantity popup's (a copy shown)
 		{ "UI/ActivityView/LotteryExchangeView", new[] { "exchangeCommView" } }, // the ticket exchange's quantity popup template (a copy shown)
 		{ "UI/LuckSummonView", new[] { "role/UserTitle/Tips/Content", "role/Content/rollingTip", "role", "card" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open); the lucky summon's hero and card pages' templates (the code shows a copy of the page it opens)
-		{ "UI/ActLotteryCardsView", new[] { "UserTitle/Tips/Content", "Content/SkipPanel" } }, // the daily card draw's skip panel (a draw)
+		{ "UI/ActLotteryCardsView", new[] { "Content/SkipPanel" } }, // the daily card draw's skip panel (a draw)
 		// the row templates that the code copies and shows (each copy set active): the theme summon's box, featured hero and drawn
 		// award, the limited card summon's point box, drawn card and award and its preview's card and item, the time-limited summon's
 		// rank rows (above); the first charge's reward, the VIP gift's star, the countdown store's goods, the group buy's detail page and its discount
@@ -678,7 +678,7 @@ static class Art
 		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView" } },
 		{ "UI/GalaxyRTPVPView/GalaxyRTPVPErrorBattleView", new[] { "Award" } }, // the real-time PVP unsettled fight's award popup template (its Get shows a copy)
 		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info", "Content/messages/labPre" } }, // and the damage notices' line template (its copies are shown)
-		{ "UI/HappyGashaponView", new[] { "UserTitle/Tips/Content", "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin", "Content/ShowBao" } },
+		{ "UI/HappyGashaponView", new[] { "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin", "Content/ShowBao" } },
 		{ "UI/HadesInvasionView", new[] { "AwardView", "Res", "Help", "BossInfo", "Head", "Item" } }, // the award window's, title bar's, rules', boss panel's, head's and item's templates (their copies are shown)
 		{ "UI/SaintStewardView", new[] { "item", "Content/kuang/GroupButton/hui" } }, // the steward's row template (its copies are shown) and the legion tab's grey look (out of a legion)
 		{ "UI/SharasojyuView", new[] { "Content/Main/Content/GarrisonBefore", "CheckBattleArrayPanel" } }, // a point's garrison notes (a point pressed) and the line-up check panel's template (its copy is shown)
@@ -704,16 +704,16 @@ static class Art
 			"SpaceTimeBattleHapplyQuizView/CommonGetAwardView", "SpaceTimeBattleHappyGuyView/CommonGetAwardView", "SpaceTBSelelctRoleView/ChooseRoleWigets" } }, // and its child screens' templates and the quiz's and the seats' award popups' (the code shows their copies)
 		{ "UI/TeamServerWarView", new[] { "SelectRolesView", "HeroRoleItem", "UserTittle", "HelpView", "MyTeam", "TeamLobby", "FirstEnrollView", "TwoEnrollView", "TeamServerWarGroupFightView", "TeamServerWarFinalFightView",
 			"MyTeam/InviteView", "MyTeam/PlayerItem", "MyTeam/HeroTeamItem", "CommonItem", "CommonGetAwardView" } }, // the lineup chooser's, the hero icon's, the title bar's, the help's, the pages', my team page's invite, member row and lineup templates and the award item's and popup's (the code shows their copies)
-		{ "UI/GodsAltarView", new[] { "UserTitle/Tips/Content", "Content/UpEffect", "Content/title/MessageBox/Mask", "help" } }, // and the rules' template (its copy is shown)
+		{ "UI/GodsAltarView", new[] { "Content/UpEffect", "Content/title/MessageBox/Mask", "help" } }, // and the rules' template (its copy is shown)
 		{ "UI/GodsAltar/AltarUpgradeWidget", new[] { "PropItem", "Stars" } }, // the altar popup's prop row and star templates (the code shows their copies)
-		{ "UI/ArtifactView", new[] { "userTitle/Tips/Content", "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect", "artifactItem", "artifactwidget", "CommonRuleWidget" } }, // and the artifact row's, panel's and rules' templates (their copies are shown)
-		{ "UI/CoatOfArmsView", new[] { "UserTitle/Tips/Content", "Container/ShowMark/Bg/EffectOpenMark", "CommonRuleWidget", "Item" } }, // and the rules' and the cost square's templates (their copies are shown)
-		{ "UI/ChatView", new[] { "UserTitle/Tips/Content", "Content/VoiceTips", "world", "private", "team", "black", "chatSystem", "chatRecruit", "face", "other", "me", "system", "recentItem", // and the channels', emoji's, rows' and recent contact's templates (their copies are shown)
+		{ "UI/ArtifactView", new[] { "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect", "artifactItem", "artifactwidget", "CommonRuleWidget" } }, // and the artifact row's, panel's and rules' templates (their copies are shown)
+		{ "UI/CoatOfArmsView", new[] { "Container/ShowMark/Bg/EffectOpenMark", "CommonRuleWidget", "Item" } }, // and the rules' and the cost square's templates (their copies are shown)
+		{ "UI/ChatView", new[] { "Content/VoiceTips", "world", "private", "team", "black", "chatSystem", "chatRecruit", "face", "other", "me", "system", "recentItem", // and the channels', emoji's, rows' and recent contact's templates (their copies are shown)
 			"other/UserHead", "me/UserHead", "system/UserHead", "UserHead", "face/Content/Face" } }, // and the head's, a row's and the recent contacts' (a copy shown in its Head), the emoji's (24 copies shown)
 		{ "UI/GuildFightView/GuildFightChatView", new[] { "Content/VoiceTips" } }, { "UI/TeamServerWarView/TeamChatView", new[] { "VoiceTips" } }, // the war chats' and the team war's team chat's recording countdown
-		{ "UI/SnowmanView", new[] { "res/Tips/Content", "Container/OverPnael", "res", "Container/Prefab/point", "help", "user", "get", "item", "dev", "pro", "award" } },
-		{ "UI/AnniversarySnowmanView", new[] { "res/Tips/Content", "Container/OverPnael", "res", "Container/Prefab/point", "help", "user", "get", "item", "dev", "pro", "award" } }, // the snowman's and the cake's "event over" panel (shown at the event's end; a press on it closes the screen); the title bar's, the progress points', the rules', the rank's, the awards', the award square's, the giving's, a progress point's and the award popup's templates (their copies are shown)
-		{ "UI/KikiPrankView", new[] { "UserTitle/Tips/Content", "Content/dialoge", "KikiPrankAward", "KikiRule", "GetAwardView", "Content/pointsRoot/pointsRoot/itemTemp" } }, // Kiki's speech bubble: shown by its chatter every few seconds at rest, hidden again after 1.5 s; the templates of an unreached box's awards and of the rules (a box's, the help button's press shows a copy)
+		{ "UI/SnowmanView", new[] { "Container/OverPnael", "res", "Container/Prefab/point", "help", "user", "get", "item", "dev", "pro", "award" } },
+		{ "UI/AnniversarySnowmanView", new[] { "Container/OverPnael", "res", "Container/Prefab/point", "help", "user", "get", "item", "dev", "pro", "award" } }, // the snowman's and the cake's "event over" panel (shown at the event's end; a press on it closes the screen); the title bar's, the progress points', the rules', the rank's, the awards', the award square's, the giving's, a progress point's and the award popup's templates (their copies are shown)
+		{ "UI/KikiPrankView", new[] { "Content/dialoge", "KikiPrankAward", "KikiRule", "GetAwardView", "Content/pointsRoot/pointsRoot/itemTemp" } }, // Kiki's speech bubble: shown by its chatter every few seconds at rest, hidden again after 1.5 s; the templates of an unreached box's awards and of the rules (a box's, the help button's press shows a copy)
 		{ "UI/ClothTrialView", new[] { "question", "ClothTrialDiffcultView", "ChooseRole", "ClothSweep" } }, // the cloth trial's answers, difficulty page, team picker and sweep: templates, the code shows their copies
 		{ "UI/MazeView", new[] { "MazeMonsterFightInfoWidget", "MazeMonsterFightInfoWidget/ChooseRoleWigets" } }, // a monster's fight page and, in it, the team picker: templates, the code shows their copies
 		{ "UI/JiBanMainView", new[] { "chapterLevel", "chapterLevel/levelDes", "chapterLevel/levelDes/ChooseRoleView" } }, // the bond chapter's page, in it a stage's description and, in that, the team picker: templates, the code shows their copies
@@ -724,7 +724,7 @@ static class Art
 		{ "UI/WishingWellView", new[] { "BackGround/Chat/ScrollView/MsgPrefab" } }, // the wishes' line template (its copies are shown)
 		{ "UI/LapaActivityView", new[] { "Content/rollPanel", // the winners' ticker (shown with a winner's line, 13 s after the open)
 			"LapaLotteryView", "LapaLotteryView/item", "LapaAwardView", "LapaAwardView/Content/item", "LapaPointAwardView", "CommonRuleWidget", "Content/pointReward/boxItem", "Content/pointInfo/item" } }, // and the reels', their fruit's, the award list's and its row's, the point box popup's, the rules', the point box's and the point line's templates (their copies are shown)
-		{ "UI/SaintiaCopyView", new[] { "UserTitle/Tips/Content", "CopyView/item", "DifficultyView", "DifficultyView/item", "DifficultyView/head" } }, // the dungeons' row template (its copies are shown), the difficulty list (a dungeon pressed; one of the two lists at a time) and its templates
+		{ "UI/SaintiaCopyView", new[] { "CopyView/item", "DifficultyView", "DifficultyView/item", "DifficultyView/head" } }, // the dungeons' row template (its copies are shown), the difficulty list (a dungeon pressed; one of the two lists at a time) and its templates
 		{ "UI/AchievementView", new[] { "Content/leftBg/adventureBtn/selectBg", "Content/leftBg/developedBtn/selectBg", "Content/leftBg/achieveBtn/selectBg", // the kind tabs' lit looks: the code lights its kind's
 			"CommonGetAwardView", "CommonItem", "CommonUserTittle", "Content/itemRoot/btnItem", "Content/itemRoot/achieveItem" } }, // and the award popup's, award square's, title bar's, kind's and row's templates
 		{ "UI/UserTitleView", new[] { "UserHead" } }, // the top bar's head template (a copy shown in its Head)
@@ -742,13 +742,13 @@ static class Art
 		{ "UI/MessageBoxIconView", new[] { "Item" } }, { "UI/AwardTipsView", new[] { "Item" } }, { "UI/TextTipsView", new[] { "Temp" } }, { "UI/HeroTipsView", new[] { "Item" } }, { "UI/TipsView/ItemTipsView", new[] { "item" } },
 		{ "UI/Common/CommonGetSelectRewardsView", new[] { "SelectRewardsItem", "CommonGetAwardView", "ConmmonItem" } }, // the choice chest's row, award popup and award square templates (their copies are shown)
 		{ "UI/GoldPointingView", new[] { "Content/recordPanel", "Content/recordPanel/tmp", "Content/GP/getGold", "Content/GP/strike", "Content/GP/double" } }, // the conversions' record (its button) and its row template (its copies are shown); the gold won, the crit and the bonus (each flies up after a conversion)
-		{ "UI/BuddySystemView", new[] { "UserTittle/Tips/Content", "buddyListPanel/buddyBattle/Loading/RoleTex/SayLeft", "buddyListPanel/buddyBattle/Loading/RoleTex/SayRight",
+		{ "UI/BuddySystemView", new[] { "buddyListPanel/buddyBattle/Loading/RoleTex/SayLeft", "buddyListPanel/buddyBattle/Loading/RoleTex/SayRight",
 			"giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayLeft", "giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayRight", // the friend fight's loading (a friend row's card's) speech bubbles
 			"buddyListPanel", "giveAwayPowerBuddyPanel", "applyBuddyPanel", "searchBuddyPanel", // and the tabs' panel templates (the code shows their copies)
 			"buddyListPanel/item/UserHead", "giveAwayPowerBuddyPanel/item/UserHead", "applyBuddyPanel/item/UserHead", "searchBuddyPanel/item/UserHead" } }, // and a row's head (a copy shown under its player)
-		{ "UI/LevelView", new[] { "UserTitle/Tips/Content", "LevelDesc/UserTitle/Tips/Content", "LevelDesc", "LevelDesc/Content/starEva/tip", "AwardItem/getted", "AwardItem/noGet", "Content/tempLevel", "Content/tempStar",
+		{ "UI/LevelView", new[] { "LevelDesc/UserTitle/Tips/Content", "LevelDesc", "LevelDesc/Content/starEva/tip", "AwardItem/getted", "AwardItem/noGet", "Content/tempLevel", "Content/tempStar",
 			"UserTitle", "ChooseRole", "AwardPreView", "ChaperAward", "Sweep", "LevelInfo", "BuyNum", "LevelDesc/Item" } }, // and the stage picker's point and star templates, the title bar's, the panels' and the stage awards' (their copies are shown)
-		{ "UI/ArenaUIView", new[] { "UserTittle/Tips/Content", "RoleTex/SayLeft", "RoleTex/SayRight", "LoadingContent/FProgress", // and its panels' templates (the code shows their copies)
+		{ "UI/ArenaUIView", new[] { "RoleTex/SayLeft", "RoleTex/SayRight", "LoadingContent/FProgress", // and its panels' templates (the code shows their copies)
 			"HintView", "PointsReward", "ComfirmBuyChallenges", "ChooseRoleView", "ChangeCamp", "HelpView", "OppoentInfoView", "battleReport" } },
 		{ "UI/ArenaChooseView", new[] { "Content/Temple" } }, // the mode row template (its copies are shown)
 		{ "UI/ArenaMoreView", new[] { "Content/Back/onRankRefresh" } },
@@ -782,21 +782,20 @@ static class Art
 			"winView/win/arenaMore/award", "winView/win/InfoPanel/infos/Table/rmb", "winView/win/InfoPanel/infos/Table/armyMoney", "winView/win/InfoPanel/ClothTril", "failView/fail/arenaMore", "failView/fail/Artifact", "failView/fail/GalaxyRTPVP", "failView/fail/GuildFight",
 			"failView/fail/TeamServerWarPanel", "failView/fail/FetterRoadPanel", "failView/fail/MissYarn", "logView/LogPanel/Galaxy", "logView/LogPanel/ChiefsCome",
 			"logView/LogPanel/TeamServerWar", "logView/LogPanel/ArenaPoint", "winView", "failView", "logView", "BugReportWidget", "Item" } }, // and the win, fail and log panels' templates (the code shows a copy of its result's), the bug report's (its report button shows a copy) and the award square's (its copies are shown)
-		// the title bars' templates' coin tips (their copies carry CommonUserTittle, Art.Carried; the templates stay in the scene):
-		{ "UI/FeteGodView", new[] { "UserTitle/Tips/Content", "TempleWidgets/UserTitle/Tips/Content", "TempleItem/StatueTexTemp", "TempleItem/PointTemp",
+		// the temple page's and the Saintia vote's title bar templates' coin tips (templates in a template, or holding their copy, which Art.Carried doesn't hide), and:
+		{ "UI/FeteGodView", new[] { "TempleWidgets/UserTitle/Tips/Content", "TempleItem/StatueTexTemp", "TempleItem/PointTemp",
 			"TempleItem", "TempleWidgets", "StatuePendantWidgets", "BuyStatueWidget", "StatueAttributeWidget" } }, // and a temple row's statue icon and point templates, the temple row's and its panels' (the code shows their copies)
-		{ "UI/RankView", new[] { "UserTittle/Tips/Content", "team", "peak", "arena", "emigrated", "union", "RankArmyLevelWidgets", "UserHead" } }, // and the rankings' and the head's templates
-		{ "UI/EmailView", new[] { "UserTittle/Tips/Content", "Item", "GetAward" } }, // and the award square's and award popup's templates
-		{ "UI/LotteryView", new[] { "UserTittle/Tips/Content", "Content/SkipPanel", "VipLottery", "LotteryRolePreview" } }, // and the summon's skip panel (a draw) and the VIP summon's and the preview's templates (their copies are shown)
-		{ "UI/ReChargeView", new[] { "UserTittle/Tips/Content", "Content/GiftPakageItem", "Item", "GetAwardView", "PakageInfoView", "CommonRuleWidget" } }, // and the recharge's pack, award square, award popup, pack details and rules templates (their copies are shown)
-		{ "UI/TaskSystemView", new[] { "UserTittle/Tips/Content", "taskItem", "TaskActiveAward", "Item", "GetItemView" } }, // and the task row's, liveness awards', award square's and award popup's templates
-		{ "UI/SignInView", new[] { "UserTittle/Tips/Content" } },
-		{ "UI/HandBookView", new[] { "UserTittle/Tips/Content", "Template" } }, // and the garb tabs' and garbs' templates (their copies are shown)
-		{ "UI/AnniversaryMoodsKingView", new[] { "UserTitle/Tips/Content", "UserTitle", "Dev", "Help", "GAwards" } }, // the hero vote's title bar's, ticket popup's, rules' and award popup's templates (their copies are shown)
+		{ "UI/RankView", new[] { "team", "peak", "arena", "emigrated", "union", "RankArmyLevelWidgets", "UserHead" } }, // and the rankings' and the head's templates
+		{ "UI/EmailView", new[] { "Item", "GetAward" } }, // and the award square's and award popup's templates
+		{ "UI/LotteryView", new[] { "Content/SkipPanel", "VipLottery", "LotteryRolePreview" } }, // and the summon's skip panel (a draw) and the VIP summon's and the preview's templates (their copies are shown)
+		{ "UI/ReChargeView", new[] { "Content/GiftPakageItem", "Item", "GetAwardView", "PakageInfoView", "CommonRuleWidget" } }, // and the recharge's pack, award square, award popup, pack details and rules templates (their copies are shown)
+		{ "UI/TaskSystemView", new[] { "taskItem", "TaskActiveAward", "Item", "GetItemView" } }, // and the task row's, liveness awards', award square's and award popup's templates
+		{ "UI/HandBookView", new[] { "Template" } }, // and the garb tabs' and garbs' templates (their copies are shown)
+		{ "UI/AnniversaryMoodsKingView", new[] { "UserTitle", "Dev", "Help", "GAwards" } }, // the hero vote's title bar's, ticket popup's, rules' and award popup's templates (their copies are shown)
 		{ "UI/SaintiaActivityView", new[] { "SaintiaVoteView/UserTittle/Tips/Content", "SaintiaLoginView", "SaintiaVoteView", "SaintiaLoginView/CommonItem", "SaintiaLoginView/CommonGetAward",
 			"SaintiaVoteView/CommonGetAward", "SaintiaVoteView/VoteAward", "SaintiaVoteView/VoteRank" } }, // and the sign-in's and the vote's templates and, in them, their award square, award popup, awards and rank templates (the code shows their copies)
-		{ "UI/SaintiaLotteryView", new[] { "UserTitle/Tips/Content", "CommonItem" } }, // and the award square's template (its copies are shown)
-		{ "UI/WishTreeView", new[] { "UserTitle/Tips/Content", "UserTitle", "WishBoxItem", "AwardsShow", "WishPresentGiftView", "Help", "WishSubRewardView", "WishChooseView", "WishConfirmView" } }, // and the title bar's, the boxes', the award popup's, the gift page's, the rules', the rewards page's, the wish chooser's and the claim's templates (their copies are shown)
+		{ "UI/SaintiaLotteryView", new[] { "CommonItem" } }, // and the award square's template (its copies are shown)
+		{ "UI/WishTreeView", new[] { "UserTitle", "WishBoxItem", "AwardsShow", "WishPresentGiftView", "Help", "WishSubRewardView", "WishChooseView", "WishConfirmView" } }, // and the title bar's, the boxes', the award popup's, the gift page's, the rules', the rewards page's, the wish chooser's and the claim's templates (their copies are shown)
 	};
 
 	public static void Place(string path, GameObject prefab)

@@ -422,7 +422,7 @@ public class EquipmentTests
 	}
 
 	/// <summary>Whether a title bar's coin tip (Tips/Content) is shown in the altar: its template's (UserTitle) or a copy's.</summary>
-	static bool CoinTip(Transform view) => view.Find("UserTitle/Tips/Content").gameObject.activeInHierarchy || view.GetComponentsInChildren<Transform>().Any(t => t.name == "Content" && t.parent.name == "Tips");
+	static bool CoinTip(Transform view) => view.GetComponentsInChildren<Transform>().Any(t => t.name == "Content" && t.parent.name == "Tips");
 
 	[Fact]
 	public void A_login_from_the_altar_s_level_reads_its_record()
