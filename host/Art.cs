@@ -600,6 +600,7 @@ static class Art
 	// reconnect box (a lost connection).
 	static readonly Dictionary<string, string[]> inactive = new Dictionary<string, string[]>
 	{
+		{ "UI/BattleView", new[] { "TimeOut" } }, // the time-out panel's template (its copy is shown when the time runs out)
 		{ "UI/LoginView", new[] { "Content/ChooseServer", "Content/ChooseServer/SeverTemp", "Content/ChooseServer/ContentTemp", "Content/ChooseServer/nearContentTemp", "UserHead" } }, // and a recent server's player head template
 		{ "UI/ShareView", new[] { "Content/playerInfoPanel", "Content/roleRoot", "Content/heroInfoPanel", "Content/arenaPanel",
 			"Content/GetNewHeroPanel", "Content/HeroUpStarPanel", "Content/PvePanel" } },
@@ -672,24 +673,28 @@ static class Art
 		{ "UI/SpinPartyView", new[] { "AwardTips", "Content/BoardView/BoardItem", "Content/BoardView/DecorateItem", "Content/Explain/AwardItem", "CommonItem" } }, // the spin party's prize tip (shown while a prize of its list is held); the board cell's, its grid lines', the prize's and the award square's templates (their copies are shown)
 		{ "UI/PuzzleView", new[] { "widget/rulesPanel", "widget/rulesPanel/Content/ruleItem", "widget/GuideViewPanel" } }, // the puzzle's rules (its help button), their row template (its copies are shown) and its first-visit guide (a new player's)
 		{ "UI/GameStoreView", Array.ConvertAll(new[] { "M", "SM", "JJC", "GA", "JT", "Saint", "ZH" }, shop => "Content/StoreContents/" + shop + "Panel/msg") }, // the shopkeepers' speech bubbles (a keeper pressed, a goods sold out)
-		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech", "shakaEpiphany/RulesView", "Content/declaration", "Content/CreateSuccess", "Content/wuMask",
-			"Hall", "Hall/RecruitInfo", "Hall/RoleInfo", "Hall/BaseInfo", "Hall/ApplyInfoView", "SociatyTech", "shakaEpiphany", "SociatyActivity", "changeDeclarationWidget", "Hall/SociatyActiveRule", "Content/roleRoot/names/roleName_5" } }, // the hall's template and, in it, its recruitment, member, legion info and applicants panels' and its activity rules'; the tech, Shaka worship and activity list templates; the notice editor's (the chief's press on the notice): the code shows their copies; the fifth member's name plate (the code names the chief and four members at most)
+		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech", "shakaEpiphany/RulesView", "shakaEpiphany/boxAward", "Content/declaration", "Content/CreateSuccess", "Content/wuMask",
+			"Hall", "Hall/RecruitInfo", "Hall/RoleInfo", "Hall/BaseInfo", "Hall/ApplyInfoView", "SociatyTech", "shakaEpiphany", "SociatyActivity", "changeDeclarationWidget", "Hall/SociatyActiveRule", "Content/roleRoot/names/roleName_5" } }, // the hall's template and, in it, its recruitment, member, legion info and applicants panels' and its activity rules'; the tech, Shaka worship (and its box awards') and activity list templates; the notice editor's (the chief's press on the notice): the code shows their copies; the fifth member's name plate (the code names the chief and four members at most)
 		{ "UI/JoinSociatyView", new[] { "FindSociatyView/Content/result/sociatyJionItem", "sociatyJionItem", "FindSociatyView", "CreateSociatyView" } }, // the legion search's result row (a legion found); the row's, the search's and the creation's templates (their copies are shown)
-		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView" } },
+		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView", "help", "ArmyTrialBuffView", "ArmySummonBossView", "LevelBossDescView", "LevelBossDescView/ChooseRoleWigets" } }, // and the rules', the trial pages' and the boss page's team picker's templates (their copies are shown)
+		{ "UI/ArmyFeastView", new[] { "UserTitle", "help", "TableItem", "TableStateView", "award", "HoldFeast" } }, // the feast's title bar's, rules', table's and panels' templates (their copies are shown)
 		{ "UI/GalaxyRTPVPView/GalaxyRTPVPErrorBattleView", new[] { "Award" } }, // the real-time PVP unsettled fight's award popup template (its Get shows a copy)
-		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info", "Content/messages/labPre" } }, // and the damage notices' line template (its copies are shown)
+		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info", "Content/messages/labPre", // and the damage notices' line template (its copies are shown)
+			"UserTitle", "ArmyBossDetails", "ArmyBossRules", "ArmyBossRank", "ArmyBossHurtAward", "ArmyBossAwardInfo", "ArmyBossTreasureBoxAward", "GetAward", "ArmyBossDetails/ChooseRoleWigets" } }, // and the title bar's, the panels', the award popup's and the boss page's team picker's templates (their copies are shown)
 		{ "UI/HappyGashaponView", new[] { "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin", "Content/ShowBao" } },
+		{ "UI/HadesInvasionView/HadesBossDescView", new[] { "ChooseRole" } }, // a boss panel's team picker template (its Fight shows a copy)
 		{ "UI/HadesInvasionView", new[] { "AwardView", "Res", "Help", "BossInfo", "Head", "Item" } }, // the award window's, title bar's, rules', boss panel's, head's and item's templates (their copies are shown)
 		{ "UI/SaintStewardView", new[] { "item", "Content/kuang/GroupButton/hui" } }, // the steward's row template (its copies are shown) and the legion tab's grey look (out of a legion)
 		{ "UI/SharasojyuView", new[] { "Content/Main/Content/GarrisonBefore", "CheckBattleArrayPanel" } }, // a point's garrison notes (a point pressed) and the line-up check panel's template (its copy is shown)
-		{ "UI/GuildDefinitelyFightView", new[] { "buffTips", "myTeam/item", "smallCity" } }, // and the team row's and the city's templates (their copies are shown)
+		{ "UI/GuildDefinitelyFightView", new[] { "buffTips", "myTeam/item", "smallCity", "CommonRuleWidget" } }, // and the team row's, the city's and the rules' templates (their copies are shown)
 		{ "UI/GuildFightCommon/GuildFightCityDetailView", new[] { "Content/buffTips" } },
 		{ "UI/GuildFightMainView", new[] { "GuildFightCityDetailView/Content/buffTips", "GuildFightRankView/Content/tab/armyRank/selectBg", "GuildFightRankView/Content/tab/hurtRank/selectBg",
-			"myTeam/item", "smallCity", "GuildFightCityDetailView", "GuildFightRankView" } }, // and the team row's, the city's, the city detail's and the ranks' templates (their copies are shown)
+			"myTeam/item", "smallCity", "GuildFightCityDetailView", "GuildFightRankView", "CommonRuleWidget" } }, // and the team row's, the city's, the city detail's, the ranks' and the rules' templates (their copies are shown)
 		{ "UI/HonourWarView/Rules/HonourWarMainRulesView", new[] { "tab/rule/selectBg", "tab/schedule/selectBg" } },
 		{ "UI/GuildFightView/GuildFightAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/hurtAward/selectBg" } },
 		{ "UI/GuildFightCommon/GuildFightRankView", new[] { "Content/tab/armyRank/selectBg", "Content/tab/hurtRank/selectBg" } },
-		{ "UI/GuildDefinitelyView", new[] { "Content/matchResultShow/result_1" } }, // the territory war draw's legion row template (its copies are shown)
+		{ "UI/GuildFightView/GuildFightApplyWidgets", new[] { "CommonRuleWidget" } }, // the legion war sign-up's rules template (its copy is shown)
+		{ "UI/GuildDefinitelyView", new[] { "Content/matchResultShow/result_1", "CommonRuleWidget" } }, // the territory war draw's legion row template and the rules' (their copies are shown)
 		{ "UI/GuildDefinitelyView/GuildDefinitelyRankView", new[] { "Content/tab/knockoutAward/selectBg", "Content/tab/finalAward/selectBg", "Content/tab/hurtRank/selectBg", "Content/tips/hurtTip" } },
 		{ "UI/GuildDefinitelyView/GuildDefinitelyAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/hurtAward/selectBg" } },
 		{ "UI/HonourWarView/HonourWarPointAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/lastRank/selectBg", "Content/tab/finalAward/selectBg" } },
@@ -715,7 +720,7 @@ static class Art
 		{ "UI/AnniversarySnowmanView", new[] { "Container/OverPnael", "res", "Container/Prefab/point", "help", "user", "get", "item", "dev", "pro", "award" } }, // the snowman's and the cake's "event over" panel (shown at the event's end; a press on it closes the screen); the title bar's, the progress points', the rules', the rank's, the awards', the award square's, the giving's, a progress point's and the award popup's templates (their copies are shown)
 		{ "UI/KikiPrankView", new[] { "Content/dialoge", "KikiPrankAward", "KikiRule", "GetAwardView", "Content/pointsRoot/pointsRoot/itemTemp" } }, // Kiki's speech bubble: shown by its chatter every few seconds at rest, hidden again after 1.5 s; the templates of an unreached box's awards and of the rules (a box's, the help button's press shows a copy)
 		{ "UI/ClothTrialView", new[] { "question", "ClothTrialDiffcultView", "ChooseRole", "ClothSweep" } }, // the cloth trial's answers, difficulty page, team picker and sweep: templates, the code shows their copies
-		{ "UI/MazeView", new[] { "MazeMonsterFightInfoWidget", "MazeMonsterFightInfoWidget/ChooseRoleWigets" } }, // a monster's fight page and, in it, the team picker: templates, the code shows their copies
+		{ "UI/MazeView", new[] { "MazeMonsterFightInfoWidget", "MazeMonsterFightInfoWidget/ChooseRoleWigets", "CommonRuleWidget" } }, // a monster's fight page and, in it, the team picker, and the rules: templates, the code shows their copies
 		{ "UI/JiBanMainView", new[] { "chapterLevel", "chapterLevel/levelDes", "chapterLevel/levelDes/ChooseRoleView" } }, // the bond chapter's page, in it a stage's description and, in that, the team picker: templates, the code shows their copies
 		{ "UI/GodTrialView", new[] { "ContentItem", "UserTitle" } }, // the recruit messages' row template and the title bar's (their copies are shown)
 		{ "UI/GodTrial/FBTeamWidget", new[] { "userHead", "awardItem", "commonTitle", "heroItem", "commonRule" } }, // the team page's player head, award, title bar, hero and rules templates (their copies are shown)
@@ -749,7 +754,7 @@ static class Art
 		{ "UI/LevelView", new[] { "LevelDesc/UserTitle/Tips/Content", "LevelDesc", "LevelDesc/Content/starEva/tip", "AwardItem/getted", "AwardItem/noGet", "Content/tempLevel", "Content/tempStar",
 			"UserTitle", "ChooseRole", "AwardPreView", "ChaperAward", "Sweep", "LevelInfo", "BuyNum", "LevelDesc/Item" } }, // and the stage picker's point and star templates, the title bar's, the panels' and the stage awards' (their copies are shown)
 		{ "UI/ArenaUIView", new[] { "RoleTex/SayLeft", "RoleTex/SayRight", "LoadingContent/FProgress", // and its panels' templates (the code shows their copies)
-			"HintView", "PointsReward", "ComfirmBuyChallenges", "ChooseRoleView", "ChangeCamp", "HelpView", "OppoentInfoView", "battleReport" } },
+			"HintView", "PointsReward", "ComfirmBuyChallenges", "ChooseRoleView", "ChangeCamp", "HelpView", "OppoentInfoView", "battleReport", "battleReport/item" } }, // and the reports' row template (its copies are the rows)
 		{ "UI/ArenaChooseView", new[] { "Content/Temple" } }, // the mode row template (its copies are shown)
 		{ "UI/ArenaMoreView", new[] { "Content/Back/onRankRefresh" } },
 		// The cross-server screens' panel templates (the code shows their copies): the server war's city, player, team, boss,
@@ -766,12 +771,12 @@ static class Art
 		{ "UI/HonourWarView", new[] { "UserTittle", "CommonItem", "CommonGetAwardView" } },
 		{ "UI/MissYarnView", new[] { "Content/TipsRoot/desc", "Content/TipsRoot/pointDesc", "Content/BuffRoot/buffDesc", "Content/TipsRoot/tips" } }, // and her news ticker (shown while pushed lines scroll by)
 		{ "UI/FetterRoadView", new[] { "Level", "Level/BossView", "Level/RankAward" } }, // the road's level page and, in it, its boss page and rank awards: templates, the code shows their copies (each of its own toggles)
-		{ "UI/GuardAthenaView", new[] { "Content/athenaBoxAnimRoot/box", "Herald", "UserHead", "RoleModel", "SkillView", "ChooseRole", "GoddessGift", "GoddessBox", "Help", "GetAward", "AthenaBoxView", "AthenaSweepPreView" } }, // the box that flies to the box button after a sweep (for its 1 s); the panels' templates (the code shows their copies)
+		{ "UI/GuardAthenaView", new[] { "Content/athenaBoxAnimRoot/box", "Herald", "UserHead", "RoleModel", "SkillView", "ChooseRole", "GoddessGift", "GoddessBox", "Help", "GetAward", "AthenaBoxView", "AthenaSweepPreView", "AthenaSweepView" } }, // the box that flies to the box button after a sweep (for its 1 s); the panels' templates and the sweep's result (the code shows their copies)
 		{ "UI/ClimbTowerView", new[] { "RoleTips", "Content/FloorPassedEffect", "Content/Bottom/Progress/PointTemplate", "CommonItem", "ChooseRole" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask); the floor's passed effect (shown once its last round is won); the round points', the award item's and the team picker's templates (their copies are shown)
-		{ "UI/BossFightMainView", new[] { "BossInfo", "BossTip", "BossInfo/HeroItem", "BossInfo/DiffItem", "BossInfo/DiffItem/Item", "BossInfo/DiffItem/ChooseRole" } }, // a boss's page and a locked boss's tip: templates, the code shows their copies (a boss pressed, held); so are the page's recommended hero, difficulty row and, in the row, its award and team picker
+		{ "UI/BossFightMainView", new[] { "BossInfo", "BossTip", "BossInfo/HeroItem", "BossInfo/DiffItem", "BossInfo/DiffItem/Item", "BossInfo/DiffItem/ChooseRole", "passAllBoss" } }, // a boss's page and a locked boss's tip: templates, the code shows their copies (a boss pressed, held); so are the page's recommended hero, difficulty row and, in the row, its award and team picker, and the all-bosses reward page (its button)
 		{ "UI/GodTrial/FBChooseWidget", new[] { "FBItem", "awardItem" } }, // the god trial's stage row and award templates (their copies list today's stages)
 		{ "UI/RelicView", new[] { "LobbyView", "SignUpView", "SignUpView/PlayModeInfo", "UserTitle", "Help", "PlayMode" } }, // the lobby's and the sign-up's templates (the code shows a copy of the one its state needs) and the sign-up's mode info (shown while its button is held)
-		{ "UI/FighterExamView", new[] { "Content/progress/point", "chooseRole", "pass", "item", "user" } }, // the levels' point template on the progress bar, the team chooser's, pass awards', award item's and title bar's (their copies are shown)
+		{ "UI/FighterExamView", new[] { "Content/progress/point", "chooseRole", "pass", "item", "user", "help", "award", "tips", "hint" } }, // the levels' point template on the progress bar, the team chooser's, pass awards', award item's, title bar's, rules', award popup's, tips' and hint's (their copies are shown)
 		{ "UI/HonourWarView/HonourWarEnroll", new[] { "Server/labPre" } }, // the sign-up's server row template (its copies list the servers)
 		{ "UI/MagicMirrorView", new[] { "Content/prefabRoot" } }, // the board's templates: no ray meets the tile's at the board's centre
 		{ "UI/OceanColumnsFightView", new[] { "OceanColumnsOverView/Content/winPanel", "OceanColumnsOverView/Content/failPanel", "OceanColumnsOverView/Content/timeOver" } }, // the sea pillar's result: its win, its loss and its time-up banner (each shown by its own result)

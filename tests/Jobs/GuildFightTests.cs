@@ -53,6 +53,7 @@ public class GuildFightTests
 		// The rules of the war map (GFRuleConfig), the city (GFRuleCityConfig) and, as the team is chosen, the teams (GFRuleTeamConfig).
 		EquipmentTests.PressAt("GuildFightMainView", "tittle/helpBtn");
 		Assert.True(TestGame.Reads("Cities held earn points for your legion; the points raise its tier and its rank."));
+		Assert.False(BaseView.showViewDic["GuildFightMainView"].transform.Find("CommonRuleWidget").gameObject.activeSelf); // their template: the press showed a copy
 		EquipmentTests.Tap<GuildFightCityDetailView>("GuildFightMainView", "helpBtn");
 		Assert.True(TestGame.Reads("A city earns points for the legion that holds it; its rate shows on its page."));
 		Assert.Equal("Attacks 3/3", GuildTests.Label(AttackWithTheFirstTeam(true), "attackTime").text);
@@ -143,6 +144,7 @@ public class GuildFightTests
 			Enumerable.Range(0, 3).Select(i => GuildTests.Label(rivals, i.ToString()).text + " " + GuildTests.Label(rivals, i + "/name").text));
 		EquipmentTests.Tap<GuildFightApplyWidgets>("SociatySystemView", "helpBtn"); // the sign-up's rules: GFApplyRuleConfig's rows
 		Assert.True(TestGame.Reads("Signed-up legions are matched with two rivals; the war runs from 22:00 to midnight."));
+		Assert.False(BaseView.showViewDic["SociatySystemView"].GetComponentInChildren<GuildFightApplyWidgets>().transform.Find("CommonRuleWidget").gameObject.activeSelf); // their template: the press showed a copy
 		TestGame.Click("SociatySystemView", "goBtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuildFightMainView") && !TestGame.Shown("SociatySystemView"), 300));
 		Assert.Single(ActivityTests.Sent("/sgame/army_fight_port/go_into_fight"));
@@ -187,6 +189,7 @@ public class GuildFightTests
 		Assert.False(TestGame.Find<FUIButton>("GuildDefinitelyView", "fightBtn").gameObject.activeSelf); // the fight opens in phase 4
 		EquipmentTests.PressAt("GuildDefinitelyView", "Content/btns/helpBtn"); // the rules: GDSignUpRuleConfig's rows
 		Assert.True(TestGame.Reads("Legions of the servers in a group take part; each draw puts three legions of different servers in a battle."));
+		Assert.False(BaseView.showViewDic["GuildDefinitelyView"].transform.Find("CommonRuleWidget").gameObject.activeSelf); // their template: the press showed a copy
 		TestGame.Stop();
 	}
 
@@ -204,6 +207,7 @@ public class GuildFightTests
 		Assert.Equal(new[] { "/sgame_center/center_cross_army_fight_port/fight {cityid: 4, arrayid: 1}" }, ActivityTests.Sent("/sgame_center/center_cross_army_fight_port/fight"));
 		EquipmentTests.PressAt("GuildDefinitelyFightView", "tittle/helpBtn"); // the war map's rules: GDRuleConfig's rows
 		Assert.True(TestGame.Reads("Your server's supporters add to your teams' attack."));
+		Assert.False(BaseView.showViewDic["GuildDefinitelyFightView"].transform.Find("CommonRuleWidget").gameObject.activeSelf); // their template: the press showed a copy
 		TestGame.Stop();
 	}
 

@@ -328,6 +328,7 @@ public class GuildTests
 		Assert.False(shaka.transform.Find("RulesView").gameObject.activeSelf);
 		TestGame.Click("SociatySystemView", "AwardBox"); // its boxes: SociatyShakaBoxAwardConfig's 100 legion coins and 50 diamonds
 		Assert.True(TestGame.RunUntil(() => Nums<ShakaBoxAwardView>().SequenceEqual(new[] { "100", "50" })));
+		Assert.False(shaka.transform.Find("boxAward").gameObject.activeSelf); // their template: the press showed a copy
 		TestGame.Stop();
 	}
 
@@ -360,6 +361,7 @@ public class GuildTests
 		Assert.Equal(8000, UserInfoModel.inst.Gold);
 		TestGame.Click("ArmyTrialView", "Help"); // the rules: ArmyTrialHelpCfg's rows
 		Assert.True(TestGame.Reads("Each trial boss has weak points; break them in order, the first one before the second."));
+		Assert.False(BaseView.showViewDic["ArmyTrialView"].transform.Find("help").gameObject.activeSelf); // their template: the press showed a copy
 		TestGame.Stop();
 	}
 
@@ -384,6 +386,7 @@ public class GuildTests
 		int chests = BagModel.inst.GetItemBySid("15001").count, potions = BagModel.inst.GetItemBySid("1001").count;
 		TestGame.Click("ArmyTrialView", "next");
 		PveTests2.Pick("ArmyTrialView", "102");
+		Assert.Empty(MainCityTests.ShownOf(BaseView.showViewDic["ArmyTrialView"], "LevelBossDescView", "Widgets/LevelBossDescView(Clone)/ChooseRoleWigets")); // the page's and its picker's templates: copies show
 		TestGame.Click("ArmyTrialView", "attack");
 		ActivityTests.Confirm(); // the other heroes left out
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
@@ -416,6 +419,7 @@ public class GuildTests
 		Assert.Null(BagModel.inst.GetItemBySid("3301"));
 		TestGame.Click("ArmyFeastView", "Help"); // the rules: ArmyFeastHelpCfg's rows
 		Assert.True(TestGame.Reads("Hold a feast with a Feast Scroll, or a grand feast with a Grand Feast Scroll."));
+		Assert.Empty(MainCityTests.ShownOf(BaseView.showViewDic["ArmyFeastView"], "UserTitle", "TableItem", "HoldFeast", "help")); // templates: the code showed their copies
 		TestGame.Click("ArmyFeastView", "Close"); // the city alone, as after the trial
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("ArmyFeastView")));
 		Assert.False(TestGame.Shown("SociatySystemView"));
@@ -478,10 +482,13 @@ public class GuildTests
 		TestGame.Click("ArmyBossView", "btn_close");
 		TestGame.Click("ArmyBossView", "1");
 		Assert.True(TestGame.RunUntil(() => Nums<ArmyBossDetails>().SequenceEqual(new[] { "20", "1000" }), 300));
+		// The title bar's, the panels' and the award popup's templates stand hidden beside the copies the presses showed.
+		Assert.Empty(MainCityTests.ShownOf(BaseView.showViewDic["ArmyBossView"], "UserTitle", "ArmyBossHurtAward", "GetAward", "ArmyBossRank", "ArmyBossRules", "ArmyBossAwardInfo", "ArmyBossDetails"));
 		// A fight won pays the gold those rewards name, shown and credited once.
 		long gold = UserInfoModel.inst.Gold;
 		TestGame.Click("ArmyBossView", "next");
 		PveTests2.Pick("ArmyBossView", "102");
+		Assert.False(BaseView.showViewDic["ArmyBossView"].GetComponentInChildren<ArmyBossDetails>().transform.Find("ChooseRoleWigets").gameObject.activeSelf); // the picker's template: a copy shows
 		TestGame.Click("ArmyBossView", "attack");
 		ActivityTests.Confirm(); // the other heroes left out
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));

@@ -554,6 +554,7 @@ public class PveTests2
 		Assert.Empty(ActivityTests.Sent("/sgame/fighter_trial_port/sweep"));
 		EquipmentTests.PressAt("FighterExamView", "Content/helpBtn"); // the rules: FighterExRuleConfig's rows
 		Assert.True(TestGame.Reads("Each level allows 3 losses a day.")); // FighterExamConfig.failVipAdd adds none at any VIP level
+		Assert.False(BaseView.showViewDic["FighterExamView"].transform.Find("help").gameObject.activeSelf); // their template: the press showed a copy
 		EquipmentTests.PressAt("FighterExamView", "Content/fightBtn");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FighterExamView"].GetComponentsInChildren<FighterExChooseRoleWidget>().Length > 0, 300));
 		Assert.Single(ActivityTests.Sent("/sgame/fighter_trial_port/get_character"));

@@ -75,6 +75,7 @@ public class PveTests3
 		Assert.Single(ActivityTests.Sent("/sgame/guard/sweep"));
 		Assert.Equal(new[] { "x3000", "x300", "x6" }, new[] { "coin/count", "athenaCoin/count", "star/count" }.Select(c => GuildTests.Label(result, "Content/awards/award/" + c).text));
 		Assert.Equal(1, GuardAthenaModel.inst.SweepState);
+		Assert.False(result.transform.parent.Find("AthenaSweepView").gameObject.activeSelf); // its template: the sweep showed a copy
 		TestGame.Stop();
 	}
 

@@ -288,7 +288,7 @@ public class PvpTests
 		Press("ArenaUIView", "DownLeftRoot/BtnResult");
 		ArenaReportItem[] rows = null;
 		Assert.True(TestGame.RunUntil(() => (rows = UnityEngine.Object.FindObjectsOfType<ArenaReportItem>().OrderBy(r => r.transform.GetSiblingIndex()).ToArray()).Length == 2, 120));
-		Templates("ArenaUIView", new[] { "battleReport" }, "battleReport");
+		Templates("ArenaUIView", new[] { "battleReport", "battleReport(Clone)/item" }, "battleReport"); // and the rows' template beside its copies
 		return rows;
 	}
 
