@@ -80,7 +80,7 @@ public class ActivityTests
 	}
 
 	/// <summary>Whether any of these parts of a shown panel (by its name, then path under it) stands shown: templates rest hidden.</summary>
-	public static bool AnyShown(string panel, string view, params string[] paths) => paths.Any(p => Under(panel, p, view).gameObject.activeSelf);
+	public static bool AnyShown(string panel, string view, params string[] paths) => TestGame.ShownOf(Under(panel, null, view), paths).Any();
 
 	public static string[] Sent(string route) => TestGame.Server.Requests.Where(q => q.StartsWith(route + " {")).ToArray();
 

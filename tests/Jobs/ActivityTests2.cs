@@ -168,7 +168,7 @@ public class ActivityTests2
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("HeroTipsView") && (TestGame.Find<UILabel>("HeroTipsView", "Desc")?.text ?? "") != "", 120));
 		Assert.Equal(new[] { "Arlen Shard", "Owned: 0", "Price: 100", "Aptitude: 12", "A sword fighter of the front line." },
 			new[] { "Name", "Have", "Cost", "Zizhi" }.Select(l => Text("NoRole", l, "HeroTipsView")).Append(Text("DescBg", "Desc", "HeroTipsView")));
-		Assert.Empty(MainCityTests.ShownOf(BaseView.showViewDic["HeroTipsView"], "Item"));
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["HeroTipsView"], "Item"));
 		TestGame.Click("HeroTipsView", "Close");
 		Press("WishConfirmView(Clone)", "Content/ConfirmBtn", V);
 		Assert.Contains("active_sid: 2017, type: 2", SentOnce("/sgame/active_port/want_award"));

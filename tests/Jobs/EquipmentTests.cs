@@ -208,7 +208,7 @@ public class EquipmentTests
 		TestGame.Click("BagItemView", "BtnEquipInfo");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentsInChildren<SelectRewardsItem>().Length == 2, 300));
 		Assert.Equal(new[] { "Gold", "Diamonds" }, BaseView.showViewDic["BagItemView"].GetComponentsInChildren<SelectRewardsItem>().Select(i => i.transform.Find("name").GetComponent<UILabel>().text));
-		Assert.Empty(MainCityTests.ShownOf(BaseView.showViewDic["BagItemView"].GetComponentInChildren<CommonGetSelectRewardsView>(), "SelectRewardsItem", "CommonGetAwardView", "ConmmonItem"));
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["BagItemView"].GetComponentInChildren<CommonGetSelectRewardsView>(), "SelectRewardsItem", "CommonGetAwardView", "ConmmonItem"));
 		Tap<CommonGetSelectRewardsView>("BagItemView", "Mask"); // the mask around the picker cancels it, as Cancel does
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentInChildren<CommonGetSelectRewardsView>() == null, 60));
 		TestGame.Click("BagItemView", "BtnEquipInfo");
@@ -332,7 +332,7 @@ public class EquipmentTests
 		Assert.Equal(300, UserInfoModel.inst.RMB);
 		Assert.Equal("Purchases left today: 2", TestGame.Find<UILabel>("BuyPveView", "numHint").text);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("AwardTipsView") && BaseView.showViewDic["AwardTipsView"].GetComponentInChildren<AwardTipsItem>() != null)); // the toast of the stamina bought, its icon's template hidden
-		Assert.Empty(MainCityTests.ShownOf(BaseView.showViewDic["AwardTipsView"], "Item"));
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["AwardTipsView"], "Item"));
 		TestGame.Stop();
 	}
 

@@ -386,7 +386,7 @@ public class GuildTests
 		int chests = BagModel.inst.GetItemBySid("15001").count, potions = BagModel.inst.GetItemBySid("1001").count;
 		TestGame.Click("ArmyTrialView", "next");
 		PveTests2.Pick("ArmyTrialView", "102");
-		Assert.Empty(MainCityTests.ShownOf(BaseView.showViewDic["ArmyTrialView"], "LevelBossDescView", "Widgets/LevelBossDescView(Clone)/ChooseRoleWigets")); // the page's and its picker's templates: copies show
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["ArmyTrialView"], "LevelBossDescView", "Widgets/LevelBossDescView(Clone)/ChooseRoleWigets")); // the page's and its picker's templates: copies show
 		TestGame.Click("ArmyTrialView", "attack");
 		ActivityTests.Confirm(); // the other heroes left out
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
@@ -419,7 +419,7 @@ public class GuildTests
 		Assert.Null(BagModel.inst.GetItemBySid("3301"));
 		TestGame.Click("ArmyFeastView", "Help"); // the rules: ArmyFeastHelpCfg's rows
 		Assert.True(TestGame.Reads("Hold a feast with a Feast Scroll, or a grand feast with a Grand Feast Scroll."));
-		Assert.Empty(MainCityTests.ShownOf(BaseView.showViewDic["ArmyFeastView"], "UserTitle", "TableItem", "HoldFeast", "help")); // templates: the code showed their copies
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["ArmyFeastView"], "UserTitle", "TableItem", "HoldFeast", "help")); // templates: the code showed their copies
 		TestGame.Click("ArmyFeastView", "Close"); // the city alone, as after the trial
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("ArmyFeastView")));
 		Assert.False(TestGame.Shown("SociatySystemView"));
@@ -483,7 +483,7 @@ public class GuildTests
 		TestGame.Click("ArmyBossView", "1");
 		Assert.True(TestGame.RunUntil(() => Nums<ArmyBossDetails>().SequenceEqual(new[] { "20", "1000" }), 300));
 		// The title bar's, the panels' and the award popup's templates stand hidden beside the copies the presses showed.
-		Assert.Empty(MainCityTests.ShownOf(BaseView.showViewDic["ArmyBossView"], "UserTitle", "ArmyBossHurtAward", "GetAward", "ArmyBossRank", "ArmyBossRules", "ArmyBossAwardInfo", "ArmyBossDetails"));
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["ArmyBossView"], "UserTitle", "ArmyBossHurtAward", "GetAward", "ArmyBossRank", "ArmyBossRules", "ArmyBossAwardInfo", "ArmyBossDetails"));
 		// A fight won pays the gold those rewards name, shown and credited once.
 		long gold = UserInfoModel.inst.Gold;
 		TestGame.Click("ArmyBossView", "next");

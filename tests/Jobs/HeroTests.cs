@@ -279,7 +279,7 @@ public class HeroTests
 		Assert.Equal(1, BagModel.inst.GetItemBySid("2001").count);
 		Assert.Equal(9000, UserInfoModel.inst.Gold);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TextTipsView") && BaseView.showViewDic["TextTipsView"].GetComponentsInChildren<UILabel>().Any(l => l.text == "[46e441]Made!"), 60));
-		Assert.Empty(MainCityTests.ShownOf(BaseView.showViewDic["TextTipsView"], "Temp")); // the line's template: only its copies shown
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["TextTipsView"], "Temp")); // the line's template: only its copies shown
 		TestGame.Stop();
 	}
 

@@ -12,9 +12,6 @@ public class MainCityTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && TestGame.Shown("UserTitleView")));
 	}
 
-	/// <summary>Those of a view's templates that stand shown (the code shows their copies).</summary>
-	internal static string[] ShownOf(Component at, params string[] templates) => templates.Where(t => at.transform.Find(t).gameObject.activeSelf).ToArray();
-
 	static string[] Texts(string view, string label) =>
 		BaseView.showViewDic[view].GetComponentsInChildren<FUILabel>(true).Where(l => l.name == label).Select(l => l.text).ToArray();
 
@@ -182,7 +179,7 @@ public class MainCityTests
 		Assert.True(TestGame.RunUntil(() => Label(tips, "NameLabel") == "Stamina Potion", 30));
 		Assert.Equal("Restores 60 stamina.", Label(tips, "DesLabel"));
 		Assert.Equal("Owned: 7", Label(tips, "have")); // the 5 of the bag (role/get_user) and the 2 won
-		Assert.Empty(ShownOf(tips, "item"));
+		Assert.Empty(TestGame.ShownOf(tips, "item"));
 		UICamera.Press(items[0].gameObject, false);
 		Assert.False(tips.gameObject.activeSelf);
 		TestGame.Stop();
@@ -271,7 +268,7 @@ public class MainCityTests
 		Assert.Equal("Stage 1-3", TestGame.Find<FUILabel>("TargetAwardView", "des2").text);
 		Assert.Equal("Stamina Potion", TestGame.Find<FUILabel>("TargetAwardView", "name").text);
 		Assert.True(TestGame.Find<FUILabel>("TargetAwardView", "notComplete").gameObject.activeInHierarchy);
-		Assert.Empty(ShownOf(BaseView.showViewDic["TargetAwardView"], "CommonItem", "GetItemView"));
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["TargetAwardView"], "CommonItem", "GetItemView"));
 		TestGame.Stop();
 	}
 
@@ -335,7 +332,7 @@ public class MainCityTests
 	{
 		var rows = GoldSources();
 		Assert.Equal("Owned: 1000", EquipmentTests.Label("CoinGetPathView", "Content/Title/Have"));
-		Assert.Empty(ShownOf(BaseView.showViewDic["CoinGetPathView"], "Item"));
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["CoinGetPathView"], "Item"));
 		Assert.Equal(new[] { "Turn diamonds into gold", "Win gold in the arena" }, rows.Select(r => r.Find("Desc").GetComponent<UILabel>().text));
 		Assert.False(rows[0].Find("Lock").gameObject.activeSelf);
 		UICamera.Click(rows[0].gameObject);
@@ -365,7 +362,7 @@ public class MainCityTests
 			PlatformSDK.PlatformService.AnswerOverride = (msg, args) => { if (msg == "sharePlatform") shared.Add(args); return null; };
 			HeroTests.RaiseStar("{\"3101\",12}");
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxIconView")));
-			Assert.Empty(ShownOf(BaseView.showViewDic["MessageBoxIconView"], "Item"));
+			Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["MessageBoxIconView"], "Item"));
 			TestGame.Click("MessageBoxIconView", "Btn2");
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("RisesStarView") && TestGame.Find<Transform>("RisesStarView", "Tips")?.gameObject.activeSelf == true, 600)); // the reveal is over
 			TestGame.Click("RisesStarView", "shareBtn");
@@ -397,7 +394,7 @@ public class MainCityTests
 		Transform grid = null;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GetWayView") && (grid = TestGame.Find<UIGrid>("GetWayView", "Grid")?.transform)?.childCount == 2, 300));
 		Assert.Equal("Awakening Stone", EquipmentTests.Label("GetWayView", "Content/name"));
-		Assert.Empty(ShownOf(BaseView.showViewDic["GetWayView"], "Item"));
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["GetWayView"], "Item"));
 		Assert.Equal(new[] { "Shop", "Gold summon" }, new[] { 0, 1 }.Select(i => grid.GetChild(i).Find("Desc").GetComponent<UILabel>().text));
 		UICamera.Click(grid.GetChild(0).GetComponentInChildren<FUIButton>().gameObject);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameStoreView"), 600));

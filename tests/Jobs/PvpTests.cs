@@ -76,7 +76,7 @@ public class PvpTests
 	/// <summary>The view's templates at rest (hidden) while its copies are shown.</summary>
 	static void Templates(string view, string[] templates, params string[] copies)
 	{
-		Assert.Empty(templates.Where(t => BaseView.showViewDic[view].transform.Find(t).gameObject.activeSelf));
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic[view], templates));
 		Assert.All(copies, c => Assert.True(At<Transform>(view, c + "(Clone)").gameObject.activeInHierarchy));
 	}
 

@@ -140,7 +140,7 @@ public class SocialTests
 	internal static void AtRest(string view, params string[] templates)
 	{
 		Transform v = BaseView.showViewDic[view].transform;
-		Assert.All(templates, t => Assert.False(v.Find(t).gameObject.activeSelf, t));
+		Assert.Empty(TestGame.ShownOf(v, templates));
 		Assert.DoesNotContain(v.GetComponentsInChildren<Transform>(), t => t.name == "UserHead");
 	}
 

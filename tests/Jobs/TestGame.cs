@@ -1,6 +1,7 @@
 extern alias gs;
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>Starts the program as host/ does, beside the game-server stand-in on the port the shipped server list names.</summary>
@@ -187,6 +188,9 @@ static class TestGame
 
 	/// <summary>No panel above it is drawn at alpha 0 (NGUI's raycast passes over what such a panel holds).</summary>
 	static bool Drawn(Component c) => Array.TrueForAll(c.GetComponentsInParent<UIPanel>(true), p => p.finalAlpha > 0);
+
+	/// <summary>Those of a part's templates (paths under it) that stand shown: templates rest hidden (the code shows their copies).</summary>
+	public static string[] ShownOf(Component at, params string[] templates) => templates.Where(t => at.transform.Find(t).gameObject.activeSelf).ToArray();
 
 	/// <summary>The child of a shown view, found by name, as the player sees it (a hidden one too unless <paramref name="hidden"/> is false).</summary>
 	public static T Find<T>(string view, string name, bool hidden = true) where T : Component
