@@ -600,7 +600,7 @@ static class Art
 	// reconnect box (a lost connection).
 	static readonly Dictionary<string, string[]> inactive = new Dictionary<string, string[]>
 	{
-		{ "UI/BattleView", new[] { "TimeOut" } }, // the time-out panel's template (its copy is shown when the time runs out)
+		{ "UI/BattleView", new[] { "TimeOut", "athenaView" } }, // the time-out panel's template (its copy is shown when the time runs out) and Guard Athena's skill bar's (a copy shown in her fight)
 		{ "UI/LoginView", new[] { "Content/ChooseServer", "Content/ChooseServer/SeverTemp", "Content/ChooseServer/ContentTemp", "Content/ChooseServer/nearContentTemp", "UserHead" } }, // and a recent server's player head template
 		{ "UI/ShareView", new[] { "Content/playerInfoPanel", "Content/roleRoot", "Content/heroInfoPanel", "Content/arenaPanel",
 			"Content/GetNewHeroPanel", "Content/HeroUpStarPanel", "Content/PvePanel" } },
@@ -615,7 +615,8 @@ static class Art
 		{ "UI/HeroBgView", new[] { "HeroBgCardInfoItemView/Item" } }, // a hero card's equipment icon template: the code shows its copies
 		{ "UI/HeroRoleWidgets/MicrocosmView", new[] { "Content/redPoint" } }, // a realm's red point template (its copies are shown while the realm can be raised)
 		{ "UI/HeroRoleWidgets/HeroLikingView", new[] { "Content/Top/Tips", "Content/PropTips", "Content/ValueDescTips", "Content/Group/heroItem" } }, // and the group's hero template (its copies are shown)
-		{ "UI/SummitPVPNetView", new[] { "MatchedFightRoleView/PrepareRoles/Item", "MatchedFightRoleView/FightRoleItem", "MatchedFightRoleView/PrepareRoles/DragIcon" } }, // the pick page's templates: the code shows their copies; its drag icon (shown during a drag)
+		{ "UI/SummitPVPNetView", new[] { "MatchedFightRoleView/PrepareRoles/Item", "MatchedFightRoleView/FightRoleItem", "MatchedFightRoleView/PrepareRoles/DragIcon", // the pick page's templates: the code shows their copies; its drag icon (shown during a drag)
+			"HomeView", "MatchedFightRoleView", "SummitPVPAwardView" } }, // the home and pick pages' and the awards' templates (the code shows their copies)
 		{ "UI/ReBornView", new[] { "RebornRulesView" } }, // the rebirth's rules template: its help button shows a copy
 		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", new[] { "Content/Tools/tool" } }, // the EXP potion's template: the code shows its copies, not it (nor its hit box)
 		{ "UI/RoleEquipCardView", new[] { "HomeView", "MyBagView", "BagView", "RecycleView", "ComposesView", "CardLotteryView", "StrongStarView" } }, // the card screen's pages' templates: the code shows a copy of the page it opens
@@ -674,7 +675,7 @@ static class Art
 		{ "UI/PuzzleView", new[] { "widget/rulesPanel", "widget/rulesPanel/Content/ruleItem", "widget/GuideViewPanel" } }, // the puzzle's rules (its help button), their row template (its copies are shown) and its first-visit guide (a new player's)
 		{ "UI/GameStoreView", Array.ConvertAll(new[] { "M", "SM", "JJC", "GA", "JT", "Saint", "ZH" }, shop => "Content/StoreContents/" + shop + "Panel/msg") }, // the shopkeepers' speech bubbles (a keeper pressed, a goods sold out)
 		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech", "shakaEpiphany/RulesView", "shakaEpiphany/boxAward", "Content/declaration", "Content/CreateSuccess", "Content/wuMask",
-			"Hall", "Hall/RecruitInfo", "Hall/RoleInfo", "Hall/BaseInfo", "Hall/ApplyInfoView", "SociatyTech", "shakaEpiphany", "SociatyActivity", "changeDeclarationWidget", "Hall/SociatyActiveRule", "Content/roleRoot/names/roleName_5" } }, // the hall's template and, in it, its recruitment, member, legion info and applicants panels' and its activity rules'; the tech, Shaka worship (and its box awards') and activity list templates; the notice editor's (the chief's press on the notice): the code shows their copies; the fifth member's name plate (the code names the chief and four members at most)
+			"Hall", "Hall/RecruitInfo", "Hall/RoleInfo", "Hall/BaseInfo", "Hall/ApplyInfoView", "SociatyTech", "shakaEpiphany", "SociatyActivity", "changeDeclarationWidget", "Hall/SociatyActiveRule", "Content/roleRoot/names/roleName_5", "CommonGetAwardView" } }, // the hall's template and, in it, its recruitment, member, legion info and applicants panels' and its activity rules'; the tech, Shaka worship (and its box awards') and activity list templates; the notice editor's (the chief's press on the notice): the code shows their copies; the fifth member's name plate (the code names the chief and four members at most); the donation's award popup's template (a donation shows a copy)
 		{ "UI/JoinSociatyView", new[] { "FindSociatyView/Content/result/sociatyJionItem", "sociatyJionItem", "FindSociatyView", "CreateSociatyView" } }, // the legion search's result row (a legion found); the row's, the search's and the creation's templates (their copies are shown)
 		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView", "help", "ArmyTrialBuffView", "ArmySummonBossView", "LevelBossDescView", "LevelBossDescView/ChooseRoleWigets" } }, // and the rules', the trial pages' and the boss page's team picker's templates (their copies are shown)
 		{ "UI/ArmyFeastView", new[] { "UserTitle", "help", "TableItem", "TableStateView", "award", "HoldFeast" } }, // the feast's title bar's, rules', table's and panels' templates (their copies are shown)
@@ -683,9 +684,9 @@ static class Art
 			"UserTitle", "ArmyBossDetails", "ArmyBossRules", "ArmyBossRank", "ArmyBossHurtAward", "ArmyBossAwardInfo", "ArmyBossTreasureBoxAward", "GetAward", "ArmyBossDetails/ChooseRoleWigets" } }, // and the title bar's, the panels', the award popup's and the boss page's team picker's templates (their copies are shown)
 		{ "UI/HappyGashaponView", new[] { "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin", "Content/ShowBao" } },
 		{ "UI/HadesInvasionView/HadesBossDescView", new[] { "ChooseRole" } }, // a boss panel's team picker template (its Fight shows a copy)
-		{ "UI/HadesInvasionView", new[] { "AwardView", "Res", "Help", "BossInfo", "Head", "Item" } }, // the award window's, title bar's, rules', boss panel's, head's and item's templates (their copies are shown)
-		{ "UI/SaintStewardView", new[] { "item", "Content/kuang/GroupButton/hui" } }, // the steward's row template (its copies are shown) and the legion tab's grey look (out of a legion)
-		{ "UI/SharasojyuView", new[] { "Content/Main/Content/GarrisonBefore", "CheckBattleArrayPanel" } }, // a point's garrison notes (a point pressed) and the line-up check panel's template (its copy is shown)
+		{ "UI/HadesInvasionView", new[] { "AwardView", "Res", "Help", "BossInfo", "Head", "Item", "AwardView/GetAward" } }, // the award window's, title bar's, rules', boss panel's, head's and item's templates and the award window's award popup's (their copies are shown)
+		{ "UI/SaintStewardView", new[] { "item", "Content/kuang/GroupButton/hui", "award", "help", "Sweep" } }, // the steward's row template (its copies are shown) and the legion tab's grey look (out of a legion); the awards', rules' and run's templates (their copies are shown)
+		{ "UI/SharasojyuView", new[] { "Content/Main/Content/GarrisonBefore", "CheckBattleArrayPanel", "Content/SelectRolePanel/ChooseRoleWigets" } }, // a point's garrison notes (a point pressed) and the line-up check panel's and the hero picker's templates (their copies are shown)
 		{ "UI/GuildDefinitelyFightView", new[] { "buffTips", "myTeam/item", "smallCity", "CommonRuleWidget" } }, // and the team row's, the city's and the rules' templates (their copies are shown)
 		{ "UI/GuildFightCommon/GuildFightCityDetailView", new[] { "Content/buffTips" } },
 		{ "UI/GuildFightMainView", new[] { "GuildFightCityDetailView/Content/buffTips", "GuildFightRankView/Content/tab/armyRank/selectBg", "GuildFightRankView/Content/tab/hurtRank/selectBg",
@@ -700,7 +701,7 @@ static class Art
 		{ "UI/HonourWarView/HonourWarPointAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/lastRank/selectBg", "Content/tab/finalAward/selectBg" } },
 		{ "UI/HonourWarView/HonourWarRankView", new[] { "Content/tab/pointRank/selectBg", "Content/tab/dailyRank/selectBg" } },
 		{ "UI/GalaxyBattleView", new[] { "UserTitle", "GalaxyBattleRankView", "GalaxyBattleRankView/Content/tab/realRank/selectBg", "GalaxyBattleRankView/Content/tab/weekRank/selectBg",
-			"GalaxyRankAwardView/Content/tab/realRankAward/selectBg", "GalaxyRankAwardView/Content/tab/weekRankAward/selectBg" } },
+			"GalaxyRankAwardView/Content/tab/realRankAward/selectBg", "GalaxyRankAwardView/Content/tab/weekRankAward/selectBg", "GalaxyRankAwardView", "GalaxyRealRankAwardView" } }, // and the rank awards' and their live tab's templates (their copies are shown)
 		{ "UI/TeamServerWarView/GroupFight/TeamServerWarGroupAwardView", new[] { "Content/tab/pointAward/selectBg", "Content/tab/levelAward/selectBg" } },
 		{ "UI/SpaceTimeBattleView", new[] { "SpaceTBField/Content/Toggle/MyBattleField/selectBg", "SpaceTBField/Content/Toggle/KFBattleField/selectBg",
 			"SpaceTBField/Content/Toggle/FBattleField/selectBg", "SpaceTBField/Content/Top/MyFiledBtns/MyKKBtn/selectBg", "SpaceTBField/Content/Top/MyFiledBtns/MyFBtn/selectBg",
@@ -752,11 +753,12 @@ static class Art
 			"buddyListPanel", "giveAwayPowerBuddyPanel", "applyBuddyPanel", "searchBuddyPanel", // and the tabs' panel templates (the code shows their copies)
 			"buddyListPanel/item/UserHead", "giveAwayPowerBuddyPanel/item/UserHead", "applyBuddyPanel/item/UserHead", "searchBuddyPanel/item/UserHead" } }, // and a row's head (a copy shown under its player)
 		{ "UI/LevelView", new[] { "LevelDesc/UserTitle/Tips/Content", "LevelDesc", "LevelDesc/Content/starEva/tip", "AwardItem/getted", "AwardItem/noGet", "Content/tempLevel", "Content/tempStar",
-			"UserTitle", "ChooseRole", "AwardPreView", "ChaperAward", "Sweep", "LevelInfo", "BuyNum", "LevelDesc/Item" } }, // and the stage picker's point and star templates, the title bar's, the panels' and the stage awards' (their copies are shown)
+			"UserTitle", "ChooseRole", "AwardPreView", "ChaperAward", "Sweep", "LevelInfo", "BuyNum", "LevelDesc/Item", "Item", "GetAward" } }, // and the stage picker's point and star templates, the title bar's, the panels', the stage awards' and the star box's award square's and award popup's (their copies are shown)
 		{ "UI/ArenaUIView", new[] { "RoleTex/SayLeft", "RoleTex/SayRight", "LoadingContent/FProgress", // and its panels' templates (the code shows their copies)
 			"HintView", "PointsReward", "ComfirmBuyChallenges", "ChooseRoleView", "ChangeCamp", "HelpView", "OppoentInfoView", "battleReport", "battleReport/item" } }, // and the reports' row template (its copies are the rows)
 		{ "UI/ArenaChooseView", new[] { "Content/Temple" } }, // the mode row template (its copies are shown)
-		{ "UI/ArenaMoreView", new[] { "Content/Back/onRankRefresh" } },
+		{ "UI/ArenaMoreView", new[] { "Content/Back/onRankRefresh", "ArenaJoin" } }, // and the join page's template (its copy is shown)
+		{ "UI/TeamFightLoadingView", new[] { "Head" } }, // the team fight loading's player head template (a copy shown for each side)
 		// The cross-server screens' panel templates (the code shows their copies): the server war's city, player, team, boss,
 		// chat, report, rank, award and help panels and its map's pieces; the crystal battle's child panels
 		// (named by their scripts) and its sign-up's; the title bars of the galaxy, real-time PVP, three worlds and honour war (and the latter's award item and popup)
@@ -765,17 +767,17 @@ static class Art
 		{ "UI/ServerWarMatchView", new[] { "lineup", "award", "help" } },
 		{ "UI/CrystalBattleView", new[] { "CrystaBindWidqet", "CrystalBattleLogView", "CrystalBattleMonsterView", "CrystalBattlePortalView", "CrystalBattleRankView",
 			"CrystalBuffView", "CrystalBuyFlyView", "CrystalChatView", "CrystalCommonFightView", "CrystalLightPagodaView", "CrystalLightWidget", "CrystalMissionView",
-			"CrystalTeamInfoView", "CsNavigetingView", "CrystalMissionView/CommonGetAwardView", "CrystalChatView/Content/VoiceTips" } }, // and the chat's recording countdown (shown while its record button is held)
-		{ "UI/CrystalSignView", new[] { "CommonRuleWidget", "CrystalRewardView", "GetApply", "CsCommanderView" } },
+			"CrystalTeamInfoView", "CsNavigetingView", "CrystalMissionView/CommonGetAwardView", "CrystalChatView/Content/VoiceTips", "CommonItem" } }, // and the chat's recording countdown (shown while its record button is held); the tasks' award square's template (its copies are shown)
+		{ "UI/CrystalSignView", new[] { "CommonRuleWidget", "CrystalRewardView", "GetApply", "CsCommanderView", "CrystalRewardView/CommonItem" } }, // the awards' award square's template (its copies are shown)
 		{ "UI/GalaxyRTPVPView", new[] { "Res" } }, { "UI/ThreeWorldView", new[] { "Res" } },
 		{ "UI/HonourWarView", new[] { "UserTittle", "CommonItem", "CommonGetAwardView" } },
 		{ "UI/MissYarnView", new[] { "Content/TipsRoot/desc", "Content/TipsRoot/pointDesc", "Content/BuffRoot/buffDesc", "Content/TipsRoot/tips" } }, // and her news ticker (shown while pushed lines scroll by)
 		{ "UI/FetterRoadView", new[] { "Level", "Level/BossView", "Level/RankAward" } }, // the road's level page and, in it, its boss page and rank awards: templates, the code shows their copies (each of its own toggles)
-		{ "UI/GuardAthenaView", new[] { "Content/athenaBoxAnimRoot/box", "Herald", "UserHead", "RoleModel", "SkillView", "ChooseRole", "GoddessGift", "GoddessBox", "Help", "GetAward", "AthenaBoxView", "AthenaSweepPreView", "AthenaSweepView" } }, // the box that flies to the box button after a sweep (for its 1 s); the panels' templates and the sweep's result (the code shows their copies)
+		{ "UI/GuardAthenaView", new[] { "Content/athenaBoxAnimRoot/box", "Herald", "UserHead", "RoleModel", "SkillView", "ChooseRole", "GoddessGift", "GoddessBox", "Help", "GetAward", "AthenaBoxView", "AthenaSweepPreView", "AthenaSweepView", "Content/AthenaUIContent/star/star" } }, // the box that flies to the box button after a sweep (for its 1 s); the panels' templates, the sweep's result and the won stars' star (the code shows their copies)
 		{ "UI/ClimbTowerView", new[] { "RoleTips", "Content/FloorPassedEffect", "Content/Bottom/Progress/PointTemplate", "CommonItem", "ChooseRole" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask); the floor's passed effect (shown once its last round is won); the round points', the award item's and the team picker's templates (their copies are shown)
 		{ "UI/BossFightMainView", new[] { "BossInfo", "BossTip", "BossInfo/HeroItem", "BossInfo/DiffItem", "BossInfo/DiffItem/Item", "BossInfo/DiffItem/ChooseRole", "passAllBoss" } }, // a boss's page and a locked boss's tip: templates, the code shows their copies (a boss pressed, held); so are the page's recommended hero, difficulty row and, in the row, its award and team picker, and the all-bosses reward page (its button)
 		{ "UI/GodTrial/FBChooseWidget", new[] { "FBItem", "awardItem" } }, // the god trial's stage row and award templates (their copies list today's stages)
-		{ "UI/RelicView", new[] { "LobbyView", "SignUpView", "SignUpView/PlayModeInfo", "UserTitle", "Help", "PlayMode" } }, // the lobby's and the sign-up's templates (the code shows a copy of the one its state needs) and the sign-up's mode info (shown while its button is held)
+		{ "UI/RelicView", new[] { "LobbyView", "SignUpView", "SignUpView/PlayModeInfo", "UserTitle", "Help", "PlayMode", "RoomView", "WorkAward" } }, // the lobby's, the sign-up's and the room's templates (the code shows a copy of the one its state needs) and the sign-up's mode info (shown while its button is held); the pay's template (its copies are shown)
 		{ "UI/FighterExamView", new[] { "Content/progress/point", "chooseRole", "pass", "item", "user", "help", "award", "tips", "hint" } }, // the levels' point template on the progress bar, the team chooser's, pass awards', award item's, title bar's, rules', award popup's, tips' and hint's (their copies are shown)
 		{ "UI/HonourWarView/HonourWarEnroll", new[] { "Server/labPre" } }, // the sign-up's server row template (its copies list the servers)
 		{ "UI/MagicMirrorView", new[] { "Content/prefabRoot" } }, // the board's templates: no ray meets the tile's at the board's centre

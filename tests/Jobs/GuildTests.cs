@@ -269,6 +269,7 @@ public class GuildTests
 		CommonGetAwardView award = BaseView.showViewDic["SociatySystemView"].GetComponentInChildren<CommonGetAwardView>();
 		Assert.True(TestGame.RunUntil(() => award.GetComponent<UIPanel>().AlphaVisible)); // the award shows
 		Assert.Equal("Contribution +10", Label(award, "Content/other/tips").text);
+		SocialTests.AtRest("SociatySystemView", "CommonGetAwardView"); // its template: the donation showed a copy
 		// Closed, the donation panel opens again on the tech's button, with nothing thrown.
 		Transform panel = grid.parent.parent.parent;
 		TestGame.Press(panel.Find("Content/Close").GetComponent<FUIButton>());

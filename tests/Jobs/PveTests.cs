@@ -460,6 +460,7 @@ public class PveTests
 		Assert.True(TestGame.RunUntil(() => gears[0].Find("getted").gameObject.activeSelf && !gears[0].Find("get").gameObject.activeSelf));
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/duplicate/star_award") && q.Contains("chapter: \"1\"") && q.Contains("index: \"1\""));
 		Assert.True(LevelModel.inst.ChapterDatas["1"].Awards[0].IsGet);
+		SocialTests.AtRest("LevelView", "Item", "GetAward"); // the award square's and award popup's templates: the code showed their copies
 		TestGame.Stop();
 	}
 

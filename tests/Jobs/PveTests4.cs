@@ -273,6 +273,7 @@ public class PveTests4
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView") && !TestGame.Shown("GuardAthenaView"), 900));
 		Assert.Contains("array: \"103,104\"", ActivityTests.Sent("/sgame/guard/fight").Single());
 		Assert.Equal(new[] { "103", "104" }, BattleSceneManager.inst.Scene.MyRoles[0][0].Select(r => r.Sid));
+		SocialTests.AtRest("BattleView", "athenaView"); // Athena's skill bar's template: a copy shows
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Contains("fight_over: \"1\"", ActivityTests.Sent("/sgame/fight/result").Single());
 		Assert.True(GuardAthenaModel.inst.GetCurrentBountData().Pass);
@@ -348,6 +349,7 @@ public class PveTests4
 		Assert.True(TestGame.RunUntil(() => HadesInvasionModel.Inst.HurtDatas[0].IsGetAward, 300));
 		Assert.Contains("index: 1", ActivityTests.Sent("/sgame/hades_invasion/harm_award").Single());
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<CommonGetAwardView>().Any(), 120));
+		Assert.False(ActivityTests.AnyShown("AwardView(Clone)", "HadesInvasionView", "GetAward")); // the popup's template: the claim showed a copy
 		Assert.False(HadesInvasionModel.Inst.CheckHurtAwardGet());
 		TestGame.Stop();
 	}

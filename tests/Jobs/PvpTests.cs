@@ -326,6 +326,7 @@ public class PvpTests
 	{
 		JoinMultiArena();
 		Assert.False(At<Transform>("ArenaMoreView", "Content/Back/onRankRefresh").gameObject.activeSelf); // the rank refresh's tip: only from 5:00
+		Templates("ArenaMoreView", new[] { "ArenaJoin" }); // the join page's template: its copy was shown
 		Press("ArenaMoreView", "Content/Back/Bottoms/Tabs/BtnRank"); // today's points ranking
 		Assert.True(TestGame.RunUntil(() => Label("ArenaMoreView", "currentGrid/1/Name") == "Rival Ana", 120));
 		Assert.Equal("Points: ", Label("ArenaMoreView", "currentGrid/1/points")); // a rival's row: not "My points"
@@ -425,6 +426,7 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label<GalaxyRealRankAwardView>("scroll/profitTips/arenaMoreCoin/count") == "x20", 120));
 		Assert.Equal("x2000", Label<GalaxyRealRankAwardView>("scroll/profitTips/Coin/count"));
 		Assert.Equal(6, UnityEngine.Object.FindObjectOfType<GalaxyRealRankAwardView>().transform.Find("scroll/awardTips/grid").childCount);
+		Templates("GalaxyBattleView", new[] { "GalaxyRankAwardView", "GalaxyRealRankAwardView" }, "GalaxyRankAwardView", "GalaxyRealRankAwardView");
 		Press("GalaxyBattleView", "Content/Help"); // GalaxyBattleRulesConfig
 		Assert.True(TestGame.Reads("Set three attack teams and a guard team; every team needs at least one hero."));
 		GalaxyLogReplayed(0);
@@ -702,6 +704,7 @@ public class PvpTests
 		const string info = "Content/LoadingInfo/";
 		Assert.True(TestGame.RunUntil(() => Label("TeamFightLoadingView", info + "Enemy/Name") == "Rival", 300));
 		Assert.Equal("Tester", Label("TeamFightLoadingView", info + "Owner/Name"));
+		Templates("TeamFightLoadingView", new[] { "Head" }); // the head template: a copy shows for each side
 		Assert.Equal("Pick well: the fight begins.", Label("TeamFightLoadingView", "Content/BgBorder/TipsLabel"));
 		Done();
 	}
@@ -1061,6 +1064,7 @@ public class PvpTests
 		Transform point = null;
 		Assert.True(TestGame.RunUntil(() => (point = At<Transform>("RelicView", "RoomView(Clone)/Points/Root/1/1")) != null && !TestGame.NetMask(), 300));
 		Assert.Equal(new[] { "4", "Raider" }, new[] { "Num", "Name" }.Select(l => point.Find(l).GetComponent<UILabel>().text));
+		Templates("RelicView", new[] { "RoomView", "WorkAward" }, "RoomView", "WorkAward");
 		UICamera.Click(point.gameObject);
 		Press("RelicView", "PointInfo(Clone)/Content/UserInfo/Btn");
 		Press("RelicView", "GuardInfo(Clone)/Teams/0/Attack");
@@ -1173,7 +1177,7 @@ public class PvpTests
 		Func<int, string> first = place => Label("CrystalSignView", award + "RankRewardContent/ScrollRoot/ScrollView/" + place + "/ScrollRect/Offset/CommonItem(Clone)/Resource/icon/num");
 		Assert.True(TestGame.RunUntil(() => first(3) != null, 60));
 		Assert.Equal(new[] { "120", "80", "40" }, new[] { 1, 2, 3 }.Select(first)); // each place's first award
-		Templates("CrystalSignView", new[] { "CrystalRewardView" }, "CrystalRewardView");
+		Templates("CrystalSignView", new[] { "CrystalRewardView", "Content/Widgets/CrystalRewardView(Clone)/CommonItem" }, "CrystalRewardView", "CommonItem");
 		Press("CrystalSignView", award + "Tabs/SeasonReward");
 		Transform tips = At<Transform>("CrystalSignView", award + "SeasonRewardContent/TipsContent");
 		Assert.True(TestGame.RunUntil(() => tips.gameObject.activeInHierarchy, 60));
@@ -1280,6 +1284,7 @@ public class PvpTests
 		Assert.Equal("/sgame/cross_crystal_battle_port/task_award {id: 1}", Sent("/sgame/cross_crystal_battle_port/task_award"));
 		Assert.True(TestGame.RunUntil(() => Label(map, tasks + "2/BossName") == "Win fights on the crystal map: 3/3", 30)); // claimed tasks sort last
 		Assert.True(At<Transform>(map, tasks + "2/getted").gameObject.activeSelf);
+		Templates(map, new[] { "CommonItem" }, "CommonItem"); // the tasks' award square's template: its copies are shown
 		long rmb = UserInfoModel.inst.RMB;
 		Press(map, "Content/BuffBtn");
 		Press(map, "CrystalBuffView(Clone)/Content/Scroll View/Table/CostItem(Clone)/BuyBtn"); // War Cry, 20 diamonds
@@ -1734,6 +1739,7 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => (awards = UnityEngine.Object.FindObjectOfType<SummitPVPAwardView>().GetComponentsInChildren<FUILabel>().FirstOrDefault(l => l.name == "DanNameLabel" && l.text == "Silver I")?.transform.parent.GetComponentsInChildren<CommonItem>()) != null && awards.Length == 2, 120));
 		Assert.Equal(new[] { ("CoinIcon/rmb", "50"), ("item_15001", "1") }, awards.Select(c => (c.GetComponentsInChildren<FUITexture>().First(t => t.name == "icon").TextureName, c.GetComponentsInChildren<UILabel>().First(l => l.name == "num").text)));
 		Assert.Equal("Silver Chest", (awards[1].baseData as CommonItemInfo)?.I_ItemCfg?.name);
+		Templates("SummitPVPNetView", new[] { "HomeView", "SummitPVPAwardView" }, "HomeView", "SummitPVPAwardView");
 		PressIn<SummitBottomBtns>("Shop");
 		Shop("Summit Store", "Feast Scroll", "SummitPVPNet");
 		Done();
@@ -1764,6 +1770,7 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<SummitMatchedFightRoleView>() != null, 900));
 		TestGame.RunUntil(() => false, 60); // the pick page shown, listening
 		var pick = UnityEngine.Object.FindObjectOfType<SummitMatchedFightRoleView>(); // each of my heroes' icons dragged with the pointer up onto a slot open in its bout
+		Templates("SummitPVPNetView", new[] { "MatchedFightRoleView" }, "MatchedFightRoleView");
 		// Each side's three slots name the round (Classic's one row) and their hero in it, each on the screen under the pointer
 		string[] slots = Enumerable.Range(0, 3).Select(i => "Round 1, Hero " + (i + 1)).ToArray();
 		foreach (string side in new[] { "L/Root", "R/Root" })

@@ -65,6 +65,7 @@ public class SanctuaryTests
 		Assert.Equal("Raids left: 5/5", EquipmentTests.Label("SharasojyuView", "Content/LootPointPanel/tittleView/tip/remainLootCount"));
 		EquipmentTests.PressAt("SharasojyuView", panel + "otherInfo/lootButton");
 		PveTests2.Pick("SharasojyuView", "103", "104");
+		SocialTests.AtRest("SharasojyuView", "Content/SelectRolePanel/ChooseRoleWigets"); // the picker's template: a copy shows
 		EquipmentTests.PressAt("SharasojyuView", "Content/SelectRolePanel/ChooseRoleWigets(Clone)/Content/attack");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 900));
 		Assert.Contains("array: \"103,104\", targetuid: \"20001\"", ActivityTests.Sent("/sgame/shara/snatch_resource").Single());

@@ -96,6 +96,8 @@ public class StewardTests
 		Open(Player(""));
 		Run("Gold Summon");
 		Awards("2", "3000", "1");
+		TestGame.Click(V, "Help");
+		SocialTests.AtRest(V, "Sweep", "award", "help"); // the run's, the awards' and the rules' templates: the code showed their copies
 		Assert.Contains("/sgame/lucky_draw/execute {id: 22000, choose: 5}", TestGame.Server.Requests);
 		Assert.Equal(5, BagModel.inst.GetItemBySid("15001").count);
 		Assert.Equal(13000, UserInfoModel.inst.Gold);
