@@ -3,6 +3,7 @@
 // host places that part, in its plainest form, when the prefab loads: the program and the tests get the same.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Object = UnityEngine.Object;
 
@@ -635,10 +636,10 @@ static class Art
 		{ "UI/PandoraBoxView", new[] { "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent" } },
 		{ "UI/TopicLotteryView", new[] { "BoxInfo", "Content/AwardBox/BoxItem", "Content/RoleShow/RoleTex", "AwardShow/LotteryRewardContent/RewardItem", "help" } }, // and the rules' template (a copy shows them)
 		{ "UI/LimitorceSummonView", new[] { "AwardOtherShow", "Content/barPoint/progressbarBG/item", "AwardOtherShow/LotteryRewardContent/cardItem",
-			"AwardOtherShow/LotteryRewardContent/RewardItem", "AwardsPrePanel/awardShow/cardItem", "AwardsPrePanel/awardShow/propItem", "AwardsPrePanel", "CommonRuleWidget" } }, // and the prizes' preview's and the rules' templates (their copies are shown)
+			"AwardOtherShow/LotteryRewardContent/RewardItem", "AwardsPrePanel/awardShow/cardItem", "AwardsPrePanel/awardShow/propItem", "AwardsPrePanel", "CommonRuleWidget", "AwardPanel", "RankPanel" } }, // and the prizes' preview's, the rules', a point box's awards' and the ranks' templates (their copies are shown)
 		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp", "Content/rollingTip",
-			"LotteryWidget/top/rankAward/item", "LotteryWidget/top/pointRank/item", "CommonItem", "LotteryWidget", "awardWidget", "RuleWidget" } }, // and the award square's, the raffle's, the point awards' and the rules' pages' templates (their copies are shown)
-		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "Content/rollingTip", "CommonItem", "LotteryWidget", "RuleWidget" } },
+			"LotteryWidget/top/rankAward/item", "LotteryWidget/top/pointRank/item", "CommonItem", "LotteryWidget", "awardWidget", "RuleWidget", "RankWidget", "RankAwardWidget" } }, // and the award square's, the raffle's, the point awards', the rules', the rank's and the rank awards' pages' templates (their copies are shown)
+		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "Content/rollingTip", "CommonItem", "LotteryWidget", "RuleWidget", "RankWidget", "RankAwardWidget", "awardWidget" } },
 		{ "UI/ActivityView/LotteryActivityViewNew", new[] { "exchangeRoot", "msg", "exchangeCommView" } }, // the super draw's ticket exchange (its exchange button), its winners' line template (its copies roll by) and its quantity popup's (a copy shown)
 		{ "UI/ActivityView/LotteryExchangeView", new[] { "exchangeCommView" } }, // the ticket exchange's quantity popup template (a copy shown)
 		{ "UI/LuckSummonView", new[] { "role/UserTitle/Tips/Content", "role/Content/rollingTip", "role", "card" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open); the lucky summon's hero and card pages' templates (the code shows a copy of the page it opens)
@@ -648,7 +649,7 @@ static class Art
 		// rank rows (above); the first charge's reward, the VIP gift's star, the countdown store's goods, the group buy's detail page and its discount
 		// stage, the happy buy shop's goods and the happy buy's award square, pack, box and shop, and the activity centre's month card award, summon privilege line, VIP exchange offer and top-up tiers
 		{ "UI/FirstChargeView", new[] { "Content/RewardItem" } }, { "UI/VIPGiftGuideView", new[] { "Content/starPrefab" } }, { "UI/CountdownStoreView", new[] { "Content/ItemPrefab" } },
-		{ "UI/GroupBuyView", new[] { "Detail/DownWidget/ZheNode/ZhePrefab", "Detail" } }, { "UI/HappyBuyView", new[] { "Shop/Content/ShopView/Item", "CommonItem", "Award", "Box", "Shop" } },
+		{ "UI/GroupBuyView", new[] { "Detail/DownWidget/ZheNode/ZhePrefab", "Detail" } }, { "UI/HappyBuyView", new[] { "Shop/Content/ShopView/Item", "CommonItem", "Award", "Box", "Shop", "Help" } },
 		{ "UI/ActivityView/MonthCardView", new[] { "awardItem" } }, { "UI/ActivityView/CallPrivilegeView", new[] { "content/contentdes" } },
 		{ "UI/ActivityView/VipchangeView", new[] { "item" } }, { "UI/ActivityView/OnceRechargeView", new[] { "item", "itemBigPrefab" } },
 		{ "UI/ActivityView/TotalCashView", new[] { "itemBigPrefab" } }, { "UI/ActivityView/TotalConsumeView", new[] { "itemBigPrefab" } },
@@ -669,11 +670,11 @@ static class Art
 		{ "UI/StolelPracticeView", new[] { "get", "get/PrefabRoot/prefab", "rank", "rank/Content/prefab", "help", "help/item", "help/ruleMsg" } }, // the fist practice's point awards, rank and rules, and their rows (templates: their buttons show copies)
 		{ "UI/YearGift/YearGiftaward", new[] { "Content/itemRoot/item" } }, { "UI/YearGift/YearGiftRankView", new[] { "Content/itemRoot/hurtAwardItem" } }, // the gift events' award and rank rows' templates (their copies are shown)
 		{ "UI/GoldFlipView", new[] { "PrefabBrand" } }, // the gold flip's box template (its copies are dealt)
-		{ "UI/FishingView", new[] { "Content/fishingsuccessPanel", "Content/fishingfialdPanel", "Content/Mask", "Content/Beffect" } }, // fishing's catch and miss panels (a cast's result), its mask (while a cast runs) and its bite mark (the bite)
+		{ "UI/FishingView", new[] { "Content/fishingsuccessPanel", "Content/fishingfialdPanel", "Content/Mask", "Content/Beffect", "help", "get/Item" } }, // fishing's catch and miss panels (a cast's result), its mask (while a cast runs) and its bite mark (the bite); the rules' and the award page's award square's templates (their copies are shown)
 		{ "UI/KlotskiView", new[] { "Content/preTips/mask" } }, // the sliding blocks' rules picture's mask (an event's first visit, until tapped)
 		{ "UI/SpinPartyView", new[] { "AwardTips", "Content/BoardView/BoardItem", "Content/BoardView/DecorateItem", "Content/Explain/AwardItem", "CommonItem" } }, // the spin party's prize tip (shown while a prize of its list is held); the board cell's, its grid lines', the prize's and the award square's templates (their copies are shown)
 		{ "UI/PuzzleView", new[] { "widget/rulesPanel", "widget/rulesPanel/Content/ruleItem", "widget/GuideViewPanel" } }, // the puzzle's rules (its help button), their row template (its copies are shown) and its first-visit guide (a new player's)
-		{ "UI/GameStoreView", Array.ConvertAll(new[] { "M", "SM", "JJC", "GA", "JT", "Saint", "ZH" }, shop => "Content/StoreContents/" + shop + "Panel/msg") }, // the shopkeepers' speech bubbles (a keeper pressed, a goods sold out)
+		{ "UI/GameStoreView", Array.ConvertAll(new[] { "M", "SM", "JJC", "GA", "JT", "Saint", "ZH" }, shop => "Content/StoreContents/" + shop + "Panel/msg").Concat(new[] { "buy", "otherBuy" }).ToArray() }, // the shopkeepers' speech bubbles (a keeper pressed, a goods sold out); the buy popups' templates (a goods pressed shows a copy)
 		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech", "shakaEpiphany/RulesView", "shakaEpiphany/boxAward", "Content/declaration", "Content/CreateSuccess", "Content/wuMask",
 			"Hall", "Hall/RecruitInfo", "Hall/RoleInfo", "Hall/BaseInfo", "Hall/ApplyInfoView", "SociatyTech", "shakaEpiphany", "SociatyActivity", "changeDeclarationWidget", "Hall/SociatyActiveRule", "Content/roleRoot/names/roleName_5", "CommonGetAwardView" } }, // the hall's template and, in it, its recruitment, member, legion info and applicants panels' and its activity rules'; the tech, Shaka worship (and its box awards') and activity list templates; the notice editor's (the chief's press on the notice): the code shows their copies; the fifth member's name plate (the code names the chief and four members at most); the donation's award popup's template (a donation shows a copy)
 		{ "UI/JoinSociatyView", new[] { "FindSociatyView/Content/result/sociatyJionItem", "sociatyJionItem", "FindSociatyView", "CreateSociatyView" } }, // the legion search's result row (a legion found); the row's, the search's and the creation's templates (their copies are shown)
@@ -771,7 +772,7 @@ static class Art
 		{ "UI/CrystalSignView", new[] { "CommonRuleWidget", "CrystalRewardView", "GetApply", "CsCommanderView", "CrystalRewardView/CommonItem" } }, // the awards' award square's template (its copies are shown)
 		{ "UI/GalaxyRTPVPView", new[] { "Res" } }, { "UI/ThreeWorldView", new[] { "Res" } },
 		{ "UI/HonourWarView", new[] { "UserTittle", "CommonItem", "CommonGetAwardView" } },
-		{ "UI/MissYarnView", new[] { "Content/TipsRoot/desc", "Content/TipsRoot/pointDesc", "Content/BuffRoot/buffDesc", "Content/TipsRoot/tips" } }, // and her news ticker (shown while pushed lines scroll by)
+		{ "UI/MissYarnView", new[] { "Content/TipsRoot/desc", "Content/TipsRoot/pointDesc", "Content/BuffRoot/buffDesc", "Content/TipsRoot/tips", "Content/PrefabRoot/Skill" } }, // and her news ticker (shown while pushed lines scroll by) and her skill row's template (its copies are listed)
 		{ "UI/FetterRoadView", new[] { "Level", "Level/BossView", "Level/RankAward" } }, // the road's level page and, in it, its boss page and rank awards: templates, the code shows their copies (each of its own toggles)
 		{ "UI/GuardAthenaView", new[] { "Content/athenaBoxAnimRoot/box", "Herald", "UserHead", "RoleModel", "SkillView", "ChooseRole", "GoddessGift", "GoddessBox", "Help", "GetAward", "AthenaBoxView", "AthenaSweepPreView", "AthenaSweepView", "Content/AthenaUIContent/star/star" } }, // the box that flies to the box button after a sweep (for its 1 s); the panels' templates, the sweep's result and the won stars' star (the code shows their copies)
 		{ "UI/ClimbTowerView", new[] { "RoleTips", "Content/FloorPassedEffect", "Content/Bottom/Progress/PointTemplate", "CommonItem", "ChooseRole" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask); the floor's passed effect (shown once its last round is won); the round points', the award item's and the team picker's templates (their copies are shown)
@@ -781,7 +782,8 @@ static class Art
 		{ "UI/FighterExamView", new[] { "Content/progress/point", "chooseRole", "pass", "item", "user", "help", "award", "tips", "hint" } }, // the levels' point template on the progress bar, the team chooser's, pass awards', award item's, title bar's, rules', award popup's, tips' and hint's (their copies are shown)
 		{ "UI/HonourWarView/HonourWarEnroll", new[] { "Server/labPre" } }, // the sign-up's server row template (its copies list the servers)
 		{ "UI/MagicMirrorView", new[] { "Content/prefabRoot" } }, // the board's templates: no ray meets the tile's at the board's centre
-		{ "UI/OceanColumnsFightView", new[] { "OceanColumnsOverView/Content/winPanel", "OceanColumnsOverView/Content/failPanel", "OceanColumnsOverView/Content/timeOver" } }, // the sea pillar's result: its win, its loss and its time-up banner (each shown by its own result)
+		{ "UI/OceanColumnsFightView", new[] { "OceanColumnsOverView/Content/winPanel", "OceanColumnsOverView/Content/failPanel", "OceanColumnsOverView/Content/timeOver", "CommonItem" } }, // the sea pillar's result: its win, its loss and its time-up banner (each shown by its own result); the award square's template (its copies are shown)
+		{ "UI/OceanColumnsView", new[] { "CommonItem" } }, // the sea pillar's award square's template (its copies are shown)
 		{ "UI/KlotskiView/KlotskiFightView", new[] { "Content/itemRoot/itemH", "Content/itemRoot/itemV" } }, // the blocks' templates: no ray meets theirs at the board's centre
 		{ "UI/FightDataView", new[] { "myItem", "enemyItem", "line", "Hero" } }, // a hero's row (each side's), the divider and the hero icon: templates, the code shows their copies
 		{ "UI/GameOverView", new[] { "winView/win/SumHurt", "winView/win/GuildFight", "winView/win/MissYarn", "winView/win/QualificationUp",
@@ -797,7 +799,7 @@ static class Art
 		{ "UI/LotteryView", new[] { "Content/SkipPanel", "VipLottery", "LotteryRolePreview" } }, // and the summon's skip panel (a draw) and the VIP summon's and the preview's templates (their copies are shown)
 		{ "UI/ReChargeView", new[] { "Content/GiftPakageItem", "Item", "GetAwardView", "PakageInfoView", "CommonRuleWidget" } }, // and the recharge's pack, award square, award popup, pack details and rules templates (their copies are shown)
 		{ "UI/TaskSystemView", new[] { "taskItem", "TaskActiveAward", "Item", "GetItemView" } }, // and the task row's, liveness awards', award square's and award popup's templates
-		{ "UI/HandBookView", new[] { "Template" } }, // and the garb tabs' and garbs' templates (their copies are shown)
+		{ "UI/HandBookView", new[] { "Template", "CommonItem" } }, // and the garb tabs' and garbs' templates and the hero skills' square's (their copies are shown)
 		{ "UI/AnniversaryMoodsKingView", new[] { "UserTitle", "Dev", "Help", "GAwards" } }, // the hero vote's title bar's, ticket popup's, rules' and award popup's templates (their copies are shown)
 		{ "UI/SaintiaActivityView", new[] { "SaintiaVoteView/UserTittle/Tips/Content", "SaintiaLoginView", "SaintiaVoteView", "SaintiaLoginView/CommonItem", "SaintiaLoginView/CommonGetAward",
 			"SaintiaVoteView/CommonGetAward", "SaintiaVoteView/VoteAward", "SaintiaVoteView/VoteRank" } }, // and the sign-in's and the vote's templates and, in them, their award square, award popup, awards and rank templates (the code shows their copies)

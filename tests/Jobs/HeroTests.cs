@@ -840,6 +840,7 @@ public class HeroTests
 			&& EquipmentTests.Label("HandBookView", "Content/clothPanel/tabs/Scroll/Grid/0/Label") == "All", 60));
 		Assert.Equal(HandBookModel.s_instance.GetTheTypeStoleConfigs(0).Count, BaseView.showViewDic["HandBookView"].GetComponentsInChildren<ClothItem>().Length); // each garb shown on the first visit
 		Assert.False(BaseView.showViewDic["HandBookView"].transform.Find("Template").gameObject.activeSelf); // the tabs' and garbs' templates
+		SocialTests.AtRest("HandBookView", "CommonItem"); // the hero skills' square's template (its copies are shown)
 		// a garb pressed: its page reads the garb's description, a line each
 		TestGame.Press(BaseView.showViewDic["HandBookView"].GetComponentsInChildren<ClothItem>().First(c => Label(c, "clothName") == "Arlen Garb").m_clothItem);
 		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("HandBookView", "Content/clothPanel/showClothInfoPanel/infoArea/showClothInfoClothBaseInfo") == "The garb forged for Arlen.\nEach piece made adds its stats to Arlen.", 60));

@@ -418,6 +418,9 @@ public class LotteryTests
 		Assert.True(TestGame.RunUntil(() => tiers.childCount == 2, 60));
 		Assert.Equal(new[] { true, false }, tiers.Cast<Transform>().Select(t => t.Find("get").gameObject.activeSelf)); // 50 points: the 30 tier's claim, not the 200's
 		SocialTests.AtRest("TimeLimitLotteryView", "awardWidget"); // the point awards page's template
+		EquipmentTests.PressAt("TimeLimitLotteryView", "Content/tabBtns/rankBtn");
+		EquipmentTests.PressAt("TimeLimitLotteryView", "Content/tabBtns/rankAwardBtn");
+		SocialTests.AtRest("TimeLimitLotteryView", "RankWidget", "RankAwardWidget"); // the rank's and the rank awards' pages' templates (a copy of each shown by its tab)
 		TestGame.Stop();
 	}
 
@@ -453,6 +456,8 @@ public class LotteryTests
 		EquipmentTests.PressAt("TimeLimitSpeciaView", "Content/commonBtns/helpBtn"); // the rules: TimeSpeciaRuleConfig's rows
 		Assert.True(TestGame.Reads("Each draw earns points; claim the point rewards at their tiers."));
 		SocialTests.AtRest("TimeLimitSpeciaView", "RuleWidget"); // the rules' template (a copy shows them)
+		foreach (string tab in new[] { "rankBtn", "rankAwardBtn", "awardBtn", "lotteryBtn" }) EquipmentTests.PressAt("TimeLimitSpeciaView", "Content/tabBtns/" + tab); // back on the draw page
+		SocialTests.AtRest("TimeLimitSpeciaView", "RankWidget", "RankAwardWidget", "awardWidget"); // the rank's, the rank awards' and the point awards' pages' templates (a copy of each shown by its tab)
 		UICamera.Click(ActivityTests.Under("oneLottery", "lotteryBtn", "TimeLimitSpeciaView").gameObject);
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitSpeciaView", "point").text == "40"));
 		Assert.Contains("active_sid: 2105, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
@@ -745,6 +750,9 @@ public class LotteryTests
 		EquipmentTests.PressAt(Cards2, "Content/commonBtns/helpBtn");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[Cards2].GetComponentInChildren<CommonRuleWidget>() != null));
 		SocialTests.AtRest(Cards2, "CommonRuleWidget"); // the rules' template (a copy shows them)
+		EquipmentTests.PressAt(Cards2, "Content/commonBtns/exchangeBtn"); // the ranks (shown once their reply is read)
+		TestGame.Click(Cards2, "box"); // a point box's awards
+		SocialTests.AtRest(Cards2, "RankPanel", "AwardPanel"); // the ranks' and the box awards' templates (a copy of each shown)
 		TestGame.Stop();
 	}
 

@@ -80,6 +80,8 @@ public class MiniGameTests
 		Assert.Equal("My points: " + FishingModel.inst.integralCount, Text("get(Clone)", "Content/valueTitle", FI)); // the points the tab's tiers go by
 		Press("get(Clone)", "Content/tabBtns/Grid/rankBtn", FI); // the rank tab's awards are titled as such, not as the lucky tab's
 		Assert.Equal("Rank rewards", Text("get(Clone)", "Content/title/Label", FI));
+		Press("helpBtn", null, FI);
+		SocialTests.AtRest(FI, "help", "get(Clone)/Item"); // the rules' and the award page's award square's templates (their copies are shown)
 		TestGame.Stop();
 	}
 
@@ -641,6 +643,7 @@ public class MiniGameTests
 		OpenFromCity("OceanColumns", OC);
 		Assert.Equal("Left today: 2", Text("gameTimes", null, OC));
 		Assert.Equal("00:25", Text("fastest", "label", OC));
+		SocialTests.AtRest(OC, "CommonItem"); // the award square's template (its copies are shown)
 		Press("startBtn", null, OC);
 		Assert.Contains("active_sid: 2410", ActivityTests2.SentOnce("/sgame/active_port/get_could_jion"));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("OceanColumnsFightView") && !Under("beginPanel", null, "OceanColumnsFightView").gameObject.activeSelf, 900));
@@ -650,6 +653,7 @@ public class MiniGameTests
 		Assert.True(TestGame.RunUntil(() => OceanColumnsModel.inst.MyLeftPlayTimes == 1));
 		Transform over = Under("OceanColumnsOverView(Clone)", "Content", "OceanColumnsFightView"); // the reply's win: its panel alone
 		Assert.Equal(new[] { true, false, false }, new[] { "winPanel", "failPanel", "timeOver" }.Select(p => over.Find(p).gameObject.activeSelf));
+		SocialTests.AtRest("OceanColumnsFightView", "CommonItem"); // the result's award square's template (its copies are shown)
 		TestGame.Stop();
 	}
 

@@ -28,6 +28,7 @@ public class ShopTests
 		TestGame.Click(Store, "BuyBtn");
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 8000));
 		Assert.Contains("goods_id: 101", Sent("/sgame/shop/buy").Single());
+		SocialTests.AtRest(Store, "buy", "otherBuy"); // the buy popups' templates (a goods pressed shows a copy)
 		Assert.Equal(5, BagModel.inst.GetItemBySid("2001").count);
 		TestGame.Stop();
 	}
@@ -428,6 +429,8 @@ public class ShopTests
 		Assert.True(TestGame.RunUntil(() => shop == null));
 		TestGame.Server.Push("send_active_happy_buy", "15");
 		Assert.True(TestGame.RunUntil(() => Text("CoinNum", null, V) == ": 15"));
+		TestGame.Click(V, "Help");
+		SocialTests.AtRest(V, "Help"); // the rules' template (a copy shows them)
 		TestGame.Stop();
 	}
 
