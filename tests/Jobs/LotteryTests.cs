@@ -417,10 +417,11 @@ public class LotteryTests
 		Transform tiers = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitAwardView>().transform.Find("scrollView/grid");
 		Assert.True(TestGame.RunUntil(() => tiers.childCount == 2, 60));
 		Assert.Equal(new[] { true, false }, tiers.Cast<Transform>().Select(t => t.Find("get").gameObject.activeSelf)); // 50 points: the 30 tier's claim, not the 200's
-		SocialTests.AtRest("TimeLimitLotteryView", "awardWidget"); // the point awards page's template
+		SocialTests.AtRest("TimeLimitLotteryView", "awardWidget", "Content/widgetRoot/awardWidget(Clone)/item"); // the point awards page's template and, in its copy, its row's (its copies are shown)
 		EquipmentTests.PressAt("TimeLimitLotteryView", "Content/tabBtns/rankBtn");
+		SocialTests.AtRest("TimeLimitLotteryView", "Content/widgetRoot/RankWidget(Clone)/item"); // in the rank page's copy, its row's template
 		EquipmentTests.PressAt("TimeLimitLotteryView", "Content/tabBtns/rankAwardBtn");
-		SocialTests.AtRest("TimeLimitLotteryView", "RankWidget", "RankAwardWidget"); // the rank's and the rank awards' pages' templates (a copy of each shown by its tab)
+		SocialTests.AtRest("TimeLimitLotteryView", "RankWidget", "RankAwardWidget", "Content/widgetRoot/RankAwardWidget(Clone)/item"); // the rank's and the rank awards' pages' templates (a copy of each shown by its tab) and, in the latter's copy, its row's
 		TestGame.Stop();
 	}
 
@@ -456,7 +457,12 @@ public class LotteryTests
 		EquipmentTests.PressAt("TimeLimitSpeciaView", "Content/commonBtns/helpBtn"); // the rules: TimeSpeciaRuleConfig's rows
 		Assert.True(TestGame.Reads("Each draw earns points; claim the point rewards at their tiers."));
 		SocialTests.AtRest("TimeLimitSpeciaView", "RuleWidget"); // the rules' template (a copy shows them)
-		foreach (string tab in new[] { "rankBtn", "rankAwardBtn", "awardBtn", "lotteryBtn" }) EquipmentTests.PressAt("TimeLimitSpeciaView", "Content/tabBtns/" + tab); // back on the draw page
+		foreach (var (tab, page) in new[] { ("rankBtn", "RankWidget"), ("rankAwardBtn", "RankAwardWidget"), ("awardBtn", "awardWidget") })
+		{
+			EquipmentTests.PressAt("TimeLimitSpeciaView", "Content/tabBtns/" + tab);
+			SocialTests.AtRest("TimeLimitSpeciaView", "Content/widgetRoot/" + page + "(Clone)/item"); // in the page's copy, its row's template (its copies are shown)
+		}
+		EquipmentTests.PressAt("TimeLimitSpeciaView", "Content/tabBtns/lotteryBtn"); // back on the draw page
 		SocialTests.AtRest("TimeLimitSpeciaView", "RankWidget", "RankAwardWidget", "awardWidget"); // the rank's, the rank awards' and the point awards' pages' templates (a copy of each shown by its tab)
 		UICamera.Click(ActivityTests.Under("oneLottery", "lotteryBtn", "TimeLimitSpeciaView").gameObject);
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitSpeciaView", "point").text == "40"));

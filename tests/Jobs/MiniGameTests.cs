@@ -81,7 +81,7 @@ public class MiniGameTests
 		Press("get(Clone)", "Content/tabBtns/Grid/rankBtn", FI); // the rank tab's awards are titled as such, not as the lucky tab's
 		Assert.Equal("Rank rewards", Text("get(Clone)", "Content/title/Label", FI));
 		Press("helpBtn", null, FI);
-		SocialTests.AtRest(FI, "help", "get(Clone)/Item"); // the rules' and the award page's award square's templates (their copies are shown)
+		SocialTests.AtRest(FI, "help", "get(Clone)/Item", "get(Clone)/GetAwardView", "get", "rank"); // the rules', the award page's award square's and award popup's, the award page's and the rank's templates (their copies are shown)
 		TestGame.Stop();
 	}
 
@@ -653,7 +653,7 @@ public class MiniGameTests
 		Assert.True(TestGame.RunUntil(() => OceanColumnsModel.inst.MyLeftPlayTimes == 1));
 		Transform over = Under("OceanColumnsOverView(Clone)", "Content", "OceanColumnsFightView"); // the reply's win: its panel alone
 		Assert.Equal(new[] { true, false, false }, new[] { "winPanel", "failPanel", "timeOver" }.Select(p => over.Find(p).gameObject.activeSelf));
-		SocialTests.AtRest("OceanColumnsFightView", "CommonItem"); // the result's award square's template (its copies are shown)
+		SocialTests.AtRest("OceanColumnsFightView", "CommonItem", "OceanColumnsOverView"); // the result's award square's and the result's templates (their copies are shown)
 		TestGame.Stop();
 	}
 
@@ -691,6 +691,8 @@ public class MiniGameTests
 		Assert.True(Tip("No tries left today."));
 		Assert.Empty(Sent("/sgame/active_port/get_could_jion"));
 		Ranked("btns", "rankBtn", OC, () => TestGame.Reads("00:20"));
+		Ranked("btns", "awardBtn", OC, () => BaseView.showViewDic[OC].GetComponentInChildren<OceanColumnsAwardView>() != null);
+		SocialTests.AtRest(OC, "OceanColumnsAwardView"); // the awards page's template (a copy shown)
 		TestGame.Stop();
 	}
 }

@@ -111,7 +111,7 @@ public class MiniGameTests2
 		OpenFromCity("MissYarn", MY, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{3,{1,1765500000,0,0,0,0,[],", "{3,{1,1765500000,0,0,0,0,[{4,1}],")));
 		GameObject[] tips = { Under("TipsRoot", "desc", MY).gameObject, Under("TipsRoot", "pointDesc", MY).gameObject, Under("BuffRoot", "buffDesc", MY).gameObject };
 		Assert.DoesNotContain(tips, t => t.activeSelf);
-		SocialTests.AtRest(MY, "Content/PrefabRoot/Skill"); // the skill row's template (its copies are listed)
+		SocialTests.AtRest(MY, "Content/PrefabRoot/Skill", "Content/PrefabRoot/Buff"); // the skill and buff rows' templates (their copies are listed)
 		foreach (GameObject held in new[] { Under("PointBtn", null, MY).gameObject, Object.FindObjectOfType<YarnBuff>().transform.Find("Buff").gameObject })
 		{
 			UICamera.Press(held, true);
