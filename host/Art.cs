@@ -617,7 +617,8 @@ static class Art
 		{ "UI/HeroRoleWidgets/MicrocosmView", new[] { "Content/redPoint" } }, // a realm's red point template (its copies are shown while the realm can be raised)
 		{ "UI/HeroRoleWidgets/HeroLikingView", new[] { "Content/Top/Tips", "Content/PropTips", "Content/ValueDescTips", "Content/Group/heroItem" } }, // and the group's hero template (its copies are shown)
 		{ "UI/SummitPVPNetView", new[] { "MatchedFightRoleView/PrepareRoles/Item", "MatchedFightRoleView/FightRoleItem", "MatchedFightRoleView/PrepareRoles/DragIcon", // the pick page's templates: the code shows their copies; its drag icon (shown during a drag)
-			"HomeView", "MatchedFightRoleView", "SummitPVPAwardView" } }, // the home and pick pages' and the awards' templates (the code shows their copies)
+			"HomeView", "MatchedFightRoleView", "SummitPVPAwardView", "SummitPVPRankView", "SummitPVPDanDescView", "WelcomeView", "MatchedView", "ChooseFightRolesView",
+			"SummitPVPAwardView/CommonItem", "SummitPVPAwardView/GetAwardView" } }, // the pages', the awards', ranks' and tiers' templates and the awards' award square's and popup's (the code shows their copies)
 		{ "UI/ReBornView", new[] { "RebornRulesView" } }, // the rebirth's rules template: its help button shows a copy
 		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", new[] { "Content/Tools/tool" } }, // the EXP potion's template: the code shows its copies, not it (nor its hit box)
 		{ "UI/RoleEquipCardView", new[] { "HomeView", "MyBagView", "BagView", "RecycleView", "ComposesView", "CardLotteryView", "StrongStarView" } }, // the card screen's pages' templates: the code shows a copy of the page it opens
@@ -685,8 +686,8 @@ static class Art
 			"UserTitle", "ArmyBossDetails", "ArmyBossRules", "ArmyBossRank", "ArmyBossHurtAward", "ArmyBossAwardInfo", "ArmyBossTreasureBoxAward", "GetAward", "ArmyBossDetails/ChooseRoleWigets" } }, // and the title bar's, the panels', the award popup's and the boss page's team picker's templates (their copies are shown)
 		{ "UI/HappyGashaponView", new[] { "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin", "Content/ShowBao" } },
 		{ "UI/HadesInvasionView/HadesBossDescView", new[] { "ChooseRole" } }, // a boss panel's team picker template (its Fight shows a copy)
-		{ "UI/HadesInvasionView", new[] { "AwardView", "Res", "Help", "BossInfo", "Head", "Item", "AwardView/GetAward" } }, // the award window's, title bar's, rules', boss panel's, head's and item's templates and the award window's award popup's (their copies are shown)
-		{ "UI/SaintStewardView", new[] { "item", "Content/kuang/GroupButton/hui", "award", "help", "Sweep" } }, // the steward's row template (its copies are shown) and the legion tab's grey look (out of a legion); the awards', rules' and run's templates (their copies are shown)
+		{ "UI/HadesInvasionView", new[] { "AwardView", "Res", "Help", "BossInfo", "Head", "Item", "AwardView/GetAward", "AwardView/Hurt", "AwardView/Boss", "AwardView/Item" } }, // the award window's, title bar's, rules', boss panel's, head's and item's templates and the award window's award popup's and rows' and award square's (their copies are shown)
+		{ "UI/SaintStewardView", new[] { "item", "Content/kuang/GroupButton/hui", "award", "help", "Sweep", "tip" } }, // the steward's row template (its copies are shown) and the legion tab's grey look (out of a legion); the awards', rules', run's and cost tip's templates (their copies are shown)
 		{ "UI/SharasojyuView", new[] { "Content/Main/Content/GarrisonBefore", "CheckBattleArrayPanel", "Content/SelectRolePanel/ChooseRoleWigets" } }, // a point's garrison notes (a point pressed) and the line-up check panel's and the hero picker's templates (their copies are shown)
 		{ "UI/GuildDefinitelyFightView", new[] { "buffTips", "myTeam/item", "smallCity", "CommonRuleWidget" } }, // and the team row's, the city's and the rules' templates (their copies are shown)
 		{ "UI/GuildFightCommon/GuildFightCityDetailView", new[] { "Content/buffTips" } },
@@ -702,7 +703,7 @@ static class Art
 		{ "UI/HonourWarView/HonourWarPointAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/lastRank/selectBg", "Content/tab/finalAward/selectBg" } },
 		{ "UI/HonourWarView/HonourWarRankView", new[] { "Content/tab/pointRank/selectBg", "Content/tab/dailyRank/selectBg" } },
 		{ "UI/GalaxyBattleView", new[] { "UserTitle", "GalaxyBattleRankView", "GalaxyBattleRankView/Content/tab/realRank/selectBg", "GalaxyBattleRankView/Content/tab/weekRank/selectBg",
-			"GalaxyRankAwardView/Content/tab/realRankAward/selectBg", "GalaxyRankAwardView/Content/tab/weekRankAward/selectBg", "GalaxyRankAwardView", "GalaxyRealRankAwardView" } }, // and the rank awards' and their live tab's templates (their copies are shown)
+			"GalaxyRankAwardView/Content/tab/realRankAward/selectBg", "GalaxyRankAwardView/Content/tab/weekRankAward/selectBg", "GalaxyRankAwardView", "GalaxyRealRankAwardView", "GalaxyWeekRankAwardView" } }, // and the rank awards' and their live and week tabs' templates (their copies are shown)
 		{ "UI/TeamServerWarView/GroupFight/TeamServerWarGroupAwardView", new[] { "Content/tab/pointAward/selectBg", "Content/tab/levelAward/selectBg" } },
 		{ "UI/SpaceTimeBattleView", new[] { "SpaceTBField/Content/Toggle/MyBattleField/selectBg", "SpaceTBField/Content/Toggle/KFBattleField/selectBg",
 			"SpaceTBField/Content/Toggle/FBattleField/selectBg", "SpaceTBField/Content/Top/MyFiledBtns/MyKKBtn/selectBg", "SpaceTBField/Content/Top/MyFiledBtns/MyFBtn/selectBg",
@@ -758,7 +759,7 @@ static class Art
 		{ "UI/ArenaUIView", new[] { "RoleTex/SayLeft", "RoleTex/SayRight", "LoadingContent/FProgress", // and its panels' templates (the code shows their copies)
 			"HintView", "PointsReward", "ComfirmBuyChallenges", "ChooseRoleView", "ChangeCamp", "HelpView", "OppoentInfoView", "battleReport", "battleReport/item" } }, // and the reports' row template (its copies are the rows)
 		{ "UI/ArenaChooseView", new[] { "Content/Temple" } }, // the mode row template (its copies are shown)
-		{ "UI/ArenaMoreView", new[] { "Content/Back/onRankRefresh", "ArenaJoin" } }, // and the join page's template (its copy is shown)
+		{ "UI/ArenaMoreView", new[] { "Content/Back/onRankRefresh", "ArenaJoin", "ArenaAward", "ArenaCurrentInfo", "ArenaChooseRole", "ArenaRecord", "ArenaPoints", "ArenaChallenge", "ChooseRole" } }, // and the pages' and the hero picker's templates (their copies are shown)
 		{ "UI/TeamFightLoadingView", new[] { "Head" } }, // the team fight loading's player head template (a copy shown for each side)
 		// The cross-server screens' panel templates (the code shows their copies): the server war's city, player, team, boss,
 		// chat, report, rank, award and help panels and its map's pieces; the crystal battle's child panels
@@ -769,7 +770,7 @@ static class Art
 		{ "UI/CrystalBattleView", new[] { "CrystaBindWidqet", "CrystalBattleLogView", "CrystalBattleMonsterView", "CrystalBattlePortalView", "CrystalBattleRankView",
 			"CrystalBuffView", "CrystalBuyFlyView", "CrystalChatView", "CrystalCommonFightView", "CrystalLightPagodaView", "CrystalLightWidget", "CrystalMissionView",
 			"CrystalTeamInfoView", "CsNavigetingView", "CrystalMissionView/CommonGetAwardView", "CrystalChatView/Content/VoiceTips", "CommonItem" } }, // and the chat's recording countdown (shown while its record button is held); the tasks' award square's template (its copies are shown)
-		{ "UI/CrystalSignView", new[] { "CommonRuleWidget", "CrystalRewardView", "GetApply", "CsCommanderView", "CrystalRewardView/CommonItem" } }, // the awards' award square's template (its copies are shown)
+		{ "UI/CrystalSignView", new[] { "CommonRuleWidget", "CrystalRewardView", "GetApply", "CsCommanderView", "CrystalRewardView/CommonItem", "CrystalRewardView/RankLevelExplainView", "CrystalRewardView/RankLevelExplainView/CommonItem" } }, // the awards' award square's and tier rules' (and its award square's) templates (their copies are shown)
 		{ "UI/GalaxyRTPVPView", new[] { "Res" } }, { "UI/ThreeWorldView", new[] { "Res" } },
 		{ "UI/HonourWarView", new[] { "UserTittle", "CommonItem", "CommonGetAwardView" } },
 		{ "UI/MissYarnView", new[] { "Content/TipsRoot/desc", "Content/TipsRoot/pointDesc", "Content/BuffRoot/buffDesc", "Content/TipsRoot/tips", "Content/PrefabRoot/Skill", "Content/PrefabRoot/Buff" } }, // and her news ticker (shown while pushed lines scroll by) and her skill and buff rows' templates (their copies are listed)

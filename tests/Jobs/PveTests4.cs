@@ -349,7 +349,7 @@ public class PveTests4
 		Assert.True(TestGame.RunUntil(() => HadesInvasionModel.Inst.HurtDatas[0].IsGetAward, 300));
 		Assert.Contains("index: 1", ActivityTests.Sent("/sgame/hades_invasion/harm_award").Single());
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<CommonGetAwardView>().Any(), 120));
-		Assert.False(ActivityTests.AnyShown("AwardView(Clone)", "HadesInvasionView", "GetAward")); // the popup's template: the claim showed a copy
+		Assert.False(ActivityTests.AnyShown("AwardView(Clone)", "HadesInvasionView", "GetAward", "Hurt", "Boss", "Item")); // the popup's, rows' and award square's templates: the code showed copies
 		Assert.False(HadesInvasionModel.Inst.CheckHurtAwardGet());
 		TestGame.Stop();
 	}

@@ -326,7 +326,7 @@ public class PvpTests
 	{
 		JoinMultiArena();
 		Assert.False(At<Transform>("ArenaMoreView", "Content/Back/onRankRefresh").gameObject.activeSelf); // the rank refresh's tip: only from 5:00
-		Templates("ArenaMoreView", new[] { "ArenaJoin" }); // the join page's template: its copy was shown
+		Templates("ArenaMoreView", new[] { "ArenaJoin", "ArenaAward", "ArenaCurrentInfo", "ArenaChooseRole", "ArenaRecord", "ArenaPoints", "ArenaChallenge", "ChooseRole" }); // the pages' templates: the join page's copy was shown
 		Press("ArenaMoreView", "Content/Back/Bottoms/Tabs/BtnRank"); // today's points ranking
 		Assert.True(TestGame.RunUntil(() => Label("ArenaMoreView", "currentGrid/1/Name") == "Rival Ana", 120));
 		Assert.Equal("Points: ", Label("ArenaMoreView", "currentGrid/1/points")); // a rival's row: not "My points"
@@ -426,7 +426,7 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label<GalaxyRealRankAwardView>("scroll/profitTips/arenaMoreCoin/count") == "x20", 120));
 		Assert.Equal("x2000", Label<GalaxyRealRankAwardView>("scroll/profitTips/Coin/count"));
 		Assert.Equal(6, UnityEngine.Object.FindObjectOfType<GalaxyRealRankAwardView>().transform.Find("scroll/awardTips/grid").childCount);
-		Templates("GalaxyBattleView", new[] { "GalaxyRankAwardView", "GalaxyRealRankAwardView" }, "GalaxyRankAwardView", "GalaxyRealRankAwardView");
+		Templates("GalaxyBattleView", new[] { "GalaxyRankAwardView", "GalaxyRealRankAwardView", "GalaxyWeekRankAwardView" }, "GalaxyRankAwardView", "GalaxyRealRankAwardView");
 		Press("GalaxyBattleView", "Content/Help"); // GalaxyBattleRulesConfig
 		Assert.True(TestGame.Reads("Set three attack teams and a guard team; every team needs at least one hero."));
 		GalaxyLogReplayed(0);
@@ -1177,7 +1177,7 @@ public class PvpTests
 		Func<int, string> first = place => Label("CrystalSignView", award + "RankRewardContent/ScrollRoot/ScrollView/" + place + "/ScrollRect/Offset/CommonItem(Clone)/Resource/icon/num");
 		Assert.True(TestGame.RunUntil(() => first(3) != null, 60));
 		Assert.Equal(new[] { "120", "80", "40" }, new[] { 1, 2, 3 }.Select(first)); // each place's first award
-		Templates("CrystalSignView", new[] { "CrystalRewardView", "Content/Widgets/CrystalRewardView(Clone)/CommonItem" }, "CrystalRewardView", "CommonItem");
+		Templates("CrystalSignView", new[] { "CrystalRewardView", "Content/Widgets/CrystalRewardView(Clone)/CommonItem", "Content/Widgets/CrystalRewardView(Clone)/RankLevelExplainView", "Content/Widgets/CrystalRewardView(Clone)/RankLevelExplainView/CommonItem" }, "CrystalRewardView", "CommonItem");
 		Press("CrystalSignView", award + "Tabs/SeasonReward");
 		Transform tips = At<Transform>("CrystalSignView", award + "SeasonRewardContent/TipsContent");
 		Assert.True(TestGame.RunUntil(() => tips.gameObject.activeInHierarchy, 60));
@@ -1739,7 +1739,7 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => (awards = UnityEngine.Object.FindObjectOfType<SummitPVPAwardView>().GetComponentsInChildren<FUILabel>().FirstOrDefault(l => l.name == "DanNameLabel" && l.text == "Silver I")?.transform.parent.GetComponentsInChildren<CommonItem>()) != null && awards.Length == 2, 120));
 		Assert.Equal(new[] { ("CoinIcon/rmb", "50"), ("item_15001", "1") }, awards.Select(c => (c.GetComponentsInChildren<FUITexture>().First(t => t.name == "icon").TextureName, c.GetComponentsInChildren<UILabel>().First(l => l.name == "num").text)));
 		Assert.Equal("Silver Chest", (awards[1].baseData as CommonItemInfo)?.I_ItemCfg?.name);
-		Templates("SummitPVPNetView", new[] { "HomeView", "SummitPVPAwardView" }, "HomeView", "SummitPVPAwardView");
+		Templates("SummitPVPNetView", new[] { "HomeView", "SummitPVPAwardView", "SummitPVPAwardView/CommonItem", "SummitPVPAwardView/GetAwardView", "SummitPVPRankView", "SummitPVPDanDescView", "WelcomeView", "MatchedView", "ChooseFightRolesView" }, "HomeView", "SummitPVPAwardView");
 		PressIn<SummitBottomBtns>("Shop");
 		Shop("Summit Store", "Feast Scroll", "SummitPVPNet");
 		Done();

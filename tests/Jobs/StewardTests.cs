@@ -140,6 +140,7 @@ public class StewardTests
 		Assert.Equal("12", Cost(2));
 		Assert.Equal("5000", Cost(3));
 		EquipmentTests.Tap<StewardTipsView>(V, "rightBtn");
+		SocialTests.AtRest(V, "tip"); // the cost tip's template: the code showed its copy
 		Awards("600", "1200", "1");
 		Assert.Equal(new[] { "/sgame/duplicate/house_keeper_sweep {sid: 1002, times: 2}" }, ActivityTests.Sent("/sgame/duplicate/house_keeper_sweep"));
 		Assert.Single(ActivityTests.Sent("/sgame/hero/house_keeper_skill_up"));
