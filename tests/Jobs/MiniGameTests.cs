@@ -81,7 +81,8 @@ public class MiniGameTests
 		Press("get(Clone)", "Content/tabBtns/Grid/rankBtn", FI); // the rank tab's awards are titled as such, not as the lucky tab's
 		Assert.Equal("Rank rewards", Text("get(Clone)", "Content/title/Label", FI));
 		Press("helpBtn", null, FI);
-		SocialTests.AtRest(FI, "help", "get(Clone)/Item", "get(Clone)/GetAwardView", "get", "rank"); // the rules', the award page's award square's and award popup's, the award page's and the rank's templates (their copies are shown)
+		Press("remaincount", "plus", FI);
+		SocialTests.AtRest(FI, "help", "get(Clone)/Item", "get(Clone)/GetAwardView", "get", "rank", "buyTips"); // the rules', the award page's award square's and award popup's, the award page's and the rank's templates (their copies are shown)
 		TestGame.Stop();
 	}
 
@@ -692,7 +693,8 @@ public class MiniGameTests
 		Assert.Empty(Sent("/sgame/active_port/get_could_jion"));
 		Ranked("btns", "rankBtn", OC, () => TestGame.Reads("00:20"));
 		Ranked("btns", "awardBtn", OC, () => BaseView.showViewDic[OC].GetComponentInChildren<OceanColumnsAwardView>() != null);
-		SocialTests.AtRest(OC, "OceanColumnsAwardView"); // the awards page's template (a copy shown)
+		Press("btns", "helpBtn", OC);
+		SocialTests.AtRest(OC, "OceanColumnsAwardView", "OceanColumnsRankView", "CommonRuleWidget"); // the awards', the rank's and the rules' templates (a copy of each shown)
 		TestGame.Stop();
 	}
 }
