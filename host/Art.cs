@@ -629,11 +629,13 @@ static class Art
 		{ "UI/RoleTalentView", new[] { "Style/Content/Tips", // the tier skill's tip: shown while an activated skill is held
 			"Content/Prefabs/buttonPrefab", "Point", "Style", "Condition", "SkillActive", "Condition/descaPrefab", "Style/Content/skillPrefab", "Style/Content/pointPrefab" } }, // the tier tab's, the panels' and their rows' templates: the code shows their copies
 		{ "UI/HeroRoleWidgets/RoleAwakeningView", new[] { "Content/Prerequisite/conditionLabel", "Content/Prerequisite/ItemTemp" } }, // the awakening's condition row and cost templates: the code shows their copies
+		{ "UI/AdvanceView", new[] { "Info/CommonItem", "Info/ItemSlot" } }, // a stage row's cost square and its count slot: templates, the code shows their copies
+		{ "UI/CompositeAndEquipmentView", new[] { "Content/Equips/Compse/Item" } }, // the compose's material row template (its copies are shown)
 		{ "UI/HeroQualificationsUpView/QualificationsUpWidget", new[] { "Content/propItem" } }, // the aptitude's stat row template: the code shows its copies
 		{ "UI/HeroGuardView/HeroGuardSkillWidget", new[] { "Content/levelUpProp/propItem" } }, // the guardian's bonus row template: the code shows its copies
 		{ "UI/HeroGuardView/HeroGuardArtifice", new[] { "Content/descItem" } }, // the charm slots' line template: the code shows its copies
 		{ "UI/AdamWarView/AdamWarPathView", new[] { "Content/RoleStoneGetWay/GetWay" } }, // the skill war's where-to-get row template: the code shows its copies
-		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel", "Content/CenterView/consumTips/consumGold" } }, // and its gold price (a box that costs gold)
+		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel", "Content/CenterView/consumTips/consumGold", "Content/LotteryRewardContent/RewardItem" } }, // and its gold price (a box that costs gold) and its award row template (its copies are shown)
 		{ "UI/PandoraBoxView", new[] { "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent" } },
 		{ "UI/TopicLotteryView", new[] { "BoxInfo", "Content/AwardBox/BoxItem", "Content/RoleShow/RoleTex", "AwardShow/LotteryRewardContent/RewardItem", "help" } }, // and the rules' template (a copy shows them)
 		{ "UI/LimitorceSummonView", new[] { "AwardOtherShow", "Content/barPoint/progressbarBG/item", "AwardOtherShow/LotteryRewardContent/cardItem",
@@ -645,6 +647,7 @@ static class Art
 		{ "UI/ActivityView/LotteryExchangeView", new[] { "exchangeCommView" } }, // the ticket exchange's quantity popup template (a copy shown)
 		{ "UI/LuckSummonView", new[] { "role/UserTitle/Tips/Content", "role/Content/rollingTip", "role", "card" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open); the lucky summon's hero and card pages' templates (the code shows a copy of the page it opens)
 		{ "UI/ActLotteryCardsView", new[] { "Content/SkipPanel" } }, // the daily card draw's skip panel (a draw)
+		{ "UI/SignInView", new[] { "Content/SignInRewardContent/SignInRewardItem" } }, // the sign-in award popup's row template (its copies are shown)
 		// the row templates that the code copies and shows (each copy set active): the theme summon's box, featured hero and drawn
 		// award, the limited card summon's point box, drawn card and award and its preview's card and item, the time-limited summon's
 		// rank rows (above); the first charge's reward, the VIP gift's star, the countdown store's goods, the group buy's detail page and its discount
@@ -687,7 +690,7 @@ static class Art
 		{ "UI/HappyGashaponView", new[] { "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin", "Content/ShowBao" } },
 		{ "UI/HadesInvasionView/HadesBossDescView", new[] { "ChooseRole" } }, // a boss panel's team picker template (its Fight shows a copy)
 		{ "UI/HadesInvasionView", new[] { "AwardView", "Res", "Help", "BossInfo", "Head", "Item", "AwardView/GetAward", "AwardView/Hurt", "AwardView/Boss", "AwardView/Item" } }, // the award window's, title bar's, rules', boss panel's, head's and item's templates and the award window's award popup's and rows' and award square's (their copies are shown)
-		{ "UI/SaintStewardView", new[] { "item", "Content/kuang/GroupButton/hui", "award", "help", "Sweep", "tip" } }, // the steward's row template (its copies are shown) and the legion tab's grey look (out of a legion); the awards', rules', run's and cost tip's templates (their copies are shown)
+		{ "UI/SaintStewardView", new[] { "item", "Content/kuang/GroupButton/hui", "award", "help", "Sweep", "tip", "item/CommonItem", "item/shezi" } }, // the steward's row template (its copies are shown) and, in it, its cost square's and settings' (their copies are shown) and the legion tab's grey look (out of a legion); the awards', rules', run's and cost tip's templates (their copies are shown)
 		{ "UI/SharasojyuView", new[] { "Content/Main/Content/GarrisonBefore", "CheckBattleArrayPanel", "Content/SelectRolePanel/ChooseRoleWigets" } }, // a point's garrison notes (a point pressed) and the line-up check panel's and the hero picker's templates (their copies are shown)
 		{ "UI/GuildDefinitelyFightView", new[] { "buffTips", "myTeam/item", "smallCity", "CommonRuleWidget" } }, // and the team row's, the city's and the rules' templates (their copies are shown)
 		{ "UI/GuildFightCommon/GuildFightCityDetailView", new[] { "Content/buffTips" } },
@@ -770,7 +773,7 @@ static class Art
 		{ "UI/CrystalBattleView", new[] { "CrystaBindWidqet", "CrystalBattleLogView", "CrystalBattleMonsterView", "CrystalBattlePortalView", "CrystalBattleRankView",
 			"CrystalBuffView", "CrystalBuyFlyView", "CrystalChatView", "CrystalCommonFightView", "CrystalLightPagodaView", "CrystalLightWidget", "CrystalMissionView",
 			"CrystalTeamInfoView", "CsNavigetingView", "CrystalMissionView/CommonGetAwardView", "CrystalChatView/Content/VoiceTips", "CommonItem" } }, // and the chat's recording countdown (shown while its record button is held); the tasks' award square's template (its copies are shown)
-		{ "UI/CrystalSignView", new[] { "CommonRuleWidget", "CrystalRewardView", "GetApply", "CsCommanderView", "CrystalRewardView/CommonItem", "CrystalRewardView/RankLevelExplainView", "CrystalRewardView/RankLevelExplainView/CommonItem" } }, // the awards' award square's and tier rules' (and its award square's) templates (their copies are shown)
+		{ "UI/CrystalSignView", new[] { "CommonRuleWidget", "CrystalRewardView", "GetApply", "CsCommanderView", "CrystalRewardView/CommonItem", "CrystalRewardView/RankLevelExplainView", "CrystalRewardView/RankLevelExplainView/CommonItem", "Content/MatchResult/ResultItem" } }, // the awards' award square's and tier rules' (and its award square's) templates and the sign-up results' row's (their copies are shown)
 		{ "UI/GalaxyRTPVPView", new[] { "Res" } }, { "UI/ThreeWorldView", new[] { "Res" } },
 		{ "UI/HonourWarView", new[] { "UserTittle", "CommonItem", "CommonGetAwardView" } },
 		{ "UI/MissYarnView", new[] { "Content/TipsRoot/desc", "Content/TipsRoot/pointDesc", "Content/BuffRoot/buffDesc", "Content/TipsRoot/tips", "Content/PrefabRoot/Skill", "Content/PrefabRoot/Buff" } }, // and her news ticker (shown while pushed lines scroll by) and her skill and buff rows' templates (their copies are listed)
@@ -782,7 +785,7 @@ static class Art
 		{ "UI/RelicView", new[] { "LobbyView", "SignUpView", "SignUpView/PlayModeInfo", "UserTitle", "Help", "PlayMode", "RoomView", "WorkAward" } }, // the lobby's, the sign-up's and the room's templates (the code shows a copy of the one its state needs) and the sign-up's mode info (shown while its button is held); the pay's template (its copies are shown)
 		{ "UI/FighterExamView", new[] { "Content/progress/point", "chooseRole", "pass", "item", "user", "help", "award", "tips", "hint" } }, // the levels' point template on the progress bar, the team chooser's, pass awards', award item's, title bar's, rules', award popup's, tips' and hint's (their copies are shown)
 		{ "UI/HonourWarView/HonourWarEnroll", new[] { "Server/labPre" } }, // the sign-up's server row template (its copies list the servers)
-		{ "UI/MagicMirrorView", new[] { "Content/prefabRoot" } }, // the board's templates: no ray meets the tile's at the board's centre
+		{ "UI/MagicMirrorView", new[] { "Content/prefabRoot", "get/award" } }, // the board's templates: no ray meets the tile's at the board's centre; the awards page's award popup template (a copy shown)
 		{ "UI/OceanColumnsFightView", new[] { "OceanColumnsOverView/Content/winPanel", "OceanColumnsOverView/Content/failPanel", "OceanColumnsOverView/Content/timeOver", "CommonItem", "OceanColumnsOverView" } }, // the sea pillar's result: its win, its loss and its time-up banner (each shown by its own result); the award square's and the result's templates (their copies are shown)
 		{ "UI/OceanColumnsView", new[] { "CommonItem", "OceanColumnsAwardView", "OceanColumnsRankView", "CommonRuleWidget" } }, // the sea pillar's award square's, awards page's, rank page's and rules' templates (their copies are shown)
 		{ "UI/KlotskiView/KlotskiFightView", new[] { "Content/itemRoot/itemH", "Content/itemRoot/itemV" } }, // the blocks' templates: no ray meets theirs at the board's centre

@@ -89,6 +89,7 @@ public class ActivityTests2
 		Assert.Equal(new[] { "[5F330D]HP：100[-]", "[5F330D]ATK：20[-]" }, HeroTests.DetailRows("106").Values);
 		Assert.Equal(360, BagModel.inst.GetRoleDataBySid("106").Fighting);
 		Assert.Equal("Signed in today", Text("Title", "Label", V));
+		SocialTests.AtRest(V, "Content/SignInRewardContent/SignInRewardItem"); // the award popup's row template: the code shows its copies
 		Assert.Equal("1/5", Text("TotalSignReward", "CountLabel", V));
 		Assert.True(Day(1).Find("Finished").gameObject.activeSelf);
 		Assert.Equal(Day(3).gameObject, TestGame.PointAt(Day(3))); // on the day after tomorrow

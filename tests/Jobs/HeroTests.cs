@@ -262,6 +262,7 @@ public class HeroTests
 	public void Without_thread_enough_no_sword_is_composed()
 	{
 		OpenFirstSlot("{\"2001\",3}");
+		SocialTests.AtRest("CompositeAndEquipmentView", "Content/Equips/Compse/Item"); // the material row's template: the code shows its copies
 		TestGame.Click("CompositeAndEquipmentView", "BtnComp");
 		Assert.Contains("Not enough materials.", Tip());
 		Assert.Null(Sent("/sgame/equipment/equip_compound"));
@@ -637,6 +638,7 @@ public class HeroTests
 		TestGame.Click("HeroRoleView", "advancedBtn");
 		TestGame.Click("AdvanceView", "Advance");
 		Assert.Contains("Not enough materials for the next stage.", Tip());
+		SocialTests.AtRest("AdvanceView", "Content/point/ScrollView/1/CommonItem", "Content/point/ScrollView/1/ItemSlot"); // a stage row's cost square's and count's templates: the code shows their copies
 		Assert.Null(Sent("/sgame/hero/up_quality_all"));
 		TestGame.Click("AdvanceView", "Help"); // the rules: AdvanceConfig's rows
 		Assert.True(TestGame.Reads("Sweep shows the stages that drop the missing materials and sweeps them for you."));

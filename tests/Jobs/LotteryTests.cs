@@ -665,6 +665,7 @@ public class LotteryTests
 			.Select(r => r.transform.Find("icon")).Where(i => i.gameObject.activeInHierarchy).Select(i => i.GetComponent<FUITexture>().TextureName).OrderBy(n => n));
 		TestGame.Click(Soul, "openBtn");
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Under("RewardItemContainer", null, Soul).childCount == 2, 600));
+		SocialTests.AtRest(Soul, "Content/LotteryRewardContent/RewardItem"); // the award row's template: the code shows its copies
 		Assert.Contains("active_sid: 2109, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
 		Assert.Equal(0, SoulBoxLotteryModel.inst.soulBoxData.freeTimes);
 		Assert.Equal(4, SoulBoxLotteryModel.inst.soulBoxData.todayTotalCount);

@@ -610,6 +610,7 @@ public class MiniGameTests
 		UICamera.Click(Row(MM, "Pass 1 maps").Find("getBtn").gameObject);
 		Assert.Contains("active_sid: 2409, score: 1", ActivityTests2.SentOnce("/sgame/active_port/get_kiki_score_award"));
 		Assert.True(TestGame.RunUntil(() => MagicMirrorModel.inst.progressAwards[0].isGet));
+		SocialTests.AtRest(MM, "get/award", "get(Clone)/award"); // the award popup's template, and in the awards page's copy: the code shows its copy
 		Ranked("rankBtn", null, MM, () => BaseView.showViewDic[MM].GetComponentsInChildren<UILabel>().Any(l => l.name == "rankVal" && l.text == "2"));
 		TestGame.Stop();
 	}

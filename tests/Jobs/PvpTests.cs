@@ -1116,6 +1116,7 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label("CrystalSignView", "Content/Time") == "The crystal battle is on: enter with your teams.", 300));
 		Assert.Equal(new[] { "Knights", "Ravens" }, BaseView.showViewDic["CrystalSignView"].GetComponentsInChildren<UILabel>(true)
 			.Where(l => l.name == "ArmyName" && l.transform.parent.name == "ResultItem(Clone)").Select(l => l.text));
+		Templates("CrystalSignView", new[] { "Content/MatchResult/ResultItem" }); // the results' row template: the code shows its copies
 		Press("CrystalSignView", "Content/BtnContainer/Detailsbtn"); // the signed-up guilds: a row's members and emblem under their titles
 		Assert.True(TestGame.RunUntil(() => Label("CrystalSignView", "GetApply(Clone)/Content/scrollrect/ScrollView/1/2") == "12", 120));
 		Templates("CrystalSignView", new[] { "GetApply" }, "GetApply");

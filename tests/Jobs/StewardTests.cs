@@ -70,6 +70,7 @@ public class StewardTests
 		Assert.Equal("Free 1/1", State("Diamond Summon"));
 		Assert.Equal("Done today", State("VIP Summon"));
 		Assert.Equal("Opens at level 60", State("Card Summon"));
+		Assert.Empty(TestGame.ShownOf(Row("Gold Summon"), "CommonItem", "shezi")); // a row's cost square's and settings' templates: the code shows their copies
 		Assert.Contains("/sgame/guard/get_guard_info {quality: 1}", TestGame.Server.Requests);
 		Assert.Contains("/sgame/army/get_role_army_info {target: \"10001\"}", TestGame.Server.Requests);
 		Tab("ChallengeButton");
