@@ -629,8 +629,8 @@ static class Art
 		{ "UI/RoleTalentView", new[] { "Style/Content/Tips", // the tier skill's tip: shown while an activated skill is held
 			"Content/Prefabs/buttonPrefab", "Point", "Style", "Condition", "SkillActive", "Condition/descaPrefab", "Style/Content/skillPrefab", "Style/Content/pointPrefab" } }, // the tier tab's, the panels' and their rows' templates: the code shows their copies
 		{ "UI/HeroRoleWidgets/RoleAwakeningView", new[] { "Content/Prerequisite/conditionLabel", "Content/Prerequisite/ItemTemp" } }, // the awakening's condition row and cost templates: the code shows their copies
-		{ "UI/AdvanceView", new[] { "Info/CommonItem", "Info/ItemSlot" } }, // a stage row's cost square and its count slot: templates, the code shows their copies
-		{ "UI/CompositeAndEquipmentView", new[] { "Content/Equips/Compse/Item" } }, // the compose's material row template (its copies are shown)
+		{ "UI/AdvanceView", new[] { "Info/CommonItem", "Info/ItemSlot", "CommonRuleWidget" } }, // a stage row's cost square and its count slot, and the rules: templates, the code shows their copies
+		{ "UI/CompositeAndEquipmentView", new[] { "Content/Equips/Compse/Item", "Item" } }, // the compose's material row and its item square templates (their copies are shown)
 		{ "UI/HeroQualificationsUpView/QualificationsUpWidget", new[] { "Content/propItem" } }, // the aptitude's stat row template: the code shows its copies
 		{ "UI/HeroGuardView/HeroGuardSkillWidget", new[] { "Content/levelUpProp/propItem" } }, // the guardian's bonus row template: the code shows its copies
 		{ "UI/HeroGuardView/HeroGuardArtifice", new[] { "Content/descItem" } }, // the charm slots' line template: the code shows its copies
@@ -646,13 +646,13 @@ static class Art
 		{ "UI/ActivityView/LotteryActivityViewNew", new[] { "exchangeRoot", "msg", "exchangeCommView" } }, // the super draw's ticket exchange (its exchange button), its winners' line template (its copies roll by) and its quantity popup's (a copy shown)
 		{ "UI/ActivityView/LotteryExchangeView", new[] { "exchangeCommView" } }, // the ticket exchange's quantity popup template (a copy shown)
 		{ "UI/LuckSummonView", new[] { "role/UserTitle/Tips/Content", "role/Content/rollingTip", "role", "card" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open); the lucky summon's hero and card pages' templates (the code shows a copy of the page it opens)
-		{ "UI/ActLotteryCardsView", new[] { "Content/SkipPanel" } }, // the daily card draw's skip panel (a draw)
+		{ "UI/ActLotteryCardsView", new[] { "Content/SkipPanel", "LotteryRewardContent", "CommonItem" } }, // the daily card draw's skip panel (a draw); its reward page's and award square's templates (their copies are shown)
 		{ "UI/SignInView", new[] { "Content/SignInRewardContent/SignInRewardItem" } }, // the sign-in award popup's row template (its copies are shown)
 		// the row templates that the code copies and shows (each copy set active): the theme summon's box, featured hero and drawn
 		// award, the limited card summon's point box, drawn card and award and its preview's card and item, the time-limited summon's
 		// rank rows (above); the first charge's reward, the VIP gift's star, the countdown store's goods, the group buy's detail page and its discount
 		// stage, the happy buy shop's goods and the happy buy's award square, pack, box and shop, and the activity centre's month card award, summon privilege line, VIP exchange offer and top-up tiers
-		{ "UI/FirstChargeView", new[] { "Content/RewardItem" } }, { "UI/VIPGiftGuideView", new[] { "Content/starPrefab" } }, { "UI/CountdownStoreView", new[] { "Content/ItemPrefab" } },
+		{ "UI/FirstChargeView", new[] { "Content/RewardItem" } }, { "UI/VIPGiftGuideView", new[] { "Content/starPrefab" } }, { "UI/CountdownStoreView", new[] { "Content/ItemPrefab", "item" } },
 		{ "UI/GroupBuyView", new[] { "Detail/DownWidget/ZheNode/ZhePrefab", "Detail" } }, { "UI/HappyBuyView", new[] { "Shop/Content/ShopView/Item", "CommonItem", "Award", "Box", "Shop", "Help" } },
 		{ "UI/ActivityView/MonthCardView", new[] { "awardItem" } }, { "UI/ActivityView/CallPrivilegeView", new[] { "content/contentdes" } },
 		{ "UI/ActivityView/VipchangeView", new[] { "item" } }, { "UI/ActivityView/OnceRechargeView", new[] { "item", "itemBigPrefab" } },
@@ -682,7 +682,7 @@ static class Art
 		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech", "shakaEpiphany/RulesView", "shakaEpiphany/boxAward", "Content/declaration", "Content/CreateSuccess", "Content/wuMask",
 			"Hall", "Hall/RecruitInfo", "Hall/RoleInfo", "Hall/BaseInfo", "Hall/ApplyInfoView", "SociatyTech", "shakaEpiphany", "SociatyActivity", "changeDeclarationWidget", "Hall/SociatyActiveRule", "Content/roleRoot/names/roleName_5", "CommonGetAwardView" } }, // the hall's template and, in it, its recruitment, member, legion info and applicants panels' and its activity rules'; the tech, Shaka worship (and its box awards') and activity list templates; the notice editor's (the chief's press on the notice): the code shows their copies; the fifth member's name plate (the code names the chief and four members at most); the donation's award popup's template (a donation shows a copy)
 		{ "UI/JoinSociatyView", new[] { "FindSociatyView/Content/result/sociatyJionItem", "sociatyJionItem", "FindSociatyView", "CreateSociatyView" } }, // the legion search's result row (a legion found); the row's, the search's and the creation's templates (their copies are shown)
-		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView", "help", "ArmyTrialBuffView", "ArmySummonBossView", "LevelBossDescView", "LevelBossDescView/ChooseRoleWigets" } }, // and the rules', the trial pages' and the boss page's team picker's templates (their copies are shown)
+		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView", "help", "ArmyTrialBuffView", "ArmySummonBossView", "LevelBossDescView", "LevelBossDescView/ChooseRoleWigets", "CommonItem" } }, // and the rules', the trial pages', the boss page's team picker's and the item tip's award square's templates (their copies are shown)
 		{ "UI/ArmyFeastView", new[] { "UserTitle", "help", "TableItem", "TableStateView", "award", "HoldFeast" } }, // the feast's title bar's, rules', table's and panels' templates (their copies are shown)
 		{ "UI/GalaxyRTPVPView/GalaxyRTPVPErrorBattleView", new[] { "Award" } }, // the real-time PVP unsettled fight's award popup template (its Get shows a copy)
 		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info", "Content/messages/labPre", // and the damage notices' line template (its copies are shown)
@@ -809,6 +809,8 @@ static class Art
 			"SaintiaVoteView/CommonGetAward", "SaintiaVoteView/VoteAward", "SaintiaVoteView/VoteRank" } }, // and the sign-in's and the vote's templates and, in them, their award square, award popup, awards and rank templates (the code shows their copies)
 		{ "UI/SaintiaLotteryView", new[] { "CommonItem" } }, // and the award square's template (its copies are shown)
 		{ "UI/WishTreeView", new[] { "UserTitle", "WishBoxItem", "AwardsShow", "WishPresentGiftView", "Help", "WishSubRewardView", "WishChooseView", "WishConfirmView" } }, // and the title bar's, the boxes', the award popup's, the gift page's, the rules', the rewards page's, the wish chooser's and the claim's templates (their copies are shown)
+		{ "UI/ArcheryView", new[] { "ArcheryBattleView", "ArcheryBuyCountView", "ArcheryScoreRewardView", "AwardsShow" } }, // archery's game, buy, score awards and award popup templates (the code shows their copies)
+		{ "UI/EliminateView", new[] { "GAwards", "GradeAward" } }, // the match-three's award popup and score award templates (the code shows their copies)
 	};
 
 	public static void Place(string path, GameObject prefab)

@@ -525,6 +525,7 @@ public class GuildTests
 		UICamera.Press(cost.gameObject, true);
 		ArmtTrialItemTipsView tip = ((ArmyTrialView)BaseView.showViewDic["ArmyTrialView"]).TipsView;
 		Assert.Single(tip.UI_ItemTrans.GetComponentsInChildren<CommonItem>());
+		SocialTests.AtRest("ArmyTrialView", "CommonItem"); // the tip's item square template: a copy shows
 		UICamera.Press(cost.gameObject, false);
 		UICamera.Click(stages[1].UI_SummonBtn.gameObject);
 		Assert.True(Tip("The legion's level is too low for this boss."));

@@ -262,7 +262,7 @@ public class HeroTests
 	public void Without_thread_enough_no_sword_is_composed()
 	{
 		OpenFirstSlot("{\"2001\",3}");
-		SocialTests.AtRest("CompositeAndEquipmentView", "Content/Equips/Compse/Item"); // the material row's template: the code shows its copies
+		SocialTests.AtRest("CompositeAndEquipmentView", "Content/Equips/Compse/Item", "Item"); // the material row's and the item square's templates: the code shows their copies (the sword's icon is one)
 		TestGame.Click("CompositeAndEquipmentView", "BtnComp");
 		Assert.Contains("Not enough materials.", Tip());
 		Assert.Null(Sent("/sgame/equipment/equip_compound"));
@@ -642,6 +642,7 @@ public class HeroTests
 		Assert.Null(Sent("/sgame/hero/up_quality_all"));
 		TestGame.Click("AdvanceView", "Help"); // the rules: AdvanceConfig's rows
 		Assert.True(TestGame.Reads("Sweep shows the stages that drop the missing materials and sweeps them for you."));
+		SocialTests.AtRest("AdvanceView", "CommonRuleWidget"); // their template: the press showed a copy
 		TestGame.Stop();
 	}
 

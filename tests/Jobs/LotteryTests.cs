@@ -248,6 +248,7 @@ public class LotteryTests
 		Assert.Equal("Aquila.Fenna", TapShowcase(2)); // a new hero: its art, then its model
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == gold + 5000, 1200));
 		Assert.Equal(3, ActivityTests.Under("RewardItemContainer", null, Cards).childCount);
+		SocialTests.AtRest(Cards, "LotteryRewardContent", "CommonItem"); // the reward page's and award square's templates: their copies show
 		Assert.NotNull(BagModel.inst.GetRoleDataBySid("106"));
 		Assert.Equal("X100", CardsLabel("btnOne/costSome/num"));
 		Assert.Equal(500, UserInfoModel.inst.RMB);

@@ -32,6 +32,7 @@ public class MiniGameTests
 		Assert.True(Says(AR, "Rank: 2", "RankLevel"));
 		Press("SurplusTimes", null, AR);
 		Assert.Equal("x20", Text("Cost", "Cost", AR));
+		SocialTests.AtRest(AR, "ArcheryBuyCountView"); // the buy page's template: the press showed a copy
 		Press("BuyBtn", null, AR);
 		Assert.Contains("active_sid: 2401, times: 1", Sent("/sgame/active_port/buy_archery_times").Single());
 		Assert.True(Says(AR, "Plays left: 3", "SurplusDesc"));
@@ -50,6 +51,7 @@ public class MiniGameTests
 		Assert.True(TestGame.RunUntil(() => ArcheryModel.Inst.m_AlreadyGetList.Contains(500)));
 		Assert.Contains("active_sid: 2401, score: 500", Sent("/sgame/active_port/get_archery_score_award").Single());
 		Assert.True(TestGame.RunUntil(() => Row(AR, "500 points")?.Find("AlreadyGetBtn").gameObject.activeSelf == true, 60));
+		SocialTests.AtRest(AR, "ArcheryScoreRewardView", "AwardsShow"); // the awards page's and award popup's templates: copies show
 		TestGame.Stop();
 	}
 
@@ -371,6 +373,7 @@ public class MiniGameTests
 		Assert.Contains("active_sid: 2405, score: 10", Sent("/sgame/active_port/get_kiki_score_award").Single());
 		Assert.True(TestGame.RunUntil(() => EliminateModel.inst.haveGetGradeList.Contains(10)));
 		Press("Grades", "1", EL);
+		SocialTests.AtRest(EL, "GAwards", "GradeAward"); // the award popup's and score award's templates: the presses showed copies
 		Assert.Single(Sent("/sgame/active_port/get_kiki_score_award"));
 		Ranked("Btns", "Rank", EL, () => TestGame.Reads("Rival") && TestGame.Reads("My rank: Not ranked"));
 		TestGame.Stop();

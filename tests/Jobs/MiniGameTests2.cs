@@ -27,6 +27,7 @@ public class MiniGameTests2
 		Assert.True(TestGame.RunUntil(() => (balloon = ArcheryManager.Inst?.m_CurBalloonList.FirstOrDefault()) != null, 300));
 		Shoot(UICamera.mainCamera.WorldToScreenPoint(ArcheryManager.Inst.arrowRoot.position) - new Vector3(100, 0, 0), 3); // behind the bow: no shot
 		Assert.Equal("10", Text("ArcheryBattleView(Clone)", "Content/ArrowCount", AR));
+		SocialTests.AtRest(AR, "ArcheryBattleView"); // the game's template: the start showed a copy
 		TestGame.PointAt(balloon.m_Root); // the balloon on the screen, the pointer on it
 		Shoot(Input.mousePosition, 3);
 		Assert.True(TestGame.RunUntil(() => ArcheryModel.Inst.m_CurScore == 10, 60));

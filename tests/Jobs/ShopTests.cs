@@ -148,7 +148,7 @@ public class ShopTests
 		Assert.Equal("Garb Thread", items[0].transform.Find("nameLab").GetComponent<UILabel>().text);
 		Assert.Equal("Stamina Potion", items[1].transform.Find("nameLab").GetComponent<UILabel>().text);
 		Assert.Single(Sent("/sgame/shop_honor_medal/get"));
-		Assert.False(BaseView.showViewDic["CountdownStoreView"].transform.Find("Content/ItemPrefab").gameObject.activeSelf); // the goods' template
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["CountdownStoreView"], "Content/ItemPrefab", "item")); // the goods' and their item squares' templates
 		PvpTests.Shop("Galaxy Store", "Garb Thread", "GalaxyCoin");
 		TestGame.Stop();
 	}
