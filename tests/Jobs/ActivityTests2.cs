@@ -506,6 +506,7 @@ public class ActivityTests2
 		Press("tips(Clone)", "Close", V);
 		Press("2027", null, V);
 		Assert.True(TestGame.RunUntil(() => Text("HeroShow(Clone)", "HeroDes", V) == "A sword fighter of the front line."));
+		Assert.False(AnyShown(V + "(Clone)", V, "HeroShow")); // the hero page's template
 		Assert.True(Under("2027", "select", V).gameObject.activeSelf);
 		TestGame.Stop();
 	}

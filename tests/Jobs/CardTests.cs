@@ -38,7 +38,7 @@ public class CardTests
 		Assert.Equal("Opens at hero Lv. 20, 1 stars ", GuildTests.Label(Slots()[1], "Disabled/Label").text);
 		Assert.Equal("440", TestGame.Find<FUILabel>(View, "FightValue").text);
 		Transform cards = BaseView.showViewDic[View].transform; // the pages' templates, beside the home's copy
-		Assert.All(new[] { "HomeView", "MyBagView", "BagView", "RecycleView" }, t => Assert.False(cards.Find(t).gameObject.activeSelf, t));
+		Assert.All(new[] { "HomeView", "MyBagView", "BagView", "RecycleView", "BottomBtnsView" }, t => Assert.False(cards.Find(t).gameObject.activeSelf, t));
 		TestGame.Stop();
 	}
 
@@ -305,6 +305,7 @@ public class CardTests
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.Contains("force_card_port/compose"));
 		UICamera.Click(composer.UI_Help.gameObject); // the cards' rules: RoleEquipCardMainHelpCfg's rows
 		Assert.True(TestGame.Reads("Level cards up and raise their stars to raise their stats."));
+		SocialTests.AtRest(View, "Help"); // the rules' template (a copy shows them)
 		TestGame.Stop();
 	}
 

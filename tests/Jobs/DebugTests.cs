@@ -22,6 +22,7 @@ public class DebugTests
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("UpdateResNoticeView"), 60));
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("UpdateResNoticeView", "title")?.text == "New resources", 60));
 		Assert.Equal("What this update brings", TestGame.Find<FUILabel>("UpdateResNoticeView", "smallTitle").text);
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["UpdateResNoticeView"], "item")); // the rows' template (its copies are shown)
 		TestGame.Stop();
 	}
 

@@ -791,7 +791,7 @@ public class HeroTests
 		TestGame.Click("ReBornView", "helpBtn"); // the rules: RebornRulesConfig's rows
 		Assert.True(TestGame.Reads("A level rebirth costs one Rebirth Stone and gives back 80% of the EXP."));
 		Assert.True(TestGame.Reads("A perfect rebirth costs two Rebirth Stones and diamonds and gives back all of it: the diamonds are half the EXP kept back, at most 500 to 1500 by the hero's aptitude.")); // ReBornConfig 5's perfectRebornStone
-		SocialTests.AtRest("ReBornView", "RebornRulesView"); // the rules' template (a copy shows them)
+		SocialTests.AtRest("ReBornView", "RebornRulesView", "ReBornPreView", "CommonItem"); // the rules', the preview's and its award square's templates (copies show them)
 		TestGame.Stop();
 	}
 
@@ -947,6 +947,7 @@ public class HeroTests
 		Assert.Equal("Crimson armour forged for the front line.", BaseView.showViewDic["RoleSkinView"].transform.Find("Content/Introduce/Text").GetComponent<UILabel>().text);
 		TestGame.Click("RoleSkinView", "CommitBtn");
 		var unlock = Widget<RoleSkinActiveWidget>("RoleSkinView");
+		Assert.False(BaseView.showViewDic["RoleSkinView"].transform.Find("active").gameObject.activeSelf); // the unlock dialog's template, beside its copy
 		Assert.Equal("Unlock the skin Crimson Arlen?", Label(unlock, "Label"));
 		PressIn(unlock, "commitBtn");
 		return unlock;
@@ -1430,6 +1431,7 @@ public class HeroTests
 		Assert.DoesNotContain("Exception", log);
 		PressIn(Widget<TalentPointItemWidget>("RoleTalentView"), null);
 		var point = Widget<TalentPointWidget>("RoleTalentView");
+		SocialTests.AtRest("RoleTalentView", "Item"); // the cost square's template (its copies list the point's costs)
 		PressIn(point, "BtnTables/UpgradeBtn");
 		Assert.True(TestGame.RunUntil(() => RoleTalentModel.inst.GetTalentTierBy("101")[0].talentPointList[0].lv == 1, 120));
 		Assert.Equal("/sgame/hero_talent_port/up_talent {herosid: 101, num: 1, talentsid: 10101}", Sent("/sgame/hero_talent_port/up_talent"));

@@ -574,6 +574,7 @@ public class LotteryTests
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB != 500));
 		Assert.Contains("active_sid: 2107, score: 5", ActivityTests.Sent("/sgame/active_port/get_kiki_score_award").Single());
 		Assert.Equal(550, UserInfoModel.inst.RMB);
+		SocialTests.AtRest(Topic, "AwardsShow"); // the award popup's template (a copy shows the box's awards)
 		TestGame.Click(Topic, "One");
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Under("RewardItemContainer", null, Topic).childCount == 2, 600));
 		Assert.False(ActivityTests.Under("LotteryRewardContent", "RewardItem", Topic).gameObject.activeSelf); // the awards' template
@@ -636,6 +637,7 @@ public class LotteryTests
 			ActivityTests.Changed("/sgame/role/get_user", " 500,            % 5 rmb", " 1500,           % 5 rmb"), "/sgame/active_port/super_draw.times=10", "[3,1,2,2,1,2,2,1,2,2]"));
 		TestGame.Click(Wheel, "TenBtn");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[Wheel].GetComponentsInChildren<CommonGetAwardView>().Any(), 6000));
+		SocialTests.AtRest(Wheel, "ShowAwardView"); // the award popup's template (a copy shows the awards)
 		Assert.Equal("90/100", ActivityTests.Text("LotteryScore", "Score", Wheel)); // the rare slot empties the bar, then 9 spins of 10
 		TestGame.Stop();
 	}

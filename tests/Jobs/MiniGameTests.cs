@@ -491,6 +491,7 @@ public class MiniGameTests
 		SpinPartyShopView shop = null;
 		Assert.True(TestGame.RunUntil(() => (shop = BaseView.showViewDic[SP].GetComponentInChildren<SpinPartyShopView>()) != null && shop.GetComponentInChildren<CommonUserTittle>() != null));
 		Assert.Single(shop.GetComponentsInChildren<CommonUserTittle>());
+		Assert.False(AnyShown(SP + "(Clone)", SP, "Shop")); // the shop's template
 		TestGame.Stop();
 	}
 

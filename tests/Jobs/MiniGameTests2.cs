@@ -99,6 +99,7 @@ public class MiniGameTests2
 		Assert.True(TestGame.RunUntil(() => Sent(Act).Length == 2, 600));
 		Assert.Equal(end + 3, MissYarnModel.inst.moveCount);
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[MY].GetComponentsInChildren<YarnLuckWidget>().Any(), 60));
+		SocialTests.AtRest(MY, "luck", "item"); // the lucky tile's award page's and its award square's templates (their copies are shown)
 		Assert.Equal(520 + 20 * won, UserInfoModel.inst.RMB); // a won fight adds its result's 20
 		Assert.Equal("Roll (0 left)", Text("PlayBtn", "Label", MY));
 		TestGame.Stop();
