@@ -165,6 +165,7 @@ public class HeroTests
 		// Her details and power as from a gold draw: her stage row's HP and ATK (RoleStageConfig 10200; Corvin, not Arlen, so no bond adds)
 		Assert.Equal("Lyra.Brisa", LotteryTests.TapShowcase(2));
 		Assert.True(BaseView.showViewDic["HeroBgView"].transform.Find("Content/BtnContainer/view/BtnRow0/Sprite").gameObject.activeSelf); // the press met the showcase, not the bag's tabs behind: the first tab still lit
+		SocialTests.AtRest("HeroBgView", "HeroShow"); // the showcase's template (a copy shows the hero)
 		PressCard("Brisa");
 		TestGame.Click("HeroRoleView", "BtnXq");
 		var detail = Widget<RoleInfoDetail>();
@@ -690,6 +691,7 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => hof.GetComponentInChildren<HOFCardView>() == null, 60));
 		TestGame.Click("HOFView", "helpBtn"); // the rules: HOFConfig's rows
 		Assert.True(TestGame.Reads("The hall of fame ranks the players by the power of each hero."));
+		Assert.False(hof.transform.Find("help").gameObject.activeSelf); // the rules' template (a copy shows them)
 		TestGame.Stop();
 	}
 
@@ -1032,6 +1034,7 @@ public class HeroTests
 		var guard = Widget<HeroGuardSkillWidget>(); // the bonus rows' and the charm lines' templates, beside their copies
 		Assert.False(guard.transform.Find("Content/levelUpProp/propItem").gameObject.activeSelf);
 		Assert.False(guard.GetComponentInChildren<HeroGuardArtifice>().transform.Find("Content/descItem").gameObject.activeSelf);
+		SocialTests.AtRest("HeroRoleView", "Item"); // the cost square's template (its copies are shown)
 		Assert.Null(Sent("/sgame/altar_guard_port/up_altar_guard_quality"));
 		Assert.False(HeroGuardModel.Inst.HeroGuardSkillDic["101"].isActived);
 		TestGame.Stop();

@@ -519,6 +519,7 @@ public class LotteryTests
 		Assert.False(turning.activeSelf);
 		TestGame.Click(Egg, "open");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[Egg].GetComponentsInChildren<CommonGetAwardView>(true).Length == 1, 600));
+		SocialTests.AtRest(Egg, "AwardsShow"); // the award popup's template (a copy is shown)
 		Assert.Equal(2, HappyGashaponModel.inst.awardTypes);
 		TestGame.Stop();
 	}
@@ -552,6 +553,7 @@ public class LotteryTests
 		Assert.True(TestGame.Reads("Each turn costs diamonds and Capsule Coins.")); // the rules name the coin as the title bar does
 		Transform rules = BaseView.showViewDic[Egg].GetComponentInChildren<CommonRuleWidget>().transform; // its line templates hidden beside their copies
 		Assert.Equal(new[] { false, false }, new[] { "item", "ruleMsg" }.Select(t => rules.Find(t).gameObject.activeSelf));
+		SocialTests.AtRest(Egg, "help"); // the rules' template (a copy shows them)
 		TestGame.Stop();
 	}
 

@@ -184,6 +184,7 @@ public class MiniGameTests
 		Assert.True(TestGame.RunUntil(() => (awards = UnityEngine.Object.FindObjectOfType<KlotskiLevelawrad>()) != null && awards.GetComponentsInChildren<FUILabel>().Count(l => l.name == "rank") == 3));
 		Assert.Equal(new[] { "Rank 1", "Rank 2", "Rank 3" }, awards.GetComponentsInChildren<FUILabel>().Where(l => l.name == "rank").Select(l => l.text));
 		Ranked("Rankaward", null, KL, () => TestGame.Reads("Steps: 2"));
+		SocialTests.AtRest(KL, "CommonItem"); // the win's award square template (its copies are shown)
 		TestGame.Stop();
 	}
 
@@ -376,6 +377,7 @@ public class MiniGameTests
 		SocialTests.AtRest(EL, "GAwards", "GradeAward"); // the award popup's and score award's templates: the presses showed copies
 		Assert.Single(Sent("/sgame/active_port/get_kiki_score_award"));
 		Ranked("Btns", "Rank", EL, () => TestGame.Reads("Rival") && TestGame.Reads("My rank: Not ranked"));
+		SocialTests.AtRest(EL, "Rank"); // the rank page's template (a copy shows the ranks)
 		TestGame.Stop();
 	}
 
@@ -404,6 +406,7 @@ public class MiniGameTests
 		Transform rows = null;
 		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic[LA].GetComponentInChildren<LapaAwardView>()?.transform.Find("Content/scrollRoot/scroll"))?.childCount > 0, 60));
 		Assert.Equal(Config.getConfig<LapaAwardConfig>().Values.Select(c => string.Join(",", ((LapaAwardConfig)c).needId)), rows.Cast<Transform>().Select(r => string.Join(",", r.Find("leftRoot").Cast<Transform>().Select(f => f.GetComponent<UISprite>().spriteName))));
+		SocialTests.AtRest(LA, "CommonItem", "CommonGetAwardView"); // the award square's and the award popup's templates (their copies are shown)
 		TestGame.Stop();
 	}
 
@@ -560,6 +563,7 @@ public class MiniGameTests
 		Assert.Empty(Sent("/sgame/active_port/active_get_money_box_info"));
 		Press("buybut", null, GF); // a key to buy instead: the reply's 5 left to buy
 		Assert.Equal("Keys left to buy: 5", Text("RemainingTims", null, GF));
+		SocialTests.AtRest(GF, "CommonBuyShowMessageView"); // the buy popup's template (a copy is shown)
 		TestGame.Stop();
 	}
 
@@ -616,6 +620,7 @@ public class MiniGameTests
 		Assert.True(TestGame.RunUntil(() => MagicMirrorModel.inst.progressAwards[0].isGet));
 		SocialTests.AtRest(MM, "get/award", "get(Clone)/award"); // the award popup's template, and in the awards page's copy: the code shows its copy
 		Ranked("rankBtn", null, MM, () => BaseView.showViewDic[MM].GetComponentsInChildren<UILabel>().Any(l => l.name == "rankVal" && l.text == "2"));
+		SocialTests.AtRest(MM, "get", "item", "rank"); // the award and rank pages' and the award square's templates (their copies are shown)
 		TestGame.Stop();
 	}
 

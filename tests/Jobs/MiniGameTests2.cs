@@ -148,6 +148,7 @@ public class MiniGameTests2
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 480)); // the first of [20,40]
 		Assert.Equal(1, BagModel.inst.GetItemBySid("3692").count);
 		Assert.Equal(1, MissYarnModel.inst.buyCount);
+		SocialTests.AtRest(MY, "buy"); // the dice buy popup's template (a copy is shown)
 		TestGame.Stop();
 	}
 

@@ -115,6 +115,7 @@ public class PveTests3
 		// GoddessBoxConfig 1: the first open costs nothing and surely gives 1000 gold.
 		Assert.Equal("x 0", GuildTests.Label(box, "Content/cost/val").text);
 		Assert.True(TestGame.RunUntil(() => box.transform.Find("Content/mustGain/awards/Table").childCount == 1, 60));
+		Assert.False(BaseView.showViewDic["GuardAthenaView"].transform.Find("Item").gameObject.activeSelf); // the award square's template: the box lists its copies
 		// skip_box is answered before the box is opened (both replies go to one pending callback, as a player waits on the net mask)
 		Assert.True(TestGame.RunUntil(() => GuardAthenaModel.inst.GetAllBoundData()[1].AthenaBox.Skip, 120));
 		Assert.Equal("/sgame/guard/skip_box {index: 1}", ActivityTests.Sent("/sgame/guard/skip_box").Single());
