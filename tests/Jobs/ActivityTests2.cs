@@ -289,7 +289,7 @@ public class ActivityTests2
 		Assert.Equal("My points: 120", Plain(Text("myPoints", null, V)));
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[V])); // the title bar's coin tip, shown only while a coin is held
 		Assert.False(Under("dialoge", null, V).gameObject.activeSelf); // Kiki's speech bubble: its chatter shows a line after 3 s at rest
-		Assert.All(new[] { "KikiPrankAward", "KikiRule", "GetAwardView", "Content/pointsRoot/pointsRoot/itemTemp" }, t => Assert.False(BaseView.showViewDic[V].transform.Find(t).gameObject.activeSelf)); // the box awards' and the rules' templates: a press shows a copy
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic[V], "KikiPrankAward", "KikiRule", "GetAwardView", "Content/pointsRoot/pointsRoot/itemTemp")); // the box awards' and the rules' templates: a press shows a copy
 		var said = new System.Collections.Generic.HashSet<string>(); // each of her lines said in turn (KikiPrankSayConfig 1-2)
 		Assert.True(TestGame.RunUntil(() => { said.Add(Text("dialoge", "handleTips", V)); return said.IsSupersetOf(new[] { "Find the ball under the cups.", "Watch closely!" }); }, 6000));
 		long rmb = UserInfoModel.inst.RMB;

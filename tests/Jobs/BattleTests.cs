@@ -58,7 +58,7 @@ public class BattleTests
 	{
 		bool panel = false;
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView") || (panel = TestGame.Shown("BattleView") && BaseView.showViewDic["BattleView"].GetComponentsInChildren<GameOverOnTimeView>().Length > 0), 30 * 120));
-		if (panel) Assert.False(BaseView.showViewDic["BattleView"].transform.Find("TimeOut").gameObject.activeSelf); // the panel's template: a copy shows
+		if (panel) Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["BattleView"], "TimeOut")); // the panel's template: a copy shows
 		if (panel) TestGame.Press(BaseView.showViewDic["BattleView"].GetComponentsInChildren<FUIButton>().First(b => b.name == "PauseBtn"));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView") || TestGame.Shown("PauseView"), 30 * 120));
 		Assert.False(TestGame.Shown("PauseView"));

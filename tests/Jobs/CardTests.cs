@@ -38,7 +38,7 @@ public class CardTests
 		Assert.Equal("Opens at hero Lv. 20, 1 stars ", GuildTests.Label(Slots()[1], "Disabled/Label").text);
 		Assert.Equal("440", TestGame.Find<FUILabel>(View, "FightValue").text);
 		Transform cards = BaseView.showViewDic[View].transform; // the pages' templates, beside the home's copy
-		Assert.All(new[] { "HomeView", "MyBagView", "BagView", "RecycleView", "BottomBtnsView" }, t => Assert.False(cards.Find(t).gameObject.activeSelf, t));
+		Assert.Empty(TestGame.ShownOf(cards, "HomeView", "MyBagView", "BagView", "RecycleView", "BottomBtnsView"));
 		TestGame.Stop();
 	}
 

@@ -534,7 +534,7 @@ public class EquipmentTests
 		OpenAltar("{1,\"101\",2,1}");
 		Assert.True(Tip("The altar needs 3 stars."));
 		Transform popup = BaseView.showViewDic["GodsAltarView"].GetComponentInChildren<AltarUpgradeWidget>().transform;
-		Assert.False(popup.Find("PropItem").gameObject.activeSelf || popup.Find("Stars").gameObject.activeSelf); // the prop row's and star's templates (their copies are shown)
+		Assert.Empty(TestGame.ShownOf(popup, "PropItem", "Stars")); // the prop row's and star's templates (their copies are shown)
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.StartsWith("/sgame/altar/up_level"));
 		Assert.Equal(1, GodsAltarModel.inst.altarInfo.AltarLv);
 		TestGame.Stop();
@@ -787,7 +787,7 @@ public class EquipmentTests
 		Assert.Equal(new[] { "Temple of Dawn", "Temple of Dusk" }, temples.Select(t => t.transform.Find("Name").GetComponent<UILabel>().text));
 		SocialTests.AtRest("FeteGodView", "TempleItem"); // the temple row's template (its copies are listed)
 		Assert.False(temples[0].transform.Find("Lock").gameObject.activeSelf);
-		Assert.False(temples[0].transform.Find("StatueTexTemp").gameObject.activeSelf || temples[0].transform.Find("PointTemp").gameObject.activeSelf); // its statue icon's and point's templates (their copies are shown)
+		Assert.Empty(TestGame.ShownOf(temples[0], "StatueTexTemp", "PointTemp")); // its statue icon's and point's templates (their copies are shown)
 		Assert.Equal("Opens at level 50", temples[1].transform.Find("Lock/LockName").GetComponent<UILabel>().text);
 		UICamera.Click(temples[1].transform.Find("Icon").gameObject);
 		Assert.True(Tip("This temple is not open yet."));

@@ -27,7 +27,7 @@ public class GuildFightTests
 			.Replace("{\"4\",[],0,[],[]}", "{\"4\",[],0,[{\"1\",1767000000}],[]}") + "}")); // the Sky Citadel's War Banner (GFBuffConfig 1) lasts till 29/12
 		Assert.Equal("1200", GuildTests.Label(map, "tittle/left/pointDes/point").text);
 		Assert.Equal("1", GuildTests.Label(map, "tittle/left/armyRank/rank").text);
-		Assert.DoesNotContain(new[] { "myTeam/item", "smallCity", "GuildFightCityDetailView", "GuildFightRankView" }, t => map.Find(t).gameObject.activeSelf); // templates: their copies are shown
+		Assert.Empty(TestGame.ShownOf(map, "myTeam/item", "smallCity", "GuildFightCityDetailView", "GuildFightRankView")); // templates: their copies are shown
 		Assert.Equal(new[] { "Knights", "Ravens", "Iron Pass", "Sky Citadel" }, Enumerable.Range(0, 4).Select(i => GuildTests.Label(City(i), "name").text));
 		Assert.Equal("2", GuildTests.Label(City(0), "teamCount/count").text); // my legion's home shows its garrison, another's hides it
 		Assert.False(City(1).transform.Find("teamCount").gameObject.activeSelf);
@@ -53,7 +53,7 @@ public class GuildFightTests
 		// The rules of the war map (GFRuleConfig), the city (GFRuleCityConfig) and, as the team is chosen, the teams (GFRuleTeamConfig).
 		EquipmentTests.PressAt("GuildFightMainView", "tittle/helpBtn");
 		Assert.True(TestGame.Reads("Cities held earn points for your legion; the points raise its tier and its rank."));
-		Assert.False(BaseView.showViewDic["GuildFightMainView"].transform.Find("CommonRuleWidget").gameObject.activeSelf); // their template: the press showed a copy
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["GuildFightMainView"], "CommonRuleWidget")); // their template: the press showed a copy
 		EquipmentTests.Tap<GuildFightCityDetailView>("GuildFightMainView", "helpBtn");
 		Assert.True(TestGame.Reads("A city earns points for the legion that holds it; its rate shows on its page."));
 		Assert.Equal("Attacks 3/3", GuildTests.Label(AttackWithTheFirstTeam(true), "attackTime").text);
@@ -144,7 +144,7 @@ public class GuildFightTests
 			Enumerable.Range(0, 3).Select(i => GuildTests.Label(rivals, i.ToString()).text + " " + GuildTests.Label(rivals, i + "/name").text));
 		EquipmentTests.Tap<GuildFightApplyWidgets>("SociatySystemView", "helpBtn"); // the sign-up's rules: GFApplyRuleConfig's rows
 		Assert.True(TestGame.Reads("Signed-up legions are matched with two rivals; the war runs from 22:00 to midnight."));
-		Assert.False(BaseView.showViewDic["SociatySystemView"].GetComponentInChildren<GuildFightApplyWidgets>().transform.Find("CommonRuleWidget").gameObject.activeSelf); // their template: the press showed a copy
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["SociatySystemView"].GetComponentInChildren<GuildFightApplyWidgets>(), "CommonRuleWidget")); // their template: the press showed a copy
 		TestGame.Click("SociatySystemView", "goBtn");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GuildFightMainView") && !TestGame.Shown("SociatySystemView"), 300));
 		Assert.Single(ActivityTests.Sent("/sgame/army_fight_port/go_into_fight"));
@@ -185,11 +185,11 @@ public class GuildFightTests
 		Assert.Equal(new[] { "Saint warriors Knights S1", "Ocean warriors Wolves S2", "Hades warriors Bears S3" },
 			rows.Cast<Transform>().Select(r => r.GetComponent<FUILabel>().text + " " + GuildTests.Label(r, "name").text + " " + GuildTests.Label(r, "server").text));
 		Assert.Equal("First round", GuildTests.Label(BaseView.showViewDic["GuildDefinitelyView"], "Content/matchResultShow/tittle").text);
-		Assert.False(BaseView.showViewDic["GuildDefinitelyView"].transform.Find("Content/matchResultShow/result_1").gameObject.activeSelf); // the rows' template
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["GuildDefinitelyView"], "Content/matchResultShow/result_1")); // the rows' template
 		Assert.False(TestGame.Find<FUIButton>("GuildDefinitelyView", "fightBtn").gameObject.activeSelf); // the fight opens in phase 4
 		EquipmentTests.PressAt("GuildDefinitelyView", "Content/btns/helpBtn"); // the rules: GDSignUpRuleConfig's rows
 		Assert.True(TestGame.Reads("Legions of the servers in a group take part; each draw puts three legions of different servers in a battle."));
-		Assert.False(BaseView.showViewDic["GuildDefinitelyView"].transform.Find("CommonRuleWidget").gameObject.activeSelf); // their template: the press showed a copy
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["GuildDefinitelyView"], "CommonRuleWidget")); // their template: the press showed a copy
 		TestGame.Stop();
 	}
 
@@ -198,7 +198,7 @@ public class GuildFightTests
 	{
 		Transform map = AttackInTheTerritoryWar(rules: true);
 		Assert.Equal("800", GuildTests.Label(map, "tittle/left/pointDes/point").text);
-		Assert.DoesNotContain(new[] { "myTeam/item", "smallCity" }, t => map.Find(t).gameObject.activeSelf); // templates: their copies are shown
+		Assert.Empty(TestGame.ShownOf(map, "myTeam/item", "smallCity")); // templates: their copies are shown
 		Assert.Equal("Lv.2", GuildTests.Label(map, "buffRoot/buff/lv").text); // GDSpeciaBuffConfig 1: two cities held
 		Assert.Equal("Lv.3", GuildTests.Label(map, "buffRoot/buff2/lv").text); // the support buff, GDSpeciaBuffConfig s1: first in support
 		Assert.Equal(new[] { "Knights", "Wolves", "Iron Pass", "Sky Citadel" }, Enumerable.Range(0, 4)
@@ -207,7 +207,7 @@ public class GuildFightTests
 		Assert.Equal(new[] { "/sgame_center/center_cross_army_fight_port/fight {cityid: 4, arrayid: 1}" }, ActivityTests.Sent("/sgame_center/center_cross_army_fight_port/fight"));
 		EquipmentTests.PressAt("GuildDefinitelyFightView", "tittle/helpBtn"); // the war map's rules: GDRuleConfig's rows
 		Assert.True(TestGame.Reads("Your server's supporters add to your teams' attack."));
-		Assert.False(BaseView.showViewDic["GuildDefinitelyFightView"].transform.Find("CommonRuleWidget").gameObject.activeSelf); // their template: the press showed a copy
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["GuildDefinitelyFightView"], "CommonRuleWidget")); // their template: the press showed a copy
 		TestGame.Stop();
 	}
 

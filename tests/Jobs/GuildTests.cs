@@ -329,7 +329,7 @@ public class GuildTests
 		Assert.False(shaka.transform.Find("RulesView").gameObject.activeSelf);
 		TestGame.Click("SociatySystemView", "AwardBox"); // its boxes: SociatyShakaBoxAwardConfig's 100 legion coins and 50 diamonds
 		Assert.True(TestGame.RunUntil(() => Nums<ShakaBoxAwardView>().SequenceEqual(new[] { "100", "50" })));
-		Assert.False(shaka.transform.Find("boxAward").gameObject.activeSelf); // their template: the press showed a copy
+		Assert.Empty(TestGame.ShownOf(shaka, "boxAward")); // their template: the press showed a copy
 		TestGame.Stop();
 	}
 
@@ -362,7 +362,7 @@ public class GuildTests
 		Assert.Equal(8000, UserInfoModel.inst.Gold);
 		TestGame.Click("ArmyTrialView", "Help"); // the rules: ArmyTrialHelpCfg's rows
 		Assert.True(TestGame.Reads("Each trial boss has weak points; break them in order, the first one before the second."));
-		Assert.False(BaseView.showViewDic["ArmyTrialView"].transform.Find("help").gameObject.activeSelf); // their template: the press showed a copy
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["ArmyTrialView"], "help")); // their template: the press showed a copy
 		TestGame.Stop();
 	}
 
@@ -489,7 +489,7 @@ public class GuildTests
 		long gold = UserInfoModel.inst.Gold;
 		TestGame.Click("ArmyBossView", "next");
 		PveTests2.Pick("ArmyBossView", "102");
-		Assert.False(BaseView.showViewDic["ArmyBossView"].GetComponentInChildren<ArmyBossDetails>().transform.Find("ChooseRoleWigets").gameObject.activeSelf); // the picker's template: a copy shows
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["ArmyBossView"].GetComponentInChildren<ArmyBossDetails>(), "ChooseRoleWigets")); // the picker's template: a copy shows
 		TestGame.Click("ArmyBossView", "attack");
 		ActivityTests.Confirm(); // the other heroes left out
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));

@@ -691,7 +691,7 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => hof.GetComponentInChildren<HOFCardView>() == null, 60));
 		TestGame.Click("HOFView", "helpBtn"); // the rules: HOFConfig's rows
 		Assert.True(TestGame.Reads("The hall of fame ranks the players by the power of each hero."));
-		Assert.False(hof.transform.Find("help").gameObject.activeSelf); // the rules' template (a copy shows them)
+		Assert.Empty(TestGame.ShownOf(hof, "help")); // the rules' template (a copy shows them)
 		TestGame.Stop();
 	}
 
@@ -949,7 +949,7 @@ public class HeroTests
 		Assert.Equal("Crimson armour forged for the front line.", BaseView.showViewDic["RoleSkinView"].transform.Find("Content/Introduce/Text").GetComponent<UILabel>().text);
 		TestGame.Click("RoleSkinView", "CommitBtn");
 		var unlock = Widget<RoleSkinActiveWidget>("RoleSkinView");
-		Assert.False(BaseView.showViewDic["RoleSkinView"].transform.Find("active").gameObject.activeSelf); // the unlock dialog's template, beside its copy
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["RoleSkinView"], "active")); // the unlock dialog's template, beside its copy
 		Assert.Equal("Unlock the skin Crimson Arlen?", Label(unlock, "Label"));
 		PressIn(unlock, "commitBtn");
 		return unlock;

@@ -158,7 +158,7 @@ public class MicrocosmTests
 	public void A_star_dearer_than_the_stardust_stays_dark()
 	{
 		var stars = OpenNebula("50");
-		Assert.False(HeroTests.Widget<MicrocosmView>().transform.Find("Content/redPoint").gameObject.activeSelf); // the realms' red point template
+		Assert.Empty(TestGame.ShownOf(HeroTests.Widget<MicrocosmView>(), "Content/redPoint")); // the realms' red point template
 		Illume(stars);
 		Assert.Contains("Not enough stardust.", HeroTests.Tip());
 		Assert.Equal(50, UserInfoModel.inst.StarSoul);

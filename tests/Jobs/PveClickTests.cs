@@ -158,7 +158,7 @@ public class PveClickTests
 		RoleData[] listed = null;
 		Assert.True(TestGame.RunUntil(() => (listed = BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<RecordRole>(true).Where(r => r.Role != null).Select(r => r.Role).ToArray()).Length == 5, 300));
 		Assert.Equal(listed.OrderByDescending(r => r.Sid == "102").ThenByDescending(r => r.Fighting).Select(r => r.Sid), listed.Select(r => r.Sid));
-		Assert.False(BaseView.showViewDic["HadesInvasionView"].GetComponentInChildren<HadesBossDescView>().transform.Find("ChooseRole").gameObject.activeSelf); // the picker's template: the press showed a copy
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["HadesInvasionView"].GetComponentInChildren<HadesBossDescView>(), "ChooseRole")); // the picker's template: the press showed a copy
 		TestGame.Stop();
 	}
 

@@ -331,7 +331,7 @@ public class PveTests
 		});
 		Assert.DoesNotContain("Exception", log);
 		Assert.Equal(new[] { "Difficulty 1", "Difficulty 2" }, rows);
-		Assert.False(BaseView.showViewDic["BossFightMainView"].transform.Find("passAllBoss").gameObject.activeSelf); // the chest's page template: the press showed a copy
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["BossFightMainView"], "passAllBoss")); // the chest's page template: the press showed a copy
 		Assert.Empty(ActivityTests.Sent("/sgame/challenge_boss/award_challenge_boss"));
 		TestGame.Click("BossFightMainView", "ReturnBtn");
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("BossFightMainView")));

@@ -548,13 +548,13 @@ public class PveTests2
 		Assert.Equal("Sweep 2 levels", EquipmentTests.Label("FighterExamView", "Content/sweepBtn/Label"));
 		Assert.Equal(4, BaseView.showViewDic["FighterExamView"].transform.Find("Content/progress/pointRoot").childCount); // the 4 levels of today's map
 		Assert.False(BaseView.showViewDic["FighterExamView"].transform.Find("Content/progress/point").gameObject.activeSelf); // their template: its copies mark the levels
-		Assert.DoesNotContain(new[] { "chooseRole", "pass", "item", "user" }, t => BaseView.showViewDic["FighterExamView"].transform.Find(t).gameObject.activeSelf); // templates: their copies are shown
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["FighterExamView"], "chooseRole", "pass", "item", "user")); // templates: their copies are shown
 		EquipmentTests.PressAt("FighterExamView", "Content/sweepBtn");
 		Assert.True(ActivityTests.Tip("Pass more levels first to sweep them."));
 		Assert.Empty(ActivityTests.Sent("/sgame/fighter_trial_port/sweep"));
 		EquipmentTests.PressAt("FighterExamView", "Content/helpBtn"); // the rules: FighterExRuleConfig's rows
 		Assert.True(TestGame.Reads("Each level allows 3 losses a day.")); // FighterExamConfig.failVipAdd adds none at any VIP level
-		Assert.False(BaseView.showViewDic["FighterExamView"].transform.Find("help").gameObject.activeSelf); // their template: the press showed a copy
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["FighterExamView"], "help")); // their template: the press showed a copy
 		EquipmentTests.PressAt("FighterExamView", "Content/fightBtn");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["FighterExamView"].GetComponentsInChildren<FighterExChooseRoleWidget>().Length > 0, 300));
 		Assert.Single(ActivityTests.Sent("/sgame/fighter_trial_port/get_character"));

@@ -75,7 +75,7 @@ public class PveTests3
 		Assert.Single(ActivityTests.Sent("/sgame/guard/sweep"));
 		Assert.Equal(new[] { "x3000", "x300", "x6" }, new[] { "coin/count", "athenaCoin/count", "star/count" }.Select(c => GuildTests.Label(result, "Content/awards/award/" + c).text));
 		Assert.Equal(1, GuardAthenaModel.inst.SweepState);
-		Assert.False(result.transform.parent.Find("AthenaSweepView").gameObject.activeSelf); // its template: the sweep showed a copy
+		Assert.Empty(TestGame.ShownOf(result.transform.parent, "AthenaSweepView")); // its template: the sweep showed a copy
 		TestGame.Stop();
 	}
 
@@ -115,7 +115,7 @@ public class PveTests3
 		// GoddessBoxConfig 1: the first open costs nothing and surely gives 1000 gold.
 		Assert.Equal("x 0", GuildTests.Label(box, "Content/cost/val").text);
 		Assert.True(TestGame.RunUntil(() => box.transform.Find("Content/mustGain/awards/Table").childCount == 1, 60));
-		Assert.False(BaseView.showViewDic["GuardAthenaView"].transform.Find("Item").gameObject.activeSelf); // the award square's template: the box lists its copies
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["GuardAthenaView"], "Item")); // the award square's template: the box lists its copies
 		// skip_box is answered before the box is opened (both replies go to one pending callback, as a player waits on the net mask)
 		Assert.True(TestGame.RunUntil(() => GuardAthenaModel.inst.GetAllBoundData()[1].AthenaBox.Skip, 120));
 		Assert.Equal("/sgame/guard/skip_box {index: 1}", ActivityTests.Sent("/sgame/guard/skip_box").Single());
@@ -151,7 +151,7 @@ public class PveTests3
 		OpenHades();
 		Assert.Equal("Mon, Tue, Wed, Thu, Fri, Sat, Sun", EquipmentTests.Label("HadesInvasionView", "Content/Days/1/Day"));
 		Assert.Equal("Sat, Sun", EquipmentTests.Label("HadesInvasionView", "Content/Days/2/Day"));
-		Assert.DoesNotContain(new[] { "AwardView", "Res", "Help", "BossInfo", "Head", "Item" }, t => BaseView.showViewDic["HadesInvasionView"].transform.Find(t).gameObject.activeSelf); // templates: their copies are shown
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["HadesInvasionView"], "AwardView", "Res", "Help", "BossInfo", "Head", "Item")); // templates: their copies are shown
 		Assert.Equal("1", ActivityTests.Text("Count", null, "HadesInvasionView")); // the buff of the one boss beaten
 		Assert.Equal(4, HadesInvasionModel.Inst.GetUseableNum());
 		Assert.Single(ActivityTests.Sent("/sgame/hades_invasion/get_info"));

@@ -67,7 +67,7 @@ public class PveTests4
 		Assert.Empty(ActivityTests.Sent("/sgame/maze/join_maze"));
 		TestGame.Click("MazeView", "questionButton"); // the rules: MazeRulesConfig's rows
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["MazeView"].GetComponentsInChildren<FUILabel>().Count(l => l.name == "rule" && l.text.Length > 0) == 2, 120));
-		Assert.False(BaseView.showViewDic["MazeView"].transform.Find("CommonRuleWidget").gameObject.activeSelf); // their template: the press showed a copy
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["MazeView"], "CommonRuleWidget")); // their template: the press showed a copy
 		TestGame.Stop();
 	}
 

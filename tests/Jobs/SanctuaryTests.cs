@@ -31,7 +31,7 @@ public class SanctuaryTests
 		Assert.Equal("Garrisons left: 0/2", EquipmentTests.Label("SharasojyuView", "Content/Main/Content/GarrisonContent/Top/Label"));
 		Assert.Equal(new[] { "Producing", "Producing", "Idle", "Locked" }, Enumerable.Range(0, 4).Select(i => Label(Point(i))));
 		Assert.Equal("120", Point(0).m_getCountLabel.text);
-		Assert.False(BaseView.showViewDic["SharasojyuView"].transform.Find("Content/Main/Content/GarrisonBefore").gameObject.activeSelf); // a point's garrison notes: shown once it is pressed
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["SharasojyuView"], "Content/Main/Content/GarrisonBefore")); // a point's garrison notes: shown once it is pressed
 		long exp = BagModel.inst.GetRoleDataBySid("101").Exp;
 		UICamera.Click(Point(0).gameObject);
 		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("SharasojyuView", "Content/Main/tittleView/nebula/count") == "120"));

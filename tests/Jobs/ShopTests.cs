@@ -228,7 +228,7 @@ public class ShopTests
 		Assert.Equal("Reach VIP 1 to claim Arlen.", Text("tittle4", null, "VIPGiftGuideView"));
 		Assert.Equal("A sword fighter with a VIP look.", Text("des2", null, "VIPGiftGuideView"));
 		Assert.False(BaseView.showViewDic["VIPGiftGuideView"].transform.Find("Content/starPrefab").gameObject.activeSelf); // the stars' template (its copies in starRoot)
-		Assert.False(BaseView.showViewDic["VIPGiftGuideView"].transform.Find("CommonItem").gameObject.activeSelf); // the award squares' template (its copies in RewardGrid)
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["VIPGiftGuideView"], "CommonItem")); // the award squares' template (its copies in RewardGrid)
 		TestGame.Stop();
 	}
 

@@ -63,7 +63,7 @@ public class StewardTests
 	public void The_steward_opens_from_the_city_at_level_30_with_the_summon_rows()
 	{
 		Open(Player("", "/sgame/army/get_role_army_info", "{\"\",0,0,0,[],0,[],[],[],[]}")); // out of a legion
-		Assert.False(BaseView.showViewDic[V].transform.Find("item").gameObject.activeSelf); // the rows' template
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic[V], "item")); // the rows' template
 		// Free summons are left: the city's steward button has its red point.
 		Assert.True(BaseView.showViewDic["MainUIView"].transform.Find("Qpanel/SaintSteward/red").gameObject.activeSelf);
 		Assert.Equal("Free 5/5", State("Gold Summon"));
