@@ -715,7 +715,7 @@ static class Art
 			"SpaceTimeBattleHapplyQuizView/CommonGetAwardView", "SpaceTimeBattleHappyGuyView/CommonGetAwardView", "SpaceTBSelelctRoleView/ChooseRoleWigets" } }, // and its child screens' templates and the quiz's and the seats' award popups' (the code shows their copies)
 		{ "UI/TeamServerWarView", new[] { "SelectRolesView", "HeroRoleItem", "UserTittle", "HelpView", "MyTeam", "TeamLobby", "FirstEnrollView", "TwoEnrollView", "TeamServerWarGroupFightView", "TeamServerWarFinalFightView",
 			"MyTeam/InviteView", "MyTeam/PlayerItem", "MyTeam/HeroTeamItem", "CommonItem", "CommonGetAwardView" } }, // the lineup chooser's, the hero icon's, the title bar's, the help's, the pages', my team page's invite, member row and lineup templates and the award item's and popup's (the code shows their copies)
-		{ "UI/GodsAltarView", new[] { "Content/UpEffect", "Content/title/MessageBox/Mask", "help" } }, // and the rules' template (its copy is shown)
+		{ "UI/GodsAltarView", new[] { "Content/UpEffect", "Content/title/MessageBox/Mask", "help", "Template" } }, // and the rules' template (its copy is shown) and the stars' and rows' templates' holder
 		{ "UI/GodsAltar/AltarUpgradeWidget", new[] { "PropItem", "Stars" } }, // the altar popup's prop row and star templates (the code shows their copies)
 		{ "UI/ArtifactView", new[] { "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect", "artifactItem", "artifactwidget", "CommonRuleWidget" } }, // and the artifact row's, panel's and rules' templates (their copies are shown)
 		{ "UI/CoatOfArmsView", new[] { "Container/ShowMark/Bg/EffectOpenMark", "CommonRuleWidget", "Item" } }, // and the rules' and the cost square's templates (their copies are shown)
@@ -826,18 +826,21 @@ static class Art
 	// Where the code puts a script on blank art (Engine.ScriptAdded, before its Awake), the parts that its art holds: every
 	// title bar's coin tip (CommonUserTittle's Tips/Content), which its code shows only while a coin is held; the star-up's
 	// where-to-get row template (HeroUpStarView, whose copies the code shows) and its button, whose parent's name is the row's index;
-	// the rules' line templates (CommonRuleWidget's item and ruleMsg, whose copies the code shows). And where the code puts a
-	// title bar on a copy (BaseView.GetWidgets: X(Clone), shown), the template X that it copied, at the root of a view that holds
-	// the copy, is held hidden, as the prefab holds it (one that holds its copy stays).
+	// the rules' line templates (CommonRuleWidget's item and ruleMsg, whose copies the code shows).
 	public static void Carried(Component script)
 	{
-		if (script is CommonUserTittle && script.name.EndsWith("(Clone)"))
-			foreach (BaseView view in script.GetComponentsInParent<BaseView>(true))
-				foreach (Transform template in view.transform)
-					if (template.name + "(Clone)" == script.name && !script.transform.IsChildOf(template)) template.gameObject.SetActive(false);
 		if (script is CommonUserTittle) script.transform.Find("Tips/Content").gameObject.SetActive(false);
 		if (script is CommonRuleWidget) foreach (string line in new[] { "item", "ruleMsg" }) script.transform.Find(line).gameObject.SetActive(false);
 		if (script is HeroUpStarView) { Add<FUIButton>(script.transform, "Content/RoleStoneGetWay/GetWay/Btn"); script.transform.Find("Content/RoleStoneGetWay/GetWay").gameObject.SetActive(false); }
+	}
+
+	// Where the code shows a copy of a shown part of the screen as it makes it (Engine.CopyShown: GetWidgets, or AddChild and
+	// then shown), that template is held hidden, as the prefab holds it; one that holds its copy, or that stands beside its
+	// copies as the first of them (a result's first star), stays. A template whose copies the code doesn't show stays as it is:
+	// the copies keep its state.
+	public static void Copied(GameObject copy, GameObject template)
+	{
+		if (template != null && template.activeInHierarchy && !copy.transform.IsChildOf(template.transform) && copy.transform.parent != template.transform.parent) template.SetActive(false);
 	}
 
 	// The game's own scripts. Unity answers GetComponent with null for a script that an object doesn't carry, and code

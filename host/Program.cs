@@ -25,6 +25,7 @@ public static class Host
 		Engine.SceneLoaded += (name, sceneRoot) => { sceneRoot.AddComponent<SceneEditorData>(); sceneRoot.transform.Find("Camera").GetComponent<Camera>(); };
 		Engine.PrefabLoaded += Art.Place;
 		Engine.ScriptAdded += Art.Carried;
+		Engine.CopyShown += Art.Copied;
 		Engine.IsScript = Art.IsScript;
 		GlobalEvent.add(eEventName.ViewShow, args => Console.WriteLine("view shown: " + args[0].GetType().Name));
 		return main;

@@ -72,6 +72,9 @@ namespace UnityEngine
         internal bool placeholder;   // blank stand-in for missing art: Find makes children, GetComponent adds (not a game script, Engine.IsScript)
         internal bool isAsset;       // a loaded prefab: not in the scene, no lifecycle
         internal bool dontDestroy;
+        internal GameObject copiedFrom; // a copy's (Instantiate) original, a part of the scene that is no copy itself
+        internal int copyState;         // 1 the code showed the copy before it was placed under a parent, 2 Engine.CopyShown told
+        internal int copyFrame;         // the frame it was made in: a copy shown later is one the code reuses
         Transform tr;
 
         public GameObject() : this("New Game Object") { }
@@ -109,6 +112,7 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
+            if (value && copiedFrom != null && copyState == 0 && Engine.waking != this && copyFrame == Time.frameCount) { copyState = 1; Engine.CopyPlaced(this); }
             if (activeSelfFlag == value || destroyed) return;
             bool before = activeInHierarchy;
             activeSelfFlag = value;
@@ -456,6 +460,7 @@ namespace UnityEngine
             parentT = p;
             p?.children.Add(this);
             if (p != null && !p.gameObject.isAsset && go.isAsset) Engine.MakeSceneObject(go);
+            if (go.copyState == 1) Engine.CopyPlaced(go);
             if (worldPositionStays)
             {
                 lpos = parentT == null ? wp : parentT.InverseTransformPoint(wp);

@@ -44,6 +44,16 @@ namespace UnityEngine
         /// <summary>Raised when a game script (IsScript) is added to a blank placeholder, before its Awake. Lets a host give it the parts its art holds.</summary>
         public static event Action<Component> ScriptAdded;
         internal static void OnScriptAdded(Component script) => ScriptAdded?.Invoke(script);
+        /// <summary>Raised when the code first shows a copy (Instantiate) of a part of the scene, once the copy stands under a
+        /// parent: the copy and its original. Lets a host hold the original as its art does.</summary>
+        public static event Action<GameObject, GameObject> CopyShown;
+        internal static GameObject waking;
+        internal static void CopyPlaced(GameObject copy)
+        {
+            if (copy.transform.parentT == null) return;
+            copy.copyState = 2;
+            CopyShown?.Invoke(copy, copy.copiedFrom);
+        }
         /// <summary>Says which component types are the game's own scripts (the host sets it). A blank placeholder stands in
         /// for any other part of the art, but carries such a script only where one was added: GetComponent answers null for
         /// one it doesn't carry, as Unity does.</summary>
@@ -127,7 +137,7 @@ namespace UnityEngine
             Resources.ClearCache();
             QuitRequested = false;
             TouchHeld = MouseHeld = false; Input.mousePosition = Vector3.zero; Input.acceleration = Vector3.zero; KeyDown = KeyUp = KeyCode.None; GuiText = GuiPress = null;
-            SceneLoaded = null; PrefabLoaded = null; ScriptAdded = null; IsScript = null;
+            SceneLoaded = null; PrefabLoaded = null; ScriptAdded = null; CopyShown = null; IsScript = null;
         }
 
         // Scenes are missing art: loading one makes a blank placeholder root named after it when the operation is done.
@@ -312,7 +322,9 @@ namespace UnityEngine
             {
                 mb.awoken = true;
                 behaviours.Add(mb);
+                var was = waking; waking = mb.gameObject; // its own Awake showing it runs only where it is shown already
                 Call(mb, "Awake");
+                waking = was;
             }
             if (enable && mb.enabledFlag && !mb.destroyed && mb.gameObject.activeInHierarchy) Call(mb, "OnEnable");
         }
@@ -608,6 +620,7 @@ namespace UnityEngine
             var pairs = new List<KeyValuePair<Component, Component>>();
             var root = CopyGo(src, map, pairs);
             root.name = src.name + "(Clone)";
+            if (!src.isAsset && src.copiedFrom == null) { root.copiedFrom = src; root.copyFrame = Time.frameCount; }
             foreach (var p in pairs) CopyFields(p.Key, p.Value, map, 0);
             root.transform.parentT = null;
             if (parent == null && src.transform.parentT != null) { root.transform.position = src.transform.position; root.transform.rotation = src.transform.rotation; }
