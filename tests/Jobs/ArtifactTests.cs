@@ -176,6 +176,8 @@ public class ArtifactTests
 		Assert.Equal("Upgrade", w.transform.Find("Content/TopShow/ChangeBtn/Label").GetComponent<UILabel>().text);
 		Assert.Equal((rmb < 4000 ? "[d91d1d]" : "[efdf9e]") + "4000[-]", w.transform.Find("Content/TopShow/Money/Label").GetComponent<UILabel>().text);
 		EquipmentTests.Tap<StatueAttributeWidget>("FeteGodView", "ChangeBtn");
+		Transform diamonds = w.transform.Find("Content/Title/UserTitle(Clone)/Content/Diamonds/labelCount(Clone)/Label"); // the page's title bar: a copy of the temple's template
+		Assert.Equal((true, UserInfoModel.inst.RMB.ToString()), (diamonds.gameObject.activeInHierarchy, diamonds.GetComponent<UILabel>().text));
 		if (rmb < 4000) // too few diamonds: the recharge box, nothing sent
 		{
 			Assert.True(TestGame.Reads("Not enough diamonds.") && TestGame.Shown("MessageBoxView"));

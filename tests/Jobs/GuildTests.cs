@@ -370,18 +370,28 @@ public class GuildTests
 	public void A_trial_weak_point_shows_its_boss_and_the_hp_left_and_its_win_the_exp_it_adds()
 	{
 		OpenActivity<ArmyTrialView>("3");
-		TestGame.Click("ArmyTrialView", "LevelTrial");
+		BaseView hub = BaseView.showViewDic["ArmyTrialView"];
 		LevelBossTrialView trial = null;
-		Transform point = null; // the first boss's (ArmyLevelBossTrialCfg 1) first weak point
-		Assert.True(TestGame.RunUntil(() => (trial = BaseView.showViewDic["ArmyTrialView"].GetComponentInChildren<LevelBossTrialView>()) != null
-			&& (point = trial.GetComponentsInChildren<FUIButton>().Select(b => b.transform).FirstOrDefault(b => b.Find("Name")?.GetComponent<FUILabel>().text == "Weak point 1")) != null));
-		Assert.Equal("Tries left: 2", trial.UI_TrialNum.text);
-		UICamera.Click(point.gameObject);
 		LevelBossDescView desc = null;
-		Assert.True(TestGame.RunUntil(() => (desc = BaseView.showViewDic["ArmyTrialView"].GetComponentInChildren<LevelBossDescView>()) != null && Label(desc, "Content/foot/roleName").text != ""));
+		void WeakPoint()
+		{
+			TestGame.Click("ArmyTrialView", "LevelTrial");
+			Transform point = null; // the first boss's (ArmyLevelBossTrialCfg 1) first weak point
+			Assert.True(TestGame.RunUntil(() => (trial = hub.GetComponentInChildren<LevelBossTrialView>()) != null
+				&& (point = trial.GetComponentsInChildren<FUIButton>().Select(b => b.transform).FirstOrDefault(b => b.Find("Name")?.GetComponent<FUILabel>().text == "Weak point 1")) != null));
+			Assert.Equal("Tries left: 2", trial.UI_TrialNum.text);
+			UICamera.Click(point.gameObject);
+			Assert.True(TestGame.RunUntil(() => (desc = hub.GetComponentInChildren<LevelBossDescView>()) != null && Label(desc, "Content/foot/roleName").text != ""));
+		}
+		WeakPoint();
 		Assert.Equal("Stone Golem", Label(desc, "Content/foot/roleName").text); // its bossId a RoleConfig row
 		Assert.Equal("80.00%", Label(desc, "Content/foot/hp/percent").text);
 		Assert.Equal(new[] { "/sgame/army_duplicate_port/get_duplicate_boss_hp {duplicate_id: 1, id: 1}" }, Sent("/sgame/army_duplicate_port/get_duplicate_boss_hp"));
+		TestGame.Press(desc.transform.Find("Content/btns/quit").GetComponent<FUIButton>()); // back to the level page, and from it to the hub
+		Assert.True(TestGame.RunUntil(() => (trial = hub.GetComponentInChildren<LevelBossTrialView>()) != null));
+		TestGame.Press(trial.UI_Close);
+		Assert.Equal(new[] { "UserTitle" }, TestGame.ShownOf(hub, "UserTitle")); // the hub's title bar (its template holds its copy)
+		WeakPoint();
 		string result = Path.Combine(TestGame.Server.ReplyDir, "sgame/fight/result.sid=44001.txt");
 		File.WriteAllText(result, File.ReadAllText(result).Replace("[{army_money,20}]", "[{role_exp,1600},{army_money,20},{prop,1001,1},{prop,15001,1}]"));
 		int chests = BagModel.inst.GetItemBySid("15001").count, potions = BagModel.inst.GetItemBySid("1001").count;
