@@ -569,7 +569,8 @@ static class Art
 		{ "UI/WishTreeView", new[] { "AwardsShow/HeroAnim" } }, { "UI/YearGiftView", new[] { "GAwards/HeroAnim" } },
 	};
 
-	// The children a prefab holds inactive, which the code shows only when it needs them: the soul box's and Pandora box's
+	// The children a prefab holds inactive, which the code shows only when it needs them, among them every template whose copies
+	// the code shows as it makes them (Art.Copied hides each then; here from the start, the rows without a comment of their own): the soul box's and Pandora box's
 	// rules panels (their help buttons), their reward pages and the soul box's skip panel (a draw), the Pandora box's cost tip
 	// (a box that costs), the theme summon's box details (a box pressed), the limited card summon's reward page (a draw),
 	// the time-limited summon's and treasure's "event over" label
@@ -601,147 +602,292 @@ static class Art
 	// reconnect box (a lost connection).
 	static readonly Dictionary<string, string[]> inactive = new Dictionary<string, string[]>
 	{
-		{ "UI/BattleView", new[] { "TimeOut", "athenaView" } }, // the time-out panel's template (its copy is shown when the time runs out) and Guard Athena's skill bar's (a copy shown in her fight)
+		{ "UI/BattleView", new[] { "TimeOut", "athenaView",
+			"Content/Tittle/arenaMore/iconItem", "athenaView/Skill" } }, // the time-out panel's template (its copy is shown when the time runs out) and Guard Athena's skill bar's (a copy shown in her fight)
 		{ "UI/LoginView", new[] { "Content/ChooseServer", "Content/ChooseServer/SeverTemp", "Content/ChooseServer/ContentTemp", "Content/ChooseServer/nearContentTemp", "UserHead" } }, // and a recent server's player head template
 		{ "UI/ShareView", new[] { "Content/playerInfoPanel", "Content/roleRoot", "Content/heroInfoPanel", "Content/arenaPanel",
 			"Content/GetNewHeroPanel", "Content/HeroUpStarPanel", "Content/PvePanel" } },
 		{ "UI/Common/Item", new[] { "disable" } },
 		{ "UI/BagItemView", new[] { "AddExp", "Detail", "AddExp/BagRoleUserItem/Mask", "AddExp/BagRoleUserItem/HeroItemCommon/Mask", // the EXP potion's panel and an item's Details: the code shows a copy of each, not the prefab's own (nor its hit boxes); the title bar's coin tip;
 			"AddExp/BagRoleUserItem/CircleBar/Mask", // the masks of a hero row and of its icon and level widgets (a view's, which none shows: the table would lay the rows out by their 1800 by 1700 pixels)
-			"CommonGetAwardView", "Item", "CircleBar", "EquipInfo", "UsePwoer", "BagTreasureUseView", "Composite", "Sell", "Detail/GetWayItem" } }, // the award popup's, the item square's, the level ring's, the item panels' and the details' source row templates (their copies are shown)
+			"CommonGetAwardView", "Item", "CircleBar", "EquipInfo", "UsePwoer", "BagTreasureUseView", "Composite", "Sell", "Detail/GetWayItem",
+			"AddExp/BagRoleUserItem/CircleBar", "AddExp/BagRoleUserItem/HeroItemCommon", "CommonGetAwardView/HeroAnim",
+			"CommonGetAwardView/HeroAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star", "CommonGetAwardView/Item",
+			"EquipInfo/Bg/itemInfoRoot/DesBg/Prop/pItem" } }, // the award popup's, the item square's, the level ring's, the item panels' and the details' source row templates (their copies are shown)
 		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel", // the garb tab's templates (their copies are shown): a part's make mark, red dot, 'Made' and level (ClothEquip), the star-up effect (ClothInfoView)
-			"ClothView/Content/MakeYOrN", "ClothView/Content/RedPoint", "ClothView/Content/HasMake", "ClothView/Content/PieceLv", "ClothView/Content/shengji", "ClothView", "Item" } }, // and the garb tab's own template and the guardian's cost square's (HeroGuardSkillWidget shows its copies)
+			"ClothView/Content/MakeYOrN", "ClothView/Content/RedPoint", "ClothView/Content/HasMake", "ClothView/Content/PieceLv", "ClothView/Content/shengji", "ClothView", "Item",
+			"ClothView/ChooseRoleWigets/Content/template/Role", "ClothView/ClothActiveView/Item",
+			"ClothView/ClothGongMingView/Content/Inner/heroItem", "ClothView/ClothPieceItem",
+			"ClothView/ClothSkillView/Content/Inner/ScrollContent/Item", "ClothView/ClothStrengthAnUpView/ClothEvolutionView",
+			"ClothView/ClothStrengthAnUpView/ClothEvolutionView/EvolutionRoot/CanEvolution/ItemInfo/ItemIcon",
+			"ClothView/ClothStrengthAnUpView/ClothEvolutionView/Item", "ClothView/ClothStrengthAnUpView/ClothPieceUpStarView",
+			"ClothView/ClothStrengthAnUpView/ClothPieceUpStarView/ClothPieceDownStarView",
+			"ClothView/ClothStrengthAnUpView/ClothPieceUpStarView/ClothPieceDownStarView/Item",
+			"ClothView/ClothStrengthAnUpView/ClothPieceUpStarView/ClothPieceDownStarView/getAward",
+			"ClothView/ClothStrengthAnUpView/ClothPieceUpStarView/ClothPieceDownStarView/getAward/Item",
+			"ClothView/ClothStrengthAnUpView/ClothPieceUpStarView/EvolutionRoot/CanEvolution/Info/propertyItem",
+			"ClothView/ClothStrengthAnUpView/ClothPieceUpStarView/EvolutionRoot/CanEvolution/Info/propertyMaxItem",
+			"ClothView/ClothStrengthAnUpView/ClothPieceUpStarView/EvolutionRoot/CanEvolution/ItemInfo/ItemIcon",
+			"ClothView/ClothStrengthAnUpView/ClothPieceUpStarView/Item", "ClothView/ClothStrengthAnUpView/ClothStrengthView",
+			"ClothView/ClothStrengthAnUpView/ClothStrengthView/ClothAutoEvolutionView",
+			"ClothView/ClothStrengthAnUpView/ClothStrengthView/ClothAutoEvolutionView/Item",
+			"ClothView/ClothStrengthAnUpView/ClothStrengthView/ClothStrengthItem",
+			"ClothView/ClothStrengthAnUpView/ClothStrengthView/ClothStrengthItem/Item", "ClothView/ClothUpStarSucView/DownContent/attribute",
+			"ClothView/ClothUpStarSucView/StarContent/Star", "ClothView/ClothUpStarView", "ClothView/ClothUpStarView/Progress/P",
+			"ClothView/ClothZhiZuoView", "ClothView/ClothZhiZuoView/Progress/P", "ClothView/ClothZhiZuoView/oneKeyMakeView",
+			"ClothView/ClothZhiZuoView/oneKeyMakeView/Item", "CommonRuleWidget" } }, // and the garb tab's own template and the guardian's cost square's (HeroGuardSkillWidget shows its copies)
 		{ "UI/HOFView", Array.ConvertAll(new[] { "RoleDetails", "RoleDetails/power/stars/0", "RoleDetails/power/stars/1", "RoleDetails/power/stars/2", "RoleDetails/power/stars/3", "RoleDetails/power/stars/4", "RoleDetails/power/stars/5", "RoleDetails/power/stars/6",
 			"Bottom/item" }, c => "Content/" + c).Append("help").ToArray() }, // and the players' row template at the bottom and the rules' template (their copies are shown)
-		{ "UI/HeroBgView", new[] { "HeroBgCardInfoItemView/Item", "HeroShow" } }, // a hero card's equipment icon template and the hero showcase's: the code shows their copies
-		{ "UI/HeroRoleWidgets/MicrocosmView", new[] { "Content/redPoint" } }, // a realm's red point template (its copies are shown while the realm can be raised)
-		{ "UI/HeroRoleWidgets/HeroLikingView", new[] { "Content/Top/Tips", "Content/PropTips", "Content/ValueDescTips", "Content/Group/heroItem" } }, // and the group's hero template (its copies are shown)
+		{ "UI/HeroBgView", new[] { "HeroBgCardInfoItemView/Item", "HeroShow",
+			"HeroBgCardInfoItemView", "HeroBgCardInfoItemView/HeroBgCardItemView/Panel/Infor/Stars/Star",
+			"HeroShow/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star" } }, // a hero card's equipment icon template and the hero showcase's: the code shows their copies
+		{ "UI/HeroRoleWidgets/MicrocosmView", new[] { "Content/redPoint",
+			"GetStardust" } }, // a realm's red point template (its copies are shown while the realm can be raised)
+		{ "UI/HeroRoleWidgets/HeroLikingView", new[] { "Content/Top/Tips", "Content/PropTips", "Content/ValueDescTips", "Content/Group/heroItem",
+			"Content/ItemContent/GiftTemp", "roleInfo" } }, // and the group's hero template (its copies are shown)
 		{ "UI/SummitPVPNetView", new[] { "MatchedFightRoleView/PrepareRoles/Item", "MatchedFightRoleView/FightRoleItem", "MatchedFightRoleView/PrepareRoles/DragIcon", // the pick page's templates: the code shows their copies; its drag icon (shown during a drag)
 			"HomeView", "MatchedFightRoleView", "SummitPVPAwardView", "SummitPVPRankView", "SummitPVPDanDescView", "WelcomeView", "MatchedView", "ChooseFightRolesView",
-			"SummitPVPAwardView/CommonItem", "SummitPVPAwardView/GetAwardView" } }, // the pages', the awards', ranks' and tiers' templates and the awards' award square's and popup's (the code shows their copies)
-		{ "UI/ReBornView", new[] { "RebornRulesView", "ReBornPreView", "CommonItem" } }, // the rebirth's rules template: its help button shows a copy; its preview's and the preview's award square's (a row pressed shows copies)
+			"SummitPVPAwardView/CommonItem", "SummitPVPAwardView/GetAwardView",
+			"ChooseFightRolesView/Left/Item", "SummitPVPAwardView/Content/prefabContent/Temple1",
+			"SummitPVPAwardView/Content/prefabContent/Temple3", "UserTitle" } }, // the pages', the awards', ranks' and tiers' templates and the awards' award square's and popup's (the code shows their copies)
+		{ "UI/ReBornView", new[] { "RebornRulesView", "ReBornPreView", "CommonItem",
+			"CommonGetAwardView/Item", "ReBornPreView/Content/item", "RebornRulesView/Content/ruleItem", "UserTittle" } }, // the rebirth's rules template: its help button shows a copy; its preview's and the preview's award square's (a row pressed shows copies)
 		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", new[] { "Content/Tools/tool" } }, // the EXP potion's template: the code shows its copies, not it (nor its hit box)
-		{ "UI/RoleEquipCardView", new[] { "HomeView", "MyBagView", "BagView", "RecycleView", "ComposesView", "CardLotteryView", "StrongStarView", "BottomBtnsView", "Help" } }, // the card screen's pages' templates: the code shows a copy of the page it opens; the home's bottom bar's and the rules' (their copies are shown)
+		{ "UI/RoleEquipCardView", new[] { "HomeView", "MyBagView", "BagView", "RecycleView", "ComposesView", "CardLotteryView", "StrongStarView", "BottomBtnsView", "Help",
+			"BagView/Content/menu/bigCardItem", "CardLotteryView/AwardOtherShow/LotteryRewardContent/cardItem",
+			"MyBagView/Content/CardBag/CardItem", "RecycleView/AwardsShow/Item", "RecycleView/CommonItem",
+			"RecycleView/Content/Bottom/smallCard", "RecycleView/Content/Center/CardItem", "RecycleView/Content/GetShow/item",
+			"RecycleView/UserTitle", "StrongStarView/CommonItem", "StrongStarView/Content/StrongBag/ItemInfo/ItemIcon",
+			"StrongStarView/Content/StrongBag/Result/propItem", "UserTitle" } }, // the card screen's pages' templates: the code shows a copy of the page it opens; the home's bottom bar's and the rules' (their copies are shown)
 		{ "UI/JibanTipsView", new[] { "headTmp" } }, // a bond tip's hero head template: the code shows its copies
-		{ "UI/RoleSkinView", new[] { "heroItem", "active" } }, // the hero head's and the unlock dialog's templates: the code shows their copies
-		{ "UI/HeroRoleWidgets/HeroJiBanView", new[] { "temp", "roleInfo", "heroTips" } }, // the bond row's and member's templates, the hero info's and a member's tips' (the code shows their copies)
-		{ "UI/HeroRoleWidgets/JiNeng", new[] { "SkillContent/GoldContent/VipTips" } },
+		{ "UI/RoleSkinView", new[] { "heroItem", "active",
+			"active/item", "skin" } }, // the hero head's and the unlock dialog's templates: the code shows their copies
+		{ "UI/HeroRoleWidgets/HeroJiBanView", new[] { "temp", "roleInfo", "heroTips",
+			"heroTips/item" } }, // the bond row's and member's templates, the hero info's and a member's tips' (the code shows their copies)
+		{ "UI/HeroRoleWidgets/JiNeng", new[] { "SkillContent/GoldContent/VipTips",
+			"RoleInfo", "SkillContent", "SkillContent/Skill", "SkillContent/SkillItem" } },
 		{ "UI/RoleTalentView", new[] { "Style/Content/Tips", // the tier skill's tip: shown while an activated skill is held
 			"Content/Prefabs/buttonPrefab", "Point", "Style", "Condition", "SkillActive", "Condition/descaPrefab", "Style/Content/skillPrefab", "Style/Content/pointPrefab", "Item" } }, // the tier tab's, the panels' and their rows' and the cost square's templates: the code shows their copies
-		{ "UI/HeroRoleWidgets/RoleAwakeningView", new[] { "Content/Prerequisite/conditionLabel", "Content/Prerequisite/ItemTemp" } }, // the awakening's condition row and cost templates: the code shows their copies
-		{ "UI/AdvanceView", new[] { "Info/CommonItem", "Info/ItemSlot", "CommonRuleWidget" } }, // a stage row's cost square and its count slot, and the rules: templates, the code shows their copies
-		{ "UI/CompositeAndEquipmentView", new[] { "Content/Equips/Compse/Item", "Item" } }, // the compose's material row and its item square templates (their copies are shown)
+		{ "UI/HeroRoleWidgets/RoleAwakeningView", new[] { "Content/Prerequisite/conditionLabel", "Content/Prerequisite/ItemTemp",
+			"Item" } }, // the awakening's condition row and cost templates: the code shows their copies
+		{ "UI/AdvanceView", new[] { "Info/CommonItem", "Info/ItemSlot", "CommonRuleWidget",
+			"AutoAdvance/AdvanceSuccess", "AutoAdvance/CommonItem", "Info", "UserTitle" } }, // a stage row's cost square and its count slot, and the rules: templates, the code shows their copies
+		{ "UI/CompositeAndEquipmentView", new[] { "Content/Equips/Compse/Item", "Item",
+			"Content/EquipFrom/GetWay", "Content/Equips/Compse/InfoPanel/Item", "Content/Equips/Equipment/InfoPanel/Item" } }, // the compose's material row and its item square templates (their copies are shown)
 		{ "UI/HeroQualificationsUpView/QualificationsUpWidget", new[] { "Content/propItem" } }, // the aptitude's stat row template: the code shows its copies
 		{ "UI/HeroGuardView/HeroGuardSkillWidget", new[] { "Content/levelUpProp/propItem" } }, // the guardian's bonus row template: the code shows its copies
 		{ "UI/HeroGuardView/HeroGuardArtifice", new[] { "Content/descItem" } }, // the charm slots' line template: the code shows its copies
 		{ "UI/AdamWarView/AdamWarPathView", new[] { "Content/RoleStoneGetWay/GetWay" } }, // the skill war's where-to-get row template: the code shows its copies
 		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel", "Content/CenterView/consumTips/consumGold", "Content/LotteryRewardContent/RewardItem" } }, // and its gold price (a box that costs gold) and its award row template (its copies are shown)
-		{ "UI/PandoraBoxView", new[] { "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent" } },
-		{ "UI/TopicLotteryView", new[] { "BoxInfo", "Content/AwardBox/BoxItem", "Content/RoleShow/RoleTex", "AwardShow/LotteryRewardContent/RewardItem", "help", "AwardsShow" } }, // and the rules' and the award popup's templates (a copy shows them)
+		{ "UI/PandoraBoxView", new[] { "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent",
+			"Content/rulesPanel/Content/ruleItem" } },
+		{ "UI/TopicLotteryView", new[] { "BoxInfo", "Content/AwardBox/BoxItem", "Content/RoleShow/RoleTex", "AwardShow/LotteryRewardContent/RewardItem", "help", "AwardsShow",
+			"AwardsShow/Item", "CommonItem" } }, // and the rules' and the award popup's templates (a copy shows them)
 		{ "UI/LimitorceSummonView", new[] { "AwardOtherShow", "Content/barPoint/progressbarBG/item", "AwardOtherShow/LotteryRewardContent/cardItem",
-			"AwardOtherShow/LotteryRewardContent/RewardItem", "AwardsPrePanel/awardShow/cardItem", "AwardsPrePanel/awardShow/propItem", "AwardsPrePanel", "CommonRuleWidget", "AwardPanel", "RankPanel" } }, // and the prizes' preview's, the rules', a point box's awards' and the ranks' templates (their copies are shown)
+			"AwardOtherShow/LotteryRewardContent/RewardItem", "AwardsPrePanel/awardShow/cardItem", "AwardsPrePanel/awardShow/propItem", "AwardsPrePanel", "CommonRuleWidget", "AwardPanel", "RankPanel",
+			"UserTitle" } }, // and the prizes' preview's, the rules', a point box's awards' and the ranks' templates (their copies are shown)
 		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp", "Content/rollingTip",
-			"LotteryWidget/top/rankAward/item", "LotteryWidget/top/pointRank/item", "CommonItem", "LotteryWidget", "awardWidget", "RuleWidget", "RankWidget", "RankAwardWidget", "RankWidget/item", "RankAwardWidget/item", "awardWidget/item" } }, // and the award square's, the raffle's, the point awards', the rules', the rank's and the rank awards' pages' templates and, in the last three, their row's (their copies are shown)
-		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "Content/rollingTip", "CommonItem", "LotteryWidget", "RuleWidget", "RankWidget", "RankAwardWidget", "awardWidget", "RankWidget/item", "RankAwardWidget/item", "awardWidget/item" } },
-		{ "UI/ActivityView/LotteryActivityViewNew", new[] { "exchangeRoot", "msg", "exchangeCommView" } }, // the super draw's ticket exchange (its exchange button), its winners' line template (its copies roll by) and its quantity popup's (a copy shown)
+			"LotteryWidget/top/rankAward/item", "LotteryWidget/top/pointRank/item", "CommonItem", "LotteryWidget", "awardWidget", "RuleWidget", "RankWidget", "RankAwardWidget", "RankWidget/item", "RankAwardWidget/item", "awardWidget/item",
+			"CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star",
+			"LotteryRewardContent/RewardItem", "LotteryWidget/pointAward/item", "RuleWidget/item" } }, // and the award square's, the raffle's, the point awards', the rules', the rank's and the rank awards' pages' templates and, in the last three, their row's (their copies are shown)
+		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "Content/rollingTip", "CommonItem", "LotteryWidget", "RuleWidget", "RankWidget", "RankAwardWidget", "awardWidget", "RankWidget/item", "RankAwardWidget/item", "awardWidget/item",
+			"LotteryRewardContent/RewardItem", "LotteryWidget/canGetAwards/item", "LotteryWidget/top/pointRank/item", "RuleWidget/item" } },
+		{ "UI/ActivityView/LotteryActivityViewNew", new[] { "exchangeRoot", "msg", "exchangeCommView",
+			"exchangeCommView/Bg/consumeitemTmp", "exchangeCommView/Bg/itemTmp", "exchangeCommView/GetAwardView/Item",
+			"exchangeCommView/item", "exchangeRoot/item" } }, // the super draw's ticket exchange (its exchange button), its winners' line template (its copies roll by) and its quantity popup's (a copy shown)
 		{ "UI/ActivityView/LotteryExchangeView", new[] { "exchangeCommView" } }, // the ticket exchange's quantity popup template (a copy shown)
-		{ "UI/LuckSummonView", new[] { "role/UserTitle/Tips/Content", "role/Content/rollingTip", "role", "card" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open); the lucky summon's hero and card pages' templates (the code shows a copy of the page it opens)
-		{ "UI/ActLotteryCardsView", new[] { "Content/SkipPanel", "LotteryRewardContent", "CommonItem" } }, // the daily card draw's skip panel (a draw); its reward page's and award square's templates (their copies are shown)
+		{ "UI/LuckSummonView", new[] { "role/UserTitle/Tips/Content", "role/Content/rollingTip", "role", "card",
+			"card/AwardOtherShow/LotteryRewardContent/cardItem", "card/CommonRuleWidget", "card/UserTitle", "role/CardLogPanel",
+			"role/CommonHeroShowAnim", "role/CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star",
+			"role/Content/roleShow/item", "role/LotteryRewardContent", "role/LotteryRewardContent/CommonItem",
+			"role/LotteryRewardContent/RewardItem", "role/UserTitle" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open); the lucky summon's hero and card pages' templates (the code shows a copy of the page it opens)
+		{ "UI/ActLotteryCardsView", new[] { "Content/SkipPanel", "LotteryRewardContent", "CommonItem",
+			"CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star",
+			"LotteryRewardContent/RewardItem", "UserTitle" } }, // the daily card draw's skip panel (a draw); its reward page's and award square's templates (their copies are shown)
 		{ "UI/SignInView", new[] { "Content/SignInRewardContent/SignInRewardItem" } }, // the sign-in award popup's row template (its copies are shown)
 		// the row templates that the code copies and shows (each copy set active): the theme summon's box, featured hero and drawn
 		// award, the limited card summon's point box, drawn card and award and its preview's card and item, the time-limited summon's
 		// rank rows (above); the first charge's reward, the VIP gift's star, the countdown store's goods, the group buy's detail page and its discount
 		// stage, the happy buy shop's goods and the happy buy's award square, pack, box and shop, and the activity centre's month card award, summon privilege line, VIP exchange offer and top-up tiers
-		{ "UI/FirstChargeView", new[] { "Content/RewardItem" } }, { "UI/VIPGiftGuideView", new[] { "Content/starPrefab", "CommonItem" } }, { "UI/CountdownStoreView", new[] { "Content/ItemPrefab", "item" } },
-		{ "UI/GroupBuyView", new[] { "Detail/DownWidget/ZheNode/ZhePrefab", "Detail" } }, { "UI/HappyBuyView", new[] { "Shop/Content/ShopView/Item", "CommonItem", "Award", "Box", "Shop", "Help" } },
+		{ "UI/FirstChargeView", new[] { "Content/RewardItem" } }, { "UI/VIPGiftGuideView", new[] { "Content/starPrefab", "CommonItem",
+			"GetItemView/Item" } }, { "UI/CountdownStoreView", new[] { "Content/ItemPrefab", "item" } },
+		{ "UI/GroupBuyView", new[] { "Detail/DownWidget/ZheNode/ZhePrefab", "Detail",
+			"Detail/itemPre" } }, { "UI/HappyBuyView", new[] { "Shop/Content/ShopView/Item", "CommonItem", "Award", "Box", "Shop", "Help" } },
 		{ "UI/ActivityView/MonthCardView", new[] { "awardItem" } }, { "UI/ActivityView/CallPrivilegeView", new[] { "content/contentdes" } },
 		{ "UI/ActivityView/VipchangeView", new[] { "item" } }, { "UI/ActivityView/OnceRechargeView", new[] { "item", "itemBigPrefab" } },
 		{ "UI/ActivityView/TotalCashView", new[] { "itemBigPrefab" } }, { "UI/ActivityView/TotalConsumeView", new[] { "itemBigPrefab" } },
-		{ "UI/NewYearActsView", new[] { "Content/Tabs/Act/select", "Content/Tabs/Act", "Trade", "Trade/exchangeCommView", "ActPreview", "ActPreview/Lanterns", "HeroShow" } }, // the celebration tab template's lit mark: the code lights the tab pressed (each copy came lit); the tab's, the trade page's (and its quantity popup's), the preview's (and its lantern's) and the hero page's templates (their copies are shown)
-		{ "UI/RegressionView", new[] { "Content/Template/MenuItem", "RegreWidget", "GetAwardView", "Item", "RegreWidget/Item", "RegreWidget/item", "RegreWidget/CommonAward" } }, { "UI/QuestionView", new[] { "GetAwardView", "Content/AwardPanel/scoreAwardTmp", "Content/AwardPanel/rankAwardTmp", "Content/RankPanel/rankAwardTmp" } }, // the returning events' tab, page, award popup and award square templates and, in the page, its award square's, row's and award popup's, and the quiz's award popup and award and rank row templates (their copies are shown)
-		{ "UI/SuperCarnivalView", new[] { "Content/PrefabRoot/DayPrefab", "Content/PrefabRoot/MainTaskPrefab", "Content/PrefabRoot/TaskPrefab", "GetAwardView", "Item", "Content/PrefabRoot/TaskPrefab/toPre" } }, // the carnival's day, category and task templates, award popup and square, and a task row's cost-to-reward arrow (an exchange row shows a copy)
+		{ "UI/NewYearActsView", new[] { "Content/Tabs/Act/select", "Content/Tabs/Act", "Trade", "Trade/exchangeCommView", "ActPreview", "ActPreview/Lanterns", "HeroShow",
+			"ActPreview/tips/CommonItem" } }, // the celebration tab template's lit mark: the code lights the tab pressed (each copy came lit); the tab's, the trade page's (and its quantity popup's), the preview's (and its lantern's) and the hero page's templates (their copies are shown)
+		{ "UI/RegressionView", new[] { "Content/Template/MenuItem", "RegreWidget", "GetAwardView", "Item", "RegreWidget/Item", "RegreWidget/item", "RegreWidget/CommonAward",
+			"GetAwardView/Item", "RegreWidget/CommonAward/Item" } }, { "UI/QuestionView", new[] { "GetAwardView", "Content/AwardPanel/scoreAwardTmp", "Content/AwardPanel/rankAwardTmp", "Content/RankPanel/rankAwardTmp" } }, // the returning events' tab, page, award popup and award square templates and, in the page, its award square's, row's and award popup's, and the quiz's award popup and award and rank row templates (their copies are shown)
+		{ "UI/SuperCarnivalView", new[] { "Content/PrefabRoot/DayPrefab", "Content/PrefabRoot/MainTaskPrefab", "Content/PrefabRoot/TaskPrefab", "GetAwardView", "Item", "Content/PrefabRoot/TaskPrefab/toPre",
+			"GetAwardView/Item" } }, // the carnival's day, category and task templates, award popup and square, and a task row's cost-to-reward arrow (an exchange row shows a copy)
 		{ "UI/PlayerCallView", new[] { "PlayerCallWidget", "PlayerCallWidget/CallAwardPrefab", "PlayerCallWidget/CallAwardPrefab/itemPre", "PlayerCallWidget/CallAwardPrefab/GetAwardView", "PlayerReturnWidget",
-			"PlayerReturnWidget/ReturnAwardPrefab", "PlayerCallFriendWidget", "PlayerCallFriendWidget/CallFriendPrefab", "PlayerCallJFWidget", "CommonRuleWidget", "KikiPrankAward", "GetAwardView" } }, // the recall's and return's pages and, in them, their tier, award square, award popup and friend row templates; the friends', points' and rules' panels and a return box's awards and award popup (the code shows their copies)
-		{ "UI/ActivitySevenDayView", new[] { "Content/Template/MenuItem", "GetAwardView", "ExchangeSevenView" } }, { "UI/SevenDayLoginView", new[] { "GetAwardView", "Item" } }, { "UI/LoginActivityView", new[] { "GetAwardView", "Item", "Content/day" } }, // the seven-day events' and login gifts' templates (their copies are shown; the login gifts' day too)
-		{ "UI/ActivityView", new[] { "Content/Template/MenuItem", "GetAwardView", "Item" } }, // the activity centre's tab template (its copies are the tabs), its panels' award popup and award square templates (their copies are shown)
-		{ "UI/ActivityView/ExchangeView", new[] { "to", "exchangeCommView" } }, { "UI/ActivityView/FestivalActView", new[] { "exchangeRoot/to", "exchangeCommView" } }, // a trade's arrow template and the quantity popup's (their copies are shown)
+			"PlayerReturnWidget/ReturnAwardPrefab", "PlayerCallFriendWidget", "PlayerCallFriendWidget/CallFriendPrefab", "PlayerCallJFWidget", "CommonRuleWidget", "KikiPrankAward", "GetAwardView",
+			"PlayerCallFriendWidget/CallFriendPrefab/UserHead", "PlayerCallWidget/CallAwardPrefab/GetAwardView/Item" } }, // the recall's and return's pages and, in them, their tier, award square, award popup and friend row templates; the friends', points' and rules' panels and a return box's awards and award popup (the code shows their copies)
+		{ "UI/ActivitySevenDayView", new[] { "Content/Template/MenuItem", "GetAwardView", "ExchangeSevenView",
+			"ExchangeSevenView/Item", "ExchangeSevenView/to", "GetAwardView/Item" } }, { "UI/SevenDayLoginView", new[] { "GetAwardView", "Item",
+			"Content/day", "GetAwardView/HeroAnim", "GetAwardView/Item" } }, { "UI/LoginActivityView", new[] { "GetAwardView", "Item", "Content/day",
+			"GetAwardView/Item" } }, // the seven-day events' and login gifts' templates (their copies are shown; the login gifts' day too)
+		{ "UI/ActivityView", new[] { "Content/Template/MenuItem", "GetAwardView", "Item",
+			"GetAwardView/HeroAnim", "GetAwardView/HeroAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star", "GetAwardView/Item" } }, // the activity centre's tab template (its copies are the tabs), its panels' award popup and award square templates (their copies are shown)
+		{ "UI/ActivityView/ExchangeView", new[] { "to", "exchangeCommView",
+			"exchangeCommView/Bg/consumeitemTmp", "exchangeCommView/Bg/itemTmp", "exchangeCommView/GetAwardView/Item",
+			"exchangeCommView/item" } }, { "UI/ActivityView/FestivalActView", new[] { "exchangeRoot/to", "exchangeCommView" } }, // a trade's arrow template and the quantity popup's (their copies are shown)
 		{ "UI/ActivityView/FightValueRewardView", new[] { "item" } }, { "UI/ActivityView/DiscountSevenDayActView", new[] { "Content/center/Item" } }, // the tiers' and the packs' row templates (their copies are shown)
 		{ "UI/ActivityView/ActivityShareGift", new[] { "item" } }, // the share tiers' row template (its copies are shown)
 		{ "UI/ActivityView/CollectView", new[] { "itemSprite" } }, // a condition's icon template (its copies are shown in the condition's text)
 		{ "UI/ActivityView/FightRankView", new[] { "ActRank", "ActRank/Content/item" } }, // the collect rank's rank list and its row (templates: its find shows a copy, which shows the row's copies)
-		{ "UI/YearGiftView", new[] { "Help", "Help/item", "Help/ruleMsg", "GAwards" } }, { "UI/AnniversaryGiftView", new[] { "Help", "Help/item", "Help/ruleMsg", "GAwards" } }, // the gift events' rules and their rows, their award popup (templates: the help button, a packet opened show a copy)
-		{ "UI/BackGiftView", new[] { "CommonGetAward", "CommonItem" } }, // the welcome-back gift's award popup and award square templates (their copies are shown)
-		{ "UI/StolelPracticeView", new[] { "get", "get/PrefabRoot/prefab", "rank", "rank/Content/prefab", "help", "help/item", "help/ruleMsg" } }, // the fist practice's point awards, rank and rules, and their rows (templates: their buttons show copies)
-		{ "UI/YearGift/YearGiftaward", new[] { "Content/itemRoot/item" } }, { "UI/YearGift/YearGiftRankView", new[] { "Content/itemRoot/hurtAwardItem" } }, // the gift events' award and rank rows' templates (their copies are shown)
-		{ "UI/GoldFlipView", new[] { "PrefabBrand", "CommonBuyShowMessageView" } }, // the gold flip's box template (its copies are dealt) and its key buy popup's (a copy is shown)
-		{ "UI/FishingView", new[] { "Content/fishingsuccessPanel", "Content/fishingfialdPanel", "Content/Mask", "Content/Beffect", "help", "get/Item", "get/GetAwardView", "get", "rank", "buyTips" } }, // fishing's catch and miss panels (a cast's result), its mask (while a cast runs) and its bite mark (the bite); the rules', the award page's award square's and award popup's, the award page's and the rank's templates (their copies are shown)
-		{ "UI/KlotskiView", new[] { "Content/preTips/mask", "CommonItem" } }, // the sliding blocks' rules picture's mask (an event's first visit, until tapped) and the win's award square template (its copies are shown)
-		{ "UI/SpinPartyView", new[] { "AwardTips", "Content/BoardView/BoardItem", "Content/BoardView/DecorateItem", "Content/Explain/AwardItem", "CommonItem", "Shop" } }, // the spin party's prize tip (shown while a prize of its list is held); the board cell's, its grid lines', the prize's, the award square's and the shop's templates (their copies are shown)
+		{ "UI/YearGiftView", new[] { "Help", "Help/item", "Help/ruleMsg", "GAwards",
+			"GAwards/Item", "UserTitle" } }, { "UI/AnniversaryGiftView", new[] { "Help", "Help/item", "Help/ruleMsg", "GAwards",
+			"GAwards/Item", "UserTitle" } }, // the gift events' rules and their rows, their award popup (templates: the help button, a packet opened show a copy)
+		{ "UI/BackGiftView", new[] { "CommonGetAward", "CommonItem",
+			"CommonGetAward/Item" } }, // the welcome-back gift's award popup and award square templates (their copies are shown)
+		{ "UI/StolelPracticeView", new[] { "get", "get/PrefabRoot/prefab", "rank", "rank/Content/prefab", "help", "help/item", "help/ruleMsg",
+			"Content/PlayPanel/prefab", "UserTitle", "get/GetAwardView", "get/GetAwardView/Item", "get/Item" } }, // the fist practice's point awards, rank and rules, and their rows (templates: their buttons show copies)
+		{ "UI/YearGift/YearGiftaward", new[] { "Content/itemRoot/item",
+			"CommonItem" } }, { "UI/YearGift/YearGiftRankView", new[] { "Content/itemRoot/hurtAwardItem" } }, // the gift events' award and rank rows' templates (their copies are shown)
+		{ "UI/GoldFlipView", new[] { "PrefabBrand", "CommonBuyShowMessageView",
+			"CommonUserTittle" } }, // the gold flip's box template (its copies are dealt) and its key buy popup's (a copy is shown)
+		{ "UI/FishingView", new[] { "Content/fishingsuccessPanel", "Content/fishingfialdPanel", "Content/Mask", "Content/Beffect", "help", "get/Item", "get/GetAwardView", "get", "rank", "buyTips",
+			"UserTitle", "get/Content/PrefabRoot/prefab", "get/Content/PrefabRoot/prefab2", "rank/Content/prefab" } }, // fishing's catch and miss panels (a cast's result), its mask (while a cast runs) and its bite mark (the bite); the rules', the award page's award square's and award popup's, the award page's and the rank's templates (their copies are shown)
+		{ "UI/KlotskiView", new[] { "Content/preTips/mask", "CommonItem",
+			"CommonUserTittle" } }, // the sliding blocks' rules picture's mask (an event's first visit, until tapped) and the win's award square template (its copies are shown)
+		{ "UI/SpinPartyView", new[] { "AwardTips", "Content/BoardView/BoardItem", "Content/BoardView/DecorateItem", "Content/Explain/AwardItem", "CommonItem", "Shop",
+			"Shop/Content/ShopView/Item" } }, // the spin party's prize tip (shown while a prize of its list is held); the board cell's, its grid lines', the prize's, the award square's and the shop's templates (their copies are shown)
 		{ "UI/PuzzleView", new[] { "widget/rulesPanel", "widget/rulesPanel/Content/ruleItem", "widget/GuideViewPanel" } }, // the puzzle's rules (its help button), their row template (its copies are shown) and its first-visit guide (a new player's)
 		{ "UI/GameStoreView", Array.ConvertAll(new[] { "M", "SM", "JJC", "GA", "JT", "Saint", "ZH" }, shop => "Content/StoreContents/" + shop + "Panel/msg").Concat(new[] { "buy", "otherBuy" }).ToArray() }, // the shopkeepers' speech bubbles (a keeper pressed, a goods sold out); the buy popups' templates (a goods pressed shows a copy)
 		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech", "shakaEpiphany/RulesView", "shakaEpiphany/boxAward", "Content/declaration", "Content/CreateSuccess", "Content/wuMask",
-			"Hall", "Hall/RecruitInfo", "Hall/RoleInfo", "Hall/BaseInfo", "Hall/ApplyInfoView", "SociatyTech", "shakaEpiphany", "SociatyActivity", "changeDeclarationWidget", "Hall/SociatyActiveRule", "Content/roleRoot/names/roleName_5", "CommonGetAwardView" } }, // the hall's template and, in it, its recruitment, member, legion info and applicants panels' and its activity rules'; the tech, Shaka worship (and its box awards') and activity list templates; the notice editor's (the chief's press on the notice): the code shows their copies; the fifth member's name plate (the code names the chief and four members at most); the donation's award popup's template (a donation shows a copy)
+			"Hall", "Hall/RecruitInfo", "Hall/RoleInfo", "Hall/BaseInfo", "Hall/ApplyInfoView", "SociatyTech", "shakaEpiphany", "SociatyActivity", "changeDeclarationWidget", "Hall/SociatyActiveRule", "Content/roleRoot/names/roleName_5", "CommonGetAwardView",
+			"Hall/RoleInfo/changePosition", "Hall/SociatyActiveRule/Content/item", "SociatyActivity/Content/Temple",
+			"SociatyTech/Content/techContentScroll/techItem", "SociatyTech/techEffectItem", "SociatyTech/techEffectItem/SociatySienceWidget",
+			"UserTittle", "shakaEpiphany/CommonItem", "shakaEpiphany/RulesView/ruleRoot/awardRoot/awardPrefab",
+			"shakaEpiphany/RulesView/ruleRoot/awardRoot/awardPrefab/nianzhu", "shakaEpiphany/RulesView/ruleRoot/rulePrefab",
+			"shakaEpiphany/boxAward/Content/item" } }, // the hall's template and, in it, its recruitment, member, legion info and applicants panels' and its activity rules'; the tech, Shaka worship (and its box awards') and activity list templates; the notice editor's (the chief's press on the notice): the code shows their copies; the fifth member's name plate (the code names the chief and four members at most); the donation's award popup's template (a donation shows a copy)
 		{ "UI/JoinSociatyView", new[] { "FindSociatyView/Content/result/sociatyJionItem", "sociatyJionItem", "FindSociatyView", "CreateSociatyView" } }, // the legion search's result row (a legion found); the row's, the search's and the creation's templates (their copies are shown)
-		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView", "help", "ArmyTrialBuffView", "ArmySummonBossView", "LevelBossDescView", "LevelBossDescView/ChooseRoleWigets", "CommonItem" } }, // and the rules', the trial pages', the boss page's team picker's and the item tip's award square's templates (their copies are shown)
-		{ "UI/ArmyFeastView", new[] { "help", "TableItem", "TableStateView", "award", "HoldFeast" } }, // the feast's rules', table's and panels' templates (their copies are shown)
-		{ "UI/GalaxyRTPVPView/GalaxyRTPVPErrorBattleView", new[] { "Award" } }, // the real-time PVP unsettled fight's award popup template (its Get shows a copy)
+		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView", "help", "ArmyTrialBuffView", "ArmySummonBossView", "LevelBossDescView", "LevelBossDescView/ChooseRoleWigets", "CommonItem",
+			"ArmySummonBossView/BossStageItem", "ArmySummonBossView/CommonItem", "ArmySummonBossView/CommonUserTittle",
+			"ArmySummonBossView/SummonBossInfoView", "ArmySummonBossView/SummonBossInfoView/Content/FightReport/ScrollView/MsgPrefab",
+			"ArmySummonBossView/SummonBossItem", "ArmySummonBossView/SummonBossSummonView", "ArmyTrialBuffView/Content/CostItem",
+			"ArmyTrialBuffView/Content/ThumbItem", "LevelBossDescView/ChooseRoleWigets/Content/template/Role", "LevelBossDescView/UserTitle",
+			"LevelBossTrialView", "LevelBossTrialView/CommonItem", "LevelBossTrialView/Content/LevelShow/LevelItem" } }, // and the rules', the trial pages', the boss page's team picker's and the item tip's award square's templates (their copies are shown)
+		{ "UI/ArmyFeastView", new[] { "help", "TableItem", "TableStateView", "award", "HoldFeast",
+			"Content/BgTex", "Content/PosItem", "HoldFeast/CommonItem", "HoldFeast/Content/Item", "TableItem/Content/RoleItem", "UserTitle" } }, // the feast's rules', table's and panels' templates (their copies are shown)
+		{ "UI/GalaxyRTPVPView/GalaxyRTPVPErrorBattleView", new[] { "Award",
+			"Award/Item" } }, // the real-time PVP unsettled fight's award popup template (its Get shows a copy)
 		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info", "Content/messages/labPre", // and the damage notices' line template (its copies are shown)
-			"ArmyBossDetails", "ArmyBossRules", "ArmyBossRank", "ArmyBossHurtAward", "ArmyBossAwardInfo", "ArmyBossTreasureBoxAward", "GetAward", "ArmyBossDetails/ChooseRoleWigets" } }, // and the panels', the award popup's and the boss page's team picker's templates (their copies are shown)
-		{ "UI/HappyGashaponView", new[] { "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin", "Content/ShowBao", "AwardsShow", "help" } }, // and the award popup's and the rules' templates (their copies are shown)
-		{ "UI/HadesInvasionView/HadesBossDescView", new[] { "ChooseRole" } }, // a boss panel's team picker template (its Fight shows a copy)
-		{ "UI/HadesInvasionView", new[] { "AwardView", "Res", "Help", "BossInfo", "Head", "Item", "AwardView/GetAward", "AwardView/Hurt", "AwardView/Boss", "AwardView/Item" } }, // the award window's, title bar's, rules', boss panel's, head's and item's templates and the award window's award popup's and rows' and award square's (their copies are shown)
-		{ "UI/SaintStewardView", new[] { "item", "Content/kuang/GroupButton/hui", "award", "help", "Sweep", "tip", "item/CommonItem", "item/shezi" } }, // the steward's row template (its copies are shown) and, in it, its cost square's and settings' (their copies are shown) and the legion tab's grey look (out of a legion); the awards', rules', run's and cost tip's templates (their copies are shown)
-		{ "UI/SharasojyuView", new[] { "Content/Main/Content/GarrisonBefore", "CheckBattleArrayPanel", "Content/SelectRolePanel/ChooseRoleWigets" } }, // a point's garrison notes (a point pressed) and the line-up check panel's and the hero picker's templates (their copies are shown)
-		{ "UI/GuildDefinitelyFightView", new[] { "buffTips", "myTeam/item", "smallCity", "CommonRuleWidget" } }, // and the team row's, the city's and the rules' templates (their copies are shown)
-		{ "UI/GuildFightCommon/GuildFightCityDetailView", new[] { "Content/buffTips" } },
+			"ArmyBossDetails", "ArmyBossRules", "ArmyBossRank", "ArmyBossHurtAward", "ArmyBossAwardInfo", "ArmyBossTreasureBoxAward", "GetAward", "ArmyBossDetails/ChooseRoleWigets",
+			"ArmyBossDetails/ChooseRoleWigets/Content/template/Role", "ArmyBossDetails/UserTitle", "ArmyBossHurtAward/CommonItem",
+			"ArmyBossHurtAward/Content/Item", "ArmyBossRank/RankItem", "ArmyBossRank/RankItem/UserHead", "Content/RoleInfoPre",
+			"GetAward/Item", "UserTitle" } }, // and the panels', the award popup's and the boss page's team picker's templates (their copies are shown)
+		{ "UI/HappyGashaponView", new[] { "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin", "Content/ShowBao", "AwardsShow", "help",
+			"AwardsShow/Item", "UserTitle" } }, // and the award popup's and the rules' templates (their copies are shown)
+		{ "UI/HadesInvasionView/HadesBossDescView", new[] { "ChooseRole",
+			"ChooseRole/Content/template/Role" } }, // a boss panel's team picker template (its Fight shows a copy)
+		{ "UI/HadesInvasionView", new[] { "AwardView", "Res", "Help", "BossInfo", "Head", "Item", "AwardView/GetAward", "AwardView/Hurt", "AwardView/Boss", "AwardView/Item",
+			"AwardView/GetAward/Item" } }, // the award window's, title bar's, rules', boss panel's, head's and item's templates and the award window's award popup's and rows' and award square's (their copies are shown)
+		{ "UI/SaintStewardView", new[] { "item", "Content/kuang/GroupButton/hui", "award", "help", "Sweep", "tip", "item/CommonItem", "item/shezi",
+			"award/CommonItem" } }, // the steward's row template (its copies are shown) and, in it, its cost square's and settings' (their copies are shown) and the legion tab's grey look (out of a legion); the awards', rules', run's and cost tip's templates (their copies are shown)
+		{ "UI/SharasojyuView", new[] { "Content/Main/Content/GarrisonBefore", "CheckBattleArrayPanel", "Content/SelectRolePanel/ChooseRoleWigets",
+			"Content/LootPointPanel/normal/rolePositionSet/lvAndStars", "Content/SelectRolePanel/ChooseRoleWigets/Content/template/Role",
+			"SharasojyuRevengeView/Content/productionItemPrefab" } }, // a point's garrison notes (a point pressed) and the line-up check panel's and the hero picker's templates (their copies are shown)
+		{ "UI/GuildDefinitelyFightView", new[] { "buffTips", "myTeam/item", "smallCity", "CommonRuleWidget",
+			"smallCity/role" } }, // and the team row's, the city's and the rules' templates (their copies are shown)
+		{ "UI/GuildFightCommon/GuildFightCityDetailView", new[] { "Content/buffTips",
+			"Content/item" } },
 		{ "UI/GuildFightMainView", new[] { "GuildFightCityDetailView/Content/buffTips", "GuildFightRankView/Content/tab/armyRank/selectBg", "GuildFightRankView/Content/tab/hurtRank/selectBg",
-			"myTeam/item", "smallCity", "GuildFightCityDetailView", "GuildFightRankView", "CommonRuleWidget" } }, // and the team row's, the city's, the city detail's, the ranks' and the rules' templates (their copies are shown)
-		{ "UI/HonourWarView/Rules/HonourWarMainRulesView", new[] { "tab/rule/selectBg", "tab/schedule/selectBg" } },
-		{ "UI/GuildFightView/GuildFightAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/hurtAward/selectBg" } },
+			"myTeam/item", "smallCity", "GuildFightCityDetailView", "GuildFightRankView", "CommonRuleWidget",
+			"GuildFightCityDetailView/Content/item", "GuildFightSelectTeamView/Content/item", "GuildFightSelectTeamView/Content/roleItem",
+			"smallCity/role" } }, // and the team row's, the city's, the city detail's, the ranks' and the rules' templates (their copies are shown)
+		{ "UI/HonourWarView/Rules/HonourWarMainRulesView", new[] { "tab/rule/selectBg", "tab/schedule/selectBg",
+			"item" } },
+		{ "UI/GuildFightView/GuildFightAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/hurtAward/selectBg",
+			"CommonItem", "Content/itemRoot/hurtAwardItem" } },
 		{ "UI/GuildFightCommon/GuildFightRankView", new[] { "Content/tab/armyRank/selectBg", "Content/tab/hurtRank/selectBg" } },
 		{ "UI/GuildFightView/GuildFightApplyWidgets", new[] { "CommonRuleWidget" } }, // the legion war sign-up's rules template (its copy is shown)
-		{ "UI/GuildDefinitelyView", new[] { "Content/matchResultShow/result_1", "CommonRuleWidget" } }, // the territory war draw's legion row template and the rules' (their copies are shown)
-		{ "UI/GuildDefinitelyView/GuildDefinitelyRankView", new[] { "Content/tab/knockoutAward/selectBg", "Content/tab/finalAward/selectBg", "Content/tab/hurtRank/selectBg", "Content/tips/hurtTip" } },
-		{ "UI/GuildDefinitelyView/GuildDefinitelyAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/hurtAward/selectBg" } },
-		{ "UI/HonourWarView/HonourWarPointAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/lastRank/selectBg", "Content/tab/finalAward/selectBg" } },
-		{ "UI/HonourWarView/HonourWarRankView", new[] { "Content/tab/pointRank/selectBg", "Content/tab/dailyRank/selectBg" } },
+		{ "UI/GuildDefinitelyView", new[] { "Content/matchResultShow/result_1", "CommonRuleWidget",
+			"CommonItem" } }, // the territory war draw's legion row template and the rules' (their copies are shown)
+		{ "UI/GuildDefinitelyView/GuildDefinitelyRankView", new[] { "Content/tab/knockoutAward/selectBg", "Content/tab/finalAward/selectBg", "Content/tab/hurtRank/selectBg", "Content/tips/hurtTip",
+			"Content/itemRoot/awardItem" } },
+		{ "UI/GuildDefinitelyView/GuildDefinitelyAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/hurtAward/selectBg",
+			"CommonItem", "Content/itemRoot/hurtAwardItem", "Content/itemRoot/rankAwardItem" } },
+		{ "UI/HonourWarView/HonourWarPointAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/lastRank/selectBg", "Content/tab/finalAward/selectBg",
+			"Content/itemRoot/rankAwardItem" } },
+		{ "UI/HonourWarView/HonourWarRankView", new[] { "Content/tab/pointRank/selectBg", "Content/tab/dailyRank/selectBg",
+			"Content/itemRoot/rankItem" } },
 		{ "UI/GalaxyBattleView", new[] { "UserTitle", "GalaxyBattleRankView", "GalaxyBattleRankView/Content/tab/realRank/selectBg", "GalaxyBattleRankView/Content/tab/weekRank/selectBg",
-			"GalaxyRankAwardView/Content/tab/realRankAward/selectBg", "GalaxyRankAwardView/Content/tab/weekRankAward/selectBg", "GalaxyRankAwardView", "GalaxyRealRankAwardView", "GalaxyWeekRankAwardView" } }, // and the rank awards' and their live and week tabs' templates (their copies are shown)
-		{ "UI/TeamServerWarView/GroupFight/TeamServerWarGroupAwardView", new[] { "Content/tab/pointAward/selectBg", "Content/tab/levelAward/selectBg" } },
+			"GalaxyRankAwardView/Content/tab/realRankAward/selectBg", "GalaxyRankAwardView/Content/tab/weekRankAward/selectBg", "GalaxyRankAwardView", "GalaxyRealRankAwardView", "GalaxyWeekRankAwardView",
+			"GalaxyBattleRankView/Content/itemRoot/realItem", "GalaxyRealRankAwardView/awardItem", "GalaxyRealRankAwardView/ruleItem",
+			"GalaxyWeekRankAwardView/awardItem", "GalaxyWeekRankAwardView/ruleItem", "Item" } }, // and the rank awards' and their live and week tabs' templates (their copies are shown)
+		{ "UI/TeamServerWarView/GroupFight/TeamServerWarGroupAwardView", new[] { "Content/tab/pointAward/selectBg", "Content/tab/levelAward/selectBg",
+			"Content/itemRoot/pointAwardItem" } },
 		{ "UI/SpaceTimeBattleView", new[] { "SpaceTBField/Content/Toggle/MyBattleField/selectBg", "SpaceTBField/Content/Toggle/KFBattleField/selectBg",
 			"SpaceTBField/Content/Toggle/FBattleField/selectBg", "SpaceTBField/Content/Top/MyFiledBtns/MyKKBtn/selectBg", "SpaceTBField/Content/Top/MyFiledBtns/MyFBtn/selectBg",
 			"ChallengeMaster", "SignUpView", "SpaceTBCompetitionView", "SpaceTBField", "SpaceTBMatchOverView", "SpaceTBSelelctRoleView", "SpaceTimeBattleHapplyQuizView",
 			"SpaceTBCNewView", "SpaceTBRankRaward", "SpaceTimeBattleWeetOutGameRankingView", "SpaceTimeBattleHappyGuyView", "CommonRuleWidget",
-			"SpaceTimeBattleHapplyQuizView/CommonGetAwardView", "SpaceTimeBattleHappyGuyView/CommonGetAwardView", "SpaceTBSelelctRoleView/ChooseRoleWigets" } }, // and its child screens' templates and the quiz's and the seats' award popups' (the code shows their copies)
+			"SpaceTimeBattleHapplyQuizView/CommonGetAwardView", "SpaceTimeBattleHappyGuyView/CommonGetAwardView", "SpaceTBSelelctRoleView/ChooseRoleWigets",
+			"SpaceTBCompetitionView/Content/DataItem", "SpaceTBCompetitionView/Content/MatchItem", "SpaceTBCompetitionView/Content/RoleItem",
+			"SpaceTBCompetitionView/Content/RoleItem/hero/starPrefab", "SpaceTBMatchOverView/ChallengeMaster/Head",
+			"SpaceTBSelelctRoleView/ChooseRoleWigets/Content/template/Role", "SpaceTimeBattleHapplyQuizView/CommonGetAwardView/Item",
+			"SpaceTimeBattleHapplyQuizView/CommonItem", "SpaceTimeBattleHapplyQuizView/Content/item" } }, // and its child screens' templates and the quiz's and the seats' award popups' (the code shows their copies)
 		{ "UI/TeamServerWarView", new[] { "SelectRolesView", "HeroRoleItem", "UserTittle", "HelpView", "MyTeam", "TeamLobby", "FirstEnrollView", "TwoEnrollView", "TeamServerWarGroupFightView", "TeamServerWarFinalFightView",
-			"MyTeam/InviteView", "MyTeam/PlayerItem", "MyTeam/HeroTeamItem", "CommonItem", "CommonGetAwardView" } }, // the lineup chooser's, the hero icon's, the title bar's, the help's, the pages', my team page's invite, member row and lineup templates and the award item's and popup's (the code shows their copies)
-		{ "UI/GodsAltarView", new[] { "Content/UpEffect", "Content/title/MessageBox/Mask", "help", "Template" } }, // and the rules' template (its copy is shown) and the stars' and rows' templates' holder
-		{ "UI/GodsAltar/AltarUpgradeWidget", new[] { "PropItem", "Stars" } }, // the altar popup's prop row and star templates (the code shows their copies)
-		{ "UI/ArtifactView", new[] { "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect", "artifactItem", "artifactwidget", "CommonRuleWidget" } }, // and the artifact row's, panel's and rules' templates (their copies are shown)
-		{ "UI/CoatOfArmsView", new[] { "Container/ShowMark/Bg/EffectOpenMark", "CommonRuleWidget", "Item" } }, // and the rules' and the cost square's templates (their copies are shown)
+			"MyTeam/InviteView", "MyTeam/PlayerItem", "MyTeam/HeroTeamItem", "CommonItem", "CommonGetAwardView",
+			"FirstEnrollView/Content/ServerInfo/ServerListItem", "MyTeam/HeroTeamItem/hero/starPrefab", "MyTeam/InviteView/Views/0/Item",
+			"SelectRolesView/Hero", "SelectRolesView/RoleItem", "TeamServerWarFinalFightView/Content/item",
+			"TwoEnrollView/Content/ServerInfo/ServerListItem" } }, // the lineup chooser's, the hero icon's, the title bar's, the help's, the pages', my team page's invite, member row and lineup templates and the award item's and popup's (the code shows their copies)
+		{ "UI/GodsAltarView", new[] { "Content/UpEffect", "Content/title/MessageBox/Mask", "help", "Template",
+			"UserTitle" } }, // and the rules' template (its copy is shown) and the stars' and rows' templates' holder
+		{ "UI/GodsAltar/AltarUpgradeWidget", new[] { "PropItem", "Stars",
+			"item" } }, // the altar popup's prop row and star templates (the code shows their copies)
+		{ "UI/ArtifactView", new[] { "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect", "artifactItem", "artifactwidget", "CommonRuleWidget",
+			"artifactwidget/ArtifactDesc/UserTitle", "artifactwidget/ArtifactSure/CommonItem",
+			"artifactwidget/ArtifactSure/Content/ItemTemple", "artifactwidget/ChooseRole/Content/template/Role", "artifactwidget/CommonItem",
+			"artifactwidget/Content/handleRoot/CostScroll/ItemTemple", "userTitle" } }, // and the artifact row's, panel's and rules' templates (their copies are shown)
+		{ "UI/CoatOfArmsView", new[] { "Container/ShowMark/Bg/EffectOpenMark", "CommonRuleWidget", "Item",
+			"UserTitle" } }, // and the rules' and the cost square's templates (their copies are shown)
 		{ "UI/ChatView", new[] { "Content/VoiceTips", "world", "private", "team", "black", "chatSystem", "chatRecruit", "face", "other", "me", "system", "recentItem", // and the channels', emoji's, rows' and recent contact's templates (their copies are shown)
-			"other/UserHead", "me/UserHead", "system/UserHead", "UserHead", "face/Content/Face" } }, // and the head's, a row's and the recent contacts' (a copy shown in its Head), the emoji's (24 copies shown)
-		{ "UI/GuildFightView/GuildFightChatView", new[] { "Content/VoiceTips" } }, { "UI/TeamServerWarView/TeamChatView", new[] { "VoiceTips" } }, // the war chats' and the team war's team chat's recording countdown
-		{ "UI/SnowmanView", new[] { "Container/OverPnael", "Container/Prefab/point", "help", "user", "get", "item", "dev", "pro", "award" } },
-		{ "UI/AnniversarySnowmanView", new[] { "Container/OverPnael", "Container/Prefab/point", "help", "user", "get", "item", "dev", "pro", "award" } }, // the snowman's and the cake's "event over" panel (shown at the event's end; a press on it closes the screen); the progress points', the rules', the rank's, the awards', the award square's, the giving's, a progress point's and the award popup's templates (their copies are shown)
-		{ "UI/KikiPrankView", new[] { "Content/dialoge", "KikiPrankAward", "KikiRule", "GetAwardView", "Content/pointsRoot/pointsRoot/itemTemp" } }, // Kiki's speech bubble: shown by its chatter every few seconds at rest, hidden again after 1.5 s; the templates of an unreached box's awards and of the rules (a box's, the help button's press shows a copy)
-		{ "UI/ClothTrialView", new[] { "question", "ClothTrialDiffcultView", "ChooseRole", "ClothSweep" } }, // the cloth trial's answers, difficulty page, team picker and sweep: templates, the code shows their copies
-		{ "UI/MazeView", new[] { "MazeMonsterFightInfoWidget", "MazeMonsterFightInfoWidget/ChooseRoleWigets", "CommonRuleWidget" } }, // a monster's fight page and, in it, the team picker, and the rules: templates, the code shows their copies
-		{ "UI/JiBanMainView", new[] { "chapterLevel", "chapterLevel/levelDes", "chapterLevel/levelDes/ChooseRoleView" } }, // the bond chapter's page, in it a stage's description and, in that, the team picker: templates, the code shows their copies
+			"other/UserHead", "me/UserHead", "system/UserHead", "UserHead", "face/Content/Face",
+			"black/item/UserHead" } }, // and the head's, a row's and the recent contacts' (a copy shown in its Head), the emoji's (24 copies shown)
+		{ "UI/GuildFightView/GuildFightChatView", new[] { "Content/VoiceTips",
+			"Content/prefabGroup/chat", "Content/prefabGroup/report", "userHead" } }, { "UI/TeamServerWarView/TeamChatView", new[] { "VoiceTips",
+			"item", "item/UserHead" } }, // the war chats' and the team war's team chat's recording countdown
+		{ "UI/SnowmanView", new[] { "Container/OverPnael", "Container/Prefab/point", "help", "user", "get", "item", "dev", "pro", "award",
+			"get/Prefab/award", "res", "user/Prefab/man" } },
+		{ "UI/AnniversarySnowmanView", new[] { "Container/OverPnael", "Container/Prefab/point", "help", "user", "get", "item", "dev", "pro", "award",
+			"get/Prefab/award", "res", "user/Prefab/man" } }, // the snowman's and the cake's "event over" panel (shown at the event's end; a press on it closes the screen); the progress points', the rules', the rank's, the awards', the award square's, the giving's, a progress point's and the award popup's templates (their copies are shown)
+		{ "UI/KikiPrankView", new[] { "Content/dialoge", "KikiPrankAward", "KikiRule", "GetAwardView", "Content/pointsRoot/pointsRoot/itemTemp",
+			"GetAwardView/Item" } }, // Kiki's speech bubble: shown by its chatter every few seconds at rest, hidden again after 1.5 s; the templates of an unreached box's awards and of the rules (a box's, the help button's press shows a copy)
+		{ "UI/ClothTrialView", new[] { "question", "ClothTrialDiffcultView", "ChooseRole", "ClothSweep",
+			"ChooseRole/Content/template/Role", "ClothTrialDiffcultView/Bg/DiffcultItem", "question/Content/tempRow" } }, // the cloth trial's answers, difficulty page, team picker and sweep: templates, the code shows their copies
+		{ "UI/MazeView", new[] { "MazeMonsterFightInfoWidget", "MazeMonsterFightInfoWidget/ChooseRoleWigets", "CommonRuleWidget",
+			"CommonGetAwardView", "CommonGetAwardView/Item", "MazeChooseLevelWidget",
+			"MazeMonsterFightInfoWidget/ChooseRoleWigets/Content/template/Role", "MazeMonsterFightInfoWidget/UserTittle", "box" } }, // a monster's fight page and, in it, the team picker, and the rules: templates, the code shows their copies
+		{ "UI/JiBanMainView", new[] { "chapterLevel", "chapterLevel/levelDes", "chapterLevel/levelDes/ChooseRoleView",
+			"Chpater", "chapterLevel/levelDes/ChooseRoleView/Content/template/Role", "chapterLevel/levelDes/Condition",
+			"chapterLevel/levelDes/enemyItem" } }, // the bond chapter's page, in it a stage's description and, in that, the team picker: templates, the code shows their copies
 		{ "UI/GodTrialView", new[] { "ContentItem", "UserTitle" } }, // the recruit messages' row template and the title bar's (their copies are shown)
 		{ "UI/GodTrial/FBTeamWidget", new[] { "userHead", "awardItem", "commonTitle", "heroItem", "commonRule" } }, // the team page's player head, award, title bar, hero and rules templates (their copies are shown)
-		{ "UI/ActDuplicateView", new[] { "UserTittle" } }, { "UI/ActDuplicateView/ActDuplicateDifficulty", new[] { "UserTittle", "ChooseRoleWigets" } }, // the event dungeon's and its difficulty page's title bar and team picker templates (their copies are shown)
-		{ "UI/RetrieveResourceView", new[] { "CommonItem", "CommonUserTittle", "CommonGetAwardView", "CommonRuleWidget" } }, // the award square's, the title bar's, the award popup's and the rules' templates (their copies are shown)
-		{ "UI/WishingWellView", new[] { "BackGround/Chat/ScrollView/MsgPrefab" } }, // the wishes' line template (its copies are shown)
+		{ "UI/ActDuplicateView", new[] { "UserTittle",
+			"Content/right/item" } }, { "UI/ActDuplicateView/ActDuplicateDifficulty", new[] { "UserTittle", "ChooseRoleWigets",
+			"ChooseRoleWigets/Content/template/Role", "Content/right/item" } }, // the event dungeon's and its difficulty page's title bar and team picker templates (their copies are shown)
+		{ "UI/RetrieveResourceView", new[] { "CommonItem", "CommonUserTittle", "CommonGetAwardView", "CommonRuleWidget",
+			"CommonGetAwardView/Item", "Content/item" } }, // the award square's, the title bar's, the award popup's and the rules' templates (their copies are shown)
+		{ "UI/WishingWellView", new[] { "BackGround/Chat/ScrollView/MsgPrefab",
+			"BackGround/obj" } }, // the wishes' line template (its copies are shown)
 		{ "UI/LapaActivityView", new[] { "Content/rollPanel", // the winners' ticker (shown with a winner's line, 13 s after the open)
-			"LapaLotteryView", "LapaLotteryView/item", "LapaAwardView", "LapaAwardView/Content/item", "LapaPointAwardView", "CommonRuleWidget", "Content/pointReward/boxItem", "Content/pointInfo/item", "CommonItem", "CommonGetAwardView" } }, // and the reels', their fruit's, the award list's and its row's, the point box popup's, the rules', the point box's, the point line's, the award square's and the award popup's templates (their copies are shown)
-		{ "UI/SaintiaCopyView", new[] { "CopyView/item", "DifficultyView", "DifficultyView/item", "DifficultyView/head" } }, // the dungeons' row template (its copies are shown), the difficulty list (a dungeon pressed; one of the two lists at a time) and its templates
+			"LapaLotteryView", "LapaLotteryView/item", "LapaAwardView", "LapaAwardView/Content/item", "LapaPointAwardView", "CommonRuleWidget", "Content/pointReward/boxItem", "Content/pointInfo/item", "CommonItem", "CommonGetAwardView",
+			"CommonGetAwardView/Item", "CommonUserTittle" } }, // and the reels', their fruit's, the award list's and its row's, the point box popup's, the rules', the point box's, the point line's, the award square's and the award popup's templates (their copies are shown)
+		{ "UI/SaintiaCopyView", new[] { "CopyView/item", "DifficultyView", "DifficultyView/item", "DifficultyView/head",
+			"ChooseRoleWigets/Content/template/Role", "CommonItem", "UserTitle" } }, // the dungeons' row template (its copies are shown), the difficulty list (a dungeon pressed; one of the two lists at a time) and its templates
 		{ "UI/AchievementView", new[] { "Content/leftBg/adventureBtn/selectBg", "Content/leftBg/developedBtn/selectBg", "Content/leftBg/achieveBtn/selectBg", // the kind tabs' lit looks: the code lights its kind's
-			"CommonGetAwardView", "CommonItem", "CommonUserTittle", "Content/itemRoot/btnItem", "Content/itemRoot/achieveItem" } }, // and the award popup's, award square's, title bar's, kind's and row's templates
+			"CommonGetAwardView", "CommonItem", "CommonUserTittle", "Content/itemRoot/btnItem", "Content/itemRoot/achieveItem",
+			"CommonGetAwardView/Content/titleObj/item", "CommonGetAwardView/Item" } }, // and the award popup's, award square's, title bar's, kind's and row's templates
 		{ "UI/UserTitleView", new[] { "UserHead" } }, // the top bar's head template (a copy shown in its Head)
-		{ "UI/RankArenaInfoView", new[] { "UserHead" } }, // a ranked player's details: the head template (a copy shown in its Head)
+		{ "UI/RankArenaInfoView", new[] { "UserHead",
+			"Content/GuardRole", "Content/Role/hero/starPrefab" } }, // a ranked player's details: the head template (a copy shown in its Head)
 		{ "UI/UserInfoView", new[] { "UserHead", "UserHeadIcon", "UserHeadIcon/HeadItem" } }, // the profile's head, head picker and its head row templates (their copies are shown)
-		{ "UI/GameMessageView", new[] { "scene", "music" } }, // the scene and music tabs' templates (their copies are shown)
+		{ "UI/GameMessageView", new[] { "scene", "music",
+			"music/Content/item", "scene/Content/Prefab/scene" } }, // the scene and music tabs' templates (their copies are shown)
 		{ "UI/ChatUserInfoView", new[] { "CircleBar" } }, // a player's card: its level ring's template (a copy shown at its level)
 		{ "UI/TitleView", new[] { "Content/item", "Content/item/propItem" } }, // the titles' row template and its bonus line's (their copies are shown)
 		{ "UI/TipsView/TitleTipsView", new[] { "Content/item" } }, // a title's bonus row template: the code shows its copies
@@ -750,68 +896,191 @@ static class Art
 		{ "UI/RollingTipsView", new[] { "Qpanel/Content/RollingTipsLabel" } }, // the marquee line's template: the code rolls its copies
 		{ "UI/MainUIView", new[] { "battle", "MainUIBannerWidget", "AwardPreView", "AwardPreView/heroItem", "AwardPreView/awardPropItem", "AwardPreView/PreAwardConditionView",
 			"Qpanel/Banner", "Qpanel/Banner/bannerItem", "Qpanel/Banner/point" } }, // the city's events panel, banner and award preview templates and the preview's own (their copies are shown); the summon banners (shown with an open summon) and their item and dot templates
-		{ "UI/TargetAwardView", new[] { "CommonItem", "GetItemView" } }, { "UI/GetWayView", new[] { "Item" } }, { "UI/CoinGetPathView", new[] { "Item" } }, // the common windows' award square, award popup and item icon templates (their copies are shown)
-		{ "UI/MessageBoxIconView", new[] { "Item" } }, { "UI/AwardTipsView", new[] { "Item" } }, { "UI/TextTipsView", new[] { "Temp" } }, { "UI/HeroTipsView", new[] { "Item" } }, { "UI/TipsView/ItemTipsView", new[] { "item" } },
-		{ "UI/Common/CommonGetSelectRewardsView", new[] { "SelectRewardsItem", "CommonGetAwardView", "ConmmonItem" } }, // the choice chest's row, award popup and award square templates (their copies are shown)
+		{ "UI/TargetAwardView", new[] { "CommonItem", "GetItemView",
+			"GetItemView/Item" } }, { "UI/GetWayView", new[] { "Item",
+			"Content/GetWays/GetWaysContent/GetWay" } }, { "UI/CoinGetPathView", new[] { "Item",
+			"Content/EquipFrom/GetWay" } }, // the common windows' award square, award popup and item icon templates (their copies are shown)
+		{ "UI/MessageBoxIconView", new[] { "Item",
+			"Content/ItemTemp" } }, { "UI/AwardTipsView", new[] { "Item" } }, { "UI/TextTipsView", new[] { "Temp" } }, { "UI/HeroTipsView", new[] { "Item" } }, { "UI/TipsView/ItemTipsView", new[] { "item" } },
+		{ "UI/Common/CommonGetSelectRewardsView", new[] { "SelectRewardsItem", "CommonGetAwardView", "ConmmonItem",
+			"CommonGetAwardView/Item" } }, // the choice chest's row, award popup and award square templates (their copies are shown)
 		{ "UI/GoldPointingView", new[] { "Content/recordPanel", "Content/recordPanel/tmp", "Content/GP/getGold", "Content/GP/strike", "Content/GP/double" } }, // the conversions' record (its button) and its row template (its copies are shown); the gold won, the crit and the bonus (each flies up after a conversion)
 		{ "UI/BuddySystemView", new[] { "buddyListPanel/buddyBattle/Loading/RoleTex/SayLeft", "buddyListPanel/buddyBattle/Loading/RoleTex/SayRight",
 			"giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayLeft", "giveAwayPowerBuddyPanel/buddyBattle/Loading/RoleTex/SayRight", // the friend fight's loading (a friend row's card's) speech bubbles
 			"buddyListPanel", "giveAwayPowerBuddyPanel", "applyBuddyPanel", "searchBuddyPanel", // and the tabs' panel templates (the code shows their copies)
-			"buddyListPanel/item/UserHead", "giveAwayPowerBuddyPanel/item/UserHead", "applyBuddyPanel/item/UserHead", "searchBuddyPanel/item/UserHead" } }, // and a row's head (a copy shown under its player)
+			"buddyListPanel/item/UserHead", "giveAwayPowerBuddyPanel/item/UserHead", "applyBuddyPanel/item/UserHead", "searchBuddyPanel/item/UserHead",
+			"applyBuddyPanel/item", "buddyListPanel/buddyBattle", "buddyListPanel/buddyBattle/ChooseRoleView",
+			"buddyListPanel/buddyBattle/ChooseRoleView/Content/template/Role", "buddyListPanel/buddyBattle/Content/Role/hero/starPrefab",
+			"buddyListPanel/buddyBattle/UserHead", "buddyListPanel/item", "giveAwayPowerBuddyPanel/item", "searchBuddyPanel/item" } }, // and a row's head (a copy shown under its player)
 		{ "UI/LevelView", new[] { "LevelDesc/UserTitle/Tips/Content", "LevelDesc", "LevelDesc/Content/starEva/tip", "AwardItem/getted", "AwardItem/noGet", "Content/tempLevel", "Content/tempStar",
-			"UserTitle", "ChooseRole", "AwardPreView", "ChaperAward", "Sweep", "LevelInfo", "BuyNum", "LevelDesc/Item", "Item", "GetAward" } }, // and the stage picker's point and star templates, the title bar's, the panels', the stage awards' and the star box's award square's and award popup's (their copies are shown)
+			"UserTitle", "ChooseRole", "AwardPreView", "ChaperAward", "Sweep", "LevelInfo", "BuyNum", "LevelDesc/Item", "Item", "GetAward",
+			"AwardItem", "AwardPreView/awardPropItem", "ChaperTemp", "ChooseRole/Content/template/Role", "EMExtraGiftItem", "GetAward/Item",
+			"LevelDesc/Content/EmDescRoot/Prefab", "LevelInfo/EMExtraGiftView" } }, // and the stage picker's point and star templates, the title bar's, the panels', the stage awards' and the star box's award square's and award popup's (their copies are shown)
 		{ "UI/ArenaUIView", new[] { "RoleTex/SayLeft", "RoleTex/SayRight", "LoadingContent/FProgress", // and its panels' templates (the code shows their copies)
-			"HintView", "PointsReward", "ComfirmBuyChallenges", "ChooseRoleView", "ChangeCamp", "HelpView", "OppoentInfoView", "battleReport", "battleReport/item" } }, // and the reports' row template (its copies are the rows)
+			"HintView", "PointsReward", "ComfirmBuyChallenges", "ChooseRoleView", "ChangeCamp", "HelpView", "OppoentInfoView", "battleReport", "battleReport/item",
+			"ChooseRoleView/Content/template/Role", "HelpView/Item", "OppoentInfoView/Role", "OppoentInfoView/Role/hero/starPrefab",
+			"OppoentInfoView/UserHead", "PointsReward/Item", "PointsReward/RewardItem" } }, // and the reports' row template (its copies are the rows)
 		{ "UI/ArenaChooseView", new[] { "Content/Temple" } }, // the mode row template (its copies are shown)
-		{ "UI/ArenaMoreView", new[] { "Content/Back/onRankRefresh", "ArenaJoin", "ArenaAward", "ArenaCurrentInfo", "ArenaChooseRole", "ArenaRecord", "ArenaPoints", "ArenaChallenge", "ChooseRole" } }, // and the pages' and the hero picker's templates (their copies are shown)
-		{ "UI/TeamFightLoadingView", new[] { "Head" } }, // the team fight loading's player head template (a copy shown for each side)
+		{ "UI/ArenaMoreView", new[] { "Content/Back/onRankRefresh", "ArenaJoin", "ArenaAward", "ArenaCurrentInfo", "ArenaChooseRole", "ArenaRecord", "ArenaPoints", "ArenaChallenge", "ChooseRole",
+			"ArenaAward/Content/Temple", "ArenaChallenge/Content/Role", "ArenaChallenge/Content/Role/hero/starPrefab",
+			"ArenaChooseRole/Temple", "ArenaHelp/Content/prefabContent/rankItem", "ArenaHelp/Content/prefabContent/ruleItem",
+			"ArenaPoints/Temple", "ArenaRecord/Temple", "CommonGetAwardView", "CommonGetAwardView/Item", "CommonItem" } }, // and the pages' and the hero picker's templates (their copies are shown)
+		{ "UI/TeamFightLoadingView", new[] { "Head",
+			"template/NoRole", "template/Role", "template/Role/hero/starPrefab" } }, // the team fight loading's player head template (a copy shown for each side)
 		// The cross-server screens' panel templates (the code shows their copies): the server war's city, player, team, boss,
 		// chat, report, rank, award and help panels and its map's pieces; the crystal battle's child panels
 		// (named by their scripts) and its sign-up's; the title bars of the galaxy, real-time PVP, three worlds and honour war (and the latter's award item and popup)
 		{ "UI/ServerWarView", new[] { "msg", "user", "selectTeam", "bossMsg", "log", "help", "rank", "chat", "award", "myTeam", "Content/Prefabs", "bossMsg/UserTitle", "chat/userHead", "chat/Content/prefabGroup",
-			"chat/Content/VoiceTips" } }, // and the chat's recording countdown (shown while its record button is held)
-		{ "UI/ServerWarMatchView", new[] { "lineup", "award", "help" } },
+			"chat/Content/VoiceTips",
+			"Content/Prefabs/bigCity/role", "log/item", "msg/Content/item", "myTeam/Content/item", "myTeam/Content/roleItem",
+			"myTeam/Content/roleItem/hero/starPrefab", "selectTeam/Content/item", "selectTeam/Content/roleItem",
+			"selectTeam/Content/roleItem/hero/starPrefab" } }, // and the chat's recording countdown (shown while its record button is held)
+		{ "UI/ServerWarMatchView", new[] { "lineup", "award", "help",
+			"lineup/Content/template/Role" } },
 		{ "UI/CrystalBattleView", new[] { "CrystaBindWidqet", "CrystalBattleLogView", "CrystalBattleMonsterView", "CrystalBattlePortalView", "CrystalBattleRankView",
 			"CrystalBuffView", "CrystalBuyFlyView", "CrystalChatView", "CrystalCommonFightView", "CrystalLightPagodaView", "CrystalLightWidget", "CrystalMissionView",
-			"CrystalTeamInfoView", "CsNavigetingView", "CrystalMissionView/CommonGetAwardView", "CrystalChatView/Content/VoiceTips", "CommonItem" } }, // and the chat's recording countdown (shown while its record button is held); the tasks' award square's template (its copies are shown)
-		{ "UI/CrystalSignView", new[] { "CommonRuleWidget", "CrystalRewardView", "GetApply", "CsCommanderView", "CrystalRewardView/CommonItem", "CrystalRewardView/RankLevelExplainView", "CrystalRewardView/RankLevelExplainView/CommonItem", "Content/MatchResult/ResultItem" } }, // the awards' award square's and tier rules' (and its award square's) templates and the sign-up results' row's (their copies are shown)
-		{ "UI/GalaxyRTPVPView", new[] { "Res" } }, { "UI/ThreeWorldView", new[] { "Res" } },
-		{ "UI/HonourWarView", new[] { "UserTittle", "CommonItem", "CommonGetAwardView" } },
-		{ "UI/MissYarnView", new[] { "Content/TipsRoot/desc", "Content/TipsRoot/pointDesc", "Content/BuffRoot/buffDesc", "Content/TipsRoot/tips", "Content/PrefabRoot/Skill", "Content/PrefabRoot/Buff", "item", "luck", "buy" } }, // and her news ticker (shown while pushed lines scroll by) and her skill and buff rows', the award square's, the lucky tile's award page's and the dice buy popup's templates (their copies are shown)
-		{ "UI/FetterRoadView", new[] { "Level", "Level/BossView", "Level/RankAward" } }, // the road's level page and, in it, its boss page and rank awards: templates, the code shows their copies (each of its own toggles)
-		{ "UI/GuardAthenaView", new[] { "Content/athenaBoxAnimRoot/box", "Herald", "UserHead", "RoleModel", "SkillView", "ChooseRole", "GoddessGift", "GoddessBox", "Help", "GetAward", "AthenaBoxView", "AthenaSweepPreView", "AthenaSweepView", "Content/AthenaUIContent/star/star", "Item" } }, // the box that flies to the box button after a sweep (for its 1 s); the panels' templates, the sweep's result, the won stars' star and the award square (the code shows their copies)
-		{ "UI/ClimbTowerView", new[] { "RoleTips", "Content/FloorPassedEffect", "Content/Bottom/Progress/PointTemplate", "CommonItem", "ChooseRole" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask); the floor's passed effect (shown once its last round is won); the round points', the award item's and the team picker's templates (their copies are shown)
-		{ "UI/BossFightMainView", new[] { "BossInfo", "BossTip", "BossInfo/HeroItem", "BossInfo/DiffItem", "BossInfo/DiffItem/Item", "BossInfo/DiffItem/ChooseRole", "passAllBoss" } }, // a boss's page and a locked boss's tip: templates, the code shows their copies (a boss pressed, held); so are the page's recommended hero, difficulty row and, in the row, its award and team picker, and the all-bosses reward page (its button)
+			"CrystalTeamInfoView", "CsNavigetingView", "CrystalMissionView/CommonGetAwardView", "CrystalChatView/Content/VoiceTips", "CommonItem",
+			"CrystalBuffView/Content/CostItem", "CrystalChatView/Content/prefabGroup/message", "CrystalChatView/userHead",
+			"CrystalMissionView/CommonGetAwardView/Item", "CrystalMissionView/Content/TaskItem" } }, // and the chat's recording countdown (shown while its record button is held); the tasks' award square's template (its copies are shown)
+		{ "UI/CrystalSignView", new[] { "CommonRuleWidget", "CrystalRewardView", "GetApply", "CsCommanderView", "CrystalRewardView/CommonItem", "CrystalRewardView/RankLevelExplainView", "CrystalRewardView/RankLevelExplainView/CommonItem", "Content/MatchResult/ResultItem",
+			"CrystalRewardView/Content/RankRewardContent/TempRankRewardItem", "CrystalRewardView/Content/TempTips",
+			"CsCommanderView/Content/MemberItem", "GetApply/Content/msgPrefab" } }, // the awards' award square's and tier rules' (and its award square's) templates and the sign-up results' row's (their copies are shown)
+		{ "UI/GalaxyRTPVPView", new[] { "Res",
+			"CommonGetAwardView", "CommonGetAwardView/Item" } }, { "UI/ThreeWorldView", new[] { "Res" } },
+		{ "UI/HonourWarView", new[] { "UserTittle", "CommonItem", "CommonGetAwardView",
+			"CommonGetAwardView/Item" } },
+		{ "UI/MissYarnView", new[] { "Content/TipsRoot/desc", "Content/TipsRoot/pointDesc", "Content/BuffRoot/buffDesc", "Content/TipsRoot/tips", "Content/PrefabRoot/Skill", "Content/PrefabRoot/Buff", "item", "luck", "buy",
+			"Content/PrefabRoot/Icon", "chooseRole/Content/template/Role", "skill/dice", "title" } }, // and her news ticker (shown while pushed lines scroll by) and her skill and buff rows', the award square's, the lucky tile's award page's and the dice buy popup's templates (their copies are shown)
+		{ "UI/FetterRoadView", new[] { "Level", "Level/BossView", "Level/RankAward",
+			"Level/BossView/ChooseRoleWigets", "Level/BossView/ChooseRoleWigets/Content/template/Role", "Level/BossView/CommonItem",
+			"Level/BossView/Content/Main/BossTexPanel/LockConditionItem", "Level/BossView/Content/Main/PassConditionItem",
+			"Level/Content/LevelRoot/LevelItem", "Level/RankAward/CommonItem", "Level/RankAward/Content/AwardItem",
+			"Level/RankAward/Content/RankItem", "Level/RankAward/Head" } }, // the road's level page and, in it, its boss page and rank awards: templates, the code shows their copies (each of its own toggles)
+		{ "UI/GuardAthenaView", new[] { "Content/athenaBoxAnimRoot/box", "Herald", "UserHead", "RoleModel", "SkillView", "ChooseRole", "GoddessGift", "GoddessBox", "Help", "GetAward", "AthenaBoxView", "AthenaSweepPreView", "AthenaSweepView", "Content/AthenaUIContent/star/star", "Item",
+			"AthenaBoxView/Content/item", "AthenaSweepPreView/Content/helpPanel/item", "ChooseRole/Content/template/Role", "GetAward/Item",
+			"SkillView/Skill" } }, // the box that flies to the box button after a sweep (for its 1 s); the panels' templates, the sweep's result, the won stars' star and the award square (the code shows their copies)
+		{ "UI/ClimbTowerView", new[] { "RoleTips", "Content/FloorPassedEffect", "Content/Bottom/Progress/PointTemplate", "CommonItem", "ChooseRole",
+			"ChooseRole/Content/template/Role", "RoleTips/Item" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask); the floor's passed effect (shown once its last round is won); the round points', the award item's and the team picker's templates (their copies are shown)
+		{ "UI/BossFightMainView", new[] { "BossInfo", "BossTip", "BossInfo/HeroItem", "BossInfo/DiffItem", "BossInfo/DiffItem/Item", "BossInfo/DiffItem/ChooseRole", "passAllBoss",
+			"BossInfo/DiffItem/ChooseRole/Content/template/Role", "BossTip/Item", "passAllBoss/Tittle/bossItem",
+			"passAllBoss/Tittle/dayItem", "passAllBoss/rewardInfoPanel/rewardRow", "passAllBoss/rewardInfoPanel/rewardRow/RewardItem" } }, // a boss's page and a locked boss's tip: templates, the code shows their copies (a boss pressed, held); so are the page's recommended hero, difficulty row and, in the row, its award and team picker, and the all-bosses reward page (its button)
 		{ "UI/GodTrial/FBChooseWidget", new[] { "FBItem", "awardItem" } }, // the god trial's stage row and award templates (their copies list today's stages)
-		{ "UI/RelicView", new[] { "LobbyView", "SignUpView", "SignUpView/PlayModeInfo", "UserTitle", "Help", "PlayMode", "RoomView", "WorkAward" } }, // the lobby's, the sign-up's and the room's templates (the code shows a copy of the one its state needs) and the sign-up's mode info (shown while its button is held); the pay's template (its copies are shown)
-		{ "UI/FighterExamView", new[] { "Content/progress/point", "chooseRole", "pass", "item", "user", "help", "award", "tips", "hint" } }, // the levels' point template on the progress bar, the team chooser's, pass awards', award item's, title bar's, rules', award popup's, tips' and hint's (their copies are shown)
+		{ "UI/RelicView", new[] { "LobbyView", "SignUpView", "SignUpView/PlayModeInfo", "UserTitle", "Help", "PlayMode", "RoomView", "WorkAward",
+			"RoomView/Points/Item", "WorkAward/Item" } }, // the lobby's, the sign-up's and the room's templates (the code shows a copy of the one its state needs) and the sign-up's mode info (shown while its button is held); the pay's template (its copies are shown)
+		{ "UI/FighterExamView", new[] { "Content/progress/point", "chooseRole", "pass", "item", "user", "help", "award", "tips", "hint",
+			"chooseRole/Content/prefabRoot/card", "chooseRole/Content/prefabRoot/card/hero/starPrefab" } }, // the levels' point template on the progress bar, the team chooser's, pass awards', award item's, title bar's, rules', award popup's, tips' and hint's (their copies are shown)
 		{ "UI/HonourWarView/HonourWarEnroll", new[] { "Server/labPre" } }, // the sign-up's server row template (its copies list the servers)
-		{ "UI/MagicMirrorView", new[] { "Content/prefabRoot", "get/award", "get", "item", "rank" } }, // the board's templates: no ray meets the tile's at the board's centre; the award and rank pages', the awards page's award popup's and the award square's templates (their copies are shown)
-		{ "UI/OceanColumnsFightView", new[] { "OceanColumnsOverView/Content/winPanel", "OceanColumnsOverView/Content/failPanel", "OceanColumnsOverView/Content/timeOver", "CommonItem", "OceanColumnsOverView" } }, // the sea pillar's result: its win, its loss and its time-up banner (each shown by its own result); the award square's and the result's templates (their copies are shown)
-		{ "UI/OceanColumnsView", new[] { "CommonItem", "OceanColumnsAwardView", "OceanColumnsRankView", "CommonRuleWidget" } }, // the sea pillar's award square's, awards page's, rank page's and rules' templates (their copies are shown)
+		{ "UI/MagicMirrorView", new[] { "Content/prefabRoot", "get/award", "get", "item", "rank",
+			"CommonUserTittle", "get/Prefab/rank", "get/award/Item", "rank/Prefab/rank" } }, // the board's templates: no ray meets the tile's at the board's centre; the award and rank pages', the awards page's award popup's and the award square's templates (their copies are shown)
+		{ "UI/OceanColumnsFightView", new[] { "OceanColumnsOverView/Content/winPanel", "OceanColumnsOverView/Content/failPanel", "OceanColumnsOverView/Content/timeOver", "CommonItem", "OceanColumnsOverView", "Content/normal/pausePanel" } }, // the sea pillar's result: its win, its loss and its time-up banner (each shown by its own result); the award square's and the result's templates (their copies are shown); the fight's pause panel (shown by pause, hidden by resume)
+		{ "UI/OceanColumnsView", new[] { "CommonItem", "OceanColumnsAwardView", "OceanColumnsRankView", "CommonRuleWidget",
+			"OceanColumnsAwardView/Content/itemRoot/clickAwardItem", "OceanColumnsRankView/Content/rankItem", "UserTittle" } }, // the sea pillar's award square's, awards page's, rank page's and rules' templates (their copies are shown)
 		{ "UI/KlotskiView/KlotskiFightView", new[] { "Content/itemRoot/itemH", "Content/itemRoot/itemV" } }, // the blocks' templates: no ray meets theirs at the board's centre
 		{ "UI/FightDataView", new[] { "myItem", "enemyItem", "line", "Hero" } }, // a hero's row (each side's), the divider and the hero icon: templates, the code shows their copies
 		{ "UI/GameOverView", new[] { "winView/win/SumHurt", "winView/win/GuildFight", "winView/win/MissYarn", "winView/win/QualificationUp",
 			"winView/win/TeamServerWarPanel", "winView/win/FetterRoadPanel", "winView/win/arenaMore/arenaMoreInfo", "winView/win/arenaMore/ArenaMorePoint",
 			"winView/win/arenaMore/award", "winView/win/InfoPanel/infos/Table/rmb", "winView/win/InfoPanel/infos/Table/armyMoney", "winView/win/InfoPanel/ClothTril", "failView/fail/arenaMore", "failView/fail/Artifact", "failView/fail/GalaxyRTPVP", "failView/fail/GuildFight",
 			"failView/fail/TeamServerWarPanel", "failView/fail/FetterRoadPanel", "failView/fail/MissYarn", "logView/LogPanel/Galaxy", "logView/LogPanel/ChiefsCome",
-			"logView/LogPanel/TeamServerWar", "logView/LogPanel/ArenaPoint", "winView", "failView", "logView", "BugReportWidget", "Item" } }, // and the win, fail and log panels' templates (the code shows a copy of its result's), the bug report's (its report button shows a copy) and the award square's (its copies are shown)
+			"logView/LogPanel/TeamServerWar", "logView/LogPanel/ArenaPoint", "winView", "failView", "logView", "BugReportWidget", "Item",
+			"failView/fail/GuildFight/resItem", "logView/LogPanel/ChiefsCome/resItem" } }, // and the win, fail and log panels' templates (the code shows a copy of its result's), the bug report's (its report button shows a copy) and the award square's (its copies are shown)
 		// the temple page's and the Saintia vote's title bar templates' coin tips (templates in a template, or holding their copy, which Art.Carried doesn't hide), and:
 		{ "UI/FeteGodView", new[] { "TempleWidgets/UserTitle/Tips/Content", "TempleItem/StatueTexTemp", "TempleItem/PointTemp",
-			"TempleItem", "TempleWidgets", "StatuePendantWidgets", "BuyStatueWidget", "StatueAttributeWidget" } }, // and a temple row's statue icon and point templates, the temple row's and its panels' (the code shows their copies)
-		{ "UI/RankView", new[] { "team", "peak", "arena", "emigrated", "union", "RankArmyLevelWidgets", "UserHead" } }, // and the rankings' and the head's templates
-		{ "UI/EmailView", new[] { "Item", "GetAward" } }, // and the award square's and award popup's templates
-		{ "UI/LotteryView", new[] { "Content/SkipPanel", "VipLottery", "LotteryRolePreview" } }, // and the summon's skip panel (a draw) and the VIP summon's and the preview's templates (their copies are shown)
+			"TempleItem", "TempleWidgets", "StatuePendantWidgets", "BuyStatueWidget", "StatueAttributeWidget",
+			"BuyStatueWidget/Container/BackGround/RightShow/PrefabLab", "StatueAttributeWidget/AccPrefab",
+			"StatueAttributeWidget/HelpPrefab/Content/DesTemp", "TempleWidgets/AddProp", "TempleWidgets/StatueItem" } }, // and a temple row's statue icon and point templates, the temple row's and its panels' (the code shows their copies)
+		{ "UI/RankView", new[] { "team", "peak", "arena", "emigrated", "union", "RankArmyLevelWidgets", "UserHead",
+			"union/RankUnionDetailInfo" } }, // and the rankings' and the head's templates
+		{ "UI/EmailView", new[] { "Item", "GetAward",
+			"GetAward/HeroAnim", "GetAward/HeroAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star", "GetAward/Item", "UserTittle" } }, // and the award square's and award popup's templates
+		{ "UI/LotteryView", new[] { "Content/SkipPanel", "VipLottery", "LotteryRolePreview",
+			"CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star",
+			"Content/LotteryRewardContent/RewardItem", "LotteryRolePreview/Content/helpItem", "LotteryRolePreview/Content/propItem",
+			"LotteryRolePreview/Content/roleItem" } }, // and the summon's skip panel (a draw) and the VIP summon's and the preview's templates (their copies are shown)
 		{ "UI/ReChargeView", new[] { "Content/GiftPakageItem", "Item", "GetAwardView", "PakageInfoView", "CommonRuleWidget" } }, // and the recharge's pack, award square, award popup, pack details and rules templates (their copies are shown)
-		{ "UI/TaskSystemView", new[] { "taskItem", "TaskActiveAward", "Item", "GetItemView" } }, // and the task row's, liveness awards', award square's and award popup's templates
-		{ "UI/HandBookView", new[] { "Template", "CommonItem" } }, // and the garb tabs' and garbs' templates and the hero skills' square's (their copies are shown)
-		{ "UI/AnniversaryMoodsKingView", new[] { "Dev", "Help", "GAwards" } }, // the hero vote's ticket popup's, rules' and award popup's templates (their copies are shown)
+		{ "UI/TaskSystemView", new[] { "taskItem", "TaskActiveAward", "Item", "GetItemView",
+			"GetItemView/Item" } }, // and the task row's, liveness awards', award square's and award popup's templates
+		{ "UI/HandBookView", new[] { "Template", "CommonItem",
+			"Content/clothPanel/showClothInfoPanel/ShuXingContent/Scroll View/SyGm/Label",
+			"Content/clothPanel/showClothInfoPanel/ShuXingContent/Scroll View/SyJn/Scroll View/Item",
+			"Content/heroPanel/showHeroInfoPanel/roleInfo/infos/prop/tmp" } }, // and the garb tabs' and garbs' templates and the hero skills' square's (their copies are shown)
+		{ "UI/AnniversaryMoodsKingView", new[] { "Dev", "Help", "GAwards",
+			"Item", "UserTitle" } }, // the hero vote's ticket popup's, rules' and award popup's templates (their copies are shown)
 		{ "UI/SaintiaActivityView", new[] { "SaintiaVoteView/UserTittle/Tips/Content", "SaintiaLoginView", "SaintiaVoteView", "SaintiaLoginView/CommonItem", "SaintiaLoginView/CommonGetAward",
-			"SaintiaVoteView/CommonGetAward", "SaintiaVoteView/VoteAward", "SaintiaVoteView/VoteRank" } }, // and the sign-in's and the vote's templates and, in them, their award square, award popup, awards and rank templates (the code shows their copies)
-		{ "UI/SaintiaLotteryView", new[] { "CommonItem", "ShowAwardView" } }, // and the award square's and the award popup's templates (their copies are shown)
-		{ "UI/WishTreeView", new[] { "WishBoxItem", "AwardsShow", "WishPresentGiftView", "Help", "WishSubRewardView", "WishChooseView", "WishConfirmView" } }, // the boxes', the award popup's, the gift page's, the rules', the rewards page's, the wish chooser's and the claim's templates (their copies are shown)
-		{ "UI/ArcheryView", new[] { "ArcheryBattleView", "ArcheryBuyCountView", "ArcheryScoreRewardView", "AwardsShow" } }, // archery's game, buy, score awards and award popup templates (the code shows their copies)
-		{ "UI/EliminateView", new[] { "GAwards", "GradeAward", "Rank" } }, // the match-three's award popup, score award and rank page templates (the code shows their copies)
+			"SaintiaVoteView/CommonGetAward", "SaintiaVoteView/VoteAward", "SaintiaVoteView/VoteRank",
+			"SaintiaLoginView/CommonGetAward/Item", "SaintiaVoteView/VoteAward/CommonGetAward/Item", "SaintiaVoteView/VoteAward/CommonItem",
+			"SaintiaVoteView/VoteAward/Content/Item", "SaintiaVoteView/VoteRank/Content/RankItem", "SaintiaVoteView/VoteRank/Head" } }, // and the sign-in's and the vote's templates and, in them, their award square, award popup, awards and rank templates (the code shows their copies)
+		{ "UI/SaintiaLotteryView", new[] { "CommonItem", "ShowAwardView",
+			"ShowAwardView/Item", "UserTitle" } }, // and the award square's and the award popup's templates (their copies are shown)
+		{ "UI/WishTreeView", new[] { "WishBoxItem", "AwardsShow", "WishPresentGiftView", "Help", "WishSubRewardView", "WishChooseView", "WishConfirmView",
+			"AwardsShow/Item", "UserTitle", "WishChooseView/CommonItem",
+			"WishConfirmView/CommonItem", "WishPresentGiftView/CommonItem", "WishPresentGiftView/PresentItem/CommonUserHead",
+			"WishSubRewardView/RewardItem" } }, // the boxes', the award popup's, the gift page's, the rules', the rewards page's, the wish chooser's and the claim's templates (their copies are shown)
+		{ "UI/ArcheryView", new[] { "ArcheryBattleView", "ArcheryBuyCountView", "ArcheryScoreRewardView", "AwardsShow",
+			"ArcheryBattleView/Statistic", "ArcheryBattleView/Tips/ArcheryTipsView/Content/BoomEffect",
+			"ArcheryBattleView/Tips/ArcheryTipsView/Content/Number", "ArcheryScoreRewardView/Content/RewardContent/TempRewardItem",
+			"AwardsShow/Item", "CommonItem", "UserTitle" } }, // archery's game, buy, score awards and award popup templates (the code shows their copies)
+		{ "UI/EliminateView", new[] { "GAwards", "GradeAward", "Rank",
+			"GAwards/Item", "Rank/Content/prefab", "UserTitle" } }, // the match-three's award popup, score award and rank page templates (the code shows their copies)
+			// templates whose copies the code shows as it makes them (Art.Copied hides each then; here from the start):
+		{ "UI/HeroShow/LoadingHeroInfo", new[] { "Content/starPrefab" } },
+		{ "UI/LevelUpView", new[] { "Content/Template" } },
+		{ "UI/Common/ChooseTeam/CommonChooseTeam", new[] { "Content/template/Role" } },
+		{ "UI/Common/ChooseTeam/CommonChallengeInfo", new[] { "Head", "template/NoRole", "template/Role", "template/Role/hero/starPrefab" } },
+		{ "UI/TeamServerWarView/FinalFight/TeamServerWarFinalAwardView", new[] { "Content/item" } },
+		{ "UI/TeamServerWarView/FinalFight/TeamServerWarSupportRecordView", new[] { "Content/item" } },
+		{ "UI/GalaxyBattleView/RankTimeAward", new[] { "AwardPrefab" } },
+		{ "UI/GalaxyBattleView/GalaxyBattleRulesView", new[] { "Content/ruleItem" } },
+		{ "UI/GalaxyBattleView/CombatLogWidget", new[] { "Content/ItemPrefab" } },
+		{ "UI/GalaxyTeamOverView", new[] { "Fail", "Win" } },
+		{ "UI/Common/CommonSmallLottery", new[] { "Item" } },
+		{ "UI/GalaxyRTPVPView/GalaxyRTPVPRankView", new[] { "Head" } },
+		{ "UI/GalaxyRTPVPView/RTPVPHelpWidget", new[] { "Content/prefab/over", "Content/prefab/week", "item" } },
+		{ "UI/HonourWarView/HonourWarChooseRoleView", new[] { "Temple" } },
+		{ "UI/HonourWarView/SupportView/HonourWarSupportView", new[] { "Content/playerItem" } },
+		{ "UI/HonourWarView/HonourWarFinalAwardView", new[] { "Content/item" } },
+		{ "UI/Relic/PointInfo", new[] { "Hero", "Hero/hero/starPrefab" } },
+		{ "UI/Relic/GuardInfo", new[] { "Hero", "Hero/hero/starPrefab", "Teams/0/Capture/Loot/Item", "Teams/1/Capture/Loot/Item" } },
+		{ "UI/GalaxyRTPVPBattleView", new[] { "BoxItem", "Skill" } },
+		{ "UI/Common/ChoosePvPTeam/CommonChoosePVPTeam", new[] { "Hero", "RoleItem" } },
+		{ "UI/TeamServerWarView/GroupFight/TeamServerWarGroupRecordView", new[] { "Content/item", "Content/item/left/headItem", "Content/item/right/headItem" } },
+		{ "UI/GalaxyBattleView/ChallengeOpponent", new[] { "Head", "template/NoRole", "template/Role", "template/Role/hero/starPrefab" } },
+		{ "UI/GalaxyBattleView/GalaxyChooseRole", new[] { "Content/template/Role" } },
+		{ "UI/ThreeWorld/ThreeWroldTipsAwardView", new[] { "Content/prefab/week", "item" } },
+		{ "UI/ThreeWorld/TwRankView", new[] { "Head" } },
+		{ "UI/GuildDefinitelyView/GuildDefinitelyLastRankView", new[] { "Content/sociatyItem" } },
+		{ "UI/AnniversaryGift/AGGetGiftWidget", new[] { "Gift" } },
+		{ "UI/YearGift/YGGetGiftWidget", new[] { "Gift" } },
+		{ "UI/YearGift/YGSendGiftWidget", new[] { "ScrollList" } },
+		{ "UI/HadesInvasionView/HadesInvasionRankView", new[] { "RankItem/UserHead" } },
+		{ "UI/ActivityView/EveryDayRechargeView", new[] { "BagPrefab" } },
+		{ "UI/GuildFightCommon/GuildFightSelectTeamView", new[] { "Content/item", "Content/roleItem" } },
+		{ "UI/NoticeView", new[] { "Template" } },
+		{ "UI/ActivityView/ExchangeSevenFinallyView", new[] { "FinallItem", "GetAwardView/Item", "item" } },
+		{ "UI/ActivityView/SelectRewardWidget", new[] { "Conrtent/ChooseRewardRoot/SelectPrefab" } },
+		{ "UI/HeroRoleWidgets/JinJie", new[] { "EqiupFormation", "EqiupFormation/Equip", "RoleInfo", "RoleInfo/HeroUpStar", "RoleInfo/HeroUpStar/item", "RoleSqFjSx" } },
+		{ "UI/ClothUpSucessView", new[] { "upstage", "upstage/propItem" } },
+		{ "UI/GuideView", new[] { "gesture", "say" } },
+		{ "UI/Microcosm/FeelRegion/FeelRegionUpStarView", new[] { "Item" } },
+		{ "UI/Microcosm/FeelRegion/FeelRegionLowerStarView", new[] { "Item", "getAward", "getAward/Item" } },
+		{ "UI/Microcosm/FeelRegion/FeelRegionAutoUpStageView", new[] { "Item" } },
+		{ "UI/Microcosm/FeelRegion/FeelRegionUpStageView", new[] { "Item" } },
+		{ "UI/HeroQualificationsUpView/QualificationsUpRuleWidget", new[] { "Content/item" } },
+		{ "UI/KlotskiView/KlotskiLevelawrad", new[] { "CommonItem", "Container/itemRoot/rankAwardItem" } },
+		{ "UI/KlotskiView/RankTipsView", new[] { "Content/itemRoot/hurtAwardItem" } },
+		{ "UI/HeroRoleWidgets/RoleInfoDetail", new[] { "Content/Sxcz/Sx/Prop", "Content/starItem" } },
+		{ "UI/ActivityView/ActivityLotteryRulesView", new[] { "Content/item" } },
+		{ "UI/AnniversaryMoodsKing/MoodsKingRankWidget", new[] { "UserHead" } },
+		{ "UI/CoatOfArms/ConsumePropsHintWidget", new[] { "PropItem" } },
+		{ "UI/GodsAltar/AltarChooseRoleWidget", new[] { "template/AltarRoleHead", "template/AltarRoleHead/Star", "template/Star", "userTitle" } },
+		{ "UI/MessageBoxReBornView", new[] { "Content/ItemTemp", "Item" } },
+		{ "UI/HeroGuardView/HeroGuardArtificeDetail", new[] { "Content/bottom/item" } },
+		{ "UI/HandBook/ChildViews/HandBookRoleEquipCard", new[] { "Item" } },
+		{ "UI/HeroGuardView/GuardPropWidget", new[] { "Content/item", "Content/item/propItem" } },
+		{ "UI/AdamWarView/AdamWarView", new[] { "item", "itemPrefab", "resNeedPrefab" } },
+		{ "UI/HeroQualificationsUpView/QualificationsUpChallengesWidget", new[] { "Content/conditionItem", "Content/conditionItem/condition" } },
+		{ "UI/HandBook/ChildViews/HandBookCompose", new[] { "Item" } },
+		{ "UI/ChooseRoleView/ChooseRoleView", new[] { "heroItem" } },
+		{ "UI/HelperView", new[] { "Item" } },
 	};
 
 	public static void Place(string path, GameObject prefab)

@@ -441,7 +441,7 @@ public class LotteryTests
 	static void OpenTimeSpecia()
 	{
 		ActivityTests.OpenFromCity("TimeSpeciaLottery", "TimeLimitSpeciaView");
-		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitSpeciaView", "rank")?.text == "2", 600));
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("curRank", "rank", "TimeLimitSpeciaView") == "2", 600));
 	}
 
 	[Fact]
@@ -453,7 +453,7 @@ public class LotteryTests
 		Assert.False(BaseView.showViewDic["TimeLimitSpeciaView"].transform.Find("Content/SkipPanel").gameObject.activeInHierarchy); // shown by a draw
 		Assert.False(BaseView.showViewDic["TimeLimitSpeciaView"].transform.Find("Content/rollingTip").gameObject.activeInHierarchy); // the winners' ticker: none has won
 		SocialTests.AtRest("TimeLimitSpeciaView", "CommonItem", "LotteryWidget"); // the award square's and the draw page's templates (a copy of the page shown)
-		Assert.Equal("30", TestGame.Find<UILabel>("TimeLimitSpeciaView", "point").text);
+		Assert.Equal("30", ActivityTests.Text("curPoint", "point", "TimeLimitSpeciaView"));
 		Assert.Equal("Free draws: 1", ActivityTests.Text("oneLottery", "freeCount", "TimeLimitSpeciaView"));
 		EquipmentTests.PressAt("TimeLimitSpeciaView", "Content/commonBtns/helpBtn"); // the rules: TimeSpeciaRuleConfig's rows
 		Assert.True(TestGame.Reads("Each draw earns points; claim the point rewards at their tiers."));
@@ -466,7 +466,7 @@ public class LotteryTests
 		EquipmentTests.PressAt("TimeLimitSpeciaView", "Content/tabBtns/lotteryBtn"); // back on the draw page
 		SocialTests.AtRest("TimeLimitSpeciaView", "RankWidget", "RankAwardWidget", "awardWidget"); // the rank's, the rank awards' and the point awards' pages' templates (a copy of each shown by its tab)
 		UICamera.Click(ActivityTests.Under("oneLottery", "lotteryBtn", "TimeLimitSpeciaView").gameObject);
-		Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("TimeLimitSpeciaView", "point").text == "40"));
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("curPoint", "point", "TimeLimitSpeciaView") == "40"));
 		Assert.Contains("active_sid: 2105, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
 		Assert.Equal("Free draws: 0", ActivityTests.Text("oneLottery", "freeCount", "TimeLimitSpeciaView"));
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("oneLottery", "costResouce/cost", "TimeLimitSpeciaView") == "[ffffff]x220[-]", 60)); // the next draw's price, no longer "Free"

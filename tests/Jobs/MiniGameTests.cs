@@ -658,6 +658,12 @@ public class MiniGameTests
 		Press("startBtn", null, OC);
 		Assert.Contains("active_sid: 2410", ActivityTests2.SentOnce("/sgame/active_port/get_could_jion"));
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("OceanColumnsFightView") && !Under("beginPanel", null, "OceanColumnsFightView").gameObject.activeSelf, 900));
+		Transform normal = Under("normal", null, "OceanColumnsFightView");
+		Assert.Empty(TestGame.ShownOf(normal, "pausePanel")); // no pause pressed
+		Press("normal", "closeBtn", "OceanColumnsFightView"); // pause
+		Assert.Equal(new[] { "pausePanel" }, TestGame.ShownOf(normal, "pausePanel"));
+		Press("pausePanel", "nextBtn", "OceanColumnsFightView"); // resume
+		Assert.Empty(TestGame.ShownOf(normal, "pausePanel"));
 		for (int i = 0; i < 3; i++) Press("tower", null, "OceanColumnsFightView");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/sea_pillar").Length > 0, 1500));
 		Assert.Contains("active_sid: 2410, common_skill: 3", Sent("/sgame/active_port/sea_pillar").Single());
