@@ -158,6 +158,8 @@ public class ActivityTests2
 		Press("WishPresentGiftView(Clone)", "Content/CloseBtn", V);
 		Press("Wishs", "0", V);
 		Assert.Equal("Pick one item to wish for.", Text("WishChooseView(Clone)", "Content/ChooseAward/Title/TitleLab", V));
+		Assert.True(Under("AwardView", "1", V).gameObject.activeInHierarchy); // a row, copied from the row template, which it hides (Art.Copied)
+		Assert.Empty(TestGame.ShownOf(Under("WishChooseView(Clone)", null, V), "Content/ChooseAward/AwardItem"));
 		Press("AwardView", "1", V);
 		Press("ChooseAward", "Sure", V);
 		Assert.Contains("active_sid: 2017, type: 1, sid: 1001", SentOnce("/sgame/active_port/set_want"));
