@@ -1104,12 +1104,13 @@ static class Art
 	}
 
 	// Where the code shows a copy of a shown part of the screen as it makes it (Engine.CopyShown: GetWidgets, or AddChild and
-	// then shown), that template is held hidden, as the prefab holds it; one that holds its copy, or that stands beside its
-	// copies as the first of them (a result's first star), stays. A template whose copies the code doesn't show stays as it is:
-	// the copies keep its state.
-	public static void Copied(GameObject copy, GameObject template)
+	// then shown), that template is held hidden, as the prefab holds it; one that holds its copy, or that stands beside the
+	// copies put under its parent as the first of them (a result's first star), stays. A template whose copies the code
+	// doesn't show stays as it is: the copies keep its state.
+	public static void Copied(GameObject copy, GameObject template, bool placedFirst)
 	{
-		if (template != null && template.activeInHierarchy && !copy.transform.IsChildOf(template.transform) && copy.transform.parent != template.transform.parent) template.SetActive(false);
+		if (template != null && template.activeInHierarchy && !copy.transform.IsChildOf(template.transform)
+			&& !(placedFirst && copy.transform.parent == template.transform.parent)) template.SetActive(false);
 	}
 
 	// The game's own scripts. Unity answers GetComponent with null for a script that an object doesn't carry, and code

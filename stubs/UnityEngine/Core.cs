@@ -112,7 +112,7 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
-            if (value && copiedFrom != null && copyState == 0 && Engine.waking != this && copyFrame == Time.frameCount) { copyState = 1; Engine.CopyPlaced(this); }
+            if (value && copiedFrom != null && copyState == 0 && Engine.waking != this && copyFrame == Time.frameCount) { Engine.CopyPlaced(this); copyState = Math.Max(copyState, 1); }
             if (activeSelfFlag == value || destroyed) return;
             bool before = activeInHierarchy;
             activeSelfFlag = value;

@@ -45,14 +45,14 @@ namespace UnityEngine
         public static event Action<Component> ScriptAdded;
         internal static void OnScriptAdded(Component script) => ScriptAdded?.Invoke(script);
         /// <summary>Raised when the code first shows a copy (Instantiate) of a part of the scene, once the copy stands under a
-        /// parent: the copy and its original. Lets a host hold the original as its art does.</summary>
-        public static event Action<GameObject, GameObject> CopyShown;
+        /// parent: the copy, its original and whether it was placed before it was shown. Lets a host hold the original as its art does.</summary>
+        public static event Action<GameObject, GameObject, bool> CopyShown;
         internal static GameObject waking;
         internal static void CopyPlaced(GameObject copy)
         {
             if (copy.transform.parentT == null) return;
+            CopyShown?.Invoke(copy, copy.copiedFrom, copy.copyState == 0);
             copy.copyState = 2;
-            CopyShown?.Invoke(copy, copy.copiedFrom);
         }
         /// <summary>Says which component types are the game's own scripts (the host sets it). A blank placeholder stands in
         /// for any other part of the art, but carries such a script only where one was added: GetComponent answers null for
