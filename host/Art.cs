@@ -635,7 +635,9 @@ static class Art
 			"ClothView/ClothStrengthAnUpView/ClothStrengthView/ClothStrengthItem/Item", "ClothView/ClothUpStarSucView/DownContent/attribute",
 			"ClothView/ClothUpStarSucView/StarContent/Star", "ClothView/ClothUpStarView", "ClothView/ClothUpStarView/Progress/P",
 			"ClothView/ClothZhiZuoView", "ClothView/ClothZhiZuoView/Progress/P", "ClothView/ClothZhiZuoView/oneKeyMakeView",
-			"ClothView/ClothZhiZuoView/oneKeyMakeView/Item", "CommonRuleWidget" } }, // and the garb tab's own template and the guardian's cost square's (HeroGuardSkillWidget shows its copies)
+			"ClothView/ClothZhiZuoView/oneKeyMakeView/Item", "CommonRuleWidget", "ClothView/ClothStrengthAnUpView", "ClothView/ClothSkillView", "ClothView/ClothGongMingView", "ClothView/ClothActiveView",
+			"ClothView/ClothUpStarSucView", "ClothView/ClothFightTipView", "ClothView/ClothShuXingView", "ClothView/ChooseRoleWigets",
+			"ClothView/ClothShuXingView/Content/Inner/SX/LabelItem", "ClothView/ClothShuXingView/Content/Inner/XJ/CurrentStar/StarTemp" } }, // and the garb tab's own template and the guardian's cost square's (HeroGuardSkillWidget shows its copies), the garb tab's panels' (a part's, the skills', the resonance's, a make's, a star's success, the challenge's, the stats', the picker's; the stats' line and star)
 		{ "UI/HOFView", Array.ConvertAll(new[] { "RoleDetails", "RoleDetails/power/stars/0", "RoleDetails/power/stars/1", "RoleDetails/power/stars/2", "RoleDetails/power/stars/3", "RoleDetails/power/stars/4", "RoleDetails/power/stars/5", "RoleDetails/power/stars/6",
 			"Bottom/item" }, c => "Content/" + c).Append("help").ToArray() }, // and the players' row template at the bottom and the rules' template (their copies are shown)
 		{ "UI/HeroBgView", new[] { "HeroBgCardInfoItemView/Item", "HeroShow",
@@ -651,7 +653,7 @@ static class Art
 			"ChooseFightRolesView/Left/Item", "SummitPVPAwardView/Content/prefabContent/Temple1",
 			"SummitPVPAwardView/Content/prefabContent/Temple3", "UserTitle" } }, // the pages', the awards', ranks' and tiers' templates and the awards' award square's and popup's (the code shows their copies)
 		{ "UI/ReBornView", new[] { "RebornRulesView", "ReBornPreView", "CommonItem",
-			"CommonGetAwardView/Item", "ReBornPreView/Content/item", "RebornRulesView/Content/ruleItem", "UserTittle" } }, // the rebirth's rules template: its help button shows a copy; its preview's and the preview's award square's (a row pressed shows copies)
+			"CommonGetAwardView/Item", "ReBornPreView/Content/item", "RebornRulesView/Content/ruleItem", "UserTittle", "CommonGetAwardView" } }, // the rebirth's rules template: its help button shows a copy; its preview's and the preview's award square's (a row pressed shows copies), its award popup's (a rebirth)
 		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", new[] { "Content/Tools/tool" } }, // the EXP potion's template: the code shows its copies, not it (nor its hit box)
 		{ "UI/RoleEquipCardView", new[] { "HomeView", "MyBagView", "BagView", "RecycleView", "ComposesView", "CardLotteryView", "StrongStarView", "BottomBtnsView", "Help",
 			"BagView/Content/menu/bigCardItem", "CardLotteryView/AwardOtherShow/LotteryRewardContent/cardItem",
@@ -671,9 +673,11 @@ static class Art
 		{ "UI/HeroRoleWidgets/RoleAwakeningView", new[] { "Content/Prerequisite/conditionLabel", "Content/Prerequisite/ItemTemp",
 			"Item" } }, // the awakening's condition row and cost templates: the code shows their copies
 		{ "UI/AdvanceView", new[] { "Info/CommonItem", "Info/ItemSlot", "CommonRuleWidget",
-			"AutoAdvance/AdvanceSuccess", "AutoAdvance/CommonItem", "Info", "UserTitle" } }, // a stage row's cost square and its count slot, and the rules: templates, the code shows their copies
+			"AutoAdvance/AdvanceSuccess", "AutoAdvance/CommonItem", "Info", "UserTitle", "AutoAdvance", "AutoSweep",
+			"AutoSweep/UserTitle", "AutoSweep/CommonItem", "AutoSweep/SweepStop", "AutoSweep/SweepStop/CommonItem" } }, // a stage row's cost square and its count slot, the rules, the advance and sweep panels and the sweep's title bar, award square and stop popup (and its award square): templates, the code shows their copies
 		{ "UI/CompositeAndEquipmentView", new[] { "Content/Equips/Compse/Item", "Item",
-			"Content/EquipFrom/GetWay", "Content/Equips/Compse/InfoPanel/Item", "Content/Equips/Equipment/InfoPanel/Item" } }, // the compose's material row and its item square templates (their copies are shown)
+			"Content/EquipFrom/GetWay", "Content/Equips/Compse/InfoPanel/Item", "Content/Equips/Equipment/InfoPanel/Item", "CompositeWidget",
+			"CompositeWidget/Item", "CompositeWidget/Content/Top/Item", "CompositeWidget/Content/Compose/Item", "CompositeWidget/Content/CompseFrom/GetWay" } }, // the compose's material row and its item square templates and its compose panel's and, in it, its item square's, top row's, part's and get-way row's (their copies are shown)
 		{ "UI/HeroQualificationsUpView/QualificationsUpWidget", new[] { "Content/propItem" } }, // the aptitude's stat row template: the code shows its copies
 		{ "UI/HeroGuardView/HeroGuardSkillWidget", new[] { "Content/levelUpProp/propItem" } }, // the guardian's bonus row template: the code shows its copies
 		{ "UI/HeroGuardView/HeroGuardArtifice", new[] { "Content/descItem" } }, // the charm slots' line template: the code shows its copies
@@ -748,14 +752,16 @@ static class Art
 		{ "UI/YearGift/YearGiftaward", new[] { "Content/itemRoot/item",
 			"CommonItem" } }, { "UI/YearGift/YearGiftRankView", new[] { "Content/itemRoot/hurtAwardItem" } }, // the gift events' award and rank rows' templates (their copies are shown)
 		{ "UI/GoldFlipView", new[] { "PrefabBrand", "CommonBuyShowMessageView",
-			"CommonUserTittle" } }, // the gold flip's box template (its copies are dealt) and its key buy popup's (a copy is shown)
+			"CommonUserTittle", "CommonRuleWidget", "CommonPointReward", "CommonPointReward/Content/Item", "CommonGetAwardView",
+			"CommonGetAwardView/Item" } }, // the gold flip's box template (its copies are dealt) and its key buy popup's, rules', point awards' and their row's and award popup's (a copy is shown)
 		{ "UI/FishingView", new[] { "Content/fishingsuccessPanel", "Content/fishingfialdPanel", "Content/Mask", "Content/Beffect", "help", "get/Item", "get/GetAwardView", "get", "rank", "buyTips",
 			"UserTitle", "get/Content/PrefabRoot/prefab", "get/Content/PrefabRoot/prefab2", "rank/Content/prefab" } }, // fishing's catch and miss panels (a cast's result), its mask (while a cast runs) and its bite mark (the bite); the rules', the award page's award square's and award popup's, the award page's and the rank's templates (their copies are shown)
 		{ "UI/KlotskiView", new[] { "Content/preTips/mask", "CommonItem",
-			"CommonUserTittle" } }, // the sliding blocks' rules picture's mask (an event's first visit, until tapped) and the win's award square template (its copies are shown)
+			"CommonUserTittle", "CommonRuleWidget" } }, // the sliding blocks' rules picture's mask (an event's first visit, until tapped) and the win's award square and rules templates (their copies are shown)
 		{ "UI/SpinPartyView", new[] { "AwardTips", "Content/BoardView/BoardItem", "Content/BoardView/DecorateItem", "Content/Explain/AwardItem", "CommonItem", "Shop",
-			"Shop/Content/ShopView/Item" } }, // the spin party's prize tip (shown while a prize of its list is held); the board cell's, its grid lines', the prize's, the award square's and the shop's templates (their copies are shown)
-		{ "UI/PuzzleView", new[] { "widget/rulesPanel", "widget/rulesPanel/Content/ruleItem", "widget/GuideViewPanel" } }, // the puzzle's rules (its help button), their row template (its copies are shown) and its first-visit guide (a new player's)
+			"Shop/Content/ShopView/Item", "Help", "GetAwardTips", "Shop/OtherBuy" } }, // the spin party's prize tip (shown while a prize of its list is held); the board cell's, its grid lines', the prize's, the award square's, the shop's, the rules', the pair's award tip's and the shop's buy popup's templates (their copies are shown)
+		{ "UI/PuzzleView", new[] { "widget/rulesPanel", "widget/rulesPanel/Content/ruleItem", "widget/GuideViewPanel",
+			"GetAward", "GetAward/Prefab/rank", "GetAward/award", "GetAward/award/Item", "item" } }, // the puzzle's rules (its help button), their row template (its copies are shown) and its first-visit guide (a new player's); its awards page's, its rows', award popup's and award square's templates (their copies are shown)
 		{ "UI/GameStoreView", Array.ConvertAll(new[] { "M", "SM", "JJC", "GA", "JT", "Saint", "ZH" }, shop => "Content/StoreContents/" + shop + "Panel/msg").Concat(new[] { "buy", "otherBuy" }).ToArray() }, // the shopkeepers' speech bubbles (a keeper pressed, a goods sold out); the buy popups' templates (a goods pressed shows a copy)
 		{ "UI/SociatySystemView", new[] { "Hall/Content/content/Tips/tipTech", "shakaEpiphany/RulesView", "shakaEpiphany/boxAward", "Content/declaration", "Content/CreateSuccess", "Content/wuMask",
 			"Hall", "Hall/RecruitInfo", "Hall/RoleInfo", "Hall/BaseInfo", "Hall/ApplyInfoView", "SociatyTech", "shakaEpiphany", "SociatyActivity", "changeDeclarationWidget", "Hall/SociatyActiveRule", "Content/roleRoot/names/roleName_5", "CommonGetAwardView",
@@ -950,7 +956,9 @@ static class Art
 		{ "UI/HonourWarView", new[] { "UserTittle", "CommonItem", "CommonGetAwardView",
 			"CommonGetAwardView/Item" } },
 		{ "UI/MissYarnView", new[] { "Content/TipsRoot/desc", "Content/TipsRoot/pointDesc", "Content/BuffRoot/buffDesc", "Content/TipsRoot/tips", "Content/PrefabRoot/Skill", "Content/PrefabRoot/Buff", "item", "luck", "buy",
-			"Content/PrefabRoot/Icon", "chooseRole/Content/template/Role", "skill/dice", "title" } }, // and her news ticker (shown while pushed lines scroll by) and her skill and buff rows', the award square's, the lucky tile's award page's and the dice buy popup's templates (their copies are shown)
+			"Content/PrefabRoot/Icon", "chooseRole/Content/template/Role", "skill/dice", "title",
+			"skill", "help", "small", "small/Content/Prefab", "rank", "rank/Prefab/rank", "rank/Prefab/move", "ques", "ques/award", "ques/award/item",
+			"badLuck", "award", "award/Item", "box", "select", "select/item", "chooseRole" } }, // and her news ticker (shown while pushed lines scroll by) and her skill and buff rows', the award square's, the lucky tile's award page's and the dice buy popup's templates, the skill dialog's, rules', small rank's, awards page's, quiz's, bad luck's, award popup's, box's, box buy's and team picker's and their rows' (their copies are shown)
 		{ "UI/FetterRoadView", new[] { "Level", "Level/BossView", "Level/RankAward",
 			"Level/BossView/ChooseRoleWigets", "Level/BossView/ChooseRoleWigets/Content/template/Role", "Level/BossView/CommonItem",
 			"Level/BossView/Content/Main/BossTexPanel/LockConditionItem", "Level/BossView/Content/Main/PassConditionItem",
@@ -971,7 +979,7 @@ static class Art
 			"chooseRole/Content/prefabRoot/card", "chooseRole/Content/prefabRoot/card/hero/starPrefab" } }, // the levels' point template on the progress bar, the team chooser's, pass awards', award item's, title bar's, rules', award popup's, tips' and hint's (their copies are shown)
 		{ "UI/HonourWarView/HonourWarEnroll", new[] { "Server/labPre" } }, // the sign-up's server row template (its copies list the servers)
 		{ "UI/MagicMirrorView", new[] { "Content/prefabRoot", "get/award", "get", "item", "rank",
-			"CommonUserTittle", "get/Prefab/rank", "get/award/Item", "rank/Prefab/rank" } }, // the board's templates: no ray meets the tile's at the board's centre; the award and rank pages', the awards page's award popup's and the award square's templates (their copies are shown)
+			"CommonUserTittle", "get/Prefab/rank", "get/award/Item", "rank/Prefab/rank", "rank/Prefab/man", "help", "warn" } }, // the board's templates: no ray meets the tile's at the board's centre; the award and rank pages', the awards page's award popup's, the rank page's rows', the award square's, the rules' and the warning's templates (their copies are shown)
 		{ "UI/OceanColumnsFightView", new[] { "OceanColumnsOverView/Content/winPanel", "OceanColumnsOverView/Content/failPanel", "OceanColumnsOverView/Content/timeOver", "CommonItem", "OceanColumnsOverView", "Content/normal/pausePanel" } }, // the sea pillar's result: its win, its loss and its time-up banner (each shown by its own result); the award square's and the result's templates (their copies are shown); the fight's pause panel (shown by pause, hidden by resume)
 		{ "UI/OceanColumnsView", new[] { "CommonItem", "OceanColumnsAwardView", "OceanColumnsRankView", "CommonRuleWidget",
 			"OceanColumnsAwardView/Content/itemRoot/clickAwardItem", "OceanColumnsRankView/Content/rankItem", "UserTittle" } }, // the sea pillar's award square's, awards page's, rank page's and rules' templates (their copies are shown)
@@ -987,7 +995,7 @@ static class Art
 		{ "UI/FeteGodView", new[] { "TempleWidgets/UserTitle/Tips/Content", "TempleItem/StatueTexTemp", "TempleItem/PointTemp",
 			"TempleItem", "TempleWidgets", "StatuePendantWidgets", "BuyStatueWidget", "StatueAttributeWidget",
 			"BuyStatueWidget/Container/BackGround/RightShow/PrefabLab", "StatueAttributeWidget/AccPrefab",
-			"StatueAttributeWidget/HelpPrefab/Content/DesTemp", "TempleWidgets/AddProp", "TempleWidgets/StatueItem" } }, // and a temple row's statue icon and point templates, the temple row's and its panels' (the code shows their copies)
+			"StatueAttributeWidget/HelpPrefab/Content/DesTemp", "TempleWidgets/AddProp", "TempleWidgets/StatueItem", "StatueAttributeWidget/HelpPrefab" } }, // and a temple row's statue icon and point templates, the temple row's and its panels', the statue page's rules' (the code shows their copies)
 		{ "UI/RankView", new[] { "team", "peak", "arena", "emigrated", "union", "RankArmyLevelWidgets", "UserHead",
 			"union/RankUnionDetailInfo" } }, // and the rankings' and the head's templates
 		{ "UI/EmailView", new[] { "Item", "GetAward",
@@ -1018,9 +1026,12 @@ static class Art
 		{ "UI/ArcheryView", new[] { "ArcheryBattleView", "ArcheryBuyCountView", "ArcheryScoreRewardView", "AwardsShow",
 			"ArcheryBattleView/Statistic", "ArcheryBattleView/Tips/ArcheryTipsView/Content/BoomEffect",
 			"ArcheryBattleView/Tips/ArcheryTipsView/Content/Number", "ArcheryScoreRewardView/Content/RewardContent/TempRewardItem",
-			"AwardsShow/Item", "CommonItem", "UserTitle" } }, // archery's game, buy, score awards and award popup templates (the code shows their copies)
+			"AwardsShow/Item", "CommonItem", "UserTitle", "ErrorView", "ArcheryExplainView", "HelpView", "ArcheryRankView",
+			"ArcheryRankView/Content/RankContent/TempRankItem", "ArcheryRankView/Content/RankRewardContent/TempRankRewardItem", "ArcheryBattleView/Content/BuffItem",
+			"ArcheryBattleView/Tips/ArcheryTipsView/Content/EffectPre", "ArcheryBattleView/Tips/ArcheryTipsView/Content/FireEffect",
+			"ArcheryBattleView/Tips/ArcheryTipsView/Content/AccumulateEffect" } }, // archery's game, buy, score awards and award popup templates, its end notice's, explanation's, rules', rank page's and its rows', the game's buff and hit, clear-all and charge effects' (the code shows their copies)
 		{ "UI/EliminateView", new[] { "GAwards", "GradeAward", "Rank",
-			"GAwards/Item", "Rank/Content/prefab", "UserTitle" } }, // the match-three's award popup, score award and rank page templates (the code shows their copies)
+			"GAwards/Item", "Rank/Content/prefab", "UserTitle", "Help" } }, // the match-three's award popup, score award, rank page and rules templates (the code shows their copies)
 			// templates whose copies the code shows as it makes them (Art.Copied hides each then; here from the start):
 		{ "UI/HeroShow/LoadingHeroInfo", new[] { "Content/starPrefab" } },
 		{ "UI/LevelUpView", new[] { "Content/Template" } },
@@ -1066,7 +1077,7 @@ static class Art
 		{ "UI/Microcosm/FeelRegion/FeelRegionUpStageView", new[] { "Item" } },
 		{ "UI/HeroQualificationsUpView/QualificationsUpRuleWidget", new[] { "Content/item" } },
 		{ "UI/KlotskiView/KlotskiLevelawrad", new[] { "CommonItem", "Container/itemRoot/rankAwardItem" } },
-		{ "UI/KlotskiView/RankTipsView", new[] { "Content/itemRoot/hurtAwardItem" } },
+		{ "UI/KlotskiView/RankTipsView", new[] { "Content/itemRoot/hurtAwardItem", "CommonItemCommonItem" } }, // the rank awards' rows' and award square's templates (their copies are shown)
 		{ "UI/HeroRoleWidgets/RoleInfoDetail", new[] { "Content/Sxcz/Sx/Prop", "Content/starItem" } },
 		{ "UI/ActivityView/ActivityLotteryRulesView", new[] { "Content/item" } },
 		{ "UI/AnniversaryMoodsKing/MoodsKingRankWidget", new[] { "UserHead" } },

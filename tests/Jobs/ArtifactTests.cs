@@ -174,6 +174,7 @@ public class ArtifactTests
 		UILabel label = BaseView.showViewDic["FeteGodView"].GetComponentInChildren<FeteTempleWidgetsView>().GetComponentInChildren<AddProp>().transform.Find("TopInfo/FightNum").GetComponent<UILabel>();
 		int templePower = label.text.Split('+')[1].ToInt();
 		Assert.Equal("Upgrade", w.transform.Find("Content/TopShow/ChangeBtn/Label").GetComponent<UILabel>().text);
+		Assert.Empty(TestGame.ShownOf(w, "HelpPrefab")); // the rules' template: its help button shows a copy
 		Assert.Equal((rmb < 4000 ? "[d91d1d]" : "[efdf9e]") + "4000[-]", w.transform.Find("Content/TopShow/Money/Label").GetComponent<UILabel>().text);
 		EquipmentTests.Tap<StatueAttributeWidget>("FeteGodView", "ChangeBtn");
 		Transform diamonds = w.transform.Find("Content/Title/UserTitle(Clone)/Content/Diamonds/labelCount(Clone)/Label"); // the page's title bar: a copy of the temple's template
@@ -201,6 +202,7 @@ public class ArtifactTests
 		Assert.Equal("Power +" + (templePower + gain * heroes.Length), label.text);
 		EquipmentTests.Tap<StatueAttributeWidget>("FeteGodView", "HelpBtn"); // the rules: FeteRuleConfig's rows
 		Assert.True(TestGame.Reads("A temple's statues add their parts' and pendants' stats to every hero of the temple's type.")); // FeteGodModel.GetFeteGodAddFixProp: by RoleConfig.feteTypes
+		Assert.Empty(TestGame.ShownOf(w, "HelpPrefab"));
 		SocialTests.AtRest("FeteGodView", "StatueAttributeWidget"); // the statue's stats page's template (a copy opened)
 		TestGame.Stop();
 	}

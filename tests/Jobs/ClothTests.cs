@@ -52,6 +52,7 @@ public class ClothTests
 		Assert.Equal("Arlen's Garb Challenge", GuildTests.Label(tip, "Content/Tittle/content").text);
 		EquipmentTests.Tap<ClothFightTipView>("HeroRoleView", "Btn");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["HeroRoleView"].GetComponentsInChildren<ChooseRoleWigets>().Any(), 300));
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["HeroRoleView"].GetComponentInChildren<ClothView>(), "ClothFightTipView", "ChooseRoleWigets")); // their templates: copies shown
 		EquipmentTests.Tap<ChooseRoleWigets>("HeroRoleView", "attack");
 		TestGame.Click("MessageBoxView", "Btn2"); // one hero of five: fight anyway
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 900));
@@ -155,9 +156,13 @@ public class ClothTests
 	[Fact]
 	public void A_part_s_star_rises_for_threads_and_gold_from_the_star_tab()
 	{
-		Part(Garb(0, 0, 0), 1);
+		var cloth = Garb(0, 0, 0);
+		Assert.Empty(TestGame.ShownOf(cloth, "ClothStrengthAnUpView", "ClothSkillView", "ClothGongMingView", "ClothActiveView", "ClothUpStarSucView", "ClothFightTipView",
+			"ClothShuXingView", "ChooseRoleWigets")); // the garb tab's panels' templates (a part's, the skills', the resonance's, a make's, a star's success, the challenge's, the stats', the picker's): the code shows their copies
+		Part(cloth, 1);
 		long[] before = Arlen();
 		EquipmentTests.Tap<ClothStrengthAnUpView>("HeroRoleView", "starBtn");
+		Assert.Empty(TestGame.ShownOf(cloth, "ClothStrengthAnUpView"));
 		EquipmentTests.Tap<ClothPieceUpStarView>("HeroRoleView", "EvolutionBtn");
 		Assert.True(TestGame.RunUntil(() => Piece("110101").star == 1, 300));
 		Assert.Equal(new[] { "/sgame/cloth/up_cloth_part_star {clothsid: 1101, sid: 110101}" }, ActivityTests.Sent("/sgame/cloth/up_cloth_part_star"));
@@ -181,6 +186,7 @@ public class ClothTests
 		Assert.Equal(new[] { "Garbs made: 1 pcs", "[Active] One garb made: HP +100", "Garbs made: 3 pcs", "[Inactive] Three garbs made: HP +300" },
 			gm.transform.Find("Content/Inner/ScrollContent/Scroll View/Grid").GetComponentsInChildren<UILabel>().Select(l => l.text));
 		Assert.Equal(2, gm.transform.Find("Content/Inner/Scroll ViewHero/Grid2").childCount); // below the 5 owned heroes' row, the 2 heroes not held
+		Assert.Empty(TestGame.ShownOf(cloth, "ClothGongMingView")); // its template: a copy shown
 		TestGame.Stop();
 	}
 
@@ -224,6 +230,11 @@ public class ClothTests
 		Transform[] rows = skills.transform.Find("Content/Inner/ScrollContent/Scroll View/Grid").Cast<Transform>().ToArray();
 		Assert.All(rows, r => Assert.Equal("Unlocked", r.Find("Bj").GetComponent<UILabel>().text));
 		Assert.Equal("All attributes+10%", rows[4].Find("Info").GetComponent<UILabel>().text);
+		Assert.Empty(TestGame.ShownOf(cloth, "ClothUpStarSucView", "ClothSkillView")); // the success screen's and the skills' templates: copies shown
+		TestGame.Press(cloth.GetComponentsInChildren<FUIButton>().First(b => b.name == "ClothTexture")); // the made garb's picture: its stats
+		ClothShuXingView stats = null;
+		Assert.True(TestGame.RunUntil(() => (stats = cloth.GetComponentInChildren<ClothShuXingView>()) != null, 120));
+		Assert.Empty(TestGame.ShownOf(stats, "Content/Inner/SX/LabelItem", "Content/Inner/XJ/CurrentStar/StarTemp").Concat(TestGame.ShownOf(cloth, "ClothShuXingView"))); // its stat line's and star's templates and its own
 		TestGame.Stop();
 	}
 

@@ -610,6 +610,7 @@ public class EquipmentTests
 			Assert.True(TestGame.RunUntil(() => piece() != null, 60));
 			return piece();
 		}));
+		Assert.Empty(TestGame.ShownOf(cloth, "ClothActiveView")); // the make panel's template: a copy shown
 		Tap<ClothZhiZuoView>("HeroRoleView", "Btn");
 		Tap<ClothOneKeyMakeView>("HeroRoleView", "BtnCompse");
 		TestGame.Click("MessageBoxView", "Btn2");

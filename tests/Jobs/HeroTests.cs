@@ -263,11 +263,17 @@ public class HeroTests
 	public void Without_thread_enough_no_sword_is_composed()
 	{
 		OpenFirstSlot("{\"2001\",3}");
-		SocialTests.AtRest("CompositeAndEquipmentView", "Content/Equips/Compse/Item", "Item"); // the material row's and the item square's templates: the code shows their copies (the sword's icon is one)
+		SocialTests.AtRest("CompositeAndEquipmentView", "Content/Equips/Compse/Item", "Item", "CompositeWidget"); // the material row's, the item square's and the compose panel's templates: the code shows their copies (the sword's icon is one)
 		TestGame.Click("CompositeAndEquipmentView", "BtnComp");
 		Assert.Contains("Not enough materials.", Tip());
 		Assert.Null(Sent("/sgame/equipment/equip_compound"));
 		Assert.Equal(3, BagModel.inst.GetItemBySid("2001").count);
+		FUIButton thread = null; // its icon: the thread's compose panel (no recipe: where to get it)
+		Assert.True(TestGame.RunUntil(() => (thread = BaseView.showViewDic["CompositeAndEquipmentView"].transform.Find("Content/Equips/Compse/Scroll View/Grid").GetComponentsInChildren<FUIButton>().FirstOrDefault(b => b.OnClickCallback != null)) != null));
+		TestGame.Press(thread);
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<CompositeWidget>("CompositeAndEquipmentView", "CompositeWidget(Clone)", false) != null, 60));
+		SocialTests.AtRest("CompositeAndEquipmentView", "CompositeWidget", "Content/CompositeWidget(Clone)/Item", "Content/CompositeWidget(Clone)/Content/Top/Item",
+			"Content/CompositeWidget(Clone)/Content/CompseFrom/GetWay"); // the panel's and, in its copy, its item square's, its top row's and its get-way row's templates
 		TestGame.Stop();
 	}
 
@@ -619,7 +625,8 @@ public class HeroTests
 		OpenHero("Arlen", Player("{\"3001\",1},{\"2001\",40}", "\"101\",5,1500"));
 		TestGame.Click("HeroRoleView", "advancedBtn");
 		TestGame.Click("AdvanceView", "Advance");
-		Widget<AdvanceAutoView>("AdvanceView");
+		Assert.Empty(TestGame.ShownOf(Widget<AdvanceAutoView>("AdvanceView"), "CommonItem")); // its cost square's template
+		SocialTests.AtRest("AdvanceView", "AutoAdvance"); // the panel's template: a copy shown
 		TestGame.Click("AdvanceView", "OnClick");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/hero/up_quality_all") != null, 120));
 		Assert.Equal("/sgame/hero/up_quality_all {sid: \"101\"}", Sent("/sgame/hero/up_quality_all"));
@@ -639,7 +646,7 @@ public class HeroTests
 		TestGame.Click("HeroRoleView", "advancedBtn");
 		TestGame.Click("AdvanceView", "Advance");
 		Assert.Contains("Not enough materials for the next stage.", Tip());
-		SocialTests.AtRest("AdvanceView", "Content/point/ScrollView/1/CommonItem", "Content/point/ScrollView/1/ItemSlot"); // a stage row's cost square's and count's templates: the code shows their copies
+		SocialTests.AtRest("AdvanceView", "Content/point/ScrollView/1/CommonItem", "Content/point/ScrollView/1/ItemSlot", "AutoAdvance", "AutoSweep"); // a stage row's cost square's and count's, the advance and sweep panels' templates: the code shows their copies
 		Assert.Null(Sent("/sgame/hero/up_quality_all"));
 		TestGame.Click("AdvanceView", "Help"); // the rules: AdvanceConfig's rows
 		Assert.True(TestGame.Reads("Sweep shows the stages that drop the missing materials and sweeps them for you."));
@@ -777,6 +784,8 @@ public class HeroTests
 		Assert.Null(BagModel.inst.GetItemBySid("3201"));
 		FUIButton ok = null;
 		Assert.True(TestGame.RunUntil(() => (ok = BaseView.showViewDic["ReBornView"].GetComponentsInChildren<CommonGetAwardView>(true).FirstOrDefault()?.transform.Find("Content/ok").GetComponent<FUIButton>())?.OnClickCallback != null, 120));
+		Assert.True(ok.gameObject.activeInHierarchy);
+		SocialTests.AtRest("ReBornView", "CommonGetAwardView"); // the award popup's template: only its copy shown
 		UICamera.Click(ok.gameObject);
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("3602")?.count == 8, 60));
 		Assert.Equal(2, BagModel.inst.GetItemBySid("3601").count);
@@ -793,7 +802,8 @@ public class HeroTests
 		TestGame.Click("ReBornView", "helpBtn"); // the rules: RebornRulesConfig's rows
 		Assert.True(TestGame.Reads("A level rebirth costs one Rebirth Stone and gives back 80% of the EXP."));
 		Assert.True(TestGame.Reads("A perfect rebirth costs two Rebirth Stones and diamonds and gives back all of it: the diamonds are half the EXP kept back, at most 500 to 1500 by the hero's aptitude.")); // ReBornConfig 5's perfectRebornStone
-		SocialTests.AtRest("ReBornView", "RebornRulesView", "ReBornPreView", "CommonItem"); // the rules', the preview's and its award square's templates (copies show them)
+		SocialTests.AtRest("ReBornView", "RebornRulesView", "ReBornPreView", "CommonItem", "CommonGetAwardView"); // the rules', the preview's, its award square's and the award popup's templates (copies show them)
+		Assert.Empty(TestGame.ShownOf(Widget<RebornRulesView>("ReBornView"), "Content/ruleItem")); // the rules' line template
 		TestGame.Stop();
 	}
 
@@ -1088,6 +1098,7 @@ public class HeroTests
 		var guard = OpenCorvinsGuardian("", 0);
 		PressIn(guard, "Content/helpBtn");
 		Transform grid = Widget<GuardPropWidget>().transform.Find("Content/scroll/grid");
+		Assert.Empty(TestGame.ShownOf(grid.parent.parent, "item").Concat(grid.Cast<Transform>().SelectMany(r => TestGame.ShownOf(r, "propItem")))); // the row's and its stat line's templates
 		Assert.Equal(new[] { GameUtils.GetStageDescAddValueForGuard(1, "Stage: "), GameUtils.GetStageDescAddValueForGuard(2, "Stage: ") },
 			grid.Cast<Transform>().Select(r => GuildTests.Label(r, "stage").text));
 		PressIn(Widget<HeroGuardArtifice>(), "Content/artificeRoot/3");

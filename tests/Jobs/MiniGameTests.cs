@@ -19,6 +19,15 @@ public class MiniGameTests
 		Assert.DoesNotContain("Exception", log);
 	}
 
+	/// <summary>The rules' template at rest; its button pressed shows a copy of it, the template still hidden beside it.</summary>
+	internal static void Rules(string view, string template, string button, string path = null)
+	{
+		SocialTests.AtRest(view, template);
+		Press(button, path, view);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[view].GetComponentInChildren<CommonRuleWidget>() != null, 60));
+		SocialTests.AtRest(view, template);
+	}
+
 	const string AR = "ArcheryView";
 
 	/// <summary>Logs in and opens archery.</summary>
@@ -28,6 +37,9 @@ public class MiniGameTests
 	public void Archery_buys_a_play_at_the_first_price()
 	{
 		OpenArchery();
+		SocialTests.AtRest(AR, "ErrorView", "ArcheryExplainView", "ArcheryRankView", "ArcheryRankView/Content/RankContent/TempRankItem",
+			"ArcheryRankView/Content/RankRewardContent/TempRankRewardItem", "ArcheryBattleView/Content/BuffItem", "ArcheryBattleView/Tips/ArcheryTipsView/Content/EffectPre",
+			"ArcheryBattleView/Tips/ArcheryTipsView/Content/FireEffect", "ArcheryBattleView/Tips/ArcheryTipsView/Content/AccumulateEffect"); // templates: the code shows their copies
 		Assert.Equal("Best score: 350", Text("HighestScore", null, AR));
 		Assert.True(Says(AR, "Rank: 2", "RankLevel"));
 		Press("SurplusTimes", null, AR);
@@ -38,6 +50,10 @@ public class MiniGameTests
 		Assert.True(Says(AR, "Plays left: 3", "SurplusDesc"));
 		Assert.Equal(480, UserInfoModel.inst.RMB);
 		Assert.Equal("x50", Text("Cost", "Cost", AR));
+		Rules(AR, "HelpView", AR + "(Clone)", "Content/HelpBtn");
+		Press(AR + "(Clone)", "Content/RankBtn", AR);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[AR].GetComponentInChildren<ArcheryRankView>() != null, 60));
+		SocialTests.AtRest(AR, "ArcheryRankView", "ArcheryRankView/Content/RankContent/TempRankItem"); // the rank page's and its rows' templates beside their copies
 		TestGame.Stop();
 	}
 
@@ -184,7 +200,9 @@ public class MiniGameTests
 		Assert.True(TestGame.RunUntil(() => (awards = UnityEngine.Object.FindObjectOfType<KlotskiLevelawrad>()) != null && awards.GetComponentsInChildren<FUILabel>().Count(l => l.name == "rank") == 3));
 		Assert.Equal(new[] { "Rank 1", "Rank 2", "Rank 3" }, awards.GetComponentsInChildren<FUILabel>().Where(l => l.name == "rank").Select(l => l.text));
 		Ranked("Rankaward", null, KL, () => TestGame.Reads("Steps: 2"));
+		Assert.Empty(TestGame.ShownOf(UnityEngine.Object.FindObjectOfType<RankTipsView>(), "CommonItemCommonItem")); // the rank awards' award square's template
 		SocialTests.AtRest(KL, "CommonItem"); // the win's award square template (its copies are shown)
+		Rules(KL, "CommonRuleWidget", "helpBtn");
 		TestGame.Stop();
 	}
 
@@ -285,6 +303,10 @@ public class MiniGameTests
 		Assert.False(Under("ruleItem", null, PZ).gameObject.activeSelf); // its rows' template: no blank row among them
 		Press("rulesPanel", "Content/close", PZ);
 		Assert.False(rules.gameObject.activeSelf);
+		SocialTests.AtRest(PZ, "GetAward", "GetAward/Prefab/rank", "GetAward/award", "GetAward/award/Item", "item"); // the awards page's, its rows', award popup's and award square's templates
+		Press("GiftButtonSprite", null, PZ);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[PZ].GetComponentInChildren<PuzzleGetWidget>() != null, 60));
+		SocialTests.AtRest(PZ, "GetAward", "GetAward/Prefab/rank");
 		Press("BackButtonSprite", null, PZ);
 		TestGame.Click("MainUIView", "PuzzleButton"); // back again: the guide seen stays away
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(PZ), 600));
@@ -378,6 +400,7 @@ public class MiniGameTests
 		Assert.Single(Sent("/sgame/active_port/get_kiki_score_award"));
 		Ranked("Btns", "Rank", EL, () => TestGame.Reads("Rival") && TestGame.Reads("My rank: Not ranked"));
 		SocialTests.AtRest(EL, "Rank"); // the rank page's template (a copy shows the ranks)
+		Rules(EL, "Help", EL + "(Clone)", "Content/Common/help");
 		TestGame.Stop();
 	}
 
@@ -487,6 +510,7 @@ public class MiniGameTests
 		Cell(2);
 		Assert.Contains("active_sid: 2407, id: 2", Sent("/sgame/active_port/active_rotate_party_open_chech").Last());
 		Assert.Equal("Steps left: 1", Text("RemainStep", "Steps", SP));
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[SP].GetComponentInChildren<GetAwardTipsView>() != null, 60)); // the pair's award tip
 		Assert.Equal(50, UserInfoModel.inst.ScoreCoin);
 		Assert.Null(SpinPartyModel.inst.ChooseOne);
 		// The party shop draws one title bar (a copy of the screen's title template).
@@ -494,7 +518,9 @@ public class MiniGameTests
 		SpinPartyShopView shop = null;
 		Assert.True(TestGame.RunUntil(() => (shop = BaseView.showViewDic[SP].GetComponentInChildren<SpinPartyShopView>()) != null && shop.GetComponentInChildren<CommonUserTittle>() != null));
 		Assert.Single(shop.GetComponentsInChildren<CommonUserTittle>());
-		Assert.False(AnyShown(SP + "(Clone)", SP, "Shop")); // the shop's template
+		Assert.False(AnyShown(SP + "(Clone)", SP, "Shop", "GetAwardTips", "Shop/Content/ShopView/Item", "Shop/OtherBuy", "Help")); // the shop's, the award tip's, the shop's row's and buy popup's and the rules' templates
+		Assert.Empty(TestGame.ShownOf(shop, "Content/ShopView/Item", "OtherBuy")); // in the shop, beside its rows
+		Rules(SP, "Help", SP + "(Clone)", "Content/Help");
 		TestGame.Stop();
 	}
 
@@ -564,6 +590,11 @@ public class MiniGameTests
 		Press("buybut", null, GF); // a key to buy instead: the reply's 5 left to buy
 		Assert.Equal("Keys left to buy: 5", Text("RemainingTims", null, GF));
 		SocialTests.AtRest(GF, "CommonBuyShowMessageView"); // the buy popup's template (a copy is shown)
+		SocialTests.AtRest(GF, "CommonPointReward", "CommonPointReward/Content/Item", "CommonGetAwardView", "CommonGetAwardView/Item"); // the point awards', their row's and the award popup's templates
+		Press(GF + "(Clone)", "Content/rewardpoints", GF);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[GF].GetComponentInChildren<CommonPointReward>() != null, 60));
+		SocialTests.AtRest(GF, "CommonPointReward", "CommonPointReward/Content/Item");
+		Rules(GF, "CommonRuleWidget", GF + "(Clone)", "Content/helpbtn");
 		TestGame.Stop();
 	}
 
@@ -620,7 +651,8 @@ public class MiniGameTests
 		Assert.True(TestGame.RunUntil(() => MagicMirrorModel.inst.progressAwards[0].isGet));
 		SocialTests.AtRest(MM, "get/award", "get(Clone)/award"); // the award popup's template, and in the awards page's copy: the code shows its copy
 		Ranked("rankBtn", null, MM, () => BaseView.showViewDic[MM].GetComponentsInChildren<UILabel>().Any(l => l.name == "rankVal" && l.text == "2"));
-		SocialTests.AtRest(MM, "get", "item", "rank"); // the award and rank pages' and the award square's templates (their copies are shown)
+		SocialTests.AtRest(MM, "get", "item", "rank", "rank/Prefab/man", "warn"); // the award and rank pages', the award square's and the warning's templates (their copies are shown)
+		Rules(MM, "help", "helpBtn");
 		TestGame.Stop();
 	}
 

@@ -142,6 +142,8 @@ public class MiniGameTests2
 	public void Miss_Yarn_buys_a_die_at_the_day_s_first_price()
 	{
 		OpenFromCity("MissYarn", MY);
+		SocialTests.AtRest(MY, "skill", "help", "small", "small/Content/Prefab", "rank", "rank/Prefab/rank", "rank/Prefab/move", "ques", "ques/award", "ques/award/item",
+			"badLuck", "award", "award/Item", "box", "select", "select/item", "chooseRole"); // the popups' and their rows' templates (the code shows their copies)
 		Press("AddDiceBtn", null, MY);
 		Press("buyBtn1", null, MY);
 		Assert.Contains("active_sid: 2411, num: 1", Sent("/sgame/active_saorigo_port/buy_dice_saori_go").Single());
@@ -149,6 +151,10 @@ public class MiniGameTests2
 		Assert.Equal(1, BagModel.inst.GetItemBySid("3692").count);
 		Assert.Equal(1, MissYarnModel.inst.buyCount);
 		SocialTests.AtRest(MY, "buy"); // the dice buy popup's template (a copy is shown)
+		MiniGameTests.Rules(MY, "help", "HelpBtn");
+		Press("AwardBtn", null, MY);
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[MY].GetComponentInChildren<YarnAwardWidget>() != null, 60));
+		SocialTests.AtRest(MY, "rank", "rank/Prefab/rank", "rank/Prefab/move"); // the awards page's and its rows' templates beside their copies
 		TestGame.Stop();
 	}
 
@@ -163,6 +169,7 @@ public class MiniGameTests2
 		// The dice skill (MissYarnSkillConfig 1, 2 of her 3 skill points): its dialog, then the face picked, 3
 		EquipmentTests.Tap<YarnSkill>(MY, "icon");
 		EquipmentTests.Tap<YarnTriggerSkillWidget>(MY, "useBtn");
+		SocialTests.AtRest(MY, "skill"); // the skill dialog's template beside its copy
 		EquipmentTests.Tap<YarnDiceWidget>(MY, "3");
 		Assert.Contains("type: 1, move: 3", ActivityTests2.SentOnce("/sgame/active_saorigo_port/skill_saori_go"));
 		Assert.True(TestGame.RunUntil(() => MissYarnModel.inst.moveCount == 3 && !MissYarnModel.inst.isMove, 600));
