@@ -639,7 +639,7 @@ static class Art
 			"ClothView/ClothUpStarSucView", "ClothView/ClothFightTipView", "ClothView/ClothShuXingView", "ClothView/ChooseRoleWigets",
 			"ClothView/ClothShuXingView/Content/Inner/SX/LabelItem", "ClothView/ClothShuXingView/Content/Inner/XJ/CurrentStar/StarTemp" } }, // and the garb tab's own template and the guardian's cost square's (HeroGuardSkillWidget shows its copies), the garb tab's panels' (a part's, the skills', the resonance's, a make's, a star's success, the challenge's, the stats', the picker's; the stats' line and star)
 		{ "UI/HOFView", Array.ConvertAll(new[] { "RoleDetails", "RoleDetails/power/stars/0", "RoleDetails/power/stars/1", "RoleDetails/power/stars/2", "RoleDetails/power/stars/3", "RoleDetails/power/stars/4", "RoleDetails/power/stars/5", "RoleDetails/power/stars/6",
-			"Bottom/item" }, c => "Content/" + c).Append("help").ToArray() }, // and the players' row template at the bottom and the rules' template (their copies are shown)
+			"Bottom/item" }, c => "Content/" + c).Concat(new[] { "help", "Card" }).ToArray() }, // and the players' row template at the bottom, the rules' and the card page's templates (their copies are shown)
 		{ "UI/HeroBgView", new[] { "HeroBgCardInfoItemView/Item", "HeroShow",
 			"HeroBgCardInfoItemView", "HeroBgCardInfoItemView/HeroBgCardItemView/Panel/Infor/Stars/Star",
 			"HeroShow/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star" } }, // a hero card's equipment icon template and the hero showcase's: the code shows their copies
@@ -804,26 +804,30 @@ static class Art
 		{ "UI/GuildFightMainView", new[] { "GuildFightCityDetailView/Content/buffTips", "GuildFightRankView/Content/tab/armyRank/selectBg", "GuildFightRankView/Content/tab/hurtRank/selectBg",
 			"myTeam/item", "smallCity", "GuildFightCityDetailView", "GuildFightRankView", "CommonRuleWidget",
 			"GuildFightCityDetailView/Content/item", "GuildFightSelectTeamView/Content/item", "GuildFightSelectTeamView/Content/roleItem",
-			"smallCity/role" } }, // and the team row's, the city's, the city detail's, the ranks' and the rules' templates (their copies are shown)
+			"smallCity/role", "GuildFightMyTeamView", "GuildFightMyTeamView/Content/item", "GuildFightMyTeamView/Content/roleItem", "GuildFightMyTeamView/Content/guard",
+			"GuildFightPointAwardView", "GuildFightPointAwardView/Content/item", "GuildFightCityPlayerlView", "GuildFightCityPlayerlView/Content/roleItem",
+			"GuildFightCityPlayerlView/Content/guard", "GuildFightSelectTeamView", "GuildFightSelectTeamView/Content/guard",
+			"GuildFightRankView/Content/itemRoot/armyRankItem", "GuildFightRankView/Content/itemRoot/hurtRankItem" } }, // and the team row's, the city's, the city detail's, the ranks' and the rules' templates, the team page's, the point awards', the defender's and the team picker's and their rows' (their copies are shown)
 		{ "UI/HonourWarView/Rules/HonourWarMainRulesView", new[] { "tab/rule/selectBg", "tab/schedule/selectBg",
 			"item" } },
 		{ "UI/GuildFightView/GuildFightAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/hurtAward/selectBg",
 			"CommonItem", "Content/itemRoot/hurtAwardItem" } },
-		{ "UI/GuildFightCommon/GuildFightRankView", new[] { "Content/tab/armyRank/selectBg", "Content/tab/hurtRank/selectBg" } },
+		{ "UI/GuildFightCommon/GuildFightRankView", new[] { "Content/tab/armyRank/selectBg", "Content/tab/hurtRank/selectBg",
+			"Content/itemRoot/armyRankItem", "Content/itemRoot/hurtRankItem" } }, // and the rank rows' templates (their copies are shown)
 		{ "UI/GuildFightView/GuildFightApplyWidgets", new[] { "CommonRuleWidget" } }, // the legion war sign-up's rules template (its copy is shown)
 		{ "UI/GuildDefinitelyView", new[] { "Content/matchResultShow/result_1", "CommonRuleWidget",
 			"CommonItem" } }, // the territory war draw's legion row template and the rules' (their copies are shown)
 		{ "UI/GuildDefinitelyView/GuildDefinitelyRankView", new[] { "Content/tab/knockoutAward/selectBg", "Content/tab/finalAward/selectBg", "Content/tab/hurtRank/selectBg", "Content/tips/hurtTip",
-			"Content/itemRoot/awardItem" } },
+			"Content/itemRoot/awardItem", "Content/itemRoot/hurtRankItem" } },
 		{ "UI/GuildDefinitelyView/GuildDefinitelyAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/hurtAward/selectBg",
 			"CommonItem", "Content/itemRoot/hurtAwardItem", "Content/itemRoot/rankAwardItem" } },
 		{ "UI/HonourWarView/HonourWarPointAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/lastRank/selectBg", "Content/tab/finalAward/selectBg",
-			"Content/itemRoot/rankAwardItem" } },
+			"Content/itemRoot/rankAwardItem", "Content/itemRoot/lastRankItem", "Content/itemRoot/finalAwarditem" } },
 		{ "UI/HonourWarView/HonourWarRankView", new[] { "Content/tab/pointRank/selectBg", "Content/tab/dailyRank/selectBg",
-			"Content/itemRoot/rankItem" } },
+			"Content/itemRoot/rankItem", "Content/tips/pointGroup/groupItem" } },
 		{ "UI/GalaxyBattleView", new[] { "UserTitle", "GalaxyBattleRankView", "GalaxyBattleRankView/Content/tab/realRank/selectBg", "GalaxyBattleRankView/Content/tab/weekRank/selectBg",
 			"GalaxyRankAwardView/Content/tab/realRankAward/selectBg", "GalaxyRankAwardView/Content/tab/weekRankAward/selectBg", "GalaxyRankAwardView", "GalaxyRealRankAwardView", "GalaxyWeekRankAwardView",
-			"GalaxyBattleRankView/Content/itemRoot/realItem", "GalaxyRealRankAwardView/awardItem", "GalaxyRealRankAwardView/ruleItem",
+			"GalaxyBattleRankView/Content/itemRoot/realItem", "GalaxyBattleRankView/Content/itemRoot/weekItem", "GalaxyRealRankAwardView/awardItem", "GalaxyRealRankAwardView/ruleItem",
 			"GalaxyWeekRankAwardView/awardItem", "GalaxyWeekRankAwardView/ruleItem", "Item" } }, // and the rank awards' and their live and week tabs' templates (their copies are shown)
 		{ "UI/TeamServerWarView/GroupFight/TeamServerWarGroupAwardView", new[] { "Content/tab/pointAward/selectBg", "Content/tab/levelAward/selectBg",
 			"Content/itemRoot/pointAwardItem" } },
@@ -855,8 +859,8 @@ static class Art
 			"other/UserHead", "me/UserHead", "system/UserHead", "UserHead", "face/Content/Face",
 			"black/item/UserHead" } }, // and the head's, a row's and the recent contacts' (a copy shown in its Head), the emoji's (24 copies shown)
 		{ "UI/GuildFightView/GuildFightChatView", new[] { "Content/VoiceTips",
-			"Content/prefabGroup/chat", "Content/prefabGroup/report", "userHead" } }, { "UI/TeamServerWarView/TeamChatView", new[] { "VoiceTips",
-			"item", "item/UserHead" } }, // the war chats' and the team war's team chat's recording countdown
+			"Content/prefabGroup/chat", "Content/prefabGroup/report", "userHead", "emoj" } }, { "UI/TeamServerWarView/TeamChatView", new[] { "VoiceTips",
+			"item", "item/UserHead" } }, // the war chats' and the team war's team chat's recording countdown; the war chats' emoji panel's template (its copy is shown)
 		{ "UI/SnowmanView", new[] { "Container/OverPnael", "Container/Prefab/point", "help", "user", "get", "item", "dev", "pro", "award",
 			"get/Prefab/award", "res", "user/Prefab/man" } },
 		{ "UI/AnniversarySnowmanView", new[] { "Container/OverPnael", "Container/Prefab/point", "help", "user", "get", "item", "dev", "pro", "award",
@@ -965,7 +969,7 @@ static class Art
 			"Level/Content/LevelRoot/LevelItem", "Level/RankAward/CommonItem", "Level/RankAward/Content/AwardItem",
 			"Level/RankAward/Content/RankItem", "Level/RankAward/Head" } }, // the road's level page and, in it, its boss page and rank awards: templates, the code shows their copies (each of its own toggles)
 		{ "UI/GuardAthenaView", new[] { "Content/athenaBoxAnimRoot/box", "Herald", "UserHead", "RoleModel", "SkillView", "ChooseRole", "GoddessGift", "GoddessBox", "Help", "GetAward", "AthenaBoxView", "AthenaSweepPreView", "AthenaSweepView", "Content/AthenaUIContent/star/star", "Item",
-			"AthenaBoxView/Content/item", "AthenaSweepPreView/Content/helpPanel/item", "ChooseRole/Content/template/Role", "GetAward/Item",
+			"ShowHurt", "AthenaBoxView/Content/item", "AthenaSweepPreView/Content/helpPanel/item", "ChooseRole/Content/template/Role", "GetAward/Item",
 			"SkillView/Skill" } }, // the box that flies to the box button after a sweep (for its 1 s); the panels' templates, the sweep's result, the won stars' star and the award square (the code shows their copies)
 		{ "UI/ClimbTowerView", new[] { "RoleTips", "Content/FloorPassedEffect", "Content/Bottom/Progress/PointTemplate", "CommonItem", "ChooseRole",
 			"ChooseRole/Content/template/Role", "RoleTips/Item" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask); the floor's passed effect (shown once its last round is won); the round points', the award item's and the team picker's templates (their copies are shown)
@@ -1064,11 +1068,13 @@ static class Art
 		{ "UI/YearGift/YGSendGiftWidget", new[] { "ScrollList" } },
 		{ "UI/HadesInvasionView/HadesInvasionRankView", new[] { "RankItem/UserHead" } },
 		{ "UI/ActivityView/EveryDayRechargeView", new[] { "BagPrefab" } },
-		{ "UI/GuildFightCommon/GuildFightSelectTeamView", new[] { "Content/item", "Content/roleItem" } },
+		{ "UI/GuildFightCommon/GuildFightSelectTeamView", new[] { "Content/item", "Content/roleItem", "Content/guard" } },
+		{ "UI/GuildFightCommon/GuildFightMyTeamView", new[] { "Content/item", "Content/roleItem", "Content/guard" } },
+		{ "UI/GuildFightCommon/GuildFightCityPlayerlView", new[] { "Content/roleItem", "Content/guard" } },
 		{ "UI/NoticeView", new[] { "Template" } },
 		{ "UI/ActivityView/ExchangeSevenFinallyView", new[] { "FinallItem", "GetAwardView/Item", "item" } },
 		{ "UI/ActivityView/SelectRewardWidget", new[] { "Conrtent/ChooseRewardRoot/SelectPrefab" } },
-		{ "UI/HeroRoleWidgets/JinJie", new[] { "EqiupFormation", "EqiupFormation/Equip", "RoleInfo", "RoleInfo/HeroUpStar", "RoleInfo/HeroUpStar/item", "RoleSqFjSx" } },
+		{ "UI/HeroRoleWidgets/JinJie", new[] { "EqiupFormation", "EqiupFormation/Equip", "EqiupFormation/HeroComposeAddEquip", "RoleInfo", "RoleInfo/HeroUpStar", "RoleInfo/HeroUpStar/item", "RoleSqFjSx" } },
 		{ "UI/ClothUpSucessView", new[] { "upstage", "upstage/propItem" } },
 		{ "UI/GuideView", new[] { "gesture", "say" } },
 		{ "UI/Microcosm/FeelRegion/FeelRegionUpStarView", new[] { "Item" } },

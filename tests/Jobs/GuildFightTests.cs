@@ -27,7 +27,8 @@ public class GuildFightTests
 			.Replace("{\"4\",[],0,[],[]}", "{\"4\",[],0,[{\"1\",1767000000}],[]}") + "}")); // the Sky Citadel's War Banner (GFBuffConfig 1) lasts till 29/12
 		Assert.Equal("1200", GuildTests.Label(map, "tittle/left/pointDes/point").text);
 		Assert.Equal("1", GuildTests.Label(map, "tittle/left/armyRank/rank").text);
-		Assert.Empty(TestGame.ShownOf(map, "myTeam/item", "smallCity", "GuildFightCityDetailView", "GuildFightRankView")); // templates: their copies are shown
+		Assert.Empty(TestGame.ShownOf(map, "myTeam/item", "smallCity", "GuildFightCityDetailView", "GuildFightRankView", "GuildFightMyTeamView", "GuildFightPointAwardView",
+			"GuildFightCityPlayerlView", "GuildFightSelectTeamView")); // templates: their copies are shown
 		Assert.Equal(new[] { "Knights", "Ravens", "Iron Pass", "Sky Citadel" }, Enumerable.Range(0, 4).Select(i => GuildTests.Label(City(i), "name").text));
 		Assert.Equal("2", GuildTests.Label(City(0), "teamCount/count").text); // my legion's home shows its garrison, another's hides it
 		Assert.False(City(1).transform.Find("teamCount").gameObject.activeSelf);
@@ -72,6 +73,7 @@ public class GuildFightTests
 		{
 			EquipmentTests.Tap<GuildFightSelectTeamView>("GuildFightMainView", "helpBtn");
 			Assert.True(TestGame.Reads("Choose a team that has not fallen to attack or to guard."));
+			Assert.Empty(TestGame.ShownOf(teams, "Content/guard")); // a guard's row template
 		}
 		Transform first = teams.transform.Find("Content/scroll/grid").GetChild(0);
 		UICamera.Click(first.Find("attackBtn").gameObject);
@@ -166,6 +168,12 @@ public class GuildFightTests
 		TestGame.Click("GuildFightMainView", "rankBtn"); // the ranks open on the legions' tab, its mark lit alone
 		Assert.True(TestGame.RunUntil(() => Widget<GuildFightRankView>()?.transform.Find("Content/tab/armyRank/selectBg").gameObject.activeSelf == true));
 		Assert.False(Widget<GuildFightRankView>().transform.Find("Content/tab/hurtRank/selectBg").gameObject.activeSelf);
+		Assert.Empty(TestGame.ShownOf(Widget<GuildFightRankView>(), "Content/itemRoot/armyRankItem", "Content/itemRoot/hurtRankItem")); // the rows' templates
+		TestGame.Click("GuildFightMainView", "pointAwardBtn"); // the point awards and my first team's page: their rows' templates
+		Assert.True(TestGame.RunUntil(() => Widget<GuildFightPointAwardView>() != null));
+		TestGame.Press(BaseView.showViewDic["GuildFightMainView"].transform.Find("myTeam/grid").GetChild(0).GetComponent<FUIButton>());
+		Assert.True(TestGame.RunUntil(() => Widget<GuildFightMyTeamView>() != null));
+		Assert.Empty(TestGame.ShownOf(Widget<GuildFightPointAwardView>(), "Content/item").Concat(TestGame.ShownOf(Widget<GuildFightMyTeamView>(), "Content/item", "Content/roleItem", "Content/guard")));
 		TestGame.Stop();
 	}
 
@@ -244,6 +252,7 @@ public class GuildFightTests
 		GDRankView ranks = null;
 		Assert.True(TestGame.RunUntil(() => (ranks = map.GetComponentsInChildren<GDRankView>().FirstOrDefault()) != null && ranks.transform.Find("Content/tab/armyRank/selectBg").gameObject.activeSelf));
 		Assert.False(ranks.transform.Find("Content/tab/hurtRank/selectBg").gameObject.activeSelf);
+		Assert.Empty(TestGame.ShownOf(ranks, "Content/itemRoot/armyRankItem", "Content/itemRoot/hurtRankItem")); // the rows' templates
 		TestGame.Stop();
 	}
 
@@ -281,6 +290,7 @@ public class GuildFightTests
 		{
 			EquipmentTests.Tap<GDSelectTeamView>("GuildDefinitelyFightView", "helpBtn");
 			Assert.True(TestGame.Reads("Each team attacks a set number of times; a fallen team can be revived a few times."));
+			Assert.Empty(TestGame.ShownOf(teams.parent.parent, "guard")); // a guard's row template
 		}
 		UICamera.Click(teams.GetChild(0).Find("attackBtn").gameObject);
 		return map;

@@ -638,6 +638,7 @@ public class GuildTests
 		Assert.Equal(new[] { true, false, false }, new[] { "knockoutAward", "finalAward", "hurtRank" }.Select(t => awards.transform.Find("Content/tab/" + t + "/selectBg").gameObject.activeSelf)); // the knockout tab's mark lit alone
 		bool[] Tips() => new[] { "awardTip", "hurtTip" }.Select(t => awards.transform.Find("Content/tips/" + t).gameObject.activeSelf).ToArray();
 		Assert.Equal(new[] { true, false }, Tips()); // the awards' tip, not the damage tab's
+		Assert.Empty(TestGame.ShownOf(awards, "Content/itemRoot/hurtRankItem")); // the damage tab's row template
 		UICamera.Click(awards.transform.Find("Content/tab/finalAward").gameObject);
 		Assert.True(TestGame.RunUntil(() => GuildFightTests.Ranks(awards.transform.Find("Content/scrollRoot/awardRoot/scroll")).Length == 3));
 		Assert.Equal(new[] { true, false }, Tips());

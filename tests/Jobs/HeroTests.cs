@@ -252,6 +252,7 @@ public class HeroTests
 	public void A_sword_in_the_bag_is_worn_in_its_slot()
 	{
 		OpenFirstSlot("{\"3001\",1}");
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["HeroRoleView"].GetComponentInChildren<HeroEquipFormation>(), "HeroComposeAddEquip")); // the one-key compose's template
 		TestGame.Click("CompositeAndEquipmentView", "BtnEquip");
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetRoleDataBySid("101").equips[0] == "3001", 120));
 		Assert.Equal("/sgame/storage/use {sid: 3001, herosid: 101, position: 1}", Sent("/sgame/storage/use"));
@@ -674,7 +675,7 @@ public class HeroTests
 		Assert.Equal("/sgame/cross_hero_rank/get_rank {type: 0, hero_sid: 1000}", Sent("/sgame/cross_hero_rank/get_rank"));
 		var hof = BaseView.showViewDic["HOFView"]; // opened with the details closed
 		Assert.False(hof.transform.Find("Content/RoleDetails").gameObject.activeSelf);
-		Assert.False(hof.transform.Find("Content/Bottom/item").gameObject.activeSelf); // the players' row template
+		Assert.Empty(TestGame.ShownOf(hof, "Content/Bottom/item", "Card")); // the players' row and the card page's templates
 		Assert.Equal(2, HOFModel.inst.roleName.Count);
 		Assert.Equal("Polaris.Aster", EquipmentTests.Label("HOFView", "Content/roleName/Label")); // the reply's hero, as asked
 		TestGame.Click("HOFView", "right");
@@ -698,7 +699,7 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => hof.GetComponentInChildren<HOFCardView>() == null, 60));
 		TestGame.Click("HOFView", "helpBtn"); // the rules: HOFConfig's rows
 		Assert.True(TestGame.Reads("The hall of fame ranks the players by the power of each hero."));
-		Assert.Empty(TestGame.ShownOf(hof, "help")); // the rules' template (a copy shows them)
+		Assert.Empty(TestGame.ShownOf(hof, "help", "Card")); // the rules' and the card page's templates (copies showed them)
 		TestGame.Stop();
 	}
 

@@ -408,7 +408,7 @@ public class PvpTests
 		Press("GalaxyBattleView", "Content/GalaxyRank"); // ranks 1-9 without a player: GalaxyNpcRankConfig's
 		Assert.True(TestGame.RunUntil(() => Label<GalaxyBattleRankView>("Content/myRank") == "My rank: 12", 120));
 		Assert.Equal("/sgame/rank/get_rank {type: 12}", Sent("/sgame/rank/get_rank"));
-		Templates("GalaxyBattleView", new[] { "UserTitle", "GalaxyBattleRankView" }, "GalaxyBattleRankView");
+		Templates("GalaxyBattleView", new[] { "UserTitle", "GalaxyBattleRankView", "Content/GalaxyBattleRankView(Clone)/Content/itemRoot/weekItem" }, "GalaxyBattleRankView");
 		Assert.False(At<Transform>("GalaxyBattleView", "GalaxyBattleRankView(Clone)/Content/tab/weekRank/selectBg").gameObject.activeSelf); // the live tab's mark lit alone
 		// The first row's rewards: rank 1's own tier (GalaxyRankConfig 1)
 		GalaxyRealRankItemView first = null;
@@ -583,9 +583,11 @@ public class PvpTests
 		Press("HonourWarView", "right/btn_integralAward"); // the point awards open on their rank awards' tab, its mark lit alone
 		Assert.True(TestGame.RunUntil(() => At<Transform>("HonourWarView", "HonourWarPointAwardView(Clone)/Content/tab/rankAward/selectBg")?.gameObject.activeSelf == true, 120));
 		Assert.Equal(new[] { false, false }, new[] { "lastRank", "finalAward" }.Select(t => At<Transform>("HonourWarView", "HonourWarPointAwardView(Clone)/Content/tab/" + t + "/selectBg").gameObject.activeSelf));
+		Assert.Empty(TestGame.ShownOf(At<Transform>("HonourWarView", "HonourWarPointAwardView(Clone)"), "Content/itemRoot/lastRankItem", "Content/itemRoot/finalAwarditem")); // the other tabs' row templates
 		Press("HonourWarView", "right/btn_rank"); // the ranks open on the daily tab, its mark lit alone
 		Assert.True(TestGame.RunUntil(() => At<Transform>("HonourWarView", "HonourWarRankView(Clone)/Content/tab/dailyRank/selectBg")?.gameObject.activeSelf == true, 120));
 		Assert.False(At<Transform>("HonourWarView", "HonourWarRankView(Clone)/Content/tab/pointRank/selectBg").gameObject.activeSelf);
+		Assert.Empty(TestGame.ShownOf(At<Transform>("HonourWarView", "HonourWarRankView(Clone)"), "Content/tips/pointGroup/groupItem")); // the point tab's group button template
 		Press("HonourWarView", "HonourWarSifting(Clone)/Enemy/Roles/0");
 		Press("HonourWarView", "CommonChallengeInfo(Clone)/Content/Attack");
 		Press("HonourWarView", "CommonChooseTeam(Clone)/Content/Save");
@@ -1619,6 +1621,7 @@ public class PvpTests
 			&& chat.Find(bar + "voiceSwitch").GetComponent<FUIButton>().OnClickCallback != null && !TestGame.NetMask(), 300));
 		GameObject tips = chat.Find(war == "TeamServerWarView" ? "VoiceTips" : "Content/VoiceTips").gameObject;
 		Assert.False(tips.activeSelf);
+		if (script == typeof(GuildFightChatView) || script == typeof(GDChatView)) Assert.Empty(TestGame.ShownOf(chat, "emoj")); // the emoji panel's template
 		TestGame.RunUntil(() => Time.realtimeSinceStartup > GuildFightModel.MaxBattlegroundCdTime, 900); // the channels' 10 s send cooldowns run from the start
 		if (war != "TeamServerWarView" && war != "CrystalBattleView") UICamera.Click(chat.Find("Content/toggleGroup/1").gameObject); // the battleground: the wars open on their report, which records nothing
 		UICamera.Click(chat.Find(bar + "voiceSwitch").gameObject);
