@@ -651,7 +651,8 @@ static class Art
 			"HomeView", "MatchedFightRoleView", "SummitPVPAwardView", "SummitPVPRankView", "SummitPVPDanDescView", "WelcomeView", "MatchedView", "ChooseFightRolesView",
 			"SummitPVPAwardView/CommonItem", "SummitPVPAwardView/GetAwardView",
 			"ChooseFightRolesView/Left/Item", "SummitPVPAwardView/Content/prefabContent/Temple1",
-			"SummitPVPAwardView/Content/prefabContent/Temple3", "UserTitle" } }, // the pages', the awards', ranks' and tiers' templates and the awards' award square's and popup's (the code shows their copies)
+			"SummitPVPAwardView/Content/prefabContent/Temple3", "UserTitle", "Help", "SummitPVPAwardView/Content/prefabContent/Temple2", "SummitPVPDanDescView/Content/Prefab",
+			"SummitPVPRankView/Content/Item", "ChooseFightRolesView/ChooseRole/Root/0/Effect", "ChooseFightRolesView/ChooseRole/Root/1/Effect", "ChooseFightRolesView/ChooseRole/Root/2/Effect" } }, // the pages', the awards', ranks' and tiers' templates and the awards' award square's and popup's, the rules' and a chosen hero's effect (the code shows their copies)
 		{ "UI/ReBornView", new[] { "RebornRulesView", "ReBornPreView", "CommonItem",
 			"CommonGetAwardView/Item", "ReBornPreView/Content/item", "RebornRulesView/Content/ruleItem", "UserTittle", "CommonGetAwardView" } }, // the rebirth's rules template: its help button shows a copy; its preview's and the preview's award square's (a row pressed shows copies), its award popup's (a rebirth)
 		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", new[] { "Content/Tools/tool" } }, // the EXP potion's template: the code shows its copies, not it (nor its hit box)
@@ -683,23 +684,29 @@ static class Art
 		{ "UI/HeroGuardView/HeroGuardArtifice", new[] { "Content/descItem" } }, // the charm slots' line template: the code shows its copies
 		{ "UI/AdamWarView/AdamWarPathView", new[] { "Content/RoleStoneGetWay/GetWay" } }, // the skill war's where-to-get row template: the code shows its copies
 		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel", "Content/CenterView/consumTips/consumGold", "Content/LotteryRewardContent/RewardItem" } }, // and its gold price (a box that costs gold) and its award row template (its copies are shown)
+		{ "UI/SoulBoxLotteryMainView", new[] { "CommonRuleWidget" } }, // the soul box chooser's rules' template (its help button shows a copy)
 		{ "UI/PandoraBoxView", new[] { "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent",
 			"Content/rulesPanel/Content/ruleItem" } },
 		{ "UI/TopicLotteryView", new[] { "BoxInfo", "Content/AwardBox/BoxItem", "Content/RoleShow/RoleTex", "AwardShow/LotteryRewardContent/RewardItem", "help", "AwardsShow",
 			"AwardsShow/Item", "CommonItem" } }, // and the rules' and the award popup's templates (a copy shows them)
 		{ "UI/LimitorceSummonView", new[] { "AwardOtherShow", "Content/barPoint/progressbarBG/item", "AwardOtherShow/LotteryRewardContent/cardItem",
 			"AwardOtherShow/LotteryRewardContent/RewardItem", "AwardsPrePanel/awardShow/cardItem", "AwardsPrePanel/awardShow/propItem", "AwardsPrePanel", "CommonRuleWidget", "AwardPanel", "RankPanel",
-			"UserTitle" } }, // and the prizes' preview's, the rules', a point box's awards' and the ranks' templates (their copies are shown)
+			"UserTitle", "TipsPanel", "CardLogPanel", "AwardsPrePanel/CommonItem", "AwardPanel/CommonItem", "AwardPanel/GetAwardView", "AwardPanel/GetAwardView/Item",
+			"RankPanel/CommonItem" } }, // and the prizes' preview's, the rules', a point box's awards' and the ranks' templates, the top-up tip's and the prize log's, and in the pages their award square's and the box's award popup's (their copies are shown)
 		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp", "Content/rollingTip",
 			"LotteryWidget/top/rankAward/item", "LotteryWidget/top/pointRank/item", "CommonItem", "LotteryWidget", "awardWidget", "RuleWidget", "RankWidget", "RankAwardWidget", "RankWidget/item", "RankAwardWidget/item", "awardWidget/item",
 			"CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star",
-			"LotteryRewardContent/RewardItem", "LotteryWidget/pointAward/item", "RuleWidget/item" } }, // and the award square's, the raffle's, the point awards', the rules', the rank's and the rank awards' pages' templates and, in the last three, their row's (their copies are shown)
+			"LotteryRewardContent/RewardItem", "LotteryWidget/pointAward/item", "RuleWidget/item", "LotteryRewardContent", "CommonGetAwardView", "CommonGetAwardView/Item",
+			"TimeLimitPointAwardView", "exchangeWidget", "exchangeWidget/goodItem" } }, // and the award square's, the raffle's, the point awards', the rules', the rank's and the rank awards' pages' templates and, in the last three, their row's, the reward page's, the award popup's, a point box's awards' and the exchange's and its goods' (their copies are shown)
 		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "Content/rollingTip", "CommonItem", "LotteryWidget", "RuleWidget", "RankWidget", "RankAwardWidget", "awardWidget", "RankWidget/item", "RankAwardWidget/item", "awardWidget/item",
-			"LotteryRewardContent/RewardItem", "LotteryWidget/canGetAwards/item", "LotteryWidget/top/pointRank/item", "RuleWidget/item" } },
+			"LotteryRewardContent/RewardItem", "LotteryWidget/canGetAwards/item", "LotteryWidget/top/pointRank/item", "RuleWidget/item",
+			"LotteryRewardContent", "CommonGetAwardView", "CommonGetAwardView/Item", "TimeSpeciaPreView", "TimeSpeciaPreView/Content/propItem" } }, // the treasure's reward page's, award popup's and prizes' preview's and its row's templates (their copies are shown)
 		{ "UI/ActivityView/LotteryActivityViewNew", new[] { "exchangeRoot", "msg", "exchangeCommView",
 			"exchangeCommView/Bg/consumeitemTmp", "exchangeCommView/Bg/itemTmp", "exchangeCommView/GetAwardView/Item",
-			"exchangeCommView/item", "exchangeRoot/item" } }, // the super draw's ticket exchange (its exchange button), its winners' line template (its copies roll by) and its quantity popup's (a copy shown)
-		{ "UI/ActivityView/LotteryExchangeView", new[] { "exchangeCommView" } }, // the ticket exchange's quantity popup template (a copy shown)
+			"exchangeCommView/item", "exchangeRoot/item", "exchangeCommView/GetAwardView", "LotteryCountAwardView", "LotteryCountAwardView/Content/Item",
+			"LotteryCountAwardView/CommonItem" } }, // the super draw's ticket exchange (its exchange button), its winners' line template (its copies roll by) and its quantity popup's, the popup's award popup's and the count awards' and their row's and award square's (a copy shown)
+		{ "UI/ActivityView/LotteryExchangeView", new[] { "exchangeCommView",
+			"exchangeCommView/Bg/consumeitemTmp", "exchangeCommView/Bg/itemTmp", "exchangeCommView/item", "exchangeCommView/GetAwardView", "exchangeCommView/GetAwardView/Item" } }, // the ticket exchange's quantity popup template (a copy shown) and, in it, its cost, award and award square templates and its award popup's (the code shows their copies)
 		{ "UI/LuckSummonView", new[] { "role/UserTitle/Tips/Content", "role/Content/rollingTip", "role", "card",
 			"card/AwardOtherShow/LotteryRewardContent/cardItem", "card/CommonRuleWidget", "card/UserTitle", "role/CardLogPanel",
 			"role/CommonHeroShowAnim", "role/CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star",
@@ -711,17 +718,17 @@ static class Art
 		{ "UI/SignInView", new[] { "Content/SignInRewardContent/SignInRewardItem" } }, // the sign-in award popup's row template (its copies are shown)
 		// the row templates that the code copies and shows (each copy set active): the theme summon's box, featured hero and drawn
 		// award, the limited card summon's point box, drawn card and award and its preview's card and item, the time-limited summon's
-		// rank rows (above); the first charge's reward, the VIP gift's star, the countdown store's goods, the group buy's detail page and its discount
-		// stage, the happy buy shop's goods and the happy buy's award square, pack, box and shop, and the activity centre's month card award, summon privilege line, VIP exchange offer and top-up tiers
+		// rank rows (above); the first charge's reward, the VIP gift's star and award popup, the countdown store's goods and purchase panel, the group buy's detail page and its discount
+		// stage, the happy buy shop's goods and box and the happy buy's award square, pack, box and shop, and the activity centre's month card award, summon privilege line, VIP exchange offer and top-up tiers
 		{ "UI/FirstChargeView", new[] { "Content/RewardItem" } }, { "UI/VIPGiftGuideView", new[] { "Content/starPrefab", "CommonItem",
-			"GetItemView/Item" } }, { "UI/CountdownStoreView", new[] { "Content/ItemPrefab", "item" } },
+			"GetItemView/Item", "GetItemView" } }, { "UI/CountdownStoreView", new[] { "Content/ItemPrefab", "item", "desc" } },
 		{ "UI/GroupBuyView", new[] { "Detail/DownWidget/ZheNode/ZhePrefab", "Detail",
-			"Detail/itemPre" } }, { "UI/HappyBuyView", new[] { "Shop/Content/ShopView/Item", "CommonItem", "Award", "Box", "Shop", "Help" } },
+			"Detail/itemPre" } }, { "UI/HappyBuyView", new[] { "Shop/Content/ShopView/Item", "CommonItem", "Award", "Box", "Shop", "Help", "Shop/Box" } },
 		{ "UI/ActivityView/MonthCardView", new[] { "awardItem" } }, { "UI/ActivityView/CallPrivilegeView", new[] { "content/contentdes" } },
 		{ "UI/ActivityView/VipchangeView", new[] { "item" } }, { "UI/ActivityView/OnceRechargeView", new[] { "item", "itemBigPrefab" } },
 		{ "UI/ActivityView/TotalCashView", new[] { "itemBigPrefab" } }, { "UI/ActivityView/TotalConsumeView", new[] { "itemBigPrefab" } },
 		{ "UI/NewYearActsView", new[] { "Content/Tabs/Act/select", "Content/Tabs/Act", "Trade", "Trade/exchangeCommView", "ActPreview", "ActPreview/Lanterns", "HeroShow",
-			"ActPreview/tips/CommonItem" } }, // the celebration tab template's lit mark: the code lights the tab pressed (each copy came lit); the tab's, the trade page's (and its quantity popup's), the preview's (and its lantern's) and the hero page's templates (their copies are shown)
+			"ActPreview/tips/CommonItem", "Trade/exchangeCommView/Bg/consumeitemTmp", "Trade/exchangeCommView/Bg/itemTmp", "Trade/exchangeCommView/item", "Trade/exchangeCommView/GetAwardView", "Trade/exchangeCommView/GetAwardView/Item" } }, // the celebration tab template's lit mark: the code lights the tab pressed (each copy came lit); the tab's, the trade page's (and its quantity popup's, and the popup's cost, award, award square and award popup templates), the preview's (and its lantern's) and the hero page's templates (their copies are shown)
 		{ "UI/RegressionView", new[] { "Content/Template/MenuItem", "RegreWidget", "GetAwardView", "Item", "RegreWidget/Item", "RegreWidget/item", "RegreWidget/CommonAward",
 			"GetAwardView/Item", "RegreWidget/CommonAward/Item" } }, { "UI/QuestionView", new[] { "GetAwardView", "Content/AwardPanel/scoreAwardTmp", "Content/AwardPanel/rankAwardTmp", "Content/RankPanel/rankAwardTmp" } }, // the returning events' tab, page, award popup and award square templates and, in the page, its award square's, row's and award popup's, and the quiz's award popup and award and rank row templates (their copies are shown)
 		{ "UI/SuperCarnivalView", new[] { "Content/PrefabRoot/DayPrefab", "Content/PrefabRoot/MainTaskPrefab", "Content/PrefabRoot/TaskPrefab", "GetAwardView", "Item", "Content/PrefabRoot/TaskPrefab/toPre",
@@ -737,7 +744,8 @@ static class Art
 			"GetAwardView/HeroAnim", "GetAwardView/HeroAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star", "GetAwardView/Item" } }, // the activity centre's tab template (its copies are the tabs), its panels' award popup and award square templates (their copies are shown)
 		{ "UI/ActivityView/ExchangeView", new[] { "to", "exchangeCommView",
 			"exchangeCommView/Bg/consumeitemTmp", "exchangeCommView/Bg/itemTmp", "exchangeCommView/GetAwardView/Item",
-			"exchangeCommView/item" } }, { "UI/ActivityView/FestivalActView", new[] { "exchangeRoot/to", "exchangeCommView" } }, // a trade's arrow template and the quantity popup's (their copies are shown)
+			"exchangeCommView/item", "exchangeCommView/GetAwardView" } }, { "UI/ActivityView/FestivalActView", new[] { "exchangeRoot/to", "exchangeCommView",
+			"exchangeCommView/Bg/consumeitemTmp", "exchangeCommView/Bg/itemTmp", "exchangeCommView/item", "exchangeCommView/GetAwardView", "exchangeCommView/GetAwardView/Item" } }, // a trade's arrow template and the quantity popup's and, in the popup, its cost, award, award square and award popup templates (their copies are shown)
 		{ "UI/ActivityView/FightValueRewardView", new[] { "item" } }, { "UI/ActivityView/DiscountSevenDayActView", new[] { "Content/center/Item" } }, // the tiers' and the packs' row templates (their copies are shown)
 		{ "UI/ActivityView/ActivityShareGift", new[] { "item" } }, // the share tiers' row template (its copies are shown)
 		{ "UI/ActivityView/CollectView", new[] { "itemSprite" } }, // a condition's icon template (its copies are shown in the condition's text)
@@ -827,8 +835,8 @@ static class Art
 			"Content/itemRoot/rankItem", "Content/tips/pointGroup/groupItem" } },
 		{ "UI/GalaxyBattleView", new[] { "UserTitle", "GalaxyBattleRankView", "GalaxyBattleRankView/Content/tab/realRank/selectBg", "GalaxyBattleRankView/Content/tab/weekRank/selectBg",
 			"GalaxyRankAwardView/Content/tab/realRankAward/selectBg", "GalaxyRankAwardView/Content/tab/weekRankAward/selectBg", "GalaxyRankAwardView", "GalaxyRealRankAwardView", "GalaxyWeekRankAwardView",
-			"GalaxyBattleRankView/Content/itemRoot/realItem", "GalaxyBattleRankView/Content/itemRoot/weekItem", "GalaxyRealRankAwardView/awardItem", "GalaxyRealRankAwardView/ruleItem",
-			"GalaxyWeekRankAwardView/awardItem", "GalaxyWeekRankAwardView/ruleItem", "Item" } }, // and the rank awards' and their live and week tabs' templates (their copies are shown)
+			"GalaxyBattleRankView/Content/itemRoot/realItem", "GalaxyRealRankAwardView/awardItem", "GalaxyRealRankAwardView/ruleItem",
+			"GalaxyWeekRankAwardView/awardItem", "GalaxyWeekRankAwardView/ruleItem", "Item", "GalaxyBattleRankView/Content/itemRoot/weekItem" } }, // and the rank awards' and their live and week tabs' templates and the week rank's row's (their copies are shown)
 		{ "UI/TeamServerWarView/GroupFight/TeamServerWarGroupAwardView", new[] { "Content/tab/pointAward/selectBg", "Content/tab/levelAward/selectBg",
 			"Content/itemRoot/pointAwardItem" } },
 		{ "UI/SpaceTimeBattleView", new[] { "SpaceTBField/Content/Toggle/MyBattleField/selectBg", "SpaceTBField/Content/Toggle/KFBattleField/selectBg",
@@ -934,7 +942,7 @@ static class Art
 		{ "UI/ArenaMoreView", new[] { "Content/Back/onRankRefresh", "ArenaJoin", "ArenaAward", "ArenaCurrentInfo", "ArenaChooseRole", "ArenaRecord", "ArenaPoints", "ArenaChallenge", "ChooseRole",
 			"ArenaAward/Content/Temple", "ArenaChallenge/Content/Role", "ArenaChallenge/Content/Role/hero/starPrefab",
 			"ArenaChooseRole/Temple", "ArenaHelp/Content/prefabContent/rankItem", "ArenaHelp/Content/prefabContent/ruleItem",
-			"ArenaPoints/Temple", "ArenaRecord/Temple", "CommonGetAwardView", "CommonGetAwardView/Item", "CommonItem" } }, // and the pages' and the hero picker's templates (their copies are shown)
+			"ArenaPoints/Temple", "ArenaRecord/Temple", "CommonGetAwardView", "CommonGetAwardView/Item", "CommonItem", "ArenaHelp" } }, // and the pages', the hero picker's and the rules' templates (their copies are shown)
 		{ "UI/TeamFightLoadingView", new[] { "Head",
 			"template/NoRole", "template/Role", "template/Role/hero/starPrefab" } }, // the team fight loading's player head template (a copy shown for each side)
 		// The cross-server screens' panel templates (the code shows their copies): the server war's city, player, team, boss,
@@ -954,7 +962,9 @@ static class Art
 			"CrystalMissionView/CommonGetAwardView/Item", "CrystalMissionView/Content/TaskItem" } }, // and the chat's recording countdown (shown while its record button is held); the tasks' award square's template (its copies are shown)
 		{ "UI/CrystalSignView", new[] { "CommonRuleWidget", "CrystalRewardView", "GetApply", "CsCommanderView", "CrystalRewardView/CommonItem", "CrystalRewardView/RankLevelExplainView", "CrystalRewardView/RankLevelExplainView/CommonItem", "Content/MatchResult/ResultItem",
 			"CrystalRewardView/Content/RankRewardContent/TempRankRewardItem", "CrystalRewardView/Content/TempTips",
-			"CsCommanderView/Content/MemberItem", "GetApply/Content/msgPrefab" } }, // the awards' award square's and tier rules' (and its award square's) templates and the sign-up results' row's (their copies are shown)
+			"CsCommanderView/Content/MemberItem", "GetApply/Content/msgPrefab", "CrystalRewardView/Content/HurtRewardContent/TempHurtRewardItem",
+			"CrystalRewardView/Content/SeasonRewardContent/TempSeasonRewardItem", "CrystalRewardView/RankLevelExplainView/Content/TempRankRewardItem",
+			"CrystalRewardView/RankLevelExplainView/Content/TempTips" } }, // the awards' award square's, rows' and tier rules' (and its award square's, rows' and tips') templates and the sign-up results' row's (their copies are shown)
 		{ "UI/GalaxyRTPVPView", new[] { "Res",
 			"CommonGetAwardView", "CommonGetAwardView/Item" } }, { "UI/ThreeWorldView", new[] { "Res" } },
 		{ "UI/HonourWarView", new[] { "UserTittle", "CommonItem", "CommonGetAwardView",
@@ -1008,7 +1018,8 @@ static class Art
 			"CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star",
 			"Content/LotteryRewardContent/RewardItem", "LotteryRolePreview/Content/helpItem", "LotteryRolePreview/Content/propItem",
 			"LotteryRolePreview/Content/roleItem" } }, // and the summon's skip panel (a draw) and the VIP summon's and the preview's templates (their copies are shown)
-		{ "UI/ReChargeView", new[] { "Content/GiftPakageItem", "Item", "GetAwardView", "PakageInfoView", "CommonRuleWidget" } }, // and the recharge's pack, award square, award popup, pack details and rules templates (their copies are shown)
+		{ "UI/ReChargeView", new[] { "Content/GiftPakageItem", "Item", "GetAwardView", "PakageInfoView", "CommonRuleWidget", "ShowAwardView", "ShowAwardView/Item",
+			"PakageInfoView/CommonItem" } }, // and the recharge's pack, award square, award popups (a VIP gift's, a pack's), pack details (and its award square) and rules templates (their copies are shown)
 		{ "UI/TaskSystemView", new[] { "taskItem", "TaskActiveAward", "Item", "GetItemView",
 			"GetItemView/Item" } }, // and the task row's, liveness awards', award square's and award popup's templates
 		{ "UI/HandBookView", new[] { "Template", "CommonItem",
@@ -1022,7 +1033,7 @@ static class Art
 			"SaintiaLoginView/CommonGetAward/Item", "SaintiaVoteView/VoteAward/CommonGetAward/Item", "SaintiaVoteView/VoteAward/CommonItem",
 			"SaintiaVoteView/VoteAward/Content/Item", "SaintiaVoteView/VoteRank/Content/RankItem", "SaintiaVoteView/VoteRank/Head" } }, // and the sign-in's and the vote's templates and, in them, their award square, award popup, awards and rank templates (the code shows their copies)
 		{ "UI/SaintiaLotteryView", new[] { "CommonItem", "ShowAwardView",
-			"ShowAwardView/Item", "UserTitle" } }, // and the award square's and the award popup's templates (their copies are shown)
+			"ShowAwardView/Item", "UserTitle", "HelpView" } }, // and the award square's, the award popup's and the rules' templates (their copies are shown)
 		{ "UI/WishTreeView", new[] { "WishBoxItem", "AwardsShow", "WishPresentGiftView", "Help", "WishSubRewardView", "WishChooseView", "WishConfirmView",
 			"AwardsShow/Item", "UserTitle", "WishChooseView/CommonItem",
 			"WishConfirmView/CommonItem", "WishPresentGiftView/CommonItem", "WishPresentGiftView/PresentItem/CommonUserHead",

@@ -189,7 +189,7 @@ public class ActivityTests
 		OpenTab("2002", Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "[{1,1}]", "[]")));
 		Assert.Equal("", TipShown()); // the rows are laid out, the one beyond the gold among them, with no tip: none was pressed
 		Assert.Equal("( Left: 2/2 )", Plain(Text("1", "count")));
-		Assert.False(AnyShown("ExchangeView(Clone)", "ActivityView", "to", "exchangeCommView")); // the arrow's and the popup's templates
+		Assert.False(AnyShown("ExchangeView(Clone)", "ActivityView", "to", "exchangeCommView", "exchangeCommView/GetAwardView")); // the arrow's and the popup's templates, the popup's award popup's
 		Press("1", "get");
 		// Two trades left: the quantity popup opens.
 		UICamera.Click(Popup().Find("Bg/exchangeBtn").gameObject);
@@ -280,7 +280,7 @@ public class ActivityTests
 		OpenTab("2003");
 		Assert.Equal("", TipShown()); // the rows are laid out, the one beyond the lanterns among them, with no tip: none was pressed
 		Assert.Equal("( Left: 1/1 )", Plain(Text("1", "count")));
-		Assert.False(AnyShown("FestivalActView(Clone)", "ActivityView", "exchangeRoot/to", "exchangeCommView")); // the arrow's and the popup's templates
+		Assert.False(AnyShown("FestivalActView(Clone)", "ActivityView", "exchangeRoot/to", "exchangeCommView", "exchangeCommView/Bg/consumeitemTmp", "exchangeCommView/Bg/itemTmp", "exchangeCommView/item", "exchangeCommView/GetAwardView", "exchangeCommView/GetAwardView/Item")); // the arrow's and the popup's templates, and the popup's own
 		Press("1", "get");
 		Assert.Contains("active_sid: 2003, sid: 1, num: 1", Sent("/sgame/active_port/exchange").Single());
 		EquipmentTests.Tap<CommonGetAwardView>("ActivityView", "ok");

@@ -500,7 +500,7 @@ public class ActivityTests2
 		Assert.Equal("Coming soon", Text("2026", "actName", V));
 		Assert.Equal(new[] { true, false }, new[] { "2026", "2027" }.Select(t => Under(t, "select", V).gameObject.activeSelf)); // the first tab lit at open, the other not
 		Assert.Equal("12/14", Text("Lanterns(Clone)", "head/time", V));
-		Assert.False(AnyShown(V + "(Clone)", V, "Content/Tabs/Act", "Trade", "Trade/exchangeCommView", "ActPreview", "Content/Widgets/ActPreview(Clone)/Lanterns")); // the tab's, trade page's, its popup's, preview's and the preview's lantern's templates
+		Assert.False(AnyShown(V + "(Clone)", V, "Content/Tabs/Act", "Trade", "Trade/exchangeCommView", "ActPreview", "Content/Widgets/ActPreview(Clone)/Lanterns", "Trade/exchangeCommView/Bg/consumeitemTmp", "Trade/exchangeCommView/Bg/itemTmp", "Trade/exchangeCommView/item", "Trade/exchangeCommView/GetAwardView", "Trade/exchangeCommView/GetAwardView/Item")); // the tab's, trade page's, its popup's (and the popup's cost, award, award square and award popup templates), preview's and the preview's lantern's templates
 		// The previewed event's tips list the hero it offers.
 		Press("Lanterns(Clone)", "square1", V);
 		Assert.Equal("Lucky Draw", Text("tips(Clone)", "actname", V));

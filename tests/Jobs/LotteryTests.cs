@@ -279,7 +279,7 @@ public class LotteryTests
 	{
 		ActivityTests.OpenTab("2103");
 		Assert.Equal("Tries left: 1", ActivityTests.Text("costInfo", "lotterNum"));
-		Assert.False(ActivityTests.AnyShown("LotteryActivityViewNew(Clone)", "ActivityView", "msg", "exchangeCommView")); // the winners' line's and the quantity popup's templates: their copies are shown
+		Assert.False(ActivityTests.AnyShown("LotteryActivityViewNew(Clone)", "ActivityView", "msg", "exchangeCommView", "exchangeCommView/GetAwardView", "LotteryCountAwardView", "LotteryCountAwardView/Content/Item", "LotteryCountAwardView/CommonItem")); // the winners' line's, the quantity popup's and its award popup's and the count awards' and their row's and award square's templates: their copies are shown
 		ActivityTests.Press("help"); // the rules that this event's costs call for: its free draw, diamonds and ticket, not gold
 		Assert.Equal(new[] { "Each draw lights one prize on the board.", "Free draws come back each day.", "Draws that the free ones don't cover cost diamonds.", "A draw ticket pays for one draw before diamonds are spent." },
 			ActivityTests.Under("rulesScroll", "grid").Cast<Transform>().Select(r => r.Find("label").GetComponent<UILabel>().text));
@@ -289,6 +289,9 @@ public class LotteryTests
 		CloseAwards();
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("costInfo", "cost/Num") == "300"));
 		Assert.Equal("", ActivityTests.Text("costInfo", "lotterNum"));
+		ActivityTests.Press("countAwardBtn"); // the count awards: a copy
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["ActivityView"].GetComponentInChildren<LotteryCountAwardView>() != null));
+		Assert.False(ActivityTests.AnyShown("LotteryActivityViewNew(Clone)", "ActivityView", "LotteryCountAwardView"));
 		TestGame.Stop();
 	}
 
@@ -305,6 +308,7 @@ public class LotteryTests
 		ActivityTests.Press("exchangeRoot", "ScrollView/grid/1/get");
 		// 30 tickets, 10 an exchange: the quantity popup opens; one more than the first.
 		Transform popup = ActivityTests.Popup();
+		Assert.False(popup.Find("GetAwardView").gameObject.activeSelf); // its award popup's template (a copy shows the trade's awards)
 		UICamera.Click(popup.Find("Bg/SellCountBg/BtnAdd").gameObject);
 		UICamera.Click(popup.Find("Bg/exchangeBtn").gameObject);
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/active_port/super_draw_exchange").Length == 1));
@@ -318,7 +322,7 @@ public class LotteryTests
 	{
 		// The super draw's ticket exchange beside it: one trade of 10 tickets, 5 times; the super draw's player holds none.
 		ActivityTests.OpenTab("2113");
-		Assert.False(ActivityTests.AnyShown("LotteryExchangeView(Clone)", "ActivityView", "exchangeCommView")); // the quantity popup's template
+		Assert.False(ActivityTests.AnyShown("LotteryExchangeView(Clone)", "ActivityView", "exchangeCommView", "exchangeCommView/Bg/consumeitemTmp", "exchangeCommView/Bg/itemTmp", "exchangeCommView/item", "exchangeCommView/GetAwardView", "exchangeCommView/GetAwardView/Item")); // the quantity popup's template and its own
 		Assert.Equal("", ActivityTests.TipShown()); // the trade beyond the tickets is laid out with no tip: none was pressed
 		Assert.Equal("Exchange", ActivityTests.Text("1", "get/Label"));
 		ActivityTests.Press("1", "get");
@@ -378,7 +382,7 @@ public class LotteryTests
 		Assert.False(BaseView.showViewDic["TimeLimitLotteryView"].transform.Find("Content/SkipPanel").gameObject.activeInHierarchy); // shown by a draw
 		Assert.False(BaseView.showViewDic["TimeLimitLotteryView"].transform.Find("Content/rollingTip").gameObject.activeInHierarchy); // the winners' ticker: none has won
 		Assert.False(ActivityTests.Under("rankAward", "item", "TimeLimitLotteryView").gameObject.activeSelf || ActivityTests.Under("pointRank", "item", "TimeLimitLotteryView").gameObject.activeSelf); // the rank rows' templates (their copies listed)
-		SocialTests.AtRest("TimeLimitLotteryView", "CommonItem", "LotteryWidget"); // the award square's and the raffle page's templates (a copy of the page shown)
+		SocialTests.AtRest("TimeLimitLotteryView", "CommonItem", "LotteryWidget", "LotteryRewardContent", "CommonGetAwardView", "CommonGetAwardView/Item", "TimeLimitPointAwardView", "exchangeWidget", "exchangeWidget/goodItem"); // the award square's and the raffle page's templates (a copy of the page shown), the reward page's, the award popup's, a point box's and the exchange's (a copy of each shown)
 		Transform skills = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/skills/scroll/grid");
 		Assert.Equal("Archer of Sagitta", BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/heroNameDesc").GetComponent<UILabel>().text); // the featured hero's title (RoleConfig nameDesc)
 		Assert.Equal(new[] { "1041", "1042", "1043" }, skills.GetComponentsInChildren<FUIButton>().Select(b => b.name)); // the featured hero 104's SkillConfig rows, one for each skill its RoleConfig row names (104001-104003)
@@ -401,6 +405,7 @@ public class LotteryTests
 			Assert.Equal(500, UserInfoModel.inst.RMB);
 			Transform reward = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitLotteryReward>().transform;
 			TapHeroIcon(reward, "104", "Dalia");
+			SocialTests.AtRest("TimeLimitLotteryView", "LotteryRewardContent"); // beside its copy
 			Assert.Single(BagModel.inst.RoleDataList, r => r.Sid == "104"); // held: the code adds no second Dalia
 			Assert.Equal(30, BagModel.inst.GetItemBySid("3104")?.count); // her shards instead (item 3104, sid + 3000): RoleConfig 104's StarToStone at the won star 3
 			// A paid draw wins Fenna, not held.
@@ -419,6 +424,9 @@ public class LotteryTests
 		Assert.True(TestGame.RunUntil(() => tiers.childCount == 2, 60));
 		Assert.Equal(new[] { true, false }, tiers.Cast<Transform>().Select(t => t.Find("get").gameObject.activeSelf)); // 50 points: the 30 tier's claim, not the 200's
 		SocialTests.AtRest("TimeLimitLotteryView", "awardWidget", "Content/widgetRoot/awardWidget(Clone)/item"); // the point awards page's template and, in its copy, its row's (its copies are shown)
+		TestGame.Press(tiers.GetChild(0).Find("get").GetComponent<FUIButton>()); // the 30 tier claimed: its awards' popup, a copy
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<CommonGetAwardView>() != null));
+		SocialTests.AtRest("TimeLimitLotteryView", "CommonGetAwardView");
 		EquipmentTests.PressAt("TimeLimitLotteryView", "Content/tabBtns/rankBtn");
 		SocialTests.AtRest("TimeLimitLotteryView", "Content/widgetRoot/RankWidget(Clone)/item"); // in the rank page's copy, its row's template
 		EquipmentTests.PressAt("TimeLimitLotteryView", "Content/tabBtns/rankAwardBtn");
@@ -452,7 +460,7 @@ public class LotteryTests
 		Assert.False(BaseView.showViewDic["TimeLimitSpeciaView"].GetComponentInChildren<TimeSpeciaRaffleView>().transform.Find("activityOver").gameObject.activeInHierarchy); // the event runs
 		Assert.False(BaseView.showViewDic["TimeLimitSpeciaView"].transform.Find("Content/SkipPanel").gameObject.activeInHierarchy); // shown by a draw
 		Assert.False(BaseView.showViewDic["TimeLimitSpeciaView"].transform.Find("Content/rollingTip").gameObject.activeInHierarchy); // the winners' ticker: none has won
-		SocialTests.AtRest("TimeLimitSpeciaView", "CommonItem", "LotteryWidget"); // the award square's and the draw page's templates (a copy of the page shown)
+		SocialTests.AtRest("TimeLimitSpeciaView", "CommonItem", "LotteryWidget", "LotteryRewardContent", "CommonGetAwardView", "CommonGetAwardView/Item", "TimeSpeciaPreView", "TimeSpeciaPreView/Content/propItem"); // the award square's and the draw page's templates (a copy of the page shown), the reward page's, the award popup's, the prizes' preview's and its row's
 		Assert.Equal("30", ActivityTests.Text("curPoint", "point", "TimeLimitSpeciaView"));
 		Assert.Equal("Free draws: 1", ActivityTests.Text("oneLottery", "freeCount", "TimeLimitSpeciaView"));
 		EquipmentTests.PressAt("TimeLimitSpeciaView", "Content/commonBtns/helpBtn"); // the rules: TimeSpeciaRuleConfig's rows
@@ -471,9 +479,14 @@ public class LotteryTests
 		Assert.Equal("Free draws: 0", ActivityTests.Text("oneLottery", "freeCount", "TimeLimitSpeciaView"));
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("oneLottery", "costResouce/cost", "TimeLimitSpeciaView") == "[ffffff]x220[-]", 60)); // the next draw's price, no longer "Free"
 		Assert.Equal(500, UserInfoModel.inst.RMB);
+		SocialTests.AtRest("TimeLimitSpeciaView", "LotteryRewardContent"); // beside its copy
 		TestGame.Click("TimeLimitSpeciaView", "AgainBtn"); // the draw's result shown: a single again, paid
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 280));
 		Assert.Equal(2, ActivityTests.Sent("/sgame/active_port/lucky_draw").Length);
+		TestGame.Click("TimeLimitSpeciaView", "BackBtn");
+		ActivityTests.Press("preview", "preBtn", "TimeLimitSpeciaView"); // the prizes' preview: a copy, its rows
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["TimeLimitSpeciaView"].GetComponentInChildren<TimeSpeciaPreView>() != null));
+		SocialTests.AtRest("TimeLimitSpeciaView", "TimeSpeciaPreView", "TimeSpeciaPreView/Content/propItem");
 		TestGame.Stop();
 	}
 
@@ -608,7 +621,10 @@ public class LotteryTests
 			ActivityTests.Changed("/sgame/role/get_user", " 500,            % 5 rmb", " 1500,           % 5 rmb")));
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[Wheel])); // the title bar's coin tip, shown only while a coin is held
 		Assert.Equal("Saintia", ActivityTests.Text("RoleInfo", "Name", Wheel));
-		SocialTests.AtRest(Wheel, "CommonItem"); // the award square's template
+		SocialTests.AtRest(Wheel, "CommonItem", "HelpView"); // the award square's and the rules' templates
+		TestGame.Click(Wheel, "HelpBtn"); // the rules: a copy
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[Wheel].GetComponentInChildren<CommonRuleWidget>() != null));
+		SocialTests.AtRest(Wheel, "HelpView");
 		Assert.Equal("Spins left today: 18", ActivityTests.Text("RemainTime", null, Wheel));
 		Assert.True(ActivityTests.Under("OneBtn", "Free", Wheel).gameObject.activeSelf);
 		TestGame.Click(Wheel, "OneBtn");
@@ -690,6 +706,10 @@ public class LotteryTests
 			Assert.True(TestGame.RunUntil(() => TestGame.Find<UILabel>("SoulBoxLotteryMainView", "TimeLabel").text != ends, 60));
 		}
 		Assert.True(TestGame.RunUntil(TestGame.InputOn));
+		SocialTests.AtRest("SoulBoxLotteryMainView", "CommonRuleWidget"); // the rules' template (a copy shows them)
+		TestGame.Click("SoulBoxLotteryMainView", "HelpButtonSprite");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["SoulBoxLotteryMainView"].GetComponentInChildren<CommonRuleWidget>() != null));
+		SocialTests.AtRest("SoulBoxLotteryMainView", "CommonRuleWidget");
 		UICamera.Click(BaseView.showViewDic["SoulBoxLotteryMainView"].GetComponentsInChildren<SoulBoxLotteryMainPrefab>().First().gameObject);
 		TestGame.Click(Soul, "openBtn");
 		Assert.True(ActivityTests.Tip("No soul box draws left today for your VIP level."));
@@ -748,6 +768,7 @@ public class LotteryTests
 		Assert.Equal("66.67%/100% ", ActivityTests.Text("barPoint", "progressbarBG", Cards2));
 		Assert.False(ActivityTests.Under("progressbarBG", "item", Cards2).gameObject.activeSelf); // the point boxes' template (its copies on the bar)
 		Assert.False(ActivityTests.Under("AwardOtherShow", null, Cards2).gameObject.activeSelf); // the draw's rewards, shown by a draw
+		SocialTests.AtRest(Cards2, "TipsPanel", "CardLogPanel", "AwardsPrePanel/CommonItem", "AwardPanel/CommonItem", "AwardPanel/GetAwardView", "AwardPanel/GetAwardView/Item", "RankPanel/CommonItem"); // the top-up tip's, the prize log's and, in the pages, their award square's and the box's award popup's templates (a copy of each shown)
 		TestGame.Click(Cards2, "OneBtn");
 		Assert.True(TestGame.RunUntil(() => LimitorceSummonModel.Inst.mIntegral == 40));
 		Assert.True(TestGame.RunUntil(() => ActivityTests.Text("LotteryRewardContent", "tips", Cards2) == "Bonus item x1 added to your bag" && ActivityTests.Under("AwardOtherShow", null, Cards2).gameObject.activeSelf));
@@ -765,6 +786,10 @@ public class LotteryTests
 		EquipmentTests.PressAt(Cards2, "Content/commonBtns/exchangeBtn"); // the ranks (shown once their reply is read)
 		TestGame.Click(Cards2, "box"); // a point box's awards
 		SocialTests.AtRest(Cards2, "RankPanel", "AwardPanel"); // the ranks' and the box awards' templates (a copy of each shown)
+		EquipmentTests.PressAt(Cards2, "Content/AwardsList/Btn"); // the prize log
+		TestGame.Click(Cards2, "TenBtn"); // 900 diamonds, 500 held: the top-up tip
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[Cards2].GetComponentInChildren<TopUpTipsView>() != null && BaseView.showViewDic[Cards2].GetComponentInChildren<LimitorceCardLogView>() != null));
+		SocialTests.AtRest(Cards2, "TipsPanel", "CardLogPanel");
 		TestGame.Stop();
 	}
 

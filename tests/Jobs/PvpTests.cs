@@ -326,7 +326,8 @@ public class PvpTests
 	{
 		JoinMultiArena();
 		Assert.False(At<Transform>("ArenaMoreView", "Content/Back/onRankRefresh").gameObject.activeSelf); // the rank refresh's tip: only from 5:00
-		Templates("ArenaMoreView", new[] { "ArenaJoin", "ArenaAward", "ArenaCurrentInfo", "ArenaChooseRole", "ArenaRecord", "ArenaPoints", "ArenaChallenge", "ChooseRole" }); // the pages' templates: the join page's copy was shown
+		Templates("ArenaMoreView", new[] { "ArenaJoin", "ArenaAward", "ArenaCurrentInfo", "ArenaChooseRole", "ArenaRecord", "ArenaPoints", "ArenaChallenge", "ChooseRole",
+			"ArenaHelp", "ArenaHelp/Content/prefabContent/ruleItem", "CommonItem" }); // the pages' and the rules' templates: the join page's copy was shown
 		Press("ArenaMoreView", "Content/Back/Bottoms/Tabs/BtnRank"); // today's points ranking
 		Assert.True(TestGame.RunUntil(() => Label("ArenaMoreView", "currentGrid/1/Name") == "Rival Ana", 120));
 		Assert.Equal("Points: ", Label("ArenaMoreView", "currentGrid/1/points")); // a rival's row: not "My points"
@@ -337,6 +338,7 @@ public class PvpTests
 		Press("ArenaMoreView", "Content/Back/helpBtn"); // the rules (ArenaHelpConfig), then the daily and weekly rank awards' bands
 		Assert.True(TestGame.Reads("You have 5 free fights a day; more can be bought for 20, 40 and 80 diamonds."));
 		Assert.True(TestGame.Reads("The opponents can be refreshed 30 times a day for free, then for 10, 20 and 40 diamonds.")); // the free refreshes ArenaMoreModel.LeftRefresh counts: ArenaMoreOpenConfig Info[4]
+		Templates("ArenaMoreView", new[] { "ArenaHelp", "ArenaHelp(Clone)/Content/prefabContent/ruleItem" }, "ArenaHelp", "ruleItem");
 		EquipmentTests.Tap<ArenaHelpView>("ArenaMoreView", "btn_rank");
 		Assert.True(TestGame.Reads("11~50")); // ArenaDailyRankConfig 5
 		EquipmentTests.Tap<ArenaHelpView>("ArenaMoreView", "btn_award");
@@ -408,7 +410,9 @@ public class PvpTests
 		Press("GalaxyBattleView", "Content/GalaxyRank"); // ranks 1-9 without a player: GalaxyNpcRankConfig's
 		Assert.True(TestGame.RunUntil(() => Label<GalaxyBattleRankView>("Content/myRank") == "My rank: 12", 120));
 		Assert.Equal("/sgame/rank/get_rank {type: 12}", Sent("/sgame/rank/get_rank"));
-		Templates("GalaxyBattleView", new[] { "UserTitle", "GalaxyBattleRankView", "Content/GalaxyBattleRankView(Clone)/Content/itemRoot/weekItem" }, "GalaxyBattleRankView");
+		string[] awardRows = { "GalaxyRealRankAwardView/ruleItem", "GalaxyRealRankAwardView/awardItem", "GalaxyWeekRankAwardView/ruleItem", "GalaxyWeekRankAwardView/awardItem", "Item", "GalaxyBattleRankView/Content/itemRoot/weekItem",
+			"Content/GalaxyBattleRankView(Clone)/Content/itemRoot/weekItem" }; // rows' templates
+		Templates("GalaxyBattleView", new[] { "UserTitle", "GalaxyBattleRankView" }.Concat(awardRows).ToArray(), "GalaxyBattleRankView");
 		Assert.False(At<Transform>("GalaxyBattleView", "GalaxyBattleRankView(Clone)/Content/tab/weekRank/selectBg").gameObject.activeSelf); // the live tab's mark lit alone
 		// The first row's rewards: rank 1's own tier (GalaxyRankConfig 1)
 		GalaxyRealRankItemView first = null;
@@ -426,7 +430,7 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label<GalaxyRealRankAwardView>("scroll/profitTips/arenaMoreCoin/count") == "x20", 120));
 		Assert.Equal("x2000", Label<GalaxyRealRankAwardView>("scroll/profitTips/Coin/count"));
 		Assert.Equal(6, UnityEngine.Object.FindObjectOfType<GalaxyRealRankAwardView>().transform.Find("scroll/awardTips/grid").childCount);
-		Templates("GalaxyBattleView", new[] { "GalaxyRankAwardView", "GalaxyRealRankAwardView", "GalaxyWeekRankAwardView" }, "GalaxyRankAwardView", "GalaxyRealRankAwardView");
+		Templates("GalaxyBattleView", new[] { "GalaxyRankAwardView", "GalaxyRealRankAwardView", "GalaxyWeekRankAwardView" }.Concat(awardRows).ToArray(), "GalaxyRankAwardView", "GalaxyRealRankAwardView", "ruleItem", "awardItem");
 		Press("GalaxyBattleView", "Content/Help"); // GalaxyBattleRulesConfig
 		Assert.True(TestGame.Reads("Set three attack teams and a guard team; every team needs at least one hero."));
 		GalaxyLogReplayed(0);
@@ -820,7 +824,7 @@ public class PvpTests
 		}
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_team_fight_port/update_arrays") != null, 120));
 		Assert.Equal("/sgame/cross_team_fight_port/update_arrays {uid: \"10001\", array: \"103,106;101,102;104,105\"}", Sent("/sgame/cross_team_fight_port/update_arrays"));
-		Templates("TeamServerWarView", new[] { "HeroRoleItem" }, "HeroRoleItem"); // my row's heroes
+		Templates("TeamServerWarView", new[] { "HeroRoleItem", "MyTeam/HeroTeamItem/hero/starPrefab", "Content/ChildViewRoot/MyTeam(Clone)/HeroTeamItem/hero/starPrefab" }, "HeroRoleItem", "starPrefab"); // my row's heroes and their stars
 		// The invite panel opens on its friend tab, listing the players get_please type 1 names.
 		Press("TeamServerWarView", "MyTeam(Clone)/Content/InviteBtn");
 		Press("TeamServerWarView", "InviteView(Clone)/Views/0/Root/1/Btn");
@@ -1180,11 +1184,14 @@ public class PvpTests
 		Func<int, string> first = place => Label("CrystalSignView", award + "RankRewardContent/ScrollRoot/ScrollView/" + place + "/ScrollRect/Offset/CommonItem(Clone)/Resource/icon/num");
 		Assert.True(TestGame.RunUntil(() => first(3) != null, 60));
 		Assert.Equal(new[] { "120", "80", "40" }, new[] { 1, 2, 3 }.Select(first)); // each place's first award
-		Templates("CrystalSignView", new[] { "CrystalRewardView", "Content/Widgets/CrystalRewardView(Clone)/CommonItem", "Content/Widgets/CrystalRewardView(Clone)/RankLevelExplainView", "Content/Widgets/CrystalRewardView(Clone)/RankLevelExplainView/CommonItem" }, "CrystalRewardView", "CommonItem");
+		string[] rows = { "CrystalRewardView/Content/TempTips", "Content/Widgets/" + award + "SeasonRewardContent/TempSeasonRewardItem", "Content/Widgets/" + award + "HurtRewardContent/TempHurtRewardItem",
+			"Content/Widgets/CrystalRewardView(Clone)/RankLevelExplainView/Content/TempRankRewardItem", "Content/Widgets/CrystalRewardView(Clone)/RankLevelExplainView/Content/TempTips" }; // the tips' and rows' templates
+		Templates("CrystalSignView", new[] { "CrystalRewardView", "Content/Widgets/CrystalRewardView(Clone)/CommonItem", "Content/Widgets/CrystalRewardView(Clone)/RankLevelExplainView", "Content/Widgets/CrystalRewardView(Clone)/RankLevelExplainView/CommonItem" }.Concat(rows).ToArray(), "CrystalRewardView", "CommonItem", "TempTips");
 		Press("CrystalSignView", award + "Tabs/SeasonReward");
 		Transform tips = At<Transform>("CrystalSignView", award + "SeasonRewardContent/TipsContent");
 		Assert.True(TestGame.RunUntil(() => tips.gameObject.activeInHierarchy, 60));
 		Assert.Equal("Season 4 starts 2025/12/19", tips.GetChild(tips.childCount - 1).Find("Desc").GetComponent<UILabel>().text);
+		Templates("CrystalSignView", rows, "SeasonRewardContent/TipsContent/TempTips");
 		Done();
 	}
 
@@ -1733,8 +1740,11 @@ public class PvpTests
 	{
 		SummitSignedUp();
 		Assert.NotNull(Sent("/sgame/cross_arena_port/add_cross_arena"));
+		Templates("SummitPVPNetView", new[] { "Help", "ChooseFightRolesView/Left/Item", "SummitPVPAwardView/Content/prefabContent/Temple1", "SummitPVPAwardView/Content/prefabContent/Temple2",
+			"SummitPVPDanDescView/Content/Prefab", "SummitPVPRankView/Content/Item" }); // the rules', the heroes', the awards', tiers' and ranks' rows' templates, at rest
 		Press("SummitPVPNetView", "Content/Top/Help"); // the rules: SummitHelpCfg's rows
 		Assert.True(TestGame.Reads("Sign up for the season, then choose the heroes you fight with."));
+		Templates("SummitPVPNetView", new[] { "Help" }, "Help");
 		Press("SummitPVPNetView", "Help(Clone)/closeBtn");
 		PressIn<SummitChooseFightRolesView>("Top/Close");
 		PressIn<SummitBottomBtns>("Award");
@@ -1743,6 +1753,9 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => (awards = UnityEngine.Object.FindObjectOfType<SummitPVPAwardView>().GetComponentsInChildren<FUILabel>().FirstOrDefault(l => l.name == "DanNameLabel" && l.text == "Silver I")?.transform.parent.GetComponentsInChildren<CommonItem>()) != null && awards.Length == 2, 120));
 		Assert.Equal(new[] { ("CoinIcon/rmb", "50"), ("item_15001", "1") }, awards.Select(c => (c.GetComponentsInChildren<FUITexture>().First(t => t.name == "icon").TextureName, c.GetComponentsInChildren<UILabel>().First(l => l.name == "num").text)));
 		Assert.Equal("Silver Chest", (awards[1].baseData as CommonItemInfo)?.I_ItemCfg?.name);
+		PressIn<SummitBottomBtns>("Dan"); // the tiers: SummitDansCfg's groups
+		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<SummitPVPDanDescPrefab>() != null, 120));
+		Templates("SummitPVPNetView", new[] { "SummitPVPDanDescView/Content/Prefab", "SummitPVPAwardView/Content/prefabContent/Temple2" }, "SummitPVPDanDescView", "Prefab");
 		Templates("SummitPVPNetView", new[] { "HomeView", "SummitPVPAwardView", "SummitPVPAwardView/CommonItem", "SummitPVPAwardView/GetAwardView", "SummitPVPRankView", "SummitPVPDanDescView", "WelcomeView", "MatchedView", "ChooseFightRolesView" }, "HomeView", "SummitPVPAwardView");
 		PressIn<SummitBottomBtns>("Shop");
 		Shop("Summit Store", "Feast Scroll", "SummitPVPNet");
@@ -1762,6 +1775,7 @@ public class PvpTests
 			Press("SummitPVPNetView", "ChooseRole/Btn");
 			Assert.True(TestGame.RunUntil(() => SummitPVPNetModel.Inst.CurFightRolesCount == i, 300));
 		}
+		Assert.Empty(TestGame.ShownOf(UnityEngine.Object.FindObjectOfType<SummitChooseFightRolesView>(), "ChooseRole/Root/0/Effect", "ChooseRole/Root/1/Effect", "ChooseRole/Root/2/Effect")); // a chosen hero's effect's templates (a copy shown for each)
 		PressIn<SummitChooseFightRolesView>("Top/Close");
 		PressIn<SummitHomeView>("Match");
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_arena_port/join_queue") != null && UnityEngine.Object.FindObjectOfType<SummitMatchedView>() != null, 300));

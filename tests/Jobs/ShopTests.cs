@@ -148,7 +148,7 @@ public class ShopTests
 		Assert.Equal("Garb Thread", items[0].transform.Find("nameLab").GetComponent<UILabel>().text);
 		Assert.Equal("Stamina Potion", items[1].transform.Find("nameLab").GetComponent<UILabel>().text);
 		Assert.Single(Sent("/sgame/shop_honor_medal/get"));
-		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["CountdownStoreView"], "Content/ItemPrefab", "item")); // the goods' and their item squares' templates
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["CountdownStoreView"], "Content/ItemPrefab", "item", "desc")); // the goods', their item squares' and the purchase panel's templates
 		PvpTests.Shop("Galaxy Store", "Garb Thread", "GalaxyCoin");
 		TestGame.Stop();
 	}
@@ -198,7 +198,10 @@ public class ShopTests
 			Assert.True(TestGame.RunUntil(() => (pack = BaseView.showViewDic["ReChargeView"].GetComponentInChildren<GiftPakageItem>()) != null, 120));
 			Assert.Equal(("Starter Pack", "Bought 0/5"), (pack.UI_Name.text, pack.UI_LimitCount.text));
 			Assert.False(BaseView.showViewDic["ReChargeView"].transform.Find("Content/GiftPakageItem").gameObject.activeSelf); // the packs' template
-			SocialTests.AtRest("ReChargeView", "Item", "GetAwardView", "PakageInfoView", "CommonRuleWidget"); // and the help's template (a copy shows it)
+			SocialTests.AtRest("ReChargeView", "Item", "GetAwardView", "PakageInfoView", "CommonRuleWidget", "ShowAwardView", "ShowAwardView/Item", "PakageInfoView/CommonItem"); // and the help's template (a copy shows it), a bought pack's award popup's, the pack details' award square's
+			TestGame.Server.Push("cash_buy_goods_ok", "\"1\"", "sendMsgCmd", "\"cash_buy_goods_ok\""); // the pack paid: its awards' popup, a copy
+			Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["ReChargeView"].GetComponentInChildren<CommonGetAwardView>() != null));
+			SocialTests.AtRest("ReChargeView", "ShowAwardView");
 			TestGame.Click("ReChargeView", "VIPBtn"); // the privileges, paged from VIP 1 to the last, 18
 			Assert.DoesNotContain("Exception", TestGame.Logged(() => { for (int vip = 2; vip <= 18; vip++) TestGame.Click("ReChargeView", "NextBtn"); }));
 			Assert.Equal(("VIP18 perks", "VIP 18"), (PvpTests.Label("ReChargeView", "Content/VipContent/VipSpecial"), PvpTests.Label("ReChargeView", "Content/VipContent/Content/Label")));
@@ -228,7 +231,7 @@ public class ShopTests
 		Assert.Equal("Reach VIP 1 to claim Arlen.", Text("tittle4", null, "VIPGiftGuideView"));
 		Assert.Equal("A sword fighter with a VIP look.", Text("des2", null, "VIPGiftGuideView"));
 		Assert.False(BaseView.showViewDic["VIPGiftGuideView"].transform.Find("Content/starPrefab").gameObject.activeSelf); // the stars' template (its copies in starRoot)
-		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["VIPGiftGuideView"], "CommonItem")); // the award squares' template (its copies in RewardGrid)
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["VIPGiftGuideView"], "CommonItem", "GetItemView")); // the award squares' template (its copies in RewardGrid), the award popup's (a copy shows a purchase's)
 		TestGame.Stop();
 	}
 
@@ -251,6 +254,7 @@ public class ShopTests
 		BuyVipGift("500");
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == 400));
 		Assert.Contains("sid: 1", Sent("/sgame/vip/vip_buy").Single());
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["VIPGiftGuideView"].GetComponentInChildren<CommonGetAwardView>() != null) && !BaseView.showViewDic["VIPGiftGuideView"].transform.Find("GetItemView").gameObject.activeSelf); // the award popup: a copy, its template hidden
 		TakeAwards("VIPGiftGuideView");
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("VIPGiftGuideView") && UserInfoModel.inst.Gold == 20000));
 		Assert.Equal(7, BagModel.inst.GetItemBySid("1001").count);
@@ -425,7 +429,10 @@ public class ShopTests
 		Assert.True(TestGame.RunUntil(() => (shop = BaseView.showViewDic[V].GetComponentInChildren<HappyBuyShopView>()) != null && shop.GetComponentInChildren<CommonUserTittle>() != null));
 		Assert.Single(shop.GetComponentsInChildren<CommonUserTittle>()); // one title bar (a copy of the screen's title template)
 		SocialTests.AtRest(V, "Shop", "Box"); // the shop's and the bought pack's box's templates (a copy shown)
-		Assert.False(shop.transform.Find("Content/ShopView/Item").gameObject.activeSelf); // the goods' template
+		Assert.Empty(TestGame.ShownOf(shop, "Content/ShopView/Item", "Box")); // the goods' and the buy box's templates
+		TestGame.Press(shop.GetComponentsInChildren<FUIButton>().First(b => b.name == "bg")); // a row's goods: its buy box, a copy
+		Assert.True(TestGame.RunUntil(() => shop.GetComponentInChildren<HappyBuyShopBoxItem>() != null));
+		Assert.Empty(TestGame.ShownOf(shop, "Box"));
 		TestGame.Press(shop.UI_Close);
 		Assert.True(TestGame.RunUntil(() => shop == null));
 		TestGame.Server.Push("send_active_happy_buy", "15");
