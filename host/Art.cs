@@ -661,7 +661,7 @@ static class Art
 			"MyBagView/Content/CardBag/CardItem", "RecycleView/AwardsShow/Item", "RecycleView/CommonItem",
 			"RecycleView/Content/Bottom/smallCard", "RecycleView/Content/Center/CardItem", "RecycleView/Content/GetShow/item",
 			"RecycleView/UserTitle", "StrongStarView/CommonItem", "StrongStarView/Content/StrongBag/ItemInfo/ItemIcon",
-			"StrongStarView/Content/StrongBag/Result/propItem", "UserTitle" } }, // the card screen's pages' templates: the code shows a copy of the page it opens; the home's bottom bar's and the rules' (their copies are shown)
+			"StrongStarView/Content/StrongBag/Result/propItem", "UserTitle", "RecycleView/AwardsShow", "RecycleView/Help", "StrongStarView/StarUIEffectView/texiaoItem" } }, // the card screen's pages' templates: the code shows a copy of the page it opens; the home's bottom bar's and the rules', the recycler's award popup's and rules' and the star-up's effect's (their copies are shown)
 		{ "UI/JibanTipsView", new[] { "headTmp" } }, // a bond tip's hero head template: the code shows its copies
 		{ "UI/RoleSkinView", new[] { "heroItem", "active",
 			"active/item", "skin" } }, // the hero head's and the unlock dialog's templates: the code shows their copies
@@ -670,7 +670,7 @@ static class Art
 		{ "UI/HeroRoleWidgets/JiNeng", new[] { "SkillContent/GoldContent/VipTips",
 			"RoleInfo", "SkillContent", "SkillContent/Skill", "SkillContent/SkillItem" } },
 		{ "UI/RoleTalentView", new[] { "Style/Content/Tips", // the tier skill's tip: shown while an activated skill is held
-			"Content/Prefabs/buttonPrefab", "Point", "Style", "Condition", "SkillActive", "Condition/descaPrefab", "Style/Content/skillPrefab", "Style/Content/pointPrefab", "Item" } }, // the tier tab's, the panels' and their rows' and the cost square's templates: the code shows their copies
+			"Content/Prefabs/buttonPrefab", "Point", "Style", "Condition", "SkillActive", "Condition/descaPrefab", "Style/Content/skillPrefab", "Style/Content/pointPrefab", "Item", "less", "less/a" } }, // the tier tab's, the panels' and their rows', the cost square's and the downgrade's and its award popup's templates: the code shows their copies
 		{ "UI/HeroRoleWidgets/RoleAwakeningView", new[] { "Content/Prerequisite/conditionLabel", "Content/Prerequisite/ItemTemp",
 			"Item" } }, // the awakening's condition row and cost templates: the code shows their copies
 		{ "UI/AdvanceView", new[] { "Info/CommonItem", "Info/ItemSlot", "CommonRuleWidget",
@@ -683,12 +683,13 @@ static class Art
 		{ "UI/HeroGuardView/HeroGuardSkillWidget", new[] { "Content/levelUpProp/propItem" } }, // the guardian's bonus row template: the code shows its copies
 		{ "UI/HeroGuardView/HeroGuardArtifice", new[] { "Content/descItem" } }, // the charm slots' line template: the code shows its copies
 		{ "UI/AdamWarView/AdamWarPathView", new[] { "Content/RoleStoneGetWay/GetWay" } }, // the skill war's where-to-get row template: the code shows its copies
-		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel", "Content/CenterView/consumTips/consumGold", "Content/LotteryRewardContent/RewardItem" } }, // and its gold price (a box that costs gold) and its award row template (its copies are shown)
+		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel", "Content/CenterView/consumTips/consumGold", "Content/LotteryRewardContent/RewardItem",
+			"CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star", "Content/rulesPanel/Content/ruleItem" } }, // and its gold price (a box that costs gold) and its award row's, hero showcase's and rules' line templates (their copies are shown)
 		{ "UI/SoulBoxLotteryMainView", new[] { "CommonRuleWidget" } }, // the soul box chooser's rules' template (its help button shows a copy)
 		{ "UI/PandoraBoxView", new[] { "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent",
 			"Content/rulesPanel/Content/ruleItem" } },
 		{ "UI/TopicLotteryView", new[] { "BoxInfo", "Content/AwardBox/BoxItem", "Content/RoleShow/RoleTex", "AwardShow/LotteryRewardContent/RewardItem", "help", "AwardsShow",
-			"AwardsShow/Item", "CommonItem" } }, // and the rules' and the award popup's templates (a copy shows them)
+			"AwardsShow/Item", "CommonItem", "CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star" } }, // and the rules', the award popup's and the hero showcase's templates (a copy shows them)
 		{ "UI/LimitorceSummonView", new[] { "AwardOtherShow", "Content/barPoint/progressbarBG/item", "AwardOtherShow/LotteryRewardContent/cardItem",
 			"AwardOtherShow/LotteryRewardContent/RewardItem", "AwardsPrePanel/awardShow/cardItem", "AwardsPrePanel/awardShow/propItem", "AwardsPrePanel", "CommonRuleWidget", "AwardPanel", "RankPanel",
 			"UserTitle", "TipsPanel", "CardLogPanel", "AwardsPrePanel/CommonItem", "AwardPanel/CommonItem", "AwardPanel/GetAwardView", "AwardPanel/GetAwardView/Item",
@@ -697,10 +698,11 @@ static class Art
 			"LotteryWidget/top/rankAward/item", "LotteryWidget/top/pointRank/item", "CommonItem", "LotteryWidget", "awardWidget", "RuleWidget", "RankWidget", "RankAwardWidget", "RankWidget/item", "RankAwardWidget/item", "awardWidget/item",
 			"CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star",
 			"LotteryRewardContent/RewardItem", "LotteryWidget/pointAward/item", "RuleWidget/item", "LotteryRewardContent", "CommonGetAwardView", "CommonGetAwardView/Item",
-			"TimeLimitPointAwardView", "exchangeWidget", "exchangeWidget/goodItem" } }, // and the award square's, the raffle's, the point awards', the rules', the rank's and the rank awards' pages' templates and, in the last three, their row's, the reward page's, the award popup's, a point box's awards' and the exchange's and its goods' (their copies are shown)
+			"TimeLimitPointAwardView", "exchangeWidget", "exchangeWidget/goodItem" } }, // and the award square's, the raffle's, the point awards', the rules', the rank's and the rank awards' pages' templates and, in the last three, their row's, the hero showcase's, the reward page's, the award popup's, a point box's awards' and the exchange's and its goods' (their copies are shown)
 		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "Content/rollingTip", "CommonItem", "LotteryWidget", "RuleWidget", "RankWidget", "RankAwardWidget", "awardWidget", "RankWidget/item", "RankAwardWidget/item", "awardWidget/item",
 			"LotteryRewardContent/RewardItem", "LotteryWidget/canGetAwards/item", "LotteryWidget/top/pointRank/item", "RuleWidget/item",
-			"LotteryRewardContent", "CommonGetAwardView", "CommonGetAwardView/Item", "TimeSpeciaPreView", "TimeSpeciaPreView/Content/propItem" } }, // the treasure's reward page's, award popup's and prizes' preview's and its row's templates (their copies are shown)
+			"LotteryRewardContent", "CommonGetAwardView", "CommonGetAwardView/Item", "TimeSpeciaPreView", "TimeSpeciaPreView/Content/propItem",
+			"CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star" } }, // the treasure's reward page's, award popup's, hero showcase's and prizes' preview's and its row's templates (their copies are shown)
 		{ "UI/ActivityView/LotteryActivityViewNew", new[] { "exchangeRoot", "msg", "exchangeCommView",
 			"exchangeCommView/Bg/consumeitemTmp", "exchangeCommView/Bg/itemTmp", "exchangeCommView/GetAwardView/Item",
 			"exchangeCommView/item", "exchangeRoot/item", "exchangeCommView/GetAwardView", "LotteryCountAwardView", "LotteryCountAwardView/Content/Item",
@@ -711,7 +713,7 @@ static class Art
 			"card/AwardOtherShow/LotteryRewardContent/cardItem", "card/CommonRuleWidget", "card/UserTitle", "role/CardLogPanel",
 			"role/CommonHeroShowAnim", "role/CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star",
 			"role/Content/roleShow/item", "role/LotteryRewardContent", "role/LotteryRewardContent/CommonItem",
-			"role/LotteryRewardContent/RewardItem", "role/UserTitle" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open); the lucky summon's hero and card pages' templates (the code shows a copy of the page it opens)
+			"role/LotteryRewardContent/RewardItem", "role/UserTitle", "role/AwardsPrePanel", "role/CommonRuleWidget" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open); the lucky summon's hero and card pages' templates (the code shows a copy of the page it opens) and the hero page's prizes preview and rules templates (a copy shows them)
 		{ "UI/ActLotteryCardsView", new[] { "Content/SkipPanel", "LotteryRewardContent", "CommonItem",
 			"CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star",
 			"LotteryRewardContent/RewardItem", "UserTitle" } }, // the daily card draw's skip panel (a draw); its reward page's and award square's templates (their copies are shown)
@@ -732,12 +734,14 @@ static class Art
 		{ "UI/RegressionView", new[] { "Content/Template/MenuItem", "RegreWidget", "GetAwardView", "Item", "RegreWidget/Item", "RegreWidget/item", "RegreWidget/CommonAward",
 			"GetAwardView/Item", "RegreWidget/CommonAward/Item" } }, { "UI/QuestionView", new[] { "GetAwardView", "Content/AwardPanel/scoreAwardTmp", "Content/AwardPanel/rankAwardTmp", "Content/RankPanel/rankAwardTmp" } }, // the returning events' tab, page, award popup and award square templates and, in the page, its award square's, row's and award popup's, and the quiz's award popup and award and rank row templates (their copies are shown)
 		{ "UI/SuperCarnivalView", new[] { "Content/PrefabRoot/DayPrefab", "Content/PrefabRoot/MainTaskPrefab", "Content/PrefabRoot/TaskPrefab", "GetAwardView", "Item", "Content/PrefabRoot/TaskPrefab/toPre",
-			"GetAwardView/Item" } }, // the carnival's day, category and task templates, award popup and square, and a task row's cost-to-reward arrow (an exchange row shows a copy)
+			"GetAwardView/Item", "OpenBoxView", "OpenBoxView/item" } }, // the carnival's day, category and task templates, award popup and square, and a task row's cost-to-reward arrow (an exchange row shows a copy); the day's pack's and its award square's (the pack pressed shows copies)
 		{ "UI/PlayerCallView", new[] { "PlayerCallWidget", "PlayerCallWidget/CallAwardPrefab", "PlayerCallWidget/CallAwardPrefab/itemPre", "PlayerCallWidget/CallAwardPrefab/GetAwardView", "PlayerReturnWidget",
 			"PlayerReturnWidget/ReturnAwardPrefab", "PlayerCallFriendWidget", "PlayerCallFriendWidget/CallFriendPrefab", "PlayerCallJFWidget", "CommonRuleWidget", "KikiPrankAward", "GetAwardView",
-			"PlayerCallFriendWidget/CallFriendPrefab/UserHead", "PlayerCallWidget/CallAwardPrefab/GetAwardView/Item" } }, // the recall's and return's pages and, in them, their tier, award square, award popup and friend row templates; the friends', points' and rules' panels and a return box's awards and award popup (the code shows their copies)
+			"PlayerCallFriendWidget/CallFriendPrefab/UserHead", "PlayerCallWidget/CallAwardPrefab/GetAwardView/Item",
+			"PlayerReturnWidget/KikiPrankAward", "PlayerReturnWidget/GetAwardView", "PlayerReturnWidget/GetAwardView/Item",
+			"PlayerCallWidget/CallAwardPrefab/GetAwardView/HeroAnim", "PlayerReturnWidget/GetAwardView/HeroAnim" } }, // the recall's and return's pages and, in them, their tier, award square, award popup and friend row templates; the friends', points' and rules' panels and a return box's awards and award popup (the code shows their copies), in the return page's too (a box copies its page's own), and the award popups' hero showcases (a hero won shows a copy)
 		{ "UI/ActivitySevenDayView", new[] { "Content/Template/MenuItem", "GetAwardView", "ExchangeSevenView",
-			"ExchangeSevenView/Item", "ExchangeSevenView/to", "GetAwardView/Item" } }, { "UI/SevenDayLoginView", new[] { "GetAwardView", "Item",
+			"ExchangeSevenView/Item", "ExchangeSevenView/to", "GetAwardView/Item", "OpenBoxView" } }, { "UI/SevenDayLoginView", new[] { "GetAwardView", "Item",
 			"Content/day", "GetAwardView/HeroAnim", "GetAwardView/Item" } }, { "UI/LoginActivityView", new[] { "GetAwardView", "Item", "Content/day",
 			"GetAwardView/Item" } }, // the seven-day events' and login gifts' templates (their copies are shown; the login gifts' day too)
 		{ "UI/ActivityView", new[] { "Content/Template/MenuItem", "GetAwardView", "Item",
@@ -777,14 +781,14 @@ static class Art
 			"SociatyTech/Content/techContentScroll/techItem", "SociatyTech/techEffectItem", "SociatyTech/techEffectItem/SociatySienceWidget",
 			"UserTittle", "shakaEpiphany/CommonItem", "shakaEpiphany/RulesView/ruleRoot/awardRoot/awardPrefab",
 			"shakaEpiphany/RulesView/ruleRoot/awardRoot/awardPrefab/nianzhu", "shakaEpiphany/RulesView/ruleRoot/rulePrefab",
-			"shakaEpiphany/boxAward/Content/item" } }, // the hall's template and, in it, its recruitment, member, legion info and applicants panels' and its activity rules'; the tech, Shaka worship (and its box awards') and activity list templates; the notice editor's (the chief's press on the notice): the code shows their copies; the fifth member's name plate (the code names the chief and four members at most); the donation's award popup's template (a donation shows a copy)
+			"shakaEpiphany/boxAward/Content/item", "shakaEpiphany/CommonGetAwardView", "shakaEpiphany/AllDunWu" } }, // the worship's award popup's and bulk worship's (their copies are shown), the hall's template and, in it, its recruitment, member, legion info and applicants panels' and its activity rules'; the tech, Shaka worship (and its box awards') and activity list templates; the notice editor's (the chief's press on the notice): the code shows their copies; the fifth member's name plate (the code names the chief and four members at most); the donation's award popup's template (a donation shows a copy)
 		{ "UI/JoinSociatyView", new[] { "FindSociatyView/Content/result/sociatyJionItem", "sociatyJionItem", "FindSociatyView", "CreateSociatyView" } }, // the legion search's result row (a legion found); the row's, the search's and the creation's templates (their copies are shown)
 		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView", "help", "ArmyTrialBuffView", "ArmySummonBossView", "LevelBossDescView", "LevelBossDescView/ChooseRoleWigets", "CommonItem",
 			"ArmySummonBossView/BossStageItem", "ArmySummonBossView/CommonItem", "ArmySummonBossView/CommonUserTittle",
 			"ArmySummonBossView/SummonBossInfoView", "ArmySummonBossView/SummonBossInfoView/Content/FightReport/ScrollView/MsgPrefab",
 			"ArmySummonBossView/SummonBossItem", "ArmySummonBossView/SummonBossSummonView", "ArmyTrialBuffView/Content/CostItem",
 			"ArmyTrialBuffView/Content/ThumbItem", "LevelBossDescView/ChooseRoleWigets/Content/template/Role", "LevelBossDescView/UserTitle",
-			"LevelBossTrialView", "LevelBossTrialView/CommonItem", "LevelBossTrialView/Content/LevelShow/LevelItem" } }, // and the rules', the trial pages', the boss page's team picker's and the item tip's award square's templates (their copies are shown)
+			"LevelBossTrialView", "LevelBossTrialView/CommonItem", "LevelBossTrialView/Content/LevelShow/LevelItem", "ArmyTrialSumRankView", "Tips" } }, // and the rules', the trial pages', the summed rank's, the item tip's, the boss page's team picker's and the item tip's award square's templates (their copies are shown)
 		{ "UI/ArmyFeastView", new[] { "help", "TableItem", "TableStateView", "award", "HoldFeast",
 			"Content/BgTex", "Content/PosItem", "HoldFeast/CommonItem", "HoldFeast/Content/Item", "TableItem/Content/RoleItem", "UserTitle" } }, // the feast's rules', table's and panels' templates (their copies are shown)
 		{ "UI/GalaxyRTPVPView/GalaxyRTPVPErrorBattleView", new[] { "Award",
@@ -804,7 +808,7 @@ static class Art
 			"award/CommonItem" } }, // the steward's row template (its copies are shown) and, in it, its cost square's and settings' (their copies are shown) and the legion tab's grey look (out of a legion); the awards', rules', run's and cost tip's templates (their copies are shown)
 		{ "UI/SharasojyuView", new[] { "Content/Main/Content/GarrisonBefore", "CheckBattleArrayPanel", "Content/SelectRolePanel/ChooseRoleWigets",
 			"Content/LootPointPanel/normal/rolePositionSet/lvAndStars", "Content/SelectRolePanel/ChooseRoleWigets/Content/template/Role",
-			"SharasojyuRevengeView/Content/productionItemPrefab" } }, // a point's garrison notes (a point pressed) and the line-up check panel's and the hero picker's templates (their copies are shown)
+			"SharasojyuRevengeView/Content/productionItemPrefab", "SharasojyuRulesView", "SharasojyuRulesView/Content/ruleItem" } }, // a point's garrison notes (a point pressed) and the line-up check panel's, the hero picker's and the rules' and their lines' templates (their copies are shown)
 		{ "UI/GuildDefinitelyFightView", new[] { "buffTips", "myTeam/item", "smallCity", "CommonRuleWidget",
 			"smallCity/role" } }, // and the team row's, the city's and the rules' templates (their copies are shown)
 		{ "UI/GuildFightCommon/GuildFightCityDetailView", new[] { "Content/buffTips",
@@ -847,20 +851,21 @@ static class Art
 			"SpaceTBCompetitionView/Content/DataItem", "SpaceTBCompetitionView/Content/MatchItem", "SpaceTBCompetitionView/Content/RoleItem",
 			"SpaceTBCompetitionView/Content/RoleItem/hero/starPrefab", "SpaceTBMatchOverView/ChallengeMaster/Head",
 			"SpaceTBSelelctRoleView/ChooseRoleWigets/Content/template/Role", "SpaceTimeBattleHapplyQuizView/CommonGetAwardView/Item",
-			"SpaceTimeBattleHapplyQuizView/CommonItem", "SpaceTimeBattleHapplyQuizView/Content/item" } }, // and its child screens' templates and the quiz's and the seats' award popups' (the code shows their copies)
+			"SpaceTimeBattleHapplyQuizView/CommonItem", "SpaceTimeBattleHapplyQuizView/Content/item", "SpaceTBMatchOverView/ChallengeMaster" } }, // and its child screens' templates and the quiz's and the seats' award popups' and the results' winner's challenge (the code shows their copies)
 		{ "UI/TeamServerWarView", new[] { "SelectRolesView", "HeroRoleItem", "UserTittle", "HelpView", "MyTeam", "TeamLobby", "FirstEnrollView", "TwoEnrollView", "TeamServerWarGroupFightView", "TeamServerWarFinalFightView",
 			"MyTeam/InviteView", "MyTeam/PlayerItem", "MyTeam/HeroTeamItem", "CommonItem", "CommonGetAwardView",
 			"FirstEnrollView/Content/ServerInfo/ServerListItem", "MyTeam/HeroTeamItem/hero/starPrefab", "MyTeam/InviteView/Views/0/Item",
 			"SelectRolesView/Hero", "SelectRolesView/RoleItem", "TeamServerWarFinalFightView/Content/item",
-			"TwoEnrollView/Content/ServerInfo/ServerListItem" } }, // the lineup chooser's, the hero icon's, the title bar's, the help's, the pages', my team page's invite, member row and lineup templates and the award item's and popup's (the code shows their copies)
+			"TwoEnrollView/Content/ServerInfo/ServerListItem", "TwoEnrollView/TeamServerWarHistoryRankView", "TwoEnrollView/TeamServerWarHistoryRankView/widget/ScrollViewBG/ItemPrefab",
+			"TeamLobby/TeamItem", "TeamLobby/TeamCreate", "TeamLobby/BeInvite", "TeamLobby/Peek", "TeamLobby/Peek/Hero" } }, // the lineup chooser's, the hero icon's, the title bar's, the help's, the pages', my team page's invite, member row and lineup templates and the award item's and popup's, the champions' history and its rows', the lobby's team row, create, invites and member peek and its hero's (the code shows their copies)
 		{ "UI/GodsAltarView", new[] { "Content/UpEffect", "Content/title/MessageBox/Mask", "help", "Template",
 			"UserTitle" } }, // and the rules' template (its copy is shown) and the stars' and rows' templates' holder
 		{ "UI/GodsAltar/AltarUpgradeWidget", new[] { "PropItem", "Stars",
 			"item" } }, // the altar popup's prop row and star templates (the code shows their copies)
 		{ "UI/ArtifactView", new[] { "artifactwidget/ArtifactSuccess", "artifactwidget/ArtifactSuccess/Content/BreakEffect", "artifactwidget/ArtifactSuccess/Content/AwakeEffect", "artifactItem", "artifactwidget", "CommonRuleWidget",
-			"artifactwidget/ArtifactDesc/UserTitle", "artifactwidget/ArtifactSure/CommonItem",
+			"artifactwidget/ArtifactDesc/UserTitle", "artifactwidget/ArtifactSure/CommonItem", "artifactwidget/ArtifactDesc", "artifactwidget/ArtifactSure", "artifactwidget/ChooseRole",
 			"artifactwidget/ArtifactSure/Content/ItemTemple", "artifactwidget/ChooseRole/Content/template/Role", "artifactwidget/CommonItem",
-			"artifactwidget/Content/handleRoot/CostScroll/ItemTemple", "userTitle" } }, // and the artifact row's, panel's and rules' templates (their copies are shown)
+			"artifactwidget/Content/handleRoot/CostScroll/ItemTemple", "userTitle" } }, // and the artifact row's, panel's and rules' templates and the panel's trial, confirm and team picker popups' (their copies are shown)
 		{ "UI/CoatOfArmsView", new[] { "Container/ShowMark/Bg/EffectOpenMark", "CommonRuleWidget", "Item",
 			"UserTitle" } }, // and the rules' and the cost square's templates (their copies are shown)
 		{ "UI/ChatView", new[] { "Content/VoiceTips", "world", "private", "team", "black", "chatSystem", "chatRecruit", "face", "other", "me", "system", "recentItem", // and the channels', emoji's, rows' and recent contact's templates (their copies are shown)
@@ -876,7 +881,7 @@ static class Art
 		{ "UI/KikiPrankView", new[] { "Content/dialoge", "KikiPrankAward", "KikiRule", "GetAwardView", "Content/pointsRoot/pointsRoot/itemTemp",
 			"GetAwardView/Item" } }, // Kiki's speech bubble: shown by its chatter every few seconds at rest, hidden again after 1.5 s; the templates of an unreached box's awards and of the rules (a box's, the help button's press shows a copy)
 		{ "UI/ClothTrialView", new[] { "question", "ClothTrialDiffcultView", "ChooseRole", "ClothSweep",
-			"ChooseRole/Content/template/Role", "ClothTrialDiffcultView/Bg/DiffcultItem", "question/Content/tempRow" } }, // the cloth trial's answers, difficulty page, team picker and sweep: templates, the code shows their copies
+			"ChooseRole/Content/template/Role", "ClothTrialDiffcultView/Bg/DiffcultItem", "question/Content/tempRow", "Item" } }, // the cloth trial's answers, difficulty page, team picker and sweep (and the sweep's item square): templates, the code shows their copies
 		{ "UI/MazeView", new[] { "MazeMonsterFightInfoWidget", "MazeMonsterFightInfoWidget/ChooseRoleWigets", "CommonRuleWidget",
 			"CommonGetAwardView", "CommonGetAwardView/Item", "MazeChooseLevelWidget",
 			"MazeMonsterFightInfoWidget/ChooseRoleWigets/Content/template/Role", "MazeMonsterFightInfoWidget/UserTittle", "box" } }, // a monster's fight page and, in it, the team picker, and the rules: templates, the code shows their copies
@@ -896,10 +901,10 @@ static class Art
 			"LapaLotteryView", "LapaLotteryView/item", "LapaAwardView", "LapaAwardView/Content/item", "LapaPointAwardView", "CommonRuleWidget", "Content/pointReward/boxItem", "Content/pointInfo/item", "CommonItem", "CommonGetAwardView",
 			"CommonGetAwardView/Item", "CommonUserTittle" } }, // and the reels', their fruit's, the award list's and its row's, the point box popup's, the rules', the point box's, the point line's, the award square's and the award popup's templates (their copies are shown)
 		{ "UI/SaintiaCopyView", new[] { "CopyView/item", "DifficultyView", "DifficultyView/item", "DifficultyView/head",
-			"ChooseRoleWigets/Content/template/Role", "CommonItem", "UserTitle" } }, // the dungeons' row template (its copies are shown), the difficulty list (a dungeon pressed; one of the two lists at a time) and its templates
+			"ChooseRoleWigets/Content/template/Role", "CommonItem", "UserTitle", "ChooseRoleWigets", "CommonRuleWidget" } }, // the dungeons' row template (its copies are shown), the difficulty list (a dungeon pressed; one of the two lists at a time) and its templates, the hero picker's and the rules' (their copies are shown)
 		{ "UI/AchievementView", new[] { "Content/leftBg/adventureBtn/selectBg", "Content/leftBg/developedBtn/selectBg", "Content/leftBg/achieveBtn/selectBg", // the kind tabs' lit looks: the code lights its kind's
 			"CommonGetAwardView", "CommonItem", "CommonUserTittle", "Content/itemRoot/btnItem", "Content/itemRoot/achieveItem",
-			"CommonGetAwardView/Content/titleObj/item", "CommonGetAwardView/Item" } }, // and the award popup's, award square's, title bar's, kind's and row's templates
+			"CommonGetAwardView/Content/titleObj/item", "CommonGetAwardView/Item", "CommonRuleWidget" } }, // and the award popup's, award square's, title bar's, kind's, row's and rules' templates
 		{ "UI/UserTitleView", new[] { "UserHead" } }, // the top bar's head template (a copy shown in its Head)
 		{ "UI/RankArenaInfoView", new[] { "UserHead",
 			"Content/GuardRole", "Content/Role/hero/starPrefab" } }, // a ranked player's details: the head template (a copy shown in its Head)
@@ -912,8 +917,8 @@ static class Art
 		{ "UI/GameNetTipsView", new[] { "MessageBox" } }, // the reconnect box: shown when the connection is lost, hidden by its button
 		{ "UI/UpdateResNoticeView", new[] { "item" } }, // the update notice's row template: the code shows its copies
 		{ "UI/RollingTipsView", new[] { "Qpanel/Content/RollingTipsLabel" } }, // the marquee line's template: the code rolls its copies
-		{ "UI/MainUIView", new[] { "battle", "MainUIBannerWidget", "AwardPreView", "AwardPreView/heroItem", "AwardPreView/awardPropItem", "AwardPreView/PreAwardConditionView",
-			"Qpanel/Banner", "Qpanel/Banner/bannerItem", "Qpanel/Banner/point" } }, // the city's events panel, banner and award preview templates and the preview's own (their copies are shown); the summon banners (shown with an open summon) and their item and dot templates
+		{ "UI/MainUIView", new[] { "battle", "MainUIBannerWidget", "AwardPreView", "AwardPreView/heroItem", "AwardPreView/awardPropItem", "AwardPreView/PreAwardConditionView", "AwardPreView/PreAwardConditionView/GetItemView",
+			"Qpanel/Banner", "Qpanel/Banner/bannerItem", "Qpanel/Banner/point" } }, // the city's events panel, banner and award preview templates and the preview's own, and its condition page's award popup (their copies are shown); the summon banners (shown with an open summon) and their item and dot templates
 		{ "UI/TargetAwardView", new[] { "CommonItem", "GetItemView",
 			"GetItemView/Item" } }, { "UI/GetWayView", new[] { "Item",
 			"Content/GetWays/GetWaysContent/GetWay" } }, { "UI/CoinGetPathView", new[] { "Item",
@@ -937,7 +942,7 @@ static class Art
 		{ "UI/ArenaUIView", new[] { "RoleTex/SayLeft", "RoleTex/SayRight", "LoadingContent/FProgress", // and its panels' templates (the code shows their copies)
 			"HintView", "PointsReward", "ComfirmBuyChallenges", "ChooseRoleView", "ChangeCamp", "HelpView", "OppoentInfoView", "battleReport", "battleReport/item",
 			"ChooseRoleView/Content/template/Role", "HelpView/Item", "OppoentInfoView/Role", "OppoentInfoView/Role/hero/starPrefab",
-			"OppoentInfoView/UserHead", "PointsReward/Item", "PointsReward/RewardItem" } }, // and the reports' row template (its copies are the rows)
+			"OppoentInfoView/UserHead", "PointsReward/Item", "PointsReward/RewardItem", "ArenaRankUp", "OppoentInfoView/SweepOver" } }, // and the reports' row template (its copies are the rows), the rank-up's and the sweep result's
 		{ "UI/ArenaChooseView", new[] { "Content/Temple" } }, // the mode row template (its copies are shown)
 		{ "UI/ArenaMoreView", new[] { "Content/Back/onRankRefresh", "ArenaJoin", "ArenaAward", "ArenaCurrentInfo", "ArenaChooseRole", "ArenaRecord", "ArenaPoints", "ArenaChallenge", "ChooseRole",
 			"ArenaAward/Content/Temple", "ArenaChallenge/Content/Role", "ArenaChallenge/Content/Role/hero/starPrefab",
@@ -952,14 +957,14 @@ static class Art
 			"chat/Content/VoiceTips",
 			"Content/Prefabs/bigCity/role", "log/item", "msg/Content/item", "myTeam/Content/item", "myTeam/Content/roleItem",
 			"myTeam/Content/roleItem/hero/starPrefab", "selectTeam/Content/item", "selectTeam/Content/roleItem",
-			"selectTeam/Content/roleItem/hero/starPrefab" } }, // and the chat's recording countdown (shown while its record button is held)
+			"selectTeam/Content/roleItem/hero/starPrefab", "chat/emoj", "chat/emoj/Content/Face" } }, // and the chat's recording countdown (shown while its record button is held); the chat's emoji panel's and face's templates (their copies are shown)
 		{ "UI/ServerWarMatchView", new[] { "lineup", "award", "help",
 			"lineup/Content/template/Role" } },
 		{ "UI/CrystalBattleView", new[] { "CrystaBindWidqet", "CrystalBattleLogView", "CrystalBattleMonsterView", "CrystalBattlePortalView", "CrystalBattleRankView",
 			"CrystalBuffView", "CrystalBuyFlyView", "CrystalChatView", "CrystalCommonFightView", "CrystalLightPagodaView", "CrystalLightWidget", "CrystalMissionView",
 			"CrystalTeamInfoView", "CsNavigetingView", "CrystalMissionView/CommonGetAwardView", "CrystalChatView/Content/VoiceTips", "CommonItem",
 			"CrystalBuffView/Content/CostItem", "CrystalChatView/Content/prefabGroup/message", "CrystalChatView/userHead",
-			"CrystalMissionView/CommonGetAwardView/Item", "CrystalMissionView/Content/TaskItem" } }, // and the chat's recording countdown (shown while its record button is held); the tasks' award square's template (its copies are shown)
+			"CrystalMissionView/CommonGetAwardView/Item", "CrystalMissionView/Content/TaskItem", "CrystalCollectView" } }, // and the chat's recording countdown (shown while its record button is held); the tasks' award square's and the pagoda's collect panel's templates (their copies are shown)
 		{ "UI/CrystalSignView", new[] { "CommonRuleWidget", "CrystalRewardView", "GetApply", "CsCommanderView", "CrystalRewardView/CommonItem", "CrystalRewardView/RankLevelExplainView", "CrystalRewardView/RankLevelExplainView/CommonItem", "Content/MatchResult/ResultItem",
 			"CrystalRewardView/Content/RankRewardContent/TempRankRewardItem", "CrystalRewardView/Content/TempTips",
 			"CsCommanderView/Content/MemberItem", "GetApply/Content/msgPrefab", "CrystalRewardView/Content/HurtRewardContent/TempHurtRewardItem",
@@ -977,18 +982,18 @@ static class Art
 			"Level/BossView/ChooseRoleWigets", "Level/BossView/ChooseRoleWigets/Content/template/Role", "Level/BossView/CommonItem",
 			"Level/BossView/Content/Main/BossTexPanel/LockConditionItem", "Level/BossView/Content/Main/PassConditionItem",
 			"Level/Content/LevelRoot/LevelItem", "Level/RankAward/CommonItem", "Level/RankAward/Content/AwardItem",
-			"Level/RankAward/Content/RankItem", "Level/RankAward/Head" } }, // the road's level page and, in it, its boss page and rank awards: templates, the code shows their copies (each of its own toggles)
+			"Level/RankAward/Content/RankItem", "Level/RankAward/Head", "Level/StarAward", "Level/StarAward/CommonItem", "Level/StarAward/AwardsShow", "Level/help", "help" } }, // the road's level page and, in it, its boss page, rank and star awards, and the rules: templates, the code shows their copies (each of its own toggles)
 		{ "UI/GuardAthenaView", new[] { "Content/athenaBoxAnimRoot/box", "Herald", "UserHead", "RoleModel", "SkillView", "ChooseRole", "GoddessGift", "GoddessBox", "Help", "GetAward", "AthenaBoxView", "AthenaSweepPreView", "AthenaSweepView", "Content/AthenaUIContent/star/star", "Item",
 			"ShowHurt", "AthenaBoxView/Content/item", "AthenaSweepPreView/Content/helpPanel/item", "ChooseRole/Content/template/Role", "GetAward/Item",
 			"SkillView/Skill" } }, // the box that flies to the box button after a sweep (for its 1 s); the panels' templates, the sweep's result, the won stars' star and the award square (the code shows their copies)
 		{ "UI/ClimbTowerView", new[] { "RoleTips", "Content/FloorPassedEffect", "Content/Bottom/Progress/PointTemplate", "CommonItem", "ChooseRole",
-			"ChooseRole/Content/template/Role", "RoleTips/Item" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask); the floor's passed effect (shown once its last round is won); the round points', the award item's and the team picker's templates (their copies are shown)
+			"ChooseRole/Content/template/Role", "RoleTips/Item", "Help", "Rank" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask); the floor's passed effect (shown once its last round is won); the round points', the award item's, the team picker's, the rules' and the rank's templates (their copies are shown)
 		{ "UI/BossFightMainView", new[] { "BossInfo", "BossTip", "BossInfo/HeroItem", "BossInfo/DiffItem", "BossInfo/DiffItem/Item", "BossInfo/DiffItem/ChooseRole", "passAllBoss",
 			"BossInfo/DiffItem/ChooseRole/Content/template/Role", "BossTip/Item", "passAllBoss/Tittle/bossItem",
-			"passAllBoss/Tittle/dayItem", "passAllBoss/rewardInfoPanel/rewardRow", "passAllBoss/rewardInfoPanel/rewardRow/RewardItem" } }, // a boss's page and a locked boss's tip: templates, the code shows their copies (a boss pressed, held); so are the page's recommended hero, difficulty row and, in the row, its award and team picker, and the all-bosses reward page (its button)
-		{ "UI/GodTrial/FBChooseWidget", new[] { "FBItem", "awardItem" } }, // the god trial's stage row and award templates (their copies list today's stages)
+			"passAllBoss/Tittle/dayItem", "passAllBoss/rewardInfoPanel/rewardRow", "passAllBoss/rewardInfoPanel/rewardRow/RewardItem", "passAllBoss/BossTip", "CommonGetAwardView" } }, // a boss's page and a locked boss's tip: templates, the code shows their copies (a boss pressed, held); so are the page's recommended hero, difficulty row and, in the row, its award and team picker, and the all-bosses reward page (its button), its boss tip and its award popup
+		{ "UI/GodTrial/FBChooseWidget", new[] { "FBItem", "awardItem", "commonRule" } }, // the god trial's stage row and award templates (their copies list today's stages) and its rules' (its help button shows a copy)
 		{ "UI/RelicView", new[] { "LobbyView", "SignUpView", "SignUpView/PlayModeInfo", "UserTitle", "Help", "PlayMode", "RoomView", "WorkAward",
-			"RoomView/Points/Item", "WorkAward/Item" } }, // the lobby's, the sign-up's and the room's templates (the code shows a copy of the one its state needs) and the sign-up's mode info (shown while its button is held); the pay's template (its copies are shown)
+			"RoomView/Points/Item", "WorkAward/Item", "GetAwards" } }, // the lobby's, the sign-up's and the room's templates (the code shows a copy of the one its state needs) and the sign-up's mode info (shown while its button is held); the pay's and the room's work award popup's templates (their copies are shown)
 		{ "UI/FighterExamView", new[] { "Content/progress/point", "chooseRole", "pass", "item", "user", "help", "award", "tips", "hint",
 			"chooseRole/Content/prefabRoot/card", "chooseRole/Content/prefabRoot/card/hero/starPrefab" } }, // the levels' point template on the progress bar, the team chooser's, pass awards', award item's, title bar's, rules', award popup's, tips' and hint's (their copies are shown)
 		{ "UI/HonourWarView/HonourWarEnroll", new[] { "Server/labPre" } }, // the sign-up's server row template (its copies list the servers)
@@ -1037,7 +1042,7 @@ static class Art
 		{ "UI/WishTreeView", new[] { "WishBoxItem", "AwardsShow", "WishPresentGiftView", "Help", "WishSubRewardView", "WishChooseView", "WishConfirmView",
 			"AwardsShow/Item", "UserTitle", "WishChooseView/CommonItem",
 			"WishConfirmView/CommonItem", "WishPresentGiftView/CommonItem", "WishPresentGiftView/PresentItem/CommonUserHead",
-			"WishSubRewardView/RewardItem" } }, // the boxes', the award popup's, the gift page's, the rules', the rewards page's, the wish chooser's and the claim's templates (their copies are shown)
+			"WishSubRewardView/RewardItem", "WishChooseView/Content/ChooseAward/AwardItem" } }, // the boxes', the award popup's, the gift page's, the rules', the rewards page's, the wish chooser's (and its award row's) and the claim's templates (their copies are shown)
 		{ "UI/ArcheryView", new[] { "ArcheryBattleView", "ArcheryBuyCountView", "ArcheryScoreRewardView", "AwardsShow",
 			"ArcheryBattleView/Statistic", "ArcheryBattleView/Tips/ArcheryTipsView/Content/BoomEffect",
 			"ArcheryBattleView/Tips/ArcheryTipsView/Content/Number", "ArcheryScoreRewardView/Content/RewardContent/TempRewardItem",
@@ -1058,7 +1063,7 @@ static class Art
 		{ "UI/GalaxyBattleView/GalaxyBattleRulesView", new[] { "Content/ruleItem" } },
 		{ "UI/GalaxyBattleView/CombatLogWidget", new[] { "Content/ItemPrefab" } },
 		{ "UI/GalaxyTeamOverView", new[] { "Fail", "Win" } },
-		{ "UI/Common/CommonSmallLottery", new[] { "Item" } },
+		{ "UI/Common/CommonSmallLottery", new[] { "Item", "Rule" } }, // and the chest wheel's rules' template (its help button shows a copy)
 		{ "UI/GalaxyRTPVPView/GalaxyRTPVPRankView", new[] { "Head" } },
 		{ "UI/GalaxyRTPVPView/RTPVPHelpWidget", new[] { "Content/prefab/over", "Content/prefab/week", "item" } },
 		{ "UI/HonourWarView/HonourWarChooseRoleView", new[] { "Temple" } },
@@ -1083,10 +1088,10 @@ static class Art
 		{ "UI/GuildFightCommon/GuildFightMyTeamView", new[] { "Content/item", "Content/roleItem", "Content/guard" } },
 		{ "UI/GuildFightCommon/GuildFightCityPlayerlView", new[] { "Content/roleItem", "Content/guard" } },
 		{ "UI/NoticeView", new[] { "Template" } },
-		{ "UI/ActivityView/ExchangeSevenFinallyView", new[] { "FinallItem", "GetAwardView/Item", "item" } },
+		{ "UI/ActivityView/ExchangeSevenFinallyView", new[] { "FinallItem", "GetAwardView/Item", "item", "GetAwardView" } }, // and the award popup's template (a tier claimed shows a copy beside it)
 		{ "UI/ActivityView/SelectRewardWidget", new[] { "Conrtent/ChooseRewardRoot/SelectPrefab" } },
 		{ "UI/HeroRoleWidgets/JinJie", new[] { "EqiupFormation", "EqiupFormation/Equip", "EqiupFormation/HeroComposeAddEquip", "RoleInfo", "RoleInfo/HeroUpStar", "RoleInfo/HeroUpStar/item", "RoleSqFjSx" } },
-		{ "UI/ClothUpSucessView", new[] { "upstage", "upstage/propItem" } },
+		{ "UI/ClothUpSucessView", new[] { "upstage", "upstage/propItem", "upstar", "upstar/propItem" } },
 		{ "UI/GuideView", new[] { "gesture", "say" } },
 		{ "UI/Microcosm/FeelRegion/FeelRegionUpStarView", new[] { "Item" } },
 		{ "UI/Microcosm/FeelRegion/FeelRegionLowerStarView", new[] { "Item", "getAward", "getAward/Item" } },
@@ -1099,7 +1104,7 @@ static class Art
 		{ "UI/ActivityView/ActivityLotteryRulesView", new[] { "Content/item" } },
 		{ "UI/AnniversaryMoodsKing/MoodsKingRankWidget", new[] { "UserHead" } },
 		{ "UI/CoatOfArms/ConsumePropsHintWidget", new[] { "PropItem" } },
-		{ "UI/GodsAltar/AltarChooseRoleWidget", new[] { "template/AltarRoleHead", "template/AltarRoleHead/Star", "template/Star", "userTitle" } },
+		{ "UI/GodsAltar/AltarChooseRoleWidget", new[] { "template/AltarRoleHead", "template/AltarRoleHead/Star", "template/Star", "userTitle", "item" } }, // and the rules' template (its help button shows a copy)
 		{ "UI/MessageBoxReBornView", new[] { "Content/ItemTemp", "Item" } },
 		{ "UI/HeroGuardView/HeroGuardArtificeDetail", new[] { "Content/bottom/item" } },
 		{ "UI/HandBook/ChildViews/HandBookRoleEquipCard", new[] { "Item" } },
@@ -1349,9 +1354,10 @@ static class Art
 	// screens' parts (-1000,0,0) so that no other camera's ray meets what stands before it, and in front of it the collider
 	// that covers its view, which a tap's ray from it meets (CheckClickBg); its full-screen MaskBtn's hit box, which the UI
 	// camera's ray under the pointer meets (CheckNGUIClick) before the screen's parts that it covers, off at rest as the showcase
-	// keeps it until its tips show.
+	// keeps it until its tips show; its share panel's template, inactive (the showcase shows a copy beside it).
 	static void HeroShow(Transform prefab, string path)
 	{
+		prefab.Find(path + "/shareWigets").gameObject.SetActive(false);
 		Add<BoxCollider>(prefab, path + "/MaskBtn").size = ScreenBox;
 		prefab.Find(path + "/MaskBtn").localPosition = new Vector3(0, 0, -1);
 		prefab.Find(path + "/MaskBtn").gameObject.SetActive(false);

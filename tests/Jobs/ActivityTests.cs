@@ -439,7 +439,7 @@ public class ActivityTests
 	{
 		const string V = "ActivitySevenDayView";
 		OpenFromCity("SevenDay", V);
-		Assert.False(AnyShown(V + "(Clone)", V, "Content/Template/MenuItem", "GetAwardView", "ExchangeSevenView")); // the templates: their copies are shown
+		Assert.False(AnyShown(V + "(Clone)", V, "Content/Template/MenuItem", "GetAwardView", "ExchangeSevenView", "OpenBoxView")); // the templates: their copies are shown
 		Assert.Equal("Trials", Text("1", "Name", V));
 		Assert.Equal("Win 3 fights", Plain(Text("101", "count", V)));
 		Assert.Equal("5/3", Plain(Text("101", "num", V)));
@@ -553,6 +553,7 @@ public class ActivityTests
 		Assert.True(TestGame.RunUntil(() => Text("MainTaskPrefab(Clone)", "name", V) == "Growth", 60));
 		UICamera.Click(days[0].gameObject);
 		Assert.True(TestGame.RunUntil(() => Text("MainTaskPrefab(Clone)", "name", V) == "Battles", 60));
+		Assert.False(AnyShown(V + "(Clone)", V, "OpenBoxView", "OpenBoxView/item")); // the day's pack's and its award square's templates: the pack's button shows copies
 		TestGame.Stop();
 	}
 
@@ -577,6 +578,7 @@ public class ActivityTests
 		ExchangeSevenFinallyView finale = null;
 		Assert.True(TestGame.RunUntil(() => (finale = Object.FindObjectOfType<ExchangeSevenFinallyView>()) != null && finale.GetComponentsInChildren<ExchangeSevenFinallyItem>().Length == 3, 300));
 		Transform[] tiers = finale.GetComponentsInChildren<ExchangeSevenFinallyItem>().Select(t => t.transform).ToArray();
+		Assert.Empty(TestGame.ShownOf(finale, "GetAwardView")); // the award popup's template (a claim shows a copy)
 		Assert.Equal(new[] { "Progress: 120/100", "Progress: 120/200", "Progress: 120/300" }, tiers.Select(t => Plain(t.Find("count").GetComponent<UILabel>().text)));
 		Assert.False(tiers[1].Find("get").GetComponent<FUIButton>().isEnabled);
 		UICamera.Click(tiers[0].Find("get").gameObject);

@@ -156,12 +156,13 @@ public class ActivityTests2
 		Press("WishPresentGiftView(Clone)", "Content/Tabs/Stole", V);
 		Assert.Equal(new[] { "Stole" }, Under("WishPresentGiftView(Clone)", "Content/Tabs", V).GetComponentsInChildren<UIToggle>().Where(t => t.value).Select(t => t.name));
 		Press("WishPresentGiftView(Clone)", "Content/CloseBtn", V);
+		Assert.False(AnyShown(V + "(Clone)", V, "WishChooseView/Content/ChooseAward/AwardItem")); // the wish chooser's award row's template: the chooser shows its copies
 		Press("Wishs", "0", V);
 		Assert.Equal("Pick one item to wish for.", Text("WishChooseView(Clone)", "Content/ChooseAward/Title/TitleLab", V));
 		Assert.True(Under("AwardView", "1", V).gameObject.activeInHierarchy); // a row, copied from the row template, which it hides (Art.Copied)
 		Assert.Empty(TestGame.ShownOf(Under("WishChooseView(Clone)", null, V), "Content/ChooseAward/AwardItem"));
 		Press("AwardView", "1", V);
-		Press("ChooseAward", "Sure", V);
+		Press("WishChooseView(Clone)", "Content/ChooseAward/Sure", V);
 		Assert.Contains("active_sid: 2017, type: 1, sid: 1001", SentOnce("/sgame/active_port/set_want"));
 		Assert.True(TestGame.RunUntil(() => WishTreeModel.inst.WishState[0] == eWishState.wishing && Text("Wishs", "0/item/num", V) == "5"));
 		Press("Wishs", "1", V);
@@ -347,6 +348,7 @@ public class ActivityTests2
 		UICamera.Click(claims[0].gameObject);
 		Assert.Contains("score: 10, type: \"call\"", SentOnce("/sgame/call_back/get_award"));
 		Assert.True(TestGame.RunUntil(() => PlayerCallModel.inst.playerCall.award[0].isGet && !claims[0].gameObject.activeSelf));
+		Assert.False(AnyShown("GetAwardView(Clone)", V, "Item", "HeroAnim")); // the award popup's square and hero showcase templates: no hero won
 		// The friends to recall: Brisa, in no legion, is invited and leaves the list.
 		Press("PlayerCallWidget(Clone)", "CallButtonSprite", V);
 		Assert.Equal("No guild", Text("CallFriendPrefab(Clone)", "guildName", V));
@@ -376,7 +378,7 @@ public class ActivityTests2
 	public void Player_recall_rests_with_its_templates_hidden_and_its_buttons_show_copies()
 	{
 		const string V = "PlayerCallView";
-		OpenFromCity("PlayerCall", V);
+		OpenFromCity("PlayerCall", V, Replies("/sgame/call_back/get_call_back_info", Changed("/sgame/call_back/get_call_back_info", "{\"0\",\"\",0,[]}", "{\"0\",\"\",10,[]}"))); // 10 return points: its box reached
 		Assert.False(AnyShown(V + "(Clone)", V, "PlayerCallWidget", "PlayerReturnWidget", "PlayerCallFriendWidget", "PlayerCallJFWidget", "CommonRuleWidget")); // the pages' and panels' templates
 		Assert.False(AnyShown("PlayerCallWidget(Clone)", V, "CallAwardPrefab")); // the tiers' template, beside its copies
 		Assert.False(AnyShown("CallAwardPrefab(Clone)", V, "itemPre", "GetAwardView")); // a tier's award square and award popup templates
@@ -389,11 +391,14 @@ public class ActivityTests2
 		Press("act", "Help", V);
 		Press("menu", "Scroll/Grid/PlayerCall_return", V);
 		Assert.False(AnyShown(V + "(Clone)", V, "PlayerCallWidget", "PlayerReturnWidget", "PlayerCallFriendWidget", "PlayerCallJFWidget", "CommonRuleWidget"));
-		Assert.False(AnyShown("PlayerReturnWidget(Clone)", V, "ReturnAwardPrefab"));
+		Assert.False(AnyShown("PlayerReturnWidget(Clone)", V, "ReturnAwardPrefab", "KikiPrankAward", "GetAwardView")); // and a box's awards and award popup templates, its page's
 		Assert.True(new[] { "CommonRuleWidget(Clone)", "PlayerReturnWidget(Clone)", "ReturnAwardPrefab(Clone)" }.All(c => Under(c, null, V).gameObject.activeInHierarchy));
-		Press("ReturnAwardPrefab(Clone)", "BoxSprite", V);
-		Assert.False(AnyShown(V + "(Clone)", V, "KikiPrankAward", "GetAwardView")); // a box's awards and award popup templates
-		Assert.True(Under("KikiPrankAward(Clone)", null, V).gameObject.activeInHierarchy); // its awards, not yet reached
+		Press("ReturnAwardPrefab(Clone)", "BoxSprite", V); // claimed: its award popup
+		Press("ReturnAwardPrefab(Clone)", "OpenBoxSprite", V); // its awards
+		Assert.False(AnyShown(V + "(Clone)", V, "KikiPrankAward", "GetAwardView"));
+		Assert.False(AnyShown("PlayerReturnWidget(Clone)", V, "KikiPrankAward", "GetAwardView"));
+		Assert.True(new[] { "GetAwardView(Clone)", "KikiPrankAward(Clone)" }.All(c => Under(c, null, V).gameObject.activeInHierarchy));
+		Assert.False(AnyShown("GetAwardView(Clone)", V, "Item", "HeroAnim"));
 		TestGame.Stop();
 	}
 
@@ -519,6 +524,7 @@ public class ActivityTests2
 		const string V = "AnniversaryMoodsKingView";
 		OpenFromCity("AnniversaryMoodsKing", V, Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{3707,10}")));
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[V])); // the title bar's coin tip, shown only while a coin is held
+		Assert.False(AnyShown(V + "(Clone)", V, "Item")); // the ticket popup's square template (a copy shows the ticket)
 		Assert.Equal("The bravest sword of the year.", Text("1", "Box/Scroll/Introduce", V));
 		Press("1", "GoToBtn", V);
 		Assert.Contains("type: \"1\", operation: 2", SentOnce("/sgame/active_port/popular_king"));
@@ -526,6 +532,7 @@ public class ActivityTests2
 		Assert.Equal("3", Text("RolesRoot", "Scroll/1/Add/ItemCount", V));
 		Assert.Equal("x10", Text("Voter", "VoteIcon/Num", V));
 		Press("RolesRoot", "Scroll/1/VoteBtn", V);
+		Assert.True(Under("MoodsVoteDetailWidget(Clone)", "Dev(Clone)/itemRoot/Item(Clone)", V).gameObject.activeInHierarchy && !AnyShown(V + "(Clone)", V, "Item"));
 		Press("MoodsVoteDetailWidget(Clone)", "Dev(Clone)/addBtn", V);
 		Press("MoodsVoteDetailWidget(Clone)", "Dev(Clone)/okBtn", V);
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/popular_king").Any(q => q.Contains("operation: 1, herosid: \"101\", num: 2"))));
@@ -547,11 +554,13 @@ public class ActivityTests2
 		OpenFromCity("SaintiaCopy", V);
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[V])); // the title bar's coin tip, shown only while a coin is held
 		Assert.False(Under("DifficultyView", null, V).gameObject.activeInHierarchy); // the difficulties show once a dungeon is pressed
+		Assert.False(AnyShown(V + "(Clone)", V, "ChooseRoleWigets", "CommonRuleWidget")); // the hero picker's and rules' templates: their copies are shown
 		Transform dungeon = Under("Grid", null, V).GetChild(0);
 		Assert.Equal("Summer Shore", dungeon.Find("name").GetComponent<UILabel>().text);
 		Assert.Equal("Tries left today: 2", dungeon.Find("Label").GetComponent<UILabel>().text);
 		TestGame.Click(V, "help"); // the rules: SaintiaCopyHelpConfig's rows
 		Assert.True(TestGame.Reads("Clear a difficulty to open the next one; each fight costs stamina."));
+		Assert.False(AnyShown(V + "(Clone)", V, "CommonRuleWidget"));
 		EquipmentTests.Tap<CommonRuleWidget>(V, "closeBtn");
 		UICamera.Click(dungeon.gameObject);
 		TestGame.RunUntil(() => false, 30);

@@ -71,7 +71,9 @@ public class ArtifactTests
 		Assert.Equal("Lv 3/3", Text(w, "artifactInfo/lv"));
 		SocialTests.AtRest(V, "artifactItem", "artifactwidget"); // the artifact row's and panel's templates (their copies are shown)
 		Assert.False(w.transform.Find("ArtifactSuccess").gameObject.activeSelf); // the success popup's template, copied on a success
+		Assert.Empty(TestGame.ShownOf(w, "ArtifactSure", "ArtifactDesc", "ChooseRole")); // the confirm, trial and team picker popups' templates
 		EquipmentTests.Tap<ArtifactWidget>(V, "Btn");
+		Assert.True(TestGame.RunUntil(() => w.GetComponentInChildren<ArtifactSureWidget>() != null) && TestGame.ShownOf(w, "ArtifactSure").Length == 0);
 		EquipmentTests.Tap<ArtifactSureWidget>(V, "Btn");
 		Assert.True(TestGame.RunUntil(() => ArtifactModel.inst.CurArtifactData.breakTimes == 1, 300));
 		Assert.Equal((true, false), Effects(w));

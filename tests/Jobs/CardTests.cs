@@ -265,6 +265,8 @@ public class CardTests
 		UICamera.Click(strong.Find("Content/StarBag/Consume/Btn").gameObject);
 		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Single(c => c.Uid == "c1").Star == 2, 120));
 		Assert.Equal("/sgame/force_card_port/up_star {card_id: \"c1\"}", TestGame.Server.Requests.Last(q => q.Contains("up_star")));
+		Assert.True(TestGame.RunUntil(() => strong.GetComponentsInChildren<Transform>().Any(t => t.name == "Effect"), 120));
+		Assert.Empty(TestGame.ShownOf(strong, "StarUIEffectView/texiaoItem")); // the star-up effect's template: the star-up shows a copy
 		Assert.Equal(3, RoleEquipCardModel.Inst.CardList.Count);
 		TestGame.Stop();
 	}
@@ -323,6 +325,7 @@ public class CardTests
 	public void A_chosen_card_is_broken_down()
 	{
 		Transform recycler = Recycler();
+		Assert.Empty(TestGame.ShownOf(recycler, "AwardsShow", "Help")); // the award popup's and rules' templates: their copies are shown
 		Transform card = null;
 		Assert.True(TestGame.RunUntil(() => (card = recycler.Find("Content/Bottom/CardView").Cast<Transform>().FirstOrDefault()) != null, 120));
 		UICamera.Click(card.gameObject);
@@ -331,6 +334,8 @@ public class CardTests
 		UICamera.Click(recycler.Find("Content/Center/Tips/Yes").gameObject);
 		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Count == 3, 120));
 		Assert.Matches("^/sgame/force_card_port/decompose {card_id: \"c[123]\"}$", TestGame.Server.Requests.Last(q => q.Contains("decompose")));
+		Assert.True(TestGame.RunUntil(() => recycler.GetComponentInChildren<CommonGetAwardView>() != null, 120));
+		Assert.Empty(TestGame.ShownOf(recycler, "AwardsShow"));
 		TestGame.Stop();
 	}
 
@@ -343,6 +348,7 @@ public class CardTests
 		Assert.DoesNotContain(TestGame.Server.Requests, q => q.Contains("decompose"));
 		UICamera.Click(recycler.Find("Content/helpBtn").gameObject); // the recycler's rules: RoleEquipCardRecycleHelpCfg's rows
 		Assert.True(TestGame.Reads("Add up to 6 cards to break them down into materials."));
+		Assert.Empty(TestGame.ShownOf(recycler, "Help"));
 		TestGame.Stop();
 	}
 

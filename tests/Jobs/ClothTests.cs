@@ -106,6 +106,7 @@ public class ClothTests
 		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["ClothUpSucessView"].GetComponentsInChildren<ClothUpSucessPropItem>(true)).Length >= 3, 60));
 		Assert.Equal(new[] { "Label1=Quality：", "Label1V=[FFFFFF]White[-]", "Label2=[FFFFFF]White[-]", "Label1=Level cap：", "Label1V=Lv.12", "Label2=Lv.12", "Label1=HP:", "Label1V=+100", "Label2=+820" },
 			rows.Take(3).SelectMany(r => r.GetComponentsInChildren<UILabel>(true)).Select(l => l.name + "=" + l.text));
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["ClothUpSucessView"], "upstar", "upstar/propItem")); // the star-up result's templates (a star-up shows a copy)
 		EquipmentTests.Tap<ClothUpStageSucessView>("ClothUpSucessView", "Btn"); // the result's rows shown one by one, then its button
 		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("ClothUpSucessView"), 300));
 		TestGame.Stop();

@@ -482,6 +482,7 @@ public class EquipmentTests
 				&& picker.GetComponentsInChildren<AltarHeroHead>().Count(h => h.transform.parent.name == "list") == BagModel.inst.RoleDataList.Count, 300)); // every hero held
 		});
 		Assert.DoesNotContain("Exception", log);
+		Assert.Empty(TestGame.ShownOf(picker, "item")); // the rules' template (its help button shows a copy)
 		return picker;
 	}
 

@@ -309,6 +309,10 @@ public class GuildTests
 		Assert.Single(Sent("/sgame/shaka_insight_port/create_beads"));
 		Assert.Equal(new[] { 1, 0, 1, 1, 0 }, SociatySystemModel.s_instance.CurrentDeads);
 		Assert.True(TestGame.RunUntil(() => shaka.transform.Find("Content/Main/CanGetAward/Grid").GetComponentsInChildren<CommonItem>().Length == 2, 600));
+		Assert.Empty(TestGame.ShownOf(shaka, "CommonGetAwardView", "AllDunWu")); // the award popup's and bulk worship's templates: their buttons show copies
+		TestGame.Press(shaka.transform.Find("Content/Main/Buttons/SureBtn").GetComponent<FUIButton>());
+		Assert.True(TestGame.RunUntil(() => shaka.GetComponentInChildren<CommonGetAwardView>() != null, 300));
+		Assert.Empty(TestGame.ShownOf(shaka, "CommonGetAwardView"));
 		TestGame.Stop();
 	}
 
@@ -535,7 +539,7 @@ public class GuildTests
 		UICamera.Press(cost.gameObject, true);
 		ArmtTrialItemTipsView tip = ((ArmyTrialView)BaseView.showViewDic["ArmyTrialView"]).TipsView;
 		Assert.Single(tip.UI_ItemTrans.GetComponentsInChildren<CommonItem>());
-		SocialTests.AtRest("ArmyTrialView", "CommonItem"); // the tip's item square template: a copy shows
+		SocialTests.AtRest("ArmyTrialView", "CommonItem", "ArmyTrialSumRankView", "Tips"); // the tip's item square template: a copy shows; the summed rank's (its button) and the tip's
 		UICamera.Press(cost.gameObject, false);
 		UICamera.Click(stages[1].UI_SummonBtn.gameObject);
 		Assert.True(Tip("The legion's level is too low for this boss."));

@@ -1452,6 +1452,10 @@ public class HeroTests
 		Assert.Equal("/sgame/hero_talent_port/up_talent {herosid: 101, num: 1, talentsid: 10101}", Sent("/sgame/hero_talent_port/up_talent"));
 		Assert.Equal(3, BagModel.inst.GetItemBySid("3101").count);
 		Assert.Equal(4500, UserInfoModel.inst.Gold);
+		SocialTests.AtRest("RoleTalentView", "less", "less/a"); // the downgrade's and its award popup's templates: its button shows copies
+		PressIn(point, "BtnTables/downgradeBtn");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["RoleTalentView"].GetComponentInChildren<TalentDowngradeWidget>() != null, 60));
+		SocialTests.AtRest("RoleTalentView", "less");
 		TestGame.Stop();
 		// Arlen one aptitude step up (hero field 15: {challenges won, steps}) with Sharp Edge at level 1, beside the other four heroes:
 		// the login holds all five, his panel reads the point's ATK at his aptitude, and its level 2 adds that step to his ATK once.

@@ -26,7 +26,7 @@ public class LotteryTests
 			OpenLottery(replies);
 			Assert.True(TestGame.RunUntil(() => (vip = Item(3)?.GetComponentInChildren<LotteryVipView>()?.transform) != null, 600));
 			TestGame.RunUntil(() => false, 60);
-			SocialTests.AtRest("LotteryView", "Content/SkipPanel", "VipLottery"); // the skip panel (shown by a draw) and the VIP summon's template (its copy shown)
+			SocialTests.AtRest("LotteryView", "Content/SkipPanel", "VipLottery", "CommonHeroShowAnim"); // the skip panel (shown by a draw) and the VIP summon's and hero showcase's templates (a copy shown)
 			// Its rules (LotteryConfig 22003's help) say what opens the tab: VIP 3 (seeVipLevel).
 			Press(vip, "preBtn");
 			Transform preview = BaseView.showViewDic["LotteryView"].GetComponentInChildren<LotteryRolePreview>().transform;
@@ -99,6 +99,7 @@ public class LotteryTests
 			Transform tips = show.transform.Find("chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/HeroShowOne");
 			name = name ?? tips.Find("Name").GetComponent<UILabel>().text;
 			if (i == 0) Assert.Equal(owned, tips.Find("HasOwn").GetComponent<UILabel>().text);
+			if (i == 0) Assert.Empty(TestGame.ShownOf(show, "shareWigets")); // its share panel's template, beside its copy
 			Input.mousePosition = i == 0 ? new Vector3(Screen.width / 2, Screen.height / 2, 0) : new Vector3(40, Screen.height - 40, 0);
 			Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit);
 			Engine.KeyDown = KeyCode.Mouse0;
@@ -158,6 +159,7 @@ public class LotteryTests
 		FUIButton back = null;
 		Assert.True(TestGame.RunUntil(() => (back = TestGame.Find<FUIButton>("LotteryView", "BackBtn"))?.OnClickCallback != null, 1200));
 		TapHeroIcon(BaseView.showViewDic["LotteryView"].transform, "106", "Fenna"); // listed among the awards
+		SocialTests.AtRest("LotteryView", "CommonHeroShowAnim"); // the showcase's template (its copy showed Fenna)
 		Assert.Null(BagModel.inst.GetRoleDataBySid("106"));
 		UICamera.Click(back.gameObject);
 		Assert.True(TestGame.RunUntil(() => des.GetComponent<UILabel>().text == "Summon"));
@@ -243,12 +245,13 @@ public class LotteryTests
 		Assert.Equal("X900", CardsLabel("btnTen/costSome/num"));
 		Assert.True(ActivityTests.Under("btnOne", "costFree", Cards).gameObject.activeSelf);
 		Assert.False(ActivityTests.Under("SkipPanel", null, Cards).gameObject.activeSelf); // shown by a draw
+		SocialTests.AtRest(Cards, "CommonHeroShowAnim"); // the hero showcase's template (a copy shows a hero drawn)
 		ActivityTests.Press("btnOne", null, Cards);
 		Assert.Contains("active_sid: 2102, number: 1", ActivityTests.Sent("/sgame/active_port/active_day_draw").Single());
 		Assert.Equal("Aquila.Fenna", TapShowcase(2)); // a new hero: its art, then its model
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == gold + 5000, 1200));
 		Assert.Equal(3, ActivityTests.Under("RewardItemContainer", null, Cards).childCount);
-		SocialTests.AtRest(Cards, "LotteryRewardContent", "CommonItem"); // the reward page's and award square's templates: their copies show
+		SocialTests.AtRest(Cards, "LotteryRewardContent", "CommonItem", "CommonHeroShowAnim"); // the reward page's, award square's and showcase's templates: their copies show
 		Assert.NotNull(BagModel.inst.GetRoleDataBySid("106"));
 		Assert.Equal("X100", CardsLabel("btnOne/costSome/num"));
 		Assert.Equal(500, UserInfoModel.inst.RMB);
@@ -382,7 +385,7 @@ public class LotteryTests
 		Assert.False(BaseView.showViewDic["TimeLimitLotteryView"].transform.Find("Content/SkipPanel").gameObject.activeInHierarchy); // shown by a draw
 		Assert.False(BaseView.showViewDic["TimeLimitLotteryView"].transform.Find("Content/rollingTip").gameObject.activeInHierarchy); // the winners' ticker: none has won
 		Assert.False(ActivityTests.Under("rankAward", "item", "TimeLimitLotteryView").gameObject.activeSelf || ActivityTests.Under("pointRank", "item", "TimeLimitLotteryView").gameObject.activeSelf); // the rank rows' templates (their copies listed)
-		SocialTests.AtRest("TimeLimitLotteryView", "CommonItem", "LotteryWidget", "LotteryRewardContent", "CommonGetAwardView", "CommonGetAwardView/Item", "TimeLimitPointAwardView", "exchangeWidget", "exchangeWidget/goodItem"); // the award square's and the raffle page's templates (a copy of the page shown), the reward page's, the award popup's, a point box's and the exchange's (a copy of each shown)
+		SocialTests.AtRest("TimeLimitLotteryView", "CommonItem", "LotteryWidget", "CommonHeroShowAnim", "LotteryRewardContent", "CommonGetAwardView", "CommonGetAwardView/Item", "TimeLimitPointAwardView", "exchangeWidget", "exchangeWidget/goodItem"); // the award square's and the raffle page's templates (a copy of the page shown), the hero showcase's, the reward page's, the award popup's, a point box's and the exchange's (a copy of each shown)
 		Transform skills = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/skills/scroll/grid");
 		Assert.Equal("Archer of Sagitta", BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitRaffleView>().transform.Find("heroInfo/heroNameDesc").GetComponent<UILabel>().text); // the featured hero's title (RoleConfig nameDesc)
 		Assert.Equal(new[] { "1041", "1042", "1043" }, skills.GetComponentsInChildren<FUIButton>().Select(b => b.name)); // the featured hero 104's SkillConfig rows, one for each skill its RoleConfig row names (104001-104003)
@@ -404,6 +407,7 @@ public class LotteryTests
 			Assert.Equal(0, TimeLimitLotteryModel.inst.LeftFreeLotteryTimes);
 			Assert.Equal(500, UserInfoModel.inst.RMB);
 			Transform reward = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitLotteryReward>().transform;
+			SocialTests.AtRest("TimeLimitLotteryView", "LotteryRewardContent"); // the reward page's template, beside its copy
 			TapHeroIcon(reward, "104", "Dalia");
 			SocialTests.AtRest("TimeLimitLotteryView", "LotteryRewardContent"); // beside its copy
 			Assert.Single(BagModel.inst.RoleDataList, r => r.Sid == "104"); // held: the code adds no second Dalia
@@ -423,7 +427,7 @@ public class LotteryTests
 		Transform tiers = BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<TimeLimitAwardView>().transform.Find("scrollView/grid");
 		Assert.True(TestGame.RunUntil(() => tiers.childCount == 2, 60));
 		Assert.Equal(new[] { true, false }, tiers.Cast<Transform>().Select(t => t.Find("get").gameObject.activeSelf)); // 50 points: the 30 tier's claim, not the 200's
-		SocialTests.AtRest("TimeLimitLotteryView", "awardWidget", "Content/widgetRoot/awardWidget(Clone)/item"); // the point awards page's template and, in its copy, its row's (its copies are shown)
+		SocialTests.AtRest("TimeLimitLotteryView", "awardWidget", "Content/widgetRoot/awardWidget(Clone)/item", "CommonHeroShowAnim"); // the point awards page's template and, in its copy, its row's (its copies are shown); the showcase's
 		TestGame.Press(tiers.GetChild(0).Find("get").GetComponent<FUIButton>()); // the 30 tier claimed: its awards' popup, a copy
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["TimeLimitLotteryView"].GetComponentInChildren<CommonGetAwardView>() != null));
 		SocialTests.AtRest("TimeLimitLotteryView", "CommonGetAwardView");
@@ -460,7 +464,7 @@ public class LotteryTests
 		Assert.False(BaseView.showViewDic["TimeLimitSpeciaView"].GetComponentInChildren<TimeSpeciaRaffleView>().transform.Find("activityOver").gameObject.activeInHierarchy); // the event runs
 		Assert.False(BaseView.showViewDic["TimeLimitSpeciaView"].transform.Find("Content/SkipPanel").gameObject.activeInHierarchy); // shown by a draw
 		Assert.False(BaseView.showViewDic["TimeLimitSpeciaView"].transform.Find("Content/rollingTip").gameObject.activeInHierarchy); // the winners' ticker: none has won
-		SocialTests.AtRest("TimeLimitSpeciaView", "CommonItem", "LotteryWidget", "LotteryRewardContent", "CommonGetAwardView", "CommonGetAwardView/Item", "TimeSpeciaPreView", "TimeSpeciaPreView/Content/propItem"); // the award square's and the draw page's templates (a copy of the page shown), the reward page's, the award popup's, the prizes' preview's and its row's
+		SocialTests.AtRest("TimeLimitSpeciaView", "CommonItem", "LotteryWidget", "CommonHeroShowAnim", "LotteryRewardContent", "CommonGetAwardView", "CommonGetAwardView/Item", "TimeSpeciaPreView", "TimeSpeciaPreView/Content/propItem"); // the award square's and the draw page's templates (a copy of the page shown), the hero showcase's, the reward page's, the award popup's, the prizes' preview's and its row's
 		Assert.Equal("30", ActivityTests.Text("curPoint", "point", "TimeLimitSpeciaView"));
 		Assert.Equal("Free draws: 1", ActivityTests.Text("oneLottery", "freeCount", "TimeLimitSpeciaView"));
 		EquipmentTests.PressAt("TimeLimitSpeciaView", "Content/commonBtns/helpBtn"); // the rules: TimeSpeciaRuleConfig's rows
@@ -575,7 +579,7 @@ public class LotteryTests
 	[Fact]
 	public void Theme_summon_draws_free_and_shows_the_cards()
 	{
-		ActivityTests.OpenFromCity("TopicLottery", Topic, ActivityTests.Replies("/sgame/active_port/lucky_draw.active_sid=2107", "{6,0,[{prop,15001,1},{rmb,50}],[{prop,3501,1}]}",
+		ActivityTests.OpenFromCity("TopicLottery", Topic, ActivityTests.Replies("/sgame/active_port/lucky_draw.active_sid=2107", "{6,0,[{prop,15001,1},{rmb,50},{hero,106,1,1}],[{prop,3501,1}]}",
 			"/sgame/lucky_draw/get_log_info", ActivityTests.Changed("/sgame/lucky_draw/get_log_info", "{1765490000,\"Orin\",1,{role_money,2000}}", "{1765490000,\"Tavi\",2,{role,104}}")));
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[Topic])); // the title bar's coin tip, shown only while a coin is held
 		Assert.Equal("Free", ActivityTests.Text("One", "PriceOne", Topic));
@@ -589,9 +593,11 @@ public class LotteryTests
 		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB != 500));
 		Assert.Contains("active_sid: 2107, score: 5", ActivityTests.Sent("/sgame/active_port/get_kiki_score_award").Single());
 		Assert.Equal(550, UserInfoModel.inst.RMB);
-		SocialTests.AtRest(Topic, "AwardsShow"); // the award popup's template (a copy shows the box's awards)
+		SocialTests.AtRest(Topic, "AwardsShow", "CommonHeroShowAnim"); // the award popup's and hero showcase's templates (a copy shows the box's awards, a hero drawn)
 		TestGame.Click(Topic, "One");
-		Assert.True(TestGame.RunUntil(() => ActivityTests.Under("RewardItemContainer", null, Topic).childCount == 2, 600));
+		Assert.Equal("Aquila.Fenna", TapShowcase(2)); // Fenna, not held: her art, then her model
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Under("RewardItemContainer", null, Topic).childCount == 3, 600));
+		SocialTests.AtRest(Topic, "CommonHeroShowAnim");
 		Assert.False(ActivityTests.Under("LotteryRewardContent", "RewardItem", Topic).gameObject.activeSelf); // the awards' template
 		Assert.Contains("active_sid: 2107, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
 		Assert.Equal(600, UserInfoModel.inst.RMB);
@@ -675,18 +681,24 @@ public class LotteryTests
 	[Fact]
 	public void Soul_box_opens_free_and_shows_what_it_held()
 	{
-		ActivityTests.OpenFromCity("SoulBoxLotteryBtn", Soul);
+		ActivityTests.OpenFromCity("SoulBoxLotteryBtn", Soul, ActivityTests.Replies("/sgame/active_port/lucky_draw.active_sid=2109", "{ok,[{goods,15001,1},{goods,1001,2},{hero,106,1}]}")); // Fenna, not held, among them
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[Soul])); // the title bar's coin tip, shown only while a coin is held
+		SocialTests.AtRest(Soul, "CommonHeroShowAnim"); // the hero showcase's template (a copy shows a hero drawn)
 		Assert.Equal(new[] { false, false, false }, new[] { "rulesPanel", "LotteryRewardContent", "SkipPanel" } // shown from its help button, by a draw
 			.Select(c => BaseView.showViewDic[Soul].transform.Find("Content/" + c).gameObject.activeInHierarchy));
 		Assert.Equal("Free draws: 1", ActivityTests.Text("consumTips", "freeTips", Soul));
+		TestGame.Click(Soul, "helpBtn"); // the rules: their lines shown, not their template
+		Assert.True(ActivityTests.Under("rulesPanel", "Content/scroll/table", Soul).GetChild(0).gameObject.activeInHierarchy);
+		SocialTests.AtRest(Soul, "Content/rulesPanel/Content/ruleItem");
+		ActivityTests.Press("rulesPanel", "Content/close", Soul);
 		Assert.False(BaseView.showViewDic[Soul].transform.Find("Content/CenterView/consumTips/consumGold").gameObject.activeSelf); // the free draw's tip alone: this box costs no gold
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[Soul].GetComponentsInChildren<CommonRoleView>().Length == 3));
 		Assert.Equal(new[] { "rolesquare_101", "rolesquare_102", "rolesquare_103" }, BaseView.showViewDic[Soul].GetComponentsInChildren<CommonRoleView>() // its heroes' icons
 			.Select(r => r.transform.Find("icon")).Where(i => i.gameObject.activeInHierarchy).Select(i => i.GetComponent<FUITexture>().TextureName).OrderBy(n => n));
 		TestGame.Click(Soul, "openBtn");
-		Assert.True(TestGame.RunUntil(() => ActivityTests.Under("RewardItemContainer", null, Soul).childCount == 2, 600));
-		SocialTests.AtRest(Soul, "Content/LotteryRewardContent/RewardItem"); // the award row's template: the code shows its copies
+		Assert.Equal("Aquila.Fenna", TapShowcase(2)); // her art, then her model
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Under("RewardItemContainer", null, Soul).childCount == 3, 600));
+		SocialTests.AtRest(Soul, "Content/LotteryRewardContent/RewardItem", "CommonHeroShowAnim"); // the award row's and the showcase's templates: the code shows their copies
 		Assert.Contains("active_sid: 2109, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());
 		Assert.Equal(0, SoulBoxLotteryModel.inst.soulBoxData.freeTimes);
 		Assert.Equal(4, SoulBoxLotteryModel.inst.soulBoxData.todayTotalCount);
@@ -728,12 +740,14 @@ public class LotteryTests
 		ActivityTests.OpenFromCity("LuckSummonBtn", Luck, ActivityTests.Replies("/sgame/active_port/lucky_draw.active_sid=2110", "{[{hero,\"106\",0,1}],[]}")); // Fenna, not held
 		Assert.Equal("Featured rate x2", Role("Content/roleShow/Label").GetComponent<UILabel>().text);
 		SocialTests.AtRest(Luck, "role", "card"); // the hero and card pages' templates (the hero page opens as a copy)
+		Assert.Empty(TestGame.ShownOf(Role("Content").parent, "CommonHeroShowAnim", "AwardsPrePanel", "CommonRuleWidget")); // in its copy, the hero showcase's, prizes preview's and rules' templates (a copy shows each)
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[Luck])); // the title bar's coin tip, shown only while a coin is held
 		Assert.True(Role("Content/one/freeLabel").gameObject.activeSelf);
 		Assert.False(Role("Content/rollingTip").gameObject.activeSelf); // the winners' ticker: none has won
 		Assert.Equal(new[] { "Kira won Silver Chest x1!", "Orin won Gold x2000!" }, Log(Luck, "OnAwardsListBtn")); // its log, before a draw hides the screen
 		UICamera.Click(Role("Content/one").gameObject);
 		Assert.DoesNotContain("Exception", TestGame.Logged(() => Assert.Equal("Aquila.Fenna", TapShowcase(2)))); // a new hero: its art, then its model
+		Assert.False(Role("CommonHeroShowAnim").gameObject.activeSelf);
 		Assert.Contains("sid: 3791, num: 0", ActivityTests.Sent("/sgame/appoint_buy/appoint_buy").Single());
 		Assert.Contains("num: 1, active_sid: 2110", ActivityTests.Sent("/sgame/active_port/lucky_draw")[0]);
 		Assert.True(TestGame.RunUntil(() => LuckSummonModel.Inst.AwardList?.Count == 1));

@@ -26,7 +26,8 @@ public class MainCityTests
 		Transform city = BaseView.showViewDic["MainUIView"].transform;
 		Assert.True(TestGame.RunUntil(() => city.Find("battle(Clone)") != null && city.Find("MainUIBannerWidget(Clone)") != null && city.Find("Qpanel/AwardPreView/AwardPreView(Clone)") != null));
 		Assert.Empty(new[] { "battle", "MainUIBannerWidget", "AwardPreView", "Qpanel/Banner", "Qpanel/AwardPreView/AwardPreView(Clone)/heroItem",
-			"Qpanel/AwardPreView/AwardPreView(Clone)/awardPropItem", "Qpanel/AwardPreView/AwardPreView(Clone)/PreAwardConditionView" }.Where(p => city.Find(p).gameObject.activeSelf));
+			"Qpanel/AwardPreView/AwardPreView(Clone)/awardPropItem", "Qpanel/AwardPreView/AwardPreView(Clone)/PreAwardConditionView",
+			"Qpanel/AwardPreView/AwardPreView(Clone)/PreAwardConditionView/GetItemView" }.Where(p => city.Find(p).gameObject.activeSelf));
 		TestGame.Click("MainUIView", "secend");
 		Assert.True(TestGame.RunUntil(() => notice.activeSelf && TestGame.Find<FUIButton>("MainUIView", "Rank").gameObject.activeSelf));
 		TestGame.Click("MainUIView", "secend");

@@ -321,6 +321,7 @@ public class PveTests
 		TestGame.Click("BossFightMainView", "RewardBtn");
 		BossFightPassAllReward week = null;
 		Assert.True(TestGame.RunUntil(() => (week = BaseView.showViewDic["BossFightMainView"].GetComponentInChildren<BossFightPassAllReward>()) != null));
+		Assert.Empty(TestGame.ShownOf(week, "BossTip").Concat(TestGame.ShownOf(view, "CommonGetAwardView"))); // the page's boss tip's and award popup's templates
 		string[] rows = null;
 		string log = TestGame.Logged(() =>
 		{
@@ -393,7 +394,7 @@ public class PveTests
 		Assert.Equal("Bull Garb Trial", TestGame.Find<UILabel>("ClothTrialView", "Title").text);
 		TestGame.Click("ClothTrialView", "2");
 		PveTests2.Pick("ClothTrialView", "102");
-		Assert.Empty(new[] { "ClothTrialDiffcultView", "ChooseRole", "ClothSweep" }.Where(t => BaseView.showViewDic["ClothTrialView"].transform.Find(t).gameObject.activeSelf)); // templates: their copies are shown
+		Assert.Empty(new[] { "ClothTrialDiffcultView", "ChooseRole", "ClothSweep", "Item" }.Where(t => BaseView.showViewDic["ClothTrialView"].transform.Find(t).gameObject.activeSelf)); // templates: their copies are shown
 		EquipmentTests.Tap<ChooseRoleWigets>("ClothTrialView", "attack");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Equal("{sceneId: 35501, difficulty: 2, array: \"102\", altarguardarray: \"\"}", ActivityTests.Sent("/sgame/cloth_challenge/fight").Single().Substring("/sgame/cloth_challenge/fight ".Length));

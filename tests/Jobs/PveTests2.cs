@@ -32,7 +32,7 @@ public class PveTests2
 		Assert.Equal("Round 1", EquipmentTests.Label("ClimbTowerView", "Content/RoundInfo/Number"));
 		Assert.Equal("800", EquipmentTests.Label("ClimbTowerView", "Content/RoundInfo/FightValue"));
 		Assert.False(BaseView.showViewDic["ClimbTowerView"].transform.Find("Content/FloorPassedEffect").gameObject.activeSelf); // the floor under way: not passed
-		Assert.Empty(new[] { "Content/Bottom/Progress/PointTemplate", "CommonItem", "ChooseRole" }.Where(t => BaseView.showViewDic["ClimbTowerView"].transform.Find(t).gameObject.activeSelf)); // the round points', the awards' and the picker's templates: their copies are shown
+		Assert.Empty(new[] { "Content/Bottom/Progress/PointTemplate", "CommonItem", "ChooseRole", "Help", "Rank" }.Where(t => BaseView.showViewDic["ClimbTowerView"].transform.Find(t).gameObject.activeSelf)); // the round points', the awards', the picker's, the rules' and the rank's templates: their copies are shown
 		TestGame.Click("ClimbTowerView", "Fight");
 		Pick("ClimbTowerView", "102", "104");
 		EquipmentTests.PressAt("ClimbTowerView", "ChooseRole(Clone)/Content/attack");
@@ -148,7 +148,7 @@ public class PveTests2
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GodTrialView") && (stage = Stage1()) != null));
 		Assert.Equal("Entries left today: 2", stage.Find("hint").GetComponent<UILabel>().text);
 		Transform stages = GodTrial("Content/FBChooseWidgetRoot").GetComponentInChildren<FBChooseWidget>().transform; // its row and award templates not shown beside their copies
-		Assert.Empty(new[] { "FBItem", "awardItem" }.Where(t => stages.Find(t).gameObject.activeSelf));
+		Assert.Empty(new[] { "FBItem", "awardItem", "commonRule" }.Where(t => stages.Find(t).gameObject.activeSelf)); // and its rules'
 		Assert.Empty(new[] { "ContentItem", "UserTitle" }.Where(t => GodTrial(t).gameObject.activeSelf)); // the recruit messages' row template and the title bar's: their copies are shown
 		FUITexture[] icons = null; // GodTrialFBConfig row 1's awards, each its icon and count
 		Assert.True(TestGame.RunUntil(() => (icons = stage.Find("sortAwardItemPanel/table").GetComponentsInChildren<FUITexture>().Where(t => t.name == "icon").ToArray()).Length == 2));
@@ -341,6 +341,7 @@ public class PveTests2
 		Assert.Equal(new[] { "My best: 35s", "My best: none" }, BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Where(l => l.name == "Wo").Select(l => l.text).OrderBy(t => t));
 		Assert.Contains("Stars: 1", BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Select(l => l.text));
 		FetterRoadLevelView levels = BaseView.showViewDic["FetterRoadView"].GetComponentInChildren<FetterRoadLevelView>();
+		Assert.Empty(TestGame.ShownOf(levels, "StarAward", "StarAward/CommonItem", "StarAward/AwardsShow", "help").Concat(TestGame.ShownOf(levels.RootView, "help"))); // the star awards' and the rules' templates
 		Assert.Equal(new[] { true, false, false, false }, new[] { levels.UI_All, levels.UI_Locked, levels.UI_NoLock, levels.UI_NoPass }.Select(t => t.value)); // opened on "All"
 		UICamera.Click(levels.UI_Locked.gameObject);
 		UICamera.Click(levels.UI_All.gameObject); // the filters: the one pressed last lit alone

@@ -230,6 +230,9 @@ public class PvpTests
 				Transform arena = BaseView.showViewDic["ArenaUIView"].transform;
 				Assert.False(arena.Find("RoleTex/SayLeft").gameObject.activeSelf || arena.Find("RoleTex/SayRight").gameObject.activeSelf); // the loading's bubbles: only with a line
 				if (fight == 0) Assert.False(arena.Find("LoadingContent/FProgress").gameObject.activeSelf); // the loading's progress: only as the scene loads
+				ArenaOppoentView info = null;
+				Assert.True(TestGame.RunUntil(() => (info = arena.GetComponentInChildren<ArenaOppoentView>()) != null));
+				Assert.Empty(TestGame.ShownOf(info, "SweepOver").Concat(TestGame.ShownOf(arena, "ArenaRankUp"))); // the sweep result's and the rank-up's templates
 				Press("ArenaUIView", "OppoentInfoView(Clone)/Content/BtnChallenge");
 				PveTests2.Pick("ArenaUIView", "103", "105");
 				Templates("ArenaUIView", new[] { "OppoentInfoView", "ChooseRoleView" }, "ChooseRoleView");
@@ -776,6 +779,12 @@ public class PvpTests
 		Press("TeamServerWarView", "SelectRolesView(Clone)/Content/Save");
 		Templates("TeamServerWarView", new[] { "SelectRolesView", "TwoEnrollView", "UserTittle" }, "SelectRolesView", "TwoEnrollView");
 		Assert.Equal("Place heroes in the team first.", Tip());
+		Transform enroll = At<Transform>("TeamServerWarView", "TwoEnrollView(Clone)");
+		Assert.Empty(TestGame.ShownOf(enroll, "TeamServerWarHistoryRankView", "TeamServerWarHistoryRankView/widget/ScrollViewBG/ItemPrefab")); // the champions' history and its row: templates
+		Press("TeamServerWarView", TeamWarEnroll + "RankButtonSprite");
+		Assert.True(TestGame.RunUntil(() => At<Transform>("TeamServerWarView", "TeamServerWarHistoryRankView(Clone)")?.gameObject.activeInHierarchy == true, 120));
+		Assert.Empty(TestGame.ShownOf(enroll, "TeamServerWarHistoryRankView"));
+		Press("TeamServerWarView", "TeamServerWarHistoryRankView(Clone)/widget/BackButtonSprite");
 		Assert.Null(Sent("/sgame/cross_team_fight_port/enrollment"));
 		Press("TeamServerWarView", "TwoEnrollView(Clone)/Bottom/Shop");
 		Shop("Server War Store", "Forging Ore", "TeamServerWar");
@@ -845,6 +854,7 @@ public class PvpTests
 			Assert.True(TestGame.RunUntil(() => At<UISprite>("TeamServerWarView", "ChatContent/Bg").height == height, 120));
 		}
 		Press("TeamServerWarView", "Bottom/CreateTeam");
+		Assert.Empty(TestGame.ShownOf(At<Transform>("TeamServerWarView", "TeamLobby(Clone)"), "TeamCreate", "BeInvite", "Peek", "Peek/Hero")); // the create's, invites' and member peek's templates: their buttons show copies
 		Press("TeamServerWarView", "TeamCreate(Clone)/Content/Cancel");
 		Press("TeamServerWarView", "Bottom/FastJoinTeam");
 		Press("MessageBoxView", "Content/Btn2");
@@ -914,6 +924,7 @@ public class PvpTests
 		Templates("GalaxyRTPVPView", new[] { "Res" }, "Res"); // the title bar's template
 		Press("GalaxyRTPVPView", "Content/Lottery"); // the duel wheel, with one Duel Chest (GalaxyRTPVPConfig row 5) owned
 		PressIn<GalaxyRTPVPLotteryView>("Content/beginBtn");
+		Assert.Empty(TestGame.ShownOf(UnityEngine.Object.FindObjectOfType<GalaxyRTPVPLotteryView>(), "Rule")); // the rules' template (its help button shows a copy)
 		Func<string[]> awards = () => UnityEngine.Object.FindObjectOfType<CommonGetAwardView>()?.GetComponentsInChildren<UILabel>(true).Where(l => l.name == "num").Select(l => l.text).ToArray();
 		Assert.True(TestGame.RunUntil(() => awards()?.Length > 0, 600)); // the wheel stops on the slot of the chest's awards (row 3) and shows them
 		Assert.Equal(new[] { "20" }, awards());
@@ -1071,6 +1082,7 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => (point = At<Transform>("RelicView", "RoomView(Clone)/Points/Root/1/1")) != null && !TestGame.NetMask(), 300));
 		Assert.Equal(new[] { "4", "Raider" }, new[] { "Num", "Name" }.Select(l => point.Find(l).GetComponent<UILabel>().text));
 		Templates("RelicView", new[] { "RoomView", "WorkAward" }, "RoomView", "WorkAward");
+		Templates("RelicView", new[] { "GetAwards" }); // a team's work award popup's template: its claim shows a copy
 		UICamera.Click(point.gameObject);
 		Press("RelicView", "PointInfo(Clone)/Content/UserInfo/Btn");
 		Press("RelicView", "GuardInfo(Clone)/Teams/0/Attack");
@@ -1219,6 +1231,7 @@ public class PvpTests
 		EnterCrystalMap();
 		const string buy = "CrystalBuyFlyView(Clone)/Content/";
 		Press("CrystalBattleView", "Power/labelCount(Clone)/AddBtn");
+		Templates("CrystalBattleView", new[] { "CrystalCollectView" }); // the pagoda's collect panel's template (a collect shows a copy)
 		Assert.True(TestGame.RunUntil(() => Label("CrystalBattleView", buy + "Cost/RemainDesc") == "Buys left today: 5", 120)); // VIP 0's 5 buys, none used
 		long rmb = UserInfoModel.inst.RMB;
 		Press("CrystalBattleView", buy + "BuyBtn");
@@ -1389,6 +1402,7 @@ public class PvpTests
 		Panel("SpaceTimeBattle");
 		Press("SpaceTimeBattleView", "SpaceTBMatchOverView(Clone)/Content/WinnerRoot/Roles/0");
 		Press("SpaceTimeBattleView", "ChallengeMaster(Clone)/Content/Attack");
+		Assert.Empty(TestGame.ShownOf(At<Transform>("SpaceTimeBattleView", "SpaceTBMatchOverView(Clone)"), "ChallengeMaster")); // the winner's challenge template: a winner pressed shows a copy
 		Assert.True(TestGame.RunUntil(() => SpaceTimeBattleModel.Inst.CanInBattleRoleCount == 4, 60)); // the finals' lineup: three teams of four
 		Press("SpaceTimeBattleView", "SpaceTBSelelctRoleView(Clone)/Content/oneKeyBtn");
 		Press("SpaceTimeBattleView", "SpaceTBSelelctRoleView(Clone)/Content/BtnSure");
@@ -1591,6 +1605,7 @@ public class PvpTests
 		Transform chat = WarChat();
 		TestGame.Server.Push("cross_honor_fight_msg", "{log,{\"0\",\"1\",\"Hero\",\"6\",\"S1\"}}"); // the center's report of the take: kind 0, force 1, the player, the city
 		Assert.True(TestGame.RunUntil(() => At<UILabel>(chat, "Content/panelGroup/0/1/talk")?.text == "[S1] Hero of Heaven took Jade Pass.", 300));
+		Assert.Empty(TestGame.ShownOf(chat, "emoj", "emoj/Content/Face")); // the emoji panel's and its face's templates: its button shows copies
 		Assert.True(TestGame.RunUntil(() => Label<PaoMaDengWidget>("Bg/PaoMaDeng/Content") == "Hero of Heaven (S1) has taken Jade Pass!", 300));
 		Done();
 	}

@@ -38,6 +38,11 @@ public class SanctuaryTests
 		Assert.Equal(new[] { "/sgame/shara/resource_gain {sid: 1}" }, ActivityTests.Sent("/sgame/shara/resource_gain"));
 		Assert.Equal(120, UserInfoModel.inst.StarSoul);
 		Assert.Equal(exp + 40, BagModel.inst.GetRoleDataBySid("101").Exp); // below the player's level: the hero takes the exp
+		BaseView view = BaseView.showViewDic["SharasojyuView"];
+		Assert.Empty(TestGame.ShownOf(view, "SharasojyuRulesView", "SharasojyuRulesView/Content/ruleItem")); // the rules' and their line's templates: its button shows copies
+		EquipmentTests.PressAt("SharasojyuView", "Content/Main/Content/questionButton");
+		Assert.True(TestGame.RunUntil(() => view.GetComponentInChildren<SharasojyuRulesView>()?.GetComponentInChildren<UITable>().transform.childCount > 0, 120));
+		Assert.Empty(TestGame.ShownOf(view, "SharasojyuRulesView"));
 		TestGame.Stop();
 	}
 

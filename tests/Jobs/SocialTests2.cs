@@ -28,7 +28,7 @@ public class SocialTests2
 		Assert.Equal(new[] { "Stage Hunter I", "Stage Hunter II", "First Steps" }, rows.Select(r => Text(r, "name")));
 		Assert.Equal(new[] { "3/3", "3/20", "Claimed" }, rows.Select(r => ActivityTests.Plain(Text(r, "progress"))));
 		Assert.Equal("Not done", Text(rows[1], "getBtn/label"));
-		SocialTests.AtRest("AchievementView", "CommonGetAwardView", "CommonItem", "CommonUserTittle", "Content/itemRoot/btnItem", "Content/itemRoot/achieveItem");
+		SocialTests.AtRest("AchievementView", "CommonGetAwardView", "CommonItem", "CommonUserTittle", "Content/itemRoot/btnItem", "Content/itemRoot/achieveItem", "CommonRuleWidget");
 		// Holding the first row's title shows its tip: the title and its one bonus, no blank row template beside it.
 		UICamera.Press(rows[0].Find("titleBg").gameObject, true);
 		Transform tip = Object.FindObjectOfType<TitleTipsView>().transform.Find("Content");
