@@ -1357,6 +1357,7 @@ static class Art
 	// keeps it until its tips show; its share panel's template, inactive (the showcase shows a copy beside it).
 	static void HeroShow(Transform prefab, string path)
 	{
+		if (path.EndsWith("HeroAnim")) prefab.Find(path).gameObject.SetActive(false); // an award popup's: a template, the popup shows a copy for a hero won
 		prefab.Find(path + "/shareWigets").gameObject.SetActive(false);
 		Add<BoxCollider>(prefab, path + "/MaskBtn").size = ScreenBox;
 		prefab.Find(path + "/MaskBtn").localPosition = new Vector3(0, 0, -1);

@@ -42,6 +42,7 @@ public class SocialTests2
 		Assert.True(TitleModel.inst.HadGetTitle.ContainsKey("2"));
 		Assert.Equal(power + 0.2 * 200, BagModel.inst.GetRoleDataBySid("101").Fighting); // title 2: HP +200 for every hero, MaxHp weighing 0.2 (RoleDataFighting)
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["AchievementView"].GetComponentInChildren<CommonGetAwardView>() != null));
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["AchievementView"].GetComponentInChildren<CommonGetAwardView>(), "HeroAnim")); // its hero showcase's template: no hero won
 		Assert.True(TestGame.RunUntil(() => Rows().Length == 3 && Text(Rows()[0], "name") == "Stage Hunter II"), string.Join(",", Rows().Select(r => Text(r, "name") + ":" + Text(r, "progress"))));
 		Assert.Equal(new[] { "3/20", "Claimed", "Claimed" }, Rows().Select(r => ActivityTests.Plain(Text(r, "progress"))));
 		TestGame.Stop();
