@@ -611,7 +611,7 @@ static class Art
 		{ "UI/BagItemView", new[] { "AddExp", "Detail", "AddExp/BagRoleUserItem/Mask", "AddExp/BagRoleUserItem/HeroItemCommon/Mask", // the EXP potion's panel and an item's Details: the code shows a copy of each, not the prefab's own (nor its hit boxes); the title bar's coin tip;
 			"AddExp/BagRoleUserItem/CircleBar/Mask", // the masks of a hero row and of its icon and level widgets (a view's, which none shows: the table would lay the rows out by their 1800 by 1700 pixels)
 			"CommonGetAwardView", "Item", "CircleBar", "EquipInfo", "UsePwoer", "BagTreasureUseView", "Composite", "Sell", "Detail/GetWayItem",
-			"AddExp/BagRoleUserItem/CircleBar", "AddExp/BagRoleUserItem/HeroItemCommon", "CommonGetAwardView/HeroAnim",
+			"AddExp/BagRoleUserItem/CircleBar", "AddExp/BagRoleUserItem/HeroItemCommon",
 			"CommonGetAwardView/HeroAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star", "CommonGetAwardView/Item",
 			"EquipInfo/Bg/itemInfoRoot/DesBg/Prop/pItem" } }, // the award popup's, the item square's, the level ring's, the item panels' and the details' source row templates (their copies are shown)
 		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel", // the garb tab's templates (their copies are shown): a part's make mark, red dot, 'Made' and level (ClothEquip), the star-up effect (ClothInfoView)
@@ -738,14 +738,12 @@ static class Art
 		{ "UI/PlayerCallView", new[] { "PlayerCallWidget", "PlayerCallWidget/CallAwardPrefab", "PlayerCallWidget/CallAwardPrefab/itemPre", "PlayerCallWidget/CallAwardPrefab/GetAwardView", "PlayerReturnWidget",
 			"PlayerReturnWidget/ReturnAwardPrefab", "PlayerCallFriendWidget", "PlayerCallFriendWidget/CallFriendPrefab", "PlayerCallJFWidget", "CommonRuleWidget", "KikiPrankAward", "GetAwardView",
 			"PlayerCallFriendWidget/CallFriendPrefab/UserHead", "PlayerCallWidget/CallAwardPrefab/GetAwardView/Item",
-			"PlayerReturnWidget/KikiPrankAward", "PlayerReturnWidget/GetAwardView", "PlayerReturnWidget/GetAwardView/Item",
-			"PlayerCallWidget/CallAwardPrefab/GetAwardView/HeroAnim", "PlayerReturnWidget/GetAwardView/HeroAnim" } }, // the recall's and return's pages and, in them, their tier, award square, award popup and friend row templates; the friends', points' and rules' panels and a return box's awards and award popup (the code shows their copies), in the return page's too (a box copies its page's own), and the award popups' hero showcases (a hero won shows a copy)
+			"PlayerReturnWidget/KikiPrankAward", "PlayerReturnWidget/GetAwardView", "PlayerReturnWidget/GetAwardView/Item", "PlayerReturnWidget/GetAwardView/HeroAnim" } }, // the recall's and return's pages and, in them, their tier, award square, award popup and friend row templates; the friends', points' and rules' panels and a return box's awards and award popup (the code shows their copies), in the return page's too (a box copies its page's own), and the award popups' hero showcases (a hero won shows a copy)
 		{ "UI/ActivitySevenDayView", new[] { "Content/Template/MenuItem", "GetAwardView", "ExchangeSevenView",
 			"ExchangeSevenView/Item", "ExchangeSevenView/to", "GetAwardView/Item", "OpenBoxView" } }, { "UI/SevenDayLoginView", new[] { "GetAwardView", "Item",
-			"Content/day", "GetAwardView/HeroAnim", "GetAwardView/Item" } }, { "UI/LoginActivityView", new[] { "GetAwardView", "Item", "Content/day",
+			"Content/day", "GetAwardView/Item" } }, { "UI/LoginActivityView", new[] { "GetAwardView", "Item", "Content/day",
 			"GetAwardView/Item" } }, // the seven-day events' and login gifts' templates (their copies are shown; the login gifts' day too)
-		{ "UI/ActivityView", new[] { "Content/Template/MenuItem", "GetAwardView", "Item",
-			"GetAwardView/HeroAnim", "GetAwardView/HeroAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star", "GetAwardView/Item" } }, // the activity centre's tab template (its copies are the tabs), its panels' award popup and award square templates (their copies are shown)
+		{ "UI/ActivityView", new[] { "Content/Template/MenuItem", "GetAwardView", "Item", "GetAwardView/HeroAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star", "GetAwardView/Item" } }, // the activity centre's tab template (its copies are the tabs), its panels' award popup and award square templates (their copies are shown)
 		{ "UI/ActivityView/ExchangeView", new[] { "to", "exchangeCommView",
 			"exchangeCommView/Bg/consumeitemTmp", "exchangeCommView/Bg/itemTmp", "exchangeCommView/GetAwardView/Item",
 			"exchangeCommView/item", "exchangeCommView/GetAwardView" } }, { "UI/ActivityView/FestivalActView", new[] { "exchangeRoot/to", "exchangeCommView",
@@ -1017,8 +1015,7 @@ static class Art
 			"StatueAttributeWidget/HelpPrefab/Content/DesTemp", "TempleWidgets/AddProp", "TempleWidgets/StatueItem", "StatueAttributeWidget/HelpPrefab" } }, // and a temple row's statue icon and point templates, the temple row's and its panels', the statue page's rules' (the code shows their copies)
 		{ "UI/RankView", new[] { "team", "peak", "arena", "emigrated", "union", "RankArmyLevelWidgets", "UserHead",
 			"union/RankUnionDetailInfo" } }, // and the rankings' and the head's templates
-		{ "UI/EmailView", new[] { "Item", "GetAward",
-			"GetAward/HeroAnim", "GetAward/HeroAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star", "GetAward/Item", "UserTittle" } }, // and the award square's and award popup's templates
+		{ "UI/EmailView", new[] { "Item", "GetAward", "GetAward/HeroAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star", "GetAward/Item", "UserTittle" } }, // and the award square's and award popup's templates
 		{ "UI/LotteryView", new[] { "Content/SkipPanel", "VipLottery", "LotteryRolePreview",
 			"CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star",
 			"Content/LotteryRewardContent/RewardItem", "LotteryRolePreview/Content/helpItem", "LotteryRolePreview/Content/propItem",
