@@ -682,7 +682,7 @@ static class Art
 		{ "UI/HeroQualificationsUpView/QualificationsUpWidget", new[] { "Content/propItem" } }, // the aptitude's stat row template: the code shows its copies
 		{ "UI/HeroGuardView/HeroGuardSkillWidget", new[] { "Content/levelUpProp/propItem" } }, // the guardian's bonus row template: the code shows its copies
 		{ "UI/HeroGuardView/HeroGuardArtifice", new[] { "Content/descItem" } }, // the charm slots' line template: the code shows its copies
-		{ "UI/AdamWarView/AdamWarPathView", new[] { "Content/RoleStoneGetWay/GetWay" } }, // the skill war's where-to-get row template: the code shows its copies
+		{ "UI/AdamWarView/AdamWarPathView", new[] { "Content/RoleStoneGetWay/GetWay", "item" } }, // the skill war's where-to-get row's and shards' square's templates: the code shows their copies
 		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel", "Content/CenterView/consumTips/consumGold", "Content/LotteryRewardContent/RewardItem",
 			"CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star", "Content/rulesPanel/Content/ruleItem" } }, // and its gold price (a box that costs gold) and its award row's, hero showcase's and rules' line templates (their copies are shown)
 		{ "UI/SoulBoxLotteryMainView", new[] { "CommonRuleWidget" } }, // the soul box chooser's rules' template (its help button shows a copy)
@@ -786,7 +786,9 @@ static class Art
 			"ArmySummonBossView/SummonBossInfoView", "ArmySummonBossView/SummonBossInfoView/Content/FightReport/ScrollView/MsgPrefab",
 			"ArmySummonBossView/SummonBossItem", "ArmySummonBossView/SummonBossSummonView", "ArmyTrialBuffView/Content/CostItem",
 			"ArmyTrialBuffView/Content/ThumbItem", "LevelBossDescView/ChooseRoleWigets/Content/template/Role", "LevelBossDescView/UserTitle",
-			"LevelBossTrialView", "LevelBossTrialView/CommonItem", "LevelBossTrialView/Content/LevelShow/LevelItem", "ArmyTrialSumRankView", "Tips" } }, // and the rules', the trial pages', the summed rank's, the item tip's, the boss page's team picker's and the item tip's award square's templates (their copies are shown)
+			"LevelBossTrialView", "LevelBossTrialView/CommonItem", "LevelBossTrialView/Content/LevelShow/LevelItem", "ArmyTrialSumRankView", "Tips",
+			"ArmyTrialSumRankView/Content/Item", "ArmyTrialSumRankView/Head", "ArmySummonBossView/HurtRankView", "ArmySummonBossView/HurtRankView/Content/Item",
+			"ArmySummonBossView/HurtRankView/Head" } }, // and the rules', the trial pages', the summed rank's, the item tip's, the boss page's team picker's and the item tip's award square's templates, the summed rank's and the summoned boss's damage rank's rows and heads (their copies are shown)
 		{ "UI/ArmyFeastView", new[] { "help", "TableItem", "TableStateView", "award", "HoldFeast",
 			"Content/BgTex", "Content/PosItem", "HoldFeast/CommonItem", "HoldFeast/Content/Item", "TableItem/Content/RoleItem", "UserTitle" } }, // the feast's rules', table's and panels' templates (their copies are shown)
 		{ "UI/GalaxyRTPVPView/GalaxyRTPVPErrorBattleView", new[] { "Award",
@@ -795,7 +797,7 @@ static class Art
 			"ArmyBossDetails", "ArmyBossRules", "ArmyBossRank", "ArmyBossHurtAward", "ArmyBossAwardInfo", "ArmyBossTreasureBoxAward", "GetAward", "ArmyBossDetails/ChooseRoleWigets",
 			"ArmyBossDetails/ChooseRoleWigets/Content/template/Role", "ArmyBossDetails/UserTitle", "ArmyBossHurtAward/CommonItem",
 			"ArmyBossHurtAward/Content/Item", "ArmyBossRank/RankItem", "ArmyBossRank/RankItem/UserHead", "Content/RoleInfoPre",
-			"GetAward/Item", "UserTitle" } }, // and the panels', the award popup's and the boss page's team picker's templates (their copies are shown)
+			"GetAward/Item", "UserTitle", "ArmyBossTreasureBoxAward/Content/Item" } }, // and the panels', the award popup's and the boss page's team picker's templates and the boxes' row (their copies are shown)
 		{ "UI/HappyGashaponView", new[] { "CenterView", "Description", "Content/openTong", "Content/openYin", "Content/openJin", "Content/ShowBao", "AwardsShow", "help",
 			"AwardsShow/Item", "UserTitle" } }, // and the award popup's and the rules' templates (their copies are shown)
 		{ "UI/HadesInvasionView/HadesBossDescView", new[] { "ChooseRole",
@@ -868,7 +870,7 @@ static class Art
 			"UserTitle" } }, // and the rules' and the cost square's templates (their copies are shown)
 		{ "UI/ChatView", new[] { "Content/VoiceTips", "world", "private", "team", "black", "chatSystem", "chatRecruit", "face", "other", "me", "system", "recentItem", // and the channels', emoji's, rows' and recent contact's templates (their copies are shown)
 			"other/UserHead", "me/UserHead", "system/UserHead", "UserHead", "face/Content/Face",
-			"black/item/UserHead" } }, // and the head's, a row's and the recent contacts' (a copy shown in its Head), the emoji's (24 copies shown)
+			"black/item/UserHead", "other/Info/Face", "me/Info/Face", "system/Info/Face" } }, // and the head's, a row's and the recent contacts' (a copy shown in its Head), the emoji's (24 copies shown), a row's emoji (a copy shown a face in its line)
 		{ "UI/GuildFightView/GuildFightChatView", new[] { "Content/VoiceTips",
 			"Content/prefabGroup/chat", "Content/prefabGroup/report", "userHead", "emoj" } }, { "UI/TeamServerWarView/TeamChatView", new[] { "VoiceTips",
 			"item", "item/UserHead" } }, // the war chats' and the team war's team chat's recording countdown; the war chats' emoji panel's template (its copy is shown)
@@ -962,7 +964,11 @@ static class Art
 			"CrystalBuffView", "CrystalBuyFlyView", "CrystalChatView", "CrystalCommonFightView", "CrystalLightPagodaView", "CrystalLightWidget", "CrystalMissionView",
 			"CrystalTeamInfoView", "CsNavigetingView", "CrystalMissionView/CommonGetAwardView", "CrystalChatView/Content/VoiceTips", "CommonItem",
 			"CrystalBuffView/Content/CostItem", "CrystalChatView/Content/prefabGroup/message", "CrystalChatView/userHead",
-			"CrystalMissionView/CommonGetAwardView/Item", "CrystalMissionView/Content/TaskItem", "CrystalCollectView" } }, // and the chat's recording countdown (shown while its record button is held); the tasks' award square's and the pagoda's collect panel's templates (their copies are shown)
+			"CrystalMissionView/CommonGetAwardView/Item", "CrystalMissionView/Content/TaskItem", "CrystalCollectView",
+			"CrystalBattleRankView/Content/Item", "CrystalBattleRankView/Head", "CrystalBattlePortalView/Content/ChooseTarget/Item",
+			"CrystalBattleMonsterView/Content/Attribute/Item", "CrystalBattleLogView/Content/Item", "CrystalBattleLogView/CommonUserHead",
+			"CrystalLightPagodaView/Content/TempItem", "CrystalTeamInfoView/Content/TeamItem", "CrystalCollectView/Content/TeamItem/RoleItem",
+			"CrystalCollectView/Content/TeamItem/RoleItem/hero/starPrefab" } }, // and the chat's recording countdown (shown while its record button is held); the tasks' award square's and the pagoda's collect panel's templates, the rank's, portal's, monster's, log's, pagoda's, team info's and collect panel's rows, heads and stars (their copies are shown)
 		{ "UI/CrystalSignView", new[] { "CommonRuleWidget", "CrystalRewardView", "GetApply", "CsCommanderView", "CrystalRewardView/CommonItem", "CrystalRewardView/RankLevelExplainView", "CrystalRewardView/RankLevelExplainView/CommonItem", "Content/MatchResult/ResultItem",
 			"CrystalRewardView/Content/RankRewardContent/TempRankRewardItem", "CrystalRewardView/Content/TempTips",
 			"CsCommanderView/Content/MemberItem", "GetApply/Content/msgPrefab", "CrystalRewardView/Content/HurtRewardContent/TempHurtRewardItem",
@@ -980,7 +986,8 @@ static class Art
 			"Level/BossView/ChooseRoleWigets", "Level/BossView/ChooseRoleWigets/Content/template/Role", "Level/BossView/CommonItem",
 			"Level/BossView/Content/Main/BossTexPanel/LockConditionItem", "Level/BossView/Content/Main/PassConditionItem",
 			"Level/Content/LevelRoot/LevelItem", "Level/RankAward/CommonItem", "Level/RankAward/Content/AwardItem",
-			"Level/RankAward/Content/RankItem", "Level/RankAward/Head", "Level/StarAward", "Level/StarAward/CommonItem", "Level/StarAward/AwardsShow", "Level/help", "help" } }, // the road's level page and, in it, its boss page, rank and star awards, and the rules: templates, the code shows their copies (each of its own toggles)
+			"Level/RankAward/Content/RankItem", "Level/RankAward/Head", "Level/StarAward", "Level/StarAward/CommonItem", "Level/StarAward/AwardsShow", "Level/help", "help",
+			"Level/StarAward/Content/Item" } }, // the road's level page and, in it, its boss page, rank and star awards (and the star awards' row), and the rules: templates, the code shows their copies (each of its own toggles)
 		{ "UI/GuardAthenaView", new[] { "Content/athenaBoxAnimRoot/box", "Herald", "UserHead", "RoleModel", "SkillView", "ChooseRole", "GoddessGift", "GoddessBox", "Help", "GetAward", "AthenaBoxView", "AthenaSweepPreView", "AthenaSweepView", "Content/AthenaUIContent/star/star", "Item",
 			"ShowHurt", "AthenaBoxView/Content/item", "AthenaSweepPreView/Content/helpPanel/item", "ChooseRole/Content/template/Role", "GetAward/Item",
 			"SkillView/Skill" } }, // the box that flies to the box button after a sweep (for its 1 s); the panels' templates, the sweep's result, the won stars' star and the award square (the code shows their copies)

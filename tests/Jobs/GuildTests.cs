@@ -498,7 +498,8 @@ public class GuildTests
 		TestGame.Click("ArmyBossView", "1");
 		Assert.True(TestGame.RunUntil(() => Nums<ArmyBossDetails>().SequenceEqual(new[] { "20", "1000" }), 300));
 		// The title bar's, the panels' and the award popup's templates stand hidden beside the copies the presses showed.
-		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["ArmyBossView"], "UserTitle", "ArmyBossHurtAward", "GetAward", "ArmyBossRank", "ArmyBossRules", "ArmyBossAwardInfo", "ArmyBossDetails"));
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["ArmyBossView"], "UserTitle", "ArmyBossHurtAward", "GetAward", "ArmyBossRank", "ArmyBossRules", "ArmyBossAwardInfo", "ArmyBossDetails",
+			"ArmyBossTreasureBoxAward/Content/Item"));
 		// A fight won pays the gold those rewards name, shown and credited once.
 		long gold = UserInfoModel.inst.Gold;
 		TestGame.Click("ArmyBossView", "next");
@@ -539,7 +540,8 @@ public class GuildTests
 		UICamera.Press(cost.gameObject, true);
 		ArmtTrialItemTipsView tip = ((ArmyTrialView)BaseView.showViewDic["ArmyTrialView"]).TipsView;
 		Assert.Single(tip.UI_ItemTrans.GetComponentsInChildren<CommonItem>());
-		SocialTests.AtRest("ArmyTrialView", "CommonItem", "ArmyTrialSumRankView", "Tips"); // the tip's item square template: a copy shows; the summed rank's (its button) and the tip's
+		SocialTests.AtRest("ArmyTrialView", "CommonItem", "ArmyTrialSumRankView", "Tips", "ArmyTrialSumRankView/Content/Item", "ArmyTrialSumRankView/Head", "ArmySummonBossView/HurtRankView",
+			"ArmySummonBossView/HurtRankView/Content/Item", "ArmySummonBossView/HurtRankView/Head"); // the tip's item square template: a copy shows; the summed rank's (its button) and the tip's; the ranks' rows and heads
 		UICamera.Press(cost.gameObject, false);
 		UICamera.Click(stages[1].UI_SummonBtn.gameObject);
 		Assert.True(Tip("The legion's level is too low for this boss."));

@@ -1563,6 +1563,7 @@ public class HeroTests
 		Transform grid = Widget<AdamWarPathView>().transform.Find("Content/RoleStoneGetWay/Scroll View/ Grid");
 		Assert.True(TestGame.RunUntil(() => grid.childCount == 1, 60)); // Arlen's shard: stage 1-1 (ItemConfig 3101 origin)
 		Assert.False(grid.parent.parent.Find("GetWay").gameObject.activeSelf); // the rows' template, hidden
+		Assert.Empty(TestGame.ShownOf(Widget<AdamWarPathView>(), "item")); // the shards' square's template
 		string log = TestGame.Logged(() => TestGame.Press(grid.GetChild(0).GetComponentInChildren<FUIButton>()));
 		Assert.DoesNotContain("Exception", log);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("LevelView"), 600));

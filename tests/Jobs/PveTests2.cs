@@ -341,7 +341,7 @@ public class PveTests2
 		Assert.Equal(new[] { "My best: 35s", "My best: none" }, BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Where(l => l.name == "Wo").Select(l => l.text).OrderBy(t => t));
 		Assert.Contains("Stars: 1", BaseView.showViewDic["FetterRoadView"].GetComponentsInChildren<FUILabel>().Select(l => l.text));
 		FetterRoadLevelView levels = BaseView.showViewDic["FetterRoadView"].GetComponentInChildren<FetterRoadLevelView>();
-		Assert.Empty(TestGame.ShownOf(levels, "StarAward", "StarAward/CommonItem", "StarAward/AwardsShow", "help").Concat(TestGame.ShownOf(levels.RootView, "help"))); // the star awards' and the rules' templates
+		Assert.Empty(TestGame.ShownOf(levels, "StarAward", "StarAward/CommonItem", "StarAward/AwardsShow", "help", "StarAward/Content/Item").Concat(TestGame.ShownOf(levels.RootView, "help"))); // the star awards' and the rules' templates
 		Assert.Equal(new[] { true, false, false, false }, new[] { levels.UI_All, levels.UI_Locked, levels.UI_NoLock, levels.UI_NoPass }.Select(t => t.value)); // opened on "All"
 		UICamera.Click(levels.UI_Locked.gameObject);
 		UICamera.Click(levels.UI_All.gameObject); // the filters: the one pressed last lit alone

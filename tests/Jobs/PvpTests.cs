@@ -1231,7 +1231,9 @@ public class PvpTests
 		EnterCrystalMap();
 		const string buy = "CrystalBuyFlyView(Clone)/Content/";
 		Press("CrystalBattleView", "Power/labelCount(Clone)/AddBtn");
-		Templates("CrystalBattleView", new[] { "CrystalCollectView" }); // the pagoda's collect panel's template (a collect shows a copy)
+		Templates("CrystalBattleView", new[] { "CrystalCollectView", "CrystalBattleRankView/Content/Item", "CrystalBattleRankView/Head", "CrystalBattlePortalView/Content/ChooseTarget/Item",
+			"CrystalBattleMonsterView/Content/Attribute/Item", "CrystalBattleLogView/Content/Item", "CrystalBattleLogView/CommonUserHead", "CrystalLightPagodaView/Content/TempItem",
+			"CrystalTeamInfoView/Content/TeamItem", "CrystalCollectView/Content/TeamItem/RoleItem", "CrystalCollectView/Content/TeamItem/RoleItem/hero/starPrefab" }); // the pagoda's collect panel's template (a collect shows a copy); the panels' rows, heads and stars
 		Assert.True(TestGame.RunUntil(() => Label("CrystalBattleView", buy + "Cost/RemainDesc") == "Buys left today: 5", 120)); // VIP 0's 5 buys, none used
 		long rmb = UserInfoModel.inst.RMB;
 		Press("CrystalBattleView", buy + "BuyBtn");

@@ -46,7 +46,7 @@ public class SocialTests
 		Transform chatView = BaseView.showViewDic["ChatView"].transform, center = chatView.GetComponentInChildren<ChatWorldWidgets>().transform.Find("Center");
 		Assert.False(chatView.Find("Content/VoiceTips").gameObject.activeSelf);
 		Assert.False(BarTip("ChatView"));
-		AtRest("ChatView", "world", "me", "other", "system");
+		AtRest("ChatView", "world", "me", "other", "system", "me/Info/Face", "other/Info/Face", "system/Info/Face");
 		UICamera.Click(center.Find("voiceSwitch").gameObject);
 		UICamera.Press(center.Find("recordBtn").gameObject, true);
 		Assert.True(chatView.Find("Content/VoiceTips").gameObject.activeSelf);
