@@ -687,7 +687,7 @@ static class Art
 			"CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star", "Content/rulesPanel/Content/ruleItem" } }, // and its gold price (a box that costs gold) and its award row's, hero showcase's and rules' line templates (their copies are shown)
 		{ "UI/SoulBoxLotteryMainView", new[] { "CommonRuleWidget" } }, // the soul box chooser's rules' template (its help button shows a copy)
 		{ "UI/PandoraBoxView", new[] { "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent",
-			"Content/rulesPanel/Content/ruleItem" } },
+			"Content/rulesPanel/Content/ruleItem", "CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star" } }, // and the hero showcase's templates (a hero won shows a copy beside it)
 		{ "UI/TopicLotteryView", new[] { "BoxInfo", "Content/AwardBox/BoxItem", "Content/RoleShow/RoleTex", "AwardShow/LotteryRewardContent/RewardItem", "help", "AwardsShow",
 			"AwardsShow/Item", "CommonItem", "CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star" } }, // and the rules', the award popup's and the hero showcase's templates (a copy shows them)
 		{ "UI/LimitorceSummonView", new[] { "AwardOtherShow", "Content/barPoint/progressbarBG/item", "AwardOtherShow/LotteryRewardContent/cardItem",
@@ -713,7 +713,10 @@ static class Art
 			"card/AwardOtherShow/LotteryRewardContent/cardItem", "card/CommonRuleWidget", "card/UserTitle", "role/CardLogPanel",
 			"role/CommonHeroShowAnim", "role/CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star",
 			"role/Content/roleShow/item", "role/LotteryRewardContent", "role/LotteryRewardContent/CommonItem",
-			"role/LotteryRewardContent/RewardItem", "role/UserTitle", "role/AwardsPrePanel", "role/CommonRuleWidget" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open); the lucky summon's hero and card pages' templates (the code shows a copy of the page it opens) and the hero page's prizes preview and rules templates (a copy shows them)
+			"role/LotteryRewardContent/RewardItem", "role/UserTitle", "role/AwardsPrePanel", "role/CommonRuleWidget",
+			"role/AwardsPrePanel/awardShow/roleItem", "role/AwardsPrePanel/awardShow/roleItem/Panel/Infor/Stars/Star", "card/AwardsPrePanel",
+			"card/AwardsPrePanel/awardShow/cardItem", "card/CardLogPanel", "role/AwardsPrePanel/awardShow/propItem", "role/AwardsPrePanel/CommonItem",
+			"card/AwardsPrePanel/awardShow/propItem", "card/AwardsPrePanel/CommonItem" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open); the lucky summon's hero and card pages' templates (the code shows a copy of the page it opens) and the pages' prizes preview (and its hero's, star's, card's, item's and award square's), prize log and rules templates (a copy shows them)
 		{ "UI/ActLotteryCardsView", new[] { "Content/SkipPanel", "LotteryRewardContent", "CommonItem",
 			"CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star",
 			"LotteryRewardContent/RewardItem", "UserTitle" } }, // the daily card draw's skip panel (a draw); its reward page's and award square's templates (their copies are shown)
@@ -730,7 +733,8 @@ static class Art
 		{ "UI/ActivityView/VipchangeView", new[] { "item" } }, { "UI/ActivityView/OnceRechargeView", new[] { "item", "itemBigPrefab" } },
 		{ "UI/ActivityView/TotalCashView", new[] { "itemBigPrefab" } }, { "UI/ActivityView/TotalConsumeView", new[] { "itemBigPrefab" } },
 		{ "UI/NewYearActsView", new[] { "Content/Tabs/Act/select", "Content/Tabs/Act", "Trade", "Trade/exchangeCommView", "ActPreview", "ActPreview/Lanterns", "HeroShow",
-			"ActPreview/tips/CommonItem", "Trade/exchangeCommView/Bg/consumeitemTmp", "Trade/exchangeCommView/Bg/itemTmp", "Trade/exchangeCommView/item", "Trade/exchangeCommView/GetAwardView", "Trade/exchangeCommView/GetAwardView/Item" } }, // the celebration tab template's lit mark: the code lights the tab pressed (each copy came lit); the tab's, the trade page's (and its quantity popup's, and the popup's cost, award, award square and award popup templates), the preview's (and its lantern's) and the hero page's templates (their copies are shown)
+			"ActPreview/tips/CommonItem", "Trade/exchangeCommView/Bg/consumeitemTmp", "Trade/exchangeCommView/Bg/itemTmp", "Trade/exchangeCommView/item", "Trade/exchangeCommView/GetAwardView", "Trade/exchangeCommView/GetAwardView/Item",
+			"ActPreview/tips" } }, // the celebration tab template's lit mark: the code lights the tab pressed (each copy came lit); the tab's, the trade page's (and its quantity popup's, and the popup's cost, award, award square and award popup templates), the preview's (and its lantern's and tips') and the hero page's templates (their copies are shown)
 		{ "UI/RegressionView", new[] { "Content/Template/MenuItem", "RegreWidget", "GetAwardView", "Item", "RegreWidget/Item", "RegreWidget/item", "RegreWidget/CommonAward",
 			"GetAwardView/Item", "RegreWidget/CommonAward/Item" } }, { "UI/QuestionView", new[] { "GetAwardView", "Content/AwardPanel/scoreAwardTmp", "Content/AwardPanel/rankAwardTmp", "Content/RankPanel/rankAwardTmp" } }, // the returning events' tab, page, award popup and award square templates and, in the page, its award square's, row's and award popup's, and the quiz's award popup and award and rank row templates (their copies are shown)
 		{ "UI/SuperCarnivalView", new[] { "Content/PrefabRoot/DayPrefab", "Content/PrefabRoot/MainTaskPrefab", "Content/PrefabRoot/TaskPrefab", "GetAwardView", "Item", "Content/PrefabRoot/TaskPrefab/toPre",
@@ -788,7 +792,8 @@ static class Art
 			"ArmyTrialBuffView/Content/ThumbItem", "LevelBossDescView/ChooseRoleWigets/Content/template/Role", "LevelBossDescView/UserTitle",
 			"LevelBossTrialView", "LevelBossTrialView/CommonItem", "LevelBossTrialView/Content/LevelShow/LevelItem", "ArmyTrialSumRankView", "Tips",
 			"ArmyTrialSumRankView/Content/Item", "ArmyTrialSumRankView/Head", "ArmySummonBossView/HurtRankView", "ArmySummonBossView/HurtRankView/Content/Item",
-			"ArmySummonBossView/HurtRankView/Head" } }, // and the rules', the trial pages', the summed rank's, the item tip's, the boss page's team picker's and the item tip's award square's templates, the summed rank's and the summoned boss's damage rank's rows and heads (their copies are shown)
+			"ArmySummonBossView/HurtRankView/Head", "ArmySummonBossView/ChooseRole", "ArmySummonBossView/KillAwardView", "ArmySummonBossView/KillAwardView/KillAwardItem",
+			"ArmySummonBossView/RewardItem" } }, // and the rules', the trial pages', the summed rank's, the item tip's, the boss page's team picker's and the item tip's award square's templates, the summed rank's and the summoned boss's damage rank's rows and heads, the boss summons' team picker's, kill awards' (and their row's) and reward square's (their copies are shown)
 		{ "UI/ArmyFeastView", new[] { "help", "TableItem", "TableStateView", "award", "HoldFeast",
 			"Content/BgTex", "Content/PosItem", "HoldFeast/CommonItem", "HoldFeast/Content/Item", "TableItem/Content/RoleItem", "UserTitle" } }, // the feast's rules', table's and panels' templates (their copies are shown)
 		{ "UI/GalaxyRTPVPView/GalaxyRTPVPErrorBattleView", new[] { "Award",
@@ -934,7 +939,10 @@ static class Art
 			"buddyListPanel/item/UserHead", "giveAwayPowerBuddyPanel/item/UserHead", "applyBuddyPanel/item/UserHead", "searchBuddyPanel/item/UserHead",
 			"applyBuddyPanel/item", "buddyListPanel/buddyBattle", "buddyListPanel/buddyBattle/ChooseRoleView",
 			"buddyListPanel/buddyBattle/ChooseRoleView/Content/template/Role", "buddyListPanel/buddyBattle/Content/Role/hero/starPrefab",
-			"buddyListPanel/buddyBattle/UserHead", "buddyListPanel/item", "giveAwayPowerBuddyPanel/item", "searchBuddyPanel/item" } }, // and a row's head (a copy shown under its player)
+			"buddyListPanel/buddyBattle/UserHead", "buddyListPanel/item", "giveAwayPowerBuddyPanel/item", "searchBuddyPanel/item",
+			"buddyListPanel/buddyBattle/Loading", "giveAwayPowerBuddyPanel/buddyBattle/Loading", "giveAwayPowerBuddyPanel/buddyBattle", "giveAwayPowerBuddyPanel/buddyBattle/ChooseRoleView",
+			"giveAwayPowerBuddyPanel/buddyBattle/ChooseRoleView/Content/template/Role", "giveAwayPowerBuddyPanel/buddyBattle/Content/Role/hero/starPrefab",
+			"giveAwayPowerBuddyPanel/buddyBattle/UserHead" } }, // and a row's head (a copy shown under its player), the friend fight's loading (its copy shown as the fight starts) and the gifts page's fight page's (as the friends page's)
 		{ "UI/LevelView", new[] { "LevelDesc/UserTitle/Tips/Content", "LevelDesc", "LevelDesc/Content/starEva/tip", "AwardItem/getted", "AwardItem/noGet", "Content/tempLevel", "Content/tempStar",
 			"UserTitle", "ChooseRole", "AwardPreView", "ChaperAward", "Sweep", "LevelInfo", "BuyNum", "LevelDesc/Item", "Item", "GetAward",
 			"AwardItem", "AwardPreView/awardPropItem", "ChaperTemp", "ChooseRole/Content/template/Role", "EMExtraGiftItem", "GetAward/Item",
@@ -1026,7 +1034,7 @@ static class Art
 		{ "UI/LotteryView", new[] { "Content/SkipPanel", "VipLottery", "LotteryRolePreview",
 			"CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star",
 			"Content/LotteryRewardContent/RewardItem", "LotteryRolePreview/Content/helpItem", "LotteryRolePreview/Content/propItem",
-			"LotteryRolePreview/Content/roleItem" } }, // and the summon's skip panel (a draw) and the VIP summon's and the preview's templates (their copies are shown)
+			"LotteryRolePreview/Content/roleItem", "Content/LotteryRewardContent/EffectItem" } }, // and the summon's skip panel (a draw) and the VIP summon's, the preview's and a drawn hero's effect's templates (their copies are shown)
 		{ "UI/ReChargeView", new[] { "Content/GiftPakageItem", "Item", "GetAwardView", "PakageInfoView", "CommonRuleWidget", "ShowAwardView", "ShowAwardView/Item",
 			"PakageInfoView/CommonItem" } }, // and the recharge's pack, award square, award popups (a VIP gift's, a pack's), pack details (and its award square) and rules templates (their copies are shown)
 		{ "UI/TaskSystemView", new[] { "taskItem", "TaskActiveAward", "Item", "GetItemView",
@@ -1036,7 +1044,7 @@ static class Art
 			"Content/clothPanel/showClothInfoPanel/ShuXingContent/Scroll View/SyJn/Scroll View/Item",
 			"Content/heroPanel/showHeroInfoPanel/roleInfo/infos/prop/tmp" } }, // and the garb tabs' and garbs' templates and the hero skills' square's (their copies are shown)
 		{ "UI/AnniversaryMoodsKingView", new[] { "Dev", "Help", "GAwards",
-			"Item", "UserTitle" } }, // the hero vote's ticket popup's, rules' and award popup's templates (their copies are shown)
+			"Item", "UserTitle", "GAwards/Item" } }, // the hero vote's ticket popup's, rules' and award popup's (and its award square's) templates (their copies are shown)
 		{ "UI/SaintiaActivityView", new[] { "SaintiaVoteView/UserTittle/Tips/Content", "SaintiaLoginView", "SaintiaVoteView", "SaintiaLoginView/CommonItem", "SaintiaLoginView/CommonGetAward",
 			"SaintiaVoteView/CommonGetAward", "SaintiaVoteView/VoteAward", "SaintiaVoteView/VoteRank",
 			"SaintiaLoginView/CommonGetAward/Item", "SaintiaVoteView/VoteAward/CommonGetAward/Item", "SaintiaVoteView/VoteAward/CommonItem",
@@ -1081,7 +1089,7 @@ static class Art
 		{ "UI/GalaxyBattleView/ChallengeOpponent", new[] { "Head", "template/NoRole", "template/Role", "template/Role/hero/starPrefab" } },
 		{ "UI/GalaxyBattleView/GalaxyChooseRole", new[] { "Content/template/Role" } },
 		{ "UI/ThreeWorld/ThreeWroldTipsAwardView", new[] { "Content/prefab/week", "item" } },
-		{ "UI/ThreeWorld/TwRankView", new[] { "Head" } },
+		{ "UI/ThreeWorld/TwRankView", new[] { "Head" } }, { "UI/ThreeWorld/TwHelpWidget", new[] { "Content/root/week/desc/Table/text" } },
 		{ "UI/GuildDefinitelyView/GuildDefinitelyLastRankView", new[] { "Content/sociatyItem" } },
 		{ "UI/AnniversaryGift/AGGetGiftWidget", new[] { "Gift" } },
 		{ "UI/YearGift/YGGetGiftWidget", new[] { "Gift" } },
@@ -1096,7 +1104,7 @@ static class Art
 		{ "UI/ActivityView/SelectRewardWidget", new[] { "Conrtent/ChooseRewardRoot/SelectPrefab" } },
 		{ "UI/HeroRoleWidgets/JinJie", new[] { "EqiupFormation", "EqiupFormation/Equip", "EqiupFormation/HeroComposeAddEquip", "RoleInfo", "RoleInfo/HeroUpStar", "RoleInfo/HeroUpStar/item", "RoleSqFjSx" } },
 		{ "UI/ClothUpSucessView", new[] { "upstage", "upstage/propItem", "upstar", "upstar/propItem" } },
-		{ "UI/GuideView", new[] { "gesture", "say" } },
+		{ "UI/GuideView", new[] { "gesture", "say", "instance" } },
 		{ "UI/Microcosm/FeelRegion/FeelRegionUpStarView", new[] { "Item" } },
 		{ "UI/Microcosm/FeelRegion/FeelRegionLowerStarView", new[] { "Item", "getAward", "getAward/Item" } },
 		{ "UI/Microcosm/FeelRegion/FeelRegionAutoUpStageView", new[] { "Item" } },

@@ -389,7 +389,9 @@ public class AccountTests
 	{
 		Assert.Null(GuideSay("[]", 1200)); // level 5: the step waits for the legion's level (15)
 		Assert.Null(GuideModel.inst.CurStageData);
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["GuideView"], "instance")); // a step's template (its copy points)
 		Assert.Equal("Tap the Legion button to find a legion.", GuideSay("[]"));
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["GuideView"], "instance"));
 		Assert.Equal("1010", GuideModel.inst.CurStageData.stageId);
 		TestGame.Click("MainUIView", "Army");
 		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Contains("/sgame/guide/finish_guide {sid: \"1010\"}")));

@@ -262,6 +262,7 @@ public class ActivityTests2
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(V), 600));
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[V])); // the title bar's coin tip, shown only while a coin is held
 		Assert.False(Under("rulesPanel", null, V).gameObject.activeSelf || Under("tipsCostPanel", null, V).gameObject.activeSelf || Under("LotteryRewardContent", null, V).gameObject.activeSelf);
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic[V], "CommonHeroShowAnim")); // the hero showcase's template (a hero won shows a copy)
 		Press("helpBtn", null, V);
 		Assert.True(Under("rulesPanel", null, V).gameObject.activeSelf); // shown by its help button
 		Press("rulesPanel", "Content/close", V);
@@ -505,7 +506,7 @@ public class ActivityTests2
 		Assert.Equal("Coming soon", Text("2026", "actName", V));
 		Assert.Equal(new[] { true, false }, new[] { "2026", "2027" }.Select(t => Under(t, "select", V).gameObject.activeSelf)); // the first tab lit at open, the other not
 		Assert.Equal("12/14", Text("Lanterns(Clone)", "head/time", V));
-		Assert.False(AnyShown(V + "(Clone)", V, "Content/Tabs/Act", "Trade", "Trade/exchangeCommView", "ActPreview", "Content/Widgets/ActPreview(Clone)/Lanterns", "Trade/exchangeCommView/Bg/consumeitemTmp", "Trade/exchangeCommView/Bg/itemTmp", "Trade/exchangeCommView/item", "Trade/exchangeCommView/GetAwardView", "Trade/exchangeCommView/GetAwardView/Item")); // the tab's, trade page's, its popup's (and the popup's cost, award, award square and award popup templates), preview's and the preview's lantern's templates
+		Assert.False(AnyShown(V + "(Clone)", V, "Content/Tabs/Act", "Trade", "Trade/exchangeCommView", "ActPreview", "Content/Widgets/ActPreview(Clone)/Lanterns", "Trade/exchangeCommView/Bg/consumeitemTmp", "Trade/exchangeCommView/Bg/itemTmp", "Trade/exchangeCommView/item", "Trade/exchangeCommView/GetAwardView", "Trade/exchangeCommView/GetAwardView/Item", "Content/Widgets/ActPreview(Clone)/tips")); // the tab's, trade page's, its popup's (and the popup's cost, award, award square and award popup templates), preview's and the preview's lantern's and tips' templates
 		// The previewed event's tips list the hero it offers.
 		Press("Lanterns(Clone)", "square1", V);
 		Assert.Equal("Lucky Draw", Text("tips(Clone)", "actname", V));
@@ -524,7 +525,7 @@ public class ActivityTests2
 		const string V = "AnniversaryMoodsKingView";
 		OpenFromCity("AnniversaryMoodsKing", V, Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "{1001,5}", "{1001,5},{3707,10}")));
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[V])); // the title bar's coin tip, shown only while a coin is held
-		Assert.False(AnyShown(V + "(Clone)", V, "Item")); // the ticket popup's square template (a copy shows the ticket)
+		Assert.False(AnyShown(V + "(Clone)", V, "Item", "GAwards/Item")); // the ticket popup's square template (a copy shows the ticket), the award popup's (a tier claimed)
 		Assert.Equal("The bravest sword of the year.", Text("1", "Box/Scroll/Introduce", V));
 		Press("1", "GoToBtn", V);
 		Assert.Contains("type: \"1\", operation: 2", SentOnce("/sgame/active_port/popular_king"));

@@ -400,6 +400,7 @@ public class CardTests
 		Transform banner = null;
 		Assert.True(TestGame.RunUntil(() => (banner = BaseView.showViewDic[Luck].GetComponentsInChildren<LuckCardSummonView>(true).SingleOrDefault()?.transform) != null, 120));
 		Assert.True(TestGame.RunUntil(() => GuildTests.Label(banner, "Content/Card/0/cardItem/Enabled/Name").text == "Storm Card", 120));
+		Assert.Empty(TestGame.ShownOf(banner, "AwardsPrePanel", "AwardsPrePanel/awardShow/cardItem", "AwardsPrePanel/awardShow/propItem", "AwardsPrePanel/CommonItem", "CardLogPanel")); // the prizes preview's (and its card's, item's and award square's) and the prize log's templates (a copy shows each)
 		UICamera.Click(banner.Find("Content/Help").gameObject); // the rules: LuckSummonCardConfig's rows
 		Assert.True(TestGame.Reads("A summon needs room in the card bag, which holds 100 cards."));
 		UICamera.Click(banner.Find("Content/one").gameObject);

@@ -532,6 +532,7 @@ public class GuildTests
 	{
 		var (bosses, stages) = SummonStages("Summons left: 2");
 		Assert.Equal("Fire Drake", bosses.UI_BossName.text);
+		Assert.Empty(TestGame.ShownOf(bosses, "ChooseRole", "KillAwardView", "KillAwardView/KillAwardItem", "HurtRankView", "RewardItem")); // the team picker's, kill awards' (and their row's), damage rank's and reward square's templates (a copy shows each)
 		// The summon's cost item held twice: its tip shows the one item's icon, not one more per press.
 		FUIButton cost = null;
 		Assert.True(TestGame.RunUntil(() => (cost = stages[0].UI_FScrollView.GetComponentInChildren<CommonItem>()?.GetComponentInChildren<FUIButton>())?.onPressCallBack != null));

@@ -26,7 +26,7 @@ public class LotteryTests
 			OpenLottery(replies);
 			Assert.True(TestGame.RunUntil(() => (vip = Item(3)?.GetComponentInChildren<LotteryVipView>()?.transform) != null, 600));
 			TestGame.RunUntil(() => false, 60);
-			SocialTests.AtRest("LotteryView", "Content/SkipPanel", "VipLottery", "CommonHeroShowAnim"); // the skip panel (shown by a draw) and the VIP summon's and hero showcase's templates (a copy shown)
+			SocialTests.AtRest("LotteryView", "Content/SkipPanel", "VipLottery", "CommonHeroShowAnim", "Content/LotteryRewardContent/EffectItem"); // the skip panel (shown by a draw) and the VIP summon's, hero showcase's and a drawn hero's effect's templates (a copy shown)
 			// Its rules (LotteryConfig 22003's help) say what opens the tab: VIP 3 (seeVipLevel).
 			Press(vip, "preBtn");
 			Transform preview = BaseView.showViewDic["LotteryView"].GetComponentInChildren<LotteryRolePreview>().transform;
@@ -159,7 +159,7 @@ public class LotteryTests
 		FUIButton back = null;
 		Assert.True(TestGame.RunUntil(() => (back = TestGame.Find<FUIButton>("LotteryView", "BackBtn"))?.OnClickCallback != null, 1200));
 		TapHeroIcon(BaseView.showViewDic["LotteryView"].transform, "106", "Fenna"); // listed among the awards
-		SocialTests.AtRest("LotteryView", "CommonHeroShowAnim"); // the showcase's template (its copy showed Fenna)
+		SocialTests.AtRest("LotteryView", "CommonHeroShowAnim", "Content/LotteryRewardContent/EffectItem"); // the showcase's and the hero's effect's templates (their copies showed Fenna)
 		Assert.Null(BagModel.inst.GetRoleDataBySid("106"));
 		UICamera.Click(back.gameObject);
 		Assert.True(TestGame.RunUntil(() => des.GetComponent<UILabel>().text == "Summon"));
@@ -740,7 +740,7 @@ public class LotteryTests
 		ActivityTests.OpenFromCity("LuckSummonBtn", Luck, ActivityTests.Replies("/sgame/active_port/lucky_draw.active_sid=2110", "{[{hero,\"106\",0,1}],[]}")); // Fenna, not held
 		Assert.Equal("Featured rate x2", Role("Content/roleShow/Label").GetComponent<UILabel>().text);
 		SocialTests.AtRest(Luck, "role", "card"); // the hero and card pages' templates (the hero page opens as a copy)
-		Assert.Empty(TestGame.ShownOf(Role("Content").parent, "CommonHeroShowAnim", "AwardsPrePanel", "CommonRuleWidget")); // in its copy, the hero showcase's, prizes preview's and rules' templates (a copy shows each)
+		Assert.Empty(TestGame.ShownOf(Role("Content").parent, "CommonHeroShowAnim", "AwardsPrePanel", "CommonRuleWidget", "AwardsPrePanel/awardShow/roleItem", "AwardsPrePanel/awardShow/roleItem/Panel/Infor/Stars/Star", "AwardsPrePanel/awardShow/propItem", "AwardsPrePanel/CommonItem")); // in its copy, the hero showcase's, prizes preview's (and its hero's, star's, item's and award square's) and rules' templates (a copy shows each)
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[Luck])); // the title bar's coin tip, shown only while a coin is held
 		Assert.True(Role("Content/one/freeLabel").gameObject.activeSelf);
 		Assert.False(Role("Content/rollingTip").gameObject.activeSelf); // the winners' ticker: none has won

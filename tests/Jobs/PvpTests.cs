@@ -682,6 +682,7 @@ public class PvpTests
 		Assert.Equal("S2", Label<TwMatchingWidget>(pvp + "Opponent/Info/Server"));
 		Press("ThreeWorldView", "Content/HelpBtn"); // the rules: ThreeWorldHelpConfig's texts
 		Assert.True(TestGame.Reads("Every hero fights at level 60 with 5 stars and stage 3; a win gains points."));
+		Assert.Empty(TestGame.ShownOf(UnityEngine.Object.FindObjectOfType<TwHelpWidget>(), "Content/root/week/desc/Table/text")); // the rules' line template, beside its copies
 		PressIn<TwHelpWidget>("Content/exitBtn");
 		Press("ThreeWorldView", "Content/Table/AwardBtn"); // its awards: the weekly rules and rank rows
 		Assert.True(TestGame.RunUntil(() => UnityEngine.Object.FindObjectOfType<ThreeWroldTipsAwardView>()?.GetComponentsInChildren<UILabel>()

@@ -164,7 +164,8 @@ public class SocialTests
 		Assert.Equal(new[] { "Alice", "Bob" }, rows.Select(r => r.m_playerName.text).OrderBy(n => n));
 		Assert.Equal("Friends: 2/50", TestGame.Find<FUILabel>("BuddySystemView", "count").text);
 		Assert.False(BarTip("BuddySystemView"));
-		AtRest("BuddySystemView", "buddyListPanel", "giveAwayPowerBuddyPanel");
+		AtRest("BuddySystemView", "buddyListPanel", "giveAwayPowerBuddyPanel", "buddyListPanel/buddyBattle/Loading", "giveAwayPowerBuddyPanel/buddyBattle/Loading", "giveAwayPowerBuddyPanel/buddyBattle",
+			"giveAwayPowerBuddyPanel/buddyBattle/ChooseRoleView", "giveAwayPowerBuddyPanel/buddyBattle/ChooseRoleView/Content/template/Role", "giveAwayPowerBuddyPanel/buddyBattle/Content/Role/hero/starPrefab", "giveAwayPowerBuddyPanel/buddyBattle/UserHead");
 		Assert.Equal("Last login 2 h ago", rows.Single(r => r.m_playerName.text == "Bob").m_lastLoginTime.text); // 1765590000, offline
 		Assert.Equal(new[] { "Legion: Dawn", "No guild" }, rows.OrderBy(r => r.m_playerName.text).Select(r => r.m_guildName.text)); // Bob has none
 		UICamera.Click(rows.Single(r => r.m_playerName.text == "Bob").m_button1.gameObject);
