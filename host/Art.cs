@@ -611,8 +611,7 @@ static class Art
 		{ "UI/BagItemView", new[] { "AddExp", "Detail", "AddExp/BagRoleUserItem/Mask", "AddExp/BagRoleUserItem/HeroItemCommon/Mask", // the EXP potion's panel and an item's Details: the code shows a copy of each, not the prefab's own (nor its hit boxes); the title bar's coin tip;
 			"AddExp/BagRoleUserItem/CircleBar/Mask", // the masks of a hero row and of its icon and level widgets (a view's, which none shows: the table would lay the rows out by their 1800 by 1700 pixels)
 			"CommonGetAwardView", "Item", "CircleBar", "EquipInfo", "UsePwoer", "BagTreasureUseView", "Composite", "Sell", "Detail/GetWayItem",
-			"AddExp/BagRoleUserItem/CircleBar", "AddExp/BagRoleUserItem/HeroItemCommon",
-			"CommonGetAwardView/HeroAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star", "CommonGetAwardView/Item",
+			"AddExp/BagRoleUserItem/CircleBar", "AddExp/BagRoleUserItem/HeroItemCommon", "CommonGetAwardView/Item",
 			"EquipInfo/Bg/itemInfoRoot/DesBg/Prop/pItem" } }, // the award popup's, the item square's, the level ring's, the item panels' and the details' source row templates (their copies are shown)
 		{ "UI/HeroRoleView", new[] { "Content/Back/MaskPanel", // the garb tab's templates (their copies are shown): a part's make mark, red dot, 'Made' and level (ClothEquip), the star-up effect (ClothInfoView)
 			"ClothView/Content/MakeYOrN", "ClothView/Content/RedPoint", "ClothView/Content/HasMake", "ClothView/Content/PieceLv", "ClothView/Content/shengji", "ClothView", "Item",
@@ -641,8 +640,7 @@ static class Art
 		{ "UI/HOFView", Array.ConvertAll(new[] { "RoleDetails", "RoleDetails/power/stars/0", "RoleDetails/power/stars/1", "RoleDetails/power/stars/2", "RoleDetails/power/stars/3", "RoleDetails/power/stars/4", "RoleDetails/power/stars/5", "RoleDetails/power/stars/6",
 			"Bottom/item" }, c => "Content/" + c).Concat(new[] { "help", "Card" }).ToArray() }, // and the players' row template at the bottom, the rules' and the card page's templates (their copies are shown)
 		{ "UI/HeroBgView", new[] { "HeroBgCardInfoItemView/Item", "HeroShow",
-			"HeroBgCardInfoItemView", "HeroBgCardInfoItemView/HeroBgCardItemView/Panel/Infor/Stars/Star",
-			"HeroShow/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star" } }, // a hero card's equipment icon template and the hero showcase's: the code shows their copies
+			"HeroBgCardInfoItemView", "HeroBgCardInfoItemView/HeroBgCardItemView/Panel/Infor/Stars/Star" } }, // a hero card's equipment icon template and the hero showcase's: the code shows their copies
 		{ "UI/HeroRoleWidgets/MicrocosmView", new[] { "Content/redPoint",
 			"GetStardust" } }, // a realm's red point template (its copies are shown while the realm can be raised)
 		{ "UI/HeroRoleWidgets/HeroLikingView", new[] { "Content/Top/Tips", "Content/PropTips", "Content/ValueDescTips", "Content/Group/heroItem",
@@ -684,25 +682,25 @@ static class Art
 		{ "UI/HeroGuardView/HeroGuardArtifice", new[] { "Content/descItem" } }, // the charm slots' line template: the code shows its copies
 		{ "UI/AdamWarView/AdamWarPathView", new[] { "Content/RoleStoneGetWay/GetWay", "item" } }, // the skill war's where-to-get row's and shards' square's templates: the code shows their copies
 		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel", "Content/CenterView/consumTips/consumGold", "Content/LotteryRewardContent/RewardItem",
-			"CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star", "Content/rulesPanel/Content/ruleItem" } }, // and its gold price (a box that costs gold) and its award row's, hero showcase's and rules' line templates (their copies are shown)
+			"CommonHeroShowAnim", "Content/rulesPanel/Content/ruleItem" } }, // and its gold price (a box that costs gold) and its award row's, hero showcase's and rules' line templates (their copies are shown)
 		{ "UI/SoulBoxLotteryMainView", new[] { "CommonRuleWidget" } }, // the soul box chooser's rules' template (its help button shows a copy)
 		{ "UI/PandoraBoxView", new[] { "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent",
-			"Content/rulesPanel/Content/ruleItem", "CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star" } }, // and the hero showcase's templates (a hero won shows a copy beside it)
+			"Content/rulesPanel/Content/ruleItem", "CommonHeroShowAnim" } }, // and the hero showcase's templates (a hero won shows a copy beside it)
 		{ "UI/TopicLotteryView", new[] { "BoxInfo", "Content/AwardBox/BoxItem", "Content/RoleShow/RoleTex", "AwardShow/LotteryRewardContent/RewardItem", "help", "AwardsShow",
-			"AwardsShow/Item", "CommonItem", "CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star" } }, // and the rules', the award popup's and the hero showcase's templates (a copy shows them)
+			"AwardsShow/Item", "CommonItem", "CommonHeroShowAnim" } }, // and the rules', the award popup's and the hero showcase's templates (a copy shows them)
 		{ "UI/LimitorceSummonView", new[] { "AwardOtherShow", "Content/barPoint/progressbarBG/item", "AwardOtherShow/LotteryRewardContent/cardItem",
 			"AwardOtherShow/LotteryRewardContent/RewardItem", "AwardsPrePanel/awardShow/cardItem", "AwardsPrePanel/awardShow/propItem", "AwardsPrePanel", "CommonRuleWidget", "AwardPanel", "RankPanel",
 			"UserTitle", "TipsPanel", "CardLogPanel", "AwardsPrePanel/CommonItem", "AwardPanel/CommonItem", "AwardPanel/GetAwardView", "AwardPanel/GetAwardView/Item",
 			"RankPanel/CommonItem" } }, // and the prizes' preview's, the rules', a point box's awards' and the ranks' templates, the top-up tip's and the prize log's, and in the pages their award square's and the box's award popup's (their copies are shown)
 		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp", "Content/rollingTip",
 			"LotteryWidget/top/rankAward/item", "LotteryWidget/top/pointRank/item", "CommonItem", "LotteryWidget", "awardWidget", "RuleWidget", "RankWidget", "RankAwardWidget", "RankWidget/item", "RankAwardWidget/item", "awardWidget/item",
-			"CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star",
+			"CommonHeroShowAnim",
 			"LotteryRewardContent/RewardItem", "LotteryWidget/pointAward/item", "RuleWidget/item", "LotteryRewardContent", "CommonGetAwardView", "CommonGetAwardView/Item",
 			"TimeLimitPointAwardView", "exchangeWidget", "exchangeWidget/goodItem" } }, // and the award square's, the raffle's, the point awards', the rules', the rank's and the rank awards' pages' templates and, in the last three, their row's, the hero showcase's, the reward page's, the award popup's, a point box's awards' and the exchange's and its goods' (their copies are shown)
 		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "Content/rollingTip", "CommonItem", "LotteryWidget", "RuleWidget", "RankWidget", "RankAwardWidget", "awardWidget", "RankWidget/item", "RankAwardWidget/item", "awardWidget/item",
 			"LotteryRewardContent/RewardItem", "LotteryWidget/canGetAwards/item", "LotteryWidget/top/pointRank/item", "RuleWidget/item",
 			"LotteryRewardContent", "CommonGetAwardView", "CommonGetAwardView/Item", "TimeSpeciaPreView", "TimeSpeciaPreView/Content/propItem",
-			"CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star" } }, // the treasure's reward page's, award popup's, hero showcase's and prizes' preview's and its row's templates (their copies are shown)
+			"CommonHeroShowAnim" } }, // the treasure's reward page's, award popup's, hero showcase's and prizes' preview's and its row's templates (their copies are shown)
 		{ "UI/ActivityView/LotteryActivityViewNew", new[] { "exchangeRoot", "msg", "exchangeCommView",
 			"exchangeCommView/Bg/consumeitemTmp", "exchangeCommView/Bg/itemTmp", "exchangeCommView/GetAwardView/Item",
 			"exchangeCommView/item", "exchangeRoot/item", "exchangeCommView/GetAwardView", "LotteryCountAwardView", "LotteryCountAwardView/Content/Item",
@@ -711,14 +709,14 @@ static class Art
 			"exchangeCommView/Bg/consumeitemTmp", "exchangeCommView/Bg/itemTmp", "exchangeCommView/item", "exchangeCommView/GetAwardView", "exchangeCommView/GetAwardView/Item" } }, // the ticket exchange's quantity popup template (a copy shown) and, in it, its cost, award and award square templates and its award popup's (the code shows their copies)
 		{ "UI/LuckSummonView", new[] { "role/UserTitle/Tips/Content", "role/Content/rollingTip", "role", "card",
 			"card/AwardOtherShow/LotteryRewardContent/cardItem", "card/CommonRuleWidget", "card/UserTitle", "role/CardLogPanel",
-			"role/CommonHeroShowAnim", "role/CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star",
+			"role/CommonHeroShowAnim",
 			"role/Content/roleShow/item", "role/LotteryRewardContent", "role/LotteryRewardContent/CommonItem",
 			"role/LotteryRewardContent/RewardItem", "role/UserTitle", "role/AwardsPrePanel", "role/CommonRuleWidget",
 			"role/AwardsPrePanel/awardShow/roleItem", "role/AwardsPrePanel/awardShow/roleItem/Panel/Infor/Stars/Star", "card/AwardsPrePanel",
 			"card/AwardsPrePanel/awardShow/cardItem", "card/CardLogPanel", "role/AwardsPrePanel/awardShow/propItem", "role/AwardsPrePanel/CommonItem",
 			"card/AwardsPrePanel/awardShow/propItem", "card/AwardsPrePanel/CommonItem" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open); the lucky summon's hero and card pages' templates (the code shows a copy of the page it opens) and the pages' prizes preview (and its hero's, star's, card's, item's and award square's), prize log and rules templates (a copy shows them)
 		{ "UI/ActLotteryCardsView", new[] { "Content/SkipPanel", "LotteryRewardContent", "CommonItem",
-			"CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star",
+			"CommonHeroShowAnim",
 			"LotteryRewardContent/RewardItem", "UserTitle" } }, // the daily card draw's skip panel (a draw); its reward page's and award square's templates (their copies are shown)
 		{ "UI/SignInView", new[] { "Content/SignInRewardContent/SignInRewardItem" } }, // the sign-in award popup's row template (its copies are shown)
 		// the row templates that the code copies and shows (each copy set active): the theme summon's box, featured hero and drawn
@@ -747,7 +745,7 @@ static class Art
 			"ExchangeSevenView/Item", "ExchangeSevenView/to", "GetAwardView/Item", "OpenBoxView" } }, { "UI/SevenDayLoginView", new[] { "GetAwardView", "Item",
 			"Content/day", "GetAwardView/Item" } }, { "UI/LoginActivityView", new[] { "GetAwardView", "Item", "Content/day",
 			"GetAwardView/Item" } }, // the seven-day events' and login gifts' templates (their copies are shown; the login gifts' day too)
-		{ "UI/ActivityView", new[] { "Content/Template/MenuItem", "GetAwardView", "Item", "GetAwardView/HeroAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star", "GetAwardView/Item" } }, // the activity centre's tab template (its copies are the tabs), its panels' award popup and award square templates (their copies are shown)
+		{ "UI/ActivityView", new[] { "Content/Template/MenuItem", "GetAwardView", "Item", "GetAwardView/Item" } }, // the activity centre's tab template (its copies are the tabs), its panels' award popup and award square templates (their copies are shown)
 		{ "UI/ActivityView/ExchangeView", new[] { "to", "exchangeCommView",
 			"exchangeCommView/Bg/consumeitemTmp", "exchangeCommView/Bg/itemTmp", "exchangeCommView/GetAwardView/Item",
 			"exchangeCommView/item", "exchangeCommView/GetAwardView" } }, { "UI/ActivityView/FestivalActView", new[] { "exchangeRoot/to", "exchangeCommView",
@@ -1030,9 +1028,9 @@ static class Art
 			"StatueAttributeWidget/HelpPrefab/Content/DesTemp", "TempleWidgets/AddProp", "TempleWidgets/StatueItem", "StatueAttributeWidget/HelpPrefab" } }, // and a temple row's statue icon and point templates, the temple row's and its panels', the statue page's rules' (the code shows their copies)
 		{ "UI/RankView", new[] { "team", "peak", "arena", "emigrated", "union", "RankArmyLevelWidgets", "UserHead",
 			"union/RankUnionDetailInfo" } }, // and the rankings' and the head's templates
-		{ "UI/EmailView", new[] { "Item", "GetAward", "GetAward/HeroAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star", "GetAward/Item", "UserTittle" } }, // and the award square's and award popup's templates
+		{ "UI/EmailView", new[] { "Item", "GetAward", "GetAward/Item", "UserTittle" } }, // and the award square's and award popup's templates
 		{ "UI/LotteryView", new[] { "Content/SkipPanel", "VipLottery", "LotteryRolePreview",
-			"CommonHeroShowAnim", "CommonHeroShowAnim/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star",
+			"CommonHeroShowAnim",
 			"Content/LotteryRewardContent/RewardItem", "LotteryRolePreview/Content/helpItem", "LotteryRolePreview/Content/propItem",
 			"LotteryRolePreview/Content/roleItem", "Content/LotteryRewardContent/EffectItem" } }, // and the summon's skip panel (a draw) and the VIP summon's, the preview's and a drawn hero's effect's templates (their copies are shown)
 		{ "UI/ReChargeView", new[] { "Content/GiftPakageItem", "Item", "GetAwardView", "PakageInfoView", "CommonRuleWidget", "ShowAwardView", "ShowAwardView/Item",
@@ -1371,6 +1369,7 @@ static class Art
 	{
 		if (path.EndsWith("HeroAnim")) prefab.Find(path).gameObject.SetActive(false); // an award popup's: a template, the popup shows a copy for a hero won
 		prefab.Find(path + "/shareWigets").gameObject.SetActive(false);
+		prefab.Find(path + "/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star").gameObject.SetActive(false); // its stars' template (CreateStars shows its copies)
 		Add<BoxCollider>(prefab, path + "/MaskBtn").size = ScreenBox;
 		prefab.Find(path + "/MaskBtn").localPosition = new Vector3(0, 0, -1);
 		prefab.Find(path + "/MaskBtn").gameObject.SetActive(false);
