@@ -638,7 +638,7 @@ static class Art
 			"ClothView/ClothUpStarSucView", "ClothView/ClothFightTipView", "ClothView/ClothShuXingView", "ClothView/ChooseRoleWigets",
 			"ClothView/ClothShuXingView/Content/Inner/SX/LabelItem", "ClothView/ClothShuXingView/Content/Inner/XJ/CurrentStar/StarTemp" } }, // and the garb tab's own template and the guardian's cost square's (HeroGuardSkillWidget shows its copies), the garb tab's panels' (a part's, the skills', the resonance's, a make's, a star's success, the challenge's, the stats', the picker's; the stats' line and star)
 		{ "UI/HOFView", Array.ConvertAll(new[] { "RoleDetails", "RoleDetails/power/stars/0", "RoleDetails/power/stars/1", "RoleDetails/power/stars/2", "RoleDetails/power/stars/3", "RoleDetails/power/stars/4", "RoleDetails/power/stars/5", "RoleDetails/power/stars/6",
-			"Bottom/item" }, c => "Content/" + c).Concat(new[] { "help", "Card" }).ToArray() }, // and the players' row template at the bottom, the rules' and the card page's templates (their copies are shown)
+			"Bottom/item", "RoleDetails/attribute/prop" }, c => "Content/" + c).Concat(new[] { "help", "Card" }).ToArray() }, // and the players' row template at the bottom, the details' stat line's, the rules' and the card page's templates (their copies are shown)
 		{ "UI/HeroBgView", new[] { "HeroBgCardInfoItemView/Item", "HeroShow",
 			"HeroBgCardInfoItemView", "HeroBgCardInfoItemView/HeroBgCardItemView/Panel/Infor/Stars/Star" } }, // a hero card's equipment icon template and the hero showcase's: the code shows their copies
 		{ "UI/HeroRoleWidgets/MicrocosmView", new[] { "Content/redPoint",
@@ -685,7 +685,7 @@ static class Art
 			"CommonHeroShowAnim", "Content/rulesPanel/Content/ruleItem" } }, // and its gold price (a box that costs gold) and its award row's, hero showcase's and rules' line templates (their copies are shown)
 		{ "UI/SoulBoxLotteryMainView", new[] { "CommonRuleWidget" } }, // the soul box chooser's rules' template (its help button shows a copy)
 		{ "UI/PandoraBoxView", new[] { "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent",
-			"Content/rulesPanel/Content/ruleItem", "CommonHeroShowAnim" } }, // and the hero showcase's templates (a hero won shows a copy beside it)
+			"Content/rulesPanel/Content/ruleItem", "CommonHeroShowAnim", "Content/LotteryRewardContent/tmp" } }, // and the hero showcase's templates (a hero won shows a copy beside it) and the reward page's award row template (its copies are shown)
 		{ "UI/TopicLotteryView", new[] { "BoxInfo", "Content/AwardBox/BoxItem", "Content/RoleShow/RoleTex", "AwardShow/LotteryRewardContent/RewardItem", "help", "AwardsShow",
 			"AwardsShow/Item", "CommonItem", "CommonHeroShowAnim" } }, // and the rules', the award popup's and the hero showcase's templates (a copy shows them)
 		{ "UI/LimitorceSummonView", new[] { "AwardOtherShow", "Content/barPoint/progressbarBG/item", "AwardOtherShow/LotteryRewardContent/cardItem",
@@ -806,23 +806,24 @@ static class Art
 		{ "UI/HadesInvasionView/HadesBossDescView", new[] { "ChooseRole",
 			"ChooseRole/Content/template/Role" } }, // a boss panel's team picker template (its Fight shows a copy)
 		{ "UI/HadesInvasionView", new[] { "AwardView", "Res", "Help", "BossInfo", "Head", "Item", "AwardView/GetAward", "AwardView/Hurt", "AwardView/Boss", "AwardView/Item",
-			"AwardView/GetAward/Item" } }, // the award window's, title bar's, rules', boss panel's, head's and item's templates and the award window's award popup's and rows' and award square's (their copies are shown)
+			"AwardView/GetAward/Item", "BossInfo/hit" } }, // the award window's, title bar's, rules', boss panel's (and its hit number's), head's and item's templates and the award window's award popup's and rows' and award square's (their copies are shown)
 		{ "UI/SaintStewardView", new[] { "item", "Content/kuang/GroupButton/hui", "award", "help", "Sweep", "tip", "item/CommonItem", "item/shezi",
 			"award/CommonItem" } }, // the steward's row template (its copies are shown) and, in it, its cost square's and settings' (their copies are shown) and the legion tab's grey look (out of a legion); the awards', rules', run's and cost tip's templates (their copies are shown)
 		{ "UI/SharasojyuView", new[] { "Content/Main/Content/GarrisonBefore", "CheckBattleArrayPanel", "Content/SelectRolePanel/ChooseRoleWigets",
 			"Content/LootPointPanel/normal/rolePositionSet/lvAndStars", "Content/SelectRolePanel/ChooseRoleWigets/Content/template/Role",
 			"SharasojyuRevengeView/Content/productionItemPrefab", "SharasojyuRulesView", "SharasojyuRulesView/Content/ruleItem" } }, // a point's garrison notes (a point pressed) and the line-up check panel's, the hero picker's and the rules' and their lines' templates (their copies are shown)
 		{ "UI/GuildDefinitelyFightView", new[] { "buffTips", "myTeam/item", "smallCity", "CommonRuleWidget",
-			"smallCity/role" } }, // and the team row's, the city's and the rules' templates (their copies are shown)
+			"smallCity/role", "btns/changeBtn/pre" } }, // and the team row's, the city's, the rules' and the battlefield list's templates (their copies are shown)
 		{ "UI/GuildFightCommon/GuildFightCityDetailView", new[] { "Content/buffTips",
 			"Content/item" } },
 		{ "UI/GuildFightMainView", new[] { "GuildFightCityDetailView/Content/buffTips", "GuildFightRankView/Content/tab/armyRank/selectBg", "GuildFightRankView/Content/tab/hurtRank/selectBg",
 			"myTeam/item", "smallCity", "GuildFightCityDetailView", "GuildFightRankView", "CommonRuleWidget",
 			"GuildFightCityDetailView/Content/item", "GuildFightSelectTeamView/Content/item", "GuildFightSelectTeamView/Content/roleItem",
+			"GuildFightSelectTeamView/Content/roleItem/hero/starPrefab", "GuildFightMyTeamView/Content/roleItem/hero/starPrefab", "GuildFightCityPlayerlView/Content/roleItem/hero/starPrefab",
 			"smallCity/role", "GuildFightMyTeamView", "GuildFightMyTeamView/Content/item", "GuildFightMyTeamView/Content/roleItem", "GuildFightMyTeamView/Content/guard",
 			"GuildFightPointAwardView", "GuildFightPointAwardView/Content/item", "GuildFightCityPlayerlView", "GuildFightCityPlayerlView/Content/roleItem",
 			"GuildFightCityPlayerlView/Content/guard", "GuildFightSelectTeamView", "GuildFightSelectTeamView/Content/guard",
-			"GuildFightRankView/Content/itemRoot/armyRankItem", "GuildFightRankView/Content/itemRoot/hurtRankItem" } }, // and the team row's, the city's, the city detail's, the ranks' and the rules' templates, the team page's, the point awards', the defender's and the team picker's and their rows' (their copies are shown)
+			"GuildFightRankView/Content/itemRoot/armyRankItem", "GuildFightRankView/Content/itemRoot/hurtRankItem" } }, // and the team row's, the city's, the city detail's, the ranks' and the rules' templates, the team page's, the point awards', the defender's and the team picker's and their rows' and the rows' heroes' star (their copies are shown)
 		{ "UI/HonourWarView/Rules/HonourWarMainRulesView", new[] { "tab/rule/selectBg", "tab/schedule/selectBg",
 			"item" } },
 		{ "UI/GuildFightView/GuildFightAwardView", new[] { "Content/tab/rankAward/selectBg", "Content/tab/hurtAward/selectBg",
@@ -887,7 +888,8 @@ static class Art
 			"ChooseRole/Content/template/Role", "ClothTrialDiffcultView/Bg/DiffcultItem", "question/Content/tempRow", "Item" } }, // the cloth trial's answers, difficulty page, team picker and sweep (and the sweep's item square): templates, the code shows their copies
 		{ "UI/MazeView", new[] { "MazeMonsterFightInfoWidget", "MazeMonsterFightInfoWidget/ChooseRoleWigets", "CommonRuleWidget",
 			"CommonGetAwardView", "CommonGetAwardView/Item", "MazeChooseLevelWidget",
-			"MazeMonsterFightInfoWidget/ChooseRoleWigets/Content/template/Role", "MazeMonsterFightInfoWidget/UserTittle", "box" } }, // a monster's fight page and, in it, the team picker, and the rules: templates, the code shows their copies
+			"MazeMonsterFightInfoWidget/ChooseRoleWigets/Content/template/Role", "MazeMonsterFightInfoWidget/UserTittle", "box",
+			"MazeMonsterFightInfoWidget/mazeSkillItem", "Content/root/Scene/1001/Root/movePrefab" } }, // a monster's fight page and, in it, the team picker and skill row, the rules and the map's monster: templates, the code shows their copies
 		{ "UI/JiBanMainView", new[] { "chapterLevel", "chapterLevel/levelDes", "chapterLevel/levelDes/ChooseRoleView",
 			"Chpater", "chapterLevel/levelDes/ChooseRoleView/Content/template/Role", "chapterLevel/levelDes/Condition",
 			"chapterLevel/levelDes/enemyItem" } }, // the bond chapter's page, in it a stage's description and, in that, the team picker: templates, the code shows their copies
@@ -974,7 +976,7 @@ static class Art
 			"CrystalBattleRankView/Content/Item", "CrystalBattleRankView/Head", "CrystalBattlePortalView/Content/ChooseTarget/Item",
 			"CrystalBattleMonsterView/Content/Attribute/Item", "CrystalBattleLogView/Content/Item", "CrystalBattleLogView/CommonUserHead",
 			"CrystalLightPagodaView/Content/TempItem", "CrystalTeamInfoView/Content/TeamItem", "CrystalCollectView/Content/TeamItem/RoleItem",
-			"CrystalCollectView/Content/TeamItem/RoleItem/hero/starPrefab" } }, // and the chat's recording countdown (shown while its record button is held); the tasks' award square's and the pagoda's collect panel's templates, the rank's, portal's, monster's, log's, pagoda's, team info's and collect panel's rows, heads and stars (their copies are shown)
+			"CrystalCollectView/Content/TeamItem/RoleItem/hero/starPrefab", "InspireMark" } }, // and the chat's recording countdown (shown while its record button is held); the tasks' award square's and the pagoda's collect panel's templates, the rank's, portal's, monster's, log's, pagoda's, team info's and collect panel's rows, heads and stars, the map's inspire mark (their copies are shown)
 		{ "UI/CrystalSignView", new[] { "CommonRuleWidget", "CrystalRewardView", "GetApply", "CsCommanderView", "CrystalRewardView/CommonItem", "CrystalRewardView/RankLevelExplainView", "CrystalRewardView/RankLevelExplainView/CommonItem", "Content/MatchResult/ResultItem",
 			"CrystalRewardView/Content/RankRewardContent/TempRankRewardItem", "CrystalRewardView/Content/TempTips",
 			"CsCommanderView/Content/MemberItem", "GetApply/Content/msgPrefab", "CrystalRewardView/Content/HurtRewardContent/TempHurtRewardItem",
@@ -996,7 +998,7 @@ static class Art
 			"Level/StarAward/Content/Item" } }, // the road's level page and, in it, its boss page, rank and star awards (and the star awards' row), and the rules: templates, the code shows their copies (each of its own toggles)
 		{ "UI/GuardAthenaView", new[] { "Content/athenaBoxAnimRoot/box", "Herald", "UserHead", "RoleModel", "SkillView", "ChooseRole", "GoddessGift", "GoddessBox", "Help", "GetAward", "AthenaBoxView", "AthenaSweepPreView", "AthenaSweepView", "Content/AthenaUIContent/star/star", "Item",
 			"ShowHurt", "AthenaBoxView/Content/item", "AthenaSweepPreView/Content/helpPanel/item", "ChooseRole/Content/template/Role", "GetAward/Item",
-			"SkillView/Skill" } }, // the box that flies to the box button after a sweep (for its 1 s); the panels' templates, the sweep's result, the won stars' star and the award square (the code shows their copies)
+			"SkillView/Skill", "Herald/herald/arrows" } }, // the box that flies to the box button after a sweep (for its 1 s); the panels' templates, the sweep's result, the won stars' star and the award square (the code shows their copies)
 		{ "UI/ClimbTowerView", new[] { "RoleTips", "Content/FloorPassedEffect", "Content/Bottom/Progress/PointTemplate", "CommonItem", "ChooseRole",
 			"ChooseRole/Content/template/Role", "RoleTips/Item", "Help", "Rank" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask); the floor's passed effect (shown once its last round is won); the round points', the award item's, the team picker's, the rules' and the rank's templates (their copies are shown)
 		{ "UI/BossFightMainView", new[] { "BossInfo", "BossTip", "BossInfo/HeroItem", "BossInfo/DiffItem", "BossInfo/DiffItem/Item", "BossInfo/DiffItem/ChooseRole", "passAllBoss",
@@ -1089,14 +1091,18 @@ static class Art
 		{ "UI/ThreeWorld/ThreeWroldTipsAwardView", new[] { "Content/prefab/week", "item" } },
 		{ "UI/ThreeWorld/TwRankView", new[] { "Head" } }, { "UI/ThreeWorld/TwHelpWidget", new[] { "Content/root/week/desc/Table/text" } },
 		{ "UI/GuildDefinitelyView/GuildDefinitelyLastRankView", new[] { "Content/sociatyItem" } },
+		{ "UI/GuildDefinitelyView/GuildDefinitelyArmyListView", new[] { "Content/armyItem" } },
+		{ "UI/HonourWarView/HWLastWinnerView", new[] { "rolePositionSet/panItem", "rolePositionSet/lvAndStars", "rolePositionSet/lvAndStars/star" } },
+		{ "UI/HonourWarView/HonourWarSifting", new[] { "space/item" } },
+		{ "UI/HeroRoleWidgets/Liking/HeroLikingGroupView", new[] { "item", "item/HeadTemp" } },
 		{ "UI/AnniversaryGift/AGGetGiftWidget", new[] { "Gift" } },
 		{ "UI/YearGift/YGGetGiftWidget", new[] { "Gift" } },
 		{ "UI/YearGift/YGSendGiftWidget", new[] { "ScrollList" } },
 		{ "UI/HadesInvasionView/HadesInvasionRankView", new[] { "RankItem/UserHead" } },
 		{ "UI/ActivityView/EveryDayRechargeView", new[] { "BagPrefab" } },
-		{ "UI/GuildFightCommon/GuildFightSelectTeamView", new[] { "Content/item", "Content/roleItem", "Content/guard" } },
-		{ "UI/GuildFightCommon/GuildFightMyTeamView", new[] { "Content/item", "Content/roleItem", "Content/guard" } },
-		{ "UI/GuildFightCommon/GuildFightCityPlayerlView", new[] { "Content/roleItem", "Content/guard" } },
+		{ "UI/GuildFightCommon/GuildFightSelectTeamView", new[] { "Content/item", "Content/roleItem", "Content/guard", "Content/roleItem/hero/starPrefab" } },
+		{ "UI/GuildFightCommon/GuildFightMyTeamView", new[] { "Content/item", "Content/roleItem", "Content/guard", "Content/roleItem/hero/starPrefab" } },
+		{ "UI/GuildFightCommon/GuildFightCityPlayerlView", new[] { "Content/roleItem", "Content/guard", "Content/roleItem/hero/starPrefab" } },
 		{ "UI/NoticeView", new[] { "Template" } },
 		{ "UI/ActivityView/ExchangeSevenFinallyView", new[] { "FinallItem", "GetAwardView/Item", "item", "GetAwardView" } }, // and the award popup's template (a tier claimed shows a copy beside it)
 		{ "UI/ActivityView/SelectRewardWidget", new[] { "Conrtent/ChooseRewardRoot/SelectPrefab" } },

@@ -262,7 +262,7 @@ public class ActivityTests2
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown(V), 600));
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[V])); // the title bar's coin tip, shown only while a coin is held
 		Assert.False(Under("rulesPanel", null, V).gameObject.activeSelf || Under("tipsCostPanel", null, V).gameObject.activeSelf || Under("LotteryRewardContent", null, V).gameObject.activeSelf);
-		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic[V], "CommonHeroShowAnim")); // the hero showcase's template (a hero won shows a copy)
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic[V], "CommonHeroShowAnim", "Content/LotteryRewardContent/tmp")); // the hero showcase's template (a hero won shows a copy) and the reward page's award row template
 		Press("helpBtn", null, V);
 		Assert.True(Under("rulesPanel", null, V).gameObject.activeSelf); // shown by its help button
 		Press("rulesPanel", "Content/close", V);

@@ -40,7 +40,7 @@ public class GiftEventTests
 	{
 		Open("YearGift", Y);
 		Assert.Equal("Shake your phone while the sky packets fall.", Text("ContentItem", null, Y));
-		Assert.Equal("Shake now!", Text("Tips", "Label", Y));
+		Assert.Equal("Shake now!", BaseView.showViewDic[Y].GetComponentInChildren<YGSystemGiftWidget>().transform.Find("Tips/Label").GetComponent<UILabel>().text);
 		// Inside the first system window: its end counts down.
 		Assert.Matches(@"^\d\d:\d\d:\d\d$", Text("TimeLeft", null, Y));
 		Assert.True(Under("TimeLeft", "Bg2", Y).gameObject.activeSelf);

@@ -28,7 +28,8 @@ public class GuildFightTests
 		Assert.Equal("1200", GuildTests.Label(map, "tittle/left/pointDes/point").text);
 		Assert.Equal("1", GuildTests.Label(map, "tittle/left/armyRank/rank").text);
 		Assert.Empty(TestGame.ShownOf(map, "myTeam/item", "smallCity", "GuildFightCityDetailView", "GuildFightRankView", "GuildFightMyTeamView", "GuildFightPointAwardView",
-			"GuildFightCityPlayerlView", "GuildFightSelectTeamView")); // templates: their copies are shown
+			"GuildFightCityPlayerlView", "GuildFightSelectTeamView", "GuildFightSelectTeamView/Content/roleItem/hero/starPrefab", "GuildFightMyTeamView/Content/roleItem/hero/starPrefab",
+			"GuildFightCityPlayerlView/Content/roleItem/hero/starPrefab")); // templates: their copies are shown
 		Assert.Equal(new[] { "Knights", "Ravens", "Iron Pass", "Sky Citadel" }, Enumerable.Range(0, 4).Select(i => GuildTests.Label(City(i), "name").text));
 		Assert.Equal("2", GuildTests.Label(City(0), "teamCount/count").text); // my legion's home shows its garrison, another's hides it
 		Assert.False(City(1).transform.Find("teamCount").gameObject.activeSelf);
@@ -73,7 +74,7 @@ public class GuildFightTests
 		{
 			EquipmentTests.Tap<GuildFightSelectTeamView>("GuildFightMainView", "helpBtn");
 			Assert.True(TestGame.Reads("Choose a team that has not fallen to attack or to guard."));
-			Assert.Empty(TestGame.ShownOf(teams, "Content/guard")); // a guard's row template
+			Assert.Empty(TestGame.ShownOf(teams, "Content/guard", "Content/roleItem/hero/starPrefab")); // a guard's row template, a hero's star's
 		}
 		Transform first = teams.transform.Find("Content/scroll/grid").GetChild(0);
 		UICamera.Click(first.Find("attackBtn").gameObject);
@@ -173,7 +174,7 @@ public class GuildFightTests
 		Assert.True(TestGame.RunUntil(() => Widget<GuildFightPointAwardView>() != null));
 		TestGame.Press(BaseView.showViewDic["GuildFightMainView"].transform.Find("myTeam/grid").GetChild(0).GetComponent<FUIButton>());
 		Assert.True(TestGame.RunUntil(() => Widget<GuildFightMyTeamView>() != null));
-		Assert.Empty(TestGame.ShownOf(Widget<GuildFightPointAwardView>(), "Content/item").Concat(TestGame.ShownOf(Widget<GuildFightMyTeamView>(), "Content/item", "Content/roleItem", "Content/guard")));
+		Assert.Empty(TestGame.ShownOf(Widget<GuildFightPointAwardView>(), "Content/item").Concat(TestGame.ShownOf(Widget<GuildFightMyTeamView>(), "Content/item", "Content/roleItem", "Content/guard", "Content/roleItem/hero/starPrefab")));
 		TestGame.Stop();
 	}
 
@@ -206,7 +207,7 @@ public class GuildFightTests
 	{
 		Transform map = AttackInTheTerritoryWar(rules: true);
 		Assert.Equal("800", GuildTests.Label(map, "tittle/left/pointDes/point").text);
-		Assert.Empty(TestGame.ShownOf(map, "myTeam/item", "smallCity")); // templates: their copies are shown
+		Assert.Empty(TestGame.ShownOf(map, "myTeam/item", "smallCity", "btns/changeBtn/pre")); // templates: their copies are shown
 		Assert.Equal("Lv.2", GuildTests.Label(map, "buffRoot/buff/lv").text); // GDSpeciaBuffConfig 1: two cities held
 		Assert.Equal("Lv.3", GuildTests.Label(map, "buffRoot/buff2/lv").text); // the support buff, GDSpeciaBuffConfig s1: first in support
 		Assert.Equal(new[] { "Knights", "Wolves", "Iron Pass", "Sky Citadel" }, Enumerable.Range(0, 4)
@@ -253,6 +254,14 @@ public class GuildFightTests
 		Assert.True(TestGame.RunUntil(() => (ranks = map.GetComponentsInChildren<GDRankView>().FirstOrDefault()) != null && ranks.transform.Find("Content/tab/armyRank/selectBg").gameObject.activeSelf));
 		Assert.False(ranks.transform.Find("Content/tab/hurtRank/selectBg").gameObject.activeSelf);
 		Assert.Empty(TestGame.ShownOf(ranks, "Content/itemRoot/armyRankItem", "Content/itemRoot/hurtRankItem")); // the rows' templates
+		TestGame.Click("GuildDefinitelyFightView", "showBtn"); // the schedule's list of the legions
+		TestGame.Click("GuildDefinitelyFightView", "armyBtn");
+		GuildDefinitelyArmyListView list = null;
+		Assert.True(TestGame.RunUntil(() => (list = map.GetComponentInChildren<GuildDefinitelyArmyListView>()) != null));
+		Assert.Empty(TestGame.ShownOf(list, "Content/armyItem")); // its row template
+		TestGame.Press(map.Find("myTeam/grid").GetChild(0).GetComponent<FUIButton>()); // my first team's page: its heroes' star template
+		Assert.True(TestGame.RunUntil(() => map.GetComponentInChildren<GDMyTeamView>() != null));
+		Assert.Empty(TestGame.ShownOf(map.GetComponentInChildren<GDMyTeamView>(), "Content/roleItem/hero/starPrefab"));
 		TestGame.Stop();
 	}
 
@@ -290,7 +299,7 @@ public class GuildFightTests
 		{
 			EquipmentTests.Tap<GDSelectTeamView>("GuildDefinitelyFightView", "helpBtn");
 			Assert.True(TestGame.Reads("Each team attacks a set number of times; a fallen team can be revived a few times."));
-			Assert.Empty(TestGame.ShownOf(teams.parent.parent, "guard")); // a guard's row template
+			Assert.Empty(TestGame.ShownOf(teams.parent.parent, "guard", "roleItem/hero/starPrefab")); // a guard's row template, a hero's star's
 		}
 		UICamera.Click(teams.GetChild(0).Find("attackBtn").gameObject);
 		return map;

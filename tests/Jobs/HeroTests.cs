@@ -675,7 +675,7 @@ public class HeroTests
 		Assert.Equal("/sgame/cross_hero_rank/get_rank {type: 0, hero_sid: 1000}", Sent("/sgame/cross_hero_rank/get_rank"));
 		var hof = BaseView.showViewDic["HOFView"]; // opened with the details closed
 		Assert.False(hof.transform.Find("Content/RoleDetails").gameObject.activeSelf);
-		Assert.Empty(TestGame.ShownOf(hof, "Content/Bottom/item", "Card")); // the players' row and the card page's templates
+		Assert.Empty(TestGame.ShownOf(hof, "Content/Bottom/item", "Card", "Content/RoleDetails/attribute/prop")); // the players' row, the card page's and the details' stat line's templates
 		Assert.Equal(2, HOFModel.inst.roleName.Count);
 		Assert.Equal("Polaris.Aster", EquipmentTests.Label("HOFView", "Content/roleName/Label")); // the reply's hero, as asked
 		TestGame.Click("HOFView", "right");
@@ -1277,6 +1277,8 @@ public class HeroTests
 		Assert.True(TestGame.RunUntil(() => quick == null, 60)); // closed
 		Assert.Equal("Lv.3", LikingLevel(false));
 		Assert.Equal("Lv.3", LikingLevel(true));
+		PressIn(Widget<HeroLikingView>(), "Content/Group/BtnName"); // the affinity groups: their row's and its hero head's templates
+		Assert.Empty(TestGame.ShownOf(Widget<HeroLikingGroupView>(), "item", "item/HeadTemp"));
 		TestGame.Stop();
 	}
 

@@ -121,6 +121,7 @@ public class PveClickTests
 		// Row 2 open today (row 1 not): the map opens on row 2, and a swipe up-right on it steps back to row 1, whose boss the tap opens.
 		var icon = OpenHades(PvpTests.Term(null, "sgame/hades_invasion/get_info").Replace("[1,2,3,4,5,6,7]", "[]").Replace("[6,7]", "[1,2,3,4,5,6,7]"));
 		HadesRow("2", "Hades 90000/90000 1");
+		Assert.Empty(BaseView.showViewDic["HadesInvasionView"].GetComponentsInChildren<HadesBossInfoView>().SelectMany(b => TestGame.ShownOf(b, "hit"))); // the hit number's template
 		Swipe(new Vector3(300, 200), new Vector3(360, 500));
 		HadesRow("1", "Hades guard 20000/50000 1, Hades guard 0/50000 1");
 		TapAt(icon.root.GetComponentInChildren<Camera>(), icon);

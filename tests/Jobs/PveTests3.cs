@@ -23,7 +23,7 @@ public class PveTests3
 		Assert.Equal("12345", EquipmentTests.Label("GuardAthenaView", Athena + "enemyInfo/fight/val"));
 		Assert.Equal("Resets left: 2", EquipmentTests.Label("GuardAthenaView", Athena + "guardAgain/count"));
 		Assert.False(BaseView.showViewDic["GuardAthenaView"].transform.Find("Content/athenaBoxAnimRoot/box").gameObject.activeInHierarchy); // no sweep: no box flying
-		Assert.Empty(new[] { "Herald", "UserHead", "RoleModel", "SkillView", "ChooseRole", "GoddessGift", "GoddessBox", "Help", "GetAward", "AthenaBoxView", "AthenaSweepPreView", "Content/AthenaUIContent/star/star", "ShowHurt" }
+		Assert.Empty(new[] { "Herald", "UserHead", "RoleModel", "SkillView", "ChooseRole", "GoddessGift", "GoddessBox", "Help", "GetAward", "AthenaBoxView", "AthenaSweepPreView", "Content/AthenaUIContent/star/star", "ShowHurt", "Herald/herald/arrows" }
 			.Where(t => BaseView.showViewDic["GuardAthenaView"].transform.Find(t).gameObject.activeSelf)); // the panels' templates: their copies are shown
 		TestGame.Click("GuardAthenaView", "guardAgain");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView") && EquipmentTests.Label("MessageBoxView", "Content/Content") == "Start the defence again from round 1?", 120));

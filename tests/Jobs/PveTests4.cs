@@ -43,6 +43,7 @@ public class PveTests4
 	public void The_forest_maze_joins_its_first_floor_and_leaving_keeps_the_players_cell()
 	{
 		OpenMaze();
+		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["MazeView"], "Content/root/Scene/1001/Root/movePrefab", "MazeMonsterFightInfoWidget/mazeSkillItem")); // the monster's and the fight page's skill row's templates
 		Assert.Equal(new[] { "Forest Maze", "Temple Maze" }, EquipmentTests.Lines("MazeView", "Content/root/MazeChooseLevelWidget").Where(t => t.EndsWith("Maze")));
 		TestGame.Click("MazeView", "1");
 		Assert.True(TestGame.RunUntil(() => Maze("MoveCount/Label") == "Moves left: 30", 300));

@@ -546,6 +546,17 @@ public class PvpTests
 	}
 
 	[Fact]
+	public void Honour_war_enrolment_after_a_season_shows_the_last_overlords_heroes()
+	{
+		City(5500, "/sgame/single_cross_fight_port/get_info", "{kf_not_enrollment,[\"1\",\"2\"],1,1765500000,1766100000,{0,{\"9\",\"2\",\"Kor\",0,\"10101\",5000,[{\"101\",1,0,3}]}}}");
+		Panel("HonourWar");
+		Transform winner = null; // its one hero's stand, level and stars: their templates
+		Assert.True(TestGame.RunUntil(() => (winner = At<Transform>("HonourWarView", "HWLastWinnerView(Clone)")) != null && winner.Find("rolePositionSet/panRoot").childCount == 1, 300));
+		Assert.Empty(TestGame.ShownOf(winner, "rolePositionSet/panItem", "rolePositionSet/lvAndStars", "rolePositionSet/lvAndStars/star"));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Honour_war_enrols_three_teams_after_an_empty_lineup_is_refused()
 	{
 		City(5500);
@@ -595,6 +606,7 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => At<Transform>("HonourWarView", "HonourWarRankView(Clone)/Content/tab/dailyRank/selectBg")?.gameObject.activeSelf == true, 120));
 		Assert.False(At<Transform>("HonourWarView", "HonourWarRankView(Clone)/Content/tab/pointRank/selectBg").gameObject.activeSelf);
 		Assert.Empty(TestGame.ShownOf(At<Transform>("HonourWarView", "HonourWarRankView(Clone)"), "Content/tips/pointGroup/groupItem")); // the point tab's group button template
+		Assert.Empty(TestGame.ShownOf(At<Transform>("HonourWarView", "HonourWarSifting(Clone)"), "space/item")); // the gap's rule line template
 		Press("HonourWarView", "HonourWarSifting(Clone)/Enemy/Roles/0");
 		Press("HonourWarView", "CommonChallengeInfo(Clone)/Content/Attack");
 		Press("HonourWarView", "CommonChooseTeam(Clone)/Content/Save");
@@ -1234,7 +1246,7 @@ public class PvpTests
 		Press("CrystalBattleView", "Power/labelCount(Clone)/AddBtn");
 		Templates("CrystalBattleView", new[] { "CrystalCollectView", "CrystalBattleRankView/Content/Item", "CrystalBattleRankView/Head", "CrystalBattlePortalView/Content/ChooseTarget/Item",
 			"CrystalBattleMonsterView/Content/Attribute/Item", "CrystalBattleLogView/Content/Item", "CrystalBattleLogView/CommonUserHead", "CrystalLightPagodaView/Content/TempItem",
-			"CrystalTeamInfoView/Content/TeamItem", "CrystalCollectView/Content/TeamItem/RoleItem", "CrystalCollectView/Content/TeamItem/RoleItem/hero/starPrefab" }); // the pagoda's collect panel's template (a collect shows a copy); the panels' rows, heads and stars
+			"CrystalTeamInfoView/Content/TeamItem", "CrystalCollectView/Content/TeamItem/RoleItem", "CrystalCollectView/Content/TeamItem/RoleItem/hero/starPrefab", "InspireMark" }); // the pagoda's collect panel's template (a collect shows a copy); the panels' rows, heads and stars; the map's inspire mark's (an inspire shows a copy)
 		Assert.True(TestGame.RunUntil(() => Label("CrystalBattleView", buy + "Cost/RemainDesc") == "Buys left today: 5", 120)); // VIP 0's 5 buys, none used
 		long rmb = UserInfoModel.inst.RMB;
 		Press("CrystalBattleView", buy + "BuyBtn");
