@@ -112,7 +112,7 @@ namespace UnityEngine
 
         public void SetActive(bool value)
         {
-            if (value && copiedFrom != null && copyState == 0 && Engine.waking != this && copyFrame == Time.frameCount) { Engine.CopyPlaced(this); copyState = Math.Max(copyState, 1); }
+            if (value && copiedFrom != null && copyState == 0 && Engine.waking != this && copyFrame == Time.frameCount) { copyState = 1; Engine.CopyPlaced(this, true); }
             if (activeSelfFlag == value || destroyed) return;
             bool before = activeInHierarchy;
             activeSelfFlag = value;
@@ -460,7 +460,7 @@ namespace UnityEngine
             parentT = p;
             p?.children.Add(this);
             if (p != null && !p.gameObject.isAsset && go.isAsset) Engine.MakeSceneObject(go);
-            if (go.copyState == 1) Engine.CopyPlaced(go);
+            if (go.copyState == 1) Engine.CopyPlaced(go, false);
             if (worldPositionStays)
             {
                 lpos = parentT == null ? wp : parentT.InverseTransformPoint(wp);

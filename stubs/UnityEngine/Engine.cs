@@ -48,11 +48,11 @@ namespace UnityEngine
         /// parent: the copy, its original and whether it was placed before it was shown. Lets a host hold the original as its art does.</summary>
         public static event Action<GameObject, GameObject, bool> CopyShown;
         internal static GameObject waking;
-        internal static void CopyPlaced(GameObject copy)
+        internal static void CopyPlaced(GameObject copy, bool placedFirst)
         {
             if (copy.transform.parentT == null) return;
-            CopyShown?.Invoke(copy, copy.copiedFrom, copy.copyState == 0);
             copy.copyState = 2;
+            CopyShown?.Invoke(copy, copy.copiedFrom, placedFirst);
         }
         /// <summary>Says which component types are the game's own scripts (the host sets it). A blank placeholder stands in
         /// for any other part of the art, but carries such a script only where one was added: GetComponent answers null for
