@@ -316,7 +316,7 @@ static class Art
 		{ "UI/HeroRoleWidgets/RoleInfoDetail", p => StagePlus(p, "Content/Tx") }, // the details panel's hero stage marks, drawn again on each fill
 
 		// The card screens: the home's five slots (real widget roots, so that the home sets up their HomeCardItemView as in
-		// Unity), the card faces' star templates, the compose and break-down slots.
+		// Unity), the card faces' star templates (the star-up effect's card too), the compose and break-down slots.
 		{ "UI/RoleEquipCardView", p =>
 			{
 				for (int i = 0; i < 5; i++) CardSlot(p.Find("HomeView/Cards"), i);
@@ -325,7 +325,8 @@ static class Art
 					"ComposesView/ChildCards/Root/0/Enabled/Stars/0", "ComposesView/ChildCards/Root/1/Enabled/Stars/0", "ComposesView/ParentCard/Enabled/Stars/0",
 					"BagView/Content/menu/bigCardItem/Enabled/Stars/0", "ComposesView/History/Root/0", "BagView/Content/menu/smallCardItem/Stars/0",
 					"RecycleView/Content/Bottom/smallCard/Size/Stars/0", "RecycleView/Content/Center/CardItem/Enabled/Stars/0",
-					"RecycleView/Content/Center/Rebirth/RebirthCard/Enabled/Stars/0", "CardLotteryView/AwardCardShow/card/Enabled/Stars/0");
+					"RecycleView/Content/Center/Rebirth/RebirthCard/Enabled/Stars/0", "CardLotteryView/AwardCardShow/card/Enabled/Stars/0",
+					"StrongStarView/StarUIEffectView/texiaoItem/kapaiqianghua(Clone)/root/Particle System/kapai01/baseCard/Stars/0");
 			} },
 		{ "UI/RoleEquipCard/CardDetailView", p => Children(p, "Stars/0") },
 		{ "UI/HOFView", p => { for (int i = 0; i < 5; i++) Children(p, "Card/Cards/" + i + "/Enabled/Stars/0"); // a ranked player's card page: his five card slots, each with its star template,

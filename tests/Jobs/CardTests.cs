@@ -265,8 +265,12 @@ public class CardTests
 		UICamera.Click(strong.Find("Content/StarBag/Consume/Btn").gameObject);
 		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Single(c => c.Uid == "c1").Star == 2, 120));
 		Assert.Equal("/sgame/force_card_port/up_star {card_id: \"c1\"}", TestGame.Server.Requests.Last(q => q.Contains("up_star")));
-		Assert.True(TestGame.RunUntil(() => strong.GetComponentsInChildren<Transform>().Any(t => t.name == "Effect"), 120));
+		Transform effect = null;
+		Assert.True(TestGame.RunUntil(() => (effect = strong.GetComponentsInChildren<Transform>().FirstOrDefault(t => t.name == "Effect")) != null, 120));
 		Assert.Empty(TestGame.ShownOf(strong, "StarUIEffectView/texiaoItem")); // the star-up effect's template: the star-up shows a copy
+		Transform stars = effect.Find("kapaiqianghua(Clone)/root/Particle System/kapai01/baseCard/Stars"); // the effect's card: its stars, the raised count at 6.5 s
+		string log = TestGame.Logged(() => Assert.True(TestGame.RunUntil(() => stars.childCount == RoleEquipCardModel.Inst.CardList.Single(c => c.Uid == "c1").Star, 30 * 7)));
+		Assert.DoesNotContain("Exception", log);
 		Assert.Equal(3, RoleEquipCardModel.Inst.CardList.Count);
 		TestGame.Stop();
 	}
