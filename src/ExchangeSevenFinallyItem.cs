@@ -45,6 +45,7 @@ public class ExchangeSevenFinallyItem : BaseViewWidgets
         var itemgo = ParentView.ViewInfo.TransfDic["FinallItem"];
         //更新图标
         FunOpenManager fm = FunOpenManager.GetInstance();
+        GameUtils.TransfClearChilds(_table.transform);
         for (int i = 0; i < _superCfg.award.Length; i++)
         {
             var item = GetWidgets<CommonItem>(itemgo.transform, _table.transform);

@@ -585,6 +585,8 @@ public class ActivityTests
 		Assert.Equal("/sgame/active_task/progress_award {index: 100}", ActivityTests2.SentOnce("/sgame/active_task/progress_award"));
 		// The claimed tier goes last, done.
 		Assert.True(TestGame.RunUntil(() => Plain(tiers[2].Find("count").GetComponent<UILabel>().text) == "Progress: 120/100" && tiers[2].Find("getted").gameObject.activeSelf));
+		// Each reused row shows its own tier's squares (ExchangeSuperFinallyConfig: 1, 1 and 2 awards), not its old ones too.
+		Assert.Equal(tiers.Select(t => GameConfig.get<ExchangeSuperFinallyConfig>(Plain(t.Find("count").GetComponent<UILabel>().text).Split('/')[1]).award.Length), tiers.Select(t => t.Find("src").Cast<Transform>().Count(s => s.gameObject.activeSelf)));
 		TestGame.Stop();
 	}
 
