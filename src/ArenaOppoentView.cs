@@ -96,6 +96,9 @@ public class ArenaOppoentView : BaseViewWidgets
         ArenaModel.Inst.m_currentFightOpponetLevel = int.Parse(oppoentInfo.level);
         closeBtn.OnClickCallback = CloseWindow;
         this.find<FUIButton>(this.transform, "Mask").OnClickCallback = CloseWindow;
+        // A sweep takes the challenges left; while a wait runs it costs the wait's reset.
+        this.costAndCount = new int[] { parentUIView.GetNextChallegeWaitTime() > 0 ? GameConfig.get<ArenaCostConfig>(Def.ArenaResetChallengeTimeCostId).GetCostByBuyTimes(0) : 0, ArenaModel.Inst.ArenaInfoData.LeftchallengeTimes };
+        this.mSdBtn.OnClickCallback = OnClickSd;
 
         // Order matters: first the parent's challenge check with its hint, then any cooldown
         // (offered for reset), then remaining attempts.
@@ -134,8 +137,7 @@ public class ArenaOppoentView : BaseViewWidgets
     }
 
     /// <summary>
-    /// Sweep entry point. costAndCount is read here but never set in this file, so it must be
-    /// assigned before this runs. Index 0 is the currency cost and index 1 the remaining count.
+    /// Sweep entry point. costAndCount index 0 is the currency cost and index 1 the remaining count.
     /// </summary>
     public void OnClickSd(GameObject arg0)
     {

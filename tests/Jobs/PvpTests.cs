@@ -262,6 +262,23 @@ public class PvpTests
 	}
 
 	[Fact]
+	public void Arena_sweep_of_a_lower_ranked_opponent_asks_the_wait_s_reset_and_shows_the_challenges_swept()
+	{
+		Arena("/sgame/arena/get_arena_info", File.ReadAllText(Path.Combine(gs::GameServer.FindDefaultReplyDir(), "sgame/arena/get_arena_info.txt"))
+			.Replace(" 0,             % 3", " 300, % 3")); // a wait of 5 min to the next challenge
+		Press("ArenaUIView", "CenterRoot/StandPosRoot/StandPos3/InfoRoot/StandPos3"); // Rival Three: rank 41, below my 40
+		Press("ArenaUIView", "OppoentInfoView(Clone)/Content/BtnSD");
+		Assert.True(TestGame.RunUntil(() => Label("ArenaUIView", "OppoentInfoView(Clone)/Hint/Cost/Label") == "50", 60)); // ArenaCostConfig 3: the wait's reset
+		Assert.Null(Sent("/sgame/arena/sweep"));
+		Press("ArenaUIView", "OppoentInfoView(Clone)/Hint/BtnConfirm");
+		Assert.True(TestGame.RunUntil(() => At<ArenaSweepOverWidget>("ArenaUIView", "SweepOver(Clone)")?.gameObject.activeInHierarchy == true, 300));
+		Assert.Equal("/sgame/arena/sweep {index: 3, times: 5}", Sent("/sgame/arena/sweep")); // the third opponent, the 5 challenges left
+		Assert.Equal(450, UserInfoModel.inst.RMB);
+		Assert.True(TestGame.RunUntil(() => At<UITable>("ArenaUIView", "SweepOver(Clone)/win/rollAnim(Clone)/Content/Scroll/Tabel")?.GetChildList().Count == 5, 60)); // a row a challenge swept
+		Done();
+	}
+
+	[Fact]
 	public void Arena_log_lists_the_reports_with_the_opponent_and_how_long_ago()
 	{
 		Arena("/sgame/arena/get_arena_log", Term(null, "sgame/arena/get_arena_log").Replace("\"7200\"", "\"90000\""));
