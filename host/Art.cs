@@ -544,30 +544,49 @@ static class Art
 	// popup's (CommonGetAwardView, CommonGetSelectRewardsView) "HeroAnim" under the popup's own entry.
 	static readonly Dictionary<string, string[]> heroShows = new Dictionary<string, string[]>
 	{
-		{ "UI/LotteryView", new[] { "CommonHeroShowAnim", "Content/HeroShow/HeroShow" } }, { "UI/TimeLimitLotteryView", new[] { "CommonHeroShowAnim" } },
-		{ "UI/TopicLotteryView", new[] { "CommonHeroShowAnim" } }, { "UI/SoulBoxLotteryView", new[] { "CommonHeroShowAnim" } },
-		{ "UI/ActLotteryCardsView", new[] { "CommonHeroShowAnim" } }, { "UI/TimeLimitSpeciaView", new[] { "CommonHeroShowAnim" } },
+		{ "UI/LotteryView", new[] { "CommonHeroShowAnim", "Content/HeroShow/HeroShow" } }, { "UI/TimeLimitLotteryView", new[] { "CommonHeroShowAnim", "CommonGetAwardView/HeroAnim" } },
+		{ "UI/TopicLotteryView", new[] { "CommonHeroShowAnim", "AwardsShow/HeroAnim" } }, { "UI/SoulBoxLotteryView", new[] { "CommonHeroShowAnim" } },
+		{ "UI/ActLotteryCardsView", new[] { "CommonHeroShowAnim" } }, { "UI/TimeLimitSpeciaView", new[] { "CommonHeroShowAnim", "CommonGetAwardView/HeroAnim" } },
 		{ "UI/LuckSummonView", new[] { "role/CommonHeroShowAnim" } }, { "UI/PandoraBoxView", new[] { "CommonHeroShowAnim" } }, // the lucky summon's under its hero page (template "role")
 		{ "UI/HeroBgView", new[] { "HeroShow" } }, { "UI/TargetAwardView", new[] { "HeroShow", "GetItemView/HeroAnim" } }, { "UI/GuideView", new[] { "RoleSummonUp" } },
-		{ "UI/MainUIView", new[] { "AwardPreView/HeroShow" } }, { "UI/LevelView", new[] { "AwardPreView/HeroShow", "GetAward/HeroAnim" } },
+		{ "UI/MainUIView", new[] { "AwardPreView/HeroShow", "AwardPreView/PreAwardConditionView/GetItemView/HeroAnim" } }, { "UI/LevelView", new[] { "AwardPreView/HeroShow", "GetAward/HeroAnim" } },
 		{ "UI/SignInView", new[] { "Content/SignInRewardContent/HeroShowAnim" } },
 		{ "UI/Common/CommonGetSelectRewardsView", new[] { "HeroAnim", "CommonGetAwardView/HeroAnim" } },
 		{ "UI/EmailView", new[] { "GetAward/HeroAnim" } }, { "UI/BagItemView", new[] { "CommonGetAwardView/HeroAnim" } },
 		{ "UI/SevenDayLoginView", new[] { "GetAwardView/HeroAnim" } }, { "UI/AchievementView", new[] { "CommonGetAwardView/HeroAnim" } },
 		{ "UI/ActivitySevenDayView", new[] { "GetAwardView/HeroAnim" } }, { "UI/ActivityView", new[] { "GetAwardView/HeroAnim" } },
-		{ "UI/ActivityView/ExchangeSevenFinallyView", new[] { "GetAwardView/HeroAnim" } }, { "UI/AnniversaryGiftView", new[] { "GAwards/HeroAnim" } },
+		{ "UI/ActivityView/ExchangeSevenFinallyView", new[] { "GetAwardView/HeroAnim" } }, { "UI/AnniversaryGiftView", new[] { "GAwards/HeroAnim" } }, { "UI/AnniversaryMoodsKingView", new[] { "GAwards/HeroAnim" } },
 		{ "UI/ArcheryView", new[] { "AwardsShow/HeroAnim" } }, { "UI/BackGiftView", new[] { "CommonGetAward/HeroAnim" } },
 		{ "UI/EliminateView", new[] { "GAwards/HeroAnim" } }, { "UI/Microcosm/FeelRegion/FeelRegionLowerStarView", new[] { "getAward/HeroAnim" } },
 		{ "UI/GalaxyRTPVPView", new[] { "CommonGetAwardView/HeroAnim" } }, { "UI/GuardAthenaView", new[] { "GetAward/HeroAnim" } },
 		{ "UI/HadesInvasionView", new[] { "AwardView/GetAward/HeroAnim" } }, { "UI/HappyGashaponView", new[] { "AwardsShow/HeroAnim" } },
 		{ "UI/KikiPrankView", new[] { "GetAwardView/HeroAnim" } }, { "UI/LoginActivityView", new[] { "GetAwardView/HeroAnim" } },
-		{ "UI/MagicMirrorView", new[] { "get/award/HeroAnim" } }, { "UI/PlayerCallView", new[] { "PlayerCallWidget/CallAwardPrefab/GetAwardView/HeroAnim" } },
+		{ "UI/MagicMirrorView", new[] { "get/award/HeroAnim" } }, { "UI/PlayerCallView", new[] { "PlayerCallWidget/CallAwardPrefab/GetAwardView/HeroAnim", "PlayerReturnWidget/GetAwardView/HeroAnim" } },
 		{ "UI/ReBornView", new[] { "CommonGetAwardView/HeroAnim" } }, { "UI/RegressionView", new[] { "GetAwardView/HeroAnim", "RegreWidget/CommonAward/HeroAnim" } },
 		{ "UI/RetrieveResourceView", new[] { "CommonGetAwardView/HeroAnim" } }, { "UI/SaintiaLotteryView", new[] { "ShowAwardView/HeroAnim" } },
-		{ "UI/SpaceTimeBattleView", new[] { "SpaceTimeBattleHapplyQuizView/CommonGetAwardView/HeroAnim" } },
+		{ "UI/SpaceTimeBattleView", new[] { "SpaceTimeBattleHapplyQuizView/CommonGetAwardView/HeroAnim", "SpaceTimeBattleHappyGuyView/CommonGetAwardView/HeroAnim" } },
 		{ "UI/StolelPracticeView", new[] { "get/GetAwardView/HeroAnim" } }, { "UI/SuperCarnivalView", new[] { "GetAwardView/HeroAnim" } },
 		{ "UI/TaskSystemView", new[] { "GetItemView/HeroAnim" } }, { "UI/VIPGiftGuideView", new[] { "GetItemView/HeroAnim" } },
 		{ "UI/WishTreeView", new[] { "AwardsShow/HeroAnim" } }, { "UI/YearGiftView", new[] { "GAwards/HeroAnim" } },
+		{ "UI/HeroRoleView", new[] { "ClothView/ClothStrengthAnUpView/ClothPieceUpStarView/ClothPieceDownStarView/getAward/HeroAnim" } },
+		{ "UI/SummitPVPNetView", new[] { "SummitPVPAwardView/GetAwardView/HeroAnim" } }, { "UI/RoleEquipCardView", new[] { "RecycleView/AwardsShow/HeroAnim" } },
+		{ "UI/LimitorceSummonView", new[] { "AwardPanel/GetAwardView/HeroAnim" } }, { "UI/ActivityView/LotteryActivityViewNew", new[] { "exchangeCommView/GetAwardView/HeroAnim" } },
+		{ "UI/ActivityView/LotteryExchangeView", new[] { "exchangeCommView/GetAwardView/HeroAnim" } }, { "UI/ActivityView/ExchangeView", new[] { "exchangeCommView/GetAwardView/HeroAnim" } },
+		{ "UI/ActivityView/FestivalActView", new[] { "exchangeCommView/GetAwardView/HeroAnim" } },
+		{ "UI/NewYearActsView", new[] { "GetAwardView/HeroAnim", "Trade/exchangeCommView/GetAwardView/HeroAnim" } }, { "UI/QuestionView", new[] { "GetAwardView/HeroAnim" } },
+		{ "UI/GoldFlipView", new[] { "CommonGetAwardView/HeroAnim" } }, { "UI/FishingView", new[] { "get/GetAwardView/HeroAnim" } }, { "UI/PuzzleView", new[] { "GetAward/award/HeroAnim" } },
+		{ "UI/SociatySystemView", new[] { "CommonGetAwardView/HeroAnim", "shakaEpiphany/CommonGetAwardView/HeroAnim" } }, { "UI/ArmyBossView", new[] { "GetAward/HeroAnim" } },
+		{ "UI/TeamServerWarView", new[] { "CommonGetAwardView/HeroAnim" } }, { "UI/MazeView", new[] { "CommonGetAwardView/HeroAnim" } },
+		{ "UI/LapaActivityView", new[] { "CommonGetAwardView/HeroAnim" } }, { "UI/ArenaMoreView", new[] { "CommonGetAwardView/HeroAnim" } },
+		{ "UI/CrystalBattleView", new[] { "CrystalMissionView/CommonGetAwardView/HeroAnim" } }, { "UI/HonourWarView", new[] { "CommonGetAwardView/HeroAnim" } },
+		{ "UI/FetterRoadView", new[] { "Level/StarAward/AwardsShow/HeroAnim" } }, { "UI/BossFightMainView", new[] { "CommonGetAwardView/HeroAnim" } },
+		{ "UI/RelicView", new[] { "GetAwards/HeroAnim" } }, { "UI/ReChargeView", new[] { "GetAwardView/HeroAnim", "ShowAwardView/HeroAnim" } },
+		{ "UI/SaintiaActivityView", new[] { "SaintiaLoginView/CommonGetAward/HeroAnim", "SaintiaVoteView/VoteAward/CommonGetAward/HeroAnim" } },
+		{ "UI/GroupBuyView", new[] { "GAwards/HeroAnim" } }, { "UI/GalaxyRTPVPView/GalaxyRTPVPErrorBattleView", new[] { "Award/HeroAnim" } },
+		{ "UI/GalaxyRTPVPView/GalaxyRTPVPWeekRankView", new[] { "Award/HeroAnim" } }, { "UI/ThreeWorld/TwErrorBattleView", new[] { "Award/HeroAnim" } },
+		{ "UI/ThreeWorld/TwLastWeekAwardWidget", new[] { "Award/HeroAnim" } }, { "UI/ThreeWorld/TwBoxAwardWidget", new[] { "GetAwardView/HeroAnim" } },
+		{ "UI/FighterExamView", new[] { "award/HeroAnim" } }, { "UI/MissYarnView", new[] { "award/HeroAnim" } }, { "UI/GuildDefinitelyFightView", new[] { "CommonGetAwardView/HeroAnim" } },
+		{ "UI/ArenaUIView", new[] { "PointsReward/GetAwardView/HeroAnim" } }, { "UI/ServerWarView", new[] { "get/HeroAnim" } }, { "UI/ServerWarMatchView", new[] { "get/HeroAnim" } },
 	};
 
 	// The children a prefab holds inactive, which the code shows only when it needs them, among them every template whose copies
@@ -741,7 +760,7 @@ static class Art
 		{ "UI/PlayerCallView", new[] { "PlayerCallWidget", "PlayerCallWidget/CallAwardPrefab", "PlayerCallWidget/CallAwardPrefab/itemPre", "PlayerCallWidget/CallAwardPrefab/GetAwardView", "PlayerReturnWidget",
 			"PlayerReturnWidget/ReturnAwardPrefab", "PlayerCallFriendWidget", "PlayerCallFriendWidget/CallFriendPrefab", "PlayerCallJFWidget", "CommonRuleWidget", "KikiPrankAward", "GetAwardView",
 			"PlayerCallFriendWidget/CallFriendPrefab/UserHead", "PlayerCallWidget/CallAwardPrefab/GetAwardView/Item",
-			"PlayerReturnWidget/KikiPrankAward", "PlayerReturnWidget/GetAwardView", "PlayerReturnWidget/GetAwardView/Item", "PlayerReturnWidget/GetAwardView/HeroAnim" } }, // the recall's and return's pages and, in them, their tier, award square, award popup and friend row templates; the friends', points' and rules' panels and a return box's awards and award popup (the code shows their copies), in the return page's too (a box copies its page's own), and the award popups' hero showcases (a hero won shows a copy)
+			"PlayerReturnWidget/KikiPrankAward", "PlayerReturnWidget/GetAwardView", "PlayerReturnWidget/GetAwardView/Item" } }, // the recall's and return's pages and, in them, their tier, award square, award popup and friend row templates; the friends', points' and rules' panels and a return box's awards and award popup (the code shows their copies), in the return page's too (a box copies its page's own)
 		{ "UI/ActivitySevenDayView", new[] { "Content/Template/MenuItem", "GetAwardView", "ExchangeSevenView",
 			"ExchangeSevenView/Item", "ExchangeSevenView/to", "GetAwardView/Item", "OpenBoxView" } }, { "UI/SevenDayLoginView", new[] { "GetAwardView", "Item",
 			"Content/day", "GetAwardView/Item" } }, { "UI/LoginActivityView", new[] { "GetAwardView", "Item", "Content/day",
@@ -782,7 +801,7 @@ static class Art
 			"SociatyTech/Content/techContentScroll/techItem", "SociatyTech/techEffectItem", "SociatyTech/techEffectItem/SociatySienceWidget",
 			"UserTittle", "shakaEpiphany/CommonItem", "shakaEpiphany/RulesView/ruleRoot/awardRoot/awardPrefab",
 			"shakaEpiphany/RulesView/ruleRoot/awardRoot/awardPrefab/nianzhu", "shakaEpiphany/RulesView/ruleRoot/rulePrefab",
-			"shakaEpiphany/boxAward/Content/item", "shakaEpiphany/CommonGetAwardView", "shakaEpiphany/AllDunWu" } }, // the worship's award popup's and bulk worship's (their copies are shown), the hall's template and, in it, its recruitment, member, legion info and applicants panels' and its activity rules'; the tech, Shaka worship (and its box awards') and activity list templates; the notice editor's (the chief's press on the notice): the code shows their copies; the fifth member's name plate (the code names the chief and four members at most); the donation's award popup's template (a donation shows a copy)
+			"shakaEpiphany/boxAward/Content/item", "shakaEpiphany/CommonGetAwardView", "shakaEpiphany/AllDunWu", "SociatyTech/AppointDonateInfo" } }, // the worship's award popup's and bulk worship's (their copies are shown), the hall's template and, in it, its recruitment, member, legion info and applicants panels' and its activity rules'; the tech, Shaka worship (and its box awards') and activity list templates; the notice editor's (the chief's press on the notice): the code shows their copies; the fifth member's name plate (the code names the chief and four members at most); the donation's award popup's template (a donation shows a copy); the tech page's appoint panel's (the chief's appoint button shows a copy)
 		{ "UI/JoinSociatyView", new[] { "FindSociatyView/Content/result/sociatyJionItem", "sociatyJionItem", "FindSociatyView", "CreateSociatyView" } }, // the legion search's result row (a legion found); the row's, the search's and the creation's templates (their copies are shown)
 		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView", "help", "ArmyTrialBuffView", "ArmySummonBossView", "LevelBossDescView", "LevelBossDescView/ChooseRoleWigets", "CommonItem",
 			"ArmySummonBossView/BossStageItem", "ArmySummonBossView/CommonItem", "ArmySummonBossView/CommonUserTittle",
@@ -1376,7 +1395,8 @@ static class Art
 	{
 		if (path.EndsWith("HeroAnim")) prefab.Find(path).gameObject.SetActive(false); // an award popup's: a template, the popup shows a copy for a hero won
 		prefab.Find(path + "/shareWigets").gameObject.SetActive(false);
-		prefab.Find(path + "/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/Micro/star").gameObject.SetActive(false); // its stars' template (CreateStars shows its copies)
+		foreach (string page in new[] { "Micro", "HeroShowOne/Star" }) // its two pages' stars' templates (CreateStars shows their copies)
+			prefab.Find(path + "/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/" + page + "/star").gameObject.SetActive(false);
 		Add<BoxCollider>(prefab, path + "/MaskBtn").size = ScreenBox;
 		prefab.Find(path + "/MaskBtn").localPosition = new Vector3(0, 0, -1);
 		prefab.Find(path + "/MaskBtn").gameObject.SetActive(false);

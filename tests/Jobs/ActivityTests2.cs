@@ -539,6 +539,16 @@ public class ActivityTests2
 		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/popular_king").Any(q => q.Contains("operation: 1, herosid: \"101\", num: 2"))));
 		Assert.True(TestGame.RunUntil(() => AnniversaryMoodsKingModel.inst.totalVoteNum == 2 && BagModel.inst.GetItemBySid("3707").count == 8));
 		Assert.True(Tip("Thank you for voting!"));
+		Press("Btns", "Award", V); // the vote total tiers: the first (2 votes) reached, claimed; its awards a popup, no hero won, no showcase
+		Transform tiers = null;
+		Assert.True(TestGame.RunUntil(() => (tiers = TestGame.Find<MoodsKingScrollInfoWidget>(V, "MoodsKingRankWidget(Clone)")?.transform.Find("Scroll"))?.childCount == 2));
+		TestGame.Press(tiers.GetChild(0).Find("get").GetComponent<FUIButton>());
+		CommonGetAwardView award = null;
+		Assert.True(TestGame.RunUntil(() => (award = TestGame.Find<CommonGetAwardView>(V, "GAwards(Clone)")) != null && award.GetComponent<UIPanel>().AlphaVisible));
+		Assert.Contains("score: 2", SentOnce("/sgame/active_port/get_kiki_score_award"));
+		Assert.Empty(TestGame.ShownOf(award, "HeroAnim"));
+		TestGame.Press(tiers.parent.Find("closeBtn").GetComponent<FUIButton>());
+		Assert.True(TestGame.RunUntil(() => tiers == null));
 		Press("Common", "help", V); // the rules: AnniversaryMoodsKingRuleConfig's rows
 		Assert.True(TestGame.Reads("Vote for a hero with Vote Tickets: each vote takes one ticket."));
 		Assert.False(AnyShown(V + "(Clone)", V, "UserTitle", "Dev", "Help")); // the title bar's, ticket popup's and rules' templates: the code shows their copies

@@ -254,6 +254,8 @@ public class GuildTests
 		Assert.Equal("150/300", Label(tech, "expProgress/label").text);
 		Assert.Equal("Locked", Label(TestGame.Find<TechEffectItem>("SociatySystemView", "10001"), "lv").text);
 		Assert.False(BaseView.showViewDic["SociatySystemView"].transform.Find("SociatyTech").gameObject.activeSelf); // the tech screen's template: its button shows a copy
+		Transform page = TestGame.Find<SociatyTechView>("SociatySystemView", "SociatyTech(Clone)").transform;
+		Assert.Empty(TestGame.ShownOf(page, "AppointDonateInfo")); // the appoint panel's template: the chief's appoint button shows a copy
 		UICamera.Click(tech.Find("donateBtn").gameObject);
 		Transform grid = null;
 		Assert.True(TestGame.RunUntil(() => (grid = TestGame.Find<UIGrid>("SociatySystemView", "UIGrid")?.transform)?.childCount == 2));
@@ -274,6 +276,11 @@ public class GuildTests
 		Transform panel = grid.parent.parent.parent;
 		TestGame.Press(panel.Find("Content/Close").GetComponent<FUIButton>());
 		Assert.True(TestGame.RunUntil(() => grid == null));
+		TestGame.Press(page.Find("Content/appointDonate/appointBtn").GetComponent<FUIButton>()); // the chief's appoint panel: a copy shown, then closed
+		AppointDonateView appoint = null;
+		Assert.True(TestGame.RunUntil(() => (appoint = TestGame.Find<AppointDonateView>("SociatySystemView", "AppointDonateInfo(Clone)")) != null && appoint.gameObject.activeInHierarchy));
+		TestGame.Press(appoint.transform.Find("Content/closeBtn").GetComponent<FUIButton>());
+		Assert.True(TestGame.RunUntil(() => appoint == null));
 		Assert.DoesNotContain("Exception", TestGame.Logged(() => TestGame.Press(tech.Find("donateBtn").GetComponent<FUIButton>())));
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<UIGrid>("SociatySystemView", "UIGrid")?.transform.childCount == 2));
 		TestGame.Stop();

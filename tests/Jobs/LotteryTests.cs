@@ -100,6 +100,7 @@ public class LotteryTests
 			name = name ?? tips.Find("Name").GetComponent<UILabel>().text;
 			if (i == 0) Assert.Equal(owned, tips.Find("HasOwn").GetComponent<UILabel>().text);
 			if (i == 0) Assert.Empty(TestGame.ShownOf(show, "shareWigets")); // its share panel's template, beside its copy
+			if (i == 0) Assert.Equal(1, tips.Find("Star/starTable").Cast<Transform>().Count(s => s.gameObject.activeSelf) + TestGame.ShownOf(tips, "Star/star").Length); // the first page's stars: the hero's (1 each here), their template hidden
 			Input.mousePosition = i == 0 ? new Vector3(Screen.width / 2, Screen.height / 2, 0) : new Vector3(40, Screen.height - 40, 0);
 			Physics.Raycast(UICamera.mainCamera.ScreenPointToRay(Input.mousePosition), out RaycastHit hit);
 			Engine.KeyDown = KeyCode.Mouse0;
