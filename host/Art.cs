@@ -707,7 +707,7 @@ static class Art
 		{ "UI/PandoraBoxView", new[] { "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent",
 			"Content/rulesPanel/Content/ruleItem", "CommonHeroShowAnim", "Content/LotteryRewardContent/tmp" } }, // and the hero showcase's templates (a hero won shows a copy beside it) and the reward page's award row template (its copies are shown)
 		{ "UI/TopicLotteryView", new[] { "BoxInfo", "Content/AwardBox/BoxItem", "Content/RoleShow/RoleTex", "AwardShow/LotteryRewardContent/RewardItem", "help", "AwardsShow",
-			"AwardsShow/Item", "CommonItem", "CommonHeroShowAnim" } }, // and the rules', the award popup's and the hero showcase's templates (a copy shows them)
+			"AwardsShow/Item", "CommonHeroShowAnim" } }, // and the rules', the award popup's and the hero showcase's templates (a copy shows them)
 		{ "UI/LimitorceSummonView", new[] { "AwardOtherShow", "Content/barPoint/progressbarBG/item", "AwardOtherShow/LotteryRewardContent/cardItem",
 			"AwardOtherShow/LotteryRewardContent/RewardItem", "AwardsPrePanel/awardShow/cardItem", "AwardsPrePanel/awardShow/propItem", "AwardsPrePanel", "CommonRuleWidget", "AwardPanel", "RankPanel",
 			"UserTitle", "TipsPanel", "CardLogPanel", "AwardsPrePanel/CommonItem", "AwardPanel/CommonItem", "AwardPanel/GetAwardView", "AwardPanel/GetAwardView/Item",
@@ -905,7 +905,7 @@ static class Art
 		{ "UI/KikiPrankView", new[] { "Content/dialoge", "KikiPrankAward", "KikiRule", "GetAwardView", "Content/pointsRoot/pointsRoot/itemTemp",
 			"GetAwardView/Item" } }, // Kiki's speech bubble: shown by its chatter every few seconds at rest, hidden again after 1.5 s; the templates of an unreached box's awards and of the rules (a box's, the help button's press shows a copy)
 		{ "UI/ClothTrialView", new[] { "question", "ClothTrialDiffcultView", "ChooseRole", "ClothSweep",
-			"ChooseRole/Content/template/Role", "ClothTrialDiffcultView/Bg/DiffcultItem", "question/Content/tempRow", "Item" } }, // the cloth trial's answers, difficulty page, team picker and sweep (and the sweep's item square): templates, the code shows their copies
+			"ChooseRole/Content/template/Role", "ClothTrialDiffcultView/Bg/DiffcultItem", "question/Content/tempRow" } }, // the cloth trial's answers, difficulty page, team picker and sweep: templates, the code shows their copies
 		{ "UI/MazeView", new[] { "MazeMonsterFightInfoWidget", "MazeMonsterFightInfoWidget/ChooseRoleWigets", "CommonRuleWidget",
 			"CommonGetAwardView", "CommonGetAwardView/Item", "MazeChooseLevelWidget",
 			"MazeMonsterFightInfoWidget/ChooseRoleWigets/Content/template/Role", "MazeMonsterFightInfoWidget/UserTittle", "box",
@@ -1021,9 +1021,9 @@ static class Art
 			"SkillView/Skill", "Herald/herald/arrows" } }, // the box that flies to the box button after a sweep (for its 1 s); the panels' templates, the sweep's result, the won stars' star and the award square (the code shows their copies)
 		{ "UI/ClimbTowerView", new[] { "RoleTips", "Content/FloorPassedEffect", "Content/Bottom/Progress/PointTemplate", "CommonItem", "ChooseRole",
 			"ChooseRole/Content/template/Role", "RoleTips/Item", "Help", "Rank" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask); the floor's passed effect (shown once its last round is won); the round points', the award item's, the team picker's, the rules' and the rank's templates (their copies are shown)
-		{ "UI/BossFightMainView", new[] { "BossInfo", "BossTip", "BossInfo/HeroItem", "BossInfo/DiffItem", "BossInfo/DiffItem/Item", "BossInfo/DiffItem/ChooseRole", "passAllBoss",
+		{ "UI/BossFightMainView", new[] { "BossInfo", "BossTip", "BossInfo/HeroItem", "BossInfo/DiffItem", "BossInfo/DiffItem/ChooseRole", "passAllBoss",
 			"BossInfo/DiffItem/ChooseRole/Content/template/Role", "BossTip/Item", "passAllBoss/Tittle/bossItem",
-			"passAllBoss/Tittle/dayItem", "passAllBoss/rewardInfoPanel/rewardRow", "passAllBoss/rewardInfoPanel/rewardRow/RewardItem", "passAllBoss/BossTip", "CommonGetAwardView" } }, // a boss's page and a locked boss's tip: templates, the code shows their copies (a boss pressed, held); so are the page's recommended hero, difficulty row and, in the row, its award and team picker, and the all-bosses reward page (its button), its boss tip and its award popup
+			"passAllBoss/Tittle/dayItem", "passAllBoss/rewardInfoPanel/rewardRow", "passAllBoss/rewardInfoPanel/rewardRow/RewardItem", "passAllBoss/BossTip", "CommonGetAwardView" } }, // a boss's page and a locked boss's tip: templates, the code shows their copies (a boss pressed, held); so are the page's recommended hero, difficulty row and, in the row, its team picker, and the all-bosses reward page (its button), its boss tip and its award popup
 		{ "UI/GodTrial/FBChooseWidget", new[] { "FBItem", "awardItem", "commonRule" } }, // the god trial's stage row and award templates (their copies list today's stages) and its rules' (its help button shows a copy)
 		{ "UI/RelicView", new[] { "LobbyView", "SignUpView", "SignUpView/PlayModeInfo", "UserTitle", "Help", "PlayMode", "RoomView", "WorkAward",
 			"RoomView/Points/Item", "WorkAward/Item", "GetAwards" } }, // the lobby's, the sign-up's and the room's templates (the code shows a copy of the one its state needs) and the sign-up's mode info (shown while its button is held); the pay's and the room's work award popup's templates (their copies are shown)
@@ -1140,7 +1140,7 @@ static class Art
 		{ "UI/ActivityView/ActivityLotteryRulesView", new[] { "Content/item" } },
 		{ "UI/AnniversaryMoodsKing/MoodsKingRankWidget", new[] { "UserHead" } },
 		{ "UI/CoatOfArms/ConsumePropsHintWidget", new[] { "PropItem" } },
-		{ "UI/GodsAltar/AltarChooseRoleWidget", new[] { "template/AltarRoleHead", "template/AltarRoleHead/Star", "template/Star", "userTitle", "item" } }, // and the rules' template (its help button shows a copy)
+		{ "UI/GodsAltar/AltarChooseRoleWidget", new[] { "template", "template/AltarRoleHead", "template/AltarRoleHead/Star", "userTitle", "item" } }, // and the rules' template (its help button shows a copy); the templates' holder, the star in it shown (AddStar never shows its copies)
 		{ "UI/MessageBoxReBornView", new[] { "Content/ItemTemp", "Item" } },
 		{ "UI/HeroGuardView/HeroGuardArtificeDetail", new[] { "Content/bottom/item" } },
 		{ "UI/HandBook/ChildViews/HandBookRoleEquipCard", new[] { "Item" } },
@@ -1152,8 +1152,25 @@ static class Art
 		{ "UI/HelperView", new[] { "Item" } },
 	};
 
+	// The templates that the code copies shown (GetWidgets, or AddChild and then shown) and also copies without showing
+	// them (AddChild, the copy's CommonItem showing itself only in its Awake, which doesn't run on a hidden copy): they stand
+	// shown, as the copies that keep their state need, and Art.Copied leaves them (each carries Unshown): the award squares
+	// of the theme summon (the box details' GetWidgets, a drawn card's AddChild in LotteryRewardItemView), the summon (a
+	// preview hero's skills, GetWidgets; the preview's items and a drawn card, AddChild), the card summon (its preview's
+	// items, GetWidgets; a drawn card), the cloth trial (its quick clear's target item, GetWidgets; its awards, AddChild in
+	// ClothSweepView) and the boss challenge's difficulty row (its awards, GetWidgets; its sweep's, AddChild in BossSweepView).
+	static readonly Dictionary<string, string[]> copiedUnshown = new Dictionary<string, string[]>
+	{
+		{ "UI/TopicLotteryView", new[] { "CommonItem" } }, { "UI/LotteryView", new[] { "CommonItem" } }, { "UI/RoleEquipCardView", new[] { "CardLotteryView/CommonItem" } },
+		{ "UI/ClothTrialView", new[] { "Item" } }, { "UI/BossFightMainView", new[] { "BossInfo/DiffItem/Item" } },
+	};
+
+	// The mark of such a template, the host's own (no game script, not a MonoBehaviour): the prefab's copies carry it.
+	sealed class Unshown : Component { }
+
 	public static void Place(string path, GameObject prefab)
 	{
+		if (copiedUnshown.TryGetValue(path, out string[] kept)) foreach (string child in kept) prefab.transform.Find(child).gameObject.AddComponent<Unshown>();
 		if (heroShows.TryGetValue(path, out string[] shows)) foreach (string show in shows) HeroShow(prefab.transform, show);
 		if (Array.IndexOf(fullViews, path) >= 0) Add<ViewInfo>(prefab.transform).ViewType = eViewType.FullView;
 		if (prefabs.TryGetValue(path, out Action<Transform> place)) place(prefab.transform);
@@ -1175,10 +1192,10 @@ static class Art
 	// Where the code shows a copy of a shown part of the screen as it makes it (Engine.CopyShown: GetWidgets, or AddChild and
 	// then shown), that template is held hidden, as the prefab holds it; one that holds its copy, or that stands beside the
 	// copies put under its parent as the first of them (a result's first star), stays. A template whose copies the code
-	// doesn't show stays as it is: the copies keep its state.
+	// doesn't show stays as it is: the copies keep its state; so does one that the code also copies unshown (Unshown).
 	public static void Copied(GameObject copy, GameObject template, bool placedFirst)
 	{
-		if (template != null && template.activeInHierarchy && !copy.transform.IsChildOf(template.transform)
+		if (template != null && template.activeInHierarchy && !template.TryGetComponent(out Unshown _) && !copy.transform.IsChildOf(template.transform)
 			&& !(placedFirst && copy.transform.parent == template.transform.parent)) template.SetActive(false);
 	}
 

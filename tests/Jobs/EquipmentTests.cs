@@ -495,6 +495,7 @@ public class EquipmentTests
 		var picker = Slot1Picker();
 		// slot 1's props by Arlen's 3 stars (AltarPropertyLib slot1s3), each line its prop's name and value
 		Assert.Equal(new[] { "MaxHp HP +300" }, picker.transform.Find("Content/detailedInfo/Prop/ScrollView/Grid").Cast<Transform>().Select(t => t.name + " " + t.GetComponent<UILabel>().text));
+		Assert.Equal(Enumerable.Range(1, 5), picker.transform.Find("Content/PropInfo/Scroll/Grid").Cast<Transform>().Select(row => row.Find("Hint").Cast<Transform>().Count(star => star.gameObject.activeSelf))); // each star row its stars
 		// each star row the picker lists opens its popup with the star's bonus (AltarPropertyLib slot1sN) and price (AltarActivationPropConfig 101); the next star charges once, below
 		Assert.Equal(Enumerable.Range(1, 5).Select(n => "HP " + n * 100 + " [38C03E]10K[-]/" + n * 1000), picker.transform.Find("Content/PropInfo/Scroll/Grid").Cast<Transform>().ToList().Select(row =>
 		{

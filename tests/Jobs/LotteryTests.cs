@@ -142,6 +142,8 @@ public class LotteryTests
 		Assert.True(TestGame.RunUntil(() => (preview = BaseView.showViewDic["LotteryView"].GetComponentsInChildren<LotteryRolePreview>().SingleOrDefault()) != null, 120));
 		// Its heroes and items are LotteryPreShowConfig 1's, the gold summon's; the items by quality.
 		Assert.Equal(new[] { "Dalia", "Eldric", "Fenna" }, preview.transform.Find("Content/rolePanel/scroll").Cast<Transform>().Select(r => r.Find("rolePanel/name").GetComponent<UILabel>().text));
+		UICamera.Click(preview.transform.Find("Content/rolePanel/scroll").GetChild(0).gameObject); // Dalia's details: her skills, copies of the award square (a draw's cards' too)
+		Press(preview.transform, "Content/showHeroInfoPanel/showHeroInfoClose");
 		Press(preview.transform, "Content/tabBtn/propBtn");
 		Assert.Equal(new[] { "Dalia Shard", "Eldric Shard", "Fenna Shard", "Silver Chest", "Stamina Potion" }, preview.transform.Find("Content/propPanel/scroll").Cast<Transform>().Select(r => r.Find("name").GetComponent<UILabel>().text));
 		Press(preview.transform, "Content/tabBtn/helpBtn");
@@ -595,9 +597,14 @@ public class LotteryTests
 		Assert.Contains("active_sid: 2107, score: 5", ActivityTests.Sent("/sgame/active_port/get_kiki_score_award").Single());
 		Assert.Equal(550, UserInfoModel.inst.RMB);
 		SocialTests.AtRest(Topic, "AwardsShow", "CommonHeroShowAnim"); // the award popup's and hero showcase's templates (a copy shows the box's awards, a hero drawn)
-		TestGame.Click(Topic, "One");
-		Assert.Equal("Aquila.Fenna", TapShowcase(2)); // Fenna, not held: her art, then her model
-		Assert.True(TestGame.RunUntil(() => ActivityTests.Under("RewardItemContainer", null, Topic).childCount == 3, 600));
+		System.Func<string[]> cards = () => ActivityTests.Under("RewardItemContainer", null, Topic).Cast<Transform>().Select(c => c.Find("content/name").GetComponent<UILabel>().text
+			+ " " + string.Join("/", c.GetComponentsInChildren<ViewInfoWidgets>().Select(w => w.name))).ToArray();
+		string[] drawn = { "[5FBAE8]Silver Chest[-] Item", "[FFAA2B]Diamonds[-] Resource", "[FFAA2B]Fenna[-] Role" }; // each card's name and square (its CommonItem shown)
+		Assert.DoesNotContain("Exception", TestGame.Logged(() => {
+			TestGame.Click(Topic, "One");
+			Assert.Equal("Aquila.Fenna", TapShowcase(2)); // Fenna, not held: her art, then her model
+			TestGame.RunUntil(() => cards().SequenceEqual(drawn), 600); }));
+		Assert.Equal(drawn, cards());
 		SocialTests.AtRest(Topic, "CommonHeroShowAnim");
 		Assert.False(ActivityTests.Under("LotteryRewardContent", "RewardItem", Topic).gameObject.activeSelf); // the awards' template
 		Assert.Contains("active_sid: 2107, num: 1", ActivityTests.Sent("/sgame/active_port/lucky_draw").Single());

@@ -53,7 +53,7 @@ public class PveClickTests
 		Assert.True(TestGame.RunUntil(() => (tex = view.GetComponentsInChildren<BossFightDiffItem>().FirstOrDefault(d => d.name == "0")?.transform.Find("Tex").gameObject) != null
 			&& UIEventListener.Get(tex).onClick != null, 300));
 		Transform page = view.GetComponentInChildren<BossFightBossInfo>().transform, row = tex.transform.parent; // templates: their copies are shown
-		Assert.Empty(new[] { page.Find("HeroItem"), page.Find("DiffItem"), row.Find("Item"), row.Find("ChooseRole") }.Where(t => t.gameObject.activeSelf));
+		Assert.Empty(new[] { page.Find("HeroItem"), page.Find("DiffItem"), row.Find("ChooseRole") }.Where(t => t.gameObject.activeSelf));
 		UICamera.Click(tex);
 		PveTests2.Pick("BossFightMainView", "103");
 		EquipmentTests.Tap<ChooseRoleWigets>("BossFightMainView", "attack");
@@ -85,7 +85,7 @@ public class PveClickTests
 	[Fact]
 	public void A_tap_on_todays_boss_shows_its_difficulties_and_one_above_the_players_level_is_refused()
 	{
-		var boss = OpenBosses(out var view);
+		var boss = OpenBosses(out var view, 1200, "/sgame/challenge_boss/get_challenge_boss_info", "{2,{0,[]},[{1,1},{2,1},{3,1},{4,1},{5,1},{6,1},{7,1}]}"); // level 5, each boss's difficulty 1 passed
 		TapAt(view.transform.Find("Boss3DView/RoleCamera").GetComponent<Camera>(), boss, view.transform.Find("RoleTex").gameObject);
 		Assert.True(TestGame.RunUntil(() => view.GetComponentsInChildren<BossFightDiffItem>().Length == 2, 300));
 		string[] names = { "Arlen", "Brisa", "Corvin", "Dalia", "Eldric", "Arlen", "Brisa" }; // BossFightConfig's bosses by day
@@ -95,6 +95,12 @@ public class PveClickTests
 		UICamera.Click(tex);
 		Assert.True(ActivityTests.Tip("This difficulty opens at level 10."));
 		Assert.Empty(ActivityTests.Sent("/sgame/challenge_boss/fight"));
+		System.Func<string[]> swept = () => view.GetComponentsInChildren<BossSweepView>().SelectMany(v => v.transform.Find("Content/Scroll/Grid").Cast<Transform>())
+			.Select(c => string.Join(" ", c.GetComponentsInChildren<ViewInfoWidgets>().Skip(1).Select(w => w.name))).ToArray();
+		Assert.DoesNotContain("Exception", TestGame.Logged(() => { // but, passed, it is swept: the reply's gold and chest listed, each its square
+			UICamera.Click(view.GetComponentsInChildren<BossFightDiffItem>().First(d => d.name == "0").transform.Find("Sweep/SD").gameObject);
+			TestGame.RunUntil(() => swept().Length == 2 && swept()[1] != "", 300); }));
+		Assert.Equal(new[] { "Resource", "Item" }, swept());
 		TestGame.Stop();
 	}
 

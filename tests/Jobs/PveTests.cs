@@ -370,10 +370,10 @@ public class PveTests
 
 	/// <summary>The cloth trial of a level-23 player with <paramref name="rmb"/> diamonds; <paramref name="challenge"/> is its
 	/// get_challenge_info reply (used, trials, bought, may buy, [{chapter, difficulty passed}]).</summary>
-	static void OpenClothTrial(string challenge = null, int rmb = 500)
+	static void OpenClothTrial(string challenge = null, int rmb = 500, int vipExp = 0)
 	{
 		string replies = PvpTests.Player(26000, TestGame.Replies()), file = System.IO.Path.Combine(replies, "sgame/role/get_user.txt"); // level 23
-		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace(" 500,", " " + rmb + ","));
+		System.IO.File.WriteAllText(file, System.IO.File.ReadAllText(file).Replace(" 500,", " " + rmb + ",").Replace(" 0,              % 6 vip exp", " " + vipExp + ", % 6 vip exp"));
 		if (challenge != null) TestGame.Reply(replies, "/sgame/cloth_challenge/get_challenge_info", challenge);
 		TestGame.StartAsReturningPlayer(replies);
 		OpenTrial(2);
@@ -386,21 +386,29 @@ public class PveTests
 	[Fact]
 	public void A_cloth_trial_chapters_second_difficulty_is_fought_with_the_chosen_hero_and_its_win_uses_a_trial()
 	{
-		OpenClothTrial("{1,5,0,3,[{35501,1}]}"); // 4 of 5 left; the Bull's difficulty 1 won, so 2 is open
+		OpenClothTrial("{1,5,0,3,[{35501,1}]}", vipExp: 700); // 4 of 5 left; the Bull's difficulty 1 won, so 2 is open
 		TestGame.Click("ClothTrialView", "35501");
 		Assert.True(TestGame.RunUntil(() => Difficulties().Length == 3, 300));
 		Assert.Equal(new[] { "Difficulty 1", "Difficulty 2", "Difficulty 3" }, Difficulties());
 		Assert.Equal("Opens at level 30.", BaseView.showViewDic["ClothTrialView"].GetComponentsInChildren<FUILabel>().Single(l => l.name == "Lvlimit").text); // 3 is locked below level 30
 		Assert.Equal("Bull Garb Trial", TestGame.Find<UILabel>("ClothTrialView", "Title").text);
+		System.Func<string[]> awards = () => BaseView.showViewDic["ClothTrialView"].GetComponentsInChildren<ClothSweepView>().SelectMany(v => v.transform.Find("Content/Scroll/Grid").Cast<Transform>())
+			.Select(c => string.Join(" x", c.GetComponentsInChildren<FUITexture>().Where(t => t.name == "icon").Select(t => t.TextureName).Concat(c.GetComponentsInChildren<UILabel>().Where(l => l.name == "num").Select(l => l.text)))).ToArray();
+		Assert.DoesNotContain("Exception", TestGame.Logged(() => { // difficulty 1, won, cleared at once (VIP 1): its awards listed and credited
+			EquipmentTests.Tap<ClothTrialDiffcultChoose>("ClothTrialView", "quickBtn");
+			TestGame.RunUntil(() => awards().Length == 2 && awards()[1].Contains(" x"), 300); }));
+		Assert.Equal(new[] { "item_1001 x2", "item_15001 x1" }, awards());
+		Assert.Equal(new[] { 7, 4 }, new[] { "1001", "15001" }.Select(BagModel.inst.GetItemCountBySid)); // 5 + 2, 3 + 1
+		EquipmentTests.Tap<ClothSweepView>("ClothTrialView", "cancel");
 		TestGame.Click("ClothTrialView", "2");
 		PveTests2.Pick("ClothTrialView", "102");
-		Assert.Empty(new[] { "ClothTrialDiffcultView", "ChooseRole", "ClothSweep", "Item" }.Where(t => BaseView.showViewDic["ClothTrialView"].transform.Find(t).gameObject.activeSelf)); // templates: their copies are shown
+		Assert.Empty(new[] { "ClothTrialDiffcultView", "ChooseRole", "ClothSweep" }.Where(t => BaseView.showViewDic["ClothTrialView"].transform.Find(t).gameObject.activeSelf)); // templates: their copies are shown
 		EquipmentTests.Tap<ChooseRoleWigets>("ClothTrialView", "attack");
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120));
 		Assert.Equal("{sceneId: 35501, difficulty: 2, array: \"102\", altarguardarray: \"\"}", ActivityTests.Sent("/sgame/cloth_challenge/fight").Single().Substring("/sgame/cloth_challenge/fight ".Length));
 		Assert.Equal(1, BattleSceneManager.inst.GameOverCamp);
 		Assert.Contains("sid: 35501, difficulty: 2,", ActivityTests.Sent("/sgame/fight/result").Single());
-		Assert.True(TestGame.RunUntil(() => ClothTrialModel.s_instance.m_remainTrialCount == 3));
+		Assert.True(TestGame.RunUntil(() => ClothTrialModel.s_instance.m_remainTrialCount == 2)); // the clear's and the win's
 		TestGame.Click("GameOverView", "next"); // back to the chapter's difficulties
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("ClothTrialView") && Difficulties().Length == 3, 1800));
 		TestGame.Stop();
