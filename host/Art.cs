@@ -549,7 +549,7 @@ static class Art
 		{ "UI/ActLotteryCardsView", new[] { "CommonHeroShowAnim" } }, { "UI/TimeLimitSpeciaView", new[] { "CommonHeroShowAnim", "CommonGetAwardView/HeroAnim" } },
 		{ "UI/LuckSummonView", new[] { "role/CommonHeroShowAnim" } }, { "UI/PandoraBoxView", new[] { "CommonHeroShowAnim" } }, // the lucky summon's under its hero page (template "role")
 		{ "UI/HeroBgView", new[] { "HeroShow" } }, { "UI/TargetAwardView", new[] { "HeroShow", "GetItemView/HeroAnim" } }, { "UI/GuideView", new[] { "RoleSummonUp" } },
-		{ "UI/MainUIView", new[] { "AwardPreView/HeroShow", "AwardPreView/PreAwardConditionView/GetItemView/HeroAnim" } }, { "UI/LevelView", new[] { "AwardPreView/HeroShow", "GetAward/HeroAnim" } },
+		{ "UI/MainUIView", new[] { "AwardPreView/HeroShow" } }, { "UI/LevelView", new[] { "AwardPreView/HeroShow", "GetAward/HeroAnim" } },
 		{ "UI/SignInView", new[] { "Content/SignInRewardContent/HeroShowAnim" } },
 		{ "UI/Common/CommonGetSelectRewardsView", new[] { "HeroAnim", "CommonGetAwardView/HeroAnim" } },
 		{ "UI/EmailView", new[] { "GetAward/HeroAnim" } }, { "UI/BagItemView", new[] { "CommonGetAwardView/HeroAnim" } },
@@ -581,12 +581,14 @@ static class Art
 		{ "UI/CrystalBattleView", new[] { "CrystalMissionView/CommonGetAwardView/HeroAnim" } }, { "UI/HonourWarView", new[] { "CommonGetAwardView/HeroAnim" } },
 		{ "UI/FetterRoadView", new[] { "Level/StarAward/AwardsShow/HeroAnim" } }, { "UI/BossFightMainView", new[] { "CommonGetAwardView/HeroAnim" } },
 		{ "UI/RelicView", new[] { "GetAwards/HeroAnim" } }, { "UI/ReChargeView", new[] { "GetAwardView/HeroAnim", "ShowAwardView/HeroAnim" } },
-		{ "UI/SaintiaActivityView", new[] { "SaintiaLoginView/CommonGetAward/HeroAnim", "SaintiaVoteView/VoteAward/CommonGetAward/HeroAnim" } },
+		{ "UI/SaintiaActivityView", new[] { "SaintiaLoginView/CommonGetAward/HeroAnim", "SaintiaVoteView/VoteAward/CommonGetAward/HeroAnim", "SaintiaTitleView/CommonGetAwardView/HeroAnim" } },
 		{ "UI/GroupBuyView", new[] { "GAwards/HeroAnim" } }, { "UI/GalaxyRTPVPView/GalaxyRTPVPErrorBattleView", new[] { "Award/HeroAnim" } },
 		{ "UI/GalaxyRTPVPView/GalaxyRTPVPWeekRankView", new[] { "Award/HeroAnim" } }, { "UI/ThreeWorld/TwErrorBattleView", new[] { "Award/HeroAnim" } },
 		{ "UI/ThreeWorld/TwLastWeekAwardWidget", new[] { "Award/HeroAnim" } }, { "UI/ThreeWorld/TwBoxAwardWidget", new[] { "GetAwardView/HeroAnim" } },
 		{ "UI/FighterExamView", new[] { "award/HeroAnim" } }, { "UI/MissYarnView", new[] { "award/HeroAnim" } }, { "UI/GuildDefinitelyFightView", new[] { "CommonGetAwardView/HeroAnim" } },
 		{ "UI/ArenaUIView", new[] { "PointsReward/GetAwardView/HeroAnim" } }, { "UI/ServerWarView", new[] { "get/HeroAnim" } }, { "UI/ServerWarMatchView", new[] { "get/HeroAnim" } },
+		{ "UI/ArmyTrialView", new[] { "AwardsShow/HeroAnim" } }, { "UI/ArmyFeastView", new[] { "award/item/GetAwardView/HeroAnim" } },
+		{ "UI/GameOverView", new[] { "winView/CommonGetAwardView/HeroAnim", "GetAwardView/HeroAnim" } }, // the win panel's own (the multi-arena's box) and the tower floor's (GameWinView reads the root's)
 	};
 
 	// The children a prefab holds inactive, which the code shows only when it needs them, among them every template whose copies

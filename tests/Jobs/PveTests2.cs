@@ -64,7 +64,9 @@ public class PveTests2
 	[Fact]
 	public void A_tower_win_shows_the_exp_it_adds_and_its_level_up_popup()
 	{
-		OpenTower(PvpTests.Player(1490, TestGame.Replies())); // the shipped result's 30 exp: 1520, level 6 (UserConfig)
+		string replies = PvpTests.Player(1490, TestGame.Replies()); // the shipped result's 30 exp: 1520, level 6 (UserConfig)
+		TestGame.Reply(replies, "/sgame/fight/result", ActivityTests.Changed("/sgame/fight/result", " 3,    ", " [{role_money,50}],")); // and a floor award
+		OpenTower(replies);
 		TestGame.Click("ClimbTowerView", "Fight");
 		Pick("ClimbTowerView", "102", "104");
 		EquipmentTests.PressAt("ClimbTowerView", "ChooseRole(Clone)/Content/attack");
@@ -72,6 +74,8 @@ public class PveTests2
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GameOverView"), 30 * 120)); // the tower's leaving raises no popup
 		Assert.Equal("+30", BattleTests.ShownExp());
 		Assert.True(TestGame.RunUntil(() => PvpTests.Label("LevelUpView", "Content/SortObj/0/AttrUp/AttrInfo/NextNum") == "6", 300));
+		CommonGetAwardView floor = BaseView.showViewDic["GameOverView"].GetComponentInChildren<CommonGetAwardView>(); // the floor award's popup: no hero won, no showcase
+		Assert.Empty(TestGame.ShownOf(floor, "HeroAnim"));
 		TestGame.Stop();
 	}
 

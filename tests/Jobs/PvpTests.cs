@@ -385,6 +385,10 @@ public class PvpTests
 		Assert.True(TestGame.RunUntil(() => Label("GameOverView", "arenaMore/ArenaMorePoint/scoreBg/score") == "1020", 30 * 120));
 		Assert.Contains("fight_over: \"1\"", ActivityTests.Sent("/sgame/fight/result").Single());
 		Assert.Contains("name: \"Rival Ana\"", Sent("/sgame/arena_some/fight"));
+		Press("GameOverView", "winView(Clone)/win/arenaMore/arenaMoreInfo/box"); // the paid box: its awards a popup, no hero won, no showcase
+		CommonGetAwardView box = null;
+		Assert.True(TestGame.RunUntil(() => (box = At<CommonGetAwardView>("GameOverView", "CommonGetAwardView(Clone)")) != null && box.GetComponent<UIPanel>().AlphaVisible));
+		Assert.Empty(TestGame.ShownOf(box, "HeroAnim"));
 		Done();
 	}
 
