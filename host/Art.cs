@@ -704,25 +704,23 @@ static class Art
 		{ "UI/HeroGuardView/HeroGuardArtifice", new[] { "Content/descItem" } }, // the charm slots' line template: the code shows its copies
 		{ "UI/AdamWarView/AdamWarPathView", new[] { "Content/RoleStoneGetWay/GetWay", "item" } }, // the skill war's where-to-get row's and shards' square's templates: the code shows their copies
 		{ "UI/SoulBoxLotteryView", new[] { "Content/rulesPanel", "Content/LotteryRewardContent", "Content/SkipPanel", "Content/CenterView/consumTips/consumGold", "Content/LotteryRewardContent/RewardItem",
-			"CommonHeroShowAnim", "Content/rulesPanel/Content/ruleItem" } }, // and its gold price (a box that costs gold) and its award row's, hero showcase's and rules' line templates (their copies are shown)
+			"Content/rulesPanel/Content/ruleItem" } }, // and its gold price (a box that costs gold) and its award row's and rules' line templates (their copies are shown)
 		{ "UI/SoulBoxLotteryMainView", new[] { "CommonRuleWidget" } }, // the soul box chooser's rules' template (its help button shows a copy)
 		{ "UI/PandoraBoxView", new[] { "Content/rulesPanel", "Content/tipsCostPanel", "Content/LotteryRewardContent",
-			"Content/rulesPanel/Content/ruleItem", "CommonHeroShowAnim", "Content/LotteryRewardContent/tmp" } }, // and the hero showcase's templates (a hero won shows a copy beside it) and the reward page's award row template (its copies are shown)
+			"Content/rulesPanel/Content/ruleItem", "Content/LotteryRewardContent/tmp" } }, // and the reward page's award row template (its copies are shown)
 		{ "UI/TopicLotteryView", new[] { "BoxInfo", "Content/AwardBox/BoxItem", "Content/RoleShow/RoleTex", "AwardShow/LotteryRewardContent/RewardItem", "help", "AwardsShow",
-			"AwardsShow/Item", "CommonHeroShowAnim" } }, // and the rules', the award popup's and the hero showcase's templates (a copy shows them)
+			"AwardsShow/Item" } }, // and the rules' and the award popup's templates (a copy shows them)
 		{ "UI/LimitorceSummonView", new[] { "AwardOtherShow", "Content/barPoint/progressbarBG/item", "AwardOtherShow/LotteryRewardContent/cardItem",
 			"AwardOtherShow/LotteryRewardContent/RewardItem", "AwardsPrePanel/awardShow/cardItem", "AwardsPrePanel/awardShow/propItem", "AwardsPrePanel", "CommonRuleWidget", "AwardPanel", "RankPanel",
 			"UserTitle", "TipsPanel", "CardLogPanel", "AwardsPrePanel/CommonItem", "AwardPanel/CommonItem", "AwardPanel/GetAwardView", "AwardPanel/GetAwardView/Item",
 			"RankPanel/CommonItem" } }, // and the prizes' preview's, the rules', a point box's awards' and the ranks' templates, the top-up tip's and the prize log's, and in the pages their award square's and the box's award popup's (their copies are shown)
 		{ "UI/TimeLimitLotteryView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "awardWidget/item/get", "awardWidget/item/hasGet", "awardWidget/item/notComp", "Content/rollingTip",
 			"LotteryWidget/top/rankAward/item", "LotteryWidget/top/pointRank/item", "CommonItem", "LotteryWidget", "awardWidget", "RuleWidget", "RankWidget", "RankAwardWidget", "RankWidget/item", "RankAwardWidget/item", "awardWidget/item",
-			"CommonHeroShowAnim",
 			"LotteryRewardContent/RewardItem", "LotteryWidget/pointAward/item", "RuleWidget/item", "LotteryRewardContent", "CommonGetAwardView", "CommonGetAwardView/Item",
-			"TimeLimitPointAwardView", "exchangeWidget", "exchangeWidget/goodItem" } }, // and the award square's, the raffle's, the point awards', the rules', the rank's and the rank awards' pages' templates and, in the last three, their row's, the hero showcase's, the reward page's, the award popup's, a point box's awards' and the exchange's and its goods' (their copies are shown)
+			"TimeLimitPointAwardView", "exchangeWidget", "exchangeWidget/goodItem" } }, // and the award square's, the raffle's, the point awards', the rules', the rank's and the rank awards' pages' templates and, in the last three, their row's, the reward page's, the award popup's, a point box's awards' and the exchange's and its goods' (their copies are shown)
 		{ "UI/TimeLimitSpeciaView", new[] { "LotteryWidget/activityOver", "Content/SkipPanel", "Content/rollingTip", "CommonItem", "LotteryWidget", "RuleWidget", "RankWidget", "RankAwardWidget", "awardWidget", "RankWidget/item", "RankAwardWidget/item", "awardWidget/item",
 			"LotteryRewardContent/RewardItem", "LotteryWidget/canGetAwards/item", "LotteryWidget/top/pointRank/item", "RuleWidget/item",
-			"LotteryRewardContent", "CommonGetAwardView", "CommonGetAwardView/Item", "TimeSpeciaPreView", "TimeSpeciaPreView/Content/propItem",
-			"CommonHeroShowAnim" } }, // the treasure's reward page's, award popup's, hero showcase's and prizes' preview's and its row's templates (their copies are shown)
+			"LotteryRewardContent", "CommonGetAwardView", "CommonGetAwardView/Item", "TimeSpeciaPreView", "TimeSpeciaPreView/Content/propItem" } }, // the treasure's reward page's, award popup's and prizes' preview's and its row's templates (their copies are shown)
 		{ "UI/ActivityView/LotteryActivityViewNew", new[] { "exchangeRoot", "msg", "exchangeCommView",
 			"exchangeCommView/Bg/consumeitemTmp", "exchangeCommView/Bg/itemTmp", "exchangeCommView/GetAwardView/Item",
 			"exchangeCommView/item", "exchangeRoot/item", "exchangeCommView/GetAwardView", "LotteryCountAwardView", "LotteryCountAwardView/Content/Item",
@@ -731,14 +729,12 @@ static class Art
 			"exchangeCommView/Bg/consumeitemTmp", "exchangeCommView/Bg/itemTmp", "exchangeCommView/item", "exchangeCommView/GetAwardView", "exchangeCommView/GetAwardView/Item" } }, // the ticket exchange's quantity popup template (a copy shown) and, in it, its cost, award and award square templates and its award popup's (the code shows their copies)
 		{ "UI/LuckSummonView", new[] { "role/UserTitle/Tips/Content", "role/Content/rollingTip", "role", "card",
 			"card/AwardOtherShow/LotteryRewardContent/cardItem", "card/CommonRuleWidget", "card/UserTitle", "role/CardLogPanel",
-			"role/CommonHeroShowAnim",
 			"role/Content/roleShow/item", "role/LotteryRewardContent", "role/LotteryRewardContent/CommonItem",
 			"role/LotteryRewardContent/RewardItem", "role/UserTitle", "role/AwardsPrePanel", "role/CommonRuleWidget",
 			"role/AwardsPrePanel/awardShow/roleItem", "role/AwardsPrePanel/awardShow/roleItem/Panel/Infor/Stars/Star", "card/AwardsPrePanel",
 			"card/AwardsPrePanel/awardShow/cardItem", "card/CardLogPanel", "role/AwardsPrePanel/awardShow/propItem", "role/AwardsPrePanel/CommonItem",
 			"card/AwardsPrePanel/awardShow/propItem", "card/AwardsPrePanel/CommonItem" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open); the lucky summon's hero and card pages' templates (the code shows a copy of the page it opens) and the pages' prizes preview (and its hero's, star's, card's, item's and award square's), prize log and rules templates (a copy shows them)
 		{ "UI/ActLotteryCardsView", new[] { "Content/SkipPanel", "LotteryRewardContent", "CommonItem",
-			"CommonHeroShowAnim",
 			"LotteryRewardContent/RewardItem", "UserTitle" } }, // the daily card draw's skip panel (a draw); its reward page's and award square's templates (their copies are shown)
 		{ "UI/SignInView", new[] { "Content/SignInRewardContent/SignInRewardItem" } }, // the sign-in award popup's row template (its copies are shown)
 		// the row templates that the code copies and shows (each copy set active): the theme summon's box, featured hero and drawn
@@ -1054,7 +1050,6 @@ static class Art
 			"union/RankUnionDetailInfo" } }, // and the rankings' and the head's templates
 		{ "UI/EmailView", new[] { "Item", "GetAward", "GetAward/Item", "UserTittle" } }, // and the award square's and award popup's templates
 		{ "UI/LotteryView", new[] { "Content/SkipPanel", "VipLottery", "LotteryRolePreview",
-			"CommonHeroShowAnim",
 			"Content/LotteryRewardContent/RewardItem", "LotteryRolePreview/Content/helpItem", "LotteryRolePreview/Content/propItem",
 			"LotteryRolePreview/Content/roleItem", "Content/LotteryRewardContent/EffectItem" } }, // and the summon's skip panel (a draw) and the VIP summon's, the preview's and a drawn hero's effect's templates (their copies are shown)
 		{ "UI/ReChargeView", new[] { "Content/GiftPakageItem", "Item", "GetAwardView", "PakageInfoView", "CommonRuleWidget", "ShowAwardView", "ShowAwardView/Item",
@@ -1412,7 +1407,7 @@ static class Art
 	// keeps it until its tips show; its share panel's template, inactive (the showcase shows a copy beside it).
 	static void HeroShow(Transform prefab, string path)
 	{
-		if (path.EndsWith("HeroAnim")) prefab.Find(path).gameObject.SetActive(false); // an award popup's: a template, the popup shows a copy for a hero won
+		if (path.EndsWith("HeroAnim") || path.EndsWith("CommonHeroShowAnim")) prefab.Find(path).gameObject.SetActive(false); // an award popup's or a summon's: a template, a copy shows a hero won
 		prefab.Find(path + "/shareWigets").gameObject.SetActive(false);
 		foreach (string page in new[] { "Micro", "HeroShowOne/Star" }) // its two pages' stars' templates (CreateStars shows their copies)
 			prefab.Find(path + "/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/" + page + "/star").gameObject.SetActive(false);
