@@ -96,8 +96,6 @@ public class ArenaOppoentView : BaseViewWidgets
         ArenaModel.Inst.m_currentFightOpponetLevel = int.Parse(oppoentInfo.level);
         closeBtn.OnClickCallback = CloseWindow;
         this.find<FUIButton>(this.transform, "Mask").OnClickCallback = CloseWindow;
-        // A sweep takes the challenges left; while a wait runs it costs the wait's reset.
-        this.costAndCount = new int[] { parentUIView.GetNextChallegeWaitTime() > 0 ? GameConfig.get<ArenaCostConfig>(Def.ArenaResetChallengeTimeCostId).GetCostByBuyTimes(0) : 0, ArenaModel.Inst.ArenaInfoData.LeftchallengeTimes };
         this.mSdBtn.OnClickCallback = OnClickSd;
 
         // Order matters: first the parent's challenge check with its hint, then any cooldown
@@ -141,6 +139,8 @@ public class ArenaOppoentView : BaseViewWidgets
     /// </summary>
     public void OnClickSd(GameObject arg0)
     {
+        // A sweep takes the challenges left; while a wait runs it costs the wait's reset, as they hold at the press.
+        this.costAndCount = new int[] { parentUIView.GetNextChallegeWaitTime() > 0 ? GameConfig.get<ArenaCostConfig>(Def.ArenaResetChallengeTimeCostId).GetCostByBuyTimes(0) : 0, ArenaModel.Inst.ArenaInfoData.LeftchallengeTimes };
         // With no sweeps left, the parent view's own hint is shown instead of the cost prompt.
         if (costAndCount[1] == 0)
         {

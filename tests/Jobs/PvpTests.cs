@@ -264,17 +264,19 @@ public class PvpTests
 	[Fact]
 	public void Arena_sweep_of_a_lower_ranked_opponent_asks_the_wait_s_reset_and_shows_the_challenges_swept()
 	{
-		Arena("/sgame/arena/get_arena_info", File.ReadAllText(Path.Combine(gs::GameServer.FindDefaultReplyDir(), "sgame/arena/get_arena_info.txt"))
-			.Replace(" 0,             % 3", " 300, % 3")); // a wait of 5 min to the next challenge
+		Arena("/sgame/arena/get_arena_info", NoneLeft(0).Replace(" 0,             % 3", " 300, % 3")); // a wait of 5 min to the next challenge
 		Press("ArenaUIView", "CenterRoot/StandPosRoot/StandPos3/InfoRoot/StandPos3"); // Rival Three: rank 41, below my 40
+		Press("ArenaUIView", "OppoentInfoView(Clone)/Content/BtnChallenge"); // none left: one bought from the info, swept at the press
+		EquipmentTests.Tap<ArenaComfirmView>("ArenaUIView", "BtnSure");
+		Assert.True(TestGame.RunUntil(() => Label("ArenaUIView", "DownRightRoot/LeftChallengeTimes") == "1/5", 120));
 		Press("ArenaUIView", "OppoentInfoView(Clone)/Content/BtnSD");
 		Assert.True(TestGame.RunUntil(() => Label("ArenaUIView", "OppoentInfoView(Clone)/Hint/Cost/Label") == "50", 60)); // ArenaCostConfig 3: the wait's reset
 		Assert.Null(Sent("/sgame/arena/sweep"));
 		Press("ArenaUIView", "OppoentInfoView(Clone)/Hint/BtnConfirm");
 		Assert.True(TestGame.RunUntil(() => At<ArenaSweepOverWidget>("ArenaUIView", "SweepOver(Clone)")?.gameObject.activeInHierarchy == true, 300));
-		Assert.Equal("/sgame/arena/sweep {index: 3, times: 5}", Sent("/sgame/arena/sweep")); // the third opponent, the 5 challenges left
-		Assert.Equal(450, UserInfoModel.inst.RMB);
-		Assert.True(TestGame.RunUntil(() => At<UITable>("ArenaUIView", "SweepOver(Clone)/win/rollAnim(Clone)/Content/Scroll/Tabel")?.GetChildList().Count == 5, 60)); // a row a challenge swept
+		Assert.Equal("/sgame/arena/sweep {index: 3, times: 1}", Sent("/sgame/arena/sweep")); // the third opponent, the challenge left
+		Assert.Equal(400, UserInfoModel.inst.RMB); // the buy's 50 and the reset's 50
+		Assert.True(TestGame.RunUntil(() => At<UITable>("ArenaUIView", "SweepOver(Clone)/win/rollAnim(Clone)/Content/Scroll/Tabel")?.GetChildList().Count == 1, 60)); // a row a challenge swept
 		Done();
 	}
 
