@@ -549,7 +549,8 @@ static class Art
 		{ "UI/ActLotteryCardsView", new[] { "CommonHeroShowAnim" } }, { "UI/TimeLimitSpeciaView", new[] { "CommonHeroShowAnim", "CommonGetAwardView/HeroAnim" } },
 		{ "UI/LuckSummonView", new[] { "role/CommonHeroShowAnim" } }, { "UI/PandoraBoxView", new[] { "CommonHeroShowAnim" } }, // the lucky summon's under its hero page (template "role")
 		{ "UI/HeroBgView", new[] { "HeroShow" } }, { "UI/TargetAwardView", new[] { "HeroShow", "GetItemView/HeroAnim" } }, { "UI/GuideView", new[] { "RoleSummonUp" } },
-		{ "UI/MainUIView", new[] { "AwardPreView/HeroShow" } }, { "UI/LevelView", new[] { "AwardPreView/HeroShow", "GetAward/HeroAnim" } },
+		{ "UI/MainUIView", new[] { "AwardPreView/HeroShow", "AwardPreView/GetItemView/HeroAnim" } },
+		{ "UI/LevelView", new[] { "AwardPreView/HeroShow", "AwardPreView/GetItemView/HeroAnim", "GetAward/HeroAnim" } },
 		{ "UI/SignInView", new[] { "Content/SignInRewardContent/HeroShowAnim" } },
 		{ "UI/Common/CommonGetSelectRewardsView", new[] { "HeroAnim", "CommonGetAwardView/HeroAnim" } },
 		{ "UI/EmailView", new[] { "GetAward/HeroAnim" } }, { "UI/BagItemView", new[] { "CommonGetAwardView/HeroAnim" } },
@@ -567,7 +568,7 @@ static class Art
 		{ "UI/SpaceTimeBattleView", new[] { "SpaceTimeBattleHapplyQuizView/CommonGetAwardView/HeroAnim", "SpaceTimeBattleHappyGuyView/CommonGetAwardView/HeroAnim" } },
 		{ "UI/StolelPracticeView", new[] { "get/GetAwardView/HeroAnim" } }, { "UI/SuperCarnivalView", new[] { "GetAwardView/HeroAnim" } },
 		{ "UI/TaskSystemView", new[] { "GetItemView/HeroAnim" } }, { "UI/VIPGiftGuideView", new[] { "GetItemView/HeroAnim" } },
-		{ "UI/WishTreeView", new[] { "AwardsShow/HeroAnim" } }, { "UI/YearGiftView", new[] { "GAwards/HeroAnim" } },
+		{ "UI/WishTreeView", new[] { "AwardsShow/HeroAnim", "WishSubRewardView/AwardsShow/HeroAnim" } }, { "UI/YearGiftView", new[] { "GAwards/HeroAnim" } },
 		{ "UI/HeroRoleView", new[] { "ClothView/ClothStrengthAnUpView/ClothPieceUpStarView/ClothPieceDownStarView/getAward/HeroAnim" } },
 		{ "UI/SummitPVPNetView", new[] { "SummitPVPAwardView/GetAwardView/HeroAnim" } }, { "UI/RoleEquipCardView", new[] { "RecycleView/AwardsShow/HeroAnim" } },
 		{ "UI/LimitorceSummonView", new[] { "AwardPanel/GetAwardView/HeroAnim" } }, { "UI/ActivityView/LotteryActivityViewNew", new[] { "exchangeCommView/GetAwardView/HeroAnim" } },
@@ -575,7 +576,8 @@ static class Art
 		{ "UI/ActivityView/FestivalActView", new[] { "exchangeCommView/GetAwardView/HeroAnim" } },
 		{ "UI/NewYearActsView", new[] { "GetAwardView/HeroAnim", "Trade/exchangeCommView/GetAwardView/HeroAnim" } }, { "UI/QuestionView", new[] { "GetAwardView/HeroAnim" } },
 		{ "UI/GoldFlipView", new[] { "CommonGetAwardView/HeroAnim" } }, { "UI/FishingView", new[] { "get/GetAwardView/HeroAnim" } }, { "UI/PuzzleView", new[] { "GetAward/award/HeroAnim" } },
-		{ "UI/SociatySystemView", new[] { "CommonGetAwardView/HeroAnim", "shakaEpiphany/CommonGetAwardView/HeroAnim" } }, { "UI/ArmyBossView", new[] { "GetAward/HeroAnim" } },
+		{ "UI/SociatySystemView", new[] { "CommonGetAwardView/HeroAnim", "shakaEpiphany/CommonGetAwardView/HeroAnim", "shakaEpiphany/AllDunWu/CommonGetAwardView/HeroAnim",
+			"shakaEpiphany/boxAward/GetAwardView/HeroAnim" } }, { "UI/ArmyBossView", new[] { "GetAward/HeroAnim" } },
 		{ "UI/TeamServerWarView", new[] { "CommonGetAwardView/HeroAnim" } }, { "UI/MazeView", new[] { "CommonGetAwardView/HeroAnim" } },
 		{ "UI/LapaActivityView", new[] { "CommonGetAwardView/HeroAnim" } }, { "UI/ArenaMoreView", new[] { "CommonGetAwardView/HeroAnim" } },
 		{ "UI/CrystalBattleView", new[] { "CrystalMissionView/CommonGetAwardView/HeroAnim" } }, { "UI/HonourWarView", new[] { "CommonGetAwardView/HeroAnim" } },
@@ -588,6 +590,8 @@ static class Art
 		{ "UI/FighterExamView", new[] { "award/HeroAnim" } }, { "UI/MissYarnView", new[] { "award/HeroAnim" } }, { "UI/GuildDefinitelyFightView", new[] { "CommonGetAwardView/HeroAnim" } },
 		{ "UI/ArenaUIView", new[] { "PointsReward/GetAwardView/HeroAnim" } }, { "UI/ServerWarView", new[] { "get/HeroAnim" } }, { "UI/ServerWarMatchView", new[] { "get/HeroAnim" } },
 		{ "UI/ArmyTrialView", new[] { "AwardsShow/HeroAnim" } }, { "UI/ArmyFeastView", new[] { "award/item/GetAwardView/HeroAnim" } },
+		{ "UI/GuildFightMainView", new[] { "CommonGetAwardView/HeroAnim" } }, { "UI/RoleTalentView", new[] { "less/a/HeroAnim" } }, { "UI/SnowmanView", new[] { "award/HeroAnim" } },
+		{ "UI/AnniversarySnowmanView", new[] { "award/HeroAnim" } }, { "UI/OceanColumnsView", new[] { "CommonGetAwardView/HeroAnim" } }, { "UI/GalaxyBattleView", new[] { "GetAwardView/HeroAnim" } },
 		{ "UI/GameOverView", new[] { "winView/CommonGetAwardView/HeroAnim", "GetAwardView/HeroAnim" } }, // the win panel's own (the multi-arena's box) and the tower floor's (GameWinView reads the root's)
 	};
 
@@ -1021,7 +1025,7 @@ static class Art
 			"ChooseRole/Content/template/Role", "RoleTips/Item", "Help", "Rank" } }, // an enemy's tips: the code shows a copy of them, not the prefab's own (nor its mask); the floor's passed effect (shown once its last round is won); the round points', the award item's, the team picker's, the rules' and the rank's templates (their copies are shown)
 		{ "UI/BossFightMainView", new[] { "BossInfo", "BossTip", "BossInfo/HeroItem", "BossInfo/DiffItem", "BossInfo/DiffItem/ChooseRole", "passAllBoss",
 			"BossInfo/DiffItem/ChooseRole/Content/template/Role", "BossTip/Item", "passAllBoss/Tittle/bossItem",
-			"passAllBoss/Tittle/dayItem", "passAllBoss/rewardInfoPanel/rewardRow", "passAllBoss/rewardInfoPanel/rewardRow/RewardItem", "passAllBoss/BossTip", "CommonGetAwardView" } }, // a boss's page and a locked boss's tip: templates, the code shows their copies (a boss pressed, held); so are the page's recommended hero, difficulty row and, in the row, its team picker, and the all-bosses reward page (its button), its boss tip and its award popup
+			"passAllBoss/Tittle/dayItem", "passAllBoss/rewardInfoPanel/rewardRow", "passAllBoss/rewardInfoPanel/rewardRow/RewardItem", "passAllBoss/BossTip", "CommonGetAwardView", "BossInfo/Sweep" } }, // a boss's page and a locked boss's tip: templates, the code shows their copies (a boss pressed, held); so are the page's recommended hero, difficulty row and, in the row, its team picker, and the all-bosses reward page (its button), its boss tip and its award popup, and the page's sweep result (a sweep)
 		{ "UI/GodTrial/FBChooseWidget", new[] { "FBItem", "awardItem", "commonRule" } }, // the god trial's stage row and award templates (their copies list today's stages) and its rules' (its help button shows a copy)
 		{ "UI/RelicView", new[] { "LobbyView", "SignUpView", "SignUpView/PlayModeInfo", "UserTitle", "Help", "PlayMode", "RoomView", "WorkAward",
 			"RoomView/Points/Item", "WorkAward/Item", "GetAwards" } }, // the lobby's, the sign-up's and the room's templates (the code shows a copy of the one its state needs) and the sign-up's mode info (shown while its button is held); the pay's and the room's work award popup's templates (their copies are shown)
@@ -1121,7 +1125,7 @@ static class Art
 		{ "UI/GuildFightCommon/GuildFightMyTeamView", new[] { "Content/item", "Content/roleItem", "Content/guard", "Content/roleItem/hero/starPrefab" } },
 		{ "UI/GuildFightCommon/GuildFightCityPlayerlView", new[] { "Content/roleItem", "Content/guard", "Content/roleItem/hero/starPrefab" } },
 		{ "UI/NoticeView", new[] { "Template" } },
-		{ "UI/ActivityView/ExchangeSevenFinallyView", new[] { "FinallItem", "GetAwardView/Item", "item", "GetAwardView" } }, // and the award popup's template (a tier claimed shows a copy beside it)
+		{ "UI/ActivityView/ExchangeSevenFinallyView", new[] { "FinallItem", "GetAwardView/Item", "item", "GetAwardView", "item/getted" } }, // and the award popup's template (a tier claimed shows a copy beside it) and the row's claimed mark (shown for a tier claimed)
 		{ "UI/ActivityView/SelectRewardWidget", new[] { "Conrtent/ChooseRewardRoot/SelectPrefab" } },
 		{ "UI/HeroRoleWidgets/JinJie", new[] { "EqiupFormation", "EqiupFormation/Equip", "EqiupFormation/HeroComposeAddEquip", "RoleInfo", "RoleInfo/HeroUpStar", "RoleInfo/HeroUpStar/item", "RoleSqFjSx" } },
 		{ "UI/ClothUpSucessView", new[] { "upstage", "upstage/propItem", "upstar", "upstar/propItem" } },

@@ -581,6 +581,7 @@ public class ActivityTests
 		Assert.Empty(TestGame.ShownOf(finale, "GetAwardView")); // the award popup's template (a claim shows a copy)
 		Assert.Equal(new[] { "Progress: 120/100", "Progress: 120/200", "Progress: 120/300" }, tiers.Select(t => Plain(t.Find("count").GetComponent<UILabel>().text)));
 		Assert.False(tiers[1].Find("get").GetComponent<FUIButton>().isEnabled);
+		Assert.False(tiers[0].Find("getted").gameObject.activeSelf); // reached, not claimed: no claimed mark beside its claim button
 		UICamera.Click(tiers[0].Find("get").gameObject);
 		Assert.Equal("/sgame/active_task/progress_award {index: 100}", ActivityTests2.SentOnce("/sgame/active_task/progress_award"));
 		// The claimed tier goes last, done.

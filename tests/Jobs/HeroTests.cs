@@ -1458,6 +1458,9 @@ public class HeroTests
 		PressIn(point, "BtnTables/downgradeBtn");
 		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["RoleTalentView"].GetComponentInChildren<TalentDowngradeWidget>() != null, 60));
 		SocialTests.AtRest("RoleTalentView", "less");
+		PressIn(Widget<TalentDowngradeWidget>("RoleTalentView"), "Content/downgradeBtn"); // down to level 0: its award popup lists what it gives back
+		CommonGetAwardView award = Widget<CommonGetAwardView>("RoleTalentView");
+		Assert.Empty(TestGame.ShownOf(award, "HeroAnim")); // its hero showcase's template: no hero won
 		TestGame.Stop();
 		// Arlen one aptitude step up (hero field 15: {challenges won, steps}) with Sharp Edge at level 1, beside the other four heroes:
 		// the login holds all five, his panel reads the point's ATK at his aptitude, and its level 2 adds that step to his ATK once.

@@ -88,6 +88,7 @@ public class PveClickTests
 		var boss = OpenBosses(out var view, 1200, "/sgame/challenge_boss/get_challenge_boss_info", "{2,{0,[]},[{1,1},{2,1},{3,1},{4,1},{5,1},{6,1},{7,1}]}"); // level 5, each boss's difficulty 1 passed
 		TapAt(view.transform.Find("Boss3DView/RoleCamera").GetComponent<Camera>(), boss, view.transform.Find("RoleTex").gameObject);
 		Assert.True(TestGame.RunUntil(() => view.GetComponentsInChildren<BossFightDiffItem>().Length == 2, 300));
+		Assert.Empty(TestGame.ShownOf(view.GetComponentInChildren<BossFightBossInfo>(), "Sweep")); // the sweep page's template: a sweep shows a copy
 		string[] names = { "Arlen", "Brisa", "Corvin", "Dalia", "Eldric", "Arlen", "Brisa" }; // BossFightConfig's bosses by day
 		Assert.Equal(names[int.Parse(boss.parent.name) - 1], view.GetComponentsInChildren<BossFightBossInfo>().Single().GetComponentsInChildren<UILabel>().First(l => l.name == "BossName").text);
 		var tex = view.GetComponentsInChildren<BossFightDiffItem>().First(d => d.name == "0").transform.Find("Tex").gameObject; // difficulty 1 wants level 10
