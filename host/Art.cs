@@ -356,6 +356,7 @@ static class Art
 				Add<BoxCollider>(p, "RoleTex").size = ScreenBox; // the bosses' screen-sized render texture: its hit box, where a tap or a swipe on them starts
 			} },
 		{ "UI/RollingTipsView", p => Add<ViewInfo>(p, "Qpanel/Content/RollingTipsLabel").ViewType = eViewType.EventView },
+		{ "UI/SmallTipsView", p => { Add<ViewInfo>(p).ViewType = eViewType.EventView; Add<ViewInfoWidgets>(p, "Item").ViewType = eViewType.EventView; } }, // the tips: never closed, their copies end with Dispose
 		{ "UI/Common/Resource", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView }, // an award's icon (CommonItem), as are the three below
 		{ "UI/Common/Item", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView },
 		{ "UI/Common/Role", p => Add<ViewInfoWidgets>(p).ViewType = eViewType.EventView },

@@ -96,6 +96,11 @@ public class PveClickTests
 		UICamera.Click(tex);
 		Assert.True(ActivityTests.Tip("This difficulty opens at level 10."));
 		Assert.Empty(ActivityTests.Sent("/sgame/challenge_boss/fight"));
+		Assert.True(view.transform.Find("Boss3DView").gameObject.activeSelf); // the tip hid no boss: back from the page, today's boss opens it again
+		TestGame.Press(view.GetComponentInChildren<BossFightBossInfo>().transform.Find("ReturnBtn").GetComponent<FUIButton>());
+		Assert.True(TestGame.RunUntil(() => view.GetComponentInChildren<BossFightBossInfo>() == null));
+		TapAt(view.transform.Find("Boss3DView/RoleCamera").GetComponent<Camera>(), boss, view.transform.Find("RoleTex").gameObject);
+		Assert.True(TestGame.RunUntil(() => view.GetComponentsInChildren<BossFightDiffItem>().Length == 2, 300));
 		System.Func<string[]> swept = () => view.GetComponentsInChildren<BossSweepView>().SelectMany(v => v.transform.Find("Content/Scroll/Grid").Cast<Transform>())
 			.Select(c => string.Join(" ", c.GetComponentsInChildren<ViewInfoWidgets>().Skip(1).Select(w => w.name))).ToArray();
 		Assert.DoesNotContain("Exception", TestGame.Logged(() => { // but, passed, it is swept: the reply's gold and chest listed, each its square
