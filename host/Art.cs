@@ -1173,11 +1173,11 @@ static class Art
 	public static void Place(string path, GameObject prefab)
 	{
 		if (copiedUnshown.TryGetValue(path, out string[] kept)) foreach (string child in kept) prefab.transform.Find(child).gameObject.AddComponent<Unshown>();
-		if (heroShows.TryGetValue(path, out string[] shows)) foreach (string show in shows) HeroShow(prefab.transform, show);
 		if (Array.IndexOf(fullViews, path) >= 0) Add<ViewInfo>(prefab.transform).ViewType = eViewType.FullView;
 		if (prefabs.TryGetValue(path, out Action<Transform> place)) place(prefab.transform);
 		if (scripts.TryGetValue(path, out Action<Transform> carry)) carry(prefab.transform);
 		if (inactive.TryGetValue(path, out string[] off)) foreach (string child in off) prefab.transform.Find(child).gameObject.SetActive(false);
+		if (heroShows.TryGetValue(path, out string[] shows)) foreach (string show in shows) HeroShow(prefab.transform, show);
 	}
 
 	// Where the code puts a script on blank art (Engine.ScriptAdded, before its Awake), the parts that its art holds: every
@@ -1409,9 +1409,19 @@ static class Art
 	// screens' parts (-1000,0,0) so that no other camera's ray meets what stands before it, and in front of it the collider
 	// that covers its view, which a tap's ray from it meets (CheckClickBg); its full-screen MaskBtn's hit box, which the UI
 	// camera's ray under the pointer meets (CheckNGUIClick) before the screen's parts that it covers, off at rest as the showcase
-	// keeps it until its tips show; its share panel's template, inactive (the showcase shows a copy beside it).
+	// keeps it until its tips show; its share panel's template, inactive (the showcase shows a copy beside it). An award popup's
+	// parts above its showcase that the prefab's other rows don't place (the popup, a page or row that holds it) are templates
+	// that the code copies (a copy shown), made hidden here: the row leaves them as the code would find them, their copies shown.
 	static void HeroShow(Transform prefab, string path)
 	{
+		string[] names = path.Split('/');
+		Transform above = prefab;
+		for (int i = 0; i < names.Length - 1 && path.EndsWith("HeroAnim"); i++)
+		{
+			bool placed = above.Cast<Transform>().Any(c => c.name == names[i]);
+			above = above.Find(names[i]);
+			if (!placed) above.gameObject.SetActive(false);
+		}
 		if (path.EndsWith("HeroAnim") || path.EndsWith("CommonHeroShowAnim")) prefab.Find(path).gameObject.SetActive(false); // an award popup's or a summon's: a template, a copy shows a hero won
 		prefab.Find(path + "/shareWigets").gameObject.SetActive(false);
 		foreach (string page in new[] { "Micro", "HeroShowOne/Star" }) // its two pages' stars' templates (CreateStars shows their copies)

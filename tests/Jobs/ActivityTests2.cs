@@ -479,7 +479,7 @@ public class ActivityTests2
 	{
 		const string V = "SaintiaActivityView";
 		OpenFromCity("SaintiaActivity", V);
-		Assert.False(AnyShown(V + "(Clone)", V, "SaintiaLoginView", "SaintiaVoteView")); // the sign-in's and the vote's templates, under the ad page
+		Assert.False(AnyShown(V + "(Clone)", V, "SaintiaLoginView", "SaintiaVoteView", "SaintiaTitleView", "SaintiaTitleView/CommonGetAwardView")); // the sign-in's, the vote's and the title page's (and its award popup's) templates, under the ad page
 		Press("AdvInfo", "SwitchBtn", V);
 		Press("ActivityRoot", "Activity_1", V);
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<SaintiaLoginView>(V, "SaintiaLoginView(Clone)") != null, 300));
@@ -506,7 +506,7 @@ public class ActivityTests2
 		Assert.Equal("Coming soon", Text("2026", "actName", V));
 		Assert.Equal(new[] { true, false }, new[] { "2026", "2027" }.Select(t => Under(t, "select", V).gameObject.activeSelf)); // the first tab lit at open, the other not
 		Assert.Equal("12/14", Text("Lanterns(Clone)", "head/time", V));
-		Assert.False(AnyShown(V + "(Clone)", V, "Content/Tabs/Act", "Trade", "Trade/exchangeCommView", "ActPreview", "Content/Widgets/ActPreview(Clone)/Lanterns", "Trade/exchangeCommView/Bg/consumeitemTmp", "Trade/exchangeCommView/Bg/itemTmp", "Trade/exchangeCommView/item", "Trade/exchangeCommView/GetAwardView", "Trade/exchangeCommView/GetAwardView/Item", "Content/Widgets/ActPreview(Clone)/tips")); // the tab's, trade page's, its popup's (and the popup's cost, award, award square and award popup templates), preview's and the preview's lantern's and tips' templates
+		Assert.False(AnyShown(V + "(Clone)", V, "Content/Tabs/Act", "Trade", "Trade/exchangeCommView", "ActPreview", "Content/Widgets/ActPreview(Clone)/Lanterns", "Trade/exchangeCommView/Bg/consumeitemTmp", "Trade/exchangeCommView/Bg/itemTmp", "Trade/exchangeCommView/item", "Trade/exchangeCommView/GetAwardView", "Trade/exchangeCommView/GetAwardView/Item", "Content/Widgets/ActPreview(Clone)/tips", "GetAwardView")); // the tab's, trade page's, its popup's (and the popup's cost, award, award square and award popup templates), preview's and the preview's lantern's and tips' templates; the hub's award popup's (a trade shows a copy)
 		// The previewed event's tips list the hero it offers.
 		Press("Lanterns(Clone)", "square1", V);
 		Assert.Equal("Lucky Draw", Text("tips(Clone)", "actname", V));
@@ -514,7 +514,7 @@ public class ActivityTests2
 		Press("tips(Clone)", "Close", V);
 		Press("2027", null, V);
 		Assert.True(TestGame.RunUntil(() => Text("HeroShow(Clone)", "HeroDes", V) == "A sword fighter of the front line."));
-		Assert.False(AnyShown(V + "(Clone)", V, "HeroShow")); // the hero page's template
+		Assert.False(AnyShown(V + "(Clone)", V, "HeroShow", "GetAwardView")); // the hero page's and the award popup's templates
 		Assert.True(Under("2027", "select", V).gameObject.activeSelf);
 		TestGame.Stop();
 	}
