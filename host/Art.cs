@@ -210,6 +210,10 @@ static class Art
 		{ "UI/AdamWarView/AdamWarPathView", p => Add<FUIButton>(p, "Content/RoleStoneGetWay/GetWay/Btn") }, // the skill war's where-to-get rows, read so too
 		{ "UI/WishTreeView", p => { foreach (string tab in new[] { "Wraithstone", "Stole", "Crystal", "Kobelco", "Materials" }) // the gift page's five wish-type tabs, one group, the first lit
 			{ UIToggle t = Add<UIToggle>(p, "WishPresentGiftView/Content/Tabs/" + tab); t.group = 59; t.startsActive = tab == "Wraithstone"; } } },
+		// The feast's award panel: laid out in pixels as under NGUI's root (the code puts its list 135 pixels up). A claim's popup is a
+		// copy of the claimed row's, put under the panel at the row's place in the world (GetWidgets keeps the copy's local position),
+		// which under NGUI's root is a fraction of a pixel; the popup, as the others here, in units.
+		{ "UI/ArmyFeastView", p => { p.Find("award").localScale = APixel; p.Find("award/item/GetAwardView").localScale = Vector3.one * 360; } },
 		{ "UI/KikiPrankView", p => { p.Find("Content").localScale = APixel; for (int cup = 0; cup < 3; cup++) KikiCup(p.Find("Content/stoneRoot"), cup); } }, // laid out in pixels as under NGUI's root (scaled to a unit a pixel for the UI camera here)
 		{ "UI/SaintiaActivityView", p => { Add<FUIButton>(p, "Content/ActivityRoot/Activity_1"); Add<FUIButton>(p, "Content/ActivityRoot/Activity_5"); foreach (string day in new[] { "1", "2", "3" }) Add<FUIButton>(p, "SaintiaLoginView/Days/" + day);
 			foreach (string option in new[] { "1", "2", "3" }) Add<FUIButton>(p, "SaintiaVoteView/bg/bg/options/" + option); } }, // the hub's sign-in (slot 1) and vote (slot 5), the vote's options
@@ -816,7 +820,8 @@ static class Art
 			"ArmySummonBossView/HurtRankView/Head", "ArmySummonBossView/ChooseRole", "ArmySummonBossView/KillAwardView", "ArmySummonBossView/KillAwardView/KillAwardItem",
 			"ArmySummonBossView/RewardItem" } }, // and the rules', the trial pages', the summed rank's, the item tip's, the boss page's team picker's and the item tip's award square's templates, the summed rank's and the summoned boss's damage rank's rows and heads, the boss summons' team picker's, kill awards' (and their row's) and reward square's (their copies are shown)
 		{ "UI/ArmyFeastView", new[] { "help", "TableItem", "TableStateView", "award", "HoldFeast",
-			"Content/BgTex", "Content/PosItem", "HoldFeast/CommonItem", "HoldFeast/Content/Item", "TableItem/Content/RoleItem", "UserTitle" } }, // the feast's rules', table's and panels' templates (their copies are shown)
+			"Content/BgTex", "Content/PosItem", "HoldFeast/CommonItem", "HoldFeast/Content/Item", "TableItem/Content/RoleItem", "UserTitle",
+			"award/item/GetAwardView" } }, // the feast's rules', table's and panels' templates (their copies are shown), and the award rows' claim popup's
 		{ "UI/GalaxyRTPVPView/GalaxyRTPVPErrorBattleView", new[] { "Award",
 			"Award/Item" } }, // the real-time PVP unsettled fight's award popup template (its Get shows a copy)
 		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info", "Content/messages/labPre", // and the damage notices' line template (its copies are shown)

@@ -17,6 +17,7 @@ public static class Host
 		uiCamera.nearClipPlane = -2; // its ray starts before the screen's parts, so that it meets what stands in front of them first
 		uiCamera.orthographicSize = 1; // NGUI's UI camera: the screen 2 units high (its root scales the pixels to them)
 		camera.AddComponent<UICamera>();
+		UICamera.fallThrough = uiRoot; // a press that meets nothing lands on the root (NGUI's fallThrough), as the showcase's and the guide's taps read it
 		GameObject root = new GameObject("Main");
 		Main main = root.AddComponent<Main>();
 		main.UI_NGUIRoot = panel;

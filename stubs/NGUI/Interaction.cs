@@ -22,6 +22,7 @@ public class UICamera : MonoBehaviour
     public static MouseOrTouch currentTouch;
     public static int currentTouchID = -1;
     public static GameObject hoveredObject, selectedObject;
+    public static GameObject fallThrough; // what a press that meets nothing lands on
     public static bool isDragging;
 
     public bool useMouse = true, useTouch = true, useController = true, useKeyboard = true;
@@ -51,12 +52,13 @@ public class UICamera : MonoBehaviour
     protected virtual void Awake() { if (!list.Contains(this)) list.Add(this); }
     protected virtual void OnDestroy() { list.Remove(this); }
     // The mouse's touch, each frame as NGUI reads it: pressed on the collider under the pointer, this camera's touch
-    // while held, its current object the one under the pointer; moved past the click threshold it is a drag, no click.
+    // while held, its current object the one under the pointer (fallThrough where the ray meets nothing); moved past the click
+    // threshold it is a drag, no click.
     protected virtual void Update()
     {
         bool down = Input.GetMouseButtonDown(0);
         if (!down && mMouse == null) return;
-        GameObject hovered = Hovered();
+        GameObject hovered = Hovered() ?? fallThrough;
         if (down) mLastTouch = mMouse = new MouseOrTouch { pos = Input.mousePosition, pressed = hovered, pressTime = Time.realtimeSinceStartup };
         mMouse.current = hovered;
         mMouse.totalDelta = (Vector2)Input.mousePosition - mMouse.pos;

@@ -449,6 +449,35 @@ public class GuildTests
 	}
 
 	[Fact]
+	public void A_feast_claim_that_wins_a_hero_shows_her_on_the_screen_then_lists_and_credits_the_awards()
+	{
+		OpenActivity<ArmyFeastView>("4", ("/sgame/army_banquet_port/get_award", "[{army_money,20},{hero,\"104\",3,1}]")); // and Dalia (held) at 3 stars
+		long coins = UserInfoModel.inst.CoinSociaty;
+		TestGame.Click("ArmyFeastView", "Award");
+		AwardItem row = null;
+		Assert.True(TestGame.RunUntil(() => (row = BaseView.showViewDic["ArmyFeastView"].GetComponentInChildren<AwardItem>()) != null));
+		Assert.False(row.transform.Find("GetAwardView").gameObject.activeSelf); // its claim popup's template
+		Assert.DoesNotContain("Exception", TestGame.Logged(() =>
+		{
+			TestGame.Press(row.UI_Btn);
+			CommonHeroShowAnim show = null;
+			Assert.True(TestGame.RunUntil(() => (show = Object.FindObjectOfType<CommonHeroShowAnim>()) != null && show.transform.Find("MaskBtn").gameObject.activeSelf, 600));
+			Assert.Equal("MaskBtn", TestGame.PointAt(show.transform).name); // on the screen, its mask under the pointer
+			for (int tap = 0; tap < 2; tap++) // on it (held: one tap), then on nothing as it fades
+			{
+				Engine.KeyDown = KeyCode.Mouse0;
+				Engine.Frame();
+				Engine.KeyUp = KeyCode.Mouse0;
+				Engine.Frame();
+			}
+			Assert.True(TestGame.RunUntil(() => Object.FindObjectOfType<CommonHeroShowAnim>() == null, 300), "the showcase took no tap");
+			ShopTests.TakeAwards("ArmyFeastView");
+		}));
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.CoinSociaty == coins + 20 && BagModel.inst.GetItemBySid("3104")?.count == 30, 300)); // her shards (RoleConfig 104's StarToStone at 3 stars)
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void The_legion_boss_waits_for_legion_level_3()
 	{
 		OpenActivity<ArmyBossView>("2");

@@ -274,7 +274,7 @@ public class ShopTests
 	}
 
 	/// <summary>Closes the awards a claim shows with their OK.</summary>
-	static void TakeAwards(string view = "ActivityView")
+	internal static void TakeAwards(string view = "ActivityView")
 	{
 		CommonGetAwardView awards = null;
 		Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic[view].GetComponentInChildren<CommonGetAwardView>()) != null
