@@ -1073,7 +1073,7 @@ static class Art
 		{ "UI/AnniversaryMoodsKingView", new[] { "Dev", "Help", "GAwards",
 			"Item", "UserTitle", "GAwards/Item" } }, // the hero vote's ticket popup's, rules' and award popup's (and its award square's) templates (their copies are shown)
 		{ "UI/SaintiaActivityView", new[] { "SaintiaVoteView/UserTittle/Tips/Content", "SaintiaLoginView", "SaintiaVoteView", "SaintiaLoginView/CommonItem", "SaintiaLoginView/CommonGetAward",
-			"SaintiaVoteView/CommonGetAward", "SaintiaVoteView/VoteAward", "SaintiaVoteView/VoteRank",
+			"SaintiaVoteView/CommonGetAward", "SaintiaVoteView/VoteAward", "SaintiaVoteView/VoteAward/CommonGetAward", "SaintiaVoteView/VoteRank",
 			"SaintiaLoginView/CommonGetAward/Item", "SaintiaVoteView/VoteAward/CommonGetAward/Item", "SaintiaVoteView/VoteAward/CommonItem",
 			"SaintiaVoteView/VoteAward/Content/Item", "SaintiaVoteView/VoteRank/Content/RankItem", "SaintiaVoteView/VoteRank/Head" } }, // and the sign-in's and the vote's templates and, in them, their award square, award popup, awards and rank templates (the code shows their copies)
 		{ "UI/SaintiaLotteryView", new[] { "CommonItem", "ShowAwardView",

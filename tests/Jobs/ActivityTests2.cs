@@ -465,6 +465,7 @@ public class ActivityTests2
 		Assert.True(TestGame.RunUntil(() => SaintiaActivityModel.Inst.m_VoteMyRank == 2 && SaintiaActivityModel.Inst.m_VoteRankList.Count == 2));
 		Press("SaintiaVoteView(Clone)", "Award", V);
 		Transform tiers = Object.FindObjectOfType<VoteAward>().transform.Find("Content/AScroll/Table");
+		Assert.False(Object.FindObjectOfType<VoteAward>().transform.Find("CommonGetAward").gameObject.activeSelf); // its award popup's template
 		UICamera.Click(tiers.Find("1/claim").gameObject);
 		Assert.Contains("active_sid: 2032, award_sid: 1", SentOnce("/sgame/active_port/active_hero_guess_award"));
 		// The list is laid again with the claimed tier done and last.
