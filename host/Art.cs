@@ -792,7 +792,7 @@ static class Art
 			"CommonItem" } }, { "UI/YearGift/YearGiftRankView", new[] { "Content/itemRoot/hurtAwardItem" } }, // the gift events' award and rank rows' templates (their copies are shown)
 		{ "UI/GoldFlipView", new[] { "PrefabBrand", "CommonBuyShowMessageView",
 			"CommonUserTittle", "CommonRuleWidget", "CommonPointReward", "CommonPointReward/Content/Item", "CommonGetAwardView",
-			"CommonGetAwardView/Item" } }, // the gold flip's box template (its copies are dealt) and its key buy popup's, rules', point awards' and their row's and award popup's (a copy is shown)
+			"CommonGetAwardView/Item", "CommonPointReward/Content/Item/CommonItem" } }, // the gold flip's box template (its copies are dealt) and its key buy popup's, rules', point awards' and their row's and award popup's (a copy is shown), and the point row's award square (its copies are shown)
 		{ "UI/FishingView", new[] { "Content/fishingsuccessPanel", "Content/fishingfialdPanel", "Content/Mask", "Content/Beffect", "help", "get/Item", "get/GetAwardView", "get", "rank", "buyTips",
 			"UserTitle", "get/Content/PrefabRoot/prefab", "get/Content/PrefabRoot/prefab2", "rank/Content/prefab" } }, // fishing's catch and miss panels (a cast's result), its mask (while a cast runs) and its bite mark (the bite); the rules', the award page's award square's and award popup's, the award page's and the rank's templates (their copies are shown)
 		{ "UI/KlotskiView", new[] { "Content/preTips/mask", "CommonItem",
@@ -808,7 +808,8 @@ static class Art
 			"SociatyTech/Content/techContentScroll/techItem", "SociatyTech/techEffectItem", "SociatyTech/techEffectItem/SociatySienceWidget",
 			"UserTittle", "shakaEpiphany/CommonItem", "shakaEpiphany/RulesView/ruleRoot/awardRoot/awardPrefab",
 			"shakaEpiphany/RulesView/ruleRoot/awardRoot/awardPrefab/nianzhu", "shakaEpiphany/RulesView/ruleRoot/rulePrefab",
-			"shakaEpiphany/boxAward/Content/item", "shakaEpiphany/CommonGetAwardView", "shakaEpiphany/AllDunWu", "SociatyTech/AppointDonateInfo" } }, // the worship's award popup's and bulk worship's (their copies are shown), the hall's template and, in it, its recruitment, member, legion info and applicants panels' and its activity rules'; the tech, Shaka worship (and its box awards') and activity list templates; the notice editor's (the chief's press on the notice): the code shows their copies; the fifth member's name plate (the code names the chief and four members at most); the donation's award popup's template (a donation shows a copy); the tech page's appoint panel's (the chief's appoint button shows a copy)
+			"shakaEpiphany/boxAward/Content/item", "shakaEpiphany/CommonGetAwardView", "shakaEpiphany/AllDunWu", "SociatyTech/AppointDonateInfo",
+			"SociatyTech/AppointDonateInfo/Content/techContentScroll/techItem", "SociatyTech/AppointDonateInfo/techEffectItem" } }, // the worship's award popup's and bulk worship's (their copies are shown), the hall's template and, in it, its recruitment, member, legion info and applicants panels' and its activity rules'; the tech, Shaka worship (and its box awards') and activity list templates; the notice editor's (the chief's press on the notice): the code shows their copies; the fifth member's name plate (the code names the chief and four members at most); the donation's award popup's template (a donation shows a copy); the tech page's appoint panel's (the chief's appoint button shows a copy) and, in it, its category and effect rows' (their copies are shown)
 		{ "UI/JoinSociatyView", new[] { "FindSociatyView/Content/result/sociatyJionItem", "sociatyJionItem", "FindSociatyView", "CreateSociatyView" } }, // the legion search's result row (a legion found); the row's, the search's and the creation's templates (their copies are shown)
 		{ "UI/ArmyTrialView", new[] { "ArmyTrialBuffView/Content/BuffTipView", "help", "ArmyTrialBuffView", "ArmySummonBossView", "LevelBossDescView", "LevelBossDescView/ChooseRoleWigets", "CommonItem",
 			"ArmySummonBossView/BossStageItem", "ArmySummonBossView/CommonItem", "ArmySummonBossView/CommonUserTittle",
@@ -821,7 +822,7 @@ static class Art
 			"ArmySummonBossView/RewardItem" } }, // and the rules', the trial pages', the summed rank's, the item tip's, the boss page's team picker's and the item tip's award square's templates, the summed rank's and the summoned boss's damage rank's rows and heads, the boss summons' team picker's, kill awards' (and their row's) and reward square's (their copies are shown)
 		{ "UI/ArmyFeastView", new[] { "help", "TableItem", "TableStateView", "award", "HoldFeast",
 			"Content/BgTex", "Content/PosItem", "HoldFeast/CommonItem", "HoldFeast/Content/Item", "TableItem/Content/RoleItem", "UserTitle",
-			"award/item/GetAwardView" } }, // the feast's rules', table's and panels' templates (their copies are shown), and the award rows' claim popup's
+			"award/item/GetAwardView", "award/item", "award/item/GetAwardView/Item" } }, // the feast's rules', table's and panels' templates (their copies are shown), and the award rows' claim popup's; the award panel's row and its claim popup's award square (their copies are shown)
 		{ "UI/GalaxyRTPVPView/GalaxyRTPVPErrorBattleView", new[] { "Award",
 			"Award/Item" } }, // the real-time PVP unsettled fight's award popup template (its Get shows a copy)
 		{ "UI/ArmyBossView", new[] { "Content/ContrastInfo/left/Info", "Content/ContrastInfo/right/Info", "Content/messages/labPre", // and the damage notices' line template (its copies are shown)

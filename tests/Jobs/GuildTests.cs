@@ -425,7 +425,7 @@ public class GuildTests
 	[Fact]
 	public void A_feast_is_held_with_its_scroll_and_not_without_one()
 	{
-		OpenActivity<ArmyFeastView>("4");
+		OpenActivity<ArmyFeastView>("4", ("/sgame/army_banquet_port/get_award_info", "{[],[]}")); // no awards waiting
 		Assert.True(TestGame.RunUntil(() => TestGame.Find<FUILabel>("ArmyFeastView", "JoinNum")?.text == "2"
 			&& BaseView.showViewDic["ArmyFeastView"].GetComponentsInChildren<ArmyFeastTableItem>().Length > 0));
 		Assert.Single(BaseView.showViewDic["ArmyFeastView"].GetComponentsInChildren<ArmyFeastTableItem>());
@@ -442,6 +442,10 @@ public class GuildTests
 		TestGame.Click("ArmyFeastView", "Help"); // the rules: ArmyFeastHelpCfg's rows
 		Assert.True(TestGame.Reads("Hold a feast with a Feast Scroll, or a grand feast with a Grand Feast Scroll."));
 		Assert.Empty(TestGame.ShownOf(BaseView.showViewDic["ArmyFeastView"], "UserTitle", "TableItem", "HoldFeast", "help")); // templates: the code showed their copies
+		TestGame.Click("ArmyFeastView", "Award"); // an empty award list: no row
+		PartyAwardView awards = null;
+		Assert.True(TestGame.RunUntil(() => (awards = BaseView.showViewDic["ArmyFeastView"].GetComponentInChildren<PartyAwardView>()) != null));
+		Assert.Empty(TestGame.ShownOf(awards, "item"));
 		TestGame.Click("ArmyFeastView", "Close"); // the city alone, as after the trial
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("ArmyFeastView")));
 		Assert.False(TestGame.Shown("SociatySystemView"));
@@ -463,6 +467,7 @@ public class GuildTests
 			CommonHeroShowAnim show = null;
 			Assert.True(TestGame.RunUntil(() => (show = Object.FindObjectOfType<CommonHeroShowAnim>()) != null && show.transform.Find("MaskBtn").gameObject.activeSelf, 600));
 			Assert.Equal("MaskBtn", TestGame.PointAt(show.transform).name); // on the screen, its mask under the pointer
+			Assert.False(show.GetComponentInParent<CommonGetAwardView>().transform.Find("Item").gameObject.activeSelf); // the popup's award square template, beside the showcase
 			for (int tap = 0; tap < 2; tap++) // on it (held: one tap), then on nothing as it fades
 			{
 				Engine.KeyDown = KeyCode.Mouse0;
