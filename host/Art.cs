@@ -1420,15 +1420,16 @@ static class Art
 	// that the code copies (a copy shown), made hidden here: the row leaves them as the code would find them, their copies shown.
 	static void HeroShow(Transform prefab, string path)
 	{
+		bool popup = path.EndsWith("HeroAnim");
 		string[] names = path.Split('/');
 		Transform above = prefab;
-		for (int i = 0; i < names.Length - 1 && path.EndsWith("HeroAnim"); i++)
+		for (int i = 0; popup && i < names.Length - 1; i++)
 		{
 			bool placed = above.Cast<Transform>().Any(c => c.name == names[i]);
 			above = above.Find(names[i]);
 			if (!placed) above.gameObject.SetActive(false);
 		}
-		if (path.EndsWith("HeroAnim") || path.EndsWith("CommonHeroShowAnim")) prefab.Find(path).gameObject.SetActive(false); // an award popup's or a summon's: a template, a copy shows a hero won
+		if (popup || path.EndsWith("CommonHeroShowAnim")) prefab.Find(path).gameObject.SetActive(false); // an award popup's or a summon's: a template, a copy shows a hero won
 		prefab.Find(path + "/shareWigets").gameObject.SetActive(false);
 		foreach (string page in new[] { "Micro", "HeroShowOne/Star" }) // its two pages' stars' templates (CreateStars shows their copies)
 			prefab.Find(path + "/chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/" + page + "/star").gameObject.SetActive(false);
