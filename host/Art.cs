@@ -554,8 +554,8 @@ static class Art
 		{ "UI/ActLotteryCardsView", new[] { "CommonHeroShowAnim" } }, { "UI/TimeLimitSpeciaView", new[] { "CommonHeroShowAnim", "CommonGetAwardView/HeroAnim" } },
 		{ "UI/LuckSummonView", new[] { "role/CommonHeroShowAnim" } }, { "UI/PandoraBoxView", new[] { "CommonHeroShowAnim" } }, // the lucky summon's under its hero page (template "role")
 		{ "UI/HeroBgView", new[] { "HeroShow" } }, { "UI/TargetAwardView", new[] { "HeroShow", "GetItemView/HeroAnim" } }, { "UI/GuideView", new[] { "RoleSummonUp" } },
-		{ "UI/MainUIView", new[] { "AwardPreView/HeroShow", "AwardPreView/GetItemView/HeroAnim" } },
-		{ "UI/LevelView", new[] { "AwardPreView/HeroShow", "AwardPreView/GetItemView/HeroAnim", "GetAward/HeroAnim" } },
+		{ "UI/MainUIView", new[] { "AwardPreView/HeroShow" } },
+		{ "UI/LevelView", new[] { "AwardPreView/HeroShow", "GetAward/HeroAnim" } },
 		{ "UI/SignInView", new[] { "Content/SignInRewardContent/HeroShowAnim" } },
 		{ "UI/Common/CommonGetSelectRewardsView", new[] { "HeroAnim", "CommonGetAwardView/HeroAnim" } },
 		{ "UI/EmailView", new[] { "GetAward/HeroAnim" } }, { "UI/BagItemView", new[] { "CommonGetAwardView/HeroAnim" } },
