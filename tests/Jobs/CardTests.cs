@@ -258,19 +258,19 @@ public class CardTests
 	[Fact]
 	public void A_copy_of_a_card_raises_its_star()
 	{
-		Transform strong = Strong(3); // the last Flame Card (c3, a stack of two); two copies are in the bag
+		Transform strong = Strong(2); // the first Flame Card (c3, a stack of two); two copies are in the bag
 		UICamera.Click(strong.Find("Content/Btns/StarBtn").gameObject);
 		Assert.Equal("2/1", GuildTests.Label(strong, "Content/StarBag/Top/HaveNum").text);
 		Assert.Equal("5000", GuildTests.Label(strong, "Content/StarBag/Consume/NeedNum").text);
 		UICamera.Click(strong.Find("Content/StarBag/Consume/Btn").gameObject);
 		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Star == 2), 120));
 		Assert.Equal("/sgame/force_card_port/up_star {card_id: \"c3\"}", TestGame.Server.Requests.Last(q => q.Contains("up_star")));
-		Assert.Equal(new[] { "c1 1", "c2 1", "c3 2" }, RoleEquipCardModel.Inst.CardList.Select(c => c.Uid + " " + c.Star).OrderBy(c => c)); // the raised card keeps its id, its copy eaten
+		Assert.Equal(new[] { "c1 1", "c2 1", "c3+1 2" }, RoleEquipCardModel.Inst.CardList.Select(c => c.Uid + " " + c.Star).OrderBy(c => c)); // the raised card under the reply's id, the other c3 eaten, not itself
 		Transform effect = null;
 		Assert.True(TestGame.RunUntil(() => (effect = strong.GetComponentsInChildren<Transform>().FirstOrDefault(t => t.name == "Effect")) != null, 120));
 		Assert.Empty(TestGame.ShownOf(strong, "StarUIEffectView/texiaoItem")); // the star-up effect's template: the star-up shows a copy
 		Transform stars = effect.Find("kapaiqianghua(Clone)/root/Particle System/kapai01/baseCard/Stars"); // the effect's card: its stars, the raised count at 6.5 s
-		string log = TestGame.Logged(() => Assert.True(TestGame.RunUntil(() => stars.childCount == RoleEquipCardModel.Inst.CardList.Single(c => c.Uid == "c3").Star, 30 * 7)));
+		string log = TestGame.Logged(() => Assert.True(TestGame.RunUntil(() => stars.childCount == RoleEquipCardModel.Inst.CardList.Single(c => c.Uid == "c3+1").Star, 30 * 7)));
 		Assert.DoesNotContain("Exception", log);
 		TestGame.Stop();
 	}
