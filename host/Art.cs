@@ -580,7 +580,7 @@ static class Art
 		{ "UI/ActivityView/LotteryExchangeView", new[] { "exchangeCommView/GetAwardView/HeroAnim" } }, { "UI/ActivityView/ExchangeView", new[] { "exchangeCommView/GetAwardView/HeroAnim" } },
 		{ "UI/ActivityView/FestivalActView", new[] { "exchangeCommView/GetAwardView/HeroAnim" } },
 		{ "UI/NewYearActsView", new[] { "GetAwardView/HeroAnim", "Trade/exchangeCommView/GetAwardView/HeroAnim" } }, { "UI/QuestionView", new[] { "GetAwardView/HeroAnim" } },
-		{ "UI/GoldFlipView", new[] { "CommonGetAwardView/HeroAnim" } }, { "UI/FishingView", new[] { "get/GetAwardView/HeroAnim" } }, { "UI/PuzzleView", new[] { "GetAward/award/HeroAnim" } },
+		{ "UI/GoldFlipView", new[] { "CommonGetAwardView/HeroAnim", "CommonPointReward/CommonGetAwardView/HeroAnim" } }, { "UI/FishingView", new[] { "get/GetAwardView/HeroAnim" } }, { "UI/PuzzleView", new[] { "GetAward/award/HeroAnim" } },
 		{ "UI/SociatySystemView", new[] { "CommonGetAwardView/HeroAnim", "shakaEpiphany/CommonGetAwardView/HeroAnim", "shakaEpiphany/AllDunWu/CommonGetAwardView/HeroAnim",
 			"shakaEpiphany/boxAward/GetAwardView/HeroAnim" } }, { "UI/ArmyBossView", new[] { "GetAward/HeroAnim" } },
 		{ "UI/TeamServerWarView", new[] { "CommonGetAwardView/HeroAnim" } }, { "UI/MazeView", new[] { "CommonGetAwardView/HeroAnim" } },

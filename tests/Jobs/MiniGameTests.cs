@@ -598,6 +598,22 @@ public class MiniGameTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void Gold_flip_s_point_tier_claim_shows_its_popup_with_no_showcase()
+	{
+		OpenFromCity("GoldFlip", GF, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "3,\"40\",\"10\",[{50,", "3,\"60\",\"10\",[{50,"))); // 60 points: the 50 tier to claim
+		SocialTests.AtRest(GF, "CommonPointReward/CommonGetAwardView"); // the page's award popup's template (a copy is shown)
+		Press(GF + "(Clone)", "Content/rewardpoints", GF);
+		EquipmentTests.Tap<ComIntegralItem>(GF, "getBtn");
+		Assert.Contains("score: 50, active_sid: 2408", ActivityTests2.SentOnce("/sgame/active_port/active_money_box_get_score"));
+		Transform page = BaseView.showViewDic[GF].GetComponentInChildren<CommonPointReward>().transform;
+		CommonGetAwardView award = null;
+		Assert.True(TestGame.RunUntil(() => (award = page.GetComponentInChildren<CommonGetAwardView>()) != null, 120));
+		Assert.Empty(TestGame.ShownOf(award, "HeroAnim")); // its hero showcase's template: no hero won
+		Assert.Empty(TestGame.ShownOf(page, "CommonGetAwardView")); // and the popup's template beside its copy
+		TestGame.Stop();
+	}
+
 	const string MM = "MagicMirrorView";
 
 	[Fact]
