@@ -265,6 +265,23 @@ public class GuildFightTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void A_territory_city_support_shows_the_war_table_gift()
+	{
+		Transform map = TerritoryMap();
+		Transform support = map.Find("cityRoot/0").GetComponentsInChildren<GDCityItemView>(true).First().transform.Find("Support/Btn"); // the Knights' city
+		Assert.True(TestGame.RunUntil(() => support.GetComponent<FUIButton>().OnClickCallback != null));
+		UICamera.Click(support.gameObject);
+		CommonGetAwardView popup = null;
+		Assert.True(TestGame.RunUntil(() => (popup = map.GetComponentsInChildren<CommonGetAwardView>().FirstOrDefault()) != null && popup.GetComponent<UIPanel>().AlphaVisible));
+		string[] Squares() => popup.GetComponentsInChildren<CommonItem>() // each as its icon and count
+			.Select(s => s.GetComponentsInChildren<FUITexture>().FirstOrDefault(t => t.name == "icon")?.TextureName + " " + s.GetComponentsInChildren<UILabel>().FirstOrDefault(l => l.name == "num")?.text).ToArray();
+		TestGame.RunUntil(() => !Squares().Contains(" ")); // the squares load one by one
+		Assert.Equal(new[] { "CoinIcon/gold 1000", "item_1001 1" }, Squares()); // GuildDefinitelyConfig 1's giveAwards: 1000 gold, a Stamina Potion
+		Assert.Contains("/sgame/cross_army_fight_port/watching {groupid: 1, armyuid: \"a1\"}", TestGame.Server.Requests);
+		TestGame.Stop();
+	}
+
 	/// <summary>The rank labels of an award list's rows, in order.</summary>
 	internal static string[] Ranks(Transform list) => list.GetComponentsInChildren<FUILabel>().Where(l => l.name == "rank").Select(l => l.text).ToArray();
 
