@@ -240,6 +240,7 @@ static class Art
 		{ "UI/FightDataView", p => { foreach (string side in new[] { "myItem", "enemyItem" }) Add<FUIProgress>(p, side + "/harm").TextTemplate = "{V}"; } }, // a row's bar prints its damage
 		{ "UI/ArenaUIView", p => Add<UIGrid>(p, "PointsReward/Scroll/Grid") }, // the points rewards' rows' grid, apart from the panel's points and claim-all
 		{ "UI/ThreeWorld/TwBoxAwardWidget", p => { Add<UIGrid>(p, "Content/Scroll/Grid"); Add<UIGrid>(p, "RewardItem/Awards"); } }, // the three worlds' day boxes: the boxes' grid, first, and each box's award grid
+		{ "UI/ThreeWorld/TwLastWeekAwardWidget", p => Add<UIScrollView>(p, "Content/weekAward/Scroll") }, // the three worlds' last-week award squares' scroll view
 		{ "UI/SummitPVPNetView", p => { Indexed(p, "MatchedView/BanRole/Root/", 6); // the summit's matching page: the ban candidates, each renamed to its hero
 			// The pick page, laid out in pixels as under NGUI's root (scaled to a unit a pixel for the UI camera here): my heroes below my
 			// lineup, the rival's lineup to its right, a lineup a round (its three heroes) a line of 120-pixel cells.

@@ -731,6 +731,26 @@ public class PvpTests
 		Done();
 	}
 
+	[Fact]
+	public void Three_worlds_last_week_award_opens_with_its_squares_and_claims()
+	{
+		TwLastWeekAwardWidget panel = null;
+		string log = TestGame.Logged(() =>
+		{
+			ThreeWorld("/sgame/single_cross_choice_fight/get_info", Term(null, "sgame/single_cross_choice_fight/get_info") // last week: 10 fights, 6 won, rank 7, two awards
+				.Replace(" [],", " {300,10,6,[{prop,15001,2},{role_money,5000}],7},"));
+			Assert.True(TestGame.RunUntil(() => (panel = UnityEngine.Object.FindObjectOfType<TwLastWeekAwardWidget>()) != null && Label<TwLastWeekAwardWidget>("weekStatistics/lose/val") == "4", 300));
+			Assert.Equal(2, panel.transform.Find("Content/weekAward/Scroll/Grid").GetComponentsInChildren<CommonItem>().Length); // a square an award
+			long gold = UserInfoModel.inst.Gold;
+			PressIn<TwLastWeekAwardWidget>("Content/Get"); // the claim: the awards' popup, credited as it closes, and the panel with it
+			EquipmentTests.Tap<CommonGetAwardView>("ThreeWorldView", "ok");
+			Assert.True(TestGame.RunUntil(() => panel == null && UserInfoModel.inst.Gold == gold + 5000, 300));
+		});
+		Assert.NotNull(Sent("/sgame/single_cross_choice_fight/get_week_rank_award"));
+		Assert.DoesNotContain("Exception", log);
+		Done();
+	}
+
 	/// <summary>Matches from the three worlds screen: the queue joined, then the rival's match pushed.</summary>
 	static void Matched()
 	{
