@@ -1044,7 +1044,7 @@ static class Art
 			"CommonUserTittle", "get/Prefab/rank", "get/award/Item", "rank/Prefab/rank", "rank/Prefab/man", "help", "warn" } }, // the board's templates: no ray meets the tile's at the board's centre; the award and rank pages', the awards page's award popup's, the rank page's rows', the award square's, the rules' and the warning's templates (their copies are shown)
 		{ "UI/OceanColumnsFightView", new[] { "OceanColumnsOverView/Content/winPanel", "OceanColumnsOverView/Content/failPanel", "OceanColumnsOverView/Content/timeOver", "CommonItem", "OceanColumnsOverView", "Content/normal/pausePanel" } }, // the sea pillar's result: its win, its loss and its time-up banner (each shown by its own result); the award square's and the result's templates (their copies are shown); the fight's pause panel (shown by pause, hidden by resume)
 		{ "UI/OceanColumnsView", new[] { "CommonItem", "OceanColumnsAwardView", "OceanColumnsRankView", "CommonRuleWidget",
-			"OceanColumnsAwardView/Content/itemRoot/clickAwardItem", "OceanColumnsRankView/Content/rankItem", "UserTittle" } }, // the sea pillar's award square's, awards page's, rank page's and rules' templates (their copies are shown)
+			"OceanColumnsAwardView/Content/itemRoot/clickAwardItem", "OceanColumnsRankView/Content/rankItem", "UserTittle", "CommonGetAwardView", "CommonGetAwardView/Item" } }, // the sea pillar's award square's, awards page's, rank page's and rules' templates, its award popup's and the popup's award square's (their copies are shown)
 		{ "UI/KlotskiView/KlotskiFightView", new[] { "Content/itemRoot/itemH", "Content/itemRoot/itemV" } }, // the blocks' templates: no ray meets theirs at the board's centre
 		{ "UI/FightDataView", new[] { "myItem", "enemyItem", "line", "Hero" } }, // a hero's row (each side's), the divider and the hero icon: templates, the code shows their copies
 		{ "UI/GameOverView", new[] { "winView/win/SumHurt", "winView/win/GuildFight", "winView/win/MissYarn", "winView/win/QualificationUp",
@@ -1083,7 +1083,7 @@ static class Art
 		{ "UI/WishTreeView", new[] { "WishBoxItem", "AwardsShow", "WishPresentGiftView", "Help", "WishSubRewardView", "WishChooseView", "WishConfirmView",
 			"AwardsShow/Item", "UserTitle", "WishChooseView/CommonItem",
 			"WishConfirmView/CommonItem", "WishPresentGiftView/CommonItem", "WishPresentGiftView/PresentItem/CommonUserHead",
-			"WishSubRewardView/RewardItem", "WishChooseView/Content/ChooseAward/AwardItem" } }, // the boxes', the award popup's, the gift page's, the rules', the rewards page's, the wish chooser's (and its award row's) and the claim's templates (their copies are shown)
+			"WishSubRewardView/RewardItem", "WishChooseView/Content/ChooseAward/AwardItem", "WishSubRewardView/AwardsShow", "WishSubRewardView/AwardsShow/Item" } }, // the boxes', the award popup's, the gift page's, the rules', the rewards page's, the wish chooser's (and its award row's) and the claim's templates, the rewards page's award popup's and its award square's (their copies are shown)
 		{ "UI/ArcheryView", new[] { "ArcheryBattleView", "ArcheryBuyCountView", "ArcheryScoreRewardView", "AwardsShow",
 			"ArcheryBattleView/Statistic", "ArcheryBattleView/Tips/ArcheryTipsView/Content/BoomEffect",
 			"ArcheryBattleView/Tips/ArcheryTipsView/Content/Number", "ArcheryScoreRewardView/Content/RewardContent/TempRewardItem",

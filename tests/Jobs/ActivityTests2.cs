@@ -236,6 +236,21 @@ public class ActivityTests2
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void Wish_tree_rewards_claim_that_wins_a_hero_shows_no_square_template_beside_her()
+	{
+		const string V = "WishTreeView";
+		OpenFromCity("WishingTree", V, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{30,[],[],[{2,3101", "{50,[],[],[{2,3101"), // a wish value of 50: the first tier reached
+			"/sgame/active_port/get_want_award", "[{rmb,20},{hero,\"104\",3,1}]")); // and Dalia (held)
+		Press("AwardBtn", null, V);
+		TestGame.Press(Under("WishSubRewardView(Clone)", null, V).GetComponentsInChildren<FUIButton>().First(b => b.name == "GetBtn"));
+		Assert.Contains("active_sid: 2017, score: 50", SentOnce("/sgame/active_port/get_want_award"));
+		CommonHeroShowAnim show = null;
+		Assert.True(TestGame.RunUntil(() => (show = Object.FindObjectOfType<CommonHeroShowAnim>()) != null && show.transform.Find("MaskBtn").gameObject.activeSelf, 600));
+		Assert.Empty(TestGame.ShownOf(show.GetComponentInParent<CommonGetAwardView>(), "Item")); // the popup's award square template, beside the showcase
+		TestGame.Stop();
+	}
+
 	[Theory]
 	[InlineData("Snowman", "SnowmanView")]
 	[InlineData("AnniversaryCake", "AnniversarySnowmanView")]

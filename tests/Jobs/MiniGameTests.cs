@@ -761,4 +761,17 @@ public class MiniGameTests
 		SocialTests.AtRest(OC, "OceanColumnsAwardView", "OceanColumnsRankView", "CommonRuleWidget"); // the awards', the rank's and the rules' templates (a copy of each shown)
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void Sea_pillar_combo_claim_that_wins_a_hero_shows_no_square_template_beside_her()
+	{
+		OpenFromCity("OceanColumns", OC, Replies("/sgame/active_port/get_kiki_score_award", "[{rmb,10},{hero,\"104\",3,1}]")); // and Dalia (held)
+		Ranked("btns", "awardBtn", OC, () => BaseView.showViewDic[OC].GetComponentInChildren<OceanColumnsAwardView>() != null);
+		Press("clickRoot", "scroll/1/getBtn", OC); // the 100 combo tier, reached (120)
+		Assert.Contains("active_sid: 2410, score: 100", ActivityTests2.SentOnce("/sgame/active_port/get_kiki_score_award"));
+		CommonHeroShowAnim show = null;
+		Assert.True(TestGame.RunUntil(() => (show = Object.FindObjectOfType<CommonHeroShowAnim>()) != null && show.transform.Find("MaskBtn").gameObject.activeSelf, 600));
+		Assert.Empty(TestGame.ShownOf(show.GetComponentInParent<CommonGetAwardView>(), "Item")); // the popup's award square template, beside the showcase
+		TestGame.Stop();
+	}
 }
