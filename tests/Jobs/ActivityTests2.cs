@@ -245,8 +245,7 @@ public class ActivityTests2
 		Press("AwardBtn", null, V);
 		TestGame.Press(Under("WishSubRewardView(Clone)", null, V).GetComponentsInChildren<FUIButton>().First(b => b.name == "GetBtn"));
 		Assert.Contains("active_sid: 2017, score: 50", SentOnce("/sgame/active_port/get_want_award"));
-		CommonHeroShowAnim show = null;
-		Assert.True(TestGame.RunUntil(() => (show = Object.FindObjectOfType<CommonHeroShowAnim>()) != null && show.transform.Find("MaskBtn").gameObject.activeSelf, 600));
+		CommonHeroShowAnim show = LotteryTests.Showcase();
 		Assert.Empty(TestGame.ShownOf(show.GetComponentInParent<CommonGetAwardView>(), "Item")); // the popup's award square template, beside the showcase
 		TestGame.Stop();
 	}

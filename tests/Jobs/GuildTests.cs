@@ -464,8 +464,7 @@ public class GuildTests
 		Assert.DoesNotContain("Exception", TestGame.Logged(() =>
 		{
 			TestGame.Press(row.UI_Btn);
-			CommonHeroShowAnim show = null;
-			Assert.True(TestGame.RunUntil(() => (show = Object.FindObjectOfType<CommonHeroShowAnim>()) != null && show.transform.Find("MaskBtn").gameObject.activeSelf, 600));
+			CommonHeroShowAnim show = LotteryTests.Showcase();
 			Assert.Equal("MaskBtn", TestGame.PointAt(show.transform).name); // on the screen, its mask under the pointer
 			Assert.False(show.GetComponentInParent<CommonGetAwardView>().transform.Find("Item").gameObject.activeSelf); // the popup's award square template, beside the showcase
 			for (int tap = 0; tap < 2; tap++) // on it (held: one tap), then on nothing as it fades

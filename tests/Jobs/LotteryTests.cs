@@ -85,6 +85,14 @@ public class LotteryTests
 		return Enumerable.Range(0, 2).Select(i => rows.GetChild(i).Find("info").GetComponent<UILabel>().text).ToArray();
 	}
 
+	/// <summary>The hero showcase, once its mask takes a tap (its tips shown).</summary>
+	internal static CommonHeroShowAnim Showcase()
+	{
+		CommonHeroShowAnim show = null;
+		Assert.True(TestGame.RunUntil(() => (show = Object.FindObjectOfType<CommonHeroShowAnim>()) != null && show.transform.Find("MaskBtn").gameObject.activeSelf, 600), "no showcase to tap");
+		return show;
+	}
+
 	/// <summary>Taps the hero showcase on as a player does: the mouse pressed and let go, first at the screen's centre, then by
 	/// its top-left corner, where the UI camera's ray meets its full-screen mask and the ray from its camera what stands before
 	/// it; a new hero takes two taps (its art, then its model). Returns the hero's name line; the showcase is gone after the
@@ -94,8 +102,7 @@ public class LotteryTests
 		string name = null;
 		for (int i = 0; i < taps; i++)
 		{
-			CommonHeroShowAnim show = null;
-			Assert.True(TestGame.RunUntil(() => (show = Object.FindObjectOfType<CommonHeroShowAnim>()) != null && show.transform.Find("MaskBtn").gameObject.activeSelf, 600), "no showcase to tap");
+			CommonHeroShowAnim show = Showcase();
 			Transform tips = show.transform.Find("chuxianrenwu/chuxianrenwu/Camera/Camera/Tips/HeroShowOne");
 			name = name ?? tips.Find("Name").GetComponent<UILabel>().text;
 			if (i == 0) Assert.Equal(owned, tips.Find("HasOwn").GetComponent<UILabel>().text);

@@ -273,26 +273,25 @@ public class MainCityTests
 		TestGame.Stop();
 	}
 
-	[Fact]
-	public void The_city_award_previews_button_claims_a_won_target()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)] // from the city's award preview's button
+	public void A_won_target_is_claimed_from_its_popup(bool fromCity)
 	{
-		Enter(Won("{1001,0,0,1,3,0,0},{1002,0,0,1,3,0,0},{1003,0,0,1,3,0,0}"));
-		FUIButton preview = null;
-		Assert.True(TestGame.RunUntil(() => (preview = BaseView.showViewDic["MainUIView"].transform.Find("Qpanel/AwardPreView/AwardPreView(Clone)/Content/mainUIModel/btn")?.GetComponent<FUIButton>()) != null
-			&& preview.gameObject.activeInHierarchy));
-		UICamera.Click(preview.gameObject);
-		TestGame.Click("TargetAwardView", "goAndGetBtn");
-		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Contains("/sgame/achieve/complete_achieve {sid: 9001}")));
-		TestGame.Click("TargetAwardView", "ok");
-		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("TargetAwardView") && BagModel.inst.GetItemCountBySid("1001") == 10));
-		TestGame.Stop();
-	}
-
-	[Fact]
-	public void A_won_target_is_claimed_from_its_popup()
-	{
-		OpenStages(Won("{1001,0,0,1,3,0,0},{1002,0,0,1,3,0,0},{1003,0,0,1,3,0,0}"));
-		TestGame.Click("LevelView", "btn");
+		string replies = Won("{1001,0,0,1,3,0,0},{1002,0,0,1,3,0,0},{1003,0,0,1,3,0,0}");
+		if (fromCity)
+		{
+			Enter(replies);
+			FUIButton preview = null;
+			Assert.True(TestGame.RunUntil(() => (preview = BaseView.showViewDic["MainUIView"].transform.Find("Qpanel/AwardPreView/AwardPreView(Clone)/Content/mainUIModel/btn")?.GetComponent<FUIButton>()) != null
+				&& preview.gameObject.activeInHierarchy));
+			UICamera.Click(preview.gameObject);
+		}
+		else
+		{
+			OpenStages(replies);
+			TestGame.Click("LevelView", "btn");
+		}
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TargetAwardView") && TestGame.Find<FUILabel>("TargetAwardView", "name") != null, 300));
 		Assert.False(TestGame.Find<FUILabel>("TargetAwardView", "notComplete").gameObject.activeInHierarchy);
 		TestGame.Click("TargetAwardView", "goAndGetBtn");

@@ -769,8 +769,7 @@ public class MiniGameTests
 		Ranked("btns", "awardBtn", OC, () => BaseView.showViewDic[OC].GetComponentInChildren<OceanColumnsAwardView>() != null);
 		Press("clickRoot", "scroll/1/getBtn", OC); // the 100 combo tier, reached (120)
 		Assert.Contains("active_sid: 2410, score: 100", ActivityTests2.SentOnce("/sgame/active_port/get_kiki_score_award"));
-		CommonHeroShowAnim show = null;
-		Assert.True(TestGame.RunUntil(() => (show = Object.FindObjectOfType<CommonHeroShowAnim>()) != null && show.transform.Find("MaskBtn").gameObject.activeSelf, 600));
+		CommonHeroShowAnim show = LotteryTests.Showcase();
 		Assert.Empty(TestGame.ShownOf(show.GetComponentInParent<CommonGetAwardView>(), "Item")); // the popup's award square template, beside the showcase
 		TestGame.Stop();
 	}
