@@ -156,6 +156,7 @@ public class CardTests
 		string replies = HeroTests.Player("{3893,3}", "\"101\",10,5500", "\"102\",10,5500"), user = Path.Combine(replies, "sgame/role/get_user.txt");
 		File.WriteAllText(user, File.ReadAllText(user).Replace(" 500,            % 5", " 2000,           % 5"));
 		var lottery = Lottery(replies);
+		Assert.False(lottery.Find("AwardOtherShow").gameObject.activeSelf); // the draw's awards page, shown by a draw
 		UICamera.Click(lottery.Find("Content/lookAward").gameObject);
 		UICamera.Click(lottery.Find("Content/awardShow/explainBtn").gameObject);
 		Assert.StartsWith("Card Summon draws equipment cards", lottery.Find("Content/awardShow/explain").GetComponent<UILabel>().text);
@@ -164,8 +165,11 @@ public class CardTests
 		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == "c30" && c.Sid == "3003"), 120));
 		Assert.Equal("/sgame/lucky_draw/execute {id: 3, choose: 1}", TestGame.Server.Requests.Last(q => q.Contains("lucky_draw/execute")));
 		Assert.Equal(0, RoleEquipCardModel.Inst.m_DiamondFreeCount);
-		// Ten draws (LotteryConfig 120000: 10 tickets) take the 3 tickets and 200 diamonds for each of the 7 short.
 		Assert.True(TestGame.RunUntil(() => !TestGame.NetMask() && lottery.Find("AwardOtherShow").gameObject.activeSelf, 30 * 10));
+		Assert.EndsWith("Storm Card[-]", GuildTests.Label(lottery.Find("AwardOtherShow/LotteryRewardContent/RewardItemContainer").GetChild(0), "name").text);
+		TestGame.Press(lottery.Find("AwardOtherShow/LotteryRewardContent/BackBtn").GetComponent<FUIButton>());
+		Assert.False(lottery.Find("AwardOtherShow").gameObject.activeSelf);
+		// Ten draws (LotteryConfig 120000: 10 tickets) take the 3 tickets and 200 diamonds for each of the 7 short.
 		Assert.Equal("2000", lottery.Find("Content/ten/consume").GetComponent<UILabel>().text); // the ten button's price: 10 x 200 with no ticket, as charged
 		UICamera.Click(lottery.Find("Content/ten").gameObject);
 		LotteryBuyHintWidget hint = null;
@@ -404,7 +408,7 @@ public class CardTests
 		Transform banner = null;
 		Assert.True(TestGame.RunUntil(() => (banner = BaseView.showViewDic[Luck].GetComponentsInChildren<LuckCardSummonView>(true).SingleOrDefault()?.transform) != null, 120));
 		Assert.True(TestGame.RunUntil(() => GuildTests.Label(banner, "Content/Card/0/cardItem/Enabled/Name").text == "Storm Card", 120));
-		Assert.Empty(TestGame.ShownOf(banner, "AwardsPrePanel", "AwardsPrePanel/awardShow/cardItem", "AwardsPrePanel/awardShow/propItem", "AwardsPrePanel/CommonItem", "CardLogPanel")); // the prizes preview's (and its card's, item's and award square's) and the prize log's templates (a copy shows each)
+		Assert.Empty(TestGame.ShownOf(banner, "AwardOtherShow", "AwardsPrePanel", "AwardsPrePanel/awardShow/cardItem", "AwardsPrePanel/awardShow/propItem", "AwardsPrePanel/CommonItem", "CardLogPanel")); // the prizes preview's (and its card's, item's and award square's) and the prize log's templates (a copy shows each)
 		UICamera.Click(banner.Find("Content/Help").gameObject); // the rules: LuckSummonCardConfig's rows
 		Assert.True(TestGame.Reads("A summon needs room in the card bag, which holds 100 cards."));
 		UICamera.Click(banner.Find("Content/one").gameObject);
@@ -413,8 +417,10 @@ public class CardTests
 		Assert.Equal("Storm Card", GuildTests.Label(banner, "AwardCardShow/texiao/kapaitexiao_fanpai(Clone)/root/kapai01/Name").text);
 		Assert.Equal(0, LuckSummonModel.Inst.CardFree);
 		// The reveal over, the awards list the card and the draw's bonus item (the reply's extra awards).
-		Assert.DoesNotContain("Exception", TestGame.Logged(() => Assert.True(TestGame.RunUntil(() => GuildTests.Label(banner, "AwardOtherShow/LotteryRewardContent/tips").text == "Bonus item x5 added to your bag", 300))));
+		Assert.DoesNotContain("Exception", TestGame.Logged(() => Assert.True(TestGame.RunUntil(() => GuildTests.Label(banner, "AwardOtherShow/LotteryRewardContent/tips").text == "Bonus item x5 added to your bag" && banner.Find("AwardOtherShow").gameObject.activeSelf, 300))));
 		Assert.EndsWith("Storm Card[-]", banner.Find("AwardOtherShow/LotteryRewardContent/RewardItemContainer").GetChild(0).Find("Name").GetComponent<UILabel>().text);
+		TestGame.Press(banner.Find("AwardOtherShow/LotteryRewardContent/BackBtn").GetComponent<FUIButton>());
+		Assert.False(banner.Find("AwardOtherShow").gameObject.activeSelf);
 		TestGame.Stop();
 	}
 }
