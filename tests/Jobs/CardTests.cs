@@ -276,6 +276,14 @@ public class CardTests
 		Transform stars = effect.Find("kapaiqianghua(Clone)/root/Particle System/kapai01/baseCard/Stars"); // the effect's card: its stars, the raised count at 6.5 s
 		string log = TestGame.Logged(() => Assert.True(TestGame.RunUntil(() => stars.childCount == RoleEquipCardModel.Inst.CardList.Single(c => c.Uid == "c3+1").Star, 30 * 7)));
 		Assert.DoesNotContain("Exception", log);
+		Assert.Equal("Top star reached.", GuildTests.Label(strong, "Content/StarBag/Consume/NeedNum").text); // the star tab at the top star
+		// Raised again at its top star (2): the server refuses it, and nothing changes.
+		long gold = UserInfoModel.inst.Gold;
+		log = TestGame.Logged(() => { TestGame.Press(strong.Find("Content/StarBag/Consume/Btn").GetComponent<FUIButton>()); Assert.True(ActivityTests.Tip("The card has its most stars.")); });
+		Assert.DoesNotContain("Exception", log);
+		Assert.Equal("/sgame/force_card_port/up_star {card_id: \"c3+1\"}", TestGame.Server.Requests.Last(q => q.Contains("up_star")));
+		Assert.Equal(new[] { "c1 1", "c2 1", "c3+1 2" }, RoleEquipCardModel.Inst.CardList.Select(c => c.Uid + " " + c.Star).OrderBy(c => c));
+		Assert.Equal(gold, UserInfoModel.inst.Gold);
 		TestGame.Stop();
 	}
 
