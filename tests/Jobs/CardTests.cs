@@ -277,6 +277,7 @@ public class CardTests
 		string log = TestGame.Logged(() => Assert.True(TestGame.RunUntil(() => stars.childCount == RoleEquipCardModel.Inst.CardList.Single(c => c.Uid == "c3+1").Star, 30 * 7)));
 		Assert.DoesNotContain("Exception", log);
 		Assert.Equal("Top star reached.", GuildTests.Label(strong, "Content/StarBag/Consume/NeedNum").text); // the star tab at the top star
+		Assert.Equal("No further star bonus.", GuildTests.Label(strong, "Content/StarBag/Result/Desc").text); // in place of the next star's bonus
 		// Raised again at its top star (2): the server refuses it, and nothing changes.
 		long gold = UserInfoModel.inst.Gold;
 		log = TestGame.Logged(() => { TestGame.Press(strong.Find("Content/StarBag/Consume/Btn").GetComponent<FUIButton>()); Assert.True(ActivityTests.Tip("The card has its most stars.")); });
@@ -416,6 +417,7 @@ public class CardTests
 		Transform banner = null;
 		Assert.True(TestGame.RunUntil(() => (banner = BaseView.showViewDic[Luck].GetComponentsInChildren<LuckCardSummonView>(true).SingleOrDefault()?.transform) != null, 120));
 		Assert.True(TestGame.RunUntil(() => GuildTests.Label(banner, "Content/Card/0/cardItem/Enabled/Name").text == "Storm Card", 120));
+		Assert.Equal("Featured rewards come up 2 times as often.", GuildTests.Label(banner, "Content/tips/Sprite/Label").text); // the banner's rate
 		Assert.Empty(TestGame.ShownOf(banner, "AwardOtherShow", "AwardsPrePanel", "AwardsPrePanel/awardShow/cardItem", "AwardsPrePanel/awardShow/propItem", "AwardsPrePanel/CommonItem", "CardLogPanel")); // the prizes preview's (and its card's, item's and award square's) and the prize log's templates (a copy shows each)
 		UICamera.Click(banner.Find("Content/Help").gameObject); // the rules: LuckSummonCardConfig's rows
 		Assert.True(TestGame.Reads("A summon needs room in the card bag, which holds 100 cards."));

@@ -754,6 +754,7 @@ public class LotteryTests
 	{
 		ActivityTests.OpenFromCity("LuckSummonBtn", Luck, ActivityTests.Replies("/sgame/active_port/lucky_draw.active_sid=2110", "{[{hero,\"106\",0,1}],[]}")); // Fenna, not held
 		Assert.Equal("Featured rate x2", Role("Content/roleShow/Label").GetComponent<UILabel>().text);
+		Assert.Equal("Featured rewards come up 2 times as often.", Role("Content/tips/Sprite/Label").GetComponent<UILabel>().text);
 		SocialTests.AtRest(Luck, "role", "card"); // the hero and card pages' templates (the hero page opens as a copy)
 		Assert.Empty(TestGame.ShownOf(Role("Content").parent, "CommonHeroShowAnim", "AwardsPrePanel", "CommonRuleWidget", "AwardsPrePanel/awardShow/roleItem", "AwardsPrePanel/awardShow/roleItem/Panel/Infor/Stars/Star", "AwardsPrePanel/awardShow/propItem", "AwardsPrePanel/CommonItem")); // in its copy, the hero showcase's, prizes preview's (and its hero's, star's, item's and award square's) and rules' templates (a copy shows each)
 		Assert.False(PveTests.BarTip(BaseView.showViewDic[Luck])); // the title bar's coin tip, shown only while a coin is held
