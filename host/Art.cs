@@ -687,11 +687,11 @@ static class Art
 			"CommonGetAwardView/Item", "ReBornPreView/Content/item", "RebornRulesView/Content/ruleItem", "UserTittle", "CommonGetAwardView" } }, // the rebirth's rules template: its help button shows a copy; its preview's and the preview's award square's (a row pressed shows copies), its award popup's (a rebirth)
 		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", new[] { "Content/Tools/tool" } }, // the EXP potion's template: the code shows its copies, not it (nor its hit box)
 		{ "UI/RoleEquipCardView", new[] { "HomeView", "MyBagView", "BagView", "RecycleView", "ComposesView", "CardLotteryView", "StrongStarView", "BottomBtnsView", "Help",
-			"BagView/Content/menu/bigCardItem", "CardLotteryView/AwardOtherShow", "CardLotteryView/AwardOtherShow/LotteryRewardContent/cardItem",
+			"BagView/Content/menu/bigCardItem", "CardLotteryView/AwardOtherShow", "CardLotteryView/AwardOtherShow/LotteryRewardContent/cardItem", "CardLotteryView/AwardOtherShow/LotteryRewardContent/RewardItem",
 			"MyBagView/Content/CardBag/CardItem", "RecycleView/AwardsShow/Item", "RecycleView/CommonItem",
 			"RecycleView/Content/Bottom/smallCard", "RecycleView/Content/Center/CardItem", "RecycleView/Content/GetShow/item",
 			"RecycleView/UserTitle", "StrongStarView/CommonItem", "StrongStarView/Content/StrongBag/ItemInfo/ItemIcon",
-			"StrongStarView/Content/StrongBag/Result/propItem", "UserTitle", "RecycleView/AwardsShow", "RecycleView/Help", "StrongStarView/StarUIEffectView/texiaoItem" } }, // the card screen's pages' templates: the code shows a copy of the page it opens; the home's bottom bar's and the rules', the recycler's award popup's and rules' and the star-up's effect's (their copies are shown); the card summon's reward page (a draw)
+			"StrongStarView/Content/StrongBag/Result/propItem", "UserTitle", "RecycleView/AwardsShow", "RecycleView/Help", "StrongStarView/StarUIEffectView/texiaoItem" } }, // the card screen's pages' templates: the code shows a copy of the page it opens; the home's bottom bar's and the rules', the recycler's award popup's and rules' and the star-up's effect's (their copies are shown); the card summon's reward page (a draw) and its award row's template (its copies are shown)
 		{ "UI/JibanTipsView", new[] { "headTmp" } }, // a bond tip's hero head template: the code shows its copies
 		{ "UI/RoleSkinView", new[] { "heroItem", "active",
 			"active/item", "skin" } }, // the hero head's and the unlock dialog's templates: the code shows their copies
@@ -738,12 +738,12 @@ static class Art
 		{ "UI/ActivityView/LotteryExchangeView", new[] { "exchangeCommView",
 			"exchangeCommView/Bg/consumeitemTmp", "exchangeCommView/Bg/itemTmp", "exchangeCommView/item", "exchangeCommView/GetAwardView", "exchangeCommView/GetAwardView/Item" } }, // the ticket exchange's quantity popup template (a copy shown) and, in it, its cost, award and award square templates and its award popup's (the code shows their copies)
 		{ "UI/LuckSummonView", new[] { "role/UserTitle/Tips/Content", "role/Content/rollingTip", "role", "card",
-			"card/AwardOtherShow", "card/AwardOtherShow/LotteryRewardContent/cardItem", "card/CommonRuleWidget", "card/UserTitle", "role/CardLogPanel",
+			"card/AwardOtherShow", "card/AwardOtherShow/LotteryRewardContent/cardItem", "card/AwardOtherShow/LotteryRewardContent/RewardItem", "card/CommonRuleWidget", "card/UserTitle", "role/CardLogPanel",
 			"role/Content/roleShow/item", "role/LotteryRewardContent", "role/LotteryRewardContent/CommonItem",
 			"role/LotteryRewardContent/RewardItem", "role/UserTitle", "role/AwardsPrePanel", "role/CommonRuleWidget",
 			"role/AwardsPrePanel/awardShow/roleItem", "role/AwardsPrePanel/awardShow/roleItem/Panel/Infor/Stars/Star", "card/AwardsPrePanel",
 			"card/AwardsPrePanel/awardShow/cardItem", "card/CardLogPanel", "role/AwardsPrePanel/awardShow/propItem", "role/AwardsPrePanel/CommonItem",
-			"card/AwardsPrePanel/awardShow/propItem", "card/AwardsPrePanel/CommonItem" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open); the lucky summon's hero and card pages' templates (the code shows a copy of the page it opens) and the pages' prizes preview (and its hero's, star's, card's, item's and award square's), prize log and rules templates (a copy shows them); the card page's reward page (a draw)
+			"card/AwardsPrePanel/awardShow/propItem", "card/AwardsPrePanel/CommonItem" } }, // the time-limited summon's, the treasure's and the lucky summon's winners' ticker (shown with a winner's line, 13 s after the open); the lucky summon's hero and card pages' templates (the code shows a copy of the page it opens) and the pages' prizes preview (and its hero's, star's, card's, item's and award square's), prize log and rules templates (a copy shows them); the card page's reward page (a draw) and its award row's template (its copies are shown)
 		{ "UI/ActLotteryCardsView", new[] { "Content/SkipPanel", "LotteryRewardContent", "CommonItem",
 			"LotteryRewardContent/RewardItem", "UserTitle" } }, // the daily card draw's skip panel (a draw); its reward page's and award square's templates (their copies are shown)
 		{ "UI/SignInView", new[] { "Content/SignInRewardContent/SignInRewardItem" } }, // the sign-in award popup's row template (its copies are shown)

@@ -167,6 +167,7 @@ public class CardTests
 		Assert.Equal(0, RoleEquipCardModel.Inst.m_DiamondFreeCount);
 		Assert.True(TestGame.RunUntil(() => !TestGame.NetMask() && lottery.Find("AwardOtherShow").gameObject.activeSelf, 30 * 10));
 		Assert.EndsWith("Storm Card[-]", GuildTests.Label(lottery.Find("AwardOtherShow/LotteryRewardContent/RewardItemContainer").GetChild(0), "name").text);
+		Assert.Empty(TestGame.ShownOf(lottery, "AwardOtherShow/LotteryRewardContent/RewardItem")); // the award row's template: the code shows its copies
 		TestGame.Press(lottery.Find("AwardOtherShow/LotteryRewardContent/BackBtn").GetComponent<FUIButton>());
 		Assert.False(lottery.Find("AwardOtherShow").gameObject.activeSelf);
 		// Ten draws (LotteryConfig 120000: 10 tickets) take the 3 tickets and 200 diamonds for each of the 7 short.
@@ -429,6 +430,7 @@ public class CardTests
 		// The reveal over, the awards list the card and the draw's bonus item (the reply's extra awards).
 		Assert.DoesNotContain("Exception", TestGame.Logged(() => Assert.True(TestGame.RunUntil(() => GuildTests.Label(banner, "AwardOtherShow/LotteryRewardContent/tips").text == "Bonus item x5 added to your bag" && banner.Find("AwardOtherShow").gameObject.activeSelf, 300))));
 		Assert.EndsWith("Storm Card[-]", banner.Find("AwardOtherShow/LotteryRewardContent/RewardItemContainer").GetChild(0).Find("Name").GetComponent<UILabel>().text);
+		Assert.Empty(TestGame.ShownOf(banner, "AwardOtherShow/LotteryRewardContent/RewardItem")); // the award row's template: the code shows its copies
 		TestGame.Press(banner.Find("AwardOtherShow/LotteryRewardContent/BackBtn").GetComponent<FUIButton>());
 		Assert.False(banner.Find("AwardOtherShow").gameObject.activeSelf);
 		TestGame.Stop();
