@@ -180,7 +180,36 @@ public class CardTests
 		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("3893") == null && UserInfoModel.inst.RMB == 600, 30 * 10));
 		Assert.Equal("/sgame/lucky_draw/execute {id: 3, choose: 2}", TestGame.Server.Requests.Last(q => q.Contains("lucky_draw/execute")));
 		Assert.Equal("2000", lottery.Find("AwardOtherShow/LotteryRewardContent/AgainCost/CostLabel").GetComponent<UILabel>().text);
+		TestGame.Press(lottery.Find("AwardOtherShow/LotteryRewardContent/BackBtn").GetComponent<FUIButton>());
+		RaisedTwice(lottery.Find("Content/close"), "c30");
 		TestGame.Stop();
+	}
+
+	/// <summary>Back on the card home by <paramref name="close"/>, the Storm Card <paramref name="uid"/> of Brisa's bag raised a star
+	/// (the reply's id: uid+1), then pressed again at its top star (2): the server refuses it, and nothing changes.</summary>
+	static void RaisedTwice(Transform close, string uid)
+	{
+		Home(close);
+		Assert.True(TestGame.RunUntil(() => UIEventListener.Get(Slots()[0].gameObject).onClick != null, 60)); // the home shown: its slots take presses
+		TestGame.Click(View, "Nexts");
+		Assert.True(TestGame.RunUntil(() => GuildTests.Label(Home(), "Name").text.Contains("Brisa"), 60));
+		UICamera.Click(Slots()[0].gameObject);
+		FUIButton storm = null;
+		Assert.True(TestGame.RunUntil(() => (storm = BaseView.showViewDic[View].GetComponentsInChildren<MyBagView>(true).SelectMany(v => v.transform.Find("Content/CardBag/CardView").GetComponentsInChildren<FUIButton>(true))
+			.FirstOrDefault(b => GuildTests.Label(b, "Enabled/Name").text == "Storm Card")) != null, 120));
+		UICamera.Click(storm.gameObject);
+		Detail(1, "Upgrade");
+		Transform strong = StrongStar();
+		UICamera.Click(strong.Find("Content/Btns/StarBtn").gameObject);
+		TestGame.Press(strong.Find("Content/StarBag/Consume/Btn").GetComponent<FUIButton>());
+		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == uid + "+1" && c.Star == 2), 120));
+		string[] cards = RoleEquipCardModel.Inst.CardList.Select(c => c.Uid + " " + c.Star).ToArray();
+		long gold = UserInfoModel.inst.Gold;
+		string log = TestGame.Logged(() => { TestGame.Press(strong.Find("Content/StarBag/Consume/Btn").GetComponent<FUIButton>()); Assert.True(ActivityTests.Tip("The card has its most stars.")); });
+		Assert.DoesNotContain("Exception", log);
+		Assert.Equal("/sgame/force_card_port/up_star {card_id: \"" + uid + "+1\"}", TestGame.Server.Requests.Last(q => q.Contains("up_star")));
+		Assert.Equal(cards, RoleEquipCardModel.Inst.CardList.Select(c => c.Uid + " " + c.Star));
+		Assert.Equal(gold, UserInfoModel.inst.Gold);
 	}
 
 	[Fact]
@@ -261,6 +290,20 @@ public class CardTests
 	}
 
 	[Fact]
+	public void A_card_without_a_copy_does_not_raise_its_star()
+	{
+		Transform strong = Strong(0); // Brisa's Frost Card (c2), the bag's only one
+		UICamera.Click(strong.Find("Content/Btns/StarBtn").gameObject);
+		long gold = UserInfoModel.inst.Gold;
+		TestGame.Press(strong.Find("Content/StarBag/Consume/Btn").GetComponent<FUIButton>());
+		Assert.True(ActivityTests.Tip("Not enough materials."));
+		Assert.Equal("/sgame/force_card_port/up_star {card_id: \"c2\"}", TestGame.Server.Requests.Last(q => q.Contains("up_star")));
+		Assert.Equal(new[] { "c1 1", "c2 1", "c3 1", "c3 1" }, RoleEquipCardModel.Inst.CardList.Select(c => c.Uid + " " + c.Star).OrderBy(c => c));
+		Assert.Equal(gold, UserInfoModel.inst.Gold);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void A_copy_of_a_card_raises_its_star()
 	{
 		Transform strong = Strong(2); // the first Flame Card (c3, a stack of two); two copies are in the bag
@@ -313,6 +356,7 @@ public class CardTests
 		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == "c40"), 120));
 		Assert.Equal("/sgame/force_card_port/compose {target: \"3003\"}", TestGame.Server.Requests.Last(q => q.Contains("compose")));
 		Assert.Equal("3003,3001,3001", string.Join(",", RoleEquipCardModel.Inst.CardList.Select(c => c.Sid).OrderByDescending(x => x)));
+		RaisedTwice(composer.UI_Close.transform, "c40");
 		TestGame.Stop();
 	}
 
