@@ -75,11 +75,11 @@ public class CardTests
 
 	static FUIButton BagCard(MyBagView bag, int i) => bag.transform.Find("Content/CardBag/CardView").GetChild(i).GetComponent<FUIButton>();
 
-	/// <summary>Closes the card bag or upgrade screen back to the card home.</summary>
+	/// <summary>Closes the card bag or upgrade screen back to the card home, once its slots take a press.</summary>
 	static void Home(Transform close)
 	{
 		UICamera.Click(close.gameObject);
-		Assert.True(TestGame.RunUntil(() => Slots().Length == 5, 120));
+		Assert.True(TestGame.RunUntil(() => Slots().Length == 5 && Slots().All(s => s.GetComponent<UIEventListener>()?.onClick != null), 120));
 	}
 
 	[Fact]
@@ -88,7 +88,7 @@ public class CardTests
 		MyBagView bag = Replace();
 		UICamera.Click(BagCard(bag, 0).gameObject);
 		Detail(0, "Replace");
-		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.RoleCardDic["101"][0].Uid == "c10", 120));
+		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.RoleCardDic["101"][0].Uid == "c1", 120));
 		Assert.Equal("/sgame/force_card_port/add {hero_id: 101, card_id: \"c1\", slot: 1}", TestGame.Server.Requests.Last(q => q.Contains("force_card_port/add")));
 		Assert.Contains(RoleEquipCardModel.Inst.CardList, c => c.Uid == "c9");
 		Home(bag.transform.Find("Content/close"));
@@ -190,7 +190,6 @@ public class CardTests
 	static void RaisedTwice(Transform close, string uid)
 	{
 		Home(close);
-		Assert.True(TestGame.RunUntil(() => UIEventListener.Get(Slots()[0].gameObject).onClick != null, 60)); // the home shown: its slots take presses
 		TestGame.Click(View, "Nexts");
 		Assert.True(TestGame.RunUntil(() => GuildTests.Label(Home(), "Name").text.Contains("Brisa"), 60));
 		UICamera.Click(Slots()[0].gameObject);
@@ -203,13 +202,7 @@ public class CardTests
 		UICamera.Click(strong.Find("Content/Btns/StarBtn").gameObject);
 		TestGame.Press(strong.Find("Content/StarBag/Consume/Btn").GetComponent<FUIButton>());
 		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == uid + "+1" && c.Star == 2), 120));
-		string[] cards = RoleEquipCardModel.Inst.CardList.Select(c => c.Uid + " " + c.Star).ToArray();
-		long gold = UserInfoModel.inst.Gold;
-		string log = TestGame.Logged(() => { TestGame.Press(strong.Find("Content/StarBag/Consume/Btn").GetComponent<FUIButton>()); Assert.True(ActivityTests.Tip("The card has its most stars.")); });
-		Assert.DoesNotContain("Exception", log);
-		Assert.Equal("/sgame/force_card_port/up_star {card_id: \"" + uid + "+1\"}", TestGame.Server.Requests.Last(q => q.Contains("up_star")));
-		Assert.Equal(cards, RoleEquipCardModel.Inst.CardList.Select(c => c.Uid + " " + c.Star));
-		Assert.Equal(gold, UserInfoModel.inst.Gold);
+		TopStarRefused(strong, uid + "+1");
 	}
 
 	[Fact]
@@ -232,7 +225,7 @@ public class CardTests
 		Assert.Equal("Frost Card", GuildTests.Label(bag[0], "Enabled/Name").text); // Brisa's own card first, then by quality
 		UICamera.Click(bag[0].gameObject);
 		Detail(0, "Equip");
-		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.RoleCardDic["102"][0]?.Uid == "c10", 120));
+		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.RoleCardDic["102"][0]?.Uid == "c2", 120));
 		Assert.Equal("/sgame/force_card_port/add {hero_id: 102, card_id: \"c2\", slot: 1}", TestGame.Server.Requests.Last(q => q.Contains("force_card_port/add")));
 		Assert.Equal(3, RoleEquipCardModel.Inst.CardList.Count);
 		Assert.Equal("Frost Card", GuildTests.Label(BaseView.showViewDic[View].GetComponentsInChildren<MyBagView>(true).Single(), "Content/CardShow/Card/Enabled/Name").text);
@@ -322,14 +315,72 @@ public class CardTests
 		Assert.DoesNotContain("Exception", log);
 		Assert.Equal("Top star reached.", GuildTests.Label(strong, "Content/StarBag/Consume/NeedNum").text); // the star tab at the top star
 		Assert.Equal("No further star bonus.", GuildTests.Label(strong, "Content/StarBag/Result/Desc").text); // in place of the next star's bonus
-		// Raised again at its top star (2): the server refuses it, and nothing changes.
-		long gold = UserInfoModel.inst.Gold;
-		log = TestGame.Logged(() => { TestGame.Press(strong.Find("Content/StarBag/Consume/Btn").GetComponent<FUIButton>()); Assert.True(ActivityTests.Tip("The card has its most stars.")); });
-		Assert.DoesNotContain("Exception", log);
-		Assert.Equal("/sgame/force_card_port/up_star {card_id: \"c3+1\"}", TestGame.Server.Requests.Last(q => q.Contains("up_star")));
-		Assert.Equal(new[] { "c1 1", "c2 1", "c3+1 2" }, RoleEquipCardModel.Inst.CardList.Select(c => c.Uid + " " + c.Star).OrderBy(c => c));
-		Assert.Equal(gold, UserInfoModel.inst.Gold);
+		TopStarRefused(strong, "c3+1"); // raised again at its top star (2)
+		// Worn by Brisa, it keeps its id (add answers the worn card's): from her slot, its star-up is refused as well.
+		UICamera.Click(strong.Find("Content/close").gameObject);
+		MyBagView bag = BaseView.showViewDic[View].GetComponentsInChildren<MyBagView>(true).Single();
+		Assert.True(TestGame.RunUntil(() => bag.transform.Find("Content/CardBag/CardView").childCount == 3, 60)); // c2, c3+1, c1
+		Assert.Equal(2, BagCard(bag, 1).transform.Find("Enabled/Stars").childCount);
+		UICamera.Click(BagCard(bag, 1).gameObject);
+		Detail(0, "Equip");
+		Assert.True(TestGame.RunUntil(() => Worn() == "c3+1 2", 120));
+		Home(bag.transform.Find("Content/close"));
+		BrisasSlot(2, "320"); // 200 + ATK 40 x2 + HP 200 x0.2 at Lv. 1
+		strong = SlotStarUp();
+		TopStarRefused(strong, "c3+1");
+		Home(strong.Find("Content/close"));
+		BrisasSlot(2, "320");
+		// c1 worn in its place, raised from her slot (c1+1, at its top star), then raised again: refused.
+		UICamera.Click(Slots()[0].gameObject);
+		Detail(0, "Replace");
+		Assert.True(TestGame.RunUntil(() => (bag = BaseView.showViewDic[View].GetComponentsInChildren<MyBagView>(true).SingleOrDefault())?.transform.Find("Content/CardBag/CardView").childCount == 2, 120)); // c2, c1
+		Assert.Equal("Flame Card", GuildTests.Label(BagCard(bag, 1), "Enabled/Name").text);
+		UICamera.Click(BagCard(bag, 1).gameObject);
+		Detail(0, "Replace");
+		Assert.True(TestGame.RunUntil(() => Worn() == "c1 1", 120));
+		Home(bag.transform.Find("Content/close"));
+		BrisasSlot(1, "160");
+		strong = SlotStarUp();
+		UICamera.Click(strong.Find("Content/StarBag/Consume/Btn").gameObject);
+		Assert.True(TestGame.RunUntil(() => Worn() == "c1+1 2", 120));
+		TopStarRefused(strong, "c1+1");
+		Home(strong.Find("Content/close"));
+		BrisasSlot(2, "320");
 		TestGame.Stop();
+	}
+
+	/// <summary>Brisa's first slot's card, its id and star.</summary>
+	static string Worn() => RoleEquipCardModel.Inst.RoleCardDic["102"][0] is RoleEquipCard.CardData c ? c.Uid + " " + c.Star : "";
+
+	/// <summary>The card home's first slot: the stars it shows (a Flame Card's), and the home's power of the worn cards.</summary>
+	static void BrisasSlot(int stars, string power)
+	{
+		Assert.Equal("Flame Card", GuildTests.Label(Slots()[0], "Enabled/Name").text);
+		Assert.Equal(stars, Slots()[0].UI_Stars.childCount);
+		Assert.Equal(power, TestGame.Find<FUILabel>(View, "FightValue").text);
+	}
+
+	/// <summary>The star tab of the upgrade screen of the card in the home's first slot.</summary>
+	static Transform SlotStarUp()
+	{
+		UICamera.Click(Slots()[0].gameObject);
+		Detail(1, "Upgrade");
+		Transform strong = StrongStar();
+		UICamera.Click(strong.Find("Content/Btns/StarBtn").gameObject);
+		return strong;
+	}
+
+	/// <summary>The star-up of a card at its top star: the server refuses it with the tip, and nothing changes (the card, the bag, Brisa's slot, the gold).</summary>
+	static void TopStarRefused(Transform strong, string uid)
+	{
+		string cards = string.Join(",", RoleEquipCardModel.Inst.CardList.Select(c => c.Uid + " " + c.Star).OrderBy(c => c)), worn = Worn();
+		long gold = UserInfoModel.inst.Gold;
+		string log = TestGame.Logged(() => { TestGame.Press(strong.Find("Content/StarBag/Consume/Btn").GetComponent<FUIButton>()); Assert.True(ActivityTests.Tip("The card has its most stars.")); });
+		Assert.DoesNotContain("Exception", log);
+		Assert.Equal("/sgame/force_card_port/up_star {card_id: \"" + uid + "\"}", TestGame.Server.Requests.Last(q => q.Contains("up_star")));
+		Assert.Equal(cards, string.Join(",", RoleEquipCardModel.Inst.CardList.Select(c => c.Uid + " " + c.Star).OrderBy(c => c)));
+		Assert.Equal(worn, Worn());
+		Assert.Equal(gold, UserInfoModel.inst.Gold);
 	}
 
 	static RoleEquipCard.ComposesView Composer()
