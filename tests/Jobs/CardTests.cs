@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -196,13 +197,10 @@ public class CardTests
 		FUIButton storm = null;
 		Assert.True(TestGame.RunUntil(() => (storm = BaseView.showViewDic[View].GetComponentsInChildren<MyBagView>(true).SelectMany(v => v.transform.Find("Content/CardBag/CardView").GetComponentsInChildren<FUIButton>(true))
 			.FirstOrDefault(b => GuildTests.Label(b, "Enabled/Name").text == "Storm Card")) != null, 120));
-		UICamera.Click(storm.gameObject);
-		Detail(1, "Upgrade");
-		Transform strong = StrongStar();
-		UICamera.Click(strong.Find("Content/Btns/StarBtn").gameObject);
+		Transform strong = StarTab(storm.gameObject);
 		TestGame.Press(strong.Find("Content/StarBag/Consume/Btn").GetComponent<FUIButton>());
 		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == uid + "+1" && c.Star == 2), 120));
-		TopStarRefused(strong, uid + "+1");
+		StarUpRefused(strong, uid + "+1");
 	}
 
 	[Fact]
@@ -287,12 +285,8 @@ public class CardTests
 	{
 		Transform strong = Strong(0); // Brisa's Frost Card (c2), the bag's only one
 		UICamera.Click(strong.Find("Content/Btns/StarBtn").gameObject);
-		long gold = UserInfoModel.inst.Gold;
-		TestGame.Press(strong.Find("Content/StarBag/Consume/Btn").GetComponent<FUIButton>());
-		Assert.True(ActivityTests.Tip("Not enough materials."));
-		Assert.Equal("/sgame/force_card_port/up_star {card_id: \"c2\"}", TestGame.Server.Requests.Last(q => q.Contains("up_star")));
-		Assert.Equal(new[] { "c1 1", "c2 1", "c3 1", "c3 1" }, RoleEquipCardModel.Inst.CardList.Select(c => c.Uid + " " + c.Star).OrderBy(c => c));
-		Assert.Equal(gold, UserInfoModel.inst.Gold);
+		StarUpRefused(strong, "c2", "Not enough materials.");
+		Assert.Equal(new[] { "c1 1", "c2 1", "c3 1", "c3 1" }, Cards());
 		TestGame.Stop();
 	}
 
@@ -306,7 +300,7 @@ public class CardTests
 		UICamera.Click(strong.Find("Content/StarBag/Consume/Btn").gameObject);
 		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Star == 2), 120));
 		Assert.Equal("/sgame/force_card_port/up_star {card_id: \"c3\"}", TestGame.Server.Requests.Last(q => q.Contains("up_star")));
-		Assert.Equal(new[] { "c1 1", "c2 1", "c3+1 2" }, RoleEquipCardModel.Inst.CardList.Select(c => c.Uid + " " + c.Star).OrderBy(c => c)); // the raised card under the reply's id, the other c3 eaten, not itself
+		Assert.Equal(new[] { "c1 1", "c2 1", "c3+1 2" }, Cards()); // the raised card under the reply's id, the other c3 eaten, not itself
 		Transform effect = null;
 		Assert.True(TestGame.RunUntil(() => (effect = strong.GetComponentsInChildren<Transform>().FirstOrDefault(t => t.name == "Effect")) != null, 120));
 		Assert.Empty(TestGame.ShownOf(strong, "StarUIEffectView/texiaoItem")); // the star-up effect's template: the star-up shows a copy
@@ -315,7 +309,7 @@ public class CardTests
 		Assert.DoesNotContain("Exception", log);
 		Assert.Equal("Top star reached.", GuildTests.Label(strong, "Content/StarBag/Consume/NeedNum").text); // the star tab at the top star
 		Assert.Equal("No further star bonus.", GuildTests.Label(strong, "Content/StarBag/Result/Desc").text); // in place of the next star's bonus
-		TopStarRefused(strong, "c3+1"); // raised again at its top star (2)
+		StarUpRefused(strong, "c3+1"); // raised again at its top star (2)
 		// Worn by Brisa, it keeps its id (add answers the worn card's): from her slot, its star-up is refused as well.
 		UICamera.Click(strong.Find("Content/close").gameObject);
 		MyBagView bag = BaseView.showViewDic[View].GetComponentsInChildren<MyBagView>(true).Single();
@@ -326,8 +320,8 @@ public class CardTests
 		Assert.True(TestGame.RunUntil(() => Worn() == "c3+1 2", 120));
 		Home(bag.transform.Find("Content/close"));
 		BrisasSlot(2, "320"); // 200 + ATK 40 x2 + HP 200 x0.2 at Lv. 1
-		strong = SlotStarUp();
-		TopStarRefused(strong, "c3+1");
+		strong = StarTab(Slots()[0].gameObject);
+		StarUpRefused(strong, "c3+1");
 		Home(strong.Find("Content/close"));
 		BrisasSlot(2, "320");
 		// c1 worn in its place, raised from her slot (c1+1, at its top star), then raised again: refused.
@@ -340,14 +334,17 @@ public class CardTests
 		Assert.True(TestGame.RunUntil(() => Worn() == "c1 1", 120));
 		Home(bag.transform.Find("Content/close"));
 		BrisasSlot(1, "160");
-		strong = SlotStarUp();
+		strong = StarTab(Slots()[0].gameObject);
 		UICamera.Click(strong.Find("Content/StarBag/Consume/Btn").gameObject);
 		Assert.True(TestGame.RunUntil(() => Worn() == "c1+1 2", 120));
-		TopStarRefused(strong, "c1+1");
+		StarUpRefused(strong, "c1+1");
 		Home(strong.Find("Content/close"));
 		BrisasSlot(2, "320");
 		TestGame.Stop();
 	}
+
+	/// <summary>The bag's cards, each its id and star, in order.</summary>
+	static IEnumerable<string> Cards() => RoleEquipCardModel.Inst.CardList.Select(c => c.Uid + " " + c.Star).OrderBy(c => c);
 
 	/// <summary>Brisa's first slot's card, its id and star.</summary>
 	static string Worn() => RoleEquipCardModel.Inst.RoleCardDic["102"][0] is RoleEquipCard.CardData c ? c.Uid + " " + c.Star : "";
@@ -360,25 +357,26 @@ public class CardTests
 		Assert.Equal(power, TestGame.Find<FUILabel>(View, "FightValue").text);
 	}
 
-	/// <summary>The star tab of the upgrade screen of the card in the home's first slot.</summary>
-	static Transform SlotStarUp()
+	/// <summary>The star tab of the upgrade screen of the card pressed (in the bag or a slot of the home).</summary>
+	static Transform StarTab(GameObject card)
 	{
-		UICamera.Click(Slots()[0].gameObject);
+		UICamera.Click(card);
 		Detail(1, "Upgrade");
 		Transform strong = StrongStar();
 		UICamera.Click(strong.Find("Content/Btns/StarBtn").gameObject);
 		return strong;
 	}
 
-	/// <summary>The star-up of a card at its top star: the server refuses it with the tip, and nothing changes (the card, the bag, Brisa's slot, the gold).</summary>
-	static void TopStarRefused(Transform strong, string uid)
+	/// <summary>A star-up that the server refuses (by default, a card at its top star): its tip, and nothing changes (the card, the bag, Brisa's slot, the gold).</summary>
+	static void StarUpRefused(Transform strong, string uid, string tip = "The card has its most stars.")
 	{
-		string cards = string.Join(",", RoleEquipCardModel.Inst.CardList.Select(c => c.Uid + " " + c.Star).OrderBy(c => c)), worn = Worn();
+		string[] cards = Cards().ToArray();
+		string worn = Worn();
 		long gold = UserInfoModel.inst.Gold;
-		string log = TestGame.Logged(() => { TestGame.Press(strong.Find("Content/StarBag/Consume/Btn").GetComponent<FUIButton>()); Assert.True(ActivityTests.Tip("The card has its most stars.")); });
+		string log = TestGame.Logged(() => { TestGame.Press(strong.Find("Content/StarBag/Consume/Btn").GetComponent<FUIButton>()); Assert.True(ActivityTests.Tip(tip)); });
 		Assert.DoesNotContain("Exception", log);
 		Assert.Equal("/sgame/force_card_port/up_star {card_id: \"" + uid + "\"}", TestGame.Server.Requests.Last(q => q.Contains("up_star")));
-		Assert.Equal(cards, string.Join(",", RoleEquipCardModel.Inst.CardList.Select(c => c.Uid + " " + c.Star).OrderBy(c => c)));
+		Assert.Equal(cards, Cards());
 		Assert.Equal(worn, Worn());
 		Assert.Equal(gold, UserInfoModel.inst.Gold);
 	}
