@@ -687,11 +687,11 @@ static class Art
 			"CommonGetAwardView/Item", "ReBornPreView/Content/item", "RebornRulesView/Content/ruleItem", "UserTittle", "CommonGetAwardView" } }, // the rebirth's rules template: its help button shows a copy; its preview's and the preview's award square's (a row pressed shows copies), its award popup's (a rebirth)
 		{ "UI/HeroRoleWidgets/RoleInfoUpgrade", new[] { "Content/Tools/tool" } }, // the EXP potion's template: the code shows its copies, not it (nor its hit box)
 		{ "UI/RoleEquipCardView", new[] { "HomeView", "MyBagView", "BagView", "RecycleView", "ComposesView", "CardLotteryView", "StrongStarView", "BottomBtnsView", "Help",
-			"BagView/Content/menu/bigCardItem", "CardLotteryView/AwardOtherShow", "CardLotteryView/AwardOtherShow/LotteryRewardContent/cardItem", "CardLotteryView/AwardOtherShow/LotteryRewardContent/RewardItem",
+			"BagView/Content/menu/bigCardItem", "BagView/Content/menu/smallCardItem", "CardLotteryView/AwardOtherShow", "CardLotteryView/AwardOtherShow/LotteryRewardContent/cardItem", "CardLotteryView/AwardOtherShow/LotteryRewardContent/RewardItem",
 			"MyBagView/Content/CardBag/CardItem", "RecycleView/AwardsShow/Item", "RecycleView/CommonItem",
 			"RecycleView/Content/Bottom/smallCard", "RecycleView/Content/Center/CardItem", "RecycleView/Content/GetShow/item",
 			"RecycleView/UserTitle", "StrongStarView/CommonItem", "StrongStarView/Content/StrongBag/ItemInfo/ItemIcon",
-			"StrongStarView/Content/StrongBag/Result/propItem", "UserTitle", "RecycleView/AwardsShow", "RecycleView/Help", "StrongStarView/StarUIEffectView/texiaoItem" } }, // the card screen's pages' templates: the code shows a copy of the page it opens; the home's bottom bar's and the rules', the recycler's award popup's and rules' and the star-up's effect's (their copies are shown); the card summon's reward page (a draw) and its award row's template (its copies are shown)
+			"StrongStarView/Content/StrongBag/Result/propItem", "UserTitle", "RecycleView/AwardsShow", "RecycleView/Help", "StrongStarView/StarUIEffectView/texiaoItem" } }, // the card screen's pages' templates: the code shows a copy of the page it opens; the card bag's big and small card faces' (their copies are shown); the home's bottom bar's and the rules', the recycler's award popup's and rules' and the star-up's effect's (their copies are shown); the card summon's reward page (a draw) and its award row's template (its copies are shown)
 		{ "UI/JibanTipsView", new[] { "headTmp" } }, // a bond tip's hero head template: the code shows its copies
 		{ "UI/RoleSkinView", new[] { "heroItem", "active",
 			"active/item", "skin" } }, // the hero head's and the unlock dialog's templates: the code shows their copies

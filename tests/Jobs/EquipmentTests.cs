@@ -194,6 +194,10 @@ public class EquipmentTests
 			TestGame.Click("BagItemView", "BtnRolePicture");
 			TestGame.Click("HandBookView", "Return");
 			TestGame.Click("BagItemView", "UltimaBtn");
+			RoleEquipCard.BagView cards = null; // the card bag at rest: the four big cards, no template
+			Assert.True(TestGame.RunUntil(() => TestGame.Shown("RoleEquipCardView") && (cards = BaseView.showViewDic["RoleEquipCardView"].GetComponentsInChildren<RoleEquipCard.BagView>().SingleOrDefault())?
+				.transform.Find("Content/menu/bigCards").childCount == 4, 120));
+			Assert.Empty(TestGame.ShownOf(cards, "Content/menu/smallCardItem", "Content/menu/bigCardItem"));
 			TestGame.Click("RoleEquipCardView", "close");
 			Assert.True(TestGame.RunUntil(() => TestGame.Shown("BagItemView") && !TestGame.Shown("RoleEquipCardView")));
 		}));
