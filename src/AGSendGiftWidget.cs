@@ -186,11 +186,13 @@ using BattleSystem;
 
         private void ChangeBlessHintLeng()
         {
-            lInputLimitHint.text = Lang.get("YG_bless_input_limit_hint", (defaultBlessCfg.count-iBless.value.Length).ToString());
+            lInputLimitHint.text = Lang.get("YG_bless_input_limit_hint", (iBless.characterLimit-iBless.value.Length).ToString());
         }
 
         private void OnClickSendBtn(GameObject arg0)
         {
+            if (iBless == null || defaultBlessCfg == null)
+                return;
             // An empty blessing is replaced with the configured default before sending, so the
             // server never receives an empty message.
             if (iBless.value.ToString().IsNullOrEmpty())
@@ -286,6 +288,8 @@ using BattleSystem;
 
 	    private void OnClickAddBtn(GameObject arg0)
 	    {
+	        if (defaultBlessCfg == null)
+	            return;
 	        // The count is capped by both the envelopes owned and the configured one-tap send
 	        // maximum. For example, owning 8 with a maximum of 5 stops at 5.
 	        if (curNum < ownNum && curNum < defaultBlessCfg.oneKeySendCount)

@@ -150,16 +150,15 @@ public class YGSendGiftWidget : BaseViewWidgets
         {
             iBless.characterLimit = defaultBlessCfg.count*2;
         }
-        // Sets the hint once for the default text, then again on every edit. The hint shows count
-        // minus the current length, so it can go negative when the limit is count*2 (count 20 with
-        // 30 characters shows -10).
+        // Sets the hint once for the default text, then again on every edit. The hint shows the
+        // character limit minus the current length.
         ChangeBlessHintLeng();
         iBless.onChange.Add(new EventDelegate(ChangeBlessHintLeng));
         iBless.defaultText = defaultBlessCfg.defContent;
     }
     private void ChangeBlessHintLeng()
     {
-        ((UILabel)lInputLimitHint).text = Lang.get("YG_bless_input_limit_hint", new object[] { (defaultBlessCfg.count - iBless.value.Length).ToString() });
+        ((UILabel)lInputLimitHint).text = Lang.get("YG_bless_input_limit_hint", new object[] { (iBless.characterLimit - iBless.value.Length).ToString() });
     }
     private void OnClickSendBtn(GameObject arg0)
     {
