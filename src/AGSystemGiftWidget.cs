@@ -83,6 +83,7 @@ public class AGSystemGiftWidget : BaseViewWidgets
     /// 震动监测
     /// </summary>
     private bool mIsPlayAudio = false;
+    private bool mIsRequesting = false;
     private float old_v = 0;
     private float max_v = 0;
     private float min_v = 0;
@@ -107,8 +108,8 @@ public class AGSystemGiftWidget : BaseViewWidgets
             old_v = new_v;
             if (d_v > 2f)
             {
-                // The shake sound plays at most once per second. The request below is not covered
-                // by this limit.
+                // The shake sound plays at most once per second. The request below goes out only
+                // while no earlier one waits for its reply.
                 if (!mIsPlayAudio)
                 {
                     Log.l("播放摇动音效");
@@ -119,12 +120,16 @@ public class AGSystemGiftWidget : BaseViewWidgets
                         mIsPlayAudio = false;
                     });
                 }
-                GameNetBase.getNet<AnniversaryGiftNet>().GetSystemyGift(sysGifgCfgData.id, (num,bless,awards)=>
+                if (!mIsRequesting)
                 {
-                    Log.l("播放摇到红包音效");
-                    Audio.PlaySound("EffectUI/common_get_goods", Def.AudioSoundType.UI.GetHashCode());
-                    (ParentView as AnniversaryGiftView).ShowShowGift(GiftType.SystemGift,num,bless,awards);
-                });
+                    mIsRequesting = true;
+                    GameNetBase.getNet<AnniversaryGiftNet>().GetSystemyGift(sysGifgCfgData.id, (num,bless,awards)=>
+                    {
+                        Log.l("播放摇到红包音效");
+                        Audio.PlaySound("EffectUI/common_get_goods", Def.AudioSoundType.UI.GetHashCode());
+                        (ParentView as AnniversaryGiftView).ShowShowGift(GiftType.SystemGift,num,bless,awards);
+                    }, () => mIsRequesting = false);
+                }
 
             }
 
@@ -186,6 +191,7 @@ public class AGSystemGiftWidget : BaseViewWidgets
         if( mOver == null) mOver = lLeftTime.gameObject.AddComponent<MissYarnRestTime>();
         mOver.CheckRest(time, SurplusTimeCallBack, () =>
         {
+            AdjustSystemGiftShow();
         }, 1);
 
     }

@@ -516,7 +516,7 @@ internal class AnniversaryGiftNet : GameNetBase
         });
     }
     //领取 系统红包
-    public void GetSystemyGift(int id, CallBack<int,string, List<AwardData>> call)
+    public void GetSystemyGift(int id, CallBack<int,string, List<AwardData>> call, CallBack replied = null)
     {
         //使用方法（使用回调）
         ErlKVMessage kv = new ErlKVMessage("/sgame/active_port/active_anniversary_fight_get_gift");
@@ -525,6 +525,8 @@ internal class AnniversaryGiftNet : GameNetBase
         kv.addValue("type", new ErlInt((int)AGType.System));//0系统1家族2好友3全部
         Access(kv, delegate(ErlKVMessage kvmsg)
         {
+            if (replied != null)
+                replied();
             if (kvmsg.Cmd == "r_ok")
             {
                 ErlType result = kvmsg.getValue("msg") as ErlType;

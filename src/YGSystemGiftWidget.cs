@@ -34,6 +34,7 @@ public class YGSystemGiftWidget : BaseViewWidgets
     private float min_v = 0;
     private float d_v = 0;
     private bool mIsPlayAudio = false;
+    private bool mIsRequesting = false;
 
     protected override void Awake()
     {
@@ -97,8 +98,8 @@ public class YGSystemGiftWidget : BaseViewWidgets
             //Shake!
             if (d_v > 2)
             {
-                // The shake sound is throttled to at most once per second, but the claim request
-                // below goes out on every frame that detects a shake.
+                // The shake sound is throttled to at most once per second; the claim request below
+                // goes out only while no earlier one waits for its reply.
                 if(!mIsPlayAudio)
                 {
                     Log.l("播放摇动音效");
@@ -108,12 +109,16 @@ public class YGSystemGiftWidget : BaseViewWidgets
                         mIsPlayAudio = false;
                     });
                 }
-                GameNetBase.getNet<YearGiftNet>().GetSystemyGift(sysGifgCfgData.id, (num, bless, awards) =>
+                if (!mIsRequesting)
                 {
-                    Log.l("播放摇到红包音效");
-                    Audio.PlaySound("EffectUI/common_get_goods",Def.AudioSoundType.UI.GetHashCode());
-                    (ParentView as YearGiftView).ShowShowGift(GiftType.SystemGift, num, bless, awards);
-                });
+                    mIsRequesting = true;
+                    GameNetBase.getNet<YearGiftNet>().GetSystemyGift(sysGifgCfgData.id, (num, bless, awards) =>
+                    {
+                        Log.l("播放摇到红包音效");
+                        Audio.PlaySound("EffectUI/common_get_goods",Def.AudioSoundType.UI.GetHashCode());
+                        (ParentView as YearGiftView).ShowShowGift(GiftType.SystemGift, num, bless, awards);
+                    }, () => mIsRequesting = false);
+                }
             }
         }
     }

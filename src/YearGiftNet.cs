@@ -542,7 +542,7 @@ class YearGiftNet : GameNetBase
     /// Type 0 claims a system envelope. The reply is [count, blessing, awards], and count is how
     /// many envelopes this claim took.
     /// </summary>
-    public void GetSystemyGift(int id, CallBack<int, string, List<AwardData>> call)
+    public void GetSystemyGift(int id, CallBack<int, string, List<AwardData>> call, CallBack replied = null)
     {
         ErlKVMessage kvmsg = new ErlKVMessage("/sgame/active_port/active_year_fight_get_gift");
         kvmsg.addValue("active_sid", new ErlInt(YearGiftModel.inst.actSid));
@@ -550,6 +550,8 @@ class YearGiftNet : GameNetBase
         kvmsg.addValue("type", new ErlInt(0));
         Access(kvmsg, (ErlKVMessage ret) =>
         {
+            if (replied != null)
+                replied();
             if (ret.Cmd == "r_ok")
             {
                 ErlType type = (ErlType)ret.getValue("msg");
