@@ -25,8 +25,14 @@ public class AchievementController : BaseController {
     }
     private void OnPveFightWin(params object[] args)
     {
-        // The arguments are cast before any null or length check, so this handler expects at least
-        // four arguments: a root type string, a count, a level id and a star count.
+        // With fewer than four arguments only the PVE star totals are rebuilt. Otherwise the
+        // arguments are a root type string, a count, a level id and a star count.
+        if (args == null || args.Length < 4)
+        {
+            if (FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.AchieveMent))
+                AchievementModel.inst.InitPveStar();
+            return;
+        }
         string roottype = (string)args[0];
         int count = (int)args[1];
         string levelid = (string)args[2];
