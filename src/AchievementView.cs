@@ -420,6 +420,7 @@ public class AchievementView : BaseView
             }
             else
             {
+                SetBtnEnable(true, getBtn);
                 btnLabel.setText(Lang.get("activityGobtn"));
             }
         }
@@ -732,8 +733,8 @@ public class AchievementView : BaseView
     private void SetBtnEnable(bool isEnable, FUIButton btn)
     {
         Color color = Color.white;
-        // The disabled state blacks out the sprite and default color. The enabled branch does not
-        // restore them, so a row recycled from a disabled item keeps its black tint.
+        // The disabled state blacks out the sprite and default color. The enabled branch restores
+        // them to white.
         if (!isEnable)
         {
             btn.SetBttonDisableState(UIButtonColor.State.Disabled);
@@ -741,7 +742,11 @@ public class AchievementView : BaseView
             btn.GetComponent<UISprite>().color = Color.black;
         }
         else
+        {
+            btn.defaultColor = color;
+            btn.GetComponent<UISprite>().color = color;
             btn.SetBttonDisableState(UIButtonColor.State.Normal);
+        }
     }
 
     /// <summary>
