@@ -228,7 +228,7 @@ public class ActDuplicateData
     public bool CheckFirstWin(int difficulty)
     {
         if(!completeDiffList.Contains(difficulty))
-            if(actDuplicateLibConfig.firstAward != null && actDuplicateLibConfig.firstAward.Length > 0)
+            if(actDuplicateLibConfig != null && actDuplicateLibConfig.firstAward != null && actDuplicateLibConfig.firstAward.Length > 0)
                 return true;
 
         return false;
@@ -246,12 +246,13 @@ public class ActDuplicateData
             if(levelDic.ContainsKey(difficulty))
             {
                 // Arrays are indexed from 0 while difficulty starts at 1. str stays null when
-                // levelDic lacks the difficulty, so the loop below needs the level to exist.
+                // levelDic lacks the difficulty, and then no award is added.
                 str = isFirst? actDuplicateLibConfig.firstAward[difficulty -1]:actDuplicateLibConfig.ordinaryAward[difficulty -1];
             }
 
-            for (int i = 0; i < str.Length; i++)
-                award.Add(Utils.FormatCfgAward(str[i]));
+            if (str != null)
+                for (int i = 0; i < str.Length; i++)
+                    award.Add(Utils.FormatCfgAward(str[i]));
         }
 
         return award;
