@@ -348,8 +348,8 @@ public class ActDuplicateDifficulty : BaseViewWidgets
                             }
                             
                             // This removes the trailing comma. If every chosen role is a helper,
-                            // sb is empty and Substring throws.
-                            string needStr = sb.ToString().Substring(0, sb.Length - 1);
+                            // sb is empty and the team string is left empty.
+                            string needStr = sb.Length > 0 ? sb.ToString().Substring(0, sb.Length - 1) : string.Empty;
                             
                             Facade.getModule<ActDuplicateController>().Fight(needStr,chooseLevel.actid,chooseLevel.difficulty,chooseLevel.LevelCfg.id,result=>{
 
@@ -375,7 +375,7 @@ public class ActDuplicateDifficulty : BaseViewWidgets
                                             sb.Append(item.Value.baseData.Sid).Append(",");
                                         }
                                         
-                                        string needStr = sb.ToString().Substring(0, sb.Length - 1);
+                                        string needStr = sb.Length > 0 ? sb.ToString().Substring(0, sb.Length - 1) : string.Empty;
                                         
                                         Facade.getModule<ActDuplicateController>().Fight(needStr,chooseLevel.actid,chooseLevel.difficulty,chooseLevel.LevelCfg.id,result=>{
                                             
