@@ -67,7 +67,10 @@ public class ActDuplicateItem : BaseViewWidgets
         string state = _data.State;
         if(state.IsNullOrEmpty())mMark.gameObject.SetActive(false);
         else
+        {
+            mMark.gameObject.SetActive(true);
             SetMark(mMark,state);
+        }
     }
     
     public void RefreshTime(DateTime now)
