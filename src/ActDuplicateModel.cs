@@ -251,9 +251,9 @@ public class ActDuplicateModel : BaseModel, IIconTips
         // Unix seconds.
         if (STime.onlineTime + data.showTimeLimit > STime.getNowUnixTime()) // 距离开服时间小于showTimeLimit的活动不展示
             return false;
-        // DayIsRight also checks BeginTime, so the AdvanceTime check below only passes once
-        // BeginTime has been reached.
-        if (!DayIsRight(now, data))
+        // A weekly activity only needs the weekday here, so the AdvanceTime check below can pass
+        // before BeginTime.
+        if (data.isAbsoluteTime ? !DayIsRight(now, data) : (data.openDayArr.Length == 0 || !IsOpenDay(now, data)))
             return false;
         if (CheckIsOpen(now, data))
             return true;
