@@ -73,8 +73,10 @@ public class ActDuplicateSchedule : BaseViewWidgets
                 {
                     if (x.beginAbsoluteTime < y.beginAbsoluteTime)
                         return -1;
-                    else
+                    else if (x.beginAbsoluteTime > y.beginAbsoluteTime)
                         return 1;
+                    else
+                        return 0;
                 }
                 else
                     return 0;
