@@ -62,7 +62,8 @@ public class ActLotteryCardsRewardView : BaseViewWidgets
         mEffect.SetActive(true);
 
         // Only the first extra award is shown, and only if it is an item; when the list is
-        // non-empty but holds no item, the panel keeps whatever visibility it had before.
+        // non-empty but holds no item, the panel is hidden.
+        mOtherAwardObj.SetActive(false);
         if (ActLotteryCardsModel.inst.LotteryOtherAwardList.Count > 0)
         {
             AwardData otherData = ActLotteryCardsModel.inst.LotteryOtherAwardList[0];
