@@ -31,6 +31,8 @@ public class ActRankNet : GameNetBase {
 	public ActivityData ReadRankInfo(ErlArray m_Ary, ActivityData data) {
 		ActRankDataInfo m_Data = data.obj as ActRankDataInfo;
 		m_Data.ActRankDatas.Clear ();
+		// Until the player's uid is found below, the player has no rank (10000000).
+		if (m_Data.MyRankData != null) m_Data.MyRankData.rank = 10000000;
 		for (int i = 0; i < m_Ary.Value.Length; i++) {
 			ActRankData actRankdata= new ActRankData();
 			ErlArray m_Round = (ErlArray)m_Ary.Value [i];
