@@ -135,8 +135,8 @@ public class ActRankView : BaseViewWidgets
         });
         time.text = ActivityModel.inst.getActivityEndTimeStr(activity);
         SetCountDown(activity);
-        // With no obj, no reward table is built; rankDataInfo is still read in the GetRank
-        // callback below, so a null obj there relies on the reply being an ErlArray.
+        // With no obj, no reward table is built; the GetRank callback below skips the rank
+        // line while rankDataInfo is still null.
         if (activity.obj != null)
         {
             // The tiers come from the data passed to Load; the GetRank reply below does not
@@ -157,6 +157,10 @@ public class ActRankView : BaseViewWidgets
                 // the same data.
                 ActivityModel.inst.activityHash[activity.id] = activity;
                 rankDataInfo              = activity.obj as ActRankDataInfo;
+            }
+            if (null == this || rankDataInfo == null)
+            {
+                return;
             }
             if (rankDataInfo.MyRankData.rank.Equals(10000000))
             {
