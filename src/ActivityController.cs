@@ -169,9 +169,9 @@ public class ActivityController : BaseController
                                     string[] types = cclDataT.type.Split(',');
                                     if (types.Length > 1)
                                     {
-                                        // conslist[0] is read before the Count check, so an empty
-                                        // push reaching this branch throws.
-                                        if ((cclDataT.cons[0] == conslist[0] && types[0].Equals(activityId)) || (conslist.Count == 1 && types[0].Equals(activityId)))
+                                        // conslist[0] is read only after the Count check, so an
+                                        // empty push matches nothing in this branch.
+                                        if ((conslist.Count > 0 && cclDataT.cons[0] == conslist[0] && types[0].Equals(activityId)) || (conslist.Count == 1 && types[0].Equals(activityId)))
                                         {
                                             cclDataT.currentCons = conslist;
                                         }
