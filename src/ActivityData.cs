@@ -106,10 +106,11 @@ public class ActivityData
 
     public void MakeHroIconPerfect(FUITexture texture)
     {
-        // Unlike GetRoleIcon, a missing role config here throws instead of falling back.
+        // Like GetRoleIcon, a missing role config here is skipped without a transform adjustment.
         texture.MakePixelPerfect();
         String sid = string.IsNullOrEmpty(gmRoleId) ? baseData.heroIcon : gmRoleId;
         RoleConfig config = GameConfig.get<RoleConfig>(sid);
-        config.OnMakeTransformPerfect(texture, false);
+        if (config != null)
+            config.OnMakeTransformPerfect(texture, false);
     }
 }
