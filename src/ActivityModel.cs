@@ -394,11 +394,11 @@ public class ActivityModel : BaseModel,IIconTips
                 {
                     //在活动时间内
                     if (pair.Value.obj == null)
-                        return;
+                        continue;
 
                     ActRankDataInfo data = (ActRankDataInfo)pair.Value.obj;
                     if (data == null || string.IsNullOrEmpty(data.CollectPropId))
-                        return;
+                        continue;
 
                     if (data.CollectPropId == id)
                     {
@@ -1422,7 +1422,15 @@ public class ActivityModel : BaseModel,IIconTips
         // True when any card is bought; an empty list gives false.
         if (monthCards == null)
         {
-            monthCards = (List<MonthCardData>)activityHash[1004].obj;
+            BetterList<MonthCardData> cardList = (BetterList<MonthCardData>)activityHash[1004].obj;
+            if (cardList != null)
+            {
+                monthCards = new List<MonthCardData>();
+                for (int i = 0; i < cardList.size; i++)
+                {
+                    monthCards.Add(cardList[i]);
+                }
+            }
         }
         if (monthCards != null && monthCards.Count <= 0)
             return false;
