@@ -608,10 +608,10 @@ public class ActivityNet : GameNetBase
                     GameNetBase.getNet<GoldFlipNet>().RetInfo(actArr, data);
                     break;
                 case "active_celebration":
-                    // For the celebration type, once its data is set, a later read returns from
-                    // the whole method. Entries after it in the same list are then not read.
+                    // For the celebration type, once its data is set, a later read skips this
+                    // entry. Entries after it in the same list are still read.
                     if (NewYearActsModel.Inst.m_ActData != null)
-                        return;
+                        continue;
                     GameNetBase.getNet<NewYearActsNet>().ReadInfo(infoArr.Value[8] as ErlArray, actArr.Value[1] as ErlArray, data);
                     break;
                 case "active_hero_link":
