@@ -75,7 +75,7 @@ public class ActivityNoticeView : BaseViewWidgets
 		DateTime now = STime.getNowDateTime(0);
 		// Load must be called before the view shows; until then there is no activity and the label
 		// is left untouched.
-		if (activity != null)
+		if (activity != null && activity.obj != null)
 		{
 			// Once the current time passes the computed end, the label switches to the "time over"
 			// text.
@@ -118,6 +118,7 @@ public class ActivityNoticeView : BaseViewWidgets
 	{
 		// Without notice data there is no end time, so openTime stays at its default and no
 		// countdown is drawn.
+		downTime.setText("");
 		if (activity.obj != null)
 		{
 			// The end time is start plus operation time, both in the server's long time format.
