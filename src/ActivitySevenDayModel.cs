@@ -263,7 +263,6 @@ public class ActivitySevenDayModel : BaseModel,IIconTips
 		case ActivitySevenDayType.Type3:
 		case ActivitySevenDayType.Type10:
 		case ActivitySevenDayType.Type11:
-		case ActivitySevenDayType.Type12:
 		case ActivitySevenDayType.Type15:
 		case ActivitySevenDayType.Type21:
 		case ActivitySevenDayType.Type22:
@@ -293,6 +292,10 @@ public class ActivitySevenDayModel : BaseModel,IIconTips
 			// Type9 is met while num stays at or below needNum[0], the reverse of the other
 			// counters.
 			data.state=data.num<=data.baseData.needNum[0]?1:data.state;
+			break;
+		case ActivitySevenDayType.Type12:
+			// Type12 is an exchange, available while num is below needNum[0], as in CheckBtn.
+			data.state=data.num<data.baseData.needNum[0]?1:data.state;
 			break;
 		case ActivitySevenDayType.Type2:
 			data.state=LevelModel.inst.CheckLevelPass(data.baseData.needNum[0].ToString())?1:data.state;
@@ -695,7 +698,7 @@ public class ActivitySevenDayModel : BaseModel,IIconTips
 		FUIButton btnExchange=exChangeItem.transform.Find("get").GetComponent<FUIButton>();
 		bool isOk = CheckBtn (exChangeItem, award, showTip);
 		int type=Utils.StrToInt(award.baseData.smallType);
-		if(isOk)
+		if(isOk&&award.baseData.day<=NowDay)
 		{
 			if(type.Equals(12))
 			{
@@ -983,7 +986,7 @@ public class ActivitySevenDayModel : BaseModel,IIconTips
             // example, 30 hours after first login gives 1.25, which becomes day 2. Exactly 24
             // hours gives 1.0, which stays day 1. The login moment itself gives 0, which is
             // clamped to day 1.
-            float d = ((float)STime.getNowUnixTime() - (float)UserInfoModel.inst.FirstLoginTime) / (24 * 3600);
+            float d = (float)(STime.getNowUnixTime() - UserInfoModel.inst.FirstLoginTime) / (24 * 3600);
             int day = Mathf.CeilToInt(d);
             if (day <= 0) day = 1;
             return day;

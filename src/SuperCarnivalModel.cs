@@ -263,7 +263,6 @@ public class SuperCarnivalModel : BaseModel, IIconTips
             case ActivitySevenDayType.Type3:
             case ActivitySevenDayType.Type10:
             case ActivitySevenDayType.Type11:
-            case ActivitySevenDayType.Type12:
             case ActivitySevenDayType.Type15:
             case ActivitySevenDayType.Type21:
             case ActivitySevenDayType.Type22:
@@ -287,6 +286,10 @@ public class SuperCarnivalModel : BaseModel, IIconTips
                 // This kind is met when the count is at or below the target, the reverse of the
                 // counter tasks.
                 task.state = task.num <= task.baseData.needNum[0] ? 1 : task.state;
+                break;
+            case ActivitySevenDayType.Type12:
+                // An exchange is available while the times used stay below the limit, as in SuperCarnivalItem.
+                task.state = task.num < task.baseData.needNum[0] ? 1 : task.state;
                 break;
             case ActivitySevenDayType.Type2:
                 task.state = LevelModel.inst.CheckLevelPass(task.baseData.needNum[0].ToString()) ? 1 : task.state;
