@@ -103,9 +103,11 @@ public class ActivityView : BaseView
                 Log.error(id + "活动不存在");
                 return;
 			}
-			// Selects by simulating a click on the tab named with the id. That tab has to exist,
-			// so an event that has no tab will fail here.
-			tabs.transform.Find(id).GetComponent<FUIButton>().SendMessage("OnClick");
+			// Selects by simulating a click on the tab named with the id. An event that has no
+			// tab is ignored.
+			Transform tab = tabs.transform.Find(id);
+			if (tab == null) return;
+			tab.GetComponent<FUIButton>().SendMessage("OnClick");
 		}
 	}
 
@@ -217,9 +219,9 @@ public class ActivityView : BaseView
         for (int i = 0; i < activityData.Count; i++)
 		{
             ActivityData act = activityData[i];
-            // Events that are fully claimed get no tab, but i still advances, so the "i > 2" and
-            // "i == defaultIdx" tests count them as positions.
-            if (mod.CheckActIsGetOver(act.id)) continue;
+            // Events that are fully claimed get no tab, but i still advances, so the "i > 2" test
+            // counts them as positions; one at the default position moves the default to the next.
+            if (mod.CheckActIsGetOver(act.id)) { if (i == defaultIdx) defaultIdx++; continue; }
             else if (RankModel.inst.IsTurnToActivityRank)//跳转到排行榜
             {
                 LoadSigleAct(act, act.type.Equals("active_rank"));
@@ -478,7 +480,7 @@ public class ActivityView : BaseView
                             GameNetBase.getNet<MonthCardNet>().GetCard((data) =>
                             {
                                 ActivityModel.inst.RefreshActDataById("1004", data);
-                                view.Load(ActivityModel.inst.activityHash[id]);
+                                if (view) view.Load(ActivityModel.inst.activityHash[id]);
                             });
                         }
                         else
