@@ -68,11 +68,12 @@ public class AdamWarNet : GameNetBase {
     //只调用一次的callback(实物升级指引需要)
     private void OnceRunCallBack()
     {
-        // The callback is cleared after it runs, so a repeated r_ok reply cannot fire it twice.
+        // The callback is cleared before it runs, so a repeated r_ok reply cannot fire it twice.
         if (mCallBack != null)
         {
-            mCallBack();
+            CallBack cb = mCallBack;
             mCallBack = null;
+            cb();
         }
     }
 }
