@@ -313,7 +313,7 @@ public class AdamWarPathView : BaseViewWidgets {
 					string nPropValue = GameUtils.getArrPropValue( mRoleStarConfig.upProp[mRoleData.AddQualifications], mRoleStarConfig.upProp[mRoleData.AddQualifications][i][0] );
 					nPropNum.Add( nPropValue );
 					// Gain is the next value minus the current value, e.g. 500 - 420 gives "80".
-					addHowMuch.Add((Utils.StrToInt(nPropNum[i]) - Utils.StrToInt( cPropNum[i]) ).ToString());
+					addHowMuch.Add((Utils.StrToInt(nPropNum[nPropNum.Count - 1]) - Utils.StrToInt( cPropNum[nPropNum.Count - 1]) ).ToString());
 				}
 			}
 
@@ -346,12 +346,16 @@ public class AdamWarPathView : BaseViewWidgets {
 				skillData.Add(mRoleData.skillDatas[i]);
 			}
 			for ( int i = 0; i < passLlist.Length; i++ ) {
+				bool owned = false;
 				for ( int j = 0; j < mRoleData.skillDatas.Length; j++ ) {
-					if ( !passLlist[i].Equals( mRoleData.skillDatas[j].baseData.id ) ) {
-						skillData.Add( new SkillData( passLlist[i], 1 ) );
-						newSkillData.Add(new SkillData(passLlist[i], 1));
+					if ( passLlist[i].Equals( mRoleData.skillDatas[j].baseData.id ) ) {
+						owned = true;
 						break;
 					}
+				}
+				if ( !owned ) {
+					skillData.Add( new SkillData( passLlist[i], 1 ) );
+					newSkillData.Add(new SkillData(passLlist[i], 1));
 				}
 			}
 			// The skill array is replaced before UpdatePropByStar so the stat update sees the new
