@@ -104,7 +104,7 @@ public class AddProp : BaseViewWidgets
         }
         else
         {
-            mPropOpenArrows.localRotation = new Quaternion(0, 0, 0, 0);
+            mPropOpenArrows.localRotation = Quaternion.identity;
             mAddPropContent.SetActive(false);
         }
 
@@ -122,6 +122,8 @@ public class AddProp : BaseViewWidgets
                 else
                 {
                     mTopBg.width = mTopBgW;
+                    mPropOpenBg.width = mPropOpenBgW;
+                    mAddPropBg.width = mAddPropBgW;
                 }
             }
         });
@@ -180,7 +182,7 @@ public class AddProp : BaseViewWidgets
                 {
                     FeteGodModel.inst.FetePropTip_TempleView = false;
                 }
-                mPropOpenArrows.localRotation = new Quaternion(0, 0, 0, 0);
+                mPropOpenArrows.localRotation = Quaternion.identity;
             }
         }, true, true);
     }

@@ -614,7 +614,7 @@ public class MicrocosmView : BaseViewWidgets {
                 // These Quaternion values are raw x, y, z, w components, not Euler angles.
                 arrows.localRotation = new Quaternion(-180f, 0, 0, 0);
             } else {
-                arrows.localRotation = new Quaternion(0, 0, 0, 0);
+                arrows.localRotation = Quaternion.identity;
             }
         });
     }
