@@ -90,7 +90,7 @@ public class AdvanceModel : BaseModel
                 _is = LevelModel.inst.OnLevelPass(_levelId);
                 if (!_is)
                 {
-                    if (j == 0)
+                    if (_temp == "")
                     {
                         return _levelId;
                     }
