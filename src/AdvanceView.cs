@@ -362,8 +362,8 @@ public class AdvanceView : BaseView
         {
             var autoAdvanceView = GetWidgets<AdvanceAutoView>(ViewInfo.TransfDic["AutoAdvance"], transform);
             autoAdvanceView.ShowView(roleId, Money, temporaryData, mRoleData.Stage, overStage, mRoleData);
-            // Money accumulates across calls, so it is zeroed after it is handed to the auto
-            // panel. Otherwise the next click would add on top of the old total.
+            // Money is zeroed after it is handed to the auto panel; SetAdvanceData also starts
+            // each click from zero.
             Money = 0;
         }
     }
@@ -373,6 +373,8 @@ public class AdvanceView : BaseView
     /// </summary>
     void SetAdvanceData()
     {
+        Money = 0;
+        temporaryData = new List<CompseData>();
         if (AdvanList.Count != 0)
         {
             int Stage = AdvanList[0].Stage;  //初始阶数
