@@ -904,12 +904,12 @@ public class AltarChooseRoleWidget : BaseViewWidgets
                     // example, 10 before and 4 after shows "(-6)".
                     if (changeVal >= 0)
                     {
-                        ((UILabel)label).text = "[32b10a](+" + changeVal + (isPercent || afterPropItems[n].isPercent ? "%" : "") + ")[-]";
+                        ((UILabel)label).text = "[32b10a](+" + changeVal + (isPercent || (n != -1 && afterPropItems[n].isPercent) ? "%" : "") + ")[-]";
                     }
                     else
                     {
                         changeVal = -changeVal;
-                        ((UILabel)label).text = "[b30202](-" + changeVal + (isPercent || afterPropItems[n].isPercent ? "%" : "") + ")[-]";
+                        ((UILabel)label).text = "[b30202](-" + changeVal + (isPercent || (n != -1 && afterPropItems[n].isPercent) ? "%" : "") + ")[-]";
                     }
                 }
             }
