@@ -73,8 +73,8 @@ public class AltarUpGradeInfoWidget : BaseViewWidgets {
 			for (int j = 0; j < _props.Count; j++) {
 				propCount++;
 				GameObject proper = NGUITools.AddChild(Grid.gameObject, PropertyItemTran.gameObject);
-				// Aliased percent values were already divided by 10000, e.g. 1500 shows as
-				// "0.15%".
+				// Aliased percent values were already divided by 100, e.g. 1500 shows as
+				// "15%".
 				string str = (_props[j].isPercent == true) ? _props[j].value + "%" : _props[j].value.ToString();
 				proper.GetComponent<FUILabel>().text = Lang.get("altar_property_item_detail_info", _props[j].propName, str);
 			}
@@ -139,7 +139,7 @@ public class AltarUpGradeInfoWidget : BaseViewWidgets {
 					prop.propName = otherProp.name;
 					prop.value = propItems[i].value;
 					if (otherProp.percent == 1) {
-						prop.value = prop.value / 10000f;
+						prop.value = prop.value / 100f;
 						prop.isPercent = true;
 					}
 					changedProps.Add(otherProp.replaceName, prop);

@@ -223,8 +223,8 @@ public class GodsAltarModel : BaseModel
                 if (prop.percent == 1)
                 {
                     // Percent aliases are stored in units of one ten-thousandth, so 2500 becomes
-                    // 0.25.
-                    p.value = p.value / 10000;
+                    // 25 (shown as 25%).
+                    p.value = p.value / 100;
                     p.isPercent = true;
                 }
                 tempProp.Add(prop.replaceName, p);
@@ -283,7 +283,7 @@ public class GodsAltarModel : BaseModel
                 if (!endTemp.ContainsKey(prop.replaceName))
                 {
                     if (prop.percent == 1)
-                        endTemp.Add(prop.replaceName, ((item.Value / 10000d)).ToString() + "%");
+                        endTemp.Add(prop.replaceName, ((item.Value / 100d)).ToString() + "%");
                     else
                         endTemp.Add(prop.replaceName, item.Value.ToString());
                 }
@@ -308,7 +308,7 @@ public class GodsAltarModel : BaseModel
                     if (!endTemp.ContainsKey(prop.replaceName))
                     {
                         if (prop.percent == 1)
-                            endTemp.Add(prop.replaceName, ((initProp[i][1].ToDouble() / 10000d)).ToString() + "%");
+                            endTemp.Add(prop.replaceName, ((initProp[i][1].ToDouble() / 100d)).ToString() + "%");
                         else
                             endTemp.Add(prop.replaceName, initProp[i][1]);
                     }
