@@ -289,6 +289,8 @@ public class AltarUpgradeWidget : BaseViewWidgets {
 
 		for (int i = 0; i < propps_b.Count; i++) {
 			GameObject item = NGUITools.AddChild(PropsGrid.gameObject, propItem.gameObject);
+			item.SetActive(true);
+			item.transform.localEulerAngles = new Vector3(0f, 0f, -90f);
 			FUILabel past = this.find<FUILabel>(item.transform, "past");
 			FUILabel next = this.find<FUILabel>(item.transform, "next");
 			past.text = Lang.get("altar_property_item_detail_info", propps_b[i].propName, propps_b[i].value.ToString());
