@@ -279,9 +279,10 @@ internal class AnniversaryGiftModel : BaseModel, IIconTips
 	{
 		buddyRedGifts.Add (rData);
 		AGModuleLimitCfg cfg = inst.GetCurBuddyLimitCfg ();
-		// Adds to the current period's config; with no active period the config is null and this
-		// throws.
-		cfg.haveGetCount += rData.count;
+		// Adds to the current period's config; with no active period the config is null and is
+		// skipped.
+		if (cfg != null)
+			cfg.haveGetCount += rData.count;
 		GlobalEvent.dispatch (eEventName.AnniversaryGiftReceiveBuddyGift);
 	}
 
