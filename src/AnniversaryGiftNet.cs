@@ -386,8 +386,8 @@ internal class AnniversaryGiftNet : GameNetBase
         if (!blessing.IsNullOrEmpty())
             kv.addValue("blessing", new ErlString(blessing));//祝福语
         kv.addValue("period", new ErlInt(stageId));
-        // The count is stored before the request is sent, so the success branch adds it to the
-        // send total. A second send that starts before this reply arrives overwrites it.
+        // The count is stored before the request is sent; the success branch adds this request's
+        // own count to the send total.
         AnniversaryGiftModel.inst.CurSendGiftCount = num;//记录本次赠送数量
         Access(kv, delegate(ErlKVMessage kvmsg)
         {
@@ -416,7 +416,7 @@ internal class AnniversaryGiftNet : GameNetBase
                     else if (v.Equals("ok"))
                     {
                         //成功
-                        AnniversaryGiftModel.inst.haveSendCount += AnniversaryGiftModel.inst.CurSendGiftCount;
+                        AnniversaryGiftModel.inst.haveSendCount += num;
                         //刷新红点
                         if (AnniversaryGiftModel.inst.CheckAwardCanGet())
                             GlobalEvent.dispatch(eEventName.AnniversaryGiftRefreshAwardRed);//刷新贡献度奖励红点
@@ -448,8 +448,8 @@ internal class AnniversaryGiftNet : GameNetBase
         if (!blessing.IsNullOrEmpty())
             kv.addValue("blessing", new ErlString(blessing));//祝福语
         kv.addValue("period", new ErlInt(stageId));
-        // This works like the guild send: the stored count is added to the send total only when
-        // the reply is ok.
+        // This works like the guild send: this request's count is added to the send total only
+        // when the reply is ok.
         AnniversaryGiftModel.inst.CurSendGiftCount = num;//记录本次赠送数量
         Access(kv, delegate(ErlKVMessage kvmsg)
         {
@@ -478,7 +478,7 @@ internal class AnniversaryGiftNet : GameNetBase
                     else if (v.Equals("ok"))
                     {
                         //成功
-                        AnniversaryGiftModel.inst.haveSendCount += AnniversaryGiftModel.inst.CurSendGiftCount;
+                        AnniversaryGiftModel.inst.haveSendCount += num;
                         //刷新红点
                         if (AnniversaryGiftModel.inst.CheckAwardCanGet())
                             GlobalEvent.dispatch(eEventName.AnniversaryGiftRefreshAwardRed);//刷新贡献度奖励红点

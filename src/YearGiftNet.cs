@@ -419,8 +419,8 @@ class YearGiftNet : GameNetBase
         kvmsg.addValue("type", new ErlInt(1));
         if (!string.IsNullOrEmpty(blessing))
             kvmsg.addValue("blessing", new ErlString(blessing));
-        // The count is stored before the request goes out, because the reply does not carry it. A
-        // second send before the first reply overwrites it, and then the wrong amount is added.
+        // The reply does not carry the count, so the success branch adds this request's own num to
+        // the send total.
         YearGiftModel.inst.CurSendGiftCount = num;
         Access(kvmsg, (ErlKVMessage ret) =>
         {
@@ -444,7 +444,7 @@ class YearGiftNet : GameNetBase
                     }
                     else if (result.Equals("ok"))
                     {
-                        YearGiftModel.inst.haveSendCount += YearGiftModel.inst.CurSendGiftCount;
+                        YearGiftModel.inst.haveSendCount += num;
                         // The award red-dot event fires only when the updated total makes some
                         // award claimable.
                         if (YearGiftModel.inst.CheckAwardCanGet())
@@ -503,7 +503,7 @@ class YearGiftNet : GameNetBase
                     }
                     else if (result.Equals("ok"))
                     {
-                        YearGiftModel.inst.haveSendCount += YearGiftModel.inst.CurSendGiftCount;
+                        YearGiftModel.inst.haveSendCount += num;
                         if (YearGiftModel.inst.CheckAwardCanGet())
                             GlobalEvent.dispatch(eEventName.YearGiftRefreshAwardRed);
 
