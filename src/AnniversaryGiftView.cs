@@ -337,6 +337,7 @@ class AnniversaryGiftView : BaseView
             this.InitView();
         else
         {
+            this.OpenSceneRotation();
             this.CloseAndDispatchFullView();
         }
     }
@@ -522,7 +523,7 @@ class AnniversaryGiftView : BaseView
     /// </summary>
     public void AdjustTabs(int tab)
     {
-        if (tab < 0 && tab > 3)
+        if (tab < 0 || tab > 3)
         {
             Log.error("err");
             return;
