@@ -132,6 +132,7 @@ public class AnniversarySmanDevoteWidget : BaseViewWidgets
 			this.mNotUseChnageEvent = true;
 			this.SetCount();
 			this.SetSliderValue(1f);
+			this.mNotUseChnageEvent = false;
 		}
 	}
 
@@ -143,6 +144,7 @@ public class AnniversarySmanDevoteWidget : BaseViewWidgets
 			this.mUseCount = this.mCount;
 			this.SetCount();
 			this.SetSliderValue(this.mCount);
+			this.mNotUseChnageEvent = false;
 		}
 	}
 
