@@ -247,6 +247,12 @@ public class ApplyBuddyWidget : BaseViewWidgets
             m_leftButton.gameObject.SetActive(false);
             m_rightButton.gameObject.SetActive(false);
         }
+        else
+        {
+            m_nullTip.SetActive(false);
+            m_leftButton.gameObject.SetActive(true);
+            m_rightButton.gameObject.SetActive(true);
+        }
 
         // The red dot shows only when requests are waiting and there is still room to accept one.
         // The same rule is used in Awake.
