@@ -36,7 +36,7 @@ public class ArcheryBalloon : ArcheryObj
         m_Manager = _manager;
         m_Root = root;
         DB = configData;
-        return inst;
+        return this;
     }
     public virtual void Update(float time)
     {
