@@ -175,6 +175,7 @@ public class ArcheryBattleView : BaseViewWidgets
     private Transform m_StatisticView;
 
     private ArcheryShootStatus m_CurrentStatus;
+    private ArcheryShootStatus m_StatusBeforePause;
 
     private int curAccumulate = -1;
     private GameObject m_FireEffect;
@@ -320,6 +321,8 @@ public class ArcheryBattleView : BaseViewWidgets
     /// <param name="gameObj"></param>
     private void OnPauseClick(GameObject gameObj)
     {
+        if (m_CurrentStatus != ArcheryShootStatus.Pause)
+            m_StatusBeforePause = m_CurrentStatus;
         m_CurrentStatus = ArcheryShootStatus.Pause;
         this.UI_PauseMask.gameObject.SetActive(true);
         m_Manager.PauseRecoverTime(true);
@@ -354,6 +357,12 @@ public class ArcheryBattleView : BaseViewWidgets
     private void OnContinueClick(GameObject gameObj)
     {
         this.UI_PauseMask.gameObject.SetActive(false);
+        ArcheryShootStatus resumeStatus = m_CurrentStatus == ArcheryShootStatus.Pause ? m_StatusBeforePause : m_CurrentStatus;
+        if (resumeStatus != ArcheryShootStatus.Normal && resumeStatus != ArcheryShootStatus.Fire)
+        {
+            m_CurrentStatus = resumeStatus;
+            return;
+        }
         m_Manager.PauseRecoverTime(false);
         StartCoroutine(DelaySetPauseFlag());
     }
@@ -663,10 +672,11 @@ public class ArcheryBattleView : BaseViewWidgets
     /// <returns></returns>
     private IEnumerator DelaySetPauseFlag()
     {
-        // Normal status is restored a frame after resuming, not at once. This keeps the Continue
+        // The status from before the pause is restored a frame after resuming, not at once. This keeps the Continue
         // button's own touch from being read as a press or release that shoots.
         yield return 1;
-        m_CurrentStatus = ArcheryShootStatus.Normal;
+        if (m_CurrentStatus == ArcheryShootStatus.Pause)
+            m_CurrentStatus = m_StatusBeforePause;
     }
 
     /// <summary>
