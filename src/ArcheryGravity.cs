@@ -100,6 +100,7 @@ public class ArcheryGravity
     public void SetForce(Vector3 vec,bool update = true)
     {
         m_UpdateFlag = update;
+        m_InitFlag = false;
         m_StartPos = m_GameObj.localPosition;
         m_TargetPos = vec;
     }
