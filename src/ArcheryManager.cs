@@ -551,8 +551,10 @@ public class ArcheryManager : MonoBehaviour {
 			// and resuming at fixedTime 100 sets m_StartTime to 88.
 			m_PastTime = m_CurrentTime - m_StartTime;
 		} else {
+			float pauseShift = (m_CurrentTime - m_PastTime) - m_StartTime;
 			m_StartTime = m_CurrentTime - m_PastTime;
-			m_LastShootTime = m_CurrentTime - m_PastTime; 
+			m_FireTime += pauseShift;
+			m_LastShootTime += pauseShift;
 		}
 
 		SetUpdateFlag (!pauseFlag);
