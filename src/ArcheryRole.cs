@@ -34,6 +34,7 @@ public class ArcheryRole
     {
         m_Root = root;
         DB = configData;
+        currentState = ArcheryRoleState.Shoot;
         ChangeState(ArcheryRoleState.Idle);
         return Inst;
     }
@@ -52,6 +53,7 @@ public class ArcheryRole
                 if (time - m_ShakeStartTime > m_ShakeDuration)
                 {
                     m_ShakeDuration = 0;
+                    m_Root.transform.localPosition = m_ShakeOriginal;
                     return;
                 }
                 Vector3 pos = m_Root.transform.localPosition;
