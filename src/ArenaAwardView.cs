@@ -27,6 +27,7 @@ public class ArenaAwardView : BaseViewWidgets
     private UnityEngine.Transform m_RankGrid;
     private UIGrid m_PointsGrid;
     private UIGrid m_AttackGrid;
+    private int lastTime = -1;
     private PageType currentPageType;
     private UIWidget m_CurrentGrid;
     private Dictionary<string, ArenaMoreAwardInfoItem> pointsRewardItems;
@@ -66,9 +67,9 @@ public class ArenaAwardView : BaseViewWidgets
             // Seconds since midnight from the server clock. For example, 05:00:01 gives 5*3600 +
             // 0*60 + 1 = 18001.
             int time = dateTime.TimeOfDay.Hours*60*60 + dateTime.TimeOfDay.Minutes*60 + dateTime.TimeOfDay.Seconds;
-            // This needs an exact one-second match. It relies on the 1000 ms timer ticking once in
-            // that second, so a skipped tick misses the refresh for the day.
-            if (time == ArenaMoreModel.Inst.refreshTime + 1)
+            // A reload happens on the first tick that passes refreshTime, so a delayed or skipped
+            // tick still triggers it once that day.
+            if (lastTime >= 0 && lastTime <= ArenaMoreModel.Inst.refreshTime && time > ArenaMoreModel.Inst.refreshTime)
             {
                 //获取数据
                 GameNetBase.getNet<ArenaMoreNet>().GetArenaMoreInfo(new CallBack(() =>
@@ -78,9 +79,9 @@ public class ArenaAwardView : BaseViewWidgets
                 }));
             }
 
-            // This is the same exact-second check, taken one second after the end time the model
+            // This is the same check, taken on the first tick that passes the end time the model
             // reports. It reloads the points tab instead of the challenge tab.
-            if (time == ArenaMoreModel.Inst.GetEndTimes() + 1)
+            if (lastTime >= 0 && lastTime <= ArenaMoreModel.Inst.GetEndTimes() && time > ArenaMoreModel.Inst.GetEndTimes())
             {
                 GameNetBase.getNet<ArenaMoreNet>().GetArenaMoreInfo(new CallBack(() =>
                 {
@@ -88,6 +89,7 @@ public class ArenaAwardView : BaseViewWidgets
                     UpdatePoints();
                 }));
             }
+            lastTime = time;
         }
     }
 

@@ -30,6 +30,7 @@ public class ArenaCurrentInfoView : BaseViewWidgets
     private YKTimer timer;
     bool isRefreshing = false;
     private long waitTime;
+    private int lastNowint = -1;
 
     protected override void Awake()
     {
@@ -116,15 +117,16 @@ public class ArenaCurrentInfoView : BaseViewWidgets
             // Seconds since midnight, for example 05:00:30 gives 5*3600 + 0*60 + 30 = 18030.
             int nowint = nowTime.TimeOfDay.Hours * 60 * 60 + nowTime.TimeOfDay.Minutes * 60 + nowTime.TimeOfDay.Seconds;
             
-            // The match is exact, so a reload happens only on a tick that lands one second after
-            // refreshTime; if that tick is missed, no reload happens that day.
-            if (nowint == ArenaMoreModel.Inst.refreshTime + 1)
+            // A reload happens on the first tick that passes refreshTime, so a delayed or skipped
+            // tick still triggers it once that day.
+            if (lastNowint >= 0 && lastNowint <= ArenaMoreModel.Inst.refreshTime && nowint > ArenaMoreModel.Inst.refreshTime)
             {
                 GameNetBase.getNet<ArenaMoreNet>().GetArenaMoreInfo(()=>
                 {
                     UpdateInfo();
                 });
             }
+            lastNowint = nowint;
         }
     }
 
@@ -255,6 +257,7 @@ public class ArenaCurrentInfoView : BaseViewWidgets
     IEnumerator AddRoles()
     {
         int count = ArenaMoreModel.Inst.CurrentArenaMoreOpponentInfos == null ? 0 : ArenaMoreModel.Inst.CurrentArenaMoreOpponentInfos.Count;
+        isRefreshing = true;
         // The model list is shared through ArenaMoreModel, so its old models must be disposed
         // before the list is cleared, or they stay alive.
         for (int i =0;i< ArenaMoreModel.Inst.list.Count ;i++)
@@ -321,6 +324,8 @@ public class ArenaCurrentInfoView : BaseViewWidgets
                 yield return 1;
             }
         }
+        else
+            isRefreshing = false;
     }
 
     void ShowRole(int index, RoleConfig role)
@@ -344,9 +349,8 @@ public class ArenaCurrentInfoView : BaseViewWidgets
                 }
                 ArenaMoreModel.Inst.list.Clear();
             }
-            // The last slot marks loading done, but with fewer than three rivals it is never
-            // reached, so isRefreshing stays set.
-            if (index == models.Count - 1)
+            // Loading is marked done once every rival's model has loaded, in whatever order.
+            if (ArenaMoreModel.Inst.list.Count >= ArenaMoreModel.Inst.CurrentArenaMoreOpponentInfos.Count)
             {
                 if (Facade.getModuleView<ArenaMoreController, ArenaMoreView>())
                 {
@@ -370,9 +374,9 @@ public class ArenaCurrentInfoView : BaseViewWidgets
             return;
         }
 
-        // Every exit path below, success, cancel or a money prompt, must clear isRefreshing, or
-        // other buttons stay blocked.
-        isRefreshing = true;
+        // isRefreshing is set while the rivals are rebuilt, so a tap then sends no second refresh.
+        if (isRefreshing)
+            return;
         if (ArenaMoreModel.Inst.LeftRefresh > 0)
         {
             GameNetBase.getNet<ArenaMoreNet>().RefreshTargets(new CallBack(() =>
@@ -578,8 +582,9 @@ public class ArenaCurrentInfoView : BaseViewWidgets
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        // Only the VIP listener is removed; the UpdateWaitTime handler stays registered.
+        // Both listeners added in Awake are removed.
         GlobalEvent.remove(eEventName.UserInfoVipLevelChange);
+        GlobalEvent.remove(eEventName.UpdateWaitTime);
         RemoveCDTime();
         if (timer != null)
             timer.stop();
