@@ -13,6 +13,7 @@ public class ArenaDailyRankView : BaseViewWidgets
     private UIGrid m_Grid;
     private YKTimer timer;
     private FUILabel mMyRank;
+    private int lastTickSeconds = -1;
 
     protected override void Awake()
     {
@@ -73,9 +74,11 @@ public class ArenaDailyRankView : BaseViewWidgets
             // Despite its name this is seconds since midnight, e.g. 01:02:03 gives 3600 + 120 + 3
             // = 3723.
             int hours = dtNow.TimeOfDay.Hours * 60 * 60 + dtNow.TimeOfDay.Minutes * 60 + dtNow.TimeOfDay.Seconds;
-            // Only an exact one-second match clears the grid, so a skipped tick on that second
-            // leaves old rows in place until the next day.
-            if (hours == (ArenaMoreModel.Inst.refreshTime + 1))
+            // The grid is cleared on the first tick that reaches or passes the second after the
+            // refresh time, so a skipped tick on that second still clears it.
+            int prevSeconds = lastTickSeconds;
+            lastTickSeconds = hours;
+            if (prevSeconds >= 0 && prevSeconds < (ArenaMoreModel.Inst.refreshTime + 1) && hours >= (ArenaMoreModel.Inst.refreshTime + 1))
             {
                 if (m_Grid != null)
                 {
