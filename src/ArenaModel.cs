@@ -192,11 +192,11 @@ public class ArenaModel : BaseModel, IIconTips
   public bool IsFiveToFlush()
   {
       DateTime now = STime.getNowDateTime(0);
-      // Joins hour, minute and second without padding, so 0:05:00 becomes "0"+"5"+"0" = 500. Other
-      // times can also join to 500, for example 0:50:0.
-      string timestring = now.Hour.ToString() + now.Minute.ToString() + now.Second.ToString();
+      // Joins hour with two-digit minute and second, so 5:00:00 becomes "5"+"00"+"00" = 50000.
+      // No other time joins to 50000.
+      string timestring = now.Hour.ToString() + now.Minute.ToString("D2") + now.Second.ToString("D2");
       int timenum = Convert.ToInt32(timestring);
-      if (timenum == 500)
+      if (timenum == 50000)
       {
           isFiveToFlush = true;
       }
@@ -327,10 +327,10 @@ public class ArenaModel : BaseModel, IIconTips
 
   public bool CheckArenaRedPoint()
   {
-      // Returns true when the arena is closed.
+      // Returns false when the arena is closed.
       if (!FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.Arena, null, null))
       {
-          return true;
+          return false;
       }
 
       int count = 0;
