@@ -187,6 +187,7 @@ public class ArenaMoreEditTeam : BaseViewWidgets
         BtnChangeS.OnClickCallback = delegate(GameObject arg0)
         {
             ArenaMoreAllTimesConfig followconfig = GameConfig.get<ArenaMoreAllTimesConfig>("4");
+            if (followconfig == null) return;
             int heroCount = followconfig.freeTimes;
             if (Facade.getModuleView<ArenaMoreController, ArenaMoreView>() != null)
             {
@@ -380,6 +381,7 @@ public class ArenaMoreEditTeam : BaseViewWidgets
             if (STime.getNowUnixTime() > ArenaMoreModel.Inst.GetCalculateTime())
             {
                 GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Arena_currentOver"));
+                return;
             }
             // The defence main lineup must be non-empty whatever teamType is being edited. Null
             // and empty both show the same tip and send nothing.
@@ -589,6 +591,7 @@ public class ArenaMoreEditTeam : BaseViewWidgets
             if (type == ArenaMoreModel.RoleType.SubCamp)
             {
                 ArenaMoreAllTimesConfig followconfig = GameConfig.get<ArenaMoreAllTimesConfig>("4");
+                if (followconfig == null) return;
                 heroCount = followconfig.freeTimes;
             }
             if (Facade.getModuleView<ArenaMoreController, ArenaMoreView>() != null)
