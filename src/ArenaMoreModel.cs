@@ -699,7 +699,7 @@ public class ArenaMoreModel : BaseModel, IIconTips
                 sb.Append(listR[j].Sid).Append(",");
             }
             // Drops the trailing comma appended after the last sid.
-            teamSettingFirst = sb.ToString().Substring(0, sb.Length - 1);
+            teamSettingFirst = sb.Length > 0 ? sb.ToString().Substring(0, sb.Length - 1) : "";
         }
 
         teamString[0] = teamSettingFirst;
@@ -724,7 +724,7 @@ public class ArenaMoreModel : BaseModel, IIconTips
             {
                 sb2.Append(listR[j].Sid).Append(",");
             }
-            teamSettingSub = sb2.ToString().Substring(0, sb2.Length - 1);
+            teamSettingSub = sb2.Length > 0 ? sb2.ToString().Substring(0, sb2.Length - 1) : "";
         }
         teamString[1] = teamSettingSub;
         return teamString;
