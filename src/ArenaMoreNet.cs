@@ -483,7 +483,7 @@ public class ArenaMoreNet : GameNetBase
 
     /// <summary>
     /// The four known error codes each show a tip and drop the callback. Any other string counts as
-    /// success, and the callback is then run but not cleared.
+    /// success, and the callback is then cleared and run.
     /// </summary>
     void PraseInfo(ErlKVMessage msg)
     {
@@ -511,7 +511,9 @@ public class ArenaMoreNet : GameNetBase
 
         else
         {
-            if (mCallback != null) mCallback();
+            CallBack pending = mCallback;
+            mCallback = null;
+            if (pending != null) pending();
         }
     }
 
