@@ -20,9 +20,8 @@ public class ArenaMoreOpenConfig : GameConfigData
         MultiArenaInfo data = new MultiArenaInfo();
         data.startTime = Info[0];
         data.continuousDays = Info[1];
-        // Both continuousDays and dailyCaculatTime read Info[1], so they always carry the same
-        // value.
-        data.dailyCaculatTime = Info[1];
+        // The row holds five values, so dailyCaculatTime and endTime both read Info[2].
+        data.dailyCaculatTime = Info[2];
         data.endTime = Info[2];
         data.freeTime = Info[3];
         data.freeRefreshTime = Info[4];
