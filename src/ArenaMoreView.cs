@@ -676,6 +676,7 @@ public class ArenaMoreView : BaseView
                     temp.Close();
             }
             IsRefreshRankOver = true;
+            IsRefreshRank = false;
             mOnRankRefreshTipObj.SetActive(false);
             // InitData sets IsRefreshRank again inside InitCurData. If the check there still finds
             // the window, the pause restarts.
