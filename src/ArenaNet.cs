@@ -58,6 +58,7 @@ public class ArenaNet : GameNetBase
         }
         else
         {
+            randomNames.Add(name);
             return name;
         }
     }
