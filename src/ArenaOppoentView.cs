@@ -12,6 +12,8 @@ public class ArenaOppoentView : BaseViewWidgets
     private UILabel fight;
     private UILabel tipVal;
     private FUIButton challengeBtn;
+    private Vector3 challengeBtnDefaultPos;
+    private bool sdBtnDefaultActive;
     private GameObject oppoentRolesRoot;
     private FUIButton closeBtn;
     private float waitTimeForNextChallenge;
@@ -51,12 +53,14 @@ public class ArenaOppoentView : BaseViewWidgets
         this.mLikingNum = Utils.FindObj<UILabel>(this.Content, "LikingNum");
         this.fight = Utils.FindObj<UILabel>(this.Content, "Fight/FightValue");
         this.challengeBtn = Utils.FindObj<FUIButton>(this.Content, "BtnChallenge");
+        this.challengeBtnDefaultPos = this.challengeBtn.transform.localPosition;
         this.oppoentRolesRoot = this.transform.Find("Content/ScrollView/RoleRoot").gameObject;
         this.ScrollView = this.transform.Find("Content/ScrollView").GetComponent<UIScrollView>();
         this.tip = transform.Find("Content/tip");
         this.RightJTSprite = find(this.Content, "RightJTSprite");
         this.tipVal = this.find<FUILabel>(this.Content, "tip/val");
         this.mSdBtn = this.find<FUIButton>(this.Content, "BtnSD");
+        this.sdBtnDefaultActive = this.mSdBtn.gameObject.activeSelf;
 		this.Hint = transform.Find("Hint");
         this.Hint.gameObject.SetActive(false);
         this.mWord = this.find<FUILabel>(this.Hint, "word");
@@ -123,9 +127,11 @@ public class ArenaOppoentView : BaseViewWidgets
             }
         };
 
-        // Resets to the default position first, since the view may be reused after being opened
+        // Resets to the default layout first, since the view may be reused after being opened
         // with type 0.
         this.closeBtn.transform.localPosition = new Vector3(385, 193, 0);
+        this.challengeBtn.transform.localPosition = this.challengeBtnDefaultPos;
+        this.mSdBtn.gameObject.SetActive(this.sdBtnDefaultActive);
         if (type == 0)
         {
             this.closeBtn.transform.localPosition = new Vector3(436, 193, 0);
