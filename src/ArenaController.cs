@@ -55,7 +55,7 @@ public class ArenaController : BaseController
                           // here, and false dispatches nothing.
                           if ((bool)obj)
                           {
-                              GlobalEvent.dispatch(eEventName.ArenaGetPointsRewardDone);
+                              GlobalEvent.dispatch(eEventName.ArenaGetPointsRewardDone, pars[0]);
                           }
                       }
                       ));

@@ -122,10 +122,11 @@ public class ArenaPointsRewardView : BaseViewWidgets {
     }
 
     /// <summary>
-    /// Depends on getIndex having been set by the item click before this event arrives. Otherwise
-    /// the dictionary lookup fails.
+    /// The event carries the index of the claimed row, so a click on another row before the reply
+    /// arrives does not change which row is refreshed.
     /// </summary>
     private void ShowComfirmGetReward(params object[] obj){
+        getIndex = (string)obj[0];
         Audio.PlaySound("EffectUI/common_get_goods", 0);
 		rewardItems[getIndex].RefreshButton();
 		int[][] rewards = Config.get<ArenaPointsRewardConfig>(getIndex).rwardArr;
