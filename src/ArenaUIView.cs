@@ -732,9 +732,10 @@ public class ArenaUIView : BaseView
 		}
 		else
 		{
-			// Without a cooldown, the button shows the free refreshes left over the daily free
-			// count.
-			ChangeOppoentsBtn.GetComponentInChildren<UILabel>().text = ArenaModel.Inst.ArenaInfoData.FreeChangeTimes + "/" + changeOppoentFreeTimes;
+			// Without a cooldown and with attempts left, the button shows the free refreshes left
+			// over the daily free count.
+			if (ArenaModel.Inst.ArenaInfoData.LeftchallengeTimes != 0)
+				ChangeOppoentsBtn.GetComponentInChildren<UILabel>().text = ArenaModel.Inst.ArenaInfoData.FreeChangeTimes + "/" + changeOppoentFreeTimes;
 			leftWaitTimeLabel.text = null;
 		}
 	}
