@@ -128,6 +128,7 @@ public class ArmyBossAwardInfo : BaseViewWidgets
             if (ArmyBossModel.inst.alreadyGetKillAwardDic.ContainsKey(index) && ArmyBossModel.inst.alreadyGetKillAwardDic[index] == 2)
             {//已领取击杀
                 btn_get.SetBttonDisableState(UIButtonColor.State.Disabled, false);
+                btn_get.OnClickCallback = null;
                 alreadyGetObj.SetActive(false);
             }
             else if (ArmyBossModel.inst.alreadyGetKillAwardDic.ContainsKey(index))
@@ -152,17 +153,19 @@ public class ArmyBossAwardInfo : BaseViewWidgets
             btnLeft.OnClickCallback = OnClickLeft;
             btnRight.OnClickCallback = OnClickRight;
         }
-        // Cells beyond the new award count are not hidden here, so paging to a boss with fewer
-        // awards leaves earlier cells shown.
+        // Cells beyond the new award count are hidden after the used cells are filled.
         if (awardArr == null) return;
         for (int i = 0; i < awardArr.Length; i++)
         {
-            Transform child = grid.GetChild(i);
+            Transform child = i < grid.transform.childCount ? grid.transform.GetChild(i) : null;
             GameObject obj = null;
             if (child == null) obj = NGUITools.AddChild(grid.gameObject, awardItemPre);
             else obj = child.gameObject;
+            obj.SetActive(true);
             InitstanceObj(obj, Utils.FormatCfgAward(awardArr[i]), 1.1f);
         }
+        for (int i = awardArr.Length; i < grid.transform.childCount; i++)
+            grid.transform.GetChild(i).gameObject.SetActive(false);
         grid.Reposition();
         // Reset waits a frame so the scroll view measures the grid after Reposition has taken
         // effect.
@@ -356,19 +359,24 @@ public class ArmyBossAwardInfo : BaseViewWidgets
     {
         if (mType == Type.kill)
         {
-            Facade.getModule<ArmyBossController>().GetKillAward(bossIndex,
+            int claimIndex = bossIndex;
+            string[][] claimAwards = awardArr;
+            Facade.getModule<ArmyBossController>().GetKillAward(claimIndex,
                 (bool result,bool isFirstKillReward) =>
                 {
                     if (result)
                     {
                         List<AwardData> list = new List<AwardData>();
-                        foreach (var item in awardArr) list.Add(Utils.FormatCfgAward(item));
-                        // The popup lists the configured awards for this page, not the awards the
+                        foreach (var item in claimAwards) list.Add(Utils.FormatCfgAward(item));
+                        // The popup lists the configured awards for the claimed boss, not the awards the
                         // server returned.
                         CommonGetAwardView getAward =this.GetWidgets<CommonGetAwardView>(getItemView, L_Transform, (SyncUiEvent)null);
                         getAward.ShowAwards(list, null);
-                        btn_get.SetBttonDisableState(UIButtonColor.State.Disabled, true);
-                        alreadyGetObj.SetActive(true);
+                        if (bossIndex == claimIndex)
+                        {
+                            btn_get.SetBttonDisableState(UIButtonColor.State.Disabled, true);
+                            alreadyGetObj.SetActive(true);
+                        }
                     }
                     // The callback runs on both success and failure so the caller can refresh
                     // either way.
