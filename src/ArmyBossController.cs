@@ -182,13 +182,12 @@ public class ArmyBossController : BaseController
                     if(isfirstkill)
                     {
                         ArmyBossModel.inst.alreadyGetFirstKillAwardList.Add(bossIndex);
-                        // Add throws if the index already has an entry, so a boss must not be
-                        // claimed twice without resetting the model.
-                        ArmyBossModel.inst.alreadyGetKillAwardDic.Add(bossIndex, 0);
+                        // The entry is set rather than added, so an existing entry for the index is overwritten.
+                        ArmyBossModel.inst.alreadyGetKillAwardDic[bossIndex] = 0;
                     }
                     else
                     {
-                        ArmyBossModel.inst.alreadyGetKillAwardDic.Add(bossIndex, 1);
+                        ArmyBossModel.inst.alreadyGetKillAwardDic[bossIndex] = 1;
                     }
                 }
                 if (_call != null) _call(success, isfirstkill);
