@@ -75,13 +75,13 @@ public class ArmyBossModel : BaseModel, IIconTips
         damageMsgInfoList.Add(_msg);
     }
     /// <summary>
-    /// Returns the first stored entry, which is the oldest one kept, because AddDamageMsg appends
+    /// Returns the last stored entry, which is the most recent one kept, because AddDamageMsg appends
     /// at the end.
     /// </summary>
     public ArmyBossDamageMsg GetLastBossHurtMessage()
     {
         if (damageMsgInfoList.size > 0)
-            return damageMsgInfoList[0];
+            return damageMsgInfoList[damageMsgInfoList.size - 1];
         return null;
     }
 
