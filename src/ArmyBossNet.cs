@@ -415,7 +415,7 @@ public class ArmyBossNet : GameNetBase
 				msg.time = Utils.StrToLong(erla.Value[0].getValueString());
 				msg.playerName = erla.Value[1].getValueString();
 				msg.bossIndex = Utils.StrToInt(erla.Value[2].getValueString());
-				msg.damage = Utils.StrToInt(erla.Value[3].getValueString());
+				msg.damage = Utils.StrToLong(erla.Value[3].getValueString());
 				ArmyBossModel.inst.AddDamageMsg(msg);
 			}
 		}
