@@ -272,7 +272,7 @@ public class ArmyBossView : BaseView
         Loader.getOtherRes("ArmyBoss/map", (GameObject g, CacheInfoData cacheInfo) =>
         {
             // When the map fails to load, the view still finishes opening, but recordChaper stays
-            // null. ResetArrowsBtn and later navigation then dereference it.
+            // null. ResetArrowsBtn then disables both arrows.
             if (!g) 
             {
                 Finish();
@@ -634,6 +634,12 @@ public class ArmyBossView : BaseView
 
     private void ResetArrowsBtn()
     {
+        if (!recordChaper)
+        {
+            mLeftBtn.SetBttonDisableState(UIButtonColor.State.Disabled, true);
+            mRightBtn.SetBttonDisableState(UIButtonColor.State.Disabled, true);
+            return;
+        }
         // The left arrow disables at index 1, not 0, which matches the > 1 guard in OnClickLeft.
         if (recordChaper.currentLevelIndex <= 1)
             mLeftBtn.SetBttonDisableState(UIButtonColor.State.Disabled, true);
