@@ -50,7 +50,7 @@ public class ArmyFeastModel : BaseModel, IIconTips
     /// null roles array has no seats and counts as full.
     /// </summary>
     public bool CheckTableRoleIsMax(OneTableData data) {
-        if (data.isStart)return true;
+        if (data.isStart || data.roles == null)return true;
         for (int i = 0; i < data.roles.Length; i++) {
             if (data.roles[i] == null)return false;
         }
