@@ -8,6 +8,8 @@ public class ArmyFeastView : BaseView
     private float refreshTime = 20;
     private bool isMove;
     private float time;
+    private bool isRebuilding;
+    private bool rebuildAgain;
     [ViewComponentBind(ParentPath = "Content/")]
     public Transform UI_Widgets;
 
@@ -159,18 +161,24 @@ public class ArmyFeastView : BaseView
         var data1 = BagModel.inst.GetItemBySid(item.rollId);
         var c1 = data1 == null ? 0 : data1.count;
         UI_MyRoll.Find("RollLab1").GetComponent<FUILabel>().text = "X" + c1;
-        if (c1 <=0) UI_MyRoll.Find("RollLab1").GetComponent<FUILabel>().color = Color.red;
+        UI_MyRoll.Find("RollLab1").GetComponent<FUILabel>().color = c1 <= 0 ? Color.red : Color.white;
         item = model.FeastDataCfg[1];
         cfg = GameConfig.get<ItemConfig>(item.rollId);
         UI_MyRoll.Find("Roll2").GetComponent<FUITexture>().load(cfg.icon);
         var data2 = BagModel.inst.GetItemBySid(item.rollId);
         var c2 = data2 == null ? 0 : data2.count;
         UI_MyRoll.Find("RollLab2").GetComponent<FUILabel>().text = "X" + c2;
-        if (c2 <= 0) UI_MyRoll.Find("RollLab2").GetComponent<FUILabel>().color = Color.red;
+        UI_MyRoll.Find("RollLab2").GetComponent<FUILabel>().color = c2 <= 0 ? Color.red : Color.white;
     }
 
     public void RefershView()
     {
+        if (isRebuilding)
+        {
+            rebuildAgain = true;
+            return;
+        }
+        isRebuilding = true;
         // Stops any walk in progress and clears isMove before rebuilding. Without this, a tween
         // could finish later on a rebuilt scene. The reset timer also delays the next poll by a
         // full 20 s.
@@ -231,6 +239,12 @@ public class ArmyFeastView : BaseView
         StopAllCoroutines();
         LockUI(this, false, "ArmyFeastViewLock", 12);
         StartCoroutine(LoadRoles());
+        isRebuilding = false;
+        if (rebuildAgain)
+        {
+            rebuildAgain = false;
+            RefershView();
+        }
     }
 
     private void ClickChat(GameObject arg0)
@@ -372,11 +386,11 @@ public class ArmyFeastView : BaseView
         {
             if (model.OtherRole[i].uid == UserInfoModel.inst.Uid) //自己
             {
-                // Once the player has joined a feast, their own avatar is not shown. Because break
-                // ends the loop, any entries after the player's own are not placed either.
+                // Once the player has joined a feast, their own avatar is not shown. The loop then
+                // goes on to place the remaining entries.
                 if (model.JoinFeastId > 0)
                 {
-                    break;
+                    continue;
                 }
                 else
                 {
@@ -625,9 +639,9 @@ public class ArmyFeastTableItem : BaseViewWidgets
         if (time <= 0)
         {
             ArmyFeastModel.inst.AllTableData.Remove(data);
-            BaseView.getView<ArmyFeastView>().RefershView();
             if (ArmyFeastModel.inst.JoinFeastId.ToString() == data.id)
                 ArmyFeastModel.inst.JoinFeastId = 0;
+            BaseView.getView<ArmyFeastView>().RefershView();
             GameNetBase.getNet<ArmyFeastNet>().FeastOverRefresh(data.id.ToInt(), null);
             return;
         }
@@ -637,11 +651,11 @@ public class ArmyFeastTableItem : BaseViewWidgets
         mOver.CheckRest(time, BuySurplusTimeCallBack, () =>
         {
             ArmyFeastModel.inst.AllTableData.Remove(data);
-            BaseView.getView<ArmyFeastView>().RefershView();
             if (ArmyFeastModel.inst.JoinFeastId.ToString() == data.id)
             {
                 ArmyFeastModel.inst.JoinFeastId = 0;
             }
+            BaseView.getView<ArmyFeastView>().RefershView();
             GameNetBase.getNet<ArmyFeastNet>().FeastOverRefresh(data.id.ToInt(), null);
         },1);
     }
