@@ -508,6 +508,8 @@ public class ArmySummonBossInfoView : BaseViewWidgets
 
 	private void UpdateTime()
 	{
+		if (currentBossInfo == null)
+			return;
 		long currentTime = STime.getNowUnixTime();
 
 		if (currentBossInfo.currentStatus == ArmySummonBossInfo.SummonBossStatus.Fighting)
