@@ -276,6 +276,8 @@ public class ArmySummonBossItem : BaseViewWidgets
     /// </summary>
     void RefreshAwardRed(object arg)
     {
+        if (currentBossInfo == null)
+            return;
         UI_AwardRedPoint.SetActive(false);
         foreach (KeyValuePair<string, ArmySummonBossInfo> pair in ArmySummonBossModel.Instance.m_SummonBossDic)
         {
