@@ -90,8 +90,8 @@ public class ArmySummonBossInfo
     {
         get
         {
-            // Default text, kept only when the boss is Fighting but hp is already at or below
-            // zero.
+            // Default text, kept when the boss is Defeat, or Fighting but hp is already at or
+            // below zero.
             string str = Lang.get("HadesInvasion_boss_dead");
             if (currentStatus == SummonBossStatus.Fighting)
             {
@@ -106,9 +106,9 @@ public class ArmySummonBossInfo
                     str = rate + "%";
                 }
             }
-            else
+            else if (currentStatus != SummonBossStatus.Defeat)
             {
-                double rate = FMath.Round((currentBattleInfo.maxHp / currentBattleInfo.maxHp * 100f), 2);
+                double rate = currentBattleInfo.maxHp > 0 ? FMath.Round((currentBattleInfo.maxHp / currentBattleInfo.maxHp * 100f), 2) : 100;
                 if (rate <= 0) rate = 1;
                 str = rate + "%";
             }
@@ -431,17 +431,19 @@ public class ArmySummonBossNet : GameNetBase
                 var data = kvmsg.getValue("msg") as ErlType;
                 if (data.getValueString().Equals("not_army"))
                 {
-                    // Early returns skip the callback. Anyone waiting on a combiner handle gets no
-                    // Finish for these replies.
+                    // These error replies still run the callback, so anyone waiting on a combiner
+                    // handle gets a Finish for them.
+                    if (callBack != null) callBack();
                     return;
                 }
                 else if (data.getValueString().Equals("no_call_boss"))
                 {
+                    if (callBack != null) callBack();
                     return;
                 }
                 else if (data.getValueString().Equals("open_fun_condition_error"))
                 {
-
+                    if (callBack != null) callBack();
                     return;
                 }
                 else
@@ -939,15 +941,19 @@ public class ArmySummonBossNet : GameNetBase
         List<string> entityIdList = new List<string>();
         entityIdList.AddRange(ArmySummonBossModel.Instance.GetBossID(index,stage));
         AsyncCombiner combiner = new AsyncCombiner();
-        // One handle is shared by every GetBossInfo call. The ArmyOnSummonBoss event is fired
+        // Each GetBossInfo call gets its own handle. The ArmyOnSummonBoss event is fired
         // through the combiner after detail fetches complete.
-        AsyncCombiner.AsyncHandle handle = combiner.CreateAsyncHandle();
         combiner.AddCompletionCall(() =>
         {
             GlobalEvent.dispatch(eEventName.ArmyOnSummonBoss, index, stage);
         });
+        if (entityIdList.Count == 0)
+        {
+            combiner.CreateAsyncHandle().Finish();
+        }
         for (int i = 0; i < entityIdList.Count; i++)
         {
+            AsyncCombiner.AsyncHandle handle = combiner.CreateAsyncHandle();
             GetBossInfo(entityIdList[i], index, stage, () =>
             {
                 handle.Finish();
