@@ -533,11 +533,14 @@ public class ArmySummonBossView : BaseViewWidgets
     void OnMoveOver()
     {
         itemNum += 1;
-        if (itemClone != null && itemNum >= 4)
+        if (itemNum >= 4)
         {
-            UI_BossList[indexClone].transform.localPosition = itemClone.transform.localPosition;
-            Destroy(itemClone);
-            itemClone = null;
+            if (itemClone != null)
+            {
+                UI_BossList[indexClone].transform.localPosition = itemClone.transform.localPosition;
+                Destroy(itemClone);
+                itemClone = null;
+            }
             isMoving = false;
             BaseView.LockUI(this, false, "this view name", 2f);
         }
