@@ -79,6 +79,10 @@ public class ArrenaOldRankView : BaseViewWidgets
                Refresh();
            }));
         }
+        else
+        {
+            timer.start();
+        }
     }
     protected override void OnClose()
     {
