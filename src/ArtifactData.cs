@@ -117,8 +117,9 @@ public class ArtifactData
                     double tmpValue = lvDic[key];
                     // Flat values are scaled by the percentage for the same property. For example,
                     // 100 with 0.15 gives 115. Percentages for properties with no flat value are
-                    // dropped here.
+                    // kept in DicRealPerValue.
                     tmpValue *= 1 + perDic[key];
+                    perDic.Remove(key);
                     if (finalDic.ContainsKey(key))
                     {
                         finalDic[key] += tmpValue;
@@ -134,7 +135,7 @@ public class ArtifactData
             //计算最终数值 显示最终数值
             if (lvDic.Count > 0)
             {
-                DicRealPerValue.Clear();
+                this.DicRealPerValue = perDic;
                 this.DicRealValue = finalDic;
             }
             else

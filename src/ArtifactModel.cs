@@ -78,8 +78,10 @@ public class ArtifactModel : BaseModel
                 int effectRolePosType = data.baseData.effectRolePosType;
                 int effectRoleType = data.baseData.effectRoleTypes;
                 // Reading IsAllPer also refills DicRealValue or DicRealPerValue, so it must be
-                // read before either dictionary is used below.
-                if (data.IsAllPer)
+                // read before either dictionary is used below. An artifact with flat values keeps
+                // its percentages for properties without a flat value in DicRealPerValue.
+                bool isAllPer = data.IsAllPer;
+                if (isAllPer || data.DicRealPerValue.Count > 0)
                 {
                     if (artifactPropPer.ContainsKey(effectRolePosType))
                     {
@@ -114,7 +116,7 @@ public class ArtifactModel : BaseModel
                         artifactPropPer.Add(effectRolePosType, newDic);
                     }
                 }
-                else
+                if (!isAllPer)
                 {
                     if (artifactProp.ContainsKey(effectRolePosType))
                     {
