@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -191,9 +192,10 @@ public class ArtifactFightDescView : BaseViewWidgets
                 FrontValue.setText("[5F330D]" + Lang.get(curArtifactData.baseData.levelEffects[0][0]) + ":+" + 0 + "[-]");
             else
                 FrontValue.setText("[5F330D]" + Lang.get(curArtifactData.baseData.levelEffects[curArtifactData.level - 1][0]) + ":+" + curArtifactData.baseData.levelEffects[curArtifactData.level - 1][1] + "[-]");
-            // Reads levelEffects[level], so levelEffects needs at least level + 1 entries. At the
-            // maximum level this index may be past the end.
-            NextValue.setText("[5F330D]" + Lang.get(curArtifactData.baseData.levelEffects[curArtifactData.level][0]) + ":[-][1F8B09]+" + curArtifactData.baseData.levelEffects[curArtifactData.level][1] + "[-]");
+            // Reads levelEffects[level], clamped to the last entry when level is past the end of
+            // the list.
+            int nextIdx = Mathf.Min(curArtifactData.level, curArtifactData.baseData.levelEffects.Count() - 1);
+            NextValue.setText("[5F330D]" + Lang.get(curArtifactData.baseData.levelEffects[nextIdx][0]) + ":[-][1F8B09]+" + curArtifactData.baseData.levelEffects[nextIdx][1] + "[-]");
         }
     }
 
@@ -252,6 +254,7 @@ public class ArtifactFightDescView : BaseViewWidgets
         {
             RoleConfig boss = GameConfig.get<RoleConfig>(curLevelConfig.showBoss);
             if (boss != null) {
+                BossTex.gameObject.SetActive(true);
                 BossTex.load(boss.iconShow, delegate
                 {
                     BossTex.MakePixelPerfect();
