@@ -141,8 +141,8 @@ public class ArtifactData
             else
             {
                 this.DicRealValue.Clear();
-                // This is the same perDic instance as the one built above, and UpdataArtifactInfo
-                // may add other artifacts' values into it.
+                // This is the same perDic instance as the one built above. UpdataArtifactInfo
+                // copies it, so other artifacts' values are not added into it.
                 this.DicRealPerValue = perDic;
             }
             return lvDic.Count <= 0;

@@ -103,16 +103,15 @@ public class ArtifactModel : BaseModel
                         }
                         else
                         {
-                            // This stores the artifact's own dictionary, not a copy. A later
-                            // artifact with the same position and type then adds into that
+                            // Copied, so adding later artifacts' values does not change this
                             // artifact's DicRealPerValue.
-                            artifactPropPer[effectRolePosType].Add(effectRoleType, data.DicRealPerValue);
+                            artifactPropPer[effectRolePosType].Add(effectRoleType, new Dictionary<string, double>(data.DicRealPerValue));
                         }
                     }
                     else
                     {
                         Dictionary<int, Dictionary<string, double>> newDic = new Dictionary<int, Dictionary<string, double>>();
-                        newDic.Add(effectRoleType, data.DicRealPerValue);
+                        newDic.Add(effectRoleType, new Dictionary<string, double>(data.DicRealPerValue));
                         artifactPropPer.Add(effectRolePosType, newDic);
                     }
                 }
