@@ -76,12 +76,11 @@ public class ArtifactSuccessWidget : BaseViewWidgets
             }
             else
             {
-                // awakeEffects is indexed by awakenTimes - 1 for the effect now active. Once the
-                // maximum is reached, the index is shifted back by one, so it stays within the
-                // last entry.
-                NextValue.setText("[1F8B09]" + curArtifactData.baseData.awakeEffects[isMaxTimes ? curArtifactData.awakenTimes - 1 : curArtifactData.awakenTimes][1] + "[-]");
+                // awakeEffects is indexed by awakenTimes - 1 for the effect now active, which is
+                // the effect this awakening has just applied.
+                NextValue.setText("[1F8B09]" + curArtifactData.baseData.awakeEffects[curArtifactData.awakenTimes - 1][1] + "[-]");
                 // At the first awakening there is no earlier effect, so the label shows "0%".
-                FrontValue.setText(curArtifactData.awakenTimes <= 1 ? "0%" : curArtifactData.baseData.awakeEffects[isMaxTimes ? curArtifactData.awakenTimes - 2 : curArtifactData.awakenTimes - 1][1]);
+                FrontValue.setText(curArtifactData.awakenTimes <= 1 ? "0%" : curArtifactData.baseData.awakeEffects[curArtifactData.awakenTimes - 2][1]);
             }
         }
     }
