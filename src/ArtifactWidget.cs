@@ -504,14 +504,14 @@ public class ArtifactWidget:BaseViewWidgets {
             };
 
             trans.Find("Content/attack").GetComponent<FUIButton>().OnClickCallback = (go) => {
-                // isAttack is set only in the fight reply of the direct path and is never reset
+                // isAttack is set in the fight reply of either path and is never reset
                 // here, so once a fight starts, later presses on this widget do nothing.
                 if (isAttack) return;
                 var dic = chooseRole.GetChooseRole();
                 if (dic.Count > 0) {
                     if (chooseRole.CheckChooseRoleCondition(true)) {
                         // If the picked team is not yet complete, the player has to confirm before
-                        // the fight is requested. That confirm path does not set isAttack.
+                        // the fight is requested. That confirm path also sets isAttack.
                         if (chooseRole.CheckChooseOver()) {
                             StringBuilder sb = new StringBuilder();
                             // Only the player's own chosen roles are sent, as a comma-joined list
@@ -549,6 +549,7 @@ public class ArtifactWidget:BaseViewWidgets {
                                         }
                                         string helperSids = sb.ToString().IsNullOrEmpty() ? "" : sb.ToString().Substring(0, sb.Length - 1);
                                         GameNetBase.getNet<ArtifactNet>().OnFight(CurArtifactData.sid, helperSids, (erlList) => {
+                                            isAttack = true;
                                             SceneLoadingModel.inst.OnSetLoadingCallBack(() => {
                                                 GlobalEvent.dispatch(eEventName.UserTitleClose);
                                                 GlobalEvent.dispatch(eEventName.ArtifactClose);
