@@ -133,7 +133,7 @@ public class AthenaBoxView : BaseViewWidgets {
 				cost = mOpenOne.Find("Cost");
 				totalCost = GetTotalCost(boxs,1);
 				find<FUILabel>(cost,"num").setText(totalCost.ToString ());
-				if(canOpenNum >= arr[i] || UserInfoModel.inst.RMB < totalCost ){
+				if(canOpenNum >= arr[i] && UserInfoModel.inst.RMB >= totalCost ){
 					openBtn.SetBttonDisableState(UIButtonColor.State.Normal,false);
 					btnSprite.color = DefColor.WHITE;
 					cost.gameObject.SetActive(true);
@@ -152,7 +152,7 @@ public class AthenaBoxView : BaseViewWidgets {
 				cost = mOpenTwo.Find("Cost");
 				totalCost = GetTotalCost(boxs,2);
 				find<FUILabel>(cost,"num").setText(totalCost.ToString ());
-				if(canOpenNum >= arr[i] || UserInfoModel.inst.RMB < totalCost){
+				if(canOpenNum >= arr[i] && UserInfoModel.inst.RMB >= totalCost){
 					openBtn.SetBttonDisableState(UIButtonColor.State.Normal,false);
 					btnSprite.color = DefColor.WHITE;
 					cost.gameObject.SetActive(true);
@@ -171,7 +171,7 @@ public class AthenaBoxView : BaseViewWidgets {
 				cost = mOpenFive.Find("Cost");
 				totalCost = GetTotalCost(boxs,5);
 				find<FUILabel>(cost,"num").setText(totalCost.ToString ());
-				if(canOpenNum >= arr[i] || UserInfoModel.inst.RMB < totalCost){
+				if(canOpenNum >= arr[i] && UserInfoModel.inst.RMB >= totalCost){
 					openBtn.SetBttonDisableState(UIButtonColor.State.Normal,false);
 					btnSprite.color = DefColor.WHITE;
 					cost.gameObject.SetActive(true);
