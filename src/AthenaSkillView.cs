@@ -75,6 +75,7 @@ public class AthenaSkillView:BaseViewWidgets
     {
         SkillTransDic.Clear();
         SkillDescDic.Clear();
+        UseSkill.Clear();
         UITable TableTran = m_type == 1 ? s_viewTable : s_battleTable;
         Utils.clearChild(TableTran.transform);
     }
@@ -454,6 +455,7 @@ public class AthenaSkillView:BaseViewWidgets
             FUIButton btn = tex.GetComponent<FUIButton>();
             if (g_config.type == 2 && g_config.isCount == 1 && skillData.UsableCount <= 0)
             {
+                btn.OnClickCallback = null;
                 tex.color = Color.black;
                 btn.defaultColor = Color.black;
                 btn.hover = Color.black;
