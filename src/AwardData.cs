@@ -516,6 +516,9 @@ public class AwardData
                             return true;
                         }
                         break;
+                    case AwardType.hero_exp:
+                    case AwardType.force_card:
+                        break;
                     default:
                         return true;
                 }
@@ -679,7 +682,7 @@ public class AwardData
         }
         else if (Def.GoodsResType.item == mGoodsType)
         {
-            ItemData itemInBag = BagModel.inst.GetItemBySid(mItemData.sid);
+            ItemData itemInBag = BagModel.inst.GetItemBySid(mItemData != null ? mItemData.sid : m_stoneInfo.itemId);
             if (itemInBag != null)
             {
                 isEnough = mCount <= itemInBag.count;
