@@ -28,13 +28,15 @@ public class AwardItem : BaseViewWidgets
     {
         // After a successful claim, the entry with the same id is removed from the model list that
         // matches awardType.
-        GameNetBase.getNet<ArmyFeastNet>().GetAward(datas.id, awardType, (award) =>
+        PartyAwardData claimData = datas;
+        int claimType = awardType;
+        GameNetBase.getNet<ArmyFeastNet>().GetAward(claimData.id, claimType, (award) =>
         {
-            if (awardType == 1)
+            if (claimType == 1)
             {
                 for (int i = 0; i < ArmyFeastModel.inst.JoinAwardData.Count; i++)
                 {
-                    if (ArmyFeastModel.inst.JoinAwardData[i].id == datas.id)
+                    if (ArmyFeastModel.inst.JoinAwardData[i].id == claimData.id)
                     {
                         // Removing inside a forward loop skips the element after it; this is fine
                         // while ids are unique in the list.
@@ -42,11 +44,11 @@ public class AwardItem : BaseViewWidgets
                     }
                 }
             }
-            else if (awardType == 2)
+            else if (claimType == 2)
             {
                 for (int i = 0; i < ArmyFeastModel.inst.HoldAwardData.Count; i++)
                 {
-                    if (ArmyFeastModel.inst.HoldAwardData[i].id == datas.id)
+                    if (ArmyFeastModel.inst.HoldAwardData[i].id == claimData.id)
                     {
                         ArmyFeastModel.inst.HoldAwardData.Remove(ArmyFeastModel.inst.HoldAwardData[i]);
                     }
