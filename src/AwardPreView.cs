@@ -306,6 +306,8 @@ public class AwardPreView : BaseViewWidgets
                             }
                             else
                             {
+                                m_effect.SetActive(false);
+                                m_completeEffect.transform.Find("rect").gameObject.SetActive(true);
                                 m_btn.OnClickCallback = (_notOver) =>
                                 {
                                     GlobalEvent.dispatch(eEventName.TargetAwardViewShow);
