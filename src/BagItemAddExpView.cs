@@ -138,9 +138,9 @@ public class BagItemAddExpView : BaseViewWidgets
 					int _addExp = Utils.StrToInt(itemData.baseData.propValue[0][0]) * useExpLiquidCount[roleId];
 
 					Log.l("role Sid:", roleId, " add exp:", _addExp);
-					// Exp is assigned the gained amount, not added to it, after the server accepts
+					// The gained amount is added to Exp after the server accepts
 					// the request.
-					BagModel.inst.GetRoleDataBySid(roleId).Exp = _addExp;
+					BagModel.inst.GetRoleDataBySid(roleId).Exp += _addExp;
 					BagModel.inst.GetRoleDataBySid(roleId).OnUpdateProp(Def.ePropType.All);
 				}
 
