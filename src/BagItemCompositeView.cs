@@ -99,8 +99,8 @@ public class BagItemCompositeView : BaseViewWidgets
         if (exchangeCfg != null)
         {
             costMoney = exchangeCfg.gold;
-            // An empty partsCount gives "0" as the per-item need, which makes the maxCount
-            // division below divide by zero.
+            // An empty partsCount gives "0" as the per-item need, which leaves maxCount at 0
+            // below.
             if (exchangeCfg.partsCount.Length == 0)
             {
                 needCount = "0";
@@ -140,7 +140,7 @@ public class BagItemCompositeView : BaseViewWidgets
         m_haveCount.text = bagItem.count.ToString();
         m_needCount.text = "/" + needCount;
         // --- Composite Count Stuff
-        var maxCount = bagItem.count / Utils.StrToInt(needCount);
+        var maxCount = itemPrice > 0 ? bagItem.count / itemPrice : 0;
         // With fewer fragments than one item needs, the count starts at 0/0 instead of 1.
         var minCount = maxCount < 1 ? 0 : 1;
         CompositeCount.text = minCount + "/" + maxCount;
@@ -205,13 +205,16 @@ public class BagItemCompositeView : BaseViewWidgets
             if (bagItem.count >= need
                 && UserInfoModel.inst.Gold >= CostMoney)
             {
-                GameNetBase.getNet<RoleInfoNet>().RoleEquipComposite(CCount, comTraget.id, () =>
+                int sentCount = CCount;
+                int sentMoney = CostMoney;
+                int sentItemPrice = itemPrice;
+                GameNetBase.getNet<RoleInfoNet>().RoleEquipComposite(sentCount, comTraget.id, () =>
                 {
                     // The local bag and gold are changed only in the server success callback, and
-                    // they use the same CCount that was sent.
-                    BagModel.inst.RemoveItem(m_itemData.baseData.id, CCount * itemPrice);
-                    UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.money, CostMoney);
-                    BagModel.inst.AddItem(comTraget.id, CCount);
+                    // they use the same count that was sent.
+                    BagModel.inst.RemoveItem(m_itemData.baseData.id, sentCount * sentItemPrice);
+                    UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.money, sentMoney);
+                    BagModel.inst.AddItem(comTraget.id, sentCount);
                     var color = "[" + GameUtils.ColorToString(new Color(70 / 255F, 228 / 255F, 65 / 255F));
                     var tips = color + Lang.get("ScriptLang_162");
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, tips, Vector3.zero);
