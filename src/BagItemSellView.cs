@@ -119,14 +119,15 @@ public class BagItemSellView : BaseViewWidgets {
 		sellButton.OnClickCallback = delegate(GameObject Go) {
 			if (sellCountValue > 0) {
 				var param = new Dictionary<string, int>();
-				param.Add(itemInfo.sid, sellCountValue);
+				int sellCount = sellCountValue;
+				param.Add(itemInfo.sid, sellCount);
 				// The bag, the currency and the reward tip are only updated after the server
 				// confirms the sale, using the quantity chosen at click time.
 				GameNetBase.getNet<BagNet>().SellToolItem(param, () => {
-					BagModel.inst.RemoveItem(itemInfo.sid, sellCountValue);
+					BagModel.inst.RemoveItem(itemInfo.sid, sellCount);
 					if (itemInfo.baseData.price != null && itemInfo.baseData.price.Length != 0) {
                         var type = (GoodsResType)itemInfo.baseData.price[0];
-                        int getMoney = sellCountValue * itemInfo.baseData.price[1];
+                        int getMoney = sellCount * itemInfo.baseData.price[1];
 						Log.l("the ", itemInfo.baseData.name + " has priece...", itemInfo.baseData.price[0], getMoney, " sellMoney " + getMoney);
 						UserInfoModel.inst.AddMoneyByType(type, getMoney);
 						GlobalEvent.dispatch(eEventName.AwardTipsShow, type, new object[] { getMoney }, Lang.get("sellGet"));

@@ -223,12 +223,13 @@ public class BagTreasureUseView : BaseViewWidgets
     /// <summary>  点击使用按钮事件  </summary>
     private void OnUseBtnClick(GameObject go)
     {
+        int useCount = mSelectCount;
         CallBack<ErlArray> callback = new CallBack<ErlArray>((ErlArray msg)=> {
             if (UserInfoModel.inst.Lv >= mItemData.baseData.limitLv)
             {
                 // The local count is lowered only after the server replies and the level check
                 // passes.
-                BagModel.inst.RemoveItem(mItemData.sid, mSelectCount);
+                BagModel.inst.RemoveItem(mItemData.sid, useCount);
 
                 ErlArray list = msg;
 
