@@ -212,6 +212,7 @@ public class BagItemView : BaseView
                 if (childCount < 2)
                 {
                     mCureIndex = "";
+                    currentButton = null;
                     SwitchItemButton("BtnAll");
                 }
                 else
@@ -233,6 +234,15 @@ public class BagItemView : BaseView
                     UpdateItemInRoot(currentButton);
                 }
 
+            }
+            else
+            {
+                CommonItem commonItem = needUpdateItem.GetComponentInChildren<CommonItem>();
+                if (commonItem != null)
+                {
+                    GameObject Go = commonItem.Resfresh(CommonItemType.ITEM, new CommonItemInfo(m_ItemData.baseData, m_ItemData.count, "", false));
+                    SetItem(Go, m_ItemData);
+                }
             }
         }
     }
