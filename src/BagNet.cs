@@ -198,9 +198,7 @@ public class BagNet : GameNetBase
                     int stage = 0;
                     var crossQualifyProgress = new Dictionary<string, byte>();
                     // Element 15 exists only in longer replies, and both this and element 16 are
-                    // guarded by length checks. Element 13 is read when the length is only above
-                    // 12 and element 14 when it is above 13, so a length of exactly 13 or 14
-                    // indexes past the end.
+                    // guarded by length checks, as are elements 13 and 14.
                     if (erlRoleInfo.Value.Length > 15)
                     {
                         var crossQualify = erlRoleInfo.Value[15] as ErlArray;
@@ -246,7 +244,7 @@ public class BagNet : GameNetBase
 						GameNetBase.getNet<StoleNet> ().PraseRoleStoleData (sid, null,  call);
 					}
 
-					if(erlRoleInfo.Value.Length > 12) // 有天赋信息
+					if(erlRoleInfo.Value.Length > 13) // 有天赋信息
 					{
 						ErlArray erlArray2 = erlRoleInfo.Value[13] as ErlArray;
 						if(erlArray2!= null && erlArray2.Value.Length != 0){	
@@ -254,7 +252,7 @@ public class BagNet : GameNetBase
 						}
 					}
 
-					if(erlRoleInfo.Value.Length > 13) // 有皮肤信息
+					if(erlRoleInfo.Value.Length > 14) // 有皮肤信息
 					{
 						GameNetBase.getNet<RoleSkinNet>().GetRoleSkin(sid, erlRoleInfo.Value[14] as ErlArray);
 					}
