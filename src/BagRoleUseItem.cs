@@ -134,6 +134,7 @@ public class BagRoleUseItem : BaseViewWidgets
         if (!canUseExpItem)
         {
             GlobalEvent.dispatch(eEventName.SmallTipsShow,Lang.get("toolNotEnought"),Vector3.zero);
+            m_IsPressIcon = false;
             // Flushes the uses queued by AddPropToList so the server gets them when feeding stops.
             HeroRoleModel.inst.SendGradeUp();
             return;
@@ -144,6 +145,7 @@ public class BagRoleUseItem : BaseViewWidgets
         if (roleData.Lv >= roleData.MaxLv)
         {
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("cantOverUserLv"), Vector3.zero);
+            m_IsPressIcon = false;
             HeroRoleModel.inst.SendGradeUp();
             return;
         }
@@ -210,8 +212,8 @@ public class BagRoleUseItem : BaseViewWidgets
         }
         else
         {
-           SetExpProg();
             m_ExpMax.gameObject.SetActive(false);
+           SetExpProg();
         }
         SetRoleLv();
         SetStar(role.Star);
