@@ -52,6 +52,8 @@ public class BagTreasureUseView : BaseViewWidgets
 
     private int mMaxCount = 0;
 
+    private CommonItem mItem;
+
 	protected override void Awake ()
     {
 		base.Awake ();
@@ -123,7 +125,12 @@ public class BagTreasureUseView : BaseViewWidgets
 
         mItemCount.text = Lang.get("bag_usemax_hint", data.count, mMaxCount);
 
+        if (mItem != null)
+            Destroy(mItem.gameObject);
+
         CommonItem item = GetWidgets<CommonItem>(RootView.ViewInfo.TransfDic["Item"], mItemRoot.transform);
+
+        mItem = item;
 
         item.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo(data.baseData));
 
@@ -161,7 +168,7 @@ public class BagTreasureUseView : BaseViewWidgets
     {
         mSelectCount = mMaxCount;
 
-        isChange = false;
+        isChange = mSlider.value == 1f;
 
         mSlider.value = 1f;
 
