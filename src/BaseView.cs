@@ -105,7 +105,7 @@ public class BaseView : MonoBehaviour,IGameEvent {
 					// the Find on the next line throws before the bind error can be logged.
 					if(!ClassStaticEx.IsNullOrEmpty(attr.ParentPath)) tf = transform.Find (attr.ParentPath);
 					// With no AbsolutePath, the child name is the field name minus its first three
-					// characters, so a field "m_Title" binds to the child "Title". A field name
+					// characters, so a field "UI_Title" binds to the child "Title". A field name
 					// shorter than three characters throws here.
 					if(ClassStaticEx.IsNullOrEmpty(attr.AbsolutePath)) tf = tf.Find (field.Name.Substring(3));
 					else tf = tf.Find (attr.AbsolutePath);
@@ -579,12 +579,13 @@ public class BaseView : MonoBehaviour,IGameEvent {
 		if(autoLockUI) LockUI(this, true, "GetWidgets Auto Lock", 2.0f);
 		Loader.getOtherRes(name, delegate(GameObject go, CacheInfoData info){
 			if(autoLockUI) LockUI(this, false, "GetWidgets Auto Lock", 0f);
+			if(this == null) return;
 			// The view's GameObject is recorded against the loaded asset, so the cache treats the
 			// asset as in use while the view exists.
 			info.GameObjRefList.Add(this.gameObject);
 			var widgets = GetWidgets(t, go.transform, parent);
-			// The view may have been destroyed while the asset was loading. In that case the
-			// widget is still created, but the callback is skipped.
+			// The view may have been destroyed while the asset was loading. In that case no
+			// widget is created and the callback is skipped.
 			if(this != null && onLoadComplete != null)onLoadComplete(widgets);
 		});
 	}
@@ -593,6 +594,7 @@ public class BaseView : MonoBehaviour,IGameEvent {
 		if(autoLockUI) LockUI(this, true, "GetWidgets Auto Lock", 2.0f);
 		Loader.getOtherRes(name, delegate(GameObject go, CacheInfoData info){
 			if(autoLockUI) LockUI(this, false, "GetWidgets Auto Lock", 0f);
+			if(this == null) return;
 			info.GameObjRefList.Add(this.gameObject);
 			var widgets = GetWidgets<T>(go.transform, parent);
 			if(this != null && onLoadComplete != null)onLoadComplete(widgets);
@@ -654,7 +656,7 @@ public class BaseView : MonoBehaviour,IGameEvent {
 	public static void show(string name, CallBack<BaseView> loadViewComplete, params object[] args) {
 		// A view that is already open is not loaded again; the callback receives null instead.
 		if(isShow(name)) {
-			loadViewComplete(null);
+			if(null != loadViewComplete) loadViewComplete(null);
 			return;
 		}
 		
