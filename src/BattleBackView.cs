@@ -297,8 +297,11 @@ public class BattleBackView : BaseView {
                 GlobalEvent.dispatch(eEventName.TeamFightLoadingShow, sync);
                 sync.TryFinish();
             }
-        } else
+        } else {
             SceneLoadingController.dispatch(eEventName.SceneLoading, level, dataPack);
+            if (handle != null)
+                handle.Finish();
+        }
 
         // mScene is set only once the scene is entered, and Update does nothing until then.
         BattleSceneManager.inst.AddEvent(eBattleSceneManagerEvent.EnterScene, dqn, true);
