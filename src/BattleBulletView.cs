@@ -275,7 +275,7 @@ public class BattleBulletView : SceneObject
                     }
                 }
             }
-            if (cur == trans.transform)
+            if (cur == trans.transform.parent || (cur == trans.transform && trans.childCount == 0))
                 cur = null;
         }
         return result;
@@ -326,7 +326,7 @@ public class BattleBulletView : SceneObject
                     }
                 }
             }
-            if (cur == trans.transform)
+            if (cur == trans.transform.parent || (cur == trans.transform && trans.childCount == 0))
                 cur = null;
         }
         return result;
