@@ -5,6 +5,8 @@ using UnityEngine;
 public class BattleItemView : SceneObject
 {
 	public BattleItemData Data;
+	private Material material;
+	private bool pickedUp;
 
 	protected override void Start()
 	{
@@ -13,7 +15,8 @@ public class BattleItemView : SceneObject
 		MeshRenderer mr = this.gameObject.GetComponent<MeshRenderer>();
 		mr.receiveShadows = false;
 		mr.castShadows = false;
-		mr.sharedMaterial = new Material(Shader.Find("Unlit/Transparent Colored"));
+		material = new Material(Shader.Find("Unlit/Transparent Colored"));
+		mr.sharedMaterial = material;
 		// The icon loads asynchronously; the quad shows the untextured material until the callback
 		// runs.
 		AssetsCachePool.LoadCanUnloadAsset(this.gameObject, Paths.getTexPath(Data.DB.icon),
@@ -34,7 +37,8 @@ public class BattleItemView : SceneObject
 		base.Update();
 
 		// Only x and y follow the item data; z is kept so draw order is not changed.
-		transform.localPosition = new Vector3((float)Data.Pos.x, (float)Data.Pos.y, transform.localPosition.z);
+		if(!pickedUp)
+			transform.localPosition = new Vector3((float)Data.Pos.x, (float)Data.Pos.y, transform.localPosition.z);
 	}
 
 	protected override void OnDestroy()
@@ -44,6 +48,8 @@ public class BattleItemView : SceneObject
 			BattleSceneManager.inst.Scene.RemoveEvent(BattleDef.eEvent.SuperSkillBegin, onSuperSkillBegin);
 			BattleSceneManager.inst.Scene.RemoveEvent(BattleDef.eEvent.SuperSkillEnd, onSuperSkillEnd);
 		}
+		if(material != null)
+			Destroy(material);
 		base.OnDestroy();
 	}
 
@@ -65,6 +71,7 @@ public class BattleItemView : SceneObject
 			Dispose();
 			return;
 		}
+		pickedUp = true;
 		// Bit 1 of the item type marks a temporary item; it flies to its bag slot instead of slot
 		// 0.
 		if(BattleUtils.HexState(Data.DB.type, 1u, false))        //道具是临时加成
