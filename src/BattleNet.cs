@@ -913,7 +913,7 @@ public class BattleNet : GameNetBase
 
 	/// <summary>
 	/// Buddy battle replies are a single scalar result with no rewards. This callback field is
-	/// never cleared here, so it keeps firing for later replies.
+	/// cleared after use, so later replies do not reach it.
 	/// </summary>
 	private void ResolveBuddyBattle(ErlKVMessage msg)
 	{
@@ -921,6 +921,7 @@ public class BattleNet : GameNetBase
 		var overData = new GameOverData();
 		overData.Result = Utils.StrToInt(result.getValueString());
 		BuddyBattleCallBack(overData);
+		BuddyBattleCallBack = null;
 	}
 
 	/// <summary>
@@ -1136,6 +1137,11 @@ public class BattleNet : GameNetBase
         {
 
             ErlArray dropResult = resukt as ErlArray;
+            if (dropResult == null)
+            {
+                JiBanCallback = null;
+                return;
+            }
             var overData = new GameOverData();
             //奖励
             ErlArray warResult = dropResult.Value[0] as ErlArray;
