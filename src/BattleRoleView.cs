@@ -218,9 +218,9 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
 
             #endregion
         }
-        // newPath is a model resource name, not a full path. Note that mPath holds the full model
-        // path in Init, but here it holds the bare name.
-        mPath = newPath;
+        // newPath is a model resource name, not a full path. mPath holds the full model path, as in
+        // Init.
+        mPath = Paths.getModelPath(newPath);
         SceneCacheObject.get<GameObject>(Paths.getModelPath(newPath), onLoadModelComplete);
     }
 
@@ -551,10 +551,9 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
                     mBuffEffectDic.Remove(hashCode);
                 }
             }
-            // The dispose effects play once per effectDuration entry. With an empty effectDuration
-            // they never play.
-            Effect.PlayEffects(buff.DB.effectDispose);
         }
+        // The dispose effects play once per buff removal.
+        Effect.PlayEffects(buff.DB.effectDispose);
     }
 
     protected virtual void onHitEnemy(object[] args)
@@ -792,7 +791,7 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
                     GlobalEvent.dispatch(eEventName.NumberTipsShow, 
                         eNumberTipsShowType.WordXp,
                         tmphead, 
-                        value);
+                        propVaule - value);
                 break;
             case BattleRoleDef.eRoleProp.SpeedValue:
                 break;
