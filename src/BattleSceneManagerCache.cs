@@ -212,13 +212,18 @@ public class BattleSceneManagerCache
                 for (int r = 0; r < roleDatas[i][j].Length; r++)
                 {
                     recordRole(roleDatas[i][j][r], cacheList, ref skinList);
+                    while (skinList.Count < cacheList.Count) skinList.Add(string.Empty);
                 }
             }
         }
         // Summon entries are added only in the first stage, so they are not loaded twice.
         if (index == 0 && (OtherCacheList != null))
         {
-            for (int i = 0; i < OtherCacheList.Count; i++) recordRole(OtherCacheList[i], cacheList, ref skinList);
+            for (int i = 0; i < OtherCacheList.Count; i++)
+            {
+                recordRole(OtherCacheList[i], cacheList, ref skinList);
+                while (skinList.Count < cacheList.Count) skinList.Add(string.Empty);
+            }
         }
         // Completion is counted down from this value in the load callbacks, not from the number of
         // loop passes.
@@ -383,7 +388,7 @@ public class BattleSceneManagerCache
             }
             catch (Exception e)
             {
-                Log.error("AddSkillEffectItem Error (BattleSkillBuffConfig): ", battleSkillBuffConfig.id, "\n", e);
+                Log.error("AddSkillEffectItem Error (BattleSkillBuffConfig): ", skillData.DB.id, "\n", e);
             }
         }
     }
@@ -460,6 +465,7 @@ public class BattleSceneManagerCache
                 }
             }
         }
+        effectList.Remove(string.Empty);
         // With no effects, completion runs at once, because no callback would ever trigger it.
         if (!(effectList.Count > 0))
         {
