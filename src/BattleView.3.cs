@@ -343,11 +343,11 @@ public partial class BattleView : BaseView
             mSkipButton.gameObject.SetActive(openedSkip);
             if (openedSkip)
             {
-                // A non-empty skipTips keeps the button in its enabled look, but stores the tip
+                // A non-empty skipTips gives the button its disabled look and stores the tip
                 // that later locks the skip.
                 if (!string.IsNullOrEmpty(config.skipTips))
                 {
-                    UpdateSkipBtnState(true);
+                    UpdateSkipBtnState(false);
                     mFifhterExSkipTips = config.skipTips;
                 }
             }
