@@ -567,7 +567,7 @@ public partial class BattleView : BaseView
             // Skipping turns auto battle off, stops battle view events, clears roles and stores
             // the command records before asking for the result; the button is then locked.
             BattleSceneManager.inst.Scene.ExecuteCmd(
-                new BattleDef.BattleCmdDataItem() { Args = "0," + BattleRoleDef.eAIAutoBattle.SkipBattle, CmdHead = BattleDef.eBattleCmdHead.Action1, CmdBody = BattleDef.eBattleCmdBody.CloseAutoBattle });
+                new BattleDef.BattleCmdDataItem() { Args = "0," + (uint)BattleRoleDef.eAIAutoBattle.SkipBattle, CmdHead = BattleDef.eBattleCmdHead.Action1, CmdBody = BattleDef.eBattleCmdBody.CloseAutoBattle });
             GameUtils.IgnoreBattleViewEvent(null);
             BattleSceneManager.inst.ClearRoles();
             BattleBackModel.inst.CmdRecordsList = BattleSceneManager.inst.Scene.CmdRecordsList;
