@@ -586,6 +586,10 @@ public partial class BattleView : BaseView
             find("Content/Tittle/ThreeWorld/Team").SetActive(false);
             InitThreeWorldTitle(m_tittle.transform.Find("Current"), ThreeWorldModel.inst.CurrentPlayer.Lv, ThreeWorldModel.inst.CurrentPlayer.Name, ThreeWorldModel.inst.CurrentPlayer.Icon);
             InitThreeWorldTitle(m_tittle.transform.Find("OtherPalyer"), ThreeWorldModel.inst.CurrentOpponen.Lv, ThreeWorldModel.inst.CurrentOpponen.Name, ThreeWorldModel.inst.CurrentOpponen.Icon);
+            // The Voice node of the slot that shows this client is its own, the other slot's the opponent's.
+            bool currentIsMe = ThreeWorldModel.inst.CurrentPlayer.Uid == UserInfoModel.inst.Uid;
+            mMyVoice = m_tittle.transform.Find(currentIsMe ? "Current/Voice" : "OtherPalyer/Voice").gameObject;
+            mEnmyVoice = m_tittle.transform.Find(currentIsMe ? "OtherPalyer/Voice" : "Current/Voice").gameObject;
         }   
         else
         {
@@ -637,9 +641,6 @@ public partial class BattleView : BaseView
 		(find<FUILabel>(transf, "lv")).text = lv.ToString();
 		(find<FUILabel>(transf, "name")).text = name;
         find<FUITexture>(transf, "icon").load(GameUtils.GetUserIcon(style));
-        // mMyVoice is overwritten on each call, so it ends as the Voice node of the last title set
-        // up.
-        mMyVoice = transf.Find("Voice").gameObject;
     }
 
     private void OnClickVoice(GameObject go)
@@ -685,6 +686,7 @@ public partial class BattleView : BaseView
             // The handler is removed before it is added, so repeated replies never register it
             // twice.
             if (GlobalEvent.hasEvent(eEventName.ChatStartPlayAudio)) GlobalEvent.remove(eEventName.ChatStartPlayAudio, StartPlayAudioMe);
+            if (GlobalEvent.hasEvent(eEventName.ChatStartPlayAudio)) GlobalEvent.remove(eEventName.ChatStartPlayAudio, StartPlayAudioEnemy);
             GlobalEvent.add(eEventName.ChatStartPlayAudio, StartPlayAudioMe);
 
         }
@@ -695,6 +697,7 @@ public partial class BattleView : BaseView
                 SDKHandler.inst.playVedio(model.enemyUser.voiceUrl);
             // 播放后显示图标
             if (GlobalEvent.hasEvent(eEventName.ChatStartPlayAudio)) GlobalEvent.remove(eEventName.ChatStartPlayAudio, StartPlayAudioEnemy);
+            if (GlobalEvent.hasEvent(eEventName.ChatStartPlayAudio)) GlobalEvent.remove(eEventName.ChatStartPlayAudio, StartPlayAudioMe);
             GlobalEvent.add(eEventName.ChatStartPlayAudio, StartPlayAudioEnemy);
         }
     }
@@ -716,7 +719,7 @@ public partial class BattleView : BaseView
         ThreeWorldModel model = ThreeWorldModel.inst;
 
         float time = model.enemyUser.voiceTime;
-        mMyVoice.SetActive(true);
+        mEnmyVoice.SetActive(true);
         if (SetTimeout.contains(StopAudioEnemy)) SetTimeout.remove(StopAudioEnemy);
         SetTimeout.add(time, StopAudioEnemy, true);
 
