@@ -45,7 +45,7 @@ public class BattlefieldReportPanelView : BaseView
 	/// </summary>
 	void Start(){
 		//便签按钮
-		m_state = 0;//战报默认是抢夺战报
+		//战报默认是抢夺战报
 		m_close.OnClickCallback = delegate (GameObject _go) {
 			GlobalEvent.dispatch(eEventName.Sharasojyu_BattlefieldReportPanelClose);
 			GlobalEvent.dispatch(eEventName.Sharasojyu_mainPanelShow);
@@ -75,7 +75,7 @@ public class BattlefieldReportPanelView : BaseView
 		};
 		m_functionButtonList.Add (m_lootRecordButton);
 		m_functionButtonList.Add (m_lootRecordedButton);
-		SetBtnState (m_lootRecordButton.gameObject);
+		SetBtnState (m_state == 0 ? m_lootRecordButton.gameObject : m_lootRecordedButton.gameObject);
 	}
 
 	/// <summary>
