@@ -169,13 +169,13 @@ public class BonusWidgets : BaseViewWidgets
 	}
 
 	/// <summary>
-	/// Always reloads using the score list's count, whichever tab is active. On the ranking or
-	/// lucky tabs, that count is used to index the other list.
+	/// Reloads using the count of the list that the active tab's callbacks index.
 	/// </summary>
 	private void GiveAwardMessage ()
 	{
 		mViewScroll.cleanAll ();
-		mViewScroll.reLoad (mDataList.Count);
+		List<FWAwardRankData> rankList = type == 2 ? mDataRankList : (type == 3 ? mDataLuckList : null);
+		mViewScroll.reLoad (type == 1 ? mDataList.Count : (rankList != null ? rankList.Count : 0));
 	}
 
 	private void RefreshAwards ()
