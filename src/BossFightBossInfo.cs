@@ -336,7 +336,7 @@ public class BossFightBossInfo : BaseViewWidgets
         // passed, 6 >= 6 gives an index of 7, so the last three tiers show.
         if (passDiff >= (diffCount - MAX_UI_SHOW_COUNT - 1))
         {
-            passDiff = diffCount - MAX_UI_SHOW_COUNT;
+            passDiff = Mathf.Max(0, diffCount - MAX_UI_SHOW_COUNT);
         }
         // This spring is almost instant at strength 8000 and can override the slower paging that
         // AutoMove started.
