@@ -78,6 +78,10 @@ public class BossFightController : BaseController
     {
         base.Dispose();
         BattleSceneManager.inst.RemoveEvent(BattleSystem.BattleDef.eEvent.OVER, OnGameOver);
+        GlobalEvent.remove(eEventName.BossFightViewShow, OnBossFightViewShow);
+        GlobalEvent.remove(eEventName.BossFightInfoViewShow, OnBossFightInfoViewShow);
+        GlobalEvent.remove(eEventName.ViewShow, HideEffect);
+        GlobalEvent.remove(eEventName.ViewClose, ShowEffect);
     }
 
     protected override void onShow(params object[] args)
