@@ -31,7 +31,7 @@ public class BossFightGetRewardView : BaseViewWidgets
 
     /// <summary>
     /// One cell is added per entry, switched on the sid parsed as a resource type. An sid matching
-    /// no case still leaves an empty cell.
+    /// no resource type is shown as an item id.
     /// </summary>
     void InitData(ItemData[] data)
     {
@@ -41,9 +41,9 @@ public class BossFightGetRewardView : BaseViewWidgets
             switch (Utils.StrToInt(data[i].sid))
             {
                 case (int)Def.GoodsResType.item:
+                default:
                     {
-                        // The item config is looked up by the same sid that selected this case, so
-                        // the config key must equal the item type value.
+                        // The item config is looked up by the sid taken as an item id.
                         ItemConfig item = GameConfig.get<ItemConfig>(data[i].sid);
                         itemTf.GetComponentInChildren<FUITexture>().load(item.icon);
                         itemTf.Find("Count").GetComponent<UILabel>().text = data[i].count.ToString();
