@@ -196,7 +196,7 @@ public class BossFightMainView : BaseView
             CloseAndDispatchFullView(callback);
             callback.TryFinish();
         };
-        leftFightTimesLabel.text = Lang.get("BossFightLeftFightTimes", BossFightModel.inst.LeftChallegeTimes.ToString());
+        FreshFightLeftTimes();
         StartCoroutine( LoadBossModel());
 
         passRewardBtn.OnClickCallback = go =>
