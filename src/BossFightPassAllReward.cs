@@ -490,6 +490,8 @@ public class BossFightRewardRowView : MonoBehaviour
                         break;
                     case GoodsResType.exp:
                         {
+                            newReward.GetComponentInChildren<FUITexture>().load(GameUtils.GetIconPathByGoodsResType(GoodsResType.exp));
+                            newReward.GetComponentInChildren<UILabel>().text = rewards[i][2].ToString();
                             newReward.Find("Texture").GetComponent<FUIButton>().onPressCallBack = delegate(GameObject go, bool b)
                                 {
                                     if (b)

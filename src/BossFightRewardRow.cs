@@ -75,8 +75,8 @@ public class BossFightRewardRow : MonoBehaviour
                         }
                     case Def.GoodsResType.exp:
                         {
-                            // Exp rows only get a tooltip; icon and count keep the template
-                            // values.
+                            go.GetComponentInChildren<FUITexture>().load(GameUtils.GetIconPathByGoodsResType(Def.GoodsResType.exp));
+                            go.GetComponentInChildren<UILabel>().text = rewards[i][2].ToString();
                             go.Find("Texture").GetComponent<FUIButton>().onPressCallBack = delegate (GameObject _go, bool b)
                             {
                                 if (b) ToolTipsManager.Instance.ShowGoodsResTipsByType(Def.GoodsResType.exp, _go);
