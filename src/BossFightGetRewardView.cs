@@ -80,7 +80,7 @@ public class BossFightGetRewardView : BaseViewWidgets
                     }
                 case (int)Def.GoodsResType.coinArena:
                     {
-                        itemTf.GetComponentInChildren<FUITexture>().load("CoinIconCoinIcon/1");
+                        itemTf.GetComponentInChildren<FUITexture>().load(GameUtils.GetIconPathByGoodsResType(Def.GoodsResType.coinArena, ""));
                         itemTf.Find("Count").GetComponent<UILabel>().text = data[i].count.ToString();
                         itemTf.Find("Texture").GetComponent<FUIButton>().onPressCallBack = (go, b) =>
                         {

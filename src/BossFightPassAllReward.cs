@@ -477,7 +477,7 @@ public class BossFightRewardRowView : MonoBehaviour
                         break;
                     case GoodsResType.coinArena:
                         {
-                            newReward.GetComponentInChildren<FUITexture>().load("CoinIconCoinIcon/1");
+                            newReward.GetComponentInChildren<FUITexture>().load(GameUtils.GetIconPathByGoodsResType(GoodsResType.coinArena));
                             newReward.GetComponentInChildren<UILabel>().text = rewards[i][2].ToString();
                             newReward.Find("Texture").GetComponent<FUIButton>().onPressCallBack = delegate(GameObject go, bool b)
                             {

@@ -64,7 +64,7 @@ public class BossFightRewardRow : MonoBehaviour
                         }
                     case Def.GoodsResType.coinArena:
                         {
-                            go.GetComponentInChildren<FUITexture>().load("CoinIconCoinIcon/1");
+                            go.GetComponentInChildren<FUITexture>().load(GameUtils.GetIconPathByGoodsResType(Def.GoodsResType.coinArena));
                             go.GetComponentInChildren<UILabel>().text = rewards[i][2].ToString();
                             go.Find("Texture").GetComponent<FUIButton>().onPressCallBack = delegate (GameObject _go, bool b)
                             {
