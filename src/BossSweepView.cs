@@ -116,10 +116,9 @@ public class BossSweepView : BaseViewWidgets
 
     IEnumerator Donghua(GameObject go, int i)
     {
-        // yield return null only waits a frame and does not stop the coroutine, so the line after
-        // it still runs with go.
+        // yield break stops the coroutine, so nothing after it runs when go is missing.
         if (go == null)
-            yield return null;
+            yield break;
         go.AddComponent<UIWidget>().alpha = 0;
 
         yield return new WaitForSeconds(0.1f);
