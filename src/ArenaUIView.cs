@@ -1423,6 +1423,17 @@ public class ArenaUIView : BaseView
 				}
 			});
 		}
+		else
+		{
+			GameObject enemyRoleObj = ShowSelfWord(enemyRole, false);
+			if (enemyRoleObj != null)
+			{
+				DelayRun(1.5f, () =>
+				{
+					enemyRoleObj.SetActive(false);
+				});
+			}
+		}
 	}
 	//随机显示角色话语
 	GameObject ShowSelfWord(ShowRoleEx role, bool isLeft)

@@ -24,6 +24,7 @@ public class BuddyBattleLoadingView : BaseViewWidgets
     private ShowRoleEx myRole;
     private ShowRoleEx otherRole;
     private ErlArray fightData;
+    private RenderTexture roleRT;
 
 
     public override void Init()
@@ -46,6 +47,7 @@ public class BuddyBattleLoadingView : BaseViewWidgets
         tempRT.filterMode = FilterMode.Point;
         RoleCamera.targetTexture = tempRT;
         RoleTex.mainTexture = tempRT;
+        roleRT = tempRT;
     }
 
     /// <summary>
@@ -56,6 +58,11 @@ public class BuddyBattleLoadingView : BaseViewWidgets
         base.OnDestroy();
         BattleSceneManager.inst.RemoveEvent(eBattleSceneManagerEvent.InitSceneProgress, onInitProgress);
         BattleSceneManager.inst.RemoveEvent(eBattleSceneManagerEvent.EnterScene, onEnterScene);
+        if (roleRT != null)
+        {
+            RenderTexture.ReleaseTemporary(roleRT);
+            roleRT = null;
+        }
     }
 
     protected override void Update()
@@ -177,6 +184,14 @@ public class BuddyBattleLoadingView : BaseViewWidgets
 
 
             });
+        }
+        else
+        {
+            GameObject enemyRoleObj = ShowSelfWord(enemyRole, false);
+            if (enemyRoleObj != null)
+            {
+                DelayRun((1500f / 1000f), () => { enemyRoleObj.SetActive(false); });
+            }
         }
 
     }
