@@ -49,8 +49,8 @@ public class BuddyBattleNet : GameNetBase {
             case BuddyBattleNetNetType.fight:
                 ErlArray arr = msg.getValue("msg") as ErlArray;
                 // The fight result is the first element of msg. A reply that is not an array
-                // reaches arr.Value and throws.
-                ErlArray result = arr.Value[0] as ErlArray;
+                // yields no result.
+                ErlArray result = arr != null ? arr.Value[0] as ErlArray : null;
                 if (result != null && fightCallBack != null)
                 {
                     // The model is flagged before the callback so the battle code it starts can
