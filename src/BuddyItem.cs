@@ -346,6 +346,7 @@ public class BuddyItem : BaseViewWidgets
                 string btn0String = "buddySystem_send2".Lang();
                 string btn1String = "collectGetbtn".Lang();
                 m_powerIcon.enabled = true;
+                m_powerIcon_0.enabled = true;
                 m_powerIcon.width = 46;
                 if (1 == _info.m_canGiveAwayPower)
                 {
@@ -541,9 +542,9 @@ public class BuddyListWidget : BaseViewWidgets
                 {
 		           GameNetBase.getNet<BuddySystemNet>().OnBuddyGetInfoList(OnRefresh);                                            
 		        }               
-                m_BuddySystemView.m_BuddyListWidget.OnRefresh();
-                GlobalEvent.dispatch(eEventName.SmallTipsShow, "buddySystem_all_OK".Lang(), Vector3.zero);
 		    }
+            m_BuddySystemView.m_BuddyListWidget.OnRefresh();
+            GlobalEvent.dispatch(eEventName.SmallTipsShow, "buddySystem_all_OK".Lang(), Vector3.zero);
             
         };
         // The request is sent only if at least one friend qualifies; otherwise a "nothing to
