@@ -326,13 +326,14 @@ public class BuyExpItemPanle : BaseViewWidgets
         }
 
         // Inventory and currency are changed on the client only in the server-response callback.
-        // mBuyNum is read when the callback runs, not when it is created.
+        // The count sent with the request is captured when the callback is created.
+        int buyNum = mBuyNum;
         CallBack fun = () =>
         {
-            Debug.Log(Lang.get("ScriptLang_309", itemConfig.name, mBuyNum.ToString()));
+            Debug.Log(Lang.get("ScriptLang_309", itemConfig.name, buyNum.ToString()));
             //2.增加增加物品
-            BagModel.inst.AddItem(itemConfig.id, mBuyNum);
-            SetMoneryNumber(mBuyNum * mExpConfig.price);
+            BagModel.inst.AddItem(itemConfig.id, buyNum);
+            SetMoneryNumber(buyNum * mExpConfig.price);
             
 
 
@@ -347,7 +348,7 @@ public class BuyExpItemPanle : BaseViewWidgets
         };
 
 
-        GameNetBase.getNet<BagNet>().BuyExpItem(itemConfig.id, mBuyNum, fun);
+        GameNetBase.getNet<BagNet>().BuyExpItem(itemConfig.id, buyNum, fun);
         
     }
     #endregion
