@@ -99,8 +99,8 @@ public class BuyStatueWidget : BaseViewWidgets
     {
         // consume is laid out as [resource type, ?, amount]; index 2 is the price.
         int price = mStatuePartQualityCfg.consume[2];
-        // The price turns red when gold is short, even if consume[0] names another currency.
-        if (price <= UserInfoModel.inst.Gold)
+        // The price turns red when the currency that consume[0] names is short.
+        if (FeteGodModel.inst.CheckCost(mStatuePartQualityCfg.consume) == 0)
             return string.Format("[5f330d]x{0}[-]", price);
         else
             return string.Format("[ff4848]x{0}[-]", price);
@@ -260,9 +260,9 @@ public class BuyStatueWidget : BaseViewWidgets
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("FeteGod_MustHasRole", mStatueDat.BaseRoleData.name, Lang.get("buy")), Vector3.zero);
             return;
         }
-        // The check skips an empty consume array; the price is compared against gold whatever the
-        // currency type.
-        if (mStatuePartQualityCfg.consume.Length != 0 && mStatuePartQualityCfg.consume[2] > UserInfoModel.inst.Gold)//金币不够则弹框提示是否购买
+        // The check skips an empty consume array; the price is compared against gold only when the
+        // currency type is gold.
+        if (mStatuePartQualityCfg.consume.Length != 0 && (Def.GoodsResType)mStatuePartQualityCfg.consume[0] == Def.GoodsResType.money && mStatuePartQualityCfg.consume[2] > UserInfoModel.inst.Gold)//金币不够则弹框提示是否购买
         {
             OpenBuyGoldView();//购买金币
             return;
