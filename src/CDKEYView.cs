@@ -43,9 +43,8 @@ public class CDKEYView : BaseViewWidgets
         base.Start();
         get.OnClickCallback = (go) =>
         {
-            // An empty field is rejected before trimming, so a code of only spaces is still sent,
-            // as an empty string.
-            if (string.IsNullOrEmpty(code.value))
+            // An empty field, or one holding only spaces, is rejected before sending.
+            if (string.IsNullOrEmpty(code.value) || code.value.Trim().Length == 0)
             {
                 GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("tips_giftCodeIn"));
                 return;
