@@ -32,13 +32,12 @@ public class CameraAction
     {
 		if (null == StorySceneManager.inst.MainCamera) return;
 
-        // The count is raised before the role lookup, but the release is scheduled only when the
-        // role exists, so a missing role leaves the count raised until ReleaseCameraForce.
-        ++m_CameraLockCount;
-        StorySceneManager.inst.MainCamera.LeastPermissions = LeastPermissions;
+        // The count is raised only when the role exists, matching the release scheduled below.
         BattleRoleView _battleRoleView = StorySceneManager.inst.GetRoleViewByUid(_sid);
         if (_battleRoleView != null)
         {
+            ++m_CameraLockCount;
+            StorySceneManager.inst.MainCamera.LeastPermissions = LeastPermissions;
             //摄像机的亲和力要比其他的大
             StorySceneManager.inst.MainCamera.LookTarget(_battleRoleView.transform, LeastPermissions);
             // The size change is given priority 101, one above the look-at priority of 100.
@@ -108,12 +107,13 @@ public class CameraAction
     /// <param name="_sid"></param>
     public void LookAtRole(string _sid, float lookAtTime)
     {
-        // MainCamera is not null checked here, unlike the other focus methods.
-        ++m_CameraLockCount;
-        StorySceneManager.inst.MainCamera.LeastPermissions = LeastPermissions;
+        // MainCamera is null checked here, like the other focus methods.
+        if (null == StorySceneManager.inst.MainCamera) return;
         BattleRoleView _battleRoleView = StorySceneManager.inst.GetRoleViewByUid(_sid);
         if (_battleRoleView != null)
         {
+            ++m_CameraLockCount;
+            StorySceneManager.inst.MainCamera.LeastPermissions = LeastPermissions;
             StorySceneManager.inst.MainCamera.LookTarget(_battleRoleView.transform, LeastPermissions);
             Log.l("look at role: " + _sid + "   lookAtTime: " + lookAtTime);
             ReleaseCamera(lookAtTime, StorySceneManager.inst.MainCamera);
@@ -164,8 +164,8 @@ public class CameraAction
         List<SceneCamera> secondScene = SceneCamera.splitCameraGetAll();
 
         FocusTargetWithCamera(StorySceneManager.inst.MainCamera, focusType1, targetType1, nameValue1, focusDis1, lookTime1);
-        // FocusTargetWithCamera already schedules a release on success, so this adds a second
-        // decrement for the same increment.
+        // FocusTargetWithCamera raises the count once more for each release it schedules, so this
+        // release pairs with its first increment.
         ReleaseCamera(lookTime1, StorySceneManager.inst.MainCamera);
 
         if (secondScene.Count > 0)
@@ -222,6 +222,7 @@ public class CameraAction
         {
             sceneCam.LeastPermissions = LeastPermissions;
             sceneCam.Closeup(null, focusDis, LeastPermissions);
+            ++m_CameraLockCount;
             ReleaseCamera(lookTime, sceneCam);
 
             //释放分屏摄像机
@@ -244,6 +245,7 @@ public class CameraAction
                     {
                         sceneCam.LeastPermissions = LeastPermissions;
                         sceneCam.Closeup(nameObject, focusDis, LeastPermissions);
+                        ++m_CameraLockCount;
                         ReleaseCamera(lookTime, sceneCam);
                     }
 
@@ -255,6 +257,7 @@ public class CameraAction
                     {
                         sceneCam.LeastPermissions = LeastPermissions;
                         sceneCam.Closeup(roleView.transform, focusDis, LeastPermissions);
+                        ++m_CameraLockCount;
                         ReleaseCamera(lookTime, sceneCam);
                         UnityEngine.Debug.Log("look at role: " + roleView.BattleRole.Data.Sid + "  " + sceneCam.name + "  LeastPermissions:" + sceneCam.LeastPermissions + "  realse :" + lookTime);
                     }
@@ -303,10 +306,28 @@ public class CameraAction
                     Log.l("release value: " + m_CameraLockCount);
                     if (m_CameraLockCount == 0)
                     {
-                        // The counter is shared by all cameras, so the camera whose release
-                        // happens to come last is the only one reset.
+                        // The counter is shared by all cameras, so every held camera is reset
+                        // when it falls back to zero.
                         sceneCamera.LeastPermissions = 0;
                         sceneCamera.YOffset = 0.0f;
+                        SceneCamera mainCamera = StorySceneManager.inst.MainCamera;
+                        if (null != mainCamera)
+                        {
+                            mainCamera.LeastPermissions = 0;
+                            mainCamera.YOffset = 0.0f;
+                        }
+                        List<SceneCamera> splitCameras = SceneCamera.splitCameraGetAll();
+                        if (null != splitCameras)
+                        {
+                            foreach (SceneCamera splitCamera in splitCameras)
+                            {
+                                if (splitCamera != null)
+                                {
+                                    splitCamera.LeastPermissions = 0;
+                                    splitCamera.YOffset = 0.0f;
+                                }
+                            }
+                        }
                     }
                 }
             }
