@@ -205,11 +205,11 @@ public class ChapterAwardsView : BaseViewWidgets
 		chapter = LevelModel.inst.GetChapterById(chapterId);
 		string cName = "";
 		// The name may hold a literal backslash-n sequence (two characters); the title keeps the
-		// part before it, otherwise only the first 4 characters, so names shorter than 4 throw.
+		// part before it, otherwise only the first 4 characters, or the whole name if shorter.
 		if(chapter.Name.Contains("\\n"))
 			cName = chapter.Name.Substring(0,chapter.Name.IndexOf("\\n"));
 		else
-			cName = chapter.Name.Substring(0,4);
+			cName = chapter.Name.Substring(0,Math.Min(4,chapter.Name.Length));
 		title.GetComponent<UILabel> ().text = cName;
 
 		for (int i=0;i< chapter.Name.Length;i++)
@@ -246,7 +246,7 @@ public class ChapterAwardsView : BaseViewWidgets
 		if(chapter.Name.Contains("\\n"))
 			cName = chapter.Name.Substring(0,chapter.Name.IndexOf("\\n"));
 		else
-			cName = chapter.Name.Substring(0,4);
+			cName = chapter.Name.Substring(0,Math.Min(4,chapter.Name.Length));
 
 		title.GetComponent<UILabel> ().text = cName;
 		haveStar.GetComponent<UILabel> ().text = chapter.TotalStar.ToString ();
@@ -323,14 +323,15 @@ public class ChapterAwardsView : BaseViewWidgets
                 // Copy of k so each button's callback keeps its own row index and does not see the
                 // last loop value.
                 int index = k;
+                string awardChapterId = chapterId;
 				getBtn.OnClickCallbackEnabledBtn = delegate(GameObject arg0) {
-					GameNetBase.getNet<ChapterNet>().GetGainStarAward(chapterId,gearNum,delegate(List<AwardData> param) {
+					GameNetBase.getNet<ChapterNet>().GetGainStarAward(awardChapterId,gearNum,delegate(List<AwardData> param) {
 						// An empty reward list from the server leaves the button in place so the
 						// claim can be tried again.
 						if(param.Count>0)
 						{
 							Audio.PlaySound("EffectUI/common_get_goods");
-							LevelModel.inst.GetChapterAward(chapterId,index);
+							LevelModel.inst.GetChapterAward(awardChapterId,index);
 							getBtn.gameObject.SetActive(false);
 							getted.gameObject.SetActive(true);
 							CommonGetAwardView giftview = GetWidgets<CommonGetAwardView>(GetAward, RootView.transform.Find("levelLoad"));
