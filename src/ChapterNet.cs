@@ -71,7 +71,11 @@ public class ChapterNet:GameNetBase{
 
         if (getAwardsCallBack != null)
         {
-            getAwardsCallBack(ResolveGetAwardsDatas(message));
+            List<AwardData> awards = ResolveGetAwardsDatas(message);
+            if (awards != null)
+            {
+                getAwardsCallBack(awards);
+            }
             getAwardsCallBack = null;
         }
 
@@ -239,12 +243,14 @@ public class ChapterNet:GameNetBase{
             else if (msg is ErlString)
             {
                 Log.error(msg.getValueString());
+                return null;
             }
         }
         catch (System.Exception ex)
         {
             Log.error("服务器错误");
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("ScriptLang_28_two", ex.ToString()), UnityEngine.Vector3.zero);
+            return null;
         }
         return list;
     }
