@@ -130,6 +130,7 @@ public class Chat : BaseViewWidgets
         // Marks the message as seen. The controller counts only entries with isLook false as
         // unread when it picks the opening channel.
         this.chatBaseData.isLook = true;
+        mIsTranslated = false;
         mNotice.SetActive(false);
         
         //军团招募消息
@@ -427,6 +428,7 @@ public class Chat : BaseViewWidgets
                                                     }
                                                     else
                                                     {
+                                                        this.setText(segments[j]);
                                                     }
                                                 }
                                                 else

@@ -46,6 +46,7 @@ public class ServerWarChatItem : BaseViewWidgets
   public void UpdateWidgets(ServerWarChatData data)
   {
     mData = data;
+    mIsTranslated = false;
     CheckMessageRoot(data);
     mChatLab.text = string.Empty;
     if (data.chatType != ServerWarModel.ChatType.Private) Utils.clearChild(mFaceRoot);
