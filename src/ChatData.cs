@@ -127,7 +127,7 @@ public class ChatData
     private void CheckPrivateChatListHasMaxCount(ChatBaseData chatBaseData)
     {
         var curchatcount = 0;
-        for (var i = 0; i < ChatList.Count; i++)
+        for (var i = ChatList.Count - 1; i >= 0; i--)
         {
             var item = ChatList[i];
             if (chatBaseData.PriKey.Equals(item.PriKey))
@@ -197,6 +197,7 @@ public class ChatData
                 {
                     if (o != null) o.Dispose(); o = null;
                     ChatList.RemoveAt(i);
+                    i--;
                 }
                 else
                 {
