@@ -268,6 +268,11 @@ public class ChatNet : GameNetBase {
 			}
 		}
 
+		if (netType == MyEnum.GetChatByChannelAndIndex)
+		{
+			if (mCallBack != null) mCallBack();
+		}
+
 		if (netType == MyEnum.RemoveBlackList)
 		{
 				ErlType msgType = msg.getValue("msg") as ErlType;
