@@ -162,5 +162,7 @@ class ChatRecruitWidgets : BaseViewWidgets
         ChatBaseData data = mChatDataList[index];
         if (chat != null)
             chat.InitChat(data, RootView as ChatView);
+        BoxCollider box = go.transform.Find("Info/Word").GetComponent<BoxCollider>();
+        box.enabled = data.teamID != null;
     }
 }
