@@ -395,8 +395,9 @@ public class ChatWorldWidgets : VoiceBaseWidget
 
 	private void AddTheSameChat(string sendStr)
 	{
-		// Reuses the newest model entry and overwrites its content with the repeated text.
-		mChatBaseDataAdd = mModel.ChatWorld.ChatList[mModel.ChatWorld.Count - 1];
+		// Reuses the player's own newest model entry and overwrites its content with the repeated text.
+		mChatBaseDataAdd = mModel.ChatWorld.ChatList.LastOrDefault(c => c.user.Uid == UserInfoModel.inst.Uid);
+		if (mChatBaseDataAdd == null) return;
         mChatBaseDataAdd.chatContent = sendStr;
 		AddChat(mChatBaseDataAdd);
 	}
