@@ -285,11 +285,13 @@ public class CheckBattleArrayPanelView: BaseViewWidgets
 		SharasojyuModel.s_instance.m_currentOpponentInfo.m_heroSIDList.Clear();
 		SharasojyuModel.s_instance.m_currentOpponentInfo.m_heroLvList.Clear();
 		SharasojyuModel.s_instance.m_currentOpponentInfo.m_heroStarsList.Clear();
+		SharasojyuModel.s_instance.m_currentOpponentInfo.m_heroStageList = new List<int>();
 		for (int i = 0; i < m_revengeInfo.m_HeroItemInfoList.Count; i++) 
 		{
 			SharasojyuModel.s_instance.m_currentOpponentInfo.m_heroSIDList.Add(m_revengeInfo.m_HeroItemInfoList[i].m_SID);
 			SharasojyuModel.s_instance.m_currentOpponentInfo.m_heroLvList.Add(m_revengeInfo.m_HeroItemInfoList[i].m_level);
 			SharasojyuModel.s_instance.m_currentOpponentInfo.m_heroStarsList.Add(m_revengeInfo.m_HeroItemInfoList[i].m_star);
+			SharasojyuModel.s_instance.m_currentOpponentInfo.m_heroStageList.Add(m_revengeInfo.m_HeroItemInfoList[i].m_stage);
 		}
 
 		//--2015/07/02 如果是可掠夺的或者是被扫荡的
