@@ -134,7 +134,7 @@ public abstract class ChoosePvPTeamBase : BaseViewWidgets
         InitCanChooseRoleListData();
         LoadTeams();
         //滚动视图重置
-        mFScrollView.reLoad(mRoleChooseList.Count);
+        mFScrollView.reLoad(GetListByPos().Count);
     }
 
     private void TabChange()
