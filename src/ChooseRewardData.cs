@@ -88,10 +88,12 @@ public class ChooseRewardData
             case Def.GoodsResType.zhaohuan:
                 break;
             case Def.GoodsResType.AwardTimes:
+                mAwardType = AwardType.multiple;
                 break;
             case Def.GoodsResType.DeamondSandCoin:
                 break;
             case Def.GoodsResType.Ticket:
+                mAwardType = AwardType.securities;
                 break;
             case Def.GoodsResType.Other:
                 break;
@@ -104,6 +106,7 @@ public class ChooseRewardData
             case Def.GoodsResType.GolemOil:
                 break;
             case Def.GoodsResType.Activity_Ticket:
+                mAwardType = AwardType.active_securities;
                 break;
         }
     }
@@ -306,6 +309,7 @@ public class ChooseRewardData
 
                 if (star > 0) mRoleData.Star = star;
                 else mRoleData.Star = mRoleData.baseData.originalStar;
+                mGoodsType = Def.GoodsResType.role;
                 break;
             case AwardType.yarn_dice://添加骰子
                 mCount = serverData.Value[1].getValueString().ToInt();
