@@ -413,6 +413,10 @@ public class ChooseRole : BaseViewWidgets
         {
             starGrid.cellWidth = 10;
         }
+        else
+        {
+            starGrid.cellWidth = rolePrefab.Find("starBack/starGrid").GetComponent<UIGrid>().cellWidth;
+        }
         starGrid.repositionNow = true;
 
         heroTrans.Find("energy").GetComponent<UISprite>().spriteName = GameUtils.GetRoleStage2SpriteName(rd);

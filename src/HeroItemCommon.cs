@@ -21,6 +21,7 @@ public class HeroItemCommon : BaseViewWidgets
     private Vector3 mPressMousePos;
 
     UIGrid m_uiGrid;
+    float m_starCellWidth;
     GameObject m_starBack;
     GameObject m_starPrefab;
 
@@ -44,6 +45,7 @@ public class HeroItemCommon : BaseViewWidgets
 
         m_starBack = mTransform.Find("Content/starBack").gameObject;
         m_uiGrid = mTransform.Find("Content/starBack/starGrid").GetComponent<UIGrid>();
+        m_starCellWidth = m_uiGrid.cellWidth;
         m_starPrefab = mTransform.Find("Content/starPrefab").gameObject;
 
         mPos = mTransform.Find("Content/pos").GetComponent<UISprite>();
@@ -130,11 +132,14 @@ public class HeroItemCommon : BaseViewWidgets
                 _itemChild.transform.localScale = Vector3.one * 0.55f;
                 _itemChild.GetComponent<UISprite>().depth = mDepth + 1;
             }
-            // More than five stars are packed tighter. The width is not reset for five or fewer,
-            // so a reused card keeps the narrower spacing.
+            // More than five stars are packed tighter; five or fewer get the grid's own width back.
             if (starT > 5)
             {
                 m_uiGrid.cellWidth = 10;
+            }
+            else
+            {
+                m_uiGrid.cellWidth = m_starCellWidth;
             }
             // Reposition runs a frame later, after NGUI has registered the newly added children.
             DelayRun(() => { m_uiGrid.repositionNow = true; });
