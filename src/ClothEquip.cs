@@ -93,6 +93,7 @@ public class ClothEquip
 		mIcon.load(mStolePieceConfig.icon, handle.Finish, true);
 		mLines.gameObject.SetActive(false);
 		ClothPieceMakeType clothPieceMakeType = ClothModel.Inst.CheckStolePiecesIsCanMakeUp(ClothModel.Inst.mRoleID, mStolePieceConfig.stolePieceId);
+		mStolePiece = null;
 		if (mModel.MStoleData() != null)
 		{
 			mStolePiece = mModel.MStoleData().GetStolePiece(mStolePieceId);
