@@ -78,9 +78,8 @@ public class ClothFightTipView : BaseViewWidgets
             });
         }
         m_levelDesc.text = stoleOpenConditionConfig.LevelDesc;
-        // This assigns 1 to mIndex rather than adding, so the label always shows 1 and the passed
-        // index is overwritten.
-        m_jieduan.text = (this.mIndex = 1) + Lang.get("ScriptLang_226");
+        // The label shows the stage number, one more than the zero-based index.
+        m_jieduan.text = (this.mIndex + 1) + Lang.get("ScriptLang_226");
         m_levelName.text = stoleOpenConditionConfig.LevelName;
         mInfo.text = mStoleOpenConditionConfig.Des;
     }
