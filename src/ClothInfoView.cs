@@ -15,6 +15,8 @@ public class ClothInfoView
 
 	private GameObject mTx;
 
+	private GameObject mTxEffect;
+
 	private ClothModel mModel;
 
 	private ClothView mClothView;
@@ -71,6 +73,7 @@ public class ClothInfoView
 			else
 			{
 				((UIButton)mBtn).GetComponent<FUIButton>().enabled = true;
+				((UIButton)mBtn).GetComponent<FUITexture>().color = Color.white;
 				if (mClothTexture.GetGray())
 				{
 					mClothTexture.SetGray(false);
@@ -119,7 +122,7 @@ public class ClothInfoView
 			}
 			CallBack<GameObject> item = clothEquip.UpdateDate(gameObject.transform, text, mClothView, asyncCombiner.CreateAsyncHandle());
 			mModel.m_EquipCallBackList.Add(item);
-			StolePiece stolePiece = mModel.MStoleData().GetStolePiece(text);
+			StolePiece stolePiece = (mModel.MStoleData() != null) ? mModel.MStoleData().GetStolePiece(text) : null;
 			if (stolePiece != null && stolePiece.star > 0)
 			{
 				if ((bool)gameObject.transform.Find("Star"))
@@ -157,7 +160,7 @@ public class ClothInfoView
 	{
 		SetUpStarTxEnable(true);
 		// The upgrade effect plays for 3 seconds, then the callback runs and the effect container
-		// is hidden. The effect clones added to it are never removed.
+		// is hidden. The effect clone added to it is removed when it is hidden.
 		SetTimeout.add(3f, delegate
 		{
 			if (callBack != null)
@@ -175,13 +178,23 @@ public class ClothInfoView
 			if (null != mTx)
 			{
 				mTx.SetActive(true);
+				if (null != mTxEffect)
+				{
+					UnityEngine.Object.Destroy(mTxEffect);
+				}
 				GameObject gameObject = NGUITools.AddChild(mTx, mClothView.mShengji);
 				gameObject.SetActive(true);
+				mTxEffect = gameObject;
 			}
 		}
 		else if ((bool)mTx)
 		{
 			mTx.SetActive(false);
+			if (null != mTxEffect)
+			{
+				UnityEngine.Object.Destroy(mTxEffect);
+				mTxEffect = null;
+			}
 		}
 	}
 }
