@@ -176,7 +176,7 @@ public class ClothModel : BaseModel, IIconTips
     {
         ClothPieceMakeType makeType = ClothPieceMakeType.None;
         StoleData stoleData = GetRoleStoleData(id);
-        StolePiece nstolePiece = stoleData.GetStolePiece(pieceID);
+        StolePiece nstolePiece = stoleData != null ? stoleData.GetStolePiece(pieceID) : null;
         if (nstolePiece == null)
         {
             StolePieceConfig tempconfig = GameConfig.get<StolePieceConfig>(pieceID);
@@ -390,7 +390,7 @@ public class ClothModel : BaseModel, IIconTips
             RoleConfig roleConfig = allRole[i].baseData;
             StoleConfig tempconfit = GameConfig.get<StoleConfig>(roleConfig.Sid);
             StoleData stoleData = GetRoleStoleData(roleConfig.Sid);
-            if (roleConfig.Sid == tempconfit.roleId && tempconfit.type == stoleType)
+            if (tempconfit != null && roleConfig.Sid == tempconfit.roleId && tempconfit.type == stoleType)
             {
                 if (stoleData != null && stoleData.IsMakeUp)
                 {
@@ -413,7 +413,7 @@ public class ClothModel : BaseModel, IIconTips
             RoleConfig roleConfig = roleInHas[i].baseData;
             StoleConfig tempconfit = GameConfig.get<StoleConfig>(roleConfig.Sid);
             StoleData stoleData = GetRoleStoleData(roleConfig.Sid);
-            if (roleConfig.Sid == tempconfit.roleId && tempconfit.type == stoleType)
+            if (tempconfit != null && roleConfig.Sid == tempconfit.roleId && tempconfit.type == stoleType)
             {
                 if (stoleData != null)
                 {
@@ -556,10 +556,9 @@ public class ClothModel : BaseModel, IIconTips
                 var convertConfig = tempConfig as StoleResponseConfig;
                 if (convertConfig.stoleType == hasRoleClothConfig.type)
                 {
-                    // The guard compares the config total with maxCount, not the candidate's count
-                    // with maxCount, so with several reachable tiers the last one met in iteration
-                    // order is kept.
-                    if (hasStolePieceNum >= convertConfig.count && hasStolePieceNum >= maxCount)
+                    // The guard compares the candidate's count with maxCount, so with several
+                    // reachable tiers the one with the largest count is kept.
+                    if (hasStolePieceNum >= convertConfig.count && convertConfig.count >= maxCount)
                     {
                         maxCount = convertConfig.count;
                         currentStoleResponseConfig = convertConfig;
@@ -730,7 +729,7 @@ public class ClothModel : BaseModel, IIconTips
     {
         StoleEvolutionConfig tempConfig = GameConfig.get<StoleEvolutionConfig>(stolePiece.stolePieceId + stolePiece.quality);
         int roleLv = BagModel.inst.GetRoleDataBySid(stolePiece.roleId).Lv;
-        if (tempConfig.limitRoleLv > roleLv)
+        if (tempConfig != null && tempConfig.limitRoleLv > roleLv)
             return false; //等级不足
         // A level at or past the number of strengthen configs counts as fully evolved.
         if (stolePiece.currentLevel >= Inst.StolePieceStrengthenConfigKeyDatas.Count)
@@ -2024,7 +2023,7 @@ public class ClothModel : BaseModel, IIconTips
         StoleResponseConfig afterStoleResponseConfig = null;
         // GetRoleCurrentResponseEffect counts configs of this type, not owned and made-up heroes,
         // so the two numbers can differ and the fallback scan is needed.
-        if (hasRoleListCanResponse.Count == currentStoleResponseConfig.count)
+        if (currentStoleResponseConfig != null && hasRoleListCanResponse.Count == currentStoleResponseConfig.count)
         {
             afterStoleResponseConfig = currentStoleResponseConfig;
         }
@@ -2038,7 +2037,7 @@ public class ClothModel : BaseModel, IIconTips
                     var convertConfig = (StoleResponseConfig)tempConfig;
                     if (convertConfig.stoleType == hasRoleClothConfig.type)
                     {
-                        if (hasStolePieceNum >= convertConfig.count)
+                        if (hasStolePieceNum >= convertConfig.count && (afterStoleResponseConfig == null || convertConfig.count >= afterStoleResponseConfig.count))
                         {
                             afterStoleResponseConfig = convertConfig;
                         }
