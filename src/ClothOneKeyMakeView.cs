@@ -247,6 +247,7 @@ public class ClothOneKeyMakeView : BaseViewWidgets
 
     public override void Dispose()
     {
+        GlobalEvent.remove(eEventName.GoldPointingClose, GoldCostDisplay);
         base.Dispose();
     }
 }
