@@ -37,6 +37,7 @@ public class ClothPieceItemView : BaseViewWidgets{
 
 	private Transform mEffectRoot;
 	private GameObject mLvUpEffect;
+	private bool mLvUpLoading = false;
 	private StolePiece mData;
 
 	/// <summary>
@@ -230,7 +231,7 @@ public class ClothPieceItemView : BaseViewWidgets{
 		if (args == null || args.Length == 0)
 			return;
 		StolePiece data = args[0] as StolePiece;
-		if (data.stolePieceId != mData.stolePieceId)
+		if (data == null || mData == null || data.stolePieceId != mData.stolePieceId)
 			return;
 		if (mIsShowLv >= 0)
 			SetData(data, ClothModel.Inst.mRoleID, data.currentLevel, mIsDrag);
@@ -247,8 +248,11 @@ public class ClothPieceItemView : BaseViewWidgets{
 			return false;
 		float time = 1f;
 		if(mLvUpEffect == null){
-
+			if(mLvUpLoading)
+				return true;
+			mLvUpLoading = true;
 			AssetsCachePool.Load(gameObject, Paths.getUIEffect("LevelUp/LevelUp2"), delegate(CacheInfoData info, object[] args) {
+				mLvUpLoading = false;
 				if(info == null)
 					return;
 				GameObject res = info.assetsData.DebugObj as GameObject;
@@ -258,6 +262,7 @@ public class ClothPieceItemView : BaseViewWidgets{
 					mLvUpEffect = GameObject.Instantiate(res) as GameObject;
 				else
 					mLvUpEffect = res;
+				mLvUpEffect.transform.SetParent(mEffectRoot, false);
 				SetTimeout.add(time, CloseLvUpEffect, true, true);
 				// The ShaderQueue sorts the effect relative to the icon, offset by one, so it
 				// draws over it.
