@@ -151,6 +151,17 @@ public class ClothPieceUpStarView : BaseViewWidgets {
 		{
 			evolutionNeedGoldCount.text = "[5f330d]" + mStolePieceStarConfig.needGold.ToString() + "[-]";
 		}
+		bool itemFlag = true;
+		for (int i = 0; i < mStolePieceStarConfig.needTools.Length; i++)
+		{
+			ItemData item = BagModel.inst.GetItemBySid(mStolePieceStarConfig.needTools[i][0].ToString());
+			if (item == null || item.count < mStolePieceStarConfig.needTools[i][1])
+			{
+				itemFlag = false;
+				break;
+			}
+		}
+		SetBtnShow(itemFlag);
 	}
 
 	/// <summary>
