@@ -47,12 +47,14 @@ public class ClothSkillView : BaseViewWidgets
         }
         else
             mCurrentStar = 0;
+        for (int c = mGrid.transform.childCount - 1; c >= 0; c--)
+            GameObject.Destroy(mGrid.transform.GetChild(c).gameObject);
         // Tiers run from star 1 to 5, with keys built as MStoleID plus the star number.
         for (int i = 1; i < 6; i++)
         {
             StoleSkillConfig starConfig = GameConfig.get<StoleSkillConfig>(mModel.MStoleID + i);
-            // Rows are added without clearing the grid first, so every call to UpdateData appends
-            // five more.
+            // Old rows are removed from the grid first, so every call to UpdateData shows
+            // five rows.
             GameObject SkillObj = GameObject.Instantiate(mItem.gameObject);
             SkillObj.transform.parent = mGrid.transform;
             SkillObj.transform.localPosition = Vector3.zero;
