@@ -486,8 +486,6 @@ public class ClothStrengthAnUpView : BaseViewWidgets
             mTabUpstarBtn.disabledColor = Color.white;
             mTabUpstarBtn.SetBttonDisableState(UIButtonColor.State.Normal, false);
         }
-        mTabUpstarBtn.disabledColor = Color.white;
-        mTabUpstarBtn.SetBttonDisableState(UIButtonColor.State.Normal, false);
     }
 
     /// <summary>
