@@ -46,16 +46,16 @@ public class ClothUpSucessView : BaseView
 		}
 		else if (ClothUpSucessModel.inst.Type == 1)
 		{
-			if (null == mClothUpStarSucessView)
+			if (null == mClothUpStageSucessView)
 			{
-				// The stage panel is built only when the star panel field is null.
+				// The stage panel is built only when the stage panel field is null.
 				mClothUpStageSucessView = GetWidgets<ClothUpStageSucessView>(mUpStageTemp, ViewInfo.UI_AnimContent.transform);
 			}
 			mClothUpStageSucessView.InitData();
 		}
 		else if (ClothUpSucessModel.inst.Type == 2)
 		{
-			if (null == mClothUpStarSucessView)
+			if (null == mClothUpStageSucessView)
 			{
 				mClothUpStageSucessView = GetWidgets<ClothUpStageSucessView>(mUpStageTemp, ViewInfo.UI_AnimContent.transform);
 			}
