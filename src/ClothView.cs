@@ -391,6 +391,7 @@ public class ClothView : BaseViewWidgets {
         if (obj == null)
         {
             Log.error("圣衣ID：" + mModel.MStoleID+"未配置");
+            handle.Finish();
             return;
         }
         Debug.Log("圣衣ID：" + mModel.MStoleID);
@@ -631,6 +632,9 @@ public class ClothView : BaseViewWidgets {
                     mClothUpStarView.UpdateData(this);
                     handle.Finish();
                 }
+            }
+            else {
+                handle.Finish();
             }
         }
 
