@@ -142,6 +142,11 @@ public class ClothZhiZuo
             }
             else
             {
+                mSprite.transform.Find("Lock").gameObject.SetActive(false);
+                if (mTrans.Find("point2"))
+                {
+                    GameObject.Destroy(mTrans.Find("point2").gameObject);
+                }
                 mSprite.spriteName = "cloth_111";
                 mBtn.normalSprite = "cloth_111";
             }
