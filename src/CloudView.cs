@@ -67,9 +67,6 @@ public class CloudView : BaseView
             if (IsClosed)
             {
                 PlayAnim(OPEN_ANIM);
-                // Replays "close" after "open"; its completion runs OnCloudOver again with
-                // CLOSE_ANIM.
-                StartCoroutine(Play(cAnim,CLOSE_ANIM,false,OnCloudOver));
             }
         }
     }
