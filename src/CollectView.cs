@@ -268,6 +268,7 @@ public class CollectView : BaseViewWidgets
                     var child = mTable.GetChildList()[i];
                     child.name = collects[i].id.ToString();
                     var count = child.Find("count").GetComponent<FUILabel>();
+                    Utils.clearChild(count.transform);
                     // The condition text must be set before IntersetPic. In expert mode GetConStr
                     // also fills empty goodsType lists with default currency types, and
                     // IntersetPic reads those to choose the icons.
