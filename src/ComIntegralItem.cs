@@ -26,6 +26,7 @@ public class ComIntegralItem : BaseViewWidgets
     }
 
     Transform mCommonItem;
+    Coroutine mInitCoroutine;
     CommonPointRewardData  comitemdata;
 
     public CommonPointRewardData Comitendata
@@ -93,7 +94,7 @@ public class ComIntegralItem : BaseViewWidgets
 
         base.Start();
         getbtn.OnClickCallback = OnclickMsgNetGetRewards;
-        StartCoroutine(InitstanceObj(guid,comitemdata._award));
+        mInitCoroutine = StartCoroutine(InitstanceObj(guid,comitemdata._award));
 
     }
 
@@ -156,7 +157,7 @@ public class ComIntegralItem : BaseViewWidgets
                     status_sprite.spriteName = comitemdata._status_sprite[1];
                 else
                     status_sprite.spriteName = comitemdata._status_sprite[0];
-                status_label.gameObject.SetActive(true);
+                status_sprite.gameObject.SetActive(true);
             }
         }
     }
@@ -173,7 +174,8 @@ public class ComIntegralItem : BaseViewWidgets
     protected override void OnClose()
     {        
         base.OnClose();
-        StopCoroutine(InitstanceObj(guid, comitemdata._award));
+        if (mInitCoroutine != null)
+            StopCoroutine(mInitCoroutine);
     }
 
 
