@@ -138,7 +138,7 @@ public class CommonCardView : ItemWidgets
 					if (b)
 					{
 						// Pressing shows the tooltip and releasing hides it.
-						object data2 = (object)cardInfo.R_CardData ?? (cardInfo.R_CardData.Sid + "+" + cardInfo.R_StarNum);
+						object data2 = (object)cardInfo.R_CardData ?? (cardInfo.R_CardCfg.id + "+" + cardInfo.R_StarNum);
 						ToolTipsManager.Instance.ShowGoodsResTipsByType(Def.GoodsResType.ForceCard, go, data2);
 					}
 					else
