@@ -137,6 +137,7 @@ public class CommonItemInfo : CommonInfo
         this.I_Drop = conInfo.I_Drop;
         this.I_Equiped = conInfo.I_Equiped;
         this.I_NumSize = conInfo.I_NumSize;
+        this.I_FirstPass = conInfo.I_FirstPass;
         // C_DropInfo comes from Set, so this check must run after it; it then overrides I_Drop
         // from the template.
         if (C_DropInfo != null)
