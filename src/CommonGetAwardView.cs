@@ -313,14 +313,16 @@ public class CommonGetAwardView : BaseViewWidgets
             AwardData data = Awards[i];
             Def.GoodsResType outResType = Def.GoodsResType.None;
             CommonItem common = GetWidgets<CommonItem>(Item, table.transform);
-            // Each loaded item repositions the table and finishes the same handle. It is created
-            // once per call, while the items can be many.
+            // Each loaded item repositions the table and finishes its own handle.
+            var itemHandle = combiner.CreateAsyncHandle();
             ItemUtils.LoadAwardItem(common,data,new GeneralCommonInfo(){C_IsClick = true,C_Scroll = true},(go,info)=>
             {
                 table.repositionNow = true;
-                handle.Finish();
+                itemHandle.Finish();
             });
         }
+        if (Awards.Count > 0)
+            handle.Finish();
         // Lays out any items that are already loaded; the rest trigger repositionNow when they
         // finish loading.
         table.Reposition();
