@@ -177,9 +177,9 @@ public class CommonGetSelectRewardsView : BaseViewWidgets
 
     void OnSliderChange()
     {
-        // Inverse of the mapping in ReduceNum and AddNum: count = ceil((max - 1) * value) + 1, so
-        // 0.5 with max 5 gives 3 and 0 gives 1. Ceiling rounds a slightly low float up.
-        currentBoxNum = Mathf.CeilToInt((maxBoxUseNum - 1) * _numSlider.value) + 1;
+        // Inverse of the mapping in ReduceNum and AddNum: count = round((max - 1) * value) + 1, so
+        // 0.5 with max 5 gives 3 and 0 gives 1. Rounding absorbs a slightly low or high float.
+        currentBoxNum = Mathf.RoundToInt((maxBoxUseNum - 1) * _numSlider.value) + 1;
         _selectTips.text = Lang.get("bag_chests_tipnumberselect", currentBoxNum, haveBoxNum, maxBoxUseNum);
     }
 
@@ -245,11 +245,12 @@ public class CommonGetSelectRewardsView : BaseViewWidgets
                     AwardsArray.Add(mSelectDatas[i].mAwardData);
                 }
 
+                int sentBoxNum = currentBoxNum;
                 CallBack<ErlArray> call = delegate (ErlArray msg)
                 {
                     // The chests are removed from the local bag only after the server replies,
                     // using the count chosen at send time.
-                    BagModel.inst.RemoveItem(SelectRewardsBoxID, currentBoxNum);
+                    BagModel.inst.RemoveItem(SelectRewardsBoxID, sentBoxNum);
 
                     ErlArray retArr = msg;
                     var Awards = new List<AwardData>();
@@ -262,7 +263,7 @@ public class CommonGetSelectRewardsView : BaseViewWidgets
                     //特殊处理圣衣选择宝箱
                     if (item.baseData.name == "圣衣选择宝箱")
                     {
-                        mOpenBox(chooseid, currentBoxNum);
+                        mOpenBox(chooseid, sentBoxNum);
                     }
                     else
                     {
