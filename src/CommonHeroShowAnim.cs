@@ -159,9 +159,9 @@ public class CommonHeroShowAnim : BaseViewWidgets
         // Heroes are shown in the enumeration order of the dictionary keys, starting at index 0.
         mHeroIdList = new List<string>(dic.Keys);
         mHeroIDDic.Clear();
-        mHeroIDDic = dic;
+        mHeroIDDic = new Dictionary<string, bool>(dic);
         // A null starDic keeps the star table from the previous call.
-        if (starDic != null) mHeroStarDic = starDic;
+        if (starDic != null) mHeroStarDic = new Dictionary<string, int>(starDic);
         mIndex = 0;
         InitHero(0, _handle);
     }
@@ -171,7 +171,7 @@ public class CommonHeroShowAnim : BaseViewWidgets
         mCallBack = callback;
         mHeroIdList = new List<string>(dic.Keys);
         mHeroIDDic.Clear();
-        mHeroIDDic = dic;
+        mHeroIDDic = new Dictionary<string, bool>(dic);
         mIndex = 0;
         InitHero(0, _handle);
     }
@@ -181,7 +181,7 @@ public class CommonHeroShowAnim : BaseViewWidgets
         mCallBack = callback;
         mHeroIdList = new List<string>(dic.Keys);
         mHeroIDDic.Clear();
-        mHeroIDDic = dic;
+        mHeroIDDic = new Dictionary<string, bool>(dic);
         mIndex = 0;
         InitHero(star, _handle);
     }
