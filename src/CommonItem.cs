@@ -52,7 +52,7 @@ public class CommonItem : BaseViewWidgets
             case Def.GoodsResType.CoinArenaMore:
             case Def.GoodsResType.GalaxyCoin:
             case Def.GoodsResType.HonourWarCoin:
-            // ThreeWorld is mapped to a resource icon here but not in the one-argument overload
+            // ThreeWorld is mapped to a resource icon here and in the one-argument overload
             // below.
             case Def.GoodsResType.ThreeWorld:
             case Def.GoodsResType.TeamServerWar:
@@ -83,8 +83,7 @@ public class CommonItem : BaseViewWidgets
     }
 
     /// <summary>
-    /// Same mapping as the overload above, except that ThreeWorld and HonourWarCoin are not listed
-    /// there, so they give NULL and no widget.
+    /// Same mapping as the overload above.
     /// </summary>
     public void InitCommonItem(Def.GoodsResType type, bool isCircle, bool isRectang, CommonInfo info, CallBack<GameObject> call = null, bool isTips = false)
     {
@@ -99,6 +98,8 @@ public class CommonItem : BaseViewWidgets
             case Def.GoodsResType.Ticket:
             case Def.GoodsResType.CoinArenaMore:
             case Def.GoodsResType.GalaxyCoin:
+            case Def.GoodsResType.HonourWarCoin:
+            case Def.GoodsResType.ThreeWorld:
             case Def.GoodsResType.TeamServerWar:
                 nType = CommonItemType.RESOURCE;
                 if (isCircle)
