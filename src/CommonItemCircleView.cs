@@ -2,8 +2,8 @@ using static Def;
 using UnityEngine;
 
 /// <summary>
-/// Icon cell for a single item config. Load only switches markers and colliders on, never off, so a
-/// reused cell can keep state from an earlier item.
+/// Icon cell for a single item config. Load resets markers and colliders for each item, so a
+/// reused cell does not keep state from an earlier item.
 /// </summary>
 public class CommonItemCircleView : ItemWidgets
 {
@@ -51,8 +51,9 @@ public class CommonItemCircleView : ItemWidgets
     public override void Load(CommonInfo iInfo)
     {
         CommonItemInfo itemInfo = (CommonItemInfo)iInfo;
-        // With no item config the cell is left as it was, so a pooled cell keeps showing its
-        // previous content.
+        // With no item config the icon and its markers are hidden, so a pooled cell does not keep
+        // showing its previous content.
+        cIcon.gameObject.SetActive(itemInfo.I_ItemCfg != null);
         if (itemInfo.I_ItemCfg == null)
             return;
         // Items linked to a role show the role's icon instead of their own. A roleId with no
@@ -64,12 +65,9 @@ public class CommonItemCircleView : ItemWidgets
         }
         else
             cIcon.load(itemInfo.I_ItemCfg.icon, itemInfo.C_CompleteCall);
-        // Only turns markers on. An earlier equipChip or saintStone marker stays visible after the
-        // cell is reloaded with another type.
-        if (itemInfo.I_ItemCfg.childType == ItemChildType.equipChip)
-            cPiece.gameObject.SetActive(true);
-        else if (itemInfo.I_ItemCfg.childType == ItemChildType.saintStone)
-            cLhs.gameObject.SetActive(true);
+        // Each marker is shown only for its own child type.
+        cPiece.gameObject.SetActive(itemInfo.I_ItemCfg.childType == ItemChildType.equipChip);
+        cLhs.gameObject.SetActive(itemInfo.I_ItemCfg.childType == ItemChildType.saintStone);
         ItemSpriteInfo itemStage = GameUtils.GetItemStage(itemInfo.I_ItemCfg);
         // The null branch can never be taken, because a null config already returned above. The
         // quality always comes from the config.
@@ -81,6 +79,9 @@ public class CommonItemCircleView : ItemWidgets
         cStage.spriteName = itemStage.stage;
         cStageFrame.spriteName = itemStage.frame;
 
+        cDragScrollView.enabled = false;
+        cIconBtn.enabled = false;
+        cBoxCollider.enabled = false;
         if (itemInfo.C_Scroll && cDragScrollView)
         {
             cDragScrollView.enabled = true;
@@ -127,6 +128,8 @@ public class CommonItemCircleView : ItemWidgets
             cEq.spriteName = itemInfo.I_Eq;
             cEq.gameObject.SetActive(true);
         }
+        else
+            cEq.gameObject.SetActive(false);
 
         cBlue.gameObject.SetActive(itemInfo.I_Equiped);
         // Zero or negative C_Size keeps the current scale. A zero C_Pos cannot be requested, since
