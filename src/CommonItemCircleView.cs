@@ -143,6 +143,7 @@ public class CommonItemCircleView : ItemWidgets
         else
             CommonItem.RemoveEffect(transform);
 
+        cIconBtn.OnClickCallback = null;
         // Tips need the button enabled, so C_ShowTips only takes effect together with C_IsClick.
         if (itemInfo.C_ShowTips && cIconBtn.enabled)
         {

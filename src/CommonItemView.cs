@@ -28,6 +28,13 @@ public class CommonItemView : ItemWidgets
     private Transform cExpLabel;
     private Transform cFirstPass;
     private Transform cDoubleDrop;
+    private Vector3 cStageBgScale;
+    private Vector3 cStageScale;
+    private Vector3 cStageFrameScale;
+    /// <summary>
+    /// True while the current Load uses the saint stone press handling.
+    /// </summary>
+    private bool IsSaintStoneTips = false;
     /// <summary>
     /// Set once the long press has shown the tooltip, so release hides it instead of opening hero
     /// tips.
@@ -56,6 +63,9 @@ public class CommonItemView : ItemWidgets
         cStageFrame = find<UISprite>(transform, "icon/frame");
         cEq = find<UISprite>(transform, "icon/Eq");
         cNum = find<FUILabel>(transform, "icon/num");
+        cStageBgScale = cStageBg.transform.localScale;
+        cStageScale = cStage.transform.localScale;
+        cStageFrameScale = cStageFrame.transform.localScale;
 
         cIconBtn.enabled = false;
         cBoxCollider.enabled = false;
@@ -71,6 +81,7 @@ public class CommonItemView : ItemWidgets
     {
 
         CommonItemInfo itemInfo = (CommonItemInfo)iInfo;
+        IsSaintStoneTips = false;
         // itemInfo is checked for null here, but it is dereferenced on the next test anyway.
         if (itemInfo != null && !string.IsNullOrEmpty(itemInfo.I_Eq))
         {
@@ -139,20 +150,30 @@ public class CommonItemView : ItemWidgets
 
             if (!itemInfo.C_ShowBack)
             {
-                // The stage sprites are hidden by zero scale, not deactivated. Nothing here
-                // restores the scale when a later Load sets C_ShowBack.
+                // The stage sprites are hidden by zero scale, not deactivated. The original
+                // scale is restored when a later Load sets C_ShowBack.
                 cStageBg.transform.localScale = Vector3.zero;
                 cStage.transform.localScale = Vector3.zero;
                 cStageFrame.transform.localScale = Vector3.zero;
             }
+            else
+            {
+                cStageBg.transform.localScale = cStageBgScale;
+                cStage.transform.localScale = cStageScale;
+                cStageFrame.transform.localScale = cStageFrameScale;
+            }
 
             if (itemInfo.C_Disable)
             {
-                // The disable overlay and first-pass marker are only ever switched on in this
+                // The disable overlay and first-pass marker are switched on and off in this
                 // method.
                 cDisable.gameObject.SetActive(true);
                 if (!string.IsNullOrEmpty(itemInfo.i_disable_label))
                     cDisableLabel.setText(itemInfo.i_disable_label);
+            }
+            else
+            {
+                cDisable.gameObject.SetActive(false);
             }
 
             if (itemInfo.C_ShowNum)
@@ -175,7 +196,7 @@ public class CommonItemView : ItemWidgets
             cBlue.gameObject.SetActive(itemInfo.I_Equiped);
             if (itemInfo.C_Size > 0) transform.localScale = new Vector3(itemInfo.C_Size, itemInfo.C_Size, itemInfo.C_Size);
             if (itemInfo.C_Pos != Vector3.zero) transform.localPosition = itemInfo.C_Pos;
-            if (itemInfo.I_FirstPass) cFirstPass.gameObject.SetActive(true);
+            cFirstPass.gameObject.SetActive(itemInfo.I_FirstPass);
             if (itemInfo.C_IsGray) CommonItem.SetItemGray(transform, true, itemInfo.C_IsClick);
             else cIcon.color = Color.white;
             if (itemInfo.C_ShowEffect)
@@ -189,8 +210,10 @@ public class CommonItemView : ItemWidgets
                 {//圣灵石
                     // Saint stone press handling. Holding for one second shows the item tooltip,
                     // and a shorter press opens hero tips on release.
+                    IsSaintStoneTips = true;
                     UIEventListener.Get(cIconBtn.gameObject).onPress = (GameObject obj, bool Ispress) =>
                     {
+                        if (!IsSaintStoneTips) return;
                         if (Ispress)
                         {
                             StartCoroutine(TimerUpdate(obj, itemInfo));
