@@ -322,6 +322,19 @@ public class ActivityTests
 	}
 
 	[Fact]
+	public void Collect_rank_refreshed_without_the_player_shows_no_rank()
+	{
+		string replies = Replies();
+		OpenTab("2006", replies);
+		Assert.True(TestGame.RunUntil(() => Text("RankInfo", "rank") == "My rank: 2"));
+		Press("RankInfo", "find");
+		TestGame.Reply(replies, "/sgame/active_port/get_rank", "[{\"20001\",\"Rival\",300}]"); // the player has dropped off the list
+		Press("ActRank(Clone)", "Content/refreshBtn");
+		Assert.True(TestGame.RunUntil(() => Text("ActRank(Clone)", "Content/root/my/rankNum") == "Not ranked" && Text("RankInfo", "rank") == "Not ranked"));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Seven_day_discount_buys_a_pack_and_a_vip_pack_sends_to_recharge()
 	{
 		// A legion member (200 legion coins once the legion opens), a third pack priced in legion coins

@@ -323,6 +323,21 @@ public class PveTests2
 		TestGame.Stop();
 	}
 
+	/// <summary>An event with no award row (its first difficulty not won yet) fights as one with awards.</summary>
+	[Fact]
+	public void An_event_dungeon_with_no_award_row_fights_too()
+	{
+		ActivityTests.OpenFromCity("ActFbBtn", "ActDuplicateView", ActivityTests.Replies("/sgame/fb_active/all", NightHunt.Replace("\"101\",\"1\",\"1\",", "\"101\",\"1\",\"\",").Replace("{[{1,1}],[1]}", "{[],[]}")));
+		ActivityTests.Press("1", null, "ActDuplicateView");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["ActDuplicateView"].GetComponentsInChildren<Transform>(true).Any(t => t.name == "1_50001"), 120));
+		ActivityTests.Press("1_50001", null, "ActDuplicateView");
+		Pick("ActDuplicateView", "103", "104");
+		ActivityTests.Press("ChooseRoleWigets(Clone)", "Content/attack", "ActDuplicateView");
+		ActivityTests.Confirm();
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BattleView"), 900));
+		TestGame.Stop();
+	}
+
 	/// <summary>Taps the shown child of this name under a parent of that name (where several share a name).</summary>
 	static void Tap(string view, string parent, string name)
 	{
