@@ -96,6 +96,17 @@ public class ActivityTests
 	}
 
 	[Fact]
+	public void A_fully_traded_first_exchange_leaves_the_next_tab_chosen_on_opening()
+	{
+		// the exchange sorted first, each of its trades used up and the event listed to hide then (ActivityView mend: the default moves on)
+		string actives = Changed("/sgame/active_port/get_actives", "\"act_exchange\",5,", "\"act_exchange\",0,").Replace("[{1,1}]}", "[{1,2},{2,1}]}").Replace("\n],[]}", "\n],[2002]}");
+		OpenCentre(Replies("/sgame/active_port/get_actives", actives));
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["ActivityView"].GetComponentInChildren<BlessingView>() != null, 300));
+		Assert.True(Under("1001", "Content/Select").gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Blessing_claims_the_open_slot_once()
 	{
 		OpenTab("1001");
