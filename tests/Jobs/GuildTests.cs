@@ -492,6 +492,16 @@ public class GuildTests
 	}
 
 	[Fact]
+	public void The_legion_boss_s_folded_notices_show_the_latest_damage_whole()
+	{
+		OpenActivity<ArmyBossView>("2", ("/sgame/army/get_army_info", MyLegion.Replace(",1500,", ",3500,")),
+			("/sgame/army_boss_port/get_info", "{2,0,\"Knights\",\"1\",1500,0,0,\"\",\"\",0,0,0,30000,0,[{1,100}],[],[],[],[{1765600000,\"Kor\",1,100},{1765600060,\"Ayla\",1,3000000000}],3,[]}"),
+			("/sgame/army_boss_port/get_time_info", "{1765700000,[{1,\"104\"},{2,\"104\"}]}")); // two notices, the later one past the int range
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<Transform>("ArmyBossView", "messages")?.Find("sv/table").GetComponentsInChildren<FUILabel>().Any(l => l.text.Contains("Ayla dealt 3000000000 damage")) == true));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void The_legion_boss_opens_at_legion_level_3_with_its_fights_and_damage_ranking()
 	{
 		OpenActivity<ArmyBossView>("2", ("/sgame/army/get_army_info", MyLegion.Replace(",1500,", ",3500,")),
@@ -613,6 +623,16 @@ public class GuildTests
 		UICamera.Click(((ArmyTrialView)BaseView.showViewDic["ArmyTrialView"]).UI_Close.gameObject); // the legion screen closed as the trial opened: the city alone
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("ArmyTrialView")));
 		Assert.False(TestGame.Shown("SociatySystemView"));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void The_boss_summons_open_though_a_summoned_boss_s_details_are_refused()
+	{
+		OpenActivity<ArmyTrialView>("3", ("/sgame/army_call_port/get_info", "{20,[],3,2,[{2,1}],[],[],5,0,3,[],[]}"), // boss 2 summoned
+			("/sgame/army_call_port/get_call_boss_info", "no_call_boss"));
+		TestGame.Click("ArmyTrialView", "BossSum");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["ArmyTrialView"].GetComponentsInChildren<ArmySummonBossView>().Any()));
 		TestGame.Stop();
 	}
 
