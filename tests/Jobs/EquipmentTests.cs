@@ -78,6 +78,21 @@ public class EquipmentTests
 	}
 
 	[Fact]
+	public void Chests_opened_while_some_remain_leave_one_chest_icon_on_the_use_panel()
+	{
+		// BagTreasureUseView mend: the panel shown again for the chest left replaces its icon, not stacks another
+		OpenBag();
+		Pick("15001");
+		TestGame.Click("BagItemView", "BtnEquipInfo");
+		Tap<BagTreasureUseView>("BagItemView", "BtnSub");
+		Tap<BagTreasureUseView>("BagItemView", "BtnSell");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("15001").count == 1));
+		Transform icons = BaseView.showViewDic["BagItemView"].GetComponentInChildren<BagTreasureUseView>(true).transform.Find("Bg/itemInfoRoot/Item");
+		Assert.True(TestGame.RunUntil(() => icons.GetComponentsInChildren<CommonItem>(true).Length == 1, 30));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Ten_potion_shards_are_combined_in_the_bag_into_a_potion_for_their_gold()
 	{
 		OpenBag();

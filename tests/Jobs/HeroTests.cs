@@ -89,6 +89,17 @@ public class HeroTests
 	}
 
 	[Fact]
+	public void Heroes_whose_entries_end_before_their_talents_or_skins_load_with_the_heroes_after_them()
+	{
+		// BagNet mend: fields 13 (talents) and 14 (skins) are optional; entries of 13 and 14 fields load as the rest
+		OpenHeroBag(Player("{\"3103\",7}", "{\"102\",3,300,0,0,0,[],0,[],[],[],[],0}", "{\"103\",4,600,0,0,0,[],0,[],[],[],[],0,[]}", "\"101\",5,1500"));
+		Assert.Equal("Lv:3", Label(Card("Brisa"), "Lv"));
+		Assert.Equal("Lv:4", Label(Card("Corvin"), "Lv"));
+		Assert.Equal("Lv:5", Label(Card("Arlen"), "Lv"));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Hero_screen_feeds_exp_potions_and_sends_them_on_leaving()
 	{
 		OpenHero("Arlen", Player("{\"3601\",12},{\"3602\",2}", "{\"101\",1,0,0,0,0,[{\"101001\",1}],0,[],[],[],[],0,[],[]}", "\"102\",1,0"));
