@@ -209,6 +209,8 @@ public class PvpTests
 	public void Arena_challenge_is_bought_for_its_diamonds_when_none_is_left()
 	{
 		Arena("/sgame/arena/get_arena_info", NoneLeft(0));
+		UnityEngine.Engine.RunFrames(3);
+		Assert.Equal("Buy", At<FUIButton>("ArenaUIView", "DownRightRoot/BtnChangeChallenger").GetComponentInChildren<UILabel>().text); // none left and no wait: the button buys challenges, as it reads
 		Press("ArenaUIView", "DownRightRoot/BtnChangeChallenger");
 		EquipmentTests.Tap<ArenaComfirmView>("ArenaUIView", "BtnSure");
 		Assert.True(TestGame.RunUntil(() => Label("ArenaUIView", "DownRightRoot/LeftChallengeTimes") == "1/5", 120));
