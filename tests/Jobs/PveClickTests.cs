@@ -89,6 +89,9 @@ public class PveClickTests
 		TapAt(view.transform.Find("Boss3DView/RoleCamera").GetComponent<Camera>(), boss, view.transform.Find("RoleTex").gameObject);
 		Assert.True(TestGame.RunUntil(() => view.GetComponentsInChildren<BossFightDiffItem>().Length == 2, 300));
 		Assert.Empty(TestGame.ShownOf(view.GetComponentInChildren<BossFightBossInfo>(), "Sweep")); // the sweep page's template: a sweep shows a copy
+		var tiers = view.GetComponentInChildren<BossFightBossInfo>().transform.Find("DiffContent/Scroll View"); // two tiers, the first passed: the list rests on its start, not sprung right past it
+		Engine.RunFrames(30);
+		Assert.True(tiers.localPosition.x <= 10, "x " + tiers.localPosition.x);
 		string[] names = { "Arlen", "Brisa", "Corvin", "Dalia", "Eldric", "Arlen", "Brisa" }; // BossFightConfig's bosses by day
 		Assert.Equal(names[int.Parse(boss.parent.name) - 1], view.GetComponentsInChildren<BossFightBossInfo>().Single().GetComponentsInChildren<UILabel>().First(l => l.name == "BossName").text);
 		var tex = view.GetComponentsInChildren<BossFightDiffItem>().First(d => d.name == "0").transform.Find("Tex").gameObject; // difficulty 1 wants level 10

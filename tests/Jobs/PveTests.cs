@@ -288,7 +288,7 @@ public class PveTests
 		OpenTrial(0);
 		Assert.True(TestGame.RunUntil(() => TestGame.Shown("BossFightMainView") && !TestGame.Shown("TrialView")));
 		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/challenge_boss/get_challenge_boss_info"));
-		Assert.Equal("Challenges left: 2", TestGame.Find<UILabel>("BossFightMainView", "LeftTimes").text);
+		Assert.Equal("Challenges left: 2/3", TestGame.Find<UILabel>("BossFightMainView", "LeftTimes").text);
 		Assert.Equal(1, BossFightModel.inst.HasFightBossMostDifDic["1"]);
 		// A swipe left on the bosses (RoleTex), all seven loaded, steps to the next: it stands where today's stood, and nothing throws.
 		Transform stand = BaseView.showViewDic["BossFightMainView"].transform.Find("Boss3DView/StandPosRoot");
