@@ -56,6 +56,30 @@ public class SocialTests
 	}
 
 	[Fact]
+	public void A_world_line_keeps_its_text_with_a_colon_after_a_face()
+	{
+		// (Chat.cs mend) Bob's line: face 1, then text that holds a colon; the row shows the face's room and all the text
+		ActivityTests.OpenFromCity("Chat", "ChatView");
+		TestGame.Server.Push("chat", "[{1,0,\"10003\",\"103\",\"Bob\",20,1765600300,\"#1Score: 3-0\",0,0}]");
+		Chat row = null;
+		Assert.True(TestGame.RunUntil(() => (row = BaseView.showViewDic["ChatView"].GetComponentInChildren<ChatWorldWidgets>().GetComponentsInChildren<Chat>().FirstOrDefault(c => c.chatBaseData?.chatContent == "#1Score: 3-0")) != null));
+		Assert.Equal("\u3000\u3000Score: 3-0", row.word.text);
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_private_talk_past_its_50_lines_drops_the_oldest_and_keeps_the_newest()
+	{
+		// (ChatData.cs mend) Alice sends 51 private lines: the talk keeps its newest 50
+		EquipmentTests.MainCity();
+		TestGame.Server.Push("chat", "[" + string.Join(",", Enumerable.Range(1, 51).Select(i => "{3,0,\"10002\",\"102\",\"Alice\",12," + (1765600000 + i) + ",\"Hi " + i + "\",1,0}")) + "]");
+		Assert.True(TestGame.RunUntil(() => ChatModel.inst.ChatPrivate.Count == 50));
+		TestGame.RunUntil(() => false, 30);
+		Assert.Equal(Enumerable.Range(2, 50).Select(i => "Hi " + i), ChatModel.inst.ChatPrivate.ChatList.Select(c => c.chatContent));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Chat_user_card_shows_the_player_and_blacklists_them()
 	{
 		// Alice and Bob, both recent contacts, each send a private message: the chat opens on the first one's conversation,
