@@ -244,6 +244,24 @@ public class EquipmentTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void A_choice_chest_count_stepped_down_opens_that_many()
+	{
+		OpenBag(ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", "{15002,2}", "{15002,14}")));
+		Pick("15002");
+		TestGame.Click("BagItemView", "BtnEquipInfo");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic["BagItemView"].GetComponentsInChildren<SelectRewardsItem>().Length == 2, 300));
+		Tap<CommonGetSelectRewardsView>("BagItemView", "PleaseSelectReward");
+		Assert.True(Tip("Please select a reward"));
+		UICamera.Click(BaseView.showViewDic["BagItemView"].GetComponentsInChildren<SelectRewardsItem>()[1].gameObject);
+		for (int i = 0; i < 6; i++) Tap<CommonGetSelectRewardsView>("BagItemView", "Btn_Reduce"); // 14 down to 8 (8 of 14: a float a hair above 7 steps)
+		Assert.Equal("Open 8 of 14 (at most 14)", TestGame.Find<UILabel>("BagItemView", "tips2").text);
+		Tap<CommonGetSelectRewardsView>("BagItemView", "PleaseSelectReward");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("15002").count == 6));
+		Assert.Contains(TestGame.Server.Requests, q => q.StartsWith("/sgame/storage/use") && q.Contains("num: 8"));
+		TestGame.Stop();
+	}
+
 	/// <summary>Presses the button at a path of a shown view (where several buttons share a name), once no reply is awaited behind the net mask, as a player can.</summary>
 	internal static void PressAt(string view, string path)
 	{
