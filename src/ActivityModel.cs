@@ -1424,13 +1424,7 @@ public class ActivityModel : BaseModel,IIconTips
         {
             BetterList<MonthCardData> cardList = (BetterList<MonthCardData>)activityHash[1004].obj;
             if (cardList != null)
-            {
-                monthCards = new List<MonthCardData>();
-                for (int i = 0; i < cardList.size; i++)
-                {
-                    monthCards.Add(cardList[i]);
-                }
-            }
+                monthCards = new List<MonthCardData>(cardList.ToArray());
         }
         if (monthCards != null && monthCards.Count <= 0)
             return false;

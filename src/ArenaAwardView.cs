@@ -69,7 +69,7 @@ public class ArenaAwardView : BaseViewWidgets
             int time = dateTime.TimeOfDay.Hours*60*60 + dateTime.TimeOfDay.Minutes*60 + dateTime.TimeOfDay.Seconds;
             // A reload happens on the first tick that passes refreshTime, so a delayed or skipped
             // tick still triggers it once that day.
-            if (lastTime >= 0 && lastTime <= ArenaMoreModel.Inst.refreshTime && time > ArenaMoreModel.Inst.refreshTime)
+            if (ArenaMoreModel.TickPassed(lastTime, time, ArenaMoreModel.Inst.refreshTime))
             {
                 //获取数据
                 GameNetBase.getNet<ArenaMoreNet>().GetArenaMoreInfo(new CallBack(() =>
@@ -81,7 +81,7 @@ public class ArenaAwardView : BaseViewWidgets
 
             // This is the same check, taken on the first tick that passes the end time the model
             // reports. It reloads the points tab instead of the challenge tab.
-            if (lastTime >= 0 && lastTime <= ArenaMoreModel.Inst.GetEndTimes() && time > ArenaMoreModel.Inst.GetEndTimes())
+            if (ArenaMoreModel.TickPassed(lastTime, time, ArenaMoreModel.Inst.GetEndTimes()))
             {
                 GameNetBase.getNet<ArenaMoreNet>().GetArenaMoreInfo(new CallBack(() =>
                 {

@@ -119,7 +119,7 @@ public class ArenaCurrentInfoView : BaseViewWidgets
             
             // A reload happens on the first tick that passes refreshTime, so a delayed or skipped
             // tick still triggers it once that day.
-            if (lastNowint >= 0 && lastNowint <= ArenaMoreModel.Inst.refreshTime && nowint > ArenaMoreModel.Inst.refreshTime)
+            if (ArenaMoreModel.TickPassed(lastNowint, nowint, ArenaMoreModel.Inst.refreshTime))
             {
                 GameNetBase.getNet<ArenaMoreNet>().GetArenaMoreInfo(()=>
                 {

@@ -76,9 +76,7 @@ public class ArenaDailyRankView : BaseViewWidgets
             int hours = dtNow.TimeOfDay.Hours * 60 * 60 + dtNow.TimeOfDay.Minutes * 60 + dtNow.TimeOfDay.Seconds;
             // The grid is cleared on the first tick that reaches or passes the second after the
             // refresh time, so a skipped tick on that second still clears it.
-            int prevSeconds = lastTickSeconds;
-            lastTickSeconds = hours;
-            if (prevSeconds >= 0 && prevSeconds < (ArenaMoreModel.Inst.refreshTime + 1) && hours >= (ArenaMoreModel.Inst.refreshTime + 1))
+            if (ArenaMoreModel.TickPassed(lastTickSeconds, hours, ArenaMoreModel.Inst.refreshTime))
             {
                 if (m_Grid != null)
                 {
@@ -88,6 +86,7 @@ public class ArenaDailyRankView : BaseViewWidgets
                     Utils.clearChild(m_Grid.transform);
                 }
             }
+            lastTickSeconds = hours;
         }
     }
 

@@ -640,6 +640,15 @@ public class ArenaMoreModel : BaseModel, IIconTips
     }
 
     /// <summary>
+    /// True on the first timer tick past mark: the last tick (-1 before the first) was at or
+    /// before it and this one is after it, so a delayed or skipped tick still counts once.
+    /// </summary>
+    public static bool TickPassed(int lastSeconds, int nowSeconds, long mark)
+    {
+        return lastSeconds >= 0 && lastSeconds <= mark && nowSeconds > mark;
+    }
+
+    /// <summary>
     /// 获取结束时间
     /// </summary>
     /// <returns>The end times.</returns>

@@ -95,6 +95,8 @@ public class BattleSceneManagerCache
                 }
             }
         }
+        // Summons have no skin, so each gets an empty one and the two lists stay in step.
+        while (skins.Count < list.Count) skins.Add(string.Empty);
     }
 
     /// <summary>
@@ -212,18 +214,13 @@ public class BattleSceneManagerCache
                 for (int r = 0; r < roleDatas[i][j].Length; r++)
                 {
                     recordRole(roleDatas[i][j][r], cacheList, ref skinList);
-                    while (skinList.Count < cacheList.Count) skinList.Add(string.Empty);
                 }
             }
         }
         // Summon entries are added only in the first stage, so they are not loaded twice.
         if (index == 0 && (OtherCacheList != null))
         {
-            for (int i = 0; i < OtherCacheList.Count; i++)
-            {
-                recordRole(OtherCacheList[i], cacheList, ref skinList);
-                while (skinList.Count < cacheList.Count) skinList.Add(string.Empty);
-            }
+            for (int i = 0; i < OtherCacheList.Count; i++) recordRole(OtherCacheList[i], cacheList, ref skinList);
         }
         // Completion is counted down from this value in the load callbacks, not from the number of
         // loop passes.

@@ -121,7 +121,7 @@ public class ClothGongMingView : BaseViewWidgets
         m_clothIcon.spriteName = "cloth_gm_" + mModel.MStoleConfig().type;
 
         // Rows from the previous refresh are cleared before the current set is added.
-        ClearChildren(mGrid.transform);
+        Utils.clearChild(mGrid.transform);
         for (int i = 0; i < aList.Count; i++)
         {
             var aConfig = aList[i];
@@ -158,8 +158,8 @@ public class ClothGongMingView : BaseViewWidgets
     {
         // 显示的列表
 
-        ClearChildren(m_gridHasOwn.transform);
-        ClearChildren(m_gridNotOwn.transform);
+        Utils.clearChild(m_gridHasOwn.transform);
+        Utils.clearChild(m_gridNotOwn.transform);
         var mTempGroupStoleList = ClothModel.Inst.GetAllStoleListInHasCall(mModel.MStoleConfig().type);
         int aCount = mTempGroupStoleList.Count;
         for (var i = 0; i < aCount; i++)
@@ -194,14 +194,6 @@ public class ClothGongMingView : BaseViewWidgets
         }
 
         m_gridNotOwn.repositionNow = true;
-    }
-
-    private void ClearChildren(Transform parent)
-    {
-        for (int c = parent.childCount - 1; c >= 0; c--)
-        {
-            NGUITools.Destroy(parent.GetChild(c).gameObject);
-        }
     }
 
     // 设置英雄图片基本信息

@@ -151,17 +151,21 @@ public class ClothPieceUpStarView : BaseViewWidgets {
 		{
 			evolutionNeedGoldCount.text = "[5f330d]" + mStolePieceStarConfig.needGold.ToString() + "[-]";
 		}
-		bool itemFlag = true;
+		SetBtnShow(HasNeedTools());
+	}
+
+	/// <summary>
+	/// Any missing or short material disables the upgrade; gold is checked separately in
+	/// SetBtnShow and OnUpPieceStar.
+	/// </summary>
+	private bool HasNeedTools(){
 		for (int i = 0; i < mStolePieceStarConfig.needTools.Length; i++)
 		{
 			ItemData item = BagModel.inst.GetItemBySid(mStolePieceStarConfig.needTools[i][0].ToString());
 			if (item == null || item.count < mStolePieceStarConfig.needTools[i][1])
-			{
-				itemFlag = false;
-				break;
-			}
+				return false;
 		}
-		SetBtnShow(itemFlag);
+		return true;
 	}
 
 	/// <summary>
@@ -363,22 +367,7 @@ public class ClothPieceUpStarView : BaseViewWidgets {
 			
 			mGrid.repositionNow = true;
 			
-			bool itemFlag = true;
-			
-			// Any missing or short material disables the upgrade; gold is checked separately in
-			// SetBtnShow and OnUpPieceStar.
-			for (int i = 0; i < mStolePieceStarConfig.needTools.Length; i++)
-			{
-				ItemData item = BagModel.inst.GetItemBySid(mStolePieceStarConfig.needTools[i][0].ToString());
-				
-				
-				
-				if (item == null || item.count < mStolePieceStarConfig.needTools[i][1])
-				{
-					itemFlag = false;
-					break;
-				}
-			}
+			bool itemFlag = HasNeedTools();
 			//判断是部件是否满星
 			if(stolePiece.IsMaxStar)//满星
 				FunOpenManager.GetInstance().SetBtn(evolutionBtn.gameObject,eFunOpenButtonState.Disable,Lang.get("Cloth_star_max_tips"));

@@ -47,8 +47,7 @@ public class ClothSkillView : BaseViewWidgets
         }
         else
             mCurrentStar = 0;
-        for (int c = mGrid.transform.childCount - 1; c >= 0; c--)
-            GameObject.Destroy(mGrid.transform.GetChild(c).gameObject);
+        Utils.clearChild(mGrid.transform);
         // Tiers run from star 1 to 5, with keys built as MStoleID plus the star number.
         for (int i = 1; i < 6; i++)
         {
