@@ -79,6 +79,9 @@ public class CommonCardView : ItemWidgets
             rStarGrid.repositionNow = true;
         }
 
+        rIconBtn.enabled = false;
+        rBoxCollider.enabled = false;
+        rDragScrollView.enabled = false;
         if (cardInfo.C_Scroll)
         {
             if (rDragScrollView)

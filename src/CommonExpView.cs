@@ -68,6 +68,9 @@ public class CommonExpView : ItemWidgets
 		if (!string.IsNullOrEmpty(resourceInfo.Re_NumColor))
 			rNum.setText(resourceInfo.Re_NumColor + rNum.text + "[-]");
 		
+		rIconBtn.enabled = false;
+		rBoxCollider.enabled = false;
+		rDragScrollView.enabled = false;
 		if (resourceInfo.C_Scroll)
 		{
 			if (rDragScrollView)

@@ -131,6 +131,9 @@ public class CommonItemView : ItemWidgets
             cStage.spriteName = itemStage.stage;
             cStageFrame.spriteName = itemStage.frame;
 
+            cIconBtn.enabled = false;
+            cBoxCollider.enabled = false;
+            cDragScrollView.enabled = false;
             if (itemInfo.C_Scroll && cDragScrollView)
             {
                 cDragScrollView.enabled = true;

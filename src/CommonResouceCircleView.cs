@@ -71,6 +71,10 @@ public class CommonResouceCircleView : ItemWidgets
         {
             rNum.setText(resourceInfo.Re_NumColor + rNum.text + "[-]");
         }
+        rIconBtn.enabled = false;
+        rBoxCollider.enabled = false;
+        rDragScrollView.enabled = false;
+        rIconBtn.onPressCallBack = null;
         if (resourceInfo.C_Scroll && rDragScrollView)
         {
             rDragScrollView.enabled = true;

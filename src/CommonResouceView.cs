@@ -97,6 +97,9 @@ public class CommonResouceView : ItemWidgets
         }
         if (!string.IsNullOrEmpty(resourceInfo.Re_NumColor))
             rNum.setText(resourceInfo.Re_NumColor + rNum.text + "[-]");
+        rIconBtn.enabled = false;
+        rBoxCollider.enabled = false;
+        rDragScrollView.enabled = false;
         if (resourceInfo.C_Scroll && rDragScrollView)
         {
             rDragScrollView.enabled = true;

@@ -59,6 +59,9 @@ public class CommonResourceRectangleView : ItemWidgets {
 			rNum.setText(resourceInfo.Re_NumColor + rNum.text + "[-]");
 
         //加载是否可拖动
+		rIconBtn.enabled = false;
+		rBoxCollider.enabled = false;
+		rDragScrollView.enabled = false;
 		if (resourceInfo.C_Scroll && rDragScrollView)
 		{
 			rDragScrollView.enabled = true;

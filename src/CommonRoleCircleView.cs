@@ -61,6 +61,9 @@ public class CommonRoleCircleView : ItemWidgets
         // child named for every star value used, or Find returns null and this line throws.
         rStar.Find(roleInfo.R_RoleCfg.originalStar.ToString()).gameObject.SetActive(true);
         //加载是否可拖动
+        rIconBtn.enabled = false;
+        rBoxCollider.enabled = false;
+        rDragScrollView.enabled = false;
         if (roleInfo.C_Scroll && rDragScrollView)
         {
             rDragScrollView.enabled = true;

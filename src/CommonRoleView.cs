@@ -77,6 +77,9 @@ public class CommonRoleView : ItemWidgets
 		}
 
         //加载是否可拖动
+        rIconBtn.enabled = false;
+        rBoxCollider.enabled = false;
+        rDragScrollView.enabled = false;
         if (roleInfo.C_Scroll && rDragScrollView)
         {
             rDragScrollView.enabled = true;

@@ -72,6 +72,9 @@ public class CommonVIPEXPView : ItemWidgets
         if (!string.IsNullOrEmpty(resourceInfo.Re_NumColor))
             rNum.setText(resourceInfo.Re_NumColor + rNum.text + "[-]");
 
+        rIconBtn.enabled = false;
+        rBoxCollider.enabled = false;
+        rDragScrollView.enabled = false;
         if (resourceInfo.C_Scroll && rDragScrollView)
         {
             rDragScrollView.enabled = true;
