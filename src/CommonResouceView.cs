@@ -17,6 +17,9 @@ public class CommonResouceView : ItemWidgets
     private FUILabel rNum;
     private UISprite rFirstPass;
     private Transform rDoubleDrop;
+    private Vector3 rStageBgScale;
+    private Vector3 rStageScale;
+    private Vector3 rStageFrameScale;
     protected override void Awake()
     {
         base.Awake();
@@ -30,6 +33,9 @@ public class CommonResouceView : ItemWidgets
         rNum = find<FUILabel>(transform, "icon/num");
         rDoubleDrop = transform.Find("icon/drop");
         rFirstPass = find<UISprite>(transform, "icon/firstPass");
+        rStageBgScale = rStageBg.transform.localScale;
+        rStageScale = rStage.transform.localScale;
+        rStageFrameScale = rStageFrame.transform.localScale;
 
         rIconBtn.enabled = false;
         rBoxCollider.enabled = false;
@@ -90,10 +96,16 @@ public class CommonResouceView : ItemWidgets
         if (!resourceInfo.C_ShowBack)
         {
             // Zero scale hides the frame sprites. Re_ShowBg above only controls bg and frame, and
-            // nothing here restores the scale.
+            // the original scale is restored when the back is shown.
             rStageBg.transform.localScale = Vector3.zero;
             rStage.transform.localScale = Vector3.zero;
             rStageFrame.transform.localScale = Vector3.zero;
+        }
+        else
+        {
+            rStageBg.transform.localScale = rStageBgScale;
+            rStage.transform.localScale = rStageScale;
+            rStageFrame.transform.localScale = rStageFrameScale;
         }
         if (!string.IsNullOrEmpty(resourceInfo.Re_NumColor))
             rNum.setText(resourceInfo.Re_NumColor + rNum.text + "[-]");
