@@ -56,7 +56,10 @@ public class CommonRoleView : ItemWidgets
 		rName.text = roleInfo.R_RoleCfg.name;
 		// With an empty square icon name the icon object is hidden rather than loaded.
 		if (roleInfo.R_RoleCfg.iconSquare.Length > 0)
+		{
+			rIcon.gameObject.SetActive (true);
 			rIcon.load (roleInfo.R_RoleCfg.iconSquare, roleInfo.C_CompleteCall, true);
+		}
 		else
 			rIcon.gameObject.SetActive (false);
 		rName.gameObject.SetActive (roleInfo.R_showName);
