@@ -227,12 +227,13 @@ public class CommonSkillCircleView : ItemWidgets
                     if (b)
                     {
                         // Pressing restarts the timer at 0 and clears the long-press flag; release
-                        // only hides the tip, it does not stop the timer.
+                        // hides the tip and stops the timer.
                         mIsPress = false;
                         mClickTime = 0;
                     }
                     else
                     {
+                        mClickTime = -1;
                         ToolTipsManager.Instance.HideItemTips();
                     }
                 };
@@ -254,6 +255,7 @@ public class CommonSkillCircleView : ItemWidgets
                     }
                     else
                     {
+                        mClickTime = -1;
                         ToolTipsManager.Instance.HideItemTips();
                     }
                 };
