@@ -107,6 +107,9 @@ public class CommonSoulCircle : ItemWidgets
         cStage.gameObject.SetActive(false);
         cStageFrame.gameObject.SetActive(false);
 
+        cDragScrollView.enabled = false;
+        cBoxCollider.enabled = false;
+        cIconBtn.enabled = false;
         if (itemInfo.C_Scroll && cDragScrollView)
         {
             cDragScrollView.enabled = true;
@@ -132,6 +135,8 @@ public class CommonSoulCircle : ItemWidgets
             cDisable.gameObject.SetActive(true);
             if (!string.IsNullOrEmpty(itemInfo.i_disable_label)) cDisableLabel.setText(itemInfo.i_disable_label);
         }
+        else
+            cDisable.gameObject.SetActive(false);
         if (itemInfo.C_ShowNum)
             cNum.gameObject.SetActive(itemInfo.I_Num > 1 || !string.IsNullOrEmpty(itemInfo.I_Percent_Num));
         else
@@ -156,6 +161,8 @@ public class CommonSoulCircle : ItemWidgets
             cEq.gameObject.SetActive(true);
 
         }
+        else
+            cEq.gameObject.SetActive(false);
         cBlue.gameObject.SetActive(itemInfo.I_Equiped);
 
         // Zero or negative C_Size keeps the prefab scale, and a zero C_Pos keeps the current
@@ -165,8 +172,7 @@ public class CommonSoulCircle : ItemWidgets
 
         if (itemInfo.C_Pos != Vector3.zero)
             transform.localPosition = itemInfo.C_Pos;
-        if (itemInfo.I_FirstPass)
-            cFirstPass.gameObject.SetActive(true);
+        cFirstPass.gameObject.SetActive(itemInfo.I_FirstPass);
         if (itemInfo.C_IsGray)
             CommonItem.SetItemGray(transform, true, itemInfo.C_IsClick);
         else
