@@ -130,6 +130,7 @@ public class CommonUserHead : BaseViewWidgets
         if (userInfo.IsShowWaitAdd)
         {
             uWaitAdd.gameObject.SetActive(true);
+            if (handle != null) handle.Finish();
         }
         else
         {
@@ -140,7 +141,7 @@ public class CommonUserHead : BaseViewWidgets
             {
 
                 // handle.Finish runs only once an icon load completes. If neither icon string is
-                // set, it is never called.
+                // set, it is called at once.
                 U_icon.load(headIcon,new CallBack(() => 
                 {
                     if (handle != null) handle.Finish();
@@ -156,6 +157,7 @@ public class CommonUserHead : BaseViewWidgets
                         if (handle != null) handle.Finish();
                     }));
                 }
+                else if (handle != null) handle.Finish();
             }
         }
 
