@@ -95,8 +95,7 @@ public class CommonUserTittle : BaseViewWidgets
     {
         FUIButton _btn = null;
         // Reset the cached labels so a handler for a type no longer shown finds null and returns
-        // early. Only some fields are cleared: Galaxy, Summit, Relic, card, score, crystal and buy
-        // labels keep their old reference across a retype.
+        // early. Every cached label field is cleared before a retype.
         ClearLabel();
 
         //设置第一个文本
@@ -123,6 +122,18 @@ public class CommonUserTittle : BaseViewWidgets
         m_labelZhaohuan = null;
         m_Spar = null;
         m_HappyGashapon = null;
+        m_labelHonourWarCoin = null;
+        m_labelGalaxyCoin = null;
+        m_labelGalaxyRTPVPCoin = null;
+        m_ThreeWorld = null;
+        m_Relic = null;
+        m_Summit = null;
+        m_SummitSignUp = null;
+        m_labelTeamServerWarCoin = null;
+        m_CardIcon = null;
+        m_ScoreIcon = null;
+        m_CrystalIcon = null;
+        m_BuyIcon = null;
     }
 
     //增加通知
@@ -285,6 +296,7 @@ public class CommonUserTittle : BaseViewWidgets
         UISprite _cur_spirit = _btn.transform.parent.Find("icon").GetComponent<UISprite>();
         _cur_spirit.spriteName = GameUtils.GetIconNameByGoodsResType(_type);
 
+        _btn.gameObject.SetActive(true);
         switch (_type)
         {
             case Def.GoodsResType.money:
@@ -949,6 +961,8 @@ public class CommonUserTittle : BaseViewWidgets
     /// <param name="arg0"></param>
     void onBuyCsFlyTicket(GameObject arg0)
     {
+        if (!isCanClick)
+            return;
         GlobalEvent.dispatch(eEventName.CrystalOpenBuyFlyView);
     }
     #region  文本的事件
@@ -1223,12 +1237,14 @@ public class CommonUserTittle : BaseViewWidgets
         // The first two arguments are stored crosswise: _type1 goes to m_type2 (the Diamonds slot)
         // and _type2 goes to m_type1 (the Gold slot). Callers pass the Diamonds-slot type first;
         // keep this mapping in step with any caller.
+        ClearButtonEvent(m_type1);
+        ClearButtonEvent(m_type2);
+        ClearButtonEvent(m_type3);
         m_type1 = _type2;
         m_type2 = _type1;
         m_type3 = _type3;
-        // InitButtones subscribes the new types, but the handlers of the types shown before are
-        // never removed here, so they stay registered until OnDestroy. OnDestroy only clears the
-        // types held at that moment.
+        // The handlers of the types shown before are removed above, and InitButtones subscribes
+        // the new types. OnDestroy only clears the types held at that moment.
         InitButtones();
     }
 
