@@ -275,6 +275,7 @@ public class CompositeWidget : BaseViewWidgets
                 string itemSid = HeroRoleModel.inst.MRoleEquipInfo.CompseItemSidDic[i].itemSid;
                 ShowTopItem(itemSid, i, false, response);
             }
+            mTopGrid.repositionNow = response;
         }
         else
         {
@@ -458,13 +459,13 @@ public class CompositeWidget : BaseViewWidgets
                 if (exitDic.ContainsKey(itemConfig.id))
                 {
                     own = itemInDic.count - exitDic[itemConfig.id];
-                    if (own == 0) own = 0;
-                    exitDic[itemConfig.id] = own;
+                    if (own < 0) own = 0;
+                    exitDic[itemConfig.id] += needNum;
                 }
                 else
                 {
                     own = itemInDic.count;
-                    exitDic.Add(itemConfig.id, itemInDic.count);
+                    exitDic.Add(itemConfig.id, needNum);
                 }
             }
 
@@ -536,6 +537,7 @@ public class CompositeWidget : BaseViewWidgets
         {
             mCompseCurrent.GetComponent<UISprite>().spriteName = "compse_0";
         }
+        Utils.clearChild(compseCurrentIcon.transform);
         var commonItem1 = this.GetWidgets<CommonItem>(mTranItem, compseCurrentIcon);
         commonItem1.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo(mItemConfig));
 
@@ -564,13 +566,15 @@ public class CompositeWidget : BaseViewWidgets
     {
         mCompse.SetActive(false);
         mCompseFrom.SetActive(true);
+        mCompseFlag = false;
 
         List<GetWayInfo> getways = mItemConfig.GetOrginInfo();
 
-        // With no ways to obtain the item, the previous list is left as it is.
+        // With no ways to obtain the item, the list is cleared and left empty.
         if (getways == null)
         {
             Log.l("此物品在配置中无获取途径");
+            Utils.clearChild(mCompseFromGrid.transform);
             return;
         }
 
