@@ -92,9 +92,8 @@ public class RelicPointCfg : GameConfigData
                     return ret;
                 }
             }
-            // Reached only when every row is below the requested id; null is returned, not the
-            // last row.
-            return null;
+            // Reached only when every row is below the requested id; the last row is returned.
+            return ret;
         }
     }
 }
