@@ -48,6 +48,7 @@ public class RoleEquipAddProp : GameConfigData
     {
         string str = "";
         string[][] arr = Prop(num);
+        if (arr == null) return str;
         for (int i = 0; i < arr.Length; i++)
         {
             str += Lang.get(arr[i][0]) + "+" + arr[i][1];
