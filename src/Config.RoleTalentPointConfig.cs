@@ -18,7 +18,7 @@ public class RoleTalentPointConfig : GameConfigData
     {
         if (addVal != null)
         {
-            for (int i = 0; i < addVal.Length; i++)
+            for (int i = 0; addVal.Length > 0 && i < addVal[0].Length; i++)
             {
                 if (GameUtils.PropNameEquals(addVal[0][i][0], porpName) && !addVal[0][i][1].Contains("%"))
                 {
@@ -39,7 +39,7 @@ public class RoleTalentPointConfig : GameConfigData
         if (addVal != null)
         {
             string strPros;
-            for (int i = 0; i < addVal.Length; i++)
+            for (int i = 0; addVal.Length > 0 && i < addVal[0].Length; i++)
             {
                 strPros = addVal[0][i][1];
                 if (GameUtils.PropNameEquals(addVal[0][i][0], porpName) && strPros.Contains("%"))
