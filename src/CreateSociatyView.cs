@@ -209,15 +209,15 @@ public class CreateSociatyView : BaseViewWidgets
         // dictionary order.
         var dic = configData.OrderBy(v => ((BadgeConfig)v.Value).id.ToInt()).ToDictionary(v => v.Key, v => v.Value);
 
-        // Each item's name holds its 1-based position, which the click handler then reads back as
-        // the badge ID; this matches the config key only while ids run 1, 2, 3 with no gaps.
+        // Each item's name holds its badge id, which the click handler then reads back as the
+        // badge ID used as the config key.
         var count = 1;
         foreach (var value in dic.Values)
         {
             var config = (BadgeConfig)value;
             var item = NGUITools.AddChild(m_selectGrid.gameObject, m_selectItem);
             item.SetActive(true);
-            item.name = count.ToString();
+            item.name = config.id.ToString();
             item.GetComponent<FUITexture>().load(config.icon);
             item.GetComponent<FUIButton>().OnClickCallback = (GameObject go) =>
             {
