@@ -112,8 +112,11 @@ public class CrystalBattleMonsterView : BaseViewWidgets
             // Before the event starts, the button stays disabled; CountRemaingTime enables it when
             // the start time arrives.
             UI_AttackBtn.SetButtonState(UIButtonColor.State.Disabled, false);
-            int time = STime.getRemainingTime(model.CsEventDic[eventId].startTime);
-            StartCoroutine(CountRemaingTime(time));
+            if (model.CsEventDic.ContainsKey(eventId))
+            {
+                int time = STime.getRemainingTime(model.CsEventDic[eventId].startTime);
+                StartCoroutine(CountRemaingTime(time));
+            }
         }
     }
 
