@@ -272,9 +272,9 @@ public class CrystalBattleRankView : BaseViewWidgets
         }
         else
         {
-            // Moves the label 50 right of its current position, not to a fixed spot, so each call
-            // on a reused row shifts it further.
-            lab.transform.localPosition = new UnityEngine.Vector3(lab.transform.localPosition.x + 50, lab.transform.localPosition.y, 0);
+            // Moves the label 50 right of its position in the UI_Item template, so a reused row
+            // always ends up at the same spot.
+            lab.transform.localPosition = new UnityEngine.Vector3(UI_Item.transform.Find("rank").localPosition.x + 50, lab.transform.localPosition.y, 0);
             go.SetActive(true);
             switch (index)
             {
