@@ -123,7 +123,7 @@ public class CrystalChatCommandItemView : BaseViewWidgets
             // produces while typing.
             UI_CoordinateInput.value = string.Format("({0})", position);
             UI_CoordinatePreDesc.gameObject.SetActive(false);
-            UI_DescPreDesc.gameObject.SetActive(false);
+            UI_DescPreDesc.gameObject.SetActive(string.IsNullOrEmpty(desc) || desc.Equals("[]"));
         }
 
         // A stored description of "[]" is treated as empty.
@@ -246,11 +246,15 @@ public class CrystalChatCommandItemView : BaseViewWidgets
     {
         if (m_CurrentIndex != data.markId) return false;
 
-        // Assumes m_Coordinate holds two integers; an empty or partial value makes int.Parse or
-        // the index access throw.
+        // An empty or partial m_Coordinate is compared as 0,0, the same as no mark.
         var array = m_Coordinate.Split(',');
-        var x = int.Parse(array[0]);
-        var y = int.Parse(array[1]);
+        int x;
+        int y;
+        if (array.Length < 2 || !int.TryParse(array[0], out x) || !int.TryParse(array[1], out y))
+        {
+            x = 0;
+            y = 0;
+        }
 
         // Returns true when the coordinate or description differs from the saved mark, and false
         // when the mark id does not match this item.
