@@ -972,7 +972,7 @@ public class CrystalChatView : CrystalChatVoiceBase
         bool voiceMode = ChatModel.inst.isVoiceModel;
 
         //：如果聊天模式变了，清空聊天消息
-        mMessageIpt.gameObject.SetActive(!voiceMode);
+        mMessageIpt.gameObject.SetActive(!voiceMode && m_ChatType != CrystalChatType.Command);
         mMessageIpt.value = voiceMode ? string.Empty : mMessageIpt.value;
     }
 
