@@ -43,6 +43,7 @@ public class CrystalLightPagodaView : BaseViewWidgets
     public CrystalBattleModel m_Model;
     private CrystalBattleView rootView;//父界面
     private List<PlayerTeamInfo> m_PlayerInfoList;//已经存在teamInfo 给玩家
+    private long m_RequestedProductTime;//已请求刷新的产出时间
 
 
     public override void Init()
@@ -119,6 +120,7 @@ public class CrystalLightPagodaView : BaseViewWidgets
             UI_flag.gameObject.SetActive(false);
 
         
+        m_IsOurArmy = false;
         CsEvent temData = new CsEvent();
         if (m_Model.CsEventDic.TryGetValue(m_EventID, out temData))
         {
@@ -177,13 +179,14 @@ public class CrystalLightPagodaView : BaseViewWidgets
     /// </summary>
     private void UpdateTime()
     {
-        if (m_Model.crystalProductTime < STime.getNowUnixTime())
+        if (m_Model.crystalProductTime < STime.getNowUnixTime() && m_Model.crystalProductTime == m_RequestedProductTime)
         {
             return;
         }
         long tem = m_Model.crystalProductTime - STime.getNowUnixTime();//还有多长时间
         if (tem <= 0)//判断时间是否到了 
         {
+            m_RequestedProductTime = m_Model.crystalProductTime;
             GameNetBase.getNet<CrystalBattleNet>().GetEventInfo(m_EventID, m_Model.currentMyTeamId, delegate (string state)
                 {
                     if (m_Model.CurrentEventType == eCsEventType.crystal)
@@ -407,6 +410,42 @@ public class CrystalLightPagodaView : BaseViewWidgets
                 leaveBtn.gameObject.SetActive(false);
                 touImg.gameObject.SetActive(false);
                 playerName.gameObject.SetActive(false);
+                AddBtn.OnClickCallback = (GameObject go) =>
+                {
+                    if (!m_CanControll)
+                    {
+                        GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Crystal_Battle_Portal_Tips6"));
+                        return;
+                    }
+                    if (RootView is CrystalBattleView)
+                    {
+                        rootView = RootView as CrystalBattleView;
+                        Transform tran = rootView.ViewInfo.TransfDic["CrystalCollectView"];//Transf转到激活层
+                        CrystalCollectView collectView = rootView.GetWidgets<CrystalCollectView>(tran, rootView.UI_Widgets);
+
+                        collectView.InitView(m_Model.MyTeam[m_Model.currentMyTeamId - 1], (gameObject) =>
+                        {
+                            GameNetBase.getNet<CrystalBattleNet>().Interview(m_Model.currentMyTeamId
+                             , m_Model.CurrentEventId, 1, x, y
+                             , string.Empty, delegate ()
+                             {
+                                 UI_flag.spriteName = m_Model.GuildBanner[SociatySystemModel.s_instance.m_sociatyID];
+                                 m_Model.MyTeam[m_Model.currentMyTeamId - 1].player = new PlayerInfo { playerName = UserInfoModel.inst.Nickname, uid = UserInfoModel.inst.Uid };
+                                 rootView.MyTeamGarrison(m_Model.MyTeam[m_Model.currentMyTeamId - 1].x, m_Model.MyTeam[m_Model.currentMyTeamId - 1].y);
+                                 m_Model.SetCsMissionValue("garrison", 1f);
+                                 rootView.RefreshMissionRed();
+                                 m_Model.MyTeam[m_Model.currentMyTeamId-1].eventPos = m_EventID.ToString();
+                                 m_Model.MyTeam[m_Model.currentMyTeamId - 1].x = 0;
+                                 m_Model.MyTeam[m_Model.currentMyTeamId - 1].y = 0;
+                                 m_Model.EventGarrisonDic.Add(index, m_Model.MyTeam[m_Model.currentMyTeamId - 1]);
+                                 InitData();
+                                 InitView(m_EventID, x, y, m_CanControll);
+                                 collectView.Close();
+                             });
+
+                        });
+                    }
+                };
             }
         }
         else
