@@ -95,8 +95,8 @@ public class CrystalLightWidget : BaseViewWidgets
 		else
 			UI_LightenBtn.SetButtonState(UIButtonColor.State.Disabled, false);
 
-		// These branches run after the open check and override its button state, so a far player
-		// or running cooldown always disables it.
+		// These branches run after the open check: a far player or running cooldown always disables
+		// the button; otherwise the open check's state stands.
 		if(!isNear)
 		{
 			UI_LightenBtn.SetButtonState(UIButtonColor.State.Disabled, false);
@@ -110,12 +110,12 @@ public class CrystalLightWidget : BaseViewWidgets
 				UI_LightenBtn.SetButtonState(UIButtonColor.State.Disabled, false);
 				LightBtnLabel.text = Utils.SecondFormat(remainingtime,"h:m:s");
 				LightBtnLabel.color = Color.gray;
-				// Ticks the countdown and re-enables the button when it reaches zero.
+				// Ticks the countdown and re-enables the button at zero if the event has opened.
 				StartCoroutine(CountFightTime(remainingtime));
 			}
 			else
 			{
-				UI_LightenBtn.SetButtonState(UIButtonColor.State.Normal, false);
+				UI_LightenBtn.SetButtonState(IsOpen ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled, false);
 				// Types other than 1 or 2 keep the label text from the prefab.
 				if(type == 1)
 					LightBtnLabel.setText(Lang.get("CrystalBattle_center_cross_crystal_battle_scene_Tips4"));
@@ -183,6 +183,16 @@ public class CrystalLightWidget : BaseViewWidgets
 		      
 	}
 
+	private bool IsCurrentEventOpen()
+	{
+		foreach (CsEvent data in model.CsEventDic.Values)
+		{
+			if( data.id == model.CurrentEventId)
+				return data.startTime <= STime.getNowUnixTime();
+		}
+		return true;
+	}
+
 	protected override void OnDestroy ()
 	{
 		model.OpenChildView = false;
@@ -202,7 +212,7 @@ public class CrystalLightWidget : BaseViewWidgets
 			remainingtime = STime.getRemainingTime(model.CsEventDic[model.CurrentEventId].cd);
 			LightBtnLabel.text = Utils.SecondFormat(remainingtime,"h:m:s");
 		}
-		UI_LightenBtn.SetButtonState(UIButtonColor.State.Normal, false);
+		UI_LightenBtn.SetButtonState(IsCurrentEventOpen() ? UIButtonColor.State.Normal : UIButtonColor.State.Disabled, false);
 		if(FarmType == 1)
 			LightBtnLabel.setText(Lang.get("CrystalBattle_center_cross_crystal_battle_scene_Tips4"));
 		else if(FarmType == 2)
