@@ -491,9 +491,11 @@ public class CrystalRewardView : BaseViewWidgets
 
         Transform medal = item.transform.Find("medal");
         Transform limitLevel = item.transform.Find("LimitLevel");
+        FUILabel rank = item.transform.Find("rank").GetComponent<FUILabel>();
         if (minLevel > 3)
         {
             medal.gameObject.SetActive(false);
+            rank.setText("");
             limitLevel.gameObject.SetActive(true);
             FUILabel min = find<FUILabel>(limitLevel, "MinLevel");
             FUILabel max = find<FUILabel>(limitLevel, "MaxLevel");
@@ -503,7 +505,8 @@ public class CrystalRewardView : BaseViewWidgets
         else
         {
             limitLevel.gameObject.SetActive(false);
-            item.transform.Find("rank").GetComponent<FUILabel>().setText(minLevel.ToString());
+            rank.setText(minLevel.ToString());
+            rank.transform.localPosition = new Vector3(-235, -3, 0);
             medal.gameObject.SetActive(true);
             switch (minLevel)
             {
