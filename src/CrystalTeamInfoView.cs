@@ -158,8 +158,7 @@ public class CrystalTeamInfoView : BaseViewWidgets
         UI_ScrollView.nodeList[index] = go;
     }
     /// <summary>
-    /// Refreshes a reused row but does not rebind the button, so its click keeps the team captured
-    /// when the row was built.
+    /// Refreshes a reused row and rebinds its button to the team now shown at this index.
     /// </summary>
     private void UpdateScrollView(params object[] args)
     {
@@ -201,6 +200,31 @@ public class CrystalTeamInfoView : BaseViewWidgets
         {
             guardIcon.transform.parent.gameObject.SetActive(false);
         }
+        var buy = find<FUIButton>(go, "BuyBtn");
+        buy.OnClickCallback = (gameObject) =>
+          {
+              if (RootView is CrystalBattleView)
+              {
+                  if (m_IsLocate)
+                  {
+                      GameNetBase.getNet<CrystalBattleNet>().UseAirTicket(tempInfo.teamId, m_PosX, m_PosY, () =>
+                      {
+                          var battle = RootView as CrystalBattleView;
+                          battle.LocaltionRole(tempInfo.teamId);
+                          Close();
+                          var flyView = battle.UI_Widgets.GetComponentInChildren<CrystalFlyView>();
+                          if (flyView != null)
+                              flyView.Close();
+                      });
+                  }
+                  else
+                  {
+                      var battle = RootView as CrystalBattleView;
+                      battle.LocaltionRole(tempInfo.teamId);
+                      Close();
+                  }
+              }
+          };
         Transform roleitem = go.transform.Find("RoleItem");
         UIGrid UITTeamGrid = find<UIGrid>(go, "HeadRoot");
         Utils.clearChild(UITTeamGrid.transform);
