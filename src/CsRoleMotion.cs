@@ -109,9 +109,11 @@ public class CsRoleMotion : MonoBehaviour
     {
 
         Vector3 v1 = m_Transform.localPosition;
-        // The position's y is ignored when measuring the distance to the end point.
+        // The y of both points is ignored when measuring the distance to the end point.
         v1.y = 0;
-        float _dis = Vector3.Distance(v1, m_endPoint);
+        Vector3 v2 = m_endPoint;
+        v2.y = 0;
+        float _dis = Vector3.Distance(v1, v2);
         if (UnityEngine.Mathf.Abs(_dis) <= _errorLimit)
         {
             return true;
