@@ -68,18 +68,23 @@ public class DenyWordConfig : GameConfigData
     /// <returns></returns>
     public string ReplaceDenyWord(string _msg)
     {
-        // Presence is tested against the original message, but each removal is applied to the
-        // already shortened result.
+        // Presence is tested against the already shortened result, and passes repeat until
+        // nothing more is removed.
         string result = _msg;
         string[] denyListArr = deny.Split(',');
-        foreach (string word in denyListArr)
+        string previous;
+        do
         {
-            string _word = word.Replace("\"", "");
-            if (_msg.Contains(_word))
+            previous = result;
+            foreach (string word in denyListArr)
             {
-                result = result.Replace(_word, "");
+                string _word = word.Replace("\"", "");
+                if (result.Contains(_word))
+                {
+                    result = result.Replace(_word, "");
+                }
             }
-        }
+        } while (result != previous);
         return result;
     }
 
