@@ -270,7 +270,7 @@ public class DiscountSevenDayActView : BaseViewWidgets
                 // The highlight moves to the previous button under the same before-05:00 rule that
                 // OnShow applies further down. The guard i > 0 keeps this from running on the
                 // first button, which would index -1.
-                if (i > 0 && actData.type == "active_seven_day_discount" && time.Hour < 5)
+                if (i > 0 && currDayIndex == day && actData.type == "active_seven_day_discount" && time.Hour < 5)
                 {
                     butns[i - 1].transform.Find("select").gameObject.SetActive(true);
                     butns[i - 1].transform.Find("point").gameObject.SetActive(false);
