@@ -21,8 +21,9 @@ public class DropItemTest : BaseView {
 
     void Start()
 	{
-		// The clip is not flagged legacy, unlike DropItem; it is built the same way otherwise.
+		// The clip is flagged legacy, like DropItem; it is built the same way otherwise.
 		m_clip = new AnimationClip();
+		m_clip.legacy = true;
         m_clip.SetCurve("", typeof(Transform), "localPosition.y", new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 100), new Keyframe(1, 0)));
         m_Animation.AddClip(m_clip, "test");
 		m_Animation.Play ("test");
