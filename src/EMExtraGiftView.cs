@@ -142,14 +142,15 @@ public class EMExtraGiftView : BaseViewWidgets
         LRBtnControll();
 
         giftData = LevelModel.inst.getStageExtraGiftData(levelData.Id);//当前关卡的额外礼包数据
+        StageExtraGiftData stageGiftData = giftData;
 
-        // With no gift data, or no reward config, the rows from the previous stage are left in
-        // place, because the clearing step below runs only when gift data exists.
+        // The rows from the previous stage are cleared first, so with no gift data, or no reward
+        // config, the list is left empty.
+        Utils.clearChild(RootNode.transform);
         if (giftData == null)
         {
             return;
         }
-        Utils.clearChild(RootNode.transform);
         StageExtraAwardsConfig stageTemp = giftData.stageTemp;//关卡领取奖品的条件
         if (stageTemp==null)
             return;
@@ -237,13 +238,16 @@ public class EMExtraGiftView : BaseViewWidgets
                                 if (param.Count>0)
                                 {
                                     Audio.PlaySound("EffectUI/common_get_goods");
-                                    GetTagSprite.gameObject.SetActive(true);
-                                    GetButtonSprite.gameObject.SetActive(false);
+                                    if (GetTagSprite != null)
+                                    {
+                                        GetTagSprite.gameObject.SetActive(true);
+                                        GetButtonSprite.gameObject.SetActive(false);
+                                    }
                                     // The cached gift state is updated locally and pushed back to
                                     // the model, so reopening the view shows the reward as claimed
                                     // without another fetch.
-                                    giftData.isGetOneWin = true;
-                                    LevelModel.inst.AddEMStageExtraGiftData(giftData);
+                                    stageGiftData.isGetOneWin = true;
+                                    LevelModel.inst.AddEMStageExtraGiftData(stageGiftData);
                                     // The reward popup is attached under the root's levelLoad
                                     // node.
                                     CommonGetAwardView getAvardView = GetWidgets<CommonGetAwardView>(GetAward, RootView.transform.Find("levelLoad"));
@@ -280,10 +284,13 @@ public class EMExtraGiftView : BaseViewWidgets
                                 if (param.Count>0)
                                 {
                                     Audio.PlaySound("EffectUI/common_get_goods");
-                                    GetTagSprite.gameObject.SetActive(true);
-                                    GetButtonSprite.gameObject.SetActive(false);
-                                    giftData.isGetStar = true;
-                                    LevelModel.inst.AddEMStageExtraGiftData(giftData);
+                                    if (GetTagSprite != null)
+                                    {
+                                        GetTagSprite.gameObject.SetActive(true);
+                                        GetButtonSprite.gameObject.SetActive(false);
+                                    }
+                                    stageGiftData.isGetStar = true;
+                                    LevelModel.inst.AddEMStageExtraGiftData(stageGiftData);
                                     CommonGetAwardView getAvardView = GetWidgets<CommonGetAwardView>(GetAward, RootView.transform.Find("levelLoad"));
                                     getAvardView.ShowAwards(param);
                                 }
