@@ -190,6 +190,11 @@ public class AnimationAction
             _path = Paths.getEffectPath(_args[0]);
             AssetsCachePool.Load(null, _path, delegate (CacheInfoData assets, object[] args)
                 {
+                    if (assets == null)
+                    {
+                        Log.error("Can not find the effect named " + _args[1] + " with the path of  " + _path);
+                        return;
+                    }
                     GameObject _think = (GameObject)(object)assets.assetsData.DebugObj;
                     if (null == _think)
                     {

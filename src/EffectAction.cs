@@ -47,8 +47,13 @@ public class EffectAction
                         return;
                     }
 
-                    if (cacheInfo != null)
-                        cacheInfo.GameObjRefList.Add(BattleSceneManager.inst.CacheMng.CacheRefGo);
+                    if (cacheInfo == null)
+                    {
+                        Log.error("Can not find the effect named " + _args[1] + " with the path of  " + _path);
+                        return;
+                    }
+
+                    cacheInfo.GameObjRefList.Add(BattleSceneManager.inst.CacheMng.CacheRefGo);
 
                     GameObject _think = (GameObject)(object)cacheInfo.assetsData.DebugObj;
 
