@@ -275,8 +275,8 @@ public class EffectScript : MonoBehaviour
             if (offsetV.x == float.MinValue)
             {
                 // The same offset is then added to every later fighter. This shifts the whole camp
-                // by the first fighter's displacement, which is the negative of this offset.
-                offsetV = tmpRoleView.Transf.position - pointTransf.position;
+                // by the first fighter's displacement, which is this offset.
+                offsetV = pointTransf.position - tmpRoleView.Transf.position;
                 tmpRoleView.Transf.position = pointTransf.position;
             }
             else
