@@ -47,6 +47,10 @@ public class EliminatePointWidget : BaseViewWidgets
         string spriteName = model.GetSpriteNameByType(elimPoint.type);
         pointIcon.spriteName = spriteName;
         // Only types 6, 7 and 8 have their own effect, recorded so it can be restored later.
+        ChooseEffect6.gameObject.SetActive(false);
+        ChooseEffect7.gameObject.SetActive(false);
+        ChooseEffect8.gameObject.SetActive(false);
+        curShowEffect.RemoveAll(e => e >= 6 && e <= 8);
         switch (elimPoint.type)
         {
             case 6:
