@@ -103,9 +103,8 @@ public class EmailView : BaseView
     {
         int order = (int)args[0];
         GameObject obj = (GameObject)args[1];
-        // This call prunes old type 1 mails, which can shrink the array below the row count and
-        // move its indices.
-        EmailData data = EmailModel.inst.GetCheckEmail()[order];
+        // Passes false, so type 1 mails are not pruned while rows are being updated.
+        EmailData data = EmailModel.inst.GetCheckEmail(false)[order];
         Email item = obj.GetComponent<Email>();
         LoadEmail(item, data, order == 0);
     }
