@@ -164,7 +164,7 @@ public class ExchangeSevenFinallyView : BaseViewWidgets
             {
                 var item = GetWidgets<ExchangeSevenFinallyItem>(itemGo.transform, ParentGrid.transform);
                 item.SetSuperData(cfgslist[i], cfgslist[i].id.ToString(), this);
-                if (!ItemDic.ContainsKey(cfgslist[i].id))
+                if (!ItemDic.ContainsKey(i))
                     ItemDic.Add(i, item);
             }
             else
