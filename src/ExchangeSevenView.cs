@@ -313,8 +313,8 @@ public class ExchangeSevenView: BaseViewWidgets
 					if (item != null && item.count >= Utils.StrToInt(awards [2])) {
 						custoStr = item.count + "/" + awards [2];
 					} else {
-						// An item that is short shows 0 owned rather than the real count.
-						custoStr =  "[92311B]" + 0 + "[-]" + "/" + awards [2];
+						// An item that is short shows the tinted owned count, or 0 when none is held.
+						custoStr =  "[92311B]" + (item != null ? item.count : 0) + "[-]" + "/" + awards [2];
 					}
 				}
                 else {
