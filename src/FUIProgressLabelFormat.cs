@@ -20,7 +20,7 @@ public class FUIProgressLabelFormat : MonoBehaviour, IInitialization
 		if (UI_Prog == null) return;
 		var str = UI_Prog.TextTemplate.Replace("{V}" , GameUtils.GetFormatDouble(UI_Prog.Value, "f0"));
 		str = str.Replace("{MaxV}" , GameUtils.GetFormatDouble(UI_Prog.MaxValue, "f0"));
-		str = str.Replace("MinV" , UI_Prog.MinValue.ToString());
+		str = str.Replace("{MinV}" , UI_Prog.MinValue.ToString());
 		UI_Prog.UI_Text.text = str;
 	}
 
