@@ -139,14 +139,19 @@ public class FUIScrollViewAmend : GameEventUnity {
                     DestroyImmediate(this.transform.GetChild(0).gameObject);
                 }
             } else if (delta < 0) {
-                for (int i = 0; i < Mathf.Abs(delta); i++)
+                for (int i = 0; i < Mathf.Abs(delta); i++) {
                     this.nodeList.Add(null);
+                    initButton(this.nodeList.Count - 1);
+                }
             }
 
+            this.startIndex = _jumpIndex + 1;
+            this.endIndex = this.startIndex + this.nodeList.Count - 1;
+            this.initData();
             for (int i = 0; i < showCount; i++) {
-                // Slots are refilled as items 1..showCount, so startIndex and endIndex keep their
-                // earlier values here.
-                updateItem(this.nodeList[i], i + 1);
+                // Slots are refilled from startIndex, matching the names and positions set by
+                // initData.
+                updateItem(this.nodeList[i], this.startIndex + i);
                 if (i == showCount - 1) {
                     this.mIsInitOver = true;
                 }
@@ -177,8 +182,11 @@ public class FUIScrollViewAmend : GameEventUnity {
 
         Vector3 mV;
         mV = new Vector3();
-        // Only the x axis is shifted, so a jump on first load moves horizontal lists only.
-        mV.x = -_jumpIndex * nodeWidth;
+        // Shifts by whole lines along the scroll axis, matching where initData placed the slots.
+        if (this.horizontal)
+            mV.x = -(_jumpIndex / this.perlineCount) * nodeWidth;
+        else
+            mV.y = (_jumpIndex / this.perlineCount) * nodeHeight;
         this.gameObject.GetComponent<UIScrollView>().MoveRelative(mV);
     }
 
@@ -190,11 +198,11 @@ public class FUIScrollViewAmend : GameEventUnity {
         this.initData();
 
         Vector3 offest = new Vector3();
-        int jumpLine = this.startIndex / this.perlineCount;
+        int jumpLine = (this.startIndex - 1) / this.perlineCount;
         if (this.horizontal)
             offest.x = Mathf.Abs(this.transform.localPosition.x) - jumpLine * this.nodeWidth + 3;
         else
-            offest.y = Mathf.Abs(this.transform.localPosition.y) + jumpLine * this.nodeHeight + 3;
+            offest.y = -Mathf.Abs(this.transform.localPosition.y) + jumpLine * this.nodeHeight + 3;
         base.gameObject.GetComponent<UIScrollView>().MoveRelative(offest);
     }
 
@@ -247,7 +255,7 @@ public class FUIScrollViewAmend : GameEventUnity {
                 this.preVector = new Vector2(-2147483648, -2147483648);
             else
                 this.preVector = new Vector2((this.startIndex - 1) / this.perlineCount * this.nodeWidth, -2147483648);
-            int count = this.lineCount - showCount;
+            int count = this.lineCount - showCount + offsetLineNum;
             // Forward threshold: the scroll distance at which the last created line is about to
             // come into view, plus the panel's starting offset.
             this.nextVector = new Vector2(count * this.nodeWidth + Mathf.Abs(this.initPoint.x), 0);
@@ -257,7 +265,7 @@ public class FUIScrollViewAmend : GameEventUnity {
                 this.preVector = new Vector2(-2147483648, -2147483648);
             else
                 this.preVector = new Vector2(-2147483648, (this.startIndex - 1) / this.perlineCount * this.nodeHeight);
-            int count = this.lineCount - showCount;
+            int count = this.lineCount - showCount + offsetLineNum;
             this.nextVector = new Vector2(0, count * this.nodeHeight + Mathf.Abs(this.initPoint.y));
         }
     }
@@ -284,7 +292,7 @@ public class FUIScrollViewAmend : GameEventUnity {
                     int index = startIndex - i - 1;
                     if (index >= 0 && index < this.offestArr.Length) 
                     {
-                        offest.x += this.offestArr[index].x;
+                        offest.y += this.offestArr[index].y;
                     }
                 }
 
@@ -301,7 +309,7 @@ public class FUIScrollViewAmend : GameEventUnity {
                 for (int i = 0; i < this.perlineCount * this.Move_Index; i++) {
                     int index = endIndex + i + 1;
                     if (index >= 0 && index < this.offestArr.Length) {
-                        offest.x += this.offestArr[index].x;
+                        offest.y += this.offestArr[index].y;
                     }
                 }
 
@@ -320,7 +328,7 @@ public class FUIScrollViewAmend : GameEventUnity {
                 //-a
                 Vector3 offest = new Vector3();
                 for (int i = 0; i < this.perlineCount * this.Move_Index; i++) {
-                    if ((this.endIndex + i + 1) < this.offestArr.Length) {
+                    if ((this.startIndex - i - 1) >= 0 && (this.startIndex - i - 1) < this.offestArr.Length) {
                         offest.x += this.offestArr[(this.startIndex - i - 1)].x;
                     }
                 }
@@ -381,7 +389,7 @@ public class FUIScrollViewAmend : GameEventUnity {
                 string toName = (this.endIndex - i).ToString();
                 Transform node = this.transform.Find(toName);
                 Vector3 mTrans = node.transform.localPosition;
-                Vector3 offest = this.offestArr[(this.startIndex - i - 1)];
+                Vector3 offest = this.offestArr[(this.startIndex - i - 2)];
                 if (!this.horizontal)
                     node.transform.localPosition = new Vector3(mTrans.x, mTrans.y + this.lineCount * this.nodeHeight + offest.y);
                 else
