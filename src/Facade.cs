@@ -35,7 +35,9 @@ public static class Facade
 
     public static TV getModuleView<TC, TV>() where TC : BaseController, new() where TV : BaseView, new()
     {
-        return getModule<TC>().GetView<TV>();
+        BaseController mm = getModule<TC>();
+        if (mm == null) return null;
+        return mm.GetView<TV>();
     }
 
     public static BaseController regModuleAndShowOne<T>(params object[] showViewArgs) where T : BaseController, new()
