@@ -173,9 +173,8 @@ public class FeelRegionAutoUpStageView : BaseViewWidgets
             for (int i = 0; i < current.Length; i++)
             {
                 if (!GameUtils.IsShowProp(current[i][0])) continue;      //为死属性__跳过不显示;     
-                // The newline is keyed on the index, not on lines written, so a hidden first stat
-                // still leaves a newline before the second.
-                if (i > 0) str += "\n";
+                // The newline is keyed on lines already written, so hidden stats leave no blank line.
+                if (str.Length > 0) str += "\n";
 
                 if (isNext)
                 {
@@ -238,7 +237,7 @@ public class FeelRegionAutoUpStageView : BaseViewWidgets
                 for (int i = 0; i < next.Length; i++)
                 {
                     if (!GameUtils.IsShowProp(next[i][0])) continue;      //为死属性__跳过不显示;
-                    if (i > 0) str += "\n";
+                    if (str.Length > 0) str += "\n";
 
                     if (isNext)
                     {

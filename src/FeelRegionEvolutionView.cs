@@ -541,9 +541,8 @@ using System;
                 {
                     if (!GameUtils.IsShowProp(current[i][0]))
                         continue;
-                    // Uses the raw index, so a hidden first prop leaves no leading newline but a
-                    // hidden middle prop still adds one.
-                    if (i > 0)
+                    // Keyed on lines already written, so hidden props leave no blank line.
+                    if (str.Length > 0)
                         str += "\n";
                     if (isNext)
                     {
@@ -616,7 +615,7 @@ using System;
                     {
                         if (!GameUtils.IsShowProp(next[i][0]))
                             continue;
-                        if (i > 0)
+                        if (str.Length > 0)
                             str += "\n";
                         if (isNext)
                         {

@@ -439,10 +439,10 @@ public class FeelRegionUpStageView : BaseViewWidgets
         {
             for (int i = 0; i < current.Length; i++)
             {
-                // Hidden keys are skipped, but the line break still depends on the index, so a
-                // skipped first row does not add a leading break.
+                // Hidden keys are skipped; the line break is keyed on lines already written, so
+                // they leave no blank line.
                 if (!GameUtils.IsShowProp(current[i][0])) continue;
-                if (i > 0) value += "\n";
+                if (value.Length > 0) value += "\n";
                 if (isNext)
                 {
                     float num = 0;
@@ -501,7 +501,7 @@ public class FeelRegionUpStageView : BaseViewWidgets
                 for (int i = 0; i < next.Length; i++)
                 {
                     if (!GameUtils.IsShowProp(next[i][0])) continue;
-                    if (i > 0) value += "\n";
+                    if (value.Length > 0) value += "\n";
                     if (isNext)
                     {
                         float num = 0;
