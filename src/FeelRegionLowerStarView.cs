@@ -208,7 +208,7 @@ public class FeelRegionLowerStarView:BaseViewWidgets
                         string msgStr = type.getValueString();
                         if (msgStr == "consume_not_enough")
                         {
-
+                            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("clothPieceStarDown_RMBNotEnough"));
                         }
                         else if (msgStr == "min_star")
                         {
