@@ -18,6 +18,7 @@ public class FeteGodController : BaseController {
     public override void Dispose() {
         base.Dispose();
               RemoveEvents();
+        GlobalEvent.remove(eEventName.FeteGodViewRefresh, OnRefresh);
     }
 
     private void AddEvents()
