@@ -190,6 +190,7 @@ public class FeteGodView : BaseView
             }
         }else
         {
+            int childIndex = 0;
             for (int i = 0; i < mData.BaseTempleDataList.Count; i++)
             {
                 FeteTempleData data = mData.BaseTempleDataList[i];
@@ -199,10 +200,9 @@ public class FeteGodView : BaseView
                     nextisAction = false;
                     continue;
                 }
-                // Fetches by data index i, so this needs the children laid out by the last full
-                // refresh, one per shown temple; if a temple was skipped, child indices no longer
-                // line up with data indices.
-                TempleItem item = mTempleContent.GetChild(i).GetComponent<TempleItem>();
+                // Fetches by the count of shown temples so far, so this needs the children laid out
+                // by the last full refresh, one per shown temple.
+                TempleItem item = mTempleContent.GetChild(childIndex++).GetComponent<TempleItem>();
                 item.OnRefresh(data, cbr.CreateAsyncHandle(), isRefresh, nextisAction);
                 nextisAction = true;
             }
