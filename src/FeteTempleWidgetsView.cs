@@ -313,7 +313,7 @@ public class FeteTempleWidgetsView : BaseViewWidgets
         {
             ChangePos(mCurrentNum, true, () =>
             {
-                OnStatueChangePos(mCurrentNum, isPlus);
+                OnStatueChangePos(index, isPlus);
             });
         }
     }
