@@ -256,10 +256,10 @@ public class FetterRoadLevelView : BaseViewWidgets
             tex.SetGray(true);
         else
             tex.SetGray(false);
-        // Multiplies the node's current scale rather than setting it, and the picture offset is
-        // also added to its current position.
-        trans.transform.localScale = trans.transform.localScale * data.DB.size;
-        trans.Find("TexPanel/Tex").transform.localPosition += new Vector3(data.DB.offset[0], data.DB.offset[1],0);
+        // Scale and picture offset are applied to the template item's values, so reused nodes
+        // end up the same as new ones.
+        trans.transform.localScale = UI_LevelItem.transform.localScale * data.DB.size;
+        trans.Find("TexPanel/Tex").transform.localPosition = UI_LevelItem.transform.Find("TexPanel/Tex").localPosition + new Vector3(data.DB.offset[0], data.DB.offset[1],0);
 
         trans.Find("Name").GetComponent<FUILabel>().setText(data.DB.name);
         trans.Find("JinDu").GetComponent<FUILabel>().setText(Lang.get("FetterRoad_Tips7", data.Lv));
