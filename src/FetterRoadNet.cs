@@ -313,7 +313,7 @@ public class FetterRoadNet : GameNetBase
                 {
                     List<AwardData> datas = new List<AwardData>();
                     ErlArray array = (ErlArray)type;
-                    if (array.Value[0] is ErlString && array.Value[0].getValueString().Equals("practice_term_null"))
+                    if (array.Value.Length > 0 && array.Value[0] is ErlString && array.Value[0].getValueString().Equals("practice_term_null"))
                     {
                         DateTime dt = STime.ConvertLongDateTime(array.Value[1].getValueString().ToLong());
                         GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("FetterRoad_Tips58", dt.Year, dt.Month, dt.Day));
