@@ -503,7 +503,7 @@ public class FetterRoadRankAwardView : BaseViewWidgets
 
 	/// <summary>
 	/// While the event runs, counts down to endTime. Once past it, the remaining time is measured
-	/// against endTime plus the "time" system value, and no countdown is started in that case.
+	/// against endTime plus the "time" system value, and no countdown is started once that has passed too.
 	/// </summary>
 	private void SetSurplusTime()
 	{
@@ -512,7 +512,7 @@ public class FetterRoadRankAwardView : BaseViewWidgets
 		{
 			num = (double)FetterRoadModel.Inst.endTime + GameConfig.get<FetterRoadSystemCfg>("time").content.ToFloat() - STime.getNowUnixTime();
 		}
-		else
+		if (num > 0.0)
 		{
 			if (this.mOver == null)
 			{
