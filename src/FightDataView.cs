@@ -524,6 +524,7 @@ public class FightDataView : BaseView
         }
         // 计算数值最大的
         ContertmaxHarm();
+        mIsChange = false;
 
 
         // 放入容器中
