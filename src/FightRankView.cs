@@ -132,6 +132,10 @@ public class FightRankView : BaseViewWidgets
         // text.
         GameNetBase.getNet<FightRankNet>().GetRank(5, (ErlKVMessage msg) =>
         {
+            if (null == this)
+            {
+                return;
+            }
             if (msg.Cmd.Equals("r_ok"))
             {
                 ErlType errtype = (ErlType)msg.getValue("msg");
@@ -252,8 +256,8 @@ public class FightRankView : BaseViewWidgets
     {
         Def.GoodsResType t = Def.GoodsResType.None;
         var itemView = GetWidgets<CommonItem>(mAwardItem, table.transform);
-        // An award type not listed here leaves its handle unfinished, so the row's combiner and
-        // the ActivityView Finish never complete.
+        // An award type not listed here finishes its handle at once, so the row's combiner and
+        // the ActivityView Finish still complete.
         switch (award.mAwardType)
         {
             case AwardType.role_money:
@@ -281,6 +285,9 @@ public class FightRankView : BaseViewWidgets
                 {
                     handle.Finish();
                 });
+                break;
+            default:
+                handle.Finish();
                 break;
         }
     }
