@@ -76,7 +76,7 @@ public class FightTestView : BaseView
     {
         int a = UnityEngine.Random.Range(0, max);
         string id = BagModel.inst.RoleDataList[a].Sid;
-        if (sids.Contains(id))
+        if (("," + sids).Contains("," + id + ","))
         {
             RandomRole(ref sids, max);
         }
@@ -96,13 +96,14 @@ public class FightTestView : BaseView
         string enemy = string.Empty;
         int len = BagModel.inst.RoleDataList.Count;
 
-        for (int i = 0; i < sids.Length; ++i)
+        for (int i = 0; i < sids.Length && i < len; ++i)
         {
             RandomRole(ref enemy, len);
         }
-        // One more enemy is drawn from the first sids.Length bag roles, giving one more enemy than
-        // the input lists.
-        RandomRole(ref enemy, sids.Length);
+        // One more enemy is drawn from the bag while an unused role remains, giving one more enemy
+        // than the input lists.
+        if (sids.Length < len)
+            RandomRole(ref enemy, len);
 
         StartBattle(mSidInput.value, enemy);
     }
