@@ -307,6 +307,7 @@ public class FighterExChooseRoleWidget : BaseViewWidgets
     /// </summary>
     void CheckNewGuide()
     {
+        if (_checkGuide > 0) return;
         bool result;
         string sid = _exModel.mapData.GetFirstLevelID(0);
         if (_levelData.sid.Equals(sid))
@@ -575,6 +576,7 @@ public class FighterExChooseRoleWidget : BaseViewWidgets
     {
         GameNetBase.getNet<FighterExNet>().GetMyRoleMsg(() =>
         {
+            _isTouch = false;
             EndMove();
             InitView();
         });
