@@ -62,6 +62,7 @@ public class BackGiftView : BaseView
         mRewardItemPrefabs = ViewInfo.DicGet("CommonItem");
         mRewardContainer = mTransform.Find("Content/RewardView/RewardGrid").GetComponent<UIGrid>();
         mRewardPanel = mTransform.Find("Content/RewardView").gameObject;
+        mRenderQueue = GetComponent<InspectorSetRenderQueue>();
 
 		backGround = Utils.FindObj<FUITexture> (m_content, "WindowBackground");
 		backGround.load ("Activity/active_noticeBg", new CallBack (delegate() {

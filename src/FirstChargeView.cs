@@ -25,6 +25,7 @@ public class FirstChargeView : BaseView
         mRewardItemPrefabs = mTransform.Find("Content/RewardItem").gameObject;
         mRewardContainer = mTransform.Find("Content/RewardView/RewardGrid").GetComponent<UIGrid>();
         mRewardPanel = mTransform.Find("Content/RewardView").gameObject;
+        mRenderQueue = GetComponent<InspectorSetRenderQueue>();
         AddEventListenerTarget(GlobalEvent.inst, eEventName.ViewClose, OnLoginClose);
         CloseCallBack = OnCloseView;
     }

@@ -74,6 +74,7 @@ public class VIPGiftGuideView : BaseView
         mRewardContainer = this.mTransform.Find("Content/RewardView/RewardGrid").GetComponent<UIGrid>();
         m_starGrid = this.mTransform.Find("Content/RoleSkill/starRoot").GetComponent<UIGrid>();
         mRewardPanel = this.mTransform.Find("Content/RewardView").gameObject;
+        mRenderQueue = GetComponent<InspectorSetRenderQueue>();
         mGetAwardView = ViewInfo.TransfDic["GetItemView"];
         m_CommonItem = ViewInfo.TransfDic["CommonItem"];
         m_starPrefab = this.mTransform.Find("Content/starPrefab").gameObject;
@@ -315,7 +316,7 @@ public class VIPGiftGuideView : BaseView
     }
     /// <summary>
     /// Raises this window's render queue when the login or scene-loading view closes, so it stays
-    /// on top. mRenderQueue is never assigned in this class, so these branches never run.
+    /// on top.
     /// </summary>
     void OnLoginClose(params object[] args)
     {
