@@ -285,7 +285,7 @@ public class FishingNet : GameNetBase
     private void PareseBuyTime(ErlKVMessage msg)
     {
         ErlType error = msg.getValue("msg") as ErlType;
-        if (error is ErlString)
+        if (error is ErlString && error.getValueString() != "ok")
         {
 
             if (error.getValueString().Equals("active_fishing_times_over"))
@@ -298,6 +298,7 @@ public class FishingNet : GameNetBase
                 GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Archery_active_archery_rmb_no_enough"));
                 return;
             }
+            return;
         }
         if (callBuyTime != null)
         {
