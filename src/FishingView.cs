@@ -149,6 +149,7 @@ public partial class FishingView : BaseView
 
         MatchCfgData();
         EffectShow(FishingPort.fishing_0);
+        handle.Finish();
     }
     #endregion
 
