@@ -779,6 +779,9 @@ public class FoundationView : BaseViewWidgets
                 {
                     C_IsClick = true,
                     C_Size = 0.9f
+                }, (go) =>
+                {
+                    handle.Finish();
                 });
             }
             else if (int.Parse(type) == 4)//元宝
