@@ -466,7 +466,7 @@ public class FunOpenManager
         bool isOpend = false;
         FunOpenData openData = CheckFun(funIDType, obj, parent);
         
-        // Check always returns a pooled object, so the result is its Flag.
+        // Check returns a pooled object, or null for an unknown id, so the result is its Flag.
         isOpend = (null != openData) ? openData.Flag : false;
         return isOpend;
     }
@@ -541,9 +541,10 @@ public class FunOpenManager
             //这个按钮还不可以点
             bool isOpen = STime.NowDay >= openData.FunOpenConfig.serverDay;
 
-            if (!isOpen & showTips)
+            if (!isOpen)
             {
-                GlobalEvent.dispatch(eEventName.SmallTipsShow, openData.FunOpenConfig.opendescribe, Vector3.zero);
+                if (showTips)
+                    GlobalEvent.dispatch(eEventName.SmallTipsShow, openData.FunOpenConfig.opendescribe, Vector3.zero);
             }
             else
             {
@@ -579,6 +580,7 @@ public class FunOpenManager
     {
         int funIDKey = (int)funIDType;
         FunOpenData funOpenData = Check(funIDKey.ToString());
+        if (funOpenData == null) return null;
 
 
         // This tip is dispatched even when obj is null, so merely checking a locked hidetype 3
@@ -611,6 +613,7 @@ public class FunOpenManager
                     // shows, and after 0.5 s more everything is restored, about 1.1 s in total.
                     SetTimeout.add(0.5f, new CallBack(() =>
                     {
+                        if (obj == null || parent == null) return;
                         if (null != obj.GetComponent<UISprite>()) obj.GetComponent<UISprite>().enabled = false;
                         if (obj.transform.Find("Label"))
                             obj.transform.Find("Label").gameObject.SetActive(false);
@@ -734,12 +737,13 @@ public class FunOpenManager
     {
         // The pooled object keeps IsShow and IsNew from earlier calls. Flag, ButtonState and
         // FunOpenConfig are rewritten below on every call.
-        var funoen = GetFunOpenDataFromPool(funID);
         FunOpenConfig config = Config.get<FunOpenConfig>(funID);
         if(null == config)
         {
             Log.error("not found FunOpenConfig Id", funID);
+            return null;
         }
+        var funoen = GetFunOpenDataFromPool(funID);
         // Conditions run in the order level, server day, stage, guide. The first failure is stored
         // in State, which selects the TipStr text. Flag becomes true only if all of them pass.
         funoen.Flag = false;
