@@ -107,6 +107,7 @@ public class FunOpenView : BaseView
     {
       this.mName.gameObject.SetActive(false);
       this.mIcon.gameObject.SetActive(false);
+      this.mTexture.gameObject.SetActive(false);
     }
     #endregion
 
