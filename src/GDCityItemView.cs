@@ -182,11 +182,12 @@ public class GDCityItemView : BaseViewWidgets
         if (mData.buffs.Count > 0)
         {
             GFBuffInfo info = mData.buffs[0];
-            // An expired first buff empties the whole list and returns before hiding the icon, so
-            // an icon shown earlier stays visible until the next SetBuff call.
+            // An expired first buff is dropped and the rest are checked again, so the icon shows
+            // the first active buff or is hidden when none remain.
             if (info.endTime <= STime.getNowUnixTime())
             {
-                mData.buffs.Clear();
+                mData.buffs.RemoveAt(0);
+                SetBuff();
                 return;
             }
             string buffID = info.id;
@@ -214,8 +215,8 @@ public class GDCityItemView : BaseViewWidgets
 
     private void RemoveBuff()
     {
-        mData.buffs.Clear();
-        mBuffIcon.gameObject.SetActive(false);
+        // SetBuff drops the expired buffs only, so later active buffs stay.
+        SetBuff();
     }
 
     private void OnSelfClick(GameObject go)
