@@ -154,10 +154,9 @@ public class GDRankView : BaseViewWidgets
             tran.Find("icon").GetComponent<FUITexture>().load(badge.icon, null, true);
         tran.Find("lvBg/lv").GetComponent<FUILabel>().setText(data.lv.ToString());
         tran.Find("armyName").GetComponent<FUILabel>().setText(data.name);
-        // If server is empty the server label is left untouched, so a recycled item can still show
+        // If server is empty the server label is cleared, so a recycled item does not keep
         // the previous row's server name.
-        if (!string.IsNullOrEmpty(data.server))
-            tran.Find("severName").GetComponent<FUILabel>().setText(Lang.get("HonourWar_server") + data.server);
+        tran.Find("severName").GetComponent<FUILabel>().setText(string.IsNullOrEmpty(data.server) ? "" : Lang.get("HonourWar_server") + data.server);
         tran.Find("armyPoint").GetComponent<FUILabel>().setText(Lang.get("GuildFight_rankPoint"));
         tran.Find("armyPoint/point").GetComponent<FUILabel>().setText(data.point.ToString());
         return obj;
