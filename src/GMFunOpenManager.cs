@@ -291,6 +291,7 @@ public class GMFunOpenManager
 		// Returns null when funPath is empty, and UpdateCheck and OnViewShow then skip this entry.
 		if (info.baseData.funPath == null || info.baseData.funPath.Length == 0)	return null;
 		BaseController ctr = Facade.getModule (System.Type.GetType(info.baseData.funPath[0]));
+		if (ctr == null) return null;
 		return ctr.viewName;
 	}
 
