@@ -771,8 +771,8 @@ public class GalaxyBattleModel : BaseModel,IIconTips
         PlayerPrefs.SetString(UserInfoModel.inst.Uid + "GalaxyBattle", teamStr);
     }
     /// <summary>
-    /// Falls back to a shallow copy of the guard array. The team lists themselves are shared with
-    /// the guard teams until SaveBattleTeam replaces a slot.
+    /// Falls back to a copy of the guard teams. Each team list is copied, so the battle teams do
+    /// not share lists with the guard teams.
     /// </summary>
     public void InitBattleTeam()
     {
@@ -780,7 +780,7 @@ public class GalaxyBattleModel : BaseModel,IIconTips
         if (data != null)
             _BattleTeam = data;
         else
-            _BattleTeam = (List<string>[])_GuardTeam.Clone();
+            _BattleTeam = Array.ConvertAll(_GuardTeam, t => t == null ? null : new List<string>(t));
     }
     public bool CheckSaveBattleTeam()
     {
@@ -916,13 +916,18 @@ public class GalaxyBattleModel : BaseModel,IIconTips
         // Only whole 10-minute periods count. Example: 25 minutes since the last step gives 2
         // periods, and the next award time moves forward 20 minutes.
         int count = minute / 10;
+        // The count stops at the reward end time: award times from EndTotalAwardDateTime on are
+        // not paid, as the check above does for a single step.
+        int left = (int)Math.Ceiling((_teamFightData.EndTotalAwardDateTime - _teamFightData.NextAwardDateTime).TotalMinutes / 10);
+        if (count > left)
+            count = left;
         if (count <= 0)
             return;
         _teamFightData.NextAwardDateTime = _teamFightData.NextAwardDateTime.AddMinutes(10*count);
         List<AwardData> currawards = _teamFightData.TotalAwards;
         bool isnewGoodsType;       
-        // The band reward for the current rank is added to the running total once per call,
-        // whatever the value of count.
+        // The band reward for the current rank is added to the running total once for each
+        // whole period counted.
         Dictionary<Def.GoodsResType,int> awards = GetRankAwardBy(nowRank);
         foreach (var item in awards)
         {
@@ -932,12 +937,12 @@ public class GalaxyBattleModel : BaseModel,IIconTips
                 if (currawards[j].mGoodsType == item.Key)
                 {
                     isnewGoodsType = false;
-                    currawards[j].mCount += item.Value;
+                    currawards[j].mCount += item.Value * count;
                     break;
                 }
             }
             if (isnewGoodsType)
-                currawards.Add(new AwardData(item.Key,item.Value));
+                currawards.Add(new AwardData(item.Key,item.Value * count));
         }
     }
 
