@@ -336,12 +336,13 @@ public class GalaxyBattleNet : GameNetBase
             {
                 data.TotalAwards.Add(new AwardData((ErlArray)l.Value[i]));
             }
-            // The comparer places galaxy coin awards later. It is not symmetric, so the final
+            // The comparer places galaxy coin awards later. The sort is not stable, so the final
             // order of other items is not guaranteed.
             data.TotalAwards.Sort(delegate(AwardData x, AwardData y)
             {
-                if (x.mGoodsType == Def.GoodsResType.GalaxyCoin) return 1;
-                else return 0;
+                int xCoin = x.mGoodsType == Def.GoodsResType.GalaxyCoin ? 1 : 0;
+                int yCoin = y.mGoodsType == Def.GoodsResType.GalaxyCoin ? 1 : 0;
+                return xCoin.CompareTo(yCoin);
             });
         }
 
