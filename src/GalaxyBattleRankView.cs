@@ -194,12 +194,15 @@ public class GalaxyBattleRankView : BaseViewWidgets
             // reload, the rank text and the refresh timer all run inside the callback.
             CallBack cb = delegate()
             {
+                if (!this)
+                    return;
                 SetTimeoutFunc(); 
                 mIsWeekClick = true;
                 mWeekData = GalaxyBattleModel.inst.GalaxyWeekRankList;
                 mWeekScroll.reLoad(mWeekData.Count);
                 string rank2 = GetMyRank(true);
-                mMyrank.setText(Lang.get("galaxy_MyRank") + rank2);
+                if (mLastSelectTab == mWeekRankBtn.transform)
+                    mMyrank.setText(Lang.get("galaxy_MyRank") + rank2);
             };
             GameNetBase.getNet<RankNet>().GetGalaxyWeekRank(cb);
         }
@@ -231,10 +234,15 @@ public class GalaxyBattleRankView : BaseViewWidgets
            return;
             
         if (STime.getNowDateTime(0).DayOfWeek != DayOfWeek.Monday)
+        {
+            SetTimeoutFunc();
             return;
+        }
         //拿周排行
         CallBack cb = delegate()
         {
+            if (!this)
+                return;
             SetTimeoutFunc();
             // Old rows are cleared before the reload; otherwise the list would be built on top of
             // the previous week's items.
