@@ -375,9 +375,9 @@ public class GalaxyBattleView : BaseView
     void RefresheEnemyInfo(int cost = -1)
     {
         if (IsRefreshEnemy) return;
-        // Set before the request and cleared only once the follow-up reload completes, so repeated
+        // Set before the request and cleared once the follow-up reload completes, so repeated
         // taps cannot send overlapping refresh requests. If the server answer is not "r_ok" with
-        // an array, the flag stays set and later refreshes are ignored.
+        // an array, the flag is cleared right away.
         IsRefreshEnemy = true;
         GameNetBase.getNet<GalaxyBattleNet>().RefresheEnemyInfo((ErlKVMessage msg) =>
         {
@@ -402,7 +402,9 @@ public class GalaxyBattleView : BaseView
                     LoadInfo(true);
                     combin.RefreshAsyncHandles();
                 }
+                else IsRefreshEnemy = false;
             }
+            else IsRefreshEnemy = false;
         });
     }
 
@@ -591,6 +593,11 @@ public class GalaxyBattleView : BaseView
         }
         else
         {
+            if (!rRankIcon.gameObject.activeSelf)
+            {
+                rRankIcon.gameObject.SetActive(true);
+                rRank.transform.localPosition += new Vector3(60, 0);
+            }
             rRankIcon.spriteName = rankIcon;
         }
     }
