@@ -396,12 +396,14 @@ public class GalaxyChooseRole : BaseViewWidgets
         {
             return;
         }
-        // Empty entries and "0" mean no guard hero and are skipped, so GuardHeros only holds real
-        // Sids.
+        // Empty entries and "0" mean no guard hero and are stored as null, so each index stays
+        // the team's index.
         for (int i = 0, length = heros.Length; i < length; i++)
         {
             if (!string.IsNullOrEmpty(heros[i]) && !heros[i].Equals("0"))
                 GuardHeros.Add(heros[i]);
+            else
+                GuardHeros.Add(null);
         }
         mGuardRoot.SetActive(true);
         InitGuard(true);
@@ -793,7 +795,7 @@ public class GalaxyChooseRole : BaseViewWidgets
                 // The fight check still runs when nothing changed, so pressing start with an
                 // unchanged team goes straight to the fight.
                 if (isSendServer && !GuildFightModel.inst.CheckTeamIsExchange(OldCloneRoles, GuildFightModel.inst.BattleRoles) &&
-                    !GuildFightModel.inst.GuardHeros.IsSame(guardHeros))
+                    GuildFightModel.inst.GuardHeros.IsSame(guardHeros))
                 {
                     if (!isExitSave && IsSavTeamFight)
                     {
@@ -1180,6 +1182,10 @@ public class GalaxyChooseRole : BaseViewWidgets
     /// <param name="roleDatas"></param>
     private void GroupingDatas(List<RoleData> roleDatas)
     {
+        allGroupList.Clear();
+        qGroupList.Clear();
+        zGroupList.Clear();
+        hGroupList.Clear();
         // A hero goes into the all list and into at most one of the near, middle or far lists.
         for (int i = 0; i < roleDatas.Count; i++)
         {
