@@ -329,6 +329,7 @@ public class GalaxyRTPVPBattleView : BaseView
     {
         mRoleRoot.gameObject.SetActive(true);
         mPanel.alpha = 1;
+        mIsInSuperSkill = false;
         DelayRun(0.5f, () =>
         {
             mSuperSkillHurtObj.SetActive(false);
@@ -704,14 +705,15 @@ public class GalaxyRTPVPBattleView : BaseView
 
     /// <summary>
     /// Each frame, shows remaining uses and the cooldown fill. The mask collider is enabled only
-    /// while the skill is cooling down, so taps are absorbed during cooldown. Every skill in
-    /// mUseSkillList must be in mSkillItemDic, or the indexer throws.
+    /// while the skill is cooling down, so taps are absorbed during cooldown. Skills without an
+    /// item in mSkillItemDic are skipped.
     /// </summary>
     void UpdatekSkillCd(){
         if(null != mRoleView && BattleSceneManager.inst.Scene != null &&
            mUseSkillList.Count > 0){
             for(int i = 0; i < mUseSkillList.Count; i++){
                 string skid = mUseSkillList[i].DB.id;
+                if(!mSkillItemDic.ContainsKey(skid)) continue;
                 float per = (float)mRoleView.BattleRole.Skill.CDGetByPool(skid).GetRemainingPercentage(BattleSceneManager.inst.Scene.Time);
                 CommonSkillCircleView skillcv = mSkillItemDic[skid].GetComponentInChildren<CommonSkillCircleView>();
                 if(null != skillcv){
