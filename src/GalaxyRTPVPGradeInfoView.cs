@@ -89,11 +89,15 @@ public class GalaxyRTPVPGradeInfoView : BaseViewWidgets
 
 			mNextIntegral.setText(Lang.get("galaxyRTPVP_next_integral_grade", needIntegral.ToString()));
 			mNextGradeName.setText(next.name);
+
+			mMaxIntegral.gameObject.SetActive(false);
+			mGradeIntegralVal.gameObject.SetActive(true);
+			mNextIntegral.gameObject.SetActive(true);
 		}
 		else
 		{
-			// The bar and next-tier text are switched off but never back on here, so a later drop
-			// in points keeps them hidden.
+			// The bar and next-tier text are switched off here and switched back on above when a
+			// higher tier becomes reachable again.
 			mMaxIntegral.gameObject.SetActive(true);
 			mGradeIntegralVal.gameObject.SetActive(false);
 			mNextIntegral.gameObject.SetActive(false);
