@@ -272,14 +272,15 @@ public class GalaxyRTPVPMatchOpponentView : BaseViewWidgets
 
     private void ExitFight(string msg)
     {
-        // When the PvP server is already disconnected the view closes here. The teardown request
-        // below is still sent, and its callback closes again.
+        // When the PvP server is already disconnected the view closes here and no teardown
+        // request is sent.
         if (ConnectManager.manager().getConnectStatus(GalaxyRTPVPModel.Inst.PvpServerData.ip, GalaxyRTPVPModel.Inst.PvpServerData.port) != ConnectManager.STATUS_OPEN) 
         {
             if (!string.IsNullOrEmpty(msg))
                 GlobalEvent.dispatch(eEventName.SmallTipsShow, msg);
 
             Close();
+            return;
         }
 
         //	判断是否就绪  退出就绪队列
