@@ -338,10 +338,9 @@ public class GalaxyRTPVPNet : GameNetBase
                 }
                 else
                 {
-                    // On a failed login the connection references are dropped, but the socket
-                    // itself is not closed here. The server's reply text is shown as the tip.
-                    GalaxyRTPVPModel.Inst.mPvPConnect = null;
-                    GalaxyRTPVPModel.Inst.mPvPConnectHandler = null;
+                    // On a failed login the handler is disposed, the socket is closed and the
+                    // connection references are dropped. The server's reply text is shown as the tip.
+                    DestoryPVPConn(null);
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, sResult);
                 }
             }));

@@ -568,10 +568,9 @@ public class ThreeWorldNet : GameNetBase
         }
         else
         {
-            // A failed login drops the references only and does not close the connection; the raw
-            // code string is shown as the tip.
-            ThreeWorldModel.inst.mPvPConnect = null;
-            ThreeWorldModel.inst.mPvPConnectHandler = null;
+            // A failed login closes the connection and drops the references; the raw code string
+            // is shown as the tip.
+            DestoryPvPScene(null);
             GlobalEvent.dispatch(eEventName.SmallTipsShow, code);
         }
     }
