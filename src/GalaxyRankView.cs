@@ -272,9 +272,12 @@ public class GalaxyWeekRankAwardView : BaseViewWidgets
 
         FUILabel rank = obj.Find("rank").GetComponent<FUILabel>();
         // A single-rank tier shows one number, and a range shows "min~max" in a smaller font. A
-        // recycled cell keeps size 40 even if it is later used for a single-rank tier.
+        // single-rank tier takes the template's font size back, so a recycled cell does not keep 40.
         if (con.min == con.max)
+        {
+            rank.fontSize = mAwardItem.transform.Find("rank").GetComponent<FUILabel>().fontSize;
             rank.setText(con.min.ToString());
+        }
         else
         {
             rank.fontSize = 40;
