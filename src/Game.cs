@@ -794,6 +794,8 @@ public class EveryDayRechargeView : BaseViewWidgets
     {
         if (sEffects == null)
             sEffects = new List<GameObject>();
+        else
+            sEffects.Clear();
 
         // The effect loads asynchronously. Until it arrives, sEffects is empty and
         // ControllerEffectShow does nothing.
