@@ -57,9 +57,9 @@ public class GameMessageView : BaseView
         GameSetView setView = BaseView.getView<GameSetView>();
         if (setView != null) setView.Close();
 
-        if (mSceneWidgets != null) mSceneWidgets.Close();
+        if (mSceneWidgets != null) { mSceneWidgets.Close(); mSceneWidgets = null; }
 
-        if (mBgMusicWidget != null) mBgMusicWidget.Close();
+        if (mBgMusicWidget != null) { mBgMusicWidget.Close(); mBgMusicWidget = null; }
     }
 
     private void OpenGameSceneWidget()
@@ -73,12 +73,14 @@ public class GameMessageView : BaseView
     /// </summary>
     private void OnValueChangeSet()
     {
+        if (!mSetTge.value) return;
         CloseAllView();
         GlobalEvent.dispatch(eEventName.GameSetShow);
     }
 
     private void OnValueChangeRole()
     {
+        if (!mRoleTge.value) return;
         CloseAllView();
         GlobalEvent.dispatch(eEventName.UserInfoShow);
     }
