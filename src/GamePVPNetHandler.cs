@@ -222,7 +222,7 @@ public class GamePVPNetHandler : GameNetHandler
             }
             else if (BattleSceneManager.inst.LevelDB.type == Def.eSceneType.ThreeWorldPVP)
             {
-                GameNetBase.getNet<GalaxyRTPVPNet>().DestoryPVPConn(null);
+                GameNetBase.getNet<ThreeWorldNet>().DestoryPvPScene(null);
                 GlobalEvent.dispatch(eEventName.TwBattleViewClose);
                 MainUIController.onDispatchEventNoShowMainUI = true;
                 MainUIController.onShowedDispatchEvent = eEventName.ThreeWorldShow;
