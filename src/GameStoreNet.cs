@@ -247,7 +247,8 @@ public class GameStoreNet : GameNetBase
                         if (__erl_message.getValueString().Equals("no_shop") || __erl_message.getValueString().Equals("in_cooling_time"))
                             return;
                     }
-                    mCallBack((StoreData)resolveMsg(msg.getValue("msg") as ErlArray));
+                    if (msg.getValue("msg") is ErlArray)
+                        mCallBack((StoreData)resolveMsg(msg.getValue("msg") as ErlArray));
                     mCallBack = null;
                     CurrentType = StoreType.NULL;
                 }
