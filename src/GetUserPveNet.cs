@@ -42,8 +42,8 @@ public class GetUserPveNet : GameNetBase
                 GlobalEvent.dispatchAsync(eEventName.UserPVEPointChange);
                 GlobalEvent.dispatch(eEventName.UserBaseDataRefresh);
 
-                // Element 2 is read even though only a length above 1 is checked, so a two-element
-                // reply throws here.
+                // Element 2 carries the server time; a two-element reply stops here.
+                if (_array.Value.Length < 3) return;
                 _pveTime = _array.Value[2].getValueString().ToLong();
                 // Server time is anchored to the current realtimeSinceStartup so later readings
                 // can add the elapsed seconds.
@@ -52,9 +52,8 @@ public class GetUserPveNet : GameNetBase
                 Log.l("时间更新", STime.getNowUnixTime());
                 // The 5 o'clock reset fires if the pause and now share a day number, with the
                 // pause before 5 and now at or after 5, or if the day numbers differ and now is at
-                // or after 5. Only the day of the month is compared, so pauses exactly a month
-                // apart count as the same day.
-                if(Utils.UnixTimeToDateTime(UserInfoModel.inst.pauseTime).Day == STime.getNowDateTime(0).Day)
+                // or after 5. The full calendar date is compared.
+                if(Utils.UnixTimeToDateTime(UserInfoModel.inst.pauseTime).Date == STime.getNowDateTime(0).Date)
                 {
                     if(Utils.UnixTimeToDateTime(UserInfoModel.inst.pauseTime).Hour < 5)
                     {
