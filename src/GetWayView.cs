@@ -66,12 +66,17 @@ public class GetWayView : BaseView
 		}
 		if (flag)
 		{
-			// A new TweenAlpha is added on each show with the flag, so repeated shows stack
-			// components on this object.
-			TweenAlpha tweenAlpha = base.gameObject.AddComponent<TweenAlpha>();
+			// A TweenAlpha is added once and replayed on later shows with the flag.
+			TweenAlpha tweenAlpha = base.gameObject.GetComponent<TweenAlpha>();
+			if (tweenAlpha == null)
+			{
+				tweenAlpha = base.gameObject.AddComponent<TweenAlpha>();
+			}
 			tweenAlpha.from = 0f;
 			tweenAlpha.to = 1f;
 			tweenAlpha.duration = 0.5f;
+			tweenAlpha.ResetToBeginning();
+			tweenAlpha.PlayForward();
 			// Resetting to the origin first makes the slide always run 170 units to the right,
 			// however the panel was left.
 			base.transform.localPosition = new Vector3(0f, 0f, 0f);
@@ -149,9 +154,9 @@ public class GetWayView : BaseView
 			// an earlier call, or 0.
 			this.lv.text = Lang.get("ScriptLang_281") + ((this.mItemData == null) ? "0" : this.mItemData.count.ToString()) + Lang.get("ScriptLang_211");
 		}
-		// This replaces any ActivateMat text set just above, because the else branch runs for
-		// every item that is not a saint stone.
-		if (item.childType == ItemChildType.saintStone)
+		// Activation materials keep the text set just above; saint stones and other items get
+		// their own text below.
+		else if (item.childType == ItemChildType.saintStone)
 		{
 			// The star config key is the role's Sid plus its current star, so the need shown is
 			// the chip count for that role's next star.
@@ -297,7 +302,7 @@ public class GetWayView : BaseView
 		{
 			this.lv.text = Lang.get("ScriptLang_281") + ((this.mItemData == null) ? "0" : this.mItemData.count.ToString()) + Lang.get("ScriptLang_211");
 		}
-		if (item.childType == ItemChildType.saintStone)
+		else if (item.childType == ItemChildType.saintStone)
 		{
 			// Summon needs come from the role's Sid alone, unlike the star-based lookup used when
 			// a RoleData is given.
