@@ -21,8 +21,9 @@ public class GlobalNet
 		// call back.
 		if (mHandlerDic.TryGetValue (erlKVMessage.Cmd, out value)) {
 			// Handlers run in the order they were added.
-			for (int i = 0; i < value.Count; i++) {
-				value [i] (erlKVMessage, c);
+			CallBack<ErlKVMessage, Connect>[] handlers = value.ToArray ();
+			for (int i = 0; i < handlers.Length; i++) {
+				handlers [i] (erlKVMessage, c);
 			}
 		}
 	}
@@ -55,7 +56,8 @@ public class GlobalNet
 	/// </summary>
 	public static bool hasEvent (string cmd)
 	{
-		return mHandlerDic.ContainsKey (cmd);
+		List<CallBack<ErlKVMessage, Connect>> list;
+		return mHandlerDic.TryGetValue (cmd, out list) && list.Count > 0;
 	}
 
 	/// <summary>
