@@ -45,7 +45,7 @@ class GodTrialNet : GameNetBase {
 			data.chatContent = Lang.get ("god_trial_join_now", data.user.Nickname, text);
 			data.time = STime.getNowUnixTime ();
 			DateTime time = STime.getNowDateTime ();
-			data.sendTime = string.Format ("{0}:{1}", time.Hour, time.Minute);
+			data.sendTime = string.Format ("{0}:{1:D2}", time.Hour, time.Minute);
 
 			if (type == 1) {
 				// The unread flag is set only for notices from other players, never for the
