@@ -277,6 +277,7 @@ public class GoddessBoxView : BaseViewWidgets {
                         }
                     });
                 } else {
+                    cancel.isEnabled = true;
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, new object[] { Lang.get("ServerError") + msg.toJsonString() });
                 }
             });
@@ -317,12 +318,12 @@ public class GoddessBoxView : BaseViewWidgets {
 
     private void ResetAwards() {
         if (null != mustGainTable) {
-            for (int i = 0; i < mustGainTable.transform.childCount; i++) {
+            for (int i = mustGainTable.transform.childCount - 1; i >= 0; i--) {
                 DestroyImmediate(mustGainTable.transform.GetChild(i).gameObject);
             }
         }
         if (null != possibleGainTable) {
-            for (int i = 0; i < possibleGainTable.transform.childCount; i++) {
+            for (int i = possibleGainTable.transform.childCount - 1; i >= 0; i--) {
                 DestroyImmediate(possibleGainTable.transform.GetChild(i).gameObject);
             }
         }

@@ -80,10 +80,10 @@ public class GuardAthenaNet : GameNetBase
      */
     public void OpenBox(int index, CallBack<ErlKVMessage> callback)
     {
-        gCallBack = callback;
         ErlKVMessage msg = new ErlKVMessage("/sgame/guard/box");
         msg.addValue("index", new ErlInt(index));
-        Access(msg);
+        // The caller's callback receives every reply, including non-ok ones.
+        Access(msg, callback);
     }
 
     /**
