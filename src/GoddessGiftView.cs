@@ -136,8 +136,7 @@ public class GoddessGiftView : BaseViewWidgets
 				x = StartX + 1035f;
 			}
 		}
-		// Move skips an x of exactly 0. A snap back to a StartX of 0 therefore leaves the table
-		// where the drag left it.
+		// Move accepts an x of 0, so a snap back to a StartX of 0 returns the table there too.
 		Move(x);
 	}
 
@@ -147,9 +146,9 @@ public class GoddessGiftView : BaseViewWidgets
 		// position in mid-flight, and the table would stop between pages.
 		if (!IsMoveing)
 		{
-			// An x of 0 means no page change. Move treats it as "do nothing", so clicking past the
+			// An x of NaN means no page change. Move treats it as "do nothing", so clicking past the
 			// first or last page is a no-op.
-			float x = 0f;
+			float x = float.NaN;
 			if (obj.name.Equals("R"))
 			{
 				if (CurPage < MaxPage)
@@ -173,7 +172,7 @@ public class GoddessGiftView : BaseViewWidgets
 	/// </summary>
 	private void Move(float x)
 	{
-		if (x != 0f)
+		if (!float.IsNaN(x))
 		{
 			IsMoveing = true;
 			iTween.MoveTo(((Component)g_cards).gameObject, iTween.Hash("islocal", true, "x", x, "time", 0.5));
@@ -265,13 +264,13 @@ public class GoddessGiftView : BaseViewWidgets
 			{
 				continue;
 			}
-			if (value.Lv < array.Length && array[value.Lv] <= GuardAthenaModel.inst.CurrentBount)
+			if (value.Lv < array.Length && array[value.Lv] < GuardAthenaModel.inst.CurrentBount)
 			{
 				list.Add(athenaGiftConfig);
 			}
 			else if (value.Lv < array.Length)
 			{
-				if (array[value.Lv] > GuardAthenaModel.inst.CurrentBount)
+				if (array[value.Lv] >= GuardAthenaModel.inst.CurrentBount)
 				{
 					list2.Add(athenaGiftConfig);
 				}
@@ -362,9 +361,8 @@ public class GoddessGiftView : BaseViewWidgets
 		{
 			((UILabel)((Component)card.Find("cardInfo/lv")).GetComponent<FUILabel>()).text = "Lv." + (num + 1);
 		}
-		// Locked or maxed cards get a blacked-out icon and no buy handler. The test is >=, while
-		// the buyable group in InitCards uses <=, so a card whose limit equals CurrentBount sorts
-		// as buyable but shows as locked.
+		// Locked or maxed cards get a blacked-out icon and no buy handler. The test is >=, the
+		// same as the locked group in InitCards.
 		if (num >= config.openLimit[giftStageCfg].Length || config.openLimit[giftStageCfg][num] >= GuardAthenaModel.inst.CurrentBount)
 		{
 			((UIWidget)fUITexture).color = new Color(0f, 0f, 0f);
@@ -595,6 +593,10 @@ public class GoddessGiftView : BaseViewWidgets
 					{
 						IsBuying = false;
 					}
+				}
+				else
+				{
+					IsBuying = false;
 				}
 			};
 			if (cfg.type == 1 || cfg.type == 3)

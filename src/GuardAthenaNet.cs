@@ -91,11 +91,11 @@ public class GuardAthenaNet : GameNetBase
      */
     public void BuyAbility(int sid, string herosid, CallBack<ErlKVMessage> callback)
     {
-        gCallBack = callback;
         ErlKVMessage msg = new ErlKVMessage("/sgame/guard/buy_ability");
         msg.addValue("sid", new ErlInt(sid));
         msg.addValue("herosid", new ErlString(herosid));
-        Access(msg);
+        // The caller's callback receives every reply, including non-ok ones.
+        Access(msg, callback);
     }
 
     /**
