@@ -592,16 +592,16 @@ public class GodsAltarModel : BaseModel
             RoleData fr = this.roles[herid];
             if (fr != null)
             {
-                for (int i = 0; i < r; i++)
+                while (r > 0)
                 {
-                    // Only threshold r-1 is compared here, fixed at the value r had when the loop
-                    // started; if it fails, r drops once on each pass, so the result falls
-                    // straight to 0.
+                    // Threshold r-1 is compared on each pass; while the fight does not reach it,
+                    // r drops by one, so a fight below every threshold falls to 0.
                     int jnTemp = cfg.fightRq[r - 1].ToInt();
                     if (jnTemp > fr.GodsAltarFight)
                     {
                         r--;
                     }
+                    else break;
                 }
             }
         }
@@ -850,7 +850,7 @@ public class GodsAltarModel : BaseModel
     public bool isActvation(AltarPerSlot slot, string[][] hercost)
     {
         //无配置能力直接返回false
-        AltarSlotConfig cfg = GameConfig.get<AltarSlotConfig>(slotIndex.ToString());
+        AltarSlotConfig cfg = GameConfig.get<AltarSlotConfig>(slot.posId.ToString());
         //星级需求超过配置上限直接返回false,
         if (slot.starCount < cfg.fightRq.Length)
         {
