@@ -111,6 +111,7 @@ public class GodsAltarView : BaseView
         else
         {
             mPanel.AlphaVisible = true;
+            mQiuEffect.gameObject.SetActive(true);
         }
 
         GetWidgets<CommonUserTittle>(ViewInfo.TransfDic["UserTitle"], mUserTitle);
