@@ -185,7 +185,7 @@ public class GoldFlipModel : BaseModel
         }
         for (int i = 0; i < random; i++)
         {
-            int a = ran.Next(0, n - 1);
+            int a = ran.Next(0, n);
             last[i] = temp[a];
             temp[a] = temp[n - 1];
             n--;
@@ -268,6 +268,7 @@ public class GoldFlipModel : BaseModel
 
     public List<CommonPointRewardData> GetCommonData()
     {
+        PointRewardData.Clear();
         for (int i = 0; i < IntegralRewardDic.Count; i++)
         {
             CommonPointRewardData Data = new CommonPointRewardData();
