@@ -406,8 +406,8 @@ public class GoldFlipView : BaseView
 					_Modle._castProp.Remainingnum ++;
 					_Modle._castProp.canBuynum--;
 					ItemUtils.ConsumeAwards(new int[][]{new int[]{_Modle._castProp.casttype, 0, _Modle._castProp.castProp}});
-					// Note that the bag gains costnum while Remainingnum only rises by one.
-					BagModel.inst.AddItem(_Modle._castProp.id, _Modle._castProp.costnum);
+					// The bag gains one token, matching the rise in Remainingnum.
+					BagModel.inst.AddItem(_Modle._castProp.id, 1);
 					InitView();
 				} );
 			} else
@@ -483,8 +483,9 @@ public class CommonBuyShowMessageView : BaseViewWidgets{
 	private CallBack call;
 	public void InstView (string _TipsContentLabel,UISprite _TipsIcon,string _TipsCostnum,string _RemainingTims,  CallBack _call) {
 		UI_TipsContent.text = _TipsContentLabel;
-		// This only replaces the field's reference; the icon shown on screen is not changed.
-		UI_icon = _TipsIcon;
+		// The icon shown on screen takes the given sprite's atlas and sprite name.
+		UI_icon.atlas = _TipsIcon.atlas;
+		UI_icon.spriteName = _TipsIcon.spriteName;
 		UI_Right_num.text = _TipsCostnum.ToString();
 		UI_RemainingTims.text = _RemainingTims;
 		call = _call;
