@@ -188,7 +188,8 @@ public class GoldPointingModel:BaseModel
             }
             else
             {
-                long rmb = UserInfoModel.inst.RMB / CurrentGPCostCount;
+                int costCount = CurrentGPCostCount;
+                long rmb = costCount > 0 ? UserInfoModel.inst.RMB / costCount : 0;
             }
 
             //保证不超过最大点金次数
