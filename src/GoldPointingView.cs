@@ -300,7 +300,7 @@ public class GoldPointingView : BaseView
 	private void OnUserGoldChange (params object[] obj)
 	{
 		if (UserInfoModel.inst.Gold < 10000000) {
-			TweenLabelNumber.Begin (goldCount.gameObject, 1, Utils.StrToLong (goldCount.text));
+			TweenLabelNumber.Begin (goldCount.gameObject, 1, UserInfoModel.inst.Gold);
 		} else {
 			goldCount.text = Utils.UnitChange (UserInfoModel.inst.Gold, 7);
 		}
@@ -316,11 +316,11 @@ public class GoldPointingView : BaseView
 		// Resets to the single-try panel and hides this view before the recharge page opens.
 		GoldPointingModel.s_instance.GPType=eGPType.GP;
 		RefreshData ();
-		gameObject.SetActive (false);
 		if (!FunOpenManager.GetInstance ().CheckFunOpen (eFunOpenType.Recharge)) {
 			//未开放功能
 			GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("openCharge"), Vector3.zero);
 		} else {
+			gameObject.SetActive (false);
 			SDKHandler.inst.SendBIStep(eBIStep.OPEN_RECHARGE,"0");
 			GameNetBase.getNet<ReChargeNet>().GetReChargeCount(null);
 			ReChargeController.DispatchRecharge (eEventName.ReChargeShow);
@@ -1110,6 +1110,7 @@ public class GoldPointingView : BaseView
 			Transform child = val.GetChild (i);
 			if(i<len)
 			{
+				child.gameObject.SetActive(true);
 				child.GetComponent<UISprite> ().spriteName = count.ToString ().Substring (i, 1);
 			}else
 			{
