@@ -14,7 +14,7 @@ public class GroupBuyActivityData
         char[] arr = returnStr.ToCharArray();
         if (arr[arr.Length - 1] == '0')
         {
-            returnStr = ((int)num).ToString();
+            returnStr = Mathf.RoundToInt(num).ToString();
         }
         return returnStr;
     }
