@@ -178,10 +178,12 @@ public class GuardAthenaNet : GameNetBase
         }
         else
         {
-            // On failure only the info callback runs and it is not cleared; the other callbacks
-            // are left pending.
+            // On failure only the info callback runs; every pending callback is then cleared.
             if(getInfoCallBack!=null)
                 getInfoCallBack();
+            getInfoCallBack = null;
+            gCallBack = null;
+            mCallBack = null;
         }
     }
 
@@ -293,9 +295,8 @@ public class GuardAthenaNet : GameNetBase
 
                 RoleData data = new RoleData(GameConfig.get<RoleConfig>(sid), false, true);
                 data.MaxHp = mHp;
-                // Integer division: any ratio below 1000 yields zero health, and 1000 or more
-                // yields whole multiples of the maximum.
-                data.Hp = hpRatio / 1000 * mHp;
+                // Health ratio arrives in thousandths of the maximum.
+                data.Hp = hpRatio * (long)mHp / 1000;
                 data.Xp = level;
                 mEnemyArray.Add(data);
             }
