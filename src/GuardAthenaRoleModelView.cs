@@ -225,8 +225,8 @@ public class GuardAthenaRoleModelView : BaseViewWidgets
         Vector3[,] posArr = isRole ? rolePosArr : enemyPosArr;
         string posName = isRole ? "rolePos" : "enemyPos";
         int posType = isRole ? 1 : 2;
-        // One unit takes the middle slot, two use the side slots, three use all; any other count
-        // places nobody.
+        // One unit takes the middle slot, two use the side slots, three or more fill all three
+        // slots; an empty list places nobody.
         if (_arr.Count == 1)
         {
             switch (_type)
@@ -268,9 +268,9 @@ public class GuardAthenaRoleModelView : BaseViewWidgets
             }
 
         }
-        else if (_arr.Count == 3)
+        else if (_arr.Count >= 3)
         {
-            for (int i = 0; i < _arr.Count; i++)
+            for (int i = 0; i < 3; i++)
             {
                 switch (_type)
                 {
