@@ -191,7 +191,11 @@ public class GuardAthenaView : BaseView
                 var v4 = GetShowedWidgets("ShowHurtRoleView", true);
                 if (v4) v4.Close();
                 var v5 = (ChooseRole)GetShowedWidgets("ChooseRole", true);
-                if (v5) v5.CloseWiget();
+                if (v5)
+                {
+                    v5.CloseWiget();
+                    m_roleModelView.roleCamera.gameObject.SetActive(true);
+                }
 
                 // The role view and content may have been hidden by the gift panel or the role
                 // choice, so both are shown again after the forced close.
@@ -667,6 +671,8 @@ public class GuardAthenaView : BaseView
     {
         // Roles are hidden while the gift panel is open. Its close call restores the content, role
         // alpha and skills in one place.
+        if (null == m_roleModelView)
+            return;
         m_roleModelView.DoHideRole(true);
 
         find<Transform>(gameObject, "Content").gameObject.SetActive(false);
