@@ -1048,7 +1048,7 @@ public class GuideEventManager
                     return false;
                 }
                 break;
-            // Fails only when the current value exceeds the maximum. A value equal to the maximum
+            // Fails while the current value is below the maximum. A value equal to the maximum
             // passes.
             case (int)eGuideTriggerType.FULLEFFECT:
                 if (BattleSceneManager.inst.Scene == null) return false;
@@ -1059,7 +1059,7 @@ public class GuideEventManager
                     {
                         long max = roles2[0].Data[BattleSystem.BattleRoleDef.eRoleProp.CIKI_MAX];
                         long now = roles2[0].Data[BattleSystem.BattleRoleDef.eRoleProp.CIKI_VALUE];
-                        if (now > max)
+                        if (now < max)
                         {
                             return false;
                         }
