@@ -20,7 +20,7 @@ public class GuideIconView : BaseViewWidgets
         transform.localPosition = localPos;
         transform.localEulerAngles = GetRotation(cfg.rotation);
         // When both tween ends are zero, the icon stays static at localPos.
-        if (Vector3.zero == startPos && Vector3.zero == endPos)
+        if (Vector3.zero == cfg.mStartPos && Vector3.zero == cfg.mEndPos)
             return;
         TweenPosition tweener = TweenPosition.Begin(gameObject, 0.8f, endPos);
         tweener.from = startPos;
