@@ -330,7 +330,7 @@ public class GuideInstanceView : BaseViewWidgets
 		// are closed as well. An entry with one string is a view name; an entry with two or more
 		// is a module plus a widget name.
 		if (!finish) {
-			if (mGestureConfig != null) {
+			if (curGuideData != null) {
 				if (curGuideData.closeWigets != null) {
 					for (int i = 0; i < curGuideData.closeWigets.Length; i++) {
 						string[] closeInfo = curGuideData.closeWigets [i];
@@ -723,9 +723,10 @@ public class GuideInstanceView : BaseViewWidgets
 					if (eventListener) {
 						eDelegate = eventListener.onClick;
 						eventListener.onClick = delegate(GameObject go) {
-							eDelegate (go);
+							UIEventListener.VoidDelegate original = eDelegate;
+							original (go);
 							OnFinishClick (go);
-							eventListener.onClick = eDelegate;
+							eventListener.onClick = original;
 						};
 					}
 				}
@@ -777,7 +778,7 @@ public class GuideInstanceView : BaseViewWidgets
 	{
 		if (!string.IsNullOrEmpty (guide.viewCloseFinish)) {
 			GlobalEvent.add (eEventName.ViewDestroy, delegate(object[] view) {
-				if (!guide.viewCloseFinish.Equals (view.GetType ().Name)) {
+				if (guide.viewCloseFinish.Equals (view [0].GetType ().Name)) {
 					if (!finish) {
 						finish = true;
 						Close ();
