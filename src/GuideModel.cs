@@ -772,6 +772,8 @@ public class GuideModel : BaseModel
             if (i != 0 && !cp)
                 return false;
 
+            cp = false;
+
             for (int j = 0; j < guides[i].Length; j++)
             {
                 if (CheckGuideStageFinish(guides[i][j]))
