@@ -386,6 +386,7 @@ public class GuildDefinitelyModel : BaseModel {
 		bool isOpen = FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.Sociaty,null,null);
 		if(isOpen && !string.IsNullOrEmpty(SociatySystemModel.s_instance.m_sociatyName) && StateData.limitState == GDLimitState.ok)
 		{
+			ReadFiveClockValue();
 			return CheckFiveClockRedPoint();
 		}
 		return false;
@@ -764,18 +765,22 @@ public class GuildDefinitelyModel : BaseModel {
 		DateTime nowTime = STime.getNowDateTime(0);
 		DateTime nowTimeClear = new DateTime(nowTime.Year,nowTime.Month,nowTime.Day);
 		int count = GuildBaseConfig.restTimeArr.Length;
+		float nearest = float.MaxValue;
 		for(int i=0;i<count;i++){
-			// restTimeArr holds second offsets from local midnight; each future refresh re-arms
-			// one timer, so only the last future entry stays scheduled.
+			// restTimeArr holds second offsets from local midnight; one timer is kept for the
+			// earliest future refresh seen.
 			DateTime changeTime = nowTimeClear.AddSeconds(GuildBaseConfig.restTimeArr[i]);
 			if(changeTime <= nowTime){ 
 				if(checkMainRedPointDateTime < changeTime)   
 					return true;
 			}else{
-				if(SetTimeout.contains(this.CheckMainUiRedPoint))
-					SetTimeout.remove(this.CheckMainUiRedPoint, false);
 				float remainTime = (float)(changeTime - nowTime).TotalSeconds;
-				SetTimeout.add(remainTime,this.CheckMainUiRedPoint, true, true);
+				if(remainTime < nearest){
+					nearest = remainTime;
+					if(SetTimeout.contains(this.CheckMainUiRedPoint))
+						SetTimeout.remove(this.CheckMainUiRedPoint, false);
+					SetTimeout.add(remainTime,this.CheckMainUiRedPoint, true, true);
+				}
 			}
 		}
 		return false;
