@@ -488,6 +488,7 @@ public class GuildDefinitelyNet : GameNetBase
 
         gfData.BattleSids.Clear();
         gfData.FirstBattleArmys.Clear();
+        gfData.LastArmyRankList.Clear();
 
         //第一场
         ErlArray firstBattleData = (ErlArray)tableData.Value[0];
