@@ -153,13 +153,15 @@ public class GuildDefinitelyRankView : BaseViewWidgets
     }
 
     /// <summary>
-    /// The hurt list was filled once in InitData, so this tab only switches panels and does not
-    /// reload.
+    /// The hurt list was read once in InitData, so this tab switches panels and fills the hurt
+    /// scroll from that list.
     /// </summary>
     private void OnHurtRankClick(GameObject go)
     {
         if (!ChangeBtnState(go.transform, mHurtRoot, mHurtTipsRoot))
             return;
+        mHurtScroll.cleanAll();
+        mHurtScroll.reLoad(mHurtData.Count);
     }
 
     private void OnInitAwardScroll(params object[] args)
