@@ -494,7 +494,7 @@ public class GuildDefinitelyView : BaseView
 
     private void OnClickRight(GameObject go)
     {
-        if (mShowIndex < mModel.BattleSids.Count)
+        if (mShowIndex < mModel.BattleSids.Count - 1)
         {
             mShowIndex++;
             mModel.currentBattleSid = mModel.BattleSids[mShowIndex];
