@@ -215,10 +215,10 @@ public class GuildFightApplyWidgets : BaseViewWidgets
         bool canApply = false;
         canApply = STime.getNowDateTime() >= mApplyData.beginDataTime;
         if (canApply){
-            // Same state as the countdown that just ended means the apply window has closed but
-            // the server has not moved on. It then shows a closed hint and polls again after 32 s
-            // without showing digits.
-            if (mOldStateInt == (int)mApplyData.state) {
+            // Same state as the countdown that just ended, or an end time already past, means the
+            // apply window has closed but the server has not moved on. It then shows a closed hint
+            // and polls again after 32 s without showing digits.
+            if (mOldStateInt == (int)mApplyData.state || STime.getNowDateTime() >= mApplyData.endDateTime) {
                 float checkTime = 32f;
                 ItweenValueInit(checkTime, "RestTimeShow",new CallBack(UpdateApplyState),false);
                 mOverHint.text = Lang.get("GuildFight_Apply_Hint21");
