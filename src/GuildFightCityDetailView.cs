@@ -346,24 +346,27 @@ public class GuildFightCityDetailView:BaseViewWidgets
 
 	private void SetBuffLeftTime()
 	{
-		// The state text is reset only on the transition from visible to hidden, not on every
-		// tick.
+		// A bonus removed elsewhere (the city tile's expiry timer) is dropped through SetPoint,
+		// which restores the plain yield and state and hides the icon; this runs only on the
+		// transition from visible to hidden, not on every tick.
 		if(mData.buffs.Count == 0)
 		{
 			if(mBuffIcon.gameObject.activeInHierarchy)
-			{
-				mBuffIcon.gameObject.SetActive(false);
-				mState.setText (Lang.get ("GuildFight_cityDetailTips1"));
-			}
+				SetPoint ();
 		}
 		else
 		{
 			GFBuffInfo gfbuff = mData.buffs[0];
+			if(gfbuff.endTime <= STime.getNowUnixTime())
+			{
+				SetPoint ();
+				return;
+			}
 			string str = Utils.SecondFormatTohhmmss (gfbuff.endTime - STime.getNowUnixTime(), "h:m:s");
 			if(mBuffTipsObj.activeInHierarchy)
 				mBuffTipsLeftTime.setText (Lang.get ("GuildFight_cityBuffTip3")+str);
-			// Shows the remaining time in brackets in the state line; the time is not clamped, so
-			// it is formatted as computed after endTime passes.
+			// Shows the remaining time in brackets in the state line; once endTime passes the
+			// bonus is dropped through SetPoint instead.
 			mState.setText ("("+str+")");
 		}
 	}
