@@ -23,6 +23,7 @@ public class GuildFightCityItemView:BaseViewWidgets
 	private string mMyArmyId;
 	private AsyncCombiner.AsyncHandle mHandle;
 	private bool mIsInitBuff = false;
+	private long mBuffEndTime = 0;
 
 	protected override void Awake ()
 	{
@@ -134,7 +135,8 @@ public class GuildFightCityItemView:BaseViewWidgets
 			GFBuffInfo gfbuff = mData.buffs[0];
 			if(gfbuff.endTime <= STime.getNowUnixTime())
 			{
-				mData.buffs.Clear();
+				mData.buffs.RemoveAt(0);
+				SetBuff();
 				return;
 			}
 			
@@ -145,13 +147,18 @@ public class GuildFightCityItemView:BaseViewWidgets
 			mBuffIcon.gameObject.SetActive(true);
 			mBuffIcon.load (cfg.icon, null, true);
 
-			// The expiry timer is scheduled only once per tile; refreshes that bring a new bonus
-			// end time do not reschedule it.
-			if(!mIsInitBuff)
+			// The expiry timer is scheduled once per bonus end time; a timer only clears the bonus
+			// it was scheduled for.
+			if(!mIsInitBuff || gfbuff.endTime != mBuffEndTime)
 			{
 				long nowTime = STime.getNowUnixTime();
+				long end = gfbuff.endTime;
 				if(gfbuff.endTime > nowTime)
-					DelayRun((float)(gfbuff.endTime - nowTime),RemoveBuff);
+					DelayRun((float)(gfbuff.endTime - nowTime),() => {
+						if(mData.buffs.Count == 0 || mData.buffs[0].endTime == end)
+							RemoveBuff();
+					});
+				mBuffEndTime = end;
 				mIsInitBuff = true;
 			}
 		}
@@ -164,8 +171,8 @@ public class GuildFightCityItemView:BaseViewWidgets
 
 	private void RemoveBuff()
 	{
-		mData.buffs.Clear ();
-		mBuffIcon.gameObject.SetActive (false);
+		// SetBuff drops the expired bonuses only, so later active bonuses stay.
+		SetBuff ();
 	}
 
 	private void OnSelfClick(GameObject go)
