@@ -365,12 +365,12 @@ public class GuildFightMainView : BaseView {
     }
 
     /// <summary>
-    /// Runs once the opening sync event completes; it repeats SetLeftTime's expired-war path
-    /// without stopping Update.
+    /// Runs once the opening sync event completes; it takes SetLeftTime's expired-war path only
+    /// when SetLeftTime has not already taken it, and then stops Update.
     /// </summary>
     void CheckOpenOther()
     {
-        if (mModel.FightEndTime - STime.getNowUnixTime() <= 0)
+        if (enabled && mModel.FightEndTime - STime.getNowUnixTime() <= 0)
         {
             CallBack getInfoCalback = new CallBack(() =>
             {
@@ -387,6 +387,8 @@ public class GuildFightMainView : BaseView {
             });
 
             GlobalEvent.dispatch(eEventName.GetGuildFightInfo, getInfoCalback);
+
+            enabled = false;
         }
     }
 
@@ -563,8 +565,8 @@ public class GuildFightMainView : BaseView {
 
     void OnRefreshData()
     {
-        // The reply may arrive after the view is destroyed; the check keeps a dead view from
-        // sending the request.
-        if (this) GameNetBase.getNet<GuildFightNet>().OnGetArmyInfo(InitData);
+        // The reply may arrive after the view is destroyed; the checks keep a dead view from
+        // sending the request or applying the reply.
+        if (this) GameNetBase.getNet<GuildFightNet>().OnGetArmyInfo(() => { if (this) InitData(); });
     }
 }
