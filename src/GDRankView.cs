@@ -150,8 +150,12 @@ public class GDRankView : BaseViewWidgets
         SetMedal(medal, data.rank);
         tran.Find("rank").GetComponent<FUILabel>().setText(data.rank.ToString());
         BadgeConfig badge = GameConfig.get<BadgeConfig>(data.iconId);
+        // A badge id with no matching config hides the row's icon, so no image from the row's
+        // earlier use stays visible.
+        FUITexture icon = tran.Find("icon").GetComponent<FUITexture>();
+        icon.gameObject.SetActive(badge != null);
         if (badge != null)
-            tran.Find("icon").GetComponent<FUITexture>().load(badge.icon, null, true);
+            icon.load(badge.icon, null, true);
         tran.Find("lvBg/lv").GetComponent<FUILabel>().setText(data.lv.ToString());
         tran.Find("armyName").GetComponent<FUILabel>().setText(data.name);
         // If server is empty the server label is cleared, so a recycled item does not keep

@@ -89,8 +89,10 @@ public class GuildDefinitelyArmyListView : BaseViewWidgets
         obj.gameObject.SetActive(true);
         Transform root = obj.transform;
         BadgeConfig badgeConfig = GameConfig.get<BadgeConfig>(data.icon);
+        FUITexture icon = root.Find("icon").GetComponent<FUITexture>();
+        icon.gameObject.SetActive(badgeConfig != null);
         if (badgeConfig != null)
-            root.Find("icon").GetComponent<FUITexture>().load(badgeConfig.icon);
+            icon.load(badgeConfig.icon);
 
         root.Find("lvBg/lv").GetComponent<FUILabel>().setText(data.lv.ToString());
         root.Find("armyName").GetComponent<FUILabel>().setText(data.name);

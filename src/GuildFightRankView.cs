@@ -164,10 +164,12 @@ public class GuildFightRankView : BaseViewWidgets
 
         tt.Find("rank").GetComponent<FUILabel>().setText(data.rank.ToString());
         BadgeConfig bConfig = GameConfig.get<BadgeConfig>(data.iconId);
-        // A badge id with no matching config leaves the row's icon as it was, which can be the
-        // image from the row's earlier use.
+        // A badge id with no matching config hides the row's icon, so no image from the row's
+        // earlier use stays visible.
+        FUITexture icon = tt.Find("icon").GetComponent<FUITexture>();
+        icon.gameObject.SetActive(bConfig != null);
         if (bConfig != null)
-            tt.Find("icon").GetComponent<FUITexture>().load(bConfig.icon);
+            icon.load(bConfig.icon);
         tt.Find("lvBg/lv").GetComponent<FUILabel>().setText(data.lv.ToString());
         tt.Find("armyName").GetComponent<FUILabel>().setText(data.name);
         tt.Find("armyPoint").GetComponent<FUILabel>().setText(Lang.get("GuildFight_rankPoint"));

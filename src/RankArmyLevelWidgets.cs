@@ -102,10 +102,11 @@ public class RankArmyLevelWidgets : BaseViewWidgets
         t.Find("rank").GetComponent<FUILabel>().setText(data.rank.ToString());
 
         BadgeConfig icon = GameConfig.get<BadgeConfig>(data.icon);
-        // A badge id with no config leaves the icon unchanged, which on a reused row can still be
-        // the previous guild's icon.
+        // A badge id with no config hides the icon, so a reused row shows no earlier guild's icon.
+        FUITexture iconTex = t.Find("icon").GetComponent<FUITexture>();
+        iconTex.gameObject.SetActive(icon != null);
         if (icon != null)
-            t.Find("icon").GetComponent<FUITexture>().load(icon.icon);
+            iconTex.load(icon.icon);
 
         t.Find("lvBg/lv").GetComponent<FUILabel>().setText(data.lv.ToString());
 
