@@ -67,6 +67,7 @@ public class HOFView : BaseView
 
     public bool ownServer = true;
     private int mProductOrder;
+    private Coroutine loadRolesRoutine;
 
     protected override void Awake()
     {
@@ -232,7 +233,7 @@ public class HOFView : BaseView
     private void ClickLeft(GameObject arg0)
     {
         // sid is the wrap point: stepping left from it jumps to the last role in
-        // m_allRoleConfigList. Left from the first listed role gives IndexOf 0 and index -1.
+        // m_allRoleConfigList. Left from the first listed role goes back to sid.
         if (HOFModel.inst.sid == sid)
             HOFModel.inst.sid = ChooseRoleModel.inst.m_allRoleConfigList[((ChooseRoleModel.inst.m_allRoleConfigList).Count - 1)].Sid;
         else
@@ -240,7 +241,7 @@ public class HOFView : BaseView
             // IndexOf relies on GameConfig.get returning the same RoleConfig instance that the
             // list holds; a different instance gives -1.
             int index = ChooseRoleModel.inst.m_allRoleConfigList.IndexOf(GameConfig.get<RoleConfig>(HOFModel.inst.sid));
-            HOFModel.inst.sid = ChooseRoleModel.inst.m_allRoleConfigList[index - 1].Sid;
+            HOFModel.inst.sid = index == 0 ? sid : ChooseRoleModel.inst.m_allRoleConfigList[index - 1].Sid;
         }
         if(!ownServer)
         {
@@ -322,9 +323,11 @@ public class HOFView : BaseView
             roleName.text = GameConfig.get<RoleConfig>(HOFModel.inst.sid).name;
         else
             roleName.text = GameConfig.get<RoleConfig>(HOFModel.inst.sid).xzName + "." + GameConfig.get<RoleConfig>(HOFModel.inst.sid).name;
-        // A new coroutine is started on every refresh, and each one clears the three model holders
-        // before loading.
-        StartCoroutine(LoadRolesModel());
+        // A new coroutine is started on every refresh after the previous one is stopped, and each
+        // one clears the three model holders before loading.
+        if (loadRolesRoutine != null)
+            StopCoroutine(loadRolesRoutine);
+        loadRolesRoutine = StartCoroutine(LoadRolesModel());
     }
 
     /// <summary>
