@@ -98,7 +98,12 @@ public class HWLastWinnerView : BaseViewWidgets
 
         var teamInfo = mData.teamInfo;
         if (teamInfo == null)
+        {
+            Utils.clearChild(mPanRoot);
+            for (int i = 0; i < mPosRoot.childCount; i++)
+                Utils.clearChild(mPosRoot.GetChild(i));
             return;
+        }
         var count = teamInfo.size;
         InitPanAndPos(count);
 
