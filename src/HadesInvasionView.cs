@@ -687,7 +687,7 @@ public class HadesInvasionView : BaseView
             mHitPoint = Vector3.zero;
             var rayScren = UICamera.currentCamera.ScreenPointToRay(Input.mousePosition);
             RaycastHit infoScreen;
-            if (Physics.Raycast(rayScren, out infoScreen, LayerMask.NameToLayer(LAYER.NGUI.ToString())))
+            if (Physics.Raycast(rayScren, out infoScreen, Mathf.Infinity, 1 << LayerMask.NameToLayer(LAYER.NGUI.ToString())))
             {
                 if (!infoScreen.collider.tag.Equals("UIMask"))
                 {
@@ -713,7 +713,7 @@ public class HadesInvasionView : BaseView
         {
             var rayScren = UICamera.currentCamera.ScreenPointToRay(Input.mousePosition);
             RaycastHit infoScreen;
-            if (Physics.Raycast(rayScren, out infoScreen, LayerMask.NameToLayer(LAYER.NGUI.ToString())))
+            if (Physics.Raycast(rayScren, out infoScreen, Mathf.Infinity, 1 << LayerMask.NameToLayer(LAYER.NGUI.ToString())))
             {
                 if (!infoScreen.collider.tag.Equals("UIMask"))
                 {
