@@ -58,9 +58,9 @@ class HadesSkill2Effect : EffectScript
             m_target.transform.parent = m_root.transform;
             Vector3 tempPosition = m_target.transform.localPosition;
             tempPosition.y = -.5f;
-            // The integer division centres the row. For example, with 3 targets the x values are
+            // The offset from the middle index centres the row. For example, with 3 targets the x values are
             // -0.75, 0 and 0.75.
-            tempPosition.x = totalWidth * (i - m_roleList.Count / 2);
+            tempPosition.x = totalWidth * (i - (m_roleList.Count - 1) / 2f);
             m_target.transform.localPosition = tempPosition;
         }
         m_root.transform.parent = m_point.transform;
