@@ -361,6 +361,10 @@ public class Hall : BaseViewWidgets
                 roleInfoTranform = _roleInfo.transform;
                 roleInfoTranform.name = "SociatyRoleInfo";
             }
+            else
+            {
+                _roleInfo = roleInfoTranform.GetComponent<SociatyRoleInfo>();
+            }
             roleInfoTranform.gameObject.SetActive(true);
             _roleInfo.OnInit(_info, this);
         };
@@ -453,6 +457,10 @@ public class Hall : BaseViewWidgets
             _baseInfo = RootView.GetWidgets<SociatyBaseInfo>(m_SociatyBaseInfoPrefab.transform, m_SociatyBaseInfoRoot.transform);
             baseInfoTranform = _baseInfo.transform;
             baseInfoTranform.name = "SociatyBaseInfo";
+        }
+        else
+        {
+            _baseInfo = baseInfoTranform.GetComponent<SociatyBaseInfo>();
         }
         baseInfoTranform.gameObject.SetActive(true);
         _baseInfo.OnInit(this);
