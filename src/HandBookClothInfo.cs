@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -43,9 +44,8 @@ public class HandBookClothInfo
         Utils.clearChild(sySxGrid.transform);
         if (mModel.MStoleData() != null)
         {
-            // Background height is 150 plus one grid cell per property, counting zero-value ones
-            // even though they are not listed.
-            Utils.FindObj<UISprite>(mSy.transform, "Bg1").height = 150 + mModel.MStoleData().GetStoleAddProperty().Count * (int)sySxGrid.cellHeight;
+            // Background height is 150 plus one grid cell per listed (positive-value) property.
+            Utils.FindObj<UISprite>(mSy.transform, "Bg1").height = 150 + mModel.MStoleData().GetStoleAddProperty().Count(p => p.Value > 0) * (int)sySxGrid.cellHeight;
             foreach (KeyValuePair<string, double> tmp in mModel.MStoleData().GetStoleAddProperty())
             {
                 // Only properties with a positive value get a row.
