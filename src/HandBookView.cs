@@ -1292,9 +1292,9 @@ public class HandBookView : BaseView
 				if (null != tempObj)
 				{
 					// Page p shows entries 2p-2 on the left and 2p-1 on the right. Example: page 3
-					// shows indices 4 and 5. An empty list still yields one page, so index 0 is
-					// read here.
-					tempObj.OnRefresh(temp1[m_storyPage[0] * 2 - 2]);
+					// shows indices 4 and 5. An empty list still yields one page, and its left
+					// page gets null.
+					tempObj.OnRefresh(temp1.Count > 0 ? temp1[m_storyPage[0] * 2 - 2] : null);
 				}
 				tempObj = m_rightPage.GetComponent<StoryItem>();
 				if (null != tempObj)
@@ -1315,7 +1315,7 @@ public class HandBookView : BaseView
 					}
 					else
 					{
-						tempObj.OnRefresh(temp1[m_storyPage[0] * 2 - 1]);
+						tempObj.OnRefresh(temp1.Count > 0 ? temp1[m_storyPage[0] * 2 - 1] : null);
 					}
 				}
 				StoryProgress();
