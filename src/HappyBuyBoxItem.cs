@@ -41,9 +41,12 @@ public class HappyBuyBoxItem : BaseViewWidgets
 
     private void OnSliderChange()
     {
-        // Truncates toward zero; e.g. Cost 10 and value 0.35 give 3.
+        // Truncates toward zero, but a product within float error of a whole number counts as
+        // that number; e.g. Cost 10 and value 0.35 give 3, and a step that lands on 6.9999995
+        // gives 7.
         float num = data.Cost * UI_Slider.value;
-        chooseNum = (int)num;
+        int rounded = Mathf.RoundToInt(num);
+        chooseNum = Mathf.Approximately(num, rounded) ? rounded : (int)num;
         // Zero is never allowed: it is bumped to 1 and the slider is snapped back to the matching
         // position.
         if (chooseNum == 0)
