@@ -56,8 +56,8 @@ public class HappyBuyModel : BaseModel
             else
             {
                 // Reached when a gift has not started yet. If this is the very first gift, i is 0
-                // and BuyData[-1] throws, so at least one gift is expected to have started.
-                CurBuyData = BuyData[i - 1];
+                // and that upcoming gift is kept as current as well as next.
+                CurBuyData = BuyData[i > 0 ? i - 1 : 0];
                 NextBuyData = BuyData[i];
                 break;
             }
