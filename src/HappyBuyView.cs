@@ -81,10 +81,9 @@ public class HappyBuyView : BaseView
     {
         base.Start();
         CheckIsOpen();
-        // The push listener is registered through AddEventListenerTarget, while the integral
-        // listener uses GlobalEvent.add and is removed by name in OnDisable.
+        // The push and integral listeners are both registered through AddEventListenerTarget.
         AddEventListenerTarget(GlobalEvent.inst, eEventName.HappyBuyPush, RefreshBuyData);
-        GlobalEvent.add(eEventName.HappyBuyIntegralChange, InterGralChange);
+        AddEventListenerTarget(GlobalEvent.inst, eEventName.HappyBuyIntegralChange, InterGralChange);
         UI_BuyBtn.OnClickCallback = ClickBuyBtn;
         UI_Log.OnClickCallback = ClickLog;
         UI_Shop.OnClickCallback = ClickShop;
@@ -108,8 +107,6 @@ public class HappyBuyView : BaseView
     protected override void OnDisable()
     {
         base.OnDisable();
-        // Removes listeners for this event by name only.
-        GlobalEvent.remove(eEventName.HappyBuyIntegralChange);
     }
     /// <summary>
     /// 刷新购买数据
