@@ -322,9 +322,6 @@ public class HappyGashaponView : BaseView
                 else
                 {
                     isCool = true;
-                    // Marks the rewards as pending, so closing the view before the award panel
-                    // finishes still grants them.
-                    isRefreshReward = true;
                     DoSomething();
                 }
             }
@@ -490,6 +487,12 @@ public class HappyGashaponView : BaseView
             // Reply layout: index 1 holds the award list and index 2 the tier number.
             HappyGashaponModel.inst.award = ReadAwards((ErlArray)arr.Value[1]);
             HappyGashaponModel.inst.awardTypes = arr.Value[2].getValueString().ToInt();
+            // Marks the rewards as pending, so closing the view before the award panel
+            // finishes still grants them; a view already closed grants them at once.
+            if (this != null && isActiveAndEnabled)
+                isRefreshReward = true;
+            else
+                ItemUtils.AddAwards(HappyGashaponModel.inst.award);
             PlayAnim();
         });
     }
