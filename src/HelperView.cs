@@ -108,7 +108,6 @@ public class HelperView : BaseView
                 }
            
                 BattleSceneManager.inst.ClearBattleLogInfo();
-                BattleSceneManager.inst.ExitScene(true);
                 // The feature event is sent one second later, after the scene exit has had time to
                 // run.
                 SetTimeout.add(1f, () =>
