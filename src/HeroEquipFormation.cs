@@ -698,7 +698,7 @@ public class HeroEquipFormation : BaseViewWidgets
     {
         mRoleData.SetEquip(itemSid, equip.Key - 1, true);
         equip.Value.EquipChangeEffect();
-        equip.Value.UpdateEquip(mRoleData, equip.Key - 1, equip.Value.MEquipType());
+        equip.Value.UpdateEquip(mRoleData, equip.Key, equip.Value.MEquipType());
         var vec = equip.Value.transform.parent.localPosition;
         mHeroEquipNeedEquipedList.Add(vec);
 
