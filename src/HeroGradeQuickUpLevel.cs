@@ -65,8 +65,8 @@ public class HeroGradeQuickUpLevel : BaseViewWidgets
         };
         mMin.OnClickCallback = obj =>
         {
-            // The min button sets 1 even when count is 0, so the label can read "1/0".
-            current = 1;
+            // The min button sets 1, or 0 when count is 0.
+            current = Mathf.Min(1, count);
             UpdatePercentText();
             UpdateSlider();
         };
@@ -119,7 +119,7 @@ public class HeroGradeQuickUpLevel : BaseViewWidgets
         // steps.
         mSlider.numberOfSteps = 1;
         EventDelegate.Add(mSlider.onChange, OnSliderChange);
-        current = 1;
+        current = Mathf.Min(1, count);
         UpdatePercentText();
         UpdateSlider();
     }
@@ -131,8 +131,8 @@ public class HeroGradeQuickUpLevel : BaseViewWidgets
 
     private void UpdateSlider()
     {
-        // When count is 0 this divides by zero in float and gives NaN or infinity.
-        mSlider.value = (current * 1.0f) / (count);
+        // When count is 0 the slider is set to 0 instead of dividing by zero.
+        mSlider.value = count > 0 ? (current * 1.0f) / (count) : 0f;
     }
 
     private void OnSliderChange()
