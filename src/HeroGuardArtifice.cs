@@ -145,6 +145,7 @@ public class HeroGuardArtifice : BaseViewWidgets
         {
             btnTran.Find("desc").GetComponent<FUILabel>().text = "";
             GameObject itemBg = btnTran.Find("artificeItem").gameObject;
+            bg.color = Color.white;
             // Artifacts are keyed by 1-based slot position.
             if (mData.artifice.ContainsKey(pos))
             {
