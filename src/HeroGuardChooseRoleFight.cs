@@ -353,9 +353,9 @@ public class HeroGuardChooseRoleFight : BaseViewWidgets
         mSkillLv.text = "Lv." + modelDataItem.lv;
         mSkillStage.text = GameUtils.GetStageDescAddValueForCloth(modelDataItem.stage, "");
 
-        // The args array is left unfilled, so every placeholder in EffectDesc is formatted as
-        // empty.
+        // The args array is filled from the stage values for the placeholders in EffectDesc.
         string[] args = new string[guardSkillConfigItem.EffectStageValue[modelDataItem.stage].Length];
+        for (int i = 0; i < args.Length; i++) args[i] = guardSkillConfigItem.EffectStageValue[modelDataItem.stage][i].ToString();
         mSkillDesc.text = string.Format(guardSkillConfigItem.EffectDesc, args);
 
         args = new string[guardSkillConfigItem.StageToStartCondition[modelDataItem.stage].Length];
