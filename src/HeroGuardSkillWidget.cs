@@ -173,9 +173,11 @@ public class HeroGuardSkillWidget : BaseViewWidgets
             mStartCountDesc.text = Lang.get("HeroGuard_StartCountDesc", mModel.CurRoleGuardSkillCon.StageToStartTimes[mData.stage]);
 
 
-            // The array is sized from EffectStageValue but never filled, so every placeholder is
-            // formatted from a null element.
+            // The effect values for the current stage are copied into a string array to be passed
+            // as format arguments.
             param = new string[mModel.CurRoleGuardSkillCon.EffectStageValue[mData.stage].Length];
+            for (int i = 0; i < param.Length; i++)
+                param[i] = mModel.CurRoleGuardSkillCon.EffectStageValue[mData.stage][i].ToString();
             mSkillDesc.text = string.Format(mModel.CurRoleGuardSkillCon.EffectDesc, param);
 
             mHurt.text = "[9B1212]" + mModel.CurRoleGuardSkillCon.HurtLvValue[mData.lv] +"+"+ mRoleData.baseData.name + Lang.get(mModel.CurRoleGuardSkillCon.HurtProp) + "*" + mModel.CurRoleGuardSkillCon.HurtLvPropValue[mData.lv] + "[-]";
@@ -282,7 +284,7 @@ public class HeroGuardSkillWidget : BaseViewWidgets
             // Progress is measured against the cumulative exp table: exp[lv] is the total needed
             // to leave level lv and exp[lv-1] the total needed to reach it, so the bar shows only
             // the part earned inside the current level.
-            int lvExp = mModel.ExpConfig.exp[mData.lv];
+            int lvExp = mData.lv == mModel.MaxLv ? 0 : mModel.ExpConfig.exp[mData.lv];
             int preExp = 0;
             if(mData.lv != 0)
                 preExp = mModel.ExpConfig.exp[mData.lv-1];
@@ -830,13 +832,15 @@ public class HeroGuardSkillWidget : BaseViewWidgets
             if (mCurComsume == null || mCurComsume.mCount <= 0)
                 return;
             
+            AwardData sent = mCurComsume;
+            mCurComsume = null;
             List<AwardData> list = new List<AwardData>();
-            list.Add(mCurComsume);
-            Log.l("item count", mCurComsume.mCount, mCurNum);
+            list.Add(sent);
+            Log.l("item count", sent.mCount, mCurNum);
             mPressUpTime = Time.time;
             GameNetBase.getNet<HeroGuardNet>().AddExp(mRoleData.Sid.ToInt(), list, () =>
             {
-                ItemUtils.ConsumeAward(mCurComsume);
+                ItemUtils.ConsumeAward(sent);
             });
         }
 
