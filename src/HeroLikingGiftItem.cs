@@ -137,6 +137,7 @@ public class HeroLikingGiftItem : BaseViewWidgets
         // A press held longer than 0.5 s opens quick use, but not while a network tip is showing.
         if (isPressed && Time.time - currentTime > 0.5f && !GameNetTipsController.IsGameNetTips)
         {
+            isPressed = false;
             if (mHeroLikingView.GetIsMaxLv())
             {
                 GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Liking_MAXLV"), Vector3.zero);
