@@ -214,8 +214,11 @@ public class HeroLikingGroupItem : BaseViewWidgets
                 {
                     ItemConfig itemConfig = GameConfig.get<ItemConfig>(GameConfig.get<RoleSummonConfig>(id).stoneId);
                     if (itemConfig == null)
+                    {
                         Log.l("the soul stone " + GameConfig.get<RoleSummonConfig>(id).stoneId + " not exist.");
-                    // A missing soul stone is only logged; itemConfig is read here either way.
+                        return;
+                    }
+                    // A missing soul stone is logged and the click goes no further.
                     HeroRoleModel.inst.SetMRoleEquipInfo(itemConfig.id, 1, GameConfig.get<RoleConfig>(id), false, -1, null, true);
                     GlobalEvent.dispatch(eEventName.CompositeAndEquipmentViewShow);
                 }

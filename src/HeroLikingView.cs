@@ -374,7 +374,10 @@ public class HeroLikingView : BaseViewWidgets
                     {
                         var mItemConfig = GameConfig.get<ItemConfig>(GameConfig.get<RoleSummonConfig>(curSid).stoneId);
                         if (mItemConfig == null)
+                        {
                             Log.l("the soul stone " + GameConfig.get<RoleSummonConfig>(curSid).stoneId + " not exist.");
+                            return;
+                        }
                         HeroRoleModel.inst.SetMRoleEquipInfo(mItemConfig.id, 1,
                             GameConfig.get<RoleConfig>(curSid), false, -1, null, true);
                         GlobalEvent.dispatch(eEventName.CompositeAndEquipmentViewShow);

@@ -211,8 +211,8 @@ public class HerobgCard {
 			case 1:
 				RoleSummonConfig roleSummon = Config.get<RoleSummonConfig>(mRoleConfig.Sid);
 				ItemConfig itemConfig = Config.get<ItemConfig>(roleSummon.stoneId);
-				// A missing stone config is only logged; the next line still reads itemConfig.id.
-				if(itemConfig == null) Log.l("the soul stone "+roleSummon.stoneId+" not exist.");
+				// A missing stone config is logged and the click goes no further.
+				if(itemConfig == null) { Log.l("the soul stone "+roleSummon.stoneId+" not exist."); return; }
 				HeroRoleModel.inst.SetMRoleEquipInfo(itemConfig.id,1,mRoleConfig,false);
 				GlobalEvent.dispatch(eEventName.CompositeAndEquipmentViewShow);
 			break;
