@@ -98,6 +98,8 @@ public class HeroLikingPropView : BaseViewWidgets
                 label.GetComponent<FUILabel>().text = addprop;
             }
         }
+
+        mNextGrid.repositionNow = true;
     }
 
     private string GetPropValueInLikingExpConfig(string propName, float propValue, LikingExpConfig data)
