@@ -83,9 +83,8 @@ public class HeroRoleController : BaseController
 
                 #region 因为标志位  不能再onShow 事件的时候隐藏掉
                 HeroRoleModel.inst.m_lastRoleConfig = HeroRoleModel.inst.m_currentRoleConfig;
-                // roleIndex must be inside arrList, and arrList must be non-null, or this indexing
-                // throws.
-                HeroRoleModel.inst.m_currentRoleConfig = arrList[roleIndex];
+                // When roleIndex is outside arrList, or arrList is null, no current config is set.
+                HeroRoleModel.inst.m_currentRoleConfig = (arrList != null && roleIndex >= 0 && roleIndex < arrList.Count) ? arrList[roleIndex] : null;
                 //main UI 层级调整   不能放在OnShow 会导致Sound的添加顺序错误
                 GlobalEvent.dispatch(eEventName.MainUIClose, args);
                 #endregion
