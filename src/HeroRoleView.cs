@@ -581,16 +581,18 @@ public class HeroRoleView: BaseView
       {
         CallBack<HeroRoleJinJie> cb = delegate(HeroRoleJinJie cs)
         {
-          // The handle is created even if the tab changed during loading; in that case this
-          // combiner waits on the panel instead of skipping it.
-          cs.FinishHandle = combiner.CreateAsyncHandle();
-          // The widget loads asynchronously; it is kept and filled only if this tab is still
-          // current.
+          // The widget loads asynchronously; it is always kept, and filled only if this tab is
+          // still current, otherwise it is closed.
+          HeroRoleJinJie = cs;
           if (mHeroRoleModel.MHeroRoleIndex == HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_JINJIE_0)
           {
-            HeroRoleJinJie = cs;
+            cs.FinishHandle = combiner.CreateAsyncHandle();
             mRBtn.transform.localPosition = mRBtnPos;
             HeroRoleJinJie.UpdateData(isEquip, ePropType);
+          }
+          else
+          {
+            cs.Close();
           }
 
           // A ShowArgs of a single int 1 opens the awakening view on first creation.
@@ -1145,6 +1147,7 @@ public class HeroRoleView: BaseView
 
     private void RefreshBuyExpItemPanel(params object[] args)
     {
+        if (m_curExpItem == null) return;
         BuyExpItemPanleShow(m_curExpItem);
     }
   /// <summary>
@@ -1314,7 +1317,7 @@ public class HeroRoleView: BaseView
         mHeroRoleModel.mIndex = i;
         break;
       }
-      else if (i == -1)
+      else if (i == 0)
       {
         i = mHeroRoleModel.mRoleList.Count;
       }
@@ -1425,9 +1428,7 @@ public class HeroRoleView: BaseView
       return;
     }
 
-    // The index is set before the unlock check, so when the feature is locked it changes while the
-    // old panel stays shown.
-    mHeroRoleModel.MHeroRoleIndex = HeroRoleModel.HeroRoleIndex.HEROROLE_GUARD_7;
+    // The index is set only after the unlock check, so a locked feature keeps the current tab.
     HeroRoleModel.inst.SendSkillUp();
     HeroRoleModel.inst.SendGradeUp();
     bool isOpen = FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.HeroGuard);
@@ -1438,6 +1439,7 @@ public class HeroRoleView: BaseView
     }
     else if (mHeroRoleModel.m_currentRoleConfig.IsGuardOpen == 1 && isOpen)
     {
+      mHeroRoleModel.MHeroRoleIndex = HeroRoleModel.HeroRoleIndex.HEROROLE_GUARD_7;
       LockUI(this + " -> OnGuardBtnClick");
       ShowHeroGuard(new AsyncCombiner());
     }
