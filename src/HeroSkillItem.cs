@@ -260,7 +260,7 @@ public class HeroSkillItem : BaseViewWidgets
                     {
                         // Each "$i" placeholder is scaled by levels gained past 1. Example: Lv 3
                         // with descValue 1.5 gives (3-1)*1.5 = 3, which replaces "$0".
-                        float result = (mSkillData.Lv - 1) * skillupconfig.descValue[i];
+                        float result = (lv - 1) * skillupconfig.descValue[i];
                         // Rounded to two decimals with halves going away from zero, so 0.125 shows
                         // as 0.13 and not banker's 0.12.
                         double roundValue = Math.Round(result, 2, MidpointRounding.AwayFromZero);
