@@ -62,9 +62,11 @@ public class FighterExTipsView : BaseViewWidgets
             UIPanel[] panels = mPlanel.GetComponentsInChildren<UIPanel>();
             if (panels != null)
             {
+                int offset = 1;
                 for (int i = 0; i < panels.Length; ++i)
                 {
-                    panels[i].depth = mPlanel.depth + i+1;
+                    if (panels[i] == mPlanel) continue;
+                    panels[i].depth = mPlanel.depth + offset++;
                 }
             }
         }

@@ -54,9 +54,11 @@ public class HeroTipsView : BaseView
             var widgets = mPlanel.GetComponentsInChildren<UIPanel>();
             if (widgets != null)
             {
+                int offset = 1;
                 for (int index = 0; index < widgets.Length; index++)
                 {
-                    widgets[index].depth = mPlanel.depth + index + 1;
+                    if (widgets[index] == mPlanel) continue;
+                    widgets[index].depth = mPlanel.depth + offset++;
                 }
             }
         }

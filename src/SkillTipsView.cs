@@ -37,9 +37,11 @@ public class SkillTipsView : MonoBehaviour {
 
             if (childPlanel != null)
             {
+                int offset = 1;
                 for (int i = 0; i < childPlanel.Length; ++i)
                 {
-                    childPlanel[i].depth = mPlanel.depth + i + 1;
+                    if (childPlanel[i] == mPlanel) continue;
+                    childPlanel[i].depth = mPlanel.depth + offset++;
                 }
             }
         }
