@@ -152,7 +152,7 @@ public class HomeView : BaseViewWidgets
 		}
 		// Text is written only while the panel is expanded; a collapsed panel keeps its empty text
 		// until Detail is pressed again.
-		if (UI_PropNames.text.Length>0)
+		if (UI_PropDetail.GetComponentInChildren<UISprite>().flip == UIBasicSprite.Flip.Nothing)
 		{
 			UI_PropNames.text = PropNameStr;
 			UI_PropValues.text = PropValueStr;
