@@ -124,17 +124,18 @@ public class HonourWarBattleRecordView : BaseViewWidgets
 
 	private void GetBattleData(int index)
 	{
-		// The flag is set before the reply arrives, so a second click during the request reads the
-		// slot before the callback fills it.
+		// The flag is set when the reply arrives, so the slot is filled before it is read.
 		if (!mHasGetData [index - 1]) {
 			// The server log index is the round index plus 2, used for both arguments.
 			GameNetBase.getNet<HonourWarNet> ().OnGetLog (index + 2 , index + 2, (object o) => {
 				mModel.BattleRecordArr[index-1] = mModel.BattleRecordList;
+				mHasGetData [index - 1] = true;
+				if (mCurDay * 2 + mCurBtn != index)
+					return;
 				mData = mModel.BattleRecordArr [index - 1];
 				mScroll.cleanAll ();
 				mScroll.reLoad (mData.Count);
 			});
-			mHasGetData [index - 1] = true;
 		} else {
 			mData = mModel.BattleRecordArr [index - 1];
 			mScroll.cleanAll ();
@@ -315,9 +316,11 @@ public class HonourWarBattleRecordView : BaseViewWidgets
         bool b = data.state > 0;
 		obj.SetActive (true);
 
-		// A uid of "0" marks an empty slot: the panel stays active but is left unfilled.
-		if (data.uid.Equals ("0"))
+		// A uid of "0" marks an empty slot: the panel is hidden.
+		if (data.uid.Equals ("0")) {
+			obj.SetActive (false);
 			return;
+		}
 
 		var mT = obj.transform;
 		mT.Find ("iconBg/icon").GetComponent<FUITexture> ().load (data.icon);
