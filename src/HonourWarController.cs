@@ -118,10 +118,11 @@ public class HonourWarController : BaseController
         GameNetBase.getNet<HonourWarNet>().SiftingFight(model.siftingRival, model.attackTeam,
             model.siftingRivalIndex, result =>
             {
-                var loadingInfo = (TeamFightLoadingInfo)result;
+                var loadingInfo = result as TeamFightLoadingInfo;
+                if (loadingInfo == null) return;
                 if (call != null && result is TeamFightLoadingInfo) call(loadingInfo);
-                // The local challenge count drops by one on every response, without waiting for a
-                // refetch.
+                // The local challenge count drops by one on every loading-info response, without
+                // waiting for a refetch.
                 model.remainChallengeCount--;
                 // Closes this screen and the main UI once the battle loading screen has finished
                 // showing.
