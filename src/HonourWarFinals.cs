@@ -315,7 +315,7 @@ public class HonourWarFinals : BaseViewWidgets
             else
             {
                 //4 以上用1
-                var rd = recordData[ClassStaticEx.ToInt(lookBtn.transform.parent.name)];
+                var rd = recordData[(currPage - 1) * 4 + ClassStaticEx.ToInt(lookBtn.transform.parent.name)];
                 supBtn.SetActive(false);
                 lookBtn.SetActive(true);
 
