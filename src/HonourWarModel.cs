@@ -386,7 +386,8 @@ public class HonourWarModel : BaseModel,IIconTips
 						List<string> listB = new List<string>();
 						for (int j = 0; j < strB.Length; j++) 
 						{
-							listB.Add(strB[j]);
+							if (!string.IsNullOrEmpty(strB[j]))
+								listB.Add(strB[j]);
 						}
 						attackTeam [i] = listB;
 					}
