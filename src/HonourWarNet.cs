@@ -600,9 +600,9 @@ public class HonourWarNet : GameNetBase
                 HonourWarModel.inst.IsEnroll = guy.Equals("kf_enrollment");
                 ErlArray enrollData = e.Value[5] as ErlArray;
                 ErlArray overlord = null;
-                // Index 0 (the current attempt count) and index 1 (the overlord) are read only
-                // when both are present. A single-element array leaves CurTimes unchanged.
-                if (enrollData.Value.Length > 1)
+                // Index 0 (the current attempt count) is read whenever present, and index 1 (the
+                // overlord) only when it is present.
+                if (enrollData.Value.Length > 0)
                 {
                     HonourWarModel.inst.CurTimes = enrollData.Value[0].getValueString().ToInt();
                     if (enrollData.Value.Length > 1)
@@ -786,10 +786,9 @@ public class HonourWarNet : GameNetBase
             if (callback != null)
                 callback(true);
         }
-        // IsGlolalMsg is cleared only after a data reply. After a string reply it stays set, so
-        // later "not open" replies stay silent until data arrives.
-        if (!(et is ErlString))
-            HonourWarModel.inst.IsGlolalMsg = false;
+        // IsGlolalMsg is cleared after every init reply, so only the push-driven reply stays
+        // silent.
+        HonourWarModel.inst.IsGlolalMsg = false;
     }
 
     /// <summary>
