@@ -136,6 +136,7 @@ public class HonourWarPlayerRecordView : BaseViewWidgets {
 	private void OnRecordClick(GameObject go) {
 		// A replay recorded under a different battle version is refused with a tip instead of
 		// being loaded.
+		HonourWarModel.inst.BattleRecordOnePlayer = mData.player1;
 		if (!BattleSystemConfig.GetBattleVersion().Equals(mData.battleVersion))
 		{
 			GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("HonourWar_battleLogVersionErr"));
@@ -147,6 +148,7 @@ public class HonourWarPlayerRecordView : BaseViewWidgets {
 			mData.player1.teamInfo = HonourWarModel.inst.BattleRecordOnePlayer.teamInfo;
 			
 			//进入玩家2
+			HonourWarModel.inst.BattleRecordOnePlayer = mData.player2;
 			GameNetBase.getNet<HonourWarNet>().OnGetLogHeros(mState, mData.player2.uid,delegate(object o1){
 				//保存玩家2
 				mData.player2.teamInfo = HonourWarModel.inst.BattleRecordOnePlayer.teamInfo;
