@@ -127,11 +127,12 @@ public class HonourWarRankView : BaseViewWidgets
 
     private void InitData()
     {
-        SetRankAndPoint(mModel.MyPointRank, mModel.myIntegral);
+        SetRankAndPoint(mModel.MyTodayPointRank, mModel.MyTodayPoint);
         mMyGroupDailyRankData = mModel.MyGroupDailyRankData;
         // Seeding the last panel with the points root means the first tab switch hides the points
         // list, so only the daily list is visible on opening.
-        mLaseShowPanel = mPointRoot;
+        if (mLaseShowPanel == null)
+            mLaseShowPanel = mPointRoot;
         // Opens on the daily tab. The tab click returns early when that tab is already the
         // selected one, so showing the view again while it stays selected does not refresh the
         // daily list.
@@ -342,16 +343,19 @@ public class HonourWarRankView : BaseViewWidgets
     {
         if (!ChangeGroupState(go.transform)) return;
 
-        // The callback reads mCurGroupIndex when the response arrives, not when the request was
-        // sent. If the player picks another group first, the reply fills the list of the group
-        // selected at that moment and marks that group as loaded.
+        // The callback uses the group index taken when the request was sent. If the player picks
+        // another group first, the reply only marks the requested group as loaded.
         if (!mHasGroupGetData[mCurGroupIndex - 1]) //重新获取数据
         {
+            int requestIndex = mCurGroupIndex;
             // Requests ranks 1 to 50 of the selected group. The callback then reads the result
             // from the model's per-group array, not from its argument.
             GameNetBase.getNet<HonourWarNet>().GetRankInfo(HonourRankType.AllPointRank, 1, 50, mCurGroupIndex, (o) =>
             {
-                if (mCurGroupIndex < 1 || mCurGroupIndex > mModel.PointGroupRankData.Length)
+                if (requestIndex < 1 || requestIndex > mModel.PointGroupRankData.Length)
+                    return;
+                mHasGroupGetData[requestIndex - 1] = true;
+                if (requestIndex != mCurGroupIndex)
                     return;
                 mCurPointGroupData = mModel.PointGroupRankData[mCurGroupIndex - 1];
                 // Clearing before reloading drops rows from the previous group, whose count may
@@ -359,7 +363,6 @@ public class HonourWarRankView : BaseViewWidgets
                 mPointScroll.cleanAll();
                 mPointScroll.reLoad(mCurPointGroupData.Count);
 
-                mHasGroupGetData[mCurGroupIndex - 1] = true;
                 SetRankAndPoint(mModel.MyPointRank, mModel.myIntegral);
             });
         }
