@@ -293,10 +293,13 @@ public class HonourWarSifting : BaseViewWidgets {
                 // The local count is decremented only after the server confirms, so a failed
                 // request costs nothing.
                 HonourWarModel.inst.remainRefreshCount--;
+                // The callback may arrive after this view is destroyed; Unity's overloaded null
+                // check catches that.
+                if (this == null) return;
                 HonourWarConfig honourWarConfig = GameConfig.get<HonourWarConfig>("1");
                 mBtnRefresh.UI_Label.setText(Lang.get("Arena_Refresh", HonourWarModel.inst.remainRefreshCount + "/" + honourWarConfig.freeRefreshTimes));
                 // Set before LoadInfo starts the loads. Each loaded model decrements it once.
-                loadingCount = HonourWarModel.inst.siftingRivalList.Count;
+                loadingCount = HonourWarModel.inst.siftingRivalList.Count >= 3 ? 3 : 0;
                 AsyncCombiner ac = new AsyncCombiner();
                 LoadInfo(ac.CreateAsyncHandle(), true);
                 ac.RefreshAsyncHandles();
@@ -348,7 +351,8 @@ public class HonourWarSifting : BaseViewWidgets {
                                     HonourWarModel.inst.alreadyBuyRefreshCount++;
                                     HonourWarModel.inst.remainRefreshCount++;
                                     HonourWarConfig honourWarConfig = GameConfig.get<HonourWarConfig>("1");
-                                    mBtnRefresh.UI_Label.setText(Lang.get("Arena_Refresh", HonourWarModel.inst.remainRefreshCount + "/" + honourWarConfig.freeRefreshTimes));
+                                    if (this != null)
+                                        mBtnRefresh.UI_Label.setText(Lang.get("Arena_Refresh", HonourWarModel.inst.remainRefreshCount + "/" + honourWarConfig.freeRefreshTimes));
                                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("ScriptLang_66"));
                                 });
                             }
@@ -404,6 +408,7 @@ public class HonourWarSifting : BaseViewWidgets {
                                 HonourWarModel.inst.alreadyBuyChallengeCount++;
                                 HonourWarModel.inst.remainChallengeCount++;
                                 GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("ScriptLang_66"));
+                                if (this == null) return;
                                 mBtnBuyAttCount.UI_Label.setText(Lang.get("HonourWar_challengeCount", HonourWarModel.inst.remainChallengeCount.ToString()));
                             });
                         }
