@@ -19,6 +19,7 @@ public class HonourWarSupportRecordView : BaseViewWidgets
 	GameObject mItem;
 	FUIScrollView mScroll;
 	HonourWarModel mModel;
+	Dictionary<GameObject, HonourWarSupportInfo> mRowData = new Dictionary<GameObject, HonourWarSupportInfo>();
 	
 	protected  override void Awake() 
 	{
@@ -174,6 +175,7 @@ public class HonourWarSupportRecordView : BaseViewWidgets
  	{
 		if(obj == null)obj = NGUITools.AddChild(mScroll.gameObject, mItem);
 		obj.SetActive(true);
+		mRowData[obj] = data;
 		
 		Transform t = obj.transform;
 		FUILabel tips = t.Find("tips").GetComponent<FUILabel>();
@@ -211,12 +213,15 @@ public class HonourWarSupportRecordView : BaseViewWidgets
 			getBtn.gameObject.SetActive(true);
 			getBtn.OnClickCallback = (go)=>{
 				GameNetBase.getNet<HonourWarNet>().OnGetBetAward(data.stage, data.uid, (ob)=>{
+					// After a successful claim the record is set to 1 and the row is drawn
+					// again in its "already claimed" form if it still shows that record.
+					data.state = 1;
+					if(this == null) return;
 					var winds = GetWidgets<CommonGetAwardView>(RootView.ViewInfo.DicGet("CommonGetAwardView"), transform.root);
 					winds.ShowAwards(mModel.SupportAwardList, null);
-					// After a successful claim the record is set to 1 and the same row is drawn
-					// again in its "already claimed" form.
-					data.state = 1;
-					InitOneItem(data, obj);
+					HonourWarSupportInfo shown;
+					if(obj != null && mRowData.TryGetValue(obj, out shown) && shown == data)
+						InitOneItem(data, obj);
 				});
 			};
 		}
