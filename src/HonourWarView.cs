@@ -716,9 +716,9 @@ public class HonourWarView : BaseView
             {
                 isSelf = IsInFinalData(uid, mModel.newFinalsData2);
             }
-            else {
-                // This fallback also requires the player's state to equal 1. Unlike the checks
-                // above, it is not guarded against a null newFinalsData1.
+            else if (mModel.newFinalsData1 != null) {
+                // This fallback also requires the player's state to equal 1. It runs only when
+                // newFinalsData1 is not null.
                 isSelf = IsInFinalDataNoon(uid, mModel.newFinalsData1);
             }
         }
