@@ -141,8 +141,14 @@ public class JiBanLevelDesView : BaseViewWidgets
 
 	private void AddConditionItem(LevelConfig levelInfo)
 	{
-		// Slot 0 always holds the hero-limit line, so the pass conditions start at index 1.
-		CreateConditionItem(GetRoleLimitCondition(levelInfo), 0);
+		// Slot 0 holds the hero-limit line when the level requires heroes, so the pass conditions
+		// then start at index 1.
+		int offset = 0;
+		if (levelInfo.inBattleRoleIds != null && levelInfo.inBattleRoleIds.Length > 1)
+		{
+			CreateConditionItem(GetRoleLimitCondition(levelInfo), 0);
+			offset = 1;
+		}
 		for (int i = 0; i < levelInfo.passLevelCondition.Length; i++)
 		{
 			string conditionDesWordByType = GetConditionDesWordByType(levelInfo.passLevelCondition[i]);
@@ -150,7 +156,7 @@ public class JiBanLevelDesView : BaseViewWidgets
 			// numbering.
 			if (!string.IsNullOrEmpty(conditionDesWordByType))
 			{
-				CreateConditionItem(conditionDesWordByType, i + 1);
+				CreateConditionItem(conditionDesWordByType, i + offset);
 			}
 		}
 		// The table is repositioned once, after every row has been added.
