@@ -44,7 +44,7 @@ public class JiBanNet : GameNetBase {
                 }
                 else
                 {
-                    Log.error("the type is " + data.GetType().ToString());
+                    Log.error("the type is " + (data == null ? "null" : data.GetType().ToString()));
                 }
                 break;
             case 2:
