@@ -49,12 +49,15 @@ public class JibanTipsModel : BaseModel, IIconTips
 			{
 				RoleJiBanItemConfig _roleJiBanItemCfg = Config.get<RoleJiBanItemConfig>(_roleJiBanCfg_Items[i]);
 				string[] roleJibanItemCfg_Heros = _roleJiBanItemCfg.heros;
+				bool hasNewHero = false;
+				int _ownCount = 0;
 				for (int j = 0; j < roleJibanItemCfg_Heros.Length; j++)
 				{
-					// Any bond that names the new hero is added, whether or not its other heroes
-					// are owned.
-					if (roleJibanItemCfg_Heros[j].Equals(sid)) _activeJibans.Add(_roleJiBanItemCfg.id);
+					// A bond is added only if it names the new hero and all of its heroes are owned.
+					if (roleJibanItemCfg_Heros[j].Equals(sid)) hasNewHero = true;
+					if (BagModel.inst.RoleDataSidDic.ContainsKey(roleJibanItemCfg_Heros[j])) _ownCount++;
 				}
+				if (hasNewHero && _ownCount == roleJibanItemCfg_Heros.Length) _activeJibans.Add(_roleJiBanItemCfg.id);
 
 			}
 			if (_activeJibans.Count > 0) activeJibanGroups.Add(roleData.Sid, _activeJibans);
@@ -70,19 +73,21 @@ public class JibanTipsModel : BaseModel, IIconTips
 		// Active bonds show the value in green; inactive ones show it in the base colour.
 		bool isActive = HeroRoleModel.inst.CheckHeroSingleJiBanOver(cfg);//激活
 		int i = 0;
+		int n = 0;
 
 		if (cfg.fixProp != null && cfg.fixProp.Length != 0)
 		{
-			for (i = 0; i < cfg.fixProp.Length; i++)
+			for (i = 0, n = 0; i < cfg.fixProp.Length; i++)
 			{
 				if (!GameUtils.IsShowProp(cfg.fixProp[i][0]))
 				{
 					continue;
 				}
 				// Two entries per line: a comma after an even index, a newline before every second
-				// one. Hidden props still count in i, which can shift the layout.
-				if (i > 0 && i % 2 == 0) _str += "\n";
-				if (i > 0 && i % 2 == 1) _str += ", ";
+				// one. Only shown props are counted, in n.
+				if (n > 0 && n % 2 == 0) _str += "\n";
+				if (n > 0 && n % 2 == 1) _str += ", ";
+				n++;
 				if (isActive)
 					_str += "[F7EFD8]" + Lang.get(cfg.fixProp[i][0]) + "[-][38C03E]+" + cfg.fixProp[i][1] + "[-]";
 				else
@@ -95,14 +100,15 @@ public class JibanTipsModel : BaseModel, IIconTips
 
 		if (cfg.percentProp != null && cfg.percentProp.Length != 0)
 		{
-			for (i = 0; i < cfg.percentProp.Length; i++)
+			for (i = 0, n = 0; i < cfg.percentProp.Length; i++)
 			{
 				if (!GameUtils.IsShowProp(cfg.percentProp[i][0]))
 				{
 					continue;
 				}
-				if (i > 0 && i % 2 == 0) _str += "\n";
-				if (i > 0 && i % 2 == 1) _str += ", ";
+				if (n > 0 && n % 2 == 0) _str += "\n";
+				if (n > 0 && n % 2 == 1) _str += ", ";
+				n++;
 				if (isActive)
 				{
 					_str += "[F7EFD8]" + Lang.get(cfg.percentProp[i][0]) + "[-][38C03E]+" + cfg.percentProp[i][1] + "[-]";
