@@ -133,9 +133,8 @@ public class JoinSociatyView : BaseView
 		m_hasApply.text = JoinSociatyModel.inst.HadApplySociatyDic.Count.ToString()+ "/" + 10;
 
         GuideDoSomething();
-        // Reloads from the current list without clearing, so a list filled by the applied tab
-        // stays in use until a tab is clicked.
-        mFUIScroll.reLoad(mItemDataList.Count);
+        // Reloads from the recommended guilds so the list matches the tab selected above.
+        RefreshItem(JoinSociatyModel.inst.SociatyItemDic);
 	}
 
 	private void GuideDoSomething()
