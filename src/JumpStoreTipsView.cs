@@ -86,9 +86,9 @@ public class JumpStoreTipsView : BaseViewWidgets
 
 						if (Application.platform == RuntimePlatform.IPhonePlayer) {
 									OnClickSendMaseToSDK (null);
+						} else {
+									Close ();
 						}
-
-						Close ();
 			}
 	}
 
