@@ -553,6 +553,7 @@ public class KikiPrankView : BaseView
                         if (er is ErlString)
                         {
                             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get(er.getValueString()));
+                            RefreshBox(info);
                         }
                         else if (er is ErlArray)
                         {
@@ -673,10 +674,13 @@ public class KikiPrankView : BaseView
                 // the reply body is read.
                 BagModel.inst.RemoveItem(KikiPrankModel.inst.PlayGameCost[0].mItemData.sid, 1);
                 ErlType er = ((ErlKVMessage)msg).getValue("msg") as ErlType;
-                // A string reply changes only the ticket count; no points, awards or UI unlock
-                // follow from it here.
+                // A string reply changes only the ticket count; no points or awards follow from
+                // it, and the view returns to its starting state.
                 if (er is ErlString)
                 {
+                    ResetStaredState();
+                    StartRoot.gameObject.SetActive(true);
+                    CallServerBackRefresh();
                 }
                 else
                 {
@@ -892,13 +896,13 @@ public class KikiPrankView : BaseView
             {
                 return trans;
             }
-            else if (index < 2)
+            else if (index >= 0 && index < 2)
             {
-                return trans1[2 + index];
+                return trans1[2];
             }
             else if (index >= listCount - 2)
             {
-                return trans1[index - 2];
+                return trans1[listCount - 3];
             }
             return trans;
         }
