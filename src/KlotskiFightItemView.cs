@@ -276,8 +276,9 @@ public class KlotskiFightItemView : BaseViewWidgets
             // The grid values at the old and new origin cells are kept so a rejected move can
             // write them back.
             mLastPosState = mModel.CurMapData.mapStateData[curX, curY];                
+            Vector3 finalPos = GetItemPos(mTran.localPosition);
+            mLastCurPosState = mModel.CurMapData.mapStateData[(int)(finalPos.x / 100 + 0.5f), (int)(finalPos.y / 100 + 0.5f)];
             SetItemFinalPos();
-            mLastCurPosState = mModel.CurMapData.mapStateData[mDada.xPos, mDada.yPos];
 
             // Steps count and the server is told only when the snapped cell changed, so a drag
             // that falls back to the same cell costs nothing.
