@@ -105,7 +105,7 @@ public class HeroItemCommon : BaseViewWidgets
         }
 
         // When stars or stage are not shown, the config's original values replace the passed ones.
-        // Stage-plus below still reads the raw stage argument.
+        // Stage-plus below reads the same resolved stage.
         if (!_showStar) starT = _config.originalStar;
         if (!_showStage) stageT = _config.originalStage;
 
@@ -114,9 +114,8 @@ public class HeroItemCommon : BaseViewWidgets
         UI_inside.spriteName = GameUtils.GetRoleStage2SpriteName(stageT);
         UI_outside.spriteName = GameUtils.GetRoleStage3SpriteName(stageT);
 
-        // Uses the passed stage, not stageT, so the marker follows the argument even when
-        // _showStage is false.
-        GameUtils.SetPieceStageShow(mStagePlus, GameUtils.GetStagePlusByQuality(stage, false), GameUtils.GetStagePlusByQuality(stage, true));
+        // Uses stageT, so the marker matches the frame sprites above.
+        GameUtils.SetPieceStageShow(mStagePlus, GameUtils.GetStagePlusByQuality(stageT, false), GameUtils.GetStagePlusByQuality(stageT, true));
 
         m_starBack.SetActive(_showStar);
         if (_showStar)
@@ -147,12 +146,15 @@ public class HeroItemCommon : BaseViewWidgets
 
         if (clickCall != null)
         {
-            // Unlike SetPressCallBack, this adds new components on every call with a clickCall, so
-            // refreshing the same card again adds duplicates.
-            BoxCollider boxcollider1 = UI_Icon.gameObject.AddComponent<BoxCollider>();
-            boxcollider1.size = UI_Icon.localSize;
-            UI_Icon.gameObject.AddComponent<UIDragScrollView>();
-            FUIButton btn = UI_Icon.gameObject.AddComponent<FUIButton>();
+            // Like SetPressCallBack, components are added only once; later calls swap the callback.
+            if (UI_Icon.GetComponent<BoxCollider>() == null)
+            {
+                BoxCollider boxcollider1 = UI_Icon.gameObject.AddComponent<BoxCollider>();
+                boxcollider1.size = UI_Icon.localSize;
+                UI_Icon.gameObject.AddComponent<UIDragScrollView>();
+                UI_Icon.gameObject.AddComponent<FUIButton>();
+            }
+            FUIButton btn = UI_Icon.GetComponent<FUIButton>();
             btn.OnClickCallback = clickCall;
         }
     }
