@@ -1127,6 +1127,17 @@ public class PvpTests
 	}
 
 	[Fact]
+	public void Relic_battle_log_pays_a_point_of_the_outer_ring_at_that_ring_s_rate()
+	{
+		City(5500, "/sgame/cross_battle_port/get_info", "{{\"1\",1765500000,1766100000,\"127.0.0.1\",18802},2}", // teams set: the lobby
+			"/sgame_center/center_cross_battle/get_battle_res_log", "[{\"npc\",2,\"Keeper\",\"30\",\"6000\",7200,1765592800}]"); // point 6000: RelicPointCfg's last tier, 5001 (100 an hour)
+		Panel("Relic");
+		Press("RelicView", "LobbyView(Clone)/BottomBtns/BattleLog");
+		Assert.True(TestGame.RunUntil(() => Label("RelicView", "AwardItem(Clone)/Label") == "200", 300));
+		Done();
+	}
+
+	[Fact]
 	public void Relic_loot_from_a_room_swaps_the_team_the_ring_allows_and_is_fought_to_its_awards()
 	{
 		City(5500, "/sgame/cross_battle_port/get_info", "{{\"1\",1765500000,1766100000,\"127.0.0.1\",18802},2}", // teams set: the lobby
