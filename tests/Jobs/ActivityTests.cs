@@ -388,6 +388,16 @@ public class ActivityTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void Seven_day_discount_past_its_seventh_day_before_05_00_lights_day_7_whose_packs_it_lists()
+	{
+		string packs = string.Concat(Enumerable.Range(3, 5).Select(d => ",{" + d + "," + (d + 3) + ",[{rmb,30,60},{times,1}],[{role_money,500}],\"\"}"));
+		string acts = Changed("/sgame/active_port/get_actives", "{1765500000,604800,0,0},\"Daily discount packs.\"", "{1764895200,1209600,0,0},\"Daily discount packs.\"");
+		OpenTab("2013", Replies("/sgame/active_port/get_actives", acts.Replace("[{role_money,500}],\"\"}]", "[{role_money,500}],\"\"}" + packs + "]"))); // started a week earlier: day 9, packs for days 1-7
+		Assert.Equal("10 0000001", string.Join(",", Under("center", "sv/grid").Cast<Transform>().Select(t => t.name)) + " " + string.Concat(Enumerable.Range(1, 7).Select(d => Under("btns", "day" + d + "/select").gameObject.activeSelf ? 1 : 0)));
+		TestGame.Stop();
+	}
+
 	static void Wish(string index)
 	{
 		Transform item = Under("center", "sv/grid/" + index);

@@ -127,6 +127,22 @@ public class MiniGameTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void Fishing_a_cast_buy_the_server_refuses_takes_no_diamonds_and_one_it_grants_does()
+	{
+		string replies = Replies("/sgame/active_port/active_fishing_buy_time", "active_fishing_closed");
+		OpenFromCity("FishingBtn", FI, replies);
+		var (rmb, bought) = (UserInfoModel.inst.RMB, FishingModel.inst.haveBuyCount);
+		Press("remaincount", "plus", FI);
+		Press("buyTips(Clone)", "BG/PayBtn", FI);
+		Assert.Single(Sent("/sgame/active_port/active_fishing_buy_time"));
+		Assert.Equal((rmb, bought), (UserInfoModel.inst.RMB, FishingModel.inst.haveBuyCount));
+		TestGame.Reply(replies, "/sgame/active_port/active_fishing_buy_time", "ok");
+		Press("buyTips(Clone)", "BG/PayBtn", FI); // the tip stayed open
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.RMB == rmb - FishingModel.inst.buyMoney && FishingModel.inst.haveBuyCount == bought + 1));
+		TestGame.Stop();
+	}
+
 	const string KL = "KlotskiView";
 
 	/// <summary>Logs in, opens the sliding blocks and starts the map of the reply.</summary>
