@@ -504,6 +504,33 @@ public class PvpTests
 	}
 
 	[Fact]
+	public void Galaxy_battle_refresh_that_the_server_refuses_can_be_pressed_again()
+	{
+		Galaxy(Term(null, "sgame/astrogeddon/get_info"));
+		TestGame.Reply(TestGame.Server.ReplyDir, "/sgame/astrogeddon/refresh_enemy", "\"refresh_limit\"");
+		Press("ArenaChooseView", "Content/Grid/2/icon");
+		Assert.True(TestGame.RunUntil(() => Label("GalaxyBattleView", "Roles/30001/Name") == "Nova", 300));
+		Press("GalaxyBattleView", "Content/Refresh");
+		Press("GalaxyBattleView", "Content/Refresh"); // once the refusal is read
+		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/astrogeddon/refresh_enemy")) == 2, 120));
+		Assert.Equal("Nova", Label("GalaxyBattleView", "Roles/30001/Name"));
+		Done();
+	}
+
+	[Fact]
+	public void Galaxy_battle_chest_holds_the_rank_award_of_each_ten_minutes_passed()
+	{
+		// Next award 25 minutes before the login time (1765600000), the reward end 5 minutes before it: of the three
+		// ten-minute steps passed, two fall before the end
+		Galaxy(Term(null, "sgame/astrogeddon/get_info").Replace(" 1765700000,", " 1765598500,").Replace(" 1766300000,", " 1765599700,"));
+		Press("ArenaChooseView", "Content/Grid/2/icon");
+		Transform chest = null;
+		Assert.True(TestGame.RunUntil(() => (chest = UnityEngine.Object.FindObjectOfType<RankTimeAwardWidget>()?.transform.Find("TotalAward")) != null && chest.childCount > 0, 300));
+		Assert.Equal(new[] { "x40", "x4000" }, chest.GetComponentsInChildren<UILabel>().Select(l => l.text).OrderBy(t => t.Length)); // rank 12's 20 and 2000, twice
+		Done();
+	}
+
+	[Fact]
 	public void Galaxy_battle_rival_is_fought_with_the_three_teams_to_the_servers_result_and_back()
 	{
 		Galaxy(Term(null, "sgame/astrogeddon/get_info"));
