@@ -64,6 +64,21 @@ public class GuildFightTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void A_city_bonus_that_ends_while_its_page_is_open_leaves_the_plain_yield()
+	{
+		OpenMap(("/sgame/army_fight_port/get_info", "{ok," + PvpTests.Term(null, "sgame/army_fight_port/go_into_fight")
+			.Replace("{\"4\",[],0,[],[]}", "{\"4\",[],0,[{\"1\",1765600037}],[]}") + "}")); // the Sky Citadel's War Banner ends 37 s after the login's time: the city's own timer drops it just before the page's next tick
+		UICamera.Click(City(3).gameObject);
+		GuildFightCityDetailView detail = null;
+		Assert.True(TestGame.RunUntil(() => (detail = Widget<GuildFightCityDetailView>()) != null && GuildTests.Label(detail, "Content/tittleBg/tittle").text == "Sky Citadel"));
+		Assert.Equal("100 every 10 min", GuildTests.Label(detail, "Content/tittle/pointDes/pointRate").text); // its 50 doubled by the banner
+		Assert.True(TestGame.RunUntil(() => STime.getNowUnixTime() > 1765600038, 30 * 60));
+		Assert.Equal("50 every 10 min", GuildTests.Label(detail, "Content/tittle/pointDes/pointRate").text);
+		Assert.False(detail.transform.Find("Content/tittle/stateDes/icon").gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
 	/// <summary>From the open city detail: its attack button, (the teams' rules read,) then the first of my two teams attacks.</summary>
 	static Transform AttackWithTheFirstTeam(bool rules = false)
 	{

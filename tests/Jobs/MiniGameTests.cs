@@ -615,6 +615,19 @@ public class MiniGameTests
 	}
 
 	[Fact]
+	public void Gold_flip_s_key_bought_puts_one_key_in_the_bag_where_a_game_costs_two()
+	{
+		OpenFromCity("GoldFlip", GF, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{prop,\"16001\",1,2,", "{prop,\"16001\",2,0,"))); // a game costs 2 keys, none held
+		Press("buybut", null, GF);
+		CommonBuyShowMessageView buy = null;
+		Assert.True(TestGame.RunUntil(() => (buy = BaseView.showViewDic[GF].GetComponentInChildren<CommonBuyShowMessageView>()) != null, 60));
+		TestGame.Press(buy.UI_Buy);
+		Assert.True(TestGame.RunUntil(() => GoldFlipModel.Inst._castProp.Remainingnum == 1, 120));
+		Assert.Equal(1, BagModel.inst.GetItemCountBySid("16001"));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Gold_flip_s_point_tier_claim_shows_its_popup_with_no_showcase()
 	{
 		OpenFromCity("GoldFlip", GF, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "3,\"40\",\"10\",[{50,", "3,\"60\",\"10\",[{50,"))); // 60 points: the 50 tier to claim

@@ -129,6 +129,28 @@ public class PveTests3
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void A_box_the_server_does_not_open_says_so_and_its_cancel_still_closes_it()
+	{
+		string replies = TestGame.Replies();
+		System.IO.File.Delete(System.IO.Path.Combine(replies, "sgame/guard/box.txt")); // the stand-in answers a route with no reply r_err
+		OpenAthena(replies);
+		TestGame.Click("GuardAthenaView", "athenaBox");
+		AthenaBoxView boxes = null;
+		Assert.True(TestGame.RunUntil(() => (boxes = BaseView.showViewDic["GuardAthenaView"].GetComponentsInChildren<AthenaBoxView>().FirstOrDefault()) != null
+			&& boxes.transform.Find("Content/scroll/grid").childCount == 1, 120));
+		UICamera.Click(boxes.GetComponentsInChildren<FUIButton>().First(b => b.name == "openBtn").gameObject);
+		GoddessBoxView box = null;
+		Assert.True(TestGame.RunUntil(() => (box = BaseView.showViewDic["GuardAthenaView"].GetComponentsInChildren<GoddessBoxView>().FirstOrDefault()) != null, 120));
+		Assert.True(TestGame.RunUntil(() => GuardAthenaModel.inst.GetAllBoundData()[1].AthenaBox.Skip, 120));
+		TestGame.Press(box.transform.Find("Content/open").GetComponent<FUIButton>());
+		Assert.True(TestGame.RunUntil(() => ActivityTests.TipShown().StartsWith("The server made an error."), 200));
+		Assert.Equal(3, GuardAthenaModel.inst.GetAllBoundData()[1].AthenaBox.Num); // not opened
+		TestGame.Press(box.transform.Find("Content/cancel").GetComponent<FUIButton>());
+		Assert.True(TestGame.RunUntil(() => box == null, 120));
+		TestGame.Stop();
+	}
+
 	/// <summary>The Hades invasion from the challenge hub, for a level-45 player with its info in the second login step.</summary>
 	internal static void OpenHades(string invasion = null)
 	{

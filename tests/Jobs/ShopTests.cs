@@ -443,6 +443,21 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void Happy_buys_minus_button_steps_the_share_down_by_one()
+	{
+		const string V = "HappyBuyView";
+		OpenFromCity("HappyBuy", V);
+		Press("BuyBtn", null, V);
+		HappyBuyBoxItem box = null;
+		Assert.True(TestGame.RunUntil(() => (box = BaseView.showViewDic[V].GetComponentInChildren<HappyBuyBoxItem>()) != null && box.UI_Btn1.OnClickCallback != null, 60));
+		box.UI_Slider.value = 0.6f; // the slider dragged to 60 of the 100 diamonds
+		Assert.Equal("60/100", box.UI_Percent.text);
+		TestGame.Press(box.UI_Sub); // 59/100 sets the slider to 0.59, and 100 x 0.59 is 58.999996 in floats
+		Assert.Equal("59/100", box.UI_Percent.text);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Daily_top_up_claims_the_day_topped_up_and_a_later_day_waits_for_its_top_up()
 	{
 		OpenTab("2207");
