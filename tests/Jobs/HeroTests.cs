@@ -1089,6 +1089,24 @@ public class HeroTests
 	}
 
 	[Fact]
+	public void Garb_thread_held_till_the_stack_runs_out_is_fed_once()
+	{
+		var guard = OpenCorvinsGuardian("{\"2001\",3}", 0);
+		Transform grid = guard.transform.Find("Content/skillConsumeRoot/consumePanel/grid");
+		FUIButton thread = null;
+		Assert.True(TestGame.RunUntil(() => (thread = grid.GetComponentsInChildren<FUIButton>().FirstOrDefault(b => b.onPressCallBack != null)) != null, 120));
+		UICamera.Press(thread.gameObject, true); // held: a thread a frame after 0.5 s; the last one sends the three
+		Assert.True(TestGame.RunUntil(() => Label(grid, "num") == "0", 120));
+		UICamera.Press(thread.gameObject, false);
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("2001") == null, 120));
+		TestGame.RunUntil(() => false, 30);
+		Assert.Equal(new[] { "/sgame/altar_guard_port/add_altar_guard_exp {heroid: 103, goods: \"2001,3\"}" },
+			TestGame.Server.Requests.Where(q => q.StartsWith("/sgame/altar_guard_port/add_altar_guard_exp")));
+		Assert.Equal(150, HeroGuardModel.Inst.HeroGuardSkillDic["103"].exp);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void At_its_stages_cap_a_guardian_needs_the_shards_to_rise()
 	{
 		// 300 exp: Lv.2, stage 1's cap; stage 2 takes 20 shards (StageUpConsume), the thread is not spent past the cap.
