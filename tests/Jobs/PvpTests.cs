@@ -598,6 +598,18 @@ public class PvpTests
 	}
 
 	[Fact]
+	public void Honour_war_closed_tells_the_player_so_when_its_entry_is_pressed()
+	{
+		City(5500, "/sgame/single_cross_fight_port/get_info", "kf_not_open"); // the war is closed
+		TestGame.Server.Push("single_cross_state", "1"); // its state changed: the client asks again, and keeps the answer to itself
+		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Count(q => q.StartsWith("/sgame/single_cross_fight_port/get_info")) == 1, 300));
+		Panel("HonourWar");
+		Assert.Equal("The honour war is not open.", Tip());
+		Assert.False(TestGame.Shown("HonourWarView"));
+		Done();
+	}
+
+	[Fact]
 	public void Honour_war_enrolment_after_a_season_shows_the_last_overlords_heroes()
 	{
 		City(5500, "/sgame/single_cross_fight_port/get_info", "{kf_not_enrollment,[\"1\",\"2\"],1,1765500000,1766100000,{0,{\"9\",\"2\",\"Kor\",0,\"10101\",5000,[{\"101\",1,0,3}]}}}");
