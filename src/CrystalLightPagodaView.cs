@@ -280,42 +280,7 @@ public class CrystalLightPagodaView : BaseViewWidgets
                 leaveBtn.gameObject.SetActive(false);
                 touImg.gameObject.SetActive(false);
                 playerName.gameObject.SetActive(false);
-                AddBtn.OnClickCallback = (GameObject go) =>
-                {
-                    if (!m_CanControll)
-                    {
-                        GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Crystal_Battle_Portal_Tips6"));
-                        return;
-                    }
-                    if (RootView is CrystalBattleView)
-                    {
-                        rootView = RootView as CrystalBattleView;
-                        Transform tran = rootView.ViewInfo.TransfDic["CrystalCollectView"];//Transf转到激活层
-                        CrystalCollectView collectView = rootView.GetWidgets<CrystalCollectView>(tran, rootView.UI_Widgets);
-
-                        collectView.InitView(m_Model.MyTeam[m_Model.currentMyTeamId - 1], (gameObject) =>
-                        {
-                            GameNetBase.getNet<CrystalBattleNet>().Interview(m_Model.currentMyTeamId
-                             , m_Model.CurrentEventId, 1, x, y
-                             , string.Empty, delegate ()
-                             {
-                                 UI_flag.spriteName = m_Model.GuildBanner[SociatySystemModel.s_instance.m_sociatyID];
-                                 m_Model.MyTeam[m_Model.currentMyTeamId - 1].player = new PlayerInfo { playerName = UserInfoModel.inst.Nickname, uid = UserInfoModel.inst.Uid };
-                                 rootView.MyTeamGarrison(m_Model.MyTeam[m_Model.currentMyTeamId - 1].x, m_Model.MyTeam[m_Model.currentMyTeamId - 1].y);
-                                 m_Model.SetCsMissionValue("garrison", 1f);
-                                 rootView.RefreshMissionRed();
-                                 m_Model.MyTeam[m_Model.currentMyTeamId-1].eventPos = m_EventID.ToString();
-                                 m_Model.MyTeam[m_Model.currentMyTeamId - 1].x = 0;
-                                 m_Model.MyTeam[m_Model.currentMyTeamId - 1].y = 0;
-                                 m_Model.EventGarrisonDic.Add(index, m_Model.MyTeam[m_Model.currentMyTeamId - 1]);
-                                 InitData();
-                                 InitView(m_EventID, x, y, m_CanControll);
-                                 collectView.Close();
-                             });
-
-                        });
-                    }
-                };
+                AddBtn.OnClickCallback = (GameObject go) => OnAddClick(index);
             }
         }
         else
@@ -331,6 +296,46 @@ public class CrystalLightPagodaView : BaseViewWidgets
         }
         //最后要装进去 - -
         UI_ScrollView.nodeList[index - 1] = cacheNode;
+    }
+
+    /// <summary>
+    /// 入驻第index个位置
+    /// </summary>
+    private void OnAddClick(int index)
+    {
+        if (!m_CanControll)
+        {
+            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Crystal_Battle_Portal_Tips6"));
+            return;
+        }
+        if (RootView is CrystalBattleView)
+        {
+            rootView = RootView as CrystalBattleView;
+            Transform tran = rootView.ViewInfo.TransfDic["CrystalCollectView"];//Transf转到激活层
+            CrystalCollectView collectView = rootView.GetWidgets<CrystalCollectView>(tran, rootView.UI_Widgets);
+
+            collectView.InitView(m_Model.MyTeam[m_Model.currentMyTeamId - 1], (gameObject) =>
+            {
+                GameNetBase.getNet<CrystalBattleNet>().Interview(m_Model.currentMyTeamId
+                 , m_Model.CurrentEventId, 1, x, y
+                 , string.Empty, delegate ()
+                 {
+                     UI_flag.spriteName = m_Model.GuildBanner[SociatySystemModel.s_instance.m_sociatyID];
+                     m_Model.MyTeam[m_Model.currentMyTeamId - 1].player = new PlayerInfo { playerName = UserInfoModel.inst.Nickname, uid = UserInfoModel.inst.Uid };
+                     rootView.MyTeamGarrison(m_Model.MyTeam[m_Model.currentMyTeamId - 1].x, m_Model.MyTeam[m_Model.currentMyTeamId - 1].y);
+                     m_Model.SetCsMissionValue("garrison", 1f);
+                     rootView.RefreshMissionRed();
+                     m_Model.MyTeam[m_Model.currentMyTeamId-1].eventPos = m_EventID.ToString();
+                     m_Model.MyTeam[m_Model.currentMyTeamId - 1].x = 0;
+                     m_Model.MyTeam[m_Model.currentMyTeamId - 1].y = 0;
+                     m_Model.EventGarrisonDic.Add(index, m_Model.MyTeam[m_Model.currentMyTeamId - 1]);
+                     InitData();
+                     InitView(m_EventID, x, y, m_CanControll);
+                     collectView.Close();
+                 });
+
+            });
+        }
     }
 
     /// <summary>
@@ -410,42 +415,7 @@ public class CrystalLightPagodaView : BaseViewWidgets
                 leaveBtn.gameObject.SetActive(false);
                 touImg.gameObject.SetActive(false);
                 playerName.gameObject.SetActive(false);
-                AddBtn.OnClickCallback = (GameObject go) =>
-                {
-                    if (!m_CanControll)
-                    {
-                        GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Crystal_Battle_Portal_Tips6"));
-                        return;
-                    }
-                    if (RootView is CrystalBattleView)
-                    {
-                        rootView = RootView as CrystalBattleView;
-                        Transform tran = rootView.ViewInfo.TransfDic["CrystalCollectView"];//Transf转到激活层
-                        CrystalCollectView collectView = rootView.GetWidgets<CrystalCollectView>(tran, rootView.UI_Widgets);
-
-                        collectView.InitView(m_Model.MyTeam[m_Model.currentMyTeamId - 1], (gameObject) =>
-                        {
-                            GameNetBase.getNet<CrystalBattleNet>().Interview(m_Model.currentMyTeamId
-                             , m_Model.CurrentEventId, 1, x, y
-                             , string.Empty, delegate ()
-                             {
-                                 UI_flag.spriteName = m_Model.GuildBanner[SociatySystemModel.s_instance.m_sociatyID];
-                                 m_Model.MyTeam[m_Model.currentMyTeamId - 1].player = new PlayerInfo { playerName = UserInfoModel.inst.Nickname, uid = UserInfoModel.inst.Uid };
-                                 rootView.MyTeamGarrison(m_Model.MyTeam[m_Model.currentMyTeamId - 1].x, m_Model.MyTeam[m_Model.currentMyTeamId - 1].y);
-                                 m_Model.SetCsMissionValue("garrison", 1f);
-                                 rootView.RefreshMissionRed();
-                                 m_Model.MyTeam[m_Model.currentMyTeamId-1].eventPos = m_EventID.ToString();
-                                 m_Model.MyTeam[m_Model.currentMyTeamId - 1].x = 0;
-                                 m_Model.MyTeam[m_Model.currentMyTeamId - 1].y = 0;
-                                 m_Model.EventGarrisonDic.Add(index, m_Model.MyTeam[m_Model.currentMyTeamId - 1]);
-                                 InitData();
-                                 InitView(m_EventID, x, y, m_CanControll);
-                                 collectView.Close();
-                             });
-
-                        });
-                    }
-                };
+                AddBtn.OnClickCallback = (GameObject go) => OnAddClick(index);
             }
         }
         else

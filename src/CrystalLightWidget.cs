@@ -78,18 +78,7 @@ public class CrystalLightWidget : BaseViewWidgets
 		SkillNameLabel.setText(config.name);
 		UI_icon.load(config.icon,null);
 
-		// With no event matching CurrentEventId the button stays enabled by default.
-		bool IsOpen = true;
-		//通过ID获得data	拿时间
-		foreach (CsEvent data in model.CsEventDic.Values)
-		{
-			if( data.id == model.CurrentEventId)
-			{
-				// The event counts as open once its start time has passed.
-				IsOpen = (data.startTime <= STime.getNowUnixTime());
-				break;
-			}
-		}
+		bool IsOpen = IsCurrentEventOpen();
 		if(IsOpen)
 			UI_LightenBtn.SetButtonState(UIButtonColor.State.Normal, false);
 		else
@@ -183,10 +172,13 @@ public class CrystalLightWidget : BaseViewWidgets
 		      
 	}
 
+	// With no event matching CurrentEventId the button stays enabled by default.
 	private bool IsCurrentEventOpen()
 	{
+		//通过ID获得data	拿时间
 		foreach (CsEvent data in model.CsEventDic.Values)
 		{
+			// The event counts as open once its start time has passed.
 			if( data.id == model.CurrentEventId)
 				return data.startTime <= STime.getNowUnixTime();
 		}

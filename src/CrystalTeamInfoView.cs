@@ -117,32 +117,7 @@ public class CrystalTeamInfoView : BaseViewWidgets
             btnLab.setText(Lang.get("Crystal_Battle_TeamInfo_BtnDesc"));
 
         var buy = find<FUIButton>(go, "BuyBtn");
-        // Works only under a CrystalBattleView. In locate mode, the camera move and window closes
-        // wait for the air ticket callback, which also closes any open CrystalFlyView.
-        buy.OnClickCallback = (gameObject) =>
-          {
-              if (RootView is CrystalBattleView)
-              {
-                  if (m_IsLocate)
-                  {
-                      GameNetBase.getNet<CrystalBattleNet>().UseAirTicket(tempInfo.teamId, m_PosX, m_PosY, () =>
-                      {
-                          var battle = RootView as CrystalBattleView;
-                          battle.LocaltionRole(tempInfo.teamId);
-                          Close();
-                          var flyView = battle.UI_Widgets.GetComponentInChildren<CrystalFlyView>();
-                          if (flyView != null)
-                              flyView.Close();
-                      });
-                  }
-                  else
-                  {
-                      var battle = RootView as CrystalBattleView;
-                      battle.LocaltionRole(tempInfo.teamId);
-                      Close();
-                  }
-              }
-          };
+        buy.OnClickCallback = (gameObject) => OnBuyClick(tempInfo);
 
         Transform roleitem = go.transform.Find("RoleItem");
         UIGrid UITTeamGrid = find<UIGrid>(go, "HeadRoot");
@@ -156,6 +131,34 @@ public class CrystalTeamInfoView : BaseViewWidgets
 
         UITTeamGrid.Reposition();
         UI_ScrollView.nodeList[index] = go;
+    }
+    /// <summary>
+    /// Works only under a CrystalBattleView. In locate mode, the camera move and window closes
+    /// wait for the air ticket callback, which also closes any open CrystalFlyView.
+    /// </summary>
+    private void OnBuyClick(MyCsTeam tempInfo)
+    {
+        if (RootView is CrystalBattleView)
+        {
+            if (m_IsLocate)
+            {
+                GameNetBase.getNet<CrystalBattleNet>().UseAirTicket(tempInfo.teamId, m_PosX, m_PosY, () =>
+                {
+                    var battle = RootView as CrystalBattleView;
+                    battle.LocaltionRole(tempInfo.teamId);
+                    Close();
+                    var flyView = battle.UI_Widgets.GetComponentInChildren<CrystalFlyView>();
+                    if (flyView != null)
+                        flyView.Close();
+                });
+            }
+            else
+            {
+                var battle = RootView as CrystalBattleView;
+                battle.LocaltionRole(tempInfo.teamId);
+                Close();
+            }
+        }
     }
     /// <summary>
     /// Refreshes a reused row and rebinds its button to the team now shown at this index.
@@ -201,30 +204,7 @@ public class CrystalTeamInfoView : BaseViewWidgets
             guardIcon.transform.parent.gameObject.SetActive(false);
         }
         var buy = find<FUIButton>(go, "BuyBtn");
-        buy.OnClickCallback = (gameObject) =>
-          {
-              if (RootView is CrystalBattleView)
-              {
-                  if (m_IsLocate)
-                  {
-                      GameNetBase.getNet<CrystalBattleNet>().UseAirTicket(tempInfo.teamId, m_PosX, m_PosY, () =>
-                      {
-                          var battle = RootView as CrystalBattleView;
-                          battle.LocaltionRole(tempInfo.teamId);
-                          Close();
-                          var flyView = battle.UI_Widgets.GetComponentInChildren<CrystalFlyView>();
-                          if (flyView != null)
-                              flyView.Close();
-                      });
-                  }
-                  else
-                  {
-                      var battle = RootView as CrystalBattleView;
-                      battle.LocaltionRole(tempInfo.teamId);
-                      Close();
-                  }
-              }
-          };
+        buy.OnClickCallback = (gameObject) => OnBuyClick(tempInfo);
         Transform roleitem = go.transform.Find("RoleItem");
         UIGrid UITTeamGrid = find<UIGrid>(go, "HeadRoot");
         Utils.clearChild(UITTeamGrid.transform);
