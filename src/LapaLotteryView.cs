@@ -101,14 +101,15 @@ public class LapaLotteryView : BaseViewWidgets
         InitData();
     }
 
-    private void OnDestory()
+    protected override void OnDestroy()
     {
         if (effect != null)
         {
-            var comp = GetComponent<InspectorPlayUIEffect>();
+            var comp = effect.GetComponent<InspectorPlayUIEffect>();
             if(comp!=null && !comp.IsDispose)
                 comp.RemoveEvent(InspectorPlayUIEffect.eEventName.LoadEnd, CallLoadEffect);
         }
+        base.OnDestroy();
     }
 
     private void InitData()
