@@ -51,39 +51,39 @@ public class LevelController : BaseController
             }
         }
 
-        // JY and EM chapters share one stop flag. Only the first unpassed level found across both
-        // styles is enabled, and the other style is left untouched.
-        isBreak = false;
+        // JY and EM chapters each have their own stop flag. The first unpassed level of each
+        // style is enabled, and the search stops once both have been found.
+        bool isBreakJY = false, isBreakEM = false;
         foreach (var chapterData in LevelModel.inst.ChapterDatas)
         {
-            if (chapterData.Value.Style == LevelStyle.JY)
+            if (chapterData.Value.Style == LevelStyle.JY && !isBreakJY)
             {
                 for (int j = 0; j < chapterData.Value.Levels.Count; j++)
                 {
                     if (!chapterData.Value.Levels[j].Pass)
                     {
                         chapterData.Value.Levels[j].Enable = true;
-                        isBreak = true;
+                        isBreakJY = true;
                         break;
                     }
                 }
-                if (isBreak)
+                if (isBreakJY && isBreakEM)
                 {
                     break;
                 }
             }
-            else if (chapterData.Value.Style == LevelStyle.EM)
+            else if (chapterData.Value.Style == LevelStyle.EM && !isBreakEM)
             {
                 for (int j = 0; j < chapterData.Value.Levels.Count; j++)
                 {
                     if (!chapterData.Value.Levels[j].Pass)
                     {
                         chapterData.Value.Levels[j].Enable = true;
-                        isBreak = true; 
+                        isBreakEM = true; 
                         break;
                     }
                 }
-                if (isBreak)
+                if (isBreakJY && isBreakEM)
                 {
                     break;
                 }
