@@ -99,9 +99,9 @@ public class LevelDescriptionView : BaseViewWidgets
                     LevelConfig config = Config.get<LevelConfig>(_level.Id);
                     UILabel twoStarLabel = starEvaTip.transform.Find("twoStar").GetComponent<UILabel>();
                     UILabel threeStarLabel = starEvaTip.transform.Find("threeStar").GetComponent<UILabel>();
-                    // A non-empty check does not ensure index 2 exists. Conditions need at least
-                    // three entries, with indexes 1 and 2 being the two- and three-star text.
-                    if(config.starCondition.Length > 0)
+                    // The labels are filled only from a list of at least three conditions, indexes
+                    // 1 and 2 being the two- and three-star text; a shorter list leaves them as they are.
+                    if(config.starCondition.Length > 2)
                     {
                         twoStarLabel.text = config.starCondition[1];
                         threeStarLabel.text = config.starCondition[2];
