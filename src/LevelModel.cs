@@ -1706,7 +1706,6 @@ public class LevelModel : BaseModel {
                 result = false;
                 break;
             }
-            break;
         }
         if (showTips && !string.IsNullOrEmpty(tips))
             GlobalEvent.dispatch(eEventName.SmallTipsShow, tips, Vector3.zero);
