@@ -26,8 +26,8 @@ static class Art
 		{ "UI/ActivityView", p => Add<FUILabel>(p, "Content/Template/MenuItem/Content/Name") }, // a tab's name label, the first label in the tab (the one its name is written to)
 
 		// Maps: a node per stage, city, boss or slot, where the code looks them up by index.
-		{ "UI/Level/1", p => { SmallStage(p, "0", -3); Named(p.Find("levels/1"), "x", "0", "y", "0", "z", "0"); SmallStage(p, "2", 3); SmallStage(p, "3", 6); } }, // 1-2, a large stage: where the camera goes; the stages a row
-		{ "UI/Level/3", p => Children(p, "levels/0") }, // 3-3
+		{ "UI/Level/1", p => { SmallStage(p, "0", -3); Named(p.Find("levels/1"), "x", "0", "y", "0", "z", "0"); SmallStage(p, "2", 3); SmallStage(p, "3", 6); OnPve(p); } }, // 1-2, a large stage: where the camera goes; the stages a row
+		{ "UI/Level/3", p => { Children(p, "levels/0"); OnPve(p); } }, // 3-3
 		{ "UI/ArmyBoss/map", p => // a boss's level node says where the camera goes
 			{
 				Children(p, "roles/0", "back");
@@ -1271,6 +1271,13 @@ static class Art
 	{
 		Add<BoxCollider>(prefab).size = ScreenBox;
 		prefab.gameObject.tag = "UIMask";
+		prefab.gameObject.layer = LayerMask.NameToLayer("NGUI"); // a UI prefab's, on the NGUI layer that the stages' screen casts its press on
+	}
+
+	// A chapter map's stage nodes stand on the Pve layer, the one the stages' screen casts its chapter camera's ray on.
+	static void OnPve(Transform map)
+	{
+		foreach (Transform stage in map.Find("levels")) stage.gameObject.layer = LayerMask.NameToLayer("Pve");
 	}
 
 	// On blank art Find makes the children it looks for.

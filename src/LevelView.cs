@@ -996,15 +996,15 @@ public class LevelView : BaseView
                 RaycastHit hit;
                 int layerId = LayerMask.NameToLayer(Def.LAYER.Pve.ToString());
                 int nguiId = LayerMask.NameToLayer(Def.LAYER.NGUI.ToString());
-                if (Physics.Raycast(ray, out hit, nguiId)
-                    || (Physics.Raycast(ray, out hit, nguiId) && hit.collider.tag.Equals("UIMask"))
-                    || (Physics.Raycast(ray, out hit, nguiId) && hit.collider.tag.Equals("GuideConstraintNo")))
+                if (Physics.Raycast(ray, out hit, Mathf.Infinity, 1 << nguiId)
+                    || (Physics.Raycast(ray, out hit, Mathf.Infinity, 1 << nguiId) && hit.collider.tag.Equals("UIMask"))
+                    || (Physics.Raycast(ray, out hit, Mathf.Infinity, 1 << nguiId) && hit.collider.tag.Equals("GuideConstraintNo")))
                 {
                     if (mChaperInst && mChaperInst.mChapterCamera)
                     {
                         Ray ray3 = mChaperInst.mChapterCamera.ScreenPointToRay(Input.mousePosition);
                         RaycastHit hit3;
-                        if (Physics.Raycast(ray3, out hit3, layerId))
+                        if (Physics.Raycast(ray3, out hit3, Mathf.Infinity, 1 << layerId))
                         {
                             // Screen position of a press that hit a stage object in the chapter
                             // camera; the release is compared with it to tell a tap from a drag.
@@ -1024,10 +1024,10 @@ public class LevelView : BaseView
             RaycastHit hit2;
             int layerId = LayerMask.NameToLayer(Def.LAYER.Pve.ToString());
             int nguiId = LayerMask.NameToLayer(Def.LAYER.NGUI.ToString());
-            if (Physics.Raycast(ray2, out hit2, nguiId)
-                || (Physics.Raycast(ray2, out hit2, nguiId) && hit2.collider.tag.Equals("UIMask"))
-                || (Physics.Raycast(ray2, out hit2, nguiId) && hit2.collider.tag.Equals("GameNetTips"))
-                || (Physics.Raycast(ray2, out hit2, nguiId) && hit2.collider.tag.Equals("GuideConstraintNo")))
+            if (Physics.Raycast(ray2, out hit2, Mathf.Infinity, 1 << nguiId)
+                || (Physics.Raycast(ray2, out hit2, Mathf.Infinity, 1 << nguiId) && hit2.collider.tag.Equals("UIMask"))
+                || (Physics.Raycast(ray2, out hit2, Mathf.Infinity, 1 << nguiId) && hit2.collider.tag.Equals("GameNetTips"))
+                || (Physics.Raycast(ray2, out hit2, Mathf.Infinity, 1 << nguiId) && hit2.collider.tag.Equals("GuideConstraintNo")))
             {
                 if (mChaperInst && mChaperInst.mChapterCamera)
                 {
@@ -1039,7 +1039,7 @@ public class LevelView : BaseView
                     {
                         Ray ray3 = mChaperInst.mChapterCamera.ScreenPointToRay(Input.mousePosition);
                         RaycastHit hit3;
-                        if (Physics.Raycast(ray3, out hit3, layerId))
+                        if (Physics.Raycast(ray3, out hit3, Mathf.Infinity, 1 << layerId))
                         {
                             GameObject go = hit3.collider.gameObject;
                             float xOff = Mathf.Abs((mHitLevelPoint - Input.mousePosition).x);
@@ -1100,7 +1100,7 @@ public class LevelView : BaseView
                     mUserTitle = null;
                 }
             }
-            else
+            else if (!state)
             {
                 //已经释放了UserTitle，重新实例化Userttitle
                 mUserTitle = GetWidgets<CommonUserTittle>(ViewInfo.TransfDic["UserTitle"], mResouce.transform);
