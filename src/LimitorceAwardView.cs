@@ -187,7 +187,7 @@ public class LimitorceAwardView : BaseViewWidgets
 		if (Count == 0)
 		{
 			UI_left.gameObject.SetActive(false);
-			UI_right.gameObject.SetActive(true);
+			UI_right.gameObject.SetActive(Count < model.integralAwardList.Count - 1);
 		}
 		else if (Count == model.integralAwardList.Count - 1)
 		{
