@@ -140,12 +140,14 @@ public class LimitorceAwardsPreView : BaseViewWidgets
 		LoginProp(go, index);
 	}
 	/// <summary>
-	/// A new CommonItem is created under itemRoot each time this runs, including on reuse.
+	/// A CommonItem is created under itemRoot the first time a node is filled and reused after that.
 	/// </summary>
 	private void LoginProp(GameObject go, int index)
 	{
 
-		var item = GetWidgets<CommonItem>(ViewInfo.TransfDic["CommonItem"], go.transform.Find("itemRoot"));
+		Transform itemRoot = go.transform.Find("itemRoot");
+		var item = itemRoot.GetComponentInChildren<CommonItem>(true);
+		if (item == null) item = GetWidgets<CommonItem>(ViewInfo.TransfDic["CommonItem"], itemRoot);
 		// The item id comes from model.allGoods at the same index as the scroll row.
 		ItemConfig config = Config.get<ItemConfig>(model.allGoods[index]);
 		go.transform.Find("name").GetComponent<FUILabel>().text = config.name;
