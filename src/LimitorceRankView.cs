@@ -117,8 +117,11 @@ public class LimitorceRankView : BaseViewWidgets
     {
         // Clears old rows before reloading so no row from the previous list or prefab survives.
         UI_Grid.cleanAll();
-        // count is not re-read here, so rows follow the size of the list present when the tab was
-        // last chosen; if the new ranking is shorter, indexing the list can go past its end.
+        // count is re-read on the player tab so rows follow the size of the new ranking list.
+        if (type == 1)
+        {
+            count = model.RankList.Count;
+        }
         UI_Grid.reLoad(count);
         UI_Grid.GetComponent<UIScrollView>().restrictWithinPanel = true;
         // Scroll offset goes back to the same value the tab buttons use, putting the list at its
@@ -194,14 +197,14 @@ public class LimitorceRankView : BaseViewWidgets
             go.transform.Find("CommonUserHead/lv").GetComponent<FUILabel>().setText(data.lv + "");
             go.transform.Find("CommonUserHead/name").GetComponent<FUILabel>().setText(data.name);
             go.transform.Find("CommonUserHead/integral").GetComponent<FUILabel>().setText(Lang.get("Limitorce_Rank_Tips7", data.integral));
-            // "none" hides the server label, but the other branch does not turn it back on, so a
-            // reused row that was hidden once stays hidden.
+            // "none" hides the server label; the other branch turns it back on for reused rows.
             if (data.server == "none")
             {
                 go.transform.Find("CommonUserHead/server").gameObject.SetActive(false);
             }
             else
             {
+                go.transform.Find("CommonUserHead/server").gameObject.SetActive(true);
                 go.transform.Find("CommonUserHead/server").GetComponent<FUILabel>().setText(data.server);
             }
             go.transform.Find("CommonUserHead/vip/Label").GetComponent<FUILabel>().setText(data.vip.ToString());
@@ -220,11 +223,11 @@ public class LimitorceRankView : BaseViewWidgets
                 go.transform.Find("RankSprite/Label").GetComponent<FUILabel>().setText(Lang.get("Limitorce_Rank_Tips9", data.start, data.end));
             }
             var root = go.transform.Find("ScrollView/Grid");
+            // Old award icons are removed first so a reused row does not add to the previous
+            // tier's icons.
+            GameUtils.TransfClearChilds(root);
             if (data.data != null)
             {
-                // Old award icons are removed first so a reused row does not add to the previous
-                // tier's icons.
-                GameUtils.TransfClearChilds(root);
                 for (int i = 0; i < data.data.Count; i++)
                 {
                     CommonItem item = GetWidgets<CommonItem>((ViewInfo.DicGet("CommonItem")), root);
