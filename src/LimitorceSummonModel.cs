@@ -13,9 +13,9 @@ public class LimitorceSummonModel :BaseModel
     }
     #endregion
     public bool IsShowRed(){
-        // The red dot shows only when isFree equals exactly 1. Any other value, including 2, gives
+        // The red dot shows whenever isFree is greater than 0. Zero or a negative value gives
         // false.
-        if (this.isFree==1){
+        if (this.isFree>0){
             return true;
         } else {
             return false;

@@ -260,7 +260,7 @@ public class LimitorceSummonView : BaseView
         UI_oneIntegralLabel.setText(Lang.get("LimitorceSummon_Tips6", model.oneIntegral));
         UI_tenIntegralLabel.setText(Lang.get("LimitorceSummon_Tips6", model.oneIntegral * 10));
         UI_tenMoneyLabel.setText(Lang.get("LimitorceSummon_Tips8", model.tenData.money));
-        if(LimitorceSummonModel.Inst.isFree==1)
+        if(LimitorceSummonModel.Inst.isFree>0)
         {
             UI_MoneyLabel.setText(Lang.get("LimitorceSummon_Tips7"));
             UI_oneSprite.SetActive(false);
@@ -594,7 +594,7 @@ public class LimitorceSummonView : BaseView
     void OnOneBtn(GameObject go)
     {
         type = false;
-        if(LimitorceSummonModel.Inst.isFree==1)
+        if(LimitorceSummonModel.Inst.isFree>0)
         {
             isFree = true;
             DrawAward(1);
