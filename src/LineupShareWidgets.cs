@@ -41,6 +41,19 @@ public class LineupShareWidgets : ShareWidgets
         mRoleCamera.aspect = (float)mShowTex.width / (float)mShowTex.height;
     }
 
+    protected override void OnDestroy()
+    {
+        if (mRenderTex != null)
+        {
+            if (mRoleCamera != null)
+                mRoleCamera.targetTexture = null;
+            mRenderTex.Release();
+            Destroy(mRenderTex);
+            mRenderTex = null;
+        }
+        base.OnDestroy();
+    }
+
     protected override void Start()
     {
         base.Start();
@@ -93,7 +106,7 @@ public class LineupShareWidgets : ShareWidgets
             {
                 for (var i = 0; i < roleList.Count; i++)
                 {
-                    if (i > count)
+                    if (i >= count)
                     {
                         break;
                     }
