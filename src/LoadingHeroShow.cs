@@ -255,8 +255,13 @@ public class LoadingHeroShow : BaseViewWidgets
             }
             GameObject prefab = mContent.Find("starPrefab").gameObject;
             var grid = mContent.Find("StarUIGrid").GetComponent<UIGrid>();
-            // Stars are added as new children on every call, and OnReleaseAsset does not remove
-            // them.
+            // Stars from an earlier call are removed before new children are added.
+            for (int i = grid.transform.childCount - 1; i >= 0; i--)
+            {
+                Transform oldStar = grid.transform.GetChild(i);
+                oldStar.parent = null;
+                GameObject.Destroy(oldStar.gameObject);
+            }
             for (int index = 0; index < roleCfg.originalStar; index++)
             {
                 GameObject obj = NGUITools.AddChild(grid.gameObject, prefab);
