@@ -85,6 +85,13 @@ public class LoginActivityDay : MonoBehaviour
 
     void Show() {
         var award = mDayData.GetShowItem();
+        if (award == null)
+        {
+            sItemRoot.gameObject.SetActive(false);
+            sHeroRoot.gameObject.SetActive(false);
+            sGetHint.gameObject.SetActive(mDayData.get);
+            return;
+        }
 
         // Each branch draws into either the item root or the hero root and hides the other one; a
         // type with no case leaves both roots as they were.
