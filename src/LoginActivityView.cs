@@ -499,7 +499,7 @@ public class LoginActivityView : BaseView
         // Effects are kept in load order, so index i does not always match grid cell i.
         for (int i = 0; i < sEffects.Count; i++)
         {
-            sEffects[i].SetActive(i == index);
+            sEffects[i].SetActive(sEffects[i].transform.parent.GetSiblingIndex() == index);
         }
     }
 
@@ -507,10 +507,10 @@ public class LoginActivityView : BaseView
     {
 
         // The index is clamped so that a full window of 5 days stays visible; with 7 days the
-        // largest index is 2. With fewer than 5 days the value goes negative.
-        if (index < 0) index = 0;
-        else if (index > LoginActivityModel.inst.mLadList.Count - 5)
+        // largest index is 2. With fewer than 5 days the index stays at 0.
+        if (index > LoginActivityModel.inst.mLadList.Count - 5)
             index = LoginActivityModel.inst.mLadList.Count - 5;
+        if (index < 0) index = 0;
 
         sSpringPanel.strength = 1000;
         var v = sSpringPanel.target;
