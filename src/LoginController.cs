@@ -9,6 +9,7 @@ using System.Collections.Generic;
 public class LoginController : BaseController
 {
     bool mIsHaveRole;
+    bool mIsListenLogin;
     public int MaxReadyCount = 0;
 
     public LoginController()
@@ -252,10 +253,12 @@ public class LoginController : BaseController
     }
 
     /// <summary>
-    /// Each call registers another "account" listener.
+    /// The "account" listener is registered only on the first call.
     /// </summary>
     public void OnListenLogin()
     {
+        if (mIsListenLogin) return;
+        mIsListenLogin = true;
         //监听被踢号通知，当游戏切到后台时被挤。
         GlobalNet.addEvent("account", (ErlKVMessage _msg, Connect _connect) =>
         {
