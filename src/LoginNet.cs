@@ -11,6 +11,7 @@ public class LoginNet : GameNetBase
     private enum eAccessType
     {
         GetLoginCount = 0,
+        None = -1,
     }
     private CallBack m_callBack;
     private CallBack<bool> mCallback;
@@ -25,7 +26,7 @@ public class LoginNet : GameNetBase
 
     private int mSid;
 
-    private eAccessType m_type;
+    private eAccessType m_type = eAccessType.None;
 
     public LoginNet()
     {
@@ -110,8 +111,8 @@ public class LoginNet : GameNetBase
     {
         base.Read(message);
 
-        // m_type is never assigned, so this branch always runs. It calls m_callBack on every
-        // reply, including login replies.
+        // m_type stays None, so this branch does not run for login replies. The day count reply
+        // is handled by onReceiveLoginDayCount.
         switch (m_type)
         {
             case eAccessType.GetLoginCount:
@@ -247,9 +248,9 @@ public class LoginNet : GameNetBase
                 {
                     tips(Lang.get("ScriptLang_715") + resultMark);
                 }
-                // Runs for every tag that reaches this branch when msg is an array. It reads
-                // Value[1] and Value[2] as times without checking the length.
-                if (!(message.getValue("msg") is ErlString))
+                // Runs for every tag except create_role_ok that reaches this branch when msg is an
+                // array of at least three items. It reads Value[1] and Value[2] as times.
+                if (!(message.getValue("msg") is ErlString) && msg != null && msg.Value.Length > 2 && !resultMark.Equals("create_role_ok"))
                 {
                     // Server time plus the seconds spent waiting. For example, sent at 10.0s,
                     // answered at 10.4s, server says 5000: the result is 5000 + 0 = 5000, because
