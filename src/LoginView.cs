@@ -24,6 +24,7 @@ public class LoginView : BaseView
     public Transform m_loadingContent;
     private FUIProgress m_FProgress;
     private bool isLogin = false; //SDK登陆回调成功
+    private int loginServerSeq = 0;
     //人物动画
     public LoadingHeroShow mHeroShow;
     private GameObject m_LoadingHeroShowRoot;
@@ -702,8 +703,8 @@ public class LoginView : BaseView
 
     /// <summary>
     /// Removes the sids listed in ServerConfig under "exclude_&lt;LangType&gt;" ('|' separated)
-    /// from both the full and the recent lists. Both lists must be non-null here, or RemoveAll
-    /// throws.
+    /// from both the full and the recent lists. The full list must be non-null here, or RemoveAll
+    /// throws; a missing recent list is skipped.
     /// </summary>
     void LangExcludeServers()
     {
@@ -715,7 +716,8 @@ public class LoginView : BaseView
             // form that ToString produces.
             var excludeServers = new HashSet<string>(excludeServersStr.Split('|'));
 
-            LoginModel.inst.nearServer.RemoveAll(item => excludeServers.Contains(item.sid.ToString()));
+            if (LoginModel.inst.nearServer != null)
+                LoginModel.inst.nearServer.RemoveAll(item => excludeServers.Contains(item.sid.ToString()));
             LoginModel.inst.listServer.RemoveAll(item => excludeServers.Contains(item.sid.ToString()));
         }
     }
@@ -914,6 +916,7 @@ public class LoginView : BaseView
                 else if (((UILabel)UI_ServerName).text == "")
                 {
                     GlobalEvent.dispatch(eEventName.MessageBoxShow, new MessageBoxInfo { btns = "Sure", content = Lang.get("tips_selectServer"), title = "" });
+                    UI_Play.isEnabled = true;
                 }
                 else
                 {
@@ -932,10 +935,12 @@ public class LoginView : BaseView
                 SDKHandler.inst.SendBIStep(eBIStep.clickStartBtnAct);
                 // SDK path: the server login goes by sid, and the real address comes back in
                 // SDK_LoginServerInfo.
+                int request = ++loginServerSeq;
                 SDKHandler.inst.SendMsg("loginServer",LoginModel.inst.listServer[index].sid.ToString());
                 //登录服务器成功时获取服务器数据
                 AddEventListenerTarget(SDKHandler.inst, eSDKEvent.LoginServerSuccess, (object[] obj) =>
                 {
+                    if (request != loginServerSeq) return;
                     onSDKLoginServerSuccess(LoginModel.inst.listServer[index], (SDK_LoginServerInfo)obj[0]);
                 }, true);
 
