@@ -146,15 +146,18 @@ public class LootPointPanelView : BaseView
         };
 
         // The refresh counter is decremented only inside the callback, so a request that never
-        // calls back costs no refresh. The callback always shows entry 0 of the refreshed list.
+        // calls back costs no refresh. The callback shows entry 0 of the refreshed list, or the
+        // current target when the list is empty.
         m_freshLootButton.OnClickCallback = _go => {
             CallBack callback;
 
             callback = new CallBack(()=>{
                 SharasojyuModel.s_instance.m_remainRefreshLootObjectCount--;
                 m_state = 2;//0=初始选择；1=搜索中；2=搜索结束
-                m_LootInfoFromServer = SharasojyuModel.s_instance.m_LootInfoFromServerList[0];
-                m_sid = m_LootInfoFromServer.m_resourceSID;
+                if (SharasojyuModel.s_instance.m_LootInfoFromServerList.Count > 0) {
+                    m_LootInfoFromServer = SharasojyuModel.s_instance.m_LootInfoFromServerList[0];
+                    m_sid = m_LootInfoFromServer.m_resourceSID;
+                }
                 OnRefresh(m_state);
             });
 
@@ -180,8 +183,9 @@ public class LootPointPanelView : BaseView
             m_SharasojyuView = Facade.getModuleView<SharasojyuController, SharasojyuView>();
         }
 
-        // A temporary render texture is taken on every enable but released only in OnDestroy. The
-        // depth argument is 30.
+        // A temporary render texture is taken on every enable; the previous one is released first,
+        // and the last one in OnDestroy. The depth argument is 30.
+        if (null != m_renderTexture) RenderTexture.ReleaseTemporary(m_renderTexture);
         m_renderTexture = RenderTexture.GetTemporary(Screen.width, Screen.height, 30);
         m_renderTexture.filterMode = FilterMode.Point;
 
@@ -199,6 +203,7 @@ public class LootPointPanelView : BaseView
     void Init() {
         CallBack callback = new CallBack(() => {
             m_state = 2;//0=初始选择；1=搜索中；2=搜索结束
+            m_sid = "";
             OnRefresh(m_state);
 
             //资源点选中
@@ -286,7 +291,7 @@ public class LootPointPanelView : BaseView
         m_sid = _sid;
         OnRefresh(m_state);
 
-        // In this branch, OnRefresh(2) replaces the found entry with list entry 0 whenever the
+        // In this branch, OnRefresh(2) uses list entry 0 only when no entry matches _sid and the
         // list is not empty.
         if (1 == _flag) {
             m_LootInfoFromServer = SharasojyuModel.s_instance.m_LootInfoFromServerList.Find((_data) => _data.m_resourceSID == _sid);
@@ -370,9 +375,10 @@ public class LootPointPanelView : BaseView
             m_searching.SetActive(false);
             m_normal.SetActive(true);
 
-            // State 2 always shows entry 0 of the list when it has one. With an empty list, the
-            // previously stored target is used.
-            if (SharasojyuModel.s_instance.m_LootInfoFromServerList.Count > 0) {
+            // State 2 shows entry 0 of the list when it has one and the stored target does not
+            // match m_sid. With an empty list, the previously stored target is used.
+            if (SharasojyuModel.s_instance.m_LootInfoFromServerList.Count > 0
+                && (null == m_LootInfoFromServer || m_LootInfoFromServer.m_resourceSID != m_sid)) {
                 m_LootInfoFromServer = SharasojyuModel.s_instance.m_LootInfoFromServerList[0];
                 m_sid = m_LootInfoFromServer.m_resourceSID;
             }
