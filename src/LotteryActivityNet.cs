@@ -49,8 +49,9 @@ public class LotteryActivityNet : GameNetBase {
 
 	public override void Read(ErlKVMessage msg) {
 		if (call != null) {
-			call(msg);
+			CallBack<ErlKVMessage> current = call;
 			call=null;
+			current(msg);
 		}
 	}
 	
