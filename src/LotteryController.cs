@@ -36,8 +36,7 @@ public class LotteryController : BaseController
 
 
     /// <summary>
-    /// The two level-change listeners added in AddEvent are not removed here, so each show adds
-    /// them once more.
+    /// Removes every listener added in AddEvent, the two level-change listeners included.
     /// </summary>
     private void RemoveEvent()
     {
@@ -50,6 +49,9 @@ public class LotteryController : BaseController
 
         GlobalEvent.remove(eEventName.UserBaseDataRefresh, OnUserBaseDataChange);
         GlobalEvent.remove(eEventName.BagUpdateItem, OnBagItemRefresh); 
+
+        GlobalEvent.remove(eEventName.UserInfoLvChange, OnCheckVipLotteryOpen);
+        GlobalEvent.remove(eEventName.UserInfoVipLevelChange, OnCheckVipLotteryOpen);
     }
 
     private void OnBagItemRefresh(object[] args)
@@ -276,11 +278,16 @@ public class LotteryController : BaseController
                         else
                         {
                              // With no free draw and no item, gems are spent after the double
-                             // confirmation; the gem balance is not checked here.
-                             GameUtils.RmbConsumeDoubleTips(coinNum, () =>
+                             // confirmation when the gem balance is enough.
+                             if (userInfo.RMB >= coinNum)
                              {
-                                SendToServer();
-                             });
+                                 GameUtils.RmbConsumeDoubleTips(coinNum, () =>
+                                 {
+                                    SendToServer();
+                                 });
+                             }
+                             else
+                                 GlobalEvent.dispatch(eEventName.DiamondUnEnough, eEventName.NULL);
                         }
                     }
                     else
