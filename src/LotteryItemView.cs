@@ -236,19 +236,18 @@ public class LotteryItemView : BaseViewWidgets
         if (type == LotteryType.coin)
         {   
             LotteryConfig costConfig = LotteryModel.goldLotteryConfig;
-            // The free count is 5 unless goldLotteryConfig is null and the table lookup succeeds.
-            // If goldLotteryConfig is not null, the default of 5 is used even though that config
-            // has its own freeCount.
+            // The free count comes from the config, using the table entry when goldLotteryConfig
+            // is null. The default of 5 is used only when neither config exists.
             int freeCount = 5;
             if (costConfig == null)
             {
                 costConfig = GameConfig.get<LotteryConfig>(LotteryModel.lotteryCoinId.ToString());
-                if (costConfig != null)
-                    freeCount = costConfig.freeCount;
             }
+            if (costConfig != null)
+                freeCount = costConfig.freeCount;
             // Free draws left today. Zero or fewer means the card uses a ticket or gold.
             int Count = freeCount - LotteryModel.Inst.coinFreeUseCount;
-            itemIcon.load(GameConfig.get<ItemConfig>(LotteryModel.goldLotteryConfig.itemId.ToString()).icon);
+            itemIcon.load(GameConfig.get<ItemConfig>(costConfig.itemId.ToString()).icon);
             isHaveItem = LotteryModel.Inst.GetItemIsEnoughByType(LotteryCostType.coinItem);
             mSaleNeedMoney.text = costConfig.originalCost.ToString();
             // No free draws left: a ticket in the bag takes priority over gold.
@@ -264,8 +263,8 @@ public class LotteryItemView : BaseViewWidgets
                     mCostType = LotteryCostType.coinItem;
                     lotteryItemSprite.gameObject.SetActive(false);
                     itemIcon.gameObject.SetActive(true);
-                    oneSpendLabel.text = BagModel.inst.GetItemBySid(LotteryModel.goldLotteryConfig.itemId.ToString()).count.ToString();
-                    SetCostCount(false, oneSpendLabel.text.ToInt(), isHaveItem, GameConfig.get<ItemConfig>(LotteryModel.goldLotteryConfig.itemId.ToString()).icon);
+                    oneSpendLabel.text = BagModel.inst.GetItemBySid(costConfig.itemId.ToString()).count.ToString();
+                    SetCostCount(false, oneSpendLabel.text.ToInt(), isHaveItem, GameConfig.get<ItemConfig>(costConfig.itemId.ToString()).icon);
                 }
                 else
                 {
@@ -277,8 +276,8 @@ public class LotteryItemView : BaseViewWidgets
             }
             else
             {
-                oneCountLabel.text = Lang.get("tips_todayFreeCount", Count.ToString(), LotteryModel.goldLotteryConfig.freeCount.ToString());
-                desLabel.text = Lang.get("tips_free_count", Count.ToString(), LotteryModel.goldLotteryConfig.freeCount.ToString());
+                oneCountLabel.text = Lang.get("tips_todayFreeCount", Count.ToString(), freeCount.ToString());
+                desLabel.text = Lang.get("tips_free_count", Count.ToString(), freeCount.ToString());
                 // Free draws remain, but the draw is free only when the cooldown has run out.
                 // Otherwise it costs like a paid draw.
                 if (LotteryModel.Inst.coinCDtime <= 0)
@@ -301,7 +300,8 @@ public class LotteryItemView : BaseViewWidgets
                         mCostType = LotteryCostType.coinItem;
                         lotteryItemSprite.gameObject.SetActive(false);
                         itemIcon.gameObject.SetActive(true);
-                        oneSpendLabel.text = BagModel.inst.GetItemBySid(LotteryModel.goldLotteryConfig.itemId.ToString()).count.ToString();
+                        oneSpendLabel.text = BagModel.inst.GetItemBySid(costConfig.itemId.ToString()).count.ToString();
+                        SetCostCount(false, oneSpendLabel.text.ToInt(), isHaveItem, GameConfig.get<ItemConfig>(costConfig.itemId.ToString()).icon);
                     }
                     else
                     {
@@ -374,9 +374,10 @@ public class LotteryItemView : BaseViewWidgets
         int cost_10;
         if (type == LotteryType.coin)
         {
-            cost = LotteryModel.goldLotteryConfig.onceCost;
-            cost_10 = LotteryModel.goldLotteryConfig.tenCost;
-            int Count = LotteryModel.goldLotteryConfig.freeCount - LotteryModel.Inst.coinFreeUseCount;
+            LotteryConfig goldConfig = LotteryModel.goldLotteryConfig ?? GameConfig.get<LotteryConfig>(LotteryModel.lotteryCoinId.ToString());
+            cost = goldConfig.onceCost;
+            cost_10 = goldConfig.tenCost;
+            int Count = goldConfig.freeCount - LotteryModel.Inst.coinFreeUseCount;
             if (Count>0 && LotteryModel.Inst.coinCDtime <= 0)
             {
                 oneSpendLabel.setText(Lang.get("tips_free"));
