@@ -179,11 +179,13 @@ public class LotteryModel : BaseModel, IIconTips
     {
     }
     /// <summary>
-    /// This comparer never returns 0, and it returns 1 for every unrelated pair. The order among
+    /// This comparer returns 0 for a reward compared with itself and for every unrelated pair. The order among
     /// unrelated rewards therefore depends on how List.Sort proceeds.
     /// </summary>
     private int SortLotteryRewardData(LotteryRewardData a, LotteryRewardData b)
     {
+        if (a == b)
+            return 0;
         if (a.IsHero && b.IsHero)
         {
             if (a.IsHeroChange && !b.IsHeroChange && a.ChangeHeroSID == b.GoodResID)
@@ -191,7 +193,7 @@ public class LotteryModel : BaseModel, IIconTips
             if (!a.IsHeroChange && b.IsHeroChange && a.GoodResID == b.ChangeHeroSID)
                 return -1;
         }
-        return 1;
+        return 0;
     }
     public bool GetItemIsEnoughByType(LotteryCostType type)
     {
@@ -308,7 +310,9 @@ public class LotteryModel : BaseModel, IIconTips
         if (mLastDataTime.Hour < 5 && mDataTime.Hour == 5)
         {
             Log.l("有免费抽奖了");
-            specialFreeCount = mVipLotteryConfig.freeCount;
+            LotteryConfig vipConfig = vipLotteryConfig;
+            if (vipConfig != null)
+                specialFreeCount = vipConfig.freeCount;
             mLastDataTime = mDataTime;
             GlobalEvent.dispatch(eEventName.RefreshMainUIRedPoint);
         }
