@@ -38,8 +38,7 @@ public class LotteryRoleModelView : MonoBehaviour
         roleCamera = mTransform.Find("guard3DView/RoleCamera").GetComponent<Camera>();
         roleTex = mTransform.Find("RoleTex").GetComponent<UITexture>();
         posRoot = mTransform.Find("guard3DView/StandPosRoot");
-        // The camera renders into a screen-sized temporary texture; it is handed back in OnDestroy
-        // only when the camera object is active at that point.
+        // The camera renders into a screen-sized temporary texture; it is handed back in OnDestroy.
         roleCamera.targetTexture = RenderTexture.GetTemporary(Screen.width, Screen.height, 8, RenderTextureFormat.ARGB32);
         roleCamera.targetTexture.filterMode = FilterMode.Point;
         roles = new List<ShowRoleEx>();
@@ -85,7 +84,7 @@ public class LotteryRoleModelView : MonoBehaviour
 
     public void OnDestroy()
     {
-        if (roleCamera.gameObject.activeInHierarchy)
+        if (roleCamera.targetTexture != null)
             RenderTexture.ReleaseTemporary(roleCamera.targetTexture);
     }
 
