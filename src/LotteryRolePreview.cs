@@ -283,9 +283,9 @@ public class LotteryRolePreview : BaseViewWidgets {
 			{
 				// A price array of length 1 counts as neither empty nor comparable, so such items
 				// fall through to the id order.
-				if (x.price.Length > 1 && y.price.Length == 0)
+				if (x.price != null && y.price != null && x.price.Length > 1 && y.price.Length == 0)
 					return -1;
-				if (x.price.Length == 0 && y.price.Length > 1)
+				if (x.price != null && y.price != null && x.price.Length == 0 && y.price.Length > 1)
 					return 1;
 				if (x.price != null && y.price != null && x.price.Length > 1 && y.price.Length > 1)
 				{
