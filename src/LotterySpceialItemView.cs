@@ -80,6 +80,10 @@ public class LotterySpceialItemView : MonoBehaviour {
 		m_backTips.text = Lang.get("ScriptLang_364");
 	}
 
+	void OnDestroy(){
+		GlobalEvent.remove(eEventName.UserRmbChange, OnRefeshMoney);
+	}
+
 	void initData(){
 		SetCostMoney();
 		// The hint comes from the exp-item config under key "3". Without it, item 3503 and the
