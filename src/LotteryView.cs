@@ -562,11 +562,12 @@ public class LotteryView : BaseView
     {
         int count = LotteryModel.Inst.lotteryRewardList.Count;
         bool isOneTime = true;
-        // With no rewards the method returns before changing any state, so the panel stays in
-        // state 2, already set by PlayRewardPreAnimation.
+        // With no rewards the method puts the panel back to state 1 and returns before changing
+        // any other state.
         if (count == 0)
         {
             Log.error("抽奖数据为空");
+            setPanelShow(1);
             return;
         }
 
