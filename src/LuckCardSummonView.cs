@@ -318,8 +318,8 @@ public class LuckCardSummonView : BaseViewWidgets
     /// <param name="go"></param>
     void OneOnClick(GameObject go)
     {
-        // CardDrawNum is the number of draws left. It is decremented here, before the server
-        // answers.
+        // CardDrawNum is the number of draws left. It is decremented once the server answers the
+        // draw.
         if (model.CardDrawNum < 1)
         {
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SuperLottery_New_LotteryCountLack"));
@@ -331,7 +331,6 @@ public class LuckCardSummonView : BaseViewWidgets
         if (LuckSummonModel.Inst.CardFree >= 1)
         {
             isFree = true;
-            model.CardDrawNum--;
             DrawAward(1);
             LuckSummonModel.Inst.CardFree--;
             if (LuckSummonModel.Inst.CardFree <= 0)
@@ -364,7 +363,6 @@ public class LuckCardSummonView : BaseViewWidgets
                 {
                     need = 0;
                 }
-                model.CardDrawNum--;
                 // The confirm popup shows only when currency will actually be spent and the player
                 // has consumption prompts turned on.
                 if (num < 1 && GameSetModel.inst.IsTipsRmbConsume)
@@ -410,7 +408,6 @@ public class LuckCardSummonView : BaseViewWidgets
             int need = model.CardRollNum;
             need = need - (rolel);
             if (need < 0) { need = 0; }
-            model.CardDrawNum-=10;
 
             // The prompt appears whenever fewer than 10 tickets are held, and shows the total cost
             // as Cardrmb times need.
@@ -441,6 +438,7 @@ public class LuckCardSummonView : BaseViewWidgets
 
             GameNetBase.getNet<LuckSummonNet>().LuckyDraw(() =>
             {
+                model.CardDrawNum -= type;
                 cardAward.Clear();
                 // Card rewards are split from the rest by index. BaseAwardList must match
                 // AwardList in order and length, or the wrong item is listed or the index runs out
@@ -506,6 +504,7 @@ public class LuckCardSummonView : BaseViewWidgets
                 BagModel.inst.AddItem(model.CardRoll.ToString(), count);
                 GameNetBase.getNet<LuckSummonNet>().LuckyDraw(() =>
                 {
+                    model.CardDrawNum -= type;
                     cardAward.Clear();
                     propAward.Clear();
                     for (int i = 0; i < model.AwardList.Count; i++)
@@ -616,7 +615,7 @@ public class LuckCardSummonView : BaseViewWidgets
         //钻石不足
         int num = roll == null ? 0 : roll.count;
         
-        if (UserInfoModel.inst.RMB < model.Rolermb * (num >= 1 ? 0 : 1))
+        if (UserInfoModel.inst.RMB < model.Cardrmb * (num >= 1 ? 0 : 1))
         {
             OneLabel.color = Color.red;
         }
@@ -625,7 +624,7 @@ public class LuckCardSummonView : BaseViewWidgets
             OneLabel.color = Color.white;
         }
 
-        if (UserInfoModel.inst.RMB < model.Rolermb * (num <= model.RoleRollNum ? model.RoleRollNum - num : 0))
+        if (UserInfoModel.inst.RMB < model.Cardrmb * (num <= model.CardRollNum ? model.CardRollNum - num : 0))
         {
             TenLabel.color = Color.red;
         }

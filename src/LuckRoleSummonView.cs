@@ -363,9 +363,8 @@ public class LuckRoleSummonView : BaseViewWidgets
         if (LuckSummonModel.Inst.RoleFree >= 1)
         {
             IsFree = true;
-            // The draw count and free count are lowered before the server replies; a failed
-            // request does not restore them.
-            model.RoleDrawNum--;
+            // The free count is lowered before the server replies; a failed request does not
+            // restore it. The draw count is lowered once the server answers the draw.
             DrawAward(0, 1);
             LuckSummonModel.Inst.RoleFree -= 1;
             if (model.RoleFree <= 0)
@@ -392,7 +391,6 @@ public class LuckRoleSummonView : BaseViewWidgets
                 buyCount = 0;
             }
 
-            model.RoleDrawNum--;
             // The purchase confirmation appears only when currency will be spent and the player
             // has the consumption prompt turned on.
             if (count < 1 && GameSetModel.inst.IsTipsRmbConsume)
@@ -435,7 +433,6 @@ public class LuckRoleSummonView : BaseViewWidgets
             buyCount = 0;
         }
 
-        model.RoleDrawNum -= 10;
         if (count < 10 && GameSetModel.inst.IsTipsRmbConsume)
         {
             // 需要购买
@@ -465,6 +462,7 @@ public class LuckRoleSummonView : BaseViewWidgets
 
             GameNetBase.getNet<LuckSummonNet>().LuckyDraw(() =>
             {
+                model.RoleDrawNum -= type;
                 if (isOpen)
                 {
                     if (type == 1)
