@@ -86,7 +86,7 @@ public class MagicMirMove : MonoBehaviour
     {
         // target may already be null here if BeginMove cleared it while the object was inside a
         // collider.
-        if (TAG.Equals(other.tag) && other.gameObject.Equals(target.gameObject))
+        if (TAG.Equals(other.tag) && target != null && other.gameObject.Equals(target.gameObject))
             target = null;
     }
 
