@@ -449,8 +449,8 @@ public partial class MagicMirrorView : BaseView
         }
         else if (type == 4)
         {
-            // The -57 here differs from the -57.5 used for the other middle-row points.
-            return leftTop + new Vector3(115f, -57f, 0f);
+            // Middle point of the right edge.
+            return leftTop + new Vector3(115f, -57.5f, 0f);
         }
         else if (type == 5)
         {
