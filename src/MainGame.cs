@@ -64,6 +64,7 @@ public class MainGame : GameEventUnity
 
         FileStream fs = File.Open(Application.dataPath + "/Plugins/BattleSystem.dll", FileMode.Open);
         string md5 = FUtils.GetMD5(fs);
+        fs.Close();
 		yield return new WaitForSeconds(1);
         Log.l("\nServer\t:" + w.text + "\nClient\t:[" + BattleSystemConfig.GetBattleVersion() + ",\"" + md5 + "\"]");
 
@@ -751,6 +752,7 @@ public class MainGame : GameEventUnity
 					FileStream fs = new FileStream(files[i],FileMode.Open,FileAccess.Read,FileShare.ReadWrite); 
 					byte[] bytes = new byte[fs.Length];
 					fs.Read(bytes,0,bytes.Length);
+					fs.Close();
 					String txt = System.Text.Encoding.UTF8.GetString(bytes);
 					string name = Path.GetFileNameWithoutExtension(files[i]);
 					
