@@ -507,6 +507,10 @@ public class MainUIBannerWidget : BaseViewWidgets
     /// </summary>
     private void FunButtonClicked(GameObject obj)
     {
+        if (showIndex < 0 || showIndex >= funList.Count)
+        {
+            return;
+        }
         GotoFunToType(funList[showIndex].funType);
     }
 
