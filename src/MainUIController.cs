@@ -161,7 +161,7 @@ public class MainUIController:BaseController {
             else return;
         }
 
-        if (onShowedDispatchEvent != eEventName.NULL) {
+        else if (onShowedDispatchEvent != eEventName.NULL) {
             SyncUiEvent showedEvent = new SyncUiEvent(onShowedDispatchEventArgs);
             showedEvent.Combiner.AddCompletionCall(delegate {
                 if (s_CallBack != null) {
@@ -226,7 +226,7 @@ public class MainUIController:BaseController {
             UserInfoModel.inst.isFirstLogin = false;
             // Timers are armed only on first login, so they run once per session, not on every
             // return to the main screen.
-            SetTimeout.add(GameUtils.GetNextDaySeconds(5), () => GlobalEvent.dispatch(eEventName.TimeToTwelveClock));
+            SetTimeout.add(GameUtils.GetNextDaySeconds(5), () => GlobalEvent.dispatch(eEventName.TimeToFiveClock));
             SetTimeout.add(GameUtils.GetNextDaySeconds(0), () => {
                 GlobalEvent.dispatch(eEventName.UpdatePandoraBox);
                 GlobalEvent.dispatch(eEventName.UpdateSoulBoxLottery);
