@@ -47,9 +47,8 @@ public class MainUIModel : BaseModel {
         foreach (string key1 in _dic.Keys) {
             foreach (string key2 in _keyArray) {
                 if (_dic.ContainsKey(key2)) {
-                    // Checked against every existing key, so a listed key survives only if _dic
-                    // holds at least one other key; a single-entry dictionary ends up empty.
-                    if (!(key2.Equals(key1))) {
+                    // Every listed key present in _dic is kept, including one equal to key1.
+                    if (_dic.ContainsKey(key1)) {
                         if (!dic1.ContainsKey(key2)) {
                             dic1.Add(key2, _dic[key2]);
                         }
