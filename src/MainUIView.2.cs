@@ -177,7 +177,7 @@ public partial class MainUIView : BaseView
     private void ActivityShow(params object[] args)
     {
         //销毁本地活动显示
-        for (int i = 0; i < mFirst.transform.childCount; i++)
+        for (int i = mFirst.transform.childCount - 1; i >= 0; i--)
         {
             if (mFirst.transform.GetChild(i).name.EndsWith("MainActivityShow"))
             {
@@ -330,7 +330,7 @@ public partial class MainUIView : BaseView
         };
 
         //光效
-        Transform effect = transform.Find("effect");
+        Transform effect = trans.Find("effect");
         if (activity.effect)
         {
             if (effect == null)
