@@ -55,10 +55,11 @@ public partial class MainUIView : BaseView
         // message is pending, so at most one source triggers GetChat*Msg per run.
         if (ChatModel.inst.ReceiverTeamMsg && !flag && !ChatModel.inst.ReceiverPrivateMsg)
         {
+            lastChatTime = 0;
             if (PlayerPrefs.HasKey(ChatModel.inst.PrefixTeamIndex))
             {
                 // This overwrites lastChatTime, so the team check never sees the world value. It
-                // falls back to the world value or 0 only when the team key is missing.
+                // falls back to 0 when the team key is missing.
                 lastChatTime = PlayerPrefs.GetString(ChatModel.inst.PrefixTeamIndex).ToLong();
             }
 
@@ -280,6 +281,7 @@ public partial class MainUIView : BaseView
         GlobalEvent.remove(eEventName.fishingIspoen, SetFishEnable);
         GlobalEvent.remove(eEventName.ArcheryRefreshView, SetArcheryEnable);
         GlobalEvent.remove(eEventName.NewYearActsRed, SetNewYearActsEnable);
+        GlobalEvent.remove(eEventName.AnniversarySnowmanMainUiShow, CheckAnniversaryCake);
 
         // The temporary render texture is detached from the camera before it is released, so the
         // camera never renders into a released texture.
