@@ -168,7 +168,7 @@ public partial class MainUIView : BaseView
             {
                 DelayRun(5f, () =>
                 {
-                    if (null == this)
+                    if (null == this || null == mOldDohko)
                     {
                         return;
                     }
