@@ -171,7 +171,7 @@ public partial class MainUIView
 			mSuperCarnivalSptr.spriteName = model.mainLabelName;
 			mSuperCarnivalSptr.MakePixelPerfect();
 		}
-		if (!spr.spriteName.Equals(model.mainLabelName))
+		if (!spr.spriteName.Equals(model.mainIconName))
 		{
 			spr.spriteName = model.mainIconName;
 			spr.MakePixelPerfect();
@@ -254,6 +254,8 @@ public partial class MainUIView
         Utils.clearChild(_bannerPointGrid.transform);
         _bannerScrollView.ResetPosition();
 		bool v = UserInfoModel.inst.Lv >= FunOpenManager.GetInstance().GetFunCfg(eFunOpenType.TimeSummon).userLv && NewLotteryModel.inst.NewLotteryInfos.Count > 0;
+		_bannerOpen = v;
+		_bannerRoot.SetActive(v);
         if (v)
         {
 			bool special = false;
@@ -350,7 +352,8 @@ public partial class MainUIView
             // The looping scroll component is added one frame later, after the grid has been
             // repositioned, so it sees the final child layout.
             base.StartCoroutine(DelayNextFrameRun(delegate {
-                _noopScrollView = this._bannerGrid.gameObject.AddComponent<NoopUIScrollView>();
+                if (_noopScrollView == null)
+                    _noopScrollView = this._bannerGrid.gameObject.AddComponent<NoopUIScrollView>();
                 _noopScrollView.Init(true);
                 _noopScrollView.UpdateListItem(100);
             }));
