@@ -142,9 +142,8 @@ public class MazeSceneManager {
 		List<Vector2> _pointList = new List<Vector2> ();
 		string[] _allPoint = _content.Split (new char[]{ '$' });
 		int _length = _allPoint.Length;
-		// A single part after splitting means no '$' was found, so a file holding just one point
-		// reads back as empty.
-		if (_length.Equals (1)) {
+		// An empty file holds no points; otherwise each part after splitting is one point.
+		if (string.IsNullOrEmpty (_content)) {
 			return _pointList;
 		}
 		for (int i = 0; i < _length; i++) {
@@ -221,10 +220,10 @@ public class MazeSceneManager {
 	/// <param name="_callBack">Call back.</param>
 	public void OnSetLoadObjectsCompleted(CallBack _callBack){
 		m_loadObjectsCompleted = _callBack;
-		// The callback passed in is overwritten at once, so only this log entry runs when loading
-		// finishes.
+		// When loading finishes, this log entry runs and then the callback passed in.
 		m_loadObjectsCompleted = delegate {
 			Log.l("初始化迷宫事件完成");
+			if (_callBack != null) _callBack();
 		};
 	}
 
@@ -234,10 +233,30 @@ public class MazeSceneManager {
 	/// <param name="_list">List.</param>
 	public void OnInitEventObject(List<MazeEventInfo> _list) {
 		int _count = _list.Count;
-		// The count is set before any load starts; each finished role load lowers it.
-		m_LoadCount = _count;
+		// The role count is set before any load starts; each finished role load lowers it.
+		int _roleCount = 0;
+		for(int i = 0;i<_count;i++){
+			if (IsRoleEvent(_list[i])) _roleCount++;
+		}
+		m_LoadCount = _roleCount;
+		if (_roleCount == 0 && m_loadObjectsCompleted != null) {
+			m_loadObjectsCompleted();
+		}
 		for(int i = 0;i<_count;i++){
 			OnAddEvent(_list[i]);
+		}
+	}
+
+	private bool IsRoleEvent(MazeEventInfo _info) {
+		switch ((MazeEventType)_info.m_MazeEventConfig.Type) {
+		case MazeEventType.Boss:
+		case MazeEventType.LittleMonster:
+		case MazeEventType.BusinessMan:
+		case MazeEventType.NPC:
+		case MazeEventType.BigMonster:
+			return true;
+		default:
+			return false;
 		}
 	}
 
@@ -254,8 +273,7 @@ public class MazeSceneManager {
 
 
 	private void InstantiateObject(MazeEventInfo _info){
-		// Only role events go through ShowRole and lower m_LoadCount. If the list holds any other
-		// event type, the count never reaches zero and OnIsLoading stays true.
+		// Only role events go through ShowRole and lower m_LoadCount, so only they are counted.
 		switch ((MazeEventType)_info.m_MazeEventConfig.Type) {
 		case MazeEventType.Boss:
 			ShowRole (_info);
