@@ -332,17 +332,17 @@ public class MazeView : BaseView
 		if (Input.GetMouseButtonUp (0) && Vector3.zero != hitPoint ) {
 			Log.warning ("点击手指弹起进入");
 			if (Physics.Raycast (ray, out hit,long.MaxValue,1<<nguiLayer.value)) {
-				// hitPoint is overwritten here before the distance check below and never reset to
-				// zero, so later presses skip the Down branch.
-				hitPoint = Input.mousePosition;
+				// The press start is kept here for the distance check below; hitPoint is reset to
+				// zero once the press ends.
+				Vector3 startPoint = hitPoint;
 
 				//点击无效滑动的位置不给出提示
 				if (null != uiCamera && 
 					uiCamera.MCurrentTouch != null && uiCamera.MCurrentTouch.clickNotification != UICamera.ClickNotification.None 
 					&& uiCamera.MCurrentTouch.pressed == uiCamera.MCurrentTouch.current)
 				{
-					var x = Mathf.Abs ((hitPoint - Input.mousePosition).x);
-					var y = Mathf.Abs ((hitPoint - Input.mousePosition).y);
+					var x = Mathf.Abs ((startPoint - Input.mousePosition).x);
+					var y = Mathf.Abs ((startPoint - Input.mousePosition).y);
 					Log.l ("MazeView ", x, y);
 					// A release more than 40 pixels from the press on either axis counts as a
 					// swipe and does not trigger the tap.
@@ -353,6 +353,7 @@ public class MazeView : BaseView
 				}
 				Log.l ("Raycast", hitPoint);
 			}
+			hitPoint = Vector3.zero;
 		}
 	}
 
@@ -1143,6 +1144,10 @@ public class MazeView : BaseView
 		{
 			m_moveCount.transform.parent.gameObject.SetActive(false);
 		}
+		else
+		{
+			m_moveCount.transform.parent.gameObject.SetActive(true);
+		}
 	}
 
 	private void ShowMazeMonsterFightInfoWidget(MazeEventInfo _info)
@@ -1191,13 +1196,18 @@ public class MazeView : BaseView
 		// Found by exact local position, so it must match the layout values.
 		m_currentMazeBlockInfo = m_currentBlockInfoList.Find((v) => v.m_MazeBlockView.transform.localPosition == MazeModel.s_instance.m_CurrentMazeBaseInfo.CurrentAtPosition);
 
+		if (null == _list || _list.Count == 0)
+		{
+			MazeModel.s_instance.OnReMoveEventInfo(MazeModel.s_instance.m_CurrentMazeBaseInfo.m_currentMazeEventInfo);
+			OnUIRefresh();
+		}
 		if (null != _list&&_list.Count>0)
 		{
 			GameObject _awards = NGUITools.AddChild(m_MazeBoxEventWidget, m_CommonGetAwardView);
 			_awards.SetActive(true);
 			CommonGetAwardView comAwards = _awards.AddComponent<CommonGetAwardView>();
 			// The event is removed from the model only after the reward animation ends; with no
-			// rewards it is never removed here.
+			// rewards it is removed above at once.
 			comAwards.ShowAwards(_list,()=>
 				{
 					//  飘完资源后发生
