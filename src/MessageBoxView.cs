@@ -258,6 +258,7 @@ public class MessageBoxView : BaseView
             UI_Condition.SetActive(true);
             UI_ConditionLabel.text = info.conditionLabel;
             UI_ConditionNum.text = info.conditionNum;
+            UI_ConditionIcon.gameObject.SetActive(true);
             switch (info.conditionIconType)
             {
                 case Def.GoodsResType.money:
@@ -452,9 +453,10 @@ public class MessageBoxView : BaseView
                 this.UI_ConditionNum.gameObject.SetActive(false);
             }
 
-            // The content text is overwritten with the resource type name, replacing any "str"
-            // text.
-            this.UI_Content.text = mNewInfo.TryGet("res").ToString();
+            // The content text is set to the resource type name only when no "str" text is
+            // given.
+            if (!mNewInfo.HaveKey("str"))
+                this.UI_Content.text = mNewInfo.TryGet("res").ToString();
             ByAlignCenter();
         }
         else
