@@ -2233,7 +2233,7 @@ public class MicrocosmModel : BaseModel, IIconTips
                     {
                         addTotalExp -= item.baseData.exp;
                         totalMoney -= item.baseData.needCoin;
-                        isEvoMax = true;
+                        isEvoMax = addTotalExp >= toMaxExp;
                         return consumeItems;
                     }
 
