@@ -738,10 +738,11 @@ public class MissYarnRestTime : MonoBehaviour
             // tween runs from that value down to 0 over the same number of seconds.
             surplusTime += addTime;
             // The previous iTween is destroyed first so only one ValueTo drives RestTimeShow.
-            // GetComponent then picks up the tween just added.
+            // The last tween on the object other than the old one is the one just added.
+            iTween oldTween = mTween;
             if (mTween) Destroy(mTween);
             iTween.ValueTo(gameObject, iTween.Hash("from", surplusTime, "to", (int)0, "onupdate", "RestTimeShow", "onupdateTarget", gameObject, "time", surplusTime));
-            mTween = GetComponent<iTween>();
+            foreach (iTween t in GetComponents<iTween>()) if (t != oldTween) mTween = t;
             SetActive(mRestTime, true);
         }
         else
