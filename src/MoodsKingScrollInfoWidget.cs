@@ -103,17 +103,15 @@ public class MoodsKingScrollInfoWidget : BaseViewWidgets
         Transform headRoot = obj.transform.Find("Head");
         GetUserHead(headRoot, info);
         
-        // Only the top three indexes get a medal sprite. Other rows keep whatever RankIcon sprite
-        // is already there, so a reused row can still show a medal.
-        string bgIcon = "";
+        // Only the top three indexes get a medal sprite. Other rows get the prefab's RankIcon sprite.
+        string bgIcon = item.transform.Find("RankIcon").GetComponent<UISprite>().spriteName;
         if (index == 0)
             bgIcon = "medal_gold";
         else if (index == 1)
             bgIcon = "medal_silver";
         else if (index == 2)
             bgIcon = "medal_bronze";
-        if (!bgIcon.IsNullOrEmpty())
-            obj.transform.Find("RankIcon").GetComponent<UISprite>().spriteName = bgIcon;
+        obj.transform.Find("RankIcon").GetComponent<UISprite>().spriteName = bgIcon;
 
         UILabel rank = obj.transform.Find("RankNum").GetComponent<FUILabel>();
         rank.text = (index + 1).ToString();
@@ -131,8 +129,10 @@ public class MoodsKingScrollInfoWidget : BaseViewWidgets
     /// <param name="head"></param>
     public void GetUserHead(Transform head, MoodsKingRankInfo data)
     {
-        // A CommonUserHead is created under the head node each time this runs.
-        CommonUserHead uih = GetWidgets<CommonUserHead>(ViewInfo.TransfDic["UserHead"], head);
+        // A CommonUserHead is created under the head node only when none is there yet.
+        CommonUserHead uih = head.GetComponentInChildren<CommonUserHead>(true);
+        if (uih == null)
+            uih = GetWidgets<CommonUserHead>(ViewInfo.TransfDic["UserHead"], head);
         UserInfo userInfo = new UserInfo(data.lv);
         userInfo.C_lv = data.lv;
         userInfo.C_IsClick = true;
