@@ -100,9 +100,9 @@ public class MoodsVoteTypeWidget : BaseViewWidgets
 
     public void MoveFuc(bool leftOrRight)
     {
-        // Each page step is 560 units and two themes are visible. The limit counts every theme,
-        // including closed ones. For example, 5 themes give a right limit of 1680.
-        float rightMostPosX = (model.themeInfos.Count - 2) * 560;
+        // Each page step is 560 units and two themes are visible. The limit counts only the themes
+        // open now. For example, 5 open themes give a right limit of 1680.
+        float rightMostPosX = (model.themeInfos.Values.Count(t => GameUtils.IsInDate(t.startTime, t.endTime)) - 2) * 560;
         float leftMostPosX = 0;
 
         var curPos = mThemeScrollView.transform.localPosition;
@@ -119,8 +119,8 @@ public class MoodsVoteTypeWidget : BaseViewWidgets
         else
         {
             float nextPosX;
-            // Going the other way, the move stops at 0 when the x position is below -560.
-            if (curPos.x + 560 < 0)
+            // Going the other way, the move stops at 0 when the next position would be below 0.
+            if (curPos.x - 560 < leftMostPosX)
                 nextPosX = leftMostPosX;
             else
                 nextPosX = curPos.x - 560;
