@@ -162,6 +162,7 @@ public class MyTeamPlayerItemView : BaseViewWidgets
         else
         {
             UI_Name.text = "";
+            UI_LeaderFlag.SetActive(false);
         }
     }
 
