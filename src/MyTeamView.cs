@@ -383,7 +383,7 @@ public class MyTeamView : BaseViewWidgets
             PlayerAllHeros[i].Gray = !selected;
             // A +1000 name offset pushes grayed heroes to the end, and -1000 undoes it when a hero
             // stops being gray, so each offset is applied only once.
-            if (!selected) PlayerAllHeros[i].name = (PlayerAllHeros[i].name.ToInt() + 1000).ToString();
+            if (!selected) { if (sgray) PlayerAllHeros[i].name = (PlayerAllHeros[i].name.ToInt() + 1000).ToString(); }
             else if (!sgray) PlayerAllHeros[i].name = (PlayerAllHeros[i].name.ToInt() - 1000).ToString();
         }
         //数据排序
