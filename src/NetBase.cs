@@ -20,7 +20,7 @@ public class NetBase : GameEvent
 
     public void Connect(string address, int port, int wait = -1)
     {
-        if (socket != null && socket.Connected)
+        if (socket != null)
         {
             Disconnect();
         }
@@ -31,7 +31,8 @@ public class NetBase : GameEvent
         this.address = address;
         if (wait > 0)
         {
-            new Timer((callback) => ConnectTimeout(), (object)this, wait, 0);
+            Socket connecting = socket;
+            new Timer((callback) => { if (connecting == socket && !connecting.Connected) ConnectTimeout(); }, (object)this, wait, 0);
         }
     }
 
@@ -51,7 +52,7 @@ public class NetBase : GameEvent
             {
                 Disconnect();
             }
-            this.Connect(address, port);
+            this.Connect(address, port, wait);
             return true;
         }
         else
@@ -68,8 +69,8 @@ public class NetBase : GameEvent
             {
                 socket.Shutdown(SocketShutdown.Both);
                 socket.Disconnect(false);
-                socket.Close();
             }
+            socket.Close();
         }
         catch (Exception e)
         {
@@ -136,9 +137,10 @@ public class NetBase : GameEvent
         {
             Log.error("接收消息异常");
             Disconnect();
+            return;
         }
         mReadLength += readLength;
-        if (mReadLength == 0)
+        if (readLength == 0)
         {
             Disconnect();
         }
