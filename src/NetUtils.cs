@@ -9,7 +9,9 @@ public static class NetUtils
         NetworkInterface[] adapters = NetworkInterface.GetAllNetworkInterfaces();
         foreach (NetworkInterface adapter in adapters)
         {
-            if (adapter.Supports(NetworkInterfaceComponent.IPv4))
+            if (adapter.Supports(NetworkInterfaceComponent.IPv4)
+                && adapter.OperationalStatus == OperationalStatus.Up
+                && adapter.NetworkInterfaceType != NetworkInterfaceType.Loopback)
             {
                 UnicastIPAddressInformationCollection uniCast = adapter.GetIPProperties().UnicastAddresses;
                 if (uniCast.Count > 0)
