@@ -73,6 +73,21 @@ public class NewYearActsNet : GameNetBase
                                     if (model.m_ExchangeDic == null)
                                         model.m_ExchangeDic = new Dictionary<int, BetterList<ActivityExChangeData>>();
                                     GlobalEvent.dispatch(eEventName.NewYearSubActsRefresh, _id);
+                                    SetTimeout.add((float)(_endTimer - STime.getNowUnixTime()), delegate()
+                                    {
+                                        for (int k = 0; k < model.m_ActList.Count; k++)
+                                        {
+                                            if (model.m_ActList[k].id == _id)
+                                            {
+                                                model.m_ActList[k].isOpen = false;
+                                                if (model.m_ExchangeDic.ContainsKey(_id))
+                                                    (model.m_ExchangeDic[_id] as BetterList<ActivityExChangeData>).Clear();
+                                                GlobalEvent.dispatch(eEventName.NewYearSubActsRefresh, _id);
+                                                GlobalEvent.dispatch(eEventName.NewYearActsRed, _id);
+                                                break;
+                                            }
+                                        }
+                                    });
                                 }
                                 else
                                     GlobalEvent.dispatch(eEventName.ActivityMainRefresh);
