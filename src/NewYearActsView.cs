@@ -126,8 +126,10 @@ public class NewYearActsView : BaseView
             redPot.SetActive(true);
             btn.OnClickCallback = (go) =>
             {
-                // Unlike the SetView handlers, this one neither sets mActType nor skips a repeat
+                // Like the SetView handlers, this one sets mActType and skips a repeat
                 // click on the current tab.
+                if (mActType == _actId) return;
+                mActType = _actId;
                 SwitchTabs(_actId, actObj);
             };
         }
@@ -229,7 +231,7 @@ public class NewYearActsView : BaseView
     }
 
     /// <summary>
-    /// Picks the first tab to show: the first non-exchange event in list order, or else the first
+    /// Picks the first tab to show: the first non-exchange event with a tab, in list order, or else the first
     /// exchange event that is open. If none qualifies, nothing is shown.
     /// </summary>
     void InitData()
@@ -237,6 +239,7 @@ public class NewYearActsView : BaseView
         for (int i = 0; i < mModel.m_ActList.Count; i++)
         {
             var data = mModel.m_ActList[i];
+            if (!IdToType.ContainsKey(data.id)) continue;
             if (data.type != "active_exchange")
             {
                 // A non-exchange event is chosen whether or not it is open.
