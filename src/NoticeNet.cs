@@ -37,10 +37,13 @@ public class NoticeNet:GameNetBase
 		NoticeModel.inst.allNotice.Clear();
 		NoticeModel.inst.NTList.Clear();
 		NoticeModel.inst.ATList.Clear();
-		// The lists are cleared before the empty check, so an empty reply wipes every notice. No
-		// refresh event is raised in that case.
+		// The lists are cleared before the empty check, so an empty reply wipes every notice. A
+		// refresh event is still raised in that case.
 		if(array.Value.Length == 0)
-		return;
+		{
+			GlobalEvent.dispatch(eEventName.NoticeRefresh);
+			return;
+		}
 		
 		for(int i = 0;i < array.Value.Length;i++)
 		{
