@@ -152,7 +152,7 @@ public class NoticeView : BaseView
             {
                 case "NT":
                     FUILabel label1 = this.NTTab.GetComponent<FUILabel>();
-                    FUIButton btn1 = this.ATTab.GetComponent<FUIButton>();
+                    FUIButton btn1 = this.NTTab.GetComponent<FUIButton>();
                     label1.applyGradient = true;
                     label1.color = new Color(1, 1, 1);
                     label1.effectColor = Color.black;
@@ -168,7 +168,7 @@ public class NoticeView : BaseView
                     break;
                 case "AT":
                     FUILabel label3 = this.NTTab.GetComponent<FUILabel>();
-                    FUIButton btn3 = this.ATTab.GetComponent<FUIButton>();
+                    FUIButton btn3 = this.NTTab.GetComponent<FUIButton>();
                     label3.applyGradient = false;
                     label3.color = new Color(0.5764706f, 0.7450981f, 0.7803922f);
                     label3.effectColor = new Color(0.05882353f, 0.2392157f, 0.2784314f);
