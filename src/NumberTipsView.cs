@@ -11,6 +11,7 @@ public class NumberTipsView : BaseView {
 
     public NumberTipsItem UI_Label;//飘出预置物
     List<NumberTipsItem> mCache;
+    Dictionary<NumberTipsItem, int> mClaimIds = new Dictionary<NumberTipsItem, int>();
     Camera mCamera;
 
     Transform m_root;
@@ -122,6 +123,16 @@ public class NumberTipsView : BaseView {
             label.transform.localScale = Vector3.zero;
     }
 
+    /// <summary>
+    /// Frees the item only if it has not been claimed again since claimId was taken.
+    /// </summary>
+    void completeIfClaimed(NumberTipsItem item, int claimId)
+    {
+        int current;
+        if (mClaimIds.TryGetValue(item, out current) && current == claimId)
+            onComplete(item);
+    }
+
 
     /// <summary>
     /// args[0] is the type, args[1] the world position, args[2] the value for types that carry one.
@@ -133,7 +144,7 @@ public class NumberTipsView : BaseView {
 
         // Re-picks the camera when none is set or a super-skill scene is running without the
         // effect camera; prefers the effect camera, falling back to the main camera.
-        if (mCamera == null || (BattleSceneManager.inst.Scene.SuperSkillScene != null && mCamera.tag != "EffectCamera"))
+        if (mCamera == null || (BattleSceneManager.inst.Scene != null && BattleSceneManager.inst.Scene.SuperSkillScene != null && mCamera.tag != "EffectCamera"))
         {
             GameObject cameraObj = GameObject.FindWithTag("EffectCamera");
             if (cameraObj != null)
@@ -244,6 +255,7 @@ public class NumberTipsView : BaseView {
         NumberTipsItem item = getFromCache();
             if (item == null) yield break;
             Vector3 toPos = initItem(item, pos);
+            int claimId = mClaimIds[item];
             item.show(eNumberTipsShowType.Hurt, v);
             // Fades from fully opaque to transparent over one second while rising for half a
             // second.
@@ -251,7 +263,7 @@ public class NumberTipsView : BaseView {
             iTween.MoveTo(item.gameObject, iTween.Hash("position", toPos, "time", 0.5f, "islocal", true, "easetype", iTween.EaseType.easeOutCirc, "f_oncomplete", (CallBack<object>)onComplete));
             iTween.ScaleTo(item.gameObject, iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.2f, "easetype", iTween.EaseType.easeOutQuad));
             yield return new WaitForSeconds(0.5f);
-            onComplete(item);
+            completeIfClaimed(item, claimId);
 
     }
 
@@ -259,6 +271,7 @@ public class NumberTipsView : BaseView {
         NumberTipsItem item = getFromCache();
             if (item == null) yield break;
             Vector3 toPos = initItem(item, pos);
+            int claimId = mClaimIds[item];
             item.show(eNumberTipsShowType.Crit, v);
             // Crit uses a two-second fade, a one-second rise and grows to 1.2 scale, but is still
             // hidden after 0.5 seconds.
@@ -266,43 +279,46 @@ public class NumberTipsView : BaseView {
             iTween.MoveTo(item.gameObject, iTween.Hash("position", toPos, "time", 1f, "islocal", true, "easetype", iTween.EaseType.easeOutCirc, "f_oncomplete", (CallBack<object>)onComplete, "f_oncompleteargs", item));
             iTween.ScaleTo(item.gameObject, iTween.Hash("scale", new Vector3(1.2f, 1.2f, 1.2f), "time", 0.2f, "easetype", iTween.EaseType.linear));
             yield return new WaitForSeconds(0.5f);
-            onComplete(item);
+            completeIfClaimed(item, claimId);
     }
 
     IEnumerator showHeal(eNumberTipsShowType type, Vector3 pos, int v) {
         NumberTipsItem item = getFromCache();
             if (item == null) yield break;
             Vector3 toPos = initItem(item, pos);
+            int claimId = mClaimIds[item];
             item.show(type, v);
             TweenAlpha.Begin(item.gameObject, 1f, 0f).from = 1f;
             iTween.MoveTo(item.gameObject, iTween.Hash("position", toPos, "time", 0.5f, "islocal", true, "easetype", iTween.EaseType.easeOutCirc, "f_oncomplete", (CallBack<object>)onComplete, "f_oncompleteargs", item));
             iTween.ScaleTo(item.gameObject, iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.2f, "easetype", iTween.EaseType.easeOutQuad));
             yield return new WaitForSeconds(0.5f);
-            onComplete(item);
+            completeIfClaimed(item, claimId);
     }
 
     IEnumerator showXp(eNumberTipsShowType type, Vector3 pos, int v) {
         NumberTipsItem item = getFromCache();
             if (item == null) yield break;
             Vector3 toPos = initItem(item, pos);
+            int claimId = mClaimIds[item];
             item.show(type, v);
             TweenAlpha.Begin(item.gameObject, 1f, 0f).from = 1f;
             iTween.MoveTo(item.gameObject, iTween.Hash("position", toPos, "time", 0.5f, "islocal", true, "easetype", iTween.EaseType.easeOutCirc, "f_oncomplete", (CallBack<object>)onComplete, "f_oncompleteargs", item));
             iTween.ScaleTo(item.gameObject, iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.2f, "easetype", iTween.EaseType.easeOutQuad));
             yield return new WaitForSeconds(0.5f);
-            onComplete(item);
+            completeIfClaimed(item, claimId);
     }
 
     IEnumerator showBlock(Vector3 pos, Vector3 offset) {
         NumberTipsItem item = getFromCache();
         if (item == null) yield break;
         Vector3 toPos = initItem(item, pos, offset);
+        int claimId = mClaimIds[item];
         item.show(eNumberTipsShowType.Block, 0);
         TweenAlpha.Begin(item.gameObject, 1f, 0f).from = 1f;
         iTween.MoveTo(item.gameObject, iTween.Hash("position", toPos, "time", 0.5f, "islocal", true, "easetype", iTween.EaseType.easeOutCirc, "f_oncomplete", (CallBack<object>)onComplete, "f_oncompleteargs", item));
         iTween.ScaleTo(item.gameObject, iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.2f, "easetype", iTween.EaseType.easeOutQuad));
         yield return new WaitForSeconds(0.5f);
-        onComplete(item);
+        completeIfClaimed(item, claimId);
     }
 
     IEnumerator showBloodRate(Vector3 pos, int v)
@@ -310,12 +326,13 @@ public class NumberTipsView : BaseView {
         NumberTipsItem item = getFromCache();
         if (item == null) yield break;
         Vector3 toPos = initItem(item, pos);
+        int claimId = mClaimIds[item];
         item.show(eNumberTipsShowType.BloodRate, v);
         TweenAlpha.Begin(item.gameObject, 1f, 0f).from = 1f;
         iTween.MoveTo(item.gameObject, iTween.Hash("position", toPos, "time", 0.5f, "islocal", true, "easetype", iTween.EaseType.easeOutCirc, "f_oncomplete", (CallBack<object>)onComplete, "f_oncompleteargs", item));
         iTween.ScaleTo(item.gameObject, iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.2f, "easetype", iTween.EaseType.easeOutQuad));
         yield return new WaitForSeconds(0.5f);
-        onComplete(item);
+        completeIfClaimed(item, claimId);
     }
 
     IEnumerator showDamageBack(Vector3 pos, int v, Vector3 offset)
@@ -323,36 +340,39 @@ public class NumberTipsView : BaseView {
         NumberTipsItem item = getFromCache();
         if (item == null) yield break;
         Vector3 toPos = initItem(item, pos, offset);
+        int claimId = mClaimIds[item];
         item.show(eNumberTipsShowType.DamageBack, v);
         TweenAlpha.Begin(item.gameObject, 1f, 0f).from = 1f;
         iTween.MoveTo(item.gameObject, iTween.Hash("position", toPos, "time", 0.5f, "islocal", true, "easetype", iTween.EaseType.easeOutCirc, "f_oncomplete", (CallBack<object>)onComplete, "f_oncompleteargs", item));
         iTween.ScaleTo(item.gameObject, iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.2f, "easetype", iTween.EaseType.easeOutQuad));
         yield return new WaitForSeconds(0.5f);
-        onComplete(item);
+        completeIfClaimed(item, claimId);
     }
 
     IEnumerator showDodge(Vector3 pos) {
         NumberTipsItem item = getFromCache();
         if (item == null) yield break;
         Vector3 toPos = initItem(item, pos);
+        int claimId = mClaimIds[item];
         item.show(eNumberTipsShowType.Dodge, 0);
         TweenAlpha.Begin(item.gameObject, 1f, 0f).from = 1f;
         iTween.MoveTo(item.gameObject, iTween.Hash("position", toPos, "time", 0.5f, "islocal", true, "easetype", iTween.EaseType.easeOutCirc, "f_oncomplete", (CallBack<object>)onComplete, "f_oncompleteargs", item));
         iTween.ScaleTo(item.gameObject, iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.2f, "easetype", iTween.EaseType.easeOutQuad));
         yield return new WaitForSeconds(0.5f);
-        onComplete(item);
+        completeIfClaimed(item, claimId);
     }
 
     IEnumerator showImmunity(Vector3 pos, eNumberTipsShowType type) {
         NumberTipsItem item = getFromCache();
         if (item == null) yield break;
         Vector3 toPos = initItem(item, pos);
+        int claimId = mClaimIds[item];
         item.show(type, 0);
         TweenAlpha.Begin(item.gameObject, 1f, 0f).from = 1f;
         iTween.MoveTo(item.gameObject, iTween.Hash("position", toPos, "time", 0.5f, "islocal", true, "easetype", iTween.EaseType.easeOutCirc, "f_oncomplete", (CallBack<object>)onComplete, "f_oncompleteargs", item));
         iTween.ScaleTo(item.gameObject, iTween.Hash("scale", new Vector3(1f, 1f, 1f), "time", 0.2f, "easetype", iTween.EaseType.easeOutQuad));
         yield return new WaitForSeconds(0.5f);
-        onComplete(item);
+        completeIfClaimed(item, claimId);
     }
 
     /// <summary>
@@ -372,6 +392,9 @@ public class NumberTipsView : BaseView {
         toPos.y += y;
 
         item.transform.localScale = new Vector3(0.2f, 0.2f, 0.2f);
+        int claimId;
+        mClaimIds.TryGetValue(item, out claimId);
+        mClaimIds[item] = claimId + 1;
         return toPos;
     }
     /// <summary>
@@ -382,6 +405,7 @@ public class NumberTipsView : BaseView {
     {
         if(mCache != null)
             mCache.Clear();
+        mClaimIds.Clear();
         if(m_root != null)
             Utils.clearChild(m_root);
 
