@@ -46,7 +46,7 @@ public class ObjFormat
             if (v is Array || v is IList)
                 dic.Add(fis[i].Name, Json.Encode(v));
             else if (attr == null || !attr.IsComplexObj)
-                dic.Add(fis[i].Name, v.ToString());
+                dic.Add(fis[i].Name, v is float ? ((float)v).ToString("R") : v is double ? ((double)v).ToString("R") : v.ToString());
             else
                 dic.Add(fis[i].Name, Encode(v));
         }
@@ -83,6 +83,9 @@ public class ObjFormat
             }
             else
             {
+                if (fi.FieldType.IsEnum)
+                    fi.SetValue(result, Enum.Parse(fi.FieldType, (string)row.Value));
+                else
                 switch (Type.GetTypeCode(fi.FieldType))
                 {
                     case TypeCode.String:
