@@ -298,7 +298,7 @@ public class OceanColumnsFightView : BaseView
 
     private void OnTowerClick(GameObject go)
     {
-        if (mIsInSuper)
+        if (mIsInSuper || mIsGameOver)
             return;
         mModel.ClickTimes++;
         mCombo.setText(mModel.ClickTimes.ToString());
@@ -532,13 +532,13 @@ public class OceanColumnsFightView : BaseView
         // popup always shows the full configured hit.
         mModel.CurBossBlood -= mModel.OceanCon.hurtArr[hurtIndex];
 
-        iTween itween = mHurtValue.gameObject.GetComponent<iTween>();
+        iTween itween = this.gameObject.GetComponent<iTween>();
         if (itween != null)
             Destroy(itween);
 
         mHurtObj.SetActive(true);
         // The popup counts from the running total mCurHurt up to the new total, so it shows
-        // accumulated damage rather than this hit alone. Any iTween left on the label is destroyed
+        // accumulated damage rather than this hit alone. Any iTween left on this view is destroyed
         // first so two count-ups never overlap. It ignores timeScale, so it also runs while
         // paused.
         iTween.ValueTo(this.gameObject,
