@@ -114,9 +114,9 @@ public class OceanColumnsOverView : BaseViewWidgets
 
         DelayRun(3, () =>
         {
-            // The mask goes from 1 to 127 after the three-second timeout banner, dimming the
+            // The mask goes from 1 to 127/255 after the three-second timeout banner, dimming the
             // screen behind the failure panel.
-            mMask.alpha = 127;
+            mMask.alpha = 127f / 255f;
             mTimeOver.SetActive(false);
             mFailRoot.gameObject.SetActive(true);
             //失败界面特效
