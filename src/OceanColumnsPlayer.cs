@@ -102,15 +102,18 @@ public class OceanColumnsPlayer : MonoBehaviour
 					
 					mAnim.Play("hurt");
 
-					SetTimeout.add(mHurtTime, () => {
+					SetTimeout.add(hurtTime, () => {
 						
 						if(null == this)
 						{
 							return;
 						}
 						
-						mAnim.Play("idle");
-						mAType = AnimType.Idle;
+						if(mAType == AnimType.Hurt)
+						{
+							mAnim.Play("idle");
+							mAType = AnimType.Idle;
+						}
 				});
 				
 				});
