@@ -378,10 +378,10 @@ public class OtherStoreBuyView : BaseViewWidgets
 
     private void OnSliderChange()
     {
-        // Truncates toward zero, so a slider value of 0.5 gives 49 out of 99, and a value near 0
+        // Rounds to the nearest count, so a slider value of 0.5 gives 50 out of 99, and a value near 0
         // gives 0, which is then lifted to 1 and the slider is snapped back.
         float num = MAX_BUYCOUNT * mSlider.value;
-        sellCountValue = (int)num;
+        sellCountValue = Mathf.RoundToInt(num);
         if (sellCountValue == 0)
         {
             sellCountValue = 1;
