@@ -194,7 +194,7 @@ public class PVPNetSceneManagert
             else
                 mCmdDics.Add(key, pair.Value);
         }
-        for (int i = frame; i <= ServerFrame; i++)
+        for (int i = TotalFrame + 1; i <= ServerFrame; i++)
         {
             // The handlers are restored once, at the first frame within the tail window.
             if (removeList != null && ServerFrame - i <= RECONNECT_IGNORE_VIEW_EFFECT_FRAME)
