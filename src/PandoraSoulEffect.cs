@@ -37,6 +37,7 @@ public class PandoraSoulEffect : EffectScript
             m_target = views[Camp];
             Camp = (Camp.Equals(0)) ? 1 : 0;
         }
+        if (m_target == null) return;
         // Records which side of the soul the target starts on, so that passing the target can be
         // detected.
         m_relationship = (m_target.transform.position.x < m_Transform.position.x)? -1 : 1;
