@@ -50,6 +50,8 @@ public class PaoMaDengWidget : BaseViewWidgets
     public void ClearPMD()
     {
         lPmdContent.Clear();
+        time = 0f;
+        tBg.gameObject.SetActive(false);
     }
 
     private void PMDMoveCheck()
