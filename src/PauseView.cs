@@ -358,15 +358,19 @@ public class PauseView : BaseView
     }
 
     /// <summary>
-    /// Toggles battle audio. The icon and label are set from the current state before GetGameSet
-    /// changes it, so they show the new state.
+    /// Toggles battle audio. The icon and label are set from the values GetGameSet returns, so
+    /// they show the new state.
     /// </summary>
     private void SetFightAudioState()
     {
         float sound = 0, music = 0;
+        // The arguments cross over: music is bound to GetGameSet's sound parameter, then music is
+        // passed as the sound volume and sound as the music volume. Muting gives 0/0 and unmuting
+        // gives 1 for music and 0.5 for sound.
+        GetGameSet(ref music, ref sound);
         float mSfx = Audio.getMusicVolume((int) Def.AudioMusicType.BattleScene);
         float mmsfx = Audio.getSoundVolume((int)Def.AudioSoundType.Battle);
-        if (0.0f == (mSfx + mmsfx))
+        if (0.0f != (music + sound))
         {
 			m_audioSprite.spriteName = "btn_audioOn";
             m_audioLabel.setText(Lang.get("ScriptLang_420"));
@@ -376,10 +380,6 @@ public class PauseView : BaseView
 			m_audioSprite.spriteName = "btn_audioOff";
             m_audioLabel.setText(Lang.get("ScriptLang_419"));
         }
-        // The arguments cross over: music is bound to GetGameSet's sound parameter, then music is
-        // passed as the sound volume and sound as the music volume. Muting gives 0/0 and unmuting
-        // gives 1 for music and 0.5 for sound.
-        GetGameSet(ref music, ref sound);
         Audio.setMusicVolume(sound, (int)Def.AudioMusicType.BattleScene);
         Audio.setSoundVolume(music, (int)Def.AudioSoundType.Battle);
     }
