@@ -111,6 +111,11 @@ public class PlayerReturnWidget : BaseViewWidgets
     }
     void updateTime()
     {
+        if (this == null)
+        {
+            if (SetTimeout.contains(updateTime)) SetTimeout.remove(updateTime);
+            return;
+        }
         DateTime now = STime.getNowDateTime(0);
         if (now < PlayerCallModel.inst.beginTime)
         {
@@ -153,7 +158,8 @@ public class PlayerReturnWidget : BaseViewWidgets
             // above.
             if (IsStrToInt(bindUid))
             {
-                GameNetBase.getNet<PlayerCallNet>().BindFriend(bindUid,BindFriend);
+                string sentUid = bindUid;
+                GameNetBase.getNet<PlayerCallNet>().BindFriend(bindUid, t => { bindUid = sentUid; BindFriend(t); });
             }
             else
             {
