@@ -83,16 +83,21 @@ public class ProductionItem : MonoBehaviour
 
         // The title is refreshed whenever the user's base data changes, for example after a
         // collection credits currency.
-        GlobalEvent.add(eEventName.UserBaseDataRefresh, delegate(object[] d)
-        {
-
-            m_SharasojyuView.OnRefreshTittle();
-
-        });
+        GlobalEvent.add(eEventName.UserBaseDataRefresh, OnUserBaseDataRefresh);
 
 
         // The collider is set to 100x100 with zero depth regardless of the prefab's size.
         m_Trasnform.GetComponent<BoxCollider>().size = new Vector3(100, 100);
+    }
+
+    private void OnUserBaseDataRefresh(object[] d)
+    {
+        m_SharasojyuView.OnRefreshTittle();
+    }
+
+    void OnDestroy()
+    {
+        GlobalEvent.remove(eEventName.UserBaseDataRefresh, OnUserBaseDataRefresh);
     }
 
     void Update()
