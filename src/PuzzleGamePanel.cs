@@ -344,6 +344,10 @@ public class PuzzleGamePanel : BaseViewWidgets
                     selectList.Add(_pressIndex);
                     //开始操作
                     Operation();
+                    if (!IsBorder(nearIndex, _pressIndex))
+                    {
+                        ClearSelect();
+                    }
                 }
             }
         }
