@@ -70,11 +70,12 @@ public class PuzzleGetItem :BaseViewWidgets {
 	// 领取奖励
 	void OnClickGet(GameObject go)
 	{
-		GameNetBase.getNet<PuzzleNet>().GetAward(mData.sid, (List<AwardData> list) =>
+		var sid = mData.sid;
+		GameNetBase.getNet<PuzzleNet>().GetAward(sid, (List<AwardData> list) =>
 			{
                 // The claim is recorded locally before rebuilding, so isGet and the sort already
                 // see it.
-                PuzzleModel.inst.getGiftList.Add(mData.sid.ToInt());
+                PuzzleModel.inst.getGiftList.Add(sid.ToInt());
 				var rootView = ParentView as PuzzleGetWidget;
                 // Rebuilds the sorted list so the claimed row moves below rows that can still be
                 // claimed.
