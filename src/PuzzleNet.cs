@@ -62,6 +62,7 @@ public class PuzzleNet : GameNetBase
         // count and [10] the stage count.
         ErlArray fundMsg = (ErlArray)activityArr.Value[0];
         ErlArray progress = (ErlArray)fundMsg.Value[8];
+        model.progressAwards.Clear();
         for (int i = 0; i < progress.Value.Length; i++)
         {
             PuzzleAwardData data = new PuzzleAwardData();
@@ -74,8 +75,8 @@ public class PuzzleNet : GameNetBase
                 data.awards.Add(new AwardData(temp.Value[j] as ErlArray));
             }
 
-            // progressAwards is appended to without being cleared, so calling ReadInfo twice
-            // repeats the entries.
+            // progressAwards is cleared before this loop, so calling ReadInfo again rebuilds the
+            // entries.
             model.progressAwards.Add(data);
         }
 
@@ -133,10 +134,11 @@ public class PuzzleNet : GameNetBase
                   else
                   {
                       ErlArray arr =(ErlArray) type;
-                      // A successful start marks the game as running and counts one play locally,
+                      // A new start counts one play locally and marks the game as running,
                       // without waiting for a fresh ReadInfo.
+                      if (PuzzleModel.inst.gameStart == 0)
+                          PuzzleModel.inst.UseGameCount++;
                       PuzzleModel.inst.gameStart = 1;
-                      PuzzleModel.inst.UseGameCount++;
                       if (call != null)
                           call(arr);
                   }
