@@ -305,6 +305,14 @@ public class QuestionView : BaseView
                 {
                     GameNetBase.getNet<QuestionNet>().GetQuestionInfo(playerQuesData.actData.id, playerQuesData.mode, () =>
                     {
+                        if (playerQuesData.questionDatas.Count == 0)
+                        {
+                            if(playerQuesData.beginAnswerTime < playerQuesData.actData.startTime+playerQuesData.actData.operationTime)
+                                ShowAllSerNotBeginView();
+                            else
+                                ShowAllSerOverView();
+                            return;
+                        }
                         int questionIndex = playerQuesData.questionDatas[0].questionIndex;
                         allSer_costTime.text = QuestionModel.inst.TransformTimeHMS(playerQuesData.costTimes);
                         UpdateQuestion(allSer_question, allSerelects, allSer_showRight, allSer_showFault);
