@@ -147,8 +147,9 @@ public class RoleData : Skin
             HeroRoleModel.inst.OnInitRoleProp(this);
 
         HeroSid = baseData.Sid;
-        // Every role built through this constructor counts toward the owned role achievement,
-        // including NPCs.
+        // Every non-NPC role built through this constructor counts toward the owned role achievement.
+        if (IsNpc)
+            return;
         AchievementModel.inst.HaveRoleCount++;
         SendachievementToSdkConfig skdd = Config.get<SendachievementToSdkConfig>(((int)AchievementType.HaveStarRole).ToString());
         if (null != skdd)
@@ -614,7 +615,7 @@ public class RoleData : Skin
         for (int i = 0; i < skillDatas.Length; i++)
         {
             newSkillDatas.Add(skillDatas[i]);
-            if (addSkillList.Contains(skillDatas[i].sid))
+            if (skillDatas[i] != null && addSkillList.Contains(skillDatas[i].sid))
             {
                 addSkillList.Remove(skillDatas[i].sid);
             }
@@ -655,7 +656,7 @@ public class RoleData : Skin
             newSkillDatas.Add(skillDatas[i]);
             // List.Remove drops one occurrence only, so a skill listed by two stages is still
             // added once more below.
-            if (addSkillList.Contains(skillDatas[i].sid))
+            if (skillDatas[i] != null && addSkillList.Contains(skillDatas[i].sid))
             {
                 addSkillList.Remove(skillDatas[i].sid);
             }
