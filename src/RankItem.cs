@@ -70,11 +70,14 @@ public class RankItem : MonoBehaviour {
 
 		SetRankData ();
 
-		// With no icon name the texture is left as is, so a reused node can still show the
+		// With no icon name the texture is hidden, so a reused node does not show the
 		// previous player's icon.
 		if (!string.IsNullOrEmpty (_info.m_playerInfo.m_playerIcon)) {
+			m_heroIcon.enabled = true;
 			string iconname = GameUtils.GetUserIcon (_info.m_playerInfo.m_playerIcon);
 			m_heroIcon.load (iconname);
+		} else {
+			m_heroIcon.enabled = false;
 		}
 
 		// The medal is hidden first so a reused node that had a top-three row loses it. Index is
