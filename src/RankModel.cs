@@ -145,6 +145,9 @@ public class RankModel : BaseModel, IIconTips
     {
         BuddySystemModel.s_instance.OnIsMyFriend(m_RankData.userName, info =>
         {                   
+            if (info == null)
+                return;
+
             if (m_RankData.userName.Equals(UserInfoModel.inst.Nickname))
                 m_RankData.isFriend = true;
             else
@@ -180,6 +183,9 @@ public class RankModel : BaseModel, IIconTips
     {
         BuddySystemModel.s_instance.OnIsMyFriend(m_RankData.userName, info =>
         {
+            if (info == null)
+                return;
+
             if (m_RankData.userName.Equals(UserInfoModel.inst.Nickname))
                 m_RankData.isFriend = true;
             else
