@@ -22,6 +22,8 @@ public class RankTimeAwardWidget : BaseViewWidgets
 	private Transform mItemPrefab;
 	private bool mShowTimeTips;
     private bool mIsOpenBox = false;
+	private Vector3 mRankLabelPos;
+	private string mRankLabelText;
 
 	protected override void Awake ()
 	{
@@ -34,6 +36,8 @@ public class RankTimeAwardWidget : BaseViewWidgets
 
         mRankLabel = Utils.FindObj<FUILabel>(mTrans, "Rank");
 		mRankVal = Utils.FindObj<FUILabel>(mTrans, "Rank/val");
+		mRankLabelPos = mRankLabel.transform.localPosition;
+		mRankLabelText = mRankLabel.text;
 		mNextVal = Utils.FindObj<FUILabel>(mTrans, "NextTime");
 		mBoxBtn = Utils.FindObj<FUIButton>(mTrans, "Box");
         mBoxEffect = mTrans.Find("Box/Effect").gameObject;
@@ -216,6 +220,9 @@ public class RankTimeAwardWidget : BaseViewWidgets
 			mRankLabel.transform.localPosition = new Vector3 (-70, 167);
 			mRankVal.gameObject.SetActive (false);
 		} else {
+			mRankLabel.text = mRankLabelText;
+			mRankLabel.transform.localPosition = mRankLabelPos;
+			mRankVal.gameObject.SetActive (true);
 			mRankVal.text = GalaxyBattleModel.inst.GetGalaxyInfo ().RankNum;
 		}
         //显示每次排名
