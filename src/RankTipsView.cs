@@ -249,6 +249,7 @@ public class RankTipsView : BaseViewWidgets
                 else
                 {
                     obj.transform.Find("medal").gameObject.SetActive(false);
+                    obj.transform.Find("rank").transform.localPosition = new Vector3(-227f, 0, 0);
                 }
 
             }
