@@ -240,9 +240,10 @@ public class RankUnionDetailInfo :BaseViewWidgets
                                 }
                                 break;
                             // The legion no longer exists, so the button is hidden and the label
-                            // text changed. The label's visibility is left as it is.
+                            // is shown with the dissolution text.
                             case "apply_dissolve_err":
                                 m_applyBtn.gameObject.SetActive(false);
+                                m_hadApply.gameObject.SetActive(true);
                                 m_hadApply.setText(Lang.get("Army_tips14"));
                                 break;
                             case "apply_limit":
