@@ -218,8 +218,8 @@ public class RankView : BaseView
                     GameNetBase.getNet<RankNet>().GetRankData(Rank.arena, () =>
                     {
                         var widget = this.GetWidgets<RankArenaWidgets>(ViewInfo.TransfDic["arena"], m_Content);
-                        // This passes the stored own-arena entry, while the tab click after a
-                        // fresh fetch passes null.
+                        // This passes the stored own-arena entry, as the tab click after a
+                        // fresh fetch does.
                         widget.ArenaInit(RankModel.inst.ArenaRankData, RankModel.inst.MyRankArenaData);
                         SetMyRank(Rank.arena);
                     });
@@ -364,7 +364,7 @@ public class RankView : BaseView
             GameNetBase.getNet<RankNet>().GetRankData(Rank.arena, () =>
             {
                 var widget = GetWidgets<RankArenaWidgets>(ViewInfo.TransfDic["arena"], m_Content);
-                widget.ArenaInit(RankModel.inst.ArenaRankData, null);
+                widget.ArenaInit(RankModel.inst.ArenaRankData, RankModel.inst.MyRankArenaData);
                 SetMyRank(Rank.arena);
             });
         }
