@@ -408,12 +408,11 @@ public class ReBornModel: BaseModel
         int index = 0;
         if(mStoleStageItemDic.TryGetValue( id ,out index))
         {
-            // The index comes from the group position in stoleStageItem. Appending only lines up
-            // with that index when groups first show up in order 0, 1, 2 and so on.
-            if (mStageItemCount.Count > index)
-                mStageItemCount[index] += count;
-            else
-                mStageItemCount.Add(count);
+            // The index comes from the group position in stoleStageItem. The list is padded with
+            // zeros up to that index so each group keeps its own slot.
+            while (mStageItemCount.Count <= index)
+                mStageItemCount.Add(0);
+            mStageItemCount[index] += count;
         }
         else if (mStoleStageOtherItemDic.TryGetValue(id, out index))
         {
@@ -624,12 +623,12 @@ public class ReBornModel: BaseModel
             }
             //区域突破消耗的道具,获取对应的突破材料
             if (data.baseData.consume == null)
-                return;
+                continue;
             // The consume key is chosen by the role's AddQualifications value, so the consume
             // array must be long enough to hold that index.
             FeelRegionConsumeConfig consumecon = GameConfig.get<FeelRegionConsumeConfig>(data.baseData.consume[role.AddQualifications]);
             if (consumecon.consume == null)
-                return;
+                continue;
             for (int j = 0; j < data.outburstLv; j++)
             {
                 string[][] needconsume = consumecon.consume[j];
@@ -1159,9 +1158,9 @@ public class ReBornModel: BaseModel
             if (data1.mItemData.sid == "6031" && data2.mItemData.sid == "6031")
                 return 0;
             else if (data1.mItemData.sid == "6031" && data2.mItemData.sid != "6031")
-                return -1;
-            else if (data1.mItemData.sid != "6031" && data2.mItemData.sid == "6031")
                 return 1;
+            else if (data1.mItemData.sid != "6031" && data2.mItemData.sid == "6031")
+                return -1;
             else if (data1.mItemData.baseData.quality > data2.mItemData.baseData.quality)
                 return -1;
             else if (data1.mItemData.baseData.quality < data2.mItemData.baseData.quality)
