@@ -116,7 +116,8 @@ public class ReChargeController : BaseController
         string msg = v.getValueString();
         // The id has to match a configured pack; an unknown id gives null here.
         GiftPakageGoods goods = ReChargeModel.Inst.GetGoodsWithID(msg);
-        ItemUtils.AddAwards(goods.awardDatas);
+        if (goods != null)
+            ItemUtils.AddAwards(goods.awardDatas);
         GlobalEvent.dispatch(eEventName.BuyPakageSuccess, msg);
     }
 
