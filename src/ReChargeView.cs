@@ -994,7 +994,7 @@ public class ReChargeView : BaseView
         m_tittleLabel2.text = Lang.get("recharge4");
         m_tittleLabel1.ResetAnchors();
         UI_ExplainObj.gameObject.SetActive(false);
-        mFirstChargeBtn.gameObject.SetActive(true);
+        mFirstChargeBtn.gameObject.SetActive(CanOpenFristReCharge());
         if (mProductContainer.gameObject.activeSelf == true)
         {
             mProductContainer.gameObject.SetActive(false);
