@@ -440,6 +440,8 @@ public class RegressionEveryChargeWidget : BaseViewWidgets
     {
         if (sEffects == null)
             sEffects = new List<GameObject>();
+        else
+            sEffects.Clear();
         Loader.getUIEffect("SurroundEffect1/SurroundEffect_yuan", transform, delegate (DynamicGameObject go) {
             if (this == null) return;
             UIPanelRendererClip clip = go.GetComponentInChildren<UIPanelRendererClip>();
