@@ -90,7 +90,9 @@ public class RegressionLoginAwardView : BaseViewWidgets
         base.Start();
         // currentPageType starts at its default of 0, which is no PageType, so this first click
         // never hits the early return that skips a repeated tab.
-        OnBtnClick(btns[0].gameObject);
+        FUIButton firstBtn = btns.Find(b =>
+            GameConfig.get<RegressionTypeOpenConfig>(b.name.Split('_')[1]).open.Equals(1));
+        OnBtnClick((firstBtn ?? btns[0]).gameObject);
         for (int i = 0; i < btns.Count; i++)
         {
             // Sets the red dot for every tab up front, not only the visible one; tab i is assumed
@@ -308,7 +310,7 @@ public class RegressionLoginAwardView : BaseViewWidgets
     private void RefreshPoint(PageType page, List<RegressionItemData> datas)
     {
         bool show = false;
-        for (int i = datas.Count, index = 0; index < i; index++)
+        for (int i = datas != null ? datas.Count : 0, index = 0; index < i; index++)
         {
             RegressionItemData data = datas[index];
             if (data.CanGetOrBuy)
