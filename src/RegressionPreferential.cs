@@ -292,7 +292,7 @@ public class RegressionPreferential : BaseViewWidgets
         bool isCanGet = false;
         
         // One item that can be claimed or bought turns on the red dot. An empty list turns it off.
-        for (int i = 0, len = datas.Count; i < len; i++)
+        for (int i = 0, len = datas != null ? datas.Count : 0; i < len; i++)
         {
             var data = datas[i];
 
