@@ -74,7 +74,7 @@ public class RegressionPrivilegeView : BaseViewWidgets
 
         // There is no countdown until Load has run. openTime is only set when Obj is not null, so
         // before that it stays at its default.
-        if (regression != null)
+        if (regression != null && regression.Obj != null)
         {
             if (nowTime > openTime)
             {
