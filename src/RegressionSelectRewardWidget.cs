@@ -87,6 +87,7 @@ public class RegressionSelectRewardWidget : BaseViewWidgets
         mTargetSelectNumber = selectCount;
         mYesCallBack = getCall;
         mNotCallBack = backCall;
+        mSelectDatas.Clear();
 
         FixRewardTitleShow();
         SelectRewardTitleShow();
