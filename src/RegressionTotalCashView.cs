@@ -167,7 +167,7 @@ public class RegressionTotalCashView : BaseViewWidgets
                 if(cash.giveRewardList!=null &&cash.giveRewardList.Count>0 &&
                    cash.selectRewardList != null&&cash.selectRewardList.Count>0)
                     InitSelectMessage(cash,combiner);
-                else if (cash.giveRewardList != null && cash.selectRewardList.Count > 0)
+                else if (cash.selectRewardList != null && cash.selectRewardList.Count > 0)
                     InitFixMessage(cash,combiner,true);
             }
             else
