@@ -104,6 +104,15 @@ public class RelicBattleLogView : BaseViewWidgets
 
         var propGo = find(transf, "AwardItem");
         var gridTransf = this.find<Transform>(transf, "Awards");
+        for (int i = gridTransf.childCount - 1; i >= 0; --i)
+        {
+            var child = gridTransf.GetChild(i);
+            if (child.gameObject.activeSelf)
+            {
+                child.SetParent(null);
+                UnityEngine.Object.Destroy(child.gameObject);
+            }
+        }
         // Each workAwards row is read as [interval seconds, goods type, amount per interval].
         for (int i = 0; i < staticDb.workAwards.Length; ++i)
         {
@@ -169,7 +178,8 @@ public class RelicBattleLogView : BaseViewWidgets
             RelicNet.Inst.GetAssetsLog(datas =>
             {
                 mAssetLogDatas = datas;
-                scroll.reLoad(datas.Length);
+                if (mCurTagIndex == 0)
+                    scroll.reLoad(datas.Length);
             });
         }
         else if (index == 1 && mBattleLogDatas == null)
@@ -177,7 +187,8 @@ public class RelicBattleLogView : BaseViewWidgets
             RelicNet.Inst.GetBattleLog(datas =>
             {
                 mBattleLogDatas = datas;
-                scroll.reLoad(datas.Length);
+                if (mCurTagIndex == 1)
+                    scroll.reLoad(datas.Length);
             });
         }
         else
@@ -199,7 +210,7 @@ public class RelicBattleLogView : BaseViewWidgets
             label1.setText(Lang.get("Relic_Not"));
             label1.color = new Color(0.37254903f, 0.2f, 0.050980393f);
             IsNumber = false;
-            if (data.PostwarRelicPoint < 5000 && data.PostwarRelicPoint != 0)
+            if (data.PostwarRelicPoint <= 5000 && data.PostwarRelicPoint != 0)
             {
                 label2.setText(data.PostwarRelicPoint.ToString());
                 label2.color = new Color(0.043137256f, 0.627451f, 0.02745098f);
@@ -237,6 +248,7 @@ public class RelicBattleLogView : BaseViewWidgets
                 label2.setText(data.PostwarRelicPoint.ToString());
                 label2.color = new Color(0.043137256f, 0.627451f, 0.02745098f);
                 arrow.spriteName = "btn_up_1";
+                arrow.transform.localRotation = Quaternion.identity;
             }
             if (data.PrewarRelicPoint == data.PostwarRelicPoint)
             {
