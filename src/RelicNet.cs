@@ -171,7 +171,11 @@ public class RelicNet : GameNetBase
                 if (result == "ok")
                     GetCenterServerInfo(call);
                 else
+                {
                     CloseCenterServer();
+                    if (call != null)
+                        call.Invoke();
+                }
             }, CenterIp, CenterPort);
         }
         else
