@@ -135,9 +135,12 @@ public class RelicPointInfoView : BaseViewWidgets
 
     private void OnClickBtn (GameObject go)
     {
-        // The callback fills rid, and it is read only after the effect's delay, so the server
-        // reply is expected to come back within that time.
+        // The callback fills rid, and the explore view opens once both the effect's delay has
+        // passed and the server reply has come back.
         string rid = null;
+        bool replied = false;
+        bool delayed = false;
+        System.Action openExplore = null;
         LockUI (true, "", 2);
         if (Data.CaptureUserId == UserInfoModel.inst.Uid) {
             // A copy of the effect is played, so the template stays hidden and can be used again.
@@ -149,9 +152,12 @@ public class RelicPointInfoView : BaseViewWidgets
             int index = RelicModel.Inst.TeamData [0].Id == Data.Id ? 0 : 1;
             RelicNet.Inst.GetExploreInfo (index, (count, id) => {
                 rid = id;
+                replied = true;
                 // Explore count goes up by the amount the server returns. The second callback
                 // refreshes the center server info and then the child view.
                 RelicModel.Inst.CurExploreCount += count;  
+                if (delayed && openExplore != null)
+                    openExplore ();
             }, () => {
                 RelicNet.Inst.GetCenterServerInfo (() => {
                     ((RelicView)RootView).AutoChildView ();
@@ -160,7 +166,7 @@ public class RelicPointInfoView : BaseViewWidgets
 
             DelayRun (view.DestoryTime, () => {
                 LockUI (false, "relic,explore unlock");
-                GetWidgets<RelicExploreView> ("Relic/Explore", (view2) => {
+                openExplore = () => GetWidgets<RelicExploreView> ("Relic/Explore", (view2) => {
                     LockUI (false);
                     view2.PointData = Data;
                     view2.InitData (rid);
@@ -169,6 +175,9 @@ public class RelicPointInfoView : BaseViewWidgets
                         InitData (null);
                     }, true, false);
                 }, transform);
+                delayed = true;
+                if (replied)
+                    openExplore ();
             });
             
         } else {
