@@ -322,9 +322,11 @@ public class RelicRoomView : BaseViewWidgets
 
 	private void OnResetData (object[] args)
 	{
-		// A reset only replaces the data and does not redraw the point items.
+		// A reset replaces the data and redraws the point items and counters.
 		RelicNet.Inst.GetRoomData (false, RelicModel.Inst.CurSelectedRoom, v => {
 			mPoints = v;
+			InitBaseData ();
+			InitPoints ();
 		});
 	}
 
