@@ -181,9 +181,10 @@ public class ReportItem : MonoBehaviour
             m_levelLabel.setText(_data.m_attackPlayerLv.ToString());
             m_playerName.setText(_data.m_attackPlayerName);
             m_content.setText(_data.m_lastLootTime + Lang.get("tips_sneakAttack"));
+            m_revengeButton.gameObject.SetActive(true);
             // m_isRevenge: 2 already revenged, 1 revengeable, 0 not revengeable. Other values
-            // leave the collider and label as they were, and the button is never set active again
-            // here, so a pooled row hidden at state 0 stays hidden.
+            // leave the collider and label as they were; the button is shown again here, since a
+            // pooled row may have hidden it at state 0.
             if (_data.m_isRevenge == 2)//已报复
             {
                 m_revengeButton.GetComponent<BoxCollider>().enabled = false;
