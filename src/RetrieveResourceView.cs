@@ -339,6 +339,7 @@ public class RetrieveResourceView : BaseView
         {
             gotawardSprite.SetActive(false);
             btn.gameObject.SetActive(true);
+            spendmont.gameObject.SetActive(true);
         }
 
         // The closure captures netType, strarr and cfg for this row; because the callback is
