@@ -223,14 +223,15 @@ public class RoleAction // 角色动作
         else
         {
             var roles = StorySceneManager.inst.RolesDic[camp];
-            if (roles != null)
+            BattleRoleView roleView = StorySceneManager.inst.GetRoleViewByUid(roleId, camp, false);
+            if (roles != null && roleView != null)
             {
                 //角色的图层改为hide，图层不被渲染
-                if (isVisiable == 1)
-                    Utils.setLayer(roles.Values.First().gameObject, Def.LAYER.hide.GetHashCode());
+                if (isVisiable == 0)
+                    Utils.setLayer(roleView.gameObject, Def.LAYER.hide.GetHashCode());
                 else
                 {
-                    Utils.setLayer(roles.Values.First().gameObject, Def.LAYER.role.GetHashCode());
+                    Utils.setLayer(roleView.gameObject, Def.LAYER.role.GetHashCode());
                 }
                 // 英雄隐藏后。设置为不可控。恢复后。继续可控
                 SetAIControl(roleId, isVisiable, isAllRole);
@@ -406,8 +407,13 @@ public class RoleAction // 角色动作
     /// </summary>
     public void ChangeDirection(string _sid, int _dir)
     {
-        // No null check is done: an unknown _sid throws when RoleUid is read.
+        // An unknown _sid is logged and nothing is sent.
         BattleRoleView roleView = StorySceneManager.inst.GetRoleViewByUid(_sid, -1, false);
+        if (roleView == null)
+        {
+            Log.error("the role " + _sid + " not exist.....");
+            return;
+        }
         StorySceneManager.inst.Scene.ExecuteCmd(new BattleDef.BattleCmdDataItem()
         {
             Args = _dir.ToString(),
@@ -435,8 +441,8 @@ public class RoleAction // 角色动作
         if (roleView != null)
         {
             RoleDirection roleDirect = (RoleDirection)dir;
-            // Here FaceLeft (2) sets the true flag, while CreateRole sets true for dir 1.
-            roleView.BattleRole.SetDir(roleDirect == RoleDirection.FaceLeft);                  // 设置朝向
+            // As in CreateRole, FaceRight (1) sets the true flag.
+            roleView.BattleRole.SetDir(roleDirect == RoleDirection.FaceRight);                  // 设置朝向
             RoleShowUpType RoleShowUpType = (RoleShowUpType)leaveType;
             switch (RoleShowUpType)
             {
