@@ -148,8 +148,8 @@ public class RoleAwakeningView:BaseViewWidgets
     /// </summary>
     public void ShowSkillItemInfo(SkillConfig config, bool addNew = false)
     {
-        // A new CommonItem is added under newRoot on each call. Repeated calls add more items,
-        // because newRoot is not cleared here.
+        // newRoot is cleared first, so repeated calls keep a single CommonItem under it.
+        Utils.clearChild(newRoot);
         CommonItem p = GetWidgets<CommonItem>(commonItemPrefab, newRoot);
         p.InitCommonItem(CommonItemType.SKILL, new CommonSkillInfo()
         {
@@ -367,6 +367,8 @@ public class RoleAwakeningView:BaseViewWidgets
         // already in.
         if (awardsList != null)
         {
+            Utils.clearChild(costGoldRoot.Find("root"));
+            costGoldRoot.gameObject.SetActive(false);
             for (int i = 0; i < awardsList.Count; i++)
             {
                 var awardData = awardsList[i];
@@ -377,8 +379,8 @@ public class RoleAwakeningView:BaseViewWidgets
                 {
                     costGoldRoot.gameObject.SetActive(true);
 
-                    // Rows under costGoldRoot/root are never cleared here; only costGrid is
-                    // cleared at the top of this method.
+                    // Rows under costGoldRoot/root are cleared before the loop, along with
+                    // costGrid.
                     var costGo = NGUITools.AddChild(costGoldRoot.Find("root").gameObject, costItem.gameObject);
                     costGo.SetActive(true);
                     Transform goldIcon = costGo.transform.Find("Icon");
@@ -492,7 +494,7 @@ public class RoleAwakeningView:BaseViewWidgets
                                 // this view. When several prop costs exist, the last one processed
                                 // wins.
                                 HeroRoleModel.inst.ComposeNeedItem_str = awardData.mItemData.sid;
-                                HeroRoleModel.inst.ComposeNeedItem_num = numStr.Substring(numStr.Length - 1).ToInt();
+                                HeroRoleModel.inst.ComposeNeedItem_num = numStr.Substring(numStr.LastIndexOf('/') + 1).ToInt();
                                 break;
                             }
                         case AwardType.stone:
