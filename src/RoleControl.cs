@@ -24,6 +24,9 @@ public class RoleControl : MonoBehaviour
     //当前横向移动方向
     private int mMoveForward = 0;
 
+    //上次非零横向移动方向
+    private int mLastMoveForward = 0;
+
     /// <summary>
     /// 角色引用
     /// </summary>
@@ -86,10 +89,9 @@ public class RoleControl : MonoBehaviour
 
         //放开移动按键时停止移动
         //记录按下方向的时间，如果是跟上次同方向按下时间小于0.3秒的，则认为双击该方向，角色会跑动
-        if (Input.GetKeyUp(KeyCode.A) || Input.GetKeyUp(KeyCode.D))
+        if ((Input.GetKeyUp(KeyCode.A) || Input.GetKeyUp(KeyCode.D)) && !Input.GetKey(KeyCode.A) && !Input.GetKey(KeyCode.D))
         {
-            // Releasing either key sends 0, which stops movement even if the other key is still
-            // held.
+            // Releasing a key sends 0 only when neither movement key is still held.
             Move(0);
         }
 
@@ -128,16 +130,19 @@ public class RoleControl : MonoBehaviour
             return;
         }
         mMoveForward = (int)forward;
-        // A press within 0.3 s of the last non-zero move doubles the speed. For example, 1 becomes
-        // 2, so a double tap runs.
-        if ((Time.time - mLastKeyMoveTime) <= 0.3)
+        // A press within 0.3 s of the last non-zero move in the same direction doubles the speed.
+        // For example, 1 becomes 2, so a double tap runs.
+        if (forward == mLastMoveForward && (Time.time - mLastKeyMoveTime) <= 0.3)
         {
             forward *= 2;
         }
         RoleView.BattleRole.Move(forward);
         // Only non-zero moves restart the double-tap timer, so stopping does not count as a press.
         if (forward != 0)
+        {
             mLastKeyMoveTime = Time.time;
+            mLastMoveForward = mMoveForward;
+        }
     }
 
     //使用技能并判断是否需要强制使用
