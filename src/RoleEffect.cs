@@ -117,7 +117,7 @@ public class RoleEffect : MonoBehaviour
                 }
                 catch (Exception e)
                 {
-                    Log.error(e, funArr[1]);
+                    Log.error(e, arr[i]);
                 }
             }
         }
@@ -160,11 +160,11 @@ public class RoleEffect : MonoBehaviour
         }
 
         string[] effectName = effectPath.Split('+');
-        // The path must be "Name+Key". A wrong format is only logged, and the effectName[1] access
-        // later throws if there is no '+'.
+        // The path must be "Name+Key". A wrong format is logged and nothing is played.
         if (effectName.Length != 2)
         {
             Log.error("effect path format error", effectPath);
+            return null;
         }
 
         if (effectRoot == null)
@@ -600,8 +600,8 @@ public class RoleEffect : MonoBehaviour
         HashSet<Transform> hashSet = new HashSet<Transform>();
         Transform tempTransform = trans;
         // Walks the subtree depth-first without recursion. The visited set marks children already
-        // handled, and the walk climbs to the parent after the last child. It stops on returning
-        // to the root. The root itself is never checked.
+        // handled, and the walk climbs to the parent after the last child. It stops once it climbs
+        // above the root. The root itself is never checked.
         while (tempTransform != null)
         {
             for (int i = 0; i < tempTransform.childCount; ++i)
@@ -633,7 +633,7 @@ public class RoleEffect : MonoBehaviour
                     }
                 }
             }
-            if (tempTransform == trans.transform)
+            if (tempTransform == trans.transform.parent || trans.childCount == 0)
                 tempTransform = null;
         }
         return result;
@@ -675,7 +675,7 @@ public class RoleEffect : MonoBehaviour
                     }
                 }
             }
-            if (tempTransform == trans.transform)
+            if (tempTransform == trans.transform.parent || trans.childCount == 0)
                 tempTransform = null;
         }
         return result;
