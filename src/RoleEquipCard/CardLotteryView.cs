@@ -52,6 +52,7 @@ namespace RoleEquipCard
         private FUIButton next;
         private Transform awardCardSatrs;
         private int awardCardIndex;
+        private int animId;
 
         private FUIButton BackBtn;
         private FUIButton AgainBtn;
@@ -179,9 +180,9 @@ namespace RoleEquipCard
             explainBtn.OnClickCallback = ShowExplain;
             next.OnClickCallback = go =>
             {
-                // A tap on the mask stops the pending 4-second wait before advancing. Without this
+                // A tap on the mask voids the pending 4-second wait before advancing. Without this
                 // the running PlayAnim would also call Next() and skip a card.
-                StopAllCoroutines();
+                animId++;
                 Next();
             };
             BackBtn.OnClickCallback = go => awardOtherShow.gameObject.SetActive(false);
@@ -271,18 +272,19 @@ namespace RoleEquipCard
 
             // GameObject.Destroy takes effect at the end of the frame, so childCount in the loop
             // below still counts the children marked here.
-            for (int i = cardList[index].Star; i < cardStars.childCount; i++)
+            var stars = go.transform.Find("Enabled/Stars");
+            for (int i = cardList[index].Star; i < stars.childCount; i++)
             {
-                GameObject.Destroy(cardStars.GetChild(i).gameObject);
+                GameObject.Destroy(stars.GetChild(i).gameObject);
             }
 
-            var star = cardStars.GetChild(0);
+            var star = stars.GetChild(0);
 
-            for (int i = cardStars.childCount; i < cardList[index].Star; i++)
+            for (int i = stars.childCount; i < cardList[index].Star; i++)
             {
-                GameUtils.AddChild(star.gameObject, cardStars);
+                GameUtils.AddChild(star.gameObject, stars);
             }
-            cardStars.GetComponent<UIGrid>().repositionNow = true;
+            stars.GetComponent<UIGrid>().repositionNow = true;
 
             // The handler captures index, so it opens the card that was at that position when the
             // cell was last filled.
@@ -376,7 +378,7 @@ namespace RoleEquipCard
             }
             else if (GameSetModel.inst.IsTipsRmbConsume)
             {
-                GetWidgets<LotteryBuyHintWidget>("LotteryView/LotteryBuyHintWidget", widget => widget.CardLotteryTips(lotteryFig.onceCost * (lotteryFig.itemTenCost - count), "十", () =>
+                GetWidgets<LotteryBuyHintWidget>("LotteryView/LotteryBuyHintWidget", widget => widget.CardLotteryTips(lotteryFig.onceCost * (count > lotteryFig.itemTenCost ? 0 : lotteryFig.itemTenCost - count), "十", () =>
                 {
                     // After confirmation the draw goes out with itemTenCost as count. The server
                     // call itself always uses type 2.
@@ -468,8 +470,9 @@ namespace RoleEquipCard
         }
 
         /// <summary>
-        /// Ten-card draw, sent to the server with draw type 2. It always starts the reveal and adds
-        /// every returned card to the model. It sets type to true so that "again" and the summary
+        /// Ten-card draw, sent to the server with draw type 2. It starts the reveal when cards are
+        /// returned, otherwise it opens the summary, and it adds every returned card to the model.
+        /// It sets type to true so that "again" and the summary
         /// labels follow the ten-card path.
         /// </summary>
         private void SendToServer(int count)
@@ -485,8 +488,12 @@ namespace RoleEquipCard
                     type = true;
                     cardAward = cards;
                     propAward = props;
-                    awardCardIndex = 0;
-                    StartCoroutine(PlayAnim());
+                    if (cardAward.Count != 0)
+                    {
+                        awardCardIndex = 0;
+                        StartCoroutine(PlayAnim());
+                    }
+                    else ShowOtherAward();
                     for (var i = 0; i < cardAward.Count; i++)
                     {
                         RoleEquipCardModel.Inst.AddCard(cardAward[i]);
@@ -507,8 +514,9 @@ namespace RoleEquipCard
         {
             ShowCardAward(cardAward[awardCardIndex]);
             awardCardIndex++;
+            var id = animId;
             yield return new WaitForSeconds(4);
-            if (awardCardIndex >= 0)
+            if (awardCardIndex >= 0 && id == animId)
                 Next();
         }
 
