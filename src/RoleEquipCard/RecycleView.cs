@@ -86,13 +86,13 @@ namespace RoleEquipCard
 
         /// <summary>
         /// btnState is 1 in resolve mode, -1 in rebirth mode and 0 before the first switch.
-        /// Clicking the tab that is already active changes nothing except resetting allCount.
+        /// Clicking the tab that is already active changes nothing.
         /// </summary>
         void ShowResolve(GameObject arg0)
         {
-            allCount = new int[2];
             if (btnState > 0)
                 return;
+            allCount = new int[2];
 
             btnState = 1;
             bottomTips.SetActive(true);
@@ -115,15 +115,15 @@ namespace RoleEquipCard
         }
 
         /// <summary>
-        /// The selection and totals are cleared before the early return, even when rebirth is
-        /// already active.
+        /// The selection and totals are cleared after the early return, so clicking rebirth while
+        /// it is already active changes nothing.
         /// </summary>
         void ShowRebirth(GameObject arg0)
         {
-            allCount = new int[2];
-            addCard.Clear();
             if (btnState < 0)
                 return;
+            allCount = new int[2];
+            addCard.Clear();
 
             btnState = -1;
             bottomTips.SetActive(false);
@@ -509,16 +509,17 @@ namespace RoleEquipCard
             go.transform.Find("Enabled/Lv").GetComponent<FUILabel>().text = addCard[index].Lv + "";
             go.transform.Find("Enabled/Name").GetComponent<FUILabel>().text = addCard[index].DB.Name;
             go.transform.Find("Enabled/Tex").GetComponent<FUITexture>().load(addCard[index].DB.Icon);
-            for (int i = addCard[index].Star; i < centerStars.childCount; i++)
+            Transform stars = go.transform.Find("Enabled/Stars");
+            for (int i = addCard[index].Star; i < stars.childCount; i++)
             {
-                UnityEngine.GameObject.Destroy(centerStars.GetChild(i).gameObject);
+                UnityEngine.GameObject.Destroy(stars.GetChild(i).gameObject);
             }
-            UnityEngine.GameObject starsitem = centerStars.GetChild(0).gameObject;
-            for (int i = centerStars.childCount; i < addCard[index].Star; i++)
+            UnityEngine.GameObject starsitem = stars.GetChild(0).gameObject;
+            for (int i = stars.childCount; i < addCard[index].Star; i++)
             {
-                GameUtils.AddChild(starsitem, centerStars);
+                GameUtils.AddChild(starsitem, stars);
             }
-            centerStars.GetComponent<UIGrid>().Reposition();
+            stars.GetComponent<UIGrid>().Reposition();
 
             // Clicking a slot card unmarks it and takes it out. The totals are rebuilt from the
             // cards that remain, and later slots move up one place.
