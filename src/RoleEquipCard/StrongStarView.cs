@@ -1014,6 +1014,7 @@ namespace RoleEquipCard
             else oldLv = data.Lv;
 
             cardData = data;
+            itemConfig = Config.get<RoleEquipCardItemCfg>(cardData.Sid);
 
             if (src != null) openSrc = src;
 
