@@ -70,7 +70,8 @@ public class RoleEquipCardModel : BaseModel, IIconTips
 		for (int i = 0; i < len; i++)
 		{
 			RoleEquipCard.CardData card = cards[i];
-			value += card.DB.PropsUp[prop][card.Star].ToFloat();
+			if (card != null)
+				value += card.DB.PropsUp[prop][card.Star - 1].ToFloat();
 		}
 		return value;
 	}
