@@ -11,7 +11,7 @@ public class RoleEquipCardNet : GameNetBase
     //获取装备卡
     public void GetAllCard(CallBack call)
     {
-        // The callback is never invoked; callers learn of completion only through the model.
+        // The callback is invoked once the list has been loaded into the model.
         model = RoleEquipCardModel.Inst;
         ErlKVMessage kv = new ErlKVMessage("/sgame/force_card_port/get_force_card_info");
         Access(kv, new CallBack<ErlKVMessage>((ErlKVMessage kvmsg) =>
@@ -44,6 +44,7 @@ public class RoleEquipCardNet : GameNetBase
                     }
                     
                 }
+                if (call != null) call();
             }
         }));
     }
