@@ -172,8 +172,7 @@ public class RoleInfoDetail : BaseViewWidgets
     {
         mRoleData = HeroRoleModel.inst.mRoleData;
         // The product order is the part of the stage sprite name before the first '-'; it picks
-        // both frame sprites in SetTx. It reads mRoleData before the null check below, so a null
-        // role data throws here.
+        // both frame sprites in SetTx. A null role data reads as the default "1-1".
         mProductOrder = ClassStaticEx.ToInt(GameUtils.GetRoleStageSpriteName(mRoleData).Split('-')[0]);
         if (mRoleData != null)
         {
@@ -264,14 +263,18 @@ public class RoleInfoDetail : BaseViewWidgets
             mJs.text = "";
             Utils.clearChild(mGrid.transform);
         }
-        SetTitle();
-        SetTx();
+        if (mRoleData != null)
+        {
+            SetTitle();
+            SetTx();
+        }
     }
 
     private void onRoleChangeSkinMessage(params object[] args)
     {
         // Also handles the skin change event, which can arrive before UpdateData has set
         // mRoleData.
+        if (mRoleData == null) return;
         mTex.load(RoleSkinModel.inst.GetRoleHeadPath(mRoleData.baseData));
     }
 }
