@@ -386,9 +386,10 @@ public class RoleInfoUpgrade : BaseViewWidgets
             // by SendGradeUp below, or when the panel closes.
             HeroRoleModel.inst.AddPropToList(roleData.Sid, toolsInfo[i].sid, itemCount);
             BagModel.inst.RemoveItem(toolsInfo[i].baseData.id, itemCount);
-            // This assumes InstTools has already filled the map. A click before its 0.1 s delay
-            // throws here.
-            m_toolsInfoDic[toolsInfo[i].sid].GetComponent<RoleInfoUpgradeTool>().SetCount(toolsInfo[i].count);
+            // InstTools fills the map after its 0.1 s delay. Rows not built yet are skipped here.
+            GameObject toolRow;
+            if (m_toolsInfoDic.TryGetValue(toolsInfo[i].sid, out toolRow))
+                toolRow.GetComponent<RoleInfoUpgradeTool>().SetCount(toolsInfo[i].count);
             if (isGo)
             {
                 break;
