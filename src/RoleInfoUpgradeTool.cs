@@ -251,7 +251,7 @@ public class RoleInfoUpgradeTool : BaseViewWidgets
         }
         else
         {
-            if (tool.color != Color.white)
+            if (m_bg.color != Color.white)
             {
 				m_bg.color = Color.white;
                 m_bgStage.color = Color.white;
