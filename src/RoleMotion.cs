@@ -129,10 +129,11 @@ public class RoleMotion : MonoBehaviour
         {
             m_roleTransform.localScale = new Vector3(-1, 1, 1);
         }
-        moveDirection = (m_nextPoint - m_Transform.localPosition).normalized;
+        Vector3 toTarget = m_nextPoint - m_Transform.localPosition;
+        moveDirection = toTarget.normalized;
         // Each frame moves speed * deltaTime units, e.g. 3 * 0.0167 ≈ 0.05, about the arrival
-        // radius, so a large deltaTime can step past a node.
-        m_Transform.Translate(moveDirection * Time.deltaTime * m_speed, Space.Self);
+        // radius, capped at the remaining distance so a large deltaTime cannot step past a node.
+        m_Transform.Translate(moveDirection * Mathf.Min(Time.deltaTime * m_speed, toTarget.magnitude), Space.Self);
         bool isarrive = IsArrivingeTarget(m_Transform, m_nextPoint);
         if (isarrive)
         {
