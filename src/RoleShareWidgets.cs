@@ -138,9 +138,9 @@ public class RoleShareWidgets : ShareWidgets
                         {
                             if (_flag)
                             {
-                                // This reads rd.baseData, so the tooltip path assumes the hero is
-                                // owned (rd not null).
-                                HandBookModel.s_instance.m_currentClickedHero = rd.baseData;
+                                // This reads rd.baseData when the hero is owned, else the shown
+                                // hero's own config.
+                                HandBookModel.s_instance.m_currentClickedHero = rd != null ? rd.baseData : mData.baseData;
                                 ToolTipsManager.Instance.ShowSkillTips(_go, skillcfg);
                             }
                             else
