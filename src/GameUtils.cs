@@ -4348,7 +4348,7 @@ public static class GameUtils
 	                {
 	                    if (isMy)
 	                    {
-	                        tex.load(GameConfig.get<IconConfig>(model.GetMySkinSidBy(str)).icon, callBack);
+	                        tex.load(model.GetSkinIconPathBy(str, true), callBack);
 	                    }
 	                    else
 	                    {

@@ -743,9 +743,12 @@ public class RoleSkinModel : BaseModel
                 {
                     if (isMy)
                     {
-                        // A hero without an owned skin yields an empty sid, which must exist in
-                        // IconConfig or the lookup fails.
-                        return GameConfig.get<IconConfig>(GetMySkinSidBy(str)).icon;
+                        // A hero without an owned skin yields an empty sid and falls back to the
+                        // role icon.
+                        string mySkinSid = GetMySkinSidBy(str);
+                        if (string.IsNullOrEmpty(mySkinSid))
+                            return GameConfig.get<RoleConfig>(str).icon;
+                        return GameConfig.get<IconConfig>(mySkinSid).icon;
                     }
                     else
                     {
@@ -853,9 +856,8 @@ public class RoleSkinData
     {
         if (!string.IsNullOrEmpty(skinSid))
         {
-            // The argument is only null-checked; the search always matches currentSkinSid, so
-            // every "WithSid" getter returns the equipped skin.
-            RoleSkinConfig config = skinConfigs.Find(s => s.id.Equals(currentSkinSid));
+            // Searches the configured skins of this hero for the given skin sid.
+            RoleSkinConfig config = skinConfigs.Find(s => s.id.Equals(skinSid));
             return config;
         }
         return null;
@@ -872,7 +874,7 @@ public class RoleSkinData
         if (roleSkin == null) return head;
         // Head is looked up by skin id in the icon map; stays empty when unmapped.
         if(roleSkin.id != null) RoleSkinModel.inst.SkinToIcon.TryGetValue(roleSkin.id, out head);
-        return head;
+        return head ?? string.Empty;
     }
     /// <summary>
     /// 获取当前已选中英雄背包中卡牌图标
