@@ -53,6 +53,20 @@ public class RoleSkinMessageWidget : BaseViewWidgets
     {
         base.OnDestroy();
         GlobalEvent.remove(eEventName.RoleChangeSkinMessage, onChangeSkinDone);
+        ReleaseRenderTexture();
+    }
+
+    private void ReleaseRenderTexture()
+    {
+        if (mRenderTexture != null)
+        {
+            if (mCamera3d != null)
+            {
+                mCamera3d.targetTexture = null;
+            }
+            RenderTexture.ReleaseTemporary(mRenderTexture);
+            mRenderTexture = null;
+        }
     }
 
     public void UpdateView(int index, RoleSkinConfig cfg)
@@ -152,8 +166,9 @@ public class RoleSkinMessageWidget : BaseViewWidgets
             // The render texture takes the texture's fixed 240 by 348 size.
             mShowTex.width = 240;
             mShowTex.height = 348;
-            // A temporary texture is requested on every call, so calling UpdateView again requests
-            // another one.
+            // A temporary texture is requested on every call; the one an earlier call took is
+            // released first.
+            ReleaseRenderTexture();
             mRenderTexture = RenderTexture.GetTemporary(mShowTex.width, mShowTex.height, 1);
             mShowTex.mainTexture = mRenderTexture;
             mCamera3d.targetTexture = mRenderTexture;
