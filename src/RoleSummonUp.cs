@@ -63,8 +63,9 @@ public class RoleSummonUp : BaseViewWidgets
             showTex.MakePixelPerfect(); 
 			role.OnMakeTransformPerfect(showTex,false);
 		}, true);
-        microcosm.load(GameUtils.GetRoleMicrocosmIcon(role.Sid),null, true); 
-        microcosm.MakePixelPerfect(); 
+        microcosm.load(GameUtils.GetRoleMicrocosmIcon(role.Sid),() => {
+            microcosm.MakePixelPerfect();
+        }, true);
 		sureBtn.OnClickCallback = OnSureBtnClick;
 		RoleName.text = GameConfig.get<RoleConfig> (roleId).name;
 
