@@ -312,9 +312,9 @@ public class RoleTalentModel : BaseModel
         // An active skill adds MaxLv, so the result can never be Normal again.
         if (data.isActivieSkill)
             state.Add(TalentTierState.MaxLv);
-        // GetNeedExpBy returns null when there are no needItems, and reading Length then throws.
+        // GetNeedExpBy returns null when there are no needItems, and then no item is required.
         ConfigItem[] item = GetNeedExpBy(data.skillConfig.needItems);
-        for (int i = 0; i < item.Length; i++)
+        for (int i = 0; item != null && i < item.Length; i++)
         {
             if (GetCountByGoodsResType(item[i], useUniversalStone) < item[i].num)
             {
