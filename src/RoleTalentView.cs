@@ -542,9 +542,9 @@ public class RoleTalentView : BaseView
                     return;
                 }
             }
-            // i never equals -1 inside this loop, so the scan stops after index 0 and does not
-            // wrap.
-            if (i == -1)
+            // Restarts from the last role after index 0. If no role qualifies, this loop never
+            // ends.
+            if (i == 0)
             {
                 i = HeroRoleModel.inst.mRoleList.Count;
             }
