@@ -35,10 +35,16 @@ public class RoleTipsView : MonoBehaviour
         FUITexture avatarImg = hero.GetComponent<FUITexture>();
         avatarImg.load(roleInfo.icon);
 
+        Transform starRoot = hero.Find("StarRoot");
+        if (starRoot != null)
+        {
+            foreach (Transform star in starRoot)
+                star.gameObject.SetActive(false);
+        }
         if (roleInfo.originalStar > 0)
         {
             // Only the star node matching originalStar is switched on. Nodes shown for an earlier
-            // role are never switched off here.
+            // role are switched off above.
             hero.Find("StarRoot/" + roleInfo.originalStar).gameObject.SetActive(true);
         }
         hero.Find("stage").GetComponent<UISprite>().spriteName = GameUtils.GetRoleStage2SpriteName(roleData);
