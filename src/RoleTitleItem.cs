@@ -83,7 +83,7 @@ public class RoleTitleItem : BaseView
         }
 
         // 提示跟随, 每10帧中跳过一帧.静态物体不调整
-        if (!(mIsUpdatePos && BattleRole != null && (SceneObj != null || null != SceneObj.Transf || SceneObj.PointOffsetHead != null))
+        if (!(mIsUpdatePos && BattleRole != null && (SceneObj != null && null != SceneObj.Transf && SceneObj.PointOffsetHead != null))
             || ((Time.frameCount % 10) == 0))
             return;
 
