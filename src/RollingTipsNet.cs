@@ -59,7 +59,7 @@ public class RollingTipsNet : GameNetBase
                         else if (arrSrt.Value[2] is ErlString)
                         {
                             var uid = arrSrt.Value[2].getValueString();
-                            ActivityModel.inst.AddLotteryMsg(new RollingTipData(time, name, type));
+                            ActivityModel.inst.AddLotteryMsg(new RollingTipData(time, uid, type));
                         }
                         
                     }
