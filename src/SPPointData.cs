@@ -44,7 +44,7 @@ public class SPPointData
         set
         {
             // Setting the same position skips recomputing the corners.
-            if (mPos == value)
+            if (mPos == value && leftTopPos != rightDownPos)
                 return;
 
             mPos = value;
