@@ -451,7 +451,8 @@ public class SaintStewardModel : BaseModel
     { 
         BossFightModel.inst.CurrentBossId = BossFightModel.inst.GetTodayBossLevelId();
         Dictionary<string, ConfigData> loginConfig = Config.getConfig<BossFightReward>();
-        // bossFightRewardList is added to on every refresh and is never cleared here.
+        // bossFightRewardList is rebuilt for today's boss on every refresh.
+        bossFightRewardList.Clear();
         foreach (BossFightReward length in loginConfig.Values)
         {
             if (length.bossID == BossFightModel.inst.CurrentBossId)
@@ -673,6 +674,7 @@ public class SaintStewardNet : GameNetBase
         {
             if (arrrolesid[i] == "")
             {
+                num++;
                 continue ;
             }
             // Each entry is sent with its ';' terminator put back.
