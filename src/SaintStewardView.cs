@@ -1001,6 +1001,7 @@ public class SaintStewardView : BaseView
                         // the recorded difficulty minus one as the sweep difficulty. A recorded
                         // value of 1, or no record at all, leaves diff at 0, and the check below
                         // then refuses the sweep.
+                        diff = 0;
                         for (int i1 = 0; i1 < chapterID.Count; i1++)
                         {
                             if (((int)model.optionType) == chapterID[i1].type)
