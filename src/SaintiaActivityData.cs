@@ -90,7 +90,7 @@ public partial class SaintiaActivityModel : BaseModel
             else
             {
                 long nowTime = STime.getNowUnixTime();
-                if (m_ActivityData.startTime + m_ActivityData.operationTime > nowTime)
+                if (m_ActivityData.startTime <= nowTime && m_ActivityData.startTime + m_ActivityData.operationTime > nowTime)
                     return true;
                 else
                     return false;
