@@ -50,6 +50,7 @@ public class SaintiaActivityView : BaseView {
 	protected override void OnDestroy ()
 	{
 		GlobalEvent.remove(eEventName.SaintiaActivityRedPointShow, RedPointShow);
+		SetTimeout.remove(DelayClose);
 		base.OnDestroy ();
 	}
 	void RedPointShow(params object[] args){
