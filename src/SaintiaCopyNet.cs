@@ -9,8 +9,8 @@ public class SaintiaCopyNet : GameNetBase
     private SaintiaCopyModel model = SaintiaCopyModel.Inst;
 
     /// <summary>
-    /// Only one callback is held at a time, so a second OnFight before the reply replaces the first
-    /// caller.
+    /// Only one callback is held at a time; each OnFight reply sets its own caller here before
+    /// parsing.
     /// </summary>
     private CallBack<ErlArray> callBack;
 
@@ -106,7 +106,7 @@ public class SaintiaCopyNet : GameNetBase
 
         kv.addValue("array", new ErlString(array));
 
-        Access(kv, ParseOnFight);
+        Access(kv, (reply) => { callBack = call; ParseOnFight(reply); });
     }
 
     public void ParseOnFight(ErlKVMessage value)
@@ -123,8 +123,7 @@ public class SaintiaCopyNet : GameNetBase
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get(t.getValueString()));
         }
 
-        // This is cleared after every reply, so a later reply without a new OnFight would hit a
-        // null callback.
+        // This is cleared after every reply; the next reply sets its own caller before parsing.
         callBack = null;
     }
 }
