@@ -56,16 +56,17 @@ public class SaintiaLoginView : BaseViewWidgets
             // last day with an empty giveList, throws here.
             heroID = m_Model.m_LoginDataList[m_Model.m_LoginDataList.Count - 1].giveList[0].m_heroModelInfo.sid;
         }
-        // When the list is null, heroID stays empty and the config lookup runs with that key.
+        // When the list is null, heroID stays empty, the lookup finds no row and no hero is shown.
         RoleConfig roleConfig = GameConfig.get<RoleConfig>(heroID);
-        UI_Hero.load(roleConfig.iconShow);
+        if (roleConfig != null)
+            UI_Hero.load(roleConfig.iconShow);
         UI_Name.load("SaintiaActivity/Hero_" + heroID);
         DateTime startTime = STime.ConvertLongDateTime(m_Model.m_LoginActivityData.startTime);
         DateTime endTime = STime.ConvertLongDateTime(m_Model.m_LoginActivityData.startTime + m_Model.m_LoginActivityData.operationTime);
         UI_Time.setText(Lang.get("SpaceTimeBattle_Time3", startTime.Month, startTime.Day, endTime.Month, endTime.Day));
         // GetChild throws when the index is past childCount rather than returning null. So the
         // list must not hold more days than UI_Days has children.
-        for (int i = 0; i < m_Model.m_LoginDataList.Count; i++)
+        for (int i = 0; m_Model.m_LoginDataList != null && i < m_Model.m_LoginDataList.Count; i++)
         {
             Transform dayItem = UI_Days.GetChild(i);
             if (dayItem == null)
