@@ -61,12 +61,9 @@ public class SaintiaLotteryAnim : MonoBehaviour
             DisableAllLight();
             // A multiple of 16 maps to slot 16, not 0, because slots are numbered from 1.
             int idx = to % MAXPOINT == 0 ? MAXPOINT : to % MAXPOINT;
-            transform.Find(idx + "/light").gameObject.SetActive(true);
-            // The callback runs here directly and again after WaitCall, so a skipped spin calls it
-            // twice.
+            transform.Find(string.Format("Item_{0}", idx) + "/Selected").gameObject.SetActive(true);
+            // The callback runs once, after WaitCall, as for an animated spin.
             OnComplete();
-            if (call != null)
-                call();
             return;
         }
         Hashtable param = new Hashtable();
@@ -84,9 +81,9 @@ public class SaintiaLotteryAnim : MonoBehaviour
     void OnUpdateTween(int value)
     {
         int idx = value;
-        // Values up to 16 are already valid slot numbers; larger ones wrap with 16 mapped to
-        // itself.
-        if (idx > MAXPOINT)
+        // Values from 1 to 16 are already valid slot numbers; 0 and larger ones wrap, a multiple
+        // of 16 (0 too) giving slot 16.
+        if (idx > MAXPOINT || idx < 1)
         {
             idx = idx % MAXPOINT == 0 ? MAXPOINT : idx % MAXPOINT;
         }
