@@ -142,7 +142,7 @@ public class SaintiaLotteryView : BaseView
 
     protected override void OnDestroy ()
     {
-        GlobalEvent.add (eEventName.TimeToFiveClock, FiveOclockRefresh, false);
+        GlobalEvent.remove (eEventName.TimeToFiveClock, FiveOclockRefresh);
 
         base.OnDestroy ();
     }
@@ -160,8 +160,8 @@ public class SaintiaLotteryView : BaseView
         UI_RemainTime.setText (Lang.get ("SaintiaActivity_Lottery_RemainTimeDesc", Model.m_CurRemianCount));
 
         // A red price means the player cannot afford that draw.
-        UI_LotteryOneCost.color = (UserInfoModel.inst.RMB > Model.m_BuyOneAward) ? Color.white : Color.red;
-        UI_LotteryTenCost.color = (UserInfoModel.inst.RMB > Model.m_BuyTenAward) ? Color.white : Color.red;
+        UI_LotteryOneCost.color = (UserInfoModel.inst.RMB >= Model.m_BuyOneAward) ? Color.white : Color.red;
+        UI_LotteryTenCost.color = (UserInfoModel.inst.RMB >= Model.m_BuyTenAward) ? Color.white : Color.red;
 
         // While a free single draw is left, its price and icon are hidden and the "free" label
         // shows instead.
