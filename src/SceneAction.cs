@@ -74,9 +74,11 @@ public class SceneAction  //场景动作
     public void StoryShowStoleTexture(int _textureType, string _stoleSid, string _heroSid, Vector3 _position)
     {
         StoryShowTextureView showTextureView = Facade.getModuleView<StoryShowTextureController, StoryShowTextureView>();
-        // Unlike DestroyStoleTexture, there is no null check, so this throws if the view is not
-        // open.
-        showTextureView.OnInitArgs(new object[] { _textureType, _stoleSid, _heroSid, _position });
+        // If the view is not open, nothing is shown.
+        if (null != showTextureView)
+        {
+            showTextureView.OnInitArgs(new object[] { _textureType, _stoleSid, _heroSid, _position });
+        }
     }
 
     /// <summary>
@@ -121,7 +123,8 @@ public class SceneAction  //场景动作
     public void DestoryScene(string sceneBgName)
     {
         // The earlier scene is restored only when the current scene is the one being removed; it
-        // is looked up through BattleSceneManager, not StorySceneManager.
+        // is looked up through BattleSceneManager, which reads the same scene table as
+        // StorySceneManager.
         if (sceneBgName.Equals(SceneManager.s_CurrentScene))
         {
             GameObject preScene = BattleSceneManager.inst.GetLoadedScene(SceneManager.s_LastScene);
