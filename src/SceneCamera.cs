@@ -78,7 +78,7 @@ public class SceneCamera : MonoBehaviour
         mSizeOffset =Screen.height / (Screen.width / 1.77778f);
         GetComponent<Camera>().orthographicSize *= mSizeOffset;
 
-        mCurrentSize = GetComponent<Camera>().orthographicSize;
+        mCurrentSize = GetComponent<Camera>().orthographicSize / mSizeOffset;
         CameraMaxWidth = 1.77778f * CameraSizeLimit.maxX * 2;
         CameraMinWidth = 1.77778f * CameraSizeLimit.minX * 2;
         // Extra horizontal room when the screen is narrower than 16:9; wider screens give a
@@ -131,9 +131,7 @@ public class SceneCamera : MonoBehaviour
                 Vector3 ThisScale = transform.position;
                 ThisScale.x = UnityEngine.Random.Range(mShakeOriginal.x - mShake.x, mShakeOriginal.x + mShake.x);
                 ThisScale.y = UnityEngine.Random.Range(mShakeOriginal.y - mShake.y, mShakeOriginal.y + mShake.y);
-                // The base point becomes the current shaken position, so successive offsets are
-                // relative to the previous one rather than a fixed centre.
-                mShakeOriginal = transform.position;
+                // Successive offsets are taken around the fixed centre saved when the shake started.
                 transform.position = ThisScale;
             }
         }
@@ -213,7 +211,7 @@ public class SceneCamera : MonoBehaviour
         float distance = Utils.distance(t1, t2);
         // Zooms out as the targets separate: size is maxX plus how far their distance exceeds the
         // minimum view width, then clamped to the limits.
-        SetSize(CameraSizeLimit.maxX+(distance- CameraMinWidth), false, 0);
+        SetSize(CameraSizeLimit.maxX+(distance- CameraMinWidth), false, permission);
         LookTarget(Vector3.Lerp(t1.position, t2.position, 0.5f),permission);
     }
     /// <summary>
@@ -288,7 +286,7 @@ public class SceneCamera : MonoBehaviour
         mCloseupTarget = target;
         if (target == null)
         {
-            SetSize(size, false, 0);
+            SetSize(size, false, permission);
         }
         else
         {
@@ -360,14 +358,15 @@ public class SceneCamera : MonoBehaviour
         for (int i = 0; i < num; ++i)
         {
             SceneCamera  camera = GameObject.Instantiate<SceneCamera>(BattleSceneManager.inst.MainCamera);
-            camera.GetComponent<Camera>().rect = new Rect(0, 0,- 0.5f, 1);
+            camera.GetComponent<Camera>().rect = new Rect(0.5f, 0, 0.5f, 1);
             mSplitCameraList.Add(camera);
         }
     }
     public static void splitCameraClear()
     {
-        // Throws if no split was created; the cloned cameras are dropped from the list but their
-        // objects are not destroyed.
+        // Throws if no split was created; the cloned camera objects are destroyed and dropped
+        // from the list.
+        foreach (SceneCamera splitCamera in mSplitCameraList) GameObject.Destroy(splitCamera.gameObject);
         mSplitCameraList.Clear();
         mSplitCameraList = null;
         BattleSceneManager.inst.MainCamera.GetComponent<Camera>().rect = new Rect(0,0, 1, 1);
