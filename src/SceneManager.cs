@@ -91,11 +91,12 @@ public class SceneManager : GameEventUnity
                 // Scenes without a SceneCamera get one added, so MainCamera always has a
                 // controller once loading completes.
                 if (s_SceneCameraDic[s_CurrentScene] == null) s_SceneCameraDic[s_CurrentScene] = camera.gameObject.AddComponent<SceneCamera>();
-                // The callback runs before the load is cleared, so it can start another load
+                // The load is cleared before the callback runs, so it can start another load
                 // without that load being erased.
-                if (mLoadSceneComplete != null) mLoadSceneComplete();
+                CallBack complete = mLoadSceneComplete;
                 mAsyncLoadScene = null;
                 mLoadSceneComplete = null;
+                if (complete != null) complete();
             }
         }
     }
