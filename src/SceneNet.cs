@@ -111,7 +111,7 @@ public class SceneNet : GameNetBase
             else
             {
                 // Any non-array reply other than "condition_limit" shows the general failure tip.
-                if (message.getValue("msg").Equals("condition_limit"))
+                if (((ErlType)message.getValue("msg")).getValueString().Equals("condition_limit"))
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow,Lang.get("ScriptLang_729"),Vector3.zero);
                 }
