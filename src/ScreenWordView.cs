@@ -28,6 +28,7 @@ public class ScreenWordView : BaseView
         {
             case AnimationAction.WordShowType.DarkScrollUp:
                 wordContent.gameObject.SetActive(false);
+                scrollPanel.gameObject.SetActive(true);
                 scrollWord.setText(content);
 
                 // The scroll starts 0.3 seconds after the text is set, then moves the label to y
@@ -41,6 +42,7 @@ public class ScreenWordView : BaseView
                 break;
             case AnimationAction.WordShowType.DarkTypeWriter:
                 scrollPanel.gameObject.SetActive(false);
+                wordContent.gameObject.SetActive(true);
                 TypewriterEffect typeWriter = wordContent.GetComponent<TypewriterEffect>();
                 // French and Russian text is typed at 80 characters per second; other languages
                 // keep the component's own speed.
