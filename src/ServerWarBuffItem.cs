@@ -59,8 +59,7 @@ public class ServerWarBuffItem : BaseViewWidgets {
   }
 
   /// <summary>
-  /// A buff found expired on refresh is only marked inactive here; the grey state was already drawn
-  /// from the old flag, so it shows grey on the next refresh.
+  /// A buff found expired on refresh is marked inactive here and redrawn grey at once.
   /// </summary>
   void ShowBuffTimeState() {
     if (mRestTime == null)
@@ -70,6 +69,7 @@ public class ServerWarBuffItem : BaseViewWidgets {
       if (nowTime > mData.overTime) {
         mData.isActive = false;
         mRestTime.enabled = false;
+        ShowBtnGreyState();
       }
       else {
         mRestTime.enabled = true;
