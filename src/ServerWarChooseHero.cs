@@ -602,7 +602,7 @@ public class ServerWarChooseHero : ChooseTeamBase{
                 if (teamCount == 2)
                     TeamOne.SendMessage("OnClick");
                 else if (teamCount == 3)
-                    TeamTwo.SendMessage("OnClick");
+                    TeamThree.SendMessage("OnClick");
                 break;
             case Def.eChooseTeam.TeamThree:
                 //切换一队
