@@ -188,10 +188,12 @@ public class ServerWarCityMsgWidget : BaseViewWidgets
         long now = STime.getNowUnixTime();
         if (isMyCity)
         {
+            mCostLab.gameObject.SetActive(false);
             // Cooldowns are absolute Unix times, so the time left is the stored time minus now.
             // For example, 1000 - 940 leaves a 60 second countdown.
             if (mCityData.guardCd > now)
             {
+                mTipLab.gameObject.SetActive(true);
                 time = mTipLab.gameObject.AddComponent<MissYarnRestTime>();
                 time.CheckRest(mCityData.guardCd - now, (t) =>
                 {
