@@ -99,9 +99,10 @@ public class ServerWarGetHurtItem : BaseViewWidgets
 		DelayRun (2, delegate {
 			get=false;		
 			});
-		GameNetBase.getNet<ServerWarNet> ().GetHurtAward (mData.id, new CallBack (delegate {
+		var data = mData;
+		GameNetBase.getNet<ServerWarNet> ().GetHurtAward (data.id, new CallBack (delegate {
 			get=false;	
-			mData.isGet = true;
+			data.isGet = true;
 			
 			// The parent re-sorts and redraws the list, and that may rebind this row to a
 			// different entry.
@@ -109,7 +110,7 @@ public class ServerWarGetHurtItem : BaseViewWidgets
 				(ParentView as ServerWarAwardWidget).onHurtAwardChange();
 			
 			var widget = GetWidgets<CommonGetAwardView> (RootView.ViewInfo.DicGet ("get"), RootView.transform);
-			widget.ShowAwards (mData.getList);
+			widget.ShowAwards (data.getList);
 			
 		}));
 	}
