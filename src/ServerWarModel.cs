@@ -749,9 +749,8 @@ public class ServerWarModel : BaseModel
                 current = mTeams[i].GetCurrentHeroHp();
                 max = mTeams[i].GetAllHeroMaxHp();
                 // Team blood is scaled to per-mille of max HP. For example 750 current out of 1000
-                // max stores 750, and 1 out of 3 stores 333 because the cast truncates. A max HP
-                // of 0 gives an infinite or NaN float, and the int cast of that is not a usable
-                // value.
+                // max stores 750, and 1 out of 3 stores 333 because the cast truncates. A team
+                // with no heroes has a max HP of 1 (GetAllHeroMaxHp), so it stores 0.
                 mTeams[i].blood =(int)((float)current / max * 1000);
             }
         }
@@ -1506,12 +1505,16 @@ public class ServerWarModel : BaseModel
     {
         ChatType type = data.chatType;
         int count = GetCount(type);
-        // At the cap the last element is dropped before the new one goes in. Report keeps 20
+        // At the cap the oldest element is dropped before the new one goes in: the last one when
+        // the new message goes to the front, the first one otherwise. Report keeps 20
         // entries; Battleground and School keep 50. mMaxChat[type] throws for a ChatType that
         // InitMaxChatCount did not register.
         if (count >= mMaxChat[type])
         {
-            mChatDatas[type].RemoveAt(count - 1);
+            if (data.chatType.Equals(ChatType.Report) & refreshRed)
+                mChatDatas[type].RemoveAt(count - 1);
+            else
+                mChatDatas[type].RemoveAt(0);
         }
         // Report messages flagged for the red dot are put at the front so the newest shows first;
         // all other messages are appended at the end.
@@ -1880,10 +1883,10 @@ public class ServerWarModel : BaseModel
                     str.Append(item.Value[i]);
                     str.Append(",");
                 }
-                // Drops the last "," of each team and, after the loop, the last "+". This only
-                // reverses correctly for teams that are not empty, because with zero heroes the
-                // Remove strips the previous separator instead.
-                str.Remove(str.Length - 1, 1);
+                // Drops the last "," of each team that is not empty and, after the loop, the last
+                // "+".
+                if (item.Value.Count > 0)
+                    str.Remove(str.Length - 1, 1);
                 str.Append("+");
             }
             str.Remove(str.Length - 1, 1);
