@@ -494,9 +494,9 @@ public class ServerWarNet : GameNetBase
                     {
                         if (!string.IsNullOrEmpty(t5.Value[j].getValueString()) && !t5.Value[j].getValueString().Equals("0"))
                         {
-                            // The guard slot is keyed by the loop position i, not by the flipped
-                            // index. Only the first entry that is not empty and not "0" is stored.
-                            model.GuardHeros[i] = t5.Value[j].getValueString();
+                            // The guard slot is keyed by the team position teamData.index. Only the
+                            // first entry that is not empty and not "0" is stored.
+                            model.GuardHeros[teamData.index] = t5.Value[j].getValueString();
                             break;
                         }
                     }
