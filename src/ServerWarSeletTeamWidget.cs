@@ -83,9 +83,9 @@ public class ServerWarSeletTeamWidget : BaseViewWidgets
 			if(mCity.IsBoss)
 			{
 				ServerWarBossCityConfig config = GameConfig.get<ServerWarBossCityConfig>(mCity.id);
-				// teamList[1] is read whenever the list is not empty, so a single team throws
-				// here. If team two can reach the boss, the order is reversed to put it first.
-				if(mModel.CheckIsCanAttackBoss(config.neighbor,teamList[1].teamId)) teamList.Reverse();
+				// teamList[1] is read only when there are at least two teams.
+				// If team two can reach the boss, the order is reversed to put it first.
+				if(teamList.Count > 1 && mModel.CheckIsCanAttackBoss(config.neighbor,teamList[1].teamId)) teamList.Reverse();
 			}
 			else
 			{
