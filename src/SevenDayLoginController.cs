@@ -1,6 +1,9 @@
 
 public class SevenDayLoginController : BaseController
 {
+    // Calendar day of the last 5 o'clock fetch.
+    private System.DateTime refreshDate;
+
     public SevenDayLoginController()
         : base(typeof (SevenDayLoginView), eEventName.SevendayLoginShow, eEventName.SevendayLoginClose)
     {
@@ -13,13 +16,14 @@ public class SevenDayLoginController : BaseController
     /// </summary>
     protected override void onPreShow(params object[] args)
     {
-        if (!SevenDayLoginModel.inst.FiveClockRefresh)
+        if (!SevenDayLoginModel.inst.FiveClockRefresh || STime.getNowDateTime(0).Date != refreshDate)
         {
             if (STime.getNowDateTime(0).Hour == 5)
             {
                 GameNetBase.getNet<SevenDayLoginNet>().GetInfo(() =>
                 {
                     SevenDayLoginModel.inst.FiveClockRefresh = true;
+                    refreshDate = STime.getNowDateTime(0).Date;
                     base.onPreShow(args);
                 });
             }
