@@ -139,9 +139,9 @@ public class SevenDayLoginModel : BaseModel, IIconTips
         int count = dic.Count;
         ConfigData[] configDatas = new ConfigData[count];
         dic.Values.CopyTo(configDatas, 0);
-        // Loop stops before index 0, so the first config entry is never checked; falls back to
+        // Loop checks every config entry down to index 0; falls back to
         // "1047".
-        for (int i = count - 1; i > 0; i--)
+        for (int i = count - 1; i >= 0; i--)
         {
             SevenDayLoginConfig sevenDayLoginConfig = (SevenDayLoginConfig) configDatas[i];
             if (sevenDayLoginConfig.showAward[0].Equals("2"))
