@@ -55,9 +55,8 @@ public class SevenDayLoginNet : GameNetBase
     /// <param name="callBack"></param>
     public void Checkin(CallBack<ErlKVMessage> callBack)
     {
-        call = callBack;
         ErlKVMessage msg = new ErlKVMessage("/sgame/active_open_checkin_port/checkin");
-        Access(msg);
+        Access(msg, callBack);
     }
 
     /// <summary>
@@ -76,7 +75,7 @@ public class SevenDayLoginNet : GameNetBase
             mCall.Invoke();
             mCall = null;
         }
-        if (call != null)
+        else if (call != null)
         {
             call(msg);
             call = null;
