@@ -311,10 +311,11 @@ public class SevenDayLoginView : BaseView
     private void LoadNext()
     {
         // Runs after the award popup closes, to move the selection to the next unclaimed day. The
-        // cells are looked up by baseData.id, the name InitDay gave them. Unlike InitDay, the days
-        // here are walked in dictionary order, not sorted by index.
+        // cells are looked up by baseData.id, the name InitDay gave them. As in InitDay, the days
+        // here are sorted by index.
         SevenDayLoginData[] tempSevenDays = new SevenDayLoginData[SevenDayLoginModel.inst.sLoginDic.Count];
         SevenDayLoginModel.inst.sLoginDic.Values.CopyTo(tempSevenDays, 0);
+        tempSevenDays = tempSevenDays.OrderBy(o => o.baseData.index).ToArray();
 
         Transform first = null;
         for (int i = 0; i < tempSevenDays.Length; i++)
