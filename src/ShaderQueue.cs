@@ -50,7 +50,7 @@ public class ShaderQueue : MonoBehaviour , IInitialization
 			UpdateQueue();
 	}
 
-	void OnDestory()
+	void OnDestroy()
 	{
 		var em = GetComponent<InspectorPlayUIEffect>();
 		if (em != null && !em.IsDispose) em.RemoveEvent(InspectorPlayUIEffect.eEventName.LoadEnd, onLoadUIEffectComplete);
