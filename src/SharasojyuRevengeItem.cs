@@ -57,9 +57,9 @@ using Lorbebex;
             else sid = m_productionInfo.m_ProductionPointInfo.m_sid;
 
             SharasojyuConfig _Config = GameConfig.get<SharasojyuConfig>(sid);
-            // Locked when the level passed to SetData is below the point's configured Level, e.g.
-            // level 12 against Level 15 is locked.
-            bool isLock = m_lv < _Config.Level;
+            // Locked when the unlock condition is not met or the level passed to SetData is below
+            // the point's configured Level, e.g. level 12 against Level 15 is locked.
+            bool isLock = m_productionInfo.m_ProductionPointInfo.m_sid == "-1" || m_lv < _Config.Level;
 
             m_itemTexture.load(_Config.icon, null, true);
             if (isLock)
