@@ -100,8 +100,9 @@ using Lorbebex;
 
             // This assumes the config holds at least ten rows and keeps them in sid order, since
             // row i-1 is read as sid i.
-            SharasojyuConfig[] isShowArray = new SharasojyuConfig[10];
-            GameConfig.getConfig<SharasojyuConfig>().Values.CopyTo(isShowArray, 0);
+            var _configValues = GameConfig.getConfig<SharasojyuConfig>().Values;
+            SharasojyuConfig[] isShowArray = new SharasojyuConfig[_configValues.Count];
+            _configValues.CopyTo(isShowArray, 0);
             //根据策划配表结构 未解锁的道具点隐藏
             for (int i = 1; i < 11; i++)
             {//-1代表解锁条件未满足
