@@ -397,6 +397,9 @@ public class SharasojyuView : BaseView
 			{
 			case "nebula" :
 				mTipIcon.Find("nebula").gameObject.SetActive(true);
+				var tipItem = mTipIcon.GetComponentInChildren<CommonItem>(true);
+				if (tipItem != null)
+					tipItem.gameObject.SetActive(false);
 				mTipName.text = Lang.get("goodsResTypeName10");
 				mTipHave.text += UserInfoModel.inst.GetMoneyByType(Def.GoodsResType.starSoul).ToString();
 				mTipInfo.text = Lang.get("Sharasojyu_Tip");
@@ -417,7 +420,10 @@ public class SharasojyuView : BaseView
 						mTipHave.text += "0";
 					mTipInfo.text = itemConfig.desc;
 				}
-				var commonItem = GetWidgets<CommonItem>(ViewInfo.TransfDic["Item"],  mTipIcon);
+				var commonItem = mTipIcon.GetComponentInChildren<CommonItem>(true);
+				if (commonItem == null)
+					commonItem = GetWidgets<CommonItem>(ViewInfo.TransfDic["Item"],  mTipIcon);
+				commonItem.gameObject.SetActive(true);
 				commonItem.InitCommonItem(CommonItemType.ITEM,new CommonItemInfo(itemConfig,0,"",false));
 				break;
 			}
@@ -707,7 +713,8 @@ public class SharasojyuView : BaseView
     //判断面板数量
     private void effectControl(params object[] args)
     {
-        panelCount--;
+        if (panelCount > 0)
+            panelCount--;
     }
     /// <summary>
     /// The entry effect is re-evaluated every frame.
@@ -815,6 +822,7 @@ public class SharasojyuView : BaseView
             _garrisonExpQuality.text = "[5F330D]" + (int)exp + Lang.get("Sharasojyu_productionType1") + "[-]";
 
             //vip added
+            UpVIPLvBtn.gameObject.SetActive(true);
             _VipAdd.text = Lang.get("Sharasojyu_VIPAdd", UserInfoModel.inst.vip.ToString());
             var vipConfig = GameConfig.get<VipConfig>(UserInfoModel.inst.vip.ToString());
             // The VIP bonus is the hourly value times the VIP percentage: 1800 * 0.1 gives 180,
@@ -844,6 +852,14 @@ public class SharasojyuView : BaseView
                 return;
             m_garrisonBeforeName.text = Lang.get("ScriptLang_450") + itd.name + "[-]";
             m_garrisonBeforeDesc.text = itd.desc;
+            _garrisonExp.text = "";
+            _garrisonExpQuality.text = "";
+            m_garrisonBeforeDesc1.text = "";
+            m_garrisonBeforeDesc2.text = "";
+            m_garrisonBeforeDesc3.text = "";
+            _VipAdd.text = "";
+            _VIPAddValue.text = "";
+            UpVIPLvBtn.gameObject.SetActive(false);
             m_garrisonBeforeQuality.text = Lang.get("ScriptLang_451") + info.parameter + "[-]";
         }
         m_garrisonBeforeBtn.OnClickCallback = (GameObject go) =>
