@@ -779,11 +779,12 @@ public class ShareView : BaseView
 				}
 
                 if (roleData != null) fighting += roleData.Fighting;
+                teamFighting = fighting;
                 call();
             });
         }
-        // This runs right after the loads are started. If any load finishes later, teamFighting
-        // keeps the partial sum, while the label inside the callback shows the full total.
+        // This runs right after the loads are started. Loads that finish later update teamFighting
+        // in their callback, so it ends with the full total.
         teamFighting = fighting;
     }
 
@@ -816,8 +817,7 @@ public class ShareView : BaseView
                 _t.localScale = new Vector3(100f, 100f, 100f);
                 _t.localEulerAngles = roleAngles;
                 _roleCamera.gameObject.SetActive(true);
-                // Each arena side gets its own temporary render texture; OnDestroy releases only
-                // roleCamera's.
+                // Each arena side gets its own temporary render texture; OnDestroy releases both.
                 _roleCamera.targetTexture = RenderTexture.GetTemporary(tex.width, tex.height, 16);
                 _roleCamera.targetTexture.filterMode = FilterMode.Point;
                 tex.mainTexture = _roleCamera.targetTexture;
@@ -1000,9 +1000,14 @@ public class ShareView : BaseView
         // The screenshot texture is destroyed explicitly because Unity does not reclaim textures
         // created at runtime when the view goes away.
         if (this.screenShot != null) GameObject.Destroy(screenShot);
-        // Only the team-snapshot render texture is released here. roleCamera is used only in the
+        // The team-snapshot and arena render textures are released here. roleCamera is used only in the
         // PlayerInfo style, so in other styles its target texture stays null.
         if (roleCamera.targetTexture != null) RenderTexture.ReleaseTemporary(roleCamera.targetTexture);
+        foreach (GameObject root in new GameObject[] { selfRoleRoot, otherRoleRoot })
+        {
+            Camera arenaCamera = root.transform.Find("camera").GetComponent<Camera>();
+            if (arenaCamera.targetTexture != null) RenderTexture.ReleaseTemporary(arenaCamera.targetTexture);
+        }
     }
 
     //批量生成星星
