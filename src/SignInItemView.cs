@@ -139,6 +139,8 @@ public class SignInItemView : BaseViewWidgets
         {
             mDoubleLabel.gameObject.SetActive(false);
         }
+        stoneBg.gameObject.SetActive(false);
+        chipsBg.gameObject.SetActive(false);
         if (mBaseConfigData.propID != 0)
         {
             // A propID absent from ItemConfig still shows the stone background, without its piece
@@ -359,6 +361,7 @@ public class SignInItemView : BaseViewWidgets
     protected override void Update()
     {
         base.Update();
+        CheckEffectActive();
     }
     /// <summary>
     /// Only hero effects are clipped. They stay visible while item y plus panel y lies between
