@@ -97,6 +97,9 @@ public class SignInModel : BaseModel, IIconTips
         // The server sends how many cumulative rewards have been claimed. The +1 makes this the
         // number of the next reward, which is the key RefreshTotalRewardList looks up.
         mTotalRewardNumber += 1;
+        AnalyzeAccumulativeConfig();
+        if (mTotalRewardNumber > mMaxAccumulativeNumber)
+            mTotalRewardNumber = mMaxAccumulativeNumber;
         var repairInfoData = (ErlArray)((ErlArray)arr.Value[0]).Value[3] as ErlArray;
         mRepairDays = Utils.StrToInt(repairInfoData.Value[1].getValueString());
 
@@ -777,9 +780,8 @@ public class SignInModel : BaseModel, IIconTips
         if (OpenAutoSignIn() == true)
         {
             TryReadFile();
-            // Year + month + day is a coarse day key. Different dates can give the same sum, for
-            // example month 1 day 2 and month 2 day 1 in the same year.
-            int infoTime = time.Year + time.Month + time.Day;
+            // Year, month and day are combined into a day key that is unique per date.
+            int infoTime = time.Year * 10000 + time.Month * 100 + time.Day;
             if (infoTime != mTimeSumData)
             {
                 if (HaveCanSignIn() == true)
@@ -791,7 +793,7 @@ public class SignInModel : BaseModel, IIconTips
         else
         {
             // With auto sign-in closed, the key is set to 1 so TryReadFile does not run later. A
-            // real date sum is never 1.
+            // real date key is never 1.
             mTimeSumData = 1;
         }
 
@@ -833,12 +835,12 @@ public class SignInModel : BaseModel, IIconTips
             if (PlayerPrefs.HasKey(path))
             {
                 string strData = PlayerPrefs.GetString(path);
-                // The stored text is "year+month+day". The parts are added up to rebuild the same
-                // sum that SaveAutoSignInTime keeps.
+                // The stored text is "year+month+day". The parts are combined to rebuild the same
+                // key that SaveAutoSignInTime keeps.
                 string[] arr = strData.Split(new char[] { '+' }, StringSplitOptions.RemoveEmptyEntries);
 
                 for (int i = 0; i < arr.Length; i++)
-                    mTimeSumData += arr[i].ToInt();
+                    mTimeSumData = mTimeSumData * 100 + arr[i].ToInt();
             }
             else
             {
@@ -854,6 +856,6 @@ public class SignInModel : BaseModel, IIconTips
         string log = string.Format("{0}+{1}+{2}", time.Year, time.Month, time.Day);
         PlayerPrefs.SetString(AutoSignInPath, log);
 
-        mTimeSumData = (time.Year + time.Month + time.Day);
+        mTimeSumData = (time.Year * 10000 + time.Month * 100 + time.Day);
     }
 }
