@@ -824,6 +824,19 @@ public class LotteryTests
 	}
 
 	[Fact]
+	public void Limited_card_summon_with_two_free_draws_draws_free()
+	{
+		TestGame.StartAsReturningPlayer(ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives", "{1,30,0,[]}}", "{2,30,0,[]}}"))); // two free draws
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && LimitorceSummonModel.Inst.isFree == 2));
+		TestGame.Click("MainUIView", "LimitorceSummon");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown(Cards2), 600));
+		TestGame.Click(Cards2, "OneBtn"); // free: no price to confirm
+		Assert.True(TestGame.RunUntil(() => ActivityTests.Sent("/sgame/active_port/lucky_draw").Any()));
+		Assert.Equal(500, UserInfoModel.inst.RMB);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Limited_card_summon_with_a_full_card_bag_sends_nothing()
 	{
 		ActivityTests.OpenFromCity("LimitorceSummon", Cards2, ActivityTests.Replies("/sgame/force_card_port/get_force_card_num", "100"));
