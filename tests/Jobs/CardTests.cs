@@ -528,4 +528,24 @@ public class CardTests
 		Assert.False(banner.Find("AwardOtherShow").gameObject.activeSelf);
 		TestGame.Stop();
 	}
+
+	[Fact]
+	public void A_lucky_card_summon_refused_for_a_full_card_bag_leaves_the_draws_left()
+	{
+		const string Luck = "LuckSummonView", Banner = "{2110,\"\",\"act_lucksummon\"";
+		string replies = ActivityTests.Replies("/sgame/active_port/get_actives", ActivityTests.Changed("/sgame/active_port/get_actives", Banner,
+			"{1401,\"\",\"act_lucksummon\",29,\"active_lucky_call\",\"Lucky Cards\",{1765500000,604800,0,0},\"Summon the featured cards.\",{2,\"luck_bg\",{\"Winter Cards\",\"2\",\"Storm cards up\"},[3003],1,[{1,3791,0,100},{2,0,10,0}],[{force_card,3003,1},{prop,15001}],20}},\n" + Banner),
+			"/sgame/force_card_port/get_force_card_num", "100"); // the bag holds LimitorceSettingCfg's maxCard
+		ActivityTests.OpenFromCity("LuckSummonBtn", Luck, replies);
+		TestGame.Click(Luck, "Card");
+		Transform banner = null;
+		Assert.True(TestGame.RunUntil(() => (banner = BaseView.showViewDic[Luck].GetComponentsInChildren<LuckCardSummonView>(true).SingleOrDefault()?.transform) != null, 120));
+		Assert.True(TestGame.RunUntil(() => GuildTests.Label(banner, "Content/Card/0/cardItem/Enabled/Name").text == "Storm Card", 120));
+		Assert.Equal(20, LuckSummonModel.Inst.CardDrawNum); // the banner's draws left
+		UICamera.Click(banner.Find("Content/one").gameObject); // the free draw
+		Assert.True(ActivityTests.Tip("The card bag is full."));
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/lucky_draw"));
+		Assert.Equal(20, LuckSummonModel.Inst.CardDrawNum); // no draw made, none counted
+		TestGame.Stop();
+	}
 }
