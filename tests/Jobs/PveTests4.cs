@@ -188,6 +188,17 @@ public class PveTests4
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void A_chest_that_gives_nothing_is_counted_opened_at_once()
+	{
+		var maze = EnterForestMap("{1,1,30,30,1,\"0,0\",{1101,[{\"1,0\",102,1},{\"2,0\",102,1}]},[]}", "/sgame/maze/event.sid=102", "[]"); // two chests, no awards
+		TapCell(maze, "1+0");
+		Assert.True(TestGame.RunUntil(() => Maze("MoveCount/Label") == "Moves left: 29", 300));
+		Assert.True(TestGame.RunUntil(() => Maze("BoxCount/Label") == "Chests left: 1", 60));
+		Assert.DoesNotContain(MazeModel.s_instance.m_CurrentMazeBaseInfo.m_ReimainMazeEventInfoList, e => e.m_Index == new Vector2(1, 0));
+		TestGame.Stop();
+	}
+
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)] // entered for the first time today: get_type_maze's progress is empty, the floor comes from join_maze
