@@ -71,6 +71,19 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void Summon_shop_buy_count_goes_up_one_a_press_of_its_plus()
+	{
+		OpenFromCity("Store", Store);
+		Assert.True(TestGame.RunUntil(() => Has(Store, "102")));
+		UICamera.Click(TestGame.Find<UIToggle>(Store, "ZH").gameObject);
+		Assert.True(TestGame.RunUntil(() => Has(Store, "802")));
+		Press("802", "bg", Store);
+		for (int i = 0; i < 7; i++) TestGame.Click(Store, "BtnAdd");
+		Assert.Equal("8/99", TestGame.Find<UILabel>(Store, "SellCount", false).text); // each press counts: the slider set to 7/99 reads back as 7, not 6
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Store_goods_dearer_than_the_diamonds_held_are_not_bought()
 	{
 		OpenFromCity("Store", Store);
