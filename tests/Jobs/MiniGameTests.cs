@@ -290,6 +290,23 @@ public class MiniGameTests
 	}
 
 	[Fact]
+	public void Puzzle_a_swipe_off_the_row_s_left_edge_leaves_no_piece_chosen_for_the_next_tap()
+	{
+		OpenFromCity("PuzzleButton", PZ);
+		Press("BeginButtonSprite", null, PZ);
+		Assert.True(Says(PZ, "1/3", "JDLabel"));
+		Vector3 left = Under("Touch_3", null, PZ).position, right = Under("Touch_4", null, PZ).position;
+		GameObject piece = TestGame.PointAt(Under("Touch_3", null, PZ)); // pressed on the second row's first piece
+		UICamera.Press(piece, true);
+		Input.mousePosition = UICamera.mainCamera.WorldToScreenPoint(left - (right - left)); // let go a piece to its left: no neighbour there
+		UICamera.Press(piece, false);
+		Touch(4);
+		Assert.True(Under("CellWidget_4", "SelectNode", PZ).gameObject.activeSelf);
+		Assert.Single(Sent("/sgame/active_port/active_puzzle")); // the start alone: no move of slots 3 and 4 sent
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Puzzle_s_pieces_stand_on_their_slots_after_the_deal_and_a_swap()
 	{
 		OpenFromCity("PuzzleButton", PZ);
