@@ -186,6 +186,17 @@ public class CardTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void With_more_tickets_than_ten_draws_take_the_ten_draw_asks_for_no_diamonds()
+	{
+		var lottery = Lottery(HeroTests.Player("{3893,12}", "\"101\",10,5500", "\"102\",10,5500")); // 12 tickets, 10 a ten-draw
+		UICamera.Click(lottery.Find("Content/ten").gameObject);
+		LotteryBuyHintWidget hint = null;
+		Assert.True(TestGame.RunUntil(() => (hint = BaseView.showViewDic[View].GetComponentsInChildren<LotteryBuyHintWidget>(true).SingleOrDefault()) != null, 120));
+		Assert.Equal("0", hint.transform.Find("Content/Cost/Num").GetComponent<UILabel>().text);
+		TestGame.Stop();
+	}
+
 	/// <summary>Back on the card home by <paramref name="close"/>, the Storm Card <paramref name="uid"/> of Brisa's bag raised a star
 	/// (the reply's id: uid+1), then pressed again at its top star (2): the server refuses it, and nothing changes.</summary>
 	static void RaisedTwice(Transform close, string uid)
