@@ -302,6 +302,18 @@ public class CardTests
 	}
 
 	[Fact]
+	public void The_star_tab_of_the_next_card_shows_that_cards_gold_cost()
+	{
+		Transform strong = Strong(0); // Brisa's Frost Card (c2): 8000 gold a star
+		UICamera.Click(strong.Find("Content/Btns/StarBtn").gameObject);
+		Assert.Equal("8000", GuildTests.Label(strong, "Content/StarBag/Consume/NeedNum").text);
+		UICamera.Click(strong.Find("Content/CardShow/R").gameObject); // the next card of the bag: a Flame Card, 5000 gold a star
+		Assert.Equal("Flame Card", GuildTests.Label(strong, "Content/CardShow/Card/Enabled/Name").text);
+		Assert.Equal("5000", GuildTests.Label(strong, "Content/StarBag/Consume/NeedNum").text);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void A_copy_of_a_card_raises_its_star()
 	{
 		Transform strong = Strong(2); // the first Flame Card (c3, a stack of two); two copies are in the bag
