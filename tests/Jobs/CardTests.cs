@@ -197,6 +197,20 @@ public class CardTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void A_ten_card_summon_that_draws_no_card_shows_its_awards()
+	{
+		string replies = HeroTests.Player("{3893,10}", "\"101\",10,5500", "\"102\",10,5500");
+		TestGame.Reply(replies, "/sgame/lucky_draw/execute.id=3", "{[{prop,15001,2}],[]}"); // props only, no card
+		var lottery = Lottery(replies);
+		UICamera.Click(lottery.Find("Content/ten").gameObject);
+		LotteryBuyHintWidget hint = null;
+		Assert.True(TestGame.RunUntil(() => (hint = BaseView.showViewDic[View].GetComponentsInChildren<LotteryBuyHintWidget>(true).SingleOrDefault()) != null, 120));
+		UICamera.Click(hint.transform.Find("Content/BuyBtn").gameObject);
+		Assert.True(TestGame.RunUntil(() => !TestGame.NetMask() && lottery.Find("AwardOtherShow").gameObject.activeSelf, 30 * 10));
+		TestGame.Stop();
+	}
+
 	/// <summary>Back on the card home by <paramref name="close"/>, the Storm Card <paramref name="uid"/> of Brisa's bag raised a star
 	/// (the reply's id: uid+1), then pressed again at its top star (2): the server refuses it, and nothing changes.</summary>
 	static void RaisedTwice(Transform close, string uid)
