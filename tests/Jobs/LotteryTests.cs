@@ -682,6 +682,15 @@ public class LotteryTests
 	}
 
 	[Fact]
+	public void Lucky_wheel_shows_the_ten_price_white_when_the_diamonds_just_cover_it()
+	{
+		ActivityTests.OpenFromCity("SaintiaLottery", Wheel, ActivityTests.Replies("/sgame/role/get_user",
+			ActivityTests.Changed("/sgame/role/get_user", " 500,            % 5 rmb", " 900,            % 5 rmb")));
+		Assert.Equal(Color.white, ActivityTests.Under("TenBtn", "Count", Wheel).GetComponent<UILabel>().color); // 900 diamonds, the ten's price
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Lucky_wheel_of_ten_without_the_diamonds_sends_nothing()
 	{
 		ActivityTests.OpenFromCity("SaintiaLottery", Wheel);
