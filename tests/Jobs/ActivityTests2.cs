@@ -459,6 +459,17 @@ public class ActivityTests2
 	}
 
 	[Fact]
+	public void Saintia_hub_s_button_stays_hidden_before_the_hub_starts()
+	{
+		TestGame.StartAsReturningPlayer(Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives",
+			"{1765500000,604800,0,0},\"The Saintia events.\"", "{1765650000,604800,0,0},\"The Saintia events.\""))); // starts after the login's 1765600000
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		TestGame.RunUntil(() => false, 30);
+		Assert.False(Under("SaintiaActivity", null, "MainUIView").gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Saintia_hub_opens_its_vote_spends_the_free_vote_and_claims_the_one_vote_tier()
 	{
 		const string V = "SaintiaActivityView";
