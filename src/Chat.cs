@@ -339,11 +339,12 @@ public class Chat : BaseViewWidgets
     /// </summary>
     private void UpdateAudioIcon()
     {
-        // Unity's null check is true once the row has been destroyed, so the timer is dropped
-        // instead of touching dead sprites.
+        // Unity's null check is true once the row has been destroyed, so the timer and the stop
+        // listener are dropped instead of touching dead sprites.
         if (this == null)
         {
             SetTimeout.remove(UpdateAudioIcon);
+            GlobalEvent.remove(eEventName.ChatAudioAnimStop, StopAudioAnim);
             return;
         }
         if (audioTime <= 0)

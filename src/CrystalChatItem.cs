@@ -125,11 +125,12 @@ public class CrystalChatItem : BaseViewWidgets
 
     private void UpdateAudioIcon()
     {
-        // The Unity object may already be destroyed while the timer still fires; the timer is
-        // removed then.
+        // The Unity object may already be destroyed while the timer still fires; the timer and the
+        // stop listener are removed then.
         if (this == null)
         {
             SetTimeout.remove(UpdateAudioIcon);
+            GlobalEvent.remove(eEventName.ChatAudioAnimStop, StopAudioAnim);
             return;
         }
         if (audioTime <= 0)

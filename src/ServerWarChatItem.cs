@@ -108,10 +108,12 @@ public class ServerWarChatItem : BaseViewWidgets
   /// </summary>
   void UpdateAudioIcon()
   {
-    // The timer can still fire after the entry is destroyed; it removes itself then.
+    // The timer can still fire after the entry is destroyed; it removes itself and the stop
+    // listener then.
     if (this == null)
     {
       SetTimeout.remove(UpdateAudioIcon, false);
+      GlobalEvent.remove(eEventName.ChatAudioAnimStop, StopAudioAnim);
     }
     else if (audioTime <= 0)
     {
