@@ -1697,6 +1697,23 @@ public class PvpTests
 	}
 
 	[Fact]
+	public void Server_war_my_teams_show_a_guard_on_the_team_that_set_it()
+	{
+		const string center = "/sgame_center/center_cross_honor_fight_port/get_info"; // my teams come last first: team 2 with its guard, then team 1
+		City(82000, "/sgame/cross_honor_fight_port/get_info", ServerWarOn, center, Term(null, center.TrimStart('/')).Replace("{[{\"102\",\"102\",0,0,1,800}],[]}", "{[{\"102\",\"102\",0,0,1,800}],[\"105\"]}"));
+		Panel("ServerWar");
+		Assert.True(TestGame.RunUntil(() => Label("ServerWarView", "Content/Teams/grid/2/blood") == "HP 0%", 300));
+		Press("ServerWarView", "Content/Teams/grid/1");
+		ServerWarMyTeamWidget teams = null;
+		Assert.True(TestGame.RunUntil(() => (teams = BaseView.showViewDic["ServerWarView"].GetComponentInChildren<ServerWarMyTeamWidget>()) != null
+			&& teams.GetComponentsInChildren<UILabel>().Count(l => l.name == "team") == 2, 300));
+		bool guarded(string team) => teams.GetComponentsInChildren<UILabel>().Single(l => l.name == "team" && l.text == team).transform.parent.parent
+			.Find("ScrollView/grid").Cast<Transform>().Any(c => c.name == "guard(Clone)");
+		Assert.Equal(new[] { false, true }, new[] { guarded("Team 1"), guarded("Team 2") });
+		Done();
+	}
+
+	[Fact]
 	public void Server_war_team_takes_a_rival_city_next_to_its_own()
 	{
 		City(82000, "/sgame/cross_honor_fight_port/get_info", ServerWarOn);
