@@ -128,6 +128,15 @@ public class ActivityTests2
 	}
 
 	[Fact]
+	public void Sign_in_with_every_accumulative_reward_claimed_opens_on_the_last_one()
+	{
+		OpenFromSecondRow("SignIn", "SignInView", Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", "{{[],0,0,{0,0}},0}", "{{[],0,1,{0,0}},0}"))); // SignInAccumulativeConfig's one reward claimed
+		Assert.Equal("Not signed in today", Text("Title", "Label", "SignInView"));
+		Assert.Equal("0/5", Text("TotalSignReward", "CountLabel", "SignInView"));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Sign_in_make_up_without_the_diamonds_asks_to_recharge()
 	{
 		OpenFromSecondRow("SignIn", "SignInView", MissedDays("10"));
