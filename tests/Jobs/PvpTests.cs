@@ -1665,6 +1665,25 @@ public class PvpTests
 		Done();
 	}
 
+	[Fact]
+	public void Server_war_sign_up_of_three_teams_steps_on_to_the_third()
+	{
+		City(82000, "/sgame/cross_honor_fight_port/get_info", "{2,1766100000,1765500000,[\"S1\",\"S2\"],0,[{\"1\",{[],[]}},{\"2\",{[],[]}},{\"3\",{[],[]}}]}");
+		Press("MainUIView", "battle(Clone)/Battle");
+		Press("MainUIView", "battle(Clone)/Content/Grid/ServerWar");
+		Assert.True(TestGame.RunUntil(() => Label("ServerWarMatchView", "Content/LabelGroup/desc") == "Sign-up until 2025-12-18.", 300));
+		Press("ServerWarMatchView", "Content/EnterFor/matchBtn");
+		const string team = "lineup(Clone)/Content/";
+		for (int i = 0; i < 2; i++) // on to the second team, then the third, the last
+		{
+			Press("ServerWarMatchView", team + "Save");
+			TestGame.RunUntil(() => false, 30);
+		}
+		Press("ServerWarMatchView", team + "Save");
+		Assert.Equal("Every team needs at least one hero.", Tip());
+		Done();
+	}
+
 	/// <summary>The server war's get_info in its war: matched, the battlefield on the center.</summary>
 	const string ServerWarOn = "{4,1766100000,1765500000,[\"S1\",\"S2\"],\"1\",[{\"1\",{[{\"101\",\"101\",0,0,1,900}],[]}},"
 		+ "{\"2\",{[{\"102\",\"102\",0,0,1,800}],[]}}],\"1\",{\"127.0.0.1\",18802}}";
