@@ -49,11 +49,6 @@ public class AchievementController : BaseController {
         // sent even while the achievement feature is locked.
         UpLvSendSDK(args);
         if (!FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.AchieveMent)) return;
-        if (args == null || args.Length < 2)
-        {
-            AchievementModel.inst.InitPveStar();
-            return;
-        }
         if (roottype.Equals("PT"))
             AchievementModel.inst.AddAchievementCount(AchievementType.fb_pass1, count);
         if (roottype.Equals("JY"))
