@@ -362,9 +362,6 @@ public class AdvanceView : BaseView
         {
             var autoAdvanceView = GetWidgets<AdvanceAutoView>(ViewInfo.TransfDic["AutoAdvance"], transform);
             autoAdvanceView.ShowView(roleId, Money, temporaryData, mRoleData.Stage, overStage, mRoleData);
-            // Money is zeroed after it is handed to the auto panel; SetAdvanceData also starts
-            // each click from zero.
-            Money = 0;
         }
     }
 
