@@ -1413,26 +1413,24 @@ public class ArenaUIView : BaseView
 			DelayRun(1.5f, () =>
 			{
 				myRoleObj.SetActive(false);
-				GameObject enemyRoleObj = ShowSelfWord(enemyRole, false);
-				if (enemyRoleObj != null)
-				{
-					DelayRun(1.5f, () =>
-					{
-						enemyRoleObj.SetActive(false);
-					});
-				}
+				ShowEnemyWord(enemyRole);
 			});
 		}
 		else
 		{
-			GameObject enemyRoleObj = ShowSelfWord(enemyRole, false);
-			if (enemyRoleObj != null)
+			ShowEnemyWord(enemyRole);
+		}
+	}
+	// Shows the opponent's line and hides it 1.5 seconds later.
+	void ShowEnemyWord(ShowRoleEx enemyRole)
+	{
+		GameObject enemyRoleObj = ShowSelfWord(enemyRole, false);
+		if (enemyRoleObj != null)
+		{
+			DelayRun(1.5f, () =>
 			{
-				DelayRun(1.5f, () =>
-				{
-					enemyRoleObj.SetActive(false);
-				});
-			}
+				enemyRoleObj.SetActive(false);
+			});
 		}
 	}
 	//随机显示角色话语
