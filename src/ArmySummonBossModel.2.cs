@@ -429,20 +429,11 @@ public class ArmySummonBossNet : GameNetBase
             if (kvmsg.Cmd == "r_ok")
             {
                 var data = kvmsg.getValue("msg") as ErlType;
-                if (data.getValueString().Equals("not_army"))
+                string reply = data.getValueString();
+                if (reply.Equals("not_army") || reply.Equals("no_call_boss") || reply.Equals("open_fun_condition_error"))
                 {
                     // These error replies still run the callback, so anyone waiting on a combiner
                     // handle gets a Finish for them.
-                    if (callBack != null) callBack();
-                    return;
-                }
-                else if (data.getValueString().Equals("no_call_boss"))
-                {
-                    if (callBack != null) callBack();
-                    return;
-                }
-                else if (data.getValueString().Equals("open_fun_condition_error"))
-                {
                     if (callBack != null) callBack();
                     return;
                 }
