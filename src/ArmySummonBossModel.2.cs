@@ -938,10 +938,6 @@ public class ArmySummonBossNet : GameNetBase
         {
             GlobalEvent.dispatch(eEventName.ArmyOnSummonBoss, index, stage);
         });
-        if (entityIdList.Count == 0)
-        {
-            combiner.CreateAsyncHandle().Finish();
-        }
         for (int i = 0; i < entityIdList.Count; i++)
         {
             AsyncCombiner.AsyncHandle handle = combiner.CreateAsyncHandle();
@@ -951,6 +947,8 @@ public class ArmySummonBossNet : GameNetBase
             });
            
         }
+        // With no boss to fetch, nothing is pending and the event is fired at once.
+        combiner.RefreshAsyncHandles();
        
     }
     /// <summary>
