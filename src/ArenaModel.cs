@@ -192,18 +192,8 @@ public class ArenaModel : BaseModel, IIconTips
   public bool IsFiveToFlush()
   {
       DateTime now = STime.getNowDateTime(0);
-      // Joins hour with two-digit minute and second, so 5:00:00 becomes "5"+"00"+"00" = 50000.
-      // No other time joins to 50000.
-      string timestring = now.Hour.ToString() + now.Minute.ToString("D2") + now.Second.ToString("D2");
-      int timenum = Convert.ToInt32(timestring);
-      if (timenum == 50000)
-      {
-          isFiveToFlush = true;
-      }
-      else
-      {
-          isFiveToFlush = false;
-      }
+      // True only at 5:00:00 exactly.
+      isFiveToFlush = now.Hour == 5 && now.Minute == 0 && now.Second == 0;
       return isFiveToFlush;
   }
 
