@@ -140,14 +140,19 @@ public class BagItemView : BaseView
         GameObject go = (GameObject)args[1];
         ItemData itemData = m_itemList[index];
 
-        CommonItem item = go.GetComponent<CommonItem>();
         // Reused nodes without a CommonItem are left unchanged.
+        RefreshItem(go.GetComponent<CommonItem>(), itemData);
+
+    }
+
+    /// <summary> Redraws a row's CommonItem (if it has one) with the item and its count. </summary>
+    private void RefreshItem(CommonItem item, ItemData itemData)
+    {
         if (item != null)
         {
             GameObject Go = item.Resfresh(CommonItemType.ITEM, new CommonItemInfo(itemData.baseData, itemData.count, "", false));
             SetItem(Go, itemData);
         }
-
     }
 
 
@@ -237,12 +242,7 @@ public class BagItemView : BaseView
             }
             else
             {
-                CommonItem commonItem = needUpdateItem.GetComponentInChildren<CommonItem>();
-                if (commonItem != null)
-                {
-                    GameObject Go = commonItem.Resfresh(CommonItemType.ITEM, new CommonItemInfo(m_ItemData.baseData, m_ItemData.count, "", false));
-                    SetItem(Go, m_ItemData);
-                }
+                RefreshItem(needUpdateItem.GetComponentInChildren<CommonItem>(), m_ItemData);
             }
         }
     }
