@@ -305,9 +305,6 @@ public class CommonGetAwardView : BaseViewWidgets
     {
         mContent.SetActive(true);
         HeroShowContent.gameObject.SetActive(false);
-        // An empty list finishes the handle at once, since no load callback will.
-        if(Awards.Count == 0)
-            handle.Finish();
         for (int i = 0; i < Awards.Count; i++)
         {
             AwardData data = Awards[i];
@@ -321,8 +318,8 @@ public class CommonGetAwardView : BaseViewWidgets
                 itemHandle.Finish();
             });
         }
-        if (Awards.Count > 0)
-            handle.Finish();
+        // The shared handle is finished once every item handle exists, or at once for an empty list.
+        handle.Finish();
         // Lays out any items that are already loaded; the rest trigger repositionNow when they
         // finish loading.
         table.Reposition();
