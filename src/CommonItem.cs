@@ -52,8 +52,6 @@ public class CommonItem : BaseViewWidgets
             case Def.GoodsResType.CoinArenaMore:
             case Def.GoodsResType.GalaxyCoin:
             case Def.GoodsResType.HonourWarCoin:
-            // ThreeWorld is mapped to a resource icon here and in the one-argument overload
-            // below.
             case Def.GoodsResType.ThreeWorld:
             case Def.GoodsResType.TeamServerWar:
                 nType = CommonItemType.RESOURCE;
@@ -83,54 +81,17 @@ public class CommonItem : BaseViewWidgets
     }
 
     /// <summary>
-    /// Same mapping as the overload above.
+    /// Same mapping as the overload above, which it calls.
     /// </summary>
     public void InitCommonItem(Def.GoodsResType type, bool isCircle, bool isRectang, CommonInfo info, CallBack<GameObject> call = null, bool isTips = false)
     {
-        CommonItemType nType = CommonItemType.NULL;
-        switch (type)
-        {
-            case Def.GoodsResType.money:
-            case Def.GoodsResType.rmb:
-            case Def.GoodsResType.coinSociaty:
-            case Def.GoodsResType.coinArena:
-            case Def.GoodsResType.coinAthena:
-            case Def.GoodsResType.Ticket:
-            case Def.GoodsResType.CoinArenaMore:
-            case Def.GoodsResType.GalaxyCoin:
-            case Def.GoodsResType.HonourWarCoin:
-            case Def.GoodsResType.ThreeWorld:
-            case Def.GoodsResType.TeamServerWar:
-                nType = CommonItemType.RESOURCE;
-                if (isCircle)
-                    nType = CommonItemType.RESOURCECIRCLE;
-                else if (isRectang)
-                    nType = CommonItemType.RESOURCERECTANG;
-                break;
-            case Def.GoodsResType.starSoul:
-                nType = CommonItemType.SoulCircle;
-                break;
-            case Def.GoodsResType.item:
-                nType = CommonItemType.ITEM;
-                if (isCircle)
-                    nType = CommonItemType.ITEMCIRCLE;
-                break;
-            case Def.GoodsResType.role:
-                nType = CommonItemType.ROLE;
-                if (isCircle)
-                    nType = CommonItemType.ROLECIRCLE;
-                break;
-            case Def.GoodsResType.exp:
-                nType = CommonItemType.EXP;
-                break;
-        }
         // Wraps the one-argument callback so both overloads share the two-argument load path.
         var _call = new CallBack<GameObject, CommonInfo>((GameObject g, CommonInfo _info) =>
         {
             if (call != null)
                 call.Invoke(g);
         });
-        InitCommonItem(nType, info, _call, isTips);
+        InitCommonItem(type, isCircle, isRectang, info, _call, isTips);
     }
 
     /// <summary>
