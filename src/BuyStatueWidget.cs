@@ -260,9 +260,9 @@ public class BuyStatueWidget : BaseViewWidgets
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("FeteGod_MustHasRole", mStatueDat.BaseRoleData.name, Lang.get("buy")), Vector3.zero);
             return;
         }
-        // The check skips an empty consume array; the price is compared against gold only when the
-        // currency type is gold.
-        if (mStatuePartQualityCfg.consume.Length != 0 && (Def.GoodsResType)mStatuePartQualityCfg.consume[0] == Def.GoodsResType.money && mStatuePartQualityCfg.consume[2] > UserInfoModel.inst.Gold)//金币不够则弹框提示是否购买
+        // The check skips an empty consume array; CheckCost gives 1 only when the currency type is
+        // gold and the price is above the gold held.
+        if (mStatuePartQualityCfg.consume.Length != 0 && FeteGodModel.inst.CheckCost(mStatuePartQualityCfg.consume) == 1)//金币不够则弹框提示是否购买
         {
             OpenBuyGoldView();//购买金币
             return;
