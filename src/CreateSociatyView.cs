@@ -211,7 +211,6 @@ public class CreateSociatyView : BaseViewWidgets
 
         // Each item's name holds its badge id, which the click handler then reads back as the
         // badge ID used as the config key.
-        var count = 1;
         foreach (var value in dic.Values)
         {
             var config = (BadgeConfig)value;
@@ -227,7 +226,6 @@ public class CreateSociatyView : BaseViewWidgets
                 if (config1 != null) m_bagdeIcon.load(config1.icon);
                 ClearSelectGrid();
             };
-            count++;
         }
         // Grid is laid out on the next update, after all children exist.
         m_selectGrid.repositionNow = true;
