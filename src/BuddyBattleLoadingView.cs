@@ -176,24 +176,28 @@ public class BuddyBattleLoadingView : BaseViewWidgets
             {
                 myRoleObj.SetActive(false);
 
-                GameObject enemyRoleObj = ShowSelfWord(enemyRole, false);
-                if (enemyRoleObj!=null)
-                {
-                    DelayRun((1500f / 1000f),()=>{enemyRoleObj.SetActive(false);});
-                }
+                ShowEnemyWord(enemyRole);
 
 
             });
         }
         else
         {
-            GameObject enemyRoleObj = ShowSelfWord(enemyRole, false);
-            if (enemyRoleObj != null)
-            {
-                DelayRun((1500f / 1000f), () => { enemyRoleObj.SetActive(false); });
-            }
+            ShowEnemyWord(enemyRole);
         }
 
+    }
+
+    /// <summary>
+    /// Shows the enemy role's line, if it has one, and hides it again after 1.5 seconds.
+    /// </summary>
+    private void ShowEnemyWord(ShowRoleEx enemyRole)
+    {
+        GameObject enemyRoleObj = ShowSelfWord(enemyRole, false);
+        if (enemyRoleObj != null)
+        {
+            DelayRun((1500f / 1000f), () => { enemyRoleObj.SetActive(false); });
+        }
     }
     /// <summary>
     /// 显示角色战斗前说话
