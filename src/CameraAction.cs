@@ -308,29 +308,29 @@ public class CameraAction
                     {
                         // The counter is shared by all cameras, so every held camera is reset
                         // when it falls back to zero.
-                        sceneCamera.LeastPermissions = 0;
-                        sceneCamera.YOffset = 0.0f;
-                        SceneCamera mainCamera = StorySceneManager.inst.MainCamera;
-                        if (null != mainCamera)
-                        {
-                            mainCamera.LeastPermissions = 0;
-                            mainCamera.YOffset = 0.0f;
-                        }
+                        ResetCamera(sceneCamera);
+                        ResetCamera(StorySceneManager.inst.MainCamera);
                         List<SceneCamera> splitCameras = SceneCamera.splitCameraGetAll();
                         if (null != splitCameras)
                         {
                             foreach (SceneCamera splitCamera in splitCameras)
                             {
-                                if (splitCamera != null)
-                                {
-                                    splitCamera.LeastPermissions = 0;
-                                    splitCamera.YOffset = 0.0f;
-                                }
+                                ResetCamera(splitCamera);
                             }
                         }
                     }
                 }
             }
         }, true, false);
+    }
+
+    /// <summary>
+    /// Clears the hold priority and Y offset of a camera that still exists.
+    /// </summary>
+    private static void ResetCamera(SceneCamera camera)
+    {
+        if (camera == null) return;
+        camera.LeastPermissions = 0;
+        camera.YOffset = 0.0f;
     }
 }
