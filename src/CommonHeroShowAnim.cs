@@ -158,7 +158,6 @@ public class CommonHeroShowAnim : BaseViewWidgets
         mCallBack = callback;
         // Heroes are shown in the enumeration order of the dictionary keys, starting at index 0.
         mHeroIdList = new List<string>(dic.Keys);
-        mHeroIDDic.Clear();
         mHeroIDDic = new Dictionary<string, bool>(dic);
         // A null starDic keeps the star table from the previous call.
         if (starDic != null) mHeroStarDic = new Dictionary<string, int>(starDic);
@@ -170,7 +169,6 @@ public class CommonHeroShowAnim : BaseViewWidgets
     {
         mCallBack = callback;
         mHeroIdList = new List<string>(dic.Keys);
-        mHeroIDDic.Clear();
         mHeroIDDic = new Dictionary<string, bool>(dic);
         mIndex = 0;
         InitHero(0, _handle);
@@ -180,7 +178,6 @@ public class CommonHeroShowAnim : BaseViewWidgets
     {
         mCallBack = callback;
         mHeroIdList = new List<string>(dic.Keys);
-        mHeroIDDic.Clear();
         mHeroIDDic = new Dictionary<string, bool>(dic);
         mIndex = 0;
         InitHero(star, _handle);
