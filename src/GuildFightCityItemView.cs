@@ -22,8 +22,8 @@ public class GuildFightCityItemView:BaseViewWidgets
 	private GfCityData mData;
 	private string mMyArmyId;
 	private AsyncCombiner.AsyncHandle mHandle;
-	private bool mIsInitBuff = false;
-	private long mBuffEndTime = 0;
+	// End time of the bonus whose expiry timer is scheduled; long.MinValue until one is.
+	private long mBuffEndTime = long.MinValue;
 
 	protected override void Awake ()
 	{
@@ -149,7 +149,7 @@ public class GuildFightCityItemView:BaseViewWidgets
 
 			// The expiry timer is scheduled once per bonus end time; a timer only clears the bonus
 			// it was scheduled for.
-			if(!mIsInitBuff || gfbuff.endTime != mBuffEndTime)
+			if(gfbuff.endTime != mBuffEndTime)
 			{
 				long nowTime = STime.getNowUnixTime();
 				long end = gfbuff.endTime;
@@ -159,7 +159,6 @@ public class GuildFightCityItemView:BaseViewWidgets
 							RemoveBuff();
 					});
 				mBuffEndTime = end;
-				mIsInitBuff = true;
 			}
 		}
 		else
