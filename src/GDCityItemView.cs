@@ -202,8 +202,9 @@ public class GDCityItemView : BaseViewWidgets
             if (mIsInitBuff == false)
             {
                 long curTime = STime.getNowUnixTime();
+                // SetBuff drops the expired buffs only, so later active buffs stay.
                 if (info.endTime > curTime)
-                    DelayRun((float)(info.endTime - curTime), RemoveBuff);
+                    DelayRun((float)(info.endTime - curTime), SetBuff);
                 mIsInitBuff = true;
             }
         }
@@ -211,12 +212,6 @@ public class GDCityItemView : BaseViewWidgets
         {
             mBuffIcon.gameObject.SetActive(false);
         }
-    }
-
-    private void RemoveBuff()
-    {
-        // SetBuff drops the expired buffs only, so later active buffs stay.
-        SetBuff();
     }
 
     private void OnSelfClick(GameObject go)

@@ -155,8 +155,9 @@ public class GuildFightCityItemView:BaseViewWidgets
 				long end = gfbuff.endTime;
 				if(gfbuff.endTime > nowTime)
 					DelayRun((float)(gfbuff.endTime - nowTime),() => {
+						// SetBuff drops the expired bonuses only, so later active bonuses stay.
 						if(mData.buffs.Count == 0 || mData.buffs[0].endTime == end)
-							RemoveBuff();
+							SetBuff();
 					});
 				mBuffEndTime = end;
 			}
@@ -166,12 +167,6 @@ public class GuildFightCityItemView:BaseViewWidgets
 			mBuffIcon.gameObject.SetActive(false);
 		}
 
-	}
-
-	private void RemoveBuff()
-	{
-		// SetBuff drops the expired bonuses only, so later active bonuses stay.
-		SetBuff ();
 	}
 
 	private void OnSelfClick(GameObject go)
