@@ -97,14 +97,8 @@ public class HWLastWinnerView : BaseViewWidgets
     {
 
         var teamInfo = mData.teamInfo;
-        if (teamInfo == null)
-        {
-            Utils.clearChild(mPanRoot);
-            for (int i = 0; i < mPosRoot.childCount; i++)
-                Utils.clearChild(mPosRoot.GetChild(i));
-            return;
-        }
-        var count = teamInfo.size;
+        // With no team the pans and old models are still cleared, and no hero is created.
+        var count = teamInfo == null ? 0 : teamInfo.size;
         InitPanAndPos(count);
 
         // Models from an earlier call are cleared before new ones are created, because position
