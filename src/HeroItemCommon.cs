@@ -63,22 +63,26 @@ public class HeroItemCommon : BaseViewWidgets
     /// </summary>
     public void SetPressCallBack(CallBack<GameObject, bool> _callback, object data)
     {
-        // The collider doubles as a marker: the first call adds collider, drag-scroll and button
-        // together, and later calls only swap the callback on the existing button.
+        FUIButton btn = GetIconButton();
+        btn.onPressCallBack = _callback;
+        // Data is set on every call, so it always reflects the latest caller.
+        btn.Data = data;
+    }
+
+    /// <summary>
+    /// The collider doubles as a marker: the first call adds collider, drag-scroll and button
+    /// together, and later calls return the existing button so only its callback is swapped.
+    /// </summary>
+    private FUIButton GetIconButton()
+    {
         if (UI_Icon.GetComponent<BoxCollider>() == null)
         {
             BoxCollider boxcollider1 = UI_Icon.gameObject.AddComponent<BoxCollider>();
             boxcollider1.size = UI_Icon.localSize;
             UI_Icon.gameObject.AddComponent<UIDragScrollView>();
-            FUIButton btn = UI_Icon.gameObject.AddComponent<FUIButton>();
-            btn.onPressCallBack = _callback;
+            return UI_Icon.gameObject.AddComponent<FUIButton>();
         }
-        else
-        {
-            UI_Icon.GetComponent<FUIButton>().onPressCallBack = _callback;
-        }
-        // Data is set on every call, so it always reflects the latest caller.
-        UI_Icon.GetComponent<FUIButton>().Data = data;
+        return UI_Icon.GetComponent<FUIButton>();
     }
 
     /// <summary>
@@ -147,15 +151,7 @@ public class HeroItemCommon : BaseViewWidgets
         if (clickCall != null)
         {
             // Like SetPressCallBack, components are added only once; later calls swap the callback.
-            if (UI_Icon.GetComponent<BoxCollider>() == null)
-            {
-                BoxCollider boxcollider1 = UI_Icon.gameObject.AddComponent<BoxCollider>();
-                boxcollider1.size = UI_Icon.localSize;
-                UI_Icon.gameObject.AddComponent<UIDragScrollView>();
-                UI_Icon.gameObject.AddComponent<FUIButton>();
-            }
-            FUIButton btn = UI_Icon.GetComponent<FUIButton>();
-            btn.OnClickCallback = clickCall;
+            GetIconButton().OnClickCallback = clickCall;
         }
     }
 
