@@ -104,10 +104,6 @@ public class HappyBuyView : BaseView
         });
     }
 
-    protected override void OnDisable()
-    {
-        base.OnDisable();
-    }
     /// <summary>
     /// 刷新购买数据
     /// </summary>
