@@ -120,7 +120,7 @@ public class HonourWarController : BaseController
             {
                 var loadingInfo = result as TeamFightLoadingInfo;
                 if (loadingInfo == null) return;
-                if (call != null && result is TeamFightLoadingInfo) call(loadingInfo);
+                if (call != null) call(loadingInfo);
                 // The local challenge count drops by one on every loading-info response, without
                 // waiting for a refetch.
                 model.remainChallengeCount--;
