@@ -259,8 +259,6 @@ public partial class MainUIView
         if (v)
         {
 			bool special = false;
-			_bannerOpen = v;
-            _bannerRoot.SetActive(v);
             _bannerScrollView.gameObject.SetActive(v);
             int num = 0;
 			List<NewLotteryModel.NewTimeLotteryInfo> tempList = new List<NewLotteryModel.NewTimeLotteryInfo>();
