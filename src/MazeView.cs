@@ -1196,18 +1196,13 @@ public class MazeView : BaseView
 		// Found by exact local position, so it must match the layout values.
 		m_currentMazeBlockInfo = m_currentBlockInfoList.Find((v) => v.m_MazeBlockView.transform.localPosition == MazeModel.s_instance.m_CurrentMazeBaseInfo.CurrentAtPosition);
 
-		if (null == _list || _list.Count == 0)
-		{
-			MazeModel.s_instance.OnReMoveEventInfo(MazeModel.s_instance.m_CurrentMazeBaseInfo.m_currentMazeEventInfo);
-			OnUIRefresh();
-		}
 		if (null != _list&&_list.Count>0)
 		{
 			GameObject _awards = NGUITools.AddChild(m_MazeBoxEventWidget, m_CommonGetAwardView);
 			_awards.SetActive(true);
 			CommonGetAwardView comAwards = _awards.AddComponent<CommonGetAwardView>();
 			// The event is removed from the model only after the reward animation ends; with no
-			// rewards it is removed above at once.
+			// rewards it is removed below at once.
 			comAwards.ShowAwards(_list,()=>
 				{
 					//  飘完资源后发生
@@ -1215,6 +1210,11 @@ public class MazeView : BaseView
 					OnUIRefresh();
 				});
 		}      
+		else
+		{
+			MazeModel.s_instance.OnReMoveEventInfo(MazeModel.s_instance.m_CurrentMazeBaseInfo.m_currentMazeEventInfo);
+			OnUIRefresh();
+		}
 	}
 
 	private void DoorEvent(MazeEventInfo _info)
