@@ -274,26 +274,15 @@ public class MazeSceneManager {
 
 	private void InstantiateObject(MazeEventInfo _info){
 		// Only role events go through ShowRole and lower m_LoadCount, so only they are counted.
+		if (IsRoleEvent(_info)) {
+			ShowRole (_info);
+			return;
+		}
 		switch ((MazeEventType)_info.m_MazeEventConfig.Type) {
-		case MazeEventType.Boss:
-			ShowRole (_info);
-			break;
-		case MazeEventType.LittleMonster:
-			ShowRole (_info);
-			break;
 		case MazeEventType.Buff:
 			break;
 		case MazeEventType.Box:
 			ShowObject (_info);
-			break;
-		case MazeEventType.BusinessMan:
-			ShowRole (_info);
-			break;
-		case MazeEventType.NPC:
-			ShowRole (_info);
-			break;
-		case MazeEventType.BigMonster:
-			ShowRole (_info);
 			break;
 		case MazeEventType.MagicBox:
 			ShowObject (_info);
