@@ -189,6 +189,9 @@ public class KlotskiFightItemView : BaseViewWidgets
         Vector3 pos = GetItemPos(mTran.localPosition);
         int index = (int)(pos.x / 100 + 0.5f);
         int index2 = (int)(pos.y / 100 + 0.5f);
+        // The grid value at the new origin cell is kept before it is written, so a rejected move
+        // can write it back.
+        mLastCurPosState = mModel.CurMapData.mapStateData[index, index2];
 
         mTran.localPosition = new Vector3(index * 100, index2 * 100, 0);
         SetItemStateData(index, index2);
@@ -276,8 +279,6 @@ public class KlotskiFightItemView : BaseViewWidgets
             // The grid values at the old and new origin cells are kept so a rejected move can
             // write them back.
             mLastPosState = mModel.CurMapData.mapStateData[curX, curY];                
-            Vector3 finalPos = GetItemPos(mTran.localPosition);
-            mLastCurPosState = mModel.CurMapData.mapStateData[(int)(finalPos.x / 100 + 0.5f), (int)(finalPos.y / 100 + 0.5f)];
             SetItemFinalPos();
 
             // Steps count and the server is told only when the snapped cell changed, so a drag
