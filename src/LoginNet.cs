@@ -8,11 +8,6 @@ using UnityEngine;
 /// </summary>
 public class LoginNet : GameNetBase
 {
-    private enum eAccessType
-    {
-        GetLoginCount = 0,
-        None = -1,
-    }
     private CallBack m_callBack;
     private CallBack<bool> mCallback;
     private float mAccessTime;
@@ -25,8 +20,6 @@ public class LoginNet : GameNetBase
     private string mDns;
 
     private int mSid;
-
-    private eAccessType m_type = eAccessType.None;
 
     public LoginNet()
     {
@@ -111,18 +104,8 @@ public class LoginNet : GameNetBase
     {
         base.Read(message);
 
-        // m_type stays None, so this branch does not run for login replies. The day count reply
-        // is handled by onReceiveLoginDayCount.
-        switch (m_type)
-        {
-            case eAccessType.GetLoginCount:
-                ErlArray dayCountArray = message.getValue("msg") as ErlArray;
-                if (m_callBack != null)
-                {
-                    m_callBack();
-                }
-                break;
-        }
+        // m_callBack is not called for login replies. The day count reply is handled by
+        // onReceiveLoginDayCount.
 
         // Any reply other than r_ok shows a general failure prompt. Trusteeship stays on in that
         // case.
