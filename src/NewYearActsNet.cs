@@ -52,6 +52,24 @@ public class NewYearActsNet : GameNetBase
                 _endTimer += subData.operationTime;
             }
 
+            // Exchange activities are closed at their end: entries are cleared, not removed, so
+            // GetExchangeData will not re-add them.
+            CallBack closeExchange = delegate()
+            {
+                for (int j = 0; j < model.m_ActList.Count; j++)
+                {
+                    if (model.m_ActList[j].id == _id)
+                    {
+                        model.m_ActList[j].isOpen = false;
+                        if (model.m_ExchangeDic.ContainsKey(_id))
+                            (model.m_ExchangeDic[_id] as BetterList<ActivityExChangeData>).Clear();
+                        GlobalEvent.dispatch(eEventName.NewYearSubActsRefresh, _id);
+                        GlobalEvent.dispatch(eEventName.NewYearActsRed, _id);
+                        break;
+                    }
+                }
+            };
+
             // Not yet open: after the wait, fetch its data, mark it open and raise a refresh
             // event. Exchange activities also get the dictionary created here.
             if (_nowTime < _starTimer)
@@ -73,21 +91,7 @@ public class NewYearActsNet : GameNetBase
                                     if (model.m_ExchangeDic == null)
                                         model.m_ExchangeDic = new Dictionary<int, BetterList<ActivityExChangeData>>();
                                     GlobalEvent.dispatch(eEventName.NewYearSubActsRefresh, _id);
-                                    SetTimeout.add((float)(_endTimer - STime.getNowUnixTime()), delegate()
-                                    {
-                                        for (int k = 0; k < model.m_ActList.Count; k++)
-                                        {
-                                            if (model.m_ActList[k].id == _id)
-                                            {
-                                                model.m_ActList[k].isOpen = false;
-                                                if (model.m_ExchangeDic.ContainsKey(_id))
-                                                    (model.m_ExchangeDic[_id] as BetterList<ActivityExChangeData>).Clear();
-                                                GlobalEvent.dispatch(eEventName.NewYearSubActsRefresh, _id);
-                                                GlobalEvent.dispatch(eEventName.NewYearActsRed, _id);
-                                                break;
-                                            }
-                                        }
-                                    });
+                                    SetTimeout.add((float)(_endTimer - STime.getNowUnixTime()), closeExchange);
                                 }
                                 else
                                     GlobalEvent.dispatch(eEventName.ActivityMainRefresh);
@@ -106,23 +110,7 @@ public class NewYearActsNet : GameNetBase
                     if (model.m_ExchangeDic == null)
                         model.m_ExchangeDic = new Dictionary<int, BetterList<ActivityExChangeData>>();
                     getNet<ActivityNet>().GetActivityMessage(_id);
-                    // Exchange activities are closed at their end: entries are cleared, not
-                    // removed, so GetExchangeData will not re-add them.
-                    SetTimeout.add((float)(_endTimer - _nowTime), delegate()
-                    {
-                        for (int j = 0; j < model.m_ActList.Count; j++)
-                        {
-                            if (model.m_ActList[j].id == _id)
-                            {
-                                model.m_ActList[j].isOpen = false;
-                                if (model.m_ExchangeDic.ContainsKey(_id))
-                                    (model.m_ExchangeDic[_id] as BetterList<ActivityExChangeData>).Clear();
-                                GlobalEvent.dispatch(eEventName.NewYearSubActsRefresh, _id);
-                                GlobalEvent.dispatch(eEventName.NewYearActsRed, _id);
-                                break;
-                            }
-                        }
-                    });
+                    SetTimeout.add((float)(_endTimer - _nowTime), closeExchange);
                 }
                 else if (subData.type != "active_celebration")
                 {
