@@ -35,8 +35,6 @@ namespace RoleEquipCard
         private FUIScrollView propView;
         private GameObject propItem;
 
-        private Transform cardStars;
-
         private GameObject explain;
 
         private GameObject red1;
@@ -113,8 +111,6 @@ namespace RoleEquipCard
 
             cardItem = awardShow.Find("cardItem").gameObject;
             propItem = awardShow.Find("propItem").gameObject;
-
-            cardStars = cardItem.transform.Find("Enabled/Stars");
 
             explain = awardShow.Find("explain").gameObject;
 
