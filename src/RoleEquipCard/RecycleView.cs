@@ -680,7 +680,6 @@ namespace RoleEquipCard
         private GameObject bottomTips;
         private GameObject bottomItem;
         private GameObject centerItem;
-        private Transform centerStars;
         private List<CardData> curCardList = new List<CardData>();
         private List<CardData> allCardList;
         private List<CardData> addCard = new List<CardData>();
@@ -767,7 +766,6 @@ namespace RoleEquipCard
             bottomTips = base.transform.Find("Content/Bottom/Tips").gameObject;
 
             centerItem = base.transform.Find("Content/Center/CardItem").gameObject;
-            centerStars = find<Transform>("Content/Center/CardItem/Enabled/Stars");
 
             tTitle = find<Transform>("Content/UserTitle");
 
