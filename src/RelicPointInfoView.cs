@@ -139,7 +139,6 @@ public class RelicPointInfoView : BaseViewWidgets
         // passed and the server reply has come back.
         string rid = null;
         bool replied = false;
-        bool delayed = false;
         System.Action openExplore = null;
         LockUI (true, "", 2);
         if (Data.CaptureUserId == UserInfoModel.inst.Uid) {
@@ -156,7 +155,7 @@ public class RelicPointInfoView : BaseViewWidgets
                 // Explore count goes up by the amount the server returns. The second callback
                 // refreshes the center server info and then the child view.
                 RelicModel.Inst.CurExploreCount += count;  
-                if (delayed && openExplore != null)
+                if (openExplore != null)
                     openExplore ();
             }, () => {
                 RelicNet.Inst.GetCenterServerInfo (() => {
@@ -175,7 +174,6 @@ public class RelicPointInfoView : BaseViewWidgets
                         InitData (null);
                     }, true, false);
                 }, transform);
-                delayed = true;
                 if (replied)
                     openExplore ();
             });
