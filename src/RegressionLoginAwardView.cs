@@ -90,8 +90,7 @@ public class RegressionLoginAwardView : BaseViewWidgets
         base.Start();
         // currentPageType starts at its default of 0, which is no PageType, so this first click
         // never hits the early return that skips a repeated tab.
-        FUIButton firstBtn = btns.Find(b =>
-            GameConfig.get<RegressionTypeOpenConfig>(b.name.Split('_')[1]).open.Equals(1));
+        FUIButton firstBtn = btns.Find(IsTabOpen);
         OnBtnClick((firstBtn ?? btns[0]).gameObject);
         for (int i = 0; i < btns.Count; i++)
         {
@@ -126,6 +125,16 @@ public class RegressionLoginAwardView : BaseViewWidgets
     }
 
     /// <summary>
+    /// A tab is open when its RegressionTypeOpenConfig has open == 1.
+    /// </summary>
+    bool IsTabOpen(FUIButton btn)
+    {
+        // The config key is the text after the first '_' in the button name, so every button
+        // name must contain '_'.
+        return GameConfig.get<RegressionTypeOpenConfig>(btn.name.Split('_')[1]).open.Equals(1);
+    }
+
+    /// <summary>
     /// Hides tabs whose RegressionTypeOpenConfig is not open (open != 1), then repositions the grid
     /// to close the gaps.
     /// </summary>
@@ -133,11 +142,7 @@ public class RegressionLoginAwardView : BaseViewWidgets
     {
         for (int i = 0; i < btns.Count; i++)
         {
-            // The config key is the text after the first '_' in the button name, so every button
-            // name must contain '_'.
-            string index = btns[i].name.Split('_')[1];
-            RegressionTypeOpenConfig config = GameConfig.get<RegressionTypeOpenConfig>(index);
-            if (!config.open.Equals(1))
+            if (!IsTabOpen(btns[i]))
             {
                 btns[i].gameObject.SetActive(false);
                 
