@@ -58,10 +58,8 @@ public class SaintiaLotteryAnim : MonoBehaviour
     {
         if (skip)
         {
-            DisableAllLight();
-            // A multiple of 16 maps to slot 16, not 0, because slots are numbered from 1.
-            int idx = to % MAXPOINT == 0 ? MAXPOINT : to % MAXPOINT;
-            transform.Find(string.Format("Item_{0}", idx) + "/Selected").gameObject.SetActive(true);
+            // Lights the landing slot as the tween's last step would.
+            OnUpdateTween(to);
             // The callback runs once, after WaitCall, as for an animated spin.
             OnComplete();
             return;
