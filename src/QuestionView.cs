@@ -307,10 +307,7 @@ public class QuestionView : BaseView
                     {
                         if (playerQuesData.questionDatas.Count == 0)
                         {
-                            if(playerQuesData.beginAnswerTime < playerQuesData.actData.startTime+playerQuesData.actData.operationTime)
-                                ShowAllSerNotBeginView();
-                            else
-                                ShowAllSerOverView();
+                            ShowAllSerNotBeginOrOverView();
                             return;
                         }
                         int questionIndex = playerQuesData.questionDatas[0].questionIndex;
@@ -327,18 +324,24 @@ public class QuestionView : BaseView
             }
             else
             {
-                // If a begin time is at or past the activity end, there is no further round, so
-                // the over view is shown instead of a countdown.
-                if(playerQuesData.beginAnswerTime < playerQuesData.actData.startTime+playerQuesData.actData.operationTime)
-                    ShowAllSerNotBeginView();
-                else
-                    ShowAllSerOverView();
+                ShowAllSerNotBeginOrOverView();
             }
         }
         else
         {
             UpdateQuestion(single_question, singleSelects, single_showRight, single_showFault);
         }
+    }
+    /// <summary>
+    /// If a begin time is at or past the activity end, there is no further round, so the over
+    /// view is shown instead of a countdown.
+    /// </summary>
+    private void ShowAllSerNotBeginOrOverView()
+    {
+        if(playerQuesData.beginAnswerTime < playerQuesData.actData.startTime+playerQuesData.actData.operationTime)
+            ShowAllSerNotBeginView();
+        else
+            ShowAllSerOverView();
     }
     private void ShowAllSerNotBeginView()
     {
@@ -413,10 +416,7 @@ public class QuestionView : BaseView
                     }
                     else
                     {
-                        if(playerQuesData.beginAnswerTime < playerQuesData.actData.startTime+playerQuesData.actData.operationTime)
-                            ShowAllSerNotBeginView();
-                        else
-                            ShowAllSerOverView();
+                        ShowAllSerNotBeginOrOverView();
                     }
                 }
                 else
