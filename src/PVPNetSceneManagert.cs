@@ -182,7 +182,6 @@ public class PVPNetSceneManagert
             removeList = GameUtils.IgnoreBattleViewEvent(lst);
         }
 
-        var frame = ServerFrame;
         ServerFrame = newServerFrame * SERVER_SYNC_FRAME_INTERVAL;
         foreach (KeyValuePair<int, BattleDef.BattleCmdDataItem[]> pair in cmds)
         {
