@@ -368,8 +368,6 @@ public class PauseView : BaseView
         // passed as the sound volume and sound as the music volume. Muting gives 0/0 and unmuting
         // gives 1 for music and 0.5 for sound.
         GetGameSet(ref music, ref sound);
-        float mSfx = Audio.getMusicVolume((int) Def.AudioMusicType.BattleScene);
-        float mmsfx = Audio.getSoundVolume((int)Def.AudioSoundType.Battle);
         if (0.0f != (music + sound))
         {
 			m_audioSprite.spriteName = "btn_audioOn";
