@@ -16,7 +16,6 @@ public class OceanColumnsPlayer : MonoBehaviour
 	private Dictionary<string, OceanColumnsPlayerConfig> mDic = new Dictionary<string,OceanColumnsPlayerConfig>();
 	
 	private AnimType 		mAType; 			//动画状态
-	private float 			mHurtTime;			//受伤状态的时间
 	private float 			mHurtBeginTime;		
 
 	private void Awake()
@@ -43,7 +42,6 @@ public class OceanColumnsPlayer : MonoBehaviour
 		// Idle=0 to Hurt=4.
 		int itype = animtype.GetHashCode();
 		mHurtBeginTime = hurtBeginTime;
-		mHurtTime = hurtTime;
 
 		
 		//攻击受伤冲突 ，受伤被正常攻击打断，正常攻击被> 受伤覆盖
