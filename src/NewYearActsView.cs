@@ -124,14 +124,9 @@ public class NewYearActsView : BaseView
         {
             btn.SetButtonState(UIButtonColor.State.Normal);
             redPot.SetActive(true);
-            btn.OnClickCallback = (go) =>
-            {
-                // Like the SetView handlers, this one sets mActType and skips a repeat
-                // click on the current tab.
-                if (mActType == _actId) return;
-                mActType = _actId;
-                SwitchTabs(_actId, actObj);
-            };
+            // Like the SetView handlers, this one sets mActType and skips a repeat
+            // click on the current tab.
+            btn.OnClickCallback = (go) => SelectTab(_actId, actObj);
         }
         else
         {
@@ -202,13 +197,7 @@ public class NewYearActsView : BaseView
                 else
                 {
                     btn.SetButtonState(UIButtonColor.State.Normal);
-                    btn.OnClickCallback = (go) =>
-                   {
-                       // Clicking the current tab does nothing, so the widget is not rebuilt.
-                       if (mActType == _id) return;
-                       mActType = _id;
-                       SwitchTabs(_id, go);
-                   };
+                    btn.OnClickCallback = (go) => SelectTab(_id, go);
                     var endTIme = mModel.m_ActList[i].startTime;
                     if (mModel.m_ActList[i].getResultTime != 0)
                         endTIme += mModel.m_ActList[i].getTime + mModel.m_ActList[i].getResultTime;
@@ -218,12 +207,7 @@ public class NewYearActsView : BaseView
             }
             else
             {
-                btn.OnClickCallback = (go) =>
-                {
-                    if (mActType == _id) return;
-                    mActType = _id;
-                    SwitchTabs(_id, go);
-                };
+                btn.OnClickCallback = (go) => SelectTab(_id, go);
             }
         }
 
@@ -312,6 +296,17 @@ public class NewYearActsView : BaseView
 
     private Transform mLastTrans = null;
     Dictionary<int, string> IdToType = new Dictionary<int, string>();
+    /// <summary>
+    /// Tab click: makes actid the current tab and switches to it. Clicking the current tab does
+    /// nothing, so the widget is not rebuilt.
+    /// </summary>
+    void SelectTab(int actid, GameObject obj)
+    {
+        if (mActType == actid) return;
+        mActType = actid;
+        SwitchTabs(actid, obj);
+    }
+
     /// <summary>
     /// Destroys the current widget and builds the one for this tab's type. The id must be in
     /// IdToType, or the lookup throws.
