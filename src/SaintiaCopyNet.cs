@@ -98,7 +98,6 @@ public class SaintiaCopyNet : GameNetBase
 
     public void OnFight(int activeid, int sid, int lv, string array, CallBack<ErlArray> call)
     {
-        callBack = call;
         ErlKVMessage kv = new ErlKVMessage("/sgame/active_port/active_fb_fight");
         kv.addValue("active_sid", new ErlInt(activeid));
         kv.addValue("sid", new ErlInt(sid));
