@@ -1505,20 +1505,21 @@ public class ServerWarModel : BaseModel
     {
         ChatType type = data.chatType;
         int count = GetCount(type);
+        bool toFront = data.chatType.Equals(ChatType.Report) & refreshRed;
         // At the cap the oldest element is dropped before the new one goes in: the last one when
         // the new message goes to the front, the first one otherwise. Report keeps 20
         // entries; Battleground and School keep 50. mMaxChat[type] throws for a ChatType that
         // InitMaxChatCount did not register.
         if (count >= mMaxChat[type])
         {
-            if (data.chatType.Equals(ChatType.Report) & refreshRed)
+            if (toFront)
                 mChatDatas[type].RemoveAt(count - 1);
             else
                 mChatDatas[type].RemoveAt(0);
         }
         // Report messages flagged for the red dot are put at the front so the newest shows first;
         // all other messages are appended at the end.
-        if (data.chatType.Equals(ChatType.Report) & refreshRed)
+        if (toFront)
             mChatDatas[type].Insert(0, data);
         else
             mChatDatas[type].Add(data);
