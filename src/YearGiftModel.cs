@@ -30,7 +30,6 @@ class YearGiftModel : BaseModel, IIconTips
     public List<RedGiftData> buddyRedGifts = new List<RedGiftData>();
 
     public bool IsSetTimer = false;
-    public int CurSendGiftCount = 0;
 
 	public int rank;
     public string armyName;

@@ -421,7 +421,6 @@ class YearGiftNet : GameNetBase
             kvmsg.addValue("blessing", new ErlString(blessing));
         // The reply does not carry the count, so the success branch adds this request's own num to
         // the send total.
-        YearGiftModel.inst.CurSendGiftCount = num;
         Access(kvmsg, (ErlKVMessage ret) =>
         {
             if (ret.Cmd == "r_ok")
@@ -480,7 +479,6 @@ class YearGiftNet : GameNetBase
         kvmsg.addValue("uid", new ErlString(uid));
         if (!string.IsNullOrEmpty(blessing))
             kvmsg.addValue("blessing", new ErlString(blessing));
-        YearGiftModel.inst.CurSendGiftCount = num;
         Access(kvmsg, (ErlKVMessage ret) =>
         {
             if (ret.Cmd == "r_ok")
