@@ -1669,8 +1669,7 @@ public class PvpTests
 	public void Server_war_sign_up_of_three_teams_steps_on_to_the_third()
 	{
 		City(82000, "/sgame/cross_honor_fight_port/get_info", "{2,1766100000,1765500000,[\"S1\",\"S2\"],0,[{\"1\",{[],[]}},{\"2\",{[],[]}},{\"3\",{[],[]}}]}");
-		Press("MainUIView", "battle(Clone)/Battle");
-		Press("MainUIView", "battle(Clone)/Content/Grid/ServerWar");
+		Panel("ServerWar");
 		Assert.True(TestGame.RunUntil(() => Label("ServerWarMatchView", "Content/LabelGroup/desc") == "Sign-up until 2025-12-18.", 300));
 		Press("ServerWarMatchView", "Content/EnterFor/matchBtn");
 		const string team = "lineup(Clone)/Content/";
