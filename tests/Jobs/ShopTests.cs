@@ -421,10 +421,8 @@ public class ShopTests
 	public void Happy_buy_opens_on_its_first_pack_before_that_pack_starts()
 	{
 		// the Lucky Pack starts 200000 s into the event (the stand-in's now is 100000 s in), the Gold Pack after it
-		string replies = TestGame.Replies(), actives = System.IO.Path.Combine(replies, "sgame/active_port/get_actives.txt");
-		System.IO.File.WriteAllText(actives, System.IO.File.ReadAllText(actives).Replace("100,10,0,604800", "100,10,200000,604800"));
 		const string V = "HappyBuyView";
-		OpenFromCity("HappyBuy", V, replies);
+		OpenFromCity("HappyBuy", V, Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "100,10,0,604800", "100,10,200000,604800")));
 		Assert.True(TestGame.RunUntil(() => Text("Name", null, V) == "Lucky Pack"));
 		Assert.Contains("gift_id: 1", Sent("/sgame/active_port/active_happy_buy_get_info").Single());
 		TestGame.Stop();
