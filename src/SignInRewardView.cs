@@ -81,7 +81,7 @@ public class SignInRewardView : BaseViewWidgets {
         // doubleVipReward show may have moved it to 41.
         transVipLabel.localPosition = new Vector3(transVipLabel.localPosition.x,-54,0);
         if (mSignInRewardType == SignInRewardType.totalReward) {
-            mTitleGO.SetActive(false);
+            mTitleGO.SetActive(true);
 
         } else {
             mTransform.Find("NormalRewardTitle").gameObject.SetActive(true);
