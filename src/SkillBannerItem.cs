@@ -34,7 +34,7 @@ public class SkillBannerItem : BaseViewWidgets
         base.Update();
         // Both are stepped by hand with fixed amounts each frame, so the banner keeps animating
         // while the battle is paused.
-        if (UI_ParticleSys != null) UI_ParticleSys.Simulate(0.01f, true);
+        if (UI_ParticleSys != null) UI_ParticleSys.Simulate(0.01f, true, false);
         if (UI_Anim != null) UI_Anim.Update(0.02f);
     }
 

@@ -371,6 +371,7 @@ namespace UnityEngine
         public void Clear() { }
         public void Simulate(float t) { }
         public void Simulate(float t, bool withChildren) { }
+        public void Simulate(float t, bool withChildren, bool restart) { }
     }
 
     // ---- animation ----
