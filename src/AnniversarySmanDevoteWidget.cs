@@ -97,7 +97,7 @@ public class AnniversarySmanDevoteWidget : BaseViewWidgets
 		float value = this.mSlider.value;
 		// Keeps at least one snowball chosen: below 1/count the slider is snapped back, e.g. count
 		// 10 keeps it at 0.1 or above.
-		if (value < 1f / this.mCount)
+		if (this.mCount > 0 && value < 1f / this.mCount)
 		{
 			this.mUseCount = 1;
 			this.mSlider.value = 1f / this.mCount;

@@ -122,7 +122,7 @@ public class SmanDevoteWidget : BaseViewWidgets
 			float value = mSlider.value;
 			// Values below one unit snap to exactly one item, so the slider never selects zero
 			// while items are owned.
-			if (value < 1f/mCount) 
+			if (mCount > 0 && value < 1f/mCount) 
 			{
 				mUseCount = 1;
 				mSlider.value = (1f/mCount);
@@ -155,7 +155,7 @@ public class SmanDevoteWidget : BaseViewWidgets
 	{
 		if (mCount > 0) {
 			mUseCount = 1;
-			mNotUseChnageEvent = true;
+			mNotUseChnageEvent = mSlider.value != Mathf.Clamp01 (1f / mCount);
 			SetCount ();
 			SetSliderValue (1);
 		}
@@ -164,7 +164,7 @@ public class SmanDevoteWidget : BaseViewWidgets
 	void OnClickMax(GameObject go)
 	{
 		if (mCount > 0) {
-			mNotUseChnageEvent = true;
+			mNotUseChnageEvent = mSlider.value != 1f;
 			mUseCount = mCount;
 			SetCount ();
 			SetSliderValue (mCount);
