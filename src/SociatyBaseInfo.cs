@@ -215,7 +215,7 @@ internal class SociatyBaseInfo : BaseViewWidgets
             int _childCount = (SociatyPositionLevel.end.GetHashCode() - 1);
             for (int i = 0; i < _childCount; i++)
             {
-                _targetpositionNameStream += _UIGrid.transform.Find(i.ToString()).GetComponent<UIInput>().value;
+                _targetpositionNameStream += _UIGrid.transform.Find(i.ToString()).GetComponent<UIInput>().value.Replace(",", "");
                 if (i != _childCount - 1)
                 {
                     _targetpositionNameStream += ",";
@@ -235,8 +235,7 @@ internal class SociatyBaseInfo : BaseViewWidgets
             {
                 SociatySystemModel.s_instance.m_positionNameStream = _targetpositionNameStream;
                 // Rebuilds the cached title array from the same comma-joined string sent to the
-                // server, so index i always matches input child i. A title containing a comma
-                // would shift every later index.
+                // server, so index i always matches input child i.
                 SociatySystemModel.s_instance.m_positionName = _targetpositionNameStream.Split(',');
                 int _memberCount = SociatySystemModel.s_instance.m_MemberList.Count;
                 var gameObjectList = new GameObject[_memberCount];
@@ -434,9 +433,9 @@ internal class SociatyBaseInfo : BaseViewWidgets
                         }
                         else
                         {
-                            // The name sent is read from the input's label text, not from
-                            // _input.value. The checks above were applied to _input.value.
-                            string _targetName = _inputLabel.text;
+                            // The name sent is _input.value, the same string the checks
+                            // above were applied to.
+                            string _targetName = _input.value;
                             GameNetBase.getNet<SociatySystemNet>().OnChangeSociayName(SociatySystemModel.s_instance.m_sociatyID, _targetName, (string _msg) =>
                             {
                                 // The server answers with a status string. Only "ok" deducts
@@ -470,7 +469,7 @@ internal class SociatyBaseInfo : BaseViewWidgets
             }
             else
             {
-                string _targetName = _inputLabel.text;
+                string _targetName = _input.value;
                 GameNetBase.getNet<SociatySystemNet>().OnChangeSociayName(SociatySystemModel.s_instance.m_sociatyID, _targetName, (string _msg) =>
                 {
                     if (_msg.Equals("ok"))
