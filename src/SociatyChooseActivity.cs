@@ -15,6 +15,9 @@ public class SociatyChooseActivity : BaseViewWidgets {
     /// without rebuilding the rows.
     /// </summary>
     Dictionary<SociatyActivityConfig,GameObject> mCacheDic;
+    Dictionary<FUILabel, Coroutine> mBossCountDowns = new Dictionary<FUILabel, Coroutine>();
+    HashSet<Transform> mShiftedCd = new HashSet<Transform>();
+    CallBack<string> mCallBack;
 
     protected override void Awake()
     {
@@ -62,6 +65,7 @@ public class SociatyChooseActivity : BaseViewWidgets {
         // Only the cache is cleared here. Rows already in the grid are not removed, so each call
         // adds a new row per config.
         mCacheDic.Clear();
+        mCallBack = callBack;
         scrollView.ResetPosition();
 
         Dictionary<string, ConfigData> dict = GameConfig.getConfig("SociatyActivityConfig");
@@ -254,9 +258,12 @@ public class SociatyChooseActivity : BaseViewWidgets {
                 if (cfg.lv <= SociatySystemModel.s_instance.SociatyLv)
                 {
                     value.setText(ArmyBossModel.inst.remainCount.ToString());
-                    // Each call starts a new countdown coroutine, so repeated refreshes run
-                    // several loops writing to the same label.
-                    StartCoroutine(SetArmyBossCountDown(cd_desc,func_Img));
+                    // Each call restarts this row's countdown coroutine, so only one loop
+                    // writes to the label.
+                    Coroutine running;
+                    if (mBossCountDowns.TryGetValue(cd_desc, out running) && running != null)
+                        StopCoroutine(running);
+                    mBossCountDowns[cd_desc] = StartCoroutine(SetArmyBossCountDown(cd_desc,func_Img));
                 }
                 break;
             case "armyTrial":
@@ -275,9 +282,10 @@ public class SociatyChooseActivity : BaseViewWidgets {
                     value.transform.parent.gameObject.SetActive(false);
                     cd_desc.text = Lang.get("ArmyTrial_LevelTrial_Tips2");
                     Transform t = cd_desc.transform.parent;
-                    // Each time this branch runs, the countdown block moves a further 20 units
-                    // down.
-                    t.localPosition = new Vector2(t.localPosition.x, t.localPosition.y - 20);
+                    // The first time this branch runs for a row, the countdown block moves 20
+                    // units down.
+                    if (mShiftedCd.Add(t))
+                        t.localPosition = new Vector2(t.localPosition.x, t.localPosition.y - 20);
                 }
                 else
                 {
@@ -332,6 +340,14 @@ public class SociatyChooseActivity : BaseViewWidgets {
             nowTime = STime.getNowDateTime(0);
             if (endTime > nowTime)
             {
+                if (card.OnClickCallback == null)
+                {
+                    card.OnClickCallback = (arg0) =>
+                    {
+                        Close();
+                        mCallBack("armyBoss");
+                    };
+                }
                 des.setText(Lang.get("Event_end_time") + (STime.TimeFormatConversion(endTime)));
             }
             else
