@@ -19,6 +19,9 @@ public class SociatyJionItem : MonoBehaviour
     private UIDragScrollView        m_scrollView;                  //滚动条
 
     private SociatyItemData         m_sociatyItemData;
+
+    private Color                   m_needLevelColor;
+    private Color                   m_needLevelTitleColor;
 	
 	void Awake()
 	{
@@ -34,6 +37,9 @@ public class SociatyJionItem : MonoBehaviour
 		m_joinOrCancelLabel		= mTransform.Find("joinOrCancel/label").GetComponent<FUILabel>();
         
         m_scrollView            = GetComponent<UIDragScrollView>();
+
+        m_needLevelColor        = m_needLevel.color;
+        m_needLevelTitleColor   = mTransform.Find("needLevel").GetComponent<FUILabel>().color;
 	}
 
 	void Start()
@@ -64,12 +70,17 @@ public class SociatyJionItem : MonoBehaviour
 		{
 			m_needLevel.text = gradecon.lv.ToString();
 		}
-		// Only recolours when the level is met. Rows are recycled, so a row that met the level
-		// keeps the recoloured text.
+		// Only recolours when the level is met. Rows are recycled, so otherwise the original
+		// colours are restored.
 		if (gradecon != null && UserInfoModel.inst.Lv >= gradecon.lv)
 		{
 			m_needLevel.color								= m_advertisement.color;
 			mTransform.Find("needLevel").GetComponent<FUILabel>().color		= m_needLevel.color;
+		}
+		else if (gradecon != null)
+		{
+			m_needLevel.color								= m_needLevelColor;
+			mTransform.Find("needLevel").GetComponent<FUILabel>().color		= m_needLevelTitleColor;
 		}
 		m_advertisement.text						= m_sociatyItemData.Advertisement;
 
