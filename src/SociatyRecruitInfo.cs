@@ -233,9 +233,8 @@ public class SociatyRecruitInfo : BaseViewWidgets
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("ScriptLang_485"));
                     SociatySystemModel.s_instance.m_sociatyState = _type;
                     SociatySystemModel.s_instance.m_sociatyLimitLevel = m_lv;
-                    // The model is given the raw input value, not the substituted text sent to the
-                    // server, so an empty input stores an empty text here.
-                    SociatySystemModel.s_instance.m_sociatyRecruitment = m_inputAdvertisement.value;
+                    // The model is given the same text that was sent to the server.
+                    SociatySystemModel.s_instance.m_sociatyRecruitment = _sociatyRecruitment;
                     break;
                 case "operate_err":
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("ScriptLang_486"));
