@@ -182,6 +182,7 @@ class SociatySienceWidget : BaseViewWidgets
             m_ExpPercentLabel.gameObject.SetActive(false);
             mMaxLv.text = Lang.get("hasMaxLv");
             mIsMax.SetActive(true);
+            m_FUIProgress.SetMaxValue(1);
             m_FUIProgress.SetValue(1);
         }
         else if (SociatySystemModel.s_instance.IsEffecFullLv(m_SociatyEffectData.id, m_SociatyEffectData.lv))
@@ -522,7 +523,7 @@ class SociatySienceWidget : BaseViewWidgets
                         }
                         else if (_config.ContributionType.Equals(Def.GoodsResType.item.GetHashCode()))
                         {
-                            BagModel.inst.AddItem(_sid, (int)-_num);
+                            BagModel.inst.AddItem(_sid, -_costNum);
                         }
 
                         //刷新本地次数
@@ -544,10 +545,9 @@ class SociatySienceWidget : BaseViewWidgets
                         }
                         else
                         {
-                            // A new local entry is added only while the list holds fewer than two
-                            // types. Donations of any further type are not tracked here until the
-                            // next OnInit reloads from the server.
-                            if (m_ContributionInfoList.Count < 2)
+                            // A new local entry is added while the list holds fewer entries than
+                            // there are configured donation types.
+                            if (m_ContributionInfoList.Count < m_contributionArray.Length)
                             {
                                 ContributionInfo _contributinInfo = new ContributionInfo();
                                 _contributinInfo.m_type = m_contributionArray[index].ContributionType;
