@@ -359,7 +359,7 @@ public class SociatySystemModel : BaseModel, IIconTips
                 {
                     buyCost = _info.ShakaCostArrByDay[curBuy];
                 }
-                else if (curBuy >= _info.ShakaCostArr.Length)
+                else if (curBuy >= _info.ShakaCostArrByDay.Length)
                 {
                     buyCost = _info.ShakaCostArrByDay[_info.ShakaCostArrByDay.Length - 1];
                 }
