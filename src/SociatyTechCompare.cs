@@ -10,7 +10,7 @@ public class SociatyTechCompare : System.Collections.Generic.IComparer<string> {
 			return 0;
 		// A negative result sorts unlocked entries first.
 		if (SociatySystemModel.s_instance.m_sociatyEffecDataDic [sidx].isOpen)
-			return -1;
+			return SociatySystemModel.s_instance.m_sociatyEffecDataDic [sidy].isOpen ? 0 : -1;
 		if (SociatySystemModel.s_instance.m_sociatyEffecDataDic [sidy].isOpen)
 			return 1;
 		return 0;
