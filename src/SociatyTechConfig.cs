@@ -20,7 +20,7 @@ public class SociatyTechConfig : GameConfigData
 
     /// <summary>
     /// Maps the keys "lv" and "needExp" to fields; other keys fall back to the base lookup.
-    /// "needExp" yields the array's ToString, not its element values.
+    /// "needExp" yields the array's element values joined with commas.
     /// </summary>
     public override string Get(string key)
     {
@@ -29,7 +29,7 @@ public class SociatyTechConfig : GameConfigData
             case "lv":
                 return id.ToString();
             case "needExp":
-                return exp.ToString();
+                return string.Join(",", exp);
         }
         return base.Get(key);
     }
