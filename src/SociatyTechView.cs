@@ -263,6 +263,10 @@ public class SociatyTechView : BaseViewWidgets
                 {
                     effectItem.SetData(SociatySystemModel.s_instance.m_sociatyEffecDataDic[el], m_techEffectScroll,this, TechEffectShowType.donate);
                 }
+                else
+                {
+                    item.SetActive(false);
+                }
             }
             else
             {
