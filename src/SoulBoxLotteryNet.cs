@@ -109,8 +109,10 @@ public class SoulBoxLotteryNet : GameNetBase
             SoulBoxLotteryModel.inst.rewards.Add(item);
         }
 
-        // The sorted list this returns is not kept, so the model list stays in dictionary order.
-        this.SetAwards(SoulBoxLotteryModel.inst.rewards);
+        // The model list is refilled in the order returned here, with hero rewards first.
+        List<LotteryRewardData> sorted = this.SetAwards(SoulBoxLotteryModel.inst.rewards);
+        SoulBoxLotteryModel.inst.rewards.Clear();
+        SoulBoxLotteryModel.inst.rewards.AddRange(sorted);
     }
 
     private List<LotteryRewardData> SetAwards(List<LotteryRewardData> ads)
