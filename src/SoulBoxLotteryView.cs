@@ -1190,9 +1190,9 @@ public class SoulBoxLotteryView: BaseView
 
         };
 
-        // The extra diamond confirmation is tied to oneCostType only. The ten-draw branch merely
-        // picks which price to show.
-        if (oneCostType == SoulBoxLotteryCostType.OnlyRMBE)
+        // The extra diamond confirmation follows the cost type of the current mode. The ten-draw
+        // branch picks which price to show.
+        if ((isTenCost ? tenCostType : oneCostType) == SoulBoxLotteryCostType.OnlyRMBE)
             if (isTenCost)
                 GameUtils.RmbConsumeDoubleTips(soulBoxLotteryData.tenconsumRMB, doNext);
             else
