@@ -86,6 +86,7 @@ namespace SpaceTimeBattle
 
             // Each match state decides whether the opponent panel and the "not open" marker are
             // shown. The last branch also hides the countdown.
+            UI_TimeContainer.SetActive(true);
             if (model.CurrentMatchState == SpaceTimeBattleModel.eSpaceTBMatchState.InTheGame)
             {
                 UI_NotOpen.SetActive(false);
@@ -159,7 +160,7 @@ namespace SpaceTimeBattle
                         rex.LoadedAssets.transform.localPosition = Vector3.zero;
                         // Only the player's own model sets this flag, which is what blocks
                         // ShowMyself from reloading it.
-                        if (!isOtherPalyer) isRefresh = true;
+                        if (isOtherPalyer) isRefresh = true;
                     });
         }
 
