@@ -616,6 +616,7 @@ namespace SpaceTimeBattle
         /// </summary>
         private void SetMatchView()
         {
+            this.fightCdLab = null;
             for (var i = 0; i < this.UI_Table.transform.childCount; i++)
             {
                 this.UI_Table.transform.GetChild(i).gameObject.SetActive(false);
