@@ -162,7 +162,7 @@ namespace SpaceTimeBattle
                 for (int i = 0; i < model.MatchTimeList.Count; i++)
                 {
                     DateTime start = model.MatchTimeList[i + 1][1].date;
-                    if (start.Day == now.Day)
+                    if (start.Date == now.Date)
                     {
                         index = i + 1;
                         break;
