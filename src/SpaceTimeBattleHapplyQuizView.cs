@@ -164,6 +164,8 @@ public class SpaceTimeBattleHapplyQuizView : BaseViewWidgets
 	/// </summary>
 	public void AwardsNum ()
 	{
+		list.Clear ();
+		LastDatas.Clear ();
 		double num1 = 0;
 		double num2 = 0;
 		for (int i = 0; i < SpaceTimeBattleModel.Inst.WinList.Count; i++) {
@@ -187,7 +189,7 @@ public class SpaceTimeBattleHapplyQuizView : BaseViewWidgets
 			}
 			
 		}
-		// LastDatas is only appended to, so calling AwardsNum again shows the awards twice.
+		// LastDatas is rebuilt on each call, so it holds only the current totals.
 		foreach (KeyValuePair< string, AwardData > item in Utils.FormatCfgAward (list)) {
 			LastDatas.Add (item.Value);
 		}
