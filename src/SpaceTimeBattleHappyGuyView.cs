@@ -148,12 +148,11 @@ public class SpaceTimeBattleHappyGuyView : BaseViewWidgets
 	
 	public void GetAward ()
 	{
-		// With no awards from the server, the spin is not consumed locally and isbagin stays
-		// false.
+		// With no awards from the server, the spin is not consumed locally.
+		isbagin = true;
 		if (SpaceTimeBattleModel.Inst.award.Count > 0) {
 			var getAwardView = GetWidgets <CommonGetAwardView> (mAwardView, transform.parent);
 			getAwardView.ShowAwards (SpaceTimeBattleModel.Inst.award);
-			isbagin = true;
 			Restime--;
 			SpaceTimeBattleModel.Inst.time = Restime.ToString ();
 			UI_residueTime.setText (Lang.get ("SpaceTimeBattle_ResidueNum", SpaceTimeBattleModel.Inst.time));
