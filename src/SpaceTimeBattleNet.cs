@@ -635,11 +635,11 @@ public class SpaceTimeBattleNet : GameNetBase
         STBM.EndTime = msg.Value[3].getValueString().ToLong();
         long nowTime = STime.getNowUnixTime();
 
-        // At exactly StartingTime, or at or after EndTime, neither branch runs, and the state
+        // At or after EndTime, neither branch runs, and the state
         // stays as Clear left it.
         if (nowTime < STBM.StartingTime)
             STBM.CurrentMatchState = SpaceTimeBattleModel.eSpaceTBMatchState.Forecast;
-        else if (nowTime > STBM.StartingTime && nowTime < STBM.EndTime)
+        else if (nowTime >= STBM.StartingTime && nowTime < STBM.EndTime)
             STBM.CurrentMatchState = SpaceTimeBattleModel.eSpaceTBMatchState.SignUp;
     }
 
