@@ -124,6 +124,7 @@ public class SpaceTimeBattleView : BaseView
     {
         var StartingTime = STime.ConvertLongDateTime(Model.StartingTime);//比赛开始时间
         var EndTime = STime.ConvertLongDateTime(Model.EndTime);//比赛结束时间
+        UI_Help.gameObject.SetActive(true);
 
 
         //报名期
@@ -145,6 +146,7 @@ public class SpaceTimeBattleView : BaseView
             UI_Rankbtn.gameObject.SetActive(true);
             UI_AwardBtn.gameObject.SetActive(true);
             UI_Battlefield.gameObject.SetActive(true);
+            UI_HappyBattleBtn.gameObject.SetActive(true);
             // Within the results branch, the per-stage blocks below only hide buttons that were
             // just shown above, so the order of show-then-hide matters.
             if (Model.CurrentType == eSpaceTimeBattleType.PreliminaryOver)
