@@ -291,8 +291,8 @@ public class SpinPartyNet : GameNetBase
                 }
 
                 // Each shop row is [id, prop award, score award, max buys, bought count].
-                ErlArray array = (ErlArray) arr;
-                for (int i = 0; i < array.Value.Length; i++)
+                ErlArray array = arr as ErlArray;
+                for (int i = 0; array != null && i < array.Value.Length; i++)
                 {
                     ErlArray array1 = (ErlArray) array.Value[i];
                     BoardAwardData award = new BoardAwardData()
