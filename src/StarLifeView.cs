@@ -259,6 +259,7 @@ public class StarLifeView : BaseViewWidgets
             if (roleData.Lv < data.MaxLv)
             {
                 mNeedLv.text = Lang.get("ScriptLang_413") + data.MaxLv + Lang.get("ScriptLang_414");
+                mNeedBtn.gameObject.SetActive(true);
                 illume.GetComponent<FUIButton>().SetBttonDisableState(UIButtonColor.State.Disabled, true);
             }
             else
