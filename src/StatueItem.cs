@@ -155,7 +155,7 @@ public class StatueItem : BaseViewWidgets
     }
     private void ChangeRedPoint(params object[] msg)
     {
-        mRedPoint.SetActive(FeteGodModel.inst.CheckStatueRedPoint(mData));
+        mRedPoint.SetActive(mIsUseTempleView && !mData.IsReFlag && FeteGodModel.inst.CheckStatueRedPoint(mData));
     }
 
     /// <summary>
