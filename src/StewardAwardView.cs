@@ -68,7 +68,7 @@ public class StewardAwardView:BaseViewWidgets
         }
 
         // Closing here does not stop the method; cards are still credited and added below.
-        if (data.AwardList.Count == 0)
+        if (data.AwardList.Count == 0 && data.CardList.Count == 0)
         {
             Close();
         }
