@@ -387,6 +387,7 @@ public class StolelPracticeView : BaseView {
         mPauseTime = 0;
         mDownCountTime = 0;
         mWaitForCount = 0;
+        mDoubleHit = 0;
 
         mRed.fillAmount = 1;
         mYellow.fillAmount = 1;
@@ -1102,7 +1103,7 @@ public class StolelPracticeView : BaseView {
         }
         if (mRenderTexture != null)
         {
-            mRenderTexture.Release();
+            RenderTexture.ReleaseTemporary(mRenderTexture);
             mRenderTexture = null;
         }
         // Unsubscribing stops click events from reaching a destroyed view.
