@@ -179,10 +179,13 @@ public class BattleSceneManager : SceneManager {
         if (!(roleArgs.Role.Data[BattleRoleDef.eRoleProp.HP] > 0)) view.gameObject.SetActive(false);
 
         Dictionary<string, BattleRoleView> campRoles = RolesDic[roleArgs.Role.BirthCamp];
-        // A repeated uid replaces the earlier dictionary entry so Add does not throw.
+        // A repeated uid replaces the earlier view, which leaves the depth list and is disposed.
         if (campRoles.ContainsKey(roleArgs.Role.Data.Uid)) {
             UnityEngine.Debug.LogError("Already exist the role with the uid:  " + roleArgs.Role.Data.Uid);
+            BattleRoleView oldView = campRoles[roleArgs.Role.Data.Uid];
             campRoles.Remove(roleArgs.Role.Data.Uid);
+            if (null != mDepthList[roleArgs.Role.BirthCamp, (int)oldView.BattleRole.Data.DB.RolePosType]) mDepthList[roleArgs.Role.BirthCamp, (int)oldView.BattleRole.Data.DB.RolePosType].Remove(oldView);
+            oldView.Dispose();
         }
         campRoles.Add(roleArgs.Role.Data.Uid, view);
 
@@ -472,9 +475,9 @@ public class BattleSceneManager : SceneManager {
             else if (arrValue.Length.Equals(4)) {
                 float size = Utils.StrToFloat(arrValue[3].ToString());
                 MainCamera.LeastPermissions = 99;
-                // In the four-part form the first part is looked up as a uid, not a sid, and the
-                // size comes from the fourth part.
-                MainCamera.LookTargetFront(GetRoleViewByUid(targetSid, -1).transform, 999);
+                // In the four-part form the size comes from the fourth part.
+                List<BattleRoleView> views = GetRoleViewBySid(targetSid, -1);
+                if (views.Count > 0) MainCamera.LookTargetFront(views[0].transform, 999);
                 MainCamera.SetSize(size, true, 9999);
             }
         }
@@ -510,9 +513,9 @@ public class BattleSceneManager : SceneManager {
                 int iHalf = iCount >> 1;
                 int iBack = Mathf.RoundToInt(iCount / 3f);
                 int iFront = iCount - iBack;
-                // The comparison never returns 0, so roles with equal Z are ordered by their
-                // position in the list. The result is descending Z, with the largest Z at index 0.
-                mDepthList[c, r].Sort((BattleRoleView a, BattleRoleView b) => { return a.BattleRole.Data[BattleSystem.BattleRoleDef.eRoleProp.Z] >= b.BattleRole.Data[BattleRoleDef.eRoleProp.Z] ? -1 : 1; });
+                // The comparison returns 0 for equal Z. The result is descending Z, with the largest
+                // Z at index 0.
+                mDepthList[c, r].Sort((BattleRoleView a, BattleRoleView b) => { return b.BattleRole.Data[BattleRoleDef.eRoleProp.Z].CompareTo(a.BattleRole.Data[BattleRoleDef.eRoleProp.Z]); });
                 if (iCount > 1) {
                     for (int i = 0; i < iCount; i++) {
                         BattleRoleView role = mDepthList[c, r][i];

@@ -166,12 +166,17 @@ public class StorySceneManager : SceneManager
 	{
 		BattleEventArgs e = args[0] as BattleEventArgs;
 		BattleRoleView rv = BattleRoleView.create(e.Role);
-		// A duplicate uid replaces the earlier view in the dictionary; the old view stays in the
-		// depth list and is not disposed.
+		// A duplicate uid replaces the earlier view in the dictionary; the old view is removed
+		// from the depth list and disposed.
 		if(RolesDic[e.Role.BirthCamp].ContainsKey(e.Role.Data.Uid))
 		{
 			Debug.LogError("Already exist the role with the uid:  " + e.Role.Data.Uid);
+			BattleRoleView oldView = RolesDic[e.Role.BirthCamp][e.Role.Data.Uid];
 			RolesDic[e.Role.BirthCamp].Remove(e.Role.Data.Uid);
+			List<BattleRoleView> oldList = mDepthList[e.Role.BirthCamp, (int)oldView.BattleRole.Data.DB.RolePosType];
+			if(oldList != null)
+				oldList.Remove(oldView);
+			oldView.Dispose();
 		}
 		RolesDic[e.Role.BirthCamp].Add(e.Role.Data.Uid, rv);
 
@@ -332,7 +337,11 @@ public class StorySceneManager : SceneManager
 				float distance = Utils.StrToFloat(((object)temp[3]).ToString());
 				MainCamera.LeastPermissions = 99;
 				// 保障镜头位置为原本位置
-				MainCamera.LookTargetFront(GetRoleViewByUid(roleSid , -1).transform , 999);
+				List<BattleRoleView> views = GetRoleViewBySid(roleSid , -1);
+				if(views.Count > 0)
+				{
+					MainCamera.LookTargetFront(views[0].transform , 999);
+				}
 				MainCamera.SetSize(distance , true, 9999);
 			}
 		}  
@@ -368,11 +377,14 @@ public class StorySceneManager : SceneManager
 				int roleCount = mDepthList[i, j].Count;
 				int median = roleCount >> 1;
 
-				// Higher HP sorts first. The comparer never returns 0, which List.Sort may treat
-				// as inconsistent for equal HP.
+				// Higher HP sorts first. The comparer returns 0 for equal HP.
 				mDepthList[i, j].Sort((BattleRoleView a, BattleRoleView b) =>
 				{
-					return (a.BattleRole.Data[BattleRoleDef.eRoleProp.HP] >= b.BattleRole.Data[BattleRoleDef.eRoleProp.HP]) ? -1 : 1;
+					if(a.BattleRole.Data[BattleRoleDef.eRoleProp.HP] > b.BattleRole.Data[BattleRoleDef.eRoleProp.HP])
+						return -1;
+					if(a.BattleRole.Data[BattleRoleDef.eRoleProp.HP] < b.BattleRole.Data[BattleRoleDef.eRoleProp.HP])
+						return 1;
+					return 0;
 				});
 				if(roleCount > 1)
 				{
