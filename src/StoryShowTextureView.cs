@@ -104,8 +104,8 @@ public class StoryShowTextureView : BaseView
     {
         //加到剧情播放管理对象
         GameStoryManager.s_instance.OnAddGameStoryObjectInfo(gameObject, closeDelayTime, true);
-        // The flag is never cleared here, so once set, later close timers skip closing until the
-        // view is destroyed.
+        // The flag is not cleared here; the close timer that skips closing clears it so a later
+        // timer can close.
         if (isShowing)
             //如果正在执行旧的，则新的会无法改变图片等外观效果，此时记录此需求，于延迟关闭时重新做逻辑
             isShowSameTime = true;
@@ -133,14 +133,14 @@ public class StoryShowTextureView : BaseView
         // chat view is fetched again; the !this check only stops work on a destroyed view.
         SetTimeout.add(closeDelayTime, delegate()
         {
-            if (!this)
-            {
-                return;
-            }
             StoryChatView _chatView = Facade.getModuleView<StoryChatController, StoryChatView>();
             if (_chatView != null)
             {
                 _chatView.ShowMask(false);
+            }
+            if (!this)
+            {
+                return;
             }
         }, true, true);
 
@@ -173,18 +173,23 @@ public class StoryShowTextureView : BaseView
             }
         });
         _stoleCard.transform.position = _position;
-        // The converted position is only computed and never assigned back to the card, which keeps
-        // the world position set just above.
+        // The converted position replaces the world position set just above.
         Vector3 _finalPisition = _stoleCard.transform.position;
         Camera _camera = (BattleSceneManager.inst.MainCamera != null ? BattleSceneManager.inst.MainCamera.GetComponent<Camera>() : Camera.main);
         _finalPisition = _camera.WorldToViewportPoint(_finalPisition); //世界坐标转换成视口坐标
         _finalPisition = UICamera.currentCamera.ViewportToWorldPoint(_finalPisition); //视口坐标转换世界坐标--UICamera
         _finalPisition.z = 0f; //需要重新设置z轴，否则我这个预制体会迷之钻到地下去
-        // Keys join the two ids, so "1"+"23" and "12"+"3" collide; on a duplicate key the new card
-        // is created but not tracked, and DestroyStole cannot remove it.
+        _stoleCard.transform.position = _finalPisition;
+        // Keys join the two ids, so "1"+"23" and "12"+"3" collide; on a duplicate key the older card
+        // is destroyed and the new card takes its place.
         if (!StoryShowTextureModel.s_instance.m_stoleCardDic.ContainsKey(_stoleSid + _heroSid))
         {
             StoryShowTextureModel.s_instance.m_stoleCardDic.Add(_stoleSid + _heroSid, _stoleCard);
+        }
+        else
+        {
+            Destroy(StoryShowTextureModel.s_instance.m_stoleCardDic[_stoleSid + _heroSid]);
+            StoryShowTextureModel.s_instance.m_stoleCardDic[_stoleSid + _heroSid] = _stoleCard;
         }
     }
 
@@ -298,13 +303,17 @@ public class StoryShowTextureView : BaseView
         //结束动作
         SetTimeout.add(closeDelayTime, delegate()
         {
-            // The close is skipped when another show overlapped this one.
+            // The close is skipped when another show overlapped this one, and the flag is cleared.
             if (!isShowSameTime)
             {
                 Log.l(new object[] { "no show................................." });
                 isShowing = false;
                 isShowSameTime = false;
                 close<StoryShowTextureView>();
+            }
+            else
+            {
+                isShowSameTime = false;
             }
         }, true, true);
     }
