@@ -35,7 +35,7 @@ public class SummitChooseFightRoleLeftItem : BaseViewWidgets
         // Drop and drag-over events carry the name of the dragged object so the parent can tell
         // which item moved.
         UIEventListener.Get(UI_Bg.gameObject).onDrop = (a, b) => DispatchEvent(eEventName.Drop, this, b.name);
-        UIEventListener.Get(UI_Bg.gameObject).onDragOver = a => DispatchEvent(eEventName.DragOver, this, a.name);
+        UIEventListener.Get(UI_Bg.gameObject).onDragOver = a => DispatchEvent(eEventName.DragOver, this, UICamera.currentTouch.dragged.name);
         UIEventListener.Get(UI_Bg.gameObject).onClick = go => DispatchEvent(eEventName.Click, this);
     }
 
