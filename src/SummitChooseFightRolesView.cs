@@ -292,7 +292,7 @@ public class SummitChooseFightRolesView : BaseViewWidgets
                 "scale", UI_ChooseRoles[2].transform.localScale, "time", time));
             iTween.ScaleTo(UI_ChooseRoles[2].gameObject, iTween.Hash(
                 "scale", UI_ChooseRoles[0].transform.localScale, "time", time));
-            LockUI(true, "SummitChooseFightRole Anim", 0.3f);
+            LockUI(true, "SummitChooseFightRole Anim", time);
         }
         else if (item.transform.localPosition.x > 100)
         {
@@ -638,9 +638,12 @@ public class SummitChooseFightRolesView : BaseViewWidgets
     {
         CallBack<int> call = null;
         // Each successful request sends the next one, always picking carousel card 0.
-        call = (i) => SummitPVPNet.Inst.ChooseFightRole(0, () => call(i + 1));
-        for (int i = mLeftCurSelected; i < mModel.CurFightRoles.Length; i++)
-            call(i);
+        call = (i) =>
+        {
+            if (i < mModel.CurFightRoles.Length)
+                SummitPVPNet.Inst.ChooseFightRole(0, () => call(i + 1));
+        };
+        call(mLeftCurSelected);
     }
 
 }
