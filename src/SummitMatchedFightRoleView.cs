@@ -209,6 +209,7 @@ public class SummitMatchedFightRoleView : BaseViewWidgets
 
     private void InitFightRoles(int type)
     {
+        GameUtils.TransfClearChilds(UI_FightRoleRoot[type].transform);
         for (var i = 0; i < mFightRoles[type].GetLength(0); i++)
         {
             for (var j = 0; j < mFightRoles[type].GetLength(1); j++)
@@ -228,11 +229,11 @@ public class SummitMatchedFightRoleView : BaseViewWidgets
         RoleConfig[] nRoles = Array.ConvertAll(mModel.CurFightRoles, o => GameConfig.get<RoleConfig>(o.Sid));
 
         // Banned roles sort to the end; the rest are ordered by types[3]. Two banned roles compare
-        // as 1 both ways, so their relative order is not defined.
+        // as equal.
         nRoles.sort((a, b) =>
         {
             if (mBanedAllRoles.Contains(a.Sid))
-                return 1;
+                return mBanedAllRoles.Contains(b.Sid) ? 0 : 1;
             else if (mBanedAllRoles.Contains(b.Sid))
                 return -1;
             else if (a.types[3] != b.types[3])
@@ -496,6 +497,7 @@ public class SummitMatchedFightRoleView : BaseViewWidgets
         mFightRoles[0] = new SummitMatchedFightRoleItem[mModel.CurPlayMode.RowNum, 3];
         mFightRoles[1] = new SummitMatchedFightRoleItem[mModel.CurPlayMode.RowNum, 3];
         mBanedAllRoles = new HashSet<string>(banAllRoles);
+        SelectedRoles.Clear();
 
         UI_Name[0].text = UserInfoModel.inst.Nickname;
         UI_Name[1].text = mModel.TargetData.Name;
