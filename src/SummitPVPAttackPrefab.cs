@@ -11,6 +11,7 @@ public class SummitPVPAttackPrefab : BaseViewWidgets
     private GameObject HasGet;
     private GameObject NoGet;
     private FUILabel num;
+    private bool mClaiming;
     
     SummitAttackAwardConfig mData;
     protected override void Awake()
@@ -25,6 +26,7 @@ public class SummitPVPAttackPrefab : BaseViewWidgets
 
     private void InitItem()
     {
+        mClaiming = false;
         num.text = Lang.get("Summit_AttackNum", mData.num);
         if (SummitPVPNetModel.Inst.IsGetAttackAward(mData.num.ToInt()))
         {
@@ -43,22 +45,25 @@ public class SummitPVPAttackPrefab : BaseViewWidgets
 
                 GetButton.OnClickCallback = delegate(GameObject go)
                 {
+                    if (mClaiming)
+                        return;
+                    mClaiming = true;
 
-                    // The award popup opens right after the request and does not wait for the
-                    // server reply.
+                    // The award popup opens once the server reply arrives.
                     SummitPVPNet.Inst.SummitGetAward(mData.num.ToInt(), delegate()
                     {
+                        mClaiming = false;
                         SummitPVPNetModel.Inst.addGetAttackAward(mData.num.ToInt());
                         HasGet.SetActive(true);
                         NoGet.SetActive(false);
                         GetButton.gameObject.SetActive(false);
                         ((SummitPVPAwardView) ParentView).updateScrollView();
-                    });
 
-                    int[][] awards = Config.get<SummitAttackAwardConfig>(mData.num).awards;
-                    //奖励界面的机制设计不合理 需要传递一个父窗口
-                    CommonGetAwardView getAward = GetWidgets<CommonGetAwardView>(ParentView.ViewInfo.TransfDic["GetAwardView"], ((SummitPVPAwardView) ParentView).transform.parent, null);
-                    getAward.ShowAwards(awards, null);
+                        int[][] awards = Config.get<SummitAttackAwardConfig>(mData.num).awards;
+                        //奖励界面的机制设计不合理 需要传递一个父窗口
+                        CommonGetAwardView getAward = GetWidgets<CommonGetAwardView>(ParentView.ViewInfo.TransfDic["GetAwardView"], ((SummitPVPAwardView) ParentView).transform.parent, null);
+                        getAward.ShowAwards(awards, null);
+                    });
                 };
             }
             else
