@@ -128,9 +128,8 @@ public class SummitPVPNetController : BaseController
         BattleSceneManager.inst.PauseCount = 1;
 
         this.GetModel<SummitPVPNetModel>().BattleCurBout = BattleSceneManager.inst.Scene.SceneScript.CompanyIndex;
-        // Only this side's score slot is written, as 1 for a win of this round and 0 otherwise,
-        // not a running total.
-        this.GetModel<SummitPVPNetModel>().BattleCurWinCount[0] = (WinCamp == mCamp ? 1 : 0);
+        // The round winner's score slot is incremented: slot 0 for this side, slot 1 for the enemy.
+        this.GetModel<SummitPVPNetModel>().BattleCurWinCount[WinCamp == mCamp ? 0 : 1]++;
 
         BaseView.getView<BattleView>().UpdateSummitPVPNetTitleInfo();
 
