@@ -381,9 +381,9 @@ public class SuperCarnivalItem : BaseViewWidgets
 
             case (int)eSupercarnivalTaskType.monster_kill:
                 {
-                    // This type counts as ready while num does not exceed needNum[0], the opposite
-                    // direction to the counting tasks.
-                    mCan = mData.num <= mData.baseData.needNum[0];
+                    // This type counts as ready once num reaches needNum[0], the same direction as
+                    // the counting tasks.
+                    mCan = mData.num >= mData.baseData.needNum[0];
 
                     mNumLab.gameObject.SetActive(false);
 
