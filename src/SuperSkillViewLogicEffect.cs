@@ -237,6 +237,11 @@ public class SuperSkillViewLogicEffect : EffectScript
     {
         if (RoleView.BattleRole != null)
             RoleView.BattleRole.RemoveEvent(BattleDef.eEvent.SUPER_SKILL_END, onSuperSkillEnd);
+        if (null != mSuperSkillScene)
+        {
+            mSuperSkillScene.RemoveEvent(BattleDef.eEvent.DEBUG_LOG, onBattleLog);
+            mSuperSkillScene.RemoveEvent(BattleDef.eEvent.DEBUG_ERROR_LOG, onBattleErrorLog);
+        }
         base.OnDestroy();
     }
 }
