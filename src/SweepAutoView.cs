@@ -131,9 +131,9 @@ public class SweepAutoView : BaseViewWidgets
 
         for (int i = 0; i < SweepData.Count; i++)
         {
-            ItemConfig config = Config.get<ItemConfig>(SweepData[i].itemSid);
+            ItemConfig config = SweepData[i].itemSid != null ? Config.get<ItemConfig>(SweepData[i].itemSid) : null;
 
-            for (int typeIndex = 0; typeIndex < config.originType.Length; typeIndex++)
+            for (int typeIndex = 0; config != null && typeIndex < config.originType.Length; typeIndex++)
             {
                 // Only origin type 1 entries lead to a sweep; other acquisition routes are
                 // skipped.
@@ -247,16 +247,18 @@ public class SweepAutoView : BaseViewWidgets
                 }
                  
             }
-            // Completion is reported only once the last entry is satisfied; earlier entries were
+            // Completion is reported once the last entry has been handled; earlier entries were
             // already looped until satisfied.
             if(SweepData.Count -1 == i)
             {
                 if(SweepData[SweepData.Count - 1].needNum <= 0)
                 {
                     SweepStop(1, isSingle);
+                    yield break;
                 }
             }
         }
+        SweepStop(1, isSingle);
     }
 
     void SweepStop(int type, bool single)
