@@ -144,7 +144,7 @@ public class TalentTierData
                     if (talentPointList[i].lv > 0)
                     {
                         hasLv = true;
-                        break;
+                        continue;
                     }
                 }
                 else
