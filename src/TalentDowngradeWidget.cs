@@ -131,8 +131,8 @@ public class TalentDowngradeWidget : BaseViewWidgets
     private void ShowNeedCostRmbCount()
     {
         int cost = mModel.GetDowngradeRmb(mCount, mPointData);
-        // Red when the cost is not below the balance; an exact match also shows red.
-        if (cost < UserInfoModel.inst.RMB)
+        // Red when the cost is above the balance; an exact match shows white.
+        if (cost <= UserInfoModel.inst.RMB)
             mCostRmbLab.text = string.Format("[ffffff]{0}[-]", cost);
         else
             mCostRmbLab.text = string.Format("[c14f4f]{0}[-]", cost);
