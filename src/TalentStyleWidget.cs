@@ -247,6 +247,7 @@ public class TalentStyleWidget : BaseViewWidgets
         LightEffectActive(show);
         // The lock wiggles only while the skill is ready to activate.
         mSkillLock.GetComponent<TweenRotation>().enabled = show;
+        if (!show) mSkillLock.transform.localRotation = Quaternion.Euler(0, 0, 0);
     }
 
     void LightEffectActive(bool active)
