@@ -441,6 +441,7 @@ public class TargetAwardView : BaseView
                             }
                         }
                     };
+                    m_goOrGetBtn.OnClickCallback(obj);
                 }
             };
         }
@@ -723,6 +724,7 @@ public class TargetAwardView : BaseView
     private void ShowVip()
     {
         mVipContent.SetActive(true);
+        CurrentCount++;
         mVipDesc.text = Lang.get("ScriptLang_510");
         if (m_done)
         {
@@ -733,9 +735,9 @@ public class TargetAwardView : BaseView
                 CallBack getBack = delegate ()
                 {
                     // The VIP level defaults to 1 and is read from TaskReward[0][2] only when
-                    // there is more than one reward row.
+                    // the first reward row has a third column.
                     int vip = 1;
-                    if (m_config.TaskReward.Length > 1)
+                    if (m_config.TaskReward.Length > 0 && m_config.TaskReward[0].Length > 2)
                     {
                         vip = Utils.StrToInt(m_config.TaskReward[0][2]);
                     }
