@@ -298,8 +298,8 @@ public class TaskSystemView : BaseView {
             // Achievement activity has one current stage, fetched with argument 0. Daily lookups
             // use 1 as the first argument of OnHasTaskActiveStep.
             int _sid = TaskSystemModel.s_instance.OnGetCurrentStage(0);
-            TaskActiveConfig config = Config.getConfig("TaskActiveConfig")[_sid.ToString()] as TaskActiveConfig;
-            tip = TaskSystemModel.s_instance.m_achievementActiveCount >= config.ConditionCount && !TaskSystemModel.s_instance.OnHasTaskActiveStep(0, _sid);
+            TaskActiveConfig config = Config.getConfig("TaskActiveConfig").ContainsKey(_sid.ToString()) ? Config.getConfig("TaskActiveConfig")[_sid.ToString()] as TaskActiveConfig : null;
+            tip = null != config && TaskSystemModel.s_instance.m_achievementActiveCount >= config.ConditionCount && !TaskSystemModel.s_instance.OnHasTaskActiveStep(0, _sid);
         }
         for (int i = 0; i < mSuccessRedPoint.Length; i++) {
             mSuccessRedPoint[i].SetActive(tip);
@@ -491,9 +491,9 @@ public class TaskSystemView : BaseView {
         int _sid = TaskSystemModel.s_instance.OnGetCurrentStage(0);
         TaskActiveConfig _config = null;
         ConfigData configData;
-        // TryGetValue leaves _config null when the stage has no config entry. The lines below then
-        // dereference it.
+        // Past the last stage, which has no config entry, the last stage (claimed) is shown.
         Config.getConfig("TaskActiveConfig").TryGetValue(_sid.ToString(), out configData);
+        if (configData == null) Config.getConfig("TaskActiveConfig").TryGetValue((--_sid).ToString(), out configData);
         if (configData != null) _config = configData as TaskActiveConfig;
         m_achievementActiveTittle.setText(Lang.get("ScriptLang_515") + TaskSystemModel.s_instance.m_achievementActiveCount + "/" + _config.ConditionCount);
         m_achievementActiveProgress.SetMaxValue(_config.ConditionCount);
