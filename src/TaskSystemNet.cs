@@ -43,11 +43,10 @@ public class TaskSystemNet : GameNetBase
             {
                 ErlArray taskArray = (ErlArray)array.Value[i];
                 string id = taskArray.Value[0].getValueString();
-                TaskSystemConfig config = Config.getConfig("TaskSystemConfig")[id] as TaskSystemConfig;
-                if (config!=null)
-                {
-                    achieveType = config.TaskType;
-                }
+                TaskSystemConfig config = Config.get<TaskSystemConfig>(id);
+                // A task without a local config is left out: the task model reads each task's config.
+                if (config == null) continue;
+                achieveType = config.TaskType;
                 int status =Utils.StrToInt(taskArray.Value[2].getValueString());
                 string progress = string.Empty;
                 // An empty progress list is stored as progress "0" for this push.
@@ -245,6 +244,8 @@ public class TaskSystemNet : GameNetBase
             {
                 ErlArray taskArray = (ErlArray)_erlArray.Value[i];
                 taskID = taskArray.Value[0].getValueString();
+                // A task without a local config is left out: the task model reads each task's config.
+                if (Config.get<TaskSystemConfig>(taskID) == null) continue;
                 status = Utils.StrToInt(taskArray.Value[2].getValueString());
                 TaskSystemConfig config = null;
                 //查看是否有进度
