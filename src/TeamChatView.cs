@@ -240,9 +240,10 @@ public class TeamChatView : VoiceBaseWidget
     #region Logic
     void AddTheSameChat(string sendStr)
     {
-        // Overwrites the content of the final entry in the team chat list; an empty list would
-        // throw here.
-        ChatBaseData chatData = ChatModel.inst.ChatTeamWar.ChatList[ChatModel.inst.ChatTeamWar.Count - 1];
+        // Overwrites the content of the player's own newest entry in the team chat list (kept
+        // sorted newest first); without one, nothing is overwritten.
+        ChatBaseData chatData = ChatModel.inst.ChatTeamWar.ChatList.Find(c => c.user.Uid == UserInfoModel.inst.Uid);
+        if (chatData == null) return;
         chatData.chatContent = sendStr;
         AddChat(chatData);
     }
