@@ -367,7 +367,7 @@ public class TeamFightLoadingView : BaseView
     /// <summary>
     /// Splits the chosen team across two grids in pairs: even indexes go to teamGrid1 and odd ones
     /// to teamGrid2. For example, 6 roles put 0, 2, 4 in the first grid and 1, 3, 5 in the second.
-    /// The loop reads team[i + 1], so the team count is expected to be even.
+    /// With an odd count, the last role goes to teamGrid1 alone.
     /// </summary>
     private void LoadTswTeam(TeamFightUser oppRole, UIGrid teamGrid1, UIGrid teamGrid2)
     {
@@ -377,8 +377,11 @@ public class TeamFightLoadingView : BaseView
             GameObject grid = NGUITools.AddChild(teamGrid1.gameObject, mRole);
             LoadRole(grid.transform, team[i]);
 
-            grid = NGUITools.AddChild(teamGrid2.gameObject, mRole);
-            LoadRole(grid.transform, team[i + 1]);
+            if (i + 1 < team.Count)
+            {
+                grid = NGUITools.AddChild(teamGrid2.gameObject, mRole);
+                LoadRole(grid.transform, team[i + 1]);
+            }
             // Together with the loop increment, this moves two roles per pass.
             i++;
         }
