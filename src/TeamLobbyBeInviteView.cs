@@ -96,9 +96,9 @@ public class TeamLobbyBeInviteView : BaseViewWidgets
         // Mode 2 declines. On success the row is removed locally; on failure the list is fetched
         // again so it matches the server.
         TeamServerWarNet.Inst.JoinTeam(data.TeamUid, 2, () => { 
-            // Removes by captured index, so the list must not have changed between the click and
-            // the reply.
-            TeamServerWarModel.Inst.BeInviteList.RemoveAt(index);
+            // Removes by captured entry, so earlier removals between the click and the reply do
+            // not shift it.
+            TeamServerWarModel.Inst.BeInviteList.Remove(data);
             ResetPosition();
         }, () => {
             TeamServerWarNet.Inst.GetInvite(() => {
