@@ -316,13 +316,15 @@ public class TeamServerWarFinalRecordView : BaseViewWidgets
         mCurState = (mCurDay * 2) + 7;
         if (!mHadGetMatchData.ContainsKey(mCurState))
         {
-            GameNetBase.getNet<TeamServerWarNet>().GetLog(mCurState, () =>
+            int reqState = mCurState;
+            GameNetBase.getNet<TeamServerWarNet>().GetLog(reqState, () =>
             {
-                // This callback reads mCurState at the time the response arrives, not at the time
-                // of the request. If the user switches tabs before the response, the shown list
-                // and the cached key follow the newer state.
-                DayClickShow(mCurDay);
-                mHadGetMatchData.Add(mCurState, 0);
+                // This callback uses the state captured at the time of the request for the cached
+                // key. The list is only shown if the user is still on that state when the
+                // response arrives.
+                mHadGetMatchData[reqState] = 0;
+                if (reqState == mCurState)
+                    DayClickShow(mCurDay);
             });
         }
         else
@@ -344,10 +346,12 @@ public class TeamServerWarFinalRecordView : BaseViewWidgets
 
         if (!mHadGetMatchData.ContainsKey(mCurState))
         {
-            GameNetBase.getNet<TeamServerWarNet>().GetLog(mCurState, () =>
+            int reqState = mCurState;
+            GameNetBase.getNet<TeamServerWarNet>().GetLog(reqState, () =>
             {
-                DayClickShow(mCurDay + 1);
-                mHadGetMatchData.Add(mCurState, 0);
+                mHadGetMatchData[reqState] = 0;
+                if (reqState == mCurState)
+                    DayClickShow(mCurDay + 1);
             });
         }
         else
