@@ -238,9 +238,10 @@ public class TeamServerWarGroupFightView : BaseViewWidgets
         {
             for (int i = 0; i < name.Length; i++)
             {
-                name[i].transform.parent.Find("noRole").gameObject.SetActive(false);
+                name[i].transform.parent.Find("noRole").gameObject.SetActive(i >= data.TeamPlayer.Count);
+                name[i].setText("");
             }
-            // Slots past TeamPlayer.Count keep their previous text. A team with more than three
+            // Slots past TeamPlayer.Count are shown empty. A team with more than three
             // players would overrun the three-slot arrays.
             for (int i = 0; i < data.TeamPlayer.Count; i++)
             {
