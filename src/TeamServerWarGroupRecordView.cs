@@ -302,18 +302,21 @@ public class TeamServerWarGroupRecordView : BaseViewWidgets
         {
             GameNetBase.getNet<TeamServerWarNet>().GetLog(day, new CallBack(()=>
                 {
-                    if (!mModel.GroupRecord.ContainsKey(day))
-                        mCurRecord = new System.Collections.Generic.List<TeamServerWarGroupRecordData>();
-                    else
-                        mCurRecord = mModel.GroupRecord[day];
+                    if (mDayIndex == day)
+                    {
+                        if (!mModel.GroupRecord.ContainsKey(day))
+                            mCurRecord = new System.Collections.Generic.List<TeamServerWarGroupRecordData>();
+                        else
+                            mCurRecord = mModel.GroupRecord[day];
 
-                    //刷新列表
-                    mScroll.cleanAll();
-                    mScroll.reLoad(mCurRecord.Count);
+                        //刷新列表
+                        mScroll.cleanAll();
+                        mScroll.reLoad(mCurRecord.Count);
+                    }
 
-                    // The day is marked as fetched only after the reply arrives. Clicking the same
-                    // tab again before that is blocked by TabStateChange, not by this dictionary.
-                    mHadGetData.Add(day, 0);
+                    // The day is marked as fetched only after the reply arrives. A second request for
+                    // the same day may be sent before that, so the key is set rather than added.
+                    mHadGetData[day] = 0;
                 }));
         }
     }
