@@ -18,6 +18,7 @@ public class TeamServerWarGuessView : BaseViewWidgets
 
     private TeamServerWarModel mModel;
     private TeamServerWarGroupRecordData mData;
+    private bool mStarted;
 
     protected override void Awake()
     {
@@ -43,15 +44,17 @@ public class TeamServerWarGuessView : BaseViewWidgets
 
         
 
-        // InitAllItem is called here and again in SetData, and each call adds another pair of
-        // items. It reads mData, so SetData must have run before Start.
+        // InitAllItem is called here, and in SetData only once Start has run, and each call adds
+        // another pair of items. It reads mData, so SetData must have run before Start.
+        mStarted = true;
         InitAllItem();
     }
 
     public void SetData(TeamServerWarGroupRecordData data)
     {
         mData = data;
-        InitAllItem();
+        if (mStarted)
+            InitAllItem();
     }
 
     private void InitStatic()
