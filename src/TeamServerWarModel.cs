@@ -546,12 +546,12 @@ public class PlayRecordBattle : MonoBehaviour
         onStart(mBattles[mIndex].Value);
         mIndex++;
 
-        Log.l(new UnityEngine.Color(5f,116f,206f), "===============================第", mIndex, "条战斗开始===============================");
+        Log.l(new UnityEngine.Color(5f / 255f, 116f / 255f, 206f / 255f), "===============================第", mIndex, "条战斗开始===============================");
 
         // After the last battle starts the index wraps to 0, so the list replays from the start,
         // and a marker file is written.
         if (mIndex >= mBattles.Count) {
-            Log.l(new UnityEngine.Color(5f,116f,206f), "===============================这是最后一条战斗日志了===============================");
+            Log.l(new UnityEngine.Color(5f / 255f, 116f / 255f, 206f / 255f), "===============================这是最后一条战斗日志了===============================");
 
             string path = Application.persistentDataPath + "/BattleTest/";
             if (!Directory.Exists(path)) Directory.CreateDirectory(path);
@@ -600,7 +600,7 @@ public class PlayRecordBattle : MonoBehaviour
         yield return 0;
         BattleView.IsDebugTestBattle = true;
         BattleSceneManager.inst.PauseCount = 1;
-        while (true)
+        while (BattleSceneManager.inst.Scene == scene)
         {
             yield return 0;
             BattleSceneManager.inst.UpdateCamera();
