@@ -47,9 +47,9 @@ public class TeamServerWarNet : GameNetBase
             {
                 ErlArray erlArr = (ErlArray)data.Value[1];
                 ChatBaseData newData = ResolveChatRecord(erlArr);
-                // The cursor is taken before the record is added, so it is the count minus one at
-                // that moment. With 4 records already listed, the new one gets cursor 3.
-                newData.cursor = ChatModel.inst.ChatTeamWar.ChatList.Count - 1;
+                // The cursor is taken before the record is added, so it is the count at that
+                // moment. With 4 records already listed, the new one gets cursor 4.
+                newData.cursor = ChatModel.inst.ChatTeamWar.ChatList.Count;
                 bool ret = ChatModel.inst.ChatTeamWar.AddUserToList(newData);
                 // The update event is dispatched only when AddUserToList returns false.
                 if (!ret)
