@@ -260,7 +260,10 @@ public class TeamServerWarRankView : BaseViewWidgets
             {
                 // The level is marked as fetched before reading the model. If GroupRank lacks the
                 // level, it stays marked and later clicks throw as well.
-                mHadGetData.Add(level, 0);
+                mHadGetData[level] = 0;
+
+                if (mLastSelect != go)
+                    return;
 
                 mCurData = mModel.GroupRank[level];
 
