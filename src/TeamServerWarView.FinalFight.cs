@@ -265,7 +265,7 @@ public class TeamServerWarFinalFightView : BaseViewWidgets
 
         // The page arrows are shown only when there is more than one page, since paging wraps
         // around.
-        bool btnShow = mModel.FinalGroupData.Length > 1;
+        bool btnShow = mModel.FinalGroupData != null && mModel.FinalGroupData.Length > 1;
         mLeftBtn.gameObject.SetActive(btnShow);
         mRightBtn.gameObject.SetActive(btnShow);
 
