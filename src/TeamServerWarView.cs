@@ -97,7 +97,7 @@ public class TeamServerWarView : BaseView
     public void InitView()
     {
         BaseViewWidgets baeView = null;
-        // Defaults to the group-fight help; the lobby branch sets it back to false.
+        // Defaults to the group-fight help; the lobby and sign-up branches set it back to false.
         mIsMyTeam = true;
         switch (TeamServerWarModel.Inst.State)
         {
@@ -116,6 +116,7 @@ public class TeamServerWarView : BaseView
                 }
                 else
                 {
+                    mIsMyTeam = false;
                     // Players without a team or sign-up see the first-time sign-up page before
                     // sign-up opens, or when no champion data exists; otherwise they see the page
                     // that has champion data.
