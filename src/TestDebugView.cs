@@ -61,7 +61,13 @@ public class TestDebugView : BaseView
         var arr = mCmd.Split(' ');
         // Commands must be public methods whose single parameter takes a string[]. With no second
         // token an empty array is passed, so commands that index args[0] throw on it.
-        GetType().GetMethod(arr[0]).Invoke(this, new object[] { arr.Length > 1 ? arr[1].Split(',') : new string[] { } });
+        var method = GetType().GetMethod(arr[0]);
+        if (method == null)
+        {
+            Log.l("Unknown command : ", arr[0]);
+            return;
+        }
+        method.Invoke(this, new object[] { arr.Length > 1 ? arr[1].Split(',') : new string[] { } });
     }
 
     /// <summary>
