@@ -20,11 +20,13 @@ public class TestGeneralBattle : MonoBehaviour
         // next battle is requested and the cache is freed in between.
         SetTimeout.add(5f, () =>
         {
+            if (this == null) return;
             BattleSceneManager.inst.ExitScene(true);
         });
 
         SetTimeout.add(10f, () =>
         {
+            if (this == null) return;
             AssetsCachePool.Release(false);
             Resources.UnloadUnusedAssets();
             System.GC.Collect();
