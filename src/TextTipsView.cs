@@ -232,6 +232,7 @@ public class TextTipsView : BaseView
             t_alpha.from = 1f;
             t_alpha.to = 0;
             t_alpha.ResetToBeginning();
+            t_alpha.enabled = true;
             t_alpha.SetOnFinished(() => {
             });
             msg.RemoveAt(0);
