@@ -42,8 +42,8 @@ public class ThanatosDominateBuffEffect : EffectScript
 
         mCount = buff.DominateNum;
         mLabel.text ="x"+ mCount;
-        // At zero or below the items keep their last state while the label still shows the count.
-        if (mCount > 0)
+        // Below zero the items keep their last state while the label still shows the count.
+        if (mCount >= 0)
         {
             for (int i = 0; i < mItems.Length; i++)
             {
