@@ -351,6 +351,8 @@ public class ThreeWorldModel : BaseModel {
 			// indexList makes sure each hero index is tried at most once. Heroes already picked by
 			// either side are skipped.
 			while (true) {
+				if (indexList.Count >= allHeros.Count)
+					break;
 				temp = UnityEngine.Random.Range(0, allHeros.Count);
 				if (indexList.Contains(temp))
 					continue;
@@ -359,9 +361,9 @@ public class ThreeWorldModel : BaseModel {
 				if (hero.isSelect)
 					continue;
 				tList.Add(hero);
-				// A hero is kept only while its position count, including this hero, stays below
+				// A hero is kept only while its position count, including this hero, stays within
 				// the "job" limit. Otherwise it is taken out of the working list again.
-				if (GetRolePosTypeCount(tList, hero.baseConfig.RolePosType) < maxCount) {
+				if (GetRolePosTypeCount(tList, hero.baseConfig.RolePosType) <= maxCount) {
 					cacheHeros.Add(hero.sid);
 					count--;
 				} else {
