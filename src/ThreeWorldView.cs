@@ -71,7 +71,10 @@ public class ThreeWorldView : BaseView
     {
         base.OnDestroy();
         if (mRenderTexture != null)
+        {
             mRenderTexture.Release();
+            Destroy(mRenderTexture);
+        }
         // The global listeners added in Awake are removed here so events do not reach a destroyed
         // view.
         GlobalEvent.remove(eEventName.TimeToTwelveClock, TimeToTwelveClock);
@@ -203,6 +206,8 @@ public class ThreeWorldView : BaseView
         // and re-checks at the next rest time, any other state shows the rest hint and re-checks
         // at the next match time. The call re-arms itself, so each call adds another pending
         // timeout.
+        if (!this)
+            return;
         int state = mModel.NowTimeFightState();
         if (state == MatchType.Active)
         {
