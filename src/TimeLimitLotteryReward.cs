@@ -56,18 +56,18 @@ public class TimeLimitLotteryReward : BaseViewWidgets
     {
         mEffect.SetActive(true);
         // Only the first entry of the other-award list is shown. AddPropToBag still grants every
-        // entry. If that first entry has no item data, the panel keeps whatever state it already
-        // had.
+        // entry. If that first entry has no item data or config, the panel is hidden.
+        mOtherAwardObj.SetActive(false);
         if (TimeLimitLotteryModel.inst.LotteryOtherAwardList.Count > 0)
         {
             AwardData data = TimeLimitLotteryModel.inst.LotteryOtherAwardList[0];
             if (data.mItemData != null)
             {
                 mOtherAwardTips.text = Lang.get("ScriptLang_531");
-                mOtherAwardObj.SetActive(true);
                 ItemConfig itemConfig = GameConfig.get<ItemConfig>(data.mItemData.sid);
                 if (itemConfig != null)
                 {
+                    mOtherAwardObj.SetActive(true);
                     mPropIcon.load(itemConfig.icon);
                     mPropCount.text = "x" + data.mItemData.count;
                 }
