@@ -135,6 +135,7 @@ public partial class TimeLimitRaffleView : BaseViewWidgets
         InitData();
 
         // Rank data is also fetched again on this timer while the screen is open.
+        SetTimeout.remove(OnGetRank);
         SetTimeout.add(600, OnGetRank, false, true);
 
         // The refresh button is usable from the start; UpdateRank locks it during its countdown.
@@ -158,6 +159,8 @@ public partial class TimeLimitRaffleView : BaseViewWidgets
         // A coroutine stops when the object is disabled, so the lock and countdown label are reset
         // here, or the button would stay locked.
         isPress = true;
+        SetTimeout.remove(OnGetRank);
+        SetTimeout.add(600, OnGetRank, false, true);
     }
 
     protected override void Update()
@@ -984,8 +987,8 @@ public partial class TimeLimitRaffleView : BaseViewWidgets
     protected override void OnDisable()
     {
         base.OnDisable();
-        // The rank timer is removed on disable, though it was added only once in Start, so it does
-        // not come back when the screen is shown again.
+        // The rank timer is removed on disable and added again in OnEnable when the screen is
+        // shown again.
         if (this)
             SetTimeout.remove(OnGetRank);
     }
