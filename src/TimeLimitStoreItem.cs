@@ -187,7 +187,8 @@ public class TimeLimitStoreItem : BaseViewWidgets
             case AwardType.rmb:
                 return GameUtils.GetIconNameByGoodsResType(Def.GoodsResType.rmb);
             case AwardType.prop:
-                return data.mItemData.baseData.icon;
+                if (data.mItemData != null) return data.mItemData.baseData.icon;
+                break;
         }
         return "";
     }
@@ -202,6 +203,7 @@ public class TimeLimitStoreItem : BaseViewWidgets
             case AwardType.rmb:
                 return UserInfoModel.inst.GetMoneyByType(Def.GoodsResType.rmb);
             case AwardType.prop:
+                if (data.mItemData == null) return 0;
                 ItemData item = BagModel.inst.GetItemBySid(data.mItemData.baseData.id);
                 // An item the bag does not hold counts as 0 owned, so its cost shows in red.
                 if (item == null) return 0;
