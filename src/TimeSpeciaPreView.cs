@@ -61,6 +61,7 @@ public class TimeSpeciaPreView : BaseViewWidgets
     private int ItemSortByQuality(AwardData datax, AwardData datay)
     {
         // Returning 1 places datax after datay.
+        if (datax.mItemData == null && datax.m_stoneInfo == null && datay.mItemData == null && datay.m_stoneInfo == null) return 0;
         if (datay.mItemData == null && datay.m_stoneInfo == null) return 1;
         if (datax.mItemData == null && datax.m_stoneInfo == null) return -1;
         ItemConfig itemDatax = null;
