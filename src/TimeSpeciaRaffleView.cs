@@ -608,7 +608,7 @@ public class TimeSpeciaRaffleView : BaseViewWidgets
 					UserInfoModel.inst.UseMoneyByType (Def.GoodsResType.rmb, mModel.LotteryOneCost);
 					RefreshLotteryInfo ();
 				};
-				GameNetBase.getNet<TimeLimitLotteryNet> ().LotteryToServer (mModel.ActivityUID, 1, netBack);
+				GameNetBase.getNet<TimeSpeciaNet> ().LotteryToServer (mModel.ActivityUID, 1, netBack);
 			}
 			else
 			{
