@@ -92,7 +92,8 @@ public class TitleModel : BaseModel
             }
             if (con.props == null)
             {
-                // Titles with no props are skipped whole, so their affinity is not added either.
+                // Titles with no props still add their affinity.
+                Liking += con.liking.ToDouble();
                 continue;
             }
             for (int i = 0; i < con.props.Length; i++)
