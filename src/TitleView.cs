@@ -215,16 +215,16 @@ public class TitleView: BaseView
 
 
     /// <summary>
-    /// Returns without clearing when props is null, so a reused row keeps the previous title's stat
-    /// lines.
+    /// Clears the grid first, so a reused row keeps none of the previous title's stat lines; null
+    /// props leave only the liking line.
     /// </summary>
     private void SetProps(UIGrid grid,GameObject item,TitleConfig data)
     {
 
         string[][] props = data.props;
-        if (props == null)
-            return;
         Utils.clearChild(grid.transform);
+        if (props == null)
+            props = new string[0][];
 
         // A liking bonus above zero adds an extra line ahead of the stat lines, e.g. "3" shows
         // "+3".
