@@ -172,8 +172,8 @@ public class ToolTipsManager
         Bounds targetAbsBounds = NGUIMath.CalculateAbsoluteWidgetBounds(target.transform);
         Bounds targetRelateBounds = NGUIMath.CalculateRelativeWidgetBounds(target.transform);
         Bounds popupAbsBounds;
-        // The flags are checked in a fixed order: item, skill, role. If several are set, the first
-        // wins. The title tip has no branch here, so its size is measured from the target.
+        // The flags are checked in a fixed order: item, skill, role, title. If several are set, the first
+        // wins. With no tip flagged, the size is measured from the target.
         if (mGoodsResTipView != null && showToolItemTips)
         {
             popupAbsBounds = NGUIMath.CalculateAbsoluteWidgetBounds(mGoodsResTipView.transform);
@@ -185,6 +185,10 @@ public class ToolTipsManager
         else if (mRoleTipsView != null && showRoleTips)
         {
             popupAbsBounds = NGUIMath.CalculateAbsoluteWidgetBounds(mRoleTipsView.transform);
+        }
+        else if (mTitleTipsView != null && showTitleTIps)
+        {
+            popupAbsBounds = NGUIMath.CalculateAbsoluteWidgetBounds(mTitleTipsView.transform);
         }
         else
         {
@@ -206,6 +210,10 @@ public class ToolTipsManager
         else if (mRoleTipsView != null && showRoleTips)
         {
             popupRelateBounds = NGUIMath.CalculateRelativeWidgetBounds(mRoleTipsView.transform);
+        }
+        else if (mTitleTipsView != null && showTitleTIps)
+        {
+            popupRelateBounds = NGUIMath.CalculateRelativeWidgetBounds(mTitleTipsView.transform);
         }
         else
         {
