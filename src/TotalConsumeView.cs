@@ -214,10 +214,13 @@ public class TotalConsumeView : BaseViewWidgets
 
 	private void InitItemTable(List<AwardData> awards, UIGrid table, AsyncCombiner.AsyncHandle handle)
 	{
-		// A null award list returns without finishing the handle, which would leave the outer
-		// combiner waiting.
+		// A null award list finishes the handle at once, so the outer combiner is not left
+		// waiting.
 		if (awards == null)
+		{
+			handle.Finish();
 			return;
+		}
 		AsyncCombiner combiner = new AsyncCombiner ();
 		// Each grid's own combiner finishes the parent handle once all its icons load. An empty
 		// list still creates the parent handle, and this is expected to complete it at once.
