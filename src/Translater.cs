@@ -43,13 +43,20 @@ public class Translater : MonoBehaviour
         yield return w;
         if (w.error == null)
         {
-            // Only the first trans_result entry is used. A response without that key throws
-            // instead of reaching the error path.
-            var dic = (Dictionary<string, object>)Json.Decode(w.text);
-            var transResult = (List<object>)dic["trans_result"];
-            var d = (Dictionary<string, object>)transResult[0];
-            string result = d["dst"].ToString();
-            call(result);
+            // Only the first trans_result entry is used. A response without that key reports
+            // the response text and calls back with an empty string.
+            var dic = Json.Decode(w.text) as Dictionary<string, object>;
+            object transObj = null;
+            var transResult = dic != null && dic.TryGetValue("trans_result", out transObj) ? transObj as List<object> : null;
+            if (transResult != null && transResult.Count > 0)
+            {
+                var d = (Dictionary<string, object>)transResult[0];
+                string result = d["dst"].ToString();
+                call(result);
+                yield break;
+            }
+            Log.error(w.text);
+            call("");
             yield break;
         }
         Log.error(w.error);
