@@ -530,6 +530,7 @@ public class TrialView : BaseView
                             Close();
                         });
                         GlobalEvent.dispatch(eEventName.GuardAthenaIn, syncEvent);
+                        syncEvent.TryFinish();
                     }
                     else
                     {
