@@ -128,8 +128,8 @@ public class TwLastWeekAwardWidget : BaseViewWidgets
     {
         // The awards are copied into a new list before the model entry is cleared, so the popup
         // keeps its list.
-        AwardData[] awards = new AwardData[mData.Awards.Count];
-        mData.Awards.CopyTo(awards);
+        AwardData[] awards = new AwardData[mData.Awards != null ? mData.Awards.Count : 0];
+        if (mData.Awards != null) mData.Awards.CopyTo(awards);
         List<AwardData> datas = new List<AwardData>();
         datas.AddRange(awards);
 
