@@ -54,7 +54,7 @@ public class TwMatchingWidget : BaseViewWidgets {
         base.OnDestroy();
         // The render texture is released by hand because the camera and the texture hold it beyond
         // the widget.
-        if (mRenderTexture != null) mRenderTexture.Release();
+        if (mRenderTexture != null) { mRenderTexture.Release(); Destroy(mRenderTexture); }
         GlobalEvent.remove(eEventName.TwMatchStateIsOk, onMatchSuccess);
         GlobalEvent.remove(eEventName.TwEnemyEscapeHaHa, onEnemyOut);
         GlobalEvent.remove(eEventName.TwGotoSelectRoleWidget, onGotoSelectRoleSuccess);
