@@ -143,7 +143,7 @@ public class TwVoiceShowWidget : BaseViewWidgets
 
                 Log.l("不球录了");
 
-                if (mHint) mHint.setText(Lang.get("galaxyRTPVP_inRecording"));
+                if (mHint) mHint.setText(Lang.get("threeWorld_voiceListener"));
             }
             else
             {
