@@ -549,9 +549,8 @@ public class UserInfoModel : BaseModel {
                     return false;
                 }
                 m_starSoul -= _count;
-                // Both cases end in break, not return, so they reach the final return false even
-                // after spending. Callers cannot use the result for these two types.
-                break;
+                // Both cases return true once the amount has been spent.
+                return true;
             case Def.GoodsResType.pvePoint:
                 if (m_pvePoint < _count) {
                     return false;
@@ -559,7 +558,7 @@ public class UserInfoModel : BaseModel {
                 m_pvePoint -= _count;
                 GlobalEvent.dispatchAsync(eEventName.UserPVEPointChange);
                 GlobalEvent.dispatch(eEventName.UserBaseDataRefresh);
-                break;
+                return true;
             case Def.GoodsResType.HonourWarCoin:
                 if (m_honourWarCoin < _count)
                     return false;
@@ -641,6 +640,8 @@ public class UserInfoModel : BaseModel {
                 return CoinSociaty;
             case Def.GoodsResType.starSoul:
                 return StarSoul;
+            case Def.GoodsResType.coinAthena:
+                return CoinAthena;
             case Def.GoodsResType.CoinArenaMore:
                 return m_coinArenaMore;
             case Def.GoodsResType.GalaxyCoin:
