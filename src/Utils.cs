@@ -21,7 +21,7 @@ public static class Utils
         }
         else if (v.IndexOf("%%") == -1)
         {
-            num = Mathf.Round(StrToFloat(v.Replace("%%", "")) * percentage * baseV);
+            num = Mathf.Round(StrToFloat(v.Replace("%", "")) * percentage * baseV);
         }else
         {
             num = Mathf.Round(StrToFloat(v.Replace("%", "")) * percentage * nowV);
@@ -52,7 +52,7 @@ public static class Utils
 
     public static string PropAdd(string a1, string a2)
     {
-        if (a1.Substring(a1.Length - 2, 1) == "%")
+        if (a1.Substring(a1.Length - 1, 1) == "%")
         {
             return (StrToFloat(a1.Replace("%", "")) + StrToFloat(a2.Replace("%", ""))).ToString() + "%";
         }
@@ -530,7 +530,7 @@ public static class Utils
     public static string getNumZeroFill(float v, int count = 2)
     {
         string str = v.ToString();
-        for (int i = 0; i < count - str.Length; i++)
+        for (int i = str.Length; i < count; i++)
         {
             str = "0" + str;
         }
@@ -798,7 +798,7 @@ public static class Utils
     public static void clearChildImmediate(Transform container)
     {
         // 不能直接删除children，不然在update中铺layout会有问题
-        foreach (Transform child in container)
+        foreach (Transform child in container.Cast<Transform>().ToList())
         {
             if (container != child)
                 GameObject.DestroyImmediate(child.gameObject);
