@@ -34,6 +34,15 @@ public class ViewLoader
                 var go = (GameObject)info.assetsData.DebugObj;
                 if (null == parent)
                 {
+                    if (go != null)
+                    {
+                        go = GameObject.Instantiate(go) as GameObject;
+
+                        info.GameObjRefList.Add(go);
+                    }
+
+                    if (callback != null)
+                        callback(go);
                 }
                 else
                 {
