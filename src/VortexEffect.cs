@@ -81,6 +81,8 @@ public class VortexEffect : EffectScript
 		}
 		if (CameraScript != null && MainCamera != null)
 			Destroy(CameraScript.gameObject);
+		if (Mat != null)
+			Destroy(Mat);
 		base.OnDestroy();
 	}
 
