@@ -39,7 +39,7 @@ public class WeakBuffEffect : EffectScript
 		Mats = roleView.Anim.GetComponentsInChildren<Renderer>(true);
 		LastShader = new Dictionary<Material, Shader>();
 		var b1 = false;
-		// An earlier WeakBuffEffect hands over. It stops restoring on destroy, and its saved
+		// An earlier WeakBuffEffect hands over. It stops restoring on destroy unless handed back, and its saved
 		// original shaders are shared, so the tint is never saved as an original.
 		for (int i = 0; i < RoleView.Effect.EffectList.Count; i++) {
 			var hasWeakBuff = RoleView.Effect.EffectList[i] as WeakBuffEffect;
@@ -93,10 +93,19 @@ public class WeakBuffEffect : EffectScript
 				RoleView.Anim.speed = 1;
 				RoleView.Anim.enabled = true;
 			}
-			for (int i = 0; i < Mats.Length; i++) {
-				if (LastShader.ContainsKey(Mats[i].material))
-					Mats[i].material.shader = LastShader[Mats[i].material];
+			WeakBuffEffect next = null;
+			for (int i = 0; i < RoleView.Effect.EffectList.Count; i++) {
+				var other = RoleView.Effect.EffectList[i] as WeakBuffEffect;
+				if (other != null && other != this)
+					next = other;
 			}
+			if (next != null)
+				next.IsRecoverShader = true;
+			else
+				for (int i = 0; i < Mats.Length; i++) {
+					if (LastShader.ContainsKey(Mats[i].material))
+						Mats[i].material.shader = LastShader[Mats[i].material];
+				}
 		}
 		base.OnDestroy();
 	}
