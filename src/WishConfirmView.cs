@@ -275,13 +275,13 @@ public class WishConfirmView : BaseViewWidgets
     }
 
     /// <summary>
-    /// SyncList callback: it also creates a new CommonItem and never reads the existing row object.
+    /// SyncList callback: it fills the existing row object args[1] again in place.
     /// </summary>
     private void UpdateFuiScrollView(params object[] args)
     {
         var index = (int)args[0];
 
-        var item = GetWidgets<CommonItem>(ViewInfo.TransfDic["CommonItem"], UI_FScrollView.transform, null);
+        var item = ((GameObject)args[1]).GetComponent<CommonItem>();
         ItemUtils.LoadAwardItem(item, awardData[index], new GeneralCommonInfo { C_IsClick = true, C_Scroll = true }, (itemObj, info) =>
         {
 
@@ -289,8 +289,6 @@ public class WishConfirmView : BaseViewWidgets
 
         var go = item.gameObject;
         go.SetActive(true);
-
-        UI_FScrollView.nodeList[index] = go;
     }
 
     #region 膜拜按钮点击事件
