@@ -138,7 +138,7 @@ public class WishSubRewardItem : BaseViewWidgets
     void UpdateCommonItemList(params object[] args)
     {
         int index = (int)args[0];
-        CommonItem commonItem = root.GetWidgets<CommonItem>(root.ViewInfo.TransfDic["RewardItem"], UI_ScrollView.transform);
+        CommonItem commonItem = ((GameObject)args[1]).GetComponent<CommonItem>();
         ItemUtils.LoadAwardItem(commonItem,
                                rewardData.rewardList[index],
                                new GeneralCommonInfo { C_IsClick = true, C_Scroll = true },
@@ -147,7 +147,6 @@ public class WishSubRewardItem : BaseViewWidgets
                                });
         var go1 = commonItem.gameObject;
         go1.SetActive(true);
-        UI_ScrollView.nodeList[index] = go1;
     }
 
 
