@@ -178,6 +178,12 @@ public class WishingView : BaseViewWidgets
                 StartCoroutine(ShowBaseInfo(combiner));
             }
 
+            var slots = awardGrid.GetChildList();
+            for (int i = 0; i < slots.Count; i++)
+            {
+                Utils.clearChild(slots[i].Find("root"));
+            }
+
             for (int i = 0; i < data.Count; i++)
             {
                 var item = data[i];
@@ -388,9 +394,9 @@ public class WishingView : BaseViewWidgets
                 StartCoroutine(DelayNextFrameRun(new CallBack(()=> ShowAwardInfo())));
                 ActivityModel.inst.RefreshActivityDataGet(true);
             }
-            // ShowTalk runs even when the claim fails, which returns the screen to the normal
+            // ShowTalk runs only when the claim succeeds, which returns the screen to the normal
             // layout. It may still switch to the end notice.
-            if (this) ShowTalk(0);
+            if (this && data != null) ShowTalk(0);
         });
     }
 
