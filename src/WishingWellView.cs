@@ -153,6 +153,8 @@ public class WishingWellView : BaseView
 	/// </summary>
 	private void InitView (bool init = true){
 		this.GetData();
+		if (this.mSecond > 0)
+			this.mSecond += 1f;
 		this.UpdateTime();
 		this.UpdateLabelMsg();
 		if (init) {
@@ -165,6 +167,7 @@ public class WishingWellView : BaseView
 		int vipLevel = WishingWellModel.Instance.GetNextVipLevel();
 	
 		if (vipLevel > 0) {
+			this.mVipNum.gameObject.SetActive (true);
 			this.mVipNum.text = string.Format("VIP{0}" , vipLevel);
 			this.mVipNum.transform.localPosition = new Vector3 (6 + this.mSurplusNum.localSize.x, this.mVipNum.transform.localPosition.y ,this.mVipNum.transform.localPosition.z);
 		}
