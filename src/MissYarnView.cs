@@ -108,6 +108,7 @@ public class MissYarnView : BaseView
         if (mRenderTexture != null)
         {
             mRenderTexture.Release();
+            Destroy(mRenderTexture);
             mRenderTexture = null;
         }
         GlobalEvent.remove(eEventName.MissYarnTimeUpdate, onFiveTimeUpdate);

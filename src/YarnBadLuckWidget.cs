@@ -116,6 +116,7 @@ public class YarnBadLuckWidget : BaseViewWidgets
         if (mRenderTexture)
         {
             mRenderTexture.Release();
+            Destroy(mRenderTexture);
             mRenderTexture = null;
         }
         ((MissYarnView)RootView).SetStopPlay();

@@ -81,6 +81,7 @@ public class YarnBoxWidget : BaseViewWidgets
         if (mRenderTexture)
         {
             mRenderTexture.Release();
+            Destroy(mRenderTexture);
             mRenderTexture = null;
         }
         ((MissYarnView)RootView).SetStopPlay();

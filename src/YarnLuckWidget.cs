@@ -106,6 +106,7 @@ public class YarnLuckWidget : BaseViewWidgets {
         if (mRenderTexture)
         {
             mRenderTexture.Release();
+            Destroy(mRenderTexture);
             mRenderTexture = null;
         }
         ((MissYarnView) RootView).SetStopPlay();
