@@ -229,7 +229,7 @@ public class YarnMapController : MonoBehaviour {
                 }
             }
         } else {
-            if (!mIdleYarn.IsPlaying(mStrAnimation)) {
+            if (!mIdleYarn.isPlaying) {
                 mIdleYarn.Play(mStrAnimation);
                 // The idle material is set each time the idle clip restarts. The count is not
                 // decremented here.
