@@ -224,6 +224,10 @@ public class ConsumeBuyView : BaseViewWidgets
 						ErlArray array = (ErlArray)goods.Value[i];
 						awards.Add (new AwardData (array));
 					}
+					if(null == this)
+					{
+						return;
+					}
 					CommonGetAwardView award = GetWidgets<CommonGetAwardView>(((InspectorDictionary)this.ParentView.ViewInfo).TransfDic["GetAwardView"], this.transform);
 					// The list is rebuilt from fresh data only after the award view's callback
 					// runs.
