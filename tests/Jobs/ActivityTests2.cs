@@ -231,6 +231,18 @@ public class ActivityTests2
 	public void Anniversary_cake_takes_the_slices_chosen_and_the_totals_grow() => GiveTwo("AnniversaryCake", "AnniversarySnowmanView", "3705", "/sgame/active_port/anniversary_cake", "2019");
 
 	[Fact]
+	public void Anniversary_cake_with_no_slices_gives_none()
+	{
+		const string V = "AnniversarySnowmanView";
+		OpenFromCity("AnniversaryCake", V);
+		Press("Btn", "giveBtn", V);
+		Assert.Equal("Owned: 0", Text("dev(Clone)", "haveLab", V));
+		Press("dev(Clone)", "okBtn", V);
+		Assert.False(TestGame.RunUntil(() => Sent("/sgame/active_port/anniversary_cake").Length > 0, 60));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Wish_tree_holds_its_templates_hidden_beside_their_shown_copies()
 	{
 		const string V = "WishTreeView";
