@@ -730,6 +730,20 @@ public class LotteryTests
 	}
 
 	[Fact]
+	public void Soul_box_ten_draw_for_diamonds_asks_before_spending_them()
+	{
+		ActivityTests.OpenFromCity("SoulBoxLotteryBtn", Soul, ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", " 0,              % 6 vip exp", " 10,             % 6 vip exp")
+			.Replace(" 500,            % 5 rmb", " 1500,           % 5 rmb"))); // VIP 1, whose 20 draws a day leave room for ten, and the ten's 900 diamonds, beside the one's free draw
+		TestGame.Click(Soul, "tenBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView")));
+		Assert.True(TestGame.Reads("Spend 900 diamonds?"));
+		Assert.Empty(ActivityTests.Sent("/sgame/active_port/lucky_draw"));
+		ActivityTests.Confirm();
+		Assert.Contains("active_sid: 2109, num: 2", ActivityTests2.SentOnce("/sgame/active_port/lucky_draw"));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Soul_box_refuses_a_draw_past_the_VIP_level_s_daily_count()
 	{
 		string actives = ActivityTests.Changed("/sgame/active_port/get_actives", "{2,0,[],0,900}]}},3}", "{2,0,[],0,900}]}},10}");
