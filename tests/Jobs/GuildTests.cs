@@ -244,6 +244,24 @@ public class GuildTests
 	}
 
 	[Fact]
+	public void A_title_typed_with_a_comma_leaves_the_five_titles_apart()
+	{
+		OpenGuild();
+		TestGame.Click("SociatySystemView", "Hall");
+		FUILabel info = null;
+		Assert.True(TestGame.RunUntil(() => (info = BaseView.showViewDic["SociatySystemView"].GetComponentsInChildren<FUILabel>().FirstOrDefault(l => l.text == "Legion info")) != null));
+		TestGame.Press(info.GetComponentInParent<FUIButton>());
+		TestGame.Click("SociatySystemView", "EditePositionButton");
+		Transform edit = TestGame.Find<Transform>("SociatySystemView", "SociatyBaseInfo").Find("Content/widgetRoot/editePositionWidget/Content");
+		edit.Find("UIGrid/0").GetComponent<UIInput>().value = "Chi,ef";
+		TestGame.Press(edit.Find("OK").GetComponent<FUIButton>());
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/army/modify_army_info").Length == 1 && !TestGame.NetMask()));
+		Assert.Contains("position_name: \"Chief,Vice,Elder,Elite,Member\"", Sent("/sgame/army/modify_army_info")[0]);
+		Assert.Equal(new[] { "Chief", "Vice", "Elder", "Elite", "Member" }, SociatySystemModel.s_instance.m_positionName);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void A_tech_takes_a_gold_donation_and_refuses_diamonds_the_player_lacks()
 	{
 		OpenGuild();
