@@ -287,6 +287,33 @@ public class ReturnTests
 		TestGame.Stop();
 	}
 
+	/// <summary>A round whose every mark is hit ends on a running combo; the next round's combo and points start again
+	/// from its own first hit.</summary>
+	[Fact]
+	public void Fist_practice_next_round_starts_its_combo_again()
+	{
+		OpenFist();
+		foreach (bool all in new[] { true, false })
+		{
+			Press("Common", "beginBtn", F);
+			var hit = new System.Collections.Generic.HashSet<StolePracticePoint>();
+			Assert.True(TestGame.RunUntil(() =>
+			{
+				foreach (StolePracticePoint mark in Under("touchSize", null, F).GetComponentsInChildren<StolePracticePoint>())
+					if ((all || hit.Count == 0) && !hit.Contains(mark) && mark.transform.Find("hight").localScale.x <= 0.55f)
+					{
+						hit.Add(mark);
+						UICamera.Click(mark.GetComponentInChildren<FUIButton>().gameObject);
+					}
+				return Under("OverRoot", null, F).gameObject.activeSelf;
+			}, 1200));
+			Press("OverRoot", "overBtn", F);
+			Assert.True(TestGame.RunUntil(() => Text("Common", "num", F) == (all ? "Plays left: 1/3" : "Plays left: 0/3")));
+		}
+		Assert.Equal("combo: 1, point: 8", System.Text.RegularExpressions.Regex.Match(Sent("/sgame/active_port/seiya_fist_record")[1], "combo: \\d+, point: \\d+").Value);
+		TestGame.Stop();
+	}
+
 	[Fact]
 	public void Fist_practice_with_no_plays_left_does_not_begin()
 	{
