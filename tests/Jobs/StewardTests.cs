@@ -357,6 +357,21 @@ public class StewardTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void The_free_card_summon_shows_the_card_it_draws()
+	{
+		// Level 60, where the card summon opens; its free draw (get_force_card_info) gives one card and no other award.
+		string replies = Player(""), user = Path.Combine(replies, "sgame/role/get_user.txt");
+		File.WriteAllText(user, File.ReadAllText(user).Replace(" 74100,", " 183000,"));
+		Open(replies);
+		Assert.Equal("Free 1/1", State("Card Summon"));
+		Run("Card Summon");
+		Assert.True(TestGame.RunUntil(() => BaseView.showViewDic[V].GetComponentsInChildren<StewardAwardView>().FirstOrDefault()?.GetComponentsInChildren<UILabel>()
+			.Any(l => l.name == "Name" && l.text.Contains("Storm Card")) == true, 600));
+		Assert.Equal(new[] { "/sgame/lucky_draw/execute {id: 3, choose: 1}" }, ActivityTests.Sent("/sgame/lucky_draw/execute"));
+		TestGame.Stop();
+	}
+
 	/// <summary>Maze 1 open today with its two resets left and not entered yet (the login's maze slots 7-8).</summary>
 	static string InMaze(params string[] routeTerms)
 	{
