@@ -1626,6 +1626,24 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>In the preliminaries, a spin of the seats' wheel that the server answers with no awards leaves the wheel free:
+	/// once the pointer stops, its close closes it.</summary>
+	[Fact]
+	public void Space_time_battle_wheel_spun_to_no_awards_still_closes()
+	{
+		string today = Term(null, "sgame/cross_time_fight_port/get_log.day=2").Trim().Replace("$red", "2");
+		City(5500, "/sgame/cross_time_fight_port/get_info", "{ready_begin,3,1765500000,1765800000," + today + ",1765800000,\"0\",[]}",
+			"/sgame/cross_time_fight_port/get_award", "{\"3\",[]}");
+		Panel("SpaceTimeBattle");
+		Press("SpaceTimeBattleView", "Content/HappyBattleBtn");
+		Press("SpaceTimeBattleView", "SpaceTimeBattleHappyGuyView(Clone)/Content/Turnplate/Lottery");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_time_fight_port/get_award") != null, 120));
+		TestGame.RunUntil(() => false, 150); // the pointer's 2 s run
+		Press("SpaceTimeBattleView", "SpaceTimeBattleHappyGuyView(Clone)/Content/Close");
+		Assert.True(TestGame.RunUntil(() => At<Transform>("SpaceTimeBattleView", "SpaceTimeBattleHappyGuyView(Clone)") == null, 60));
+		Done();
+	}
+
 	[Fact]
 	public void Server_war_below_its_level_names_the_level_and_tips_on_a_press()
 	{
