@@ -552,6 +552,18 @@ public class SocialTests
 		TestGame.Stop();
 	}
 	[Fact]
+	public void A_listed_task_without_a_TaskSystemConfig_row_leaves_the_days_tasks_listed()
+	{
+		// The login's task list names task 99990, which no TaskSystemConfig row holds, with no progress
+		ActivityTests.OpenFromCity("TaskSystem", "TaskSystemView", ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", ShippedTasks, ShippedTasks.Replace("{\"9001\",[],0},", "{\"9001\",[],0},{\"99990\",[],0},"))));
+		EquipmentTests.PressAt("TaskSystemView", "Content/dailyQuestPanel/dailyQuestButton");
+		TaskItem[] rows = null;
+		Assert.True(TestGame.RunUntil(() => (rows = BaseView.showViewDic["TaskSystemView"].GetComponentsInChildren<TaskItem>().Where(r => r.gameObject.activeSelf).ToArray()).Length == 8, 300));
+		Assert.Equal("9001", TaskSystemModel.s_instance.m_AwardPreViewInfo?.m_ID); // the next target, listed before it
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Daily_tasks_list_the_days_tasks_and_the_done_one_is_claimed_as_are_a_growth_task_and_its_chest()
 	{
 		var rows = OpenTasks(true);
