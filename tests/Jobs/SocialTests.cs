@@ -564,6 +564,22 @@ public class SocialTests
 	}
 
 	[Fact]
+	public void With_every_achievement_chest_claimed_the_task_button_shows_no_mark_and_the_bar_its_last_chest()
+	{
+		// Nothing to claim (the next target alone listed) and all sixteen achievement chests (TaskActiveConfig 100-115) claimed
+		TestGame.StartAsReturningPlayer(ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", ShippedTasks, "[{\"9001\",[],0}]")
+			.Replace("{0,[],0,[]}", "{0,[],1600,[" + string.Join(",", Enumerable.Range(100, 16)) + "]}")));
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView")));
+		TestGame.RunUntil(() => false, 30);
+		Assert.False(TestGame.Find<FUIButton>("MainUIView", "TaskSystem").transform.Find("point").gameObject.activeSelf); // the task button's mark: nothing to claim
+		TestGame.Click("MainUIView", "TaskSystem");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("TaskSystemView"), 600));
+		EquipmentTests.PressAt("TaskSystemView", "Content/achievementTaskPanel/achievementTaskButton"); // the bar shows its last chest, claimed
+		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("TaskSystemView", "Content/achievementActive/title") == "Achievement activity: 1600/1600", 300));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Daily_tasks_list_the_days_tasks_and_the_done_one_is_claimed_as_are_a_growth_task_and_its_chest()
 	{
 		var rows = OpenTasks(true);
