@@ -1005,6 +1005,19 @@ public class PvpTests
 		Done();
 	}
 
+	[Fact]
+	public void Team_server_war_finals_support_opens_the_guess_with_one_entry_a_side()
+	{
+		// The finals before they begin, no team backed yet: the match's support fetches the odds (get_odds 1500, 2500) and opens the guess
+		TeamWar("/sgame/cross_team_fight_port/get_info", "{cross_team_fight_finals,9,1766000000,1766100000,\"1\",[{{\"20021\",\"Starfall\",\"S1\",[],500,0},{\"20022\",\"Nova\",\"S2\",[],400,0},\"701\",\"1\"}],1,[],[],{}}");
+		Press("TeamServerWarView", "grid/item(Clone)/supportBtn");
+		Transform guess = null;
+		Assert.True(TestGame.RunUntil(() => (guess = At<Transform>("TeamServerWarView", "TeamServerWarGuessView(Clone)/Content")) != null && guess.Find("right").childCount > 0, 120));
+		TestGame.RunUntil(() => false, 10);
+		Assert.Equal(new[] { 1, 1 }, new[] { guess.Find("left").childCount, guess.Find("right").childCount }); // one odds panel a side
+		Done();
+	}
+
 	static string RealTimePvp(params string[] routeAndTerm)
 	{
 		string replies = City(5500, routeAndTerm);
