@@ -982,6 +982,19 @@ public class PvpTests
 		Done();
 	}
 
+	[Fact]
+	public void Team_server_war_group_fight_shows_the_empty_slots_of_an_opponent_short_of_players()
+	{
+		// In the group fights (get_info cross_team_fight_begin): my team Starfall, with Vela its third player, against Nova, whose one player is Lyra
+		string team = Regex.Match(Term(null, "sgame/cross_team_fight_port/add_team"), "\\{\"20021\",\"Starfall\",\\s*\\[.*\\}\\}\\}\\}", RegexOptions.Singleline).Value;
+		string player = Regex.Match(team, "\\{\"20021\",\"102\".*?\\}\\}\\}\\}", RegexOptions.Singleline).Value;
+		TeamWar("/sgame/cross_team_fight_port/get_info", "{cross_team_fight_begin,[\"S1\"],4,1765500000,1766100000,\"1\"," + team + "," + player.Replace("20021", "20022").Replace("Orin", "Vela")
+			+ "],1,1,5,0},{1,{\"20023\",\"Nova\",\"S2\",[" + player.Replace("20021", "20023").Replace("Orin", "Lyra") + "]},1765600000},0,1,0,100,[],1}");
+		Assert.True(TestGame.RunUntil(() => Label("TeamServerWarView", "battle/right/uiPos/pos1/name") == "Lyra", 300));
+		Assert.Equal(new[] { false, true, true }, new[] { "1", "2", "3" }.Select(n => At<Transform>("TeamServerWarView", "battle/right/uiPos/pos" + n + "/noRole").gameObject.activeSelf)); // her slot, then the two empty ones marked
+		Done();
+	}
+
 	/// <summary>Each panel opened by its button on the team war page, then closed: its close, and the page's next button, take taps at once.</summary>
 	static void ClosesBack(params string[] buttonAndPanel)
 	{
