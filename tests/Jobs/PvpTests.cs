@@ -983,6 +983,17 @@ public class PvpTests
 	}
 
 	[Fact]
+	public void Team_server_war_help_on_the_first_sign_up_page_gives_the_war_rules()
+	{
+		// Before sign-up, with no team (the first-time page): the help is TeamServerWarHelpCfg's, not the group fights' rules
+		TeamWar();
+		Assert.True(TestGame.RunUntil(() => At<Transform>("TeamServerWarView", "FirstEnrollView(Clone)") != null, 300));
+		Press("TeamServerWarView", "CommonContent/Top/Help");
+		Assert.True(TestGame.Reads("Form a team with other players and sign up with three lineups of two heroes."));
+		Done();
+	}
+
+	[Fact]
 	public void Team_server_war_group_fight_shows_the_empty_slots_of_an_opponent_short_of_players()
 	{
 		// In the group fights (get_info cross_team_fight_begin): my team Starfall, with Vela its third player, against Nova, whose one player is Lyra
