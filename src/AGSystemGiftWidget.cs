@@ -199,8 +199,8 @@ public class AGSystemGiftWidget : BaseViewWidgets
     private void SurplusTimeCallBack(long time)
     {
         // Formats the time as hours:minutes:seconds with two digits each. For example, 3725
-        // seconds gives 01:02:05. The hours wrap at 60.
-        lLeftTime.text = Lang.get("YG_time", GetFormat(time / 60 / 60 % 60), GetFormat(time / 60 % 60), GetFormat(time % 60));
+        // seconds gives 01:02:05.
+        lLeftTime.text = Lang.get("YG_time", GetFormat(time / 60 / 60), GetFormat(time / 60 % 60), GetFormat(time % 60));
     }
 
     private string GetFormat(long v)

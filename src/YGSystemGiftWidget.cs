@@ -190,7 +190,7 @@ public class YGSystemGiftWidget : BaseViewWidgets
 
     private void SurplusTimeCallBack(long time)
     {
-        ((UILabel)lLeftTime).text = Lang.get("YG_time", new object[] { GetFormat(time / 60 / 60 % 60), GetFormat(time / 60 % 60), GetFormat(time % 60) });
+        ((UILabel)lLeftTime).text = Lang.get("YG_time", new object[] { GetFormat(time / 60 / 60), GetFormat(time / 60 % 60), GetFormat(time % 60) });
     }
     private string GetFormat(long v)
     {
