@@ -422,6 +422,19 @@ public class ActivityTests
 	}
 
 	[Fact]
+	public void Wishing_s_05_00_refresh_clears_the_wishes_of_the_day_before()
+	{
+		OpenTab("2012", Replies("/sgame/user_login", "{login_ok,1765601970,0,1}")); // 04:59:30
+		Wish("2");
+		Assert.Single(Under("bottom", "sv/grid/0/root").Cast<Transform>().Where(c => c.gameObject.activeSelf));
+		// at 05:00 the list comes again with no wish made today
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/active_port/get_actives").Length == 2, 1800));
+		TestGame.RunUntil(() => false, 30);
+		Assert.Empty(Under("bottom", "sv/grid/0/root").Cast<Transform>().Where(c => c.gameObject.activeSelf));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Wishing_without_the_points_offers_the_daily_tasks_and_sends_nothing()
 	{
 		OpenTab("2012", Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{{false,[]},25,[],5}", "{{false,[]},5,[],5}")));
