@@ -59,6 +59,18 @@ public class ActivityTests2
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void Wishing_well_of_a_vip_1_player_past_the_last_tier_shows_the_last_tier()
+	{
+		const string V = "WishingWellView";
+		// VIP 1 wishes 5 times a day over 3 tiers; 3 made today
+		OpenFromCity("WishingWell", V, Replies("/sgame/role/get_user", Changed("/sgame/role/get_user", " 0,              % 6", " 10, % 6"),
+			"/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "\"{500,3000}\"}]},1}", "\"{500,3000}\"}]},3}")));
+		Assert.Equal("Wishes left today: 2", Text("BackGround", "NumLabel", V));
+		Assert.Equal("1000", Text("NeedDiaLab", "NeedNumLab", V));
+		TestGame.Stop();
+	}
+
 	/// <summary>Opens the main city's second row and presses one of its buttons.</summary>
 	static void OpenFromSecondRow(string button, string view, string replies = null)
 	{
