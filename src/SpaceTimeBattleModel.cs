@@ -352,17 +352,13 @@ public class SpaceTimeBattleModel : BaseModel, IIconTips
                     for (int j = 0; j < count; j++)
                     {
                         if (string.IsNullOrEmpty(TeamGuardLocalData[i][j]))
-                        {
                             sb.Append(0);
-                            if (j < count - 1)
-                                sb.Append(",");
-                        }
                         else
                         {
                             sb.Append(TeamGuardLocalData[i][j]);
-                            if (j < count - 1)
-                                sb.Append(",");
                         }
+                        if (j < count - 1)
+                            sb.Append(",");
                     }
                 }
                 else
