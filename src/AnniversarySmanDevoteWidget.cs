@@ -76,8 +76,7 @@ public class AnniversarySmanDevoteWidget : BaseViewWidgets
 
 	private void OpenSliderActive()
 	{
-		// With nothing to donate the slider is disabled, which also keeps OnValueChange away from
-		// the division by zero.
+		// With nothing to donate the slider is disabled.
 		this.mSlider.enabled = this.mCount > 0;
 	}
 
