@@ -327,8 +327,8 @@ public class SociatyChooseActivity : BaseViewWidgets {
     }
 
     /// <summary>
-    /// This runs until the object is destroyed, updating once per second. The end time is read
-    /// again on each tick, so server updates are picked up.
+    /// This runs until the object is destroyed or SetLabelContent restarts it, updating once per
+    /// second. The end time is read again on each tick, so server updates are picked up.
     /// </summary>
     IEnumerator SetArmyBossCountDown(FUILabel des, FUIButton card)
     {
