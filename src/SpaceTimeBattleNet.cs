@@ -639,7 +639,7 @@ public class SpaceTimeBattleNet : GameNetBase
         // stays as Clear left it.
         if (nowTime < STBM.StartingTime)
             STBM.CurrentMatchState = SpaceTimeBattleModel.eSpaceTBMatchState.Forecast;
-        else if (nowTime >= STBM.StartingTime && nowTime < STBM.EndTime)
+        else if (nowTime < STBM.EndTime)
             STBM.CurrentMatchState = SpaceTimeBattleModel.eSpaceTBMatchState.SignUp;
     }
 
