@@ -158,7 +158,6 @@ public class SpaceTimeBattleView : BaseView
             }
             else if (Model.CurrentType == eSpaceTimeBattleType.Knockout)
             {
-                UI_HappyBattleBtn.gameObject.SetActive(true);
                 if (!Model.IsPromotion())
                     UI_TeamBtn.gameObject.SetActive(false);
                 UI_LabelTitle.text = Lang.get("SpaceTimeBattle_Time6", EndTime.Month, EndTime.Day, string.Format("{0:D2}", EndTime.Hour), string.Format("{0:D2}", EndTime.Minute));
