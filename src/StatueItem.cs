@@ -78,12 +78,11 @@ public class StatueItem : BaseViewWidgets
             ChangeRedPoint();
 
         int qulity = 0;
-        // A statue under construction (IsReFlag) always shows as quality 0 and hides its red dot,
-        // even if a currency event turned it on just before.
+        // A statue under construction (IsReFlag) always shows as quality 0; ChangeRedPoint keeps
+        // its red dot hidden.
         if (mData.IsReFlag)
         {
             qulity = 0;
-            mRedPoint.SetActive(false);
         }
         else
         {
