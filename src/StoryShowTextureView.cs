@@ -130,17 +130,13 @@ public class StoryShowTextureView : BaseView
         Facade.getModuleView<StoryChatController, StoryChatView>().ShowMask(true);
 
         // The mask is hidden after closeDelayTime even if the view was destroyed first, since the
-        // chat view is fetched again; the !this check only stops work on a destroyed view.
+        // chat view is fetched again.
         SetTimeout.add(closeDelayTime, delegate()
         {
             StoryChatView _chatView = Facade.getModuleView<StoryChatController, StoryChatView>();
             if (_chatView != null)
             {
                 _chatView.ShowMask(false);
-            }
-            if (!this)
-            {
-                return;
             }
         }, true, true);
 
