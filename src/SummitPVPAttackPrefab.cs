@@ -52,7 +52,6 @@ public class SummitPVPAttackPrefab : BaseViewWidgets
                     // The award popup opens once the server reply arrives.
                     SummitPVPNet.Inst.SummitGetAward(mData.num.ToInt(), delegate()
                     {
-                        mClaiming = false;
                         SummitPVPNetModel.Inst.addGetAttackAward(mData.num.ToInt());
                         HasGet.SetActive(true);
                         NoGet.SetActive(false);
