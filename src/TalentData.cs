@@ -144,7 +144,6 @@ public class TalentTierData
                     if (talentPointList[i].lv > 0)
                     {
                         hasLv = true;
-                        continue;
                     }
                 }
                 else
