@@ -247,17 +247,8 @@ public class SweepAutoView : BaseViewWidgets
                 }
                  
             }
-            // Completion is reported once the last entry has been handled; earlier entries were
-            // already looped until satisfied.
-            if(SweepData.Count -1 == i)
-            {
-                if(SweepData[SweepData.Count - 1].needNum <= 0)
-                {
-                    SweepStop(1, isSingle);
-                    yield break;
-                }
-            }
         }
+        // Completion is reported once every entry has been handled.
         SweepStop(1, isSingle);
     }
 
