@@ -73,10 +73,6 @@ public class TimeLimitLotteryReward : BaseViewWidgets
                 }
             }
         }
-        else
-        {
-            mOtherAwardObj.SetActive(false);
-        }
         // The buttons and cost are hidden until the sequence ends. The cost text is set now so it
         // is correct when they appear.
         ShowAgain(false);
