@@ -90,17 +90,16 @@ public class TitleModel : BaseModel
                 // Titles missing from config are skipped.
                 continue;
             }
+            Liking += con.liking.ToDouble();
             if (con.props == null)
             {
-                // Titles with no props still add their affinity.
-                Liking += con.liking.ToDouble();
+                // Titles with no props add only their affinity.
                 continue;
             }
             for (int i = 0; i < con.props.Length; i++)
             {
                 GetProp(con.props[i][0], con.props[i][1]);
             }
-            Liking += con.liking.ToDouble();
         }
     }
 
