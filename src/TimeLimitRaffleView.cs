@@ -134,10 +134,6 @@ public partial class TimeLimitRaffleView : BaseViewWidgets
 
         InitData();
 
-        // Rank data is also fetched again on this timer while the screen is open.
-        SetTimeout.remove(OnGetRank);
-        SetTimeout.add(600, OnGetRank, false, true);
-
         // The refresh button is usable from the start; UpdateRank locks it during its countdown.
         isPress = true;
         mUpdateRank.OnClickCallback = (go) =>
@@ -159,6 +155,7 @@ public partial class TimeLimitRaffleView : BaseViewWidgets
         // A coroutine stops when the object is disabled, so the lock and countdown label are reset
         // here, or the button would stay locked.
         isPress = true;
+        // Rank data is also fetched again on this timer while the screen is open.
         SetTimeout.remove(OnGetRank);
         SetTimeout.add(600, OnGetRank, false, true);
     }
