@@ -32,30 +32,15 @@ public class ViewLoader
                 if (info == null || (mIsCheckRefGameObj && RefGameObj == null)) return;
 
                 var go = (GameObject)info.assetsData.DebugObj;
-                if (null == parent)
+                if (go != null)
                 {
-                    if (go != null)
-                    {
-                        go = GameObject.Instantiate(go) as GameObject;
+                    go = Utils.addChild(go, parent);
 
-                        info.GameObjRefList.Add(go);
-                    }
-
-                    if (callback != null)
-                        callback(go);
+                    info.GameObjRefList.Add(go);
                 }
-                else
-                {
-                    if (go != null)
-                    {
-                        go = Utils.addChild(go, parent);
 
-                        info.GameObjRefList.Add(go);
-                    }
-
-                    if (callback != null)
-                        callback(go);
-                }
+                if (callback != null)
+                    callback(go);
             });
     }
     public void getOtherRes(string name, CallBack<GameObject> callback)
