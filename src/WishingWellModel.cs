@@ -207,7 +207,7 @@ public class WishingWellModel : BaseModel, IIconTips
             else
             {
                 if (mDatList.Count > this.maxBuyNum) return mDatList[this.maxBuyNum];//获得刚开始的列表
-                return mDatList[Math.Min(this.maxBuyNum, mDatList.Count) - 1];//购买次数等于最大次数时候
+                return mDatList[mDatList.Count - 1];//购买次数等于最大次数时候
             }
         }
         for (int i = 0; i < datlist.Count; i++)
@@ -231,7 +231,7 @@ public class WishingWellModel : BaseModel, IIconTips
             if (UserInfoModel.inst.vip < UserInfoModel.inst.maxVipLevel)
             {
                 if (mDatList.Count > this.maxBuyNum) return mDatList[this.maxBuyNum];//正在提升
-                return mDatList[Math.Min(this.maxBuyNum, mDatList.Count) - 1];//获得刚开始的列表
+                return mDatList[mDatList.Count - 1];//获得刚开始的列表
             }
             else
             {
