@@ -245,9 +245,9 @@ public class TaskSystemNet : GameNetBase
                 ErlArray taskArray = (ErlArray)_erlArray.Value[i];
                 taskID = taskArray.Value[0].getValueString();
                 // A task without a local config is left out: the task model reads each task's config.
-                if (Config.get<TaskSystemConfig>(taskID) == null) continue;
+                TaskSystemConfig config = Config.get<TaskSystemConfig>(taskID);
+                if (config == null) continue;
                 status = Utils.StrToInt(taskArray.Value[2].getValueString());
-                TaskSystemConfig config = null;
                 //查看是否有进度
                 if (((ErlArray)taskArray.Value[1]).Value.Length != 0)
                 {
@@ -259,7 +259,6 @@ public class TaskSystemNet : GameNetBase
                     progress = "0";
                     // With no progress from the server, progress is worked out on the client for
                     // condition kinds "1" and "4"; other kinds stay at "0".
-                    config = Config.getConfig("TaskSystemConfig")[taskID] as TaskSystemConfig;
                     if ("1" ==config.TaskCondition[0] || "4" == config.TaskCondition[0])
                     {
                         progress = TaskSystemModel.s_instance.OnCheckProgress(taskID);
