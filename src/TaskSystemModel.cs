@@ -548,8 +548,7 @@ public class TaskSystemModel : BaseModel,IIconTips
                 // Only the next unclaimed achievement milestone is checked. Its key is the claimed
                 // count plus 100, so with none claimed the key is 100.
                 int current = s_instance.OnGetCurrentStage(0);
-                var activeConfigs = Config.getConfig("TaskActiveConfig");
-                TaskActiveConfig item = activeConfigs.ContainsKey(current.ToString()) ? activeConfigs[current.ToString()] as TaskActiveConfig : null;
+                TaskActiveConfig item = Config.get<TaskActiveConfig>(current.ToString());
                 if (null != item && s_instance.m_achievementActiveCount >= item.ConditionCount && s_instance.OnHasTaskActiveStep(0, current) == false)
                     ret = 1;
             }

@@ -298,7 +298,7 @@ public class TaskSystemView : BaseView {
             // Achievement activity has one current stage, fetched with argument 0. Daily lookups
             // use 1 as the first argument of OnHasTaskActiveStep.
             int _sid = TaskSystemModel.s_instance.OnGetCurrentStage(0);
-            TaskActiveConfig config = Config.getConfig("TaskActiveConfig").ContainsKey(_sid.ToString()) ? Config.getConfig("TaskActiveConfig")[_sid.ToString()] as TaskActiveConfig : null;
+            TaskActiveConfig config = Config.get<TaskActiveConfig>(_sid.ToString());
             tip = null != config && TaskSystemModel.s_instance.m_achievementActiveCount >= config.ConditionCount && !TaskSystemModel.s_instance.OnHasTaskActiveStep(0, _sid);
         }
         for (int i = 0; i < mSuccessRedPoint.Length; i++) {
