@@ -380,11 +380,7 @@ public class StorySceneManager : SceneManager
 				// Higher HP sorts first. The comparer returns 0 for equal HP.
 				mDepthList[i, j].Sort((BattleRoleView a, BattleRoleView b) =>
 				{
-					if(a.BattleRole.Data[BattleRoleDef.eRoleProp.HP] > b.BattleRole.Data[BattleRoleDef.eRoleProp.HP])
-						return -1;
-					if(a.BattleRole.Data[BattleRoleDef.eRoleProp.HP] < b.BattleRole.Data[BattleRoleDef.eRoleProp.HP])
-						return 1;
-					return 0;
+					return b.BattleRole.Data[BattleRoleDef.eRoleProp.HP].CompareTo(a.BattleRole.Data[BattleRoleDef.eRoleProp.HP]);
 				});
 				if(roleCount > 1)
 				{
