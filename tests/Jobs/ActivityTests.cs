@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The activity centre and the events it shows as tabs (area 9). The helpers are shared by all activity tests.</summary>
+/// <summary>The activity centre and the events it shows as tabs. The helpers are shared by all activity tests.</summary>
 public class ActivityTests
 {
 	/// <summary>Logs in and opens the activity centre from the main city's Activity button.</summary>

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static ActivityTests;
 
-/// <summary>The events opened from their own main-city buttons (area 9, second half).</summary>
+/// <summary>The events opened from their own main-city buttons.</summary>
 public class ActivityTests2
 {
 	/// <summary>The one request of a route, once the server stand-in has it.</summary>

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Area 3, heroes: the equipment cards of a level-10 hero, from its hero screen.</summary>
+/// <summary>Heroes: the equipment cards of a level-10 hero, from its hero screen.</summary>
 public class CardTests
 {
 	const string View = "RoleEquipCardView";

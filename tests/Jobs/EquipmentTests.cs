@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Areas 4 and 5 of JOBS.md: equipment (cloth, artifacts, altar, temple, emblems, runestones) and the bag.</summary>
+/// <summary>Equipment (cloth, artifacts, altar, temple, emblems, runestones) and the bag.</summary>
 public class EquipmentTests
 {
 	/// <summary>Presses a button of a widget (a part of a shown view that is no view of its own) once it can be pressed (no net mask up).</summary>

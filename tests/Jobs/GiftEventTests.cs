@@ -5,7 +5,7 @@ using static ActivityTests;
 using static ActivityTests2;
 using static EquipmentTests;
 
-/// <summary>The red-packet gift events opened from their main-city buttons: New Year gifts and anniversary gifts (area 9).</summary>
+/// <summary>The red-packet gift events opened from their main-city buttons: New Year gifts and anniversary gifts.</summary>
 public class GiftEventTests
 {
 	/// <summary>Logs in and presses the event's main-city button, the Btn under its icon, shown once the event's data is in.</summary>

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Area 3, heroes: the hero bag and the hero screens it opens, from the main city.</summary>
+/// <summary>Heroes: the hero bag and the hero screens it opens, from the main city.</summary>
 public class HeroTests
 {
 	internal const string Hero = ",0,0,0,[],0,[],[],[],[],0,[],[]}";

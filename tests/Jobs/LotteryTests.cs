@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Summon and lottery events (area 10).</summary>
+/// <summary>Summon and lottery events.</summary>
 public class LotteryTests
 {
 	/// <summary>Logs in and opens the hero summon from the main city's Lottery button.</summary>

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Area 3, heroes: the microcosm of the hero screen, its nebula's stars and its realms.</summary>
+/// <summary>Heroes: the microcosm of the hero screen, its nebula's stars and its realms.</summary>
 public class MicrocosmTests
 {
 	/// <summary>The open hero screen's microcosm tab, pressed once the tabs answer (0.4 s after the screen opens).</summary>

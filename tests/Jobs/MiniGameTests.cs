@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static ActivityTests;
 
-/// <summary>The mini-games opened from their main-city buttons while their activity runs (area 14).</summary>
+/// <summary>The mini-games opened from their main-city buttons while their activity runs.</summary>
 public class MiniGameTests
 {
 	/// <summary>The row of a list one of whose labels says <paramref name="key"/>.</summary>

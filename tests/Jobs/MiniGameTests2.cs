@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static ActivityTests;
 
-/// <summary>Area 14 of JOBS.md, continued: archery's shooting range, the Miss Yarn dice board.</summary>
+/// <summary>Mini-games, continued: archery's shooting range, the Miss Yarn dice board.</summary>
 public class MiniGameTests2
 {
 	const string AR = "ArcheryView";

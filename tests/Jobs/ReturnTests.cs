@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static ActivityTests;
 
-/// <summary>The returning-player events (area 9): the regression tabs, the welcome-back gift and the fist practice.</summary>
+/// <summary>The returning-player events: the regression tabs, the welcome-back gift and the fist practice.</summary>
 public class ReturnTests
 {
 	const string V = "RegressionView";

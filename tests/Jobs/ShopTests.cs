@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static ActivityTests;
 
-/// <summary>Shop, recharge and VIP (area 11).</summary>
+/// <summary>Shop, recharge and VIP.</summary>
 public class ShopTests
 {
 	const string Store = "GameStoreView";

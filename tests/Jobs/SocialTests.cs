@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Chat, friends, mail, leaderboards, tasks, achievements and titles (area 23).</summary>
+/// <summary>Chat, friends, mail, leaderboards, tasks, achievements and titles.</summary>
 public class SocialTests
 {
 	[Fact]

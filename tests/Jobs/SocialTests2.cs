@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Area 13 of JOBS.md, continued: achievements, the friend battle.</summary>
+/// <summary>Social, continued: achievements, the friend battle.</summary>
 public class SocialTests2
 {
 	/// <summary>Achievements from the artifact hub of a level-45 player: the adventure kind, its stage rows shown.</summary>

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The saint steward (area 6) and the runestone summon it runs (area 4), from the main city's steward button.</summary>
+/// <summary>The saint steward and the runestone summon it runs, from the main city's steward button.</summary>
 public class StewardTests
 {
 	const string V = "SaintStewardView";
