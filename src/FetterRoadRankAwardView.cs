@@ -66,21 +66,21 @@ public class FetterRoadRankAwardView : BaseViewWidgets
 		base.Awake();
 		// Only reward rows whose panel matches the current main level's id are kept; rows with any
 		// other type are dropped.
-		string b = FetterRoadModel.Inst.AllMainLevelCfg[FetterRoadModel.Inst.CurMainLevelIndex].id;
+		string mainLevelId = FetterRoadModel.Inst.AllMainLevelCfg[FetterRoadModel.Inst.CurMainLevelIndex].id;
 		Dictionary<string, ConfigData> config = Config.getConfig<FetterRoadRankAwardCfg>();
 		this.B_AwardCfg = new List<FetterRoadRankAwardCfg>();
 		this.Q_AwardCfg = new List<FetterRoadRankAwardCfg>();
-		foreach (FetterRoadRankAwardCfg current in config.Values)
+		foreach (FetterRoadRankAwardCfg awardCfg in config.Values)
 		{
-			if (b == current.panel)
+			if (mainLevelId == awardCfg.panel)
 			{
-				if (current.type == 1)
+				if (awardCfg.type == 1)
 				{
-					this.B_AwardCfg.Add(current);
+					this.B_AwardCfg.Add(awardCfg);
 				}
-				else if (current.type == 2)
+				else if (awardCfg.type == 2)
 				{
-					this.Q_AwardCfg.Add(current);
+					this.Q_AwardCfg.Add(awardCfg);
 				}
 			}
 		}
@@ -120,25 +120,25 @@ public class FetterRoadRankAwardView : BaseViewWidgets
 	private void UpdateItem(params object[] args)
 	{
 		int index = (int)args[0];
-		GameObject gameObject = (GameObject)args[1];
+		GameObject row = (GameObject)args[1];
 		if (this.curChooseBtn.Equals("0") || this.curChooseBtn.Equals("1"))
 		{
 			if (this.curChooseBtn.Equals("0"))
 			{
-				this.SetRankInfo(gameObject.transform, this.B_RankData[index], index);
+				this.SetRankInfo(row.transform, this.B_RankData[index], index);
 			}
 			else
 			{
-				this.SetRankInfo(gameObject.transform, this.Q_RankData[index], index);
+				this.SetRankInfo(row.transform, this.Q_RankData[index], index);
 			}
 		}
 		else if (this.curChooseBtn.Equals("2"))
 		{
-			this.SetAwardInfo(gameObject.transform, this.B_AwardCfg[index]);
+			this.SetAwardInfo(row.transform, this.B_AwardCfg[index]);
 		}
 		else
 		{
-			this.SetAwardInfo(gameObject.transform, this.Q_AwardCfg[index]);
+			this.SetAwardInfo(row.transform, this.Q_AwardCfg[index]);
 		}
 	}
 
@@ -148,33 +148,33 @@ public class FetterRoadRankAwardView : BaseViewWidgets
 	/// </summary>
 	private void InitItem(params object[] args)
 	{
-		int num = (int)args[0];
+		int index = (int)args[0];
 		if (this.curChooseBtn.Equals("0") || this.curChooseBtn.Equals("1"))
 		{
-			GameObject gameObject = GameUtils.AddChild(this.UI_RankItem, this.UI_Sv.transform);
-			gameObject.SetActive(true);
-			this.UI_Sv.nodeList[num] = gameObject;
+			GameObject row = GameUtils.AddChild(this.UI_RankItem, this.UI_Sv.transform);
+			row.SetActive(true);
+			this.UI_Sv.nodeList[index] = row;
 			if (this.curChooseBtn.Equals("0"))
 			{
-				this.SetRankInfo(gameObject.transform, this.B_RankData[num], num);
+				this.SetRankInfo(row.transform, this.B_RankData[index], index);
 			}
 			else
 			{
-				this.SetRankInfo(gameObject.transform, this.Q_RankData[num], num);
+				this.SetRankInfo(row.transform, this.Q_RankData[index], index);
 			}
 		}
 		else
 		{
-			GameObject gameObject2 = GameUtils.AddChild(this.UI_AwardItem, this.UI_Sv.transform);
-			gameObject2.SetActive(true);
-			this.UI_Sv.nodeList[num] = gameObject2;
+			GameObject row = GameUtils.AddChild(this.UI_AwardItem, this.UI_Sv.transform);
+			row.SetActive(true);
+			this.UI_Sv.nodeList[index] = row;
 			if (this.curChooseBtn.Equals("2"))
 			{
-				this.SetAwardInfo(gameObject2.transform, this.B_AwardCfg[num]);
+				this.SetAwardInfo(row.transform, this.B_AwardCfg[index]);
 			}
 			else
 			{
-				this.SetAwardInfo(gameObject2.transform, this.Q_AwardCfg[num]);
+				this.SetAwardInfo(row.transform, this.Q_AwardCfg[index]);
 			}
 		}
 	}
@@ -319,21 +319,21 @@ public class FetterRoadRankAwardView : BaseViewWidgets
 
 	private void SetAwardInfo(Transform trans, FetterRoadRankAwardCfg cfg)
 	{
-		GameObject gameObject = trans.Find("Rank").gameObject;
-		GameObject gameObject2 = trans.Find("RankIcon").gameObject;
+		GameObject rankLab = trans.Find("Rank").gameObject;
+		GameObject rankIcon = trans.Find("RankIcon").gameObject;
 		// Ranks 1 to 3 get a medal icon and a label shifted right to make room; any other rank
 		// hides the icon and shows only rankdes.
 		if (cfg.rank > 3)
 		{
-			gameObject2.SetActive(false);
-			gameObject.GetComponent<FUILabel>().text = cfg.rankdes;
-			gameObject.transform.localPosition = new Vector3(-305f, 0f, 0f);
+			rankIcon.SetActive(false);
+			rankLab.GetComponent<FUILabel>().text = cfg.rankdes;
+			rankLab.transform.localPosition = new Vector3(-305f, 0f, 0f);
 		}
 		else
 		{
-			gameObject.transform.localPosition = new Vector3(-250f, 0f, 0f);
-			gameObject.GetComponent<FUILabel>().text = cfg.rankdes;
-			gameObject2.SetActive(true);
+			rankLab.transform.localPosition = new Vector3(-250f, 0f, 0f);
+			rankLab.GetComponent<FUILabel>().text = cfg.rankdes;
+			rankIcon.SetActive(true);
 			int rank = cfg.rank;
 			if (rank != 1)
 			{
@@ -341,27 +341,27 @@ public class FetterRoadRankAwardView : BaseViewWidgets
 				{
 					if (rank == 3)
 					{
-						gameObject2.GetComponent<UISprite>().spriteName = "medal_bronze";
+						rankIcon.GetComponent<UISprite>().spriteName = "medal_bronze";
 					}
 				}
 				else
 				{
-					gameObject2.GetComponent<UISprite>().spriteName = "medal_silver";
+					rankIcon.GetComponent<UISprite>().spriteName = "medal_silver";
 				}
 			}
 			else
 			{
-				gameObject2.GetComponent<UISprite>().spriteName = "medal_gold";
+				rankIcon.GetComponent<UISprite>().spriteName = "medal_gold";
 			}
 		}
-		Transform transform = trans.Find("AwardSv");
+		Transform awardGrid = trans.Find("AwardSv");
 		// Old award icons are cleared because rows are recycled across indexes.
-		GameUtils.TransfClearChilds(transform);
+		GameUtils.TransfClearChilds(awardGrid);
 		for (int i = 0; i < cfg.awards.Length; i++)
 		{
-			CommonItem widgets = base.GetWidgets<CommonItem>(this.ViewInfo.DicGet("CommonItem"), transform, null);
+			CommonItem item = base.GetWidgets<CommonItem>(this.ViewInfo.DicGet("CommonItem"), awardGrid, null);
 			AwardData awardData = Utils.FormatCfgAward(cfg.awards[i]);
-			ItemUtils.LoadAwardItem(widgets, awardData, new GeneralCommonInfo
+			ItemUtils.LoadAwardItem(item, awardData, new GeneralCommonInfo
 			{
 				C_IsClick = true,
 				C_Scroll = true,
@@ -371,39 +371,39 @@ public class FetterRoadRankAwardView : BaseViewWidgets
 			{
 			});
 		}
-		transform.GetComponent<UIGrid>().repositionNow = true;
-		GameObject gameObject3 = trans.Find("titleBg").gameObject;
+		awardGrid.GetComponent<UIGrid>().repositionNow = true;
+		GameObject titleBg = trans.Find("titleBg").gameObject;
 		trans.Find("Lab").gameObject.SetActive(true);
 		// A title of "0" means the row has no title; an unknown title id is handled the same way.
 		if (cfg.title.Equals("0"))
 		{
 			trans.Find("Lab").gameObject.SetActive(false);
-			gameObject3.SetActive(false);
+			titleBg.SetActive(false);
 			return;
 		}
 		TitleConfig titleConfig = GameConfig.get<TitleConfig>(cfg.title);
 		if (titleConfig == null)
 		{
 			trans.Find("Lab").gameObject.SetActive(false);
-			gameObject3.SetActive(false);
+			titleBg.SetActive(false);
 			return;
 		}
-		gameObject3.SetActive(true);
-		FUITexture fUITexture = gameObject3.GetComponent<FUITexture>();
-		fUITexture.Set_LoadedAutoPixel = true;
-		fUITexture.load("Achievement/" + titleConfig.color, null, true);
+		titleBg.SetActive(true);
+		FUITexture titleBgTex = titleBg.GetComponent<FUITexture>();
+		titleBgTex.Set_LoadedAutoPixel = true;
+		titleBgTex.load("Achievement/" + titleConfig.color, null, true);
 		trans.Find("titleBg/bg").GetComponent<UISprite>().spriteName = titleConfig.color + "1";
-		FUITexture component = trans.Find("titleBg/icon").GetComponent<FUITexture>();
-		component.load(titleConfig.icon, null, true);
-		FUILabel fUILabel = trans.Find("titleBg/title").GetComponent<FUILabel>();
-		fUILabel.setText(titleConfig.name, new string[0]);
-		GameUtils.SetTitleName(titleConfig.color, fUILabel);
+		FUITexture titleIcon = trans.Find("titleBg/icon").GetComponent<FUITexture>();
+		titleIcon.load(titleConfig.icon, null, true);
+		FUILabel titleLab = trans.Find("titleBg/title").GetComponent<FUILabel>();
+		titleLab.setText(titleConfig.name, new string[0]);
+		GameUtils.SetTitleName(titleConfig.color, titleLab);
 		// Holding the title shows its tooltip, and releasing it hides the tooltip again.
-		fUITexture.GetComponent<FUIButton>().onPressCallBack = delegate(GameObject o, bool b)
+		titleBgTex.GetComponent<FUIButton>().onPressCallBack = delegate(GameObject o, bool b)
 		{
 			if (b)
 			{
-				ToolTipsManager.Instance.ShowTitleTips(fUITexture.gameObject, titleConfig);
+				ToolTipsManager.Instance.ShowTitleTips(titleBgTex.gameObject, titleConfig);
 			}
 			else
 			{
@@ -440,10 +440,10 @@ public class FetterRoadRankAwardView : BaseViewWidgets
 			trans.Find("Time").localPosition = new Vector3(20f, 0f, 0f);
 			trans.Find("Server").GetComponent<FUILabel>().setText(data.ServerName, new string[0]);
 		}
-		Transform transform = trans.Find("Head");
-		GameUtils.TransfClearChilds(transform);
-		CommonUserHead widgets = base.GetWidgets<CommonUserHead>(this.ViewInfo.DicGet("Head"), transform, null);
-		widgets.ShowUserHead(new UserInfo(data.userIcon)
+		Transform headRoot = trans.Find("Head");
+		GameUtils.TransfClearChilds(headRoot);
+		CommonUserHead head = base.GetWidgets<CommonUserHead>(this.ViewInfo.DicGet("Head"), headRoot, null);
+		head.ShowUserHead(new UserInfo(data.userIcon)
 		{
 			C_lv = data.userLv,
 			C_IsClick = true,
@@ -507,19 +507,19 @@ public class FetterRoadRankAwardView : BaseViewWidgets
 	/// </summary>
 	private void SetSurplusTime()
 	{
-		double num = (double)FetterRoadModel.Inst.endTime - STime.getNowUnixTime();
-		if (num <= 0.0)
+		double restTime = (double)FetterRoadModel.Inst.endTime - STime.getNowUnixTime();
+		if (restTime <= 0.0)
 		{
-			num = (double)FetterRoadModel.Inst.endTime + GameConfig.get<FetterRoadSystemCfg>("time").content.ToFloat() - STime.getNowUnixTime();
+			restTime = (double)FetterRoadModel.Inst.endTime + GameConfig.get<FetterRoadSystemCfg>("time").content.ToFloat() - STime.getNowUnixTime();
 		}
-		if (num > 0.0)
+		if (restTime > 0.0)
 		{
 			if (this.mOver == null)
 			{
 				// The timer component is added once and reused on later refreshes.
 				this.mOver = this.UI_BottomLab1.gameObject.AddComponent<MissYarnRestTime>();
 			}
-			this.mOver.CheckRest(num, new CallBack<long>(this.SurplusTimeCallBack), new CallBack(this.CloseShow), 1);
+			this.mOver.CheckRest(restTime, new CallBack<long>(this.SurplusTimeCallBack), new CallBack(this.CloseShow), 1);
 		}
 	}
 
@@ -533,9 +533,9 @@ public class FetterRoadRankAwardView : BaseViewWidgets
 			this.B_RankData = data2;
 			this.Q_RankData = data3;
 			this.SetSurplusTime();
-			string text = this.curChooseBtn;
+			string chosenBtn = this.curChooseBtn;
 			this.curChooseBtn = string.Empty;
-			this.ChangeRightBtn(text);
+			this.ChangeRightBtn(chosenBtn);
 		});
 	}
 
