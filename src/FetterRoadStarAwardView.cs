@@ -40,9 +40,9 @@ public class FetterRoadStarAwardView : BaseViewWidgets
 		}), new string[0]);
 		Dictionary<string, ConfigData> config = Config.getConfig<FetterRoadStarAwardCfg>();
 		this.starAwardList = new List<FetterRoadStarAwardCfg>();
-		foreach (FetterRoadStarAwardCfg current in config.Values)
+		foreach (FetterRoadStarAwardCfg awardCfg in config.Values)
 		{
-			this.starAwardList.Add(current);
+			this.starAwardList.Add(awardCfg);
 		}
 		this.SortCfg();
 		this.UI_Sv.AddEvent(eFUIScrollViewEvent.Init, new GameEventHandler(this.InitItem), false, false);
@@ -52,30 +52,30 @@ public class FetterRoadStarAwardView : BaseViewWidgets
 
 	private void InitItem(params object[] args)
 	{
-		int num = (int)args[0];
-		GameObject gameObject = GameUtils.AddChild(this.UI_Item, this.UI_Sv.transform);
-		gameObject.SetActive(true);
-		this.UI_Sv.nodeList[num] = gameObject;
-		this.SetAwardInfo(gameObject.transform, this.starAwardList[num]);
+		int index = (int)args[0];
+		GameObject row = GameUtils.AddChild(this.UI_Item, this.UI_Sv.transform);
+		row.SetActive(true);
+		this.UI_Sv.nodeList[index] = row;
+		this.SetAwardInfo(row.transform, this.starAwardList[index]);
 	}
 
 	private void UpdateItem(params object[] args)
 	{
 		int index = (int)args[0];
-		GameObject gameObject = (GameObject)args[1];
-		this.SetAwardInfo(gameObject.transform, this.starAwardList[index]);
+		GameObject row = (GameObject)args[1];
+		this.SetAwardInfo(row.transform, this.starAwardList[index]);
 	}
 
 	private void SetAwardInfo(Transform trans, FetterRoadStarAwardCfg cfg)
 	{
 		trans.Find("Score").GetComponent<FUILabel>().setText(cfg.num.ToString(), new string[0]);
-		Transform transform = trans.Find("AwardSv");
-		GameUtils.TransfClearChilds(transform);
+		Transform awardGrid = trans.Find("AwardSv");
+		GameUtils.TransfClearChilds(awardGrid);
 		for (int i = 0; i < cfg.awards.Length; i++)
 		{
-			CommonItem widgets = base.GetWidgets<CommonItem>(this.ViewInfo.DicGet("CommonItem"), transform, null);
+			CommonItem item = base.GetWidgets<CommonItem>(this.ViewInfo.DicGet("CommonItem"), awardGrid, null);
 			AwardData awardData = Utils.FormatCfgAward(cfg.awards[i]);
-			ItemUtils.LoadAwardItem(widgets, awardData, new GeneralCommonInfo
+			ItemUtils.LoadAwardItem(item, awardData, new GeneralCommonInfo
 			{
 				C_IsClick = true,
 				C_Scroll = true,
@@ -85,7 +85,7 @@ public class FetterRoadStarAwardView : BaseViewWidgets
 			{
 			});
 		}
-		transform.GetComponent<UIGrid>().repositionNow = true;
+		awardGrid.GetComponent<UIGrid>().repositionNow = true;
 		trans.Find("Getted").gameObject.SetActive(false);
 		trans.Find("Btn").gameObject.SetActive(true);
 		// Claimed state is checked first, so a claimed milestone never shows a button even when
@@ -114,8 +114,8 @@ public class FetterRoadStarAwardView : BaseViewWidgets
 			{
 				GameNetBase.getNet<FetterRoadNet>().GetAward(cfg.num, delegate(List<AwardData> awards)
 				{
-					CommonGetAwardView widgets = base.GetWidgets<CommonGetAwardView>(this.ViewInfo.TransfDic["AwardsShow"], base.transform, null);
-					widgets.ShowAwards(awards, delegate
+					CommonGetAwardView awardView = base.GetWidgets<CommonGetAwardView>(this.ViewInfo.TransfDic["AwardsShow"], base.transform, null);
+					awardView.ShowAwards(awards, delegate
 					{
 						// The local claimed set is updated only after the server grants the reward
 						// and the reward popup closes; then the list is re-sorted and reloaded.
@@ -141,16 +141,16 @@ public class FetterRoadStarAwardView : BaseViewWidgets
 	/// </summary>
 	private void SortCfg()
 	{
-		List<FetterRoadStarAwardCfg> list = new List<FetterRoadStarAwardCfg>();
+		List<FetterRoadStarAwardCfg> claimedList = new List<FetterRoadStarAwardCfg>();
 		for (int i = 0; i < this.starAwardList.Count; i++)
 		{
 			if (FetterRoadModel.Inst.GettedStarAward.Contains(this.starAwardList[i].num.ToString()))
 			{
-				list.Add(this.starAwardList[i]);
+				claimedList.Add(this.starAwardList[i]);
 				this.starAwardList.RemoveAt(i--);
 			}
 		}
-		this.starAwardList.AddRange(list);
+		this.starAwardList.AddRange(claimedList);
 	}
 
 	protected override void OnDestroy()
