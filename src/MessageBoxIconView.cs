@@ -77,16 +77,16 @@ public class MessageBoxIconView : BaseView
 		m_mask.SetActive(value: false);
 		MessageBoxInfo messageBoxInfo = (MessageBoxInfo)base.ShowArgs[0];
 		// The index comes from the object name, so buttons must stay named "Btn0" to "Btn2".
-		int num = int.Parse(go.name.Replace("Btn", ""));
+		int btnIndex = int.Parse(go.name.Replace("Btn", ""));
 		// With two buttons, Btn0 is hidden and Btn1 and Btn2 are used, so the index is shifted
 		// down. That makes the callback get 0 and 1 for the two-button layout, matching the order
 		// of labels in btns.
 		if (!UI_Btns[0].gameObject.activeSelf)
 		{
-			num--;
+			btnIndex--;
 		}
 		// If callbackRt returns false, the box stays open. The mask is already off at that point.
-		if (messageBoxInfo.callbackRt != null && !messageBoxInfo.callbackRt(num, messageBoxInfo.args))
+		if (messageBoxInfo.callbackRt != null && !messageBoxInfo.callbackRt(btnIndex, messageBoxInfo.args))
 		{
 			return;
 		}
@@ -94,7 +94,7 @@ public class MessageBoxIconView : BaseView
 		Close();
 		if (messageBoxInfo.callback != null)
 		{
-			messageBoxInfo.callback(num, messageBoxInfo.args);
+			messageBoxInfo.callback(btnIndex, messageBoxInfo.args);
 		}
 	}
 
@@ -146,12 +146,12 @@ public class MessageBoxIconView : BaseView
 		}
 		// btns is split on '|'. For example, "OK|Cancel" gives two buttons. With null, no button
 		// is shown. An empty string still gives one element, so it shows Btn0 with an empty label.
-		string[] array = ((Info.btns == null) ? new string[0] : Info.btns.Split('|'));
+		string[] btnLabels = ((Info.btns == null) ? new string[0] : Info.btns.Split('|'));
 		// Layouts: one label uses Btn0, two labels use Btn1 and Btn2, three labels use all three.
 		// Four or more labels hide every button.
-		UI_Btns[0].gameObject.SetActive(array != null && (array.Length == 1 || array.Length == 3));
-		UI_Btns[1].gameObject.SetActive(array != null && (array.Length == 2 || array.Length == 3));
-		UI_Btns[2].gameObject.SetActive(array != null && (array.Length == 2 || array.Length == 3));
+		UI_Btns[0].gameObject.SetActive(btnLabels != null && (btnLabels.Length == 1 || btnLabels.Length == 3));
+		UI_Btns[1].gameObject.SetActive(btnLabels != null && (btnLabels.Length == 2 || btnLabels.Length == 3));
+		UI_Btns[2].gameObject.SetActive(btnLabels != null && (btnLabels.Length == 2 || btnLabels.Length == 3));
 		if (!string.IsNullOrEmpty(Info.tag))
 		{
 			UI_Btns[0].gameObject.tag = Info.tag;
@@ -168,20 +168,20 @@ public class MessageBoxIconView : BaseView
 		{
 			base.transform.localPosition = new Vector3(base.transform.localPosition.x, base.transform.localPosition.y, 0f);
 		}
-		if (array.Length == 1)
+		if (btnLabels.Length == 1)
 		{
-			((UILabel)UI_Btns[0].UI_Label).text = array[0];
+			((UILabel)UI_Btns[0].UI_Label).text = btnLabels[0];
 		}
-		else if (array.Length == 2)
+		else if (btnLabels.Length == 2)
 		{
-			((UILabel)UI_Btns[1].UI_Label).text = array[0];
-			((UILabel)UI_Btns[2].UI_Label).text = array[1];
+			((UILabel)UI_Btns[1].UI_Label).text = btnLabels[0];
+			((UILabel)UI_Btns[2].UI_Label).text = btnLabels[1];
 		}
-		else if (array.Length == 3)
+		else if (btnLabels.Length == 3)
 		{
-			((UILabel)UI_Btns[0].UI_Label).text = array[0];
-			((UILabel)UI_Btns[1].UI_Label).text = array[1];
-			((UILabel)UI_Btns[2].UI_Label).text = array[2];
+			((UILabel)UI_Btns[0].UI_Label).text = btnLabels[0];
+			((UILabel)UI_Btns[1].UI_Label).text = btnLabels[1];
+			((UILabel)UI_Btns[2].UI_Label).text = btnLabels[2];
 		}
 		ShowAwardsItem();
 	}
@@ -195,112 +195,112 @@ public class MessageBoxIconView : BaseView
 		{
 			return;
 		}
-		List<AwardData> list = (List<AwardData>)Info.NeedItems;
-		for (int i = 0; i < list.Count; i++)
+		List<AwardData> awards = (List<AwardData>)Info.NeedItems;
+		for (int i = 0; i < awards.Count; i++)
 		{
-			GameObject gameObject = NGUITools.AddChild(UI_Grid.gameObject, mItemTemp.gameObject);
-			gameObject.SetActive(value: true);
-			Transform parent = gameObject.transform.Find("Icon");
-			UILabel widget = Utils.FindObj<UILabel>(gameObject.transform, "Num");
-			AwardData awardData = list[i];
+			GameObject itemGo = NGUITools.AddChild(UI_Grid.gameObject, mItemTemp.gameObject);
+			itemGo.SetActive(value: true);
+			Transform parent = itemGo.transform.Find("Icon");
+			UILabel numLabel = Utils.FindObj<UILabel>(itemGo.transform, "Num");
+			AwardData awardData = awards[i];
 			Def.GoodsResType resType = Def.GoodsResType.None;
-			// The shared item widget is placed inside the copy's "Icon" child. The "Num" label in
+			// The shared item numLabel is placed inside the copy's "Icon" child. The "Num" label in
 			// the same copy shows the amount.
-			CommonItem widgets = GetWidgets<CommonItem>(mCommonItemTemp, parent);
-			int num = 0;
+			CommonItem item = GetWidgets<CommonItem>(mCommonItemTemp, parent);
+			int amount = 0;
 			switch (awardData.mAwardType)
 			{
 			case AwardType.role_exp:
 				resType = Def.GoodsResType.exp;
-				widgets.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, true, 1)
+				item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, true, 1)
 				{
 					C_IsClick = true,
 					C_Scroll = true
 				});
-				num = awardData.mRoleInfo.exp.ToInt();
+				amount = awardData.mRoleInfo.exp.ToInt();
 				break;
 			case AwardType.role_money:
 				resType = Def.GoodsResType.money;
-				widgets.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, true, 1)
+				item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, true, 1)
 				{
 					C_IsClick = true,
 					C_Scroll = true
 				});
-				num = awardData.m_gold;
+				amount = awardData.m_gold;
 				break;
 			case AwardType.rmb:
 				resType = Def.GoodsResType.rmb;
-				widgets.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, true, 1)
+				item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, true, 1)
 				{
 					C_IsClick = true,
 					C_Scroll = true
 				});
-				num = awardData.m_money;
+				amount = awardData.m_money;
 				break;
 			case AwardType.guard_money:
 				resType = Def.GoodsResType.coinAthena;
-				widgets.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, true, 1)
+				item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, true, 1)
 				{
 					C_IsClick = true,
 					C_Scroll = true
 				});
-				num = awardData.m_guard_money;
+				amount = awardData.m_guard_money;
 				break;
 			case AwardType.arena_money:
 				resType = Def.GoodsResType.coinArena;
-				widgets.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, true, 1)
+				item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, true, 1)
 				{
 					C_IsClick = true,
 					C_Scroll = true
 				});
-				num = awardData.m_arena_money;
+				amount = awardData.m_arena_money;
 				break;
 			case AwardType.army_money:
 				resType = Def.GoodsResType.coinSociaty;
-				widgets.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, true, 1)
+				item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, true, 1)
 				{
 					C_IsClick = true,
 					C_Scroll = true
 				});
-				num = awardData.m_armyMoney;
+				amount = awardData.m_armyMoney;
 				break;
 			case AwardType.nebula:
 				resType = Def.GoodsResType.starSoul;
-				widgets.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, true, 1)
+				item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, true, 1)
 				{
 					C_IsClick = true,
 					C_Scroll = true
 				});
-				num = awardData.mRoleInfo.starSoul;
+				amount = awardData.mRoleInfo.starSoul;
 				break;
 			case AwardType.securities:
 				resType = Def.GoodsResType.Ticket;
-				widgets.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, true, 1)
+				item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, true, 1)
 				{
 					C_IsClick = true,
 					C_Scroll = true
 				});
-				num = awardData.m_ticket;
+				amount = awardData.m_ticket;
 				break;
 			case AwardType.prop:
-				widgets.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo(awardData.mItemData.baseData, 0, "", false)
+				item.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo(awardData.mItemData.baseData, 0, "", false)
 				{
 					C_IsClick = true,
 					C_Scroll = true
 				});
-				num = awardData.mItemData.count;
+				amount = awardData.mItemData.count;
 				break;
 			case AwardType.stone:
-				widgets.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo(awardData.m_stoneInfo.baseData, 0, "", false)
+				item.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo(awardData.m_stoneInfo.baseData, 0, "", false)
 				{
 					C_IsClick = true,
 					C_Scroll = true
 				});
-				num = awardData.m_stoneInfo.count;
+				amount = awardData.m_stoneInfo.count;
 				break;
 			// Heroes have no count, so their amount stays 0 and shows as "X0".
 			case AwardType.hero:
-				widgets.InitCommonItem(CommonItemType.ROLE, new CommonRoleInfo(awardData.m_heroModelInfo.baseData)
+				item.InitCommonItem(CommonItemType.ROLE, new CommonRoleInfo(awardData.m_heroModelInfo.baseData)
 				{
 					C_IsClick = true,
 					C_Scroll = true
@@ -317,7 +317,7 @@ public class MessageBoxIconView : BaseView
 			case AwardType.force_card:
 				break;
 			}
-			widget.text = "X" + num;
+			numLabel.text = "X" + amount;
 		}
 		// The grid is laid out and the scroll view reset after all children are added, so the list
 		// starts scrolled to the top.
