@@ -426,7 +426,7 @@ public partial class MainUIView
 	/// Works out which dot to highlight from the clip offset. For example, with 3 dots and an
 	/// offset of 4*distance, the ratio is 4/3, giving 0.333 after its whole part is dropped. Then
 	/// 0.333*3+0.5 rounds to 1, so dot 1 is lit. Negative offsets are counted from the end: an
-	/// offset of -distance gives num2 1 and index 2. A result equal to the count wraps to 0.
+	/// offset of -distance gives dotIndex 1 and index 2. A result equal to the count wraps to 0.
 	/// </summary>
 	void UpdateSummonPoint()
 	{
@@ -438,10 +438,10 @@ public partial class MainUIView
 			{
 				// Dropping the whole number of cycles keeps this correct however many times the
 				// looping scroll has wrapped.
-				float num = (-x / _bannerMoveDistance) / _bannerPointGrid.transform.childCount;
-				num -= (int)num;
-				int num2 = (int)((num * _bannerPointGrid.transform.childCount) + 0.5f);
-				int index = _bannerPointGrid.transform.childCount - num2;
+				float ratio = (-x / _bannerMoveDistance) / _bannerPointGrid.transform.childCount;
+				ratio -= (int)ratio;
+				int dotIndex = (int)((ratio * _bannerPointGrid.transform.childCount) + 0.5f);
+				int index = _bannerPointGrid.transform.childCount - dotIndex;
 				if (index >= _bannerPointGrid.transform.childCount)
 				{
 					index = 0;
@@ -455,19 +455,19 @@ public partial class MainUIView
 			}
 			else
 			{
-				float num = (x / _bannerMoveDistance) / _bannerPointGrid.transform.childCount;
-				num -= (int)num;
-				int num2 = (int)((num * _bannerPointGrid.transform.childCount) + 0.5f);
-				if (num2 >= _bannerPointGrid.transform.childCount)
+				float ratio = (x / _bannerMoveDistance) / _bannerPointGrid.transform.childCount;
+				ratio -= (int)ratio;
+				int dotIndex = (int)((ratio * _bannerPointGrid.transform.childCount) + 0.5f);
+				if (dotIndex >= _bannerPointGrid.transform.childCount)
 				{
-					num2 = 0;
+					dotIndex = 0;
 				}
 				for (int i = 0; i < _bannerPointGrid.transform.childCount; i++)
 				{
 					UISprite child = _bannerPointGrid.GetChild(i).GetComponent<UISprite>();
 					child.spriteName = "noCheck";
 				}
-				_bannerPointGrid.GetChild(num2).GetComponent<UISprite>().spriteName = "Check";
+				_bannerPointGrid.GetChild(dotIndex).GetComponent<UISprite>().spriteName = "Check";
 			}
 		}
 	}
