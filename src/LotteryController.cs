@@ -105,17 +105,17 @@ public class LotteryController : BaseController
             case LotteryCostType.coin:
                 // The count type's value 0 is treated as a single summon; any other value uses the
                 // ten-summon cost and counts as 10 draws.
-                int num = (int)mLotteryCountType == 0 ? LotteryModel.goldLotteryConfig.onceCost : LotteryModel.goldLotteryConfig.tenCost;
-                UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.money, num);
+                int coinCost = (int)mLotteryCountType == 0 ? LotteryModel.goldLotteryConfig.onceCost : LotteryModel.goldLotteryConfig.tenCost;
+                UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.money, coinCost);
                 int count = (int)mLotteryCountType == 0 ? 1 : 10;
                 GlobalEvent.dispatch(eEventName.LotteryCoin, count);
                 break;
             case LotteryCostType.stone:
-                int num2 = (int)mLotteryCountType == 0 ? LotteryModel.rmbLotteryConfig.onceCost : LotteryModel.rmbLotteryConfig.tenCost;
-                UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.rmb, num2);
+                int stoneCost = (int)mLotteryCountType == 0 ? LotteryModel.rmbLotteryConfig.onceCost : LotteryModel.rmbLotteryConfig.tenCost;
+                UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.rmb, stoneCost);
                 break;
             case LotteryCostType.stoneSpeical:
-                int num3 = (int)mLotteryCountType == 0 ? LotteryModel.vipLotteryConfig.onceCost : LotteryModel.vipLotteryConfig.tenCost;
+                int specialCost = (int)mLotteryCountType == 0 ? LotteryModel.vipLotteryConfig.onceCost : LotteryModel.vipLotteryConfig.tenCost;
                 // For a single special summon a free draw is used first, and gems are taken only
                 // when no free draw is left.
                 if (mLotteryCountType == LotteryCountType.one)
@@ -123,11 +123,11 @@ public class LotteryController : BaseController
                     if (GetModel<LotteryModel>().specialFreeCount > 0)
                         GetModel<LotteryModel>().specialFreeCount--;
                     else
-                        UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.rmb, num3);
+                        UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.rmb, specialCost);
                 }
                 else
                 {
-                    UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.rmb, num3);
+                    UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.rmb, specialCost);
                 }
                 LotteryModel.Inst.lotteryViewCloseTime = Time.time;
                 break;
