@@ -365,8 +365,8 @@ public class SaintStewardModel : BaseModel
                     data.IsOver = data.Count == 0;
                 break;
             case StewardDataType.StoleTest:
-                int num1 = PlayerPrefs.GetInt(data.baseData.storeKey + "Toggle");
-                optionType = (ArmorType)num1;
+                int savedOption = PlayerPrefs.GetInt(data.baseData.storeKey + "Toggle");
+                optionType = (ArmorType)savedOption;
                 chapterID.Clear();
                 Dictionary<string, ConfigData> armorConfigDic = Config.getConfig<StewardArmorTypeConfig>();
                 foreach (var item in armorConfigDic)
@@ -622,8 +622,8 @@ public class SaintStewardNet : GameNetBase
     private void PareseShara(ErlKVMessage msg)
     {
         ErlArray erra = msg.getValue("msg") as ErlArray;
-        List<AwardData> list = new List<AwardData>();
-        List<AwardData> list2 = new List<AwardData>();
+        List<AwardData> otherAwards = new List<AwardData>();
+        List<AwardData> heroExpAwards = new List<AwardData>();
         if (erra != null)
         {
             for (int i = 0; i < erra.Value.Length; i++)
@@ -633,15 +633,15 @@ public class SaintStewardNet : GameNetBase
                 // Hero experience is split out, and the callback receives the hero exp list first
                 // and the other rewards second.
                 if (data.mAwardType == AwardType.hero_exp)
-                    list2.Add(data);
+                    heroExpAwards.Add(data);
                 else
-                    list.Add(data);
+                    otherAwards.Add(data);
 
             }
         }
         if (callShara != null)
         {
-            callShara(list2, list);
+            callShara(heroExpAwards, otherAwards);
         }
     }
     public void BossSweep(int boosId,int diff,int times, CallBack<ErlKVMessage> call)
