@@ -101,16 +101,16 @@ public class YarnBuyDiceWidget : BaseViewWidgets {
     {
         // The price tag on each button is hidden when that batch can no longer be bought, so no
         // price is shown for a blocked purchase.
-        bool flag = mModel.buyMaxCount > mModel.buyCount;
-        mBuyBtn1.transform.Find("need").gameObject.SetActive(flag);
-        if (flag)
+        bool canBuy = mModel.buyMaxCount > mModel.buyCount;
+        mBuyBtn1.transform.Find("need").gameObject.SetActive(canBuy);
+        if (canBuy)
         {
             mBuyBtn1.transform.Find("need/num").GetComponent<FUILabel>().text =
                 Lang.get("MissYarn_Hint_08", mModel.GetBuyDiceNeedRmbBy(1).ToString());
         }
-        flag = mModel.buyMaxCount - mModel.buyCount >= 5;
-        mBuyBtn5.transform.Find("need").gameObject.SetActive(flag);
-        if (flag)
+        canBuy = mModel.buyMaxCount - mModel.buyCount >= 5;
+        mBuyBtn5.transform.Find("need").gameObject.SetActive(canBuy);
+        if (canBuy)
         {
             mBuyBtn5.transform.Find("need/num").GetComponent<FUILabel>().text =
                 Lang.get("MissYarn_Hint_08", mModel.GetBuyDiceNeedRmbBy(5).ToString());
