@@ -154,14 +154,14 @@ public class BuyExpItemPanle : BaseViewWidgets
     /// </summary>
     void CheckBuyExpOpenState()
     {
-        bool flag = UserInfoModel.inst.Lv >= mExpConfig.limitLv;
-        if (!flag)
+        bool lvEnough = UserInfoModel.inst.Lv >= mExpConfig.limitLv;
+        if (!lvEnough)
         {
             notBuyLab.text = Lang.get("ScriptLang_307", mExpConfig.limitLv.ToString());
 
         }
-        buyBtn.gameObject.SetActive(flag);
-        notBuyLab.gameObject.SetActive(!flag);
+        buyBtn.gameObject.SetActive(lvEnough);
+        notBuyLab.gameObject.SetActive(!lvEnough);
     }
 
     #region 购买数量相关
