@@ -37,8 +37,7 @@ public static class GameUtils
 	{
 		// Returns null when the name does not resolve, because throwOnError is false. Callers that
 		// pass the result straight to GetComponent or AddComponent get no early check.
-		System.Type ret = Runtime.GetType(name, false);        
-		return ret;
+		return Runtime.GetType(name, false);
 	}
 
     /// <summary>
@@ -90,16 +89,14 @@ public static class GameUtils
         // AddComponent is given whatever getType returns. A name that cannot be resolved therefore
         // reaches AddComponent as null.
         Type type = getType(script);
-        Component comp = go.AddComponent(type);
-        return comp;
+        return go.AddComponent(type);
     }
 
     // 添加脚本
     public static Component AddScript(Transform transf, string script)
     {
         // Convenience overload that forwards to the GameObject version.
-        Component comp = AddScript(transf.gameObject, script);
-        return comp;
+        return AddScript(transf.gameObject, script);
     }   
 
     /// <summary>
@@ -107,8 +104,7 @@ public static class GameUtils
     /// </summary>
     public static Component AddScript(MonoBehaviour mono, string script)
     {
-        Component comp = AddScript(mono.gameObject, script);
-        return comp;
+        return AddScript(mono.gameObject, script);
     }
 
     /// <summary>
@@ -525,8 +521,7 @@ public static class GameUtils
 		for (int i = 0; i < specialChar.Length; i++)
 		regStr = regStr + specialChar[i];
 		// The default replace is "", so disallowed characters are deleted.
-		string output = System.Text.RegularExpressions.Regex.Replace(ipt, "[^0-9a-z\\u4e00-\\u9fa5\\u0800-\\u4e00"+regStr+"~!@#$%^&*()_+-=～？！＠＃＄％＾＆＊（）＿＋｀－＝１２３４５６７８９０≈≡≠=≤≥，、。．！～＄％＠＆＃＊?；︰…‥﹐﹒˙?‘’“”〝〞‵′〃↑↓←→↖↗≈≡≠=≤≥≮≯∷±+-×÷∫∮∝∞∧∨∑∏∪∩∈∵∴⊥‖∠⌒⊙≌∽√↙Ψ※ω□∮卐√╳々♀♂のδφΩ╬╭╮╰╯『』＄¤￠＃「」ξζ①╱╲ッ＠◣◥◢◣◤◥ㄨぁД∧∩へめ〓つくэノて＿︻︼︽︾〒↑↓→←☉⊙●〇◎¤★☆■◆◇▲△▼▽⊙↘,.，．／＜＞]ˇ", replace, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
-		return output;
+		return System.Text.RegularExpressions.Regex.Replace(ipt, "[^0-9a-z\\u4e00-\\u9fa5\\u0800-\\u4e00"+regStr+"~!@#$%^&*()_+-=～？！＠＃＄％＾＆＊（）＿＋｀－＝１２３４５６７８９０≈≡≠=≤≥，、。．！～＄％＠＆＃＊?；︰…‥﹐﹒˙?‘’“”〝〞‵′〃↑↓←→↖↗≈≡≠=≤≥≮≯∷±+-×÷∫∮∝∞∧∨∑∏∪∩∈∵∴⊥‖∠⌒⊙≌∽√↙Ψ※ω□∮卐√╳々♀♂のδφΩ╬╭╮╰╯『』＄¤￠＃「」ξζ①╱╲ッ＠◣◥◢◣◤◥ㄨぁД∧∩へめ〓つくэノて＿︻︼︽︾〒↑↓→←☉⊙●〇◎¤★☆■◆◇▲△▼▽⊙↘,.，．／＜＞]ˇ", replace, System.Text.RegularExpressions.RegexOptions.IgnoreCase);
 	}
 
 	/// <summary>
@@ -2151,8 +2146,7 @@ public static class GameUtils
 	public static float PercentileCount(float _value,int _count = 1)
 	{
 		int val = Convert.ToInt32(_value * Math.Pow(10,_count));
-		float rate = val * (float)Math.Pow(0.1,_count);
-		return rate;
+		return val * (float)Math.Pow(0.1,_count);
 	}
 
 	/// <summary>
@@ -2726,8 +2720,7 @@ public static class GameUtils
             }
             else
             {
-                var heroSid = model.DataAnalysisBy(style);
-                return heroSid;
+                return model.DataAnalysisBy(style);
             }
         }
         return string.Empty;
@@ -4106,8 +4099,7 @@ public static class GameUtils
 	{
 	    int floorNumber = Mathf.FloorToInt((float)_value);
         float v = ((float)_value - floorNumber);
-        int number = v >= 0.5f ? ++floorNumber : floorNumber;
-        return number;
+        return v >= 0.5f ? ++floorNumber : floorNumber;
 	}
 
 
