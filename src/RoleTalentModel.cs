@@ -564,8 +564,7 @@ public class RoleTalentModel : BaseModel
             {
                 if (list[i].oldSkillId.Equals(skillSid))
                 {
-                    TalentSkillConfig talentSkillCfg = Config.get<TalentSkillConfig>(list[i].newSkillId);
-                    return talentSkillCfg;
+                    return Config.get<TalentSkillConfig>(list[i].newSkillId);
                 }
             }
         }
