@@ -770,8 +770,7 @@ public class RegressionEveryData
         // Day of year counted from 1: on the 1st of January this gives 1, and on the 1st of
         // February it gives 32. The count restarts at each new year, so a BUYDAY saved in December
         // never equals a January day.
-        int day = (int)(now - new DateTime(now.Year, 1, 1, 0, 0, 0)).TotalDays + 1;
-        return day;
+        return (int)(now - new DateTime(now.Year, 1, 1, 0, 0, 0)).TotalDays + 1;
     }
 
     public AwardData GetMaxReward()
