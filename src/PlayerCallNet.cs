@@ -156,8 +156,7 @@ public class PlayerCallNet : GameNetBase
     DateTime getTime(ErlType type)
     {
         // The server sends Unix seconds as text; they are parsed to long and converted here.
-        DateTime date = Utils.UnixTimeToDateTime(Utils.StrToLong(type.getValueString()));
-        return date;
+        return Utils.UnixTimeToDateTime(Utils.StrToLong(type.getValueString()));
     }
 
     /// <summary>
