@@ -2090,7 +2090,7 @@ public static class GameUtils
 	/// </summary>
 	/// <param name="fightContent">Fight content.</param>
 	/// <param name="fightNum">Fight number.</param>
-	private static void SetFightNum(Transform fightContent, int fightNum, bool flag = false) 
+	private static void SetFightNum(Transform fightContent, int fightNum, bool keepRolling = false) 
 	{
 		// Ten steps of 0.01 end the roll. The caller must reset mFinghtTime to restart the
 		// animation.
@@ -2118,7 +2118,7 @@ public static class GameUtils
 				}
 			}
 		}
-		if (flag)
+		if (keepRolling)
 		{
 			// Schedules the next step in 0.01 s. The null check stops the chain once the widget is
 			// destroyed.
