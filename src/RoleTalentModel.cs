@@ -434,10 +434,10 @@ public class RoleTalentModel : BaseModel
 
     public int GetItemCount(string itemID)
     {
-        int num = 0;
+        int count = 0;
         ItemData item = BagModel.inst.GetItemBySid(itemID);
-        if (item != null) num = item.count;
-        return num;
+        if (item != null) count = item.count;
+        return count;
     }
 
     /// <summary>
@@ -461,7 +461,7 @@ public class RoleTalentModel : BaseModel
 
     public long GetCountByGoodsResType(ConfigItem data, bool useStone)
     {
-        long num = 0;
+        long count = 0;
         switch (data.type)
         {
             case Def.GoodsResType.item:
@@ -470,7 +470,7 @@ public class RoleTalentModel : BaseModel
                 {
                     // With universal stones allowed, a saint stone's count also includes the
                     // universal stones that fit its hero.
-                    num = useStone && item.baseData.childType.Equals(ItemChildType.saintStone) ? GetUniversalStoneCount(item.baseData.roleId) + item.count : item.count;
+                    count = useStone && item.baseData.childType.Equals(ItemChildType.saintStone) ? GetUniversalStoneCount(item.baseData.roleId) + item.count : item.count;
                 }
                 else
                 {
@@ -479,36 +479,36 @@ public class RoleTalentModel : BaseModel
                     ItemConfig itemCfg = GameConfig.get<ItemConfig>(data.itemID);
                     if (useStone && itemCfg.childType.Equals(ItemChildType.saintStone))
                     {
-                        num = GetUniversalStoneCount(itemCfg.roleId);
+                        count = GetUniversalStoneCount(itemCfg.roleId);
                     }
                 }
                 break;
             case Def.GoodsResType.money:
-                num = UserInfoModel.inst.Gold;
+                count = UserInfoModel.inst.Gold;
                 break;
             case Def.GoodsResType.rmb:
-                num = UserInfoModel.inst.RMB;
+                count = UserInfoModel.inst.RMB;
                 break;
             case Def.GoodsResType.coinSociaty:
-                num = UserInfoModel.inst.CoinSociaty;
+                count = UserInfoModel.inst.CoinSociaty;
                 break;
             case Def.GoodsResType.coinArena:
-                num = UserInfoModel.inst.CoinArena;
+                count = UserInfoModel.inst.CoinArena;
                 break;
             case Def.GoodsResType.coinAthena:
-                num = UserInfoModel.inst.CoinAthena;
+                count = UserInfoModel.inst.CoinAthena;
                 break;
             case Def.GoodsResType.starSoul:
-                num = UserInfoModel.inst.StarSoul;
+                count = UserInfoModel.inst.StarSoul;
                 break;
             case Def.GoodsResType.pvePoint:
-                num = UserInfoModel.inst.PvePoint;
+                count = UserInfoModel.inst.PvePoint;
                 break;
             case Def.GoodsResType.CoinArenaMore:
-                num = UserInfoModel.inst.CoinArenaMore;
+                count = UserInfoModel.inst.CoinArenaMore;
                 break;
             case Def.GoodsResType.GalaxyCoin:
-                num = UserInfoModel.inst.GalaxyCoin;
+                count = UserInfoModel.inst.GalaxyCoin;
                 break;
             case Def.GoodsResType.role:
             case Def.GoodsResType.exp:
@@ -518,7 +518,7 @@ public class RoleTalentModel : BaseModel
             case Def.GoodsResType.Plunder:
                 break;
         }
-        return num;
+        return count;
     }
 
     public int GetUniversalStoneCount(string heroID)
@@ -595,35 +595,35 @@ public class RoleTalentModel : BaseModel
 
     public long GetGoodTypeCount(Def.GoodsResType type)
     {
-        long num = 0;
+        long count = 0;
         switch (type)
         {
             case Def.GoodsResType.money:
-                num = UserInfoModel.inst.Gold;
+                count = UserInfoModel.inst.Gold;
                 break;
             case Def.GoodsResType.rmb:
-                num = UserInfoModel.inst.RMB;
+                count = UserInfoModel.inst.RMB;
                 break;
             case Def.GoodsResType.coinSociaty:
-                num = UserInfoModel.inst.CoinSociaty;
+                count = UserInfoModel.inst.CoinSociaty;
                 break;
             case Def.GoodsResType.coinArena:
-                num = UserInfoModel.inst.CoinArena;
+                count = UserInfoModel.inst.CoinArena;
                 break;
             case Def.GoodsResType.coinAthena:
-                num = UserInfoModel.inst.CoinAthena;
+                count = UserInfoModel.inst.CoinAthena;
                 break;
             case Def.GoodsResType.starSoul:
-                num = UserInfoModel.inst.StarSoul;
+                count = UserInfoModel.inst.StarSoul;
                 break;
             case Def.GoodsResType.pvePoint:
-                num = UserInfoModel.inst.PvePoint;
+                count = UserInfoModel.inst.PvePoint;
                 break;
             case Def.GoodsResType.CoinArenaMore:
-                num = UserInfoModel.inst.CoinArenaMore;
+                count = UserInfoModel.inst.CoinArenaMore;
                 break;
             case Def.GoodsResType.GalaxyCoin:
-                num = UserInfoModel.inst.GalaxyCoin;
+                count = UserInfoModel.inst.GalaxyCoin;
                 break;
             case Def.GoodsResType.exp:
             case Def.GoodsResType.Refnish :
@@ -632,7 +632,7 @@ public class RoleTalentModel : BaseModel
             case Def.GoodsResType.Plunder:
                 break;
         }
-        return num;
+        return count;
     }
 
     /// <summary>
