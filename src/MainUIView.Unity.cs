@@ -260,11 +260,11 @@ public partial class MainUIView
         {
 			bool special = false;
             _bannerScrollView.gameObject.SetActive(v);
-            int num = 0;
+            int bannerCount = 0;
 			List<NewLotteryModel.NewTimeLotteryInfo> tempList = new List<NewLotteryModel.NewTimeLotteryInfo>();
 			for (int i = 0; i < NewLotteryModel.inst.NewLotteryInfos.Count; i++) {
 				if (NewLotteryModel.inst.NewLotteryInfos[i].IsInActiveTime) {
-					num++;
+					bannerCount++;
 					tempList.Add(NewLotteryModel.inst.NewLotteryInfos[i]);
 				}
 			}
@@ -272,14 +272,14 @@ public partial class MainUIView
 			// With exactly two active entries the list is doubled to A,B,A,B, so the looping
 			// carousel has enough items to wrap around. `special` marks this case: the dot row
 			// then shows 2 dots, not 4, and the lottery index is folded back on click.
-			if (num == 2) {
+			if (bannerCount == 2) {
 				tempList.AddRange(tempList);
-				num = tempList.Count;
+				bannerCount = tempList.Count;
 				special = true;
 			}
             int temp = 0;
 			temp = 2;
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < bannerCount; i++)
             {
 				if (NewLotteryModel.inst.TimeLotteryOpen(tempList[i].Times, tempList[i].Sid) && tempList[i].IsInActiveTime) {
 	                GameObject go = NGUITools.AddChild(_bannerGrid.gameObject, _bannerItem);
@@ -290,7 +290,7 @@ public partial class MainUIView
 	                // Pressing a banner cancels the pending auto-advance, and releasing it re-arms
 	                // the advance after 5 seconds. This happens only when there is more than one
 	                // banner, because a single banner never scrolls.
-	                if (num > 1) {
+	                if (bannerCount > 1) {
 	                    go.GetComponent<FUIButton>().onPressCallBack = delegate(GameObject arg0, bool b) {
 							if (b) {
 	                            SetTimeout.remove(SetShouldMove);
@@ -358,7 +358,7 @@ public partial class MainUIView
 			// The arrows, dots and auto-move are enabled only with more than one banner. The arrow
 			// clicks are ignored while an auto-move is in progress, because both change the same
 			// clip offset and position.
-			if (SetBannerMove (num > 1)) {
+			if (SetBannerMove (bannerCount > 1)) {
 	            this._bannerViewLeft.OnClickCallback = delegate(GameObject arg0) {
 					if (!_shouldMove) {
 						// Clip offset and local position move by equal and opposite amounts. This
