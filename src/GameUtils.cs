@@ -4080,14 +4080,14 @@ public static class GameUtils
 	/// <returns>钻石/元宝数</returns>
 	public static int GetTwRmbToDiamond(int rmb)
 	{ 
-		int num = rmb;
+		int diamond = rmb;
 		// Only non-domestic editions apply a rate. For example, rate 10 and 6 currency gives 60.
 		if (Main.inst.Edition != eEdition.Inland && Main.inst.Edition != eEdition.none)
 		{
 			CurrencyExchangeRateConfig cerConfig = GameConfig.get<CurrencyExchangeRateConfig>(((int)Main.inst.Edition).ToString());
-			num = cerConfig.rateForDiamond * rmb;
+			diamond = cerConfig.rateForDiamond * rmb;
 		}
-		return num;
+		return diamond;
 	}
 
     /// <summary>
@@ -4521,8 +4521,8 @@ public static class GameUtils
 			list = new List<T>();
 		string ret = "";
 		// fixedNum pads with defaultStr up to that count and never truncates.
-		int num = Mathf.Max(list.Count, fixedNum);
-		for (int i = 0; i < num; i++)
+		int entryCount = Mathf.Max(list.Count, fixedNum);
+		for (int i = 0; i < entryCount; i++)
 		{
 			if (i < list.Count) 
 				ret += list[i];
@@ -4531,7 +4531,7 @@ public static class GameUtils
 			ret += splite;
 		}
 
-		if (num > 0)
+		if (entryCount > 0)
 			ret = ret.Substring(0, ret.Length-1);
 		return ret;
 	}
