@@ -558,21 +558,21 @@ public class GalaxyBattleModel : BaseModel,IIconTips
     //可移动的角色数数
     public int GetTeamCanBattleNum()
     {
-        int num = ChooseConditionCfg.initNum;
+        int canBattleNum = ChooseConditionCfg.initNum;
         for (int i = 0; i < ChooseConditionCfg.teamCon.Length; i++)
         {
             int[] teamData = ChooseConditionCfg.teamCon[i];
             if (UserInfoModel.inst.Lv >= teamData[0])
             {
-                if (teamData[1] > num)
+                if (teamData[1] > canBattleNum)
                 {
-                    num = teamData[1];
+                    canBattleNum = teamData[1];
                 }
             }
         }
-        if (num <= 0)
-            num = 1;
-        return num;
+        if (canBattleNum <= 0)
+            canBattleNum = 1;
+        return canBattleNum;
     }
 
     public GalaxyBattleChooseConditionConfig ChooseConditionCfg;
@@ -589,21 +589,21 @@ public class GalaxyBattleModel : BaseModel,IIconTips
 
     public int GetTeamCanBattleNumByUserLv(int userLv)
     {
-        int num = ChooseConditionCfg.initNum;
+        int canBattleNum = ChooseConditionCfg.initNum;
         for (int i = 0; i < ChooseConditionCfg.teamCon.Length; i++)
         {
             int[] teamData = ChooseConditionCfg.teamCon[i];
             if (userLv >= teamData[0])
             {
-                if (teamData[1] > num)
+                if (teamData[1] > canBattleNum)
                 {
-                    num = teamData[1];
+                    canBattleNum = teamData[1];
                 }
             }
         }
-        if (num <= 0)
-            num = 1;
-        return num;
+        if (canBattleNum <= 0)
+            canBattleNum = 1;
+        return canBattleNum;
     }
 
     /// <summary>
