@@ -33,11 +33,9 @@ public class RoleEquipAddProp : GameConfigData
     /// </summary>
     public string Name(int num)
     {
-        string str = "";
         string val1 = Lang.get("ScriptLang_651");
         string val2 = Lang.get("ScriptLang_652");
-        str = val1 + num + val2;
-        return str;
+        return val1 + num + val2;
     }
 
     /// <summary>
