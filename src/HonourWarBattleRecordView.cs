@@ -313,7 +313,7 @@ public class HonourWarBattleRecordView : BaseViewWidgets
 
 	private void InitOnePlayer(HonourWarRivalInfo data , GameObject obj)
 	{
-        bool b = data.state > 0;
+        bool isWinner = data.state > 0;
 		obj.SetActive (true);
 
 		// A uid of "0" marks an empty slot: the panel is hidden.
@@ -329,7 +329,7 @@ public class HonourWarBattleRecordView : BaseViewWidgets
 		mT.Find ("server").GetComponent<FUILabel> ().setText (Lang.get ("HonourWar_serverName"));
 		mT.Find ("server/name").GetComponent<FUILabel> ().setText (data.Server);
         UISprite flag = mT.Find("flag").GetComponent<UISprite>();
-        if (b)
+        if (isWinner)
             flag.spriteName = "win_flag";
         else
             flag.spriteName = "fail_flag";
