@@ -193,8 +193,7 @@ public partial class MainUIView
 		// Unity's overloaded bool check skips this event when the view has already been destroyed.
 		if (this)
 		{
-			bool v = SuperCarnivalModel.inst.IsVisible();
-			mSuperCarnival.gameObject.SetActive(v);
+			mSuperCarnival.gameObject.SetActive(SuperCarnivalModel.inst.IsVisible());
 			mFirst.Reposition();
 		}
 	}
@@ -253,13 +252,13 @@ public partial class MainUIView
         Utils.clearChild(_bannerGrid.transform);
         Utils.clearChild(_bannerPointGrid.transform);
         _bannerScrollView.ResetPosition();
-		bool v = UserInfoModel.inst.Lv >= FunOpenManager.GetInstance().GetFunCfg(eFunOpenType.TimeSummon).userLv && NewLotteryModel.inst.NewLotteryInfos.Count > 0;
-		_bannerOpen = v;
-		_bannerRoot.SetActive(v);
-        if (v)
+		bool canShow = UserInfoModel.inst.Lv >= FunOpenManager.GetInstance().GetFunCfg(eFunOpenType.TimeSummon).userLv && NewLotteryModel.inst.NewLotteryInfos.Count > 0;
+		_bannerOpen = canShow;
+		_bannerRoot.SetActive(canShow);
+        if (canShow)
         {
 			bool special = false;
-            _bannerScrollView.gameObject.SetActive(v);
+            _bannerScrollView.gameObject.SetActive(canShow);
             int bannerCount = 0;
 			List<NewLotteryModel.NewTimeLotteryInfo> tempList = new List<NewLotteryModel.NewTimeLotteryInfo>();
 			for (int i = 0; i < NewLotteryModel.inst.NewLotteryInfos.Count; i++) {
@@ -413,13 +412,13 @@ public partial class MainUIView
 		}
 	}
 
-	bool SetBannerMove(bool b)
+	bool SetBannerMove(bool show)
 	{
-		pointShow = b;
-		_bannerViewLeft.gameObject.SetActive(b);
-		_bannerViewRight.gameObject.SetActive(b);
-		_bannerPointGrid.gameObject.SetActive(b);
-		return b;
+		pointShow = show;
+		_bannerViewLeft.gameObject.SetActive(show);
+		_bannerViewRight.gameObject.SetActive(show);
+		_bannerPointGrid.gameObject.SetActive(show);
+		return show;
 	}
 
 	/// <summary>
