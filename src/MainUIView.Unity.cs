@@ -643,9 +643,9 @@ public partial class MainUIView
 
 		mMainUIBannerWidget.initWidget();
 	}
-	public void setBeijingShow(bool b)
+	public void setBeijingShow(bool show)
 	{
-		this.mBgRoot.gameObject.SetActive(b);
+		this.mBgRoot.gameObject.SetActive(show);
 	}
 	
 	void OnClickAnniversaryGift(GameObject arg)
