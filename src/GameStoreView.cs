@@ -1229,11 +1229,11 @@ public class GameStoreView : BaseView
         }
     }
 
-    void RefreshTimeOffOn(bool b)
+    void RefreshTimeOffOn(bool show)
     {
-        timeLabel.gameObject.SetActive(b);
-        time.gameObject.SetActive(b);
-        refresh.gameObject.SetActive(b);
+        timeLabel.gameObject.SetActive(show);
+        time.gameObject.SetActive(show);
+        refresh.gameObject.SetActive(show);
     }
 
     IEnumerator ShowZhaoHuanStore(StoreData store)
