@@ -52,8 +52,7 @@ public class ActivitySevenDayNet : GameNetBase
             {
                 ErlArray itemArray = (ErlArray)erlArray.Value[i];
                 string taskID = itemArray.Value[0].getValueString();
-                int num = itemArray.Value[1].getValueString().ToInt();
-                ActivitySevenDayModel.inst.RefreshData(taskID, num, 0);
+                ActivitySevenDayModel.inst.RefreshData(taskID, itemArray.Value[1].getValueString().ToInt(), 0);
             }
             GlobalEvent.dispatch(eEventName.ActivitySevendayRefresh);
         });
@@ -65,8 +64,7 @@ public class ActivitySevenDayNet : GameNetBase
             {
                 ErlArray itemArray = (ErlArray)erlArray.Value[i];
                 string taskID = itemArray.Value[0].getValueString();
-                int num = itemArray.Value[1].getValueString().ToInt();  
-                sc.NetRefreshTask(taskID, num);
+                sc.NetRefreshTask(taskID, itemArray.Value[1].getValueString().ToInt());
             }
             GlobalEvent.dispatch(eEventName.SuperCarnivalUpdateTask);
         });
