@@ -558,8 +558,7 @@ public class ArenaUIView : BaseView
 				BattleSceneManager.inst.AddEvent(eBattleSceneManagerEvent.EnterScene, onEnterScene, true);
 
 				// The battle data must be an ErlArray whose first element is the scene data array.
-				ErlArray arr = (ErlArray)(battleData as ErlArray).Value[0];
-				BattleSceneManager.inst.EnterScene(sceneId, arr);
+				BattleSceneManager.inst.EnterScene(sceneId, (ErlArray)(battleData as ErlArray).Value[0]);
 			}, true, true);
 		}, true, true);
 		
