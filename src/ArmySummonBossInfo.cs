@@ -796,8 +796,7 @@ public class ArmySummonBossNet : GameNetBase
                     {
                         for(int i=0;i<infoArry.Value.Length;i++)
                         {
-                            AwardData item = new AwardData(infoArry.Value[i] as ErlArray);
-                            model.m_HaveConsumeList.Add(item);
+                            model.m_HaveConsumeList.Add(new AwardData(infoArry.Value[i] as ErlArray));
                         }
                     }
                     if(callBack!=null)
