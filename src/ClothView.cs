@@ -587,8 +587,7 @@ public class ClothView : BaseViewWidgets {
                     if (!string.IsNullOrEmpty(config.skillDes)) {
                         // The description is split on '+', and the part after the first '+' is
                         // shown. For example, "x+y" shows "y".
-                        string[] arr = config.skillDes.Split('+');
-                        mProp.text = Lang.get("StoleAllProp", arr[1]);
+                        mProp.text = Lang.get("StoleAllProp", config.skillDes.Split('+')[1]);
                     }
                     else
                         mProp.text = "";
@@ -604,8 +603,7 @@ public class ClothView : BaseViewWidgets {
                     StoleSkillConfig config = GameConfig.get<StoleSkillConfig>(tempClothId);
                     if (null != config) {
                         if (!string.IsNullOrEmpty(config.skillDes)) {
-                            string[] arr = config.skillDes.Split('+');
-                            mProp.text = Lang.get("StoleAllProp", arr[1]);
+                            mProp.text = Lang.get("StoleAllProp", config.skillDes.Split('+')[1]);
                         }
                         else
                             mProp.text = Lang.get("StoleHasUpStarCanGetProp");
