@@ -4574,8 +4574,7 @@ public static class GameUtils
 				// Each character has two vertex positions, so index·2 and index·2+1 bracket it.
 				if (posList[i] * 2 + 1 >= _posList.size)
 					continue;
-				Transform item = pic[i];
-				item.localPosition = (_posList[posList[i] * 2] + _posList[posList[i] * 2 + 1]) / 2 + offSet;			
+				pic[i].localPosition = (_posList[posList[i] * 2] + _posList[posList[i] * 2 + 1]) / 2 + offSet;			
 			}
 		}
 	}
