@@ -118,8 +118,7 @@ public class GodsAltarView : BaseView
         mHelpBtn.OnClickCallback = delegate(GameObject arg0)
         {
             var rules = GetWidgets<CommonRuleWidget>(ViewInfo.TransfDic["help"], transform);
-            AltarConfig cfg = GameConfig.get<AltarConfig>("1");
-            rules.SetData(Lang.get("Army_boss_ruleTitle"), cfg.help);
+            rules.SetData(Lang.get("Army_boss_ruleTitle"), GameConfig.get<AltarConfig>("1").help);
         };
         mCloseBtn.OnClickCallback = delegate(GameObject arg0)
         {
