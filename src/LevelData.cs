@@ -673,8 +673,7 @@ public class RegressionDisSevenGoodsData
         awardDatas = new List<AwardData>();
         for (int i = 0; i < awards.Length; i++)
         {
-            AwardData data = Utils.FormatCfgAward(awards[i]);
-            awardDatas.Add(data);
+            awardDatas.Add(Utils.FormatCfgAward(awards[i]));
         }
         sumCount = StringKit.toInt(strs[5][0]);
     }
