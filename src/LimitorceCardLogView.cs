@@ -98,8 +98,7 @@ public class LimitorceCardLogView : BaseViewWidgets
 	void itemShow(params object[] obj)
 	{
 		int index = (int)obj[0];
-		UnityEngine.GameObject go = items(index, null);
-		m_Scroll.nodeList[index] = go;
+		m_Scroll.nodeList[index] = items(index, null);
 	}
 
 	void Updatitem(params object[] obj)
