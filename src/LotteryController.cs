@@ -71,8 +71,7 @@ public class LotteryController : BaseController
 
     void OnShowRewardHeroView(object[] args)
     {
-        LotteryRewardData info = (LotteryRewardData)args[0];
-        GetView<LotteryView>().ShowHeroRewardView(info);
+        GetView<LotteryView>().ShowHeroRewardView((LotteryRewardData)args[0]);
     }
 
     private void OnCheckVipLotteryOpen(params object[] args)
