@@ -237,16 +237,14 @@ public class MoodsVoteDetailWidget : BaseViewWidgets
     {
         object[] args = receiveArgs as object[];
         int index = (int)args[0];
-        GameObject go = LoadItem(index, null);
-        mRolesScroll.nodeList[index] = go;
+        mRolesScroll.nodeList[index] = LoadItem(index, null);
     }
 
     void OnUpdateItem(object receiveArgs)
     {
         object[] args = receiveArgs as object[];
         int index = (int)args[0];
-        GameObject go = (GameObject)args[1];
-        LoadItem(index, go);
+        LoadItem(index, (GameObject)args[1]);
     }
 
     public GameObject LoadItem(int index, GameObject obj)
