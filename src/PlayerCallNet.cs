@@ -24,8 +24,7 @@ public class PlayerCallNet : GameNetBase
                 ErlType type = (ErlType)kvmsg.getValue("msg");
                 if (type is ErlString)
                 {
-                    string str = type.getValueString();
-                    if (str == "noopen")
+                    if (type.getValueString() == "noopen")
                     {
                         Log.l("活动未开启");
                     }
