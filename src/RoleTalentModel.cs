@@ -551,8 +551,7 @@ public class RoleTalentModel : BaseModel
     public TalentSkillConfig GetAppointTalentSkill(string roleSid, string skillSid)
     {
         List<RoleTalentTierConfig> list = new List<RoleTalentTierConfig>();
-        RoleConfig cfg = Config.get<RoleConfig>(roleSid);
-        string[] tier = cfg.talentTier;
+        string[] tier = Config.get<RoleConfig>(roleSid).talentTier;
         for (int i = 0; i < tier.Length; i++)
         {
             RoleTalentTierConfig talentTierCfg = Config.get<RoleTalentTierConfig>(roleSid + tier[i]);
