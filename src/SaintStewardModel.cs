@@ -552,8 +552,7 @@ public class SaintStewardNet : GameNetBase
             for (int i = 0; i < erra.Value.Length; i++)
             {
                 ErlArray itemInfos = (erra.Value[i]) as ErlArray;
-               AwardData data = new AwardData(itemInfos);
-               list.Add(data);
+               list.Add(new AwardData(itemInfos));
             }
         }
         if (callAstrogeddon != null)
@@ -749,8 +748,7 @@ public class SaintStewardNet : GameNetBase
                 for (int i = 0; i < erra.Value.Length; i++)
                 {
                     ErlArray itemInfos = (erra.Value[i]) as ErlArray;
-                    AwardData data = new AwardData(itemInfos);
-                    list.Add(data);
+                    list.Add(new AwardData(itemInfos));
                 }
             }
             if (callDonateSkill != null)
@@ -859,8 +857,7 @@ public class SaintStewardNet : GameNetBase
                 for (int i = 0; i < erra.Value.Length; i++)
                 {
                     ErlArray itemInfos = (erra.Value[i]) as ErlArray;
-                    AwardData data = new AwardData(itemInfos);
-                    list.Add(data);
+                    list.Add(new AwardData(itemInfos));
                 }
             }
             if (callMazeSweep != null)
