@@ -147,8 +147,7 @@ public class SaintiaVoteView : BaseViewWidgets
     {
         FUIButton btn = trans.GetComponent<FUIButton>();
         GameObject select = trans.Find("select").gameObject;
-        FUILabel text = trans.Find("text").GetComponent<FUILabel>();
-        text.setText(option);
+        trans.Find("text").GetComponent<FUILabel>().setText(option);
         select.SetActive(false);
         btn.OnClickCallback = OnOptionClick;
     }
