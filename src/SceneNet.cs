@@ -209,8 +209,7 @@ public class SceneNet : GameNetBase
                 ChapterStarAwardsConfig config = item.Value as ChapterStarAwardsConfig;
                 if (config.chapterId.Equals(array.Value[0].getValueString()) && config.gear.Equals(array.Value[1].getValueString()))
                 {
-                    ChapterStarAwardsData data = new ChapterStarAwardsData(config);
-                    chapterAwardList.Add(data);
+                    chapterAwardList.Add(new ChapterStarAwardsData(config));
                 }
             }
         }
