@@ -167,8 +167,7 @@ public class StoryRePlayView : BaseView
         if (idx < mChapers[mCurrentChaper].Count)
         {
             GameObject g = NGUITools.AddChild(mFuiScrollView.gameObject, mLevelItemPre.gameObject);
-            StoryRePlayInfo info = mChapers[mCurrentChaper][idx];
-            LoadLevel(g, info);
+            LoadLevel(g, mChapers[mCurrentChaper][idx]);
             mFuiScrollView.nodeList[idx] = g;
         }
     }
