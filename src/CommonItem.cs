@@ -677,38 +677,38 @@ public class CommonItem : BaseViewWidgets
     /// Greys out or restores an item cell. It expects an "icon" child under item. Only active
     /// direct children of icon are recoloured, so inactive or deeper ones keep their colour.
     /// </summary>
-    public static void SetItemGray(Transform item, bool b, bool isClick)
+    public static void SetItemGray(Transform item, bool gray, bool isClick)
     {
         Transform iconBtn = item.Find("icon");
         FUIButton button = ((Component)iconBtn).GetComponent<FUIButton>();
         if ((bool)button)
-            button.SetBttonDisableState((b ? UIButtonColor.State.Disabled : UIButtonColor.State.Normal), !isClick);
+            button.SetBttonDisableState((gray ? UIButtonColor.State.Disabled : UIButtonColor.State.Normal), !isClick);
 
-        FUITexture t = ((Component)iconBtn).GetComponent<FUITexture>();
-        if ((bool)t)
-            t.color = (b ? DefColor.DISABLE_BTN : DefColor.WHITE);
+        FUITexture iconTex = ((Component)iconBtn).GetComponent<FUITexture>();
+        if ((bool)iconTex)
+            iconTex.color = (gray ? DefColor.DISABLE_BTN : DefColor.WHITE);
 
-        UISprite s = ((Component)iconBtn).GetComponent<UISprite>();
-        if ((bool)s)
-            s.color = (b ? DefColor.DISABLE_BTN : DefColor.WHITE);
+        UISprite iconSprite = ((Component)iconBtn).GetComponent<UISprite>();
+        if ((bool)iconSprite)
+            iconSprite.color = (gray ? DefColor.DISABLE_BTN : DefColor.WHITE);
 
         for (int i = 0; i < iconBtn.childCount; i++)
         {
             Transform chide = iconBtn.GetChild(i);
             if (((Component)chide).gameObject.activeSelf)
             {
-                FUILabel l = ((Component)chide).GetComponent<FUILabel>();
+                FUILabel childLabel = ((Component)chide).GetComponent<FUILabel>();
                 // Labels use a separate disabled colour from sprites and textures.
-                if ((bool)l)
-                    l.color = (b ? DefColor.DISABLE_LABEL : DefColor.WHITE);
+                if ((bool)childLabel)
+                    childLabel.color = (gray ? DefColor.DISABLE_LABEL : DefColor.WHITE);
 
-                UISprite s2 = ((Component)chide).GetComponent<UISprite>();
-                if ((bool)s2)
-                    s2.color = (b ? DefColor.DISABLE_BTN : DefColor.WHITE);
+                UISprite childSprite = ((Component)chide).GetComponent<UISprite>();
+                if ((bool)childSprite)
+                    childSprite.color = (gray ? DefColor.DISABLE_BTN : DefColor.WHITE);
 
-                FUITexture t2 = ((Component)chide).GetComponent<FUITexture>();
-                if ((bool)t2)
-                    t2.color = (b ? DefColor.DISABLE_BTN : DefColor.WHITE);
+                FUITexture childTex = ((Component)chide).GetComponent<FUITexture>();
+                if ((bool)childTex)
+                    childTex.color = (gray ? DefColor.DISABLE_BTN : DefColor.WHITE);
             }
         }
     }
@@ -744,10 +744,10 @@ public class CommonItem : BaseViewWidgets
                 {
                     // ShaderQueue with Target icon and Offset 1 draws the effect relative to the
                     // icon's render order.
-                    var icon2 = ((Component)go).gameObject.AddComponent<ShaderQueue>();
-                    icon2.Target = icon;
-                    icon2.Offset = 1;
-                    icon2.IsAll = true;
+                    var shaderQueue = ((Component)go).gameObject.AddComponent<ShaderQueue>();
+                    shaderQueue.Target = icon;
+                    shaderQueue.Offset = 1;
+                    shaderQueue.IsAll = true;
                     ((UnityEngine.Object)go).name = "SurroundEffect";
                     ((Component)go).transform.localScale = Vector3.one * cInfo.C_EffectSize;
                 });
@@ -761,10 +761,10 @@ public class CommonItem : BaseViewWidgets
 
                 loader.getUIEffect(cInfo.C_EffectPath, parent, delegate (DynamicGameObject go)
                 {
-                    var icon2 = ((Component)go).gameObject.AddComponent<ShaderQueue>();
-                    icon2.Target = icon;
-                    icon2.Offset = 1;
-                    icon2.IsAll = true;
+                    var shaderQueue = ((Component)go).gameObject.AddComponent<ShaderQueue>();
+                    shaderQueue.Target = icon;
+                    shaderQueue.Offset = 1;
+                    shaderQueue.IsAll = true;
                     ((UnityEngine.Object)go).name = "SurroundEffect";
                     ((Component)go).transform.localScale = Vector3.one * cInfo.C_EffectSize;
                 });
