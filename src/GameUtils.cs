@@ -2413,7 +2413,6 @@ public static class GameUtils
 	public static string GetStageDescAddValueForCloth (int stage, string other = "")
 	{
 		string str = "reviationheroQuality";
-		string res_1 = "";
 
 		if (stage == 1)
 			return "[FFFFFF]" + other + Lang.get (str + "_1") + "[-]";
@@ -2453,7 +2452,7 @@ public static class GameUtils
 				return "[FF3E2F]" + other + Lang.get(str + "_6") + "[-]";
 		}
 		else
-			return res_1;
+			return "";
 	}
 
 	/// <summary>
@@ -2465,7 +2464,6 @@ public static class GameUtils
 	public static string GetStageDescAddValueForGuard (int stage, string other = "")
 	{
 		string str = "reviationheroQuality";
-		string res_1 = "";
 		
 		if (stage == 1)
 			return "[FFFFFF]" + other + Lang.get (str + "_1") + "[-]";
@@ -2505,7 +2503,7 @@ public static class GameUtils
 				return "[FF3E2F]" + other + Lang.get(str + "_6") + "[-]";
 		}
 		else
-			return res_1;
+			return "";
 	}
 
 
@@ -2517,7 +2515,6 @@ public static class GameUtils
 	public static string GetStageDescAddValueForAwaken (int stage)
 	{
 		string str = "reviationheroQuality";
-		string res_1 = "";
 		
 		if (stage == 1)
 			return Lang.get (str + "_1");
@@ -2550,7 +2547,7 @@ public static class GameUtils
 				return  Lang.get(str + "_5") ;
 		}
 		else
-			return res_1;
+			return "";
 	}
 
 	/// <summary>
@@ -2633,7 +2630,6 @@ public static class GameUtils
 	/// <param name="quality">Quality.</param>
 	public static string GetQualityDescAddValue (int quality)
 	{
-		string res_1 = "";
 		if (quality == 1) {
 			return "[7D7D7D]" + Lang.get ("Item_Quality_1") + "[-]";
 		} else if (quality == 2) {
@@ -2645,7 +2641,7 @@ public static class GameUtils
 		} else if (quality == 5) {
 			return "[FEE368]" + Lang.get ("Item_Quality_5") + "[-]";
 		} else
-			return res_1;
+			return "";
 	}
 
 	/// <summary>
