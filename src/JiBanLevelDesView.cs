@@ -44,21 +44,21 @@ public class JiBanLevelDesView : BaseViewWidgets
 	/// </summary>
 	private string GetRoleLimitCondition(LevelConfig levelInfo)
 	{
-		string text = null;
+		string roleNames = null;
 		for (int i = 1; i < levelInfo.inBattleRoleIds.Length - 1; i++)
 		{
 			if (i > 1)
 			{
-				text = text + "," + ((RoleConfig)GameConfig.get<RoleConfig>(levelInfo.inBattleRoleIds[i])).name;
+				roleNames = roleNames + "," + ((RoleConfig)GameConfig.get<RoleConfig>(levelInfo.inBattleRoleIds[i])).name;
 			}
 			else
 			{
-				text += ((RoleConfig)GameConfig.get<RoleConfig>(levelInfo.inBattleRoleIds[i])).name;
+				roleNames += ((RoleConfig)GameConfig.get<RoleConfig>(levelInfo.inBattleRoleIds[i])).name;
 			}
 		}
 		RoleConfig roleConfig = (RoleConfig)GameConfig.get<RoleConfig>(levelInfo.inBattleRoleIds[levelInfo.inBattleRoleIds.Length - 1]);
 		string name = roleConfig.name;
-		return Lang.get("PassLevelCondition0", text, name, levelInfo.maxLv.ToString());
+		return Lang.get("PassLevelCondition0", roleNames, name, levelInfo.maxLv.ToString());
 	}
 
 	/// <summary>
@@ -77,19 +77,19 @@ public class JiBanLevelDesView : BaseViewWidgets
 		{
 		case "1":
 		{
-			string text = null;
+			string roleNames = null;
 			for (int j = 1; j < condition.Length - 1; j++)
 			{
 				if (j > 1)
 				{
-					text = text + "," + ((RoleConfig)GameConfig.get<RoleConfig>(condition[j])).name;
+					roleNames = roleNames + "," + ((RoleConfig)GameConfig.get<RoleConfig>(condition[j])).name;
 				}
 				else
 				{
-					text += ((RoleConfig)GameConfig.get<RoleConfig>(condition[j])).name;
+					roleNames += ((RoleConfig)GameConfig.get<RoleConfig>(condition[j])).name;
 				}
 			}
-			return Lang.get("PassLevelCondition" + condition[0], text, condition[condition.Length - 1]);
+			return Lang.get("PassLevelCondition" + condition[0], roleNames, condition[condition.Length - 1]);
 		}
 		case "2":
 			return Lang.get("PassLevelCondition" + condition[0], ((RoleConfig)GameConfig.get<RoleConfig>(condition[1])).name, ((RoleConfig)GameConfig.get<RoleConfig>(condition[2])).name);
@@ -97,7 +97,7 @@ public class JiBanLevelDesView : BaseViewWidgets
 			return Lang.get("PassLevelCondition" + condition[0], condition[1]);
 		case "4":
 		{
-			string text2 = null;
+			string conditionText = null;
 			for (int i = 1; i < condition.Length; i += 2)
 			{
 				if (i + 1 >= condition.Length)
@@ -109,15 +109,15 @@ public class JiBanLevelDesView : BaseViewWidgets
 				{
 					if (i > 1)
 					{
-						text2 = text2 + "," + Lang.get("PassLevelCondition" + condition[0], roleConfig.name, condition[i + 1]);
+						conditionText = conditionText + "," + Lang.get("PassLevelCondition" + condition[0], roleConfig.name, condition[i + 1]);
 					}
 					else
 					{
-						text2 += Lang.get("PassLevelCondition" + condition[0], roleConfig.name, condition[i + 1]);
+						conditionText += Lang.get("PassLevelCondition" + condition[0], roleConfig.name, condition[i + 1]);
 					}
 				}
 			}
-			return text2;
+			return conditionText;
 		}
 		default:
 			return null;
@@ -129,13 +129,13 @@ public class JiBanLevelDesView : BaseViewWidgets
 	/// </summary>
 	private void CreateConditionItem(string text, int index)
 	{
-		Transform transform = UnityEngine.Object.Instantiate(conditonTemplate) as Transform;
-		if (!(transform == null))
+		Transform conditionItem = UnityEngine.Object.Instantiate(conditonTemplate) as Transform;
+		if (!(conditionItem == null))
 		{
-			transform.name = index.ToString();
-			Utils.setParent(transform, conditionRoot);
-			transform.gameObject.SetActive(true);
-			transform.GetComponent<UILabel>().text = index + 1 + "." + text;
+			conditionItem.name = index.ToString();
+			Utils.setParent(conditionItem, conditionRoot);
+			conditionItem.gameObject.SetActive(true);
+			conditionItem.GetComponent<UILabel>().text = index + 1 + "." + text;
 		}
 	}
 
@@ -165,28 +165,28 @@ public class JiBanLevelDesView : BaseViewWidgets
 
 	private void AddEnemyCamp(LevelConfig levelInfo)
 	{
-		int num = 0;
+		int enemyIndex = 0;
 		string[] showEnemys = levelInfo.showEnemys;
 		// Enemies are named 0..n-1 in config order, and the boss takes name n, so it sorts last in
 		// the grid.
-		foreach (string text in showEnemys)
+		foreach (string enemyId in showEnemys)
 		{
 			Transform enemyObj = UnityEngine.Object.Instantiate(enemyTemplate) as Transform;
 			if (!(enemyObj == null))
 			{
 				enemyObj.gameObject.SetActive(true);
-				enemyObj.name = num.ToString();
+				enemyObj.name = enemyIndex.ToString();
 				Utils.setParent(enemyObj, enemyRoot);
-				RoleConfig roleInfo = (RoleConfig)GameConfig.get<RoleConfig>(text);
+				RoleConfig roleInfo = (RoleConfig)GameConfig.get<RoleConfig>(enemyId);
 				enemyObj.GetComponent<FUITexture>().load(roleInfo.icon, null, true);
 				// Enemy icons are forced to 70x70 after loading. The boss is not resized, and is
 				// scaled by 1.2 instead.
 				enemyObj.GetComponent<FUITexture>().width = 70;
 				enemyObj.GetComponent<FUITexture>().height = 70;
-                Transform transform = Utils.FindObj<Transform>(enemyObj, "StarRoot");
-				SetRoleStar(transform, roleInfo.originalStar);
-				UISprite component = Utils.FindObj<UISprite>(enemyObj, "stage");
-				component.spriteName = GameUtils.GetRoleStageSpriteName(BagModel.inst.GetRoleDataBySid(((RoleConfig)roleInfo).Sid));
+                Transform starRoot = Utils.FindObj<Transform>(enemyObj, "StarRoot");
+				SetRoleStar(starRoot, roleInfo.originalStar);
+				UISprite stageSprite = Utils.FindObj<UISprite>(enemyObj, "stage");
+				stageSprite.spriteName = GameUtils.GetRoleStageSpriteName(BagModel.inst.GetRoleDataBySid(((RoleConfig)roleInfo).Sid));
 				// The tooltip shows while the icon is held and hides on release.
 				enemyObj.GetComponent<FUIButton>().onPressCallBack = delegate(GameObject go, bool state)
 				{
@@ -200,29 +200,29 @@ public class JiBanLevelDesView : BaseViewWidgets
 					}
 				};
 			}
-			num++;
+			enemyIndex++;
 		}
-		Transform transform2 = UnityEngine.Object.Instantiate(enemyTemplate) as Transform;
-		if (!(transform2 == null))
+		Transform bossObj = UnityEngine.Object.Instantiate(enemyTemplate) as Transform;
+		if (!(bossObj == null))
 		{
-			transform2.gameObject.SetActive(true);
-			transform2.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
-			transform2.name = num.ToString();
+			bossObj.gameObject.SetActive(true);
+			bossObj.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
+			bossObj.name = enemyIndex.ToString();
 			RoleConfig bossRoleInfo = (RoleConfig)GameConfig.get<RoleConfig>(levelInfo.showBoss);
-			Utils.setParent(transform2, enemyRoot);
-			transform2.GetComponent<FUITexture>().load(bossRoleInfo.icon, null, true);
-            Transform transform3 = Utils.FindObj<Transform>(transform2, "StarRoot");
-			Transform transform4 = Utils.FindObj<Transform>(transform2, "boss");
-			transform4.gameObject.SetActive(true);
-			SetRoleStar(transform3, bossRoleInfo.originalStar);
-			UISprite component2 = Utils.FindObj<UISprite>(transform2, "stage");
-			component2.spriteName = GameUtils.GetRoleStageSpriteName(BagModel.inst.GetRoleDataBySid(bossRoleInfo.Sid));
-			component2.MakePixelPerfect();
-			transform2.GetComponent<FUIButton>().onPressCallBack = delegate(GameObject go, bool state)
+			Utils.setParent(bossObj, enemyRoot);
+			bossObj.GetComponent<FUITexture>().load(bossRoleInfo.icon, null, true);
+            Transform bossStarRoot = Utils.FindObj<Transform>(bossObj, "StarRoot");
+			Transform bossMark = Utils.FindObj<Transform>(bossObj, "boss");
+			bossMark.gameObject.SetActive(true);
+			SetRoleStar(bossStarRoot, bossRoleInfo.originalStar);
+			UISprite bossStageSprite = Utils.FindObj<UISprite>(bossObj, "stage");
+			bossStageSprite.spriteName = GameUtils.GetRoleStageSpriteName(BagModel.inst.GetRoleDataBySid(bossRoleInfo.Sid));
+			bossStageSprite.MakePixelPerfect();
+			bossObj.GetComponent<FUIButton>().onPressCallBack = delegate(GameObject go, bool state)
 			{
 				if (state)
 				{
-					ToolTipsManager.Instance.ShowRoleTips(transform2.gameObject, null, bossRoleInfo, true);
+					ToolTipsManager.Instance.ShowRoleTips(bossObj.gameObject, null, bossRoleInfo, true);
 				}
 				else
 				{
@@ -292,14 +292,14 @@ public class JiBanLevelDesView : BaseViewWidgets
 		// the rest are required hero ids. Otherwise normal PVE selection is used.
 		if (((LevelConfig)GameConfig.get<LevelConfig>(levelId)).inBattleRoleIds != null && ((LevelConfig)GameConfig.get<LevelConfig>(levelId)).inBattleRoleIds.Length > 1)
 		{
-			List<string> list = new List<string>();
+			List<string> necessaryRoleIds = new List<string>();
 			string[] inBattleRoleIds = ((LevelConfig)GameConfig.get<LevelConfig>(levelId)).inBattleRoleIds;
 			for (int i = 1; i < inBattleRoleIds.Length; i++)
 			{
-				list.Add(inBattleRoleIds[i]);
+				necessaryRoleIds.Add(inBattleRoleIds[i]);
 			}
 			int heroCnt = int.Parse(inBattleRoleIds[0]);
-			chooseRole.InitNecessaryData(Def.SrcType.PVE_NECESSARY_IN_BATTLE, list.ToArray(), heroCnt, delegate(Transform trans)
+			chooseRole.InitNecessaryData(Def.SrcType.PVE_NECESSARY_IN_BATTLE, necessaryRoleIds.ToArray(), heroCnt, delegate(Transform trans)
 			{
 				trans.Find("Content/back").GetComponent<FUIButton>().OnClickCallback = delegate
 				{
@@ -347,13 +347,13 @@ public class JiBanLevelDesView : BaseViewWidgets
 								{
 									if (type == 1)
 									{
-										System.Text.StringBuilder stringBuilder2 = new System.Text.StringBuilder();
-										foreach (KeyValuePair<string, RoleData> item2 in chooseRole.GetChooseRole())
+										System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
+										foreach (KeyValuePair<string, RoleData> item in chooseRole.GetChooseRole())
 										{
-											stringBuilder2.Append(item2.Value.baseData.Sid).Append(",");
+											stringBuilder.Append(item.Value.baseData.Sid).Append(",");
 										}
-										string roleIds2 = stringBuilder2.ToString().Substring(0, stringBuilder2.Length - 1);
-										GameNetBase.getNet<JiBanNet>().RequestJiBanFightData(chapterId, levelId, roleIds2, delegate(object data)
+										string roleIds = stringBuilder.ToString().Substring(0, stringBuilder.Length - 1);
+										GameNetBase.getNet<JiBanNet>().RequestJiBanFightData(chapterId, levelId, roleIds, delegate(object data)
 										{
 											SceneLoadingModel.inst.OnSetLoadingCallBack(delegate
 											{
@@ -391,13 +391,13 @@ public class JiBanLevelDesView : BaseViewWidgets
 					{
 						if (chooseRole.CheckChooseOver())
 						{
-							System.Text.StringBuilder stringBuilder3 = new System.Text.StringBuilder();
-							foreach (KeyValuePair<string, RoleData> item3 in chooseRole.GetChooseRole())
+							System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
+							foreach (KeyValuePair<string, RoleData> item in chooseRole.GetChooseRole())
 							{
-								stringBuilder3.Append(item3.Value.baseData.Sid).Append(",");
+								stringBuilder.Append(item.Value.baseData.Sid).Append(",");
 							}
-							string roleIds3 = stringBuilder3.ToString().Substring(0, stringBuilder3.Length - 1);
-							GameNetBase.getNet<JiBanNet>().RequestJiBanFightData(chapterId, levelId, roleIds3, delegate(object data)
+							string roleIds = stringBuilder.ToString().Substring(0, stringBuilder.Length - 1);
+							GameNetBase.getNet<JiBanNet>().RequestJiBanFightData(chapterId, levelId, roleIds, delegate(object data)
 							{
 								SceneLoadingModel.inst.OnSetLoadingCallBack(delegate
 								{
@@ -423,15 +423,15 @@ public class JiBanLevelDesView : BaseViewWidgets
 								{
 									if (type == 1)
 									{
-										System.Text.StringBuilder stringBuilder4 = new System.Text.StringBuilder();
-										foreach (KeyValuePair<string, RoleData> item4 in chooseRole.GetChooseRole())
+										System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
+										foreach (KeyValuePair<string, RoleData> item in chooseRole.GetChooseRole())
 										{
-											stringBuilder4.Append(item4.Value.baseData.Sid).Append(",");
+											stringBuilder.Append(item.Value.baseData.Sid).Append(",");
 										}
-										string roleIds4 = stringBuilder4.ToString().Substring(0, stringBuilder4.Length - 1);
+										string roleIds = stringBuilder.ToString().Substring(0, stringBuilder.Length - 1);
 										Facade.getModuleModel<JiBanCopyContorller, JiBanModel>().currentFightChapterId = chapterId;
 										Facade.getModuleModel<JiBanCopyContorller, JiBanModel>().currentFightLevelId = levelId;
-										GameNetBase.getNet<JiBanNet>().RequestJiBanFightData(chapterId, levelId, roleIds4, delegate(object data)
+										GameNetBase.getNet<JiBanNet>().RequestJiBanFightData(chapterId, levelId, roleIds, delegate(object data)
 										{
 											SceneLoadingModel.inst.OnSetLoadingCallBack(delegate
 											{
