@@ -70,13 +70,13 @@ public class ArtifactView : BaseView
 				break;
 			}
 		}
-		CommonUserTittle widgets = base.GetWidgets<CommonUserTittle>(this.UserTitleItem, this.UserTitleRoot, null);
-		widgets.OnSetLabelType(
+		CommonUserTittle userTitle = base.GetWidgets<CommonUserTittle>(this.UserTitleItem, this.UserTitleRoot, null);
+		userTitle.OnSetLabelType(
 			Def.GoodsResType.rmb,
 			Def.GoodsResType.money,
 			Def.GoodsResType.coinSociaty
 		);
-		widgets.OnSetItemPosition(
+		userTitle.OnSetItemPosition(
 			new Vector3(-309.6f, 0f, 0f),
 			new Vector3(-35.2f, 0f, 0f),
 			new Vector3(240f, 0f, 0f)
@@ -87,8 +87,8 @@ public class ArtifactView : BaseView
 
 	private void OpenRulePanel(GameObject go)
 	{
-		CommonRuleWidget widgets = base.GetWidgets<CommonRuleWidget>(this.ViewInfo.DicGet("CommonRuleWidget"), this.WidgetRoot, null);
-		widgets.SetData(Lang.get("Artifact_Rule"), GameConfig.getConfig<ArtifactRuleConfig>());
+		CommonRuleWidget ruleWidget = base.GetWidgets<CommonRuleWidget>(this.ViewInfo.DicGet("CommonRuleWidget"), this.WidgetRoot, null);
+		ruleWidget.SetData(Lang.get("Artifact_Rule"), GameConfig.getConfig<ArtifactRuleConfig>());
 	}
 
 	private void RefreshData(object[] args)
@@ -121,14 +121,14 @@ public class ArtifactView : BaseView
 		{
 			return;
 		}
-		ArtifactStageData obj = null;
+		ArtifactStageData stageData = null;
 		ArtifactModel.inst.artifactStageDatas.TryGetValue(go.name.Split(new char[]
 		{
 			'_'
-		})[1], out obj);
+		})[1], out stageData);
 		// A stage whose config open value is 0 is refused with a tip, and the selection is left
 		// unchanged. A stage missing from the model is still selected.
-		if (obj != null && obj.baseData.open.Equals(0))
+		if (stageData != null && stageData.baseData.open.Equals(0))
 		{
 			GlobalEvent.dispatch(eEventName.SmallTipsShow, new object[]
 			{
@@ -164,11 +164,11 @@ public class ArtifactView : BaseView
 		{
 			ArtifactStageData artifactStageData;
 			ArtifactModel.inst.artifactStageDatas.TryGetValue(sid, out artifactStageData);
-			Dictionary<string, ArtifactData> dictionary = (artifactStageData == null) ? null : artifactStageData.artifactDatas;
-			if (dictionary != null)
+			Dictionary<string, ArtifactData> artifactDatas = (artifactStageData == null) ? null : artifactStageData.artifactDatas;
+			if (artifactDatas != null)
 			{
-				string text = string.Empty;
-				text += Lang.get("Artifact_UserLevel", new string[]
+				string openConditions = string.Empty;
+				openConditions += Lang.get("Artifact_UserLevel", new string[]
 				{
 					artifactStageData.baseData.openLv.ToString()
 				});
@@ -181,7 +181,7 @@ public class ArtifactView : BaseView
 						if (artifactStageData.baseData.openByLastLvSum[i][1] > 0)
 						{
 							ArtifactStageConfig artifactStageConfig = GameConfig.get<ArtifactStageConfig>(artifactStageData.baseData.openByLastLvSum[i][0].ToString());
-							text = text + "、" + Lang.get("Artifact_StageDescribed", new string[]
+							openConditions = openConditions + "、" + Lang.get("Artifact_StageDescribed", new string[]
 							{
 								artifactStageConfig.name,
 								artifactStageData.baseData.openByLastLvSum[i][1].ToString()
@@ -192,14 +192,14 @@ public class ArtifactView : BaseView
 				this.artifactDesc.setText(Lang.get("Artifact_OpenDescribed", new string[]
 				{
 					artifactStageData.baseData.name,
-					text
+					openConditions
 				}), new string[0]);
-				foreach (KeyValuePair<string, ArtifactData> keyValuePair in dictionary)
+				foreach (KeyValuePair<string, ArtifactData> keyValuePair in artifactDatas)
 				{
-					GameObject gameObject = NGUITools.AddChild(this.Grid.gameObject, this.ArtifactItem.gameObject);
-					gameObject.name = keyValuePair.Key;
-					gameObject.SetActive(true);
-					this.SetArtifactInfo(gameObject, keyValuePair.Value);
+					GameObject cell = NGUITools.AddChild(this.Grid.gameObject, this.ArtifactItem.gameObject);
+					cell.name = keyValuePair.Key;
+					cell.SetActive(true);
+					this.SetArtifactInfo(cell, keyValuePair.Value);
 				}
 				this.Grid.Reposition();
 			}
@@ -213,60 +213,60 @@ public class ArtifactView : BaseView
 		// Locked when the stage is not enabled or the player's level is below the artifact's
 		// limit. A locked artifact is drawn in black and grey, but it still opens its reason tip
 		// when clicked.
-		bool flag = (artifactStageData != null && !artifactStageData.Enabel) || data.baseData.userLvLimit > UserInfoModel.inst.Lv;
-		FUIButton component = target.transform.GetComponent<FUIButton>();
-		FUILabel component2 = Utils.FindObj<FUILabel>(target.transform, "lv");
-		UISprite component3 = Utils.FindObj<UISprite>(target.transform, "type");
-		UISprite component4 = Utils.FindObj<UISprite>(target.transform, "Stage_back");
-		FUITexture component5 = Utils.FindObj<FUITexture>(target.transform, "icon");
-		UISprite component6 = Utils.FindObj<UISprite>(target.transform, "Lock");
-		component2.setText(data.level + "/" + data.CurMaxLv, new string[0]);
+		bool locked = (artifactStageData != null && !artifactStageData.Enabel) || data.baseData.userLvLimit > UserInfoModel.inst.Lv;
+		FUIButton button = target.transform.GetComponent<FUIButton>();
+		FUILabel lvLabel = Utils.FindObj<FUILabel>(target.transform, "lv");
+		UISprite typeSprite = Utils.FindObj<UISprite>(target.transform, "type");
+		UISprite stageBack = Utils.FindObj<UISprite>(target.transform, "Stage_back");
+		FUITexture icon = Utils.FindObj<FUITexture>(target.transform, "icon");
+		UISprite lockSprite = Utils.FindObj<UISprite>(target.transform, "Lock");
+		lvLabel.setText(data.level + "/" + data.CurMaxLv, new string[0]);
 		switch (data.baseData.showTypeIcon)
 		{
 		case 1:
-			component3.spriteName = "mo";
+			typeSprite.spriteName = "mo";
 			break;
 		case 2:
-			component3.spriteName = "wu";
+			typeSprite.spriteName = "wu";
 			break;
 		case 3:
-			component3.spriteName = "tip_front";
+			typeSprite.spriteName = "tip_front";
 			break;
 		case 4:
-			component3.spriteName = "tip_middle";
+			typeSprite.spriteName = "tip_middle";
 			break;
 		case 5:
-			component3.spriteName = "tip_back";
+			typeSprite.spriteName = "tip_back";
 			break;
 		case 6:
-			component3.spriteName = "quan";
+			typeSprite.spriteName = "quan";
 			break;
 		}
 		// An artifact awakened once shows eqBack_5. From two awakenings up, the sprite name comes
 		// from GameUtils. Zero awakenings show eqBack_1.
 		if (data.awakenTimes > 0)
 		{
-			component4.spriteName = "eqBack_5";
+			stageBack.spriteName = "eqBack_5";
 			if (data.awakenTimes > 1)
 			{
-				component4.spriteName = "eqBack_" + GameUtils.GetArtifactStageSpriteName(data.awakenTimes);
+				stageBack.spriteName = "eqBack_" + GameUtils.GetArtifactStageSpriteName(data.awakenTimes);
 			}
 		}
 		else
 		{
-			component4.spriteName = "eqBack_1";
+			stageBack.spriteName = "eqBack_1";
 		}
-		component5.load((data.awakenTimes <= 0) ? data.baseData.icon : data.baseData.awakenIcon, null, true);
-		component6.gameObject.SetActive(flag);
-		component5.SetGray(flag);
-		component4.color = (flag ? Color.black : Color.white);
-		component3.color = (flag ? Color.black : Color.white);
-		UISprite component7 = component.GetComponent<UISprite>();
-		component7.color = (flag ? Color.black : Color.white);
-		component.defaultColor = (flag ? Color.black : Color.white);
-		component.hover = (flag ? Color.black : Color.white);
-		component.pressed = (flag ? Color.black : Color.white);
-		component.OnClickCallback = new CallBack<GameObject>(this.OpenArtifactwidget);
+		icon.load((data.awakenTimes <= 0) ? data.baseData.icon : data.baseData.awakenIcon, null, true);
+		lockSprite.gameObject.SetActive(locked);
+		icon.SetGray(locked);
+		stageBack.color = (locked ? Color.black : Color.white);
+		typeSprite.color = (locked ? Color.black : Color.white);
+		UISprite buttonSprite = button.GetComponent<UISprite>();
+		buttonSprite.color = (locked ? Color.black : Color.white);
+		button.defaultColor = (locked ? Color.black : Color.white);
+		button.hover = (locked ? Color.black : Color.white);
+		button.pressed = (locked ? Color.black : Color.white);
+		button.OnClickCallback = new CallBack<GameObject>(this.OpenArtifactwidget);
 		// When reopening, the dialog opens again for the artifact that was last handled, and it
 		// opens while that cell is being built.
 		if (ArtifactModel.inst.ShowArtifactWidget && ArtifactModel.inst.CurArtifactData != null && ArtifactModel.inst.CurArtifactData.sid == data.sid)
@@ -305,25 +305,25 @@ public class ArtifactView : BaseView
 		{
 			if (artifactStageData != null && !artifactStageData.Enabel)
 			{
-				ArtifactStageData obj = null;
+				ArtifactStageData limitStageData = null;
 				// Uses only the first openByLastLvSum entry. That stage must exist in the model,
-				// because obj is used without a check.
-				ArtifactModel.inst.artifactStageDatas.TryGetValue(artifactStageData.baseData.openByLastLvSum[0][0].ToString(), out obj);
+				// because limitStageData is used without a check.
+				ArtifactModel.inst.artifactStageDatas.TryGetValue(artifactStageData.baseData.openByLastLvSum[0][0].ToString(), out limitStageData);
 				GlobalEvent.dispatch(eEventName.SmallTipsShow, new object[]
 				{
 					Lang.get("Artiface_OpenLimitDesc", new object[]
 					{
-						obj.baseData.name,
+						limitStageData.baseData.name,
 						artifactStageData.baseData.openByLastLvSum[0][1].ToString()
 					})
 				});
 			}
 			else
 			{
-				ArtifactWidget widgets = base.GetWidgets<ArtifactWidget>(this.ArtifactWidget, this.WidgetRoot, null);
+				ArtifactWidget artifactWidget = base.GetWidgets<ArtifactWidget>(this.ArtifactWidget, this.WidgetRoot, null);
 				// Always opens with the attack type, which the confirmation dialog treats as a
 				// break.
-				widgets.UpdateRoleInfo(artifactData, ArtifactModel.ArtifactHandleType.attack);
+				artifactWidget.UpdateRoleInfo(artifactData, ArtifactModel.ArtifactHandleType.attack);
 			}
 		}
 	}
@@ -340,13 +340,13 @@ public class ArtifactView : BaseView
 	{
 		ArtifactStageData artifactStageData;
 		ArtifactModel.inst.artifactStageDatas.TryGetValue(sid, out artifactStageData);
-		FUIButton obj;
-		this.artifactBtns.TryGetValue(sid, out obj);
+		FUIButton stageBtn;
+		this.artifactBtns.TryGetValue(sid, out stageBtn);
 		// This only ever switches the lock mark on. An enabled stage keeps whatever state the
 		// prefab has.
-		if (artifactStageData != null && !artifactStageData.Enabel && obj)
+		if (artifactStageData != null && !artifactStageData.Enabel && stageBtn)
 		{
-			obj.transform.Find("locked").gameObject.SetActive(true);
+			stageBtn.transform.Find("locked").gameObject.SetActive(true);
 		}
 	}
 
