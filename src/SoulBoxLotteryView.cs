@@ -992,7 +992,7 @@ public class SoulBoxLotteryView: BaseView
     private bool CostEnough()
     {
         // The number of draws this attempt adds to today's total: 10 or 1.
-        int num = isTenCost ? 10 : 1;
+        int drawCount = isTenCost ? 10 : 1;
         if (isOver)
         {
             GlobalEvent.dispatch(eEventName.SmallTipsShow ,Lang.get ("ArmyBoss_activityEnd"), Vector3.zero);//活动结束，不能进行操作
@@ -1004,7 +1004,7 @@ public class SoulBoxLotteryView: BaseView
         if(vip!=null){
             // This blocks when the draw would pass the cap. For example, 95 used + 10 > 100 is
             // blocked, while 90 + 10 is allowed.
-            if (soulBoxLotteryData.todayTotalCount + num > vip.count)
+            if (soulBoxLotteryData.todayTotalCount + drawCount > vip.count)
             {
                 GlobalEvent.dispatch(eEventName.SmallTipsShow ,Lang.get ("soulBoxLottery_VIP_times_not_enough"), Vector3.zero);//VIP抽奖次数已用完
                 return false;
@@ -1115,7 +1115,7 @@ public class SoulBoxLotteryView: BaseView
     {
         // Added to todayTotalCount only after the server accepts the draw, keeping the VIP check
         // in CostEnough in step.
-        int num = isTenCost ? 10 : 1;
+        int drawCount = isTenCost ? 10 : 1;
 
         // The request and its cost handling sit in doNext so an optional diamond confirmation can
         // run before anything is sent.
@@ -1130,7 +1130,7 @@ public class SoulBoxLotteryView: BaseView
 
             GameNetBase.getNet<SoulBoxLotteryNet>().SoulBoxLottery(soulBoxLotteryData.actSID, isTenCost ? 2 : 1, () =>
                 {
-                    soulBoxLotteryData.todayTotalCount += num;
+                    soulBoxLotteryData.todayTotalCount += drawCount;
 
                     // The server result is mirrored locally. Tickets, gold or diamonds are
                     // deducted according to the cost type chosen before the request. Ticket
@@ -1363,15 +1363,15 @@ public class SoulBoxLotteryView: BaseView
             effect.transform.localRotation = Quaternion.Euler(0, 0, 0);
 
             Transform child = effect.transform.GetChild(0);
-            Transform child2 = null;
+            Transform grandChild = null;
             Camera camera = null;
             if (child != null)
-                child2 = child.GetChild(0);
+                grandChild = child.GetChild(0);
 
             // Only effects with the nested "Main Camera/Camera" path get the wide-screen
             // field-of-view change.
-            if (child2 != null)
-                camera = child2.Find("Main Camera/Camera").GetComponent<Camera>();
+            if (grandChild != null)
+                camera = grandChild.Find("Main Camera/Camera").GetComponent<Camera>();
 
             if (camera != null)
                 ThisInspectorStretch(camera);
@@ -1585,15 +1585,13 @@ public class SoulBoxLotteryView: BaseView
     }
 
     //购买道具提示窗
-    private void ShowHintWidget(int num)
+    private void ShowHintWidget(int itemCount)
     {
         // The single-draw ticket config is required here even when buying for a ten-draw.
         if (soulBoxLotteryData.consum == null)
             Log.error("配置错误，未配置消耗道具");
         else
         {
-            int itemCount = num;
-
             string itemId;
             int cost;
 
