@@ -62,13 +62,13 @@ public class ShowHurtRoleView : BaseViewWidgets
 
 	private void LoadSigleHero(RoleData role)
 	{
-		GameObject obj = NGUITools.AddChild(((Component)s_table).gameObject, ((Component)s_hero).gameObject);
-		obj.name = role.Sid;
-		obj.SetActive(true);
-		Transform parent = obj.transform.Find("hero");
-		GameObject obj2 = NGUITools.AddChild(((Component)parent).gameObject, heroPrefab);
-		obj2.SetActive(true);
-		HeroItemCommon heroItem = obj2.AddComponent<HeroItemCommon>();
+		GameObject heroCell = NGUITools.AddChild(((Component)s_table).gameObject, ((Component)s_hero).gameObject);
+		heroCell.name = role.Sid;
+		heroCell.SetActive(true);
+		Transform parent = heroCell.transform.Find("hero");
+		GameObject heroItemObj = NGUITools.AddChild(((Component)parent).gameObject, heroPrefab);
+		heroItemObj.SetActive(true);
+		HeroItemCommon heroItem = heroItemObj.AddComponent<HeroItemCommon>();
 		// A heal pick first shows the hero's current bars, then closes 0.5 s later. A revive pick
 		// closes at once.
 		heroItem.OnRefresh(role.baseData, role.Stage, true, role.Star, true, true, (CallBack<GameObject>)delegate
@@ -89,25 +89,25 @@ public class ShowHurtRoleView : BaseViewWidgets
 			}
 		});
 		heroItem.OnSetLevel(role.Lv);
-		UISprite component = find<UISprite>(obj.transform, "position");
+		UISprite positionSprite = find<UISprite>(heroCell.transform, "position");
 		// types[3] holds the hero's row: 1 front, 2 middle, 3 back. Any other value keeps the
 		// template sprite.
-		int num = role.baseData.types[3];
-		if (num.Equals(1))
+		int row = role.baseData.types[3];
+		if (row.Equals(1))
 		{
-			component.spriteName = "tip_front";
+			positionSprite.spriteName = "tip_front";
 		}
-		else if (num.Equals(2))
+		else if (row.Equals(2))
 		{
-			component.spriteName = "tip_middle";
+			positionSprite.spriteName = "tip_middle";
 		}
-		else if (num.Equals(3))
+		else if (row.Equals(3))
 		{
-			component.spriteName = "tip_back";
+			positionSprite.spriteName = "tip_back";
 		}
 		if (role.Hp <= 0)
 		{
-			((Component)obj.transform.Find("die")).gameObject.SetActive(true);
+			((Component)heroCell.transform.Find("die")).gameObject.SetActive(true);
 			heroItem.OnSetBloodAndPower(0f, 0f);
 		}
 		else
