@@ -899,8 +899,8 @@ public class SuperCarnivalItem : BaseViewWidgets
             if (eName == eEventName.ArenaViewShow)
             {
                 // 竞技场未开启
-                bool flag = FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.Arena);
-                if (!flag)
+                bool arenaOpen = FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.Arena);
+                if (!arenaOpen)
                 {
                     FunOpenData data = FunOpenManager.GetInstance().GetFunOpenData(eFunOpenType.Arena);
 
