@@ -465,9 +465,9 @@ public class HeroGuardSkillWidget : BaseViewWidgets
 
                     FUILabel label = go.transform.Find("icon/num").GetComponent<FUILabel>();
                     ItemData itemdata1 = BagModel.inst.GetItemBySid(adata.mItemData.sid);
-                    int num = itemdata1 == null ? 0 : itemdata1.count;
-                    label.text = ItemUtils.GetNumLabel(0, num);
-                    if (num <= 0)
+                    int ownedCount = itemdata1 == null ? 0 : itemdata1.count;
+                    label.text = ItemUtils.GetNumLabel(0, ownedCount);
+                    if (ownedCount <= 0)
                     {
                         SetItemState(UIButtonColor.State.Disabled, go.transform.Find("icon"));
                     }
@@ -633,16 +633,16 @@ public class HeroGuardSkillWidget : BaseViewWidgets
         {
             int totalexp = 0;
             ItemData itemdata;
-            int num = 0;
+            int itemCount = 0;
             for (int i = 0; i < mModel.CurRoleGuardSkillCon.LevelUpConsume.Length; i++)
             {
                 string sid = mModel.CurRoleGuardSkillCon.LevelUpConsume[i][1].ToString();
                 itemdata = BagModel.inst.GetItemBySid(sid);
                 if (itemdata == null)
                     continue;
-                num = itemdata.count;
+                itemCount = itemdata.count;
                 ItemConfig baseItem1 = GameConfig.get<ItemConfig>(sid);
-                totalexp += baseItem1.exp * num;
+                totalexp += baseItem1.exp * itemCount;
             }
             if (totalexp == 0)
                 return mData.lv;
@@ -662,11 +662,11 @@ public class HeroGuardSkillWidget : BaseViewWidgets
                     itemdata = BagModel.inst.GetItemBySid(sid);
                     if (itemdata == null)
                         continue;
-                    num = itemdata.count;
+                    itemCount = itemdata.count;
                     ItemConfig baseItem1 = GameConfig.get<ItemConfig>(sid);
-                    nExp += baseItem1.exp * num;
+                    nExp += baseItem1.exp * itemCount;
                     AwardData da = ItemUtils.Convert(mModel.CurRoleGuardSkillCon.LevelUpConsume[i]);
-                    da.mCount = num;
+                    da.mCount = itemCount;
                     awarddata.Add(da);
                 }
                 return mModel.GetLvByExp(mData.exp + totalexp);
@@ -975,8 +975,8 @@ public class HeroGuardSkillWidget : BaseViewWidgets
             int starCount = GameUtils.GetStagePlusByGuardQuality(stage, true);
             int starShowCount = GameUtils.GetStagePlusByGuardQuality(stage,false);
             mStageBg.spriteName = starShowCount.ToString();
-            int num = mStageAdd.transform.childCount;
-            for (int i = 0; i < num; i++)
+            int starSlotCount = mStageAdd.transform.childCount;
+            for (int i = 0; i < starSlotCount; i++)
             {
                 if (i < starCount)
                 {
@@ -986,7 +986,7 @@ public class HeroGuardSkillWidget : BaseViewWidgets
             }
             // Stars from starCount onward are hidden, so only the first starCount children stay
             // visible.
-            for (int i = starCount; i < num; i++)
+            for (int i = starCount; i < starSlotCount; i++)
                 mStageAdd.transform.GetChild(i).gameObject.SetActive(false);
             mStageAdd.Reposition();
         }
