@@ -501,7 +501,7 @@ public class FeteGodModel : BaseModel, IIconTips
 
     public int GetCurrentUserHasActivedFeteStatueNum()
     {
-        int num = 0;
+        int activeStatueCount = 0;
         for (int i = 0, imax = FeteGodDataList.Count; i < imax; i++)
         {
             if (UserInfoModel.inst.Lv < FeteGodDataList[i].BaseData.limitLv)
@@ -516,11 +516,11 @@ public class FeteGodModel : BaseModel, IIconTips
                 }
                 for (int k = 0, kmax = FeteGodDataList[i].BaseTempleDataList[j].BaseStatueDataList.Count; k < kmax; k++)
                 {
-                    if (FeteGodDataList[i].BaseTempleDataList[j].BaseStatueDataList[k].IsActive) num++;
+                    if (FeteGodDataList[i].BaseTempleDataList[j].BaseStatueDataList[k].IsActive) activeStatueCount++;
                 }
             }
         }
-        return num;
+        return activeStatueCount;
     }
 
     /// <summary>
@@ -692,7 +692,6 @@ public class FeteGodModel : BaseModel, IIconTips
         // throw an IndexOutOfRange.
         int[] tab = new int[10];
         if (!FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.FeteGod)) return tab;
-        int num = 0;
         FeteGodData fgd;
         FeteTempleData ftd;
         FeteStatueData fsd;
@@ -740,20 +739,20 @@ public class FeteGodModel : BaseModel, IIconTips
         red = false;
         string[] result = new string[2];
         Def.GoodsResType type = (Def.GoodsResType)consume[0];
-        int num = consume[2];
+        int cost = consume[2];
         switch (type)
         {
             case Def.GoodsResType.money:
                 result[0] = GameUtils.GetIconNameByGoodsResType(Def.GoodsResType.money);
-                red = UserInfoModel.inst.Gold < num;
+                red = UserInfoModel.inst.Gold < cost;
                 // The colour tags mark an unaffordable amount in red and an affordable one in the
                 // normal colour.
-                result[1] = red ? string.Format("[9b1212]{0}[-]", num) : string.Format("[5f330d]{0}[-]", num);
+                result[1] = red ? string.Format("[9b1212]{0}[-]", cost) : string.Format("[5f330d]{0}[-]", cost);
                 break;
             case Def.GoodsResType.rmb:
                 result[0] = GameUtils.GetIconNameByGoodsResType(Def.GoodsResType.rmb);
-                red = UserInfoModel.inst.RMB < num;
-                result[1] = red ? string.Format("[9b1212]{0}[-]", num) : string.Format("[5f330d]{0}[-]", num);
+                red = UserInfoModel.inst.RMB < cost;
+                result[1] = red ? string.Format("[9b1212]{0}[-]", cost) : string.Format("[5f330d]{0}[-]", cost);
                 break;
         }
         return result;
@@ -1017,14 +1016,14 @@ public class FeteGodModel : BaseModel, IIconTips
     public int CheckCost(int[] consume)
     {
         Def.GoodsResType type = (Def.GoodsResType)consume[0];
-        int num = consume[2];
+        int cost = consume[2];
         switch (type)
         {
             case Def.GoodsResType.money:
-                if (UserInfoModel.inst.Gold < num) return 1;
+                if (UserInfoModel.inst.Gold < cost) return 1;
                 break;
             case Def.GoodsResType.rmb:
-                if (UserInfoModel.inst.RMB < num) return 2;
+                if (UserInfoModel.inst.RMB < cost) return 2;
                 break;
         }
         return 0;
