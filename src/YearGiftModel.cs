@@ -91,15 +91,15 @@ class YearGiftModel : BaseModel, IIconTips
 	/// </summary>
 	public bool CheckBuddyGift()
 	{
-		bool flag = false;
+		bool hasOtherGift = false;
 		for (int i = 0; i < buddyRedGifts.Count; i++)
 		{
 			if (buddyRedGifts[i].uid != UserInfoModel.inst.Uid)
 			{
-				flag = true;
+				hasOtherGift = true;
 			}
 		}
-		return flag;
+		return hasOtherGift;
 	}
 
 	public bool CheckAwardCanGet()
@@ -210,29 +210,29 @@ class YearGiftModel : BaseModel, IIconTips
 		{
             if (awards[i].CheckEnough())
             {
-                int num = 0;
+                int affordableCount = 0;
                 if (awards[i].mGoodsType == Def.GoodsResType.item)
                 {
                     ItemData itemData = BagModel.inst.GetItemBySid(awards[i].mItemData.sid);
                     if (itemData == null)
-                        num = 0;
+                        affordableCount = 0;
 						else
-                        num = (int)(itemData.count / awards[i].mCount);
+                        affordableCount = (int)(itemData.count / awards[i].mCount);
                 }
                 else if (awards[i].mGoodsType == Def.GoodsResType.rmb)
                 {
-                    num = (int)(UserInfoModel.inst.RMB / awards[i].mCount);
+                    affordableCount = (int)(UserInfoModel.inst.RMB / awards[i].mCount);
                 }
                 else if (awards[i].mGoodsType == Def.GoodsResType.money)
                 {
-                    num = (int)(UserInfoModel.inst.Gold / awards[i].mCount);
+                    affordableCount = (int)(UserInfoModel.inst.Gold / awards[i].mCount);
                 }
 
                 // The first entry seeds the minimum; later entries can only lower it.
                 if (i == 0)
-                    result = num;
-                if (num < result)
-                    result = num;
+                    result = affordableCount;
+                if (affordableCount < result)
+                    result = affordableCount;
             }
             else
             {
