@@ -299,8 +299,8 @@ public class CrystalSignView : BaseView
         GameNetBase.getNet<CrystalBattleNet>().GetSignInfo(
             delegate (List<GfResultData> msg)
             {
-                var widgets = GetWidgets<CrystalApplyWidgets>(ViewInfo.DicGet("GetApply"), UI_Widgets);
-                widgets.SetList(msg);
+                var applyWidget = GetWidgets<CrystalApplyWidgets>(ViewInfo.DicGet("GetApply"), UI_Widgets);
+                applyWidget.SetList(msg);
             });
     }
 
@@ -345,10 +345,10 @@ public class CrystalSignView : BaseView
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("CrystalBattle_cross_crystal_battle_not_position1", position));
             return;
         }
-        int num = GameConfig.get<CrystalBattleSysCfg>("ActivityValue").num;
-        if (CrystalBattleModel.Inst.myActivityValue.ToInt() < num)
+        int minActivityValue = GameConfig.get<CrystalBattleSysCfg>("ActivityValue").num;
+        if (CrystalBattleModel.Inst.myActivityValue.ToInt() < minActivityValue)
         {
-            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Crystal_Battle_NotActivityValue",num));
+            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Crystal_Battle_NotActivityValue",minActivityValue));
             return;
         }
 
