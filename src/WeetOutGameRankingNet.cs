@@ -47,7 +47,7 @@ public class WeetOutGameRankingNet : GameNetBase
                 ErlArray arr = message.getValue("msg") as ErlArray;
                 if (arr != null)
                 {
-                    int num = 0;
+                    int fieldIndex = 0;
                     if (RankingModels != null)
                         RankingModels.Clear();
                     // Element 0 holds the player's own row, in the order rank, points, strength.
@@ -55,31 +55,31 @@ public class WeetOutGameRankingNet : GameNetBase
                     ErlArray arr1 = arr.Value[0] as ErlArray;
 
                     //排名 My_Ranking
-                    SpaceTimeBattleRanking.inst.m_Ranking = arr1.Value[num++].getValueString();
+                    SpaceTimeBattleRanking.inst.m_Ranking = arr1.Value[fieldIndex++].getValueString();
                     //积分
-                    SpaceTimeBattleRanking.inst.m_MyIntergral = arr1.Value[num++].getValueString();
+                    SpaceTimeBattleRanking.inst.m_MyIntergral = arr1.Value[fieldIndex++].getValueString();
                     //实力 My_Score
-                    SpaceTimeBattleRanking.inst.m_MyScore = arr1.Value[num++].getValueString();
+                    SpaceTimeBattleRanking.inst.m_MyScore = arr1.Value[fieldIndex++].getValueString();
                     ErlArray arr2 = arr.Value[1] as ErlArray;
                     Dictionary<string, ConfigData> chargeConfig = Config.getConfig<UserConfig>();
                     for (int i = 0; i < arr2.Value.Length; i++)
                     {
                         RankingModels.Add(new SpaceTimeBattleWeetOutGameRankingModel());
                         ErlArray arr3 = arr2.Value[i] as ErlArray;
-                        num = 0;
+                        fieldIndex = 0;
                         // The display rank comes from list position, so index 0 shows as "1". The
                         // server order is taken as the ranking order.
                         RankingModels[i].m_id = (i + 1).ToString();
-                        RankingModels[i].m_name = arr3.Value[num++].getValueString();
-                        RankingModels[i].m_server =  arr3.Value[num++].getValueString();
-                        RankingModels[i].m_HeadPortrait = arr3.Value[num++].getValueString();
+                        RankingModels[i].m_name = arr3.Value[fieldIndex++].getValueString();
+                        RankingModels[i].m_server =  arr3.Value[fieldIndex++].getValueString();
+                        RankingModels[i].m_HeadPortrait = arr3.Value[fieldIndex++].getValueString();
                         // The fourth field is experience, and it is turned into a level through
                         // the user config table.
-                        RankingModels[i].m_grade = GameUtils.expToLv(chargeConfig, ClassStaticEx.ToInt(arr3.Value[num++].getValueString())).ToString();
+                        RankingModels[i].m_grade = GameUtils.expToLv(chargeConfig, ClassStaticEx.ToInt(arr3.Value[fieldIndex++].getValueString())).ToString();
                         // Skips the fifth field of each entry, which is not shown.
-                        num++;
-                        RankingModels[i].m_integral = arr3.Value[num++].getValueString();
-                        RankingModels[i].m_Score = arr3.Value[num++].getValueString();
+                        fieldIndex++;
+                        RankingModels[i].m_integral = arr3.Value[fieldIndex++].getValueString();
+                        RankingModels[i].m_Score = arr3.Value[fieldIndex++].getValueString();
                     }
                     call(RankingModels);
                 }
