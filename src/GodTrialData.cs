@@ -166,17 +166,17 @@ public class GodTrialModel : BaseModel
     public int GetVipCount(int fbId)
     {
         VipConfig vipConfig = GameConfig.get<VipConfig>(UserInfoModel.inst.vip.ToString());
-        int num = 0;
+        int refreshCount = 0;
 
         for (int i = 0; i < vipConfig.GodTrialRefreshCount.Length; i++)
         {
             string id = vipConfig.GodTrialRefreshCount[i][0];
             if (id.ToInt() == fbId)
             {
-                num = vipConfig.GodTrialRefreshCount[i][1].ToInt();
+                refreshCount = vipConfig.GodTrialRefreshCount[i][1].ToInt();
             }
         }
-        return num;
+        return refreshCount;
     }
 
     public List<RoleData> mRoleDatas;
