@@ -225,8 +225,8 @@ public class RetrieveResourceView : BaseView
     /// <summary>
     /// 通过 等级获取到租的cfg
     /// </summary>
-    /// <param name="num"></param>
-    private void circulation(int num)
+    /// <param name="grade"></param>
+    private void circulation(int grade)
     {
         // The count of two must match the two rows per tab, since the scroll view is reloaded with
         // listcfg.Count.
@@ -234,7 +234,7 @@ public class RetrieveResourceView : BaseView
         {
             // Config keys take the form "<grade>+<row>", so a grade of 30 loads "30+0" and "30+1";
             // row 0 is read as the free row and row 1 as the paid row.
-            listcfg.Add(Config.get<RetrieveResourcesCfg>(num.ToString() + "+" + i));
+            listcfg.Add(Config.get<RetrieveResourcesCfg>(grade.ToString() + "+" + i));
         }
     }
 
@@ -454,10 +454,10 @@ public class RetrieveResourceView : BaseView
             int type = colour[0];
             int id = colour[1];
             //将自己的加成奖励放进去
-            int num = colour[2] * Model.awardsmultiple;
+            int count = colour[2] * Model.awardsmultiple;
             temp[i][0] = type;
             temp[i][1] = id;
-            temp[i][2] = num;
+            temp[i][2] = count;
         }
         return temp;
     }
