@@ -285,13 +285,13 @@ public class VIPGiftGuideView : BaseView
                      {
                         BaseView.getView<MainUIView>().Refresh();
                      }
-                     ErlArray erlArray2 = (ErlArray)msg.getValue("msg");
+                     ErlArray awardArrays = (ErlArray)msg.getValue("msg");
                      List<AwardData> tList = new List<AwardData>();
                      // Each element of the reply is one award array turned into AwardData for the
                      // reward popup.
-                     for (int iiii = 0; iiii < erlArray2.Value.Length; iiii++)
+                     for (int iiii = 0; iiii < awardArrays.Value.Length; iiii++)
                      {
-		                ErlArray itemArray = (ErlArray)erlArray2.Value [iiii];
+		                ErlArray itemArray = (ErlArray)awardArrays.Value [iiii];
                         tList.Add(new AwardData(itemArray));
                      }
                      var CommonGetAwardView = this.GetWidgets<CommonGetAwardView>(mGetAwardView, transform);
