@@ -137,10 +137,10 @@ public class YarnBoxWidget : BaseViewWidgets
                 // Remaining purchases for this box, passed as the selector's maximum.
                 var count = mData.maxBuyCount - mData.buyCount;
                 //打开购买数量选择
-                var go1 = GetWidgets<YarnSelectBuyWidget>(RootView.ViewInfo.TransfDic["select"], RootView.transform);
+                var selectBuyWidget = GetWidgets<YarnSelectBuyWidget>(RootView.ViewInfo.TransfDic["select"], RootView.transform);
                 var users = new List<AwardData>();
                 users.Add(new AwardData(Def.GoodsResType.rmb, mData.newRmb));
-                go1.InitView(count, users, mData.buyList,(num)=> 
+                selectBuyWidget.InitView(count, users, mData.buyList,(num)=> 
                 {
                     if(num > 0)
                     {
