@@ -924,8 +924,8 @@ public partial class BattleView : BaseView
                     return;
             }
         }
-        var obj= GetWidgets<BossShowView>(m_bossShowView.transform, m_content.transform);
-        obj.SetData(herosid, rolesay);
+        var bossShowView= GetWidgets<BossShowView>(m_bossShowView.transform, m_content.transform);
+        bossShowView.SetData(herosid, rolesay);
     }
 
     void CutScreen()
