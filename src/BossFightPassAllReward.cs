@@ -121,8 +121,8 @@ public class BossFightPassAllReward : BaseViewWidgets
     }
     private void ShowRewardInfo()
     {
-        GameObject obj = NGUITools.AddChild(gameObject, m_rewardInfoPanel);
-        obj.AddComponent<BossFightRewardInfoPanel>(); 
+        GameObject rewardInfoPanel = NGUITools.AddChild(gameObject, m_rewardInfoPanel);
+        rewardInfoPanel.AddComponent<BossFightRewardInfoPanel>(); 
     }
 
     /// <summary>
