@@ -149,9 +149,9 @@ public class HadesInvasionNet : GameNetBase
             {
                 var roleInfoData = rolesUsedata.Value[i] as ErlArray;
                 var sid = roleInfoData.Value[0].getValueString();
-                var num = roleInfoData.Value[1].getValueString().ToInt();
+                var useCount = roleInfoData.Value[1].getValueString().ToInt();
                 if (!HadesInvasionModel.Inst.RolesUseCount.ContainsKey(sid))
-                    HadesInvasionModel.Inst.RolesUseCount.Add(sid, num);
+                    HadesInvasionModel.Inst.RolesUseCount.Add(sid, useCount);
                 else
                     Log.error("角色使用次数,服务器存在多条数据",sid);
             }
@@ -166,10 +166,10 @@ public class HadesInvasionNet : GameNetBase
             HadesBossStage boss = new HadesBossStage();
             boss.row = row;
             boss.id = valuedata.Value[0].getValueString().ToInt();
-            var array2 = valuedata.Value[1] as ErlArray;
-            for (var j = 0; j < array2.Value.Length; j++)
+            var positionArrays = valuedata.Value[1] as ErlArray;
+            for (var j = 0; j < positionArrays.Value.Length; j++)
             {
-                var varlue2 = array2.Value[j] as ErlArray;
+                var varlue2 = positionArrays.Value[j] as ErlArray;
                 var pos = varlue2.Value[0].getValueString().ToInt();
                 // Open days are read only from the first position of a boss and are assumed to be
                 // the same for its other positions.
@@ -186,12 +186,12 @@ public class HadesInvasionNet : GameNetBase
                 
                 var bossinfo = varlue2.Value[2] as ErlArray;
                 var sceneid = bossinfo.Value[0].getValueString();
-                var array3 = bossinfo.Value[1] as ErlArray;
+                var monsterArrays = bossinfo.Value[1] as ErlArray;
                 // Only the first monster in the boss scene is read for id and HP.
-                var array4 = array3.Value[0] as ErlArray;
-                var id = array4.Value[0].getValueString();
-                var maxHp = array4.Value[1].getValueString().ToLong();
-                var hp = array4.Value[2].getValueString().ToLong();
+                var firstMonster = monsterArrays.Value[0] as ErlArray;
+                var id = firstMonster.Value[0].getValueString();
+                var maxHp = firstMonster.Value[1].getValueString().ToLong();
+                var hp = firstMonster.Value[2].getValueString().ToLong();
 
                 var bosscfg = new HadesBossInfo(id, pos);
                 bosscfg.sceneId = sceneid;
