@@ -208,8 +208,8 @@ public class AwardPreView : BaseViewWidgets
                                 // rewards the label ends up showing whichever entry came last.
                                 m_itemName.text = "";
 
-                                CommonItem cItem1 = GetWidgets<CommonItem>(m_awardPropItem, m_itemUIGrid.transform);
-                                cItem1.InitCommonItem(CommonItemType.SoulCircle,
+                                CommonItem soulCircleItem = GetWidgets<CommonItem>(m_awardPropItem, m_itemUIGrid.transform);
+                                soulCircleItem.InitCommonItem(CommonItemType.SoulCircle,
                                                       new CommonItemInfo(item, _config.TaskReward[i][2].StrToInt(),
                                                                          "")
                                                           {
