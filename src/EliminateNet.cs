@@ -35,10 +35,10 @@ class EliminateNet : GameNetBase
 
         ErlArray arr = (ErlArray)activityArr.Value[0];
 
-        ErlArray arr1 = (ErlArray)arr.Value[8];
-        inst.rankAwardsCfg = this.ParseRankAwardsCfg(arr1);
-        ErlArray arr2 = (ErlArray)arr.Value[9];
-        inst.gradeAwardsCfg = this.ParseGradeAwardsCfgs(arr2);
+        ErlArray rankAwardsArr = (ErlArray)arr.Value[8];
+        inst.rankAwardsCfg = this.ParseRankAwardsCfg(rankAwardsArr);
+        ErlArray gradeAwardsArr = (ErlArray)arr.Value[9];
+        inst.gradeAwardsCfg = this.ParseGradeAwardsCfgs(gradeAwardsArr);
 
         inst.buySpend = this.ParseBuyStepSpendList((ErlArray)arr.Value[10]);
         inst.buyGetStep = arr.Value[11].getValueString().ToInt();
@@ -49,28 +49,28 @@ class EliminateNet : GameNetBase
 
 
         //阶段信息
-        ErlArray arr3 = (ErlArray)activityArr.Value[1];
+        ErlArray stageArr = (ErlArray)activityArr.Value[1];
         // The progress fields are read in a fixed positional order, so adding or reordering one
         // shifts every read after it.
         int index = 0;
 
-        inst.haveBuyTime = arr3.Value[index++].getValueString().ToInt();
+        inst.haveBuyTime = stageArr.Value[index++].getValueString().ToInt();
 
-        inst.curStep = arr3.Value[index++].getValueString().ToInt();
+        inst.curStep = stageArr.Value[index++].getValueString().ToInt();
 
-        inst.haveStepCount = arr3.Value[index++].getValueString().ToInt();
+        inst.haveStepCount = stageArr.Value[index++].getValueString().ToInt();
 
-        inst.grade = arr3.Value[index++].getValueString().ToInt();
+        inst.grade = stageArr.Value[index++].getValueString().ToInt();
 
         // The board is parsed before the claimed-grade list and the rank, in the same order the
         // progress tuple holds them.
-        inst.points = this.ParseMap((ErlArray)arr3.Value[index++]);
+        inst.points = this.ParseMap((ErlArray)stageArr.Value[index++]);
 
-        inst.haveGetGradeList = this.ParseHaveGetAwards((ErlArray)arr3.Value[index++]);
+        inst.haveGetGradeList = this.ParseHaveGetAwards((ErlArray)stageArr.Value[index++]);
 
-        inst.rank = arr3.Value[index++].getValueString().ToInt();
+        inst.rank = stageArr.Value[index++].getValueString().ToInt();
 
-        inst.historyGrade = arr3.Value[index++].getValueString().ToInt();
+        inst.historyGrade = stageArr.Value[index++].getValueString().ToInt();
 
         // Fired only after every field is set, so listeners see a complete model.
         GlobalEvent.dispatch(eEventName.EliminateGetInfo);
