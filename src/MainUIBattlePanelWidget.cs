@@ -1164,9 +1164,9 @@ public class MainUIBattlePanelWidget : BaseViewWidgets
             // The main UI closes only after the honour war view reports completion, through a
             // second event. That keeps the main screen up until the new view is ready.
             uiEvent.Combiner.AddCompletionCall(() => { 
-                SyncUiEvent uiEvent2 = new SyncUiEvent();
-                GlobalEvent.dispatch(eEventName.MainUIClose, uiEvent2);
-                uiEvent2.TryFinish();
+                SyncUiEvent closeEvent = new SyncUiEvent();
+                GlobalEvent.dispatch(eEventName.MainUIClose, closeEvent);
+                closeEvent.TryFinish();
             });
             GlobalEvent.dispatch(eEventName.HonourWarShow, uiEvent);
         }
