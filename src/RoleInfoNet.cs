@@ -66,8 +66,8 @@ public class RoleInfoNet : GameNetBase
         if ((msg.getValue("msg") as ErlType) is ErlString)
         {
 
-            ErlType result1 = msg.getValue("msg") as ErlType;
-            if (result1.getValueString() == "consume_not_enough")
+            ErlType failReason = msg.getValue("msg") as ErlType;
+            if (failReason.getValueString() == "consume_not_enough")
             {
                 GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("不可以升阶"),UnityEngine.Vector3.zero);
             }
