@@ -100,9 +100,9 @@ public class SummitPVPAwardView :BaseViewWidgets
 
         if (LastSelectObj != null)
         {
-            UISprite sprite1 = LastSelectObj.GetComponent<UISprite>();
-            sprite1.spriteName = "tab_blue";
-            sprite1.depth = 1;
+            UISprite lastSprite = LastSelectObj.GetComponent<UISprite>();
+            lastSprite.spriteName = "tab_blue";
+            lastSprite.depth = 1;
             LastSelectObj.GetComponent<FUIButton>().normalSprite = "tab_blue";
             LastSelectObj.transform.Find("normal").gameObject.SetActive(true);
             LastSelectObj.transform.Find("select").gameObject.SetActive(false);
