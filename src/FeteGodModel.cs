@@ -1123,8 +1123,7 @@ public class FeteGodModel : BaseModel, IIconTips
 
     public float GetAddFightValue()
     {
-        float fightValue = 0;
-        return fightValue;
+        return 0;
     }
 
     public StatueAttribut CalculateStatueAttribut(FeteStatueData data)
