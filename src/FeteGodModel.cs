@@ -632,7 +632,7 @@ public class FeteGodModel : BaseModel, IIconTips
                 FeteStatueData data = GetStatueData(config.id);
                 if (data != null)
                 {
-                    List<FeteStatuePendantData> list = new List<FeteStatuePendantData>();
+                    List<FeteStatuePendantData> pendants = new List<FeteStatuePendantData>();
                     for (int i = 0; i < data.BasePendantDataList.Count; i++)
                     {
                         // Only pendants with quality above 0 are listed. checkLevel applies only
@@ -642,18 +642,18 @@ public class FeteGodModel : BaseModel, IIconTips
                         {
                             if (checkQuality)
                             {
-                                if (data.BasePendantDataList[i].BasePendantQualityData.limitRoleQuality > 0) list.Add(data.BasePendantDataList[i]);
+                                if (data.BasePendantDataList[i].BasePendantQualityData.limitRoleQuality > 0) pendants.Add(data.BasePendantDataList[i]);
                             }
                             else if (checkLevel)
                             {
-                                if (data.BasePendantDataList[i].BasePendantQualityData.limitRoleLv > 0) list.Add(data.BasePendantDataList[i]);
+                                if (data.BasePendantDataList[i].BasePendantQualityData.limitRoleLv > 0) pendants.Add(data.BasePendantDataList[i]);
                             }
                         }
                     }
-                    if (list.Count == 0) return null;
-                    FeteStatuePendantData[] array = new FeteStatuePendantData[list.Count];
-                    list.CopyTo(array);
-                    return array;
+                    if (pendants.Count == 0) return null;
+                    FeteStatuePendantData[] pendantArray = new FeteStatuePendantData[pendants.Count];
+                    pendants.CopyTo(pendantArray);
+                    return pendantArray;
                 }
                 break;
             }
