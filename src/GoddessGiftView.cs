@@ -39,8 +39,7 @@ public class GoddessGiftView : BaseViewWidgets
 	private float StartX = 0f;
 
 	/// <summary>
-	/// Width of one page of cards. Paging code writes the literal 1035f instead of this constant,
-	/// so a width change must be made in every place.
+	/// Width of one page of cards.
 	/// </summary>
 	private const float MOVE_X = 1035f;
 
@@ -118,22 +117,22 @@ public class GoddessGiftView : BaseViewWidgets
 	/// </summary>
 	private void onDragEnd(GameObject go)
 	{
-		float num = ((Component)g_cards).transform.localPosition.x - StartX;
+		float dragDistance = ((Component)g_cards).transform.localPosition.x - StartX;
 		float x = StartX;
-		if (Mathf.Abs(num) > 100f)
+		if (Mathf.Abs(dragDistance) > 100f)
 		{
-			if (num < 0f)
+			if (dragDistance < 0f)
 			{
 				if (CurPage == 1)
 				{
 					CurPage++;
-					x = StartX - 1035f;
+					x = StartX - MOVE_X;
 				}
 			}
 			else if (CurPage == 2)
 			{
 				CurPage--;
-				x = StartX + 1035f;
+				x = StartX + MOVE_X;
 			}
 		}
 		// Move accepts an x of 0, so a snap back to a StartX of 0 returns the table there too.
@@ -154,13 +153,13 @@ public class GoddessGiftView : BaseViewWidgets
 				if (CurPage < MaxPage)
 				{
 					CurPage++;
-					x = ((Component)g_cards).transform.localPosition.x - 1035f;
+					x = ((Component)g_cards).transform.localPosition.x - MOVE_X;
 				}
 			}
 			else if (obj.name.Equals("L") && CurPage > 1)
 			{
 				CurPage--;
-				x = ((Component)g_cards).transform.localPosition.x + 1035f;
+				x = ((Component)g_cards).transform.localPosition.x + MOVE_X;
 			}
 			Move(x);
 		}
@@ -242,37 +241,37 @@ public class GoddessGiftView : BaseViewWidgets
 	private void InitCards()
 	{
 		Dictionary<string, ConfigData> config = GameConfig.getConfig<AthenaGiftConfig>();
-		List<AthenaGiftConfig> list = new List<AthenaGiftConfig>();
-		List<AthenaGiftConfig> list2 = new List<AthenaGiftConfig>();
-		List<AthenaGiftConfig> list3 = new List<AthenaGiftConfig>();
+		List<AthenaGiftConfig> configList = new List<AthenaGiftConfig>();
+		List<AthenaGiftConfig> lockedList = new List<AthenaGiftConfig>();
+		List<AthenaGiftConfig> maxedList = new List<AthenaGiftConfig>();
 		foreach (KeyValuePair<string, ConfigData> item in config)
 		{
 			AthenaGiftConfig athenaGiftConfig = item.Value as AthenaGiftConfig;
 			// openLimit[stage][lv] is the CurrentBount that must be passed to buy level lv+1. The
 			// array length is the maximum level.
-			int[] array = athenaGiftConfig.openLimit[GuardAthenaModel.inst.GiftStageCfg];
+			int[] openLimit = athenaGiftConfig.openLimit[GuardAthenaModel.inst.GiftStageCfg];
 			AthenaSkillData value = null;
 			GuardAthenaModel.inst.GetSkills().TryGetValue(athenaGiftConfig.id, out value);
 			if (value == null)
 			{
 				// A card not owned yet is treated as level 0. For count-type cards, prop[0] is the
 				// starting count.
-				int num = (athenaGiftConfig.isCount == 1 && athenaGiftConfig.prop != null && athenaGiftConfig.prop.Length > 0) ? int.Parse(athenaGiftConfig.prop[0]) : 0;
-				value = new AthenaSkillData(athenaGiftConfig.id, 0, num);
+				int startCount = (athenaGiftConfig.isCount == 1 && athenaGiftConfig.prop != null && athenaGiftConfig.prop.Length > 0) ? int.Parse(athenaGiftConfig.prop[0]) : 0;
+				value = new AthenaSkillData(athenaGiftConfig.id, 0, startCount);
 			}
-			if (array.Length == 0)
+			if (openLimit.Length == 0)
 			{
 				continue;
 			}
-			if (value.Lv < array.Length && array[value.Lv] < GuardAthenaModel.inst.CurrentBount)
+			if (value.Lv < openLimit.Length && openLimit[value.Lv] < GuardAthenaModel.inst.CurrentBount)
 			{
-				list.Add(athenaGiftConfig);
+				configList.Add(athenaGiftConfig);
 			}
-			else if (value.Lv < array.Length)
+			else if (value.Lv < openLimit.Length)
 			{
-				if (array[value.Lv] >= GuardAthenaModel.inst.CurrentBount)
+				if (openLimit[value.Lv] >= GuardAthenaModel.inst.CurrentBount)
 				{
-					list2.Add(athenaGiftConfig);
+					lockedList.Add(athenaGiftConfig);
 				}
 				else
 				{
@@ -281,47 +280,46 @@ public class GoddessGiftView : BaseViewWidgets
 			}
 			else
 			{
-				list3.Add(athenaGiftConfig);
+				maxedList.Add(athenaGiftConfig);
 			}
 		}
 		// The ids are strings, so the sort is ordinal: with ids "2" and "10", "10" comes first.
-		list = list.OrderBy(delegate(AthenaGiftConfig c)
+		configList = configList.OrderBy(delegate(AthenaGiftConfig c)
 		{
 			return c.id;
 		}).ToList();
-		list2 = list2.OrderBy(delegate(AthenaGiftConfig c)
+		lockedList = lockedList.OrderBy(delegate(AthenaGiftConfig c)
 		{
 			return c.id;
 		}).ToList();
-		list3 = list3.OrderBy(delegate(AthenaGiftConfig c)
+		maxedList = maxedList.OrderBy(delegate(AthenaGiftConfig c)
 		{
 			return c.id;
 		}).ToList();
-		for (int i = 0; i < list2.Count; i++)
+		for (int i = 0; i < lockedList.Count; i++)
 		{
-			list.Add(list2[i]);
+			configList.Add(lockedList[i]);
 		}
-		for (int j = 0; j < list3.Count; j++)
+		for (int j = 0; j < maxedList.Count; j++)
 		{
-			list.Add(list3[j]);
+			configList.Add(maxedList[j]);
 		}
-		mConfigList = list;
+		mConfigList = configList;
 		NotBuyGiftDic.Clear();
 		// Old cards are cleared before the new ones are added. RefreshAllCardBuyBtn matches
 		// children to mConfigList by index, so the two must stay in the same order.
 		Utils.clearChild(((Component)g_cards).transform);
-		for (int k = 0; k < list.Count; k++)
+		for (int k = 0; k < configList.Count; k++)
 		{
-			GameObject gameObject = NGUITools.AddChild(((Component)g_cards).gameObject, v_cardTemp);
-			gameObject.SetActive(true);
-			AthenaGiftConfig config2 = list[k];
-			LoadCard(config2, gameObject.transform);
+			GameObject card = NGUITools.AddChild(((Component)g_cards).gameObject, v_cardTemp);
+			card.SetActive(true);
+			LoadCard(configList[k], card.transform);
 		}
 		g_cards.repositionNow = true;
 		// Four cards per page, rounded up: 9 cards give 9/4 = 2, plus 1 for the remainder, so 3
 		// pages.
-		MaxPage = list.Count / 4;
-		if (list.Count % 4 > 0)
+		MaxPage = configList.Count / 4;
+		if (configList.Count % 4 > 0)
 		{
 			MaxPage++;
 		}
@@ -333,9 +331,9 @@ public class GoddessGiftView : BaseViewWidgets
 		card.name = config.id;
 		AthenaSkillData value = null;
 		GuardAthenaModel.inst.GetSkills().TryGetValue(config.id, out value);
-		int num = (!GuardAthenaModel.inst.GetSkills().ContainsKey(config.id)) ? 0 : GuardAthenaModel.inst.GetSkills()[config.id].Lv;
-		FUITexture fUITexture = find<FUITexture>(card, "cardInfo/icon");
-		fUITexture.load(config.icon);
+		int lv = (!GuardAthenaModel.inst.GetSkills().ContainsKey(config.id)) ? 0 : GuardAthenaModel.inst.GetSkills()[config.id].Lv;
+		FUITexture icon = find<FUITexture>(card, "cardInfo/icon");
+		icon.load(config.icon);
 		if (!GameConfig.contains<SkillConfig>(config.id))
 		{
 			Debug.LogError((object)("SkillConfig not find id:" + config.id));
@@ -344,12 +342,12 @@ public class GoddessGiftView : BaseViewWidgets
 		SkillConfig skillConfig = GameConfig.get<SkillConfig>(config.id);
 		// A null cost entry for the current stage falls back to the stage-0 cost. Index 2 of a
 		// consume row holds the star price.
-		string text = ((config.consume[GuardAthenaModel.inst.GiftStageCfg][2] != null) ? config.consume[GuardAthenaModel.inst.GiftStageCfg][2] : config.consume[0][2]);
-		find<FUILabel>(card, "cardInfo/cost/val").setText(text);
+		string cost = ((config.consume[GuardAthenaModel.inst.GiftStageCfg][2] != null) ? config.consume[GuardAthenaModel.inst.GiftStageCfg][2] : config.consume[0][2]);
+		find<FUILabel>(card, "cardInfo/cost/val").setText(cost);
 		find<FUILabel>(card, "cardInfo/name").setText(skillConfig.name);
 		ResetCardInfo(config, card, value);
 		int giftStageCfg = GuardAthenaModel.inst.GiftStageCfg;
-		if (num >= config.openLimit[giftStageCfg].Length)
+		if (lv >= config.openLimit[giftStageCfg].Length)
 		{
 			((UILabel)((Component)card.Find("cardInfo/lv")).GetComponent<FUILabel>()).text = Lang.get("hasMaxLv");
 		}
@@ -359,17 +357,17 @@ public class GoddessGiftView : BaseViewWidgets
 		}
 		else
 		{
-			((UILabel)((Component)card.Find("cardInfo/lv")).GetComponent<FUILabel>()).text = "Lv." + (num + 1);
+			((UILabel)((Component)card.Find("cardInfo/lv")).GetComponent<FUILabel>()).text = "Lv." + (lv + 1);
 		}
 		// Locked or maxed cards get a blacked-out icon and no buy handler. The test is >=, the
 		// same as the locked group in InitCards.
-		if (num >= config.openLimit[giftStageCfg].Length || config.openLimit[giftStageCfg][num] >= GuardAthenaModel.inst.CurrentBount)
+		if (lv >= config.openLimit[giftStageCfg].Length || config.openLimit[giftStageCfg][lv] >= GuardAthenaModel.inst.CurrentBount)
 		{
-			((UIWidget)fUITexture).color = new Color(0f, 0f, 0f);
+			((UIWidget)icon).color = new Color(0f, 0f, 0f);
 			return;
 		}
-		FUIButton fUIButton = find<FUIButton>(card, "cardInfo/buy");
-		fUIButton.OnClickCallback = new CallBack<GameObject>(delegate(GameObject g)
+		FUIButton buyBtn = find<FUIButton>(card, "cardInfo/buy");
+		buyBtn.OnClickCallback = new CallBack<GameObject>(delegate(GameObject g)
 		{
 			BuyCard(g, config);
 		});
@@ -382,77 +380,77 @@ public class GoddessGiftView : BaseViewWidgets
 	/// </summary>
 	private void ResetCardInfo(AthenaGiftConfig cfg, Transform trans, AthenaSkillData skill, bool up = false)
 	{
-		int num = GuardAthenaModel.inst.GiftStageCfg;
-		int num2 = skill?.Lv ?? 0;
-		FUILabel fUILabel = find<FUILabel>(trans, "limit");
-		UISprite uISprite = find<UISprite>(trans, "bg");
-		FUIButton fUIButton = find<FUIButton>(trans, "cardInfo/buy");
-		FUILabel fUILabel2 = find<FUILabel>(trans, "cardInfo/maxLv");
-		FUITexture fUITexture = find<FUITexture>(trans, "cardInfo/icon");
-		FUILabel fUILabel3 = find<FUILabel>(trans, "cardInfo/lv");
+		int stage = GuardAthenaModel.inst.GiftStageCfg;
+		int lv = skill?.Lv ?? 0;
+		FUILabel limitLabel = find<FUILabel>(trans, "limit");
+		UISprite bg = find<UISprite>(trans, "bg");
+		FUIButton buyBtn = find<FUIButton>(trans, "cardInfo/buy");
+		FUILabel maxLvLabel = find<FUILabel>(trans, "cardInfo/maxLv");
+		FUITexture icon = find<FUITexture>(trans, "cardInfo/icon");
+		FUILabel lvLabel = find<FUILabel>(trans, "cardInfo/lv");
 		if (cfg.isCount == 0)
 		{
-			fUILabel3.setText((num2 > 0) ? ("Lv." + ((!up || num2 >= cfg.openLimit[num].Length) ? num2 : (num2 + 1))) : string.Empty);
+			lvLabel.setText((lv > 0) ? ("Lv." + ((!up || lv >= cfg.openLimit[stage].Length) ? lv : (lv + 1))) : string.Empty);
 		}
 		else if (cfg.isCount == 1)
 		{
-			fUILabel3.setText("Lv.1");
+			lvLabel.setText("Lv.1");
 		}
-		FUILabel fUILabel4 = find<FUILabel>(trans, "cardInfo/desc");
-		FUILabel obj = find<FUILabel>(trans, "cardInfo/buy/label");
+		FUILabel descLabel = find<FUILabel>(trans, "cardInfo/desc");
+		FUILabel buyLabel = find<FUILabel>(trans, "cardInfo/buy/label");
 		GiftSkillInfo info = default(GiftSkillInfo);
 		info.Sid = cfg.id;
-		info.Lv = ((UILabel)fUILabel3).text;
+		info.Lv = ((UILabel)lvLabel).text;
 		info.Name = GameConfig.get<SkillConfig>(cfg.id).name;
 		if (cfg.prop.Length != 0)
 		{
-			((UILabel)fUILabel4).text = cfg.desc.Replace("$0", cfg.prop[Mathf.Min(num2, cfg.prop.Length - 1)]);
-			info.Desc = cfg.desc.Replace("$0", cfg.prop[Mathf.Max(num2 - 1, 0)]);
+			((UILabel)descLabel).text = cfg.desc.Replace("$0", cfg.prop[Mathf.Min(lv, cfg.prop.Length - 1)]);
+			info.Desc = cfg.desc.Replace("$0", cfg.prop[Mathf.Max(lv - 1, 0)]);
 		}
 		else
 		{
-			((UILabel)fUILabel4).text = cfg.desc;
+			((UILabel)descLabel).text = cfg.desc;
 			info.Desc = cfg.desc;
 		}
-		if (num2 >= cfg.openLimit[num].Length)
+		if (lv >= cfg.openLimit[stage].Length)
 		{
-			((Component)fUIButton).gameObject.SetActive(false);
-			((Component)fUILabel2).gameObject.SetActive(true);
-			fUILabel2.setText(Lang.get("hasMaxLv"));
-			fUILabel3.setText(Lang.get("hasMaxLv"));
-			((UILabel)fUILabel).text = "";
+			((Component)buyBtn).gameObject.SetActive(false);
+			((Component)maxLvLabel).gameObject.SetActive(true);
+			maxLvLabel.setText(Lang.get("hasMaxLv"));
+			lvLabel.setText(Lang.get("hasMaxLv"));
+			((UILabel)limitLabel).text = "";
 		}
-		else if (cfg.openLimit[num][num2] >= GuardAthenaModel.inst.CurrentBount)
+		else if (cfg.openLimit[stage][lv] >= GuardAthenaModel.inst.CurrentBount)
 		{
-			((UILabel)fUILabel).text = Lang.get("GuardAthenaView_ExchangeTips", cfg.openLimit[num][num2].ToString());
-			fUIButton.OnClickCallback = new CallBack<GameObject>(delegate(GameObject g)
+			((UILabel)limitLabel).text = Lang.get("GuardAthenaView_ExchangeTips", cfg.openLimit[stage][lv].ToString());
+			buyBtn.OnClickCallback = new CallBack<GameObject>(delegate(GameObject g)
 			{
 				BuyCard(g, cfg);
 			});
-			((UIButtonColor)fUIButton).enabled = false;
-			((Component)fUILabel2).gameObject.SetActive(false);
-			((UILabel)fUILabel2).text = "";
-			uISprite.spriteName = "boder_gray";
-			fUILabel4.ClearBBCode();
+			((UIButtonColor)buyBtn).enabled = false;
+			((Component)maxLvLabel).gameObject.SetActive(false);
+			((UILabel)maxLvLabel).text = "";
+			bg.spriteName = "boder_gray";
+			descLabel.ClearBBCode();
 			GameUtils.SetChildDisable(trans.Find("cardInfo"), UIButtonColor.State.Disabled);
-			((UIWidget)fUITexture).color = new Color(0f, 0f, 0f);
-			((UIWidget)fUILabel4).color = new Color(0.8f, 0.8f, 0.8f);
-			((UIWidget)obj).color = new Color(0.8f, 0.8f, 0.8f);
+			((UIWidget)icon).color = new Color(0f, 0f, 0f);
+			((UIWidget)descLabel).color = new Color(0.8f, 0.8f, 0.8f);
+			((UIWidget)buyLabel).color = new Color(0.8f, 0.8f, 0.8f);
 		}
 		else
 		{
 			// Too few stars only darkens the button. BuyCard checks TotalStar again and shows a
 			// tip.
-			int num3 = ((cfg.consume[GuardAthenaModel.inst.GiftStageCfg][2] != null) ? int.Parse(cfg.consume[GuardAthenaModel.inst.GiftStageCfg][2]) : int.Parse(cfg.consume[0][2]));
-			if (GuardAthenaModel.inst.TotalStar < num3)
+			int cost = ((cfg.consume[GuardAthenaModel.inst.GiftStageCfg][2] != null) ? int.Parse(cfg.consume[GuardAthenaModel.inst.GiftStageCfg][2]) : int.Parse(cfg.consume[0][2]));
+			if (GuardAthenaModel.inst.TotalStar < cost)
 			{
-				((UIButtonColor)fUIButton).enabled = false;
-				((UIButtonColor)fUIButton).defaultColor = Color.black;
-				((UIWidget)((Component)fUIButton).GetComponent<UISprite>()).color = Color.black;
-				GameUtils.SetChildDisable(((Component)fUIButton).transform, UIButtonColor.State.Disabled);
+				((UIButtonColor)buyBtn).enabled = false;
+				((UIButtonColor)buyBtn).defaultColor = Color.black;
+				((UIWidget)((Component)buyBtn).GetComponent<UISprite>()).color = Color.black;
+				GameUtils.SetChildDisable(((Component)buyBtn).transform, UIButtonColor.State.Disabled);
 			}
-			((UILabel)fUILabel2).text = "";
-			((UILabel)fUILabel).text = "";
+			((UILabel)maxLvLabel).text = "";
+			((UILabel)limitLabel).text = "";
 		}
 		m_skillView.UpdateSkill(info);
 	}
@@ -476,19 +474,19 @@ public class GoddessGiftView : BaseViewWidgets
 				break;
 			}
 			Transform child = ((Component)g_cards).transform.GetChild(i);
-			FUIButton component = ((Component)child.Find("cardInfo/buy")).GetComponent<FUIButton>();
+			FUIButton buyBtn = ((Component)child.Find("cardInfo/buy")).GetComponent<FUIButton>();
 			AthenaSkillData value = null;
 			GuardAthenaModel.inst.GetSkills().TryGetValue(config.id, out value);
-			int num = ((value != null) ? value.Lv : 0);
-			if (num < config.openLimit[GuardAthenaModel.inst.GiftStageCfg].Length && config.openLimit[GuardAthenaModel.inst.GiftStageCfg][num] < GuardAthenaModel.inst.CurrentBount)
+			int lv = ((value != null) ? value.Lv : 0);
+			if (lv < config.openLimit[GuardAthenaModel.inst.GiftStageCfg].Length && config.openLimit[GuardAthenaModel.inst.GiftStageCfg][lv] < GuardAthenaModel.inst.CurrentBount)
 			{
-				int num2 = ((config.consume[GuardAthenaModel.inst.GiftStageCfg][2] != null) ? int.Parse(config.consume[GuardAthenaModel.inst.GiftStageCfg][2]) : int.Parse(config.consume[0][2]));
-				if (GuardAthenaModel.inst.TotalStar < num2)
+				int cost = ((config.consume[GuardAthenaModel.inst.GiftStageCfg][2] != null) ? int.Parse(config.consume[GuardAthenaModel.inst.GiftStageCfg][2]) : int.Parse(config.consume[0][2]));
+				if (GuardAthenaModel.inst.TotalStar < cost)
 				{
-					((UIButtonColor)component).enabled = false;
-					((UIButtonColor)component).defaultColor = Color.black;
-					((UIWidget)((Component)component).GetComponent<UISprite>()).color = Color.black;
-					GameUtils.SetChildDisable(((Component)component).transform, UIButtonColor.State.Disabled);
+					((UIButtonColor)buyBtn).enabled = false;
+					((UIButtonColor)buyBtn).defaultColor = Color.black;
+					((UIWidget)((Component)buyBtn).GetComponent<UISprite>()).color = Color.black;
+					GameUtils.SetChildDisable(((Component)buyBtn).transform, UIButtonColor.State.Disabled);
 				}
 			}
 		}
@@ -509,15 +507,15 @@ public class GoddessGiftView : BaseViewWidgets
 		// The card's root is two levels above the buy button, which sits at cardInfo/buy.
 		Transform card = go.transform.parent.parent;
 		GuardAthenaModel.inst.GetSkills().TryGetValue(cfg.id, out skill);
-		int num = ((cfg.consume[GuardAthenaModel.inst.GiftStageCfg][2] != null) ? int.Parse(cfg.consume[GuardAthenaModel.inst.GiftStageCfg][2]) : int.Parse(cfg.consume[0][2]));
-		int num2 = ((skill == null) ? 0 : skill.Lv);
-		if (num2 >= cfg.openLimit[GuardAthenaModel.inst.GiftStageCfg].Length)
+		int cost = ((cfg.consume[GuardAthenaModel.inst.GiftStageCfg][2] != null) ? int.Parse(cfg.consume[GuardAthenaModel.inst.GiftStageCfg][2]) : int.Parse(cfg.consume[0][2]));
+		int lv = ((skill == null) ? 0 : skill.Lv);
+		if (lv >= cfg.openLimit[GuardAthenaModel.inst.GiftStageCfg].Length)
 		{
 			return;
 		}
-		if (cfg.openLimit[GuardAthenaModel.inst.GiftStageCfg][num2] < GuardAthenaModel.inst.CurrentBount)
+		if (cfg.openLimit[GuardAthenaModel.inst.GiftStageCfg][lv] < GuardAthenaModel.inst.CurrentBount)
 		{
-			if (GuardAthenaModel.inst.TotalStar < num)
+			if (GuardAthenaModel.inst.TotalStar < cost)
 			{
 				GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("tips_notEnoughStar"));
 				return;
@@ -532,7 +530,7 @@ public class GoddessGiftView : BaseViewWidgets
 					{
 						// Stars are taken from the model only after the server confirms, so a
 						// failed reply leaves the balance unchanged.
-						GuardAthenaModel.inst.UseStar(num);
+						GuardAthenaModel.inst.UseStar(cost);
 						g_star.setText(GuardAthenaModel.inst.TotalStar.ToString());
 						if (cfg.type != 1 && cfg.type != 3)
 						{
@@ -550,8 +548,8 @@ public class GoddessGiftView : BaseViewWidgets
 							GuardAthenaModel.inst.GetSkills().TryGetValue(cfg.id, out skill);
 							ResetCardInfo(cfg, card, skill, true);
 							RefreshAllCardBuyBtn();
-							int num3 = ((skill != null) ? skill.Lv : 0);
-							if (num3 <= cfg.openLimit[GuardAthenaModel.inst.GiftStageCfg].Length && skill != null && skill.Lv >= cfg.openLimit[GuardAthenaModel.inst.GiftStageCfg].Length)
+							int newLv = ((skill != null) ? skill.Lv : 0);
+							if (newLv <= cfg.openLimit[GuardAthenaModel.inst.GiftStageCfg].Length && skill != null && skill.Lv >= cfg.openLimit[GuardAthenaModel.inst.GiftStageCfg].Length)
 							{
 								((UIButtonColor)butBtn).enabled = false;
 								((UIWidget)find<FUITexture>(card, "cardInfo/icon")).color = new Color(0.3f, 0.3f, 0.3f);
@@ -642,9 +640,9 @@ public class GoddessGiftView : BaseViewWidgets
 		}
 		// A first purchase starts at level 1. Count-type cards take prop[1] as the count, so their
 		// prop array needs at least two entries.
-		int num = 1;
-		int num2 = ((athenaGiftConfig.isCount == 1) ? int.Parse(athenaGiftConfig.prop[num]) : 0);
-		AthenaSkillData skill = new AthenaSkillData(sid, num, num2);
+		int lv = 1;
+		int count = ((athenaGiftConfig.isCount == 1) ? int.Parse(athenaGiftConfig.prop[lv]) : 0);
+		AthenaSkillData skill = new AthenaSkillData(sid, lv, count);
 		m_skillView.AddSkillAnim(sid, false, card.position, call);
 		m_skillView.AddSkill(1, skill);
 	}
