@@ -14,20 +14,20 @@ public static class Utils
     /// </summary>
     public static float PropFormat(string v, float nowV, float baseV,float percentage = 0.01f)
     {
-        float num = 0;
+        float value = 0;
         if (v.IndexOf("%") == -1)
         {
-            num = StrToFloat(v);
+            value = StrToFloat(v);
         }
         else if (v.IndexOf("%%") == -1)
         {
-            num = Mathf.Round(StrToFloat(v.Replace("%", "")) * percentage * baseV);
+            value = Mathf.Round(StrToFloat(v.Replace("%", "")) * percentage * baseV);
         }else
         {
-            num = Mathf.Round(StrToFloat(v.Replace("%", "")) * percentage * nowV);
+            value = Mathf.Round(StrToFloat(v.Replace("%", "")) * percentage * nowV);
         }
 
-        return num;
+        return value;
     }
 
     /// <summary>
@@ -36,17 +36,17 @@ public static class Utils
     /// </summary>
     public static float PropFormat(string prop)
     {
-        float num = 0;
+        float value = 0;
         if (prop.IndexOf("%") == -1)
         {
-            num = StrToFloat(prop);
+            value = StrToFloat(prop);
         }
         else
         {
-            num = StrToFloat(prop.Replace("%", ""));
+            value = StrToFloat(prop.Replace("%", ""));
         }
 
-        return num;
+        return value;
     }
 
 
@@ -386,17 +386,17 @@ public static class Utils
         if (obj == null)
             return 0;
 
-        float num = 0;
-        if (obj is int) num = (int)obj;
-        else if (obj is string) num = StrToFloat((string)obj);
-        else if (obj is Byte) num = (Byte)obj;
-        else if (obj is long) num = (long)obj;
-        else if (obj is ulong) num = (ulong)obj;
-        else if (obj is uint) num = (uint)obj;
-        else if (obj is ushort) num = (ushort)obj;
-        else if (obj is double) num = (float)(double)obj;
-        else if (obj is float) num = (float)obj;
-        return num;
+        float value = 0;
+        if (obj is int) value = (int)obj;
+        else if (obj is string) value = StrToFloat((string)obj);
+        else if (obj is Byte) value = (Byte)obj;
+        else if (obj is long) value = (long)obj;
+        else if (obj is ulong) value = (ulong)obj;
+        else if (obj is uint) value = (uint)obj;
+        else if (obj is ushort) value = (ushort)obj;
+        else if (obj is double) value = (float)(double)obj;
+        else if (obj is float) value = (float)obj;
+        return value;
     }
 
     /// <summary>
@@ -408,17 +408,17 @@ public static class Utils
         if (obj == null)
             return 0;
 
-        int num = 0;
-        if (obj is float) num = (int)(float)obj;
-        else if (obj is string) num = StrToInt((string)obj);
-        else if (obj is Byte) num = (Byte)obj;
-        else if (obj is long) num = (int)(long)obj;
-        else if (obj is ulong) num = (int)(ulong)obj;
-        else if (obj is uint) num = (int)(uint)obj;
-        else if (obj is ushort) num = (int)(ushort)obj;
-        else if (obj is double) num = (int)(double)obj;
-        else if (obj is int) num = (int)obj;
-        return num;
+        int value = 0;
+        if (obj is float) value = (int)(float)obj;
+        else if (obj is string) value = StrToInt((string)obj);
+        else if (obj is Byte) value = (Byte)obj;
+        else if (obj is long) value = (int)(long)obj;
+        else if (obj is ulong) value = (int)(ulong)obj;
+        else if (obj is uint) value = (int)(uint)obj;
+        else if (obj is ushort) value = (int)(ushort)obj;
+        else if (obj is double) value = (int)(double)obj;
+        else if (obj is int) value = (int)obj;
+        return value;
     }
 
     public static long StrToLong(string str)
@@ -542,13 +542,13 @@ public static class Utils
     /// </summary>
     public static Dictionary<K, V> createDic<K, V>(params object[] kv)
     {
-        Dictionary<K, V> list = new Dictionary<K, V>();
+        Dictionary<K, V> dic = new Dictionary<K, V>();
         for (int i = 0; i + 1 < kv.Length; i++)
         {
-            list.Add((K)kv[i], (V)kv[i + 1]);
+            dic.Add((K)kv[i], (V)kv[i + 1]);
             i++;
         }
-        return list;
+        return dic;
     }
 
     /// <summary>
@@ -844,9 +844,7 @@ public static class Utils
         int floor = Mathf.FloorToInt(_value);
         float residue = _value - floor;
 
-        int result = residue < 0.5f ? floor : floor + 1;
-
-        return result;
+        return residue < 0.5f ? floor : floor + 1;
     }
 
     public static long CeilAndFloorToLong(double value)
