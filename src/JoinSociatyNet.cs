@@ -142,24 +142,24 @@ public class JoinSociatyNet : GameNetBase {
 
     void InitSociatyInfo(ErlKVMessage message)
     {
-        var array = message.getValue("msg") as ErlArray;
+        var reply = message.getValue("msg") as ErlArray;
         // The status "0" marks a valid list; the callback still fires for any other status.
-        if (array.Value[0].getValueString().Equals("0"))
+        if (reply.Value[0].getValueString().Equals("0"))
         {
-            var array1 = array.Value[1] as ErlArray;
-            int length = array1.Value.Length;
+            var sociatyList = reply.Value[1] as ErlArray;
+            int length = sociatyList.Value.Length;
             for(int i=0;i<length;i++)
             {
-                var array2 = array1.Value[i] as ErlArray;
+                var sociatyInfo = sociatyList.Value[i] as ErlArray;
                 
                 var data = new SociatyItemData();
-                data.ID = array2.Value[0].getValueString();
-                data.Name = array2.Value[1].getValueString();
-                data.BadgeID = array2.Value[2].getValueString();
-                data.Exp = Utils.StrToInt(array2.Value[3].getValueString());
-                data.Count = Utils.StrToInt(array2.Value[4].getValueString());
-                data.Advertisement = array2.Value[5].getValueString();
-                data.NeedLevel = Utils.StrToInt(array2.Value[6].getValueString());
+                data.ID = sociatyInfo.Value[0].getValueString();
+                data.Name = sociatyInfo.Value[1].getValueString();
+                data.BadgeID = sociatyInfo.Value[2].getValueString();
+                data.Exp = Utils.StrToInt(sociatyInfo.Value[3].getValueString());
+                data.Count = Utils.StrToInt(sociatyInfo.Value[4].getValueString());
+                data.Advertisement = sociatyInfo.Value[5].getValueString();
+                data.NeedLevel = Utils.StrToInt(sociatyInfo.Value[6].getValueString());
                 // State 1 marks guilds already applied to, based on the applied list loaded by
                 // GetAllApplyInfo.
                 if(JoinSociatyModel.inst.HadApplySociatyDic.ContainsKey(data.ID))
@@ -197,13 +197,13 @@ public class JoinSociatyNet : GameNetBase {
                     return;
                 }
             }
-            var array1 = message.getValue("msg") as ErlArray;
-            var result = array1.Value[0].getValueString();
+            var reply = message.getValue("msg") as ErlArray;
+            var result = reply.Value[0].getValueString();
             if (result.Equals("ok"))
             {
                 if (mCallBack1 != null)
                 {
-                    mCallBack1(array1.Value[1] as ErlArray);
+                    mCallBack1(reply.Value[1] as ErlArray);
                 }
                 return;
             }
@@ -283,23 +283,23 @@ public class JoinSociatyNet : GameNetBase {
 
     void ParseAllApplyInfo(ErlKVMessage message)
     {
-        var array1 = message.getValue("msg") as ErlArray;
-        int length = array1.Value.Length;
+        var applyList = message.getValue("msg") as ErlArray;
+        int length = applyList.Value.Length;
         // The applied list is rebuilt from scratch, so any application the server does not return
         // is dropped.
         JoinSociatyModel.inst.HadApplySociatyDic.Clear();
         for(int i=0;i<length;i++)
         {
             
-            var array2 = array1.Value[i] as ErlArray;
+            var sociatyInfo = applyList.Value[i] as ErlArray;
             var data = new SociatyItemData();
-            data.ID = array2.Value[0].getValueString();
-            data.Name = array2.Value[1].getValueString();
-            data.BadgeID = array2.Value[2].getValueString();
-            data.Exp = Utils.StrToInt(array2.Value[3].getValueString());
-            data.Count = Utils.StrToInt(array2.Value[4].getValueString());
-            data.Advertisement = array2.Value[5].getValueString();
-            data.NeedLevel = Utils.StrToInt(array2.Value[6].getValueString());
+            data.ID = sociatyInfo.Value[0].getValueString();
+            data.Name = sociatyInfo.Value[1].getValueString();
+            data.BadgeID = sociatyInfo.Value[2].getValueString();
+            data.Exp = Utils.StrToInt(sociatyInfo.Value[3].getValueString());
+            data.Count = Utils.StrToInt(sociatyInfo.Value[4].getValueString());
+            data.Advertisement = sociatyInfo.Value[5].getValueString();
+            data.NeedLevel = Utils.StrToInt(sociatyInfo.Value[6].getValueString());
             // Every entry in this reply is a guild already applied to, so its state is always 1.
             data.State = 1;
             if(!JoinSociatyModel.inst.HadApplySociatyDic.ContainsKey(data.ID))
@@ -320,21 +320,19 @@ public class JoinSociatyNet : GameNetBase {
         }
         else
         {
-            var array = message.getValue("msg") as ErlArray;
-            if(array!=null && array.Value.Length!=0)
+            var sociatyInfo = message.getValue("msg") as ErlArray;
+            if(sociatyInfo!=null && sociatyInfo.Value.Length!=0)
             {
                 // The search reply is a single guild record with the same seven-field layout as
                 // the list entries.
-                var array1 = message.getValue("msg") as ErlArray;
-                var array2 = message.getValue("msg") as ErlArray;
                 var data = new SociatyItemData();
-                data.ID = array2.Value[0].getValueString();
-                data.Name = array2.Value[1].getValueString();
-                data.BadgeID = array2.Value[2].getValueString();
-                data.Exp = Utils.StrToInt(array2.Value[3].getValueString());
-                data.Count = Utils.StrToInt(array2.Value[4].getValueString());
-                data.Advertisement = array2.Value[5].getValueString();
-                data.NeedLevel = Utils.StrToInt(array2.Value[6].getValueString());
+                data.ID = sociatyInfo.Value[0].getValueString();
+                data.Name = sociatyInfo.Value[1].getValueString();
+                data.BadgeID = sociatyInfo.Value[2].getValueString();
+                data.Exp = Utils.StrToInt(sociatyInfo.Value[3].getValueString());
+                data.Count = Utils.StrToInt(sociatyInfo.Value[4].getValueString());
+                data.Advertisement = sociatyInfo.Value[5].getValueString();
+                data.NeedLevel = Utils.StrToInt(sociatyInfo.Value[6].getValueString());
                 if(!JoinSociatyModel.inst.HadApplySociatyDic.ContainsKey(data.ID))
                     data.State = 0;
                 else
