@@ -72,22 +72,22 @@ public class ArtifactSureWidget : BaseViewWidgets
 		{
 			Def.GoodsResType goodsResType = (Def.GoodsResType)StringKit.toInt(costs[i][0]);
 			string sid = costs[i][1];
-			int num = StringKit.toInt(costs[i][2]);
+			int amount = StringKit.toInt(costs[i][2]);
 			if (goodsResType == Def.GoodsResType.money)
 			{
 				this.goldCost.gameObject.SetActive(true);
-				this.goldCostLabel.setText("x" + num, new string[0]);
+				this.goldCostLabel.setText("x" + amount, new string[0]);
 			}
 			else
 			{
-				GameObject gameObject = NGUITools.AddChild(this.grid.gameObject, this.ItemTemp.gameObject);
-				gameObject.SetActive(true);
-				Transform transform = gameObject.transform.Find("Icon");
-				FUILabel component = Utils.FindObj<FUILabel>(gameObject.transform, "Num");
-				// num2 collects the owned amount for item and rmb rows but is never displayed. The
+				GameObject cell = NGUITools.AddChild(this.grid.gameObject, this.ItemTemp.gameObject);
+				cell.SetActive(true);
+				Transform iconTrans = cell.transform.Find("Icon");
+				FUILabel numLabel = Utils.FindObj<FUILabel>(cell.transform, "Num");
+				// ownedCount collects the owned amount for item and rmb rows but is never displayed. The
 				// cell shows only the required amount.
-				long num2 = 0L;
-				CommonItem widgets = base.GetWidgets<CommonItem>(this.commonTemp, transform, null);
+				long ownedCount = 0L;
+				CommonItem widgets = base.GetWidgets<CommonItem>(this.commonTemp, iconTrans, null);
 				switch (goodsResType)
 				{
 				case Def.GoodsResType.item:
@@ -101,7 +101,7 @@ public class ArtifactSureWidget : BaseViewWidgets
 						C_Size = 0.7f
 					});
 					ItemData itemBySid = BagModel.inst.GetItemBySid(sid);
-					num2 = ((itemBySid == null) ? 0L : itemBySid.count);
+					ownedCount = ((itemBySid == null) ? 0L : itemBySid.count);
 					break;
 				}
 				// This case is never reached, because the money branch above catches money first.
@@ -115,10 +115,10 @@ public class ArtifactSureWidget : BaseViewWidgets
 						C_ShowTips = true,
 						C_Size = 0.7f
 					});
-					num2 = UserInfoModel.inst.RMB;
+					ownedCount = UserInfoModel.inst.RMB;
 					break;
 				}
-				component.setText(num.ToString(), new string[0]);
+				numLabel.setText(amount.ToString(), new string[0]);
 			}
 		}
 		this.grid.Reposition();
@@ -189,22 +189,22 @@ public class ArtifactSureWidget : BaseViewWidgets
 	/// </summary>
 	private void RemoveItemsAndRes(List<AwardData> awards = null)
 	{
-		int num = 0;
+		int count = 0;
 		if (awards != null && awards.Count > 0)
 		{
-			num = awards.Count;
-			for (int i = 0; i < num; i++)
+			count = awards.Count;
+			for (int i = 0; i < count; i++)
 			{
 				switch (awards[i].mAwardType)
 				{
 				case AwardType.role_money:
-					UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.money, awards[i].m_gold * num);
+					UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.money, awards[i].m_gold * count);
 					break;
 				case AwardType.rmb:
-					UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.rmb, awards[i].m_money * num);
+					UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.rmb, awards[i].m_money * count);
 					break;
 				case AwardType.prop:
-					BagModel.inst.RemoveItem(awards[i].mItemData.sid, awards[i].mItemData.count * num);
+					BagModel.inst.RemoveItem(awards[i].mItemData.sid, awards[i].mItemData.count * count);
 					break;
 				}
 			}
@@ -213,23 +213,23 @@ public class ArtifactSureWidget : BaseViewWidgets
 		{
 			// With no awards, exactly the rows of the current cost are deducted once. Rows of any
 			// other resource type are ignored.
-			num = this.cost.costArr.Length;
-			for (int j = 0; j < num; j++)
+			count = this.cost.costArr.Length;
+			for (int j = 0; j < count; j++)
 			{
 				Def.GoodsResType goodsResType = (Def.GoodsResType)StringKit.toInt(this.cost.costArr[j][0]);
 				string sid = this.cost.costArr[j][1];
-				int num2 = StringKit.toInt(this.cost.costArr[j][2]);
+				int amount = StringKit.toInt(this.cost.costArr[j][2]);
 				if (goodsResType == Def.GoodsResType.money)
 				{
-					UserInfoModel.inst.UseMoneyByType(goodsResType, num2);
+					UserInfoModel.inst.UseMoneyByType(goodsResType, amount);
 				}
 				else if (goodsResType == Def.GoodsResType.rmb)
 				{
-					UserInfoModel.inst.UseMoneyByType(goodsResType, num2);
+					UserInfoModel.inst.UseMoneyByType(goodsResType, amount);
 				}
 				else if (goodsResType == Def.GoodsResType.item)
 				{
-					BagModel.inst.RemoveItems(sid, num2);
+					BagModel.inst.RemoveItems(sid, amount);
 				}
 			}
 		}
@@ -241,15 +241,15 @@ public class ArtifactSureWidget : BaseViewWidgets
 	/// </summary>
 	private bool CheckCostCanHandle(bool showTips = false)
 	{
-		int num = this.cost.costArr.Length;
-		for (int i = 0; i < num; i++)
+		int count = this.cost.costArr.Length;
+		for (int i = 0; i < count; i++)
 		{
 			Def.GoodsResType goodsResType = (Def.GoodsResType)StringKit.toInt(this.cost.costArr[i][0]);
 			string sid = this.cost.costArr[i][1];
-			int num2 = StringKit.toInt(this.cost.costArr[i][2]);
+			int amount = StringKit.toInt(this.cost.costArr[i][2]);
 			if (goodsResType == Def.GoodsResType.money)
 			{
-				if (num2 > UserInfoModel.inst.Gold)
+				if (amount > UserInfoModel.inst.Gold)
 				{
 					if (showTips)
 					{
@@ -263,7 +263,7 @@ public class ArtifactSureWidget : BaseViewWidgets
 			}
 			else if (goodsResType == Def.GoodsResType.rmb)
 			{
-				if (num2 > UserInfoModel.inst.RMB)
+				if (amount > UserInfoModel.inst.RMB)
 				{
 					if (showTips)
 					{
@@ -279,7 +279,7 @@ public class ArtifactSureWidget : BaseViewWidgets
 			{
 				ItemData itemBySid = BagModel.inst.GetItemBySid(sid);
 				// A missing bag entry counts as zero owned.
-				if (itemBySid == null || itemBySid.count < num2)
+				if (itemBySid == null || itemBySid.count < amount)
 				{
 					if (showTips)
 					{
