@@ -183,7 +183,7 @@ public class SweepAutoView : BaseViewWidgets
                             for (int k = 0; k < itemAllList.Count; k++)
                             {
                                 //扫荡物品
-                                int num = 0;
+                                int countedNum = 0;
                                 for (int h = 0; h < SweepData.Count; h++)
                                 {
                                     if (SweepData[h].needNum > 0 && SweepData[h].itemSid == itemAllList[k].itemSid)
@@ -193,14 +193,14 @@ public class SweepAutoView : BaseViewWidgets
                                         // negative.
                                         if(SweepData[h].needNum - itemAllList[k].needNum < 0) 
                                         {
-                                            num = SweepData[h].needNum;
+                                            countedNum = SweepData[h].needNum;
                                         }
-                                        else num = itemAllList[k].needNum;
+                                        else countedNum = itemAllList[k].needNum;
                                         SweepData[h].needNum -= itemAllList[k].needNum;
-                                        min += num;
+                                        min += countedNum;
                                     }
                                 }
-                                if (num > 0)
+                                if (countedNum > 0)
                                 {
                                     for (int j = 0; j < ItemScroll.transform.childCount; j++)
                                     {
@@ -209,9 +209,9 @@ public class SweepAutoView : BaseViewWidgets
                                             int sizeNum = ((FUILabel)ItemScroll.GetChild(j).Find("Item/icon/num").GetComponent<FUILabel>()).text.ToInt();
                                             // Slot labels show remaining need; a slot whose need
                                             // is met is removed and the grid repositioned.
-                                            if (sizeNum - num > 0)
+                                            if (sizeNum - countedNum > 0)
                                             {
-                                                sizeNum = sizeNum - num;
+                                                sizeNum = sizeNum - countedNum;
                                                 ((FUILabel)ItemScroll.GetChild(j).Find("Item/icon/num").GetComponent<FUILabel>()).text = sizeNum.ToString();
                                                 break;
                                             }
@@ -282,7 +282,7 @@ public class SweepAutoView : BaseViewWidgets
     /// Thresholds by quality are doubled during a double-drop event, e.g. quality 3 needs 20
     /// instead of 10 before batching.
     /// </summary>
-    int sweepTime(ItemConfig data, int num)
+    int sweepTime(ItemConfig data, int needNum)
     {
 
         if (ActivityModel.inst.DoubleDropCheckItem(data, SDrop.PathType.CommonFuben))
@@ -292,15 +292,15 @@ public class SweepAutoView : BaseViewWidgets
                 case 1:
                     return 1;
                 case 2:
-                    return (num < 40) ? 1 : 10;
+                    return (needNum < 40) ? 1 : 10;
                 case 3:
-                    return (num < 20) ? 1 : 10;
+                    return (needNum < 20) ? 1 : 10;
                 case 4:
-                    return (num < 15) ? 1 : 10;
+                    return (needNum < 15) ? 1 : 10;
                 case 5:
-                    return (num < 10) ? 1 : 10;
+                    return (needNum < 10) ? 1 : 10;
                 case 6:
-                    return (num < 8) ? 1 : 10;
+                    return (needNum < 8) ? 1 : 10;
 
             }
         }
@@ -311,15 +311,15 @@ public class SweepAutoView : BaseViewWidgets
                 case 1:
                     return 1;
                 case 2:
-                    return (num < 20) ? 1 : 10;
+                    return (needNum < 20) ? 1 : 10;
                 case 3:
-                    return (num < 10) ? 1 : 10;
+                    return (needNum < 10) ? 1 : 10;
                 case 4:
-                    return (num < 8) ? 1 : 10;
+                    return (needNum < 8) ? 1 : 10;
                 case 5:
-                    return (num < 5) ? 1 : 10;
+                    return (needNum < 5) ? 1 : 10;
                 case 6:
-                    return (num < 5) ? 1 : 10;
+                    return (needNum < 5) ? 1 : 10;
 
             }
         }
@@ -335,7 +335,7 @@ public class SweepAutoView : BaseViewWidgets
 
     List<CompseData> AddRewards(SweepData sweepData, string Itemsid)
     {
-        List<CompseData> list = new List<CompseData>();
+        List<CompseData> rewardList = new List<CompseData>();
 
         // Null reply yields null; the caller only calls this with a non-null reply.
         if (sweepData == null) return null;
@@ -377,7 +377,7 @@ public class SweepAutoView : BaseViewWidgets
                     CompseData cccdata = new CompseData("");
                     cccdata.itemSid = prop.Value.sid;
                     cccdata.needNum = prop.Value.count;
-                    list.Add(cccdata);
+                    rewardList.Add(cccdata);
                 }
             }
         }
@@ -414,7 +414,7 @@ public class SweepAutoView : BaseViewWidgets
                     CompseData cccdata = new CompseData("");
                     cccdata.itemSid = prop.Value.sid;
                     cccdata.needNum = prop.Value.count;
-                    list.Add(cccdata);
+                    rewardList.Add(cccdata);
                 }
             }
         }
@@ -427,7 +427,7 @@ public class SweepAutoView : BaseViewWidgets
         UserInfoModel.inst.AddMoneyByType(Def.GoodsResType.money, roleMoney);
         UserInfoModel.inst.AddMoneyByType(Def.GoodsResType.starSoul, nebula);
 
-        return list;
+        return rewardList;
     }
 
     /// <summary>
