@@ -76,19 +76,19 @@ public class MessageBoxReBornView : BaseView
 	{
 		m_mask.SetActive(value: false);
 		MessageBoxInfo messageBoxInfo = (MessageBoxInfo)base.ShowArgs[0];
-		int num = int.Parse(go.name.Replace("Btn", ""));
+		int btnIndex = int.Parse(go.name.Replace("Btn", ""));
 		if (!UI_Btns[0].gameObject.activeSelf)
 		{
-			num--;
+			btnIndex--;
 		}
-		if (messageBoxInfo.callbackRt != null && !messageBoxInfo.callbackRt(num, messageBoxInfo.args))
+		if (messageBoxInfo.callbackRt != null && !messageBoxInfo.callbackRt(btnIndex, messageBoxInfo.args))
 		{
 			return;
 		}
 		Close();
 		if (messageBoxInfo.callback != null)
 		{
-			messageBoxInfo.callback(num, messageBoxInfo.args);
+			messageBoxInfo.callback(btnIndex, messageBoxInfo.args);
 		}
 	}
 
@@ -134,10 +134,10 @@ public class MessageBoxReBornView : BaseView
 		{
 			UI_BornType.text = Info.tip;
 		}
-		string[] array = ((Info.btns == null) ? new string[0] : Info.btns.Split('|'));
-		UI_Btns[0].gameObject.SetActive(array != null && (array.Length == 1 || array.Length == 3));
-		UI_Btns[1].gameObject.SetActive(array != null && (array.Length == 2 || array.Length == 3));
-		UI_Btns[2].gameObject.SetActive(array != null && (array.Length == 2 || array.Length == 3));
+		string[] btnNames = ((Info.btns == null) ? new string[0] : Info.btns.Split('|'));
+		UI_Btns[0].gameObject.SetActive(btnNames != null && (btnNames.Length == 1 || btnNames.Length == 3));
+		UI_Btns[1].gameObject.SetActive(btnNames != null && (btnNames.Length == 2 || btnNames.Length == 3));
+		UI_Btns[2].gameObject.SetActive(btnNames != null && (btnNames.Length == 2 || btnNames.Length == 3));
 		if (!string.IsNullOrEmpty(Info.tag))
 		{
 			UI_Btns[0].gameObject.tag = Info.tag;
@@ -154,20 +154,20 @@ public class MessageBoxReBornView : BaseView
 		}
 		// Labels follow the same layout as the buttons: two labels go to Btn1 and Btn2, and three
 		// labels go to Btn0 to Btn2.
-		if (array.Length == 1)
+		if (btnNames.Length == 1)
 		{
-			((UILabel)UI_Btns[0].UI_Label).text = array[0];
+			((UILabel)UI_Btns[0].UI_Label).text = btnNames[0];
 		}
-		else if (array.Length == 2)
+		else if (btnNames.Length == 2)
 		{
-			((UILabel)UI_Btns[1].UI_Label).text = array[0];
-			((UILabel)UI_Btns[2].UI_Label).text = array[1];
+			((UILabel)UI_Btns[1].UI_Label).text = btnNames[0];
+			((UILabel)UI_Btns[2].UI_Label).text = btnNames[1];
 		}
-		else if (array.Length == 3)
+		else if (btnNames.Length == 3)
 		{
-			((UILabel)UI_Btns[0].UI_Label).text = array[0];
-			((UILabel)UI_Btns[1].UI_Label).text = array[1];
-			((UILabel)UI_Btns[2].UI_Label).text = array[2];
+			((UILabel)UI_Btns[0].UI_Label).text = btnNames[0];
+			((UILabel)UI_Btns[1].UI_Label).text = btnNames[1];
+			((UILabel)UI_Btns[2].UI_Label).text = btnNames[2];
 		}
 		ShowAwardsItem();
 	}
@@ -179,17 +179,17 @@ public class MessageBoxReBornView : BaseView
 		{
 			return;
 		}
-		List<AwardData> list = (List<AwardData>)Info.NeedItems;
-		for (int i = 0; i < list.Count; i++)
+		List<AwardData> needItems = (List<AwardData>)Info.NeedItems;
+		for (int i = 0; i < needItems.Count; i++)
 		{
-			GameObject gameObject = NGUITools.AddChild(UI_Grid.gameObject, mItemTemp.gameObject);
-			gameObject.SetActive(value: true);
-			Transform parent = gameObject.transform.Find("Icon");
-			UILabel widget = Utils.FindObj<UILabel>(gameObject.transform, "Num");
-			AwardData awardData = list[i];
+			GameObject cell = NGUITools.AddChild(UI_Grid.gameObject, mItemTemp.gameObject);
+			cell.SetActive(value: true);
+			Transform iconTrans = cell.transform.Find("Icon");
+			UILabel numLabel = Utils.FindObj<UILabel>(cell.transform, "Num");
+			AwardData awardData = needItems[i];
 			Def.GoodsResType resType = Def.GoodsResType.None;
-			CommonItem widgets = GetWidgets<CommonItem>(mCommonItemTemp, parent);
-			int num = 0;
+			CommonItem widgets = GetWidgets<CommonItem>(mCommonItemTemp, iconTrans);
+			int count = 0;
 			switch (awardData.mAwardType)
 			{
 			case AwardType.role_exp:
@@ -199,7 +199,7 @@ public class MessageBoxReBornView : BaseView
 					C_Scroll = true,
 					C_Size = 0.6f
 				});
-				num = awardData.mRoleInfo.exp.ToInt();
+				count = awardData.mRoleInfo.exp.ToInt();
 				break;
 			case AwardType.role_money:
 				resType = Def.GoodsResType.money;
@@ -208,7 +208,7 @@ public class MessageBoxReBornView : BaseView
 					C_Scroll = true,
 					C_Size = 0.6f
 				});
-				num = awardData.m_gold;
+				count = awardData.m_gold;
 				break;
 			case AwardType.rmb:
 				resType = Def.GoodsResType.rmb;
@@ -217,7 +217,7 @@ public class MessageBoxReBornView : BaseView
 					C_Scroll = true,
 					C_Size = 0.6f
 				});
-				num = awardData.m_money;
+				count = awardData.m_money;
 				break;
 			case AwardType.guard_money:
 				resType = Def.GoodsResType.coinAthena;
@@ -226,7 +226,7 @@ public class MessageBoxReBornView : BaseView
 					C_Scroll = true,
 					C_Size = 0.6f
 				});
-				num = awardData.m_guard_money;
+				count = awardData.m_guard_money;
 				break;
 			case AwardType.arena_money:
 				resType = Def.GoodsResType.coinArena;
@@ -235,7 +235,7 @@ public class MessageBoxReBornView : BaseView
 					C_Scroll = true,
 					C_Size = 0.6f
 				});
-				num = awardData.m_arena_money;
+				count = awardData.m_arena_money;
 				break;
 			case AwardType.army_money:
 				resType = Def.GoodsResType.coinSociaty;
@@ -244,7 +244,7 @@ public class MessageBoxReBornView : BaseView
 					C_Scroll = true,
 					C_Size = 0.6f
 				});
-				num = awardData.m_armyMoney;
+				count = awardData.m_armyMoney;
 				break;
 			case AwardType.nebula:
 				resType = Def.GoodsResType.starSoul;
@@ -253,7 +253,7 @@ public class MessageBoxReBornView : BaseView
 					C_Scroll = true,
 					C_Size = 0.6f
 				});
-				num = awardData.mRoleInfo.starSoul;
+				count = awardData.mRoleInfo.starSoul;
 				break;
 			case AwardType.securities:
 				resType = Def.GoodsResType.Ticket;
@@ -262,7 +262,7 @@ public class MessageBoxReBornView : BaseView
 					C_Scroll = true,
 					C_Size = 0.6f
 				});
-				num = awardData.m_ticket;
+				count = awardData.m_ticket;
 				break;
 			case AwardType.prop:
 				widgets.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo(awardData.mItemData.baseData, 0, false)
@@ -271,7 +271,7 @@ public class MessageBoxReBornView : BaseView
 					C_ShowBack = false,
 					C_Size = 0.6f
 				});
-				num = awardData.mItemData.count;
+				count = awardData.mItemData.count;
 				break;
 			case AwardType.stone:
 				widgets.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo(awardData.m_stoneInfo.baseData, 0, false)
@@ -280,7 +280,7 @@ public class MessageBoxReBornView : BaseView
 					C_Scroll = true,
 					C_Size = 0.6f
 				});
-				num = awardData.m_stoneInfo.count;
+				count = awardData.m_stoneInfo.count;
 				break;
 			case AwardType.hero:
 				widgets.InitCommonItem(CommonItemType.ROLE, new CommonRoleInfo(awardData.m_heroModelInfo.baseData)
@@ -300,7 +300,7 @@ public class MessageBoxReBornView : BaseView
 			case AwardType.force_card:
 				break;
 			}
-			widget.text = "X" + num;
+			numLabel.text = "X" + count;
 		}
 		// Unlike the icon box, the scroll view is not reset here, so the previous scroll offset
 		// stays.
