@@ -490,8 +490,7 @@ public class RoleEquipCardNet : GameNetBase
                 if (type is ErlArray)
                 {
                     System.Collections.Generic.List<AwardLogInfo> logList = new List<AwardLogInfo>();
-                    ErlArray array = type as ErlArray;
-                    ErlArray logArray = array;
+                    ErlArray logArray = type as ErlArray;
                     for (int i = 0; i < logArray.Value.Length; i++)
                     {
                         ErlArray loginfo = logArray.Value[i] as ErlArray;
@@ -522,15 +521,15 @@ public class RoleEquipCardNet : GameNetBase
     public void GetCardNum(CallBack<int> call)
     {
         // Unlike the other handlers, a non-ok Cmd is logged here.
-        int num = 0;
+        int cardNum = 0;
         ErlKVMessage kv = new ErlKVMessage("/sgame/force_card_port/get_force_card_num");
         Access(kv, new CallBack<ErlKVMessage>((ErlKVMessage kvmsg) =>
         {
             if (kvmsg.Cmd == "r_ok")
             {
                 ErlType type = kvmsg.getValue("msg");
-                num = type.getValueString().ToInt();
-                if (call != null) call(num);
+                cardNum = type.getValueString().ToInt();
+                if (call != null) call(cardNum);
             }
             else
                 Log.error("type err");
