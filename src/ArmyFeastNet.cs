@@ -181,16 +181,16 @@ public class ArmyFeastNet : GameNetBase
 
         // This duplicate check matters because the host's own HoldFeast reply and this push can
         // both describe the same table, and the table must be added only once.
-        bool flag = false;
+        bool tableExists = false;
         foreach (OneTableData d in model.AllTableData)
         {
             if (d.id == tableData.id)
             {
-                flag = true;
+                tableExists = true;
                 break;
             }
         }
-        if (!flag)
+        if (!tableExists)
         {
             model.AllTableData.Add(tableData);
             model.ShowRedPoint = true;
@@ -323,12 +323,12 @@ public class ArmyFeastNet : GameNetBase
                     ErlArray arrayMeg = erlarr as ErlArray;
 
                     model.JoinAwardData.Clear();
-                    ErlArray array1 = arrayMeg.Value[0] as ErlArray;
+                    ErlArray joinAwardList = arrayMeg.Value[0] as ErlArray;
                     // Each join-award entry has the layout [id, name, type, awards, fold]. Each
                     // hold-award entry has the layout [id, type, awards].
-                    for (int i = 0; i < array1.Value.Length; i++)
+                    for (int i = 0; i < joinAwardList.Value.Length; i++)
                     {
-                        ErlArray a = array1.Value[i] as ErlArray;
+                        ErlArray a = joinAwardList.Value[i] as ErlArray;
                         List<AwardData> temp = new List<AwardData>();
                         ErlArray b = a.Value[3] as ErlArray;
 
@@ -349,10 +349,10 @@ public class ArmyFeastNet : GameNetBase
                     }
 
                     model.HoldAwardData.Clear();
-                    ErlArray array2 = arrayMeg.Value[1] as ErlArray;
-                    for (int i = 0; i < array2.Value.Length; i++)
+                    ErlArray holdAwardList = arrayMeg.Value[1] as ErlArray;
+                    for (int i = 0; i < holdAwardList.Value.Length; i++)
                     {
-                        ErlArray a = array2.Value[i] as ErlArray;
+                        ErlArray a = holdAwardList.Value[i] as ErlArray;
                         List<AwardData> temp = new List<AwardData>();
                         ErlArray b = a.Value[2] as ErlArray;
                         for (int k = 0; k < b.Value.Length; k++)
@@ -552,16 +552,16 @@ public class ArmyFeastNet : GameNetBase
                             roles = new ArmyFeastRoleData[model.OneTableNum]
                         };
 
-                        bool flag = false;
+                        bool tableExists = false;
                         foreach (OneTableData d in model.AllTableData)
                         {
                             if (d.id == tableData.id)
                             {
-                                flag = true;
+                                tableExists = true;
                                 break;
                             }
                         }
-                        if (!flag)
+                        if (!tableExists)
                         {
                             model.AllTableData.Add(tableData);
                             model.ShowRedPoint = true;
