@@ -1121,16 +1121,16 @@ public class ActivityModel : BaseModel,IIconTips
     {
         // The values are copied first because removing from a Dictionary while enumerating it
         // throws.
-        ActivityData[] array = new ActivityData[activityHash.Count];
-        activityHash.Values.CopyTo(array, 0);
-        for (int i = 0; i < array.Length; i++)
+        ActivityData[] activities = new ActivityData[activityHash.Count];
+        activityHash.Values.CopyTo(activities, 0);
+        for (int i = 0; i < activities.Length; i++)
         {
             // Entries whose config type is "1" are the fixed ones and are never removed by expiry.
-            if (array[i].baseData != null && array[i].baseData.type != null && !array[i].baseData.type.Equals("1"))
+            if (activities[i].baseData != null && activities[i].baseData.type != null && !activities[i].baseData.type.Equals("1"))
             {
-                if (CheckActivityTimeOver(array[i]))
+                if (CheckActivityTimeOver(activities[i]))
                 {
-                    activityHash.Remove(array[i].id);
+                    activityHash.Remove(activities[i].id);
                 }
             }
         }
@@ -1141,13 +1141,13 @@ public class ActivityModel : BaseModel,IIconTips
         // The fund activity 1003 stays listed until it was bought and every item is claimed. An
         // open growth welfare activity with unclaimed rewards also keeps it.
         ActivityData fund = null;
-        ActivityData[] array = new ActivityData[activityHash.Count];
-        activityHash.Values.CopyTo(array, 0);
-        for (int i = 0; i < array.Length; i++)
+        ActivityData[] activities = new ActivityData[activityHash.Count];
+        activityHash.Values.CopyTo(activities, 0);
+        for (int i = 0; i < activities.Length; i++)
         {
-            if (array[i].type.Equals("1003"))
+            if (activities[i].type.Equals("1003"))
             {
-                fund = array[i];
+                fund = activities[i];
                 break;
             }
         }
@@ -1552,16 +1552,16 @@ public class ActivityModel : BaseModel,IIconTips
                 re = Utils.StrToInt(conditionData.cons[0]) <= BagModel.inst.RoleDataList.Count;
                 break;
             case "hero_storage":
-                int num = 0;
+                int ownedCount = 0;
                 // Every listed sid must be owned.
                 for (int j = 0; j < conditionData.cons.Count; j++)
                 {
                     if (BagModel.inst.GetRoleDataBySid(conditionData.cons[j]) != null)
                     {
-                        num++;
+                        ownedCount++;
                     }
                 }
-                re = conditionData.cons.Count <= num;
+                re = conditionData.cons.Count <= ownedCount;
                 break;
             case "1":
                 re = HeroRoleModel.inst.CheckHeroStageCount(Utils.StrToInt(conditionData.cons[0]), Utils.StrToInt(conditionData.cons[1]));
@@ -1664,12 +1664,12 @@ public class ActivityModel : BaseModel,IIconTips
     /// <returns></returns>
     public int GetIconShowTips(params object[] args)
     {
-        int num = 0;
+        int tipCount = 0;
         foreach (KeyValuePair<int, ActivityData> activityData in activityHash)
         {
             // The count is the number of activities flagged in isGet.
             if (activityData.Value.isGet)
-                num++;
+                tipCount++;
             //活动按钮 七日折扣红点
             if (activityData.Value.type == "discount_bag_port")
             {
@@ -1681,7 +1681,7 @@ public class ActivityModel : BaseModel,IIconTips
             }
         }
 
-        return num;
+        return tipCount;
     }
 
     public bool IsVisible()
