@@ -109,14 +109,14 @@ public class JiBanCopyContorller : BaseController
 
 	private void OnHurtEvent(params object[] pars)
 	{
-		RoleData roleData = pars[0] as RoleData;
-		RoleData roleData2 = pars[1] as RoleData;
+		RoleData target = pars[0] as RoleData;
+		RoleData attacker = pars[1] as RoleData;
 		// pars[0] is read as the role that was hit and pars[1] as the attacker; only a hit that
 		// leaves the target at 0 HP or less counts, so type 2 is treated as a kill.
-		if (roleData != null && roleData2 != null && roleData.Hp <= 0)
+		if (target != null && attacker != null && target.Hp <= 0)
 		{
-			int num = findConditionId(2);
-			if (num > -1 && GetModel<JiBanModel>().CheckJiBanPassCondition(2, BattleSceneManager.inst.LevelDB.id, conditions[num], roleData2.Sid, roleData.Sid))
+			int conditionIdx = findConditionId(2);
+			if (conditionIdx > -1 && GetModel<JiBanModel>().CheckJiBanPassCondition(2, BattleSceneManager.inst.LevelDB.id, conditions[conditionIdx], attacker.Sid, target.Sid))
 			{
 				CheckConditionFinish(JiBanModel.JiBanPassLevelConditonType.OneKillAnother);
 			}
@@ -136,19 +136,19 @@ public class JiBanCopyContorller : BaseController
 		{
 		case "1":
 		{
-			string text = null;
+			string roleNames = null;
 			for (int j = 1; j < condition.Length - 1; j++)
 			{
 				if (j > 1)
 				{
-					text = text + "," + ((RoleConfig)GameConfig.get<RoleConfig>(condition[j])).name;
+					roleNames = roleNames + "," + ((RoleConfig)GameConfig.get<RoleConfig>(condition[j])).name;
 				}
 				else
 				{
-					text += ((RoleConfig)GameConfig.get<RoleConfig>(condition[j])).name;
+					roleNames += ((RoleConfig)GameConfig.get<RoleConfig>(condition[j])).name;
 				}
 			}
-			return Lang.get("PassLevelCondition" + condition[0], text, condition[condition.Length - 1]);
+			return Lang.get("PassLevelCondition" + condition[0], roleNames, condition[condition.Length - 1]);
 		}
 		case "2":
 			return Lang.get("PassLevelCondition" + condition[0], ((RoleConfig)GameConfig.get<RoleConfig>(condition[1])).name, ((RoleConfig)GameConfig.get<RoleConfig>(condition[2])).name);
@@ -156,7 +156,7 @@ public class JiBanCopyContorller : BaseController
 			return Lang.get("PassLevelCondition" + condition[0], condition[1]);
 		case "4":
 		{
-			string text2 = null;
+			string desc = null;
 			for (int i = 1; i < condition.Length; i += 2)
 			{
 				if (i + 1 >= condition.Length)
@@ -168,15 +168,15 @@ public class JiBanCopyContorller : BaseController
 				{
 					if (i > 1)
 					{
-						text2 = text2 + "," + Lang.get("PassLevelCondition" + condition[0], roleConfig.name, condition[i + 1]);
+						desc = desc + "," + Lang.get("PassLevelCondition" + condition[0], roleConfig.name, condition[i + 1]);
 					}
 					else
 					{
-						text2 += Lang.get("PassLevelCondition" + condition[0], roleConfig.name, condition[i + 1]);
+						desc += Lang.get("PassLevelCondition" + condition[0], roleConfig.name, condition[i + 1]);
 					}
 				}
 			}
-			return text2;
+			return desc;
 		}
 		default:
 			return null;
@@ -190,8 +190,8 @@ public class JiBanCopyContorller : BaseController
 	/// </summary>
 	public string GetBattleFailReason()
 	{
-		string text = Lang.get("tips_failedReson");
-		int num = 0;
+		string reason = Lang.get("tips_failedReson");
+		int listedCount = 0;
 		if (conditions != null)
 		{
 			for (int j = 0; j < conditions.Length; j++)
@@ -201,19 +201,19 @@ public class JiBanCopyContorller : BaseController
 				{
 					if (Utils.StrToInt(conditions[j][0]) == (int)conditionTypeId)
 					{
-						if (num > 0)
+						if (listedCount > 0)
 						{
-							text = text + "," + GetConditionDesWordByType(conditions[j]);
+							reason = reason + "," + GetConditionDesWordByType(conditions[j]);
 						}
 						else
 						{
-							text += GetConditionDesWordByType(conditions[j]);
+							reason += GetConditionDesWordByType(conditions[j]);
 						}
-						num++;
+						listedCount++;
 					}
 				}
 			}
-			return text;
+			return reason;
 		}
 		return null;
 	}
@@ -242,22 +242,22 @@ public class JiBanCopyContorller : BaseController
 		}
 		// Types 3, 1 and 4 are only judged at battle end, unlike type 2, which is judged on each
 		// lethal hit.
-		int num = findConditionId(3);
-		if (num > -1 && GetModel<JiBanModel>().CheckJiBanPassCondition(3, BattleSceneManager.inst.LevelDB.id, conditions[num]))
+		int conditionIdx = findConditionId(3);
+		if (conditionIdx > -1 && GetModel<JiBanModel>().CheckJiBanPassCondition(3, BattleSceneManager.inst.LevelDB.id, conditions[conditionIdx]))
 		{
 			CheckConditionFinish(JiBanModel.JiBanPassLevelConditonType.MaxBatter);
 		}
-		num = findConditionId(1);
-		if (num > -1)
+		conditionIdx = findConditionId(1);
+		if (conditionIdx > -1)
 		{
-			Log.error("MaxHpPercentCondition====::" + conditions[num][1], conditions[num][2]);
-			if (GetModel<JiBanModel>().CheckJiBanPassCondition(1, BattleSceneManager.inst.LevelDB.id, conditions[num]))
+			Log.error("MaxHpPercentCondition====::" + conditions[conditionIdx][1], conditions[conditionIdx][2]);
+			if (GetModel<JiBanModel>().CheckJiBanPassCondition(1, BattleSceneManager.inst.LevelDB.id, conditions[conditionIdx]))
 			{
 				CheckConditionFinish(JiBanModel.JiBanPassLevelConditonType.MaxHpPercentCondition);
 			}
 		}
-		num = findConditionId(4);
-		if (num > -1 && GetModel<JiBanModel>().CheckJiBanPassCondition(4, BattleSceneManager.inst.LevelDB.id, conditions[num]))
+		conditionIdx = findConditionId(4);
+		if (conditionIdx > -1 && GetModel<JiBanModel>().CheckJiBanPassCondition(4, BattleSceneManager.inst.LevelDB.id, conditions[conditionIdx]))
 		{
 			CheckConditionFinish(JiBanModel.JiBanPassLevelConditonType.OneHurtAnother);
 		}
