@@ -44,8 +44,7 @@ public class SpinPartyNet : GameNetBase
         ErlArray wArr1 = (ErlArray) wArr.Value[1];
         for (int i = 0; i < wArr1.Value.Length; i++)
         {
-            ErlArray list = (ErlArray) wArr1.Value[i];
-            BoardAwardData data = GetBoardInfo(list, true);
+            BoardAwardData data = GetBoardInfo((ErlArray) wArr1.Value[i], true);
             model.ShowAward.Add(data);
         }
 
@@ -291,20 +290,20 @@ public class SpinPartyNet : GameNetBase
                 }
 
                 // Each shop row is [id, prop award, score award, max buys, bought count].
-                ErlArray array = arr as ErlArray;
-                for (int i = 0; array != null && i < array.Value.Length; i++)
+                ErlArray shopRows = arr as ErlArray;
+                for (int i = 0; shopRows != null && i < shopRows.Value.Length; i++)
                 {
-                    ErlArray array1 = (ErlArray) array.Value[i];
+                    ErlArray shopRow = (ErlArray) shopRows.Value[i];
                     BoardAwardData award = new BoardAwardData()
                     {
-                        propAward = new AwardData((ErlArray)array1.Value[1]),
-                        scoreAward = new AwardData((ErlArray)array1.Value[2]),
+                        propAward = new AwardData((ErlArray)shopRow.Value[1]),
+                        scoreAward = new AwardData((ErlArray)shopRow.Value[2]),
                     };
                     ShopData data = new ShopData()
                     {
-                        id = array1.Value[0].getValueString(),
-                        maxCount = ClassStaticEx.ToInt(array1.Value[3].getValueString()),
-                        buyCount = ClassStaticEx.ToInt(array1.Value[4].getValueString()),
+                        id = shopRow.Value[0].getValueString(),
+                        maxCount = ClassStaticEx.ToInt(shopRow.Value[3].getValueString()),
+                        buyCount = ClassStaticEx.ToInt(shopRow.Value[4].getValueString()),
                         award = award,
                     };
                     shopData.Add(data);
