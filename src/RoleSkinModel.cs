@@ -523,8 +523,8 @@ public class RoleSkinModel : BaseModel
                 {
                     // Scale shrinks as the screen widens: at 16:9 the factor is 0.75, giving
                     // 1.075.
-                    float num = (4 / 3f) / (width / height);
-                    parent.localScale = (Vector3.one) * (1.433f * num);
+                    float widthFactor = (4 / 3f) / (width / height);
+                    parent.localScale = (Vector3.one) * (1.433f * widthFactor);
                 }
             }
         }
@@ -957,8 +957,8 @@ public class RoleSkinData
                 }
                 else
                 {
-                    float num = (4 / 3f) / (width / height);
-                    parent.localScale = (Vector3.one) * (1.433f * num);
+                    float widthFactor = (4 / 3f) / (width / height);
+                    parent.localScale = (Vector3.one) * (1.433f * widthFactor);
                 }
             }
         }
