@@ -1269,7 +1269,7 @@ public class LevelView : BaseView
                     int sweepNum = levelData.MaxTimes - levelData.Times;
                     // Normal stages sweep 10 at once, or the 1 to 9 attempts left, as the button
                     // reads. Elite and nightmare stages start at 3 and may drop lower below.
-                    int num = LevelModel.inst.Style == LevelStyle.PT ? 10 : 3;
+                    int sweepCount = LevelModel.inst.Style == LevelStyle.PT ? 10 : 3;
 
                     if (LevelModel.inst.Style == LevelStyle.JY || LevelModel.inst.Style == LevelStyle.EM)
                     {
@@ -1277,13 +1277,13 @@ public class LevelView : BaseView
                         // 3, and 1 or 2 left sweeps exactly that many. With 0 left it stays 3, and
                         // CheckFightTimes inside SweepLevel then stops it.
                         if (sweepNum < 10 && sweepNum >= 3)
-                            num = 3;
+                            sweepCount = 3;
                         else if (sweepNum < 3 && sweepNum >= 1)
-                            num = sweepNum;
+                            sweepCount = sweepNum;
                     }
                     else if (sweepNum < 10 && sweepNum >= 1)
-                        num = sweepNum;
-                    SweepLevel(num, levelData, trans);
+                        sweepCount = sweepNum;
+                    SweepLevel(sweepCount, levelData, trans);
                 }
                
                 
@@ -1419,7 +1419,7 @@ public class LevelView : BaseView
                                                                                              ("/" + data.MaxTimes);
             // Count shown on the multi-sweep label: 10 for normal stages and 3 for elite and
             // nightmare, matching the default in the ten-sweep click handler.
-            float num = LevelModel.inst.Style == LevelStyle.EM ? 3 : LevelModel.inst.Style == LevelStyle.PT ? 10 : 3;
+            float sweepCount = LevelModel.inst.Style == LevelStyle.EM ? 3 : LevelModel.inst.Style == LevelStyle.PT ? 10 : 3;
             quickOneBtnTrans.Find("Label").GetComponent<UILabel>().text = Lang.get("tips_sweep");
             if (LevelModel.inst.Style == LevelStyle.PT)
             {
@@ -1432,7 +1432,7 @@ public class LevelView : BaseView
                 }
                 else
                 {
-                    quickTenBtnTrans.Find("Label").GetComponent<UILabel>().text = Lang.get("tips_sweep_1") + num +
+                    quickTenBtnTrans.Find("Label").GetComponent<UILabel>().text = Lang.get("tips_sweep_1") + sweepCount +
                                                                                   Lang.get("GoddessBoxView_count_1");
                 }
 
@@ -1446,13 +1446,13 @@ public class LevelView : BaseView
                 }
                 else
                 {
-                    quickTenBtnTrans.Find("Label").GetComponent<UILabel>().text = Lang.get("tips_sweep_1") + num +
+                    quickTenBtnTrans.Find("Label").GetComponent<UILabel>().text = Lang.get("tips_sweep_1") + sweepCount +
                                                                                  Lang.get("GoddessBoxView_count_1");
                 }
             }
             else
             {
-                quickTenBtnTrans.Find("Label").GetComponent<UILabel>().text = Lang.get("tips_sweep") + num +
+                quickTenBtnTrans.Find("Label").GetComponent<UILabel>().text = Lang.get("tips_sweep") + sweepCount +
                                                                               Lang.get("GoddessBoxView_count");
             }
             // The buy-attempts button appears only when no attempts remain.
@@ -1564,7 +1564,7 @@ public class LevelView : BaseView
         return true;
     }
 
-    private void SweepLevel(int num, LevelData level, Transform parentTrans)
+    private void SweepLevel(int sweepCount, LevelData level, Transform parentTrans)
     {
         if (!CheckFightTimes(level)) return;
 
@@ -1582,7 +1582,7 @@ public class LevelView : BaseView
             VipConfig vipdata = kv.Value as VipConfig;
             // Finds the first VIP entry in config iteration order that allows a single sweep. Its
             // level goes into the tip shown to a player who lacks it.
-            if (vipdata.sweepOne > 0 && num == 1)
+            if (vipdata.sweepOne > 0 && sweepCount == 1)
             {
                 strVipLevel = vipdata.userVipLevel;
                 break;
@@ -1591,7 +1591,7 @@ public class LevelView : BaseView
         // Looks up the player's own VIP row by the VIP number as a string key, so every VIP level
         // the player can have must exist in VipConfig.
         VipConfig userVipData = (VipConfig) vipConfig[UserInfoModel.inst.vip.ToString()];
-        if (userVipData.sweepOne != 1 && num == 1)
+        if (userVipData.sweepOne != 1 && sweepCount == 1)
         {
             GlobalEvent.dispatch(eEventName.SmallTipsShow,
                 Lang.get("ScriptLang_349") + strVipLevel + Lang.get("ScriptLang_350"), Vector3.zero);
@@ -1600,7 +1600,7 @@ public class LevelView : BaseView
 
         // Stamina needed is attempts times the stage cost; for example 10 sweeps at 6 each need
         // 60.
-        int pve = num * level.Strength;
+        int pve = sweepCount * level.Strength;
         if (UserInfoModel.inst.PvePoint < pve)
         {
             GameNetBase.getNet<BuyPveNet>().GetBuyPve(delegate(Dictionary<string, int> msg)
@@ -1620,7 +1620,7 @@ public class LevelView : BaseView
                         // and goes through every check a second time.
                         CallBack okCallback = () =>
                         {
-                            SweepLevel(num, level, parentTrans);
+                            SweepLevel(sweepCount, level, parentTrans);
                         };
                         GlobalEvent.dispatch(eEventName.BuyPveShow,okCallback);//面板确定按钮后执行扫荡
                     }
@@ -1628,7 +1628,7 @@ public class LevelView : BaseView
             });
         }
         else
-            GameNetBase.getNet<SceneNet>().Sweep(level.Id, num.ToString(), (data) =>
+            GameNetBase.getNet<SceneNet>().Sweep(level.Id, sweepCount.ToString(), (data) =>
             {
                 if (data != null)
                 {
@@ -1636,7 +1636,7 @@ public class LevelView : BaseView
                     // view is shown, so the buttons updated afterwards see the new counts.
                     LevelData lvData = LevelModel.inst.UpdateLevel(level.Id, data.TotalTimes);
                     mSweepView = GetWidgets<SweepView>(mSweepPrefab, parentTrans.parent);
-                    mSweepView.Load(lvData, data, num, () =>
+                    mSweepView.Load(lvData, data, sweepCount, () =>
                     {
                         UpdateButtonState(lvData);
                     });
