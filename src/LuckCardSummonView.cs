@@ -345,10 +345,10 @@ public class LuckCardSummonView : BaseViewWidgets
         {
             isFree = false;
             //钻石免费
-            int num = roll == null ? 0 : roll.count;
+            int ticketCount = roll == null ? 0 : roll.count;
             // Premium currency is needed only when no ticket is held. A held ticket makes the
             // required amount 0.
-            if (UserInfoModel.inst.RMB < model.Cardrmb * (num >= 1 ? 0 : 1))
+            if (UserInfoModel.inst.RMB < model.Cardrmb * (ticketCount >= 1 ? 0 : 1))
             {
                 GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("storeNotEnoughRMB"));
                 return;
@@ -358,14 +358,14 @@ public class LuckCardSummonView : BaseViewWidgets
                 // need is the number of tickets to buy: 1 minus tickets held, floored at 0. For
                 // example, 2 tickets held gives 0.
                 int need = 1;
-                need = need - (num);
+                need = need - (ticketCount);
                 if (need < 0)
                 {
                     need = 0;
                 }
                 // The confirm popup shows only when currency will actually be spent and the player
                 // has consumption prompts turned on.
-                if (num < 1 && GameSetModel.inst.IsTipsRmbConsume)
+                if (ticketCount < 1 && GameSetModel.inst.IsTipsRmbConsume)
                 {
                     GetWidgets<LotteryBuyHintWidget>("LotteryView/LotteryBuyHintWidget", (LotteryBuyHintWidget widget) =>
                     {
@@ -613,9 +613,9 @@ public class LuckCardSummonView : BaseViewWidgets
     void ShowRmbLabel()
     {
         //钻石不足
-        int num = roll == null ? 0 : roll.count;
+        int ticketCount = roll == null ? 0 : roll.count;
         
-        if (UserInfoModel.inst.RMB < model.Cardrmb * (num >= 1 ? 0 : 1))
+        if (UserInfoModel.inst.RMB < model.Cardrmb * (ticketCount >= 1 ? 0 : 1))
         {
             OneLabel.color = Color.red;
         }
@@ -624,7 +624,7 @@ public class LuckCardSummonView : BaseViewWidgets
             OneLabel.color = Color.white;
         }
 
-        if (UserInfoModel.inst.RMB < model.Cardrmb * (num <= model.CardRollNum ? model.CardRollNum - num : 0))
+        if (UserInfoModel.inst.RMB < model.Cardrmb * (ticketCount <= model.CardRollNum ? model.CardRollNum - ticketCount : 0))
         {
             TenLabel.color = Color.red;
         }
