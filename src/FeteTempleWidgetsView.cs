@@ -124,7 +124,7 @@ public class FeteTempleWidgetsView : BaseViewWidgets
                     statueItem.transform.localPosition = mData.BaseData.posArr[startId];
                     statueItem.transform.localScale = mData.BaseData.sizeArr[startId];
                     mStatueItemList.Add(statueItem);
-                    //取到中心位置的num信息
+                    //取到中心位置的layoutIdx信息
                     if (mData.BaseData.sizeArr[startId].x == 1)
                     {
                         // The center item is also taken as the starting current number.
@@ -184,29 +184,29 @@ public class FeteTempleWidgetsView : BaseViewWidgets
             int index = (mCurrentNum + i) % mMaxNum;
             // Slot i of the carousel takes the layout entry two places further on, e.g. with
             // mMaxNum 5, i = 0 uses posArr[2] and i = 4 uses posArr[1].
-            int num = (2 + i + mMaxNum) % mMaxNum;
+            int layoutIdx = (2 + i + mMaxNum) % mMaxNum;
 
-            //取到中心位置的num信息
-            if (mData.BaseData.sizeArr[num].x == 1)
+            //取到中心位置的layoutIdx信息
+            if (mData.BaseData.sizeArr[layoutIdx].x == 1)
             {
                 mCenterNum = index;
             }
             //不需要动画
             if (!isTween)
             {
-                mStatueItemList[index].transform.localScale = mData.BaseData.sizeArr[num];
-                mStatueItemList[index].transform.localPosition = mData.BaseData.posArr[num];
+                mStatueItemList[index].transform.localScale = mData.BaseData.sizeArr[layoutIdx];
+                mStatueItemList[index].transform.localPosition = mData.BaseData.posArr[layoutIdx];
             }
             else
             {
                 Hashtable param1 = new Hashtable();
                 param1.Add("btn", mStatueItemList[index].gameObject);
-                param1.Add("scale", mData.BaseData.sizeArr[num]);
+                param1.Add("scale", mData.BaseData.sizeArr[layoutIdx]);
 
                 Hashtable param2 = new Hashtable();
                 param2.Add("easetype", iTween.EaseType.linear);
                 param2.Add("time", 0.5f);
-                param2.Add("position", mData.BaseData.posArr[num]);
+                param2.Add("position", mData.BaseData.posArr[layoutIdx]);
 
                 // The scale tween starts from the move's onstart through OnUpdateScale, so scale
                 // and position both run for the same 0.5 s.
