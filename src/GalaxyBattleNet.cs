@@ -362,10 +362,10 @@ public class GalaxyBattleNet : GameNetBase
 
         if (arr.Value[10] is ErlArray)
         {
-            ErlArray erlArray = arr.Value[10] as ErlArray;
+            ErlArray altarArr = arr.Value[10] as ErlArray;
 
             //上阵战斗英雄信息
-            ErlArray arrAltarrBattleArr = erlArray.Value[0] as ErlArray;
+            ErlArray arrAltarrBattleArr = altarArr.Value[0] as ErlArray;
             for (int i = 0; i < arrAltarrBattleArr.Value.Length; i++)
             {
                 ErlArray teamDataArr = arrAltarrBattleArr.Value[i] as ErlArray;
@@ -376,7 +376,7 @@ public class GalaxyBattleNet : GameNetBase
             }
 
             //上阵守城英雄信息
-            ErlArray arrAltarrGuardArr = erlArray.Value[1] as ErlArray;
+            ErlArray arrAltarrGuardArr = altarArr.Value[1] as ErlArray;
             for (int i = 0; i < arrAltarrGuardArr.Value.Length; i++)
             {
                 GalaxyBattleModel.inst.GuardHeros[i] = arrAltarrGuardArr.Value[i].getValueString();
