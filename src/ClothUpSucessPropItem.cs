@@ -28,19 +28,19 @@ public class ClothUpSucessPropItem : BaseViewWidgets
 			int i = 0;
 			// The old star count is taken as one less than the current one, which matches a star
 			// upgrade only.
-			int num = ClothUpSucessModel.inst.StolePiece.star - 1;
-			int num2 = ClothUpSucessModel.inst.StolePiece.star;
-			for (; i < num; i++)
+			int oldStar = ClothUpSucessModel.inst.StolePiece.star - 1;
+			int newStar = ClothUpSucessModel.inst.StolePiece.star;
+			for (; i < oldStar; i++)
 			{
-				GameObject gameObject = NGUITools.AddChild(base.transform.Find("StarGrid1").gameObject, Utils.FindObj<Transform>(base.transform, "StarTemp").gameObject);
-				gameObject.SetActive(true);
+				GameObject star = NGUITools.AddChild(base.transform.Find("StarGrid1").gameObject, Utils.FindObj<Transform>(base.transform, "StarTemp").gameObject);
+				star.SetActive(true);
 			}
 			base.transform.Find("StarGrid1").GetComponent<UIGrid>().repositionNow = true;
 			i = 0;
-			for (; i < num2; i++)
+			for (; i < newStar; i++)
 			{
-				GameObject gameObject2 = NGUITools.AddChild(base.transform.Find("StarGrid2").gameObject, Utils.FindObj<Transform>(base.transform, "StarTemp").gameObject);
-				gameObject2.SetActive(true);
+				GameObject star = NGUITools.AddChild(base.transform.Find("StarGrid2").gameObject, Utils.FindObj<Transform>(base.transform, "StarTemp").gameObject);
+				star.SetActive(true);
 			}
 			base.transform.Find("StarGrid2").GetComponent<UIGrid>().repositionNow = true;
 		}
