@@ -11,8 +11,8 @@ class GodTrialNet : GameNetBase {
 	}
 
 	void OnReceiveKicked (ErlKVMessage kvmsg, Connect arg1) {
-		ErlType erlType = (ErlType)kvmsg.getValue ("msg");
-		string fbIdStr = erlType.getValueString ();
+		ErlType erlMsg = (ErlType)kvmsg.getValue ("msg");
+		string fbIdStr = erlMsg.getValueString ();
 
 		// A kick is raised only for trials already held in mFBDatas; a kick for an unknown trial
 		// is dropped.
