@@ -131,15 +131,15 @@ public class BagNet : GameNetBase
 	{
 		if (obj != null && obj.GetType() == typeof(ErlArray))
 		{
-			ErlArray erlArray = obj as ErlArray;
+			ErlArray roleArr = obj as ErlArray;
 			
-			if ( erlArray.Value != null )
+			if ( roleArr.Value != null )
 			{
 				int lv = 0;
 				HeroGuardModel.Inst.HeroGuardSkillDic.Clear();
-				for (int i = 0; i < erlArray.Value.Length; i++)
+				for (int i = 0; i < roleArr.Value.Length; i++)
 				{
-					var erlRoleInfo = erlArray.Value[i] as ErlArray;
+					var erlRoleInfo = roleArr.Value[i] as ErlArray;
 					
 					string sid = erlRoleInfo.Value[0].getValueString();
 
@@ -246,9 +246,9 @@ public class BagNet : GameNetBase
 
 					if(erlRoleInfo.Value.Length > 13) // 有天赋信息
 					{
-						ErlArray erlArray2 = erlRoleInfo.Value[13] as ErlArray;
-						if(erlArray2!= null && erlArray2.Value.Length != 0){	
-							GameNetBase.getNet<TalentNet>().ReadRoleTalent(sid, erlArray2);	
+						ErlArray talentArr = erlRoleInfo.Value[13] as ErlArray;
+						if(talentArr!= null && talentArr.Value.Length != 0){	
+							GameNetBase.getNet<TalentNet>().ReadRoleTalent(sid, talentArr);	
 						}
 					}
 
@@ -398,8 +398,7 @@ public class BagNet : GameNetBase
 			return;
 		for (int i = 0; i < msg.Value.Length; i++)
 		{
-			ErlArray result = msg.Value[i] as ErlArray;
-			ReadSingleData(result);
+			ReadSingleData(msg.Value[i] as ErlArray);
 		}
 	}
 	
