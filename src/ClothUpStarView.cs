@@ -539,7 +539,7 @@ public class ClothUpStarView : BaseViewWidgets
     {
         // Counts the conditions for the current star whose level the server reported as passed;
         // before the reply arrives mConditionDic is null and the count is 0.
-        int num = 0;
+        int passedCount = 0;
         var t = mModel.MStoleConfig().GetUpStarConditionId(mCurrentStar);
         foreach (var v in t)
         {
@@ -552,12 +552,12 @@ public class ClothUpStarView : BaseViewWidgets
                 {
                     if (mConditionDic[conditonConfig.LevelId])
                     {
-                        num++;
+                        passedCount++;
                     }
                 }
             }
         }
-        return num;
+        return passedCount;
     }
     /// <summary>
     /// 升星条件
