@@ -332,7 +332,6 @@ public class MainCompentView : BaseView
     /// </summary>
     private  void UpdateIcons(params object[] args)
     {
-        int num = 0;
         redPointState = false;
         if (Icons == null)
             return;
@@ -347,7 +346,6 @@ public class MainCompentView : BaseView
                 }
                 if (status >0)
                 {
-					num++;
                     redPointState = true;
                 }
             }
