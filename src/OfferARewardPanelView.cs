@@ -131,38 +131,38 @@ public class OfferARewardPanelView : BaseView
         {
             //悬赏榜
             m_content.setText(Lang.get("ScriptLang_435")+ SharasojyuModel.s_instance.m_remainAccepteRewardCount + "/" + SharasojyuModel.s_instance.AllAccepteRewardCount);
-            List<RewardInfo> list = SharasojyuModel.s_instance.m_rewardListInfo;
-            for (int i = 0; i < list.Count; i++)
+            List<RewardInfo> rewardList = SharasojyuModel.s_instance.m_rewardListInfo;
+            for (int i = 0; i < rewardList.Count; i++)
             {
                 GameObject tempGo = NGUITools.AddChild(m_itemGrid, m_rewardListItemPrefab);
                 tempGo.SetActive(true);
                 RewardListItem rewardListItem;
                 rewardListItem = tempGo.AddComponent<RewardListItem>();
-                rewardListItem.OnRefresh(list[i]);
+                rewardListItem.OnRefresh(rewardList[i]);
             }
-            m_itemCount = list.Count;
+            m_itemCount = rewardList.Count;
         }
         else if (1 == m_type)
         {
             m_content.setText(Lang.get("ScriptLang_436") + SharasojyuModel.s_instance.m_remainReleaseRewardCount + "/" + SharasojyuModel.s_instance.AllReleaseRewardCount);
             //战斗报告
-            List<SharasojyuModel.BattleReportPlayerInfo> list = SharasojyuModel.s_instance.m_battleFieldReportList;
-            for (int i = 0; i < list.Count; i++)
+            List<SharasojyuModel.BattleReportPlayerInfo> reportList = SharasojyuModel.s_instance.m_battleFieldReportList;
+            for (int i = 0; i < reportList.Count; i++)
             {
                 // Only reports with a bounty attached get a row; a list with none leaves the grid
                 // empty while the header still shows the remaining count.
-                if (list[i].m_isReward != 0)
+                if (reportList[i].m_isReward != 0)
                 {
                     GameObject tempGo = NGUITools.AddChild(m_itemGrid, m_releaseRewardItemPrefab);
                     tempGo.SetActive(true);
                     ReleaseRewardItem releaseRewardItem;
                     releaseRewardItem = tempGo.AddComponent<ReleaseRewardItem>();
-                    releaseRewardItem.OnRefresh(list[i]);
+                    releaseRewardItem.OnRefresh(reportList[i]);
                 }
             }
             // This counts every report, including those skipped because m_isReward is 0, so it can
             // exceed the number of rows actually shown.
-            m_itemCount = list.Count;
+            m_itemCount = reportList.Count;
         }
         // Re-enabling the UIGrid makes NGUI lay out the freshly added children again; without it
         // the new rows keep the prefab's position and overlap.
