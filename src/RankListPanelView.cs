@@ -142,15 +142,15 @@ public class RankListPanelView : BaseView {
 	/// </summary>
 	void Refresh()
 	{
-		List<RankListPanelInfo> list = null;
+		List<RankListPanelInfo> rankList = null;
 		if (m_type == 0)
-			list = SharasojyuModel.s_instance.m_rankLootList.OrderByDescending (o => o.m_Count).ToList ();
+			rankList = SharasojyuModel.s_instance.m_rankLootList.OrderByDescending (o => o.m_Count).ToList ();
 		else if (1 == m_type)
-			list = SharasojyuModel.s_instance.m_rankRevengeList.OrderByDescending (o => o.m_Count).ToList ();
+			rankList = SharasojyuModel.s_instance.m_rankRevengeList.OrderByDescending (o => o.m_Count).ToList ();
 		else if(2 == m_type)
-			list = SharasojyuModel.s_instance.m_rankReleaseList.OrderByDescending (o => o.m_Count).ToList ();
-		mData = list;
-		m_itemCount = list.Count;
+			rankList = SharasojyuModel.s_instance.m_rankReleaseList.OrderByDescending (o => o.m_Count).ToList ();
+		mData = rankList;
+		m_itemCount = rankList.Count;
 
 		// The old nodes are cleared first so rows from another tab are not left behind when the
 		// new list is shorter.
