@@ -92,18 +92,18 @@ class SociatyChangePosition : BaseViewWidgets
             switch ((SociatyPositionLevel)(i + 1))
             {
                 case SociatyPositionLevel.Chief:
-                    int num = SociatySystemModel.s_instance.m_MemberOfLevel1_List.Count;
+                    int chiefCount = SociatySystemModel.s_instance.m_MemberOfLevel1_List.Count;
                     if (SociatySystemModel.OnAmIChief(SociatySystemModel.s_instance.MyMemberInfo))
                     {
                         // When the viewer is the chief, the seat is shown as 1/1 and full,
                         // whatever the list count is.
-                        num = 1;
-                        str = "( " + num + "/" + 1 + " )";
+                        chiefCount = 1;
+                        str = "( " + chiefCount + "/" + 1 + " )";
                         isFull = true;
                     }
                     else
                     {
-                        str = "( " + num + "/" + 1 + " )";
+                        str = "( " + chiefCount + "/" + 1 + " )";
                     }
                     fullState.gameObject.SetActive(false);
                     break;
