@@ -36,11 +36,11 @@ public class WishTreeNet : GameNetBase
         Dictionary<string, int> itemCountDic = new Dictionary<string, int>();
         for (int i = 0; i < wish_list.Value.Length; i++)
         {
-            ErlArray list = wish_list.Value[i] as ErlArray;
+            ErlArray wishEntry = wish_list.Value[i] as ErlArray;
             List<AwardData> l = new List<AwardData>();
 
             //1.读取愿望物品数据
-            ErlArray itemList = list.Value[2] as ErlArray;
+            ErlArray itemList = wishEntry.Value[2] as ErlArray;
             for (int j = 0; j < itemList.Value.Length; j++)
             {
                 ErlArray item = itemList.Value[j] as ErlArray;
@@ -53,8 +53,8 @@ public class WishTreeNet : GameNetBase
             }
             // Both dictionaries are keyed by the converted wish type, so a type repeated in the
             // configuration throws on Add.
-            model.CanWishAward.Add(model.GetWishTypeWishInt(ClassStaticEx.ToInt(list.Value[0].getValueString())), l);
-            model.WishTypeDic.Add(model.GetWishTypeWishInt(ClassStaticEx.ToInt(list.Value[0].getValueString())), list.Value[1].getValueString());
+            model.CanWishAward.Add(model.GetWishTypeWishInt(ClassStaticEx.ToInt(wishEntry.Value[0].getValueString())), l);
+            model.WishTypeDic.Add(model.GetWishTypeWishInt(ClassStaticEx.ToInt(wishEntry.Value[0].getValueString())), wishEntry.Value[1].getValueString());
         }
 
         //2.读取愿望等级奖励数据
@@ -62,9 +62,9 @@ public class WishTreeNet : GameNetBase
         model.SubAwardDic = new Dictionary<string, WishAwardData>();
         for (int i = 0; i < level_award_list.Value.Length; i++)
         {
-            ErlArray list = level_award_list.Value[i] as ErlArray;
+            ErlArray levelAward = level_award_list.Value[i] as ErlArray;
 
-            ErlArray lwrewardlist = list.Value[1] as ErlArray;
+            ErlArray lwrewardlist = levelAward.Value[1] as ErlArray;
             List<AwardData> l = new List<AwardData>();
             for (int j = 0; j < lwrewardlist.Value.Length; j++)
             {
@@ -75,9 +75,9 @@ public class WishTreeNet : GameNetBase
 
             // The tier id and its condition are the same score value, so two tiers with equal
             // scores collide on Add.
-            WishAwardData wad = new WishAwardData(list.Value[0].getValueString())
+            WishAwardData wad = new WishAwardData(levelAward.Value[0].getValueString())
             {
-                condition = ClassStaticEx.ToInt(list.Value[0].getValueString()),
+                condition = ClassStaticEx.ToInt(levelAward.Value[0].getValueString()),
                 rewardList = l
             };
             model.SubAwardDic.Add(wad.id, wad);
@@ -88,9 +88,9 @@ public class WishTreeNet : GameNetBase
         ErlArray global_award_list = wish_val.Value[3] as ErlArray;
         for (int i = 0; i < global_award_list.Value.Length; i++)
         {
-            ErlArray list = global_award_list.Value[i] as ErlArray;
+            ErlArray globalAward = global_award_list.Value[i] as ErlArray;
 
-            ErlArray gwrewardlist = list.Value[2] as ErlArray;
+            ErlArray gwrewardlist = globalAward.Value[2] as ErlArray;
             List<AwardData> l = new List<AwardData>();
             for (int j = 0; j < gwrewardlist.Value.Length; j++)
             {
@@ -103,8 +103,8 @@ public class WishTreeNet : GameNetBase
             // "1", ... in server order.
             WishGlobalAwardData wgad = new WishGlobalAwardData(i.ToString())
             {
-                globalCondition = ClassStaticEx.ToInt(list.Value[0].getValueString()),
-                userCondition = ClassStaticEx.ToInt(list.Value[1].getValueString()),
+                globalCondition = ClassStaticEx.ToInt(globalAward.Value[0].getValueString()),
+                userCondition = ClassStaticEx.ToInt(globalAward.Value[1].getValueString()),
                 rewardList = l
             };
             model.GlobalAwardDic.Add(wgad.id, wgad);
