@@ -570,8 +570,7 @@ public static class Utils
     /// <returns></returns>
     public static float getAngle(Vector3 pos, Vector3 targetPos)
     {
-        float aimAngle = Mathf.Atan2(targetPos.y - pos.y, targetPos.x - pos.x) * 180 / 3.1415927f;
-        return aimAngle;
+        return Mathf.Atan2(targetPos.y - pos.y, targetPos.x - pos.x) * 180 / Mathf.PI;
     }
 
     /// <summary>
@@ -853,8 +852,7 @@ public static class Utils
         // result stays at the truncated value: -2.7 gives -2.
         long longValue = (long)value;
         double residue = value - longValue;
-        long returnValue = residue < 0.5f ? longValue : longValue + 1;
-        return returnValue;
+        return residue < 0.5f ? longValue : longValue + 1;
     }
 
     /// <summary>
