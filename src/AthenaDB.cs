@@ -208,8 +208,7 @@ public class AthenaBoxInfo
     {
         get
         {
-            GoddessBoxConfig config = Config.getConfig("GoddessBoxConfig")[Id] as GoddessBoxConfig;
-            return config;
+            return Config.getConfig("GoddessBoxConfig")[Id] as GoddessBoxConfig;
         }
     }
     
