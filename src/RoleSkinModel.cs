@@ -857,8 +857,7 @@ public class RoleSkinData
         if (!string.IsNullOrEmpty(skinSid))
         {
             // Searches the configured skins of this hero for the given skin sid.
-            RoleSkinConfig config = skinConfigs.Find(s => s.id.Equals(skinSid));
-            return config;
+            return skinConfigs.Find(s => s.id.Equals(skinSid));
         }
         return null;
     }
