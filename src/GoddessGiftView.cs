@@ -250,26 +250,26 @@ public class GoddessGiftView : BaseViewWidgets
 			// openLimit[stage][lv] is the CurrentBount that must be passed to buy level lv+1. The
 			// array length is the maximum level.
 			int[] openLimit = athenaGiftConfig.openLimit[GuardAthenaModel.inst.GiftStageCfg];
-			AthenaSkillData value = null;
-			GuardAthenaModel.inst.GetSkills().TryGetValue(athenaGiftConfig.id, out value);
-			if (value == null)
+			AthenaSkillData skill = null;
+			GuardAthenaModel.inst.GetSkills().TryGetValue(athenaGiftConfig.id, out skill);
+			if (skill == null)
 			{
 				// A card not owned yet is treated as level 0. For count-type cards, prop[0] is the
 				// starting count.
 				int startCount = (athenaGiftConfig.isCount == 1 && athenaGiftConfig.prop != null && athenaGiftConfig.prop.Length > 0) ? int.Parse(athenaGiftConfig.prop[0]) : 0;
-				value = new AthenaSkillData(athenaGiftConfig.id, 0, startCount);
+				skill = new AthenaSkillData(athenaGiftConfig.id, 0, startCount);
 			}
 			if (openLimit.Length == 0)
 			{
 				continue;
 			}
-			if (value.Lv < openLimit.Length && openLimit[value.Lv] < GuardAthenaModel.inst.CurrentBount)
+			if (skill.Lv < openLimit.Length && openLimit[skill.Lv] < GuardAthenaModel.inst.CurrentBount)
 			{
 				configList.Add(athenaGiftConfig);
 			}
-			else if (value.Lv < openLimit.Length)
+			else if (skill.Lv < openLimit.Length)
 			{
-				if (openLimit[value.Lv] >= GuardAthenaModel.inst.CurrentBount)
+				if (openLimit[skill.Lv] >= GuardAthenaModel.inst.CurrentBount)
 				{
 					lockedList.Add(athenaGiftConfig);
 				}
@@ -329,8 +329,8 @@ public class GoddessGiftView : BaseViewWidgets
 	private void LoadCard(AthenaGiftConfig config, Transform card)
 	{
 		card.name = config.id;
-		AthenaSkillData value = null;
-		GuardAthenaModel.inst.GetSkills().TryGetValue(config.id, out value);
+		AthenaSkillData skill = null;
+		GuardAthenaModel.inst.GetSkills().TryGetValue(config.id, out skill);
 		int lv = (!GuardAthenaModel.inst.GetSkills().ContainsKey(config.id)) ? 0 : GuardAthenaModel.inst.GetSkills()[config.id].Lv;
 		FUITexture icon = find<FUITexture>(card, "cardInfo/icon");
 		icon.load(config.icon);
@@ -345,7 +345,7 @@ public class GoddessGiftView : BaseViewWidgets
 		string cost = ((config.consume[GuardAthenaModel.inst.GiftStageCfg][2] != null) ? config.consume[GuardAthenaModel.inst.GiftStageCfg][2] : config.consume[0][2]);
 		find<FUILabel>(card, "cardInfo/cost/val").setText(cost);
 		find<FUILabel>(card, "cardInfo/name").setText(skillConfig.name);
-		ResetCardInfo(config, card, value);
+		ResetCardInfo(config, card, skill);
 		int giftStageCfg = GuardAthenaModel.inst.GiftStageCfg;
 		if (lv >= config.openLimit[giftStageCfg].Length)
 		{
@@ -475,9 +475,9 @@ public class GoddessGiftView : BaseViewWidgets
 			}
 			Transform child = ((Component)g_cards).transform.GetChild(i);
 			FUIButton buyBtn = ((Component)child.Find("cardInfo/buy")).GetComponent<FUIButton>();
-			AthenaSkillData value = null;
-			GuardAthenaModel.inst.GetSkills().TryGetValue(config.id, out value);
-			int lv = ((value != null) ? value.Lv : 0);
+			AthenaSkillData skill = null;
+			GuardAthenaModel.inst.GetSkills().TryGetValue(config.id, out skill);
+			int lv = ((skill != null) ? skill.Lv : 0);
 			if (lv < config.openLimit[GuardAthenaModel.inst.GiftStageCfg].Length && config.openLimit[GuardAthenaModel.inst.GiftStageCfg][lv] < GuardAthenaModel.inst.CurrentBount)
 			{
 				int cost = ((config.consume[GuardAthenaModel.inst.GiftStageCfg][2] != null) ? int.Parse(config.consume[GuardAthenaModel.inst.GiftStageCfg][2]) : int.Parse(config.consume[0][2]));
@@ -525,8 +525,8 @@ public class GoddessGiftView : BaseViewWidgets
 			{
 				if (msg.Cmd.Equals("r_ok"))
 				{
-					ErlType erlType = msg.getValue("msg") as ErlType;
-					if (erlType.getValueString().Equals("ok"))
+					ErlType reply = msg.getValue("msg") as ErlType;
+					if (reply.getValueString().Equals("ok"))
 					{
 						// Stars are taken from the model only after the server confirms, so a
 						// failed reply leaves the balance unchanged.
@@ -577,12 +577,12 @@ public class GoddessGiftView : BaseViewWidgets
 							}
 						}
 					}
-					else if ("no_enough".Equals(erlType.getValueString()))
+					else if ("no_enough".Equals(reply.getValueString()))
 					{
 						IsBuying = false;
 						GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("tips_notEnoughStar"));
 					}
-					else if ("no_ability".Equals(erlType.getValueString()))
+					else if ("no_ability".Equals(reply.getValueString()))
 					{
 						IsBuying = false;
 						GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("tips_SerCantFindCardData"));
