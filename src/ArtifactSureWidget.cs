@@ -87,28 +87,28 @@ public class ArtifactSureWidget : BaseViewWidgets
 				// ownedCount collects the owned amount for item and rmb rows but is never displayed. The
 				// cell shows only the required amount.
 				long ownedCount = 0L;
-				CommonItem widgets = base.GetWidgets<CommonItem>(this.commonTemp, iconTrans, null);
+				CommonItem commonItem = base.GetWidgets<CommonItem>(this.commonTemp, iconTrans, null);
 				switch (goodsResType)
 				{
 				case Def.GoodsResType.item:
 				{
 					ItemConfig config = Config.get<ItemConfig>(sid);
-					widgets.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo(config, 0, "", false)
+					commonItem.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo(config, 0, "", false)
 					{
 						C_IsClick = true,
 						C_Scroll = true,
 						C_ShowTips = true,
 						C_Size = 0.7f
 					});
-					ItemData itemBySid = BagModel.inst.GetItemBySid(sid);
-					ownedCount = ((itemBySid == null) ? 0L : itemBySid.count);
+					ItemData ownedItem = BagModel.inst.GetItemBySid(sid);
+					ownedCount = ((ownedItem == null) ? 0L : ownedItem.count);
 					break;
 				}
 				// This case is never reached, because the money branch above catches money first.
 				case Def.GoodsResType.money:
 					break;
 				case Def.GoodsResType.rmb:
-					widgets.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(Def.GoodsResType.rmb, 0, true, 1)
+					commonItem.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(Def.GoodsResType.rmb, 0, true, 1)
 					{
 						C_IsClick = true,
 						C_Scroll = true,
@@ -277,9 +277,9 @@ public class ArtifactSureWidget : BaseViewWidgets
 			}
 			else if (goodsResType == Def.GoodsResType.item)
 			{
-				ItemData itemBySid = BagModel.inst.GetItemBySid(sid);
+				ItemData ownedItem = BagModel.inst.GetItemBySid(sid);
 				// A missing bag entry counts as zero owned.
-				if (itemBySid == null || itemBySid.count < amount)
+				if (ownedItem == null || ownedItem.count < amount)
 				{
 					if (showTips)
 					{
