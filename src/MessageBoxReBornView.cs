@@ -188,13 +188,13 @@ public class MessageBoxReBornView : BaseView
 			UILabel numLabel = Utils.FindObj<UILabel>(cell.transform, "Num");
 			AwardData awardData = needItems[i];
 			Def.GoodsResType resType = Def.GoodsResType.None;
-			CommonItem widgets = GetWidgets<CommonItem>(mCommonItemTemp, iconTrans);
+			CommonItem commonItem = GetWidgets<CommonItem>(mCommonItemTemp, iconTrans);
 			int count = 0;
 			switch (awardData.mAwardType)
 			{
 			case AwardType.role_exp:
 				resType = Def.GoodsResType.exp;
-				widgets.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, false, 1)
+				commonItem.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, false, 1)
 				{
 					C_Scroll = true,
 					C_Size = 0.6f
@@ -203,7 +203,7 @@ public class MessageBoxReBornView : BaseView
 				break;
 			case AwardType.role_money:
 				resType = Def.GoodsResType.money;
-				widgets.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, false, 1)
+				commonItem.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, false, 1)
 				{
 					C_Scroll = true,
 					C_Size = 0.6f
@@ -212,7 +212,7 @@ public class MessageBoxReBornView : BaseView
 				break;
 			case AwardType.rmb:
 				resType = Def.GoodsResType.rmb;
-				widgets.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, false, 1)
+				commonItem.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, false, 1)
 				{
 					C_Scroll = true,
 					C_Size = 0.6f
@@ -221,7 +221,7 @@ public class MessageBoxReBornView : BaseView
 				break;
 			case AwardType.guard_money:
 				resType = Def.GoodsResType.coinAthena;
-				widgets.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, false, 1)
+				commonItem.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, false, 1)
 				{
 					C_Scroll = true,
 					C_Size = 0.6f
@@ -230,7 +230,7 @@ public class MessageBoxReBornView : BaseView
 				break;
 			case AwardType.arena_money:
 				resType = Def.GoodsResType.coinArena;
-				widgets.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, false, 1)
+				commonItem.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, false, 1)
 				{
 					C_Scroll = true,
 					C_Size = 0.6f
@@ -239,7 +239,7 @@ public class MessageBoxReBornView : BaseView
 				break;
 			case AwardType.army_money:
 				resType = Def.GoodsResType.coinSociaty;
-				widgets.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, false, 1)
+				commonItem.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, false, 1)
 				{
 					C_Scroll = true,
 					C_Size = 0.6f
@@ -248,7 +248,7 @@ public class MessageBoxReBornView : BaseView
 				break;
 			case AwardType.nebula:
 				resType = Def.GoodsResType.starSoul;
-				widgets.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, false, 1)
+				commonItem.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, false, 1)
 				{
 					C_Scroll = true,
 					C_Size = 0.6f
@@ -257,7 +257,7 @@ public class MessageBoxReBornView : BaseView
 				break;
 			case AwardType.securities:
 				resType = Def.GoodsResType.Ticket;
-				widgets.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, false, 1)
+				commonItem.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, 0, false, 1)
 				{
 					C_Scroll = true,
 					C_Size = 0.6f
@@ -265,7 +265,7 @@ public class MessageBoxReBornView : BaseView
 				count = awardData.m_ticket;
 				break;
 			case AwardType.prop:
-				widgets.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo(awardData.mItemData.baseData, 0, false)
+				commonItem.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo(awardData.mItemData.baseData, 0, false)
 				{
 					C_Scroll = true,
 					C_ShowBack = false,
@@ -274,7 +274,7 @@ public class MessageBoxReBornView : BaseView
 				count = awardData.mItemData.count;
 				break;
 			case AwardType.stone:
-				widgets.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo(awardData.m_stoneInfo.baseData, 0, false)
+				commonItem.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo(awardData.m_stoneInfo.baseData, 0, false)
 				{
 					C_ShowBack = false,
 					C_Scroll = true,
@@ -283,7 +283,7 @@ public class MessageBoxReBornView : BaseView
 				count = awardData.m_stoneInfo.count;
 				break;
 			case AwardType.hero:
-				widgets.InitCommonItem(CommonItemType.ROLE, new CommonRoleInfo(awardData.m_heroModelInfo.baseData)
+				commonItem.InitCommonItem(CommonItemType.ROLE, new CommonRoleInfo(awardData.m_heroModelInfo.baseData)
 				{
 					C_Scroll = true,
 					C_ShowBack = false,
