@@ -780,12 +780,12 @@ public partial class BattleView : BaseView
                         // The buff type's integer value is the config key. cfg is declared inside
                         // the loop, so each press handler keeps its own buff's config.
                         MissYarnBuffConfig cfg = GameConfig.get<MissYarnBuffConfig>(((int)buffs[i].buffType).ToString());
-                        var obj = NGUITools.AddChild(table.gameObject, buff);
-                        obj.SetActive(true);
-                        obj.GetComponentInChildren<FUITexture>().load(cfg.icon);
+                        var buffIcon = NGUITools.AddChild(table.gameObject, buff);
+                        buffIcon.SetActive(true);
+                        buffIcon.GetComponentInChildren<FUITexture>().load(cfg.icon);
                         // The description panel shows this buff's name and tips while the icon is
                         // held down, and hides on release.
-                        obj.GetComponentInChildren<FUIButton>().onPressCallBack = delegate(GameObject go, bool pass)
+                        buffIcon.GetComponentInChildren<FUIButton>().onPressCallBack = delegate(GameObject go, bool pass)
                         {
                             if (pass)
                             {
