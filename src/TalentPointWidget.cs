@@ -324,10 +324,10 @@ public class TalentPointWidget : BaseViewWidgets
             BagModel bagModel = BagModel.inst;
             for (int i = 0; i < mNeedItems.Length; i++)
             {
-                ItemConfig temp = GameConfig.get<ItemConfig>(mNeedItems[i].itemID);
+                ItemConfig itemCfg = GameConfig.get<ItemConfig>(mNeedItems[i].itemID);
                 // Only saint stones can be covered by the universal stone, and only while the
                 // toggle is on.
-                if ( temp.childType == ItemChildType.saintStone)
+                if ( itemCfg.childType == ItemChildType.saintStone)
                 {
                     ItemData data = bagModel.GetItemBySid(mNeedItems[i].itemID);
                     if (mToggle.value)
@@ -501,17 +501,17 @@ public class TalentPointWidget : BaseViewWidgets
 
     private void SetGrey(bool grey)
     {
-        UISprite temp = mUpgradeBtn.GetComponent<UISprite>();
+        UISprite btnSprite = mUpgradeBtn.GetComponent<UISprite>();
         if (grey)
         {
             // Checks the sprite colour first so the disabled or normal state is not set again when
             // it already applies.
-            if (temp.color != Color.black)
+            if (btnSprite.color != Color.black)
                 mUpgradeBtn.SetBttonDisableState(UIButtonColor.State.Disabled, true);
         }
         else
         {
-            if (temp.color != Color.white)
+            if (btnSprite.color != Color.white)
                 mUpgradeBtn.SetBttonDisableState(UIButtonColor.State.Normal, false);
         }
     }
