@@ -330,9 +330,9 @@ public class ArmySummonBossSummonView : BaseViewWidgets
                  }
              };
          });
-        GameObject go1 = commonItem.gameObject;
-        go1.SetActive(true);
-        UI_FConsumeScroll.nodeList[index] = go1;
+        GameObject itemGo = commonItem.gameObject;
+        itemGo.SetActive(true);
+        UI_FConsumeScroll.nodeList[index] = itemGo;
         (UI_FConsumeScroll.GetComponent<UIScrollView>() as UIScrollView).ResetPosition();
     }
 
@@ -378,9 +378,9 @@ public class ArmySummonBossSummonView : BaseViewWidgets
             };
         });
 
-        GameObject go2 = commonItem.gameObject;
-        go2.SetActive(true);
-        UI_FConsumeScroll.nodeList[index] = go2;
+        GameObject itemGo = commonItem.gameObject;
+        itemGo.SetActive(true);
+        UI_FConsumeScroll.nodeList[index] = itemGo;
     }
 
     /// <summary>
