@@ -568,10 +568,10 @@ public class GoddessGiftView : BaseViewWidgets
 									{
 										GuardAthenaModel.inst.Rebirth(herosid);
 									}
-									GuardAthenaView _GuardAthenaView = BaseView.getView<GuardAthenaView>();
+									GuardAthenaView guardAthenaView = BaseView.getView<GuardAthenaView>();
 									DelayRun((CallBack)delegate
 									{
-										_GuardAthenaView.LoadAthenaHP();
+										guardAthenaView.LoadAthenaHP();
 									});
 								}
 							}
