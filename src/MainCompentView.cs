@@ -270,9 +270,7 @@ public class MainCompentView : BaseView
     {
         GameObject go = _go.transform.Find("redPoint").gameObject;
         go.SetActive(false);
-        UISprite redPoint = null;
-        redPoint = go.transform.GetComponent<UISprite>();
-        return redPoint;
+        return go.transform.GetComponent<UISprite>();
     }
     bool redPointState = false;
     /// <summary>
