@@ -7,7 +7,7 @@ using System;
 public class JoinSociatyNet : GameNetBase {
 	JoinSociatyNetType msgType;
 	CallBack mCallBack;
-	CallBack<object> mCallBack1;
+	CallBack<object> mResultCallBack;
 
     public void GetSociatyInfo(CallBack callback = null)
 	{
@@ -22,7 +22,7 @@ public class JoinSociatyNet : GameNetBase {
 	
 	public void CreateSociaty(string name,string declaration,string badgeid, CallBack<object> callback = null)
 	{
-		mCallBack1 = callback;
+		mResultCallBack = callback;
 		msgType = JoinSociatyNetType.CREATE_SOCIATY;
 		ErlKVMessage kv = new ErlKVMessage("/sgame/army/create_army");
 		kv.addValue("armyname", new ErlString(name));
@@ -41,7 +41,7 @@ public class JoinSociatyNet : GameNetBase {
 			GlobalEvent.dispatch(eEventName.SmallTipsShow,Lang.get("ScriptLang_702"));
 			return;
 		}
-		mCallBack1 = callback;
+		mResultCallBack = callback;
 		msgType = JoinSociatyNetType.APPLY_JOIN_SOCIATY;
 		ErlKVMessage kv = new ErlKVMessage("/sgame/army/apply_army");
 		kv.addValue("armyuid", new ErlString(uid));
@@ -70,7 +70,7 @@ public class JoinSociatyNet : GameNetBase {
 
 	public void FindSociaty(string name,CallBack<object> callback)
 	{
-		mCallBack1 = callback;
+		mResultCallBack = callback;
 		msgType = JoinSociatyNetType.FIND_SOCIATY;
 		ErlKVMessage kv = new ErlKVMessage("/sgame/army/search_army_info");
 		kv.addValue("armyname", new ErlString(name));
@@ -115,8 +115,8 @@ public class JoinSociatyNet : GameNetBase {
                 return;
             if (array.Value[0].getValueString().Equals("ok"))
             {
-                if (mCallBack1 != null)
-                    mCallBack1(array.Value[1].getValueString());
+                if (mResultCallBack != null)
+                    mResultCallBack(array.Value[1].getValueString());
                 return;
             }
         }
@@ -201,9 +201,9 @@ public class JoinSociatyNet : GameNetBase {
             var result = reply.Value[0].getValueString();
             if (result.Equals("ok"))
             {
-                if (mCallBack1 != null)
+                if (mResultCallBack != null)
                 {
-                    mCallBack1(reply.Value[1] as ErlArray);
+                    mResultCallBack(reply.Value[1] as ErlArray);
                 }
                 return;
             }
@@ -211,38 +211,38 @@ public class JoinSociatyNet : GameNetBase {
         // Both "army_add_ok" and "add_ok" are reported to the caller as "add_ok".
         if (erro_ret != null && (erro_ret.getValueString().Equals("army_add_ok") || erro_ret.getValueString().Equals("add_ok")))
         {
-            if (mCallBack1 != null)
-                mCallBack1("add_ok");
+            if (mResultCallBack != null)
+                mResultCallBack("add_ok");
         }
         else if (erro_ret != null && erro_ret.getValueString().Equals("apply_err"))
         {
-            if (mCallBack1 != null)
-                mCallBack1("apply_err");
+            if (mResultCallBack != null)
+                mResultCallBack("apply_err");
         }
         else if (erro_ret != null && erro_ret.getValueString().Equals("apply_level_err"))
         {
-            if (mCallBack1 != null)
-                mCallBack1("apply_level_err");
+            if (mResultCallBack != null)
+                mResultCallBack("apply_level_err");
         }
         else if (erro_ret != null && erro_ret.getValueString().Equals("apply_dissolve_err"))
         {
-            if (mCallBack1 != null)
-                mCallBack1("apply_dissolve_err");
+            if (mResultCallBack != null)
+                mResultCallBack("apply_dissolve_err");
         }
         else if (erro_ret != null && erro_ret.getValueString().Equals("apply_limit")) //你已经申请了10个工会
         {
-            if (mCallBack1 != null)
-                mCallBack1("apply_limit");
+            if (mResultCallBack != null)
+                mResultCallBack("apply_limit");
         }
         else if (erro_ret != null && erro_ret.getValueString().Equals("army_number_limit")) //该工会成员人数已达上限
         {
-            if (mCallBack1 != null)
-                mCallBack1("army_number_limit");
+            if (mResultCallBack != null)
+                mResultCallBack("army_number_limit");
         }
         else if (erro_ret != null && erro_ret.getValueString().Equals("operate_err"))
         {
-            if (mCallBack1 != null)
-                mCallBack1("operate_err");
+            if (mResultCallBack != null)
+                mResultCallBack("operate_err");
         }
         else
         {
@@ -315,8 +315,8 @@ public class JoinSociatyNet : GameNetBase {
         // "not_find" passes null to the callback, so callers must handle a null result.
         if(erro_ret!=null && erro_ret.getValueString().Equals("not_find"))
         {
-            if (mCallBack1 != null)
-                mCallBack1(null);
+            if (mResultCallBack != null)
+                mResultCallBack(null);
         }
         else
         {
@@ -337,8 +337,8 @@ public class JoinSociatyNet : GameNetBase {
                     data.State = 0;
                 else
                     data.State = 1;
-                if (mCallBack1 != null)
-                    mCallBack1(data);
+                if (mResultCallBack != null)
+                    mResultCallBack(data);
             }
         }
     }
