@@ -197,16 +197,16 @@ public class RankListPanelView : BaseView {
 		if (obj == null) return;
 		if (obj == m_lastSelect) return;
 
-			Vector3 tempV3 = obj.transform.localPosition;
-			obj.transform.localPosition = new Vector3 (469f, tempV3.y, tempV3.z); 
+			Vector3 pos = obj.transform.localPosition;
+			obj.transform.localPosition = new Vector3 (469f, pos.y, pos.z); 
 			obj.transform.Find ("LabelNormal").gameObject.SetActive (false);
 			obj.transform.Find ("LabelSelect").gameObject.SetActive (true);
 			obj.GetComponent<UISprite> ().spriteName = "tab_red";
 			obj.GetComponent<FUIButton>().normalSprite = "tab_red";
 
 			if (m_lastSelect != null) {
-				Vector3 tempV32 = m_lastSelect.transform.localPosition;
-				m_lastSelect.transform.localPosition = new Vector3 (m_initPosX, tempV32.y, tempV32.z);
+				Vector3 oldPos = m_lastSelect.transform.localPosition;
+				m_lastSelect.transform.localPosition = new Vector3 (m_initPosX, oldPos.y, oldPos.z);
 				m_lastSelect.transform.Find ("LabelNormal").gameObject.SetActive (true);
 				m_lastSelect.transform.Find ("LabelSelect").gameObject.SetActive (false);
 				m_lastSelect.GetComponent<UISprite> ().spriteName = "tab_blue";
