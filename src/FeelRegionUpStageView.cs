@@ -418,11 +418,11 @@ public class FeelRegionUpStageView : BaseViewWidgets
     private string GetAddProp(FeelRegionUpStageConfig current, FeelRegionUpStageConfig next, bool isNext)
     {
         string value = GetAddProp(current.fixProp, next.fixProp, isNext, false);
-        string value2 = GetAddProp(current.percentProp, next.percentProp, isNext, true);
-        if (!string.IsNullOrEmpty(value2))
+        string percentText = GetAddProp(current.percentProp, next.percentProp, isNext, true);
+        if (!string.IsNullOrEmpty(percentText))
         {
-            if (string.IsNullOrEmpty(value)) value = value2;
-            else value = value + "\n" + value2;
+            if (string.IsNullOrEmpty(value)) value = percentText;
+            else value = value + "\n" + percentText;
         }
         return value;
     }
@@ -445,7 +445,7 @@ public class FeelRegionUpStageView : BaseViewWidgets
                 if (value.Length > 0) value += "\n";
                 if (isNext)
                 {
-                    float num = 0;
+                    float propValue = 0;
                     // For the next column the value comes from the next config row with the same
                     // key; if none matches the shown value is 0.
                     for (int j = 0; j < next.Length; j++)
@@ -455,39 +455,39 @@ public class FeelRegionUpStageView : BaseViewWidgets
                             float addNum = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, next[j][0], isPercent);
                             if (isPercent)
                             {
-                                num = Utils.StrToFloat(next[j][1].Split('%')[0]) / 100;
-                                num += addNum;
+                                propValue = Utils.StrToFloat(next[j][1].Split('%')[0]) / 100;
+                                propValue += addNum;
                                 // Rounding to four places before multiplying by 100 keeps float
                                 // noise out of the text, e.g. 0.1700001 shows as 17.
-                                num = (float)Math.Round(num, 4);
+                                propValue = (float)Math.Round(propValue, 4);
                             }
                             else
                             {
-                                num = Utils.StrToFloat(next[j][1]);
-                                num += addNum;
+                                propValue = Utils.StrToFloat(next[j][1]);
+                                propValue += addNum;
                             }
                             break;
                         }
                     }
-                    string str = isPercent ? (num * 100) + "%" : num + "";
+                    string str = isPercent ? (propValue * 100) + "%" : propValue + "";
                     value = value + "+" + str;
                 }
                 else
                 {
                     float addNum = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, current[i][0], isPercent);
-                    float num = 0;
+                    float propValue = 0;
                     if (isPercent)
                     {
-                        num = Utils.StrToFloat(current[i][1].Split('%')[0]) / 100;
-                        num += addNum;
-                        num = (float)Math.Round(num, 4);
+                        propValue = Utils.StrToFloat(current[i][1].Split('%')[0]) / 100;
+                        propValue += addNum;
+                        propValue = (float)Math.Round(propValue, 4);
                     }
                     else
                     {
-                        num = Utils.StrToFloat(current[i][1]);
-                        num += addNum;
+                        propValue = Utils.StrToFloat(current[i][1]);
+                        propValue += addNum;
                     }
-                    string str = isPercent ? (num * 100) + "%" : num + "";
+                    string str = isPercent ? (propValue * 100) + "%" : propValue + "";
                     value = value + Lang.get(current[i][0]) + " +" + str;
                 }
             }
@@ -504,30 +504,30 @@ public class FeelRegionUpStageView : BaseViewWidgets
                     if (value.Length > 0) value += "\n";
                     if (isNext)
                     {
-                        float num = 0;
+                        float propValue = 0;
                         float addNum = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, next[i][0], isPercent);
                         if (isPercent)
                         {
-                            num = Utils.StrToFloat(next[i][1].Split('%')[0]) / 100;
-                            num += addNum;
-                            num = (float)Math.Round(num, 4);
+                            propValue = Utils.StrToFloat(next[i][1].Split('%')[0]) / 100;
+                            propValue += addNum;
+                            propValue = (float)Math.Round(propValue, 4);
                         }
                         else
                         {
-                            num = Utils.StrToFloat(next[i][1]);
-                            num += addNum;
+                            propValue = Utils.StrToFloat(next[i][1]);
+                            propValue += addNum;
                         }
 
-                        string str = isPercent ? (num * 100) + "%" : num + "";
+                        string str = isPercent ? (propValue * 100) + "%" : propValue + "";
                         value = value + "+" + str;
                     }
                     else
                     {
                         float addNum = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, next[i][0], isPercent);
-                        float num = 0;
-                        if (isPercent) num = (float)Math.Round(addNum, 4);
-                        else num = addNum;
-                        string str = isPercent ? (num * 100) + "%" : num + "";
+                        float propValue = 0;
+                        if (isPercent) propValue = (float)Math.Round(addNum, 4);
+                        else propValue = addNum;
+                        string str = isPercent ? (propValue * 100) + "%" : propValue + "";
                         value = value + Lang.get(next[i][0]) + " +" + str;
                     }
 
@@ -667,17 +667,17 @@ public class FeelRegionUpStageView : BaseViewWidgets
                         if (nextPerKey.Equals(currentPerKey) && GameUtils.IsShowProp(currentPerKey))
                         {
                             float addValue = (float)MicrocosmModel.inst.GetFeelEvoProp(lastData, currentPerKey, true);
-                            var num = Utils.StrToFloat(currentPerValStr.Split('%')[0]) / 100 + addValue;
-                            num = (float)Math.Round(num, 4);
+                            var currentPercent = Utils.StrToFloat(currentPerValStr.Split('%')[0]) / 100 + addValue;
+                            currentPercent = (float)Math.Round(currentPercent, 4);
 
                             addValue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, currentPerKey, true);
-                            var num2 = Utils.StrToFloat(nextPerValStr.Split('%')[0]) / 100 + addValue;
-                            num2 = (float)Math.Round(num2, 4);
+                            var nextPercent = Utils.StrToFloat(nextPerValStr.Split('%')[0]) / 100 + addValue;
+                            nextPercent = (float)Math.Round(nextPercent, 4);
 
                             UpInfo upInfo2 = new UpInfo();
                             upInfo2.propName = Lang.get(nextPerKey) + ":";
-                            upInfo2.currentVal = "+" + (num * 100) + "%";
-                            upInfo2.nextVal = "+" + (num2 * 100) + "%";
+                            upInfo2.currentVal = "+" + (currentPercent * 100) + "%";
+                            upInfo2.nextVal = "+" + (nextPercent * 100) + "%";
                             upInfos.Add(upInfo2);
 
                             next2Val = true;
@@ -688,16 +688,16 @@ public class FeelRegionUpStageView : BaseViewWidgets
                     if (!next2Val && GameUtils.IsShowProp(nextPerKey))
                     {
                         float addValue = (float)MicrocosmModel.inst.GetFeelEvoProp(lastData, nextPerKey, true);
-                        var num = (float)Math.Round(addValue, 4);
+                        var currentPercent = (float)Math.Round(addValue, 4);
 
                         addValue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, nextPerKey, true);
-                        var num2 = Utils.StrToFloat(nextPerValStr.Split('%')[0]) / 100 + addValue;
-                        num2 = (float)Math.Round(num2, 4);
+                        var nextPercent = Utils.StrToFloat(nextPerValStr.Split('%')[0]) / 100 + addValue;
+                        nextPercent = (float)Math.Round(nextPercent, 4);
 
                         UpInfo upInfo2 = new UpInfo();
                         upInfo2.propName = Lang.get(nextPerKey) + ":";
-                        upInfo2.currentVal = "+" + (num * 100) + "%";
-                        upInfo2.nextVal = "+" + (num2 * 100) + "%";
+                        upInfo2.currentVal = "+" + (currentPercent * 100) + "%";
+                        upInfo2.nextVal = "+" + (nextPercent * 100) + "%";
                         upInfos.Add(upInfo2);
                     }
                 }
@@ -723,15 +723,15 @@ public class FeelRegionUpStageView : BaseViewWidgets
                             // Without a snapshot both columns share the current evolution bonus,
                             // so only the config values differ.
                             float addValue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, currentPerKey, true);
-                            var num = Utils.StrToFloat(currentPerValStr.Split('%')[0]) / 100 + addValue;
-                            num = (float)Math.Round(num, 4);
-                            var num2 = Utils.StrToFloat(nextPerValStr.Split('%')[0]) / 100 + addValue;
-                            num2 = (float)Math.Round(num2, 4);
+                            var currentPercent = Utils.StrToFloat(currentPerValStr.Split('%')[0]) / 100 + addValue;
+                            currentPercent = (float)Math.Round(currentPercent, 4);
+                            var nextPercent = Utils.StrToFloat(nextPerValStr.Split('%')[0]) / 100 + addValue;
+                            nextPercent = (float)Math.Round(nextPercent, 4);
 
                             UpInfo upInfo2 = new UpInfo();
                             upInfo2.propName = Lang.get(nextPerKey) + ":";
-                            upInfo2.currentVal = "+" + (num * 100) + "%";
-                            upInfo2.nextVal = "+" + (num2 * 100) + "%";
+                            upInfo2.currentVal = "+" + (currentPercent * 100) + "%";
+                            upInfo2.nextVal = "+" + (nextPercent * 100) + "%";
                             upInfos.Add(upInfo2);
 
                             next2Val = true;
@@ -742,14 +742,14 @@ public class FeelRegionUpStageView : BaseViewWidgets
                     if (!next2Val && GameUtils.IsShowProp(nextPerKey))
                     {
                         float addValue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, nextPerKey, true);
-                        var num = (float)Math.Round(addValue, 4);
-                        var num2 = Utils.StrToFloat(nextPerValStr.Split('%')[0]) / 100 + addValue;
-                        num2 = (float)Math.Round(num2, 4);
+                        var currentPercent = (float)Math.Round(addValue, 4);
+                        var nextPercent = Utils.StrToFloat(nextPerValStr.Split('%')[0]) / 100 + addValue;
+                        nextPercent = (float)Math.Round(nextPercent, 4);
 
                         UpInfo upInfo2 = new UpInfo();
                         upInfo2.propName = Lang.get(nextPerKey) + ":";
-                        upInfo2.currentVal = "+" + (num * 100) + "%";
-                        upInfo2.nextVal = "+" + (num2 * 100) + "%";
+                        upInfo2.currentVal = "+" + (currentPercent * 100) + "%";
+                        upInfo2.nextVal = "+" + (nextPercent * 100) + "%";
                         upInfos.Add(upInfo2);
                     }
                 }
