@@ -766,7 +766,7 @@ public class ActivitySevenDayModel : BaseModel,IIconTips
 	public void OnGo(ActivitySevenDayData award)
 	{
 		eEventName eventName=(eEventName)Enum.Parse(typeof(eEventName),award.baseData.goTo[0]);
-		object obj = null;
+		object screenArg = null;
 		if(award.baseData.goTo.Length>1)
 		{
 
@@ -776,7 +776,7 @@ public class ActivitySevenDayModel : BaseModel,IIconTips
 				{
 					// For the "JY" style, nothing opens if no chapter is available; the tip text
 					// comes back through the out parameter.
-					obj=(LevelStyle)Enum.Parse(typeof(LevelStyle),award.baseData.goTo[1]);
+					screenArg=(LevelStyle)Enum.Parse(typeof(LevelStyle),award.baseData.goTo[1]);
 					string chaper = string.Empty;
 					if(!LevelModel.inst.CheckJYChaper(out chaper))
 					{
@@ -787,10 +787,10 @@ public class ActivitySevenDayModel : BaseModel,IIconTips
 			}
 			else if(award.baseData.goTo[0].Equals("LevelDescShow"))
 			{
-				obj=award.baseData.goTo[1];
+				screenArg=award.baseData.goTo[1];
 				// A level target opens only if that level is open; otherwise a tip is shown and
 				// nothing else happens.
-				if(!LevelModel.inst.CheckLevelOpen(obj.ToString()))
+				if(!LevelModel.inst.CheckLevelOpen(screenArg.ToString()))
 				{
 					GlobalEvent.dispatch(eEventName.SmallTipsShow,Lang.get("tips_currentChapterNotOpen"),Vector3.zero);
 					return;
@@ -799,10 +799,10 @@ public class ActivitySevenDayModel : BaseModel,IIconTips
 			else if(award.baseData.goTo[0].Equals("HeroBgShow"))
 			{
 				GlobalEvent.dispatch(eEventName.LevelClose);
-				obj=Utils.ObjToInt(award.baseData.goTo[1]);
+				screenArg=Utils.ObjToInt(award.baseData.goTo[1]);
 				// The skill, cloth and microcosm pages each require their function to be unlocked,
 				// or a tip is shown and the method returns.
-				if((HeroRoleModel.HeroRoleIndex)obj==HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_JINENG_1)
+				if((HeroRoleModel.HeroRoleIndex)screenArg==HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_JINENG_1)
 				{
 					FunOpenData data = FunOpenManager.GetInstance ().GetFunOpenData (eFunOpenType.SkillPage);
 					if (!data.Flag) {
@@ -810,7 +810,7 @@ public class ActivitySevenDayModel : BaseModel,IIconTips
 						return;
 					}
 				}
-				if((HeroRoleModel.HeroRoleIndex)obj==HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_SHENGYI_2)
+				if((HeroRoleModel.HeroRoleIndex)screenArg==HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_SHENGYI_2)
 				{
 					FunOpenData data = FunOpenManager.GetInstance ().GetFunOpenData (eFunOpenType.ClothPage);
 					if (!data.Flag) {
@@ -818,7 +818,7 @@ public class ActivitySevenDayModel : BaseModel,IIconTips
 						return;
 					}
 				}
-				if((HeroRoleModel.HeroRoleIndex)obj==HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_XIAOYUZHOU_3)
+				if((HeroRoleModel.HeroRoleIndex)screenArg==HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_XIAOYUZHOU_3)
 				{
 					FunOpenData data = FunOpenManager.GetInstance ().GetFunOpenData (eFunOpenType.MicrocosmoPage);
 					if (!data.Flag) {
@@ -861,14 +861,14 @@ public class ActivitySevenDayModel : BaseModel,IIconTips
 				} else {
 					// Both show and close events share one SyncUiEvent, and TryFinish runs only
 					// after both have been dispatched.
-					SyncUiEvent syncEvent = new SyncUiEvent (obj);
+					SyncUiEvent syncEvent = new SyncUiEvent (screenArg);
 					GlobalEvent.dispatch (eventName,syncEvent);
 					GlobalEvent.dispatch (eEventName.ActivitySevendayClose);
 					syncEvent.TryFinish ();
 				}
 			} else if (eventName == eEventName.HeroBgShow) {
-				if (!(obj != null && (HeroRoleModel.HeroRoleIndex)obj != HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_JINENG_1 && (HeroRoleModel.HeroRoleIndex)obj != HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_SHENGYI_2) || (HeroRoleModel.HeroRoleIndex)obj == HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_XIAOYUZHOU_3) {
-					SyncUiEvent syncEvent = new SyncUiEvent (obj);
+				if (!(screenArg != null && (HeroRoleModel.HeroRoleIndex)screenArg != HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_JINENG_1 && (HeroRoleModel.HeroRoleIndex)screenArg != HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_SHENGYI_2) || (HeroRoleModel.HeroRoleIndex)screenArg == HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_XIAOYUZHOU_3) {
+					SyncUiEvent syncEvent = new SyncUiEvent (screenArg);
 					GlobalEvent.dispatch (eventName, syncEvent);
 					GlobalEvent.dispatch (eEventName.ActivitySevendayClose, syncEvent);
 					syncEvent.TryFinish ();
@@ -879,7 +879,7 @@ public class ActivitySevenDayModel : BaseModel,IIconTips
 					GlobalEvent.dispatch (eEventName.SmallTipsShow, data.TipStr, UnityEngine.Vector3.zero);
 					return;
 				} else {
-					SyncUiEvent syncEvent = new SyncUiEvent (obj);
+					SyncUiEvent syncEvent = new SyncUiEvent (screenArg);
 					GlobalEvent.dispatch (eventName, syncEvent);
 					GlobalEvent.dispatch (eEventName.ActivitySevendayClose,syncEvent);
 					syncEvent.TryFinish ();
@@ -890,7 +890,7 @@ public class ActivitySevenDayModel : BaseModel,IIconTips
 					GlobalEvent.dispatch (eEventName.SmallTipsShow, data.TipStr, UnityEngine.Vector3.zero);
 					return;
 				} else {
-					SyncUiEvent syncEvent = new SyncUiEvent (obj);
+					SyncUiEvent syncEvent = new SyncUiEvent (screenArg);
 					GlobalEvent.dispatch (eventName, syncEvent);
 					GlobalEvent.dispatch (eEventName.ActivitySevendayClose,syncEvent);
 					syncEvent.TryFinish ();
@@ -898,17 +898,17 @@ public class ActivitySevenDayModel : BaseModel,IIconTips
 			} else if (eventName == eEventName.LevelShow || eventName == eEventName.LevelDescShow) {
 				// With no goTo[1], the level screen opens with its default view. Otherwise "JY"
 				// selects the chapter style and any other value selects a plain level id.
-				if (obj == null) {
+				if (screenArg == null) {
 					GlobalEvent.dispatch (eventName);	
 				} else {
 					GlobalEvent.dispatch (eventName, new LevelShowInfo {
 						style = award.baseData.goTo [1].Equals ("JY") ? LevelStyle.JY : LevelStyle.PT,
-						levelId = obj.ToString()
+						levelId = screenArg.ToString()
 					});
 				}
 				GlobalEvent.dispatch (eEventName.ActivitySevendayClose);
 			} else {
-				GlobalEvent.dispatch (eventName, obj);
+				GlobalEvent.dispatch (eventName, screenArg);
 				GlobalEvent.dispatch (eEventName.ActivitySevendayClose);
 
 			}
