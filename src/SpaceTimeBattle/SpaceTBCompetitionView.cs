@@ -460,20 +460,15 @@ namespace SpaceTimeBattle
             var ni = centerNum - num;
             if (ni == 0)
                 return;
-            int centerNum2, index;
             if (ni <= 0)
             {
-                centerNum2 = centerNum + 1;
-                centerNum = centerNum2;
-                index = centerNum2;
+                centerNum = centerNum + 1;
             }
             else
             {
-                centerNum2 = centerNum - 1;
-                centerNum = centerNum2;
-                index = centerNum2;
+                centerNum = centerNum - 1;
             }
-            this.ChangeDatesPos(index, true, () =>
+            this.ChangeDatesPos(centerNum, true, () =>
             {
                 this.SetDateColor(centerNum);
                 this.UI_Mask.SetActive(false);
@@ -490,13 +485,13 @@ namespace SpaceTimeBattle
                 // slot is its offset from the centre item plus 3. For example, with currentNum 5,
                 // item 4 lands in slot 2 and item 9 would be slot 7, so it is clamped to slot 6.
                 // Items beyond either edge stack on the end slots.
-                int num = 3 - currentNum + i;
-                if (num < 0)
+                int slot = 3 - currentNum + i;
+                if (slot < 0)
                 {
                     this.dateObjList[i].transform.localPosition = this.mPosArr[0];
                     this.dateObjList[i].transform.localEulerAngles = this.mRotationArr[0];
                 }
-                else if (num > 6)
+                else if (slot > 6)
                 {
                     this.dateObjList[i].transform.localPosition = this.mPosArr[6];
                     this.dateObjList[i].transform.localEulerAngles = this.mRotationArr[6];
@@ -505,22 +500,22 @@ namespace SpaceTimeBattle
                 {
                     if (!isTween)
                     {
-                        this.dateObjList[i].transform.localPosition = this.mPosArr[num];
-                        this.dateObjList[i].transform.localEulerAngles = this.mRotationArr[num];
+                        this.dateObjList[i].transform.localPosition = this.mPosArr[slot];
+                        this.dateObjList[i].transform.localEulerAngles = this.mRotationArr[slot];
                     }
                     else
                     {
-                        Hashtable hashtable = new Hashtable {
+                        Hashtable rotationArgs = new Hashtable {
                             {
                                 "btn",
                                 this.dateObjList[i]
                             },
                             {
                                 "rotation",
-                                this.mRotationArr[num]
+                                this.mRotationArr[slot]
                             }
                         };
-                        Hashtable hashtable2 = new Hashtable {
+                        Hashtable moveArgs = new Hashtable {
                             {
                                 "easetype",
                                 iTween.EaseType.linear
@@ -531,7 +526,7 @@ namespace SpaceTimeBattle
                             },
                             {
                                 "position",
-                                this.mPosArr[num]
+                                this.mPosArr[slot]
                             },
                             {
                                 "onstart",
@@ -539,7 +534,7 @@ namespace SpaceTimeBattle
                             },
                             {
                                 "onstartparams",
-                                hashtable
+                                rotationArgs
                             },
                             {
                                 "onstarttarget",
@@ -550,8 +545,8 @@ namespace SpaceTimeBattle
                         // callback. This means OneByOne advances once per step, not once per moved
                         // item. If the centre item falls outside the tweened range, no callback
                         // fires.
-                        if (num == 3 && callBack != null)  hashtable2.Add("f_oncomplete", callBack);
-                        iTween.MoveTo(this.dateObjList[i], hashtable2);
+                        if (slot == 3 && callBack != null)  moveArgs.Add("f_oncomplete", callBack);
+                        iTween.MoveTo(this.dateObjList[i], moveArgs);
                     }
                 }
             }
@@ -564,12 +559,12 @@ namespace SpaceTimeBattle
         private void OnUpdateRotation(Hashtable param)
         {
             GameObject go = (GameObject)param["btn"];
-            Vector3 vector3 = (Vector3)param["rotation"];
-            Hashtable hashtable = new Hashtable
+            Vector3 rotation = (Vector3)param["rotation"];
+            Hashtable rotateArgs = new Hashtable
             {
                 {
                     "rotation",
-                    vector3
+                    rotation
                 },
                 {
                     "time",
@@ -580,7 +575,7 @@ namespace SpaceTimeBattle
                     this.ITweenType
                 }
             };
-            iTween.RotateTo(go, hashtable);
+            iTween.RotateTo(go, rotateArgs);
         }
 
         private void OnMoveOver()
@@ -1082,7 +1077,7 @@ namespace SpaceTimeBattle
             }
 
             var childNum = grid.childCount;
-            var num = -1;
+            var iconIndex = -1;
             // Every lineup icon is hidden first, so icons left over from a longer earlier lineup
             // do not stay visible. All teams are then flattened into a single grid.
             for (var i = 0; i < childNum; i++)
@@ -1093,10 +1088,10 @@ namespace SpaceTimeBattle
             {
                 for (var j = 0; j < data.AttackTeams[i].Count; j++)
                 {
-                    num++;
-                    if (num < childNum)
+                    iconIndex++;
+                    if (iconIndex < childNum)
                     {
-                        var t = grid.GetChild(num);
+                        var t = grid.GetChild(iconIndex);
                         this.LoadRoleIcon(t, data.AttackTeams[i][j]);
                     }
                     else
