@@ -233,15 +233,15 @@ public class MainUIBannerWidget : BaseViewWidgets
     /// </summary>
     private int GetCanShowIndex()
     {
-        int num = showIndex;
+        int index = showIndex;
         int i = 0;
         for (int count = funList.Count; i < count; i++)
         {
-            num++;
-            num %= funList.Count;
-            if (GetShow(funList[num].funType))
+            index++;
+            index %= funList.Count;
+            if (GetShow(funList[index].funType))
             {
-                return num;
+                return index;
             }
         }
 
@@ -273,7 +273,7 @@ public class MainUIBannerWidget : BaseViewWidgets
             GuildFightModel inst = GuildFightModel.inst;
             if (inst.isOpenGuildFight && inst.applyData != null)
             {
-                int num = (int)inst.applyData.state;
+                int raceState = (int)inst.applyData.state;
                 // During the Open state the banner stays hidden until enrolment begins.
                 if (inst.applyData.state == RaceStateEnum.Open && STime.getNowUnixTime() < inst.applyData.ErollBeginTime)
                 {
@@ -281,7 +281,7 @@ public class MainUIBannerWidget : BaseViewWidgets
                 }
                 // Race states 0 to 3 show. For battleground type 1, the banner is shown only while
                 // isStateOk is false.
-                if (num >= 0 && num <= 3)
+                if (raceState >= 0 && raceState <= 3)
                 {
                     if (inst.battleGround.type.Equals(1))
                     {
@@ -311,9 +311,9 @@ public class MainUIBannerWidget : BaseViewWidgets
             }
             if (GuildDefinitelyModel.inst.StateData.limitState == GDLimitState.ok)
             {
-                int num2 = (int)GuildDefinitelyModel.inst.StateData.state;
+                int gdState = (int)GuildDefinitelyModel.inst.StateData.state;
                 // Shown only for states 3 to 6 inclusive, and only while limitState is ok.
-                if (num2 >= 3 && num2 <= 6)
+                if (gdState >= 3 && gdState <= 6)
                 {
                     return true;
                 }
@@ -327,10 +327,10 @@ public class MainUIBannerWidget : BaseViewWidgets
 
         if (type == MainUIBannerType.HonourWar)
         {
-            FunOpenData funOpenData2 = FunOpenManager.GetInstance().GetFunOpenData(eFunOpenType.HonourWar);
+            FunOpenData honourWarOpenData = FunOpenManager.GetInstance().GetFunOpenData(eFunOpenType.HonourWar);
             // A missing open-data entry does not hide this banner; only an entry with Flag false
             // does.
-            if (funOpenData2 != null && !funOpenData2.Flag)
+            if (honourWarOpenData != null && !honourWarOpenData.Flag)
             {
                 return false;
             }
@@ -344,8 +344,8 @@ public class MainUIBannerWidget : BaseViewWidgets
             {
                 return false;
             }
-            int num3 = (int)HonourWarModel.inst.currentStage;
-            if (num3 >= 1 && num3 <= 9)
+            int honourStage = (int)HonourWarModel.inst.currentStage;
+            if (honourStage >= 1 && honourStage <= 9)
             {
                 return true;
             }
@@ -354,14 +354,14 @@ public class MainUIBannerWidget : BaseViewWidgets
 
         if (type == MainUIBannerType.TeamServerWar)
         {
-            FunOpenData funOpenData3 = FunOpenManager.GetInstance().GetFunOpenData(eFunOpenType.TeamServerWar);
-            if (funOpenData3 == null || !funOpenData3.Flag)
+            FunOpenData teamServerWarOpenData = FunOpenManager.GetInstance().GetFunOpenData(eFunOpenType.TeamServerWar);
+            if (teamServerWarOpenData == null || !teamServerWarOpenData.Flag)
             {
                 return false;
             }
-            int num4 = (int)TeamServerWarModel.Inst.State;
+            int warState = (int)TeamServerWarModel.Inst.State;
             // State 1 with enrolment shows regardless of the begin or end time.
-            if (num4 == 1 && TeamServerWarModel.Inst.IsEnroll)
+            if (warState == 1 && TeamServerWarModel.Inst.IsEnroll)
             {
                 return true;
             }
@@ -370,7 +370,7 @@ public class MainUIBannerWidget : BaseViewWidgets
                 return false;
             }
             // Otherwise states 1 to 11 show until EndTime has passed.
-            if (num4 >= 1 && num4 <= 11 && !(STime.getNowUnixTime() > TeamServerWarModel.Inst.EndTime))
+            if (warState >= 1 && warState <= 11 && !(STime.getNowUnixTime() > TeamServerWarModel.Inst.EndTime))
             {
                 return true;
             }
@@ -381,9 +381,9 @@ public class MainUIBannerWidget : BaseViewWidgets
         {
             if (ThreeWorldModel.inst.Open(false))
             {
-                int num5 = ThreeWorldModel.inst.NowTimeFightState();
+                int fightState = ThreeWorldModel.inst.NowTimeFightState();
                 // Only fight state 0 shows.
-                if (num5 == 0)
+                if (fightState == 0)
                 {
                     return true;
                 }
@@ -444,9 +444,9 @@ public class MainUIBannerWidget : BaseViewWidgets
 
         if (type == MainUIBannerType.SpaceTimeBattle)
         {
-            FunOpenData funOpenData4 = FunOpenManager.GetInstance().GetFunOpenData(eFunOpenType.SpaceTimeBattle);
+            FunOpenData spaceTimeOpenData = FunOpenManager.GetInstance().GetFunOpenData(eFunOpenType.SpaceTimeBattle);
             // As with the earlier case, a missing open-data entry does not hide the banner.
-            if (funOpenData4 != null && !funOpenData4.Flag)
+            if (spaceTimeOpenData != null && !spaceTimeOpenData.Flag)
             {
                 return false;
             }
@@ -473,8 +473,8 @@ public class MainUIBannerWidget : BaseViewWidgets
         //水晶战场
         if (type == MainUIBannerType.CrystalBattle)
         {
-            FunOpenData funOpenData5 = FunOpenManager.GetInstance().GetFunOpenData(eFunOpenType.CrystalBattle);
-            if (funOpenData5 != null && !funOpenData5.Flag)
+            FunOpenData crystalOpenData = FunOpenManager.GetInstance().GetFunOpenData(eFunOpenType.CrystalBattle);
+            if (crystalOpenData != null && !crystalOpenData.Flag)
             {
                 return false;
             }
