@@ -118,24 +118,24 @@ public class TimeLimitLotteryNet : GameNetBase
         TimeLimitLotteryModel.inst.FreeLotteryCdTime = (o.Value[index++].getValueString().ToLong() + 2);
 
         //奖励展示
-        ErlArray list1 = o.Value[index++] as ErlArray;
-        int d = list1.Value.Length;
+        ErlArray awardArr = o.Value[index++] as ErlArray;
+        int d = awardArr.Value.Length;
         // The list is cleared before it is filled, so it always holds only the latest draw and an
         // empty list from the server empties it.
         TimeLimitLotteryModel.inst.LotteryAwardList.Clear();
         for (int i = 0; i < d; i++)
         {
-            AwardData m = new AwardData(list1.Value[i] as ErlArray);
+            AwardData m = new AwardData(awardArr.Value[i] as ErlArray);
             TimeLimitLotteryModel.inst.LotteryAwardList.Add(m);
         }
 
         //另外得到的奖励
-        list1 = o.Value[index++] as ErlArray;
-        d = list1.Value.Length;
+        awardArr = o.Value[index++] as ErlArray;
+        d = awardArr.Value.Length;
         TimeLimitLotteryModel.inst.LotteryOtherAwardList.Clear();
         for (int i = 0; i < d; i++)
         {
-            AwardData m = new AwardData(list1.Value[i] as ErlArray);
+            AwardData m = new AwardData(awardArr.Value[i] as ErlArray);
             TimeLimitLotteryModel.inst.LotteryOtherAwardList.Add(m);
         }
 
