@@ -452,7 +452,7 @@ internal class YearGiftView : BaseView
 
 
 	/// <summary>
-	/// flag is true when there is no cached guild name and flag2 when the player has no guild. If
+	/// noCachedGuild is true when there is no cached guild name and noGuild when the player has no guild. If
 	/// exactly one is empty, or both are set but differ, the guild packets belong to another guild
 	/// and are refetched. Otherwise the view builds now.
 	/// </summary>
@@ -460,21 +460,21 @@ internal class YearGiftView : BaseView
 
 	{
 
-		bool flag = YearGiftModel.inst.armyName.IsNullOrEmpty ();
+		bool noCachedGuild = YearGiftModel.inst.armyName.IsNullOrEmpty ();
 
-		bool flag2 = SociatySystemModel.s_instance.m_sociatyName.IsNullOrEmpty ();
+		bool noGuild = SociatySystemModel.s_instance.m_sociatyName.IsNullOrEmpty ();
 
-		if (flag == false && flag2) {
+		if (noCachedGuild == false && noGuild) {
 
 			RefreshArmyGift ();
 
-		} else if (flag && flag2 == false) {
+		} else if (noCachedGuild && noGuild == false) {
 
 			RefreshArmyGift ();
 
 		} else {
 
-			if (flag == false && flag2 == false) {
+			if (noCachedGuild == false && noGuild == false) {
 
 				if (YearGiftModel.inst.armyName.Equals (SociatySystemModel.s_instance.m_sociatyName) == false) {
 
