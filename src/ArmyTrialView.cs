@@ -43,9 +43,9 @@ public class ArmyTrialView : BaseView
 
         // The label starts from cached model counts, and the LevelTrial branch below updates it
         // after fresh data arrives.
-        int num = ArmyTrialModel.Inst.LevelTrialMaxCount - ArmyTrialModel.Inst.LevelTrialCount;
-        if (num > 0)
-            UI_TrialNum.text = Lang.get("galaxtBattleNumLabel") + num;
+        int cachedTrialsLeft = ArmyTrialModel.Inst.LevelTrialMaxCount - ArmyTrialModel.Inst.LevelTrialCount;
+        if (cachedTrialsLeft > 0)
+            UI_TrialNum.text = Lang.get("galaxtBattleNumLabel") + cachedTrialsLeft;
         else
             UI_TrialNum.text = Lang.get("tips_notEnoughChallengeCount");
         //召唤BOSS
@@ -66,9 +66,9 @@ public class ArmyTrialView : BaseView
                 GameNetBase.getNet<ArmyTrialNet>().LevelGetInfo(r =>
                     {
                         ChildView<LevelBossTrialView>();
-                        int num2 = ArmyTrialModel.Inst.LevelTrialMaxCount - ArmyTrialModel.Inst.LevelTrialCount;
-                        if (num2 > 0)
-                            UI_TrialNum.text = Lang.get("galaxtBattleNumLabel") + num2;
+                        int trialsLeft = ArmyTrialModel.Inst.LevelTrialMaxCount - ArmyTrialModel.Inst.LevelTrialCount;
+                        if (trialsLeft > 0)
+                            UI_TrialNum.text = Lang.get("galaxtBattleNumLabel") + trialsLeft;
                         else
                             UI_TrialNum.text = Lang.get("tips_notEnoughChallengeCount");
                     });
@@ -197,9 +197,9 @@ public class ArmyTrialView : BaseView
         });
         GameNetBase.getNet<ArmyTrialNet>().LevelGetInfo(r =>
         {
-            int num2 = ArmyTrialModel.Inst.LevelTrialMaxCount - ArmyTrialModel.Inst.LevelTrialCount;
-            if (num2 > 0)
-                UI_TrialNum.text = Lang.get("galaxtBattleNumLabel") + num2;
+            int trialsLeft = ArmyTrialModel.Inst.LevelTrialMaxCount - ArmyTrialModel.Inst.LevelTrialCount;
+            if (trialsLeft > 0)
+                UI_TrialNum.text = Lang.get("galaxtBattleNumLabel") + trialsLeft;
             else
                 UI_TrialNum.text = Lang.get("tips_notEnoughChallengeCount");
         });
