@@ -122,33 +122,33 @@ public class PauseView : BaseView
             // description panel, keyed by levelConfig.id.
             if (GameUtils.ConvertLevelType(levelConfig.cType) == Def.eSceneChildType.small)
             {
-                SyncUiEvent callBack1 = new SyncUiEvent();
-                callBack1.Combiner.AddCompletionCall(
+                SyncUiEvent syncEvent = new SyncUiEvent();
+                syncEvent.Combiner.AddCompletionCall(
                     delegate()
                     {
                         _callBack();
                     }
                 );
-                GlobalEvent.dispatch(eEventName.LevelShow, callBack1);
-                callBack1.TryFinish();
+                GlobalEvent.dispatch(eEventName.LevelShow, syncEvent);
+                syncEvent.TryFinish();
             }
             else
             {
-                SyncUiEvent callBack1 = new SyncUiEvent(new LevelShowInfo { levelId = levelConfig.id });
-                callBack1.Combiner.AddCompletionCall(
+                SyncUiEvent syncEvent = new SyncUiEvent(new LevelShowInfo { levelId = levelConfig.id });
+                syncEvent.Combiner.AddCompletionCall(
                     delegate()
                     {
                         _callBack();
                     }
                 );
-                GlobalEvent.dispatch(eEventName.LevelDescShow, callBack1);
-                callBack1.TryFinish();
+                GlobalEvent.dispatch(eEventName.LevelDescShow, syncEvent);
+                syncEvent.TryFinish();
             }
         }
         else if (levelConfig.type == Def.eSceneType.PVP)
         {
-            SyncUiEvent callBack1 = new SyncUiEvent();
-            callBack1.Combiner.AddCompletionCall(
+            SyncUiEvent syncEvent = new SyncUiEvent();
+            syncEvent.Combiner.AddCompletionCall(
                 delegate()
                 {
                     GlobalEvent.dispatch(eEventName.BattleUIClose);
@@ -156,15 +156,15 @@ public class PauseView : BaseView
                     GlobalEvent.dispatch(eEventName.ScreenMaskClose);
                 }
             );
-            GlobalEvent.dispatch(eEventName.ArenaViewShow, callBack1);
-            callBack1.TryFinish();
+            GlobalEvent.dispatch(eEventName.ArenaViewShow, syncEvent);
+            syncEvent.TryFinish();
         }
         else if (levelConfig.type == Def.eSceneType.QualificationUp)
         {
             // Same as the CLOTHFIGHT return, except the role view index is fixed at 6 instead of
             // the model's MHeroRoleIndex.
-            SyncUiEvent callBack1 = new SyncUiEvent(HeroRoleModel.inst.m_currentRoleConfig.Sid, HeroRoleModel.inst.IsShowRoleInfoBottom, 6, HeroRoleModel.inst.mIndex, HeroRoleModel.inst.mRoleList);
-            callBack1.Combiner.AddCompletionCall(
+            SyncUiEvent syncEvent = new SyncUiEvent(HeroRoleModel.inst.m_currentRoleConfig.Sid, HeroRoleModel.inst.IsShowRoleInfoBottom, 6, HeroRoleModel.inst.mIndex, HeroRoleModel.inst.mRoleList);
+            syncEvent.Combiner.AddCompletionCall(
                 delegate()
                 {
                     GlobalEvent.dispatch(eEventName.BattleUIClose);
@@ -172,13 +172,13 @@ public class PauseView : BaseView
                     GlobalEvent.dispatch(eEventName.ScreenMaskClose);
                 }
             );
-            GlobalEvent.dispatch(eEventName.HeroRoleShow, callBack1);
-            callBack1.TryFinish();
+            GlobalEvent.dispatch(eEventName.HeroRoleShow, syncEvent);
+            syncEvent.TryFinish();
         }
         else if (levelConfig.type == Def.eSceneType.SHARASOJYU)
         {
-            SyncUiEvent callBack1 = new SyncUiEvent();
-            callBack1.Combiner.AddCompletionCall(
+            SyncUiEvent syncEvent = new SyncUiEvent();
+            syncEvent.Combiner.AddCompletionCall(
                 delegate()
                 {
                     GlobalEvent.dispatch(eEventName.BattleUIClose);
@@ -186,8 +186,8 @@ public class PauseView : BaseView
                     GlobalEvent.dispatch(eEventName.ScreenMaskClose);
                 }
             );
-            GlobalEvent.dispatch(eEventName.SharasojyuShow, callBack1);
-            callBack1.TryFinish();
+            GlobalEvent.dispatch(eEventName.SharasojyuShow, syncEvent);
+            syncEvent.TryFinish();
         }
         else if (levelConfig.type == Def.eSceneType.Galaxy)
         {
