@@ -65,14 +65,14 @@ public class TeamServerWarGuessView : BaseViewWidgets
 
     private void InitAllItem()
     {
-        GameObject item1 = NGUITools.AddChild(mLeftRoot, mItem);
-        item1.SetActive(true);
+        GameObject leftItem = NGUITools.AddChild(mLeftRoot, mItem);
+        leftItem.SetActive(true);
         // SupportRate values are stored multiplied by 1000. For example, 1500 is shown as odds of
         // 1.5.
-        InitOneItem(mData.TeamLeft, item1.transform, mModel.SupportRate[0] / 1000f);
-        GameObject item2 = NGUITools.AddChild(mRightRoot, mItem);
-        item2.SetActive(true);
-        InitOneItem(mData.TeamRight, item2.transform, mModel.SupportRate[1] / 1000f);
+        InitOneItem(mData.TeamLeft, leftItem.transform, mModel.SupportRate[0] / 1000f);
+        GameObject rightItem = NGUITools.AddChild(mRightRoot, mItem);
+        rightItem.SetActive(true);
+        InitOneItem(mData.TeamRight, rightItem.transform, mModel.SupportRate[1] / 1000f);
     }
 
     private void InitOneItem(TeamServerWarTeamData data, Transform tran, float rate)
