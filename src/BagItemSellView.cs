@@ -76,8 +76,8 @@ public class BagItemSellView : BaseViewWidgets {
 	public void InitSellView(ItemData itemInfo) {
 		this.itemInfo = itemInfo;
 		item.transform.clearChild();
-        CommonItem item1 = GetWidgets<CommonItem>(RootView.ViewInfo.TransfDic["Item"], item);
-		item1.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo(itemInfo.baseData, 0, "", false));
+        CommonItem commonItem = GetWidgets<CommonItem>(RootView.ViewInfo.TransfDic["Item"], item);
+		commonItem.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo(itemInfo.baseData, 0, "", false));
 		// This assumes price has both entries. Callers only open the view for sellable items.
 		sellPrice.text = itemInfo.baseData.price[1].ToString();
 		moneyType.spriteName = GameUtils.GetIconNameByGoodsResType((GoodsResType) itemInfo.baseData.price[0]);
