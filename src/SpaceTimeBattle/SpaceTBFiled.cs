@@ -604,23 +604,23 @@ namespace SpaceTimeBattle
                 {
                     // A win label counts net wins: FightNum 5, FailNum 1 gives 4, and exactly 1
                     // shows the plain single-win text.
-                    int num = data.FightNum - data.FailNum;
-                    if (num == 1)
+                    int netWins = data.FightNum - data.FailNum;
+                    if (netWins == 1)
                         goLabelS.text = Lang.get("galaxyRTPVP_error_battle_win");
-                    else if (currentState == 4 && data.FailNum == 0 && num >= model.PromotionLine)
+                    else if (currentState == 4 && data.FailNum == 0 && netWins >= model.PromotionLine)
                         goLabelS.text = Lang.get("SpaceTimeBattle_Competition13");
                     else if (currentState == 4 && model.CurrentMatchState == SpaceTimeBattleModel.eSpaceTBMatchState.MatchOver && currentRound == 7 && data.FailNum == 1)
                         goLabelS.text = Lang.get("SpaceTimeBattle_Competition13");
                     else
-                        goLabelS.text = Lang.get("Summit_DanMinWin", num);
+                        goLabelS.text = Lang.get("Summit_DanMinWin", netWins);
                 }
                 else
                 {
-                    int num = data.FailNum;
+                    int failCount = data.FailNum;
                     // One loss or fewer shows the plain single-loss text.
-                    if (num <= 1)
+                    if (failCount <= 1)
                         goLabelS.text = Lang.get("galaxyRTPVP_error_battle_fail");
-                    else if (currentState == 4 && num >= model.OutLine)
+                    else if (currentState == 4 && failCount >= model.OutLine)
                     {
                         goLabelS.text = Lang.get("SpaceTimeBattle_Competition7");
                     }
