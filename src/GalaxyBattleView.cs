@@ -722,9 +722,9 @@ public class GalaxyBattleView : BaseView
     {
         // Only ranks 1–3 get a medal. Any other rank, including text that does not parse, returns
         // an empty string, and LoadRole then hides the icon.
-        int num = Utils.StrToInt(rank);
+        int rankNum = Utils.StrToInt(rank);
         string iconName = string.Empty;
-        switch (num)
+        switch (rankNum)
         {
             case 1:
                 iconName = "medal_gold";
