@@ -380,8 +380,7 @@ public class OtherStoreBuyView : BaseViewWidgets
     {
         // Rounds to the nearest count, so a slider value of 0.5 gives 50 out of 99, and a value near 0
         // gives 0, which is then lifted to 1 and the slider is snapped back.
-        float num = MAX_BUYCOUNT * mSlider.value;
-        sellCountValue = Mathf.RoundToInt(num);
+        sellCountValue = Mathf.RoundToInt(MAX_BUYCOUNT * mSlider.value);
         if (sellCountValue == 0)
         {
             sellCountValue = 1;
