@@ -273,11 +273,11 @@ public class ChooseRewardData
                 mGoodsType = Def.GoodsResType.item;
                 break;
             case AwardType.force_card:
-                ErlArray erl2 = serverData.Value[1] as ErlArray;
+                ErlArray cardArr = serverData.Value[1] as ErlArray;
                 // Card payload is nested [sid, value, count]; the sid fills both of the first two
                 // arguments.
-                mCardData = new RoleEquipCard.CardData(erl2.Value[0].getValueString(), erl2.Value[0].getValueString(), 0, erl2.Value[1].getValueString().ToInt()); 
-                mCount = erl2.Value[2].getValueString().ToInt();
+                mCardData = new RoleEquipCard.CardData(cardArr.Value[0].getValueString(), cardArr.Value[0].getValueString(), 0, cardArr.Value[1].getValueString().ToInt()); 
+                mCount = cardArr.Value[2].getValueString().ToInt();
                 mGoodsType = Def.GoodsResType.ForceCard;
                 break;
             case AwardType.stone:
@@ -289,22 +289,22 @@ public class ChooseRewardData
                 mGoodsType = Def.GoodsResType.item;
                 break;
             case AwardType.hero:
-                ErlArray erl3 = serverData.Value[1] as ErlArray;
-                string sid = erl3.Value[0].getValueString();
+                ErlArray heroArr = serverData.Value[1] as ErlArray;
+                string sid = heroArr.Value[0].getValueString();
                 mRoleData = new RoleData(GameConfig.get<RoleConfig>(sid));
 
                 int star = 0;
                 // Hero payload is [sid, count] or [sid, star, count]; without a star the config's
                 // original star is used.
-                if (erl3.Value.Length == 2)
+                if (heroArr.Value.Length == 2)
                 {
-                    mCount = erl3.Value[1].getValueString().ToInt();
+                    mCount = heroArr.Value[1].getValueString().ToInt();
                 }
 
-                if (erl3.Value.Length > 2)
+                if (heroArr.Value.Length > 2)
                 {
-                    star = erl3.Value[1].getValueString().ToInt();
-                    mCount = erl3.Value[2].getValueString().ToInt();
+                    star = heroArr.Value[1].getValueString().ToInt();
+                    mCount = heroArr.Value[2].getValueString().ToInt();
                 }
 
                 if (star > 0) mRoleData.Star = star;
