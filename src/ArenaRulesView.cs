@@ -207,13 +207,13 @@ public class ArenaRulesView : BaseViewWidgets
                 {
                     case Def.GoodsResType.item:
                         var awaedItem = this.GetWidgets<CommonItem>(mItemTemp, awaedGrid.transform);
-                        int num = 0;
+                        int itemCount = 0;
                         if (ArenaConfig.rewardContent[i][2] > 0)
                         {
-                            num = ArenaConfig.rewardContent[i][2];
+                            itemCount = ArenaConfig.rewardContent[i][2];
                         }
                         ItemConfig itemConfig = Config.get<ItemConfig>(ArenaConfig.rewardContent[i][1].ToString());
-                        awaedItem.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo(itemConfig, num) { C_Size = 0.8f ,C_IsClick=true});
+                        awaedItem.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo(itemConfig, itemCount) { C_Size = 0.8f ,C_IsClick=true});
                         break;
                     case Def.GoodsResType.coinArena:
                         if (ArenaConfig.rewardContent[i][2] > 0)
