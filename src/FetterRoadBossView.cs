@@ -184,16 +184,16 @@ public class FetterRoadBossView : BaseViewWidgets
                     // chosen roles.
                     if (_levelCondition.needSids.Length > 0)//必须得有一个上阵的唯一墨阵魂
                     {
-                        var flag = false;
+                        var hasNeededRole = false;
                         for (int i = 0; i < _levelCondition.needSids.Length; i++)
                         {
                             if (chooseRole.GetChooseRole().ContainsKey(_levelCondition.needSids[i]))
                             {
-                                flag = true;
+                                hasNeededRole = true;
                                 break;
                             }
                         }
-                        if (!flag)
+                        if (!hasNeededRole)
                         {
                             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("FetterRoad_Tips52"));
                             return;
