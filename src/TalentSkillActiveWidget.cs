@@ -346,8 +346,8 @@ public class TalentSkillActiveWidget : BaseViewWidgets
             label.text = Lang.get("AdamWar_Tips_1", have.ToString(), needCount.ToString());
 
         // canClick
-        FUIButton fUIButton = obj.transform.Find("icon").GetComponent<FUIButton>();
-        fUIButton.OnClickCallback =  delegate(GameObject go) {
+        FUIButton iconBtn = obj.transform.Find("icon").GetComponent<FUIButton>();
+        iconBtn.OnClickCallback =  delegate(GameObject go) {
             CompositeAndEquipmentViewShow(cfg, needCount);
         };
     }
@@ -385,9 +385,8 @@ public class TalentSkillActiveWidget : BaseViewWidgets
             long havaCount = mModel.GetGoodTypeCount(need.type);
             // Red when the player cannot afford it, brown otherwise. The colour compares the held
             // amount with need.num.
-            string tmp = string.Format("[{0}]{1}[-]", havaCount >= need.num ? "5f330d" : "9b1212",
+            mNeedVal.text = string.Format("[{0}]{1}[-]", havaCount >= need.num ? "5f330d" : "9b1212",
                         Lang.get("buy_vitality_needCost", need.num.ToString()));
-            mNeedVal.text = tmp;
             mMoney.spriteName = GameUtils.GetIconNameByGoodsResType(need.type);
             mNeedMoney.gameObject.SetActive(true);
             ByAlignCenter(mNeedMoney);
