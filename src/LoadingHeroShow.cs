@@ -264,8 +264,8 @@ public class LoadingHeroShow : BaseViewWidgets
             }
             for (int index = 0; index < roleCfg.originalStar; index++)
             {
-                GameObject obj = NGUITools.AddChild(grid.gameObject, prefab);
-                obj.SetActive(true);
+                GameObject starGo = NGUITools.AddChild(grid.gameObject, prefab);
+                starGo.SetActive(true);
             }
             grid.Reposition();
         }
