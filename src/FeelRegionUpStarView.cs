@@ -533,8 +533,8 @@ public class FeelRegionUpStarView : BaseViewWidgets
                                 {
                                     if (next[j].Length >= 3)
                                     {
-                                        string s2 = next[j][2];
-                                        if (s2.Equals("%"))
+                                        string unit = next[j][2];
+                                        if (unit.Equals("%"))
                                         {
                                             percent = true;
                                             val = Utils.StrToFloat(next[j][1]) / 10000;
@@ -563,8 +563,8 @@ public class FeelRegionUpStarView : BaseViewWidgets
                     {
                         if(!GameUtils.IsShowProp(current[i][0]))
                         {
-                            string s2 = current[i][2];
-                            if (s2.Equals("%"))
+                            string unit = current[i][2];
+                            if (unit.Equals("%"))
                             {
                                 if(current[i][0].Equals("BePHurtAttackAdd") || current[i][0].Equals("BeMHurtAttackAdd"))
                                 {
@@ -611,8 +611,8 @@ public class FeelRegionUpStarView : BaseViewWidgets
                                 {
                                     if (next[i].Length >= 3)
                                     {
-                                        string s2 = next[i][2];
-                                        if (s2.Equals("%"))
+                                        string unit = next[i][2];
+                                        if (unit.Equals("%"))
                                         {
                                             percent = true;
                                             val = Utils.StrToFloat(next[i][1]) / 10000;
@@ -631,8 +631,8 @@ public class FeelRegionUpStarView : BaseViewWidgets
                         {
                             if (next[i].Length >= 3)
                             {
-                                string s2 = next[i][2];
-                                if (s2.Equals("%"))
+                                string unit = next[i][2];
+                                if (unit.Equals("%"))
                                 {
                                 if (!GameUtils.IsShowProp(next[i][0]))
                                     {
