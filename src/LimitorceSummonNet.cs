@@ -105,8 +105,8 @@ public class LimitorceSummonNet : GameNetBase
             List<AwardData> awardData = new List<AwardData>();
             for (int j = 0; j < arr7.Value.Length; j++)
             {
-                AwardData data2 = new AwardData((ErlArray)arr7.Value[j]);
-                awardData.Add(data2);
+                AwardData award = new AwardData((ErlArray)arr7.Value[j]);
+                awardData.Add(award);
             }
             data.data = awardData;
             RankAwardList.Add(data);
@@ -124,8 +124,8 @@ public class LimitorceSummonNet : GameNetBase
             List<AwardData> awardData = new List<AwardData>();
             for (int j = 0; j < arr9.Value.Length; j++)
             {
-                AwardData data2 = new AwardData((ErlArray)arr9.Value[j]);
-                awardData.Add(data2);
+                AwardData award = new AwardData((ErlArray)arr9.Value[j]);
+                awardData.Add(award);
             }
             data.awards = awardData;
             integralAwardList.Add(data);
@@ -340,8 +340,8 @@ public class LimitorceSummonNet : GameNetBase
         List<AwardData> awardData = new List<AwardData>();
         for (int i = 0; i < array.Value.Length; i++)
         {
-            AwardData data2 = new AwardData((ErlArray)array.Value[i]);
-            awardData.Add(data2);
+            AwardData award = new AwardData((ErlArray)array.Value[i]);
+            awardData.Add(award);
         }      
         if (this.CallAward != null)
         {
@@ -377,8 +377,8 @@ public class LimitorceSummonNet : GameNetBase
         ErlArray arr2 = (ErlArray)array.Value[2];
         for (int i = 0; i < arr2.Value.Length; i++)
         {
-            AwardData data2 = new AwardData(arr2.Value[i] as ErlArray);
-            awardData.Add(data2);
+            AwardData award = new AwardData(arr2.Value[i] as ErlArray);
+            awardData.Add(award);
         }
 
         List<LotteryRewardData> lotteryRewardDatas = new List<LotteryRewardData>();
@@ -404,8 +404,8 @@ public class LimitorceSummonNet : GameNetBase
         // holds both groups.
         for (int i = 0; i < arr.Value.Length; i++)
         {
-            AwardData data2 = new AwardData(arr.Value[i] as ErlArray);
-            awardData.Add(data2);
+            AwardData award = new AwardData(arr.Value[i] as ErlArray);
+            awardData.Add(award);
         }
         if (CallDraw != null)
         {
