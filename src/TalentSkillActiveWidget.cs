@@ -205,9 +205,7 @@ public class TalentSkillActiveWidget : BaseViewWidgets
     /// <returns></returns>
     string GetDescStr()
     {
-        string desc = mTierData.skillConfig.desc;
-
-        return desc;
+        return mTierData.skillConfig.desc;
     }
 
     /// <summary>
