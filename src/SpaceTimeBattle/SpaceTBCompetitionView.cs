@@ -755,16 +755,16 @@ namespace SpaceTimeBattle
         {
             var playerItemL = go.Find("PlayerItemL");
             var playerItemR = go.Find("PlayerItemR");
-            FUILabel label1 = go.Find("LabelState").GetComponent<FUILabel>();
-            FUILabel label2 = label1.transform.Find("Label").GetComponent<FUILabel>();
+            FUILabel attackScoreLab = go.Find("LabelState").GetComponent<FUILabel>();
+            FUILabel defendScoreLab = attackScoreLab.transform.Find("Label").GetComponent<FUILabel>();
             var video = go.Find("Video").GetComponent<FUIButton>();
 
             // A score of 0–0 is treated as a match not yet played. It shows no score, no replay
             // and no result badge.
             if (singleMatchData.AttackData.score == 0 && singleMatchData.DefensiveData.score == 0)
             {
-                label1.text = string.Empty;
-                label2.text = string.Empty;
+                attackScoreLab.text = string.Empty;
+                defendScoreLab.text = string.Empty;
                 video.gameObject.SetActive(false);
                 this.SetPlayerItem2(playerItemL, singleMatchData.AttackData, false, true);
                 this.SetPlayerItem2(playerItemR, singleMatchData.DefensiveData, false, true);
@@ -774,24 +774,24 @@ namespace SpaceTimeBattle
             // A tie counts as a loss for the attacker, because the comparison is strictly
             // greater-than.
             var victory = singleMatchData.AttackData.score > singleMatchData.DefensiveData.score;
-            label1.text = singleMatchData.AttackData.score.ToString();
-            label2.text = singleMatchData.DefensiveData.score.ToString();
+            attackScoreLab.text = singleMatchData.AttackData.score.ToString();
+            defendScoreLab.text = singleMatchData.DefensiveData.score.ToString();
             if (victory)
             {
-                label1.gradientTop = new Color(255 / 255f, 240 / 255f, 203 / 255f);
-                label1.gradientBottom = new Color(255 / 255f, 168 / 255f, 0 / 255f);
-                label2.gradientTop = new Color(255 / 255f, 150 / 255f, 150 / 255f);
-                label2.gradientBottom = new Color(200 / 255f, 5 / 255f, 0 / 255f);
+                attackScoreLab.gradientTop = new Color(255 / 255f, 240 / 255f, 203 / 255f);
+                attackScoreLab.gradientBottom = new Color(255 / 255f, 168 / 255f, 0 / 255f);
+                defendScoreLab.gradientTop = new Color(255 / 255f, 150 / 255f, 150 / 255f);
+                defendScoreLab.gradientBottom = new Color(200 / 255f, 5 / 255f, 0 / 255f);
             }
             else
             {
-                label2.gradientTop = new Color(255 / 255f, 240 / 255f, 203 / 255f);
-                label2.gradientBottom = new Color(255 / 255f, 168 / 255f, 0 / 255f);
-                label1.gradientTop = new Color(255 / 255f, 150 / 255f, 150 / 255f);
-                label1.gradientBottom = new Color(200 / 255f, 5 / 255f, 0 / 255f);
+                defendScoreLab.gradientTop = new Color(255 / 255f, 240 / 255f, 203 / 255f);
+                defendScoreLab.gradientBottom = new Color(255 / 255f, 168 / 255f, 0 / 255f);
+                attackScoreLab.gradientTop = new Color(255 / 255f, 150 / 255f, 150 / 255f);
+                attackScoreLab.gradientBottom = new Color(200 / 255f, 5 / 255f, 0 / 255f);
             }
-            label1.fontSize = 48;
-            label2.fontSize = 48;
+            attackScoreLab.fontSize = 48;
+            defendScoreLab.fontSize = 48;
             video.gameObject.SetActive(true);
             video.OnClickCallback = (obj) =>
             {
@@ -850,9 +850,9 @@ namespace SpaceTimeBattle
         {
             var playerItemL = go.Find("PlayerItemL");
             var playerItemR = go.Find("PlayerItemR");
-            FUILabel label1 = go.Find("LabelState").GetComponent<FUILabel>();
-            FUILabel label2 = label1.transform.Find("Label").GetComponent<FUILabel>();
-            FUILabel label3 = label1.transform.Find("maohao").GetComponent<FUILabel>();
+            FUILabel attackScoreLab = go.Find("LabelState").GetComponent<FUILabel>();
+            FUILabel defendScoreLab = attackScoreLab.transform.Find("Label").GetComponent<FUILabel>();
+            FUILabel colonLab = attackScoreLab.transform.Find("maohao").GetComponent<FUILabel>();
             FUILabel countDown = go.Find("LabelCountdown").GetComponent<FUILabel>();
             var video = go.Find("Video").GetComponent<FUIButton>();
             int cd = STime.getRemainingTime(singleMatchData.MatchTime, int.MinValue); // 距离战斗开始时间
@@ -868,37 +868,37 @@ namespace SpaceTimeBattle
                 dontShowResult = true;
                 // 不显示胜利分数
                 this.fightCdLab = countDown; // 加倒计时
-                label1.text = Lang.get("SpaceTimeBattle_Competition3");
-                label1.fontSize = 32;
+                attackScoreLab.text = Lang.get("SpaceTimeBattle_Competition3");
+                attackScoreLab.fontSize = 32;
                 this.fightCdLab.text = Utils.SecondFormat(cd, "h:m:s");
                 video.gameObject.SetActive(false);
-                label3.gameObject.SetActive(false);
-                label2.gameObject.SetActive(false);
+                colonLab.gameObject.SetActive(false);
+                defendScoreLab.gameObject.SetActive(false);
             }
             else
             {
                 // 战斗结束，显示比分
-                label3.gameObject.SetActive(true);
-                label2.gameObject.SetActive(true);
-                label1.text = singleMatchData.AttackData.score.ToString();
-                label2.text = singleMatchData.DefensiveData.score.ToString();
-                label1.color = Color.white;
+                colonLab.gameObject.SetActive(true);
+                defendScoreLab.gameObject.SetActive(true);
+                attackScoreLab.text = singleMatchData.AttackData.score.ToString();
+                defendScoreLab.text = singleMatchData.DefensiveData.score.ToString();
+                attackScoreLab.color = Color.white;
                 if (victory)
                 {
-                    label1.gradientTop = new Color(255 / 255f, 240 / 255f, 203 / 255f);
-                    label1.gradientBottom = new Color(255 / 255f, 168 / 255f, 0 / 255f);
-                    label2.gradientTop = new Color(255 / 255f, 150 / 255f, 150 / 255f);
-                    label2.gradientBottom = new Color(200 / 255f, 5 / 255f, 0 / 255f);
+                    attackScoreLab.gradientTop = new Color(255 / 255f, 240 / 255f, 203 / 255f);
+                    attackScoreLab.gradientBottom = new Color(255 / 255f, 168 / 255f, 0 / 255f);
+                    defendScoreLab.gradientTop = new Color(255 / 255f, 150 / 255f, 150 / 255f);
+                    defendScoreLab.gradientBottom = new Color(200 / 255f, 5 / 255f, 0 / 255f);
                 }
                 else
                 {
-                    label2.gradientTop = new Color(255 / 255f, 240 / 255f, 203 / 255f);
-                    label2.gradientBottom = new Color(255 / 255f, 168 / 255f, 0 / 255f);
-                    label1.gradientTop = new Color(255 / 255f, 150 / 255f, 150 / 255f);
-                    label1.gradientBottom = new Color(200 / 255f, 5 / 255f, 0 / 255f);
+                    defendScoreLab.gradientTop = new Color(255 / 255f, 240 / 255f, 203 / 255f);
+                    defendScoreLab.gradientBottom = new Color(255 / 255f, 168 / 255f, 0 / 255f);
+                    attackScoreLab.gradientTop = new Color(255 / 255f, 150 / 255f, 150 / 255f);
+                    attackScoreLab.gradientBottom = new Color(200 / 255f, 5 / 255f, 0 / 255f);
                 }
-                label1.fontSize = 48;
-                label2.fontSize = 48;
+                attackScoreLab.fontSize = 48;
+                defendScoreLab.fontSize = 48;
                 countDown.text = string.Empty;
                 video.gameObject.SetActive(true);
                 video.OnClickCallback = (obj) =>
