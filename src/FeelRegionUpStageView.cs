@@ -582,11 +582,11 @@ public class FeelRegionUpStageView : BaseViewWidgets
                         if (nextFixKey.Equals(currentFixKey) && GameUtils.IsShowProp(currentFixKey))
                         {
                             float addValue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, currentFixKey, false);
-                            UpInfo upInfo2 = new UpInfo();
-                            upInfo2.propName = Lang.get(nextFixKey) + ":";
-                            upInfo2.currentVal = "+" + (Utils.StrToFloat(currentFixValStr) + addValue);
-                            upInfo2.nextVal = "+" + (Utils.StrToFloat(nextFixValStr) + addValue);
-                            upInfos.Add(upInfo2);
+                            UpInfo propUpInfo = new UpInfo();
+                            propUpInfo.propName = Lang.get(nextFixKey) + ":";
+                            propUpInfo.currentVal = "+" + (Utils.StrToFloat(currentFixValStr) + addValue);
+                            propUpInfo.nextVal = "+" + (Utils.StrToFloat(nextFixValStr) + addValue);
+                            upInfos.Add(propUpInfo);
                             next2Val = true;
                             break;
                         }
@@ -597,11 +597,11 @@ public class FeelRegionUpStageView : BaseViewWidgets
                     if (!next2Val && GameUtils.IsShowProp(nextFixKey))
                     {
                         float addValue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, nextFixKey, false);
-                        UpInfo upInfo2 = new UpInfo();
-                        upInfo2.propName = Lang.get(nextFixKey) + ":";
-                        upInfo2.currentVal = "+" + addValue;
-                        upInfo2.nextVal = "+" + (Utils.StrToFloat(nextFixValStr) + addValue);
-                        upInfos.Add(upInfo2);
+                        UpInfo propUpInfo = new UpInfo();
+                        propUpInfo.propName = Lang.get(nextFixKey) + ":";
+                        propUpInfo.currentVal = "+" + addValue;
+                        propUpInfo.nextVal = "+" + (Utils.StrToFloat(nextFixValStr) + addValue);
+                        upInfos.Add(propUpInfo);
                     }
                 }
             }
@@ -626,11 +626,11 @@ public class FeelRegionUpStageView : BaseViewWidgets
                         if (nextFixKey.Equals(currentFixKey) && GameUtils.IsShowProp(currentFixKey))
                         {
                             float addValue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, currentFixKey, false);
-                            UpInfo upInfo2 = new UpInfo();
-                            upInfo2.propName = Lang.get(nextFixKey) + ":";
-                            upInfo2.currentVal = "+" + (Utils.StrToFloat(currentFixValStr) + addValue);
-                            upInfo2.nextVal = "+" + (Utils.StrToFloat(nextFixValStr) + addValue);
-                            upInfos.Add(upInfo2);
+                            UpInfo propUpInfo = new UpInfo();
+                            propUpInfo.propName = Lang.get(nextFixKey) + ":";
+                            propUpInfo.currentVal = "+" + (Utils.StrToFloat(currentFixValStr) + addValue);
+                            propUpInfo.nextVal = "+" + (Utils.StrToFloat(nextFixValStr) + addValue);
+                            upInfos.Add(propUpInfo);
                             next2Val = true;
                             break;
                         }
@@ -639,11 +639,11 @@ public class FeelRegionUpStageView : BaseViewWidgets
                     if (!next2Val && GameUtils.IsShowProp(nextFixKey))
                     {
                         float addValue = (float)MicrocosmModel.inst.GetFeelEvoProp(eFdata, nextFixKey, false);
-                        UpInfo upInfo2 = new UpInfo();
-                        upInfo2.propName = Lang.get(nextFixKey) + ":";
-                        upInfo2.currentVal = "+" + addValue;
-                        upInfo2.nextVal = "+" + (Utils.StrToFloat(nextFixValStr) + addValue);
-                        upInfos.Add(upInfo2);
+                        UpInfo propUpInfo = new UpInfo();
+                        propUpInfo.propName = Lang.get(nextFixKey) + ":";
+                        propUpInfo.currentVal = "+" + addValue;
+                        propUpInfo.nextVal = "+" + (Utils.StrToFloat(nextFixValStr) + addValue);
+                        upInfos.Add(propUpInfo);
                     }
                 }
             }
@@ -674,11 +674,11 @@ public class FeelRegionUpStageView : BaseViewWidgets
                             var nextPercent = Utils.StrToFloat(nextPerValStr.Split('%')[0]) / 100 + addValue;
                             nextPercent = (float)Math.Round(nextPercent, 4);
 
-                            UpInfo upInfo2 = new UpInfo();
-                            upInfo2.propName = Lang.get(nextPerKey) + ":";
-                            upInfo2.currentVal = "+" + (currentPercent * 100) + "%";
-                            upInfo2.nextVal = "+" + (nextPercent * 100) + "%";
-                            upInfos.Add(upInfo2);
+                            UpInfo propUpInfo = new UpInfo();
+                            propUpInfo.propName = Lang.get(nextPerKey) + ":";
+                            propUpInfo.currentVal = "+" + (currentPercent * 100) + "%";
+                            propUpInfo.nextVal = "+" + (nextPercent * 100) + "%";
+                            upInfos.Add(propUpInfo);
 
                             next2Val = true;
                             break;
@@ -694,11 +694,11 @@ public class FeelRegionUpStageView : BaseViewWidgets
                         var nextPercent = Utils.StrToFloat(nextPerValStr.Split('%')[0]) / 100 + addValue;
                         nextPercent = (float)Math.Round(nextPercent, 4);
 
-                        UpInfo upInfo2 = new UpInfo();
-                        upInfo2.propName = Lang.get(nextPerKey) + ":";
-                        upInfo2.currentVal = "+" + (currentPercent * 100) + "%";
-                        upInfo2.nextVal = "+" + (nextPercent * 100) + "%";
-                        upInfos.Add(upInfo2);
+                        UpInfo propUpInfo = new UpInfo();
+                        propUpInfo.propName = Lang.get(nextPerKey) + ":";
+                        propUpInfo.currentVal = "+" + (currentPercent * 100) + "%";
+                        propUpInfo.nextVal = "+" + (nextPercent * 100) + "%";
+                        upInfos.Add(propUpInfo);
                     }
                 }
             }
@@ -728,11 +728,11 @@ public class FeelRegionUpStageView : BaseViewWidgets
                             var nextPercent = Utils.StrToFloat(nextPerValStr.Split('%')[0]) / 100 + addValue;
                             nextPercent = (float)Math.Round(nextPercent, 4);
 
-                            UpInfo upInfo2 = new UpInfo();
-                            upInfo2.propName = Lang.get(nextPerKey) + ":";
-                            upInfo2.currentVal = "+" + (currentPercent * 100) + "%";
-                            upInfo2.nextVal = "+" + (nextPercent * 100) + "%";
-                            upInfos.Add(upInfo2);
+                            UpInfo propUpInfo = new UpInfo();
+                            propUpInfo.propName = Lang.get(nextPerKey) + ":";
+                            propUpInfo.currentVal = "+" + (currentPercent * 100) + "%";
+                            propUpInfo.nextVal = "+" + (nextPercent * 100) + "%";
+                            upInfos.Add(propUpInfo);
 
                             next2Val = true;
                             break;
@@ -746,11 +746,11 @@ public class FeelRegionUpStageView : BaseViewWidgets
                         var nextPercent = Utils.StrToFloat(nextPerValStr.Split('%')[0]) / 100 + addValue;
                         nextPercent = (float)Math.Round(nextPercent, 4);
 
-                        UpInfo upInfo2 = new UpInfo();
-                        upInfo2.propName = Lang.get(nextPerKey) + ":";
-                        upInfo2.currentVal = "+" + (currentPercent * 100) + "%";
-                        upInfo2.nextVal = "+" + (nextPercent * 100) + "%";
-                        upInfos.Add(upInfo2);
+                        UpInfo propUpInfo = new UpInfo();
+                        propUpInfo.propName = Lang.get(nextPerKey) + ":";
+                        propUpInfo.currentVal = "+" + (currentPercent * 100) + "%";
+                        propUpInfo.nextVal = "+" + (nextPercent * 100) + "%";
+                        upInfos.Add(propUpInfo);
                     }
                 }
             }
