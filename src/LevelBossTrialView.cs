@@ -155,24 +155,24 @@ public class LevelBossTrialView : BaseViewWidgets
     /// </summary>
     void SetLevelLabColor(GameObject go,int index,string name)
     {
-        Color v1 = new Color();  Color v2 = new Color();
+        Color topColor = new Color();  Color bottomColor = new Color();
         switch (index)
         {
-            case 1: v1 = new Color(1, 1, 1); v2 = new Color(1, 0.7529412f, 0); 
-                go.transform.Find("BossName").GetComponent<FUILabel>().gradientTop = v1;
-                go.transform.Find("BossName").GetComponent<FUILabel>().gradientBottom = v2; break;
-            case 2: v1 = new Color(1f, 0.8705882f, 0.9647059f); v2 = new Color(0.8039216f,0.2117647f,1);
-                go.transform.Find("BossName").GetComponent<FUILabel>().gradientTop = v1;
-                go.transform.Find("BossName").GetComponent<FUILabel>().gradientBottom = v2; break;
-            case 3: v1 = new Color(0.8509804f, 1, 1); v2 = new Color(0.01568628f, 0.7529412f, 0.9647059f); 
-                go.transform.Find("BossName").GetComponent<FUILabel>().gradientTop = v1;
-                go.transform.Find("BossName").GetComponent<FUILabel>().gradientBottom = v2; break;
-            case 4: v1 = new Color(0.8705882f, 1, 0.8784314f); v2 = new Color(0.1137255f, 0.9921569f, 0.2352941f); 
-                go.transform.Find("BossName").GetComponent<FUILabel>().gradientTop = v1;
-                go.transform.Find("BossName").GetComponent<FUILabel>().gradientBottom = v2; break;
-            case 5: v1 = new Color(1, 0.8705882f, 0.8705882f); v2 = new Color(1, 0.2117647f, 0.2117647f); 
-                go.transform.Find("BossName").GetComponent<FUILabel>().gradientTop = v1;
-                go.transform.Find("BossName").GetComponent<FUILabel>().gradientBottom = v2; break;
+            case 1: topColor = new Color(1, 1, 1); bottomColor = new Color(1, 0.7529412f, 0); 
+                go.transform.Find("BossName").GetComponent<FUILabel>().gradientTop = topColor;
+                go.transform.Find("BossName").GetComponent<FUILabel>().gradientBottom = bottomColor; break;
+            case 2: topColor = new Color(1f, 0.8705882f, 0.9647059f); bottomColor = new Color(0.8039216f,0.2117647f,1);
+                go.transform.Find("BossName").GetComponent<FUILabel>().gradientTop = topColor;
+                go.transform.Find("BossName").GetComponent<FUILabel>().gradientBottom = bottomColor; break;
+            case 3: topColor = new Color(0.8509804f, 1, 1); bottomColor = new Color(0.01568628f, 0.7529412f, 0.9647059f); 
+                go.transform.Find("BossName").GetComponent<FUILabel>().gradientTop = topColor;
+                go.transform.Find("BossName").GetComponent<FUILabel>().gradientBottom = bottomColor; break;
+            case 4: topColor = new Color(0.8705882f, 1, 0.8784314f); bottomColor = new Color(0.1137255f, 0.9921569f, 0.2352941f); 
+                go.transform.Find("BossName").GetComponent<FUILabel>().gradientTop = topColor;
+                go.transform.Find("BossName").GetComponent<FUILabel>().gradientBottom = bottomColor; break;
+            case 5: topColor = new Color(1, 0.8705882f, 0.8705882f); bottomColor = new Color(1, 0.2117647f, 0.2117647f); 
+                go.transform.Find("BossName").GetComponent<FUILabel>().gradientTop = topColor;
+                go.transform.Find("BossName").GetComponent<FUILabel>().gradientBottom = bottomColor; break;
         }
         go.transform.Find("BossName").GetComponent<FUILabel>().text = name;
     }
@@ -246,21 +246,21 @@ public class LevelBossTrialView : BaseViewWidgets
             {
                 if (i == 0)
                 {
-                    Hashtable args1 = new Hashtable();
-                    args1.Add("easetype", iTween.EaseType.linear);
-                    args1.Add("time", 0.5f);
-                    args1.Add("position", pos);
-                    args1.Add("f_oncomplete", new CallBack(OnMoveOver));
-                    iTween.MoveTo(bossBtn[i].gameObject, args1);
+                    Hashtable moveArgs = new Hashtable();
+                    moveArgs.Add("easetype", iTween.EaseType.linear);
+                    moveArgs.Add("time", 0.5f);
+                    moveArgs.Add("position", pos);
+                    moveArgs.Add("f_oncomplete", new CallBack(OnMoveOver));
+                    iTween.MoveTo(bossBtn[i].gameObject, moveArgs);
                 }
                 else
                 {
-                    Hashtable args1 = new Hashtable();
-                    args1.Add("easetype", iTween.EaseType.linear);
-                    args1.Add("time", 0.5f);
-                    args1.Add("position", bossBtn[i - 1].transform.localPosition);
-                    args1.Add("f_oncomplete", new CallBack(OnMoveOver));
-                    iTween.MoveTo(bossBtn[i].gameObject, args1);
+                    Hashtable moveArgs = new Hashtable();
+                    moveArgs.Add("easetype", iTween.EaseType.linear);
+                    moveArgs.Add("time", 0.5f);
+                    moveArgs.Add("position", bossBtn[i - 1].transform.localPosition);
+                    moveArgs.Add("f_oncomplete", new CallBack(OnMoveOver));
+                    iTween.MoveTo(bossBtn[i].gameObject, moveArgs);
                 }
             }
         }
@@ -271,21 +271,21 @@ public class LevelBossTrialView : BaseViewWidgets
             {
                 if (i == ArmyTrialModel.Inst.LevelTypeNum - 1)
                 {
-                    Hashtable args1 = new Hashtable();
-                    args1.Add("easetype", iTween.EaseType.linear);
-                    args1.Add("time", 0.5f);
-                    args1.Add("position", pos);
-                    args1.Add("f_oncomplete", new CallBack(OnMoveOver));
-                    iTween.MoveTo(bossBtn[i].gameObject, args1);
+                    Hashtable moveArgs = new Hashtable();
+                    moveArgs.Add("easetype", iTween.EaseType.linear);
+                    moveArgs.Add("time", 0.5f);
+                    moveArgs.Add("position", pos);
+                    moveArgs.Add("f_oncomplete", new CallBack(OnMoveOver));
+                    iTween.MoveTo(bossBtn[i].gameObject, moveArgs);
                 }
                 else
                 {
-                    Hashtable args1 = new Hashtable();
-                    args1.Add("easetype", iTween.EaseType.linear);
-                    args1.Add("time", 0.5f);
-                    args1.Add("position", bossBtn[i + 1].transform.localPosition);
-                    args1.Add("f_oncomplete", new CallBack(OnMoveOver));
-                    iTween.MoveTo(bossBtn[i].gameObject, args1);
+                    Hashtable moveArgs = new Hashtable();
+                    moveArgs.Add("easetype", iTween.EaseType.linear);
+                    moveArgs.Add("time", 0.5f);
+                    moveArgs.Add("position", bossBtn[i + 1].transform.localPosition);
+                    moveArgs.Add("f_oncomplete", new CallBack(OnMoveOver));
+                    iTween.MoveTo(bossBtn[i].gameObject, moveArgs);
                 }
             }
         }
