@@ -312,10 +312,10 @@ class YearGiftNet : GameNetBase
         {
             if (ret.Cmd == "r_ok")
             {
-                ErlType type1 = (ErlType)ret.getValue("msg");
-                if (type1 is ErlString)
+                ErlType reply = (ErlType)ret.getValue("msg");
+                if (reply is ErlString)
                 {
-                    string result = type1.getValueString();
+                    string result = reply.getValueString();
                     if (result.Equals("active_year_gift_id_get"))
                     {
                         GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("YearGift5"));
@@ -329,9 +329,9 @@ class YearGiftNet : GameNetBase
                         Log.error(result);
                     }
                 }
-                else if (type1 is ErlArray)
+                else if (reply is ErlArray)
                 {
-                    List<AwardData> datas = ParseAwards((ErlArray)type1);
+                    List<AwardData> datas = ParseAwards((ErlArray)reply);
                     if (call != null)
                         call(datas);
 
