@@ -733,11 +733,11 @@ public class HonourWarNet : GameNetBase
                     ErlArray supportRecord = e.Value[7] as ErlArray;
                     for (int i = 0; i < supportRecord.Value.Length; i++)
                     {
-                        ErlArray p2 = supportRecord.Value[i] as ErlArray;
+                        ErlArray supportEntry = supportRecord.Value[i] as ErlArray;
                         HonourWarSupportRecord r = new HonourWarSupportRecord()
                         {
-                            targetUid = p2.Value[0].getValueString(),
-                            supportType = p2.Value[1].getValueString().ToInt()
+                            targetUid = supportEntry.Value[0].getValueString(),
+                            supportType = supportEntry.Value[1].getValueString().ToInt()
                         };
                         // Dictionary.Add throws on a repeated key, so each supported uid must
                         // appear only once in the record.
@@ -1954,20 +1954,20 @@ public class HonourWarNet : GameNetBase
             {
                 ErlArray temp = arr.Value[i] as ErlArray;
 
-                ErlArray temp2 = temp.Value[1] as ErlArray;
+                ErlArray championArr = temp.Value[1] as ErlArray;
 
                 // Entries with an empty champion array are skipped, so wjrank can be shorter than
                 // the reply.
-                if (temp2 != null && temp2.Value.Length > 0)
+                if (championArr != null && championArr.Value.Length > 0)
                 {
                     //判断是否有霸主,有的话取出信息
                     WjRank _jrank = new WjRank();
-                    _jrank.uid = temp2.Value[0].getValueString();                   //uid
-                    _jrank.WjServer = temp2.Value[1].getValueString();              //server
-                    _jrank.Wjname = temp2.Value[2].getValueString();                //nama
-                    _jrank.lv = GameUtils.expToLv(Config.getConfig<UserConfig>(), temp2.Value[3].getValueString().ToLong());         //lv
-                    _jrank.Wjhead = GameUtils.GetUserIcon(temp2.Value[4].getValueString());        //icon
-                    _jrank.akk = temp2.Value[5].getValueString().ToInt();
+                    _jrank.uid = championArr.Value[0].getValueString();                   //uid
+                    _jrank.WjServer = championArr.Value[1].getValueString();              //server
+                    _jrank.Wjname = championArr.Value[2].getValueString();                //nama
+                    _jrank.lv = GameUtils.expToLv(Config.getConfig<UserConfig>(), championArr.Value[3].getValueString().ToLong());         //lv
+                    _jrank.Wjhead = GameUtils.GetUserIcon(championArr.Value[4].getValueString());        //icon
+                    _jrank.akk = championArr.Value[5].getValueString().ToInt();
 
                     HonourWarModel.inst.wjrank.Add(_jrank);
                 }
