@@ -794,8 +794,8 @@ public class FeelRegionUpStarView : BaseViewWidgets
                         bool curPercent = false;
                         if (nv.Length >= 3)
                         {
-                            string s = nv[2];
-                            if (s.Equals("%"))
+                            string unit = nv[2];
+                            if (unit.Equals("%"))
                             {
                                 curPercent = true;
                             }
