@@ -555,8 +555,7 @@ class YearGiftNet : GameNetBase
                 ErlType type = (ErlType)ret.getValue("msg");
                 if (type is ErlString)
                 {
-                    string result = type.getValueString();
-                    ParseError(result);
+                    ParseError(type.getValueString());
                 }
                 else if (type is ErlArray)
                 {
@@ -606,8 +605,7 @@ class YearGiftNet : GameNetBase
                 ErlType type = (ErlType)ret.getValue("msg");
                 if (type is ErlString)
                 {
-                    string result = type.getValueString();
-                    ParseError(result);
+                    ParseError(type.getValueString());
                 }
                 else if (type is ErlArray)
                 {
@@ -658,8 +656,7 @@ class YearGiftNet : GameNetBase
                 ErlType type = (ErlType)ret.getValue("msg");
                 if (type is ErlString)
                 {
-                    string result = type.getValueString();
-                    ParseError(result);
+                    ParseError(type.getValueString());
                 }
                 else if (type is ErlArray)
                 {
@@ -708,8 +705,7 @@ class YearGiftNet : GameNetBase
                 ErlType type = (ErlType)ret.getValue("msg");
                 if (type is ErlString)
                 {
-                    string result = type.getValueString();
-                    ParseError(result);
+                    ParseError(type.getValueString());
                 }
                 else if (type is ErlArray)
                 {
