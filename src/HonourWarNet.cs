@@ -578,8 +578,7 @@ public class HonourWarNet : GameNetBase
             string[] _serverGroup = new string[serverGroup.Value.Length];
             for (int i = 0; i < _serverGroup.Length; i++)
             {
-                string s = serverGroup.Value[i].getValueString();
-                _serverGroup[i] = s;
+                _serverGroup[i] = serverGroup.Value[i].getValueString();
             }
             HonourWarModel.inst.serverGroup = _serverGroup;
             // RealStage keeps the stage exactly as the server sent it, for screens that show the
