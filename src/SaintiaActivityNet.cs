@@ -368,8 +368,7 @@ public class SaintiaActivityNet : GameNetBase
 		}
 		ErlArray allSidAry = nowSidAry.Value[0] as ErlArray;
 		for(int i = 0; i < allSidAry.Value.Length; i++){
-			int temp = allSidAry.Value[i].getValueString().ToInt();
-			model.m_VoteAwardId.Add(temp);
+			model.m_VoteAwardId.Add(allSidAry.Value[i].getValueString().ToInt());
 		}
 		//获得自身已投票次数
 		model.m_VoteTimes = nowSidAry.Value[1].getValueString().ToInt();
