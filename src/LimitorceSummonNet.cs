@@ -145,8 +145,7 @@ public class LimitorceSummonNet : GameNetBase
         List<string> alreadyAwardBox = new List<string>();
         for (int i = 0; i < arr12.Value.Length; i++)
         {
-            string value = arr12.Value[i].getValueString();
-            alreadyAwardBox.Add(value);
+            alreadyAwardBox.Add(arr12.Value[i].getValueString());
         }
         model.alreadyAwardBox = alreadyAwardBox;
     }
