@@ -407,8 +407,7 @@ namespace SpaceTimeBattle
         #region 按钮转换日期
         private void SetDateBtn(Transform trans, int num)
         {
-            var temp = trans.GetComponent<FUIButton>();
-            temp.OnClickCallback = (obj) =>
+            trans.GetComponent<FUIButton>().OnClickCallback = (obj) =>
             {
                 this.ClickDatesPos(num);
             };
