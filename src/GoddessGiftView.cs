@@ -89,12 +89,12 @@ public class GoddessGiftView : BaseViewWidgets
 	public void Refresh()
 	{
 		g_star.setText(GuardAthenaModel.inst.TotalStar.ToString());
-		if ((UnityEngine.Object)(object)m_skillView != (UnityEngine.Object)null)
+		if (m_skillView != null)
 		{
 			m_skillView.Refresh(1);
 		}
 		InitCards();
-		if ((UnityEngine.Object)(object)m_ShowHurt != (UnityEngine.Object)null)
+		if (m_ShowHurt != null)
 		{
 			m_ShowHurt.Refresh();
 		}
@@ -536,7 +536,7 @@ public class GoddessGiftView : BaseViewWidgets
 						{
 							// Only the movie's callback clears IsBuying on this path. If the view
 							// or button has been destroyed, IsBuying stays set.
-							if ((UnityEngine.Object)(object)((Component)this).gameObject != (UnityEngine.Object)null && (UnityEngine.Object)(object)go != (UnityEngine.Object)null)
+							if (gameObject != null && go != null)
 							{
 								PlaySkillUpMovie(cfg.id, card, (CallBack)delegate
 								{
