@@ -81,8 +81,8 @@ public class HeroLikingQuickUpLevel : BaseViewWidgets
                 heroLikingGiftItem.SetItemNumber(false);
                 // Experience per item is the first propValue entry, multiplied by the chosen
                 // amount.
-                int num = Utils.StrToInt(GameConfig.get<ItemConfig>(this.mItemCfg.id.ToString()).propValue[0][0]);
-                this.roleData.AddLikingDataExp(num * this.current);
+                int expPerItem = Utils.StrToInt(GameConfig.get<ItemConfig>(this.mItemCfg.id.ToString()).propValue[0][0]);
+                this.roleData.AddLikingDataExp(expPerItem * this.current);
                 heroLikingGiftItem.mHeroLikingView.SetMax();
                 HeroLikingModel.Inst.UpdateLikingProp(this.roleData);
                 GlobalEvent.dispatch(eEventName.HeroRoleInfoRefresh, new object[]
@@ -131,16 +131,15 @@ public class HeroLikingQuickUpLevel : BaseViewWidgets
     }
     private void OnSliderChange()
     {
-        float num = 0f;
+        float sliderValue = 0f;
         // Slider values outside 0 to 1 are treated as 0.
         if (this.mSlider.value >= 0f && this.mSlider.value <= 1f)
         {
-            num = this.mSlider.value;
+            sliderValue = this.mSlider.value;
         }
         // The 0.001 offsets float error so an exact step is not truncated down. For example, count
         // 5 at value 0.6 gives 3 rather than 2.
-        int num2 = (int)((float)this.count * num + 0.001f);
-        this.current = num2;
+        this.current = (int)((float)this.count * sliderValue + 0.001f);
         this.UpdatePercentText();
     }
     public void InitUpgradeDat(int num,ItemConfig mItemCfg,RoleData roleData){
