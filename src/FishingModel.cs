@@ -116,19 +116,19 @@ public class FishingModel : BaseModel ,IIconTips
 	}
 
 	/// <summary>
-	/// num becomes one plus the last index whose score is reached, so it assumes SAwardList is in
-	/// ascending score order. For example, with integralCount 150 and scores [50,100,200], num is
+	/// reachedCount becomes one plus the last index whose score is reached, so it assumes SAwardList is in
+	/// ascending score order. For example, with integralCount 150 and scores [50,100,200], reachedCount is
 	/// 2. With fewer than 2 claims, the method returns true.
 	/// </summary>
 	public bool CheckAwardRedPoint ()
 	{
-		int num = 0;
+		int reachedCount = 0;
 		for (int i = 0; i < SAwardList.Count; i++) {
 			if (integralCount >= SAwardList [i].score) {
-				num = i + 1;
+				reachedCount = i + 1;
 			}
 		}
-		if (DrawList.Count < num) {
+		if (DrawList.Count < reachedCount) {
 			return true;
 		}
 		return false;
@@ -140,13 +140,13 @@ public class FishingModel : BaseModel ,IIconTips
 	/// </summary>
 	public bool CheckAwardRedPoints ()
 	{
-		int num = 0;
+		int reachedCount = 0;
 		for (int i = 0; i < SAwardList.Count; i++) {
 			if (integralCount >= SAwardList [i].score) {
-				num = i + 1;
+				reachedCount = i + 1;
 			}
 		}
-		if (DrawList.Count < num) {
+		if (DrawList.Count < reachedCount) {
 			return true;
 		} else if (haveBuyCount + freeCount - playtodayCount > 0) {
 			return true;
