@@ -178,42 +178,42 @@ public class ClothEquip
 
 	private void SetPieceStageShow()
 	{
-		Transform transform = NGUITools.AddChild(mStageTran.gameObject, mClothView.mStagePlusTemp.gameObject).transform;
-		int stolePieceStageByPieceID = mModel.GetStolePieceStageByPieceID(mModel.mRoleID, mStolePieceId, false);
-		int stolePieceStageByPieceID2 = mModel.GetStolePieceStageByPieceID(mModel.mRoleID, mStolePieceId, true);
+		Transform stagePlus = NGUITools.AddChild(mStageTran.gameObject, mClothView.mStagePlusTemp.gameObject).transform;
+		int stage = mModel.GetStolePieceStageByPieceID(mModel.mRoleID, mStolePieceId, false);
+		int markCount = mModel.GetStolePieceStageByPieceID(mModel.mRoleID, mStolePieceId, true);
 		// Hides mark groups 1 to 5. The group matching the mark count is then shown, with marks
 		// coloured by the stage value. Stage 1 or any value above 6 leaves the template sprite as
 		// it is.
 		for (int i = 1; i <= 5; i++)
 		{
-			transform.Find(i + "").gameObject.SetActive(false);
+			stagePlus.Find(i + "").gameObject.SetActive(false);
 		}
-		Transform transform2 = transform.Find(stolePieceStageByPieceID2 + "");
-		if (null != transform2)
+		Transform markGroup = stagePlus.Find(markCount + "");
+		if (null != markGroup)
 		{
-			for (int j = 1; j <= stolePieceStageByPieceID2; j++)
+			for (int j = 1; j <= markCount; j++)
 			{
-				UISprite component = transform2.Find(j + "").GetComponent<UISprite>();
-				switch (stolePieceStageByPieceID)
+				UISprite markSprite = markGroup.Find(j + "").GetComponent<UISprite>();
+				switch (stage)
 				{
 				case 2:
-					component.spriteName = "stage_green";
+					markSprite.spriteName = "stage_green";
 					break;
 				case 3:
-					component.spriteName = "stage_blue";
+					markSprite.spriteName = "stage_blue";
 					break;
 				case 4:
-					component.spriteName = "stage_purple";
+					markSprite.spriteName = "stage_purple";
 					break;
 				case 5:
-					component.spriteName = "stage_orange";
+					markSprite.spriteName = "stage_orange";
 					break;
 				case 6:
-					component.spriteName = "stage_red";
+					markSprite.spriteName = "stage_red";
 					break;
 				}
 			}
-			transform2.gameObject.SetActive(true);
+			markGroup.gameObject.SetActive(true);
 		}
 	}
 
@@ -242,16 +242,16 @@ public class ClothEquip
 
 	private void CheckRed()
 	{
-		bool flag = false;
+		bool canUpgrade = false;
 		if (mStolePiece != null)
 		{
 			// The alert dot shows if the piece can either gain a star or evolve.
-			flag = ClothModel.Inst.CheckStolePieceIsCanUpStar(mStolePiece);
-			if (!flag)
+			canUpgrade = ClothModel.Inst.CheckStolePieceIsCanUpStar(mStolePiece);
+			if (!canUpgrade)
 			{
-				flag = ClothModel.Inst.CheckCanEvolution(mStolePiece);
+				canUpgrade = ClothModel.Inst.CheckCanEvolution(mStolePiece);
 			}
 		}
-		mRedPoint.SetActive(flag);
+		mRedPoint.SetActive(canUpgrade);
 	}
 }
