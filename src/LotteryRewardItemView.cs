@@ -90,8 +90,8 @@ public class LotteryRewardItemView : BaseViewWidgets
 		mContent.SetActive(true);
 		if(mLotteryRewardData.goodsResType == Def.GoodsResType.role)
         {
-            GameObject obj1 = NGUITools.AddChild(mContent, m_commonItem);
-            CommonItem roleItem = obj1.AddComponent<CommonItem>();
+            GameObject itemObj = NGUITools.AddChild(mContent, m_commonItem);
+            CommonItem roleItem = itemObj.AddComponent<CommonItem>();
             RoleConfig roleConfig = GameConfig.get<RoleConfig>(mLotteryRewardData.GoodResID);
             roleItem.InitCommonItem(CommonItemType.ROLE, new CommonRoleInfo(roleConfig) { C_IsClick = true });
             string str = GameUtils.GetItemStageColor(5);
@@ -99,16 +99,16 @@ public class LotteryRewardItemView : BaseViewWidgets
 		}
         else if(mLotteryRewardData.goodsResType == Def.GoodsResType.item)
         {
-            GameObject obj1 = NGUITools.AddChild(mContent, m_commonItem);
-            CommonItem itemItem = obj1.AddComponent<CommonItem>();
+            GameObject itemObj = NGUITools.AddChild(mContent, m_commonItem);
+            CommonItem itemItem = itemObj.AddComponent<CommonItem>();
             itemItem.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo(mLotteryRewardData.itemConfig, mLotteryRewardData.RewardAmount,"", false) { C_IsClick = true });
             string str = GameUtils.GetItemStageColor(mLotteryRewardData.itemConfig.quality);
             mNameLabel.text = str + mLotteryRewardData.NormalName + "[-]";
 		}
         else
         {
-            GameObject obj1 = NGUITools.AddChild(mContent, m_commonItem);
-            CommonItem resItem = obj1.AddComponent<CommonItem>();
+            GameObject itemObj = NGUITools.AddChild(mContent, m_commonItem);
+            CommonItem resItem = itemObj.AddComponent<CommonItem>();
             resItem.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(mLotteryRewardData.goodsResType, mLotteryRewardData.RewardAmount, true, 1) { C_IsClick = true });
             string str = GameUtils.GetItemStageColor(5);
             mNameLabel.text =  str + mLotteryRewardData.NormalName + "[-]";
