@@ -35,7 +35,7 @@ public class SpaceTimeBattleHappyGuyView : BaseViewWidgets
 	
 	private int mLastIndex = 0;
 	
-	private int num = -1;
+	private int mResultNum = -1;
 
 	private int Restime = -1;
 	
@@ -119,10 +119,10 @@ public class SpaceTimeBattleHappyGuyView : BaseViewWidgets
 			GameNetBase.getNet<SpaceTimeBattleNet> ().SedHappleCmd ((ge) => {
 				if ((bool)ge && isbagin) {
 					isbagin = false;
-					num = SpaceTimeBattleModel.Inst.number.ToInt ();
+					mResultNum = SpaceTimeBattleModel.Inst.number.ToInt ();
 					// Tweens past 16 slots so the pointer makes at least one full lap. For
 					// example, result 3 runs to 18, which lands on child 2 of a 16-slot ring.
-					iTween.ValueTo (gameObject, iTween.Hash ("from", mLastIndex, "to", 16 + num - 1, "onupdate", "OnUpdateTime", "onupdateTarget", gameObject, "time", 2f, "easeType", iTween.EaseType.easeOutQuad));
+					iTween.ValueTo (gameObject, iTween.Hash ("from", mLastIndex, "to", 16 + mResultNum - 1, "onupdate", "OnUpdateTime", "onupdateTarget", gameObject, "time", 2f, "easeType", iTween.EaseType.easeOutQuad));
 					
 				}
 			});
@@ -140,7 +140,7 @@ public class SpaceTimeBattleHappyGuyView : BaseViewWidgets
 		cur = UI_AwardsPanel.GetChild (index);
 		cur.Find ("Pointer").gameObject.SetActive (true);
 		// Fires only when the tween reaches its exact end value.
-		if ((int)time == 16 + num - 1)
+		if ((int)time == 16 + mResultNum - 1)
 			GetAward ();
 		
 		
