@@ -166,26 +166,26 @@ public class SpaceTimeBattleHapplyQuizView : BaseViewWidgets
 	{
 		list.Clear ();
 		LastDatas.Clear ();
-		double num1 = 0;
-		double num2 = 0;
+		double winCount = 0;
+		double failCount = 0;
 		for (int i = 0; i < SpaceTimeBattleModel.Inst.WinList.Count; i++) {
 			if (SpaceTimeBattleModel.Inst.UidDic.ContainsValue (SpaceTimeBattleModel.Inst.WinList [i])) {
-				num1++;
+				winCount++;
 			}
 
 		}
 		// A bet not found in WinList counts as a loss.
-		num2 = SpaceTimeBattleModel.Inst.UidDic.Count - num1;
-		if (num1 > 0) {
+		failCount = SpaceTimeBattleModel.Inst.UidDic.Count - winCount;
+		if (winCount > 0) {
 			for (int i = 0; i < WinCfgs.Count; i++) {
-				Analysis (WinCfgs [i].Awards, num1);
+				Analysis (WinCfgs [i].Awards, winCount);
 			}
 			
 		}
 		
-		if (num2 > 0) {
+		if (failCount > 0) {
 			for (int i = 0; i < FailCfgs.Count; i++) {
-				Analysis (FailCfgs [i].Awards, num2);
+				Analysis (FailCfgs [i].Awards, failCount);
 			}
 			
 		}
@@ -201,16 +201,16 @@ public class SpaceTimeBattleHapplyQuizView : BaseViewWidgets
 	/// <summary>
 	/// Expects at least type, id and count in that order; a shorter array throws on index.
 	/// </summary>
-	public void Analysis (string [] awStrings, double num)
+	public void Analysis (string [] awStrings, double multiple)
 	{
 		if (awStrings == null)
 			return;
 		string awardtype = awStrings [0];
 		string id = awStrings [1];
 		// Count times the multiplier. For example, count 5 with 2 wins gives "10".
-		double num1 = awStrings [2].ToInt () * num;
-		string [] str = new string[3]{ awardtype, id, num1.ToString () };
-		list.Add (str);
+		double total = awStrings [2].ToInt () * multiple;
+		string [] award = new string[3]{ awardtype, id, total.ToString () };
+		list.Add (award);
 		
 	}
 
@@ -218,31 +218,31 @@ public class SpaceTimeBattleHapplyQuizView : BaseViewWidgets
 	/// Mode 0 checks claiming, mode 1 checks betting. It shows a tip and returns false on the first
 	/// failing rule, and returns true when no rule fails.
 	/// </summary>
-	public bool QuizTips (int num)
+	public bool QuizTips (int mode)
 	{
-		string text = string.Empty;
-		bool flag = false;
-		if (num == 0) {
+		string tipKey = string.Empty;
+		bool passed = false;
+		if (mode == 0) {
 			if (STime.getNowUnixTime () < SpaceTimeBattleModel.Inst.BettingEndTime)
-				text = "SpaceTimeBattle_cross_time_fight_bet_not_end";
+				tipKey = "SpaceTimeBattle_cross_time_fight_bet_not_end";
 			else if (SpaceTimeBattleModel.Inst.UidDic.Count <= 0)
-				text = "SpaceTimeBattle_NotUID";
+				tipKey = "SpaceTimeBattle_NotUID";
 			else if (SpaceTimeBattleModel.Inst.BettingLsit [0].GetState == 1)
-				text = "SpaceTimeBattle_GotAwards";
+				tipKey = "SpaceTimeBattle_GotAwards";
 		}
-		if (num == 1) {
+		if (mode == 1) {
 			
 			if (STime.getNowUnixTime () >= SpaceTimeBattleModel.Inst.BettingEndTime)
-				text = "SpaceTimeBattle_cross_time_fight_bet_not_time";
+				tipKey = "SpaceTimeBattle_cross_time_fight_bet_not_time";
 			else if (SpaceTimeBattleModel.Inst.UidDic.Count >= 3)
-				text = "SpaceTimeBattle_cross_time_fight_yes_bet";
+				tipKey = "SpaceTimeBattle_cross_time_fight_yes_bet";
 			
 		}
-		if (text != string.Empty)
-			GlobalEvent.dispatch (eEventName.SmallTipsShow, Lang.get (text));
+		if (tipKey != string.Empty)
+			GlobalEvent.dispatch (eEventName.SmallTipsShow, Lang.get (tipKey));
 		else
-			flag = true;
-		return flag;
+			passed = true;
+		return passed;
 	}
 
 	public void GetAwred (GameObject go)
@@ -253,9 +253,9 @@ public class SpaceTimeBattleHapplyQuizView : BaseViewWidgets
 		// succeeds.
 		AwardsNum (); 
 		// The day number is 1-based. For example, 90000 seconds after the start gives day 2.
-		int num = (int)((STime.getNowUnixTime () - SpaceTimeBattleModel.Inst.StartingTime) / 86400) + 1;
-		Log.l ("领取第几天的奖励" + num);
-		GameNetBase.getNet<SpaceTimeBattleNet> ().GetAwards (num, (ge) => {
+		int day = (int)((STime.getNowUnixTime () - SpaceTimeBattleModel.Inst.StartingTime) / 86400) + 1;
+		Log.l ("领取第几天的奖励" + day);
+		GameNetBase.getNet<SpaceTimeBattleNet> ().GetAwards (day, (ge) => {
 			if ((bool)ge) {
 				var getAwardView = GetWidgets <CommonGetAwardView> (ViewInfo.TransfDic ["CommonGetAwardView"], transform.parent, null);
 				if (LastDatas != null)
