@@ -311,11 +311,11 @@ public class AdamWarWidgets : BaseViewWidgets
             return;
         }
 
-        int num = GetHaveSoulStoneCount();
+        int haveCount = GetHaveSoulStoneCount();
         int req = GetNeedSoulStoneCount();
         // Stones are checked before currency, so the stone message takes priority when both are
         // short.
-        if (num < req)
+        if (haveCount < req)
         {
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("HeroStoneNotEnough"), Vector3.zero);
             return;
