@@ -565,8 +565,8 @@ public class ClothEvolutionView : BaseViewWidgets {
 			for (int i = 0; i < needTools.Length; i++)
 			{
 				string sid = needTools[i][0].ToString();
-				int num = needTools[i][1];
-				BagModel.inst.RemoveItem(sid, num);
+				int count = needTools[i][1];
+				BagModel.inst.RemoveItem(sid, count);
             }
 
 				// Lv is recalculated after the quality change because it depends on it.
@@ -606,9 +606,9 @@ public class ClothEvolutionView : BaseViewWidgets {
 			id += 5;
 		else
 			id--;
-		string str = id.ToString ();
-		ClothModel.Inst.m_curStolePieceId = str;
-		mStolePiece = mModel.MStoleData ().GetStolePiece (str);
+		string pieceId = id.ToString ();
+		ClothModel.Inst.m_curStolePieceId = pieceId;
+		mStolePiece = mModel.MStoleData ().GetStolePiece (pieceId);
 		if (mStolePiece != null)
 		{
 			bool isShow = ClothModel.Inst.CheckStolePieceIsShowEvlotion (mStolePiece);
@@ -626,7 +626,7 @@ public class ClothEvolutionView : BaseViewWidgets {
 		{
 			// A piece the player does not own yet opens the unlock view instead, if a config
 			// exists for the id.
-			var stolePieceConfig = Config.getConfig ("StolePieceConfig")[str] as StolePieceConfig;
+			var stolePieceConfig = Config.getConfig ("StolePieceConfig")[pieceId] as StolePieceConfig;
 			if (stolePieceConfig == null)
 				return;
 			mClothView.ShowClothActiveView (stolePieceConfig);
@@ -648,9 +648,9 @@ public class ClothEvolutionView : BaseViewWidgets {
 		else
 			id++;
 
-		string str = id.ToString ();
-		ClothModel.Inst.m_curStolePieceId = str;
-		mStolePiece = mModel.MStoleData ().GetStolePiece (str);
+		string pieceId = id.ToString ();
+		ClothModel.Inst.m_curStolePieceId = pieceId;
+		mStolePiece = mModel.MStoleData ().GetStolePiece (pieceId);
 
 		if (mStolePiece != null)
 		{
@@ -667,7 +667,7 @@ public class ClothEvolutionView : BaseViewWidgets {
 		}
 		else
 		{
-			var stolePieceConfig = Config.getConfig ("StolePieceConfig")[str] as StolePieceConfig;
+			var stolePieceConfig = Config.getConfig ("StolePieceConfig")[pieceId] as StolePieceConfig;
 			if (stolePieceConfig == null)
 				return;
 			mClothView.ShowClothActiveView (stolePieceConfig);
