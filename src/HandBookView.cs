@@ -1040,7 +1040,7 @@ public class HandBookView : BaseView
 			case eHandBookType.Hero:
 				m_TittleLabel.setText(Lang.get("HandBookView_tips15"));
 
-				int num = 0;
+				int heroCount = 0;
 				List<RoleConfig> temp = null;
 				GameObject itemTemp = null;
 				m_heroUIGrid.GetComponent<UIGrid>().enabled = true;
@@ -1062,23 +1062,23 @@ public class HandBookView : BaseView
 						break;
 				}
 				m_currentRoleConfigList = temp;
-				num = temp.Count;
+				heroCount = temp.Count;
 
 				// Total pages is the item count divided by 12, rounded up, with at least one page.
 				// Example: 0 or 12 entries give 1 page, 13 give 2, 24 give 2.
-				if (num / m_heroPageMaxNum == 0)
+				if (heroCount / m_heroPageMaxNum == 0)
 				{
 					m_heroPage[1] = 1;
 				}
 
-				if (num / m_heroPageMaxNum > 0 && num % m_heroPageMaxNum > 0)
+				if (heroCount / m_heroPageMaxNum > 0 && heroCount % m_heroPageMaxNum > 0)
 				{
-					m_heroPage[1] = num / m_heroPageMaxNum + 1;
+					m_heroPage[1] = heroCount / m_heroPageMaxNum + 1;
 				}
 
-				if (num / m_heroPageMaxNum > 0 && num % m_heroPageMaxNum == 0)
+				if (heroCount / m_heroPageMaxNum > 0 && heroCount % m_heroPageMaxNum == 0)
 				{
-					m_heroPage[1] = num / m_heroPageMaxNum;
+					m_heroPage[1] = heroCount / m_heroPageMaxNum;
 				}
 
 				if (1 == m_heroPage[1])
@@ -1121,9 +1121,9 @@ public class HandBookView : BaseView
 					// When everything fits on one page, slots map directly to entries. Otherwise
 					// slot i shows entry i + (page-1)*12, and slots past the end of the list stay
 					// hidden. Example: 15 entries on page 2 show entries 12 to 14 in slots 0 to 2.
-					if (num <= m_heroPageMaxNum)
+					if (heroCount <= m_heroPageMaxNum)
 					{
-						if (i < num)
+						if (i < heroCount)
 						{
 							m_heroItemArray[i].SetActive(true);
 							handBookHeroItem = m_heroItemArray[i].GetComponent<HandBookHeroItem>();
@@ -1132,7 +1132,7 @@ public class HandBookView : BaseView
 					}
 					else
 					{
-						if (i < num - (m_heroPage[0] - 1) * m_heroPageMaxNum)
+						if (i < heroCount - (m_heroPage[0] - 1) * m_heroPageMaxNum)
 						{
 							m_heroItemArray[i].SetActive(true);
 							handBookHeroItem = m_heroItemArray[i].GetComponent<HandBookHeroItem>();
@@ -1267,18 +1267,18 @@ public class HandBookView : BaseView
 						temp1 = HandBookModel.s_instance.m_SeaStoryConfigList;
 						break;
 				}
-				int num1 = temp1.Count;
-				if (num1 / 2 == 0)
+				int storyCount = temp1.Count;
+				if (storyCount / 2 == 0)
 				{
 					m_storyPage[1] = 1;
 				}
-				if (num1 / 2 > 0 && num1 % 2 > 0)
+				if (storyCount / 2 > 0 && storyCount % 2 > 0)
 				{
-					m_storyPage[1] = num1 / 2 + 1;
+					m_storyPage[1] = storyCount / 2 + 1;
 				}
-				if (num1 / 2 > 0 && num1 % 2 == 0)
+				if (storyCount / 2 > 0 && storyCount % 2 == 0)
 				{
-					m_storyPage[1] = num1 / 2;
+					m_storyPage[1] = storyCount / 2;
 				}
 				if (1 == m_storyPage[1])
 				{
@@ -1559,8 +1559,8 @@ public class HandBookView : BaseView
         else
             label.text = GameConfig.get<ClothTypeConfig>(id).shortName;
 
-        FUIButton component = go.GetComponent<FUIButton>();
-        component.OnClickCallback = OnClickTab;
+        FUIButton tabBtn = go.GetComponent<FUIButton>();
+        tabBtn.OnClickCallback = OnClickTab;
     }
 
     #endregion
