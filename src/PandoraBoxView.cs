@@ -1127,8 +1127,8 @@ public class PandoraBoxView : BaseView
             GameObject item = NGUITools.AddChild(rule_tabel.gameObject, rule_item);
             item.name = i.ToString();
             item.SetActive(true);
-            FUILabel text = item.transform.Find("rule").GetComponent<FUILabel>();
-            text.text = ((PandoraBoxRulesConfig)table[i.ToString()]).Desc;
+            FUILabel ruleLabel = item.transform.Find("rule").GetComponent<FUILabel>();
+            ruleLabel.text = ((PandoraBoxRulesConfig)table[i.ToString()]).Desc;
         }
         rule_tabel.repositionNow = true;
     }
