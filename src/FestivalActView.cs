@@ -399,16 +399,16 @@ public class FestivalActView : BaseViewWidgets
             var appendCount = exChangeData.surplusCount == 0 ? "[9F1616]0[-]" : "[5C3718]" + exChangeData.surplusCount + "[-]";
             count.setText(Lang.get("ScriptLang_100") + appendCount + "[5C3718]/" + exChangeData.exChangeCount + " )[-]");
 
-            var obj2 = obj.transform.Find("get").gameObject;
-            var btn = obj2.GetComponent<FUIButton>();
-            var label = find<FUILabel>(obj2, "Label");
-            var spriteBg = obj2.GetComponent<UISprite>();
+            var getBtnObj = obj.transform.Find("get").gameObject;
+            var btn = getBtnObj.GetComponent<FUIButton>();
+            var label = find<FUILabel>(getBtnObj, "Label");
+            var spriteBg = getBtnObj.GetComponent<UISprite>();
             //已经领取
             var gettedObj = obj.transform.Find("getted").gameObject;
             // Exhausted rows show the "getted" mark and hide the button entirely.
             gettedObj.SetActive(exChangeData.surplusCount <= 0);
             //已经领取则按钮设置为不可见
-            obj2.SetActive(exChangeData.surplusCount > 0);
+            getBtnObj.SetActive(exChangeData.surplusCount > 0);
            
             if (exChangeData.surplusCount <= 0)
             {
@@ -614,14 +614,14 @@ public class FestivalActView : BaseViewWidgets
                 FUILabel count = obj.transform.Find("count").GetComponent<FUILabel>();
                 var appendCount = exChangeData.surplusCount == 0 ? "[FF2B24]0[-]" : "[5C3718]" + exChangeData.surplusCount + "[-]";
                 count.setText(Lang.get("ScriptLang_100") + appendCount + "[5C3718]/" + exChangeData.exChangeCount + " )[-]");
-                var obj2 = obj.transform.Find("get").gameObject;
-                var btn = obj2.GetComponent<FUIButton>();
-                var label = find<FUILabel>(obj2, "Label");
-                var spriteBg = obj2.GetComponent<UISprite>();
+                var getBtnObj = obj.transform.Find("get").gameObject;
+                var btn = getBtnObj.GetComponent<FUIButton>();
+                var label = find<FUILabel>(getBtnObj, "Label");
+                var spriteBg = getBtnObj.GetComponent<UISprite>();
                 //已经领取
                 var gettedObj = obj.transform.Find("getted").gameObject;
                 gettedObj.SetActive(exChangeData.surplusCount <= 0);
-                obj2.SetActive(exChangeData.surplusCount >0);
+                getBtnObj.SetActive(exChangeData.surplusCount >0);
                 if (exChangeData.surplusCount <= 0)
                 {
                     btn.SetBttonDisableState(UIButtonColor.State.Disabled, false);
