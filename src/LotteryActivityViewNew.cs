@@ -1129,7 +1129,7 @@ public class LotteryActivityViewNew : BaseViewWidgets
         {
             string key = item.Key;
             AwardData value = item.Value;
-            CommonItem item2 = GetWidgets<CommonItem>(Item, awardsPanel.Find(key));
+            CommonItem awardItem = GetWidgets<CommonItem>(Item, awardsPanel.Find(key));
             GoodsResType ResType = GoodsResType.None;
             switch (value.mAwardType)
             {
@@ -1138,7 +1138,7 @@ public class LotteryActivityViewNew : BaseViewWidgets
                     // Every branch calls handle.Finish once its item is loaded. An award type
                     // missing from this switch never finishes its handle, so ActivityView.Finish
                     // never fires.
-                    item2.InitCommonItem(CommonItemType.RESOURCECIRCLE, new CommonResourceInfo(ResType, value.mRoleInfo.exp)
+                    awardItem.InitCommonItem(CommonItemType.RESOURCECIRCLE, new CommonResourceInfo(ResType, value.mRoleInfo.exp)
                     {
                         C_IsClick = true,
                         C_Size = 0.8f
@@ -1146,7 +1146,7 @@ public class LotteryActivityViewNew : BaseViewWidgets
                     break;
                 case AwardType.role_money:
                     ResType = GoodsResType.money;
-                    item2.InitCommonItem(CommonItemType.RESOURCECIRCLE, new CommonResourceInfo(ResType, value.m_gold)
+                    awardItem.InitCommonItem(CommonItemType.RESOURCECIRCLE, new CommonResourceInfo(ResType, value.m_gold)
                     {
                         C_IsClick = true,
                         C_Size = 0.8f
@@ -1154,7 +1154,7 @@ public class LotteryActivityViewNew : BaseViewWidgets
                     break;
                 case AwardType.rmb:
                     ResType = GoodsResType.rmb;
-                    item2.InitCommonItem(CommonItemType.RESOURCECIRCLE, new CommonResourceInfo(ResType, value.m_money)
+                    awardItem.InitCommonItem(CommonItemType.RESOURCECIRCLE, new CommonResourceInfo(ResType, value.m_money)
                     {
                         C_IsClick = true,
                         C_Size = 0.8f
@@ -1162,7 +1162,7 @@ public class LotteryActivityViewNew : BaseViewWidgets
                     break;
                 case AwardType.guard_money:
                     ResType = GoodsResType.coinAthena;
-                    item2.InitCommonItem(CommonItemType.RESOURCECIRCLE, new CommonResourceInfo(ResType, value.m_guard_money)
+                    awardItem.InitCommonItem(CommonItemType.RESOURCECIRCLE, new CommonResourceInfo(ResType, value.m_guard_money)
                     {
                         C_IsClick = true,
                         C_Size = 0.8f
@@ -1170,7 +1170,7 @@ public class LotteryActivityViewNew : BaseViewWidgets
                     break;
                 case AwardType.arena_money:
                     ResType = GoodsResType.coinArena;
-                    item2.InitCommonItem(CommonItemType.RESOURCECIRCLE, new CommonResourceInfo(ResType, value.m_arena_money)
+                    awardItem.InitCommonItem(CommonItemType.RESOURCECIRCLE, new CommonResourceInfo(ResType, value.m_arena_money)
                     {
                         C_IsClick = true,
                         C_Size = 0.8f
@@ -1178,7 +1178,7 @@ public class LotteryActivityViewNew : BaseViewWidgets
                     break;
                 case AwardType.arena_some_money:
                     ResType = GoodsResType.CoinArenaMore;
-                    item2.InitCommonItem(CommonItemType.RESOURCECIRCLE, new CommonResourceInfo(ResType, value.m_arenaMore_money)
+                    awardItem.InitCommonItem(CommonItemType.RESOURCECIRCLE, new CommonResourceInfo(ResType, value.m_arenaMore_money)
                     {
                         C_IsClick = true,
                         C_Size = 0.8f
@@ -1186,7 +1186,7 @@ public class LotteryActivityViewNew : BaseViewWidgets
                     break;
                 case AwardType.army_money:
                     ResType = GoodsResType.coinSociaty;
-                    item2.InitCommonItem(CommonItemType.RESOURCECIRCLE, new CommonResourceInfo(ResType, value.m_armyMoney)
+                    awardItem.InitCommonItem(CommonItemType.RESOURCECIRCLE, new CommonResourceInfo(ResType, value.m_armyMoney)
                     {
                         C_IsClick = true,
                         C_Size = 0.8f
@@ -1194,7 +1194,7 @@ public class LotteryActivityViewNew : BaseViewWidgets
                     break;
                 case AwardType.nebula:
                     ResType = GoodsResType.starSoul;
-                    item2.InitCommonItem(CommonItemType.RESOURCECIRCLE, new CommonResourceInfo(ResType, value.mRoleInfo.starSoul)
+                    awardItem.InitCommonItem(CommonItemType.RESOURCECIRCLE, new CommonResourceInfo(ResType, value.mRoleInfo.starSoul)
                     {
                         C_IsClick = true,
                         C_Size = 0.8f
@@ -1202,7 +1202,7 @@ public class LotteryActivityViewNew : BaseViewWidgets
                     break;
                 case AwardType.securities:
                     ResType = GoodsResType.Ticket;
-                    item2.InitCommonItem(CommonItemType.RESOURCECIRCLE, new CommonResourceInfo(ResType, value.m_ticket)
+                    awardItem.InitCommonItem(CommonItemType.RESOURCECIRCLE, new CommonResourceInfo(ResType, value.m_ticket)
                     {
                         C_IsClick = true,
                         Re_Percent_Num = value.m_ticket.ToString(),
@@ -1211,7 +1211,7 @@ public class LotteryActivityViewNew : BaseViewWidgets
                     break;
                 case AwardType.active_securities:
                     ResType = GoodsResType.Activity_Ticket;
-                    item2.InitCommonItem(CommonItemType.RESOURCECIRCLE, new CommonResourceInfo(ResType, 0)
+                    awardItem.InitCommonItem(CommonItemType.RESOURCECIRCLE, new CommonResourceInfo(ResType, 0)
                     {
                         C_IsClick = true,
                         Re_Percent_Num = myLotteryActivityData.ShowPool ? value.activity_ticket + "%" : value.activity_ticket.ToString(),
@@ -1219,21 +1219,21 @@ public class LotteryActivityViewNew : BaseViewWidgets
                     }, (go) => { handle.Finish(); });
                     break;
                 case AwardType.prop:
-                    item2.InitCommonItem(CommonItemType.ITEMCIRCLE, new CommonItemInfo(value.mItemData.baseData, value.mItemData.count, "")
+                    awardItem.InitCommonItem(CommonItemType.ITEMCIRCLE, new CommonItemInfo(value.mItemData.baseData, value.mItemData.count, "")
                     {
                         C_IsClick = true,
                         C_Size = 0.8f
                     }, (go) => { handle.Finish(); });
                     break;
                 case AwardType.stone:
-                    item2.InitCommonItem(CommonItemType.ITEMCIRCLE, new CommonItemInfo(value.m_stoneInfo.baseData, value.m_stoneInfo.count, "")
+                    awardItem.InitCommonItem(CommonItemType.ITEMCIRCLE, new CommonItemInfo(value.m_stoneInfo.baseData, value.m_stoneInfo.count, "")
                     {
                         C_IsClick = true,
                         C_Size = 0.8f
                     }, (go) => { handle.Finish(); });
                     break;
                 case AwardType.hero:
-                    item2.InitCommonItem(CommonItemType.ROLECIRCLE, new CommonRoleInfo(value.m_heroModelInfo.baseData)
+                    awardItem.InitCommonItem(CommonItemType.ROLECIRCLE, new CommonRoleInfo(value.m_heroModelInfo.baseData)
                     {
                         C_IsClick = true,
                         R_showStar = true,
@@ -1243,7 +1243,7 @@ public class LotteryActivityViewNew : BaseViewWidgets
                     break;
                 case AwardType.role_vipexp:
                     ResType = GoodsResType.vipExp;
-                    item2.InitCommonItem(CommonItemType.VIPEXP, new CommonResourceInfo(ResType, value.m_vipExp)
+                    awardItem.InitCommonItem(CommonItemType.VIPEXP, new CommonResourceInfo(ResType, value.m_vipExp)
                     {
                         C_IsClick = true,
                         C_Size = 0.8f
