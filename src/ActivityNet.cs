@@ -1060,7 +1060,7 @@ public class ActivityNet : GameNetBase
         #endregion
 
         arr = (arr.Value[0] as ErlArray).Value[8] as ErlArray;
-        List<FightValueRewardData> list2 = new List<FightValueRewardData>();
+        List<FightValueRewardData> rewardList = new List<FightValueRewardData>();
         for (int i = 0; i < arr.Value.Length; i++)
         {
             FightValueRewardData fvrd = new FightValueRewardData();
@@ -1083,9 +1083,9 @@ public class ActivityNet : GameNetBase
             }
             fvrd.jump = rowArr.Value[3].getValueString();
             fvrd.get = alreadyGetList.Contains(fvrd.id);
-            list2.Add(fvrd);
+            rewardList.Add(fvrd);
         }
-        return list2;
+        return rewardList;
     }
 
     /// <summary>
@@ -3341,13 +3341,13 @@ public class ActivityNet : GameNetBase
         }
 
         data.todayIntegral = Utils.StrToInt(array.Value[1].getValueString());
-        ErlList list2 = array.Value[2] as ErlList;
+        ErlList rewardList = array.Value[2] as ErlList;
         data.todayWishing = new List<AwardData>();
-        if (list2 != null)
+        if (rewardList != null)
         {
-            for (int i = 0; i < list2.Value.Length; i++)
+            for (int i = 0; i < rewardList.Value.Length; i++)
             {
-                data.todayWishing.Add(new AwardData(list2.Value[i] as ErlArray));
+                data.todayWishing.Add(new AwardData(rewardList.Value[i] as ErlArray));
             }
         }
 
