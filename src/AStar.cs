@@ -127,7 +127,7 @@ public class AStar
     {   
         for (int x=path.Count,k = 0; k < x; k++)
         {
-            if (path[k].x == (int)i && path[k].y == (int)j)
+            if (path[k].x == i && path[k].y == j)
             {
                 return true;
             }

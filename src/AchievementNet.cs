@@ -39,7 +39,7 @@ public class AchievementNet : GameNetBase
     {
         if (!msg.Cmd.Equals("r_ok"))
             return;
-        var erlType = msg.getValue("msg") as ErlType;
+        var erlType = msg.getValue("msg");
         if (erlType is ErlArray)
         {
             var arr = (ErlArray)erlType;
@@ -146,7 +146,7 @@ public class AchievementNet : GameNetBase
     {
         if (!msg.Cmd.Equals("r_ok"))
             return;
-        var erlType = msg.getValue("msg") as ErlType;
+        var erlType = msg.getValue("msg");
         if (erlType is ErlString)
         {
             var tip = erlType.getValueString();

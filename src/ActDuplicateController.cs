@@ -78,7 +78,7 @@ public class ActDuplicateController:BaseController
             var o1 = o as ErlArray;
             // The battle id is the first value of the first element in the reply; the reply's
             // element 2 holds stamina points and element 3 holds the stamina timeout.
-            string battleid = ((o1.Value[0] as ErlArray).Value[0] as ErlType).getValueString();
+            string battleid = ((o1.Value[0] as ErlArray).Value[0]).getValueString();
             
             // These are recorded before the loading scene is dispatched, so the battle result can
             // tell which event and difficulty it belongs to and whether it was a first clear.

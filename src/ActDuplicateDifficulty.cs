@@ -50,9 +50,9 @@ public class ActDuplicateDifficulty : BaseViewWidgets
         
         coinRoot = this.find<Transform>(mTram,"Content/coinRoot");
         
-        preProp = ((InspectorDictionary)ViewInfo).TransfDic["CommonItem"].gameObject;
+        preProp = ViewInfo.TransfDic["CommonItem"].gameObject;
 
-        var userTittle = GetWidgets<CommonUserTittle>(((InspectorDictionary)ViewInfo).TransfDic["UserTittle"], coinRoot);
+        var userTittle = GetWidgets<CommonUserTittle>(ViewInfo.TransfDic["UserTittle"], coinRoot);
     }
     
     protected override void Start()
@@ -222,7 +222,7 @@ public class ActDuplicateDifficulty : BaseViewWidgets
 
         ActDuplicateModel.inst.currDifficulty = diff;
 
-        ChooseRoleWigets mChooseRole = GetWidgets<ChooseRoleWigets>(((InspectorDictionary)ViewInfo).TransfDic["ChooseRoleWigets"], transform);
+        ChooseRoleWigets mChooseRole = GetWidgets<ChooseRoleWigets>(ViewInfo.TransfDic["ChooseRoleWigets"], transform);
         
         LevelConditionConfig conditionCfg = chooseLevel.LevelConditionCfg;
         LevelConfig levelCfg = chooseLevel.LevelCfg;

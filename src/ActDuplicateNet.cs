@@ -40,7 +40,7 @@ public class ActDuplicateNet : GameNetBase
     {
         base.Read(msg);
 
-        ErlType ret = msg.getValue("msg") as ErlType;
+        ErlType ret = msg.getValue("msg");
         switch (myType)
         {
             case MyType.getAllInfo:

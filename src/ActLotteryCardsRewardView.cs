@@ -156,7 +156,7 @@ public class ActLotteryCardsRewardView : BaseViewWidgets
     {
         TimeLimitLotteryRewardItem item = GetWidgets<TimeLimitLotteryRewardItem>(mRewardItem.transform, mRewardItemRoot.transform);
         item.transform.localPosition = GetItemPos(mIndex, mAllCount);
-        if (mCommonItem == null) mCommonItem = ((Component)RootView.ViewInfo.DicGet("CommonItem")).gameObject;
+        if (mCommonItem == null) mCommonItem = RootView.ViewInfo.DicGet("CommonItem").gameObject;
         item.gameObject.SetActive(true);
         item.SetData(data, mCommonItem);
 

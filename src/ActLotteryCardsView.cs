@@ -77,7 +77,7 @@ public class ActLotteryCardsView : BaseView
 
         mSkipTips.text = Lang.get("Lottery_SkipTip");
         mainCamera = UICamera.mainCamera;
-        GetWidgets<CommonUserTittle>((Transform)ViewInfo.TransfDic["UserTitle"], userTittle);
+        GetWidgets<CommonUserTittle>(ViewInfo.TransfDic["UserTitle"], userTittle);
         InitBtns();
         InitMyEffection();
         InitBgAndTimes();

@@ -146,7 +146,7 @@ public class ActRankView : BaseViewWidgets
         }
         GameNetBase.getNet<ActRankNet>().GetRank(activity.id, (msg) =>
         {
-            ErlType cc = msg.getValue("msg") as ErlType;
+            ErlType cc = msg.getValue("msg");
 
             // Only an ErlArray reply replaces the cached data; any other reply keeps the previous
             // rankDataInfo and still redraws the rank line from it.

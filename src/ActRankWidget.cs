@@ -118,7 +118,7 @@ public class ActRankWidget : BaseViewWidgets
         fScroll.cleanAll();
         GameNetBase.getNet<ActRankNet>().GetRank(actData.id, (msg) =>
         {
-            ErlType cc = msg.getValue("msg") as ErlType;
+            ErlType cc = msg.getValue("msg");
 
             if (cc is ErlArray)
             {

@@ -33,7 +33,7 @@ public class ActivityModel : BaseModel,IIconTips
             if (!Main.inst.Edition.Equals(eEdition.Obnorio) && !Main.inst.Edition.Equals(eEdition.Forum))
             {
                 var config = GameConfig.get<CurrencyExchangeRateConfig>(((int)Main.inst.Edition).ToString());
-                this._CommonRata = (float)config.rateForDiamond;
+                this._CommonRata = config.rateForDiamond;
             }
             return this._CommonRata;
         }
@@ -2088,13 +2088,13 @@ public class ActivityModel : BaseModel,IIconTips
                 count = UserInfoModel.inst.CoinAthena / need.m_guard_money;
                 break;
             case AwardType.arena_money:
-                count = (int)(UserInfoModel.inst.CoinArena / need.m_arena_money);
+                count = (UserInfoModel.inst.CoinArena / need.m_arena_money);
                 break;
             case AwardType.army_money:
                 count = (int)(UserInfoModel.inst.CoinSociaty / need.m_armyMoney);
                 break;
             case AwardType.arena_some_money:
-                count = (int)(UserInfoModel.inst.CoinArenaMore / need.m_arenaMore_money);
+                count = (UserInfoModel.inst.CoinArenaMore / need.m_arenaMore_money);
                 break;
             case AwardType.securities:
                 if (lottery != null)

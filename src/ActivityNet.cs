@@ -3166,7 +3166,7 @@ public class ActivityNet : GameNetBase
     public override void Read(ErlKVMessage _msg)
     {
         base.Read(_msg);
-        ErlType erlType = _msg.getValue("msg") as ErlType;
+        ErlType erlType = _msg.getValue("msg");
         switch (mType)
         {
             case mesType.Activity:

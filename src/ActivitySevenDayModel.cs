@@ -353,7 +353,7 @@ public class ActivitySevenDayModel : BaseModel,IIconTips
 		FUIButton btnExchange=exChangeItem.transform.Find("get").GetComponent<FUIButton>();
 		GameObject finishSign=exChangeItem.transform.Find("getted").gameObject;
 		bool isOk = false;
-		FUILabel    btn=(FUILabel)btnExchange.transform.Find("Label").GetComponent<FUILabel>();
+		FUILabel    btn=btnExchange.transform.Find("Label").GetComponent<FUILabel>();
 		int type=Utils.StrToInt(award.baseData.smallType);
 		switch(award.state)
 		{

@@ -135,20 +135,20 @@ public class ActivitySevenDayNet : GameNetBase
 
         // Element 1 of the reply is the payload. "task_not_open" returns before mGetInfo is
         // called.
-        if (((List<object>)msg.Value)[1] is ErlString)
+        if (msg.Value[1] is ErlString)
         {
-            var str = ((ErlString)((List<object>)msg.Value)[1]).getValueString();
+            var str = ((ErlString)msg.Value[1]).getValueString();
             if (str.Equals("task_not_open"))
             {
 
                 return;
             }
         }
-        if (((List<object>)msg.Value)[1] is ErlArray)
+        if (msg.Value[1] is ErlArray)
         {
             SCTaskData task;
             List<SCTaskData> list = new List<SCTaskData>();
-            var arr = (ErlArray)((List<object>)msg.Value)[1];
+            var arr = (ErlArray)msg.Value[1];
             var timeArr = arr.Value[0] as ErlArray;   
             
 
@@ -216,9 +216,9 @@ public class ActivitySevenDayNet : GameNetBase
     {     
         if (msg.Cmd.Equals("r_ok"))
         {            
-            if (((List<object>)msg.Value)[1] is ErlArray)
+            if (msg.Value[1] is ErlArray)
             {
-                var arr = ((List<object>)msg.Value)[1] as ErlArray;
+                var arr = msg.Value[1] as ErlArray;
                 var list = new List<AwardData>();
                 for (int i = 0; i < arr.Value.Length; i++)
                 {
@@ -242,9 +242,9 @@ public class ActivitySevenDayNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            if (((List<object>)msg.Value)[1] is ErlArray)
+            if (msg.Value[1] is ErlArray)
             {
-                var arr = ((List<object>)msg.Value)[1] as ErlArray;
+                var arr = msg.Value[1] as ErlArray;
                 var list = new List<AwardData>();
                 for (int i = 0; i < arr.Value.Length; i++)
                 {

@@ -45,9 +45,9 @@ public class AdamWarPathView : BaseViewWidgets {
 		mMask = Utils.FindObj<Transform>(mTrans,"Mask").gameObject;
 		mGetWayTemp = Utils.FindObj<Transform>(mTrans,conTrans + "RoleStoneGetWay/GetWay");
 		mItemTemp = this.ViewInfo.TransfDic["item"];
-		(mTrans.Find("Content/UpStarExp/Name").GetComponent<FUILabel>() as UILabel).text = Lang.get("AdamWar_Tips_2");
-		(mTrans.Find("Content/CurrentHas/Name").GetComponent<FUILabel>() as UILabel).text = Lang.get("AdamWar_Tips_3");
-		(mTrans.Find("Content/RoleStoneGetWay/Name").GetComponent<FUILabel>() as UILabel).text = Lang.get("AdamWar_Tips_4");
+		mTrans.Find("Content/UpStarExp/Name").GetComponent<FUILabel>().text = Lang.get("AdamWar_Tips_2");
+		mTrans.Find("Content/CurrentHas/Name").GetComponent<FUILabel>().text = Lang.get("AdamWar_Tips_3");
+		mTrans.Find("Content/RoleStoneGetWay/Name").GetComponent<FUILabel>().text = Lang.get("AdamWar_Tips_4");
 	}
 
 
@@ -93,7 +93,7 @@ public class AdamWarPathView : BaseViewWidgets {
 			if (mRoleUniversalDebrisItemData != null) {
 				mExpUniversalDebrisNum = mRoleUniversalDebrisItemData.count;
 			}
-			mExpCurrentNum = (int)(mExpStoneNum + mExpUniversalDebrisNum);																			//所有经验
+			mExpCurrentNum = (mExpStoneNum + mExpUniversalDebrisNum);																			//所有经验
 		}
 		// Progress is clamped to the requirement, e.g. 30 stones plus 15 shards against a need of
 		// 40 shows 40/40.
@@ -195,16 +195,16 @@ public class AdamWarPathView : BaseViewWidgets {
 		string title = getway.getWayTitle;
 		string desc = getway.getWayWord;
 		item.transform.Find ("Icon").GetComponent<FUITexture> ().load (icon);
-		(item.transform.Find ("Title").GetComponent<FUILabel> () as UILabel).text = title;
+		(item.transform.Find ("Title").GetComponent<FUILabel> ()).text = title;
 		// Only "JY" and "PT" sources append the remaining attempt count.
 		if (getway.ChapterStyle.Equals ("JY") || getway.ChapterStyle.Equals ("PT"))
-			(item.transform.Find ("Desc").GetComponent<FUILabel> () as UILabel).text = desc + LevelFightNum (getway);
+			(item.transform.Find ("Desc").GetComponent<FUILabel> ()).text = desc + LevelFightNum (getway);
 		else
-			(item.transform.Find ("Desc").GetComponent<FUILabel> () as UILabel).text = desc;
+			(item.transform.Find ("Desc").GetComponent<FUILabel> ()).text = desc;
 		item.transform.Find ("Lock").gameObject.SetActive (!getway.isOpen);
 		if (getway.ChapterStyle.Equals ("JY")) {
 			item.transform.Find ("Style").gameObject.SetActive(true);
-			(item.transform.Find ("Style/Label").GetComponent<FUILabel> () as UILabel).text = Lang.get("JY_LEVEL");
+			(item.transform.Find ("Style/Label").GetComponent<FUILabel> ()).text = Lang.get("JY_LEVEL");
 		} else
 			item.transform.Find ("Style").gameObject.SetActive(false);
 	}

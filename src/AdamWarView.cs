@@ -43,7 +43,7 @@ public class AdamWarView : BaseViewWidgets
         mCurrentRoot = resRootTrans.Find("root_1");
         // Row widgets read this and the two need prefabs through public fields, so they must be
         // assigned before any row is built in Start.
-        mCommonItem = (ViewInfo as InspectorDictionary).TransfDic["item"];
+        mCommonItem = ViewInfo.TransfDic["item"];
         mItemPrefab = mTrans.Find("itemPrefab");
         mNeedResPrefab = mTrans.Find("resNeedPrefab").gameObject;
         mNeedItemPrefab = mTrans.Find("itemNeedPrefab").gameObject;

@@ -338,7 +338,7 @@ public class AdamWarWidgets : BaseViewWidgets
                     title = Lang.get("storeNotEnoughRMB"),
                     callback = (type, arg) =>
                     {
-                        if (type == (int)MessageBoxType.OK)
+                        if (type == MessageBoxType.OK)
                         {
                             if (!FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.Recharge))
                             {

@@ -29,11 +29,11 @@ public class AliceChargeEnergyEffect : EffectScript
         base.Update();
         // The energy is shown truncated to an int. Slot i is lit while i is less than the energy;
         // for example, 2.7 gives "x2" and slots 0 and 1 lit.
-        mLabel.text = "x" + ((int)buff.mCurrentEnergy);
-        mLabelParent.SetActive((int)buff.mCurrentEnergy > 0);
+        mLabel.text = "x" + buff.mCurrentEnergy;
+        mLabelParent.SetActive(buff.mCurrentEnergy > 0);
         for (int i = 0; i < mEnergys.Length; i++)
         {
-            mEnergys[i].SetActive(i < (int)buff.mCurrentEnergy);
+            mEnergys[i].SetActive(i < buff.mCurrentEnergy);
         }
     }
 }

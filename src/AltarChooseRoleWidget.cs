@@ -72,7 +72,7 @@ public class AltarChooseRoleWidget : BaseViewWidgets
         fightVal = find<FUILabel>(detailedInfo, "fighting/FightVal/val");
         starsGrid = find<UIGrid>(detailedInfo, "fighting/star/starGrid");
         propGrid = find<UIGrid>(detailedInfo, "Prop/ScrollView/Grid");
-        ((UILabel)find<FUILabel>(detailedInfo, "fighting/star")).text = Lang.get("altar_wish_grade");
+        find<FUILabel>(detailedInfo, "fighting/star").text = Lang.get("altar_wish_grade");
         InfoGrid = find<UIGrid>(content, "PropInfo/Scroll/Grid");
         detailBtn = find<FUIButton>(content, "PropInfo/help");
 
@@ -145,7 +145,7 @@ public class AltarChooseRoleWidget : BaseViewWidgets
 
     public void InitChooseRoleWidget()
     {
-        ((UILabel)find<FUILabel>(transform, "Content/Pos/Num")).text = GodsAltarModel.inst.slotIndex.ToString();
+        find<FUILabel>(transform, "Content/Pos/Num").text = GodsAltarModel.inst.slotIndex.ToString();
         var condition = find<FUILabel>(transform, "Content/detailedInfo/Condition");
         slotConfig = GameConfig.get<AltarSlotConfig>(GodsAltarModel.inst.slotIndex.ToString());
         // Slot 1 has no activation condition. From slot 2 on, the condition is shown green when
@@ -154,16 +154,16 @@ public class AltarChooseRoleWidget : BaseViewWidgets
         {
             if (GodsAltarModel.inst.GetStarRequest(slotConfig.id.ToInt()) >= slotConfig.starCount)
             {
-                ((UILabel)condition).text = "[32b10a]" + Lang.get("altar_active_condition", slotConfig.id,slotConfig.starCount) + "[-]";
+                condition.text = "[32b10a]" + Lang.get("altar_active_condition", slotConfig.id,slotConfig.starCount) + "[-]";
             }
             else
             {
-                ((UILabel)condition).text = "[FF3514]" + Lang.get("altar_active_condition", slotConfig.id, slotConfig.starCount) + "[-]";
+                condition.text = "[FF3514]" + Lang.get("altar_active_condition", slotConfig.id, slotConfig.starCount) + "[-]";
             }
         }
         else
         {
-            ((UILabel)condition).text = "";
+            condition.text = "";
         }
 
         fixProps = new List<PropItem>();
@@ -183,7 +183,7 @@ public class AltarChooseRoleWidget : BaseViewWidgets
         ResetPropsValueZero(ref zeroFixProps);
         ResetPropsValueZero(ref zeroPerProps);
 
-        ((UILabel)lRoleName).text = "";
+        lRoleName.text = "";
 
 
         // ShowArgs[0] == 1 means ShowArgs[1] holds the slot's current AltarPerSlot. It is copied
@@ -725,8 +725,8 @@ public class AltarChooseRoleWidget : BaseViewWidgets
 
     void ClearRoleInfo()
     {
-        ((UILabel)lRoleName).text = "";
-        ((UILabel)fightVal).text = "0";
+        lRoleName.text = "";
+        fightVal.text = "0";
         Utils.clearChild(starsGrid.transform);
         PropsShowClear();
         Utils.clearChild(role);
@@ -736,10 +736,10 @@ public class AltarChooseRoleWidget : BaseViewWidgets
     void SetRoleInfo(RoleData hero, bool isRefresh = true)
     {
         SetHeroHead(hero);
-        ((UILabel)lRoleName).text = hero.GetName();
+        lRoleName.text = hero.GetName();
         GameUtils.SetFUILabelPropByStage1(hero.Stage, lRoleName, true);
         LoadRoleModel(role, mCurChooseRole.heroId);
-        ((UILabel)fightVal).text = hero.GodsAltarFight.ToString();
+        fightVal.text = hero.GodsAltarFight.ToString();
         int starCount = GodsAltarModel.inst.GetStrInServe(mCurChooseRole.heroId);
         ShowStars(starCount);
         mCurChooseRole.starCount = starCount;
@@ -852,11 +852,11 @@ public class AltarChooseRoleWidget : BaseViewWidgets
                 FUILabel item = newItem.transform.GetComponent<FUILabel>();
                 if (i < propItems.Count)
                 {
-                    ((UILabel)item).text = Lang.get("altar_property_item", propItems[i].propName, propItems[i].value + ((isPercent || propItems[i].isPercent) ? "%" : ""));
+                    item.text = Lang.get("altar_property_item", propItems[i].propName, propItems[i].value + ((isPercent || propItems[i].isPercent) ? "%" : ""));
                     item.transform.name = propItems[i].propKey;
                 }
                 FUILabel label = find<FUILabel>(item.transform, "Change");
-                ((UILabel)label).text = "[32b10a](+" + 0 + (isPercent || propItems[i].isPercent ? "%" : "") + ")[-]";
+                label.text = "[32b10a](+" + 0 + (isPercent || propItems[i].isPercent ? "%" : "") + ")[-]";
             }
         }
         else
@@ -904,12 +904,12 @@ public class AltarChooseRoleWidget : BaseViewWidgets
                     // example, 10 before and 4 after shows "(-6)".
                     if (changeVal >= 0)
                     {
-                        ((UILabel)label).text = "[32b10a](+" + changeVal + (isPercent || (n != -1 && afterPropItems[n].isPercent) ? "%" : "") + ")[-]";
+                        label.text = "[32b10a](+" + changeVal + (isPercent || (n != -1 && afterPropItems[n].isPercent) ? "%" : "") + ")[-]";
                     }
                     else
                     {
                         changeVal = -changeVal;
-                        ((UILabel)label).text = "[b30202](-" + changeVal + (isPercent || (n != -1 && afterPropItems[n].isPercent) ? "%" : "") + ")[-]";
+                        label.text = "[b30202](-" + changeVal + (isPercent || (n != -1 && afterPropItems[n].isPercent) ? "%" : "") + ")[-]";
                     }
                 }
             }

@@ -37,7 +37,7 @@ public class AltarUpgradeWidget : BaseViewWidgets {
 	protected override void Awake() {
 		base.Awake();
 		propItem = this.transform.Find("PropItem");
-		commonItem = (ViewInfo as InspectorDictionary).TransfDic["item"];
+		commonItem = ViewInfo.TransfDic["item"];
 		StarTrans = this.transform.Find("Star");
 		Transform Content = this.transform.Find("Content");
 		LeftNum = this.find<FUILabel>(Content, "Stars/left/num");

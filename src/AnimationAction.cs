@@ -221,7 +221,7 @@ public class AnimationAction
                     if (null == _transform) return;
 
 
-                    _eff = GameObject.Instantiate(_transform.gameObject) as GameObject;
+                    _eff = GameObject.Instantiate(_transform.gameObject);
 
 
                     // When a role is found, the world position is replaced by the role's origin

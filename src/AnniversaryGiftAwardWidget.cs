@@ -22,7 +22,7 @@ public class AnniversaryGiftAwardWidget : BaseViewWidgets
         item = content.Find("itemRoot/item").gameObject;
         mFUIScroll = content.Find("scrollRoot/rankRoot/scroll").GetComponent<FUIScrollView>();
         // Reward icons are instantiated from the "CommonItem" template registered on this view.
-        root = (this.ViewInfo as InspectorDictionary).TransfDic["CommonItem"];
+        root = this.ViewInfo.TransfDic["CommonItem"];
         m_GiftModel = AnniversaryGiftModel.inst;
     }
     protected override void Start()
@@ -128,7 +128,7 @@ public class AnniversaryGiftAwardWidget : BaseViewWidgets
                     {
                         //修改数据
                         m_GiftModel.ownSendCfgIds.Add(m_data[index].cfgId);
-                        var awardGo = this.GetWidgets<CommonGetAwardView>((RootView.ViewInfo as InspectorDictionary).TransfDic["GAwards"],
+                        var awardGo = this.GetWidgets<CommonGetAwardView>(RootView.ViewInfo.TransfDic["GAwards"],
                             transform.parent);
                         awardGo.ShowAwards(listgo);
                         // The sort order can change after a claim, so the whole list is rebuilt
@@ -164,7 +164,7 @@ public class AnniversaryGiftAwardWidget : BaseViewWidgets
                     {
                         //修改数据
                         m_GiftModel.ownGetCfgIds.Add(m_data[index].cfgId);
-                        var awardGo = this.GetWidgets<CommonGetAwardView>((RootView.ViewInfo as InspectorDictionary).TransfDic["GAwards"],
+                        var awardGo = this.GetWidgets<CommonGetAwardView>(RootView.ViewInfo.TransfDic["GAwards"],
                             transform.parent);
                         awardGo.ShowAwards(listgo);
                         AwardSort();

@@ -280,7 +280,7 @@ internal class AnniversaryGiftNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType et = kvmsg.getValue("msg") as ErlType;
+                ErlType et = kvmsg.getValue("msg");
                 // A string reply here is a refusal code; only an array reply carries the awards
                 // that go to the callback.
                 if (et is ErlString)
@@ -328,7 +328,7 @@ internal class AnniversaryGiftNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType giftInfo = kvmsg.getValue("msg") as ErlType;
+                ErlType giftInfo = kvmsg.getValue("msg");
                 if (giftInfo is ErlString)
                 {
                     string result = giftInfo.getValueString();
@@ -356,7 +356,7 @@ internal class AnniversaryGiftNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType rankInfo = kvmsg.getValue("msg") as ErlType;
+                ErlType rankInfo = kvmsg.getValue("msg");
                 if (rankInfo is ErlString)
                 {
                     string result = rankInfo.getValueString();
@@ -393,7 +393,7 @@ internal class AnniversaryGiftNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType result = kvmsg.getValue("msg") as ErlType;
+                ErlType result = kvmsg.getValue("msg");
                 if (result is ErlString)
                 {
                     string v = result.getValueString();
@@ -455,7 +455,7 @@ internal class AnniversaryGiftNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType result = kvmsg.getValue("msg") as ErlType;
+                ErlType result = kvmsg.getValue("msg");
                 if (result is ErlString)
                 {
                     string v = result.getValueString();
@@ -529,7 +529,7 @@ internal class AnniversaryGiftNet : GameNetBase
                 replied();
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType result = kvmsg.getValue("msg") as ErlType;
+                ErlType result = kvmsg.getValue("msg");
                 if (result is ErlString)
                 {
                     string v = result.getValueString();
@@ -577,7 +577,7 @@ internal class AnniversaryGiftNet : GameNetBase
             {
                 if (kvmsg.Cmd == "r_ok")
                 {
-                    ErlType result = kvmsg.getValue("msg") as ErlType;
+                    ErlType result = kvmsg.getValue("msg");
                     if (result is ErlString)
                     {
                         string v = result.getValueString();
@@ -629,7 +629,7 @@ internal class AnniversaryGiftNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType result = kvmsg.getValue("msg") as ErlType;
+                ErlType result = kvmsg.getValue("msg");
                 if (result is ErlString)
                 {
                     string v = result.getValueString();
@@ -673,7 +673,7 @@ internal class AnniversaryGiftNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType result = kvmsg.getValue("msg") as ErlType;
+                ErlType result = kvmsg.getValue("msg");
                 if (result is ErlString)
                 {
                     string v = result.getValueString();

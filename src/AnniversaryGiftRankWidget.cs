@@ -89,7 +89,7 @@ public class AnniversaryGiftRankWidget : BaseViewWidgets
 		obj.transform.Find ("index").GetComponent<FUILabel> ().setText (Lang.get ("YearGift_numnber", info.sendCount));
 		obj.transform.Find ("VIPlv/index").GetComponent<FUILabel> ().setText (info.vip);
 		obj.transform.Find ("IconBG/LV").GetComponent<FUILabel> ().setText (info.lv);
-		obj.transform.Find ("IconBG/Texture").GetComponent<FUITexture> ().load (GameUtils.GetUserIcon (info.icon), (CallBack)null, true);
+		obj.transform.Find ("IconBG/Texture").GetComponent<FUITexture> ().load (GameUtils.GetUserIcon (info.icon), null, true);
 		// The rank shown is one-based, taken from the row index rather than from the data.
 		obj.transform.Find ("rank").GetComponent<FUILabel> ().setText ((index + 1).ToString ());
 		return obj;

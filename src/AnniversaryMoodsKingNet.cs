@@ -218,7 +218,7 @@ internal class AnniversaryMoodsKingNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType msgData = (ErlType)kvmsg.getValue("msg");
+                ErlType msgData = kvmsg.getValue("msg");
                 if (msgData is ErlString)
                 {
                     string tips = msgData.getValueString();
@@ -277,7 +277,7 @@ internal class AnniversaryMoodsKingNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType msgData = (ErlType)kvmsg.getValue("msg");
+                ErlType msgData = kvmsg.getValue("msg");
                 if (msgData is ErlString)
                 {
                     string tips = msgData.getValueString();
@@ -314,7 +314,7 @@ internal class AnniversaryMoodsKingNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType msgData = (ErlType)kvmsg.getValue("msg");
+                ErlType msgData = kvmsg.getValue("msg");
                 if (msgData is ErlString)
                 {
                     string tips = msgData.getValueString();
@@ -383,7 +383,7 @@ internal class AnniversaryMoodsKingNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType msgData = (ErlType)kvmsg.getValue("msg");
+                ErlType msgData = kvmsg.getValue("msg");
                 if (msgData is ErlString)
                 {
                     string tips = msgData.getValueString();

@@ -136,7 +136,7 @@ public class AnniversaryMoodsKingView :BaseView
         }
         else
         {
-            if ((UnityEngine.Object)mOver == (UnityEngine.Object)null)
+            if (mOver == null)
             {
                 mOver = gameObject.AddComponent<MissYarnRestTime>();
             }

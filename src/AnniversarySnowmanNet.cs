@@ -147,7 +147,7 @@ public class AnniversarySnowmanNet : GameNetBase
             // The push payload is a list whose first element is read. "-1" means a refresh is
             // needed, so the count is refetched before the devote-success event. Any other value
             // is queued as a contribution announcement.
-            mCacheValue = ((ErlType)((List<object>)k.Value)[0]).getValueString();
+            mCacheValue = ((ErlType)k.Value[0]).getValueString();
             if (mCacheValue.Equals("-1"))
             {
                 GetProgressCount(() => { GlobalEvent.dispatch(eEventName.AnniversarySnowmanDevoteSuccess); });
@@ -173,7 +173,7 @@ public class AnniversarySnowmanNet : GameNetBase
         if (msg.Cmd.Equals("r_ok"))
         {
             // On success "msg" holds only the shared total count.
-            AnniversarySnowmanModel.inst.allCount = ((ErlType)msg.getValue("msg")).getValueString().ToInt();
+            AnniversarySnowmanModel.inst.allCount = msg.getValue("msg").getValueString().ToInt();
             if (callback != null) callback();
         }
     }
@@ -190,7 +190,7 @@ public class AnniversarySnowmanNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType res = msg.getValue("msg") as ErlType;
+            ErlType res = msg.getValue("msg");
 
             // Only an "ok" reply calls the callback. Any other reply, and any non-r_ok command,
             // are dropped silently.
@@ -240,7 +240,7 @@ public class AnniversarySnowmanNet : GameNetBase
             // Reads the second element of the raw reply. It holds [rankCount, list]. Rank users
             // are cleared first, so a reply without an ErlList leaves the list empty and still
             // calls the callback.
-            value = ((List<object>)msg.Value)[1] as ErlArray;
+            value = msg.Value[1] as ErlArray;
             m.rankCount = value.Value[0].getValueString().ToInt();
             if (value.Value[1] is ErlList)
             {
@@ -282,7 +282,7 @@ public class AnniversarySnowmanNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType res = msg.getValue("msg") as ErlType;
+            ErlType res = msg.getValue("msg");
 
             if (res.getValueString().Equals("ok"))
             {

@@ -37,7 +37,7 @@ public class ApplyBuddyWidget : BaseViewWidgets
         // The notice stays hidden until a refresh finds no requests.
         m_nullTip.SetActive(false);
 
-        m_itemPrefab = ((InspectorDictionary)ViewInfo).TransfDic["item"].gameObject;
+        m_itemPrefab = ViewInfo.TransfDic["item"].gameObject;
 
         // The template is made active so rows created from it start visible.
         m_itemPrefab.gameObject.SetActive(true);

@@ -341,7 +341,7 @@ public class ArcheryBattleView : BaseViewWidgets
                 GlobalEvent.dispatch(eEventName.ArcheryErrorShow);
                 return;
             }
-            GameNetBase.getNet<ArcheryNet>().BattleEnd(model.m_CurCount, (long)reportTime, model.m_CurScore, () =>
+            GameNetBase.getNet<ArcheryNet>().BattleEnd(model.m_CurCount, reportTime, model.m_CurScore, () =>
             {
                 if (model.m_CurScore > model.m_HighestScore)
                 {
@@ -706,7 +706,7 @@ public class ArcheryBattleView : BaseViewWidgets
                 GlobalEvent.dispatch(eEventName.ArcheryErrorShow);
                 return;
             }
-            GameNetBase.getNet<ArcheryNet>().BattleEnd(model.m_CurCount, (long)reportTime, model.m_CurScore, () =>
+            GameNetBase.getNet<ArcheryNet>().BattleEnd(model.m_CurCount, reportTime, model.m_CurScore, () =>
             {
                 if (model.m_CurScore > model.m_HighestScore)
                 {
@@ -822,7 +822,7 @@ public class ArcheryBattleView : BaseViewWidgets
     /// <param name="vec"></param>
     private void ShowEffect(Vector3 vec , ArcheryTipsType type)
     {
-        GameObject goj = GameObject.Instantiate(UI_Effect) as GameObject;
+        GameObject goj = GameObject.Instantiate(UI_Effect);
         goj.transform.SetParent(UI_Root);
         goj.transform.localScale = Vector3.one;
         goj.transform.position = vec;
@@ -849,7 +849,7 @@ public class ArcheryBattleView : BaseViewWidgets
     /// <param name="score"></param>
     private void ShowScore(Vector3 vec, long score, BalloonSpecialType _type, ArcheryBalloonConfig _config)
     {
-        GameObject goj = GameObject.Instantiate(UI_Number) as GameObject;
+        GameObject goj = GameObject.Instantiate(UI_Number);
         goj.transform.SetParent(UI_Root);
         Vector3 srcLocalPos = UI_Number.transform.localPosition;
         goj.transform.localScale = Vector3.one;
@@ -899,7 +899,7 @@ public class ArcheryBattleView : BaseViewWidgets
     /// </summary>
     private void ShowBoomEffect(Vector3 vec)
     {
-        GameObject goj = GameObject.Instantiate(UI_BoomEffect) as GameObject;
+        GameObject goj = GameObject.Instantiate(UI_BoomEffect);
         goj.transform.SetParent(UI_Root);
         goj.transform.localScale = Vector3.one;
         goj.transform.position = vec;
@@ -914,7 +914,7 @@ public class ArcheryBattleView : BaseViewWidgets
     /// </summary>
     private void ShowFireEffect()
     {
-        GameObject goj = GameObject.Instantiate(UI_FireEffect) as GameObject;
+        GameObject goj = GameObject.Instantiate(UI_FireEffect);
         goj.transform.SetParent(UI_Root);
         goj.transform.localScale = Vector3.one;
         goj.transform.localPosition = Vector3.zero;
@@ -944,7 +944,7 @@ public class ArcheryBattleView : BaseViewWidgets
         // Only one charge effect exists at a time, showing the single layer given by layor (1 to
         // 3).
         ClearAccumulateEffect();
-        GameObject goj = GameObject.Instantiate(UI_AccumulateEffect) as GameObject;
+        GameObject goj = GameObject.Instantiate(UI_AccumulateEffect);
         goj.transform.SetParent(UI_AccumulateEffectRoot);
         goj.transform.localScale = Vector3.one;
         goj.transform.localPosition = UI_AccumulateEffectPos.localPosition;

@@ -23,12 +23,12 @@ public class ArcheryController : BaseController
         long now = STime.getNowUnixTime();
         // Seconds until the activity start. A refresh is scheduled only while that is still ahead.
         long targetTime = ArcheryModel.Inst.m_ActivityData.startTime - now;
-        if (targetTime > 0) SetTimeout.add((float) targetTime, OnTimeToRefresh, true, true);
+        if (targetTime > 0) SetTimeout.add( targetTime, OnTimeToRefresh, true, true);
 
         // Zero or less schedules no end callback.
         if (ArcheryModel.Inst.m_ActivityTime > 0)
         {
-            SetTimeout.add((float) ArcheryModel.Inst.m_ActivityTime, OnActivityTimeOver, true, true);
+            SetTimeout.add( ArcheryModel.Inst.m_ActivityTime, OnActivityTimeOver, true, true);
         }
     }
 

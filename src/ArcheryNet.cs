@@ -21,7 +21,7 @@ public class ArcheryNet : GameNetBase
 
         // Remaining seconds are end time minus now, clamped at zero. For example, a start of 1000
         // plus a duration of 500 with now at 1200 leaves 300.
-        long endTime = data.startTime + (long)data.operationTime;
+        long endTime = data.startTime + data.operationTime;
         if (endTime > STime.getNowUnixTime())
         {
             model.m_ActivityTime = endTime - STime.getNowUnixTime();
@@ -188,7 +188,7 @@ public class ArcheryNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                var msg = (ErlType)kvmsg.getValue("msg");
+                var msg = kvmsg.getValue("msg");
                 if (msg.getValueString() == "no_active")
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SpinParty_Tips29"));
@@ -224,7 +224,7 @@ public class ArcheryNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                var msg = (ErlType)kvmsg.getValue("msg");
+                var msg = kvmsg.getValue("msg");
                 if (msg.getValueString() == "no_active")
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SpinParty_Tips29"));
@@ -264,7 +264,7 @@ public class ArcheryNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                var msg = (ErlType)kvmsg.getValue("msg");
+                var msg = kvmsg.getValue("msg");
                 if (msg.getValueString() == "no_active")
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SpinParty_Tips29"));
@@ -290,7 +290,7 @@ public class ArcheryNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                var msg = kvmsg.getValue("msg") as ErlType;
+                var msg = kvmsg.getValue("msg");
                 // A string reply is an error code. Otherwise the reward tuple's element 1 is a
                 // list whose entry 0 is skipped, and awards start at index 1.
                 if (msg is ErlString)
@@ -323,7 +323,7 @@ public class ArcheryNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                var msg = (ErlType)kvmsg.getValue("msg");
+                var msg = kvmsg.getValue("msg");
                 if (msg.getValueString() == "no_active")
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SpinParty_Tips29"));
@@ -352,7 +352,7 @@ public class ArcheryNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                var msg = kvmsg.getValue("msg") as ErlType;
+                var msg = kvmsg.getValue("msg");
                 if (msg is ErlString)
                 {
                     string valueStr = msg.getValueString();                    

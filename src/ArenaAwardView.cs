@@ -282,7 +282,7 @@ public class ArenaAwardView : BaseViewWidgets
                     // The index comes back as the config id string and must parse as an int.
                     GameNetBase.getNet<ArenaMoreNet>().GetAward(0, int.Parse(index), new CallBack(() =>
                     {
-                        CommonGetAwardView aview = this.GetWidgets<CommonGetAwardView>(((InspectorDictionary)RootView.ViewInfo).DicGet("CommonGetAwardView"), mContent, (SyncUiEvent)null);
+                        CommonGetAwardView aview = this.GetWidgets<CommonGetAwardView>(RootView.ViewInfo.DicGet("CommonGetAwardView"), mContent, null);
                         // The id is recorded as claimed before RefreshBtn, so the button reads the
                         // new state straight from the model.
                         ArenaMoreModel.Inst.GetAwardInfoOfAttackTimes.Add(index);
@@ -315,7 +315,7 @@ public class ArenaAwardView : BaseViewWidgets
                     {
                         GameNetBase.getNet<ArenaMoreNet>().GetAward(1, int.Parse(index), new CallBack(() =>
                         {
-                            CommonGetAwardView aview = this.GetWidgets<CommonGetAwardView>(((InspectorDictionary)RootView.ViewInfo).DicGet("CommonGetAwardView"), mContent, (SyncUiEvent)null);
+                            CommonGetAwardView aview = this.GetWidgets<CommonGetAwardView>(RootView.ViewInfo.DicGet("CommonGetAwardView"), mContent, null);
                             var arenaattackConfig = GameConfig.get<ArenaPointsConfig>(index);
                             // The model is updated before RefreshBtn, for the same reason as on
                             // the challenge tab.
@@ -351,7 +351,7 @@ public class ArenaAwardView : BaseViewWidgets
                     {
                         GameNetBase.getNet<ArenaMoreNet>().GetAward(1, int.Parse(index), new CallBack(() =>
                         {
-                            CommonGetAwardView aview = this.GetWidgets<CommonGetAwardView>(((InspectorDictionary)RootView.ViewInfo).DicGet("CommonGetAwardView"), mContent, (SyncUiEvent)null);
+                            CommonGetAwardView aview = this.GetWidgets<CommonGetAwardView>(RootView.ViewInfo.DicGet("CommonGetAwardView"), mContent, null);
                             // The claimed id is recorded in the model first, so RefreshBtn shows
                             // the tier as taken.
                             ArenaMoreModel.Inst.GetAwardInfoOfPoints.Add(index);
@@ -397,7 +397,7 @@ public class ArenaAwardView : BaseViewWidgets
                 {
                     GameNetBase.getNet<ArenaMoreNet>().GetAward(0, int.Parse(index), new CallBack(() =>
                     {
-                        CommonGetAwardView aview = this.GetWidgets<CommonGetAwardView>(((InspectorDictionary)RootView.ViewInfo).DicGet("CommonGetAwardView"), mContent, (SyncUiEvent)null);
+                        CommonGetAwardView aview = this.GetWidgets<CommonGetAwardView>(RootView.ViewInfo.DicGet("CommonGetAwardView"), mContent, null);
                         ArenaMoreModel.Inst.GetAwardInfoOfAttackTimes.Add(index);
                         var arenaattackConfig = GameConfig.get<ArenaAttackConfig>(index);
                         aview.ShowAwards(arenaattackConfig.rwardArr, null);

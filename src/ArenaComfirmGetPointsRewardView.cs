@@ -34,7 +34,7 @@ public class ArenaComfirmGetPointsRewardView : BaseViewWidgets
     {
         // Clones the hidden "rewardItem" template; it is reparented by hand, not through
         // NGUITools.
-        var go = GameObject.Instantiate(Item.gameObject) as GameObject;
+        var go = GameObject.Instantiate(Item.gameObject);
         go.SetActive(true);
         go.transform.parent = itemRoot.transform;
         go.transform.localScale = Vector3.one;

@@ -246,7 +246,7 @@ public class ArenaMoreEditTeam : BaseViewWidgets
                                 // and the picker unchanged.
                                 mMessageBoxInfo.callback = delegate(int typee, object[] args)
                                 {
-                                    if (typee == (int)MessageBoxType.OK)
+                                    if (typee == MessageBoxType.OK)
                                     {
 
                                         StringBuilder roleSid = new StringBuilder();
@@ -336,7 +336,7 @@ public class ArenaMoreEditTeam : BaseViewWidgets
                                 mMessageBoxInfo.title = "";
                                 mMessageBoxInfo.callback = delegate(int typee, object[] args)
                                 {
-                                    if (typee == (int)MessageBoxType.OK)
+                                    if (typee == MessageBoxType.OK)
                                     {
 
                                         StringBuilder roleSid = new StringBuilder();
@@ -670,7 +670,7 @@ public class ArenaMoreEditTeam : BaseViewWidgets
                                 mMessageBoxInfo.title = "";
                                 mMessageBoxInfo.callback = delegate(int typee, object[] args)
                                 {
-                                    if (typee == (int)MessageBoxType.OK)
+                                    if (typee == MessageBoxType.OK)
                                     {
 
                                         StringBuilder roleSid = new StringBuilder();

@@ -256,7 +256,7 @@ public class ArenaMoreNet : GameNetBase
                 else if (msg.getValue("msg") is ErlString)
                 {
                     // Any other string reply leaves mCallback set and the model unchanged.
-                    if (((ErlType)(ErlString)msg.getValue("msg")).getValueString() == "ok")
+                    if (((ErlString)msg.getValue("msg")).getValueString() == "ok")
                     {
                         ArenaMoreModel.Inst.IsOpen = false;
                         if (mCallback != null) mCallback();
@@ -410,7 +410,7 @@ public class ArenaMoreNet : GameNetBase
     /// </summary>
     void PraseFightData(ErlKVMessage msg)
     {
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
         if (erlType.GetType() == typeof(ErlArray))
         {
             ErlArray erlArray = erlType as ErlArray;

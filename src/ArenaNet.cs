@@ -31,7 +31,7 @@ public class ArenaNet : GameNetBase
         ErlKVMessage erlKVMsg = new ErlKVMessage("/sgame/arena/get_arena_info");
         Access(erlKVMsg, delegate(ErlKVMessage kvMsg)
         {
-            PraseArenaInfo((ErlType)kvMsg.getValue("msg"), onGetInfoBack);
+            PraseArenaInfo(kvMsg.getValue("msg"), onGetInfoBack);
         });
     }
     private string RandomName()
@@ -286,7 +286,7 @@ public class ArenaNet : GameNetBase
     /// <param name="message"></param>
     private void PraseSetArenaTeamInfo(ErlKVMessage message, CallBack<object> call)
     {
-        string str = ((ErlType)message.getValue("msg")).getValueString();
+        string str = message.getValue("msg").getValueString();
         // On success no callback is made; completion is signalled by the ArenaSetTeamDone event.
         // The callback only ever receives false.
         if (str == "ok")
@@ -310,7 +310,7 @@ public class ArenaNet : GameNetBase
     /// <param name="call"></param>
     private void PraseArenaBattleReport(ErlKVMessage msg, CallBack<object> call)
     {
-        ErlType type = msg.getValue("msg") as ErlType;
+        ErlType type = msg.getValue("msg");
         if (type.GetType() == typeof(ErlArray))
         {
             ErlArray msgArray = type as ErlArray;
@@ -426,7 +426,7 @@ public class ArenaNet : GameNetBase
     private void PraseBuyChallengeTimes(ErlKVMessage msg, CallBack<object> call)
     {
         Log.l("prase buy times==");
-        ErlType type = msg.getValue("msg") as ErlType;
+        ErlType type = msg.getValue("msg");
         if (type.getValueString() == "ok")
         {
             // Replies other than "ok" and "exceed_today_max" invoke no callback.
@@ -445,7 +445,7 @@ public class ArenaNet : GameNetBase
     /// <param name="call"></param>
     private void praseResetChallengeLeftTime(ErlKVMessage msg, CallBack<object> call)
     {
-        ErlType type = msg.getValue("msg") as ErlType;
+        ErlType type = msg.getValue("msg");
         // Only "ok" invokes the callback; any other reply is silent.
         if (type.getValueString() == "ok")
         {
@@ -460,7 +460,7 @@ public class ArenaNet : GameNetBase
     /// <param name="call"></param>
     private void parseArenaDefenceTeam(ErlKVMessage msg, CallBack<object> call)
     {
-        ErlType type = msg.getValue("msg") as ErlType;
+        ErlType type = msg.getValue("msg");
         if (type.GetType() == typeof(ErlArray))
         {
             ErlArray array = type as ErlArray;
@@ -500,7 +500,7 @@ public class ArenaNet : GameNetBase
     /// <param name="call"></param>
     private void PraseArenaPointsRewardInfo(ErlKVMessage msg, CallBack<object> call)
     {
-        ErlType type = msg.getValue("msg") as ErlType;
+        ErlType type = msg.getValue("msg");
 
         Log.l("msg:", type.getValueString());
         ArenaPointsRewardInfo rewardInfo = new ArenaPointsRewardInfo();
@@ -524,7 +524,7 @@ public class ArenaNet : GameNetBase
     /// <param name="call"></param>
     private void PraseArenaPointsReward(ErlKVMessage msg, CallBack<object> call)
     {
-        ErlType type = msg.getValue("msg") as ErlType;
+        ErlType type = msg.getValue("msg");
         // Success means any array reply; its contents are not read, and other replies invoke no
         // callback.
         if (type.GetType() == typeof(ErlArray))
@@ -543,7 +543,7 @@ public class ArenaNet : GameNetBase
     /// <param name="call"></param>
     private void PraseFightData(ErlKVMessage msg, CallBack<object> call)
     {
-        ErlType type = msg.getValue("msg") as ErlType;
+        ErlType type = msg.getValue("msg");
 
         if (type.GetType() == typeof(ErlArray))
         {
@@ -682,7 +682,7 @@ public class ArenaNet : GameNetBase
     public void GetArenaPointsReward(string index, CallBack<object> onGetPointsRewardSuc)
     {
         ErlKVMessage erlKVMsg = new ErlKVMessage("/sgame/arena/integral_award");
-        erlKVMsg.addValue("index", (ErlType)new ErlString(index));
+        erlKVMsg.addValue("index", new ErlString(index));
         Access(erlKVMsg, delegate(ErlKVMessage kvMsg)
         {
             PraseArenaPointsReward(kvMsg, onGetPointsRewardSuc);
@@ -697,7 +697,7 @@ public class ArenaNet : GameNetBase
         ErlKVMessage erlKVMsg = new ErlKVMessage("/sgame/arena/change_targets");
         Access(erlKVMsg, delegate(ErlKVMessage kvMsg)
         {
-            PraseArenaInfo((ErlType)kvMsg.getValue("msg"), onMessageBack);
+            PraseArenaInfo(kvMsg.getValue("msg"), onMessageBack);
         });
     }
 

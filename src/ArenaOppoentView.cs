@@ -293,7 +293,7 @@ public class ArenaOppoentView : BaseViewWidgets
         if (oppoentRoleInfos != null)
             foreach (ArenaOpponentRoleInfo info in oppoentRoleInfos)
             {              
-                GameObject role = NGUITools.AddChild(oppoentRolesRoot.gameObject, mRolePrefab) as GameObject;
+                GameObject role = NGUITools.AddChild(oppoentRolesRoot.gameObject, mRolePrefab);
                 role.SetActive(true);
                 role.transform.localScale = Vector3.one * 0.7f;
                 role.transform.localPosition = new Vector3(index++*offset.x, 0, 0);
@@ -307,7 +307,7 @@ public class ArenaOppoentView : BaseViewWidgets
                 // for null entries.
                 if (info != null)
                 {
-                    GameObject role = NGUITools.AddChild(oppoentRolesRoot.gameObject, GuardRole) as GameObject;
+                    GameObject role = NGUITools.AddChild(oppoentRolesRoot.gameObject, GuardRole);
                     role.SetActive(true);
                     role.transform.localScale = Vector3.one * 0.7f;
                     role.transform.localPosition = new Vector3(index++ * offset.x, 0, 0);
@@ -335,7 +335,7 @@ public class ArenaOppoentView : BaseViewWidgets
         Utils.clearChild(starGrid.transform);
         for (int i = 0; i < info.star; ++i)
         {
-            GameObject star = NGUITools.AddChild(starGrid.gameObject, starPrefab) as GameObject;
+            GameObject star = NGUITools.AddChild(starGrid.gameObject, starPrefab);
             star.SetActive(true);
             star.transform.localPosition = Vector3.zero;
             star.transform.localScale = Vector3.one * 0.55f;

@@ -52,7 +52,7 @@ public class ArenaReportItem : BaseViewWidgets
                 var errMsg = logMsg.getValue("msg");
                 if (errMsg is ErlString)//返回错误信息
                 {
-                    GlobalEvent.dispatch(eEventName.SmallTipsShow, ((ErlType)errMsg).getValueString());
+                    GlobalEvent.dispatch(eEventName.SmallTipsShow, errMsg.getValueString());
                 }
                 else//正确信息
                 {

@@ -136,7 +136,7 @@ public class ArenaUIView : BaseView
 
 		// The rank-up template comes from the inspector dictionary; the "ArenaRankUp" key must be
 		// present.
-		this.m_ArenaRankUp = ((InspectorDictionary)this.ViewInfo).TransfDic["ArenaRankUp"].gameObject;
+		this.m_ArenaRankUp = this.ViewInfo.TransfDic["ArenaRankUp"].gameObject;
 
 		SetManuallyFinish();
 
@@ -171,7 +171,7 @@ public class ArenaUIView : BaseView
 		StartCoroutine(UpdateIcons(1f));
 
 		//UserTittle
-		GameObject go = NGUITools.AddChild(m_userTittle.gameObject, ((InspectorDictionary)this.ViewInfo).DicGet("UserTittle").gameObject);
+		GameObject go = NGUITools.AddChild(m_userTittle.gameObject, this.ViewInfo.DicGet("UserTittle").gameObject);
 		GameUtils.AddScript<CommonUserTittle>(go);
 		ArenaModel.Inst.roleClick = true;
 		InitArenaScene();
@@ -364,7 +364,7 @@ public class ArenaUIView : BaseView
 	public void ShowBattleRoleChooseView(ArenaOpponentInfo info)
 	{
 		sceneId = info.sceneId;
-		chooseRole = GetWidgets<ChooseRoleWigets>(((InspectorDictionary)this.ViewInfo).TransfDic["ChooseRoleView"], this.transform);
+		chooseRole = GetWidgets<ChooseRoleWigets>(this.ViewInfo.TransfDic["ChooseRoleView"], this.transform);
 		chooseRole.GuardFighterRoles = ArenaModel.Inst.AttackGuardRoles;
 		chooseRole.InitData(Def.SrcType.PVP_ATTACK,
 		new CallBack<Transform>((trans) =>
@@ -375,7 +375,7 @@ public class ArenaUIView : BaseView
 				chooseRole.CloseWiget(false);
 			});
 			FUILabel tittle = trans.Find("Content/tittle/Label").GetComponent<FUILabel>();
-			((UILabel)tittle).text = "[CDC298]" + ((UILabel)tittle).text + "[-]";
+			tittle.text = "[CDC298]" + tittle.text + "[-]";
 
 			trans.Find("Content/attack").GetComponent<FUIButton>().OnClickCallback = new CallBack<GameObject>((arg0) =>
 			{
@@ -503,7 +503,7 @@ public class ArenaUIView : BaseView
 	/// <param name="cancelEvent"></param>
 	public void ShowComfirmWindow(String msg, String tip, int cost, CallBack okEvent, CallBack cancelEvent)
 	{
-		ArenaComfirmView arenaComfirmView = GetWidgets<ArenaComfirmView>(((InspectorDictionary)this.ViewInfo).TransfDic["ComfirmBuyChallenges"], this.transform);
+		ArenaComfirmView arenaComfirmView = GetWidgets<ArenaComfirmView>(this.ViewInfo.TransfDic["ComfirmBuyChallenges"], this.transform);
 		arenaComfirmView.InitComfirmView(msg, tip, cost, Def.GoodsResType.rmb, cancelEvent, okEvent);
 	}
 	/// <summary>
@@ -618,7 +618,7 @@ public class ArenaUIView : BaseView
         {
             if (null == this.mArenaPointsRewardView)
             {
-                this.mArenaPointsRewardView = GetWidgets<ArenaPointsRewardView>(((InspectorDictionary)this.ViewInfo).TransfDic["PointsReward"], this.transform);
+                this.mArenaPointsRewardView = GetWidgets<ArenaPointsRewardView>(this.ViewInfo.TransfDic["PointsReward"], this.transform);
             }
             this.mArenaPointsRewardView.InitArenaPointsRewardView(obj as ArenaPointsRewardInfo);
         });
@@ -633,7 +633,7 @@ public class ArenaUIView : BaseView
 		else
 		{
 			ShowHideUI(false);
-			var battleReportView = GetWidgets<ArenaBattleReportView>(((InspectorDictionary)this.ViewInfo).TransfDic["battleReport"], this.transform);
+			var battleReportView = GetWidgets<ArenaBattleReportView>(this.ViewInfo.TransfDic["battleReport"], this.transform);
 			battleReportView.InitBattleReportView(battleReport);
 		}
 	}
@@ -809,7 +809,7 @@ public class ArenaUIView : BaseView
 		{
 			if (CheckCanChallengeAndHint())
 			{
-				battelOppoentView = GetWidgets<ArenaOppoentView>(((InspectorDictionary)this.ViewInfo).TransfDic["OppoentInfoView"], this.transform);
+				battelOppoentView = GetWidgets<ArenaOppoentView>(this.ViewInfo.TransfDic["OppoentInfoView"], this.transform);
 				// roles[clickRole] is the opponent index, which picks the stand slot in the detail
 				// view.
 				battelOppoentView.InitOppoentView(oppoentInfo, roles[clickRole], type);
@@ -817,7 +817,7 @@ public class ArenaUIView : BaseView
 		}
 		else
 		{
-			battelOppoentView = GetWidgets<ArenaOppoentView>(((InspectorDictionary)this.ViewInfo).TransfDic["OppoentInfoView"], this.transform);
+			battelOppoentView = GetWidgets<ArenaOppoentView>(this.ViewInfo.TransfDic["OppoentInfoView"], this.transform);
 			battelOppoentView.InitOppoentView(oppoentInfo, roles[clickRole], type);
 		}
 	}
@@ -1115,7 +1115,7 @@ public class ArenaUIView : BaseView
 		//helpBtn
 		HelpBtn.OnClickCallback = (go) =>
 		{
-			GetWidgets<ArenaRulesView>(((InspectorDictionary)this.ViewInfo).TransfDic["HelpView"], this.transform).InitArenaRulesView();
+			GetWidgets<ArenaRulesView>(this.ViewInfo.TransfDic["HelpView"], this.transform).InitArenaRulesView();
 			ShowHideUI(false);
 		};
 
@@ -1294,7 +1294,7 @@ public class ArenaUIView : BaseView
 	/// </summary>
 	private void ShowHintView(string msg, CallBack okClick)
 	{
-		ArenaHintView arenaHintView = GetWidgets<ArenaHintView>(((InspectorDictionary)this.ViewInfo).TransfDic["HintView"], this.transform);
+		ArenaHintView arenaHintView = GetWidgets<ArenaHintView>(this.ViewInfo.TransfDic["HintView"], this.transform);
 		arenaHintView.InitHintView(msg, okClick);
 	}
 
@@ -1303,9 +1303,9 @@ public class ArenaUIView : BaseView
 	/// </summary>
 	void ResetBattleCamp(List<string> roleIdList)
 	{
-		if (((InspectorDictionary)this.ViewInfo).TransfDic["ChangeCamp"] == null)
+		if (this.ViewInfo.TransfDic["ChangeCamp"] == null)
 			Log.error("change camp is null");
-		ChooseRoleWigets chooseRole = GetWidgets<ChooseRoleWigets>(((InspectorDictionary)this.ViewInfo).TransfDic["ChangeCamp"], this.transform);
+		ChooseRoleWigets chooseRole = GetWidgets<ChooseRoleWigets>(this.ViewInfo.TransfDic["ChangeCamp"], this.transform);
 		chooseRole.GuardFighterRoles = new List<string>();
 		for (int i = 0; i < ArenaModel.Inst.DefineceGuardFighterRoles.Count; i++)
 		{
@@ -1512,11 +1512,11 @@ public class ArenaUIView : BaseView
 		}
 		else if (role != null)
 		{
-			Log.l(((UnityEngine.Object)role.transform.GetChild(0)).name + "  start:" + role.transform.GetChild(0).localPosition);
+			Log.l(role.transform.GetChild(0).name + "  start:" + role.transform.GetChild(0).localPosition);
 
 			// The stand position is found by the name of the model's grandparent, which must match
 			// a child of UIStandPosRoot, e.g. "StandPos1".
-			Transform tempRoot = UIStandPosRoot.Find(((UnityEngine.Object)role.transform.GetChild(0).parent.parent).name);
+			Transform tempRoot = UIStandPosRoot.Find(role.transform.GetChild(0).parent.parent.name);
 			tempRoot.localScale = Vector3.one;
 			if (tempRoot != null)
 			{
@@ -1527,7 +1527,7 @@ public class ArenaUIView : BaseView
 				UILabel lowRank = Utils.FindObj<UILabel>(tempRoot, "InfoRoot/Rank/RankValue");
 				lowRank.text = ArenaModel.Inst.ArenaInfoData.OppoentsInfo[roles[role]].rank;
 				FUILabel fight = Utils.FindObj<FUILabel>(tempRoot, "InfoRoot/Fight/FightValue");
-				((UILabel)fight).text = ArenaModel.Inst.ArenaInfoData.OppoentsInfo[roles[role]].fight.ToString();
+				fight.text = ArenaModel.Inst.ArenaInfoData.OppoentsInfo[roles[role]].fight.ToString();
 			}
 
 			moveInFinishCount++;

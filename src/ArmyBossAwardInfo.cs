@@ -60,7 +60,7 @@ public class ArmyBossAwardInfo : BaseViewWidgets
         scrollView = Utils.FindObj<UIScrollView>(L_Transform, "Content/sv");
         alreadyGetObj= Utils.FindObj<Transform>(L_Transform, "Content/alreadyGet").gameObject;
         grid = Utils.FindObj<UIGrid>(scrollView.transform, "grid");
-        awardItemPre = ((InspectorDictionary)ViewInfo).TransfDic["CommonItem"].gameObject;
+        awardItemPre = ViewInfo.TransfDic["CommonItem"].gameObject;
         lab_desFoot.gameObject.SetActive(false);
         btn_get.gameObject.SetActive(false);
     }
@@ -370,7 +370,7 @@ public class ArmyBossAwardInfo : BaseViewWidgets
                         foreach (var item in claimAwards) list.Add(Utils.FormatCfgAward(item));
                         // The popup lists the configured awards for the claimed boss, not the awards the
                         // server returned.
-                        CommonGetAwardView getAward =this.GetWidgets<CommonGetAwardView>(getItemView, L_Transform, (SyncUiEvent)null);
+                        CommonGetAwardView getAward =this.GetWidgets<CommonGetAwardView>(getItemView, L_Transform, null);
                         getAward.ShowAwards(list, null);
                         if (bossIndex == claimIndex)
                         {

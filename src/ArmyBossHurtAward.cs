@@ -34,7 +34,7 @@ public class ArmyBossHurtAward : BaseViewWidgets
         btnClose = find<FUIButton>(mTran, "Content/btn_close");
         mHurtDes = find<FUILabel>(mTran, "Content/desTop");
         itemPre = find<Transform>(mTran, "Content/Item").gameObject;
-        propPre = ((InspectorDictionary)ViewInfo).TransfDic["CommonItem"].gameObject;
+        propPre = ViewInfo.TransfDic["CommonItem"].gameObject;
         msv = find<UIScrollView>(mTran, "Content/sv");
 
         // Eight rows of 137 units are laid out per page; a width of zero leaves this as a vertical

@@ -77,7 +77,7 @@ public class ArmyBossHurtRankView : BaseViewWidgets
 		}
 		else
 		{
-			userHead = GetWidgets<CommonUserHead>(((InspectorDictionary)ViewInfo).DicGet("Head"), head);
+			userHead = GetWidgets<CommonUserHead>(ViewInfo.DicGet("Head"), head);
 		}
 		userHead.ShowUserHead(new UserInfo(data.userIcon)
 		{

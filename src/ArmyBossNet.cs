@@ -39,7 +39,7 @@ public class ArmyBossNet : GameNetBase
 		Access (message, (ErlKVMessage kvMsg) =>
 		{
 			bool result = false;
-			ErlType msg = (ErlType)kvMsg.getValue("msg");
+			ErlType msg = kvMsg.getValue("msg");
 			// The reply is either an error word or the info array; both error words fall through
 			// and report false.
 			if(msg is ErlString)
@@ -145,7 +145,7 @@ public class ArmyBossNet : GameNetBase
 	{
 		base.Read(msg);
 
-		ErlType eMsg = msg.getValue("msg") as ErlType;
+		ErlType eMsg = msg.getValue("msg");
 		// getValueString is read up front for every reply type, so array replies reach the switch
 		// as strings too. The comparisons below only match the plain error words.
 		string eStr = eMsg.getValueString();
@@ -193,7 +193,7 @@ public class ArmyBossNet : GameNetBase
 				// data. Element 1 holds the remaining seconds, shown as h:m:s.
 				if(arr.Value[0].getValueString().Equals("army_boss_error_add_army_time"))
 				{
-					long time = ((string)arr.Value[1].getValueString()).ToLong();
+					long time = arr.Value[1].getValueString().ToLong();
 					string sTime = Utils.SecondFormat(time, "h:m:s");
 					GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Army_boss_open_fun_condition2", sTime));
 				}
@@ -201,8 +201,8 @@ public class ArmyBossNet : GameNetBase
 				{
 					ArmyBossHpInfo hpInfo = new ArmyBossHpInfo();
 
-					hpInfo.currentHp = ((string)arr.Value[0].getValueString()).ToLong();
-					hpInfo.maxHp = ((string)arr.Value[1].getValueString()).ToLong();
+					hpInfo.currentHp = arr.Value[0].getValueString().ToLong();
+					hpInfo.maxHp = arr.Value[1].getValueString().ToLong();
 
 					// Error replies never invoke the callback here, so the caller gets no answer
 					// on failure.
@@ -233,7 +233,7 @@ public class ArmyBossNet : GameNetBase
 				ErlArray arr = (ErlArray)eMsg;
 				if(arr.Value[0].getValueString().Equals("army_boss_error_add_army_time"))
 				{
-					long time = ((string)arr.Value[1].getValueString()).ToLong();
+					long time = arr.Value[1].getValueString().ToLong();
 					string sTime = Utils.SecondFormat(time, "h:m:s");
 					GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Army_boss_open_fun_condition2", sTime));
 					return;

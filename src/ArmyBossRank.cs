@@ -33,7 +33,7 @@ public class ArmyBossRank : BaseViewWidgets
         if (panel)
             panel.AlphaVisible = false;
 
-        rankItem = this.GetWidgets<ArmyBossRankItemWidgets>(((InspectorDictionary)this.ViewInfo).TransfDic["RankItem"], m_Content);
+        rankItem = this.GetWidgets<ArmyBossRankItemWidgets>(this.ViewInfo.TransfDic["RankItem"], m_Content);
     }
 
     public new void Finish()

@@ -734,7 +734,7 @@ public class ArmyBossView : BaseView
 
             FUIButton btn = ui.GetComponent<FUIButton>();
             btn.OnClickCallback = null;
-            lab2.alpha = lab.alpha = (float)0;
+            lab2.alpha = lab.alpha = 0;
             int lastKillBossId = ArmyBossModel.inst.KillCount;
             bool isAlreadyGetAward = false;
             if (ArmyBossModel.inst.bossHpDic.ContainsKey(key))
@@ -743,7 +743,7 @@ public class ArmyBossView : BaseView
                 // any boss listed in bossHpDic stays clickable for details.
                 if (ArmyBossModel.inst.bossHpDic[key] <= 0)
                 {
-                    lab.alpha = (float)1;
+                    lab.alpha = 1;
                     btn.OnClickCallback = null;
 
                     if (!ArmyBossModel.inst.alreadyGetKillAwardDic.ContainsKey(key)) //只有没领取奖励的时候，才提示
@@ -755,7 +755,7 @@ public class ArmyBossView : BaseView
             }
             else if (lastKillBossId < key - 1)//最后一个击杀的Boss
             {
-                lab2.alpha = (float)1;
+                lab2.alpha = 1;
                 btn.OnClickCallback = LockBossTips;
             }
             else

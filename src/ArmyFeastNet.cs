@@ -236,7 +236,7 @@ public class ArmyFeastNet : GameNetBase
                 if (kvmsg.Cmd == "r_ok")
                 {
                     model.IsRefresh = true;
-                    ErlType erlarr = kvmsg.getValue("msg") as ErlType;
+                    ErlType erlarr = kvmsg.getValue("msg");
                     // An early-return status code exits the lambda before the callback is invoked,
                     // so the caller's continuation does not run in that case.
                     if (erlarr.getValueString().Equals("army_banquet_not_army"))
@@ -313,7 +313,7 @@ public class ArmyFeastNet : GameNetBase
                 if (kvmsg.Cmd == "r_ok")
                 {
                     model.IsRefresh = true;
-                    ErlType erlarr = kvmsg.getValue("msg") as ErlType;
+                    ErlType erlarr = kvmsg.getValue("msg");
                     if (erlarr.getValueString().Equals("army_banquet_not_army"))
                         return;
 
@@ -388,7 +388,7 @@ public class ArmyFeastNet : GameNetBase
                 if (kvmsg.Cmd == "r_ok")
                 {
                     model.IsRefresh = true;
-                    ErlType erlarr = kvmsg.getValue("msg") as ErlType;
+                    ErlType erlarr = kvmsg.getValue("msg");
                     // This method checks the unprefixed codes "not_army" and "open_fun_condition",
                     // while the load methods check codes with the "army_banquet_" prefix.
                     if (erlarr.getValueString().Equals("not_army"))
@@ -441,7 +441,7 @@ public class ArmyFeastNet : GameNetBase
                 if (kvmsg.Cmd == "r_ok")
                 {
                     model.IsRefresh = true;
-                    ErlType erlarr = kvmsg.getValue("msg") as ErlType;
+                    ErlType erlarr = kvmsg.getValue("msg");
                     if (erlarr.getValueString().Equals("not_army"))
                     {
                         return;
@@ -518,7 +518,7 @@ public class ArmyFeastNet : GameNetBase
                 if (kvmsg.Cmd == "r_ok")
                 {
                     model.IsRefresh = true;
-                    ErlType erlarr = kvmsg.getValue("msg") as ErlType;
+                    ErlType erlarr = kvmsg.getValue("msg");
                     if (erlarr.getValueString().Equals("not_army"))
                         return;
 
@@ -614,7 +614,7 @@ public class ArmyFeastNet : GameNetBase
                 if (kvmsg.Cmd == "r_ok")
                 {
                     model.IsRefresh = true;
-                    ErlType erlarr = kvmsg.getValue("msg") as ErlType;
+                    ErlType erlarr = kvmsg.getValue("msg");
                     if (erlarr.getValueString().Equals("not_army"))
                         return;
 
@@ -675,7 +675,7 @@ public class ArmyFeastNet : GameNetBase
             {
                 if (kvmsg.Cmd == "r_ok")
                 {
-                    ErlType erlarr = kvmsg.getValue("msg") as ErlType;
+                    ErlType erlarr = kvmsg.getValue("msg");
                     if (erlarr.getValueString().Equals("not_army"))
                         return;
 
@@ -719,7 +719,7 @@ public class ArmyFeastNet : GameNetBase
             {
                 if (kvmsg.Cmd == "r_ok")
                 {
-                    ErlType erlarr = kvmsg.getValue("msg") as ErlType;
+                    ErlType erlarr = kvmsg.getValue("msg");
                     if (erlarr.getValueString().Equals("not_army"))
                         return;
 

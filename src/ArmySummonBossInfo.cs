@@ -245,7 +245,7 @@ public class ArmySummonBossNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                var data = kvmsg.getValue("msg") as ErlType;
+                var data = kvmsg.getValue("msg");
                 if (data.getValueString().Equals("army_call_not_army"))
                 {
                     return;
@@ -428,7 +428,7 @@ public class ArmySummonBossNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                var data = kvmsg.getValue("msg") as ErlType;
+                var data = kvmsg.getValue("msg");
                 string reply = data.getValueString();
                 if (reply.Equals("not_army") || reply.Equals("no_call_boss") || reply.Equals("open_fun_condition_error"))
                 {
@@ -486,7 +486,7 @@ public class ArmySummonBossNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                var temp = kvmsg.getValue("msg") as ErlType;
+                var temp = kvmsg.getValue("msg");
                 if (temp.getValueString().Equals("open_fun_condition"))
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("ArmyTrial_SummonBoss_open_fun_condition"));
@@ -550,13 +550,13 @@ public class ArmySummonBossNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                var data = kvmsg.getValue("msg") as ErlType;
+                var data = kvmsg.getValue("msg");
                 // Any string reply is an error code. It is turned into a language key by adding
                 // the "ArmyTrial_SummonBoss_" prefix, so each new server code needs a matching
                 // language entry.
                 if(data!=null && data is ErlString)
                 {
-                    string str = (kvmsg.getValue("msg")as ErlType).getValueString();
+                    string str = kvmsg.getValue("msg").getValueString();
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("ArmyTrial_SummonBoss_" + str));
                     return;
                 }
@@ -594,7 +594,7 @@ public class ArmySummonBossNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                var data = kvmsg.getValue("msg") as ErlType;
+                var data = kvmsg.getValue("msg");
                 if (data.getValueString().Equals("time_error"))
 
                 {
@@ -663,7 +663,7 @@ public class ArmySummonBossNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                var data = kvmsg.getValue("msg") as ErlType;
+                var data = kvmsg.getValue("msg");
                 var rankArray = data as ErlArray;
                 // The cast to an array is done before the string checks. Error replies arrive as
                 // strings, so rankArray is only used on the array path.
@@ -738,7 +738,7 @@ public class ArmySummonBossNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                var data = kvmsg.getValue("msg") as ErlType;
+                var data = kvmsg.getValue("msg");
                 if (data.getValueString().Equals("not_army"))
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("ArmyTrial_SummonBoss_not_army"));
@@ -775,7 +775,7 @@ public class ArmySummonBossNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                var data = kvmsg.getValue("msg") as ErlType;
+                var data = kvmsg.getValue("msg");
                 if (data.getValueString().Equals("not_army"))
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("ArmyTrial_SummonBoss_not_army"));
@@ -821,7 +821,7 @@ public class ArmySummonBossNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                var data = kvmsg.getValue("msg") as ErlType;
+                var data = kvmsg.getValue("msg");
                 if (data.getValueString().Equals("not_army"))
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("ArmyTrial_SummonBoss_not_army"));

@@ -157,9 +157,9 @@ public class ArmySummonBossInfoView : BaseViewWidgets
 		currentBossInfo = ArmySummonBossModel.Instance.GetBossInfoWithID(ArmySummonBossModel.Instance.CurrentBossViewId);
 		if (currentBossInfo == null)
 			return;
-		mChooseRolePre = ((InspectorDictionary)rootView.ViewInfo).TransfDic["ChooseRole"].gameObject;
-		killAwardObj = ((InspectorDictionary)rootView.ViewInfo).TransfDic["KillAwardView"].gameObject;
-		hurtRankObj = ((InspectorDictionary)rootView.ViewInfo).TransfDic["HurtRankView"].gameObject;
+		mChooseRolePre = rootView.ViewInfo.TransfDic["ChooseRole"].gameObject;
+		killAwardObj = rootView.ViewInfo.TransfDic["KillAwardView"].gameObject;
+		hurtRankObj = rootView.ViewInfo.TransfDic["HurtRankView"].gameObject;
 		UI_KillAwardBtn.OnClickCallback = (go) =>
 		{
 			var rank = GetWidgets<ArmySummonBossKillAwardView>(killAwardObj.transform, UI_WidgetsRoot);
@@ -181,7 +181,7 @@ public class ArmySummonBossInfoView : BaseViewWidgets
 		UI_FightAddBtn.OnClickCallback = (go) =>
 		{
 			var view = BaseView.getView<ArmyTrialView>();
-			var wieget = ((InspectorDictionary)view.ViewInfo).DicGet("ArmyTrialBuffView");
+			var wieget = view.ViewInfo.DicGet("ArmyTrialBuffView");
 			view.GetWidgets<ArmyTrialBuffView>(wieget, UI_WidgetsRoot);
 		};
 		string stage = string.Empty;
@@ -399,7 +399,7 @@ public class ArmySummonBossInfoView : BaseViewWidgets
 		CommonItem itemComponent = null;
 		// A new CommonItem is requested for every init and update call rather than reusing the
 		// node passed in.
-		itemComponent = rootView.GetWidgets<CommonItem>(((InspectorDictionary)rootView.ViewInfo).TransfDic["CommonItem"], UI_KillAwardRoot);
+		itemComponent = rootView.GetWidgets<CommonItem>(rootView.ViewInfo.TransfDic["CommonItem"], UI_KillAwardRoot);
 		ItemUtils.LoadAwardItem(itemComponent, fightAwardList[index], new GeneralCommonInfo()
 		{
 			C_IsClick = true,
@@ -418,7 +418,7 @@ public class ArmySummonBossInfoView : BaseViewWidgets
 	{
 		int index = (int)args[0];
 		CommonItem itemComponent = null;
-		itemComponent = rootView.GetWidgets<CommonItem>(((InspectorDictionary)rootView.ViewInfo).TransfDic["CommonItem"], UI_KillAwardRoot);
+		itemComponent = rootView.GetWidgets<CommonItem>(rootView.ViewInfo.TransfDic["CommonItem"], UI_KillAwardRoot);
 		ItemUtils.LoadAwardItem(itemComponent, fightAwardList[index], new GeneralCommonInfo()
 		{
 			C_IsClick = true,

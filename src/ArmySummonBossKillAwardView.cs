@@ -51,7 +51,7 @@ public class ArmySummonBossKillAwardView : BaseViewWidgets
         {
             if (pair.Value.baseData.index == index)
             {
-                summonBossList.Add(pair.Value as ArmySummonBossInfo);
+                summonBossList.Add(pair.Value);
             }
         }
         this.rootView = rootView;
@@ -107,7 +107,7 @@ public class ArmySummonBossKillAwardView : BaseViewWidgets
         {
             if (pair.Value.baseData.index == currentIndex)
             {
-                summonBossList.Add(pair.Value as ArmySummonBossInfo);
+                summonBossList.Add(pair.Value);
             }
         }
 

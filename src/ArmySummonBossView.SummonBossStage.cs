@@ -299,7 +299,7 @@ public class ArmySummonBossStage : BaseViewWidgets
         };
         go2.SetActive(true);
         UI_FScrollView.nodeList[index] = go2;
-        (UI_FScrollView.GetComponent<UIScrollView>() as UIScrollView).ResetPosition();
+        UI_FScrollView.GetComponent<UIScrollView>().ResetPosition();
     }
 
     /// <summary>

@@ -300,7 +300,7 @@ public class ArmySummonBossSummonView : BaseViewWidgets
              if (null != num && !num.activeInHierarchy)
              {
                  num.SetActive(true);
-                 (num.GetComponent<FUILabel>() as UILabel).text = "0";
+                 num.GetComponent<FUILabel>().text = "0";
              }
              //点击回调
              go.GetComponentInChildren<FUIButton>().onPressCallBack = (item, b) =>
@@ -333,7 +333,7 @@ public class ArmySummonBossSummonView : BaseViewWidgets
         GameObject itemGo = commonItem.gameObject;
         itemGo.SetActive(true);
         UI_FConsumeScroll.nodeList[index] = itemGo;
-        (UI_FConsumeScroll.GetComponent<UIScrollView>() as UIScrollView).ResetPosition();
+        UI_FConsumeScroll.GetComponent<UIScrollView>().ResetPosition();
     }
 
     /// <summary>
@@ -350,7 +350,7 @@ public class ArmySummonBossSummonView : BaseViewWidgets
             if (null != num && !num.activeInHierarchy)
             {
                 num.SetActive(true);
-                (num.GetComponent<FUILabel>() as UILabel).text = "0";
+                num.GetComponent<FUILabel>().text = "0";
             }
             //点击回调
             go.GetComponentInChildren<FUIButton>().onPressCallBack = (item, b) =>

@@ -17,7 +17,7 @@ public class ArmyTrialNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType res = (ErlType)kvmsg.getValue("msg");
+                ErlType res = kvmsg.getValue("msg");
 
                 // Known failures come back as plain atoms and are shown only as tips. In that case
                 // the callback is never called.
@@ -85,7 +85,7 @@ public class ArmyTrialNet : GameNetBase
        {
            if (kvmsg.Cmd == "r_ok")
            {
-               ErlType res = (ErlType)kvmsg.getValue("msg");
+               ErlType res = kvmsg.getValue("msg");
                if (res.getValueString().Equals("army_duplicate_not_army"))//没有军团
                {
                    return;
@@ -154,7 +154,7 @@ public class ArmyTrialNet : GameNetBase
        {
            if (kvmsg.Cmd == "r_ok")
            {
-               ErlType res = (ErlType)kvmsg.getValue("msg");
+               ErlType res = kvmsg.getValue("msg");
 
                if (res.getValueString().Equals("not_army"))
                {
@@ -198,7 +198,7 @@ public class ArmyTrialNet : GameNetBase
        {
            if (kvmsg.Cmd == "r_ok")
            {
-               ErlType res = (ErlType)kvmsg.getValue("msg");
+               ErlType res = kvmsg.getValue("msg");
 
                if (res.getValueString().Equals("not_army"))
                {
@@ -228,7 +228,7 @@ public class ArmyTrialNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType res = (ErlType)kvmsg.getValue("msg");
+                ErlType res = kvmsg.getValue("msg");
 
                 if (res.getValueString().Equals("not_army"))
                 {
@@ -288,7 +288,7 @@ public class ArmyTrialNet : GameNetBase
        {
            if (kvmsg.Cmd == "r_ok")
            {
-               ErlType res = (ErlType)kvmsg.getValue("msg");
+               ErlType res = kvmsg.getValue("msg");
 
                if (res.getValueString().Equals("not_army"))
                {

@@ -390,7 +390,7 @@ public class ArtifactModel : BaseModel
                     // Percentages only scale the flat part. For example, a level value of 100 and
                     // an awake value of "20%" give 100 * 1.2 = 120, and percentage-only buffs add
                     // 0.
-                    retValue += (int)GameUtils.CeilAndFloorToInt((double)buffValue * (1 + perBuffValue));
+                    retValue += GameUtils.CeilAndFloorToInt(buffValue * (1 + perBuffValue));
                 }
             }
         }

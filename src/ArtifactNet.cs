@@ -20,7 +20,7 @@ public class ArtifactNet : GameNetBase {
 		base.Read (value);
 		
 		if (type == ArtifactNetType.Awaken) {
-			var result = value.getValue ("msg") as ErlType;
+			var result = value.getValue ("msg");
 			if (result != null && result is ErlString) {
 				// Any string other than "ok" is used directly as a localisation key for the tip.
 				// Non-string replies are ignored silently.
@@ -33,7 +33,7 @@ public class ArtifactNet : GameNetBase {
 				}
 			}
 		} else if (type == ArtifactNetType.UpQuality) {
-			ErlType operResult = (ErlType)value.getValue ("msg");
+			ErlType operResult = value.getValue ("msg");
 			var err = operResult.getValueString ();
 			if (err.Equals ("ok")) {
 				if (mSuccessCall != null)
@@ -49,7 +49,7 @@ public class ArtifactNet : GameNetBase {
 			}
 			else if(value.getValue("msg") is ErlString)
 			{
-				ErlType result = value.getValue("msg") as ErlType;
+				ErlType result = value.getValue("msg");
 				GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get(result.getValueString()));
 			}
 			// Only the Fight callback is cleared after a reply. mSuccessCall stays set until the

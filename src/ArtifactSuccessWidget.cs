@@ -24,7 +24,7 @@ public class ArtifactSuccessWidget : BaseViewWidgets
         MTrans = transform;
         breakEffect = Utils.FindObj<Transform>(MTrans, "Content/BreakEffect");
         awakeEffect = Utils.FindObj<Transform>(MTrans, "Content/AwakeEffect");
-        artifactItem = ((InspectorDictionary)this.ViewInfo).DicGet("ArtifactItem");
+        artifactItem = this.ViewInfo.DicGet("ArtifactItem");
         closeBtn = Utils.FindObj<FUIButton>(MTrans, "Content/close");
         ItemRoot = Utils.FindObj<Transform>(MTrans, "Content/ItemRoot");
         PropName = Utils.FindObj<FUILabel>(MTrans, "Content/PropName");

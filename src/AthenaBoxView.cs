@@ -267,9 +267,9 @@ public class AthenaBoxView : BaseViewWidgets {
 	{
 		GameObject go = NGUITools.AddChild (mGrid.gameObject, mItem);
 		go.SetActive (true);
-		((UILabel)go.transform.Find("time").GetComponent<FUILabel>()).text = info.AthenaBox.Num + "/" + info.AthenaBox.MaxNum;
+		go.transform.Find("time").GetComponent<FUILabel>().text = info.AthenaBox.Num + "/" + info.AthenaBox.MaxNum;
 		FUIButton btn = go.transform.Find("openBtn").GetComponent<FUIButton>();
-		((UILabel)go.transform.Find("openBtn/Label").GetComponent<FUILabel>()).text = Lang.get("guardAthena_openBoxLabel");
+		go.transform.Find("openBtn/Label").GetComponent<FUILabel>().text = Lang.get("guardAthena_openBoxLabel");
 		// Opening a single box is handed to the GoddessBoxView on the root view, and this widget
 		// closes.
 		btn.OnClickCallback = (go_) => {

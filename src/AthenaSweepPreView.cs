@@ -195,7 +195,7 @@ public class AthenaSweepPreView:BaseViewWidgets
     {
         // Any reply other than r_ok is ignored and the dialog stays open.
         if (msg.Cmd != "r_ok") return;
-        ErlType data = msg.getValue("msg") as ErlType;
+        ErlType data = msg.getValue("msg");
         if (data is ErlArray)
         {
             int MaxAthenaWave = GuardAthenaModel.inst.GetCanSweepWave();

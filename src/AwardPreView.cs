@@ -836,7 +836,7 @@ public class BuyNumView : BaseViewWidgets {
         } else
             GameNetBase.getNet<SceneNet>().AddNum(levelData.Id, delegate(ErlKVMessage msg) {
                 if (msg.Cmd.Equals("r_ok")) {
-                    var val = (ErlType)msg.getValue("msg");
+                    var val = msg.getValue("msg");
                     if (val.getValueString().Equals("ok")) {
                         UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.rmb, costVal);
                         LevelData ld = LevelModel.inst.UpdateLevelResetTimes(levelData.Id);

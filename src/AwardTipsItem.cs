@@ -59,7 +59,7 @@ public class AwardTipsItem : BaseViewWidgets
             }
         }
 
-        var item = GetWidgets<CommonItem>(RootView.ViewInfo.TransfDic["Item"], UI_Item as UnityEngine.Transform);
+        var item = GetWidgets<CommonItem>(RootView.ViewInfo.TransfDic["Item"], UI_Item);
 
         if (Def.GoodsResType.item == type)
         {

@@ -148,7 +148,7 @@ public class BagItemSellView : BaseViewWidgets {
 	private void SetSliderShow() {
 		// With count 0 this divides 0 by 0, which gives NaN in float maths. Otherwise the slider
 		// runs from 0 to 1 in steps of 1/count.
-		mSlider.value = (float) sellCountValue/(float) itemInfo.count;
+		mSlider.value =  sellCountValue/(float) itemInfo.count;
 	}
 	private void OnSliderChange() {
 		// The slider value is truncated, so with 10 items a value of 0.25 gives 2. A result of 0

@@ -207,7 +207,7 @@ public class BagNet : GameNetBase
                             var progressArray = crossQualify.Value[0] as ErlArray;
                             for (var j = 0; j < progressArray.Value.Length; j++)
                                 crossQualifyProgress.Add(progressArray.Value[j].getValueString(), 0);
-                            stage = ((string)crossQualify.Value[1].getValueString()).ToInt();
+                            stage = crossQualify.Value[1].getValueString().ToInt();
                         }
                     }
 
@@ -291,7 +291,7 @@ public class BagNet : GameNetBase
 				itemData.count = count;
 				BagModel.inst.InitBagItemData(itemData);
 
-				if (((ItemConfig)itemConfig).childType == ItemChildType.GuardArtifice)
+				if (itemConfig.childType == ItemChildType.GuardArtifice)
 				{	
 					HeroGuardModel.Inst.AddItem(itemData);
 				}
@@ -312,7 +312,7 @@ public class BagNet : GameNetBase
 
 		if (type == 1) {
 			//出售东西
-			var result = value.getValue ("msg") as ErlType;
+			var result = value.getValue ("msg");
 			if (result != null && result.getValueString () == "ok") {
 				if (mCallBack != null)
 					mCallBack ();
@@ -321,7 +321,7 @@ public class BagNet : GameNetBase
 			//使用宝箱
 			//将结果传给背包系统
 
-			ErlType result = (ErlType)value.getValue("msg");
+			ErlType result = value.getValue("msg");
 			var restulStr = result.getValueString();
 			if( restulStr == "pve_limit")
 			{
@@ -349,7 +349,7 @@ public class BagNet : GameNetBase
 			}
 		} else if (type == 4) {
 			if (value.Cmd == "r_ok") {
-				ErlType erltype = (ErlType)value.getValue ("msg");
+				ErlType erltype = value.getValue ("msg");
 				var str = erltype.getValueString ();
 				if (str == "ok") {
 					if (initCall != null) {

@@ -105,7 +105,7 @@ public class BagTreasureUseView : BaseViewWidgets
 
         EventDelegate.Add(mSlider.onChange, OnSliderChange);
 
-        mGetAwardView = ((Transform)RootView.ViewInfo.TransfDic["CommonGetAwardView"]).gameObject;
+        mGetAwardView = RootView.ViewInfo.TransfDic["CommonGetAwardView"].gameObject;
 
         mCommonHeroShowAnim = RootView.ViewInfo.TransfDic["CommonHeroShowAnim"];
 

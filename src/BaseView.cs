@@ -532,9 +532,9 @@ public class BaseView : MonoBehaviour,IGameEvent {
 	}
 
 	public virtual T AddToWidgets<T> (Transform src, Transform parent) where T : BaseViewWidgets {
-		Transform tf = UnityEngine.Object.Instantiate (src) as Transform;
+		Transform tf = UnityEngine.Object.Instantiate (src);
 		tf.SetParent (parent, false);
-		return (T)ToWidgets<T> (tf);
+		return ToWidgets<T> (tf);
 	}
 	public virtual T AddToWidgets<T> (GameObject src, Transform parent) where T : BaseViewWidgets {
 		return AddToWidgets <T> (src.transform, parent);
@@ -569,7 +569,7 @@ public class BaseView : MonoBehaviour,IGameEvent {
 	}
 	
 	public virtual ViewInfoWidgets GetWidgets(Transform source, Transform parent = null) {
-		ViewInfoWidgets script = (UnityEngine.Object.Instantiate (source) as Transform).GetComponent<ViewInfoWidgets>();
+		ViewInfoWidgets script = (UnityEngine.Object.Instantiate (source)).GetComponent<ViewInfoWidgets>();
 		script.gameObject.SetActive(true);
 		if(parent != null) Utils.setParent(script.transform, parent, true);
 		return script;

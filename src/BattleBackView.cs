@@ -233,7 +233,7 @@ public class BattleBackView : BaseView {
         // The first element of format is the scene id. The whole array is also the scene init data
         // handed on to OnStart.
         ErlArray arr = (ErlArray)kvMsg.getValue("format");
-        string sceneId = ((ErlArray)arr).Value[0].getValueString();
+        string sceneId = arr.Value[0].getValueString();
         string cmdArgs = "";
         for (int i = 0; i < records.Length; i++) {
             cmdArgs += records[i].ExecuteFrame + "`" + records[i].CmdDataItem.RoleUid + "`" + (int)records[i].CmdDataItem.CmdHead + "`" + (int)records[i].CmdDataItem.CmdBody + "`" + records[i].CmdDataItem.Args + "~";

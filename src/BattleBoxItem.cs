@@ -120,7 +120,7 @@ public class BattleBoxItem : BaseView
         {
             Loader.getUIEffect( "Novice_Guide/Novice_Guide", ( ( DynamicGameObject effect ) =>
             {
-                GameObject dg = ( (Component)effect ).gameObject;
+                GameObject dg = ( effect ).gameObject;
                       dg.name = "killSkill";
 
                 UI_killSkillEffect = dg;
@@ -153,7 +153,7 @@ public class BattleBoxItem : BaseView
         {
             Loader.getUIEffect( "Novice_Guide_juexing/Novice_Guide_juexing" , transform.Find( "GuideTips" ) , ( ( DynamicGameObject dg ) =>
             {
-                GameObject ga = ( (Component)dg ).gameObject;
+                GameObject ga = ( dg ).gameObject;
                       ga.name = "superSkill";
                 UI_SuperSkillEffect = ga;
 
@@ -726,7 +726,7 @@ public class BattleBoxItem : BaseView
                 }
             }
 
-            UI_Xp.fillAmount = (float)m_RoleView.BattleRole.Data[BattleRoleDef.eRoleProp.XP] / (float)m_RoleView.BattleRole.Data[BattleRoleDef.eRoleProp.XP_MAX];
+            UI_Xp.fillAmount = m_RoleView.BattleRole.Data[BattleRoleDef.eRoleProp.XP] / (float)m_RoleView.BattleRole.Data[BattleRoleDef.eRoleProp.XP_MAX];
             // The full-energy event, sound and hint fire once, when the effect is still off, and
             // never for heroes barred from the ultimate.
             if( UI_Xp.fillAmount >= 1f && !UI_XpEffect.activeSelf && !mIsFexNotUseSuper && !mNotUseTreatmentSuperSkill)
@@ -818,7 +818,7 @@ public class BattleBoxItem : BaseView
         }
 
         //如果角色不在作战，不能放技能
-        if( !m_RoleView.BattleRole.IsInFloor || (int)m_RoleView.BattleRole.LimitUseSkill >0 )
+        if( !m_RoleView.BattleRole.IsInFloor || m_RoleView.BattleRole.LimitUseSkill >0 )
             return;
 
         // The ultimate needs a full energy bar and a scene that is not auto fight.
@@ -976,7 +976,7 @@ public class BattleBoxItem : BaseView
             return;
 
         //如果角色不在作战，不能放技能
-        if( !m_RoleView.BattleRole.IsInFloor || (int)m_RoleView.BattleRole.LimitUseSkill >1 )
+        if( !m_RoleView.BattleRole.IsInFloor || m_RoleView.BattleRole.LimitUseSkill >1 )
             return;
 
         //如果是自动战斗

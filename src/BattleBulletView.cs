@@ -31,7 +31,7 @@ public class BattleBulletView : SceneObject
         Vector3 pos = Vector3.zero;
         pos = new Vector3(bullet.Pos.x, bullet.Pos.y, roleView.transform.position.z);
         Quaternion ang = Quaternion.Euler(new Vector3(0, 0, bullet.Angle));
-        GameObject obj = Object.Instantiate(go, pos, ang) as GameObject;
+        GameObject obj = Object.Instantiate(go, pos, ang);
         obj.name = "Bullet->" + bullet.DB.id + ", " + bullet.Role.Data.Uid;
         obj.transform.setParent(BattleSceneManager.inst.SceneObjectRoot, false);
         Object.Destroy(go);

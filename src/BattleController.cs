@@ -80,7 +80,7 @@ public class BattleController : BaseController {
                 GlobalEvent.dispatch(eEventName.GameOverShow);
         };
 
-        (GetView<BattleView>() as BattleView).OnGameOverOnTimeViewShow(callback);
+        GetView<BattleView>().OnGameOverOnTimeViewShow(callback);
     }
 
     public override void Dispose()

@@ -11,7 +11,7 @@ public class BattleGroundNet : GameNetBase
 			Log.l("主界面 战场红点推送~~~~~~~");
 			// Push type 1 is the guild fight badge and type 2 is the guild rivalry badge. Other
 			// values are ignored.
-			int type = ((ErlType)msg.getValue("msg")).getValueString().ToInt();
+			int type = msg.getValue("msg").getValueString().ToInt();
 			if(type == 1)
 			{
 				// Pushes are ignored when the player has no guild, and an id of "{}" counts as
@@ -29,7 +29,7 @@ public class BattleGroundNet : GameNetBase
 						// badge event is sent at once with type 1.
 						GameNetBase.getNet<GuildFightNet>().OnGetArmyInfo(new CallBack(()=>
 						{
-							GuildFightMainView guildfightView = BaseView.getView<GuildFightMainView>() as GuildFightMainView;
+							GuildFightMainView guildfightView = BaseView.getView<GuildFightMainView>();
 						    if (guildfightView != null) guildfightView.Refresh();
 						}));
 						GlobalEvent.dispatch(eEventName.UpdateMainUiBattleGroundRedPoint,1);
@@ -70,7 +70,7 @@ public class BattleGroundNet : GameNetBase
 		string cmd = msg.Cmd;
 		if (cmd.Equals("r_ok"))
 		{
-			ErlType val = msg.getValue("msg") as ErlType;
+			ErlType val = msg.getValue("msg");
 			if(val is ErlArray)
 			{
 				ErlArray erl = val as ErlArray;
@@ -107,7 +107,7 @@ public class BattleGroundNet : GameNetBase
 		string cmd = msg.Cmd;
 		if (cmd.Equals("r_ok"))
 		{
-			ErlType val = msg.getValue("msg") as ErlType;
+			ErlType val = msg.getValue("msg");
 			if(val is ErlArray)
 			{
 				ErlArray erl = val as ErlArray;
@@ -209,7 +209,7 @@ public class BattleGroundNet : GameNetBase
 		string cmd = msg.Cmd;
 		if (cmd.Equals("r_ok"))
 		{
-			ErlType val = msg.getValue("msg") as ErlType;
+			ErlType val = msg.getValue("msg");
 			if(val is ErlArray)
 			{
 				ErlArray erl = val as ErlArray;

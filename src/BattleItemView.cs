@@ -38,7 +38,7 @@ public class BattleItemView : SceneObject
 
 		// Only x and y follow the item data; z is kept so draw order is not changed.
 		if(!pickedUp)
-			transform.localPosition = new Vector3((float)Data.Pos.x, (float)Data.Pos.y, transform.localPosition.z);
+			transform.localPosition = new Vector3(Data.Pos.x, Data.Pos.y, transform.localPosition.z);
 	}
 
 	protected override void OnDestroy()

@@ -225,7 +225,7 @@ public class BattleNet : GameNetBase
 						overData.Integral = result.Value[2].getValueString().ToInt();
 						threeWorldModel.fightCount++;
 						threeWorldModel.playCount++;
-					if (nRes == (int)BattleResultDef.WIN)
+					if (nRes == BattleResultDef.WIN)
 						threeWorldModel.winCount++;
 					// The local increment of playCount above is overwritten here by the server
 					// value. Only fightCount and winCount keep their local increments.
@@ -263,14 +263,14 @@ public class BattleNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType resukt = msg.getValue("msg") as ErlType;
+            ErlType resukt = msg.getValue("msg");
             if (resukt is ErlArray)
             {
                 var result = resukt as ErlArray;
 				var ThreeWorldModel = FighterExamModel.inst;
                 var overData = new GameOverData(result.Value[1] as ErlArray);
                 overData.Result = result.Value[0].getValueString().ToInt();
-                if (overData.Result == (int)BattleResultDef.WIN )
+                if (overData.Result == BattleResultDef.WIN )
                 {
                     var levelData = ThreeWorldModel.GetLevelWithID(FighterExamModel.inst.currentLevelSid);
                     if (levelData != null)
@@ -332,8 +332,8 @@ public class BattleNet : GameNetBase
 					var arrData = (ErlArray)kvMsg.getValue ("msg");
 					if (arrData.Value.Length != 0) {
 						GameOverData data = new GameOverData (arrData.Value [1]);
-						data.Result = (int)(arrData.Value [0].getValueString ().ToInt ());
-						data.Integral = (int)(arrData.Value [2].getValueString ().ToInt ());
+						data.Result = (arrData.Value [0].getValueString ().ToInt ());
+						data.Integral = (arrData.Value [2].getValueString ().ToInt ());
 						// Slot 3 carries the day's fight count from the server. It replaces the
 						// local value rather than adding to it.
 						GalaxyRTPVPModel.Inst.SetDayFightNum ((arrData.Value [3].getValueString ().ToInt ()));
@@ -593,13 +593,13 @@ public class BattleNet : GameNetBase
 		if (msg.Cmd.Equals("r_ok"))
 		{
 			if (!GameOverHandler.GameOverCommonHandler (msg)) {return;}
-			ErlType resukt = msg.getValue("msg") as ErlType;
+			ErlType resukt = msg.getValue("msg");
 			if (resukt is ErlArray)
 			{
 				var result = resukt as ErlArray;
 				var overData = new GameOverData ();
 				overData.Result = result.Value [0].getValueString ().ToInt ();
-				if (overData.Result == (int)BattleResultDef.WIN){
+				if (overData.Result == BattleResultDef.WIN){
 					// A string in slot 1 on a win means the practice role was rejected. A tip is
 					// shown and the caller gets a win with no awards, stars or time.
 					if (result.Value [1] is ErlString)
@@ -814,7 +814,7 @@ public class BattleNet : GameNetBase
 			}
 			else
 			{
-				ErlType isEnd = message.getValue("msg") as ErlType;
+				ErlType isEnd = message.getValue("msg");
 				// The artifact mode can answer with a bare result code instead of an array. "0" or
 				// "1" is wrapped into a GameOverData that carries no rewards.
 				if(isEnd.getValueString().Equals("0") || isEnd.getValueString().Equals("1"))
@@ -917,7 +917,7 @@ public class BattleNet : GameNetBase
 	/// </summary>
 	private void ResolveBuddyBattle(ErlKVMessage msg)
 	{
-		ErlType result = msg.getValue("msg") as ErlType;
+		ErlType result = msg.getValue("msg");
 		var overData = new GameOverData();
 		overData.Result = Utils.StrToInt(result.getValueString());
 		BuddyBattleCallBack(overData);
@@ -948,7 +948,7 @@ public class BattleNet : GameNetBase
 	/// </summary>
 	private void ResolveBossGameOverData(ErlKVMessage msg)
 	{
-		ErlType result = msg.getValue("msg") as ErlType;
+		ErlType result = msg.getValue("msg");
 		if (result.getValueString() == "loss")
 		{
 			if (BossCallback != null)
@@ -1082,7 +1082,7 @@ public class BattleNet : GameNetBase
 		var result = value.getValue("msg") as ErlArray;
 		var isWin = Utils.StrToInt(result.Value[0].getValueString());
 		var awardStar = 0;
-		if (isWin == (int)BattleResultDef.WIN)
+		if (isWin == BattleResultDef.WIN)
 		{
 			var rewards = result.Value[1] as ErlArray;
 			awardStar = Utils.StrToInt(result.Value[2].getValueString());
@@ -1125,7 +1125,7 @@ public class BattleNet : GameNetBase
     /// </summary>
     private void JibanGameOverData(ErlKVMessage msg)
     {
-        ErlType resukt = msg.getValue("msg") as ErlType;
+        ErlType resukt = msg.getValue("msg");
         if (resukt == null) return;
 
         if (resukt.getValueString() == "loss")
@@ -1327,7 +1327,7 @@ public class BattleNet : GameNetBase
         }
         else
         {
-            string code = ((ErlType)tem).getValueString();
+            string code = tem.getValueString();
             GlobalEvent.dispatch(eEventName.SmallTipsShow, GameConfig.get<FeedBackCmdConfig>(code));
         }
 

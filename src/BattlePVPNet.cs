@@ -29,7 +29,7 @@ public class BattlePVPNet : GameNetBase
 
     private void onReceiveFrameSync(ErlKVMessage pack, Connect _connect)
     {
-        int frame = (pack.getValue("frame") as ErlType).getValueString().ToInt();
+        int frame = pack.getValue("frame").getValueString().ToInt();
         ErlArray arr = pack.getValue("actions") as ErlArray;
         BattleCmdDataItem[] dataItmes = new BattleCmdDataItem[arr.Value.Length];
         for (int i = 0; i < arr.Value.Length; i++)

@@ -91,9 +91,9 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
         BattleRole = role;
         Props = role.Data.NowProps;
         RoleDB = Config.get<RoleConfig>(BattleRole.Data.Sid);
-        Scale = BattleRole is BattleSummonedRole ? (float)( (BattleSummonedRole)BattleRole ).DB.scale : (float)RoleDB.Scale;
+        Scale = BattleRole is BattleSummonedRole ? (float)( (BattleSummonedRole)BattleRole ).DB.scale : RoleDB.Scale;
         transform.localScale = new Vector3(BattleRole.DirForward ? Scale : -Scale, Scale, Scale);
-        transform.position = new Vector3((float)BattleRole.Pos.x+ViewPosOffset, (float)BattleRole.Pos.y, Depth);
+        transform.position = new Vector3(BattleRole.Pos.x+ViewPosOffset, BattleRole.Pos.y, Depth);
         mPath = string.Empty;
 
         #region 外观皮肤
@@ -235,7 +235,7 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
     protected virtual void onUseSkill(object[] args)
     {
         BattleEventArgs battleArgs = args[0] as BattleEventArgs;
-        BattleSkillData skillData = ((object[])battleArgs.OtherArgs)[0] as BattleSkillData;
+        BattleSkillData skillData = battleArgs.OtherArgs[0] as BattleSkillData;
 
 
         #region 当绝招播放时候的判断条件
@@ -342,7 +342,7 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
         #endregion
 
         BattleEventArgs battleArgs = args[0] as BattleEventArgs;
-        BattleSkillData skillData = ((object[])battleArgs.OtherArgs)[0] as BattleSkillData;
+        BattleSkillData skillData = battleArgs.OtherArgs[0] as BattleSkillData;
    
         if (skillData != null)
         {
@@ -376,7 +376,7 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
     protected virtual void onBattleSystemAction(object[] args)
     {
         BattleEventArgs battleArgs = args[0] as BattleEventArgs;
-        Play("BattleSystemAction_" + (string)((object[])battleArgs.OtherArgs)[0]);
+        Play("BattleSystemAction_" + (string)battleArgs.OtherArgs[0]);
     }
     protected virtual void onRelive(object[] args)
     {
@@ -419,7 +419,7 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
         Vector3 tmphead = transform.position;
         tmphead.x += (float)(BattleRole.Data.DB.PointOffsetHead[0]);
         tmphead.y += (float)(BattleRole.Data.DB.PointOffsetHead[1]);
-        BattleRoleDef.HurtData hurtData = ((object[])battleArgs.OtherArgs)[2].T<BattleRoleDef.HurtData>();
+        BattleRoleDef.HurtData hurtData = battleArgs.OtherArgs[2].T<BattleRoleDef.HurtData>();
         int bloodValue = (int)hurtData.RoleBloodValue;
         if (bloodValue > 0)
             GlobalEvent.dispatch(eEventName.NumberTipsShow, eNumberTipsShowType.BloodRate, tmphead, bloodValue);
@@ -435,7 +435,7 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
         Vector3 tmphead = transform.position;
         tmphead.x += (float)(BattleRole.Data.DB.PointOffsetHead[0]);
         tmphead.y += (float)(BattleRole.Data.DB.PointOffsetHead[1]);
-        BattleRoleDef.HurtData hurtData = ((object[])battleArgs.OtherArgs)[2].T<BattleRoleDef.HurtData>();
+        BattleRoleDef.HurtData hurtData = battleArgs.OtherArgs[2].T<BattleRoleDef.HurtData>();
         int DamageValue = (int)hurtData.DamageBackValue;
         if (DamageValue > 0)
             GlobalEvent.dispatch(eEventName.NumberTipsShow, eNumberTipsShowType.DamageBack, tmphead, DamageValue);
@@ -448,8 +448,8 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
     protected virtual void OnChangeRoleModel(object[] args)
     {
         BattleEventArgs battleArgs = args[0] as BattleEventArgs;
-        string _oldSid = ((object[])battleArgs.OtherArgs)[0].ToString();
-        string _newSid = ((object[])battleArgs.OtherArgs)[1].ToString();
+        string _oldSid = battleArgs.OtherArgs[0].ToString();
+        string _newSid = battleArgs.OtherArgs[1].ToString();
         ResetViewModel(Config.get<RoleConfig>(_newSid).modelResName);
         // Bullets from the old model are matched by the old Sid in the object name after 0.2
         // seconds, giving the new model time to load. Keys are gathered first so the dictionary is
@@ -505,7 +505,7 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
     protected virtual void onBuffAdd(object[] args)
     {
         BattleEventArgs battleArgs = args[0] as BattleEventArgs;
-        Buff buff = ((object[])battleArgs.OtherArgs)[0] as Buff;
+        Buff buff = battleArgs.OtherArgs[0] as Buff;
         // Buffs without config get no effects. onBuffTrigger and onBuffDispose do not check this.
         if (buff.DB == null) return;
         for (int i = 0; i < buff.DB.effectDuration.Length; i++)
@@ -525,7 +525,7 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
     protected virtual void onBuffTrigger(object[] args)
     {
         BattleEventArgs battleArgs = args[0] as BattleEventArgs;
-        Buff buff = ((object[])battleArgs.OtherArgs)[0] as Buff;
+        Buff buff = battleArgs.OtherArgs[0] as Buff;
         for (int i = 0; i < buff.DB.effectTrigger.Length; i++)
         {
             Effect.PlayEffect(buff.DB.effectTrigger[i]);
@@ -535,7 +535,7 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
     protected virtual void onBuffDispose(object[] args)
     {
         BattleEventArgs battleArgs = args[0] as BattleEventArgs;
-        Buff buff = ((object[])battleArgs.OtherArgs)[0] as Buff;
+        Buff buff = battleArgs.OtherArgs[0] as Buff;
         for (int i = 0; i < buff.DB.effectDuration.Length; i++)
         {
             if (!buff.DB.effectDuration[i].IsNullOrEmpty())
@@ -563,7 +563,7 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
     protected virtual void onKillTarget(object[] args)
     {
         BattleEventArgs battleArgs = args[0] as BattleEventArgs;
-        BattleRole target = ((object[])battleArgs.OtherArgs)[0] as BattleRole;
+        BattleRole target = battleArgs.OtherArgs[0] as BattleRole;
 
         //  we do not need this tip
         if (battleArgs.Scene.SceneType != BattleDef.eBattleSceneType.League)
@@ -582,7 +582,7 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
         BattleEventArgs battleArgs = args[0] as BattleEventArgs;
         if (battleArgs.Role.Skill.CurrentData == null)
         {
-            float forward = Utils.ObjToFloat(((object[])battleArgs.OtherArgs)[0]);
+            float forward = Utils.ObjToFloat(battleArgs.OtherArgs[0]);
             Play(forward > 1 ? "fastFrontRun": forward < 0 ? "fastBackRun" : "run");
         }
     }
@@ -611,7 +611,7 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
     {
         BattleEventArgs battleArgs = args[0] as BattleEventArgs;
         if (battleArgs.Role.IsDeath) return;
-        BattleSkillData skillData = ((object[])battleArgs.OtherArgs)[1] as BattleSkillData; 
+        BattleSkillData skillData = battleArgs.OtherArgs[1] as BattleSkillData; 
 
         Vector3 tmphead = transform.position;
         tmphead.x += (float)(BattleRole.Data.DB.PointOffsetHead[0]);
@@ -623,7 +623,7 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
     {
         BattleEventArgs battleArgs = args[0] as BattleEventArgs;
         if (battleArgs.Role.IsDeath) return;
-        BattleSkillData skillData = ((object[])battleArgs.OtherArgs)[1] as BattleSkillData;
+        BattleSkillData skillData = battleArgs.OtherArgs[1] as BattleSkillData;
 
         //	hit back
         if (BattleRole.Data[BattleRoleDef.eRoleProp.HitblockTime] > 0 && skillData.HurtType != eBattleSkillHurtType.Heal && skillData.HurtType != eBattleSkillHurtType.DontShowNumber
@@ -637,7 +637,7 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
         }
 
         //hurt widget
-        BattleRoleDef.HurtData hurtData = ((object[])battleArgs.OtherArgs)[2] as BattleRoleDef.HurtData;
+        BattleRoleDef.HurtData hurtData = battleArgs.OtherArgs[2] as BattleRoleDef.HurtData;
         // Super skill damage numbers are not shown here. Those numbers come through
         // OnShowSuperSkillPropChange.
         if (skillData.DB.useType == eBattleSkillUseType.SuperSkill) return;//	不显示超杀伤害
@@ -688,8 +688,8 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
         BattleEventArgs battleArgs = args[0] as BattleEventArgs;
         if (battleArgs.Role.IsDeath) return;
 
-        BattleSkillData skillData = ((object[])battleArgs.OtherArgs)[1] as BattleSkillData;
-        BattleRoleDef.HurtData hurtData = ((object[])battleArgs.OtherArgs)[2] as BattleRoleDef.HurtData;
+        BattleSkillData skillData = battleArgs.OtherArgs[1] as BattleSkillData;
+        BattleRoleDef.HurtData hurtData = battleArgs.OtherArgs[2] as BattleRoleDef.HurtData;
 
         if (skillData.HurtType != eBattleSkillHurtType.DontShowNumber && hurtData.Value != 0)
         {
@@ -731,7 +731,7 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
         if (BattleRole.IsDispose || BattleRole.IsDeath) return;
 
         BattleEventArgs battleArgs = args[0] as BattleEventArgs;
-        long HurtValue = (long)((object[])battleArgs.OtherArgs)[0];           // 伤害值  
+        long HurtValue = (long)battleArgs.OtherArgs[0];           // 伤害值  
 
         Vector3 tmphead = transform.position;
         tmphead.x += (float)(BattleRole.Data.DB.PointOffsetHead[0]);
@@ -751,12 +751,12 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
         if (null == BattleRole) return;
         if (BattleRole.IsDispose || BattleRole.IsDeath) return;
         BattleEventArgs battleArgs = args[0] as BattleEventArgs;
-        BattleRoleDef.eRoleProp prop = (BattleRoleDef.eRoleProp)((object[])battleArgs.OtherArgs)[0];           // 属性
-        long value = (long)((object[])battleArgs.OtherArgs)[1];                   // 变动之前的值
+        BattleRoleDef.eRoleProp prop = (BattleRoleDef.eRoleProp)battleArgs.OtherArgs[0];           // 属性
+        long value = (long)battleArgs.OtherArgs[1];                   // 变动之前的值
         long propVaule = battleArgs.Role.Data[prop];                                 // 实际的值
 
-        IBattleRoleDataSetProp target = (IBattleRoleDataSetProp)((object[])battleArgs.OtherArgs)[2];          // 分为BattleRole  porp  ,   buff   pop
-        BattleRoleDef.ePropChangeType setType = (BattleRoleDef.ePropChangeType)((object[])battleArgs.OtherArgs)[3];
+        IBattleRoleDataSetProp target = (IBattleRoleDataSetProp)battleArgs.OtherArgs[2];          // 分为BattleRole  porp  ,   buff   pop
+        BattleRoleDef.ePropChangeType setType = (BattleRoleDef.ePropChangeType)battleArgs.OtherArgs[3];
         //	{ Set = 0, Change, Add }
 
         if (!(target is Buff) || setType == BattleRoleDef.ePropChangeType.Change) return;                          // 如果是buff 发生变化进行播放调整
@@ -931,7 +931,7 @@ public class BattleRoleView : SceneObject, IRoleTitleSceneObj
             // Init adds ViewPosOffset to x but this line subtracts it, so the first Update can
             // move a role with a nonzero offset by twice the offset. Z follows mCurrentZ, not
             // Depth, so depth changes ease in through onDepthChange.
-            transform.position = new Vector3((float)BattleRole.Pos.x- ViewPosOffset, (float)BattleRole.Pos.y, mCurrentZ);
+            transform.position = new Vector3(BattleRole.Pos.x- ViewPosOffset, BattleRole.Pos.y, mCurrentZ);
             if (mCurrentZ != Depth) onDepthChange();
         }
 

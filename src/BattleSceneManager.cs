@@ -184,14 +184,14 @@ public class BattleSceneManager : SceneManager {
             UnityEngine.Debug.LogError("Already exist the role with the uid:  " + roleArgs.Role.Data.Uid);
             BattleRoleView oldView = campRoles[roleArgs.Role.Data.Uid];
             campRoles.Remove(roleArgs.Role.Data.Uid);
-            if (null != mDepthList[roleArgs.Role.BirthCamp, (int)oldView.BattleRole.Data.DB.RolePosType]) mDepthList[roleArgs.Role.BirthCamp, (int)oldView.BattleRole.Data.DB.RolePosType].Remove(oldView);
+            if (null != mDepthList[roleArgs.Role.BirthCamp, oldView.BattleRole.Data.DB.RolePosType]) mDepthList[roleArgs.Role.BirthCamp, oldView.BattleRole.Data.DB.RolePosType].Remove(oldView);
             oldView.Dispose();
         }
         campRoles.Add(roleArgs.Role.Data.Uid, view);
 
         // RolePosType must lie in 0..4 to index the [camp, row] depth grid. Row lists are created
         // on first use.
-        int posType = (int)roleArgs.Role.Data.DB.RolePosType;
+        int posType = roleArgs.Role.Data.DB.RolePosType;
         if (null == mDepthList[roleArgs.Role.BirthCamp, posType]) mDepthList[roleArgs.Role.BirthCamp, posType] = new List<BattleRoleView>();
         mDepthList[roleArgs.Role.BirthCamp, posType].Add(view);
     }
@@ -222,7 +222,7 @@ public class BattleSceneManager : SceneManager {
         // The indexer throws if the uid has no view, so each dispose event must follow an AddRole
         // for the same uid.
         BattleRoleView view = RolesDic[roleArgs.Role.BirthCamp][roleArgs.Role.Data.Uid];
-        mDepthList[roleArgs.Role.BirthCamp, (int)roleArgs.Role.Data.DB.RolePosType].Remove(view);
+        mDepthList[roleArgs.Role.BirthCamp, roleArgs.Role.Data.DB.RolePosType].Remove(view);
         RolesDic[roleArgs.Role.BirthCamp].Remove(roleArgs.Role.Data.Uid);
         view.Dispose();
     }
@@ -253,7 +253,7 @@ public class BattleSceneManager : SceneManager {
         if (Scene == null || RoleBattleLog[0].Count.Equals(0) || RoleBattleLog[1].Count.Equals(0)) return;
 
         BattleSystem.BattleEventArgs roleArgs = args[0] as BattleSystem.BattleEventArgs;
-        object[] otherArgs = (object[])roleArgs.OtherArgs;
+        object[] otherArgs = roleArgs.OtherArgs;
         BattleRoleDef.eRoleProp prop = (BattleRoleDef.eRoleProp)(int)otherArgs[0];
         if (prop != BattleRoleDef.eRoleProp.HP) return;
 
@@ -290,7 +290,7 @@ public class BattleSceneManager : SceneManager {
 
     public void onHitEnemy(object[] args) {
         BattleSystem.BattleEventArgs        roleArgs   = args[0] as BattleSystem.BattleEventArgs;
-        object[]                            otherArgs  = (object[])roleArgs.OtherArgs;
+        object[]                            otherArgs  = roleArgs.OtherArgs;
         BattleSystem.BattleRole             targetRole = otherArgs[0] as BattleSystem.BattleRole;
         BattleSystem.BattleSkillData        skillData  = otherArgs[1] as BattleSystem.BattleSkillData;
         BattleSystem.BattleRoleDef.HurtData targetHurt = otherArgs[2] as BattleSystem.BattleRoleDef.HurtData;
@@ -336,9 +336,9 @@ public class BattleSceneManager : SceneManager {
     }
     public void onSuperSceneRoleHitEnemy(params object[] args) {
         BattleSystem.BattleEventArgs roleArgs           = args[0] as BattleSystem.BattleEventArgs;
-        BattleSystem.BattleRole      targetRole         = (BattleSystem.BattleRole)     ((object[])roleArgs.OtherArgs)[0];
-        BattleSystem.BattleSkillData skillData          = (BattleSystem.BattleSkillData)((object[])roleArgs.OtherArgs)[1];
-        BattleSystem.BattleRoleDef.HurtData targetHurt  = (BattleSystem.BattleRoleDef.HurtData)((object[])roleArgs.OtherArgs)[2];
+        BattleSystem.BattleRole      targetRole         = (BattleSystem.BattleRole)     roleArgs.OtherArgs[0];
+        BattleSystem.BattleSkillData skillData          = (BattleSystem.BattleSkillData)roleArgs.OtherArgs[1];
+        BattleSystem.BattleRoleDef.HurtData targetHurt  = (BattleSystem.BattleRoleDef.HurtData)roleArgs.OtherArgs[2];
 
         //如果是治疗
         if (skillData.HurtType == BattleSystem.eBattleSkillHurtType.Heal) return;
@@ -376,7 +376,7 @@ public class BattleSceneManager : SceneManager {
 
         // Pending close-ups are dropped so none can keep holding the camera after the battle ends.
         m_skillCloseUpInfoDic.Clear();
-        GameOverCamp = (int)((object[])((BattleSystem.BattleEventArgs)args[0]).OtherArgs)[0];
+        GameOverCamp = (int)(((BattleSystem.BattleEventArgs)args[0]).OtherArgs)[0];
         Log.l("BattleSceneManagerGameOver",GameOverCamp,"randomSeed:",Scene.Random.InitSeed);
         DispatchEvent(eBattleSceneManagerEvent.GameOver, GameOverCamp);
     }
@@ -385,7 +385,7 @@ public class BattleSceneManager : SceneManager {
     #region 战场日志
     void onUseSkill(object[] args) {
         BattleSystem.BattleEventArgs roleArgs  = (BattleSystem.BattleEventArgs)args[0];
-        BattleSystem.BattleSkillData skillData = (BattleSystem.BattleSkillData)((object[])roleArgs.OtherArgs)[0];
+        BattleSystem.BattleSkillData skillData = (BattleSystem.BattleSkillData)roleArgs.OtherArgs[0];
         BattleSystem.BattleRole self           = roleArgs.Role;
         RoleBattleLog[roleArgs.Role.BirthCamp][roleArgs.Role.Data.Uid].UseSkill.Add(skillData.DB.id + "#" + Scene.Frame);      
     }  
@@ -394,7 +394,7 @@ public class BattleSceneManager : SceneManager {
         if (args == null) return;
 
         BattleSystem.BattleEventArgs roleArgs  = (BattleSystem.BattleEventArgs)args[0];
-        BattleSystem.BattleSkillData skillData = (BattleSystem.BattleSkillData)((object[])roleArgs.OtherArgs)[0];
+        BattleSystem.BattleSkillData skillData = (BattleSystem.BattleSkillData)roleArgs.OtherArgs[0];
         BattleSystem.BattleRole      self      = roleArgs.Role;
         if (skillData != null && m_skillCloseUpInfoDic.ContainsKey(skillData.DB.id)) {
             m_skillCloseUpInfoDic.Remove(skillData.DB.id);
@@ -468,7 +468,7 @@ public class BattleSceneManager : SceneManager {
                             }
                             MainCamera.LookTargetFront(view.transform, 999);
                         }
-                        MainCamera.SetSize((float)skillConfig.adjustCameraSize[1], true, 9999);
+                        MainCamera.SetSize(skillConfig.adjustCameraSize[1], true, 9999);
                     }
                 }
             }
@@ -525,7 +525,7 @@ public class BattleSceneManager : SceneManager {
                         // Roles alternate to either side of zero. With four roles the offsets are
                         // -0.5, 0.5, -1.5, 1.5, and with three they are 0, -1, 1. Depth is offset
                         // * 5 + row, so for row 2 the four roles get -0.5, 5, -5.5, 10.
-                        float replace = (float)(i + 1);
+                        float replace = (i + 1);
                         if (iCount % 2 == 0) {
                             if (replace % 2 == 0) replace = 0.5f + (int)(((int)replace - 1) * 0.5f); else replace = -0.5f - (int)(((int)replace - 1) * 0.5f);
                         } else {

@@ -78,12 +78,12 @@ public partial class BattleView : BaseView
                 current.Find("icon").GetComponent<FUITexture>().load(rec.player1.icon); // an icon already (GetUserIcon), as the finals' heads load it
                 current.Find("name").GetComponent<FUILabel>().setText(rec.player1.name);
                 current.Find("lv").GetComponent<FUILabel>().setText(rec.player1.lv.ToString());
-                ((UILabel)current.Find("LikingNum").GetComponent<FUILabel>()).text = Lang.get("Liking_AllRolesCofficientNum", new object[] { BattleSceneManager.inst.Scene.MyLikingValue[0].ToString() });
+                current.Find("LikingNum").GetComponent<FUILabel>().text = Lang.get("Liking_AllRolesCofficientNum", new object[] { BattleSceneManager.inst.Scene.MyLikingValue[0].ToString() });
                 Transform otherPlayer = m_tittle.transform.Find("OtherPalyer");
                 otherPlayer.Find("icon").GetComponent<FUITexture>().load(rec.player2.icon);
                 otherPlayer.Find("name").GetComponent<FUILabel>().setText(rec.player2.name);
                 otherPlayer.Find("lv").GetComponent<FUILabel>().setText(rec.player2.lv.ToString());
-                ((UILabel)otherPlayer.Find("LikingNum").GetComponent<FUILabel>()).text = Lang.get("Liking_AllRolesCofficientNum", new object[] { BattleSceneManager.inst.Scene.EnemyLikingValue[0].ToString() });
+                otherPlayer.Find("LikingNum").GetComponent<FUILabel>().text = Lang.get("Liking_AllRolesCofficientNum", new object[] { BattleSceneManager.inst.Scene.EnemyLikingValue[0].ToString() });
                 LoadBattleHp(true);
             }
             else if (_type == Def.eSceneType.FighterEx || _type == Def.eSceneType.ClimbTower)
@@ -141,7 +141,7 @@ public partial class BattleView : BaseView
                     m_bossIcon = this.find<FUITexture>(info, "icon");
                     UI_BossHP = this.find<FUIProgress>(info, "Hp");
                     //修改bossHp的位置
-                    FUILabel tileLab = ((FUILabel)UI_BossHP.transform.Find("Label").GetComponent<FUILabel>());
+                    FUILabel tileLab = UI_BossHP.transform.Find("Label").GetComponent<FUILabel>();
                     tileLab.pivot = UIWidget.Pivot.Right;
                     tileLab.transform.localPosition = new Vector3(-240, -9, 0);
 
@@ -150,7 +150,7 @@ public partial class BattleView : BaseView
                     currentPlayer.Find("icon").GetComponent<FUITexture>().load(GameUtils.GetUserIcon(UserInfoModel.inst.Style));
                     currentPlayer.Find("name").GetComponent<FUILabel>().setText(UserInfoModel.inst.Nickname);
                     currentPlayer.Find("lv").GetComponent<FUILabel>().setText(UserInfoModel.inst.Lv.ToString());
-                    ((UILabel)currentPlayer.Find("LikingNum").GetComponent<FUILabel>()).text = Lang.get("Liking_AllRolesCofficientNum", new object[] { BattleSceneManager.inst.Scene.MyLikingValue[0] });
+                    currentPlayer.Find("LikingNum").GetComponent<FUILabel>().text = Lang.get("Liking_AllRolesCofficientNum", new object[] { BattleSceneManager.inst.Scene.MyLikingValue[0] });
                     m_tittle.transform.Find("GiveUp").gameObject.SetActive(false);
                     m_tittle.transform.Find("show").gameObject.SetActive(false);
                     // m_pauseButton is pointed at BottomPauseBtn here, replacing the top PauseBtn
@@ -182,12 +182,12 @@ public partial class BattleView : BaseView
                     currentPlayer.Find("icon").GetComponent<FUITexture>().load(GameUtils.GetUserIcon(UserInfoModel.inst.Style));
                     currentPlayer.Find("name").GetComponent<FUILabel>().setText(UserInfoModel.inst.Nickname);
                     currentPlayer.Find("lv").GetComponent<FUILabel>().setText(UserInfoModel.inst.Lv.ToString());
-                    ((UILabel)currentPlayer.Find("LikingNum").GetComponent<FUILabel>()).text = Lang.get("Liking_AllRolesCofficientNum", new object[] { myLikingValue });
-                    ((UILabel)this.find<FUILabel>(otherPlayer, "lv")).text = CrystalBattleModel.Inst.CurrentTargetLog.lv.ToString();
-                    ((UILabel)this.find<FUILabel>(otherPlayer, "name")).text = CrystalBattleModel.Inst.CurrentTargetLog.playerName;
+                    currentPlayer.Find("LikingNum").GetComponent<FUILabel>().text = Lang.get("Liking_AllRolesCofficientNum", new object[] { myLikingValue });
+                    this.find<FUILabel>(otherPlayer, "lv").text = CrystalBattleModel.Inst.CurrentTargetLog.lv.ToString();
+                    this.find<FUILabel>(otherPlayer, "name").text = CrystalBattleModel.Inst.CurrentTargetLog.playerName;
                     this.find<FUITexture>(otherPlayer, "icon").load(GameUtils.GetUserIcon(CrystalBattleModel.Inst.CurrentTargetLog.icon));
                     FUILabel like = this.find<FUILabel>(otherPlayer, "LikingNum");
-                    ((UILabel)like).text = Lang.get("Liking_AllRolesCofficientNum", new object[] { otherLikingValue });
+                    like.text = Lang.get("Liking_AllRolesCofficientNum", new object[] { otherLikingValue });
                 }
                 //设置自动状态
                 BattleModel.inst.autoFight = true;
@@ -234,9 +234,9 @@ public partial class BattleView : BaseView
                 currentPlayer.Find("icon").GetComponent<FUITexture>().load(GameUtils.GetUserIcon(UserInfoModel.inst.Style));
                 currentPlayer.Find("name").GetComponent<FUILabel>().setText(UserInfoModel.inst.Nickname);
                 currentPlayer.Find("lv").GetComponent<FUILabel>().setText(UserInfoModel.inst.Lv.ToString());
-                ((UILabel)currentPlayer.Find("LikingNum").GetComponent<FUILabel>()).text = Lang.get("Liking_AllRolesCofficientNum", new object[] { HeroLikingModel.Inst.GetSomeRolesCoefficientValueByRoleSidList().ToString() });
+                currentPlayer.Find("LikingNum").GetComponent<FUILabel>().text = Lang.get("Liking_AllRolesCofficientNum", new object[] { HeroLikingModel.Inst.GetSomeRolesCoefficientValueByRoleSidList().ToString() });
                 LevelConfig lcfg = BattleSceneManager.inst.LevelDB;
-                ((UILabel)this.find<FUILabel>(m_tittle, "show/Label")).text = lcfg.emPassCondition[0];
+                this.find<FUILabel>(m_tittle, "show/Label").text = lcfg.emPassCondition[0];
                 UI_BossBar = m_tittle.transform.Find("Info").gameObject;
                 UI_BossBar.SetActive(false);
                 m_autoButton.gameObject.SetActive(false);
@@ -258,7 +258,7 @@ public partial class BattleView : BaseView
                 GameObject goExit = this.find<Transform>(m_tittle, "ExitBtn").gameObject;
                 goExit.SetActive(false);
                 UI_TimeLabel = this.find<FUILabel>(m_tittle, "Time");
-                UI_BossBar = ((Transform)this.find<Transform>(m_tittle, "BOSSInfo")).gameObject;
+                UI_BossBar = this.find<Transform>(m_tittle, "BOSSInfo").gameObject;
                 UI_BossBar.SetActive(false);
                 m_bossIcon = this.find<FUITexture>(UI_BossBar, "icon");
                 UI_BossHP = this.find<FUIProgress>(UI_BossBar, "Hp");
@@ -284,7 +284,7 @@ public partial class BattleView : BaseView
                     GameUtils.SetSkinIconTex(UserInfoModel.inst.Style, false, currentPlayer.Find("icon").GetComponent<FUITexture>(), null);
                     currentPlayer.Find("name").GetComponent<FUILabel>().setText(UserInfoModel.inst.Nickname);
                     currentPlayer.Find("lv").GetComponent<FUILabel>().setText(UserInfoModel.inst.Lv.ToString());
-                    ((UILabel)currentPlayer.Find("LikingNum").GetComponent<FUILabel>()).text = Lang.get("Liking_AllRolesCofficientNum", new object[] { myLikingValue });
+                    currentPlayer.Find("LikingNum").GetComponent<FUILabel>().text = Lang.get("Liking_AllRolesCofficientNum", new object[] { myLikingValue });
                     otherPlayer.gameObject.SetActive(true);
 
                     // The defaults, an empty name and icon and level 0, are only used if a type
@@ -320,7 +320,7 @@ public partial class BattleView : BaseView
                     GameUtils.SetSkinIconTex(opponnetInfoIcon, false, otherPlayer.Find("icon").GetComponent<FUITexture>(), null);
                     otherPlayer.Find("name").GetComponent<FUILabel>().setText(opponnetInfoName);
                     otherPlayer.Find("lv").GetComponent<FUILabel>().setText(opponnetInfoLevel.ToString());
-                    ((UILabel)otherPlayer.Find("LikingNum").GetComponent<FUILabel>()).text = Lang.get("Liking_AllRolesCofficientNum", new object[] { otherLikingValue });
+                    otherPlayer.Find("LikingNum").GetComponent<FUILabel>().text = Lang.get("Liking_AllRolesCofficientNum", new object[] { otherLikingValue });
 
                     LoadBattleHp(true);
                 }
@@ -557,7 +557,7 @@ public partial class BattleView : BaseView
                 GameUtils.SetSkinIconTex(UserInfoModel.inst.Style, false, myTransform.Find("icon").GetComponent<FUITexture>(), null);
                 myTransform.Find("name").GetComponent<FUILabel>().setText(UserInfoModel.inst.Nickname);
                 myTransform.Find("lv").GetComponent<FUILabel>().setText(UserInfoModel.inst.Lv.ToString());
-                ((UILabel)myTransform.Find("LikingNum").GetComponent<FUILabel>()).text = Lang.get("Liking_AllRolesCofficientNum", new object[] { HeroLikingModel.Inst.GetSomeRolesCoefficientValueByRoleSidList().ToString() });
+                myTransform.Find("LikingNum").GetComponent<FUILabel>().text = Lang.get("Liking_AllRolesCofficientNum", new object[] { HeroLikingModel.Inst.GetSomeRolesCoefficientValueByRoleSidList().ToString() });
                 // The first entry of the loot list is taken as the opponent, so the list must not
                 // be empty when this battle starts.
                 SharasojyuModel.LootInfoFromServer li = SharasojyuModel.s_instance.m_LootInfoFromServerList[0];
@@ -565,7 +565,7 @@ public partial class BattleView : BaseView
                 enemyTransform.Find("name").GetComponent<FUILabel>().setText(li.m_playerName);
                 // The level is set straight from the stored string, with no conversion.
                 enemyTransform.Find("lv").GetComponent<FUILabel>().setText(li.m_playerLevel);
-                ((UILabel)enemyTransform.Find("LikingNum").GetComponent<FUILabel>()).text = Lang.get("Liking_AllRolesCofficientNum", new object[] { BattleSceneManager.inst.Scene.EnemyLikingValue[0].ToString() });
+                enemyTransform.Find("LikingNum").GetComponent<FUILabel>().text = Lang.get("Liking_AllRolesCofficientNum", new object[] { BattleSceneManager.inst.Scene.EnemyLikingValue[0].ToString() });
                 LoadBattleHp(true);
             }
             //300勇士国庆boss战 与 地狱道总舵
@@ -621,7 +621,7 @@ public partial class BattleView : BaseView
                 GameUtils.SetSkinIconTex(UserInfoModel.inst.Style, false, currentPlayer.Find("icon").GetComponent<FUITexture>(), null);
                 currentPlayer.Find("name").GetComponent<FUILabel>().setText(UserInfoModel.inst.Nickname);
                 currentPlayer.Find("lv").GetComponent<FUILabel>().setText(UserInfoModel.inst.Lv.ToString());
-                ((UILabel)currentPlayer.Find("LikingNum").GetComponent<FUILabel>()).text = Lang.get("Liking_AllRolesCofficientNum", new object[] { HeroLikingModel.Inst.GetSomeRolesCoefficientValueByRoleSidList().ToString() });
+                currentPlayer.Find("LikingNum").GetComponent<FUILabel>().text = Lang.get("Liking_AllRolesCofficientNum", new object[] { HeroLikingModel.Inst.GetSomeRolesCoefficientValueByRoleSidList().ToString() });
                 Transform otherPlayer = m_tittle.transform.Find("OtherPalyer");
                 string otherName = GuildFightModel.inst.OtherPlayerName;
                 string otherIcon = GuildFightModel.inst.OtherPlayerIcon;
@@ -629,7 +629,7 @@ public partial class BattleView : BaseView
                 GameUtils.SetSkinIconTex(otherIcon, false, otherPlayer.Find("icon").GetComponent<FUITexture>(), null);
                 otherPlayer.Find("name").GetComponent<FUILabel>().setText(otherName);
                 otherPlayer.Find("lv").GetComponent<FUILabel>().setText(otherLv.ToString());
-                ((UILabel)otherPlayer.Find("LikingNum").GetComponent<FUILabel>()).text = Lang.get("Liking_AllRolesCofficientNum", new object[] { BattleSceneManager.inst.Scene.EnemyLikingValue[0].ToString() });
+                otherPlayer.Find("LikingNum").GetComponent<FUILabel>().text = Lang.get("Liking_AllRolesCofficientNum", new object[] { BattleSceneManager.inst.Scene.EnemyLikingValue[0].ToString() });
                 LoadBattleHp(true);
             }
             //家族领土战
@@ -655,7 +655,7 @@ public partial class BattleView : BaseView
                 GameUtils.SetSkinIconTex(UserInfoModel.inst.Style, false, currentPlayer.Find("icon").GetComponent<FUITexture>(), null);
                 currentPlayer.Find("name").GetComponent<FUILabel>().setText(UserInfoModel.inst.Nickname);
                 currentPlayer.Find("lv").GetComponent<FUILabel>().setText(UserInfoModel.inst.Lv.ToString());
-                ((UILabel)currentPlayer.Find("LikingNum").GetComponent<FUILabel>()).text = Lang.get("Liking_AllRolesCofficientNum", new object[] { HeroLikingModel.Inst.GetSomeRolesCoefficientValueByRoleSidList().ToString() });
+                currentPlayer.Find("LikingNum").GetComponent<FUILabel>().text = Lang.get("Liking_AllRolesCofficientNum", new object[] { HeroLikingModel.Inst.GetSomeRolesCoefficientValueByRoleSidList().ToString() });
                 Transform otherPlayer = m_tittle.transform.Find("OtherPalyer");
                 string otherName = GuildDefinitelyModel.inst.OtherPlayerName;
                 string otherIcon = GuildDefinitelyModel.inst.OtherPlayerIcon;
@@ -663,7 +663,7 @@ public partial class BattleView : BaseView
                 GameUtils.SetSkinIconTex(otherIcon, false, otherPlayer.Find("icon").GetComponent<FUITexture>(), null);
                 otherPlayer.Find("name").GetComponent<FUILabel>().setText(otherName);
                 otherPlayer.Find("lv").GetComponent<FUILabel>().setText(otherLv.ToString());
-                ((UILabel)otherPlayer.Find("LikingNum").GetComponent<FUILabel>()).text = Lang.get("Liking_AllRolesCofficientNum", new object[] { BattleSceneManager.inst.Scene.EnemyLikingValue[0].ToString() });
+                otherPlayer.Find("LikingNum").GetComponent<FUILabel>().text = Lang.get("Liking_AllRolesCofficientNum", new object[] { BattleSceneManager.inst.Scene.EnemyLikingValue[0].ToString() });
                 LoadBattleHp(true);
             }
              //竞技场or巅峰竞技场
@@ -701,7 +701,7 @@ public partial class BattleView : BaseView
                 GameUtils.SetSkinIconTex(UserInfoModel.inst.Style, false, currentPlayer.Find("icon").GetComponent<FUITexture>(), null);
                 currentPlayer.Find("name").GetComponent<FUILabel>().setText(UserInfoModel.inst.Nickname);
                 currentPlayer.Find("lv").GetComponent<FUILabel>().setText(UserInfoModel.inst.Lv.ToString());
-                ((UILabel)currentPlayer.Find("LikingNum").GetComponent<FUILabel>()).text = Lang.get("Liking_AllRolesCofficientNum", new object[] { HeroLikingModel.Inst.GetSomeRolesCoefficientValueByRoleSidList().ToString() });
+                currentPlayer.Find("LikingNum").GetComponent<FUILabel>().text = Lang.get("Liking_AllRolesCofficientNum", new object[] { HeroLikingModel.Inst.GetSomeRolesCoefficientValueByRoleSidList().ToString() });
                 Transform otherPlayer = m_tittle.transform.Find("OtherPalyer");
                 string Name = ArenaModel.Inst.currentFightOppoentName;
                 string Style = ArenaModel.Inst.currentFightOppoentStyle;
@@ -709,7 +709,7 @@ public partial class BattleView : BaseView
                 GameUtils.SetSkinIconTex(Style, false, otherPlayer.Find("icon").GetComponent<FUITexture>(), null);
                 otherPlayer.Find("name").GetComponent<FUILabel>().setText(Name);
                 otherPlayer.Find("lv").GetComponent<FUILabel>().setText(Lv.ToString());
-                ((UILabel)otherPlayer.Find("LikingNum").GetComponent<FUILabel>()).text = Lang.get("Liking_AllRolesCofficientNum", new object[] { BattleSceneManager.inst.Scene.EnemyLikingValue[0].ToString() });
+                otherPlayer.Find("LikingNum").GetComponent<FUILabel>().text = Lang.get("Liking_AllRolesCofficientNum", new object[] { BattleSceneManager.inst.Scene.EnemyLikingValue[0].ToString() });
                 LoadBattleHp(true);
             }
             //黄金圣衣
@@ -789,8 +789,8 @@ public partial class BattleView : BaseView
                         {
                             if (pass)
                             {
-                                ((UILabel)descRoot.Find("name").GetComponent<FUILabel>()).text = cfg.name;
-                                ((UILabel)descRoot.Find("tips").GetComponent<FUILabel>()).text = cfg.tips;
+                                descRoot.Find("name").GetComponent<FUILabel>().text = cfg.name;
+                                descRoot.Find("tips").GetComponent<FUILabel>().text = cfg.tips;
                             }
                             descRoot.gameObject.SetActive(pass);
                         };

@@ -501,7 +501,7 @@ public partial class BattleView : BaseView
                         {
                             Vector3 destination = m_boxRoot.transform.localPosition;
                             InstantiateDropItem(m_dropItemPrefab, UI_DropItemContainer,
-                                                new Vector2(GetItemInitPosX((float)_role.Pos.x), (float)_role.Pos.y), destination,
+                                                new Vector2(GetItemInitPosX(_role.Pos.x), _role.Pos.y), destination,
                                                 itemList[i], this);
                         }
                     }
@@ -516,7 +516,7 @@ public partial class BattleView : BaseView
                     {
                         Vector3 destination = m_goldRoot.transform.localPosition;
                         InstantiateDropItem(m_dropItemPrefab, UI_DropItemContainer,
-                                            new Vector2(GetItemInitPosX((float)_role.Pos.x), (float)_role.Pos.y), destination,
+                                            new Vector2(GetItemInitPosX(_role.Pos.x), _role.Pos.y), destination,
                                             _AwardData, this);
                     }                    
                 }
@@ -626,7 +626,7 @@ public partial class BattleView : BaseView
     private GameObject InstantiateDropItem(GameObject _prefab, Transform _parent, Vector2 _birthPoint,
                                            Vector3 _destination, AwardData _data, BattleView _battleView)
     {
-        GameObject _dropItem = Object.Instantiate(_prefab) as GameObject;
+        GameObject _dropItem = Object.Instantiate(_prefab);
         // Spawned one world unit below the role so it appears to fall from the body.
         _dropItem.transform.position = GetPointOnScreen(new Vector2(_birthPoint.x, _birthPoint.y - 1));
         // Parenting after setting the world position keeps the on-screen spot; localScale is reset

@@ -451,7 +451,7 @@ public partial class BattleView : BaseView
 		//刷新时间
 		if(UI_TimeLabel && BattleSceneManager.inst.Scene != null && BattleSceneManager.inst.Scene.SceneScript != null)
 		{
-			UI_TimeLabel.text = Utils.SecondFormat((float)BattleSceneManager.inst.Scene.SceneScript.RemainingTime, "m:s") ?? "";
+			UI_TimeLabel.text = Utils.SecondFormat(BattleSceneManager.inst.Scene.SceneScript.RemainingTime, "m:s") ?? "";
 			if (mIsFifhterEx) {
 				// The first game-over event's second value is taken as the full time limit, so the
 				// difference is the time already spent. With a limit of 180 and 170 remaining, 10

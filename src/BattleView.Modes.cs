@@ -14,9 +14,9 @@ public partial class BattleView : BaseView
             return ;
 
         BattleEventArgs eventObj = args[0] as BattleEventArgs;
-        BattleRole role = (eventObj.OtherArgs as object[])[0] as BattleRole;
-        BattleSkillData skillObj = (eventObj.OtherArgs as object[])[1] as BattleSkillData;
-        BattleRoleDef.HurtData hurtData = (eventObj.OtherArgs as object[])[2] as BattleRoleDef.HurtData;
+        BattleRole role = eventObj.OtherArgs[0] as BattleRole;
+        BattleSkillData skillObj = eventObj.OtherArgs[1] as BattleSkillData;
+        BattleRoleDef.HurtData hurtData = eventObj.OtherArgs[2] as BattleRoleDef.HurtData;
 
         // Only damaging hits from Release1 skills count: zero-value hits and HP recovery return
         // before the total changes.
@@ -301,7 +301,7 @@ public partial class BattleView : BaseView
             effect.transform.localPosition = Vector3.zero;
             effect.transform.localScale = new Vector3(0.58f, 0.58f, 0.58f);
         });
-        Vector3 endVec = GetPointOnScreen(new Vector2((float)role.Data.Role.Pos.x, (float)role.Data.Role.Pos.y));
+        Vector3 endVec = GetPointOnScreen(new Vector2(role.Data.Role.Pos.x, role.Data.Role.Pos.y));
 
         Log.l("位置1  ：" + endVec + "       位置2 ：" + roleObj.transform.position);
         // ignoretimescale keeps the move running when battle time is slowed or paused.

@@ -114,7 +114,7 @@ public partial class BattleView : BaseView
         UI_Batter = transform.Find("Content/Batter").gameObject;
 
 		m_content = transform.Find("Content").gameObject;
-		m_bossShowView = ((InspectorDictionary)ViewInfo).DicGet("BossShowView").gameObject;
+		m_bossShowView = ViewInfo.DicGet("BossShowView").gameObject;
 
         UI_BottomHead = transform.Find("Content/BottomHead").gameObject;
         UI_DropItemContainer = transform.Find("Content/DropItemContainer").transform;
@@ -142,13 +142,13 @@ public partial class BattleView : BaseView
         BGSprite = transform.Find("Content/GuardWidget/GuardWidget/BGSprite").gameObject;
         GuardButtonSprite = transform.Find("Content/GuardWidget/GuardWidget/GuardButtonSprite").GetComponent<FUIButton>();
 		
-        m_BattleBoxPrefab = ((InspectorDictionary)ViewInfo).TransfDic["BattleBoxPrefab"].gameObject;
+        m_BattleBoxPrefab = ViewInfo.TransfDic["BattleBoxPrefab"].gameObject;
         m_BattleBoxPrefab.SetActive(false);
 
-        m_BattleGuardPrefab = ((InspectorDictionary)ViewInfo).TransfDic["BattleGuardPrefab"].gameObject;
+        m_BattleGuardPrefab = ViewInfo.TransfDic["BattleGuardPrefab"].gameObject;
         m_BattleGuardPrefab.SetActive(false);
 
-        m_dropItemPrefab = ((InspectorDictionary)ViewInfo).TransfDic["DropItemPrefab"].gameObject;
+        m_dropItemPrefab = ViewInfo.TransfDic["DropItemPrefab"].gameObject;
         mSkipButton = find<FUIButton>(transform, "Content/BottomHead/Skip");
         mSkillLabel = find<UISprite>(transform, "Content/BottomHead/Skip/Label");
         mSkipLock = transform.Find("Content/BottomHead/Skip/lock");
@@ -388,7 +388,7 @@ public partial class BattleView : BaseView
     {
         //1胜 2负
         BattleEventArgs bArgs = (BattleEventArgs)args[0];
-        int bResult = Utils.StrToInt(((object[])bArgs.OtherArgs)[0].ToString());
+        int bResult = Utils.StrToInt(bArgs.OtherArgs[0].ToString());
 
         // Only a 1 counts as a win. Any other value leaves OwnerWinNum unchanged.
         if(bResult == 1)
@@ -564,7 +564,7 @@ public partial class BattleView : BaseView
         foreach (var item in roles)
         {
             if (item.Value.Data.Flag != (uint)BattleRoleDef.eRoleFlags.COMPAINON)
-                maxHp += (long)item.Value.Data[BattleRoleDef.eRoleProp.MAX_HP];
+                maxHp += item.Value.Data[BattleRoleDef.eRoleProp.MAX_HP];
         }
 
         return maxHp;

@@ -329,7 +329,7 @@ public class BattleViewSummitPVPNetSolo : BaseViewWidgets
             {
                 // Surrender is sent only for the second button, the confirm half of the
                 // cancel/sure pair.
-                if (t == (int)MessageBoxType.OK)
+                if (t == MessageBoxType.OK)
                     SummitPVPNet.Inst.GiveUp();
             }
         });

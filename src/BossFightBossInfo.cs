@@ -67,10 +67,10 @@ public class BossFightBossInfo : BaseViewWidgets
         // The temporary render texture is sized to the panel and must be released in OnDestroy, or
         // it leaks.
         roleCamera.targetTexture = RenderTexture.GetTemporary((int)GetComponent<UIPanel>().width, (int)GetComponent<UIPanel>().height, 8, RenderTextureFormat.Default);
-        (roleCamera.targetTexture as Texture).filterMode = FilterMode.Point;
-        (roleTexture as UITexture).mainTexture = roleCamera.targetTexture;
+        roleCamera.targetTexture.filterMode = FilterMode.Point;
+        roleTexture.mainTexture = roleCamera.targetTexture;
 
-        GameObject go = NGUITools.AddChild(mUserTitle, (ViewInfo.TransfDic["UserTitle"] as Transform).gameObject);
+        GameObject go = NGUITools.AddChild(mUserTitle, ViewInfo.TransfDic["UserTitle"].gameObject);
         go.AddComponent<CommonUserTittle>();
 
         mItemTemp = ViewInfo.TransfDic["Item"];
@@ -80,7 +80,7 @@ public class BossFightBossInfo : BaseViewWidgets
 
         this.AddEventListenerTarget(GlobalEvent.inst, eEventName.BossFightNumChange, (object[] args) =>
         {
-            (mLeftTimeNum as UILabel).text = BossFightModel.inst.LeftChallegeTimes.ToString() + "/" + BossFightModel.inst.GetMaxChallengeTimes();
+            mLeftTimeNum.text = BossFightModel.inst.LeftChallegeTimes.ToString() + "/" + BossFightModel.inst.GetMaxChallengeTimes();
         });
     }
 
@@ -224,7 +224,7 @@ public class BossFightBossInfo : BaseViewWidgets
     {
         for (int i = 0; i < recommendRoleIds.Length; ++i)
         {
-            Transform roleItemGo = (Transform)GameObject.Instantiate(roleItemTemplate);
+            Transform roleItemGo = GameObject.Instantiate(roleItemTemplate);
             roleItemGo.gameObject.SetActive(true);
             Utils.setParent(roleItemGo, roleRoot.transform);
             roleItemGo.transform.localScale = new Vector3(0.9f, 0.9f, 0.9f);
@@ -250,7 +250,7 @@ public class BossFightBossInfo : BaseViewWidgets
     {
         for (int i = 0; i < bossSpecial.Length; ++i)
         {
-            Transform specialItemTemp = (Transform)GameObject.Instantiate(mSpecialSkillTemp);
+            Transform specialItemTemp = GameObject.Instantiate(mSpecialSkillTemp);
             specialItemTemp.gameObject.SetActive(true);
             Utils.setParent(specialItemTemp, specialRoot.transform);
             specialItemTemp.GetComponent<FUITexture>().load(bossSpecial[i][0]);

@@ -59,8 +59,8 @@ public class BossFightDiffItem : BaseViewWidgets {
         // hint text.
         mSDTips.setText(Lang.get("tips_pass_sweep"));
         mSDbtnLabel.setText(Lang.get("tips_sweep"));
-        mItemTemp       = (ViewInfo as InspectorDictionary).TransfDic["Item"];
-        mSweepPrefab     = (ParentView.ViewInfo as InspectorDictionary).TransfDic["Sweep"];
+        mItemTemp       = ViewInfo.TransfDic["Item"];
+        mSweepPrefab     = ParentView.ViewInfo.TransfDic["Sweep"];
     }
 
     protected override void Start()
@@ -403,7 +403,7 @@ public class BossFightDiffItem : BaseViewWidgets {
         }
         else // 选择武将显示
         {
-            var chooseRole = GetWidgets<ChooseRoleWigets>((ViewInfo as InspectorDictionary).TransfDic["ChooseRole"], Facade.getModuleView<BossFightController,BossFightMainView>().transform);
+            var chooseRole = GetWidgets<ChooseRoleWigets>(ViewInfo.TransfDic["ChooseRole"], Facade.getModuleView<BossFightController,BossFightMainView>().transform);
             chooseRole.InitData(Def.SrcType.BOSS, (trans) =>
             { 
                 // 返回按钮      

@@ -36,7 +36,7 @@ public class BossFightDiffcultChoose:BaseViewWidgets
 		// Always builds exactly eight levels, numbered 1 to 8, matching the sprite names and
 		// reward keys.
 		for (int i=1; i<=8; i++) {
-			GameObject item = GameObject.Instantiate (mItem) as GameObject;
+			GameObject item = GameObject.Instantiate (mItem);
 			item.transform.parent = mGrid.transform;
 			item.SetActive (true);
 			item.transform.localPosition = Vector3.zero;

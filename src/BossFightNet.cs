@@ -38,8 +38,8 @@ public class BossFightNet : GameNetBase
         ErlKVMessage msg = new ErlKVMessage("/sgame/challenge_boss/fight");
         // bosssid arrives as a string and is converted here. The name "bosssid" is the server's
         // key and is kept as spelled.
-        msg.addValue("bosssid", (ErlType)new ErlInt(Utils.StrToInt(bosssid)));
-        msg.addValue("array", (ErlType)new ErlString(heroIds));
+        msg.addValue("bosssid", new ErlInt(Utils.StrToInt(bosssid)));
+        msg.addValue("array", new ErlString(heroIds));
         msg.addValue("difficulty", new ErlInt(difficulty));
         msg.addValue("altarguardarray", new ErlString(guardRoles));
         Access(msg);
@@ -71,7 +71,7 @@ public class BossFightNet : GameNetBase
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("ScriptLang_691") + msg.Cmd, Vector3.zero);
             return;
         }
-        ErlType type = msg.getValue("msg") as ErlType;
+        ErlType type = msg.getValue("msg");
         switch (requestType)
         {
             case 1:

@@ -433,7 +433,7 @@ public class BossFightRewardRowView : MonoBehaviour
     {
         for (int i = 0; i < rewards.Length; i++)
         {
-            Transform newReward = UnityEngine.Object.Instantiate(rewardTemplate) as Transform;
+            Transform newReward = UnityEngine.Object.Instantiate(rewardTemplate);
             if (newReward != null)
             {
                 newReward.gameObject.SetActive(true);

@@ -132,7 +132,7 @@ public class BuddyBattleInfoView : BaseViewWidgets
 
         // The head widget template comes from the inspector dictionary, not from the child
         // hierarchy.
-        userHead = ((InspectorDictionary)ViewInfo).TransfDic["UserHead"];
+        userHead = ViewInfo.TransfDic["UserHead"];
         maskBtn = mTrans.Find("Mask").GetComponent<FUIButton>();
         maskBtn.OnClickCallback = ClickMaskBtn;
 
@@ -371,7 +371,7 @@ public class BuddyBattleInfoView : BaseViewWidgets
     /// </summary>
     private void ShowBattleRoleChooseView()
     {
-        chooseRole = GetWidgets<ChooseRoleWigets>(((InspectorDictionary)ViewInfo).TransfDic["ChooseRoleView"], parent);
+        chooseRole = GetWidgets<ChooseRoleWigets>(ViewInfo.TransfDic["ChooseRoleView"], parent);
         chooseRole.InitData(Def.SrcType.PVP_ATTACK, (trans) => {
             trans.Find("Content/back").GetComponent<FUIButton>().OnClickCallback = (GameObject go) => { chooseRole.CloseWiget(); };
             FUILabel lab = trans.Find("Content/tittle/Label").GetComponent<FUILabel>();
@@ -466,7 +466,7 @@ public class BuddyBattleInfoView : BaseViewWidgets
     /// </summary>
     private void ShowFinalDialog(ErlArray arr)
     {
-        Transform loadingTrans = ((InspectorDictionary)ViewInfo).TransfDic["Loading"];
+        Transform loadingTrans = ViewInfo.TransfDic["Loading"];
 
         BuddyBattleLoadingView loadingView = GetWidgets<BuddyBattleLoadingView>(loadingTrans,transform);
         loadingView.ShowLoading(arr, battlePlayerInfo);

@@ -98,7 +98,7 @@ public class BuddyBattleNet : GameNetBase {
                                          ref temp);
                 // DisplayLv carries the server level, since the RoleData constructor does not
                 // receive lv.
-                temp.DisplayLv = (int)lv;
+                temp.DisplayLv = lv;
 
                 playerInfo.heros.Add(temp);
             }

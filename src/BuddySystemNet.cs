@@ -18,7 +18,7 @@ public class BuddySystemNet : GameNetBase
         {
             // Pushes with fewer than two values are dropped.
             if (_msg.Value.Count < 2) return;
-            string commandParse = (_msg.getValue("msg") as ErlType).getValueString();
+            string commandParse = _msg.getValue("msg").getValueString();
 
             // Only stamina and friend-request pushes light the red dot. Every relations push still
             // raises BuddyRelation.
@@ -35,7 +35,7 @@ public class BuddySystemNet : GameNetBase
     {
         GlobalNet.addEvent("agree_friend", new CallBack<ErlKVMessage, Connect>(delegate (ErlKVMessage _msg, Connect conn)
         {
-            string agreeIDStr = (_msg.getValue("msg") as ErlType).getValueString();
+            string agreeIDStr = _msg.getValue("msg").getValueString();
             // The friend is added only if their info was cached when the request was made.
             // Otherwise the list is left for a later refresh.
             if (BuddySystemModel.s_instance.ApplyCacheDic.ContainsKey(agreeIDStr))
@@ -338,7 +338,7 @@ public class BuddySystemNet : GameNetBase
                         GlobalEvent.dispatch(eEventName.MessageBoxShow, new MessageBoxInfo()
                         {
                             btns = Lang.get("sure"),
-                            content = (_msg.getValue("msg") as ErlType).getValueString(),
+                            content = _msg.getValue("msg").getValueString(),
                             title = Lang.get("ScriptLang_698"),
                         });
                     }
@@ -413,7 +413,7 @@ public class BuddySystemNet : GameNetBase
                 break;
             case BuddySystemType.ApplyHandle:
                 {
-                    if ((_msg.getValue("msg") as ErlType).getValueString().Equals("ok"))
+                    if (_msg.getValue("msg").getValueString().Equals("ok"))
                     {
                         if (m_callBack != null)
                         {
@@ -424,7 +424,7 @@ public class BuddySystemNet : GameNetBase
                 break;
             case BuddySystemType.ApplyHandleAll:
                 {
-                    if (!(_msg.getValue("msg") as ErlType).getValueString().Equals("ok")) break;
+                    if (!_msg.getValue("msg").getValueString().Equals("ok")) break;
                     if (m_callBack != null)
                     {
                         m_callBack();
@@ -433,7 +433,7 @@ public class BuddySystemNet : GameNetBase
                 break;
             case BuddySystemType.Delete:
                 {
-                    if (!(_msg.getValue("msg") as ErlType).getValueString().Equals("ok")) break;
+                    if (!_msg.getValue("msg").getValueString().Equals("ok")) break;
                     if (m_callBack != null)
                     {
                         m_callBack();
@@ -463,7 +463,7 @@ public class BuddySystemNet : GameNetBase
                 break;
             case BuddySystemType.PveOperation:
                 {
-                    ErlType ret = _msg.getValue("msg") as ErlType;
+                    ErlType ret = _msg.getValue("msg");
 
                     // A string reply means failure. Returning here skips the callback.
                     if (ret is ErlString) return;

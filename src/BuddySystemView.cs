@@ -90,7 +90,7 @@ public class BuddySystemView : BaseView
 
         
         m_userTittle.SetActive(true);
-        GameObject _userTittle = ((InspectorDictionary)ViewInfo).TransfDic["UserTittle"].gameObject;
+        GameObject _userTittle = ViewInfo.TransfDic["UserTittle"].gameObject;
         GameObject _name = NGUITools.AddChild(m_userTittle, _userTittle);
         _name.AddComponent<CommonUserTittle>();
 
@@ -182,22 +182,22 @@ public class BuddySystemView : BaseView
         switch (_type)
         {
             case eBuddySystemType.eBuddyList:
-                GameObject _buddyListPanel = ((InspectorDictionary)ViewInfo).TransfDic["buddyListPanel"].gameObject;
+                GameObject _buddyListPanel = ViewInfo.TransfDic["buddyListPanel"].gameObject;
                 m_BuddyListWidget = GetWidgets<BuddyListWidget>(_buddyListPanel.transform, m_panels[_type.GetHashCode()].transform);
                 m_BuddyListWidget.OnRefresh();
                 break;
             case eBuddySystemType.eGiveAwayPower:
-                GameObject _giveAwayPowerBuddyPanel = ((InspectorDictionary)ViewInfo).TransfDic["giveAwayPowerBuddyPanel"].gameObject;
+                GameObject _giveAwayPowerBuddyPanel = ViewInfo.TransfDic["giveAwayPowerBuddyPanel"].gameObject;
                 m_GiveAwayPowerWidget = GetWidgets<GiveAwayPowerWidget>(_giveAwayPowerBuddyPanel.transform, m_panels[_type.GetHashCode()].gameObject.transform);
                 m_GiveAwayPowerWidget.OnRefresh();
                 break;
             case eBuddySystemType.eApplyBuddy:
-                GameObject _applyBuddyPanel = ((InspectorDictionary)ViewInfo).TransfDic["applyBuddyPanel"].gameObject;
+                GameObject _applyBuddyPanel = ViewInfo.TransfDic["applyBuddyPanel"].gameObject;
                 m_ApplyBuddyWidget = GetWidgets<ApplyBuddyWidget>(_applyBuddyPanel.transform, m_panels[_type.GetHashCode()].transform);
                 m_ApplyBuddyWidget.OnRefresh();
                 break;
             case eBuddySystemType.eSearchBuddy:
-                GameObject _searchBuddyPanel = ((InspectorDictionary)ViewInfo).TransfDic["searchBuddyPanel"].gameObject;
+                GameObject _searchBuddyPanel = ViewInfo.TransfDic["searchBuddyPanel"].gameObject;
                 m_SearchBuddyWidget = GetWidgets<SearchBuddyWidget>(_searchBuddyPanel.transform, m_panels[_type.GetHashCode()].transform);
                 m_SearchBuddyWidget.OnRefresh();
                 break;

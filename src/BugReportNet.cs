@@ -61,7 +61,7 @@ public class BugReportNet : GameNetBase
 		// Any reply other than "ok" is shown as a tip through the "Bug_Report_" language key, and
 		// the submit callback is not called.
 		if(arr.getValueString()!="ok"){
-			string back = (msg.getValue("msg") as ErlType).getValueString();
+			string back = msg.getValue("msg").getValueString();
 
 			GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Bug_Report_" + back),
 				 UnityEngine.Vector3.zero);

@@ -185,7 +185,7 @@ public class BuyExpItemPanle : BaseViewWidgets
             float sliderValue = 0;
             // Skipping the division when mBuyMax is 0 stops the slider from being set to NaN.
             if(mBuyMax != 0)
-            sliderValue = (float)mBuyNum / (float)mBuyMax;           
+            sliderValue = mBuyNum / (float)mBuyMax;           
             SetSliderValue(sliderValue);
         }
 
@@ -240,7 +240,7 @@ public class BuyExpItemPanle : BaseViewWidgets
         long money = MoneyNumberBy(mMoneyType);
         // The division is integer division on long values, so it already floors before the float
         // cast; for example, 250 currency at a price of 30 gives 8. The result is capped at 99999.
-        int num = Mathf.FloorToInt((float)(money / mExpConfig.price));
+        int num = Mathf.FloorToInt((money / mExpConfig.price));
         if (num > 99999) num = 99999;
         return num;
     }

@@ -352,7 +352,7 @@ public class BuyPveView : BaseView
 					// the tier this purchase used.
 					int doubleCount = GetDoubleCount();
                 
-					ErlType erlType = msg.getValue("msg") as ErlType;
+					ErlType erlType = msg.getValue("msg");
                     if (erlType is ErlArray)
                     {
                         //购买体力次数加

@@ -131,7 +131,7 @@ public class BuyStatueWidget : BaseViewWidgets
         string texStr = mStatueDat.BaseData.icon + "1";
         target.load(texStr, () =>
         {
-            if (this) ((UIWidget)target).MakePixelPerfect();
+            if (this) target.MakePixelPerfect();
         });
     }
 
