@@ -37,9 +37,9 @@ public class CardGradeQuickUpLevel : BaseViewWidgets
         mConfirm = find<FUIButton>(transform, "Bg/BtnConfirm");
         mCloseBtn = find<FUIButton>(transform, "closeBtn");
 
-        ((UILabel)find<FUILabel>(upLevel, "tittle")).text = Lang.get("ChooseUseCount");
+        find<FUILabel>(upLevel, "tittle").text = Lang.get("ChooseUseCount");
 
-        ((UILabel)find<FUILabel>(transform, "Bg/BtnConfirm/Label")).text = Lang.get("ConfirmUse");
+        find<FUILabel>(transform, "Bg/BtnConfirm/Label").text = Lang.get("ConfirmUse");
         mCloseBtn = find<FUIButton>(transform, "closeBtn");
     }
 

@@ -72,6 +72,6 @@ public class ChainLightningEffect : EffectScript
         else
             _proportion = 1;
 
-        transform.position = new Vector3((float) _buff.currentPos.x, (float) _buff.currentPos.y + offsetY, lastRolePosZ + (float) (disZOffset * _proportion));
+        transform.position = new Vector3( _buff.currentPos.x,  _buff.currentPos.y + offsetY, lastRolePosZ + (float) (disZOffset * _proportion));
     }
 }

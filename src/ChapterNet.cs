@@ -224,7 +224,7 @@ public class ChapterNet:GameNetBase{
         try
         {
             ErlType
-                msg = message.getValue("msg") as ErlType;
+                msg = message.getValue("msg");
                 
             if (msg is ErlArray)
             {

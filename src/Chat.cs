@@ -498,7 +498,7 @@ public class Chat : BaseViewWidgets
             height = mBv[mBv.size - 1].y;
         }
 
-        GameObject obj = (GameObject)GameObject.Instantiate(this.face.gameObject);
+        GameObject obj = GameObject.Instantiate(this.face.gameObject);
         obj.transform.parent = mFaceRoot.transform;
         obj.SetActive(true);
         UISprite uiFace = obj.transform.GetComponent<UISprite>();
@@ -541,7 +541,7 @@ public class Chat : BaseViewWidgets
                                 // The x position is estimated as 24 px per two bytes of the
                                 // preceding text. Once it passes the label width, it moves one
                                 // line down by 25 px.
-                                double len = ((double)byteCount / 2.00);
+                                double len = (byteCount / 2.00);
                                 float wight = ((float)len * 24f);
                                 float height = 0;
                                 if(wight > word.width)
@@ -549,7 +549,7 @@ public class Chat : BaseViewWidgets
                                     height = -25f;
                                     wight = wight - word.width;
                                 }
-                                GameObject obj = (GameObject)GameObject.Instantiate(face.gameObject);
+                                GameObject obj = GameObject.Instantiate(face.gameObject);
                                 obj.transform.parent = mFaceRoot.transform;
                                 obj.SetActive(true);
                                 obj.transform.localScale = Vector3.one;

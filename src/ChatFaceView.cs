@@ -26,7 +26,7 @@ public class ChatFaceView : BaseViewWidgets
         // shown.
         for (int i = 1; i <= 24; i++)
         {
-            GameObject obj = (GameObject)GameObject.Instantiate(mFace.gameObject);
+            GameObject obj = GameObject.Instantiate(mFace.gameObject);
             obj.transform.parent = mGrid.transform;
             obj.SetActive(true);
             obj.transform.localPosition = Vector3.zero;

@@ -104,7 +104,7 @@ public class ChatNet : GameNetBase {
     public override void Read(ErlKVMessage msg) {
         base.Read(msg);
         if (netType == MyEnum.SendChat) {
-			string str = ((ErlType)msg.getValue("msg")).getValueString();
+			string str = msg.getValue("msg").getValueString();
             // Only replies "1", "2", "3" and "offline" reach the callback. Every other reply
             // returns early, so the callback is skipped and m_AudioTime is not reset.
             if (str == null) return;
@@ -172,9 +172,9 @@ public class ChatNet : GameNetBase {
             ErlArray arrTheFour = (ErlArray)(arr.Value[2]);
             for (int j = 0; j < arrTheFour.Value.Length; j++) {
                 ErlArray arrFive = arrTheFour.Value[j] as ErlArray;
-                int time= ((ErlType)arrFive.Value[0]).getValueString().ToInt();
+                int time= arrFive.Value[0].getValueString().ToInt();
                 ErlArray arrSix = arrFive.Value[1] as ErlArray;
-                string index = ((ErlType)arrSix.Value[0]).getValueString();
+                string index = arrSix.Value[0].getValueString();
                 ChatBaseData cd = ResolveChatRecord(arrSix);
                 switch (index) {
                     case "1":
@@ -229,7 +229,7 @@ public class ChatNet : GameNetBase {
             }
         }
         if (netType == MyEnum.ToBlack) {
-			string str = ((ErlType)msg.getValue("msg")).getValueString();
+			string str = msg.getValue("msg").getValueString();
             if (str == null) return;
             if (str == "ok") {
                 Log.l("User_Add_To_Black_List_Ok");
@@ -275,7 +275,7 @@ public class ChatNet : GameNetBase {
 
 		if (netType == MyEnum.RemoveBlackList)
 		{
-				ErlType msgType = msg.getValue("msg") as ErlType;
+				ErlType msgType = msg.getValue("msg");
 				// The callback fires only on "ok". Other replies are dropped without notice.
 				if (msgType.getValueString() == "ok")
 				{
@@ -327,7 +327,7 @@ public class ChatNet : GameNetBase {
     private ChatBaseData ResolveChatRecord(ErlArray erlArr) {
 		//index, audio, uid, style, nickname, lv, sendTime, contentStr, final vip, title
 		ChatBaseData baseData = new ChatBaseData();
-        baseData.audioTime = ((ErlType)erlArr.Value[1]).getValueString().ToInt();
+        baseData.audioTime = erlArr.Value[1].getValueString().ToInt();
         baseData.user.Uid = erlArr.Value[2].getValueString();
         baseData.user.Style = erlArr.Value[3].getValueString();
         baseData.user.Nickname = erlArr.Value[4].getValueString();
@@ -349,7 +349,7 @@ public class ChatNet : GameNetBase {
     {
         GfChatData data = new GfChatData();
 
-        data.audioTime = ((ErlType)erlArr.Value[1]).getValueString().ToInt();
+        data.audioTime = erlArr.Value[1].getValueString().ToInt();
         data.Uid = erlArr.Value[2].getValueString();
         data.style = erlArr.Value[3].getValueString();
         data.name = erlArr.Value[4].getValueString();

@@ -34,7 +34,7 @@ public class ChatRecent : BaseViewWidgets
         mVipNum = Utils.FindObj<FUILabel>(mVIPLabel.transform, "Label");
 
         userHead = transform.Find("Head");
-        Head = ((InspectorDictionary)RootView.ViewInfo).TransfDic["UserHead"];
+        Head = RootView.ViewInfo.TransfDic["UserHead"];
     }
 
     Transform Head;

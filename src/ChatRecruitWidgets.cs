@@ -21,7 +21,7 @@ class ChatRecruitWidgets : BaseViewWidgets
         base.Init();
         // Rows are cloned from the view's "me" template, so Init must run before the scroll view
         // asks for items.
-        mChatMeObj = ((InspectorDictionary)RootView.ViewInfo).TransfDic["me"];
+        mChatMeObj = RootView.ViewInfo.TransfDic["me"];
     }
  
     protected override void Awake()
@@ -118,7 +118,7 @@ class ChatRecruitWidgets : BaseViewWidgets
         // rows than there are messages.
         if (index >= mChatDataList.Count) return;
         ChatBaseData data = mChatDataList[index];
-        Chat chat = GetWidgets<Chat>(mChatMeObj, mContent) as Chat;
+        Chat chat = GetWidgets<Chat>(mChatMeObj, mContent);
         if (chat != null)
             chat.InitChat(data, RootView as ChatView);
         mFUIScroll.nodeList[index] = chat.gameObject;

@@ -32,7 +32,7 @@ class ChatSystemWidgets : BaseViewWidgets
         base.Start();
         // The "me" template is read in Start, after Awake has hooked the item events, so rows
         // cannot be built before Start has run.
-        mChatMeObj = ((InspectorDictionary)RootView.ViewInfo).TransfDic["me"];
+        mChatMeObj = RootView.ViewInfo.TransfDic["me"];
     }
 
     protected override void OnShow()
@@ -92,9 +92,9 @@ class ChatSystemWidgets : BaseViewWidgets
         Chat chat;
         // Both branches clone the same template, so own messages and others' look the same.
         if (data.user.Uid == UserInfoModel.inst.Uid)
-            chat = GetWidgets<Chat>(mChatMeObj, mContent) as Chat;
+            chat = GetWidgets<Chat>(mChatMeObj, mContent);
         else
-            chat = GetWidgets<Chat>(mChatMeObj, mContent) as Chat;
+            chat = GetWidgets<Chat>(mChatMeObj, mContent);
         if (chat != null)
             chat.InitChat(data, RootView as ChatView);
         // The row is kept in the scroll view's node list under its index so the view can reuse it.

@@ -87,7 +87,7 @@ public class ChooseRole : BaseViewWidgets
 
         // The render target matches the screen size with a 16-bit depth buffer. Point filtering
         // keeps the models sharp when drawn one to one. It is released in OnDestroy.
-        RenderTexture renderTexture = RenderTexture.GetTemporary((int)Screen.width,(int) Screen.height, 16);
+        RenderTexture renderTexture = RenderTexture.GetTemporary(Screen.width, Screen.height, 16);
         renderTexture.filterMode = FilterMode.Point;
         cCamera.targetTexture = renderTexture;
         cTexture.mainTexture = renderTexture;
@@ -437,7 +437,7 @@ public class ChooseRole : BaseViewWidgets
             heroTrans.GetComponent<FUIButton>().isEnabled = true;
             // Example: Hp 300 of BaseMaxHp 1200 fills the bar to 0.25. An Xp of 450 fills the
             // power bar to 0.45, taking 1000 as full.
-            heroTrans.Find("hp").GetComponent<UISprite>().fillAmount = (float)rd.Hp / (float)rd.BaseMaxHp;
+            heroTrans.Find("hp").GetComponent<UISprite>().fillAmount = rd.Hp / (float)rd.BaseMaxHp;
             heroTrans.Find("power").GetComponent<UISprite>().fillAmount = rd.Xp / 1000.0f;
         }
         heroTrans.GetComponent<FUIButton>().OnClickCallbackEnabledBtn = (GameObject go) =>

@@ -87,7 +87,7 @@ public class ClimbTowerNet : GameNetBase
         var msg = new ErlKVMessage("/sgame/bloody_palace/reset");
 		Access(msg, (ErlKVMessage rPack) =>
 		{
-			var rMsg = rPack.getValue("msg") as ErlType;
+			var rMsg = rPack.getValue("msg");
             // Any reply other than "ok" is ignored and the callback is not run.
             if (rMsg.getValueString() == "ok") call();
         });

@@ -241,7 +241,7 @@ public class ClimbTowerView : BaseView
 					}
 					else {
 						GlobalEvent.dispatch(eEventName.MessageBoxShow, new MessageBoxInfo(){ btns = Lang.get("cancelOrSureSpace"), content = Lang.get("HeroRoleView_HasHeroNotInTeam"), callback = (t,args)=>{
-							if (t == (int)MessageBoxType.OK)
+							if (t == MessageBoxType.OK)
 								onChooseRoleAttack(widgets);
 						}});
 					}
@@ -292,7 +292,7 @@ public class ClimbTowerView : BaseView
 			content = Lang.get("ClimbTower_ResetTips"),
 			btns = Lang.get("cancelOrSureSpace"),
 			callback = (type, args) => {
-				if (type != (int)MessageBoxType.OK)
+				if (type != MessageBoxType.OK)
 					return;
 				// After a reset the full state is fetched again before redrawing instead of being
 				// adjusted locally.

@@ -208,7 +208,7 @@ public class ClothAutoEvolutionView : BaseViewWidgets {
 
     private void SendServerMsg(ErlKVMessage msg)
     {
-        var value = msg.getValue("msg") as ErlType;
+        var value = msg.getValue("msg");
         // Only an "ok" reply applies the costs locally; any other reply leaves the view open and
         // totals unchanged.
         if (value.getValueString() == "ok")

@@ -106,7 +106,7 @@ public class ClothEquip
 					if (mStolePiece != null)
 					{
 						mEquip.spriteName = "eqBack_" + mModel.GetStolePieceStageByPieceID(mModel.mRoleID, mStolePieceId, false);
-						((UIButton)mBtn).normalSprite = mEquip.spriteName;
+						mBtn.normalSprite = mEquip.spriteName;
 						if (mIcon.GetGray())
 						{
 							mIcon.SetGray(false);
@@ -118,7 +118,7 @@ public class ClothEquip
 					else
 					{
 						mEquip.spriteName = "eqBack_0";
-						((UIButton)mBtn).normalSprite = mEquip.spriteName;
+						mBtn.normalSprite = mEquip.spriteName;
 					}
 				}
 				CheckRed();
@@ -146,7 +146,7 @@ public class ClothEquip
 				if (mStolePiece != null)
 				{
 					mEquip.spriteName = "eqBack_" + mModel.GetStolePieceStageByPieceID(mModel.mRoleID, mStolePieceId, false);
-					((UIButton)mBtn).normalSprite = mEquip.spriteName;
+					mBtn.normalSprite = mEquip.spriteName;
 					if (mIcon.GetGray())
 					{
 						mIcon.SetGray(false);
@@ -155,7 +155,7 @@ public class ClothEquip
 				else
 				{
 					mEquip.spriteName = "eqBack_0";
-					((UIButton)mBtn).normalSprite = mEquip.spriteName;
+					mBtn.normalSprite = mEquip.spriteName;
 					if (!mIcon.GetGray())
 					{
 						mIcon.SetGray(true);
@@ -166,7 +166,7 @@ public class ClothEquip
 		else
 		{
 			mEquip.spriteName = "eqBack_0";
-			((UIButton)mBtn).normalSprite = mEquip.spriteName;
+			mBtn.normalSprite = mEquip.spriteName;
 			if (!mIcon.GetGray())
 			{
 				mIcon.SetGray(true);

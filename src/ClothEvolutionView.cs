@@ -121,14 +121,14 @@ public class ClothEvolutionView : BaseViewWidgets {
         string last = PlayerPrefs.GetString(ClothModel.Inst.oneKeySavePath);
         if (!string.IsNullOrEmpty(last))
         {
-            (this.autoevolutionBtn as FUIButton).gameObject.SetActive(true);
-            (this.autoevolutionBtn as FUIButton).transform.localPosition = new Vector3(115f, -232f, 0);
-            (this.evolutionBtn as FUIButton).transform.localPosition = new Vector3(-182f, -232f, 0);
+            this.autoevolutionBtn.gameObject.SetActive(true);
+            this.autoevolutionBtn.transform.localPosition = new Vector3(115f, -232f, 0);
+            this.evolutionBtn.transform.localPosition = new Vector3(-182f, -232f, 0);
         }
         else
         {
-            (this.autoevolutionBtn as FUIButton).gameObject.SetActive(false);
-            (this.evolutionBtn as FUIButton).transform.localPosition = new Vector3(-26f, -232f, 0);
+            this.autoevolutionBtn.gameObject.SetActive(false);
+            this.evolutionBtn.transform.localPosition = new Vector3(-26f, -232f, 0);
         }
     }
 
@@ -265,7 +265,7 @@ public class ClothEvolutionView : BaseViewWidgets {
 		int maxCount = evolutionBaseInfo.needTools.Length;
 		for (int i = 0; i < maxCount; i ++)
 		{
-			GameObject tmpItem = GameObject.Instantiate(mItem) as GameObject;
+			GameObject tmpItem = GameObject.Instantiate(mItem);
 			tmpItem.SetActive(true);
 
 			tmpItem.transform.parent = mGrid.transform;

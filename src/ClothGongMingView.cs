@@ -125,7 +125,7 @@ public class ClothGongMingView : BaseViewWidgets
         for (int i = 0; i < aList.Count; i++)
         {
             var aConfig = aList[i];
-            var aGo = GameObject.Instantiate(mItem.gameObject) as GameObject;
+            var aGo = GameObject.Instantiate(mItem.gameObject);
             aGo.transform.parent = mGrid.transform;
             aGo.transform.localPosition = Vector3.zero;
             aGo.transform.localScale = Vector3.one;

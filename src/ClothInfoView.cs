@@ -50,7 +50,7 @@ public class ClothInfoView
 		// below the needed level.
 		if (mModel.MStoleData() == null || mModel.MRoleData().Lv < mModel.MStoleConfig().needLevel)
 		{
-			((UIButton)mBtn).enabled = false;
+			mBtn.enabled = false;
 			mBtn.OnClickCallback = null;
 			if (!mClothTexture.GetGray())
 			{
@@ -59,12 +59,12 @@ public class ClothInfoView
 		}
 		else
 		{
-			((UIButton)mBtn).enabled = true;
+			mBtn.enabled = true;
 			mBtn.OnClickCallback = OnBtnClick;
 			if (!mModel.MStoleData().IsMakeUp)
 			{
-				((UIButton)mBtn).GetComponent<FUIButton>().enabled = false;
-				((UIButton)mBtn).GetComponent<FUITexture>().color = new Color(0f, 0f, 0f);
+				mBtn.GetComponent<FUIButton>().enabled = false;
+				mBtn.GetComponent<FUITexture>().color = new Color(0f, 0f, 0f);
 				if (!mClothTexture.GetGray())
 				{
 					mClothTexture.SetGray(true);
@@ -72,8 +72,8 @@ public class ClothInfoView
 			}
 			else
 			{
-				((UIButton)mBtn).GetComponent<FUIButton>().enabled = true;
-				((UIButton)mBtn).GetComponent<FUITexture>().color = Color.white;
+				mBtn.GetComponent<FUIButton>().enabled = true;
+				mBtn.GetComponent<FUITexture>().color = Color.white;
 				if (mClothTexture.GetGray())
 				{
 					mClothTexture.SetGray(false);
@@ -131,7 +131,7 @@ public class ClothInfoView
 					// and the new "Star" child cannot clash in the same frame.
 					UnityEngine.Object.DestroyImmediate(gameObject.transform.Find("Star").gameObject);
 				}
-				GameObject gameObject2 = NGUITools.AddChild(gameObject, ((InspectorDictionary)mClothView.ViewInfo).TransfDic["PriceStar"].gameObject);
+				GameObject gameObject2 = NGUITools.AddChild(gameObject, mClothView.ViewInfo.TransfDic["PriceStar"].gameObject);
 				gameObject2.name = "Star";
 				if ((bool)gameObject2)
 				{

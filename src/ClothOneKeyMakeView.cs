@@ -46,9 +46,9 @@ public class ClothOneKeyMakeView : BaseViewWidgets
 
         mItemTemp = ViewInfo.TransfDic["Item"];
 
-        ((UILabel)(Utils.FindObj<FUILabel>(mTrans, aPath + "CanCompse/Top/Label"))).text = Lang.get("StoleOneMakeSpieces");
-        ((UILabel)(Utils.FindObj<FUILabel>(mTrans, aPath + "Consume/Top/Label"))).text = Lang.get("HeroNeedConsumeItems");
-        ((UILabel)(Utils.FindObj<FUILabel>(mTrans, aPath + "BtnCompse/Label"))).text = Lang.get("StoleMake");
+        Utils.FindObj<FUILabel>(mTrans, aPath + "CanCompse/Top/Label").text = Lang.get("StoleOneMakeSpieces");
+        Utils.FindObj<FUILabel>(mTrans, aPath + "Consume/Top/Label").text = Lang.get("HeroNeedConsumeItems");
+        Utils.FindObj<FUILabel>(mTrans, aPath + "BtnCompse/Label").text = Lang.get("StoleMake");
     }
 
     protected override void Start()
@@ -66,7 +66,7 @@ public class ClothOneKeyMakeView : BaseViewWidgets
         mStolePieceIdList = stolePieceIdList;
         mNeedGold = needGold;
         mClothView = clothView;
-        ((UILabel)mGoldLabel).text = (UserInfoModel.inst.Gold < mNeedGold ?"[9E1A13]":"[5f330d]") + mNeedGold.ToString() + "[-]";
+        mGoldLabel.text = (UserInfoModel.inst.Gold < mNeedGold ?"[9E1A13]":"[5f330d]") + mNeedGold.ToString() + "[-]";
 
         int i = 0;
         var count = mStolePieceIdList.Count;
@@ -241,7 +241,7 @@ public class ClothOneKeyMakeView : BaseViewWidgets
     {
 
         GlobalEvent.remove(eEventName.GoldPointingClose, GoldCostDisplay);
-        ((UILabel)mGoldLabel).text = (UserInfoModel.inst.Gold < mNeedGold ? "[9E1A13]" : "[5f330d]") + mNeedGold +"[-]";
+        mGoldLabel.text = (UserInfoModel.inst.Gold < mNeedGold ? "[9E1A13]" : "[5f330d]") + mNeedGold +"[-]";
 
     }
 

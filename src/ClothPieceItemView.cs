@@ -259,7 +259,7 @@ public class ClothPieceItemView : BaseViewWidgets{
 				// Only the debug build instantiates a copy; otherwise the cached asset object is
 				// used directly.
 				if(FGame.isDebug)
-					mLvUpEffect = GameObject.Instantiate(res) as GameObject;
+					mLvUpEffect = GameObject.Instantiate(res);
 				else
 					mLvUpEffect = res;
 				mLvUpEffect.transform.SetParent(mEffectRoot, false);

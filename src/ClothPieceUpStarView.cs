@@ -315,7 +315,7 @@ public class ClothPieceUpStarView : BaseViewWidgets {
 			int k = mStolePieceStarConfig.needTools.Length;
 			for (int i = 0; i < k; i++)
 			{
-				GameObject go = GameObject.Instantiate(mItem) as GameObject; 
+				GameObject go = GameObject.Instantiate(mItem); 
 				go.SetActive(true);
 				go.transform.parent = mGrid.transform;
 				go.transform.localPosition = Vector3.zero;

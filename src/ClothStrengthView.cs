@@ -218,7 +218,7 @@ public class ClothStrengthView : BaseViewWidgets
         int nextLv = GameUtils.lvToExp(GameConfig.getConfig("StoleStrengthenConfig"), mStolePiece.currentLevel);
 
         strengthExp.text = (mStolePiece.currentExp - lv).ToString() + "/" + (nextLv - lv);
-        strengthSlider.value = (float)(mStolePiece.currentExp - lv) / (float)(nextLv - lv);
+        strengthSlider.value = (mStolePiece.currentExp - lv) / (float)(nextLv - lv);
     }
 
     private void InitStolePieceInfo(bool isfresh = false)

@@ -110,7 +110,7 @@ public class ClothTrialNet : GameNetBase
                 }
                 break;
             case MessageType.Fight:
-                ErlType errMsgFight = (ErlType)_msg.getValue("msg");
+                ErlType errMsgFight = _msg.getValue("msg");
                 // A string reply is an error code; any other type is fight data passed to the
                 // callback.
                 if (errMsgFight is ErlString)
@@ -133,7 +133,7 @@ public class ClothTrialNet : GameNetBase
                 }
                 break;
             case MessageType.BuyTimes:
-                ErlType msgResult = (ErlType)_msg.getValue("msg");
+                ErlType msgResult = _msg.getValue("msg");
                 string code = msgResult.getValueString();
                 if (code.Equals("ok"))
                 {

@@ -111,15 +111,15 @@ public class ClothUpStarSucView: BaseViewWidgets
             Utils.clearChild(mDownContentTemp.transform);
             GameObject resUsedItem = NGUITools.AddChild(mDownContentTemp.gameObject, mattributeTemp);
             resUsedItem.SetActive(true);
-            ((UILabel)resUsedItem.transform.Find("currentLabel").GetComponent<FUILabel>()).text = Lang.get("ScriptLang_240");
-            ((UILabel)resUsedItem.transform.Find("currentLabel/Label").GetComponent<FUILabel>()).text = "[CFBE99]" + oldFightValueStr + "[-]";
-            ((UILabel)resUsedItem.transform.Find("nextLabel").GetComponent<FUILabel>()).text = fightValueStr;
+            resUsedItem.transform.Find("currentLabel").GetComponent<FUILabel>().text = Lang.get("ScriptLang_240");
+            resUsedItem.transform.Find("currentLabel/Label").GetComponent<FUILabel>().text = "[CFBE99]" + oldFightValueStr + "[-]";
+            resUsedItem.transform.Find("nextLabel").GetComponent<FUILabel>().text = fightValueStr;
 
             resUsedItem = NGUITools.AddChild(mDownContentTemp.gameObject, mattributeTemp);
             resUsedItem.SetActive(true);
-            ((UILabel)resUsedItem.transform.Find("currentLabel").GetComponent<FUILabel>()).text = Lang.get("ScriptLang_241") + att1 + "：[-]";
-            ((UILabel)resUsedItem.transform.Find("currentLabel/Label").GetComponent<FUILabel>()).text = "[CFBE99]" + GetBeforeAtt() + "[-]";
-            ((UILabel)resUsedItem.transform.Find("nextLabel").GetComponent<FUILabel>()).text = "[38c03e]" + att2 + "[-]";
+            resUsedItem.transform.Find("currentLabel").GetComponent<FUILabel>().text = Lang.get("ScriptLang_241") + att1 + "：[-]";
+            resUsedItem.transform.Find("currentLabel/Label").GetComponent<FUILabel>().text = "[CFBE99]" + GetBeforeAtt() + "[-]";
+            resUsedItem.transform.Find("nextLabel").GetComponent<FUILabel>().text = "[38c03e]" + att2 + "[-]";
            
             mDownContentTemp.repositionNow = true;
         }

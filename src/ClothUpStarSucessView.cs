@@ -53,7 +53,7 @@ public class ClothUpStarSucessView : BaseViewWidgets
 		mTips.gameObject.SetActive(false);
 		// The row template comes from the inspector dictionary under "propItem", so the prefab
 		// must register that key.
-		mPropItemTemp = ((InspectorDictionary)ViewInfo).TransfDic["propItem"].gameObject;
+		mPropItemTemp = ViewInfo.TransfDic["propItem"].gameObject;
 		mIsOver = false;
 	}
 
@@ -145,7 +145,7 @@ public class ClothUpStarSucessView : BaseViewWidgets
 			// Rows are placed by hand 49 units apart (row 2 sits at y = -98), so the Grid
 			// reposition set earlier does not decide the final layout.
 			tf.localPosition = new Vector3(0f, -49 * i);
-			DelayRun(0.3f * (float)i, delegate
+			DelayRun(0.3f * i, delegate
 			{
 				tf.gameObject.SetActive(true);
 			});
@@ -153,7 +153,7 @@ public class ClothUpStarSucessView : BaseViewWidgets
 		// The close button appears 0.5 s per row step while rows appear 0.3 s apart. With 4 rows
 		// the last row shows at 0.9 s and the button at 1.5 s. With a single row the button shows
 		// at 0 s.
-		DelayRun(0.5f * (float)(childCount - 1), delegate
+		DelayRun(0.5f * (childCount - 1), delegate
 		{
 			mTips.gameObject.SetActive(true);
 			mTips.text = Lang.get("StoleUpStarTips");

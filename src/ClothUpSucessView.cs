@@ -17,8 +17,8 @@ public class ClothUpSucessView : BaseView
 	protected override void Awake()
 	{
 		base.Awake();
-		mUpStarTemp = ((InspectorDictionary)ViewInfo).TransfDic["upstar"];
-		mUpStageTemp = ((InspectorDictionary)ViewInfo).TransfDic["upstage"];
+		mUpStarTemp = ViewInfo.TransfDic["upstar"];
+		mUpStageTemp = ViewInfo.TransfDic["upstage"];
 	}
 
 	protected override void Start()

@@ -151,7 +151,7 @@ public class ClothZhiZuoView:BaseViewWidgets
         {
             if (!mClothZhiZuoDic.ContainsKey(i))
             {
-                GameObject go = GameObject.Instantiate(mProItem.gameObject) as GameObject;
+                GameObject go = GameObject.Instantiate(mProItem.gameObject);
                 go.transform.parent = mProGrid.transform;
                 go.transform.localPosition = Vector3.zero;
                 go.transform.localScale = Vector3.one;

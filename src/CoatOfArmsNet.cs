@@ -15,7 +15,7 @@ public class CoatOfArmsNet : GameNetBase
         Access(request, (ErlKVMessage kvmsg) => {
             if (kvmsg.Cmd == "r_ok")
             {
-                var errDomain = (ErlType)kvmsg.getValue("msg");
+                var errDomain = kvmsg.getValue("msg");
                 if (errDomain is ErlArray)
                 {
                     ParseCoatInfo((ErlArray)errDomain);
@@ -42,7 +42,7 @@ public class CoatOfArmsNet : GameNetBase
         Access(request, (ErlKVMessage kvmsg) => {
             if (kvmsg.Cmd == "r_ok")
             {
-                var errDomain = (ErlType)kvmsg.getValue("msg");
+                var errDomain = kvmsg.getValue("msg");
                 if (errDomain is ErlArray)  //印章养成成功
                 {
                     // Materials are deducted locally only after the server accepts the upgrade, so
@@ -81,7 +81,7 @@ public class CoatOfArmsNet : GameNetBase
         Access(request, (ErlKVMessage kvmsg) => {
             if (kvmsg.Cmd == "r_ok")
             {
-                var errDomain = (ErlType)kvmsg.getValue("msg");
+                var errDomain = kvmsg.getValue("msg");
                 if (errDomain is ErlString)
                 {
                     string strCoatErr = errDomain.getValueString();
@@ -158,7 +158,7 @@ public class CoatOfArmsNet : GameNetBase
         Access(request, (ErlKVMessage kvmsg) => {
             if (kvmsg.Cmd == "r_ok")
             {
-                var errDomain = (ErlType)kvmsg.getValue("msg");
+                var errDomain = kvmsg.getValue("msg");
                 if (errDomain is ErlString)
                 {
                     string strCoatErr = errDomain.getValueString();
@@ -197,7 +197,7 @@ public class CoatOfArmsNet : GameNetBase
         Access(request, (ErlKVMessage kvmsg) => {
             if (kvmsg.Cmd == "r_ok")
             {
-                var errDomain = (ErlType)kvmsg.getValue("msg");
+                var errDomain = kvmsg.getValue("msg");
                 if (errDomain is ErlString)
                 {
                     string seg = errDomain.getValueString();

@@ -205,7 +205,7 @@ public class CoinGetPathView : BaseView
                 string getwayTitle = getways[i].getWayTitle;
                 string getwayWord = getways[i].getWayWord;
                 item.transform.Find("Icon").GetComponent<FUITexture>().load(getwayIcon);
-                ((UILabel)item.transform.Find("Title").GetComponent<FUILabel>()).text = getwayTitle;
+                item.transform.Find("Title").GetComponent<FUILabel>().text = getwayTitle;
                 // The lock overlay is shown exactly when the entry is not open.
                 item.transform.Find("Lock").gameObject.SetActive(!getways[i].isOpen);
 
@@ -222,7 +222,7 @@ public class CoinGetPathView : BaseView
                 {
                     item.transform.Find("Style").gameObject.SetActive(false);//关掉
                 }
-                ((UILabel)item.transform.Find("Desc").GetComponent<FUILabel>()).text = getwayWord;
+                item.transform.Find("Desc").GetComponent<FUILabel>().text = getwayWord;
             }
 
 

@@ -73,7 +73,7 @@ public class CombatLogWidget : BaseViewWidgets
         trans.Find("state/Label").GetComponent<FUILabel>().text = Math.Abs(data.NowRank - data.OldRank).ToString();
         trans.Find("name").GetComponent<FUILabel>().text = data.Name;
         trans.Find("level/Label").GetComponent<FUILabel>().text = data.Level + "";
-        trans.Find("time").GetComponent<FUILabel>().text = this.GetStrFormat((long)data.Time);
+        trans.Find("time").GetComponent<FUILabel>().text = this.GetStrFormat(data.Time);
     trans.Find("role").GetComponent<FUITexture>().load(GameUtils.GetUserIcon("" + data.Icon), null, true);
         // FightOrGuard "1" is shown as an attack; any other value is shown as a guard.
         this.find<UISprite>(trans, "AtkOrDef").spriteName = data.FightOrGuard == "1" ? "attack" : "guard";

@@ -148,9 +148,9 @@ public class CommonItem : BaseViewWidgets
                         // The owner or the loaded view may be destroyed or hidden before this
                         // async load completes; in that case the result is dropped, cWidgets stays
                         // null, and the callback is never invoked.
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "Item";
+                            view.name = "Item";
                             cWidgets = view;
                             view.Load(info);
                             // Tip display shrinks the icon to 70% on both axes.
@@ -160,7 +160,7 @@ public class CommonItem : BaseViewWidgets
                             // fade-in starts at the same alpha as the running fade.
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -169,16 +169,16 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/ItemCircle", delegate (CommonItemCircleView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "ItemCircle";
+                            view.name = "ItemCircle";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -187,16 +187,16 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/Role", delegate (CommonRoleView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "Role";
+                            view.name = "Role";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -206,16 +206,16 @@ public class CommonItem : BaseViewWidgets
                     // Cards reuse the Role prefab but attach a CommonCardView instead.
                     GetWidgets("Common/Role", delegate (CommonCardView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "Card";
+                            view.name = "Card";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -224,16 +224,16 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/RoleCircle", delegate (CommonRoleCircleView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "RoleCircle";
+                            view.name = "RoleCircle";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -242,16 +242,16 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/Resource", delegate (CommonResouceView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "Resource";
+                            view.name = "Resource";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -260,16 +260,16 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/ResourceCircle", delegate (CommonResouceCircleView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "ResourceCircle";
+                            view.name = "ResourceCircle";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -278,16 +278,16 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/Skill", delegate (CommonSkillView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "Skill";
+                            view.name = "Skill";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -298,16 +298,16 @@ public class CommonItem : BaseViewWidgets
                     {
                         // Named "Skill" like the square skill view, so a lookup by name cannot
                         // tell the two apart.
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "Skill";
+                            view.name = "Skill";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -316,16 +316,16 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/EXP", delegate (CommonExpView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "EXP";
+                            view.name = "EXP";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -334,16 +334,16 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/EXP", delegate (CommonVIPEXPView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "VIPEXP";
+                            view.name = "VIPEXP";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -352,16 +352,16 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/SoulCircle", delegate (CommonSoulCircle view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "Item";
+                            view.name = "Item";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -371,14 +371,14 @@ public class CommonItem : BaseViewWidgets
                     // The rectangle resource view is never shrunk for tips.
                     GetWidgets("Common/ResourceRectangle", delegate (CommonResourceRectangleView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "ResourceRectangle";
+                            view.name = "ResourceRectangle";
                             cWidgets = view;
                             view.Load(info);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -410,16 +410,16 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/Item", delegate (CommonItemView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "Item";
+                            view.name = "Item";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -428,16 +428,16 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/ItemCircle", delegate (CommonItemCircleView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "ItemCircle";
+                            view.name = "ItemCircle";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -446,16 +446,16 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/Role", delegate (CommonRoleView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "Role";
+                            view.name = "Role";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -464,16 +464,16 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/Role", delegate (CommonCardView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "Card";
+                            view.name = "Card";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -482,16 +482,16 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/RoleCircle", delegate (CommonRoleCircleView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "RoleCircle";
+                            view.name = "RoleCircle";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -500,16 +500,16 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/Resource", delegate (CommonResouceView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "Resource";
+                            view.name = "Resource";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -518,16 +518,16 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/ResourceCircle", delegate (CommonResouceCircleView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "ResourceCircle";
+                            view.name = "ResourceCircle";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -536,16 +536,16 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/Skill", delegate (CommonSkillView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "Skill";
+                            view.name = "Skill";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -554,16 +554,16 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/SkillCircle", delegate (CommonSkillCircleView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "Skill";
+                            view.name = "Skill";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -572,16 +572,16 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/EXP", delegate (CommonExpView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "EXP";
+                            view.name = "EXP";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -590,16 +590,16 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/EXP", delegate (CommonVIPEXPView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "VIPEXP";
+                            view.name = "VIPEXP";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -608,16 +608,16 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/SoulCircle", delegate (CommonSoulCircle view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "Item";
+                            view.name = "Item";
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
                                 view.SetIconSize(0.7f, 0.7f);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -626,14 +626,14 @@ public class CommonItem : BaseViewWidgets
                 {
                     GetWidgets("Common/ResourceRectangle", delegate (CommonResourceRectangleView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "ResourceRectangle";
+                            view.name = "ResourceRectangle";
                             cWidgets = view;
                             view.Load(info);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -643,14 +643,14 @@ public class CommonItem : BaseViewWidgets
                     // Buff widgets are never shrunk for tips.
                     GetWidgets("Common/Buff", delegate (CommonBuffView view)
                     {
-                        if (this && view && ((Component)view).gameObject.activeInHierarchy)
+                        if (this && view && view.gameObject.activeInHierarchy)
                         {
-                            ((UnityEngine.Object)view).name = "Buff";
+                            view.name = "Buff";
                             cWidgets = view;
                             view.Load(info);
                             cWidgets.SetTransparency(Transparency);
                             if (call != null)
-                                call.Invoke(((Component)view).gameObject, info);
+                                call.Invoke(view.gameObject, info);
                         }
                     }, transform);
                     break;
@@ -670,7 +670,7 @@ public class CommonItem : BaseViewWidgets
     public GameObject Resfresh(CommonItemType type, CommonInfo info)
     {
         cWidgets.Load(info);
-        return ((Component)cWidgets).gameObject;
+        return cWidgets.gameObject;
     }
 
     /// <summary>
@@ -680,33 +680,33 @@ public class CommonItem : BaseViewWidgets
     public static void SetItemGray(Transform item, bool gray, bool isClick)
     {
         Transform iconBtn = item.Find("icon");
-        FUIButton button = ((Component)iconBtn).GetComponent<FUIButton>();
+        FUIButton button = iconBtn.GetComponent<FUIButton>();
         if ((bool)button)
             button.SetBttonDisableState((gray ? UIButtonColor.State.Disabled : UIButtonColor.State.Normal), !isClick);
 
-        FUITexture iconTex = ((Component)iconBtn).GetComponent<FUITexture>();
+        FUITexture iconTex = iconBtn.GetComponent<FUITexture>();
         if ((bool)iconTex)
             iconTex.color = (gray ? DefColor.DISABLE_BTN : DefColor.WHITE);
 
-        UISprite iconSprite = ((Component)iconBtn).GetComponent<UISprite>();
+        UISprite iconSprite = iconBtn.GetComponent<UISprite>();
         if ((bool)iconSprite)
             iconSprite.color = (gray ? DefColor.DISABLE_BTN : DefColor.WHITE);
 
         for (int i = 0; i < iconBtn.childCount; i++)
         {
             Transform chide = iconBtn.GetChild(i);
-            if (((Component)chide).gameObject.activeSelf)
+            if (chide.gameObject.activeSelf)
             {
-                FUILabel childLabel = ((Component)chide).GetComponent<FUILabel>();
+                FUILabel childLabel = chide.GetComponent<FUILabel>();
                 // Labels use a separate disabled colour from sprites and textures.
                 if ((bool)childLabel)
                     childLabel.color = (gray ? DefColor.DISABLE_LABEL : DefColor.WHITE);
 
-                UISprite childSprite = ((Component)chide).GetComponent<UISprite>();
+                UISprite childSprite = chide.GetComponent<UISprite>();
                 if ((bool)childSprite)
                     childSprite.color = (gray ? DefColor.DISABLE_BTN : DefColor.WHITE);
 
-                FUITexture childTex = ((Component)chide).GetComponent<FUITexture>();
+                FUITexture childTex = chide.GetComponent<FUITexture>();
                 if ((bool)childTex)
                     childTex.color = (gray ? DefColor.DISABLE_BTN : DefColor.WHITE);
             }
@@ -721,7 +721,7 @@ public class CommonItem : BaseViewWidgets
         Transform trs = parent.Find("SurroundEffect");
         if (null != trs)
         {
-            Destroy(((Component)trs).gameObject);
+            Destroy(trs.gameObject);
         }
     }
 
@@ -744,12 +744,12 @@ public class CommonItem : BaseViewWidgets
                 {
                     // ShaderQueue with Target icon and Offset 1 draws the effect relative to the
                     // icon's render order.
-                    var shaderQueue = ((Component)go).gameObject.AddComponent<ShaderQueue>();
+                    var shaderQueue = go.gameObject.AddComponent<ShaderQueue>();
                     shaderQueue.Target = icon;
                     shaderQueue.Offset = 1;
                     shaderQueue.IsAll = true;
-                    ((UnityEngine.Object)go).name = "SurroundEffect";
-                    ((Component)go).transform.localScale = Vector3.one * cInfo.C_EffectSize;
+                    go.name = "SurroundEffect";
+                    go.transform.localScale = Vector3.one * cInfo.C_EffectSize;
                 });
             }
         }
@@ -761,12 +761,12 @@ public class CommonItem : BaseViewWidgets
 
                 loader.getUIEffect(cInfo.C_EffectPath, parent, delegate (DynamicGameObject go)
                 {
-                    var shaderQueue = ((Component)go).gameObject.AddComponent<ShaderQueue>();
+                    var shaderQueue = go.gameObject.AddComponent<ShaderQueue>();
                     shaderQueue.Target = icon;
                     shaderQueue.Offset = 1;
                     shaderQueue.IsAll = true;
-                    ((UnityEngine.Object)go).name = "SurroundEffect";
-                    ((Component)go).transform.localScale = Vector3.one * cInfo.C_EffectSize;
+                    go.name = "SurroundEffect";
+                    go.transform.localScale = Vector3.one * cInfo.C_EffectSize;
                 });
             }
         }

@@ -93,7 +93,7 @@ public class CommonUserHead : BaseViewWidgets
         string headIconStr = GameUtils.GetUserIcon(UserInfoModel.inst.Style);
         if (!string.IsNullOrEmpty(headIconStr))
         {
-            U_icon.load(headIconStr, (CallBack)null);
+            U_icon.load(headIconStr, null);
         }
     }
 

@@ -82,7 +82,7 @@ public class CompositeAndEquipmentView : BaseView
         mEquipFromBtnBack.OnClickCallback = OnEquipFromBtnBack;
         UIEventListener.Get(mMask).onClick = OnCloseClick;
 
-        var heroRoleView = Facade.getModuleView<HeroRoleController, HeroRoleView>() as HeroRoleView;
+        var heroRoleView = Facade.getModuleView<HeroRoleController, HeroRoleView>();
         // Only an active hero view gets its right mask shown.
         if (heroRoleView != null && heroRoleView.gameObject.activeSelf == true)
         {

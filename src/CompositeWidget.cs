@@ -321,7 +321,7 @@ public class CompositeWidget : BaseViewWidgets
         }
         else
         {
-            inst = Instantiate(mTopItem) as GameObject;
+            inst = Instantiate(mTopItem);
             inst.transform.parent = mTopGrid.transform;
             inst.SetActive(true);
             inst.transform.localScale = Vector3.one;
@@ -517,16 +517,16 @@ public class CompositeWidget : BaseViewWidgets
             // and keeps the build from going ahead.
             if (own >= needNum)
             {
-                (obj.transform.Find("Line") as Transform).GetComponent<UISprite>().spriteName = "compse_line_1";
+                obj.transform.Find("Line").GetComponent<UISprite>().spriteName = "compse_line_1";
                 (itemInst.transform.Find("Guang")).gameObject.SetActive(true);
-                (itemInst.transform.Find("Num") as Transform).GetComponent<FUILabel>().text = "[63320E]" + own + "/" + needNum + "[-]";
+                itemInst.transform.Find("Num").GetComponent<FUILabel>().text = "[63320E]" + own + "/" + needNum + "[-]";
             }
             else
             {
                 mCompseFlag = false;
-                (obj.transform.Find("Line") as Transform).GetComponent<UISprite>().spriteName = "compse_line_0";
+                obj.transform.Find("Line").GetComponent<UISprite>().spriteName = "compse_line_0";
                 (itemInst.transform.Find("Guang")).gameObject.SetActive(false);
-                (itemInst.transform.Find("Num") as Transform).GetComponent<FUILabel>().text = "[9E1A13]" + own + "[-]" + "[63320E]/" + needNum + "[-]";
+                itemInst.transform.Find("Num").GetComponent<FUILabel>().text = "[9E1A13]" + own + "[-]" + "[63320E]/" + needNum + "[-]";
             }
         }
         if (mCompseFlag)
@@ -609,8 +609,8 @@ public class CompositeWidget : BaseViewWidgets
             string getWayWord = getways[i].getWayWord;
             FUITexture icon = btna.transform.Find("Icon").GetComponent<FUITexture>();
             icon.load(getWayIcon);
-            (btna.transform.Find("Title").GetComponent<FUILabel>() as UILabel).text = getWayTitle;
-            (btna.transform.Find("Desc").GetComponent<FUILabel>() as UILabel).text = getWayWord;
+            btna.transform.Find("Title").GetComponent<FUILabel>().text = getWayTitle;
+            btna.transform.Find("Desc").GetComponent<FUILabel>().text = getWayWord;
             (btna.transform.Find("Lock")).gameObject.SetActive(!getways[i].isOpen);
             // Only the "JY" chapter style has a badge sprite.
             if (getways[i].ChapterStyle.Equals("JY"))

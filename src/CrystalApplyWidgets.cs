@@ -150,7 +150,7 @@ public class CrystalApplyWidgets : BaseViewWidgets
 	
 	private GameObject DetailsMessageInit( GfResultData data )
 	{
-		GameObject ob  = Object.Instantiate(UI_msgPrefab) as GameObject;
+		GameObject ob  = Object.Instantiate(UI_msgPrefab);
 		ob.SetActive(true);
 		Transform trans = ob.transform;
 		// false keeps the prefab's local layout instead of its world position.

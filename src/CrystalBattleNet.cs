@@ -165,7 +165,7 @@ public class CrystalBattleNet : GameNetBase
     /// </summary>
     void ParesTaskAward(ErlKVMessage msg)
     {
-        var content = msg.getValue("msg") as ErlType;
+        var content = msg.getValue("msg");
         if (content is ErlString)
         {
             if (content.getValueString() == "cross_crystal_battle_task_condition_error")
@@ -210,7 +210,7 @@ public class CrystalBattleNet : GameNetBase
             }
         }
 
-        var result = msg.getValue("msg") as ErlType;
+        var result = msg.getValue("msg");
         var resultstr = result.getValueString();
         if (resultstr == "ok")
         {
@@ -226,7 +226,7 @@ public class CrystalBattleNet : GameNetBase
     void ParseBattleInfo(ErlKVMessage msg)
     {
         var cbModel = CrystalBattleModel.Inst;
-        var content = msg.getValue("msg") as ErlType;
+        var content = msg.getValue("msg");
         // etype is reset on every reply so a stale error string never survives a successful array
         // reply.
         cbModel.etype = null;
@@ -351,8 +351,8 @@ public class CrystalBattleNet : GameNetBase
     }
     void ParseSignUp(ErlKVMessage msg)
     {
-        var result = msg.getValue("msg") as ErlType;
-        var content = (msg.getValue("msg") as ErlType).getValueString();
+        var result = msg.getValue("msg");
+        var content = msg.getValue("msg").getValueString();
         if (content == "ok")
         {
             if (m_SignUpBack != null) m_SignUpBack();
@@ -362,7 +362,7 @@ public class CrystalBattleNet : GameNetBase
     }
     void ParseIntoBattle(ErlKVMessage msg)
     {
-        var result = msg.getValue("msg") as ErlType;
+        var result = msg.getValue("msg");
         if (result is ErlString)
         {
             var content = result.getValueString();
@@ -394,7 +394,7 @@ public class CrystalBattleNet : GameNetBase
     }
     void ParseCsFight(ErlKVMessage msg)
     {
-        var result = msg.getValue("msg") as ErlType;
+        var result = msg.getValue("msg");
         if (result is ErlString)
         {
             var index = result.getValueString();
@@ -457,7 +457,7 @@ public class CrystalBattleNet : GameNetBase
     /// </summary>
     void ParseInterviewEvent(ErlKVMessage msg)
     {
-        var result = msg.getValue("msg") as ErlType;
+        var result = msg.getValue("msg");
         if (result is ErlString)
         {
             var content = result.getValueString();
@@ -543,7 +543,7 @@ public class CrystalBattleNet : GameNetBase
     }
     void ParseBuyAirTicket(ErlKVMessage msg)
     {
-        var result = msg.getValue("msg") as ErlType;
+        var result = msg.getValue("msg");
         var content = result.getValueString();
         if (content == "ok")
         {
@@ -556,7 +556,7 @@ public class CrystalBattleNet : GameNetBase
     }
     void ParseUseAirTicket(ErlKVMessage msg)
     {
-        var result = msg.getValue("msg") as ErlType;
+        var result = msg.getValue("msg");
         if (result is ErlString)
         {
             var content = result.getValueString();
@@ -606,7 +606,7 @@ public class CrystalBattleNet : GameNetBase
     }
     void ParesBuyInspire(ErlKVMessage msg)
     {
-        var result = msg.getValue("msg") as ErlType;
+        var result = msg.getValue("msg");
         var content = result.getValueString();
         if (content == "ok")
         {
@@ -620,7 +620,7 @@ public class CrystalBattleNet : GameNetBase
     #region 报名信息
     void ParesSignInfo(ErlKVMessage msg)
     {
-        var result = msg.getValue("msg") as ErlType;
+        var result = msg.getValue("msg");
         if (result is ErlString)
         {
             ErlString data = result as ErlString;
@@ -763,7 +763,7 @@ public class CrystalBattleNet : GameNetBase
             msg.addValue("Languageid", new ErlString(Main.inst.LangType.ToString()));
             Access(msg, sMsg =>
             {
-                string value = (sMsg.getValue("msg") as ErlType).getValueString();
+                string value = sMsg.getValue("msg").getValueString();
                 if (value == "ok")
                 {
                     Log.l("登录PVP 服务器成功0");
@@ -983,7 +983,7 @@ public class CrystalBattleNet : GameNetBase
     /// <param name="msg"></param>
     void ParseMove(ErlKVMessage msg)
     {
-        var content = msg.getValue("msg") as ErlType;
+        var content = msg.getValue("msg");
         if (content is ErlString)
         {
             string error = content.getValueString();
@@ -1011,7 +1011,7 @@ public class CrystalBattleNet : GameNetBase
     }
     void ParseGetBattleLog(ErlKVMessage msg)
     {
-        var content = msg.getValue("msg") as ErlType;
+        var content = msg.getValue("msg");
         if (content is ErlString)
         {
             string val = (content as ErlString).getValueString();
@@ -1030,7 +1030,7 @@ public class CrystalBattleNet : GameNetBase
     }
     void ParseGetCenterInfo(ErlKVMessage msg)
     {
-        var content = msg.getValue("msg") as ErlType;
+        var content = msg.getValue("msg");
         if (content is ErlString)
         {
             string val = (content as ErlString).getValueString();
@@ -1151,7 +1151,7 @@ public class CrystalBattleNet : GameNetBase
     }
     void ParseGetCenterRank2(ErlKVMessage msg)
     {
-        var content = msg.getValue("msg") as ErlType;
+        var content = msg.getValue("msg");
         if (content is ErlString)
         {
             string val = (content as ErlString).getValueString();
@@ -1191,7 +1191,7 @@ public class CrystalBattleNet : GameNetBase
     }
     void ParseGetCenterRank1(ErlKVMessage msg)
     {
-        var content = msg.getValue("msg") as ErlType;
+        var content = msg.getValue("msg");
         if (content is ErlString)
         {
             return;
@@ -1220,7 +1220,7 @@ public class CrystalBattleNet : GameNetBase
     }
     void ParseGetCenterRank(ErlKVMessage msg)
     {
-        var content = msg.getValue("msg") as ErlType;
+        var content = msg.getValue("msg");
         if (content is ErlString)
         {
             string val = (content as ErlString).getValueString();
@@ -1282,7 +1282,7 @@ public class CrystalBattleNet : GameNetBase
     }
     void ParseGetCenterMark(ErlKVMessage msg)
     {
-        var content = msg.getValue("msg") as ErlType;
+        var content = msg.getValue("msg");
         if (content is ErlString)
         {
             string val = (content as ErlString).getValueString();
@@ -1336,7 +1336,7 @@ public class CrystalBattleNet : GameNetBase
     void ParseGetCenterChat(ErlKVMessage msg)
     {
         var model = CrystalBattleModel.Inst;
-        var content = msg.getValue("msg") as ErlType;
+        var content = msg.getValue("msg");
         if (content is ErlString)
         {
             string val = (content as ErlString).getValueString();
@@ -1382,7 +1382,7 @@ public class CrystalBattleNet : GameNetBase
     }
     void SendChatMessage(ErlKVMessage msg)
     {
-        var result = msg.getValue("msg") as ErlType;
+        var result = msg.getValue("msg");
         var content = result.getValueString();
         if (content == "ok")
         {
@@ -1395,7 +1395,7 @@ public class CrystalBattleNet : GameNetBase
     }
     void ParseMakeMark(ErlKVMessage msg)
     {
-        var result = msg.getValue("msg") as ErlType;
+        var result = msg.getValue("msg");
         var content = result.getValueString();
         if (content == "ok")
         {
@@ -1425,7 +1425,7 @@ public class CrystalBattleNet : GameNetBase
         // The type is reset first so a string reply leaves it at None. The string is passed to the
         // callback, and a successful array passes "".
         model.CurrentEventType = eCsEventType.None;
-        var content = msg.getValue("msg") as ErlType;
+        var content = msg.getValue("msg");
         if (content is ErlString)
         {
             string val = (content as ErlString).getValueString();
@@ -1555,7 +1555,7 @@ public class CrystalBattleNet : GameNetBase
     }
     void ParseTeamHpInfo(ErlKVMessage msg)
     {
-        var content = msg.getValue("msg") as ErlType;
+        var content = msg.getValue("msg");
         var model = CrystalBattleModel.Inst;
         if (content is ErlString)
         {
@@ -1595,7 +1595,7 @@ public class CrystalBattleNet : GameNetBase
     /// <param name="msg"></param>
     void CsBroadcast(ErlKVMessage msg, Connect con)
     {
-        var content = msg.getValue("msg") as ErlType;
+        var content = msg.getValue("msg");
         if (content is ErlString)
         {
             return;

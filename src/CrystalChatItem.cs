@@ -468,7 +468,7 @@ public class CrystalChatItem : BaseViewWidgets
         }
 
         //拷贝表情预设
-        var aFaceObj = Object.Instantiate(mFacePrefab.gameObject) as GameObject;
+        var aFaceObj = Object.Instantiate(mFacePrefab.gameObject);
         aFaceObj.transform.parent = mFaceRoot;
         aFaceObj.SetActive(true);
 

@@ -659,7 +659,7 @@ public class CrystalChatView : CrystalChatVoiceBase
                 GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("lvLimit"), Vector3.zero);
             else if (mMessageIpt.value.Equals(string.Empty) || mMessageIpt.value.Trim() == "")
                 GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("chat_notEmpty"), Vector3.zero);
-            else if ((m_ChatType == CrystalChatType.Army && m_Model.ArmyChatCD > 0) || (int)m_ChatType == 0 && m_Model.BattleGroundChatCD > 0)
+            else if ((m_ChatType == CrystalChatType.Army && m_Model.ArmyChatCD > 0) || m_ChatType == 0 && m_Model.BattleGroundChatCD > 0)
                 GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("coldTime"), Vector3.zero);
             else if (ChatModel.inst.CheckEmoticon(mMessageIpt.value))
                 GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Army_tips19"), Vector3.zero);

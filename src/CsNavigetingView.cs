@@ -32,7 +32,7 @@ public class CsNavigetingView : BaseViewWidgets
     /// </summary>
     public void ShowNavigateView(int x, int y,int walkValue)
     {
-        ((UILabel)transform.Find("Content/NLabel1").GetComponent<FUILabel>()).text =
+        transform.Find("Content/NLabel1").GetComponent<FUILabel>().text =
             Lang.get("Crystal_Battle_NavigateSure", x, y);
                             
         // currentMyTeamId is 1-based: team 1 reads MyTeam[0].
@@ -42,7 +42,7 @@ public class CsNavigetingView : BaseViewWidgets
         {
             UI_NCancel.OnClickCallback = OnClickNCancel; 
             UI_NSure.OnClickCallback = OnClickNSure;
-            ((UILabel)transform.Find("Content/NLabel3").GetComponent<FUILabel>()).text =
+            transform.Find("Content/NLabel3").GetComponent<FUILabel>().text =
                 Lang.get("Crystal_Battle_NavigateSure2",walkValue);     
         }
         else
@@ -51,7 +51,7 @@ public class CsNavigetingView : BaseViewWidgets
             UI_NSure.OnClickCallback = OnClickNCancel; 
             Vector3 pos = UI_NSure.transform.localPosition;
             UI_NSure.transform.localPosition = new Vector3(0,pos.y,0);
-                ((UILabel)transform.Find("Content/NLabel3").GetComponent<FUILabel>()).text =
+                transform.Find("Content/NLabel3").GetComponent<FUILabel>().text =
                 Lang.get("Crystal_Battle_NavigateSure3",walkValue); 
         }
     }

@@ -12,15 +12,15 @@ public class DeathMaskRoleEffect : EffectScript
     void onBeHit(params object[] args)
     {
         BattleEventArgs args0 = args[0] as BattleEventArgs;
-        BattleRole role = ((object[])args0.OtherArgs)[0] as BattleRole;
-        BattleSkillData skillData = ((object[])args0.OtherArgs)[1] as BattleSkillData;
-        BattleRoleDef.HurtData hurtData = ((object[])args0.OtherArgs)[2] as BattleRoleDef.HurtData;
+        BattleRole role = args0.OtherArgs[0] as BattleRole;
+        BattleSkillData skillData = args0.OtherArgs[1] as BattleSkillData;
+        BattleRoleDef.HurtData hurtData = args0.OtherArgs[2] as BattleRoleDef.HurtData;
         // Only skill "10345" triggers the numbers. The attacker is shown gaining 5% of this role's
         // max HP and this role losing it. For example, MAXHP 2000 gives a shown value of 100.
         if (skillData.DB.id.Equals("10345"))
         {
             int val = (int)(RoleView.BattleRole.Data[BattleRoleDef.eRoleProp.MAXHP] * 0.05f);
-            GlobalEvent.dispatch(eEventName.NumberTipsShow, eNumberTipsShowType.Xp, new Vector3((float)role.Pos.x, (float)role.Pos.y, 0), val);
+            GlobalEvent.dispatch(eEventName.NumberTipsShow, eNumberTipsShowType.Xp, new Vector3(role.Pos.x, role.Pos.y, 0), val);
             GlobalEvent.dispatch(eEventName.NumberTipsShow, eNumberTipsShowType.Xp, RoleView.transform.position, -val);
         }
     }

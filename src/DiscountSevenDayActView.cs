@@ -119,7 +119,7 @@ public class DiscountSevenDayActView : BaseViewWidgets
     private void SetProcess()
     {
         DateTime time = STime.getNowDateTime();
-        int index = (int)STime.GetNowOffestDay(actData.startTime);
+        int index = STime.GetNowOffestDay(actData.startTime);
         // The progress bar runs one day behind the open offset. Before 05:00 on today's tab it
         // goes back one more, so at offset 4 and 03:00 the value is 2 instead of 3.
         if (index > 1 && actData.type == "active_seven_day_discount" && index == currDayIndex && time.Hour < 5)
@@ -144,7 +144,7 @@ public class DiscountSevenDayActView : BaseViewWidgets
 
     void ChangeDay(GameObject go)
     {
-        int index = (int)STime.GetNowOffestDay(actData.startTime);
+        int index = STime.GetNowOffestDay(actData.startTime);
         // Button names are expected to be "day" followed by a number. Substring(3) drops that
         // prefix, so "day5" gives 5.
         int indexselect = StringKit.toInt(go.name.Substring(3));
@@ -557,7 +557,7 @@ public class DiscountSevenDayActView : BaseViewWidgets
     private void OnClickBuy(GameObject obj)
     {
         DateTime time = STime.getNowDateTime();
-        int day = (int)STime.GetNowOffestDay(actData.startTime);
+        int day = STime.GetNowOffestDay(actData.startTime);
         // Selling a day that is ahead of the current offset day is refused here. The tab that is
         // selected can be ahead of today, because ChangeDay lets any tab be chosen.
         if (day < currDayIndex)

@@ -50,7 +50,7 @@ public class DiscountSevenDayNet : GameNetBase
 		base.Read(msg);
 		// A reply is either an error atom read by getValueString or an ErlArray of awards; ret
 		// must not be null here.
-		ErlType ret = msg.getValue("msg") as ErlType;
+		ErlType ret = msg.getValue("msg");
 
 		switch(mType){
 		case mEnum.buy:{

@@ -85,9 +85,9 @@ public class EMExtraGiftView : BaseViewWidgets
         TitleLabel = transform.Find("Content/TopBGSprite/TitleLabel");
         gearsPanel = transform.Find("Content/gears").GetComponent<UIPanel>();
         RootNode = transform.Find("Content/gears/RootNode").gameObject;
-        Item = ((InspectorDictionary)RootView.ViewInfo).TransfDic["Item"];
-        GetAward = ((InspectorDictionary)RootView.ViewInfo).TransfDic["GetAward"];
-        awardItem = ((InspectorDictionary)RootView.ViewInfo).TransfDic["EMExtraGiftItem"].gameObject;
+        Item = RootView.ViewInfo.TransfDic["Item"];
+        GetAward = RootView.ViewInfo.TransfDic["GetAward"];
+        awardItem = RootView.ViewInfo.TransfDic["EMExtraGiftItem"].gameObject;
         BackButtonSprite = transform.Find("Content/BackButtonSprite").GetComponent<FUIButton>();
         // This handler is replaced further down, where the close event is also sent.
         BackButtonSprite.OnClickCallback = (arg0) =>

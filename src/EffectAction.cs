@@ -87,7 +87,7 @@ public class EffectAction
 
                     if (null == _transform) return;
 
-                    _eff = GameObject.Instantiate(_transform.gameObject) as GameObject;
+                    _eff = GameObject.Instantiate(_transform.gameObject);
 
                     _eff.transform.position = pos;
                     if (null != _battleRoleView)

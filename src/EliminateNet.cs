@@ -30,7 +30,7 @@ class EliminateNet : GameNetBase
         inst.startTime = Utils.UnixTimeToDateTime(data.startTime);
         // End time is start time plus the operation length in seconds, e.g. a start of 00:00 with
         // operationTime 86400 ends at 00:00 the next day.
-        inst.overTime = inst.startTime.AddSeconds((double)data.operationTime);
+        inst.overTime = inst.startTime.AddSeconds(data.operationTime);
         inst.activityData = data;
 
         ErlArray arr = (ErlArray)activityArr.Value[0];
@@ -269,7 +269,7 @@ class EliminateNet : GameNetBase
         {
             if (msg.Cmd == "r_ok")
             {
-                ErlType _type = (ErlType)msg.getValue("msg");
+                ErlType _type = msg.getValue("msg");
                 if (_type is ErlString)
                 {
                     string str1 = _type.getValueString();
@@ -314,7 +314,7 @@ class EliminateNet : GameNetBase
         {
             if (msg.Cmd == "r_ok")
             {
-                ErlType _type = (ErlType)msg.getValue("msg");
+                ErlType _type = msg.getValue("msg");
                 if (_type is ErlString)
                 {
                     string str1 = _type.getValueString();
@@ -371,7 +371,7 @@ class EliminateNet : GameNetBase
         {
             if (msg.Cmd == "r_ok")
             {
-                ErlType _type = (ErlType)msg.getValue("msg");
+                ErlType _type = msg.getValue("msg");
                 if (_type is ErlString)
                 {
                     string str1 = _type.getValueString();
@@ -417,7 +417,7 @@ class EliminateNet : GameNetBase
         {
             if (msg.Cmd == "r_ok")
             {
-                ErlType _type = (ErlType)msg.getValue("msg");
+                ErlType _type = msg.getValue("msg");
                 if (_type is ErlString)
                 {
                     string str1 = _type.getValueString();
@@ -453,7 +453,7 @@ class EliminateNet : GameNetBase
         {
             if (msg.Cmd == "r_ok")
             {
-                ErlType _type = (ErlType)msg.getValue("msg");
+                ErlType _type = msg.getValue("msg");
                 if (_type is ErlString)
                 {
                     string str1 = _type.getValueString();

@@ -73,7 +73,7 @@ public class EmailNet : GameNetBase {
                     case 1:
                         // Any reply except the three known failure strings counts as success;
                         // mCallBack is called here without a null check.
-                        string success = ((ErlType)msg.getValue("msg")).getValueString();
+                        string success = msg.getValue("msg").getValueString();
 
                         if (success == "not_exsit")
                         {
@@ -202,7 +202,7 @@ public class EmailNet : GameNetBase {
         // A server push of "ok" on "mail" refetches the whole list and then raises EmailNew.
         GlobalNet.addEvent("mail", (ErlKVMessage msg, Connect _connect) =>
         {
-            string message = ((ErlType)msg.getValue("msg")).getValueString();
+            string message = msg.getValue("msg").getValueString();
             if (message.Equals("ok"))
             {
                 EmailNetInit(() =>

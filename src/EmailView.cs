@@ -34,7 +34,7 @@ public class EmailView : BaseView
         panel.AlphaVisible = false;
         mGetOneBtn = this.find<FUIButton>(transform, "Content/GetOneBtn");
         mGetOneBtnLabel = this.find<FUILabel>(transform, "Content/GetOneBtn/Label");
-        mGetAwardPanel = (ViewInfo as InspectorDictionary).TransfDic["GetAward"];
+        mGetAwardPanel = ViewInfo.TransfDic["GetAward"];
     }
 
     protected override void Start()
@@ -60,7 +60,7 @@ public class EmailView : BaseView
         {
             CloseAndDispatchFullView();
         };
-        this.GetWidgets<CommonUserTittle>((ViewInfo as InspectorDictionary).DicGet("UserTittle"), m_userTittle);
+        this.GetWidgets<CommonUserTittle>(ViewInfo.DicGet("UserTittle"), m_userTittle);
         AddEventListenerTarget(GlobalEvent.inst, eEventName.EmailRefresh, EmailRefreshHandle);
         mGetOneBtn.OnClickCallback = OneGetEmailWard;
     }
@@ -94,7 +94,7 @@ public class EmailView : BaseView
         int order = (int)args[0];
         // Passes false, so type 1 mails are not pruned while rows are being created.
         EmailData data = EmailModel.inst.GetCheckEmail(false)[order];
-        Email item = this.GetWidgets<Email>((ViewInfo as InspectorDictionary).DicGet("EmailItem"), mFuiScrollView.transform);
+        Email item = this.GetWidgets<Email>(ViewInfo.DicGet("EmailItem"), mFuiScrollView.transform);
         LoadEmail(item, data, order == 0);
         mFuiScrollView.nodeList[order] = item.gameObject;
     }

@@ -30,8 +30,8 @@ public class EmailWigetsView : BaseViewWidgets
         goodsScroll = Utils.FindObj<UIScrollView>(transform, "Root/Content/AwardInfo");
         goosTable = Utils.FindObj<UITable>(transform, "Root/Content/AwardInfo/Table");
 
-        m_getAwardPanel = (RootView.ViewInfo as InspectorDictionary).TransfDic["GetAward"];
-        Item = (RootView.ViewInfo as InspectorDictionary).TransfDic["Item"];
+        m_getAwardPanel = RootView.ViewInfo.TransfDic["GetAward"];
+        Item = RootView.ViewInfo.TransfDic["Item"];
     }
 
     protected override void Start()

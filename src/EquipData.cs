@@ -387,7 +387,7 @@ public class StolePiece
 		{
 		    // The level is capped at MaxLevel only when MaxLevel is positive. At or past the last
 		    // table level, exp is pinned to that level's need value.
-		    var lv = GameUtils.expToLv(GameConfig.getConfig<StoleStrengthenConfig>(),(long)value);
+		    var lv = GameUtils.expToLv(GameConfig.getConfig<StoleStrengthenConfig>(),value);
 		    
 		    if(lv > this.MaxLevel && this.MaxLevel > 0){
 				lv = this.MaxLevel;
@@ -415,7 +415,7 @@ public class StolePiece
 	/// <returns></returns>
 	public int GetLv(int exp)
 	{
-		int lv = GameUtils.expToLv(GameConfig.getConfig<StoleStrengthenConfig>(),(long)exp);
+		int lv = GameUtils.expToLv(GameConfig.getConfig<StoleStrengthenConfig>(),exp);
 		
 		// Any negative level from the lookup comes back as -1.
 		if(lv < 0)

@@ -346,7 +346,7 @@ public class ExchangeCommView : BaseViewWidgets
     void SetSliderShow()
     {
         // Maps the count onto 0..1, so count 1 of 50 gives 0.02 and count 50 of 50 gives 1.
-        mSlider.value = (float)sellCountValue / (float)MAX_BUYCOUNT;
+        mSlider.value = sellCountValue / (float)MAX_BUYCOUNT;
         mSlider.ForceUpdate();
     }
 

@@ -14,7 +14,7 @@ public class FBChooseWidget : BaseViewWidgets
     {
         base.Awake();
         FBItem = transform.Find("FBItem");
-        mCommonItemPre = (ViewInfo as InspectorDictionary).TransfDic["awardItem"];
+        mCommonItemPre = ViewInfo.TransfDic["awardItem"];
         Transform content = transform.Find("Content");
         mLeftBtn = find<FUIButton>(content, "leftBtn");
         mRightBtn = find<FUIButton>(content, "rightBtn");
@@ -33,7 +33,7 @@ public class FBChooseWidget : BaseViewWidgets
                                         // an empty config table throws here.
                                         GodTrialFBConfig config = GodTrialModel.inst.configs.Values.ToList()[0] as GodTrialFBConfig;
                                         string rewardDescription = config.godTrialDec;
-                                        GetWidgets<CommonRuleWidget>((ViewInfo as InspectorDictionary).TransfDic["commonRule"], transform)
+                                        GetWidgets<CommonRuleWidget>(ViewInfo.TransfDic["commonRule"], transform)
                                             .SetData(Lang.get("Army_boss_ruleTitle"), rewardDescription);
                                     };
         GodTrialFBConfig tempConfig = GodTrialModel.inst.configs.Values.ToList()[0] as GodTrialFBConfig;
@@ -117,7 +117,7 @@ public class FBChooseWidget : BaseViewWidgets
         {
             CommonItem tempItem = GetWidgets<CommonItem>(
                 mCommonItemPre, awardTable.transform);
-            ItemUtils.LoadAwardItem(tempItem, config.awards[i] as object[],
+            ItemUtils.LoadAwardItem(tempItem, config.awards[i],
                 new GeneralCommonInfo()
                 {
                     C_Scroll = true,

@@ -1000,7 +1000,7 @@ public partial class FBTeamWidget : BaseViewWidgets
         for (int i = 0; i < config.awards.Length; i++)
         {
             CommonItem tempItem = GetWidgets<CommonItem>(mCommonItemPre, mAwardsTable.transform);
-            ItemUtils.LoadAwardItem(tempItem, config.awards[i] as object[],
+            ItemUtils.LoadAwardItem(tempItem, config.awards[i],
                 new GeneralCommonInfo() { C_Scroll = true, C_IsClick = true, C_Size = 0.8f, C_ShowNum = false },
                 OnAwardItemLoaded);
         }

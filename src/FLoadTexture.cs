@@ -18,7 +18,7 @@ public class FLoadTexture : MonoBehaviour, IInitialization
     public void Init(InspectorAddScriptEx args)
     {
         m_Transform = transform;
-        InspectorDictionaryEx.DicValue key= ((InspectorDictionaryEx)args).DicGet("url");
+        InspectorDictionaryEx.DicValue key= args.DicGet("url");
         // Without a "url" entry nothing is loaded and no FUITexture is added.
         if (null == key) return;
         m_texture = m_Transform.GetComponent<FUITexture>();
@@ -26,7 +26,7 @@ public class FLoadTexture : MonoBehaviour, IInitialization
         // The old texture is cleared before loading, so nothing stale shows while the new one
         // loads.
         m_texture.mainTexture = null;
-        m_url = ((InspectorDictionaryEx)args).DicGet("url").Str;
+        m_url = args.DicGet("url").Str;
         if (null != m_texture)
 
         {

@@ -454,7 +454,7 @@ using System;
                 {
                     if (msg.Cmd.Equals("r_ok"))
                     {
-                        ErlType erlType = msg.getValue("msg") as ErlType;
+                        ErlType erlType = msg.getValue("msg");
                         if (erlType.getValueString().Equals("ok"))
                         {
                             //更新本地

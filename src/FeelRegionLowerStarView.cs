@@ -185,7 +185,7 @@ public class FeelRegionLowerStarView:BaseViewWidgets
                 btns = Lang.get("cancelOrRecharge"),
                 callback = (int types2, object[] args2) =>
                 {
-                    if (types2 != (int)MessageBoxType.OK)
+                    if (types2 != MessageBoxType.OK)
                     {
                         GlobalEvent.dispatch(eEventName.MessageBoxClose);
                     }
@@ -204,7 +204,7 @@ public class FeelRegionLowerStarView:BaseViewWidgets
                     {
                         // An "r_ok" reply can still carry a refusal string. Only an array reply
                         // means the star was removed, and it holds the returned awards.
-                        ErlType type = msg.getValue("msg") as ErlType;
+                        ErlType type = msg.getValue("msg");
                         string msgStr = type.getValueString();
                         if (msgStr == "consume_not_enough")
                         {
@@ -237,7 +237,7 @@ public class FeelRegionLowerStarView:BaseViewWidgets
         // outburstLv has already been lowered, so the old star's cost now sits at index
         // outburstLv. Example: going from 3 stars to 2 charges entry 2. Don't lower the star again
         // or move this line above the decrement.
-        UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.rmb, (int)m_feelRegionData.baseData.lowerStarRmbConsume[m_feelRegionData.outburstLv]);
+        UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.rmb, m_feelRegionData.baseData.lowerStarRmbConsume[m_feelRegionData.outburstLv]);
         CommonGetAwardView showViw =
             GetWidgets<CommonGetAwardView>(ViewInfo.TransfDic["getAward"], transform.parent);
         // The role and panels refresh only after the award popup closes. The view closes at zero

@@ -218,7 +218,7 @@ public class FeelRegionUpStageView : BaseViewWidgets
         {
             if (msg.Cmd.Equals("r_ok"))
             {
-                ErlType type = msg.getValue("msg") as ErlType;
+                ErlType type = msg.getValue("msg");
                 if (type.getValueString().Equals("ok"))
                 {
                     // Stage is bumped and items and gold deducted only after the server answers

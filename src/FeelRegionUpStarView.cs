@@ -168,7 +168,7 @@ public class FeelRegionUpStarView : BaseViewWidgets
         {
             if (msg.Cmd.Equals("r_ok"))
             {
-                ErlType result = msg.getValue("msg") as ErlType;
+                ErlType result = msg.getValue("msg");
                 // Only the reply pair "r_ok" / "ok" changes local state. Any other reply leaves
                 // the screen and data untouched.
                 if (result.getValueString().Equals("ok"))

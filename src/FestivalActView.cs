@@ -52,7 +52,7 @@ public class FestivalActView : BaseViewWidgets
         exchangeRoot = Utils.FindObj<UnityEngine.Transform>(this.transform, "exchangeRoot");
         noExchangeRoot = Utils.FindObj<UnityEngine.Transform>(this.transform, "noExchangeRoot");
         exchangeBgRoot = Utils.FindObj<UnityEngine.Transform>(this.transform, "bg/exchangeBg");
-        mAwardItem = (RootView.ViewInfo as InspectorDictionary).TransfDic["Item"];
+        mAwardItem = RootView.ViewInfo.TransfDic["Item"];
         showItems = transform.Find("items").gameObject;
         showItem = transform.Find("items/item");
         showItemName = find<FUILabel>(this.transform, "items/name");
@@ -514,7 +514,7 @@ public class FestivalActView : BaseViewWidgets
         // single exchange is sent from here.
         if (getExchangeCount >= 2)
         {
-            ExchangeCommView exchangeView = GetWidgets<ExchangeCommView>((this.ViewInfo as InspectorDictionary).TransfDic["exchangeCommView"], transform);
+            ExchangeCommView exchangeView = GetWidgets<ExchangeCommView>(this.ViewInfo.TransfDic["exchangeCommView"], transform);
             exchangeView.InitBuyView(exChangeData, activity, getExchangeCount, ExchangeType.normal);
             return;
         }
@@ -537,7 +537,7 @@ public class FestivalActView : BaseViewWidgets
                     // The local currency and bag counts are deducted before the award view opens,
                     // so the refreshed costs and colours match the server.
                     ConsumeItem(exChangeData.need);
-                    CommonGetAwardView awardView = GetWidgets<CommonGetAwardView>((this.ParentView.ViewInfo as InspectorDictionary).TransfDic["GetAwardView"], this.transform);
+                    CommonGetAwardView awardView = GetWidgets<CommonGetAwardView>(this.ParentView.ViewInfo.TransfDic["GetAwardView"], this.transform);
                     // The data refresh waits until the award view is closed. RefreshData returns
                     // the updated activity, which replaces the field.
                     awardView.ShowAwards(awardDatas, delegate

@@ -27,7 +27,7 @@ public class FeteBuyPartNet : GameNetBase
     public override void Read(ErlKVMessage msg)
     {
         base.Read(msg);
-        ErlType msgType = msg.getValue("msg") as ErlType;
+        ErlType msgType = msg.getValue("msg");
         // The callback fires only on an ok reply; any other reply is ignored silently.
         if (msgType.getValueString().Equals("ok"))
         {

@@ -15,7 +15,7 @@ public class FeteGodNet : GameNetBase
     public override void Read(ErlKVMessage msg)
     {
         base.Read(msg);
-        ErlType msgType = msg.getValue("msg") as ErlType;
+        ErlType msgType = msg.getValue("msg");
         if (msgType is ErlArray)
         {
             ParseFeteGodData(msgType as ErlArray);

@@ -224,7 +224,7 @@ public class FetterRoadBossView : BaseViewWidgets
                         boxInfo.content = Lang.get("HeroRoleView_HasHeroNotInTeam");
                         boxInfo.title = "";
                         boxInfo.callback = delegate(int type, object[] argg) {
-                            if (type == (int)MessageBoxType.OK)
+                            if (type == MessageBoxType.OK)
                             {
                                 StringBuilder s = new StringBuilder();
                                 foreach (var d in chooseRole.GetChooseRole())

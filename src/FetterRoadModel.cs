@@ -66,7 +66,7 @@ public class FetterRoadModel : BaseModel, IIconTips
         AllMainLevelCfg = new List<FetterRoadMainLevelCfg>();
         foreach (FetterRoadMainLevelCfg mainCfg in mainLevelCfgs.Values)
         {
-            AllMainLevelCfg.Add(mainCfg as FetterRoadMainLevelCfg);
+            AllMainLevelCfg.Add(mainCfg);
 
             var temp2 = new List<TempLevelData>();
             for (int i = 0; i < mainCfg.levelId.Length; i++)
@@ -89,7 +89,7 @@ public class FetterRoadModel : BaseModel, IIconTips
                 temp2.Add(temp4);
             }
             // Dictionary.Add throws on a duplicate chapter id.
-            LevelData.Add((mainCfg as FetterRoadMainLevelCfg).id, temp2);
+            LevelData.Add(mainCfg.id, temp2);
         }
     }
 

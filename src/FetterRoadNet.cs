@@ -22,7 +22,7 @@ public class FetterRoadNet : GameNetBase
         {
             if ("r_ok" == msg.Cmd)
             {
-                ErlType type = (ErlType)msg.getValue("msg");
+                ErlType type = msg.getValue("msg");
                 if (type is ErlString)
                 {
                     // With once set, error tips are not shown, and a closed term returns without a
@@ -170,7 +170,7 @@ public class FetterRoadNet : GameNetBase
         {
             if ("r_ok" == msg.Cmd)
             {
-                ErlType type = (ErlType)msg.getValue("msg");
+                ErlType type = msg.getValue("msg");
                 if (type is ErlString)
                 {
                     string eorror = type.getValueString();
@@ -266,7 +266,7 @@ public class FetterRoadNet : GameNetBase
         {
             if ("r_ok" == msg.Cmd)
             {
-                ErlType type = (ErlType)msg.getValue("msg");
+                ErlType type = msg.getValue("msg");
                 if (type is ErlString)
                 {
                     string eorror = type.getValueString();
@@ -303,7 +303,7 @@ public class FetterRoadNet : GameNetBase
         {
             if ("r_ok" == msg.Cmd)
             {
-                ErlType type = (ErlType)msg.getValue("msg");
+                ErlType type = msg.getValue("msg");
                 if (type is ErlString)
                 {
                     string eorror = type.getValueString();

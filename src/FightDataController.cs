@@ -8,7 +8,7 @@ using System;
 public class FightDataController : BaseController {
     public FightDataController() : base(typeof(FightDataView))
     {
-        GlobalEvent.add((Enum)eEventName.FightDataView, new GameEventHandler(onShowFightData), false);
+        GlobalEvent.add(eEventName.FightDataView, new GameEventHandler(onShowFightData), false);
         this.SetModel<FightDataModel>();
     }
     

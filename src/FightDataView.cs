@@ -678,7 +678,7 @@ public class FightDataView : BaseView
 
             g.name = datas[i].m_info.Uid;
             GameObject heroTransform = g.transform.Find("hero").gameObject;
-            GameObject heroItem = NGUITools.AddChild(heroTransform, ((InspectorDictionary)ViewInfo).TransfDic["Hero"].gameObject);
+            GameObject heroItem = NGUITools.AddChild(heroTransform, ViewInfo.TransfDic["Hero"].gameObject);
             CommonHeroItem item02 = heroItem.AddComponent<CommonHeroItem>();
             item02.gameObject.SetActive(true);
             RoleConfig cfg = GameConfig.get<RoleConfig>(datas[i].m_info.Sid);

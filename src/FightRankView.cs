@@ -138,7 +138,7 @@ public class FightRankView : BaseViewWidgets
             }
             if (msg.Cmd.Equals("r_ok"))
             {
-                ErlType errtype = (ErlType)msg.getValue("msg");
+                ErlType errtype = msg.getValue("msg");
                 // The server returns this fixed value when the player has no rank; any other value
                 // is shown as the player's rank.
                 if (errtype.getValueString().Equals("10000000"))
@@ -157,7 +157,7 @@ public class FightRankView : BaseViewWidgets
     {
         // The end time is startTime plus operationTime, in Unix seconds, and is compared with the
         // current Unix time.
-        long actstartEndTimt = (long)(act.startTime + act.operationTime);//活动结束时间
+        long actstartEndTimt = (act.startTime + act.operationTime);//活动结束时间
         long actRemainTime = STime.getNowUnixTime();//当前时间
         long remainTime = actstartEndTimt - actRemainTime;//距离活动结束
         if (remainTime > 0)

@@ -31,7 +31,7 @@ public class FightValueRewardView : BaseViewWidgets
         mRoleTexture = Utils.FindObj<FUITexture>(t, "Container/heroIcon");
         mTable = Utils.FindObj<UITable>(t, "Scroll/Table");
         mItemPrefab = t.Find("item").gameObject;
-        mCommonItem = (RootView.ViewInfo as InspectorDictionary).TransfDic["Item"];
+        mCommonItem = RootView.ViewInfo.TransfDic["Item"];
         mGmRoleMessage = t.Find("heroMessage").gameObject.AddComponent<GmRoleMessage>();
         mGmRoleMessage.InitNeed();
         mRestTime = t.Find("restTime").gameObject.AddComponent<ActivityRestTime>();
@@ -103,7 +103,7 @@ public class FightValueRewardView : BaseViewWidgets
                 ActivityModel.inst.RefreshActivityDataGet(true);
                 if (this == null) return;
                 List<AwardData> awards = AwardData.ParseServerAwards(array);
-                CommonGetAwardView view = GetWidgets<CommonGetAwardView>((ParentView.ViewInfo as InspectorDictionary).TransfDic["GetAwardView"], transform);
+                CommonGetAwardView view = GetWidgets<CommonGetAwardView>(ParentView.ViewInfo.TransfDic["GetAwardView"], transform);
                 view.ShowAwards(awards, InitTable);
             });
         };

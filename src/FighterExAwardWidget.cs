@@ -25,7 +25,7 @@ public class FighterExAwardWidget : BaseViewWidgets
         _getOk = content.Find("ok").gameObject;
         // The item prefab comes from the owning FighterExamView's inspector dictionary, so this
         // widget only works while that view exists.
-        _itemPre =((InspectorDictionary)BaseView.getView<FighterExamView>().ViewInfo).TransfDic["item"];
+        _itemPre =BaseView.getView<FighterExamView>().ViewInfo.TransfDic["item"];
         find<FUIButton>(content, "closeBtn").OnClickCallback = go => Close();
     }
 

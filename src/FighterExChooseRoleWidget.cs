@@ -113,7 +113,7 @@ public class FighterExChooseRoleWidget : BaseViewWidgets
     void InitRes()
     {
         CommonUserTittle user = GetWidgets<CommonUserTittle>(
-            ((InspectorDictionary)RootView.ViewInfo).TransfDic["user"], 
+            RootView.ViewInfo.TransfDic["user"], 
             transform.Find("Content/resRoot"));
         user.OnSetLabelType(Def.GoodsResType.rmb, 
             Def.GoodsResType.money, Def.GoodsResType.pvePoint);

@@ -59,7 +59,7 @@ public class FighterExNet : GameNetBase
             // them empty.
             inst.fighters.Clear();
             inst.serverFighters.Clear();
-            ErlType obj = msg.getValue("msg") as ErlType;
+            ErlType obj = msg.getValue("msg");
             if (obj is ErlArray)
             {
                 ErlArray array = (ErlArray)obj;
@@ -94,7 +94,7 @@ public class FighterExNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType type = msg.getValue("msg") as ErlType;
+            ErlType type = msg.getValue("msg");
             if (type.getValueString().Equals("ok"))
             {
                 if (callBack != null)
@@ -113,7 +113,7 @@ public class FighterExNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType obj = msg.getValue("msg") as ErlType;
+            ErlType obj = msg.getValue("msg");
             if (obj is ErlArray)
             {
                 FighterExamModel inst = FighterExamModel.inst;
@@ -143,7 +143,7 @@ public class FighterExNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType obj = msg.getValue("msg") as ErlType;
+            ErlType obj = msg.getValue("msg");
             if (obj is ErlArray)
             {
                 if (callBack != null)
@@ -165,7 +165,7 @@ public class FighterExNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType obj = msg.getValue("msg") as ErlType;
+            ErlType obj = msg.getValue("msg");
             if (obj is ErlArray)
             {
                 List<AwardData> datas = new List<AwardData>();
@@ -195,7 +195,7 @@ public class FighterExNet : GameNetBase
         if (msg.Cmd.Equals("r_ok"))
         {
 
-            ErlType obj = msg.getValue("msg") as ErlType;
+            ErlType obj = msg.getValue("msg");
             if (obj is ErlArray)
             {
                 ErlArray array = (ErlArray)obj;

@@ -46,7 +46,7 @@ public class FighterExamView : BaseView
         InitSyncUiEvent();
         InitUiBackGround();
         GlobalEvent.add(eEventName.FightExFiveClock, onFiveClockUpdateView);
-        CommonUserTittle cut = GetWidgets<CommonUserTittle>(((InspectorDictionary)ViewInfo).TransfDic["user"], transform.Find("Content/res"));
+        CommonUserTittle cut = GetWidgets<CommonUserTittle>(ViewInfo.TransfDic["user"], transform.Find("Content/res"));
         cut.OnSetLabelType(Def.GoodsResType.rmb, Def.GoodsResType.money, Def.GoodsResType.pvePoint);
         if (_model.mapData == null)
         {
@@ -141,9 +141,9 @@ public class FighterExamView : BaseView
         _pointPre = tfContent.Find("progress/point");
         _nowBossHint = tfContent.Find("progress/jiantou");
         _passRedPoint = tfContent.Find("passBtn/red").gameObject;
-        _passPre = ((InspectorDictionary)ViewInfo).TransfDic["pass"];
-        _itemPre = ((InspectorDictionary)ViewInfo).TransfDic["item"];
-        _chooseRolePre = ((InspectorDictionary)ViewInfo).TransfDic["chooseRole"];
+        _passPre = ViewInfo.TransfDic["pass"];
+        _itemPre = ViewInfo.TransfDic["item"];
+        _chooseRolePre = ViewInfo.TransfDic["chooseRole"];
     }
     private void InitView()
     {
@@ -265,7 +265,7 @@ public class FighterExamView : BaseView
             _boss.mainTexture = _renderTexture;
             // Scales the camera size by the screen aspect relative to 16:9, so the boss fills the
             // texture the same way on wider or narrower screens.
-            _camera.orthographicSize *= (float)Screen.width / (float)Screen.height / (16.0f / 9);
+            _camera.orthographicSize *= Screen.width / (float)Screen.height / (16.0f / 9);
         }
     }
     /// <summary>
@@ -446,12 +446,12 @@ public class FighterExamView : BaseView
     /// <param name="list"></param>
     public void SetAwardsShow(List<AwardData> list)
     {
-        CommonGetAwardView view = GetWidgets<CommonGetAwardView>(((InspectorDictionary)ViewInfo).TransfDic["award"], transform);
+        CommonGetAwardView view = GetWidgets<CommonGetAwardView>(ViewInfo.TransfDic["award"], transform);
         view.ShowAwards(list);
     }
     public void SetHelpWidgetShow()
     {
-        CommonRuleWidget view = GetWidgets<CommonRuleWidget>(((InspectorDictionary)ViewInfo).TransfDic["help"], transform);
+        CommonRuleWidget view = GetWidgets<CommonRuleWidget>(ViewInfo.TransfDic["help"], transform);
         view.SetData(Config.getConfig<FighterExRuleConfig>());
     }
     public void ShowRoleTips(string roleSid,FighterExNpcConfig config)
@@ -460,7 +460,7 @@ public class FighterExamView : BaseView
         info.Id = roleSid;
         info.IsRole = true;
         info.RoleCfg = _model.ToRoleConfig(config);
-        FighterExTipsView tips = GetWidgets<FighterExTipsView>(((InspectorDictionary)ViewInfo).TransfDic["tips"], transform);
+        FighterExTipsView tips = GetWidgets<FighterExTipsView>(ViewInfo.TransfDic["tips"], transform);
         tips.Load(info, config.fightVal);
     }
     private void OnClickChoooseRole(GameObject go)
@@ -499,7 +499,7 @@ public class FighterExamView : BaseView
         {
             if (UserInfoModel.inst.vip < _model.baseData.sweepVip)
             {
-                GetWidgets<FighterExHintWidget>(((InspectorDictionary)ViewInfo).TransfDic["hint"], transform);
+                GetWidgets<FighterExHintWidget>(ViewInfo.TransfDic["hint"], transform);
                 return;
             }
         }

@@ -56,7 +56,7 @@ public class FirstChargeView : BaseView
             // Named as id/type.
             godItem.name = vals[1] + "/" + vals[0];
             godItem.SetActive(true);
-            (godItem.transform.Find("Count").GetComponent<FUILabel>() as UILabel).text = "X" + vals[2];
+            godItem.transform.Find("Count").GetComponent<FUILabel>().text = "X" + vals[2];
             mFUITexture = godItem.GetComponent<FUITexture>();
             Def.GoodsResType type = GoodsResTool.ConfingTypeConvertGoodsResType(vals[0]);
             Transform effParent = godItem.transform.Find("effect");

@@ -137,7 +137,7 @@ public class FishingNet : GameNetBase
 
     private void PareseFishingStart(ErlKVMessage msg)
     {
-        ErlType error = msg.getValue("msg") as ErlType;
+        ErlType error = msg.getValue("msg");
         if (error is ErlString)
         {
             // Only the times-limit error shows a tip. Other string errors fall through, fail the
@@ -190,7 +190,7 @@ public class FishingNet : GameNetBase
     /// </summary>
     private void PareseFishingFish(ErlKVMessage msg)
     {
-        ErlType error = msg.getValue("msg") as ErlType;
+        ErlType error = msg.getValue("msg");
         if (error is ErlString)
         {
             return;
@@ -247,7 +247,7 @@ public class FishingNet : GameNetBase
 
     private void PareseFishingAward(ErlKVMessage msg)
     {
-        ErlType error = msg.getValue("msg") as ErlType;
+        ErlType error = msg.getValue("msg");
         if (error is ErlString)
         {
             return;
@@ -284,7 +284,7 @@ public class FishingNet : GameNetBase
     /// </summary>
     private void PareseBuyTime(ErlKVMessage msg)
     {
-        ErlType error = msg.getValue("msg") as ErlType;
+        ErlType error = msg.getValue("msg");
         if (error is ErlString && error.getValueString() != "ok")
         {
 
@@ -323,7 +323,7 @@ public class FishingNet : GameNetBase
     CallBack callRank;
     private void PareseRank(ErlKVMessage msg)
     {
-        ErlType error = msg.getValue("msg") as ErlType;
+        ErlType error = msg.getValue("msg");
         if (error is ErlString)
         {
             return;
@@ -373,7 +373,7 @@ public class FishingNet : GameNetBase
 
             // The weight is parsed as an integer and then cast, so any fractional part sent by the
             // server is dropped.
-            info.mMaxFishWeight = (float)player.Value[4].getValueString().ToInt();
+            info.mMaxFishWeight = player.Value[4].getValueString().ToInt();
             info.mMaxFishType = player.Value[5].getValueString().ToInt();
             players1.Add(info);
         }

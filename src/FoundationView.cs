@@ -42,9 +42,9 @@ public class FoundationView : BaseViewWidgets
         mAwardItem = RootView.ViewInfo.TransfDic["Item"];
         FoundationRed = transform.Find("Tab/Foundation/red").gameObject;
         WelfareRed = transform.Find("Tab/Welfare/red").gameObject;
-        VIP = (transform.Find("VIP") as Transform).gameObject;
-        LV = (transform.Find("LV") as Transform).gameObject;
-        Item = (transform.Find("item") as Transform).gameObject;
+        VIP = transform.Find("VIP").gameObject;
+        LV = transform.Find("LV").gameObject;
+        Item = transform.Find("item").gameObject;
         Item.gameObject.SetActive(false);
         this.desc = this.find<FUILabel>(transform, "desc/Label");
         this.vip = this.find<Transform>(transform, "VIP/vip");
@@ -65,8 +65,8 @@ public class FoundationView : BaseViewWidgets
         this.titleBg = this.find<FUITexture>(transform, "Title/bg");
         this.FoundationTab = this.find<UIToggle>(transform, "Tab/Foundation");
         this.WelfareTab = this.find<UIToggle>(transform, "Tab/Welfare");
-        this.mHadBuy = (transform.Find("HadBuy") as Transform).gameObject;
-        this.mHadBuyCount = (transform.Find("HadBuy/count/val") as Transform).GetComponent<FUILabel>();
+        this.mHadBuy = transform.Find("HadBuy").gameObject;
+        this.mHadBuyCount = transform.Find("HadBuy/count/val").GetComponent<FUILabel>();
         this.bg.load("BgTexture/tex_0");
         // The texture loads asynchronously. The null check skips resizing if the view is destroyed
         // before loading ends.
@@ -111,7 +111,7 @@ public class FoundationView : BaseViewWidgets
                 if (this == null) return;
                 if (msg.Cmd.Equals("r_ok"))
                 {
-                    ErlType err = msg.getValue("msg") as ErlType;
+                    ErlType err = msg.getValue("msg");
                     int num = 0;
                     // The buy count is written only when the server reply parses as an integer.
                     // Otherwise the labels keep their previous text.
@@ -375,10 +375,10 @@ public class FoundationView : BaseViewWidgets
         {
             buyTip.gameObject.SetActive(false);
         }
-        (FoundationTab.transform.Find("selectLabel") as Transform).gameObject.SetActive(true);
-        (FoundationTab.transform.Find("normalLabel") as Transform).gameObject.SetActive(false);
-        (WelfareTab.transform.Find("selectLabel") as Transform).gameObject.SetActive(false);
-        (WelfareTab.transform.Find("normalLabel") as Transform).gameObject.SetActive(true);
+        FoundationTab.transform.Find("selectLabel").gameObject.SetActive(true);
+        FoundationTab.transform.Find("normalLabel").gameObject.SetActive(false);
+        WelfareTab.transform.Find("selectLabel").gameObject.SetActive(false);
+        WelfareTab.transform.Find("normalLabel").gameObject.SetActive(true);
         // Unclaimed rewards sort first (false orders before true), then by config id, so claimed
         // rows sink to the bottom. The list is stored back, so the next dictionary walk follows
         // this order.
@@ -422,22 +422,22 @@ public class FoundationView : BaseViewWidgets
         {
             text = Lang.get("ScriptLang_106") + fItem.baseData.lv + Lang.get("ScriptLang_107");
         }
-        (itemTrans.Find("lv") as Transform).GetComponent<FUILabel>().setText(text);
+        itemTrans.Find("lv").GetComponent<FUILabel>().setText(text);
 
         if (UserInfoModel.inst.Lv >= fItem.baseData.lv)
         {
-            (itemTrans.Find("get/tip") as Transform).GetComponent<FUILabel>().text = "";
+            itemTrans.Find("get/tip").GetComponent<FUILabel>().text = "";
         }
         else
         {
-            (itemTrans.Find("get/tip") as Transform).GetComponent<FUILabel>().text = "[9B1212]" + UserInfoModel.inst.Lv + "[-][5F330D]/" + fItem.baseData.lv + "[-]";
+            itemTrans.Find("get/tip").GetComponent<FUILabel>().text = "[9B1212]" + UserInfoModel.inst.Lv + "[-][5F330D]/" + fItem.baseData.lv + "[-]";
         }
 
-        (itemTrans.Find("get") as Transform).gameObject.SetActive(isBuy);
+        itemTrans.Find("get").gameObject.SetActive(isBuy);
 
         LoadGetBtn(itemTrans);
 
-        UITable awardTable = (itemTrans.Find("src") as Transform).GetComponent<UITable>();
+        UITable awardTable = itemTrans.Find("src").GetComponent<UITable>();
         InitAward(awardTable, fItem.baseData.awards, completeCombiner.CreateAsyncHandle());
         completeCombiner.RefreshAsyncHandles();
     }
@@ -488,8 +488,8 @@ public class FoundationView : BaseViewWidgets
     {
         string id = item.name;
 
-        FUIButton getBtn = (item.Find("get") as Transform).GetComponent<FUIButton>();
-        GameObject gettedBtn = (item.Find("getted") as Transform).gameObject;
+        FUIButton getBtn = item.Find("get").GetComponent<FUIButton>();
+        GameObject gettedBtn = item.Find("getted").gameObject;
         FUILabel getBtnLabel = getBtn.transform.Find("Label").GetComponent<FUILabel>();
 
         getBtn.gameObject.SetActive(fData.isBuy);
@@ -573,10 +573,10 @@ public class FoundationView : BaseViewWidgets
 
     private void InitWelfaresView(List<WelfareData> welfares)
     {
-        (FoundationTab.transform.Find("selectLabel") as Transform).gameObject.SetActive(false);
-        (FoundationTab.transform.Find("normalLabel") as Transform).gameObject.SetActive(true);
-        (WelfareTab.transform.Find("selectLabel") as Transform).gameObject.SetActive(true);
-        (WelfareTab.transform.Find("normalLabel") as Transform).gameObject.SetActive(false);
+        FoundationTab.transform.Find("selectLabel").gameObject.SetActive(false);
+        FoundationTab.transform.Find("normalLabel").gameObject.SetActive(true);
+        WelfareTab.transform.Find("selectLabel").gameObject.SetActive(true);
+        WelfareTab.transform.Find("normalLabel").gameObject.SetActive(false);
 
         // Same order as the fund tab: unclaimed first, then by id. Only the local list is
         // reordered; auxiliaryAct.obj keeps its own order.
@@ -607,7 +607,7 @@ public class FoundationView : BaseViewWidgets
         {
             text = Lang.get("ScriptLang_110") + welfare.condition + Lang.get("ScriptLang_111");
         }
-        (itemTrans.Find("lv") as Transform).GetComponent<FUILabel>().setText(text);
+        itemTrans.Find("lv").GetComponent<FUILabel>().setText(text);
 
         FUIButton getBtn = find<FUIButton>(itemTrans, "get");
         FUILabel tip = find<FUILabel>(itemTrans, "get/tip");
@@ -632,7 +632,7 @@ public class FoundationView : BaseViewWidgets
             }
             else
             {
-                (itemTrans.Find("get/tip") as Transform).GetComponent<FUILabel>().text = "[9B1212]" + fData.buyCount + "[-][5F330D]/" + welfare.condition + "[-]";
+                itemTrans.Find("get/tip").GetComponent<FUILabel>().text = "[9B1212]" + fData.buyCount + "[-][5F330D]/" + welfare.condition + "[-]";
                 getBtn.SetBttonDisableState(UIButtonColor.State.Disabled, false);
                 getBtn.transform.Find("Label").GetComponent<FUILabel>().effectColor = new Color(0.17f, 0.17f, 0.17f);
                 getBtn.GetComponent<UISprite>().color = DefColor.DISABLE_BTN;
@@ -665,12 +665,12 @@ public class FoundationView : BaseViewWidgets
             }
         }
 
-        (itemTrans.Find("getted") as Transform).gameObject.SetActive(welfare.isGet);
+        itemTrans.Find("getted").gameObject.SetActive(welfare.isGet);
         // A claimed welfare shows the claimed mark and hides the button, whichever branch above
         // ran.
         getBtn.gameObject.SetActive(!welfare.isGet);
 
-        UITable awardTable = (itemTrans.Find("src") as Transform).GetComponent<UITable>();
+        UITable awardTable = itemTrans.Find("src").GetComponent<UITable>();
         for (int j = 0; j < welfare.awars.Count; j++)
         {
             InitstanceObj(awardTable, welfare.awars[j]);

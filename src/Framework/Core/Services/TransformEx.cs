@@ -89,7 +89,7 @@ public static class TransformEx
 	{
 		BaseView owner = parent != null ? parent.GetComponentInParent<BaseView>() : null;
 		if (owner != null) return owner.GetWidgets<T>(source, parent);
-		Transform copy = Object.Instantiate(source) as Transform;
+		Transform copy = Object.Instantiate(source);
 		copy.gameObject.SetActive(true);
 		if (parent != null) Utils.setParent(copy, parent, true);
 		T widgets = GameUtils.AddScript<T>(copy);

@@ -78,7 +78,7 @@ public class InspectorEffect : InspectorDictionaryEx
 
 	/// <summary>A copy of this object under parent, at the parent's origin; returns the copy's T.</summary>
 	public T addChild<T>(Transform parent) where T : Component {
-		var go = Object.Instantiate(gameObject) as GameObject;
+		var go = Object.Instantiate(gameObject);
 		go.name = gameObject.name;
 		go.transform.SetParent(parent, false);
 		go.transform.localPosition = Vector3.zero;
