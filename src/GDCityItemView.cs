@@ -204,7 +204,7 @@ public class GDCityItemView : BaseViewWidgets
                 long curTime = STime.getNowUnixTime();
                 // SetBuff drops the expired buffs only, so later active buffs stay.
                 if (info.endTime > curTime)
-                    DelayRun((float)(info.endTime - curTime), SetBuff);
+                    DelayRun((info.endTime - curTime), SetBuff);
                 mIsInitBuff = true;
             }
         }

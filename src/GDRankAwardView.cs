@@ -176,7 +176,7 @@ public class GDRankAwardView : BaseViewWidgets
     {
         medal.MakePixelPerfect();
         int maxHeight = 75;
-        float num = (float)medal.width / 1f / medal.height * maxHeight;
+        float num = medal.width / 1f / medal.height * maxHeight;
         medal.height = maxHeight;
         medal.width = (int)num;
     }

@@ -368,7 +368,7 @@ public class GDSelectTeamView : BaseViewWidgets
 
     private void OnHelpClick(GameObject go)
     {
-        CommonRuleWidget ruleWid = RootView.GetWidgets<CommonRuleWidget>(((InspectorDictionary)RootView.ViewInfo).DicGet("CommonRuleWidget"), RootView.transform);
+        CommonRuleWidget ruleWid = RootView.GetWidgets<CommonRuleWidget>(RootView.ViewInfo.DicGet("CommonRuleWidget"), RootView.transform);
         ruleWid.SetData(Config.getConfig<GDRuleTeamConfig>());
     }
 

@@ -20,7 +20,7 @@ public class GDVoiceBase : BaseViewWidgets
     protected override void Awake()
     {
         base.Awake();
-        evn = this.find<FUIButton>(transform, "Content/voiceSwitch") as FUIButton;
+        evn = this.find<FUIButton>(transform, "Content/voiceSwitch");
         mRecordBtn = this.find<Transform>(transform, "Content/recordBtn").gameObject;
         desLab = this.find<FUILabel>(transform, "Content/DefLab");
 
@@ -69,15 +69,15 @@ public class GDVoiceBase : BaseViewWidgets
             switch(mChatType)
             {
                 case GFChatType.BattlefieldReport:
-                    ((UILabel)desLab).text = Lang.get("GuildFight_Apply_Hint29");
+                    desLab.text = Lang.get("GuildFight_Apply_Hint29");
                     break;
                 case GFChatType.Battleground:
                     if (mGFModel.BattlegroundCdTime <= 0f)
-                        ((UILabel)desLab).text = Lang.get("chat_recordTips1",ChatModel.RECORD_TIME.ToString());
+                        desLab.text = Lang.get("chat_recordTips1",ChatModel.RECORD_TIME.ToString());
                     break;
                 case GFChatType.Guild:
                     if(mGFModel.GuildCdTime <= 0f)
-                        ((UILabel)desLab).text = Lang.get("chat_recordTips1", ChatModel.RECORD_TIME.ToString());
+                        desLab.text = Lang.get("chat_recordTips1", ChatModel.RECORD_TIME.ToString());
                     break;
             }
         }
@@ -86,7 +86,7 @@ public class GDVoiceBase : BaseViewWidgets
             mRecordBtn.SetActive(false);
             evn.transform.Find("keyboard").gameObject.SetActive(false);
             evn.transform.Find("mic").gameObject.SetActive(true);
-            ((UILabel)desLab).text = string.Empty;
+            desLab.text = string.Empty;
         }
     }
 
@@ -113,7 +113,7 @@ public class GDVoiceBase : BaseViewWidgets
             Log.l("开始录了");
 
             if (desLab)
-                ((UILabel)desLab).text = Lang.get("chat_recordTips2");
+                desLab.text = Lang.get("chat_recordTips2");
         }
         else
         {
@@ -128,7 +128,7 @@ public class GDVoiceBase : BaseViewWidgets
             GlobalEvent.dispatch(eEventName.RecordVoiceEnd);
             Log.l("不球录了");
             if (desLab)
-                ((UILabel)desLab).text = Lang.get("chat_recordTips1", ChatModel.RECORD_TIME.ToString());
+                desLab.text = Lang.get("chat_recordTips1", ChatModel.RECORD_TIME.ToString());
         }
     }
 

@@ -33,9 +33,9 @@ public class GFApplyDetailsItem : MonoBehaviour
     public void UpdateMessage(GfResultData data)
     {
         InitWidgets();
-        ((UILabel)nameLab).text = data.guildName;
-        ((UILabel)lvLab).text = string.Format("{0}{1}", Lang.get("lv"), data.guildLv);
-        ((UILabel)joinLab).text = data.joinNum.ToString();
+        nameLab.text = data.guildName;
+        lvLab.text = string.Format("{0}{1}", Lang.get("lv"), data.guildLv);
+        joinLab.text = data.joinNum.ToString();
         // The sprite name comes from the honour level, for example honour level 2 gives "level_2".
         honorSpr.spriteName = string.Format("level_{0}", data.honorLv);
     }

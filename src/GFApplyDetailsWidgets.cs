@@ -70,7 +70,7 @@ public class GFApplyDetailsWidgets : BaseViewWidgets
     private GameObject DetailsMessageInit(GfResultData data)
     {
         // Clones the hidden template, so the copy must be activated explicitly.
-        GameObject resultRBT = GameObject.Instantiate(mItemPrefab.gameObject) as GameObject;
+        GameObject resultRBT = GameObject.Instantiate(mItemPrefab.gameObject);
         resultRBT.SetActive(true);
         Transform trans = resultRBT.transform;
         // worldPositionStays is false so the row keeps its prefab-local layout under the scroll

@@ -84,7 +84,7 @@ public class GalaxyBattleNet : GameNetBase
         {
             if (kvMsg.Cmd.Equals("r_ok"))
             {
-                ErlType msgType = (ErlType)kvMsg.getValue("msg");
+                ErlType msgType = kvMsg.getValue("msg");
                 if (msgType is ErlString)
                 {
                     //no_team       本轮备战队伍未设置
@@ -187,7 +187,7 @@ public class GalaxyBattleNet : GameNetBase
             GalaxyBattleModel.inst.BattleLogList.Clear();
             // The payload is read by position, as element 1 of the raw message value; a missing or
             // non-list log means there are no logs and a tip is shown.
-            ErlList msgArr = (msg.Value as List<object>)[1] as ErlList;
+            ErlList msgArr = msg.Value[1] as ErlList;
             //没有战斗日志，给出提示
             if (msgArr == null)
             {
@@ -258,7 +258,7 @@ public class GalaxyBattleNet : GameNetBase
         {
             // Payload is [rank, next award time, end time, award list]; the times are Unix seconds
             // stored raw and also converted to DateTime.
-            ErlArray msgarr = (msg.Value as List<object>)[1] as ErlArray;
+            ErlArray msgarr = msg.Value[1] as ErlArray;
             ErlInt nowRank = msgarr.Value[0] as ErlInt;
             ErlInt collTotalBasicTime = msgarr.Value[1] as ErlInt;
             System.DateTime changeRankCollTime = Utils.UnixTimeToDateTime(collTotalBasicTime.Value);
@@ -288,9 +288,9 @@ public class GalaxyBattleNet : GameNetBase
         {
             // An atom reply means nothing was granted; only no_award shows a tip, and the callback
             // runs only for a non-atom reply.
-            if ((msg.Value as List<object>)[1] is ErlAtom)
+            if (msg.Value[1] is ErlAtom)
             {
-                ErlAtom atom = (msg.Value as List<object>)[1] as ErlAtom;
+                ErlAtom atom = msg.Value[1] as ErlAtom;
                 if (atom.Value.Equals("no_award"))
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("galaxtGetRankReward"), Vector3.zero);
@@ -307,7 +307,7 @@ public class GalaxyBattleNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType msgArr = (ErlType)msg.getValue("msg");
+            ErlType msgArr = msg.getValue("msg");
             if (msgArr is ErlArray)
             {
                 InitGalaxyInfoData(msgArr as ErlArray);

@@ -52,7 +52,7 @@ public class GalaxyBattleView : BaseView
         gUIThree = gContent.Find("Enemy/Roles/Three");
         
         mSetGuardTeamGuide = gContent.Find("SetGuardTeamGuide");
-        gUserTitlePre = (ViewInfo as InspectorDictionary).TransfDic["UserTitle"];
+        gUserTitlePre = ViewInfo.TransfDic["UserTitle"];
         mAwardRoot = gContent.Find("RankTimeView");
 
         gBgTex = find<FUITexture>(gContent, "bg");
@@ -134,7 +134,7 @@ public class GalaxyBattleView : BaseView
             Log.l("排行榜");
             CallBack getGalaxyRealRankCB = delegate
             {
-                GetWidgets<GalaxyBattleRankView>((ViewInfo as InspectorDictionary).DicGet("GalaxyBattleRankView"), gContent);
+                GetWidgets<GalaxyBattleRankView>(ViewInfo.DicGet("GalaxyBattleRankView"), gContent);
             };
             GameNetBase.getNet<RankNet>().GetGalaxyRealRank(getGalaxyRealRankCB);
         };
@@ -220,7 +220,7 @@ public class GalaxyBattleView : BaseView
                         conditionNum = "x" + cost,
                         conditionLabel = Lang.get("spend"),
                         callback = delegate(int type, object[] args1) {
-                            if (type == (int)MessageBoxType.OK)
+                            if (type == MessageBoxType.OK)
                             {
                                 // The balance is read when the player confirms, not when the box
                                 // opens, because it may have changed in between.
@@ -256,7 +256,7 @@ public class GalaxyBattleView : BaseView
             btns = Lang.get("checkPrivilegBtn"),
             content = Lang.get(str),
             callback = delegate(int type, object[] arg) {
-                if (type == (int)MessageBoxType.OK)
+                if (type == MessageBoxType.OK)
                     ReChargeController.DispatchRecharge(eEventName.ReChargeShow, DonateType.ShanTao);
             }
         });
@@ -269,7 +269,7 @@ public class GalaxyBattleView : BaseView
             btns = Lang.get("cancelOrSure"),
             content = Lang.get("RMBNotEnough"),
             callback = delegate (int type, object[] arg) {
-                if(type == (int)MessageBoxType.OK)
+                if(type == MessageBoxType.OK)
                 ReChargeController.DispatchRecharge(eEventName.ReChargeShow);
             }
         });
@@ -285,7 +285,7 @@ public class GalaxyBattleView : BaseView
             conditionNum = "x" + GalaxyBattleModel.inst.ResetWaitTimeCost,
             conditionLabel = Lang.get("spend"),
             callback = delegate (int type, object[] args1) {
-                if (type == (int)MessageBoxType.OK)
+                if (type == MessageBoxType.OK)
                 {
                     if (GalaxyBattleModel.inst.ResetWaitTimeCost <= UserInfoModel.inst.RMB)
                     {
@@ -293,7 +293,7 @@ public class GalaxyBattleView : BaseView
                         {
                             if (msg.Cmd.Equals("r_ok"))
                             {
-                                string back = (msg.getValue("msg") as ErlType).getValueString();
+                                string back = msg.getValue("msg").getValueString();
                                 if (back.Equals("ok"))
                                 {
                                     //扣费
@@ -333,7 +333,7 @@ public class GalaxyBattleView : BaseView
             conditionNum = "x" + cost,
             conditionLabel = Lang.get("spend"),
             callback = delegate (int type, object[] args1) {
-                if (type == (int)MessageBoxType.OK)
+                if (type == MessageBoxType.OK)
                 {
                     if (cost <= UserInfoModel.inst.RMB)
                     {
@@ -341,7 +341,7 @@ public class GalaxyBattleView : BaseView
                         {
                             if (msg.Cmd.Equals("r_ok"))
                             {
-                                string back = (msg.getValue("msg") as ErlType).getValueString();
+                                string back = msg.getValue("msg").getValueString();
                                 if (back.Equals("ok"))
                                 {
                                     //扣费
@@ -383,7 +383,7 @@ public class GalaxyBattleView : BaseView
         {
             if (msg.Cmd.Equals("r_ok"))
             {
-                ErlType arr = msg.getValue("msg") as ErlType;
+                ErlType arr = msg.getValue("msg");
                 if (arr is ErlArray)
                 {
                     // The default cost of -1 marks a free refresh. Currency is deducted locally

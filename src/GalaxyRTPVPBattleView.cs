@@ -123,8 +123,8 @@ public class GalaxyRTPVPBattleView : BaseView
         mMineEmoji.SetActive(false);
         mOpponentEmoji.SetActive(false);
         mAutoBtnNormol = mAuto.normalSprite;
-        mBoxItemPre = ((InspectorDictionary)ViewInfo).TransfDic["BoxItem"];
-        mSkillPre = ((InspectorDictionary)ViewInfo).TransfDic["Skill"];
+        mBoxItemPre = ViewInfo.TransfDic["BoxItem"];
+        mSkillPre = ViewInfo.TransfDic["Skill"];
         // Start countdown length in seconds from config entry "7"; it also sizes the UI lock
         // timeouts.
         mCfgWaitFightTime = GameConfig.get<GalaxyRTPVPConfig>("7").num;
@@ -243,8 +243,8 @@ public class GalaxyRTPVPBattleView : BaseView
     void OnTeamGameOver(object[] args){
         LockUI(this + "-> OnTeamGameOver", true, "", mCfgWaitFightTime+4);
         if(BattleSceneManager.inst.Scene != null){
-            ((GameEvent)BattleSceneManager.inst.Scene).RemoveEvent(BattleDef.eEvent.SuperSkillBegin, OnSuperSkillBegin);
-            ((GameEvent)BattleSceneManager.inst.Scene).RemoveEvent(BattleDef.eEvent.SuperSkillEnd, OnSuperSkillEnd);
+            BattleSceneManager.inst.Scene.RemoveEvent(BattleDef.eEvent.SuperSkillBegin, OnSuperSkillBegin);
+            BattleSceneManager.inst.Scene.RemoveEvent(BattleDef.eEvent.SuperSkillEnd, OnSuperSkillEnd);
         }
         mIsRun = false;
         ResetSkillData();
@@ -342,8 +342,8 @@ public class GalaxyRTPVPBattleView : BaseView
         // object prints, so hits arriving after teardown do nothing.
         if (mSuperSkillHurt.ToString().Equals("null")) return;
         BattleEventArgs eventArg = args[0] as BattleEventArgs;
-        BattleSkillData skillData = ((object[])eventArg.OtherArgs)[1] as BattleSkillData;
-        BattleRoleDef.HurtData hurtData = ((object[])eventArg.OtherArgs)[2] as BattleRoleDef.HurtData;
+        BattleSkillData skillData = eventArg.OtherArgs[1] as BattleSkillData;
+        BattleRoleDef.HurtData hurtData = eventArg.OtherArgs[2] as BattleRoleDef.HurtData;
         // Only non-zero, non-healing hits from a super skill add to the running total; all other
         // hits are ignored.
         if (hurtData.Value == 0 || skillData.DB.useType != eBattleSkillUseType.SuperSkill || skillData.HurtType == eBattleSkillHurtType.Cure) return;
@@ -674,7 +674,7 @@ public class GalaxyRTPVPBattleView : BaseView
             return;
         }
 
-        if (!mRoleView.BattleRole.IsInFloor || (int)mRoleView.BattleRole.LimitUseSkill > 0)
+        if (!mRoleView.BattleRole.IsInFloor || mRoleView.BattleRole.LimitUseSkill > 0)
             return;
         
         if (BattleSceneManager.inst.LevelDB.IsAutoFightScene)

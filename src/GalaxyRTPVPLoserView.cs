@@ -12,9 +12,9 @@ public class GalaxyRTPVPLoserView : BaseViewWidgets
     protected override void Awake()
     {
         base.Awake();
-        this.OnCloesBtn = (FUIButton)base.transform.Find("BG/NO").GetComponent<FUIButton>();
-        this.OnOkbtn = (FUIButton)base.transform.Find("BG/OK").GetComponent<FUIButton>();
-        this.info = (FUILabel)base.transform.Find("BG/info").GetComponent<FUILabel>();
+        this.OnCloesBtn = base.transform.Find("BG/NO").GetComponent<FUIButton>();
+        this.OnOkbtn = base.transform.Find("BG/OK").GetComponent<FUIButton>();
+        this.info = base.transform.Find("BG/info").GetComponent<FUILabel>();
     }
 
     protected override void Start()
@@ -33,8 +33,8 @@ public class GalaxyRTPVPLoserView : BaseViewWidgets
             Close();
         });
 
-        ((FUILabel)this.OnCloesBtn.transform.Find("Label").GetComponent<FUILabel>()).setText(Lang.get("cancelSpace"));
-        ((FUILabel)this.OnOkbtn.transform.Find("Label").GetComponent<FUILabel>()).setText(Lang.get("sureSpace"));
+        this.OnCloesBtn.transform.Find("Label").GetComponent<FUILabel>().setText(Lang.get("cancelSpace"));
+        this.OnOkbtn.transform.Find("Label").GetComponent<FUILabel>().setText(Lang.get("sureSpace"));
 
         // The value from config "9" is shown in the surrender text.
         GalaxyRTPVPConfig config = GameConfig.get<GalaxyRTPVPConfig>("9");

@@ -114,7 +114,7 @@ public class GalaxyRTPVPMatchOpponentView : BaseViewWidgets
             // 战前准备
             GameNetBase.getNet<GalaxyRTPVPNet>().EnterBattleReady(msg =>
             {
-                ErlType value = (ErlType)msg.getValue("msg");
+                ErlType value = msg.getValue("msg");
                 if (this != null && value.getValueString().Equals("ok"))
                 {
                     mFight.gameObject.SetActive(false);
@@ -205,7 +205,7 @@ public class GalaxyRTPVPMatchOpponentView : BaseViewWidgets
 
         GameNetBase.getNet<GalaxyRTPVPNet>().LoginPvPServer(UserInfoModel.inst.Uid, msg =>
         {
-            string result = ((ErlType) msg.getValue("msg")).getValueString ();
+            string result = ( msg.getValue("msg")).getValueString ();
 
             if (result.Equals ("ok"))
             {
@@ -322,7 +322,7 @@ public class GalaxyRTPVPMatchOpponentView : BaseViewWidgets
                     // 战前准备
                     GameNetBase.getNet<GalaxyRTPVPNet>().EnterBattleReady(msg =>
                     {
-                        ErlType value = (ErlType)msg.getValue("msg");
+                        ErlType value = msg.getValue("msg");
                         if (this != null && value.getValueString().Equals("ok"))
                         {
                             mFight.gameObject.SetActive(false);
@@ -372,7 +372,7 @@ public class GalaxyRTPVPMatchOpponentView : BaseViewWidgets
         {
             showRoleEx.LoadedAssets.transform.localPosition = Vector3.zero;
         }
-        GameObject model = (showRoleEx as Component).gameObject;
+        GameObject model = showRoleEx.gameObject;
         Utils.setParent(model.transform, parent, true);
         model.transform.localPosition = Vector3.zero;
         model.name = config.Sid;

@@ -81,12 +81,12 @@ public class GalaxyRTPVPNet : GameNetBase
 
     private void OnReceiveFrameSync(ErlKVMessage pack, Connect conn)
     {
-        int frame = ((pack.getValue("frame") as ErlType).getValueString()).ToInt();
+        int frame = (pack.getValue("frame").getValueString()).ToInt();
         ErlArray actions = pack.getValue("actions") as ErlArray;
         List<BattleCmdDataItem> items = new List<BattleCmdDataItem>();
         for (int i = 0; i < actions.Value.Length; i++)
         {
-            ErlType ty = actions.Value[i] as ErlType;
+            ErlType ty = actions.Value[i];
 
             // Each command's bytes must be read in the order head, body, role uid, args. This is
             // the same layout ExecuteCmd writes.
@@ -315,7 +315,7 @@ public class GalaxyRTPVPNet : GameNetBase
 
             LoginPvPServer(UserInfoModel.inst.Uid, new CallBack<ErlKVMessage>((msg1) =>
             {
-                string sResult = (msg1.getValue("msg") as ErlType).getValueString();
+                string sResult = msg1.getValue("msg").getValueString();
                 if (sResult.Equals("ok"))
                 {
                     Log.l("登录PVP 服务器成功0");
@@ -325,7 +325,7 @@ public class GalaxyRTPVPNet : GameNetBase
                     {
                         Log.l("登录PVP 服务器成功1");
 
-                        ErlType bountType = msg.getValue("msg") as ErlType;
+                        ErlType bountType = msg.getValue("msg");
                         if (bountType is ErlString) MatchOpponent(call);
                         else
                         {
@@ -568,7 +568,7 @@ public class GalaxyRTPVPNet : GameNetBase
         {
             if (msg.Cmd.Equals("r_ok"))
             {
-                string sResult = (msg.getValue("msg") as ErlType).getValueString();
+                string sResult = msg.getValue("msg").getValueString();
                 if (sResult.Equals("ok"))
                 {
                     Log.l("断开PVP 服务器成功");
@@ -632,7 +632,7 @@ public class GalaxyRTPVPNet : GameNetBase
     public void GiveUp()
     {
         ErlKVMessage send = new ErlKVMessage("/sgame_center/single_cross_pvp/giveup");
-        Access(send, (CallBack<ErlKVMessage>)null, GalaxyRTPVPModel.Inst.PvpServerData.ip, GalaxyRTPVPModel.Inst.PvpServerData.port);
+        Access(send, null, GalaxyRTPVPModel.Inst.PvpServerData.ip, GalaxyRTPVPModel.Inst.PvpServerData.port);
     }
     public void SendEmoji(string emoji, CallBack<ErlKVMessage> call)
     {
@@ -679,7 +679,7 @@ public class GalaxyRTPVPNet : GameNetBase
         {
             if (kvMsg.Cmd.Equals("r_ok"))
             {
-                string sResult = (kvMsg.getValue("msg") as ErlType).getValueString();
+                string sResult = kvMsg.getValue("msg").getValueString();
                 if (sResult.Equals("ok"))
                 {
                     // call is invoked without a null check, so a callback is required.
@@ -838,7 +838,7 @@ public class GalaxyRTPVPNet : GameNetBase
             // ranking.
             statueModel.rankList.Clear();
 
-            ErlType array = msg.getValue("msg") as ErlType;
+            ErlType array = msg.getValue("msg");
             if (array is ErlArray)
             {
                 ErlArray ary = array as ErlArray;
@@ -863,7 +863,7 @@ public class GalaxyRTPVPNet : GameNetBase
                         data.peakPwoer = val.Value[8].getValueString().ToInt();
                         // The win rate is rounded to two decimals before scaling. For example, 7
                         // wins of 9 gives 0.78, shown as 78%. A player with no fights shows 0%.
-                        data.winpercent = data.fightNum <= 0 ? "0%" : string.Format("{0}%", Math.Round((float)data.winNum / (float)data.fightNum, 2) * 100);
+                        data.winpercent = data.fightNum <= 0 ? "0%" : string.Format("{0}%", Math.Round(data.winNum / (float)data.fightNum, 2) * 100);
                         // The rank comes from list order, so the server must send entries already
                         // sorted.
                         data.rank = i + 1;

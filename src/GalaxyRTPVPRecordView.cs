@@ -87,7 +87,7 @@ public class GalaxyRTPVPRecordView : BaseViewWidgets
         GalaxyRTPVPUserInfoData info = GalaxyRTPVPModel.Inst.UserInfoData;
         // Rounded to two decimals before scaling, so the percentage is whole: 7 wins of 9 gives
         // 0.78 and shows "78%". Zero fights returns "0%" and avoids dividing by zero.
-        if (info.TotalFightNum > 0) return string.Format("{0}%", Math.Round((double)((float)info.WinNum / (float)info.TotalFightNum), 2) * 100);
+        if (info.TotalFightNum > 0) return string.Format("{0}%", Math.Round((double)(info.WinNum / (float)info.TotalFightNum), 2) * 100);
         else return "0%";
     }
 }

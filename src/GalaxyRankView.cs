@@ -169,7 +169,7 @@ public class GalaxyWeekRankAwardView : BaseViewWidgets
     protected override void Start()
     {
         base.Start();
-        mCommonItem = (Transform)RootView.ViewInfo.DicGet("Item");
+        mCommonItem = RootView.ViewInfo.DicGet("Item");
         mScroll.AddEvent(eFUIScrollViewEvent.Init, OnInitItem);
         mScroll.AddEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
 

@@ -105,7 +105,7 @@ public class GalaxyRealRankAwardView : BaseViewWidgets
             mArenaMoreCoin.load(GameUtils.GetIconPathByGoodsResType((Def.GoodsResType)con2.awards[0][0]),
                                                 null, true);
             mArenaMoreCoinCount.setText("x" + con2.awards[0][2]);
-            mCoin.load(GameUtils.GetIconPathByGoodsResType((Def.GoodsResType)(int)con2.awards[1][0]),
+            mCoin.load(GameUtils.GetIconPathByGoodsResType((Def.GoodsResType)con2.awards[1][0]),
                                                 null, true);
             mCoinCount.setText("x" + con2.awards[1][2]);
         }
@@ -154,7 +154,7 @@ public class GalaxyRealRankAwardView : BaseViewWidgets
         trans.Find("arenaMoreCoin").GetComponent<FUITexture>().load(GameUtils.GetIconPathByGoodsResType((Def.GoodsResType)con.awards[0][0]),
                                                 null, true);
         trans.Find("arenaMoreCoin/count").GetComponent<FUILabel>().setText("x" + con.awards[0][2]);
-        trans.Find("coin").GetComponent<FUITexture>().load(GameUtils.GetIconPathByGoodsResType((Def.GoodsResType)(int)con.awards[1][0]),
+        trans.Find("coin").GetComponent<FUITexture>().load(GameUtils.GetIconPathByGoodsResType((Def.GoodsResType)con.awards[1][0]),
                                                 null, true);
         trans.Find("coin/count").GetComponent<FUILabel>().setText("x" + con.awards[1][2]);
     }

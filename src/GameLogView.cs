@@ -58,7 +58,7 @@ public class GameLogView : BaseViewWidgets
         integralObj = transform.Find("LogPanel/ArenaPoint").gameObject;
         integralLab = integralObj.transform.Find("scoreBg/score").GetComponent<FUILabel>();
         // The reward item prefab comes from the view's inspector dictionary under "CommonItem".
-        itemPrefab = ((InspectorDictionary)ViewInfo).DicGet("CommonItem");
+        itemPrefab = ViewInfo.DicGet("CommonItem");
         // Both effects start hidden; ShowView turns on the one that fits the result.
         L_winEffect.SetActive(false);
         L_failEffect.SetActive(false);

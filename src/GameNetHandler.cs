@@ -216,7 +216,7 @@ public class GameNetHandler
         Connect _conn = (Connect)args[2];
         if (!IsMineConn(_conn)) return;
         // The reply is matched by the command it answers, not by its own Cmd.
-        string _cmd = ((ErlType)_msg.getValue("sendMsgCmd")).getValueString();
+        string _cmd = _msg.getValue("sendMsgCmd").getValueString();
         if (Log.LogEnableType == Log.eLogEnableType.All)
             Log.l("ReceiveMsg[" + _cmd + "]", _msg.getLogStr(), mIp + ":" + mPort);
         AccessMsgCount--;

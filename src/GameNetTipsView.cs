@@ -216,7 +216,7 @@ public class GameNetTipsView : BaseView
             UI_Msg.SetActive(false);
             callback();
         };
-        ((UILabel)UI_Msg_Sure.UI_Label).text = btn; ;
+        UI_Msg_Sure.UI_Label.text = btn; ;
     }
     public void ReleaseAndShowLogin(bool isRestart)
     {
@@ -269,7 +269,7 @@ public class GameNetTipsView : BaseView
         // Only a string "msg" value produces a tip; other replies are ignored.
         if (_msg.getValue("msg") is ErlString)
         {
-            msg = ((ErlType)(_msg.getValue("msg") as ErlString)).getValueString();
+            msg = ((_msg.getValue("msg") as ErlString)).getValueString();
             GameUtils.receiveTipsHandler(msg);
         }
     }

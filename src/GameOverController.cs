@@ -545,7 +545,7 @@ public class GameOverController : BaseController
             GameNetBase.getNet<BattleNet>().MissYarnGameOver(delegate(GameOverData data)
             {
                 this.OnOver(data);
-                MissYarnModel.inst.UseBuff((int)1);
+                MissYarnModel.inst.UseBuff(1);
                 // A result of zero or less stores the returned integral in fightMove.
                 if (data.Result <= 0)
                 {

@@ -895,7 +895,7 @@ public class GameOverView : BaseView
                     BattleSceneManager.inst.RolesDic[i].Values.CopyTo(_arr, 0);
                     for (int j = 0; j < _arr.Length; j++)
                     {
-                        ((GameEvent)_arr[j].BattleRole).Dispose();
+                        _arr[j].BattleRole.Dispose();
                     }
                 }
                 //如果只是层数加1，int值不变大，无法通过add和change进行监听，所以单独处理的

@@ -230,7 +230,7 @@ public class GameStoreModel : BaseModel, IIconTips
 	public int SociatySalePrice (int price)
 	{
 		//公会特权折扣
-		float p = (float)price * (float)mSociatySale + 0.5f;
+		float p = price * mSociatySale + 0.5f;
 		// Casting to int truncates, so adding 0.5 first rounds to nearest for positive prices: 100
 		// at a rate of 0.85 gives 85.5, which becomes 85; 99 at 0.85 gives 84.65, which becomes
 		// 84.

@@ -248,7 +248,7 @@ public class GameStoreNet : GameNetBase
                             return;
                     }
                     if (msg.getValue("msg") is ErlArray)
-                        mCallBack((StoreData)resolveMsg(msg.getValue("msg") as ErlArray));
+                        mCallBack(resolveMsg(msg.getValue("msg") as ErlArray));
                     mCallBack = null;
                     CurrentType = StoreType.NULL;
                 }
@@ -258,7 +258,7 @@ public class GameStoreNet : GameNetBase
                     // never told about a failed refresh.
                     if (msg.getValue("msg") is ErlArray)
                     {
-                        fCallBack((StoreData)resolveMsg(msg.getValue("msg") as ErlArray));
+                        fCallBack(resolveMsg(msg.getValue("msg") as ErlArray));
                     }
                     fCallBack = null;
                     CurrentType = StoreType.NULL;
@@ -283,7 +283,7 @@ public class GameStoreNet : GameNetBase
                 }
                 else if (bCallBack != null)
                 {
-                    ErlType erlType = msg.getValue("msg") as ErlType;
+                    ErlType erlType = msg.getValue("msg");
                     if (erlType is ErlArray)
                     {
                         ErlArray tmpArray = erlType as ErlArray;
@@ -301,7 +301,7 @@ public class GameStoreNet : GameNetBase
                 if (m_callBack != null)
                 {
                     // The reply value is a percentage, e.g. "85" is stored as 0.85.
-                    GameStoreModel.inst.mSociatySale = Utils.StrToFloat((msg.getValue("msg") as ErlType).getValueString()) / 100f;
+                    GameStoreModel.inst.mSociatySale = Utils.StrToFloat(msg.getValue("msg").getValueString()) / 100f;
                     m_callBack();
                     m_callBack = null;
                 }

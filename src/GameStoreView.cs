@@ -91,7 +91,7 @@ public class GameStoreView : BaseView
         StoreItem = transform.Find("Item").gameObject;
         StoreItem.SetActive(false);
 
-        Item = ((InspectorDictionary)ViewInfo).TransfDic["Item"].gameObject;
+        Item = ViewInfo.TransfDic["Item"].gameObject;
 
         autoSellPanel.gameObject.SetActive(false);
         resouceTipPanel.gameObject.SetActive(false);
@@ -1367,7 +1367,7 @@ public class GameStoreView : BaseView
         currentGoodsInst = goodsInst;
         // Buy results come back through the Close event of the buy view and are handled in
         // BuyResult.
-        m_StoreBuyView = this.GetWidgets<StoreBuyView>(((InspectorDictionary)ViewInfo).TransfDic["buy"], transform);
+        m_StoreBuyView = this.GetWidgets<StoreBuyView>(ViewInfo.TransfDic["buy"], transform);
         m_StoreBuyView.Init(goods);
         m_StoreBuyView.AddEvent(eCommonEvent.Close, BuyResult);
     }
@@ -1375,7 +1375,7 @@ public class GameStoreView : BaseView
     void OtherBuyGoods(StoreType type, GameObject goodsInst, GoodsData goods, CallBack call = null)
     {
         currentGoodsInst = goodsInst;
-        m_otherStoreBuyView = this.GetWidgets<OtherStoreBuyView>(((InspectorDictionary)ViewInfo).TransfDic["otherBuy"], transform);
+        m_otherStoreBuyView = this.GetWidgets<OtherStoreBuyView>(ViewInfo.TransfDic["otherBuy"], transform);
         m_otherStoreBuyView.InitBuyView(type, goods, call);
 
 
@@ -2419,7 +2419,7 @@ public class GameStoreView : BaseView
         if (time > 0)
         {
             SetTimeout.remove(RefreshStoreData);
-            SetTimeout.add((float)time, RefreshStoreData);
+            SetTimeout.add(time, RefreshStoreData);
         }
     }
 

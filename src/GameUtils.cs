@@ -165,7 +165,7 @@ public static class GameUtils
 	/// </summary>
 	public static GameObject AddChild(GameObject child, Transform parent)
 	{
-		GameObject go = UnityEngine.Object.Instantiate(child) as GameObject;
+		GameObject go = UnityEngine.Object.Instantiate(child);
 		if(parent != null)
 			go.transform.SetParent(parent, false);
 		return go;
@@ -484,7 +484,7 @@ public static class GameUtils
 		int maxWidth = 1000;
 		if(tex.width > maxWidth)
 		{
-			float scaleTex = (float)tex.width/(float)tex.height;
+			float scaleTex = tex.width/(float)tex.height;
 			
 			// Height is truncated toward zero by the int cast.
 			TextureScale.Bilinear(tex,maxWidth,(int)(maxWidth / scaleTex));

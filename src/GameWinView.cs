@@ -959,9 +959,9 @@ public class GameWinView : BaseViewWidgets
             // OnArenaMoreBoxClick.
             int cost = 10;
             if (_conf != null) {
-                cost = (int)_conf.OpenBoxCost;
+                cost = _conf.OpenBoxCost;
             }
-            ((UILabel)W_arenaMoreInfo.Find("tips").GetComponent<FUILabel>()).text = Lang.@get("ScriptLang_265") + cost + Lang.@get("ScriptLang_266");
+            W_arenaMoreInfo.Find("tips").GetComponent<FUILabel>().text = Lang.@get("ScriptLang_265") + cost + Lang.@get("ScriptLang_266");
             W_arenaMoreInfo.Find("box").GetComponent<FUIButton>().OnClickCallback = OnArenaMoreBoxClick;
         }else if (LevelDB.type == Def.eSceneType.GuardAthena) {
             GlobalEvent.dispatch(eGuardAthenaEvent.GuardGameOver);
@@ -1040,7 +1040,7 @@ public class GameWinView : BaseViewWidgets
         ArenaMoreOtherCconfig _conf = GameConfig.get<ArenaMoreOtherCconfig>("1");
         int cost = 10;
         if (_conf != null) {
-            cost = (int)_conf.OpenBoxCost;
+            cost = _conf.OpenBoxCost;
         }
 
         //判断是否有钱
@@ -1077,7 +1077,7 @@ public class GameWinView : BaseViewWidgets
                 //处理宝箱宝箱数据
                 UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.rmb, cost);
                 go.GetComponent<UISprite>().spriteName = "box_open_1";
-                ((UIButton)go.GetComponent<FUIButton>()).normalSprite = "box_open_1";
+                go.GetComponent<FUIButton>().normalSprite = "box_open_1";
 
                 ErlArray erlArray = args as ErlArray;
                 List<AwardData> _awards = new List<AwardData>();
@@ -1164,7 +1164,7 @@ public class GameWinView : BaseViewWidgets
                 LevelData _data = LevelModel.inst.GetLevelDataByLevelId(LevelDB.id);
                 // A CType of 0 counts as a normal PVE path; any other value counts as the Npve
                 // path.
-                SDrop.PathType pathType = _data.CType == ((sbyte)0) ? SDrop.PathType.CommonFuben : SDrop.PathType.EliteFuben;
+                SDrop.PathType pathType = _data.CType == 0 ? SDrop.PathType.CommonFuben : SDrop.PathType.EliteFuben;
                 return ActivityModel.inst.DoubleDropCheckItem(cfg,pathType);
             }
             case Def.eSceneType.GuardAthena:
@@ -1205,7 +1205,7 @@ public class GameWinView : BaseViewWidgets
 
     void ShowArenaMoreAward() {
         mArenaMoreAward.gameObject.SetActive(true);
-        UIGrid awards = ((UIGrid)mArenaMoreAward.Find("grid").GetComponent<UIGrid>());
+        UIGrid awards = mArenaMoreAward.Find("grid").GetComponent<UIGrid>();
 
         // Items, diamonds, copper and arena activity are each added only when present, and the
         // grid is laid out as each icon loads.
@@ -1343,7 +1343,7 @@ public class GameWinView : BaseViewWidgets
         if (LevelDB.type == Def.eSceneType.EmFuBen) {
             // Assumes starCondition has at least as many entries as W_starCon has children.
             for (int i = 0; i < W_starCon.childCount; i++) {
-                ((UILabel)W_starCon.GetChild(i).GetComponentInChildren<FUILabel>()).text = LevelDB.starCondition[i];
+                W_starCon.GetChild(i).GetComponentInChildren<FUILabel>().text = LevelDB.starCondition[i];
             }
         }
         //新手战斗不需要显示星级

@@ -29,7 +29,7 @@ public class GetUserPveNet : GameNetBase
         // Replies that are not "r_ok" are ignored.
         if (msg.Cmd == null || msg.Cmd != "r_ok") return;
 
-        ErlType _msg = msg.getValue("msg") as ErlType;
+        ErlType _msg = msg.getValue("msg");
         if (_msg is ErlArray)
         {
             ErlArray _array = _msg as ErlArray;

@@ -104,7 +104,7 @@ public class GiftPakageInfoView : BaseViewWidgets
 
         // Creates a new CommonItem from the view's template and records it in nodeList at this
         // index so the scroll view can reuse it later.
-        CommonItem com = RootView.GetWidgets<CommonItem>(((InspectorDictionary)ViewInfo).TransfDic["CommonItem"], UI_ScrollView.transform);
+        CommonItem com = RootView.GetWidgets<CommonItem>(ViewInfo.TransfDic["CommonItem"], UI_ScrollView.transform);
         ItemUtils.LoadAwardItem(com, item, new GeneralCommonInfo() { C_IsClick = true, C_Scroll = true }, (go, info) => 
             { 
             }
@@ -125,7 +125,7 @@ public class GiftPakageInfoView : BaseViewWidgets
         AwardData item = goodsData.awardDatas[index];
         CommonItem com = go.GetComponent<CommonItem>();
         if (com == null)
-            com = RootView.GetWidgets<CommonItem>(((InspectorDictionary)ViewInfo).TransfDic["CommonItem"], UI_ScrollView.transform);
+            com = RootView.GetWidgets<CommonItem>(ViewInfo.TransfDic["CommonItem"], UI_ScrollView.transform);
 
         ItemUtils.LoadAwardItem(com, item, new GeneralCommonInfo() { C_IsClick = true, C_Scroll = true }, (go1, info) => 
             {

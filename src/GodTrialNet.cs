@@ -11,7 +11,7 @@ class GodTrialNet : GameNetBase {
 	}
 
 	void OnReceiveKicked (ErlKVMessage kvmsg, Connect arg1) {
-		ErlType erlMsg = (ErlType)kvmsg.getValue ("msg");
+		ErlType erlMsg = kvmsg.getValue ("msg");
 		string fbIdStr = erlMsg.getValueString ();
 
 		// A kick is raised only for trials already held in mFBDatas; a kick for an unknown trial
@@ -32,16 +32,16 @@ class GodTrialNet : GameNetBase {
 		if (arr != null && arg0.Value.Count > 1) {
 			ChatBaseData data = new ChatBaseData();
 			int index = 0;
-			int type = ((ErlType)arr.Value [index++]).getValueString ().ToInt();
-			data.user.Title = ((ErlType)arr.Value [index++]).getValueString ().ToInt();
-			data.user.Uid = ((ErlType)arr.Value [index++]).getValueString ();
-			data.user.Nickname = ((ErlType)arr.Value [index++]).getValueString ();
-			data.user.Style = ((ErlType)arr.Value [index++]).getValueString ();
-			data.user.Lv = ((ErlType)arr.Value [index++]).getValueString ().ToInt ();
-			data.user.vip = ((ErlType)arr.Value [index++]).getValueString ().ToInt ();
-			data.teamID = ((ErlType)arr.Value [index++]).getValueString();
-			string text = ((ErlType)arr.Value [index++]).getValueString ();
-			data.GodTrialFBId = ((ErlType)arr.Value [index++]).getValueString ().ToInt ();
+			int type = (arr.Value [index++]).getValueString ().ToInt();
+			data.user.Title = (arr.Value [index++]).getValueString ().ToInt();
+			data.user.Uid = (arr.Value [index++]).getValueString ();
+			data.user.Nickname = (arr.Value [index++]).getValueString ();
+			data.user.Style = (arr.Value [index++]).getValueString ();
+			data.user.Lv = (arr.Value [index++]).getValueString ().ToInt ();
+			data.user.vip = (arr.Value [index++]).getValueString ().ToInt ();
+			data.teamID = (arr.Value [index++]).getValueString();
+			string text = (arr.Value [index++]).getValueString ();
+			data.GodTrialFBId = (arr.Value [index++]).getValueString ().ToInt ();
 			data.chatContent = Lang.get ("god_trial_join_now", data.user.Nickname, text);
 			data.time = STime.getNowUnixTime ();
 			DateTime time = STime.getNowDateTime ();
@@ -74,19 +74,19 @@ class GodTrialNet : GameNetBase {
 			for(int i=0;i<arrMsg.Value.Length;i++) {
 				ErlArray oneFB = (ErlArray)arrMsg.Value[i];
 
-				int fbId = ((ErlType)oneFB.Value [0]).getValueString().ToInt();
+				int fbId = (oneFB.Value [0]).getValueString().ToInt();
 
 				ErlArray dataArr = (ErlArray)oneFB.Value [1];
 				
-				int haveJoinCount = ((ErlType)dataArr.Value[0]).getValueString().ToInt();
+				int haveJoinCount = dataArr.Value[0].getValueString().ToInt();
 				FBTeamInfo teamInfo = new FBTeamInfo();
-				if ((ErlType)dataArr.Value[1] is ErlArray) {
+				if (dataArr.Value[1] is ErlArray) {
 					ErlArray teamArr = (ErlArray)dataArr.Value[1];
 
-					teamInfo.mTeamId = ((ErlType)teamArr.Value[0]).getValueString();
+					teamInfo.mTeamId = teamArr.Value[0].getValueString();
 					ErlArray heroInfo = (ErlArray)teamArr.Value[1];
-					int hero1 = ((ErlType)heroInfo.Value[0]).getValueString().ToInt();
-					int hero2 = ((ErlType)heroInfo.Value[1]).getValueString().ToInt();
+					int hero1 = heroInfo.Value[0].getValueString().ToInt();
+					int hero2 = heroInfo.Value[1].getValueString().ToInt();
 					// Both heroes are recorded once each so that repeated loads add no duplicates.
 					if (!GodTrialModel.inst.InTeamHeros.Contains(hero1))
 						GodTrialModel.inst.InTeamHeros.Add(hero1);
@@ -130,7 +130,7 @@ class GodTrialNet : GameNetBase {
 		// String replies are error codes; only an array reply rebuilds the suggestion list and
 		// runs the callback, so on any error the callback never fires.
 		if (kvMsg.Cmd.Equals ("r_ok")) {
-			ErlType erlMsg = (ErlType)kvMsg.getValue ("msg");
+			ErlType erlMsg = kvMsg.getValue ("msg");
 			string SMsg = erlMsg.getValueString ();
 			if (SMsg.Equals ("fb_id_input_error")) {
 				Log.error("fb_id_input_error");
@@ -154,21 +154,21 @@ class GodTrialNet : GameNetBase {
 				for (int i = 0; i < SArray.Value.Length; i++) {
 					FBTeamInfo fbTeamInfo = new FBTeamInfo();
 					ErlArray OneTeamArr = (ErlArray)SArray.Value [i];
-					fbTeamInfo.mCaptainName = ((ErlType)OneTeamArr.Value [0]).getValueString ();
+					fbTeamInfo.mCaptainName = (OneTeamArr.Value [0]).getValueString ();
 					// Suggested team layout is [captainName, members, teamId]; the team id is the
 					// third element.
-					fbTeamInfo.mTeamId = ((ErlType)OneTeamArr.Value [2]).getValueString ();
+					fbTeamInfo.mTeamId = (OneTeamArr.Value [2]).getValueString ();
 					ErlArray memberArr = (ErlArray)OneTeamArr.Value [1];
 					for (int j = 0; j < memberArr.Value.Length; j++) {
 						ErlArray memArr = (ErlArray)memberArr.Value [j];
 						FBMember member = new FBMember ();
-						member.mPos = ((ErlType)memArr.Value [0]).getValueString ().ToInt ();
+						member.mPos = (memArr.Value [0]).getValueString ().ToInt ();
 						// A computer-controlled member has no real icon and gets icon "1", the
 						// same icon used for generated members elsewhere.
-						if (((ErlType)memArr.Value [1]).getValueString().Equals("npc")) {
+						if ((memArr.Value [1]).getValueString().Equals("npc")) {
 							member.mIcon = "1";
 						}else {
-							member.mIcon = ((ErlType)memArr.Value [1]).getValueString ();
+							member.mIcon = (memArr.Value [1]).getValueString ();
 						}
 						fbTeamInfo.mMembers.Add (member);
 					}
@@ -276,7 +276,7 @@ class GodTrialNet : GameNetBase {
 
 		Access (kv, delegate(ErlKVMessage kvmsg) {
 			if(kvmsg.Cmd.Equals("r_ok")) {
-				ErlType erlMsg = (ErlType)kvmsg.getValue("msg");
+				ErlType erlMsg = kvmsg.getValue("msg");
 				if(erlMsg is ErlString) {
 					ErlString ss = (ErlString)kvmsg.getValue("msg");
 					string SMsg = ss.getValueString();
@@ -326,7 +326,7 @@ class GodTrialNet : GameNetBase {
 		int index = 0;
 		ErlArray memberFhame, memberRange;
 		if (SpecifyTeamId == null) {
-			teamInfo.mTeamId = ((ErlType)arr.Value[index++]).getValueString();
+			teamInfo.mTeamId = arr.Value[index++].getValueString();
 			ErlArray members = (ErlArray) arr.Value[index]; 
 			memberFhame = (ErlArray) members.Value[0];
 			memberRange = (ErlArray) members.Value[1];
@@ -379,9 +379,9 @@ class GodTrialNet : GameNetBase {
 			ErlArray oneMember = (ErlArray)membersErl.Value [i];
 			if (oneMember.Value.Length == 3) {
 				//老成员
-				if (((ErlType)oneMember.Value [0]).getValueString().Equals("npc")) {
+				if ((oneMember.Value [0]).getValueString().Equals("npc")) {
 					//npc成员
-					string npcPos = ((ErlType)oneMember.Value [1]).getValueString();
+					string npcPos = (oneMember.Value [1]).getValueString();
 					// A name is generated on the client for each unnamed slot; it is reported back
 					// through SendNpcInfo so later reads arrive as the saved-string form instead
 					// of "npc" and the name stays the same.
@@ -390,14 +390,14 @@ class GodTrialNet : GameNetBase {
 					for (int j = 0; j < heroS.Value.Length; j++) {
 						ErlArray heroInfo = (ErlArray)heroS.Value [j];
 						FBHeroInfo hero = new FBHeroInfo ();
-						roleSkinModel.DataAnalysisBy (((ErlType)heroInfo.Value [0]).getValueString (), ref hero);
-						hero.mLevel = ((ErlType)heroInfo.Value [1]).getValueString ().ToInt ();
-						hero.mRank = ((ErlType)heroInfo.Value [2]).getValueString ().ToInt ();
-						hero.mStar = ((ErlType)heroInfo.Value [3]).getValueString ().ToInt ();
+						roleSkinModel.DataAnalysisBy ((heroInfo.Value [0]).getValueString (), ref hero);
+						hero.mLevel = (heroInfo.Value [1]).getValueString ().ToInt ();
+						hero.mRank = (heroInfo.Value [2]).getValueString ().ToInt ();
+						hero.mStar = (heroInfo.Value [3]).getValueString ().ToInt ();
 						member.mHeros.Add (hero);
 					}
 
-					if (((ErlType)oneMember.Value[0]).getValueString().Equals("npc")) {
+					if (oneMember.Value[0].getValueString().Equals("npc")) {
 						//拼装npc数据准备发送到服务器
 						if (builder.Length > 0)
 							builder.Append (";");
@@ -418,37 +418,37 @@ class GodTrialNet : GameNetBase {
 						member.mPos = npcPos.ToInt ();
 					}
 				}else {
-					string npcInfo = ((ErlType)oneMember.Value[0]).getValueString();
+					string npcInfo = oneMember.Value[0].getValueString();
 					member = ParseNpcInfo(npcInfo);
-					member.mPos = ((ErlType)oneMember.Value [1]).getValueString ().ToInt ();
+					member.mPos = (oneMember.Value [1]).getValueString ().ToInt ();
 					ErlArray heroS = (ErlArray)oneMember.Value [2];
 					for (int j = 0; j < heroS.Value.Length; j++) {
 						ErlArray heroInfo = (ErlArray)heroS.Value [j];
 						FBHeroInfo hero = new FBHeroInfo ();
-						roleSkinModel.DataAnalysisBy (((ErlType)heroInfo.Value [0]).getValueString (), ref hero);
-						hero.mLevel = ((ErlType)heroInfo.Value [1]).getValueString ().ToInt ();
-						hero.mRank = ((ErlType)heroInfo.Value [2]).getValueString ().ToInt ();
-						hero.mStar = ((ErlType)heroInfo.Value [3]).getValueString ().ToInt ();
+						roleSkinModel.DataAnalysisBy ((heroInfo.Value [0]).getValueString (), ref hero);
+						hero.mLevel = (heroInfo.Value [1]).getValueString ().ToInt ();
+						hero.mRank = (heroInfo.Value [2]).getValueString ().ToInt ();
+						hero.mStar = (heroInfo.Value [3]).getValueString ().ToInt ();
 						member.mHeros.Add (hero);
 					}
 				}
 			}else {
 				//新成员
-				member.mID = ((ErlType)oneMember.Value[0]).getValueString();
+				member.mID = oneMember.Value[0].getValueString();
 				ErlArray roleInfo = (ErlArray)oneMember.Value[1];
-				member.mName = ((ErlType)roleInfo.Value[0]).getValueString();
-				member.mIcon = ((ErlType)roleInfo.Value[1]).getValueString();
-				member.mLevel = ((ErlType)roleInfo.Value[2]).getValueString().ToInt();
-				member.mPos = ((ErlType)oneMember.Value[2]).getValueString().ToInt();
+				member.mName = roleInfo.Value[0].getValueString();
+				member.mIcon = roleInfo.Value[1].getValueString();
+				member.mLevel = roleInfo.Value[2].getValueString().ToInt();
+				member.mPos = oneMember.Value[2].getValueString().ToInt();
 
 				ErlArray heroS = (ErlArray)oneMember.Value [3];
 				for (int j = 0; j < heroS.Value.Length; j++) {
 					ErlArray heroInfo = (ErlArray)heroS.Value [j];
 					FBHeroInfo hero = new FBHeroInfo ();
-					roleSkinModel.DataAnalysisBy (((ErlType)heroInfo.Value [0]).getValueString (), ref hero);
-					hero.mLevel = ((ErlType)heroInfo.Value [1]).getValueString ().ToInt ();
-					hero.mRank = ((ErlType)heroInfo.Value [2]).getValueString ().ToInt ();
-					hero.mStar = ((ErlType)heroInfo.Value [3]).getValueString ().ToInt ();
+					roleSkinModel.DataAnalysisBy ((heroInfo.Value [0]).getValueString (), ref hero);
+					hero.mLevel = (heroInfo.Value [1]).getValueString ().ToInt ();
+					hero.mRank = (heroInfo.Value [2]).getValueString ().ToInt ();
+					hero.mStar = (heroInfo.Value [3]).getValueString ().ToInt ();
 					member.mHeros.Add (hero);
 				}
 			}
@@ -488,7 +488,7 @@ class GodTrialNet : GameNetBase {
 
 		Access (kv, delegate(ErlKVMessage kvmsg) {
 			if(kvmsg.Cmd.Equals("r_ok")) {
-				ErlType erlMsg = kvmsg.getValue("msg") as ErlType;
+				ErlType erlMsg = kvmsg.getValue("msg");
 				string SMsg = erlMsg.getValueString();
 				if(SMsg.Equals("no_divine_team")) {
 					GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("god_trial_no_divine_team"));
@@ -683,7 +683,7 @@ class GodTrialNet : GameNetBase {
 
 		Access (kv, delegate(ErlKVMessage kvmsg) {
 			if(kvmsg.Cmd.Equals("r_ok")) {
-				ErlType erlMsg = (ErlType)kvmsg.getValue("msg");
+				ErlType erlMsg = kvmsg.getValue("msg");
 				if(erlMsg is ErlString) {
 					ErlString ss = (ErlString)kvmsg.getValue("msg");
 					string SMsg = ss.getValueString();

@@ -339,7 +339,7 @@ public class TeamAwardView : BaseViewWidgets
         for (int i = 0; i < config.teamAwards.Length; i++)
         {
             CommonItem item = GetWidgets<CommonItem>(mItem, mGrid);
-            ItemUtils.LoadAwardItem(item, (object[])config.teamAwards[i], new GeneralCommonInfo { C_IsClick = true, C_Scroll = true });
+            ItemUtils.LoadAwardItem(item, config.teamAwards[i], new GeneralCommonInfo { C_IsClick = true, C_Scroll = true });
         }
 
         mGrid.GetComponent<UIGrid>().enabled = true;

@@ -45,8 +45,8 @@ public class GoddessBoxView : BaseViewWidgets {
         mMustScrollView = this.find<UIScrollView>(transform, "Content/mustGain/awards");
         possibleGainTable = this.find<UIGrid>(transform, "Content/possibleGain/awards/Table");
         mPossScrollView = this.find<UIScrollView>(transform, "Content/possibleGain/awards");
-        Item = ((InspectorDictionary)RootView.ViewInfo).TransfDic["Item"];
-        GetAwardView = ((InspectorDictionary)RootView.ViewInfo).TransfDic["GetAward"];
+        Item = RootView.ViewInfo.TransfDic["Item"];
+        GetAwardView = RootView.ViewInfo.TransfDic["GetAward"];
         mBox.SetActive(true);
         mBoxTx.SetActive(false);
         // Routes the base close action through closeClickHandler, so every close path does the
@@ -346,7 +346,7 @@ public class GoddessBoxView : BaseViewWidgets {
         // When opened from AthenaBoxView, that view is shown again under the root before this one
         // closes.
         if (IsAthenaBoxCall) {
-            AthenaBoxView mAthenaBoxView = RootView.GetWidgets<AthenaBoxView>(((InspectorDictionary)RootView.ViewInfo).DicGet("AthenaBoxView"),RootView.transform);
+            AthenaBoxView mAthenaBoxView = RootView.GetWidgets<AthenaBoxView>(RootView.ViewInfo.DicGet("AthenaBoxView"),RootView.transform);
         }
         GuardAthenaView view = Facade.getModuleView<GuardAthenaController, GuardAthenaView>();
         // The red point may change after opens, so the main view rechecks it if it is loaded.

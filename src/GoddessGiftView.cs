@@ -54,32 +54,32 @@ public class GoddessGiftView : BaseViewWidgets
 	public override void Init()
 	{
 		base.Init();
-		g_close = find<FUIButton>(((Component)this).transform, "Content/close");
-		g_star = find<FUILabel>(((Component)this).transform, "Content/star/val");
-		g_skill = find<Transform>(((Component)this).transform, "Content/SkillPanel/Skill");
-		g_cards = find<UITable>(((Component)this).transform, "Content/cards/Table");
-		g_Lbtn = find<FUIButton>(((Component)this).transform, "Content/L");
-		g_Rbtn = find<FUIButton>(((Component)this).transform, "Content/R");
-		v_cardTemp = ((Component)((Component)this).transform.Find("Content/cardTemp")).gameObject;
+		g_close = find<FUIButton>(this.transform, "Content/close");
+		g_star = find<FUILabel>(this.transform, "Content/star/val");
+		g_skill = find<Transform>(this.transform, "Content/SkillPanel/Skill");
+		g_cards = find<UITable>(this.transform, "Content/cards/Table");
+		g_Lbtn = find<FUIButton>(this.transform, "Content/L");
+		g_Rbtn = find<FUIButton>(this.transform, "Content/R");
+		v_cardTemp = (this.transform.Find("Content/cardTemp")).gameObject;
 		v_cardTemp.SetActive(false);
 		// The skill view prefab is taken from the root view's inspector dictionary, so the
 		// "SkillView" key must be set there.
-		v_SkillView = ((InspectorDictionary)RootView.ViewInfo).TransfDic["SkillView"];
+		v_SkillView = RootView.ViewInfo.TransfDic["SkillView"];
 	}
 
 	protected override void Start()
 	{
 		base.Start();
-		g_close.OnClickCallback = (CallBack<GameObject>)delegate
+		g_close.OnClickCallback = delegate
 		{
 			Close();
 		};
 		g_Lbtn.OnClickCallback = new CallBack<GameObject>(OnClickPageBtn);
 		g_Rbtn.OnClickCallback = new CallBack<GameObject>(OnClickPageBtn);
 		g_star.setText(GuardAthenaModel.inst.TotalStar.ToString());
-		UIEventListener.Get(((Component)g_cards).gameObject).onDrag = new UIEventListener.VectorDelegate(onDrag);
-		UIEventListener.Get(((Component)g_cards).gameObject).onDragEnd = new UIEventListener.VoidDelegate(onDragEnd);
-		UIEventListener.Get(((Component)g_cards).gameObject).onDragStart = new UIEventListener.VoidDelegate(onDragStart);
+		UIEventListener.Get(g_cards.gameObject).onDrag = new UIEventListener.VectorDelegate(onDrag);
+		UIEventListener.Get(g_cards.gameObject).onDragEnd = new UIEventListener.VoidDelegate(onDragEnd);
+		UIEventListener.Get(g_cards.gameObject).onDragStart = new UIEventListener.VoidDelegate(onDragStart);
 	}
 
 	/// <summary>
@@ -102,12 +102,12 @@ public class GoddessGiftView : BaseViewWidgets
 
 	private void onDragStart(GameObject go)
 	{
-		StartX = ((Component)g_cards).transform.localPosition.x;
+		StartX = g_cards.transform.localPosition.x;
 	}
 
 	private void onDrag(GameObject go, Vector2 delta)
 	{
-		((Component)g_cards).transform.localPosition += new Vector3(delta.x, 0f, 0f);
+		g_cards.transform.localPosition += new Vector3(delta.x, 0f, 0f);
 	}
 
 	/// <summary>
@@ -117,7 +117,7 @@ public class GoddessGiftView : BaseViewWidgets
 	/// </summary>
 	private void onDragEnd(GameObject go)
 	{
-		float dragDistance = ((Component)g_cards).transform.localPosition.x - StartX;
+		float dragDistance = g_cards.transform.localPosition.x - StartX;
 		float x = StartX;
 		if (Mathf.Abs(dragDistance) > 100f)
 		{
@@ -153,13 +153,13 @@ public class GoddessGiftView : BaseViewWidgets
 				if (CurPage < MaxPage)
 				{
 					CurPage++;
-					x = ((Component)g_cards).transform.localPosition.x - MOVE_X;
+					x = g_cards.transform.localPosition.x - MOVE_X;
 				}
 			}
 			else if (obj.name.Equals("L") && CurPage > 1)
 			{
 				CurPage--;
-				x = ((Component)g_cards).transform.localPosition.x + MOVE_X;
+				x = g_cards.transform.localPosition.x + MOVE_X;
 			}
 			Move(x);
 		}
@@ -174,8 +174,8 @@ public class GoddessGiftView : BaseViewWidgets
 		if (!float.IsNaN(x))
 		{
 			IsMoveing = true;
-			iTween.MoveTo(((Component)g_cards).gameObject, iTween.Hash("islocal", true, "x", x, "time", 0.5));
-			DelayRun(0.5f, (CallBack)delegate
+			iTween.MoveTo(g_cards.gameObject, iTween.Hash("islocal", true, "x", x, "time", 0.5));
+			DelayRun(0.5f, delegate
 			{
 				IsMoveing = false;
 			});
@@ -191,23 +191,23 @@ public class GoddessGiftView : BaseViewWidgets
 	{
 		if (MaxPage <= 1)
 		{
-			((Component)g_Rbtn).gameObject.SetActive(false);
-			((Component)g_Lbtn).gameObject.SetActive(false);
+			g_Rbtn.gameObject.SetActive(false);
+			g_Lbtn.gameObject.SetActive(false);
 		}
 		else if (CurPage <= 1)
 		{
-			((Component)g_Rbtn).gameObject.SetActive(true);
-			((Component)g_Lbtn).gameObject.SetActive(false);
+			g_Rbtn.gameObject.SetActive(true);
+			g_Lbtn.gameObject.SetActive(false);
 		}
 		else if (CurPage >= MaxPage)
 		{
-			((Component)g_Rbtn).gameObject.SetActive(false);
-			((Component)g_Lbtn).gameObject.SetActive(true);
+			g_Rbtn.gameObject.SetActive(false);
+			g_Lbtn.gameObject.SetActive(true);
 		}
 		else
 		{
-			((Component)g_Rbtn).gameObject.SetActive(true);
-			((Component)g_Lbtn).gameObject.SetActive(true);
+			g_Rbtn.gameObject.SetActive(true);
+			g_Lbtn.gameObject.SetActive(true);
 		}
 	}
 
@@ -308,10 +308,10 @@ public class GoddessGiftView : BaseViewWidgets
 		NotBuyGiftDic.Clear();
 		// Old cards are cleared before the new ones are added. RefreshAllCardBuyBtn matches
 		// children to mConfigList by index, so the two must stay in the same order.
-		Utils.clearChild(((Component)g_cards).transform);
+		Utils.clearChild(g_cards.transform);
 		for (int k = 0; k < configList.Count; k++)
 		{
-			GameObject card = NGUITools.AddChild(((Component)g_cards).gameObject, v_cardTemp);
+			GameObject card = NGUITools.AddChild(g_cards.gameObject, v_cardTemp);
 			card.SetActive(true);
 			LoadCard(configList[k], card.transform);
 		}
@@ -336,7 +336,7 @@ public class GoddessGiftView : BaseViewWidgets
 		icon.load(config.icon);
 		if (!GameConfig.contains<SkillConfig>(config.id))
 		{
-			Debug.LogError((object)("SkillConfig not find id:" + config.id));
+			Debug.LogError(("SkillConfig not find id:" + config.id));
 			return;
 		}
 		SkillConfig skillConfig = GameConfig.get<SkillConfig>(config.id);
@@ -349,21 +349,21 @@ public class GoddessGiftView : BaseViewWidgets
 		int giftStageCfg = GuardAthenaModel.inst.GiftStageCfg;
 		if (lv >= config.openLimit[giftStageCfg].Length)
 		{
-			((UILabel)((Component)card.Find("cardInfo/lv")).GetComponent<FUILabel>()).text = Lang.get("hasMaxLv");
+			(card.Find("cardInfo/lv").GetComponent<FUILabel>()).text = Lang.get("hasMaxLv");
 		}
 		else if (config.isCount == 1)
 		{
-			((UILabel)((Component)card.Find("cardInfo/lv")).GetComponent<FUILabel>()).text = "Lv.1";
+			(card.Find("cardInfo/lv").GetComponent<FUILabel>()).text = "Lv.1";
 		}
 		else
 		{
-			((UILabel)((Component)card.Find("cardInfo/lv")).GetComponent<FUILabel>()).text = "Lv." + (lv + 1);
+			(card.Find("cardInfo/lv").GetComponent<FUILabel>()).text = "Lv." + (lv + 1);
 		}
 		// Locked or maxed cards get a blacked-out icon and no buy handler. The test is >=, the
 		// same as the locked group in InitCards.
 		if (lv >= config.openLimit[giftStageCfg].Length || config.openLimit[giftStageCfg][lv] >= GuardAthenaModel.inst.CurrentBount)
 		{
-			((UIWidget)icon).color = new Color(0f, 0f, 0f);
+			icon.color = new Color(0f, 0f, 0f);
 			return;
 		}
 		FUIButton buyBtn = find<FUIButton>(card, "cardInfo/buy");
@@ -400,42 +400,42 @@ public class GoddessGiftView : BaseViewWidgets
 		FUILabel buyLabel = find<FUILabel>(trans, "cardInfo/buy/label");
 		GiftSkillInfo info = default(GiftSkillInfo);
 		info.Sid = cfg.id;
-		info.Lv = ((UILabel)lvLabel).text;
+		info.Lv = lvLabel.text;
 		info.Name = GameConfig.get<SkillConfig>(cfg.id).name;
 		if (cfg.prop.Length != 0)
 		{
-			((UILabel)descLabel).text = cfg.desc.Replace("$0", cfg.prop[Mathf.Min(lv, cfg.prop.Length - 1)]);
+			descLabel.text = cfg.desc.Replace("$0", cfg.prop[Mathf.Min(lv, cfg.prop.Length - 1)]);
 			info.Desc = cfg.desc.Replace("$0", cfg.prop[Mathf.Max(lv - 1, 0)]);
 		}
 		else
 		{
-			((UILabel)descLabel).text = cfg.desc;
+			descLabel.text = cfg.desc;
 			info.Desc = cfg.desc;
 		}
 		if (lv >= cfg.openLimit[stage].Length)
 		{
-			((Component)buyBtn).gameObject.SetActive(false);
-			((Component)maxLvLabel).gameObject.SetActive(true);
+			buyBtn.gameObject.SetActive(false);
+			maxLvLabel.gameObject.SetActive(true);
 			maxLvLabel.setText(Lang.get("hasMaxLv"));
 			lvLabel.setText(Lang.get("hasMaxLv"));
-			((UILabel)limitLabel).text = "";
+			limitLabel.text = "";
 		}
 		else if (cfg.openLimit[stage][lv] >= GuardAthenaModel.inst.CurrentBount)
 		{
-			((UILabel)limitLabel).text = Lang.get("GuardAthenaView_ExchangeTips", cfg.openLimit[stage][lv].ToString());
+			limitLabel.text = Lang.get("GuardAthenaView_ExchangeTips", cfg.openLimit[stage][lv].ToString());
 			buyBtn.OnClickCallback = new CallBack<GameObject>(delegate(GameObject g)
 			{
 				BuyCard(g, cfg);
 			});
-			((UIButtonColor)buyBtn).enabled = false;
-			((Component)maxLvLabel).gameObject.SetActive(false);
-			((UILabel)maxLvLabel).text = "";
+			buyBtn.enabled = false;
+			maxLvLabel.gameObject.SetActive(false);
+			maxLvLabel.text = "";
 			bg.spriteName = "boder_gray";
 			descLabel.ClearBBCode();
 			GameUtils.SetChildDisable(trans.Find("cardInfo"), UIButtonColor.State.Disabled);
-			((UIWidget)icon).color = new Color(0f, 0f, 0f);
-			((UIWidget)descLabel).color = new Color(0.8f, 0.8f, 0.8f);
-			((UIWidget)buyLabel).color = new Color(0.8f, 0.8f, 0.8f);
+			icon.color = new Color(0f, 0f, 0f);
+			descLabel.color = new Color(0.8f, 0.8f, 0.8f);
+			buyLabel.color = new Color(0.8f, 0.8f, 0.8f);
 		}
 		else
 		{
@@ -444,13 +444,13 @@ public class GoddessGiftView : BaseViewWidgets
 			int cost = ((cfg.consume[GuardAthenaModel.inst.GiftStageCfg][2] != null) ? int.Parse(cfg.consume[GuardAthenaModel.inst.GiftStageCfg][2]) : int.Parse(cfg.consume[0][2]));
 			if (GuardAthenaModel.inst.TotalStar < cost)
 			{
-				((UIButtonColor)buyBtn).enabled = false;
-				((UIButtonColor)buyBtn).defaultColor = Color.black;
-				((UIWidget)((Component)buyBtn).GetComponent<UISprite>()).color = Color.black;
-				GameUtils.SetChildDisable(((Component)buyBtn).transform, UIButtonColor.State.Disabled);
+				buyBtn.enabled = false;
+				buyBtn.defaultColor = Color.black;
+				(buyBtn.GetComponent<UISprite>()).color = Color.black;
+				GameUtils.SetChildDisable(buyBtn.transform, UIButtonColor.State.Disabled);
 			}
-			((UILabel)maxLvLabel).text = "";
-			((UILabel)limitLabel).text = "";
+			maxLvLabel.text = "";
+			limitLabel.text = "";
 		}
 		m_skillView.UpdateSkill(info);
 	}
@@ -465,7 +465,7 @@ public class GoddessGiftView : BaseViewWidgets
 		{
 			return;
 		}
-		int childCount = ((Component)g_cards).transform.childCount;
+		int childCount = g_cards.transform.childCount;
 		for (int i = 0; i < mConfigList.Count; i++)
 		{
 			AthenaGiftConfig config = mConfigList[i];
@@ -473,8 +473,8 @@ public class GoddessGiftView : BaseViewWidgets
 			{
 				break;
 			}
-			Transform child = ((Component)g_cards).transform.GetChild(i);
-			FUIButton buyBtn = ((Component)child.Find("cardInfo/buy")).GetComponent<FUIButton>();
+			Transform child = g_cards.transform.GetChild(i);
+			FUIButton buyBtn = child.Find("cardInfo/buy").GetComponent<FUIButton>();
 			AthenaSkillData skill = null;
 			GuardAthenaModel.inst.GetSkills().TryGetValue(config.id, out skill);
 			int lv = ((skill != null) ? skill.Lv : 0);
@@ -483,10 +483,10 @@ public class GoddessGiftView : BaseViewWidgets
 				int cost = ((config.consume[GuardAthenaModel.inst.GiftStageCfg][2] != null) ? int.Parse(config.consume[GuardAthenaModel.inst.GiftStageCfg][2]) : int.Parse(config.consume[0][2]));
 				if (GuardAthenaModel.inst.TotalStar < cost)
 				{
-					((UIButtonColor)buyBtn).enabled = false;
-					((UIButtonColor)buyBtn).defaultColor = Color.black;
-					((UIWidget)((Component)buyBtn).GetComponent<UISprite>()).color = Color.black;
-					GameUtils.SetChildDisable(((Component)buyBtn).transform, UIButtonColor.State.Disabled);
+					buyBtn.enabled = false;
+					buyBtn.defaultColor = Color.black;
+					(buyBtn.GetComponent<UISprite>()).color = Color.black;
+					GameUtils.SetChildDisable(buyBtn.transform, UIButtonColor.State.Disabled);
 				}
 			}
 		}
@@ -521,11 +521,11 @@ public class GoddessGiftView : BaseViewWidgets
 				return;
 			}
 			string herosid = "0";
-			CallBack<ErlKVMessage> buyResult = (CallBack<ErlKVMessage>)delegate(ErlKVMessage msg)
+			CallBack<ErlKVMessage> buyResult = delegate(ErlKVMessage msg)
 			{
 				if (msg.Cmd.Equals("r_ok"))
 				{
-					ErlType reply = msg.getValue("msg") as ErlType;
+					ErlType reply = msg.getValue("msg");
 					if (reply.getValueString().Equals("ok"))
 					{
 						// Stars are taken from the model only after the server confirms, so a
@@ -538,7 +538,7 @@ public class GoddessGiftView : BaseViewWidgets
 							// or button has been destroyed, IsBuying stays set.
 							if (gameObject != null && go != null)
 							{
-								PlaySkillUpMovie(cfg.id, card, (CallBack)delegate
+								PlaySkillUpMovie(cfg.id, card, delegate
 								{
 									IsBuying = false;
 								});
@@ -551,8 +551,8 @@ public class GoddessGiftView : BaseViewWidgets
 							int newLv = ((skill != null) ? skill.Lv : 0);
 							if (newLv <= cfg.openLimit[GuardAthenaModel.inst.GiftStageCfg].Length && skill != null && skill.Lv >= cfg.openLimit[GuardAthenaModel.inst.GiftStageCfg].Length)
 							{
-								((UIButtonColor)butBtn).enabled = false;
-								((UIWidget)find<FUITexture>(card, "cardInfo/icon")).color = new Color(0.3f, 0.3f, 0.3f);
+								butBtn.enabled = false;
+								find<FUITexture>(card, "cardInfo/icon").color = new Color(0.3f, 0.3f, 0.3f);
 							}
 						}
 						else
@@ -569,7 +569,7 @@ public class GoddessGiftView : BaseViewWidgets
 										GuardAthenaModel.inst.Rebirth(herosid);
 									}
 									GuardAthenaView guardAthenaView = BaseView.getView<GuardAthenaView>();
-									DelayRun((CallBack)delegate
+									DelayRun(delegate
 									{
 										guardAthenaView.LoadAthenaHP();
 									});
@@ -601,9 +601,9 @@ public class GoddessGiftView : BaseViewWidgets
 			{
 				// Each click adds one more ShowHurtRoleClose listener and sends one request per
 				// close event. IsBuying is set only after the hero is picked.
-				m_ShowHurt = this.GetWidgets<ShowHurtRoleView>(((InspectorDictionary)RootView.ViewInfo).TransfDic["ShowHurt"], ((Component)RootView).transform);
+				m_ShowHurt = this.GetWidgets<ShowHurtRoleView>(RootView.ViewInfo.TransfDic["ShowHurt"], RootView.transform);
 				m_ShowHurt.InitHero(cfg);
-				m_ShowHurt.AddEventListenerTarget(GlobalEvent.inst, eGuardAthenaEvent.ShowHurtRoleClose, (GameEventHandler)delegate(object[] args)
+				m_ShowHurt.AddEventListenerTarget(GlobalEvent.inst, eGuardAthenaEvent.ShowHurtRoleClose, delegate(object[] args)
 				{
 					herosid = args[0].ToString();
 					GameNetBase.getNet<GuardAthenaNet>().BuyAbility(int.Parse(cfg.id), herosid, buyResult);

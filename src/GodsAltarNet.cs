@@ -12,7 +12,7 @@ public class GodsAltarNet : GameNetBase {
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                var erltype = kvmsg.getValue("msg") as ErlType;
+                var erltype = kvmsg.getValue("msg");
                 if (erltype is ErlString)
                 {
                     Log.error(erltype.getValueString());
@@ -109,7 +109,7 @@ public class GodsAltarNet : GameNetBase {
     {
         if (kvmsg.Cmd == "r_ok")
         {
-            ErlType erlType = (ErlType)kvmsg.getValue("msg");
+            ErlType erlType = kvmsg.getValue("msg");
             if (erlType is ErlString)
             {
                 string result = (erlType as ErlString).getValueString();
@@ -150,7 +150,7 @@ public class GodsAltarNet : GameNetBase {
     {        
         if (kvmsg.Cmd == "r_ok")
         {
-            ErlType erlType = (ErlType)kvmsg.getValue("msg");
+            ErlType erlType = kvmsg.getValue("msg");
             if (erlType is ErlString)
             {
                 string result = (erlType as ErlString).getValueString();

@@ -143,7 +143,7 @@ public class GoldFlipModel : BaseModel
         {
             cBandData.Clear();
 
-            ErlType erlType = msg.getValue("msg") as ErlType;
+            ErlType erlType = msg.getValue("msg");
 
             if (erlType is ErlArray)
             {

@@ -37,7 +37,7 @@ public class GoldFlipNet : GameNetBase
         {
             if (Arr.Cmd == "r_ok")
             {
-                ErlType erlType = Arr.getValue("msg") as ErlType;
+                ErlType erlType = Arr.getValue("msg");
 
                 if (erlType is ErlString)
                 {
@@ -64,7 +64,7 @@ public class GoldFlipNet : GameNetBase
         {
             if (Arr.Cmd == "r_ok")
             {
-                ErlType erlType = Arr.getValue("msg") as ErlType;
+                ErlType erlType = Arr.getValue("msg");
 
                 if (erlType is ErlString)
                 {
@@ -191,7 +191,7 @@ public class GoldFlipNet : GameNetBase
     {
         if (msg.Cmd == "r_ok")
         {
-            ErlType erlType = msg.getValue("msg") as ErlType;
+            ErlType erlType = msg.getValue("msg");
 
             if (erlType is ErlArray)
             {

@@ -475,8 +475,8 @@ public class GoldPointingView : BaseView
 	private void InitRecordItem(GoldPoint gp)
 	{
 		Transform record = Utils.addChild (record_tmp, record_grid.transform).transform;
-		(record.Find ("costNumLabel").GetComponent<FUILabel> () as UILabel).text = gp.cost;
-		(record.Find ("getNumLabel").GetComponent<FUILabel> () as UILabel).text = gp.get;
+		(record.Find ("costNumLabel").GetComponent<FUILabel> ()).text = gp.cost;
+		(record.Find ("getNumLabel").GetComponent<FUILabel> ()).text = gp.get;
 		GameObject strike = record.Find ("strikeLabel").gameObject;
 		GameObject doubleGo = record.Find ("double").gameObject;
 		GameObject both = record.Find ("strikeAndDouble").gameObject;

@@ -72,7 +72,7 @@ public class GoldPointtingNet : GameNetBase
                         GlobalEvent.dispatch(eEventName.MessageBoxShow, new MessageBoxInfo
                         {
                             btns = Lang.get("sure"),
-                            content = (_msg.getValue("msg") as ErlType).getValueString(),
+                            content = _msg.getValue("msg").getValueString(),
                             title = Lang.get("ScriptLang_698"),//"NetError",
                         });
                     }
@@ -101,11 +101,11 @@ public class GoldPointtingNet : GameNetBase
                         // Known failure codes switch the model into the VIP or Charge prompt
                         // state; any other string is ignored, and unlike the count branch the
                         // callback still runs.
-                        if ((_msg.getValue("msg") as ErlType).getValueString().Equals("times_not_enough"))
+                        if (_msg.getValue("msg").getValueString().Equals("times_not_enough"))
                         {
                             GoldPointingModel.s_instance.GPType = eGPType.VIP;
                         }
-                        else if ((_msg.getValue("msg") as ErlType).getValueString().Equals("rmb_not_enough"))
+                        else if (_msg.getValue("msg").getValueString().Equals("rmb_not_enough"))
                         {
                             GoldPointingModel.s_instance.GPType = eGPType.Charge;
                         }
@@ -165,11 +165,11 @@ public class GoldPointtingNet : GameNetBase
             if (kvmsg.getValue("msg") is ErlString)
             {
 
-                if ((kvmsg.getValue("msg") as ErlType).getValueString().Equals("times_not_enough"))
+                if (kvmsg.getValue("msg").getValueString().Equals("times_not_enough"))
                 {
                     GoldPointingModel.s_instance.GPType = eGPType.VIP;
                 }
-                else if ((kvmsg.getValue("msg") as ErlType).getValueString().Equals("rmb_not_enough"))
+                else if (kvmsg.getValue("msg").getValueString().Equals("rmb_not_enough"))
                 {
                     GoldPointingModel.s_instance.GPType = eGPType.Charge;
                 }

@@ -246,8 +246,8 @@ public class GroupBuyDetailWidget : BaseViewWidgets
         {
             if (i < length - 1)
             {
-                float x = (float)actData.stageDatas[i].times / (float)max * 900f;
-                GameObject obj = GameObject.Instantiate(ZhePrefab) as GameObject;
+                float x = actData.stageDatas[i].times / (float)max * 900f;
+                GameObject obj = GameObject.Instantiate(ZhePrefab);
                 obj.SetActive(true);
                 obj.transform.parent = ZheNode.transform;
                 obj.transform.localScale = new Vector3(1, 1, 1);
@@ -394,7 +394,7 @@ public class GroupBuyDetailWidget : BaseViewWidgets
     /// </summary>
     int getNewMoney
     {
-        get { return (int)((float)actData.originPrice * actData.curDiscount / 10f); }
+        get { return (int)(actData.originPrice * actData.curDiscount / 10f); }
     }
     public void Load(ActivityData act)
     {

@@ -97,7 +97,7 @@ class GroupBuyNet : GameNetBase
             // only logged, so callers must not wait on the callback for failures.
             if (kvmsg.Cmd == "r_ok")
             {  
-                ErlType result = kvmsg.getValue("msg") as ErlType;
+                ErlType result = kvmsg.getValue("msg");
                 if (result is ErlString)
                 {
                     var valueString = result.getValueString();
@@ -145,7 +145,7 @@ class GroupBuyNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType result = kvmsg.getValue("msg") as ErlType;
+                ErlType result = kvmsg.getValue("msg");
                 if (result is ErlString)
                 {
                     var valueString = result.getValueString();

@@ -383,7 +383,7 @@ public class GuardAthenaNet : GameNetBase
         if (msg.Cmd != "r_ok")
             return;
 
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
         if (erlType is ErlString)
         {
             string str = erlType.getValueString();

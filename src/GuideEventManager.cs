@@ -911,7 +911,7 @@ public class GuideEventManager
     static void BattleListener(object[] args)
     {
         BattleSystem.BattleEventArgs battle = args[0] as BattleSystem.BattleEventArgs;
-        BattleSystem.BattleSkillData skillData = (battle.OtherArgs as object[])[0] as BattleSystem.BattleSkillData;
+        BattleSystem.BattleSkillData skillData = battle.OtherArgs[0] as BattleSystem.BattleSkillData;
         if (battle.Role.Data.Sid.Equals("23012") && skillData.DB.id.Equals("2"))
         {
             useSkillCount++;
@@ -1622,7 +1622,7 @@ public class GuideEventManager
         Log.warning("===============OnGuide", GuideModel.inst.IsGuide);
         // GetView can return null. In that case nothing is shown and the mask state is left
         // untouched.
-        GuideView view = Mcontroller.GetView<GuideView>() as GuideView;//mGuideView有时为空 Mcontroller报错
+        GuideView view = Mcontroller.GetView<GuideView>();//mGuideView有时为空 Mcontroller报错
         if (null != view)
         {
             // With RUN_GUIDE off, the whole display path is skipped.

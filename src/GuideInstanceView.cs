@@ -920,7 +920,7 @@ public class GuideInstanceView : BaseViewWidgets
 		MaskInfo info = null;
 
 		//计算适配
-		float screenRetio = (float)Screen.width / (float)Screen.height;
+		float screenRetio = Screen.width / (float)Screen.height;
 		// Canvas width in UI units. Above 16:9 (ratio > 1.77778) it is ratio × 720; otherwise it
 		// is 960 scaled by the screen's aspect. For 2400x1080 (ratio 2.22) that gives 1600. For
 		// 1920x1080 the ratio is just under the threshold, so it gives 960 / 1080 × 1920 ≈ 1706.7.

@@ -148,7 +148,7 @@ public class GuideView : BaseView {
         if(curGuideData != null 
         && !string.IsNullOrEmpty(curGuideData.baseData.funCmd)){
             ErlKVMessage kv = (ErlKVMessage)args[0];
-            string msgCmd = ((ErlType)kv.getValue("sendMsgCmd")).getValueString();
+            string msgCmd = kv.getValue("sendMsgCmd").getValueString();
             if(!string.IsNullOrEmpty(curGuideData.baseData.funCmd)
             && msgCmd.Equals(curGuideData.baseData.funCmd)){
                 string stageName = string.Empty;

@@ -19,7 +19,7 @@ public class GuildDefinitelyArmyListView : BaseViewWidgets
         mContent = transform.Find("Content");
         mTittle = mContent.Find("tittleBg/tittle").GetComponent<FUILabel>();
         mCloseBtn = mContent.Find("closeBtn").GetComponent<FUIButton>();
-        mItem = mContent.Find("armyItem").gameObject as GameObject;
+        mItem = mContent.Find("armyItem").gameObject;
         mScroll = mContent.Find("scrollRoot/scroll").GetComponent<FUIScrollView>();
     }
 

@@ -28,7 +28,7 @@ public class GuildDefinitelyLastRankView : BaseViewWidgets
         mArmyBtn = mContent.Find("armyBtn").GetComponent<FUIButton>();
         mCloseBtn = mContent.Find("closeBtn").GetComponent<FUIButton>();
 
-        mArmyItem = mContent.Find("sociatyItem").gameObject as GameObject;
+        mArmyItem = mContent.Find("sociatyItem").gameObject;
         mArmyBtn.gameObject.SetActive(false);
         mModel = GuildDefinitelyModel.inst;
     }

@@ -683,7 +683,7 @@ public class GuildDefinitelyModel : BaseModel {
 		System.DateTime nowDt = STime.getNowDateTime(0);
 
 		//当前时间的天
-		int dayOfWeek = (int)serverDt.DayOfWeek == (int)System.DayOfWeek.Sunday ? 7 : (int)serverDt.DayOfWeek;
+		int dayOfWeek = serverDt.DayOfWeek == (int)System.DayOfWeek.Sunday ? 7 : (int)serverDt.DayOfWeek;
 		//距离下子周的天数
 		//1.必须加上几个星期
 		dayOfWeek = 7 - dayOfWeek;//下个周的天数  7  6
@@ -696,7 +696,7 @@ public class GuildDefinitelyModel : BaseModel {
 		//根据确定下来的天数得到一个日期
 		serverDt = serverDt.AddDays(dayOfWeek);
 		//加上小时数
-		serverDt = serverDt.AddHours((double)baseConfig.hour);	
+		serverDt = serverDt.AddHours(baseConfig.hour);	
 		
 		//服务器时间超过了开启时间怎么显示
 		long diff = STime.DateTimeToStamp(nowDt) - STime.DateTimeToStamp(serverDt);

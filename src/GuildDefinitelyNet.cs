@@ -305,7 +305,7 @@ public class GuildDefinitelyNet : GameNetBase
         // Only r_ok replies are read. "not_army" means the guild is not taking part, and the
         // callback is skipped.
         if (!_msg.Cmd.Equals("r_ok")) return;
-        ErlType erlType = _msg.getValue("msg") as ErlType;
+        ErlType erlType = _msg.getValue("msg");
 
         if (erlType.getValueString().Equals("not_army"))
             return; // 没有军团 就是不在活动中
@@ -315,7 +315,7 @@ public class GuildDefinitelyNet : GameNetBase
 
         if (erlType is ErlString) name = (erlType as ErlString).getValueString();
         else if (erlType is ErlArray) {
-            erlArray = (ErlArray)erlType as ErlArray;
+            erlArray = (ErlArray)erlType;
             name = erlArray.Value[0].getValueString();
         }
 
@@ -326,7 +326,7 @@ public class GuildDefinitelyNet : GameNetBase
 
         switch (name) {
             case "notbegin": {
-                    ErlArray notbeginArr = (ErlArray)erlArray.Value[1] as ErlArray;
+                    ErlArray notbeginArr = (ErlArray)erlArray.Value[1];
 
                     long serverTime = Utils.StrToLong(notbeginArr.Value[0].getValueString());
 
@@ -336,7 +336,7 @@ public class GuildDefinitelyNet : GameNetBase
                 }
                 break;
             case "ok": {
-                    erlArray = (ErlArray)erlArray.Value[1] as ErlArray;
+                    erlArray = (ErlArray)erlArray.Value[1];
                     ParseArmyInfo(erlArray);
                 }
                 break;
@@ -652,7 +652,7 @@ public class GuildDefinitelyNet : GameNetBase
 
     // 解析排名信息
     private void ParseRankInfo(ErlKVMessage msg) {
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
 
         // A string reply carries no data, but the callback still runs.
         if (!(erlType is ErlString)) {
@@ -675,11 +675,11 @@ public class GuildDefinitelyNet : GameNetBase
     // 解析城市信息
     private void ParseCityInfo(ErlKVMessage msg) {
         if (!msg.Cmd.Equals("r_ok")) return;
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
 
         if (erlType is ErlArray) {
             GuildDefinitelyModel gfData = GuildDefinitelyModel.inst;
-            ErlArray cityArr = (ErlArray)erlType as ErlArray;
+            ErlArray cityArr = (ErlArray)erlType;
             ErlArray cityData = cityArr;
 
             int playerCount = 0;
@@ -771,10 +771,10 @@ public class GuildDefinitelyNet : GameNetBase
         if (!msg.Cmd.Equals("r_ok")) return;
         GuildDefinitelyModel gfData = GuildDefinitelyModel.inst;
         gfData.LastArmyRankList.Clear();
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
 
         if (erlType is ErlArray) {
-            ErlArray barr = (ErlArray)erlType as ErlArray;
+            ErlArray barr = (ErlArray)erlType;
 
             // A missing winner becomes "" so the comparison below cannot match a null uid.
             string winnerUid = barr.Value[0].getValueString();
@@ -782,10 +782,10 @@ public class GuildDefinitelyNet : GameNetBase
             if (winnerUid == null)
                 winnerUid = "";
 
-            ErlType erlType0 = barr.Value[1] as ErlType;
+            ErlType erlType0 = barr.Value[1];
 
             if (erlType0 is ErlArray) {
-                ErlArray blistEvNice = (ErlArray)erlType0 as ErlArray;
+                ErlArray blistEvNice = (ErlArray)erlType0;
 
 
                 //决赛前三
@@ -837,10 +837,10 @@ public class GuildDefinitelyNet : GameNetBase
     // 解析敌方信息
     private void ParseRivalInfo(ErlKVMessage msg) {
         if (!msg.Cmd.Equals("r_ok")) return;
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
 
         if (erlType is ErlArray) {
-            ErlArray vsArr = (ErlArray)erlType as ErlArray;
+            ErlArray vsArr = (ErlArray)erlType;
 
             int valuePos = 0;
 
@@ -897,7 +897,7 @@ public class GuildDefinitelyNet : GameNetBase
     // 解析守卫军团
     private void ParseGuardTeam(ErlKVMessage msg) {
         if (!msg.Cmd.Equals("r_ok")) return;
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
 
         string result = "";
         if (erlType is ErlString)
@@ -917,12 +917,12 @@ public class GuildDefinitelyNet : GameNetBase
     // 解析战斗信息
     private void ParseFightInfo(ErlKVMessage msg) {
         if (!msg.Cmd.Equals("r_ok")) return;
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
 
         if (erlType is ErlArray) {
             int elementIndex = 0;
             GuildDefinitelyModel gfData = GuildDefinitelyModel.inst;
-            ErlArray etArr = (ErlArray)erlType as ErlArray;
+            ErlArray etArr = (ErlArray)erlType;
 
             gfData.IsWin = Utils.StrToInt(etArr.Value[elementIndex++].getValueString());
             // Only the value 1 means the city was taken.
@@ -983,7 +983,7 @@ public class GuildDefinitelyNet : GameNetBase
     // 解析复活军团信息
     private void ParseRelifeInfo(ErlKVMessage msg) {
         if (!msg.Cmd.Equals("r_ok")) return;
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
 
         if (erlType is ErlString) {
             string result = (erlType as ErlString).getValueString();
@@ -1004,7 +1004,7 @@ public class GuildDefinitelyNet : GameNetBase
     // 解析领取奖励信息
     private void ParseGetAwardInfo(ErlKVMessage msg) {
         if (!msg.Cmd.Equals("r_ok")) return;
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
 
         // A non-string reply ends here without a callback or tip.
         if (!(erlType is ErlString)) return;
@@ -1026,7 +1026,7 @@ public class GuildDefinitelyNet : GameNetBase
     // 解析撤销军团信息
     private void ParseRevokeTeamInfo(ErlKVMessage msg) {
         if (!msg.Cmd.Equals("r_ok")) return;
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
 
         if (!(erlType is ErlString)) return;
 
@@ -1049,7 +1049,7 @@ public class GuildDefinitelyNet : GameNetBase
     private void ParseSetTeam(ErlKVMessage msg) {
         if (!msg.Cmd.Equals("r_ok")) return;
 
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
         if (erlType is ErlString) {
             string result = erlType.getValueString();
             if (result.Equals("ok")) {
@@ -1076,13 +1076,13 @@ public class GuildDefinitelyNet : GameNetBase
 
         if (msg.Cmd.Equals("r_ok")) {
             if (msg.getValue("msg") is ErlArray) {
-                ErlArray vsArr = ((List<object>)msg.Value)[1] as ErlArray;
+                ErlArray vsArr = msg.Value[1] as ErlArray;
                 ErlArray lineuparr;
                 for (int i = 0; i < vsArr.Value.Length; i++) {
-                    lineuparr = (ErlArray)vsArr.Value[i] as ErlArray;
-                    lineuparr = (ErlArray)lineuparr.Value[2] as ErlArray;
+                    lineuparr = (ErlArray)vsArr.Value[i];
+                    lineuparr = (ErlArray)lineuparr.Value[2];
                     for (int j = 0; j < lineuparr.Value.Length; j++) {
-                        ErlArray hero = (ErlArray)lineuparr.Value[j] as ErlArray;
+                        ErlArray hero = (ErlArray)lineuparr.Value[j];
                     }
                 }
             }
@@ -1103,7 +1103,7 @@ public class GuildDefinitelyNet : GameNetBase
             if (msg.getValue("msg") is ErlArray) {
                 int lby02;
                 ErlArray array;
-                ErlArray arrayBy = ((List<object>)msg.Value)[1] as ErlArray;
+                ErlArray arrayBy = msg.Value[1] as ErlArray;
 
                 GuildDefinitelyModel gfData = GuildDefinitelyModel.inst;
 
@@ -1112,7 +1112,7 @@ public class GuildDefinitelyNet : GameNetBase
                 gfData.ClearChat(GFChatType.Battleground);
                 for (int i = 0; i < arrayBy.Value.Length; i++) {
 
-                    array = (ErlArray)arrayBy.Value[i] as ErlArray;
+                    array = (ErlArray)arrayBy.Value[i];
 
                     GfChatData data = GetChatData(array);
                     data.chatType = GFChatType.Battleground;
@@ -1166,7 +1166,7 @@ public class GuildDefinitelyNet : GameNetBase
     // 解析战报信息
     private void ParseGetBattleReport(ErlKVMessage msg) {
         if (msg.Cmd.Equals("r_ok")) {
-            ErlType erlType = msg.getValue("msg") as ErlType;
+            ErlType erlType = msg.getValue("msg");
 
             if (erlType is ErlArray) {
                 int type;
@@ -1175,9 +1175,9 @@ public class GuildDefinitelyNet : GameNetBase
                 // Only the report channel is cleared, and only kinds 0 and 1 are rebuilt. Any
                 // other kind is dropped.
                 gfData.ClearMessage(GFChatType.BattlefieldReport);
-                ErlArray arrayBy = (ErlArray)erlType as ErlArray;
+                ErlArray arrayBy = (ErlArray)erlType;
                 for (int i = 0; i < arrayBy.Value.Length; i++) {
-                    array = (ErlArray)arrayBy.Value[i] as ErlArray;
+                    array = (ErlArray)arrayBy.Value[i];
                     type = Utils.StrToInt(array.Value[0].getValueString());
                     switch (type) {
                         case 0: {
@@ -1243,13 +1243,13 @@ public class GuildDefinitelyNet : GameNetBase
             if (msg.getValue("msg") is ErlList) {
 
                 GuildDefinitelyModel gfData = GuildDefinitelyModel.inst;
-                ErlList list = ((List<object>)msg.Value)[0] as ErlList;
+                ErlList list = msg.Value[0] as ErlList;
 
                 for (int i = 0; i < list.Value.Length; i++) {
-                    ErlArray array = (ErlArray)list.Value[i] as ErlArray;
+                    ErlArray array = (ErlArray)list.Value[i];
 
                     if (array.Value[0].getValueString().Equals("log")){
-                        array = (ErlArray)array.Value[1] as ErlArray;
+                        array = (ErlArray)array.Value[1];
 
 
                         int lby02 = Utils.StrToInt(array.Value[0].getValueString());
@@ -1299,7 +1299,7 @@ public class GuildDefinitelyNet : GameNetBase
                         GlobalEvent.dispatch(eEventName.GDDeleteArmy);
                     }
                     else  if (array.Value[0].getValueString().Equals("chat")) {
-                        ErlArray arrayBy = (ErlArray)array.Value[1] as ErlArray;
+                        ErlArray arrayBy = (ErlArray)array.Value[1];
 
                         GfChatData data = GetChatData(arrayBy);
                         data.chatType = GFChatType.Battleground;
@@ -1335,7 +1335,7 @@ public class GuildDefinitelyNet : GameNetBase
     private void SendChatMessage(ErlKVMessage msg) {
         // The callback runs only on "1" to "4" or "offline". Every other result returns early, and
         // results without their own branch are shown as a raw tip.
-        string s = ((ErlType)msg.getValue("msg")).getValueString();
+        string s = msg.getValue("msg").getValueString();
         if (s == null)
             return;
         if (s.Equals("1")) {
@@ -1383,7 +1383,7 @@ public class GuildDefinitelyNet : GameNetBase
     private void ParseSendCenterChat(ErlKVMessage msg) {
         // This mirrors SendChatMessage but reports to mSendCenterChatCall, so the two chat paths
         // do not share a callback.
-        string s = ((ErlType)msg.getValue("msg")).getValueString();
+        string s = msg.getValue("msg").getValueString();
         if (s == null)
             return;
         if (s.Equals("1")) {
@@ -1432,8 +1432,8 @@ public class GuildDefinitelyNet : GameNetBase
         if (_msg.Cmd.Equals("r_ok")) {
             // Element 1 of the message values is the army payload. A non-array reply runs no
             // callback.
-            if (((List<object>)_msg.Value)[1] is ErlArray) {
-                ErlArray arr = ((List<object>)_msg.Value)[1] as ErlArray;
+            if (_msg.Value[1] is ErlArray) {
+                ErlArray arr = _msg.Value[1] as ErlArray;
                 ParseArmyInfo(arr);
                 if (mOtherCall != null)
                     mOtherCall();
@@ -1443,7 +1443,7 @@ public class GuildDefinitelyNet : GameNetBase
 
     private void ParseGetStateInfoOther(ErlKVMessage msg) {
         if (msg.Cmd.Equals("r_ok")) {
-            ErlType erlType = msg.getValue("msg") as ErlType;
+            ErlType erlType = msg.getValue("msg");
             // This variant neither connects nor shows the not-open tip. It only refreshes state
             // and calls back.
             ParseStateInfo(erlType, mGetStateInfoCall, false, false);
@@ -1452,7 +1452,7 @@ public class GuildDefinitelyNet : GameNetBase
     // 解析活动状态
     private void ParseGetStateInfo(ErlKVMessage msg) {
         if (msg.Cmd.Equals("r_ok")) {
-            ErlType erlType = msg.getValue("msg") as ErlType;
+            ErlType erlType = msg.getValue("msg");
             // This variant may open the war server connection and shows tips.
             ParseStateInfo(erlType, mGetStateInfoCall, true, true);
         }
@@ -1510,7 +1510,7 @@ public class GuildDefinitelyNet : GameNetBase
             if (saleArr.Value.Length != 0) {
                 for (int i = 0; i < saleArr.Value.Length; i++) {
 
-                    ErlArray SaleData = (ErlArray)saleArr.Value[i] as ErlArray;
+                    ErlArray SaleData = (ErlArray)saleArr.Value[i];
                     gfData.SaleDic.Add(new GdDiscountData(SaleData.Value[0].getValueString(),
                                                               SaleData.Value[1].getValueString().ToInt(),
                                                               SaleData.Value[2].getValueString().ToLong()));
@@ -1568,7 +1568,7 @@ public class GuildDefinitelyNet : GameNetBase
     // 解析军团信息
     private void ParseGetInfo(ErlKVMessage msg) {
         if (!msg.Cmd.Equals("r_ok")) return;
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
 
         GuildDefinitelyModel gdata = GuildDefinitelyModel.inst;
 
@@ -1582,20 +1582,20 @@ public class GuildDefinitelyNet : GameNetBase
         }
         // 获取成功
         else if (erlType is ErlArray) {
-            ErlArray mainInfoArr = (ErlArray)erlType as ErlArray;
+            ErlArray mainInfoArr = (ErlArray)erlType;
 
             string result = mainInfoArr.Value[0].getValueString();
             if (result.Equals("cross_army_fight_await")) {
-                ErlArray MatchupInfoArr = (ErlArray)mainInfoArr.Value[1] as ErlArray;
+                ErlArray MatchupInfoArr = (ErlArray)mainInfoArr.Value[1];
                 // The waiting and not-enrolled states share one layout: the match tables.
                 GetFightWaitInfo(MatchupInfoArr);
             } else if (result.Equals("cross_army_fight_not_enrollment")) {
-                ErlArray applyInfoArr = (ErlArray)mainInfoArr.Value[1] as ErlArray;
+                ErlArray applyInfoArr = (ErlArray)mainInfoArr.Value[1];
                 GetFightWaitInfo(applyInfoArr);
                 gdata.IsSetTeam = false;
             } else if (result.Equals("ok")) {
                 gdata.IsSetTeam = true;
-                ErlArray armyInfoArr = (ErlArray)mainInfoArr.Value[1] as ErlArray;
+                ErlArray armyInfoArr = (ErlArray)mainInfoArr.Value[1];
                 ParseArmyInfo(armyInfoArr);
             }
         }
@@ -1744,7 +1744,7 @@ public class GuildDefinitelyNet : GameNetBase
             // The reply callback gets the raw message, so a non-"ok" string is shown to the player
             // as a tip unchanged.
             LoginPvPServer(UserInfoModel.inst.Uid, delegate (ErlKVMessage msg1) {
-                    string lby02 = ((ErlType)msg1.getValue("msg")).getValueString();
+                    string lby02 = msg1.getValue("msg").getValueString();
                     if (lby02.Equals("ok")) {
                         Log.l("登录PVP 服务器成功0");
                         GuildDefinitelyModel.inst.IsGameCenterLogined = true;
@@ -1764,7 +1764,7 @@ public class GuildDefinitelyNet : GameNetBase
 
         // A status other than 0 opens the connection and runs the login once it opens. A status of
         // 0 runs the login handler straight away on the existing link.
-        if ((int)ConnectManager.manager().getConnectStatus(GuildDefinitelyModel.inst.PvpServerData.ip, GuildDefinitelyModel.inst.PvpServerData.port) != 0)
+        if (ConnectManager.manager().getConnectStatus(GuildDefinitelyModel.inst.PvpServerData.ip, GuildDefinitelyModel.inst.PvpServerData.port) != 0)
             GuildDefinitelyModel.inst.ConnectManager.getInstance(GuildDefinitelyModel.inst.PvpServerData.ip, GuildDefinitelyModel.inst.PvpServerData.port, openHandle);
         else
             openHandle.Invoke();
@@ -1923,7 +1923,7 @@ public class GuildDefinitelyNet : GameNetBase
     private void GetLookInfoCallBack(ErlKVMessage msg, CallBack callBack) {
 
         if (msg.Cmd.Equals("r_ok")) {
-            ErlType erlType = msg.getValue("msg") as ErlType;
+            ErlType erlType = msg.getValue("msg");
             if (erlType is ErlArray) {
                 ErlArray erlInfos = erlType as ErlArray;
                 string eType = erlInfos.Value[0].getValueString();
@@ -2025,17 +2025,17 @@ public class GuildDefinitelyNet : GameNetBase
         gfData.BattleSids.Clear();
         gfData.FirstBattleArmys.Clear();
         //第一场
-        Table = (ErlArray)root.Value[0] as ErlArray;
+        Table = (ErlArray)root.Value[0];
         for (int i = 0; i < Table.Value.Length; i++) {
-            tableData = (ErlArray)Table.Value[i] as ErlArray;
+            tableData = (ErlArray)Table.Value[i];
             battleSid = tableData.Value[0].getValueString();
-            tableData = (ErlArray)tableData.Value[1] as ErlArray;
+            tableData = (ErlArray)tableData.Value[1];
 
             if (!gfData.BattleSids.Contains(battleSid))
                 gfData.BattleSids.Add(battleSid);
 
             for (int j = 0; j < tableData.Value.Length; j++) {
-                GDArmyData armyData = ParseOneArmyInfo((ErlArray)tableData.Value[j] as ErlArray);
+                GDArmyData armyData = ParseOneArmyInfo((ErlArray)tableData.Value[j]);
 
                 armyData.battleSid = battleSid;
 
@@ -2051,12 +2051,12 @@ public class GuildDefinitelyNet : GameNetBase
         // 第二场
         gfData.SecondBattleArmys.Clear();
 
-        Table = (ErlArray)root.Value[1] as ErlArray;
+        Table = (ErlArray)root.Value[1];
 
         bool isHas = false;
         bool hasMy = false;
         for (int i = 0; i < Table.Value.Length; i++) {
-            tableData = (ErlArray)Table.Value[i] as ErlArray;
+            tableData = (ErlArray)Table.Value[i];
             GDArmyData armyData = ParseOneArmyInfo(tableData);
 
             if (!string.IsNullOrEmpty(armyData.uid)) isHas = true;
@@ -2087,7 +2087,7 @@ public class GuildDefinitelyNet : GameNetBase
     }
     private void ForGuildCallBack(ErlKVMessage msg, CallBack callBack) {
         if (msg.Cmd.Equals("r_ok")) {
-            ErlType erlType = msg.getValue("msg") as ErlType;
+            ErlType erlType = msg.getValue("msg");
             string eType = erlType.getValueString();
             // Only "ok" calls back. Other results are dropped without a tip.
             if (eType.Equals("ok")) {

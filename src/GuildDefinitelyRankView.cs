@@ -321,7 +321,7 @@ public class GuildDefinitelyRankView : BaseViewWidgets
         // taken from the source art and not from a previous resize.
         medal.MakePixelPerfect();
         int height = 75;
-        float width = (float)medal.width / 1f / medal.height * height;
+        float width = medal.width / 1f / medal.height * height;
         medal.height = height;
         medal.width = (int)width;
     }

@@ -451,7 +451,7 @@ public class GuildFightCityDetailView:BaseViewWidgets
 			} else {
 				
 				if (mData.attackCd > nowTime) {
-					double cd = (double)(mData.attackCd - nowTime);
+					double cd = (mData.attackCd - nowTime);
 					string timestr = Utils.SecondFormatTohhmmss (cd, "h:m:s");
 					mTips.setText (Lang.get ("GuildFight_teamGuardTip1",timestr));
 					SetBtnGrey(mAttackBtn,true);
@@ -470,7 +470,7 @@ public class GuildFightCityDetailView:BaseViewWidgets
 				return;
 			} else {
 				if (mData.guardCd > nowTime) {
-					double cd = (double)(mData.guardCd - nowTime);
+					double cd = (mData.guardCd - nowTime);
 					string timestr = Utils.SecondFormatTohhmmss (cd, "h:m:s");
 					mTips.setText (Lang.get ("GuildFight_teamGuardTip2",timestr));
 					SetBtnGrey(mAttackBtn,true);

@@ -154,7 +154,7 @@ public class GuildFightCityItemView:BaseViewWidgets
 				long nowTime = STime.getNowUnixTime();
 				long end = gfbuff.endTime;
 				if(gfbuff.endTime > nowTime)
-					DelayRun((float)(gfbuff.endTime - nowTime),() => {
+					DelayRun((gfbuff.endTime - nowTime),() => {
 						// SetBuff drops the expired bonuses only, so later active bonuses stay.
 						if(mData.buffs.Count == 0 || mData.buffs[0].endTime == end)
 							SetBuff();

@@ -206,7 +206,7 @@ public class GuildFightNet : GameNetBase
         {
             return;
         }
-        ErlType _type = _msg.getValue("msg") as ErlType;
+        ErlType _type = _msg.getValue("msg");
         // "not_army" returns before GetApplyState and before the callback, so the apply state is
         // not refreshed and no caller is notified.
         if (_type.getValueString().Equals("not_army"))
@@ -467,7 +467,7 @@ public class GuildFightNet : GameNetBase
 
     private void ParseRankInfo(ErlKVMessage msg)
     {
-        ErlType _type = msg.getValue("msg") as ErlType;
+        ErlType _type = msg.getValue("msg");
         // A string reply skips parsing, but the callback still fires.
         if (!(_type is ErlString))
         {
@@ -496,7 +496,7 @@ public class GuildFightNet : GameNetBase
         {
             return;
         }
-        ErlType _type = msg.getValue("msg") as ErlType;
+        ErlType _type = msg.getValue("msg");
         if (_type is ErlArray)
         {
             GuildFightModel _model = GuildFightModel.inst;
@@ -590,7 +590,7 @@ public class GuildFightNet : GameNetBase
         {
             return;
         }
-        ErlType _type = msg.getValue("msg") as ErlType;
+        ErlType _type = msg.getValue("msg");
         if (_type is ErlArray)
         {
             ErlArray teamArr = (_type as ErlArray);
@@ -649,7 +649,7 @@ public class GuildFightNet : GameNetBase
             return;
         }
 
-        ErlType _type = msg.getValue("msg") as ErlType;
+        ErlType _type = msg.getValue("msg");
         string _strType = "";
         if (_type is ErlString)
             _strType = (_type as ErlString).getValueString();
@@ -671,7 +671,7 @@ public class GuildFightNet : GameNetBase
         {
             return;
         }
-        ErlType _type = msg.getValue("msg") as ErlType;
+        ErlType _type = msg.getValue("msg");
         if (_type is ErlArray)
         {
             int index = 0;
@@ -749,7 +749,7 @@ public class GuildFightNet : GameNetBase
             return;
         }
 
-        ErlType _type = msg.getValue("msg") as ErlType;
+        ErlType _type = msg.getValue("msg");
         if (_type is ErlString)
         {
             string _strType = (_type as ErlString).getValueString();
@@ -775,7 +775,7 @@ public class GuildFightNet : GameNetBase
             return;
         }
 
-        ErlType _type = msg.getValue("msg") as ErlType;
+        ErlType _type = msg.getValue("msg");
         if (!(_type is ErlString)) return;
         string _strType = (_type as ErlString).getValueString();
         switch (_strType)
@@ -799,7 +799,7 @@ public class GuildFightNet : GameNetBase
             return;
         }
 
-        ErlType _type = msg.getValue("msg") as ErlType;
+        ErlType _type = msg.getValue("msg");
         if (!(_type is ErlString)) return;
         string _strType = (_type as ErlString).getValueString();
         switch (_strType)
@@ -1130,7 +1130,7 @@ public class GuildFightNet : GameNetBase
 
     private void SendChatMessage(ErlKVMessage msg)
     {
-        string resultStr = (((ErlType)msg.getValue("msg"))).getValueString();
+        string resultStr = (msg.getValue("msg")).getValueString();
         if (resultStr == null) return;
         if (resultStr.Equals("1"))
         {

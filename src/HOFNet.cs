@@ -19,7 +19,7 @@ public class HOFNet : GameNetBase
         {
             if(kvmsg.Cmd == "r_ok")
             {
-                var resp = (ErlType)kvmsg.getValue("msg");
+                var resp = kvmsg.getValue("msg");
                 var arr = (ErlArray)resp;
                 for(int i = 0; i < arr.Value.Length; i++)
                 {
@@ -98,7 +98,7 @@ public class HOFNet : GameNetBase
         {
             if(kvmsg.Cmd == "r_ok")
             {
-                var resp = (ErlType)kvmsg.getValue("msg");
+                var resp = kvmsg.getValue("msg");
                 var arr = (ErlArray)resp;
                 for(int i = 0; i < arr.Value.Length; i++)
                 {

@@ -78,7 +78,7 @@ public class HadesBossInfo
             {
                 // Any boss still alive shows at least 1%. For example, hp 1 of maxHp 1000000
                 // rounds to 0, and 1% is shown instead so it never looks dead.
-                double value = (double)hp / (double)maxHp * 100;
+                double value = hp / maxHp * 100;
                 value = FMath.Round(value, 2);
                 if (value <= 0)
                     value = 1;
@@ -259,10 +259,10 @@ public class HadesInvasionModel: BaseModel
         AllTypeBuffs = new List<string>();
         // Config entry "2" holds the per-role battle cap as text and entry "3" holds the final
         // award.
-        RoleMaxBattleCount = ((string)GameConfig.get<HadesInvasionConfig>("2").txt).ToInt();
+        RoleMaxBattleCount = GameConfig.get<HadesInvasionConfig>("2").txt.ToInt();
         FinalAward = GameConfig.get<HadesInvasionConfig>("3");
         // One hurt-award entry is created per config row, in dictionary enumeration order.
-        var dic = (Dictionary<string, ConfigData>)Config.getConfig<HadesInvasionHurtAwardConfig>();
+        var dic = Config.getConfig<HadesInvasionHurtAwardConfig>();
         foreach (var item in dic.Values)
         {
             HadesInvasionHurtAwardConfig cfg = (HadesInvasionHurtAwardConfig)item;

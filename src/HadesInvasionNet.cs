@@ -278,7 +278,7 @@ public class HadesInvasionNet : GameNetBase
                     {
                         // A non-array reply is an error code, which is shown as a tip through its
                         // FeedBackCmdConfig entry.
-                        var ret = ((ErlType)resp).getValueString();
+                        var ret = resp.getValueString();
                         GlobalEvent.dispatch(eEventName.SmallTipsShow, GameConfig.get<FeedBackCmdConfig>(ret));
                     }
                 }

@@ -51,11 +51,11 @@ public class HadesInvasionView : BaseView
         mNum = find<FUILabel>(mContent, "Num");
         mBuffs = find<UITable>(mContent, "Buffs/Scroll/Table");
 
-        mResurce = ((InspectorDictionary)ViewInfo).TransfDic["Res"];
-        mHelpView = ((InspectorDictionary)ViewInfo).TransfDic["Help"];
-        mBossInfoPre = ((InspectorDictionary)ViewInfo).TransfDic["BossInfo"];
-        mHeadPre = ((InspectorDictionary)ViewInfo).TransfDic["Head"];
-        mItemPre = ((InspectorDictionary)ViewInfo).TransfDic["Item"];
+        mResurce = ViewInfo.TransfDic["Res"];
+        mHelpView = ViewInfo.TransfDic["Help"];
+        mBossInfoPre = ViewInfo.TransfDic["BossInfo"];
+        mHeadPre = ViewInfo.TransfDic["Head"];
+        mItemPre = ViewInfo.TransfDic["Item"];
 
         mRefreshTime = GameConfig.get<HadesInvasionConfig>("5").txt1.ToInt();
 
@@ -118,7 +118,7 @@ public class HadesInvasionView : BaseView
         //奖励
         mAward.OnClickCallback = arg0 =>
         {
-            mAwardView = GetWidgets<HadesInvasionAwardView>(((InspectorDictionary)ViewInfo).TransfDic["AwardView"], transform);
+            mAwardView = GetWidgets<HadesInvasionAwardView>(ViewInfo.TransfDic["AwardView"], transform);
         };
 
         AddEventListenerTarget(GlobalEvent.inst, eEventName.TimeToFiveClock, TimeToFiveClock);

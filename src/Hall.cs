@@ -103,13 +103,13 @@ public class Hall : BaseViewWidgets
         m_SociatyRoleInfoRoot = m_Transform.Find("Content/SociatyRoleInfoRoot").gameObject;
         // These prefabs come from the view's inspector dictionary, not from the transform
         // hierarchy.
-        m_SociatyRoleInfoPrefab = ((InspectorDictionary)this.ViewInfo).TransfDic["RoleInfo"].gameObject;
+        m_SociatyRoleInfoPrefab = this.ViewInfo.TransfDic["RoleInfo"].gameObject;
 
-        m_SociatyApplyInfoView = ((InspectorDictionary)this.ViewInfo).DicGet("ApplyInfoView").gameObject;
+        m_SociatyApplyInfoView = this.ViewInfo.DicGet("ApplyInfoView").gameObject;
         m_SociatyBaseInfoRoot = m_Transform.Find("Content/SociatyBaseInfoRoot").gameObject;
-        m_SociatyBaseInfoPrefab = ((InspectorDictionary)this.ViewInfo).TransfDic["BaseInfo"].gameObject;
+        m_SociatyBaseInfoPrefab = this.ViewInfo.TransfDic["BaseInfo"].gameObject;
 
-        m_SociatyRecruitInfo = ((InspectorDictionary)this.ViewInfo).DicGet("RecruitInfo").gameObject;
+        m_SociatyRecruitInfo = this.ViewInfo.DicGet("RecruitInfo").gameObject;
 
         m_ReleaseSociatyWidget = m_Transform.Find("Content/ReleaseSociatyWidget").gameObject;
         // The disband panel starts hidden, and initData shows it only in the Releasing state.
@@ -809,7 +809,7 @@ public class Hall : BaseViewWidgets
 
     private void OnTipsLvHelpClick(GameObject go)
     {
-        RootView.GetWidgets<SociatyActiveRule>(((InspectorDictionary)ViewInfo).DicGet("SociatyActiveRule"), m_content.transform);
+        RootView.GetWidgets<SociatyActiveRule>(ViewInfo.DicGet("SociatyActiveRule"), m_content.transform);
     }
 
     private void onReconnect(params object[] args)

@@ -51,7 +51,7 @@ public class HandBookClothInfo
                 // Only properties with a positive value get a row.
                 if (tmp.Value > 0)
                 {
-                    GameObject child = GameObject.Instantiate(syValue.gameObject) as GameObject;
+                    GameObject child = GameObject.Instantiate(syValue.gameObject);
                     child.transform.parent = sySxGrid.transform;
                     child.transform.localPosition = Vector3.zero;
                     child.transform.localScale = Vector3.one;
@@ -87,7 +87,7 @@ public class HandBookClothInfo
         for (int i = 0; i < responseConfigs.Count; i++)
         {
             StoleResponseConfig tmp = responseConfigs[i];
-            GameObject child = GameObject.Instantiate(tmpValue.gameObject) as GameObject;
+            GameObject child = GameObject.Instantiate(tmpValue.gameObject);
             child.transform.parent = syGmGrid.transform;
             child.transform.localPosition = Vector3.zero;
             child.transform.localScale = Vector3.one;
@@ -113,7 +113,7 @@ public class HandBookClothInfo
         for (int i = 1; i < 6; i++)
         {
             StoleSkillConfig skillConfig = GameConfig.get<StoleSkillConfig>(mModel.MStoleConfig().stoleId[0] + i);
-            GameObject skill = GameObject.Instantiate(sprite.gameObject) as GameObject;
+            GameObject skill = GameObject.Instantiate(sprite.gameObject);
             skill.transform.parent = syJnGrid.transform;
             skill.transform.localPosition = Vector3.zero;
             skill.transform.localScale = Vector3.one;

@@ -231,7 +231,7 @@ public class HandBookRoleEquipCardView : BaseViewWidgets
             UIEventListener.Get(go).onClick = OnClickCard;
             find<FUITexture>(go, "Border").load("RoleEquipCard/CardBorder/" + cfg.Quality);
             find<FUITexture>(go, "Icon").load(cfg.Icon);
-            ((UILabel)find<FUILabel>(go, "Name")).text = cfg.Name;
+            find<FUILabel>(go, "Name").text = cfg.Name;
         }
         UI_Root.Reposition();
 
@@ -254,9 +254,9 @@ public class HandBookRoleEquipCardView : BaseViewWidgets
 
         cardBg.load("RoleEquipCard/CardBorder/" + data.Quality);
         cardTex.load(data.Icon);
-        ((UILabel)detailsName).text = data.Name;
-        ((UILabel)detailsCanUse).text = string.Join("，", data.CanUseRoleStr);
-        ((UILabel)detailsFight).text = new RoleEquipCard.CardData(data.id, data.id,0,1).FightValue.ToString();
+        detailsName.text = data.Name;
+        detailsCanUse.text = string.Join("，", data.CanUseRoleStr);
+        detailsFight.text = new RoleEquipCard.CardData(data.id, data.id,0,1).FightValue.ToString();
         string tempStr = "";
         int averageLine = 0;
         string[] arr;//属性值库存数组
@@ -315,8 +315,8 @@ public class HandBookRoleEquipCardView : BaseViewWidgets
             tempStr += Lang.get(kv.Key) + ":   " + "+" + valueStr + "\n";
             averageLine++;
         }
-        ((UILabel)detailsProps).text = tempStr.Substring(0, tempStr.Length - 1); ;
-        ((UILabel)detailsSkill).text = data.SkillDesc[0];
+        detailsProps.text = tempStr.Substring(0, tempStr.Length - 1); ;
+        detailsSkill.text = data.SkillDesc[0];
         // Re-runs the label's anchoring after the skill text changes its size.
         detailsSkill.gameObject.SendMessage("OnAnchor");
     }

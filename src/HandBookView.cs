@@ -256,7 +256,7 @@ public class HandBookView : BaseView
 		HOFBtn = m_Transform.Find("Content/heroPanel/showHeroInfoPanel/HOF").GetComponent<FUIButton>();
 		m_showHeroInfoPanel.SetActive(false);
 		m_skillUIGrid = m_Transform.Find("Content/heroPanel/showHeroInfoPanel/roleInfo/infos/skill/skillUIGrid").gameObject;
-		m_skillItemPrefab = ((InspectorDictionary)ViewInfo).TransfDic["CommonItem"].gameObject;
+		m_skillItemPrefab = ViewInfo.TransfDic["CommonItem"].gameObject;
 		m_showHeroInfoClose = m_Transform.Find("Content/heroPanel/showHeroInfoPanel/backGrond/showHeroInfoClose").GetComponent<FUIButton>();
 		m_showHeroInfoAheadButton = m_Transform.Find("Content/heroPanel/showHeroInfoPanel/showHeroInfoAheadButton").GetComponent<FUIButton>();
 		m_showHeroInfoBackButton = m_Transform.Find("Content/heroPanel/showHeroInfoPanel/showHeroInfoBackButton").GetComponent<FUIButton>();
@@ -397,7 +397,7 @@ public class HandBookView : BaseView
 		m_clothButton.OnClickCallback = ClothButton;
 		m_storyButton.OnClickCallback = StoryButton;
 
-		GameObject obj = NGUITools.AddChild(m_tittleParent, ((InspectorDictionary)ViewInfo).DicGet("UserTittle").gameObject);
+		GameObject obj = NGUITools.AddChild(m_tittleParent, ViewInfo.DicGet("UserTittle").gameObject);
 		GameUtils.AddScript<CommonUserTittle>(obj);
 
 		#endregion
@@ -736,7 +736,7 @@ public class HandBookView : BaseView
 		initial_soulStoneCount.text = itemCount + "/" + itemMaxCount;
 		// When itemMaxCount is 0, this float division gives NaN or Infinity instead of throwing an
 		// error.
-		initial_soulStoneSlider.value = (float)itemCount / (float)itemMaxCount;
+		initial_soulStoneSlider.value = itemCount / (float)itemMaxCount;
 
 		initial_infoScrollView.ResetPosition();		
 

@@ -71,7 +71,7 @@ public class HappyGashaponNet : GameNetBase
         {
             if(kvmsg.Cmd == "r_ok")
             {
-                var resp = (ErlType)kvmsg.getValue("msg");
+                var resp = kvmsg.getValue("msg");
                 // A closed activity closes the gashapon panel and goes back to the main UI; the
                 // other error codes are not acted on.
                 if(resp.getValueString() == "active_no_active")
@@ -125,7 +125,7 @@ public class HappyGashaponNet : GameNetBase
         {
             if(kvmsg.Cmd == "r_ok")
             {
-                var resp = (ErlType)kvmsg.getValue("msg");
+                var resp = kvmsg.getValue("msg");
                 if(resp.getValueString() == "active_no_active")
                 {
                     var sync = new SyncUiEvent();

@@ -75,7 +75,7 @@ public class HappybuyNet : GameNetBase
         {
             if (msg.Cmd == "r_ok")
             {
-                ErlType value = (ErlType)msg.getValue("msg");
+                ErlType value = msg.getValue("msg");
                 if (value.getValueString() == "no_active")
                     return;
                 if(value.getValueString() == "active_happy_buy_gift_type_error")
@@ -126,7 +126,7 @@ public class HappybuyNet : GameNetBase
         {
             if (msg.Cmd == "r_ok")
             {
-                ErlType value = (ErlType)msg.getValue("msg");
+                ErlType value = msg.getValue("msg");
                 if (value.getValueString() == "no_active")
                     return;
                 if (value.getValueString() == "active_happy_buy_info_center_error")
@@ -158,7 +158,7 @@ public class HappybuyNet : GameNetBase
         {
             if (msg.Cmd == "r_ok")
             {
-                ErlType value = (ErlType)msg.getValue("msg");
+                ErlType value = msg.getValue("msg");
                 if (value.getValueString() == "type_error")
                     return;
                 if (value is ErlArray)
@@ -197,7 +197,7 @@ public class HappybuyNet : GameNetBase
         {
             if (msg.Cmd == "r_ok")
             {
-                ErlType value = (ErlType)msg.getValue("msg");
+                ErlType value = msg.getValue("msg");
 
                 if (value.getValueString() == "no_active")
                 {
@@ -236,7 +236,7 @@ public class HappybuyNet : GameNetBase
         {
             if (msg.Cmd == "r_ok")
             {
-                ErlType value = (ErlType)msg.getValue("msg");
+                ErlType value = msg.getValue("msg");
                 if (value.getValueString() == "active_happy_buy_max_error")
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("tips_buyTimeIsMax"));
@@ -267,7 +267,7 @@ public class HappybuyNet : GameNetBase
     /// </summary>
     private void UpdateIntegral(ErlKVMessage msg, Connect con)
     {
-        var ret = msg.getValue("msg") as ErlType;
+        var ret = msg.getValue("msg");
         UserInfoModel.inst.SetMoneyByType(Def.GoodsResType.BuyCoin, ret.getValueString().ToLong());
         GlobalEvent.dispatch(eEventName.HappyBuyIntegralChange);
     }

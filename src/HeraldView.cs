@@ -119,7 +119,7 @@ public class HeraldView : BaseViewWidgets {
             if (bount % 4 == 0)
                 pointIndex = 3;
             else
-                pointIndex = (int)bount % 4 - 1;
+                pointIndex = bount % 4 - 1;
         }
         return pointIndex;
     }

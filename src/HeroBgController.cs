@@ -2,7 +2,7 @@ using System;
 using Lorbebex;
 public class HeroBgController : BaseController
 {
-    public HeroBgController() : base(typeof(HeroBgView), (System.Enum)eEventName.HeroBgShow, (System.Enum)eEventName.HeroBgClose)
+    public HeroBgController() : base(typeof(HeroBgView), eEventName.HeroBgShow, eEventName.HeroBgClose)
     {
 
     }
@@ -39,7 +39,7 @@ public class HeroBgController : BaseController
 
                     // Shows the info bottom only for index 0, HEROROLE_INDEX_JINENG_1 or
                     // HEROROLE_INDEX_XIAOYUZHOU_3 and hides it for every other page.
-                    if (!((int)HeroRoleModel.inst.MHeroRoleIndex != 0 && HeroRoleModel.inst.MHeroRoleIndex != HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_JINENG_1) || HeroRoleModel.inst.MHeroRoleIndex == HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_XIAOYUZHOU_3)
+                    if (!(HeroRoleModel.inst.MHeroRoleIndex != 0 && HeroRoleModel.inst.MHeroRoleIndex != HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_JINENG_1) || HeroRoleModel.inst.MHeroRoleIndex == HeroRoleModel.HeroRoleIndex.HEROROLE_INDEX_XIAOYUZHOU_3)
                     {
                         HeroRoleModel.inst.IsShowRoleInfoBottom = true;
                     }

@@ -566,7 +566,7 @@ public class HeroBgView : BaseView
         // The cap keeps surplus shards from ranking one hero above another that is also ready.
         if (!(chipsNumber < totalNumber))
             chipsNumber = totalNumber;
-        float value = (float)chipsNumber / (float)totalNumber;
+        float value = chipsNumber / (float)totalNumber;
         return value;
     }
 

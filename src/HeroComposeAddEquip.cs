@@ -45,9 +45,9 @@ public class HeroComposeAddEquip : BaseViewWidgets
         mBtnCompse = Utils.FindObj<FUIButton>(mTrans, str + "BtnCompse");
         mItemTemp = ViewInfo.TransfDic["Item"];
 
-        ((UILabel)Utils.FindObj<FUILabel>(mTrans, str + "CanCompse/Top/Label")).text = Lang.get("HeroCanComposeEquip");
-        ((UILabel)Utils.FindObj<FUILabel>(mTrans, str + "Consume/Top/Label")).text   = Lang.get("HeroNeedConsumeItems");
-        ((UILabel)Utils.FindObj<FUILabel>(mTrans, str + "BtnCompse/Label")).text = Lang.get("HeroComposeAddEquip");
+        Utils.FindObj<FUILabel>(mTrans, str + "CanCompse/Top/Label").text = Lang.get("HeroCanComposeEquip");
+        Utils.FindObj<FUILabel>(mTrans, str + "Consume/Top/Label").text   = Lang.get("HeroNeedConsumeItems");
+        Utils.FindObj<FUILabel>(mTrans, str + "BtnCompse/Label").text = Lang.get("HeroComposeAddEquip");
     }
 
     protected override void Start()

@@ -72,9 +72,9 @@ public class HeroEquipFormation : BaseViewWidgets
         meffect_role = transform.Find("effect_role").gameObject;
         meffect_role.SetActive(false);
 
-        mHeroEquipTemp = ((Transform)ViewInfo.TransfDic["Equip"]).gameObject;
+        mHeroEquipTemp = ViewInfo.TransfDic["Equip"].gameObject;
 
-        mHeroComposeAddEquipTemp = ((Transform)ViewInfo.TransfDic["HeroComposeAddEquip"]).gameObject;
+        mHeroComposeAddEquipTemp = ViewInfo.TransfDic["HeroComposeAddEquip"].gameObject;
 
         GlobalEvent.add(eRoleDataEvent.RoleEquipChange, OnEquipChange);
         mHeroEquipCloneList = new List<GameObject>();
@@ -248,7 +248,7 @@ public class HeroEquipFormation : BaseViewWidgets
             var max = mHeroEquipNeedEquipedList.Count;
             for (int i = 0; i < max; i++)
             {
-                var go = GameObject.Instantiate(meffect_lizi) as GameObject;
+                var go = GameObject.Instantiate(meffect_lizi);
                 go.transform.parent = mMove;
                 go.transform.localPosition = mHeroEquipNeedEquipedList[i];
                 go.transform.localScale = Vector3.one;
@@ -266,8 +266,8 @@ public class HeroEquipFormation : BaseViewWidgets
         {
             if (!string.IsNullOrEmpty(mHeroRoleSqFjSx.SqTip1) && !string.IsNullOrEmpty(mHeroRoleSqFjSx.SqTip2))
             {
-                ((UILabel)mSqTip.transform.Find("Label1").GetComponent<FUILabel>()).text = mHeroRoleSqFjSx.SqTip1;
-                ((UILabel)mSqTip.transform.Find("Label2").GetComponent<FUILabel>()).text = mHeroRoleSqFjSx.SqTip2;
+                mSqTip.transform.Find("Label1").GetComponent<FUILabel>().text = mHeroRoleSqFjSx.SqTip1;
+                mSqTip.transform.Find("Label2").GetComponent<FUILabel>().text = mHeroRoleSqFjSx.SqTip2;
                 mSqTip.SetActive(true);
                 TweenAlpha EquipBgAlpha = TweenAlpha.Begin(mSqTip, 0.5f, 1);
                 EquipBgAlpha.from = 0;
@@ -313,7 +313,7 @@ public class HeroEquipFormation : BaseViewWidgets
         for (int i = 0; i < max; i++)
         {
             var obj = mHeroEquipCloneList[i];
-            var go = GameObject.Instantiate(meffect_lizi) as GameObject;
+            var go = GameObject.Instantiate(meffect_lizi);
             go.transform.parent = obj.transform;
             go.transform.localPosition = Vector3.zero;
             go.transform.localScale = Vector3.one;
@@ -357,7 +357,7 @@ public class HeroEquipFormation : BaseViewWidgets
     {
         Hashtable args = o as Hashtable;
         var obj = (GameObject)args["obj"];
-        var sprite = (UISprite)obj.transform.Find("Equip").GetComponent<UISprite>();
+        var sprite = obj.transform.Find("Equip").GetComponent<UISprite>();
     }
 
     void OnMoveComp(object o)
@@ -432,7 +432,7 @@ public class HeroEquipFormation : BaseViewWidgets
         for (int i = 0; i < max; i++)
         {
             var go = mCuObj.transform.GetChild(i).gameObject;
-            var obj = GameObject.Instantiate(go) as GameObject;
+            var obj = GameObject.Instantiate(go);
             obj.transform.parent = mMove;
             obj.transform.localScale = Vector3.one;
             Destroy(obj.transform.Find("Equip").GetComponent<BoxCollider>());
@@ -476,20 +476,20 @@ public class HeroEquipFormation : BaseViewWidgets
         // 是否显示的标识 0=一键装备,1=进阶
         if (!GetTheIsHasLastEquips())
         {
-            ((UILabel)Utils.FindObj<FUILabel>(mBtn.transform, "Label")).text = Lang.get("upStage");
+            Utils.FindObj<FUILabel>(mBtn.transform, "Label").text = Lang.get("upStage");
             FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.Advanced, mBtn.gameObject, null);
             canclick = true;
             //--查看进阶的表够不够
             var needRoleId = (Utils.StrToInt(mRoleData.Sid + Utils.getNumZeroFill(mRoleData.Stage, 2)) + 1).ToString();
             if (!GameConfig.contains<RoleStageConfig>(needRoleId))
             {
-                ((UILabel)Utils.FindObj<FUILabel>(mBtn.transform, "Label")).text = Lang.get("stageFull");
+                Utils.FindObj<FUILabel>(mBtn.transform, "Label").text = Lang.get("stageFull");
                 canclick = false;//--如果没有表格阶级满级不可点击
             }
         }
         else
         {
-            ((UILabel)Utils.FindObj<FUILabel>(mBtn.transform, "Label")).text = Lang.get("oneKeyEquip");
+            Utils.FindObj<FUILabel>(mBtn.transform, "Label").text = Lang.get("oneKeyEquip");
             if (GetTheIsHasLastEquips())
             {
                 if (HeroRoleModel.inst.CheckIsCanEquipedOrCanCompose(mRoleData))

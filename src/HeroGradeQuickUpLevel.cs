@@ -33,8 +33,8 @@ public class HeroGradeQuickUpLevel : BaseViewWidgets
         mSlider = find<UISlider>(root, "Slider");
         mConfirm = find<FUIButton>(transform, "Bg/BtnConfirm");
 
-        ((UILabel)find<FUILabel>(root, "tittle")).text = Lang.get("ChooseUseCount");
-        ((UILabel)find<FUILabel>(transform, "Bg/BtnConfirm/Label")).text = Lang.get("ConfirmUse");
+        find<FUILabel>(root, "tittle").text = Lang.get("ChooseUseCount");
+        find<FUILabel>(transform, "Bg/BtnConfirm/Label").text = Lang.get("ConfirmUse");
         mCloseBtn = find<FUIButton>(transform, "closeBtn");
     }
 

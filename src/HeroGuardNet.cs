@@ -63,7 +63,7 @@ public class HeroGuardNet : GameNetBase
     /// </summary>
     private void ParseAddExp(ErlKVMessage msg, CallBack call)
     {
-        var resp = msg.getValue("msg") as ErlType;
+        var resp = msg.getValue("msg");
         if(resp is ErlString)
         {
             if(resp.getValueString().Equals("ok"))
@@ -76,7 +76,7 @@ public class HeroGuardNet : GameNetBase
 
     private void ParseStageUp(ErlKVMessage msg, CallBack call)
     {
-        var resp = msg.getValue("msg") as ErlType;
+        var resp = msg.getValue("msg");
         if(resp is ErlString)
         {
             if(resp.getValueString().Equals("ok"))
@@ -89,7 +89,7 @@ public class HeroGuardNet : GameNetBase
 
     private void ParseEquipArtifice(ErlKVMessage msg, CallBack call)
     {
-        var resp = msg.getValue("msg") as ErlType;
+        var resp = msg.getValue("msg");
         if(resp is ErlString)
         {
             if(resp.getValueString().Equals("ok"))

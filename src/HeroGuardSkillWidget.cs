@@ -302,7 +302,7 @@ public class HeroGuardSkillWidget : BaseViewWidgets
                 // Example: exp table 100, 250, 450 and lv 1 with 310 total exp gives
                 // (310-100)/(250-100) = 0.4. If a table holds two equal totals, the divisor is
                 // zero and the float result is infinity or NaN.
-                float value = (float)(mData.exp - preExp )/ (float)(lvExp  - preExp );
+                float value = (mData.exp - preExp )/ (float)(lvExp  - preExp );
                 mSkillProgress.SetValue(value);
             }
         }

@@ -31,8 +31,8 @@ public class HeroLikingQuickUpLevel : BaseViewWidgets
         mConfirm=find<FUIButton>(base.transform, "Bg/BtnConfirm");
         mCloseBtn=find<FUIButton>(base.transform, "closeBtn");
         
-        ((UILabel)this.find<FUILabel>(trans,"tittle")).text=Lang.get("ChooseUseCount");
-        ((UILabel)this.find<FUILabel>(base.transform,"Bg/BtnConfirm/Label")).text=Lang.get("ConfirmUse");
+        this.find<FUILabel>(trans,"tittle").text=Lang.get("ChooseUseCount");
+        this.find<FUILabel>(base.transform,"Bg/BtnConfirm/Label").text=Lang.get("ConfirmUse");
         mCloseBtn=find<FUIButton>(base.transform, "closeBtn");
     }
     protected override void Start()
@@ -127,7 +127,7 @@ public class HeroLikingQuickUpLevel : BaseViewWidgets
     }
     private void UpdateSlider()
     {
-        this.mSlider.value = (float)this.current * 1f / (float)this.count;
+        this.mSlider.value = this.current * 1f / this.count;
     }
     private void OnSliderChange()
     {
@@ -139,7 +139,7 @@ public class HeroLikingQuickUpLevel : BaseViewWidgets
         }
         // The 0.001 offsets float error so an exact step is not truncated down. For example, count
         // 5 at value 0.6 gives 3 rather than 2.
-        this.current = (int)((float)this.count * sliderValue + 0.001f);
+        this.current = (int)(this.count * sliderValue + 0.001f);
         this.UpdatePercentText();
     }
     public void InitUpgradeDat(int num,ItemConfig mItemCfg,RoleData roleData){

@@ -238,10 +238,10 @@ public class HeroLikingView : BaseViewWidgets
         // at lv-1 up to the total at lv.
         int curExp = GameUtils.lvToExp(Config.getConfig("LikingExpConfig"), this.mRoleData.LikingData.BaseLikingExpConfig.lv.ToInt() - 1);
         int nextExp = GameUtils.lvToExp(Config.getConfig("LikingExpConfig"), this.mRoleData.LikingData.BaseLikingExpConfig.lv.ToInt());
-        float progress = ((float)this.mRoleData.LikingData.Exp - (float)curExp) / ((float)nextExp - (float)curExp);
+        float progress = (this.mRoleData.LikingData.Exp - (float)curExp) / (nextExp - (float)curExp);
         this.mLikingExp.SetMaxValue(nextExp - curExp);
         this.mLikingExp.SetMinValue(0);
-        this.mLikingExp.SetValue((float)this.mRoleData.LikingData.Exp - (float)curExp);
+        this.mLikingExp.SetValue(this.mRoleData.LikingData.Exp - (float)curExp);
 
         // 隐藏可看区数值
         this.mBtnRoleL.gameObject.SetActive(this.mRoleData.LikingData.BaseData.group.Length > 10);
@@ -792,7 +792,7 @@ public class HeroLikingView : BaseViewWidgets
 
             this.mLikingExp.SetMaxValue(nextExpV - curExpV);
             this.mLikingExp.SetMinValue(0);
-            this.mLikingExp.SetValue((float)this.mRoleData.LikingData.Exp - (float)curExpV);
+            this.mLikingExp.SetValue(this.mRoleData.LikingData.Exp - (float)curExpV);
             
 
         }

@@ -86,7 +86,7 @@ public class HeroRoleInfo : BaseViewWidgets
         mMaxLvLabel =mTrans.Find("Content/MaxLv").GetComponent<FUILabel>();
         mAptitudeLab = Utils.FindObj<FUILabel>(mTrans, "Content/Zw/Hint/AptitudeLab");
 
-        mHeroUpStarTemp = (ViewInfo as InspectorDictionary).TransfDic["HeroUpStar"];
+        mHeroUpStarTemp = ViewInfo.TransfDic["HeroUpStar"];
         mAdamWarBtn = mTrans.Find("Content/AdamWarBtn").GetComponent<FUIButton>();
         mAdamWarBtnRedPoint = mAdamWarBtn.transform.Find("red").gameObject;
 

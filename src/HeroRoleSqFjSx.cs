@@ -105,7 +105,7 @@ public class HeroRoleSqFjSx : BaseViewWidgets
     }
     private GameObject GetItem(int index)
     {
-        GameObject item = (GameObject)Instantiate(mSXContent);
+        GameObject item = Instantiate(mSXContent);
         item.transform.parent = mGrid.gameObject.transform;
         item.SetActive(true);
         // Each row is placed 30 units below the previous one.

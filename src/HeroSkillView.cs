@@ -207,7 +207,7 @@ public class HeroSkillView : BaseViewWidgets
             SkillConfig config = list[i];
             // Skills with useType 0 get no row. The y offset still uses i, so skipped skills leave
             // a gap until mGrid.Reposition realigns the rows.
-            if ((int)config.useType != 0)
+            if (config.useType != 0)
             {
                 HeroSkillItem item = GetWidgets<HeroSkillItem>(mItem.transform, mGrid.transform);
                 item.gameObject.SetActive(true);

@@ -280,7 +280,7 @@ public class HerobgCard {
 			
 			for (int i = 0; i < num; i++)
 			{
-				var star = GameObject.Instantiate(mStarItem) as GameObject;
+				var star = GameObject.Instantiate(mStarItem);
 				star.SetActive(true);
 				star.transform.parent = mStarGrid.transform;
 				star.transform.localRotation = Quaternion.identity;

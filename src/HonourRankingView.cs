@@ -48,7 +48,7 @@ public class HonourRankingView:BaseViewWidgets
 		Log.l(munber + "个数");
 		for(int i = 0 ; i<munber;i++)
 		{	
-			GameObject go = UnityEngine.Object.Instantiate(obj) as GameObject;
+			GameObject go = UnityEngine.Object.Instantiate(obj);
 			go.gameObject.SetActive(true);
 			go.transform.parent = obj.transform.parent;
 			go.transform.localScale= Vector3.one;

@@ -399,7 +399,7 @@ public class HonourWarFinals : BaseViewWidgets
         // supportTimeLime seconds before beginTime.
         if (m.beginTime - STime.getNowUnixTime() > m.HonourWarConfig.supportTimeLime)
         {
-            DelayRun((float)(m.beginTime - STime.getNowUnixTime() - m.HonourWarConfig.supportTimeLime) + 1f, () =>
+            DelayRun((m.beginTime - STime.getNowUnixTime() - m.HonourWarConfig.supportTimeLime) + 1f, () =>
             {
                 GlobalEvent.dispatch(eEventName.HonourWarNextDayRefresh);
             });

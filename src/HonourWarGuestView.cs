@@ -67,7 +67,7 @@ public class HonourWarGuestView : BaseViewWidgets
                 var now = STime.getNowUnixTime();
                 if (now < mModel.endTime)
                 {
-                    DelayRun((float)(mModel.endTime - now), () =>
+                    DelayRun((mModel.endTime - now), () =>
                         {
                             mBtn.SetBttonDisableState(UIButtonColor.State.Normal, false);
                             mBtnLabel.setText(Lang.get("ShakaEpiphanyGetAward"));

@@ -67,7 +67,7 @@ public class HonourWarMainRulesView : BaseViewWidgets
             HonourTimeConfig confige = GameConfig.get<HonourTimeConfig>(index.ToString());
             // The ShowOverlard stage counts its offsets from the end time; every other stage
             // counts from the begin time.
-            long baseDate = HonourWarModel.inst.RealStage.Equals(HonourWarStage.ShowOverlard) ? HonourWarModel.inst.endTime : (long)HonourWarModel.inst.beginTime;
+            long baseDate = HonourWarModel.inst.RealStage.Equals(HonourWarStage.ShowOverlard) ? HonourWarModel.inst.endTime : HonourWarModel.inst.beginTime;
             // Each window is the base time plus an offset, and it ends that many units later. For
             // example, base 1000 with Time[0]=50 and Time[1]=20 gives 1050-1070.
             long signTime = baseDate + confige.Time[0];

@@ -470,13 +470,13 @@ public class HonourWarNet : GameNetBase
         switch (myEnum)
         {
             case MyEnum.InitInfo:
-                ResolveInitInfo((ErlType)msg.getValue("msg"));
+                ResolveInitInfo(msg.getValue("msg"));
                 break;
             case MyEnum.Enroll:
-                ResolveEnroll((ErlType)msg.getValue("msg"));
+                ResolveEnroll(msg.getValue("msg"));
                 break;
             case MyEnum.SiftingBattle:
-                ResolveBattleData((ErlType)msg.getValue("msg"));
+                ResolveBattleData(msg.getValue("msg"));
                 break;
             case MyEnum.GetRankInfo:
                 ParseRankInfo(msg);
@@ -509,7 +509,7 @@ public class HonourWarNet : GameNetBase
                 ParseUpdateTarget(msg);
                 break;
             case MyEnum.SetGuardTeam:
-                ResolveSetGuardTeam((ErlType)msg.getValue("msg"));
+                ResolveSetGuardTeam(msg.getValue("msg"));
                 break;
             case MyEnum.GetLastRankAward:
                 ParseGetLastRankAward(msg);
@@ -1056,7 +1056,7 @@ public class HonourWarNet : GameNetBase
     {
         if (msg.Cmd != "r_ok")
             return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et is ErlString)
         {
             string state = (et as ErlString).getValueString();
@@ -1118,7 +1118,7 @@ public class HonourWarNet : GameNetBase
                     int group = inst.myGroup;
                     // The daily list also replaces the player's own group entry in the group
                     // table, so both views show the same data.
-                    inst.PointGroupRankData[(int)group - 1] = listRank;
+                    inst.PointGroupRankData[group - 1] = listRank;
                     break;
             }
             if (callback != null)
@@ -1130,7 +1130,7 @@ public class HonourWarNet : GameNetBase
     {
         if (msg.Cmd != "r_ok")
             return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et is ErlArray)
         {
             ErlArray arr = et as ErlArray;
@@ -1238,7 +1238,7 @@ public class HonourWarNet : GameNetBase
     {
         if (msg.Cmd != "r_ok")
             return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et is ErlString)
         {
             string state = (et as ErlString).getValueString();
@@ -1266,7 +1266,7 @@ public class HonourWarNet : GameNetBase
     {
         if (msg.Cmd != "r_ok")
             return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et is ErlString)
         {
             string state = (et as ErlString).getValueString();
@@ -1296,7 +1296,7 @@ public class HonourWarNet : GameNetBase
     {
         if (msg.Cmd != "r_ok")
             return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et is ErlString)
         {
             string state = (et as ErlString).getValueString();
@@ -1368,7 +1368,7 @@ public class HonourWarNet : GameNetBase
     {
         if (msg.Cmd != "r_ok")
             return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et is ErlString)
         {
             string state = (et as ErlString).getValueString();
@@ -1405,7 +1405,7 @@ public class HonourWarNet : GameNetBase
     {
         if (msg.Cmd != "r_ok")
             return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et is ErlString)
         {
             string state = (et as ErlString).getValueString();
@@ -1425,7 +1425,7 @@ public class HonourWarNet : GameNetBase
     {
         if (msg.Cmd != "r_ok")
             return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et is ErlString)
         {
             string state = (et as ErlString).getValueString();
@@ -1487,7 +1487,7 @@ public class HonourWarNet : GameNetBase
     {
         if (msg.Cmd != "r_ok")
             return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et is ErlString)
         {
             string state = (et as ErlString).getValueString();
@@ -1526,7 +1526,7 @@ public class HonourWarNet : GameNetBase
     {
         if (msg.Cmd != "r_ok")
             return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et is ErlString)
         {
             string state = (et as ErlString).getValueString();
@@ -1550,7 +1550,7 @@ public class HonourWarNet : GameNetBase
     {
         if (msg.Cmd != "r_ok")
             return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et is ErlString)
         {
             string state = (et as ErlString).getValueString();
@@ -1573,7 +1573,7 @@ public class HonourWarNet : GameNetBase
     {
         if (msg.Cmd != "r_ok")
             return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et is ErlArray)
         {
             ErlArray arr = et as ErlArray;
@@ -1609,7 +1609,7 @@ public class HonourWarNet : GameNetBase
     {
         if (msg.Cmd != "r_ok")
             return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et is ErlString)
         {
             string state = (et as ErlString).getValueString();
@@ -1642,7 +1642,7 @@ public class HonourWarNet : GameNetBase
     {
         if (msg.Cmd != "r_ok")
             return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et is ErlArray)
         {
             ErlArray arr = et as ErlArray;
@@ -1716,7 +1716,7 @@ public class HonourWarNet : GameNetBase
     {
         if (msg.Cmd != "r_ok")
             return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et is ErlArray)
         {
             RoleSkinModel rsm = RoleSkinModel.inst;
@@ -1773,7 +1773,7 @@ public class HonourWarNet : GameNetBase
     {
         if (msg.Cmd != "r_ok")
             return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et is ErlArray)
         {
             ErlArray arr = et as ErlArray;
@@ -1801,7 +1801,7 @@ public class HonourWarNet : GameNetBase
     {
         if (msg.Cmd != "r_ok")
             return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et is ErlList)
         {
             ErlList arr = et as ErlList;
@@ -1840,7 +1840,7 @@ public class HonourWarNet : GameNetBase
     {
         if (msg.Cmd != "r_ok")
             return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et is ErlString)
         {
             string state = (et as ErlString).getValueString();
@@ -1856,7 +1856,7 @@ public class HonourWarNet : GameNetBase
     {
         if (msg.Cmd != "r_ok")
             return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et is ErlString)
         {
             string state = (et as ErlString).getValueString();
@@ -1888,7 +1888,7 @@ public class HonourWarNet : GameNetBase
     {
         if (msg.Cmd != "r_ok")
             return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if(et is ErlArray)
         {
             ErlArray arr = et as ErlArray;
@@ -1943,7 +1943,7 @@ public class HonourWarNet : GameNetBase
     {
         if (msg.Cmd != "r_ok")
             return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et is ErlArray)
         {
             ErlArray arr = et as ErlArray;

@@ -583,7 +583,7 @@ public class HonourWarPointAwardView : BaseViewWidgets
         // earlier resize of this recycled row.
         medal.MakePixelPerfect();
         int wantHeight = 75;
-        float perWidth = ((float)medal.width / (float)1) / (float)medal.height;
+        float perWidth = (medal.width / (float)1) / medal.height;
         float wantWidth = perWidth * wantHeight;
         medal.height = wantHeight;
         medal.width = (int)wantWidth;

@@ -290,7 +290,7 @@ public class HonourWarRankView : BaseViewWidgets
         int getH = 75;
         // Keeps the sprite's native aspect ratio at a fixed height of 75. For example, a 100 by
         // 150 sprite becomes 50 by 75. Width is truncated, not rounded.
-        float W = (float)medal.width / 1f / (float)medal.height * getH;
+        float W = medal.width / 1f / medal.height * getH;
         medal.height = getH;
         medal.width = (int)W;
     }

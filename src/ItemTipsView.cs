@@ -390,7 +390,7 @@ public class ItemTipsView : BaseView, IToolTips
             mNameLabel.text = roleConfig.Name;
             // Star selects the skill description with a 1-based index, so star 1 maps to
             // SkillDesc[0]. When no star was given, the first description is shown.
-            mDesLabel.text = roleConfig.SkillDesc[star != null ? (int)star.ToInt() - 1 : 0];
+            mDesLabel.text = roleConfig.SkillDesc[star != null ? star.ToInt() - 1 : 0];
         }
         else if(mGoodsResType == GoodsResType.Activity_Ticket)//特殊活动 抽卡券物品显示
         {

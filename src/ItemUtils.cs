@@ -203,29 +203,29 @@ public static class ItemUtils
                 // applies.
                 if (excuteSetTypes != null && excuteSetTypes.Contains(GoodsResType.exp))
                 {
-                    UserInfoModel.inst.SetMoneyByType(GoodsResType.exp, (long)award.mCount);
+                    UserInfoModel.inst.SetMoneyByType(GoodsResType.exp, award.mCount);
                 }
                 else
                 {
-                    UserInfoModel.inst.AddExp((long)award.mCount,true);
+                    UserInfoModel.inst.AddExp(award.mCount,true);
                 }
 				break;
 		case AwardType.role_money :
                 if (excuteSetTypes != null && excuteSetTypes.Contains(GoodsResType.money))
                 {
-                    UserInfoModel.inst.SetMoneyByType(GoodsResType.money, (long)award.mCount);
+                    UserInfoModel.inst.SetMoneyByType(GoodsResType.money, award.mCount);
                 }else
                 {
-                    UserInfoModel.inst.AddMoneyByType(GoodsResType.money, (long)award.mCount);
+                    UserInfoModel.inst.AddMoneyByType(GoodsResType.money, award.mCount);
                 }
 				break;
 		case AwardType.rmb : case AwardType.cash_rmb: case AwardType.give_rmb:
                 if (excuteSetTypes != null && excuteSetTypes.Contains(GoodsResType.rmb))
                 {
-                    UserInfoModel.inst.SetMoneyByType(GoodsResType.rmb, (long)award.mCount);
+                    UserInfoModel.inst.SetMoneyByType(GoodsResType.rmb, award.mCount);
                 }else
                 {
-                    UserInfoModel.inst.AddMoneyByType(GoodsResType.rmb, (long)award.mCount);
+                    UserInfoModel.inst.AddMoneyByType(GoodsResType.rmb, award.mCount);
                 }
 				break;
 		case AwardType.prop :
@@ -247,77 +247,77 @@ public static class ItemUtils
 		case AwardType.army_money :
                 if (excuteSetTypes != null && excuteSetTypes.Contains(GoodsResType.coinSociaty))
                 {
-                    UserInfoModel.inst.SetMoneyByType(GoodsResType.coinSociaty, (long)award.mCount);
+                    UserInfoModel.inst.SetMoneyByType(GoodsResType.coinSociaty, award.mCount);
                 }
                 else
                 {
-                    UserInfoModel.inst.AddMoneyByType(GoodsResType.coinSociaty, (long)award.mCount);
+                    UserInfoModel.inst.AddMoneyByType(GoodsResType.coinSociaty, award.mCount);
                 } 
 			break;
 		case AwardType.arena_money :
                 if (excuteSetTypes != null && excuteSetTypes.Contains(GoodsResType.coinArena))
                 {
-                    UserInfoModel.inst.SetMoneyByType(GoodsResType.coinArena, (long)award.mCount);
+                    UserInfoModel.inst.SetMoneyByType(GoodsResType.coinArena, award.mCount);
                 }
                 else
                 {
-			        UserInfoModel.inst.AddMoneyByType(GoodsResType.coinArena, (long)award.mCount);
+			        UserInfoModel.inst.AddMoneyByType(GoodsResType.coinArena, award.mCount);
                 }
 			break;
 		case AwardType.single_cross_money :
                 if (excuteSetTypes != null && excuteSetTypes.Contains(GoodsResType.HonourWarCoin))
                 {
-                    UserInfoModel.inst.SetMoneyByType(GoodsResType.HonourWarCoin, (long)award.mCount);
+                    UserInfoModel.inst.SetMoneyByType(GoodsResType.HonourWarCoin, award.mCount);
                 }
                 else
                 {
-                    UserInfoModel.inst.AddMoneyByType(GoodsResType.HonourWarCoin, (long)award.mCount);
+                    UserInfoModel.inst.AddMoneyByType(GoodsResType.HonourWarCoin, award.mCount);
                 }
 			break;
 		case AwardType.cross_team_fight_money :
                 if (excuteSetTypes != null && excuteSetTypes.Contains(GoodsResType.TeamServerWar))
                 {
-                    UserInfoModel.inst.SetMoneyByType(GoodsResType.TeamServerWar, (long)award.mCount);
+                    UserInfoModel.inst.SetMoneyByType(GoodsResType.TeamServerWar, award.mCount);
                 }
                 else
                 {
-                    UserInfoModel.inst.AddMoneyByType(GoodsResType.TeamServerWar, (long)award.mCount);
+                    UserInfoModel.inst.AddMoneyByType(GoodsResType.TeamServerWar, award.mCount);
                 }
 			break;
 		case AwardType.arena_some_money:
                 if (excuteSetTypes != null && excuteSetTypes.Contains(GoodsResType.CoinArenaMore))
                 {
-                    UserInfoModel.inst.SetMoneyByType(GoodsResType.CoinArenaMore, (long)award.mCount);
+                    UserInfoModel.inst.SetMoneyByType(GoodsResType.CoinArenaMore, award.mCount);
                 }
                 else
                 {
-                    UserInfoModel.inst.AddMoneyByType(GoodsResType.CoinArenaMore, (long)award.mCount);
+                    UserInfoModel.inst.AddMoneyByType(GoodsResType.CoinArenaMore, award.mCount);
                 }
 			break;
 		case AwardType.nebula :
                 if (excuteSetTypes != null && excuteSetTypes.Contains(GoodsResType.starSoul))
                 {
-                    UserInfoModel.inst.SetMoneyByType(GoodsResType.starSoul, (long)award.mCount);
+                    UserInfoModel.inst.SetMoneyByType(GoodsResType.starSoul, award.mCount);
                 }
                 else
                 {
-			        UserInfoModel.inst.AddMoneyByType(GoodsResType.starSoul, (long)award.mCount);
+			        UserInfoModel.inst.AddMoneyByType(GoodsResType.starSoul, award.mCount);
                 }
 			break;
 		case AwardType.guard_money :
                 if (excuteSetTypes != null && excuteSetTypes.Contains(GoodsResType.coinAthena))
                 {
-                    UserInfoModel.inst.SetMoneyByType(GoodsResType.coinAthena, (long)award.mCount);
+                    UserInfoModel.inst.SetMoneyByType(GoodsResType.coinAthena, award.mCount);
                 }
                 else
                 {
-			        UserInfoModel.inst.AddMoneyByType(GoodsResType.coinAthena, (long)award.mCount);
+			        UserInfoModel.inst.AddMoneyByType(GoodsResType.coinAthena, award.mCount);
                 }
 			break;
 		case AwardType.role_vipexp :
                 if (excuteSetTypes != null && excuteSetTypes.Contains(GoodsResType.vipExp))
                 {
-                    UserInfoModel.inst.SetMoneyByType(GoodsResType.vipExp, (long)award.mCount);
+                    UserInfoModel.inst.SetMoneyByType(GoodsResType.vipExp, award.mCount);
                 }
                 else
                 {
@@ -329,31 +329,31 @@ public static class ItemUtils
 		case AwardType.honor_medal :
                 if (excuteSetTypes != null && excuteSetTypes.Contains(GoodsResType.GalaxyCoin))
                 {
-                    UserInfoModel.inst.SetMoneyByType(GoodsResType.GalaxyCoin, (long)award.mCount);
+                    UserInfoModel.inst.SetMoneyByType(GoodsResType.GalaxyCoin, award.mCount);
                 }
                 else
                 {
-                    UserInfoModel.inst.AddMoneyByType(GoodsResType.GalaxyCoin, (long)award.mCount);
+                    UserInfoModel.inst.AddMoneyByType(GoodsResType.GalaxyCoin, award.mCount);
                 }
 				break;
 		case AwardType.single_cross_pvp_money :
                 if (excuteSetTypes != null && excuteSetTypes.Contains(GoodsResType.GalaxyRTPVP))
                 {
-                    UserInfoModel.inst.SetMoneyByType(GoodsResType.GalaxyRTPVP, (long)award.mCount);
+                    UserInfoModel.inst.SetMoneyByType(GoodsResType.GalaxyRTPVP, award.mCount);
                 }
                 else
                 {
-                    UserInfoModel.inst.AddMoneyByType(GoodsResType.GalaxyRTPVP, (long)award.mCount);
+                    UserInfoModel.inst.AddMoneyByType(GoodsResType.GalaxyRTPVP, award.mCount);
                 }
 			break;
 		case AwardType.single_cross_choice_fight_money :
                 if (excuteSetTypes != null && excuteSetTypes.Contains(GoodsResType.ThreeWorld))
                 {
-                    UserInfoModel.inst.SetMoneyByType(GoodsResType.ThreeWorld, (long)award.mCount);
+                    UserInfoModel.inst.SetMoneyByType(GoodsResType.ThreeWorld, award.mCount);
                 }
                 else
                 {
-                    UserInfoModel.inst.AddMoneyByType(GoodsResType.ThreeWorld, (long)award.mCount);
+                    UserInfoModel.inst.AddMoneyByType(GoodsResType.ThreeWorld, award.mCount);
                 }
 			break;
 		case AwardType.hero_exp:
@@ -368,11 +368,11 @@ public static class ItemUtils
         {
             if (excuteSetTypes != null && excuteSetTypes.Contains(GoodsResType.Relic))
             {
-                UserInfoModel.inst.SetMoneyByType(GoodsResType.Relic, (long)award.mCount);
+                UserInfoModel.inst.SetMoneyByType(GoodsResType.Relic, award.mCount);
             }
             else
             {
-                UserInfoModel.inst.AddMoneyByType(GoodsResType.Relic, (long)award.mCount);
+                UserInfoModel.inst.AddMoneyByType(GoodsResType.Relic, award.mCount);
             }
         }
 			break;
@@ -387,11 +387,11 @@ public static class ItemUtils
         {
             if (excuteSetTypes != null && excuteSetTypes.Contains(GoodsResType.Summit))
             {
-                UserInfoModel.inst.SetMoneyByType(GoodsResType.Summit, (long)award.mCount);
+                UserInfoModel.inst.SetMoneyByType(GoodsResType.Summit, award.mCount);
             }
             else
             {
-                UserInfoModel.inst.AddMoneyByType(GoodsResType.Summit, (long)award.mCount);
+                UserInfoModel.inst.AddMoneyByType(GoodsResType.Summit, award.mCount);
             }
         }
 			break;

@@ -36,7 +36,7 @@ public class JiBanCopyContorller : BaseController
 		// stored just before loading, so other battles leave the tracking state untouched.
 		if (BattleSceneManager.inst.LevelDB.type == Def.eSceneType.JIBAN && BattleSceneManager.inst.LevelDB.id == GetModel<JiBanModel>().currentFightLevelId)
 		{
-			LevelConfig config = (LevelConfig)GameConfig.get<LevelConfig>(GetModel<JiBanModel>().currentFightLevelId);
+			LevelConfig config = GameConfig.get<LevelConfig>(GetModel<JiBanModel>().currentFightLevelId);
 			conditionTypeIds = new List<JiBanModel.JiBanPassLevelConditonType>();
 			conditions = config.passLevelCondition;
 			// A level with no pass conditions is already passed; otherwise the flag stays false
@@ -141,17 +141,17 @@ public class JiBanCopyContorller : BaseController
 			{
 				if (j > 1)
 				{
-					roleNames = roleNames + "," + ((RoleConfig)GameConfig.get<RoleConfig>(condition[j])).name;
+					roleNames = roleNames + "," + GameConfig.get<RoleConfig>(condition[j]).name;
 				}
 				else
 				{
-					roleNames += ((RoleConfig)GameConfig.get<RoleConfig>(condition[j])).name;
+					roleNames += GameConfig.get<RoleConfig>(condition[j]).name;
 				}
 			}
 			return Lang.get("PassLevelCondition" + condition[0], roleNames, condition[condition.Length - 1]);
 		}
 		case "2":
-			return Lang.get("PassLevelCondition" + condition[0], ((RoleConfig)GameConfig.get<RoleConfig>(condition[1])).name, ((RoleConfig)GameConfig.get<RoleConfig>(condition[2])).name);
+			return Lang.get("PassLevelCondition" + condition[0], GameConfig.get<RoleConfig>(condition[1]).name, GameConfig.get<RoleConfig>(condition[2]).name);
 		case "3":
 			return Lang.get("PassLevelCondition" + condition[0], condition[1]);
 		case "4":
@@ -163,7 +163,7 @@ public class JiBanCopyContorller : BaseController
 				{
 					break;
 				}
-				RoleConfig roleConfig = (RoleConfig)GameConfig.get<RoleConfig>(condition[i]);
+				RoleConfig roleConfig = GameConfig.get<RoleConfig>(condition[i]);
 				if (roleConfig != null)
 				{
 					if (i > 1)

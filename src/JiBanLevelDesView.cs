@@ -49,14 +49,14 @@ public class JiBanLevelDesView : BaseViewWidgets
 		{
 			if (i > 1)
 			{
-				roleNames = roleNames + "," + ((RoleConfig)GameConfig.get<RoleConfig>(levelInfo.inBattleRoleIds[i])).name;
+				roleNames = roleNames + "," + GameConfig.get<RoleConfig>(levelInfo.inBattleRoleIds[i]).name;
 			}
 			else
 			{
-				roleNames += ((RoleConfig)GameConfig.get<RoleConfig>(levelInfo.inBattleRoleIds[i])).name;
+				roleNames += GameConfig.get<RoleConfig>(levelInfo.inBattleRoleIds[i]).name;
 			}
 		}
-		RoleConfig roleConfig = (RoleConfig)GameConfig.get<RoleConfig>(levelInfo.inBattleRoleIds[levelInfo.inBattleRoleIds.Length - 1]);
+		RoleConfig roleConfig = GameConfig.get<RoleConfig>(levelInfo.inBattleRoleIds[levelInfo.inBattleRoleIds.Length - 1]);
 		string name = roleConfig.name;
 		return Lang.get("PassLevelCondition0", roleNames, name, levelInfo.maxLv.ToString());
 	}
@@ -82,17 +82,17 @@ public class JiBanLevelDesView : BaseViewWidgets
 			{
 				if (j > 1)
 				{
-					roleNames = roleNames + "," + ((RoleConfig)GameConfig.get<RoleConfig>(condition[j])).name;
+					roleNames = roleNames + "," + GameConfig.get<RoleConfig>(condition[j]).name;
 				}
 				else
 				{
-					roleNames += ((RoleConfig)GameConfig.get<RoleConfig>(condition[j])).name;
+					roleNames += GameConfig.get<RoleConfig>(condition[j]).name;
 				}
 			}
 			return Lang.get("PassLevelCondition" + condition[0], roleNames, condition[condition.Length - 1]);
 		}
 		case "2":
-			return Lang.get("PassLevelCondition" + condition[0], ((RoleConfig)GameConfig.get<RoleConfig>(condition[1])).name, ((RoleConfig)GameConfig.get<RoleConfig>(condition[2])).name);
+			return Lang.get("PassLevelCondition" + condition[0], GameConfig.get<RoleConfig>(condition[1]).name, GameConfig.get<RoleConfig>(condition[2]).name);
 		case "3":
 			return Lang.get("PassLevelCondition" + condition[0], condition[1]);
 		case "4":
@@ -104,7 +104,7 @@ public class JiBanLevelDesView : BaseViewWidgets
 				{
 					break;
 				}
-				RoleConfig roleConfig = (RoleConfig)GameConfig.get<RoleConfig>(condition[i]);
+				RoleConfig roleConfig = GameConfig.get<RoleConfig>(condition[i]);
 				if (roleConfig != null)
 				{
 					if (i > 1)
@@ -129,7 +129,7 @@ public class JiBanLevelDesView : BaseViewWidgets
 	/// </summary>
 	private void CreateConditionItem(string text, int index)
 	{
-		Transform conditionItem = UnityEngine.Object.Instantiate(conditonTemplate) as Transform;
+		Transform conditionItem = UnityEngine.Object.Instantiate(conditonTemplate);
 		if (!(conditionItem == null))
 		{
 			conditionItem.name = index.ToString();
@@ -171,13 +171,13 @@ public class JiBanLevelDesView : BaseViewWidgets
 		// the grid.
 		foreach (string enemyId in showEnemys)
 		{
-			Transform enemyObj = UnityEngine.Object.Instantiate(enemyTemplate) as Transform;
+			Transform enemyObj = UnityEngine.Object.Instantiate(enemyTemplate);
 			if (!(enemyObj == null))
 			{
 				enemyObj.gameObject.SetActive(true);
 				enemyObj.name = enemyIndex.ToString();
 				Utils.setParent(enemyObj, enemyRoot);
-				RoleConfig roleInfo = (RoleConfig)GameConfig.get<RoleConfig>(enemyId);
+				RoleConfig roleInfo = GameConfig.get<RoleConfig>(enemyId);
 				enemyObj.GetComponent<FUITexture>().load(roleInfo.icon, null, true);
 				// Enemy icons are forced to 70x70 after loading. The boss is not resized, and is
 				// scaled by 1.2 instead.
@@ -186,7 +186,7 @@ public class JiBanLevelDesView : BaseViewWidgets
                 Transform starRoot = Utils.FindObj<Transform>(enemyObj, "StarRoot");
 				SetRoleStar(starRoot, roleInfo.originalStar);
 				UISprite stageSprite = Utils.FindObj<UISprite>(enemyObj, "stage");
-				stageSprite.spriteName = GameUtils.GetRoleStageSpriteName(BagModel.inst.GetRoleDataBySid(((RoleConfig)roleInfo).Sid));
+				stageSprite.spriteName = GameUtils.GetRoleStageSpriteName(BagModel.inst.GetRoleDataBySid(roleInfo.Sid));
 				// The tooltip shows while the icon is held and hides on release.
 				enemyObj.GetComponent<FUIButton>().onPressCallBack = delegate(GameObject go, bool state)
 				{
@@ -202,13 +202,13 @@ public class JiBanLevelDesView : BaseViewWidgets
 			}
 			enemyIndex++;
 		}
-		Transform bossObj = UnityEngine.Object.Instantiate(enemyTemplate) as Transform;
+		Transform bossObj = UnityEngine.Object.Instantiate(enemyTemplate);
 		if (!(bossObj == null))
 		{
 			bossObj.gameObject.SetActive(true);
 			bossObj.transform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
 			bossObj.name = enemyIndex.ToString();
-			RoleConfig bossRoleInfo = (RoleConfig)GameConfig.get<RoleConfig>(levelInfo.showBoss);
+			RoleConfig bossRoleInfo = GameConfig.get<RoleConfig>(levelInfo.showBoss);
 			Utils.setParent(bossObj, enemyRoot);
 			bossObj.GetComponent<FUITexture>().load(bossRoleInfo.icon, null, true);
             Transform bossStarRoot = Utils.FindObj<Transform>(bossObj, "StarRoot");
@@ -248,7 +248,7 @@ public class JiBanLevelDesView : BaseViewWidgets
 		if (levelInfo.awards != null && levelInfo.awards.Length != 0)
 		{
 			// Only the first award is shown, and its count label is fixed at "1".
-			ItemConfig itemConfig = (ItemConfig)GameConfig.get<ItemConfig>(levelInfo.awards[0]);
+			ItemConfig itemConfig = GameConfig.get<ItemConfig>(levelInfo.awards[0]);
 			if (itemConfig != null)
 			{
 				rewardItem.load(itemConfig.icon, null, true);
@@ -270,7 +270,7 @@ public class JiBanLevelDesView : BaseViewWidgets
 
 	public void InitLevelDesView(string levelId)
 	{
-		LevelConfig levelInfo = (LevelConfig)GameConfig.get<LevelConfig>(levelId);
+		LevelConfig levelInfo = GameConfig.get<LevelConfig>(levelId);
 		AddConditionItem(levelInfo);
 		AddEnemyCamp(levelInfo);
 		AddPassLevelReward(levelInfo);
@@ -290,10 +290,10 @@ public class JiBanLevelDesView : BaseViewWidgets
 		LevelData currentLevelData = LevelModel.inst.CurrentLevelData;
 		// When inBattleRoleIds has more than one entry, element 0 is the required hero count and
 		// the rest are required hero ids. Otherwise normal PVE selection is used.
-		if (((LevelConfig)GameConfig.get<LevelConfig>(levelId)).inBattleRoleIds != null && ((LevelConfig)GameConfig.get<LevelConfig>(levelId)).inBattleRoleIds.Length > 1)
+		if (GameConfig.get<LevelConfig>(levelId).inBattleRoleIds != null && GameConfig.get<LevelConfig>(levelId).inBattleRoleIds.Length > 1)
 		{
 			List<string> necessaryRoleIds = new List<string>();
-			string[] inBattleRoleIds = ((LevelConfig)GameConfig.get<LevelConfig>(levelId)).inBattleRoleIds;
+			string[] inBattleRoleIds = GameConfig.get<LevelConfig>(levelId).inBattleRoleIds;
 			for (int i = 1; i < inBattleRoleIds.Length; i++)
 			{
 				necessaryRoleIds.Add(inBattleRoleIds[i]);

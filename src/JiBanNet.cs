@@ -11,7 +11,7 @@ public class JiBanNet : GameNetBase {
     public override void Read(ErlKVMessage msg)
     {
         base.Read(msg);
-        var data = msg.getValue("msg") as ErlType;
+        var data = msg.getValue("msg");
         // The type is set by whichever Request method ran last; an overlapping request would make
         // its reply parse with the wrong branch.
         switch(type)

@@ -184,7 +184,7 @@ public class JoinSociatyNet : GameNetBase {
         if (message.Cmd != "r_ok")
             return;
         var erro_ret = message.getValue("msg") as ErlString;
-        var ret = message.getValue("msg") as ErlType;
+        var ret = message.getValue("msg");
         ErlArray array;
         if (ret is ErlArray) // 申请公会
         {

@@ -380,7 +380,7 @@ public class KikiPrankView : BaseView
                 {
                     if (msg.Cmd.Equals("r_ok"))
                     {
-                        ErlType er1 = ((ErlKVMessage)msg).getValue("msg") as ErlType;
+                        ErlType er1 = msg.getValue("msg");
                         if (er1.getValueString().Equals("ok"))
                         {
                             // 购买成功
@@ -549,7 +549,7 @@ public class KikiPrankView : BaseView
                         // Marked as claimed on any "r_ok", even when the reply is a message string
                         // and no award view opens.
                         info.get = true;
-                        ErlType er = ((ErlKVMessage)msg).getValue("msg") as ErlType;
+                        ErlType er = msg.getValue("msg");
                         if (er is ErlString)
                         {
                             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get(er.getValueString()));
@@ -673,7 +673,7 @@ public class KikiPrankView : BaseView
                 // One ticket is removed locally as soon as the server accepts the guess, before
                 // the reply body is read.
                 BagModel.inst.RemoveItem(KikiPrankModel.inst.PlayGameCost[0].mItemData.sid, 1);
-                ErlType er = ((ErlKVMessage)msg).getValue("msg") as ErlType;
+                ErlType er = msg.getValue("msg");
                 // A string reply changes only the ticket count; no points or awards follow from
                 // it, and the view returns to its starting state.
                 if (er is ErlString)

@@ -86,7 +86,7 @@ public class KlotskiFightView : BaseViewWidgets
         // Sets a timer for the next midnight; when it fires it sets IsTwelve, which blocks further
         // drags.
         long sceondTime = GameUtils.GetNextDaySeconds(24);
-        DelayRun((float)sceondTime, () =>
+        DelayRun(sceondTime, () =>
             {
                 OnTimeToTwelve();
             });

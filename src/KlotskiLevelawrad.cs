@@ -62,7 +62,7 @@ public class KlotskiLevelawrad : BaseViewWidgets
     {
         for (int i = 0; i < index; i++)
         {
-            GameObject go = GameObject.Instantiate(item) as GameObject;
+            GameObject go = GameObject.Instantiate(item);
             go.SetActive(true);
             go.transform.parent = m_Scroll.transform;
             go.transform.localScale = Vector3.one;

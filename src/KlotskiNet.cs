@@ -123,7 +123,7 @@ public class KlotskiNet : GameNetBase {
 	{
 		if (!msg.Cmd.Equals("r_ok"))
 			return;
-		var ret = msg.getValue("msg") as ErlType;
+		var ret = msg.getValue("msg");
 		if (ret is ErlString) {
 			string val = ret.getValueString();
 			// Only "newday", "ok" and "game_over" reach the move callback; any other string is
@@ -140,7 +140,7 @@ public class KlotskiNet : GameNetBase {
 	{
 		if (!msg.Cmd.Equals("r_ok"))
 			return;
-		var ret = msg.getValue("msg") as ErlType;
+		var ret = msg.getValue("msg");
 		if (ret is ErlString) {
 			string val = ret.getValueString();
 			if (val == "ok") {
@@ -220,7 +220,7 @@ public class KlotskiNet : GameNetBase {
 	{
 		if (!msg.Cmd.Equals("r_ok"))
 			return;
-		var ret = msg.getValue("msg") as ErlType;
+		var ret = msg.getValue("msg");
 		if (ret is ErlString) {
 			string val = ret.getValueString();
 			if (val == "ok") {
@@ -261,7 +261,7 @@ public class KlotskiNet : GameNetBase {
 	{
 		if (!msg.Cmd.Equals("r_ok"))
 			return;
-		var ret = msg.getValue("msg") as ErlType;	
+		var ret = msg.getValue("msg");	
 		KlotskiModel model = KlotskiModel.inst;
 		model._KlotskiRankInfo.Clear ();
 

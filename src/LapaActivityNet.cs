@@ -31,7 +31,7 @@ public class LapaActivityNet : GameNetBase
 		{
 			if (kvmsg.Cmd == "r_ok")
 			{
-				var array = kvmsg.getValue("msg") as ErlType;
+				var array = kvmsg.getValue("msg");
 				if (array is ErlArray)
 				{
 					var list = new List<AwardLogInfo>();
@@ -79,7 +79,7 @@ public class LapaActivityNet : GameNetBase
 	
 	private void ParseGetAward(ErlKVMessage msg, CallBack call)
 	{
-		var ret = msg.getValue("msg") as ErlType;
+		var ret = msg.getValue("msg");
 		if (ret is ErlArray)
 		{
 			LapaActivityModel.Inst.GetPointAward.Clear();
@@ -96,7 +96,7 @@ public class LapaActivityNet : GameNetBase
 
 	private void ParseLapaLottery(ErlKVMessage msg, CallBack<string> call)
 	{
-		var ret = msg.getValue("msg") as ErlType;
+		var ret = msg.getValue("msg");
 		if (ret is ErlArray)
 		{
 			var info = ret as ErlArray;

@@ -128,7 +128,7 @@ public class LapaPointAwardView : BaseViewWidgets
             // Marks the tier as claimed on the local side so RefreshGetState hides the button; the
             // guard avoids a duplicate-key exception from Add.
             if (!LapaActivityModel.Inst.HadGetAward.ContainsKey(mData.id))
-                LapaActivityModel.Inst.HadGetAward.Add(mData.id, (byte)0);
+                LapaActivityModel.Inst.HadGetAward.Add(mData.id, 0);
             var view = GetWidgets<CommonGetAwardView>(RootView.ViewInfo.DicGet("CommonGetAwardView"), transform.parent);
             // The popup shows LapaActivityModel.Inst.GetPointAward rather than mData.award.
             view.ShowAwards(LapaActivityModel.Inst.GetPointAward, null);

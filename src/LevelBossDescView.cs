@@ -74,7 +74,7 @@ public class LevelBossDescView : BaseViewWidgets {
     void InitAward() {
         string[][] awards;
         awards = bossInfo.DB.fightAwards;
-        var go = ((InspectorDictionary)ViewInfo).TransfDic["Item"].gameObject;
+        var go = ViewInfo.TransfDic["Item"].gameObject;
 
         for (int i = 0; i < awards.Length; i++) {
             InitstanceObj(NGUITools.AddChild(grid.gameObject, go), Utils.FormatCfgAward(awards[i]), 0.8f);

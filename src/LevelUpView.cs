@@ -100,7 +100,7 @@ public class LevelUpView : BaseView
             // point. The clones are named by index, for example "0" to "4", so the grid sorts them
             // in that order.
             InitAttrInfo (index);
-            temp = GameObject.Instantiate (template) as GameObject;
+            temp = GameObject.Instantiate (template);
             temp.SetActive (true);
             temp.transform.parent = sortObj.transform;
             temp.transform.localPosition = Vector3.zero;

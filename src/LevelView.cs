@@ -56,10 +56,10 @@ public class LevelView : BaseView
     protected override void Awake()
     {
         base.Awake();
-        mLoadContainer = transform.Find("levelLoad") as Transform;
-        mAwardPreViewRoot = transform.Find("Content/awardPreView") as Transform;
+        mLoadContainer = transform.Find("levelLoad");
+        mAwardPreViewRoot = transform.Find("Content/awardPreView");
         mResouce = transform.Find("Content/res").gameObject;
-        mChapterContainer = transform.Find("Content/chapters") as Transform;
+        mChapterContainer = transform.Find("Content/chapters");
         mChaperTemp = transform.Find("ChaperTemp");
         #region 章节UI
 
@@ -78,9 +78,9 @@ public class LevelView : BaseView
         mChooseGrid = find<UIGrid>(transform, "Content/ChooseLevel/Panel/Grid");
         mGoNewLevel = find<FUIButton>(transform, "Content/GoNextLevel");
         mChooseChaper = find<FUIButton>(transform, "Content/ChooseChaper/Btn");
-        mChooseChaperArrows = transform.Find("Content/ChooseChaper/Btn/Arrows") as Transform;
-        mTempLevel = transform.Find("Content/tempLevel") as Transform;
-        mTempStar = transform.Find("Content/tempStar") as Transform;
+        mChooseChaperArrows = transform.Find("Content/ChooseChaper/Btn/Arrows");
+        mTempLevel = transform.Find("Content/tempLevel");
+        mTempStar = transform.Find("Content/tempStar");
         mStory = find<FUIButton>("Content/Story");
         #endregion
 

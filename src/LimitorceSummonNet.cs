@@ -161,7 +161,7 @@ public class LimitorceSummonNet : GameNetBase
 
     public void ParseGetLog(ErlKVMessage msg)
     {
-        ErlType type = msg.getValue("msg") as ErlType;
+        ErlType type = msg.getValue("msg");
         // A string in place of the data means the server refused; the callback is not called, so
         // the caller gets no reply.
         if (type is ErlString)
@@ -253,7 +253,7 @@ public class LimitorceSummonNet : GameNetBase
 
     public void ParseGetRank(ErlKVMessage msg)
     {
-        ErlType type = msg.getValue("msg") as ErlType;
+        ErlType type = msg.getValue("msg");
         if (type is ErlString)
         {
             return;
@@ -299,7 +299,7 @@ public class LimitorceSummonNet : GameNetBase
 
     public void ParseScoreAward(ErlKVMessage msg)
     {
-        ErlType type = msg.getValue("msg") as ErlType;
+        ErlType type = msg.getValue("msg");
         if (type is ErlString)
         {
             // Known error codes show a tip; any other string returns quietly, and the callback is
@@ -360,7 +360,7 @@ public class LimitorceSummonNet : GameNetBase
 
     public void ParseLuckyDraw(ErlKVMessage msg)
     {
-        ErlType type = msg.getValue("msg") as ErlType;
+        ErlType type = msg.getValue("msg");
         if (type is ErlString)
         {
             return;

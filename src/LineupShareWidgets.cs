@@ -38,7 +38,7 @@ public class LineupShareWidgets : ShareWidgets
         mShowTex.mainTexture = mRenderTex;
         // Matching the camera aspect to the texture's width/height keeps the models from
         // stretching, e.g. a 600x300 texture gives an aspect of 2.
-        mRoleCamera.aspect = (float)mShowTex.width / (float)mShowTex.height;
+        mRoleCamera.aspect = mShowTex.width / (float)mShowTex.height;
     }
 
     protected override void OnDestroy()

@@ -233,7 +233,7 @@ public class LoadingHeroShow : BaseViewWidgets
         StartCoroutine(LoadCircleTexture());
         StartCoroutine(LoadBorderTexture());
         StartCoroutine(LoadSkillTexture());
-        RoleConfig roleCfg = m_roleConfig as RoleConfig;
+        RoleConfig roleCfg = m_roleConfig;
         if (null != roleCfg)
         {
             if (string.IsNullOrEmpty(roleCfg.xzName)) mHeroName.setText(roleCfg.name);

@@ -264,7 +264,7 @@ public class LoginController : BaseController
         {
             if (_msg != null)
             {
-                ErlType _type = _msg.getValue("msg") as ErlType;
+                ErlType _type = _msg.getValue("msg");
                 string msgKey = _type.getValueString();
                 if (msgKey.Equals("offline") || msgKey.Equals("trust"))
                 {

@@ -154,7 +154,7 @@ public class LoginView : BaseView
         mCloseBtn.OnClickCallback = OnCloseList;
         UI_MultiLangBtn.OnClickCallback = this.OnClickMultiLang;
         UI_Username.value = PlayerPrefs.GetString("F_TempUserName", "");
-        LoginModel.inst.ServerName = ((UILabel)UI_ServerName).text = PlayerPrefs.GetString("F_TempServer", "");
+        LoginModel.inst.ServerName = UI_ServerName.text = PlayerPrefs.GetString("F_TempServer", "");
         UI_Play.isEnabled = false;
 
         UI_Play.OnClickCallback = onClickPlay;
@@ -170,7 +170,7 @@ public class LoginView : BaseView
             SetTimeout.add(0.5f, () =>
             {
                 sendSDKLogin();
-                m_serverState.spriteName = LoginModel.inst.GetServerState(((UILabel)UI_ServerName).text);
+                m_serverState.spriteName = LoginModel.inst.GetServerState(UI_ServerName.text);
             });
             Content.gameObject.SetActive(true);
             Audio.PlayMusic("login", Def.AudioSoundType.UI.GetHashCode());
@@ -185,7 +185,7 @@ public class LoginView : BaseView
             GlobalEvent.dispatch(eEventName.MessageBoxShow, new MessageBoxInfo { content = Lang.get("FailReconnect"), btns = Lang.get("sure"), tag = "MessageBox", zPos = -500, maxDepth = true, callback = (type, args) =>
             {
                 this.sendSDKLogin();
-                m_serverState.spriteName = LoginModel.inst.GetServerState(((UILabel)UI_ServerName).text);
+                m_serverState.spriteName = LoginModel.inst.GetServerState(UI_ServerName.text);
             }});
         }
 
@@ -464,17 +464,17 @@ public class LoginView : BaseView
             if (!string.IsNullOrEmpty(PlayerPrefs.GetString("F_TempServer")))
             {
                 LoginModel.inst.ServerName = 
-                    ((UILabel)UI_ServerName).text = 
+                    UI_ServerName.text = 
                     PlayerPrefs.GetString("F_TempServer");
-                m_serverState.spriteName = LoginModel.inst.GetServerState(((UILabel)UI_ServerName).text);
+                m_serverState.spriteName = LoginModel.inst.GetServerState(UI_ServerName.text);
                 Log.l("F_TempServer 不为空");
             }
             else
             {
-                ((UILabel)UI_ServerName).text = 
+                UI_ServerName.text = 
                     LoginModel.inst.listServer[0].name;
-                LoginModel.inst.ServerName = ((UILabel)UI_ServerName).text;
-                m_serverState.spriteName = LoginModel.inst.GetServerState(((UILabel)UI_ServerName).text);
+                LoginModel.inst.ServerName = UI_ServerName.text;
+                m_serverState.spriteName = LoginModel.inst.GetServerState(UI_ServerName.text);
             }
         }
     }
@@ -792,8 +792,8 @@ public class LoginView : BaseView
             Content.gameObject.SetActive(true);
             StartCoroutine(WiatTime());
             ChooseServer.gameObject.SetActive(false);
-            ((UILabel)UI_ServerName).text = ((UILabel)go.transform.Find("name").GetComponent<FUILabel>()).text;
-            m_serverState.spriteName = LoginModel.inst.GetServerState(((UILabel)UI_ServerName).text);
+            UI_ServerName.text = go.transform.Find("name").GetComponent<FUILabel>().text;
+            m_serverState.spriteName = LoginModel.inst.GetServerState(UI_ServerName.text);
             Log.l("3", UI_Username.label.text);
             PlayerPrefs.SetString("F_TempUserName", UI_Username.label.text);
         }
@@ -864,7 +864,7 @@ public class LoginView : BaseView
         else
         {
             //判断服务器是否可用
-            if (!LoginModel.inst.CheckSever(((UILabel)UI_ServerName).text))
+            if (!LoginModel.inst.CheckSever(UI_ServerName.text))
             {
                 GlobalEvent.dispatch(eEventName.MessageBoxShow, new MessageBoxInfo { btns = Lang.get("sure"), content = Lang.get("weihu") });
                 UI_Play.isEnabled = true;
@@ -872,7 +872,7 @@ public class LoginView : BaseView
             }
 
             // With the SDK and no matching name, index is -1 and listServer[index] below throws.
-            int index = analyzeIP(((UILabel)UI_ServerName).text);
+            int index = analyzeIP(UI_ServerName.text);
             //进入登录服务器条件：信任登录服务器
             if (isTrusteeship)
             {
@@ -913,7 +913,7 @@ public class LoginView : BaseView
                     GlobalEvent.dispatch(eEventName.MessageBoxShow, new MessageBoxInfo { btns = "Sure", content = Lang.get("tips_accountNotNull"), title = "" });
                     UI_Play.isEnabled = true;
                 }
-                else if (((UILabel)UI_ServerName).text == "")
+                else if (UI_ServerName.text == "")
                 {
                     GlobalEvent.dispatch(eEventName.MessageBoxShow, new MessageBoxInfo { btns = "Sure", content = Lang.get("tips_selectServer"), title = "" });
                     UI_Play.isEnabled = true;
@@ -921,8 +921,8 @@ public class LoginView : BaseView
                 else
                 {
                     PlayerPrefs.SetString("F_TempUserName", UI_Username.value);
-                    PlayerPrefs.SetString("F_TempServer", ((UILabel)UI_ServerName).text);
-                    UserInfoModel.inst.ServerName = ((UILabel)UI_ServerName).text;
+                    PlayerPrefs.SetString("F_TempServer", UI_ServerName.text);
+                    UserInfoModel.inst.ServerName = UI_ServerName.text;
                     // Find returns a default struct when the name is missing, so the sid falls
                     // back to the default value.
                     UserInfoModel.inst.ServerSid = LoginModel.inst.listServer.Find(v => v.name == UserInfoModel.inst.ServerName).sid.ToString();
@@ -1191,7 +1191,7 @@ public class LoginView : BaseView
         GameNetBase.Ip = loginInfo.ip;
         GameNetBase.Port = loginInfo.port;
         PlayerPrefs.SetString("F_TempUserName", UI_Username.value);
-        PlayerPrefs.SetString("F_TempServer", ((UILabel)UI_ServerName).text);
+        PlayerPrefs.SetString("F_TempServer", UI_ServerName.text);
         
         DispatchEvent(eEventName.Login, listInfo, loginInfo);
     }

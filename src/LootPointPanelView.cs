@@ -419,7 +419,7 @@ public class LootPointPanelView : BaseView
                     // Power is the player's power divided by the number of owned roles, times 5,
                     // plus a random value in [-500, 500). Example: 30000 power with 10 roles gives
                     // 15000 ± 500. A role count of zero gives a float infinity before the cast.
-                    _info.m_fight = System.Math.Abs((int)((float)UserInfoModel.inst.Fighting / (float)BagModel.inst.RoleDataSidDic.Count * 5f) + Random.Range(-500, 500));
+                    _info.m_fight = System.Math.Abs((int)(UserInfoModel.inst.Fighting / (float)BagModel.inst.RoleDataSidDic.Count * 5f) + Random.Range(-500, 500));
                 }
                 if (_info.m_playerName.Equals("0")) {
                     string name_1 = "";

@@ -281,7 +281,7 @@ public class LotteryActivityViewNew : BaseViewWidgets
 			if (this == null)return;
             if (msg.Cmd.Equals("r_ok"))
             {
-                ErlType ebrot = (ErlType)msg.getValue("msg");
+                ErlType ebrot = msg.getValue("msg");
                 UpdateTotalTicket(ebrot.getValueString());
                 // Resetting the counter on success restarts the refresh cycle, so the pool is
                 // polled again after roughly another 900 frames.

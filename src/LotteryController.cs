@@ -104,17 +104,17 @@ public class LotteryController : BaseController
             case LotteryCostType.coin:
                 // The count type's value 0 is treated as a single summon; any other value uses the
                 // ten-summon cost and counts as 10 draws.
-                int coinCost = (int)mLotteryCountType == 0 ? LotteryModel.goldLotteryConfig.onceCost : LotteryModel.goldLotteryConfig.tenCost;
+                int coinCost = mLotteryCountType == 0 ? LotteryModel.goldLotteryConfig.onceCost : LotteryModel.goldLotteryConfig.tenCost;
                 UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.money, coinCost);
-                int count = (int)mLotteryCountType == 0 ? 1 : 10;
+                int count = mLotteryCountType == 0 ? 1 : 10;
                 GlobalEvent.dispatch(eEventName.LotteryCoin, count);
                 break;
             case LotteryCostType.stone:
-                int stoneCost = (int)mLotteryCountType == 0 ? LotteryModel.rmbLotteryConfig.onceCost : LotteryModel.rmbLotteryConfig.tenCost;
+                int stoneCost = mLotteryCountType == 0 ? LotteryModel.rmbLotteryConfig.onceCost : LotteryModel.rmbLotteryConfig.tenCost;
                 UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.rmb, stoneCost);
                 break;
             case LotteryCostType.stoneSpeical:
-                int specialCost = (int)mLotteryCountType == 0 ? LotteryModel.vipLotteryConfig.onceCost : LotteryModel.vipLotteryConfig.tenCost;
+                int specialCost = mLotteryCountType == 0 ? LotteryModel.vipLotteryConfig.onceCost : LotteryModel.vipLotteryConfig.tenCost;
                 // For a single special summon a free draw is used first, and gems are taken only
                 // when no free draw is left.
                 if (mLotteryCountType == LotteryCountType.one)
@@ -160,7 +160,7 @@ public class LotteryController : BaseController
     {
         // A coin summon (enum value 0) uses the coin id, special uses the VIP id, and every other
         // type uses the stone id.
-        int lotteryTpye = (int)mLotteryType == 0 ? LotteryModel.lotteryCoinId : LotteryModel.lotteryStoneId;
+        int lotteryTpye = mLotteryType == 0 ? LotteryModel.lotteryCoinId : LotteryModel.lotteryStoneId;
         lotteryTpye = mLotteryType == LotteryType.special ? LotteryModel.lotteryVipId : lotteryTpye;
         // The server count code is 2 for ten draws and 1 otherwise, the spcial count included.
         int typeCount = mLotteryCountType == LotteryCountType.ten ? 2 : 1;
@@ -179,7 +179,7 @@ public class LotteryController : BaseController
         //判断金币抽取条件
         if (mLotteryType == LotteryType.coin)
         {
-            int coinNum = (int)mLotteryCountType == 0 ? LotteryModel.goldLotteryConfig.onceCost : LotteryModel.goldLotteryConfig.tenCost;
+            int coinNum = mLotteryCountType == 0 ? LotteryModel.goldLotteryConfig.onceCost : LotteryModel.goldLotteryConfig.tenCost;
             // Free coin draws left = configured free count minus draws already used; zero or less
             // means none remain.
             int freeCount = LotteryModel.goldLotteryConfig.freeCount - LotteryModel.Inst.coinFreeUseCount;
@@ -243,7 +243,7 @@ public class LotteryController : BaseController
         //判断钻石抽取（普通）条件
         else if (mLotteryType == LotteryType.rmb)
         {
-            int coinNum = (int)mLotteryCountType == 0 ? LotteryModel.rmbLotteryConfig.onceCost : LotteryModel.rmbLotteryConfig.tenCost;
+            int coinNum = mLotteryCountType == 0 ? LotteryModel.rmbLotteryConfig.onceCost : LotteryModel.rmbLotteryConfig.tenCost;
             if (mLotteryCountType == LotteryCountType.one)
             {
                 if (LotteryModel.Inst.stoneCDTime > 0)
@@ -313,7 +313,7 @@ public class LotteryController : BaseController
         }//判断钻石抽取（VIP）条件 
         else
         {
-            int coinNum = (int)mLotteryCountType == 0 ? LotteryModel.vipLotteryConfig.onceCost : LotteryModel.vipLotteryConfig.tenCost;
+            int coinNum = mLotteryCountType == 0 ? LotteryModel.vipLotteryConfig.onceCost : LotteryModel.vipLotteryConfig.tenCost;
             if (mLotteryCountType == LotteryCountType.one)
             {
                 if (LotteryModel.Inst.specialFreeCount <= 0)

@@ -35,7 +35,7 @@ public class LotteryCountAwardView : BaseViewWidgets {
         itemPre = find<Transform>(mTran, "Content/Item").gameObject;
         // The reward cell prefab comes from the view's inspector dictionary under the key
         // "CommonItem", not from this panel's hierarchy.
-        propPre = ((InspectorDictionary)ViewInfo).TransfDic["CommonItem"].gameObject;
+        propPre = ViewInfo.TransfDic["CommonItem"].gameObject;
         msv = find<UIScrollView>(mTran, "Content/sv");
         fuisv = GameUtils.GetScript<FUIScrollViewAmend>(msv.transform);
         // The scroll view recycles rows of fixed 137 height; row objects are built or refilled

@@ -309,7 +309,7 @@ public class LotteryExchangeView : BaseViewWidgets
                     UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.rmb, d.m_money);
                     break;
                 case AwardType.prop:
-                    BagModel.inst.RemoveItem(d.mItemData.sid, (int)d.mItemData.count);
+                    BagModel.inst.RemoveItem(d.mItemData.sid, d.mItemData.count);
                     break;
                 case AwardType.securities:
                     ActivityModel.inst.myTicket -= d.m_ticket;

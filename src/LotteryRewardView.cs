@@ -392,7 +392,7 @@ public class LotteryRewardView : BaseViewWidgets
             // slot stay in step.
             LotteryRewardData _data = LotteryModel.Inst.lotteryRewardList[LotteryModel.Inst.curItemOnShow];
             GameObject obj = NGUITools.AddChild(mRewardContainer, mRewardItemPrefabs);
-            obj.transform.localPosition = GetItemPos(LotteryModel.Inst.curItemCount, (int)_showCount);
+            obj.transform.localPosition = GetItemPos(LotteryModel.Inst.curItemCount, _showCount);
             obj.SetActive(true);
             LotteryRewardItemView view = GameUtils.AddScript<LotteryRewardItemView>(obj);
             view.SetData(_data, m_commonItem, isTheLastOne);
@@ -836,7 +836,7 @@ public class LotteryRewardView : BaseViewWidgets
     {
         if (_msg == null)
             return;
-        ErlType type = _msg.getValue("msg") as ErlType;
+        ErlType type = _msg.getValue("msg");
         if (type.getValueString().Equals("offline"))
         {
             StopAllCoroutines();

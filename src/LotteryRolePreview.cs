@@ -442,7 +442,7 @@ public class LotteryRolePreview : BaseViewWidgets {
 			m_showHeroInfoTextList.Add(strArray[i]);
 		}
 		mZizhi.text = Lang.get("ScriptLang_363");
-		mZizhiCount.text = ((object)(_config.Aptitude)).ToString();
+		mZizhiCount.text = _config.Aptitude.ToString();
 
 		//武将技能显示
 		UIGrid mSkillInfoPanel;

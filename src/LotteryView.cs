@@ -83,7 +83,7 @@ public class LotteryView : BaseView
         closeBtn = mTransform.Find("Content/headView/closeBtn").GetComponent<FUIButton>();
 
         m_userTittleRoot = mTransform.Find("Content/headView/userTittle").gameObject;
-        m_userTittle = ((InspectorDictionary)(ViewInfo)).DicGet("UserTittle").gameObject;
+        m_userTittle = ViewInfo.DicGet("UserTittle").gameObject;
 
         summonBtnPanel = mTransform.Find("Content/CenterView").gameObject;
         effectPanel = mTransform.Find("Content/Animation").gameObject;
@@ -102,8 +102,8 @@ public class LotteryView : BaseView
 
         ContinueLabel = mTransform.Find("Content/RewardHeroContent/HeroAnimation/ContinueLabel");
 
-        m_commonItem = ((InspectorDictionary)(ViewInfo)).DicGet("CommonItem").gameObject;
-        mCommonHeroShow = ((InspectorDictionary)(ViewInfo)).DicGet("CommonHeroShowAnim").gameObject;
+        m_commonItem = ViewInfo.DicGet("CommonItem").gameObject;
+        mCommonHeroShow = ViewInfo.DicGet("CommonHeroShowAnim").gameObject;
         mZhaohuanBg = mTransform.Find("Content/Background").gameObject;
         mCardsEffectRoot = mTransform.Find("Content/HeroShow").gameObject;
         mJinkaEffectRoot = mTransform.Find("Content/HeroShow/Zhaohuan_jinka").gameObject;
@@ -173,7 +173,7 @@ public class LotteryView : BaseView
     {
         //无论什么分辨率的情况下,还原该检视器的Y轴高度为准
         
-        float screenRate = (float)Screen.width / (float)Screen.height;
+        float screenRate = Screen.width / (float)Screen.height;
 
         if (screenRate > DEFAULT_SCREEN_RATE)
         {
@@ -443,7 +443,7 @@ public class LotteryView : BaseView
         // copies.
         if (item1.childCount == 0)
         {
-            LotteryVipView view = GetWidgets<LotteryVipView>(((InspectorDictionary)(ViewInfo)).TransfDic["VipLottery"], item1, (SyncUiEvent)null);          
+            LotteryVipView view = GetWidgets<LotteryVipView>(ViewInfo.TransfDic["VipLottery"], item1, null);          
             if(openType == 3)
                view.OpenBack();
         }

@@ -285,7 +285,7 @@ public class LotteryVipView : BaseViewWidgets
             return;
         }
 
-        float restTime = (float)LotteryModel.Inst.vipCDTime;
+        float restTime = LotteryModel.Inst.vipCDTime;
         // isRefresh makes the reload run once when the countdown reaches zero, not on every later
         // tick; it is cleared again once a new countdown is running.
         if (restTime <= 0 && !isRefresh)

@@ -40,10 +40,10 @@ public class LuckAwardsPreView : BaseViewWidgets
      
         UI_Close.OnClickCallback = delegate (GameObject go)
         {
-            (UI_CardView as GameEventUnity).RemoveEvent(eFUIScrollViewEvent.Init,InitCard);
-            (UI_CardView as GameEventUnity).RemoveEvent(eFUIScrollViewEvent.UpdateItem,UpdateCard);
-            (UI_CardView as GameEventUnity).RemoveEvent(eFUIScrollViewEvent.Init,InitProp);
-            (UI_CardView as GameEventUnity).RemoveEvent(eFUIScrollViewEvent.UpdateItem,UpdateProp);
+            UI_CardView.RemoveEvent(eFUIScrollViewEvent.Init,InitCard);
+            UI_CardView.RemoveEvent(eFUIScrollViewEvent.UpdateItem,UpdateCard);
+            UI_CardView.RemoveEvent(eFUIScrollViewEvent.Init,InitProp);
+            UI_CardView.RemoveEvent(eFUIScrollViewEvent.UpdateItem,UpdateProp);
             // Only the card view is cleaned here, twice; the item view's nodes are left in place.
             if (UI_CardView.nodeList != null) UI_CardView.cleanAll();
             if (UI_CardView.nodeList != null) UI_CardView.cleanAll();
@@ -102,8 +102,8 @@ public class LuckAwardsPreView : BaseViewWidgets
     private void RoleShow()
     {
         ShowCard(null);
-        (UI_CardView as GameEventUnity).AddEvent(eFUIScrollViewEvent.Init, InitRole);
-        (UI_CardView as GameEventUnity).AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateRole);
+        UI_CardView.AddEvent(eFUIScrollViewEvent.Init, InitRole);
+        UI_CardView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateRole);
         UI_CardView.reLoad(roleList.Count);
         UI_CardView.GetComponent<UIScrollView>().ResetPosition();
     }
@@ -244,8 +244,8 @@ public class LuckAwardsPreView : BaseViewWidgets
         // map straight into cardList.
         cardList = cardList.OrderBy(c => c.DB.Quality).ToList();
         ShowCard(null);
-        (UI_CardView as GameEventUnity).AddEvent(eFUIScrollViewEvent.Init, InitCard);
-        (UI_CardView as GameEventUnity).AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateCard);
+        UI_CardView.AddEvent(eFUIScrollViewEvent.Init, InitCard);
+        UI_CardView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateCard);
         UI_CardView.reLoad(cardList.Count);
         UI_CardView.transform.localPosition = new Vector3(-420,133,0);
     }
@@ -271,8 +271,8 @@ public class LuckAwardsPreView : BaseViewWidgets
         // Item rows are built on the first visit only; later visits just switch the tab.
         if (UI_PropView.nodeList == null || UI_PropView.nodeList.Count == 0)
         {
-            (UI_PropView as GameEventUnity).AddEvent(eFUIScrollViewEvent.Init, InitProp);
-            (UI_PropView as GameEventUnity).AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateProp);
+            UI_PropView.AddEvent(eFUIScrollViewEvent.Init, InitProp);
+            UI_PropView.AddEvent(eFUIScrollViewEvent.UpdateItem, UpdateProp);
             UI_PropView.reLoad(model.RoleallGoods.Count);
             UI_PropView.transform.localPosition = new Vector3(-382, 136, 0);
         }

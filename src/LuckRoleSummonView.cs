@@ -293,7 +293,7 @@ public class LuckRoleSummonView : BaseViewWidgets
     /// </summary>
     private void ThisInspectorStretch(Camera camera)
     {
-        float rate = (float)Screen.width / (float)Screen.height;
+        float rate = Screen.width / (float)Screen.height;
         if (rate > DEFAULT_SCREEN_RATE)
         {
             camera.fieldOfView = 52;

@@ -217,7 +217,7 @@ public class LuckSummonNet : GameNetBase
 
     private void ParseGetLog(ErlKVMessage msg)
     {
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
         // A string payload is an error message from the server, and the callback is then never
         // called.
         if (erlType is ErlString)
@@ -267,7 +267,7 @@ public class LuckSummonNet : GameNetBase
 
     private void ParseDraw(ErlKVMessage msg)
     {
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
 
         if (erlType is ErlString)
         {
