@@ -196,7 +196,7 @@ public class MagicMirrorMnager : MonoBehaviour
     /// </summary>
     public Vector2 PixelToPoint(float x, float y)
     {
-        return new Vector2((int)(x / width), (int)(Mathf.Abs((int)(y / height))));
+        return new Vector2((int)(x / width), Mathf.Abs((int)(y / height)));
     }
 
     /// <summary>

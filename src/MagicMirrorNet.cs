@@ -29,7 +29,7 @@ public class MagicMirrorNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType data = msg.getValue("msg") as ErlType;
+            ErlType data = msg.getValue("msg");
             if (data.getValueString().Equals("ok"))
             {
                 if (callBack != null)
@@ -55,7 +55,7 @@ public class MagicMirrorNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType data = msg.getValue("msg") as ErlType;
+            ErlType data = msg.getValue("msg");
             MagicMirrorModel model = MagicMirrorModel.inst;
             if (data is ErlArray)
             {
@@ -120,7 +120,7 @@ public class MagicMirrorNet : GameNetBase
             // Cleared even when the reply is not an array, which leaves the maps empty and skips
             // the callback.
             model.nowMaps.Clear();
-            ErlType data = msg.getValue("msg") as ErlType;
+            ErlType data = msg.getValue("msg");
             if (data is ErlArray)
             {
                 ErlArray eData = data as ErlArray;
@@ -154,7 +154,7 @@ public class MagicMirrorNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType data = msg.getValue("msg") as ErlType;
+            ErlType data = msg.getValue("msg");
             if (data is ErlArray)
             {
                 List<AwardData> datas = new List<AwardData>();
@@ -189,7 +189,7 @@ public class MagicMirrorNet : GameNetBase
             // Cleared before the type check, so a reply that is not an array leaves the list empty
             // and skips the callback.
             model.rankList.Clear();
-            ErlType data = msg.getValue("msg") as ErlType;
+            ErlType data = msg.getValue("msg");
             if (data is ErlArray)
             {
                 ErlArray eData = data as ErlArray;

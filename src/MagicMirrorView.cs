@@ -358,7 +358,7 @@ public partial class MagicMirrorView : BaseView
     void InitSyncUiEvent()
     {
         UIPanel panel = gameObject.GetComponent<UIPanel>();
-        if ((object)this.AsyncCombiner != null)
+        if (this.AsyncCombiner != null)
         {
             this.AsyncCombiner.AddCompletionCall(() =>
             {
@@ -374,7 +374,7 @@ public partial class MagicMirrorView : BaseView
 
     void AsyncHandleTryFinish(AsyncCombiner.AsyncHandle handle)
     {
-        if ((object)handle != null)
+        if (handle != null)
         {
             handle.Finish();
             // Only the local parameter is set to null; the field passed in keeps its handle.

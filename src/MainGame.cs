@@ -75,7 +75,7 @@ public class MainGame : GameEventUnity
         List<object> arr = Json.Decode(w.text) as List<object>;
 
         if (md5 != (string)arr[1]) Log.error("BattleSystem Hash Inconformity");
-        if (BattleSystemConfig.GetBattleVersion() != (string)arr[0].ToString()) Log.error("BattleSystem Version Inconformity");
+        if (BattleSystemConfig.GetBattleVersion() != arr[0].ToString()) Log.error("BattleSystem Version Inconformity");
         
     }
 	protected override void Update ()

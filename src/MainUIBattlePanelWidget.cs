@@ -376,7 +376,7 @@ public class MainUIBattlePanelWidget : BaseViewWidgets
                 // "CrystalBattle_" to form the tip text key, and no screen opens.
                 if (CrystalBattleModel.Inst.etype != null)
                 {
-                    string key = ((ErlType)CrystalBattleModel.Inst.etype).getValueString();
+                    string key = CrystalBattleModel.Inst.etype.getValueString();
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("CrystalBattle_" + key));
                 }
                 else

@@ -151,7 +151,7 @@ public partial class MainUIView : BaseView
                 // DelayRun takes seconds as a float, so the Unix-time difference is cast. Example:
                 // timeEnd 5000 and now 4400 give a 600-second timer that hides the button when the
                 // event ends.
-                DelayRun((float)fDelayTime, () =>
+                DelayRun(fDelayTime, () =>
                 {
                     btnLotteryCards.gameObject.SetActive(false);
                 });
@@ -168,7 +168,7 @@ public partial class MainUIView : BaseView
             {
                 // The icon is loaded again inside the callback because the open branch above is
                 // not run again when the timer fires.
-                DelayRun((float)fDelayTime, () =>
+                DelayRun(fDelayTime, () =>
                 {
                     btnLotteryCards.gameObject.SetActive(true);
                     string strIconName = "ActLotteryCards/" + curModel.strMainIcon;

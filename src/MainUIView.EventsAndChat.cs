@@ -528,14 +528,14 @@ public partial class MainUIView : BaseView
         if (btnid != 0)
         {
             m_VIPGiftBtn.gameObject.SetActive(true);
-            (m_VIPGiftBtn as UIButton).name = btnid.ToString();
-            UISprite sprite = (m_VIPGiftBtn as UIButton).transform.GetComponent<UISprite>();
+            m_VIPGiftBtn.name = btnid.ToString();
+            UISprite sprite = m_VIPGiftBtn.transform.GetComponent<UISprite>();
             VipGiftGuideConfig config = GameConfig.get<VipGiftGuideConfig>(btnid.ToString());
             sprite.spriteName = config.btnName;
             sprite.MakePixelPerfect();
-            (m_VIPGiftBtn as UIButton).normalSprite = config.btnName;
+            m_VIPGiftBtn.normalSprite = config.btnName;
 
-            FUILabel label = (m_VIPGiftBtn as UIButton).transform.Find("Label").GetComponent<FUILabel>();
+            FUILabel label = m_VIPGiftBtn.transform.Find("Label").GetComponent<FUILabel>();
             label.text = config.btnLabel;
         }
         else
@@ -627,7 +627,7 @@ public partial class MainUIView : BaseView
             mLapaBtn.gameObject.SetActive(true);
             // The delay is CloseTime minus now in seconds, so ActivityShow re-runs when the event
             // ends. For example, a CloseTime 3600 seconds ahead waits one hour.
-            DelayRun((float)(LapaActivityModel.Inst.CloseTime - STime.getNowUnixTime()), () =>
+            DelayRun((LapaActivityModel.Inst.CloseTime - STime.getNowUnixTime()), () =>
             {
                 ActivityShow(null);
             });

@@ -283,8 +283,8 @@ public partial class MainUIView
 				if (NewLotteryModel.inst.TimeLotteryOpen(tempList[i].Times, tempList[i].Sid) && tempList[i].IsInActiveTime) {
 	                GameObject go = NGUITools.AddChild(_bannerGrid.gameObject, _bannerItem);
 	                go.GetComponent<FUITexture>().load(tempList[i].BannerIcon,null,true);
-	                (go.transform.Find("time").GetComponent<FUILabel>() as UILabel).text = tempList[i].GetTimeMDH();
-	                (go.transform.Find("tip").GetComponent<FUILabel>() as UILabel).text = tempList[i].Desc;
+	                go.transform.Find("time").GetComponent<FUILabel>().text = tempList[i].GetTimeMDH();
+	                go.transform.Find("tip").GetComponent<FUILabel>().text = tempList[i].Desc;
 	                go.SetActive(true);
 	                // Pressing a banner cancels the pending auto-advance, and releasing it re-arms
 	                // the advance after 5 seconds. This happens only when there is more than one
@@ -757,7 +757,7 @@ public partial class MainUIView
 			mFirst.Reposition();
 			long leftTime = ClimbTowerModel.Inst.EndTime - STime.getNowUnixTime();
 			if (leftTime > 0)
-				SetTimeout.add((float)leftTime, SetClimbTower, true, true);
+				SetTimeout.add(leftTime, SetClimbTower, true, true);
 		} else {
 			mClimbTower.gameObject.SetActive(false);
 			long leftTime = ClimbTowerModel.Inst.BeginTime - STime.getNowUnixTime();

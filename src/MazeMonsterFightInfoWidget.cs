@@ -61,11 +61,11 @@ using UnityEngine;
 
 			// Prefabs come from the view's inspector dictionary, so each key must exist there or
 			// Awake throws.
-			m_UserTittlePrefab = ((InspectorDictionary)ViewInfo).TransfDic["UserTittle"].gameObject;
-			m_itemPrefab = ((InspectorDictionary)ViewInfo).TransfDic["CommonItem"].gameObject;
-			m_heroItemPrefab = ((InspectorDictionary)ViewInfo).TransfDic["heroItem"].gameObject;
-			m_mazeSkillItemPrefab = ((InspectorDictionary)ViewInfo).TransfDic["mazeSkillItem"].gameObject;
-			m_ChooseRoleWigets = ((InspectorDictionary)ViewInfo).TransfDic["ChooseRoleWigets"].gameObject;
+			m_UserTittlePrefab = ViewInfo.TransfDic["UserTittle"].gameObject;
+			m_itemPrefab = ViewInfo.TransfDic["CommonItem"].gameObject;
+			m_heroItemPrefab = ViewInfo.TransfDic["heroItem"].gameObject;
+			m_mazeSkillItemPrefab = ViewInfo.TransfDic["mazeSkillItem"].gameObject;
+			m_ChooseRoleWigets = ViewInfo.TransfDic["ChooseRoleWigets"].gameObject;
 
 		}
 

@@ -558,7 +558,7 @@ public class MazeNet : GameNetBase
         {
             return;
         }
-        ErlType erlObject = msg.getValue("msg") as ErlType;
+        ErlType erlObject = msg.getValue("msg");
          if (erlObject is ErlString)
         {
             string erlString = erlObject.getValueString();

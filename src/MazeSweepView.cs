@@ -67,7 +67,7 @@ public class MazeSweepView : BaseViewWidgets{
     private void InitData() {
         mResetLabel.setText(Lang.get("MazeView_tips14"));
         mAwardTips.setText(Lang.get("Maze_sweepTips1"));
-        mCommonItem = ((InspectorDictionary)RootView.ViewInfo).DicGet("CommonItem");
+        mCommonItem = RootView.ViewInfo.DicGet("CommonItem");
 
         // Depth 610 places the victory effect's panel above the other panels.
         Loader.getUIEffect("RoleUpStage/Victory", mEffectRoot, (obj) =>

@@ -840,7 +840,7 @@ public class MazeView : BaseView
 				if (config.Matrix[i][j] != 0)
 				{
 					MazeEventInfo info = MazeModel.s_instance.m_CurrentMazeBaseInfo.m_ReimainMazeEventInfoList.Find((v) => v.m_Index == new Vector2(j, i));
-					GameObject go = Instantiate(m_blockPrefab) as GameObject;  //  生产格子
+					GameObject go = Instantiate(m_blockPrefab);  //  生产格子
 
 					go.SetActive(true);
 					// The name "x+y" (column+row) is parsed back by HasEvent(string) and compared
@@ -942,7 +942,7 @@ public class MazeView : BaseView
                 // The template is hidden before cloning, and the clone is shown on its own.
                 GameObject _pre = m_monsterRoot.transform.parent.Find("movePrefab").gameObject;
                 _pre.SetActive(false);
-                GameObject _move = Instantiate(_pre) as GameObject;
+                GameObject _move = Instantiate(_pre);
                 _move.gameObject.SetActive(true);
                 _move.transform.parent = m_monsterRoot.transform;
                 _move.name = goName;
@@ -1059,7 +1059,7 @@ public class MazeView : BaseView
             /// 再次进入事件出现
             if (null == _event)
             {
-                GameObject _pre = (this.ViewInfo.TransfDic[_info.m_MazeEventConfig.Icon] as Transform).gameObject;
+                GameObject _pre = this.ViewInfo.TransfDic[_info.m_MazeEventConfig.Icon].gameObject;
                 GameObject _eveIcon = NGUITools.AddChild(m_eventRoot, _pre);
                 _eveIcon.SetActive(true);
                 _eveIcon.name = goName;

@@ -170,18 +170,18 @@ public class MessageBoxIconView : BaseView
 		}
 		if (btnLabels.Length == 1)
 		{
-			((UILabel)UI_Btns[0].UI_Label).text = btnLabels[0];
+			UI_Btns[0].UI_Label.text = btnLabels[0];
 		}
 		else if (btnLabels.Length == 2)
 		{
-			((UILabel)UI_Btns[1].UI_Label).text = btnLabels[0];
-			((UILabel)UI_Btns[2].UI_Label).text = btnLabels[1];
+			UI_Btns[1].UI_Label.text = btnLabels[0];
+			UI_Btns[2].UI_Label.text = btnLabels[1];
 		}
 		else if (btnLabels.Length == 3)
 		{
-			((UILabel)UI_Btns[0].UI_Label).text = btnLabels[0];
-			((UILabel)UI_Btns[1].UI_Label).text = btnLabels[1];
-			((UILabel)UI_Btns[2].UI_Label).text = btnLabels[2];
+			UI_Btns[0].UI_Label.text = btnLabels[0];
+			UI_Btns[1].UI_Label.text = btnLabels[1];
+			UI_Btns[2].UI_Label.text = btnLabels[2];
 		}
 		ShowAwardsItem();
 	}

@@ -156,18 +156,18 @@ public class MessageBoxReBornView : BaseView
 		// labels go to Btn0 to Btn2.
 		if (btnNames.Length == 1)
 		{
-			((UILabel)UI_Btns[0].UI_Label).text = btnNames[0];
+			UI_Btns[0].UI_Label.text = btnNames[0];
 		}
 		else if (btnNames.Length == 2)
 		{
-			((UILabel)UI_Btns[1].UI_Label).text = btnNames[0];
-			((UILabel)UI_Btns[2].UI_Label).text = btnNames[1];
+			UI_Btns[1].UI_Label.text = btnNames[0];
+			UI_Btns[2].UI_Label.text = btnNames[1];
 		}
 		else if (btnNames.Length == 3)
 		{
-			((UILabel)UI_Btns[0].UI_Label).text = btnNames[0];
-			((UILabel)UI_Btns[1].UI_Label).text = btnNames[1];
-			((UILabel)UI_Btns[2].UI_Label).text = btnNames[2];
+			UI_Btns[0].UI_Label.text = btnNames[0];
+			UI_Btns[1].UI_Label.text = btnNames[1];
+			UI_Btns[2].UI_Label.text = btnNames[2];
 		}
 		ShowAwardsItem();
 	}

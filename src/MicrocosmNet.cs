@@ -57,7 +57,7 @@ public class MicrocosmNet : GameNetBase
         // without notifying the caller.
         if (openCall != null)
         {
-            ErlType erlType = (ErlType)message.getValue("msg");
+            ErlType erlType = message.getValue("msg");
             if (erlType.getValueString().Equals("ok"))
             {
                 openCall(erlType.getValueString());

@@ -53,8 +53,8 @@ public class MicrocosmView : BaseViewWidgets {
 			int vip = 0, level = 0;
 			for (int i = 0; i < open.conditions.Length; i++)
 			{
-				vip = (int)open.conditions[i][0].ToInt();
-				level = (int)open.conditions[i][1].ToInt();
+				vip = open.conditions[i][0].ToInt();
+				level = open.conditions[i][1].ToInt();
 			}
 			// The tip is shown and stored once the player meets either the VIP or the level
 			// threshold.
@@ -81,8 +81,8 @@ public class MicrocosmView : BaseViewWidgets {
 			int vip = 0, level = 0;
 			for (int i = 0; i < open.conditions.Length; i++)
 			{
-				vip = (int)open.conditions[i][0].ToInt();
-				level = (int)open.conditions[i][1].ToInt();
+				vip = open.conditions[i][0].ToInt();
+				level = open.conditions[i][1].ToInt();
 			}
 			if (UserInfoModel.inst.vip >= vip) 
 			{

@@ -19,7 +19,7 @@ public class MissYarnController : BaseController
         {
             // The first element of the pushed list is read as a string and added to the model's
             // notice list.
-            MissYarnModel.inst.AddToToTips(((ErlType)((List<object>)k.Value)[0]).getValueString());
+            MissYarnModel.inst.AddToToTips(((ErlType)k.Value[0]).getValueString());
         }, false);
     }
 }

@@ -741,7 +741,7 @@ public class MissYarnRestTime : MonoBehaviour
             // The last tween on the object other than the old one is the one just added.
             iTween oldTween = mTween;
             if (mTween) Destroy(mTween);
-            iTween.ValueTo(gameObject, iTween.Hash("from", surplusTime, "to", (int)0, "onupdate", "RestTimeShow", "onupdateTarget", gameObject, "time", surplusTime));
+            iTween.ValueTo(gameObject, iTween.Hash("from", surplusTime, "to", 0, "onupdate", "RestTimeShow", "onupdateTarget", gameObject, "time", surplusTime));
             foreach (iTween t in GetComponents<iTween>()) if (t != oldTween) mTween = t;
             SetActive(mRestTime, true);
         }

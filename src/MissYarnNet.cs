@@ -199,7 +199,7 @@ public class MissYarnNet : GameNetBase
 			// The old move maximum is snapshotted before the board is rebuilt, so callers can
 			// compare it with the value that follows.
 			model.OldMaxMoveCount=model.MaxMoveCount;
-			ErlArray array = (msg.Value as List<object>) [1] as ErlArray;
+			ErlArray array = msg.Value [1] as ErlArray;
 			for(int i=0;i<array.Value.Length;i++)
 			{
 				MYEventData data=new MYEventData(array.Value[i] as ErlArray);
@@ -231,12 +231,12 @@ public class MissYarnNet : GameNetBase
 		{
 			// A successful roll returns a byte-sized value, which is read through ErlInt. Any
 			// other reply shape is ignored, and in that case the callback is not fired.
-			if ((msg.Value as List<object>) [1] is ErlByte) 
+			if (msg.Value [1] is ErlByte) 
 			{
 				if (mCallBackInt != null) 
 				{
-					ErlByte array=(ErlByte)(msg.Value as List<object>)[1];
-					mCallBackInt(((ErlInt)array).Value);
+					ErlByte array=(ErlByte)msg.Value[1];
+					mCallBackInt(array.Value);
 					mCallBackInt = null;
 				}
 			}
@@ -258,10 +258,10 @@ public class MissYarnNet : GameNetBase
 	{
 		if (msg.Cmd.Equals ("r_ok")) 
 		{
-			if ((msg.Value as List<object>) [1] is ErlArray) 
+			if (msg.Value [1] is ErlArray) 
 			{
 				MissYarnModel model=MissYarnModel.inst;
-				ErlArray array = (msg.Value as List<object>) [1] as ErlArray;
+				ErlArray array = msg.Value [1] as ErlArray;
 				MYEventData.EventType type=(MYEventData.EventType)array.Value[0].getValueString().ToInt();
 				MYEventData data=new MYEventData(type);
 				ErlArray childArray;
@@ -390,9 +390,9 @@ public class MissYarnNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            if ((msg.Value as List<object>)[1] is ErlArray)
+            if (msg.Value[1] is ErlArray)
             {
-                ErlArray array = (msg.Value as List<object>)[1] as ErlArray;
+                ErlArray array = msg.Value[1] as ErlArray;
                 if (mFightCall != null)
                 {
                     mFightCall(array);
@@ -419,7 +419,7 @@ public class MissYarnNet : GameNetBase
 		if (msg.Cmd.Equals ("r_ok")) 
 		{
 			MissYarnModel model=MissYarnModel.inst;
-			ErlArray array = (msg.Value as List<object>) [1] as ErlArray;
+			ErlArray array = msg.Value [1] as ErlArray;
 			//正确与错误都会发来这
 			ErlArray array1 = array.Value [1] as ErlArray;
 			
@@ -478,10 +478,10 @@ public class MissYarnNet : GameNetBase
 	{
 		if (msg.Cmd.Equals ("r_ok")) 
 		{
-			if ((msg.Value as List<object>) [1] is ErlArray) 
+			if (msg.Value [1] is ErlArray) 
 			{
 				List<AwardData> list=new List<AwardData>();
-				ErlArray array = (msg.Value as List<object>) [1] as ErlArray;
+				ErlArray array = msg.Value [1] as ErlArray;
 				// An array reply carries the awards nested two levels deep, at [1][1]. A bare "ok"
 				// reply fires the callback with null instead of a list, so callers have to handle
 				// null.
@@ -529,7 +529,7 @@ public class MissYarnNet : GameNetBase
 	{
 		if (msg.Cmd.Equals ("r_ok")) 
 		{
-			ErlType error=(msg.Value as List<object>) [1] as ErlType;
+			ErlType error=msg.Value [1] as ErlType;
 			if(error.getValueString().Equals("ok"))
 			{
 				if (mCallBack != null) 
@@ -557,7 +557,7 @@ public class MissYarnNet : GameNetBase
 		{
 			MissYarnModel model=MissYarnModel.inst;
 			model.CleraSmallRank();
-			ErlArray array = (msg.Value as List<object>)[1] as ErlArray;
+			ErlArray array = msg.Value[1] as ErlArray;
 			//玩家名次
 			model.rankCount=array.Value[0].getValueString().ToInt();
 			//名次信息
@@ -606,7 +606,7 @@ public class MissYarnNet : GameNetBase
 	{
 		if (msg.Cmd.Equals ("r_ok")) 
 		{
-			ErlType error=(msg.Value as List<object>) [1] as ErlType;
+			ErlType error=msg.Value [1] as ErlType;
 			if(error.getValueString().Equals("ok"))
 			{
 				if (mCallBack != null) 
@@ -633,12 +633,12 @@ public class MissYarnNet : GameNetBase
 	{
 		if (msg.Cmd.Equals ("r_ok")) 
 		{
-			ErlArray array = (msg.Value as List<object>) [1] as ErlArray;
+			ErlArray array = msg.Value [1] as ErlArray;
 			// array is already the result of "as ErlArray", so this check fails only when the cast
 			// gave null.
 			if(array is ErlArray)
 			{
-				array=(msg.Value as List<object>) [1] as ErlArray;
+				array=msg.Value [1] as ErlArray;
 				List<AwardData> list=new List<AwardData>();
 				for(int i=0;i<array.Value.Length;i++)
 				{

@@ -69,7 +69,7 @@ public class MissYarnView : BaseView
     {
         base.Awake();
         InitComponents();
-        m3dScenePre = ((InspectorDictionary)ViewInfo).TransfDic["map"].gameObject;
+        m3dScenePre = ViewInfo.TransfDic["map"].gameObject;
         mModel = MissYarnModel.inst;
         // The NPC buff flag is reset each time the view opens.
         mModel.useNpcBuff = false;
@@ -168,7 +168,7 @@ public class MissYarnView : BaseView
         }
         CommonUserTittle cut = GetWidgets<CommonUserTittle>(ViewInfo.DicGet("title"), mTrans.Find("Content/resRoot"));
         cut.OnSetLabelType(Def.GoodsResType.rmb, Def.GoodsResType.money, Def.GoodsResType.GalaxyCoin);
-        ((Transform)cut.transform.Find("Content/Power")).gameObject.SetActive(false);
+        cut.transform.Find("Content/Power").gameObject.SetActive(false);
     }
 
     private void InitView()
@@ -230,7 +230,7 @@ public class MissYarnView : BaseView
         {
             // The map prefab is spawned once at the world origin. The controller is added at
             // runtime rather than taken from the prefab.
-            GameObject go=GameObject.Instantiate(m3dScenePre,Vector3.zero,Quaternion.identity) as GameObject;
+            GameObject go=GameObject.Instantiate(m3dScenePre,Vector3.zero,Quaternion.identity);
             m3dController = go.AddComponent<YarnMapController>();
         }
     }
@@ -741,24 +741,24 @@ public class MissYarnView : BaseView
     //问答
     public void OpenYarnQuestionWidget()
     {
-        GetWidgets<YarnQuestionWidget>(((InspectorDictionary)this.ViewInfo).TransfDic["ques"], mTrans);
+        GetWidgets<YarnQuestionWidget>(this.ViewInfo.TransfDic["ques"], mTrans);
     }
     //获取奖励展示
     public void OpenYarnLuckWidget()
     {
-        YarnLuckWidget wigets = GetWidgets<YarnLuckWidget>(((InspectorDictionary)this.ViewInfo).TransfDic["luck"], mTrans);
+        YarnLuckWidget wigets = GetWidgets<YarnLuckWidget>(this.ViewInfo.TransfDic["luck"], mTrans);
         wigets.InitView(mModel.triggerAward);
     }
     //坏运气
     public void OpenYarnBadLuckWidget()
     {
-        YarnBadLuckWidget wigets = GetWidgets<YarnBadLuckWidget>(((InspectorDictionary)this.ViewInfo).TransfDic["badLuck"], mTrans);
+        YarnBadLuckWidget wigets = GetWidgets<YarnBadLuckWidget>(this.ViewInfo.TransfDic["badLuck"], mTrans);
         wigets.InitView(mModel.triggerAward);
     }
     //奖励展示
     public void OpenAwardMessageShow(List<AwardData> list)
     {
-        CommonGetAwardView wigets = GetWidgets<CommonGetAwardView>(((InspectorDictionary)this.ViewInfo).TransfDic["award"], mTrans);
+        CommonGetAwardView wigets = GetWidgets<CommonGetAwardView>(this.ViewInfo.TransfDic["award"], mTrans);
         // The awards are copied into a new list before being passed to the award view.
         AwardData[] arr = new AwardData[list.Count];
         list.CopyTo(arr);
@@ -769,18 +769,18 @@ public class MissYarnView : BaseView
     //扣金钻宝箱
     public void OpneYarnBoxWidget()
     {
-        YarnBoxWidget wigets = GetWidgets<YarnBoxWidget>(((InspectorDictionary)this.ViewInfo).TransfDic["box"], mTrans);
+        YarnBoxWidget wigets = GetWidgets<YarnBoxWidget>(this.ViewInfo.TransfDic["box"], mTrans);
     }
     //技能触发
     public void OpenTriggerSkillWidget(MissYarnSkillConfig cfg)
     {
-        YarnTriggerSkillWidget wigets = GetWidgets<YarnTriggerSkillWidget>(((InspectorDictionary)this.ViewInfo).TransfDic["skill"], mTrans);
+        YarnTriggerSkillWidget wigets = GetWidgets<YarnTriggerSkillWidget>(this.ViewInfo.TransfDic["skill"], mTrans);
         wigets.InitView(cfg);
     }
     //战斗事件
     private void TriggerFight()
     {
-        ChooseRoleWigets chooseRole = GetWidgets<ChooseRoleWigets>(((InspectorDictionary)this.ViewInfo).TransfDic["chooseRole"], mTrans);
+        ChooseRoleWigets chooseRole = GetWidgets<ChooseRoleWigets>(this.ViewInfo.TransfDic["chooseRole"], mTrans);
         chooseRole.InitNecessaryData(Def.SrcType.MISSYARN, null, 5, trans =>
         {
             trans.Find("Content/back").GetComponent<FUIButton>().OnClickCallback = (GameObject go) =>
@@ -846,7 +846,7 @@ public class MissYarnView : BaseView
         }
         else
         {
-            CommonRuleWidget wigets = GetWidgets<CommonRuleWidget>(((InspectorDictionary)this.ViewInfo).TransfDic["help"], mTrans);
+            CommonRuleWidget wigets = GetWidgets<CommonRuleWidget>(this.ViewInfo.TransfDic["help"], mTrans);
             wigets.SetData(Config.getConfig<MissYarnRuleConfig>());
         }
     }
@@ -904,7 +904,7 @@ public class MissYarnView : BaseView
             GameNetBase.getNet<MissYarnNet>().GetRank(mModel.baseActData.id, () =>
             {
                 SetRankLabel();
-                GetWidgets<YarnSmallRankWidget>(((InspectorDictionary)this.ViewInfo).TransfDic["small"], mTrans);
+                GetWidgets<YarnSmallRankWidget>(this.ViewInfo.TransfDic["small"], mTrans);
             });
     }
     //奖励
@@ -915,7 +915,7 @@ public class MissYarnView : BaseView
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("MissYarn_Hint_34"), Vector3.zero);
         }
         else
-            GetWidgets<YarnAwardWidget>(((InspectorDictionary)this.ViewInfo).TransfDic["rank"], mTrans);
+            GetWidgets<YarnAwardWidget>(this.ViewInfo.TransfDic["rank"], mTrans);
     }
     //技能点介绍
     private void PointOnClickEvent(GameObject go, bool pass)
@@ -948,7 +948,7 @@ public class MissYarnView : BaseView
             // limit message is shown.
             if (mModel.buyMaxCount > mModel.buyCount)
             {
-                GetWidgets<YarnBuyDiceWidget>(((InspectorDictionary)this.ViewInfo).TransfDic["buy"], mTrans);
+                GetWidgets<YarnBuyDiceWidget>(this.ViewInfo.TransfDic["buy"], mTrans);
             }
             else
             {

@@ -73,7 +73,7 @@ public class MoviesView : BaseView
     {
         if (_msg != null)
         {
-            ErlType type = _msg.getValue("msg") as ErlType;
+            ErlType type = _msg.getValue("msg");
             string msg = type.getValueString();
             if (msg.Equals("offline"))
             {

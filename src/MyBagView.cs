@@ -124,15 +124,15 @@ public class MyBagView:BaseViewWidgets{
             {
             btns[i]  .OnClickCallback=OnClick;
             }
-        ((GameEventUnity)cardView).AddEvent(eFUIScrollViewEvent.Init,InitCard);
-        ((GameEventUnity)cardView).AddEvent(eFUIScrollViewEvent.UpdateItem,UpdateCard);
+        cardView.AddEvent(eFUIScrollViewEvent.Init,InitCard);
+        cardView.AddEvent(eFUIScrollViewEvent.UpdateItem,UpdateCard);
         RefreshCard();
     }
     protected override void OnDestroy()
     {
         base.OnDestroy();
-        ((GameEventUnity)cardView).RemoveEvent(eFUIScrollViewEvent.Init, InitCard);
-        ((GameEventUnity)cardView).RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateCard);
+        cardView.RemoveEvent(eFUIScrollViewEvent.Init, InitCard);
+        cardView.RemoveEvent(eFUIScrollViewEvent.UpdateItem, UpdateCard);
     }
     void UpdateCard(object[] args){
         int index= (int)args[0];

@@ -32,7 +32,7 @@ public class NetBase : GameEvent
         if (wait > 0)
         {
             Socket connecting = socket;
-            new Timer((callback) => { if (connecting == socket && !connecting.Connected) ConnectTimeout(); }, (object)this, wait, 0);
+            new Timer((callback) => { if (connecting == socket && !connecting.Connected) ConnectTimeout(); }, this, wait, 0);
         }
     }
 

@@ -62,7 +62,7 @@ public class NewYearActsNet : GameNetBase
                     {
                         model.m_ActList[j].isOpen = false;
                         if (model.m_ExchangeDic.ContainsKey(_id))
-                            (model.m_ExchangeDic[_id] as BetterList<ActivityExChangeData>).Clear();
+                            model.m_ExchangeDic[_id].Clear();
                         GlobalEvent.dispatch(eEventName.NewYearSubActsRefresh, _id);
                         GlobalEvent.dispatch(eEventName.NewYearActsRed, _id);
                         break;
@@ -91,7 +91,7 @@ public class NewYearActsNet : GameNetBase
                                     if (model.m_ExchangeDic == null)
                                         model.m_ExchangeDic = new Dictionary<int, BetterList<ActivityExChangeData>>();
                                     GlobalEvent.dispatch(eEventName.NewYearSubActsRefresh, _id);
-                                    SetTimeout.add((float)(_endTimer - STime.getNowUnixTime()), closeExchange);
+                                    SetTimeout.add((_endTimer - STime.getNowUnixTime()), closeExchange);
                                 }
                                 else
                                     GlobalEvent.dispatch(eEventName.ActivityMainRefresh);
@@ -110,7 +110,7 @@ public class NewYearActsNet : GameNetBase
                     if (model.m_ExchangeDic == null)
                         model.m_ExchangeDic = new Dictionary<int, BetterList<ActivityExChangeData>>();
                     getNet<ActivityNet>().GetActivityMessage(_id);
-                    SetTimeout.add((float)(_endTimer - _nowTime), closeExchange);
+                    SetTimeout.add((_endTimer - _nowTime), closeExchange);
                 }
                 else if (subData.type != "active_celebration")
                 {

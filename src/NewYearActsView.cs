@@ -56,7 +56,7 @@ public class NewYearActsView : BaseView
 
         // If the end has already passed, the delay is zero or negative; what DelayRun does with
         // that is decided by DelayRun.
-        DelayRun((float)(endTime - STime.getNowUnixTime()), () =>
+        DelayRun((endTime - STime.getNowUnixTime()), () =>
         {
             Close();
         });

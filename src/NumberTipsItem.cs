@@ -48,7 +48,7 @@ public class NumberTipsItem : BaseView
     {
         transf.transform.localScale = visible ? Vector3.one : Vector3.zero;
         if (visible && !string.IsNullOrEmpty(v))
-            (transf as UILabel).text = v;
+            transf.text = v;
     }
 
     /// <summary>

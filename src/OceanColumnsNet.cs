@@ -74,7 +74,7 @@ public class OceanColumnsNet : GameNetBase
         {
             return;
         }
-        ErlType type = msg.getValue("msg") as ErlType;
+        ErlType type = msg.getValue("msg");
         if (type is ErlInt)
         {
             // Only a reply of 1 counts as a win; 0, 2 or any other integer sets IsWin to false.
@@ -96,7 +96,7 @@ public class OceanColumnsNet : GameNetBase
         {
             return;
         }
-        ErlType type = msg.getValue("msg") as ErlType;
+        ErlType type = msg.getValue("msg");
         
         if (type is ErlArray)
         {
@@ -137,7 +137,7 @@ public class OceanColumnsNet : GameNetBase
         {
             return;
         }
-        ErlType type = msg.getValue("msg") as ErlType;
+        ErlType type = msg.getValue("msg");
 
         if (type is ErlString)
         {
@@ -188,7 +188,7 @@ public class OceanColumnsNet : GameNetBase
         {
             return;
         }
-        ErlType type = msg.getValue("msg") as ErlType;
+        ErlType type = msg.getValue("msg");
 
         if (type is ErlInt)
         {

@@ -182,7 +182,7 @@ public class OceanColumnsPlayer : MonoBehaviour
 			if(trans != null)
 			{
 
-				GameObject effect = GameObject.Instantiate(trans.gameObject) as GameObject;
+				GameObject effect = GameObject.Instantiate(trans.gameObject);
 				effect.transform.parent = mEffectRoot;
 				effect.transform.localScale = Vector3.one;
 				// Cancels the player's own local position so the effect sits at InitPos plus the

@@ -151,9 +151,9 @@ public class OceanColumnsView : BaseView
 			// frame.
 			DelayRun(0.3f, () => {
 					find<Transform>(mPreTips.transform,"Chat").gameObject.SetActive(true);
-					((UILabel)find<FUILabel>(mPreTips.transform, "Chat/Sprite/energyLabel")).text = Lang.get("Ocean_energyLabel");
-					((UILabel)find<FUILabel>(mPreTips.transform, "Chat/Sprite/BigrecruitLabel")).text = Lang.get("Ocean_BigrecruitLabel");
-					((UILabel)find<FUILabel>(mPreTips.transform, "Chat/Sprite/pillarsLabel")).text = Lang.get("Ocean_pillarsLabel");
+					find<FUILabel>(mPreTips.transform, "Chat/Sprite/energyLabel").text = Lang.get("Ocean_energyLabel");
+					find<FUILabel>(mPreTips.transform, "Chat/Sprite/BigrecruitLabel").text = Lang.get("Ocean_BigrecruitLabel");
+					find<FUILabel>(mPreTips.transform, "Chat/Sprite/pillarsLabel").text = Lang.get("Ocean_pillarsLabel");
 				});
 		}
 		InitLabel();

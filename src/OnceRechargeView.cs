@@ -29,7 +29,7 @@ public class OnceRechargeView : BaseViewWidgets {
         mRoleTexture = Utils.FindObj<FUITexture>(mTrans, "Container/heroIcon");
         scroll = Utils.FindObj<UIScrollView>(mTrans, "Scroll");
         mTable = Utils.FindObj<UITable>(mTrans, "Scroll/Table");
-        mCommonItem = (RootView.ViewInfo as InspectorDictionary).TransfDic["Item"];
+        mCommonItem = RootView.ViewInfo.TransfDic["Item"];
         mItemPrefab = mTrans.Find("item").gameObject;
         mItemBigPrefab = mTrans.Find("itemBigPrefab");
         var bg = Utils.FindObj<FUITexture>(mTrans, "bg");
@@ -250,7 +250,7 @@ public class OnceRechargeView : BaseViewWidgets {
                 GameNetBase.getNet<ActivityNet>().GetSelectReward(mActivity.id, Utils.StrToInt(data.sid), null, 
                     (array) =>
                     {
-                        CommonGetAwardView f = GetWidgets<CommonGetAwardView>((ParentView.ViewInfo as InspectorDictionary).TransfDic["GetAwardView"], transform);
+                        CommonGetAwardView f = GetWidgets<CommonGetAwardView>(ParentView.ViewInfo.TransfDic["GetAwardView"], transform);
                         f.ShowAwards(GetAwardList(array), callback);
                     });
             }

@@ -60,7 +60,7 @@ public class PandoraBoxNet : GameNetBase
 			else{
 				// A non-list reply must be an error value; already_get is the only one shown to
 				// the player.
-				ErlType erlt = msg.getValue("msg") as ErlType;
+				ErlType erlt = msg.getValue("msg");
 				string str = erlt.getValueString();
 				if(str=="already_get")GlobalEvent.dispatch(eEventName.SmallTipsShow,Lang.get("PandoraBox_already_get") ,Vector3.zero);
 			}

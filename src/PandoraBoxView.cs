@@ -526,7 +526,7 @@ public class PandoraBoxView : BaseView
         {
             // The item in the box stays where it is. A copy flies to the preview slot, and call2
             // then replaces that slot's icon with an unblackened one, passing the box index.
-            GameObject fuObj = GameObject.Instantiate(obj) as GameObject;
+            GameObject fuObj = GameObject.Instantiate(obj);
             fuObj.transform.parent = preBox;
             // Screen coordinates are mapped back through the same UI camera, so the copy starts
             // exactly where the box item sits before it is parented under the preview slot.

@@ -59,7 +59,7 @@ public class PlayerCallController : BaseController
         // local total and refreshes the views.
         GlobalNet.addEvent("call_back", (k, v) =>
         {
-            ErlType _erlType = (ErlType)k.getValue("msg");
+            ErlType _erlType = k.getValue("msg");
             int _jfNum = _erlType.getValueString().ToInt();
             PlayerCallModel.inst.playerCall.jfNum = _jfNum;
             GlobalEvent.dispatch(eEventName.PlayerCallRefresh);

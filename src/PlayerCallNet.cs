@@ -21,7 +21,7 @@ public class PlayerCallNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType type = (ErlType)kvmsg.getValue("msg");
+                ErlType type = kvmsg.getValue("msg");
                 if (type is ErlString)
                 {
                     if (type.getValueString() == "noopen")
@@ -61,7 +61,7 @@ public class PlayerCallNet : GameNetBase
                     {
                         ErlArray temp = (ErlArray)playerCallAward.Value[i];
                         CallAward callAward = new CallAward();
-                        callAward.jfNum = ((ErlType)(ErlInt)(temp.Value[0])).getValueString().ToInt();
+                        callAward.jfNum = ((ErlInt)(temp.Value[0])).getValueString().ToInt();
                         ErlArray temp2 = (ErlArray) temp.Value[1];
                         for (int j = 0; j < temp2.Value.Length; j++ )
                         {
@@ -75,7 +75,7 @@ public class PlayerCallNet : GameNetBase
                     {
                         ErlArray temp = (ErlArray)playerReturnAward.Value[i];
                         CallAward callAward = new CallAward();
-                        callAward.jfNum = ((ErlType)(ErlInt)(temp.Value[0])).getValueString().ToInt();
+                        callAward.jfNum = ((ErlInt)(temp.Value[0])).getValueString().ToInt();
                         ErlArray temp2 = (ErlArray)temp.Value[1];
                         for (int j = 0; j < temp2.Value.Length; j++)
                         {
@@ -169,7 +169,7 @@ public class PlayerCallNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType type = (ErlType)kvmsg.getValue("msg");
+                ErlType type = kvmsg.getValue("msg");
                 if (call != null)
                 {
                     call(type);
@@ -189,7 +189,7 @@ public class PlayerCallNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType type = (ErlType)kvmsg.getValue("msg");
+                ErlType type = kvmsg.getValue("msg");
                 if (call != null)
                 {
                     call(type);
@@ -210,7 +210,7 @@ public class PlayerCallNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType itype = (ErlType)kvmsg.getValue("msg");
+                ErlType itype = kvmsg.getValue("msg");
                 if (call != null)
                 {
                     call(itype);

@@ -130,7 +130,7 @@ public class PlayerCallView : BaseView
             icon.MakePixelPerfect();
             // Scales the icon to a height of 60 and keeps its aspect ratio. For example, a 120x80
             // image becomes 90x60.
-            float HeadSpritefloat = ((float)icon.width / (float)icon.height) * 60;
+            float HeadSpritefloat = (icon.width / (float)icon.height) * 60;
             icon.height = 60;
             icon.width = (int)HeadSpritefloat;
         });

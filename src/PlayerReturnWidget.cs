@@ -74,7 +74,7 @@ public class PlayerReturnWidget : BaseViewWidgets
                 ReturnAwardPrefab widget = GetWidgets<ReturnAwardPrefab>(BoxItem, RootNode.transform);
                 // Each chest's x position is its share of the maximum along 746 units. For
                 // example, 50 out of 200 points gives x = 186.5.
-                float x = (float)PlayerCallModel.inst.playerReturn.award[i].jfNum / (float)max;
+                float x = PlayerCallModel.inst.playerReturn.award[i].jfNum / (float)max;
                 widget.transform.localPosition = new UnityEngine.Vector3(746f * x, 0);
                 widget.initWidget(PlayerCallModel.inst.playerReturn.award[i]);
                 cellList.Add(widget.gameObject);

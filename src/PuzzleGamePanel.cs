@@ -224,8 +224,8 @@ public class PuzzleGamePanel : BaseViewWidgets
         {
             // Phase one gathers every piece at the panel origin so they can be swapped to the
             // server order while hidden in one spot.
-            iTween.MoveTo(cellItemList[i].gameObject, iTween.Hash("x", (int)0,
-                                                                  "y", (int)0,
+            iTween.MoveTo(cellItemList[i].gameObject, iTween.Hash("x", 0,
+                                                                  "y", 0,
                                                                   "time", 0.3f,
                                                                   "easeType", iTween.EaseType.linear,
                                                                   "f_oncomplete", new CallBack(CallBeginAnim001)));
@@ -258,8 +258,8 @@ public class PuzzleGamePanel : BaseViewWidgets
         for (int i = 0; i < PuzzleModel.inst.maxCellCount; i++)
         {
             //动画二从右下移动到初始状态
-            iTween.MoveTo(cellItemList[i].gameObject, iTween.Hash("x", (float)pointList[i].x,
-                                                                  "y", (float)pointList[i].y,
+            iTween.MoveTo(cellItemList[i].gameObject, iTween.Hash("x", pointList[i].x,
+                                                                  "y", pointList[i].y,
                                                                   "time", 0.3f,
                                                                   "easeType", iTween.EaseType.linear,
                                                                   "f_oncomplete", new CallBack(CallBeginAnim002)));
@@ -490,8 +490,8 @@ public class PuzzleGamePanel : BaseViewWidgets
         GameObject obj2 = cellItemList[j].gameObject;
         // Both targets are read before any tween moves a piece, so the two pieces trade places.
         Vector3 target = obj1.transform.localPosition;
-        iTween.MoveTo(obj2.gameObject, iTween.Hash("x", (float)target.x,
-                                              "y", (float)target.y,
+        iTween.MoveTo(obj2.gameObject, iTween.Hash("x", target.x,
+                                              "y", target.y,
                                               "time", 0.15f,
                                               "easeType", iTween.EaseType.linear,
                                               "f_oncomplete", new CallBack(() =>
@@ -504,8 +504,8 @@ public class PuzzleGamePanel : BaseViewWidgets
                                               ));
         
         Vector3 target2 = obj2.transform.localPosition;
-        iTween.MoveTo(obj1.gameObject, iTween.Hash("x", (float)target2.x,
-                                                   "y", (float)target2.y,
+        iTween.MoveTo(obj1.gameObject, iTween.Hash("x", target2.x,
+                                                   "y", target2.y,
                                                    "time", 0.15f,
                                                    "easeType", iTween.EaseType.linear,
                                                    "f_oncomplete", new CallBack(() =>

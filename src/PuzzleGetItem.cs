@@ -20,7 +20,7 @@ public class PuzzleGetItem :BaseViewWidgets {
         mGetBtn = find<FUIButton>(mTrans, "getBtn");
         getBtnNo = mTrans.Find("getBtn/getBtnNo").gameObject;
 		mGeted  = mTrans.Find("geted").gameObject;
-		mItemPre   = (BaseView.getView<PuzzleView>().ViewInfo as InspectorDictionary).TransfDic["item"];
+		mItemPre   = BaseView.getView<PuzzleView>().ViewInfo.TransfDic["item"];
 	}
 	
 	protected override void Start ()

@@ -60,7 +60,7 @@ public class PuzzleGetWidget : BaseViewWidgets {
 
 	public void GetAward(List<AwardData> list)
 	{
-		var award = GetWidgets<CommonGetAwardView>(((InspectorDictionary)ViewInfo).TransfDic["award"], transform);
+		var award = GetWidgets<CommonGetAwardView>(ViewInfo.TransfDic["award"], transform);
 		award.ShowAwards(list);
 	}
 

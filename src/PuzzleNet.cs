@@ -29,7 +29,7 @@ public class PuzzleNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType type = msg.getValue("msg") as ErlType;
+            ErlType type = msg.getValue("msg");
             // Only an array reply reaches the callback; error strings and non-ok replies are
             // dropped with no callback.
             if (type is ErlArray)
@@ -126,7 +126,7 @@ public class PuzzleNet : GameNetBase
         Access(msg,(ErlKVMessage kvmsg)=>{
               if(kvmsg.Cmd== "r_ok")
               {
-                  ErlType type=(ErlType)kvmsg.getValue("msg");
+                  ErlType type=kvmsg.getValue("msg");
                   if(type is ErlString)
                   {
                       string str=type.getValueString();
@@ -160,7 +160,7 @@ public class PuzzleNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType type = (ErlType)kvmsg.getValue("msg");
+                ErlType type = kvmsg.getValue("msg");
                 if (type is ErlString)
                 {
                     string errstr = type.getValueString();
@@ -229,7 +229,7 @@ public class PuzzleNet : GameNetBase
         {
               if(kvmsg.Cmd== "r_ok")
               {
-                  ErlType type=(ErlType)kvmsg.getValue("msg");
+                  ErlType type=kvmsg.getValue("msg");
                   if(type is ErlString)
                   {
                       string str=type.getValueString();

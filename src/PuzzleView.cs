@@ -166,7 +166,7 @@ public class PuzzleView : BaseView
         userTittle = ts.Find("widget/UserTittlePanel").gameObject;
         // Clones the shared title prefab under this view's panel, so each view gets its own
         // instance.
-        GameObject UserTittle = ((Component)ViewInfo.TransfDic["UserTittle"]).gameObject;
+        GameObject UserTittle = ViewInfo.TransfDic["UserTittle"].gameObject;
         GameObject UserTittleGo = NGUITools.AddChild(userTittle, UserTittle);
         CommonUserTittle componentUserTittle = UserTittleGo.AddComponent<CommonUserTittle>();
 
@@ -373,7 +373,7 @@ public class PuzzleView : BaseView
             GameObject obj = NGUITools.AddChild(rule_tabel.gameObject, rule_item);
             obj.name = i.ToString();
             obj.SetActive(true);
-            (obj.transform.Find("rule").GetComponent<FUILabel>() as UILabel).text = (dic[i.ToString()] as PuzzleHelpConfig).Desc;
+            obj.transform.Find("rule").GetComponent<FUILabel>().text = (dic[i.ToString()] as PuzzleHelpConfig).Desc;
         }
         // Tells the table to lay out the newly added rows again.
         rule_tabel.repositionNow = true;
@@ -495,7 +495,7 @@ public class PuzzleView : BaseView
     private void OnGiftClicked(GameObject obj)
     {
         setPuzzleFXNode(false);
-        GetWidgets<PuzzleGetWidget>(ViewInfo.TransfDic["GetAward"], transform, (SyncUiEvent)null);
+        GetWidgets<PuzzleGetWidget>(ViewInfo.TransfDic["GetAward"], transform, null);
     }
 
     /// <summary>

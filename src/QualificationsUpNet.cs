@@ -65,7 +65,7 @@ public class QualificationsUpNet : GameNetBase
     void ParseFightInfo(ErlKVMessage msg)
     {
         // These handlers do not check Cmd; they act on the message's "msg" value alone.
-        ErlType type = msg.getValue("msg") as ErlType;
+        ErlType type = msg.getValue("msg");
         if (type is ErlString)
         {
             string errMsg = type.getValueString();
@@ -81,7 +81,7 @@ public class QualificationsUpNet : GameNetBase
 
     void ParseResourceInfo(ErlKVMessage msg)
     {
-        ErlType type = msg.getValue("msg") as ErlType;
+        ErlType type = msg.getValue("msg");
         if (type is ErlString)
         {
             string errMsg = type.getValueString();
@@ -107,7 +107,7 @@ public class QualificationsUpNet : GameNetBase
 
     void ParseUpInfo(ErlKVMessage msg)
     {
-        ErlType type = msg.getValue("msg") as ErlType;
+        ErlType type = msg.getValue("msg");
         if (type is ErlString)
         {
             string errMsg = type.getValueString();
@@ -148,7 +148,7 @@ public class QualificationsUpNet : GameNetBase
     ErlArray mAdamDada;
     void ParseGetBagInfo(ErlKVMessage msg)
     {
-        ErlType type = msg.getValue("msg") as ErlType;
+        ErlType type = msg.getValue("msg");
         if (type is ErlArray)
         {
             BagModel.inst.RoleDataList.Clear();

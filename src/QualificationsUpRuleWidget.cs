@@ -45,7 +45,7 @@ public class QualificationsUpRuleWidget : BaseViewWidgets
         mUpBtn.OnClickCallback = OnUpClick;
         mCloseBtn.OnClickCallback = OnCloseClick;
 
-        mCommonItem = ((InspectorDictionary)RootView.ViewInfo).DicGet("Item");
+        mCommonItem = RootView.ViewInfo.DicGet("Item");
 
         InitStaticLabel();
 

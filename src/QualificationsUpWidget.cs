@@ -59,7 +59,7 @@ public class QualificationsUpWidget : BaseViewWidgets
         mCloseBtn.OnClickCallback = OnCloseClick;
         mFightBtn.OnClickCallback = OnFightClick;
 
-        mCommonItem = ((InspectorDictionary)RootView.ViewInfo).DicGet("Item").gameObject;
+        mCommonItem = RootView.ViewInfo.DicGet("Item").gameObject;
 
         InitStaticLabel();
         InitData();
@@ -164,7 +164,7 @@ public class QualificationsUpWidget : BaseViewWidgets
     //帮助按钮
     void OnHelpClick(GameObject go)
     {
-        CommonRuleWidget rule = this.GetWidgets<CommonRuleWidget>(((InspectorDictionary)RootView.ViewInfo).DicGet("CommonRuleWidget"), mContent);
+        CommonRuleWidget rule = this.GetWidgets<CommonRuleWidget>(RootView.ViewInfo.DicGet("CommonRuleWidget"), mContent);
         rule.SetData(Config.getConfig<QualificationsUpRuleConfig>());
     }
 

@@ -188,7 +188,7 @@ public class QuestionModel : BaseModel, IIconTips
         {
             // refreshAllSerQuestionRed is set while the answer start is still ahead. The first
             // tick after it passes sends the main UI red-dot refresh once, then clears the flag.
-            long dut = (long)(inst.allSerQuestionData.beginAnswerTime - STime.getNowUnixTime());
+            long dut = (inst.allSerQuestionData.beginAnswerTime - STime.getNowUnixTime());
             if (dut > 0)
                 refreshAllSerQuestionRed = true;
             else

@@ -150,7 +150,7 @@ public class QuestionNet : GameNetBase
         else if (type == QuestionNetType.getAward)
         {
             // The "as" cast gives null when "msg" is missing, and getValueString would then throw.
-            ErlType erlType = msg.getValue("msg") as ErlType;
+            ErlType erlType = msg.getValue("msg");
             string ret = erlType.getValueString();
             if (ret == "ok")
             {
@@ -160,7 +160,7 @@ public class QuestionNet : GameNetBase
         }
         else if (type == QuestionNetType.reset)
         {
-            ErlType erlType = msg.getValue("msg") as ErlType;
+            ErlType erlType = msg.getValue("msg");
             string ret = erlType.getValueString();
             if (ret == "ok")
             {
@@ -175,7 +175,7 @@ public class QuestionNet : GameNetBase
         }
         else if (type == QuestionNetType.getMyRank)
         {
-            ErlType erlType = msg.getValue("msg") as ErlType;
+            ErlType erlType = msg.getValue("msg");
             // The reply is a bare rank value. It goes into the all-server data whatever mode was
             // last used.
             int rank = StringKit.toInt(erlType.getValueString());

@@ -144,9 +144,9 @@ public class QuestionView : BaseView
         allServerPanel = mTrans.Find("Content/AllServerPanel").gameObject;
         singleModepanel = mTrans.Find("Content/singleModePanel").gameObject;
         roleTex = mTrans.Find("Content/roleTex").GetComponent<FUITexture>();
-        commonItem = ((InspectorDictionary)ViewInfo).TransfDic["Item"].gameObject;
-        commonHead = ((InspectorDictionary)ViewInfo).TransfDic["Head"].gameObject;
-        getAwardCommon = (Transform)((InspectorDictionary)ViewInfo).TransfDic["GetAwardView"];
+        commonItem = ViewInfo.TransfDic["Item"].gameObject;
+        commonHead = ViewInfo.TransfDic["Head"].gameObject;
+        getAwardCommon = ViewInfo.TransfDic["GetAwardView"];
         //=====================单人===================
 
         single_tipsPanel = mTrans.Find("Content/singleModePanel/tipsPanel").gameObject;
@@ -580,7 +580,7 @@ public class QuestionView : BaseView
                 allSer_costTime.text = QuestionModel.inst.TransformTimeHMS(playerQuesData.costTimes);
             }
             allSer_ansTime.text = overTime.ToString();
-            allSer_ansProcess.fillAmount = (float)overTime / (float)playerQuesData.answerTime;
+            allSer_ansProcess.fillAmount = overTime / (float)playerQuesData.answerTime;
         }
         else
         {

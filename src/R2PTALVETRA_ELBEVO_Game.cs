@@ -361,7 +361,7 @@ public class RoleData : Skin
             long BaseMaxHP = BaseMaxHp;
 			// Hp is kept between 0 and the larger of MaxHp and the computed base max hp; the event
 			// still carries the unclamped value.
-			mHp = (long)FMath.Clamp(value, 0f, (float)(MaxHp > BaseMaxHP ? MaxHp : BaseMaxHP));
+			mHp = (long)FMath.Clamp(value, 0f, (MaxHp > BaseMaxHP ? MaxHp : BaseMaxHP));
             GlobalEvent.dispatchAsync(eRoleDataEvent.RoleHpChange, this, value);
         }
 	}

@@ -198,7 +198,7 @@ public class RankArenaInfoView : BaseView
         Vector2 cellWidth = new Vector2(118, 130);
         for (int i = 0; i < role.Count; i++)
         {
-            GameObject roleObj = (GameObject)Object.Instantiate(m_RolePrefab);
+            GameObject roleObj = Object.Instantiate(m_RolePrefab);
             roleObj.transform.parent = RootNode.transform;
             // Index is shared with the second loop, so extra roles continue the same row; e.g. 5
             // team roles put the first extra role at x = 590.
@@ -214,7 +214,7 @@ public class RankArenaInfoView : BaseView
                 // Null entries are skipped without taking a slot, so no gaps appear in the row.
                 if (shRole[i] != null)
                 {
-                    GameObject roleObj2 = (GameObject)Object.Instantiate(GuardRole);
+                    GameObject roleObj2 = Object.Instantiate(GuardRole);
                     roleObj2.SetActive(true);
                     roleObj2.transform.parent = RootNode.transform;
                     roleObj2.transform.localPosition = new Vector3(index++ * cellWidth.x, 0, 0);

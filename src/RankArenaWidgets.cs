@@ -164,7 +164,7 @@ public class RankArenaWidgets : BaseViewWidgets
         GameObject obj = (GameObject)args[1];               
         // Only rows made by InitOneItem carry RankArenaInfo, so every row passed in here must come
         // from that method.
-        RankArenaInfo team = obj.GetComponent<RankArenaInfo>() as RankArenaInfo;
+        RankArenaInfo team = obj.GetComponent<RankArenaInfo>();
         team.Init(info, index);
         Transform head = obj.transform.Find("Head");
         // The click handler is replaced, not added to, so a reused row never fires for its

@@ -155,7 +155,7 @@ public class RankArmyLevelWidgets : BaseViewWidgets
     void SetMedalSprite(UISprite medal)
     {
         medal.MakePixelPerfect();
-        float aspect = (float)medal.width / (float)1 / (float)medal.height;
+        float aspect = medal.width / (float)1 / medal.height;
         float adjust = 75.0f;
 
         medal.height = (int)(adjust);

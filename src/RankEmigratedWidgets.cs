@@ -153,7 +153,7 @@ public class RankEmigratedWidgets : BaseViewWidgets {
         }
         RankData info = mRankData[index];
         GameObject obj = (GameObject)args[1];
-        RankEmigratedInfo Permit =  obj.GetComponent<RankEmigratedInfo>() as RankEmigratedInfo;
+        RankEmigratedInfo Permit =  obj.GetComponent<RankEmigratedInfo>();
         Permit.Init(info, index);
 
         Transform head = obj.transform.Find("Head");
@@ -167,7 +167,7 @@ public class RankEmigratedWidgets : BaseViewWidgets {
 
     GameObject InitOneItem(RankData data, int index)
     {
-        GameObject go = GameObject.Instantiate(m_Temple) as GameObject;
+        GameObject go = GameObject.Instantiate(m_Temple);
         go.transform.parent = m_Content.transform;
         go.transform.localScale = Vector3.one;
         go.SetActive(true);

@@ -73,8 +73,8 @@ public class RankListPanelView : BaseView {
 	/// </summary>
 	private void Start()
 	{
-		(mScroll as GameEventUnity).AddEvent ((eFUIScrollViewEvent)eFUIScrollViewEvent.Init, OnInitItem);
-		(mScroll as GameEventUnity).AddEvent ((eFUIScrollViewEvent)eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
+		mScroll.AddEvent (eFUIScrollViewEvent.Init, OnInitItem);
+		mScroll.AddEvent (eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
 
 		isGetInfo = new bool[3];
 		this.m_ReturnButton.OnClickCallback = delegate (GameObject _go) {

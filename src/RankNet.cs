@@ -172,7 +172,7 @@ public class RankNet : GameNetBase
     public override void Read(ErlKVMessage msg)
     {
         base.Read(msg);
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et != null)
         {
             if (et.GetType() == typeof(ErlArray))
@@ -476,7 +476,7 @@ public class RankNet : GameNetBase
             data.icon = _earr.Value[n++].getValueString();
             data.name = _earr.Value[n++].getValueString();
             long _expOfguild= Utils.StrToLong(_earr.Value[n++].getValueString());
-            data.lv = (int)GameUtils.expToLv(Config.getConfig<SociatyExpConfig>(), _expOfguild);
+            data.lv = GameUtils.expToLv(Config.getConfig<SociatyExpConfig>(), _expOfguild);
             rank.MyRankArmyLevelData.Add(data);
         }
     }
@@ -500,7 +500,7 @@ public class RankNet : GameNetBase
             data.iconId = _earr.Value[n++].getValueString();
             data.name = _earr.Value[n++].getValueString();
             long _exp = Utils.StrToLong(_earr.Value[n++].getValueString());
-            data.lv =(int) GameUtils.expToLv(Config.getConfig<UserConfig>(), _exp);
+            data.lv = GameUtils.expToLv(Config.getConfig<UserConfig>(), _exp);
             data.winCount = Utils.StrToInt(_earr.Value[n++].getValueString());
             data.vip = Utils.StrToInt(_earr.Value[n++].getValueString());
             data.rank = Utils.StrToInt(_earr.Value[n++].getValueString());
@@ -580,7 +580,7 @@ public class RankNet : GameNetBase
             gwra.iconId = _earr.Value[n++].getValueString();
             gwra.name = _earr.Value[n++].getValueString();
             long exp = Utils.StrToLong(_earr.Value[n++].getValueString());
-            gwra.lv = (int)GameUtils.expToLv(Config.getConfig<UserConfig>(), exp);
+            gwra.lv = GameUtils.expToLv(Config.getConfig<UserConfig>(), exp);
             gwra.winCount = Utils.StrToInt(_earr.Value[n++].getValueString());
             gwra.vip = Utils.StrToInt(_earr.Value[n++].getValueString());
             gwra.allCount = Utils.StrToInt(_earr.Value[n++].getValueString());

@@ -146,7 +146,7 @@ public class RankPeakWidgets : BaseViewWidgets
     /// </summary>
     private GameObject InitOneItem(RankData data,int index)
     {
-        GameObject obj = (GameObject)GameObject.Instantiate(m_Temple);
+        GameObject obj = GameObject.Instantiate(m_Temple);
         obj.transform.parent = m_Content.transform;
         obj.transform.localScale = Vector3.one;
         obj.SetActive(true);

@@ -132,7 +132,7 @@ public class RankReplaceView : BaseView
         // New cells are added to the existing ones, so the grid grows if it was filled before.
         for (int i = 0, max = mArenaMoreRankInfo.oppoentFirstRoleInfos.Count; i < max; i++)
         {
-            GameObject roleObj = (GameObject)Object.Instantiate(m_RolePrefab);
+            GameObject roleObj = Object.Instantiate(m_RolePrefab);
             roleObj.transform.parent = m_RoleGrid.transform;
             roleObj.transform.localPosition = Vector3.zero;
             roleObj.transform.localScale = Vector3.one * 0.75f;
@@ -148,7 +148,7 @@ public class RankReplaceView : BaseView
     {
         for (int i = 0, max=mArenaMoreRankInfo.oppoentSubRoleInfos.Count; i < max; i++)
         {
-            GameObject roleObj = (GameObject)Object.Instantiate(m_RolePrefab);
+            GameObject roleObj = Object.Instantiate(m_RolePrefab);
             roleObj.transform.parent = m_ReplaceRoleGrid.transform;
             roleObj.transform.localPosition = Vector3.zero;
             roleObj.transform.localScale = Vector3.one * 0.75f;

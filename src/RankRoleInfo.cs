@@ -55,7 +55,7 @@ public class RankRoleInfo : MonoBehaviour
         // role.
         Utils.clearChildImmediate (m_StarGrid.transform);
         for (int i = 0; i < r.Star; i++) {
-            GameObject star = Instantiate (m_Star.gameObject) as GameObject;
+            GameObject star = Instantiate (m_Star.gameObject);
             star.transform.parent = m_StarGrid.transform;
             // Even and odd counts use different tables, so the row stays centred. Four stars use
             // m_evenNumbersPos[0..3].

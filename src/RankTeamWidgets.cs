@@ -97,7 +97,7 @@ public class RankTeamWidgets : BaseViewWidgets
     }
     private GameObject InitOneItem(RankData data,int index)
     {
-        GameObject obj = (GameObject)GameObject.Instantiate(m_Temple);
+        GameObject obj = GameObject.Instantiate(m_Temple);
         obj.transform.parent = m_Content.transform;
         obj.transform.localScale = Vector3.one;
         obj.SetActive(true);

@@ -137,7 +137,7 @@ public class ReBornModel: BaseModel
         SetFeteGodResource(mCurRoleId);
 
         //通过钻石计算道具
-        perfectrmb = (float)mCoinCount * (1 - percent) * reborncon.filter[0];
+        perfectrmb = mCoinCount * (1 - percent) * reborncon.filter[0];
         mPerfectRebornRmb = Mathf.CeilToInt(perfectrmb);
         mPerfectCoinCount = mCoinCount;
         mPerfectRmbCount = mRmbCount;
@@ -240,7 +240,7 @@ public class ReBornModel: BaseModel
         float perfectrmb;
         mPerfectCoinCount = mCoinCount;
         mCoinCount = Mathf.CeilToInt(mCoinCount * reborncon.percent);
-        perfectrmb = (float)mPerfectCoinCount * (1 - reborncon.percent) * reborncon.filter[0];
+        perfectrmb = mPerfectCoinCount * (1 - reborncon.percent) * reborncon.filter[0];
         mPerfectRebornRmb = Mathf.CeilToInt(perfectrmb);
         SetAllItem(reborncon);
         SetPerfectAllItem(reborncon);

@@ -123,7 +123,7 @@ public class ReBornPreView : BaseViewWidgets {
         // Rebind after the model has refilled its list; the field's first value may belong to an
         // earlier kind.
         mRecoveryItemList = ReBornModel.inst.mRecoveryItemList;//数据现在用的是model的，因为要改, 初始化界面需要
-        mCommonItem = this.RootView.ViewInfo.DicGet("CommonItem") as Transform;
+        mCommonItem = this.RootView.ViewInfo.DicGet("CommonItem");
         InitResource();
         // Item count for the scroll comes from the list bound just above.
         mScroll.reLoad(mRecoveryItemList.Count);
@@ -391,7 +391,7 @@ public class ReBornPreView : BaseViewWidgets {
         CallBack reBornOpera = new CallBack(() =>
         {
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Reborn_curccess") );
-            CommonGetAwardView commonGetAward = this.GetWidgets<CommonGetAwardView>(this.RootView.ViewInfo.DicGet("CommonGetAwardView") as Transform, this.RootView.transform);  
+            CommonGetAwardView commonGetAward = this.GetWidgets<CommonGetAwardView>(this.RootView.ViewInfo.DicGet("CommonGetAwardView"), this.RootView.transform);  
          //播放奖励刷新界面
             if (mIsPerfectReborn)
             {

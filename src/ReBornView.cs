@@ -69,7 +69,7 @@ public class ReBornView : BaseView {
     /// </summary>
     void InitView()
     {
-        CommonUserTittle commonUser = this.GetWidgets<CommonUserTittle>(this.ViewInfo.DicGet("UserTittle") as Transform, mUserTittleRoot);
+        CommonUserTittle commonUser = this.GetWidgets<CommonUserTittle>(this.ViewInfo.DicGet("UserTittle"), mUserTittleRoot);
 
         SetData();
         // Removed in OnDestroy; the add and remove must stay paired.
@@ -216,7 +216,7 @@ public class ReBornView : BaseView {
             }
             else
             { 
-                ReBornPreView  preview=  this.GetWidgets<ReBornPreView>(this.ViewInfo.DicGet("ReBornPreView") as Transform,mContent);
+                ReBornPreView  preview=  this.GetWidgets<ReBornPreView>(this.ViewInfo.DicGet("ReBornPreView"),mContent);
                 preview.SetData(rebornType);//界面数据依赖这个type，但是service暂时不管
 
               
@@ -257,7 +257,7 @@ public class ReBornView : BaseView {
 
     void OnHelpClick(GameObject go)
     {
-        RebornRulesView ruleView = this.GetWidgets<RebornRulesView>(this.ViewInfo.DicGet("RebornRulesView") as Transform, mContent);
+        RebornRulesView ruleView = this.GetWidgets<RebornRulesView>(this.ViewInfo.DicGet("RebornRulesView"), mContent);
     }
     /// <summary>
     /// Sends back the current hero and its index among the called heroes so the screen being

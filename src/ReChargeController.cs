@@ -36,7 +36,7 @@ public class ReChargeController : BaseController
                 ErlArray vips = (ErlArray)msg.getValue("msg");
                 for (int i = 0; i < vips.Value.Length; i++)
                 {
-                    VipModel.Inst.AddBuyVipGift((vips.Value[i] as ErlType).getValueString());
+                    VipModel.Inst.AddBuyVipGift(vips.Value[i].getValueString());
                 }
             }
             if (BaseView.isShow<MainUIView>())
@@ -112,7 +112,7 @@ public class ReChargeController : BaseController
 
     void OnBuyPakageSuccess(ErlKVMessage erlKVMsg, Connect connect)
     {
-        ErlType v = (ErlType)erlKVMsg.getValue("msg");
+        ErlType v = erlKVMsg.getValue("msg");
         string msg = v.getValueString();
         // The id has to match a configured pack; an unknown id gives null here.
         GiftPakageGoods goods = ReChargeModel.Inst.GetGoodsWithID(msg);
@@ -203,7 +203,7 @@ public class ReChargeController : BaseController
     {
         SyncUiEvent arg = new SyncUiEvent(args);
 
-        ((GameEvent)GlobalEvent.inst).DispatchEvent(type, arg);
+        GlobalEvent.inst.DispatchEvent(type, arg);
 
         arg.TryFinish();
     }

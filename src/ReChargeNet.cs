@@ -109,7 +109,7 @@ public class ReChargeNet : GameNetBase
         }
         else if (mCallType == ReChargeCallType.callReCharge)
         {
-            id = (msg.getValue("msg") as ErlType).getValueString();
+            id = msg.getValue("msg").getValueString();
             response = int.Parse(id);
             if (UserInfoModel.inst.vip <= 18)
             {
@@ -145,7 +145,7 @@ public class ReChargeNet : GameNetBase
 
     private void ParseGetRechargeLimit(ErlKVMessage msg)
     {
-        ErlType value = msg.getValue("msg") as ErlType;
+        ErlType value = msg.getValue("msg");
         
         int flag = value.getValueString().ToInt();
 
@@ -162,7 +162,7 @@ public class ReChargeNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                var erlType = (ErlType)kvmsg.getValue("msg");
+                var erlType = kvmsg.getValue("msg");
                 
                 //如果是错误信息，那么msg是字符,直接弹窗提示就可以
                 if (erlType is ErlString)
@@ -229,7 +229,7 @@ public class ReChargeNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                var erlType = (ErlType)kvmsg.getValue("msg");
+                var erlType = kvmsg.getValue("msg");
                 string errtype = erlType.getValueString();
                 if (errtype != "ok")
                 {

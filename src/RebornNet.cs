@@ -30,7 +30,7 @@ public class RebornNet : GameNetBase
         base.Read(msg);
         // Any command other than "r_ok" is ignored without invoking the callback.
         if (msg.Cmd != "r_ok") return;
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         if (et is ErlArray)
         {
             InitRoleData(et as ErlArray);

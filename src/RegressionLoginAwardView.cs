@@ -267,20 +267,20 @@ public class RegressionLoginAwardView : BaseViewWidgets
             if (index == currentPageType)
             {
                 btns[i].GetComponent<UISprite>().spriteName = "select";
-                ((UIButton) btns[i]).normalSprite = "select";
-                ((FUILabel) btns[i].transform.Find("Label").GetComponent<FUILabel>()).applyGradient = true;
-                ((FUILabel) btns[i].transform.Find("Label").GetComponent<FUILabel>()).effectStyle =
+                ( btns[i]).normalSprite = "select";
+                ( btns[i].transform.Find("Label").GetComponent<FUILabel>()).applyGradient = true;
+                ( btns[i].transform.Find("Label").GetComponent<FUILabel>()).effectStyle =
                     UILabel.Effect.Outline;
-                ((FUILabel) btns[i].transform.Find("Label").GetComponent<FUILabel>()).color = Color.white;
+                ( btns[i].transform.Find("Label").GetComponent<FUILabel>()).color = Color.white;
             }
             else
             {
                 btns[i].GetComponent<UISprite>().spriteName = "normal";
-                ((UIButton) btns[i]).normalSprite = "normal";
-                ((FUILabel) btns[i].transform.Find("Label").GetComponent<FUILabel>()).applyGradient = false;
-                ((FUILabel) btns[i].transform.Find("Label").GetComponent<FUILabel>()).effectStyle =
+                ( btns[i]).normalSprite = "normal";
+                ( btns[i].transform.Find("Label").GetComponent<FUILabel>()).applyGradient = false;
+                ( btns[i].transform.Find("Label").GetComponent<FUILabel>()).effectStyle =
                     UILabel.Effect.None;
-                ((FUILabel) btns[i].transform.Find("Label").GetComponent<FUILabel>()).color =
+                ( btns[i].transform.Find("Label").GetComponent<FUILabel>()).color =
                     new Color(147 / 255f, 190 / 255f, 199 / 255f);
             }
         }

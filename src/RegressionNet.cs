@@ -95,7 +95,7 @@ public class RegressionNet : GameNetBase
         base.Read(_msg);
         // A missing "msg" gives null, and the non-array branches below would then throw on
         // getValueString.
-        var msg = _msg.getValue("msg") as ErlType;
+        var msg = _msg.getValue("msg");
         switch (mType)
         {
             case MessgeType.Buy:

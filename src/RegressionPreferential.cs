@@ -251,18 +251,18 @@ public class RegressionPreferential : BaseViewWidgets
             if (targetPage == currentPageType)
             {
                nowGo.GetComponent<UISprite>().spriteName = "select";
-                ((UIButton)nowGo).normalSprite = "select";
-                ((UILabel)nowGo.transform.Find("Label").GetComponent<FUILabel>()).applyGradient = true;
-               ((UILabel)nowGo.transform.Find("Label").GetComponent<FUILabel>()).effectStyle = UILabel.Effect.Outline;
-               ((UIWidget)nowGo.transform.Find("Label").GetComponent<FUILabel>()).color =Color.white;
+                nowGo.normalSprite = "select";
+                nowGo.transform.Find("Label").GetComponent<FUILabel>().applyGradient = true;
+               nowGo.transform.Find("Label").GetComponent<FUILabel>().effectStyle = UILabel.Effect.Outline;
+               nowGo.transform.Find("Label").GetComponent<FUILabel>().color =Color.white;
             }
             else
             {
                 nowGo.GetComponent<UISprite>().spriteName = "normal";
-                ((UIButton)nowGo).normalSprite = "normal";
-                ((UILabel)nowGo.transform.Find("Label").GetComponent<FUILabel>()).applyGradient = false;
-                ((UILabel)nowGo.transform.Find("Label").GetComponent<FUILabel>()).effectStyle = UILabel.Effect.None;
-                ((UIWidget)nowGo.transform.Find("Label").GetComponent<FUILabel>()).color =new Color(147, 190, 199, 255) / 255.0F;
+                nowGo.normalSprite = "normal";
+                nowGo.transform.Find("Label").GetComponent<FUILabel>().applyGradient = false;
+                nowGo.transform.Find("Label").GetComponent<FUILabel>().effectStyle = UILabel.Effect.None;
+                nowGo.transform.Find("Label").GetComponent<FUILabel>().color =new Color(147, 190, 199, 255) / 255.0F;
             }
         }
     }

@@ -66,7 +66,7 @@ public class RegressionSevenDayActView : BaseViewWidgets
                 // The panel clip is removed, and a ShaderQueue one step below the target widget is
                 // added, so the effect draws relative to the button rather than being clipped by
                 // the panel.
-                UIPanelRendererClip clip = (UIPanelRendererClip)go.transform.GetComponentInChildren<UIPanelRendererClip>();
+                UIPanelRendererClip clip = go.transform.GetComponentInChildren<UIPanelRendererClip>();
                 if (clip != null)
                     GameObject.Destroy(clip);
 
@@ -244,7 +244,7 @@ public class RegressionSevenDayActView : BaseViewWidgets
         {
             var go = NGUITools.AddChild(grid.gameObject, item).transform;
             go.gameObject.SetActive(true);
-            var itemGo = NGUITools.AddChild(go.Find("sv/grid").gameObject, (ViewInfo.TransfDic["itemPre"] as Transform).gameObject);
+            var itemGo = NGUITools.AddChild(go.Find("sv/grid").gameObject, ViewInfo.TransfDic["itemPre"].gameObject);
             itemGo.transform.localScale = new Vector3(0.65f, 0.65f, 0.65f);
             for (int a = 0; a < allData[i].awardDatas.Count; a++)
             {

@@ -58,7 +58,7 @@ public class RelicGuardInfoView : BaseViewWidgets
             GlobalEvent.dispatch(eEventName.RelicBuy);
             return;
         }
-        var index = ((GameObject)go.transform.parent.gameObject).name.ToInt();
+        var index = go.transform.parent.gameObject.name.ToInt();
         
         int range = GameConfig.get<RelicCfg>("LootRankLimit").num;
         //  判断挑战范围

@@ -39,7 +39,7 @@ public class RelicNet : GameNetBase
 
         // Any value other than "0" is read as a successful defence against this player, which
         // raises the be-looted event.
-        bool isGuardSuccess = (kv.getValue("msg") as ErlType).getValueString() != "0";
+        bool isGuardSuccess = kv.getValue("msg").getValueString() != "0";
         GetCenterServerInfo(
             delegate()
             {
@@ -120,7 +120,7 @@ public class RelicNet : GameNetBase
         msg.addValue("array_two", new ErlString(team2));
         Access(msg, delegate(ErlKVMessage sMsg)
         {
-            ErlType msgType = (ErlType)sMsg.getValue("msg");
+            ErlType msgType = sMsg.getValue("msg");
             if (msgType.getValueString() == "ok")
             {
                 // Two empty slots are allocated so GetCenterServerInfo knows how many team entries
@@ -167,7 +167,7 @@ public class RelicNet : GameNetBase
 
             Access(msg, delegate(ErlKVMessage sMsg)
             {
-                string result = (sMsg.getValue("msg") as ErlType).getValueString();
+                string result = sMsg.getValue("msg").getValueString();
                 if (result == "ok")
                     GetCenterServerInfo(call);
                 else
@@ -458,7 +458,7 @@ public class RelicNet : GameNetBase
         msg.addValue("num", new ErlInt(buyCount));
         Access(msg, delegate(ErlKVMessage sMsg)
         {
-            ErlType result = sMsg.getValue("msg") as ErlType;
+            ErlType result = sMsg.getValue("msg");
             if (result.getValueString() == "ok")
                 call.Invoke();
         });
@@ -469,7 +469,7 @@ public class RelicNet : GameNetBase
         ErlKVMessage msg = new ErlKVMessage("/sgame/cross_battle_port/buy_fight_times");
         Access(msg, delegate(ErlKVMessage sMsg)
         {
-            ErlType result = sMsg.getValue("msg") as ErlType;
+            ErlType result = sMsg.getValue("msg");
             if (result.getValueString() == "ok")
                 call.Invoke();
         });
@@ -480,7 +480,7 @@ public class RelicNet : GameNetBase
         ErlKVMessage msg = new ErlKVMessage("/sgame/cross_battle_port/exchange_team");
         Access(msg, delegate(ErlKVMessage sMsg)
         {
-            ErlType result = sMsg.getValue("msg") as ErlType;
+            ErlType result = sMsg.getValue("msg");
             if (result.getValueString() == "ok")
                 call.Invoke();
         });
@@ -579,7 +579,7 @@ public class RelicNet : GameNetBase
         msg.addValue("index", new ErlInt(teamIndex + 1));
         Access(msg, delegate(ErlKVMessage sMsg)
         {
-            if (sMsg.getValue("msg") is ErlType && (sMsg.getValue("msg") as ErlType).getValueString() == "ok")
+            if (sMsg.getValue("msg") is ErlType && sMsg.getValue("msg").getValueString() == "ok")
                 call.Invoke();
         }, CenterIp, CenterPort);
     }

@@ -143,7 +143,7 @@ public class RelicPointInfoView : BaseViewWidgets
         LockUI (true, "", 2);
         if (Data.CaptureUserId == UserInfoModel.inst.Uid) {
             // A copy of the effect is played, so the template stays hidden and can be used again.
-            var view = Instantiate (UI_FindingEffect) as InspectorPlayUIEffect;
+            var view = Instantiate (UI_FindingEffect);
             view.transform.SetParent (UI_FindingEffect.transform.parent, false);
             view.gameObject.SetActive (true);
 

@@ -33,14 +33,14 @@ public class RelicView : BaseView
 
         // Fires 5 seconds after the next 8:00 daily reset, then reloads server state and rebuilds
         // the child view.
-        DelayRun((float)(GameUtils.GetNextDaySeconds(8) + 5), () =>{
+        DelayRun((GameUtils.GetNextDaySeconds(8) + 5), () =>{
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("FunRefresh"));
             RelicNet.Inst.GetCenterServerInfo(AutoChildView);
         });
 
         // Fires 5 seconds before the event ends, so the player is told and the screen closes
         // before data stops being valid.
-        DelayRun((float)(RelicModel.Inst.EndTime - STime.getNowUnixTime() - 5),()=> {
+        DelayRun((RelicModel.Inst.EndTime - STime.getNowUnixTime() - 5),()=> {
             GlobalEvent.dispatch(eEventName.MessageBoxShow, new MessageBoxInfo(){
                 btns=Lang.get("sureSpace"),content=Lang.get("OtherResActivityView_tips14"),
                 callback=(int t,object[] args)=> {

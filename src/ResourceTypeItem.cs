@@ -55,9 +55,9 @@ public class ResourceTypeItem : MonoBehaviour
             {
                 CallBack cb = new CallBack(() =>
                 {
-                    GlobalEvent.dispatch(eEventName.Sharasojyu_LootPointPanelRefresh, (int)(2));
+                    GlobalEvent.dispatch(eEventName.Sharasojyu_LootPointPanelRefresh, 2);
                 });
-                GlobalEvent.dispatch(eEventName.Sharasojyu_LootPointPanelRefresh, (int)(1));
+                GlobalEvent.dispatch(eEventName.Sharasojyu_LootPointPanelRefresh, 1);
                 GlobalEvent.dispatch(eEventName.Sharasojyu_GetSnatchTarget, m_sid, cb);
             }
             // The production point uses the config ID and the loot resource uses the passed sid;

@@ -29,7 +29,7 @@ public class RetrieveResourceNet : GameNetBase
         Model = RetrieveResourceModel.inst;
         if (msg.Cmd == "r_ok")
         {
-            ErlType sData = msg.getValue("msg") as ErlType;
+            ErlType sData = msg.getValue("msg");
             if (sData is ErlString)
             {
 
@@ -73,13 +73,13 @@ public class RetrieveResourceNet : GameNetBase
 
         if(msg.Cmd == "r_ok")
         {
-            ErlType sData = msg.getValue("msg") as ErlType;
+            ErlType sData = msg.getValue("msg");
             if (sData is ErlString)
             {
                 ErlString sContent = msg.getValue("msg") as ErlString;
                 // A string reply is a failure code shown as a localized tip; the callback is not
                 // run.
-                GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Find_Resources_" + ((ErlType)sContent).getValueString()));
+                GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Find_Resources_" + sContent.getValueString()));
             }
             if (sData is ErlArray)
             {

@@ -247,7 +247,7 @@ public class RisesAptitudView : BaseViewWidgets
                 // are filled in the order the callbacks fire.
                 DelayRun(i * 0.30f, () =>
                 {
-                    GameObject go = Instantiate(attribute) as GameObject;
+                    GameObject go = Instantiate(attribute);
                     go.gameObject.SetActive(true);
                     go.transform.parent = downContentTemp.transform;
                     go.transform.localPosition = Vector3.zero;

@@ -217,7 +217,7 @@ public class RisesStarView : BaseView
 			{
 				DelayRun(i*0.3f,()=>
 				{
-					GameObject go = ((GameObject)Object.Instantiate(this.attribute));
+					GameObject go = Object.Instantiate(this.attribute);
 					go.gameObject.SetActive(true);
 					go.transform.parent = this.downContentTemp.transform;
 					go.transform.localPosition = Vector3.zero;

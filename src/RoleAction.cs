@@ -33,7 +33,7 @@ public class RoleAction // 角色动作
 
         // Sid and Uid are both set to the config id, so later lookups by uid find the role under
         // the same string the story table uses.
-        BattleRoleData roleData = new BattleRoleData(Config.get<BattleSystem.BattleRoleConfig>(roleId) as BattleSystem.BattleRoleConfig, roleId)
+        BattleRoleData roleData = new BattleRoleData(Config.get<BattleSystem.BattleRoleConfig>(roleId), roleId)
         {
             Sid = roleId,
             Uid = roleId,
@@ -144,7 +144,7 @@ public class RoleAction // 角色动作
         BattleRoleView roleView = StorySceneManager.inst.GetRoleViewByUid(roleId, camp);
         // The object cast makes the scene null test a plain reference check rather than Unity's
         // overloaded equality.
-        if (null != roleView && (object)StorySceneManager.inst.Scene != null)
+        if (null != roleView && StorySceneManager.inst.Scene != null)
         {
             StorySceneManager.inst.Scene.ExecuteCmd(new BattleDef.BattleCmdDataItem()
             {
@@ -181,7 +181,7 @@ public class RoleAction // 角色动作
         StorySceneManager.inst.Scene.RolesDic[camp].Values.CopyTo(roles, 0);
         for (int i = 0; i < roles.Length; i++)
         {
-            if ((object)StorySceneManager.inst.Scene != null)
+            if (StorySceneManager.inst.Scene != null)
             StorySceneManager.inst.Scene.ExecuteCmd(new BattleDef.BattleCmdDataItem()
             {
                 CmdHead = BattleDef.eBattleCmdHead.RoleEvent,

@@ -22,7 +22,7 @@ public class RoleAwakeNet : GameNetBase
         base.Read(msg);
         if (msg.Cmd != "r_ok") return;
 
-        ErlType result = msg.getValue("msg") as ErlType;
+        ErlType result = msg.getValue("msg");
         if (result is ErlString)
         {
             if (result.getValueString().Equals("condition_limit"))

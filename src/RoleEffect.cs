@@ -369,13 +369,13 @@ public class RoleEffect : MonoBehaviour
         Utils.setLayer(RoleView.gameObject, str.Contains("Me") ? (int)GameDef.eGameLayer.NoShowRole : (int)GameDef.eGameLayer.Default);
         bool showHide;
         showHide = str.Contains("MyRoles");
-        foreach (var item in BattleSceneManager.inst.CurrentRolesDic[(int)BattleCamp.My].Values)
+        foreach (var item in BattleSceneManager.inst.CurrentRolesDic[BattleCamp.My].Values)
         {
             Utils.setLayer(item.gameObject, showHide ? (int)GameDef.eGameLayer.NoShowRole : (int)GameDef.eGameLayer.Default);
         }
 
         showHide = str.Contains("EnemyRoles");
-        foreach (var item in BattleSceneManager.inst.CurrentRolesDic[(int)BattleCamp.Enemy].Values)
+        foreach (var item in BattleSceneManager.inst.CurrentRolesDic[BattleCamp.Enemy].Values)
         {
             Utils.setLayer(item.gameObject, showHide ? (int)GameDef.eGameLayer.NoShowRole : (int)GameDef.eGameLayer.Default);
         }
@@ -509,11 +509,11 @@ public class RoleEffect : MonoBehaviour
                 //显示或者隐藏攻击目标
                 List<BattleRole> roleList = RoleView.BattleRole.Skill.CurrentScript != null ? RoleView.BattleRole.Skill.CurrentScript.CanHitRoleList :
                                                                                         BattleUtils.getCanHitRole(RoleView.BattleRole,
-                                                                                            (BattleSceneObj)RoleView.BattleRole,
+                                                                                            RoleView.BattleRole,
                                                                                             RoleView.BattleRole.Skill.CurrentData,
-                                                                                            (Bullet)null,
+                                                                                            null,
                                                                                             RoleView.BattleRole.Skill.CurrentData.DB.filter,
-                                                                                            (double[])null,
+                                                                                            null,
                                                                                             new RandomEx(1));
 
                 bool isShow = (strArr[1] == "1");
@@ -542,7 +542,7 @@ public class RoleEffect : MonoBehaviour
                 //隐藏或显示敌方集团
                 bool isShow = (strArr[1] == "1");
                 // Any camp other than My is treated as facing My.
-                foreach (var item in BattleSceneManager.inst.CurrentRolesDic[RoleView.BattleRole.BirthCamp == (int)BattleCamp.My? (int)BattleCamp.Enemy : (int)BattleCamp.My].Values)
+                foreach (var item in BattleSceneManager.inst.CurrentRolesDic[RoleView.BattleRole.BirthCamp == BattleCamp.My? BattleCamp.Enemy : BattleCamp.My].Values)
                 {
                     Utils.setLayer(item.gameObject, isShow ? (int)GameDef.eGameLayer.Default : (int)GameDef.eGameLayer.NoShowRole);
                     RoleTitleItem roleTitleItem = Facade.getModuleView<RoleTitleController, RoleTitleView>().GetItem(item);

@@ -63,10 +63,10 @@ public class RoleInfoNet : GameNetBase
 
     public void ParseAllUpStage(ErlKVMessage msg)
     {
-        if ((msg.getValue("msg") as ErlType) is ErlString)
+        if (msg.getValue("msg") is ErlString)
         {
 
-            ErlType failReason = msg.getValue("msg") as ErlType;
+            ErlType failReason = msg.getValue("msg");
             if (failReason.getValueString() == "consume_not_enough")
             {
                 GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("不可以升阶"),UnityEngine.Vector3.zero);
@@ -216,7 +216,7 @@ public class RoleInfoNet : GameNetBase
         //升星
         if (type == 1)
         {
-            ErlType result = (ErlType)message.getValue("msg");
+            ErlType result = message.getValue("msg");
 
             if (result.getValueString() == "ok")
             {
@@ -256,7 +256,7 @@ public class RoleInfoNet : GameNetBase
         //升阶
         if (type == 0)
         {
-            ErlType result = (ErlType)message.getValue("msg");
+            ErlType result = message.getValue("msg");
             if (result != null)
             {
                 if (result.getValueString() == "ok" || result.getValueString() == "prop_error")
@@ -275,7 +275,7 @@ public class RoleInfoNet : GameNetBase
 
         if (type == 3)
         {
-            ErlType result = (ErlType)message.getValue("msg");
+            ErlType result = message.getValue("msg");
             if (result != null)
             {
                 if (result.getValueString() == "hero_not_exist")
@@ -301,7 +301,7 @@ public class RoleInfoNet : GameNetBase
         //装备重铸
         if (type == 4)
         {
-            ErlType result = (ErlType)message.getValue("msg");
+            ErlType result = message.getValue("msg");
             if (result.GetType() == typeof(ErlArray))
             {
                 ErlArray arr = result as ErlArray;
@@ -334,7 +334,7 @@ public class RoleInfoNet : GameNetBase
         //强化
         else if (type == 5)
         {
-            ErlType result = (ErlType)message.getValue("msg");
+            ErlType result = message.getValue("msg");
             if (result.getValueString().Equals("ok"))
             {
                 if (mCallBack != null) mCallBack();  //强化成功， 需要更改背包数据
@@ -352,7 +352,7 @@ public class RoleInfoNet : GameNetBase
         //一键装备
         else if (type == 6)
         {
-            ErlType result = message.getValue("msg") as ErlType;
+            ErlType result = message.getValue("msg");
             if (result.GetType() == typeof(ErlString))
             {
                 if (mCallBack != null)
@@ -386,7 +386,7 @@ public class RoleInfoNet : GameNetBase
         else if (type == 7)
         {
 
-            ErlType result = (ErlType)message.getValue("msg");
+            ErlType result = message.getValue("msg");
             if(result.getValueString().Equals("condition_err"))
             {
                 GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("tips_goldOrItemNotEnugh"),UnityEngine.Vector3.zero);
@@ -406,7 +406,7 @@ public class RoleInfoNet : GameNetBase
         //使用经验书
         else if (type == 8)
         {
-            ErlType result = (ErlType)message.getValue("msg");
+            ErlType result = message.getValue("msg");
             string mResult = result.getValueString();
             if (mResult.Equals("ok"))
             {
@@ -429,7 +429,7 @@ public class RoleInfoNet : GameNetBase
         //戒灵升级
         else if (type == 9)
         {
-            ErlType result = (ErlType)message.getValue("msg");
+            ErlType result = message.getValue("msg");
             string mResult = result.getValueString();
             if (mResult.Equals("ok"))
             {

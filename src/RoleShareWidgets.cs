@@ -81,12 +81,12 @@ public class RoleShareWidgets : ShareWidgets
         {
             // The check on this skips the resize when the widget was destroyed before the async
             // load finished.
-            if (this) ((UIWidget)mRoleTex).MakePixelPerfect();
+            if (this) mRoleTex.MakePixelPerfect();
         });
 
         mMicTex.load(string.Format("MicrocosmIcon/{0}", mData.Sid), () =>
         {
-            if (this) ((UIWidget)mMicTex).MakePixelPerfect();
+            if (this) mMicTex.MakePixelPerfect();
         });
     }
 

@@ -39,7 +39,7 @@ public class RoleSkinNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType result = msg.getValue("msg") as ErlType;
+            ErlType result = msg.getValue("msg");
             if (result.getValueString().Equals("ok"))
             {
                 if (callBack != null)
@@ -61,7 +61,7 @@ public class RoleSkinNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType result = msg.getValue("msg") as ErlType;
+            ErlType result = msg.getValue("msg");
             if (result.getValueString().Equals("ok"))
             {
                 if (callBack != null)

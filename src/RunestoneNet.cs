@@ -11,7 +11,7 @@ public class RunestoneNet : GameNetBase
         {
             if (kvmsg1.Cmd == "r_ok")
             {
-                ErlType erltype = kvmsg1.getValue("msg") as ErlType;
+                ErlType erltype = kvmsg1.getValue("msg");
                 if (erltype.getValueString() == "rune_stone_num_max")
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Combined_Summon_Overflowed"));
