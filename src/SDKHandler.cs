@@ -283,29 +283,29 @@ public class SDKHandler : GameEvent {
 
 	private void select_success(string args) {
 		Log.l("获取Q点成功", args);
-		GlobalEvent.dispatch((System.Enum)eSDKEvent.GetTencentQSuccess, args);
+		GlobalEvent.dispatch(eSDKEvent.GetTencentQSuccess, args);
 	}
 
 	private void buy_tencent_success(string args) {
 		Log.l("购买Q点成功");
-		GlobalEvent.dispatch((System.Enum)eSDKEvent.BuyTencentQSuccess, args);
+		GlobalEvent.dispatch(eSDKEvent.BuyTencentQSuccess, args);
 	}
 
 	private void get_wallet_balance_success(string args) {
 		// Empty input becomes "0" so listeners always receive a number string.
 		if (string.IsNullOrEmpty(args)) args = "0";
 		Log.l("获取L币成功");
-		GlobalEvent.dispatch((System.Enum)eSDKEvent.GetLSuccess, args);
+		GlobalEvent.dispatch(eSDKEvent.GetLSuccess, args);
 	}
 
 	private void get_wallet_balance_failed(string args) {
 		if (string.IsNullOrEmpty(args)) args = "0";
 		Log.l("获取L币失败");
-		GlobalEvent.dispatch((System.Enum)eSDKEvent.GetLSuccess, args);
+		GlobalEvent.dispatch(eSDKEvent.GetLSuccess, args);
 	}
 
 	private void buy_wallet_balance_success(string args) {
-		GlobalEvent.dispatch((System.Enum)eSDKEvent.BuyLSuccess);
+		GlobalEvent.dispatch(eSDKEvent.BuyLSuccess);
 	}
 
 	private void pay_goods_list(string args) {

@@ -18,7 +18,7 @@ public class SaintStewardModel : BaseModel
     { 
         get 
         {
-            return inst = (SaintStewardModel)(Facade.getModuleModel<SaintStewardController, SaintStewardModel>());  
+            return inst = Facade.getModuleModel<SaintStewardController, SaintStewardModel>();  
         }
     }
     private static SaintStewardModel inst;
@@ -685,7 +685,7 @@ public class SaintStewardNet : GameNetBase
                 // waits on.
                 if (erarr.Cmd.Equals("r_ok"))
                 {
-                    ErlType erry = erarr.getValue("msg") as ErlType;
+                    ErlType erry = erarr.getValue("msg");
                     if(erry is ErlArray)
                     {
                         ErlArray erry1 = (ErlArray)erarr.getValue("msg");
@@ -773,7 +773,7 @@ public class SaintStewardNet : GameNetBase
            (kvmsg) => {
                if (kvmsg.Cmd == "r_ok")
                {
-                   ErlType erlType = kvmsg.getValue("msg") as ErlType;
+                   ErlType erlType = kvmsg.getValue("msg");
                    // A string reply is an error key. It is shown as a tip and the callback
                    // receives null.
                    if (erlType is ErlString)

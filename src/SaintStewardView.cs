@@ -157,7 +157,7 @@ public class SaintStewardView : BaseView
         bool isNew = true;
         for (int i = 0; i < model.CallStewardData.Count; i++)
         {
-            if((int)(model.CallStewardData[i].baseData.openLV)>UserInfoModel.inst.Lv)
+            if(model.CallStewardData[i].baseData.openLV>UserInfoModel.inst.Lv)
             {
 
             }
@@ -479,7 +479,7 @@ public class SaintStewardView : BaseView
                     // An array reply is success and clears the local reset count and bounty data.
                     // Anything else is logged and shown as a tip. IsReply is set at the end in
                     // both cases, so the wait loop moves on either way.
-                    ErlType result = msg.getValue("msg") as ErlType;
+                    ErlType result = msg.getValue("msg");
                     if (result is ErlArray)
                     {
                         GuardAthenaModel.inst.ResetGuardNum = 0;
@@ -517,7 +517,7 @@ public class SaintStewardView : BaseView
                     data.IsReply = true;
                     if (msg.Cmd.Equals("r_ok"))
                     {
-                        ErlType result = msg.getValue("msg") as ErlType;
+                        ErlType result = msg.getValue("msg");
                         if (result is ErlString)
                         {
                             string value = (result as ErlString).getValueString();

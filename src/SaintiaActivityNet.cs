@@ -115,7 +115,7 @@ public class SaintiaActivityNet : GameNetBase
 		kv.addValue ("times",new ErlInt(times));
 		Access (kv, delegate(ErlKVMessage kvmsg) {
 			if (kvmsg.Cmd=="r_ok") {
-				ErlType msg = (ErlType)kvmsg.getValue("msg");
+				ErlType msg = kvmsg.getValue("msg");
 				// A string msg is an error key shown as a tip, and the callback is not invoked;
 				// only an array msg counts as success.
 				if(msg is ErlString){
@@ -258,7 +258,7 @@ public class SaintiaActivityNet : GameNetBase
 		kv.addValue("sid",new ErlInt(awardId));
 		Access(kv, delegate(ErlKVMessage kvmsg) {
 			if(kvmsg.Cmd=="r_ok"){
-				ErlType msg = (ErlType)kvmsg.getValue("msg");
+				ErlType msg = kvmsg.getValue("msg");
 				if(msg is ErlString){
 					GlobalEvent.dispatch(eEventName.SmallTipsShow,Lang.get("SaintiaActivity_Login_"+msg.getValueString()));
 				}else{
@@ -384,7 +384,7 @@ public class SaintiaActivityNet : GameNetBase
 		kv.addValue("active_sid",new ErlInt(actId));
 		Access (kv, delegate(ErlKVMessage kvmsg) {
 			if(kvmsg.Cmd =="r_ok"){
-				ErlType msg = (ErlType)kvmsg.getValue("msg");
+				ErlType msg = kvmsg.getValue("msg");
 				if(msg is ErlString){
 					GlobalEvent.dispatch(eEventName.SmallTipsShow,Lang.get("SaintiaActivity_Vote_"+msg.getValueString()));
 				}else{
@@ -429,7 +429,7 @@ public class SaintiaActivityNet : GameNetBase
 		kv.addValue("award_sid", new ErlInt(awardId));
 		Access (kv, delegate(ErlKVMessage kvmsg) {
 			if(kvmsg.Cmd =="r_ok"){
-				ErlType msg = (ErlType)kvmsg.getValue("msg");
+				ErlType msg = kvmsg.getValue("msg");
 				// This endpoint replies with the string "ok" on success; any other string is
 				// turned into an error tip key.
 				if(msg.getValueString()!="ok"){
@@ -452,7 +452,7 @@ public class SaintiaActivityNet : GameNetBase
 		kv.addValue("times", new ErlInt(times));
 		Access (kv, delegate(ErlKVMessage kvmsg) {
 			if(kvmsg.Cmd =="r_ok"){
-				ErlType msg = (ErlType)kvmsg.getValue("msg");
+				ErlType msg = kvmsg.getValue("msg");
 				// Same success rule as claiming a time award: only "ok" runs the callback.
 				if(msg.getValueString()!="ok"){
 					GlobalEvent.dispatch(eEventName.SmallTipsShow,Lang.get("SaintiaActivity_Vote_"+msg.getValueString()));

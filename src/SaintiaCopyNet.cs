@@ -118,7 +118,7 @@ public class SaintiaCopyNet : GameNetBase
         }
         else if (value.getValue("msg") is ErlString)
         {
-            ErlType t = value.getValue("msg") as ErlType;
+            ErlType t = value.getValue("msg");
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get(t.getValueString()));
         }
 

@@ -93,7 +93,7 @@ public class SaintiaTitleView : BaseViewWidgets
                         // The state is set locally only after the server callback, so a second tap
                         // before the reply sends another request.
                         AData.state = 2;
-                        CommonGetAwardView view = GetWidgets<CommonGetAwardView>((Transform)ViewInfo.DicGet("CommonGetAwardView"));
+                        CommonGetAwardView view = GetWidgets<CommonGetAwardView>(ViewInfo.DicGet("CommonGetAwardView"));
                         if (AData.con.award != null)
                         {
                             view.ShowAwards(AData.con.award);

@@ -175,7 +175,7 @@ public class SaintiaVoteView : BaseViewWidgets
     //帮助按钮
     private void OnHelpClick(GameObject go)
     {
-        CommonRuleWidget widget = GetWidgets<CommonRuleWidget>((Transform)ViewInfo.DicGet("Help"));
+        CommonRuleWidget widget = GetWidgets<CommonRuleWidget>(ViewInfo.DicGet("Help"));
         Dictionary<string, ConfigData> configData = Config.getConfig<SaintiaVoteCfg>();
         widget.SetData(configData);
     }

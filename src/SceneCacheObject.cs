@@ -45,7 +45,7 @@ public static class SceneCacheObject
 
             // On a miss the callback runs later and only if the pool load succeeds; a null result
             // means it is never invoked.
-            AssetsCachePool.Load((GameObject)null, path, (cacheInfo, args) =>
+            AssetsCachePool.Load(null, path, (cacheInfo, args) =>
                 {
                     if (cacheInfo == null) return;
                     cacheInfo.CacheTime = 6;

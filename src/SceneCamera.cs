@@ -83,7 +83,7 @@ public class SceneCamera : MonoBehaviour
         CameraMinWidth = 1.77778f * CameraSizeLimit.minX * 2;
         // Extra horizontal room when the screen is narrower than 16:9; wider screens give a
         // negative value, which Max turns into 0.
-        float ZoomScale = Mathf.Max(0, (1.77778f - (float)Screen.width / (float)Screen.height) * mCurrentSize);
+        float ZoomScale = Mathf.Max(0, (1.77778f - Screen.width / (float)Screen.height) * mCurrentSize);
         mBoundsX = new Vector2(mBoundsX.x - ZoomScale, mBoundsX.y + ZoomScale);
         mBoundsY = new Vector2(mBoundsY.x - ZoomScale, mBoundsY.y + ZoomScale);
         

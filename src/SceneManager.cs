@@ -110,9 +110,9 @@ public class SceneManager : GameEventUnity
     {
         if (obj == null)return null;
         if (sceneObjScript == null) sceneObjScript = typeof(SceneObject);
-        if (instantiate) obj = (GameObject)GameObject.Instantiate(obj);
+        if (instantiate) obj = GameObject.Instantiate(obj);
         // The instance ID suffix keeps names unique among objects spawned from the same prefab.
-        obj.name=obj.name+"|"+((UnityEngine.Object)obj).GetHashCode();
+        obj.name=obj.name+"|"+obj.GetHashCode();
         Utils.setParent(obj.transform, GetSceneObjectRoot(), true);
         SceneObject sceneObj=(SceneObject)obj.GetComponent(sceneObjScript);
         if (sceneObj == null)

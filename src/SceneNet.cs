@@ -88,7 +88,7 @@ public class SceneNet : GameNetBase
         {
             if (message.getValue("msg") is ErlArray)
             {
-                int day = int.Parse(((ErlType)message.getValue("day")).getValueString());
+                int day = int.Parse(message.getValue("day").getValueString());
                 ErlArray msg = (ErlArray)message.getValue("msg");
                 mmCallback(ResolveChapters(msg), day);
             }
@@ -111,7 +111,7 @@ public class SceneNet : GameNetBase
             else
             {
                 // Any non-array reply other than "condition_limit" shows the general failure tip.
-                if (((ErlType)message.getValue("msg")).getValueString().Equals("condition_limit"))
+                if (message.getValue("msg").getValueString().Equals("condition_limit"))
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow,Lang.get("ScriptLang_729"),Vector3.zero);
                 }
@@ -283,7 +283,7 @@ public class SceneNet : GameNetBase
     {
         try
         {
-            ErlType type = (ErlType)message.getValue("msg");
+            ErlType type = message.getValue("msg");
 
             if (type is ErlArray)
             {

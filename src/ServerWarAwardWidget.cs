@@ -28,8 +28,8 @@ public class ServerWarAwardWidget : BaseViewWidgets
 		find<FUIButton> (trans, "exitBtn").OnClickCallback = OnClickClose;
 		// Item prefabs come from the view's inspector dictionary; "rank" and "int" must exist
 		// there or the list cannot build items.
-		mRankPre = (ViewInfo as InspectorDictionary).DicGet ("rank");
-		mIntegralPre = (ViewInfo as InspectorDictionary).DicGet ("int");
+		mRankPre = ViewInfo.DicGet ("rank");
+		mIntegralPre = ViewInfo.DicGet ("int");
 	}
 	
 	protected override void Start ()

@@ -154,7 +154,7 @@ public class ServerWarChatWidget : ServerWarVoiceBase  {
 		if(args != null && args.Length > 0 && args[0] is ServerWarChatData) {
 			ServerWarChatData data = args[0] as ServerWarChatData;
 			// Type 0, the report channel, is never re-sorted when a message arrives.
-			if( (int)data.chatType != 0) mModel.SortChat((int)data.chatType);
+			if( data.chatType != 0) mModel.SortChat((int)data.chatType);
 
 			if(mChatType == data.chatType) {
 				ChangeScrollView();
@@ -314,7 +314,7 @@ public class ServerWarChatWidget : ServerWarVoiceBase  {
 		DestroyITween ();
 		// iTween counts down from cdTime to 0 over cdTime seconds, calling ChangeTime each frame.
 		// For example, with cdTime 10, at 3.7 seconds left the label shows 3.
-		iTween.ValueTo(gameObject, iTween.Hash("from", (float)cdTime, "to", 0, "onupdate", "ChangeTime", "onupdateTarget", gameObject,"time",cdTime));
+		iTween.ValueTo(gameObject, iTween.Hash("from", cdTime, "to", 0, "onupdate", "ChangeTime", "onupdateTarget", gameObject,"time",cdTime));
 	}
 
 	private void ChangeTime (float value) {
@@ -453,7 +453,7 @@ public class ServerWarChatWidget : ServerWarVoiceBase  {
 		
 		ServerWarChatData data = mModel.GetStrMessageBy(mChatType, clampIndex);
 		// Report messages use the second prefab, and player channels use the first.
-		if((int)mChatType != 0) {
+		if(mChatType != 0) {
 			mFScrollView[index].nodeList[clampIndex] = ChatMessageInit (data, mPrefabs[0], mFScrollView[index].transform);
 		} else {
 			mFScrollView[index].nodeList[clampIndex] = ChatMessageInit (data,mPrefabs[1], mFScrollView[index].transform);

@@ -11,7 +11,7 @@ public class ServerWarNet : GameNetBase
 	
 	private void NetPushCallBack (ErlKVMessage msg, Connect con)
 	{
-		ErlType err = msg.getValue ("msg") as ErlType;
+		ErlType err = msg.getValue ("msg");
 		
 		if (err is ErlArray) 
 		{
@@ -245,7 +245,7 @@ public class ServerWarNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType state = msg.getValue("msg") as ErlType;
+            ErlType state = msg.getValue("msg");
             ReadInfo(state, callBack);
         }
     }
@@ -263,7 +263,7 @@ public class ServerWarNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType state = msg.getValue("msg") as ErlType;
+            ErlType state = msg.getValue("msg");
             if (state.getValueString().Equals("ok"))
                 if (callBack != null)
                     callBack();
@@ -297,7 +297,7 @@ public class ServerWarNet : GameNetBase
             LoginPvPServer(UserInfoModel.inst.Uid,
                           (ErlKVMessage msg1) =>
                           {
-                              string result = ((ErlType)msg1.getValue("msg")).getValueString();
+                              string result = msg1.getValue("msg").getValueString();
                               if (result.Equals("ok"))
                               {
                                   Log.l("登录PVP 服务器成功0");
@@ -384,7 +384,7 @@ public class ServerWarNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType state = msg.getValue("msg") as ErlType;
+            ErlType state = msg.getValue("msg");
             if (state is ErlArray)
             {
                 ErlArray root = state as ErlArray;
@@ -565,7 +565,7 @@ public class ServerWarNet : GameNetBase
         if (msg.Cmd.Equals("r_ok"))
         {
             ServerWarModel model = ServerWarModel.inst;
-            ErlType state = msg.getValue("msg") as ErlType;
+            ErlType state = msg.getValue("msg");
             if (state is ErlArray)
             {
                 ErlArray temp = state as ErlArray;
@@ -651,7 +651,7 @@ public class ServerWarNet : GameNetBase
         if (msg.Cmd.Equals("r_ok"))
         {
             ServerWarModel model = ServerWarModel.inst;
-            ErlType state = msg.getValue("msg") as ErlType;
+            ErlType state = msg.getValue("msg");
             if (state is ErlArray)
             {
                 ErlArray root = state as ErlArray;
@@ -733,7 +733,7 @@ public class ServerWarNet : GameNetBase
         if (msg.Cmd.Equals("r_ok"))
         {
             ServerWarModel model = ServerWarModel.inst;
-            ErlType state = msg.getValue("msg") as ErlType;                       
+            ErlType state = msg.getValue("msg");                       
             if (state is ErlArray)
             {
                 ErlArray f;
@@ -877,7 +877,7 @@ public class ServerWarNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType state = msg.getValue("msg") as ErlType;
+            ErlType state = msg.getValue("msg");
             if (state.getValueString().Equals("ok"))
                 if (callBack != null)
                     callBack();
@@ -894,7 +894,7 @@ public class ServerWarNet : GameNetBase
         if (msg.Cmd.Equals("r_ok"))
         {
             ServerWarModel model = ServerWarModel.inst;
-            ErlType state = msg.getValue("msg") as ErlType;
+            ErlType state = msg.getValue("msg");
             if (state is ErlArray)
             {
                 ErlArray t, t0;
@@ -943,7 +943,7 @@ public class ServerWarNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType state = msg.getValue("msg") as ErlType;
+            ErlType state = msg.getValue("msg");
             if (state.getValueString().Equals("ok") && callBack != null)
                 callBack();
         }
@@ -960,7 +960,7 @@ public class ServerWarNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType state = msg.getValue("msg") as ErlType;
+            ErlType state = msg.getValue("msg");
             if (state is ErlArray)
             {
                 ErlArray root = state as ErlArray;
@@ -1081,7 +1081,7 @@ public class ServerWarNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType state = msg.getValue("msg") as ErlType;
+            ErlType state = msg.getValue("msg");
             // Any status string is passed through, including failures, so the caller has to check
             // it.
             string str = state.getValueString();
@@ -1093,7 +1093,7 @@ public class ServerWarNet : GameNetBase
     //消息发送返回值
     private void SendChatCallBack(ErlKVMessage msg, CallBack callBack)
     {
-        string state = ((ErlType)msg.getValue("msg")).getValueString();
+        string state = msg.getValue("msg").getValueString();
         if (state == null)
             return;
         // Only the cases that break reach the callback. The cases that return skip it, and unknown
@@ -1190,7 +1190,7 @@ public class ServerWarNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType state = msg.getValue("msg") as ErlType;
+            ErlType state = msg.getValue("msg");
             if (state is ErlArray)
             {
                 ErlArray root = state as ErlArray;
@@ -1286,7 +1286,7 @@ public class ServerWarNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType state = msg.getValue("msg") as ErlType;
+            ErlType state = msg.getValue("msg");
             if (state is ErlArray)
             {
                 ErlArray root = state as ErlArray;
@@ -1316,7 +1316,7 @@ public class ServerWarNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType state = msg.getValue("msg") as ErlType;
+            ErlType state = msg.getValue("msg");
             if (state is ErlArray)
             {
                 ErlArray root = state as ErlArray;

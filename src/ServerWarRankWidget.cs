@@ -25,8 +25,8 @@ public class ServerWarRankWidget : BaseViewWidgets
 		
 		find<FUIButton> (trans, "exitBtn").OnClickCallback = OnClickClose;
 		// The "force" and "hurt" prefabs must exist in the view's inspector dictionary.
-		mRankPre = (ViewInfo as InspectorDictionary).DicGet ("force");
-		mHurtPre = (ViewInfo as InspectorDictionary).DicGet ("hurt");
+		mRankPre = ViewInfo.DicGet ("force");
+		mHurtPre = ViewInfo.DicGet ("hurt");
 	}
 	
 	protected override void Start ()

@@ -340,13 +340,13 @@ public class ServerWarView : BaseView
             // The countdown component is added once and then reused for every later tip.
             if (mRestTime == null)
                 mRestTime = mBuffTips.gameObject.AddComponent<MissYarnRestTime>();
-            ((UILabel)mBuffTips.Find("title").GetComponent<FUILabel>()).text = buff.baseData.name;
-            ((UILabel)mBuffTips.Find("tips").GetComponent<FUILabel>()).text = buff.baseData.desc;
+            mBuffTips.Find("title").GetComponent<FUILabel>().text = buff.baseData.name;
+            mBuffTips.Find("tips").GetComponent<FUILabel>().text = buff.baseData.desc;
             if (buff.isActive)
             {
                 // 击杀者的阵营
                 var str = Lang.get("serverWar_killer_name", buff.killerName, mModel.GetCliqueTypeName(mModel.hordeType));
-                ((UILabel)mBuffTips.Find("killerName").GetComponent<FUILabel>()).text = str;
+                mBuffTips.Find("killerName").GetComponent<FUILabel>().text = str;
                 // 有失效时间
                 var time = STime.getNowDateTime(0);
                 // An expired buff shows zero time instead of starting a countdown.
@@ -378,7 +378,7 @@ public class ServerWarView : BaseView
                 mRestTime.CheckRest(0, null, null, 1);
                 // 没有激活
                 mBuffTimeLab.text = Lang.get("statue_hint");
-                ((UILabel)mBuffTips.Find("killerName").GetComponent<FUILabel>()).text = "";
+                mBuffTips.Find("killerName").GetComponent<FUILabel>().text = "";
             }
         }
         else
@@ -433,7 +433,7 @@ public class ServerWarView : BaseView
         }
         ShowMyTeamReLife(team, tran);
         this.find<FUILabel>(tran, "city").text = mModel.GetCityName(team.cityId);
-        ((UILabel)tran.Find("blood").GetComponent<FUILabel>()).text = Lang.get("GuildFight_blood", (team.blood / 10f).ToString());
+        tran.Find("blood").GetComponent<FUILabel>().text = Lang.get("GuildFight_blood", (team.blood / 10f).ToString());
         btn.OnClickCallback = OnClickMyTeamShow;
     }
 

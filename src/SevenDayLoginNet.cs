@@ -39,13 +39,13 @@ public class SevenDayLoginNet : GameNetBase
     {
         // Only an array reply is treated as success; any other type is logged with its value and
         // the callback is not invoked.
-        if ((msg.getValue("msg") as ErlType).GetType()==typeof(ErlArray))
+        if (msg.getValue("msg").GetType()==typeof(ErlArray))
         {
             call(msg);
         }
         else
         {
-            Log.error("任务错误：" +(msg.getValue("msg") as ErlType).getValueString());
+            Log.error("任务错误：" +msg.getValue("msg").getValueString());
         }
     }
 

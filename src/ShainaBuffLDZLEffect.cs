@@ -24,7 +24,7 @@ public class ShainaBuffLDZLEffect : EffectScript
         // The event payload is expected to be a BattleEventArgs whose OtherArgs is an object array
         // with the skill data at index 0.
         BattleEventArgs eventArgs = (BattleEventArgs)args[0];
-        BattleSkillData skill = (BattleSkillData)((object[])eventArgs.OtherArgs)[0];
+        BattleSkillData skill = (BattleSkillData)eventArgs.OtherArgs[0];
 
         if (skill.DB.useType == eBattleSkillUseType.SINGLE_TARGET)
         {

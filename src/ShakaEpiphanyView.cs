@@ -234,7 +234,7 @@ public class ShakaEpiphanyView : BaseViewWidgets {
                 {
                     GameObject go1 = NGUITools.AddChild(_ruleGrid.gameObject, _rulePrefab.gameObject);
                     go1.SetActive(true);
-                    ((UILabel)go1.transform.Find("content").GetComponent<FUILabel>()).text = descDitc[i];
+                    go1.transform.Find("content").GetComponent<FUILabel>().text = descDitc[i];
                 }
                 _ruleGrid.repositionNow = true;
             }
@@ -248,14 +248,14 @@ public class ShakaEpiphanyView : BaseViewWidgets {
     {
         if (!_skipAnimation)
         {
-            (_skipBtn.transform.Find("check") as Transform).gameObject.SetActive(true);
+            _skipBtn.transform.Find("check").gameObject.SetActive(true);
             PlayerPrefs.SetInt(UserInfoModel.inst.Uid + "SHAKA_SKIPANIMATION", 1);
             _skipAnimation = true;
 
         }
         else
         {
-            (_skipBtn.transform.Find("check") as Transform).gameObject.SetActive(false);
+            _skipBtn.transform.Find("check").gameObject.SetActive(false);
             PlayerPrefs.SetInt(UserInfoModel.inst.Uid + "SHAKA_SKIPANIMATION", 0);
             _skipAnimation = false;
         }
@@ -276,7 +276,7 @@ public class ShakaEpiphanyView : BaseViewWidgets {
             _dialogID++;
             // The wrap is needed because the ids run from 0 to count - 1. With 4 lines, the id
             // after 3 becomes 0.
-            if (_dialogID == (int)GameConfig.getCount<SociatyShakaDialogConfig>()) _dialogID = 0;
+            if (_dialogID == GameConfig.getCount<SociatyShakaDialogConfig>()) _dialogID = 0;
             _dialogLabel.text = _dialogConfig.content;
             yield return new WaitForSeconds(_dialogConfig.showTime);
         }
@@ -778,11 +778,11 @@ public class ShakaEpiphanyView : BaseViewWidgets {
         _skipAnimation = PlayerPrefs.GetInt(UserInfoModel.inst.Uid+ "SHAKA_SKIPANIMATION", 0) == 1 ? true : false;
         if (_skipAnimation)
         {
-            (_skipBtn.transform.Find("check") as Transform).gameObject.SetActive(true);
+            _skipBtn.transform.Find("check").gameObject.SetActive(true);
         }
         else
         {
-            (_skipBtn.transform.Find("check") as Transform).gameObject.SetActive(false);
+            _skipBtn.transform.Find("check").gameObject.SetActive(false);
         }
     }
 

@@ -14,7 +14,7 @@ public class SharasojyuNet : GameNetBase
     /// <summary> The reply's "msg" array, or null after showing the error key of a string reply. </summary>
     ErlArray GetArray(ErlKVMessage kv)
     {
-        ErlType t = kv.getValue("msg") as ErlType;
+        ErlType t = kv.getValue("msg");
         if (t is ErlArray) return (ErlArray)t;
         ShowError(t);
         return null;
@@ -23,7 +23,7 @@ public class SharasojyuNet : GameNetBase
     /// <summary> True for an "ok" or array reply; any other string is shown as a tip. </summary>
     bool IsOk(ErlKVMessage kv)
     {
-        ErlType t = kv.getValue("msg") as ErlType;
+        ErlType t = kv.getValue("msg");
         if (t is ErlArray || (t != null && t.getValueString().Equals("ok"))) return true;
         ShowError(t);
         return false;
@@ -567,7 +567,7 @@ public class SharasojyuNet : GameNetBase
     {
         GlobalNet.addEvent("shara", (kv, connect) =>
         {
-            ErlType t = kv.getValue("msg") as ErlType;
+            ErlType t = kv.getValue("msg");
             int kind = t == null ? 0 : Utils.StrToInt(t.getValueString());
             if (kind == 1) model.m_newBattleFieldReportNoticeState = 1;
             else if (kind == 2) model.m_newOfferARewardNoticeState = 1;

@@ -51,7 +51,7 @@ using Lorbebex;
             }
             m_productionItem = mTransform.Find("Content/productionItemPrefab").gameObject;
             m_tittle = mTransform.Find("Content/tittle").GetComponent<FUILabel>();
-            m_checkBattleView = ((Component)((InspectorDictionary)ViewInfo).DicGet("CheckBattleArrayPanel")).gameObject;
+            m_checkBattleView = (ViewInfo.DicGet("CheckBattleArrayPanel")).gameObject;
             m_closeBtn = mTransform.Find("Content/closeBtn").GetComponent<FUIButton>();
 
             SharasojyuRevengeViewShow = true;

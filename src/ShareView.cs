@@ -922,7 +922,7 @@ public class ShareView : BaseView
         // Zero is the platform target the share handlers pass. The event is sent as soon as the
         // request goes to the SDK, not when it succeeds.
         SDKHandler.inst.SendMsg("sharePlatform", new object[] { num, title, message, path });
-        GlobalEvent.dispatch((System.Enum)eEventName.ActivitySendShareToServer);
+        GlobalEvent.dispatch(eEventName.ActivitySendShareToServer);
     }
 
 
@@ -968,8 +968,8 @@ public class ShareView : BaseView
             if (pic.width > 960)
             {
                 var ratio = 960 / (float)pic.width;
-                int wP = (int)pic.width;
-                int hP = (int)pic.height;
+                int wP = pic.width;
+                int hP = pic.height;
                 int wG = (int)(wP * ratio);
                 int hG = (int)(hP * ratio);
                 TextureScale.Bilinear(pic, wG, hG);

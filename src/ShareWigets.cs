@@ -51,7 +51,7 @@ public class ShareWigets : BaseViewWidgets
         {
             _facebook.OnClickCallback = (GameObject arg0) =>
             {
-                GlobalEvent.dispatch((System.Enum)eEventName.ShareShow, shareStyle, id, star);
+                GlobalEvent.dispatch(eEventName.ShareShow, shareStyle, id, star);
             };
         }
     }

@@ -44,8 +44,8 @@ public class ShieldFlagEffect : EffectScript
     private void onRoleBeHit(params object[] args)
     {
         BattleEventArgs eventArgs = args[0] as BattleEventArgs;
-        BattleSkillData skill = ((object[])eventArgs.OtherArgs)[1] as BattleSkillData;
-        BattleRoleDef.HurtData hurtData = ((object[])eventArgs.OtherArgs)[2] as BattleRoleDef.HurtData;
+        BattleSkillData skill = eventArgs.OtherArgs[1] as BattleSkillData;
+        BattleRoleDef.HurtData hurtData = eventArgs.OtherArgs[2] as BattleRoleDef.HurtData;
 
         if (skill.HurtType == eBattleSkillHurtType.BUFF)
             return;

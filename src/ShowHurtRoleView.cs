@@ -20,12 +20,12 @@ public class ShowHurtRoleView : BaseViewWidgets
 	public override void Init()
 	{
 		base.Init();
-		M_mask = ((Component)((Component)this).transform.Find("Mask")).gameObject;
-		s_table = find<UITable>(((Component)this).transform, "Content/ScrollView/heros");
-		s_hero = ((Component)this).transform.Find("Content/Hero");
-		s_heroCommon = ((InspectorDictionary)ViewInfo).TransfDic["Hero"];
-		heroPrefab = ((Component)((Component)this).transform.Find("Content/Hero/hero/HeroItemCommon")).gameObject;
-		UIEventListener.Get(M_mask).onClick = (UIEventListener.VoidDelegate)delegate
+		M_mask = (this.transform.Find("Mask")).gameObject;
+		s_table = find<UITable>(this.transform, "Content/ScrollView/heros");
+		s_hero = this.transform.Find("Content/Hero");
+		s_heroCommon = ViewInfo.TransfDic["Hero"];
+		heroPrefab = (this.transform.Find("Content/Hero/hero/HeroItemCommon")).gameObject;
+		UIEventListener.Get(M_mask).onClick = delegate
 		{
 			Close();
 		};
@@ -39,7 +39,7 @@ public class ShowHurtRoleView : BaseViewWidgets
 	public void InitHero(AthenaGiftConfig config)
 	{
 		s_config = config;
-		Utils.clearChild(((Component)s_table).transform);
+		Utils.clearChild(s_table.transform);
 		for (int i = 0; i < GuardAthenaModel.inst.GuardAthenaRoles.Count; i++)
 		{
 			RoleData roleData = GuardAthenaModel.inst.GuardAthenaRoles[i];
@@ -62,16 +62,16 @@ public class ShowHurtRoleView : BaseViewWidgets
 
 	private void LoadSigleHero(RoleData role)
 	{
-		GameObject heroCell = NGUITools.AddChild(((Component)s_table).gameObject, ((Component)s_hero).gameObject);
+		GameObject heroCell = NGUITools.AddChild(s_table.gameObject, s_hero.gameObject);
 		heroCell.name = role.Sid;
 		heroCell.SetActive(true);
 		Transform parent = heroCell.transform.Find("hero");
-		GameObject heroItemObj = NGUITools.AddChild(((Component)parent).gameObject, heroPrefab);
+		GameObject heroItemObj = NGUITools.AddChild(parent.gameObject, heroPrefab);
 		heroItemObj.SetActive(true);
 		HeroItemCommon heroItem = heroItemObj.AddComponent<HeroItemCommon>();
 		// A heal pick first shows the hero's current bars, then closes 0.5 s later. A revive pick
 		// closes at once.
-		heroItem.OnRefresh(role.baseData, role.Stage, true, role.Star, true, true, (CallBack<GameObject>)delegate
+		heroItem.OnRefresh(role.baseData, role.Stage, true, role.Star, true, true, delegate
 		{
 			if (s_config.type == 3)
 			{
@@ -80,8 +80,8 @@ public class ShowHurtRoleView : BaseViewWidgets
 			}
 			else
 			{
-				heroItem.OnSetBloodAndPower((float)role.Hp / (float)role.BaseMaxHp, (float)role.Xp / 1000f);
-				SetTimeout.add(0.5f, (CallBack)delegate
+				heroItem.OnSetBloodAndPower(role.Hp / (float)role.BaseMaxHp, role.Xp / 1000f);
+				SetTimeout.add(0.5f, delegate
 				{
 					OnClose();
 					GlobalEvent.dispatch(eGuardAthenaEvent.ShowHurtRoleClose, role.Sid);
@@ -107,12 +107,12 @@ public class ShowHurtRoleView : BaseViewWidgets
 		}
 		if (role.Hp <= 0)
 		{
-			((Component)heroCell.transform.Find("die")).gameObject.SetActive(true);
+			heroCell.transform.Find("die").gameObject.SetActive(true);
 			heroItem.OnSetBloodAndPower(0f, 0f);
 		}
 		else
 		{
-			heroItem.OnSetBloodAndPower((float)role.Hp / (float)role.BaseMaxHp, (float)role.Xp / 1000f);
+			heroItem.OnSetBloodAndPower(role.Hp / (float)role.BaseMaxHp, role.Xp / 1000f);
 		}
 	}
 }

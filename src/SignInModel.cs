@@ -66,7 +66,7 @@ public class SignInModel : BaseModel, IIconTips
         // The first element of arr is a tuple: month records, total days signed, cumulative
         // rewards claimed, and make-up info. The second element of arr is the number of days
         // granted this month.
-        ErlArray monthRecordListArray = (ErlArray)((ErlArray)arr.Value[0]).Value[0] as ErlArray;
+        ErlArray monthRecordListArray = (ErlArray)((ErlArray)arr.Value[0]).Value[0];
 
         int i = 0;
         mTodaySignRecordData = null;
@@ -100,7 +100,7 @@ public class SignInModel : BaseModel, IIconTips
         AnalyzeAccumulativeConfig();
         if (mTotalRewardNumber > mMaxAccumulativeNumber)
             mTotalRewardNumber = mMaxAccumulativeNumber;
-        var repairInfoData = (ErlArray)((ErlArray)arr.Value[0]).Value[3] as ErlArray;
+        var repairInfoData = (ErlArray)((ErlArray)arr.Value[0]).Value[3];
         mRepairDays = Utils.StrToInt(repairInfoData.Value[1].getValueString());
 
         mTotalSignDays = Utils.StrToInt(arr.Value[1].getValueString());
@@ -301,7 +301,7 @@ public class SignInModel : BaseModel, IIconTips
     /// <param name="msg">协议消息</param>
     public void CallSignInBack(ErlKVMessage msg)
     {
-        ErlType ret = msg.getValue("msg") as ErlType;
+        ErlType ret = msg.getValue("msg");
         string state = ret.getValueString();
         if (ret is ErlString && state != "ok")
         {
@@ -341,7 +341,7 @@ public class SignInModel : BaseModel, IIconTips
 
     public void CallGetVipRewardBack(ErlKVMessage msg)
     {
-        ErlType ret = msg.getValue("msg") as ErlType;
+        ErlType ret = msg.getValue("msg");
         string state = ret.getValueString();
         if (ret is ErlString && state != "ok")
         {
@@ -358,7 +358,7 @@ public class SignInModel : BaseModel, IIconTips
 
     public void CallRepairSignInBack(ErlKVMessage msg)
     {
-        ErlType ret = msg.getValue("msg") as ErlType;
+        ErlType ret = msg.getValue("msg");
         string state = ret.getValueString();
         if (ret is ErlString && state != "ok")
         {
@@ -461,7 +461,7 @@ public class SignInModel : BaseModel, IIconTips
 
     public void CallGetTotalRewardBack(ErlKVMessage msg)
     {
-        var result = msg.getValue("msg") as ErlType;
+        var result = msg.getValue("msg");
         string state = result.getValueString();
         if (state == "operation_error" || state == "times_not_enough")   // 领取次数不足
         {

@@ -107,7 +107,7 @@ public class SignInView : BaseView {
 
         // The user title is cloned from the "UserTittle" entry of the view's inspector dictionary
         // and parented under the title node.
-        GameObject titleObj = NGUITools.AddChild(m_tittleParent, (ViewInfo as InspectorDictionary).DicGet("UserTittle").gameObject);
+        GameObject titleObj = NGUITools.AddChild(m_tittleParent, ViewInfo.DicGet("UserTittle").gameObject);
         m_userTittle = titleObj.AddComponent<CommonUserTittle>();
         mCloseBtn.OnClickCallback = OnCloseView;
         // Build the screen before the button state below; RefreshView reads the model that
@@ -117,7 +117,7 @@ public class SignInView : BaseView {
             FunOpenManager.GetInstance().SetBtn((mTotalRewardBtn).gameObject, eFunOpenButtonState.Normal, "");
         } else {
             FunOpenManager.GetInstance().SetBtn((mTotalRewardBtn).gameObject, eFunOpenButtonState.Disable, "");
-            (find<FUILabel>((mTotalRewardBtn).gameObject, "Label") as UILabel).effectColor = new Color(0.17f, 0.17f, 0.17f);
+            find<FUILabel>((mTotalRewardBtn).gameObject, "Label").effectColor = new Color(0.17f, 0.17f, 0.17f);
         }
         AddEventListenerTarget(GlobalEvent.inst, eEventName.TimeToFiveClock, OnDayUpdate);
         // Added through the static GlobalEvent, unlike the target listeners above; OnDestroy must
@@ -173,7 +173,7 @@ public class SignInView : BaseView {
             FunOpenManager.GetInstance().SetBtn((mTotalRewardBtn).gameObject, eFunOpenButtonState.Normal, "");
         } else {
             FunOpenManager.GetInstance().SetBtn((mTotalRewardBtn).gameObject, eFunOpenButtonState.Disable, "");
-            (find<FUILabel>((mTotalRewardBtn).gameObject, "Label") as UILabel).effectColor = new Color(0.17f, 0.17f, 0.17f);
+            find<FUILabel>((mTotalRewardBtn).gameObject, "Label").effectColor = new Color(0.17f, 0.17f, 0.17f);
         }
         mRewardView.gameObject.SetActive(true);
         mRewardView.SetRewardData(data, rewardType);
@@ -206,7 +206,7 @@ public class SignInView : BaseView {
             FunOpenManager.GetInstance().SetBtn((mTotalRewardBtn).gameObject, eFunOpenButtonState.Normal, "");
         } else {
             FunOpenManager.GetInstance().SetBtn((mTotalRewardBtn).gameObject, eFunOpenButtonState.Disable, "");
-            (find<FUILabel>((mTotalRewardBtn).gameObject, "Label") as UILabel).effectColor = new Color(0.17f, 0.17f, 0.17f);
+            find<FUILabel>((mTotalRewardBtn).gameObject, "Label").effectColor = new Color(0.17f, 0.17f, 0.17f);
         }
 
     }
@@ -392,7 +392,7 @@ public class SignInView : BaseView {
         } else if(UserInfoModel.inst.Lv == 1) {
             // At level 1 the threshold is treated as starting from zero, so fill = Exp /
             // GetExpByLv(1).
-            m_userExpPro.fillAmount = (float)UserInfoModel.inst.Exp / (float)UserInfoModel.inst.GetExpByLv(UserInfoModel.inst.Lv);
+            m_userExpPro.fillAmount = UserInfoModel.inst.Exp / (float)UserInfoModel.inst.GetExpByLv(UserInfoModel.inst.Lv);
         } else {
             // Progress within the level: with thresholds 100 for level 1 and 250 for level 2 and
             // Exp 175, the fill is (175-100)/(250-100) = 0.5.

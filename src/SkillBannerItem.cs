@@ -19,7 +19,7 @@ public class SkillBannerItem : BaseViewWidgets
         m_Transform = transform;
         UI_Anim = m_Transform.Find("Animator").GetComponent<Animator>();
         // The particle entry is optional; banners without it simply skip the simulation.
-        if ((ViewInfo as InspectorDictionary).TransfDic.ContainsKey("Particle")) UI_ParticleSys = (ViewInfo as InspectorDictionary).DicGet("Particle").GetComponent<ParticleSystem>();
+        if (ViewInfo.TransfDic.ContainsKey("Particle")) UI_ParticleSys = ViewInfo.DicGet("Particle").GetComponent<ParticleSystem>();
         m_juexing = m_Transform.Find("Animator/Down/juexing_0").GetComponent<FUITexture>();
         m_juexing.Set_LoadedAutoPixel = true;
         m_zi = m_Transform.Find("Animator/Down/zi").GetComponent<FUITexture>();
@@ -69,7 +69,7 @@ public class SkillBannerItem : BaseViewWidgets
             Close();
             return;
         }
-        int _isPvpRole = (int)_battleRoleView.BattleRole.BirthCamp;
+        int _isPvpRole = _battleRoleView.BattleRole.BirthCamp;
         // Camp 0 mirrors the portrait and uses strip 0; every other camp uses strip 1.
         if (0 == _isPvpRole)
         {

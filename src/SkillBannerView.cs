@@ -8,8 +8,8 @@ public class SkillBannerView : BaseView
     protected override void Awake()
     {
         base.Awake();
-        UI_BannerContainer = (ViewInfo as InspectorDictionary).DicGet("BannerContainer");
-        UI_Mask = (ViewInfo as InspectorDictionary).DicGet("Mask");
+        UI_BannerContainer = ViewInfo.DicGet("BannerContainer");
+        UI_Mask = ViewInfo.DicGet("Mask");
         // The mask is always switched on when the view opens.
         UI_Mask.gameObject.SetActive(true);
     }
@@ -19,7 +19,7 @@ public class SkillBannerView : BaseView
         base.OnShow();
         // ShowArgs[0] must be a BattleRoleView; a null there throws before the camp is read.
         BattleRoleView _battleRoleView = ShowArgs[0] as BattleRoleView;
-        int _camp = (int)_battleRoleView.BattleRole.BirthCamp;
+        int _camp = _battleRoleView.BattleRole.BirthCamp;
         if (0 == _camp)
         {
             //0:蓝色,1:黄色

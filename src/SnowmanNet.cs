@@ -124,7 +124,7 @@ public class SnowmanNet : GameNetBase {
         // any other value is queued as a scrolling tip.
         GlobalNet.addEvent("active_snowman", (ErlKVMessage k, Connect v) =>
         {
-            mCacheValue = ((ErlType)(k.Value as List<object>)[0]).getValueString();
+            mCacheValue = ((ErlType)k.Value[0]).getValueString();
             //最终结果
             if (mCacheValue.Equals("-1"))
             {
@@ -157,7 +157,7 @@ public class SnowmanNet : GameNetBase {
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            SnowmanModel.inst.allCount = ClassStaticEx.ToInt((msg.getValue("msg") as ErlType).getValueString());
+            SnowmanModel.inst.allCount = ClassStaticEx.ToInt(msg.getValue("msg").getValueString());
            if (callback != null) callback();
         }
     }
@@ -177,7 +177,7 @@ public class SnowmanNet : GameNetBase {
         // The callback runs only when both the command is "r_ok" and the message body is "ok".
         if (msg.Cmd.Equals("r_ok"))
         {
-            var temp = msg.getValue("msg") as ErlType;
+            var temp = msg.getValue("msg");
             if (temp.getValueString().Equals("ok"))
             {
                 if (callback != null) callback();
@@ -222,7 +222,7 @@ public class SnowmanNet : GameNetBase {
             model.rankUsers.Clear();
             // The rank list sits at index 1 of the reply values, not under "msg"; index 0 of that
             // array is the total count.
-            var info = (msg.Value as List<object>)[1] as ErlArray;
+            var info = msg.Value[1] as ErlArray;
             model.rankCount = ClassStaticEx.ToInt(info.Value[0].getValueString());
             ErlArray arr;
             // When no list is sent the rank users stay empty but the callback still runs.
@@ -264,7 +264,7 @@ public class SnowmanNet : GameNetBase {
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            var temp = msg.getValue("msg") as ErlType;
+            var temp = msg.getValue("msg");
             if (temp.getValueString().Equals("ok"))
             {
                 if (callback != null) callback();

@@ -210,7 +210,7 @@ public class SnowmanView : BaseView
             item = GetWidgets<SmanPointItem> (mPointPre, mProPointRoot);
             // Points sit at the right end of each equal segment: with 4 points on a 400 wide bar,
             // x is -100, 0, 100, 200.
-            item.transform.localPosition = new Vector3 (-length / 2f + (float)(i + 1) / (float)list.Count * length, 0f, 0f);
+            item.transform.localPosition = new Vector3 (-length / 2f + (i + 1) / (float)list.Count * length, 0f, 0f);
             item.UpdatePoint (list [i]);
         }
     }
@@ -230,7 +230,7 @@ public class SnowmanView : BaseView
     {
         // Becomes 0.25 when the total reaches the current tier's max; min equal to max would
         // divide by zero.
-        float ProSliderValue = (float)(SnowmanModel.inst.allCount - mData.baseConfig.min) / (float)(mData.baseConfig.max - mData.baseConfig.min) * 1f / SnowmanModel.MAX_PROGRESS_COUNT;
+        float ProSliderValue = (SnowmanModel.inst.allCount - mData.baseConfig.min) / (float)(mData.baseConfig.max - mData.baseConfig.min) * 1f / SnowmanModel.MAX_PROGRESS_COUNT;
         return ProSliderValue;
     }
 

@@ -59,9 +59,9 @@ internal class SociatyBaseInfo : BaseViewWidgets
         m_changeNameWidget.SetActive(false);
         // The manifesto widget template comes from the parent SociatySystemView's inspector
         // dictionary, not from this transform. That view must be open before Awake runs.
-        m_changeDeclarationWidget = ((Component)((InspectorDictionary)BaseView.getView<SociatySystemView>().ViewInfo).DicGet("changeDeclarationWidget")).gameObject;
+        m_changeDeclarationWidget = (BaseView.getView<SociatySystemView>().ViewInfo.DicGet("changeDeclarationWidget")).gameObject;
         m_Transform.Find("Content/widgetRoot").gameObject.SetActive(true);
-        ((UILabel)m_Transform.Find("Content/tittle").GetComponent<FUILabel>()).text = Lang.get("SociatyInformation");
+        m_Transform.Find("Content/tittle").GetComponent<FUILabel>().text = Lang.get("SociatyInformation");
     }
     protected override void Start()
     {
@@ -279,7 +279,7 @@ internal class SociatyBaseInfo : BaseViewWidgets
     #region 更改军团标识
     void InitChangeSociatyIcon(GameObject _go)
     {
-        ((UILabel)_go.transform.Find("Content/tittle").GetComponent<FUILabel>()).text = Lang.get("Army_selectSociatyIcon");
+        _go.transform.Find("Content/tittle").GetComponent<FUILabel>().text = Lang.get("Army_selectSociatyIcon");
         string _targetIcon = SociatySystemModel.s_instance.m_sociatyIcon;
         m_lastIcon = _targetIcon;
         GameObject _itemPrefab = _go.transform.Find("Content/itemPrefab").gameObject;
@@ -345,7 +345,7 @@ internal class SociatyBaseInfo : BaseViewWidgets
     #region 更改军团名称
     void InitChangeSociatyName(GameObject _go)
     {
-        ((UILabel)_go.transform.Find("Content/tittle").GetComponent<FUILabel>()).text = Lang.get("Army_changeArmyName");
+        _go.transform.Find("Content/tittle").GetComponent<FUILabel>().text = Lang.get("Army_changeArmyName");
         UIInput _input = _go.transform.Find("Content/content").GetComponent<UIInput>();
         if (Main.inst.LangType == Lang.EType.jp || Main.inst.LangType == Lang.EType.zh || Main.inst.LangType == Lang.EType.TW)
             _input.characterLimit = 50;
@@ -514,7 +514,7 @@ internal class SociatyBaseInfo : BaseViewWidgets
         // and success destroy that copy rather than hiding it.
         GameObject _go = NGUITools.AddChild(m_widegtRoot, changeDeclarationObj);
         _go.SetActive(true);
-        ((UILabel)_go.transform.Find("Content/tittle").GetComponent<FUILabel>()).text = Lang.get("Army_changeArmySensitive");
+        _go.transform.Find("Content/tittle").GetComponent<FUILabel>().text = Lang.get("Army_changeArmySensitive");
         UIInput _input = _go.transform.Find("Content/content").GetComponent<UIInput>();
         if (Main.inst.LangType == Lang.EType.jp || Main.inst.LangType == Lang.EType.zh || Main.inst.LangType == Lang.EType.TW)
             _input.characterLimit = 50;

@@ -86,7 +86,7 @@ public class SociatyJionItem : MonoBehaviour
 
         // Guild level is derived from total experience, and that level keys the member cap shown
         // as count over cap.
-        string			lv								= GameUtils.expToLv(GameConfig.getConfig("SociatyExpConfig"), (long)m_sociatyItemData.Exp).ToString();
+        string			lv								= GameUtils.expToLv(GameConfig.getConfig("SociatyExpConfig"), m_sociatyItemData.Exp).ToString();
 		m_lv.text									= "Lv." + lv;
 		SociatyConfig 	sociatyconfig					= GameConfig.get<SociatyConfig>(lv);
 		if (sociatyconfig != null)

@@ -98,10 +98,10 @@ public class SociatyRecruitInfo : BaseViewWidgets
         long nowTime = STime.getNowUnixTime();
         long leftTime = SociatySystemModel.s_instance.mWorldRecruitCDTime - nowTime;
 
-        ((UILabel)mWorldRecruitLabel).text = Utils.SecondFormat(leftTime, "m:s");
+        mWorldRecruitLabel.text = Utils.SecondFormat(leftTime, "m:s");
         if (leftTime <= 0)
         {
-            ((UILabel)mWorldRecruitLabel).text = Lang.get("Army_worldRecruitLabel");
+            mWorldRecruitLabel.text = Lang.get("Army_worldRecruitLabel");
 
             // Ticking stops when the cooldown ends; initLabel restarts it after a new recruitment
             // call.
@@ -128,7 +128,7 @@ public class SociatyRecruitInfo : BaseViewWidgets
         }
         else
         {
-            ((UILabel)mWorldRecruitLabel).text = Lang.get("Army_worldRecruitLabel");
+            mWorldRecruitLabel.text = Lang.get("Army_worldRecruitLabel");
         }
     }
 

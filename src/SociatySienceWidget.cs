@@ -775,7 +775,7 @@ class SociatySienceWidget : BaseViewWidgets
                 
                 // The discount is in thousandths and rounds up. For example, cost 500 at sale 800
                 // gives 400, and cost 333 at sale 850 gives 282.05, which becomes 283.
-                float dat = (float)value * (float)sale / 1000f;
+                float dat = value * (float)sale / 1000f;
                 value = Mathf.CeilToInt(dat);
             }
             else

@@ -8,7 +8,7 @@ using BattleSystem;
 public class SociatySystemController : BaseController
 {
     public SociatySystemController() : base(typeof(SociatySystemView),
-        (System.Enum)eEventName.SociatySystemShow,(System.Enum)eEventName.SociatySystemClose)
+        eEventName.SociatySystemShow,eEventName.SociatySystemClose)
     {
         this.SetModel<SociatySystemModel>();
         InitEvent();

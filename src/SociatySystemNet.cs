@@ -392,7 +392,7 @@ public class SociatySystemNet : GameNetBase {
         base.Read(_msg);
         switch (this.m_type) {
             case SociatySystemNet.SociatySystemType.SOCIATYSYSTEM_QUIT: {
-                    ErlType _type2 = _msg.getValue("msg") as ErlType;
+                    ErlType _type2 = _msg.getValue("msg");
                     if (!_type2.getValueString().Equals("ok")) {
                         return;
                     }
@@ -414,7 +414,7 @@ public class SociatySystemNet : GameNetBase {
             case SociatySystemNet.SociatySystemType.SOCIATYSYSTEM_KICK_OUT: {
                     // "not_find" means the member is already gone. It is treated as success so the
                     // UI list gets refreshed.
-                    if ((_msg.getValue("msg") as ErlType).getValueString().Equals("ok") || (_msg.getValue("msg") as ErlType).getValueString().Equals("not_find")) {
+                    if (_msg.getValue("msg").getValueString().Equals("ok") || _msg.getValue("msg").getValueString().Equals("not_find")) {
                         if (null != this.m_callBack) {
                             this.m_callBack();
                             return;
@@ -445,7 +445,7 @@ public class SociatySystemNet : GameNetBase {
                     return;
                 }
             case SociatySystemNet.SociatySystemType.SOCIATYSYSTEM_CHANGE_LEADER: {
-                    if ((_msg.getValue("msg") as ErlType).getValueString().Equals("ok")) {
+                    if (_msg.getValue("msg").getValueString().Equals("ok")) {
                         if (null != this.m_callBack) {
                             this.m_callBack();
                             return;
@@ -456,12 +456,12 @@ public class SociatySystemNet : GameNetBase {
                     }
                 }
             case SociatySystemNet.SociatySystemType.SOCIATYSYSTEM_SET_SOMEONE_POSITION: {
-                    if ((_msg.getValue("msg") as ErlType).getValueString().Equals("ok")) {
+                    if (_msg.getValue("msg").getValueString().Equals("ok")) {
                         if (null != this.m_callBackString) {
                             this.m_callBackString("ok");
                         }
                     } else {
-                        if ((_msg.getValue("msg") as ErlType).getValueString().Equals("not_find")) {
+                        if (_msg.getValue("msg").getValueString().Equals("not_find")) {
                             if (null != this.m_callBackString) {
                                 this.m_callBackString("not_find");
                                 return;
@@ -475,7 +475,7 @@ public class SociatySystemNet : GameNetBase {
                     break;
                 }
             case SociatySystemNet.SociatySystemType.SOCIATYSYSTEM_CHANGE_SOCIATY_INFO: {
-                    if ((_msg.getValue("msg") as ErlType).getValueString().Equals("ok")) {
+                    if (_msg.getValue("msg").getValueString().Equals("ok")) {
                         if (null != this.m_callBack) {
                             this.m_callBack();
                             return;
@@ -486,7 +486,7 @@ public class SociatySystemNet : GameNetBase {
                     }
                 }
             case SociatySystemNet.SociatySystemType.SOCIATYSYSTEM_CHANGE_SOCIATY_NAME: {
-                    string _resultMsg = (_msg.getValue("msg") as ErlType).getValueString();
+                    string _resultMsg = _msg.getValue("msg").getValueString();
                     if (null != this.m_callBackString) {
                         this.m_callBackString(_resultMsg);
                         return;
@@ -508,7 +508,7 @@ public class SociatySystemNet : GameNetBase {
                     break;
                 }
             case SociatySystemNet.SociatySystemType.SOCIATYSYSTEM_RELEASE: {
-                    if ((_msg.getValue("msg") as ErlType).getValueString().Equals("ok")) {
+                    if (_msg.getValue("msg").getValueString().Equals("ok")) {
                         if (null != this.m_callBack) {
                             this.m_callBack();
                             return;
@@ -519,7 +519,7 @@ public class SociatySystemNet : GameNetBase {
                     }
                 }
             case SociatySystemNet.SociatySystemType.SOCIATYSYSTEM_CANCEL_RELEASE: {
-                    if ((_msg.getValue("msg") as ErlType).getValueString().Equals("ok")) {
+                    if (_msg.getValue("msg").getValueString().Equals("ok")) {
                         if (null != this.m_callBack) {
                             this.m_callBack();
                             return;
@@ -539,7 +539,7 @@ public class SociatySystemNet : GameNetBase {
                     break;
                 }
             case SociatySystemNet.SociatySystemType.SOCIATYSYSTEM_DONATE_SKILL: {
-                    ErlType msg = _msg.getValue("msg") as ErlType;
+                    ErlType msg = _msg.getValue("msg");
                     // A donate reply is either a plain status string or an array with awards. Both
                     // checks can run, but only one type can match.
                     if (msg is ErlString) {
@@ -571,7 +571,7 @@ public class SociatySystemNet : GameNetBase {
             case SociatySystemNet.SociatySystemType.SOCIATYSYSTEM_CHANGE_SHAKA_INFO: {
                     // Error strings become tips. On an array reply the model is updated and the
                     // callback runs. An unknown string gives no callback.
-                    ErlType tmp = _msg.getValue("msg") as ErlType;
+                    ErlType tmp = _msg.getValue("msg");
                     if (tmp is ErlString) {
                         if ((tmp as ErlString).getValueString() == "rmb_not_enough") {
                             GlobalEvent.dispatch(eEventName.SmallTipsShow,Lang.get("RMBNotEnough"));
@@ -611,7 +611,7 @@ public class SociatySystemNet : GameNetBase {
                     break;
                 }
             case SociatySystemNet.SociatySystemType.SOCIATYSYSTEM_GET_SHAKA_AWARD: {
-                    ErlType get_award_msg = _msg.getValue("msg") as ErlType;
+                    ErlType get_award_msg = _msg.getValue("msg");
                     if (get_award_msg.getValueString() == "ok") {
                         if (m_callBack != null) m_callBack();
                     } else if (get_award_msg.getValueString().Equals("no_army")) {
@@ -620,7 +620,7 @@ public class SociatySystemNet : GameNetBase {
                     break;
                 }
             case SociatySystemNet.SociatySystemType.SOCIATYSYSTEM_GET_SHAKA_BOXAWARD: {
-                    ErlType awardmsg = _msg.getValue("msg") as ErlType;
+                    ErlType awardmsg = _msg.getValue("msg");
                     if (awardmsg is ErlString) {
                         if ((awardmsg as ErlString).getValueString() == "error_no_east_wind") {
                             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Army_noEastWind"));
@@ -635,12 +635,12 @@ public class SociatySystemNet : GameNetBase {
                         }
                     } else if (awardmsg is ErlInt) {
                         ErlInt eint = awardmsg as ErlInt;
-                        if (m_callBackString != null) m_callBackString((eint as ErlType).getValueString());
+                        if (m_callBackString != null) m_callBackString(eint.getValueString());
                     }
                     break;
                 }
             case SociatySystemNet.SociatySystemType.SOCIATYSYSTEM_GET_SHAKA_INFO: {
-                    ErlType get_info_msg = _msg.getValue("msg") as ErlType;
+                    ErlType get_info_msg = _msg.getValue("msg");
                     if (get_info_msg is ErlArray) {
                         ErlArray infos = get_info_msg as ErlArray;
                         // Positional layout: [max joins, joins used, max changes, changes used,
@@ -696,7 +696,7 @@ public class SociatySystemNet : GameNetBase {
                     break;
                 }
             case SociatySystemNet.SociatySystemType.SOCIATYSYSTEM_START_SHAKA_GAME: {
-                    ErlType start_shaka_msg = _msg.getValue("msg") as ErlType;
+                    ErlType start_shaka_msg = _msg.getValue("msg");
                     if (start_shaka_msg is ErlString) {
                         if ((start_shaka_msg as ErlString).getValueString() == "less_times") {
                             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("juntuan_noMoreTimes"));
@@ -922,7 +922,7 @@ public class SociatySystemNet : GameNetBase {
     private void ParseChangeRecruiInfo(ErlKVMessage msg) {
         ErlString _echangeRecruiInfo = msg.getValue("msg") as ErlString;
         if (null != _echangeRecruiInfo) {
-            if (null != this.m_callBackString) this.m_callBackString((_echangeRecruiInfo as ErlType).getValueString());
+            if (null != this.m_callBackString) this.m_callBackString(_echangeRecruiInfo.getValueString());
         }
     }
 
@@ -956,7 +956,7 @@ public class SociatySystemNet : GameNetBase {
         ErlString _eSetApplyInfo = msg.getValue("msg") as ErlString;
         if (null != _eSetApplyInfo) {
             if (null != this.m_callBackString) {
-                this.m_callBackString((_eSetApplyInfo as ErlType).getValueString());
+                this.m_callBackString(_eSetApplyInfo.getValueString());
             }
         }
     }
@@ -1022,7 +1022,7 @@ public class SociatySystemNet : GameNetBase {
             this.m_callBack = null;
             return;
         }
-        ErlType _data = msg.getValue("msg") as ErlType;
+        ErlType _data = msg.getValue("msg");
         if (_data is ErlArray) {
             ErlArray _arr = _data as ErlArray;
             string _status = _arr.Value[0].getValueString();
@@ -1110,7 +1110,7 @@ public class SociatySystemNet : GameNetBase {
         // or the shared callbacks, so they cannot collide with pending shared requests.
         Access(_msg, (kvmsg) => {
             if (kvmsg.Cmd == "r_ok") {
-                ErlType tmp = kvmsg.getValue("msg") as ErlType;
+                ErlType tmp = kvmsg.getValue("msg");
                 // The reply is either an error string or an array of bead sets. Anything that is
                 // not a known error string is cast as bead data.
                 if (tmp.getValueString().Equals("less_times")) {
@@ -1149,7 +1149,7 @@ public class SociatySystemNet : GameNetBase {
         _msg.addValue("index", new ErlInt(id));
         Access(_msg, (kvmsg) => {
             if (kvmsg.Cmd == "r_ok") {
-                ErlType tmp = kvmsg.getValue("msg") as ErlType;
+                ErlType tmp = kvmsg.getValue("msg");
                 if (tmp.getValueString().Equals("alreay_max")) {
                     // 替换次数已达上限，不能再替换
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("ShakaEpiphany_Tips5"));
@@ -1194,7 +1194,7 @@ public class SociatySystemNet : GameNetBase {
             if (kvmsg.Cmd == "r_ok") {
                 // A direct cast is used here, so a non-ErlType value throws instead of becoming
                 // null.
-                ErlType tmp = (ErlType)kvmsg.getValue("msg");
+                ErlType tmp = kvmsg.getValue("msg");
                 if (tmp.getValueString().Equals("error_no_shaka_insight")) {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("ShakaEpiphany_Tips11"));
                 } else if (tmp.getValueString().Equals("have_one_beads")) {

@@ -136,12 +136,12 @@ public class SociatySystemView : BaseView {
         m_TechnicalCollegeRoot = m_Transform.Find("Content/root/TechnicalCollege").transform;
         m_StoreRoot = m_Transform.Find("Content/root/Store").transform;
 
-        m_HallPrefab = ((InspectorDictionary)ViewInfo).TransfDic["Hall"].gameObject;
+        m_HallPrefab = ViewInfo.TransfDic["Hall"].gameObject;
 
         m_AcitivityRoot = m_Transform.Find("Content/root/Activity");
-        m_ShakaEpiphanyPrefab = ((InspectorDictionary)ViewInfo).TransfDic["shakaEpiphany"].gameObject;
-        m_TechnicalCollegePrefab = ((InspectorDictionary)ViewInfo).DicGet("SociatyTech").gameObject;
-        m_ChooseActivityPrefab = ((InspectorDictionary)ViewInfo).DicGet("SociatyActivity").gameObject;
+        m_ShakaEpiphanyPrefab = ViewInfo.TransfDic["shakaEpiphany"].gameObject;
+        m_TechnicalCollegePrefab = ViewInfo.DicGet("SociatyTech").gameObject;
+        m_ChooseActivityPrefab = ViewInfo.DicGet("SociatyActivity").gameObject;
         mTechRedPoint = m_Transform.Find("Content/ButtonTable/TechnicalCollege/point").gameObject;
 
         m_roleCamera = m_Transform.Find("Content/roleRoot/camera").GetComponent<Camera>();
@@ -167,7 +167,7 @@ public class SociatySystemView : BaseView {
         // Party and mercenary camp are hidden, and their handlers only show a tip.
         m_Party.gameObject.SetActive(false);
         m_MercenaryCamp.gameObject.SetActive(false);
-        m_UserTittlePrefab = ((InspectorDictionary)ViewInfo).TransfDic["UserTittle"].gameObject;
+        m_UserTittlePrefab = ViewInfo.TransfDic["UserTittle"].gameObject;
 
         m_addSuccessObj = m_Transform.Find("Content/AddSuccess").gameObject;
         m_createSuccessObj = m_Transform.Find("Content/CreateSuccess").gameObject;
@@ -227,7 +227,7 @@ public class SociatySystemView : BaseView {
 
         mTechRedPoint.SetActive(SociatySystemModel.s_instance.HasDonateTimes());
 
-        mChangeDeclarationObj = ((InspectorDictionary)ViewInfo).DicGet("changeDeclarationWidget").gameObject;
+        mChangeDeclarationObj = ViewInfo.DicGet("changeDeclarationWidget").gameObject;
 
         Transform GameGoodsMNTransform = m_TittleRoot.transform.Find("UserTittle");
         CommonUserTittle com = null;
@@ -518,7 +518,7 @@ public class SociatySystemView : BaseView {
 
         // The render texture matches the current screen size and is released in OnDisable, so each
         // CreateShowRoles run must be paired with a disable before another texture is taken.
-        m_renderTexture = RenderTexture.GetTemporary((int)Screen.width, (int)Screen.height, 1);
+        m_renderTexture = RenderTexture.GetTemporary(Screen.width, Screen.height, 1);
         m_renderTexture.filterMode = FilterMode.Point;
         m_roleCamera.targetTexture = m_renderTexture;
         m_roleTexture.mainTexture = m_renderTexture;

@@ -31,7 +31,7 @@ public class SoulBoxLotteryMainView : BaseView
         CellObj = ViewInfo.TransfDic["CellObj"].gameObject;
 
         UserTittleNode = centerView.Find("UserTittleNode");
-        m_userTittle = (ViewInfo.DicGet("UserTittle") as Transform).gameObject;
+        m_userTittle = ViewInfo.DicGet("UserTittle").gameObject;
     }
 
     protected override void OnShow()

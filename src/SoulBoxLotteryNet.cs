@@ -30,7 +30,7 @@ public class SoulBoxLotteryNet : GameNetBase
         Access(_msg, (ErlKVMessage kvmsg) => {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType erlType = (ErlType)kvmsg.getValue("msg");
+                ErlType erlType = kvmsg.getValue("msg");
                 if (erlType is ErlArray)
                 {
                     List<AwardLogInfo> res = new List<AwardLogInfo>();

@@ -409,7 +409,7 @@ public class SoulBoxLotteryView: BaseView
         //按钮特效
         InitEffect("zhaohuan_chouka/" + effectName, effectName, false, Vector3.zero, mJinkaEffectRoot);
         //临时tip板
-        GameObject temp = NGUITools.AddChild(m_userTittleRoot, m_userTittle) as GameObject;
+        GameObject temp = NGUITools.AddChild(m_userTittleRoot, m_userTittle);
         CommonUserTittle comm = temp.AddComponent<CommonUserTittle>();
         comm.OnSetItemPosition(new Vector3(-319.7f, 16.7f, 0), new Vector3(-74.14f, 16.7f, 0), new Vector3(169.2f, 16.7f, 0));
         GlobalEvent.add(eEventName.AddDiamond, OnDiamondAdd);
@@ -1389,7 +1389,7 @@ public class SoulBoxLotteryView: BaseView
     {
         // Screens wider than 16:9 (1.77778) get a field of view of 52 on the effect camera. For
         // example, 2340x1080 (about 2.17) qualifies, while 1920x1080 keeps the default.
-        float value = (float)Screen.width / (float)Screen.height;
+        float value = Screen.width / (float)Screen.height;
         if (value > DEFAULT_SCREEN_RATE)
         {
             camera.fieldOfView = 52f;

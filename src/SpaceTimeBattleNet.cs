@@ -232,8 +232,8 @@ public class SpaceTimeBattleNet : GameNetBase
     /// </summary>
     void ParseSetTheArray(ErlKVMessage msg)
     {
-        ErlType erlType = msg.getValue("msg") as ErlType;
-        string strMsg = (msg.getValue("msg") as ErlType).getValueString();
+        ErlType erlType = msg.getValue("msg");
+        string strMsg = msg.getValue("msg").getValueString();
         if (strMsg == "ok")
         {
             // The confirmed lineup is copied into new dictionaries, so later local edits do not
@@ -259,7 +259,7 @@ public class SpaceTimeBattleNet : GameNetBase
         // The model is cleared before the reply is checked, so even a "not open" or unknown reply
         // leaves the old tournament state wiped.
         STBM.Clear();
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
         // A bare string in place of an array means the system is not open. This returns before
         // mGetSpaceTBInfo runs, so the caller is not notified in that case.
         if (erlType is ErlString)//系统未开启
@@ -648,8 +648,8 @@ public class SpaceTimeBattleNet : GameNetBase
     /// </summary>
     void ParseSignUp(ErlKVMessage msg)
     {
-        ErlType erlType = msg.getValue("msg") as ErlType;
-        string strMsg = (msg.getValue("msg") as ErlType).getValueString();
+        ErlType erlType = msg.getValue("msg");
+        string strMsg = msg.getValue("msg").getValueString();
         if (strMsg == "ok")
         {
             if (null != mSignUpBack)
@@ -668,7 +668,7 @@ public class SpaceTimeBattleNet : GameNetBase
     public void GetHappleDialData(ErlKVMessage msg)
     {
         bool isBackok = false;
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
         // Only an "r_ok" command is handled. Any other reply leaves the caller uninvoked.
         if (msg.Cmd == "r_ok")
         {
@@ -677,7 +677,7 @@ public class SpaceTimeBattleNet : GameNetBase
                 ErlString valueString = msg.getValue("msg") as ErlString;
                 if (null == valueString)
                     return;
-                switch (((ErlType)valueString).getValueString())
+                switch (valueString.getValueString())
                 {
                     // This one server code gets a fixed "HDError" text key; every other code maps
                     // straight to "SpaceTimeBattle_" plus the code.
@@ -685,7 +685,7 @@ public class SpaceTimeBattleNet : GameNetBase
                         GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SpaceTimeBattle_" + "HDError"));
                         break;
                     default:
-                        GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SpaceTimeBattle_" + ((ErlType)valueString).getValueString()));
+                        GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SpaceTimeBattle_" + valueString.getValueString()));
                         break;
                 }
             }
@@ -717,12 +717,12 @@ public class SpaceTimeBattleNet : GameNetBase
     /// </summary>
     public void GetQuizedData(ErlKVMessage msg)
     {
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
         //下注/领取失败
         if (erlType is ErlString)
         {
             ErlString valueString = msg.getValue("msg") as ErlString;
-            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SpaceTimeBattle_" + ((ErlType)valueString).getValueString()));
+            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SpaceTimeBattle_" + valueString.getValueString()));
         }
 
         //拿到下注/领取的数据
@@ -740,16 +740,16 @@ public class SpaceTimeBattleNet : GameNetBase
     /// </summary>
     public void QuizBetFun(ErlKVMessage msg)
     {
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
         //下注/领取失败
         if (erlType is ErlString)
         {
             ErlString valueString = msg.getValue("msg") as ErlString;
             // On "ok" the callback fires, and then the same code is still shown as a tip, using
             // the "SpaceTimeBattle_ok" text key.
-            if (((ErlType)valueString).getValueString() == "ok")
+            if (valueString.getValueString() == "ok")
                 call(true);
-            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SpaceTimeBattle_" + ((ErlType)valueString).getValueString()));
+            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SpaceTimeBattle_" + valueString.getValueString()));
         }
     }
 
@@ -760,7 +760,7 @@ public class SpaceTimeBattleNet : GameNetBase
     {
         ErlString valueString = msg.getValue("msg") as ErlString;
         if (null == valueString) return;
-        if (((ErlType)valueString).getValueString() == "ok")
+        if (valueString.getValueString() == "ok")
         {
             // QuizBet and GetAwards share the field call, so a reply runs whichever callback was
             // registered last.
@@ -774,11 +774,11 @@ public class SpaceTimeBattleNet : GameNetBase
     /// </summary>
     void ParseGetVideo(ErlKVMessage msg)
     {
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
         //下注/领取失败
         if (erlType is ErlString)
         {
-            string strMsg = (msg.getValue("msg") as ErlType).getValueString();
+            string strMsg = msg.getValue("msg").getValueString();
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SpaceTimeBattle_" + strMsg));
         }
         else
@@ -797,10 +797,10 @@ public class SpaceTimeBattleNet : GameNetBase
 
     void ParseRefreshMatchData(ErlKVMessage msg)
     {
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
         if (erlType is ErlString)
         {
-            string strMsg = (msg.getValue("msg") as ErlType).getValueString();
+            string strMsg = msg.getValue("msg").getValueString();
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SpaceTimeBattle_" + strMsg));
         }
         else
@@ -815,10 +815,10 @@ public class SpaceTimeBattleNet : GameNetBase
     }
     void PraseRefreshFieldData(ErlKVMessage msg)
     {
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
         if (erlType is ErlString)
         {
-            string strMsg = (msg.getValue("msg") as ErlType).getValueString();
+            string strMsg = msg.getValue("msg").getValueString();
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SpaceTimeBattle_" + strMsg));
         }
         else
@@ -845,10 +845,10 @@ public class SpaceTimeBattleNet : GameNetBase
     }
     void ParseChalleng(ErlKVMessage msg)
     {
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
         if (erlType is ErlString)
         {
-            string strMsg = (msg.getValue("msg") as ErlType).getValueString();
+            string strMsg = msg.getValue("msg").getValueString();
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SpaceTimeBattle_" + strMsg));
         }
         else
@@ -861,10 +861,10 @@ public class SpaceTimeBattleNet : GameNetBase
     }
     void ParseLogArray(ErlKVMessage msg)
     {
-        ErlType erlType = msg.getValue("msg") as ErlType;
+        ErlType erlType = msg.getValue("msg");
         if (erlType is ErlString)
         {
-            string strMsg = (msg.getValue("msg") as ErlType).getValueString();
+            string strMsg = msg.getValue("msg").getValueString();
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SpaceTimeBattle_" + strMsg));
         }
         else

@@ -89,7 +89,7 @@ public class SpinPartyNet : GameNetBase
         {
             if (kvmsg1.Cmd == "r_ok")
             {
-                ErlType arr = (ErlType)kvmsg1.getValue("msg");
+                ErlType arr = kvmsg1.getValue("msg");
                 if (arr.getValueString() == "no_active")
                 {
                     return;
@@ -139,7 +139,7 @@ public class SpinPartyNet : GameNetBase
         {
             if (kvmsg1.Cmd == "r_ok")
             {
-                ErlType arr = (ErlType)kvmsg1.getValue("msg");
+                ErlType arr = kvmsg1.getValue("msg");
                 if (arr.getValueString() == "no_active")
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SpinParty_Tips29"));
@@ -176,7 +176,7 @@ public class SpinPartyNet : GameNetBase
         {
             if (kvmsg1.Cmd == "r_ok")
             {
-                ErlType arr = (ErlType)kvmsg1.getValue("msg");
+                ErlType arr = kvmsg1.getValue("msg");
                 if (arr.getValueString() == "no_active")
                 {
                     return;
@@ -218,7 +218,7 @@ public class SpinPartyNet : GameNetBase
         {
             if (kvmsg1.Cmd == "r_ok")
             {
-                ErlType arr = (ErlType)kvmsg1.getValue("msg");
+                ErlType arr = kvmsg1.getValue("msg");
                 if (arr.getValueString() == "no_active")
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SpinParty_Tips29"));
@@ -282,7 +282,7 @@ public class SpinPartyNet : GameNetBase
         {
             if(kvmsg1.Cmd == "r_ok")
             {
-                ErlType arr = (ErlType)kvmsg1.getValue("msg");
+                ErlType arr = kvmsg1.getValue("msg");
                 if (arr.getValueString() == "no_active")
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SpinParty_Tips29"));
@@ -328,7 +328,7 @@ public class SpinPartyNet : GameNetBase
         {
             if (kvmsg1.Cmd == "r_ok")
             {
-                ErlType arr = (ErlType)kvmsg1.getValue("msg");
+                ErlType arr = kvmsg1.getValue("msg");
                 if (arr.getValueString() == "active_rotate_party_max_error")
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("tips_buyTimeIsMax"));

@@ -70,8 +70,8 @@ public class StarLifeView : BaseViewWidgets
         mNeedLv = Utils.FindObj<FUILabel>(mTj.transform, "NeedLv");
         mNeedNe = Utils.FindObj<FUILabel>(mTj.transform, "NeedNe");
         mNeedBtn = Utils.FindObj<FUIButton>(mTj.transform, "Btn");
-        tipNo = (RootView.ViewInfo as InspectorDictionary).TransfDic["TipNo"];
-        tipOk = (RootView.ViewInfo as InspectorDictionary).TransfDic["TipYes"];
+        tipNo = RootView.ViewInfo.TransfDic["TipNo"];
+        tipOk = RootView.ViewInfo.TransfDic["TipYes"];
         mTj.SetActive(false);
         mNeedBtn.gameObject.SetActive(false);
         illume.gameObject.SetActive(false);
@@ -88,7 +88,7 @@ public class StarLifeView : BaseViewWidgets
         closeBtn.GetComponent<FUIButton>().OnClickCallback = OnCloseClick;
         stardustAdd.GetComponent<FUIButton>().OnClickCallback = (arg0) =>
         {
-            var stardustView = GetWidgets<GetStardustView>((ParentView.ViewInfo as InspectorDictionary).TransfDic["GetStardust"], stardustAdd.transform);
+            var stardustView = GetWidgets<GetStardustView>(ParentView.ViewInfo.TransfDic["GetStardust"], stardustAdd.transform);
             stardustView.ResetPos(new Vector3(-110, -80));
             stardustView.Nebula = nData;
         };

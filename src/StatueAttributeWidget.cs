@@ -177,7 +177,7 @@ public class StatueAttributeWidget : BaseViewWidgets
         //购买状态
         if (mStatuePartData.Quality <= 0)
         {
-            mStatuePartQuality = mStatuePartData.GetQualityConfig((int)mStatuePartData.Quality + 1);
+            mStatuePartQuality = mStatuePartData.GetQualityConfig(mStatuePartData.Quality + 1);
             mCommintLab.text = Lang.get("buy");
             OtherInitPanel();
             mRightPanel.gameObject.SetActive(false);
@@ -187,7 +187,7 @@ public class StatueAttributeWidget : BaseViewWidgets
         //升级状态
         else if (mStatuePartData.BasePartData.qualityArr.Length > mStatuePartData.Quality)
         {
-            mStatuePartQuality = mStatuePartData.GetQualityConfig((int)mStatuePartData.Quality + 1);
+            mStatuePartQuality = mStatuePartData.GetQualityConfig(mStatuePartData.Quality + 1);
             mCommintLab.text = Lang.get("upgrade");
             LevelUpInitPanel();
             mRightPanel.gameObject.SetActive(true);

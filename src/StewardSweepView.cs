@@ -24,6 +24,6 @@ public class StewardSweepView:BaseViewWidgets
     public void SetProgressBar(int min,int max)
     {
         label.setText(Lang.get("SaintStewar_Tips_24", min, max));
-        green.fillAmount =(float)min/(float)max;
+        green.fillAmount =min/(float)max;
     }
 }

@@ -46,7 +46,7 @@ public class StoleNet : GameNetBase
 	{
 		base.Read(msg);
 
-		ErlType content = msg.getValue("msg") as ErlType;
+		ErlType content = msg.getValue("msg");
 
 		// One requestType field steers the reply, so only one cloth request can be pending at a
 		// time; a newer request changes how an older reply gets parsed.

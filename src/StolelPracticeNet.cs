@@ -25,7 +25,7 @@ public class StolelPracticeNet : GameNetBase
 		if (msg.Cmd.Equals("r_ok"))
 		{
 			// The payload is read from the second element of the message value list.
-			ErlArray array = (msg.Value as List<object>)[1] as ErlArray;
+			ErlArray array = msg.Value[1] as ErlArray;
 			if (array is ErlArray)
 			{
 				if (this.mCallBack != null)
@@ -50,7 +50,7 @@ public class StolelPracticeNet : GameNetBase
 			// The rank list is cleared before parsing, so if the payload is not a list it stays
 			// empty and the callback still fires.
 			cpm.rankList.Clear();
-			ErlArray array = (msg.Value as List<object>)[1] as ErlArray;
+			ErlArray array = msg.Value[1] as ErlArray;
 			if (array.Value[1] is ErlList)
 			{
 				ErlList meterial = array.Value[1] as ErlList;
@@ -93,7 +93,7 @@ public class StolelPracticeNet : GameNetBase
 		{
 			// A string payload here is treated as an error, so the callback runs only for other
 			// payload types.
-			if (!((msg.Value as List<object>)[1] is ErlString))
+			if (!(msg.Value[1] is ErlString))
 			{
 				if (this.mCallBack != null)
 					this.mCallBack();

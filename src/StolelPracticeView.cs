@@ -457,7 +457,7 @@ public class StolelPracticeView : BaseView {
         var pre = temp.Find("Camera3DPre").gameObject;
         // Spawned far away from the UI so its camera sees only the effect; the result reaches the
         // UI only through the render texture.
-        mEffect = Object.Instantiate(pre, new Vector3(1000, 1000, 0), Quaternion.identity) as GameObject;
+        mEffect = Object.Instantiate(pre, new Vector3(1000, 1000, 0), Quaternion.identity);
         mEffect.transform.SetParent(mTrans, false);
         mEffectTarget = mEffect.transform.Find("effect");
 

@@ -172,7 +172,7 @@ public class StoreBuyView : BaseViewWidgets
             // chosen count.
             GameNetBase.getNet<GameStoreNet>().StoreBuy(GameStoreModel.inst.CurrentStoreType, goodsData.goodsId, delegate(ErlKVMessage msg)
             {
-                ErlType erlType = msg.getValue("msg") as ErlType;
+                ErlType erlType = msg.getValue("msg");
                 if (erlType is ErlString)
                 {
                     if (msg.Cmd.Equals("r_ok") && (msg.getValue("msg") as ErlString).getValueString().Equals("ok"))

@@ -132,7 +132,7 @@ public class StoryChatView : BaseView
     {
         var arg = args[0] as BattleSystem.BattleEventArgs;
         BattleSystem.BattleRole Owner = arg.Role;
-        BattleSystem.BattleSkillData skill = (BattleSystem.BattleSkillData)(arg.OtherArgs as object[])[0];
+        BattleSystem.BattleSkillData skill = (BattleSystem.BattleSkillData)arg.OtherArgs[0];
         if (skill.DB.useType == BattleSystem.eBattleSkillUseType.CameraSkill)
         {
             HideSayChatImage(StoryChatPosition.LeftChat);

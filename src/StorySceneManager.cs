@@ -173,14 +173,14 @@ public class StorySceneManager : SceneManager
 			Debug.LogError("Already exist the role with the uid:  " + e.Role.Data.Uid);
 			BattleRoleView oldView = RolesDic[e.Role.BirthCamp][e.Role.Data.Uid];
 			RolesDic[e.Role.BirthCamp].Remove(e.Role.Data.Uid);
-			List<BattleRoleView> oldList = mDepthList[e.Role.BirthCamp, (int)oldView.BattleRole.Data.DB.RolePosType];
+			List<BattleRoleView> oldList = mDepthList[e.Role.BirthCamp, oldView.BattleRole.Data.DB.RolePosType];
 			if(oldList != null)
 				oldList.Remove(oldView);
 			oldView.Dispose();
 		}
 		RolesDic[e.Role.BirthCamp].Add(e.Role.Data.Uid, rv);
 
-		int posType = (int)e.Role.Data.DB.RolePosType;
+		int posType = e.Role.Data.DB.RolePosType;
 		if(mDepthList[e.Role.BirthCamp, posType] == null)
 			mDepthList[e.Role.BirthCamp, posType] = new List<BattleRoleView>();
 		mDepthList[e.Role.BirthCamp, posType].Add(rv);
@@ -194,7 +194,7 @@ public class StorySceneManager : SceneManager
 			BattleRoleView role = RolesDic[e.Role.BirthCamp][e.Role.Data.Uid];
 			// The view leaves the depth list before it is disposed so updateDepth never sorts a
 			// disposed view.
-			mDepthList[e.Role.BirthCamp, (int)e.Role.Data.DB.RolePosType].Remove(role);
+			mDepthList[e.Role.BirthCamp, e.Role.Data.DB.RolePosType].Remove(role);
 
 			// 增加容错，在角色身上抛出Role.Dispose(),转换到这里来
 			RolesDic[e.Role.BirthCamp].Remove(e.Role.Data.Uid);
@@ -205,8 +205,8 @@ public class StorySceneManager : SceneManager
 	private void onHitEnemy(object[] args)
 	{
 		BattleEventArgs e = args[0] as BattleEventArgs;
-		BattleRole target = (e.OtherArgs as object[])[0] as BattleRole;
-		BattleRoleDef.HurtData hurtData = (e.OtherArgs as object[])[2] as BattleRoleDef.HurtData;
+		BattleRole target = e.OtherArgs[0] as BattleRole;
+		BattleRoleDef.HurtData hurtData = e.OtherArgs[2] as BattleRoleDef.HurtData;
 	}
 
 
@@ -229,7 +229,7 @@ public class StorySceneManager : SceneManager
 		m_skillCloseUpInfoDic.Clear();
 		// OtherArgs[0] carries the winning or ending camp as a boxed int; a different type throws
 		// on the cast.
-		GameOverCamp = (int)(((BattleEventArgs)args[0]).OtherArgs as object[])[0];
+		GameOverCamp = (int)(((BattleEventArgs)args[0]).OtherArgs)[0];
 		Log.l("GameOver", GameOverCamp);
 		DispatchEvent(eBattleSceneManagerEvent.GameOver, GameOverCamp);
 	}
@@ -237,7 +237,7 @@ public class StorySceneManager : SceneManager
 	private void onUseSkill(object[] args)
 	{
 		BattleEventArgs e = args[0] as BattleEventArgs;
-		BattleSkillData skill = (e.OtherArgs as object[])[0] as BattleSkillData;
+		BattleSkillData skill = e.OtherArgs[0] as BattleSkillData;
 		BattleRole maker = e.Role;
 		if(skill.DB.useType == eBattleSkillUseType.SuperSkill)
 		{
@@ -250,7 +250,7 @@ public class StorySceneManager : SceneManager
 		if(args == null)
 			return;
 		BattleEventArgs e = args[0] as BattleEventArgs;
-		BattleSkillData skill = (e.OtherArgs as object[])[0] as BattleSkillData;
+		BattleSkillData skill = e.OtherArgs[0] as BattleSkillData;
 		BattleRole maker = e.Role;
 		if(skill != null)
 		{
@@ -327,14 +327,14 @@ public class StorySceneManager : SceneManager
 						{
 							MainCamera.LookTargetFront(GetRoleViewBySid(roleSid , -1)[0].transform , 999);
 						}
-						MainCamera.SetSize((float)skillDb.adjustCameraSize[1] , true, 9999);
+						MainCamera.SetSize(skillDb.adjustCameraSize[1] , true, 9999);
 					}
 				}
 			}
 			#endregion
 			else if(temp.Length.Equals(4))
 			{
-				float distance = Utils.StrToFloat(((object)temp[3]).ToString());
+				float distance = Utils.StrToFloat(temp[3].ToString());
 				MainCamera.LeastPermissions = 99;
 				// 保障镜头位置为原本位置
 				List<BattleRoleView> views = GetRoleViewBySid(roleSid , -1);
@@ -571,9 +571,9 @@ public class StorySceneManager : SceneManager
 	public void SetSceneBounds()
 	{
 		// left bounds
-		float camMinX = (float)Scene.DB.width[0] + CAMERA_BOUND_OFFSET;
+		float camMinX = Scene.DB.width[0] + CAMERA_BOUND_OFFSET;
 		// right bounds
-		float camMaxX = (float)Scene.DB.width[1] - CAMERA_BOUND_OFFSET;
+		float camMaxX = Scene.DB.width[1] - CAMERA_BOUND_OFFSET;
 		// If the offset of 4.3 on each side makes the range cross, both bounds collapse to its
 		// midpoint. Example: width 0..6 gives 4.3 and 1.7, both become 3.0.
 		if(camMinX > camMaxX)       //当相机边界缩小到左右边界重合后，视为固定点。
@@ -584,9 +584,9 @@ public class StorySceneManager : SceneManager
 		MainCamera.SetBoundsX(camMinX, camMaxX);
 		
 		// top bounds
-		float camMinZ = (float)Scene.DB.height[0];
+		float camMinZ = Scene.DB.height[0];
 		// bottom bounds
-		float camMaxZ = (float)Scene.DB.height[1];
+		float camMaxZ = Scene.DB.height[1];
 
 		if(camMinZ > camMaxZ)       //当相机边界缩小到上下边界重合后，视为固定点。
 		{

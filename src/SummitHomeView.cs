@@ -191,7 +191,7 @@ public class SummitHomeView : BaseViewWidgets
         UI_BattleInfoWinCount.text = mModel.BattleWinCount.ToString();
         // Win rate is floored to a whole percent and shows 0 when no battles are recorded; e.g. 2
         // wins in 3 battles shows 66%.
-        UI_BattleInfoWinRate.text = (mModel.BattleCount <= 0 ? 0 : Mathf.FloorToInt((float)mModel.BattleWinCount / (float)mModel.BattleCount * 100)) + "%";
+        UI_BattleInfoWinRate.text = (mModel.BattleCount <= 0 ? 0 : Mathf.FloorToInt(mModel.BattleWinCount / (float)mModel.BattleCount * 100)) + "%";
         UI_BattleInfoNextDanNeed.text = nextDB.WinCount.ToString();
         GameUtils.SetSummitDanNameLab(UI_BattleInfoNextDan,nextDB);
         GameUtils.SetSummitDanNameLab(UI_BattleInfoCurDan,curDB);
@@ -200,9 +200,9 @@ public class SummitHomeView : BaseViewWidgets
         // The match button label changes to role selection until the configured number of fight
         // roles is chosen, matching the check in OnClickMatch.
         if (mModel.CurFightRolesCount < Config.get<SummitSysCfg>("ChooseFightRoleNum").Num)
-            ((UILabel)UI_Match.UI_Label).text = Lang.get("SelecteRole");
+            UI_Match.UI_Label.text = Lang.get("SelecteRole");
         else
-            ((UILabel)UI_Match.UI_Label).text = Lang.get("galaxyRTPVP_match_opponent");
+            UI_Match.UI_Label.text = Lang.get("galaxyRTPVP_match_opponent");
 
     }
 

@@ -113,7 +113,7 @@ public class SummitMatchedView : BaseViewWidgets
         IsNormalConnect = false;
         GameNetBase.getNet<SummitPVPNet>().LoginCenterServer((msg) =>
         {
-            string result = ((ErlType)msg.getValue("msg")).getValueString();
+            string result = msg.getValue("msg").getValueString();
             if (result.Equals("ok"))
             {
                 IsNormalConnect = true;

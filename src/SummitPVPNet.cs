@@ -164,7 +164,7 @@ public class SummitPVPNet : GameNetBase
 	private void OnReceiveFrameSync(ErlKVMessage pack, Connect conn)
 	{
 		// Frame number this batch of commands belongs to; it is passed through to SyncFrame.
-		int frame = (pack.getValue("frame") as ErlType).getValueString().ToInt();
+		int frame = pack.getValue("frame").getValueString().ToInt();
 		ErlArray actionsArr = (pack.getValue("actions") as ErlArray);
 		List<BattleCmdDataItem> actions = new List<BattleCmdDataItem>();
 		for (int i = 0; i < actionsArr.Value.Length; i++)
@@ -372,7 +372,7 @@ public class SummitPVPNet : GameNetBase
 			{
 				// A non-array reply carries an error string, which is shown as a tip; the model is
 				// left untouched.
-				GlobalEvent.dispatch(eEventName.SmallTipsShow, (sMsg.getValue("msg") as ErlType).getValueString());
+				GlobalEvent.dispatch(eEventName.SmallTipsShow, sMsg.getValue("msg").getValueString());
 				return;
 			}
 
@@ -613,7 +613,7 @@ public class SummitPVPNet : GameNetBase
 
 		Access(pack, (ErlKVMessage sMsg) =>
 		{
-			ErlType arr = sMsg.getValue("msg") as ErlType;
+			ErlType arr = sMsg.getValue("msg");
 			if (arr.getValueString() == "ok" && call != null) call();
 		}, CenterIp, CenterPort);
 	}
@@ -678,7 +678,7 @@ public class SummitPVPNet : GameNetBase
 			// The rank list is cleared before parsing, so a non-array reply leaves it empty.
 			model.RankList.Clear();
 
-			ErlType erlTemp = sMsg.getValue("msg") as ErlType;
+			ErlType erlTemp = sMsg.getValue("msg");
 			if (erlTemp is ErlArray)
 			{
 				ErlArray arr = erlTemp as ErlArray;
@@ -798,7 +798,7 @@ public class SummitPVPNet : GameNetBase
 
 			Access(pack, (ErlKVMessage sMsg) =>
 			{
-				string loginState = (sMsg.getValue("msg") as ErlType).getValueString();
+				string loginState = sMsg.getValue("msg").getValueString();
 				if (loginState == "ok")
 				{
 					IsLogined = true;

@@ -122,7 +122,7 @@ public class SummitPVPNetController : BaseController
         
         // The winning camp arrives as the first element of OtherArgs and is parsed from its string
         // form.
-        int WinCamp = Utils.StrToInt(((object[])e.OtherArgs)[0].ToString());
+        int WinCamp = Utils.StrToInt(e.OtherArgs[0].ToString());
 
         //这期间暂停下战斗
         BattleSceneManager.inst.PauseCount = 1;

@@ -63,7 +63,7 @@ public class SummitPVPNetView : BaseView {
         if (curTime >= SummitPVPNetModel.Inst.BeginTime)
         {
            
-            DelayRun((float)(SummitPVPNetModel.Inst.EndTime - curTime), () =>
+            DelayRun((SummitPVPNetModel.Inst.EndTime - curTime), () =>
             {
                 GlobalEvent.dispatch(eEventName.MessageBoxShow, new MessageBoxInfo
                 {

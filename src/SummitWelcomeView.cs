@@ -87,7 +87,7 @@ public class SummitWelcomeView : BaseViewWidgets
             // Time is shifted back 30 seconds here and in IsCanEnter, so entry opens 30 seconds
             // after BeginTime. The view closes with a refresh tip once that moment arrives.
             var now = STime.getNowUnixTime() - 30;
-            if(now < SummitPVPNetModel.Inst.BeginTime) DelayRun((float)(SummitPVPNetModel.Inst.BeginTime - now),() =>
+            if(now < SummitPVPNetModel.Inst.BeginTime) DelayRun((SummitPVPNetModel.Inst.BeginTime - now),() =>
                 {
                     (RootView as SummitPVPNetView).OnClickClose(null);
 					GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Summit_DataRefresh"));

@@ -206,13 +206,13 @@ public class SweepAutoView : BaseViewWidgets
                                     {
                                         if (ItemScroll.GetChild(j).name == itemAllList[k].itemSid)
                                         {
-                                            int sizeNum = ((FUILabel)ItemScroll.GetChild(j).Find("Item/icon/num").GetComponent<FUILabel>()).text.ToInt();
+                                            int sizeNum = ItemScroll.GetChild(j).Find("Item/icon/num").GetComponent<FUILabel>().text.ToInt();
                                             // Slot labels show remaining need; a slot whose need
                                             // is met is removed and the grid repositioned.
                                             if (sizeNum - countedNum > 0)
                                             {
                                                 sizeNum = sizeNum - countedNum;
-                                                ((FUILabel)ItemScroll.GetChild(j).Find("Item/icon/num").GetComponent<FUILabel>()).text = sizeNum.ToString();
+                                                ItemScroll.GetChild(j).Find("Item/icon/num").GetComponent<FUILabel>().text = sizeNum.ToString();
                                                 break;
                                             }
                                             else

@@ -93,11 +93,11 @@ public class SweepStopView : BaseViewWidgets
             tip.gameObject.SetActive(true);
             if (type == 2)
             {
-               ((UILabel)tip).text = Lang.get("Advance_Stop");
+               tip.text = Lang.get("Advance_Stop");
             }
             else if (type == 3)
             {
-                ((UILabel)tip).text = Lang.get("Advance_Stop_2");
+                tip.text = Lang.get("Advance_Stop_2");
             }
             wancheng.SetActive(false);
             zhongzhi.SetActive(true);

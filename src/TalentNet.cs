@@ -130,7 +130,7 @@ public class TalentNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            ErlType content = msg.getValue("msg") as ErlType;
+            ErlType content = msg.getValue("msg");
 
             if (content.getValueString().Equals("ok"))
             {

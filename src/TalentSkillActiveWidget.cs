@@ -269,7 +269,7 @@ public class TalentSkillActiveWidget : BaseViewWidgets
             SetOtherStoneCount();
             SetUniversalStoneMsg();
             mUnilStoneBtn.transform.Find("bg").gameObject.SetActive(mUseUniversalStone);
-            ((UILabel)find<FUILabel>(mUnilStoneBtn.transform, "Label")).text = Lang.get("Talent_Hint_21", mStoneItemConfig.name);
+            find<FUILabel>(mUnilStoneBtn.transform, "Label").text = Lang.get("Talent_Hint_21", mStoneItemConfig.name);
         }
         mUnilStoneBtn.gameObject.SetActive(have);
         #endregion

@@ -107,8 +107,8 @@ public class TargetAwardView : BaseView
 
         //副本
         m_fubenObj = mTransform.Find("Content/TargetContet/fuben").gameObject;
-        (Utils.FindObj<FUILabel>(m_fubenObj.transform, "des1") as UILabel).text = Lang.get("targetTGZXGQ");
-        (Utils.FindObj<FUILabel>(m_fubenObj.transform, "notComplete") as UILabel).text = Lang.get("targetNotCompleted");
+        Utils.FindObj<FUILabel>(m_fubenObj.transform, "des1").text = Lang.get("targetTGZXGQ");
+        Utils.FindObj<FUILabel>(m_fubenObj.transform, "notComplete").text = Lang.get("targetNotCompleted");
         //第1个条件
         m_fubenDes2 = mTransform.Find("Content/TargetContet/fuben/des2").GetComponent<FUILabel>();
 
@@ -116,7 +116,7 @@ public class TargetAwardView : BaseView
 
         //等级
         m_lvObj = mTransform.Find("Content/TargetContet/lv").gameObject;
-        (Utils.FindObj<FUILabel>(m_lvObj.transform, "des1") as UILabel).text = Lang.get("targetWjdj");
+        Utils.FindObj<FUILabel>(m_lvObj.transform, "des1").text = Lang.get("targetWjdj");
         //第2个条件
         m_needLv = mTransform.Find("Content/TargetContet/lv/des2").GetComponent<FUILabel>();
         mVipContent = mTransform.Find("Content/VipContent").gameObject;

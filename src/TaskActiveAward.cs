@@ -129,7 +129,7 @@ public class TaskActiveAward : BaseViewWidgets
                 };
 
                 //向服务器请求领取日常活跃度
-                GameNetBase.getNet<TaskSystemNet>().OnGetActiveReward((int)TaskActiveType.Daily, _index, _callBack);
+                GameNetBase.getNet<TaskSystemNet>().OnGetActiveReward(TaskActiveType.Daily, _index, _callBack);
             }
             else
             {
@@ -221,7 +221,7 @@ public class TaskActiveAward : BaseViewWidgets
                 };
 
                 //向服务器请求领取成就活跃度
-                GameNetBase.getNet<TaskSystemNet>().OnGetActiveReward((int)TaskActiveType.Achievement, _index, _callBack);
+                GameNetBase.getNet<TaskSystemNet>().OnGetActiveReward(TaskActiveType.Achievement, _index, _callBack);
             }
             else
             {

@@ -188,7 +188,7 @@ public class TaskSystemModel : BaseModel,IIconTips
             {
                 foreach (TaskSystemConfig info in configs.Values)
                 {
-                    TaskSystemConfig config = info as TaskSystemConfig;
+                    TaskSystemConfig config = info;
                     // The type's hash code equals its underlying int, so this compares the config
                     // type with the enum value.
                     if (config.TaskType.Equals(_type.GetHashCode()))

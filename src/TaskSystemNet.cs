@@ -134,7 +134,7 @@ public class TaskSystemNet : GameNetBase
 
                 // A reply of "already_finish" means the preview award has been claimed, so the
                 // preview slot is cleared before the callback runs.
-                if (((ErlType)_msg.getValue("msg")).getValueString().Equals("already_finish"))//这里表示已经完成
+                if (_msg.getValue("msg").getValueString().Equals("already_finish"))//这里表示已经完成
                 {
                     TaskSystemModel.s_instance.m_AwardPreViewInfo = null;
                 }
@@ -159,7 +159,7 @@ public class TaskSystemNet : GameNetBase
                 // ReadGetTaskList then never runs and the callback is not invoked.
                 if (taskListArray is ErlArray)
                 {
-                    ReadGetTaskList(taskListArray as ErlArray);
+                    ReadGetTaskList(taskListArray);
                 }
 
                 break;

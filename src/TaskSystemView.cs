@@ -314,7 +314,7 @@ public class TaskSystemView : BaseView {
         } else {
             if (ShowArgs != null && ShowArgs.Length > 0) {
                 try {
-                    bool showTab = (bool)bool.Parse(ShowArgs[0].ToString());
+                    bool showTab = bool.Parse(ShowArgs[0].ToString());
                     OnShowTab(showTab);
                 } catch (Exception exception) {
                     Log.error("出现异常", exception);
@@ -448,10 +448,10 @@ public class TaskSystemView : BaseView {
             if (TaskSystemModel.s_instance.m_dailyActiveCount >= _config.ConditionCount
                 && !_btn.transform.Find("effect").gameObject.activeSelf) {
                 _btn.GetComponent<UISprite>().spriteName = "box_open_1";
-                (_btn as UIButton).normalSprite = "box_open_1";
+                _btn.normalSprite = "box_open_1";
             } else {
                 _btn.GetComponent<UISprite>().spriteName = "box_1";
-                (_btn as UIButton).normalSprite = "box_1";
+                _btn.normalSprite = "box_1";
             }
 
             FUILabel lblNum = _btn.transform.Find("num").GetComponent<FUILabel>();

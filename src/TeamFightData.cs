@@ -258,7 +258,7 @@ public class TeamFightUser
 			Name = otherInfo.Value [index++].getValueString ();
 			Icon = otherInfo.Value [index++].getValueString ();
 			Model = GameUtils.GetUserIconId (Icon);
-			Lv = GameUtils.expToLv (Config.getConfig<UserConfig> (), (long)otherInfo.Value [index++].getValueString ().ToInt ());
+			Lv = GameUtils.expToLv (Config.getConfig<UserConfig> (), otherInfo.Value [index++].getValueString ().ToInt ());
 			Integral = otherInfo.Value [index++].getValueString ().ToInt ();
 			Server = otherInfo.Value [index++].getValueString ();
 			Teams = new List<TeamFightRole>[3];

@@ -73,7 +73,7 @@ public class TeamFightLoadingModel : BaseModel
         {
             if (_OldRank <= 0)
             {
-                _OldRank = (int)Utils.StrToInt(GalaxyBattleModel.inst.GetGalaxyInfo().RankNum);
+                _OldRank = Utils.StrToInt(GalaxyBattleModel.inst.GetGalaxyInfo().RankNum);
             }
             return _OldRank; 
         }
@@ -90,7 +90,7 @@ public class TeamFightLoadingModel : BaseModel
         {
             if (_NowRank <= 0)
             {
-                _NowRank = (int)Utils.StrToInt(GalaxyBattleModel.inst.GetGalaxyInfo().RankNum);
+                _NowRank = Utils.StrToInt(GalaxyBattleModel.inst.GetGalaxyInfo().RankNum);
             }
             return _NowRank; 
         }

@@ -57,7 +57,7 @@ public class TeamLobbyCreateView : BaseViewWidgets
             GameNetBase.getNet<TeamServerWarNet>().CreateTeam(() => {
                 ((TeamServerWarView)RootView).InitView();
                 Close();
-            }, UI_ModifyTeam[0].value ? 1 : 0, UI_ShowLobby.value ? 1 : 0, (int)UI_NeedLv.Value, (int)UI_NeedFv.Value, UI_Teamname.value);
+            }, UI_ModifyTeam[0].value ? 1 : 0, UI_ShowLobby.value ? 1 : 0, UI_NeedLv.Value, UI_NeedFv.Value, UI_Teamname.value);
 
     }
 

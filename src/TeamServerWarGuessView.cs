@@ -166,7 +166,7 @@ public class TeamServerWarGuessView : BaseViewWidgets
             UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.money, cfg.goldCost);
             // Guarded because Add would throw if the team had already been backed.
             if (!mModel.HadSupportTeam.ContainsKey(data.TeamUid))
-                mModel.HadSupportTeam.Add(data.TeamUid, (byte)0);
+                mModel.HadSupportTeam.Add(data.TeamUid, 0);
             ((TeamServerWarFinalFightView)ParentView).SupportRefreshData();
             Close();
         });
@@ -188,7 +188,7 @@ public class TeamServerWarGuessView : BaseViewWidgets
             UserInfoModel.inst.UseMoneyByType(Def.GoodsResType.rmb, cfg.rmbCost);
 
             if (!mModel.HadSupportTeam.ContainsKey(data.TeamUid))
-                mModel.HadSupportTeam.Add(data.TeamUid, (byte)0);
+                mModel.HadSupportTeam.Add(data.TeamUid, 0);
 
             ((TeamServerWarFinalFightView)ParentView).SupportRefreshData();
             Close();

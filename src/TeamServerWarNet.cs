@@ -148,7 +148,7 @@ public class TeamServerWarNet : GameNetBase
         {
             if (m.Cmd.Equals("r_ok"))
             {
-                ErlType data = m.getValue("msg") as ErlType;
+                ErlType data = m.getValue("msg");
                 if (data.getValueString().Equals("ok"))
                 {
                     call();
@@ -186,7 +186,7 @@ public class TeamServerWarNet : GameNetBase
     /// <param name="call"></param>
     private void getInfoResult(ErlKVMessage msg, CallBack call)
     {
-        ErlType err = msg.getValue("msg") as ErlType;
+        ErlType err = msg.getValue("msg");
         if (err is ErlString)
         {
             NetTips(err.getValueString());
@@ -204,7 +204,7 @@ public class TeamServerWarNet : GameNetBase
         // ErlArray, breaks dispatch with no compile error. The tag must match a method that
         // exists, because GetMethod returns null otherwise.
         System.Reflection.MethodInfo method = this.GetType().GetMethod("getInfoParse_" + data.Value[0].getValueString(), BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.IgnoreCase);
-        method.Invoke(this, new object[] { data as object });
+        method.Invoke(this, new object[] { data });
         if(call != null)
             call.Invoke();
         
@@ -360,7 +360,7 @@ public class TeamServerWarNet : GameNetBase
     }
     void EnrolledResult(ErlKVMessage msg, CallBack call)
     {
-        string result = (msg.getValue("msg") as ErlType).getValueString();
+        string result = msg.getValue("msg").getValueString();
         if (result == "ok")
         {
             call();
@@ -389,7 +389,7 @@ public class TeamServerWarNet : GameNetBase
     }
     void RefreshTeamResult(ErlKVMessage msg, CallBack call)
     {
-        ErlType errType = msg.getValue("msg") as ErlType;
+        ErlType errType = msg.getValue("msg");
         if (errType is ErlString)
         {
             NetTips(errType.getValueString());
@@ -422,8 +422,8 @@ public class TeamServerWarNet : GameNetBase
         // A string reply is either "ok" or an error key for the tip. An array reply means the join
         // succeeded and carries the new team plus its force-modify flag. The fail callback runs
         // only on an error string.
-        string result = (msg.getValue("msg") as ErlType).getValueString();
-        ErlType errType = msg.getValue("msg") as ErlType;
+        string result = msg.getValue("msg").getValueString();
+        ErlType errType = msg.getValue("msg");
         if (errType is ErlString)
         {
             if (result == "ok")
@@ -464,7 +464,7 @@ public class TeamServerWarNet : GameNetBase
     {
         // "ok" means no team data came back, and the callback runs without touching MyTeam. An
         // array reply replaces MyTeam. Any other string is ignored and the callback is not called.
-        string result = (msg.getValue("msg") as ErlType).getValueString();
+        string result = msg.getValue("msg").getValueString();
         ErlArray retTeam = msg.getValue("msg") as ErlArray;
         if (result == "ok")
         {
@@ -488,7 +488,7 @@ public class TeamServerWarNet : GameNetBase
     }
     void ExitTeamResult(ErlKVMessage msg, CallBack call)
     {
-        string result = (msg.getValue("msg") as ErlType).getValueString();
+        string result = msg.getValue("msg").getValueString();
         if (result == "ok")
         {
             // The local player is removed from the cached team by their recorded index before the
@@ -588,7 +588,7 @@ public class TeamServerWarNet : GameNetBase
     }
     void ModifyTeamRolesResult(ErlKVMessage msg, CallBack<bool> call)
     {
-        string result = (msg.getValue("msg") as ErlType).getValueString();
+        string result = msg.getValue("msg").getValueString();
         if (result == "ok")
         {
             call(true);
@@ -621,7 +621,7 @@ public class TeamServerWarNet : GameNetBase
     void CreateTeamResult(ErlKVMessage msg, CallBack call)
     {
 
-        ErlType errType = msg.getValue("msg") as ErlType;
+        ErlType errType = msg.getValue("msg");
         if (errType is ErlString)
         {
             NetTips(errType.getValueString());
@@ -668,7 +668,7 @@ public class TeamServerWarNet : GameNetBase
         {
             // The callback fires only for the literal reply "ok". Any other reply, including an
             // error string, is dropped without a tip.
-            if (ksg.getValue("msg") is ErlString && ((ErlType)ksg.getValue("msg")).getValueString().Equals("ok"))
+            if (ksg.getValue("msg") is ErlString && ksg.getValue("msg").getValueString().Equals("ok"))
             {
                 if (call != null)
                     call();
@@ -690,7 +690,7 @@ public class TeamServerWarNet : GameNetBase
 
     void ParseGetLog(ErlKVMessage msg, int state, CallBack call)
     {
-        ErlType errType = msg.getValue("msg") as ErlType;
+        ErlType errType = msg.getValue("msg");
         if (errType is ErlString)
         {
             NetTips(errType.getValueString());
@@ -765,13 +765,13 @@ public class TeamServerWarNet : GameNetBase
             TeamServerWarPlayerData p = ParseGetPlayerData(erlArr.Value[i] as ErlArray);
             team.TeamPlayer.Add(p);
         }
-        team.FightValue = (int)arr.Value[index++].getValueString().ToInt();
+        team.FightValue = arr.Value[index++].getValueString().ToInt();
         team.WinCount = arr.Value[index++].getValueString().ToInt();
         return team;
     }
     void ParsePlayRecord(ErlKVMessage msg, CallBack<ErlKVMessage> call)
     {
-        ErlType errType = msg.getValue("msg") as ErlType;
+        ErlType errType = msg.getValue("msg");
         if (errType is ErlString)
         {
 
@@ -885,7 +885,7 @@ public class TeamServerWarNet : GameNetBase
     }
     void ParseGetDailyAward(ErlKVMessage msg, CallBack<List<AwardData>> call)
     {
-        ErlType errType = msg.getValue("msg") as ErlType;
+        ErlType errType = msg.getValue("msg");
         if (errType is ErlString)
         {
 
@@ -909,7 +909,7 @@ public class TeamServerWarNet : GameNetBase
     }
     void ParseGetRank(ErlKVMessage msg, int level, CallBack call)
     {
-        ErlType errType = msg.getValue("msg") as ErlType;
+        ErlType errType = msg.getValue("msg");
         if (errType is ErlString)
         {
 
@@ -965,11 +965,11 @@ public class TeamServerWarNet : GameNetBase
             TeamServerWarPlayerData p = ParseGetPlayerData(erlArr.Value[i] as ErlArray);
             t.TeamPlayer.Add(p);
         }
-        t.FightValue = (int)arr.Value[index++].getValueString().ToInt();
+        t.FightValue = arr.Value[index++].getValueString().ToInt();
         // Points and small points are written to the rank entry, not to the team object that is
         // returned.
-        team.Point = (int)arr.Value[index++].getValueString().ToInt();
-        team.SmallPoint = (int)arr.Value[index++].getValueString().ToInt();
+        team.Point = arr.Value[index++].getValueString().ToInt();
+        team.SmallPoint = arr.Value[index++].getValueString().ToInt();
         return t;
     }
     /// <summary>
@@ -1097,7 +1097,7 @@ public class TeamServerWarNet : GameNetBase
     }
     void ParseGetRate(ErlKVMessage msg, CallBack call)
     {
-        ErlType errType = msg.getValue("msg") as ErlType;
+        ErlType errType = msg.getValue("msg");
         if (errType is ErlString)
         {
 
@@ -1139,7 +1139,7 @@ public class TeamServerWarNet : GameNetBase
     {
         // Only a string reply is handled. "ok" runs the callback and any other string is shown as
         // a tip, while an array reply does nothing.
-        ErlType errType = msg.getValue("msg") as ErlType;
+        ErlType errType = msg.getValue("msg");
         if (errType is ErlString)
         {
 
@@ -1170,7 +1170,7 @@ public class TeamServerWarNet : GameNetBase
     /// <param name="call"></param>
     void ParseGetBetInfo(ErlKVMessage msg, CallBack call)
     {
-        ErlType errType = msg.getValue("msg") as ErlType;
+        ErlType errType = msg.getValue("msg");
         if (errType is ErlString)
         {
 
@@ -1220,7 +1220,7 @@ public class TeamServerWarNet : GameNetBase
     /// <param name="call"></param>
     void ParseGerBetAward(ErlKVMessage msg, CallBack call)
     {
-        ErlType errType = msg.getValue("msg") as ErlType;
+        ErlType errType = msg.getValue("msg");
         if (errType is ErlString)
         {
 
@@ -1270,7 +1270,7 @@ public class TeamServerWarNet : GameNetBase
     /// <param name="tData"></param>
     void ParseGetFinalHeros(ErlKVMessage msg, CallBack call, TeamServerWarTeamData tData)
     {
-        ErlType errType = msg.getValue("msg") as ErlType;
+        ErlType errType = msg.getValue("msg");
         if (errType is ErlString)
         {
 
@@ -1337,7 +1337,7 @@ public class TeamServerWarNet : GameNetBase
             TeamServerWarPlayerData p = ParseGetPlayerData(erlArr.Value[i] as ErlArray);
             team.TeamPlayer.Add(p);
         }
-        team.FightValue = (int)arr.Value[index++].getValueString().ToInt();
+        team.FightValue = arr.Value[index++].getValueString().ToInt();
         team.WinCount = arr.Value[index++].getValueString().ToInt();
         return team;
     }
@@ -1612,7 +1612,7 @@ public class TeamServerWarNet : GameNetBase
         msg.addValue("voice", new ErlInt(voice));
         this.Access(msg, (ErlKVMessage kvMsg) =>
         {
-            ErlType errType = kvMsg.getValue("msg") as ErlType;
+            ErlType errType = kvMsg.getValue("msg");
             // The callback runs only when the command is r_ok and the reply is "ok". Anything else
             // is shown as a tip using the reply text.
             if (kvMsg.Cmd.Equals("r_ok") && errType.getValueString() == "ok")
@@ -1633,7 +1633,7 @@ public class TeamServerWarNet : GameNetBase
         {
             if (kvMsg.Cmd.Equals("r_ok"))
             {
-                ErlType erlType = (ErlType)kvMsg.getValue("msg");
+                ErlType erlType = kvMsg.getValue("msg");
                 if (erlType is ErlArray)
                 {
                     ErlArray erlRecordList = erlType as ErlArray;

@@ -111,7 +111,7 @@ public class TeamServerWarFinalFightView : BaseViewWidgets
         mLeftBtn.OnClickCallback = OnLeftBtnClick;
         mRightBtn.OnClickCallback = OnRightBtnClick;
 
-        ((UILabel)UI_PlayModeName).text = GameConfig.get<TeamServerWarPlayModeCfg>(TeamServerWarModel.Inst.PlayMode).name;
+        UI_PlayModeName.text = GameConfig.get<TeamServerWarPlayModeCfg>(TeamServerWarModel.Inst.PlayMode).name;
         UI_PlayModeBtn.OnClickCallback = onClickPlayMode;
 
         ChatButtonSprite.OnClickCallback = onClickChat;

@@ -42,7 +42,7 @@ public class TeamServerWarView : BaseView
 
         UI_Close.OnClickCallback = go => CloseAndDispatchFullView();
         UI_Help.OnClickCallback = onClickHelp;
-        CommonUserTittle cTittle = GetWidgets<CommonUserTittle>(ViewInfo.DicGet("UserTittle"), UI_UserInfoTitle) as CommonUserTittle;
+        CommonUserTittle cTittle = GetWidgets<CommonUserTittle>(ViewInfo.DicGet("UserTittle"), UI_UserInfoTitle);
         cTittle.OnSetLabelType(Def.GoodsResType.rmb, Def.GoodsResType.money, Def.GoodsResType.TeamServerWar);
         InitView();
     }

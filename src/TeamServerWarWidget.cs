@@ -279,7 +279,7 @@ public class EnrollChooseRolesView : BaseViewWidgets
                 btns = Lang.get("tips_canel_ok_btn"),
                 callback = (state, args)=>
                 {
-                    if (state == (int)MessageBoxType.OK)
+                    if (state == MessageBoxType.OK)
                     {
                         // Only the confirmed copy goes back to the model; the SaveTeam listeners
                         // read it from there.

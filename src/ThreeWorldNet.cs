@@ -115,7 +115,7 @@ public class ThreeWorldNet : GameNetBase
     /// </summary>
     void OnReceiveFrameSync(ErlKVMessage pack, Connect conn)
     {
-        var serverFrame = (pack.getValue("frame") as ErlType).getValueString().ToInt();
+        var serverFrame = pack.getValue("frame").getValueString().ToInt();
         var cmdArray = pack.getValue("actions") as ErlArray;
         var cmdItems = new List<BattleSystem.BattleDef.BattleCmdDataItem>();
         for (var i = 0; i < cmdArray.Value.Length; ++i)
@@ -390,7 +390,7 @@ public class ThreeWorldNet : GameNetBase
         {
             ThreeWorldModel tmodel = ThreeWorldModel.inst;
             tmodel.rankList.Clear();
-            var msgErl = msg.getValue("msg") as ErlType;
+            var msgErl = msg.getValue("msg");
             if (msgErl is ErlArray)
             {
                 var array = msgErl as ErlArray;  // [rankCount, [["uid","server_name","name","style","lv","point","times","wintimes","peakPwoer"]] ]
@@ -506,7 +506,7 @@ public class ThreeWorldNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            var code = ((ErlType)msg.getValue("msg")).getValueString();
+            var code = msg.getValue("msg").getValueString();
             if (code.Equals("ok"))
             {
                 DestoryPvPScene(mCallBack);
@@ -560,7 +560,7 @@ public class ThreeWorldNet : GameNetBase
     /// <summary>   进入匹配环节 </summary>
     void LoginPvPServerCallBack(ErlKVMessage msg)
     {
-        var code = ((ErlType)msg.getValue("msg")).getValueString();
+        var code = msg.getValue("msg").getValueString();
         if (code.Equals("ok"))
         {
             Log.l("登录PVP 服务器成功0");
@@ -586,7 +586,7 @@ public class ThreeWorldNet : GameNetBase
     void GetRunInfoCallBack(ErlKVMessage msg)
     {
         Log.l("登录PVP 服务器成功1");
-        var msgErl = msg.getValue("msg") as ErlType;
+        var msgErl = msg.getValue("msg");
         // A string here means there is no running match, so matching starts (practice or ranked,
         // by isTryPlay) using the callback CreatePvPSence stored.
         if (msgErl is ErlString)  //当前还没有匹配的情况，可能还在匹配中或者没有开始
@@ -686,7 +686,7 @@ public class ThreeWorldNet : GameNetBase
         {
             if (kvMsg.Cmd.Equals("r_ok"))
             {
-                var msgErl = kvMsg.getValue("msg") as ErlType;
+                var msgErl = kvMsg.getValue("msg");
                 if (msgErl is ErlString)  //返回错误码
                 {
                     var feedCode = msgErl.getValueString();
@@ -739,7 +739,7 @@ public class ThreeWorldNet : GameNetBase
     {
         if (kvMsg.Cmd.Equals("r_ok"))
         {
-            var feedCode = ((ErlType)kvMsg.getValue("msg")).getValueString();
+            var feedCode = kvMsg.getValue("msg").getValueString();
             if (feedCode.Equals("ok"))  //加入匹配成功
             {
                 if (mCallBack != null) mCallBack.Invoke();
@@ -803,7 +803,7 @@ public class ThreeWorldNet : GameNetBase
     {
         if (msg.Cmd.Equals("r_ok"))
         {
-            var erl = msg.getValue("msg") as ErlType;
+            var erl = msg.getValue("msg");
             if (erl.getValueString().Equals("ok"))
             {
                 Log.l("进入选人界面成功 0");
@@ -822,7 +822,7 @@ public class ThreeWorldNet : GameNetBase
 
     void AskEnemyIsOkCallBack(ErlKVMessage msg)
     {
-        var erl = msg.getValue("msg") as ErlType;
+        var erl = msg.getValue("msg");
         if (erl is ErlString)  //ok/center_single_cross_choice_fight_not_join_scene
         {
             var str = erl.getValueString();
@@ -864,7 +864,7 @@ public class ThreeWorldNet : GameNetBase
             var erl = msg.getValue("msg");
             if (erl != null)
             {
-                var erl1 = erl as ErlType;
+                var erl1 = erl;
                 if (erl1.getValueString().Equals("center_single_cross_choice_fight_not_join_scene"))
                 {
                     Log.l("====================================>>   选人的时候,发现本场战斗已经不存在");
@@ -910,7 +910,7 @@ public class ThreeWorldNet : GameNetBase
         {
             if (pack.Cmd.Equals("r_ok"))
             {
-                var erl = pack.getValue("msg") as ErlType;
+                var erl = pack.getValue("msg");
                 if (erl.getValueString().Equals("ok"))
                 {
                     if (callBack != null) callBack.Invoke();
@@ -1185,7 +1185,7 @@ public class ThreeWorldNet : GameNetBase
     ///  <summary> 对方/己方选人推送 </summary>
     void NetSendRoleMessage(ErlKVMessage pack, Connect conn)
     {
-        var erlError = pack.getValue("msg") as ErlType;
+        var erlError = pack.getValue("msg");
         if (erlError is ErlArray)
         {
             var erl = pack.getValue("msg") as ErlArray;  //[[user:[role1,role2],[user:[role3,role4]]
@@ -1255,7 +1255,7 @@ public class ThreeWorldNet : GameNetBase
     {
         ThreeWorldModel model = ThreeWorldModel.inst;
         string campStr = string.Empty;
-        var erlError = pack.getValue("msg") as ErlType;
+        var erlError = pack.getValue("msg");
         if (erlError is ErlArray) //exercise, 训练赛结算 ；
         {
             var erl = erlError as ErlArray;

@@ -182,7 +182,7 @@ public class ThreeWorldView : BaseView
         mRoleCamera.targetTexture = mRenderTexture;
         mRoleTex.mainTexture = mRenderTexture;
         // The camera aspect follows the screen, not the texture size.
-        mRoleCamera.aspect = (float)Screen.width / (float)Screen.height;
+        mRoleCamera.aspect = Screen.width / (float)Screen.height;
     }
     void OtherMessageInfo()
     {

@@ -97,7 +97,7 @@ public class TimeLimitExchangeView : BaseViewWidgets
         int count = TimeLimitLotteryModel.inst.ExchangeGoodsList.size;
         GameObject goTem;
         TimeLimitStoreItem TimeLimitStoreItem;
-        GameObject ComItem = (RootView.ViewInfo as InspectorDictionary).DicGet("CommonItem").gameObject;
+        GameObject ComItem = RootView.ViewInfo.DicGet("CommonItem").gameObject;
 
         int childCount = mGrid.transform.childCount;
         for (int i = 0; i < count; i++)
@@ -257,7 +257,7 @@ public class TimeLimitExchangeView : BaseViewWidgets
     {
         // The previous preview is cleared before a new CommonItem is placed under the root.
         Utils.clearChildImmediate(mBuyItemRoot.transform);
-        GameObject goItem = (RootView.ViewInfo as InspectorDictionary).DicGet("CommonItem").gameObject;
+        GameObject goItem = RootView.ViewInfo.DicGet("CommonItem").gameObject;
         InitCommonItem(info.exChange[0], mBuyItemRoot, goItem);
         mBuyItemName.text = GetPropName(info.exChange[0]);
         long propCount = GetPropCount(info.exChange[0]);

@@ -47,7 +47,7 @@ public class TimeLimitLotteryReward : BaseViewWidgets
     protected override void Start()
     {
         base.Start();
-        AddEventListenerTarget(GlobalEvent.inst, (Enum) (eEventName.UserRmbChange), OnRefreshRmb);
+        AddEventListenerTarget(GlobalEvent.inst,  (eEventName.UserRmbChange), OnRefreshRmb);
         mBackBtn.OnClickCallback = OnBackClick;
         mAgainBtn.OnClickCallback = OnAgainClick;
     }

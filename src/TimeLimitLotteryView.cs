@@ -174,7 +174,7 @@ public class TimeLimitLotteryView : BaseView {
         this.InitEffect("zhaohuan_chouka/Zhaohuan_xianshika","Zhaohuan_jinka",true,new Vector3(0,0,0),this.mCardsEffectRoot,new CallBack(hanle3.Finish));
 
         //user tittle 
-        GameObject tittleObj = NGUITools.AddChild(this.mUserTittleRoot,(this.ViewInfo as InspectorDictionary).DicGet("UserTittle").gameObject);
+        GameObject tittleObj = NGUITools.AddChild(this.mUserTittleRoot,this.ViewInfo.DicGet("UserTittle").gameObject);
         CommonUserTittle userTittle = tittleObj.AddComponent<CommonUserTittle>();
         //lottery btn click
         this.OnLotteryClick(this.mLotteryBtn.gameObject);
@@ -412,7 +412,7 @@ public class TimeLimitLotteryView : BaseView {
     //show Rules widget
     private void ShowRulesWidget()
     {
-        var item = this.GetWidgets<TimeLimitRulesView>((this.ViewInfo as InspectorDictionary).DicGet("RuleWidget"), this.mWidgetRoot);
+        var item = this.GetWidgets<TimeLimitRulesView>(this.ViewInfo.DicGet("RuleWidget"), this.mWidgetRoot);
     }
 
     //show lottery widget
@@ -426,31 +426,31 @@ public class TimeLimitLotteryView : BaseView {
             return;
         }
 
-        var rank = this.GetWidgets<TimeLimitRaffleView>((this.ViewInfo as InspectorDictionary).DicGet("LotteryWidget"), this.mWidgetRoot);
+        var rank = this.GetWidgets<TimeLimitRaffleView>(this.ViewInfo.DicGet("LotteryWidget"), this.mWidgetRoot);
         this.mLotteryWidgetObj = rank.gameObject;
     }
 
     //show rank widget
     private void ShowRankWidget()
     {
-        var rank = this.GetWidgets<TimeLimitRankView>((this.ViewInfo as InspectorDictionary).DicGet("RankWidget"), this.mWidgetRoot);
+        var rank = this.GetWidgets<TimeLimitRankView>(this.ViewInfo.DicGet("RankWidget"), this.mWidgetRoot);
     }
 
     private void ShowRankAwardWidget()
     {
-        var rankAward = this.GetWidgets<TimeLimitRankAwardview>((this.ViewInfo as InspectorDictionary).DicGet("RankAwardWidget"), this.mWidgetRoot);
+        var rankAward = this.GetWidgets<TimeLimitRankAwardview>(this.ViewInfo.DicGet("RankAwardWidget"), this.mWidgetRoot);
     }
 
     //show award widget
     private void ShowAwardWidget()
     {
-        var award = this.GetWidgets<TimeLimitAwardView>((this.ViewInfo as InspectorDictionary).DicGet("awardWidget"), this.mWidgetRoot);
+        var award = this.GetWidgets<TimeLimitAwardView>(this.ViewInfo.DicGet("awardWidget"), this.mWidgetRoot);
     }
 
     //show exchange widget
     private void ShowExchangeWidget()
     {
-        var exchange = this.GetWidgets<TimeLimitExchangeView>((this.ViewInfo as InspectorDictionary).DicGet("exchangeWidget"), this.mWidgetRoot);
+        var exchange = this.GetWidgets<TimeLimitExchangeView>(this.ViewInfo.DicGet("exchangeWidget"), this.mWidgetRoot);
     }
 
     //show and active content
@@ -514,7 +514,7 @@ public class TimeLimitLotteryView : BaseView {
         {
             SetSkipShow(false);
             this.mMainCamera.enabled = true;
-            this.mLotteryRewardView = this.GetWidgets<TimeLimitLotteryReward>((this.ViewInfo as InspectorDictionary).DicGet("LotteryRewardContent"), this.transform);
+            this.mLotteryRewardView = this.GetWidgets<TimeLimitLotteryReward>(this.ViewInfo.DicGet("LotteryRewardContent"), this.transform);
             mLotteryRewardView.ShowReward(_type);
         });
     }
@@ -574,7 +574,7 @@ public class TimeLimitLotteryView : BaseView {
 
         SetSkipShow(false);
         this.mMainCamera.enabled = true;
-        this.mLotteryRewardView = this.GetWidgets<TimeLimitLotteryReward>((this.ViewInfo as InspectorDictionary).DicGet("LotteryRewardContent"), this.transform);
+        this.mLotteryRewardView = this.GetWidgets<TimeLimitLotteryReward>(this.ViewInfo.DicGet("LotteryRewardContent"), this.transform);
         mLotteryRewardView.ShowReward(TimeLimitLotteryModel.inst.CurLotteryType);
     }
 

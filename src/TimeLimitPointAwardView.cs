@@ -45,7 +45,7 @@ public class TimeLimitPointAwardView : BaseViewWidgets
     public void SetData(TimeLimitPointAwardInfo data)
     {
         this.mData = data;
-        this.mCommonItem = (this.RootView.ViewInfo as InspectorDictionary).DicGet("CommonItem");
+        this.mCommonItem = this.RootView.ViewInfo.DicGet("CommonItem");
 
         this.mTittle.setText(Lang.get("TimeLimit_pointAwardTittle"));
         this.mMyPoint.setText(Lang.get("TimeLimit_curPoint",TimeLimitLotteryModel.inst.MyPoint.ToString()));
@@ -91,7 +91,7 @@ public class TimeLimitPointAwardView : BaseViewWidgets
             if(!TimeLimitLotteryModel.inst.HasGetAwardsDic.ContainsKey(this.mData.id))
                 TimeLimitLotteryModel.inst.HasGetAwardsDic.Add(this.mData.id,0);
 
-            var scroll = this.GetWidgets<CommonGetAwardView>((this.RootView.ViewInfo as InspectorDictionary).DicGet("CommonGetAwardView"), this.RootView.gameObject.transform);
+            var scroll = this.GetWidgets<CommonGetAwardView>(this.RootView.ViewInfo.DicGet("CommonGetAwardView"), this.RootView.gameObject.transform);
             scroll.ShowAwards(this.mData.mAwardList);
 
             GlobalEvent.dispatch(eEventName.TimeLimitRefreshPointAward);

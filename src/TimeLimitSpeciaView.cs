@@ -168,7 +168,7 @@ public class TimeLimitSpeciaView : BaseView
             () => handleCard.Finish()
         );
 
-        GameObject go = NGUITools.AddChild(this.mUserTittleRoot, ((Component)this.ViewInfo.DicGet("UserTittle")).gameObject);
+        GameObject go = NGUITools.AddChild(this.mUserTittleRoot, this.ViewInfo.DicGet("UserTittle").gameObject);
         CommonUserTittle tittle = go.AddComponent<CommonUserTittle>();
         tittle.OnSetLabelType(Def.GoodsResType.rmb, Def.GoodsResType.money, Def.GoodsResType.zhaohuan);
 

@@ -163,7 +163,7 @@ public class TimeSpeciaLotteryReward : BaseViewWidgets
         TimeSpeciaLotteryRewardItem item = this.GetWidgets<TimeSpeciaLotteryRewardItem>(mRewardItem.transform, mRewardItemRoot.transform, null);
         item.transform.localPosition = this.GetItemPos(mIndex, mAllCount);
         if (mCommonItem == null)
-            mCommonItem = ((Component)this.RootView.ViewInfo.DicGet("CommonItem")).gameObject;
+            mCommonItem = this.RootView.ViewInfo.DicGet("CommonItem").gameObject;
         item.gameObject.SetActive(true);
         item.SetData(data, this.mCommonItem);
         mIndex++;

@@ -185,7 +185,7 @@ public class TimeSpeciaRaffleView : BaseViewWidgets
 
 	private void InitData()
 	{
-		mCommonItem = ((InspectorDictionary)RootView.ViewInfo).DicGet ("CommonItem");
+		mCommonItem = RootView.ViewInfo.DicGet ("CommonItem");
 
 		mMyPointDesc.setText (Lang.get ("TimeSpecial_curPointLabel"));
 		mMyPoint.setText (mModel.MyPoint + "");
@@ -692,7 +692,7 @@ public class TimeSpeciaRaffleView : BaseViewWidgets
 
 	private void OnPreBtnClick(GameObject go)
 	{
-		TimeSpeciaPreView preView = RootView.GetWidgets<TimeSpeciaPreView> (((InspectorDictionary)RootView.ViewInfo).DicGet ("TimeSpeciaPreView"), this.transform);
+		TimeSpeciaPreView preView = RootView.GetWidgets<TimeSpeciaPreView> (RootView.ViewInfo.DicGet ("TimeSpeciaPreView"), this.transform);
 		preView.SetData (mModel.GetAwardList);
 	}
 

@@ -172,39 +172,39 @@ public class TimeSpeciaRankAwardview : BaseViewWidgets
             {
                 case AwardType.role_exp:	//经验
                     resType = Def.GoodsResType.exp;
-                    item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, (object)awardData.mRoleInfo.exp, true, 1) { C_IsClick = true, C_Scroll = true });
+                    item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, awardData.mRoleInfo.exp, true, 1) { C_IsClick = true, C_Scroll = true });
                     break;
                 case AwardType.role_money:	//军资
                     resType = Def.GoodsResType.money;
-                    item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, (object)awardData.m_gold, true, 1) { C_IsClick = true, C_Scroll = true });
+                    item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, awardData.m_gold, true, 1) { C_IsClick = true, C_Scroll = true });
                     break;
                 case AwardType.rmb:	//RMB砖石
                     resType = Def.GoodsResType.rmb ;
-                    item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, (object)awardData.m_money, true, 1) { C_IsClick = true, C_Scroll = true });
+                    item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, awardData.m_money, true, 1) { C_IsClick = true, C_Scroll = true });
                     break;
                 case AwardType.guard_money:	//捍卫币
                     resType = Def.GoodsResType.coinAthena;
-                    item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, (object)awardData.m_guard_money, true, 1) { C_IsClick = true, C_Scroll = true });
+                    item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, awardData.m_guard_money, true, 1) { C_IsClick = true, C_Scroll = true });
                     break;
                 case AwardType.arena_money:	//竞技币
                     resType = Def.GoodsResType.coinArena;
-                    item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, (object)awardData.m_arena_money, true, 1) { C_IsClick = true, C_Scroll = true });
+                    item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, awardData.m_arena_money, true, 1) { C_IsClick = true, C_Scroll = true });
                     break;
                 case AwardType.arena_some_money:	//多倍竞技币
                     resType = Def.GoodsResType.CoinArenaMore;
-                    item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, (object)awardData.m_arenaMore_money, true, 1) { C_IsClick = true, C_Scroll = true });
+                    item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, awardData.m_arenaMore_money, true, 1) { C_IsClick = true, C_Scroll = true });
                     break;
                 case AwardType.army_money:	//红蓝熔岩币
                     resType = Def.GoodsResType.coinSociaty;
-                    item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, (object)awardData.m_armyMoney, true, 1) { C_IsClick = true, C_Scroll = true });
+                    item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, awardData.m_armyMoney, true, 1) { C_IsClick = true, C_Scroll = true });
                     break;
                 case AwardType.nebula:	//星魂石
                     resType = Def.GoodsResType.starSoul;
-                    item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, (object)awardData.mRoleInfo.starSoul, true, 1) { C_IsClick = true, C_Scroll = true });
+                    item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, awardData.mRoleInfo.starSoul, true, 1) { C_IsClick = true, C_Scroll = true });
                     break;
                 case AwardType.securities:	//点券
                     resType = Def.GoodsResType.Ticket;
-                    item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, (object)awardData.m_ticket, true, 1) { C_IsClick = true, C_Scroll = true });
+                    item.InitCommonItem(CommonItemType.RESOURCE, new CommonResourceInfo(resType, awardData.m_ticket, true, 1) { C_IsClick = true, C_Scroll = true });
                     break;
                 case AwardType.prop:	//道具
                     item.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo(awardData.mItemData.baseData, awardData.mItemData.count, "", false) { C_IsClick = true, C_Scroll = true });
@@ -217,7 +217,7 @@ public class TimeSpeciaRankAwardview : BaseViewWidgets
                     break;
                 case AwardType.role_vipexp:	//vip经验值
                     resType = Def.GoodsResType.vipExp;
-                    item.InitCommonItem(CommonItemType.VIPEXP, new CommonResourceInfo(resType, (object)awardData.m_vipExp, true, 1) { C_IsClick = true, C_Scroll = true });
+                    item.InitCommonItem(CommonItemType.VIPEXP, new CommonResourceInfo(resType, awardData.m_vipExp, true, 1) { C_IsClick = true, C_Scroll = true });
                     break;
             }
         }

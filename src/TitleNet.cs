@@ -42,7 +42,7 @@ public class TitleNet : GameNetBase
         if (!msg.Cmd.Equals("r_ok"))
             return;
 
-        var t = msg.getValue("msg") as ErlType;
+        var t = msg.getValue("msg");
         if (t is ErlString)
         {
             var type = t.getValueString();

@@ -97,7 +97,7 @@ public class TopicLotteryNet:GameNetBase
         {
             if(kvmsg.getValue("msg") is ErlString)
             {
-                string rets = (kvmsg.getValue("msg") as ErlType).getValueString();
+                string rets = kvmsg.getValue("msg").getValueString();
                 if(rets == "error_max_times")
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("TopicLottery_LimitNum"));
@@ -110,7 +110,7 @@ public class TopicLotteryNet:GameNetBase
             // as one more award.
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType type = (ErlType)kvmsg.getValue("msg");
+                ErlType type = kvmsg.getValue("msg");
                 ErlArray arr = (ErlArray)type;
 
                 model.LotteryCount = arr.Value[0].getValueString().ToInt();
@@ -145,7 +145,7 @@ public class TopicLotteryNet:GameNetBase
         {
             if(kvmsg.Cmd == "r_ok")
             {
-                ErlType type = (ErlType)kvmsg.getValue("msg");
+                ErlType type = kvmsg.getValue("msg");
                 // These status strings end without a callback; the caller is not told of them.
                 if (type.getValueString() == "no_awards")
                     return;
@@ -185,7 +185,7 @@ public class TopicLotteryNet:GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType type = (ErlType)kvmsg.getValue("msg");
+                ErlType type = kvmsg.getValue("msg");
                 // "type_error" returns with no callback, like a non-array reply.
                 if (type.getValueString() == "type_error")
                     return;

@@ -123,7 +123,7 @@ public class TopicLotteryView : BaseView
         base.Awake();
         model = TopicLotteryModel.inst;
         mMainCam = GameObject.Find("UI Root/Camera").GetComponent<Camera>();
-        commonItem = (ViewInfo.TransfDic["CommonItem"] as Transform).gameObject;
+        commonItem = ViewInfo.TransfDic["CommonItem"].gameObject;
         mCommonHeroShow = ViewInfo.DicGet("CommonHeroShowAnim").gameObject;
         AddEventListenerTarget(GlobalEvent.inst, eEventName.TimeToFiveClock, new GameEventHandler(OnRefreshData), false, false);
     }

@@ -19,7 +19,7 @@ public class TotalCashView : BaseViewWidgets
     public override void Init()
     {
         base.Init();
-        mAwardItem = (RootView.ViewInfo as InspectorDictionary).TransfDic["Item"];
+        mAwardItem = RootView.ViewInfo.TransfDic["Item"];
         time = Utils.FindObj<FUILabel>(transform, "time");
         Item = Utils.FindObj<Transform>(transform, "item").gameObject;
         Item.gameObject.SetActive(false);
@@ -285,7 +285,7 @@ public class TotalCashView : BaseViewWidgets
             GameNetBase.getNet<ActivityNet>().GetSelectReward(activity.id, cash.id, null,
                 (array) =>
                 {
-                    CommonGetAwardView f = GetWidgets<CommonGetAwardView>((ParentView.ViewInfo as InspectorDictionary).TransfDic["GetAwardView"], transform);
+                    CommonGetAwardView f = GetWidgets<CommonGetAwardView>(ParentView.ViewInfo.TransfDic["GetAwardView"], transform);
                     f.ShowAwards(GetAwardList(array), callBack);
                 });
         }

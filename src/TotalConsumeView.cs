@@ -24,7 +24,7 @@ public class TotalConsumeView : BaseViewWidgets
 	public override void Init ()
 	{
 		base.Init();
-		mAwardItem = (RootView.ViewInfo as InspectorDictionary).TransfDic["Item"];
+		mAwardItem = RootView.ViewInfo.TransfDic["Item"];
 		time = Utils.FindObj<FUILabel>(transform, "time");
 		Item = Utils.FindObj<Transform>(transform, "item").gameObject;
 		Item.gameObject.SetActive(false);
@@ -319,7 +319,7 @@ public class TotalConsumeView : BaseViewWidgets
 			GameNetBase.getNet<ActivityNet>().GetSelectReward(activity.id, totalConsume.id, null,
 			                                                  (array) =>
 			                                                  {
-				CommonGetAwardView getAward = GetWidgets<CommonGetAwardView>((ParentView.ViewInfo as InspectorDictionary)
+				CommonGetAwardView getAward = GetWidgets<CommonGetAwardView>(ParentView.ViewInfo
 				                                                             .
 				                                                             TransfDic["GetAwardView"], transform);
 				getAward.ShowAwards(GetAwardList(array), callBack);

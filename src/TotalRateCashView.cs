@@ -28,7 +28,7 @@ public class TotalRateCashView : BaseViewWidgets
     public override void Init()
 	{
 		base.Init();
-		mAwardItem = (RootView.ViewInfo as InspectorDictionary).TransfDic["Item"];
+		mAwardItem = RootView.ViewInfo.TransfDic["Item"];
 
         time = Utils.FindObj<FUILabel>(transform, "time");
 		Item = Utils.FindObj<Transform>(transform, "item").gameObject;
@@ -450,7 +450,7 @@ public class TotalRateCashView : BaseViewWidgets
             GameNetBase.getNet<ActivityNet>().GetSelectReward(activity.id, cash.id, null, (array) =>
             {
                 CommonGetAwardView award = GetWidgets<CommonGetAwardView>(
-                (ParentView.ViewInfo as InspectorDictionary).TransfDic["GetAwardView"],transform);
+                ParentView.ViewInfo.TransfDic["GetAwardView"],transform);
                 award.ShowAwards(GetAwardList(array),fun);
             });
         }

@@ -105,7 +105,7 @@ public class TwMatchingWidget : BaseViewWidgets {
         IsNormalConnect = false;
         GameNetBase.getNet<ThreeWorldNet>().LoginPvPServer(delegate (ErlKVMessage msg)
         {
-            string result = ((ErlType)msg.getValue("msg")).getValueString();
+            string result = msg.getValue("msg").getValueString();
             if (result.Equals("ok"))
             {
                 IsNormalConnect = true;

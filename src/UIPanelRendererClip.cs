@@ -71,7 +71,7 @@ public class UIPanelRendererClip : MonoBehaviour , IInitialization
 		// is kept.
 		if(PanelPos == Vector3.zero)PanelPos = parentPanel.transform.localPosition;
 		var addOffeset = new Vector2 ((parentPanel.clipOffset.x + PanelPos.x) * 2 , (parentPanel.clipOffset.y + PanelPos.y) * 2);
-		var deviceScreenAspectRatio = (float)Screen.width / (float)Screen.height;//设备屏幕分辨率
+		var deviceScreenAspectRatio = Screen.width / (float)Screen.height;//设备屏幕分辨率
 		// The virtual UI is 1280 wide at 16:9 or narrower, otherwise 720 high. For example,
 		// 2400x1080 gives 1600x720 and 4:3 gives 1280x960.
 		var uiCommonWidth = deviceScreenAspectRatio > 1.77778f ? deviceScreenAspectRatio * 720 : 1280f;//ui公共屏幕宽度

@@ -11,7 +11,7 @@ public class UserHeadItem : BaseViewWidgets
     public override void Init()
     {
         base.Init();
-        mTex = ((InspectorDictionary)ViewInfo).DicGet("Icon").GetComponent<FUITexture>();
+        mTex = ViewInfo.DicGet("Icon").GetComponent<FUITexture>();
     }
 
     protected override void Start()

@@ -20,7 +20,7 @@ public class UserInfoHeadIconWidgets : BaseViewWidgets
     {
         base.Init();
         UI_Container = find<FUIScrollView>("Content/IconContainer/ScrollView");
-        UI_HeadTemplate = ((InspectorDictionary)ViewInfo).DicGet("HeadItem");
+        UI_HeadTemplate = ViewInfo.DicGet("HeadItem");
 		// The hero list depends on config only, so it is built once at Init.
 		GetAllHeros();
     }

@@ -34,7 +34,7 @@ public class UserInfoNet : GameNetBase
 		// Registers a handler for the server "update" push sent after a top-up; it stays
 		// registered for the session.
 		GlobalNet.addEvent("update", (kvMsg, _connect) =>{
-			ErlType msgRMB = kvMsg.getValue("rmb") as ErlType;
+			ErlType msgRMB = kvMsg.getValue("rmb");
 			if(msgRMB!=null)
 			{
                 // long.Parse throws on a value that is not a whole number, and the rest of the
@@ -48,7 +48,7 @@ public class UserInfoNet : GameNetBase
                 SDKHandler.inst.SendMsg("selectMoney");
             }
             SDKHandler.inst.SendMsg("checkWalletBalance");
-			ErlType vipExpMsg = kvMsg.getValue("vipexp") as ErlType;
+			ErlType vipExpMsg = kvMsg.getValue("vipexp");
 			if(vipExpMsg!=null)
 			{
 				int vipExp = int.Parse(vipExpMsg.getValueString());
@@ -379,7 +379,7 @@ public class UserInfoNet : GameNetBase
 										//聊天语音标识
 										if(infoMsg.Value[index] is ErlString)
 										{
-												string voiceServer = ((ErlType)(infoMsg.Value[index] as ErlString)).getValueString();
+												string voiceServer = ((infoMsg.Value[index] as ErlString)).getValueString();
 												ChatModel.CHAT_AUDIO_SERVER = voiceServer;
 												index++;
 										}
@@ -620,7 +620,7 @@ public class UserInfoNet : GameNetBase
 		//--------------用户更改昵称--------------
 		else if (type == UserInfoNetEnum.rename)
 		{
-			string msg = ((ErlType)(message.getValue("msg"))).getValueString();
+			string msg = message.getValue("msg").getValueString();
 			// A null result ends Read early, so a pending mCallback is neither fired nor cleared.
 			if (msg == null) return;
 			if (msg == "ok")
@@ -655,7 +655,7 @@ public class UserInfoNet : GameNetBase
 		//--------------用户更改头像--------------
 		else if (type == UserInfoNetEnum.changeIcon)
 		{
-			string msg = ((ErlType)(message.getValue("msg"))).getValueString();
+			string msg = message.getValue("msg").getValueString();
 			if (msg == null) return;
 			if (msg == "ok")
 			{
@@ -672,12 +672,12 @@ public class UserInfoNet : GameNetBase
 		//----------使用体力药水(普通体力药水/竞技体力)----------
 		else if (type == UserInfoNetEnum.usePhysicalWater)
 		{
-			ErlType type = message.getValue("msg") as ErlType;
+			ErlType type = message.getValue("msg");
 			// A string reply carries a status; an array reply carries the new stamina and its last
 			// recovery time.
 			if(type is ErlString)
 			{
-				string msg = ((ErlType)(message.getValue("msg"))).getValueString();
+				string msg = message.getValue("msg").getValueString();
 				if (msg == null) return;
 				if (msg == "prop_not_enough")
 				{
@@ -947,7 +947,7 @@ public class UserInfoNet : GameNetBase
 				GameNetBase.getNet<BlessingNet>().getActivePveInfo(blessing.baseData.id,delegate(ErlKVMessage msg){
 					if (msg.Cmd.Equals("r_ok"))
 					{
-						var backMsg =(ErlType)msg.getValue("msg");
+						var backMsg =msg.getValue("msg");
 						// A reply of "1" sets the stage flag; the whole list is republished after
 						// each reply.
 						blessing.stage = (backMsg.getValueString().Equals("1"));
@@ -988,7 +988,7 @@ public class UserInfoNet : GameNetBase
 			if (kvmsg.Cmd == "r_ok")
 			{
 
-				ErlType msg = kvmsg.getValue("msg") as ErlType;
+				ErlType msg = kvmsg.getValue("msg");
 				if (msg is ErlByte)
 				{
 					ErlByte backMsg = (ErlByte)msg;

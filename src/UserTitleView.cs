@@ -103,7 +103,7 @@ public class UserTitleView : BaseView {
         m_noticePanel.SetActive(false);
         // Clears the previous head widget so that repeated refreshes do not stack avatars.
         Utils.clearChild(Head);
-        CommonUserHead comUserHead = GetWidgets<CommonUserHead>(((InspectorDictionary)ViewInfo).TransfDic["UserHead"], Head);
+        CommonUserHead comUserHead = GetWidgets<CommonUserHead>(ViewInfo.TransfDic["UserHead"], Head);
         // Kept so that OnFightRefresh can update combat power without rebuilding the head.
         mUserHead = comUserHead;
         comUserHead.ShowUserHead(new UserInfo(UserInfoModel.inst.Nickname, UserInfoModel.inst.Lv) { C_IsClick = true, C_showExp = true }, OnClickHeadIcon);
@@ -113,7 +113,7 @@ public class UserTitleView : BaseView {
 
         FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.FirstRecharge, vipBtn.gameObject);
 
-        ((UILabel)vipBtn.transform.Find("Label").GetComponent<FUILabel>()).text = UserInfoModel.inst.vip.ToString();
+        vipBtn.transform.Find("Label").GetComponent<FUILabel>().text = UserInfoModel.inst.vip.ToString();
         goldCount.text = Utils.UnitChange(UserInfoModel.inst.Gold);
         diamondCount.text = Utils.UnitChange(UserInfoModel.inst.RMB);
         // The stamina maximum comes from the UserConfig row keyed by the player's level, such as

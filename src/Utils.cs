@@ -415,7 +415,7 @@ public static class Utils
         else if (obj is long) value = (int)(long)obj;
         else if (obj is ulong) value = (int)(ulong)obj;
         else if (obj is uint) value = (int)(uint)obj;
-        else if (obj is ushort) value = (int)(ushort)obj;
+        else if (obj is ushort) value = (ushort)obj;
         else if (obj is double) value = (int)(double)obj;
         else if (obj is int) value = (int)obj;
         return value;
@@ -732,14 +732,14 @@ public static class Utils
             Quaternion rota = child.transform.rotation;
             // Spawned at the parent position with the prefab's own world rotation, then moved to
             // local zero under the parent.
-            t = (T)GameObject.Instantiate(child, parent.position, rota);
+            t = GameObject.Instantiate(child, parent.position, rota);
 
             Utils.setParent(t.transform, parent);
             t.transform.localPosition = Vector3.zero;
         }
         else
         {
-            t = (T)GameObject.Instantiate(child);
+            t = GameObject.Instantiate(child);
         }
         return t;
     }
@@ -759,14 +759,14 @@ public static class Utils
             if (child == null)
                 t = new GameObject("addChild New GameObject");
             else
-                t = (GameObject)GameObject.Instantiate(child);
+                t = GameObject.Instantiate(child);
         }
         else
         {
             if (child == null)
                 t = new GameObject("addChild New GameObject");
             else
-                t = (GameObject)GameObject.Instantiate(child, parent.position, parent.rotation);//继承父控件的旋转角度
+                t = GameObject.Instantiate(child, parent.position, parent.rotation);//继承父控件的旋转角度
 
             Utils.setParent(t.transform, parent);
             t.transform.localPosition = Vector3.zero;
@@ -1015,7 +1015,7 @@ public static class Utils
     public static IEnumerator CutScreenByFit(UIWidget widget, Vector3 ScreenPos, CallBack<Texture2D> callback, UIRoot uiRoot, UIPanel baseviewUIRoot)
     {
         ///UI尺寸转换
-        float UIRate = (baseviewUIRoot.height) / (float)uiRoot.activeHeight;
+        float UIRate = (baseviewUIRoot.height) / uiRoot.activeHeight;
         float fheight = widget.height * (UIRate);
         float fwidth = widget.width * (UIRate);
 

@@ -54,7 +54,7 @@ public class ViewLoader
                 var go = (GameObject)info.assetsData.DebugObj;
                 if (go != null)
                 {
-                    go = GameObject.Instantiate(go) as GameObject;
+                    go = GameObject.Instantiate(go);
 
                     info.GameObjRefList.Add(go);
                 }

@@ -62,7 +62,7 @@ public class VipchangeView : BaseViewWidgets
     protected override void Start()
     {
         base.Start();
-        ((UILabel)transform.Find("vip/vip/Label").GetComponent<FUILabel>()).text = UserInfoModel.inst.vip.ToString();
+        transform.Find("vip/vip/Label").GetComponent<FUILabel>().text = UserInfoModel.inst.vip.ToString();
         this.recharge.OnClickCallback = delegate(GameObject go)
         {
             if (!FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.Recharge, null, null))
@@ -214,7 +214,7 @@ public class VipchangeView : BaseViewWidgets
         // Affordability is re-checked at click time because the balance may have changed since the
         // row was built.
         if(!ActivityModel.inst.CheckBuy(vipChange.cost, true)){ return; }
-        GameNetBase.getNet<ExchangeNet>().Exchange(this.activity.id, (int)vipChange.id, 1, (ErlKVMessage msg) =>
+        GameNetBase.getNet<ExchangeNet>().Exchange(this.activity.id, vipChange.id, 1, (ErlKVMessage msg) =>
         {
             if (msg.Cmd.Equals("r_ok"))
             {

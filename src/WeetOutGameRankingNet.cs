@@ -17,7 +17,7 @@ public class WeetOutGameRankingNet : GameNetBase
         kvmsg.addValue("state", new ErlInt(type.GetHashCode()));
         Access(kvmsg, (message) =>
         {
-            ErlType msg = message.getValue("msg") as ErlType;
+            ErlType msg = message.getValue("msg");
             if (msg is ErlString)
             {
 

@@ -183,7 +183,7 @@ public class WishTreeNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType msgType = kvmsg.getValue("msg") as ErlType;
+                ErlType msgType = kvmsg.getValue("msg");
                 // The server reports these failures inside an r_ok reply, so each one shows a tip
                 // and returns without invoking the callback.
                 if (msgType.getValueString() == "active_want_not_index")
@@ -224,7 +224,7 @@ public class WishTreeNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType msgType = kvmsg.getValue("msg") as ErlType;
+                ErlType msgType = kvmsg.getValue("msg");
                 if (msgType.getValueString() == "active_want_not_want_oneself")
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("WishTree_active_want_not_want_oneself"));
@@ -280,7 +280,7 @@ public class WishTreeNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType msgType = kvmsg.getValue("msg") as ErlType;
+                ErlType msgType = kvmsg.getValue("msg");
                 if (msgType.getValueString() == "active_want_not_index")
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("WishTree_active_want_not_index"));
@@ -323,7 +323,7 @@ public class WishTreeNet : GameNetBase
         {
             if (kvmsg.Cmd == "r_ok")
             {
-                ErlType msgType = kvmsg.getValue("msg") as ErlType;
+                ErlType msgType = kvmsg.getValue("msg");
                 if (msgType.getValueString() == "active_want_no_such_score")
                 {
                     GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("WishTree_active_want_no_such_score"));
@@ -364,7 +364,7 @@ public class WishTreeNet : GameNetBase
     //刷新玩家的期许值情况
     void UpdateMyHople(ErlKVMessage msg, Connect con)
     {
-        ErlType et = msg.getValue("msg") as ErlType;
+        ErlType et = msg.getValue("msg");
         // Non-list pushes skip the model update but still raise WishTreeUpdate.
         if (et is ErlArray)
         {
@@ -419,7 +419,7 @@ public class WishTreeNet : GameNetBase
                 {
                     model.PresentDataDic.Clear();
                 }
-                ErlType msgType = kvmsg.getValue("msg") as ErlType;
+                ErlType msgType = kvmsg.getValue("msg");
                 ErlArray rObj = msgType as ErlArray;
                 for (int i = 0; i < rObj.Value.Length; i++)
                 {
@@ -464,7 +464,7 @@ public class WishTreeNet : GameNetBase
             if (kvmsg.Cmd == "r_ok")
             {
                 int left = 0;
-                ErlType type = kvmsg.getValue("msg") as ErlType;
+                ErlType type = kvmsg.getValue("msg");
                 // The whole reply message is the server-wide score as a single value.
                 left = ClassStaticEx.ToInt(type.getValueString());
                 if (call != null)

@@ -47,7 +47,7 @@ public class WishingNet : GameNetBase
     public override void Read(ErlKVMessage _msg)
     {
         base.Read(_msg);
-        ErlType msgType = _msg.getValue("msg") as ErlType;
+        ErlType msgType = _msg.getValue("msg");
         if (this.NetType == WishingNet.MyEnum.Wishing)
         {
             AwardData data = null;

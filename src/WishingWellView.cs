@@ -102,7 +102,7 @@ public class WishingWellView : BaseView
 			GameObject itemClone = NGUITools.AddChild (this.gameObject, _tipItem);
 			if (itemClone != null) {
 				itemClone.SetActive (true);
-				(itemClone.transform.Find ("num").GetComponent<FUILabel> () as UILabel).text = rmb.ToString ();
+				(itemClone.transform.Find ("num").GetComponent<FUILabel> ()).text = rmb.ToString ();
 				
 				TweenPosition tweener = itemClone.AddComponent<TweenPosition> ();
 				tweener.from = new Vector3 (0, 0, 0);

@@ -35,7 +35,7 @@ public class YGSendGiftWidget : BaseViewWidgets
     /// The count label is the only store of the chosen amount, so it is parsed back on every read.
     /// Any other text in the label changes what is sent.
     /// </summary>
-    public int curNum { get { return ((UILabel)lCount).text.ToInt(); } set { ((UILabel)lCount).text = value.ToString(); } }
+    public int curNum { get { return lCount.text.ToInt(); } set { lCount.text = value.ToString(); } }
 
     protected override void Awake()
     {
@@ -93,21 +93,21 @@ public class YGSendGiftWidget : BaseViewWidgets
     }
     public void InitBuddyShow()
     {
-        ((Component)sBuddy).gameObject.SetActive(true);
+        sBuddy.gameObject.SetActive(true);
         tBuddy.gameObject.SetActive(true);
 
-        ((Component)sArmy).gameObject.SetActive(false);
+        sArmy.gameObject.SetActive(false);
         tArmy.gameObject.SetActive(false);
 
         ownNum = YearGiftModel.inst.GetOwnNum(gType);
-        ((UILabel)lHaveCount).text = ownNum.ToString();
+        lHaveCount.text = ownNum.ToString();
         // Starts at 1 when at least one gift is owned, otherwise 0. With 0, the send handler
         // rejects the click.
         if (ownNum>0)
             curNum = 1;
         else
             curNum = 0;
-        tChoose = GetWidgets<PropuScrollList>(((InspectorDictionary)ViewInfo).TransfDic["ScrollList"], tBuddy);
+        tChoose = GetWidgets<PropuScrollList>(ViewInfo.TransfDic["ScrollList"], tBuddy);
         // Sorts the list first so the scroll list shows BuddyInfoSortedList in rule order.
         BuddySystemModel.s_instance.OnSortBuddyListByRule(eBuddySystemType.eBuddyList);
         tChoose.InitShow(BuddySystemModel.s_instance.BuddyInfoSortedList, "");
@@ -116,14 +116,14 @@ public class YGSendGiftWidget : BaseViewWidgets
     }
     public void InitArmyShow()
     {
-        ((Component)sBuddy).gameObject.SetActive(false);
+        sBuddy.gameObject.SetActive(false);
         tBuddy.gameObject.SetActive(false);
 
-        ((Component)sArmy).gameObject.SetActive(true);
+        sArmy.gameObject.SetActive(true);
         tArmy.gameObject.SetActive(true);
 
         ownNum = YearGiftModel.inst.GetOwnNum(gType);
-        ((UILabel)lHaveCount).text = ownNum.ToString();
+        lHaveCount.text = ownNum.ToString();
         if (ownNum > 0)
             curNum = 1;
         else
@@ -140,7 +140,7 @@ public class YGSendGiftWidget : BaseViewWidgets
         // OnClickAddBtn reads defaultBlessCfg, so this must run before the add button is used.
         defaultBlessCfg = GameConfig.get<YGSendDefaultConfig>("1");
         iBless.value = defaultBlessCfg.defContent;
-        ((UILabel)iBlessContent).text = defaultBlessCfg.defContent;
+        iBlessContent.text = defaultBlessCfg.defContent;
         // For zh_TW, zh_CN and pt the limit is count characters, and for other languages it is
         // count*2. For example, count 20 allows 20 or 40 characters.
         if(Main.inst.LangType == Lang.EType.TW || Main.inst.LangType == Lang.EType.zh || Main.inst.LangType == Lang.EType.pt)
@@ -158,7 +158,7 @@ public class YGSendGiftWidget : BaseViewWidgets
     }
     private void ChangeBlessHintLeng()
     {
-        ((UILabel)lInputLimitHint).text = Lang.get("YG_bless_input_limit_hint", new object[] { (iBless.characterLimit - iBless.value.Length).ToString() });
+        lInputLimitHint.text = Lang.get("YG_bless_input_limit_hint", new object[] { (iBless.characterLimit - iBless.value.Length).ToString() });
     }
     private void OnClickSendBtn(GameObject arg0)
     {

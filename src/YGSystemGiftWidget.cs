@@ -63,7 +63,7 @@ public class YGSystemGiftWidget : BaseViewWidgets
         else
         {
             mText.SetActive(true);
-            ((UILabel)lExplain).text =YearGiftModel.inst.explain;
+            lExplain.text =YearGiftModel.inst.explain;
         }
 
         if (YearGiftModel.inst.explain.Equals("none"))
@@ -73,7 +73,7 @@ public class YGSystemGiftWidget : BaseViewWidgets
         else
         {
             (lHint.transform.parent).gameObject.SetActive(true);
-            ((UILabel)lHint).text = YearGiftModel.inst.hint;
+            lHint.text = YearGiftModel.inst.hint;
         }
         AdjustSystemGiftShow();
     }
@@ -190,7 +190,7 @@ public class YGSystemGiftWidget : BaseViewWidgets
 
     private void SurplusTimeCallBack(long time)
     {
-        ((UILabel)lLeftTime).text = Lang.get("YG_time", new object[] { GetFormat(time / 60 / 60), GetFormat(time / 60 % 60), GetFormat(time % 60) });
+        lLeftTime.text = Lang.get("YG_time", new object[] { GetFormat(time / 60 / 60), GetFormat(time / 60 % 60), GetFormat(time % 60) });
     }
     private string GetFormat(long v)
     {

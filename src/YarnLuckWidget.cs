@@ -270,7 +270,7 @@ public class YarnLuckWidget : BaseViewWidgets {
             // Awards are credited locally as the list is built, so calling SetAwardList twice
             // would credit them twice.
             AwardToPlayer(list[i]);
-            item = GetWidgets<CommonItem>(((InspectorDictionary)RootView.ViewInfo).TransfDic["item"], mTable.transform);
+            item = GetWidgets<CommonItem>(RootView.ViewInfo.TransfDic["item"], mTable.transform);
             ItemUtils.LoadAwardItem(item, list[i], new GeneralCommonInfo {C_IsClick = true, C_Scroll = true });
         }
         mTable.Reposition();

@@ -75,12 +75,12 @@ public class YarnMapController : MonoBehaviour {
         // On screens narrower than 2.78:1, fov and the child's scale grow by the shortfall. For
         // example, at 16:9 the factor is 2.78-1.78=1.0, so they stay as they are. Max caps it at
         // no less than 1.
-        float x = 2.7777777f - (float)Screen.width / (float)Screen.height;
+        float x = 2.7777777f - Screen.width / (float)Screen.height;
         float time = Mathf.Max(1, x);
         mCamera3d.fieldOfView *= time;
         mCamera3d.transform.GetChild(0).localScale *= time;
 
-        mDiceCame.aspect = (float)Screen.width / (float)Screen.height;
+        mDiceCame.aspect = Screen.width / (float)Screen.height;
 
         mModel = MissYarnModel.inst;
         mView = BaseView.getView<MissYarnView>();

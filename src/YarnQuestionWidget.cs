@@ -243,7 +243,7 @@ public class YarnQuestionWidget:BaseViewWidgets{
                     List<AwardData> list = mEvent.GetAwards();
                     if (list != null && list.Count > 0)
                     {
-                        YarnTipsAwardWidget widget = GetWidgets<YarnTipsAwardWidget>(((InspectorDictionary)ViewInfo).TransfDic["award"],mTrans.parent);
+                        YarnTipsAwardWidget widget = GetWidgets<YarnTipsAwardWidget>(ViewInfo.TransfDic["award"],mTrans.parent);
                         widget.UpdateView(Lang.get("MissYarn_Hint_41"), list, delegate {
                             SetQuestion();
                             mClose = false;

@@ -78,7 +78,7 @@ public class YarnRankChildMove : BaseViewWidgets {
     void ShowAwards()
     {
         Utils.clearChild(mGrid.transform);
-        Transform trans = ((InspectorDictionary)RootView.ViewInfo).TransfDic["item"];
+        Transform trans = RootView.ViewInfo.TransfDic["item"];
         for (int i = 0; i < mData.getList.Count; i++)
         {
             CommonItem Item = GetWidgets<CommonItem>(trans,mGrid.transform);

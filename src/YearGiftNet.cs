@@ -312,7 +312,7 @@ class YearGiftNet : GameNetBase
         {
             if (ret.Cmd == "r_ok")
             {
-                ErlType reply = (ErlType)ret.getValue("msg");
+                ErlType reply = ret.getValue("msg");
                 if (reply is ErlString)
                 {
                     string result = reply.getValueString();
@@ -357,7 +357,7 @@ class YearGiftNet : GameNetBase
         {
             if (ret.Cmd == "r_ok")
             {
-                ErlType type = (ErlType)ret.getValue("msg");
+                ErlType type = ret.getValue("msg");
                 if (type is ErlString)
                 {
                     string result = type.getValueString();
@@ -388,7 +388,7 @@ class YearGiftNet : GameNetBase
         {
             if (ret.Cmd == "r_ok")
             {
-                ErlType type = (ErlType)ret.getValue("msg");
+                ErlType type = ret.getValue("msg");
                 if (type is ErlString)
                 {
                     string result = type.getValueString();
@@ -425,7 +425,7 @@ class YearGiftNet : GameNetBase
         {
             if (ret.Cmd == "r_ok")
             {
-                ErlType type = (ErlType)ret.getValue("msg");
+                ErlType type = ret.getValue("msg");
                 if (type is ErlString)
                 {
                     string result = type.getValueString();
@@ -483,7 +483,7 @@ class YearGiftNet : GameNetBase
         {
             if (ret.Cmd == "r_ok")
             {
-                ErlType type = (ErlType)ret.getValue("msg");
+                ErlType type = ret.getValue("msg");
                 if (type is ErlString)
                 {
                     string result = type.getValueString();
@@ -552,7 +552,7 @@ class YearGiftNet : GameNetBase
                 replied();
             if (ret.Cmd == "r_ok")
             {
-                ErlType type = (ErlType)ret.getValue("msg");
+                ErlType type = ret.getValue("msg");
                 if (type is ErlString)
                 {
                     ParseError(type.getValueString());
@@ -602,7 +602,7 @@ class YearGiftNet : GameNetBase
         {
             if (ret.Cmd == "r_ok")
             {
-                ErlType type = (ErlType)ret.getValue("msg");
+                ErlType type = ret.getValue("msg");
                 if (type is ErlString)
                 {
                     ParseError(type.getValueString());
@@ -653,7 +653,7 @@ class YearGiftNet : GameNetBase
         {
             if (ret.Cmd == "r_ok")
             {
-                ErlType type = (ErlType)ret.getValue("msg");
+                ErlType type = ret.getValue("msg");
                 if (type is ErlString)
                 {
                     ParseError(type.getValueString());
@@ -702,7 +702,7 @@ class YearGiftNet : GameNetBase
         {
             if (ret.Cmd == "r_ok")
             {
-                ErlType type = (ErlType)ret.getValue("msg");
+                ErlType type = ret.getValue("msg");
                 if (type is ErlString)
                 {
                     ParseError(type.getValueString());

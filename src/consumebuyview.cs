@@ -29,7 +29,7 @@ public class ConsumeBuyView : BaseViewWidgets
 		// The row template stays hidden, and only its clones are activated.
 		mItem.SetActive (false);
 
-		mAwardItem = ((InspectorDictionary)this.RootView.ViewInfo).TransfDic ["Item"];
+		mAwardItem = this.RootView.ViewInfo.TransfDic ["Item"];
 
 		title = Utils.FindObj<FUITexture> (transform, "Title");
 		titleBg = Utils.FindObj<FUITexture> (transform, "Title/bg");
@@ -228,7 +228,7 @@ public class ConsumeBuyView : BaseViewWidgets
 					{
 						return;
 					}
-					CommonGetAwardView award = GetWidgets<CommonGetAwardView>(((InspectorDictionary)this.ParentView.ViewInfo).TransfDic["GetAwardView"], this.transform);
+					CommonGetAwardView award = GetWidgets<CommonGetAwardView>(this.ParentView.ViewInfo.TransfDic["GetAwardView"], this.transform);
 					// The list is rebuilt from fresh data only after the award view's callback
 					// runs.
 					award.ShowAwards(awards, () => {
