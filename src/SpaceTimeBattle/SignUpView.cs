@@ -63,7 +63,7 @@ namespace SpaceTimeBattle
             UI_SiginUp.OnClickCallback = OnClickSignUp;
             UI_CloseBtn.OnClickCallback = OnClickClose;
             // Paired with the remove in OnDisable.
-            GlobalEvent.add((System.Enum)eEventName.SpaceTimeBattleTypeChage, NotSignButOver, false);
+            GlobalEvent.add(eEventName.SpaceTimeBattleTypeChage, NotSignButOver, false);
         }
         /// <summary>
         /// 流程
@@ -256,13 +256,13 @@ namespace SpaceTimeBattle
         private void NotSignButOver(params object[] args)
         {
             // Shows the tip first, then closes the whole full-screen view.
-            GlobalEvent.dispatch((System.Enum)eEventName.SmallTipsShow, Lang.get("SpaceTimeBattle_SiginUpTips"));
+            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("SpaceTimeBattle_SiginUpTips"));
             RootView.CloseAndDispatchFullView();
         }
         protected override void OnDisable()
         {
             base.OnDisable();
-            GlobalEvent.remove((System.Enum)eEventName.SpaceTimeBattleTypeChage, NotSignButOver);
+            GlobalEvent.remove(eEventName.SpaceTimeBattleTypeChage, NotSignButOver);
         }
         #endregion
     }

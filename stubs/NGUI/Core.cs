@@ -147,7 +147,7 @@ public static class NGUITools
     }
     public static GameObject AddChild(GameObject parent, GameObject prefab)
     {
-        var go = (GameObject)Object.Instantiate(prefab);
+        var go = Object.Instantiate(prefab);
         Attach(parent, go);
         return go;
     }

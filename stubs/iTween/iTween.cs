@@ -215,7 +215,7 @@ public class iTween : MonoBehaviour
                 if (colorTarget != null) colorProp.SetValue(colorTarget, Color.Lerp(c0, c1, e));
                 break;
             case Kind.Value:
-                object val = valueIsColor ? (object)Color.Lerp(c0, c1, e) : valueIsVector ? (object)Vector3.LerpUnclamped(v0, v1, e) : v0.x + (v1.x - v0.x) * e;
+                object val = valueIsColor ? Color.Lerp(c0, c1, e) : valueIsVector ? Vector3.LerpUnclamped(v0, v1, e) : v0.x + (v1.x - v0.x) * e;
                 Callback("onupdate", "onupdatetarget", null, val);
                 if (args["f_onupdate"] is Delegate fu) InvokeDelegate(fu, val);
                 break;
