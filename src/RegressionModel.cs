@@ -232,19 +232,19 @@ public class RegressionModel : BaseModel,IIconTips
                         RegressionDisSevenDayConfig cfg = val.Value as RegressionDisSevenDayConfig;
                         
                         //第一个商品
-                        var obj1 = new RegressionDisSevenGoodsData(cfg, cfg.FirstGoodsInfo, cfg.FirstGoods);
+                        var firstGoods = new RegressionDisSevenGoodsData(cfg, cfg.FirstGoodsInfo, cfg.FirstGoods);
                         // The key joins dayIndex and index with no separator, so pairs such as 1
                         // and 12 versus 11 and 2 both give "112", and Add throws on the duplicate.
-                        sevenDayData.list.Add(obj1.dayIndex + "" + obj1.index, obj1);
+                        sevenDayData.list.Add(firstGoods.dayIndex + "" + firstGoods.index, firstGoods);
                         
                         //第二个商品
-                        var obj2 = new RegressionDisSevenGoodsData(cfg, cfg.SecondGoodsInfo, cfg.SecondGoods);
-                        sevenDayData.list.Add(obj2.dayIndex + "" + obj2.index, obj2);
+                        var secondGoods = new RegressionDisSevenGoodsData(cfg, cfg.SecondGoodsInfo, cfg.SecondGoods);
+                        sevenDayData.list.Add(secondGoods.dayIndex + "" + secondGoods.index, secondGoods);
                         
                         //记录
                         var temp = new List<string>();
-                        temp.Add(obj1.index.ToString());
-                        temp.Add(obj2.index.ToString());
+                        temp.Add(firstGoods.index.ToString());
+                        temp.Add(secondGoods.index.ToString());
                         sevenDayData.keyList.Add(cfg.DayIndex, temp);
                     }
 
