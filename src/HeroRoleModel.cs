@@ -527,12 +527,12 @@ public class HeroRoleModel : BaseModel, IIconTips
         bool isCanUpStage = false;
         mFightItemList.Clear();
         mFightItemList = BagModel.inst.GetItemsByType(ItemType.Consume, ItemChildType.ExpLiquid);
-        for (int num = 0; num < mFightItemList.Count; num++)
+        for (int i = 0; i < mFightItemList.Count; i++)
         {
-            if (!(mFightItemList[num].count > 0))
+            if (!(mFightItemList[i].count > 0))
             {
-                mFightItemList.RemoveAt(num);
-                num = 0;
+                mFightItemList.RemoveAt(i);
+                i = 0;
             }
         }
         if (!(mFightItemList.Count > 0))
