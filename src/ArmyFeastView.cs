@@ -193,14 +193,14 @@ public class ArmyFeastView : BaseView
         SetMyRollShow();
         var data = model.AllTableData;
         GameUtils.TransfClearChilds(UI_BgRoot);
-        // Each background segment holds two tables, so num is count/2 rounded up. For example, 5
-        // tables give num = 3. An empty list still gets one segment.
-        int num = (data.Count%2 > 0) ? (data.Count/2 + 1) : (data.Count/2);
-        if (num <= 0) num = 1;
+        // Each background segment holds two tables, so segmentCount is count/2 rounded up. For example, 5
+        // tables give segmentCount = 3. An empty list still gets one segment.
+        int segmentCount = (data.Count%2 > 0) ? (data.Count/2 + 1) : (data.Count/2);
+        if (segmentCount <= 0) segmentCount = 1;
         // Adds one extra segment on each side: the first starts at -1280*v and the rest follow at
-        // 1279*v steps. For example, num = 3 builds 5 segments. The 1-unit overlap between
+        // 1279*v steps. For example, segmentCount = 3 builds 5 segments. The 1-unit overlap between
         // segments is intentional.
-        for (int i = 0; i < num+2; i++)
+        for (int i = 0; i < segmentCount+2; i++)
         {
             GameObject go = GameUtils.AddChild(UI_BgTex, UI_BgRoot);
             go.SetActive(true);
@@ -211,7 +211,7 @@ public class ArmyFeastView : BaseView
         // Ten walk spots per segment, 128*v apart, starting at -575*v. Each spot's name is its
         // 1-based index, which ClickMap parses back with ToInt. That index is compared with
         // posIndex, which starts at 5.
-        for (int i = 0; i < num*10; i++)
+        for (int i = 0; i < segmentCount*10; i++)
         {
             var go = GameUtils.AddChild(UI_PosItem, UI_PosRoot);
             go.SetActive(true);
