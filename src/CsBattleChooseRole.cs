@@ -259,9 +259,9 @@ public class CsBattleChooseRole : ChooseTeamBase
     /// </summary>
     string GetMyTeam()
     {
-        int num = CacheTeam.Length;
+        int teamCount = CacheTeam.Length;
         StringBuilder myTeam = new StringBuilder();
-        for (int lst = 0; lst < num; lst++)
+        for (int lst = 0; lst < teamCount; lst++)
         {
             List<string> tempTeam = CacheTeam[lst];
             for (int i = 0; i < tempTeam.Count; i++)
