@@ -142,8 +142,7 @@ internal class AnniversaryGiftNet : GameNetBase
             cfgData.canGetCountLimit = data.Value[idx++].getValueString().ToInt();
             cfgData.haveSendCount = data.Value[idx++].getValueString().ToInt();
             cfgData.haveGetCount = data.Value[idx++].getValueString().ToInt();
-            ErlArray temp2 = (ErlArray)data.Value[idx++];
-            cfgData.perGiftConsumeProps = ParseAwards(temp2);
+            cfgData.perGiftConsumeProps = ParseAwards((ErlArray)data.Value[idx++]);
 
             list.Add(cfgData);
         }
@@ -498,8 +497,8 @@ internal class AnniversaryGiftNet : GameNetBase
                     if (errNotMAx.Equals("not_max"))
                     {
                         //皇品庆典周年红包 赠送次数不足
-                        int num1 = arr.Value[1].getValueString().ToInt();
-                        GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("YearGift11",num1.ToString()));
+                        int friendCanTake = arr.Value[1].getValueString().ToInt();
+                        GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("YearGift11",friendCanTake.ToString()));
                     }
                     else
                     {
@@ -543,14 +542,14 @@ internal class AnniversaryGiftNet : GameNetBase
                     if (call != null)
                     {
                         ErlArray arr = (ErlArray)result;
-                        int value1 = arr.Value[0].getValueString().ToInt();
-                        AnniversaryGiftModel.inst.haveGetCount += value1;
+                        int getCount = arr.Value[0].getValueString().ToInt();
+                        AnniversaryGiftModel.inst.haveGetCount += getCount;
                         //刷新红点
                         if (AnniversaryGiftModel.inst.CheckAwardCanGet())
                             GlobalEvent.dispatch(eEventName.AnniversaryGiftRefreshAwardRed);//刷新贡献度奖励红点
-                        string value2 = arr.Value[1].getValueString();//领取的红包sid
-                        List<AwardData> value3 = ParseAwards((ErlArray)arr.Value[2]);
-                        call(value1, value2, value3);
+                        string packetSid = arr.Value[1].getValueString();//领取的红包sid
+                        List<AwardData> awards = ParseAwards((ErlArray)arr.Value[2]);
+                        call(getCount, packetSid, awards);
                     }
                 }
                 else
@@ -589,18 +588,18 @@ internal class AnniversaryGiftNet : GameNetBase
                         if (call != null)
                         {
                             ErlArray arr = (ErlArray)result;
-                            int value1 = arr.Value[0].getValueString().ToInt();
-                            string value2 = arr.Value[1].getValueString();//领取的红包sid
-                            AnniversaryGiftModel.inst.haveGetCount += value1;
+                            int getCount = arr.Value[0].getValueString().ToInt();
+                            string packetSid = arr.Value[1].getValueString();//领取的红包sid
+                            AnniversaryGiftModel.inst.haveGetCount += getCount;
                             // Guild claims also add to the stage's own claimed count, so the stage
                             // passed in is changed in place. The friend claim below does not do
                             // this.
-                            stage.haveGetCount += value1;
+                            stage.haveGetCount += getCount;
                             //刷新红点
                             if (AnniversaryGiftModel.inst.CheckAwardCanGet())
                                 GlobalEvent.dispatch(eEventName.AnniversaryGiftRefreshAwardRed);//刷新贡献度奖励红点
-                            List<AwardData> value3 = ParseAwards((ErlArray)arr.Value[2]);
-                            call(value1, value2, value3);
+                            List<AwardData> awards = ParseAwards((ErlArray)arr.Value[2]);
+                            call(getCount, packetSid, awards);
                         }
                     }
                     else
@@ -641,14 +640,14 @@ internal class AnniversaryGiftNet : GameNetBase
                     if (call != null)
                     {
                         ErlArray arr = (ErlArray)result;
-                        int value1 = arr.Value[0].getValueString().ToInt();
-                        AnniversaryGiftModel.inst.haveGetCount += value1;
+                        int getCount = arr.Value[0].getValueString().ToInt();
+                        AnniversaryGiftModel.inst.haveGetCount += getCount;
                         //刷新红点
                         if (AnniversaryGiftModel.inst.CheckAwardCanGet())
                             GlobalEvent.dispatch(eEventName.AnniversaryGiftRefreshAwardRed);//刷新贡献度奖励红点
-                        string value2 = arr.Value[1].getValueString();//领取的红包sid
-                        List<AwardData> value3 = ParseAwards((ErlArray)arr.Value[2]);
-                        call(value1, value2, value3);
+                        string packetSid = arr.Value[1].getValueString();//领取的红包sid
+                        List<AwardData> awards = ParseAwards((ErlArray)arr.Value[2]);
+                        call(getCount, packetSid, awards);
                     }
                 }
                 else
@@ -685,13 +684,13 @@ internal class AnniversaryGiftNet : GameNetBase
                     if (call != null)
                     {
                         ErlArray arr = (ErlArray)result;
-                        int value1 = arr.Value[0].getValueString().ToInt();
-                        AnniversaryGiftModel.inst.haveGetCount += value1;
+                        int getCount = arr.Value[0].getValueString().ToInt();
+                        AnniversaryGiftModel.inst.haveGetCount += getCount;
                         //刷新红点
                         if (AnniversaryGiftModel.inst.CheckAwardCanGet())
                             GlobalEvent.dispatch(eEventName.AnniversaryGiftRefreshAwardRed);//刷新贡献度奖励红点
-                        List<AwardData> value2 = ParseAwards((ErlArray)arr.Value[2]);
-                        call(value1, value2);
+                        List<AwardData> awards = ParseAwards((ErlArray)arr.Value[2]);
+                        call(getCount, awards);
                     }
                 }
                 else
