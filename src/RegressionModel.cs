@@ -382,8 +382,8 @@ public class RegressionModel : BaseModel,IIconTips
                     // An item counts as available once its dayIndex has been reached and it still
                     // has purchases left.
                     int serverTime = STime.GetNowOffestDay(item.StartTime);
-                    var data6 = item.Obj as RegressionDisSevenDayData;
-                    foreach (var pair in data6.list)
+                    var sevenDayData = item.Obj as RegressionDisSevenDayData;
+                    foreach (var pair in sevenDayData.list)
                     {
                         if (pair.Value.dayIndex <= serverTime && pair.Value.sumCount > pair.Value.purchasedCount)
                         {
@@ -400,12 +400,12 @@ public class RegressionModel : BaseModel,IIconTips
                     break;
 
                 case "active_total_cash"://累充返利
-                    RegressionTotalCashData data1 = item.Obj as RegressionTotalCashData;
-                    int count = data1.TotalCashDatas.Count;
+                    RegressionTotalCashData totalCashData = item.Obj as RegressionTotalCashData;
+                    int count = totalCashData.TotalCashDatas.Count;
                     for (int j = 0; j < count; j++)
                     {
-                        if (data1.TotalCashDatas[j].currentCash >= data1.TotalCashDatas[j].rmb &&
-                            !data1.TotalCashDatas[j].isReward)
+                        if (totalCashData.TotalCashDatas[j].currentCash >= totalCashData.TotalCashDatas[j].rmb &&
+                            !totalCashData.TotalCashDatas[j].isReward)
                         {
                             value = true;
                             break;
