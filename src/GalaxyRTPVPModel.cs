@@ -117,8 +117,8 @@ public class GalaxyRTPVPModel : BaseModel
     public bool CheckFightTime(bool isfalse = true)
     {
         int week = STime.OnGetDayOfWeek();
-        long now = STime.getNowDateTime().Hour;
-        long now2 = STime.getNowDateTime().Minute;
+        long hour = STime.getNowDateTime().Hour;
+        long minute = STime.getNowDateTime().Minute;
         string[] times = (GameConfig.get<GalaxyRTPVPConfig>("1").other).Split('|');
         for (int i = 0; i < times.Length; i++)
         {
@@ -126,11 +126,11 @@ public class GalaxyRTPVPModel : BaseModel
             // Each entry of config "1" has the form "weekFrom+weekTo+hourFrom+hourTo", and entries
             // are split by '|'. The match is inclusive on weekday and hour. For example, with
             // "1+5+20+21" a Wednesday at 21:30 matches the hour range.
-            if (ClassStaticEx.ToInt(t[0]) <= week && ClassStaticEx.ToInt(t[1]) >= week && ClassStaticEx.ToInt(t[2]) <= now && ClassStaticEx.ToInt(t[3]) >= now)
+            if (ClassStaticEx.ToInt(t[0]) <= week && ClassStaticEx.ToInt(t[1]) >= week && ClassStaticEx.ToInt(t[2]) <= hour && ClassStaticEx.ToInt(t[3]) >= hour)
             {
                 // With isfalse, the end hour counts only at minute 0. So 21:00 passes and 21:30
                 // fails, which makes hourTo work as an exclusive end time.
-                if (isfalse && ClassStaticEx.ToInt(t[3]) == now && now2 > 0)
+                if (isfalse && ClassStaticEx.ToInt(t[3]) == hour && minute > 0)
                     return false;
                 else
                     return true;
