@@ -130,13 +130,13 @@ public class StolelPracticeView : BaseView {
             handle.Finish();
         });
 
-        var handle01 = mCombiner.CreateAsyncHandle();
+        var bgHandle = mCombiner.CreateAsyncHandle();
         find<FUITexture>(root, "bg").load("BgTexture/bg_arena", delegate {
                                            // The load callback can arrive after this view is
                                            // destroyed, so the handle is only finished while the
                                            // view still exists.
                                            if (this != null)
-                                               handle01.Finish();
+                                               bgHandle.Finish();
                                        });
     }
 
