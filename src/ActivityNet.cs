@@ -1042,7 +1042,7 @@ public class ActivityNet : GameNetBase
     private List<FightValueRewardData> ReadFightValueMessage(ErlArray arr)
     {
         ErlInt erl;
-        ErlList list;
+        ErlList conditionList;
         ErlArray giveArr;
         ErlArray alreadyGets;
         #region 获取已领取的信息
@@ -1068,9 +1068,9 @@ public class ActivityNet : GameNetBase
             erl = rowArr.Value[0] as ErlInt;
             fvrd.id = erl.Value;
 
-            list = rowArr.Value[1] as ErlList;
+            conditionList = rowArr.Value[1] as ErlList;
             // The power threshold is the second value of the first condition only.
-            giveArr = list.Value[0] as ErlArray;
+            giveArr = conditionList.Value[0] as ErlArray;
             erl = giveArr.Value[1] as ErlInt;
             fvrd.fightValue = erl.Value;
 
@@ -1095,7 +1095,7 @@ public class ActivityNet : GameNetBase
     private SEveryDayRecharge ReadEveryDayRecharge(ErlArray erlArr)
     {
         EDReChargeData ecData;
-        ErlArray arr, array, array2, array3;
+        ErlArray arr, array, array2, awardArr;
 
         SEveryDayRecharge everyDayRecharge = new SEveryDayRecharge();
 
@@ -1170,13 +1170,13 @@ public class ActivityNet : GameNetBase
             array2 = array.Value[3] as ErlArray;
             for (int j = 0; j < array2.Value.Length; j++)
             {
-                array3 = array2.Value[j] as ErlArray;
+                awardArr = array2.Value[j] as ErlArray;
                 // With a positive choice count the row's awards are selectable; otherwise they are
                 // given outright.
                 if (giveResult > 0)
-                    ecData.selectRewardList.Add(readAward(array3));
+                    ecData.selectRewardList.Add(readAward(awardArr));
                 else
-                    ecData.giveRewardList.Add(readAward(array3));
+                    ecData.giveRewardList.Add(readAward(awardArr));
             }
             if (!isEDExist) everyDayRecharge.dayDataList.Add(ecData);
         }
@@ -1231,19 +1231,19 @@ public class ActivityNet : GameNetBase
     /// <returns></returns>
     private BetterList<OnceReChargeData> readOnceReCharget(ErlArray erlArr, out bool isGet)
     {
-        ErlArray array;
+        ErlArray recordsArr;
         // isGet starts false and becomes true only when some tier is claimable.
         isGet = false;
-        array = erlArr.Value[1] as ErlArray;
+        recordsArr = erlArr.Value[1] as ErlArray;
         MyList<OnceReChargeData> uList = new MyList<OnceReChargeData>();
         OnceReChargeData onceData;
-        for (int i = 0; i < array.Value.Length; i++)
+        for (int i = 0; i < recordsArr.Value.Length; i++)
         {
-            ErlArray array2 = array.Value[i] as ErlArray;
+            ErlArray recordArr = recordsArr.Value[i] as ErlArray;
             onceData = new OnceReChargeData();
-            onceData.id = Utils.StrToInt(array2.Value[0].getValueString());
-            onceData.buyNum = Utils.StrToInt(array2.Value[1].getValueString());
-            onceData.getNum = Utils.StrToInt(array2.Value[2].getValueString());
+            onceData.id = Utils.StrToInt(recordArr.Value[0].getValueString());
+            onceData.buyNum = Utils.StrToInt(recordArr.Value[1].getValueString());
+            onceData.getNum = Utils.StrToInt(recordArr.Value[2].getValueString());
             uList.Add(onceData);
         }
 
@@ -1252,11 +1252,11 @@ public class ActivityNet : GameNetBase
         BetterList<OnceReChargeData> oList = new BetterList<OnceReChargeData>();
         for (int n = 0; n < erlArr2.Value.Length; n++)
         {
-            ErlArray array2 = erlArr2.Value[n] as ErlArray;
+            ErlArray tierArr = erlArr2.Value[n] as ErlArray;
             onceData = new OnceReChargeData();
-            onceData.id = Utils.StrToInt(array2.Value[0].getValueString());
-            onceData.maxNum = Utils.StrToInt(array2.Value[1].getValueString());
-            onceData.awardArr = readAwardArr(array2.Value[2] as ErlArray);
+            onceData.id = Utils.StrToInt(tierArr.Value[0].getValueString());
+            onceData.maxNum = Utils.StrToInt(tierArr.Value[1].getValueString());
+            onceData.awardArr = readAwardArr(tierArr.Value[2] as ErlArray);
 
             OnceReChargeData onceData2 = uList.Find(p => p.id == onceData.id);
             if (onceData2 != null)
@@ -1293,15 +1293,15 @@ public class ActivityNet : GameNetBase
     /// <returns></returns>
     private BetterList<AddUpConsumeData> readAddUpConsume(ErlArray erlArr, out bool isGet)
     {
-        ErlArray array;
+        ErlArray playerArr;
         isGet = false;
-        array = erlArr.Value[1] as ErlArray;
-        ErlArray array3 = array.Value[0] as ErlArray;
-        int nowNum = Utils.StrToInt(array.Value[1].getValueString());
+        playerArr = erlArr.Value[1] as ErlArray;
+        ErlArray gotIdsArr = playerArr.Value[0] as ErlArray;
+        int nowNum = Utils.StrToInt(playerArr.Value[1].getValueString());
         MyList<int> uList = new MyList<int>();
-        for (int i = 0; i < array3.Value.Length; i++)
+        for (int i = 0; i < gotIdsArr.Value.Length; i++)
         {
-            uList.Add(Utils.StrToInt(array3.Value[i].getValueString()));
+            uList.Add(Utils.StrToInt(gotIdsArr.Value[i].getValueString()));
         }
 
         ErlArray erlArr2 = erlArr.Value[0] as ErlArray;
@@ -1310,12 +1310,12 @@ public class ActivityNet : GameNetBase
         AddUpConsumeData addData;
         for (int n = 0; n < erlArr2.Value.Length; n++)
         {
-            ErlArray array2 = erlArr2.Value[n] as ErlArray;
+            ErlArray tierArr = erlArr2.Value[n] as ErlArray;
             addData = new AddUpConsumeData();
-            addData.id = Utils.StrToInt(array2.Value[0].getValueString());
+            addData.id = Utils.StrToInt(tierArr.Value[0].getValueString());
             addData.maxPlan = addData.id;
             addData.nowPlan = nowNum;
-            ErlArray tArr = array2.Value[1] as ErlArray;
+            ErlArray tArr = tierArr.Value[1] as ErlArray;
             addData.awardArr = readAwardArr(tArr);
             // The claimed lookup treats a result of 0 as not found, so claimed ids must be
             // non-zero to be marked as claimed.
@@ -1354,23 +1354,23 @@ public class ActivityNet : GameNetBase
         Dictionary<int, int> hadExChangeDic = new Dictionary<int, int>();
         for (int i = 0; i < array.Value.Length; i++)
         {
-            ErlArray array2 = array.Value[i] as ErlArray;
+            ErlArray exChangedArr = array.Value[i] as ErlArray;
             // Exchange ids must be unique in the player record; Dictionary.Add throws on a repeat.
-            hadExChangeDic.Add(Utils.StrToInt(array2.Value[0].getValueString()), Utils.StrToInt(array2.Value[1].getValueString()));
+            hadExChangeDic.Add(Utils.StrToInt(exChangedArr.Value[0].getValueString()), Utils.StrToInt(exChangedArr.Value[1].getValueString()));
         }
 
 
         now.restTime = 0;
         now.restDateTime = STime.getNowDateTime();
-        ErlArray array4 = (erlArr.Value[0] as ErlArray).Value[6] as ErlArray;
+        ErlArray timeArr = (erlArr.Value[0] as ErlArray).Value[6] as ErlArray;
         #region actData
-        if ((array4.Value[0] as ErlInt).Value == 3)
+        if ((timeArr.Value[0] as ErlInt).Value == 3)
         {
-            now.startTime = (array4.Value[1] as ErlInt).Value;
-            now.operationTime = (array4.Value[2] as ErlInt).Value;
-            now.getTime = (array4.Value[3] as ErlInt).Value;
-            now.getResultTime = (array4.Value[4] as ErlInt).Value;
-            now.restTime = (array4.Value[5] as ErlInt).Value;
+            now.startTime = (timeArr.Value[1] as ErlInt).Value;
+            now.operationTime = (timeArr.Value[2] as ErlInt).Value;
+            now.getTime = (timeArr.Value[3] as ErlInt).Value;
+            now.getResultTime = (timeArr.Value[4] as ErlInt).Value;
+            now.restTime = (timeArr.Value[5] as ErlInt).Value;
             now.restDateTime = now.restDateTime.AddSeconds(now.restTime);
         }
         #endregion
@@ -1380,15 +1380,15 @@ public class ActivityNet : GameNetBase
         ActivityExChangeData eData = new ActivityExChangeData();
         for (int p = 0; p < erlArr.Value.Length; p++)
         {
-            ErlArray array2 = erlArr.Value[p] as ErlArray;
+            ErlArray exChangeArr = erlArr.Value[p] as ErlArray;
             eData = new ActivityExChangeData();
-            eData.id = Utils.StrToInt(array2.Value[0].getValueString());
-            ErlArray array3 = array2.Value[1] as ErlArray;
+            eData.id = Utils.StrToInt(exChangeArr.Value[0].getValueString());
+            ErlArray needArr = exChangeArr.Value[1] as ErlArray;
             BetterList<AwardData> needList = new BetterList<AwardData>();
             int exChanged;
-            for (int i = 0; i < array3.Value.Length; i++)
+            for (int i = 0; i < needArr.Value.Length; i++)
             {
-                array = array3.Value[i] as ErlArray;
+                array = needArr.Value[i] as ErlArray;
                 // Only atom-keyed cost entries are read. "times" sets the exchange limit, "vip"
                 // sets the required level, and any other atom is a cost item.
                 if (array.Value[0] is ErlAtom)
@@ -1409,8 +1409,8 @@ public class ActivityNet : GameNetBase
                 }
             }
             eData.need = needList.ToArray();
-            eData.exChange = readAwardArr(array2.Value[2] as ErlArray);
-            eData.jump = array2.Value[3].getValueString();
+            eData.exChange = readAwardArr(exChangeArr.Value[2] as ErlArray);
+            eData.jump = exChangeArr.Value[3].getValueString();
             exChanged = 0;
             hadExChangeDic.TryGetValue(eData.id, out exChanged);
             eData.exChangedCount = exChanged;
