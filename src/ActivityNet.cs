@@ -1440,8 +1440,8 @@ public class ActivityNet : GameNetBase
         Dictionary<int, int> hadExChangeDic = new Dictionary<int, int>();
         for (int i = 0; i < array.Value.Length; i++)
         {
-            ErlArray array2 = array.Value[i] as ErlArray;
-            hadExChangeDic.Add(Utils.StrToInt(array2.Value[0].getValueString()), Utils.StrToInt(array2.Value[1].getValueString()));
+            ErlArray exChangedArr = array.Value[i] as ErlArray;
+            hadExChangeDic.Add(Utils.StrToInt(exChangedArr.Value[0].getValueString()), Utils.StrToInt(exChangedArr.Value[1].getValueString()));
         }
         erlArr = erlArr.Value[0] as ErlArray;
         erlArr = erlArr.Value[8] as ErlArray;
@@ -1449,15 +1449,15 @@ public class ActivityNet : GameNetBase
         ActivityExChangeData eData = new ActivityExChangeData();
         for (int p = 0; p < erlArr.Value.Length; p++)
         {
-            ErlArray array2 = erlArr.Value[p] as ErlArray;
+            ErlArray exChangeArr = erlArr.Value[p] as ErlArray;
             eData = new ActivityExChangeData();
-            eData.id = Utils.StrToInt(array2.Value[0].getValueString());
-            ErlArray array3 = array2.Value[1] as ErlArray;
+            eData.id = Utils.StrToInt(exChangeArr.Value[0].getValueString());
+            ErlArray needArr = exChangeArr.Value[1] as ErlArray;
             BetterList<AwardData> needList = new BetterList<AwardData>();
             int exChanged;
-            for (int i = 0; i < array3.Value.Length; i++)
+            for (int i = 0; i < needArr.Value.Length; i++)
             {
-                array = array3.Value[i] as ErlArray;
+                array = needArr.Value[i] as ErlArray;
                 if (array.Value[0] is ErlAtom)
                 {
                     string key = (array.Value[0] as ErlAtom).Value;
@@ -1472,7 +1472,7 @@ public class ActivityNet : GameNetBase
                 }
             }
             eData.need = needList.ToArray();
-            eData.exChange = readAwardArr(array2.Value[2] as ErlArray);
+            eData.exChange = readAwardArr(exChangeArr.Value[2] as ErlArray);
             exChanged = 0;
             hadExChangeDic.TryGetValue(eData.id, out exChanged);
             eData.exChangedCount = exChanged;
@@ -1521,8 +1521,8 @@ public class ActivityNet : GameNetBase
         Dictionary<int, int> hadExChangeDic = new Dictionary<int, int>();
         for (int i = 0; i < array.Value.Length; i++)
         {
-            ErlArray array2 = array.Value[i] as ErlArray;
-            hadExChangeDic.Add(Utils.StrToInt(array2.Value[0].getValueString()), Utils.StrToInt(array2.Value[1].getValueString()));
+            ErlArray exChangedArr = array.Value[i] as ErlArray;
+            hadExChangeDic.Add(Utils.StrToInt(exChangedArr.Value[0].getValueString()), Utils.StrToInt(exChangedArr.Value[1].getValueString()));
         }
 
         erlArr = erlArr.Value[0] as ErlArray;
@@ -1531,15 +1531,15 @@ public class ActivityNet : GameNetBase
         ActivityExChangeData eData = new ActivityExChangeData();
         for (int p = 0; p < erlArr.Value.Length; p++)
         {
-            ErlArray array2 = erlArr.Value[p] as ErlArray;
+            ErlArray exChangeArr = erlArr.Value[p] as ErlArray;
             eData = new ActivityExChangeData();
-            eData.id = Utils.StrToInt(array2.Value[0].getValueString());
-            ErlArray array3 = array2.Value[1] as ErlArray;
+            eData.id = Utils.StrToInt(exChangeArr.Value[0].getValueString());
+            ErlArray needArr = exChangeArr.Value[1] as ErlArray;
             BetterList<AwardData> needList = new BetterList<AwardData>();
             int exChanged;
-            for (int i = 0; i < array3.Value.Length; i++)
+            for (int i = 0; i < needArr.Value.Length; i++)
             {
-                array = array3.Value[i] as ErlArray;
+                array = needArr.Value[i] as ErlArray;
                 if (array.Value[0] is ErlAtom)
                 {
                     string key = (array.Value[0] as ErlAtom).Value;
@@ -1554,12 +1554,12 @@ public class ActivityNet : GameNetBase
                 }
             }
             eData.need = needList.ToArray();
-            eData.exChange = readAwardArr(array2.Value[2] as ErlArray);
+            eData.exChange = readAwardArr(exChangeArr.Value[2] as ErlArray);
             exChanged = 0;
             hadExChangeDic.TryGetValue(eData.id, out exChanged);
             eData.exChangedCount = exChanged;
             eData.surplusCount = eData.exChangeCount - eData.exChangedCount;
-            eData.jump = array2.Value[3].getValueString();
+            eData.jump = exChangeArr.Value[3].getValueString();
             bList.Add(eData);
         }
         bList.Sort((ActivityExChangeData l, ActivityExChangeData r) =>
@@ -1576,7 +1576,7 @@ public class ActivityNet : GameNetBase
     /// <returns></returns>
     private List<ActivityShareData> readActivityShareGift(ErlArray erlArr)
     {
-        ErlArray array = (erlArr.Value[0] as ErlArray).Value[8] as ErlArray;
+        ErlArray shareGiftArr = (erlArr.Value[0] as ErlArray).Value[8] as ErlArray;
         Dictionary<string, bool> giftDic = new Dictionary<string, bool>();
 
         ErlArray array2 = (erlArr.Value[1] as ErlArray).Value[0] as ErlArray;
@@ -1593,19 +1593,19 @@ public class ActivityNet : GameNetBase
 
         List<ActivityShareData> dList = new List<ActivityShareData>();
 
-        for (int i = 0; i < array.Value.Length; i++)
+        for (int i = 0; i < shareGiftArr.Value.Length; i++)
         {
-            array2 = array.Value[i] as ErlArray;
+            array2 = shareGiftArr.Value[i] as ErlArray;
             ActivityShareData actData = new ActivityShareData();
             actData.id = array2.Value[0].getValueString();
             // The needed share count is read from the id field, so ids are the share counts.
             actData.needShareCount = Utils.StrToInt(array2.Value[0].getValueString());
-            ErlArray array3 = array2.Value[2] as ErlArray;
-            int itemLen = array3.Value.Length;
+            ErlArray awardArr = array2.Value[2] as ErlArray;
+            int itemLen = awardArr.Value.Length;
             actData.awards = new List<AwardData>();
             for (int j = 0; j < itemLen; j++)
             {
-                AwardData tAward = new AwardData(array3.Value[j] as ErlArray);
+                AwardData tAward = new AwardData(awardArr.Value[j] as ErlArray);
                 actData.awards.Add(tAward);
             }
             if (giftDic.ContainsKey(actData.id))
@@ -1626,17 +1626,17 @@ public class ActivityNet : GameNetBase
     private BetterList<FightRankData> readActivityRank(ErlArray erlArr)
     {
         BetterList<FightRankData> fightList = new BetterList<FightRankData>();
-        ErlArray array;
+        ErlArray rankArr;
         for (int i = 0; i < erlArr.Value.Length; i++)
         {
-            array = erlArr.Value[i] as ErlArray;
+            rankArr = erlArr.Value[i] as ErlArray;
             FightRankData data = new FightRankData();
-            data.id = Utils.StrToInt(array.Value[0].getValueString());
-            ErlArray conditionArr = array.Value[1] as ErlArray;
-            ErlArray array2 = conditionArr.Value[1] as ErlArray;
-            data.rankStart = Utils.StrToInt(array2.Value[0].getValueString());
-            data.rankEnd = Utils.StrToInt(array2.Value[1].getValueString());
-            data.awards = readAwardArr(array.Value[2] as ErlArray);
+            data.id = Utils.StrToInt(rankArr.Value[0].getValueString());
+            ErlArray conditionArr = rankArr.Value[1] as ErlArray;
+            ErlArray rangeArr = conditionArr.Value[1] as ErlArray;
+            data.rankStart = Utils.StrToInt(rangeArr.Value[0].getValueString());
+            data.rankEnd = Utils.StrToInt(rangeArr.Value[1].getValueString());
+            data.awards = readAwardArr(rankArr.Value[2] as ErlArray);
             fightList.Add(data);
         }
         return fightList;
