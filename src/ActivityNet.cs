@@ -1725,15 +1725,15 @@ public class ActivityNet : GameNetBase
         array = array.Value[1] as ErlArray;
         for (int j = 0; j < array.Value.Length; j++)
         {
-            ErlArray array3 = array.Value[j] as ErlArray;
+            ErlArray collectedArr = array.Value[j] as ErlArray;
             List<string> realList = new List<string>();
-            for (int k = 0; k < array3.Value.Length; k++)
+            for (int k = 0; k < collectedArr.Value.Length; k++)
             {
                 if (k > 0)
                 {
-                    if (array3.Value[k] is ErlArray)
+                    if (collectedArr.Value[k] is ErlArray)
                     {
-                        ErlArray tArr = array3.Value[k] as ErlArray;
+                        ErlArray tArr = collectedArr.Value[k] as ErlArray;
                         for (int h = 0; h < tArr.Value.Length; h++)
                         {
                             realList.Add(tArr.Value[h].getValueString());
@@ -1741,27 +1741,27 @@ public class ActivityNet : GameNetBase
                     }
                     else
                     {
-                        realList.Add(array3.Value[k].getValueString());
+                        realList.Add(collectedArr.Value[k].getValueString());
                     }
                 }
                 else
                 {
-                    ErlArray arr = array3.Value[0] as ErlArray;
+                    ErlArray keyArr = collectedArr.Value[0] as ErlArray;
                     // A description starting with '#' switches to keyed collection mode. The first
                     // field is an array whose second value is stored, and the key is that field's
                     // text with the braces removed. Otherwise the plain text key is used. A
                     // repeated key throws on Add.
-                    if (now.desc[0] == '#' && arr != null)
+                    if (now.desc[0] == '#' && keyArr != null)
                     {
-                        realList.Add(arr.Value[1].getValueString());
-                        string colStr = array3.Value[0].getValueString();
+                        realList.Add(keyArr.Value[1].getValueString());
+                        string colStr = collectedArr.Value[0].getValueString();
                         colStr = colStr.Replace("{", "");
                         colStr = colStr.Replace("}", "");
                         collectDic.Add(colStr, realList);
                     }
                     else
                     {
-                        collectDic.Add(array3.Value[0].getValueString(), realList);
+                        collectDic.Add(collectedArr.Value[0].getValueString(), realList);
                     }
                 }
             }
@@ -1771,16 +1771,16 @@ public class ActivityNet : GameNetBase
         for (int i = 0; i < array.Value.Length; i++)
         {
             CollectActivityData cActData = new CollectActivityData();
-            ErlArray array2 = array.Value[i] as ErlArray;
-            int id = Utils.StrToInt(array2.Value[0].getValueString());
-            ErlArray array3 = array2.Value[1] as ErlArray;
+            ErlArray rowArr = array.Value[i] as ErlArray;
+            int id = Utils.StrToInt(rowArr.Value[0].getValueString());
+            ErlArray conditionsArr = rowArr.Value[1] as ErlArray;
             List<CollectConditionData> conditionDatas = new List<CollectConditionData>();
             ErlArray array4;
             List<AwardData> giveAwards;
 
-            for (int j = 0; j < array3.Value.Length; j++)
+            for (int j = 0; j < conditionsArr.Value.Length; j++)
             {
-                array4 = array3.Value[j] as ErlArray;
+                array4 = conditionsArr.Value[j] as ErlArray;
                 CollectConditionData condition = new CollectConditionData();
                 condition.type = array4.Value[0].getValueString();
                 List<string> strList = new List<string>();
@@ -1838,7 +1838,7 @@ public class ActivityNet : GameNetBase
                 }
                 conditionDatas.Add(condition);
             }
-            array4 = array2.Value[2] as ErlArray;
+            array4 = rowArr.Value[2] as ErlArray;
             giveAwards = new List<AwardData>();
             for (int j = 0; j < array4.Value.Length; j++)
             {
@@ -1849,7 +1849,7 @@ public class ActivityNet : GameNetBase
             cActData.condition = conditionDatas;
             cActData.awards = giveAwards;
             cActData.isGet = alreadyGet.Contains(id.ToString());
-            cActData.jump = array2.Value[3].getValueString();
+            cActData.jump = rowArr.Value[3].getValueString();
             returnList.Add(cActData);
         }
 
