@@ -1865,11 +1865,11 @@ public class ActivityNet : GameNetBase
     {
         List<TotalCashData> returnList = new List<TotalCashData>();
 
-        ErlArray array = erlArr.Value[1] as ErlArray;
+        ErlArray playerArr = erlArr.Value[1] as ErlArray;
         List<string> alreadyGet = new List<string>();
 
-        ErlArray alreadyGets = array.Value[0] as ErlArray;
-        int currentCash = Utils.StrToInt(array.Value[1].getValueString());
+        ErlArray alreadyGets = playerArr.Value[0] as ErlArray;
+        int currentCash = Utils.StrToInt(playerArr.Value[1].getValueString());
 
         if (alreadyGets.Value.Length > 0)
         {
@@ -1880,14 +1880,14 @@ public class ActivityNet : GameNetBase
         }
 
 
-        ErlArray array2 = (erlArr.Value[0] as ErlArray).Value[8] as ErlArray;
-        for (int i = 0; i < array2.Value.Length; i++)
+        ErlArray rowsArr = (erlArr.Value[0] as ErlArray).Value[8] as ErlArray;
+        for (int i = 0; i < rowsArr.Value.Length; i++)
         {
             TotalCashData cashData = null;
-            ErlArray array3 = array2.Value[i] as ErlArray;
+            ErlArray rowArr = rowsArr.Value[i] as ErlArray;
             // 读取需求
             bool isCashExist = false;
-            int cashId = Utils.StrToInt(array3.Value[0].getValueString());
+            int cashId = Utils.StrToInt(rowArr.Value[0].getValueString());
 
             for (int j = 0; j < returnList.Count; j++)
             {
@@ -1902,14 +1902,14 @@ public class ActivityNet : GameNetBase
             // kind.
             if (cashData == null) cashData = new TotalCashData();
             // 读取选择奖励次数
-            int cashResult = Utils.StrToInt(array3.Value[1].getValueString());
+            int cashResult = Utils.StrToInt(rowArr.Value[1].getValueString());
             // A positive choice count makes the awards selectable; otherwise they are fixed
             // awards.
             if (cashResult > 0)
                 cashData.giveNum = cashResult;
 
             // 读取奖励
-            ErlArray giveArr = array3.Value[2] as ErlArray;
+            ErlArray giveArr = rowArr.Value[2] as ErlArray;
             List<AwardData> tList = new List<AwardData>();
             for (int j = 0; j < giveArr.Value.Length; j++)
             {
@@ -1925,7 +1925,7 @@ public class ActivityNet : GameNetBase
             else
                 cashData.awards = tList;
             cashData.isGet = alreadyGet.Contains(cashId.ToString());
-            cashData.jump = array3.Value[3].getValueString();
+            cashData.jump = rowArr.Value[3].getValueString();
             if (!isCashExist)
                 returnList.Add(cashData);
         }
@@ -1937,15 +1937,15 @@ public class ActivityNet : GameNetBase
     {
         now.restTime = 0;
         now.restDateTime = STime.getNowDateTime();
-        ErlArray array = (erlArr.Value[0] as ErlArray).Value[6] as ErlArray;
+        ErlArray timeArr = (erlArr.Value[0] as ErlArray).Value[6] as ErlArray;
         #region actData
-        if ((array.Value[0] as ErlInt).Value == 3)
+        if ((timeArr.Value[0] as ErlInt).Value == 3)
         {
-            now.startTime = (array.Value[1] as ErlInt).Value;
-            now.operationTime = (array.Value[2] as ErlInt).Value;
-            now.getTime = (array.Value[3] as ErlInt).Value;
-            now.getResultTime = (array.Value[4] as ErlInt).Value;
-            now.restTime = (array.Value[5] as ErlInt).Value;
+            now.startTime = (timeArr.Value[1] as ErlInt).Value;
+            now.operationTime = (timeArr.Value[2] as ErlInt).Value;
+            now.getTime = (timeArr.Value[3] as ErlInt).Value;
+            now.getResultTime = (timeArr.Value[4] as ErlInt).Value;
+            now.restTime = (timeArr.Value[5] as ErlInt).Value;
             now.restDateTime = now.restDateTime.AddSeconds(now.restTime);
         }
         #endregion
@@ -1954,11 +1954,11 @@ public class ActivityNet : GameNetBase
         bool isATCExist = false;
         List<TotalCashRateData> returnList = new List<TotalCashRateData>();
 
-        ErlArray arr = erlArr.Value[1] as ErlArray;
+        ErlArray playerArr = erlArr.Value[1] as ErlArray;
         Dictionary<string, int> gettedRateDic = new Dictionary<string, int>();
 
-        ErlArray alreadyGets = arr.Value[1] as ErlArray;
-        int currentCash = Utils.StrToInt(arr.Value[0].getValueString());
+        ErlArray alreadyGets = playerArr.Value[1] as ErlArray;
+        int currentCash = Utils.StrToInt(playerArr.Value[0].getValueString());
 
         if (alreadyGets.Value.Length > 0)
         {
@@ -1970,14 +1970,14 @@ public class ActivityNet : GameNetBase
         }
 
 
-        ErlArray array2 = (erlArr.Value[0] as ErlArray).Value[8] as ErlArray;
-        for (int t = 0; t < array2.Value.Length; t++)
+        ErlArray rowsArr = (erlArr.Value[0] as ErlArray).Value[8] as ErlArray;
+        for (int t = 0; t < rowsArr.Value.Length; t++)
         {
             TotalCashRateData returnData = null;
-            ErlArray array3 = array2.Value[t] as ErlArray;
+            ErlArray rowArr = rowsArr.Value[t] as ErlArray;
             // 读取需求
             bool isATCExist2 = false;
-            int cashId = Utils.StrToInt(array3.Value[0].getValueString());
+            int cashId = Utils.StrToInt(rowArr.Value[0].getValueString());
 
             for (int j = 0; j < returnList.Count; j++)
             {
@@ -1990,12 +1990,12 @@ public class ActivityNet : GameNetBase
             }
             if (returnData == null) returnData = new TotalCashRateData();
             // 读取选择奖励次数
-            int cashResult = Utils.StrToInt(array3.Value[2].getValueString());
+            int cashResult = Utils.StrToInt(rowArr.Value[2].getValueString());
             if (cashResult > 0)
                 returnData.giveNum = cashResult;
 
             // 读取奖励
-            ErlArray giveArr = array3.Value[3] as ErlArray;
+            ErlArray giveArr = rowArr.Value[3] as ErlArray;
             List<AwardData> tList = new List<AwardData>();
             for (int j = 0; j < giveArr.Value.Length; j++)
             {
@@ -2004,7 +2004,7 @@ public class ActivityNet : GameNetBase
 
             returnData.id = cashId;
             returnData.cash = cashId;
-            int maxCount = StringKit.toInt(array3.Value[1].getValueString());
+            int maxCount = StringKit.toInt(rowArr.Value[1].getValueString());
             returnData.maxCount = maxCount;
             if (gettedRateDic.ContainsKey(cashId.ToString()))
             {
@@ -2024,7 +2024,7 @@ public class ActivityNet : GameNetBase
                 returnData.selectAwards = tList;
             else
                 returnData.awards = tList;
-            returnData.jump = array3.Value[4].getValueString();
+            returnData.jump = rowArr.Value[4].getValueString();
             if (!isATCExist2)
                 returnList.Add(returnData);
         }
@@ -2041,11 +2041,11 @@ public class ActivityNet : GameNetBase
     {
         List<TotalConsumeData> returnList = new List<TotalConsumeData>();
 
-        ErlArray array = erlArr.Value[1] as ErlArray;
+        ErlArray playerArr = erlArr.Value[1] as ErlArray;
         List<string> alreadyGet = new List<string>();
 
-        ErlArray alreadyGets = array.Value[0] as ErlArray;
-        int currentCash = Utils.StrToInt(array.Value[1].getValueString());
+        ErlArray alreadyGets = playerArr.Value[0] as ErlArray;
+        int currentCash = Utils.StrToInt(playerArr.Value[1].getValueString());
 
         if (alreadyGets.Value.Length > 0)
         {
@@ -2056,14 +2056,14 @@ public class ActivityNet : GameNetBase
         }
 
 
-        ErlArray array2 = (erlArr.Value[0] as ErlArray).Value[8] as ErlArray;
-        for (int i = 0; i < array2.Value.Length; i++)
+        ErlArray rowsArr = (erlArr.Value[0] as ErlArray).Value[8] as ErlArray;
+        for (int i = 0; i < rowsArr.Value.Length; i++)
         {
             TotalConsumeData consumeData = null;
-            ErlArray array3 = array2.Value[i] as ErlArray;
+            ErlArray rowArr = rowsArr.Value[i] as ErlArray;
             // 读取需求
             bool isConsumeExist = false;
-            int consumeId = Utils.StrToInt(array3.Value[0].getValueString());
+            int consumeId = Utils.StrToInt(rowArr.Value[0].getValueString());
 
             for (int j = 0; j < returnList.Count; j++)
             {
@@ -2076,12 +2076,12 @@ public class ActivityNet : GameNetBase
             }
             if (consumeData == null) consumeData = new TotalConsumeData();
             // 读取选择奖励次数
-            int consumeResult = Utils.StrToInt(array3.Value[1].getValueString());
+            int consumeResult = Utils.StrToInt(rowArr.Value[1].getValueString());
             if (consumeResult > 0)
                 consumeData.giveNum = consumeResult;
 
             // 读取奖励
-            ErlArray giveArr = array3.Value[2] as ErlArray;
+            ErlArray giveArr = rowArr.Value[2] as ErlArray;
             List<AwardData> tList = new List<AwardData>();
             for (int j = 0; j < giveArr.Value.Length; j++)
             {
@@ -2097,7 +2097,7 @@ public class ActivityNet : GameNetBase
             else
                 consumeData.awards = tList;
             consumeData.isGet = alreadyGet.Contains(consumeId.ToString());
-            consumeData.jump = array3.Value[3].getValueString();
+            consumeData.jump = rowArr.Value[3].getValueString();
             if (!isConsumeExist)
                 returnList.Add(consumeData);
         }
@@ -2114,25 +2114,25 @@ public class ActivityNet : GameNetBase
     {
         List<WelfareData> returnList = new List<WelfareData>();
 
-        ErlArray array = erlArr.Value[1] as ErlArray;
+        ErlArray gotIdsArr = erlArr.Value[1] as ErlArray;
         List<string> alreadyGet = new List<string>();
-        if (array.Value.Length > 0)
+        if (gotIdsArr.Value.Length > 0)
         {
-            for (int i = 0; i < array.Value.Length; i++)
+            for (int i = 0; i < gotIdsArr.Value.Length; i++)
             {
-                alreadyGet.Add(array.Value[i].getValueString());
+                alreadyGet.Add(gotIdsArr.Value[i].getValueString());
             }
         }
 
 
-        ErlArray array2 = (erlArr.Value[0] as ErlArray).Value[8] as ErlArray;
-        for (int i = 0; i < array2.Value.Length; i++)
+        ErlArray rowsArr = (erlArr.Value[0] as ErlArray).Value[8] as ErlArray;
+        for (int i = 0; i < rowsArr.Value.Length; i++)
         {
             WelfareData wData = new WelfareData();
-            ErlArray array3 = array2.Value[i] as ErlArray;
-            int wId = Utils.StrToInt(array3.Value[0].getValueString());
-            int wCondition = Utils.StrToInt(array3.Value[1].getValueString());
-            ErlArray awardsArr = array3.Value[2] as ErlArray;
+            ErlArray rowArr = rowsArr.Value[i] as ErlArray;
+            int wId = Utils.StrToInt(rowArr.Value[0].getValueString());
+            int wCondition = Utils.StrToInt(rowArr.Value[1].getValueString());
+            ErlArray awardsArr = rowArr.Value[2] as ErlArray;
             List<AwardData> aList = new List<AwardData>();
             for (int j = 0; j < awardsArr.Value.Length; j++)
             {
