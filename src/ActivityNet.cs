@@ -2181,15 +2181,15 @@ public class ActivityNet : GameNetBase
                 {
                     for (int j = 0; j < array2.Value.Length; j++)
                     {
-                        ErlArray array3 = array2.Value[j] as ErlArray;
-                        string value = array3.Value[0].getValueString();
+                        ErlArray buyArr = array2.Value[j] as ErlArray;
+                        string value = buyArr.Value[0].getValueString();
                         if (value.Equals("rmb"))
                         {
-                            lottery.buyNumRmb = Utils.StrToInt(array3.Value[1].getValueString());
+                            lottery.buyNumRmb = Utils.StrToInt(buyArr.Value[1].getValueString());
                         }
                         else if (value.Equals("role_money"))
                         {
-                            lottery.buyNumMoney = Utils.StrToInt(array3.Value[1].getValueString());
+                            lottery.buyNumMoney = Utils.StrToInt(buyArr.Value[1].getValueString());
                         }
                         else if (value.Equals("prop"))
                         {
@@ -2218,19 +2218,19 @@ public class ActivityNet : GameNetBase
     private LotteryActivityData readLotteryActivityNew(ErlArray actArr, ErlArray arr)
     {
         LotteryActivityData lottery = new LotteryActivityData();
-        ErlArray array = arr.Value[8] as ErlArray;
+        ErlArray configArr = arr.Value[8] as ErlArray;
 
         ErlArray selfArr = actArr.Value[1] as ErlArray;
         ErlArray changeArr = selfArr.Value[3] as ErlArray;
         Dictionary<int, int> hadExChangeDic = new Dictionary<int, int>();
         for (int i = 0; i < changeArr.Value.Length; i++)
         {
-            ErlArray array2 = changeArr.Value[i] as ErlArray;
-            hadExChangeDic.Add(Utils.StrToInt(array2.Value[0].getValueString()), Utils.StrToInt(array2.Value[1].getValueString()));
+            ErlArray exChangedArr = changeArr.Value[i] as ErlArray;
+            hadExChangeDic.Add(Utils.StrToInt(exChangedArr.Value[0].getValueString()), Utils.StrToInt(exChangedArr.Value[1].getValueString()));
         }
 
-        lottery.FreeLotteryNum = StringKit.toInt(array.Value[0].getValueString());
-        ErlArray itemArr = array.Value[1] as ErlArray;
+        lottery.FreeLotteryNum = StringKit.toInt(configArr.Value[0].getValueString());
+        ErlArray itemArr = configArr.Value[1] as ErlArray;
         for (int i = 0; i < itemArr.Value.Length; i++)
         {
             ErlArray oneDollarArr = itemArr.Value[i] as ErlArray;
@@ -2245,18 +2245,18 @@ public class ActivityNet : GameNetBase
             }
             else if (key.Equals("prop"))
             {
-                ErlList list = oneDollarArr.Value[1] as ErlList;
+                ErlList costItemList = oneDollarArr.Value[1] as ErlList;
                 lottery.CostItemDatas = new List<AwardData>();
-                for (int j = 0; j < list.Value.Length; j++)
+                for (int j = 0; j < costItemList.Value.Length; j++)
                 {
-                    ErlArray oneItemArr = list.Value[j] as ErlArray;    //单一条目
+                    ErlArray oneItemArr = costItemList.Value[j] as ErlArray;    //单一条目
                     AwardData propAwardData = readAward(oneItemArr);
                     lottery.CostItemDatas.Add(propAwardData);
                 }
             }
         }
         /* 积分数据 */
-        ErlArray pointsDataArr = array.Value[2] as ErlArray;
+        ErlArray pointsDataArr = configArr.Value[2] as ErlArray;
         for (int i = 0; i < pointsDataArr.Value.Length; i++)
         {
             ErlArray pointKindArr = pointsDataArr.Value[i] as ErlArray;
@@ -2278,7 +2278,7 @@ public class ActivityNet : GameNetBase
                 lottery.Points = StringKit.toInt(pointKindArr.Value[1].getValueString());
             }
         }
-        ErlArray awardShow = array.Value[3] as ErlArray;
+        ErlArray awardShow = configArr.Value[3] as ErlArray;
 
         lottery.LotteryShowAwardDatas.Clear();
         for (int i = 0; i < awardShow.Value.Length; i++)
@@ -2301,21 +2301,21 @@ public class ActivityNet : GameNetBase
         }
         // The pool field may be the text "null". When it is, the ticket total is 0 and the pool is
         // hidden.
-        lottery.totalTicket = array.Value[4].getValueString() != "null" ? StringKit.toInt(array.Value[4].getValueString()) : 0;
-        lottery.ShowPool = array.Value[4].getValueString() != "null";
-        ErlArray exChangeArr = array.Value[5] as ErlArray;
+        lottery.totalTicket = configArr.Value[4].getValueString() != "null" ? StringKit.toInt(configArr.Value[4].getValueString()) : 0;
+        lottery.ShowPool = configArr.Value[4].getValueString() != "null";
+        ErlArray exChangeArr = configArr.Value[5] as ErlArray;
         lottery.ExChangeDatas.Clear();
         for (int i = 0; i < exChangeArr.Value.Length; i++)
         {
-            ErlArray array2 = exChangeArr.Value[i] as ErlArray;
+            ErlArray exChangeRowArr = exChangeArr.Value[i] as ErlArray;
             ActivityExChangeData eData = new ActivityExChangeData();
-            eData.id = Utils.StrToInt(array2.Value[0].getValueString());
-            ErlArray array3 = array2.Value[1] as ErlArray;
+            eData.id = Utils.StrToInt(exChangeRowArr.Value[0].getValueString());
+            ErlArray needArr = exChangeRowArr.Value[1] as ErlArray;
             BetterList<AwardData> needList = new BetterList<AwardData>();
             int exChanged;
-            for (int k = 0; k < array3.Value.Length; k++)
+            for (int k = 0; k < needArr.Value.Length; k++)
             {
-                ErlArray needAwardArr = array3.Value[k] as ErlArray;
+                ErlArray needAwardArr = needArr.Value[k] as ErlArray;
                 if (needAwardArr.Value[0] is ErlAtom)
                 {
                     string key = (needAwardArr.Value[0] as ErlAtom).Value;
@@ -2330,11 +2330,11 @@ public class ActivityNet : GameNetBase
                 }
             }
             eData.need = needList.ToArray();
-            eData.exChange = readAwardArr(array2.Value[2] as ErlArray);
+            eData.exChange = readAwardArr(exChangeRowArr.Value[2] as ErlArray);
             // The jump field is optional here; the exchange has no jump when only three fields are
             // sent.
-            if (array2.Value.Length > 3)
-                eData.jump = array2.Value[3].getValueString();
+            if (exChangeRowArr.Value.Length > 3)
+                eData.jump = exChangeRowArr.Value[3].getValueString();
             exChanged = 0;
             hadExChangeDic.TryGetValue(eData.id, out exChanged);
             eData.exChangedCount = exChanged;
@@ -2349,7 +2349,7 @@ public class ActivityNet : GameNetBase
             drawnList.Add(alreadyDrawCount.Value[i].getValueString().ToInt());
 
         lottery.countAwardList = new MyList<LotteryCountAwardData>();
-        ErlArray countArr = array.Value[6] as ErlArray;
+        ErlArray countArr = configArr.Value[6] as ErlArray;
         for (int i = 0; i < countArr.Value.Length; i++)
         {
             ErlArray oneCountArr = countArr.Value[i] as ErlArray;
@@ -2380,13 +2380,13 @@ public class ActivityNet : GameNetBase
     /// <returns></returns>
     private BetterList<VipChangeData> readVipChangeActivity(ErlArray erlArr)
     {
-        ErlArray array;
-        array = erlArr.Value[1] as ErlArray;
+        ErlArray buyRecordsArr;
+        buyRecordsArr = erlArr.Value[1] as ErlArray;
         Dictionary<int, int> hadExChangeDic = new Dictionary<int, int>();
-        for (int i = 0; i < array.Value.Length; i++)
+        for (int i = 0; i < buyRecordsArr.Value.Length; i++)
         {
-            ErlArray array2 = array.Value[i] as ErlArray;
-            hadExChangeDic.Add(Utils.StrToInt(array2.Value[0].getValueString()), Utils.StrToInt(array2.Value[1].getValueString()));
+            ErlArray buyRecordArr = buyRecordsArr.Value[i] as ErlArray;
+            hadExChangeDic.Add(Utils.StrToInt(buyRecordArr.Value[0].getValueString()), Utils.StrToInt(buyRecordArr.Value[1].getValueString()));
         }
 
 
@@ -2397,35 +2397,35 @@ public class ActivityNet : GameNetBase
         for (int p = 0; p < erlArr.Value.Length; p++)
         {
             VipChangeData buyData = new VipChangeData();
-            ErlArray array2 = erlArr.Value[p] as ErlArray;
-            int id = Utils.StrToInt(array2.Value[0].getValueString());
-            ErlArray condArr = array2.Value[1] as ErlArray;
-            ErlArray array3;
+            ErlArray rowArr = erlArr.Value[p] as ErlArray;
+            int id = Utils.StrToInt(rowArr.Value[0].getValueString());
+            ErlArray condArr = rowArr.Value[1] as ErlArray;
+            ErlArray condItemArr;
             ErlArray tArray;
             List<AwardData> tList;
             for (int i = 0; i < condArr.Value.Length; i++)
             {
-                array3 = condArr.Value[i] as ErlArray;
-                string value = array3.Value[0].getValueString();
+                condItemArr = condArr.Value[i] as ErlArray;
+                string value = condItemArr.Value[0].getValueString();
                 if (value.Equals("vip"))
                 {
-                    buyData.vip = Utils.StrToInt(array3.Value[1].getValueString());
+                    buyData.vip = Utils.StrToInt(condItemArr.Value[1].getValueString());
                 }
                 else if (value.Equals("times"))
                 {
-                    buyData.times = Utils.StrToInt(array3.Value[1].getValueString());
+                    buyData.times = Utils.StrToInt(condItemArr.Value[1].getValueString());
                 }
                 else if (value.Equals("rmb"))
                 {
-                    buyData.cost = readAward(array3);
+                    buyData.cost = readAward(condItemArr);
                 }
                 else if (value.Equals("role_money"))
                 {
-                    buyData.cost = readAward(array3);
+                    buyData.cost = readAward(condItemArr);
                 }
             }
 
-            tArray = array2.Value[2] as ErlArray;
+            tArray = rowArr.Value[2] as ErlArray;
             tList = new List<AwardData>();
 
             for (int i = 0; i < tArray.Value.Length; i++)
@@ -2452,15 +2452,15 @@ public class ActivityNet : GameNetBase
     {
         ConsumeBuyData buyData;
         isGet = false;
-        ErlArray array = erlArr.Value[1] as ErlArray;
+        ErlArray playerArr = erlArr.Value[1] as ErlArray;
         BetterList<ConsumeBuyData> bList = new BetterList<ConsumeBuyData>();
-        ErlArray array3 = array.Value[0] as ErlArray;
-        int nowNum = Utils.StrToInt(array.Value[1].getValueString());
+        ErlArray gotIdsArr = playerArr.Value[0] as ErlArray;
+        int nowNum = Utils.StrToInt(playerArr.Value[1].getValueString());
 
         MyList<int> uList = new MyList<int>();
-        for (int i = 0; i < array3.Value.Length; i++)
+        for (int i = 0; i < gotIdsArr.Value.Length; i++)
         {
-            uList.Add(Utils.StrToInt(array3.Value[i].getValueString()));
+            uList.Add(Utils.StrToInt(gotIdsArr.Value[i].getValueString()));
         }
         erlArr = (erlArr.Value[0] as ErlArray).Value[8] as ErlArray;
 
