@@ -2508,13 +2508,13 @@ public class ActivityNet : GameNetBase
     /// </summary>
     private void ParseTimeLimitActivty(ErlArray allArr, ErlArray elseArr)
     {
-        ErlArray array = allArr.Value[8] as ErlArray;
+        ErlArray configArr = allArr.Value[8] as ErlArray;
         int i = 0;
         int count = 0;
 
         // The config fields are read in a fixed order through i. Inserting a field shifts every
         // later read.
-        ErlArray heroIds = array.Value[i++] as ErlArray;
+        ErlArray heroIds = configArr.Value[i++] as ErlArray;
         count = heroIds.Value.Length;
         TimeLimitLotteryModel.inst.HerosIdList.Clear();
         for (int j = 0; j < count; ++j)
@@ -2522,7 +2522,7 @@ public class ActivityNet : GameNetBase
             TimeLimitLotteryModel.inst.HerosIdList.Add(heroIds.Value[j].getValueString());
         }
 
-        ErlArray awards = array.Value[i++] as ErlArray;
+        ErlArray awards = configArr.Value[i++] as ErlArray;
         count = awards.Value.Length;
         TimeLimitLotteryModel.inst.GetAwardList.Clear();
         for (int j = 0; j < count; ++j)
@@ -2531,15 +2531,15 @@ public class ActivityNet : GameNetBase
             TimeLimitLotteryModel.inst.GetAwardList.Add(data);
         }
 
-        TimeLimitLotteryModel.inst.LotteryOneGetPoint = Utils.StrToInt(array.Value[i++].getValueString());
-        TimeLimitLotteryModel.inst.PointInRank = Utils.StrToInt(array.Value[i++].getValueString());
+        TimeLimitLotteryModel.inst.LotteryOneGetPoint = Utils.StrToInt(configArr.Value[i++].getValueString());
+        TimeLimitLotteryModel.inst.PointInRank = Utils.StrToInt(configArr.Value[i++].getValueString());
 
-        ErlArray costs = array.Value[i++] as ErlArray;
+        ErlArray costs = configArr.Value[i++] as ErlArray;
         TimeLimitLotteryModel.inst.LotteryOneCost = Utils.StrToInt(costs.Value[0].getValueString());
         TimeLimitLotteryModel.inst.LotteryTenCost = Utils.StrToInt(costs.Value[1].getValueString());
 
         TimeLimitLotteryModel.inst.PointAwardList.Clear();
-        ErlArray pointInfos = array.Value[i++] as ErlArray;
+        ErlArray pointInfos = configArr.Value[i++] as ErlArray;
         count = pointInfos.Value.Length;
         for (int j = 0; j < count; ++j)
         {
@@ -2596,9 +2596,9 @@ public class ActivityNet : GameNetBase
         TimeLimitLotteryModel.inst.RankAwardsList.Clear();
         // The rank-award field is optional. When fewer than seven config fields arrive, the rank
         // awards stay empty.
-        if (array.Value.Length < 7)
+        if (configArr.Value.Length < 7)
             return;
-        ErlArray rankAwardInfos = array.Value[6] as ErlArray;
+        ErlArray rankAwardInfos = configArr.Value[6] as ErlArray;
         count = rankAwardInfos.Value.Length;
         for (int j = 0; j < count; ++j )
         {
@@ -2670,20 +2670,20 @@ public class ActivityNet : GameNetBase
         model.InitActivityData(_activitydata.startTime, start, end, all);
         model.ActivityUID = _activitydata.id;
 
-        ErlArray array = allArr.Value[8] as ErlArray;
+        ErlArray configArr = allArr.Value[8] as ErlArray;
         int i = 0;
         int count = 0;
 
-        ErlArray awards = array.Value[i++] as ErlArray;
+        ErlArray awards = configArr.Value[i++] as ErlArray;
         model.GetAwardList.Clear();
         for (int j = 0; j < awards.Value.Length; ++j)
         {
             AwardData data = new AwardData(awards.Value[j] as ErlArray);
             model.GetAwardList.Add(data);
         }
-        model.LotteryOneGetPoint = Utils.StrToInt(array.Value[i++].getValueString());
+        model.LotteryOneGetPoint = Utils.StrToInt(configArr.Value[i++].getValueString());
 
-        ErlArray costs = array.Value[i++] as ErlArray;
+        ErlArray costs = configArr.Value[i++] as ErlArray;
         ErlArray oneLine = costs.Value[0] as ErlArray;
         ErlArray tenLine = costs.Value[1] as ErlArray;
 
@@ -2691,7 +2691,7 @@ public class ActivityNet : GameNetBase
         model.LotteryTenCost = Utils.StrToInt(oneLine.Value[1].getValueString());
 
         model.RankAwardsList.Clear();
-        ErlArray rankAwardInfos = array.Value[i++] as ErlArray;
+        ErlArray rankAwardInfos = configArr.Value[i++] as ErlArray;
         count = rankAwardInfos.Value.Length;
         for (int j = 0; j < count; ++j)
         {
@@ -2709,7 +2709,7 @@ public class ActivityNet : GameNetBase
         }
 
         model.PointAwardList.Clear();
-        ErlArray pointInfos = array.Value[i++] as ErlArray;
+        ErlArray pointInfos = configArr.Value[i++] as ErlArray;
         count = pointInfos.Value.Length;
         for (int j = 0; j < count; ++j)
         {
@@ -2777,11 +2777,11 @@ public class ActivityNet : GameNetBase
         Dictionary<int, int> hadExChangeDic = new Dictionary<int, int>();
         for (int i = 0; i < array.Value.Length; i++)
         {
-            ErlArray array2 = array.Value[i] as ErlArray;
-            hadExChangeDic.Add(Utils.StrToInt(array2.Value[0].getValueString()), Utils.StrToInt(array2.Value[1].getValueString()));
+            ErlArray exChangedArr = array.Value[i] as ErlArray;
+            hadExChangeDic.Add(Utils.StrToInt(exChangedArr.Value[0].getValueString()), Utils.StrToInt(exChangedArr.Value[1].getValueString()));
         }
 
-        ErlArray array4 = detailData.Value[0] as ErlArray;
+        ErlArray exChangeRowsArr = detailData.Value[0] as ErlArray;
         ErlArray array5 = detailData.Value[1] as ErlArray;
 
         BetterList<ActivityExChangeData> bList = new BetterList<ActivityExChangeData>();
@@ -2791,17 +2791,17 @@ public class ActivityNet : GameNetBase
         FestivalExChangeData festivalDatas = new FestivalExChangeData();
 
 
-        for (int j = 0; j < array4.Value.Length; j++)
+        for (int j = 0; j < exChangeRowsArr.Value.Length; j++)
         {
-            ErlArray array2 = array4.Value[j] as ErlArray;
+            ErlArray exChangeArr = exChangeRowsArr.Value[j] as ErlArray;
             ActivityExChangeData eData = new ActivityExChangeData();
-            eData.id = Utils.StrToInt(array2.Value[0].getValueString());
-            ErlArray array3 = array2.Value[1] as ErlArray;
+            eData.id = Utils.StrToInt(exChangeArr.Value[0].getValueString());
+            ErlArray needArr = exChangeArr.Value[1] as ErlArray;
             BetterList<AwardData> needList = new BetterList<AwardData>();
             int exChanged;
-            for (int i = 0; i < array3.Value.Length; i++)
+            for (int i = 0; i < needArr.Value.Length; i++)
             {
-                array = array3.Value[i] as ErlArray;
+                array = needArr.Value[i] as ErlArray;
                 if (array.Value[0] is ErlAtom)
                 {
                     string key = (array.Value[0] as ErlAtom).Value;
@@ -2816,9 +2816,9 @@ public class ActivityNet : GameNetBase
                 }
             }
             eData.need = needList.ToArray();
-            eData.exChange = readAwardArr(array2.Value[2] as ErlArray);
-            if (array2.Value.Length > 3)
-                eData.jump = array2.Value[3].getValueString();
+            eData.exChange = readAwardArr(exChangeArr.Value[2] as ErlArray);
+            if (exChangeArr.Value.Length > 3)
+                eData.jump = exChangeArr.Value[3].getValueString();
             exChanged = 0;
             hadExChangeDic.TryGetValue(eData.id, out exChanged);
             eData.exChangedCount = exChanged;
@@ -2830,27 +2830,27 @@ public class ActivityNet : GameNetBase
         {
             ErlArray arrayId = array5.Value[k] as ErlArray;
             int id = StringKit.toInt(arrayId.Value[0].getValueString());
-            ErlArray array2 = arrayId.Value[1] as ErlArray;
-            if (array2 != null)
+            ErlArray idsArr = arrayId.Value[1] as ErlArray;
+            if (idsArr != null)
             {
                 switch (id)
                 {
                     case 1:
-                        for (int i = 0; i < array2.Value.Length; i++)
+                        for (int i = 0; i < idsArr.Value.Length; i++)
                         {
-                            idList3.Add(array2.Value[i].getValueString());
+                            idList3.Add(idsArr.Value[i].getValueString());
                         }
                         break;
                     case 2:
-                        for (int i = 0; i < array2.Value.Length; i++)
+                        for (int i = 0; i < idsArr.Value.Length; i++)
                         {
-                            idList1.Add(array2.Value[i].getValueString());
+                            idList1.Add(idsArr.Value[i].getValueString());
                         }
                         break;
                     case 3:
-                        for (int i = 0; i < array2.Value.Length; i++)
+                        for (int i = 0; i < idsArr.Value.Length; i++)
                         {
-                            idList2.Add(array2.Value[i].getValueString());
+                            idList2.Add(idsArr.Value[i].getValueString());
                         }
                         break;
                 }
@@ -2878,12 +2878,12 @@ public class ActivityNet : GameNetBase
     private ActivityNoticeData readActivityNoticeData(ErlArray erlArr)
     {
         ActivityNoticeData actionData = new ActivityNoticeData();
-        ErlArray array = erlArr.Value[8] as ErlArray;
-        if (array != null)
+        ErlArray noticeArr = erlArr.Value[8] as ErlArray;
+        if (noticeArr != null)
         {
-            actionData.noticeTitlePath = array.Value[0].getValueString();
-            actionData.noticeTitle = array.Value[1].getValueString();
-            actionData.noticeContent = array.Value[2].getValueString();
+            actionData.noticeTitlePath = noticeArr.Value[0].getValueString();
+            actionData.noticeTitle = noticeArr.Value[1].getValueString();
+            actionData.noticeContent = noticeArr.Value[2].getValueString();
         }
 
         return actionData;
@@ -3068,21 +3068,21 @@ public class ActivityNet : GameNetBase
         List<string> tKeys = new List<string>();
         for (int i = 0; i < array.Value.Length; i++)
         {
-            ErlArray array2 = array.Value[i] as ErlArray;
-            int day = Utils.StrToInt(array2.Value[0].getValueString());
-            int sort = Utils.StrToInt(array2.Value[1].getValueString());
-            ErlArray array3 = array2.Value[2] as ErlArray;
+            ErlArray goodsArr = array.Value[i] as ErlArray;
+            int day = Utils.StrToInt(goodsArr.Value[0].getValueString());
+            int sort = Utils.StrToInt(goodsArr.Value[1].getValueString());
+            ErlArray pricesArr = goodsArr.Value[2] as ErlArray;
 
-            AwardData[] awardArr = readAwardArr(array2.Value[3] as ErlArray);
+            AwardData[] awardArr = readAwardArr(goodsArr.Value[3] as ErlArray);
             DiscountSevenGoodsData ssddData = new DiscountSevenGoodsData();
             ssddData.awardData = awardArr;
             ssddData.index = sort;
             ssddData.dayIndex = day;
-            ssddData.jump = array2.Value[4].getValueString();
+            ssddData.jump = goodsArr.Value[4].getValueString();
             #region saleType
-            for (int j = 0; j < array3.Value.Length; j++)
+            for (int j = 0; j < pricesArr.Value.Length; j++)
             {
-                ErlArray priceArr = array3.Value[j] as ErlArray;
+                ErlArray priceArr = pricesArr.Value[j] as ErlArray;
                 string sType = priceArr.Value[0].getValueString();
                 // Any of these currency keys sets the price type along with the now and old
                 // prices. The last such entry in the row wins.
@@ -3124,11 +3124,11 @@ public class ActivityNet : GameNetBase
         array = erlArr.Value[1] as ErlArray;
         for (int i = 0; i < array.Value.Length; i++)
         {
-            ErlArray array2 = array.Value[i] as ErlArray;
-            ErlArray array3 = array2.Value[0] as ErlArray;
-            int day = Utils.StrToInt(array3.Value[0].getValueString());
-            int sort = Utils.StrToInt(array3.Value[1].getValueString());
-            int purchCount = Utils.StrToInt(array2.Value[1].getValueString());
+            ErlArray purchasedArr = array.Value[i] as ErlArray;
+            ErlArray daySortArr = purchasedArr.Value[0] as ErlArray;
+            int day = Utils.StrToInt(daySortArr.Value[0].getValueString());
+            int sort = Utils.StrToInt(daySortArr.Value[1].getValueString());
+            int purchCount = Utils.StrToInt(purchasedArr.Value[1].getValueString());
             string ketys = day.ToString() + sort.ToString();
             // A purchase count only ever grows during a read; a lower value from the server does
             // not lower it.
@@ -3150,8 +3150,8 @@ public class ActivityNet : GameNetBase
         AwardData tAward;
         for (int i = 0; i < erlArr.Value.Length; i++)
         {
-            ErlArray array = erlArr.Value[i] as ErlArray;
-            tAward = readAward(array);
+            ErlArray awardArr = erlArr.Value[i] as ErlArray;
+            tAward = readAward(awardArr);
             bList.Add(tAward);
         }
         return bList.ToArray();
