@@ -89,11 +89,11 @@ public class ActivityNet : GameNetBase
         // Element 0 of the entry is the config, read from field 8 onward, and element 1 is the
         // player's progress.
         ErlArray arr1 = arr.Value[0] as ErlArray;
-        ErlList list = arr1.Value[8] as ErlList;
-        for (int i = 0; i < list.Value.Length; i++)
+        ErlList awardRowList = arr1.Value[8] as ErlList;
+        for (int i = 0; i < awardRowList.Value.Length; i++)
         {
             SPAwardData data = new SPAwardData();
-            arr2 = list.Value[i] as ErlArray;
+            arr2 = awardRowList.Value[i] as ErlArray;
             data.need = StringKit.toInt(arr2.Value[0].getValueString());
             arr2 = arr2.Value[1] as ErlArray;
             for (int j = 0; j < arr2.Value.Length; j++)
@@ -3331,12 +3331,12 @@ public class ActivityNet : GameNetBase
         // The claimable flag is true only for the exact text "true".
         data.isCanGet = lastArr.Value[0].getValueString() == "true";
         data.canGetAward = new List<AwardData>();
-        ErlList list = lastArr.Value[1] as ErlList;
-        if (list != null)
+        ErlList canGetAwardList = lastArr.Value[1] as ErlList;
+        if (canGetAwardList != null)
         {
-            for (int i = 0; i < list.Value.Length; i++)
+            for (int i = 0; i < canGetAwardList.Value.Length; i++)
             {
-                data.canGetAward.Add(new AwardData(list.Value[i] as ErlArray));
+                data.canGetAward.Add(new AwardData(canGetAwardList.Value[i] as ErlArray));
             }
         }
 
