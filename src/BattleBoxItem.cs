@@ -120,7 +120,7 @@ public class BattleBoxItem : BaseView
         {
             Loader.getUIEffect( "Novice_Guide/Novice_Guide", ( ( DynamicGameObject effect ) =>
             {
-                GameObject dg = ( effect ).gameObject;
+                GameObject dg = effect.gameObject;
                       dg.name = "killSkill";
 
                 UI_killSkillEffect = dg;
@@ -153,7 +153,7 @@ public class BattleBoxItem : BaseView
         {
             Loader.getUIEffect( "Novice_Guide_juexing/Novice_Guide_juexing" , transform.Find( "GuideTips" ) , ( ( DynamicGameObject dg ) =>
             {
-                GameObject ga = ( dg ).gameObject;
+                GameObject ga = dg.gameObject;
                       ga.name = "superSkill";
                 UI_SuperSkillEffect = ga;
 

@@ -205,7 +205,7 @@ public class GalaxyRTPVPMatchOpponentView : BaseViewWidgets
 
         GameNetBase.getNet<GalaxyRTPVPNet>().LoginPvPServer(UserInfoModel.inst.Uid, msg =>
         {
-            string result = ( msg.getValue("msg")).getValueString ();
+            string result = msg.getValue("msg").getValueString ();
 
             if (result.Equals ("ok"))
             {

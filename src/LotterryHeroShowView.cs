@@ -23,7 +23,7 @@ public class LotterryHeroShowView : BaseViewWidgets
     protected override void Awake()
     {
         base.Awake();
-        m_heroShowObj = ( ViewInfo).DicGet("HeroShow").gameObject;
+        m_heroShowObj = ViewInfo.DicGet("HeroShow").gameObject;
         m_heroShowRoot = transform.Find("heroShowRoot").gameObject;
         uiCamera = UICamera.mainCamera.GetComponent<UICamera>();
     }

@@ -267,7 +267,7 @@ public class RegressionLoginAwardView : BaseViewWidgets
             if (index == currentPageType)
             {
                 btns[i].GetComponent<UISprite>().spriteName = "select";
-                ( btns[i]).normalSprite = "select";
+                btns[i].normalSprite = "select";
                 ( btns[i].transform.Find("Label").GetComponent<FUILabel>()).applyGradient = true;
                 ( btns[i].transform.Find("Label").GetComponent<FUILabel>()).effectStyle =
                     UILabel.Effect.Outline;
@@ -276,7 +276,7 @@ public class RegressionLoginAwardView : BaseViewWidgets
             else
             {
                 btns[i].GetComponent<UISprite>().spriteName = "normal";
-                ( btns[i]).normalSprite = "normal";
+                btns[i].normalSprite = "normal";
                 ( btns[i].transform.Find("Label").GetComponent<FUILabel>()).applyGradient = false;
                 ( btns[i].transform.Find("Label").GetComponent<FUILabel>()).effectStyle =
                     UILabel.Effect.None;
