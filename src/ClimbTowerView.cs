@@ -91,6 +91,9 @@ public class ClimbTowerView : BaseView
 		UI_Fight.OnClickCallback = onClickFight;
 		UI_Reset.OnClickCallback = onClickReset;
 		UI_Rank.OnClickCallback = onClickRank;
+		// Made before the first RefreshData, whose countdown disposes it once the event has ended.
+		mTimer = new ViewTimer (this);
+		mTimer.AddEvent (ViewTimer.eEventName.OnTimer, onTimerTrigger);
 		if (ShowArgs != null && ShowArgs.Length > 0 && ShowArgs [0] is ClimbTowerController.eShowType) {
 			var showType = (ClimbTowerController.eShowType)ShowArgs [0];
 			// The floor-change camera tween plays only when entering a floor at round 0; any other
@@ -103,8 +106,6 @@ public class ClimbTowerView : BaseView
 			RefreshData ();
 		}
 		BattleSceneManager.inst.MainCamera.SetSize (4);
-		mTimer = new ViewTimer (this);
-		mTimer.AddEvent (ViewTimer.eEventName.OnTimer, onTimerTrigger);
 		// When the five o'clock event fires, counts are re-fetched from the server and the screen
 		// redraws.
 		AddEventListenerTarget(GlobalEvent.inst, eEventName.TimeToFiveClock, (e) => {

@@ -118,6 +118,20 @@ public class PveTests2
 	}
 
 	[Fact]
+	public void A_tower_opened_after_its_end_says_time_is_up_and_its_ok_leaves_it()
+	{
+		string replies = TestGame.Replies();
+		TestGame.StartAsReturningPlayer(replies);
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && ClimbTowerModel.Inst.EndTime != 0)); // the city read it open
+		TestGame.Reply(replies, "/sgame/bloody_palace/get_info", ActivityTests.Changed("/sgame/bloody_palace/get_info", "1765900000}", "1765500001}")); // then it ended
+		TestGame.Click("MainUIView", "ClimbTower");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MessageBoxView") && EquipmentTests.Label("MessageBoxView", "Content/Content") == "Time is up.", 600));
+		TestGame.Click("MessageBoxView", "Btn0");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("MainUIView") && !TestGame.Shown("ClimbTowerView") && !TestGame.Shown("MessageBoxView"), 900));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void A_hero_with_no_tower_fights_left_stays_out_of_the_team()
 	{
 		OpenTower(ActivityTests.Replies("/sgame/bloody_palace/get_info", ActivityTests.Changed("/sgame/bloody_palace/get_info", "[{\"101\",1}]", "[{\"101\",2}]")));
