@@ -232,6 +232,7 @@ public class GroupBuyView : BaseView
 		if(activityId == 0)
 		{
 			Utils.clearChild(mWidgetRootTran);
+			return;
 		}
 		// Only one detail widget exists. It is reused, and it is refreshed only when its transform
 		// name differs from the requested id.

@@ -418,6 +418,23 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void Group_buy_shows_no_details_once_its_only_event_has_ended()
+	{
+		const string V = "GroupBuyView";
+		OpenFromCity("GroupBuy", V);
+		Assert.True(TestGame.RunUntil(() => Text("NewWidget", "MoneyValue", V) == "x240"));
+		// the event pushed again, ended (a week from 1764000000): twice, the second with the grid already empty
+		string ended = "[{{2205,\"\",\"act_group\",25,\"active_group_buy\",\"Group Buy\",{1764000000,604800,0,0},\"\"},{{[{role_money,20000}],300,2,\"Gold Pack\",\"\",[{0,1000}],\"Role/101\"},{0,60,0}}}]";
+		for (int i = 0; i < 2; i++)
+		{
+			TestGame.Server.Push("send_active", ended);
+			TestGame.RunUntil(() => false, 10);
+		}
+		Assert.Empty(Under("WidgetRoot", null, V).Cast<Transform>().Where(c => c.gameObject.activeSelf));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Happy_buy_opens_on_its_first_pack_before_that_pack_starts()
 	{
 		// the Lucky Pack starts 200000 s into the event (the stand-in's now is 100000 s in), the Gold Pack after it
