@@ -767,16 +767,17 @@ public class HelperModel : BaseModel, IIconTips
             if (helperInfo.desc.Contains("$"))
             {
                 // Only when the text has "$": the chapter name gets a suffix for the JY and EM
-                // styles; it is appended to cd.Name on the chapter object itself.
+                // styles; it is appended to a copy, so the chapter object's own name stays as is.
+                string chaperName = cd.Name;
                 if (cd.Style == LevelStyle.JY)
                 {
-                    cd.Name = cd.Name + Lang.get("JY_LEVEL");
+                    chaperName = chaperName + Lang.get("JY_LEVEL");
                 }
                 else if (cd.Style == LevelStyle.EM)
                 {
-                    cd.Name = cd.Name + Lang.get("collect_EM_Level");
+                    chaperName = chaperName + Lang.get("collect_EM_Level");
                 }
-                helperInfo.desc = helperInfo.desc.Replace("$", cd.Name);
+                helperInfo.desc = helperInfo.desc.Replace("$", chaperName);
             }
             helperInfo.eEvent = eEventName.LevelShow;
             // The level screen opens on the first large level of the rewardable chapter, with
