@@ -17,8 +17,8 @@ public class JiBanModel : BaseModel
     private Dictionary<string, int> hurtConditionList;
     public bool passFinalLevel = false;
     /// <summary>
-    /// Only the first condition row is ever read, because the loop breaks after one pass. A row of
-    /// another type leaves the map empty.
+    /// Only the first row of the hurt type is read, as the controller's findConditionId finds it;
+    /// a level without such a row leaves the map empty.
     /// </summary>
     public void CountHurtCondition(string[][] condtions)
     {
@@ -41,8 +41,8 @@ public class JiBanModel : BaseModel
                         Log.error("羁绊副本关卡通关条件伤害配置错误");
                     }
                 }
+                break;
             }
-            break;
         }
     }
 
