@@ -597,7 +597,7 @@ public class CrystalBattleNet : GameNetBase
             flyTeamInfo.teamId = ClassStaticEx.ToInt(contentArray.Value[2].getValueString());
             flyTeamInfo.teamFightList = new List<TeamFightRole>();
             flyTeamInfo.teamGuardList = new List<TeamFightRole>();
-            ErlArray teamArrayData = teamArray.Value[3] as ErlArray;
+            ErlArray teamArrayData = contentArray.Value[3] as ErlArray;
             ErlArray teamFightData = teamArrayData.Value[0] as ErlArray;
             ErlArray teamGuardData = teamArrayData.Value[1] as ErlArray;
             ParseTeam(teamFightData, flyTeamInfo.teamFightList);

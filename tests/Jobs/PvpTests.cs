@@ -1430,6 +1430,35 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>An ally's team's cell (Ayla's, at (4, 4)) offers the flight there; team 1 flown, the fly reply's array form (the
+	/// place's holder and its team) is read without an exception.</summary>
+	[Fact]
+	public void Crystal_battle_map_flies_a_team_to_an_allys_cell_whose_reply_names_its_holder()
+	{
+		string replies = GuildTests.Member();
+		TestGame.Reply(replies, "/sgame/cross_crystal_battle_port/get_info", "{\"notinto\",1,4,1765500000,1766100000,[\"S1\",\"S2\"],120,\"35\",[]}");
+		TestGame.Reply(replies, "/sgame/cross_crystal_battle_port/fly", "{\"target_info\",{\"10002\",\"S1\",\"Ayla\",\"105\",0,0},1,{[{\"105\",\"105\",0,0,1,900}],[]}}");
+		EquipmentTests.MainCity(replies);
+		TestGame.Server.Start(gs::GameServer.BattlePort);
+		Panel("CrystalBattle");
+		EnterCrystalMap();
+		Transform c = null;
+		Assert.True(TestGame.RunUntil(() => (c = At<Transform>("CrystalBattleView", "Map/Grid/4/4+4")) != null && !TestGame.NetMask() && UnityEngine.Object.FindObjectOfType<LoadingHeroShow>() == null, 600));
+		UICamera.Click(c.gameObject);
+		Press("CrystalBattleView", "CrystalCommonFightView(Clone)/Content/GotoBtn");
+		FUIButton go = null;
+		Assert.True(TestGame.RunUntil(() => (go = UnityEngine.Object.FindObjectOfType<CrystalTeamInfoView>()?.GetComponentsInChildren<FUIButton>().FirstOrDefault(b => b.name == "BuyBtn")) != null, 120));
+		string log = TestGame.Logged(() =>
+		{
+			TestGame.Press(go);
+			Assert.True(TestGame.RunUntil(() => Sent("/sgame/cross_crystal_battle_port/fly") != null, 120));
+			TestGame.RunUntil(() => false, 30);
+		});
+		Assert.Contains("arrayid: 1, x: 4, y: 4", Sent("/sgame/cross_crystal_battle_port/fly"));
+		Assert.DoesNotContain("Exception", log);
+		Done();
+	}
+
 	/// <summary>The map's close, once no panel over the map holds one, leaves it for the city.</summary>
 	static void LeaveCrystalMap()
 	{
