@@ -77,7 +77,7 @@ public class BagModel : BaseModel, IIconTips
             if (ContainNeedHero(rolesSids[i]))
             {
                 // A comma is appended only when the sid is not the last one, so a trailing comma
-                // can remain and Split then gives a final empty entry.
+                // can remain; it is trimmed after the loop, so Split gives no empty entry.
                 cache += rolesSids[i];
                 if (i != rolesSids.Length-1)
                 {
@@ -85,6 +85,7 @@ public class BagModel : BaseModel, IIconTips
                 }
             }
         }
+        cache = cache.TrimEnd(',');
         if (cache.IsNullOrEmpty())
         {
             rolesSids = null;

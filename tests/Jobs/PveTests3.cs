@@ -42,6 +42,14 @@ public class PveTests3
 	}
 
 	[Fact]
+	public void The_team_kept_for_guard_athena_drops_a_hero_of_no_version_and_leaves_no_empty_sid()
+	{
+		EquipmentTests.MainCity();
+		Assert.Equal(new[] { "101" }, BagModel.inst.CheckCacheSaveSid("101,999")); // 999: no RoleNeedConfig row 1 hero
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void With_no_resets_left_guard_athena_offers_the_vip_privileges_and_sends_no_reset()
 	{
 		OpenAthena(ActivityTests.Replies("/sgame/guard/get_guard_info", ActivityTests.Changed("/sgame/guard/get_guard_info", " 2}", " 0}")));
