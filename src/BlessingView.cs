@@ -199,9 +199,8 @@ public class BlessingView : BaseViewWidgets
             }
             time.text = str;   
             LoadGetBtn();
+            InitGetPowerText();
         }
-
-        InitGetPowerText();
     }
 
     /// <summary>
@@ -268,6 +267,7 @@ public class BlessingView : BaseViewWidgets
     BlessingData GetCurrent()
     {
         BetterList<BlessingData> blessingDatas = (BetterList<BlessingData>)activity.obj;
+        if (blessingDatas == null) return null;
 
         for (int i = 0; i < blessingDatas.size; i++)
         {
