@@ -223,14 +223,14 @@ public class BuddySystemNet : GameNetBase
             bool _isOnline = Utils.StrToInt(_arr.Value[10].getValueString()) == 1 ? true : false;
 
             bool _isBlack = false;
-            // A field 11 value of 0 marks the entry as blacklisted. Index 13 is still read without
-            // a length check.
+            // A field 11 value of 0 marks the entry as blacklisted. An entry too short for field 11
+            // or the title (field 13) keeps the default.
             if (_arr.Value.Length > 11)
             {
                 //是否拉入了黑名单
                 _isBlack = Utils.StrToInt(_arr.Value[11].getValueString()) == 0;
             }
-            int _title = Utils.StrToInt(_arr.Value[13].getValueString());
+            int _title = _arr.Value.Length > 13 ? Utils.StrToInt(_arr.Value[13].getValueString()) : 0;
 
 
             BuddyInfoFromServer _buddyInfoFromServer = new BuddyInfoFromServer(_uid, _sid, _name, _icon, _level, _banner,

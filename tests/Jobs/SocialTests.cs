@@ -234,9 +234,9 @@ public class SocialTests
 	}
 
 	// The friends screen's search tab, pressed as soon as the player can, once it lists the recommended players.
-	static SearchBuddyItem[] SearchTab(int rows)
+	static SearchBuddyItem[] SearchTab(int rows, string replies = null)
 	{
-		EquipmentTests.MainCity();
+		EquipmentTests.MainCity(replies);
 		TestGame.Click("MainUIView", "secend");
 		TestGame.Click("MainUIView", "BuddySystem");
 		TestGame.Click("BuddySystemView", "searchBuddyButton");
@@ -259,6 +259,15 @@ public class SocialTests
 		Assert.Equal(new[] { "Guild: Dusk", "No guild" }, rows.Select(r => r.m_guildName.text));
 		Assert.Equal("/sgame/relations/recommend {index: 1}", ActivityTests.Sent("/sgame/relations/recommend").Single());
 		Assert.Equal(new[] { "Alice", "Bob" }, BuddySystemModel.s_instance.BuddyInfoFromServerList.Select(b => b.m_playerName).OrderBy(n => n));
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_recommended_player_sent_without_the_blacklist_and_title_fields_is_listed()
+	{
+		string route = "/sgame/relations/recommend"; // Dane's entry ends at field 10: no blacklist flag (field 11, which the parser checks for) nor title
+		var rows = SearchTab(2, ActivityTests.Replies(route, ActivityTests.Changed(route, "1765500000,1,0,0,0,0,1,0,0}", "1765500000,1,0,0,0,0}")));
+		Assert.Equal(new[] { "Cara", "Dane" }, rows.Select(r => r.m_playerName.text));
 		TestGame.Stop();
 	}
 
