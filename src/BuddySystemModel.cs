@@ -67,8 +67,7 @@ public class BuddySystemModel : BaseModel, IIconTips
     public void OnSortBuddyListByRule(eBuddySystemType type)
     {
 
-        // Sorts a copy so BuddyInfoFromServerList keeps server order; the loop further down
-        // indexes it by position.
+        // Sorts a copy so BuddyInfoFromServerList keeps server order.
         List<BuddyInfoFromServer> buddyInfoList = new List<BuddyInfoFromServer>(BuddyInfoFromServerList.ToArray());
 
         if (eBuddySystemType.eGiveAwayPower == type)
