@@ -73,7 +73,6 @@ public class GameOverData
         // same array; the fields below are then reset, so this order leaves the award lists
         // filled.
         SetGameOverData(_awardArrayData);
-        mAwardItems = new List<AwardData>();
         _heroInfo = new List<HeroExpInfo>();
         _roleInfo = new RoleInfo();
         m_itemDic = new Dictionary<string, ItemData>();
