@@ -860,7 +860,7 @@ public class GameStoreView : BaseView
                     commItem.InitCommonItem(CommonItemType.ITEM, new CommonItemInfo() { I_ItemCfg = autoSellGoods[i].baseData, I_Num = autoSellGoods[i].count, C_Scroll = true, C_Size = 1 });
                     // price[1] is taken as the sell value per unit. For example, 3 items at
                     // price[1] 50 add 150 to the total.
-                    if (autoSellGoods[i].baseData.price != null && autoSellGoods[i].baseData.price.Length > 0)
+                    if (autoSellGoods[i].baseData.price != null && autoSellGoods[i].baseData.price.Length > 1)
                     {
                         sellPrice += autoSellGoods[i].baseData.price[1] * autoSellGoods[i].count;
                     }
