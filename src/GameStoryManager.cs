@@ -615,8 +615,7 @@ public class GameStoryManager
                                         {
                                             currentStoryItemList.Add(gameStoryCofig.StoryItemList[i]);
                                         }
-                                        // This branch leaves m_CurrentGameStoryConfig at its
-                                        // previous value, unlike every other match.
+                                        m_CurrentGameStoryConfig = gameStoryCofig;
                                         m_currentStoryTriggerCondition = storyTriggerCondition;
                                         return true;
                                     }
