@@ -156,8 +156,8 @@ public class StoleOneKeyData
     }
 
     /// <summary>
-    /// The merged list holds the same AwardData objects as lvItems, so adding stage counts also
-    /// raises mCount on those lvItems entries.
+    /// The merged list holds copies of the lvItems entries, so adding stage counts leaves lvItems
+    /// as they were.
     /// </summary>
     public List<AwardData> GetItems()
     {
@@ -172,7 +172,7 @@ public class StoleOneKeyData
             {
                 data = addList.Find(k => k.mItemData.sid.Equals(lvArr[i].mItemData.sid));
                 if (data == null)
-                    addList.Add(lvArr[i]);
+                    addList.Add(lvArr[i].Clone());
                 else
                 {
                     data.mCount += lvArr[i].mCount;
