@@ -126,8 +126,8 @@ public class GodsAltarNet : GameNetBase {
     }
 
     /// <summary>
-    /// Each entry is written as "key,value" with no separator between entries, e.g. {1:"10",2:"20"}
-    /// gives "1,102,20".
+    /// Each entry is written as "key,value", entries separated by a comma, e.g. {1:"10",2:"20"}
+    /// gives "1,10,2,20".
     /// </summary>
     public void UpdateAltarHero(Dictionary<int, string> herosDic,int isgrade,CallBack call)
     {
@@ -136,7 +136,7 @@ public class GodsAltarNet : GameNetBase {
         StringBuilder sb = new StringBuilder();
         foreach (var item in herosDic)
         {
-            sb.Append(item.Key + "," + item.Value);
+            sb.Append((sb.Length > 0 ? "," : "") + item.Key + "," + item.Value);
         }
         _msg.addValue("array", new ErlString(sb.ToString()));
         _msg.addValue("type", new ErlString(isgrade.ToString()));
