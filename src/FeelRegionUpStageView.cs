@@ -649,7 +649,7 @@ public class FeelRegionUpStageView : BaseViewWidgets
             }
         }
 
-        if (elastFdata != null)
+        if (lastData != null)
         {
             if (next.percentProp.Length != 0)
             {
