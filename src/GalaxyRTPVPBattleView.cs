@@ -513,13 +513,26 @@ public class GalaxyRTPVPBattleView : BaseView
     }
 
     /// <summary>
-    /// The bars are refilled each frame with the summed HpMax of each camp.
+    /// The bars are set each frame to the summed HP of each camp, against the summed HpMax that
+    /// LoadInfo set as their maximum.
     /// </summary>
     void RefreshInfoData(){
-        long mineMaxHp = GetTeamMaxHp(BattleSceneManager.inst.Scene.RolesDic[0]);
-        mMineHp.SetValue(mineMaxHp);
-        long opponentMaxHp = GetTeamMaxHp(BattleSceneManager.inst.Scene.RolesDic[1]);
-        mOpponentHp.SetValue(opponentMaxHp);
+        long mineHp = GetTeamHp(BattleSceneManager.inst.Scene.RolesDic[0]);
+        mMineHp.SetValue(mineHp);
+        long opponentHp = GetTeamHp(BattleSceneManager.inst.Scene.RolesDic[1]);
+        mOpponentHp.SetValue(opponentHp);
+    }
+
+    /// <summary>
+    /// Summed current HP of the same roles that GetTeamMaxHp counts.
+    /// </summary>
+    long GetTeamHp(Dictionary<string, BattleRole> roles){
+        long hp = 0;
+        foreach(BattleRole role in roles.Values){
+            if(!(role is BattleSummonedRole))
+                hp += role.Data[BattleRoleDef.eRoleProp.Hp];
+        }
+        return hp;
     }
 
 

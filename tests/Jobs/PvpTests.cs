@@ -1131,6 +1131,26 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>In the fight, the two HP bars fall from full to the HP each side has left.</summary>
+	[Fact]
+	public void Galaxy_real_time_pvp_fight_hp_bars_show_the_damage_taken()
+	{
+		RealTimePvp("/sgame_center/single_cross_pvp/get_fight_cmd", "{10,[]}");
+		Press("GalaxyRTPVPView", "Content/Match");
+		Assert.True(TestGame.RunUntil(() => Sent("/sgame/single_cross_pvp/join_queue") != null, 300));
+		TestGame.Server.Push("single_cross_pvp_msg_match", "{\"2\",{\"9002\",\"Duelist\",\"101\",5500,120,\"S3\",[{\"101\",5,0,0},{\"102\",5,0,0},{\"103\",5,0,0}],\"\"}}");
+		TestGame.RunUntil(() => false, 60);
+		const string round = "{36200,7,[{\"h101\",\"101\",5,0,0,\"\"}],[[{\"e101\",\"101\",5,0,0,\"\"}]]}";
+		TestGame.Server.Push("single_cross_pvp_msg_fight", "{\"10001\",{" + round + "," + round + "," + round + "}}");
+		StartedWhileLoading("single_cross_pvp_msg_start");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("GalaxyRTPVPBattleView"), 600));
+		FUIProgress mine = At<FUIProgress>("GalaxyRTPVPBattleView", "Content/my/progress"), theirs = At<FUIProgress>("GalaxyRTPVPBattleView", "Content/opponent/progress");
+		Func<int, long> hp = camp => BattleSceneManager.inst.Scene.RolesDic[camp].Values.Sum(r => r.Data[BattleSystem.BattleRoleDef.eRoleProp.HP]);
+		Assert.True(TestGame.RunUntil(() => hp(0) < mine.MaxValue && hp(1) < theirs.MaxValue, 600)); // both sides hit by the catch-up's frame 10, where the fight waits
+		Assert.True(TestGame.RunUntil(() => mine.Value == hp(0) && theirs.Value == hp(1), 60), mine.Value + "/" + mine.MaxValue + ", " + theirs.Value + "/" + theirs.MaxValue); // the bars at the HP left
+		Done();
+	}
+
 	/// <summary>A fight left unsettled is settled before the next match: its awards shown, claimed by Get in the award popup.</summary>
 	[Fact]
 	public void Galaxy_real_time_pvp_unsettled_fight_shows_its_awards_before_the_match()
