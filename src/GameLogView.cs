@@ -221,9 +221,10 @@ public class GameLogView : BaseViewWidgets
                         HeroPic.Add(BattleSceneManager.inst.Scene.MyRoles[0][0][i].Sid);
                     }
                 }
-                // SpaceTimeBattle loads its models here and then reaches the shared LogShowRole
-                // call below as well, since IsShowRole stays true.
+                // SpaceTimeBattle loads its models here; IsShowRole is cleared so the shared
+                // LogShowRole call below does not load them and shift the row a second time.
                 LogShowRole(HeroPic, L_models);
+                IsShowRole = false;
             }
             else if (L_levelDb.type == Def.eSceneType.CrystalBattle)
             {
