@@ -63,9 +63,8 @@ public class GalaxyRTPVPGradeInfoView : BaseViewWidgets
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
-		// Removes listeners by event name, so any other listener on GalaxyRTPVPInfoChange is
-		// removed as well.
-		GlobalEvent.remove(eEventName.GalaxyRTPVPInfoChange);
+		// Removes only this view's listener, so other listeners on GalaxyRTPVPInfoChange stay.
+		GlobalEvent.remove(eEventName.GalaxyRTPVPInfoChange, UpdateInfo);
 	}
 
 	private void UpdateInfo(params object[] args)
