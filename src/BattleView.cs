@@ -546,13 +546,28 @@ public partial class BattleView : BaseView
         gMyWinNum.setText(Lang.get("galaxyWinNum", GalaxyTeamOverModel.inst.OwnerWinNum.ToString()));
         gEnemyWinNum.setText(Lang.get("galaxyWinNum", enemyWinNum.ToString()));
 
-        var myHp = GetTeamMaxHp(BattleSceneManager.inst.Scene.RolesDic[0]);
-        // Only the value is updated; the max set in InitGalaxyData stays. Both come from the
-        // summed MAX_HP of the side.
+        var myHp = GetTeamHp(BattleSceneManager.inst.Scene.RolesDic[0]);
+        // Only the value is updated, to the summed HP of the side; the max set in InitGalaxyData,
+        // the summed MAX_HP of the side, stays.
         gMyHp.SetValue(myHp);
 
-        var enemyMaxHp = GetTeamMaxHp(BattleSceneManager.inst.Scene.RolesDic[1]);
-        gEnemyHp.SetValue(enemyMaxHp);
+        var enemyHp = GetTeamHp(BattleSceneManager.inst.Scene.RolesDic[1]);
+        gEnemyHp.SetValue(enemyHp);
+    }
+
+    /// <summary>
+    /// Sums HP over the same roles as GetTeamMaxHp.
+    /// </summary>
+    long GetTeamHp(Dictionary<string, BattleRole> roles)
+    {
+        long hp = 0;
+        foreach (var item in roles)
+        {
+            if (item.Value.Data.Flag != (uint)BattleRoleDef.eRoleFlags.COMPAINON)
+                hp += item.Value.Data[BattleRoleDef.eRoleProp.HP];
+        }
+
+        return hp;
     }
 
     /// <summary>

@@ -573,6 +573,23 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>In the galaxy team fight, the title's two HP bars fall from full to the HP each side has left.</summary>
+	[Fact]
+	public void Galaxy_battle_title_hp_bars_show_the_damage_taken()
+	{
+		Galaxy(Term(null, "sgame/astrogeddon/get_info"));
+		Press("ArenaChooseView", "Content/Grid/2/icon");
+		Press("GalaxyBattleView", "Roles/30001");
+		EquipmentTests.Tap<ChallengeOpponent>("GalaxyBattleView", "Attack");
+		EquipmentTests.Tap<GalaxyChooseRole>("GalaxyBattleView", "Save");
+		Assert.True(TestGame.RunUntil(() => Label("BattleView", "Content/Tittle/Galaxy/enemy/nameBg/name") == "Nova", 600));
+		FUIProgress mine = At<FUIProgress>("BattleView", "Content/Tittle/Galaxy/my/progress"), theirs = At<FUIProgress>("BattleView", "Content/Tittle/Galaxy/enemy/progress");
+		Func<int, long> hp = camp => BattleSceneManager.inst.Scene.RolesDic[camp].Values.Where(r => r.Data.Flag != 2).Sum(r => r.Data[BattleSystem.BattleRoleDef.eRoleProp.HP]);
+		Assert.True(TestGame.RunUntil(() => hp(0) < mine.MaxValue && hp(1) < theirs.MaxValue, 30 * 120)); // both sides hit
+		Assert.True(TestGame.RunUntil(() => mine.Value == hp(0) && theirs.Value == hp(1), 60), mine.Value + "/" + mine.MaxValue + ", " + theirs.Value + "/" + theirs.MaxValue); // the bars at the HP left
+		Done();
+	}
+
 	/// <summary>The win's {role_exp,1150} takes 5500 exp to 6650, level 11 to 12 (UserConfig): the popup shows on the win
 	/// screen, whose leaving raises none in these modes (GameOverView).</summary>
 	static void LevelUp12() => Assert.True(TestGame.RunUntil(() => Label("LevelUpView", "Content/SortObj/0/AttrUp/AttrInfo/NextNum") == "12", 300));
