@@ -584,7 +584,7 @@ public class PvpTests
 		EquipmentTests.Tap<GalaxyChooseRole>("GalaxyBattleView", "Save");
 		Assert.True(TestGame.RunUntil(() => Label("BattleView", "Content/Tittle/Galaxy/enemy/nameBg/name") == "Nova", 600));
 		FUIProgress mine = At<FUIProgress>("BattleView", "Content/Tittle/Galaxy/my/progress"), theirs = At<FUIProgress>("BattleView", "Content/Tittle/Galaxy/enemy/progress");
-		Func<int, long> hp = camp => BattleSceneManager.inst.Scene.RolesDic[camp].Values.Where(r => r.Data.Flag != 2).Sum(r => r.Data[BattleSystem.BattleRoleDef.eRoleProp.HP]);
+		Func<int, long> hp = camp => BattleSceneManager.inst.Scene.RolesDic[camp].Values.Where(r => r.Data.Flag != (uint)BattleSystem.BattleRoleDef.eRoleFlags.COMPAINON).Sum(r => r.Data[BattleSystem.BattleRoleDef.eRoleProp.HP]);
 		Assert.True(TestGame.RunUntil(() => hp(0) < mine.MaxValue && hp(1) < theirs.MaxValue, 30 * 120)); // both sides hit
 		Assert.True(TestGame.RunUntil(() => mine.Value == hp(0) && theirs.Value == hp(1), 60), mine.Value + "/" + mine.MaxValue + ", " + theirs.Value + "/" + theirs.MaxValue); // the bars at the HP left
 		Done();
