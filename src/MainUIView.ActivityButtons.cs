@@ -626,11 +626,10 @@ public partial class MainUIView : BaseView
             SDKHandler.inst.SendBIStep(eBIStep.ClientClickBtn, "0");
             // ui功能开启引导
             bool canEnter = FunOpenManager.GetInstance().CheckFunOpen(eFunOpenType.PVE, null);
-            // The flag is cleared before the open check, so it stays false unless canEnter leads
-            // to the callback.
-            m_canClickLevel = false;
             if (canEnter)
             {
+                // The flag is cleared only when the screen opens, so a locked tap leaves later taps free.
+                m_canClickLevel = false;
                 LockUI(true, "", 0);
                 SyncUiEvent syncUiEvent = new SyncUiEvent();
                 syncUiEvent.Combiner.AddCompletionCall(() =>
