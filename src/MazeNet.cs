@@ -512,14 +512,14 @@ public class MazeNet : GameNetBase
 
         string sid = msg.Value[0].getValueString();
         MazeBaseInfo _mazeInfo =null;
-        // m_CurrentMazeBaseInfo is reassigned only when the type was not already known.
+        // The type's info becomes current, whether it was already known or is added here.
         if (!MazeModel.s_instance.m_TodayMazeInfoDic.TryGetValue(sid,out _mazeInfo))
         {
             _mazeInfo  = new MazeBaseInfo();
             _mazeInfo.m_typeSid = sid; 
-            MazeModel.s_instance.m_CurrentMazeBaseInfo = _mazeInfo;
             MazeModel.s_instance.m_TodayMazeInfoDic.Add(sid, _mazeInfo);
         }
+        MazeModel.s_instance.m_CurrentMazeBaseInfo = _mazeInfo;
 
         _mazeInfo.m_currentMazeTypeConfig = Config.get<MazeTypeConfig>(sid);
         _mazeInfo.m_remainResetCount = Utils.StrToInt(msg.Value[1].getValueString());
