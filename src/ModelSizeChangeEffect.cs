@@ -8,9 +8,9 @@ public class ModelSizeChangeEffect : EffectScript
     public override void Init(InspectorEffect args, BattleRoleView roleView)
     {
         base.Init(args, roleView);
-        if (roleView.BattleRole == null) return;
-        // If BattleRole is null, mInitScale stays 0, so OnDestroy sets the scale to 0.
+        // Saved before the BattleRole check, so OnDestroy puts back the scale the role had.
         mInitScale = roleView.Scale;
+        if (roleView.BattleRole == null) return;
         // The scale comes from the "scale" value, and the previous scale comes back on destroy.
         roleView.Scale = args.DicGet("scale").Str.ToFloat();
     }
