@@ -525,9 +525,10 @@ public class PuzzleView : BaseView
             (ErlArray arr) =>
             {
                 updateUI();
-                // puzzleGame must already be loaded here. The begin button can be pressed before
-                // the async panel load finishes.
-                puzzleGame.BeginGame();
+                // The begin button can be pressed before the async panel load finishes; the panel
+                // then shows the running game from the model when CallGameWidget refreshes it.
+                if (puzzleGame != null)
+                    puzzleGame.BeginGame();
             }
             );
     }
