@@ -254,11 +254,10 @@ namespace RoleEquipCard
                 UI_ParentCard.DB = null;
                 if (ComposeHistoryList.Count > 0)
                 {
-                    // After a combine the first history entry is dropped and the next one becomes
-                    // the target, so a queue of targets can be combined one after another.
+                    // After a combine the first history entry (the target the card just built was
+                    // picked for) becomes the target again and leaves history.
+                    nextSid = ComposeHistoryList[0];
                     ComposeHistoryList.RemoveAt(0);
-                    if (ComposeHistoryList.Count > 0)
-                        nextSid = ComposeHistoryList[0];
                 }
                 SetParentCard(nextSid);
             });

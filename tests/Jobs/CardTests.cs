@@ -418,19 +418,19 @@ public class CardTests
 		Assert.Equal(gold, UserInfoModel.inst.Gold);
 	}
 
-	static RoleEquipCard.ComposesView Composer()
+	static RoleEquipCard.ComposesView Composer(string replies = null)
 	{
-		OpenCards();
+		OpenCards(replies);
 		TestGame.Click(View, "Composes");
 		RoleEquipCard.ComposesView composer = null;
 		Assert.True(TestGame.RunUntil(() => (composer = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.ComposesView>(true).SingleOrDefault())?.UI_ComposeBtn.OnClickCallback != null, 120));
 		return composer;
 	}
 
-	[Fact]
-	public void The_Storm_Card_is_composed_of_its_two_cards()
+	/// <summary>The composer with the Storm Card (3003: 3001 and 3002) chosen as its target from the card list.</summary>
+	static RoleEquipCard.ComposesView StormTarget(string replies = null)
 	{
-		UICamera.Click(Composer().UI_ParentCard.gameObject);
+		UICamera.Click(Composer(replies).UI_ParentCard.gameObject);
 		FUIButton storm = null;
 		Assert.True(TestGame.RunUntil(() => (storm = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.BagView>(true).SingleOrDefault()?
 			.GetComponentsInChildren<FUIButton>(true).FirstOrDefault(b => b.transform.Find("Enabled/Name")?.GetComponent<FUILabel>().text == "Storm Card")) != null, 120));
@@ -438,11 +438,35 @@ public class CardTests
 		Detail(0, "Compose");
 		RoleEquipCard.ComposesView composer = null;
 		Assert.True(TestGame.RunUntil(() => (composer = BaseView.showViewDic[View].GetComponentsInChildren<RoleEquipCard.ComposesView>(true).SingleOrDefault())?.UI_ParentCard.DB?.id == "3003", 120));
+		return composer;
+	}
+
+	[Fact]
+	public void The_Storm_Card_is_composed_of_its_two_cards()
+	{
+		var composer = StormTarget();
 		TestGame.Click(View, "ComposeBtn");
 		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == "c40"), 120));
 		Assert.Equal("/sgame/force_card_port/compose {target: \"3003\"}", TestGame.Server.Requests.Last(q => q.Contains("compose")));
 		Assert.Equal("3003,3001,3001", string.Join(",", RoleEquipCardModel.Inst.CardList.Select(c => c.Sid).OrderByDescending(x => x)));
 		RaisedTwice(composer.UI_Close.transform, "c40");
+		TestGame.Stop();
+	}
+
+	[Fact]
+	public void A_child_card_composed_on_the_way_returns_to_the_card_it_was_picked_for()
+	{
+		string replies = HeroTests.Player("", "\"101\",10,5500", "\"102\",10,5500"); // no Frost Card (3002): Storm's second slot offers to compose it
+		TestGame.Reply(replies, "/sgame/force_card_port/get_force_card_info", "[{\"3001\",\"c1\",0,1,1},{\"3001\",\"c3\",0,1,2}]");
+		TestGame.Reply(replies, "/sgame/force_card_port/compose", "{{{ok,\"3002\",\"c41\",0,1}},[]}");
+		var composer = StormTarget(replies);
+		UICamera.Click(composer.UI_ChildCards[1].UI_Btn.gameObject);
+		Assert.Equal("3002", composer.UI_ParentCard.DB?.id);
+		TestGame.Click(View, "ComposeBtn");
+		Assert.True(TestGame.RunUntil(() => RoleEquipCardModel.Inst.CardList.Any(c => c.Uid == "c41"), 120));
+		Assert.Equal("/sgame/force_card_port/compose {target: \"3002\"}", TestGame.Server.Requests.Last(q => q.Contains("compose")));
+		Assert.Equal("3003", composer.UI_ParentCard.DB?.id); // the Storm Card again, not an empty target
+		Assert.Empty(composer.ComposeHistoryList);
 		TestGame.Stop();
 	}
 
