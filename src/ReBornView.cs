@@ -226,11 +226,13 @@ public class ReBornView : BaseView {
 
     }
     /// <summary>
-    /// Refreshes only the shortage tip; unlike InitRebornItem, it does not check the stone array's
-    /// length, and it leaves the cost color unchanged.
+    /// Refreshes only the shortage tip and leaves the cost color unchanged; like InitRebornItem, it
+    /// skips an entry without a full stone array.
     /// </summary>
     void RereshRebornStoneTips(Transform item, ReBornConfig con)
     {
+        if (con.needRebornStone == null||con.needRebornStone.Length < 3)
+            return;
         ItemData itemData = BagModel.inst.GetItemBySid(con.needRebornStone[1].ToString());
         GameObject GotTip = item.Find("lack").gameObject;
         FUILabel GotTipLabel = item.Find("lack/tip").GetComponent<FUILabel>();
