@@ -293,6 +293,8 @@ public class RoleInfoNet : GameNetBase
                         Log.error("前后台金币不一致", a, UserInfoModel.inst.Gold);
                         UserInfoModel.inst.SetMoneyByType(Def.GoodsResType.money, a);
                     }
+                    if (this.mCallBack != null)
+                        this.mCallBack();
                 }
             }
 
