@@ -375,9 +375,9 @@ public class ClothEvolutionView : BaseViewWidgets {
 			if (evolutionBaseInfo.needCoin > UserInfoModel.inst.Gold)
 			{
 				GameUtils.ShowCoinGetPath(true);
-				// Re-colours the coin label once the coin source popup closes; the handler is
-				// added again on every click without enough coins.
-				GlobalEvent.add(eEventName.GoldPointingClose, delegate (object[] msg) {
+				// Re-colours the coin label once the coin source popup closes; the handler runs for
+				// that one close only and is removed with this view if it closes first.
+				AddEventListenerTarget(GlobalEvent.inst, eEventName.GoldPointingClose, delegate (object[] msg) {
 					if (evolutionBaseInfo.needCoin > UserInfoModel.inst.Gold)
 					{
 						evolutionNeedGoldCount.text = "[FF0033]" + evolutionBaseInfo.needCoin.ToString () + "[-]";
@@ -386,7 +386,7 @@ public class ClothEvolutionView : BaseViewWidgets {
 					{
 						evolutionNeedGoldCount.text = "[5f330d]" + evolutionBaseInfo.needCoin.ToString ()+ "[-]";
 					}
-				});
+				}, true);
 				return;
 			}
 			// Coins are checked here and the final rule is left to CheckCanEvolution just before

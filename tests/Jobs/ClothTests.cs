@@ -155,6 +155,28 @@ public class ClothTests
 	}
 
 	[Fact]
+	public void An_evolution_short_of_gold_leaves_its_cost_alone_once_the_hero_screen_is_closed()
+	{
+		// 1000 gold of the evolution's 2000, and VIP 2, whose gold converter gives 10000 (5000, doubled by the reply's crit)
+		var cloth = Garb(6600, 1, 0, replies: ActivityTests.Replies("/sgame/role/get_user", ActivityTests.Changed("/sgame/role/get_user", " 10000,          % 4 money", " 1000,           % 4 money").Replace(" 0,              % 6", " 300,  % 6")));
+		Part(cloth, 1);
+		FUILabel cost = GuildTests.Label(cloth.GetComponentInChildren<ClothEvolutionView>(), "EvolutionRoot/CanEvolution/NeedMoney");
+		EquipmentTests.Tap<ClothEvolutionView>("HeroRoleView", "EvolutionBtn");
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("CoinGetPathView"), 300));
+		UICamera.Click(BaseView.showViewDic["CoinGetPathView"].transform.Find("Mask").gameObject);
+		TestGame.Click("HeroRoleView", "BackBtn");
+		TestGame.Click("HeroBgView", "BtnBack");
+		EquipmentTests.PressAt("UserTitleView", "Content/Gold/LabelCount/AddBtn"); // gold got from the city, after the garb tab is gone
+		EquipmentTests.PressAt("GoldPointingView", "Content/GP/Btn_left");
+		TestGame.Click("MessageBoxView", "Btn2");
+		Assert.True(TestGame.RunUntil(() => UserInfoModel.inst.Gold == 11000, 300));
+		TestGame.Click("GoldPointingView", "Close");
+		Assert.True(TestGame.RunUntil(() => !TestGame.Shown("GoldPointingView"), 60));
+		Assert.Equal("[FF0033]2000[-]", cost.text); // the closed tab's label is not written
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void A_part_s_star_rises_for_threads_and_gold_from_the_star_tab()
 	{
 		var cloth = Garb(0, 0, 0);
