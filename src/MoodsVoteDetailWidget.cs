@@ -83,6 +83,7 @@ public class MoodsVoteDetailWidget : BaseViewWidgets
     protected override void OnDestroy()
     {
         base.OnDestroy();
+        RenderTexture.ReleaseTemporary(mCamera.targetTexture);
         mRolesScroll.RemoveEvent(eFUIScrollViewEvent.Init, OnInitItem);
         mRolesScroll.RemoveEvent(eFUIScrollViewEvent.UpdateItem, OnUpdateItem);
         ((AnniversaryMoodsKingView)ParentView).AdjustTitle(null);
