@@ -418,7 +418,7 @@ public class SociatySystemView : BaseView {
         lCloudCall = call;
         mWuMask.SetActive(true);
         GlobalEvent.dispatch(eEventName.CloudViewShow, CloudFunType.LevelView);
-        AddEventListenerTarget(GlobalEvent.inst, eEventName.CloudCloseComplete, OnCloudCloseComplete);
+        AddEventListenerTarget(GlobalEvent.inst, eEventName.CloudCloseComplete, OnCloudCloseComplete, true);
 
     }
     void OnCloudCloseComplete(params object[] args) {
