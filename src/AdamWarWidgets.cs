@@ -322,7 +322,7 @@ public class AdamWarWidgets : BaseViewWidgets
         }
 
         ConfigItem resource = GetNeedResource();
-        bool result = AdequateResources(resource);
+        bool result = resource == null || AdequateResources(resource);
         if (!result)
         {
             if (resource.type.Equals(Def.GoodsResType.money))
