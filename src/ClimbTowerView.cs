@@ -414,8 +414,7 @@ public class ClimbTowerView : BaseView
 				C_ShowTips = true
 			});
 		}
-		// Buttons are only ever disabled here, never re-enabled, so a limit reached earlier stays
-		// shown as disabled after a refresh.
+		// Each refresh shows a button disabled at its limit and normal again once counts allow it.
 		if (mIsFloorPassed) {
 			UI_Fight.SetBttonDisableState(UIButtonColor.State.Disabled, false);
 			UI_Reset.SetBttonDisableState(UIButtonColor.State.Disabled, false);
@@ -423,8 +422,12 @@ public class ClimbTowerView : BaseView
 		else {
 			if (mModel.FightCount >= mModel.FightMaxCount)
 				UI_Fight.SetBttonDisableState(UIButtonColor.State.Disabled, false);
+			else
+				UI_Fight.SetBttonDisableState(UIButtonColor.State.Normal, false);
 			if (mModel.ResetCount >= mModel.ResetMaxCount)
 				UI_Reset.SetBttonDisableState(UIButtonColor.State.Disabled, false);
+			else
+				UI_Reset.SetBttonDisableState(UIButtonColor.State.Normal, false);
 		}
 		UI_Skills.repositionNow = true;
 		UI_Awards.repositionNow = true;

@@ -118,6 +118,20 @@ public class PveTests2
 	}
 
 	[Fact]
+	public void A_reset_that_frees_the_days_fights_shows_fight_enabled_again()
+	{
+		string replies = ActivityTests.Replies("/sgame/bloody_palace/get_info", ActivityTests.Changed("/sgame/bloody_palace/get_info", " 1,            % fights used", " 5, % fights used"));
+		OpenTower(replies);
+		Assert.Equal(UIButtonColor.State.Disabled, TestGame.Find<FUIButton>("ClimbTowerView", "Fight").state);
+		TestGame.Reply(replies, "/sgame/bloody_palace/get_info", ActivityTests.Changed("/sgame/bloody_palace/get_info", " 1,            % fights used", " 0, % fights used"));
+		EquipmentTests.PressAt("ClimbTowerView", "Content/Bottom/Reset");
+		ActivityTests.Confirm();
+		Assert.True(TestGame.RunUntil(() => EquipmentTests.Label("ClimbTowerView", "Content/Bottom/Fight/Num") == "5", 300));
+		Assert.Equal(UIButtonColor.State.Normal, TestGame.Find<FUIButton>("ClimbTowerView", "Fight").state);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void A_tower_opened_after_its_end_says_time_is_up_and_its_ok_leaves_it()
 	{
 		string replies = TestGame.Replies();
