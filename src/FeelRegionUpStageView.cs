@@ -539,7 +539,7 @@ public class FeelRegionUpStageView : BaseViewWidgets
 
     /// <summary>
     /// Builds the before/after rows for the success panel. eFdata is already at the new stage here,
-    /// so stage - 1 is the stage before a single upgrade.
+    /// so stage - autoMaxNum is the stage before an automatic run, and stage - 1 before a single upgrade.
     /// </summary>
     private List<UpInfo> GetUpStageProps(FeelRegionUpStageConfig current, FeelRegionUpStageConfig next, int autoMaxNum = 0, FeelRegionData lastData = null)
     {
@@ -547,7 +547,7 @@ public class FeelRegionUpStageView : BaseViewWidgets
 
         UpInfo upInfo = new UpInfo();
         upInfo.propName = Lang.get("ScriptLang_407");
-        upInfo.currentVal = FeelItem.GetFeelStageAddValue2Color(eFdata.stage - 1);
+        upInfo.currentVal = FeelItem.GetFeelStageAddValue2Color(eFdata.stage - (autoMaxNum > 0 ? autoMaxNum : 1));
         upInfo.nextVal = FeelItem.GetFeelStageAddValue2Color(eFdata.stage);
         upInfo.initWhiteColor = true;
         upInfos.Add(upInfo);
@@ -557,7 +557,7 @@ public class FeelRegionUpStageView : BaseViewWidgets
         {
             UpInfo upInfoLv = new UpInfo();
             upInfoLv.propName = Lang.get("ScriptLang_408");
-            upInfoLv.currentVal = "Lv." + MicrocosmModel.inst.GetFeelEvoMaxLvByStage((eFdata.stage - 1) + "");
+            upInfoLv.currentVal = "Lv." + MicrocosmModel.inst.GetFeelEvoMaxLvByStage((eFdata.stage - (autoMaxNum > 0 ? autoMaxNum : 1)) + "");
             upInfoLv.nextVal = "Lv." + MicrocosmModel.inst.GetFeelEvoMaxLvByStage(eFdata.stage + "");
             upInfos.Add(upInfoLv);
         }
