@@ -813,20 +813,18 @@ public class FestivalActView : BaseViewWidgets
                     }
                 );
                 break;
-            // These award types have no case that creates a widget.
+            // These award types, and any other with no case above, show no widget: the blank one goes
+            // and the handle finishes at once.
             case AwardType.hero_exp:
-                break;
             case AwardType.cash_rmb:
-                break;
             case AwardType.give_rmb:
-                break;
             case AwardType.integral:
-                break;
             case AwardType.guard_star:
-                break;
             case AwardType.honor_medal:
-                break;
             case AwardType.single_cross_money:
+            default:
+                NGUITools.Destroy(awardObj.gameObject);
+                handle.Finish();
                 break;
         }
     }

@@ -305,6 +305,14 @@ public class ActivityTests
 	}
 
 	[Fact]
+	public void A_festival_trade_reward_of_a_type_with_no_square_leaves_no_blank_square()
+	{
+		OpenTab("2003", Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "[{rmb,5}]}", "[{rmb,5},{integral,5}]}")));
+		Assert.Equal(2, Under("1").GetComponentInChildren<UITable>().GetComponentsInChildren<CommonItem>().Length); // the lanterns' and the diamonds'
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Power_rank_shows_the_reward_tiers_and_my_rank_and_its_find_opens_the_power_ranking_at_that_rank()
 	{
 		OpenTab("2005");
