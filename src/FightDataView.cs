@@ -682,14 +682,14 @@ public class FightDataView : BaseView
             CommonHeroItem item02 = heroItem.AddComponent<CommonHeroItem>();
             item02.gameObject.SetActive(true);
             RoleConfig cfg = GameConfig.get<RoleConfig>(datas[i].m_info.Sid);
-            // Portrait values come from the fight data on our side in most modes, and always in
-            // SpaceTimeBattle2; enemy units and the listed modes take them from the bag instead.
-            if ((!isEnemy
-                && type != Def.eSceneType.ThreeWorldPVP
+            // Portrait values come from the fight data for enemy units, on our side in most modes,
+            // and always in SpaceTimeBattle2; our units in the listed modes take them from the bag.
+            if ((isEnemy
+                || (type != Def.eSceneType.ThreeWorldPVP
                 && type != Def.eSceneType.HonourWar_Finals
                 && type != Def.eSceneType.SummitPVPNetMult
                 && type != Def.eSceneType.SummitPVPNetSolo
-                && type != Def.eSceneType.SpaceTimeBattle)
+                && type != Def.eSceneType.SpaceTimeBattle))
                 || type == Def.eSceneType.SpaceTimeBattle2)
             {
                 // In FighterEx the NPC config gives stage, star and level; without one, the role's
@@ -868,8 +868,8 @@ public class FightDataView : BaseView
             }
         }
 
-        // Both calls pass true for isEnemy, so both sides take their portrait values from the bag
-        // branch in Load.
+        // Both calls pass true for isEnemy, so both sides take their portrait values from the fight
+        // data set above.
         Load(enemyDatas, enemys, true, type, true);
         Load(heroDatas, heros, true, type, false);
     }

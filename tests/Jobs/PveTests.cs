@@ -58,6 +58,18 @@ public class PveTests
 	}
 
 	[Fact]
+	public void The_statistics_of_a_fight_show_each_enemy_at_its_level_in_the_fight()
+	{
+		BattleTests.Fight(new[] { "101", "102", "106" });
+		TestGame.Click("GameOverView", "Jump");
+		TestGame.Click("GameOverView", "data");
+		Transform[] theirs = null;
+		Assert.True(TestGame.RunUntil(() => TestGame.Shown("FightDataView") && (theirs = TestGame.Find<UIGrid>("FightDataView", "enemy").transform.Cast<Transform>().ToArray()).Length > 0));
+		Assert.All(theirs, t => Assert.Equal(BattleSceneManager.inst.RoleBattleLog[1][t.name].Lv.ToString(), t.GetComponentInChildren<CommonHeroItem>().UI_lv.text)); // not the player's own hero's or 80
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void The_shipped_lineups_fight_is_won_and_replays_from_its_command_log_to_the_same_result_without_a_second_upload()
 	{
 		// get_user's main lineup 103,101,105 as the picker sends it: its melee heroes end a hair beyond the second wave's
