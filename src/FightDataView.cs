@@ -682,15 +682,14 @@ public class FightDataView : BaseView
             CommonHeroItem item02 = heroItem.AddComponent<CommonHeroItem>();
             item02.gameObject.SetActive(true);
             RoleConfig cfg = GameConfig.get<RoleConfig>(datas[i].m_info.Sid);
-            // Portrait values come from the fight data for enemy units, on our side in most modes,
-            // and always in SpaceTimeBattle2; our units in the listed modes take them from the bag.
-            if ((isEnemy
+            // Portrait values come from the fight data for enemy units, and on our side in every mode
+            // but the listed ones, where our units take them from the bag.
+            if (isEnemy
                 || (type != Def.eSceneType.ThreeWorldPVP
                 && type != Def.eSceneType.HonourWar_Finals
                 && type != Def.eSceneType.SummitPVPNetMult
                 && type != Def.eSceneType.SummitPVPNetSolo
                 && type != Def.eSceneType.SpaceTimeBattle))
-                || type == Def.eSceneType.SpaceTimeBattle2)
             {
                 // In FighterEx the NPC config gives stage, star and level; without one, the role's
                 // original stage and star with level 80 are shown.
