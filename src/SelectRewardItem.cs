@@ -105,8 +105,11 @@ public class SelectRewardItem : MonoBehaviour
             case AwardType.arena_some_money:
                 nameStr = Lang.get("goodsResTypeName15");
                 break;
-            case AwardType.prop: case AwardType.stone:
+            case AwardType.prop:
                 nameStr = mAwardData.mItemData.baseData.name;
+                break;
+            case AwardType.stone:
+                nameStr = mAwardData.m_stoneInfo.baseData.name;
                 break;
             case AwardType.hero:
                 nameStr = mAwardData.m_heroModelInfo.baseData.name;
@@ -209,8 +212,10 @@ public class SelectRewardItem : MonoBehaviour
                 type = 4;
                 break;
             case AwardType.prop:
-            case AwardType.stone:
                 type = mAwardData.mItemData.baseData.quality;
+                break;
+            case AwardType.stone:
+                type = mAwardData.m_stoneInfo.baseData.quality;
                 break;
             case AwardType.hero:
                 type = mAwardData.m_heroModelInfo.baseData.originalStage;

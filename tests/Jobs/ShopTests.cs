@@ -320,6 +320,19 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void A_tier_with_a_choice_of_awards_names_and_lights_a_stone_among_them()
+	{
+		OpenTab("2201", Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{100,0,[{rmb,50}],\"\"}", "{100,1,[{rmb,50},{stone,\"7\",3201,1}],\"\"}")));
+		Press("100", "get/get");
+		SelectRewardItem[] tiles = null;
+		Assert.True(TestGame.RunUntil(() => (tiles = BaseView.showViewDic["ActivityView"].GetComponentsInChildren<SelectRewardItem>()).Length == 2, 300));
+		Assert.Equal("Rebirth Stone", tiles[1].transform.Find("name").GetComponent<UILabel>().text);
+		UICamera.Click(tiles[1].gameObject); // picked: the glow of the stone's quality 4
+		Assert.True(tiles[1].transform.Find("effect/purple").gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Total_spending_claims_a_reached_tier_and_an_unreached_one_leads_to_the_store()
 	{
 		OpenTab("2202");
