@@ -212,6 +212,9 @@ public class ShowRoleEx : SceneObject, IRoleTitleSceneObj
         if (Anim != null)
         {
             Anim.Play(actionName);
+            // Play takes effect at the Animator's next update; updating by 0 makes the new state
+            // current, so the clip read below is this action's, not the one playing before.
+            Anim.Update(0f);
             // Waits for the length of the current clip on layer 0 and falls back to 0.01 seconds
             // when no Animator is loaded.
             time = Anim.GetCurrentAnimatorClipInfo(0)[0].clip.length;
