@@ -542,7 +542,13 @@ public class BagModel : BaseModel, IIconTips
                         delayShowTip = 0f;
                         autoFuseing = false;
                     }
-                }), null);
+                }), null, new CallBack(delegate()
+                {
+                    // A refused composite ends the chain as a shortfall does, so the next AddItem
+                    // starts it again.
+                    delayShowTip = 0f;
+                    autoFuseing = false;
+                }));
         }
         else
         {

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 public class RoleInfoNet : GameNetBase
 {
     private CallBack<object> onGetData;
+    private CallBack onFail;
 
     #region 升星
     private CallBack mCallBack;
@@ -108,11 +109,12 @@ public class RoleInfoNet : GameNetBase
     /// <param name="num">重铸等级</param>
     /// <param name="compositeEquipSid">要重铸装备的sid</param>
     /// <param name="callback"></param>
-    public void RoleEquipComposite(int num, string compositeEquipSid, CallBack callback, CallBack<object> OnGetData = null)
+    public void RoleEquipComposite(int num, string compositeEquipSid, CallBack callback, CallBack<object> OnGetData = null, CallBack OnFail = null)
     {
         this.type = 4;
         this.mCallBack = callback;
         onGetData = OnGetData;
+        onFail = OnFail;
         ErlKVMessage msg = new ErlKVMessage("/sgame/equipment/equip_compound");
         msg.addValue("num", new ErlInt(num));
         msg.addValue("sid", new ErlInt(Utils.StrToInt(compositeEquipSid)));
@@ -322,6 +324,7 @@ public class RoleInfoNet : GameNetBase
                         GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("ScriptLang_700"), UnityEngine.Vector3.zero);
                     else if (arr.Value[0].getValueString() == "operation_error")
                         GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("ScriptLang_726"), UnityEngine.Vector3.zero);
+                    if (onFail != null) onFail();
                 }
             }
             else
@@ -331,6 +334,7 @@ public class RoleInfoNet : GameNetBase
                 else if (result.getValueString() == "moneyerror" || result.getValueString() == "properror" || result.getValueString() == "conditionerror")
                 { }
                 else GlobalEvent.dispatch(eEventName.RoleUpgradeByEatToolDef, result.getValueString());
+                if (result.getValueString() != "ok" && onFail != null) onFail();
             }
         }
         //强化

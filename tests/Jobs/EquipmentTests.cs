@@ -78,6 +78,26 @@ public class EquipmentTests
 	}
 
 	[Fact]
+	public void Shards_left_by_a_refused_auto_fuse_fuse_with_the_next_chests_shards()
+	{
+		string replies = TestGame.Replies();
+		TestGame.Reply(replies, "/sgame/equipment/equip_compound", "properror");
+		OpenBag(replies);
+		Pick("15001");
+		TestGame.Click("BagItemView", "BtnEquipInfo");
+		Tap<BagTreasureUseView>("BagItemView", "BtnSub");
+		Tap<BagTreasureUseView>("BagItemView", "BtnSell");
+		Tap<CommonGetAwardView>("BagItemView", "ok");
+		Assert.True(TestGame.RunUntil(() => TestGame.Server.Requests.Contains("/sgame/equipment/equip_compound {num: 2, sid: 1001}")));
+		TestGame.Reply(replies, "/sgame/equipment/equip_compound", "ok");
+		Tap<BagTreasureUseView>("BagItemView", "BtnSell");
+		Tap<CommonGetAwardView>("BagItemView", "ok");
+		Assert.True(TestGame.RunUntil(() => BagModel.inst.GetItemBySid("4001") == null)); // 30 shards: the refused 20 and the last chest's 10
+		Assert.Contains("/sgame/equipment/equip_compound {num: 3, sid: 1001}", TestGame.Server.Requests);
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Chests_opened_while_some_remain_leave_one_chest_icon_on_the_use_panel()
 	{
 		// BagTreasureUseView mend: the panel shown again for the chest left replaces its icon, not stacks another
