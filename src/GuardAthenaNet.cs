@@ -150,27 +150,31 @@ public class GuardAthenaNet : GameNetBase
 
     public override void Read(ErlKVMessage value)
     {
-        // Callbacks are invoked in the order info, generic, simple; one ok reply fires every
-        // callback that is pending, not only the one for the request sent.
+        // A reply fires only the callback of the request it answers (sendMsgCmd names that
+        // request): info and clear the info callback, skip_gift the simple one, the rest the
+        // generic one.
+        string cmd = value.getValue("sendMsgCmd").getValueString();
+        bool isInfo = cmd == "/sgame/guard/get_guard_info" || cmd == "/sgame/guard/clear";
+        bool isGift = cmd == "/sgame/guard/skip_gift";
         if (value.Cmd.Equals("r_ok"))
         {
-            if (getInfoCallBack != null)
+            if (getInfoCallBack != null && isInfo)
             {
                 ErlArray erlArray = value.getValue("msg") as ErlArray;
-                // A non-array ok reply returns early, so the generic and simple callbacks stay
-                // pending for a later reply.
+                // A non-array ok reply returns early and leaves the info callback pending for a
+                // later reply.
                 if (erlArray == null)
                     return;
                 GetAthenaInfo(erlArray);
                 getInfoCallBack();
                 getInfoCallBack = null;
             }
-            if (gCallBack != null)
+            if (gCallBack != null && !isInfo && !isGift)
             {
                 gCallBack(value);
                 gCallBack = null;
             }
-            if (mCallBack != null)
+            if (mCallBack != null && isGift)
             {
                 mCallBack();
                 mCallBack = null;
@@ -178,12 +182,13 @@ public class GuardAthenaNet : GameNetBase
         }
         else
         {
-            // On failure only the info callback runs; every pending callback is then cleared.
-            if(getInfoCallBack!=null)
+            // On failure the info callback runs if it is the one answered; the answered
+            // request's callback is then cleared.
+            if(getInfoCallBack!=null && isInfo)
                 getInfoCallBack();
-            getInfoCallBack = null;
-            gCallBack = null;
-            mCallBack = null;
+            if (isInfo) getInfoCallBack = null;
+            else if (isGift) mCallBack = null;
+            else gCallBack = null;
         }
     }
 
