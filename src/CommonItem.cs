@@ -130,7 +130,8 @@ public class CommonItem : BaseViewWidgets
             cWidgets = null;
         }
         // cType is set before the load finishes, so a second call during loading sees this type
-        // while cWidgets is still null, and starts another load.
+        // while cWidgets is still null, and starts another load; the widget loaded last closes
+        // the one loaded before it.
         cType = type;
         // Adapts the one-argument callback to the two-argument form the view loads share; a null
         // _call becomes a no-op.
@@ -151,6 +152,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "Item";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             // Tip display shrinks the icon to 70% on both axes.
@@ -172,6 +174,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "ItemCircle";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -190,6 +193,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "Role";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -209,6 +213,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "Card";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -227,6 +232,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "RoleCircle";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -245,6 +251,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "Resource";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -263,6 +270,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "ResourceCircle";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -281,6 +289,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "Skill";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -301,6 +310,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "Skill";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -319,6 +329,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "EXP";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -337,6 +348,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "VIPEXP";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -355,6 +367,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "Item";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -374,6 +387,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "ResourceRectangle";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             cWidgets.SetTransparency(Transparency);
@@ -413,6 +427,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "Item";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -431,6 +446,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "ItemCircle";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -449,6 +465,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "Role";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -467,6 +484,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "Card";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -485,6 +503,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "RoleCircle";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -503,6 +522,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "Resource";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -521,6 +541,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "ResourceCircle";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -539,6 +560,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "Skill";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -557,6 +579,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "Skill";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -575,6 +598,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "EXP";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -593,6 +617,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "VIPEXP";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -611,6 +636,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "Item";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             if (isTips)
@@ -629,6 +655,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "ResourceRectangle";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             cWidgets.SetTransparency(Transparency);
@@ -646,6 +673,7 @@ public class CommonItem : BaseViewWidgets
                         if (this && view && view.gameObject.activeInHierarchy)
                         {
                             view.name = "Buff";
+                            if (cWidgets) cWidgets.Close();
                             cWidgets = view;
                             view.Load(info);
                             cWidgets.SetTransparency(Transparency);
