@@ -709,7 +709,8 @@ public class Hall : BaseViewWidgets
         if (null != _btn)
         {
             if (UserInfoModel.inst.Uid.Equals(_info.m_uid) ||
-                !(SociatySystemModel.s_instance.MyMemberInfo.m_position + 1 < _info.m_position))
+                !(SociatySystemModel.s_instance.MyMemberInfo.m_position < _info.m_position) ||
+                !(SociatySystemModel.s_instance.MyMemberInfo.m_position < SociatyPositionLevel.EliteSoldier.GetHashCode()))
             {
                 _btn.gameObject.SetActive(false);
             }

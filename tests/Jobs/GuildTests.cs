@@ -163,6 +163,16 @@ public class GuildTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void The_chief_may_put_out_a_vice_chief_one_rank_below()
+	{
+		OpenGuild(("/sgame/army/get_army_info", MyLegion.Replace("{5,[{\"10002\"", "{2,[{\"10002\""))); // Ayla is vice chief
+		TestGame.Click("SociatySystemView", "Hall");
+		Assert.True(TestGame.RunUntil(() => TestGame.Find<Transform>("SociatySystemView", "10002") != null));
+		Assert.True(TestGame.Find<Transform>("SociatySystemView", "10002").Find("button").gameObject.activeSelf);
+		TestGame.Stop();
+	}
+
 	[Theory]
 	[InlineData("{1,[{\"10001\"")] // the chief
 	[InlineData("{5,[{\"10001\"")] // a member
