@@ -334,9 +334,10 @@ public class LoadingHeroShow : BaseViewWidgets
 			SetHeroInfo(randomStr);
 		} else if ((ran > (giftLen + showLen)) && (ran <= totalLen)) {
 			ran = ran - giftLen - showLen - 1;
-			// Picture entries only set randomStr; no hero info is loaded, so the load count cannot
-			// reach MaxCount through these loads.
+			// A picture entry shows only that background picture; its one load counts as all of them.
 			randomStr = cfg.picArr [ran];
+			mContent.gameObject.SetActive(true);
+			mBgTexture.load(randomStr, delegate () { LoadCount = MaxCount; });
 		}
 
 		// The tips icon appears only when the chosen entry came from the gift list.
