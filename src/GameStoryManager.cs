@@ -791,8 +791,8 @@ public class GameStoryManager
                         GlobalEvent.remove(eEventName.StoryObjectCreated, onStorySceneCreated);
                         m_delayTime = m_storyItem.NextEventDelayTime;
                         // This one delegate is either run by StoryObjectCreated or scheduled by
-                        // SetTimeout after NextEventDelayTime. onStorySceneCreated nulls it after
-                        // use so it runs at most once.
+                        // SetTimeout after NextEventDelayTime. onStorySceneCreated nulls it before
+                        // running it, so it runs at most once and the next step's delegate stays.
                         m_delayCallBack = delegate()
                         {
                             //播放下一剧情片段
@@ -865,8 +865,9 @@ public class GameStoryManager
     {
         if (m_delayCallBack != null)
         {
-            m_delayCallBack();
+            CallBack callBack = m_delayCallBack;
             m_delayCallBack = null;
+            callBack();
         }
     }
 
