@@ -151,7 +151,7 @@ public class GroupBuyView : BaseView
 		if(!String.IsNullOrEmpty(activityData.tipIcon))
 			activytyItemTran.transform.Find("Content/tipIcon").GetComponent<FUITexture>().load(activityData.tipIcon);
 		activytyItemTran.transform.Find ("Content/normal").gameObject.SetActive (true);
-		activytyItemTran.transform.Find ("Content/Select").gameObject.SetActive (false);
+		SetActivityItemState(activytyItemTran, ActivityId == curActiveActivityID.ToString());
 		var state = this.find<UISprite>(activytyItemTran.transform, "Content/state");
 		// openTime marks the end of the window that starts at startTime. endTime marks the end of
 		// the operation period. Both are offsets added to startTime.

@@ -448,6 +448,20 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void Group_buy_keeps_its_event_highlighted_when_the_event_is_pushed_again()
+	{
+		const string V = "GroupBuyView";
+		OpenFromCity("GroupBuy", V);
+		Assert.True(TestGame.RunUntil(() => Text("NewWidget", "MoneyValue", V) == "x240"));
+		Transform grid = BaseView.showViewDic[V].transform.Find("Content/act/menu/Scroll/Grid"), first = grid.Cast<Transform>().Single(c => c.gameObject.activeSelf);
+		// the event pushed again, still open: its rebuilt menu item is the selected one
+		TestGame.Server.Push("send_active", "[{{2205,\"\",\"act_group\",25,\"active_group_buy\",\"Group Buy\",{1765500000,604800,0,0},\"\"},{{[{role_money,20000}],300,2,\"Gold Pack\",\"\",[{0,1000}],\"Role/101\"},{0,60,0}}}]");
+		Assert.True(TestGame.RunUntil(() => grid.Cast<Transform>().Single(c => c.gameObject.activeSelf) is Transform item && !ReferenceEquals(item, first)
+			&& item.name == "2205" && item.Find("Content/Select").gameObject.activeSelf, 60));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Happy_buy_opens_on_its_first_pack_before_that_pack_starts()
 	{
 		// the Lucky Pack starts 200000 s into the event (the stand-in's now is 100000 s in), the Gold Pack after it
