@@ -1859,7 +1859,7 @@ public class HeroRoleModel : BaseModel, IIconTips
                     _bool = (stoneData != null && stoneData.count >= ad.m_stoneInfo.count);
                     if (showTip && !_bool)
                     {
-                        GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Awakening_Effect_ItemNotEnough", ad.mItemData.baseData.name));
+                        GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Awakening_Effect_ItemNotEnough", ad.m_stoneInfo.baseData.name));
                     }
                     break;
             }
