@@ -243,7 +243,7 @@ public class LotteryVipView : BaseViewWidgets
         if (lotteryCfg == null)
             return;
 
-        int count = lotteryCfg.freeCount;
+        int count = LotteryModel.Inst.specialFreeCount;
 
         // Prices are set before the free text so that, when a free draw remains, the free text is
         // written last and is the one shown.
@@ -252,8 +252,7 @@ public class LotteryVipView : BaseViewWidgets
         if (LotteryModel.Inst.specialFreeCount > 0)
         {
             LotteryOneCost.text = Lang.get("tips_free");
-            // Both placeholders receive the configured free count, so the label shows that number
-            // twice, not the remaining draws.
+            // The labels show the free draws left today out of the configured daily total.
             FreeCount.text = Lang.get("tips_free_count", count.ToString(), lotteryCfg.freeCount.ToString());
             Desc.text = Lang.get("tips_todayFreeCount", count.ToString(), lotteryCfg.freeCount.ToString());
         }
