@@ -38,16 +38,16 @@ public class MoviesView : BaseView
         m_moviesName = _name;
         m_moviesPath = "Movies/" + _name;
 
-        // The callback is nulled before Close, so whichever of timer or Skip fires first runs it;
-        // the other does nothing.
+        // The callback is nulled once run, so whichever of timer or Skip fires first runs it; the
+        // timer closes the view in any case.
         SetTimeout.add(_duration, new CallBack(delegate()
         {
             if (m_callBack != null)
             {
                 m_callBack();
                 m_callBack = null;
-                Close();
             }
+            Close();
         }));
     }
 
