@@ -30,9 +30,9 @@ public class ClothStrengthAnUpView : BaseViewWidgets
     #region cache var
     GameObject mLastSelectObj;
 
-    ClothStrengthView mStrengthView;
-    ClothEvolutionView mEvolutionView;
-    ClothPieceUpStarView mUpStarView;
+    public ClothStrengthView mStrengthView;
+    public ClothEvolutionView mEvolutionView;
+    public ClothPieceUpStarView mUpStarView;
 
     /// <summary>
     /// Keyed by piece id. Filled once, when the grid is first built, and used to refresh every

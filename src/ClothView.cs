@@ -704,6 +704,7 @@ public class ClothView : BaseViewWidgets {
         }
         else
             mClothStrengthAnUpView.SetStarUpShow(pieceInfo, this, isShowUpStarEffect);
+        mClothPieceUpStarView = mClothStrengthAnUpView.mUpStarView;
     }
 
     //显示圣衣配件强化界面
@@ -730,6 +731,8 @@ public class ClothView : BaseViewWidgets {
             }
             else
                 mClothStrengthAnUpView.SetStrengthShow(pieceInfo, this, isShowUpStarEffect, isShowHintEffect);
+            mClothPieceUpStarView = null;
+            mStoleStrengthView = mClothStrengthAnUpView.mStrengthView;
         }
     }
 
@@ -754,6 +757,8 @@ public class ClothView : BaseViewWidgets {
             }
             else
                 mClothStrengthAnUpView.SetEvolutionShow(pieceInfo, this, isShowUpStarEffect, isShowHintEffect);
+            mClothPieceUpStarView = null;
+            mClothEvolutionView = mClothStrengthAnUpView.mEvolutionView;
         }
     }
 

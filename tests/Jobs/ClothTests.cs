@@ -196,6 +196,17 @@ public class ClothTests
 	}
 
 	[Fact]
+	public void An_evolved_part_s_panel_turns_to_its_strengthening_at_the_new_level_cap()
+	{
+		var cloth = Garb(6600, 1, 0);
+		Part(cloth, 1); // level 12, where quality 1 evolves
+		EquipmentTests.Tap<ClothEvolutionView>("HeroRoleView", "EvolutionBtn");
+		Assert.True(TestGame.RunUntil(() => Piece("110101").quality == 2, 300));
+		Assert.Equal("lv.12/ lv.15", cloth.GetComponentInChildren<ClothStrengthView>()?.transform.Find("StolePieceInfo/Level").GetComponent<UILabel>().text); // quality 2 strengthens on to 15 (StoleEvolutionConfig 1101012), while the success screen stands
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void The_resonance_lists_its_tiers_with_the_one_the_made_garbs_reach_active()
 	{
 		var cloth = Garb(0, 0, 0);
