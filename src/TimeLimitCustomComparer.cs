@@ -12,7 +12,7 @@ public class TimeLimitCustomComparer : IComparer
     {
         AwardData xx = x as AwardData;
         AwardData yy = y as AwardData;
-        if (xx.mAwardType == AwardType.hero) return -1;
+        if (xx.mAwardType == AwardType.hero) return yy.mAwardType == AwardType.hero ? 0 : -1;
         else if (yy.mAwardType == AwardType.hero) return 1;
         return 0;
     }

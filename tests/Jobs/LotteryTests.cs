@@ -279,6 +279,16 @@ public class LotteryTests
 		TestGame.Stop();
 	}
 
+	[Fact]
+	public void Daily_card_draw_shows_its_heroes_first_in_the_order_drawn()
+	{
+		ActivityTests.OpenFromCity("ActLotteryCards", Cards, ActivityTests.Replies("/sgame/active_port/active_day_draw", "{0,[{role_money,5000},{hero,106,1,1},{prop,15001,1},{hero,104,1,1}],[]}"));
+		ActivityTests.Press("btnOne", null, Cards);
+		Assert.True(TestGame.RunUntil(() => ActLotteryCardsModel.inst.LotteryAwardList.FirstOrDefault()?.mAwardType == AwardType.hero));
+		Assert.Equal(new[] { "106", "104" }, ActLotteryCardsModel.inst.LotteryAwardList.Take(2).Select(a => a.m_heroModelInfo.sid)); // Fenna, then Dalia, ahead of the gold and the item
+		TestGame.Stop();
+	}
+
 	/// <summary>Presses OK on the awards a draw in the activity centre shows.</summary>
 	static void CloseAwards()
 	{
