@@ -37,7 +37,7 @@ public class ActDuplicateData
     }
 
     /// <summary>
-    /// levelConfig is read without a null check, so an empty _fid throws here.
+    /// An empty or unknown _fid leaves levelConfig null and the dungeon without difficulties.
     /// </summary>
     public ActDuplicateData(string _fid)
     {
@@ -50,7 +50,7 @@ public class ActDuplicateData
         // and each starts at 0.
         completeCountDic.Clear();
 
-        for(int i = 0;i < levelConfig.levelConditionIdArr.Length;i++)
+        for(int i = 0;levelConfig != null && i < levelConfig.levelConditionIdArr.Length;i++)
         {
             completeCountDic.Add(i+1,0);
         }
@@ -106,7 +106,7 @@ public class ActDuplicateData
         if(fid.IsNullOrEmpty()) return;
 
         levelConfig = GameConfig.get<ActDuplicateLevelConfig>(fid);
-        for(int i = 0;i < levelConfig.levelConditionIdArr.Length;i++)
+        for(int i = 0;levelConfig != null && i < levelConfig.levelConditionIdArr.Length;i++)
         {
             ActDuplicateLevel level = new ActDuplicateLevel();
 

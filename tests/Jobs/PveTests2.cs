@@ -366,6 +366,17 @@ public class PveTests2
 		TestGame.Stop();
 	}
 
+	/// <summary>An event that has ended, whose level row the client lacks (fid 99), leaves the running one listed.</summary>
+	[Fact]
+	public void An_event_dungeon_without_its_level_row_leaves_the_others_listed()
+	{
+		ActivityTests.OpenFromCity("ActFbBtn", "ActDuplicateView", ActivityTests.Replies("/sgame/fb_active/all", NightHunt.Replace("}}]}",
+			"}},{\"2\",\"Deep Hunt\",\"Hunt deeper.\",\"Ended.\",\"clear\",\"101\",\"99\",\"1\",[],{1,0,{1700000000,1700100000},[{0,86400}],0},{[],[]}}]}")));
+		Assert.Equal("Night Hunt", ActivityTests.Text("1", "name", "ActDuplicateView"));
+		Assert.Equal(2, ActDuplicateModel.inst.dataList.size);
+		TestGame.Stop();
+	}
+
 	/// <summary>Taps the shown child of this name under a parent of that name (where several share a name).</summary>
 	static void Tap(string view, string parent, string name)
 	{
