@@ -172,6 +172,9 @@ public class AStarPoly6
 	{
 		if (m_startSearchNode == m_endSearchNode)
 			return;
+		m_openList.Clear();
+		m_closedList.Clear();
+		m_testEndNode = null;
 		SearchNode currentNode = m_startSearchNode;
 		//.calculate node to therear
 		currentNode.m_parent = null;
@@ -247,6 +250,9 @@ public class AStarPoly6
 			yield break;
 		}
 
+		m_openList.Clear();
+		m_closedList.Clear();
+		m_testEndNode = null;
 		SearchNode currentNode = m_startSearchNode;
 		//.calculate node to therear
 		currentNode.m_parent = null;
