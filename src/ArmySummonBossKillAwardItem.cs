@@ -117,16 +117,14 @@ public class ArmySummonBossKillAwardItem : BaseViewWidgets
     void UpdateScorllView(params object[] args)
     {
         int index = (int)args[0];
-        // Updated rows build a new item from the RewardItem template, while new rows use
-        // CommonItem.
-        var commonItem = rootView.GetWidgets<CommonItem>(rootView.ViewInfo.TransfDic["RewardItem"], UI_ScrollView.transform);
+        // Recycled rows arrive as args[1] and are filled again for the new index.
+        var commonItem = ((GameObject)args[1]).GetComponent<CommonItem>();
         ItemUtils.LoadAwardItem(commonItem, awardList[index],
             new GeneralCommonInfo { C_IsClick = true, C_Scroll = true }, (_go, info) =>
             {
             });
         GameObject go = commonItem.gameObject;
         go.SetActive(true);
-        UI_ScrollView.nodeList[index] = go;
     }
 
     void RefreshStageScroll()
