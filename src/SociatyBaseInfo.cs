@@ -528,9 +528,9 @@ internal class SociatyBaseInfo : BaseViewWidgets
         UILabel _Label = _go.transform.Find("Content/Label").GetComponent<UILabel>();
         _input.m_TextChangeCallBack = delegate()
         {
-            // The remaining count is 50 minus the current length, e.g. 12 characters typed shows
-            // 38. It can go negative where the input limit is 100.
-            _Label.text = Lang.get("Army_inputTips", (50 - _input.value.Length).ToString());
+            // The remaining count is the input's limit minus the current length, e.g. 12 characters
+            // typed under a limit of 50 shows 38.
+            _Label.text = Lang.get("Army_inputTips", (_input.characterLimit - _input.value.Length).ToString());
             _inputLabel.supportEncoding = true;
         };
         // Invoked once immediately so the counter is filled before the first keystroke.
@@ -555,8 +555,8 @@ internal class SociatyBaseInfo : BaseViewWidgets
     void OnChangeSure(UIInput _input, GameObject _go)
     {
         #region MyRegion
-        // A manifesto over 50 characters is rejected here even where the input allows 100.
-        if (_input.value.Length > 50)
+        // A manifesto over the input's limit is rejected here.
+        if (_input.value.Length > _input.characterLimit)
         {
             GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Army_tips12"), Vector3.zero);
             return;

@@ -595,7 +595,7 @@ public class SociatySystemView : BaseView {
         _go.transform.Find("Content/tittle").GetComponent<FUILabel>().text = Lang.get("Army_changeArmySensitive");
         UIInput _input = _go.transform.Find("Content/content").GetComponent<UIInput>();
         // Taiwan, Chinese and Vietnamese texts are limited to 50 characters and others to 100. The
-        // counter and the OK check below always use 50.
+        // counter and the OK check below use the same limit.
         if (Main.inst.LangType == Lang.EType.TW || Main.inst.LangType == Lang.EType.zh || Main.inst.LangType == Lang.EType.VN)
             _input.characterLimit = 50;
         else _input.characterLimit = 100;
@@ -604,15 +604,15 @@ public class SociatySystemView : BaseView {
 
         UILabel _Label = _go.transform.Find("Content/Label").GetComponent<UILabel>();
         _input.m_TextChangeCallBack = delegate () {
-            _Label.text = Lang.get("Army_inputTips", (50 - _input.value.Length).ToString());
+            _Label.text = Lang.get("Army_inputTips", (_input.characterLimit - _input.value.Length).ToString());
             _inputLabel.supportEncoding = true;
         };
         // Called once at setup so the counter shows before the first keystroke.
         _input.m_TextChangeCallBack();
         _go.transform.Find("Content/OK").GetComponent<FUIButton>().OnClickCallback = delegate (GameObject _ok) {
-            // Over 50 characters is rejected, then empty text, then texts with denied words; only
+            // Over the limit is rejected, then empty text, then texts with denied words; only
             // what passes all three is sent.
-            if (_input.value.Length > 50) {
+            if (_input.value.Length > _input.characterLimit) {
                 GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("Army_tips12"), Vector3.zero);
                 return;
             }

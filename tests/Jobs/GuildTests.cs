@@ -254,6 +254,23 @@ public class GuildTests
 	}
 
 	[Fact]
+	public void An_english_declaration_of_sixty_letters_counts_down_from_a_hundred_and_is_sent()
+	{
+		OpenGuild();
+		TestGame.Click("SociatySystemView", "notice");
+		TestGame.Click("SociatySystemView", "bg");
+		UIInput input = null;
+		Assert.True(TestGame.RunUntil(() => (input = TestGame.Find<UIInput>("SociatySystemView", "content")) != null));
+		const string text = "Hold the line, guard the gate and leave no friend behind us.";
+		input.value = text; // 60 letters: English allows 100
+		Assert.Equal("40 characters left", input.transform.parent.Find("Label").GetComponent<UILabel>().text);
+		TestGame.Click("SociatySystemView", "OK");
+		Assert.True(TestGame.RunUntil(() => Label("SociatySystemView", "Content/declaration/Content/declaration").text == text));
+		Assert.Contains(text, Sent("/sgame/army/modify_army_info").Single());
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void A_title_typed_with_a_comma_leaves_the_five_titles_apart()
 	{
 		OpenGuild();
