@@ -803,7 +803,7 @@ public class BagModel : BaseModel, IIconTips
             {
                 if (RoleDataList[i].baseData.RoleSexType == sex[j])
                 {
-                    sideRoles.Add(RoleDataList[i].Sid, RoleDataList[i]);
+                    sideRoles[RoleDataList[i].Sid] = RoleDataList[i];
                 }
                 // In maze mode a NoNoNoNo entry also admits heroes for which IsMazeSex is true,
                 // skipping ones already added.
