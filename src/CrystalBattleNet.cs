@@ -1408,9 +1408,14 @@ public class CrystalBattleNet : GameNetBase
     }
     void ParseGetCentLog(ErlKVMessage msg)
     {
-        // There is no string check here. An error string gives a null array, and reading Length on
-        // it throws.
-        var contentArray = msg.getValue("msg") as ErlArray;
+        // An error string shows its tip and calls no callback.
+        var content = msg.getValue("msg");
+        if (content is ErlString)
+        {
+            GlobalEvent.dispatch(eEventName.SmallTipsShow, Lang.get("CrystalBattle_" + content.getValueString()));
+            return;
+        }
+        var contentArray = content as ErlArray;
         List<CSBattleLogInfo> result = new List<CSBattleLogInfo>();
         for (int i = 0; i < contentArray.Value.Length; i++)
         {

@@ -1531,6 +1531,19 @@ public class PvpTests
 		Done();
 	}
 
+	/// <summary>The map's log button, the centre answering get_log with an error string: its tip shows, no log panel opens.</summary>
+	[Fact]
+	public void Crystal_battle_map_shows_the_tip_of_a_log_request_the_centre_refuses()
+	{
+		City(5500, "/sgame/cross_crystal_battle_port/get_info", "{\"fight\",1,4,1765500000,1766100000,[\"S1\",\"S2\"],120,\"35\",{{\"127.0.0.1\",18802},0,0,[],\"10001\",[]}}",
+			"/sgame_center/center_cross_crystal_battle_scene_port/get_log", "\"cross_crystal_battle_not_army\"");
+		Panel("CrystalBattle");
+		Press("CrystalBattleView", "Content/LogBtn");
+		Assert.Equal("Join a guild to fight for the crystal.", Tip());
+		Assert.Null(At<Transform>("CrystalBattleView", "CrystalBattleLogView(Clone)"));
+		Done();
+	}
+
 	/// <summary>The space-time battle's sign-up page, its lineup opened with the one-key lineup and confirmed.</summary>
 	static void SpaceTimeLineup(params string[] routeAndTerm)
 	{
