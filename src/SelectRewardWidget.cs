@@ -337,6 +337,9 @@ public class SelectRewardWidget : BaseViewWidgets
             case AwardType.hero:
                 common.InitCommonItem(CommonItemType.ROLE, new CommonRoleInfo(award.m_heroModelInfo.baseData) { C_IsClick = true, C_Scroll = true, R_showStar = true, R_StarNum = award.m_heroModelInfo.star });
                 break;
+            case AwardType.force_card:
+                common.InitCommonItem(CommonItemType.CARD, new CommonCardInfo(award.mCardData.DB) { C_IsClick = true, C_Scroll = true, R_showStar = true, R_StarNum = award.mCardData.Star, R_CardData = award.mCardData });
+                break;
             case AwardType.role_vipexp:
                 kind = Def.GoodsResType.vipExp;
                 common.InitCommonItem(CommonItemType.VIPEXP, new CommonResourceInfo(kind, award.m_vipExp) { C_IsClick = true, C_Scroll = true });

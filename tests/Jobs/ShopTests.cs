@@ -333,6 +333,19 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void A_force_card_among_a_tier_s_choice_of_awards_shows_its_card_tile()
+	{
+		OpenTab("2201", Replies("/sgame/active_port/get_actives", Changed("/sgame/active_port/get_actives", "{100,0,[{rmb,50}],\"\"}", "{100,1,[{rmb,50},{force_card,\"3003\",\"c30\",2,1}],\"\"}")));
+		Press("100", "get/get");
+		SelectRewardItem[] tiles = null;
+		Assert.True(TestGame.RunUntil(() => (tiles = BaseView.showViewDic["ActivityView"].GetComponentsInChildren<SelectRewardItem>()).Length == 2, 300));
+		Assert.Equal("Storm Card", tiles[1].transform.Find("name").GetComponent<UILabel>().text);
+		CommonCardInfo card = tiles[1].GetComponentInChildren<CommonItem>().baseData as CommonCardInfo; // the tile was made but left blank
+		Assert.Equal(("3003", 2), (card?.R_CardCfg.id, card?.R_StarNum ?? 0));
+		TestGame.Stop();
+	}
+
+	[Fact]
 	public void Total_spending_claims_a_reached_tier_and_an_unreached_one_leads_to_the_store()
 	{
 		OpenTab("2202");
