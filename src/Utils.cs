@@ -686,7 +686,7 @@ public static class Utils
     /// <summary>
     /// Array增加item
     /// </summary>
-    public static void arrayAddAt<T>(T[] arr, T item, int index = -1)
+    public static void arrayAddAt<T>(ref T[] arr, T item, int index = -1)
     {
         Array.Resize<T>(ref arr, arr.Length + 1);
         if (index < 0)
