@@ -299,8 +299,8 @@ public static class Utils
 
     public static long DateTimeToUnixTime(System.DateTime dateTime)
     {
-        // Returns the seconds from dateTime up to the current UTC time.
-        return Convert.ToInt64((System.DateTime.UtcNow - dateTime).TotalSeconds);
+        // Returns the seconds from FUtils.UnifyTimestampZero to dateTime, the inverse of UnixTimeToDateTime.
+        return Convert.ToInt64((dateTime - FUtils.UnifyTimestampZero).TotalSeconds);
     }
 
     /// <summary>
