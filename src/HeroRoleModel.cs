@@ -1622,7 +1622,7 @@ public class HeroRoleModel : BaseModel, IIconTips
 
             suc = GameConfig.get<SkillUpConfig>(data.skillDatas[i].baseData.id);
             if (data.skillDatas[i].Lv > suc.lvLimit.Length) continue;
-            limitLevel = data.skillDatas[i].Lv - 1;
+            limitLevel = data.skillDatas[i].Lv > 0 ? data.skillDatas[i].Lv - 1 : 0;
             limitLv = suc.lvLimit[limitLevel];
             gold = suc.consumeGold[data.skillDatas[i].Lv > 0 ? data.skillDatas[i].Lv - 1 : 0];
             if (limitLv <= data.Lv && gold <= UserInfoModel.inst.Gold)
