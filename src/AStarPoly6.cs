@@ -15,7 +15,7 @@ public class AStarPoly6
 	///每次走动 横向或者竖向 自加10 
 	private const int SPEND_G_NEAR = 10;
 	/// <summary>
-	/// Tolerance used when comparing float positions for the goal y value and for block hits.
+	/// Tolerance used when comparing float positions for the goal and for block hits.
 	/// </summary>
 	private const float m_errorLimit = 0.01f;
 	/// <summary>
@@ -348,9 +348,9 @@ public class AStarPoly6
 		SetF(childrenNode);
 		//add endlist
 		m_openList.Add(childrenNode);
-		// x is compared exactly and y within m_errorLimit. Setting m_testEndNode ends the search
+		// x and y are compared within m_errorLimit. Setting m_testEndNode ends the search
 		// loop.
-		if (childrenNode.Position.x == m_endSearchNode.Position.x && Mathf.Abs(childrenNode.Position.y-m_endSearchNode.Position.y) < m_errorLimit)
+		if (Mathf.Abs(childrenNode.Position.x-m_endSearchNode.Position.x) < m_errorLimit && Mathf.Abs(childrenNode.Position.y-m_endSearchNode.Position.y) < m_errorLimit)
 		{
 			m_testEndNode = childrenNode;
 		}
