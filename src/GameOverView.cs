@@ -684,11 +684,12 @@ public class GameOverView : BaseView
                 MainUIController.onDispatchEventNoShowMainUI = true;
                 break;
             case eSceneType.GuildFight:
-                // The close is raised at the end of the method without waiting for this request,
-                // so GuildFightCall may set the return screen after the close has already
-                // happened.
-                GameNetBase.getNet<GuildFightNet>().OnGetArmyInfo(new CallBack(GuildFightCall));
-                break;
+                GameNetBase.getNet<GuildFightNet>().OnGetArmyInfo(new CallBack(() =>
+                {
+                    GuildFightCall();
+                    GlobalEvent.dispatch(eEventName.GameOverClose);
+                }));
+                return;
             case eSceneType.GuildDefinitely:
                 GuildDefinitelyCall(new CallBack(() =>
                 {
