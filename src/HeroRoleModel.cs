@@ -1624,7 +1624,7 @@ public class HeroRoleModel : BaseModel, IIconTips
             if (data.skillDatas[i].Lv > suc.lvLimit.Length) continue;
             limitLevel = data.skillDatas[i].Lv > 0 ? data.skillDatas[i].Lv - 1 : 0;
             limitLv = suc.lvLimit[limitLevel];
-            gold = suc.consumeGold[data.skillDatas[i].Lv > 0 ? data.skillDatas[i].Lv - 1 : 0];
+            gold = suc.consumeGold[limitLevel];
             if (limitLv <= data.Lv && gold <= UserInfoModel.inst.Gold)
             {
                 return true;
